@@ -1,0 +1,46 @@
+using System.ComponentModel;
+
+namespace OMS.UnitOfMeasure.Models.Enums
+{
+    /// <summary>
+    /// Values are stored numbers, so existing ones must not be renumbered; 2 is unused.
+    /// </summary>
+    public enum UnitOfMeasureBusinessObjectType
+    {
+        /// <summary>
+        /// Description text is the label shown for each value.
+        /// </summary>
+        [Description("Purchase Order")]
+        PurchaseOrder = 0,
+
+        [Description("Sales Order")]
+        SalesOrder = 1,
+
+        /// <summary>
+        /// Numbering skips 2 here; adding a value as 2 would give it a number not used before.
+        /// </summary>
+        [Description("Item Receipt")]
+        ItemReceipt = 3,
+
+        [Description("Bill")]
+        Bill = 4,
+
+        [Description("Vendor Credit")]
+        VendorCredit = 5,
+
+        [Description("Customer Credit")]
+        CustomerCredit = 6,
+
+        [Description("Transfer Order")]
+        TransferOrder = 7,
+
+        [Description("Inventory Adjustment")]
+        InventoryAdjustment = 8,
+
+        [Description("Bill Of Material")]
+        BillOfMaterial = 9,
+
+        [Description("Production Request")]
+        ProductionRequest = 10
+    }
+}

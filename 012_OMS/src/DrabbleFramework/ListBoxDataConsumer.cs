@@ -1,0 +1,62 @@
+using OMS.DrabbleFramework.Base;
+using OMS.DrabbleFramework.Base.Interfaces;
+using OMS.DrabbleFramework.Enums;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace OMS.DrabbleFramework
+{
+    /// <summary>
+    /// Drop target for ListBox items. Created for each ListBox that gets a
+    /// MoveElements.DropCommand assigned; the command is handed over here.
+    /// </summary>
+    public partial class ListBoxDataConsumer<TContainer, TObject> : DataConsumerBase, IDataConsumer
+        where TContainer : ListBox
+        where TObject : ListBoxItem
+    {
+        /// <summary>
+        /// Comes from the MoveElements.DropCommand binding and may be null if the binding yields
+        /// nothing.
+        /// </summary>
+        private readonly ICommand _command;
+
+        public ListBoxDataConsumer(string[] dataFormats, ICommand command) : base(dataFormats)
+        {
+            _command = command;
+        }
+
+        /// <summary>
+        /// DragLeave is not subscribed; enter, over and drop all share one routine.
+        /// </summary>
+        public override DataConsumerActions DataConsumerActions
+            => DataConsumerActions.DragEnter | DataConsumerActions.DragOver | DataConsumerActions.Drop;
+
+        public override void DropTarget_DragEnter(object sender, DragEventArgs e)
+        {
+            // False marks a preview pass; only the Drop handler passes true.
+            DragOverOrDrop(false, sender, e);
+        }
+
+        public override void DropTarget_DragOver(object sender, DragEventArgs e)
+        {
+            DragOverOrDrop(false, sender, e);
+        }
+
+        public override void DropTarget_Drop(object sender, DragEventArgs e)
+        {
+            DragOverOrDrop(true, sender, e);
+        }
+
+        /// <summary>
+        /// GetDescendantBounds returns a rect in the target's own coordinate space, so the point
+        /// must be relative to the target.
+        /// </summary>
+        private bool IsMouseOverTarget(Visual target, Point point)
+        {
+            var t = VisualTreeHelper.GetDescendantBounds(target);
+            return t.Contains(point);
+        }
+    }
+}

@@ -1,0 +1,287 @@
+namespace OMS.Helpers.Excel
+{
+    using MireDex.Client.Utils;
+    using ExcelDataReader;
+    using OMS.UserControls;
+    using OMS.Utils.Helpers.Excel;
+    using OMS.ViewModels.Core.Managers;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+    using System.Threading.Tasks;
+    using System.Windows;
+    using Models.Shared.Dictionaries.DynamicDictionary;
+    using OMS.Core.Providers;
+    using OMS.Domain.Models;
+    using OMS.Models.Shared;
+    using OMS.Models.Shared.Item.Filters;
+    using OMS.Models.Shared.Settings;
+    using OMS.Resources;
+    using OMS.Shared.Common.Enums;
+    using OMS.Shared.Common.Helpers.Excel;
+    using OMS.Shared.Common.Models.ExcelModels;
+    using OMS.View.Core.Controls.Dialog;
+
+    public class ExcelHelper : ExcelBaseHelper, IExcelHelper
+    {
+        private readonly ViewParams _viewParams;
+        private readonly CompanySettingsProvider _companySettingsProvider;
+        private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
+
+        public ExcelHelper(CompanySettingsProvider companySettingsProvider, IFormBuilderSettingsManager formBuilderSettingsManager, ViewParams viewParams)
+        {
+            _companySettingsProvider = companySettingsProvider;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _viewParams = viewParams;
+        }
+
+        public async Task<ParseExcelResultModel<T>> UploadFile<T>(
+            ExcelUploadObjectType importType,
+            string additionalMessage = null,
+            string warningMassage = null,
+            ExcelCustomOrderDataModel customOrderData = null,
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null)
+            where T : class, new()
+        {
+            // The dialog control reads its inputs from the shared view parameters, so they must be
+            // set before it is created; keys not set here keep values from an earlier upload.
+            _viewParams["InputParameter"] = importType;
+            _viewParams["WarningMassage"] = warningMassage;
+            _viewParams["CustomOrderDataModel"] = customOrderData;
+            var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
+            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            // The result is null when the user cancels, the file fails a check, or the user
+            // declines partial rows; the file name is attached only to a real result.
+            var result = await this.UploadFileInternal<T>(importType, fileName, customOrderData, dynamicDictionaries);
+            if (result != null)
+            {
+                result.FileName = fileName;
+            }
+
+            return result;
+        }
+
+        public async Task<ParseExcelResultModel<T>> UploadFileWithItems<T>(
+            ExcelUploadObjectType importType,
+            List<long> ids = null,
+            long itemsCount = 0,
+            ItemFilter filter = null,
+            string additionalMessage = null,
+            ExcelCustomOrderDataModel customOrderData = null,
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null,
+            string warningMassage = null)
+            where T : class, new()
+        {
+            _viewParams["InputParameter"] = importType;
+            _viewParams["Ids"] = ids;
+            _viewParams["ItemsCount"] = itemsCount;
+            _viewParams["InputFilterParams"] = filter;
+            _viewParams["WarningMassage"] = warningMassage;
+            _viewParams["CustomOrderDataModel"] = customOrderData;
+
+            var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
+            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            return await this.UploadFileInternal<T>(importType, fileName, customOrderData, dynamicDictionaries);
+        }
+
+        public async Task<ParseExcelResultModel<TResult>> UploadFileWithItems<TResult>(
+            ExcelUploadObjectType importType,
+            Func<List<BuildExcelPropertyModel>, Task<Stream>> createItemsWithTemplateAction,
+            long itemsCount = 0,
+            string additionalMessage = null,
+            ExcelCustomOrderDataModel customOrderData = null,
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null,
+            string warningMassage = null)
+            where TResult : class, new()
+        {
+            _viewParams["InputParameter"] = importType;
+            _viewParams["ItemsCount"] = itemsCount;
+            _viewParams["Action"] = createItemsWithTemplateAction;
+            _viewParams["WarningMassage"] = warningMassage;
+            _viewParams["CustomOrderDataModel"] = customOrderData;
+
+            var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
+            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            return await this.UploadFileInternal<TResult>(importType, fileName, customOrderData, dynamicDictionaries);
+        }
+
+        private async Task<ParseExcelResultModel<T>> UploadFileInternal<T>(
+            ExcelUploadObjectType importType,
+            string fileName,
+            ExcelCustomOrderDataModel customOrderData,
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null)
+            where T : class, new()
+        {
+            // Settings are loaded before the null check, so a cancelled dialog still costs this
+            // call.
+            var settings = await _companySettingsProvider.Get();
+            // An empty or null name means the user closed the upload dialog without picking a
+            // file; callers receive null, not an empty result.
+            if (string.IsNullOrEmpty(fileName))
+            {
+                return null;
+            }
+
+            // Only the extension decides CSV versus workbook parsing, compared lower-cased so
+            // ".CSV" also takes the CSV path; the same flag is passed to both the row-count check
+            // and the parser so they read the file the same way.
+            var isCsvFile = Path.GetExtension(fileName).ToLower() == ".csv";
+            var validationModel = ExcelTypeHelper.GetValidationModel(importType);
+            // Errors from CheckFile block the import entirely; no partial parse is attempted.
+            var checkErrors = CheckFile(validationModel, fileName, isCsvFile);
+            if (checkErrors.Any())
+            {
+                var messageControl = new DialogControl<MessageBoxResult>(typeof(CustomMessageBoxControl));
+                var errorMessage = string.Join(Environment.NewLine, checkErrors);
+                await messageControl.ShowDialog(MessageBoxButton.OK, "Error", errorMessage);
+                return null;
+            }
+
+            // Row errors do not throw: rows that parse go into result.Result and each failing row
+            // contributes one line to errors.
+            var result = this.ParseFile<T>(fileName, importType, settings, isCsvFile, out var errors, customOrderData, dynamicDictionaries);
+
+            if (!string.IsNullOrWhiteSpace(errors))
+            {
+                var messageControl = new DialogControl<MessageBoxResult>(typeof(CustomMessageBoxControl));
+                if (result.Result.Any())
+                {
+                    // When some rows parsed, the user chooses between keeping those rows (Yes) and
+                    // discarding the whole import; any other answer, including closing the dialog,
+                    // returns null.
+                    var dialogResult = await messageControl.ShowDialog(MessageBoxButton.YesNo, "Error", $"Some errors. \n\n{errors}\nDo you want to add the correct parsed {result.Result.Count} items?");
+                    if (dialogResult != MessageBoxResult.Yes)
+                    {
+                        return null;
+                    }
+                }
+                else
+                {
+                    var dialogResult = await messageControl.ShowDialog(MessageBoxButton.OK, "Error", $"Some errors. \n\n{errors}");
+                    // The OK-only dialog cannot return Yes, so when no row parsed this branch
+                    // always returns null after showing the errors.
+                    if (dialogResult != MessageBoxResult.Yes)
+                    {
+                        return null;
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public ParseExcelResultModel<T> ParseFile<T>(
+            string fileName,
+            ExcelUploadObjectType importType,
+            CompanySettingsDto settings,
+            bool isCsvFile,
+            out string errors,
+            ExcelCustomOrderDataModel customOrderData,
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null)
+            where T : class, new()
+        {
+            // Column definitions depend on the import type, company settings and optional
+            // form-builder and dynamic-dictionary data; the null-conditional lets parsing run
+            // without a form-builder manager.
+            var types = ExcelTypeHelper.GetPropertyTypes(importType, settings, true, customOrderData, _formBuilderSettingsManager?.FormBuilderSettingsViewModel, dynamicDictionaries);
+            var result = new ParseExcelResultModel<T>
+            {
+                ExcelPropertyTypes = types
+            };
+
+            // ExcelDataReader needs the legacy code-page encodings, which .NET 8 does not provide
+            // until this provider is registered; registering again on each call is harmless.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            // The file is opened with FileShare.None, so parsing fails with an IOException if
+            // another process still holds it; CheckFile runs first to turn the common case of an
+            // open spreadsheet into a readable message instead.
+            using (var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                if (isCsvFile)
+                {
+                    result.Result = this.ParseСsvFile<T>(stream, types, importType, out var rowErrors).ToList();
+                    errors = string.Join(Environment.NewLine, rowErrors);
+                }
+                else
+                {
+                    result.Result = this.ParseFile<T>(stream, types, importType, out var rowErrors).ToList();
+                    errors = string.Join(Environment.NewLine, rowErrors);
+                }
+
+                return result;
+            }
+        }
+
+        private IList<string> CheckFile(ValidationExcelModel validationModel, string fileName, bool isCsvFile)
+        {
+            var errors = new List<string>();
+            // A null validation model means the import type has no pre-checks, so the file goes
+            // straight to parsing.
+            if (validationModel == null)
+             {
+                 return errors;
+             }
+
+             // A locked file stops further checks: counting rows would need the same exclusive
+             // open and would throw instead of reporting.
+             if (validationModel.CheckLockedFile && IsFileLocked(fileName))
+             {
+                 var message = validationModel.LockedFileWarningMessage ?? Dictionary.FileIsOpenedOnYourComputerError;
+                 errors.Add(message);
+                 return errors;
+             }
+
+             if (validationModel.MaxCountRows.HasValue)
+             {
+                 // The row count comes from the reader, so for workbooks it may include a header
+                 // row; a limit of 1000 with a header plus 1000 data rows is reported as too big.
+                 if (CheckOnMaxRowsCount(validationModel.MaxCountRows.Value, fileName, isCsvFile))
+                 {
+                     errors.Add(string.Format(Dictionary.FileIsToBigError, validationModel.MaxCountRows.Value));
+                 }
+             }
+
+             return errors;
+        }
+
+        private bool CheckOnMaxRowsCount(int maxCountRows, string fileName, bool isCsvFile)
+        {
+            using (var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                if (isCsvFile)
+                {
+                    using (var excelReader = ExcelReaderFactory.CreateCsvReader(stream))
+                    {
+                        return excelReader.RowCount > maxCountRows;
+                    }
+                }
+
+                using (var excelReader = ExcelReaderFactory.CreateReader(stream))
+                {
+                    return excelReader.RowCount > maxCountRows;
+                }
+            }
+        }
+
+        private bool IsFileLocked(string fileName)
+        {
+            try
+            {
+                // Opening with FileShare.None succeeds only when no other handle is open; any
+                // IOException, including a missing file, counts as locked.
+                using (var file = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    file.Close();
+                }
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using MireDex.Common.IoC;
+using OMS.Core.Providers;
+using OMS.Core.Providers.BoxLabel;
+using OMS.Remote.Services.Print;
+using OMS.ViewModels.Managers;
+using OMS.ViewModels.Managers.Print;
+using OMS.ViewModels.ShipOrders;
+using OMS.ViewModels.ShipOrders.ScheduleList.Helpers;
+using OMS.ViewModels.SaleOrder.Managers;
+using SimpleInjector;
+
+namespace OMS.Locators.Modules;
+
+/// <summary>
+/// Registers the print station service and print managers, and the box label print parts behind
+/// their interfaces.
+/// </summary>
+public class PrintModule : IIocModule
+{
+    public void Register(Container container)
+    {
+        container.Register<PrintStationService>();
+        container.Register<PrintStationManager>();
+        container.Register<ShippingRoutePrintManager>();
+        container.Register<LabelPrintProvider>();
+        // The four box label parts are bound by interface so consumers depend on the interfaces,
+        // not the concrete classes.
+        container.Register<IBoxLabelReportPrintExecutor, BoxLabelReportPrintExecutor>();
+        container.Register<IBoxLabelCustomReportSource, BoxLabelCustomReportSource>();
+        container.Register<IBoxLabelPrintProvider, BoxLabelPrintProvider>();
+        container.Register<IBoxLabelDeviceSettingsProvider, BoxLabelDeviceSettingsProvider>();
+        container.Register<ShipOrderPrintManager>();
+        // Registered by concrete type only; consumers must depend on
+        // ScheduleDocumentPrintDispatcher itself.
+        container.Register<ScheduleDocumentPrintDispatcher>();
+        container.Register<LabelPrintManager>();
+    }
+}

@@ -1,0 +1,4000 @@
+using System.Threading.Tasks;
+using MireDex.Client.Utils;
+using Flurl.Http;
+using OMS.Domain;
+using OMS.Domain.Enums;
+using OMS.Measurements.UserControls;
+using OMS.Models.Schedule.Search;
+using OMS.Models.Search;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.Customer;
+using OMS.Models.Shared.Holding.Common;
+using OMS.Models.Shared.Holding.DiscountCampaign;
+using OMS.Models.Shared.Holding.ECommerce;
+using OMS.Models.Shared.Holding.PrintLabelQueue;
+using OMS.Server.Dto.CashRegister.Response;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Interfaces.Entities;
+using OMS.Shared.Common.Interfaces.InventoryCountAutomation;
+using OMS.UnitOfMeasure.Models;
+using OMS.UserControls;
+using OMS.UserControls.AssemblyOrder;
+using OMS.UserControls.Bill;
+using OMS.UserControls.Bill.BulkPayments;
+using OMS.UserControls.Bill.Dialogs;
+using OMS.UserControls.BoxLabel;
+using OMS.UserControls.CartonCBMRules;
+using OMS.UserControls.CashRegister;
+using OMS.UserControls.CashRegister.ReportControls;
+using OMS.UserControls.Client;
+using OMS.UserControls.Commission;
+using OMS.UserControls.CommissionSettings;
+using OMS.UserControls.CommissionSettings.Dialogs;
+using OMS.UserControls.Common;
+using OMS.UserControls.ContainerLoadTracking;
+using OMS.UserControls.Crm;
+using OMS.UserControls.Crm.Opportunities;
+using OMS.UserControls.Crm.PurchaseSchedule;
+using OMS.UserControls.CrmInventoryOverview;
+using OMS.UserControls.CrmInventoryOverview.Dialogs;
+using OMS.UserControls.Customer;
+using OMS.UserControls.Customer.Controls;
+using OMS.UserControls.Customer.Customers;
+using OMS.UserControls.Customer.DetailedPanels;
+using OMS.UserControls.Customer.Dialogs;
+using OMS.UserControls.Customer.ItemPricing;
+using OMS.UserControls.CustomerCredit.Dialogs;
+using OMS.UserControls.Dashboard.Quickbooks;
+using OMS.UserControls.Deposit;
+using OMS.UserControls.DiscountCampaign;
+using OMS.UserControls.DiscountCampaign.DetailedPanels;
+using OMS.UserControls.Dictionary;
+using OMS.UserControls.Dictionary.ArchiveItem;
+using OMS.UserControls.Dictionary.ArchiveItem.DetailedPanels;
+using OMS.UserControls.Dictionary.Brand;
+using OMS.UserControls.Dictionary.Carrier;
+using OMS.UserControls.Dictionary.Carrier.DetailedPanels;
+using OMS.UserControls.Dictionary.CarrierGroup;
+using OMS.UserControls.Dictionary.CarrierGroup.DetailedPanels;
+using OMS.UserControls.Dictionary.CashRegister;
+using OMS.UserControls.Dictionary.Category;
+using OMS.UserControls.Dictionary.ChartOfAccount;
+using OMS.UserControls.Dictionary.ChartOfAccount.DetailedPanels;
+using OMS.UserControls.Dictionary.Country;
+using OMS.UserControls.Dictionary.CustomDictionary;
+using OMS.UserControls.Dictionary.CustomDictionary.Dialogs;
+using OMS.UserControls.Dictionary.CustomDictionary.FormDetailedPanel;
+using OMS.UserControls.Dictionary.CustomDictionary.ListDetailedPanel;
+using OMS.UserControls.Dictionary.CustomField;
+using OMS.UserControls.Dictionary.CustomerContactGroup;
+using OMS.UserControls.Dictionary.CustomerType;
+using OMS.UserControls.Dictionary.DamageType;
+using OMS.UserControls.Dictionary.DamageType.DetailedPanels;
+using OMS.UserControls.Dictionary.Department;
+using OMS.UserControls.Dictionary.Department.DetailedPanels;
+using OMS.UserControls.Dictionary.Dimension;
+using OMS.UserControls.Dictionary.DocumentTag;
+using OMS.UserControls.Dictionary.Driver;
+using OMS.UserControls.Dictionary.Driver.DetailedPanels;
+using OMS.UserControls.Dictionary.DutyTariff;
+using OMS.UserControls.Dictionary.DutyTariff.DetailedPanels;
+using OMS.UserControls.Dictionary.DynamicDictionary;
+using OMS.UserControls.Dictionary.DynamicDictionary.DetailedPanels;
+using OMS.UserControls.Dictionary.DynamicDictionary.Dialogs;
+using OMS.UserControls.Dictionary.DynamicDictionary.FormDetailedPanel;
+using OMS.UserControls.Dictionary.DynamicDictionary.TableDetailedPanel;
+using OMS.UserControls.Dictionary.EmailTemplate;
+using OMS.UserControls.Dictionary.ExpenseTemplate;
+using OMS.UserControls.Dictionary.ExpenseTemplate.DetailedPanels;
+using OMS.UserControls.Dictionary.FreightPacking;
+using OMS.UserControls.Dictionary.InventoryLocation;
+using OMS.UserControls.Dictionary.ItemClass;
+using OMS.UserControls.Dictionary.ItemClass.DetailedPanels;
+using OMS.UserControls.Dictionary.Label;
+using OMS.UserControls.Dictionary.LocationMovements;
+using OMS.UserControls.Dictionary.ManualTask;
+using OMS.UserControls.Dictionary.NetColorSelector;
+using OMS.UserControls.Dictionary.NetColorSelector.DetailedPanels;
+using OMS.UserControls.Dictionary.OrderChecklist;
+using OMS.UserControls.Dictionary.OrderPaymentTermTemplate;
+using OMS.UserControls.Dictionary.OrderPaymentTermTemplate.DetailedPanels;
+using OMS.UserControls.Dictionary.PackageUnit;
+using OMS.UserControls.Dictionary.PaymentTerm;
+using OMS.UserControls.Dictionary.PaymentTerm.DetailedPanels;
+using OMS.UserControls.Dictionary.Performer;
+using OMS.UserControls.Dictionary.Pallet;
+using OMS.UserControls.Dictionary.Project;
+using OMS.UserControls.Dictionary.RecurringOrder;
+using OMS.UserControls.Dictionary.SalesRepresentatives;
+using OMS.UserControls.Dictionary.SalesRepresentatives.DetailedPanels;
+using OMS.UserControls.Dictionary.ShipmentContainer;
+using OMS.UserControls.Dictionary.ShipmentContainer.DetailedPanels;
+using OMS.UserControls.Dictionary.ShipmentPort;
+using OMS.UserControls.Dictionary.ShipmentPort.DetailedPanels;
+using OMS.UserControls.Dictionary.ShippingInstruction;
+using OMS.UserControls.Dictionary.Tag;
+using OMS.UserControls.Dictionary.TagCategory;
+using OMS.UserControls.Dictionary.TaxCode;
+using OMS.UserControls.Dictionary.TaxItem;
+using OMS.UserControls.Dictionary.TermsAndConditionsSettings;
+using OMS.UserControls.Dictionary.TruckType;
+using OMS.UserControls.Dictionary.UnitOfMeasureSet;
+using OMS.UserControls.Dictionary.UserGroup;
+using OMS.UserControls.Dictionary.UserTask;
+using OMS.UserControls.Dictionary.UserTaskType;
+using OMS.UserControls.Dictionary.VendorExpense;
+using OMS.UserControls.Dictionary.VendorGroup;
+using OMS.UserControls.Dictionary.VendorType;
+using OMS.UserControls.Dictionary.Zone;
+using OMS.UserControls.EcommerceShippingSchedule;
+using OMS.UserControls.FileStorage;
+using OMS.UserControls.FundTransfer;
+using OMS.UserControls.Inventory;
+using OMS.UserControls.Invoice;
+using OMS.UserControls.Invoice.BulkPayments;
+using OMS.UserControls.Invoice.Controls;
+using OMS.UserControls.Invoice.Dialogs;
+using OMS.UserControls.InventoryAge;
+using OMS.UserControls.InventoryAge.Reports;
+using OMS.UserControls.InventoryCount;
+using OMS.UserControls.InventoryCount.DetailedPanels;
+using OMS.UserControls.InventoryCountAutomation;
+using OMS.UserControls.InventoryCountAutomation.Dialogs;
+using OMS.UserControls.InventoryCountAutomation.DetailedPanels;
+using OMS.UserControls.InventoryLocation;
+using OMS.UserControls.ItemLocations;
+using OMS.UserControls.ItemShippingOrder;
+using OMS.UserControls.Items;
+using OMS.UserControls.Items.ConsignmentReport;
+using OMS.UserControls.Items.DetailedPanelContentControls;
+using OMS.UserControls.Items.Dialogs;
+using OMS.UserControls.Items.ScanLogHistory;
+using OMS.UserControls.ItemReceipt;
+using OMS.UserControls.ItemReceipt.Dialogs;
+using OMS.UserControls.JournalEntry;
+using OMS.UserControls.LandedCost;
+using OMS.UserControls.MerchantSettings;
+using OMS.UserControls.Notification;
+using OMS.UserControls.Offline;
+using OMS.UserControls.Orders;
+using OMS.UserControls.Orders.Common;
+using OMS.UserControls.Orders.OrderPaymentTerm;
+using OMS.UserControls.Orders.PickOrder;
+using OMS.UserControls.Orders.PickOrder.DetailedPanels;
+using OMS.UserControls.Orders.PickOrder.Dialogs;
+using OMS.UserControls.Orders.SaleOrder;
+using OMS.UserControls.Orders.SaleOrder.AdditionalInfo.Expenses;
+using OMS.UserControls.Orders.SaleOrder.ComparePrices;
+using OMS.UserControls.Orders.SaleOrder.CreditHold;
+using OMS.UserControls.Orders.SaleOrder.CreditHold.DetailedPanels;
+using OMS.UserControls.Orders.SaleOrder.Dialogs;
+using OMS.UserControls.Orders.SaleOrder.Edit.Cost;
+using OMS.UserControls.Orders.SaleOrder.List;
+using OMS.UserControls.Orders.SaleOrder.Lots;
+using OMS.UserControls.Orders.SaleOrder.MirrorScreen;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.DiscountCampaign;
+using OMS.UserControls.Orders.SaleOrder.SaleOrderBill;
+using OMS.UserControls.Orders.SaleOrder.SaleOrderShip;
+using OMS.UserControls.Orders.TransferOrder.Edit;
+using OMS.UserControls.Orders.TransferOrder.List;
+using OMS.UserControls.Packing;
+using OMS.UserControls.PackingTask;
+using OMS.UserControls.Payments;
+using OMS.UserControls.Payments.Dialogs;
+using OMS.UserControls.PointOfSale;
+using OMS.UserControls.PurchaseOrder;
+using OMS.UserControls.PurchaseOrder.Dialogs;
+using OMS.UserControls.PurchaseOrder.PurchaseOrderCostInfo;
+using OMS.UserControls.Quickbooks.QbSyncDomain;
+using OMS.UserControls.QuickSearch;
+using OMS.UserControls.QuoteRequest.List;
+using OMS.UserControls.Reports;
+using OMS.UserControls.Reports.CashRegister;
+using OMS.UserControls.Reports.Designer;
+using OMS.UserControls.Reports.Inventory;
+using OMS.UserControls.Reports.QuickBooks;
+using OMS.UserControls.Reports.ReportChecker;
+using OMS.UserControls.Reports.Settings;
+using OMS.UserControls.SaleOrder.Dialogs;
+using OMS.UserControls.Settings;
+using OMS.UserControls.Settings.FormBuilder;
+using OMS.UserControls.Ship;
+using OMS.UserControls.Ship.Dialogs;
+using OMS.UserControls.SuggestPurchaseOrder;
+using OMS.UserControls.UnitOfMeasure;
+using OMS.UserControls.User;
+using OMS.UserControls.UserTasks;
+using OMS.UserControls.VendorCredit;
+using OMS.UserControls.VendorCredit.Dialogs;
+using OMS.UserControls.Vendor.List;
+using OMS.UserControls.Vendor;
+using OMS.UserControls.Warehouse;
+using OMS.UserControls.Workorder;
+using OMS.UserControls.Workorder.AssemblyJob;
+using OMS.UserControls.Workorder.ProductionLine;
+using OMS.UserControls.Workorder.Simple;
+using OMS.UserControls.Workorder.WorkOrderStation;
+using OMS.UserControls.Workorder.WorkOrderTemplate;
+using OMS.ViewModels.Core.Navigation;
+using OMS.Windows;
+using OMS.UserControls.CustomerCredit;
+using OMS.Utils;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Reports.DailyTransactionReport;
+using OMS.Locators;
+using OMS.Schedule.Production.UserControls.Dialogs;
+using OMS.UserControls.TwoFactorAuth;
+
+namespace OMS.Navigation
+{
+    public class NavigationExplorer : NavigationExplorerBase, INavigationExplorer
+    {
+        private readonly IAppConfig _appConfig;
+        private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
+        private readonly ViewParams _viewParams;
+
+        public NavigationExplorer(NavigationManager navigationManager,
+            IAppConfig appConfig,
+            IFormBuilderSettingsManager formBuilderSettingsManager, ViewParams viewParams) : base(navigationManager)
+        {
+            _appConfig = appConfig;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _viewParams = viewParams;
+        }
+
+        /// <summary>
+        /// Generic entry point for any child control, with optional settings. A null dialogSettings
+        /// is passed through as is.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowDialogContainer<T>(View.Core.Models.OpenDialogSettings dialogSettings = null) where T : View.Core.IBaseChildControl
+        {
+            return NavigationManager.ShowDialogContainer<T>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Passes every argument through to the manager unchanged. The POS style flags pick the
+        /// dialog's look.
+        /// </summary>
+        public Task<TResult> ShowDialogControl<TParam, TResult, TDialog>(TParam param,
+            string title = null,
+            string message = null, string subMessage = null, bool usePosStyle = false, bool usePosNoteStyle = false)
+        {
+            return NavigationManager.ShowDialogControl<TParam, TResult, TDialog>
+                (param, title, message, subMessage, usePosStyle, usePosNoteStyle);
+        }
+
+        public void ShowDimensionList()
+        {
+            var title = "Dimensions";
+            NavigationManager.ShowMdi<DimensionListWindow>(title);
+        }
+
+        public void ShowDimensionEdit()
+        {
+            var title = $"Dimension: {string.Empty}";
+            NavigationManager.ShowMdi<DimensionEditWindow>(title);
+        }
+
+        public bool? ShowMainWindowDialog()
+        {
+            return NavigationManager.ShowDialog<MainWindow>();
+        }
+
+        public View.Core.Models.DialogResult ShowScanShippingItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_ScanAndPrintItems
+            };
+            return NavigationManager.ShowDialogContainer<ScanShippingItemsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowScanShippingBoxDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_ScanAndPrintItems
+            };
+            return NavigationManager.ShowDialogContainer<ScanShippingBoxControl>(dialogSettings);
+        }
+
+        public void ShowItemSellingPriceHistory()
+        {
+            NavigationManager.ShowMdi<ItemSellingPriceHistoryListControl>("Item Selling Price History");
+        }
+
+        public void ShowBulkItemPriceUpdate()
+        {
+            NavigationManager.ShowMdi<BulkPriceUpdateControl>("Bulk Price Update");
+        }
+
+        public void ShowBulkPriceUpdateItemPricing()
+        {
+            NavigationManager.ShowMdi<BulkPriceUpdateItemPricingControl>("Bulk Item Pricing");
+        }
+
+        public void ShowBulkPriceUpdateCustomerPricing()
+        {
+            NavigationManager.ShowMdi<BulkPriceUpdateCustomerPricingControl>("Bulk Customer Pricing");
+        }
+
+        public View.Core.Models.DialogResult ShowShowSuggestStockDates()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Suggest Stock",
+            };
+            return NavigationManager.ShowDialogContainer<SuggestStockDatesRequestControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Chooses the login window by run mode. Desktop shows the full login and Server shows the
+        /// point-of-sale login. Any other mode skips login and reports success as true, so callers
+        /// treat it as already authenticated.
+        /// </summary>
+        public bool? ShowLoginWindowDialog()
+        {
+            switch (_appConfig.AppMode)
+            {
+                case ApplicationMode.Desktop:
+                    return NavigationManager.ShowDialog<LoginWindow>();
+                case ApplicationMode.Server:
+                    return NavigationManager.ShowDialog<PointOfSaleLoginWindow>();
+                default:
+                    return true;
+            }
+        }
+
+        public View.Core.Models.DialogResult ShowUnLockScreenWindowDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = _appConfig.AppName,
+            };
+
+            return NavigationManager.ShowDialogContainer<UnLockWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkAssignBrandsCategoriesToOrdersItems()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Assign Brands / Categories to Order Items",
+            };
+            return NavigationManager.ShowDialogContainer<BulkAssignBrandsCategoriesToOrdersItemsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkDeleteItems()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Delete",
+            };
+            return NavigationManager.ShowDialogContainer<BulkDeleteItemsControl>(dialogSettings);
+        }
+
+        public void ShowItemOverView()
+        {
+            NavigationManager.ShowMdi<ItemOverviewControl>("Item overview");
+        }
+
+        public void ShowPurchaseOrder()
+        {
+            NavigationManager.ShowMdi<PurchaseOrderWindow>("Purchase Order");
+        }
+
+        public View.Core.Models.DialogResult ShowPurchaseOrderDialog(bool maximized = false)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Purchase Order",
+                Maximized = maximized,
+            };
+
+            return NavigationManager.ShowDialogContainer<PurchaseOrderWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPurchaseOrderProfitAndLossDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Profit & Loss",
+            };
+
+            return NavigationManager.ShowDialogContainer<PurchaseOrderCostInfoControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowCountDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Enter Qty",
+            };
+
+            return NavigationManager.ShowDialogContainer<CountControl>(dialogSettings);
+        }
+
+        public void ShowSaleOrder()
+        {
+            NavigationManager.ShowMdi<SaleOrderDocumentWindow>("Sales Order");
+        }
+
+        public View.Core.Models.DialogResult ShowSaleOrderExpenseAllocationDialog(string expenseName)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Expense: " + expenseName,
+            };
+
+            return NavigationManager.ShowDialogContainer<SaleOrderExpenseAllocationControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// The point-of-sale tab opens maximized only in Desktop mode. In any other mode it uses
+        /// the default size.
+        /// </summary>
+        public void ShowNewPointOfSale()
+        {
+            var maximized = _appConfig.AppMode == ApplicationMode.Desktop;
+            NavigationManager.ShowMdi<NewPointOfSaleWindow>("Point of Sale", maximized);
+        }
+
+        public View.Core.Models.DialogResult ShowSaleOrderDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Sales Order",
+            };
+
+            return NavigationManager.ShowDialogContainer<SaleOrderDocumentWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowSaleOrderAllocationManagmentDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Current Availability",
+            };
+
+            return NavigationManager.ShowDialogContainer<SaleOrderAllocationManagment>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPointOfSaleAllocationManagementDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Current Availability",
+            };
+
+            return NavigationManager.ShowDialogContainer<PointOfSaleAllocationManagement>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAssemblyOrderAllocationManagmentDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Current Availability",
+            };
+
+            return NavigationManager.ShowDialogContainer<AssemblyOrderAllocationManagment>(dialogSettings);
+        }
+
+        public void ShowShipOrder()
+        {
+            NavigationManager.ShowMdi<ShipWindow>("Ship Order");
+        }
+
+        public View.Core.Models.DialogResult ShowShipOrderDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Ship Order",
+            };
+
+            return NavigationManager.ShowDialogContainer<ShipWindow>(dialogSettings);
+        }
+
+        public void ShowCustomerList()
+        {
+            NavigationManager.ShowMdi<CustomerListControl>("Customers");
+        }
+
+        public void ShowPOSCustomerList()
+        {
+            NavigationManager.ShowMdi<PosCustomerListWindow>("Customers");
+        }
+
+        /// <summary>
+        /// The title is passed with a literal "{0}" placeholder. This method never formats it.
+        /// </summary>
+        public void ShowPOSCustomerEdit()
+        {
+            NavigationManager.ShowMdi<PosCustomerEditWindow>("Customer: {0}");
+        }
+
+        public void ShowItemsList()
+        {
+            NavigationManager.ShowMdi<ItemListWindow>("Items");
+        }
+
+        public View.Core.Models.DialogResult ShowQuickItemEdit()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Items",
+            };
+            return NavigationManager.ShowDialogContainer<QuickAddItemControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// A null itemName gives "Item: " with nothing after the colon. A name such as "Chair"
+        /// gives "Item: Chair".
+        /// </summary>
+        public void ShowQuickItemEditMdi(string itemName = null)
+        {
+            var title = $"Item: {(itemName ?? string.Empty)}";
+            NavigationManager.ShowMdi<QuickAddItemControl>(title);
+        }
+        public void ShowItemLocationSearchList()
+        {
+            NavigationManager.ShowMdi<ItemLocationSearchListWindow>("Item/Location Search");
+        }
+
+        public void ShowItemsQuickSearchList()
+        {
+            NavigationManager.ShowMdi<ItemQuickSearchListWindow>("Items Quick Search");
+        }
+
+        public void ShowItemLocationsList()
+        {
+            NavigationManager.ShowMdi<ItemLocationsListWindow>("Inventory Overview");
+        }
+
+        public void ShowTransferOrders()
+        {
+            NavigationManager.ShowMdi<TransferOrderListControl>("Transfer Orders");
+
+        }
+
+        public void ShowQuoteRequestList()
+        {
+            NavigationManager.ShowMdi<QuoteRequestListControl>("Quote Requests");
+        }
+
+        public void ShowSuggestStock()
+        {
+            NavigationManager.ShowMdi<SuggestStockWindow>("Suggest Stock");
+        }
+
+        /// <summary>
+        /// A null or empty title both fall back to "Suggest Stock".
+        /// </summary>
+        public View.Core.Models.DialogResult ShowSuggestStockDialog(string title)
+        {
+            if (string.IsNullOrEmpty(title))
+            {
+                title = "Suggest Stock";
+            }
+
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title,
+            };
+            return NavigationManager.ShowDialogContainer<SuggestStockWindow>(dialogSettings);
+        }
+        public void ShowManageCustomerEdit()
+        {
+            var title = $"Customer: {string.Empty}";
+            NavigationManager.ShowMdi<CustomerManagementControl>(title);
+        }
+
+        public void ShowSaleOrders()
+        {
+            NavigationManager.ShowMdi<SaleOrderListControl>("Sale Orders");
+        }
+
+        public void ShowInvoices()
+        {
+            NavigationManager.ShowMdi<InvoiceTabContentControl>("Invoices");
+        }
+
+        public void ShowPurchaseOrders()
+        {
+            NavigationManager.ShowMdi<PurchaseOrderListControl>("Purchase Orders");
+        }
+
+        public void ShowContainerLoadTracking()
+        {
+            NavigationManager.ShowMdi<ContainerLoadTrackingListControl>("Shipment Load Tracking");
+        }
+
+        public void ShowItemReceipts()
+        {
+            NavigationManager.ShowMdi<ItemReceiptListControl>("Item Receipts");
+        }
+
+        public void ShowVendorCredits()
+        {
+            NavigationManager.ShowMdi<VendorCreditListControl>("Vendor Credits");
+        }
+
+        public void ShowCustomerCredits()
+        {
+            NavigationManager.ShowMdi<CustomerCreditListControl>("Customer Credits");
+        }
+
+        public View.Core.Models.DialogResult ShowCreateOrUpdateJournalEntry()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Journal Entry",
+            };
+
+            return NavigationManager.ShowDialogContainer<CreateOrUpdateJournalEntryControl>(dialogSettings);
+        }
+
+        public void ShowBills()
+        {
+            NavigationManager.ShowMdi<BillTabContentControl>("Bills");
+        }
+
+        public void ShowDashBoard()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dashboard.DashboardWindow>("Dashboard");
+        }
+
+        public void ShowWelcome()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Welcome.WelcomeWindow>("Welcome");
+        }
+
+        public void ShowUserTaskManagement()
+        {
+            NavigationManager.ShowMdi<UserTasksDashboardControl>("User Tasks");
+        }
+
+        public void ShowNotificationList()
+        {
+            NavigationManager.ShowMdi<NotificationListControl>("Notifications");
+        }
+
+        public void ShowFileStorage()
+        {
+            NavigationManager.ShowMdi<FileStorageControl>("File Storage");
+        }
+
+        public void ShowShippingOrders()
+        {
+            NavigationManager.ShowMdi<ShipOrderListControl>("Ship Orders");
+        }
+
+        public void ShowShippingSchedule()
+        {
+            NavigationManager.ShowMdi<ShipOrderScheduleListControl>("Shipping Schedule");
+        }
+
+        public View.Core.Models.DialogResult ShowManageCustomerEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"Customer: {string.Empty}",
+            };
+
+            return NavigationManager.ShowDialogContainer<CustomerManagementControl>(dialogSettings);
+        }
+
+        public void ShowVendorList()
+        {
+            NavigationManager.ShowMdi<VendorListControl>("Vendors");
+        }
+
+        public void ShowVendorEdit()
+        {
+            var title = $"Vendor: {string.Empty}";
+            NavigationManager.ShowMdi<VendorManagementWindow>(title);
+        }
+
+        /// <summary>
+        /// The camera control is built here rather than by the container so its Result can be read
+        /// after the modal closes. The returned DialogResult pairs the window's bool? outcome with
+        /// that captured output.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowCamera()
+        {
+            var cameraView = new CameraViewControl();
+            var result = NavigationManager.ShowDialog<CameraViewControl>(cameraView);
+            return new View.Core.Models.DialogResult
+            {
+                Result = result,
+                OutputResult = cameraView.Result,
+            };
+        }
+
+        public View.Core.Models.DialogResult ShowVendorEditDialog()
+        {
+            // The doubled braces in the interpolated string produce a literal "{0}", so the title
+            // reads "Vendor: {0}". Nothing in this method fills the placeholder.
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"Vendor: {{0}}",
+            };
+
+            return NavigationManager.ShowDialogContainer<VendorManagementWindow>(dialogSettings);
+        }
+
+        public void ShowUsersList()
+        {
+            NavigationManager.ShowMdi<UserListWindow>("User Management");
+        }
+
+        public void ShowUserEdit()
+        {
+            NavigationManager.ShowMdi<UserEditWindow>("User Information");
+        }
+
+        public View.Core.Models.DialogResult ShowUserEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "User Information",
+            };
+
+            return NavigationManager.ShowDialogContainer<UserEditWindow>(dialogSettings);
+        }
+
+        public void ShowItemEdit()
+        {
+            var title = $"Item: {string.Empty}";
+            NavigationManager.ShowMdi<ItemWindow>(title);
+        }
+
+        public View.Core.Models.DialogResult ShowPrintItemLabelsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Print Item Labels",
+            };
+
+            return NavigationManager.ShowDialogContainer<PrintItemLabelsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPrintItemLabelsWithBarcodeSelectionDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Print Item Labels",
+            };
+
+            return NavigationManager.ShowDialogContainer<PrintItemLabelWithBarcodeSelectionControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowOrderAddressEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_Address,
+            };
+            return NavigationManager.ShowDialogContainer<OrderAddressEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowItemEditDialog()
+        {
+            var title = $"Item: {string.Empty}";
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title,
+            };
+            return NavigationManager.ShowDialogContainer<ItemWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowCustomerItemPricingDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Item Pricing",
+            };
+            return NavigationManager.ShowDialogContainer<ItemPricingWindow>(dialogSettings);
+        }
+
+        public void ShowBill()
+        {
+            NavigationManager.ShowMdi<BillWindow>("Bill");
+        }
+
+        public void ShowContainerLoadTrackingEdit()
+        {
+            NavigationManager.ShowMdi<ContainerLoadOrderDocumentControl>("Shipment Load Tracking");
+        }
+
+        public void ShowItemReceipt()
+        {
+            NavigationManager.ShowMdi<ItemReceiptEditWindow>("Item Receipt");
+        }
+
+        public View.Core.Models.DialogResult ShowItemReceiptDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Item Receipt",
+            };
+
+            return NavigationManager.ShowDialogContainer<ItemReceiptEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowQuickAddItemReceiptDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Item Receipt",
+            };
+
+            return NavigationManager.ShowDialogContainer<QuickAddItemReceiptWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowItemReceiptScanItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "IRC Scan Items",
+            };
+
+            return NavigationManager.ShowDialogContainer<ItemReceiptScanWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowScanLogsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "View Logs",
+            };
+            return NavigationManager.ShowDialogContainer<ScanLogsWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBillDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bill",
+            };
+
+            return NavigationManager.ShowDialogContainer<BillWindow>(dialogSettings);
+        }
+
+        public void ShowInvoice()
+        {
+            NavigationManager.ShowMdi<InvoiceWindow>("Invoice");
+        }
+
+        public View.Core.Models.DialogResult ShowInvoiceDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Invoice",
+            };
+
+            return NavigationManager.ShowDialogContainer<InvoiceWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowEditContactDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "New Contact",
+            };
+
+            return NavigationManager.ShowDialogContainer<ContactCardEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAssignPackageRuleDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Assign package",
+            };
+
+            return NavigationManager.ShowDialogContainer<AssignItemPackageRuleControl>(dialogSettings);
+        }
+
+        public void ShowDailySalesSummaryReport()
+        {
+            NavigationManager.ShowMdi<DailySalesSummaryReportWindow>("Daily Sales Order Summary");
+        }
+
+        public void ShowReportChecker()
+        {
+            NavigationManager.ShowMdi<ReportCheckerWindow>("Northwind Company Doctor");
+        }
+
+        /// <summary>
+        /// Only the title differs between report modes. CashRegister and Ecp get their own titles,
+        /// and every other mode keeps the generic "Daily Transaction Report".
+        /// </summary>
+        public void ShowDailyTransactionReport(DailyTransactionReportMode viewMode)
+        {
+            var title = "Daily Transaction Report";
+
+            if (viewMode == DailyTransactionReportMode.CashRegister)
+            {
+                title = "POS Daily Transaction Report";
+            }
+            else if (viewMode == DailyTransactionReportMode.Ecp)
+            {
+                title = "E-commerce Daily Transaction Report";
+            }
+            NavigationManager.ShowMdi<DailyTransactionReportWindow>(title);
+        }
+
+        public void ShowDailyStoreSummaryReport()
+        {
+            NavigationManager.ShowMdi<DailyStoreSummaryReportWindow>("Daily Store Summary Report");
+        }
+
+        public void ShowSalesByStoreSummaryReport()
+        {
+            NavigationManager.ShowMdi<SalesByStoreSummaryReportWindow>("Sales By Store Summary Report");
+        }
+
+        public void ShowSalesSummaryReport()
+        {
+            NavigationManager.ShowMdi<SalesSummaryReportWindow>("Daily Sales Summary Report");
+        }
+
+        public void ShowItemSoldHistory()
+        {
+            NavigationManager.ShowMdi<ItemSoldHistoryReportWindow>("Item Sold History");
+        }
+
+        public void ShowItemNotReservedQtyReport()
+        {
+            NavigationManager.ShowMdi<ItemNotReservedQtyReportWindow>("Item Not Reserved Qty");
+        }
+
+        public void ShowGiftCertificatesHistory()
+        {
+            NavigationManager.ShowMdi<GiftCertificatesHistoryReportWindow>("Gift Certificates History");
+        }
+
+        public void ShowVoucherHistory()
+        {
+            NavigationManager.ShowMdi<VoucherHistoryReportWindow>("Vouchers history");
+        }
+
+        public void ShowSalesTransactionReport()
+        {
+            NavigationManager.ShowMdi<SalesTransactionReportWindow>("Sales Transaction Report");
+        }
+
+        public void ShowCustomerTransactionByItemDetail()
+        {
+            NavigationManager.ShowMdi<CustomerTransactionByItemDetailReportWindow>("Customer Transaction by Item Detail");
+        }
+
+        public void ShowTransactionTotalByPaymentType()
+        {
+            NavigationManager.ShowMdi<TransactionTotalByPaymentTypeReportWindow>("Sales Transactions by Payment Type");
+        }
+
+        public void ShowTaxReport()
+        {
+            NavigationManager.ShowMdi<TaxReportWindow>("Tax Report");
+        }
+
+        public void ShowDailySoldByVendor()
+        {
+            NavigationManager.ShowMdi<DailySoldByVendorReportWindow>("Daily Sold by Vendor");
+        }
+
+        public void ShowSoldByVendor()
+        {
+            NavigationManager.ShowMdi<SoldByVendorReportWindow>("Sold by Vendor");
+        }
+
+        public void ShowSalesByCustomerSummary()
+        {
+            NavigationManager.ShowMdi<SalesByCustomerSummaryReportWindow>("Sales by Customer Summary");
+        }
+
+        public void ShowSalesByCustomerDetail()
+        {
+            NavigationManager.ShowMdi<SalesByCustomerDetailReportWindow>("Sales by Customer Detail");
+        }
+
+        public void ShowAvgDaysToPayReport()
+        {
+            NavigationManager.ShowMdi<AvgDaysToPayReportWindow>("Average Days to Pay");
+        }
+
+        public void ShowSalesByItemSummary()
+        {
+            NavigationManager.ShowMdi<SalesByItemSummaryReportWindow>("Sales by Item Summary");
+        }
+
+        /// <summary>
+        /// One report window serves two titles. needCommission only switches the title to
+        /// "Commission report by Rep".
+        /// </summary>
+        public void ShowSalesByItemDetail(bool needCommission = false)
+        {
+            NavigationManager.ShowMdi<SalesByItemDetailReportWindow>(needCommission ? "Commission report by Rep" : "Sales by Item Detail");
+        }
+
+        public void ShowSalesByOrderDetails(bool needCommission = false)
+        {
+            NavigationManager.ShowMdi<SalesByItemDetailReportWindow>("Sales by order details");
+        }
+
+        public void ShowSalesByRepSummary()
+        {
+            NavigationManager.ShowMdi<SalesByRepSummaryReportWindow>("Sales by Rep Summary");
+        }
+
+        public void ShowSalesByRepDetail()
+        {
+            NavigationManager.ShowMdi<SalesByRepDetailReportWindow>("Sales by Rep Detail");
+        }
+
+        public void ShowCustomerBalanceSummary()
+        {
+            NavigationManager.ShowMdi<CustomerBalanceSummaryReportWindow>("Customer Balance Summary");
+        }
+
+        /// <summary>
+        /// The collection-report flag only switches the title. The same balance-detail window opens
+        /// either way.
+        /// </summary>
+        public void ShowCustomerBalanceDetail(bool isCollectionReport = false)
+        {
+            NavigationManager.ShowMdi<CustomerBalanceDetailReportWindow>(!isCollectionReport ? "Customer Balance Detail" : "Collection Report");
+        }
+
+        public void ShowDailyPaymentSummary()
+        {
+            NavigationManager.ShowMdi<DailyPaymentSummaryReportWindow>("Daily Payment Summary");
+        }
+
+        public void ShowPaymentsByPaymentType()
+        {
+            NavigationManager.ShowMdi<PaymentsByPaymentTypeReportWindow>("Payments by Payment Type");
+        }
+
+        public void ShowItemDetailPAndLReport()
+        {
+            NavigationManager.ShowMdi<ItemDetailPAndLReportWindow>("Item Detail P&L Report");
+        }
+
+        public void ShowPaymentsByCustomerSummary()
+        {
+            NavigationManager.ShowMdi<PaymentsByCustomerSummaryReportWindow>("Payments by Customer Summary");
+        }
+
+        public void ShowPaymentsByCustomerDetail()
+        {
+            NavigationManager.ShowMdi<PaymentsByCustomerDetailReportWindow>("Payments by Customer Detail");
+        }
+
+        public void ShowPaymentsByRepSummary()
+        {
+            NavigationManager.ShowMdi<PaymentsByRepSummaryReportWindow>("Payments by Rep Summary");
+        }
+
+        public void ShowPaymentsByRepDetail()
+        {
+            NavigationManager.ShowMdi<PaymentsByRepDetailReportWindow>("Payments by Rep Detail");
+        }
+
+        public void ShowMerchantLogReport()
+        {
+            NavigationManager.ShowMdi<MerchantLogReportWindow>("Merchant Logs");
+        }
+
+        public void ShowMerchantOnlineTransactionsReport()
+        {
+            NavigationManager.ShowMdi<MerchantOnlineTransactionReportWindow>("Merchant Online Transactions");
+        }
+
+        public void ShowPaymentsSummaryReport()
+        {
+            NavigationManager.ShowMdi<PaymentsSummaryReportWindow>("Payments Summary");
+        }
+
+        /// <summary>
+        /// The flag only switches the title between the sales-aging and A/R aging labels.
+        /// </summary>
+        public void ShowARAgingSummary(bool isSalesAgingReport = false)
+        {
+            NavigationManager.ShowMdi<ARAgingSummaryReportWindow>(isSalesAgingReport ? "Sales aging report" : "A/R Aging Summary");
+        }
+
+        public void ShowAPAgingSummary()
+        {
+            NavigationManager.ShowMdi<APAgingSummaryReportWindow>("A/P Aging Summary");
+        }
+
+        public void ShowVendorBalanceSummary()
+        {
+            NavigationManager.ShowMdi<VendorBalanceSummaryReportWindow>("Vendor Balance Summary");
+        }
+
+        public void ShowVendorBalanceDetail()
+        {
+            NavigationManager.ShowMdi<VendorBalanceDetailReportWindow>("Vendor Balance Detail");
+        }
+
+        public void ShowSalesByItemClassSummary()
+        {
+            NavigationManager.ShowMdi<SalesByItemClassSummaryReportWindow>("Sales by Item Class Summary");
+        }
+
+        public void ShowSalesByBrandSummary()
+        {
+            NavigationManager.ShowMdi<SalesByBrandSummaryReportWindow>("Sales by Brand Summary");
+        }
+
+        public void ShowSalesByCustomerTypeSummary()
+        {
+            NavigationManager.ShowMdi<SalesByCustomerTypeSummaryReportWindow>("Sales by Customer Type Summary");
+        }
+
+        public void ShowSaleOrderAndInvoicePaymentDifference()
+        {
+            NavigationManager.ShowMdi<SaleOrderAndInvoicePaymentDifferenceReportWindow>("Sale Order & Invoice payment difference");
+        }
+
+        public void ShowSalesByCategorySummary()
+        {
+            NavigationManager.ShowMdi<SalesByCategorySummaryReportWindow>("Sales by Category Summary");
+        }
+
+        /// <summary>
+        /// The caller's dictionary name becomes part of the title. For example, "Color" gives
+        /// "Sales by Color Summary".
+        /// </summary>
+        public void ShowSalesByColorSummary(string dictionaryName)
+        {
+            NavigationManager.ShowMdi<SalesByColorSummaryReportWindow>($"Sales by {dictionaryName} Summary");
+        }
+
+        /// <summary>
+        /// Same title pattern as the color report, built from the caller's dictionary name.
+        /// </summary>
+        public void ShowSalesBySizeSummary(string dictionaryName)
+        {
+            NavigationManager.ShowMdi<SalesBySizeSummaryReportWindow>($"Sales by {dictionaryName} Summary");
+        }
+
+        public void ShowSalesByDepartmentSummary()
+        {
+            NavigationManager.ShowMdi<SalesByDepartmentSummaryReportWindow>("Sales by Department Summary");
+        }
+
+        public void ShowBillsByVendorSummary()
+        {
+            NavigationManager.ShowMdi<BillsByVendorSummaryReportWindow>("Bills by Vendor Summary");
+        }
+
+        public void ShowBillsByVendorDetail()
+        {
+            NavigationManager.ShowMdi<BillsByVendorDetailReportWindow>("Bills by Vendor Detail");
+        }
+
+        public void ShowPaymentsByVendorSummary()
+        {
+            NavigationManager.ShowMdi<PaymentsByVendorSummaryReportWindow>("Payments by Vendor Summary");
+        }
+
+        public void ShowPaymentsByVendorDetail()
+        {
+            NavigationManager.ShowMdi<PaymentsByVendorDetailReportWindow>("Payments by Vendor Detail");
+        }
+
+        public void ShowPaymentsDailyVendorSummary()
+        {
+            NavigationManager.ShowMdi<PaymentsDailyVendorSummaryReportWindow>("Daily Payments Summary Report for Vendors");
+        }
+
+        public void ShowItemReceiptsSummary()
+        {
+            NavigationManager.ShowMdi<ItemReceiptsSummaryReportWindow>("Item Receipts Summary");
+        }
+
+        public void ShowItemReceiptsDetail()
+        {
+            NavigationManager.ShowMdi<ItemReceiptsDetailReportWindow>("Item Receipts Detail");
+        }
+
+        public void ShowReceivingByVendorSummaryReport()
+        {
+            NavigationManager.ShowMdi<ReceivingByVendorSummaryReportWindow>("Receiving by Vendor Summary");
+        }
+
+        public void ShowReceivingByVendorDetailReport()
+        {
+            NavigationManager.ShowMdi<ReceivingByVendorDetailReportWindow>("Receiving by Vendor Detail");
+        }
+
+        public void ShowReceivingByItemSummaryReport()
+        {
+            NavigationManager.ShowMdi<ReceivingByItemSummaryReportWindow>("Receiving by Item Summary");
+        }
+
+        public void ShowReceivingByItemDetailReport()
+        {
+            NavigationManager.ShowMdi<ReceivingByItemDetailReportWindow>("Receiving by Item Detail");
+        }
+
+        public void ShowSltSummary()
+        {
+            NavigationManager.ShowMdi<SltSummaryReportWindow>("SLT Summary");
+        }
+
+        public void ShowSltDetail()
+        {
+            NavigationManager.ShowMdi<SltDetailReportWindow>("SLT Detail");
+        }
+
+        public void ShowQbVendorTransactionReport()
+        {
+            NavigationManager.ShowMdi<QbVendorTransactionReportWindow>("Quick Books Vendor Report");
+        }
+
+        public void ShowQbCustomerTransactionReport()
+        {
+            NavigationManager.ShowMdi<QbCustomerTransactionReportWindow>("Quick Books Customer Report");
+        }
+
+        public void ShowJournalCostCheckReport()
+        {
+            NavigationManager.ShowMdi<JournalCostCheckReportWindow>("Journal Cost Check Report");
+        }
+
+        public void ShowLandedCostJournalReport()
+        {
+            NavigationManager.ShowMdi<LandedCostJournalReportWindow>("Landed Cost Journal Report");
+        }
+
+        public void ShowQbAssetJournalSyncReport()
+        {
+            NavigationManager.ShowMdi<QbAssetJournalSyncReportWindow>("QB Asset-Journal Sync Report");
+        }
+
+        public void ShowQbCustomerReport()
+        {
+            NavigationManager.ShowMdi<QbCustomerReportWindow>("Quick Books Customer List Report");
+        }
+
+        public void ShowQbVendorReport()
+        {
+            NavigationManager.ShowMdi<QbVendorReportWindow>("Quick Books Vendor List Report");
+        }
+
+        public void ShowQbChartOfAccountReport()
+        {
+            NavigationManager.ShowMdi<QbChartOfAccountReportWindow>("Quick Books Chart Of Account Report");
+        }
+
+        public void ShowQbItemReport()
+        {
+            NavigationManager.ShowMdi<QbItemReportWindow>($"Quick Books Item Report");
+        }
+
+        public void ShowOpenDraftPurchaseOrdersReport()
+        {
+            NavigationManager.ShowMdi<OpenDraftPurchaseOrdersReportWindow>("Open / Draft Purchase Orders");
+        }
+
+        public void ShowPurchaseOrderRequestsReport()
+        {
+            NavigationManager.ShowMdi<PurchaseOrderRequestsReportWindow>("Purchase Order Requests");
+        }
+
+        public void ShowOpenDraftSaleOrdersReport()
+        {
+            NavigationManager.ShowMdi<OpenDraftSaleOrdersReportWindow>("Open / Draft Sale Orders");
+        }
+
+        public void ShowInventoryDetailsReport()
+        {
+            NavigationManager.ShowMdi<InventoryDetailsReportWindow>("Inventory Details");
+        }
+
+        public void ShowInventoryItemScanLogReport()
+        {
+            NavigationManager.ShowMdi<InventoryItemScanLogReportWindow>("Item Scan Log");
+        }
+
+        public void ShowExpirationDateReport()
+        {
+            NavigationManager.ShowMdi<ExpirationDateReportWindow>("Expiration Date Report");
+        }
+
+        public void ShowNegativeInventoryReport()
+        {
+            NavigationManager.ShowMdi<NegativeInventoryReportWindow>("Negative Inventory");
+        }
+
+        public void ShowInventoryAgingSummaryReport()
+        {
+            NavigationManager.ShowMdi<InventoryAgingSummaryReportWindow>("Inventory Aging Summary");
+        }
+
+        public void ShowInventoryAgingDetailReport()
+        {
+            NavigationManager.ShowMdi<InventoryAgingDetailReportWindow>("Inventory Aging Detail");
+        }
+
+        public void ShowInventoryCostManagementReport()
+        {
+            NavigationManager.ShowMdi<InventoryCostManagementReportWindow>("Inventory Cost Management");
+        }
+
+        public void ShowPurchaseOrderItemsReport()
+        {
+            NavigationManager.ShowMdi<PurchaseOrderItemsReportWindow>("Purchase Order Items");
+        }
+
+        public void ShowInventoryValuationSummaryReport()
+        {
+            NavigationManager.ShowMdi<InventoryValuationSummaryReportWindow>("Inventory Valuation Summary");
+        }
+
+        public void ShowInventoryValuationDetailReport()
+        {
+            NavigationManager.ShowMdi<InventoryValuationDetailReportWindow>("Inventory Valuation Detail");
+        }
+
+        public void ShowStoreValuationSummaryReport()
+        {
+            NavigationManager.ShowMdi<StoreValuationSummaryReportWindow>("Store Valuation Summary");
+        }
+
+        public void ShowBrandOverview()
+        {
+            NavigationManager.ShowMdi<CrmWindow>("CRM");
+        }
+
+        public void ShowCrmInventoryOverview()
+        {
+            NavigationManager.ShowMdi<CrmInventoryOverviewWindow>("Offer Sheet");
+        }
+
+        public void ShowSavedCatalogs()
+        {
+            NavigationManager.ShowMdi<SavedCatalogsWindow>("Saved Catalogs");
+        }
+
+        public void ShowEcommerceShippingSchedule()
+        {
+            NavigationManager.ShowMdi<EcommerceShippingScheduleWindow>("Shipping for e-commerce");
+        }
+
+        public View.Core.Models.DialogResult ShowEcommerceSendToPickWindow()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_Send_To_Pick,
+            };
+
+            return NavigationManager.ShowDialogContainer<EcommerceShippingScheduleSendToPickWindow>(dialogSettings);
+        }
+
+        public void ShowOpportunities()
+        {
+            NavigationManager.ShowMdi<OpportunitiesListWindow>("Opportunities");
+        }
+
+        public void ShowPurchaseSchedule()
+        {
+            NavigationManager.ShowMdi<BrandPurchaseScheduleWindow>("Purchase Schedule");
+        }
+
+        public void ShowDepartmentEdit()
+        {
+            NavigationManager.ShowMdi<DepartmentEditWindow>("Department");
+        }
+
+        public void ShowTruckTypeEdit()
+        {
+            NavigationManager.ShowMdi<TruckTypeEditWindow>("Truck Type");
+        }
+
+        public View.Core.Models.DialogResult ShowTruckTypeEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Truck Type",
+            };
+            return NavigationManager.ShowDialogContainer<TruckTypeEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowShippingInstructionsEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Shipping Instructions",
+            };
+            return NavigationManager.ShowDialogContainer<ShippingInstructionsEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult CustomerContactGroupEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_CustomerContactGroup,
+            };
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.Dictionary.CustomerContactGroupEditWindow>(dialogSettings);
+        }
+
+        public void ShowVendorItemGroupEdit()
+        {
+            NavigationManager.ShowMdi<VendorItemGroupEditWindow>("Vendor Group");
+        }
+
+        public View.Core.Models.DialogResult ShowVendorItemGroupEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Vendor Group",
+            };
+            return NavigationManager.ShowDialogContainer<VendorItemGroupEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBrandEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Brand",
+            };
+            return NavigationManager.ShowDialogContainer<BrandEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowCategoryEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Category",
+            };
+            return NavigationManager.ShowDialogContainer<CategoryEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowItemClassEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Item Class",
+            };
+            return NavigationManager.ShowDialogContainer<ItemClassEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowDepartmentEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Department",
+            };
+            return NavigationManager.ShowDialogContainer<DepartmentEditWindow>(dialogSettings);
+        }
+
+        public void ShowShippingInstructionsEdit()
+        {
+            NavigationManager.ShowMdi<ShippingInstructionsEditWindow>("Shipping Instructions");
+        }
+
+        public void ShowPaymentTermEdit()
+        {
+            NavigationManager.ShowMdi<PaymentTermEditWindow>("Payment Term");
+        }
+
+        public View.Core.Models.DialogResult ShowPaymentTermEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Payment Term",
+            };
+            return NavigationManager.ShowDialogContainer<PaymentTermEditWindow>(dialogSettings);
+        }
+
+        public void ShowInventoryLocationList()
+        {
+            NavigationManager.ShowMdi<InventoryLocationTabContentControl>("Locations");
+        }
+
+        public void ShowLocationMovements()
+        {
+            NavigationManager.ShowMdi<LocationMovementsWindow>("Location Movements");
+        }
+
+        public void ShowInventoryLocationEdit()
+        {
+            NavigationManager.ShowMdi<InventoryLocationEditWindow>("Location");
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryLocationEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Location",
+            };
+
+            return NavigationManager.ShowDialogContainer<InventoryLocationEditWindow>(dialogSettings);
+        }
+
+        public void ShowAcountTransactions()
+        {
+            NavigationManager.ShowMdi<AccountTransactionsWindow>("Report");
+        }
+
+        /// <summary>
+        /// Opens the shipping-instructions editor under the shipping-instructions title.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowShippingMethodEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Shipping Instructions",
+            };
+            return NavigationManager.ShowDialogContainer<ShippingInstructionsEditWindow>(dialogSettings);
+        }
+
+        public void ShowSalesRepresentativeEdit()
+        {
+            NavigationManager.ShowMdi<SalesRepresentativeEditWindow>("Sale Representative");
+        }
+
+        public View.Core.Models.DialogResult ShowSalesRepresentativeEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Sale Representative",
+            };
+            return NavigationManager.ShowDialogContainer<SalesRepresentativeEditWindow>(dialogSettings);
+        }
+
+        public void ShowTagEdit()
+        {
+            NavigationManager.ShowMdi<TagEditWindow>("Tag");
+        }
+
+        public void ShowOrderChecklistEdit()
+        {
+            NavigationManager.ShowMdi<OrderChecklistEditWindow>("Order Checklist");
+        }
+
+        public void ShowOrderChecklistList()
+        {
+            NavigationManager.ShowMdi<OrderChecklistListWindow>("Order Checklist");
+        }
+
+        /// <summary>
+        /// A null name gives "Checklist: " with nothing after the colon.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowOrderChecklistMdi(string name = null)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"Checklist: {(name ?? string.Empty)}",
+            };
+            return NavigationManager.ShowDialogContainer<OrderChecklistControl>(dialogSettings);
+        }
+
+        public void ShowManualTaskEdit()
+        {
+            NavigationManager.ShowMdi<ManualTaskEditUserControl>("Manual Task");
+        }
+
+        public void ShowEmailTemplateEdit()
+        {
+            NavigationManager.ShowMdi<EmailTemplateEditWindow>("Order Email / Message Template");
+        }
+
+        public void ShowEmailTemplateList()
+        {
+            NavigationManager.ShowMdi<EmailTemplateListWindow>("Order Email Templates");
+        }
+
+        public View.Core.Models.DialogResult ShowEmailTemplateEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Order Email / Message Template",
+            };
+            return NavigationManager.ShowDialogContainer<EmailTemplateEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowManualTaskEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Manual Task",
+            };
+
+            return NavigationManager.ShowDialogContainer<ManualTaskEditUserControl>(dialogSettings);
+        }
+
+        public void ShowInventoryAdjustment()
+        {
+            NavigationManager.ShowMdi<InventoryAdjustment>("Inventory Adjustment");
+        }
+
+        public void ShowInventoryAdjustments()
+        {
+            NavigationManager.ShowMdi<InventoryAdjustmentListWindow>("Inventory Adjustment");
+        }
+
+        public void ShowInventoryCountAutomation()
+        {
+            NavigationManager.ShowMdi<InventoryCountAutomationControl>(Resources.Dictionary.t_inventoryCountAutomation);
+        }
+
+        public void ShowInventoryCountAttention()
+        {
+            NavigationManager.ShowMdi<InventoryCountAttentionControl>(Resources.Dictionary.t_inventoryCountAttention);
+        }
+
+        public void ShowInventoryCountRequest()
+        {
+            NavigationManager.ShowMdi<InventoryCountRequestControl>("Inventory Count Request");
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryAdjustmentDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Inventory Adjustment",
+            };
+            return NavigationManager.ShowDialogContainer<InventoryAdjustment>(dialogSettings);
+        }
+
+        public void ShowVendorCredit()
+        {
+            NavigationManager.ShowMdi<VendorCreditEditWindow>("Vendor Credit");
+        }
+
+        public View.Core.Models.DialogResult ShowVendorCreditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Vendor Credit",
+            };
+            return NavigationManager.ShowDialogContainer<VendorCreditEditWindow>(dialogSettings);
+        }
+
+        public void ShowCustomerCredit()
+        {
+            NavigationManager.ShowMdi<CustomerCreditEditWindow>("Customer Credit");
+        }
+
+        public View.Core.Models.DialogResult ShowCustomerCreditDialogWindow()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Customer Credit",
+            };
+            return NavigationManager.ShowDialogContainer<CustomerCreditEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveCustomerCreditsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.BulkSaveCustomerCredits,
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveCustomerCreditsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveSaleOrdersDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.BulkSaveSaleOrders,
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveSaleOrdersControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// OwnsDataContext = false leaves the caller's dataContext with the caller. The dialog only
+        /// borrows it, so the caller keeps using it after the dialog closes.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowApproveQuoteEmail(object dataContext)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Send Email",
+                DataContext = dataContext,
+                OwnsDataContext = false
+            };
+
+            return NavigationManager.ShowDialogContainer<ApproveQuoteEmailControl>(dialogSettings);
+        }
+
+        public void ShowAddCheck()
+        {
+            NavigationManager.ShowMdi<CheckControl>("REFUND / NSF");
+        }
+
+        public View.Core.Models.DialogResult ShowSendToPickDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Pick Preferences",
+            };
+
+            return NavigationManager.ShowDialogContainer<SendToPickOrdersDialog>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAddCheckDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "REFUND / NSF",
+            };
+            return NavigationManager.ShowDialogContainer<CheckControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult LinkedExpensesDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Link Expenses",
+            };
+
+            return NavigationManager.ShowDialogContainer<LinkedExpenses>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowVendorContactCardEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "New Contact",
+            };
+
+            return NavigationManager.ShowDialogContainer<VendorContactCardEditControl>(dialogSettings);
+        }
+
+        public void ShowPrinterSettings()
+        {
+            NavigationManager.ShowMdi<DeviceSettingsWindow>("Device Settings");
+        }
+
+        public void ShowCompanySettings()
+        {
+            NavigationManager.ShowMdi<CompanySettingsWindow>("Company Settings");
+        }
+
+        public void ShowCommissionSettings()
+        {
+            NavigationManager.ShowMdi<CommissionSettingsRulesWindow>("Commission Settings");
+        }
+
+        public void ShowCommissionRulesMappings()
+        {
+            NavigationManager.ShowMdi<CommissionSettingsRulesMappingsWindow>("Commission Rules Mappings");
+        }
+
+        public void ShowCommissionReport()
+        {
+            NavigationManager.ShowMdi<CommissionReportListWindow>("Commission Report");
+        }
+
+        /// <summary>
+        /// The dialog result is discarded, so callers cannot tell whether the rule was saved or
+        /// cancelled.
+        /// </summary>
+        public void ShowEditCommissionRuleDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Rule Settings"
+            };
+
+            NavigationManager.ShowDialogContainer<EditCommissionRuleDialog>(dialogSettings);
+        }
+
+        public void ShowNotificationSettings()
+        {
+            NavigationManager.ShowMdi<NotificationSettingsWindow>("Notification Settings");
+        }
+
+        public void ShowEmailLogs()
+        {
+            NavigationManager.ShowMdi<EmailLogsWindow>("Email Logs");
+        }
+
+        public void ShowOffline()
+        {
+            NavigationManager.ShowMdi<OfflineWindow>("Offline");
+        }
+
+        public void ShowMerchantSettings()
+        {
+            NavigationManager.ShowMdi<MerchantSettingsWindow>("Merchant Settings");
+        }
+
+        public void ShowLtlSettings()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.LtlSettings.LtlSettingsWindow>("LTL Settings");
+        }
+
+        public void ShowKeyboardShortcuts()
+        {
+            NavigationManager.ShowMdi<KeyboardShortcutsWindow>("Keyboard Shortcuts");
+        }
+
+        public void ShowQbSyncerSettings()
+        {
+            NavigationManager.ShowMdi<SyncerSettingsWindow>("Qb Syncer Settings");
+        }
+
+        public void ShowJournalBasedSyncSettings()
+        {
+            NavigationManager.ShowMdi<JournalBasedSyncSettingsWindow>("Journal Based Sync Settings");
+        }
+
+        public void ShowStoreMerchantSettings()
+        {
+            NavigationManager.ShowMdi<MerchantStoreSettingsWindow>("Store Merchant Settings");
+        }
+
+        public View.Core.Models.DialogResult ShowSendEmailDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Send Email",
+            };
+            return NavigationManager.ShowDialogContainer<SendEmailWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowSendInviteCustomerEmailDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Send Email",
+            };
+            return NavigationManager.ShowDialogContainer<SendInviteCustomerEmailWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowSaleOrderItemVariationsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Item Details"
+            };
+
+            return NavigationManager.ShowDialogContainer<SaleOrderItemVariationWindow>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Only null falls back to "Actions Manager". An empty string is kept and shows a blank
+        /// title.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowSaleOrderActionsManagerDialog(string title)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title ?? "Actions Manager"
+            };
+
+            return NavigationManager.ShowDialogContainer<SaleOrderActionsManagerWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowSaleOrderSplitShippingDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Split Shipping"
+            };
+            return NavigationManager.ShowDialogContainer<SaleOrderSplitShippingDialogControl>(dialogSettings);
+        }
+
+        public void ShowInventoryTransactionHistory()
+        {
+            NavigationManager.ShowMdi<InventoryTransactionHistoryListWindow>("Transaction history");
+        }
+
+        /// <summary>
+        /// Called without settings, so no title is supplied.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowQuickAddCustomerWindow()
+        {
+            return NavigationManager.ShowDialogContainer<QuickAddCustomerWindow>();
+        }
+
+        public View.Core.Models.DialogResult ShowItemSelectorWindow()
+        {
+            return NavigationManager.ShowDialogContainer<ItemSelectorWindow>();
+        }
+
+        public void ShowUnitOfMeasureSetEdit()
+        {
+            NavigationManager.ShowMdi<UnitOfMeasureSetEditWindow>("Units of Measure");
+        }
+
+        public void ShowWorkOrdersList()
+        {
+            NavigationManager.ShowMdi<WorkOrderListWindow>("Workorders");
+        }
+
+        public void ShowAssemblyOrdersList()
+        {
+            NavigationManager.ShowMdi<AssemblyOrderListWindow>("Assembly Orders");
+        }
+
+        public void ShowAssemblyOrderEdit()
+        {
+            NavigationManager.ShowMdi<AssemblyOrderEditWindow>("Assembly Order");
+        }
+
+        public View.Core.Models.DialogResult ShowUnitOfMeasureSetEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<UnitOfMeasureSetEditWindow>();
+        }
+
+        public View.Core.Models.DialogResult ShowCustomerAccountVerificationDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Customer Account Verification",
+            };
+
+            return NavigationManager.ShowDialogContainer<CustomerAccountVerification>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAdminVerificationDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Admin Verification",
+            };
+
+            return NavigationManager.ShowDialogContainer<AdminVerification>(dialogSettings);
+        }
+
+        public void ShowInvoiceBulkPayments()
+        {
+            NavigationManager.ShowMdi<InvoiceBulkPaymentControl>("Payments");
+        }
+
+        public View.Core.Models.DialogResult ShowInvoiceBulkPaymentsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Payments",
+            };
+
+            return NavigationManager.ShowDialogContainer<InvoiceBulkPaymentControl>(dialogSettings);
+        }
+
+        public void ShowBillBulkPayments()
+        {
+            NavigationManager.ShowMdi<BillBulkPaymentControl>(Resources.Dictionary.t_BillPayments);
+        }
+
+        public View.Core.Models.DialogResult ShowBillBulkPaymentsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_BillPayments,
+            };
+
+            return NavigationManager.ShowDialogContainer<BillBulkPaymentControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSavePaymentsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.BulkSavePayments,
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSavePaymentsControl>(dialogSettings);
+        }
+
+        public void ShowItemShippingOrder()
+        {
+            NavigationManager.ShowMdi<ItemShippingOrderControl>("Item Shipping");
+        }
+
+        public void ShowItemShippingList()
+        {
+            NavigationManager.ShowMdi<ItemShippingOrdersControl>("Item Shipping");
+        }
+
+        public View.Core.Models.DialogResult ShowChooseCashRegisterDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Choose Cash Register",
+            };
+
+            return NavigationManager.ShowDialogContainer<ChooseCashRegisterControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// The result is not returned, so callers only know the dialog has closed.
+        /// </summary>
+        public void ShowPayOutsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Cash Payout"
+            };
+
+            NavigationManager.ShowDialogContainer<PayOutsControl>(dialogSettings);
+        }
+
+        public void ShowAddLotDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Add Lot"
+            };
+
+            NavigationManager.ShowDialogContainer<AddLotControl>(dialogSettings);
+        }
+
+        public void ShowEndOfRegisterDayDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "End Of Register Day"
+            };
+
+            NavigationManager.ShowDialogContainer<EndOfRegisterDayControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Formats the register name in quotes. A name such as "Front" gives View Balance for
+        /// "Front" Cash Register. This opens the same CloseCashRegisterControl as
+        /// ShowCloseCashRegisterDialog, and only the title differs. The result is not returned, so
+        /// callers cannot see how the dialog closed.
+        /// </summary>
+        public void ViewBalanceForClosedCashRegisterDialog(string cashRegisterName)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"View Balance for \"{cashRegisterName}\" Cash Register"
+            };
+
+            NavigationManager.ShowDialogContainer<CloseCashRegisterControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// With a register named "Front" the title is Close "Front" Cash Register. A null name
+        /// gives empty quotes.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowCloseCashRegisterDialog(string cashRegisterName)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"Close \"{cashRegisterName}\" Cash Register"
+            };
+            return NavigationManager.ShowDialogContainer<CloseCashRegisterControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// With a register named "Front" the title is "Front" Balance.
+        /// </summary>
+        public View.Core.Models.DialogResult ViewBalanceForCashRegister(string cashRegisterName)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"\"{cashRegisterName}\" Balance"
+            };
+            return NavigationManager.ShowDialogContainer<CashRegisterBalanceControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAcknowledgementEditDialog(string title)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title
+            };
+            return NavigationManager.ShowDialogContainer<Controls.Acknowledgement.AcknowledgementEditControl>(
+                dialogSettings);
+        }
+
+        /// <summary>
+        /// The title is set only for SaleOrder ("Price &amp; Discount") and AssemblyOrder
+        /// ("Restocking Fee"). For any other BusinessObjectType the switch leaves Title unset, and
+        /// the same DiscountPriceControl opens with whatever the container shows for no title.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowDiscountPriceDialog(BusinessObjectType businessObjectType)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings();
+
+            switch (businessObjectType)
+            {
+                case BusinessObjectType.SaleOrder:
+                    dialogSettings.Title = "Price & Discount";
+                    break;
+                case BusinessObjectType.AssemblyOrder:
+                    dialogSettings.Title = "Restocking Fee";
+                    break;
+            }
+
+            return NavigationManager.ShowDialogContainer<DiscountPriceControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPercentSelectorDialog(string title)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title
+            };
+            return NavigationManager.ShowDialogContainer<PercentSelectorControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowGenerateChildItemDimensions()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Generate Child"
+            };
+
+            return NavigationManager.ShowDialogContainer<GenerateChildItemDimensionsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPurchaseOrderExpenseAmountDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Calculate Amount"
+            };
+            return NavigationManager.ShowDialogContainer<PurchaseOrderExpenseAmountDialog>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowUnitOfMeasureSelectorEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_UOM_Selector
+            };
+            return NavigationManager.ShowDialogContainer<UnitOfMeasureSelectorEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowSetPriceDialog(string title)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = title
+            };
+            return NavigationManager.ShowDialogContainer<CrmInventorySetPriceDialogControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowCartonCBMRuleSelectorEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_CartonCBMRuleSelector
+            };
+            return NavigationManager.ShowDialogContainer<CartonCBMRuleSelectorEditControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPiecesPerUnitDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_PiecesPerUnit
+            };
+
+            return NavigationManager.ShowDialogContainer<PiecesPerUnitControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowAttachFileDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_AttachFileWithType
+            };
+
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.AttachFiles.AttachFilesDialog>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowFundTransferDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_TransferFunds
+            };
+
+            return NavigationManager.ShowDialogContainer<FundTransferWindow>(dialogSettings);
+        }
+
+        public void ShowMakeDepositEdit()
+        {
+            NavigationManager.ShowMdi<MakeDepositEditWindow>(Resources.Dictionary.t_Deposit);
+        }
+
+        public View.Core.Models.DialogResult ShowRunningSaleOrderModeDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_SaleOrderRunningMode
+            };
+
+            return NavigationManager.ShowDialogContainer<RunningSaleOrderModeControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowPurchaseOrderListDialog(string itemName)
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = itemName
+            };
+
+            return NavigationManager.ShowDialogContainer<PurchaseOrderListWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowNoteOrderEditDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_NoteEdit
+            };
+
+            return NavigationManager.ShowDialogContainer<NoteOrderEditWindow>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Apply and delete both open OrderTagsWindow. Only the title differs, so any behaviour
+        /// difference must come from the data context the caller prepares.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowOrderTagsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.t_ApplyTags}"
+            };
+            return NavigationManager.ShowDialogContainer<OrderTagsWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowDeleteOrderTagsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.t_DeleteTags}"
+            };
+            return NavigationManager.ShowDialogContainer<OrderTagsWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowUomCalculator()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.t_uomCalculator}"
+            };
+
+            return NavigationManager.ShowDialogContainer<UomCalculatorControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveItems}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveItemsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveTaxItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveTaxItems}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveTaxItemsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkShipSaleOrderItemsFromExcelDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkShipSaleOrderItems}"
+            };
+            return NavigationManager.ShowDialogContainer<BulkShipSaleOrderItemsFromExcelControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveCustomersDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveCustomers}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveCustomersControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveBillsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveBills}"
+            };
+            return NavigationManager.ShowDialogContainer<BulkSaveBillsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSavePurchaseOrdersDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSavePurchaseOrders}"
+            };
+            return NavigationManager.ShowDialogContainer<BulkSavePurchaseOrdersControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveVendorCreditsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveVendorCredits}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveVendorCreditsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveInvoicesDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveInvoices}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveInvoicesControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveArchiveItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveArchiveItems}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveArchiveItemsControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Both bulk customer uploads open the shared BulkSaveControl. The DataContext taken from
+        /// DependencyLocator decides which upload it runs.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkSaveCustomerItemsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveCustomerItems}",
+                DataContext = DependencyLocator.BulkSaveCustomerItemsUploadDialog
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Same BulkSaveControl as the customer-items upload. The contacts upload dialog is
+        /// supplied as DataContext.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkSaveCustomerContactsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveCustomerContacts}",
+                DataContext = DependencyLocator.BulkSaveCustomerContactsUploadDialog
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);
+        }
+
+        public void ShowQuickSearch()
+        {
+            NavigationManager.ShowMdi<QuickSearchWindow>(Resources.Dictionary.t_GlobalSearch);
+        }
+
+        public View.Core.Models.DialogResult ShowSearchOrderDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.SearchOrderDialog
+            };
+
+            return NavigationManager.ShowDialogContainer<SearchOrderDialogControl>(dialogSettings);
+        }
+
+        public void ShowPrintPreviewDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_printPreview
+            };
+            NavigationManager.ShowDialogContainer<ItemReceiptPrintPreviewControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowZoneEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ZoneEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_Zone,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowDocumentTagEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<DocumentTagEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_DocumentTag,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowCountryEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<CountryEditControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Country",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowPerformerEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<PerformerEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_Performer,
+                });
+        }
+
+        public void ShowPerformerEdit()
+        {
+            NavigationManager.ShowMdi<PerformerEditWindow>(Resources.Dictionary.t_Performer);
+        }
+
+        /// <summary>
+        /// The name is appended after a space. A null or empty name leaves the resource title
+        /// followed by a single trailing space.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowChartOfAccountEditDialog(string chartOfAccountName)
+        {
+            return NavigationManager.ShowDialogContainer<ChartOfAccountEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ChartOfAccount + " " + chartOfAccountName
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAddCustomerTypeDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AddCustomerTypeControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Apply Customer Type",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryAdjustmentBasedCostDialog()
+        {
+            return NavigationManager.ShowDialogContainer<InventoryAdjustmentBasedCostControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Inventory Adjustment Cost"
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowExistingTransferOrderItems()
+        {
+            return NavigationManager.ShowDialogContainer<ExistingTransferOrderItemsControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ExistingItems,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowExistingSaleOrders()
+        {
+            return NavigationManager.ShowDialogContainer<ExistingSaleOrdersControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Existing SO"
+                });
+        }
+
+        public void ShowTransferOrderEdit()
+        {
+            NavigationManager.ShowMdi<TransferOrderEditWindow>(Resources.Dictionary.t_transferRequestEdit);
+        }
+
+        public void ShowWarehouseDictionary()
+        {
+            NavigationManager.ShowMdi<WarehouseListControl>("Stores");
+        }
+
+        public void ShowCategoryList()
+        {
+            NavigationManager.ShowMdi<CategoryListWindow>("Category");
+        }
+
+        public void ShowCategoryEdit()
+        {
+            NavigationManager.ShowMdi<CategoryEditControl>("Category");
+        }
+
+        public void ShowApprovalReasonList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.ApprovalReason.ApprovalReasonListControl>("Approval Reason");
+        }
+
+        public void ShowAttentionNeededReasonList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.AttentionNeededReason.AttentionNeededReasonListControl>("Attention Needed Reason");
+        }
+
+        public void ShowPerformerList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.Performer.PerformerListControl>("Performers");
+        }
+
+        public void ShowSalesRepresentativeList()
+        {
+            NavigationManager.ShowMdi<SalesRepresentativeListControl>("Sales Representatives");
+        }
+
+        public void ShowUnitOfMeasureSetList()
+        {
+            NavigationManager.ShowMdi<UnitOfMeasureSetListWindow>("Unit of Measure Sets");
+        }
+
+        public void ShowQuoteRejectionReasonList()
+        {
+            NavigationManager.ShowMdi<OMS.Quoting.UserControls.QuoteRejectReason.QuoteRejectReasonListWindow>("Quote Rejection Reasons");
+        }
+
+        public void ShowApprovalReasonEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.ApprovalReason.ApprovalReasonEditControl>("Approval Reason");
+        }
+
+        public void ShowAttentionNeededReasonEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.AttentionNeededReason.AttentionNeededReasonEditControl>("Attention Needed Reason");
+        }
+
+        public View.Core.Models.DialogResult ShowAttentionNeededReasonEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.AttentionNeededReason.AttentionNeededReasonEditControl>(new View.Core.Models.OpenDialogSettings { Title = "Attention Needed Reason" });
+        }
+
+        public void ShowDeletionReasonList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.DeletionReason.DeletionReasonListControl>("Deletion Reasons");
+        }
+
+        public void ShowDeletionReasonEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.DeletionReason.DeletionReasonEditControl>("Deletion Reasons");
+        }
+
+        public View.Core.Models.DialogResult ShowDeletionReasonEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.DeletionReason.DeletionReasonEditControl>(new View.Core.Models.OpenDialogSettings { Title = "Deletion Reasons" });
+        }
+
+        public void TermsAndConditionsSettingsList()
+        {
+            NavigationManager.ShowMdi<TermsAndConditionsSettingsListControl>("Terms And Conditions");
+        }
+
+        public void TermsAndConditionsSettingsEdit()
+        {
+            NavigationManager.ShowMdi<TermsAndConditionsSettingsEditControl>("Terms And Conditions");
+        }
+
+        public void DiscountCampaignList()
+        {
+            NavigationManager.ShowMdi<DiscountCampaignListControl>(Resources.Dictionary.t_DiscountCampaigns);
+        }
+
+        public void DiscountCampaignEdit()
+        {
+            NavigationManager.ShowMdi<DiscountCampaignEditControl>(Resources.Dictionary.t_DiscountCampaign);
+        }
+
+        public void ShowBrandList()
+        {
+            NavigationManager.ShowMdi<BrandListControl>("Brand");
+        }
+
+        public void ShowTaxItemList()
+        {
+            NavigationManager.ShowMdi<TaxItemListControl>("Tax Items");
+        }
+
+        public void ShowTaxItemEdit()
+        {
+            NavigationManager.ShowMdi<TaxItemEditControl>("Tax Item");
+        }
+
+        public void ShowTaxCodeList()
+        {
+            NavigationManager.ShowMdi<TaxCodeListControl>("Tax Codes");
+        }
+
+        public void ShowTaxCodeEdit()
+        {
+            NavigationManager.ShowMdi<TaxCodeEditControl>("Tax Code");
+        }
+
+        public void ShowNetColorSelectorEdit()
+        {
+            NavigationManager.ShowMdi<NetColorSelectorEditControl>("Net Color Selector");
+        }
+
+
+        public void ShowNetColorSelectorList()
+        {
+            NavigationManager.ShowMdi<NetColorSelectorListControl>("Net Color Selector");
+        }
+
+        public void ShowTaxCodeSettings()
+        {
+            NavigationManager.ShowMdi<TaxCodeSettingsEditControl>("Tax Code Price Settings");
+        }
+
+        public void ShowVendorExpenseList()
+        {
+            NavigationManager.ShowMdi<VendorExpenseListControl>("Vendor Expenses");
+        }
+
+        public void ShowVendorExpenseEdit()
+        {
+            NavigationManager.ShowMdi<VendorExpenseEditControl>("Vendor Expense");
+        }
+
+        public void ShowBrandEdit()
+        {
+            NavigationManager.ShowMdi<BrandEditControl>("Brand");
+        }
+
+        public void ShowPalletList()
+        {
+            NavigationManager.ShowMdi<PalletListControl>("Pallets / Boxes");
+        }
+
+        /// <summary>
+        /// The only ShowMdi call whose task is returned. Callers can await the pallet overview
+        /// opening.
+        /// </summary>
+        public Task ShowScanPallet()
+        {
+            return NavigationManager.ShowMdi<PalletOverviewControl>("Scan Pallet");
+        }
+
+        public View.Core.Models.DialogResult ShowPalletOverviewDetailDialog()
+        {
+            return NavigationManager.ShowDialogContainer<PalletOverviewDetailControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "All Pallet Details"
+                });
+        }
+
+        public void ShowPalletEdit()
+        {
+            NavigationManager.ShowMdi<PalletEditControl>("Pallet / Box");
+        }
+
+        /// <summary>
+        /// A null title falls back to "Bulk Create Pallets".
+        /// </summary>
+        public void ShowBulkCreatePallet(string title = null)
+        {
+            NavigationManager.ShowMdi<BulkCreatePalletControl>(title ?? "Bulk Create Pallets");
+        }
+
+        public View.Core.Models.DialogResult ShowBulkCreatePalletDialog()
+        {
+            return NavigationManager.ShowDialogContainer<BulkCreatePalletControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Bulk Create Pallets"
+                });
+        }
+
+        /// <summary>
+        /// Uses the same PalletEditControl as ShowPalletEdit. A null title falls back to "Pallet /
+        /// Box".
+        /// </summary>
+        public View.Core.Models.DialogResult ShowGeneratePalletDialog(string title = null)
+        {
+            return NavigationManager.ShowDialogContainer<PalletEditControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = title ?? "Pallet / Box"
+                });
+        }
+
+        /// <summary>
+        /// A null title falls back to "Bulk Assign Pallet".
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkAssignPalletDialog(string title = null)
+        {
+            return NavigationManager.ShowDialogContainer<BulkAssignPalletControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = title ?? "Bulk Assign Pallet"
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAssignPalletDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AssignPalletDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Assign Pallet"
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowShipByPalletDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ShipByPalletDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Ship By Pallets"
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowShipPartialPalletDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ShipPartialPalletDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "BradeRo"
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowReceiveByPalletDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ReceiveByPalletDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Receive By Pallets"
+                });
+        }
+
+        public void ShowUserTaskTypeEdit()
+        {
+            NavigationManager.ShowMdi<UserTaskTypeEditControl>("Task Type");
+        }
+
+        public void ShowUserTaskTypeList()
+        {
+            NavigationManager.ShowMdi<UserTaskTypeListControl>("Task Type");
+        }
+
+        public void ShowManualTaskList()
+        {
+            NavigationManager.ShowMdi<ManualTaskListControl>("Manual Tasks");
+        }
+
+        public void ShowDepartmentList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.Department.DepartmentListControl>("Department");
+        }
+
+        public void ShowDriverList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.Driver.DriverListControl>("Drivers");
+        }
+
+        public void ShowDriverEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.Driver.DriverEditControl>("Driver");
+        }
+
+        public void ShowItemClassList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.ItemClass.ItemClassListControl>("Item Class");
+        }
+
+        public void ShowItemClassEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.ItemClass.ItemClassEditControl>("Item Class");
+        }
+
+        public void ShowChartOfAccountList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.ChartOfAccount.ChartOfAccountListControl>("Chart of Accounts");
+        }
+
+        public void ShowPaymentTermList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.PaymentTerm.PaymentTermListControl>("Payment Terms");
+        }
+
+        public void ShowCurrencyList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.Currency.CurrencyListControl>("Currencies");
+        }
+
+        public void ShowTagList()
+        {
+            NavigationManager.ShowMdi<TagListWindow>("Tags");
+        }
+
+        public void ShowDutyTariffList()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.DutyTariff.DutyTariffListControl>("Duty and Tariff");
+        }
+
+        public void ShowDutyTariffEdit()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Dictionary.DutyTariff.DutyTariffEditControl>("Duty and Tariff");
+        }
+
+        public void ShowUserGroupEdit()
+        {
+            NavigationManager.ShowMdi<UserGroupEditWindow>("User Group");
+        }
+
+        public void ShowUserGroupList()
+        {
+            NavigationManager.ShowMdi<UserGroupListWindow>("User Group");
+        }
+
+        public void ShowArchiveItemEdit()
+        {
+            NavigationManager.ShowMdi<ArchiveItemEditWindow>("Archive Item");
+        }
+
+        public View.Core.Models.DialogResult ShowArchiveItemSearch()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Archive Item Search"
+            };
+
+            return NavigationManager.ShowDialogContainer<ArchiveItemListWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowResolveRestrictedItem()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Customer Restriction"
+            };
+
+            return NavigationManager.ShowDialogContainer<ResolveRestrictedItemControl>(dialogSettings);
+        }
+
+        public void ShowArchiveItemList()
+        {
+            NavigationManager.ShowMdi<ArchiveItemListWindow>("Archive Items");
+        }
+
+        public View.Core.Models.DialogResult ShowECommerceSyncSettings()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "E-commerce Sync Settings"
+            };
+            return NavigationManager.ShowDialogContainer<ECommerceSyncSettingsWindow>(dialogSettings);
+        }
+
+        public void ShowOrderPaymentTermsList()
+        {
+            NavigationManager.ShowMdi<OrderTermTemplateListControl>("Order Payment Terms");
+        }
+
+        public void ShowOrderPaymentTermsEdit()
+        {
+            NavigationManager.ShowMdi<OrderTermTemplateEditControl>("Order Payment Terms");
+        }
+
+        public void ShowCarrierList()
+        {
+            NavigationManager.ShowMdi<CarrierListControl>("Carrier");
+        }
+
+        public void ShowCarrierEdit()
+        {
+            NavigationManager.ShowMdi<CarrierEditControl>("Carrier");
+        }
+
+        public void ShowCarrierGroupList()
+        {
+            NavigationManager.ShowMdi<CarrierGroupListControl>("Carrier Groups");
+        }
+
+        public void ShowCarrierGroupEdit()
+        {
+            NavigationManager.ShowMdi<CarrierGroupEditControl>("Carrier Groups");
+        }
+
+        public void ShowCountryList()
+        {
+            NavigationManager.ShowMdi<CountryListControl>("Country");
+        }
+
+        public void ShowCountryEdit()
+        {
+            NavigationManager.ShowMdi<CountryEditControl>("Country");
+        }
+
+        public void ShowShipmentContainerList()
+        {
+            NavigationManager.ShowMdi<ShipmentContainerListControl>("Shipment Container Size");
+        }
+
+        public void ShowShipmentContainerEdit()
+        {
+            NavigationManager.ShowMdi<ShipmentContainerEditControl>("Shipment Container Size");
+        }
+
+        public void ShowShipmentPortList()
+        {
+            NavigationManager.ShowMdi<ShipmentPortListControl>("Shipment Port");
+        }
+
+        public void ShowShipmentPortEdit()
+        {
+            NavigationManager.ShowMdi<ShipmentPortEditControl>("Shipment Port");
+        }
+
+        public void ShowExpenseTemplateList()
+        {
+            NavigationManager.ShowMdi<ExpenseTemplatesListControl>("Expense Templates");
+        }
+
+        public void ShowExpenseTemplateEdit()
+        {
+            NavigationManager.ShowMdi<ExpenseTemplatesEditControl>("Expense Template");
+        }
+
+        public void ShowStartPOSScreen()
+        {
+            NavigationManager.ShowMdi<StartPointOfSaleWindow>(string.Format(Resources.Dictionary.t_startPointOfSale,
+                "BradeRo"));
+        }
+
+        public void ShowCustomerTypeList()
+        {
+            NavigationManager.ShowMdi<CustomerTypeListControl>("Customer Types");
+        }
+
+        public void ShowCustomerTypeEdit()
+        {
+            NavigationManager.ShowMdi<CustomerTypeEditWindow>("Customer Type");
+        }
+
+        public void ShowVendorTypeList()
+        {
+            NavigationManager.ShowMdi<VendorTypeListControl>("Vendor Types");
+        }
+
+        public void ShowVendorGroupList()
+        {
+            NavigationManager.ShowMdi<VendorItemGroupListControl>("Vendor Groups");
+        }
+
+        public void ShowVendorTypeEdit()
+        {
+            NavigationManager.ShowMdi<VendorTypeEditControl>("Vendor Type");
+        }
+
+        public View.Core.Models.DialogResult ShowWarehouseEdit()
+        {
+            return NavigationManager.ShowDialogContainer<WarehouseEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_warehouseEdit,
+                });
+        }
+
+        public View.Core.Models.DialogResult AttentionItemReceiptUserDialog()
+        {
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.ItemReceipt.AttentionItemReceiptUserDialog>
+            (
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_attentionIrcUserEdit,
+                }
+            );
+        }
+
+        /// <summary>
+        /// Awaits the manager so callers can wait until the active window has actually closed.
+        /// </summary>
+        public async Task CloseActiveWindow()
+        {
+            await NavigationManager.CloseActiveWindow();
+        }
+
+        public void ShowLabelEdit()
+        {
+            NavigationManager.ShowMdi<LabelEditWindow>(Resources.Dictionary.t_Label);
+        }
+
+        public void ShowLabelList()
+        {
+            NavigationManager.ShowMdi<LabelListControl>(Resources.Dictionary.t_Label);
+        }
+
+        public View.Core.Models.DialogResult ShowLabelEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<LabelEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_Label,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAssignTagsDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AssignTagsControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ApplyTags,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowFreightPackingEdit()
+        {
+            return NavigationManager.ShowDialogContainer<FreightPackingEditWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_FreightPacking,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowCaseAllocation()
+        {
+            return NavigationManager.ShowDialogContainer<CaseAllocationControl>(
+            new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_CaseAllocation,
+            });
+        }
+
+        public View.Core.Models.DialogResult ShowBoxLabel()
+        {
+            return NavigationManager.ShowDialogContainer<BoxLabelControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_boxLabel,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowBoxAllocation()
+        {
+            return NavigationManager.ShowDialogContainer<BoxAllocationControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_boxAllocation,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowListCostHistory()
+        {
+            return NavigationManager.ShowDialogContainer<ItemListCostHistoryDetailedPanel>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ListCostHistory,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowScanItems()
+        {
+            return NavigationManager.ShowDialogContainer<ScanItemsEditControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ScanItemsAndLogException,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowBulkCreateSerialNumbers()
+        {
+            return NavigationManager.ShowDialogContainer<BulkCreateSerialNumbersControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_BulkCreateSerialNumber,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowBulkScanSerialNumbers()
+        {
+            return NavigationManager.ShowDialogContainer<BulkScanSerialNumbersControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_BulkCreateSerialNumber,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowUserTaskEdit()
+        {
+            return NavigationManager.ShowDialogContainer<UserTaskEditControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_UserTask,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowSearchBarcode()
+        {
+            return NavigationManager.ShowDialogContainer<SearchBarcodeControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_BarcodeLookUp,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowChargePayment()
+        {
+            return NavigationManager.ShowDialogContainer<MerchantPaymentControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_ChargePayment
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAssignTruckTypeDialog()
+        {
+            return NavigationManager.ShowDialogContainer<TruckTypeControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_AssignTruckTypeAndDriver
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAssignShippingZoneDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AssignShippingZoneControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_AssignShippingZone
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAssignCarrierDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AssignCarrierControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_AssignCarrier
+                });
+        }
+
+        /// <summary>
+        /// The default picker title is replaced by "Assign " plus the form-builder display name
+        /// whenever that name is set and not empty. For example, a display name of "Packer" gives
+        /// "Assign Packer". A null at any step of the chain keeps the resource title.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowAssignPickerDialog()
+        {
+            var title = Resources.Dictionary.t_AssignPicker;
+            if (!string.IsNullOrEmpty(_formBuilderSettingsManager.FormBuilderSettingsViewModel?.ShippingSchedule?.Picker?.DisplayName))
+            {
+                title = $"Assign {_formBuilderSettingsManager.FormBuilderSettingsViewModel?.ShippingSchedule?.Picker?.DisplayName}";
+            }
+
+            return NavigationManager.ShowDialogContainer<AssignPickerControl>(new View.Core.Models.OpenDialogSettings { Title = title });
+        }
+
+        public View.Core.Models.DialogResult ShowCreatePackingTaskDialog()
+        {
+            return NavigationManager.ShowDialogContainer<CreatePackingTaskDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Packing task"
+                });
+        }
+
+        public void ShowInventoryCountList()
+        {
+            NavigationManager.ShowMdi<InventoryCountOrderListControl>(Resources.Dictionary.t_InventoryCount);
+        }
+
+        public void ShowInventoryCountOrder()
+        {
+            NavigationManager.ShowMdi<InventoryCountOrderEditWindow>(Resources.Dictionary.t_InventoryCount);
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryCountOrderDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_InventoryCount
+            };
+            return NavigationManager.ShowDialogContainer<InventoryCountOrderEditWindow>(dialogSettings);
+        }
+
+        public void ShowConsignmentReport()
+        {
+            NavigationManager.ShowMdi<ConsignmentReportWindow>("Consignment Report");
+        }
+
+        public View.Core.Models.DialogResult ShowCurrencyEdit()
+        {
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.Dictionary.Currency.CurrencyEditWindow>(
+            new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Currency"
+            });
+        }
+
+        public void ShowPickOrderList()
+        {
+            NavigationManager.ShowMdi<PickOrderListControl>(Resources.Dictionary.t_pickOrderList);
+        }
+
+        /// <summary>
+        /// The pick order list shown as a modal rather than a tab. The result is discarded.
+        /// </summary>
+        public void ShowPickOrderListDialog()
+        {
+            NavigationManager.ShowDialogContainer<PickOrderListControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_pickOrderList
+            });
+        }
+
+        public void BulkResolveSaleOrderItemsDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkResolveNotProcessedItemsControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_resolveNotReservedItems
+            });
+        }
+
+        public void BulkShipShipOrdersDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkShipShipOrdersControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Ship"
+            });
+        }
+
+        public void BulkPickAndShipPickOrdersDialog(string title)
+        {
+            NavigationManager.ShowDialogContainer<BulkPickAndShipPickOrdersDialogControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = title
+            });
+        }
+
+        public void BulkCreateAdvanceBillingSaleOrdersFromInvoicesDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkCreateAdvanceBillingSaleOrdersFromInvoicesControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Create Sale Orders"
+            });
+        }
+
+        public void BulkApproveInvoicesDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkApproveInvoicesControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Approve"
+            });
+        }
+
+
+        public void BulkApproveCustomerCreditsDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkApproveCustomerCreditsControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Approve"
+            });
+        }
+
+        public void BulkDeleteCustomerCreditsDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkDeleteCustomerCreditsControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Delete"
+            });
+        }
+
+        public View.Core.Models.DialogResult ShowApplyOrderPaymentTerms()
+        {
+            return NavigationManager.ShowDialogContainer<ApplyOrderPaymentTermsWindow>(
+                   new View.Core.Models.OpenDialogSettings
+                   {
+                       Title = "Order Term"
+                   });
+        }
+
+        public View.Core.Models.DialogResult ShowPickOrderEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<PickOrderEditControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Pick Order"
+            });
+        }
+        public void ShowPickOrderEdit()
+        {
+            NavigationManager.ShowMdi<PickOrderEditControl>("Pick Order");
+        }
+
+        public void ShowLandedCost()
+        {
+            NavigationManager.ShowMdi<LandedCostControl>(Resources.Dictionary.t_landedCost);
+        }
+
+        public void ShowPackageUnitList()
+        {
+            NavigationManager.ShowMdi<PackageUnitListControl>(Resources.Dictionary.t_packageUnits);
+        }
+
+        public void ShowTruckTypeList()
+        {
+            NavigationManager.ShowMdi<TruckTypeListControl>("Truck Types");
+        }
+
+        public void ShowZoneList()
+        {
+            NavigationManager.ShowMdi<ZoneListControl>("Zones");
+        }
+
+        /// <summary>
+        /// This overload fixes the title to "Bill Tags". The string overload below lets callers
+        /// reuse the same list under another title.
+        /// </summary>
+        public void ShowDocumentTagList()
+        {
+            NavigationManager.ShowMdi<DocumentTagListControl>("Bill Tags");
+        }
+
+        public void ShowDocumentTagList(string title)
+        {
+            NavigationManager.ShowMdi<DocumentTagListControl>(title);
+        }
+
+        public void ShowShippingInstructionsList()
+        {
+            NavigationManager.ShowMdi<ShippingInstructionListControl>("Shipping Instructions");
+        }
+
+        public void ShowPackageUnitEdit()
+        {
+            NavigationManager.ShowMdi<PackageUnitEditWindow>("Package Unit");
+        }
+
+        public void ShowFreightPackingSettingEdit()
+        {
+            NavigationManager.ShowMdi<FreightPackingSettingEditControl>("Packaging Settings");
+        }
+
+        public void ShowFreightPackingSettingList()
+        {
+            NavigationManager.ShowMdi<FreightPackingSettingListControl>("Packaging Settings");
+        }
+
+        public View.Core.Models.DialogResult ShowDamageTypeEdit()
+        {
+            return NavigationManager.ShowDialogContainer<DamageTypeEditWindow>(
+                        new View.Core.Models.OpenDialogSettings
+                        {
+                            Title = "Damage Type"
+                        });
+        }
+
+        public void ShowDamageTypeList()
+        {
+            NavigationManager.ShowMdi<DamageTypeListWindow>("Grade of Damage");
+        }
+
+        public void ShowCustomDictionaryList()
+        {
+            NavigationManager.ShowMdi<CustomDictionaryListWindow>("Custom Dictionaries");
+        }
+
+        public void ShowDynamicDictionaryList()
+        {
+            NavigationManager.ShowMdi<DynamicDictionaryListWindow>("Dynamic Dictionaries");
+        }
+
+        public View.Core.Models.DialogResult ShowCustomDictionaryDialog()
+        {
+            return NavigationManager.ShowDialogContainer<CustomDictionaryEditWindow>(
+                        new View.Core.Models.OpenDialogSettings
+                        {
+                            Title = "Custom Dictionary"
+                        });
+        }
+
+        public void ShowCustomDictionaryEdit()
+        {
+            NavigationManager.ShowMdi<CustomDictionaryEditWindow>("Custom Dictionary");
+        }
+
+        public View.Core.Models.DialogResult ShowAddCustomDictionaryValue()
+        {
+            return NavigationManager.ShowDialogContainer<AddCustomDictionaryValueDialogWindow>(
+                        new View.Core.Models.OpenDialogSettings
+                        {
+                            Title = "Add new Value"
+                        });
+        }
+
+        public View.Core.Models.DialogResult ShowDynamicDictionaryEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<DynamicDictionaryEditWindow>(
+                        new View.Core.Models.OpenDialogSettings
+                        {
+                            Title = "Dynamic Dictionary"
+                        });
+        }
+
+        public void ShowDynamicDictionaryEdit()
+        {
+            NavigationManager.ShowMdi<DynamicDictionaryEditWindow>("Dynamic Dictionary");
+        }
+
+        public void ShowCustomFieldList()
+        {
+            NavigationManager.ShowMdi<CustomFieldListWindow>("Custom Fields");
+        }
+
+        public void ShowCustomFieldEdit()
+        {
+            NavigationManager.ShowMdi<CustomFieldEditWindow>("Custom Field");
+        }
+
+        /// <summary>
+        /// Modal, with the result discarded.
+        /// </summary>
+        public void ShowWorkOrderTicketLog()
+        {
+            NavigationManager.ShowDialogContainer<WorkOrderTicketLogWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Log Time & Qty"
+                });
+        }
+
+        public void ShowPrintWorkOrder()
+        {
+            NavigationManager.ShowDialogContainer<WorkorderPrintWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Print"
+                });
+        }
+
+        public void ShowWorkOrderTemplatesList()
+        {
+            NavigationManager.ShowMdi<WorkOrderTemplateListControl>("WorkOrder Templates");
+        }
+
+        public void ShowWorkOrderStationListWindow()
+        {
+            NavigationManager.ShowMdi<WorkOrderStationListWindow>("WorkOrder Stations");
+        }
+
+
+        public void ShowWorkOrderStationEditWindow()
+        {
+            NavigationManager.ShowMdi<WorkOrderStationEditControl>("WorkOrder Station");
+        }
+
+        public void ShowAssemblyJobListWindow()
+        {
+            NavigationManager.ShowMdi<UserControls.Workorder.AssemblyJob.AssemblyJobListControl>("WorkOrder Job");
+        }
+
+        public void ShowAssemblyJobEdit()
+        {
+            NavigationManager.ShowMdi<AssemblyJobEditControl>("WorkOrder Job");
+        }
+
+        /// <summary>
+        /// Picks the sync-setting dialog by customer type. Ecp hands off to the separate e-commerce
+        /// dialog and returns, so the generic dialog below never opens for Ecp. PointOfSale only
+        /// changes the title.
+        /// </summary>
+        public void DailyTransactionTypeSettings(CustomerType type)
+        {
+            var title = "Daily transaction sync setting";
+
+            if (type == CustomerType.PointOfSale)
+            {
+                title = "Order Total Sync setting";
+            }
+            else if (type == CustomerType.Ecp)
+            {
+                DailyEcpTransactionTypeSettings();
+                return;
+            }
+
+            // The dialog result is discarded.
+            NavigationManager.ShowDialogContainer<DailyTransactionTypeSettingWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = title
+                }
+            );
+        }
+
+        public void DailyEcpTransactionTypeSettings()
+        {
+            NavigationManager.ShowDialogContainer<DailyEcpTransactionTypeSettingWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "E-commerce Daily transaction sync setting"
+                }
+            );
+        }
+
+        /// <summary>
+        /// Generic and reserve labels share LabelCountDialog, and only the title tells them apart.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowShipOrderGenericLabel()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_GenericLabel
+            };
+
+            return NavigationManager.ShowDialogContainer<LabelCountDialog>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowReserveLabelCountDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_ReserveLabel
+            };
+
+            return NavigationManager.ShowDialogContainer<LabelCountDialog>(dialogSettings);
+        }
+
+        public void ShowCashRegisterList()
+        {
+            NavigationManager.ShowMdi<CashRegisterListControl>("Cash Registers");
+        }
+
+        public void ShowEndOfDayCashRegisterReport()
+        {
+            NavigationManager.ShowMdi<EndOfDayCashRegisterReportWindow>("End of Day Register");
+        }
+
+        public void ShowEndOfDayCashRegisterDetailReport()
+        {
+            NavigationManager.ShowMdi<EndOfDayCashRegisterDetailReportWindow>("Register Detail");
+        }
+
+
+        public void ShowDepositList()
+        {
+            NavigationManager.ShowMdi<DepositListControl>("Deposit List");
+        }
+
+        public void ShowItemTransactionInfoDialog()
+        {
+            NavigationManager.ShowDialogContainer<ItemTransactionInfoDialog>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Item Transaction Info"
+                }
+            );
+        }
+
+        public View.Core.Models.DialogResult ShowProjectListDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ProjectListControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Link Project"
+                });
+        }
+
+        /// <summary>
+        /// Opens at most one customer-facing mirror window. It places the window on the first
+        /// monitor that is not the one showing the main window, or on the same monitor when only
+        /// one exists.
+        /// </summary>
+        public void ShowPointOfSaleMirrorScreen(string title, object dataContext)
+        {
+            // A second call while a MirrorScreenWindow is open returns without doing anything, so
+            // title and dataContext from later calls are ignored. The match is on the exact type,
+            // so a subclass of MirrorScreenWindow would not count as open.
+            foreach (var item in System.Windows.Application.Current.Windows)
+            {
+                if (item.GetType() == typeof(MirrorScreenWindow))
+                    return;
+            }
+            // The screen comes from the main window's native handle. Screen.FromHandle returns the
+            // monitor holding the largest part of that window.
+            var current = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle);
+
+            System.Windows.Forms.Screen mirroringScreen = null;
+            var screens = System.Windows.Forms.Screen.AllScreens;
+            // Takes the first screen in AllScreens order that differs from the current one. After
+            // that the loop stops, so with three monitors the third is never chosen.
+            foreach (var item in screens)
+            {
+                if (mirroringScreen is not null)
+                    break;
+                if (!item.Equals(current))
+                    mirroringScreen = item;
+            }
+
+            // With a single monitor no other screen is found, and the mirror opens over the main
+            // window's monitor.
+            mirroringScreen ??= current;
+
+            // Owner is the main window, so the mirror stays above it and closes with it. Left and
+            // Top are the target screen's top-left corner in the values Bounds reports. For
+            // example, a second monitor to the right of a 1920-wide primary gives Left = 1920, Top
+            // = 0.
+            new MirrorScreenWindow
+            {
+                // The caller's dataContext is shared with the mirror, so changes the caller makes
+                // show up live on the second screen.
+                DataContext = dataContext,
+                Title = title,
+                Owner = System.Windows.Application.Current.MainWindow,
+                Left = mirroringScreen.Bounds.Left,
+                Top = mirroringScreen.Bounds.Top
+            }.Show();
+        }
+
+        public View.Core.Models.DialogResult ShowCashRegisterEdit()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Cash Register"
+            };
+
+            return NavigationManager.ShowDialogContainer<CashRegisterEditWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowJournalEntryDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Journal Entry"
+            };
+
+            return NavigationManager.ShowDialogContainer<JournalEntryControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowInvoiceJournalEntryDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Invoice Journal Entry"
+            };
+
+            return NavigationManager.ShowDialogContainer<InvoiceJournalEntryDialogControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryAdjustmentJournalDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_InventoryAdjustmentJournal
+            };
+
+            return NavigationManager.ShowDialogContainer<InventoryAdjustmentJournalDialogControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowDepositDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Deposit"
+            };
+            return NavigationManager.ShowDialogContainer<DepositControl>(dialogSettings);
+        }
+
+        public void ShowBulkDeleteSaleOrdersDialog()
+        {
+            NavigationManager.ShowDialogContainer<BulkDeleteSaleOrdersControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Delete"
+            });
+        }
+
+        public View.Core.Models.DialogResult ShowRecurringOrderDialog()
+        {
+            return NavigationManager.ShowDialogContainer<RecurringOrderControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Recurring Order"
+            });
+        }
+
+        public void ShowRecurringOrderList()
+        {
+            NavigationManager.ShowMdi<RecurringOrderListControl>("Memorize / Recurring");
+        }
+
+        public void ShowOrderDeleteLogsReport()
+        {
+            NavigationManager.ShowMdi<ShowOrderDeleteLogsReportWindow>("Order Delete Logs");
+        }
+
+        public View.Core.Models.DialogResult ShowGenerateInvoiceDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Generate Invoice"
+            };
+            return NavigationManager.ShowDialogContainer<GenerateInvoiceDialog>(dialogSettings);
+        }
+
+        public void ShowWorkOrder()
+        {
+            NavigationManager.ShowMdi<OMS.UserControls.Workorder.ProductionLine.WorkOrderControl>("Workorder");
+        }
+
+        public void ShowScanBom()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Scan BOM"
+            };
+            NavigationManager.ShowDialogContainer<ScanBomWindow>(dialogSettings);
+        }
+
+        public void ShowWorkOrderLogs()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "View Logs"
+            };
+            NavigationManager.ShowDialogContainer<WorkOrderLogsWindow>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowWorkOrderDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Workorder"
+            };
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.Workorder.ProductionLine.WorkOrderControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowWorkOrderAllocationManagementDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Current Availability"
+            };
+
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.Workorder.ProductionLine.WorkOrderAllocationManagement>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowFlowDetailsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Flow Details"
+            };
+            return NavigationManager.ShowDialogContainer<OMS.Schedule.Production.UserControls.Dialogs.ProductionLineFlowDetailsDialog>(dialogSettings);
+        }
+
+        public void ShowFormBuilderSettings()
+        {
+            NavigationManager.ShowMdi<FormBuilderSettingsWindow>("Form Builder");
+        }
+
+        public View.Core.Models.DialogResult ShowBulkDeletePurchaseOrderRequestsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.BulkDeletePurchaseOrderRequests,
+            };
+            return NavigationManager.ShowDialogContainer<BulkDeletePurchaseOrderRequestsControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowImportMessageDialog()
+        {
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.ImportMessage.ImportMessageWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_Error,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowBulkSaveDimensionsDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.BulkSaveDimensions}"
+            };
+
+            return NavigationManager.ShowDialogContainer<BulkSaveDimensionsControl>(dialogSettings);
+        }
+
+        public void ShowChartOfAccountEditDialog()
+        {
+            NavigationManager.ShowMdi<ChartOfAccountEditWindow>(Resources.Dictionary.t_ChartOfAccountEdit);
+        }
+
+        public View.Core.Models.DialogResult ShowTwoFactorAuthDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Authorization"
+            };
+
+            return NavigationManager.ShowDialogContainer<TwoFactorAuthWindow>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Passes null settings explicitly, so the container opens with no title.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowSimpleWorkOrderEdit()
+        {
+            return NavigationManager.ShowDialogContainer<SimpleWorkOrderEditWindow>(null);
+        }
+
+        public View.Core.Models.DialogResult ShowInventoryLocationHasDefaultMessageDialog()
+        {
+            return NavigationManager.ShowDialogContainer<InventoryLocationHasDefaultMessageWindow>();
+        }
+
+        public View.Core.Models.DialogResult ShowColorDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ColorDialog>();
+        }
+
+        public View.Core.Models.DialogResult ShowSearchSerialNumbersDialog()
+        {
+            return NavigationManager.ShowDialogContainer<SearchLotSerialNumbersControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Search Serial #",
+                });
+        }
+
+
+        public View.Core.Models.DialogResult ShowProfitAndLossCustomerPriceDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = $"{Resources.Dictionary.CustomerRate}"
+            };
+            return NavigationManager.ShowDialogContainer<ProfitAndLossCustomerPriceControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// The title falls back to the LotHistory resource when the sale-order lot number display
+        /// name is null. FormBuilderSettingsViewModel itself is read without a null check here,
+        /// unlike in ShowAssignPickerDialog and ShowManageReceivingDialog.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowLotHistory()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrder?.LotNumber?.DisplayName ?? Resources.Dictionary.LotHistory
+            };
+            return NavigationManager.ShowDialogContainer<LotHistoryControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowLotErrorAllocation()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.LotAllocation
+            };
+            return NavigationManager.ShowDialogContainer<CanAllocateFromSameLotErrorControl>(dialogSettings);
+        }
+
+        public void ShowReportDesigner()
+        {
+            NavigationManager.ShowMdi<ReportBuilder>("Report Designer");
+        }
+
+        /// <summary>
+        /// The title comes from the form-builder ManageLotPallet display name, with a fixed
+        /// fallback. It uses the same AddLotControl as ShowAddLotDialog, so only the title tells
+        /// the two entry points apart.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowManageReceivingDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = _formBuilderSettingsManager.FormBuilderSettingsViewModel?.ManageLotPallet?.ManageLotPalletTitle?.DisplayName ?? "Manage Pallets\\Lots"
+            };
+
+            return NavigationManager.ShowDialogContainer<AddLotControl>(dialogSettings);
+        }
+
+        public View.Core.Models.DialogResult ShowMergeCustomerDialog()
+        {
+            return NavigationManager.ShowDialogContainer<MergeCustomersControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Merge Customers",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAccountLockWarningDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AccountLockWarningControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Account Locked",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAccountLockRemoveDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AccountLockRemoveControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Remove Account Lock",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowCustomerIgnorePastDueDialog()
+        {
+            return NavigationManager.ShowDialogContainer<CustomerIgnorePastDueControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.l_ignorePastDue,
+                });
+        }
+
+        /// <summary>
+        /// A null title falls back to the credit-approval-details resource.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowSaleOrderProcessingRestrictionsDialog(string title = null)
+        {
+            return NavigationManager.ShowDialogContainer<SaleOrderProcessingRestrictionsControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = title ?? Resources.Dictionary.t_creditApprovalDetails,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowContractLockApplyDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ContractLockApplyControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_enableContractLock,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowContractLockRemoveDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ContractLockRemoveControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_removeContractLock,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowContractLockPermissionsDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ContractLockPermissionsControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = Resources.Dictionary.t_contractLockPermissions,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowShippingLockOverrideDialog()
+        {
+            return NavigationManager.ShowDialogContainer<ShippingLockOverrideControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Override Shipping Lock",
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowAdminOverrideDialog()
+        {
+            return NavigationManager.ShowDialogContainer<AdminOverrideControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Admin Override",
+                });
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Controls;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLinesFlow;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLinesFlow.ProductionItemDetails.Models;
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.Schedule.Production.UserControls.Dialogs;
+
+/// <summary>
+///     Interaction logic for ProductionLineFlowDetailsDialog.xaml
+/// </summary>
+public partial class ProductionLineFlowDetailsDialog
+{
+    public ProductionLineFlowDetailsDialog()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// This is an async void event handler, so an exception from SetDataContext is not awaited by
+    /// any caller and goes to the dispatcher.
+    /// </summary>
+    private async void ItemStatusChanged(object sender, SelectionChangedEventArgs e)
+    {
+        // The sender and the selection arguments go to the view model as they are, and no status
+        // change happens when the DataContext is of another type.
+        if (DataContext is ProductionLineFlowDetailsViewModel viewModel)
+            await viewModel.SetDataContext(new OnDetailItemChangeStatusParam(sender, e));
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Models;
+using OMS.Schedule.Production.ViewModels.ProductionWindow;
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.Schedule.Production.UserControls;
+
+/// <summary>
+/// Interaction logic for ProductionLineScheduleWindow.xaml
+/// </summary>
+public partial class ProductionLineScheduleWindow
+{
+    /// <summary>
+    /// Only calls InitializeComponent. Nothing may be reached through named XAML elements before
+    /// that call returns.
+    /// </summary>
+    public ProductionLineScheduleWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+using OMS.Models.Commission.Shared;
+
+namespace OMS.UserControls.CommissionSettings;
+
+/// <summary>
+/// Interaction logic for ComplexCommissionControl.xaml
+/// </summary>
+public partial class ComplexCommissionControl : UserControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; this control adds no behaviour of its own.
+    /// </summary>
+    public ComplexCommissionControl()
+    {
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace OMS.UserControls.CommissionSettings.DetailedPanels;
+
+public partial class CommissionNotesDetailedPanel : UserControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; this panel adds no behaviour of its own.
+    /// </summary>
+    public CommissionNotesDetailedPanel()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,30 @@
+using OMS.Models.CommonModels;
+using OMS.Quoting.Models.Types;
+using OMS.Quoting.Types;
+using OMS.UserControls.CrmInventoryOverview.Dialogs;
+using OMS.Utils;
+using OMS.View.Core.Common.Helpers;
+using OMS.View.Core.Components.Base;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Utils;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OMS.UserControls.CrmInventoryOverview
+{
+    /// <summary>
+    /// Interaction logic for CrmInventoryOverviewSelectedCustomerControl.xaml
+    /// </summary>
+    public partial class CrmInventoryOverviewSelectedCustomerControl : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// The XAML declares a DataGrid named grid, and it stays null until InitializeComponent
+        /// runs.
+        /// </summary>
+        public CrmInventoryOverviewSelectedCustomerControl()
+        {
+            // Loads the XAML before the grid is used.
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using OMS.View.Core.Controls.AutoComplete;
+using OMS.ViewModels.Deposit.ViewModels;
+
+namespace OMS.UserControls.Deposit;
+
+public partial class MakeDepositEditWindow
+{
+    /// <summary>
+    /// InitializeComponent must run first; it creates CustomersCbx and AccountTransactionsDataGrid.
+    /// </summary>
+    public MakeDepositEditWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,15 @@
+using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.OrdersList;
+
+namespace OMS.UserControls.Dialogs;
+
+public partial class OrderNumberIsNotUniqueDialog : BaseDialogContent<object>
+{
+    /// <summary>
+    /// InitializeComponent builds the dialog body before the container shows it.
+    /// </summary>
+    public OrderNumberIsNotUniqueDialog()
+    {
+        InitializeComponent();
+    }
+}

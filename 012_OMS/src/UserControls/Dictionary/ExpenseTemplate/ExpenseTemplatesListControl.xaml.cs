@@ -1,0 +1,34 @@
+using OMS.UserControls.Common;
+using OMS.Domain.Entities.Expenses;
+using OMS.ViewModels.Core;
+using System.Collections.Generic;
+using System.Windows;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.DataGrid;
+using OMS.ViewModels.Core.UserControls.Common.Base;
+using OMS.ViewModels.Core.UserControls.Dictionary.ExpenseTemplate;
+
+namespace OMS.UserControls.Dictionary.ExpenseTemplate
+{
+    /// <summary>
+    /// Interaction logic for ExpenseTemplatesListControl.xaml
+    /// </summary>
+    public partial class ExpenseTemplatesListControl : BaseChildControl
+    {
+        #region public API ==========================================================================
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ExpenseTemplatesListControl"/> class.
+        /// </summary>
+        public ExpenseTemplatesListControl()
+        {
+            // Builds the XAML tree. This list carries no RoleAccess attribute, so it is not
+            // limited to a role here, unlike its edit form.
+            this.InitializeComponent();
+        }
+
+        #endregion public API =======================================================================
+    }
+}

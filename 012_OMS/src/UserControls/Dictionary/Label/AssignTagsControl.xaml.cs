@@ -1,0 +1,30 @@
+using OMS.Utils.Interfaces;
+using OMS.Utils.Models.Procurement.Position.PositionPrint;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils;
+using OMS.ViewModels.Core.Dictionary.Label;
+using OMS.ViewModels.Core.Procurement.Position.PositionPrint;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using SimpleInjector;
+using OMS.Core.Base;
+using OMS.Utils;
+
+namespace OMS.UserControls.Dictionary.Label
+{
+    /// <summary>
+    /// Interaction logic for AssignTagsControl.xaml
+    /// </summary>
+    public partial class AssignTagsControl : BaseChildControl
+    {
+        /// <summary>
+        /// Screen for assigning tags to labels. It declares no RoleAccess attribute, so tag
+        /// assignment is not role-gated at this level.
+        /// </summary>
+        public AssignTagsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

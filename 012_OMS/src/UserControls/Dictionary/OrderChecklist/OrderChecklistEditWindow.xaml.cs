@@ -1,0 +1,37 @@
+using OMS.UserControls.Settings.NumberingSeries;
+using OMS.Utils.Interfaces;
+using OMS.Utils.Models.Procurement.Position.PositionPrint;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Dictionary.OrderTermTemplate;
+using OMS.ViewModels.Core.Procurement.Position.PositionPrint;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using OMS.Resources;
+using OMS.Core.Base;
+using SimpleInjector;
+using OMS.Managers;
+using OMS.Utils;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+
+namespace OMS.UserControls.Dictionary.OrderChecklist
+{
+    /// <summary>
+    /// Interaction logic for OrderChecklistEditWindow.xaml
+    /// </summary>
+    [RoleAccess(UserRoles.ModuleDictionaryOrderTermTemplateMaintainer)]
+    public partial class OrderChecklistEditWindow : BaseChildControl
+    {
+
+        /// <summary>
+        /// Edit screen for order checklists. Its RoleAccess attribute names the order-term-template
+        /// maintainer role, so access follows that role rather than a checklist-specific one.
+        /// </summary>
+        public OrderChecklistEditWindow()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

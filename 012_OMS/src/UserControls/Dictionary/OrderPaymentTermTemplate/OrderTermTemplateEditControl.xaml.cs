@@ -1,0 +1,36 @@
+using OMS.UserControls.Settings.NumberingSeries;
+using OMS.Utils.Interfaces;
+using OMS.Utils.Models.Procurement.Position.PositionPrint;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Dictionary.OrderTermTemplate;
+using OMS.ViewModels.Core.Procurement.Position.PositionPrint;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using OMS.Resources;
+using OMS.Core.Base;
+using SimpleInjector;
+using OMS.Managers;
+using OMS.Utils;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+
+namespace OMS.UserControls.Dictionary.OrderPaymentTermTemplate
+{
+    /// <summary>
+    /// Interaction logic for OrderTermTemplateEditControl.xaml
+    /// </summary>
+    [RoleAccess(UserRoles.ModuleDictionaryOrderPaymentTermTemplateMaintainer)]
+    public partial class OrderTermTemplateEditControl : BaseChildControl
+    {
+        /// <summary>
+        /// Edit screen for payment-term templates. The RoleAccess attribute limits it to the
+        /// payment-term-template maintainer role; all editing logic lives behind XAML bindings.
+        /// </summary>
+        public OrderTermTemplateEditControl()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows.Controls;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Controls.List.ColumnWrapers;
+using OMS.Core.UserControls.Dictionaries;
+// ReSharper disable RedundantNameQualifier
+
+namespace OMS.UserControls.Dictionary.TaxItem
+{
+    /// <:description>
+    /// Interaction logic for TaxItemListControl.xaml
+    /// </:description>
+    public partial class TaxItemListControl : BaseChildControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Builds the tree declared in TaxItemListControl.xaml; no further setup happens in
+        /// code-behind.
+        /// </summary>
+        public TaxItemListControl()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace OMS.UserControls.LandedCost.DetailedPanels;
+
+public partial class LandedCostAddInvoiceDetailedPanel : UserControl
+{
+    /// <summary>
+    /// Loads the XAML; the panel has no code-behind logic.
+    /// </summary>
+    public LandedCostAddInvoiceDetailedPanel()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using OMS.Core.Base.Services.Abstractions.Dialogs;
+using OMS.Utils;
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.UserControls.MerchantSettings
+{
+    public partial class MerchantStoreSettingsWindow : BaseChildControl
+    {
+        public MerchantStoreSettingsWindow()
+        {
+            // No code-behind logic beyond loading the XAML.
+            InitializeComponent();
+        }
+    }
+}

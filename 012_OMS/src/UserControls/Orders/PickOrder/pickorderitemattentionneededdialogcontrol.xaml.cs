@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using OMS.Core.Base.Services.Abstractions.Dialogs;
+using OMS.View.Core.Controls.Dialog;
+using OMS.Utils;
+using OMS.ViewModels.PickOrder.Edit.Main;
+using OMS.Utils.Extensions;
+
+namespace OMS.UserControls.Orders.PickOrder
+{
+    /// <summary>
+    /// Interaction logic for PickOrderItemAttentionNeededDialogControl.xaml
+    /// </summary>
+    public partial class PickOrderItemAttentionNeededDialogControl : BaseDialogContent<object>
+    {
+        public PickOrderItemAttentionNeededDialogControl()
+        {
+            // The dialog result type is object, so callers get no typed value back from this
+            // content.
+            InitializeComponent();
+        }
+    }
+}

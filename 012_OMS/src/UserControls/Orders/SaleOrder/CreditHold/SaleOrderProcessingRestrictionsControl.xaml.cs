@@ -1,0 +1,24 @@
+using OMS.UIServices.Abstraction.SaleOrder.DialogModel.ProcessingRestriction;
+using OMS.View.Core.Services.Main.DialogService;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.SaleOrder.AdjustmentAndCreditHoldAndEmail;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.ProcessingRestrictions;
+using System.Windows;
+
+namespace OMS.UserControls.Orders.SaleOrder.CreditHold
+{
+    /// <summary>
+    /// Логика взаимодействия для SaleOrderProcessingRestrictionsControl.xaml
+    /// </summary>
+    public partial class SaleOrderProcessingRestrictionsControl : BaseChildControl
+    {
+        /// <summary>
+        /// Processing restrictions dialog. It adds nothing beyond InitializeComponent, so any
+        /// behaviour comes from the XAML and BaseChildControl.
+        /// </summary>
+        public SaleOrderProcessingRestrictionsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using OMS.Models.Shared.SaleOrder.ManualPaymentInfo;
+using OMS.UIServices.Abstraction.SaleOrder.DialogModel.SplitShipping;
+using OMS.View.Core.Services.Main.DialogService;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.SplitShipping;
+using System.Windows;
+
+namespace OMS.UserControls.Orders.SaleOrder.Dialogs
+{
+    /// <inheritdoc cref="SaleOrderSplitShippingDialogControl"/>
+    /// <summary>
+    ///     Логика взаимодействия для SaleOrderSplitShippingDialogControl.xaml
+    /// </summary>
+    public partial class SaleOrderSplitShippingDialogControl : BaseChildControl
+    {
+        /// <summary>
+        /// Split-shipping dialog. Everything apart from InitializeComponent is in the XAML and the
+        /// BaseChildControl base class.
+        /// </summary>
+        public SaleOrderSplitShippingDialogControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using OMS.QBO.Server.Enums;
+using OMS.QBO.Server.Services.Order;
+using OMS.UserControls.Orders.SaleOrder.Edit.Cost.Model.SoCosting;
+
+namespace OMS.UserControls.Orders.SaleOrder.Edit.Cost.DetailedPanel
+{
+    /// <summary>
+    /// Interaction logic for SaleOrderProfitAndLossDetailedPanelChannelFeesControl.xaml
+    /// </summary>
+    public partial class SaleOrderProfitAndLossDetailedPanelChannelFeesControl : UserControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Only loads the XAML for the channel fees section.
+        /// </summary>
+        public SaleOrderProfitAndLossDetailedPanelChannelFeesControl()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using OMS.QBO.Server.Enums;
+using OMS.QBO.Server.Services.Order;
+using OMS.UserControls.Orders.SaleOrder.Edit.Cost.Model.SoCosting;
+
+namespace OMS.UserControls.Orders.SaleOrder.Edit.Cost.DetailedPanel
+{
+    /// <summary>
+    /// Interaction logic for SaleOrderProfitAndLossDetailedPanelCommissionControl.xaml
+    /// </summary>
+    public partial class SaleOrderProfitAndLossDetailedPanelCommissionControl : UserControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Only loads the XAML for the commission section.
+        /// </summary>
+        public SaleOrderProfitAndLossDetailedPanelCommissionControl()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows.Threading;
+using OMS.View.Core.CustomAttributes;
+using OMS.View.Core.Extensions;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Logging;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
+
+namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
+{
+    public partial class PosOrderTagsDialog
+    {
+        /// <summary>
+        /// Behaviour comes from XAML and the shared dialog base.
+        /// </summary>
+        public PosOrderTagsDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

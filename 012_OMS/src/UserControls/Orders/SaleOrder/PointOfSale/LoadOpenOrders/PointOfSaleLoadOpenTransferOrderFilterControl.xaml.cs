@@ -1,0 +1,12 @@
+namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.LoadOpenOrders;
+
+public partial class PointOfSaleLoadOpenTransferOrderFilterControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML markup; filtering is handled through bindings.
+    /// </summary>
+    public PointOfSaleLoadOpenTransferOrderFilterControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.UserControls.Orders.SaleOrder.PointOfSale;
+
+public partial class PosCustomerListWindow : BaseChildControl
+{
+    /// <summary>
+    /// Code-behind holds only initialization; layout and bindings are declared in XAML.
+    /// </summary>
+    public PosCustomerListWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,25 @@
+using OMS.Domain.Models.Shared;
+using OMS.Domain.Models.Single;
+using OMS.View.Core;
+using OMS.View.Core.UserControls.Base;
+using OMS.VM.PurchaseOrderPayable;
+using OMS.VM.Vendors;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OMS.UserControls.PurchaseOrder.ContentControls;
+
+/// <summary>
+/// Interaction logic for PurchaseOrdersContentControl.xaml
+/// </summary>
+public partial class PurchaseOrdersContentControl : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML; list content and commands come from bindings set up in the markup and
+    /// data context.
+    /// </summary>
+    public PurchaseOrdersContentControl()
+    {
+        InitializeComponent();
+    }
+}

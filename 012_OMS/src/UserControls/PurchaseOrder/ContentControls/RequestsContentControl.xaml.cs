@@ -1,0 +1,30 @@
+using OMS.Application.Core;
+using OMS.CrossCutting;
+using OMS.Domain.Models;
+using OMS.Domain.Models.PurchaseOrder;
+using OMS.Domain.Models.Shared;
+using OMS.Domain.Models.Single;
+using OMS.View.Core;
+using OMS.VM.Core.Lists.Shared;
+using OMS.VM.PurchaseOrderPayable;
+using OMS.VM.Vendors;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OMS.UserControls.PurchaseOrder.ContentControls
+{
+    /// <summary>
+    /// Interaction logic for RequestsContentControl.xaml
+    /// </summary>
+    public partial class RequestsContentControl : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; request data and actions reach this control through bindings on its
+        /// data context, not through code here.
+        /// </summary>
+        public RequestsContentControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using DevExpress.XtraReports.UI;
+using OMS.Domain;
+using OMS.Reports;
+using OMS.Reports.DataSources;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+using OMS.View.Core.Helpers;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Helpers;
+using static OMS.Domain.Vendor;
+
+namespace OMS.UserControls.Reports;
+
+/// <summary>
+/// Interaction logic for PaymentsByVendorSummaryReportWindow.xaml
+/// </summary>
+
+public partial class PaymentsByVendorSummaryReportWindow : BaseChildControl
+{
+    /// <summary>
+    /// This view declares no RoleAccess attribute and its XAML has no filter control, only the
+    /// grid.
+    /// </summary>
+    public PaymentsByVendorSummaryReportWindow()
+    {
+        // InitializeComponent creates the named DataGrid; reading that field before this call
+        // finds null.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,21 @@
+using System.Text.Json;
+using OMS.Models.Shared.Base.Bases.Domains;
+using OMS.Resources;
+using OMS.View.Core.Controls.AutoComplete;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils.Helpers;
+using OMS.View.Core.Views.Core;
+
+namespace OMS.UserControls.Reports.QuickBooks;
+
+/// <summary>
+///     Interaction logic for QbAssetJournalSyncReportWindow.xaml
+/// </summary>
+public partial class QbAssetJournalSyncReportWindow : BaseChildControl
+{
+  /// <summary>
+  /// InitializeComponent creates the DataGrid from the markup. Code that loads sync rows into it
+  /// must run after this call.
+  /// </summary>
+  public QbAssetJournalSyncReportWindow() => InitializeComponent();
+}

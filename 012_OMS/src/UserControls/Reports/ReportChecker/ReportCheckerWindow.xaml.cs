@@ -1,0 +1,34 @@
+using System.Text.Json;
+using System.Windows;
+using System.Windows.Controls;
+using OMS.Models.Documents;
+using OMS.Models.Shared.Base.Bases.Domains;
+using OMS.Models.Shared.Enums.Documents;
+using OMS.Models.Views.Common;
+using OMS.Reports.Models.Report;
+using OMS.Reports.Processing.ReportChecker;
+using OMS.Resources;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Inventory;
+using OMS.View.Core.Controls.AutoComplete;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils.Helpers;
+using OMS.View.Core.Views.Core;
+
+namespace OMS.UserControls.Reports.ReportChecker;
+
+/// <summary>
+/// Interaction logic for ReportCheckerWindow.xaml
+/// </summary>
+public partial class ReportCheckerWindow:BaseChildControl
+{
+  /// <summary>
+  /// InitializeComponent loads a markup whose root Grid has no name, so this call creates no named
+  /// fields. Child content added from code must be attached after it, once the Grid exists.
+  /// </summary>
+  public ReportCheckerWindow()
+  {
+    InitializeComponent();
+  }
+}

@@ -1,0 +1,20 @@
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Reports;
+
+namespace OMS.UserControls.Reports
+{
+    /// <summary>
+    ///     Interaction logic for SalesBySizeSummaryReportWindow.xaml
+    /// </summary>
+    [RoleAccess(new UserRoles[] { UserRoles.SalesBySizeSummaryReport })]
+    public partial class SalesBySizeSummaryReportWindow : OMS.View.Core.UserControls.Base.BaseChildControl
+    {
+        // The RoleAccess attribute limits this screen to users holding the
+        // SalesBySizeSummaryReport role.
+        public SalesBySizeSummaryReportWindow()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

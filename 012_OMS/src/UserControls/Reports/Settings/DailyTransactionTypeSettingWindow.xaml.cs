@@ -1,0 +1,27 @@
+using System.Text.Json;
+using System.Windows;
+using OMS.Models.Shared.Base.Bases.Domains;
+using OMS.Models.Shared.Instance;
+using OMS.Reports;
+using OMS.Reports.Printing;
+using OMS.Resources;
+using OMS.Shared.Common.Managers;
+using OMS.View.Core.Controls.AutoComplete;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils.Helpers;
+using OMS.View.Core.Views.Core;
+
+namespace OMS.UserControls.Reports.Settings;
+
+/// <summary>
+///     Interaction logic for DailyTransactionTypeSettingWindow.xaml
+/// </summary>
+public partial class DailyTransactionTypeSettingWindow:BaseChildControl
+{
+  /// <summary>
+  /// InitializeComponent assigns CustomersCbx. As on the ECP settings screen, the markup declares
+  /// no DataGrid, so only the customer picker is available after this call.
+  /// </summary>
+  public DailyTransactionTypeSettingWindow()  => InitializeComponent();
+
+}

@@ -1,0 +1,18 @@
+using OMS.ViewModels.Core.Reports;
+
+namespace OMS.UserControls.Reports
+{
+    /// <summary>
+    ///     Interaction logic for SltSummaryReportWindow.xaml
+    /// </summary>
+    public partial class SltSummaryReportWindow : OMS.View.Core.UserControls.Base.BaseChildControl
+    {
+        /// <summary>
+        /// Carries no RoleAccess attribute; the constructor only loads the XAML.
+        /// </summary>
+        public SltSummaryReportWindow()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

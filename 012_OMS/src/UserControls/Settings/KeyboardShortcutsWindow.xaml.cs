@@ -1,0 +1,15 @@
+using OMS.View.Core.Enum;
+using OMS.View.Core.UserControls.Base;
+
+using System.Windows;
+
+namespace OMS.UserControls.Settings;
+
+public partial class KeyboardShortcutsWindow : BaseChildControl
+{
+    public KeyboardShortcutsWindow()
+    {
+        this.InitializeComponent();
+    }
+
+}

@@ -1,0 +1,17 @@
+using Microsoft.Win32;
+
+using OMS.Core;
+using OMS.Core.ViewModels.Base;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OMS.UserControls.Settings;
+
+public partial class ServerSettingsTab : UserControl
+{
+    public ServerSettingsTab()
+    {
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+using OMS.Resources.Languages;
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.UserControls.Ship
+{
+    public partial class AssignPickerControl : BaseChildControl
+    {
+        /// <summary>
+        /// Code-behind holds only XAML setup; any behaviour comes from the markup and its bindings.
+        /// </summary>
+        public AssignPickerControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

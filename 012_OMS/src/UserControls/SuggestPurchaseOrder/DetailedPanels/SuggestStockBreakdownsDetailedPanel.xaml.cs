@@ -1,0 +1,23 @@
+using OMS.UserControls.Inventory.DetailedPanels;
+using OMS.Utils.ExtensionMethods;
+using OMS.ViewModels.Base;
+using OMS.ViewModels.Common;
+using OMS.ViewModels.SuggestPurchaseOrder;
+using System.Windows.Controls;
+
+namespace OMS.UserControls.SuggestPurchaseOrder.DetailedPanels
+{
+    /// <summary>
+    /// Interaction logic for SuggestStockBreakdownsDetailedPanel.xaml
+    /// </summary>
+    public partial class SuggestStockBreakdownsDetailedPanel : UserControl
+    {
+        /// <summary>
+        /// Code-behind holds no logic; the breakdown content is bound in XAML.
+        /// </summary>
+        public SuggestStockBreakdownsDetailedPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace OMS.UserControls.Vendor;
+
+public partial class VendorContactCardTabContentControl : UserControl
+{
+    /// <summary>
+    /// Builds the tab content from XAML; named elements exist only afterwards.
+    /// </summary>
+    public VendorContactCardTabContentControl()
+    {
+        InitializeComponent();
+    }
+}

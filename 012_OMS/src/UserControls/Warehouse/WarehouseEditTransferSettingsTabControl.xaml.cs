@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace OMS.UserControls.Warehouse;
+
+public partial class WarehouseEditTransferSettingsTabControl : UserControl
+{
+    /// <summary>
+    /// Builds the tab from XAML; must precede any access to child elements.
+    /// </summary>
+    public WarehouseEditTransferSettingsTabControl()
+    {
+        InitializeComponent();
+    }
+}

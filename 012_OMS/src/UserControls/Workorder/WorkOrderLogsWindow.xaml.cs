@@ -1,0 +1,16 @@
+using OMS.Shared.Common.Dtos.Core;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.WorkOrder.Info;
+
+namespace OMS.UserControls.Workorder;
+
+public partial class WorkOrderLogsWindow : BaseChildControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; logs are supplied through bindings.
+    /// </summary>
+    public WorkOrderLogsWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,117 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Core.Ioc;
+using MireDex.Client.Utils;
+using OMS.Domain.Lists.BillTransaction;
+using OMS.Domain.Navigation.BillTransaction.BillTransactionQuickView;
+using OMS.Domain.Navigation.BillTransaction.PayBills;
+using OMS.Domain.ViewModels.Bill.BulkPayments.EditAreas;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Domain.Lists.Bill;
+using OMS.ViewModels.Core.DomainFactories.ViewServices.Transaction;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Navigation.Bill.BillTransactionQuickView;
+using OMS.ViewModels.Core.ViewModels.Bill.BulkPayments.BulkPaymentsQuickView;
+using OMS.ViewModels.Core.ViewModels.Bill.BulkPayments.BulkPaymentsQuickView.DetailedPanels;
+using OMS.ViewModels.Core.ViewModels.Navigation.Extensions;
+using OMS.Domain.Navigation.BillTransaction.BillTransactionQuickView.DetailedPanels;
+using OMS.ViewModels.Core.ViewModels.Base;
+using System;
+using System.Threading.Tasks;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common;
+using OMS.Domain.Models.Bill;
+using Domain.Common.ResultPattern;
+using MireDex.Client.Utils.ServiceResults;
+using MireDex.Client.Core.ViewModels.Services.ServiceResult;
+using OMS.Domain.Base.Exceptions;
+using OMS.Domain.Navigation.Bills;
+using OMS.View.Core.ViewModels.ViewService.ViewModalService;
+using OMS.Domain.Repositories.Bill.Base;
+using DevExpress.Mvvm.Native;
+using OMS.Domain.Base.EntityFramework.Extensions;
+using OMS.Domain.Navigation.Bill;
+using OMS.ViewModels.Core.Navigation.Bill;
+using OMS.ViewModels.Core.ViewModels;
+using OMS.ViewModels.Core.Domain.Factories.ViewServices.BillTransactionQuickView;
+using OMS.View.Core.ViewModels.ViewService;
+using M = OMS.ViewModels.Core.Resources.Strings.Messages;
+using OMS.Domain.ViewModels.Bill.BulkPayments.DetailedPanels;
+
+namespace OMS.ViewModels.Bill.BulkPayments.DetailedPanels;
+
+public class BillPaymentDetailedItemViewModel : EditViewModel<UnpaidBillListItemModel>
+{
+    #region Fields
+
+    /// <summary>
+    /// Held weakly so that this row does not keep its parent panel alive. ParentViewModel returns
+    /// null once the parent has been collected.
+    /// </summary>
+    private WeakReferenceEx<BillPaymentQuickViewDetailedPanelViewModel> _parentViewModel;
+
+    #endregion
+
+    #region Constructors
+
+    public BillPaymentDetailedItemViewModel(
+        ViewModels.Core.Validation.IValidationManager validationManager, 
+        ViewParams viewParams, 
+        NavigationManager navigationManager, 
+        OMS.Utils.Helpers.Messenger.Messenger messenger) 
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+    }
+    #endregion Constructors
+
+    #region Properties
+
+    /// <summary>
+    /// The command is fetched through GetAsyncCommand on every read instead of being built in the
+    /// constructor.
+    /// </summary>
+    public SimpleAsyncDelegateCommand OpenTransactionCommand => GetAsyncCommand(() => OpenTransactionCommand, OpenTransaction);
+    public BillPaymentQuickViewDetailedPanelViewModel ParentViewModel
+    {
+        // Every assignment wraps the value in a new weak reference. Assigning null therefore makes
+        // the getter return null.
+        set => _parentViewModel = new WeakReferenceEx<BillPaymentQuickViewDetailedPanelViewModel>(value);
+        get => _parentViewModel?.Target;
+    }
+
+    public int LineNumber { get; set; }
+    public string Number => Model?.BillNumber;
+    public DateTime? Date => Model?.BillDate;
+    public string Terms => Model?.PaymentTermsType;
+    public decimal? OriginalAmount => Model?.OriginalAmount;
+    public decimal? PaidAmount => Model?.PaidAmount;
+    /// <summary>
+    /// Null when there is no model, or when either the model's OpenBalance or its PaidAmount is
+    /// null, because lifted decimal subtraction yields null. For example, 500 open and 200 paid
+    /// displays as 300.
+    /// </summary>
+    public decimal? OpenBalance => Model?.OpenBalance - Model?.PaidAmount;
+
+
+    /// <summary>
+    /// Falls back to Unknown when there is no model, so callers never see a null type.
+    /// </summary>
+    public BusinessObjectType Type => Model?.Type ?? BusinessObjectType.Unknown;
+
+    #endregion
+    #region Methods
+
+    /// <summary>
+    /// Opens the pay-bills view for this row's bill through the globally resolved navigation
+    /// service.
+    /// </summary>
+    private async Task OpenTransaction()
+    {
+        var payBillsNav = new PayBillsNav();
+        // Model is dereferenced directly here, so this throws if the command runs before a model
+        // is set. The bill is identified by its Type and BillId.
+        payBillsNav.FromQuickView(new BillTransactionByTransactionIdQuickViewNav(Type, Model.BillId));
+        await Ioc.Get<INavigationManagerService>().GoToViewAsync(payBillsNav);
+    }
+    #endregion Methods
+}

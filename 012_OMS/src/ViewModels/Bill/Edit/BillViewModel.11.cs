@@ -1,0 +1,312 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel.DataAnnotations;
+using MireDex.Client.ViewModels;
+using Microsoft.VisualStudio.Threading;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Expense;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Vendor;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Dictionaries.ShipVia;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.Expense;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.Vendor.ShipTo;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.EntityCardAssociation;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Result;
+using OMS.ViewModels.Core.Service;
+using OMS.Client.Data;
+using OMS.Models.FrequentlyAskedQuestion;
+using OMS.Shared.Common.Enums.Account;
+using OMS.Shared.Common.Enums.Bill;
+using OMS.ViewModels.Core.Base.Interfaces.ShippingInfo;
+using OMS.Models.Shared.Options;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Utils;
+
+namespace OMS.ViewModels.Bill.Edit
+{
+    public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>,
+        ISyncEntityViewModel
+    {
+        public List<BillJournalEntryItemViewModel> BillJournalEntryItemViewModels
+        {
+            get => _billJournalEntryItemViewModels;
+            set => SetProperty(ref _billJournalEntryItemViewModels, value);
+        }
+
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
+        {
+            get => _chartOfAccounts;
+            set => SetProperty(ref _chartOfAccounts, value);
+        }
+
+        public ObservableRangeCollection<BillExpenseViewModel> Expences
+        {
+            get => _expences;
+            set => SetProperty(ref _expences, value);
+        }
+        public bool ItemsRadioButtonIsChecked
+        {
+            get => _itemsRadioButtonIsChecked;
+            set => SetProperty(ref _itemsRadioButtonIsChecked, value);
+        }
+        public IList<BillItemModel> DeletedItems { get; set; }
+        public bool ExpensesRadioButtonIsChecked
+        {
+            get => _expensesRadioButtonIsChecked;
+            set => SetProperty(ref _expensesRadioButtonIsChecked, value);
+        }
+        public PaymentTermDto PaymentTerm
+        {
+            get => Model.PaymentTerm;
+            set
+            {
+                // The due date and the discount-date properties are derived from the term and have
+                // no setters. They are refreshed only when the term actually changes.
+                if(SetProperty(() => PaymentTerm, Model, value))
+                {
+                    UpdateDueDate();
+                    RaisePropertyChanged(() => PaymentTermsDiscountDate);
+                    RaisePropertyChanged(() => ShowPaymentTermsDiscountDateWarning);
+                }
+            }
+        }
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms
+        {
+            get => _paymentTerms;
+            set => SetProperty(ref _paymentTerms, value);
+        }
+
+        /// <summary>
+        /// Null unless the term has both discount days and a discount and the bill has a date. For
+        /// a bill dated the 10th with DiscountDays 15, a plain term gives the 25th. A driven-date
+        /// term instead builds day 15 of the bill's own month and passes it to
+        /// GetDateForDrivenDate. The DateTime constructor throws if DiscountDays is zero or larger
+        /// than that month's length, for example 31 in a 30-day month.
+        /// </summary>
+        public DateTime? PaymentTermsDiscountDate => PaymentTerm?.DiscountDays.HasValue == true &&
+                                                    PaymentTerm.Discount.HasValue &&
+                                                    BillDate.HasValue
+            ? PaymentTerm.IsDrivenDate
+                ? GetDateForDrivenDate(new DateTime(BillDate.Value.Year, BillDate.Value.Month,
+                    PaymentTerm.DiscountDays.Value))
+                : BillDate.Value.AddDays(PaymentTerm.DiscountDays.Value)
+            : null;
+
+        /// <summary>
+        /// The warning shows only when today is strictly after the discount date and the bill is
+        /// not fully paid. On the discount date itself it stays off.
+        /// </summary>
+        public bool ShowPaymentTermsDiscountDateWarning
+        {
+            get
+            {
+                if (PaymentTermsDiscountDate.HasValue)
+                {
+                    if (DateTime.Today > PaymentTermsDiscountDate.Value)
+                    {
+                        return PaidAmount < Total;
+                    }
+                }
+
+                return false;
+            }
+        }
+
+        public bool IsNew
+        {
+            get => _isNew;
+            set => SetProperty(ref _isNew, value);
+        }
+        public bool IsView
+        {
+            get => _isView;
+            set => SetProperty(ref _isView, value);
+        }
+        public bool LandedCostWasAdded => Model.LandedCostWasAdded;
+        public bool AppliedAsLandedCost => Model.AppliedAsLandedCost;
+        public bool ConsignmentOrder => Model.ConsignmentOrder;
+        public bool CanUseAsLandedCost
+        {
+            get => _canUseAsLandedCost;
+            set => SetProperty(ref _canUseAsLandedCost, value);
+        }
+        public bool UseCartons
+        {
+            get => _useCartons;
+            set => SetProperty(ref _useCartons, value);
+        }
+        public bool AutomaticallyRoundUpQty { get; set; }
+        public bool HasUnlinkedLandedCost { get; set; }
+        public bool CanDeleteItems
+        {
+            get => _canDeleteItems;
+            set => SetProperty(ref _canDeleteItems, value);
+        }
+        public bool CanDeleteExpence
+        {
+            get => _canDeleteExpence;
+            set => SetProperty(ref _canDeleteExpence, value);
+        }
+        public bool СanChangeItem
+        {
+            get => _canChangeItem;
+            set => SetProperty(ref _canChangeItem, value);
+        }
+        public bool СanChangeVendor
+        {
+            get => _canChangeVendor;
+            set => SetProperty(ref _canChangeVendor, value);
+        }
+
+        public bool SkipSync
+        {
+            get => Model.SkipSync;
+            set => SetProperty(() => SkipSync, Model, value);
+        }
+
+        /// <summary>
+        /// TermsAndConditions is validated against a limit of 5000 characters.
+        /// </summary>
+        [StringLengthRule(5000, Order = 0)]
+        public string TermsAndConditions
+        {
+            get => Model.TermsAndConditions;
+            set => SetProperty(() => TermsAndConditions, Model, value);
+        }
+
+        public ObservableCollection<OrderNoteModel> Notes
+        {
+            get => Model.Notes;
+            set => SetProperty(() => Notes, Model, value);
+        }
+
+        /// <summary>
+        /// This is 0 when the notes collection is null, so bindings never see a null count.
+        /// </summary>
+        public int NotesCount => Notes?.Count ?? 0;
+
+        /// <summary>
+        /// A bill-level attention reason counts as one entry, and each flagged item adds one. A
+        /// reason plus two flagged items gives 3.
+        /// </summary>
+        public int AttentionEntriesCount =>
+            (HasAttentionNeededReason ? 1 : 0) +
+            (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
+        public BillType Type
+        {
+            get => Model.Type;
+            set => SetProperty(() => Type, Model, value);
+        }
+        public long? TagId
+        {
+            get => Model.TagId;
+            set => SetProperty(() => TagId, Model, value);
+        }
+        public string TagName
+        {
+            get => Model.TagName;
+            set => SetProperty(() => TagName, Model, value);
+        }
+        public string TagColor
+        {
+            get => Model.TagColor;
+            set => SetProperty(() => TagColor, Model, value);
+        }
+        public string TagHighlightColor
+        {
+            get => Model.TagHighlightColor;
+            set => SetProperty(() => TagHighlightColor, Model, value);
+        }
+
+        /// <summary>
+        /// A tag counts only when both its id and a non-empty name are present. An id alone is not
+        /// enough.
+        /// </summary>
+        public bool HasTag => Model?.TagId != null && !string.IsNullOrEmpty(Model.TagName);
+
+        public ObservableRangeCollection<LabelDto> RelatedGeneralTags
+        {
+            get => _relatedGeneralTags;
+            set => SetProperty(ref _relatedGeneralTags, value);
+        }
+
+        public long? AttentionNeededReasonId
+        {
+            get => Model.AttentionNeededReasonId;
+            set => SetProperty(() => AttentionNeededReasonId, Model, value);
+        }
+        public string AttentionNeededReasonName
+        {
+            get => Model.AttentionNeededReasonName;
+            set => SetProperty(() => AttentionNeededReasonName, Model, value);
+        }
+        public string AttentionNeededReasonDescription
+        {
+            get => Model.AttentionNeededReasonDescription;
+            set => SetProperty(() => AttentionNeededReasonDescription, Model, value);
+        }
+
+        /// <summary>
+        /// The same rule applies here: a reason needs both an id and a non-empty name.
+        /// </summary>
+        public bool HasAttentionNeededReason => Model?.AttentionNeededReasonId != null && !string.IsNullOrEmpty(Model.AttentionNeededReasonName);
+
+        public ObservableRangeCollection<DocumentTagDto> TagSuggestions
+        {
+            get => _tagSuggestions;
+            set => SetProperty(ref _tagSuggestions, value);
+        }
+
+        /// <summary>
+        /// The old tag is captured before SetProperty overwrites the field, so the confirmation
+        /// step still receives it. Assigning the value already held returns early and opens no
+        /// dialog.
+        /// </summary>
+        public DocumentTagDto SelectedTag
+        {
+            get => _selectedTag;
+            set
+            {
+                var oldTag = _selectedTag;
+                if (!SetProperty(ref _selectedTag, value))
+                {
+                    return;
+                }
+
+                // With _suppressTagAssign set, the tag goes straight onto the model with no
+                // dialog. Because the model is written directly, change notifications for the tag
+                // properties and HasTag are raised by hand.
+                if (_suppressTagAssign)
+                {
+                    Model.TagId = value?.Id;
+                    Model.TagName = value?.Name;
+                    Model.TagColor = value?.Color;
+                    RaisePropertyChanged(() => TagId);
+                    RaisePropertyChanged(() => TagName);
+                    RaisePropertyChanged(() => TagColor);
+                    RaisePropertyChanged(() => HasTag);
+                    return;
+                }
+
+                // Fire-and-forget: the setter returns before the dialog completes, so SelectedTag
+                // already holds the new value while confirmation is pending.
+                ConfirmTagSelectionViaDialog(value, oldTag).Forget();
+            }
+        }
+
+        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions
+        {
+            get => _attentionNeededReasonSuggestions;
+            set => SetProperty(ref _attentionNeededReasonSuggestions, value);
+        }
+    }
+}

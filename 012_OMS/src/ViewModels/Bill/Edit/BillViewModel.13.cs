@@ -1,0 +1,807 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Timers;
+using System.Windows;
+using CashRegister.Application.Contracts.Models.Payments;
+using DevExpress.Data.Async.Helpers;
+using Flurl.Http;
+using Microsoft.VisualStudio.Threading;
+using NLog;
+using OMS.Controls.NoteOrder;
+using OMS.Domain.Base;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models;
+using OMS.Domain.Models.AlternateItem;
+using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Dictionary;
+using OMS.Domain.Models.DocumentTags;
+using OMS.Domain.Models.Email;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.SerialItem;
+using OMS.Domain.Models.VendorCredit;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.CashRegister.Models;
+using OMS.Models.Shared.ECommerce;
+using OMS.Models.Shared.ECommerce.Models;
+using OMS.Models.Shared.ECommerce.Responses;
+using OMS.Models.Shared.FinishGood;
+using OMS.Models.Shared.Inventory;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.AlternateItem;
+using OMS.Models.Shared.Item.BaseItem;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.ItemPackage;
+using OMS.Models.Shared.ItemStock;
+using OMS.Models.Shared.LandedCost;
+using OMS.Models.Shared.Location;
+using OMS.Models.Shared.LotSerialNumber;
+using OMS.Models.Shared.LotSerialNumber.Base;
+using OMS.Models.Shared.MergedBills;
+using OMS.Models.Shared.MergedBills.Models;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.QuoteRequests;
+using OMS.Models.Shared.RecurringTransaction;
+using OMS.Models.Shared.RecurringTransaction.Models;
+using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.Schedule;
+using OMS.Models.Shared.UserWebOrders;
+using OMS.Models.Shared.VendorCredit;
+using OMS.Quoting.Models;
+using OMS.Reports;
+using OMS.Reports.Client;
+using OMS.Reports.HtmlClient;
+using OMS.Resources;
+using OMS.Server.ApiRequests.Shared;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Server.Requests.Shared.Models;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Interfaces;
+using OMS.Utils.ObservableRangeCollection;
+using OMS.View;
+using OMS.View.Core.DevEx.Interfaces.Printing;
+using OMS.View.Core.DevEx.Interfaces.Printing.Models;
+using OMS.View.Core.Interfaces;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Controls;
+using OMS.View.Core.UserControls.Editors;
+using OMS.View.Core.UserControls.EditWindows;
+using OMS.View.Core.UserControls.EditWindows.Editors;
+using OMS.View.Core.UserControls.EditWindows.EntityComboboxList;
+using OMS.View.Core.UserControls.ListControl;
+using OMS.View.Receiving.Controls.ReceivingNote.Commands;
+using OMS.View.Sales.UserControls.NotesControl;
+using OMS.View.Views.Windows.CreatePurchaseOrderFromReceivingNote;
+using OMS.ViewModels.Bill.DetailedPanels.AssignBillTag;
+using OMS.ViewModels.Bill.DetailedPanels.ChargesBackDetailedPanel;
+using OMS.ViewModels.Bill.DetailedPanels.ShowAttachedFiles;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enumerations;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.OrderItem.Interfaces;
+using OMS.ViewModels.Core.Base.Providers.OrderItemProvider;
+using OMS.ViewModels.Core.Customer.DetailedPanels.LinkedRecords;
+using OMS.ViewModels.Core.Customer.DetailedPanels.LinkedRecords.Models;
+using OMS.ViewModels.Core.CustomTagItems.DetailedPanel.Models;
+using OMS.ViewModels.Core.DetailedPanels.ActionsManager;
+using OMS.ViewModels.Core.DetailedPanels.AttachFile.Models;
+using OMS.ViewModels.Core.EditWindows.EditWindowsControl;
+using OMS.ViewModels.Core.EmailSending.MergedBills;
+using OMS.ViewModels.Core.EmailSending.MergedBills.Models;
+using OMS.ViewModels.Core.ExportSync;
+using OMS.ViewModels.Core.LandedCost.DetailedPanels;
+using OMS.ViewModels.Core.LandedCost.DetailedPanels.Models;
+using OMS.ViewModels.Core.ListUserControl.BehaviorFilters.Presets;
+using OMS.ViewModels.Core.ModuleManager;
+using OMS.ViewModels.Core.ModuleManager.Models;
+using OMS.ViewModels.Core.Notes.DetailedPanels;
+using OMS.ViewModels.Core.Notes.DetailedPanels.Models;
+using OMS.ViewModels.Core.OrderItemForFulfilllment.Interfaces;
+using OMS.ViewModels.Core.Output;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.DetailedPanels;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.QuotingOrder;
+using OMS.ViewModels.Core.Shipping.DetailedPanels;
+using OMS.ViewModels.Core.Shipping.DetailedPanels.Models;
+using OMS.ViewModels.Core.Shipping.Interface;
+using OMS.ViewModels.Customer;
+using OMS.ViewModels.DetailedPanels.AttentionNeededReasons;
+using OMS.ViewModels.eCommerce;
+using OMS.ViewModels.eCommerce.DetailedWindows.UserWebOrder;
+using OMS.ViewModels.eCommerce.DetailedWindows.UserWebOrder.Interface;
+using OMS.ViewModels.FinishedGoods.ComponentUsage;
+using OMS.ViewModels.FinishedGoods.ComponentUsage.Base;
+using OMS.ViewModels.FinishedGoods.DetailedPanels;
+using OMS.ViewModels.FinishedGoods.FinishedGoodsCalculated;
+using OMS.ViewModels.Freight.DetailedPanels.FreightCodeRegex;
+using OMS.ViewModels.Invoicing;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.Base;
+using OMS.ViewModels.Item.DetailedPanels.AlternateItem;
+using OMS.ViewModels.Item.DetailedPanels.CompatibleItemPackages;
+using OMS.ViewModels.Item.DetailedPanels.CustomerPriceHistory;
+using OMS.ViewModels.Item.RecommendedItem;
+using OMS.ViewModels.Item.RecommendedItem.Models;
+using OMS.ViewModels.ItemStock.LotItemStock.Model;
+using OMS.ViewModels.ItemStock.LotSerialItemStock;
+using OMS.ViewModels.ItemStock.LotSerialItemStock.DetailedPanels;
+using OMS.ViewModels.ItemStock.LotSerialItemStock.Models;
+using OMS.ViewModels.ItemStock.LotSerialStock;
+using OMS.ViewModels.ItemStock.LotSerialStock.Detailed;
+using OMS.ViewModels.ItemStock.LotSerialStock.Models;
+using OMS.ViewModels.ItemStock.SerialItemStock;
+using OMS.ViewModels.ItemStock.SerialItemStock.DetailedPanels;
+using OMS.ViewModels.ItemStock.SerialItemStock.Models;
+using OMS.ViewModels.ItemStock.SerialStock;
+using OMS.ViewModels.ItemStock.SerialStock.Detailed;
+using OMS.ViewModels.ItemStock.SerialStock.Models;
+using OMS.ViewModels.Location;
+using OMS.ViewModels.Location.Filters;
+using OMS.ViewModels.MergedBills.DetailedPanels.MergedBillsToStandard;
+using OMS.ViewModels.MergedBills.DetailedPanels.StandardBillToMergedBill;
+using OMS.ViewModels.Notes.DetailedPanels;
+using OMS.ViewModels.OrderItemForFulfillment.UserControl;
+using OMS.ViewModels.Output;
+using OMS.ViewModels.Purchasing.PurchaseOrder.DetailedPanels;
+using OMS.ViewModels.QuoteRequest.DetailedRequest;
+using OMS.ViewModels.QuoteRequest.DetailedRequest.Models;
+using OMS.ViewModels.RecurringTransaction;
+using OMS.ViewModels.RecurringTransaction.Models;
+using OMS.ViewModels.RecurringTransaction.RepeatPatternOptions;
+using OMS.ViewModels.RecurringTransaction.RepeatPatternOptions.Base;
+using OMS.ViewModels.Schedule;
+using OMS.ViewModels.Schedule.DetailedPanels;
+using OMS.ViewModels.Schedule.DetailedPanels.Models;
+using OMS.ViewModels.Scheduling;
+using OMS.ViewModels.Store.DetailedPanels;
+using OMS.ViewModels.Store.DetailedPanels.Models;
+using OMS.ViewModels.Store.EditWindow;
+using OMS.ViewModels.Store.EditWindow.Base;
+using OMS.ViewModels.UnitOfMeasure;
+using OMS.ViewModels.VendorCredit.DetailedPanels;
+using OMS.ViewModels.VendorCredit.DetailedPanels.Models;
+using OMS.ViewModels.VendorCredit.DetailedPanels.UnappliedOrderForVendorPanel;
+using OMS.ViewModels.VendorCredit.Models;
+using Sys.WeighingScaleManager;
+
+namespace OMS.ViewModels.Bill.Edit
+{
+    /// <summary>
+    /// BillViewModel
+    /// </summary>
+	public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IAskAndQuickSaveViewModel<BillModel>, IPaymentBasedViewModel
+	{
+        private void ShowLandedCostInfoDetailedPanel(BillItemViewModel item)
+        {
+            // Description is the text of the line's first description, or null when it has none.
+            var model = new LandedCostInfoDetailedPanelModel
+            {
+                Id = item.Model.Id,
+                ItemName = item.SelectedItem?.Name,
+                Description = item.Model.Descriptions.FirstOrDefault()?.Text,
+                LinkedLandedCostDocuments = item.Model.LandedCostDocuments
+            };
+            LandedCostInfoDetailedPanelViewModel.Show(model);
+        }
+
+        private void LandedCostInfoDetailedPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            if (ViewParams.HasValue<LandedCostInfoDetailedPanelModel>("OutputParameter"))
+            {
+                var result = ViewParams.Get<LandedCostInfoDetailedPanelModel>("OutputParameter");
+
+                // The returned panel model is matched back to its line by Model.Id. If no line
+                // matches, nothing is updated.
+                var item = OrderItems.FirstOrDefault(x => x.Model.Id == result?.Id);
+                item?.UpdateLandedCostDocuments(result.LinkedLandedCostDocuments);
+            }
+        }
+
+        private void ShowLinkedLandedCost()
+        {
+            BillLandedCostLinkedDetailedPanelViewModel.Show(LandedOrderLinkedToDocuments);
+        }
+
+        private void BillLandedCostLinkedDetailedPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            if (ViewParams.HasValue<IList<LandedCostOrderLinkedDocumentModel>>("OutputParameter"))
+            {
+                var result = ViewParams.Get<IList<LandedCostOrderLinkedDocumentModel>>("OutputParameter");
+
+                // A shorter returned list means at least one landed cost link was removed, so the
+                // flag is raised. For example, 3 links before and 2 returned sets it. It is only
+                // ever set to true here, never cleared. When the model list is null the comparison
+                // is false and the flag stays as it was.
+                if (Model.LandedOrderLinkedToDocuments?.Count > result.Count)
+                {
+                    HasUnlinkedLandedCost = true;
+                }
+                Model.LandedOrderLinkedToDocuments = result;
+                // The list is replaced, not edited in place, so the change must be raised for
+                // bound views.
+                RaisePropertyChanged(() => LandedOrderLinkedToDocuments);
+            }
+        }
+
+        private async void OpenLandedCostWindow(BaseChildControl window)
+        {
+            try
+            {
+                var childWindow = window;
+                
+                if (childWindow != null)
+                {
+                    // Closing is cancelled while the child still reports unsaved changes. Each
+                    // call adds another handler to the window passed in.
+                    childWindow.Closing += (_, e) =>
+                    {
+                        if (childWindow.RequiresSave())
+                        {
+                            e.Cancel = true;
+                        }
+                    };
+                    var parameters = new ParameterModel
+                    {
+                        { "CloseParameter", CloseParameter.Ignorable }
+                    };
+
+                    childWindow.RefreshData(parameters);
+
+                    childWindow.BrowseWindow();
+                }
+            }
+            finally
+            {
+                // Clears the busy state on every path, including when no window is given.
+                Wait(false);
+            }
+        }
+
+        private async void SaveBillNumber()
+        {
+            try
+            {
+                Wait(true);
+
+                var model = new Server.Requests.Shared.Models.BillNumberModel()
+                {
+                    BillId = Model.Id.Value,
+                    BillNumber = Model.Number
+                };
+
+                var request = new SaveBillNumberCommand(model);
+                // Only the number is saved, through its own command, not the whole bill. A null
+                // Model.Id throws inside the try and ends in the general catch with the same
+                // message.
+                var response = await _commandApi.ExecuteAsync<SaveBillNumberCommand, ApiCommandResult>(request);
+            }
+            catch (FlurlHttpException httpException)
+            {
+                // For HTTP failures the server's response body is logged instead of the exception.
+                _logger.Error(httpException.Call.ErrorResponseBodyText);
+                _messageDialog.Show(Dictionary.m_couldNotSaveBillNumber, MessageType.Error);
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex);
+                _messageDialog.Show(Dictionary.m_couldNotSaveBillNumber, MessageType.Error);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        private bool CanSaveBillNumber()
+        {
+            // Allowed only for proforma bills whose Number has no validation errors. It is false
+            // until ValidationManager exists.
+            return ValidationManager is not null
+                   && !ValidationManager.CheckErrors(() => Number)
+                   && IsProforma;
+        }
+
+        private void DeleteOrderItems()
+        {
+            // A line linked to consignment blocks the whole delete, including its group.
+            if (SelectedOrderItem is { LinkedToConsignment: true })
+            {
+                _messageDialog.Show(Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Info);
+
+                return;
+            }
+
+            switch (SelectedOrderItem)
+            {
+                case BillGroupItemViewModel bgivm:
+                    {
+                        var itemsToDelete = new List<BillItemViewModel>();
+
+                        itemsToDelete.AddRange(bgivm.GroupItems);
+                        itemsToDelete.Add(bgivm.FooterItem);
+                        itemsToDelete.Add(bgivm);
+
+                        // Only the header's model is queued in DeletedItems. The sub lines and
+                        // footer are removed from the grid only.
+                        if (bgivm.Model.Id.HasValue)
+                        {
+                            DeletedItems.Add(bgivm.Model);
+                        }
+
+                        OrderItems.RemoveRange(itemsToDelete);
+
+                        break;
+                    }
+                case BillGroupSubItemViewModel bgsivm:
+                    {
+                        if (SelectedOrderItem?.Model?.Id.HasValue ?? false)
+                        {
+                            DeletedItems.Add(SelectedOrderItem.Model);
+                        }
+
+                        // Removing the last sub line removes the whole group: header, footer and
+                        // the line itself.
+                        if (bgsivm.HeaderItem.GroupItems.Count == 1)
+                        {
+                            var itemsToDelete = new List<BillItemViewModel>()
+                                {
+                                    bgsivm.HeaderItem,
+                                    bgsivm.HeaderItem.FooterItem,
+                                    SelectedOrderItem
+                                };
+
+                            OrderItems.RemoveRange(itemsToDelete);
+                        }
+                        else
+                        {
+                            // The line leaves GroupItems before UpdateGroupItemsQty runs, so the
+                            // header quantity no longer counts it.
+                            bgsivm.HeaderItem.GroupItems.Remove(bgsivm);
+
+                            OrderItems.Remove(SelectedOrderItem);
+
+                            bgsivm.HeaderItem.UpdateGroupItemsQty();
+                        }
+
+                        break;
+                    }
+                default:
+                    {
+                        if (SelectedOrderItem?.Model?.Id.HasValue ?? false)
+                        {
+                            DeletedItems.Add(SelectedOrderItem.Model);
+                        }
+
+                        OrderItems.Remove(SelectedOrderItem);
+
+                        break;
+                    }
+            }
+
+            // Row numbers, totals and counts are recomputed after every branch, because lines have
+            // left OrderItems.
+            UpdateRowNumbers();
+            UpdateTotal();
+            UpdateCounts();
+        }
+
+        private async Task CreatePurchaseOrderByBill()
+        {
+            try
+            {
+                Wait(true);
+
+                var response = await _purchaseOrderService.CreatePurchaseOrderByBill(Model.Id);
+
+                if (response != null)
+                {
+                    // The id goes into ViewParams before navigation so the purchase order screen
+                    // can pick it up. A null response opens nothing.
+                    ViewParams["PurchaseOrderId"] = response;
+                    _navigationExplorer.ShowPurchaseOrder();
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        private async Task CreateVendorCreditByBill()
+        {
+            // Unsaved bills have no id to build a credit from, so nothing happens.
+            if (Model.Id is null)
+            {
+                return;
+            }
+
+            try
+            {
+                Wait(true);
+
+                var items = OrderItems
+                    .Where(x => !x.IsEmptyItem && x.Selected)
+                    .ToList();
+
+                // Only lines with no merged items send their own id here.
+                var selectedItemIds = items
+                    .Where(x => x.Model.Id.HasValue && x.Model.MergedItems.IsEmpty())
+                    .Select(x => x.Model.Id.Value)
+                    .ToList();
+
+                var mergedItemIds = items
+                    .Where(x => x.Model.MergedItems.IsNotEmpty())
+                    .SelectMany(x => x.Model.MergedItems)
+                    .Where(x => x.Id.HasValue)
+                    .Select(x => x.Id.Value)
+                    .ToList();
+
+                // Union drops duplicate ids. Unsaved lines without merges have no id and are left
+                // out, so the list can be empty.
+                var billItemIds = selectedItemIds.Union(mergedItemIds).ToList();
+
+                var response = await _vendorCreditService.CreateVendorCreditByBill(Model.Id.Value, billItemIds);
+
+                // A null VendorCredit means the server refused, and its ErrorReason is shown as a
+                // warning.
+                if (response.VendorCredit != null)
+                {
+                    ViewParams["InputModel"] = response.VendorCredit;
+                    ViewParams["CreatedFromBill"] = true;
+
+                    _navigationExplorer.ShowVendorCreditDialog();
+
+                    // The bill is reloaded after ShowVendorCreditDialog returns.
+                    await RefreshDataInternal(false);
+                }
+                else
+                {
+                    _messageDialog.Show(response.ErrorReason, MessageType.Warning);
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        private void ViewItemPriceHistory(BillItemViewModel orderItem)
+        {
+            // Item, vendor and unit may each be null when the line or vendor is not yet chosen.
+            var parameters = new VendorPriceHistoryPanelInputParams
+            {
+                ItemId = orderItem?.SelectedItem?.Id,
+                VendorId = SelectedVendor?.Id,
+                UnitOfMeasureId = orderItem?.SelectedUnitOfMeasure?.Id,
+            };
+            PriceHistoryDetailedPanelViewModel.ShowTabMode(parameters, true);
+        }
+
+        private void OpenNotesDialog()
+        {
+            new EditNoteCommand().Execute(new EditNoteModel()
+            {
+                Notes = Notes,
+                Description = null,
+                BusinessObjectType = BusinessObjectType,
+                ShowTags = false,
+                ShowDescriptions = false,
+                Tags = new ObservableCollection<TagModel>()
+            });
+
+            // The dialog may have changed the notes, so the count is raised again afterwards.
+            RaisePropertyChanged(nameof(NotesCount), false, true);
+        }
+
+        private List<AttentionNeededEntryModel> BuildAttentionEntries()
+        {
+            // Combines the bill-level reason with per-line reasons. Empty lines are excluded.
+            return AttentionNeededEntryBuilder.Build(
+                HasAttentionNeededReason,
+                Model.Id,
+                Model.AttentionNeededReasonName,
+                Model.AttentionNeededReasonDescription,
+                Model.AttentionNeededCreatedDate,
+                Model.AttentionNeededUserName,
+                OrderItems.Where(x => !x.IsEmptyItem),
+                OMS.Shared.Common.Enums.BusinessObjectType.Bill,
+                OMS.Shared.Common.Enums.BusinessObjectType.BillItem);
+        }
+
+        private async Task OpenAttentionNeededDialog()
+        {
+            var removed = await _tagAttentionController.OpenAttentionNeededDialog(
+                BuildAttentionEntries(),
+                OMS.Shared.Common.Enums.BusinessObjectType.Bill);
+
+            // A null or empty result means nothing was cleared, so no properties change and no
+            // message is sent.
+            if (removed == null || removed.Count == 0)
+            {
+                return;
+            }
+
+            ApplyRemovedAttentionEntries(removed);
+        }
+
+        private void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+        {
+            foreach (var entry in removed)
+            {
+                // A whole-bill entry clears all five reason fields on the model.
+                if (entry.IsWholeBill)
+                {
+                    Model.AttentionNeededReasonId = null;
+                    Model.AttentionNeededReasonName = null;
+                    Model.AttentionNeededReasonDescription = null;
+                    Model.AttentionNeededCreatedDate = null;
+                    Model.AttentionNeededUserName = null;
+                    // The flag is set only around this assignment and reset in finally, so it
+                    // cannot stay set if the setter throws.
+                    _suppressAttentionNeededReasonAssign = true;
+                    try
+                    {
+                        SelectedAttentionNeededReason = null;
+                    }
+                    finally
+                    {
+                        _suppressAttentionNeededReasonAssign = false;
+                    }
+                    RaisePropertyChanged(() => AttentionNeededReasonId, false, true);
+                    RaisePropertyChanged(() => AttentionNeededReasonName, false, true);
+                    RaisePropertyChanged(() => AttentionNeededReasonDescription, false, true);
+                    RaisePropertyChanged(() => HasAttentionNeededReason, false, true);
+                }
+                else
+                {
+                    // A line entry is matched by Model.Id. Entries whose line is no longer present
+                    // are skipped.
+                    var lineItem = OrderItems.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
+                    if (lineItem != null)
+                    {
+                        lineItem.AttentionNeededReason = null;
+                    }
+                }
+            }
+
+            RaisePropertyChanged(() => AttentionEntriesCount, false, true);
+            // Sent once, after all entries are applied.
+            Messenger.Send(EventMessageTypes.BillAttentionNeededChanged, Model);
+        }
+
+        private async void SetItemListCost()
+        {
+            try
+            {
+                Wait(true);
+
+                if (OrderItems is not null)
+                {
+                    // An item selected on several lines appears several times in the list sent.
+                    var itemIds = OrderItems
+                        .Where(x => x.SelectedItem is not null && x.Selected)
+                        .Select(x => x.SelectedItem.Id).ToList();
+
+                    var itemRequest = new ClearItemsListPriceCommand(itemIds, true);
+                    await _commandApi.ExecuteAsync<ClearItemsListPriceCommand, ApiCommandResult>(itemRequest);
+
+                    // The cost is taken from the SelectedItem objects already loaded. Nothing from
+                    // the command response is read.
+                    foreach (var item in OrderItems.Where(x => x.SelectedItem is not null && x.Selected))
+                    {
+                        var foundItem = OrderItems.FirstOrDefault(p => p.SelectedItem != null && p.SelectedItem.Id == item.SelectedItem.Id);
+                        if (foundItem != null)
+                        {
+                            foundItem.ListCost = item.SelectedItem.ListCost;
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        private async void SetItemLastCost()
+        {
+            try
+            {
+                Wait(true);
+
+                if (OrderItems is not null)
+                {
+                    var itemIds = OrderItems
+                        .Where(x => x.SelectedItem is not null && x.Selected)
+                        .Select(x => x.SelectedItem.Id).ToList();
+
+                    var itemRequest = new AssignLastCostToPropertyProductCostCommand(itemIds);
+
+                    await _commandApi.ExecuteAsync<AssignLastCostToPropertyProductCostCommand, ApiCommandResult>(itemRequest);
+
+                    // Lines are refreshed one at a time, each awaited, after the command
+                    // completes.
+                    foreach (var item in OrderItems.Where(x => x.SelectedItem is not null && x.Selected))
+                    {
+                        var foundItem = OrderItems.FirstOrDefault(p => p.SelectedItem != null && p.SelectedItem.Id == item.SelectedItem.Id);
+
+                        if (foundItem != null)
+                        {
+                            await RefreshItem(item.Model.ItemId, foundItem.Model, ItemIdBehaviorType.RefreshData);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+        private bool CanSetItemListCost()
+        {
+            // Needs at least one selected line with an item id. It is false when OrderItems is
+            // null.
+            return OrderItems?.Any(x => x.SelectedItem?.Id != null && x.Selected) == true;
+        }
+
+        private void BillActionsManagerPanel_Saved(object sender, EventArgs e)
+        {
+            // An event handler cannot await, so the async work runs fire-and-forget.
+            BillActionsManagerPanelSaved().Forget();
+        }
+
+        private async Task BillActionsManagerPanelSaved()
+        {
+            var actionManagerResult = ViewParams.Get<ActionModel>("ActionsManagerResult");
+            // Without a result nothing is saved, and only the busy state is cleared.
+            if (actionManagerResult is null)
+            {
+                Wait(false);
+
+                return;
+            }
+
+            Wait(true);
+
+            var skipClose = false;
+
+            // Any print or email output, or an explicit SkipClose, keeps the window open after
+            // saving.
+            if (actionManagerResult.OutputAction != ActionsManagerNextActionOutput.ToNone || actionManagerResult.SkipClose)
+            {
+                skipClose = true;
+            }
+
+            var saveSuccess = true;
+
+            // Save and SaveAndSend differ only in the second argument. Any other NextAction skips
+            // saving and counts as success.
+            if (actionManagerResult.NextAction == ActionsManagerNextAction.Save)
+            {
+                saveSuccess = await SaveInternal(null, false, true, actionManagerResult.Reason, actionManagerResult.DeleteLinkedFreightItems, skipClose: skipClose);
+            }
+            else if (actionManagerResult.NextAction == ActionsManagerNextAction.SaveAndSend)
+            {
+                saveSuccess = await SaveInternal(null, true, true, actionManagerResult.Reason, actionManagerResult.DeleteLinkedFreightItems, skipClose: skipClose);
+            }
+
+            // A failed save stops here, before print, email, the BillEdited message, refresh or
+            // close.
+            if (saveSuccess == false)
+            {
+                Wait(false);
+
+                return;
+            }
+
+            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToPrinder)
+            {
+                await PrintReport();
+            }
+
+            if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToEmail)
+            {
+                await EmailReport();
+            }
+
+            // Sent whenever the save did not fail, including when no save ran.
+            Messenger.Send(EventMessageTypes.BillEdited, Model);
+
+            // The busy state is cleared before refreshing or closing.
+            Wait(false);
+
+            // Cancel reloads the bill instead of closing it. Every other action closes the window
+            // unless skipClose was set.
+            if (actionManagerResult.NextAction == ActionsManagerNextAction.Cancel)
+            {
+                // refresh
+                RefreshDataInternal(false).Forget();
+            }
+            else if (!skipClose)
+            {
+                _navigationExplorer.CloseOwnerByViewModel(this);
+            }
+        }
+
+        private bool CanShowActionsManager()
+        {
+            // Only saved, non-template bills qualify.
+            if (!Model.Id.HasValue)
+            {
+                return false;
+            }
+
+            if (Model.RecurringTemplate)
+            {
+                return false;
+            }
+
+            // Lines queued for deletion alone are enough to enable it.
+            if (DeletedItems.Any())
+            {
+                return true;
+            }
+
+            var otemp = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+            if (otemp.Any(x =>
+            {
+                // Lines without OriginalQty are ignored. For example, OriginalQty 10 with Qty 8
+                // enables it.
+                if (x.OriginalQty.HasValue)
+                {
+                    return x.OriginalQty != x.Qty;
+                }
+                return false;
+            }))
+            {
+                return true;
+            }
+
+            // New lines, which have no Id yet, also enable it.
+            if (otemp.Where(x => !x.Id.HasValue).Count() > 0)
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        private void BulkRoundUp()
+        {
+            // Only selected, non-empty lines are rounded.
+            OrderItems.Where(x => !x.IsEmptyItem && x.Selected)
+                .ToList()
+                .ForEach(x => x.Roundup());
+        }
+
+        private bool CanBulkRoundUp()
+        {
+            var oi = OrderItems?.Where(x => !x.IsEmptyItem && x.Selected).ToList();
+
+            // Rounding applies only when cartons are in use and at least one line is selected.
+            return UseCartons
+                && oi?.Any() == true;
+        }
+	}
+}

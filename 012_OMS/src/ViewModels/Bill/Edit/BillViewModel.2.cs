@@ -1,0 +1,480 @@
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Bill;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Bill;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.ItemDataRanges;
+using OMS.Models.Shared.ItemLocation;
+using OMS.Models.Shared.LandedCost;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.SecondaryVendor;
+using OMS.Models.Shared.Security;
+using OMS.Models.Shared.Setting.AutoPopulation;
+using OMS.Models.Shared.Setting.PJ;
+using OMS.Models.Shared.Task;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.VendorProduct;
+using OMS.Models.Shared.Warehouse;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Bill;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Models;
+using OMS.Utils;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Dictionaries;
+using OMS.ViewModels.Core.Items.Base;
+using OMS.ViewModels.Core.LandedCost;
+using OMS.ViewModels.Core.LandedCost.DetailedPanels;
+using OMS.ViewModels.Core.Messages.Templates;
+using OMS.ViewModels.Core.Notes.Messages;
+using OMS.ViewModels.Core.OrderAllocation;
+using OMS.ViewModels.Core.Payments.Panels;
+using OMS.ViewModels.Core.PlatformHub;
+using OMS.ViewModels.Core.TaskCenter;
+using OMS.ViewModels.Cross.Bin;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.LandedCost.DetailedPanels;
+using OMS.ViewModels.Messages;
+using OMS.ViewModels.Vendors.DetailedPanels;
+using Flurl.Http;
+using NLog;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Xpf.Core;
+using OMS.Domain.Models.VendorItem;
+using OMS.Shared.Common.Constants;
+using OMS.ViewModels.Items;
+using OMS.Models.Shared.Attachment;
+using OMS.Shared.Common;
+using OMS.Domain.Models.LandedCosts;
+using OMS.Models.Shared.ChartOfAccount.Payee;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Notes.DetailedPanels;
+using OMS.ViewModels.Core.Notes.NotesListItemPreview;
+using OMS.ViewModels.Core.Messages.BackgroundMessageHandlers.Bill;
+using OMS.ViewModels.Vendors.Dialogs;
+using Task = System.Threading.Tasks.Task;
+using OMS.ViewModels.Core.Base.Interfaces.Touchscreen;
+using OMS.ViewModels.Core.Base.ItemTransferTransactionPanel;
+using OMS.ViewModels.Core.Item.Interfaces;
+using OMS.ViewModels.Core.Orders;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.Shared.Common.Enums.Items.VendorProduct;
+using OMS.ViewModels.Payments.DetailedPanels;
+using OMS.Models.Shared.BinLocation;
+using OMS.ViewModels.Bill.Edit.ActionsManager;
+using OMS.ViewModels.Bill.Edit.CustomerSales;
+using OMS.ViewModels.Bill.Edit.ProfitAndLoss;
+using OMS.ViewModels.Bill.Edit.BillProductReceiving;
+using OMS.ViewModels.Orders.Currency;
+using OMS.ViewModels.Core.Popups.Account;
+using OMS.ViewModels.Core.Popups.Attachment;
+using OMS.Shared.Common.Constants.DocumentContent;
+using OMS.ViewModels.Core.Popups.Base;
+using OMS.ViewModels.Core.Popups.ChartOfAccount;
+using OMS.ViewModels.Core.Popups.Item;
+using OMS.ViewModels.Core.Popups.Item.Edit.Tabs.Bins;
+using OMS.ViewModels.Core.Popups.TaskCenter;
+using OMS.Models.Shared.Item.Detailed;
+using OMS.Shared.Common.Enums.LandedCost;
+using OMS.ViewModels.Core.Queries.ItemQueries;
+using OMS.Client.Data.OrderHistory;
+using OMS.Client.Data.Models.Task;
+using OMS.Domain.Models.Task;
+using OMS.ECommerce.Models.Integration.Pipe;
+using OMS.Shared.Common.Enums.Files;
+using OMS.Shared.Common.Enums.Inventory;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Enums.ECommerce.Messaging;
+using OMS.Shared.Common.Extensions;
+using OMS.ViewModels.Core.Items.FloatingUnitsPanel;
+using OMS.ViewModels.Measurements.Measurements;
+using OMS.ViewModels.Measurements.Unit;
+using Attribute = System.Attribute;
+using OMS.ViewModels.Core.Popups.Base.BaseFilter;
+using OMS.ViewModels.Cross.FloatingUnitsPanel;
+using DevExpress.Xpf.Docking;
+using OMS.ViewModels.Dictionaries;
+using OMS.ViewModels.Core.Attachment.LinkedAttachments;
+using OMS.ViewModels.Core.Base.ItemTransferTransactionPanel.Helpers;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.TransactionPanel;
+using OMS.View.Core.UserControls.Base;
+using MireDex.Client.Commands;
+
+namespace OMS.ViewModels.Bill.Edit
+{
+    public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>, ISyncEntityViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<BillModel>, IPaymentBasedViewModel
+    {
+        public DelegateCommand OpenVendorListCommand => GetCommand(() => OpenVendorListCommand, OpenVendorList, CanOpenVendorList);
+
+        /// <summary>
+        /// Item expense linking runs asynchronously and is gated by CanItemLinkExpenses.
+        /// </summary>
+        public SimpleAsyncDelegateCommand LinkItemExpensesCommand => GetAsyncCommand(() => LinkItemExpensesCommand, LinkExpenses, CanItemLinkExpenses);
+
+        public DelegateCommand LinkExpenceExpensesCommand => GetCommand(() => LinkExpenceExpensesCommand, LinkExpenceExpenses, CanLinkExpenceExpenses);
+
+        public DelegateCommand LostFocusVendorEmailCommand => GetCommand(() => LostFocusVendorEmailCommand, LostFocusVendorEmail);
+
+        public DelegateCommand OpenTasksListCommand => GetCommand(() => OpenTasksListCommand, OpenTasksList);
+
+        public DelegateCommand OpenCustomerSalesCommand => GetCommand(() => OpenCustomerSalesCommand, OpenCustomerSales);
+
+        public DelegateCommand AddNewUserTaskCommand => GetCommand(() => AddNewUserTaskCommand, AddNewUserTask);
+
+        public DelegateCommand CompletedTasksListCommand => GetCommand(() => CompletedTasksListCommand, CompletedTasksList, CanOpenCompletedTask);
+
+        public DelegateCommand DeleteOrderCommand => GetCommand(() => DeleteOrderCommand, DeleteOrder);
+
+        public DelegateCommand ConvertInReviewCommand => GetCommand(() => ConvertInReviewCommand, ConvertInReview);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchWarehouseByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchWarehouseByNameCommand, SearchWarehouses);
+
+        public DelegateCommand AddNewWarehouseCommand => GetCommand<DelegateCommand, string>(() => AddNewWarehouseCommand, AddNewWarehouse);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchPaymentTermsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchPaymentTermsByNameCommand, SearchPaymentTermsByName);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchTagsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchTagsByNameCommand, SearchTagsByName);
+
+        public DelegateCommand AddNewTagCommand => GetCommand<DelegateCommand, string>(() => AddNewTagCommand, AddNewTag);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchAttentionNeededReasonsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAttentionNeededReasonsByNameCommand, SearchAttentionNeededReasonsByName);
+
+        public DelegateCommand AddNewAttentionNeededReasonCommand => GetCommand<DelegateCommand, string>(() => AddNewAttentionNeededReasonCommand, AddNewAttentionNeededReason);
+
+        public DelegateCommand ShowCurrencyCommand => GetCommand(() => ShowCurrencyCommand, ShowCurrency);
+
+        /// <summary>
+        /// Clearing sets the query to null rather than to an empty value.
+        /// </summary>
+        public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand, () => SearchQuery = null);
+
+        public DelegateCommand ShowLandedCostInfoDetailedPanelCommand => GetCommand<DelegateCommand, BillItemViewModel>(() => ShowLandedCostInfoDetailedPanelCommand, ShowLandedCostInfoDetailedPanel);
+
+        public DelegateCommand ShowLinkedLandedCostCommand => GetCommand(() => ShowLinkedLandedCostCommand, ShowLinkedLandedCost);
+
+        public DelegateCommand OpenLandedCostWindowCommand => GetCommand<DelegateCommand, BaseChildControl>(() => OpenLandedCostWindowCommand, OpenLandedCostWindow);
+
+        /// <summary>
+        /// Enabled only while CanRecalculateCBM allows it; the recalculation runs asynchronously.
+        /// </summary>
+        public SimpleAsyncDelegateCommand RecalculateCBMCommand => GetAsyncCommand(() => RecalculateCBMCommand, RecalculateCBM, CanRecalculateCBM);
+
+        public DelegateCommand SetItemListCostCommand => GetCommand(() => SetItemListCostCommand, SetItemListCost, CanSetItemListCost);
+
+        /// <summary>
+        /// Shares its enable check with the list cost command, so both are available or unavailable
+        /// together.
+        /// </summary>
+        public DelegateCommand SetItemLastCostCommand => GetCommand(() => SetItemLastCostCommand, SetItemLastCost, CanSetItemListCost);
+
+        /// <summary>
+        /// Creating a purchase order from the bill is gated by CanCreatePurchaseOrderByBill and
+        /// runs asynchronously.
+        /// </summary>
+        public SimpleAsyncDelegateCommand CreatePurchaseOrderByBillCommand => GetAsyncCommand(() => CreatePurchaseOrderByBillCommand, CreatePurchaseOrderByBill, CanCreatePurchaseOrderByBill);
+
+        /// <summary>
+        /// Creating a vendor credit from the bill is gated by CanCreateVendorCreditByBill and runs
+        /// asynchronously.
+        /// </summary>
+        public SimpleAsyncDelegateCommand CreateVendorCreditByBillCommand => GetAsyncCommand(() => CreateVendorCreditByBillCommand, CreateVendorCreditByBill, CanCreateVendorCreditByBill);
+
+        public DelegateCommand OpenNotesDialogCommand => GetCommand(() => OpenNotesDialogCommand, OpenNotesDialog);
+
+        /// <summary>
+        /// Only raises the change notification; NotesCount is computed from Notes on each read, so
+        /// this is how the view picks up edits to the notes list.
+        /// </summary>
+        public DelegateCommand UpdateNotesCountCommand => GetCommand(() => UpdateNotesCountCommand, () => RaisePropertyChanged(nameof(NotesCount)));
+
+        public SimpleAsyncDelegateCommand OpenAttentionNeededDialogCommand => GetAsyncCommand(() => OpenAttentionNeededDialogCommand, OpenAttentionNeededDialog);
+
+        public DelegateCommand OpenRelatedOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenRelatedOrderCommand, OpenRelatedOrder);
+
+        public DelegateCommand BulkRoundUpCommand => GetCommand(() => BulkRoundUpCommand, BulkRoundUp, CanBulkRoundUp);
+
+        /// <summary>
+        /// Runs when an item quantity field loses focus and receives the item row as its parameter.
+        /// </summary>
+        public AsyncDelegateCommand<BillItemViewModel> LostFocusItemQtyCommand => GetAsyncCommand<AsyncDelegateCommand<BillItemViewModel>, BillItemViewModel>(() => LostFocusItemQtyCommand, LostFocusItemQty);
+
+        public DelegateCommand OpenItemQuickViewCommand => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, OpenItemQuickView);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchChartOfAccountsCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchChartOfAccountsCommand, SearchChartOfAccounts);
+
+        #region ChartOfAccount
+
+        /// <summary>
+        /// Loads one page of chart of accounts matching the filter and merges it into
+        /// ChartOfAccounts.
+        /// </summary>
+        private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
+        {
+            var chartOfAccounts = await _chartOfAccountService.SearchByName(filter);
+
+            // A zero Skip marks the first page of a search, so the list is replaced; later pages
+            // append to what is already loaded.
+            if (filter.Skip == 0)
+            {
+                ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(chartOfAccounts);
+            }
+            else
+            {
+                ChartOfAccounts.AddRange(chartOfAccounts);
+            }
+
+            // Returns true while the page was non-empty; an empty page tells the caller that no
+            // further pages exist.
+            return chartOfAccounts.Any();
+        }
+
+        #endregion
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchAreasByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAreasByNameCommand, SearchAreasByName);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchClassesByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchClassesByNameCommand, SearchClassesByName);
+
+        public DelegateCommand AddNewClassCommand => GetCommand(() => AddNewClassCommand, () =>
+        {
+            // The dictionary editor reads its target from ViewParams, so the id has to be set
+            // before the dialog is shown.
+            ViewParams["Id"] = ClassDictionaryId;
+            _navigationExplorer.ShowDynamicDictionaryEditDialog();
+        });
+
+        public BillActionsManagerPanelViewModel BillActionsManagerPanel { get; set; }
+
+        public DelegateCommand OpenTaskInWebCommand => GetCommand<DelegateCommand, INameModel>(() => OpenTaskInWebCommand, OpenTaskInWeb);
+
+        public bool InfoTabHasErrors => _infoTabHasErrors;
+
+        public bool ItemsTabHasErrors => _itemsTabHasErrors;
+
+        public bool IsSorted => _isSorted;
+
+        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
+
+        /// <summary>
+        /// Check if we can update this order,
+        /// It will be deactivated if you try to open proforma from other part of the system,
+        /// Donn't disable this,
+        /// </summary>
+        public bool CanUpdate => Type != BillType.ProFormaBill && Type != BillType.ReadOnly;
+
+        public EntitySyncStatus SyncStatus => _syncStatus;
+
+        public DateTime? LastSyncDate => _lastSyncDate;
+
+        public VendorListDto InitVendor { get; set; }
+
+        public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }
+
+        public LandedCostInfoDetailedPanelViewModel LandedCostInfoDetailedPanelViewModel { get; private set; }
+
+        public SourceOrderLandedCostLinkedDetailedPanelViewModel BillLandedCostLinkedDetailedPanelViewModel { get; private set; }
+
+        public OrderCurrencyViewModel<BillModel> OrderCurrencyViewModel { get; private set; }
+
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+
+        public IPaymentPanelViewModel PaymentPanel { get; set; }
+
+        /// <summary>
+        /// Helps determine in unit tests if we use Combo- UnitTypes or Pallets
+        /// </summary>
+        public bool UsePallets { get; set; }
+
+        public string SearchQuery => _searchQuery;
+
+        public bool SelectAll => _selectAll;
+
+        public bool LinkItemDescriptionToVendor { get; set; }
+
+        public bool AutomateLinkingItemDescriptionToVendor { get; set; }
+
+        public bool SupportNegativeInventory { get; set; }
+
+        public ICollectionView OrderItemsView => _orderItemsView;
+
+        public ICollectionView ExpensesView => _expensesView;
+
+        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+
+        /// <summary>
+        /// Grouped under the Info Tab rules, so a missing vendor is reported on that tab.
+        /// </summary>
+        [RequiredRule(RuleGroup = "Info Tab")]
+        public VendorListDto SelectedVendor
+        {
+            // Selection goes through SelectVendor rather than a plain field store, so any side
+            // effects of changing the vendor run on every assignment.
+            set => SelectVendor(value);
+        }
+
+        /// <summary>
+        /// The address text is checked as an e-mail list and grouped with the Info Tab rules.
+        /// </summary>
+        [EmailListRule(RuleGroup = "Info Tab")]
+        public string VendorEmail => _vendorMail;
+
+        public bool ShowJournalEntryTab { get; set; }
+
+        public bool ShowProfitAndLossTab => _showProfitAndLossTab;
+
+        /// <summary>
+        /// Falls back to false when there is no current user or role list, so the profit and loss
+        /// view stays hidden until roles are known.
+        /// </summary>
+        public bool CanViewBillProfitAndLoss => _securityManager?.CurrentUser?.Roles?.Contains(UserRoles.ViewingBillProfitLoss) ?? false;
+
+        public BillProfitAndLossViewModel ProfitAndLoss => _profitAndLoss;
+
+        public BillCustomerSalesDetailedPanelViewModel CustomerSalesPanel { get; set; }
+
+        public List<BillJournalEntryItemViewModel> BillJournalEntryItemViewModels => _billJournalEntryItemViewModels;
+
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+
+        public ObservableRangeCollection<BillExpenseViewModel> Expences => _expences;
+
+        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
+
+        public IList<BillItemModel> DeletedItems { get; set; }
+
+        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
+
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
+
+        public bool ShowPaymentTermsDiscountDateWarning
+        {
+            get
+            {
+                if (PaymentTermsDiscountDate.HasValue)
+                {
+                    if (DateTime.Today > PaymentTermsDiscountDate.Value)
+                    {
+                        // The warning shows only after the discount date has passed and the bill
+                        // is still not fully paid; a bill with no discount date never warns.
+                        return PaidAmount < base.Total;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public bool IsNew => _isNew;
+
+        public bool IsView => _isView;
+
+        public bool CanUseAsLandedCost => _canUseAsLandedCost;
+
+        public bool UseCartons => _useCartons;
+
+        public bool AutomaticallyRoundUpQty { get; set; }
+
+        public bool HasUnlinkedLandedCost { get; set; }
+
+        public bool CanDeleteItems => _canDeleteItems;
+
+        public bool CanDeleteExpence => _canDeleteExpence;
+
+        /// <summary>
+        /// The name begins with a Cyrillic letter, so a binding or nameof that uses the Latin
+        /// spelling will not resolve to this member.
+        /// </summary>
+        public bool СanChangeItem => _canChangeItem;
+
+        /// <summary>
+        /// As with the item flag, the first letter is Cyrillic, and bindings must use this exact
+        /// spelling.
+        /// </summary>
+        public bool СanChangeVendor => _canChangeVendor;
+
+        /// <summary>
+        /// Zero when there are no notes loaded.
+        /// </summary>
+        public int NotesCount => Notes?.Count ?? 0;
+
+        /// <summary>
+        /// Counts the bill-level reason as one entry, plus one for each item flagged as needing
+        /// attention; a null item list adds nothing.
+        /// </summary>
+        public int AttentionEntriesCount => (HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
+
+        public ObservableRangeCollection<LabelDto> RelatedGeneralTags => _relatedGeneralTags;
+
+        public ObservableRangeCollection<DocumentTagDto> TagSuggestions => _tagSuggestions;
+
+        public DocumentTagDto SelectedTag => _selectedTag;
+
+        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions => _attentionNeededReasonSuggestions;
+
+        public AttentionNeededReasonListItemDto SelectedAttentionNeededReason => _selectedAttentionNeededReason;
+
+        /// <summary>
+        /// A pro forma bill is also excluded by CanUpdate, so it can never be edited here.
+        /// </summary>
+        public bool IsProforma => Type == BillType.ProFormaBill;
+
+        public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers => _scacNumbers;
+
+        public long? PaymentId { get; set; }
+
+        public bool CanWriteOffPayment { get; set; }
+
+        public bool ShowPaymentsPanel { get; set; }
+
+        public decimal TaxAmount { get; set; }
+
+        /// <summary>
+        /// When edit payment, we need to simulate the case if payment as moved from zero balance bill to other bill
+        /// </summary>
+        public bool SimulatePaymentEdit { get; set; }
+
+        public bool SkipCreditCardOverpaymentValidation { get; }
+
+        /// <summary>
+        /// Intentionally does nothing for bills; the payment panel interface requires the member.
+        /// </summary>
+        public void RecalculateWriteOffForItems()
+        {
+        }
+
+        /// <summary>
+        /// Left empty for bills; present only to satisfy the payment interface.
+        /// </summary>
+        public void WriteOffPaymentChanged()
+        {
+        }
+
+        public BillExpenseViewModel SelectedExpence => _selectedExpence;
+
+        public BillMergeModel BillMergeModel { get; private set; }
+
+        public IList<long> LandedCostPurchaseOrderItemIds { get; set; }
+
+        public BillModel BillModelParam { get; private set; }
+
+        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
+
+        public bool IsOpenTasksWebPopupOpen => _isOpenTasksWebPopupOpen;
+    }
+}

@@ -1,0 +1,1213 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using OMS.Client.Data.Api.ContainerLoadTracking;
+using OMS.Client.Data.Api.CustomDictionary;
+using OMS.Client.Data.Api.CustomField;
+using OMS.Client.Data.Api.PurchaseOrder;
+using OMS.Client.Data.Api.PurchaseOrder.ContainerLoadPurchaseOrder;
+using OMS.Client.Data.Api.Sellers.WarehouseSelector;
+using OMS.Client.Data.Api.Settings.CompanySettings;
+using OMS.Client.Data.Api.Vendor;
+using OMS.Client.Data.Api.Warehouse;
+using OMS.Client.Data.Api.Warehouse.WarehouseBin;
+using OMS.Common.Exceptions;
+using OMS.Common.Utils.Converter;
+using OMS.Core.Publishers.Purchase.ContainerLoadTracking;
+using OMS.Core.Validators.ContainerLoadTracking;
+using OMS.Domain.Enums.Order;
+using OMS.Domain.Models.Account.Vendor;
+using OMS.Domain.Models.ContainerLoadTracking;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.User;
+using OMS.Domain.Params.ContainerLoadTracking;
+using OMS.Domain.Params.Order;
+using OMS.Domain.Params.PurchaseOrders.PurchaseOrder.ContainerLoadPurchaseOrder;
+using OMS.Domain.Params.Settings.CompanySettings;
+using OMS.Domain.Params.Settings.FormBuilder.Warehouse;
+using OMS.Domain.Params.Vendor;
+using OMS.Domain.Params.Warehouse.Bin;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.ContainerLoadTracking.Edit;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Helpers.Horizontal;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Interfaces.Order.Dictionary.AllowApplyAllRows;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.EditorDialog.ExceptionEditorDialog;
+using OMS.ViewModels.Core.EditorDialog.OrderExceptionEditorDialog;
+using OMS.ViewModels.Core.FormBuilder;
+using OMS.ViewModels.Core.Helpers.Dialog;
+using OMS.ViewModels.Core.Helpers.Email;
+using OMS.ViewModels.Core.Helpers.Navigation;
+using OMS.ViewModels.Core.Helpers.Order.Edit.AssignRows;
+using OMS.ViewModels.Core.Helpers.Order.ExceptionEditorDialog;
+using OMS.ViewModels.Core.Helpers.OrderNumerator;
+using OMS.ViewModels.Core.Report;
+using OMS.ViewModels.Core.Report.Formatting;
+using OMS.ViewModels.Core.Services.Order.Persistence;
+using OMS.ViewModels.Core.Services.Setup;
+using OMS.ViewModels.Core.Services.WarehouseSelector;
+using OMS.ViewModels.Core.Warehouse;
+using OMS.ViewModels.PurchaseOrder.PurchaseLineExpenses.List;
+using OMS.ViewModels.PurchaseOrder.VendorPaymentTerm;
+
+namespace OMS.ViewModels.ContainerLoadTracking.Edit;
+
+#nullable enable
+public class ContainerLoadTrackingViewModel
+: EditWithCustomDataViewModel<ContainerLoadTrackingModel>, IOrderViewModel, IHandleEscOrder,
+    IAskAndQuickSaveViewModel<ContainerLoadTrackingModel>
+{
+	public ContainerLoadTrackingViewModel()
+	{
+		Context.BaseValidator = new ContainerLoadTrackingBaseValidator<
+			ContainerLoadTrackingModel, ContainerLoadTrackingItemModel>(Context.FormType);
+		Context.ListValidators.Add(new ContainerLoadTrackingValidatorList(Context.FormType));
+	}
+
+	public string PurchaseOrderTitle { get; set; } = nameof(Model.PurchaseOrderFullTitle);
+	public string PoItemsSku { get; set; } = nameof(PoItemsSku);
+
+	#region Public methods
+
+	protected override Task<bool> EditModelAction(
+		EditViewModelStatusDto<ContainerLoadTrackingModel> modelStatus)
+	{
+		return Context.Executor.PostWithOrderStatusControl(modelStatus);
+	}
+
+	public void SelectAllRows(bool value)
+	{
+		// Blank trailing rows are never selected or deselected.
+		ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList()
+			.ForEach(x => x.SetSelection(value));
+	}
+
+	public void SelectAllRowsExpenses(bool value)
+	{
+		Expenses.Where(x => !x.IsEmptyItem).ToList()
+			.ForEach(x => x.SetSelection(value));
+	}
+
+	public async Task<bool> CheckVendorExist(string vendorName)
+	{
+		// A blank name returns false without calling the API. Only vendors that are not locked and
+		// not deleted count as existing.
+		if (string.IsNullOrWhiteSpace(vendorName))
+		{
+			return false;
+		}
+
+		var apiVendors = UrlProvider.Instance.GetApiVendor();
+
+		var filter = new GetVendorListParam
+		{
+			GetFullModel = false
+		};
+
+		filter.Filters.Add(nameof(VendorFilter.Name), vendorName);
+		filter.Filters.Add(nameof(VendorFilter.IsLocked), false);
+		filter.Filters.Add(nameof(VendorFilter.IsDeleted), false);
+
+		var response = await apiVendors.GetList(filter);
+
+		return response.Rows.Any();
+	}
+
+	public async Task<bool> CheckFirstLastNameVendorExist(string vendorName)
+	{
+		// This matches on the full name filter and applies the same lock and delete rules as
+		// `CheckVendorExist`.
+		if (string.IsNullOrWhiteSpace(vendorName))
+		{
+			return false;
+		}
+
+		var apiVendors = UrlProvider.Instance.GetApiVendor();
+
+		var filter = new GetVendorListParam
+		{
+			GetFullModel = false
+		};
+
+		filter.Filters.Add(nameof(VendorFilter.FullName), vendorName);
+		filter.Filters.Add(nameof(VendorFilter.IsLocked), false);
+		filter.Filters.Add(nameof(VendorFilter.IsDeleted), false);
+
+		var response = await apiVendors.GetList(filter);
+
+		return response.Rows.Any();
+	}
+
+	#endregion
+
+	private void CloseCurrentOpenedWindow()
+	{
+		// When the window cannot be closed, nothing is released, including the `ChildClosed`
+		// subscription.
+		if (CanCloseCurrentOpenedWindow == false)
+		{
+			return;
+		}
+		CurrentOpenWindow?.DXTabItem.ClosePage(false);
+		CurrentOpenWindow = default(BaseChildControl?);
+		if (_orderPersistence != null)
+		{
+			_orderPersistence.ChildClosed -= ChildClosed;
+		}
+
+		XpfUtil.CloseModalWindow();
+	}
+
+	public void ClearPreviousContainersNumbers()
+	{
+		if (Model != null)
+		{
+			Model.PreviousContainersNumbers = null;
+		}
+	}
+
+	#region Append/Convert items from PO
+
+	public async Task AddContainerLoadTrackingExpenseFromPo(
+		IList<
+				PurchaseOrderLineExpenseModel>?
+			lineExpenses)
+	{
+		var expensesViewModels = new List<ContainerLoadTrackingExpenseViewModel>();
+
+		foreach (var model in lineExpenses)
+		{
+			var viewModel = new ContainerLoadTrackingExpenseViewModel();
+			viewModel.Model.ExpenseType = model.ExpenseType;
+			viewModel.Model.Amount = model.Amount;
+			expensesViewModels.Add(viewModel);
+		}
+
+		await AddContainerLoadTrackingExpenseFromPo(expensesViewModels);
+	}
+
+	public async Task AddContainerLoadTrackingExpenseFromPo(
+		IList<PurchaseOrderLineExpenseViewModel>? lineExpenses)
+	{
+		var expensesViewModels = new List<ContainerLoadTrackingExpenseViewModel>();
+
+		foreach (var viewLineExpense in lineExpenses)
+		{
+			var viewModel = new ContainerLoadTrackingExpenseViewModel();
+			viewModel.Model.ExpenseType = viewLineExpense.Model.ExpenseType;
+			viewModel.Model.Amount = viewLineExpense.Model.Amount;
+			expensesViewModels.Add(viewModel);
+		}
+
+		await AddContainerLoadTrackingExpenseFromPo(expensesViewModels);
+	}
+
+	public async Task AddContainerLoadTrackingExpenseFromPo(
+		IList<ContainerLoadTrackingExpenseViewModel> lineExpenses)
+	{
+		// The merge runs on a thread-pool thread through `Task.Run`, so everything it touches is
+		// reached off the caller's thread.
+		await Task.Run(() =>
+		{
+			// The incoming list replaces the current expense set by expense type id. Types that
+			// are missing from it are removed, new types are appended, and types on both sides
+			// keep their existing row and amount. Incoming rows without an expense type are never
+			// added.
+			var existExpenses = Expenses.Where(x => !x.IsEmptyItem).ToList();
+			var ids = existExpenses.Any()
+				? existExpenses
+					.Where(x => x.Model.ExpenseType != null).Select(x => x.Model.ExpenseType!.Id)
+					.ToList()
+				: new List<long>();
+
+			var converter = new ContainerLoadTrackingListSelectorItemConverter();
+			var unionIds = lineExpenses.Where(x => x.Model.ExpenseType != null)
+				.Select(x => x.Model.ExpenseType!.Id).ToList();
+			// `deletedIds` and `newIds` are deferred queries. They are evaluated against `ids` and
+			// `unionIds`, which are not changed after they are built here.
+			var deletedIds = ids.Where(x => !unionIds.Contains(x));
+
+			var deleted = existExpenses
+				.Where(x =>
+					x.Model.ExpenseType is not null &&
+					deletedIds.Contains(x.Model.ExpenseType.Id)).ToList();
+			Expenses.RemoveRange(deleted);
+
+			var newIds = unionIds.Where(x => !ids.Contains(x));
+			var added = lineExpenses.Where(x =>
+				converter.ConvertBack(x.Model.ExpenseType) is not null &&
+				newIds.Contains(converter.ConvertBack(x.Model.ExpenseType)!.Id));
+			Expenses.AddRange(added);
+			// Five blank rows are appended after the merge so the grid keeps editable trailing
+			// rows.
+			AppendEmptyRowsExpense(5);
+
+			UpdateInverseTotalExpensesAmount();
+			UpdateInverseTotalExpensesItemPct();
+			// The property is assigned to itself, presumably so its setter runs again after the
+			// totals above are recalculated.
+			Model.TotalExpensesAmount = Model.TotalExpensesAmount;
+		});
+	}
+
+	public async Task AddCustomValuesEntitiesInContainerLoadTrackingFromPO(
+		PurchaseOrderModel purchaseOrderModel)
+	{
+		var results = new List<CustomValuesEntityModel>();
+		// When the purchase order has no custom field values, `CustomValuesEntities` is set to an
+		// empty list, which clears any values taken over earlier.
+		if (purchaseOrderModel.CustomFieldsValues != null &&
+			purchaseOrderModel.CustomFieldsValues.Any())
+		{
+			foreach (var field in purchaseOrderModel.CustomFieldsValues)
+			{
+				var resultRows =
+					(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
+						field.CustomFieldId, new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
+					.Rows;
+
+				if (resultRows.IsExists())
+				{
+					// `First` throws when the fetched value list does not contain the purchase
+					// order's value id.
+					var customFieldValue = resultRows.First(x => x.Id == field.Id);
+					results.Add(new CustomValuesEntityModel
+					{
+						CustomField = resultRows.First(x => x.CustomFieldId == field.CustomFieldId)
+							.CustomField,
+						CustomFieldValue = customFieldValue
+					});
+				}
+			}
+
+			// A company or warehouse value is added only when the first pass did not already
+			// produce one. In that case the first fetched row is used as the value, not the
+			// purchase order's own value.
+			if (!results.IsExists(x => x.CustomFieldValue?.Code == CustomFieldIds.CompanyCode))
+			{
+				var purchaseOrderCompanyResults =
+					purchaseOrderModel.CustomFieldsValues.Where(x =>
+						x.CustomField!.Code == CustomFieldIds.CompanyCode);
+				if (purchaseOrderCompanyResults.IsExists())
+				{
+					var resultRows =
+						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
+							purchaseOrderCompanyResults.First().CustomFieldId,
+							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
+						.Rows;
+					if (resultRows.IsExists())
+					{
+						var customFieldValue =
+							resultRows.First(x => x.Id == resultRows.First().Id);
+						results.Add(new CustomValuesEntityModel
+						{
+							CustomField = purchaseOrderCompanyResults.First().CustomField,
+							CustomFieldValue = customFieldValue
+						});
+					}
+				}
+			}
+
+			if (!results.IsExists(x => x.CustomFieldValue?.Code == CustomFieldIds.WarehouseCode))
+			{
+				var purchaseOrderCompanyResults =
+					purchaseOrderModel.CustomFieldsValues.Where(x =>
+						x.CustomField!.Code == CustomFieldIds.WarehouseCode);
+				if (purchaseOrderCompanyResults.IsExists())
+				{
+					var resultRows =
+						(await UrlProvider.Instance.GetApiCustomFieldValue().GetListById(
+							purchaseOrderCompanyResults.First().CustomFieldId,
+							new CustomFieldValueListParam { Limit = FilterStatic.LimitList }, 0))
+						.Rows;
+					if (resultRows.IsExists())
+					{
+						var customFieldValue =
+							resultRows.First(x => x.Id == resultRows.First().Id);
+						results.Add(new CustomValuesEntityModel
+						{
+							CustomField = purchaseOrderCompanyResults.First().CustomField,
+							CustomFieldValue = customFieldValue
+						});
+					}
+				}
+			}
+		}
+
+		Model.CustomValuesEntities = results;
+
+		InitializeCustomFieldValues();
+	}
+
+	public async Task ConvertBackItemsFromPo(IList<ContainerLoadTrackingItemViewModel> items)
+	{
+		InitializeContainerLoadItems();
+
+		var availableCategories = CustomItemCategoryOrderSelector.Items;
+
+		var addedItems = new List<ContainerLoadTrackingItemViewModel>();
+
+		foreach (var addedItem in items)
+		{
+			var itemModel = addedItem.Model;
+			// Without over-filled application, and when extra material is allowed, each row's
+			// quantity is reset to its remaining quantity before it is inserted.
+			if (!ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
+			{
+				/////// Overfilled
+				itemModel.Qty = itemModel.RemainQty;
+			}
+
+			if (itemModel.CustomValuesEntities != null &&
+				itemModel.CustomValuesEntities.Any())
+			{
+				var availableCustomFields =
+					ItemsCustomFieldCaptions.SelectMany(x => x.CustomFieldValues).ToList();
+
+				foreach (var entry in itemModel.CustomValuesEntities)
+				{
+					var selectedField = entry.CustomField;
+					var selectedFieldValue = entry.CustomFieldValue;
+					if (availableCustomFields.Any(x => x.Id == selectedField!.Id))
+					{
+						var selectorField = ItemsCustomFieldCaptions.SelectMany(x =>
+												x.CustomFieldValues).ToList()
+											.FirstOrDefault(x => x.Id == selectedField!.Id)!;
+						await selectorField.EditSelectedOrderItemCommand(
+							selectedFieldValue);
+					}
+				}
+			}
+
+			if (itemModel.CustomDictionaryInstances != null &&
+				itemModel.CustomDictionaryInstances.Any())
+			{
+				var availableCustomDictionaries = ItemsCustomDictionaryCaptions
+					.Where(x => x.CustomDictionaryValues.Any()).Select(x =>
+						x.CustomDictionaryValues.First().Model.CustomDictionaryType)
+					.ToList();
+
+				foreach (var entry in itemModel.CustomDictionaryInstances)
+				{
+					var selectedDictionary = entry.CustomDictionaryType;
+					var selectedDictionaryValue = entry;
+					if (availableCustomDictionaries.Any(x =>
+						x?.Id == selectedDictionary!.Id))
+					{
+						var selectorDictionary = ItemsCustomDictionaryCaptions.Where(x =>
+								x.CustomDictionaryValues.Any()).Select(x =>
+								x.CustomDictionaryValues.First().Model.CustomDictionaryType)
+							.ToList().FirstOrDefault(x => x!.Id == selectedDictionary!.Id)!;
+						await selectorDictionary.EditSelectedCustomDictionaryOrderItemCommand(selectedDictionaryValue);
+					}
+				}
+			}
+
+			var captionOrders = FormBuilders.ItemCaptionOrders;
+			foreach (var container in ItemsFormBuilderSelectors.Where(x => x != null))
+			foreach (var orderSelector in container!)
+			{
+				var caption = orderSelector.ContainerCaption!.Name;
+				var capsOrders = captionOrders.Where(x => x.ColumnName == caption).ToList();
+				if (capsOrders.GroupBy(x => x.ColumnName).IsExists())
+				{
+					var orderSelectors =
+						ItemsCustomDictionaryCaptions.SelectMany(x => x.CustomDictionaryValues);
+					var filteredOrderSelectorsByCaps = new List<ICustomDictionaryOrderSelectorViewModel>();
+
+					if (orderSelectors != null)
+					{
+						captionOrders.ForEach(z =>
+						{
+							var list = orderSelectors
+								.Where(x => x.Model.CustomDictionaryType.Code == z.ColumnCode)
+								.ToList();
+							filteredOrderSelectorsByCaps.AddRange(list);
+						});
+					}
+
+					var availableOrderSelectorsAll =
+						filteredOrderSelectorsByCaps.Where(x => x.Model != null && x.Model.CustomDictionaryType != null)
+							.Select(x => x.Model.CustomDictionaryType.Code)
+							.ToList();
+
+					if (availableOrderSelectorsAll.Contains(orderSelector.Model.CustomDictionaryType
+						.Code))
+					{
+						await orderSelector.EditSelectedCustomDictionaryOrderItemCommand(
+							itemModel.CustomDictionaryInstances!.Where(x =>
+								x.CustomDictionaryType!.Code ==
+								orderSelector.Model.CustomDictionaryType.Code).ToList().First()
+						);
+					}
+				}
+			}
+
+			var fieldsCaptionOrders = FormBuilders.FieldsCaptionOrders;
+			foreach (var container in ItemsFormBuilderSelectors.Where(x => x != null))
+			foreach (var orderSelector in container!)
+			{
+				var caption = orderSelector.ContainerCaption!.Name;
+				var capsOrders = fieldsCaptionOrders.Where(x => x.ColumnName == caption).ToList();
+				if (capsOrders.GroupBy(x => x.ColumnName).IsExists())
+				{
+					var orderSelectors =
+						ItemsCustomFieldCaptions.SelectMany(x => x.CustomFieldValues).ToList();
+					var filteredOrderSelectorsByCaps = new List<ICustomFieldOrderSelectorViewModel>();
+
+					if (orderSelectors != null)
+					{
+						fieldsCaptionOrders.ForEach(z =>
+						{
+							var list = orderSelectors
+								.Where(x => x.Model.CustomField!.Code == z.ColumnCode).ToList();
+							filteredOrderSelectorsByCaps.AddRange(list);
+						});
+					}
+
+					var availableOrderSelectorsAll =
+						filteredOrderSelectorsByCaps
+							.Where(x => x.Model != null && x.Model.CustomField != null)
+							.Select(x => x.Model.CustomField!.Code)
+							.ToList();
+					if (availableOrderSelectorsAll.Contains(orderSelector.Model.CustomField!.Code))
+					{
+						await orderSelector.EditSelectedOrderItemCommand(
+							itemModel.ProductCustomFieldValues!.Where(x =>
+								x.CustomField.Code ==
+								orderSelector.Model.CustomField.Code).ToList().First());
+					}
+				}
+			}
+
+			// A null or negative selected index inserts at the top. Otherwise each item goes in at
+			// the same index, so a batch ends up in reverse order.
+			if (SelectedContainerLoadTrackingIndex == null ||
+				SelectedContainerLoadTrackingIndex < 0)
+			{
+				ContainerLoadItems.Insert(0, addedItem);
+			}
+			else
+			{
+				ContainerLoadItems.Insert(SelectedContainerLoadTrackingIndex.Value, addedItem);
+			}
+
+			if (itemModel.PoItemQtys != null && itemModel.PoItemQtys.Any())
+			{
+				var converter = new ContainerLoadPurchaseOrderItemConverter();
+				var poItemQtys = new List<ContainerLoadTrackingPurchaseOrderItemViewModel>();
+				foreach (var pair in itemModel.PoItemQtys)
+				{
+					var apiContainerLoadPurchaseOrder = UrlProvider.Instance.GetApiContainerLoadPurchaseOrder();
+					var model = await apiContainerLoadPurchaseOrder.Get(pair.Key);
+					if (model != null)
+					{
+						poItemQtys.Add(new ContainerLoadTrackingPurchaseOrderItemViewModel(
+							converter.ConvertBack(model)!));
+					}
+				}
+				SelectedItempPurchaseOrderTab.PoItems.AddRange(poItemQtys);
+			}
+
+			addedItems.Add(addedItem);
+		}
+
+		AppendEmptyRows(5);
+
+		if (ApplyPoItemsForOverFilled && CanHaveExtraMaterial)
+		{
+			using var context = new ReportContext();
+			var view = new ContainerLoadInOverfilled(context, this);
+			view.ShowDialog();
+			// The loop walks rows in their current order and stops at the first row with no
+			// unfilled quantity. Rows after that point are not marked as over-filled, even if they
+			// still have an unfilled amount.
+			foreach (var item in ContainerLoadItems)
+			{
+				if (item.NotFillQty > 0M)
+					item.OverFilledQty = item.NotFillQty;
+				else
+					break;
+			}
+		}
+
+		// The product-size informer is only ever switched on here, never off. It turns on once any
+		// non-empty row has a non-blank product size value.
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().Any(x =>
+			x.Model.CustomValuesEntities!.Where(y =>
+				y.CustomField!.Code == CustomFieldIds.ProductSizeCode).ToList().Any(y =>
+				!y.CustomFieldValue!.Name.IsNullOrEmptyOrAllWhiteSpace())))
+		{
+			ShowItemProductSizeInformer = true;
+		}
+
+		var assignedPoItems =
+			(Model.PoItems ?? new List<ContainerLoadTrackingPurchaseOrderItemModel>()).ToList();
+
+		// Purchase orders that are not yet among the assigned items are fetched and appended.
+		// Existing assignments are kept. Nothing is fetched when no items were added.
+		if (addedItems.IsExists())
+		{
+			var unionIds = Model.PurchaseOrderIds.ToList();
+			var currentIds = assignedPoItems.Select(x => x.Id).ToList();
+			var newIds = unionIds.Where(x => !currentIds.Contains(x));
+
+			var apiContainerLoadPurchaseOrder =
+				UrlProvider.Instance.GetApiContainerLoadPurchaseOrder();
+			var newPoItems = (await apiContainerLoadPurchaseOrder.GetListById(
+					newIds!,
+					new ContainerLoadPurchaseOrderListParam { Limit = FilterStatic.LimitList })
+				).Rows;
+			assignedPoItems.AddRange(newPoItems);
+		}
+
+		Model.PoItems = assignedPoItems;
+	}
+	#endregion
+
+	#region Behaviors
+
+	public override bool NeedToExecuteQuickSaveBeforeApply()
+	{
+		return false;
+	}
+
+	#region Containers
+
+	public void ContainerSizeAssignClickMethod()
+	{
+		// An error shows only when both categories are unset. Approval then requires the model's
+		// shipping container size to match the approved category's value id.
+		if (ApprovedContainerSizeCategory == default &&
+			GeneralContainerSizeCategory == default)
+		{
+			Context.InformerBar.ShowError(Context.Localization.CannotApproveOrDisaproveSelectedData);
+		}
+		else
+		{
+			var converter = new ItemCategoryOrderSelectorConverter();
+			var container =
+				converter.ConvertBack(
+					Model.ShippingContainerSizeCategoryId.ToString());
+			var result = converter.ConvertBack(ApprovedContainerSizeCategory);
+			if (
+				container?.CustomDictionaryValueId == result.CustomDictionaryValueId
+			)
+			{
+				ShowContainerSizeApprovedInformer = false;
+				ContainerSizeCategoryApproved = true;
+			}
+		}
+	}
+
+	public void GeneralContainerSizeAssignClickMethod()
+	{
+		// Unlike the method above, this one requires both categories to be set.
+		if (ApprovedContainerSizeCategory == null ||
+			GeneralContainerSizeCategory == null)
+		{
+			Context.InformerBar.ShowError(Context.Localization.CannotApproveOrDisaproveSelectedData);
+		}
+		else
+		{
+			var converter = new ItemCategoryOrderSelectorConverter();
+			var container =
+				converter.ConvertBack(
+					Model.ShippingContainerSizeCategoryId.ToString());
+			var result = converter.ConvertBack(ApprovedContainerSizeCategory);
+			if (
+				container?.CustomDictionaryValueId == result.CustomDictionaryValueId
+			)
+			{
+				ShowGeneralContainerSizeApprovedInformer = false;
+				ContainerSizeCategoryApproved = true;
+			}
+		}
+	}
+	#endregion
+
+	#region Item SKU
+
+	public void ChangeSelectItemSkuPo(string value)
+	{
+		// "def_Yes" opens the SKU assignment dialog only when the PO-linked rows form more than
+		// one group. Grouping uses the key sequence itself, so rows with equal keys can still land
+		// in different groups.
+		if (value == "def_Yes")
+		{
+			var itemGroups = ContainerLoadItems
+				.Where(x => !x.IsEmptyItem && x.Model.PoItemQtys is not null &&
+							x.Model.PoItemQtys.Any())
+				.GroupBy(x => x.Model.PoItemQtys!.Select(c => c.Key))
+				.ToList();
+
+			if (itemGroups.Count > 1)
+			{
+				// `InSelectPoItemOperation` stays true only while the modal dialog is open.
+				InSelectPoItemOperation = true;
+
+				using var context = new ReportContext()
+				{
+					FormType = FormType
+				};
+
+				var view = new AssignSkuDialog(context, this);
+				view.ShowDialog();
+
+				InSelectPoItemOperation = false;
+
+				var resultItems = view.GetResult()?.OfType<ContainerLoadTrackingItemModel>().ToList();
+
+				if (resultItems.IsExists())
+				{
+					foreach (var item in Model!.PoItems!.ToList())
+					{
+						if (resultItems.All(x => x.Id != item.Id))
+						{
+							Model.PoItems!.Remove(item);
+						}
+					}
+
+					foreach (var item in Model!.PoItems!.ToList())
+					{
+						Model.PoItems!.Remove(item);
+					}
+				}
+
+			}
+		}
+		else if (value == "def_No")
+		{
+			InSelectPoItemOperation = true;
+			using var context = new ReportContext()
+			{
+				FormType = FormType
+			};
+			var view = new AssignItemSkuDialog(context, this);
+			view.ShowDialog();
+			InSelectPoItemOperation = false;
+		}
+	}
+	#endregion
+
+	#endregion Behaviors
+
+	private async void ChildClosed(object? sender, EventArgs e)
+	{
+		CurrentOpenWindow = default(BaseChildControl?);
+		XpfUtil.CloseModalWindow();
+	}
+
+	#region Save  methods
+
+	protected override async Task<bool> SaveAction(Saver saver)
+	{
+		// Previous container numbers are cleared before every save attempt, including attempts
+		// that fail validation.
+		ClearPreviousContainersNumbers();
+		// The handler is detached before it is attached, so repeated saves on the same saver do
+		// not subscribe it twice.
+		if (SavingFinished != null)
+		{
+			saver.SavingFinished -= SavingFinished!;
+		}
+
+		saver.SavingFinished += SavingFinished!;
+		var saveResult = await Save(saver, true);
+		// On success, the delete permission is fetched again from the server, because a saved
+		// container may no longer be deletable.
+		if (saveResult.IsValid)
+		{
+			Item?.CallRefreshAction();
+
+			if (saver.ActivateNumerator)
+			{
+				Context.PlayValidSaveSound();
+			}
+
+			var result = await UrlProvider.Instance.GetApiContainerLoadTracking()
+							 .IsCanDeleteByContainerLoadId(Model.Id);
+
+			CanDelete = result.CanDelete;
+			if (saver.CloseOnSave)
+			{
+				CloseCommand.Execute(false);
+			}
+
+			IsDirty = false;
+			return true;
+		}
+
+		// The failed save result is raised only on the failure path. Validator errors show in a
+		// dialog when present.
+		Context.RaiseValidSaveResult(saveResult.IsValid);
+		if (saveResult.Errors != null)
+		{
+			await WindowViewModelUtils.ShowValidatorErrorDialog(saveResult.Errors);
+		}
+
+		return false;
+	}
+
+	public override void UserControlAttached()
+	{
+		((IUserControl)CurrentOpenWindow).AfterSave += ChildClosed;
+	}
+
+	public override void Cleanup()
+	{
+		base.Cleanup();
+
+		// Closable view models return right after base cleanup and keep their `ChildClosed`
+		// subscription.
+		if (IsClosable)
+		{
+			return;
+		}
+
+		if (_orderPersistence != null)
+		{
+			_orderPersistence.ChildClosed -= ChildClosed;
+		}
+	}
+
+	public bool CanCommitSave(string reason)
+	{
+		switch (reason)
+		{
+			case nameof(EditModel):
+				return CanHandleInnerPostAction(EditModel,
+					IncomingWhenEditModelChanged);
+			default:
+				return false;
+		}
+
+		static bool CanHandleInnerPostAction(
+			Func<EditViewModelStatusDto<ContainerLoadTrackingModel>, Task<bool>> post,
+			IncomingEditModelChanged<ContainerLoadTrackingModel> saved)
+		{
+			// Commit is allowed only for the `EditModel` reason, and only when both the post
+			// delegate and the incoming-change handler are set.
+			return post != null && saved != null;
+		}
+	}
+
+	public void CommitSave(string reason)
+	{
+		switch (reason)
+		{
+			case nameof(EditModel):
+				IncomingWhenEditModelChanged?.Invoke(this);
+				break;
+			default:
+				break;
+		}
+	}
+
+	public void HandleSaveSuccess(string reason)
+	{
+		switch (reason)
+		{
+			case nameof(EditModel):
+				break;
+			default:
+				break;
+		}
+	}
+
+	public void HandleSaveFail(string reason)
+	{
+	}
+
+	public async Task<bool> PreSaveAction()
+	{
+		// A purchase order has to be selected before any other pre-save step runs.
+		if (Model.PurchaseOrderFullTitle.IsNullOrEmpty())
+		{
+			Context.InformerBar.ShowError(Context.Localization.SelectPurchaseOrderError);
+			return false;
+		}
+
+		// The short title is built before the duplicate tracking number check, and it stays set
+		// even when saving stops.
+		Model.ContainerShortTitle = await CreateTitleSelector.ContainerShortTitle(this);
+
+		if (CreateTitleSelector.ThereAreDuplicatedTrackingNumbers(this))
+		{
+			Context.InformerBar.ShowError(Context.Localization.CannotSave_SameTrackingNumbers);
+			return false;
+		}
+
+		// fill Po item with 0, apply when overfilled
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).GroupBy(x => x.RemainQty)
+				.ToList().Count > 1 && CanHaveExtraMaterial && !ApplyPoItemsForOverFilled)
+		{
+			ApplyPoItemsForOverFilled = true;
+
+			using var context = new ReportContext();
+			var view = new ContainerLoadInOverfilled(context, this);
+			view.ShowDialog();
+			return false;
+		}
+
+		// The bin check runs only for bin-location warehouses. For any other warehouse type, a
+		// false result from it does not block the save.
+		if (!await PurchaseOrderHaveBinItems(Model.PoItems) && WarehouseTypeCode == WarehouseTypeId.BinLocationCode)
+		{
+			Context.ApplyOrderProgressStage(OrderProgressStage.EditInputBeforeSave());
+			return false;
+		}
+
+		// The status is set after the blocking checks above, so a save rejected earlier leaves
+		// `CenterStatus` unchanged.
+		SetBehaviorOrder();
+
+		if (Model.CustomValuesEntities != null &&
+			Model.CustomValuesEntities.Any())
+		{
+			foreach (var entry in Model.CustomValuesEntities)
+			{
+				var selectedField = entry.CustomField;
+				var selectedFieldValue = entry.CustomFieldValue;
+				if (FormBuilders.AvailableFields.Any(x => x.Id == selectedField!.Id))
+				{
+					var selectorField = FormBuilders.AvailableFields.FirstOrDefault(x =>
+						x.Id == selectedField!.Id)!;
+					await selectorField.EditSelectedOrderItemCommand(
+						selectedFieldValue);
+				}
+			}
+		}
+
+		// `DivideBySelectedBatches(true)` runs inside `IsExists`. If it reports a split on any
+		// row, the save stops so the user can review the refreshed summary first.
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem && x.HasItemWithBatches && CanUseBatchControl)
+				.ToList().IsExists(x => x.DivideBySelectedBatches(true)))
+		{
+			RefreshItemSummary(ContainerLoadItems.Where(x => !x.IsEmptyItem)
+				.FirstOrDefault(x => x.HasItemWithBatches)!);
+			return false;
+		}
+
+		// This rejects the save when a non-empty row holds a UOM-converted status with a negative
+		// quantity, unless the row is still pending.
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem &&
+			x.Model.PurchaseItemStatusId is BaseUomItemModel
+				{
+					IsUomConversion: true,
+					Qty: < 0
+				}).ToList().IsExists(x => x.PurchaseItemStatus != PurchaseItemStatus.Pending))
+		{
+			Context.InformerBar.ShowError(
+				Context.Localization.CannotSave_EditUomConversion);
+			return false;
+		}
+
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+			x.CustomFields.IsExists(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")))
+		{
+			var sex = ContainerLoadItems.Where(x => !x.IsEmptyItem).Select(x =>
+				x.CustomFields.Where(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")).Distinct()
+				.ToList();
+			// Rows are grouped by the first block-group field title. The save is rejected when
+			// non-empty rows carry more than one distinct title. A row without the field groups
+			// under null, so it counts as one more distinct value.
+			if (sex.GroupBy(x => x.FirstOrDefault()?.NameTitle).Count() > 1)
+			{
+				Context.InformerBar.ShowError(Context.Localization.SelectedDifferentSex);
+				return false;
+			}
+		}
+
+		// Set Lot Info
+		await SetLotInfo();
+
+		// Set Bin location Info
+		await GetWarehouseBinAssignDictionaryData();
+
+		// COST PRICE CONTROL
+		var hasItemDifferentFromSand =
+			ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().FindAll(
+				x => x.SelectedItem?.AdditionalInfo is
+				{
+					IsMaterial: true,
+					MaterialTypeCode: not MaterialTypeId.SandCode
+				});
+
+		// A material item that is not sand, with both cost prices at zero, triggers the continue
+		// question. Whatever the user answers becomes the save result, and the weight check below
+		// is then skipped.
+		if (hasItemDifferentFromSand.IsExists(x => x.CostPrice == 0 && x.CostPriceReceiving == 0))
+		{
+			return await ShowCountinueQuestion();
+		}
+
+		// WEIGHT CONTROL
+		var hasItemDifferentFromSandAndUom =
+			ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().FindAll(
+				x => x.SelectedItem?.AdditionalInfo is
+				{
+					IsMaterial: true,
+					MaterialTypeCode: not MaterialTypeId.SandCode,
+					IsUomConversion: false
+				});
+
+		// Weight is checked only for material items that are not sand and have no UOM conversion.
+		// A zero weight triggers the continue question.
+		if (hasItemDifferentFromSandAndUom.IsExists(x => x.Weight == 0))
+		{
+			return await ShowCountinueQuestion();
+		}
+
+		return true;
+	}
+
+	private async Task<bool> PurchaseOrderHaveBinItems(IList<ContainerLoadTrackingPurchaseOrderItemModel>? poItems)
+	{
+		// When no row has a positive quantity, or no purchase order items are linked, there is
+		// nothing to check and the method returns true.
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().Any(x => x.Qty > 0)
+			&& poItems.IsExists())
+		{
+			var poIds = poItems.Select(x => x.PurchaseOrderId).ToList();
+			var existPurchaseOrders = (await new ApiPurchaseOrder(UrlProvider.Instance.ApiClient)
+				.GetListById(poIds, new PurchaseOrderListParam { Limit = FilterStatic.LimitList })
+				).Rows;
+			var converter = new PurchaseOrderConverter();
+			var purchaseOrders = existPurchaseOrders.Select(converter.ConvertBack)
+				.Where(x => x != null).ToList();
+			var itemCodes = ContainerLoadItems.Where(x => !x.IsEmptyItem && x.Qty > 0)
+				.Select(x => x.ItemCode).ToList();
+
+			var bBinItems = purchaseOrders
+				.Select(x => x?.PurchaseOrderItems?.Where(c => !c.IsEmptyItem && c.Qty > 0)
+					.Select(c => c.ItemCode).ToList() ?? new List<string>()).SelectMany(x => x)
+				.Where(x => itemCodes.Contains(x)).ToList();
+
+			// At least two matching item codes must be found across the linked purchase orders,
+			// not just one. A code that appears on two orders counts twice. Example: item codes
+			// {A, B}, where order 1 has A and order 2 has A. That gives [A, A], a count of 2, so
+			// the check passes.
+			var bBinItemsEnough = bBinItems.Count >= 2;
+
+			return await Task.Factory.StartNew(() =>
+			{
+				if (bBinItems.IsExists() && bBinItemsEnough)
+				{
+					return true;
+				}
+
+				Context.InformerBar.ShowWarning(Context.Localization.SomeItemsShouldBeLocatedInTheBin, 7);
+				return false;
+			});
+		}
+
+		return true;
+	}
+
+	public async Task CommitOrderAction()
+	{
+		// The guardian covers the search cancellation and the save together. Any running search is
+		// cancelled before the save starts.
+		using (_enterForwardCycleGuardian.Start())
+		{
+			if (_ctSearching != null)
+			{
+				await _ctSearching.Cancel();
+			}
+			try
+			{
+				await _ctSaving.ResetAwait();
+				// The saver saves without the numerator, without confirmation, and closes the
+				// window once the save succeeds.
+				var saver = new Saver()
+				{
+					ActivateNumerator = false,
+					ApproveSave = true,
+					CloseOnSave = true,
+					ShowConfirm = false
+				};
+				await SaveAction(saver);
+			}
+			catch (BaseErrorException e)
+			{
+				switch (e.ErrorResult.ErrorCode)
+				{
+					default:
+						Context.InformerBar.ShowError(e.Message);
+						break;
+				}
+			}
+		}
+	}
+
+	public bool CanExecuteTryCloseOrder()
+	{
+		return TryCloseOrderCommand != default(HorizontalBarItemViewModel) &&
+			   TryCloseOrderCommand.CanExecuteCommand();
+	}
+
+	public Task TryCloseOrder()
+	{
+		if (CanExecuteTryCloseOrder())
+		{
+			TryCloseOrderCommand.ExecuteCommand();
+			return Task.CompletedTask;
+		}
+
+		return Task.CompletedTask;
+	}
+
+	public bool CanCloseModalWindowOnCancel()
+	{
+		if (CurrentOpenWindow != default(BaseChildControl) &&
+			_orderWindowCannotCloseByEsc == false)
+		{
+			// When the open child window is the checklist dictionary list, closing on cancel is
+			// left to the close-order check.
+			if ((string)CurrentOpenWindow?.Tag! ==
+				nameof(CustomDictionaryListItemWithCheckViewModel))
+			{
+				return CanTryCloseOrder(true);
+			}
+
+			return true;
+		}
+
+		return false;
+	}
+	#endregion Save methods
+
+	#region Set Data
+
+	public override void SetOrderInitialData(SalesOrderOpenParam salesOrderOpenParam)
+	{
+		_orderPersistence.CanUpdateLinkedVendorName = false;
+		_orderPersistence.WarehouseSelectorFilter = new GetAvailableWarehouseListParam
+		{
+			OnlyEditors = true,
+			AccessBaseFunctionIds = new List<BaseFunctionId>
+			{
+				BaseFunctionId.ContainerLoadTrackingAdditionalAccess
+			}
+		};
+		FormType = salesOrderOpenParam.Type;
+		Context.IsReadOnly = salesOrderOpenParam.IsReadOnly;
+		KeepDownloadHistory = false;
+		if (Item != null)
+		{
+			Item.ImmediatelySaved = salesOrderOpenParam.ImmadiatelySave;
+		}
+
+		Context.IsOrderWindow = salesOrderOpenParam.IsOrderWindow;
+
+		// The modal CRM view hides the double-item columns for both items and expenses.
+		if (salesOrderOpenParam.WindowActionType ==
+			WindowActionType.CrmOrderViewModalOpenAction.ToString())
+		{
+			ViewDoubleItems = false;
+			ViewDoubleItemsExpenses = false;
+		}
+
+		Context.Executor.ExcecuteWithoutChecks(this);
+	}
+
+	private async Task SetLotInfo()
+	{
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+			!x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
+			{
+				IsMaterial: true,
+				Trackable: true,
+				LotNumberedItem: true
+			}))
+		{
+			var apiSetup = new ApiSetup(UrlProvider.Instance.ApiClient);
+
+			foreach (var item in ContainerLoadItems.Where(x => !x.IsEmptyItem).Where(x =>
+						 !x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
+						 {
+							 IsMaterial: true,
+							 Trackable: true,
+							 LotNumberedItem: true
+						 }))
+			{
+				// `??=` keeps a lot id that is already on the row, so the default-lot call runs
+				// only for rows that have none yet.
+				item.Model.CustomItemLotId ??=
+					(await apiSetup.GetIdAndPersistDefaultItemLot(item.SelectedItem?.Id)).Id;
+			}
+		}
+	}
+
+	private async Task GetWarehouseBinAssignDictionaryData()
+	{
+		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+			!x.IsEmptyItem && x.SelectedItem?.AdditionalInfo is
+			{
+				IsMaterial: true,
+				Trackable: true
+			}))
+		{
+			var converter = new ContainerLoadPurchaseOrderItemConverter();
+			var result = Model.PoItems?.Where(x => x.PurchaseOrderItem != null)
+				 .Select(x => converter.ConvertBack(x)!).ToList();
+
+			Model.WarehouseBinAssigns = result is null
+				? new List<BaseItemLotWarehouseBinAssignModel>()
+				: await GetWarehouseBinAssign.GetOrCreateWarehouseBinAssigns(result, Model.ShippingContainerSizeCategory!.Id, Model.IgnoreShippingContainerSizeInBin, null, Model.ScaleContainer!.Id);
+		}
+	}
+
+	private void SetBehaviorOrder()
+	{
+		// Put-away done takes priority. Arrived applies only when put-away done cannot run and
+		// arrived can.
+		if (!IsCollectedCommand.CanExecuteCommand() && IsPutawayDoneCommand.CanExecuteCommand())
+		{
+			BehaviorBeforeSave = ContainerLoadTrackingStatus.PutawayDone;
+			Model.CenterStatus = ContainerLoadTrackingStatusId.PutawayDone.ToString();
+		}
+		else if (!IsPutawayDoneCommand.CanExecuteCommand() && IsArrivedCommand.CanExecuteCommand())
+		{
+			BehaviorBeforeSave = ContainerLoadTrackingStatus.Arrived;
+			Model.CenterStatus = ContainerLoadTrackingStatusId.Arrived.ToString();
+		}
+	}
+
+	public Task<bool> AskModelBeforeSave(
+		ContainerLoadTrackingModel beforeSaveModel)
+	{
+		return Task.FromResult(default(bool));
+	}
+
+	public void AfterModelForceSaved()
+	{
+	}
+
+	public bool ContainerSkuItemValidation(ContainerLoadTrackingItemModel item)
+	{
+		var colorRication = item.Qty;
+		// A zero quantity is reset to 1, the edit model is reloaded, and false is returned.
+		if (colorRication == 0)
+		{
+			Context.InformerBar.ShowError("Qty cannot be zero");
+			item.Qty = 1;
+			ReloadEditModel(
+				EditViewModelActionContext.PostProcessAfterGetModel,
+				new GetModelParam());
+			return false;
+		}
+		return true;
+	}
+
+	public void UpdateItemCustomFieldList()
+	{
+	}
+
+	#endregion Set Data
+}
+#nullable disable

@@ -1,0 +1,62 @@
+using OMS.Client.Data;
+using OMS.Navigation;
+using OMS.UserControls.CrmInventoryOverview;
+using OMS.UserControls.CrmInventoryOverview.Dialogs;
+using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.Core.Localization;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
+using System.Threading.Tasks;
+using MireDex.Client.Utils;
+
+namespace OMS.ViewModels.CrmInventoryOverview;
+
+// Shared "Duplicate as New Catalog" flow used by both the Offer Catalog list and
+// the Saved Catalog detail window. Opens the Duplicate window pre-filled from
+// the source, collects the new catalog's id/name/notes, sets the returned UUID
+// on the caller's ViewParams so the new detail window reads the correct
+// serverOfferCatalogUUID, then fires the catalog-created popup.
+public static class CatalogDuplicateFlow
+{
+    public static async Task Run(
+        NavigationManager navigationManager,
+        NavigationExplorer navigationExplorer,
+        ViewParams viewParams,
+        long sourceId,
+        string sourceName,
+        int itemCount,
+        string brandDisplay,
+        string sourceNotes)
+    {
+        var durationInput = new DuplicateOfferCatalogInput
+        {
+            SourceId = sourceId,
+            SourceName = sourceName,
+            ItemCount = itemCount,
+            BrandDisplay = brandDisplay,
+            SourceNotes = sourceNotes
+        };
+
+        // A cancelled dialog can return null, and the null check below covers that.
+        DuplicateOfferCatalogResult result = await new DialogControl<DuplicateOfferCatalogResult>(typeof(DuplicateOfferCatalogWindow))
+        .ShowDialog(durationInput, LocalizationMapper.Resource.Crm.UI.InventoryOverview.Popups.DuplicateTitle, null, false, false, null);
+
+        // Continues only when the new catalog has a positive id and a non-zero source id;
+        // otherwise nothing happens.
+        if (result?.Id > 0 && result.SourceCatalogId != 0)
+        {
+            // Set before the popup so any window opened from it reads this value from the caller's
+            // params.
+            viewParams["Uuid"] = result.SourceServerOfferCatalogId;
+            
+            // The item count and brand come from the source, since a duplicate has the same items.
+            await CatalogCreatedPopupHelper.Show(
+                navigationManager,
+                navigationExplorer,
+                result.Id,
+                result.Name,
+                itemCount,
+                brandDisplay);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
+
+using OMS.ViewModels.Core.Base.Enums;
+
+namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
+{
+	public class BulkPricingMethodOptionViewModel : NotificationObject
+	{
+		#region Private Variables
+
+		private bool _isSelected;
+
+		#endregion
+
+		#region Public Properties
+
+		public BulkPricingMethod Method { get; set; }
+
+		public string Title { get; set; }
+		public string Description { get; set; }
+		/// <summary>
+		/// Read-only from outside, so choosing an option goes through SelectCommand; the
+		/// auto-properties above raise no change notifications.
+		/// </summary>
+		public bool IsSelected => _isSelected;
+
+		public DelegateCommand SelectCommand { get; set; }
+
+		#endregion
+	}
+}

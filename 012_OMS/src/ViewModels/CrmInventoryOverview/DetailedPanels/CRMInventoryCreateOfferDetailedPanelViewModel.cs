@@ -1,0 +1,421 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using MireDex.Client.ViewModels;
+using OMS.Domain.Models;
+using OMS.Domain.Models.CrmInventoryOverview;
+using OMS.Domain.Models.Storage;
+using OMS.Managers.Email;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Crm.Inventory;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.EmailTemplate;
+using OMS.Models.Shared.Storage;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Crm;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.User;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.EmailTemplate;
+using OMS.Utils;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
+using OMS.View.Email.Models;
+using OMS.View.Email.ViewModels;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using MoreLinq.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Core.Providers;
+using OMS.Navigation;
+using System.IO;
+using OMS.ViewModels.Core.AttachFiles;
+
+namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
+{
+    public class CRMInventoryCreateOfferDetailedPanelViewModel : BulkSendEmailViewModel
+    {
+        private readonly CRMInventoryService _crmInventoryService;
+        private readonly MessageDialog _messageDialog;
+        private readonly FileStorageService _fileStorageService;
+        private readonly NavigationExplorer _navigationExplorer;
+        /// <summary>
+        /// This is the byte limit used for a single attached file and for the total of all
+        /// attachments at save time.
+        /// </summary>
+        private const int MaxFileSize = 25000000;
+
+        public CRMInventoryCreateOfferDetailedPanelViewModel(
+            IValidationManager validationManager,
+            ViewParams viewParams,
+            NavigationManager navigationManager,
+            Messenger messenger,
+            EmailTemplateService emailTemplateService,
+            CustomerService customerService,
+            IEmailService emailService,
+            VendorService vendorService,
+            CRMInventoryService crmInventoryService,
+            MessageDialog messageDialog,
+            FileStorageService fileStorageService,
+            NavigationExplorer navigationExplorer,
+            CustomerTypeService customerTypeService,
+            ZoneService zoneService,
+            UserService userService,
+            CompanySettingsProvider companySettingsProvider,
+            IAppConfig appConfig)
+            : base(validationManager, viewParams, navigationManager, messenger, emailTemplateService, customerService, emailService, vendorService, customerTypeService,zoneService,messageDialog, userService, companySettingsProvider, appConfig)
+        {
+            _crmInventoryService = crmInventoryService;
+            _messageDialog = messageDialog;
+            _fileStorageService = fileStorageService;
+            _navigationExplorer = navigationExplorer;
+        }
+
+        public DelegateCommand ShowItemMarkupDialogCommand => GetCommand(() => ShowItemMarkupDialogCommand, ShowItemMarkupDialog, CanSetPrice);
+
+        public DelegateCommand ShowChangePriceDialogCommand => GetCommand(() => ShowChangePriceDialogCommand, ShowSetPriceDialog, CanSetPrice);
+
+        public DelegateCommand AttachNewFileCommand => GetCommand(() => AttachNewFileCommand, AttachNewFile);
+
+        public DelegateCommand DeleteFileCommand => GetCommand(() => DeleteFileCommand, DeleteFile);
+
+        public CrmInventoryOverviewCreateOfferTabMenu SelectedTabMenu { get; private set; } = CrmInventoryOverviewCreateOfferTabMenu.Inventory;
+
+        public IList<CRMInventoryCreateOfferInventoryItemViewModel> InventoryItems { get; private set; }
+
+        [RequiredRule(Order = 0)]
+        public string OfferName { get; private set; }
+
+        public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get; private set; }
+
+        public Guid? GroupId { get; set; }
+
+        protected override async void InitData(BulkSendEmailModel param)
+        {
+            Wait(true);
+            var customersToEmail = new List<NameDto>();
+            try
+            {
+                var inputItems = param.InputParam as IList<CRMInventoryItemDto>;
+                var items = await _crmInventoryService.LoadInventoryCreateOfferInfo(param.ItemIds);
+
+                // A Count of zero also matches this pattern, so an empty id list still calls
+                // LoadByIds and then replaces the default contact list with an empty one. A null
+                // CustomerIds skips this block.
+                if (param.CustomerIds is { Count: >= 0})
+                {
+                    var contacts = await CustomerService.LoadByIds(param.CustomerIds.ToArray());
+                    customersToEmail = contacts.Select(x => (NameDto)x).ToList();
+                }
+
+                InventoryItems = items.Select(x =>
+                {
+                    // Price and quantities from the caller's item with the same Id override the
+                    // loaded values. Items with no match keep what the service returned.
+                    var item = inputItems?.FirstOrDefault(i => i.Id == x.Id);
+                    if (item != null)
+                    {
+                        x.Price = item.UnitPrice.GetValueOrDefault();
+                        x.SuggestedQty = item.SuggestedQty.GetValueOrDefault();
+                    }
+                    var inventoryItem = DependencyLocatorBase.Resolve<CRMInventoryCreateOfferInventoryItemViewModel>();
+                    inventoryItem.ParentViewModel = this;
+                    inventoryItem.Model = x;
+                    // SuggestedPrice is set after Model so the caller's value is not lost when
+                    // Model is assigned. Without a matching input item it is left unset.
+                    if (item != null) inventoryItem.SuggestedPrice = item.SuggestedPrice;
+                    return inventoryItem;
+                }).ToList();
+
+                ObjectType = BusinessObjectType.Inventory;
+                EmailTemplateActionType = EmailTemplateActionType.SendEmail;
+                OfferName = param.OfferName;
+                CanEditOwners = true;
+                InitCustomerContacts(customersToEmail);
+                GroupId = param.GroupId;
+                RaisePropertyChanged(() => GroupId);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        protected override void ClearDataInternal()
+        {
+            base.ClearDataInternal();
+
+            OfferName = null;
+            SelectedTabMenu = CrmInventoryOverviewCreateOfferTabMenu.Inventory;
+            // Clearing InventoryItems also disables the price commands through CanSetPrice.
+            InventoryItems = null;
+            SelectedCustomerType = null;
+        }
+
+        protected override bool CanSave()
+        {
+            // An offer needs at least one recipient row, on top of the base checks.
+            return base.CanSave() &&
+                   OwnerContacts.Count > 0;
+        }
+
+        protected override async Task Save()
+        {
+            // Pending edits are flushed before the view state is read, so the last edit is
+            // included in the offer.
+            await this.TryFlushAsync();
+            Wait(true);
+            try
+            {
+                if (AttachmentFiles is not null)
+                {
+                    // The attachments are checked together against MaxFileSize before any upload.
+                    // Failing the check aborts the whole save with nothing stored.
+                    if (!FileHelperEx.CheckFilesSize(MaxFileSize, AttachmentFiles.Select(x => x.Model.FilePath).ToArray()))
+                    {
+                        _messageDialog.Show(Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Critical);
+                        return;
+                    }
+                    foreach (var selectedFile in AttachmentFiles)
+                    {
+                        var saveFileModel = new FileStreamModel { FileInfo = selectedFile.Model };
+
+                        // The file is reopened from its local path at save time, so a file moved
+                        // or deleted since it was attached makes this throw.
+                        using (var stream = new FileStream(selectedFile.Model.FilePath, FileMode.Open, FileAccess.Read))
+                        {
+                            saveFileModel.File = stream;
+
+                            // The stored id is written back onto the model so the FileIds query
+                            // below can pick it up. Files that got no id are left out of the
+                            // offer.
+                            selectedFile.Model.Id = await _fileStorageService.Save(saveFileModel);
+                        }
+                    }
+                }
+
+                var emails = await ComposeEmails();
+                var items = InventoryItems.Select(x => new CRMInventoryOfferItemDto
+                {
+                    ItemId = x.Model.Id.Value,
+                    ShowQtyAndTotalAtPdf = x.ShowQtyAndTotalAtPdf,
+                    ShowLotNumberAtPdf = x.ShowLotNumberAtPdf,
+                    SuggestedPrice = x.SuggestedPrice,
+                    SuggestedQty = x.SuggestedQty,
+                }).ToList();
+
+                var createOfferModel = new CRMCreateInventoryOfferDto
+                {
+                    Emails = emails,
+                    OfferName = OfferName,
+                    InventoryOfferGroupId = GroupId,
+                    Items = items,
+                    FileIds = AttachmentFiles?
+                        .Where(x => x.Model != null && x.Model.Id.HasValue)
+                        .Select(x => x.Model.Id!.Value)
+                        .ToList()
+                };
+                
+                // The panel closes only when CreateOffer reports success. On failure it stays open
+                // with the entered data.
+                if (await _crmInventoryService.CreateOffer(createOfferModel))
+                {
+                    ClosePanel();
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        protected override async Task<IList<EmailModel>> ComposeEmails()
+        {
+            var emails = new List<EmailModel>();
+            // Template ids are made distinct so each template is loaded once, even when many
+            // owners share it.
+            var emailTemplateIds = OwnerContacts
+                .Where(x => x.SelectedEmailTemplate?.Id != null)
+                .Select(x => x.SelectedEmailTemplate.Id.Value)
+                .Distinct()
+                .ToList();
+            var emailTemplates = await EmailTemplateService.Load(emailTemplateIds);
+
+            foreach (var owner in OwnerContacts)
+            {
+                // Only rows with a chosen owner that has an Id produce an email. Other rows are
+                // skipped, so the result can hold fewer emails than OwnerContacts has rows.
+                if (owner.SelectedOwner is { Id: not null })
+                {
+                    // Entries are split on ";" with empty pieces dropped and each one trimmed. An
+                    // empty or all-separator ContactCardTo would leave an empty list, and First()
+                    // would then throw.
+                    var data = owner.ContactCardTo.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries)
+                        .Select(x => x.Trim()).ToList();
+                    // The first address becomes the recipient and the rest go to Copy. Copy drops
+                    // every entry equal to the first, so a repeated first address is not copied
+                    // back to it.
+                    var firstContact = data.First();
+
+                    // A template that is missing or was not loaded falls back to DefaultSubject
+                    // and DefaultEmailBody, field by field.
+                    var emailTemplate = emailTemplates.FirstOrDefault(x => x.Id == owner.SelectedEmailTemplate?.Id);
+                    var email = new EmailModel
+                    {
+                        Subject = emailTemplate?.Subject ??
+                                  DefaultSubject,
+                        Body = emailTemplate?.EmailText ??
+                               DefaultEmailBody,
+                        BusinessObjectType = BusinessObjectType.Inventory,
+                        Copy = data.Where(x => x != firstContact),
+                        To = firstContact,
+                        ScheduleDate = ScheduleDate?.ToUniversalTime(),
+                        NeedToParseEmailBody = true,
+                        NeedToAttachPdf = true,
+                        CustomerId = owner.SelectedOwner.Id.Value,
+                        IsSent = false
+                    };
+
+                    emails.Add(email);
+                }
+            }
+
+            return emails;
+        }
+
+        /// <summary>
+        /// Both price commands need at least one selected item.
+        /// </summary>
+        private bool CanSetPrice() => InventoryItems != null && InventoryItems.Any(x => x.Selected);
+
+        private void ShowItemMarkupDialog()
+        {
+            ViewParams["InputParameter"] = new CRMInventorySetPriceDialogModel
+            {
+                ShowPositiveNegativeSymbols = false,
+                Description = "Markup on all selected items",
+                Title = Dictionary.t_ItemMarkup
+            };
+            var result = _navigationExplorer.ShowSetPriceDialog("BradeRo");
+            if (result.Result.HasValue && result.Result.Value && result.HasOutputResult<decimal>())
+            {
+                var percent = result.GetOutputResult<decimal>();
+
+                InventoryItems
+                    .Where(x => x.Selected)
+                    .ForEach(x => x.SuggestedPrice += (percent / 100) * x.SuggestedPrice);
+            }
+        }
+
+        private void ShowSetPriceDialog()
+        {
+            ViewParams["InputParameter"] = new CRMInventorySetPriceDialogModel
+            {
+                ShowPositiveNegativeSymbols = true,
+                Description = "Markup on all selected items",
+                Title = Dictionary.t_Change_Price
+            };
+            var result = _navigationExplorer.ShowSetPriceDialog("BradeRo");
+            if (result.Result.HasValue && result.Result.Value && result.HasOutputResult<decimal>())
+            {
+                var percent = result.GetOutputResult<decimal>();
+
+                InventoryItems
+                    .Where(x => x.Selected)
+                    .ForEach(x => x.Price += (percent / 100) * x.Price);
+            }
+        }
+
+        private void AttachNewFile()
+        {
+            var file = FileHelperEx.SelectFile();
+            if (string.IsNullOrEmpty(file))
+                return;
+
+            var fileExtension = Path.GetExtension(file);
+            // The extension is taken with its leading dot and compared as-is against
+            // EmailManager.NotAllowedFileExtensions.
+            if (EmailManager.NotAllowedFileExtensions.Contains(fileExtension))
+            {
+                _messageDialog.Show(string.Format(Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Critical);
+                return;
+            }
+
+            var fileName = Path.GetFileName(file);
+            // A single file is checked against the same MaxFileSize used for the total at save
+            // time.
+            if (!FileHelperEx.CheckFilesSize(MaxFileSize, file))
+            {
+                _messageDialog.Show(Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Critical);
+                return;
+            }
+
+            // The collection is created lazily on the first attach. Until then AttachmentFiles is
+            // null, which Save treats as having no attachments.
+            AttachmentFiles ??= new ObservableRangeCollection<AttachFileViewModel>();
+
+            // Duplicates are matched by file name alone, so two different files with the same name
+            // are also rejected.
+            var obj = AttachmentFiles.Count(x => x.FileName == fileName);
+            if (obj > 0)
+            {
+                _messageDialog.Show("File already added", MessageType.Information);
+                return;
+            }
+
+            var fileModel = new FileModel
+            {
+                FilePath = file,
+                OriginalFileName = Path.GetFileName(file),
+                FileSize = new FileInfo(file).Length,
+                Date = DateTime.UtcNow
+            };
+            var attachFile = DependencyLocatorBase.DependencyContainer.Resolve<AttachFileViewModel>();
+            attachFile.Initialize();
+            attachFile.ParentViewModel = this;
+            attachFile.Model = fileModel;
+            AttachmentFiles.Add(attachFile);
+        }
+
+        private void DeleteFile(AttachFileViewModel file)
+        {
+            if (file is null)
+                return;
+            // This does nothing if AttachmentFiles is null.
+            AttachmentFiles.Remove(file);
+        }
+
+        /// <summary>
+        /// This is async void, so InitData does not wait for it. OwnerContacts is filled after
+        /// Wait(false), and CanSave stays false until then.
+        /// </summary>
+        private async void InitCustomerContacts(IList<NameDto> customersToEmail = null)
+        {
+            var x = await CustomerService.Load([], CompanySettingsProvider.CustomerTypes.InactiveCustomerId, "Contoso");
+            var contacts = x.Select(x => new NameDto { Id = x.Id, Name = x.DisplayName }).ToList();
+            // A null customersToEmail falls back to the loaded contacts. InitData always passes a
+            // non-null list, so that fallback only applies to other callers. x.Id.Value throws if
+            // any entry has no Id.
+            OwnerContacts = (customersToEmail ?? contacts).Select(x => new BulkSendEmailOrderModel
+            {
+                OwnerId = x.Id.Value,
+                OwnerName = x.Name
+            }).ToList();
+        }
+    }
+}

@@ -1,0 +1,167 @@
+using OMS.Models.Shared.Customer.Hold.AccountLock;
+using OMS.Resources;
+using OMS.ViewModels.Customer.AccountLock.Models;
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using OMS.Logger;
+using OMS.Shared.Common.Infrastructure;
+
+namespace OMS.ViewModels.Customer.AccountLock;
+
+/// <summary>
+/// State of the account-lock banner: lock, override and approval status, header text, detail fields
+/// and an optional override action.
+/// </summary>
+public class AccountLockBannerViewModel : NotificationObject
+{
+    private bool _isVisible;
+
+    private bool _isOverridden;
+
+    private bool _isOverrideAdminApproved;
+
+    private string? _title;
+
+    private string? _scopeLabel;
+
+    private string? _refNo;
+
+    private string? _inlineReasonLabel;
+
+    private string? _inlineReasonValue;
+
+    private bool _alwaysExpanded;
+
+    private bool _isExpanded;
+
+    private bool _showOverrideButton;
+
+    private string? _overrideButtonLabel;
+
+    private ICommand? _overrideCommand;
+
+    public ObservableCollection<AccountLockBannerField> Fields { get; } = [];
+
+    public DelegateCommand ToggleDetailsCommand => GetCommand(() => ToggleDetailsCommand, ToggleDetails);
+
+    public bool IsVisible
+    {
+        get => _isVisible;
+    }
+
+    public bool IsOverridden
+    {
+        get => _isOverridden;
+    }
+
+    public bool IsOverrideAdminApproved
+    {
+        get => _isOverrideAdminApproved;
+    }
+
+    /// <summary>
+    /// The override status decides the key: "locked" when not overridden, "overridden" while
+    /// approval is pending, and "approved" once an admin has approved it.
+    /// </summary>
+    public string BannerStateKey => !IsOverridden
+        ? "locked"
+        : !IsOverrideAdminApproved
+            ? "overridden"
+            : "approved";
+
+    public string? Title
+    {
+        get => _title;
+    }
+
+    public string? ScopeLabel
+    {
+        get => _scopeLabel;
+    }
+
+    public string? RefNo
+    {
+        get => _refNo;
+    }
+
+    public string? InlineReasonLabel
+    {
+        get => _inlineReasonLabel;
+    }
+
+    public string? InlineReasonValue
+    {
+        get => _inlineReasonValue;
+    }
+
+    public bool AlwaysExpanded
+    {
+        get => _alwaysExpanded;
+    }
+
+    public bool IsExpanded
+    {
+        get => _isExpanded;
+    }
+
+    /// <summary>
+    /// Details are shown when either flag is set, so AlwaysExpanded overrides the user's toggle.
+    /// </summary>
+    public bool EffectiveExpanded => AlwaysExpanded || IsExpanded;
+
+    public bool ShowDetailsToggle => !AlwaysExpanded;
+
+    public string DetailsToggleLabel => EffectiveExpanded
+        ? Dictionary.l_hideDetails
+        : Dictionary.l_details;
+
+    public bool ShowOverrideButton
+    {
+        get => _showOverrideButton;
+    }
+
+    public string? OverrideButtonLabel
+    {
+        get => _overrideButtonLabel;
+    }
+
+    public ICommand? OverrideCommand
+    {
+        get => _overrideCommand;
+    }
+
+    /// <summary>
+    /// Returns the banner to its hidden empty state. AlwaysExpanded is left unchanged, so the
+    /// expansion mode carries over between customers.
+    /// </summary>
+    public void Reset()
+    {
+        IsVisible = false;
+        IsOverridden = false;
+        IsOverrideAdminApproved = false;
+        IsExpanded = false;
+        Title = null;
+        ScopeLabel = null;
+        RefNo = null;
+        InlineReasonLabel = null;
+        InlineReasonValue = null;
+        ShowOverrideButton = false;
+        OverrideButtonLabel = null;
+        OverrideCommand = null;
+        Fields.Clear();
+    }
+
+    private void ToggleDetails()
+    {
+        // With forced expansion the toggle is hidden, and this guard keeps IsExpanded from
+        // drifting out of step with it.
+        if (AlwaysExpanded)
+        {
+            return;
+        }
+
+        IsExpanded = !IsExpanded;
+    }
+}

@@ -1,0 +1,36 @@
+using OMS.Models.Shared.Customer.CreateNewCustomer;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Orders;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using MireDex.Client.Utils;
+
+namespace OMS.ViewModels.Customer.ExcelUpload;
+
+public class BulkSaveCustomerItemsUploadViewModel : BulkSaveUploadViewModel<CustomerItemsExcelInfo>
+{
+	private readonly CustomerService _customerService;
+
+	public override string ProgressMessageTemplate => "Bulk import customer items: {0} of {1}";
+
+	public BulkSaveCustomerItemsUploadViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger, OrderBulkActionStatusService orderBulkActionStatusService, MessageDialog messageDialog, CustomerService customerService)
+		: base(validationManager, viewParams, navigationManager, messenger, orderBulkActionStatusService, messageDialog)
+	{
+		_customerService = customerService;
+	}
+
+	protected override async Task<bool> SaveInternal()
+	{
+		// All imported rows go in one call, keyed by ActionIdentifier for progress. Exceptions
+		// propagate, and otherwise the result is true.
+		await _customerService.BulkCreateCustomerItems(new BulkCreateCustomerItemsProgressBarModel
+		{
+			Items = InputModel,
+			ActionIdentifier = ActionIdentifier
+		});
+		return true;
+	}
+}

@@ -1,0 +1,445 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
+using OMS.Core.Base.Security;
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Enums.Credit;
+using OMS.Domain.Mappers.Orders;
+using OMS.Domain.Models.CustomerCredit;
+using OMS.Domain.Models.Filter;
+using OMS.Helpers.Report;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.Warehouse;
+using OMS.Navigation;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Dictionaries.Taxes;
+using OMS.Remote.Services.Orders.CustomerCredit;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Commission.DetailedPanels;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.CustomerCredit.DetailedPanels;
+using OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice;
+using OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.Helpers;
+using OMS.ViewModels.CustomerCredit.Edit.Managers;
+using OMS.ViewModels.CustomerCredit.Edit.Panels;
+using OMS.ViewModels.CustomerCredit.Edit.Panels.CreateVendorCreditPanel;
+using OMS.ViewModels.Customer.DetailedPanels;
+using OMS.ViewModels.DocumentTags;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Orders.Currency;
+using OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;
+using OMS.ViewModels.TransactionPanel;
+using NameDto = OMS.Models.Shared.Base.NameDto;
+
+namespace OMS.ViewModels.CustomerCredit.Edit;
+
+public partial class CustomerCreditViewModel :
+    BaseOrderWithCustomDataViewModel<OMS.Domain.Models.CustomerCredit.CustomerCreditModel,
+        CustomerCreditItemModel, CustomerCreditItemViewModel>,
+    IDiscountableOrderModel, ISyncEntityViewModel, IIdModel, IHandleEscOrder,
+    IAskAndQuickSaveViewModel<OMS.Domain.Models.CustomerCredit.CustomerCreditModel>
+{
+    private readonly NavigationExplorer _navigationExplorer;
+    private readonly MessageDialog _messageDialog;
+    private readonly WarehouseService _warehouseService;
+    private readonly CustomerService _customerService;
+    private readonly CustomerCreditService _customerCreditService;
+    private readonly TaxItemService _taxItemService;
+    private readonly CompanySettingsProvider _companySettingsProvider;
+    private readonly UnitOfMeasureManager _unitOfMeasureManager;
+    private readonly IDiscountManager _discountManager;
+    private readonly OrderCurrencyItemMapper _orderCurrencyItemMapper;
+    private readonly TaxCodeService _taxCodeService;
+    private readonly CustomerCreditPrintService _customerCreditPrintService;
+    private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+    private readonly ISuppressViewModelManager _suppressViewModelManager;
+    private readonly CustomerCreditInitManager _customerCreditInitManager;
+    private readonly AddressMapper _addressMapper;
+    private readonly SalesRepresentativeService _salesRepresentativeService;
+    private readonly CarrierService _carrierService;
+    private readonly ZoneService _zoneService;
+    private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
+    private readonly SecurityManager _securityManager;
+    private readonly DynamicDictionaryService _dynamicDictionaryService;
+    private readonly AddressManager _addressManager;
+    private readonly InventoryLocationService _inventoryLocationService;
+    private readonly CommandExecutionManager _commandExecutionManager;
+    private readonly Debouncer _debouncer;
+    private readonly CostSourceSelectionViewModel _costSourceSelectionViewModel;
+    private readonly ISendNotificationManager _sendNotificationManager;
+
+    private readonly DocumentTagAttentionController _tagAttentionController;
+    public DocumentUserTasksViewModel UserTasks { get; }
+
+    /// <summary>
+    /// Task counts pass through from UserTasks so the view binds to this view model alone; change
+    /// notification depends on the UserTasks instance.
+    /// </summary>
+    public int OpenUserTasksCount => UserTasks.OpenUserTasksCount;
+    public int CompletedUserTasksCount => UserTasks.CompletedUserTasksCount;
+
+    public DocumentTagAttentionViewModel TagAttention { get; }
+
+    /// <summary>
+    /// These task commands are taken from UserTasks; this view model holds no task logic of its
+    /// own.
+    /// </summary>
+    public SimpleAsyncDelegateCommand OpenTasksListCommand => UserTasks.OpenTasksListCommand;
+    public SimpleAsyncDelegateCommand CompletedTasksListCommand => UserTasks.CompletedTasksListCommand;
+    public DelegateCommand AddNewUserTaskCommand => UserTasks.AddNewUserTaskCommand;
+
+    /// <summary>
+    /// The row item is passed as the command parameter, so the grid binds each row to this one
+    /// shared command and the flag applies to that single line.
+    /// </summary>
+    public AsyncDelegateCommand<CustomerCreditItemViewModel> MarkItemAttentionNeededCommand =>
+        GetAsyncCommand(() => MarkItemAttentionNeededCommand, (CustomerCreditItemViewModel item) => MarkItemAttentionNeeded(item));
+
+    public AsyncDelegateCommand<CustomerCreditItemViewModel> RemoveItemAttentionNeededCommand =>
+        GetAsyncCommand(() => RemoveItemAttentionNeededCommand, (CustomerCreditItemViewModel item) => RemoveItemAttentionNeeded(item));
+
+    /// <summary>
+    /// Sends grid row interaction with the row's item, so the handling for that line can react to
+    /// it.
+    /// </summary>
+    public DelegateCommand OrderItemGridRowInteractionCommand =>
+        GetCommand(() => OrderItemGridRowInteractionCommand, (CustomerCreditItemViewModel item) => NotifyOrderItemGridRowInteraction(item));
+
+    public SimpleAsyncDelegateCommand OpenAttentionNeededDialogCommand =>
+        GetAsyncCommand(() => OpenAttentionNeededDialogCommand, OpenAttentionNeededDialog);
+
+    /// <summary>
+    /// Sums the document-level attention flag and the item flags: a set document flag plus two
+    /// flagged lines gives 3. A null OrderItems counts as zero lines, so the count never throws
+    /// before items load.
+    /// </summary>
+    public int AttentionEntriesCount =>
+        (TagAttention.HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
+    
+    /// <summary>
+    /// Enabled only while a customer is selected, because last-sold history is per customer.
+    /// </summary>
+    public MireDex.Client.Commands.DelegateCommand ShowLastCustomerSoldCommand 
+        => GetCommand(() => ShowLastCustomerSoldCommand,
+            () => ShowLastCustomerSold(), new Func<bool>(() => SelectedCustomer != null));
+
+    public DelegateCommand ShowAddFromInvoiceCommand => GetCommand(() => ShowAddFromInvoiceCommand,
+        () => ShowAddFromInvoice(), CanShowAddFromInvoice);
+
+    public DelegateCommand LinkDescriptionToCustomerCommand => GetCommand(() => LinkDescriptionToCustomerCommand,
+        () => LinkDescriptionToCustomer(), CanLinkToCustomer);
+
+    public DelegateCommand DeleteOrderItemsCommand => GetCommand(() => DeleteOrderItemsCommand,
+        () => DeleteOrderItems(), CanDeleteOrderItem);
+
+    public DelegateCommand ApplyingRestockingFeeCommand => GetCommand(() => ApplyingRestockingFeeCommand,
+        () => ApplyingRestockingFee(), CanApplyingRestockingFee);
+
+    public DelegateCommand RemoveRestockingFeeCommand => GetCommand(() => RemoveRestockingFeeCommand,
+        () => RemoveRestockingFee(), CanRemoveRestockingFee);
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchCustomersByNameCommand => GetAsyncCommand(
+        () => SearchCustomersByNameCommand, (SearchFilterModel searchFilter) => SearchCustomersByName(searchFilter));
+
+    public DelegateCommand AddNewCustomerCommand => GetCommand(() => AddNewCustomerCommand,
+        (string customerName) => AddNewCustomer(customerName));
+
+    public DelegateCommand ShowCustomerQuickViewCommand =>
+        GetCommand(() => ShowCustomerQuickViewCommand, () => ShowCustomerQuickView());
+
+    public DelegateCommand OpenCustomerTransactionsCommand => GetCommand(() => OpenCustomerTransactionsCommand,
+        () => OpenCustomerTransactions(), () => CanOpenCustomerTransactions());
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchTaxItemsByNameCommand => GetAsyncCommand(
+        () => SearchTaxItemsByNameCommand, (SearchFilterModel searchFilter) => SearchTaxItemsByName(searchFilter));
+
+    public DelegateCommand ApplyDiscountToOrderCommand => GetCommand(() => ApplyDiscountToOrderCommand,
+        () => ApplyDiscountToOrder());
+
+    public DelegateCommand SelectAllCommand => GetCommand(() => SelectAllCommand,
+        () => SelectAll());
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchWarehousesCommand => GetAsyncCommand(
+        () => SearchWarehousesCommand, (SearchFilterModel searchFilter) => SearchWarehouses(searchFilter));
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchZonesCommand => GetAsyncCommand(
+        () => SearchZonesCommand, (SearchFilterModel searchFilter) => SearchZones(searchFilter));
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchAllocationWarehousesCommand => GetAsyncCommand(
+        () => SearchAllocationWarehousesCommand, (SearchFilterModel searchFilter) => SearchAllocationWarehouses(searchFilter));
+
+    public DelegateCommand ShowCurrencyCommand => GetCommand(() => ShowCurrencyCommand,
+        () => ShowCurrency());
+
+    /// <summary>
+    /// Clearing the filter just resets SearchQuery to null; filtering is applied through that
+    /// query.
+    /// </summary>
+    public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand,
+        () => SearchQuery = null);
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchRepByNameCommand => GetAsyncCommand(
+        () => SearchRepByNameCommand, (SearchFilterModel searchFilter) => SearchRepByName(searchFilter));
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchCarriersByNameCommand => GetAsyncCommand(
+        () => SearchCarriersByNameCommand, (SearchFilterModel searchFilter) => SearchCarriersByName(searchFilter));
+
+    public DelegateCommand ViewItemPriceHistoryCommand => GetCommand(() => ViewItemPriceHistoryCommand,
+        (CustomerCreditItemViewModel item) => ViewItemPriceHistory(item));
+
+    public DelegateCommand ViewInvoiceItemCommand => GetCommand(() => ViewInvoiceItemCommand,
+        () => ViewInvoiceItemHistory(), CanViewInvoiceItemHistory);
+
+    /// <summary>
+    /// Shares CanShowAddFromInvoice with ShowAddFromInvoiceCommand, so returning from sales history
+    /// and adding from an invoice are enabled under the same conditions.
+    /// </summary>
+    public DelegateCommand ReturnItemsFromSalesHistoryCommand => GetCommand(
+        () => ReturnItemsFromSalesHistoryCommand, () => ReturnItemsFromSalesHistory(), CanShowAddFromInvoice);
+
+    /// <summary>
+    /// The command parameter is the hosting child control; the same control is passed to
+    /// CanQuickSave, so whether quick-save is allowed can depend on which control raises it.
+    /// </summary>
+    public AsyncDelegateCommand<BaseChildControl> QuickSaveCommand => GetAsyncCommand(() => QuickSaveCommand,
+        (BaseChildControl t) => QuickSave(t), (BaseChildControl t) => CanQuickSave(t));
+
+    public SimpleAsyncDelegateCommand CreateVendorCreditCommand => GetAsyncCommand(() => CreateVendorCreditCommand,
+        () => CreateVendorCredit(), () => CanCreateVendorCredit());
+
+    public DelegateCommand OpenItemQuickViewCommand => GetCommand(() => OpenItemQuickViewCommand,
+        (long? itemId) => OpenItemQuickView(itemId));
+
+    public SimpleAsyncDelegateCommand ShowCommissionsCommand => GetAsyncCommand(() => ShowCommissionsCommand,
+        () => ShowCommissionsAsync(), CanShowCommissions);
+
+    /// <summary>
+    /// Enabled only while UseCases is true; bulk rounding acts on case quantities.
+    /// </summary>
+    public MireDex.Client.Commands.DelegateCommand BulkRoundUpCommand =>
+        GetCommand(() => BulkRoundUpCommand, () => BulkRoundUp(), () => UseCases);
+
+    public MireDex.Client.Commands.DelegateCommand ShowCostSourceSelectionCommand => GetCommand(
+        () => ShowCostSourceSelectionCommand,
+        (CustomerCreditItemViewModel item) => ShowCostSourceSelection(item));
+
+    public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
+
+    public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+    
+    private bool _infoTabHasErrors;
+    public bool InfoTabHasErrors => _infoTabHasErrors;
+
+    private bool _itemsTabHasErrors;
+    public bool ItemsTabHasErrors => _itemsTabHasErrors;
+    
+    public IFormBuilderSettingsManager IFormBuilderSettingsManager => _formBuilderSettingsManager;
+    /// <summary>
+    /// When set, the quantity is not recalculated after units per case change, so an edited
+    /// quantity is kept.
+    /// </summary>
+    public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
+
+    private EntitySyncStatus _syncStatus;
+
+    public EntitySyncStatus SyncStatus => _syncStatus;
+
+    private DateTime? _lastSyncDate;
+    public DateTime? LastSyncDate => _lastSyncDate;
+
+    private string _searchQuery;
+
+    public string SearchQuery => _searchQuery;
+
+    private ICollectionView _orderItemsView;
+
+    public ICollectionView OrderItemsView => _orderItemsView;
+
+    private bool _selectedAll;
+
+    public bool SelectedAll => _selectedAll;
+
+    private bool _hasLinkedInvoiceItems;
+    public bool HasLinkedInvoiceItems => this._hasLinkedInvoiceItems;
+
+    private bool _isCashRefund;
+
+    /// <summary>
+    /// IsCashRefund, IsCreditRefund and NoRefund are separate fields with no setter shown here;
+    /// nothing in this class keeps more than one from being true at once.
+    /// </summary>
+    public bool IsCashRefund
+    {
+        get => _isCashRefund;
+    }
+
+    private bool _isCreditRefund;
+
+    public bool IsCreditRefund
+    {
+        get => _isCreditRefund;
+    }
+    
+    /// <summary>
+    /// Holds card numbers that are already masked, for display; the full numbers are not stored in
+    /// this field.
+    /// </summary>
+    private string _maskedCardNumbers;
+
+    public string MaskedCardNumbers
+    {
+        get => _maskedCardNumbers;
+    }
+
+    private bool _noRefund;
+
+    public bool NoRefund
+    {
+        get => _noRefund;
+    }
+
+    public InvoiceItemHistoryDetailedPanelViewModel InvoiceItemHistoryDetailedPanelViewModel { get; private set; }
+    public CustomerLastSoldDetailedPanelViewModel CustomerLastSoldDetailedPanelViewModel { get; private set; }
+    public AddFromInvoiceDetailedPanelViewModel AddFromInvoiceDetailedPanelViewModel { get; private set; }
+    /// <summary>
+    /// CompanySettings has a public setter and is separate from the private _settings field; the
+    /// two are not kept in step by any code here.
+    /// </summary>
+    public CompanySettingsDto CompanySettings { get; set; }
+    public CustomerCreditApplyViewModel CreditApplyViewModel{ get; private set; }
+    public OrderCurrencyViewModel<Domain.Models.CustomerCredit.CustomerCreditModel> OrderCurrencyViewModel{ get; private set; }
+    public CreateVendorCreditPanelViewModel CreateVendorCreditPanelViewModel { get; private set; }
+    public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+    public SaleOrderCommissionsDetailedPanelViewModel SaleOrderCommissionsDetailedPanel { get; private set; }
+
+    public bool IsNew => _isNew;
+    private bool _isNew;
+    
+    private bool _showTax;
+    public bool ShowTax => _showTax;
+
+    private bool _isVisibleInfoPanel;
+    private bool _isValidInfoPanel;
+
+    private string _linkedInvoicesSummaryText;
+
+    /// <summary>
+    /// Customer to preselect when the screen opens, such as when a credit is started from a
+    /// customer context.
+    /// </summary>
+    public CustomerShortDto InitCustomerModel { get; set; }
+    
+    private readonly IInvoiceReturnRestrictionHelper _invoiceReturnRestrictionHelper;
+    
+    /// <summary>
+    /// Row the user picked explicitly; kept apart from the grid's current row so that actions on
+    /// the chosen line are not lost when focus moves.
+    /// </summary>
+    private CustomerCreditItemViewModel _explicitlySelectedOrderItem;
+    /// <summary>
+    /// Starts out created but never completed; code that awaits a save waits on this task until it
+    /// is set.
+    /// </summary>
+    private TaskCompletionSource<bool> _saveTcs = new TaskCompletionSource<bool>();
+    private ObservableRangeCollection<CustomerShortDto> _customers;
+
+    /// <summary>
+    /// Validated first in the "Info Tab" rule group (Order = 0), so a missing customer is reported
+    /// ahead of other Info Tab rules and can feed InfoTabHasErrors.
+    /// </summary>
+    [RequiredRule(RuleGroup = "Info Tab", Order = 0)]
+    public CustomerShortDto SelectedCustomer
+    {
+        // The setter starts SetCustomer and returns at once; it is not awaited and Forget drops
+        // the task, so code that reads customer-dependent state right after assigning sees the old
+        // values until the load finishes. Errors from SetCustomer are not raised here.
+        set
+        {
+            SetCustomer(value).Forget();
+        }
+    }
+
+    public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+
+    public ObservableRangeCollection<TaxItemDto> TaxItems
+    {
+        get => _taxItems;
+        set => SetValueExt(value, ref _taxItems, () => TaxItems);
+    }
+
+    private ObservableRangeCollection<SalesRepresentativeDto> _salesRepresentatives;
+    private bool _isView;
+    private bool _canApprove;
+    private ObservableRangeCollection<TaxItemDto> _taxItems;
+    private ReturnReason _returnReasonReason;
+    private bool _canChangeCustomer;
+    private bool _canChangeTax;
+    private TransactionPanelViewModel _transactionPanel;
+    private bool _canAddDiscount;
+    /// <summary>
+    /// Depth counter for nested batches of line changes: each batch start adds one and each end
+    /// takes one away, so per-line work can be held back until the outermost batch reaches 0.
+    /// </summary>
+    private int _lineBatchDepth;
+    private ObservableRangeCollection<WarehouseDto> _warehouses;
+    private ObservableRangeCollection<WarehouseDto> _allocationWarehouses;
+    private bool _hasUom;
+    private CompanySettingsDto _settings;
+    private bool _createVendorCreditVisibility;
+    /// <summary>
+    /// Customer as of the last save, kept so a later customer change can be compared against it or
+    /// rolled back.
+    /// </summary>
+    private CustomerShortDto _savedCustomer;
+    /// <summary>
+    /// Loaded model and its items, kept next to the live state so unsaved changes can be detected.
+    /// </summary>
+    private CustomerCreditModel _initModel;
+    private IList<CustomerCreditItemModel> _initItemModels;
+    private List<CustomerCreditJournalEntryItemViewModel> _customerCreditJournalEntryItemViewModels;
+    private ObservableRangeCollection<CarrierDto> _carriers;
+    private ObservableRangeCollection<NameDto> _zones;
+
+    private UnitOfMeasureDto _weightUnitOfMeasure;
+    private ObservableCollection<BrandDto> _brands;
+    private ObservableCollection<NameDescriptionDto> _categories;
+    private List<SalesRepresentativeDto> _altSalesReps;
+    
+    /// <summary>
+    /// Must match the name of the return-quantity column in the view; if the names differ, code
+    /// that finds that column by name no longer finds it.
+    /// </summary>
+    private const string ReturnQtyColumnName = "GridReturnQtyColumn";
+
+    private CustomerCreditEditTabMenu _selectedTabMenu;
+    /// <summary>
+    /// Line that a sales-history return is linked to; empty when no link is in progress.
+    /// </summary>
+    private CustomerCreditItemViewModel _salesHistoryLinkTarget;
+}

@@ -1,0 +1,544 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Entities;
+using Microsoft.VisualStudio.Threading;
+using OMS.Client.Data.Dashboard;
+using OMS.Core;
+using OMS.Models.ECommerce.Dashboard;
+using OMS.Models.Schedule;
+using OMS.Models.Shared.Dashboard.BlockModels;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.ItemTypes;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.ARSummary;
+using OMS.Models.Shared.Enums.Onboarding;
+using OMS.Models.Shared.Integrations.Quickbooks;
+using OMS.Models.Shared.LayoutManager;
+using OMS.Models.Shared.Quickbooks;
+using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.Reports.ARSummary;
+using OMS.Models.Shared.Warehouse;
+using OMS.Reports.Client.Helpers;
+using OMS.Reports.Client.Models;
+using OMS.Reports.Client.Models.Collections;
+using OMS.Reports.DataSources.Models;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Dictionaries.Customer;
+using OMS.Remote.Services.Dictionaries.ItemTypes;
+using OMS.Remote.Services.UI;
+using OMS.Shared.Common;
+using OMS.Shared.Common.DateRange;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Extensions;
+using OMS.Utils;
+using OMS.View.Core;
+using OMS.View.Core.Enums;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Extensions;
+using OMS.ViewModels.Core.Location;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Split.Actions;
+using OMS.ViewModels.Dashboard.DetailedPanels;
+using OMS.ViewModels.Dashboard.Onboarding;
+using OMS.ViewModels.Dashboard.Quickbooks;
+using OMS.ViewModels.Dashboard.Quickbooks.Models;
+using OMS.ViewModels.Dashboard.Sales;
+using OMS.ViewModels.Dashboard.Services;
+using OMS.ViewModels.Notification;
+using OMS.ViewModels.Quickbooks;
+using OMS.ViewModels.Reports;
+using OMS.ViewModels.Reports.NeedsToBeReordered;
+using OMS.ViewModels.Resources.Login;
+using OMS.ViewModels.Wizard;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace OMS.ViewModels.Dashboard;
+
+public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewModel
+{
+    #region Onboarding method
+
+    /// <summary>
+    /// Builds the four onboarding blocks in a fixed order (Case, Task, OrderImport,
+    /// ScheduleShipping). Each block takes its title from the enum description and gets this view
+    /// model as its parent.
+    /// </summary>
+    public void InitOnboardingBlocks()
+    {
+        var onboardingBlocks = new List<OnboardingBlockViewModel>();
+
+        OnboardingBlockViewModel firstCategoryBlock = DependencyLocatorBase.DependencyContainer.Resolve<OnboardingBlockViewModel>();
+        firstCategoryBlock.Category = OnboardingCategory.Case;
+        firstCategoryBlock.Title = OnboardingCategory.Case.GetEnumDescription();
+        firstCategoryBlock.ParentViewModel = this;
+        onboardingBlocks.Add(firstCategoryBlock);
+
+        OnboardingBlockViewModel secondCategoryBlock = DependencyLocatorBase.DependencyContainer.Resolve<OnboardingBlockViewModel>();
+        secondCategoryBlock.Category = OnboardingCategory.Task;
+        secondCategoryBlock.Title = OnboardingCategory.Task.GetEnumDescription();
+        secondCategoryBlock.ParentViewModel = this;
+        onboardingBlocks.Add(secondCategoryBlock);
+
+        OnboardingBlockViewModel thirdCategoryBlock = DependencyLocatorBase.DependencyContainer.Resolve<OnboardingBlockViewModel>();
+        thirdCategoryBlock.Category = OnboardingCategory.OrderImport;
+        thirdCategoryBlock.Title = OnboardingCategory.OrderImport.GetEnumDescription();
+        thirdCategoryBlock.ParentViewModel = this;
+        onboardingBlocks.Add(thirdCategoryBlock);
+
+        OnboardingBlockViewModel fourthCategoryBlock = DependencyLocatorBase.DependencyContainer.Resolve<OnboardingBlockViewModel>();
+        fourthCategoryBlock.Category = OnboardingCategory.ScheduleShipping;
+        fourthCategoryBlock.Title = OnboardingCategory.ScheduleShipping.GetEnumDescription();
+        fourthCategoryBlock.ParentViewModel = this;
+        onboardingBlocks.Add(fourthCategoryBlock);
+
+        // The whole collection is replaced rather than filled in place, so the property setter
+        // raises the change notification once.
+        OnboardingBlocks = new ObservableCollection<OnboardingBlockViewModel>(onboardingBlocks);
+    }
+
+    private Task ReloadOnboardingData()
+    {
+        // The Onboarding tab is marked as initialized before any block refresh starts.
+        _initializeTabState[DashboardTabMenu.Onboarding] = true;
+
+        // The collection is copied with ToList before iterating, so a replacement of
+        // OnboardingBlocks during the loop does not affect this pass.
+        OnboardingBlocks
+            .ToList()
+            .ForEach(x =>
+            {
+                // Each refresh runs fire-and-forget. The method returns a completed task at once,
+                // so callers cannot await the onboarding data or see its exceptions.
+                x.RefreshData().Forget();
+            });
+
+        return Task.CompletedTask;
+    }
+
+    #endregion
+
+    #region Pos
+
+    public ObservableCollection<DashboardPosGroupBlockViewModel> PosBlocks
+    {
+        get => _posBlocks;
+        private set
+        {
+            _posBlocks = value;
+            RaisePropertyChanged(nameof(PosBlocks));
+        }
+    }
+
+    public ObservableRangeCollection<WarehouseDto> SelectedWarehouses
+    {
+        get => _selectedWarehouses;
+        private set
+        {
+            _selectedWarehouses = value;
+            RaisePropertyChanged(nameof(SelectedWarehouses));
+        }
+    }
+
+    public ObservableCollection<WarehouseDto> Warehouses
+    {
+        get => _warehouses;
+        private set
+        {
+            _warehouses = value;
+            RaisePropertyChanged(nameof(Warehouses));
+        }
+    }
+
+    /// <summary>
+    /// Fills the store selection and then refreshes or rebuilds one point-of-sale block per
+    /// selected entry.
+    /// </summary>
+    private async Task LoadPosData()
+    {
+        _initializeTabState[DashboardTabMenu.PosDashboard] = true;
+        // Selection handling is switched off while SelectedWarehouses is rebuilt, so the
+        // programmatic changes below are not treated as user picks. It is switched back on once
+        // the final list, including "All", is in place.
+        CanCheckWarehouseSelection = false;
+
+        var defaultWarehouses = await _warehouseService.GetDefaultByUser();
+
+        // The full store list is fetched only once. Later loads reuse it, including the
+        // single-store list set by the restricted branch below.
+        if (Warehouses == null)
+        {
+            var warehouses = await _warehouseService.GetAll(true);
+            Warehouses = new ObservableCollection<WarehouseDto>(warehouses);
+        }
+
+        // The layout data holds the store ids remembered for this user under LayoutManagerTableId.
+        // Null means no choice was saved.
+        var layoutData = await _layoutManagerService.GetData(LayoutManagerTableId);
+        var preselectedWarehouseIds = layoutData;
+
+        // Users who may not view other stores are limited to their default store, and both the
+        // available and the selected lists are replaced by it. If the user has no default store,
+        // the remembered or full selection is used instead.
+        if (CanViewOtherStoresOnPosSales == false && defaultWarehouses != null)
+        {
+            Warehouses = new ObservableRangeCollection<WarehouseDto>([defaultWarehouses]);
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>([defaultWarehouses]);
+        }
+        else if (preselectedWarehouseIds != null)
+        {
+            // Only remembered ids that still match a loaded store with a non-null Id are kept, and
+            // duplicate ids are dropped.
+            var preselectedWarehouses = Warehouses
+                .Where(warehouse => warehouse.Id.HasValue && preselectedWarehouseIds.Contains(warehouse.Id.Value))
+                .DistinctBy(x => x.Id).ToList();
+            // With PrefillUserStore on, the user's default store is added to the remembered choice
+            // when it is missing from it. For example, remembered {3, 5} with default 7 gives {3,
+            // 5, 7}.
+            if (PrefillUserStore && defaultWarehouses != null && preselectedWarehouses.All(x => x.Id != defaultWarehouses.Id))
+            {
+                preselectedWarehouses.Add(defaultWarehouses);
+            }
+
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>(preselectedWarehouses);
+        }
+        else
+        {
+            // With no remembered choice, every store is selected.
+            SelectedWarehouses = new ObservableRangeCollection<WarehouseDto>(Warehouses.ToList());
+        }
+
+        if (CanViewOtherStoresOnPosSales)
+        {
+            // The "All" entry is a pseudo store with Id -1, placed first. It has an Id, so the
+            // loop below also creates a POS block with WarehouseId -1 for it.
+            this.SelectedWarehouses.Insert(0, new WarehouseDto()
+            {
+                Id = -1,
+                Name = "All"
+            });
+        }
+
+        // Raised again after the Insert so bindings re-read the final list.
+        RaisePropertyChanged(nameof(SelectedWarehouses));
+        CanCheckWarehouseSelection = true;
+
+        // Only the counts are compared. When the number of blocks equals the number of selected
+        // entries, the existing blocks are refreshed in parallel and no blocks are rebuilt.
+        if (PosBlocks.Count == SelectedWarehouses.Count)
+        {
+            var tasks = new List<Task>();
+
+            foreach (DashboardPosGroupBlockViewModel block in PosBlocks)
+            {
+                var task = block.Refresh();
+
+                tasks.Add(task);
+            }
+
+            await Task.WhenAll(tasks.ToArray());
+
+            return;
+        }
+
+        var posGroupBlocks = new List<DashboardPosGroupBlockViewModel>();
+
+        foreach (var warehouse in SelectedWarehouses)
+        {
+            // Stores without an Id get no block, so PosBlocks can end up shorter than
+            // SelectedWarehouses.
+            if (warehouse.Id.HasValue)
+            {
+                var posGroupBlock = DependencyLocatorBase.Resolve<DashboardPosGroupBlockViewModel>();
+                posGroupBlock.WarehouseId = warehouse.Id.Value;
+                posGroupBlock.WarehouseName = warehouse.Name;
+                posGroupBlocks.Add(posGroupBlock);
+            }
+        }
+
+        // New blocks replace the old set, and every new block is initialized in parallel. The
+        // method completes only after all of them finish.
+        PosBlocks = new ObservableRangeCollection<DashboardPosGroupBlockViewModel>(posGroupBlocks);
+
+        var posGroupTasks = new List<Task>();
+
+        foreach (DashboardPosGroupBlockViewModel block in PosBlocks)
+        {
+            var task = block.Initialize();
+
+            posGroupTasks.Add(task);
+        }
+
+        await Task.WhenAll(posGroupTasks.ToArray());
+    }
+
+    #endregion Pos
+
+    #region Quickbooks
+
+    public QuickbooksDetailedPanelViewModel QuickbooksDetailedPanelViewModel { get; set; }
+    public QuickbooksOrdersDetailedPanelViewModel QuickbooksOrdersDetailedPanelViewModel { get; set; }
+
+    public QuickbooksBlockViewModel QuickbooksBlockViewModel
+    {
+        get => _quickbooksBlockViewModel;
+        private set
+        {
+            _quickbooksBlockViewModel = value;
+            RaisePropertyChanged(nameof(QuickbooksBlockViewModel));
+        }
+    }
+
+    public SimpleAsyncDelegateCommand RefreshQuickbooksData
+    {
+        get
+        {
+            return GetAsyncCommand(() => RefreshCommand, ReloadQuickbooksData);
+        }
+    }
+
+    public async Task InitQuickbooksBlocks()
+    {
+        QuickbooksBlockViewModel = DependencyLocatorBase.DependencyContainer.Resolve<QuickbooksBlockViewModel>();
+        QuickbooksBlockViewModel.ParentViewModel = this;
+        await QuickbooksBlockViewModel.Initialize();
+    }
+
+    public DelegateCommand OpenExceptionDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenExceptionDetailsCommand, ShowExceptionDetailedPanel); }
+    }
+
+    public DelegateCommand OpenBalanceMismatchDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenBalanceMismatchDetailsCommand, ShowBalanceMismatchDetailedPanel); }
+    }
+
+    public DelegateCommand OpenNeedResyncDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenNeedResyncDetailsCommand, ShowNeedResyncDetailedPanel); }
+    }
+
+    public DelegateCommand OpenOrdersSyncDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenOrdersSyncDetailsCommand, ShowOrdersSyncDetailedPanel); }
+    }
+
+    public DelegateCommand OpenOrdersSyncQbToOmsDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenOrdersSyncQbToOmsDetailsCommand, ShowOrdersSyncQbToOmsDetailedPanel); }
+    }
+
+    public DelegateCommand OpenOrdersSyncOmsToQbDetailsCommand
+    {
+        get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenOrdersSyncOmsToQbDetailsCommand, ShowOrdersSyncOmsToQbDetailedPanel); }
+    }
+    /// <summary>
+    /// All the Show*DetailedPanel handlers first send AdjustmentJournal items to the orders panel
+    /// with a one-month range. Only other types reach the lists below.
+    /// </summary>
+    public void ShowExceptionDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        if (TryShowAdjustmentJournalPanel(param))
+        {
+            return;
+        }
+        
+        // The panel is opened only when there is something to list. An empty list does nothing.
+        if (param.Exceptions.Any())
+        {
+            QuickbooksDetailedPanelViewModel.Show(param.Exceptions);
+        }
+    }
+
+    public void ShowNeedResyncDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        if (TryShowAdjustmentJournalPanel(param))
+        {
+            return;
+        }
+        
+        if (param.NeedResyncFromQbtoOMS.Any())
+        {
+            QuickbooksDetailedPanelViewModel.Show(param.NeedResyncFromQbtoOMS);
+        }
+    }
+
+    public void ShowBalanceMismatchDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        if (TryShowAdjustmentJournalPanel(param))
+        {
+            return;
+        }
+        
+        if (param.BalanceMismatch.Any())
+        {
+            QuickbooksDetailedPanelViewModel.Show(param.BalanceMismatch);
+        }
+    }
+
+    public void ShowOrdersSyncDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        if (TryShowAdjustmentJournalPanel(param))
+        {
+            return;
+        }
+        
+        // The range covers the current UTC day. For example, on 2024-05-10 it runs from 00:00:00
+        // to 23:59:59. SyncDirection null means both directions are shown.
+        var startDate = DateTime.UtcNow.Date;
+        QuickbooksOrdersDetailedPanelViewModel.Show(new QuickbooksOrdersDetailedPanelModel
+        {
+            EntityType = param.Type,
+            ItemType = param.ItemType,
+            SyncDirection = null,
+            DateRange = new DateRange()
+            {
+                StartDate = startDate,
+                EndDate = startDate.AddDays(1).AddSeconds(-1)
+            }
+        });
+    }
+
+    /// <summary>
+    /// Returns true when the adjustment journal panel was shown instead, so callers stop there.
+    /// </summary>
+    private bool TryShowAdjustmentJournalPanel(DashboadQuickbooksProcessModel param)
+    {
+        if (param.Type != BusinessObjectType.AdjustmentJournal)
+        {
+            return false;
+        }
+        
+        ShowAdjustmentJournalMainPanel(param);
+        return true;
+    }
+
+    private void ShowAdjustmentJournalMainPanel(DashboadQuickbooksProcessModel param)
+    {
+        // The range runs from the UTC date one month back to the last second of today. For
+        // example, on 10 May it covers 10 April 00:00:00 to 10 May 23:59:59. Both ends use the UTC
+        // date.
+        var endDate = DateTime.UtcNow.Date.AddDays(1).AddSeconds(-1);
+        var startDate = DateTime.UtcNow.AddMonths(-1).Date;
+
+        QuickbooksOrdersDetailedPanelViewModel.Show(new QuickbooksOrdersDetailedPanelModel
+        {
+            EntityType = param.Type,
+            ItemType = param.ItemType,
+            SyncDirection = null,
+            DateRange = new DateRange()
+            {
+                StartDate = startDate,
+                EndDate = endDate
+            },
+        });
+    }
+
+    /// <summary>
+    /// Unlike the other handlers, this one has no adjustment journal redirect and no date range.
+    /// Only the direction filter is set.
+    /// </summary>
+    public void ShowOrdersSyncQbToOmsDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        QuickbooksOrdersDetailedPanelViewModel.Show(new QuickbooksOrdersDetailedPanelModel
+        {
+            EntityType = param.Type,
+            ItemType = param.ItemType,
+            SyncDirection = SyncDirection.QbToOms
+        });
+    }
+
+    public void ShowOrdersSyncOmsToQbDetailedPanel(DashboadQuickbooksProcessModel param)
+    {
+        QuickbooksOrdersDetailedPanelViewModel.Show(new QuickbooksOrdersDetailedPanelModel
+        {
+            EntityType = param.Type,
+            ItemType = param.ItemType,
+            SyncDirection = SyncDirection.OmsToQb
+        });
+    }
+
+    #endregion
+
+    #region Sales
+
+    public DelegateCommand SelectedSecondaryBlockCommand
+    {
+        // The block passed as the command parameter becomes the secondary selection.
+        get { return GetCommand<DelegateCommand, DashboardBlockViewModel>(() => SelectedSecondaryBlockCommand, value => SelectedSecondaryBlock = value); }
+    }
+
+    public DashboardRevenueDetailedPanelViewModel DashboardRevenueDetailedPanel { get; set; }
+
+    public bool HideBrands => _hideBrands;
+
+    public bool HideCategories => _hideCategories;
+
+    public bool HideColors => _hideColors;
+
+    public string ColorDictionaryName => _colorDictionaryName;
+
+    public bool HideSizes => _hideSizes;
+
+    public string SizeDictionaryName => _sizeDictionaryName;
+
+    public bool HideItemClasses => _hideItemClasses;
+
+    public bool HideDepartments => _hideDepartments;
+
+    public bool HideAllDictionaries => _hideAllDictionaries;
+
+    public DashboardSalesByItemDictionariesViewModel SalesByItemClassBlock => _salesByItemClassBlock;
+    public DashboardSalesByItemDictionariesViewModel SalesByDepartmentsBlock => _salesByDepartmentsBlock;
+    public DashboardSalesByItemDictionariesViewModel SalesByBrandsBlock => _salesByBrandsBlock;
+    public DashboardSalesByItemDictionariesViewModel SalesByCategoriesBlock => _salesByCategoriesBlock;
+    public DashboardSalesByItemDictionariesViewModel SalesByColorBlock => _salesByColorBlock;
+    public DashboardSalesByItemDictionariesViewModel SalesBySizeBlock => _salesBySizeBlock;
+    public DashboardDailySalesOrdersViewModel DailyDraftSalesOrdersLast30Days => _dailyDraftSalesOrdersLast30Days;
+    public DashboardDailySalesOrdersViewModel DailyProcessedSalesOrdersLast30Days => _dailyProcessedSalesOrdersLast30Days;
+    public DashboardDailySalesViewModel DailySalesLast30Days => _dailySalesLast30Days;
+    public DashboardDailyPaymentsViewModel DailyPaymentsLast30Days => _dailyPaymentsLast30Days;
+
+    public IList<RevenueBlockViewModel> RevenueBlocks => _revenueBlocks;
+
+    public DashboardBlockViewModel SelectedBlock => _selectedBlock;
+
+    public DashboardBlockViewModel SelectedSecondaryBlock
+    {
+        get => _selectedSecondaryBlock;
+        private set
+        {
+            _selectedSecondaryBlock = value;
+            RaisePropertyChanged(nameof(SelectedSecondaryBlock));
+        }
+    }
+
+    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenDraftSaleOrdersBlockViewModel => _openDraftSaleOrdersBlockViewModel;
+    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenSaleOrdersBlockViewModel => _openSaleOrdersBlockViewModel;
+    public DashboardBlockViewModel<SaleOrderStatsModel> SaleOrderStatsBlockViewModel => _saleOrderStatsBlockViewModel;
+
+    public DashboardBlockViewModel<ARSummaryInfoDtoTotals> ArAgingSummaryBlockViewModel => _arAgingSummaryBlockViewModel;
+
+    /// <summary>
+    /// A source is cancelled only if it exists and has not already been cancelled. The field is
+    /// cleared in every case, so a new sales load must create a fresh source.
+    /// </summary>
+    public async Task CancelSalesToken()
+    {
+        if (SalesCancellationTokenSource is { IsCancellationRequested: false })
+        {
+            await SalesCancellationTokenSource.CancelAsync();
+        }
+        SalesCancellationTokenSource = null;
+    }
+
+    #endregion Sales
+}

@@ -1,0 +1,188 @@
+using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
+using OMS.Attributes;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Categories;
+using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Resources.Extensions;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Models.Shared;
+using OMS.Resources;
+using OMS.Core.Providers;
+using OMS.Core.Services;
+using OMS.Helpers;
+using OMS.Models.Shared.Settings;
+
+namespace OMS.ViewModels.Dictionary.Category;
+
+public class CategoryEditViewModel : EditViewModel<CategoryDto>
+{
+    /// <summary>
+    /// Edit screen for one category, covering its text fields, margins, flags, image and ordered
+    /// customer questions.
+    /// </summary>
+    private readonly CategoryService _categoryService;
+    private readonly CompanySettingsProvider _companySettingsProvider;
+    private bool _isNameUnique;
+    private ObservableRangeCollection<QuestionEditViewModel> _questions;
+    private ObservableRangeCollection<CategoryDto> _categories;
+
+    public CategoryEditViewModel(IValidationManager validationManager, ViewParams viewParams, CategoryService categoryService, NavigationManager navigationManager, Messenger messenger, UploadImageViewModel uploadImageViewModel, CompanySettingsProvider companySettingsProvider) : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _categoryService = categoryService;
+        UploadImageViewModel = uploadImageViewModel;
+        _companySettingsProvider = companySettingsProvider;
+    }
+
+    public UploadImageViewModel UploadImageViewModel { get; set; }
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchCategoriesCommand => GetAsyncCommand(() => SearchCategoriesCommand, SearchCategories);
+    /// <summary>
+    /// Adding a question stays disabled until the question list exists.
+    /// </summary>
+    public DelegateCommand AddQuestionCommand => GetCommand(() => AddQuestionCommand, AddQuestion, () => Questions != null);
+
+    public ObservableRangeCollection<CategoryDto> Categories => _categories;
+    public CategoryDto SelectedParent => Model.Parent;
+
+    public bool IsNameUnique => _isNameUnique;
+
+    /// <summary>
+    /// Rules run by Order: required first, then the server uniqueness check read from IsNameUnique,
+    /// then the 50-character limit.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+    [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = $"{nameof(Name)} is not unique.")]
+    [StringLengthRule(50, Order = 2)]
+    public string Name => Model.Name;
+
+
+    [StringLengthRule(1000, Order = 0)]
+    public string Description => Model.Description;
+
+    public bool DoNotShowOnPointOfSale => Model.DoNotShowOnPointOfSale;
+
+    public int? Priority => Model.Priority;
+
+    public int? WeightPriority => Model.WeightPriority;
+
+    /// <summary>
+    /// Fixed upper bound that MinMarginPercent is checked against, so the minimum margin cannot
+    /// exceed 100.
+    /// </summary>
+    public decimal MinMarginPercentMaxValue => 100m;
+
+
+    /// <summary>
+    /// When the bound property is null the upper-bound check is skipped; otherwise a 120 minimum
+    /// fails and a 100 minimum passes.
+    /// </summary>
+    [NotNegativeRule(Order = 0)]
+    [NotZeroQtyRule(Order = 1)]
+    [LessThanOrEqualsNumericRule(OppositeProperty = nameof(MinMarginPercentMaxValue), SkipOnOppositePropertyNull = true, Order = 2)]
+    public decimal? MinMarginPercent => Model.MinMarginPercent;
+
+    /// <summary>
+    /// The maximum must be at least the minimum, so a 10 minimum with a 5 maximum fails validation.
+    /// </summary>
+    [NotNegativeRule(Order = 0)]
+    [NotZeroQtyRule(Order = 1)]
+    [MoreThanOrEqualsNumericRule(OppositeProperty = nameof(MinMarginPercent), Order = 2)]
+    public decimal? MaxMarginPercent => Model.MaxMarginPercent;
+
+    public bool ShowInKiosk => Model.ShowInKiosk;
+
+    public bool ShowOnMarketplace => Model.ShowOnMarketplace;
+
+    public bool DoNotShowOnDashboard => Model.DoNotShowOnDashboard;
+
+    public bool DoNotShowOnCommissionReport => Model.DoNotShowOnCommissionReport;
+    public ObservableRangeCollection<QuestionEditViewModel> Questions => _questions;
+
+    public bool UseMarginForCommissions { get; set; }
+
+    protected override void InitViewParamsInternal()
+    {
+        Id = ViewParams.Get<long?>(nameof(Id));
+    }
+
+    private void ImageIdChanged(object sender, long? e)
+    {
+        Model.ImageId = e;
+    }
+
+    protected override void Cancel(BaseChildControl window)
+    {
+        // Any pending image upload is cancelled without waiting, so closing the window is not held
+        // up.
+        UploadImageViewModel.CancelFileAsync().Forget();
+        base.Cancel(window);
+    }
+
+    private async Task ValidateNameUniqueAsync()
+    {
+        // An empty name is treated as unique so the server is not queried; the required rule
+        // reports it instead.
+        if (string.IsNullOrEmpty(Name))
+        {
+            IsNameUnique = true;
+        }
+        else
+        {
+            IsNameUnique = await _categoryService.NameUnique(Id, Name);
+        }
+    }
+
+
+    private async Task<bool> SearchCategories(SearchFilterModel filter)
+    {
+        // The current category's Id goes with the search, so the service can take it into account
+        // when listing parents.
+        var items = await _categoryService.Search(filter, Id);
+
+        if (filter.Skip == 0)
+        {
+            Categories = new ObservableRangeCollection<CategoryDto>(items);
+        }
+        else
+        {
+            Categories.AddRange(items);
+        }
+
+        return items.Count > 0;
+    }
+
+    private void AddQuestion()
+    {
+        // Questions are numbered from 1, so the new one takes the count plus one.
+        var model = new QuestionEditViewModel
+        {
+            Model = new QuestionModel { Index = Questions.Count + 1 }
+        };
+
+        Questions.Add(model);
+    }
+
+    private void DeleteQuestion(QuestionEditViewModel model)
+    {
+        Questions.Remove(model);
+
+        // After a removal, indexes are renumbered 1..n in list order, so removing the second of
+        // three leaves 1 and 2.
+        foreach (var question in Questions)
+        {
+            question.Index = Questions.IndexOf(question) + 1;
+        }
+    }
+}

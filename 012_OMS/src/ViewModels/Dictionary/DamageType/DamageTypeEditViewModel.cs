@@ -1,0 +1,100 @@
+using System.Threading.Tasks;
+
+using OMS.Attributes;
+using OMS.Models.Shared.Base;
+using OMS.Remote.Services.Dictionaries;
+
+using MireDex.Client.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+
+namespace OMS.ViewModels.Dictionary.DamageType;
+
+/// <summary>
+/// Edit screen for a damage type, which holds just a name.
+/// </summary>
+public class DamageTypeEditViewModel : EditViewModel<NameDto>
+{
+
+    #region [ Constructors ]
+
+    public DamageTypeEditViewModel(
+        IValidationManager validationManager,
+        ViewParams viewParams,
+        NavigationManager navigationManager,
+        Messenger messenger, 
+        DamageTypeService damageTypeService)
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _damageTypeService = damageTypeService;
+    }
+
+    #endregion [ Constructors ]
+
+    #region [ Properties ]
+
+    #region Validation
+
+    private readonly DamageTypeService _damageTypeService;
+
+    /// <summary>
+    /// Starts false, so until the uniqueness check has run the name counts as not unique.
+    /// </summary>
+    private bool _isNameUnique;
+
+    public bool IsNameUnique => _isNameUnique;
+
+    /// <summary>
+    /// Required, then server uniqueness, then at most 50 characters.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+    [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
+    [StringLengthRule(50, Order = 2)]
+    public string Name => Model.Name;
+
+    #endregion
+
+    #endregion [ Properties ]
+    
+    #region [ Methods ]
+
+    protected override void InitViewParamsInternal()
+    {
+        // A null Id means a new damage type is being created.
+        this.Id = ViewParams.Get<long?>(nameof(Id));
+    }
+    
+    protected override async Task<bool> InitializeInternal()
+    {
+        var wasInitialized = await base.InitializeInternal();
+
+        return wasInitialized;
+    }
+    
+    protected override async Task<bool> Save(BaseChildControl window)
+    {
+        // The base result is ignored, so this always reports success even when the base save
+        // fails.
+        await base.Save(window);
+        return true;
+    }
+
+    private async void ValidateNameUnique()
+    {
+        // An empty name is left to RequiredRule and counted as unique, so no server call is made.
+        if (string.IsNullOrEmpty(Name))
+        {
+            _isNameUnique = true;
+            return;
+        }
+
+        // Id is passed so an existing damage type is not flagged as a duplicate of itself.
+        _isNameUnique = await _damageTypeService.NameUnique(this.Id, Name);
+    }
+
+    #endregion
+}

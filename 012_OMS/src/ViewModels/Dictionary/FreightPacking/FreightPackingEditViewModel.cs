@@ -1,0 +1,121 @@
+using OMS.Attributes;
+using OMS.Models.Shared.Dictionaries.FreightPacking;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Shared.Common.Enums.FreightPacking;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Utils.Extensions;
+using MireDex.Client.Utils;
+using OMS.Utils.Helpers.Messenger;
+
+namespace OMS.ViewModels.Dictionary.FreightPacking;
+
+public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
+{
+
+     public FreightPackingEditViewModel(IValidationManager validationManager,ViewParams viewParams,NavigationManager navigationManager,Messenger messenger,FreightPackingService service) : base(validationManager,viewParams, navigationManager, messenger)
+     {
+          _service = service;
+     }
+     private readonly FreightPackingService _service;
+     
+     private FreightPackingType? _preselectedType;
+
+     private FreightPackingEditInputModel? _inputModel;
+
+     public bool LockType { get; set; }
+
+     private bool _isNameUnique;
+
+     public bool IsNameUnique {
+          get =>  _isNameUnique;
+          private set => _isNameUnique = value;
+     }
+     [RequiredRule(Order = 0)]
+     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
+     [StringLengthRule(100, Order = 2)]
+     public string Name => Model.Name;
+     
+     public List<FreightPackingType?> Types { get; set; }
+
+     [RequiredRule]
+     public FreightPackingType? Type => Model.Type;
+
+     public decimal? MaxWeight => Model.MaxWeight;
+     
+     public DateTime? ExpirationDate => Model.ExpirationDate;
+     
+     protected override void InitViewParamsInternal()
+     {
+          Id = ViewParams.Get<long?>("Id");
+
+          // A FreightPackingType under "InputParameter" preselects and locks the type for a new
+          // entry; an input model under the same key instead prefills fields.
+          if (ViewParams.HasValue<FreightPackingType>("InputParameter"))
+          {
+               _preselectedType = ViewParams.Get<FreightPackingType>("InputParameter");
+
+          }
+
+          if (ViewParams.HasValue<FreightPackingEditInputModel>("InputParameter")) {
+               _inputModel = ViewParams.Get<FreightPackingEditInputModel>("InputParameter");
+          }
+     }
+
+     protected override async Task<bool> InitializeInternal() {
+          if (Id is null) {
+               
+               if (_inputModel != null) {
+                    DtoMapper.Map(_inputModel, Model);
+               }
+          }
+         
+
+          // CardboardFlat, CardboardFlatPallet and None are never offered for selection, so they
+          // cannot be picked here.
+          Types = Enum.GetValues(typeof(FreightPackingType)).Cast<FreightPackingType?>().Where(x => x != FreightPackingType.CardboardFlat && x != FreightPackingType.None && x != FreightPackingType.CardboardFlatPallet).ToList();
+          
+          // Runs after the input model is mapped and before the preselected type is applied, so
+          // the preselected type wins over any mapped Type.
+          await base.InitializeInternal();
+
+          // Only a new entry takes the preselected type; an existing entry keeps its stored type
+          // and stays unlocked.
+          if (Id is null && _preselectedType != null) {
+               Model.Type = _preselectedType;
+
+               LockType = true;
+          }
+
+          return true;
+     }
+     
+     /// <summary>
+     /// An empty name counts as unique so the required rule, not the uniqueness rule, reports it;
+     /// the result lands asynchronously in IsNameUnique.
+     /// </summary>
+     private async void ValidateNameUnique() {
+          if (string.IsNullOrEmpty(Name)) {
+               IsNameUnique = true;
+               return;
+          }
+          IsNameUnique =  await _service.IsNameUnique(Name, Id);
+     }
+
+     /// <inheritdoc />
+     protected override async Task<bool> Save(BaseChildControl window)
+     {
+          // A copy action always creates through CopyFreightPacking; otherwise an existing Id is
+          // returned as is and only a new entry calls CreateAsync.
+          var savedId = window.GetGuiParameters("IsMultipleCopyAction") ? await _service.CopyFreightPacking(Model) : (long?) (Id ?? await _service.CreateAsync(Model));
+
+          // Callers read the saved id back from the window under "saved-id".
+          window.SetGuiParameters("saved-id", savedId);
+
+
+          return true;
+     }
+}

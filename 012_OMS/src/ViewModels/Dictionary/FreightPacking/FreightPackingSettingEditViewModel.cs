@@ -1,0 +1,98 @@
+using System.Threading.Tasks;
+using OMS.Attributes;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Models.Shared.Dictionaries.FreightPacking;
+using OMS.Shared.Common.Enums.FreightPacking;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Utils.Extensions;
+using MireDex.Client.Utils;
+using OMS.Utils.Helpers.Messenger;
+
+namespace OMS.ViewModels.Dictionary.FreightPacking;
+
+public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPackingSettingDto>
+{
+
+     public FreightPackingSettingEditViewModel(IValidationManager validationManager,ViewParams viewParams,NavigationManager navigationManager,Messenger messenger,FreightPackingService freightPackingService) : base(validationManager,viewParams, navigationManager,messenger)
+     {
+          _freightPackingService = freightPackingService;
+     }
+
+     private readonly FreightPackingService _freightPackingService;
+
+     /// <summary>
+     /// Rules run in Order: required first, then server uniqueness, then the 50-character limit.
+     /// </summary>
+     [RequiredRule(Order = 0)]
+     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
+     [StringLengthRule(50, Order = 2)]
+     public string Name => Model.Name;
+
+     private bool _isNameUnique;
+
+     public bool IsNameUnique {
+          get =>  _isNameUnique;
+          private set => _isNameUnique = value;
+     }
+     
+     public string Prefix => Model.Prefix;
+
+     [RequiredRule]
+     public FreightPackingType? Type => Model.Type;
+     
+     [RequiredRule]
+     public int? Level => Model.Level;
+
+     [RequiredRule]
+     public FreightPackingLabelPrintType? PrintPdfLayout => Model.PrintPdfLayout;
+
+     public string Dimensions => Model.Dimensions;
+
+     /// <summary>
+     /// Settings are keyed by a Guid taken from the "Id" view parameter.
+     /// </summary>
+     private Guid? _uid;
+     protected override void InitViewParamsInternal()
+     {
+          _uid = ViewParams.Get<Guid?>("Id");
+     }
+
+     protected override async Task<bool> InitializeInternal() {
+          // Enum values are loaded before base initialization so they exist when the model is
+          // loaded and bound.
+          await LoadEnumValues();
+               
+          await base.InitializeInternal();
+
+          return true;
+     }
+     
+     /// <summary>
+     /// An empty name is treated as unique so only the required rule fires; the check excludes the
+     /// current setting by Model.Id.
+     /// </summary>
+     private async Task ValidateNameUnique() {
+          if (string.IsNullOrEmpty(Name)) {
+               IsNameUnique = true;
+               return;
+          }
+          IsNameUnique =  await _freightPackingService.IsNameUniqueFreightPackingSetting(Name, Model.Id);
+     }
+
+     /// <inheritdoc />
+     protected override async Task<bool> Save(BaseChildControl window)
+     {
+          // A copy action always goes through CopyFreightPackingSetting; otherwise one call both
+          // creates and updates.
+          var savedId = window.GetGuiParameters("IsMultipleCopyAction") ? await _freightPackingService.CopyFreightPackingSetting(Model) : await _freightPackingService.CreateOrUpdateFreightPackingSetting(Model);
+
+          window.SetGuiParameters("saved-id", savedId);
+
+
+          return true;
+     }
+}

@@ -1,0 +1,96 @@
+using System.Runtime.CompilerServices;
+using OMS.Attributes;
+using OMS.Models.Shared.Base;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Validation;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Services;
+using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.UserControls.Base;
+using AsyncHelper = Microsoft.VisualStudio.Threading.AsyncHelper;
+using OMS.ViewModels.Core.Navigation;
+
+
+namespace OMS.ViewModels.Dictionary.TruckType
+{
+	/// <summary>
+	/// Edit screen for a single truck type; with no Id in the view parameters it creates a new one,
+	/// otherwise it loads and updates the existing one.
+	/// </summary>
+	public class TruckTypeEditViewModel : EditViewModel<NameDto>
+	{
+		private readonly TruckTypeService _truckTypeService;
+		private bool _isNameUnique;
+
+		public TruckTypeEditViewModel(IValidationManager validationManager, MireDex.Client.Utils.ViewParams viewParams,
+			TruckTypeService truckTypeService,NavigationManager navigationManager,Messenger messenger)
+			: base(validationManager, viewParams,navigationManager,messenger)
+		{
+			_truckTypeService = truckTypeService;
+		}
+
+		public bool IsNameUnique
+		{
+			get => _isNameUnique;
+			private set
+			{
+				_isNameUnique = value;
+				RaisePropertyChanged(() => IsNameUnique);
+			}
+		}
+
+		/// <summary>
+		/// Rule order: required first, then the server uniqueness flag in IsNameUnique, then the
+		/// 50-character limit.
+		/// </summary>
+		[RequiredRule(Order = 0)]
+		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
+		[StringLengthRule(50, Order = 2)]
+		public string Name => Model.Name;
+
+		protected override void InitViewParamsInternal()
+		{
+			Id = ViewParams.Get<long?>(nameof(Id));
+		}
+		protected override async Task<bool> InitializeInternal()
+		{
+			if (Id.HasValue)
+				Model = await _truckTypeService.GetById(Id.Value);
+
+			return await base.InitializeInternal();
+		}
+		protected override async Task<bool> Save(BaseChildControl window)
+		{
+			// Fire-and-forget call; it sets IsNameUnique when the server replies, and the short
+			// wait below gives it that time before validation reads the flag.
+			ValidateNameUnique();
+			AsyncHelper.JoinableTaskFactory.Run(async () => await Task.Delay(100));
+
+			if (!await ValidationManager.Validate())
+				return false;
+
+            // A null Id means the model is new, so Create is used; either call's returned value is
+            // written back to Model.Id.
+            Model.Id = Id == null ? await _truckTypeService.Create(Model) : await _truckTypeService.Update(Model);
+
+			return await base.Save(window);
+		}
+
+        /// <summary>
+        /// An empty name skips the server call and counts as unique, so only the required rule
+        /// reports it.
+        /// </summary>
+        private async void ValidateNameUnique()
+        {
+            if (string.IsNullOrEmpty(Name))
+            {
+                IsNameUnique = true; 
+                return;
+            }
+
+            IsNameUnique = await _truckTypeService.NameUnique(Id, Name);
+        }
+    }
+}

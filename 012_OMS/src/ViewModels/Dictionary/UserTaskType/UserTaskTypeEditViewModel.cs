@@ -1,0 +1,110 @@
+using OMS.Attributes;
+using OMS.Domain;
+using OMS.Models.Shared.UserTask;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Navigation;
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Locators;
+
+namespace OMS.ViewModels.Dictionary.UserTaskType
+{
+    public partial class UserTaskTypeEditViewModel : EditViewModel<UserTaskTypeDto>
+    {
+        private bool _isNameUnique;
+        private readonly UserTaskTypeService _userTaskTypeService;
+        private readonly MessageDialog _messageDialog;
+
+        public UserTaskTypeEditViewModel(IValidationManager validationManager, ViewParams viewParams,
+            NavigationManager navigationManager, Messenger messenger,
+            UserTaskTypeService userTaskTypeService, MessageDialog messageDialog)
+            : base(validationManager, viewParams, navigationManager, messenger)
+        {
+            _userTaskTypeService = userTaskTypeService;
+            _messageDialog = messageDialog;
+            // Only these business record kinds can be picked as a category's entity type; anything
+            // else (including UserTask) never appears in the drop-down.
+            BusinessObjectType[] values = { BusinessObjectType.Customer, BusinessObjectType.CustomerInvoice, BusinessObjectType.Organization, BusinessObjectType.Quote, BusinessObjectType.Supplier, BusinessObjectType.SupplierOrder, BusinessObjectType.SupplierQuote, BusinessObjectType.Product, BusinessObjectType.HrEmployee, BusinessObjectType.Warehouse, BusinessObjectType.Assortment, BusinessObjectType.Cash };
+
+            // Each option carries an empty argument array, so its display text is built from the
+            // enum value alone.
+            EntityTypeOptions = values.Select(t =>
+            {
+                var viewModel = new EnumValueViewModel<BusinessObjectType>
+                {
+                    EnumValue = t,
+                    ValueArgs = new object[0]
+                };
+                return viewModel;
+            }).ToList();
+        }
+
+        public DelegateCommand DeleteCommand => GetCommand<DelegateCommand, BaseChildControl>(() => DeleteCommand,
+            Delete, CanDelete);
+
+        public IList<EnumValueViewModel<BusinessObjectType>> EntityTypeOptions { get; }
+
+        public BusinessObjectType? SelectedBusinessObjectType
+        {
+            // The model stores the type as a nullable int; null stays null both ways, so clearing
+            // the selection clears the stored id.
+            get => Model.BusinessObjectTypeId == null ? (BusinessObjectType?)null : (BusinessObjectType?)Model.BusinessObjectTypeId.Value;
+            set
+            {
+                Model.BusinessObjectTypeId = value == null ? (int?)null : (int)value.Value;
+                RaisePropertyChanged(() => SelectedBusinessObjectType);
+            }
+        }
+
+        public bool IsNameUnique => _isNameUnique;
+
+        /// <summary>
+        /// Rules run by Order: required first, then the server uniqueness flag read from
+        /// IsNameUnique, then the 50-character limit.
+        /// </summary>
+        [RequiredRule(Order = 0)]
+        [ServerUniqueRule(Order = 1, IsUniqueProperty = "IsNameUnique",
+            ErrorMessage = "Name is not unique.")]
+        [StringLengthRule(50, null, Order = 2)]
+        public string Name => Model.Name;
+
+        private async void ValidateNameUnique()
+        {
+            // An empty name counts as unique so only the required rule reports it, and no server
+            // call is made.
+            if (string.IsNullOrEmpty(Name))
+            {
+                _isNameUnique = true;
+                RaisePropertyChanged(() => IsNameUnique);
+                return;
+            }
+
+            // Async void: the flag updates whenever the server answers, and an earlier, slower
+            // reply can overwrite a later one.
+            _isNameUnique = await _userTaskTypeService.NameUnique(Id, Name);
+            RaisePropertyChanged(() => IsNameUnique);
+        }
+
+        /// <summary>
+        /// Delete is offered only for a category that is already saved and whose entity type is
+        /// UserTask.
+        /// </summary>
+        private bool CanDelete(BaseChildControl window)
+        {
+            return Model.Id != null && (BusinessObjectType?)Model.EntityType == BusinessObjectType.UserTask;
+        }
+
+        protected override void InitViewParamsInternal()
+        {
+            Id = ViewParams.Get<long?>("Id");
+        }
+    }
+}

@@ -1,0 +1,262 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using MireDex.Client.ViewModels;
+using MoreLinq;
+using OMS.Core.Providers;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.Packaging;
+using OMS.Models.Shared.Settings;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Managers.Weight.Interfaces;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.EcommerceShippingSchedule;
+
+public partial class LtlPackageViewModel : ValidationViewModel
+{
+    private readonly ItemService _itemService;
+    private readonly CompanySettingsProvider _companySettingsProvider;
+    private readonly IWeightManager _weightManager;
+
+    private WeakReferenceEx<LtlPackageDetailsDetailedPanel> _parentViewModel;
+    private ObservableCollection<LtlPackageItemViewModel> _shipOrderItemPackageItems;
+
+    private ObservableRangeCollection<PackageItemDto> _packages;
+
+    #region Package Information
+
+    private NameDto _selectedPackageType;
+    private IList<NameDto> _packageTypes;
+
+    private PackageItemDto _package;
+
+    private int? _packageQty;
+
+    private decimal? _length;
+    private decimal? _width;
+    private decimal? _height;
+
+    private decimal? _weightLb;
+
+    private decimal? _weightOz;
+
+    private UnitOfMeasureDto _packageWeightUnitOfMeasure;
+    private UnitOfMeasureDto _packageSizeUnitOfMeasure;
+
+    private string _commodityDescription;
+    private string _countryOfManufacture;
+
+    #endregion
+
+    #region PUBLIC GETTER
+
+    public LtlPackageViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, ViewParams viewParams, ItemService itemService,
+        CompanySettingsProvider companySettingsProvider, IWeightManager weightManager) : base(validationManager, navigationManager, messenger, viewParams)
+    {
+        _itemService = itemService;
+        _companySettingsProvider = companySettingsProvider;
+        _weightManager = weightManager;
+    }
+
+    public DelegateCommand AddItemCommand => GetCommand(() => AddItemCommand, AddItem);
+    public DelegateCommand RemoveItemCommand => GetCommand<DelegateCommand, LtlPackageItemViewModel>(() => RemoveItemCommand, RemoveItem);
+    public DelegateCommand UserEnteredWeightLbCommand => GetCommand(() => UserEnteredWeightLbCommand, UserEnteredWeightLb);
+    public DelegateCommand UserEnteredWeightOzCommand => GetCommand(() => UserEnteredWeightOzCommand, UserEnteredWeightOz);
+    public AsyncDelegateCommand<SearchFilterModel> SearchPackagesByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchPackagesByNameCommand, SearchPackagesByName);
+
+    /// <summary>
+    /// Kept as a weak reference so this package does not keep its parent panel alive; the getter
+    /// returns null once the parent is gone.
+    /// </summary>
+    public LtlPackageDetailsDetailedPanel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<LtlPackageDetailsDetailedPanel>(value); }
+    public ObservableCollection<LtlPackageItemViewModel> ShipOrderItemPackageItems => _shipOrderItemPackageItems;
+
+    public ObservableRangeCollection<PackageItemDto> Packages => _packages;
+
+    #region Package Information
+
+    public NameDto SelectedPackageType => _selectedPackageType;
+    public IList<NameDto> PackageTypes => _packageTypes;
+
+    public PackageItemDto Package => _package;
+    [RequiredRule(ErrorMessage = "Package Qty Missing")]
+    public int? PackageQty => _packageQty;
+    public decimal? Length => _length;
+    public decimal? Width => _width;
+    public decimal? Height => _height;
+
+    [ActionRule(Action = nameof(ValidateWeight), ErrorMessage = "Weight Missing", ValidateNullValue = true)]
+    public decimal? WeightLb => _weightLb;
+
+    [ActionRule(Action = nameof(ValidateWeight), ErrorMessage = "Weight Missing", ValidateNullValue = true)]
+    public decimal? WeightOz => _weightOz;
+    public UnitOfMeasureDto PackageWeightUnitOfMeasure => _packageWeightUnitOfMeasure;
+    public UnitOfMeasureDto PackageSizeUnitOfMeasure => _packageSizeUnitOfMeasure;
+
+    public string CommodityDescription => _commodityDescription;
+    /// <summary>
+    /// Country of manufacture is limited to 4 characters.
+    /// </summary>
+    [StringLengthRule(4)]
+    public string CountryOfManufacture => _countryOfManufacture;
+
+    #endregion
+
+    /// <summary>
+    /// The package counts as valid only when it has no errors of its own and every package item row
+    /// is valid as well; an empty item list adds no errors.
+    /// </summary>
+    public bool IsValid => !HasErrors && !HasUnhandledErrors && ShipOrderItemPackageItems.All(x => x.IsValid);
+
+    #region Visibility
+
+    /// <summary>
+    /// The type picker is enabled only when there is a real choice, which means more than one
+    /// package type; it stays disabled when the list is null.
+    /// </summary>
+    public bool EnablePackageTypes => PackageTypes?.Count > 1;
+
+    public bool ShowCommodityInfo => _showCommodityInfo;
+
+    public bool IsExpanded => _isExpanded;
+
+    #endregion
+
+    public bool DisableAutoCalculateWeight { get; set; }
+
+    /// <summary>
+    /// True when any row shows a quantity warning; a null item list gives false.
+    /// </summary>
+    public bool ShowWarningQty => ShipOrderItemPackageItems?.Any(x => x.ShowWarningQty) == true;
+
+    #endregion
+
+    /// <summary>
+    /// Raised by a row when its quantity changes, so the warning updates here and the change is
+    /// passed up to the parent.
+    /// </summary>
+    public void RaiseQtyChanged()
+    {
+        RaisePropertyChanged(() => ShowWarningQty);
+        ParentViewModel?.RaiseQtyChanged();
+    }
+
+    private bool _showCommodityInfo;
+    private bool _isExpanded;
+
+    #region COMMANDS
+
+    /// <summary>
+    /// The false flag marks the entry as pounds, and the ounce handler passes true.
+    /// </summary>
+    public void UserEnteredWeightLb()
+    {
+        UserEnteredWeight(false);
+    }
+
+    public void UserEnteredWeightOz()
+    {
+        UserEnteredWeight(true);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Validates this package and then each of its rows, so errors shown at both levels are
+    /// refreshed together.
+    /// </summary>
+    public void Revalidate()
+    {
+        Validate();
+        RaiseErrorsChanged();
+        if (ShipOrderItemPackageItems != null)
+        {
+            foreach (LtlPackageItemViewModel shipOrderItemPackage in ShipOrderItemPackageItems)
+            {
+                shipOrderItemPackage.Revalidate();
+            }
+        }
+    }
+    protected override async Task<bool> InitializeInternal()
+    {
+        await base.InitializeInternal();
+
+        CompanySettingsDto companySettings = await _companySettingsProvider.Get();
+
+        // The units for weight and size come from the company settings; the size unit is read from
+        // the item size setting.
+        PackageWeightUnitOfMeasure = companySettings.PackageWeightUnitOfMeasure;
+        PackageSizeUnitOfMeasure = companySettings.ItemSizeUnitOfMeasure;
+
+        return true;
+    }
+
+    private void AddItem()
+    {
+        LtlPackageItemViewModel ltlPackageItemViewModel = DependencyLocatorBase.Initialize<LtlPackageItemViewModel>();
+        // A new row takes its order items from the parent panel, and it gets null when no parent
+        // is set.
+        ltlPackageItemViewModel.ShipOrderItems = ParentViewModel?.ShipOrderItems;
+        ltlPackageItemViewModel.ParentViewModel = this;
+
+        ShipOrderItemPackageItems.Add(ltlPackageItemViewModel);
+
+        // Every row is re-notified after the add because the errors of one row can depend on the
+        // other rows in the same package.
+        ShipOrderItemPackageItems.ForEach(x => x.RaiseErrorsChanged());
+        ((NotificationObject)ParentViewModel)?.RaiseCanExecuteChanged();
+    }
+
+    private void RemoveItem(LtlPackageItemViewModel item)
+    {
+        ShipOrderItemPackageItems.Remove(item);
+
+        // Rows are re-notified after the removal for the same reason, then the parent re-checks
+        // its items and its own state.
+        ShipOrderItemPackageItems.ForEach(x => x.RaiseErrorsChanged());
+
+        ((NotificationObject)ParentViewModel)?.RaiseCanExecuteChanged();
+        ParentViewModel?.ValidateItems();
+        ParentViewModel?.Revalidate();
+    }
+    private async Task<bool> SearchPackagesByName(SearchFilterModel filter)
+    {
+        var result = await _itemService.SearchPackageItems(filter.GetNameFilter());
+        // A zero Skip starts a new search and replaces the list; any later page is appended to the
+        // existing list, so results from different search terms never mix.
+        if (filter.Skip == 0)
+        {
+            Packages = new ObservableRangeCollection<PackageItemDto>(result);
+        }
+        else
+        {
+            _packages.AddRange(result);
+        }
+
+        // Reports whether this page returned anything, which lets the caller stop asking for
+        // further pages once a page comes back empty.
+        return result.Any();
+    }
+
+    private bool ValidateWeight()
+    {
+        // Weight is satisfied when either the pound or the ounce field holds a value; both
+        // WeightLb and WeightOz carry this rule, so one entry clears the error on both.
+        return WeightLb != null || WeightOz != null;
+    }
+}

@@ -1,0 +1,697 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Invoice;
+using OMS.Domain.Models.Queries.Payment;
+using OMS.Domain.Payment;
+using OMS.Models.Domain;
+using OMS.Models.EventTrack.Base;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Filter.Payments;
+using OMS.Models.Shared.Payment;
+using OMS.Models.Shared.Settings;
+using OMS.Resources.Shared.Payments;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Invoice;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+using OMS.ViewModels.Enums;
+using OMS.ViewModels.Schedule.Event.Payments.Interfaces;
+using OMS.View.Core;
+using OMS.Client.Data.Services.Interfaces;
+using OMS.CashRegister.Models.Check;
+using OMS.Client.Data.Services;
+using OMS.CashRegister.Models.CashDrawer;
+using OMS.Models.Shared.Warehouse;
+using OMS.Shared.Common.Extensions;
+using OMS.Utils.Extensions;
+using OMS.ViewModels.Shared.ChartOfAccount;
+using OMS.Models.Shared.CreditCard;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Models.Order;
+using OMS.Domain.Models.Payment;
+using OMS.Models.Shared.JournalEntry;
+using OMS.Utils.Fields;
+using OMS.ViewModels.Configuration.StoreLocations;
+using OMS.Models.Shared.StoreLocation;
+using OMS.Resources.Shared.Banking;
+using OMS.ViewModels.Business.CustomerPreferredPayment;
+
+namespace OMS.ViewModels.Invoice.BulkPayments
+{
+    public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<OrderForPaymentDto, OrderForPaymentFilter, InvoiceBulkPaymentsItemViewModel>,
+        ICustomerPaymentBasedViewModel, IPaymentBasedViewModel, IBulkPaymentBasedViewModel, IInvoiceListViewModel,
+        ISelectableParentViewModel, ISyncEntityViewModel, IIdModel, IEditableWriteOffViewModel, IHandleEscOrder
+    {
+        public async Task<bool> SetModelCustomer(long? id)
+        {
+            // id must have a value; a null id throws here.
+            var customer = await this.apiClient.GetCustomerShort(id.Value);
+            return await SetModelCustomer(customer);
+        }
+
+        public override async Task<bool> SetModelTruckingTarget(long id)
+        {
+            var customer = await this.apiClient.GetCustomerShort(id);
+            return await this.SetModelCustomerTruckingTarget(customer);
+        }
+
+        #region Interface members: ICustomerPaymentBasedViewModel
+
+        public async Task<bool> SetModelCustomer(CustomerShortDto customer)
+        {
+            // Any pending payment is dealt with before the customer is replaced.
+            await AskForPayment();
+            var company = await this.apiClient.GetCompanySettings();
+            var result = await this.SetModelCustomerCore(customer);
+            if (company.UsePaymentCreditHold == true)
+            {
+                // With payment credit hold on, a positive credit amount sends the view straight
+                // into payment processing with the balance raised by that credit. For example, a
+                // balance of 500 with a credit of 120 starts at 620.
+                this.creditAmount = this.CheckCredit();
+                if (this.creditAmount > 0)
+                {
+                    // The balance must be updated from the current page first, because the
+                    // initialization data below reads balanceAmount.
+                    await this.UpdateBalanceWithCurrentPage(true);
+
+                    var data = new PaymentInitializationData
+                    {
+                        BalanceAmount = this.balanceAmount + this.creditAmount
+
+                    };
+
+                    await InitForProcessPayment(data);
+                    // This path returns without the final Refresh, because SetModelCustomerCore
+                    // has already refreshed.
+                    return result;
+                }
+            }
+            await Refresh();
+            return result;
+        }
+
+        public async Task<bool> ApplayCreditsToPayments()
+        {
+            this.IsBusy = true;
+
+            if (SelectableList != null)
+            {
+                // Refresh runs before reading the selection so the applied credits are matched
+                // against the current page of invoices.
+                await Refresh();
+
+                var items = SelectableList.Where(c => c.Selected).ToList();
+
+                var availableCreditAmount = new CustomerAvailableCreditAmountDto
+                {
+                    Customer = this.Customer,
+                    Date = TransactionDate,
+                    Amount = this.Payment ?? 0
+                };
+
+                // The server decides how the payment amount and the customer's credit are spread
+                // across orders; each result entry carries the invoice id, the amounts applied and
+                // whether credit was used.
+                var result = await this.apiClient.ApplyCreditsToOrders(availableCreditAmount);
+
+                foreach (var credit in result)
+                {
+                    decimal currentOpenBalanceAmount = 0,
+                            paidAmount = 0,
+                            discount = 0,
+                            creditAmount = 0;
+
+                    var invoiceListItemViewModel = items.FirstOrDefault(c => c.Model.Id == credit.Invoice.Id);
+                    var payment = invoiceListItemViewModel?.RelatedPayments?.FirstOrDefault(c => c.Id == credit.Invoice.PaymentId);
+
+                    // Credits returned for invoices that are not currently selected are skipped,
+                    // so only selected rows receive the server's allocation.
+                    if (invoiceListItemViewModel == null)
+                    {
+                        continue;
+                    }
+
+                    if (payment == null)
+                    {
+                        currentOpenBalanceAmount = invoiceListItemViewModel.OpenBalance;
+                        paidAmount = invoiceListItemViewModel.PaidAmount;
+                        discount = invoiceListItemViewModel.DiscountAmount ?? 0;
+                        creditAmount = invoiceListItemViewModel.CreditAmount ?? 0;
+                    }
+
+                    // When the invoice already has a related payment, the balances start from
+                    // zero, so the open balance goes negative by the applied amount instead of
+                    // being reduced from the item's current value.
+                    currentOpenBalanceAmount -= credit.Invoice.Payment + credit.Invoice.Credit;
+                    paidAmount += credit.Invoice.Payment + credit.Invoice.Credit;
+
+                    // The applied payment is added to any existing related payment amount, and the
+                    // credit is added to the item's prior credit only when no related payment was
+                    // found (otherwise creditAmount stays zero).
+                    invoiceListItemViewModel?.SetPayment(credit.Invoice.Payment + (payment?.Amount ?? 0), credit.Invoice.Discount, credit.Invoice.Credit + creditAmount, currentOpenBalanceAmount, paidAmount);
+                    // notifyParent is false so that changing many rows does not re-enter
+                    // SelectionChanged and recalculate totals once per row.
+                    invoiceListItemViewModel?.SetSelection(credit.IsApplayedCredit, notifyParent: false);
+                }
+            }
+
+            RaiseAppliedCreditCommand();
+            this.IsBusy = false;
+            return true;
+        }
+
+        #endregion
+
+        protected async Task<bool> SetModelCustomerCore(CustomerShortDto customer)
+        {
+            // Payment is reset before the customer changes so amounts entered for the previous
+            // customer do not carry over.
+            Payment = 0;
+
+            if (!await this.SetCustomerProperties(customer))
+            {
+                return false;
+            }
+
+            if (!await CheckCustomerOnHold())
+            {
+                return false;
+            }
+
+            // The customer is only recorded as the original one after it passes the hold check. If
+            // that check fails, the earlier value stays.
+            this.tempOriginalCustomer = this.Customer;
+
+            await Refresh();
+
+            return true;
+        }
+
+        #region Interface members: IPaymentBasedViewModel
+
+        #region Properties
+
+        public decimal? NumberOfChecks
+        {
+            // The inner lookup is against the same list and always finds x itself, so the filter
+            // yields no rows and the sum is the default.
+            get => SelectableList?.Where(x => x.Selected && SelectableList.FirstOrDefault(c => c.Id == x.Id && c.Type == x.Type) == null).Select(y => y.NumberOfChecks ?? 0).DefaultIfEmpty()?.Sum();
+        }
+
+        public decimal? Payment
+        {
+            // The total is the sum of cash, check and card. If any part is null, the result is
+            // null.
+            get { return CreatePayment()?.Cash.Amount + CreatePayment()?.Check.Amount + CreatePayment()?.CreditCard.Amount; }
+
+            // Assigning a value goes through PaymentChanged instead of a backing field, so the
+            // getter can return something other than what was set.
+            set => PaymentChanged(value);
+        }
+
+        public long? PaymentId { get; set; }
+
+        public decimal? AmountDue { get; private set; }
+
+        public bool HasInvalidPayment
+        {
+            get
+            {
+                return hasInvalidPayment;
+            }
+            private set
+            {
+                if (value == hasInvalidPayment)
+                {
+                    return;
+                }
+
+                hasInvalidPayment = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public bool IsInfoButtonsVisible
+        {
+            get
+            {
+                return isInfoButtonsVisible;
+            }
+            set
+            {
+                if (value == isInfoButtonsVisible)
+                {
+                    return;
+                }
+
+                isInfoButtonsVisible = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public string CashTip
+        {
+            get => CreatePayment().Cash.CashTipDescription;
+            set
+            {
+                if (CreatePayment().Cash.CashTipDescription == value)
+                {
+                    return;
+                }
+
+                CreatePayment().Cash.CashTipDescription = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public decimal? CashTipAmount
+        {
+            get => CreatePayment().Cash.CashTipAmount;
+            set
+            {
+                if (CreatePayment().Cash.CashTipAmount == value)
+                {
+                    return;
+                }
+
+                CreatePayment().Cash.CashTipAmount = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public string CashDescription
+        {
+            get => CreatePayment().Cash.Description;
+            set
+            {
+                if (CreatePayment().Cash.Description == value)
+                {
+                    return;
+                }
+
+                CreatePayment().Cash.Description = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public string Description
+        {
+            get => CreatePayment().Cash.Description;
+            // Setting the shared description writes it to cash, card and check, but the equality
+            // check and the getter use only the cash description.
+            set
+            {
+                if (CreatePayment().Cash.Description == value)
+                {
+                    return;
+                }
+
+                CreatePayment().Cash.Description = value;
+                CreatePayment().CreditCard.Description = value;
+                CreatePayment().Check.Description = value;
+
+                OnPropertyChanged();
+            }
+        }
+
+        public string CheckDescription
+        {
+            get => CreatePayment().Check.Description;
+            set
+            {
+                if (CreatePayment().Check.Description == value)
+                {
+                    return;
+                }
+
+                CreatePayment().Check.Description = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public string CardCodeSecurity
+        {
+            get => CreatePayment().CreditCard.SecurityCode;
+            set
+            {
+                if (CreatePayment().CreditCard.SecurityCode == value)
+                {
+                    return;
+                }
+
+                CreatePayment().CreditCard.SecurityCode = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public bool IsCustomerHasSingleCreditCard
+        {
+            get
+            {
+                return isCustomerHasSingleCreditCard;
+            }
+            set
+            {
+                if (value == isCustomerHasSingleCreditCard)
+                {
+                    return;
+                }
+
+                isCustomerHasSingleCreditCard = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public long? PaidBy { get; set; }
+
+        public bool IsJournalEntryPayment
+        {
+            get => this.isJournalEntryPayment;
+            set
+            {
+                if (value == isJournalEntryPayment)
+                {
+                    return;
+                }
+
+                this.isJournalEntryPayment = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public decimal? WriteOffAmount { get; set; }
+
+        public decimal? WriteOffAmountTotal
+        {
+            get
+            {
+                return WriteOffAmountTotalBackingField;
+            }
+            set
+            {
+                if (value == WriteOffAmountTotalBackingField)
+                {
+                    return;
+                }
+
+                WriteOffAmountTotalBackingField = value;
+                OnPropertyChanged();
+            }
+        }
+
+        #endregion
+
+        public async Task<bool> GetCustomerCreditCardInfo()
+        {
+            var dialog = this.Dialogs.ShowWaitDialog(PaymentsResources.InitializingAccount);
+            var result = await GetCustomerCreditCardInfoCore();
+            await dialog.CloseAsync();
+
+            // A null result from the main lookup falls back to the suspendable source. The wait
+            // dialog is already closed at that point.
+            return result == null ? await GetCustomerCreditCardInfoFromSuspendable() : result;
+        }
+
+        public async Task<bool> InitForProcessPayment(IPaymentInitializationData data)
+        {
+            await InitPaymentData(data);
+
+            // Payment and write-off amounts are cleared after InitPaymentData so that the
+            // initialization cannot leave amounts from an earlier session behind.
+            this.Payment = 0;
+            this.WriteOffAmount = 0;
+            this.WriteOffAmountTotal = 0;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Each tender type (cash, check, card) that has no store location gets the customer's
+        /// default other location, or the warehouse location if there is none. The description text
+        /// is always overwritten, even when a location was already set.
+        /// </summary>
+        public bool SetDefaultStoreLocation()
+        {
+            if (!CreatePayment().Cash.StoreLocation.HasValue)
+            {
+                var defaultStoreLocation = OtherLocations?.FirstOrDefault(c => c.Default == true);
+
+                this.CreatePayment().Cash.StoreLocation = defaultStoreLocation?.ToStoreLocationDto() ?? this.WarehouseLocation;
+            }
+
+            this.CreatePayment().Cash.StoreLocationDescription = defaultStoreLocationText;
+
+            if (!CreatePayment().Check.StoreLocation.HasValue)
+            {
+                var defaultStoreLocation = OtherLocations?.FirstOrDefault(c => c.Default == true);
+
+                this.CreatePayment().Check.StoreLocation = defaultStoreLocation?.ToStoreLocationDto() ?? this.WarehouseLocation;
+            }
+
+            this.CreatePayment().Check.StoreLocationDescription = defaultStoreLocationText;
+
+            if (!CreatePayment().CreditCard.StoreLocation.HasValue)
+            {
+                var defaultStoreLocation = OtherLocations?.FirstOrDefault(c => c.Default == true);
+
+                this.CreatePayment().CreditCard.StoreLocation = defaultStoreLocation?.ToStoreLocationDto() ?? this.WarehouseLocation;
+            }
+
+            this.CreatePayment().CreditCard.StoreLocationDescription = defaultStoreLocationText;
+
+            return true;
+        }
+
+        public decimal CalculateWriteOffAmount(decimal paymentAmount)
+        {
+            // A negative result means the payment is larger than the balance. For example, a
+            // balance of 300 and a payment of 350 give -50.
+            return BalanceAmount - paymentAmount;
+        }
+
+        #endregion
+
+        #region Interface members: ISelectableParentViewModel
+
+        /// <summary>
+        /// async void runs unobserved, so exceptions here are not returned to the caller. IsBusy is
+        /// cleared only if the awaited command completes.
+        /// </summary>
+        public async void SelectionChanged()
+        {
+            this.IsBusy = true;
+
+            // During initialization, selection changes skip recalculation so loading the list does
+            // not fire payment commands for every row.
+            if (!isInitialization)
+            {
+                await RaiseProcessPaymentConvertedCommand();
+                UpdateTotals();
+            }
+
+            this.IsBusy = false;
+        }
+
+        #endregion
+
+        #region Interface members: ISyncEntityViewModel
+
+        public async Task<bool> TrySync(AggregateClosure changes)
+        {
+            return await this.TrySyncCacheData<ICustomerOtherLocation, CustomerOtherLocationFilter,
+                    CustomerOtherLocationModel, CustomerOtherLocationChanges>(ApiClient.ServiceClientName.CustomerOtherLocationChanges,
+                this.customerOtherLocations, changes);
+        }
+
+        #endregion
+
+        public decimal? CreditPayment
+        {
+            get { return CreatePayment().CreditPayment.Amount; }
+        }
+
+        #region Properties
+
+        #region Property OutstandingBalance
+
+        private decimal? _OutstandingBalance = default(decimal?);
+        /// <summary>Gets the OutstandingBalance property.</summary>
+        public decimal? OutstandingBalance
+        {
+            get { return _OutstandingBalance; }
+            private set
+            {
+                if (object.Equals(_OutstandingBalance, value) == false)
+                {
+                    _OutstandingBalance = value;
+                    OnPropertyChanged();
+                    // The changed flag is only ever set to true here, and it stays true until a
+                    // caller resets it.
+                    OutstandingBalanceIsChanged = true;
+                }
+            }
+        }
+        #endregion
+        #region Property OutstandingBalanceIsChanged
+
+        private bool _OutstandingBalanceIsChanged = default(bool);
+        /// <summary>Gets the OutstandingBalanceIsChanged property.</summary>
+        public bool OutstandingBalanceIsChanged
+        {
+            get { return _OutstandingBalanceIsChanged; }
+            set
+            {
+                if (object.Equals(_OutstandingBalanceIsChanged, value) == false)
+                {
+                    _OutstandingBalanceIsChanged = value;
+                    OnPropertyChanged();
+                }
+            }
+        }
+
+        #endregion
+
+        #region Method: SetOutstandingBalance
+
+        public void SetOutstandingBalance(decimal? outstandingBalance)
+        {
+            this.OutstandingBalance = outstandingBalance;
+        }
+
+        #endregion
+
+        #endregion
+
+        #region Interface members: IInvoiceListViewModel
+
+        /// <summary>
+        /// parameter must be a string "start.end" of inclusive list indexes. Bad text throws from
+        /// int.Parse, and an out-of-range index throws on the list.
+        /// </summary>
+        public new async void SelectRange(object parameter, bool select)
+        {
+            // All rows are cleared first, so only the given range remains selected.
+            SelectableList.ForEach(x => x.SetSelection(false));
+            var splits = ((string)parameter).Split('.');
+
+            int startIndex = int.Parse(splits[0]);
+            int endIndex = int.Parse(splits[1]);
+
+            for (var index = startIndex; index <= endIndex; index++)
+            {
+                SelectableList[index].SetSelection(select);
+            }
+            SelectAllItems = false;
+            // The returned task is not awaited, so the range selection returns before payment
+            // recalculation finishes.
+            RaiseProcessPaymentConvertedCommand();
+        }
+
+        public new void SelectAll(bool select)
+        {
+            SelectableList.ForEach(x => x.SetSelection(select));
+        }
+
+        public bool IsCustomer
+        {
+            // A missing order type counts as a customer.
+            get { return this.OrderType == null || this.OrderType == OrderType.Customer; }
+        }
+
+        public bool IsVendor
+        {
+            get { return this.OrderType == OrderType.Vendor; }
+        }
+
+        public bool IsTruckingTarget
+        {
+            get { return this.OrderType == OrderType.TruckingTarget; }
+        }
+
+        public bool CanEditCustomer { get; protected set; }
+
+        /// <summary>
+        /// Always reports success without selecting anything.
+        /// </summary>
+        public override bool SelectParentById(long id)
+        {
+            return true;
+        }
+
+        #endregion
+
+        #region Checkbox list
+
+        public void CheckboxListToggleItem(object parameter, bool value)
+        {
+            if (SelectableList == null)
+            {
+                return;
+            }
+
+            long id;
+
+            // parameter is expected to be the item id as text. Anything unparsable is ignored.
+            if (!long.TryParse((string)parameter, out id))
+            {
+                return;
+            }
+
+            var item = SelectableList.OfType<InvoiceBulkPaymentsItemViewModel>().FirstOrDefault(it => it.Id == id);
+            item?.SetSelection(value);
+            // Toggling a row clears its payment and discount, so amounts typed earlier are lost.
+            item?.SetPayment(0, 0);
+        }
+
+        public void CheckboxListSetAll(bool value)
+        {
+            ForEach(x =>
+            {
+                x.SetSelection(value);
+                x.SetPayment(0, 0);
+            });
+        }
+
+        #endregion
+
+        public async Task<bool> CheckForDueInSomeMonthList()
+        {
+            return true;
+        }
+
+        #region Event handlers
+
+        private async void InvoiceBulkPaymentsViewModel_SelectableListChanged(object sender, DataEventArgs<IList<InvoiceBulkPaymentsItemViewModel>> e)
+        {
+            // Item keys are reassigned whenever the list is replaced so that lookups by key match
+            // the new rows.
+            AssignItemKeys();
+        }
+
+        #endregion
+
+        #region Interface members: IEditableWriteOffViewModel
+
+        public bool HasError { get; private set; }
+
+        public bool CanWriteOffError { get; private set; }
+
+        public void RecalculatePayments()
+        {
+            // true is passed through to RecalculatePaymentsCore.
+            RecalculatePaymentsCore(true);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,205 @@
+using OMS.Common.Constants;
+using OMS.CommunicationInterfaces.Dependencies;
+using OMS.CommunicationInterfaces.Services.Customer;
+using OMS.Core.Base.Interfaces.BasicServices;
+using OMS.Core.Base.Interfaces.Manager;
+using OMS.Core.Interfaces.Dependencies;
+using OMS.Core.Interfaces.Provider.Notification;
+using OMS.Core.Services.Managers.SaleManagers;
+using OMS.Core.Services.Managers.SaleManagers.Interfaces;
+using OMS.Domain.Base;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Constants;
+using OMS.Domain.Enums;
+using OMS.Managers;
+using OMS.Models.Base.Constants;
+using OMS.Models.Base.Enums.Invoice;
+using OMS.Models.Base.Enums.Payments;
+using OMS.Models.Base.Resource.Stock.SaleOrder;
+using OMS.Models.Base.Types;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Accounting;
+using OMS.Models.Shared.AssignedAttributes;
+using OMS.Models.Shared.BillingAddress;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Contact;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Payments;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Payment;
+using OMS.Models.Shared.PaymentTerms;
+using OMS.Models.Shared.Reason;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.Sales;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.ShippingAddress;
+using OMS.Models.Shared.Tag;
+using OMS.Models.Shared.Warehouse;
+using OMS.Remote;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.AssignedAttributes;
+using OMS.Shared.Common.Enums.Storage;
+using OMS.Utils.Extensions;
+using OMS.View.Core.Commands;
+using OMS.ViewModels.Core.AssignedAttributes.Panels.Edit;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Interfaces.View;
+using OMS.ViewModels.Core.Base.Lists;
+using OMS.ViewModels.Core.Base.Lists.Interfaces;
+using OMS.ViewModels.Core.Base.ViewThemes.Interfaces;
+using OMS.ViewModels.Core.Customer.Panels.Interfaces.Edit;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Sale.SaleOrder.Interfaces;
+using MireDex.Client.Resources;
+using MireDex.Client.Services.Authorization;
+using MireDex.Client.ViewModels;
+using OMS.CommunicationInterfaces.Services.Common.Tag;
+using OMS.CommunicationInterfaces.Services.Store;
+using OMS.CommunicationInterfaces.Services.UserSettings;
+using OMS.Core.Base.Interfaces;
+using OMS.Core.Base.Interfaces.Authentication;
+using OMS.Core.Interfaces.Provider;
+using OMS.Core.Services.Managers.Order.StoreLocation.Interfaces;
+using OMS.Core.Services.Managers.Payment.Interfaces;
+using OMS.CustomMarkup;
+using OMS.DependencyInjection.Core.Base.Event;
+using OMS.Models.Base.Constants.AssignedAttribute;
+using OMS.Models.Base.Core.Stocks;
+using OMS.Models.Base.Cuscomer;
+using OMS.Models.Base.Enums.ShippingAddress;
+using OMS.Models.Base.Resource;
+using OMS.Models.Base.Resource.ShippingAddress;
+using OMS.Models.Base.Resource.Stock.Payment;
+using OMS.Models.Base.Types.Settings;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.KitchenOrder;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.Stock;
+using OMS.Resources.Lang;
+using OMS.Shared.Common.Enums.Remote;
+using OMS.Shared.Common.Enums.Tag;
+using OMS.Shared.Common.ExtendedModels;
+using OMS.Shared.Common.Models;
+using OMS.ViewModels.Core.Base.Lists.Interfaces.SelectableItemGroup;
+using OMS.ViewModels.Core.Base.Types;
+using OMS.ViewModels.Core.Base.Types.Base;
+using OMS.ViewModels.Core.Invoice;
+using OMS.ViewModels.Core.Items.Filters;
+using OMS.ViewModels.Core.Panels.Edit.Order.Interfaces;
+using System;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Microsoft.VisualStudio.Threading;
+using OMS.Domain.Event.InMemory;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Shared.Common.Constants;
+using OMS.ViewModels.Core.Base.Types.Grids.Dashboard.Invoice;
+using OMS.ViewModels.Core.Invoice.Dtos;
+using OMS.ViewModels.Core.Payments.CreditMemo;
+
+
+namespace OMS.ViewModels.Invoice.BulkPayments
+{
+    public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<OrderForPaymentDto, OrderForPaymentFilter,
+        InvoiceBulkPaymentsItemViewModel>, ICustomerPaymentBasedViewModel, IPaymentBasedViewModel,
+        IBulkPaymentBasedViewModel, IInvoiceListViewModel, ISelectableParentViewModel, ISyncEntityViewModel, IIdModel,
+        IEditableWriteOffViewModel, IHandleEscOrder
+    {
+        /// <summary>
+        /// Prepares the screen for either an existing payment (PaymentId set) or a new one, and
+        /// returns the result of AllowChartOfAccountSelection.
+        /// </summary>
+        public async Task<bool> Initialize()
+        {
+            await InvoiceQuickViewDetailedPanel.Initialize();
+            await SaleOrderQuickViewDetailedPanel.Initialize();
+            await DepositEditViewPanel.Initialize();
+            await CustomerQuickViewDetailedPanel.Initialize();
+            // These two flags are set before PaymentPanel.Initialize, so the panel already sees
+            // them while it initializes. A write-off is then checked against neither the amount
+            // due nor a required write-off chart of account.
+            PaymentPanel.PaymentViewModel.ValidateWriteOffByAmountDue = false;
+            PaymentPanel.PaymentViewModel.IsEnableWriteOffChartOfAccountRequired = false;
+            await PaymentPanel.Initialize();
+
+            var orderCompanySettings = await _companySettingsProvider.Get();
+
+            ExcludeWarehouseTypeStores = !orderCompanySettings.ShowWarehouseTypeStoreInStoreDropdown;
+
+            if (PaymentId != null)
+            {
+                // For an existing payment the customer comes from the payment itself, and
+                // _initCustomerId is ignored. _savedCustomer and _selectedCustomer start as the
+                // same object.
+                _savedCustomer = _selectedCustomer = await _customerService.GetByPayment(PaymentId);
+                await _syncEntityManager.LoadStatus(this);
+            }
+            else if (_initCustomerId != null)
+            {
+                // If both PaymentId and _initCustomerId are null, both customer fields stay unset.
+                // The panel owner set below is then null.
+                _savedCustomer = _selectedCustomer = await _customerService.LoadById(_initCustomerId.Value, false);                
+            }
+
+            // The date, receivables account and warehouse are defaulted only for a new payment. An
+            // existing payment keeps the values it was saved with.
+            if (PaymentId == null)
+            {
+                PaymentPanel.PaymentViewModel.PaymentDate = DateTime.Now;
+                _chartOfAccount = await _chartOfAccountService.LoadAccountReceivable();
+                // A warehouse passed in by the caller takes precedence over the user's default
+                // store.
+                PaymentPanel.PaymentViewModel.Warehouse = _initWarehouse ?? await _warehouseService.GetDefaultByUser();
+            }
+
+            // The company setting is stored twice: as the current value and as the default to
+            // return to.
+            ExcludeDraftSaleOrders = _excludeDraftSaleOrdersDefaultValue =
+                orderCompanySettings.ExcludeDraftSaleOrderOnPaymentsForm;
+
+            PaymentPanel.UserType = UserType.Customer;
+            // The owner has to be assigned after the customer lookup above. Assigning it earlier
+            // would leave the panel without an owner.
+            PaymentPanel.OwnerId = _savedCustomer?.Id;
+            PaymentPanel.OwnerName = _savedCustomer?.DisplayName;
+                                    
+            // PageType is set before TransactionPanel.Initialize, so the panel sets itself up as a
+            // receivable invoice payment transaction.
+            TransactionPanel.PageType = PageType.ReceivableInvoicePaymentTransaction;
+            await TransactionPanel.Initialize();
+            TransactionPanel.IsInitialized = true;
+
+            var result = await AllowChartOfAccountSelection();
+            
+            ShowCustomerDisplayName = orderCompanySettings.ShowCustomerDisplayNameOnOrders;
+            RaisePropertyChanged(() => ShowCustomerDisplayName);
+
+            // Loading the transaction documents comes after the customer, date and
+            // ExcludeDraftSaleOrders are set, so _firstlySelectedItemIds are picked within those
+            // values.
+            await ReloadTransactionDocuments(_firstlySelectedItemIds);
+
+            // For a new payment SourceId is null when the attachments panel is initialized.
+            AttachFilesPanelViewModel.SourceId = PaymentId; 
+            AttachFilesPanelViewModel.StorageSourceType = StorageSourceType.CustomerPayment;
+            await AttachFilesPanelViewModel.Initialize();
+            
+            // This call is not awaited. Initialize can return before the available credits are
+            // loaded, and an exception thrown here does not reach the caller.
+            UpdateAvailableCredits().Forget();
+            
+            // The source sales order is assigned last, and only for a new payment. Any logic that
+            // runs on setting SaleOrder then sees fully initialized panels and documents.
+            if (PaymentId == null && _initSourceSaleOrder != null)
+                SaleOrder = _initSourceSaleOrder;
+            
+            return result;
+        }
+    }
+}

@@ -1,0 +1,456 @@
+using MireDex.Client.Commands;
+using OMS.Domain.Base.Models;
+using OMS.Domain.Models;
+using OMS.Domain.Models.BarcodeFormat;
+using OMS.Domain.Models.BillingDetails;
+using OMS.Domain.Models.CommissionFee;
+using OMS.Domain.Models.DocumentTags;
+using OMS.Domain.Models.Export;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.MeasurementSettings;
+using OMS.Domain.Models.Order.OrderItem;
+using OMS.Domain.Models.PaymentAccounts.CashPaymentAccount;
+using OMS.Domain.Models.Reports;
+using OMS.Domain.Models.StockTransfer;
+using OMS.Models.KegReturn;
+using OMS.Shared.Common.Common.Enums.BarcodeGenerator;
+using OMS.Shared.Common.Common.Enums.Document.Bill;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.Settings.ServerSettings;
+using OMS.Utils;
+using OMS.ViewModels.Components;
+using OMS.ViewModels.Components.Controllers.Order;
+using OMS.ViewModels.Components.Controllers.Order.Components;
+using OMS.ViewModels.Components.ItemForOrder;
+using OMS.ViewModels.Components.OrdeItem;
+using OMS.ViewModels.Components.OrderItem.Order.Extensions;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Controllers;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.DocumentTags;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+
+
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>, ICustomerPaymentBasedViewModel
+    {
+        private bool CanReturn()
+        {
+            if (OrderItems != null)
+            {
+                return OrderItems.Any(x => x.Selected && !x.IsEmptyItem && x.Id.HasValue);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Only saved lines are returned: the same filter as CanReturn keeps blank rows and lines
+        /// without an Id out, so Id.Value below cannot throw.
+        /// </summary>
+        private async Task Return()
+        {
+            var returnList = OrderItems
+                .Where(x => x.Selected && !x.IsEmptyItem && x.Id.HasValue)
+                .Select(x => new OrderReturnItemModel(x.Id.Value)).ToList();
+            var locationId = await GetLocation(); // a location must first be selected in the header before any action is taken
+            if (locationId == null)
+            {
+                return;
+            }
+            // The return window opens only when the view is a Window with a DataContext. Otherwise
+            // the method ends quietly, even after a location was chosen.
+            var parentWindow = View as Window;
+            if (parentWindow != null && parentWindow.DataContext != null)
+            {
+                // The location is passed as a value because the null check above has already
+                // returned.
+                OrderWindowHelper.ShowReturnWindow(OMSClient.OrderData, BusinessObjectType.Invoice, base.Model.Id, returnList, locationId.Value);
+            }
+        }
+
+        protected override async Task RefreshDataInternal(bool externalRefresh = false)
+        {
+            OverrideValidations = OMSClient.LicenseAndPermissions.HasPermission(Shared.Common.Enums.Permissions.OverrideValidations);
+            RailDestinationSettings railDestinationSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<RailDestinationSettings>("RailDestinationSettings") ?? new RailDestinationSettings();
+            ShowRailReturnDestinationRouteFields = railDestinationSettings.ReturnRailDestination == ReturnRailDestinationType.Route;
+            ShowRailReturnDestinationLocationFields = railDestinationSettings.ReturnRailDestination == ReturnRailDestinationType.Location;
+            ServerSettingsResponseModel serverSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<ServerSettingsResponseModel>("ServerSettings");
+            // A missing back-bill period falls back to Warning, not to a stricter requirement.
+            BackBillRequirementType backBillRequirement = serverSettings.BackBillPeriod?.BackDateRequirement ?? BackBillRequirementType.Warning;
+            // A non-null record means a correcting action exists for invoices, and that switches
+            // the screen into correction mode. The same record, which may be null, is handed to
+            // the warning dialog below.
+            ProcessImportedRecordCount b = await OMSClient.GetBillItemRecord().FindLastBillItemRecordWithCorrectingAction(IssueCorrectionWorkflowAreasType.Invoice);
+            if (b != null)
+            {
+                CorrectionOfSpecificInvoice = true;
+            }
+            // The late-record warning is shown only when the server defines invoice requirements.
+            // Any requirement that is not set falls back to Warning.
+            if (serverSettings.ImportedRecordsRequirements?.HasInvoiceRequirements ?? false)
+            {
+                ImportRecordsValidationModel validationModel = new ImportRecordsValidationModel
+                {
+                    Control = serverSettings.ImportedRecordsRequirements.InvoiceRequirementType ?? ImportRecordsRequirementType.Warning,
+                    Item = serverSettings.ImportedRecordsRequirements.InvoiceItemRequirementType ?? ImportRecordsRequirementType.Warning,
+                    Expense = serverSettings.ImportedRecordsRequirements.InvoiceExpenseRequirementType ?? ImportRecordsRequirementType.Warning,
+                    BackBillRequirement = backBillRequirement
+                };
+                CreatedLateRecordWarningProcessor createdLateRecordWarningProcessor = new CreatedLateRecordWarningProcessor(validationModel);
+                createdLateRecordWarningProcessor.ShowWarningDialog(b);
+            }
+            priceType = ((ItemPriceDefaultType?)priceType).ToType().Value;
+            if (RequirePaymentTerms)
+            {
+                // Only the first active payment-term setting is used. When none is active, null is
+                // passed on instead of an empty list.
+                InvoicePaymentTermSettingsModel source = (from x in (await OMSClient.GetBillingData().GetInvoicePaymentTermSettingsList()).List
+                                                          where x.IsActive
+                                                          select x).FirstOrDefault();
+                SelectedInvoicePaymentTermSettings = PopulateInvoicePaymentTermsSettings(source != null ? new List<InvoicePaymentTermSettingsModel>
+                {
+                    source
+                } : null);
+            }
+            VendorCreditTransactionData = await OMSClient.GetInvoiceData().GetVendorCreditTransactionList((InvoiceModel)base.Model);
+            // A list that already has pending changes is replaced by its clone before the screen
+            // uses it.
+            if (VendorCreditTransactionData.HasChanges)
+            {
+                VendorCreditTransactionData = VendorCreditTransactionData.Clone();
+            }
+            // The attention controller is set up before the entries are loaded and the tag types
+            // are applied, because the steps below depend on it.
+            InitializeAttentionController();
+            ServerSettingsResponseModel billingSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<ServerSettingsResponseModel>("ServerSettings");
+            // The expense filter depends on edit mode, the entity id and who created the invoice,
+            // so the expense list is fetched again on every refresh.
+            BillItemModel filter = BillHelper<InvoiceModel>.InitializeExpenseFilter(base.Model.EditMode, EntityState<InvoiceModel>.Id, billingSettings, base.Model.CreatedBy);
+            ItemListModel itemList = await OMSClient.GetInvoiceData().GetInvoiceItemList(filter, (InvoiceModel)base.Model);
+            PopulateExpenseItems(itemList);
+            TagAttention.LoadEntries(((InvoiceModel)base.Model).AttentionNeededEntries);
+            // The fields and tag types are reset before the loaded entries are applied, so flags
+            // from the last refresh do not carry over.
+            ResetAttentionNeededEntryFields();
+            ResetAttentionTagTypes();
+            ApplyAttentionNeededTagTypes();
+        }
+
+        private void CopyExpenseActualCostToCost()
+        {
+            if (Expenses == null || Expenses.Count == 0)
+            {
+                return;
+            }
+            List<InvoiceExpenseItemViewModel> allLineItems = Expenses.Where(x => !x.IsEmptyItem).ToList();
+            if (allLineItems.Count == 0)
+            {
+                return;
+            }
+            List<InvoiceExpenseItemViewModel> toUpdate;
+            // Selection is judged over all non-empty rows. If the only selected rows have no
+            // linked-document cost, nothing is copied, and the unselected rows are left alone.
+            if (allLineItems.Count(x => x.Selected) > 0)
+            {
+                toUpdate = allLineItems.Where(x => x.Selected).ToList();
+            }
+            else
+            {
+                toUpdate = allLineItems;
+            }
+            foreach (var lineItemViewModel in toUpdate.Where(x => x.ExpenseActualCostByLinkedDocuments != null).ToList())
+            {
+                lineItemViewModel.ActualCost = lineItemViewModel.ExpenseActualCostByLinkedDocuments;
+            }
+        }
+
+        private void CopyExpenseCostToRate()
+        {
+            if (Expenses == null || Expenses.Count == 0)
+            {
+                return;
+            }
+            List<InvoiceExpenseItemViewModel> allLineItems = Expenses.Where(x => !x.IsEmptyItem).ToList();
+            if (allLineItems.Count == 0)
+            {
+                return;
+            }
+            List<InvoiceExpenseItemViewModel> toUpdate;
+            // If any non-empty row is selected, only the selected rows are copied. If none are,
+            // every non-empty row with an ActualCost gets it as Rate.
+            if (allLineItems.Count(x => x.Selected) > 0)
+            {
+                toUpdate = allLineItems.Where(x => x.Selected).ToList();
+            }
+            else
+            {
+                toUpdate = allLineItems;
+            }
+            foreach (var lineItemViewModel in toUpdate.Where(x => x.ActualCost != null).ToList())
+            {
+                lineItemViewModel.Rate = lineItemViewModel.ActualCost;
+            }
+        }
+
+        private void CopyExpenseActualCostToRate()
+        {
+            if (Expenses == null || Expenses.Count == 0)
+            {
+                return;
+            }
+            // Unlike the other two copy methods, rows without a linked-document cost are dropped
+            // before the selection is checked. If every selected row lacks that cost, no selection
+            // remains, so all rows that have a linked cost are updated.
+            List<InvoiceExpenseItemViewModel> allLineItems = Expenses.Where(x => !x.IsEmptyItem && x.ExpenseActualCostByLinkedDocuments != null).ToList();
+            if (allLineItems.Count == 0)
+            {
+                return;
+            }
+            List<InvoiceExpenseItemViewModel> toUpdate;
+            if (allLineItems.Count(x => x.Selected) > 0)
+            {
+                toUpdate = allLineItems.Where(x => x.Selected).ToList();
+            }
+            else
+            {
+                toUpdate = allLineItems;
+            }
+            foreach (var lineItemViewModel in toUpdate.Where(x => x.ExpenseActualCostByLinkedDocuments != null).ToList())
+            {
+                lineItemViewModel.Rate = lineItemViewModel.ExpenseActualCostByLinkedDocuments;
+            }
+        }
+
+        private async void OpenLandedCostWindow()
+        {
+            var parentWindow = View as Window;
+            if (parentWindow != null && parentWindow.DataContext != null)
+            {
+                OMSClient.OrderData.OpenLandedCostWindow(parentWindow.DataContext, new List<Shared.Common.Enums.BusinessObjectType>() { BusinessObjectType }, base.Model.Id);
+            }
+        }
+
+        private void ShowLinkedLandedCost()
+        {
+            OrderLandedCostLinkedDetailedPanelViewModel.Show(LandedOrderLinkedToDocuments);
+        }
+
+        #region Properties
+
+        /// <summary>
+        /// This is 0 while the payment panel or its view model is missing, which also keeps
+        /// DepositDue at 0 then.
+        /// </summary>
+        public decimal AmountDue => PaymentPanel?.PaymentViewModel?.AmountDue ?? 0;
+
+        /// <summary>
+        /// Due deposit is the unpaid deposit, kept between zero and AmountDue. For example, deposit
+        /// 500 with 200 paid gives 300. If AmountDue is 250, it returns 250. If 600 was paid, it
+        /// returns 0. A null deposit counts as 0.
+        /// </summary>
+        public decimal DepositDue
+        {
+            get
+            {
+                var result = (DepositAmount ?? 0m) - DepositPaidAmount;
+                if (result <= 0m)
+                {
+                    return 0;
+                }
+                else if (result > AmountDue)
+                {
+                    return AmountDue;
+                }
+
+                return result;
+            }
+        }
+        public string OrderPaymentTermSettingsName
+        {
+            get
+            {
+                // This is null when the settings object is not a NameDto.
+                return (InvoicePaymentTermSettings as NameDto)?.Name;
+            }
+        }
+        #endregion
+
+        #region Attention Needed
+
+        public AsyncDelegateCommand<InvoiceItemViewModel> MarkItemAttentionNeededCommand
+        {
+            get
+            {
+                return GetAsyncCommand(() => MarkItemAttentionNeededCommand, MarkItemAttentionNeeded);
+            }
+        }
+
+        public AsyncDelegateCommand<InvoiceItemViewModel> RemoveItemAttentionNeededCommand
+        {
+            get
+            {
+                return GetAsyncCommand(() => RemoveItemAttentionNeededCommand, RemoveItemAttentionNeeded);
+            }
+        }
+
+        public AsyncDelegateCommand<InvoiceExpenseItemViewModel> MarkExpenseAttentionNeededCommand
+        {
+            get
+            {
+                return GetAsyncCommand(() => MarkExpenseAttentionNeededCommand, MarkExpenseAttentionNeeded);
+            }
+        }
+
+        public AsyncDelegateCommand<InvoiceExpenseItemViewModel> RemoveExpenseAttentionNeededCommand
+        {
+            get
+            {
+                return GetAsyncCommand(() => RemoveExpenseAttentionNeededCommand, RemoveExpenseAttentionNeeded);
+            }
+        }
+
+        public SimpleAsyncDelegateCommand OpenAttentionNeededDialogCommand
+        {
+            get
+            {
+                return GetAsyncCommand(() => OpenAttentionNeededDialogCommand, OpenAttentionNeededDialog);
+            }
+        }
+
+        /// <summary>
+        /// The invoice-level reason counts as one entry, however many lines are flagged. For
+        /// example, a header reason, two flagged items and one flagged expense give 4.
+        /// </summary>
+        public int AttentionEntriesCount =>
+            (TagAttention.HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0) +
+            (Expenses?.Count(x => x.HasAttentionNeeded) ?? 0);
+
+        private async Task<bool> MarkItemAttentionNeeded(InvoiceItemViewModel row)
+        {
+            // A null row or an unsaved line passes a null id through to the controller.
+            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItem, row?.AttentionNeededReason);
+        }
+
+        private async Task<bool> RemoveItemAttentionNeeded(InvoiceItemViewModel row)
+        {
+            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItem);
+        }
+
+        private async Task<bool> MarkExpenseAttentionNeeded(InvoiceExpenseItemViewModel row)
+        {
+            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItemFee, row?.AttentionNeededReason);
+        }
+
+        private async Task<bool> RemoveExpenseAttentionNeeded(InvoiceExpenseItemViewModel row)
+        {
+            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItemFee);
+        }
+
+        private async Task<bool> RemoveLineAttentionNeeded(long? entityId, BusinessObjectType itemType)
+        {
+            return await _tagAttentionController.RemoveLineAttentionNeeded(entityId, itemType);
+        }
+
+        private async Task OpenAttentionNeededDialog()
+        {
+            var removedEntries = await _tagAttentionController.OpenAttentionNeededDialog(
+                BuildAttentionEntries(),
+                BusinessObjectType.Invoice);
+            // A null or empty result means nothing was removed in the dialog, so the lines are
+            // left as they are.
+            if (removedEntries == null || removedEntries.Count == 0)
+            {
+                return;
+            }
+
+            ApplyRemovedAttentionEntries(removedEntries);
+        }
+
+        private List<AttentionNeededEntryModel> BuildAttentionEntries()
+        {
+            var itemLines = new List<AttentionNeededLineInput>();
+            int itemCounter = 0;
+            foreach (InvoiceItemViewModel item in OrderItems.Where(x => !x.IsEmptyItem))
+            {
+                // The counter goes up before the skip, so LineNumber is the row's position among
+                // all non-empty item rows, not among flagged ones. If only the third row is
+                // flagged, it gets LineNumber 3.
+                itemCounter++;
+                if (!item.HasAttentionNeeded || item.Model?.Id == null) { continue; }
+                itemLines.Add(new AttentionNeededLineInput
+                {
+                    BillItemId = item.Model.Id.Value,
+                    ReasonName = item.AttentionNeededReason?.Name,
+                    ReasonDescription = item.AttentionNeededReason?.Description,
+                    LineNumber = itemCounter,
+                    ItemName = item.SelectedItem?.Name
+                });
+            }
+
+            var entries = AttentionNeededEntryBuilder.Build(
+                TagAttention.HasAttentionNeededReason,
+                Model.Id,
+                Model.AttentionNeededReasonName,
+                Model.AttentionNeededReasonDescription,
+                Model.AttentionNeededCreatedDate,
+                Model.AttentionNeededUserName,
+                itemLines,
+                BusinessObjectType.Invoice,
+                BusinessObjectType.BillItem,
+                Model.AttentionNeededOriginUserName,
+                Model.CreatedFromShippingRouteNumber,
+                Model.CreatedFromShippingRouteId);
+
+            var expenseLines = new List<AttentionNeededLineInput>();
+            // Expense lines are numbered on their own, starting at 1, apart from the item lines.
+            int expenseCounter = 0;
+            foreach (InvoiceExpenseItemViewModel item in Expenses.Where(x => !x.IsEmptyItem))
+            {
+                expenseCounter++;
+                if (!item.HasAttentionNeeded || item.Model?.Id == null) { continue; }
+                expenseLines.Add(new AttentionNeededLineInput
+                {
+                    BillItemId = item.Model.Id.Value,
+                    ReasonName = item.AttentionNeededReason?.Name,
+                    ReasonDescription = item.AttentionNeededReason?.Description,
+                    LineNumber = expenseCounter,
+                    ItemName = item.SelectedItem?.Name
+                });
+            }
+
+            // The invoice-level reason was already handled by the first Build call. Passing false
+            // and nulls here adds only the expense line entries.
+            entries.AddRange(AttentionNeededEntryBuilder.Build(
+                false,
+                null, null, null, null, null, expenseLines,
+                BusinessObjectType.Invoice,
+                BusinessObjectType.BillItemFee,
+                null, null, null));
+
+            return entries;
+        }
+        #endregion
+        #region Commands
+        public DelegateCommand UploadFileCommand => GetCommand(() => UploadFileCommand, UploadFile);
+        public SimpleAsyncDelegateCommand BulkCreateCommand => GetAsyncCommand(() => BulkCreateCommand, BulkCreate, CanBulkCreate);
+
+        private bool CanBulkCreate()
+        {
+            if (OrderItems == null)
+            {
+                return false;
+            }
+            // Bulk create applies to selected rows that have a typed name but no linked item with
+            // an Id, meaning items that do not exist yet.
+            return OrderItems.Any(x => x.Selected && (x.Model == null || x.Model.Item == null || !x.Model.Item.Id.HasValue) && !string.IsNullOrEmpty(x.ItemName) && !x.IsEmptyItem);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using MireDex.Client.Services;
+using NLog;
+using OMS.Client.Data.Contracts.Dictionaries.Area;
+using OMS.Client.Data.Contracts.Enum;
+using OMS.Client.Data.Contracts.TaxFreight;
+using OMS.Client.Data.Contracts.Utils;
+using OMS.Client.Data.Shared.Dictionaries.Currency;
+using OMS.Client.Data.Shared.Enum.Enum;
+using OMS.Client.Data.Shared.Events;
+using OMS.Client.Data.Shared.Setting;
+using OMS.Client.Data.ViewModel.Core.Base.Dictionary;
+using OMS.CommonLogic;
+using OMS.Controls.Helpers.PopupTitleGenerator;
+using OMS.Core.Base.Attributes;
+using OMS.Core.Base.Events;
+using OMS.Core.Interfaces;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Base.Item;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.OrderItem;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.User;
+using OMS.Domain.Models.Warehouse;
+using OMS.Models.Schedule;
+using OMS.Models.Shared.Auth;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Area;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Currency;
+using OMS.Models.Shared.Dictionaries.Department;
+using OMS.Models.Shared.Dictionaries.FiscalPeriod;
+using OMS.Models.Shared.Dictionaries.GlAccount;
+using OMS.Models.Shared.Dictionaries.Project;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Dictionaries.Shift;
+using OMS.Models.Shared.Dictionaries.TimeSheetType;
+using OMS.Models.Shared.Dictionaries.TransactionType;
+using OMS.Models.Shared.Enums.Dictionary;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.NextDocumentNumbers;
+using OMS.Models.Shared.Timesheet;
+using OMS.Models.Shared.Timesheet.TimeCard;
+using OMS.Models.Shared.Warehouse;
+using OMS.ModelsServices.Interfaces.Dictionaries.Department.Services;
+using OMS.ModelsServices.Interfaces.Dictionaries.GlAccount.Services;
+using OMS.ModelsServices.Interfaces.Warehouse.Services;
+using OMS.ModelsServices.Services.Dictionaries.Department.Services;
+using OMS.ModelsServices.Services.Dictionaries.GlAccount.Services;
+using OMS.ModelsServices.Services.Schedual;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Exceptions;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.MockData;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Utils;
+using OMS.Shared.Common.Utils.Constants;
+using OMS.Shared.Common.Utils.Enums;
+using OMS.Utils;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enum;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Item.DetailedPanels;
+using OMS.ViewModels.Core.Base.Item.ItemPriceForCustomer;
+using OMS.ViewModels.Core.Base.Item.ItemTariffForCustomer;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.Payment;
+using OMS.ViewModels.Core.Document.BarcodeScanning.Processor.Handlers;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Constants;
+using OMS.ViewModels.Core.Payments.DetailedPanels;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Customer.Base.Interface;
+using OMS.ViewModels.Customer.DetailedPanels;
+using OMS.ViewModels.Customer.Edit;
+using OMS.ViewModels.Customer.Edit.Dialog;
+using OMS.ViewModels.Customer.Edit.Dialog.CreditLimit;
+using OMS.ViewModels.Delivery.DetailedPanels;
+using OMS.ViewModels.Document.PrintPrepareDialog.PrintPrepare.Base;
+using OMS.ViewModels.Document.PrintPrepareDialog.PrintPrepare.Labels;
+using OMS.ViewModels.Invoice.Actions.MultiPickList;
+using OMS.ViewModels.Invoice.Cost;
+using OMS.ViewModels.Invoice.Dialogs;
+using OMS.ViewModels.Invoice.Dialogs.FreeItems;
+using OMS.ViewModels.Invoice.Dialogs.ItemPriceSelect;
+using OMS.ViewModels.Invoice.Dialogs.Lot.Select;
+using OMS.ViewModels.Invoice.Edit.SellingItem;
+using OMS.ViewModels.Invoice.Freight;
+using OMS.ViewModels.Invoice.JournalEntry;
+using OMS.ViewModels.Invoice.Lookup;
+using OMS.ViewModels.Invoice.Payment;
+using OMS.ViewModels.Invoice.Payment.PaymentPanel;
+using OMS.ViewModels.Invoice.QuickExpenseEntry;
+using OMS.ViewModels.Invoice.QuickView;
+using OMS.ViewModels.Invoice.Rules;
+using OMS.ViewModels.Invoice.SellingItem.ItemBatchInfo;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Edit.Dialog;
+using OMS.ViewModels.Item.Edit.Dialog.ItemBatchInfo;
+using OMS.ViewModels.Map;
+using OMS.ViewModels.Orders.Actions;
+using OMS.ViewModels.Orders.Currency;
+using OMS.ViewModels.Orders.Markings;
+using OMS.ViewModels.Orders.Payment;
+using OMS.ViewModels.Payments.DetailedPanels;
+using OMS.ViewModels.PriceCheck.DetailedPanel;
+using OMS.ViewModels.Quotation.Convertor.Enums;
+using OMS.ViewModels.SaleOrder.Actions;
+using OMS.ViewModels.SaleOrder.Actions.MultiPickList;
+using OMS.ViewModels.SaleOrder.DetailedPanels;
+using OMS.ViewModels.SaleOrder.DropShip;
+using OMS.ViewModels.SaleOrder.Payment.PaymentPanel;
+using OMS.ViewModels.SaleOrder.QuickView;
+using OMS.ViewModels.SalesCategory.DetailedPanels;
+using OMS.ViewModels.Scheduling;
+using OMS.ViewModels.Scheduling.Attributes;
+using OMS.ViewModels.Scheduling.Enums;
+using OMS.ViewModels.Shared.Filter.DateRange.Custom;
+using OMS.ViewModels.Warehouse.DetailedPanels;
+using OMS.ViewModels.Warehouse.Enums;
+using OMS.ViewModels.Warehouse.Warehouse;
+using OMS.ViewModels.Warehouse.Warehouse.SubView.Edit;
+using OMS.ViewModels.WarehouseLocation.Edit.Dialog;
+using NotificationHelper = OMS.ViewModels.Core.Helpers.NotificationHelper;
+
+
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>,
+                                            ICustomerPaymentBasedViewModel,
+                                            IPaymentBasedViewModel,
+                                            IDiscountableOrderModel,
+                                            IDiscountableOrder,
+                                            IDiscountable,
+                                            ISyncEntityViewModel,
+                                            IIdModel,
+                                            IInvoiceDetailedPanelParent,
+                                            IHandleEscOrder,
+                                            IAskAndQuickSaveViewModel<InvoiceModel>,
+                                            ICalculateOrderTotal
+    {
+        /// <summary>
+        /// Brands, categories and selected alternate reps are read from and written to Model, so
+        /// they are saved with the invoice. AltSalesReps below is held only on this view model.
+        /// </summary>
+        public           List<BrandDto>         SelectedBrands
+        {
+            get => Model.Brands;
+            set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value);
+        }
+        public List<NameDescriptionDto> SelectedCategories
+        {
+            get => Model.Categories;
+            set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value);
+        }
+        public List<SalesRepresentativeDto>    AltSalesReps
+        {
+            get => _altSalesReps;
+            set => SetProperty(() => AltSalesReps, ref _altSalesReps, value);
+        }
+
+        /// <summary>
+        /// Checked by the IsAltSalesRepValid action rule, which reports the message given here when
+        /// it fails.
+        /// </summary>
+        [ActionRule(Action = "IsAltSalesRepValid", ErrorMessage = "Alt. Rep cannot be the same as Main Sales Rep.")]
+        public            List<SalesRepresentativeDto>              SelectedAltSalesReps
+        {
+            get => Model.AltSalesReps;
+            set => SetProperty(() => SelectedAltSalesReps, () => Model.AltSalesReps, Model, value);
+        }
+        public InvoiceJournalEntryViewModel    InvoiceJournalEntry { get; set; }
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
+        {
+            get => _chartOfAccounts;
+            set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value);
+        }
+        public bool                            ItemsRadioButtonIsChecked
+        {
+            get => _itemsRadioButtonIsChecked;
+            set => SetProperty(() => ItemsRadioButtonIsChecked, ref _itemsRadioButtonIsChecked, value);
+        }
+
+        public bool                            ExpensesRadioButtonIsChecked
+        {
+            get => _expensesRadioButtonIsChecked;
+            set => SetProperty(() => ExpensesRadioButtonIsChecked, ref _expensesRadioButtonIsChecked, value);
+        }
+
+        public long                            ItemsCount
+        {
+            get => _itemsCount;
+            set => SetProperty(() => ItemsCount, ref _itemsCount, value);
+        }
+
+        public long                            ExpensesCount
+        {
+            get => _expensesCount;
+            set => SetProperty(() => ExpensesCount, ref _expensesCount, value);
+        }
+
+        public ObservableRangeCollection<InvoiceExpenseItemViewModel> Expenses
+        {
+            get => _expenses;
+            set => SetProperty(() => Expenses, ref _expenses, value);
+        }
+
+        public ObservableRangeCollection<SaleOrderExpensesModel> ExpensesTotals
+        {
+            get => _expensesTotals;
+            set => SetProperty(() => ExpensesTotals, ref _expensesTotals, value);
+        }
+
+        public ICollectionView ExpensesView
+        {
+            get => _expensesView;
+            set
+            {
+                // Row numbers are recomputed only when a different view instance is assigned, not
+                // when the same view is set again.
+                if (SetProperty(() => ExpensesView, ref _expensesView, value))
+                {
+                    UpdateRowNumbers();
+                }
+            }
+        }
+
+        public virtual InvoiceExpenseItemViewModel SelectedOrderExpense
+        {
+            get => _selectedOrderExpense;
+            set
+            {
+                // SelectedItemChanged runs only on a real change of the selected expense.
+                if (SetProperty(() => SelectedOrderExpense, ref _selectedOrderExpense, value))
+                {
+                    SelectedItemChanged();
+                }
+            }
+        }
+        public bool                            UseBrands { get; set; }
+        public bool                            UseCategories { get; set; }
+        public bool                            SupportNegativeInventory { get; set; }
+        public bool                            ShowActionManagerSettings { get; set; }
+        public bool                            AutomaticallyTaxRecalculation { get; set; }
+        /// <summary>
+        /// False when no warehouse is set.
+        /// </summary>
+        public bool                            IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
+        public bool                            ShowJournalEntryTab { get; set; }
+        public IList<long>                     InvoiceIds { get; set; }
+        /// <summary>
+        /// False when InvoiceIds is null or empty.
+        /// </summary>
+        public bool                            IsMergedInvoice => InvoiceIds?.Count > 0;
+        public OrderCurrencyViewModel<InvoiceModel> OrderCurrencyViewModel { get; private set; }
+        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+
+        public InvoiceQuickViewPanelViewModel  InvoiceQuickViewPanel { get; set; }
+        public InvoiceFreightPanelViewModel    FreightPanel { get; set; }
+
+        public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
+
+        public bool SupportTax { get; set; }
+        public bool NotTrackableInventoryOrder
+        {
+            get => Model.NotTrackableInventoryOrder;
+            set
+            {
+                // The steps below run only when the value actually changes.
+                if (SetProperty(() => NotTrackableInventoryOrder, () => Model.NotTrackableInventoryOrder, Model, value))
+                {
+                    // Each line's quantity check depends on this flag, so every line is refreshed.
+                    // The grid columns are refreshed after that.
+                    foreach (var item in OrderItems)
+                    {
+                        item.SetDisableQtyCheckByItemType();
+                    }
+
+                    ColumnSelector.Refresh();
+
+                    // An order with no inventory tracking keeps no allocation warehouse. Turning
+                    // the flag off does not restore the previous warehouse.
+                    if (NotTrackableInventoryOrder)
+                    {
+                        AllocationWarehouse = null;
+                    }
+                }
+            }
+        }
+        public IList<long>                     DeletedItemIds { get; set; }
+        public bool                            HasLabel
+        {
+            get => Model.HasLabel;
+            set => SetProperty(() => HasLabel, () => Model.HasLabel, Model, value);
+        }
+        public bool                            IsAllowUpdate { get; set; }
+        public bool                            UseExpenses { get; set; }
+        public bool                            ShowTax
+        {
+            get => _showTax;
+            set => SetProperty(() => ShowTax, ref _showTax, value);
+        }
+        public bool                            UseCases
+        {
+            get => _useCases;
+            set => SetProperty(() => UseCases, ref _useCases, value);
+        }
+        public bool                            AutomaticallyRoundUpQty { get; set; }
+        public InvoiceCostViewModel            InvoiceCost { get; private set; }
+        public bool                            ViewDiscountAsHorizontalLine
+        {
+            get => _viewDiscountAsHorizontalLine;
+            set => SetProperty(() => ViewDiscountAsHorizontalLine, ref _viewDiscountAsHorizontalLine, value);
+        }
+        public bool                            LandedCostNotFullyApplied
+        {
+            get => Model.LandedCostNotFullyApplied;
+            set => SetProperty(() => LandedCostNotFullyApplied, () => Model.LandedCostNotFullyApplied, Model, value);
+        }
+        public bool                            NeedReorganizeDiscount { get; set; }
+        public bool                            ShowArea { get; set; }
+        public string                          AreaDictionaryName { get; set; }
+        protected   bool                       ExcludeWarehouseTypeStores { get; set; }
+        protected   bool                       ExcludeSalesTypeInAllocationStores { get; set; }
+        /// <summary>
+        /// Counts shown for the items and expenses tabs.
+        /// </summary>
+        public void UpdateCounts()
+        {
+            // Empty placeholder rows and group footer rows are not real lines, so they are left
+            // out of the item count.
+            ItemsCount = OrderItems.Count(x => !x.IsEmptyItem && !(x is InvoiceGroupFooterItemViewModel));
+            ExpensesCount = Expenses.Count(x => !x.IsEmptyItem);
+        }
+
+        /// <summary>
+        /// Row filter for the expenses view. Empty placeholder rows and rows with no item chosen
+        /// always stay visible, so the entry row never disappears while searching. Objects of any
+        /// other type are hidden.
+        /// </summary>
+        public bool FilterExpenses(object obj)
+        {
+            if (obj is InvoiceExpenseItemViewModel item)
+            {
+                if(item.IsEmptyItem)
+                    return true;
+
+                if(item.SelectedItem == null) return true;
+
+                // An empty or null query makes the middle clause true, so every row passes. With a
+                // query, a row passes if the query is found, ignoring case, in its item name, in
+                // any non-empty description text, or in its manufacturer part number.
+                return (!string.IsNullOrEmpty(SearchExpenseQuery) && item.SelectedItem?.Name?.ToUpperInvariant().Contains(SearchExpenseQuery.ToUpperInvariant()) == true) ||
+                       (string.IsNullOrEmpty(SearchExpenseQuery) || (item.Descriptions?.Count > 0 && item.Descriptions.Any(x => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(SearchExpenseQuery.ToUpperInvariant())))) ||
+                       (!string.IsNullOrEmpty(SearchExpenseQuery) && !string.IsNullOrEmpty(item.SelectedItem?.ManufacturerPartNumber) && item.SelectedItem?.ManufacturerPartNumber?.ToUpperInvariant()?.Contains(SearchExpenseQuery.ToUpperInvariant()) == true);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Handles validation-state events per tab group. Keys other than "Info Tab" and "Items
+        /// Tab" are ignored. The info flag mirrors the event value directly.
+        /// </summary>
+        public void GroupValidationStateChanged(object sender, GenericEventArgs<KeyValuePair<string, bool>> e)
+        {
+            if ("Info Tab" == e.EventData.Key)
+            {
+                InfoTabHasErrors = e.EventData.Value;
+            }
+            else if ("Items Tab" == e.EventData.Key)
+            {
+                // A true value is taken at once. A false value only clears the flag after the
+                // checks below, because the items tab flag also covers row errors and expense
+                // errors that the group event does not report.
+                if (e.EventData.Value)
+                {
+                    ItemsTabHasErrors = e.EventData.Value;
+                    return;
+                }
+
+                if (ValidationManager.HasGroupErrors("Items Tab"))
+                {
+                    ItemsTabHasErrors = true;
+                    return;
+                }
+
+                // Empty placeholder rows are skipped so that an untouched entry row cannot mark
+                // the tab as invalid.
+                if (OrderItems.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors))
+                {
+                    ItemsTabHasErrors = true;
+                    return;
+                }
+
+                // Expense rows share the items tab flag. This is the last check, so the flag ends
+                // false only when the group, the item rows and the expense rows are all free of
+                // errors.
+                var dynamicTabErrors = Expenses.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors);
+                ItemsTabHasErrors = dynamicTabErrors;
+            }
+        }
+
+        /// <summary>
+        /// Returns true when the caller may go on with closing, printing or emailing, and false to
+        /// stop it. Any message passed in is used only when there are no new payments.
+        /// </summary>
+        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
+        {
+            // Unsaved new payments replace the caller's message and force Changed, so the user is
+            // asked even if nothing else on the invoice was edited.
+            if (PaymentPanel?.PaymentViewModel?.HasNewPayments == true)
+            {
+                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforePrintingEmailingPayments : Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosingPaymentsLoose;
+                Changed = true;
+            }
+
+            // A null, empty or whitespace message falls back to the invoice default for closing,
+            // or for printing and emailing.
+            if (string.IsNullOrWhiteSpace(message))
+                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Resources.Dictionary.m_DoYouWantToSaveInvoiceBeforeClosing;
+
+            // Nothing to save, so the caller continues without asking.
+            if (!Changed) return true;
+            var msgBoxResult = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNoCancel);
+
+            // Cancel stops the caller and No lets it continue without saving. Only Yes falls
+            // through to the checks and the save below.
+            switch (msgBoxResult)
+            {
+                case MessageBoxResult.Cancel:
+                    return false;
+                case MessageBoxResult.No:
+                    return true;
+            }
+
+            // Each failed check shows its own message and returns false, leaving Changed set, so
+            // the caller stops and the edits are kept.
+            if (SelectedCustomer == null)
+            {
+                _messageDialog.Show(Resources.Dictionary.CustomerFieldIsRequired, MessageType.Error);
+                return false;
+            }
+
+            if (OrderItems.All(x => x.IsEmptyItem))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Warning);
+                return false;
+            }
+
+            if (!CanSave())
+            {
+                _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Error);
+                return false;
+            }
+
+            await QuickSave();
+            // Changed is cleared only after QuickSave completes. If it throws, Changed stays true.
+            Changed = false;
+            return true;
+        }
+
+        /// <summary>
+        /// Returns false without opening the panel when no id is given.
+        /// </summary>
+        public bool ShowInvoiceQuickView(long? invoiceId)
+        {
+            if (invoiceId == null) return false;
+            InvoiceQuickViewPanel.Show(invoiceId.Value);
+            return true;
+        }
+    }
+}

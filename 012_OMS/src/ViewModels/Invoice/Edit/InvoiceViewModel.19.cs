@@ -1,0 +1,637 @@
+using DevExpress.Mvvm.POCO;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.VisualStudio.Threading;
+using OMS.Client.Data.ApiClient.Configuration;
+using OMS.Core;
+using OMS.Core.Environment;
+using OMS.Domain.AutoComplete.Dto.Interfaces;
+using OMS.Domain.Base;
+using OMS.Domain.Enums;
+using OMS.Domain.Enums.Contract;
+using OMS.Domain.Enums.Item;
+using OMS.Domain.Models.Facility;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.Item.ItemLotSerialNumber;
+using OMS.Domain.Models.Payment;
+using OMS.Domain.Models.QuickAdd;
+using OMS.Domain.Utils;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Types;
+using OMS.Helpers.Contract;
+using OMS.Helpers.CustomerCredit;
+using OMS.Helpers.Invoice;
+using OMS.Helpers.Printing;
+using OMS.Helpers.Report;
+using OMS.Helpers.Tax;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.JournalEntry;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Facility;
+using OMS.Shared.Common.Enums.Invoice;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Payment;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.UserControls;
+using OMS.Utils.Debounce;
+using OMS.Utils.Exceptions;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.ViewParameters;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Controls.Modal;
+using OMS.View.Core.Converters;
+using OMS.View.Core.Interfaces;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.DatePicker;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Select;
+using OMS.ViewModels.Core.Customer;
+using OMS.ViewModels.Core.CustomerContact;
+using OMS.ViewModels.Core.CustomerOrderCounterService;
+using OMS.ViewModels.Core.Customers.Credits;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.Deposit;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Item;
+using OMS.ViewModels.Core.Item.FacilityItem;
+using OMS.ViewModels.Core.Order.DeliveryInfo;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Printing;
+using OMS.ViewModels.Core.Report;
+using OMS.ViewModels.Core.Services.Individual;
+using OMS.ViewModels.Core.Services.Interfaces;
+using OMS.ViewModels.Core.Services.Modal;
+using OMS.ViewModels.Core.Services.PrinterStations;
+using OMS.ViewModels.Core.Services.Print;
+using OMS.ViewModels.Core.Tax.Models;
+using OMS.ViewModels.Core.UserPushNotification.Services.Interfaces;
+using OMS.ViewModels.Invoice.Edit.ActionsManager.Models;
+using OMS.ViewModels.Invoice.Edit.Interfaces;
+using OMS.ViewModels.Invoice.Edit.Item;
+using OMS.ViewModels.Invoice.Edit.Item.Interfaces;
+using OMS.ViewModels.Invoice.Edit.Menu;
+using OMS.ViewModels.Invoice.Edit.PaymentRefund;
+using OMS.ViewModels.Invoice.Journal;
+using OMS.ViewModels.Invoice.JournalEntry;
+using OMS.ViewModels.Invoice.Manager;
+using OMS.ViewModels.Invoice.Services;
+using OMS.ViewModels.ProgressReceipt.Services;
+using OMS.ViewModels.Quoting.Services;
+using NLog;
+using OMS.CashRegister;
+using OMS.CashRegister.Interfaces;
+using OMS.Client.Data.ApiClient.Clients;
+using OMS.Core.CurrentEnvironment;
+using OMS.Core.LoadingService;
+using OMS.Domain.AccessCpk.ControlAccess;
+using OMS.Domain.AutomationConfiguration;
+using OMS.Domain.BusinessRules;
+using OMS.Domain.Enums.ReductionAdjustment;
+using OMS.Domain.Models;
+using OMS.Domain.Models.ActionsManager;
+using OMS.Domain.Models.Catalogue;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.DynamicCatalogue;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.PrintReport;
+using OMS.Domain.Models.Settings;
+using OMS.Domain.Models.Tag;
+using OMS.Domain.Types.DateRangeSelection;
+using OMS.Domain.User.Enums;
+using OMS.Helpers.User;
+using OMS.Managers.Core.FacilityItemViewOption;
+using OMS.Managers.Core.OrderViewOption;
+using OMS.Quoting.Models;
+using OMS.Remote;
+using OMS.Remote.Interfaces;
+using OMS.Reports.Client.Labels.Models.Types;
+using OMS.Reports.DataSources;
+using OMS.Reports.Enums.Measure;
+using OMS.Reports.Labels.Content.Models;
+using OMS.Reports.Models;
+using OMS.ScaleReader.Helpers;
+using OMS.Shared.Common.Annotations;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Discount.Interfaces.Models.OrderItem;
+using OMS.Shared.Common.Enums.ActionFailType;
+using OMS.Shared.Common.Enums.Permission;
+using OMS.Shared.Common.Enums.Quote;
+using OMS.Shared.Common.Interfaces;
+using OMS.Shared.Common.Models;
+using OMS.Utils;
+using OMS.Utils.Converter;
+using OMS.Utils.Csv;
+using OMS.Utils.Dates;
+using OMS.Utils.Validaton;
+using OMS.View.Core.Commands;
+using OMS.View.Core.Controls;
+using OMS.View.Core.Controls.AutoCompleteTextBox.OMS.UserControls.AutoCompleteTextBox;
+using OMS.View.Core.Controls.DateRangeSelection.ViewModel;
+using OMS.View.Core.Controls.Modal.PasswordConfirmation;
+using OMS.View.Core.Dictionaries;
+using OMS.View.Core.Helpers;
+using OMS.View.Core.Models;
+using OMS.View.Core.Utils;
+using OMS.ViewModels.Core.Base.AutoComplete;
+using OMS.ViewModels.Core.Base.EventArgs;
+using OMS.ViewModels.Core.Base.FacilityInventoryCaptureOptionAware;
+using OMS.ViewModels.Core.Base.Grid;
+using OMS.ViewModels.Core.Base.ItemGridFilter;
+using OMS.ViewModels.Core.Base.ModelComparators;
+using OMS.ViewModels.Core.Base.Order.OrderItemCodeModel;
+using OMS.ViewModels.Core.Base.OrderStatusLog;
+using OMS.ViewModels.Core.Base.SelectItemsPanelSettings;
+using OMS.ViewModels.Core.Base.Settings;
+using OMS.ViewModels.Core.Base.SimpleAutoCompleteTextBox;
+using OMS.ViewModels.Core.Base.TagsOwner;
+using OMS.ViewModels.Core.ChangeUnitOfMeasure;
+using OMS.ViewModels.Core.Contracts;
+using OMS.ViewModels.Core.Controls.Caching;
+using OMS.ViewModels.Core.Customer.Select;
+using OMS.ViewModels.Core.Customers;
+using OMS.ViewModels.Core.Customers.ViewModel;
+using OMS.ViewModels.Core.CustomField;
+using OMS.ViewModels.Core.DateRangeSelection;
+using OMS.ViewModels.Core.ECommerce.Services;
+using OMS.ViewModels.Core.Facility;
+using OMS.ViewModels.Core.FacilityAisleLocation;
+using OMS.ViewModels.Core.FieldView;
+using OMS.ViewModels.Core.FooterTotal;
+using OMS.ViewModels.Core.InventoryClassification;
+using OMS.ViewModels.Core.InventorySettings;
+using OMS.ViewModels.Core.Invoice;
+using OMS.ViewModels.Core.Invoice.Read;
+using OMS.ViewModels.Core.ItemHistory;
+using OMS.ViewModels.Core.Master.Setting;
+using OMS.ViewModels.Core.MessageBox;
+using OMS.ViewModels.Core.MultilineAddress.Creation;
+using OMS.ViewModels.Core.OrderPrintOptions;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Printing.Notification.MessageBox.Interfaces;
+using OMS.ViewModels.Core.Reports;
+using OMS.ViewModels.Core.Report.Services.Interfaces;
+using OMS.ViewModels.Core.Services;
+using OMS.ViewModels.Core.Services.Initialization;
+using OMS.ViewModels.Core.Services.Order;
+using OMS.ViewModels.Core.Services.Order.Validation;
+using OMS.ViewModels.Core.Settings;
+using OMS.ViewModels.Core.Settings.CustomMessage;
+using OMS.ViewModels.Core.Settings.FacilityCountType;
+using OMS.ViewModels.Core.Settings.SaleOrder;
+using OMS.ViewModels.Core.Staff;
+using OMS.ViewModels.Core.Stocking.Models;
+using OMS.ViewModels.Core.Taxability;
+using OMS.ViewModels.Core.Taxability.Models;
+using OMS.ViewModels.Core.UnitOfMeasure;
+using OMS.ViewModels.Core.Users;
+using OMS.ViewModels.Core.UserSalePrices;
+using OMS.ViewModels.Invoice.Edit.ActionsManager;
+using OMS.ViewModels.Invoice.Edit.Menu.Items;
+using OMS.ViewModels.Invoice.Edit.Menu.Settings;
+using OMS.ViewModels.Invoice.Edit.Menu.Warning;
+using OMS.ViewModels.Invoice.Edit.Validation;
+using OMS.ViewModels.Invoice.Filter.Services;
+using OMS.ViewModels.Invoice.Grid;
+using OMS.ViewModels.InvoiceHistory;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.ServicePackages;
+using OMS.ViewModels.ProblemSolving;
+using OMS.ViewModels.Purchasing;
+using OMS.ViewModels.PurchaseOrder;
+using OMS.ViewModels.Quoting;
+using OMS.ViewModels.ReportsByItem;
+using OMS.ViewModels.ReportsByItem.Filter;
+using OMS.ViewModels.ReportsGenerator.Any.Filter;
+using OMS.ViewModels.SaleOrder;
+using OMS.ViewModels.Search;
+using OMS.ViewModels.Statement;
+using OMS.ViewModels.Stocking;
+using OMS.ViewModels.StockingOrders;
+using OMS.ViewModels.StockingOrders.Statistics;
+using OMS.ViewModels.Tags;
+using OMS.ViewModels.Tags.Enums;
+using OMS.ViewModels.TransferOrder;
+using OMS.ViewModels.Vendor;
+using OMS.ViewModels.ViewInventoryCapture.Settings;
+using NLog.Fluent;
+using OMS.Shared.Common.Enums.JournalEntry;
+using OMS.ViewModels.Core.Base.Interfaces.DataManagement;
+using OMS.ViewModels.Core.Base.Interfaces.DataManagement.Base;
+using OMS.ViewModels.Core.Base.OrderItem;
+using OMS.ViewModels.Core.Billing;
+using OMS.ViewModels.Core.CompanySettings;
+using OMS.ViewModels.Core.CustomDictionary.Services;
+using OMS.ViewModels.Core.CustomDictionary.Services.Interfaces;
+using OMS.ViewModels.Core.FooterTotal.JournalEntry;
+using OMS.ViewModels.Core.FooterTotal.JournalEntry.Services;
+using OMS.ViewModels.Core.FooterTotal.JournalEntry.Services.Interfaces;
+using OMS.ViewModels.Core.FooterTotal.JournalEntry.ViewModels;
+using OMS.ViewModels.Core.Helpers.FileSaver;
+using OMS.ViewModels.Core.Helpers.FileSaver.Interfaces;
+using OMS.ViewModels.Core.Models;
+using OMS.ViewModels.Core.OrderReturnGeneratorService;
+using OMS.ViewModels.Core.Payments.Services;
+using OMS.ViewModels.Core.Payments.Services.Interfaces;
+using OMS.ViewModels.Core.Printing.Notification.MessageBox;
+using OMS.ViewModels.Core.Printing.Notification.MessageBox.LabelAndLogo;
+using OMS.ViewModels.Core.Report.Dto;
+using OMS.ViewModels.Core.Services.IndividualPrint;
+using OMS.ViewModels.Core.Services.Printing;
+using OMS.ViewModels.Core.Settings.EmailSettings;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Core.Tag;
+using OMS.ViewModels.Core.UserSettings;
+using OMS.ViewModels.Core.UserSettings.Services.Interfaces;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Invoice.Edit.Services;
+using OMS.ViewModels.Invoice.Edit.Validation.Constants;
+using OMS.ViewModels.Invoice.Services.Construct;
+using OMS.ViewModels.Quoting.Services.Interfaces;
+
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, 
+            InvoiceItemViewModel>,
+        ICustomerPaymentBasedViewModel, IInvoiceDetailedPanelParent, IHandleEscOrder,
+        IAskAndQuickSaveViewModel<InvoiceModel>, ICalculateOrderTotal
+    {
+        #region Private Methods
+        private async Task<bool> SaveBase(bool skipPaymentEmail = false, bool skipClose = false)
+        {
+            // Contract lock is checked first, so a locked invoice is refused before tax
+            // recalculation or payment prompts run.
+            string contractValidation = GetContractLockValidationMessage();
+            if (!string.IsNullOrEmpty(contractValidation))
+            {
+                await ShowContractLockRefusal(contractValidation);
+                return false;
+            }
+            // A true result from CheckRecalculateTax means the save is abandoned here.
+            if (await CheckRecalculateTax())
+                return false;
+
+            var paymentModelResponse = GetPaymentModel();
+            if (paymentModelResponse.Break)
+                return false;
+
+            var items = GetItems();
+            var expenses = GetExpenses();
+            
+            // A null item list means item collection was refused. Expenses are not checked, so a
+            // null expense list is stored as is.
+            if (items == null)
+                return false;
+            
+            Model.Payment = paymentModelResponse.Payment;
+            Model.OrderItems = items;
+            Model.Expenses = expenses;
+            // The Model is filled before the actions manager check on purpose: when the panel is
+            // shown, the save happens later in InvoiceActionsManagerPanelSaved, which sends this
+            // same Model.
+            Model.CustomDictionaries =
+                CustomDictionaries.Select(x => x.Model).ToList();
+            Model.CustomFields =
+                CustomFields.Select(x => x.Model).ToList();
+            
+            Model.InvoiceJournalEntryItems = (InvoiceJournalEntry.InvoiceCOGSJournalEntryItemViewModels ?? Enumerable.Empty<JournalEntryItemViewModel>())
+                .Concat(InvoiceJournalEntry.InvoiceLandedCostJournalEntryItemViewModels ?? Enumerable.Empty<JournalEntryItemViewModel>())
+                .Select(x => x.Model)
+                .ToList();
+            
+            // For updates that need the actions manager, this method stops after opening the panel
+            // and returns false. The save, approval, refund and close then run from the panel's
+            // Saved event.
+            if (CanShowActionsManager())
+            {
+                var actionManagerInputModel = new InvoiceActionManagerInputModel
+                {
+                    Title = string.Format(Dictionary.t_updateOrderActionManagerTitle, Number),
+                    InvoiceId = Model.Id!.Value,
+                    ActionType = ActionType.Update,
+                    IsDropShip = IsDropShip,
+                    DeletedItems = DeletedItemIds,
+                    DecreasedItems = OrderItems.Where(x =>
+                            !x.IsEmptyItem && x.CanChangeQty && x.OriginalQty != null && x.OriginalQty > x.Qty &&
+                            x.Model.Id != null)
+                        .Select(x => x.Model.Id.Value).ToList(),
+                    NextAction = ActionsManagerNextAction.PaymentsRefund,
+                    SkipClose = skipClose
+                };
+
+                await InvoiceActionsManagerPanelViewModel.ShowAsync(actionManagerInputModel);
+                return false;
+            }
+
+            // Skipped while data is loading so a save cannot overlap a refresh.
+            if (IsDataLoading)
+                return false;
+
+            // Wait(true) is paired with Wait(false) in finally, so the busy state is cleared
+            // whether the save succeeds, throws or returns false.
+            Wait(true);
+
+            try
+            {
+                Model.Id = 
+                    await _invoiceService.Save(Model);
+                
+                // Copies the id returned by the server so a first save turns the screen into an
+                // edit of that invoice.
+                Id = Model.Id;
+                
+                // Email is sent only when the company setting allows the dialog and the caller did
+                // not ask to skip it.
+                if (!_companySettings.DoNotShowInvoiceSendEmailDialog && !skipPaymentEmail)
+                {
+                    var param = new BaseOrderReportParam<InvoiceModel, InvoiceItemModel>
+                    {
+                        Items = Model.OrderItems, Model = Model, QuickSave = false, Path = ""
+                    };
+                    var paymentModel = PaymentPanel.PaymentViewModel.GetModel();
+                    if (paymentModel is not null)
+                    {
+                        // Payment parts are copied to the Model before the report is rendered so
+                        // the saved report includes them. The report is saved whenever a payment
+                        // model exists, even if no payment line asks for an email.
+                        SetPaymentPartsToModel();
+                        
+                        var path = await _invoicePrintService.SaveReport(param);
+                        
+                        if (paymentModel.ByCards.Any(x => x.SendEmail) ||
+                            paymentModel.InCash.Any(x => x.SendEmail) ||
+                            paymentModel.WithChecks.Any(x => x.SendEmail))
+                        {
+                            await _paymentsPrintService.EmailReport(
+                                PaymentPanel.PaymentViewModel.GetModel(),
+                                ownerId: PaymentPanel.OwnerId != null
+                                    ? PaymentPanel.OwnerId
+                                    : SelectedCustomer.Id,
+                                new List<string> {path}, new List<NameDto>
+                                {
+                                    new()
+                                    {
+                                        Id = Model.Id,
+                                        BusinessObjectType = BusinessObjectType.Invoice,
+                                        Name = Model.Number
+                                    }
+                                });
+                        }
+                    }
+                }
+                
+                // Sent only after the save and any email have succeeded. Request errors other than
+                // the three caught below propagate to the caller.
+                Messenger.Send(EventMessageTypes.InvoiceSaved, Model);
+            }
+            catch (RequestException exception) when (exception.IsContractLockBlocked)
+            {
+                // The server can still refuse for a contract lock that the local check did not
+                // detect.
+                await ShowContractLockRefusal(exception.Message);
+                return false;
+            }
+            catch (RequestException exception) when (exception.HasError(nameof(ActionFailType.InvoiceStatusConflict)))
+            {
+                await ShowStatusConflict(exception.Message);
+                return false;
+            }
+            catch (RequestException exception) when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
+            {
+                _messageDialog.Show(exception.Message, MessageType.Error);
+                return false;
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            return true;
+        }
+
+        private async Task ShowContractLockRefusal(string message)
+        {
+            var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
+            await dialog.ShowDialog<object>(new List<string> { message }, Dictionary.t_Attention);
+        }
+
+        private async Task ShowStatusConflict(string message)
+        {
+            var choice = _messageDialog.Show(
+                message + Environment.NewLine + Environment.NewLine + Dictionary.m_invoiceStatusConflictReload,
+                MessageType.Question, MessageBoxButton.YesNo);
+
+            if (choice != MessageBoxResult.Yes)
+                return;
+
+            // Reloading replaces local edits with the server copy. Changed is cleared afterwards
+            // so the reload itself does not count as an unsaved change. Answering No keeps the
+            // edits, and the invoice stays unsaved.
+            await RefreshDataInternal(useCache: false);
+            Changed = false;
+        }
+
+        private async Task<bool> QuickSave(BaseChildControl window = null)
+        {
+            // Only a payment-model break makes this return false; the result of SaveBase decides
+            // only whether the screen is re-initialised. Passing true, true skips the payment
+            // email and keeps the screen open.
+            var paymentModelResponse = GetPaymentModel();
+            if (paymentModelResponse.Break)
+                return false;
+
+            if (await SaveBase(true, true))
+                await _invoiceInitManager.Init(this);
+
+            // Clears the busy state whichever path SaveBase took, including its early returns that
+            // never set it.
+            Wait(false);
+
+            return true;
+        }
+        
+        private void InvoiceActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
+            => InvoiceActionsManagerPanelSaved().Forget();
+        
+        private async Task InvoiceActionsManagerPanelSaved()
+        {
+            // A null result means the panel produced no action, so only the busy state set before
+            // opening it is cleared.
+            ActionModel actionManagerResult = ViewParams.Get<ActionModel>("ActionsManagerResult");
+            if (actionManagerResult is null)
+            {
+                Wait(false);
+                return;
+            }
+
+            Wait(true);
+            
+            if (actionManagerResult.NextAction == ActionsManagerNextAction.ItemsWithLS)
+            {
+                await RefreshDataInternal(useCache: false);
+            }
+            
+            if (actionManagerResult.NextAction == ActionsManagerNextAction.PaymentsRefund)
+            {
+                try
+                {
+                    // Saves the Model that SaveBase already filled with items, expenses, custom
+                    // data and journal entries, now with the reason and ship-order choice from the
+                    // panel. A contract lock refusal is not caught here, so it propagates out of
+                    // this fire-and-forget task.
+                    await _invoiceService.Save(Model, actionManagerResult.Reason,
+                        actionManagerResult.DontRevertRelatedShipOrders);
+                }
+                catch (RequestException exception)
+                    when (exception.HasError(nameof(ActionFailType.InvoiceStatusConflict)))
+                {
+                    await ShowStatusConflict(exception.Message);
+                    Wait(false);
+                    return;
+                }
+                catch (RequestException exception)
+                    when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
+                {
+                    _messageDialog.Show(exception.Message, MessageType.Error);
+                    Wait(false);
+                    return;
+                } 
+            }
+            else if (actionManagerResult.NextAction == ActionsManagerNextAction.Approve)
+            {
+                try
+                {
+                    await _invoiceService.Approve(Model, actionManagerResult.Reason,
+                        actionManagerResult.DontRevertRelatedShipOrders);
+                }
+                catch (RequestException exception)
+                    when (exception.HasError(nameof(ActionFailType.CustomerPoRequired)))
+                {
+                    _messageDialog.Show(exception.Message, MessageType.Error);
+                    Wait(false);
+                    return;
+                }
+
+                // A return is opened only after a successful approval of an invoice in review that
+                // needs one. Id.Value assumes the invoice already has an Id.
+                if (IsInReview && NeedOpenReturn){
+                    var result = await _invoiceService.InitReturn(Id.Value, null);
+                    if (result.HasError)
+                    {
+                        // On failure the approval stands, but the invoice is reloaded and this
+                        // method stops without re-init, the saved message or closing.
+                        _messageDialog.Show(result.ErrorReason, MessageType.Warning);
+                        await RefreshData();
+                        Wait(false);
+                        return;
+                    }
+                    
+                    // The credit id is placed in ViewParams before navigation so the customer
+                    // credit screen can read it when it opens.
+                    ViewParams["Id"] = result.CreditId;
+                    _navigationExplorer.ShowCustomerCredit();
+                }
+            }
+            
+            // ItemsWithLS only reloads the data. It never re-initialises or closes, and only the
+            // other actions honour SkipClose.
+            if (actionManagerResult.NextAction != ActionsManagerNextAction.ItemsWithLS &&
+                actionManagerResult.SkipClose)
+            {
+                await _invoiceInitManager.Init(this);
+            }
+
+            // Sent before the screen may be closed, so listeners get the saved Model while this
+            // view model is still open.
+            Messenger.Send(EventMessageTypes.InvoiceSaved, Model);
+            Wait(false);
+
+            if (actionManagerResult.NextAction != ActionsManagerNextAction.ItemsWithLS &&
+                !actionManagerResult.SkipClose)
+            {
+                _navigationExplorer.CloseOwnerByViewModel(this);
+            }
+        }
+        
+        /// <summary>
+        /// Each column needs both its feature flag and its form-builder setting. A missing settings
+        /// object or field hides the column.
+        /// </summary>
+        private bool ShowAreaColumn() =>
+            ShowArea && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Area?.DisplayOnUi == true;
+
+        private bool ShowBrandColumn() =>
+            UseBrands && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Brand?.DisplayOnUi == true;
+        
+        private bool ShowCategoryColumn() =>
+            UseCategories && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Category?.DisplayOnUi == true;
+        
+        private bool ShowReturnedQtyColumnInColumnSelector() =>
+            ShowReturnedQtyColumn &&
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.ReturnedQty?.DisplayOnUi == true;
+
+        /// <summary>
+        /// Ordered and Shipped are hidden on sales invoices.
+        /// </summary>
+        private bool ShowOrderedColumn() => 
+            Type != InvoiceType.Sales &&
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Ordered?.DisplayOnUi == true;
+
+        /// <summary>
+        /// Case and pallet columns read the item settings, not the invoice ones. They show only
+        /// when at least one selected display option is Shown, and a null option list counts as
+        /// hidden.
+        /// </summary>
+        private bool ShowUnitPerCaseColumn() =>
+            UseCases &&
+            (_formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions?.Any(x =>
+                 x.Type == DisplaySelectorType.Shown) ?? false);
+        
+        private bool ShowNumOfCasesColumn() =>
+            UseCases &&
+            (_formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfCases?.DisplayOnUiSelectorSelectedOptions?.Any(x =>
+                 x.Type == DisplaySelectorType.Shown) ?? false);
+        
+        private bool ShowCasePerPalletColumn() =>
+            UsePallets &&
+            (_formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions?.Any(x =>
+                x.Type == DisplaySelectorType.Shown) ?? false);
+        
+        private bool ShowNumOfPalletsColumn() =>
+            UsePallets &&
+            (_formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x =>
+                x.Type == DisplaySelectorType.Shown) ?? false);
+
+        private bool ShowShippedColumn() =>
+            Type != InvoiceType.Sales &&
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Shipped?.DisplayOnUi == true;
+
+        /// <summary>
+        /// Cost columns appear only for orders flagged NotTrackableInventoryOrder.
+        /// </summary>
+        private bool ShowItemCostColumn() =>
+            NotTrackableInventoryOrder &&
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.ItemCost?.DisplayOnUi == true;
+        
+        private bool ShowTotalCostColumn() =>
+            NotTrackableInventoryOrder &&
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.TotalCost?.DisplayOnUi == true;
+            
+        #endregion
+    }
+}

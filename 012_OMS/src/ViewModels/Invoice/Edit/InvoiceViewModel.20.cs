@@ -1,0 +1,594 @@
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Docking;
+using OMS.Core.Shared.BindingModels;
+using OMS.Core.Shared.Messages.OrderMessages;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Customers;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.MerchantPayments;
+using OMS.Domain.Models.QualityControl;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.Settings;
+using OMS.Models.Schedule.Schedule;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Expenses;
+using OMS.Models.Shared.ExpenseTypes;
+using OMS.Models.Shared.ExpenseTypes.Search;
+using OMS.Models.Shared.ExpenseTypes.Select;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Invoice.CreateNewInvoiceItem;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.QualityControlReviews;
+using OMS.Models.Shared.Rent;
+using OMS.Models.Shared.Search;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Users;
+using OMS.ViewModels.Core.AppSettings.Base;
+using OMS.ViewModels.Core.AppSettings.Interfaces;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Panels;
+using OMS.ViewModels.Core.Barcode.Interfaces;
+using OMS.ViewModels.Core.Documents;
+using OMS.ViewModels.Core.DynamicDictionaries.Interfaces;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Missing;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Requests;
+using OMS.ViewModels.CreateFrom.Navigation.SaleInvoice;
+using OMS.ViewModels.DynamicDictionary.Panels;
+using OMS.ViewModels.Lookup.Invoice;
+using OMS.ViewModels.Missing;
+using OMS.ViewModels.Missing.Expenses;
+using OMS.ViewModels.OrderItemPriceLevel;
+using OMS.ViewModels.OrderItemPriceLevel.Interfaces;
+using OMS.ViewModels.PriceLevel;
+using OMS.ViewModels.Requests.Panel;
+using OMS.ViewModels.Utility.Command;
+using OMS.ViewModels.WorkOrder.WorkOrderItems;
+using OMS.ViewModels.WorkOrder.WorkOrders;
+using OMS.Core.Shared;
+using OMS.Core.Shared.Messages.InvoicePanelMessages;
+using OMS.Domain.Models.Defaults;
+using OMS.Models.Shared.Expenses.ExpenseItem;
+using OMS.ViewModels.Core.ECommerce.Base;
+using OMS.ViewModels.QualityControl.Edit;
+using OMS.Models.Notifications;
+using OMS.Measurements.Models.Search;
+using OMS.ViewModels.Core.Quoting;
+using OMS.Models.Shared.UnitOfMeasures;
+using OMS.ViewModels.Sale.Order;
+using OMS.Models.Shared.SalesRepresentatives;
+using OMS.UnitOfMeasure.Models;
+using OMS.View.Core;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Dialogs;
+using OMS.View.Help;
+using OMS.ViewModels.Core.Helpers;
+using OMS.Domain.Models.Invoice.Requests;
+using OMS.Domain.Models.MerchantPayments.Refunds;
+using OMS.Manager;
+using OMS.Manager.Managers.ECommerce.Invoice;
+using OMS.Models.Shared.Accountant;
+using OMS.Models.Shared.Common.Item.SalesUnitOfMeasures;
+using OMS.Quoting.Models.Quote;
+using OMS.Resources;
+using OMS.View.Core.Printing.Custom;
+using OMS.View.Help.Enums;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Consts;
+using OMS.ViewModels.Core.Headers;
+using OMS.ViewModels.Core.Invites;
+using OMS.ViewModels.Core.QualityControl;
+using OMS.ViewModels.Lookup.Activity;
+using OMS.ViewModels.Lookup.Estimate;
+using OMS.ViewModels.Lookup.Item;
+using OMS.ViewModels.Lookup.Task;
+using OMS.ViewModels.Lookup.TaskSubtask;
+using OMS.ViewModels.ReportsParameters.InvoiceDetailReport;
+using OMS.ViewModels.Requests.Interfaces;
+using OMS.ViewModels.Sale.Estimate;
+using OMS.ViewModels.Sale.SaleOrder;
+using OMS.ViewModels.Utility.Validation;
+using OMS.ECommerce.Models;
+using OMS.Enums;
+using OMS.UserControls.Dialogs;
+using OMS.Models;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Deposits;
+using OMS.Models.Shared.Request;
+using OMS.ViewModels.Core.Validation.Common;
+using OMS.Core.Extensions;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Discount;
+using OMS.Models.Shared.Employee;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.MerchantPayments;
+using OMS.Models.Shared.Settings.Journal;
+using OMS.Shared.Common.Discount.Enumerators;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Discount.Models;
+using OMS.Shared.Common.Enums.BillPay;
+using OMS.Shared.Common.Enums.Invoice;
+using OMS.Shared.Common.Enums.Subscription;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Missing;
+using OMS.Shared.Common.Models.QualityControl;
+using OMS.Shared.Common.Payments.Interfaces;
+using OMS.Shared.Common.ValueObjects;
+using OMS.UnitOfMeasure.Utility;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.OrderItem.Interface;
+using OMS.XtraReports.UI;
+using Rapplication.Helpers.CommandHelper;
+using Rapplication.Helpers.MessageHandlerHelper.Messenger;
+using Rapplication.Models;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.DocumentViewer;
+using OMS.Core;
+using OMS.Models.Shared.CustomerRefunds;
+using OMS.Utils.Extensions;
+using OMS.ViewModels.Audit;
+using OMS.ViewModels.Core.Audit;
+using OMS.ViewModels.Core.Delivery;
+using OMS.ViewModels.Core.DynamicDictionaries;
+using OMS.ViewModels.Core.Navigation.Headers.Commands;
+using OMS.ViewModels.Core.Utilities;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Missing.Payroll;
+using OMS.ViewModels.WorkOrder;
+
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>,
+        ICustomerPaymentBasedViewModel, IDiscountableOrderModel, IInvoiceDetailedPanelParent, IHandleEscOrder,
+        IAskAndQuickSaveViewModel<InvoiceModel>, ICalculateOrderTotal
+    {
+        [Any]
+        public SendEmailNotificationToCustomerViewModel<InvoiceModel> SendNotificationCommands =>
+            Services.Resolve<SendEmailNotificationToCustomerViewModel<InvoiceModel>>();
+
+        /// <summary>
+        /// POS sales and online invoices have no hover menu.
+        /// </summary>
+        public bool HasHoverMenu => Model.Type != InvoiceType.POSSale && Model.Type != InvoiceType.OnlineInvoice;
+        public bool NewCustomerSkipQuickSave { get; private set; }
+        public event Action? RequestCustomerUpdate;
+        public event Action OrderItemsViewModelsChanged;
+
+        /// <summary>
+        /// Rows marked IsEmptyItem do not count. Skipped inputs clear that flag, so they do count.
+        /// </summary>
+        public bool HasNonEmptyOrderItems => this.OrderItems.Any(x => !x.IsEmptyItem);
+
+        private bool _showInvoiceStatus = true;
+        public bool ShowInvoiceStatus
+        {
+            get { return _showInvoiceStatus; }
+            set { _showInvoiceStatus = value; }
+        }
+
+        private bool _showFromFormalEstimate;
+        public bool ShowFromFormalEstimate
+        {
+            get { return _showFromFormalEstimate; }
+            set { _showFromFormalEstimate = value; }
+        }
+
+        [Any]
+        public FormCommand UsePriceLevelCommand { get; set; }
+
+        #region DependencyPropertiesRegion
+
+        private SaleOrderModel _selectedSaleOrder;
+
+        public SaleOrderModel SelectedSaleOrder
+        {
+            get => _selectedSaleOrder;
+            set
+            {
+                if (_selectedSaleOrder != value)
+                {
+
+                    _selectedSaleOrder = value;
+
+
+                    NotifyPropertyChanged(nameof(SelectedSaleOrder));
+                }
+            }
+        }
+        #endregion
+
+        #region SavedPriceLevelAreNecessary
+
+        /// <summary>
+        /// Can be set from outside but read only inside this class.
+        /// </summary>
+        public bool IsSavingPriceLevelForInvoice { private get; set; } = false;
+        /// <summary>
+        /// True only when price levels are enabled, the invoice is neither an Estimate nor a POS
+        /// sale, a customer is selected, and the active price level's Id is not in
+        /// _dbPriceLevelIds.
+        /// </summary>
+        public bool SavingPriceLevelAreNecessary()
+        {
+            if (!PriceLevelsEnabled) return false;
+            if (Model.Type == InvoiceType.Estimate) return false;
+            if (Model.Type == InvoiceType.POSSale) return false;
+
+            if (SelectedCustomer == null) return false;
+
+
+            return !_dbPriceLevelIds.Contains(_activePriceLevel.Id);
+
+        }
+
+        #endregion
+
+        private bool _priceLevelsEnabled;
+        [ViewModelToModelUpdate(nameof(PriceLevelsEnabled))]
+        [Model(nameof(PriceLevelsEnabled))]
+        public bool PriceLevelsEnabled
+        {
+            get => _priceLevelsEnabled;
+            set
+            {
+                _priceLevelsEnabled = value;
+                NotifyPropertyChanged(nameof(PriceLevelsEnabled));
+            }
+        }
+        
+        /// <summary>
+        /// Rates are reapplied only when price levels are enabled and a lines manager exists. The
+        /// priceLevel argument is not read here.
+        /// </summary>
+        private void ChangeItemsRateCore(PriceLevelDto priceLevel)
+        {
+            if (PriceLevelsEnabled && _priceLevelLinesManager != null)
+                _priceLevelLinesManager.ApplyPriceLevelLinesAndUpdateItems();
+        }
+
+        /// <summary>
+        /// Hides the base method with new, so calls made through a base-type reference do not reach
+        /// this body. Every property name falls to the default case once the base has run.
+        /// </summary>
+        public new void AfterPropertyChanged<T>(string propertyName, IBaseChildControl? control = null, T? args = default)
+        {
+            base.AfterPropertyChanged(propertyName, control, args);
+            switch (propertyName)
+            {
+                default: return;
+            }
+        }
+
+        /// <summary>
+        /// A single instance for the view's lifetime. Bindings update its value rather than
+        /// replacing it.
+        /// </summary>
+        private readonly DecimalNumberBindingModel _tenderedCashBindingModel = new DecimalNumberBindingModel();
+        public DecimalNumberBindingModel TenderedCashBindingModel
+        {
+            get => _tenderedCashBindingModel;
+        }
+
+        private readonly DecimalNumberBindingModel _dueBindingModel = new DecimalNumberBindingModel();
+        public DecimalNumberBindingModel DueBindingModel
+        {
+            get => _dueBindingModel;
+        }
+
+        /// <summary>
+        /// Defaults to true, so printing after save is allowed unless it is turned off.
+        /// </summary>
+        private bool _authorizePrintAfterSave = true;
+        public bool AuthorizePrintAfterSave
+        {
+            get => _authorizePrintAfterSave;
+            set
+            {
+                _authorizePrintAfterSave = value;
+                NotifyPropertyChanged(nameof(AuthorizePrintAfterSave));
+            }
+        }
+
+        /// <summary>
+        /// Adds one new row per created item, then one per skipped input, in that order, and
+        /// appends each row to vms. Each row's validation manager is set up before any values are
+        /// assigned.
+        /// </summary>
+        private async Task ApplyCreatedInvoiceItems(IEnumerable<NewInvoiceItemModel> items,
+            IEnumerable<InvoiceItemInfo> skippedInputs, ICollection<InvoiceItemViewModel> vms)
+        {
+            foreach (var item in items) 
+            {
+                var vm = AddNewEmptyOrderItem(false);
+                vm.InitValidationManager();
+                vms.Add(vm);
+
+                vm.ItemName = item.Item.Name;
+                vm.Qty = item.Qty;
+                
+             
+                    // Selecting the item runs before the quantity is assigned again below, so the
+                    // requested Qty is what stays on the row after selection.
+                    await vm.SetSelectedItemBase(item.Item);
+                  
+                   vm.Qty = item.Qty;
+                    // An explicit Rate replaces the price-level rate only when the caller gave one
+                    // and the price-level update returned true. Otherwise the rate set during
+                    // selection and update is kept.
+                    var updateResult = await vm.UpdatePriceLevelInfoBase();
+                    if (item.Rate.HasValue && updateResult)
+                    {
+                        vm.Rate = item.Rate;
+                    }
+                
+              
+
+                TrySetDescription(vm, item.Description);
+                TrySetTags(vm, item.Tags);
+            
+            }
+
+
+            // Skipped inputs have no catalog item. Name, quantity and rate are copied as given,
+            // and the row is marked non-empty so it counts in HasNonEmptyOrderItems and in close
+            // checks.
+            foreach (var skipInput in skippedInputs)
+            {
+                var vm = AddNewEmptyOrderItem(false);
+                vm.InitValidationManager();
+                vms.Add(vm);
+
+                vm.ItemName = skipInput.ItemName;
+                vm.Qty = skipInput.Qty;
+                vm.Rate = skipInput.Rate;
+                vm.IsEmptyItem = false;
+
+                // Validates SelectedItem so the row shows the missing-item error straight away.
+                vm.Validate(() => vm.SelectedItem);
+
+                  TrySetDescription(vm, skipInput.Description);
+                TrySetTags(vm, skipInput.Tags);
+            }
+         
+          
+        }
+
+
+        #region Commands
+
+        #region CloseWindowCommands
+
+        /// <summary>
+        /// Always returns a new, empty SaleOrderModel.
+        /// </summary>
+        private SaleOrderModel GetActiveSaleOrderForNewShortEst()
+        {
+            var activeSaleOrder = new SaleOrderModel();
+
+            return activeSaleOrder;
+        }
+
+        private bool _enableDepositsFromSalesOrders;
+        /// <summary>
+        /// Turning this on rebuilds SalesOrderViewModels from _customerSalesOrders each time.
+        /// CustomerSalesOrdersExist is cleared and then set from that list. Turning it off leaves
+        /// the list as it was.
+        /// </summary>
+        public bool EnableDepositsFromSalesOrders
+        {
+            get
+            {
+                return _enableDepositsFromSalesOrders;
+            }
+            set
+            {
+                _enableDepositsFromSalesOrders = value;
+
+                if (_enableDepositsFromSalesOrders == true)
+                {
+                    CustomerSalesOrdersExist = false;
+                    CustomerSalesOrdersExist = this._customerSalesOrders.Any();
+                    SalesOrderViewModels = this._customerSalesOrders.ToTrackableCollection();
+                    NotifyPropertyChanged(nameof(SelectedSaleOrder));
+                }
+                NotifyPropertyChanged(nameof(EnableDepositsFromSalesOrders));
+
+            }
+        }
+
+        private ObservableCollection<SaleOrderModel> _salesOrderViewModels = new ObservableCollection<SaleOrderModel>();
+        public ObservableCollection<SaleOrderModel> SalesOrderViewModels
+        {
+            get => _salesOrderViewModels;
+            set
+            {
+                _salesOrderViewModels = value;
+                NotifyPropertyChanged(nameof(SalesOrderViewModels));
+            }
+        }
+
+        /// <summary>
+        /// Each press closes only the innermost open panel: the price-level panel first, then the
+        /// clip payment panel. With neither open, POS sales return false and every other type
+        /// returns true.
+        /// </summary>
+        public async Task<bool> HandleEscape()
+        {
+           
+
+            if (IsPriceLevelPanelActive)
+            {
+                IsPriceLevelPanelActive = false;
+                return true;
+            }
+            if (PaymentPanel != null && PaymentPanel.IsClipPaymentPanelActive)
+            {
+                await CancelAndClosePaymentClipPanel();
+                return true;
+            }
+            if (Model.Type == InvoiceType.POSSale)
+                return false;
+            else return true;
+        }
+
+        /// <summary>
+        /// Non-POS invoices close without asking only when every row is empty, no customer is set
+        /// and the payment view model reports no new payments. If PaymentPanel or its view model is
+        /// null, that check is null rather than false, so the save path is taken. POS sales always
+        /// close straight away.
+        /// </summary>
+        public async Task<bool> HandleBackgroundClose(IBaseChildControl window, bool handleEscape)
+              {
+                   if (Model.Type != InvoiceType.POSSale)
+                   {
+                       if (OrderItems.All(x => x.IsEmptyItem)
+                           && SelectedCustomer == null
+                           && this.PaymentPanel?.PaymentViewModel?.HasNewPayments == false)
+                       {
+                           NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+                           return true;
+                       }
+                       // When EscapeHandle returns true, the escape press is used up and the
+                       // window stays open.
+                       if (handleEscape && EscapeHandle())
+                           return false;
+                       // If the check-and-save step returns false, the window stays open.
+                       if (!await CheckChangedAndQuickSave())
+                           return false;
+                   }
+                   NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+                   return true;
+              }
+        #endregion CloseWindowCommands
+
+         public async Task SendFromEmal()
+        {
+          // Email is asserted non-null, and the model's type name is the only template key passed.
+          await SendNotificationCommands.SendMailAutomatically<InvoiceModel>(Model, Email!, new[] { Model.GetType().Name }, openSendUI: true);
+        }
+      
+
+        public async Task PaymentLink()
+        {
+            // SelectedCustomer must be set. Its Id is cast to long for the service call.
+            var result = await _customerService.CreatePaymentLink((long)SelectedCustomer.Id, Model.Id, Number,
+                BusinessObjectType.Invoice, null, null);
+            var control = new DialogControl<object>(typeof(PaymentLinkDialog));
+            await control.ShowDialog(result);
+        }
+
+        /// <summary>
+        /// Saves first so that Model.Id and Model.Number hold the saved invoice's values when they
+        /// are copied into the payment model. SelectedCustomer must be set.
+        /// </summary>
+        public async Task InitMerchantPayment(MerchantPaymentInitModel model)
+        {
+            await QuickSave(null);
+            model.BusinessObjectType = BusinessObjectType.Invoice;
+            model.OrderId = Model.Id;
+            model.OrderNumber = Model.Number;
+            model.CustomerId = SelectedCustomer.Id;
+            model.Email = Email;
+            model.WarehouseId = Warehouse?.Id;
+        }
+
+        public async Task TMSLink()
+        {
+            await OpenTMSLink();
+        }
+
+        #endregion Commands
+
+        #region Public/Protected Methods
+
+        protected override async Task AfterAllInitsCompleted()
+        {
+            await base.AfterAllInitsCompleted();
+
+            // Refreshes the SolidHauler field's visibility after base initialization has set the
+            // model state.
+            UpdateFieldsVisibility(nameof(SolidHauler));
+        }
+
+        /// <summary>
+        /// Rows are added before refund fields are copied onto the model. Customer, address book
+        /// and sales location are validated last so their errors reflect the filled values.
+        /// </summary>
+        public async Task FillFromCustomerRefund(CustomerRefundDto refund)
+        {
+            var vms = await MapCustomerRefundToInvoiceItemViewModels(refund);
+
+            foreach (var vm in vms)
+            {
+                this.OrderItems.AddBaseWithDescriptionsAndTags(vm);
+            }
+
+            Model.SetFieldsFromRefund(refund);
+
+            Validate(() => SelectedCustomer);
+            Validate(() => Model.AddressBook);
+
+            Validate(() => Model.SalesLocation);
+        }
+
+        /// <summary>
+        /// Same flow as the refund fill, but the model fields are not set from the credit.
+        /// </summary>
+        public async Task FillFromCustomerCredit(CustomerCreditDto invoice)
+        {
+            var vms = await MapCustomerCreditToInvoiceItemViewModels(invoice);
+
+            foreach (var vm in vms)
+            {
+                this.OrderItems.AddBaseWithDescriptionsAndTags(vm);
+            }
+
+            Validate(() => SelectedCustomer);
+            Validate(() => Model.AddressBook);
+
+            Validate(() => Model.SalesLocation);
+        }
+
+        #endregion Public/Protected Methods
+       
+
+      
+
+
+        /// <summary>
+        /// Any exception from the save goes to the handler, and the handler's result is returned in
+        /// place of throwing.
+        /// </summary>
+        public async Task<bool> QuickSave(int? railIndex)
+        {
+            try
+            {
+                return await DoWithQuickSaveWarning(CheckInvoiceIntegrityAndWarn, railIndex); 
+            }
+            catch (Exception e)
+            {
+              return  await HandleExceptionSaveReturningFalse(e);
+            }
+        }
+    }
+}

@@ -1,0 +1,879 @@
+using OMS.Domain.Models.Invoice;
+using OMS.ViewModels.Core.Base.Interfaces;
+using System;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Input;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Candy;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Resources;
+using OMS.Models.Shared.Warehouse;
+using System.Linq;
+using System.Collections.Generic;
+using OMS.Shared.Common.UnitOfMeasure;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Domain.Models.Filter.OrderItem;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Invoice.Edit.ActionsManager;
+using OMS.ViewModels.Item.DetailedPanels;
+using System.Windows.Controls.Primitives;
+using OMS.ViewModels.Core.StaticDictionary;
+using System.Windows.Data;
+using OMS.Client.Data.Base.CustomDictionaryProperty;
+using OMS.Models.Shared.Base.CustomDictionaryProperty;
+using OMS.Shared.Common.Enums.Dictionaries.CustomDictionarys;
+using System.Threading.Tasks;
+using OMS.Domain.Exceptions;
+using OMS.Exceptions;
+using OMS.ViewModels.Core.Groups;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.Client.Data.CustomDictionary;
+using OMS.Utils;
+using OMS.Models.Shared.Dictionaries.Expenses;
+using OMS.Models.Shared.MemoAllocation;
+using OMS.ViewModels.Core.DetailedPanelBase;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.ResolverToViewModel;
+using OMS.Models.Shared.Customer.Address;
+using OMS.Models.Shared.Base.Interfaces.Customers;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using MireDex.Client.ViewModels;
+using OMS.Services.Core.ExpenseEvent.Args;
+using OMS.Services.Core.LogisticEvent;
+using OMS.Services.Core.LogisticEvent.Arg;
+using OMS.Services.Core.NavigatingToItem.Args;
+using OMS.Services.Core.Printing;
+using OMS.Shared.Common.LinesCollection;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Invoice.ApplyFromSaleOrder;
+using OMS.Models.Shared.Item;
+using System.ComponentModel;
+using OMS.Shared.Common.HashtagSigns;
+using OMS.Models.Shared.Customer.ProductCode;
+using OMS.Domain.Interfaces.Events;
+using OMS.Utils.Events.Order;
+using OMS.Caching;
+using OMS.Domain.Base;
+using OMS.Models.Shared.Invoice.Events.EventArgs;
+using OMS.Server.ApiResponse.Shared.Enums.Entity;
+using OMS.Shared.Common.Ai;
+using OMS.Shared.Common.Ai.Ocr;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.Events.EventArgs;
+using OMS.ViewModels.Core.Idle.EventArgs;
+using OMS.ViewModels.Core.Idle.Interfaces;
+using OMS.ViewModels.Invoice.Advance;
+using OMS.ViewModels.Invoice.Edit.ActionsManager.Idle;
+using OMS.ViewModels.Invoice.Edit.ActionsManager.Item;
+using OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs;
+using OMS.ViewModels.Invoice.Paid;
+using Expense = OMS.Models.Shared.SaleOrderExpense.Expense;
+using SaleOrderExpense = OMS.Models.Shared.SaleOrderExpense.SaleOrderExpense;
+using InvoiceItemOptionsChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.InvoiceItemOptionsChangedEventArgs;
+using OMS.Measurements.Common.Measurement;
+using OMS.ShippingIntegration.Interfaces.Services.Base;
+using OMS.Shared.Common.Enums;
+using OMS.Quoting.UI.Services;
+using OMS.Shared.Common.Enums.Common;
+using OMS.Services.Core.ItemExpenses;
+using OMS.Services.Core.ItemExpenses.EventArgs;
+using OMS.Services.Core.Sorting;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Base.Item;
+using OMS.Models.Shared.Base.ShortInfo;
+using OMS.Services.Events;
+using OMS.Services.Events.Args;
+using OMS.Shared.Common.Enums.Cash;
+using OMS.Shared.Common.Enums.InventoryLevel;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Primitives.Scalar.SerialNumbers;
+using OMS.ViewModels.Core.Payments.Args;
+using OMS.ViewModels.Core.Popup;
+using OMS.ViewModels.Item.Items;
+using OMS.Domain.Exceptions.SaleOrderFromInvoice;
+using OMS.ViewModels.Core.Base;
+using OMS.Domain.Models.Container;
+using OMS.Embedded.Sdk.Core.Messages.Base;
+using OMS.Embedded.Sdk.SaleOrderGrid.Dtos;
+using OMS.SaleOrder.Shipping.Chariot;
+using OMS.Services.Events.Invoice.Args;
+using OMS.Services.Events.Payment.Args;
+using OMS.ViewModels.Account.Edit;
+using OMS.ViewModels.Commissions;
+using OMS.ViewModels.Core.Base.Interfaces.Order.Interfaces;
+using OMS.ViewModels.TransactionPanel;
+using IsSortedChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.IsSortedChangedEventArgs;
+using System.Linq.Expressions;
+using OMS.Events.EventArgs.ECommerce.Shipping;
+using OMS.Models.Shared.Base.Address;
+using OMS.Shared.Common.Models.Container;
+using OMS.Shared.Common.Models.Containerization;
+using OMS.ViewModels.ECommerce.Misc;
+using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
+using OMS.ViewModels.SalesOrders.Edit;
+using OMS.ViewModels.SaleOrder.ContractLock;
+using OMS.ViewModels.SaleOrder.ContractLock.Models;
+using OMS.Shared.Common.Enums.Invoice;
+using OMS.Models.Shared.Invoice.ContractLock;
+using System.Text;
+using OMS.Utils.Events.Tracker;
+using OMS.Domain.Models.Container.State;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Comments;
+using OMS.ViewModels.Core.Comments.EditTab;
+using OMS.ViewModels.Core.ESC;
+using OMS.ViewModels.Invoice;
+using OMS.ViewModels.Invoice.Details;
+using OMS.ViewModels.Loads;
+using OMS.ViewModels.Popups.SerialAndLots;
+using OMS.ViewModels.ScanDialog;
+using OMS.ViewModels.ZplTemplates;
+using OMS.ViewModels.Core.Popups;
+using OMS.ViewModels.Core.Report;
+using OMS.ViewModels.Discounts;
+using OMS.ViewModels.Measurement.Popup;
+using LineSortOption = OMS.Shared.Common.Enums.Invoice.LineSortOption;
+using OMS.ViewModels.Core.OperationIssue;
+using OMS.Shared.Common.Enums.Item.InventoryTracking;
+using OMS.Shared.Common.Primitives.Round;
+using OMS.View.Core.UserControls.Base;
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel :
+        BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>,
+        ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISyncEntityViewModel,
+        IInvoiceDetailedPanelParent, IHandleEscOrder, IAskAndQuickSaveViewModel<InvoiceModel>,
+        ICalculateOrderTotal
+    {
+
+        private async void CreateSaleOrder()
+        {
+            // The section update is sent from a copy of the model, so the live Model is not
+            // touched by the service call.
+            var invoice = Model.Copy();
+
+            long? results = await _byCodeService.Invoices.UpdateSection(invoice, UpdateSection.Invoice).ConfigureAwait(true);
+
+            // A null id from the update means the invoice was not saved; the sale order is not
+            // created from stale data in that case.
+            if (!results.HasValue)
+            {
+                await MessageDialog
+                    .ShowAsync(Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId.Format(Model.Id), MessageType.Cancel).ConfigureAwait(true);
+
+                return;
+            }
+
+            // The sale order is created from the id returned by the update rather than Model.Id.
+            long? resultsSO = await _byCodeService.Invoices.CreateSaleOrder(results.Value).ConfigureAwait(true);
+
+            // When creation returns null nothing is shown and the user stays on the invoice.
+            if (resultsSO.HasValue)
+            {
+                (Activator.Instance.Resolve<ISaleOrderNavigationService>() as SaleOrderNavigationService)?.PreManageAction(resultsSO.Value);
+                (Activator.Instance.Resolve<INavigationService>() as NavigationService)?.ManageAction(resultsSO.Value, true);
+            }
+        }
+
+        private async Task CreateAdvanceBillingSaleOrder()
+        {
+            // The flag must be set before saving so the save takes the advance billing path.
+            AdvanceBillingFlow.IsAdvanceBilling = true;
+
+            await SaveSaleOrderChanges().ConfigureAwait(false);
+        }
+
+        private async Task<bool> DeleteInvoice(BaseChildControl window)
+        {
+            // While a manual shipment uses this invoice, deletion is refused unless
+            // child-to-parent behavior is allowed.
+            if (!SecurityManager.AllowChildToParentBehavior && SecurityManager.GetOrderShippingStatusForManual(Model.Id))
+            {
+                await _messageDialog.ShowAsync(string.Format(Dictionary.messageInvoiceIsUsedByShipment, Id), MessageType.Information).ConfigureAwait(true);
+
+                return false;
+            }
+
+            var messageResult =await _messageDialog
+                        .ShowAsync(
+                            string.Format(Dictionary.message_DeleteOrderQuestion, Dictionary.m_Invoice, Id),
+                            MessageType.Question,
+                            MessageBoxButton.YesNo)
+                        .ConfigureAwait(true);
+
+            // Only an explicit No cancels; any other result goes on to delete.
+            if (messageResult == MessageBoxResult.No)
+                return false;
+
+            // Print history is cleared before the delete call, so it is gone even if the delete
+            // then fails.
+            PrintHistoryService.Clear();
+
+            await _orderByCodeService.DeleteOrderWithReturn(Model.Id).ConfigureAwait((true));
+
+            // CanClose is set first so the window does not stop its own close after the invoice is
+            // gone.
+            if (window != null) 
+                window.CanClose = true;
+
+            CloseForm(window);
+
+            return true;
+        }
+
+        private async Task<bool> SearchWarehouses(SearchFilterModel filter)
+        {
+            var result = await _warehouseService.Search(
+                filter: filter.GetNameFilter(),
+                excludetStoreType: ExcludeWarehouseTypeStores)
+                .ConfigureAwait(true);
+
+            // Skip of zero marks a new search, so the list is replaced; any later page is
+            // appended. The returned flag tells the caller whether more pages may follow.
+            if (filter.Skip == 0)
+            {
+                Warehouses = new ObservableRangeCollection<WarehouseDto>(result);
+            }
+            else
+            {
+                Warehouses.AddRange(result);
+            }
+
+            return result.Any();
+        }
+
+        private async Task<bool> SearchAllocationWarehouses(SearchFilterModel filter)
+        {
+            // Unlike the main warehouse search, allocation warehouses exclude by sales type rather
+            // than by store type.
+            var result = await _warehouseService.Search(
+                     filter: filter.GetNameFilter(),
+                    excludeSalesType: ExcludeSalesTypeInAllocationStores)
+                .ConfigureAwait(true);
+
+            if (filter.Skip == 0)
+            {
+                AllocationWarehouses = new ObservableRangeCollection<WarehouseDto>(result);
+            }
+            else
+            {
+                AllocationWarehouses.AddRange(result);
+            }
+
+            return result.Any();
+        }
+
+        private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
+        {
+            var result =
+                await _chartOfAccountService.SearchByName(filter,false)
+                    .ConfigureAwait(true);
+
+            if (filter.Skip == 0)
+            {
+                ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+            }
+            else
+            {
+                ChartOfAccounts.AddRange(result);
+            }
+
+            return result.Any();
+        }
+
+        private bool CanAddSubtotalLine()
+        {
+            // Subtotal lines cannot be added while the view is sorted, since their position among
+            // lines would not hold; headers and lines already subtotal are refused too.
+            return !IsSorted && SelectedOrderItem?.Model is not null &&
+                   !SelectedOrderItem.Model.IsSubtotal &&
+                   !SelectedOrderItem.IsHeader;
+        }
+
+        private void AddSubtotalLine()
+        {
+            SelectedOrderItem.IsSubtotal = true;
+            // The amount is recalculated right after the flag is set so the new subtotal shows the
+            // sum at once.
+            CalculateSubtotalAmount();
+        }
+
+        private void SortItems(SortModel model)
+        {
+            if (model == null)
+                return;
+
+            // Sorting is refused while group header rows exist, because sorting would move lines
+            // away from their group headers.
+            if (OrderItems.Any(x => x is IGroupHeaderItem))
+            {
+                _messageDialog.Show(Dictionary.m_CantSortWithGroupItems, MessageType.Cancel);
+                return;
+            }
+
+            IsSorted = true;
+
+            // CustomSort is cleared first because a ListCollectionView ignores SortDescriptions
+            // while a custom comparer is set.
+            if (OrderItemsView is ListCollectionView listView)
+                listView.CustomSort = null;
+
+            CurrentSortField = InvoiceItemSortField.None;
+            OrderItemsView.SortDescriptions.Clear();
+            // Selection is cleared so a moved row does not stay selected at a new position.
+            SelectedOrderItem = null;
+
+            // Empty lines always sort last (false before true) and merge groups stay together
+            // before the chosen field is applied, whatever direction was picked.
+            OrderItemsView.SortDescriptions.Add(new SortDescription("IsEmptyItem", ListSortDirection.Ascending));
+            OrderItemsView.SortDescriptions.Add(new SortDescription("MergeGroupOrder", ListSortDirection.Ascending));
+
+            ListSortDirection orderDirection = model.OrderDirection == OrderDirection.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending;
+
+            // An unrecognized OrderBy adds no field, leaving only the empty-line and merge-group
+            // ordering while IsSorted stays true.
+            if (model.OrderBy.Equals("LineNumberSort"))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription("RowOrderNumber", orderDirection));
+            }
+            if (model.OrderBy.Equals("ItemNameSort"))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription("ItemNameString", orderDirection));
+            }
+            if (model.OrderBy.Equals("DescriptionSort"))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Description", orderDirection));
+            }
+            if (model.OrderBy.Equals("QtySort"))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Qty", orderDirection));
+            }
+            if (model.OrderBy.Equals("RateSort"))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Rate", orderDirection));
+            }
+        }
+
+        /// <summary>
+        /// Whether the current user may see the contract-lock details of a frozen lock.
+        /// </summary>
+        public bool CanViewContractLockDetails =>
+            (_invoiceContractLockState?.IsFrozen ?? false)
+            && _invoiceContractLockState.Rights.HasFlag(ContractLockRights.ViewContractLockedOrderDetails);
+
+        /// <summary>
+        /// Lines changed against the contract-lock baseline.
+        /// Empty when the invoice isn't contract-locked.
+        /// </summary>
+        public IList<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange> ContractLockChangesForUser =>
+            IsContractLocked
+                ? _contractLockChangesHelper.BuildChanges(_contractLockBaselineLines, SnapshotContractLockLines())
+                : new List<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange>();
+
+        /// <summary>True when this invoice is contract-locked.</summary>
+        public bool IsContractLocked =>
+            _invoiceContractLockState?.IsLocked ?? false;
+
+        /// <summary>
+        /// Inline red-message variant of the rule. Null when nothing restricts the invoice.
+        /// </summary>
+        public string ContractLockRestrictionMessage
+        {
+            get
+            {
+                if (!IsContractLocked) return null;
+
+                if (IsContractLockedWithoutEditRight)
+                {
+                    return CanViewContractLockDetails
+                        ? Dictionary.v_contractLockNoEditPermissionInvoice
+                        : Dictionary.v_contractLockNoRightsEditInvoice;
+                }
+
+                // Users who cannot view details get no inline balance message, so the locked total
+                // is never hinted at through the red text.
+                if (!CanViewContractLockDetails) return null;
+
+                // Unlike the validation message, this check asks the balance helper whether the
+                // totals are out of balance rather than comparing the difference to zero itself.
+                return _contractLockBalanceHelper.IsOutOfBalance(
+                    Total, _invoiceContractLockState.LockedTotal)
+                    ? Dictionary.v_contractLockInvoiceMustReturnToLockedAmount
+                    : null;
+            }
+        }
+
+        /// <summary>Header-badge tooltip — concise summary.</summary>
+        public string ContractLockBadgeTooltip => ContractLockRestrictionMessage
+            ?? _contractLockBalanceHelper.BuildTooltip(
+                IsContractLocked,
+                CanViewContractLockDetails,
+                _invoiceContractLockState?.LockedTotal ?? 0m,
+                Total,
+                BuildSourceAppliedBy(),
+                BuildSourceLockedOn());
+
+        /// <summary>
+        /// Loads (or reloads) the invoice contract-lock state for the customer + warehouse
+        /// on this invoice.
+        /// </summary>
+        public async Task LoadContractLockState()
+        {
+            // Without both a customer and a warehouse the previous lock state is kept as it is
+            // rather than cleared.
+            if (CustomerId == null || Warehouse?.Id == null) return;
+
+            _invoiceContractLockState = await _invoiceContractLockService.Get(Warehouse.Id, CustomerId.Value).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        /// Pushes current state to the summary panel and broadcasts change
+        /// notifications for the bound UI elements.
+        /// </summary>
+        public void RefreshContractLockDifference()
+        {
+            PushContractLockToSummaryPanel();
+            RaiseContractLockEditAbilityChanged();
+        }
+
+        private void RaiseContractLockEditAbilityChanged()
+        {
+            // forceRaise is used because these values are computed from the lock state and have no
+            // backing field whose change would trigger a notification.
+            RaisePropertyChanged(() => CanModify, forceRaise: true);
+            RaisePropertyChanged(() => IsBlockedByShipOrders, forceRaise: true);
+            RaisePropertyChanged(() => IsContractLocked, forceRaise: true);
+            RaisePropertyChanged(() => IsContractLockedWithoutEditRight, forceRaise: true);
+            RaisePropertyChanged(() => CanViewContractLockDetails, forceRaise: true);
+            RaisePropertyChanged(() => ContractLockRestrictionMessage, forceRaise: true);
+            RaisePropertyChanged(() => ContractLockBadgeTooltip, forceRaise: true);
+
+            // Properties are raised before this guard so the header bindings update even when no
+            // item view exists yet.
+            if (OrderItemsView is null) return;
+
+            foreach (var item in OrderItemsView.OfType<InvoiceItemViewModel>())
+            {
+                // Item flags are only ever cleared here; regaining CanModify does not set them
+                // back to true, so re-enabling lines is left to other code.
+                if (!CanModify)
+                {
+                    item.CanChangeItem = false;
+                    item.CanChangeQty = false;
+                }
+                item.RaisePropertiesChanged();
+            }
+        }
+
+        private void PushContractLockToSummaryPanel()
+        {
+            // Nothing is pushed until the transaction panel and its order info exist; call this
+            // again once they are created.
+            if (TransactionPanel?.OrderInfo is null) return;
+
+            var isContractLocked = _invoiceContractLockState?.IsLocked ?? false;
+            var isFrozen = _invoiceContractLockState?.IsFrozen ?? false;
+            var lockedTotal = _invoiceContractLockState?.LockedTotal ?? 0m;
+            var rights = _invoiceContractLockState?.Rights ?? ContractLockRights.None;
+            var canViewDetails = rights.HasFlag(ContractLockRights.ViewContractLockedOrderDetails);
+
+            TransactionPanel.OrderInfo.IsContractLocked = isContractLocked;
+            TransactionPanel.OrderInfo.IsContractLockFrozen = isFrozen;
+            // Only frozen locks expose details in the panel, even when the user holds the view
+            // right.
+            TransactionPanel.OrderInfo.CanViewContractLockDetails =
+                canViewDetails && isFrozen;
+
+            // Without the view right the panel gets zero and nulls, so no locked amount, source
+            // orders, user, date or reason reach the summary panel.
+            TransactionPanel.OrderInfo.ContractLockedTotal =
+                canViewDetails ? lockedTotal : 0m;
+
+            TransactionPanel.OrderInfo.ContractLockSourceOrders =
+                canViewDetails ? BuildSourceOrderList() : null;
+
+            TransactionPanel.OrderInfo.ContractLockedByUserName =
+                canViewDetails ? BuildSourceAppliedBy() : null;
+
+            TransactionPanel.OrderInfo.ContractLockedOn =
+                canViewDetails ? BuildSourceLockedOn() : null;
+
+            TransactionPanel.OrderInfo.ContractLockReason =
+                canViewDetails ? BuildSourceReasons() : null;
+
+            // The panel receives a provider rather than a list so that the changes are rebuilt
+            // from the live lines each time the card reads them.
+            TransactionPanel.OrderInfo.ContractLockChangesProvider =
+                () => ContractLockChangesForCard;
+
+            TransactionPanel.OrderInfo.GoToContractLockLineAction =
+                GoToContractLockLine;
+        }
+
+        /// <summary>
+        /// Blocking message for a contract-locked invoice. <see langword="null"/> when
+        /// nothing blocks it.
+        /// </summary>
+        public string GetContractLockValidationMessage()
+        {
+            if (!IsContractLocked) return null;
+
+            var changes = ContractLockChangesForUser;
+
+            // Without the edit right the invoice is blocked only once a line differs from the
+            // baseline; an untouched invoice passes so it can still be opened and saved unchanged.
+            if (IsContractLockedWithoutEditRight)
+            {
+                return changes.Count == 0
+                    ? null
+                    : AppendChangedLines(
+                        CanViewContractLockDetails
+                            ? Dictionary.v_contractLockNoEditPermissionInvoice
+                            : Dictionary.v_contractLockNoRightsEditInvoice,
+                        changes);
+            }
+
+            // A lock that is not frozen never blocks a user who holds the edit right; only frozen
+            // locks enforce the balance rule below.
+            if (!_invoiceContractLockState.IsFrozen) return null;
+
+            var isBalanced = CanViewContractLockDetails
+                ? _contractLockBalanceHelper.CalculateDifference(
+                    Total, _invoiceContractLockState.LockedTotal) == 0m
+                : changes.Count == 0;
+
+            if (isBalanced) return null;
+
+            // The message for users without detail rights carries only the count of changed lines,
+            // never the locked amount.
+            var message = CanViewContractLockDetails
+                ? _contractLockBalanceHelper.BuildInvoiceValidationMessage(
+                    _invoiceContractLockState.LockedTotal, Total)
+                : _contractLockBalanceHelper.BuildBlockedWithoutDetailsMessage(changes.Count);
+
+            return AppendChangedLines(message, changes);
+        }
+
+        private string AppendChangedLines(
+            string message,
+            IList<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange> changes)
+        {
+            // Returns the message unchanged when it is null or empty or when there are no changes,
+            // so callers may pass either without checking.
+            if (string.IsNullOrEmpty(message) || changes is null || changes.Count == 0)
+                return message;
+
+            var builder = new StringBuilder(message);
+            builder.AppendLine();
+            builder.AppendLine();
+
+            builder.Append(Dictionary.l_contractLockChangedLines);
+            builder.Append(" (").Append(changes.Count).Append(')');
+
+            foreach (var change in changes)
+            {
+                builder.AppendLine();
+                builder.Append("  • ").Append(_contractLockBalanceHelper.DescribeChange(change));
+            }
+
+            return builder.ToString();
+        }
+
+        public void CaptureContractLockBaselineLines()
+        {
+            // The baseline must be captured after the lines are loaded; later comparisons in
+            // ContractLockChangesForUser are made against this list.
+            _contractLockBaselineLines = SnapshotContractLockLines();
+        }
+
+        /// <summary>
+        /// Snapshot of the current non-empty lines, used as the baseline and
+        /// for the live comparison.
+        /// </summary>
+        public IList<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineSnapshot> SnapshotContractLockLines()
+        {
+            var snapshots = new List<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineSnapshot>();
+            var lineNumber = 0;
+
+            // Lines are read in the current view order, so a snapshot taken after sorting numbers
+            // lines differently from one taken before.
+            foreach (var item in OrderItemsView.OfType<InvoiceItemViewModel>())
+            {
+                // Empty placeholder lines are skipped and do not advance the counter, so
+                // LineNumber counts only real lines, e.g. real, empty, real gives 1 and 2.
+                if (item.IsEmptyItem) continue;
+                lineNumber++;
+
+                // Lines without an Id fall back to the view model's hash code as the key, so such
+                // lines match the baseline only while the same view model instance is still
+                // present.
+                snapshots.Add(new OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineSnapshot
+                {
+                    Key = item.Id?.ToString() ?? item.GetHashCode().ToString(),
+                    Id = item.Id,
+                    LineNumber = lineNumber,
+                    ItemCode = item.ItemNameString,
+                    Ordered = item.OrderedQty ?? 0m,
+                    Rate = item.Rate ?? 0m,
+                    DiscountAmount = item.DiscountAmount ?? 0m,
+                    Amount = item.TotalAmount ?? 0m
+                });
+            }
+
+            return snapshots;
+        }
+
+        /// <summary>
+        /// Non-empty reason strings on the contract-lock sources. <c>null</c> when
+        /// no source carries a reason.
+        /// </summary>
+        private string BuildSourceReasons()
+        {
+            var sources = _invoiceContractLockState?.Sources;
+            if (sources is null || sources.Count == 0) return null;
+
+            var reasons = sources
+                .Where(x => !string.IsNullOrWhiteSpace(x.Reason))
+                .ToList();
+
+            if (reasons.Count == 0) return null;
+            // A single reason is shown bare; with several, each is prefixed by its sale order
+            // number, e.g. "SO1: a; SO2: b".
+            if (reasons.Count == 1) return reasons[0].Reason;
+
+            return string.Join("; ", reasons.Select(x => $"{x.SaleOrderNumber}: {x.Reason}"));
+        }
+
+        /// <summary>
+        /// Items shown in the comparison card in the summary panel — the same
+        /// list as <see cref="ContractLockChangesForUser"/>, but withheld from
+        /// users who may not view the details.
+        /// </summary>
+        public IList<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange> ContractLockChangesForCard =>
+            CanViewContractLockDetails
+                ? ContractLockChangesForUser
+                : new List<OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange>();
+
+        /// <summary>
+        /// Selects the rendered invoice line whose <c>Id</c> matches the change's
+        /// <c>Key</c> (string-form invoice line id). Used by the comparison card
+        /// click-through.
+        /// </summary>
+        public void GoToContractLockLine(OMS.ViewModels.SaleOrder.ContractLock.Models.ContractLockLineChange change)
+        {
+            if (change is null) return;
+
+            // Matching goes by the string form of Id, so lines without an Id, whose keys are hash
+            // codes, are never found by a click on the card.
+            var candidate = OrderItemsView
+                .OfType<InvoiceItemViewModel>()
+                .FirstOrDefault(x => !x.IsEmptyItem && x.Id?.ToString() == change.Key);
+
+            // When no line matches, the current selection is left unchanged.
+            if (candidate is not null) SelectedOrderItem = candidate;
+        }
+
+        private string BuildSourceOrderList()
+        {
+            var sources = _invoiceContractLockState?.Sources;
+            if (sources is null || sources.Count == 0) return null;
+
+            // Sources without a sale order number are dropped, so the list can be an empty string
+            // even when sources exist.
+            return string.Join(", ", sources.Select(x => x.SaleOrderNumber).Where(x => !string.IsNullOrWhiteSpace(x)));
+        }
+
+    }
+
+    public partial class InvoiceViewModel
+    {
+        public ECommerceTrackingInfoDetailedPanelViewModel TrackingInfoPanel { get; set; }
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+        public AsyncSerialNumbers SerialNumbers { get; }
+        public bool IsSorted
+        {
+            get { return _isSorted; }
+            private set
+            {
+                _isSorted = value;
+                RaisePropertyChanged(() => IsSorted);
+            }
+        }
+        public InvoiceItemSortField CurrentSortField
+        {
+            get { return _currentSortField; }
+            private set
+            {
+                _currentSortField = value;
+                RaisePropertyChanged(() => CurrentSortField);
+            }
+        }
+        public bool IsSortedByField => CurrentSortField != InvoiceItemSortField.None;
+        /// <summary>
+        /// The label uses the enum name as it stands, e.g. "Sorted by Rate".
+        /// </summary>
+        public string SortedByFieldLabel
+            => IsSortedByField ? $"Sorted by {CurrentSortField}" : null;
+        /// <summary>
+        /// True after SortItems, which sets IsSorted while resetting the field sort to None.
+        /// </summary>
+        public bool IsManuallySorted => IsSorted && !IsSortedByField;
+        public string ItemSortToggleTooltip
+        {
+            get
+            {
+                if (IsSortedByField)
+                    return "Remove sort";
+
+                if (CanToggleItemSortField)
+                    return $"Sort by {DefaultItemSortField}";
+
+                return null;
+            }
+        }
+
+        public InvoiceItemSortField DefaultItemSortField
+            => _companySettings?.InvoiceItemsSortField ?? InvoiceItemSortField.None;
+        /// <summary>
+        /// With no company default sort field the toggle is unavailable and its tooltip is null.
+        /// </summary>
+        public bool CanToggleItemSortField => DefaultItemSortField != InvoiceItemSortField.None;
+        public bool InfoTabHasErrors
+        {
+            get { return _infoTabHasErrors; }
+        }
+        public bool ItemsTabHasErrors
+        {
+            get { return _itemsTabHasErrors; }
+        }
+        public OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel ExpensesColumnSelector
+        {
+            get { return _expensesColumnSelector; }
+        }
+        public bool IsValidInfoPanel
+        {
+            get { return _isValidInfoPanel; }
+        }
+        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; } = false;
+        public string SearchQuery
+        {
+            get { return _searchQuery; }
+        }
+        public string SearchExpenseQuery
+        {
+            get { return _searchExpenseQuery; }
+        }
+        public EntitySyncStatus SyncStatus
+        {
+            get { return _syncStatus; }
+        }
+        public DateTime? LastSyncDate
+        {
+            get { return _lastSyncDate; }
+        }
+        public bool ShowOnlyAttentionItems
+        {
+            get { return _showOnlyAttentionItems; }
+        }
+        public bool HideCustomerNameOnShipToAddress
+        {
+            get { return _hideCustomerNameOnShipToAddress; }
+        }
+        public bool IsVisibleInfoPanel
+        {
+            get { return _isVisibleInfoPanel; }
+        }
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries
+        {
+            get { return _customDictionaries; }
+        }
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields
+        {
+            get { return _customFields; }
+        }
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Customer.CustomerShortDto> Customers
+        {
+            get { return _customers; }
+        }
+        public long? PaymentId { get; set; }
+
+        /// <summary>
+        /// Locked without the EditContractLockedOrder right; this holds whether or not the lock is
+        /// frozen.
+        /// </summary>
+        public bool IsContractLockedWithoutEditRight =>
+            (_invoiceContractLockState?.IsLocked ?? false) &&
+            !_invoiceContractLockState.Rights.HasFlag(ContractLockRights.EditContractLockedOrder);
+        public bool SuppressCalculateAmount { get; set; }
+        public bool CanWriteOffPayment
+        {
+            get { return _canWriteOffPayment; }
+        }
+        public bool Changed { get; set; }
+        public IPaymentPanelViewModel PaymentPanel { get; set; }
+        public InvoiceActionsManagerPanelViewModel InvoiceActionsManagerPanelViewModel { get; set; }
+        public System.ComponentModel.ICollectionView OrderItemsView
+        {
+            get { return _orderItemsView; }
+        }
+        public bool IsView
+        {
+            get { return _isView; }
+        }
+        public bool ShowPaymentsPanel
+        {
+            get { return _showPaymentsPanel; }
+        }
+        public bool SelectedAll
+        {
+            get { return _selectedAll; }
+        }
+        public bool SelectedAllExpenses
+        {
+            get { return _selectedAllExpenses; }
+        }
+        public decimal TotalWeight
+        {
+            get { return _totalWeight; }
+        }
+        public decimal? TotalPallets
+        {
+            get { return _totalPallets; }
+        }
+        public bool UsePallets
+        {
+            get { return _usePallets; }
+        }
+        public bool SimulatePaymentEdit { get; set; }
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Dictionaries.SaleRep.SalesRepresentativeDto> SalesRepresentatives
+        {
+            get { return _salesRepresentatives; }
+        }
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.PaymentTerm.PaymentTermDto> PaymentTerms
+        {
+            get { return _paymentTerms; }
+        }
+        public string BillingAddress
+        {
+            get { return _billingAddress; }
+        }
+        public string ShippingAddress
+        {
+            get { return _shippingAddress; }
+        }
+        public OMS.Models.Shared.Settings.AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
+        public bool ContactCardRequiredOnAddressPopup { get; set; }
+        public bool TakeCustomerNameFromShipTo { get; set; }
+        public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
+    }
+
+
+
+}

@@ -1,0 +1,608 @@
+using Newtonsoft.Json;
+using OMS.Client.Data.Api.Models;
+using OMS.Core.Base.Events;
+using OMS.Domain.Base.Models.CustomDataFields;
+using OMS.Domain.Enum.Invoice;
+using OMS.Domain.Enums;
+using OMS.Domain.Enums.CustomDataFields;
+using OMS.Domain.Enums.CustomDataFields.EntityType;
+using OMS.Domain.Models.BuyingSellingItem.CrossDocking;
+using OMS.Domain.Models.BuyingSellingItem.Pricing;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Models.Shared.Dictionaries.Fee;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.User;
+using OMS.Remote.Services.Base;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Taxes;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Helpers;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Filters;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.DocumentTags;
+using OMS.ViewModels.Interfaces.Orders;
+using OMS.ViewModels.Invoice.Cost;
+using OMS.ViewModels.Invoice.Edit.Groups;
+using OMS.ViewModels.Invoice.Edit.Groups.Base;
+using OMS.ViewModels.Invoice.Edit.Interfaces;
+using OMS.ViewModels.Invoice.Freight;
+using OMS.ViewModels.Invoice.Helpers;
+using OMS.ViewModels.Invoice.JournalEntry;
+using OMS.ViewModels.Invoice.ListView;
+using OMS.ViewModels.Invoice.QuickView;
+using OMS.ViewModels.ItemVendorPriceHistory.DetailedPanel;
+using OMS.ViewModels.Orders.Currency;
+using OMS.ViewModels.Orders.TransactionPanel;
+using OMS.ViewModels.TransactionPanel;
+using OMS.ViewModels.UserTasks.Helpers.Interfaces;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Core.Base.Enums.Exceptions;
+using OMS.Core.Event;
+using OMS.Core.Interfaces.Print;
+using OMS.Core.Interfaces.Save;
+using OMS.Core.Save;
+using OMS.Domain.Models.Base;
+using OMS.Domain.Models.Base.SaleOrder;
+using OMS.Domain.Models.ChargeCode;
+using OMS.Domain.Print;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Resources;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.Warehouse;
+using OMS.Remote.Enums;
+using OMS.Remote.Services.Base;
+using OMS.Shared.Common.Constants;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Models.Request;
+using OMS.ViewModels.Controls.PaymentInfo;
+using OMS.ViewModels.Core.Base.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Payments.Interfaces.Models;
+using OMS.ViewModels.Customer.DetailedPanels;
+using OMS.ViewModels.Invoice.Edit.Buttons;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.GridLookupEdits;
+using OMS.ViewModels.Item.Helpers;
+using OMS.ViewModels.Item.Helpers.Interface;
+using OMS.ViewModels.Items.DetailedPanels;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Models.Shared.Freight;
+using OMS.Utils;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Behaviors.AutomationValidationBehaviors;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Core.Validation.OrderValidation;
+using OMS.ViewModels.Invoice.Edit.CasePacks;
+using OMS.ViewModels.Invoice.Edit.Fee;
+using OMS.ViewModels.Invoice.Edit.Groups.ItemGroup;
+using OMS.ViewModels.Invoice.Edit.WebStore;
+using OMS.ViewModels.InventorySerialLot.DetailedPanel;
+using OMS.ViewModels.Orders.Ecommerce;
+using OMS.Core.Helpers;
+using System.Collections.ObjectModel;
+using System.Dynamic;
+using System.Linq.Expressions;
+using System.Printing;
+using System.Windows.Input;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.DocumentViewer;
+using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.LayoutControl;
+using MireDex.Client.Extensions;
+using Microsoft.VisualStudio.Threading;
+using OMS.Client.Data.Api.Models.FieldValue;
+using OMS.Client.Data.Api.Models.FieldValue.Invoice;
+using OMS.Client.Data.Extensions;
+using OMS.Models.Shared.Base.Option;
+using OMS.Models.Shared.Customer.Container;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Item.Base;
+using OMS.Models.Shared.Item.PaymentItem;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Resources;
+using OMS.Remote.Services.Dictionaries.Languages;
+using OMS.ViewModels.Core.Filters.CrossDocking;
+using OMS.ViewModels.Core.Filters.Items;
+using OMS.ViewModels.Core.Filters.TimeRange;
+using OMS.ViewModels.Core.Helpers.Base.Interfaces;
+using OMS.ViewModels.ECommerce.Loading.Base.Interfaces;
+using OMS.ViewModels.Invoice.Edit.DataGridControls;
+using OMS.ViewModels.Invoice.EmbeddedIframePanel;
+using OMS.ViewModels.Invoice.EmbeddedIframePanel.Base.Interfaces;
+using OMS.ViewModels.Invoice.Loading.Base.Interfaces;
+using OMS.ViewModels.Invoice.Shipping;
+using OMS.ViewModels.Invoice.Sync;
+using OMS.ViewModels.Item.Helpers.UP1768;
+using OMS.ViewModels.Item.QuickView;
+using OMS.ViewModels.Items.Profile;
+using OMS.ViewModels.Orders.Helpers.Interfaces;
+using OMS.ViewModels.Orders.NumberMask.Interfaces;
+using OMS.ViewModels.Sync.Base.Interfaces;
+using OMS.Models.Shared.Registers;
+using OMS.Models.Shared.Registers.CustomerCredit;
+using OMS.Remote.Services.Customers;
+using OMS.Remote.Services.SaleOrders;
+using OMS.Shared.Common.Constants.Messages;
+using OMS.Shared.Common.Models.Response;
+using OMS.ViewModels.Core.Base.Order.Editor;
+using OMS.ViewModels.Core.Base.Order.OrderItem.DataGridControls;
+using OMS.ViewModels.Core.Base.Order.OrderItem.GroupItem;
+using OMS.ViewModels.Core.Base.Order.OrderItem.GroupItem.Base;
+using OMS.ViewModels.Core.Base.Order.OrderItem.PricingBehavior;
+using OMS.ViewModels.Core.Base.Order.OrderItem.PricingBehavior.Interfaces;
+using OMS.ViewModels.Core.Behaviors.OrderItem.UPCEntryBehavior;
+using OMS.ViewModels.Core.Dialog;
+using OMS.ViewModels.Core.Dialog.Interfaces;
+using OMS.ViewModels.Core.Dialog.InvoiceLine.Interface;
+using OMS.ViewModels.Core.Edit.CrossDocking;
+using OMS.ViewModels.Core.Validation.Item.VariableChargeRules;
+using OMS.ViewModels.Core.Validation.OrderValidation.CasePack;
+using OMS.ViewModels.Core.Validation.OrderValidation.CasePack.Interfaces;
+using OMS.ViewModels.Core.Validation.OrderValidation.ItemOnHold;
+using OMS.ViewModels.Core.Validation.OrderValidation.Pallets;
+using OMS.ViewModels.Core.Validation.OrderValidation.Pallets.Interfaces;
+using OMS.ViewModels.Invoice.Edit.DataGridControls.Base;
+using OMS.ViewModels.Invoice.HeaderTabs.Clients;
+using OMS.ViewModels.Invoice.HeaderTabs.Clients.ListView.DataControl;
+using OMS.ViewModels.Item.Container;
+using OMS.ViewModels.Item.Edit.AdjustCost;
+using OMS.ViewModels.Item.Edit.Item.Order.OrderDetails.SubPanels.Base;
+using OMS.ViewModels.Item.Execution;
+using OMS.ViewModels.Item.Execution.Enums;
+using OMS.ViewModels.Item.Helpers.Calculator;
+using OMS.ViewModels.Checkout.Helpers;
+using OMS.ViewModels.Core.Helpers.AutoExpandHelper;
+using OMS.ViewModels.Invoice.Edit.SaleRepPanel;
+using OMS.ViewModels.Item.Edit.Registers.StockItemAdjustment;
+using OMS.ViewModels.Item.Edit.StockHolding.TranserToWHS;
+using OMS.ViewModels.Item.GridLookupEdits.ContainerGrid.Interface;
+using OMS.ViewModels.Item.Helpers.LinkedChargeCodes;
+using OMS.ViewModels.Payments.List.Base;
+
+namespace OMS.ViewModels.Invoice.Edit
+{
+    public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>, ICustomerPaymentBasedViewModel
+    {
+        #region Public Properties
+
+        /// <summary>
+        /// Rule group "Info Tab" must match the key tested in GroupValidationStateChanged, or Info
+        /// tab errors stop being flagged.
+        /// </summary>
+        [RequiredRule(RuleGroup = "Info Tab")]
+        public CustomerShortDto SelectedCustomer
+        {
+            // The setter starts SetCustomer without awaiting it, so the getter can still return
+            // the old customer right after assignment, and any exception from SetCustomer is not
+            // seen by the caller.
+            set => SetCustomer(value).Forget();
+        }
+
+        public long? CustomerId => SelectedCustomer?.Id;
+
+        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
+
+        /// <summary>
+        /// Tax items
+        /// </summary>
+        public ObservableRangeCollection<TaxItemDto> TaxItems => _taxItems;
+
+        public DocumentUserTasksViewModel UserTasks { get; }
+
+        public int OpenUserTasksCount => UserTasks.OpenUserTasksCount;
+
+        public int CompletedUserTasksCount => UserTasks.CompletedUserTasksCount;
+
+        public DocumentTagAttentionViewModel TagAttention { get; }
+
+        public InvoiceModel InputModel { get; set; }
+
+        public string CompanyNameFromSettings { get; set; }
+
+        protected bool NeedOpenReturn { get; set; }
+
+        public decimal? ItemsDiscountAmount { get => _itemsDiscountAmount; set => _itemsDiscountAmount = value; }
+
+        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+
+        public ObservableRangeCollection<WarehouseDto> AllocationWarehouses => _allocationWarehouses;
+
+        public ObservableCollection<BrandDto> Brands => _brands;
+
+        public List<NameDescriptionDto> Categories => _categories;
+
+        public List<SalesRepresentativeDto> AltSalesReps => _altSalesReps;
+
+        public InvoiceJournalEntryViewModel InvoiceJournalEntry { get; set; }
+
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+
+        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
+
+        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
+
+        public long ItemsCount { get => _itemsCount; set => _itemsCount = value; }
+
+        public long ExpensesCount { get => _expensesCount; set => _expensesCount = value; }
+
+        public ObservableRangeCollection<InvoiceExpenseItemViewModel> Expenses => _expenses;
+
+        public ObservableRangeCollection<SaleOrderExpensesModel> ExpensesTotals => _expensesTotals;
+
+        public ICollectionView ExpensesView => _expensesView;
+
+        public virtual InvoiceExpenseItemViewModel SelectedOrderExpense => _selectedOrderExpense;
+
+        public bool UseBrands { get; set; }
+
+        public bool UseCategories { get; set; }
+
+        public bool SupportNegativeInventory { get; set; }
+
+        public bool ShowActionManagerSettings { get; set; }
+
+        public bool AutomaticallyTaxRecalculation { get; set; }
+
+        /// <summary>
+        /// When no warehouse is selected, custom item tax codes are not ignored.
+        /// </summary>
+        public bool IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
+
+        public bool ShowJournalEntryTab { get; set; }
+
+        public IList<long> InvoiceIds { get; set; }
+
+        /// <summary>
+        /// A merged invoice is one built from other invoices. A null or empty InvoiceIds list means
+        /// it is not merged.
+        /// </summary>
+        public bool IsMergedInvoice => InvoiceIds?.Count > 0;
+
+        public OrderCurrencyViewModel<InvoiceModel> OrderCurrencyViewModel { get; private set; }
+
+        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+
+        public InvoiceQuickViewPanelViewModel InvoiceQuickViewPanel { get; set; }
+
+        public InvoiceFreightPanelViewModel FreightPanel { get; set; }
+
+        public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
+
+        public bool SupportTax { get; set; }
+
+        public IList<long> DeletedItemIds { get; set; }
+
+        public bool IsAllowUpdate { get; set; }
+
+        public bool UseExpenses { get; set; }
+
+        public bool ShowTax => _showTax;
+
+        public bool UseCases => _useCases;
+
+        public bool AutomaticallyRoundUpQty { get; set; }
+
+        public InvoiceCostViewModel InvoiceCost { get; private set; }
+
+        public bool ViewDiscountAsHorizontalLine => _viewDiscountAsHorizontalLine;
+
+        public bool NeedReorganizeDiscount { get; set; }
+
+        public bool ShowArea { get; set; }
+
+        public string AreaDictionaryName { get; set; }
+
+        protected bool ExcludeWarehouseTypeStores { get; set; }
+
+        protected bool ExcludeSalesTypeInAllocationStores { get; set; }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Group footer rows and empty rows are excluded so that the counts show only real lines.
+        /// For example, three items plus one footer plus the trailing empty row gives ItemsCount =
+        /// 3.
+        /// </summary>
+        public void UpdateCounts()
+        {
+            ItemsCount = OrderItems.Count(x => !x.IsEmptyItem && x is not InvoiceGroupFooterItemViewModel);
+            ExpensesCount = Expenses.Count(x => !x.IsEmptyItem);
+        }
+
+        /// <summary>
+        /// Keeps the per-tab error flags in step with validation group state. The keys are the
+        /// RuleGroup names, so a renamed group silently stops updating its flag.
+        /// </summary>
+        public void GroupValidationStateChanged(object sender, GenericEventArgs<KeyValuePair<string, bool>> e)
+        {
+            if ("Info Tab" == e.EventData.Key)
+            {
+                InfoTabHasErrors = e.EventData.Value;
+            }
+
+            if ("Items Tab" == e.EventData.Key)
+            {
+                // A reported error is accepted right away. A cleared group is not trusted alone,
+                // because the tab also covers individual item and expense rows.
+                if (e.EventData.Value)
+                {
+                    ItemsTabHasErrors = e.EventData.Value;
+                    return;
+                }
+
+                // The sender may report one group as cleared while another rule in "Items Tab"
+                // still fails, so the manager is asked again.
+                if (ValidationManager.HasGroupErrors("Items Tab"))
+                {
+                    ItemsTabHasErrors = true;
+                    return;
+                }
+
+                // Empty placeholder rows are skipped so that an untouched new row never marks the
+                // tab as invalid.
+                if (OrderItems.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors))
+                {
+                    ItemsTabHasErrors = true;
+                    return;
+                }
+
+                // Expenses are shown on the Items tab, so their row errors count toward the same
+                // flag.
+                var hasErrors = Expenses.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors);
+                ItemsTabHasErrors = hasErrors;
+            }
+        }
+
+        /// <summary>
+        /// Returns true when the caller may go on closing, printing or emailing, and false when the
+        /// user cancelled or the save could not run.
+        /// </summary>
+        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
+        {
+            // New unsaved payments force the prompt even if nothing else changed. They also
+            // override any caller message, because closing without saving would lose them.
+            if (PaymentPanel?.PaymentViewModel?.HasNewPayments ?? false)
+            {
+                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforePrintingEmailingPayments : Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosingPaymentsLoose;
+                Changed = true;
+            }
+
+            // The default message is chosen only when neither the caller nor the payment check
+            // supplied one.
+            if (string.IsNullOrWhiteSpace(message))
+            {
+                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Resources.Dictionary.m_DoYouWantToSaveInvoiceBeforeClosing;
+            }
+
+            // This check comes after the payment check, because that check can set Changed to
+            // true.
+            if (!Changed)
+            {
+                return true;
+            }
+
+            var result = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNoCancel);
+            // Cancel stops the action. No lets the action go ahead and keeps the unsaved changes
+            // unwritten. Only Yes falls through to save.
+            switch (result)
+            {
+                case MessageBoxResult.Cancel:
+                    return false;
+                case MessageBoxResult.No:
+                    return true;
+            }
+
+            // These checks run after the user chose Yes, and each one returns false so that the
+            // action stops rather than continuing unsaved.
+            if (SelectedCustomer is null)
+            {
+                _messageDialog.Show(Resources.Dictionary.CustomerFieldIsRequired, MessageType.Warning, MessageBoxButton.OK);
+                return false;
+            }
+
+            // An invoice with only empty rows cannot be saved. OrderItems.All also returns true
+            // when the list is empty.
+            if (OrderItems.All(x => x.IsEmptyItem))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Information);
+                return false;
+            }
+
+            if (!CanSave())
+            {
+                _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Warning, MessageBoxButton.OK);
+                return false;
+            }
+            
+            // Changed is cleared only after QuickSave completes. If QuickSave throws, the flag
+            // stays set.
+            await QuickSave();
+            Changed = false;
+            return true;
+        }
+
+        public bool ShowInvoiceQuickView(long? invoiceId)
+        {
+            if (!invoiceId.HasValue) return false;
+            InvoiceQuickViewPanel.Show(invoiceId.Value);
+            return true;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Recomputes the subtotal, discounts, tax, total and delivery totals. It does nothing
+        /// while SuppressCalculateAmount is set, for example during bulk loading.
+        /// </summary>
+        public void UpdateTotal()
+        {
+            if (SuppressCalculateAmount)
+            {
+                return;
+            }
+
+            if (OrderItems is null)
+            {
+                return;
+            }
+
+            // Group header and footer rows are excluded so their amounts are not counted twice
+            // with their member lines.
+            var existingItems = OrderItems.Where(x => !x.IsEmptyItem && !(x is InvoiceGroupItemViewModel) && x is not InvoiceGroupFooterItemViewModel).ToList();
+            // The per-name expense totals list only non-empty expenses that count toward the
+            // total. Two "Freight" rows of 10 and 5 give a single Freight entry of 15.
+            var existingExpenses = Expenses.Where(x => !x.IsEmptyItem && x.IncludeInSOTotal).GroupBy(x => x.Name).Select(x => new SaleOrderExpensesModel
+            {
+                Name = x.Key,
+                Amount = x.Sum(y => y.Amount ?? 0)
+            }).ToList();
+            ExpensesTotals = new ObservableRangeCollection<SaleOrderExpensesModel>(existingExpenses);
+            RaisePropertyChanged(() => ExpensesTotals);
+            // This sum does not filter out empty expense rows. Their null Amount counts as 0.
+            var expensesAmount = Expenses?.Where(x => x.IncludeInSOTotal).Sum(x => x.Amount ?? 0);
+            // The subtotal is net of line discounts. A line of 100 with a discount of 15 adds 85.
+            var subTotal = existingItems.Sum(x => (x.Amount ?? 0) - (x.DiscountAmount ?? 0));
+            SubTotal = RoundHelper.RoundTotal(subTotal, MidpointRounding.AwayFromZero);
+
+            decimal? discountAmount = null;
+
+            // ItemsDiscountAmount stays null when no line has a discount, so "no discount" can be
+            // told apart from a discount of 0.
+            foreach (var orderItemViewModel in existingItems.Where(x => x.DiscountAmount != null))
+            {
+                discountAmount = discountAmount ?? 0;
+
+                // ReSharper disable once PossibleInvalidOperationException
+                discountAmount += orderItemViewModel.DiscountAmount.Value;
+            }
+
+            ItemsDiscountAmount = discountAmount == null ? discountAmount : RoundHelper.RoundTotal(discountAmount.Value, MidpointRounding.AwayFromZero);
+            // The order-level discount is recalculated after the subtotal is set, because
+            // DiscountAmount, used below, depends on it.
+            RecalculateDiscount();
+
+            var tax = OrderItems.Where(x => !x.IsEmptyItem && x is not InvoiceGroupFooterItemViewModel && !(x is InvoiceGroupItemViewModel)).Sum(x => x.TaxAmount);
+            tax += Expenses?.Where(x => !x.IsEmptyItem && x.IncludeInSOTotal).Sum(x => x.TaxAmount) ?? 0;
+            // When the discount rate is taxable, tax is reduced by the same percentage. A 10% rate
+            // on tax of 20 gives discountTax = 2, so TaxAmount = 18.
+            var includeTaxInNonTaxableAmounts = DiscountRate != null && DiscountTaxable;
+            var discountTax = (DiscountRate != null && includeTaxInNonTaxableAmounts) ? DiscountRate.Value / 100 * tax : 0;
+            TaxAmount = RoundHelper.RoundTotal(tax - discountTax, MidpointRounding.AwayFromZero);
+
+            // calculate invoice Total with in discount and expenses take into account
+            decimal totalVal;
+            // Total = SubTotal − DiscountAmount + TaxAmount + expenses. For example, 85 − 5 + 18 +
+            // 15 = 113. The subtotal is rounded first, but Total itself is not rounded again.
+            totalVal = SubTotal;
+            if (DiscountAmount != null)
+                totalVal -= DiscountAmount.Value;
+            totalVal += TaxAmount;
+            if (expensesAmount != null)
+                totalVal += expensesAmount.Value;
+
+            Total = totalVal;
+            // Payment and order info are pushed only when both panels exist. AmountDue is read
+            // after InvoiceAmount is set, so it reflects the new total.
+            if (PaymentPanel?.PaymentViewModel != null)
+            {
+                if (TransactionPanel?.OrderInfo != null)
+                {
+                    PaymentPanel.PaymentViewModel.InvoiceAmount = Total;
+                    TransactionPanel.OrderInfo.Total = Total;
+                    TransactionPanel.OrderInfo.Due = PaymentPanel.PaymentViewModel.AmountDue;
+                }
+            }
+            RefreshContractLockDifference();
+
+            // Service-type items are left out of the quantity but still count toward the SKU
+            // total. SKUs are counted by distinct Item.Id, so two lines of the same item count
+            // once.
+            var sumQty = existingItems.Where(x => x.Model.Item != null && !x.Model.ItemType.IsServiceType()).Sum(x => x.Qty ?? 0);
+            var numberOfSkus = existingItems.Where(x => x.Model.Item?.Id != null).Select(x => x.Model.Item.Id).Distinct().ToList().Count;
+
+            var sumWeight = existingItems.Sum(x => x.Model.Weight ?? 0);
+            var sumCases = existingItems.Sum(x => x.CasePack);
+            var sumPallets = existingItems.Sum(x => x.NumberOfPallets);
+
+
+            TotalWeight = RoundHelper.RoundWeight(sumWeight, MidpointRounding.AwayFromZero);
+
+            // Delivery totals are filled only when the transaction panel has them. TotalAmount
+            // takes the same Total as the payment panel.
+            if (TransactionPanel?.DeliveryTotals != null)
+            {
+                TransactionPanel.DeliveryTotals.TotalQty = sumQty;
+                TransactionPanel.DeliveryTotals.TotalSku = numberOfSkus;
+                TransactionPanel.DeliveryTotals.TotalAmount = Total;
+                TransactionPanel.DeliveryTotals.TotalWeight = TotalWeight;
+                TransactionPanel.DeliveryTotals.TotalCases = sumCases;
+                TransactionPanel.DeliveryTotals.TotalPallets = sumPallets;
+            }
+
+            UpdatePaymentTermTransactionInfo();
+
+            // Runs last, so group subtotals are worked out after all line amounts have been
+            // totalled.
+            CalculateSubtotalAmount();
+        }
+
+        public async Task InitDeliveryTotals()
+        {
+
+            // Without DeliveryTotals nothing is set up, so ShowDeliveryTotals stays as it was.
+            if (TransactionPanel?.DeliveryTotals == null)
+            {
+                return;
+            }
+            TransactionPanel.ShowDeliveryTotals = true;
+            TransactionPanel.HideDeliveryTotalsOnTransactionPanel = true;
+            // The visibility of cases and pallets follows the grid column settings, and it is set
+            // before Initialize runs.
+            TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
+            TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
+
+            await TransactionPanel.DeliveryTotals.Initialize();
+        }
+
+        public void CalculateSubtotalAmount()
+        {
+            // Group header rows are kept here, unlike in UpdateTotal, because the helper writes
+            // subtotals onto them. Footers and empty rows are excluded.
+            var items = OrderItems.Where(x => !x.IsEmptyItem && x is not InvoiceGroupFooterItemViewModel).Select(x => (ICalculateSubtotalBase)x).ToList();
+            _calculateSubtotalAmountHelper.CalculateSubtotalAmount(items);
+        }
+
+        /// <summary>
+        /// Existing payments are cleared before the refill so that payments are not listed twice.
+        /// </summary>
+        public async Task ReloadPayment(bool setIsView, IList<long> ids = null)
+        {
+            PaymentPanel.DeletePayment();
+            await PaymentPanel.FillPayment(this, setIsView, ids);
+        }
+    }
+}

@@ -1,0 +1,452 @@
+using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.Printing;
+using MireDex.Client.Commands;
+using MireDex.Client.Messages;
+using NLog;
+using OMS.Client.Data.Client;
+using OMS.Client.Data.Core.ODataRequest;
+using OMS.Controls;
+using OMS.Controls.SearchByBarcode;
+using OMS.Controls.SearchByBarcode.Enums;
+using OMS.CostExtras.ViewModels;
+using OMS.CostExtras.ViewModels.Tabs.General;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Base.Managers.Core;
+using OMS.Domain.EventBus;
+using OMS.Domain.EventBus.Messages;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Response;
+using OMS.Domain.Quoting;
+using OMS.Managers;
+using OMS.Services;
+using OMS.Services.Item.Interfaces;
+using OMS.Utils;
+using OMS.ViewModels.CostExtras.Bases;
+using OMS.ViewModels.CostExtras.Tabs.Dimension;
+using OMS.ViewModels.CostExtras.Tabs.General;
+using OMS.ViewModels.CostExtras.Tabs.Prices;
+using OMS.ViewModels.CostExtras.Tabs.Uoms;
+using OMS.ViewModels.CostExtras.Utils;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Env;
+using OMS.ViewModels.Core.Factory;
+using OMS.ViewModels.Customer;
+using OMS.ViewModels.Dictionaries.Carriers;
+using OMS.ViewModels.Dictionaries.DutyCharges;
+using OMS.ViewModels.Dictionaries.Manufacturers;
+using OMS.ViewModels.Dictionaries.NotReserveType;
+using OMS.ViewModels.Dictionaries.Questions.Interfaces;
+using OMS.ViewModels.Dictionaries.TariffCharges;
+using OMS.ViewModels.Dictionaries.UnitOfMeasures;
+using OMS.ViewModels.Document;
+using OMS.ViewModels.EventBus.EventBusMessage;
+using OMS.ViewModels.EventBus.Handlers;
+using OMS.ViewModels.EventBus.Interfaces;
+using OMS.ViewModels.Extension;
+using OMS.ViewModels.Item.CartonCBMRules;
+using OMS.ViewModels.Item.Group;
+using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.Item.URL;
+using OMS.ViewModels.Item.VendorItems;
+using OMS.ViewModels.Labels;
+using OMS.ViewModels.Messages.Base;
+using OMS.ViewModels.Messages.Response;
+using OMS.ViewModels.Packaging.Matching;
+using OMS.ViewModels.Packaging.Matching.Base;
+using OMS.ViewModels.Stock;
+using OMS.ViewModels.Stock.Interfaces;
+using OMS.ViewModels.Uom;
+using OMS.ViewModels.Vendor;
+using OMS.ViewModels.Warehouse;
+using OMS.ViewModels.WorkOrder;
+using OMS.View.Base;
+using OMS.View.Base.Messaging;
+using OMS.Shared.Common.Constants;
+using OMS.Shared.Common.Constants.Message;
+using OMS.Shared.Common.Enums.Carrier;
+using OMS.Shared.Common.Enums.Currency;
+using OMS.Shared.Common.Enums.Customer.Customer.CustomProperties;
+using OMS.Shared.Common.Enums.Dictionaries;
+using OMS.Shared.Common.Enums.Dictionaries.AutoPost;
+using OMS.Shared.Common.Enums.Dictionaries.Memo;
+using OMS.Shared.Common.Enums.Document;
+using OMS.Shared.Common.Enums.Dutycharges;
+using OMS.Shared.Common.Enums.EDI;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.PaymentType;
+using OMS.Shared.Common.Enums.Reports;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Enums.Statement;
+using OMS.Shared.Common.Enums.Stock;
+using OMS.Shared.Common.Enums.Vendor;
+using OMS.Shared.Common.Enums.Warehouse;
+using OMS.Shared.Common.Exceptions;
+using OMS.Shared.Common.Extension;
+using OMS.Shared.Common.Extension.Exceptions.Dictionaries;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Managers;
+using OMS.Shared.Common.Managers.Weight.Interfaces;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Barcode;
+using OMS.Shared.Common.Models.BarcodeLabelDto;
+using OMS.Shared.Common.Models.Filtering;
+using OMS.Shared.Common.Models.Ftp;
+using OMS.Shared.Common.Models.Paging;
+using OMS.Shared.Common.Models.Search;
+using OMS.Shared.Common.Response;
+using OMS.Models.CBMCalculator;
+using OMS.Models.ItemTupleHelpers;
+using OMS.Models.Shared;
+using OMS.Models.Shared.AutoPost.DefaultCompany;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Bulk;
+using OMS.Models.Shared.Category;
+using OMS.Models.Shared.Color;
+using OMS.Models.Shared.Component;
+using OMS.Models.Shared.Configuration;
+using OMS.Models.Shared.Currency;
+using OMS.Models.Shared.Customer.GrantedCustomer;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Dictionaries.DefaultCompany;
+using OMS.Models.Shared.Dictionaries.Memo;
+using OMS.Models.Shared.Dictionaries.Question;
+using OMS.Models.Shared.Document;
+using OMS.Models.Shared.Document.Document;
+using OMS.Models.Shared.Document.History;
+using OMS.Models.Shared.Document.Model;
+using OMS.Models.Shared.EDI;
+using OMS.Models.Shared.EDI.SPS;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Essentials;
+using OMS.Models.Shared.Item.Essentials.Markup;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Notifications;
+using OMS.Models.Shared.Item.Labels;
+using OMS.Models.Shared.Item.Matching;
+using OMS.Models.Shared.Item.Matching.Base;
+using OMS.Models.Shared.Item.Matching.Packages;
+using OMS.Models.Shared.Item.Matching.SerialNumbers;
+using OMS.Models.Shared.Item.Prices;
+using OMS.Models.Shared.Item.Profile;
+using OMS.Models.Shared.Item.UOM;
+using OMS.Models.Shared.Item.VendorItem;
+using OMS.Models.Shared.Label;
+using OMS.Models.Shared.Memo;
+using OMS.Models.Shared.NotReserveType;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.OrderType;
+using OMS.Models.Shared.PaymentAccounts;
+using OMS.Models.Shared.Place;
+using OMS.Models.Shared.Prices;
+using OMS.Models.Shared.QOH;
+using OMS.Models.Shared.Questions;
+using OMS.Models.Shared.Sorting;
+using OMS.Models.Shared.Storage;
+using OMS.Models.Shared.Stores.ShipStation;
+using OMS.Models.Shared.Tcs;
+using OMS.Models.Shared.Transfer;
+using OMS.Models.Shared.TurnOnForRemotePay;
+using OMS.Models.Shared.Vendors;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.WorkOrder;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.TabModel;
+using OMS.Models.Shared.Item.Item.Filtering;
+using OMS.Models.Shared.Item.UOM.Filtering;
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using Label = OMS.Models.Shared.Label.Label;
+using BarcodeLabelDto = OMS.Shared.Common.Models.BarcodeLabelDto.BarcodeLabelDto;
+using PickWithBarcodeReason = OMS.Models.Shared.Item.Item.PickWithBarcodeReason;
+using BarcodeType = OMS.Document.Enums.BarcodeType;
+using UomDto = OMS.UnitOfMeasure.Models.UnitOfMeasureDto;
+using OMS.Document.Enums;
+using OMS.Shared.Common.Exceptions.Order.TaxCategory;
+
+namespace OMS.ViewModels.Item
+{
+    public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, IItemPricesParentViewModel,
+        IBarcodesOwner, ISyncEntityViewModel, IIdModel
+    {
+        /// <summary>
+        /// Fills the editor from the stored settings of the item, or of the source item when
+        /// copying. Flow: if settings can be shown, work-order fields come from MapSettings or fall
+        /// back to defaults; then, for an existing or copied item, the general fields are applied
+        /// again from the same settings. A new item instead gets units from the packaging
+        /// configuration and one blank question.
+        /// </summary>
+        private async Task LoadItemSettings()
+        {
+            ItemSettingsDto settings = null;
+            decimal? weightLb;
+            decimal? weightOz;
+            // A copy has no saved settings of its own yet, so they are read from the item it was
+            // copied from; a null id means a brand-new item.
+            var itemIdForSettingsLoad = IsCopyItem ? OriginalId : Id;
+
+            // When settings are hidden, no settings are loaded in this branch and only the related
+            // work orders are refreshed; the general fields below are still loaded for an existing
+            // item.
+            if (CanShowSettings)
+            {
+                // Defaults for an item without saved settings: more task groups allowed, mixed
+                // materials, order-by-order flow. The same three values are used when the service
+                // returns nothing.
+                if (itemIdForSettingsLoad == null)
+                {
+                    EnablingAddingMoreTaskGroups = true;
+                    MaterialMode = MaterialMode.Mixed;
+                    TaskFlowMode = TaskFlowMode.OrderByOrder;
+                }
+                else
+                {
+                    // A null result means the item has no settings row yet, which is handled like
+                    // a new item.
+                    settings = await _itemGroupService.LoadItemSettingsAsync(itemIdForSettingsLoad.Value);
+                    if (settings == null)
+                    {
+                        EnablingAddingMoreTaskGroups = true;
+                        MaterialMode = MaterialMode.Mixed;
+                        TaskFlowMode = TaskFlowMode.OrderByOrder;
+                    }
+                    else
+                    {
+                        await MapSettings(settings);
+                        // Runs after MapSettings so the related work orders see the freshly mapped
+                        // template and modes.
+                        UpdateRelatedWorkOrders();
+                    }
+                }
+            }
+            else
+            {
+                UpdateRelatedWorkOrders();
+            }
+
+            // Runs whether or not settings are shown, so an existing item's general fields load
+            // even when the work-order section is hidden.
+            if (itemIdForSettingsLoad != null)
+            {
+                // Reuses the settings already loaded above; the service is only called here when
+                // the hidden-settings path skipped the first load.
+                if (settings == null)
+                {
+                    settings = await _itemGroupService.LoadItemSettingsAsync(itemIdForSettingsLoad.Value);
+                }
+
+                // Settings can still be null here; then every field keeps its current value and
+                // Questions is left as it was.
+                if (settings != null)
+                {
+                    CanCreatePoRequest = settings.CanCreatePoRequest;
+                    EnableRestockingFee = settings.EnableRestockingFee;
+                    DontUpdateCostAutomatically = settings.DontUpdateCostAutomatically;
+                    DontUpdatePriceAutomatically = settings.DontUpdatePriceAutomatically;
+                    ExcludeFromCustomerDiscount = settings.ExcludeFromCustomerDiscount;
+                    ExcludeFromWarehouseDiscount = settings.ExcludeFromWarehouseDiscount;
+                    RestockingFeeType = settings.RestockingFeeType;
+                    RestockingFeeValue = settings.RestockingFeeValue;
+                    Height = settings.Height;
+                    Width = settings.Width;
+                    Length = settings.Length;
+                    TotalCBM = settings.TotalCartonCBM;
+                    SelectedSizeUom = settings.SizeUom;
+                    SelectedWeightUom = settings.WeightUom;
+                    SelectedTariff = settings.Tariff;
+                    SelectedDuty = settings.Duty;
+                    DoNotAssignVendorWhenPurchasingOrComparison = settings.DoNotAssignVendorWhenPurchasingOrComparison;
+                    DoNotShowOnApp = settings.DoNotShowOnApp;
+                    IsFreightItem = settings.IsFreightItem;
+                    HideOnItemReceipt = settings.HideOnItemReceipt;
+                    DontApplyLandedCost = settings.DontApplyLandedCost;
+                    ExcludeFromReportsAndDashboard = settings.ExcludeFromReportsAndDashboard;
+                    ExcludeFromPickOrder = settings.ExcludeFromPickOrder;
+                    SelectedDefaultNotReserveType = settings.DefaultNotReserveType;
+                    DontReserveItemAutomatically = settings.DontReserveItemAutomatically;
+                    CanBeApprovedWithZeroPrice = settings.CanBeApprovedWithZeroPrice;
+                    IgnoreDefaultPickSetting = settings.IgnoreDefaultPickSetting;
+                    RequireNotAnonymousCustomer = settings.RequireNotAnonymousCustomer;
+                    // Written to the backing fields, so DefaultForGiftCards is announced by hand
+                    // below; no change notification is raised for vouchers here.
+                    _defaultForGiftCards = settings.DefaultForGiftCards;
+                    _defaultForVouchers = settings.DefaultForVouchers;
+                    DoNotShowOnComparisonScreen = settings.DoNotShowOnComparisonScreen;
+                    HideOnBulkPurchasing = settings.HideOnBulkPurchasing;
+                    AlwaysPerItem = settings.AlwaysPerItem;
+                    IsDropShip = settings.IsDropShip;
+                    DontOverrideRateOnCustomerChange = settings.DontOverrideRateOnCustomerChange;
+                    LineProduction = settings.LineProduction;
+                    IgnoreAllDiscountTypes = settings.IgnoreAllDiscountTypes;
+                    DontAddPackagingRulesAfterSavingOrder = settings.DontAddPackagingRulesAfterSavingOrder;
+
+                    // Set through the field so no setter logic runs while loading; the bindings
+                    // are refreshed with the notification that follows.
+                    _syncAs = settings.SyncAs;
+
+                    RaisePropertyChanged(() => SyncAs);
+
+                    // A copy must not take over the source's settings id, or saving it would
+                    // target the source item's settings row. The work-order template also stays
+                    // with the original.
+                    if (!IsCopyItem)
+                    {
+                        _settingId = settings.Id;
+                        SelectedWorkOrderTemplate = settings.WorkOrderTemplate;
+                    }
+
+                    RaisePropertyChanged(() => DefaultForGiftCards);
+
+                    // With no stored weight, WeightLb and WeightOz keep their current values
+                    // instead of being cleared.
+                    if (settings.Weight.HasValue)
+                    {
+                        // Splits one stored weight into whole pounds and leftover ounces for the
+                        // two editor fields.
+                        _weightManager.WeightToPoundsOunces(settings.Weight.Value, out weightLb, out weightOz);
+                        WeightLb = weightLb;
+                        WeightOz = weightOz;
+                    }
+
+                    // Carrier and service type go to the fields first, and the package types load
+                    // before their notifications are raised; reordering this can make the package
+                    // list refresh against an old carrier.
+                    _carrier = settings.PreferredCarrier;
+                    _serviceType = settings.PreferredServiceType;
+
+                    await TryLoadPackageTypesAsync(settings.PreferredPackageType);
+                    RaisePropertyChanged(() => Carrier);
+                    RaisePropertyChanged(() => ServiceType);
+
+                    _splitCarrier = settings.SplitCarrier;
+                    RaisePropertyChanged(() => SplitCarrier);
+
+                    // A null question list from the service gives an empty collection, not a null
+                    // Questions property.
+                    var questions = settings.Questions?.Select(x => new QuestionEditViewModel
+                    {
+                        Model = x,
+                    }).ToList();
+
+                    Questions = new ObservableRangeCollection<QuestionEditViewModel>(questions ??
+                        new List<QuestionEditViewModel>());
+
+                    // The editor always shows at least one question row, even when none are saved.
+                    if (Questions.Count == 0)
+                    {
+                        AddQuestion();
+                    }
+                }
+            }
+            else
+            {
+                // A new item takes its size and weight units from the packaging configuration, and
+                // only when packaging is used.
+                if (_settings.UsePackaging)
+                {
+                    if (_settings.ItemSizeUnitOfMeasureId != null)
+                    {
+                        SelectedSizeUom = await _unitOfMeasureManager.LoadById(_settings.ItemSizeUnitOfMeasureId.Value);
+                    }
+
+                    if (_settings.PackageWeightUnitOfMeasureId != null)
+                    {
+                        // Assigns the field, so no change notification or setter logic runs for
+                        // the weight unit here, unlike the size unit above.
+                        _selectedWeightUom = await _unitOfMeasureManager.LoadById(_settings.PackageWeightUnitOfMeasureId.Value);
+                    }
+                }
+
+                // A new item starts with exactly one empty question.
+                Questions = new ObservableRangeCollection<QuestionEditViewModel>(new List<QuestionEditViewModel>());
+                AddQuestion();
+            }
+        }
+
+        /// <summary>
+        /// Copies every saved field, including the work-order ones, into the view model. It always
+        /// takes the settings id and template, so LoadItemSettings runs it even for a copy, and the
+        /// copy check there re-applies only the general fields.
+        /// </summary>
+        private async Task MapSettings(ItemSettingsDto model)
+        {
+            _settingId = model.Id;
+            BuiltWithAssembly = model.BuiltWithAssembly;
+            AutoPrintWorkOrderTicketOnSave = model.AutoPrintWorkOrderTicketOnSave;
+            AutoOpenTicket = model.AutoOpenTicket;
+            PromtToSaveChangesToTemplate = model.PromtToSaveChangesToTemplate;
+            EnablingAddingMoreTaskGroups = model.EnablingAddingMoreTaskGroups;
+            MaterialMode = model.MaterialMode;
+            CanCreatePoRequest = model.CanCreatePoRequest;
+            TaskFlowMode = model.TaskFlowMode;
+            ShowGroupsItem = model.ShowGroupsItem;
+            ShowGroupInSeparateTab = model.ShowGroupInSeparateTab;
+            DontAllowPurchases = model.DontAllowPurchases;
+            EnableRestockingFee = model.EnableRestockingFee;
+            RestockingFeeType = model.RestockingFeeType;
+            RestockingFeeValue = model.RestockingFeeValue;
+            Height = model.Height;
+            Width = model.Width;
+            Length = model.Length;
+            TotalCBM = model.TotalCartonCBM;
+            SelectedSizeUom = model.SizeUom;
+            SelectedWeightUom = model.WeightUom;
+            SelectedTariff = model.Tariff;
+            SelectedDuty = model.Duty;
+            SelectedWorkOrderTemplate = model.WorkOrderTemplate;
+            DoNotShowOnComparisonScreen = model.DoNotShowOnComparisonScreen;
+            HideOnBulkPurchasing = model.HideOnBulkPurchasing;
+            AlwaysPerItem = model.AlwaysPerItem;
+            IsDropShip = model.IsDropShip;
+            DontOverrideRateOnCustomerChange = model.DontOverrideRateOnCustomerChange;
+            LineProduction = model.LineProduction;
+            IgnoreAllDiscountTypes = model.IgnoreAllDiscountTypes;
+            DontAddPackagingRulesAfterSavingOrder = model.DontAddPackagingRulesAfterSavingOrder;
+
+            // Stored weight is one value; the editor shows it as pounds plus ounces. With no
+            // weight, the current values stay.
+            if (model.Weight.HasValue)
+            {
+                _weightManager.WeightToPoundsOunces(model.Weight.Value, out var weightLb, out var weightOz);
+                WeightLb = weightLb;
+                WeightOz = weightOz;
+            }
+
+            var questions = model.Questions?.Select(x => new QuestionEditViewModel
+            {
+                Model = x,
+            }).ToList();
+
+            // Replaces the collection rather than clearing it, so bindings switch to the new
+            // instance.
+            Questions = new ObservableRangeCollection<QuestionEditViewModel>(questions ?? new List<QuestionEditViewModel>());
+
+            if (Questions.Count == 0)
+            {
+                AddQuestion();
+            }
+
+            // Written to fields so setter side effects do not run during mapping; the
+            // notifications below refresh the bindings.
+            _syncAs = model.SyncAs;
+            _carrier = model.PreferredCarrier;
+            _serviceType = model.PreferredServiceType;
+            _splitCarrier = model.SplitCarrier;
+
+            RaisePropertyChanged(() => SyncAs);
+            RaisePropertyChanged(() => Carrier);
+            RaisePropertyChanged(() => ServiceType);
+            RaisePropertyChanged(() => SplitCarrier);
+
+            // Loaded last so the package type list is built after carrier and service type are set
+            // and announced.
+            await TryLoadPackageTypesAsync(model.PreferredPackageType);
+        }
+    }
+}

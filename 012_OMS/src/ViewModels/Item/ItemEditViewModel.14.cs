@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Services.PackageTypes;
+using OMS.Remote.Commands.Item;
+using OMS.Remote.DataProvider;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Item.ItemArchive;
+using OMS.Shared.Common.Enums.PackageType;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Enums.PickingList;
+using OMS.UnitOfMeasure.Core;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.DataSource;
+using OMS.ViewModels.DataSource.Measurements.UnitOfMeasureViewModels.Packages;
+using OMS.ViewModels.DataSource.Measurements.UnitOfMeasureViewModels.Packages.Interfaces;
+using OMS.ViewModels.DataSource.Measurements.UnitOfMeasureViewModels.Weight;
+using OMS.ViewModels.Dictionaries.PackageType;
+using OMS.ViewModels.Dictionaries.PackageType.Interfaces;
+using OMS.ViewModels.Item.CartonCBMRules;
+using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.LinkedDocument;
+using OMS.ViewModels.PickingType;
+using OMS.Measurements.Services.Interfaces;
+using OMS.ECommerce.Models.Request;
+using OMS.ECommerce.Models.Response;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Commands;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Options;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Supplier;
+using OMS.Models.Shared.Measurements.UnitOfMeasure;
+using OMS.Models.Shared.PackageType;
+using OMS.Models.Shared.Quoting.ItemPrice;
+using OMS.Reports.Services.Service.Client;
+using OMS.Resources;
+using OMS.ViewModels.Core.Services.Navigation.Base;
+using MireDex.Client;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Controls.Message.DialogResult;
+using OMS.Domain.Services.MaintenanceSchedule;
+using OMS.Domain.Services.Preference;
+using OMS.Enums.Preferences.New;
+using OMS.ViewModels.Core.Provider;
+using OMS.ViewModels.Core.Services.Message;
+using OMS.ViewModels.Document.ItemArchive;
+using OMS.ViewModels.Document.ItemArchive.Interfaces;
+using OMS.ViewModels.Document.ItemArchive.Services;
+using OMS.ViewModels.Item.ItemAdjustment;
+using OMS.ViewModels.Item.ItemManualSerial;
+using OMS.ViewModels.Item.MaintenanceSchedule;
+using OMS.ViewModels.MaintenanceSchedule.Services;
+using OMS.ViewModels.Preference;
+using OMS.ViewModels.Services;
+using OMS.ViewModels.Services.Item;
+
+namespace OMS.ViewModels.Item;
+
+public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, IItemPricesParentViewModel, IBarcodesOwner, ISyncEntityViewModel, IIdModel
+{
+    /// <summary>
+    /// Runs on a change of the inactive flag. Every refusal sets IsInactive back to false, which
+    /// re-enters this method with false, so the checks run only when the flag is turned on.
+    /// </summary>
+    private async void VerifyItemDeactivation(bool value)
+    {
+        // SetProperty must return true (the value really changed) and the new value must be true.
+        // Reactivating an item is never checked.
+        if (SetProperty(() => IsInactive, () => Model.IsInactive, Model, value, false, false) && value)
+        {
+            // A new, unsaved item has no Id, so the child and bill-of-materials checks are skipped
+            // and only the on-hand check applies.
+            if (Id != null)
+            {
+                DeactivateItemInfoDto dis = await _itemService.CanDeactivateChildren(Id.Value);
+                // Children are checked before bill-of-materials use. The first refusal shows its
+                // message and returns, so the user sees at most one reason.
+                if (!dis.IsCanDisactivate)
+                {
+                    _messageDialog.Show(Dictionary.m_isCanChildinActive, OMS.Shared.Common.Enums.MessageType.Information);
+                    IsInactive = false;
+                    return;
+                }
+
+                if (await _itemGroupService.IsItemPartBillOfMaterials(Id.Value))
+                {
+                    _messageDialog.Show(Dictionary.m_itemUsedInBillOfMaterials, OMS.Shared.Common.Enums.MessageType.Information);
+                    IsInactive = false;
+                    return;
+                }
+            }
+            
+            // A null OnHand means stock is not known and does not block deactivation. Only a
+            // nonzero value does.
+            if (OnHand != null)
+            {
+                if (OnHand != 0)
+                {
+                    // Vehicles may be deactivated with stock on hand. Model.IsInactive is re-read
+                    // here because the awaits above let it change in the meantime.
+                    if (Model is { IsInactive: true, Type: not ItemType.Vehicle })
+                    {
+                        _messageDialog.Show(Dictionary.m_itemOnHandNeedToBeZero, OMS.Shared.Common.Enums.MessageType.Information);
+                        IsInactive = false;
+                    }
+                }
+            }
+        }
+    }
+
+    private async void SetPackageTypeDefaultValue(int? preselectedPackageType)
+    {
+        // An id that is null or absent from the list leaves PackageType unchanged.
+        List<PackageTypeModel> list = await _packageTypeDataSource.PackageTypes();
+
+        PackageTypeModel packageType = list.FirstOrDefault(pt => pt.Id == preselectedPackageType);
+        if (packageType != null)
+        {
+            PackageType = packageType;
+        }
+    }
+}

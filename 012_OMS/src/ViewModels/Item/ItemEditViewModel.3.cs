@@ -1,0 +1,775 @@
+using MireDex.Client.Commands;
+using Flurl;
+using Microsoft.VisualStudio.Threading;
+using OMS.Attributes;
+using OMS.Client.Data.QueryOperations.Enums;
+using OMS.CustomQuantityUnitOfMeasure.Models.CQU;
+using OMS.CustomQuantityUnitOfMeasure.Models.Results;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Dtos.Base;
+using OMS.Domain.Dtos.Customer;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared;
+using OMS.Models.Shared.AttachedFile;
+using OMS.Models.Shared.Barcode;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Conversion.Item;
+using OMS.Models.Shared.Company;
+using OMS.Models.Shared.CustomDictionary;
+using OMS.Models.Shared.CustomField;
+using OMS.Models.Shared.ExternalSyncData;
+using OMS.Models.Shared.Image.ItemImage;
+using OMS.Services.Interfaces;
+using OMS.Services.Interfaces.Messages;
+using OMS.Services.Localization.Loc;
+using OMS.Utils;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.CustomField;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Core.Modules;
+using OMS.ViewModels.Core.Modules.Products;
+using OMS.ViewModels.Core.Modules.Quotes;
+using OMS.ViewModels.Core.Services.Notification.InAppNotification;
+using OMS.ViewModels.Core.Settings;
+using OMS.ViewModels.Core.UnitOfMeasure;
+using OMS.ViewModels.Core.ValidationRules.Fields;
+using OMS.ViewModels.Customer.CustomerItemPrice;
+using OMS.ViewModels.Customer.CustomerLastPrice;
+using OMS.ViewModels.Customer.CustomerLinkedProductsViewModels;
+using OMS.ViewModels.Customer.CustomerPrices;
+using OMS.ViewModels.Customer.CustomerPrices.PriceLevel;
+using OMS.ViewModels.Item.MultipleItems;
+using OMS.ViewModels.Item.SellingItem;
+using OMS.ViewModels.Item.Taxes.TaxCodes;
+using OMS.ViewModels.QuantityUnitOfMeasure.CQU;
+using OMS.ViewModels.Selection.WarehouseLocations.Selector.Models;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Windows;
+using OMS.Managers.Common;
+using OMS.ViewModels.Core.Events;
+using Action = System.Action;
+using ItemCustomerModel = OMS.ViewModels.Item.ItemCustomer.ItemCustomerModel;
+using ItemModel = OMS.Models.Shared.Item.Item.ItemDto;
+using Newtonsoft.Json;
+using OMS.Domain.ApiResponse.ApiResponseBody;
+using OMS.Models.Serialization;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.ExternalSyncProgress;
+using OMS.Resources;
+using OMS.Services.Constants;
+using OMS.Services.Core.Extensions;
+using OMS.DocumentHierarchy;
+using OMS.DocumentHierarchy.Models;
+using OMS.ECommerce.Models.Products;
+using OMS.Models.Serialization.Dtos;
+using OMS.Models.Shared.Barcode.Serialized;
+using OMS.Models.Shared.Base.PropertyValidation;
+using OMS.Models.Shared.ChartOfAccount.Validation;
+using OMS.Models.Shared.Dictionaries.Item;
+using OMS.Models.Shared.Diff;
+using OMS.Models.Shared.Diff.ItemProduct;
+using OMS.Models.Shared.DocumentHeader;
+using OMS.Models.Shared.DocumentLineItem.Validation;
+using OMS.Models.Shared.DocumentType;
+using OMS.Models.Shared.EmailSettings;
+using OMS.Models.Shared.EmailTemplate;
+using OMS.Models.Shared.ExportData;
+using OMS.Models.Shared.Item.ItemLinkedCustomer;
+using OMS.Models.Shared.Item.ItemLinkedCustomerData;
+using OMS.Models.Shared.Item.ItemMasterSettings;
+using OMS.Models.Shared.Item.PriceLevels;
+using OMS.Models.Shared.Item.PriceLevels.Dtos;
+using OMS.Models.Shared.Item.PriceLevels.Models;
+using OMS.Models.Shared.Item.PriceLevels.Models.Factory;
+using OMS.Models.Shared.Item.PriceLoader;
+using OMS.Models.Shared.Item.SarCredentials;
+using OMS.Models.Shared.KitItem;
+using OMS.Models.Shared.Modules;
+using OMS.Models.Shared.Modules.Security.ModuleAccess;
+using OMS.Models.Shared.Order;
+using OMS.STT.Messages;
+using OMS.Shared.Common.Enums;
+using OMS.Sub.Data.Data.Models.Enums;
+using OMS.Sub.Data.Data.Requests.Item.Filters;
+using OMS.Touch;
+using OMS.Touch.Dto.Shared.Model.StarTerritory;
+using OMS.ViewModels.Core.Locators.Base;
+using OMS.ViewModels.Core.Services.Notification.InAppNotification.Info;
+using OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing;
+using OMS.ViewModels.Customer.CustomerItemPrice.SubViewModels;
+using OMS.ViewModels.Selection.Stations;
+using OMS.View.Core.Helpers;
+using OMS.ViewModels.Customer.MultipleItems;
+using OMS.ViewModels.Document.MultipleItems;
+using OMS.ViewModels.Item.Bundles.Models;
+using OMS.ViewModels.Item.Bundles.Selection.DimensionChildSet;
+using OMS.ViewModels.Item.Bundles.Selection.Items;
+using OMS.ViewModels.Item.CartonCBMRules;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.ItemCustomer;
+using Item_ItemPriceLevelModel = OMS.Models.Shared.Item.Item.ItemPriceLevelModel;
+using OMS.ViewModels.Item.ItemWarehouses;
+using OMS.ViewModels.Item.ItemWarehouses.Collections;
+using OMS.ViewModels.Shared.EmailTemplateTagValues.AttributeTags.Size;
+using OMS.ViewModels.Vendor.MultipleItems;
+using OMS.Models.Shared.Item.ItemCustomer;
+using OMS.ViewModels.Item.SubstitutedItem;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Item.ImportExport;
+using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.Item.ItemVendor;
+using OMS.ViewModels.Item.RelatedItem;
+using OMS.ViewModels.VendorEditViewModel.MultipleItems;
+using OMS.Services.CustomDictionary;
+using OMS.ViewModels.Selection.CustomFields;
+using OMS.ViewModels.Selection.CustomField;
+using OMS.ViewModels.Selection.DynamicDictionaries;
+using OMS.Models.Shared.RecentModel;
+using OMS.Services.CustomField;
+using OMS.ViewModels.Selection.CustomFields.Settings;
+using OMS.ViewModels.Selection.CustomFields.Settings.ValidationRules;
+using OMS.ViewModels.Selection.CustomField.Settings;
+using OMS.ViewModels.Selection.CustomField.Settings.ValidationRules;
+using OMS.ViewModels.Selection.DynamicDictionaries.Settings;
+using OMS.ViewModels.Selection.DynamicDictionaries.Settings.ValidationRules;
+using OMS.Models.Shared.Settings.CompanyMobileSettings.Notifications;
+using OMS.Services.Settings.CompanyNotification;
+using Size = System.Windows.Size;
+using SellingItemModel = OMS.Models.Shared.Item.SellingItem.SellingItemModel;
+using OMS.ViewModels.Item.ItemMasterImport;
+using OMS.Models.Shared.Company.Item;
+using OMS.Sub.Data.Data.Requests.ItemCost;
+using OMS.Description.Core.CustomDictionary;
+using OMS.Models.Shared.ExportData.Enums;
+using OMS.ViewModels.Selection.CustomFields.Selectors.CustomFieldValues;
+using OMS.ViewModels.Core.Bundles.Common.Models;
+using OMS.ViewModels.Core.Bundles.Product.Models.DimensionsData;
+using OMS.ViewModels.Customer.CustomerFormProcessors.Dimension;
+using OMS.ViewModels.Selection.DynamicDictionaries.Selectors.DynamicDictionaryValues;
+using OMS.Models.Shared.Serial;
+using OMS.ViewModels.Item.ItemUnitOfMeasure;
+using OMS.Warehouse.Models.Item;
+using OMS.Models.Shared.Base.PropertyDependency.CheckDependency;
+using OMS.ViewModels.Core.Events.ArgsModels;
+using OMS.ViewModels.Core.Services.Data.Services.Item;
+using OMS.ViewModels.Item.Interfaces.Base;
+using OMS.ViewModels.Item.Prices;
+using OMS.ViewModels.Item.SubstitutedItem.GridModels;
+using SalesOrderModel = OMS.Models.Shared.Order.SalesOrderDto;
+using LookUpItemContractContractLine = OMS.Domain.Dtos.Contract.ContractLineDto;
+using LookUpItemContract = OMS.Domain.Dtos.Contract.ContractHeaderDto;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Discount.Data.Enums;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.Item;
+
+
+namespace OMS.ViewModels.Item
+{
+    public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemModel>,
+        IItemPricesParentViewModel,
+        IBarcodesOwner,
+        ISyncEntityViewModel,
+        IIdModel
+    {
+        #region Commands
+
+        public DelegateCommand CloseImagePopupCommand => GetCommand(() => CloseImagePopupCommand, () => { IsImagePopupVisible = false; });
+
+        public DelegateCommand GenerateDimensionChildCommand => GetCommand(() => GenerateDimensionChildCommand, () => GenerateDimensionChildAsync().Forget(), CanGenerateDimensionChild);
+        public DelegateCommand CopyDimensionToDictionaryCommand => GetCommand(() => CopyDimensionToDictionaryCommand, () => CopyDimensionToDictionaryAsync().Forget(), CanCopyDimensionToDictionary);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByNameAsync, null);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemMasterSettingsCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemMasterSettingsCommand, SearchItemMasterSettings, null);
+
+        public SimpleAsyncDelegateCommand GenerateItemMasterSettingsDescriptionCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => GenerateItemMasterSettingsDescriptionCommand, GenerateItemMasterSettingsDescription, null);
+        #endregion
+
+        #region replaces on Sync
+        public bool ReplaceOnSyncIsRequired => _replaceOnSyncIsRequired;
+
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.SellingItem.SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
+
+        /// <summary>
+        /// The replacement item is required only when ReplaceOnSyncIsRequired is true.
+        /// </summary>
+        [RequiredRule(IsEnableValidationProperty = nameof(ReplaceOnSyncIsRequired))]
+        public OMS.Models.Shared.Item.SellingItem.SellingItemModel SelectedReplaceOnSyncItem => _selectedReplaceOnSyncItem;
+        #endregion
+
+        #region SyncData
+
+        public BusinessObjectType BusinessObjectType => BusinessObjectType.Item;
+
+        public EntitySyncStatus SyncStatus => _syncStatus;
+
+        public DateTime? LastSyncDate => _lastSyncDate;
+        #endregion
+
+        #region AssignPriceDetailedPanel
+        public OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing.AssignPriceDetailedPanelViewModel<ItemLinkedCustomerViewModel, ItemLinkedCustomerDto>
+            AssignPriceDetailedPanel
+        { get; set; }
+        #endregion
+
+        public ItemListCostHistoryViewModel ItemListCostHistoryPanel { get; set; }
+
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+
+        public bool IsDimensionItem => Model.IsDimensionItem;
+
+        public LinkedItemsVendorsViewModel LinkedItemsVendorsPanel { get; private set; }
+
+        public bool UseSku => Model.UseSKUForItems;
+
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.Item.ParentItemDto> ParentItems => _parentItems;
+
+        /// <summary>
+        /// Orders 0, 1 and 3 are run in that sequence. The null-value checks are skipped, so having
+        /// no parent is allowed.
+        /// </summary>
+        [ActionRule(Order = 0, Action = nameof(ValidateCircleDependencies),
+            ValidateNullValue = false,
+            ErrorMessageCode = "v_circleDependencies")]
+        [ActionRule(Order = 1, Action = nameof(ValidateMaxLevel),
+            ValidateNullValue = false,
+            ErrorMessageCode = "v_maxInheritanceLevel")]
+        [ActionRule(Order = 3, Action = nameof(ValidateParentType),
+            ValidateNullValue = false,
+            ErrorMessageCode = "v_parentType")]
+        public OMS.Models.Shared.Item.Item.ParentItemDto SelectedParentItem => _selectedParentItem;
+
+        private void UpdateSyncRules()
+        {
+            // Only inventory and assembly types get the sync rule list. For other types SyncRules
+            // and SyncAs keep whatever values they had.
+            if (!SelectedItemType.IsInventoryOrAssembly())
+            {
+                return;
+            }
+            SyncRules = new List<ItemSyncRuleType>
+                                    {
+                                        ItemSyncRuleType.DoNotSync,
+                                        ItemSyncRuleType.SyncAsService,
+                                        ItemSyncRuleType.SyncAsInventory,
+                                        ItemSyncRuleType.SyncAsInventoryAssembly
+                                    };
+            // A new item, with no Id yet, defaults to syncing as a service when the company syncs
+            // inventory as non-inventory. An existing item keeps its saved rule.
+            if (!Model.Id.HasValue && CompanySyncInventoryAsNonInventory)
+            {
+                SyncAs = SyncRules.FirstOrDefault(x => x == ItemSyncRuleType.SyncAsService); ;
+            }
+        }
+
+        /// <summary>
+        /// Rules run in Order. The uniqueness rule reads IsNameUnique, which ValidateName sets
+        /// before it calls Validate.
+        /// </summary>
+        [FormBuilderRequiredRule("ItemEdit.ItemName.IsRequired", Order = 0)]
+        [StringLengthRule(31, null, Order = 1)]
+        [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
+        [QbSpecialSymbolsRule(Order = 3)]
+        public override string Name => Model.Name;
+
+        /// <summary>
+        /// The uniqueness check runs on the server, so Name is validated again only after the
+        /// answer arrives. The parent's validation status is then refreshed so the save state
+        /// follows. Being async void, a failure of the service call is not observed by the caller.
+        /// </summary>
+        public async void ValidateName(string value)
+        {
+            IsNameUnique = await _itemService.IsNameUniqueAsync(value, Model.Id);
+            Validate(() => Name);
+            ParentViewModel?.CheckValidationStatus();
+        }
+
+        public bool IsNameUnique { get => _isNameUnique; set => _isNameUnique = value; }
+
+        public bool IsItemInUse { get => _isItemInUse; }
+
+        public bool CanChangeCost { get => _canChangeCost; }        
+
+        [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
+        [StringLengthRule(4000, null, Order = 0)]
+        public override string Description => Model.Description;
+
+        public bool IsParent => Model.IsParent;
+
+        [StringLengthRule(5000, null, Order = 0)]
+        public string SecondaryDescription => Model.SecondaryDescription;
+
+        public DefaultItemDescriptionType DefaultDescriptionType => Model.DefaultDescriptionType;
+
+        [StringLengthRule(1000, null, Order = 0)]
+        public string InternalNote => Model.InternalNote;
+
+        public string Keywords => Model.Keywords;
+
+        [FormBuilderRequiredRule("ItemEdit.SafetyStock.IsRequired")]
+        [NotNegativeRule(Order = 0)]
+        public decimal? SafetyStock => Model.SafetyStock;
+
+        [NotNegativeRule(Order = 0)]
+        public decimal? ReFillStockQty => Model.ReFillStockQty;
+
+        public SafetyStockPoRequestScope? SafetyStockPoRequestScope => Model.SafetyStockPoRequestScope;
+
+        /// <summary>
+        /// The negative on-hand check is turned off by IsNotNew, so it applies only while creating
+        /// an item.
+        /// </summary>
+        [NotNegativeRule(Order = 0, IsDisableValidationProperty = nameof(IsNotNew))]
+        public decimal? OnHand => Model.OnHand;
+
+        public decimal? ItemCost => Model.ItemCost;
+        public decimal? LandedCost => Model.LandedCost;
+        public decimal? MSRP => Model.MSRP;
+        public decimal? MSRPDiscountPercent
+        {
+            get
+            {
+                // A null, zero or negative MSRP returns 0 here, so the division below never
+                // divides by zero.
+                if ((MSRP ?? 0) <= 0)
+                {
+                    return 0;
+                }
+                else
+                {
+                    // The regular price level with no warehouse is preferred. Only when there is
+                    // none does any regular level, including a warehouse-specific one, count.
+                    ItemPriceLevelViewModel regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Regular && !x.WarehouseId.HasValue);
+                    if (regularPriceLevel == null)
+                    {
+                        regularPriceLevel = ItemPriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.Regular);
+                    }
+                    // With no regular price level, or with ItemPriceLevels null, the price counts
+                    // as 0 and the discount comes out as 100.
+                    var priceLevel = regularPriceLevel?.SellingPrice ?? 0;
+                    // Percent of the suggested retail price that the regular selling price sits
+                    // below it. Example: an MSRP of 50 with a selling price of 40 gives (50 - 40)
+                    // / 50 * 100 = 20. If the price is above the MSRP, the result is negative.
+                    var t = ((MSRP ?? 0) - priceLevel) / (MSRP ?? 0) * 100;
+                    return t;
+                }
+            }
+        }
+        /// <summary>
+        /// The MSRP discount stays visible until settings are loaded, and only hides when the
+        /// setting is explicitly off.
+        /// </summary>
+        public bool ShowMsrp => _settings?.ShowMSRPDiscountPercent ?? true;
+        public bool ShowMsrpSection => !IsGroup && ShowMsrp;
+        public decimal? LastLandedCost => Model.LastLandedCost;
+        public decimal AvgCost => Model.AvgCost;
+        /// <summary>
+        /// A missing landed cost adds nothing, so an AvgCost of 10 with no LandedCost gives 10.
+        /// </summary>
+        public decimal TotalAvgCost => AvgCost + (LandedCost ?? 0);
+        public decimal TotalLastCost
+        {
+            get
+            {
+                // Stays 0 when both parts are missing. If either one is present, the missing one
+                // counts as 0. Example: an ItemCost of 12 and a LastLandedCost of 3 give 15.
+                if (ItemCost is null && LastLandedCost is null)
+                {
+                    return 0;
+                }
+                else
+                {
+                    return (ItemCost ?? 0) + (LastLandedCost ?? 0);
+                }
+            }
+        }
+        public decimal? ListCost => Model.ListCost;
+
+        public int? LeadTime => Model.LeadTime;
+
+        public bool IgnoreAllDiscountTypes => _ignoreAllDiscountTypes;
+
+        /// <summary>
+        /// Null values are validated too, so that filling only one of the two dates is reported as
+        /// an error.
+        /// </summary>
+        [ActionRule(Order = 0, Action = nameof(ValidateDiscountPriceFrom), ValidateNullValue = true, ErrorMessage = "Should be filled with both dates")]
+        public DateTime? DiscountPriceFrom => Model.DiscountPriceFrom;
+
+        /// <summary>
+        /// Runs after the both-dates check and requires the start date to come before the end date.
+        /// </summary>
+        [ActionRule(Order = 0, Action = nameof(ValidateDiscountPriceTo), ValidateNullValue = true, ErrorMessage = "Should be filled with both dates")]
+        [DateRangeRule(Order = 1, ErrorMessage = "Sales price - date starting must be a date before Sales price-date finished", StartDate = "DiscountPriceFrom", EndDate = "DiscountPriceTo")]
+        public DateTime? DiscountPriceTo => Model.DiscountPriceTo;
+        /// <summary>
+        /// The non-negative check is enabled only when the discount type is Amount.
+        /// </summary>
+        [NotNegativeRule(Order = 0, IsEnableValidationProperty = nameof(NotNeedDiscountValidation))]
+        [CheckFillingRangeRequiredRule(Order = 1, ErrorMessage = "Field is required.", StartDate = "DiscountPriceFrom", EndDate = "DiscountPriceTo", Discount = "DiscountPrice")]
+        public decimal? DiscountPrice => Model.DiscountPrice;
+        public bool NotNeedDiscountValidation => DiscountType == DiscountType.Amount;
+        public DiscountType DiscountType => Model.DiscountPriceType;
+
+        [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired")]
+        [StringLengthRule(255, null, Order = 0)]
+        public string ManufacturerPartNumber => Model.ManufacturerPartNumber;
+
+        [RequiredRule(Order = 0)]
+        public ItemType SelectedItemType => Model.Type;
+
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
+
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
+
+        public List<ItemType> ItemTypes => _itemTypes;
+
+        /// <summary>
+        /// Null while the parent is unset or has been collected.
+        /// </summary>
+        public AttachFilesListViewModel AttachFilesList => ParentViewModel?.AttachFilesList;
+
+        #region Item type settings
+        /// <summary>
+        /// Async void. The settings fetch can finish after the user has already picked another
+        /// type, so the type is checked again once the await returns.
+        /// </summary>
+        public async void CheckItemType(bool loadSettings = true)
+        {
+            //stop listen messages from not inventory settings
+            if (Model.Type.IsNonInventory())
+            {
+                _messageBroker.Unregister<EditedMessageBase<NotInventorySettingsModel>>(this);
+            }
+
+            //we should load notInventory settings if model type is not inventory
+            if (loadSettings && Model.Type.IsNonInventory())
+            {
+                // Settings are fetched only when loadSettings is true and the type is
+                // non-inventory. The Old copy is a separate instance, so later edits to
+                // NonInventorySettings can be compared against it.
+                var resolve = await _companyMasterSettingsService.GetCurrentSettingsAsync();
+                //we should check type selection because when we select other type during resolve process we should not set oldNonSettings
+                if (resolve != null && Model.Type.IsNonInventory())
+                {
+                    NonInventorySettings = resolve.NonInventoryMasterSettingsDto;
+                    OldNonInventorySettings = new NonInventoryMasterSettingsDto(NonInventorySettings);
+                }
+            }
+            else if (loadSettings && CompanyMasterSettings != null)
+            {
+                //we should clear non inventory settings
+                //if we change item type to item inventory
+                NonInventorySettings = null;
+            }
+
+            //listen if the if non inventory message is changed
+            if (Model.Type.IsNonInventory())
+            {
+                // While the type is non-inventory, edits to the non-inventory settings made
+                // elsewhere replace both the current copy and the Old snapshot. A message with no
+                // matching target is ignored.
+                _messageBroker.Register<EditedMessageBase<NotInventorySettingsModel>>(this, async message =>
+                {
+                    var settingsModel = message.Target<NonInventoryMasterSettingsDto>();
+                    if (settingsModel != null)
+                    {
+                        NonInventorySettings = settingsModel;
+                        OldNonInventorySettings = new NonInventoryMasterSettingsDto(NonInventorySettings);
+                    }
+                }, true, true);
+            }
+
+            switch (SelectedItemType)
+            {
+                case ItemType.InventoryPart:
+                case ItemType.InventoryPartAssembly:
+                case ItemType.Kit:
+                    {
+                        RaisePropertyChanged(() => UseSku);
+                        break;
+                    }
+                // Picking RawMaterial or MakePackage turns the flag on in the model. Picking
+                // another type never turns it back off here.
+                case ItemType.RawMaterial:
+                    {
+                        Model.IsRawMaterial = true;
+                        RaisePropertyChanged(() => IsRawMaterial);
+                        break;
+                    }
+                case ItemType.MakePackage:
+                    {
+                        Model.IsPackage = true;
+                        RaisePropertyChanged(() => IsPackage);
+                        break;
+                    }
+                default:
+                    break;
+            }
+        }
+
+        public bool IsGroupItemType => SelectedItemType == ItemType.Group;
+        #endregion
+
+        #region Setting
+        public bool IsRawMaterial => Model.IsRawMaterial;
+
+        public bool IsPackage => Model.IsPackage;
+
+        public bool LineProduction => Model.LineProduction;
+
+        public bool CreateInOtherSystems => Model.CreateInOtherSystems;
+
+        public bool CreateAsInventoryInOtherSystems => Model.CreateAsInventoryInOtherSystems;
+
+        public bool SyncGeneratedBarcodes => Model.SyncGeneratedBarcodes;
+
+        public bool UseSourceBarcodesOnly => Model.UseSourceBarcodesOnly;
+
+        public bool FastProductionFlow => Model.FastProductionFlow;
+
+        public bool ShowSingleOnShippingSchedule => Model.ShowSingleOnShippingSchedule;
+
+
+        public bool DoNotShowOnPointOfSale => Model.DoNotShowOnPointOfSale;
+
+        public bool DoNotShowOnComparisonScreen => _doNotShowOnComparisonScreen;
+
+        public bool HideOnBulkPurchasing => _hideOnBulkPurchasing;
+
+        public bool AlwaysMakeNewOnPointOfSale => Model.AlwaysMakeNewOnPointOfSale;
+
+        public bool Trackable => Model.Trackable;
+
+        public bool ShowSerializedItemSetting => _showSerializedItemSetting;
+
+        public bool EnableSerializedNumberForAllInventoryItems => _enableSerializedNumberForAllInventoryItems;
+
+
+        public bool LotNumberedItem => Model.LotNumberedItem;
+
+        public bool LotNumberedExpirationDateItem => Model.LotNumberedExpirationDateItem;
+
+        public bool ShowLotNumberSettings => _showLotNumberSettings;
+
+        public bool EnableExpirationDateForLotNumberedItems => _enableExpirationDateForLotNumberedItems;
+
+        public MergeMode MergePurchaseOrderRequestsToPurchaseOrderMode => Model.MergePurchaseOrderRequestsToPurchaseOrderMode;
+
+        public bool HasProductionRequests => Model.HasProductionRequests;
+
+        public bool IsAssemblyIsUse => Model.IsAssemblyIsUse;
+
+        public bool IsDimensionSet => Model.IsDimensionSet;
+
+        public bool CanChangeBillOfMaterials { get => _canChangeBillOfMaterials; }
+
+        public AcknowledgementType AcknowledgementType => Model.AcknowledgementType;
+
+        public bool Orderable => Model.Orderable;
+
+        public bool UseForReplaceOnSync => Model.UseForReplaceOnSync;
+        /// <summary>
+        /// Can be edited only while the saved value is false, and only by a super admin. Once saved
+        /// as true, it stays locked. With no current user, it is not editable.
+        /// </summary>
+        public bool CanEditUseForReplaceOnSync => _savedUseForReplaceOnSync is false && (DependencyLocatorBase.DependencyContainer.Resolve<CurrentUserViewModel>().CurrentUser?.IsSuperAdmin ?? false);
+        public bool StockItem => Model.StockItem;
+
+        public bool ExcludeFromSafetyStockNotifications => Model.ExcludeFromSafetyStockNotifications;
+
+        public bool IsInactive
+        {
+            get => Model.IsInactive;
+            set => SetIsInactive(value);
+        }
+
+        public bool IsMisc => Model.IsMisc;
+
+        public bool IsHeader => Model.IsHeader;
+
+        /// <summary>
+        /// This property represent Size visibility.
+        /// </summary>
+        public bool ShowSize { get; set; }
+
+        /// <summary>
+        /// This property represent Color visibility.
+        /// </summary>
+        public bool ShowColor { get; set; }
+
+        #endregion
+
+        public OMS.Utils.ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes => _barcodes;
+
+        public List<ItemDimensionViewModel> Dimensions
+        {
+            get => _dimensions;
+        }
+
+        public bool IsInventory => _isInventory;
+
+        public bool IsNonInventory => _isNonInventory;
+
+        public bool IsService => _isService;
+
+        public bool IsCopyItem => _isCopyItem;
+
+        public Guid? ArchiveItemId => _archiveItemId;
+        public bool CannotUseInventory => !CanUseInventory;
+        /// <summary>
+        /// The inventory tab shows for inventory or assembly types, or whenever units of measure
+        /// can be used.
+        /// </summary>
+        public bool ShowInventoryTab => CanUseInventory || CanUseUnitOfMeasure;
+        public bool CanUseInventory => SelectedItemType.IsInventoryOrAssembly();
+        public bool IsGroup => SelectedItemType == ItemType.Group;
+        public bool IsAssemblyItem => SelectedItemType == ItemType.InventoryAssembly;
+        /// <summary>
+        /// Groups are available only for the InventoryAssembly and Group types.
+        /// </summary>
+        public bool CanUseGroups => SelectedItemType == ItemType.InventoryAssembly || SelectedItemType == ItemType.Group;
+        public bool CannotChangeItemType => _cannotChangeItemType;
+        public bool IsItemTypeDropDownOpen => _isItemTypeDropDownOpen;
+
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts => _incomeAccounts;
+
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> AssetAccounts => _assetAccounts;
+
+        /// <summary>
+        /// Each account is required unless the matching NotNeed flag is set.
+        /// </summary>
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNeedAssetAccount))]
+        public ChartOfAccountShortInfoDto SelectedAssetAccount => Model.AssetChartOfAccount;
+
+        public bool NotNeedAssetAccount => _notNeedAssetAccount;
+
+        public bool NotNeedIncomeAccount => _notNeedIncomeAccount;
+
+        public bool NotNeedSoldAccount => _notNeedSoldAccount;
+
+        public bool HideAccounts => _hideAccounts;
+
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNeedIncomeAccount))]
+        public ChartOfAccountShortInfoDto SelectedIncomeAccount => Model.IncomeChartOfAccount;
+
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> SoldAccounts => _soldAccounts;
+
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNeedSoldAccount))]
+        public ChartOfAccountShortInfoDto SelectedSoldAccount => Model.SoldChartOfAccount;
+
+        #region UnitOfMeasure
+        public UnitOfMeasureDto CompanySettingsWeightUom => _companySettingsWeightUom;
+        public UnitOfMeasureDto CompanySettingsItemSizeUom => _companySettingsItemSizeUom;
+        public UnitOfMeasureDto CompanySettingsPurchaseSizeUom => _companySettingsPurchaseSizeUom;
+        public UnitOfMeasureDto CompanySettingsSellingSizeUom => _companySettingsSellingSizeUom;
+        public UnitOfMeasureDto CompanySettingsMeterSizeUom => _companySettingsMeterSizeUom;
+        #endregion
+        public bool IsDirty { get; private set; }
+
+        /// <summary>
+        /// Only a weak reference is kept, so this view model does not keep its parent alive. The
+        /// getter returns null once the parent has been collected.
+        /// </summary>
+        public ItemViewModel ParentViewModel
+        {
+            get => _parentViewModel?.Target;
+            set => _parentViewModel = new OMS.Shared.Common.WeakReferenceEx<ItemViewModel>(value);
+        }
+
+        public DimensionsEditViewModel DimensionsEdit { get; }
+        public ModulesViewModel ModulesViewModel { get; }
+        public LinkedItemVendorsEditViewModel LinkedItemVendorsEdit { get; }
+
+        public ItemLinkedCustomersListViewModel ItemLinkedCustomersListViewModel { get; }
+        public RelatedItemsEditViewModel RelatedItemsEdit { get; }
+        public SubstitutedItemsEditViewModel SubstitutedItemsEdit { get; }
+
+        public OMS.Utils.ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
+
+        #region Company settings
+        public bool CompanySyncAssemblyAsNonInventory { get; set; }
+
+        public bool CompanySyncInventoryAsNonInventory { get; set; }
+
+        public bool CompanyAutoUpdateSellingPriceIfItemPriceIsBasedOnListCost { get; set; }
+        #endregion
+
+        /// <summary>
+        /// Group items never require a tax code. Other items require it only when tax is supported.
+        /// </summary>
+        public bool IsDisableValidationSelectedTaxCode
+        {
+            get
+            {
+                var result = false;
+                if (!IsGroup)
+                {
+                    result = !SupportTax;
+                }
+                else
+                {
+                    result = true;
+                }
+
+                return result;
+            }
+        }
+
+        [RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
+        public TaxCodeDto SelectedTaxCode => Model.TaxCode;
+
+        public bool SupportTax { get; set; }
+
+        /// <summary>
+        /// Other-charge items never use tax, even when tax is supported.
+        /// </summary>
+        public bool CanUseTax => SupportTax && Model.Type != ItemType.OtherCharge;
+
+        public ObservableCollection<BrandDto> Brands => _brands;
+
+        [FormBuilderRequiredRule("ItemEdit.Brand.IsRequired")]
+        public List<BrandDto> SelectedBrands
+        {
+            get => Model.Brands;
+        }
+
+        public ObservableCollection<NameDescriptionDto> DynamicDictionaries => _dynamicDictionaries;
+        public List<NameDescriptionDto> SelectedDynamicDictionaries
+        {
+            get => Model.DynamicDictionaryItems;
+        }
+
+        public ObservableCollection<NameDescriptionDto> Colors => _colors;
+        public List<NameDescriptionDto> SelectedColors
+        {
+            get => Model.Colors;
+        }
+
+        public ObservableCollection<NameDescriptionDto> Sizes => _sizes;
+        public List<NameDescriptionDto> SelectedSizes => Model.Sizes;
+
+        /// <summary>
+        /// Contains name of current dynamic dictionary
+        /// </summary>
+        public string DynamicDictionaryName { get; set; }
+
+        public bool ShowDynamicDictionary { get; set; }
+    }
+}

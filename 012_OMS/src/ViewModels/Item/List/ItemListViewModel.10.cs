@@ -1,0 +1,134 @@
+namespace OMS.ViewModels.Item.List
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using System.Windows;
+    using Common.Domain.Extensions;
+    using DataMigrations.Extensions;
+    using Domain.Enums;
+    using Domain.Models.Company.Settings;
+    using Domain.Models.Company.Settings.Interfaces;
+    using Domain.Models.Item;
+    using Domain.Models.Schedule.Common.Enums;
+    using Domain.Models.Schedule.Common.Interfaces;
+    using OMS.Models.Shared.Dictionaries.Brand;
+    using OMS.UnitOfMeasure.Models.Dictionaries.Brand;
+    using OMS.View.Core;
+    using OMS.View.Core.Models;
+    using OMS.ViewModels.Core.Base;
+    using OMS.ViewModels.Core.Base.Interfaces;
+    using OMS.ViewModels.Core.ColumnPicker;
+    using Reports.Shared.ReportModels.Domain;
+    using ItemType = Shared.Common.Enums.Item.ItemType;
+    using Modules;
+    using OMS.ViewModels.Core.Modules;
+    using Shared.Common.Constants;
+    using Shared.Common.Enums.Invoice;
+    using Shared.Common.Extensions;
+    using Shared.Common.Modules;
+    using Models.Shared;
+    using Models.Shared.Base;
+    using Models.Shared.Dictionaries.DynamicDictionary;
+    using Models.Shared.Item.Filters;
+    using Models.Shared.Settings;
+    using Models.Shared.Settings.FormBuilder;
+    using Reports.Shared.ItemReport;
+    using Reports.Shared.ReportRepository;
+    using RequestResponse;
+    using Invoice = Shared.Common.Constants.Invoice;
+    using Microsoft.Win32;
+    using Shared.Common.Enums;
+    using Utils;
+    using UnitOfMeasure.Models.Item;
+    using System.Windows.Controls;
+
+    public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter, ItemListModel>,
+        IContainsMarkerDetailedPanel,
+        IInvoiceDetailedPanelParent
+    {
+        public async void ExportItemsNotificationsDialog()
+        {
+            var items = SelectedItems.Where(x => !x.IsInactive && (x.Type == ItemType.Inventory || x.Type == ItemType.Assembly)).ToList();
+
+            // Falls back to the focused row only when no selected row qualifies; a null
+            // SelectedModel fails both checks, so nothing is added.
+            if (!items.Any() && SelectedModel?.IsInactive == false && SelectedModel?.Type.IsInventoryOrAssembly() == true)
+            {
+                items.Add(SelectedModel);
+            }
+
+            var settings = await _companySettingsProvider.Get();
+
+            var value = settings.InventoryAdjustmentBasedCostDefaultType;
+
+            // The cost-basis prompt is skipped when ViewParams already carries a long Id; the
+            // company default is then used.
+            if (settings.ShowInventoryAdjustmentBasedCostDefaultTypeMessage && !ViewParams.HasValue<long>(nameof(ItemListModel.Id)))
+            {
+                var dialogResult = _navigationExplorer.ShowInventoryAdjustmentBasedCostDialog();
+
+                if (dialogResult.Result.HasValue && dialogResult.OutputResult != null)
+                {
+                    value = (InventoryAdjustmentBasedCostType)dialogResult.OutputResult;
+                }
+                else
+                {
+                    // Closing the dialog without a result cancels the whole adjustment, and
+                    // ViewParams stays unchanged.
+                    return;
+                }
+            }
+
+            // May be an empty list when nothing qualifies; navigation still proceeds.
+            ViewParams["ItemIds"] = items.Select(x => x.Id).ToList();
+            ViewParams["Warehouse"] = SelectedWarehouse;
+            ViewParams["InventoryAdjustmentBasedCost"] = value;
+
+            _navigationExplorer.ShowInventoryAdjustment();
+        }
+
+        #region Back Office Methods
+
+        public async Task SetPriceChannels()
+        {
+            if (ModulesViewModel != null)
+            {
+                // Modules must be initialised before EnabledModules is read, or the channel check
+                // sees a stale or null list.
+                await ModulesViewModel.InitCoreModules();
+
+                CanShowChannels = ModulesViewModel?.EnabledModules
+                                     ?.Where(x => x == ModuleType.Channels)
+                                     .Any() == true;
+
+                // Refresh so the column chooser picks up the changed visibility flag.
+                ColumnSelector?.Refresh();
+            }
+        }
+
+        public async Task SetWarehouses()
+        {
+            if (ModulesViewModel != null)
+            {
+                // Item types other than inventory, assembly or All hide warehouse columns without
+                // loading modules.
+                if (!SelectedType.IsInventoryOrAssembly() && SelectedType != ItemType.All)
+                {
+                    CanShowWarehouses = false;
+                }
+                else
+                {
+                    await ModulesViewModel.InitCoreModules();
+
+                    CanShowWarehouses = ModulesViewModel?.EnabledModules?.Where(x => x == ModuleType.Warehouse).Any() == true;
+                }
+
+                ColumnSelector?.Refresh();
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,1060 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Xpf.Bars;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using NLog;
+using OMS.Client.Data.CompanySettings.Models;
+using OMS.Common.Extensions;
+using OMS.Controls;
+using OMS.Controls.ColumnPicker;
+using OMS.Controls.Dialogs;
+using OMS.CopyEntity;
+using OMS.Core.Base.Security;
+using OMS.Core.Base.Security.Enum;
+using OMS.Core.Base.StateMachines.Base.Interfaces;
+using OMS.Core.Base.StateMachines.Contexts.Enum;
+using OMS.Core.Events;
+using OMS.Core.Events.Sales;
+using OMS.Core.Helpers;
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Items.SoftwareProduct.Interfaces;
+using OMS.ECommerce.Models;
+using OMS.ECommerce.Models.Category;
+using OMS.ECommerce.Models.Channel;
+using OMS.ECommerce.Models.Listing;
+using OMS.ECommerce.Models.Listing.Base;
+using OMS.ECommerce.Models.Listing.ItemListing;
+using OMS.ECommerce.Models.Listing.SummarizedListing;
+using OMS.BaseResultType;
+using OMS.CustomOrders.Models;
+using OMS.Domain.Models.Dictionaries;
+using OMS.Domain.Models.Dictionaries.WarehouseSettings;
+using OMS.Domain.Models.DocumentFile;
+using OMS.Domain.Models.DocumentFile.ExcelImport;
+using OMS.Domain.Models.DocumentFile.ExcelImport.Interfaces;
+using OMS.Domain.Models.DocumentFile.ExcelImport.Item;
+using OMS.Domain.Models.DocumentFile.ExcelImport.Item.Interfaces;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Filter.Base.Interfaces;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.Item.ItemAttribute;
+using OMS.Domain.Models.Item.ItemOutputToReport;
+using OMS.Domain.Models.Item.ItemPackaging;
+using OMS.Domain.Models.Item.ItemPrice;
+using OMS.Domain.Models.Item.ItemSalePrice;
+using OMS.Domain.Models.Item.ItemStockByDimensionalsPattern;
+using OMS.Domain.Models.Item.ItemUnitOfMeasure;
+using OMS.Domain.Models.Item.ItemVendor;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.Orders.MaterialOrder;
+using OMS.Domain.Models.Orders.OrderDispenser.Collection;
+using OMS.Domain.Models.OrderSpecification.StateMachine;
+using OMS.Domain.Models.PurchaseOrder;
+using OMS.Domain.Models.Quotes;
+using OMS.Domain.Models.QuotingManagement.Models;
+using OMS.Domain.Models.QuotingManagement.Models.Workflow;
+using OMS.Domain.Models.SalesTax;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.EventPanel;
+using OMS.Domain.Models.Schedule.List;
+using OMS.Domain.Models.Views;
+using OMS.Domain.Models.Warehouse;
+using OMS.Domain.Models.Warehouse.ItemTransaction;
+using OMS.Domain.Models.WebPortal;
+using OMS.Domain.Updatable;
+using OMS.Domain.Updatable.Base.Interfaces;
+using OMS.Domain.Updatable.Item;
+using OMS.FileService;
+using OMS.Helpers.Report;
+using OMS.Measurements;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Department;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.FeatureToggles;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Filters;
+using OMS.Models.Shared.ItemUnitOfMeasure;
+using OMS.Models.Shared.Order.Base;
+using OMS.Models.Shared.Order.CashSale;
+using OMS.Models.Shared.Order.CreditMemo;
+using OMS.Models.Shared.Order.Invoice;
+using OMS.Models.Shared.Order.Item;
+using OMS.Models.Shared.Order.MemberOrders;
+using OMS.Models.Shared.Order.PurchaseOrder;
+using OMS.Models.Shared.Order.SaleOrder;
+using OMS.Models.Shared.System.Sync;
+using OMS.Navigation;
+using OMS.Quoting;
+using OMS.Quoting.Helpers;
+using OMS.Quoting.Interfaces.QuoteComponentService;
+using OMS.Quoting.Models;
+using OMS.Quoting.Models.Quote.CreateData;
+using OMS.Quoting.Models.Quote.Distribution;
+using OMS.Quoting.Models.Quote.Settings;
+using OMS.Quoting.Models.QuotingComponent;
+using OMS.Quoting.Models.QuotingConfigurations;
+using OMS.Quoting.Navigation;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.ECommerce;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Reports.Client.Services;
+using OMS.Resources;
+using OMS.Schedule.Navigation;
+using OMS.Schedule.Production.ViewModels.Production.DetailedPanels;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionRequestPanel;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.EntriesPanel.InventoryThree;
+using OMS.ScheduleService;
+using OMS.ServerApiClients;
+using OMS.Serialization;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Shared.Common.DateRange;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Models;
+using OMS.Swim.Shared;
+using OMS.SyncOnPremService;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Excel;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
+using OMS.ViewModels.AdminVerification;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Invoice;
+using OMS.ViewModels.Core.Base.Item.ShippingPackage.PrintPanel;
+using OMS.ViewModels.Core.Base.Mailer;
+using OMS.ViewModels.Core.Base.Navigation.Tabs;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.UserControls;
+using OMS.ViewModels.Core.Base.Sync;
+using OMS.ViewModels.Core.Base.Sync.EntitiesToReplicate;
+using OMS.ViewModels.Core.Dialogs;
+using OMS.ViewModels.Core.Dialogs.CreateOrder;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Modules;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.UserControls.DiscountButton;
+using OMS.ViewModels.Core.UserControls.PaymentMethodUc;
+using OMS.ViewModels.CreateCheck.UserControls;
+using OMS.ViewModels.Dictionaries.Customer.CustomersList;
+using OMS.ViewModels.Invoice.QuickView;
+using OMS.ViewModels.Item.BrandAndCategories;
+using OMS.ViewModels.Item.Category;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Ecommerce;
+using OMS.ViewModels.Item.ExcelUpload;
+using OMS.ViewModels.Item.GroupItem;
+using OMS.ViewModels.Item.ItemCustomer.AssignCustomer;
+using OMS.ViewModels.Item.ItemQtyPerDimensional;
+using OMS.ViewModels.Item.ItemVendor;
+using OMS.ViewModels.Item.List.CommonTotals;
+using OMS.ViewModels.Item.RelatedItem;
+using OMS.ViewModels.Item.SubstitutedItem;
+using OMS.ViewModels.Item.Warehouses.DetailedPanel;
+using OMS.ViewModels.Models;
+using OMS.ViewModels.Models.WebPortal;
+using OMS.ViewModels.Order;
+using OMS.ViewModels.Order.MaterialOrder.ListViewModel.Panels;
+using OMS.ViewModels.Order.Panels;
+using OMS.ViewModels.PurchaseOrder.Detailed;
+using OMS.ViewModels.PurchaseOrder.List.Panels;
+using OMS.ViewModels.Returns.CreditMemo.ListViewModel.Panels;
+using OMS.ViewModels.Sales.CashSale.List.Panels;
+using OMS.ViewModels.Sales.Panels;
+using OMS.ViewModels.Schedule.Panels;
+using OMS.Zxing;
+using SimpleInjector;
+using ExcelImportItemError = OMS.Domain.Models.DocumentFile.ExcelImport.Item.ExcelImportItemError;
+
+
+namespace OMS.ViewModels.Item.List
+{
+    public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter, ItemListModel>, IContainsMarkerDetailedPanel, IInvoiceDetailedPanelParent
+    {
+        #region Private Fields
+
+        /// <summary>
+        /// Starts as true so the loader shows from the moment the view opens, until something sets
+        /// it off.
+        /// </summary>
+        private bool _isVisibleLoaderAnimation = true;
+
+        /// <summary>
+        /// Created with the field, so SelectedItems is never null. The same instance is returned
+        /// every time, which lets bindings and UnselectAllCommand work on one shared collection.
+        /// </summary>
+        private ObservableCollection<ItemListModel> _selectedItems = new ObservableCollection<ItemListModel>();
+
+        /// <summary>
+        /// A boolean selector labelled "Low Safety Stock", created with true as its value.
+        /// </summary>
+        private readonly ValueSelector<bool> _lowSafetyStockSelector = new ValueSelector<bool>("Low Safety Stock", true);
+
+        #endregion Private Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// public ctor
+        /// </summary>
+        /// <param name="viewParams"></param>
+        /// <param name="itemService"></param>
+        /// <param name="columnSelector"></param>
+        /// <param name="navigationExplorer"></param>
+        /// <param name="navigationManager"></param>
+        /// <param name="createProductionRequestPanelViewModel"></param>
+        /// <param name="linkedItemsVendorsViewModel"></param>
+        /// <param name="messenger"></param>
+        /// <param name="itemPrintService"></param>
+        /// <param name="reportService"></param>
+        /// <param name="departmentService"></param>
+        /// <param name="messageDialog"></param>
+        public ItemListViewModel(
+            ViewParams viewParams,
+            ItemService itemService,
+            ColumnSelectorViewModel columnSelector,
+            NavigationExplorer navigationExplorer,
+            NavigationManager navigationManager,
+            CreateProductionRequestPanelViewModel createProductionRequestPanelViewModel,
+            LinkedItemsVendorsViewModel linkedItemsVendorsViewModel,
+            ItemPrintService itemPrintService,
+            ReportDataSourceService reportService,
+            DepartmentService departmentService,
+            MessageDialog messageDialog,
+            DialogHelper dialogHelper,
+            Messenger messenger,
+            CompanySettingsProvider companySettingsProvider,
+            DimensionsEditViewModel dimensionsEditViewModel,
+            RelatedItemsEditViewModel relatedItemsPanel,
+            SubstitutedItemsEditViewModel substitutedItemsPanel,
+            QuotingNavigationExplorer quotingNavigationExplorer,
+            WebPortalNavigationHelper webPortalNavigationHelper,
+            PurchaseOrderRequestService purchaseOrderRequestService,
+            BulkAssignBrandAndCategoriesEditViewModel bulkAssignBrandAndCategoriesPanel,
+            BrandService brandService,
+            CategoryService categoryService,
+            LinkedItemsCustomersViewModel linkedItemsCustomersViewModel,
+            CustomerTypeService customerTypeService,
+            ItemStockPackingPanelViewModel itemStockPackingPanelViewModel,
+            WarehouseService warehouseService,
+            ModulesViewModel modulesViewModel,
+            ECommerceChannelService eCommerceChannelService,
+            IExcelHelper excelHelper,
+            ItemsUploadPanelViewModel itemsUploadPanelViewModel,
+            ItemsUploadQbPanelViewModel itemsUploadQbPanelViewModel,
+            ItemClassService itemClassService,
+            BulkItemsUpdateDetailedPanelViewModel bulkItemsUpdatePanelViewModel,
+            ItemChannelInfoDetailedPanelViewModel itemChannelInfoDetailedPanelViewModel,
+            ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
+            MoveQtyBetweenLocationsDetailedPanelViewModel moveQtyBetweenLocationsDetailedPanelViewModel,
+            SecurityManager securityManager,
+            SyncEntityManager syncEntityManager,
+            ItemQtyPerDimensionalViewModel itemQtyPerDimensionalViewModel,
+            ICheckAdminVerificationManager checkAdminVerificationManager,
+            VendorService vendorService,
+            ItemMapper itemMapper,
+            DynamicDictionaryService dynamicDictionaryService,
+            IFormBuilderSettingsManager formBuilderSettingsManager,
+            CustomFieldService customFieldService,
+            CustomDictionaryService customDictionaryService,
+            ItemVendorPriceHistoryDetailedViewModel itemVendorPriceHistoryDetailedViewModel,
+            InvoiceQuickViewPanelViewModel invoiceQuickViewPanelViewModel,
+            CreateListingsByItemsDetailedViewModel createListingsByItemsDetailedViewModel,
+            ScheduleNavigationExplorer scheduleNavigationExplorer) : base(viewParams, itemService,
+            navigationManager, messenger)
+        {
+            // The services below are kept in fields for the list's later operations. The base
+            // constructor already received the item service, navigation manager and messenger.
+            _itemService = itemService;
+
+            _navigationExplorer = navigationExplorer;
+
+            _departmentService = departmentService;
+
+            _messageDialog = messageDialog;
+
+            _purchaseOrderRequestService = purchaseOrderRequestService;
+
+            _itemPrintService = itemPrintService;
+
+            _reportService = reportService;
+
+            _dialogHelper = dialogHelper;
+
+            _companySettingsProvider = companySettingsProvider;
+
+            _quotingNavigationExplorer = quotingNavigationExplorer;
+
+            _webPortalNavigationHelper = webPortalNavigationHelper;
+
+            // The column selector is stored as a property, not a private field, so the view can
+            // bind to it. InitColumnPicker works with it later during initialisation.
+            ColumnSelector = columnSelector;
+
+            _brandService = brandService;
+
+            _categoryService = categoryService;
+
+            _customerTypeService = customerTypeService;
+
+            _warehouseService = warehouseService;
+
+            _eCommerceChannelService = eCommerceChannelService;
+
+            _excelHelper = excelHelper;
+
+            _checkAdminVerificationManager = checkAdminVerificationManager;
+
+            _vendorService = vendorService;
+
+            _itemMapper = itemMapper;
+            _dynamicDictionaryService = dynamicDictionaryService;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _customFieldService = customFieldService;
+            _customDictionaryService = customDictionaryService;
+
+
+            // Starts the type filter on ALL, so ShowWebPortalButton and
+            // ShowItemOverviewAndInventoryAdjustmnet both return true before the user picks a
+            // type.
+            _selectedType = ItemType.ALL;
+
+            DimensionsEditPanel = dimensionsEditViewModel;
+            RelatedItemsPanel = relatedItemsPanel;
+            SubstitutedItemsPanel = substitutedItemsPanel;
+
+            BulkAssignBrandAndCategoriesPanel = bulkAssignBrandAndCategoriesPanel;
+
+            CreateProductionRequestPanelViewModel = createProductionRequestPanelViewModel;
+            // Gives the production request panel a back-reference to this list right after it is
+            // assigned. This must happen before the panel is used.
+            CreateProductionRequestPanelViewModel.ParentViewModel = this;
+
+            LinkedItemsVendorsPanel = linkedItemsVendorsViewModel;
+            // The linked vendors panel gets its back-reference to this list right after
+            // assignment.
+            LinkedItemsVendorsPanel.ParentViewModel = this;
+
+            PriceHistoryDetailedPanelViewModel = itemVendorPriceHistoryDetailedViewModel;
+            // The price history panel gets this list as its parent right after assignment.
+            PriceHistoryDetailedPanelViewModel.ParentViewModel = this;
+
+            InvoiceQuickViewPanel = invoiceQuickViewPanelViewModel;
+
+            LinkedItemsCustomersPanel = linkedItemsCustomersViewModel;
+            // The linked customers panel gets this list as its parent right after assignment.
+            LinkedItemsCustomersPanel.ParentViewModel = this;
+
+            ItemStockPackingPanelViewModel = itemStockPackingPanelViewModel;
+
+            ModulesViewModel = modulesViewModel;
+
+            ItemChannelInfoDetailedPanel = itemChannelInfoDetailedPanelViewModel;
+
+            // Called inside the constructor, so ActiveStates is filled before the view binds to
+            // it.
+            InitActiveStates();
+
+            ItemsUploadPanelViewModel = itemsUploadPanelViewModel;
+            ItemsUploadQbPanelViewModel = itemsUploadQbPanelViewModel;
+
+            _itemClassService = itemClassService;
+
+            BulkItemsUpdatePanelViewModel = bulkItemsUpdatePanelViewModel;
+
+            MoveQtyBetweenLocationsDetailedPanel = moveQtyBetweenLocationsDetailedPanelViewModel;
+
+            _securityManager = securityManager;
+
+            _syncEntityManager = syncEntityManager;
+
+            ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
+
+            ItemQtyPerDimensionsViewDetailedPanel = itemQtyPerDimensionalViewModel;
+            // The quantity-per-dimension panel gets this list as its parent right after
+            // assignment.
+            ItemQtyPerDimensionsViewDetailedPanel.ParentViewModel = this;
+
+            CreateListingsByItemsDetailedViewModel = createListingsByItemsDetailedViewModel;
+            _scheduleNavigationExplorer = scheduleNavigationExplorer;
+        }
+
+        #endregion Constructors
+
+        #region Public Properties
+
+		/// <summary>
+		/// The search button runs RefreshExtra through an async command created once and reused on
+		/// every later get.
+		/// </summary>
+		public SimpleAsyncDelegateCommand SearchCommand =>
+			GetAsyncCommand<SimpleAsyncDelegateCommand>(
+				() => SearchCommand,
+				RefreshExtra
+			);
+
+		public ItemsUploadPanelViewModel ItemsUploadPanelViewModel { get; set; }
+
+		public ItemsUploadQbPanelViewModel ItemsUploadQbPanelViewModel { get; set; }
+
+		public BulkItemsUpdateDetailedPanelViewModel BulkItemsUpdatePanelViewModel { get; set; }
+
+		/// <summary>
+		/// Runs the department name search through an async command, so typing in the filter does
+		/// not block the UI thread.
+		/// </summary>
+		public AsyncDelegateCommand<SearchFilterModel> SearchDepartmentsFilterByNameCommand => GetAsyncCommand(() => SearchDepartmentsFilterByNameCommand, SearchDepartmentsFilterByName);
+
+        /// <summary>
+        /// Takes a nullable id, so the command can be invoked when no id is given.
+        /// </summary>
+        public DelegateCommand OpenItemQuickViewCommand => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, OpenItemQuickView);
+
+        /// <summary>
+        /// The command parameter is passed to LoadToolTipItems as a plain object.
+        /// </summary>
+        public DelegateCommand LoadItemsCommand => GetCommand<DelegateCommand, object>(() => LoadItemsCommand, LoadToolTipItems);
+
+        public ItemOverviewTabMenu SelectedTabMenu => _selectedTabMenu;
+
+        /// <summary>
+        /// Unselect all items
+        /// </summary>
+        public DelegateCommand UnselectAllCommand => GetCommand(() => UnselectAllCommand, () =>
+        {
+            // Loops over a copy made with ToList. If SetSelection changes SelectedItems, looping
+            // over the live ObservableCollection would throw InvalidOperationException.
+            foreach (var selectedItem in SelectedItems.ToList())
+            {
+                // Clears the flag on each row model so the grid no longer shows it as selected.
+                // Emptying the collection alone would not change the rows.
+                selectedItem.SetSelection(false);
+            }
+
+            // Empties the collection even if SetSelection already removed some entries. After this
+            // the collection is always empty, including when nothing was selected.
+            SelectedItems.Clear();
+        });
+
+        /// <summary>
+        /// Filter customer types by name
+        /// </summary>
+        public AsyncDelegateCommand<SearchFilterModel> SearchCustomerTypesByNameCommand =>
+            GetAsyncCommand(() => SearchCustomerTypesByNameCommand, SearchCustomerTypesByName);
+
+        /// <summary>
+        /// Filter e-commerce channels by name
+        /// </summary>
+        public AsyncDelegateCommand<SearchFilterModel> SearchECommerceChannelsByNameCommand =>
+            GetAsyncCommand(() => SearchECommerceChannelsByNameCommand, SearchECommerceChannelsByName);
+
+        /// <summary>
+        /// Show item warehouse stock info command
+        /// </summary>
+        public DelegateCommand ItemWarehouseStockInfoCommand => GetCommand(() => ItemWarehouseStockInfoCommand,
+            ItemWarehouseStockInfo, CanOpenItemWarehouseStockInfo);
+
+        /// <summary>
+        /// Open move qty between locations panel
+        /// </summary>
+        public DelegateCommand MoveQtyBetweenLocationsCommand => GetCommand(() => MoveQtyBetweenLocationsCommand,
+            MoveQtyBetweenLocations, CanMoveQtyBetweenLocations);
+
+        /// <summary>
+        /// Update stock statistics for selected items
+        /// </summary>
+        public SimpleAsyncDelegateCommand UpdateStockStatisticsCommand => GetAsyncCommand(
+            () => UpdateStockStatisticsCommand, UpdateStockStatistics, CanUpdateStockStatistics);
+
+        /// <summary>
+        /// Bulk edit command
+        /// </summary>
+        public DelegateCommand ShowBulkEditCommand => GetCommand(() => ShowBulkEditCommand, ShowBulkEdit, CanShowBulkEdit);
+
+        /// <summary>
+        /// ItemQtyPerDimensional command
+        /// </summary>
+        public DelegateCommand ItemQtyPerDimensionalCommand => GetCommand(() => ItemQtyPerDimensionalCommand, ItemQtyPerDimensional);
+
+        /// <summary>
+        /// Item dimensions panel
+        /// </summary>
+        public DimensionsEditViewModel DimensionsEditPanel { get; private set; }
+
+        /// <summary>
+        /// Related items panel
+        /// </summary>
+        public RelatedItemsEditViewModel RelatedItemsPanel { get; private set; }
+
+        /// <summary>
+        /// Substituted items panel
+        /// </summary>
+        public SubstitutedItemsEditViewModel SubstitutedItemsPanel { get; private set; }
+
+        /// <summary>
+        /// Linked vendors panel
+        /// </summary>
+        public LinkedItemsVendorsViewModel LinkedItemsVendorsPanel { get; private set; }
+
+        /// <summary>
+        /// Production request panel view model
+        /// </summary>
+        public CreateProductionRequestPanelViewModel CreateProductionRequestPanelViewModel { get; private set; }
+
+        /// <summary>
+        /// Linked items customers panel
+        /// </summary>
+        public LinkedItemsCustomersViewModel LinkedItemsCustomersPanel { get; private set; }
+
+        public ItemStockPackingPanelViewModel ItemStockPackingPanelViewModel { get; }
+
+        /// <summary>
+        /// Bulk assign brand and category fields view model
+        /// </summary>
+        public BulkAssignBrandAndCategoriesEditViewModel BulkAssignBrandAndCategoriesPanel { get; private set; }
+
+        /// <summary>
+        /// Create listings by selected items panel view model
+        /// </summary>
+        public CreateListingsByItemsDetailedViewModel CreateListingsByItemsDetailedViewModel { get; private set; }
+
+        /// <summary>
+        /// Show item warehouse stock info panel 
+        /// </summary>
+        public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get; private set; }
+
+        /// <summary>
+        /// Move between locations panel view model
+        /// </summary>
+        public MoveQtyBetweenLocationsDetailedPanelViewModel MoveQtyBetweenLocationsDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// Item channel info panel
+        /// </summary>
+        public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// Item quick view panel
+        /// </summary>
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// ItemQtyPerDimensionsViewDetailedPanel.
+        /// </summary>
+        public ItemQtyPerDimensionalViewModel ItemQtyPerDimensionsViewDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// Vendor price history panel view model
+        /// </summary>
+        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+
+        /// <summary>
+        /// Quick view panel
+        /// </summary>
+        public InvoiceQuickViewPanelViewModel InvoiceQuickViewPanel { get; set; }
+
+        /// <summary>
+        /// Selected models (All selected)
+        /// </summary>
+        public IList<long?> SelectedModels => _selectedModels;
+
+        /// <summary>
+        /// Whether all items are selected
+        /// </summary>
+        public bool SelectAll => _selectAll;
+
+        /// <summary>
+        /// Brands
+        /// </summary>
+        public ObservableCollection<BrandDto> Brands => _brands;
+
+        /// <summary>
+        /// Selected brands
+        /// </summary>
+        public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+
+        /// <summary>
+        /// Categories
+        /// </summary>
+        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+
+        public bool I { get; set; }
+
+        /// <summary>
+        /// Selected categories
+        /// </summary>
+        public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+
+        /// <summary>
+        /// Item classes
+        /// </summary>
+        public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+
+        /// <summary>
+        /// Selected item classes
+        /// </summary>
+        public ObservableCollection<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
+
+        /// <summary>
+        /// Dynamic dictionary sizes
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionarySizes => _dynamicDictionarySizes;
+
+        /// <summary>
+        /// Selected dynamic dictionary sizes
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionarySizes => _selectedDynamicDictionarySizes;
+
+        /// <summary>
+        /// Dynamic dictionary colors
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaryColors => _dynamicDictionaryColors;
+
+        /// <summary>
+        /// Selected dynamic dictionary colors
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaryColors => _selectedDynamicDictionaryColors;
+
+        /// <summary>
+        /// Dynamic dictionaries
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaries => _dynamicDictionaries;
+
+        /// <summary>
+        /// Selected dynamic dictionaries
+        /// </summary>
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaries => _selectedDynamicDictionaries;
+
+        public string DynamicDictionaryNameFilterText { get; set; }
+
+        public string DynamicDictionaryNameFilterName { get; set; }
+
+        /// <summary>
+        /// A null, empty or whitespace-only name hides the dynamic dictionary filter. Only a name
+        /// with visible characters shows it.
+        /// </summary>
+        public bool ShowDynamicDictionaryFilter => !string.IsNullOrWhiteSpace(DynamicDictionaryNameFilterName);
+
+        public string DynamicDictionaryName { get; set; }
+
+        public bool ShowDynamicDictionary { get; set; }
+
+        public string SizeName { get; set; }
+
+        public string SizeNameFilterText { get; set; }
+
+        public bool ShowSize { get; set; }
+
+        public string ColorName { get; set; }
+
+        public string ColorNameFilterText { get; set; }
+
+        public bool ShowColor { get; set; }
+
+        /// <summary>
+        /// Sell item as a parent
+        /// </summary>
+        public bool SellItemParent { get; set; }
+
+        protected bool ExcludeSalesTypeInAllocationStores { get; set; }
+
+        /// <summary>
+        /// Item name
+        /// </summary>
+        public string Name => _name;
+
+        /// <summary>
+        /// Item manufacturing number
+        /// </summary>
+        public string ManufacturingNumber => _manufacturingNumber;
+
+        /// <summary>
+        /// Safety stock quantity
+        /// </summary>
+        public decimal? SafetyStockQty => _safetyStockQty;
+
+        /// <summary>
+        /// Under safety stock
+        /// </summary>
+        public bool UnderSafetyStock => _underSafetyStock;
+
+        /// <summary>
+        /// Item barcode
+        /// </summary>
+        public string Barcode => _barcode;
+
+        /// <summary>
+        /// Item description
+        /// </summary>
+        public string Description => _description;
+
+        /// <summary>
+        /// Date created range
+        /// </summary>
+        public DateRange DateRange => _dateRange;
+
+        /// <summary>
+        ///Item date created
+        /// </summary>
+        public DateRange DateCreatedRange => _dateCreatedRange;
+
+        /// <summary>
+        /// Item last Received date
+        /// </summary>
+        public DateRange LastReceivedOnDateRange => _lastReceivedOnDateRange;
+
+        /// <summary>
+        /// Date range
+        /// </summary>
+        public DateRange SaleOrderDateRange => _saleOrderDateRange;
+
+        /// <summary>
+        /// Requested ship date range
+        /// </summary>
+        public DateRange RequestedShipDateRange => _requestedShipDateRange;
+
+        /// <summary>
+        /// Include orders with no requested ship date
+        /// </summary>
+        public bool IncludeOrdersWithNoRequestedShipDate => _includeOrdersWithNoRequestedShipDate;
+
+        /// <summary>
+        /// Selected item type filter
+        /// </summary>
+        public ItemType? SelectedType => _selectedType;
+
+        /// <summary>
+        /// Show add button
+        /// </summary>
+        public bool ShowAddButton => _showAddButton;
+
+        /// <summary>
+        /// Show save to excel with images button
+        /// </summary>
+        public bool ShowSaveToExcelWithImagesButton => _showSaveToExcelWithImagesButton;
+
+        /// <summary>
+        /// Show push to other systems button
+        /// </summary>
+        public bool ShowPushToOtherSystemsButton => _showPushToOtherSystemsButton;
+
+        /// <summary>
+        /// Show web portal settings button
+        /// </summary>
+        public bool ShowWebPortalButton
+        {
+            get
+            {
+                // The web portal button shows for inventory or assembly, non-inventory, group and
+                // ALL types, and is hidden for every other type. When SelectedType is null, the
+                // equality checks are false, so visibility then depends only on
+                // IsInventoryOrAssembly. For example, ItemType.GROUP shows the button, while a
+                // service type hides it.
+                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.NON_INVENTORY || SelectedType == ItemType.GROUP || SelectedType == ItemType.ALL;
+            }
+        }
+
+        /// <summary>
+        /// Allows to see the Overview of the items
+        /// or do inventory adjustments
+        /// </summary>
+        public bool ShowItemOverviewAndInventoryAdjustmnet
+        {
+            get
+            {
+                // Narrower than the web portal rule. Overview and inventory adjustment are offered
+                // only for inventory or assembly items and for the ALL view; non-inventory and
+                // group items do not get them.
+                return SelectedType.IsInventoryOrAssembly() || SelectedType == ItemType.ALL;
+            }
+        }
+
+        /// <summary>
+        /// Can show selected items panel
+        /// </summary>
+        public bool CanShowSelectedItemsPanel => _canShowSelectedItemsPanel;
+
+        /// <summary>
+        /// Selected items
+        /// </summary>
+        public ObservableCollection<ItemListModel> SelectedItems => _selectedItems;
+
+        /// <summary>
+        /// Departments for filter
+        /// </summary>
+        public ObservableRangeCollection<NameDto> DepartmentsFilter => _departmentsFilter;
+
+        /// <summary>
+        /// Department selected from filter
+        /// </summary>
+        public NameDto SelectedDepartmentFilter => _selectedDepartmentFilter;
+
+        /// <summary>
+        /// Customer types
+        /// </summary>
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+
+        /// <summary>
+        /// Selected customer type
+        /// </summary>
+        public CustomerTypeDto CustomerType => _customerType;
+
+        /// <summary>
+        /// E-commerce channels
+        /// </summary>
+        public ObservableRangeCollection<ECommerceChannelListItemDto> ECommerceChannels => _eCommerceChannels;
+
+        /// <summary>
+        /// Selected e-commerce channel
+        /// </summary>
+        public ECommerceChannelListItemDto ECommerceChannel => _eCommerceChannel;
+
+
+        /// <summary>
+        /// Active state options
+        /// </summary>
+        public List<KeyValuePair<string, object>> ActiveStates { get; set; }
+
+        /// <summary>
+        /// Selected active state
+        /// </summary>
+        public KeyValuePair<string, object> SelectedActiveState => _selectedActiveState;
+
+
+        /// <summary>
+        /// Sales price from
+        /// </summary>
+        public decimal? SalePriceFrom => _salePriceFrom;
+
+        /// <summary>
+        /// Sales price to
+        /// </summary>
+        public decimal? SalePriceTo => _salePriceTo;
+
+        /// <summary>
+        /// In-stock from
+        /// </summary>
+        public decimal? InStockFrom => _inStockFrom;
+
+        /// <summary>
+        /// In-Stock to
+        /// </summary>
+        public decimal? InStockTo => _inStockTo;
+
+        /// <summary>
+        /// Only in stock
+        /// </summary>
+        public bool OnlyInStock => _onlyInStock;
+
+        /// <summary>
+        /// Can filter by warehouses
+        /// </summary>
+        public bool CanShowWarehouses => _canShowWarehouses;
+
+        /// <summary>
+        ///  Can filter by channels
+        /// </summary>
+        public bool CanShowChannels => _canShowChannels;
+
+        /// <summary>
+        /// Include all brands
+        /// </summary>
+        public bool IncludeAllBrands => _includeAllBrands;
+
+        /// <summary>
+        /// Items with no brands
+        /// </summary>
+        public bool WithNoBrands => _withNoBrands;
+
+        /// <summary>
+        /// Include all categories
+        /// </summary>
+        public bool IncludeAllCategories => _includeAllCategories;
+
+        /// <summary>
+        /// Items with no categories
+        /// </summary>
+        public bool WithNoCategories => _withNoCategories;
+
+        /// <summary>
+        /// Items with no department
+        /// </summary>
+        public bool WithNoDepartment => _withNoDepartment;
+
+        /// <summary>
+        /// Filter brands by selected departments
+        /// </summary>
+        public bool FilterBrandByDepartment => _filterBrandByDepartment;
+
+        /// <summary>
+        /// Filter categories by selected departments
+        /// </summary>
+        public bool FilterCategoryByDepartment => _filterCategoryByDepartment;
+
+        /// <summary>
+        /// Filter categories by selected brands
+        /// </summary>
+        public bool FilterCategoryByBrand => _filterCategoryByBrand;
+
+        public bool IsVisibleLoaderAnimation => _isVisibleLoaderAnimation;
+        /// <summary>
+        /// The text shown when a search returns no rows.
+        /// </summary>
+        public override string NoItemsMessage => Dictionary.l_itemsNotFound;
+
+        /// <summary>
+        /// If enabled, the barcode will be sku
+        /// </summary>
+        public bool UseSKUForItems => _useSkuForItems;
+
+        /// <summary>
+        /// A plain settable flag; nothing in this class sets it.
+        /// </summary>
+        public bool SupportNegativeInventory { get; set; }
+
+        /// <summary>
+        /// Total qty, total in stock, sold qty, total to allocate,  total available qty, total on order, total on back order for the list of inventory items
+        /// </summary>
+        public ItemListTotalDto Totals => _totals;
+
+        /// <summary>
+        /// Hide action bar
+        /// </summary>
+        public bool HideActionsBar => _hideActionsBar;
+
+        /// <summary>
+        /// List of supported item types if this list is open from a panel that come from other views in the app
+        /// </summary>
+        public IList<ItemType> SupportedItemTypes { get; set; }
+
+
+        /// <summary>
+        /// Hides inventory items if true
+        /// </summary>
+        public bool HideInventoryItems => _hideInventoryItems;
+
+        /// <summary>
+        /// Hides non-inventory items if true
+        /// </summary>
+        public bool HideNonInventoryItems => _hideNonInventoryItems;
+
+        /// <summary>
+        /// Hides service items if true
+        /// </summary>
+        public bool HideServiceItems => _hideServiceItems;
+
+        /// <summary>
+        /// Hides group items if true
+        /// </summary>
+        public bool HideGroupItems => _hideGroupItems;
+
+        /// <summary>
+        /// Hides assembly items if true
+        /// </summary>
+        public bool HideAssemblyItems => _hideAssemblyItems;
+
+        /// <summary>
+        /// Hides other charge items if true
+        /// </summary>
+        public bool HideOtherChargeItems => _hideOtherChargeItems;
+
+        /// <summary>
+        /// Hides payment items if true
+        /// </summary>
+        public bool HidePaymentItems => _hidePaymentItems;
+
+        /// <summary>
+        /// Hides discount items if true
+        /// </summary>
+        public bool HideDiscountItems => _hideDiscountItems;
+
+        /// <summary>
+        /// Hides sales tax items if true
+        /// </summary>
+        public bool HideSalesTaxItems => _hideSalesTaxItems;
+
+
+        /// <summary>
+        /// Custom order data
+        /// </summary>
+        public CustomOrderDataModel CustomOrderData => _customOrderData;
+
+        /// <summary>
+        /// External modules
+        /// </summary>
+        public ModulesViewModel ModulesViewModel { get; }
+
+        public UnitOfMeasureDto CompanySettingsWeightUom => _companySettingsWeightUom;
+
+        public bool CompanySettingsUsePackaging => _companySettingsUsePackaging;
+
+        /// <summary>
+        /// Overrides the base list's take count with 200.
+        /// </summary>
+        protected override long Take => 200;
+
+
+        #endregion Public Properties
+
+        #region Private Methods
+
+        /// <summary>
+        /// Initialises the list in a fixed order. Loading is enabled first, then a new filter is
+        /// built and given its starting values. The column picker is set up next, and only then is
+        /// the first page loaded. AfterInitAction runs last, after the load has finished. The
+        /// method always returns true; a failure in any awaited step comes out as an exception, not
+        /// as false.
+        /// </summary>
+        private async Task<bool> InitBaseInternal()
+        {
+            // Set before LoadInternal is awaited below, so the first load is allowed to run.
+            CanLoad = true;
+
+            // Replaces any earlier filter with a new ItemFilter each time initialisation runs, so
+            // old filter values are dropped. Activator.CreateInstance needs ItemFilter to keep a
+            // public parameterless constructor; without one it throws MissingMethodException at
+            // this point.
+            Filter = (ItemFilter)Activator.CreateInstance(typeof(ItemFilter));
+
+            // Must come after the filter is created, because it works on the new Filter instance.
+            // Running it earlier would set up an object that is replaced on the line above.
+            InitFilterParams();
+
+            // Awaited before the first load so the columns are set up before rows arrive.
+            await InitColumnPicker();
+
+            // Runs only after CanLoad is set to true and the filter is ready, so the first request
+            // uses the starting filter values.
+            await LoadInternal();
+
+            // Runs after the awaited load, so it sees the rows from the first page.
+            AfterInitAction();
+
+            return true;
+        }
+
+        #endregion  Private Methods
+    }
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.Win32;
+using OMS.Client.Data.Http.Api.Dictionaries.CustomDictionary;
+using OMS.Client.Data.Http.Api.Dictionaries.CustomField;
+using OMS.Client.Data.Http.Api.Dictionaries.DynamicDictionary;
+using OMS.Client.Data.Http.Api.File;
+using OMS.Client.Data.Http.Api.Item.Item;
+using OMS.Controls.LookUp;
+using OMS.Core.Controls.Grid.LookUpInMaster;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Entities.Dictionaries.CostType;
+using OMS.Domain.Models;
+using OMS.Domain.Models.File;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.Item.ItemInline;
+using OMS.Domain.Models.Item.ItemInline.Subqueries;
+using OMS.Domain.Models.Measurement;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Models.Shared.Back.Persistent.UserLayoutSettings;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.File;
+using OMS.Models.Shared.Item.Filters;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.Settings.GridSettings;
+using OMS.Shared.Common.Dto;
+using OMS.Shared.Common.Enums.Form.Filters;
+using OMS.Shared.Common.Enums.Grid;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Helpers.FilterMapper;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Filters;
+using OMS.Shared.Common.Models.Filters.Advanced;
+using OMS.Shared.Common.Models.SelectableGroupViewModel;
+using OMS.Shared.Common.Modules;
+using OMS.Shared.Common.Modules.Models;
+using OMS.Utils.Helpers.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Navigation.StaticNavigationButtons;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.ViewModelHelpers;
+using OMS.Utils.DataManagers.Interfaces;
+using OMS.ViewModels.Item.FiltersForm;
+using MireDex.Client.Utils;
+using OMS.Controls.Grid;
+using OMS.Controls.Grid.CellEditor;
+using OMS.ViewModels.Core.Commands;
+using OMS.Client.Data.Http.Api.Item.ItemPackage;
+using OMS.Client.Data.Http.Api.Item.ItemUnitOfMeasure;
+using OMS.Client.Data.Http.Api.Measurement.MeasurementUnit;
+using OMS.Controls.Events;
+using OMS.Controls.Grid.CellEditor.EditStrategies;
+using OMS.Core.Controls.Grid.PickList;
+using OMS.Core.Settings.Common.Cache;
+using OMS.Core.Settings.Models;
+using OMS.Domain.Models.Dictionaries.DynamicDictionaries;
+using OMS.Domain.Models.Inventory;
+using OMS.Domain.Utils;
+using OMS.Shared.Common.Dto.Interfaces.Destinations;
+using OMS.Shared.Common.Dto.Settings;
+using OMS.Shared.Common.Dto.Settings.Company;
+using OMS.Shared.Common.ExceptionEnums.Item;
+using OMS.Shared.Common.Helpers.Generators;
+using OMS.Shared.Common.Helpers.Settings;
+using OMS.Shared.Common.Models.Behavior;
+using OMS.Shared.Common.Models.Filters.Advanced.Items;
+using OMS.Shared.Common.Models.Filters.Constructor;
+using OMS.Utils.Helpers;
+using OMS.ViewModels.Core.Navigation.StaticNavigationButtons;
+using OMS.ViewModels.Core.SubscribeUnsubscribeMessenger;
+using OMS.ViewModels.Item.Helpers;
+using OMS.ViewModels.Item.ImageGrid;
+using OMS.Controls.MessengerEvents.Grid;
+using OMS.ViewModels.Item.Bundle;
+using OMS.ViewModels.Item.List.Partials.CommandsPartial;
+using OMS.ViewModels.Item.List.Partials.BuildGridPart;
+using OMS.Domain.Models.Item.ItemInline.Subqueries.SalesDocumentItems;
+using OMS.ViewModels.Item.Helpers.ImportExportHelpers.Interfaces;
+using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.Item.List.Interfaces;
+using OMS.Controls.EventArgs;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.Item.Filters.FiltersForm;
+using OMS.Server.Models.File;
+using OMS.ViewModels.Core.Base.Interfaces.Filters.FormControl;
+using OMS.ViewModels.Item.ShowFields;
+using OMS.Shared.Common.Dto.Files;
+using OMS.Shared.Common.Models.ExcelModels;
+using OMS.Utils.Helpers.FileStorage;
+using OMS.ViewModels.Item.Group;
+using OMS.ViewModels.Item.Group.Partials.CommandsPartial;
+using OMS.ViewModels.Item.Group.Partials.OpenItemGroupPartial;
+using OMS.ViewModels.Item.Helpers.ItemMultiSelectGridCommands;
+using OMS.Domain.Entities.Item.Main;
+using OMS.ViewModels.Core.Settings.States;
+using Item = OMS.Domain.Entities.Item.Main.Item;
+using OMS.ViewModels.Item.Group.Messages;
+using OMS.Models.Shared.Item.Item;
+using OMS.ViewModels.Core.Commands.Messages;
+using OMS.ViewModels.Core.Helpers.Messages;
+using OMS.Client.Data.Http.Api.Dictionaries.Location;
+using OMS.ViewModels.Core.Helpers.Adjustments;
+using OMS.Client.Data.Http.Api.Item.ItemBarcode;
+using OMS.Utils.Helpers.Clipboard;
+using OMS.Utils.Helpers.Clipboard.Models;
+using OMS.Client.Data.Http.Api.Import;
+using OMS.Controls.Grid.View;
+using DevExpress.XtraPrinting;
+using DevExpress.Data;
+using OMS.Server.ApiRequest.Models.Filters.FormFilter.ModuleFilters;
+using OMS.Models.Shared.Settings;
+
+namespace OMS.ViewModels.Item.List
+{
+    public partial class ItemListViewModel :
+        ListViewModel<ItemListModel, ItemFilter, ItemListModel>,
+        IContainsMarkerDetailedPanel,
+        IInvoiceDetailedPanelParent
+    {
+        #region Selection Methods
+
+        /// <summary>
+        /// Marks only the row the grid cursor is on, after clearing every other selection. Nothing
+        /// changes when no row is current, so an existing selection is left alone.
+        /// </summary>
+        public void SelectOnlyCurrentRecord()
+        {
+            if (Models.SelectedItem is { } selectedItem)
+            {
+                // Clearing must come first, or the current row would be reset along with the rest
+                // by the loop.
+                SetSelectionForAll(false);
+
+                selectedItem.SetSelection(true);
+
+                // Turns off the selected-only view so the list isn't narrowed to the one row just
+                // picked.
+                ShowSelectedOnly = false;
+            }
+        }
+
+        /// <summary>
+        /// Selects every row currently loaded in Models, not rows on other pages.
+        /// </summary>
+        public void SelectAllPageRecords()
+        {
+            SetSelectionForAll(true);
+
+            // Only a definite true counts; a null (indeterminate) header checkbox keeps the
+            // selected-only view as it is.
+            if (IsAllCheckboxChecked == true)
+                ShowSelectedOnly = false;
+        }
+
+        /// <summary>
+        /// Clears the selection on every row currently loaded in Models.
+        /// </summary>
+        public void DeselectAllPageRecords()
+        {
+            SetSelectionForAll(false);
+
+            // Mirrors SelectAllPageRecords: the view is reset only when the header checkbox is
+            // definitely false, since the selected-only view would otherwise show an empty list.
+            if (IsAllCheckboxChecked == false)
+                ShowSelectedOnly = false;
+        }
+
+
+        #endregion
+
+        #region Import
+        /// <summary>
+        /// Starts a create-or-update import. The four import entry points differ only in the import
+        /// type and dictionary type they pass. As async void handlers, an exception thrown after an
+        /// await cannot be caught by the caller.
+        /// </summary>
+        public async void ChooseFieldsToImportInviter()
+        {
+            // Despite its name, a true result means the import may go ahead; a false result
+            // returns without opening the field chooser.
+            if (!await IsUnableToImportItemsAfterMultiEditAsync())
+            {
+                return;
+            }
+
+            await StartToChooseFieldsToImportAsync((int)ImportType.CreateUpdate);
+        }
+
+        /// <summary>
+        /// Starts an import that only updates items.
+        /// </summary>
+        public async void ChooseFieldsToImportInviterForUpdate()
+        {
+            if (!await IsUnableToImportItemsAfterMultiEditAsync())
+            {
+                return;
+            }
+
+            await StartToChooseFieldsToImportAsync((int)ImportType.OnlyUpdate);
+        }
+
+        /// <summary>
+        /// Starts a create-or-update import scoped to the Kit dynamic dictionary.
+        /// </summary>
+        public async void ChooseFieldsToImportForKits()
+        {
+            if (!await IsUnableToImportItemsAfterMultiEditAsync())
+            {
+                return;
+            }
+
+            await StartToChooseFieldsToImportAsync((int)ImportType.CreateUpdate, DynamicDictionaryType.Kit);
+        }
+
+        /// <summary>
+        /// Starts a create-or-update import scoped to the Ingredient dynamic dictionary.
+        /// </summary>
+        public async void ChooseFieldsToImportForIngredients()
+        {
+            if (!await IsUnableToImportItemsAfterMultiEditAsync())
+            {
+                return;
+            }
+
+            await StartToChooseFieldsToImportAsync((int)ImportType.CreateUpdate, DynamicDictionaryType.Ingredient);
+        }
+        #endregion
+
+        #region Export
+
+        /// <summary>
+        /// Exports the selected items to Excel after a permission check sized by how many items are
+        /// selected.
+        /// </summary>
+        private async Task ExportSelectedAsyncInternal()
+        {
+            // Selected rows without an Id are left out, so the count passed to the permission
+            // check can be lower than the number of ticked rows. With 5 ticked rows and 1 unsaved,
+            // the count is 4.
+            List<long> selectedItemIds = Models
+                .Where(x => x.Selected)
+                .Where(x => x.Id.HasValue)
+                .Select(x => x.Id!.Value)
+                .ToList();
+
+            bool permission = await CheckExportPermissionAsync(selectedItemIds.Count);
+
+            // A refused permission ends the export before the image setting is read.
+            if (!permission)
+            {
+                return;
+            }
+
+            var showImages = await GetIsExportShowImagesBehaviorEnabledAsync();
+
+            // The ids gathered above are used only for the permission count and are not passed
+            // here.
+            await ExportSelectedAsync(showImages, reportType: ReportExportType.Excel);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,380 @@
+using System.Collections.ObjectModel;
+using DevExpress.Xpf.Printing;
+using DevExpress.Xpf.Scheduling;
+using DevExpress.XtraReports.UI;
+using MireDex.Client.Commands;
+using NLog;
+using OMS.Client.Data;
+using OMS.Controls.Core.Controls.TabControlWindow.Models;
+using OMS.Controls.Grid.State.Base.Enums;
+using OMS.Core.Base.Security;
+using OMS.Core.DataAccess.Data.DataManagers;
+using OMS.Core.DataExchange;
+using OMS.Core.Helpers;
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Domain.Base;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Admin.UserSettings.Base;
+using OMS.Domain.Models.Admin.UserSettings.Grid;
+using OMS.Domain.Models.DataManagers.ImportRequest.Base.ValueObjects;
+using OMS.Domain.Models.DataManagers.ImportRequest.Items;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.Item.BulkPrintForm;
+using OMS.Domain.Models.Item.CuttingSettings;
+using OMS.Domain.Models.Item.Listing;
+using OMS.Domain.Models.MeasuredProduct;
+using OMS.Domain.Models.Navigation;
+using OMS.Domain.Models.Orders.Base;
+using OMS.Domain.Models.Orders.PurOrder.PurchaseOrderGrid;
+using OMS.Domain.Models.Quoting.PriceCheck;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.ECommerce.Models.Channel;
+using OMS.Helpers.Report;
+using OMS.Models.Schedule.Common.Enums;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Models.Shared.Dictionaries.ClassItem;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Department;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Extensions.Grid;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Filters;
+using OMS.Models.Shared.Orders.PurchaseOrder;
+using OMS.Models.Shared.Orders.SaleOrder.ChangeOrderStatus;
+using OMS.Models.Shared.Order.ChangeOrderStatus;
+using OMS.Models.Shared.Orders.SaleOrder.SaleOrderGrid.Filter;
+using OMS.Models.Shared.Permissions;
+using OMS.Models.Shared.Permissions.Navigation;
+using OMS.Models.Shared.Report.ReportRestriction;
+using OMS.Models.Shared.User.ContactType;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Warehouse;
+using OMS.Navigation;
+using OMS.Orders;
+using OMS.Quoting.Navigation;
+using OMS.Remote.Extensions.Security;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Core;
+using OMS.Remote.Services.DataManagers.ImportRequests;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.ECommerce;
+using OMS.Remote.Services.ECommerce.Enums;
+using OMS.Remote.Services.Files;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Orders;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Remote.Services.Quoting;
+using OMS.ReportExportResults;
+using OMS.Reports;
+using OMS.Reports.Client.Models.ReportImport.Base;
+using OMS.Reports.Client.Services;
+using OMS.Reports.Client.Services.ReportImport;
+using OMS.Reports.DataSources.Common.Constants;
+using OMS.Schedule.Navigation;
+using OMS.Shared.Common.DateRange;
+using OMS.Shared.Common.Enums.Item;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Excel;
+using OMS.ViewModels.AdminVerification;
+using OMS.ViewModels.Core.Attachment;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.OpenModuleHelpers;
+using OMS.ViewModels.Core.Orders;
+using OMS.ViewModels.DetailedPanel.ProductRequest.Create;
+using OMS.ViewModels.DetailedPanel.ProductRequest.ItemsReceipt.ReceivedTab;
+using OMS.ViewModels.DetailedPanel.SaleOrders.ChangeStatusToBackOrderPendingShipment;
+using OMS.ViewModels.Item.List.BulkUpdate;
+using OMS.ViewModels.Item.List.DetailedPanel;
+using OMS.ViewModels.Item.List.DetailedPanel.Assign;
+using OMS.ViewModels.Item.List.DetailedPanel.AssignDepartment;
+using OMS.ViewModels.Item.List.DetailedPanel.CreateMeasuredProductsByItems;
+using OMS.ViewModels.Item.List.DetailedPanel.CreatePurchaseOrder;
+using OMS.ViewModels.Item.List.DetailedPanel.ExpiredInventory;
+using OMS.ViewModels.Item.List.DetailedPanel.PickableBinLocationPriorities;
+using OMS.ViewModels.Orders.PoRequest;
+using OMS.ViewModels.PurchaseOrders.AddFromOrders;
+using OMS.ViewModels.SaleOrder.List.AddItemOrder;
+using OMS.ViewModels.UserDefaultSettings;
+using OMS.ViewModels.Vendor.Assign;
+using ExportRestriction = OMS.Models.Shared.Report.ReportRestriction.ExportRestriction;
+
+namespace OMS.ViewModels.Item.List;
+
+public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter, ItemListModel>,
+    IContainsMarkerDetailedPanel, IInvoiceDetailedPanelParent
+{
+    #region Private
+
+    #region Services
+
+    private readonly ItemService _itemService;
+    private readonly NavigationExplorer _navigationExplorer;
+    private readonly MessageDialog _messageDialog;
+    private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
+
+    private readonly ScheduleNavigationExplorer _scheduleNavigationExplorer;
+    private readonly DepartmentService _departmentService;
+    private readonly ReportDataSourceService _reportService;
+    private readonly ItemPrintService _itemPrintService;
+    private readonly DialogHelper _dialogHelper;
+    private readonly CompanySettingsProvider _companySettingsProvider;
+    private readonly QuotingNavigationExplorer _quotingNavigationExplorer;
+    private readonly WebPortalNavigationHelper _webPortalNavigationHelper;
+    private readonly PurchaseOrderRequestService _purchaseOrderRequestService;
+    private readonly BrandService _brandService;
+    private readonly CategoryService _categoryService;
+    private readonly ItemClassService _itemClassService;
+    private readonly CustomerTypeService _customerTypeService;
+    private readonly ECommerceChannelService _eCommerceChannelService;
+    private readonly IExcelHelper _excelHelper;
+    private readonly SecurityManager _securityManager;
+    private readonly SyncEntityManager _syncEntityManager;
+    private readonly ICheckAdminVerificationManager _checkAdminVerificationManager;
+    private readonly ItemMapper _itemMapper;
+    private readonly DynamicDictionaryService _dynamicDictionaryService;
+    private readonly CustomFieldService _customFieldService;
+    private readonly CustomDictionaryService _customDictionaryService;
+    private readonly WarehouseService _warehouseService;
+    private readonly VendorService _vendorService;
+
+    #endregion
+
+    private bool _selectAll;
+    private ItemType? _selectedType;
+    /// <summary>
+    /// The nullable quantity and price fields let the filter tell an empty editor apart from an
+    /// explicit zero. A zero bound is a real value, not "unset".
+    /// </summary>
+    private decimal? _safetyStockQty;
+    private string _name;
+    private string _manufacturingNumber;
+    private bool _showAddButton;
+    private bool _showSaveToExcelWithImagesButton;
+    private string _barcode;
+    private string _description;
+    /// <summary>
+    /// Sale price bounds are kept as two separate values. Nothing in these fields enforces that the
+    /// lower bound stays at or below the upper one.
+    /// </summary>
+    private decimal? _salePriceFrom;
+    private decimal? _salePriceTo;
+    /// <summary>
+    /// The in-stock bounds follow the same rule: each end is independent and may be null.
+    /// </summary>
+    private decimal? _inStockFrom;
+    private decimal? _inStockTo;
+    private bool _onlyInStock;
+    private bool _withNoDepartment;
+    private bool _includeAllBrands;
+    private bool _withNoBrands;
+    private bool _includeAllCategories;
+    private bool _withNoCategories;
+    private long? _selectedItemId;
+    /// <summary>
+    /// Selected row ids are held as nullable longs, so the list may contain nulls alongside real
+    /// ids.
+    /// </summary>
+    private IList<long?> _selectedModels;
+    private bool _canShowChannels;
+    private bool _filterBrandByDepartment;
+    private bool _filterCategoryByDepartment;
+    private bool _filterCategoryByBrand;
+    private bool _showPushToOtherSystemsButton;
+    private DateRange _saleOrderDateRange;
+    private DateRange _requestedShipDateRange;
+    private bool _includeOrdersWithNoRequestedShipDate;
+    /// <summary>
+    /// Range collections are used where the whole list is swapped at once. They are not used for
+    /// items added one by one.
+    /// </summary>
+    private ObservableRangeCollection<NameDto> _departmentsFilter;
+    private NameDto _selectedDepartmentFilter;
+    private bool _useSkuForItems;
+    private bool _advancedSearch;
+    private bool _canShowSelectedItemsPanel;
+    private CustomOrderDataModel _customOrderData;
+    private ExcelCustomOrderDataModel _excelCustomOrderDataModel;
+    private ItemOverviewTabMenu _selectedTabMenu;
+    private ObservableCollection<BrandDto> _brands;
+    private ObservableCollection<BrandDto> _selectedBrands;
+    private ObservableCollection<NameDescriptionDto> _categories;
+    private ObservableRangeCollection<CustomerTypeDto> _customerTypes;
+    private CustomerTypeDto _customerType;
+    private ObservableCollection<NameDescriptionDto> _selectedCategories;
+    private ObservableCollection<NameDescriptionDto> _itemClasses;
+    private ObservableCollection<NameDescriptionDto> _selectedItemClasses;
+    private ObservableCollection<DynamicDictionaryItemDto> _dynamicDictionarySizes;
+    private ObservableCollection<DynamicDictionaryItemDto> _selectedDynamicDictionarySizes;
+    private ObservableCollection<DynamicDictionaryItemDto> _dynamicDictionaryColors;
+    private ObservableCollection<DynamicDictionaryItemDto> _selectedDynamicDictionaryColors;
+    private ObservableCollection<DynamicDictionaryItemDto> _dynamicDictionaries;
+    private ObservableCollection<DynamicDictionaryItemDto> _selectedDynamicDictionaries;
+    /// <summary>
+    /// The protected date-range fields are visible to derived view models. A subclass may read or
+    /// replace them without going through this class's setters.
+    /// </summary>
+    protected DateRange _defaultDateRange;
+    protected DateRange _dateRange;
+    protected DateRange _dateCreatedRange;
+    protected DateRange _lastReceivedOnDateRange;
+    private ObservableRangeCollection<ECommerceChannelListItemDto> _eCommerceChannels;
+    private ECommerceChannelListItemDto _eCommerceChannel;
+    private bool _canShowWarehouses;
+    private bool _underSafetyStock;
+    private WarehouseDto _defaultWarehouse;
+    private ItemListTotalDto _totals;
+    private bool _hideActionsBar;
+    private bool _hideInventoryItems;
+    private bool _hideNonInventoryItems;
+    private bool _hideServiceItems;
+    private bool _hideGroupItems;
+    private bool _hideAssemblyItems;
+    private bool _hideOtherChargeItems;
+    private bool _hidePaymentItems;
+    private bool _hideDiscountItems;
+    private bool _hideSalesTaxItems;
+    private UnitOfMeasureDto _companySettingsWeightUom;
+    private bool _companySettingsUsePackaging;
+    /// <summary>
+    /// The active-state choice is a key/value pair. The string is the display text and the object
+    /// is the filter value it stands for.
+    /// </summary>
+    private KeyValuePair<string, object> _selectedActiveState;
+    /// <summary>
+    /// This holds the initial set of active-state options that the selected pair is chosen from.
+    /// </summary>
+    private List<KeyValuePair<string, object>> _initialActiveStates;
+    private bool _notCalculateStockAvailableAllocated;
+    private bool _showTotals;
+    private bool _showOnlyStockItems;
+    private bool _inProduction;
+    private bool _showOnlyExcluded;
+    private WarehouseDto _selectedWarehouse;
+    private ObservableRangeCollection<WarehouseDto> _warehouses;
+    private ObservableRangeCollection<VendorListDto> _vendors;
+    private VendorListDto _selectedVendor;
+    /// <summary>
+    /// This field is also protected, so derived view models share the same extended-view flag.
+    /// </summary>
+    protected bool _extendedView;
+
+    #endregion
+
+    #region Commands
+
+    public DelegateCommand InventoryAdjustmentItemCommand => GetCommand(() => InventoryAdjustmentItemCommand, InventoryAdjustment);
+    public DelegateCommand OpenItemOverViewCommand => GetCommand(() => OpenItemOverViewCommand, ShowItemOverView, CanOpenItemOverview);
+    /// <summary>
+    /// The generic overload passes the bound command parameter, a ReportExportType, to the handler.
+    /// The binding must supply a value of that type.
+    /// </summary>
+    public DelegateCommand SaveExportReportCommand => GetCommand<DelegateCommand, ReportExportType>(() => SaveExportReportCommand, SaveExportReport);
+    public DelegateCommand SaveExportReportWithoutImagesCommand => GetCommand<DelegateCommand, ReportExportType>(() => SaveExportReportWithoutImagesCommand, SaveExportReportWithoutImages);
+    public DelegateCommand ExportExcelQtyByLocationsCommand => GetCommand(() => ExportExcelQtyByLocationsCommand, ExportExcelQtyByLocations);
+    /// <summary>
+    /// Barcode export is the only command here built as an async command. Its handler's task is
+    /// awaited by the command, not fired off.
+    /// </summary>
+    public SimpleAsyncDelegateCommand ExportItemBarcodesCommand => GetAsyncCommand(() => ExportItemBarcodesCommand, ExportItemBarcodes);
+    public DelegateCommand ShowConsignmentReportCommand => GetCommand(() => ShowConsignmentReportCommand, ShowConsignmentReport, CanShowConsignmentReport);
+    /// <summary>
+    /// The related, substituted and bulk brand/category panels share CanShowAdditionalItemsPanel. A
+    /// change to that predicate affects all three.
+    /// </summary>
+    public DelegateCommand ShowRelatedItemsDetailPanelCommand => GetCommand(() => ShowRelatedItemsDetailPanelCommand, ShowRelatedDetailPanel, CanShowAdditionalItemsPanel);
+    public DelegateCommand CreateNewSaleOrderCommand => GetCommand(() => CreateNewSaleOrderCommand, CreateNewSo);
+    public DelegateCommand CreateNewPosCommand => GetCommand(() => CreateNewPosCommand, CreateNewPos);
+    public DelegateCommand CreateNewPoCommand => GetCommand(() => CreateNewPoCommand, CreateNewPo);
+    public DelegateCommand SuggestPoCommand => GetCommand(() => SuggestPoCommand, SuggestPo);
+    /// <summary>
+    /// This shares its can-execute predicate with OrderItemsToStockCommand. Changing
+    /// CanOrderItemsToStock enables or disables both commands together.
+    /// </summary>
+    public DelegateCommand CreatePoRequestsCommand => GetCommand(() => CreatePoRequestsCommand, CreatePoRequests, CanOrderItemsToStock);
+    public DelegateCommand OrderItemsToStockCommand => GetCommand(() => OrderItemsToStockCommand, OrderItemsToStock, CanOrderItemsToStock);
+    public DelegateCommand ShowSubstitutedItemsDetailPanelCommand => GetCommand(() => ShowSubstitutedItemsDetailPanelCommand, ShowSubstitutedDetailPanel, CanShowAdditionalItemsPanel);
+    public DelegateCommand ShowBulkAssignBrandAndCategoriesDetailPanelCommand => GetCommand(() => ShowBulkAssignBrandAndCategoriesDetailPanelCommand, ShowBulkAssignBrandAndCategoriesDetailPanel, CanShowAdditionalItemsPanel);
+    public DelegateCommand ShowCreateListingsByItemsDetailedPanelCommand => GetCommand(() => ShowCreateListingsByItemsDetailedPanelCommand, ShowCreateListingsByItemsDetailedPanel);
+    public DelegateCommand GoToWebPortalCommand => GetCommand(() => GoToWebPortalCommand, GoToWebPortal);
+    public DelegateCommand CheckQuotePricesCommand => GetCommand(() => CheckQuotePricesCommand, CheckQuotePrices);
+    public DelegateCommand AssignVendorsCommand => GetCommand(() => AssignVendorsCommand, AssignVendors, CanAssignVendors);
+    /// <summary>
+    /// Customer assignment reuses CanAssignVendors. Any rule added there for vendors also gates
+    /// this command.
+    /// </summary>
+    public DelegateCommand AssignCustomersCommand => GetCommand(() => AssignCustomersCommand, AssignCustomers, CanAssignVendors);
+    public DelegateCommand UploadFileCommand => GetCommand(() => UploadFileCommand, UploadFile);
+    public DelegateCommand UploadQbFileCommand => GetCommand(() => UploadQbFileCommand, UploadQbFile);
+    public DelegateCommand CopyItemCommand => GetCommand(() => CopyItemCommand, CopyItem, CanCopyItem);
+    public DelegateCommand ShowChannelInfoCommand => GetCommand(() => ShowChannelInfoCommand, ShowChannelInfo, CanShowChannelInfo);
+    /// <summary>
+    /// These per-row commands take the ItemListModel of the row they are invoked from as their
+    /// parameter. They do not read the current selection.
+    /// </summary>
+    public DelegateCommand OpenChannelInfoCommand => GetCommand<DelegateCommand, ItemListModel>(() => OpenChannelInfoCommand, OpenChannelInfo);
+    public DelegateCommand ShowReceivedTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowReceivedTabDetailedPanelCommand, ShowReceivedTabDetailedPanel);
+    public DelegateCommand ShowItemCostHistoryCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowItemCostHistoryCommand, ShowItemCostHistory);
+    public DelegateCommand ShowInStockTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowInStockTabDetailedPanelCommand, ShowInStockTabDetailedPanel);
+    public DelegateCommand ShowSoldTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowSoldTabDetailedPanelCommand, ShowSoldTabDetailedPanel);
+    public DelegateCommand ShowAvailableTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowAvailableTabDetailedPanelCommand, ShowAvailableTabDetailedPanel);
+    public DelegateCommand ShowNotReservedTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowNotReservedTabDetailedPanelCommand, ShowNotReservedTabDetailedPanel);
+    public DelegateCommand ShowSoDraftTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowSoDraftTabDetailedPanelCommand, ShowSoDraftTabDetailedPanel);
+    public DelegateCommand ShowAllocatedTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowAllocatedTabDetailedPanelCommand, ShowAllocatedTabDetailedPanel);
+    public DelegateCommand ShowIncomingPoTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowIncomingPoTabDetailedPanelCommand, ShowIncomingPoTabDetailedPanel);
+    public DelegateCommand ShowSltTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowSltTabDetailedPanelCommand, ShowSltTabDetailedPanel);
+    public DelegateCommand ShowInTransitTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowInTransitTabDetailedPanelCommand, ShowInTransitTabDetailedPanel);
+    public DelegateCommand ShowCostTabDetailedPanelCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowCostTabDetailedPanelCommand, ShowCostTabDetailedPanel);
+    public DelegateCommand CreateProductionRequestCommand => GetCommand(() => CreateProductionRequestCommand, CreateProductionRequest);
+    public DelegateCommand PrintItemLabelsCommand => GetCommand(() => PrintItemLabelsCommand, PrintItemLabels, CanPrintItemLabels);
+    public DelegateCommand ShowBulkDeletePopupCommand => GetCommand(() => ShowBulkDeletePopupCommand, ShowBulkDeletePopup, CanShowBulkDeletePopup);
+    /// <summary>
+    /// Unlike the other panel commands, this one has no can-execute predicate. From the command's
+    /// side it is always enabled, even with nothing selected.
+    /// </summary>
+    public DelegateCommand BulkAssignBrandsCategoriesToOrdersItemsShowPopupCommand => GetCommand(() => BulkAssignBrandsCategoriesToOrdersItemsShowPopupCommand, ShowBulkAssignBrandsCategoriesToOrdersItemsPopup);
+    public DelegateCommand PushToRelatedSystemsCommand => GetCommand(() => PushToRelatedSystemsCommand, PushToRelatedSystemsAsync);
+    public DelegateCommand SendStockToOtherSystemsCommand => GetCommand(() => SendStockToOtherSystemsCommand, SendStockToOtherSystems);
+    /// <summary>
+    /// The parameter picks which schedule tab the production list opens on.
+    /// </summary>
+    public DelegateCommand ShowProductionListCommand => GetCommand<DelegateCommand, ProductionLineScheduleTabs>(() => ShowProductionListCommand, ShowProductionList);
+    public DelegateCommand ShowItemReceiptsForItemCommand => GetCommand<DelegateCommand, ItemListModel>(() => ShowItemReceiptsForItemCommand, ShowItemReceiptsForItem);
+    #endregion
+
+    #region Show Detailed
+
+    /// <summary>
+    /// This handler is async void so it fits the parameterless action a DelegateCommand takes. The
+    /// command does not wait for it, so execution returns as soon as the first await starts. Any
+    /// exception thrown after that point goes to the synchronization context and never reaches the
+    /// command.
+    /// </summary>
+    private async void ShowBulkAssignBrandsCategoriesToOrdersItemsPopup()
+    {
+        // The payload is built fresh on every call, so the popup always gets the current
+        // selection, filter barcode and window source.
+        await NavigateToAdditionalPanelDialog(TabControlDetailedItemPanelTitlesConst.PreviewItemDetailedPanel,
+            new ListPanelPayload
+            {
+                DetailedPanel = ItemDetailedPanel.AssignBrandCategoriesToOrderItems,
+                HeaderText = "Assign Brand & Categories to Items",
+                BarcodeForScanning = SelectedItem?.Barcode ?? Filter.Barcode,
+                WindowManaging = CreateWindowManaging(Source),
+                SelectedOrdersHasNoItems = HasNoItems,
+                SelectedOrdersFromMultipleCustomers = FromMultipleCustomers,
+            });
+    }
+
+    #endregion
+}

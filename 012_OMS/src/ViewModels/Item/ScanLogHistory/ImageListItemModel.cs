@@ -1,0 +1,36 @@
+using OMS.Shared.Common;
+using OMS.Shared.Common.Models;
+using System.Linq.Expressions;
+using MireDex.Client.ViewModels;
+
+namespace OMS.ViewModels.Item.ScanLogHistory
+{
+    /// <summary>
+    /// Selectable image entry for the barcode search view.
+    /// </summary>
+    public class ImageListItemModel : NotificationObject, ISelectableItemViewModel
+    {
+        private bool _selected;
+        private string _imageSource;
+        /// <summary>
+        /// Held weakly so the item does not keep its parent view model alive.
+        /// </summary>
+        private WeakReferenceEx<SearchBarcodeViewModel> _parentViewModel;
+
+        public SearchBarcodeViewModel ParentViewModel
+        {
+            get => _parentViewModel?.Target;
+            set => _parentViewModel = new WeakReferenceEx<SearchBarcodeViewModel>(value);
+        }
+        public string ImageSource => _imageSource;
+
+        public bool Selected => _selected;
+
+        public void SetSelected(bool value)
+        {
+            // Set through a method so the change is always announced to bindings.
+            _selected = value;
+            RaisePropertyChanged(() => Selected);
+        }
+    }
+}

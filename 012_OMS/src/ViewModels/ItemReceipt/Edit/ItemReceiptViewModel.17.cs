@@ -1,0 +1,466 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq.Expressions;
+using DevExpress.Mvvm.UI.Interactivity;
+using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
+using MoreLinq;
+using OMS.Core.Base.DI;
+using OMS.Core.Base.Enums;
+using OMS.Domain.Base.Interfaces.Services.Grid;
+using OMS.Domain.Models.Email;
+using OMS.Domain.Models.ItemReceipt;
+using OMS.Domain.Models.Item.Channel;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Models.Schedule.Common.Enums;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.Effective;
+using OMS.Measurements.Interfaces;
+using OMS.Models.Schedule;
+using OMS.Models.SerialLot;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.OrderChecklist;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Warehouse;
+using OMS.Reports.Client.Services.Print.Reports.Order;
+using OMS.Resources;
+using OMS.Shared.Common.Constants;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.Address;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.Utils;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils.Extensions;
+using OMS.View.Core.Utils.Helpers;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Data.Grid;
+using OMS.ViewModels.Core.Base.Interfaces.Data;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Managers.DevExpressGridSave;
+using OMS.ViewModels.Core.Managers.DevExpressGridSave.OilFieldJob;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Core.OrderAllocation;
+using OMS.ViewModels.Core.OrderAllocation.Messages;
+using OMS.ViewModels.Core.Services.MLI;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
+using OMS.ViewModels.ItemReceipt.Edit.MarkerWizard;
+using OMS.ViewModels.ItemReceipt.List;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
+using AvailabilityWindowHelpers = OMS.ViewModels.Core.Utils.AvailabilityWindowHelpers;
+using CloseActions = OMS.ViewModels.Core.Base.CloseActions;
+using PartialReceiveItemDto = OMS.ViewModels.ItemReceipt.Edit.PartialReceiveItemDto;
+using ApiResponse = OMS.Server.ApiResponse;
+using DependencyLocator = OMS.Views.Core.Locators.DependencyLocator;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Utils.PriceDetails.PriceDetailsPanel;
+using OMS.Quoting;
+using OMS.ViewModels.Collections;
+using OMS.ViewModels.Core.Base.OrderReceiving.OrderReceivingInventoryScanner;
+using OMS.ViewModels.Core.Base.OrderReceiving.OrderReceivingInventoryScanner.Interfaces;
+using OMS.ViewModels.Core.Base.Predefaults;
+using OMS.ViewModels.Core.Collections;
+using OMS.ViewModels.Core.Data.Predefaults;
+using OMS.ViewModels.Core.Enums.FieldPredefaults;
+using OMS.ViewModels.Core.Interfaces.Messages.OrderAllocation;
+using OMS.ViewModels.Core.ItemPriceDetails;
+using OMS.ViewModels.Core.Messages.OrderAllocation;
+using OMS.ViewModels.Core.Utils.CurrencySimpleHelper;
+using OMS.ViewModels.Core.ViewModelCoordinator.Message;
+using OMS.ViewModels.Core.ViewModelCoordinator.Message.Messages.OrderAllocation;
+using OMS.ViewModels.Core.ViewModelCoordinator.Message.Requests;
+using OMS.ViewModels.Helpers.AlwaysFilterCondition;
+using OMS.ViewModels.Item.ScanLogHistory.DetailedPanels;
+using OMS.ViewModels.Item.Vendor.VendorPriceHistory.DetailedPanels;
+using OMS.ViewModels.ItemReceipt.Edit.Commands;
+using OMS.ViewModels.Transaction;
+using OMS.ViewModels.Warehouse.Locations;
+using OMS.ViewModels.Core.Utils;
+using OMS.ViewModels.Core.Data;
+using OMS.Domain.Models.ItemReceipt.Extra;
+using OMS.Models.Shared.BomAction;
+using OMS.Models.Shared.Extensions;
+
+namespace OMS.ViewModels.ItemReceipt.Edit
+{
+    public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Domain.Models.ItemReceipt.ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel
+    {
+        /// <summary>
+        /// Emailing the report is enabled under the same condition as saving.
+        /// </summary>
+        public AsyncDelegateCommand<BaseChildControl> EmailReportCommand => GetAsyncCommand(() => EmailReportCommand, EmailReport, CanSave);
+        public DelegateCommand ShowItemMarkerWizardCommand => GetCommand(() => ShowItemMarkerWizardCommand, ShowItemMarkerWizard, CanShowItemMarkerWizard);
+        /// <summary>
+        /// Lot and serial numbers can be opened in edit, view and new modes alike.
+        /// </summary>
+        public DelegateCommand OpenLotSerialNumbersCommand => GetCommand(() => OpenLotSerialNumbersCommand, OpenLotSerialNumbers, () => EditMode || IsView || IsNew);
+        public SimpleAsyncDelegateCommand UploadLotSerialNumbersCommand => GetAsyncCommand(() => UploadLotSerialNumbersCommand, UploadSerialNumbers);
+        public DelegateCommand OpenItemWarehouseInfoCommand => GetCommand(() => OpenItemWarehouseInfoCommand, OpenItemWarehouseInfo, CanOpenItemWarehouseInfo);
+
+        private bool _serialNumberEnabled;
+        public bool SerialNumberEnabled
+        {
+            get => _serialNumberEnabled;
+            set => SetProperty(() => SerialNumberEnabled, ref _serialNumberEnabled, value);
+        }
+
+        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
+
+        public OrderChecklistDto OrderChecklist
+        {
+            get => Model.OrderChecklist;
+            set
+            {
+                // IsChanged is raised only when the value really changes, so assigning the same
+                // checklist leaves the receipt clean.
+                if (SetProperty(() => OrderChecklist, () => Model.OrderChecklist, value))
+                    IsChanged = true;
+            }
+        }
+
+        private ObservableRangeCollection<OrderChecklistDto> _checklists;
+
+        public ObservableRangeCollection<OrderChecklistDto> Checklists
+        {
+            get => _checklists;
+            set => SetProperty(() => Checklists, ref _checklists, value);
+        }
+
+        public IList<ActionModel> Actions { get; set; }
+
+        public bool LinkItemDescriptionToVendor { get; set; }
+        public bool AutomateLinkingItemDescriptionToVendor { get; set; }
+
+        private bool _selectAll;
+        public bool SelectAll
+        {
+            get => _selectAll;
+            set
+            {
+                // Placeholder rows are never selected. Rows are updated only when the flag
+                // actually changes, so setting the same value again does not undo per-row choices.
+                if (SetProperty(() => SelectAll, ref _selectAll, value))
+                    Items.Where(x => !x.IsEmptyItem).ForEach(x => x.Selected = value);
+            }
+        }
+
+        private bool _usePallets;
+        public bool UsePallets
+        {
+            get => _usePallets;
+            set => SetProperty(() => UsePallets, ref _usePallets, value);
+        }
+
+        private string _searchQuery;
+        public string SearchQuery
+        {
+            get => _searchQuery;
+            set
+            {
+                // The view refresh runs without being awaited. Quick typing can start several
+                // refreshes, and they may finish in any order.
+                if (SetProperty(() => SearchQuery, ref _searchQuery, value))
+                {
+                    RefreshView().Forget();
+                }
+            }
+        }
+
+        private bool _showOnlyAttentionItems;
+
+        public bool ShowOnlyAttentionItems
+        {
+            get => _showOnlyAttentionItems;
+            set
+            {
+                // Changing this filter refreshes the view without awaiting it, like the search
+                // query.
+                if (SetProperty(() => ShowOnlyAttentionItems, ref _showOnlyAttentionItems, value))
+                {
+                    RefreshView().Forget();
+                }
+            }
+        }
+
+        private bool _excludeZeroItems;
+        public bool ExcludeZeroItems
+        {
+            get => _excludeZeroItems;
+            set
+            {
+                // Changing this filter refreshes the view without awaiting it, like the search
+                // query.
+                if (SetProperty(() => ExcludeZeroItems, ref _excludeZeroItems, value))
+                {
+                    RefreshView().Forget();
+                }
+            }
+        }
+
+        private bool _useCartons;
+        public bool UseCartons
+        {
+            get => _useCartons;
+            set => SetProperty(() => UseCartons, ref _useCartons, value);
+        }
+
+        public bool AutomaticallyRoundUpQty { get; set; }
+
+        private SellingItemModel _selectedSearchItem;
+
+        public SellingItemModel SelectedSearchItem
+        {
+            get => _selectedSearchItem;
+            set
+            {
+                if (SetProperty(() => SelectedSearchItem, ref _selectedSearchItem, value) && value != null)
+                {
+                    // The new row is built as a placeholder and its SelectedItem is filled from
+                    // the search pick. Search picks only add rows, so a null selection adds
+                    // nothing.
+                    var emptyItem = DependencyLocatorBase.DependencyContainer.Resolve<ItemReceiptItemViewModel>();
+                    emptyItem.ParentViewModel = this;
+                    emptyItem.IsEmptyItem = true;
+                    // The item cannot be changed on receipts from production or transfer, or in
+                    // view mode.
+                    emptyItem.CanChangeItem = !Model.FromProduction && !IsView && !Model.FromTransfer;
+                    // ReSharper disable once MethodHasAsyncOverload
+                    emptyItem.Initialize().Forget();
+                    emptyItem.SelectedItem = value;
+                    // An empty placeholder row must already be in Items. The new row goes just
+                    // before it, so the placeholder stays after the added rows.
+                    var emptyItemIndex = Items.IndexOf(Items.FirstOrDefault(x => x.IsEmptyItem));
+                    Items.Insert(emptyItemIndex, emptyItem);
+                }
+            }
+        }
+
+        public bool CanShowAllocation { get; set; }
+
+        public bool HasLinkedSaleOrders => Model.HasLinkedSaleOrders;
+        
+        public ItemReceiptParamModel ItemReceiptParamModel { get; private set; }
+
+        public ItemReceiptPartialReceivePanelViewModel PartialReceivePanel { get; private set; }
+
+        public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }
+
+        public DeleteItemReceiptPanelViewModel DeleteItemReceiptPanelViewModel { get; private set; }
+
+        public ItemReceiptConvertToDraftPanelViewModel ConvertToDraftPanelViewModel { get; private set; }
+
+        public bool FromProduction => Model.FromProduction;
+
+        public bool HasProductionSchedulingItems => Model.HasProductionSchedulingItems;
+
+        public ItemReceiptPriceDetailsPanelViewModel PriceDetailsPanelViewModel { get; private set; }
+
+        public ScanItemsDetailedPanelViewModel ScanItemsDetailedPanelViewModel { get; private set; }
+
+        public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
+
+        public ItemReceiptActionsManagerPanelViewModel ItemReceiptActionsManagerPanelViewModel { get; private set; }
+        
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+        
+        /// <summary>
+        /// This panel is resolved once, when the view model is created, and kept for its lifetime.
+        /// </summary>
+        public SaleOrderMarkerWizardPanelViewModel SaleOrderMarkerWizardPanelViewModel { get; } = DependencyLocator.Current.GetInstance<SaleOrderMarkerWizardPanelViewModel>();
+
+        public ItemReceiptItemWarehouseInfoDetailedPanelViewModel ItemReceiptItemWarehouseInfoDetailedPanelViewModel { get; private set; }
+
+        private ObservableCollection<InventoryLocationDto> _locations;
+
+        public ObservableCollection<InventoryLocationDto> Locations
+        {
+            get => _locations;
+            set => SetProperty(() => Locations, ref _locations, value);
+        }
+
+        private InventoryLocationDto _selectedLocation;
+
+        public InventoryLocationDto SelectedLocation
+        {
+            get => _selectedLocation;
+            set
+            {
+                // Setting null leaves the rows' locations as they are. A non-null location is
+                // pushed to every selected real row and overwrites any location set on it.
+                if (SetProperty(() => SelectedLocation, ref _selectedLocation, value) && SelectedLocation != null)
+                {
+                    foreach (var item in OrderItems.Where(x => x.Selected && !x.IsEmptyItem))
+                    {
+                        item.SelectedLocation = SelectedLocation;
+                    }
+                }
+            }
+        }
+
+        private ICollectionView _itemsView;
+        public ICollectionView ItemsView
+        {
+            get => _itemsView;
+            set => SetProperty(() => ItemsView, ref _itemsView, value);
+        }
+
+        /// <summary>
+        /// Items is another name for OrderItems, so assigning either replaces the same collection.
+        /// </summary>
+        public ObservableRangeCollection<ItemReceiptItemViewModel> Items
+        {
+            get => OrderItems;
+            set => OrderItems = value;
+        }
+
+        private ObservableRangeCollection<VendorListDto> _vendors;
+        public ObservableRangeCollection<VendorListDto> Vendors
+        {
+            get => _vendors;
+            set => SetProperty(() => Vendors, ref _vendors, value);
+        }
+
+        private ObservableRangeCollection<SellingItemModel> _searchItems;
+
+        public ObservableRangeCollection<SellingItemModel> SearchItems
+        {
+            get => _searchItems;
+            set => SetProperty(() => SearchItems, ref _searchItems, value);
+        }
+
+        /// <summary>
+        /// The required check is skipped while DisableVendorValidation is true.
+        /// </summary>
+        [RequiredRule(0, IsDisableValidationProperty = nameof(DisableVendorValidation))]
+        public VendorListDto SelectedVendor
+        {
+            get => Model.Vendor;
+            set
+            {
+                // A vendor change reloads vendor details and price history without awaiting them.
+                // It runs only when the value actually changes.
+                if (SetProperty(() => SelectedVendor, () => Model.Vendor, value))
+                {
+                    UpdateVendorInfo(updateVendor: true, updatePriceHistory: true).Forget();
+                }
+            }
+        }
+
+        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+
+        private ObservableRangeCollection<WarehouseDto> _warehouses;
+
+        public ObservableRangeCollection<WarehouseDto> Warehouses
+        {
+            get => _warehouses;
+            set => SetProperty(() => Warehouses, ref _warehouses, value);
+        }
+
+        private ObservableRangeCollection<WarehouseDto> _transferToWarehouses;
+
+        public ObservableRangeCollection<WarehouseDto> TransferToWarehouses
+        {
+            get => _transferToWarehouses;
+            set => SetProperty(() => TransferToWarehouses, ref _transferToWarehouses, value);
+        }
+
+        public bool CanChangeShipTo => Model.CanChangeShipTo;
+
+        /// <summary>
+        /// Equivalent to Model.Id.HasValue || CanChangeShipTo. It is true for a saved receipt or
+        /// when ship-to can change, and then the required rule on Warehouse is skipped. Only an
+        /// unsaved receipt whose ship-to is fixed must have a warehouse.
+        /// </summary>
+        public bool IsSelectedWarehouseDisabled => !(!Model.Id.HasValue && !CanChangeShipTo);
+
+        private bool _useConsignment;
+        public bool UseConsignment
+        {
+            get => _useConsignment;
+            set => SetProperty(() => UseConsignment, ref _useConsignment, value);
+        }
+
+        [RequiredRule(0, IsDisableValidationProperty = nameof(IsSelectedWarehouseDisabled))]
+        public WarehouseDto Warehouse
+        {
+            get => Model.Warehouse;
+            set
+            {
+                if (SetProperty(() => Warehouse, () => Model.Warehouse, value))
+                {
+                    // The shipping address is rebuilt from the new warehouse and replaces whatever
+                    // was entered before.
+                    OrderShippingAddress = _addressMapper.CopyFromWarehouse(Warehouse, BusinessObjectType.Warehouse, OrderShippingAddress);
+                    IsChanged = true;
+                    // Locations reload without being awaited, so Locations may still hold the
+                    // previous warehouse's entries for a while.
+                    UpdateInventoryLocations().Forget();
+
+                    // TransferToWarehouse's rule compares it with this warehouse, so it is checked
+                    // again whenever the order warehouse changes.
+                    this.Validate(() => TransferToWarehouse);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fails when the transfer target matches the order warehouse.
+        /// </summary>
+        [ActionRule(nameof(ValidateTransferToWarehouse), ErrorMessage = "Cannot be the same as order store")]
+        public WarehouseDto TransferToWarehouse
+        {
+            get => Model.TransferToWarehouse;
+            set => SetProperty(() => TransferToWarehouse, () => Model.TransferToWarehouse, value);
+        }
+
+        public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
+
+        [ActionRule(0, nameof(ValidateShippingAddress))]
+        public OrderAddressDto OrderShippingAddress
+        {
+            get => Model.OrderShippingAddress;
+            set
+            {
+                // IsChanged is raised only on a real change. The warehouse setter also assigns
+                // through here, so a warehouse change marks the receipt changed as well.
+                if (SetProperty(() => OrderShippingAddress, () => Model.OrderShippingAddress, value))
+                    IsChanged = true;
+            }
+        }
+
+        public OrderAddressDto CustomerBillingAddress
+        {
+            get => Model.CustomerBillingAddress;
+            set
+            {
+                // IsChanged is raised only when the value really changes.
+                if (SetProperty(() => CustomerBillingAddress, () => Model.CustomerBillingAddress, value))
+                    IsChanged = true;
+            }
+        }
+
+        public PaymentTermDto PaymentTerm
+        {
+            get => Model.PaymentTerm;
+            set
+            {
+                // IsChanged is raised only when the value really changes.
+                if (SetProperty(() => PaymentTerm, () => Model.PaymentTerm, value))
+                    IsChanged = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,585 @@
+using System.Collections.ObjectModel;
+using System.Windows;
+using MireDex.Client.Commands;
+using MireDex.Client.Validation;
+using Flurl;
+using OMS.BarcodeScanner;
+using OMS.Client.Data;
+using OMS.DesktopGateway.WinAPI.Sounds;
+using OMS.Domain.Models.ItemReceipt;
+using OMS.Domain.Models.Payment.Order.Common;
+using OMS.Domain.Models.ProductionRequest;
+using OMS.Domain.Models.Quoting.Enums;
+using OMS.Domain.Models.Receptions;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Transfer;
+using OMS.Managers.Base.Interface.ItemReceipt;
+using OMS.Managers.Base.Interface.Scanner;
+using OMS.Managers.Base.Models.SignalRHub.ItemReceipt;
+using OMS.Managers.Base.Models.Transfer;
+using OMS.ProductionRequestReports;
+using OMS.Quoting.Models.Validation.Core;
+using OMS.ReceptionReports;
+using OMS.Remote.Shared.Audit.AddressInterfaces;
+using OMS.Reports;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Resources;
+using OMS.TransferReports;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.PrintedDocument;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Library.Items;
+using OMS.ViewModels.Core.Messages;
+using OMS.Models.Shared.Address.Rule;
+using OMS.Models.Shared.Constants;
+using OMS.Models.Shared.CustomerConsolidation.InvoiceSettings;
+using OMS.Models.Shared.Dictionaries.Currency;
+using OMS.Models.Shared.Dictionaries.Packing;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Forwarder;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.ScanLogHistory;
+using OMS.Models.Shared.VendorFreightRules;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.View.Core.Extensions;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.ItemReceipt.Edit.Commands;
+using OMS.ViewModels.ItemReceipt.Edit.Commands.CommandParameters;
+using OMS.ViewModels.Payment.Order.Edit.Refund;
+using OMS.ViewModels.Validation.ItemReceipt;
+using OMS.ViewModels.Library.ItemsAlias.Edit.Commands;
+using OMS.ViewModels.Library.Items.Edit.Commands;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.ViewModels.Core.Base.Order.DimensionGroupItems;
+using OMS.ViewModels.Core.AttachFiles.Operators;
+using OMS.Models.Shared.AttachFile;
+using OMS.ViewModels.Models.Shared.Payment.Order.Base;
+using OMS.ViewModels.Payment.Order.Edit.Commands;
+using OMS.ViewModels.Models.Library.Warehouse;
+using OMS.Domain.Models.Measurements.Provider;
+using OMS.ViewModels.Core.Base.Interfaces.Measurements.Core;
+using Microsoft.VisualStudio.Threading;
+using OMS.ViewModels.Core.Base.Interfaces.Files;
+using OMS.Shared.Common.Models.Files;
+using OMS.Shared.Common.ValueConverters.Files;
+using OMS.Domain.Models.Base.InventoryStatus;
+using OMS.ViewModels.Core.Library.Warehouse.Edit.EnhancedPickUpLocation;
+using MireDex.Client.Extensions;
+using OMS.Models.Shared.Item.ItemsAlias;
+using OMS.Models.Shared.Warehouse.EnhancedPickUpLocation;
+using OMS.ViewModels.Core.Base.Operators;
+using OMS.ViewModels.Core.Library.Item_Receipts.ItemReceiptReceiving;
+using OMS.Domain.Models.ContainerLoadOrder;
+using OMS.ViewModels.Core.Base.Operators.ItemReceiptReceiving.Queue.SourceItemReceipt;
+using OMS.ViewModels.ItemReceipt.Edit.Base.Items;
+using OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReceiving.ItemReceiptQueue.SourceItemReceipt;
+using OMS.Models.Shared.Item.Item;
+using OMS.ViewModels.Core.Library.Items.Barcode.Fnsku;
+using OMS.ViewModels.Model.Library.Items;
+using OMS.ViewModels.Core.Base.Order.Promotions.Models.Core;
+using OMS.ViewModels.Dialogs.MarkerItemsWizardDetailedPanel.GroupEdit.Base;
+using OMS.ViewModels.ItemReceipt.Edit.Items;
+using OMS.Shared.Common.Enums.Dimension;
+using OMS.ViewModels.Models.Dictionary.Dimension;
+using OMS.ViewModels.ItemReceipt.Edit.DimensionGroupItems;
+using OMS.ViewModels.ItemReceipt.Edit.DimensionGroupItems.IndividualEdit;
+using OMS.ViewModels.ItemReceipt.Edit.ItemSubstitution;
+using OMS.ViewModels.Core.Base.Order.ItemSubstitution;
+using OMS.ViewModels.Models.ItemReceipt;
+using OMS.ViewModels.Core.Support;
+using OMS.ViewModels.ItemReceipt.Edit.DimensionGroupItems.GroupEdit;
+using OMS.ViewModels.Core.Views.ItemSubstitution.ParentWarehouseItemSubstitution;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.ItemReceipt.Edit.WarehouseInventory;
+using OMS.ViewModels.Core.Library.Vendor.Support;
+using OMS.ViewModels.Core.Views.ParentWarehouseItemSubstitution;
+using OMS.Shared.Common.Enums.Library.ParentWarehouseItemSubstitution;
+using OMS.ViewModels.Library.ParentWarehouseItemSubstitution.Edit.Commands;
+using OMS.Managers.Base.Interface.SmsTwilio;
+using OMS.Models.Shared.SmsTwilio.SmsTwilioTemplate;
+using OMS.ViewModels.Core.Library.SmsTwilio.SmsTwilioTemplate.Edit;
+using MireDex.Commands.Core;
+using OMS.ViewModels.Library.Items.Models.Barcode;
+using OMS.ViewModels.Model.OrderItem.Sorting;
+using OMS.ViewModels.DetailPickOrder.Edit.Pallet;
+using OMS.ViewModels.Core.Base.Interfaces.Managers;
+using OMS.ViewModels.Core.Library.Warehouse.Edit;
+using OMS.ViewModels.Dialogs.Tracking.CreateTrackingByReceiptingAtVendor.Models;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Interfaces.Order.ForItemReceipt;
+using OMS.ViewModels.Core.Library.Customers;
+using OMS.ViewModels.Core.Library.Item_Receipts.ItemReceiptReceiving.ItemReceiptQueue;
+using OMS.ViewModels.Core.ScanInputHistory;
+using OMS.ViewModels.DetailPickOrder.Edit.Item;
+using OMS.ViewModels.DetailPickOrder.Edit.Sorting;
+using OMS.ViewModels.DetailPickOrder.Models;
+using OMS.ViewModels.ItemReceipt.Edit.Courier;
+using OMS.ViewModels.ItemReceipt.Edit.Pallet;
+using OMS.ViewModels.ItemReceipt.More.Container;
+using OMS.ViewModels.ItemReceipt.MoreInfoPanel;
+using OMS.ViewModels.Library.ItemReceipt;
+using OMS.ViewModels.Library.Item_Receipts.Models;
+using OMS.ViewModels.Library.Item_Receipts.VendorReceiving.Previous;
+using OMS.ViewModels.Library.OrderCommon;
+using OMS.ViewModels.Library.Receptions;
+using OMS.ViewModels.Library.Shared.Vendor;
+using OMS.ViewModels.Library.Vendor.Edit;
+using OMS.ViewModels.Library.VendorQuote;
+using OMS.ViewModels.Marking.EditItem;
+using OMS.ViewModels.Marking.Fields;
+using OMS.ViewModels.Marking.Fields.ItemWizard;
+using OMS.ViewModels.Marking.Items;
+using OMS.ViewModels.Marking.ItemStep;
+using OMS.ViewModels.Marking.Labels;
+using OMS.ViewModels.Marking.RuleGroup;
+using OMS.ViewModels.Model.Auction;
+using OMS.ViewModels.Model.Library.Item;
+using OMS.ViewModels.Model.Library.Item_Receipts.Models;
+using OMS.ViewModels.Model.Shared.Quoting.Enums;
+using OMS.ViewModels.Quoting.Edit.Common.Calc.Models.ShippingContainer;
+using OMS.ViewModels.Shipping.Models;
+using OMS.Models.Shared.Folder;
+using OMS.Models.Shared.ViewParams;
+using OMS.ViewModels.Quoting.Edit.Display.Pallet;
+using OMS.ViewModels.Quoting.Edit.Preferences;
+using OMS.ViewModels.Quoting.Edit.Shipment;
+using OMS.ViewModels.Core.Library.Integrations.Higherup;
+using OMS.Managers.Base.Interface.Signature;
+using OMS.Managers.Base.Models.Signature;
+using OMS.ViewModels.Core.Signature;
+using OMS.ViewModels.Core.Library.Customers.Base;
+using OMS.ViewModels.Core.Marking.Base;
+using OMS.ViewModels.Library.Carrier.Edit;
+using OMS.Managers.Base.Interface.ContainerLoadOrder;
+using OMS.ViewModels.Library.Items.Edit.Commands.CommandParameters;
+using OMS.Managers.Base.Interface.Packaging;
+using OMS.Managers.Base.Interface.Packaging.Models;
+using OMS.ViewModels.Core.Library.Items.Barcode;
+using OMS.ViewModels.Library.Items.Edit.DimensionAttributes;
+using OMS.ViewModels.Core.Library.Dictionary.Packaging;
+using OMS.ViewModels.Core.Library.Items.Edit.StandardCost;
+using OMS.ViewModels.Quoting.Edit.Shipping.Containers;
+using OMS.ViewModels.ItemReceipt.Edit.Items.Sorting;
+using OMS.ViewModels.Core.Library.Customers.Edit;
+using OMS.ViewModels.ItemReceipt.Validation;
+using OMS.ViewModels.Library.Vendor.Edit.FreightRules.GenerateByVendorFreightRules;
+using OMS.ViewModels.Core.Library.PaymentMethod.Edit;
+using OMS.ViewModels.Library.Shared.KitItem.Edit;
+using OMS.ViewModels.Ordering.BillOforderSuggestions;
+using OMS.ViewModels.Ordering.CheckedByReceiver;
+using OMS.ViewModels.Quoting.Edit.Tracking;
+using OMS.Domain.Models.Library.Item;
+using OMS.Domain.Models.Quoting.Scan;
+using OMS.Domain.Models.Transfer.Enums;
+using OMS.Managers.Base.Interface.Dimension;
+
+namespace OMS.ViewModels.ItemReceipt.Edit
+{
+    public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<
+            Domain.Models.ItemReceipt.ItemReceiptModel, Domain.Models.ItemReceipt.ItemReceiptItemModel,
+            ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder,
+        IAskAndQuickSaveViewModel<Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel
+    {
+        private async Task MarkerDetailedPanelSaveInternal(ItemMarkerWizardResultModel model)
+        {
+            var sellingIds = model.Items
+                .Where(x => x.Id.HasValue)
+                .Select(c => c.Id.Value)
+                .Distinct()
+                .ToList();
+
+            // An empty result returns before any deletion. An edited group therefore keeps all its
+            // lines even when the wizard returns none with an id, and row numbers and totals are
+            // not refreshed.
+            if (sellingIds.Count == 0)
+            {
+                return;
+            }
+            
+            // Items are loaded with the receiving-line unit of measure and the receipt's vendor
+            // and warehouse. Either of the last two may be null when not yet chosen.
+            var items =
+                await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+                {
+                    Ids = sellingIds,
+                    UomType = UnitOfMeasureBusinessObjectType.ReceivingRequestsLine,
+                    VendorId = SelectedVendor?.Id,
+                    WarehouseId = Warehouse?.Id
+                });
+            
+            // A set, non-empty identifier means the wizard edited the group around that line.
+            // Otherwise every result is added as new groups.
+            if (model.ItemUniqueIdentifier != null && model.ItemUniqueIdentifier.Value != Guid.Empty)
+            {
+                var changedItem = OrderItems.FirstOrDefault(x => x.Model.UniqueIdentifier.Equals(model.ItemUniqueIdentifier));
+                if (changedItem != null)
+                {
+                    var groupItems = GetDimensionGroupItems(changedItem);
+
+                    // Lines whose item is no longer in the wizard result are deleted and dropped
+                    // from the working list. This keeps them out of the quantity update below and
+                    // stops them being the insert anchor.
+                    var forRemove = groupItems
+                        .Where(x => model.Items.All(c => c.Id != x.SelectedItem.Id)).ToList();
+
+                    if (forRemove.Any())
+                    {
+                        DeleteItems(forRemove);
+                        groupItems = groupItems.Except(forRemove).ToList();
+                    }
+
+                    var newModels = new List<ItemReceiptItemViewModel>();
+
+                    foreach (var itemModel in model.Items)
+                    {
+                        // An item already in the group only takes the new quantity, so no second
+                        // line is created for the same item.
+                        var existModel = groupItems.FirstOrDefault(x => x.SelectedItem.Id == itemModel.Id);
+                        if (existModel != null)
+                        {
+                            existModel.ReceivedQty = itemModel.Qty;
+                            continue;
+                        }
+
+                        // Null when the load did not return this id; the line is then added with
+                        // no selected item.
+                        var currentSelectedItem = items.FirstOrDefault(x => x.Id == itemModel.Id);
+                        var dimensionGroupItem = DependencyLocatorBase.Initialize<ItemReceiptItemViewModel>();
+                        dimensionGroupItem.ParentViewModel = this;
+                        dimensionGroupItem.IsEmptyItem = true;
+                        // Lines from production or transfer, and all lines in view mode, cannot
+                        // have their item changed.
+                        dimensionGroupItem.CanChangeItem = !Model.FromProduction && !IsView && !Model.FromTransfer;
+                        // Initialize is not awaited, so the properties below are set without
+                        // waiting for it to finish.
+                        dimensionGroupItem.Initialize().Forget();
+                        dimensionGroupItem.SelectedItem = currentSelectedItem;
+                        dimensionGroupItem.ReceivedQty = itemModel.Qty;
+                        dimensionGroupItem.IsDimensionGroupItem = true;
+                        newModels.Add(dimensionGroupItem);
+                    }
+
+                    // New lines go directly after the last remaining line of the group, so the
+                    // group stays contiguous in OrderItems.
+                    var lastGroupItem = groupItems.LastOrDefault();
+                    var index = OrderItems.IndexOf(lastGroupItem);
+                    OrderItems.InsertRange(newModels, index + 1);
+
+                    groupItems.AddRange(newModels);
+
+                    // Only one subtotal per group: every flag is cleared, then the last line, old
+                    // or new, gets it.
+                    foreach (var orderItem in groupItems.Where(x => x.IsSubtotal))
+                    {
+                        orderItem.IsSubtotal = false;
+                    }
+
+                    var lastOrderItem = groupItems.LastOrDefault();
+                    if (lastOrderItem != null)
+                    {
+                        lastOrderItem.IsSubtotal = true;
+                    }
+                }
+            }
+            else
+            {
+                // Each OtherDimensionsGroup value becomes its own block, with a header line and a
+                // subtotal on its last line.
+                var newModels = model.Items.GroupBy(x => x.OtherDimensionsGroup);
+
+                foreach (var newModel in newModels)
+                {
+                    var viewModels = new List<ItemReceiptItemViewModel>();
+
+                    foreach (var itemModel in newModel)
+                    {
+                        var currentSelectedItem = items.FirstOrDefault(x => x.Id == itemModel.Id);
+                        
+                        var dimensionGroupItem = DependencyLocatorBase.Initialize<ItemReceiptItemViewModel>();
+                        dimensionGroupItem.ParentViewModel = this;
+                        dimensionGroupItem.IsEmptyItem = true;
+                        dimensionGroupItem.CanChangeItem = !Model.FromProduction && !IsView && !Model.FromTransfer;
+                        dimensionGroupItem.Initialize().Forget();
+                        dimensionGroupItem.SelectedItem = currentSelectedItem;
+                        dimensionGroupItem.ReceivedQty = itemModel.Qty;
+                        dimensionGroupItem.IsDimensionGroupItem = true;
+                        viewModels.Add(dimensionGroupItem);
+                    }
+                    
+                    // Blocks go in front of the first empty entry line so that line stays below
+                    // the added items. Without one, they are appended.
+                    var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+
+                    if (emptyItem == null)
+                    {
+                        OrderItems.AddRange(viewModels);
+                    }
+                    else
+                    {
+                        var index = OrderItems.IndexOf(emptyItem);
+                        OrderItems.InsertRange(viewModels, index);
+                    }
+
+                    var firstModel = viewModels.FirstOrDefault();
+                    if (firstModel != null)
+                    {
+                        // The header is keyed by this block's group value. The subtotal is marked
+                        // only when the block has at least one line.
+                        await InsertHeaderLine(firstModel, newModel.Key);
+
+                        viewModels.Last().IsSubtotal = true;
+                    }
+                }
+            }
+            
+            // Both branches change the line list, so numbering and totals are refreshed once here.
+            UpdateRowNumbers();
+            UpdateTotal();
+        }
+
+        private void OpenLotSerialNumbers()
+        {
+            // The drop-ship postfix is removed so the search uses the base receipt number. The
+            // parameter has to be set before the dialog is shown.
+            ViewParams[ViewParamKeys.ItemReceiptNumber] = Model.Number.Replace(NumberHelper.DropShipPostfix, string.Empty);
+            _navigationExplorer.ShowSearchSerialNumbersDialog();
+        }
+        private async Task UploadSerialNumbers()
+        {
+            await _uploadSerialNumbersManager.UploadAsync();
+            // Values are saved at once, and the cache cleared, only for a receipt that already has
+            // an Id. For an unsaved receipt they stay in the manager until SaveSerialNumbersAsync
+            // runs. The success message appears in both cases.
+            if (_uploadSerialNumbersManager.HasValues())
+            {
+                if (Model.Id.HasValue)
+                {
+                    await _uploadSerialNumbersManager.SaveAsync();
+                    _uploadSerialNumbersManager.CleanCache();
+                }
+
+                _messageDialog.Show(Dictionary.m_SuccessfullyUploaded, MessageType.Info);
+            }
+        }
+
+
+        /// <summary>
+        /// Saves any uploaded values still held by the manager; does nothing when there are none.
+        /// </summary>
+        private async Task SaveSerialNumbersAsync()
+        {
+            if (_uploadSerialNumbersManager.HasValues())
+            {
+                await _uploadSerialNumbersManager.SaveAsync();
+            }
+        }
+        
+        /// <summary>
+        /// Returns true to go on and false only when the user cancels. The question is asked only
+        /// with a container load order where some line's ContainerLoadOrderQty exceeds its
+        /// ReceivedQty, e.g. 10 loaded against 8 received.
+        /// </summary>
+        private bool SkipNotSupportPartialReceivingOnSlt()
+        {
+            if (HasContainerLoadOrder && Items.Any(x => x.ContainerLoadOrderQty > x.ReceivedQty))
+            {
+                if (_messageDialog.Show(Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Question, MessageBoxButton.OKCancel) ==
+                    MessageBoxResult.Cancel)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Applies one scan log to the packing rows. A negative scan only lowers an existing row
+        /// and never creates one. A zero scan with no matching row changes nothing.
+        /// </summary>
+        private void TryUpdatePackingItems(ItemReceiptItemViewModel orderItem, ScanExceptionDto log, PalletListDto pallet)
+        {
+            var packingItem = PackingItems.FirstOrDefault(x => FindExistingPackingItem(x, log, orderItem.Model.UniqueIdentifier));
+
+            if (packingItem == null && log.ScannedQty < 0)
+            {
+                return;
+            }
+
+            if (packingItem == null)
+            {
+                if (log.ScannedQty > 0)
+                {
+                    packingItem = new ItemReceiptPackingItemDto
+                    {
+                        UniqueIdentifier = Guid.NewGuid(),
+                        Pallet = pallet,
+                        Qty = log.ScannedQty,
+                        QtyCasePack = log.QtyCasePack,
+                        CasePack = log.CasePack,
+                        OrderItemId = orderItem.Model.Id,
+                        OrderItemUniqueIdentifier = orderItem.Model.UniqueIdentifier,
+                        ExpirationDate = log.ExpirationDate,
+                        InventoryLocation = log.Location
+                    };
+
+                    PackingItems.Add(packingItem);
+                }
+            }
+            else
+            {
+                packingItem.Qty += log.ScannedQty;
+            }
+
+            if (packingItem != null)
+            {
+                // A row that reaches zero is removed rather than kept, so 5 plus a scan of -5
+                // deletes it. Any other row gets its case count recomputed.
+                if (packingItem.Qty != 0)
+                {
+                    RecalculatePackingItem(packingItem);
+                }
+                else
+                {
+                    PackingItems.Remove(packingItem);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A row matches only when UniqueIdentifier, location, pallet, expiry and case-pack size
+        /// all agree. Two nulls count as equal, so a row without a location matches a log without
+        /// one. The freight packing id is used in place of the pallet id when it is present.
+        /// </summary>
+        private bool FindExistingPackingItem(ItemReceiptPackingItemDto packingItem, ScanExceptionDto scanLog, Guid? uniqueIdentifier)
+        {
+            return packingItem.UniqueIdentifier == uniqueIdentifier &&
+                   packingItem.InventoryLocation?.Id == scanLog.Location?.Id &&
+                   ((packingItem.FreightPacking?.Id ?? packingItem.Pallet?.Id) == scanLog.PalletId) &&
+                   packingItem.ExpirationDate == scanLog.ExpirationDate &&
+                   packingItem.QtyCasePack == scanLog.QtyCasePack;
+        }
+
+        /// <summary>
+        /// CasePack is derived from Qty and overwrites the value copied from the scan. For example,
+        /// Qty 24 with QtyCasePack 6 gives CasePack 4. Without QtyCasePack the stored value is left
+        /// as it is.
+        /// </summary>
+        private void RecalculatePackingItem(ItemReceiptPackingItemDto packingItem)
+        {
+            if (packingItem.QtyCasePack.HasValue)
+            {
+                packingItem.CasePack = packingItem.Qty / packingItem.QtyCasePack.Value;
+            }
+        }
+
+        /// <summary>
+        /// Valid when there is no transfer target, or the target differs from the receipt's own
+        /// warehouse.
+        /// </summary>
+        private bool ValidateTransferToWarehouse()
+        {
+            return TransferToWarehouse is null || TransferToWarehouse.Id != Warehouse?.Id;
+        }
+
+        private void OpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
+        {
+            CheckItemLocationsInfo(itemViewModel);
+            ItemReceiptItemWarehouseInfoDetailedPanelViewModel.Show(itemViewModel);
+        }
+
+        private bool CanOpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
+        {
+            if (itemViewModel is null)
+            {
+                return false;
+            }
+
+            // Opens only for a line with unreceived sale-order quantity entries and a positive
+            // received quantity. A null list counts as empty.
+            if ((itemViewModel.Model.NotReceivedSaleOrderQtyInfo?.Count ?? 0) > 0 && itemViewModel.ReceivedQty > 0)
+            {
+                return true;
+            }
+
+            return false;
+        }
+        
+        private bool ValidateShippingAddress()
+        {
+            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, true);
+        }
+
+        public AttachFilesListViewModel AttachFilesList { get; set; }
+
+        public override BusinessObjectType BusinessObjectType => BusinessObjectType.ItemReceipt;
+
+        #region Commands
+        public DelegateCommand ShowAllocationCommand => GetCommand(() => this.ShowAllocationCommand, ShowAllocation);
+
+        /// <summary>
+        /// Enabled only while the receipt has linked sale orders.
+        /// </summary>
+        public DelegateCommand ShowPriceDetailsCommand => GetCommand(
+            () => this.ShowPriceDetailsCommand,
+            ShowPriceDetails,
+            () => this.HasLinkedSaleOrders);
+
+        public DelegateCommand AttachFilesCommand => GetCommand(() => this.AttachFilesCommand, AttachFiles);
+        
+        /// <summary>
+        /// Available only in drop-ship mode.
+        /// </summary>
+        public SimpleAsyncDelegateCommand SetLastPriceCommand =>
+            GetAsyncCommand(() => SetLastPriceCommand, SetLastPrice, () => this.IsDropShipMode);
+        
+        /// <summary>
+        /// These commands take the id of the document to open, which may be null.
+        /// </summary>
+        public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
+        public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
+        public DelegateCommand OpenVendorQuoteCommand => GetCommand<DelegateCommand, long?>(() => OpenVendorQuoteCommand, OpenVendorQuote);
+        #endregion
+
+        public IList<ItemPriceHistoryDto> PriceHistory
+        {
+            get => _priceHistory;
+            set => SetProperty(() => PriceHistory, ref _priceHistory, value);
+        }
+
+        public bool IsPriceHistoryLoading
+        {
+            get => _isPriceHistoryLoading;
+            set => SetProperty(() => IsPriceHistoryLoading, ref _isPriceHistoryLoading, value);
+        }
+
+        public bool NoOtherPriceHistory
+        {
+            get => _noOtherPriceHistory;
+            set => SetProperty(() => NoOtherPriceHistory, ref _noOtherPriceHistory, value);
+        }
+
+        public bool NoCurrentPriceHistory
+        {
+            get => _noCurrentPriceHistory;
+            set => SetProperty(() => NoCurrentPriceHistory, ref _noCurrentPriceHistory, value);
+        }
+
+        public ObservableCollection<ItemPriceHistoryDto> OtherPriceHistory
+        {
+            get => _otherPriceHistory;
+            set => SetProperty(() => OtherPriceHistory, ref _otherPriceHistory, value);
+        }
+
+        public ObservableCollection<ItemPriceHistoryDto> CurrentPriceHistory
+        {
+            get => _currentPriceHistory;
+            set => SetProperty(() => CurrentPriceHistory, ref _currentPriceHistory, value);
+        }
+    }
+}

@@ -1,0 +1,890 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Grid;
+using MireDex.CodeIdTemplate.Core.Common.Extensions.Xml;
+using Microsoft.VisualStudio.Threading;
+using NLog;
+using NLog.Targets;
+using OMS.Client.Data;
+using OMS.Resources.Properties;
+using OMS.Core.Base.Helpers;
+using OMS.Core.Base.Interfaces.ApplicationInformation;
+using OMS.Core.Helpers;
+using OMS.Core.Helpers.Extensions;
+using OMS.Core.Interfaces.PriceManagement;
+using OMS.Core.Resources.Const;
+using OMS.CashRegister;
+using OMS.Domain.Models.CashRegister.Order;
+using OMS.Domain.Models.CashRegister.Order.Enums;
+using OMS.Domain.Models.ECommerce.Order;
+using OMS.Domain.Models.ECommerce.Order.Enums;
+using OMS.ECommerce.Shared.Order.Domain;
+using OMS.Exceptions;
+using OMS.Helpers;
+using OMS.Helpers.ItemReceipt;
+using OMS.Helpers.ItemReceipt.TotalCostUpdates.Types;
+using OMS.Helpers.Payment;
+using OMS.Helpers.Report;
+using OMS.Logger.Manager;
+using OMS.Measurements.Interfaces.MeasurementsApi;
+using OMS.Measurements.Sizes;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.CashRegister.Payment;
+using OMS.Models.Shared.CashRegisterManagement.Specific;
+using OMS.Models.Shared.ECommerce.Orders.Specific;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Schedule.Audit.AuditRun;
+using System.ComponentModel.DataAnnotations;
+using OMS.Models.Shared.Embroidery.Logo;
+using OMS.Models.Shared.Enum;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.Models.Shared.Item.Adjustment;
+using OMS.Models.Shared.ItemAttribute;
+using OMS.Models.Shared.ItemTransfer;
+using OMS.Models.Shared.ItemReceipt;
+using OMS.Models.Shared.ItemReceipt.BarcodeLabel;
+using OMS.Models.Shared.ItemReceipt.ProductionLabel;
+using OMS.Models.Shared.JobTicket;
+using OMS.Models.Shared.History;
+using OMS.Models.Shared.Order.QcInspection;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.Payments;
+using OMS.Models.Shared.PrintReportSettings.Specific;
+using OMS.Models.Shared.SerialNumber;
+using OMS.Models.Shared.Service.Order.Specific;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.Settings.General;
+using OMS.Models.Shared.Supplier;
+using OMS.Models.Shared.Supplier.Registration;
+using OMS.Models.Shared.SupplierCreditMemo.Item;
+using OMS.Models.Shared.TaxRateAuthorities.Manage;
+using OMS.Models.Shared.TaxRateAuthorities.Specific;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.Warehouse.Cell;
+using OMS.Models.Shared.Warehouse.Filter;
+using OMS.Navigation;
+using OMS.Navigation.Enum;
+using OMS.Navigation.Interfaces;
+using OMS.Navigation.OrderPanel;
+using OMS.Reports.Client;
+using OMS.Reports.Client.IReportsClient;
+using OMS.Reports.Models.Report.ReportBuilder;
+using OMS.Reports.Module;
+using OMS.Reports.Module.Client;
+using OMS.Reports.Module.Client.ReportBuilder;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Services.ViewModels;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Core.Behaviors;
+using OMS.ViewModels.Core.Behaviors.Order;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Actions;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Common;
+using OMS.ViewModels.Core.CustomData.Elements;
+using OMS.ViewModels.Core.CustomData;
+using OMS.ViewModels.Core.Element;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Interfaces.FormBuilder;
+using OMS.ViewModels.Core.Interfaces.Reports;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Management;
+using OMS.ViewModels.Core.ManagingCollection;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Core.MouseEvent;
+using OMS.ViewModels.Core.Notifications;
+using OMS.ViewModels.Core.Notifications.Order;
+using OMS.ViewModels.Core.ParallelTasks.Base;
+using OMS.ViewModels.Core.Predefines;
+using OMS.ViewModels.Core.Report.Common;
+using OMS.ViewModels.Core.Reports;
+using OMS.ViewModels.Core.Scanning.BluetoothDevice;
+using OMS.ViewModels.Core.Shared;
+using OMS.ViewModels.Core.Shared.Factories;
+using OMS.ViewModels.Core.Shared.Filter;
+using OMS.ViewModels.Core.Shared.ParallelTasks;
+using OMS.ViewModels.Core.Utils.Dialogs.Adapters;
+using OMS.ViewModels.Core.Validators;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.ItemReceipt.Edit.ActionsPanel;
+using OMS.ViewModels.ItemReceipt.Edit.Helpers;
+using OMS.ViewModels.ItemReceipt.Edit.Managers;
+using OMS.View.Core.Enum;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls;
+using OMS.View.Core.UserControls.Base;
+using OMS.Domain.Models.ItemReceipt;
+using OMS.Models.Schedule.Audit.Run;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.AutoComplete;
+using OMS.Domain.Models.CustomData;
+using OMS.Domain.Models.Company;
+using OMS.Domain.Models.CustomData.Editable;
+using OMS.Domain.Models.Enum;
+using OMS.Domain.Models.Enum.Types;
+using OMS.Domain.Models.Features;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Filter.General;
+using OMS.Domain.Models.Item.Adjustment;
+using OMS.Domain.Models.JobTicket.Item;
+using OMS.Domain.Models.ItemReceipt.Common;
+using OMS.Domain.Models.ItemReceipt.Common.Comparer;
+using OMS.Domain.Models.ItemReceipt.Group;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.Payment.Transactions;
+using OMS.Domain.Models.SerialNumber;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Settings.General;
+using OMS.Domain.Models.Warehouse;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Option.Catalog.Shared;
+using OMS.ECommerce.Models.Order;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Auth;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Notified.Order;
+using OMS.Remote.Services.OrderItem;
+using OMS.Remote.Services.Tax;
+using OMS.Remote.Services.ItemReceipt;
+using OMS.Navigation.Model.Shared;
+using OMS.View;
+using OMS.Domain.Models.Filter.Cache;
+using OMS.Helpers.Item;
+using OMS.Models.Shared.ApplicationInformationManagement;
+using OMS.Models.Shared.ECommerce.Channel;
+using OMS.Models.Shared.ECommerce.Settings.SourceData.Shopify.Specific;
+using OMS.Models.Shared.Invenotory.Specific;
+using OMS.Models.Shared.Inventory;
+using OMS.Models.Shared.ItemReceiptCreditMemo;
+using OMS.Models.Shared.ItemReceiptCreditMemo.Item;
+using OMS.Models.Shared.ItemReceiptCreditMemo.Specific;
+using OMS.Models.Shared.Payment.Transactions;
+using OMS.Models.Shared.PrintReportSettings;
+using OMS.Models.Shared.ReportImages.Specific;
+using OMS.Models.Shared.Reports.Specific;
+using OMS.Models.Shared.Service.Received;
+using OMS.Models.Shared.Service.Request;
+using OMS.Models.Shared.Service.Receive;
+using OMS.Models.Shared.Settings.WorkloadManagement.Specific;
+using OMS.Models.Shared.SupplierInvoice;
+using OMS.Models.Shared.SupplierInvoice.Item;
+using OMS.Models.Shared.SupplierInvoice.Item.Specific;
+using OMS.Models.Shared.TaxAgency;
+using OMS.Navigation.Base;
+using OMS.Navigation.Enums;
+using OMS.Shared.Common;
+using OMS.Utils;
+using OMS.Utils.EventHandlers;
+using OMS.Utils.Extensions;
+using OMS.Utils.Messages;
+using OMS.Utils.Others;
+using OMS.Utils.Serialization;
+using OMS.Utils.Serialization.Prism;
+using OMS.View.Core.Messages;
+using OMS.View.Core.Utils.Messages;
+using OMS.View.Core.Views.ModelView;
+using OMS.View.Core.Views.ModelView.Base;
+using OMS.View.Core.Views.ModelView.PrintReport;
+using OMS.View.Core.Views.ServiceLocator;
+using OMS.View.Core.Views.ServiceLocator.Extensions;
+using OMS.ViewModels.Core.Behaviors.Base;
+using OMS.ViewModels.Core.Behaviors.Order.Item;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.QcInspection;
+using OMS.ViewModels.Core.Shared.Common;
+using OMS.CashRegister.BaseManagers;
+using OMS.CashRegister.RepairTicket;
+using OMS.CashRegister.Service;
+using OMS.CashRegister.ServiceOrder;
+using OMS.CashRegister.ServiceOrder.Specific;
+using OMS.CashRegister.Specific;
+using OMS.Domain.Models.EntityChangeHistory;
+using OMS.Domain.Models.Order.Config;
+using OMS.Domain.Models.RepairTicket.Item;
+using OMS.Domain.Models.ServiceOrder.Item;
+using OMS.ECommerce.Shared.Order;
+using OMS.ECommerce.Shared.Order.Decorators;
+using OMS.ECommerce.Shared.Order.Vendor.Shopify;
+using OMS.Helpers.Handlers.Order.DataSet;
+using OMS.Helpers.Item.ItemImageManage;
+using OMS.Helpers.Orders;
+using OMS.Helpers.Orders.History.EventHandlers;
+using OMS.Helpers.Printing;
+using OMS.Managers;
+using OMS.Managers.Orders.Holders;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Common.MenusAndToolbars;
+using OMS.Models.Shared.Dictionaries.Tag;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Base;
+using OMS.Models.Shared.Order.Item;
+using OMS.Models.Shared.Service.Received.Item;
+using OMS.Navigation.Interfaces.ModelView;
+using OMS.Option.Catalog.Managers;
+using OMS.Option.Catalog.Normalizers;
+using OMS.Option.Catalog.WizardStep;
+using OMS.Option.Catalog.WizardStep.Base;
+using OMS.Option.Catalog.WizardStep.Extensions;
+using OMS.Quoting;
+using OMS.Resources;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.Specific;
+using OMS.ViewModels.Core.Context;
+using OMS.ViewModels.Core.Extensions.Order;
+using OMS.ViewModels.Core.ManagingCollection.Order;
+using OMS.ViewModels.Core.Notifications.Base;
+using OMS.ViewModels.Core.Printing;
+using OMS.ViewModels.Core.Report;
+using OMS.ViewModels.Core.Services;
+using OMS.ViewModels.Core.Shared.Detailed.Base;
+using OMS.ViewModels.Core.Utils.Dialogs;
+using OMS.ViewModels.CreditMemo;
+using OMS.ViewModels.ECommerce.Settings;
+using OMS.ViewModels.ItemReceiptCreditMemo.Edit.Managers;
+using OMS.ViewModels.ItemReceiptCreditMemo.Invoice;
+using OMS.ViewModels.Order.Manager;
+using OMS.ViewModels.Order.Search;
+using OMS.ViewModels.Order.Settings;
+using OMS.ViewModels.Provider;
+using OMS.ViewModels.Service.Edit;
+using OMS.ViewModels.Service.Edit.Managers;
+using OMS.ViewModels.ServiceOrder.Common;
+using OMS.ViewModels.ServiceRequest.Edit;
+using OMS.ViewModels.ServiceRequest.Search;
+using OMS.ViewModels.Settings.InventoryManagement.Audit.Managers;
+using OMS.ViewModels.Settings.Reports.PrintReportSettings.PrintQueueSettings;
+using OMS.ViewModels.Supplier;
+using OMS.ViewModels.SupplierCreditMemo.Edit.Managers;
+using OMS.ViewModels.SupplierCreditMemo.Search;
+using OMS.ViewModels.SupplierInvoice;
+using OMS.ViewModels.Utils.Filter;
+using OMS.CashRegister.Constants;
+using OMS.CashRegister.Shared.Order.Agency;
+using OMS.CashRegister.Shared.Order.Request;
+using OMS.Client.Common.Enums;
+using OMS.Domain.Base;
+using OMS.Domain.Models.CashRegister.Order.Checkout;
+using OMS.Domain.Models.CashRegister.Order.Locations;
+using OMS.Domain.Models.CashRegister.Order.PriceOverrideModels;
+using OMS.Domain.Models.CountryModel;
+using OMS.Domain.Models.Dictionaries.Brand;
+using OMS.Domain.Models.Dictionaries.FindAndReplace;
+using OMS.Domain.Models.Dictionaries.OrderChecklist;
+using OMS.Domain.Models.Dictionaries.ServiceCategory;
+using OMS.Domain.Models.ECommerce.Order.Items;
+using OMS.Domain.Models.ECommerce.Payment;
+using OMS.Domain.Models.Editable;
+using OMS.Domain.Models.Item.Query;
+using OMS.Domain.Models.ItemReceipt.Details;
+using OMS.Domain.Models.OrderScheduleBinding;
+using OMS.Domain.Models.Payment;
+using OMS.Domain.Models.ReportImages;
+using OMS.Domain.Models.Scheduler;
+using OMS.Domain.Models.ServiceOrder;
+using OMS.Domain.Models.ServiceOrder.Common;
+using OMS.Domain.Models.Shipping;
+using OMS.Domain.Models.Supplier;
+using OMS.Managers.ImageManage.Common.Models;
+using OMS.Measurements.Interfaces.Measurements;
+using OMS.Measurements.Sizes.BaseModels;
+using OMS.Models.Schedule.Orders;
+using OMS.Models.Shared.Base.Photo;
+using OMS.Models.Shared.ECommerce.Order;
+using OMS.Models.Shared.ECommerce.Order.Enums;
+using OMS.Models.Shared.ECommerce.Order.Models;
+using OMS.Models.Shared.ECommerce.OrderAutomationManager;
+using OMS.Models.Shared.ECommerce.OrderCancellation;
+using OMS.Models.Shared.ECommerce.OrderCreation.Base;
+using OMS.Models.Shared.ECommerce.Settings.Shopify;
+using OMS.Models.Shared.ECommerce.SourceDataModels.Shared;
+using OMS.Models.Shared.ECommerce.SourceDataModels.Shared.Fields;
+using OMS.Models.Shared.ECommerce.SourceDataModels.Shared.OrderItems;
+using OMS.Models.Shared.ItemReceipt.Extensions;
+using OMS.Models.Shared.ItemReceipt.ProductionLabel.Specific;
+using OMS.Models.Shared.ItemReceipt.Type;
+using OMS.Models.Shared.SerialNumber.Item;
+using OMS.Models.Shared.Settings.FormBuilder;
+using OMS.Models.Shared.Settings.FormBuilder.Abstract;
+using OMS.Models.Shared.Settings.FormBuilder.Specific;
+using OMS.Navigation.Helpers;
+using OMS.Option.Catalog.Shared.WizardStep;
+using OMS.Option.Catalog.Shared.WizardStep.Abstract;
+using OMS.Shipping.Common.Resources;
+using OMS.View.Core.Resources;
+using OMS.View.Core.UserControls.Base.Buttons;
+using OMS.ViewModels.Core.Base.Order.OrderItemList;
+using OMS.ViewModels.Core.CustomData.Modes.AddEdit;
+using OMS.ViewModels.Core.Extensions.Notifications;
+using OMS.ViewModels.Core.Scanning.Printer;
+using OMS.ViewModels.Core.Scanning.UsbDevice;
+using OMS.ViewModels.Core.Settings;
+using OMS.ViewModels.Core.Shared.Detailed;
+using OMS.ViewModels.Core.UserControl.Models;
+using OMS.ViewModels.Core.Utils;
+using OMS.ViewModels.Core.Utils.Dialogs.Base;
+using OMS.ViewModels.Core.Utils.Dialogs.Messages;
+using OMS.ViewModels.Item.DetailedPanels.Product3D;
+using OMS.ViewModels.Item.FlipImageValidator;
+using OMS.ViewModels.Item.Grids;
+using OMS.ViewModels.ItemReceipt.Edit.Actions;
+using OMS.ViewModels.ItemReceipt.Edit.Managers.Base;
+using OMS.ViewModels.ItemReceipt.Edit.Managers.Savers;
+using OMS.ViewModels.ItemReceipt.Managers.Loaders;
+using OMS.ViewModels.QcInspection;
+using OMS.ViewModels.Sales.Tag;
+using OMS.ViewModels.Service.Common;
+using OMS.ViewModels.ServiceOrder.Edit;
+using OMS.ViewModels.ServiceOrder.Edit.Managers;
+using OMS.ViewModels.ServiceRequest.Common;
+using OMS.ViewModels.ServiceRequest.Edit.Base;
+using OMS.ViewModels.ServiceRequest.Edit.Managers;
+using OMS.ViewModels.Utils.Filter.Base;
+using OMS.ViewModels.Utils.Filter.Grids;
+using OMS.Domain.Models.Scheduler.Grids;
+
+namespace OMS.ViewModels.ItemReceipt.Edit
+{
+    public partial class ItemReceiptViewModel :
+        BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>,
+        IOrderViewModel,
+        IHandleEscOrder,
+        IAskAndQuickSaveViewModel<ItemReceiptModel>,
+        IContainsMarkerDetailedPanel
+    {
+        private bool ShowCasePerPalletColumn()
+        {
+            // The column shows only when cartons are in use and the form builder selects
+            // CasePerPallet for display. Missing settings count as hidden.
+            var value = _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions
+                ?.Any(x => x.Type == DisplaySelectorType.CasePerPallet) ?? false;
+            
+            return UseCartons && value;
+        }
+
+        private bool ShowNumOfPalletsColumn()
+        {
+            // Same rule as the case-per-pallet column, read from the NumOfPallets setting.
+            var value = _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions
+                ?.Any(x => x.Type == DisplaySelectorType.CasePerPallet) ?? false;
+            
+            return UseCartons && value;
+        }
+
+        private bool ShowAreaColumn()
+        {
+            // The Area feature must be on before the form builder's DisplayOnUi flag is consulted.
+            // A missing setting hides the column.
+            if (!ShowArea)
+            {
+                return false;
+            }
+            
+            return _formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemReceipt?.Area?.DisplayOnUi ?? false;
+        }
+
+        private bool ShowBrandColumn()
+        {
+            return UseBrands;
+        }
+
+        private bool ShowCategoryColumn()
+        {
+            return UseCategories;
+        }
+
+        private bool ShowChannelColumn()
+        {
+            return CanShowChannels;
+        }
+
+        private bool CanDeleteItems()
+        {
+            // Ticked rows take priority over the focused row. When at least one row is ticked, the
+            // focused row is ignored entirely.
+            if (Items?.Any(x => x.Selected) ?? false)
+            {
+                var selected = Items.Where(x => x.Selected).ToList();
+
+                // A selection made only of group sub-items cannot be deleted. Sub-items mixed with
+                // other rows fall through to the per-row CanDelete check below.
+                if (selected.All(s => s is ItemReceiptGroupSubItemViewModel))
+                {
+                    return false;
+                }
+
+                return selected.All(s => s.CanDelete());
+            }
+
+            if (SelectedItem == null || SelectedItem.IsEmptyItem || Items == null)
+            {
+                return false;
+            }
+
+            // Reached only when nothing is ticked, so the check falls back to the single focused
+            // row. Sub-items and group footers are never deletable on their own, and empty
+            // placeholder rows are excluded because they hold no item.
+            return !SelectedOrderItem.IsEmptyItem && SelectedItem is not ItemReceiptGroupSubItemViewModel 
+                && SelectedOrderItem is not ItemReceiptGroupFooterItemViewModel && SelectedItem.CanDelete();
+        }
+        
+        private void DeleteItems(IList<ItemReceiptItemViewModel> selectedOrderItems = null)
+        {
+            // An explicit list from the caller wins over the ticked rows. The fallback builds a
+            // fresh list, so adding the focused row below never alters Items.
+            var selected = selectedOrderItems ?? Items.Where(x => x.Selected).ToList();
+
+            // With nothing ticked, the focused row is deleted instead, unless it is the empty
+            // placeholder row. A caller-supplied empty list also gets this fallback, which adds to
+            // the caller's list.
+            if (selected.Count == 0 && SelectedOrderItem != null && !SelectedOrderItem.IsEmptyItem)
+            {
+                selected.Add(SelectedOrderItem);
+            }
+
+            foreach (var model in selected)
+            {
+                DeleteItem(model);
+            }
+
+            // Row numbers and totals are recomputed once after the whole batch rather than per
+            // row. This keeps numbering contiguous and the total matching the remaining lines.
+            UpdateRowNumbers();
+
+            UpdateTotal();
+        }
+
+        #region Methods definition
+
+        #region Refresh methods
+
+        protected override async Task RefreshDataInternal(bool externalRefresh = false)
+        {
+            await RefreshInternal();
+        }
+
+        #endregion
+
+        #region Search methods
+
+        private async Task<bool> SearchWarehouses(SearchFilterModel filter)
+        {
+            var warehouses = await _warehouseService.Search(filter.GetNameFilter());
+            // The result is materialised once so it is not enumerated twice, for the collection
+            // and for Any().
+            var items      = warehouses as WarehouseDto[] ?? warehouses.ToArray();
+
+            // Skip == 0 marks a new search, so the list is replaced. Later pages append to it,
+            // which lets an incremental lookup grow the same collection.
+            if (filter.Skip == 0)
+            {
+                Warehouses = new ObservableRangeCollection<WarehouseDto>(items);
+            }
+            else
+            {
+                Warehouses.AddRange(items);
+            }
+
+            // Returning false on an empty page tells the caller there is nothing more to load.
+            return items.Any();
+        }
+
+        private async Task<bool> SearchTransferToWarehouses(SearchFilterModel filter)
+        {
+            var warehouses = await _warehouseService.Search(filter.GetNameFilter());
+            var items      = warehouses as WarehouseDto[] ?? warehouses.ToArray();
+
+            // Same paging rule as SearchWarehouses, but it fills the separate transfer-to list, so
+            // the two pickers page independently.
+            if (filter.Skip == 0)
+            {
+                TransferToWarehouses = new ObservableRangeCollection<WarehouseDto>(items);
+            }
+            else
+            {
+                TransferToWarehouses.AddRange(items);
+            }
+
+            return items.Any();
+        }
+
+        private void AddNewWarehouse(string name)
+        {
+            // The typed search text is passed through ViewParams so the warehouse editor can open
+            // pre-filled with it.
+            ViewParams["AddNewSearch"] = name;
+            var result = _navigationExplorer.ShowWarehouseEdit();
+
+            // Result is null when the editor is closed without a decision. Warehouse changes only
+            // on a positive result that also carries a WarehouseDto output.
+            if (result.Result.HasValue)
+            {
+                if (result.Result.Value && result.HasOutputResult<WarehouseDto>())
+                {
+                    Warehouse = result.GetOutputResult<WarehouseDto>();
+                }
+            }
+        }
+
+        private async Task<bool> SearchPaymentTermsByName(SearchFilterModel filter)
+        {
+            var paymentTerms = await _paymentTermService.Search(filter);
+            var items        = paymentTerms as PaymentTermDto[] ?? paymentTerms.ToArray();
+
+            // Skip == 0 replaces the list, and later pages append. An empty page returns false to
+            // stop further paging.
+            if (filter.Skip == 0)
+            {
+                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(items);
+            }
+            else
+            {
+                PaymentTerms.AddRange(items);
+            }
+
+            return items.Any();
+        }
+
+        #endregion
+        
+        private async Task ExportItemBarcodes()
+        {
+            // The receipt is saved and re-initialised first, so the labels are built from
+            // persisted data rather than unsaved edits.
+            await SaveAndReload();
+            
+            var model = GetReportParamModel(isPreview: false, isQuickPrint: false);
+            // Available reports are loaded before the lookup. If no barcode label report is
+            // configured, the export silently does nothing.
+            await _itemReceiptInitManager.InitAvailableReports();
+            if (!model.ReportViewModels.TryGetValue(_itemReceiptPrintService.BarcodeLabels, out var reportViewModel))
+            {
+                return;
+            }
+
+            var report = _itemReceiptPrintService.GetItemBarcodeReport(model, _itemReceiptInitManager.PrintedLabelQty);
+            var fileModel = await _itemReceiptPrintService.GetReportFileModels(report, model.ReportOutputType);
+            // A null file model means no output was produced, and nothing is queued then.
+            if (fileModel != null)
+            {
+                var queuedReport = await _itemReceiptPrintService.GetNewPrintQueueItemModel(model, reportViewModel, fileModel);
+                AddToPrintQueueAndShowPreview(queuedReport);
+            }
+        }
+        
+        #region Report methods
+
+        private async Task<bool> SaveReport(BaseChildControl window)
+        {
+            // If the check-and-quick-save step does not succeed, true is still returned, so the
+            // caller treats the action as finished without saving a report.
+            if (!await CheckChangedAndQuickSave(skipThrowException: true))
+            {
+                return true;
+            }
+
+            var model = GetReportParamModel(isPreview: false, isQuickPrint: false);
+            // Success means SaveReport returned a non-null result.
+            return await _itemReceiptPrintService.SaveReport(model, false) != null;
+        }
+
+        private async Task<bool> QuickSaveReport(BaseChildControl window)
+        {
+            if (!await CheckChangedAndQuickSave(skipThrowException: true))
+            {
+                return true;
+            }
+
+            // Identical to SaveReport except that the parameter model is flagged for quick print.
+            var model = GetReportParamModel(isPreview: false, isQuickPrint: true);
+            return await _itemReceiptPrintService.SaveReport(model, false) != null;
+        }
+
+        private async Task<bool> PrintReport(BaseChildControl window)
+        {
+            // Saves and reloads before printing so the printed barcodes match stored data.
+            await SaveAndReload();
+        
+            var model = GetReportParamModel(isPreview: false, isQuickPrint: false);
+            await _itemReceiptInitManager.InitAvailableReports();
+            if (!model.ReportViewModels.TryGetValue(_itemReceiptPrintService.BarcodeLabels, out var reportViewModel))
+            {
+                // A missing barcode report still returns true, so the caller closes as if printing
+                // succeeded.
+                return true;
+            }
+        
+            var report = _itemReceiptPrintService.GetItemBarcodeReport(model, _itemReceiptInitManager.PrintedLabelQty);
+            var fileModel = await _itemReceiptPrintService.GetReportFileModels(report, model.ReportOutputType);
+            if (fileModel != null)
+            {
+                var queuedReport = await _itemReceiptPrintService.GetNewPrintQueueItemModel(model, reportViewModel, fileModel);
+                
+                AddToPrintQueueAndShowPreview(queuedReport);
+            }
+
+            // The save above already persisted everything, so the unsaved-changes flag is cleared
+            // even when no file was queued.
+            await NotifyHasUnsavedChangesChanged(false);
+        
+            return true;
+        }
+
+        /// <summary>
+        /// Same flow as PrintReport, but the job is queued as a quick print. The unsaved-changes
+        /// flag is cleared only when a file was actually queued.
+        /// </summary>
+        private async Task<bool> QuickPrintReport(BaseChildControl window)
+        {
+            await SaveAndReload();
+        
+            var model = GetReportParamModel(isPreview: false, isQuickPrint: true);
+            
+            await _itemReceiptInitManager.InitAvailableReports();
+            if (!model.ReportViewModels.TryGetValue(_itemReceiptPrintService.BarcodeLabels, out var reportViewModel))
+            {
+                return true;
+            }
+        
+            var report = _itemReceiptPrintService.GetItemBarcodeReport(model, _itemReceiptInitManager.PrintedLabelQty);
+            var fileModel = await _itemReceiptPrintService.GetReportFileModels(report, model.ReportOutputType);
+            if (fileModel != null)
+            {
+                var queuedReport = await _itemReceiptPrintService.GetNewPrintQueueItemModel(model, reportViewModel, fileModel);
+                AddToPrintQueueAndShowPreview(queuedReport, isQuickPrint: true);
+
+                await NotifyHasUnsavedChangesChanged(false);
+            }
+        
+            return true;
+        }
+
+        #endregion
+
+        #region Managing methods
+
+        private async Task RefreshView()
+        {
+            // The short delay lets pending collection changes settle before the grid view is
+            // re-filtered and re-sorted.
+            await Task.Delay(50);
+            ItemsView.Refresh();
+        }
+
+        private async Task<bool> SaveAndReload()
+        {
+            // The busy indicator wraps both the save and the re-init. Both are awaited in order so
+            // the reload sees the saved result.
+            Wait(true);
+
+            // The save result feeds Init, so the screen is rebuilt from what the server returned.
+            var result = await _itemReceiptSaveManager.Save(null, this, true, false);
+            await _itemReceiptInitManager.Init(this, result);
+
+            Wait(false);
+            return true;
+        }
+        
+        private async Task<bool> SaveDraft(BaseChildControl window)
+        {
+            // The draft flag is the last argument. Serial numbers are saved afterwards, whatever
+            // the draft save returned, and only the draft save decides the result.
+            var result = (await _itemReceiptSaveManager.Save(window, this, true, true)).HasValue;
+            await SaveSerialNumbersAsync();
+            
+            return result;
+        }
+
+        private async Task<bool> Delete(BaseChildControl window)
+        {
+            // Without a window nothing is deleted and false is returned.
+            if (window != null)
+            {
+                // CheckIn and Started receipts are deleted without a confirmation dialog.
+                if (OrderState == OrderStateType.CheckIn || OrderState == OrderStateType.Started)
+                {
+                    await _itemReceiptSaveManager.Delete(window);
+
+                    return true;
+                }
+
+                // Both Yes and YesQuickDelete delete the receipt. Any other answer leaves it and
+                // returns false.
+                var responseResult = await ShowDeleteDialogAsync(window);
+
+                if (responseResult.Result == ResponseResultType.Yes)
+                {
+                    await _itemReceiptSaveManager.Delete(window);
+
+                    return true;
+                }
+
+                if (responseResult.Result == ResponseResultType.YesQuickDelete)
+                {
+                    await _itemReceiptSaveManager.Delete(window);
+
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        #endregion
+
+        private void OpenChannelInfo(ItemReceiptItemViewModel model)
+        {
+            // The description shown is the one marked ShowAsDefault, or null when none is marked.
+            ItemChannelInfoDetailedPanel.Show(new ItemChannelInfoDetailedPanelModel
+            {
+                Id = model.Model.ItemId,
+                Description = model.Descriptions.FirstOrDefault(x => x.ShowAsDefault)?.Text
+            });
+        }
+
+        private async Task UpdateInventoryLocations()
+        {
+            // Default locations depend on the warehouse, so nothing is loaded until one with an Id
+            // is picked.
+            if (Warehouse?.Id == null)
+            {
+                return;
+            }
+
+            // Placeholder rows and rows whose item has no Id are skipped, because the lookup is
+            // keyed by item Id.
+            var nonEmptyItems = Items.Where(x => !x.IsEmptyItem && x.Model.Item.Id.HasValue).ToList();
+            var itemIds = nonEmptyItems.Where(x => x.Model.Item.Id.HasValue).Select(x => x.Model.Item.Id.Value).ToList();
+
+            // Only defaults for the Receive usage are requested for the current warehouse.
+            var inventoryLocations = await _inventoryLocationService.LoadDefaultByWarehouse(Warehouse.Id.Value, itemIds, InventoryLocationsUsingType.Receive);
+
+            foreach (var viewModel in nonEmptyItems)
+            {
+                // Every remaining row is overwritten. A row with no default for this warehouse
+                // gets a null location, replacing any earlier choice.
+                viewModel.SelectedLocation = inventoryLocations.FirstOrDefault(x => x.ItemId == viewModel.Model.ItemId);
+            }
+        }
+
+        private void OnItemReceiptActionsManagerPanelSaved(object sender, EventArgs e)
+        {
+            // The actions panel hands its result back through ViewParams. With no actions, nothing
+            // is recorded and no save happens.
+            var list = ViewParams.Get<IEnumerable<ActionModel>>("ActionsManagerResult")?.ToList();
+
+            if (list == null || !list.Any())
+            {
+                return;
+            }
+
+            // Iterates over a copy, so the list can change while actions are recorded.
+            foreach (var action in list.ToList())
+            {
+                var vm = Items.FirstOrDefault(x => x.Model.Id == action.ObjectId);
+
+                // Received and Updated actions capture the row's quantity before and after, with
+                // null treated as 0. Other action types are recorded unchanged.
+                if (action.Action == ActionType.Received || action.Action == ActionType.Updated)
+                {
+                    action.OriginalQty = vm.OriginalQty ?? 0m;
+                    action.NewQty      = vm.ReceivedQty ?? 0m;
+                    Actions.Add(action);
+                    continue;
+                }
+
+                Actions.Add(action);
+            }
+
+            // The save runs fire-and-forget, so this event handler returns without waiting for it.
+            Save(null).Forget();
+        }
+
+        private async Task PrintProductionLabel()
+        {
+            var model = GetReportParamModel(isPreview: false);
+            await _itemReceiptInitManager.InitAvailableReports();
+            // Production labels use the ReceiveVendorPO report. Without it configured nothing is
+            // printed.
+            if (!model.ReportViewModels.TryGetValue(_itemReceiptPrintService.ReceiveVendorPO, out var productionReportViewModel))
+            {
+                return;
+            }
+
+            var report = _itemReceiptPrintService.GetProductionLabelReport(model);
+
+            var fileModel = await _itemReceiptPrintService.GetReportFileModels(report, model.ReportOutputType);
+            // A null file model means no output, so nothing is queued.
+            if (fileModel == null)
+            {
+                return;
+            }
+
+            var queuedReport = await _itemReceiptPrintService.GetNewPrintQueueItemModel(model, productionReportViewModel, fileModel);
+            AddToPrintQueueAndShowPreview(queuedReport);
+        }
+
+        private void OpenItemQuickView(long? itemId)
+        {
+            // A row without an item Id has nothing to show, so the panel is not opened.
+            if (itemId == null)
+            {
+                return;
+            }
+            ItemQuickViewDetailedPanel.Show(itemId);
+        }
+
+        #endregion
+        
+        #region Standard Order Handler
+        
+        public async Task LoadOrderChecklistAsync(bool skipIfEmptyCategories = false)
+        {
+            // Category Ids are collected from all non-placeholder rows and de-duplicated, so each
+            // category is sent once.
+            var selectedCategories = OrderItems.Where(x => !x.IsEmptyItem && x.SelectedCategories?.Count > 0)
+                                               .SelectMany(x => x.SelectedCategories)
+                                               .Where(x => x.Id.HasValue)
+                                               .Select(x => x.Id!.Value)
+                                               .Distinct()
+                                               .ToList();
+
+            // Callers can ask to skip the lookup when no row has a category. The existing
+            // checklist is then kept rather than cleared.
+            if (skipIfEmptyCategories && !selectedCategories.Any())
+            {
+                return;
+            }
+            
+            // Both brands and categories are required for a match. Take = 1 means only the first
+            // matching checklist is used.
+            var checkLists = await _orderChecklistService.Search(new OrderChecklistFilter
+            {
+                Type = BusinessObjectType.ItemReceipt,
+                RequiredSearchByBrands = true,
+                RequiredSearchByCategories = true,
+                BrandIds = SelectedBrands?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
+                CategoryIds = selectedCategories,
+                Skip = 0,
+                Take = 1
+            });
+            
+            // OrderChecklist becomes null when nothing matches.
+            OrderChecklist = checkLists.FirstOrDefault();
+        }
+        
+        #endregion
+    }
+}

@@ -1,0 +1,727 @@
+using OMS.CashRegister;
+using OMS.Core;
+using OMS.Core.Enums.Item;
+using OMS.Domain;
+using OMS.Domain.Extensions;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.InventoryLocationTransaction;
+using OMS.Domain.Models.ItemReceipt;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Models.ExceptionHandler;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.ChartOfAccount;
+using OMS.Models.Shared.Dictionaries.FreightPacking;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Dictionaries.ReasonCode;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.Item;
+using OMS.Models.Shared.Enums.ItemReceipt;
+using OMS.Models.Shared.Enums.Vendor;
+using OMS.Models.Shared.Enums.Warehouse;
+using OMS.Models.Shared.Item.BillOfMaterials;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Party;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.TransactionDetail.TrackableTransaction;
+using OMS.Remote.Services.BillOfMaterials;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.EMail;
+using OMS.Remote.Services.ItemReceipt;
+using OMS.Remote.Services.ItemReceipt.EditModel;
+using OMS.Remote.Services.ItemWarehouseLocation;
+using OMS.Remote.Services.Packing;
+using OMS.Remote.Services.Report;
+using OMS.Remote.Services.Report.Dto;
+using OMS.Remote.Services.Settings;
+using OMS.Remote.Services.TransactionReleaseNote;
+using OMS.Remote.Services.VendorPrice;
+using OMS.Reports.Client;
+using OMS.Reports.Controls;
+using OMS.Reports.Dto;
+using OMS.Resources;
+using OMS.Shared.Common.Consts;
+using OMS.Shared.Common.Enums;
+using OMS.UnitOfMeasure;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Extensions.PrintJobLogHistory;
+using OMS.ViewModels.BillOfMaterials.BillOfMaterial.BomSelection;
+using OMS.ViewModels.BillOfMaterials.BillOfMaterial.Edit_Item.Materials;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Pagination;
+using OMS.ViewModels.Core.BaseReport;
+using OMS.ViewModels.Core.BillOfMaterial.BomSelectorPanel;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Core.Interfaces.Navigator;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Dictionaries.DefaultUnitOfMeasure;
+using OMS.ViewModels.Dictionaries.FreightPacking.Select;
+using OMS.ViewModels.Dictionaries.Warehouse.SelectHavingInventoryLocations;
+using OMS.ViewModels.Dictionaries.WarehouseLocation.WarehouseLocationSelect;
+using OMS.ViewModels.Drivers.MagneticScanPanel;
+using OMS.ViewModels.Invoice.Edit;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Manage;
+using OMS.ViewModels.ItemReceipt.Edit.Managers;
+using OMS.ViewModels.ItemReceipt.Edit.PackingItemList;
+using OMS.ViewModels.PurchaseOrder.PackingRegister;
+using OMS.ViewModels.Schedule.Production.ProductionSchedule.CreateProductionMarkeredRequestPanel.Base.Models;
+using OMS.ViewModels.Settings.Process;
+using OMS.ViewModels.TransactionDetail.CreateNewTransactionDetails;
+using OMS.ViewModels.TransactionMail;
+using OMS.View.Core.Interfaces.Navigation;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Base.Search;
+using OMS.Models.Shared.Dictionaries.OrderChecklist;
+using OMS.Client.Data;
+using OMS.Shared.Common.Extensions;
+using MireDex.Client.Commands;
+using OMS.Server.ApiResponse.Shared.Enums.Packing;
+using OMS.Remote.Services.Dictionaries.OrderChecklist;
+using OMS.Remote.Services.Settings.PrintSettings;
+using OMS.Models.Shared.Dictionaries.HandlingUnit;
+using static OMS.ViewModels.Core.Helpers.MessageDialog;
+using OMS.Models.Shared.Dictionaries.InventoryLocationTransferLocationRule;
+using OMS.Models.Shared.Packing;
+using OMS.Client.Data.Dto.InventoryLocationSummary;
+using OMS.ViewModels.Dictionaries.InventoryLocation.LocationTag.Edit;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.Models.Shared.Enums.Dictionaries.Warehouse;
+using OMS.ViewModels.Schedule.Production;
+using OMS.Models.ModelSpec;
+using OMS.Models.ModelSpec.File;
+using OMS.Resources.ModelSpec;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Models.Shared.Settings.Pdf;
+using System.Printing;
+using System.Drawing.Printing;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Domain.Models.PurchaseOrder;
+using OMS.Remote.Services.Item;
+using OMS.Models.Shared.Dictionaries.Vendor;
+using OMS.Remote.Services.Package;
+using OMS.Models.Shared.Dictionaries.Package;
+using OMS.Client.Data.Dto.ModelSpecFinishingOperation;
+using OMS.ViewModels.Dictionaries.Package.Select;
+using OMS.Models.Shared.Item.BillOfMaterials.UnitLength.Detail.Select;
+using PropertyChanged;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.Models.ClientData;
+using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Schedule.Common.ModelSpec.Files.NewStructure;
+using OMS.Models.Schedule.Common.ModelSpec.Files;
+using OMS.Utils.Keypad.Dialogs.Quantity;
+using OMS.Domain.Models.ProductionRequest;
+using OMS.ViewModels.Core.ConfirmationPopup;
+using OMS.Models.Schedule.Common;
+using OMS.Models.Schedule.Common.Handler;
+using OMS.ViewModels.ChainPrintJobLog.SelectPrintLogChainPanel;
+using OMS.ViewModels.Core.Utils;
+using OMS.Resources.ModelSpec.Messages;
+using OMS.Utils.Keypad.Dialogs.Count;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.Models.Shared.Dictionaries.MaterialHandlingUnit;
+using OMS.Models.Shared.Dictionaries.RepairTrackingCode;
+using OMS.ViewModels.Dictionaries.RepairTrackingCode.ProductionOperation.SelectWithRelation;
+using System.Security.Policy;
+using System.Runtime.InteropServices.ComTypes;
+using static OMS.Remote.Services.ItemWarehouseLocation.ItemWarehouseLocationService;
+using OMS.ViewModels.Sale.Replenishment;
+using Message = OMS.ViewModels.Core.Helpers.MessageDialog.Message;
+using CreateComponentPanelInputParams = OMS.ViewModels.Schedule.Production.ActiveJobs.ActiveJobCardPanel.CreateComponentPanel.Models.CreateComponentPanelInputParams;
+using OMS.ViewModels.Schedule.Production.ActiveJobs.ActiveJobCardPanel.CreateComponentPanel.Models;
+using OMS.Models.Shared.Dictionaries.WarehouseLocation;
+using OMS.Models.Shared.ScanLogHistory;
+using OMS.Remote.Services.Lot;
+using OMS.Remote.Services.LocationTag;
+using OMS.ViewModels.ItemReceipt.Edit.Base;
+using OMS.ViewModels.ItemReceipt.ItemWarehouseInfoPanel;
+
+namespace OMS.ViewModels.ItemReceipt.Edit
+{
+    public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
+    {
+        public AttachFilesListViewModel AttachFilesList { get; set; }
+        public override BusinessObjectType BusinessObjectType => BusinessObjectType.ItemReceipt;
+
+        /// <summary>
+        /// Serves paged checklist search. The first page (Skip 0) replaces the collection and later
+        /// pages append to it. The return value tells the pager whether this page had any rows.
+        /// </summary>
+        private async Task<bool> SearchChecklists(SearchFilterModel filter)
+        {
+            var checklists = await _orderChecklistService.Search(filter.GetNameFilter());
+
+            if (filter.Skip == 0)
+            {
+                Checklists = new ObservableRangeCollection<OrderChecklistDto>(checklists);
+            }
+            else
+            {
+                Checklists.AddRange(checklists);
+            }
+
+            return checklists.Any();
+        }
+
+        /// <summary>
+        /// Saves pending changes before emailing, so the report reflects what is stored. If the
+        /// save does not succeed, no email is sent.
+        /// </summary>
+        private async Task<bool> EmailReport(BaseChildControl window)
+        {
+            var isSuccess = await CheckChangedAndQuickSave();
+            if (!isSuccess)
+            {
+                return true;
+            }
+
+            return await EmailReport();
+        }
+
+
+        /// <summary>
+        /// A receipt with no number has nothing to report, so no email is prepared.
+        /// </summary>
+        private async Task<bool> EmailReport()
+        {
+            var documents = new List<DocumentModel>();
+
+            if (ReceiptNo == null)
+            {
+                return true;
+            }
+
+            documents.Add(new DocumentModel { DocumentId = _id, DocumentType = DocumentType.ItemReceipt, DocumentPath = string.Empty, SenderId = CurrentUser.Id, Subject = CommonResource.ItemReceiptReport + ReceiptNo });
+
+            return await ShowTransactionMailDetailedViewModel(documents);
+        }
+
+        /// <summary>
+        /// Asks only when there are unsaved changes. Even after the user answers Yes, only a draft
+        /// receipt is saved and reloaded.
+        /// </summary>
+        private async Task AskToSaveOrder()
+        {
+            if (!IsChanged)
+            {
+                return;
+            }
+
+            if (_messageDialog.Show(Dictionary.YouWantToSaveOrder, MessageType.Question, buttons: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            if (Status == ItemReceiptStatus.Draft)
+            {
+                await SaveAndReload();
+            }
+        }
+
+        /// <summary>
+        /// A null row opens the wizard with no input model. Otherwise every row in the dimension
+        /// group is passed with its received quantity. Those rows are locked when the receipt is in
+        /// view mode.
+        /// </summary>
+        private void ShowItemMarkerWizard(ItemReceiptItemViewModel purchaseOrderItemViewModel)
+        {
+            SaleOrderMarkerWizardPanelViewModel.Warehouse = Warehouse;
+
+            CreateProductionMarkeredRequestPanelInputModel inputModel = null;
+
+            if (purchaseOrderItemViewModel != null)
+            {
+                var purchaseOrderItemViewModels = GetDimensionGroupItems(purchaseOrderItemViewModel);
+
+                inputModel = new CreateProductionMarkeredRequestPanelInputModel
+                {
+                    ItemUniqueIdentifier = purchaseOrderItemViewModel.Model?.UniqueIdentifier,
+                    DimensionGroup = purchaseOrderItemViewModel.DimensionsGroup,
+                    Items = purchaseOrderItemViewModels.Select(x => new ItemMarkerWizardResultItemModel
+                    {
+                        Id = x.SelectedItem.Id,
+                        Qty = x.ReceivedQty,
+                        IsDisabled = IsView
+                    }).ToList(),
+                };
+            }
+
+            SaleOrderMarkerWizardPanelViewModel.Show(inputModel);
+        }
+
+        /// <summary>
+        /// Collects the rows that follow the given row, up to and including the first subtotal row.
+        /// Empty rows and rows with no item are skipped. If the row is not in OrderItems, IndexOf
+        /// returns -1, so the scan starts at the first row.
+        /// </summary>
+        private IList<ItemReceiptItemViewModel> GetDimensionGroupItems(ItemReceiptItemViewModel saleOrderItem)
+        {
+            var purchaseOrderItemViewModels = new List<ItemReceiptItemViewModel>();
+
+            for (var i = OrderItems.IndexOf(saleOrderItem) + 1; i < OrderItems.Count; i++)
+            {
+                var purchaseOrderItemViewModel = OrderItems[i];
+
+                if (purchaseOrderItemViewModel.IsEmptyItem || purchaseOrderItemViewModel.SelectedItem == null)
+                {
+                    continue;
+                }
+
+                purchaseOrderItemViewModels.Add(purchaseOrderItemViewModel);
+
+                if (purchaseOrderItemViewModel.IsSubtotal)
+                {
+                    break;
+                }
+            }
+
+            // The rows are returned in row-number order, not list order.
+            return purchaseOrderItemViewModels.OrderBy(x => x.RowOrderNumber).ToList();
+        }
+
+        /// <summary>
+        /// Only draft and open receipts can use the marker wizard. The row itself is not checked.
+        /// </summary>
+        private bool CanShowItemMarkerWizard(ItemReceiptItemViewModel purchaseOrderItemViewModel)
+        {
+            return Status is ItemReceiptStatus.Draft or ItemReceiptStatus.Open;
+        }
+
+        /// <summary>
+        /// The save call happens only when the manager holds uploaded serial numbers.
+        /// </summary>
+        private async Task SaveSerialNumbersAsync()
+        {
+            if (_uploadSerialNumbersManager.HasValues())
+            {
+                await _uploadSerialNumbersManager.SaveAsync();
+            }
+        }
+
+        /// <summary>
+        /// Returns true when the caller may go on. It returns false only when the user picks Cancel
+        /// on the partial-receipt warning. The warning appears only for a container-load order
+        /// where some line received less than its container-load quantity.
+        /// </summary>
+        private bool SkipNotSupportPartialReceivingOnSlt()
+        {
+            // Every line is checked. One short line is enough to raise the warning once for the
+            // whole receipt.
+            if (HasContainerLoadOrder && Items.Any(x => x.ContainerLoadOrderQty > x.ReceivedQty))
+            {
+                var result = _messageDialog.Show(Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Warning, buttons: MessageBoxButton.OKCancel);
+
+                if (result == MessageBoxResult.Cancel)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Applies one scan result to the packing list. A positive scan with no matching package
+        /// creates a new one on the given pallet. Any scan with a match adds ScannedQty to it, and
+        /// a negative ScannedQty takes quantity away. A package whose quantity reaches zero is
+        /// removed. Otherwise its case count is recalculated.
+        /// </summary>
+        private void TryUpdatePackingItems(ItemReceiptItemViewModel orderItem, ScanExceptionDto log, PalletListDto pallet)
+        {
+            var existingPackingItemDto = PackingItems.FirstOrDefault(x => FindExistingPackingItem(x, log, orderItem.Model.UniqueIdentifier));
+
+            // A negative scan with nothing to take from is ignored, so no package with a negative
+            // quantity is created.
+            if (existingPackingItemDto == null && log.ScannedQty < 0) return;
+
+            if (existingPackingItemDto == null)
+            {
+                if (log.ScannedQty > 0)
+                {
+                    existingPackingItemDto = new ItemReceiptPackingItemDto
+                    {
+                        UniqueIdentifier = Guid.NewGuid(),
+                        Pallet = pallet,
+                        Qty = log.ScannedQty,
+                        QtyCasePack = log.QtyCasePack,
+                        CasePack = log.CasePack,
+                        OrderItemId = orderItem.Model.Id,
+                        OrderItemUniqueIdentifier = orderItem.Model.UniqueIdentifier,
+                        ExpirationDate = log.ExpirationDate,
+                        InventoryLocation = log.Location
+                    };
+
+                    PackingItems.Add(existingPackingItemDto);
+                }
+            }
+            else
+            {
+                existingPackingItemDto.Qty += log.ScannedQty;
+            }
+
+            // This is reached with null when ScannedQty is zero and nothing matched. In that case
+            // there is nothing to recalculate or remove.
+            if (existingPackingItemDto == null) return;
+
+            if (existingPackingItemDto.Qty != 0)
+            {
+                RecalculatePackingItem(existingPackingItemDto);
+                return;
+            }
+
+            // Remove the item if the quantity reaches zero after decrement
+            PackingItems.Remove(existingPackingItemDto);
+        }
+
+        /// <summary>
+        /// A package matches a scan only when the identifier, location, pallet key, expiration date
+        /// and per-case quantity are all equal. A difference in any of them makes the scan go to a
+        /// separate package. Null location, expiration date and per-case values count as equal to
+        /// each other.
+        /// </summary>
+        private bool FindExistingPackingItem(ItemReceiptPackingItemDto packingItem, ScanExceptionDto scanLog, Guid? uniqueIdentifier)
+        {
+            return packingItem.UniqueIdentifier == uniqueIdentifier &&
+                packingItem.InventoryLocation?.Id == scanLog.Location?.Id &&
+                (packingItem.FreightPacking?.Id ?? packingItem.Pallet?.Id) == scanLog.PalletId &&
+                packingItem.ExpirationDate == scanLog.ExpirationDate &&
+                packingItem.QtyCasePack == scanLog.QtyCasePack;
+        }
+
+        /// <summary>
+        /// Case count is quantity divided by the per-case quantity, for example 24 / 12 gives 2.
+        /// Packages without a per-case quantity keep their case count as it is.
+        /// </summary>
+        private void RecalculatePackingItem(ItemReceiptPackingItemDto packingItem)
+        {
+            if (!packingItem.QtyCasePack.HasValue) return;
+
+            packingItem.CasePack = packingItem.Qty / packingItem.QtyCasePack.Value;
+        }
+
+        public bool UseCases { get; set; }
+        public bool UseFreight { get; set; }
+        public bool DontAutoCalculateCases { get; set; }
+
+        /// <summary>
+        /// Returns false, and creates nothing, when the line has no received quantity. Freight
+        /// packings are looked up only for the options that are switched on. A disabled option
+        /// leaves that level's FreightPacking null.
+        /// </summary>
+        public async Task<bool> AutoCalculateCases(ItemReceiptItemViewModel itemViewModel)
+        {
+            if (!itemViewModel.ReceivedQty.HasValue)
+            {
+                return false;
+            }
+
+            var freightPackingService = ServiceLocator.Current.GetInstance<FreightPackingService>();
+
+            FreightPackingDto itemFreightPacking = null, caseFreightPacking = null;
+
+            if (UseFreight || UseCases)
+            {
+                var freightPackings = await freightPackingService.Search(null, new[] { FreightPackingType.Item, FreightPackingType.Case }, null, null);
+
+                if (UseFreight)
+                {
+                    // SingleOrDefault throws if the search returns more than one packing of this
+                    // type. It gives null if there is none.
+                    itemFreightPacking = freightPackings.SingleOrDefault(x => x.Type == FreightPackingType.Item);
+                }
+
+                if (UseCases)
+                {
+                    caseFreightPacking = freightPackings.SingleOrDefault(x => x.Type == FreightPackingType.Case);
+                }
+            }
+
+            CreatePackingItems(itemViewModel, itemFreightPacking, caseFreightPacking);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Builds one item-level package that holds the whole received quantity. When the line has
+        /// both a case count and a per-case quantity, it also adds one child case package per case.
+        /// Each child points back to the item package through ParentPackingItem and has a 1-based
+        /// CaseIndex.
+        /// </summary>
+        private void CreatePackingItems(ItemReceiptItemViewModel item, FreightPackingDto itemFreightPacking, FreightPackingDto caseFreightPacking)
+        {
+            if (!item.ReceivedQty.HasValue)
+            {
+                return;
+            }
+
+            // Marks the receipt as dirty before any package is added, so new packages trigger the
+            // save prompts.
+            IsChanged = true;
+
+            var itemPackingItem = new ItemReceiptPackingItemDto
+            {
+                UniqueIdentifier = Guid.NewGuid(),
+                FreightPacking = itemFreightPacking,
+                Qty = item.ReceivedQty,
+                OrderItemId = item.Model.Id,
+                OrderItemUniqueIdentifier = item.Model.UniqueIdentifier
+            };
+
+            PackingItems.Add(itemPackingItem);
+
+            if (item.CasePack.HasValue && item.QtyCasePack.HasValue)
+            {
+                // This is the total to spread over the cases. For a cased unit of measure it is
+                // cases × per case; otherwise it is the received quantity. For example, CasePack 3
+                // and QtyCasePack 12 give 36 in a cased unit. In a non-cased unit with ReceivedQty
+                // 30, the total is 30.
+                var casePackDouble = item.IsCasedUom ? item.CasePack.Value * item.QtyCasePack.Value : item.ReceivedQty.Value;
+
+                for (var i = 0; i < item.CasePack.GetValueOrDefault(); i++)
+                {
+                    // Each case takes a full QtyCasePack until the remainder is smaller, and then
+                    // it takes the remainder. For example, 30 over 3 cases of 12 gives 12, 12 and
+                    // 6.
+                    var packingItemQty = casePackDouble > item.QtyCasePack.Value ? item.QtyCasePack.Value : casePackDouble;
+
+                    var packingItem = new ItemReceiptPackingItemDto
+                    {
+                        FreightPacking = caseFreightPacking,
+                        UniqueIdentifier = Guid.NewGuid(),
+                        Qty = packingItemQty,
+                        ParentPackingItem = itemPackingItem,
+                        OrderItemId = item.Model.Id,
+                        OrderItemUniqueIdentifier = item.Model.UniqueIdentifier,
+                        CaseIndex = i + 1
+                    };
+
+                    // The remainder has to shrink before the next case so that the case quantities
+                    // add up to the starting total.
+                    casePackDouble = casePackDouble - packingItemQty;
+
+                    PackingItems.Add(packingItem);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A receipt with no transfer target is valid. Otherwise the target must differ from the
+        /// receipt's own warehouse. When Warehouse is null, any target passes.
+        /// </summary>
+        private bool ValidateTransferToWarehouse()
+        {
+            return TransferToWarehouse != null ? TransferToWarehouse.Id != Warehouse?.Id : true;
+        }
+
+        /// <summary>
+        /// Location info for the row is checked before the panel opens, so the panel shows current
+        /// data.
+        /// </summary>
+        private void OpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
+        {
+            CheckItemLocationsInfo(itemViewModel);
+            ItemReceiptItemWarehouseInfoDetailedPanelViewModel.Show(itemViewModel);
+        }
+
+        private bool CanOpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
+        {
+            if (itemViewModel == null)
+            {
+                return false;
+            }
+
+            // Requires unfilled sale-order quantity info and a positive received quantity. A null
+            // info list or a null quantity makes the comparison false.
+            return itemViewModel.Model.NotReceivedSaleOrderQtyInfo?.Count > 0 && itemViewModel.ReceivedQty > 0;
+        }
+
+        private bool ValidateShippingAddress()
+        {
+            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, true, false);
+        }
+
+        public DelegateCommand ShowAllocationCommand => GetCommand(() => ShowAllocationCommand, ShowAllocation);
+
+        /// <summary>
+        /// Price details are enabled only when sale orders are linked.
+        /// </summary>
+        public DelegateCommand ShowPriceDetailsCommand => GetCommand(() => ShowPriceDetailsCommand, ShowPriceDetails, () => HasLinkedSaleOrders);
+        public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
+        /// <summary>
+        /// Setting the last price is enabled only in drop-ship mode.
+        /// </summary>
+        public SimpleAsyncDelegateCommand SetLastPriceCommand => GetAsyncCommand(() => SetLastPriceCommand, SetLastPrice, () => IsDropShipMode);
+
+        public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
+        public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
+        public DelegateCommand OpenVendorQuoteCommand => GetCommand<DelegateCommand, long?>(() => OpenVendorQuoteCommand, OpenVendorQuote);
+
+        public IList<ItemPriceHistoryDto> PriceHistory => _priceHistory;
+
+        public bool IsPriceHistoryLoading => _isPriceHistoryLoading;
+
+        public bool NoOtherPriceHistory => _noOtherPriceHistory;
+
+        public bool NoCurrentPriceHistory => _noCurrentPriceHistory;
+
+        public ObservableCollection<ItemPriceHistoryDto> OtherPriceHistory => _otherPriceHistory;
+
+        public ObservableCollection<ItemPriceHistoryDto> CurrentPriceHistory => _currentPriceHistory;
+
+
+        /// <summary>
+        /// Opens price history in customer mode, keyed by the row's customer, item and unit of
+        /// measure, together with the selected vendor.
+        /// </summary>
+        public void OpenCustomerPriceHistory(ItemReceiptItemViewModel selectedItem)
+        {
+            if (selectedItem == null)
+            {
+                return;
+            }
+
+
+
+            var parameters = new VendorPriceHistoryPanelInputParams
+            {
+                ItemId = selectedItem.SelectedItem?.Id,
+                UnitOfMeasureId = selectedItem.SelectedUnitOfMeasure?.Id,
+                CustomerId = selectedItem.CustomerId,
+                VendorId = SelectedVendor?.Id,
+                IsCustomerFlow = true
+            };
+
+            PriceHistoryDetailedPanelViewModel.ShowTabMode(parameters, true);
+
+        }
+
+        /// <summary>
+        /// Queued attachments are uploaded only once the receipt has an id, that is, after it has
+        /// been saved.
+        /// </summary>
+        public async Task UploadAttachedQueue(long? id)
+        {
+            if (!id.HasValue) return;
+
+            await AttachFilesList.UploadAttachedQueue(id.Value);
+        }
+
+        /// <summary>
+        /// Does nothing for an unsaved receipt, because there is no id to look up the last
+        /// allocation by.
+        /// </summary>
+        public async Task PrintAllocation(long? orderId)
+        {
+            if (!orderId.HasValue)
+            {
+                return;
+            }
+
+            await _orderReplenishmentService.GetAndPrintLastAllocation(orderId.Value, BusinessObjectType.ItemReceipt);
+        }
+
+        private void AttachFiles()
+        {
+            AttachFilesList.Show();
+        }
+
+
+        private async Task ViewItemPriceHistory()
+        {
+            if (SelectedItem == null)
+            {
+                return;
+            }
+
+            var selectedItem = SelectedItem;
+            if (selectedItem == null)
+            {
+                return;
+            }
+
+            var parameters = new VendorPriceHistoryPanelInputParams
+            {
+                ItemId = selectedItem.SelectedItem?.Id,
+                UnitOfMeasureId = selectedItem.SelectedUnitOfMeasure?.Id,
+                OrderItemId = selectedItem.SelectedItem?.Id != _previousItemLastVendor?.Id ? selectedItem.Model.Id : null,
+                VendorId = SelectedVendor?.Id,
+                EffectiveDate = ReceiptDate
+            };
+
+            // When a last purchase order exists, its id and date are added so history can be
+            // compared against that order.
+            if (LastPurchaseOrder != null)
+            {
+                parameters.PurchaseOrderId = LastPurchaseOrder.Id;
+                parameters.PurchaseOrderDate = LastPurchaseOrder.PurchaseOrderDate;
+            }
+
+            PriceHistoryDetailedPanelViewModel.ShowTabMode(parameters);
+        }
+
+        private async Task SetLastPrice()
+        {
+        }
+
+        /// <summary>
+        /// Open commands receive a nullable id from the view. A null id opens nothing.
+        /// </summary>
+        private void OpenBill(long? billId)
+        {
+            if (!billId.HasValue)
+            {
+                return;
+            }
+
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId.Value);
+        }
+
+        private void OpenPo(long? poId)
+        {
+            if (!poId.HasValue)
+            {
+                return;
+            }
+
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, poId.Value);
+        }
+
+        private void OpenVendorQuote(long? vendorQuoteId)
+        {
+            if (!vendorQuoteId.HasValue)
+            {
+                return;
+            }
+
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorQuote, vendorQuoteId.Value);
+        }
+
+        public bool ShowLocationTagSections => _showLocationTagSections;
+
+        public SimpleAsyncDelegateCommand OpenScanItemsCommand => GetAsyncCommand(() => OpenScanItemsCommand, OpenScanItems, CanOpenScanItems);
+
+        /// <summary>
+        /// Scanning stays available in every status except Closed.
+        /// </summary>
+        private bool CanOpenScanItems()
+        {
+            return Status != ItemReceiptStatus.Closed;
+        }
+
+        public SimpleAsyncDelegateCommand ShowAddLotCommand => GetAsyncCommand(() => ShowAddLotCommand, ShowAddLotInternalAsync, CanShowAddLot);
+    }
+}

@@ -1,0 +1,75 @@
+namespace OMS.ViewModels.ItemReceipt.UserDialog;
+
+/// <summary>
+/// Dialog for picking the user a receipt is for. On Apply it closes with the chosen user's Id as
+/// its result.
+/// </summary>
+public class AttentionItemReceiptUserViewModel : BaseViewModel
+{
+    private readonly UserService _userService;
+
+    private UserListItemModel _selectedUser;
+    private ObservableRangeCollection<UserListItemModel> _users;
+
+    public AttentionItemReceiptUserViewModel(NavigationManager navigationManager, Messenger messenger, ViewParams viewParams, UserService userService)
+      : base(navigationManager, messenger, viewParams)
+    {
+        _userService = userService;
+    }
+
+    //Commands
+
+    public AsyncDelegateCommand<SearchFilterModel> SearchUsersByNameCommand
+    {
+        get
+        {
+            return GetAsyncCommand(() => SearchUsersByNameCommand, SearchUsersByName);
+        }
+    }
+
+    public DelegateCommand ApplyCommand
+    {
+        get
+        {
+            return GetCommand(() => ApplyCommand, Apply, CanApply);
+        }
+    }
+
+    //Properties
+
+    public UserListItemModel SelectedUser => _selectedUser;
+
+    public ObservableRangeCollection<UserListItemModel> Users
+    {
+        get => _users;
+        set => _users = value;
+    }
+
+    //Command methods
+
+    private async Task<bool> SearchUsersByName(SearchFilterModel filter)
+    {
+        var users = await _userService.SearchByName(filter.Search);
+
+        // Each search replaces the list instead of appending, so results of an earlier search
+        // never mix with the new ones.
+        Users = new ObservableRangeCollection<UserListItemModel>(users);
+
+        // False when no user matched the search text.
+        return Users.Any();
+    }
+
+    private void Apply(BaseChildControl window)
+    {
+        // Only the Id is returned, not the whole list item.
+        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = SelectedUser?.Id });
+    }
+
+    /// <summary>
+    /// Apply stays unavailable until a user has been selected.
+    /// </summary>
+    private bool CanApply(BaseChildControl window)
+    {
+        return SelectedUser != null;
+    }
+}

@@ -1,0 +1,128 @@
+using OMS.Core.Providers;
+using OMS.Models.Shared.Enums.ItemReceipt;
+using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Remote.Services.Reports;
+using OMS.Reports.ReportDesigner;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Pallet;
+using OMS.Utils.Settings;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs;
+using System.Windows;
+
+namespace OMS.ViewModels.ItemReceipt.UserDialog;
+
+/// <summary>
+/// Lists open pallets of one warehouse, optionally limited to given orders, and keeps at most one
+/// pallet selected.
+/// </summary>
+public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewModel
+{
+    private readonly ItemReceiptService _itemReceiptService;
+    private readonly NavigationExplorer _navigationExplorer;
+    private long? _warehouseId;
+    private IList<long> _shipOrderIds;
+
+    public ReceiveByPalletDialogViewModel(IValidationManager validationManager,
+                                             ViewParams viewParams,
+                                             NavigationManager navigationManager,
+                                             Messenger messenger,
+                                             PalletService palletService,
+                                             ITransactionNavigationHelper transactionNavigationHelper,
+                                             ItemReceiptService itemReceiptService,
+                                             NavigationExplorer navigationExplorer,
+                                             MessageDialog messageDialog,
+                                             PrinterSettingManager printerSettingManager,
+                                             IReportSettingsCacheManager reportSettingsCacheManager,
+                                             CompanySettingsProvider companySettingsProvider,
+                                             CustomReportService customReportService,
+                                             ReportTypeInitializer reportTypeInitializer)
+        : base(validationManager, viewParams, navigationManager, messenger, palletService, transactionNavigationHelper, messageDialog, printerSettingManager, reportSettingsCacheManager, companySettingsProvider, customReportService, reportTypeInitializer)
+    {
+        _itemReceiptService = itemReceiptService;
+        _navigationExplorer = navigationExplorer;
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        // Starts empty so that, when no "Ids" parameter is passed, the order filter is skipped
+        // rather than reading a null list.
+        _shipOrderIds = [];
+
+        if (ViewParams.HasValue<IList<long>>("Ids"))
+        {
+            _shipOrderIds = ViewParams.Get<IList<long>>("Ids");
+        }
+
+        // Stays null when no "Warehouse" parameter is passed.
+        if (ViewParams.HasValue<long?>("Warehouse"))
+        {
+            _warehouseId = ViewParams.Get<long?>("Warehouse");
+        }
+    }
+
+    protected override async Task<bool> SearchPalletsAsync(SearchFilterModel filter)
+    {
+        var searchFilter = GetFilter(filter.Search, (int)filter.Skip, (int)filter.Take);
+
+        // Assigned after GetFilter, so the warehouse passed to this dialog replaces the
+        // WarehouseId that GetFilter sets.
+        searchFilter.WarehouseId = _warehouseId;
+        searchFilter.Status = PalletStatus.Open;
+
+        // With no order Ids, open pallets from every order in the warehouse are listed.
+        if (_shipOrderIds.Count > 0)
+        {
+            searchFilter.EntityIds = _shipOrderIds.ToList();
+            searchFilter.EntityType = BusinessObjectType.Order;
+        }
+
+        var pallets = await PalletService.Search(searchFilter);
+
+        // Skip 0 starts a fresh search and rebuilds the list; later pages are appended. For
+        // example, Skip 0 with Take 50 and then Skip 50 with Take 50 gives up to 100 rows.
+        if (filter.Skip == 0)
+        {
+            Pallets = new ObservableRangeCollection<PalletListDto>(pallets);
+        }
+        else
+        {
+            Pallets.AddRange(pallets);
+        }
+
+        // False when this page came back empty.
+        return pallets.Any();
+    }
+
+    protected override bool CanAddPallet(PalletListDto pallet)
+    {
+        // A closed pallet has already been received. The user is warned, the pending input is
+        // cleared, and the pallet is not added.
+        if (pallet.Status == PalletStatus.Closed)
+        {
+            var message = string.Format(Dictionary.PalletAlreadyReceived, pallet.Name);
+            MessageDialog.Show(message, MessageType.Warning, MessageBoxButton.OK, null);
+            Clear();
+            return false;
+        }
+        return true;
+    }
+
+    protected override void AddPallet(PalletListDto pallet, bool scanned = false)
+    {
+        // Clearing before adding keeps at most one pallet selected.
+        if (SelectedPallets.Count > 0)
+        {
+            SelectedPallets.Clear();
+        }
+
+        // Always passes false for scanned, whatever value the caller gave.
+        base.AddPallet(pallet, false);
+    }
+
+    protected override PalletFilter GetFilter(string name, int skip, int take)
+    {
+        return new PalletFilter() { Name = name, WarehouseId = WarehouseId, Skip = skip, Take = take };
+    }
+}

@@ -1,0 +1,7 @@
+namespace OMS.ViewModels.JournalEntry
+{
+    public interface IJournalEntryParentViewModel
+    {
+        bool IsInitialized { get; }
+    }
+}

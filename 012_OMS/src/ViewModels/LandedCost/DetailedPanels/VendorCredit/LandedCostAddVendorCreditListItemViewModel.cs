@@ -1,0 +1,105 @@
+using MireDex.Client.Attributes;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Models.Settings;
+using OMS.Models.Shared.VendorCredit.LandedCost;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums.Credits;
+using OMS.Shared.Common.Models;
+using OMS.Utils.Constants;
+using OMS.Utils.Converter;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Localization;
+using OMS.View.Core.Keyboard.Enums;
+using OMS.Resources.Properties;
+using OMS.View.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Settings;
+using System;
+
+namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
+{
+    /// <summary>
+    /// One vendor credit row in the add list; it exposes read-only fields from the model plus a
+    /// selection flag.
+    /// </summary>
+    public class LandedCostAddVendorCreditListItemViewModel :
+        EditViewModel<LandedCostVendorCreditOrderListItemDto>, IBaseListItemModel
+    {
+        private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+
+        private bool _selected;
+        /// <summary>
+        /// Weak reference so a row does not keep its parent list alive.
+        /// </summary>
+        private WeakReferenceEx<LandedCostAddVendorCreditListViewModel> _parentViewModel;
+
+        public LandedCostAddVendorCreditListItemViewModel(IValidationManager validationManager, ViewParams viewParams, Messenger messenger, NavigationManager navigationManager, 
+            ITransactionNavigationHelper transactionNavigationHelper) : base(validationManager, viewParams, navigationManager, messenger)
+        {
+            _transactionNavigationHelper = transactionNavigationHelper;
+        }
+
+        #region Commands
+
+        public DelegateCommand OpenLinkedDocumentCommand => GetCommand<INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Returns null once the parent has been collected.
+        /// </summary>
+        public LandedCostAddVendorCreditListViewModel ParentViewModel
+        {
+            get => _parentViewModel?.Target;
+            set => _parentViewModel = new WeakReferenceEx<LandedCostAddVendorCreditListViewModel>(value);
+        }
+
+        /// <summary>
+        /// These getters read Model on each call, so Model must be set before they are bound.
+        /// </summary>
+        public long? Id => Model.Id;
+
+        public string Number => Model.Number;
+
+        public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
+
+        public DateTime ReturnDate => Model.ReturnDate;
+
+        public string VendorName => Model.VendorName;
+
+        public VendorCreditStatus Status => Model.Status;
+
+        /// <summary>
+        /// Read-only here; a change must go through SetSelection so the change notice is raised.
+        /// </summary>
+        public bool Selected => _selected;
+
+        #endregion
+
+        #region Methods Implementation
+
+        private void OpenLinkedDocument(INameModel model)
+        {
+            // Rows without an id cannot be opened.
+            if (model == null || !model.Id.HasValue)
+                return;
+
+            _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id, null, null);
+        }
+
+        public void SetSelection(bool value)
+        {
+            _selected = value;
+            RaisePropertyChanged(() => Selected);
+        }
+
+        #endregion
+    }
+}

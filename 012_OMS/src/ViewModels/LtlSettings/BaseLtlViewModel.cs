@@ -1,0 +1,131 @@
+using OMS.Models.Shared.LtlSettings;
+using OMS.Models.Shared.Enums;
+using OMS.Shared.Common;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Utils.Helpers.Messenger;
+using MireDex.Client.Utils;
+using System.Reflection;
+
+namespace OMS.ViewModels.LtlSettings;
+
+/// <summary>
+/// Represents a Ltl Settings View Model
+/// </summary>
+public class BaseLtlViewModel<T> : ValidationViewModel where T : BaseLtlSettingsDto, new()
+{
+    private T _model;
+    private bool _wasExplicitlyCleared;
+    /// <summary>
+    /// Held weakly so this child does not keep the parent settings view model alive.
+    /// </summary>
+    private WeakReferenceEx<LtlSettingsViewModel> _parentViewModel = default!;
+
+    public BaseLtlViewModel(
+        IValidationManager validationManager,
+        NavigationManager navigationManager,
+        Messenger? messenger,
+        ViewParams viewParams)
+        : base(validationManager, navigationManager, messenger, viewParams)
+    {
+        _model = new T();
+    }
+
+    /// <summary>
+    /// A reference to the parent view model
+    /// </summary>
+    public LtlSettingsViewModel ParentViewModel
+    {
+        get => _parentViewModel.Target;
+        set => _parentViewModel = new WeakReferenceEx<LtlSettingsViewModel>(value);
+    }
+
+    public T Model => _model;
+
+    /// <summary>
+    /// Indicates whether or not the LTL settings in this property has been loaded from the server
+    /// </summary>
+    public bool WasLoadedFromServer { get; set; }
+
+    /// <summary>
+    /// Indicated whether the model was explicitly cleared of values by the user
+    /// </summary>
+    public bool WasExplicitlyCleared => _wasExplicitlyCleared && WasLoadedFromServer && IsModelBlank();
+
+    #region FedEx
+    public bool OverrideCompanyBillingSettings => Model.OverrideCompanyBillingSettings;
+    public LtlCarrierCompanyNameSource LtlCarrierCompanyNameSource => Model.LtlCarrierCompanyNameSource;
+
+    /// <summary>
+    /// These billing fields are required only while the company billing override is on.
+    /// </summary>
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? CompanyName => Model.CompanyName;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddress => Model.BillingAddress;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddressState => Model.BillingAddressState;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddressCity => Model.BillingAddressCity;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddressZipCode => Model.BillingAddressZipCode;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddressCountry => Model.BillingAddressCountry;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(OverrideCompanyBillingSettings))]
+    public string? BillingAddressPhone => Model.BillingAddressPhone;
+
+    #endregion
+
+    public bool IsValid => !HasErrors && !HasUnhandledErrors;
+
+    protected virtual void OnModelLoaded()
+    {
+    }
+
+    /// <summary>
+    /// Compares each public read/write property with a freshly built T. It returns false on the
+    /// first difference and returns true for a type with no such properties.
+    /// </summary>
+    private bool IsModelBlank()
+    {
+        // Create a fresh instance to compare against
+        var blankModel = new T();
+        
+        foreach (var property in typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        {
+            // Skip properties that can't be read or are not used
+            if (!property.CanRead || !property.CanWrite || property.Name == "WarehouseId")
+            {
+                continue;
+            }
+
+            var currentValue = property.GetValue(Model);
+            var blankValue = property.GetValue(blankModel);
+
+            // Compare values with special handling for strings
+            if (property.PropertyType == typeof(string))
+            {
+                // Null and empty strings are treated as equal. For example, a CompanyName of ""
+                // matches a blank model whose CompanyName is null.
+                currentValue = (string?)currentValue ?? string.Empty;
+                blankValue = (string?)blankValue ?? string.Empty;
+            }
+
+            // If any property doesn't match the blank model's value, it's not blank
+            if (!Equals(currentValue, blankValue))
+            {
+                return false;
+            }
+        }
+
+        return true;
+    }
+}

@@ -1,0 +1,136 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Orders;
+using OMS.ECommerce.Common.Enums;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Item;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Controls.Dialog;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.Notes;
+
+/// <summary>
+/// Dialog that loads the current order's target notes and lets staff edit one note, either passed
+/// in as text or picked from the loaded notes.
+/// </summary>
+public class OrderNoteQuickEditViewModel : EditViewModel
+{
+    private readonly SaleOrderService _saleOrderService;
+
+    private long? _id;
+
+    private OrderNoteModel _orderNote;
+
+    private TargetNoteModel _noteModel;
+
+    private string _stringNote;
+
+    public OrderNoteQuickEditViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager,
+        Messenger messenger, SaleOrderService saleOrderService)
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _saleOrderService = saleOrderService;
+    }
+    public DelegateCommand CancelDialogCommand =>
+        GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
+
+    public DelegateCommand SaveDialogCommand =>
+        GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog);
+
+    public OrderNoteModel OrderNote => _orderNote;
+
+    protected override void InitViewParamsInternal()
+    {
+        // "Id" takes precedence; "InputModel" is read only when no Id is supplied, so a passed
+        // string is ignored alongside an Id.
+        if (ViewParams.HasValue<long?>("Id"))
+        {
+            _id = ViewParams.Get<long>("Id");
+        }
+
+        else if (ViewParams.HasValue<string>("InputModel"))
+        {
+            _stringNote = ViewParams.Get<string>("InputModel");
+        }
+    }
+
+    protected override async Task<bool> InitializeInternal()
+    {
+        if (!await base.InitializeInternal())
+        {
+            return false;
+        }
+        // Notes are always fetched, even for a passed string, because saving sends this loaded
+        // model back.
+        _noteModel = await _saleOrderService.GetTargetNotes();
+        if (_stringNote != null)
+        {
+            // A passed string becomes a new external ending note with Id -1; it is not added to
+            // the fetched notes.
+            _orderNote = new OrderNoteModel
+            {
+                Id = -1,
+                DescriptionType = DescriptionType.Notes,
+                NoteReferenceType = NoteReferenceType.External,
+                NoteType = NoteType.Ending,
+                Text = _stringNote
+            };
+
+        }
+        else
+        {
+            _orderNote = GetNote();
+        }
+
+
+        return true;
+
+    }
+
+    private void CancelDialog(BaseDialogContent dialog)
+    {
+        dialog?.DialogContainer.SetResult(null);
+    }
+
+    /// <summary>
+    /// Saves the whole fetched model, not OrderNote, and closes only when the service reports
+    /// success; on failure the dialog stays open.
+    /// </summary>
+    private async void SaveDialog(BaseDialogContent dialog)
+    {
+        if (await _saleOrderService.EditTargetNote(_noteModel))
+        {
+            dialog?.DialogContainer.SetResult(OrderNote);
+        }
+    }
+
+    private OrderNoteModel GetNote()
+    {
+        OrderNoteModel note;
+
+        // An Id of -1 selects the first non-external note; any other Id, or none, selects the
+        // first external note.
+        if (_id == -1)
+        {
+            note = _noteModel.Notes?.Where(x => x.NoteReferenceType != NoteReferenceType.External)
+                .FirstOrDefault();
+        }
+        else
+        {
+            note = _noteModel.Notes?.Where(x => x.NoteReferenceType == NoteReferenceType.External).FirstOrDefault();
+        }
+
+        // Yields an empty note when nothing matches or the list is null, so OrderNote is never
+        // null after initialization.
+        return note ?? new OrderNoteModel();
+    }
+}

@@ -1,0 +1,98 @@
+namespace OMS.ViewModels.Payments.SaleOrderPayments
+{
+    using System;
+    using System.Linq.Expressions;
+
+    using Core.Attributes;
+    using Core.Base;
+    using Core.Payments.Interfaces;
+    using Core.Validation;
+
+    using MireDex.Client.Commands;
+    using MireDex.Client.Utils;
+
+    using Domain.Models.Payment;
+
+    using OMS.Shared.Common;
+    using OMS.Utils.Helpers.Messenger;
+    using OMS.ViewModels.Core.Navigation;
+    using OMS.ViewModels.Core.Utils;
+
+    /// <summary>
+    /// All payment parts should be derived from this class.
+    /// </summary>
+    public abstract class PaymentPartBaseViewModel<T> : EditViewModel<T> where T : PaymentBaseModel
+    {
+        /// <summary>
+        /// Weak link to the owning payment, so removed parts do not hold it alive.
+        /// </summary>
+        private WeakReferenceEx<IPaymentViewModel> _parentViewModel;
+
+        #region Constructor
+
+        protected PaymentPartBaseViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger)
+            : base(validationManager, viewParams, navigationManager, messenger)
+        {
+        }
+
+        #endregion
+
+        #region Internal Delegate Commands
+
+        /// <summary>
+        /// Returns RemoveItem command for the current instance.
+        /// </summary>
+        public DelegateCommand RemoveItemCommand
+        {
+            // The command is built once by GetCommand and reused; CanRemoveItem decides whether
+            // removal is enabled.
+            get { return GetCommand(() => RemoveItemCommand, () => RemoveItem(), () => CanRemoveItem()); }
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        public IPaymentViewModel ParentViewModel
+        {
+            get { return _parentViewModel?.Target; }
+            set { _parentViewModel = new WeakReferenceEx<IPaymentViewModel>(value); }
+        }
+
+        /// <summary>
+        /// Every payment part must carry an amount to pass validation.
+        /// </summary>
+        [RequiredRule(Order = 0)]
+        public decimal Amount
+        {
+            get { return Model.Amount; }
+        }
+
+        public DateTime CreateDate
+        {
+            get { return Model.CreateDate; }
+        }
+
+        public DateTime? PaymentDate
+        {
+            get { return Model.PaymentDate; }
+        }
+
+        public bool UIIgnorable
+        {
+            get { return Model.UIIgnorable; }
+        }
+
+        #endregion
+
+        #region Abstract Methods
+
+        /// <summary>
+        /// Each part type removes itself with its own parent call, such as RemoveCash or
+        /// RemoveCheck.
+        /// </summary>
+        protected abstract void RemoveItem();
+
+        #endregion
+    }
+}

@@ -1,0 +1,335 @@
+#region Using Directives
+
+using MireDex.Client.Core;
+using MireDex.Client.ViewModels.CommandExecutors;
+using MireDex.Client.ViewModels.Commands;
+using MireDex.Client.ViewModels.Invokers;
+using OMS.Api.Client.Exceptions;
+using OMS.Domain.Enums;
+using OMS.Domain.Mappings;
+using OMS.Domain.Models;
+using OMS.Domain.Models.CashRegisters;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.MerchantPayments;
+using OMS.Domain.Models.Payment;
+using OMS.Domain.Models.PosTerminals;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Security.User;
+using OMS.Domain.Models.Server;
+using OMS.Domain.Models.UserSettings;
+using OMS.Domain.Models.Warehouse;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.CreditCard;
+using OMS.Models.Shared.GiftCards;
+using OMS.Models.Shared.Merchants.Results;
+using OMS.Models.Shared.Payment;
+using OMS.Models.Shared.Payment.Merchant;
+using OMS.Models.Shared.Payment.Merchant.Results;
+using OMS.Models.Shared.SaleOrders;
+using OMS.Models.Shared.Vouchers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Merchants;
+using OMS.Remote.Services.Payments;
+using OMS.Remote.Services.UnitOfMeasures;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Helpers;
+using OMS.Utils.Extensions;
+using OMS.View.Core.Base.Dialog;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Extensions;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Base;
+using OMS.ViewModels.Payments.PaymentPriceBreakdown;
+using OMS.ViewModels.Quotes;
+using OMS.Models.Shared.ECommerceMagento;
+using OMS.Shared.Common.Interfaces.Models.Currency;
+using OMS.Models.Shared.Enums.Payment;
+using OMS.ViewModels.Core.Models;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.Client.Data.Services.DownloadData;
+using OMS.Utils;
+using OMS.Context.Managers.CashRegisters;
+using OMS.Models.Shared.Payment.Results;
+using OMS.Models.Shared.Enums.Payment.Results;
+using System.Security.Cryptography;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+using OMS.Grids.ViewModels.Infrastructure.Commands;
+using OMS.Grids.ViewModels.Infrastructure.Commands.SalesCommand;
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Models.Shared.Merchants.Results.Payments;
+using System.Collections.Concurrent;
+using System.ComponentModel.DataAnnotations;
+using OMS.Domain.SaleOrders;
+using OMS.Models.Shared.Enums.SaleOrders;
+using OMS.ViewModels.Payments.Common.ExpressionExtensions;
+using MireDex.Client.Core.LazyLoad;
+using OMS.ViewModels.Core.Base.Common.SelectorViewModels.Warehouses;
+using OMS.ViewModels.Core.Base.Common.SelectorViewModels.AccountingPeriods;
+using OMS.Grids.ViewModels.Infrastructure.Commands.PaymentsCommands;
+using OMS.Grids.ViewModels.Infrastructure.Commands.GridCommands;
+using OMS.Grids.ViewModels.Infrastructure.Commands.CommandHandler;
+using OMS.ViewModels.Core.ChartOfAccounts.SelectorViewModels;
+using OMS.ViewModels.Core.Payments.Base.Common.SelectorViewModels;
+using OMS.Utils.Caching;
+
+#endregion
+namespace OMS.ViewModels.Payments.SaleOrderPayments
+{
+    public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPaymentViewModel
+    {
+        #region Private Methods
+        /// <summary>
+        /// Refunds the entered card amount across earlier card payments, in list order, until the
+        /// amount is used up or the processor rejects one. Returns false only when the command is
+        /// already running; otherwise true, even if a refund failed part way.
+        /// </summary>
+        private async Task<bool> HandleRefundToCardDialogCommand(BaseDialogContent baseDialog)
+        {
+            try
+            {
+                // Guards against a second run while the first is still awaiting the processor,
+                // which could refund the same payment twice.
+                if (!_commandExecutionManager.CheckCommandCanExecute(nameof(RefundToCardCommand)))
+                    return false;
+
+                _commandExecutionManager.SetCommandRunning(nameof(RefundToCardCommand));
+                Wait(true);
+                // A refund is entered as a negative amount; a positive entry is flipped here so
+                // the sign flip below yields a positive total to spread over the payments.
+                if (PaymentPartShouldBeNegative && CreditCardAmount > 0)
+                    CreditCardAmount = -CreditCardAmount;
+
+                // Example: CreditCardAmount -30 gives cardsAmount 30; with payments of 20 and 50,
+                // the first gets 20 and the second 10.
+                var cardsAmount = -CreditCardAmount ?? 0;
+                foreach (var merchantPayment in AvailableToRefundMerchantPaymentModels.Where(x => x.Amount > 0))
+                {
+                    if (cardsAmount <= 0)
+                        break;
+
+                    // Takes the smaller of what is still to refund and what this payment still
+                    // holds, so no payment is refunded past its own amount.
+                    var amount = merchantPayment.Amount > cardsAmount
+                        ? cardsAmount
+                        : merchantPayment.Amount ?? 0;
+                    var orderHandler = new MerchantPaymentInitModel();
+                    if (ParentViewModel.ParentViewModel is ICustomerPaymentBasedViewModel customerPaymentViewModel)
+                        await customerPaymentViewModel.InitMerchantPaymentModel(orderHandler);
+
+                    // Asked per payment and per amount, since the processor may allow a void only
+                    // while the payment is still unsettled; otherwise it goes through as a refund.
+                    var canVoid = await _merchantPaymentService.CanVoidPayment(new MerchantPaymentCanVoidModel
+                        {
+                            Amount = amount,
+                            TransactionId = merchantPayment.MerchantPaymentInfo.TransactionId,
+                            ProviderType = merchantPayment.MerchantPaymentInfo.ProviderType,
+                            AccessSettingId = merchantPayment.MerchantPaymentInfo.AccessSettingId,
+                        });
+
+                    var model = new MerchantPaymentSaveModel
+                    {
+                        OrderInfo = orderHandler.OrderId is not null ? new NameDto()
+                        {
+                            Id = orderHandler.OrderId,
+                            Name = orderHandler.OrderNumber,
+                            BusinessObjectType = orderHandler.BusinessObjectType
+                        } : null,
+                        Amount = amount,
+                        AccessSettingId = merchantPayment.MerchantPaymentInfo.AccessSettingId,
+                        MerchantTransactionId = merchantPayment.MerchantPaymentInfo.TransactionId,
+                        ProviderType = merchantPayment.MerchantPaymentInfo.ProviderType,
+                        WarehouseId = orderHandler?.WarehouseId,
+                        CustomerId = ((IEditViewModelWithPayment)ParentViewModel).OwnerId,
+                        ReceivePaymentId = merchantPayment.ReceivePaymentId
+                    };
+
+                    MerchantOperationResult merchantOperationResult;
+                    if (!canVoid)
+                    {
+                        merchantOperationResult =
+                            await _merchantPaymentService.RefundByCustomer(model);
+                    }
+                    else
+                    {
+                        merchantOperationResult =
+                            await _merchantPaymentService.DeclineByCustomer(model);
+                    }
+
+                    // Stops at the first failure. Payments already handled keep their reduced
+                    // amounts and records, so the rest stays in CreditCardAmount after the reset
+                    // below.
+                    if (!merchantOperationResult.IsSuccess)
+                    {
+                        _messageDialog.Show(merchantOperationResult.ExternalMessage, MessageType.Error);
+                        break;
+                    }
+
+                    // Both counters drop by the requested amount, while the records below use the
+                    // amount the processor reports back.
+                    cardsAmount -= amount;
+                    merchantPayment.Amount -= amount;
+
+                    // The null-forgiving access assumes every refundable card type maps to a
+                    // refund type; an unmapped one throws here.
+                    var refundType = merchantPayment.CardType.MapToRefundType();
+                    // The processor returns a positive amount, so it is negated to store the
+                    // refund as money going out.
+                    CheckRefunds.Add(await CreateRefundModel(refundType!.Value, -merchantOperationResult.Amount,
+                        authCode: merchantOperationResult.TransactionId));
+
+
+                    // A fresh view model is resolved for each refund so each becomes its own card
+                    // row with its own processor details.
+                    var creditCard = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCreditCardViewModel>();
+                    creditCard.ParentViewModel = this;
+                    creditCard.Amount = -merchantOperationResult.Amount;
+                    creditCard.CardType = merchantPayment.CardType;
+                    creditCard.CreditCardId = merchantPayment.CreditCardId;
+                    creditCard.CreateDate = DateTime.Now;
+                    creditCard.AddedByUserName = _securityManager.CurrentUser?.FullName;
+                    creditCard.PaymentDate = PaymentPartDate;
+                    creditCard.Model.MerchantTransactionId = merchantOperationResult.TransactionId;
+                    creditCard.Model.MerchantAccessSettingId = merchantOperationResult.AccessSettingId;
+                    creditCard.Model.MerchantProviderType = merchantOperationResult.ProviderType;
+
+                    Cards.Add(creditCard);
+                    MerchantOperationInfo.Add(merchantOperationResult);
+                    // Index is one-based and is set after Add, so it matches the row's position in
+                    // Cards.
+                    creditCard.Index = Cards.IndexOf(creditCard) + 1;
+                }
+                CreditCardType = CreditCardTypes.NotSet;
+                SelectedCreditCard = null;
+                // Resets the entry to whatever is still left to refund, which decides below
+                // whether the dialog can close.
+                CreditCardAmount = AvailableAmount;
+                SelectedVendorCreditCardChartOfAccount = null;
+                PaymentPartDate = null;
+
+                UpdateTotal(false);
+
+                // Only a fully used remainder hides the panel and closes the dialog; any leftover
+                // keeps it open so the user can retry.
+                if (CreditCardAmount == 0.0M)
+                {
+                    ((IEditViewModelWithPayment)ParentViewModel).HidePaymentPanel();
+                    baseDialog?.DialogContainer.SetResult(true);
+                }
+            }
+            finally
+            {
+                // Runs even when a service call throws, so the command can run again and the busy
+                // indicator clears.
+                _commandExecutionManager.SetCommandFinished(nameof(RefundToCardCommand));
+                Wait(false);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Limits the gift card selector to the saved cards that belong to the gift cards matching
+        /// the search value.
+        /// </summary>
+        private async Task<bool> SearchHandlerGiftCard(SearchFilterModel filter)
+        {
+            var gifts = await _giftCardService.GetCustomerGiftCards(filter.Value);
+            await _dataSourceHelper.Load(this, x => x.GiftCardSelector.DataAdapter, new GridDataSourceFetchOptions()
+            {
+                AdditionalCriteria = new []
+                {
+                    new Func<SavedCreditCardDto, bool>((x)=> gifts.Select(x=> x.SavedCreditCardId).Contains(x.Id))
+                }
+            });
+
+            return true;
+        }
+
+        /// <summary>
+        /// Looks up a scanned or typed gift card number and fills the payment fields. Returns false
+        /// when the value is not a valid scan or no card matches.
+        /// </summary>
+        private async Task<bool> HandleEnterGiftCardNumberAsync(string number)
+        {
+            // An empty number clears the current card but still falls through to the scan check,
+            // which decides the return value.
+            if (string.IsNullOrEmpty(number))
+            {
+                GiftCardId = null;
+                GiftCardNumber = null;
+                GiftCardWarehouse = null;
+                GiftCardActive = false;
+            }
+
+            if (!ItemSearchHelper.CheckScanValue(number, out var barcode))
+                return false;
+
+            ScanCardFocused = false;
+            var giftCard = await _giftCardService.GetByNumber(barcode);
+            // On no match the query text is cleared and focus goes back to the scan box so the
+            // next scan can be entered at once.
+            if (giftCard is null)
+            {
+                _searchGiftCardQuery = null;
+                RaisePropertyChanged(() => SearchGiftCardQuery);
+                ScanCardFocused = true;
+                return false;
+            }
+
+            // When the card cannot cover the amount due, the offered amount is the card value
+            // minus what other gift card rows (other Index values) already take from it. Example:
+            // card 100, others 30, due 150 gives 70.
+            if (AmountDue > giftCard.Amount)
+            {
+                GiftCardAmount = (giftCard.Amount - GiftCards?.Where(x => x.Index != Index)
+                    .Sum(x => x.Amount)).GetValueOrDefault();
+            }
+            else
+            {
+                // When the card covers the amount due, the full due amount is used and other rows
+                // are not subtracted.
+                GiftCardAmount = AmountDue;
+            }
+
+            GiftCardId = giftCard.Id;
+            RaisePropertyChanged(() => GiftCardId);
+            GiftCardNumber = giftCard.Number;
+            // Balance shows the same reduced value as above, with no other rows counted as zero.
+            GiftCardBalance = giftCard.Amount - (GiftCards?.Where(x => x.Index != Index)
+                                  .Sum(x => x.Amount) ?? 0M);
+            GiftCardWarehouse = giftCard.Warehouse;
+            GiftCardActive = giftCard.Active;
+            _searchGiftCardQuery = null;
+            RaisePropertyChanged(() => SearchGiftCardQuery);
+            return true;
+        }
+
+        /// <summary>
+        /// Puts a valid scanned voucher number into the selector and opens it. Returns true even
+        /// when the scan check fails.
+        /// </summary>
+        private async Task<bool> HandleEnterVoucherNumberAsync(string number)
+        {
+            if (ItemSearchHelper.CheckScanValue(number, out var barcode))
+            {
+                VoucherSelectorViewModel.Text = barcode;
+                await VoucherSelectorViewModel.FindEditValue(barcode);
+                ShowVoucherSelector();
+            };
+
+            return true;
+        }
+        #endregion
+    }
+}

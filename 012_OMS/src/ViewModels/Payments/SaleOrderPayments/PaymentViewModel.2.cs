@@ -1,0 +1,516 @@
+using MireDex.Client.Commands;
+using Nest;
+using OMS.Core.Security.Interfaces;
+using OMS.Domain.Models.AchCreditsManagement;
+using OMS.Domain.Models.ECommerceBackOffice.ExternalECommerce;
+using OMS.Domain.Models.Employees;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.GiftCards;
+using OMS.Domain.Models.MerchantPayments;
+using OMS.Domain.Models.MerchantPayments.Token;
+using OMS.Domain.Models.Payment;
+using OMS.Domain.Models.Payment.EventArgs;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Audit;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Check;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.CashRegister;
+using OMS.Models.Shared.Employee;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.Payment;
+using OMS.Models.Shared.InventoryAdjustment;
+using OMS.Models.Shared.Payment;
+using OMS.Models.Shared.Sales.Payment;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Voucher;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.VendorCredit;
+using OMS.Remote.MerchantPayments;
+using OMS.Remote.RemoteAppCompletePayment;
+using OMS.Resources;
+using OMS.Server.ApiResponse.Shared.Extensions;
+using OMS.Shared.Common;
+using OMS.Shared.Common.CompletePayment;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Terminal.GiftCardScannerTerminal;
+using OMS.Shared.Common.Weak;
+using OMS.Utils;
+using OMS.Utils.CashRegister.EventArgs;
+using OMS.Utils.CompletePayment;
+using OMS.Utils.CompletePayment.Events;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Audit;
+using OMS.Utils.Helpers.Menu;
+using OMS.Utils.Helpers.Sales;
+using OMS.Utils.MerchantPayment;
+using OMS.Utils.MerchantPayment.EventArguments;
+using OMS.Utils.MerchantPayment.Events;
+using OMS.Utils.Models;
+using OMS.Utils.Queue;
+using OMS.Utils.Services.ChartOfAccount;
+using OMS.Utils.Services.ChartOfAccount.Args;
+using OMS.Utils.Settings.Terminal;
+using OMS.View.Core.ViewModelLocator;
+using OMS.ViewModels.Bill.BulkPayments;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Audit.Interfaces;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Dialog.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+using OMS.ViewModels.Core.Payments.Services;
+using OMS.ViewModels.Core.Payments.Services.Interfaces;
+using OMS.ViewModels.Core.RouteState;
+using OMS.ViewModels.Core.Security;
+using OMS.ViewModels.Extensions;
+using OMS.ViewModels.Helpers;
+using OMS.ViewModels.Invoice.BulkPayments;
+using OMS.ViewModels.Payment;
+using OMS.ViewModels.Receive.Payment;
+using OMS.ViewModels.WindowsManager.Data;
+using OMS.ViewModels.WindowsManager.Enums;
+using OMS.ViewModels.WindowsManager.Home;
+using OMS.ViewModels.WindowsManager.Payment;
+using OMS.ViewModels.WindowsManager.Payment.CompletePayment;
+using SimpleInjector;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Net.NetworkInformation;
+using System.Security.Principal;
+
+namespace OMS.ViewModels.Payments.SaleOrderPayments;
+
+public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPaymentViewModel
+{
+    /// <summary>
+    /// Enabled only for a customer owner that has an id. Adding an ACH account below uses the same
+    /// rule.
+    /// </summary>
+    public DelegateCommand AddNewCreditCardCommand => GetCommand(() => AddNewCreditCardCommand, AddNewCreditCard, () => ParentViewModel.OwnerId.HasValue && ParentViewModel.UserType == UserType.Customer);
+    public AsyncDelegateCommand<SearchFilterModel> SearchChartOfAccountsCommand => GetAsyncCommand(() => SearchChartOfAccountsCommand, SearchChartOfAccounts);
+    public AsyncDelegateCommand<SearchFilterModel> SearchVendorCreditCardChartOfAccountsCommand => GetAsyncCommand(() => SearchVendorCreditCardChartOfAccountsCommand, SearchVendorCreditCardChartOfAccounts);
+    public AsyncDelegateCommand<SearchFilterModel> SearchCustomerDepositBankChartOfAccountsCommand => GetAsyncCommand(() => SearchCustomerDepositBankChartOfAccountsCommand, SearchCustomerDepositBankChartOfAccounts);
+    public AsyncDelegateCommand<SearchFilterModel> SearchVendorBankChartOfAccountsCommand => GetAsyncCommand(() => SearchVendorBankChartOfAccountsCommand, SearchVendorBankChartOfAccounts);
+    public AsyncDelegateCommand<SearchFilterModel> SearchCustomerAchChecksCommand => GetAsyncCommand(() => SearchCustomerAchChecksCommand, SearchCustomerAchChecks);
+    public DelegateCommand AddCustomerAchCheckCommand => GetCommand(() => AddCustomerAchCheckCommand, AddCustomerAchCheck, () => ParentViewModel.OwnerId.HasValue && ParentViewModel.UserType == UserType.Customer);
+    public DelegateCommand EditWriteOffCommand => GetCommand(() => EditWriteOffCommand, EditWriteOff);
+    public DelegateCommand ApplyWriteOffCommand => GetCommand(() => ApplyWriteOffCommand, ApplyWriteOff, CanApplyWriteOff);
+    public AsyncDelegateCommand<SearchFilterModel> SearchSalesRepByNameCommand => GetAsyncCommand(() => SearchSalesRepByNameCommand, SearchSalesRepByName);
+    public DelegateCommand FillCashAmountByAmountDueCommand => GetCommand(() => FillCashAmountByAmountDueCommand, FillCashAmountByAmountDue);
+    public DelegateCommand ClearCreditCardChargeFeeCommand => GetCommand(() => ClearCreditCardChargeFeeCommand, ClearCreditCardChargeFee);
+    public AsyncDelegateCommand<SearchFilterModel> SearchVendorsByNameCommand => GetAsyncCommand(() => SearchVendorsByNameCommand, SearchVendorsByName);
+
+    public FastSmartWeakEvent<EventHandler<PaymentTotalChangedEventArgs>> TotalChanged => _totalChanged;
+    public FastSmartWeakEvent<EventHandler<ChargePaymentApprovedEventArgs>> ChargePaymentApproved => _chargePaymentApproved;
+
+    public bool CanChargePayment => _canChargePayment;
+    public bool CanChargeAch => _canChargeAch;
+
+    public bool DoNotShowChargePaymentPopup { get; set; }
+    public TerminalSetting Terminal { get; set; }
+
+    /// <summary>
+    /// Held through a weak reference so this view model does not keep the panel alive. The getter
+    /// returns null once the panel is collected.
+    /// </summary>
+    public IPaymentPanelViewModel ParentViewModel
+    {
+        get => _parentViewModel?.Target;
+        set => _parentViewModel = new WeakReferenceEx<IPaymentPanelViewModel>(value);
+    }
+
+    public ICreditPaymentsViewModel CreditPaymentsViewModel
+    {
+        get => _creditPaymentsViewModel;
+        set => _creditPaymentsViewModel = value;
+    }
+
+    public BusinessObjectType PaymentType => _paymentType;
+
+    public bool IsView => _isView;
+    public ChartOfAccountShortInfoDto ChartOfAccount { get; set; }
+    public NameDto CustomerDepositVendor { get; set; }
+    public CheckDto VendorCheck { get; set; }
+
+    /// <summary>
+    /// Disables the write-off amount bounds whenever this is not a write-off payment.
+    /// </summary>
+    public bool NotNeedWriteOffValidation => !WriteOffPayment;
+
+    public bool ValidateWriteOffByAmountDue => _validateWriteOffByAmountDue;
+    /// <summary>
+    /// Exact inverse of ValidateWriteOffByAmountDue, so exactly one of the two write-off maximum
+    /// rules is enabled.
+    /// </summary>
+    public bool ValidateWriteOffByAmountDueWithoutWriteOff => !ValidateWriteOffByAmountDue;
+    public bool WriteOffPayment => _writeOffPayment;
+    public bool IsWriteOffEditing => _isWriteOffEditing;
+    public bool WriteOffWasManuallyApplied { get; set; }
+
+    /// <summary>
+    /// The minimum applies always. The two upper bounds apply only to write-off payments, and only
+    /// one of them at a time: ValidateWriteOffByAmountDue picks AmountDue, and its inverse picks
+    /// AmountDueWithoutWriteOff.
+    /// </summary>
+    [NumericMinValueRule(MinValue = 0.01, ErrorMessage = "Value should be more than 0.")]
+    [LessThanOrEqualsNumericRule(OppositeProperty = nameof(AmountDue),
+        IsDisableValidationProperty = nameof(NotNeedWriteOffValidation),
+        IsEnableValidationProperty = nameof(ValidateWriteOffByAmountDue))]
+    [NumericMaxValueRule(MaxValueProperty = nameof(AmountDueWithoutWriteOff),
+        IsDisableValidationProperty = nameof(NotNeedWriteOffValidation),
+        IsEnableValidationProperty = nameof(ValidateWriteOffByAmountDueWithoutWriteOff))]
+    public decimal? EditingWriteOffAmount => _editingWriteOffAmount;
+
+    public decimal WriteOffAmount => _writeOffAmount;
+    public decimal AppliedWriteOffAmount => _appliedWriteOffAmount;
+    public IList<AppliedWriteOffModel> AppliedWriteOffs => _appliedWriteOffs;
+    public bool NotWriteOffPayment => !WriteOffPayment;
+
+    public bool IsEnableWriteOffChartOfAccountRequired => _isEnableWriteOffChartOfAccountReqired;
+
+    /// <summary>
+    /// Required only for a write-off payment, and only when the required-account switch is on.
+    /// </summary>
+    [RequiredRule(IsDisableValidationProperty = nameof(NotWriteOffPayment), IsEnableValidationProperty = nameof(IsEnableWriteOffChartOfAccountRequired))]
+    public ChartOfAccountShortInfoDto WriteOffChartOfAccount => Model?.WriteOffChartOfAccount;
+
+    /// <summary>
+    /// True for any non-vendor owner. Also false when ParentViewModel is null, which switches the
+    /// vendor-only rules back on.
+    /// </summary>
+    public bool WithoutVendorChartOfAccount => ParentViewModel != null && ParentViewModel.UserType != UserType.Vendor;
+
+    /// <summary>
+    /// The 11-character limit applies only on the vendor side, where WithoutVendorChartOfAccount is
+    /// false.
+    /// </summary>
+    [StringLengthRule(11, null,
+        IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount),
+        Order = 0)]
+    public string CashCheckNumber => _cashCheckNumber;
+
+    /// <summary>
+    /// The vendor bank and card accounts below are required only for vendor payments.
+    /// </summary>
+    [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
+    public ChartOfAccountShortInfoDto SelectedVendorCreditCardChartOfAccount => _selectedVendorCreditCardChartOfAccount;
+
+    public bool NeedSelectedVendorCreditsChartOfAccount
+    {
+        get => _needSelectedVendorCreditsChartOfAccount;
+        // Re-validate only on a real change, so the account's required rule follows the flag at
+        // once.
+        set
+        {
+            if (_needSelectedVendorCreditsChartOfAccount != value)
+            {
+                _needSelectedVendorCreditsChartOfAccount = value;
+                Validate(() => SelectedVendorCreditsChartOfAccount);
+            }
+        }
+    }
+
+    /// <summary>
+    /// This rule is disabled while the flag is true, so the account is required only when
+    /// NeedSelectedVendorCreditsChartOfAccount is false.
+    /// </summary>
+    [RequiredRule(IsDisableValidationProperty = nameof(NeedSelectedVendorCreditsChartOfAccount))]
+    public ChartOfAccountShortInfoDto SelectedVendorCreditsChartOfAccount => _selectedVendorCreditsChartOfAccount;
+
+    [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
+    public ChartOfAccountShortInfoDto SelectedVendorCheckBankChartOfAccount => _selectedVendorCheckBankChartOfAccount;
+
+    [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
+    public ChartOfAccountShortInfoDto SelectedVendorCashBankChartOfAccount => _selectedVendorCashBankChartOfAccount;
+
+    public CustomerAchAccountModel SelectedCustomerAchCheck => _selectedCustomerAchCheck;
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorCreditCardChartOfAccounts => _vendorCreditCardChartOfAccounts;
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount => _selectedCustomerDepositCashBankChartOfAccount;
+
+    /// <summary>
+    /// A transfer vendor is needed only when the deposit account is a transfer-vendor account, no
+    /// cash register is logged in, and the user can see Deposit To. The check and card versions
+    /// below follow the same rule.
+    /// </summary>
+    public bool IsVendorTransferCashBankChartOfAccount =>
+        SelectedCustomerDepositCashBankChartOfAccount != null
+        && SelectedCustomerDepositCashBankChartOfAccount.IsTransferVendor
+        && LoggedCashRegister == null
+        && CanViewDepositTo;
+
+    /// <summary>
+    /// Required only while IsVendorTransferCashBankChartOfAccount holds.
+    /// </summary>
+    [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCashBankChartOfAccount))]
+    public VendorListDto SelectedCustomerDepositCashVendor => _selectedCustomerDepositCashVendor;
+
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCheckBankChartOfAccount => _selectedCustomerDepositCheckBankChartOfAccount;
+
+    public bool IsVendorTransferCheckBankChartOfAccount =>
+        SelectedCustomerDepositCheckBankChartOfAccount != null
+        && SelectedCustomerDepositCheckBankChartOfAccount.IsTransferVendor
+        && LoggedCashRegister == null
+        && CanViewDepositTo;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCheckBankChartOfAccount))]
+    public VendorListDto SelectedCustomerDepositCheckVendor => _selectedCustomerDepositCheckVendor;
+
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCreditCardChartOfAccount => _selectedCustomerDepositCreditCardChartOfAccount;
+
+    public bool IsVendorTransferCreditCardBankChartOfAccount =>
+        SelectedCustomerDepositCreditCardChartOfAccount != null
+        && SelectedCustomerDepositCreditCardChartOfAccount.IsTransferVendor
+        && LoggedCashRegister == null
+        && CanViewDepositTo;
+
+    [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCreditCardBankChartOfAccount))]
+    public VendorListDto SelectedCustomerDepositCreditCardVendor => _selectedCustomerDepositCreditCardVendor;
+
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> CustomerDepositChartOfAccounts => _customerDepositChartOfAccounts;
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorBankChartOfAccounts => _vendorBankChartOfAccounts;
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+    public ObservableRangeCollection<CustomerAchAccountModel> CustomerAchChecks => _customerAchChecks;
+    public bool SendEmail => _sendEmail;
+    public CashRegisterDto LoggedCashRegister => _loggedCashRegister;
+    public decimal RealApplied { get; set; }
+
+    /// <summary>
+    /// Split payments are hidden when the panel sits inside bulk invoice or bulk bill payments.
+    /// This reads ParentViewModel without a null check, so the parent must be set first.
+    /// </summary>
+    public bool CanShowSplitedPayments
+    {
+        get
+        {
+            return ParentViewModel.ParentViewModel is not InvoiceBulkPaymentsViewModel
+                   && ParentViewModel.ParentViewModel is not BillBulkPaymentsViewModel;
+        }
+    }
+
+    /// <summary>
+    /// Order of checks sets priority. Any credit wins over a refund, and a refund wins over a
+    /// balance carry, so only one kind is reported even when several values are nonzero. Here a
+    /// balance carry is signalled by a negative _putOnBalance, while a refund needs a positive
+    /// _refund.
+    /// </summary>
+    public ChargesType ChargesType
+    {
+        get
+        {
+            if (TotalCredit > 0)
+            {
+                return ChargesType.Credit;
+            }
+            else if (_refund > 0)
+            {
+                return ChargesType.Refund;
+            }
+            else if (_putOnBalance < 0)
+            {
+                return ChargesType.PutOnBalance;
+            }
+
+            return ChargesType.None;
+        }
+    }
+
+    #region Properties
+
+    #region ReceivePayment Properties
+
+    [RequiredRule]
+    public DateTime? PaymentDate => _paymentDate;
+
+    public decimal InvoiceAmount => _invoiceAmount;
+    public bool SkipOnAccountConfirmation { get; set; }
+
+    #endregion
+
+    #region Cash properties
+
+    #region Check Properties
+
+    /// <summary>
+    /// Customer checks allow up to 20 characters and vendor checks up to 11. This matches the
+    /// CashCheckNumber limit.
+    /// </summary>
+    public int MaxCheckLength => WithoutVendorChartOfAccount ? 20 : 11;
+
+    /// <summary>
+    /// Order makes the required check run before the length check, so an empty value reports as
+    /// missing rather than too short.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+
+    [StringLengthRule(propertyDependency: nameof(MaxCheckLength), Order = 1)]
+    public string CheckNumber => _checkNumber;
+
+    public string CheckErrorMessage { get; set; } = RRes.DocumentAmountExceedsChecksErrorMessage;
+
+    /// <summary>
+    /// DisableAmountValidation switches off only the greater-than-zero check. The required rule and
+    /// the ValidateCheckAmount action still run. The same holds for the card, cash, account, gift
+    /// card and voucher amounts.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [ActionRule(Order = 2, Action = nameof(ValidateCheckAmount), ErrorMessageProperty = nameof(CheckErrorMessage))]
+    public decimal? CheckAmount => _checkAmount;
+
+    public string CheckMemo => _checkMemo;
+
+    public DateTime? PaymentPartDate => _paymentPartDate;
+
+    [RequiredRule]
+    public WarehouseDto Warehouse => _warehouse;
+
+    #endregion
+
+    #endregion
+
+    #region CreditCard Properties
+
+    public CreditCardTypes? CreditCardType => _creditCardType;
+
+    /// <summary>
+    /// Limit of 4095 characters, as the message text states.
+    /// </summary>
+    [StringLengthRule(4095, "4095 QB characters maximum was reached")]
+    public string Memo => Model?.Memo;
+
+    public ChartOfAccountShortInfoDto AccountingChartOfAccount => Model?.AccountingChartOfAccount;
+
+    /// <summary>
+    /// Credit needs an owner and a positive open balance. CreditPaymentsViewModel must be set
+    /// before this is read.
+    /// </summary>
+    public bool IsCanCredit => ParentViewModel.OwnerId.HasValue && CreditPaymentsViewModel.OpenBalance > 0;
+
+    /// <summary>
+    /// Message shown when ValidateCreditCardAmount fails. It can be replaced to fit the context.
+    /// </summary>
+    public string CreditCardErrorMessage { get; set; } = RRes.DocumentAmountExceedsChargeTotalAmount;
+
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [ActionRule(Order = 2, Action = nameof(ValidateCreditCardAmount), ErrorMessageProperty = nameof(CreditCardErrorMessage))]
+    public decimal? CreditCardAmount => _creditCardAmount;
+
+    public decimal? CreditCardChargePercent => _creditCardChargePercent;
+    /// <summary>
+    /// Fee is rounded on its own, away from zero, then added to the base amount. Example: 100.00 at
+    /// 2.5% gives a fee of 2.50 and a total of 102.50. A null or zero amount yields 0, not the fee
+    /// alone, and a null percent counts as no fee.
+    /// </summary>
+    public decimal? CreditCardAmountWithChargeFeeAmount => CreditCardAmount == null || CreditCardAmount == 0 ? 0 : RoundHelper.RoundTotal(CreditCardAmount!.Value * ((CreditCardChargePercent ?? 0) / 100), MidpointRounding.AwayFromZero) + CreditCardAmount;
+
+    public string CreditCardMemo => _creditCardMemo;
+
+    #endregion
+
+    #region Cash Properties
+
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [ActionRule(Order = 2, Action = nameof(ValidateCashAmount), ErrorMessage = "Unable to refund more than Total")]
+    public decimal? CashAmount => _cashAmount;
+
+    public string CashMemo => _cashMemo;
+
+    #endregion
+
+    #region Account Properties
+
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [ActionRule(Order = 2, Action = nameof(ValidateAccountAmount), ErrorMessage = "Unable to refund more than Total")]
+    public decimal? AccountAmount => _accountAmount;
+
+    #endregion
+
+    /// <summary>
+    /// False when Cash is null as well as when it is empty.
+    /// </summary>
+    public bool IsCashAmount => Cash != null && Cash.Count > 0;
+
+    public decimal? PosMaxCheckPayment { get; set; }
+
+    public decimal? PosMaxCashPayment { get; set; }
+
+    public decimal? PosMaxCreditCardPayment { get; set; }
+
+    public bool CreditCardPaymentOverriden { get; set; }
+
+    public decimal? PosMaxGiftCardPayment { get; set; }
+
+    public decimal? PosMaxVoucherPayment { get; set; }
+
+    #region Gift Card
+
+    public string GiftCardNumber => _giftCardNumber;
+    public string CreditCardFeeItemName => _creditCardFeeItemName;
+
+    public bool CanViewDepositTo => _canViewDepositTo;
+
+    public long? GiftCardId { get; set; }
+
+    /// <summary>
+    /// The amount may not exceed the card balance. The action rule has no Order, unlike the rules
+    /// above it.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(GiftCardBalance))]
+    [ActionRule(Action = nameof(ValidateGiftCardAmount), ErrorMessage = "Unable to overpay by gift card")]
+    public decimal? GiftCardAmount => _giftCardAmount;
+
+    public decimal GiftCardBalance => _giftCardBalance;
+
+    public WarehouseDto GiftCardWarehouse => _giftCardWarehouse;
+
+    public bool GiftCardActive => _giftCardActive;
+
+    public string SearchGiftCardQuery => _searchGiftCardQuery;
+
+    public string VoucherNumber => _voucherNumber;
+
+    public long? VoucherId { get; set; }
+
+    /// <summary>
+    /// Order starts at 2 here. The balance cap is skipped when VoucherBalance is null, for example
+    /// before a voucher is loaded.
+    /// </summary>
+    [RequiredRule(Order = 0)]
+    [NumericMinValueRule(Order = 2, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
+    [LessThanOrEqualsNumericRule(Order = 3, OppositeProperty = nameof(VoucherBalance), SkipOnOppositePropertyNull = true)]
+    [ActionRule(Action = nameof(ValidateVoucherAmount), ErrorMessage = "Unable to overpay by voucher")]
+    public decimal? VoucherAmount => _voucherAmount;
+
+    public DateTime? VoucherExpirationDate => _voucherExpirationDate;
+
+    public decimal? VoucherBalance => _voucherBalance;
+
+    public WarehouseDto VoucherWarehouse => _voucherWarehouse;
+
+    public string SearchVoucherQuery => _searchVoucherQuery;
+
+    public bool ScanCardFocused => _scanCardFocused;
+
+    #endregion
+
+    #endregion
+
+    public bool DisableAmountValidation { get; set; }
+
+    /// <summary>
+    /// Cards must not be null when this is read. ContainsChecks below needs the same of Checks.
+    /// </summary>
+    public bool ContainsCards => Cards.Count > 0;
+
+    public bool ContainsChecks => Checks.Count > 0;
+}

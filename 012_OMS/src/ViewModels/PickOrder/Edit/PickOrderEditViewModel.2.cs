@@ -1,0 +1,452 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Xpf.Core;
+using MireDex.Client.Commands;
+using MireDex.Commands.Core;
+using MireDex.Core.Facades;
+using OMS.Client.Data;
+using OMS.Client.Data.Interfaces;
+using OMS.Client.Data.Models;
+using OMS.Core;
+using OMS.Core.Extensions;
+using OMS.Core.Facades;
+using OMS.Core.Helpers;
+using OMS.Core.Processes.Quantity;
+using OMS.Core.Reports;
+using OMS.Core.Services;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.PickOrder;
+using OMS.Models.Shared.AttachFile;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Request;
+using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.PickOrder.Enums;
+using OMS.Models.Shared.PickOrder.TransferData;
+using OMS.Models.Shared.Scanner;
+using OMS.Models.Shared.Schedule;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.User;
+using OMS.Models.Shared.Warehouse;
+using OMS.Reports.UserControls.Printing.Settings;
+using OMS.Shared.Common.Enums.AttachFiles;
+using OMS.Shared.Common.Enums.Batch;
+using OMS.Shared.Common.Enums.General;
+using OMS.Shared.Common.Enums.PickOrder;
+using OMS.Shared.Common.Enums.ScanLog;
+using OMS.Shared.Common.Enums.SellingItems;
+using OMS.Utils;
+using OMS.ViewModels.Batch.Enums;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.ExecutionResult;
+using OMS.ViewModels.Core.ExecutionResult.Models;
+using OMS.ViewModels.Core.List;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Core.ToastPopup;
+using OMS.ViewModels.Inventory.ListPages;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.ScanLogHistory.DetailedPanels;
+using OMS.ViewModels.ItemLocation.DetailedPaenls;
+using OMS.ViewModels.ItemLocation.Stocked;
+using OMS.ViewModels.Orders.ViewItemsPanel;
+using OMS.ViewModels.PickOrder.Edit.DetailedPanels;
+using OMS.ViewModels.PickOrder.Prefill.DetailedPanels;
+using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems;
+using OMS.ViewModels.ShipOrders.DetailedPanels;
+using OMS.ViewModels.Warehouses.List.DetailedPanels;
+using OMS.ViewModels.Warehouses.List.DetailedPanels.Enums;
+using Terminal.Core.Extensions;
+using Timer = System.Timers.Timer;
+using OMS.Managers;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.Shared.Common.Services;
+using OMS.Domain.Models.PickOrder.AutomaticCheck;
+using OMS.Models.Shared.ItemLocation;
+using OMS.Server.ApiResponse.Shared.Result.Models.PickOrder.Push;
+using OMS.ViewModels.PickOrder.Push;
+using OMS.ViewModels.Core.ColumnPicker;
+using System.ComponentModel.DataAnnotations;
+using OMS.Models.Shared.Orders;
+using OMS.Domain.Extensions;
+using OMS.Domain.Models.ItemLocation;
+using ZXing.Client.Result;
+using OMS.Controls;
+
+namespace OMS.ViewModels.PickOrder.Edit
+{
+    public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOrderModel>
+    {
+        #region Properties
+        
+        public DelegateCommand CloseOrderCommand => GetCommand(() => CloseOrderCommand, Close, BaseCanSave);
+        
+        /// <summary>
+        /// Deleting is only possible once the order has been saved and has an id.
+        /// </summary>
+        public DelegateCommand DeleteOrderCommand => GetCommand(() => DeleteOrderCommand, DeleteOrder, w => Model.Id.HasValue);
+        
+        public SimpleAsyncDelegateCommand ConvertToDraftCommand => GetAsyncCommand(() => ConvertToDraftCommand, ConvertToDraft);
+        
+        public SimpleAsyncDelegateCommand ToggleQcRequiredCommand => GetAsyncCommand(() => ToggleQcRequiredCommand, ToggleQcRequired);
+        
+        public DelegateCommand PrintGroupedLabelsCommand => GetCommand(() => PrintGroupedLabelsCommand, PrintGroupedLabels,
+            CanCreateReports);
+
+        public DelegateCommand PrintSoPoAddressLabelCommand => GetCommand(() => PrintSoPoAddressLabelCommand, PrintSoPoAddressLabel);
+        
+        public DelegateCommand PrintReportCommand => GetCommand(() => PrintReportCommand, PrintReport, CanCreateReports);
+        
+        public DelegateCommand QuickPrintReportCommand => GetCommand(() => QuickPrintReportCommand, QuickPrintReport, CanCreateReports);
+
+        public DelegateCommand SaveReportCommand => GetCommand(() => SaveReportCommand, SaveReport, CanCreateReports);
+
+        public DelegateCommand QuickSaveReportCommand => GetCommand(() => QuickSaveReportCommand, QuickSaveReport, CanCreateReports);
+
+        /// <summary>
+        /// Scan history is tied to the same condition as saving, so it is unavailable whenever the
+        /// order cannot be saved.
+        /// </summary>
+        public DelegateCommand ScanItemsHistoryCommand => GetCommand(() => ScanItemsHistoryCommand, ScanItemsHistory, () => CanSave());
+
+        public DelegateCommand ScanShippingItemsCommand => GetCommand(() => ScanShippingItemsCommand, ScanShippingItems);
+
+        public DelegateCommand OpenScanItemsCommand => GetCommand(() => OpenScanItemsCommand, OpenScanItems, CanOpenScanItems);
+
+        public DelegateCommand DeleteItemCommand => GetCommand(() => DeleteItemCommand, DeleteItem, CanDeleteItem);
+        
+        public SimpleAsyncDelegateCommand DeleteLineItemFromSaleOrderCommand => GetAsyncCommand(() => DeleteLineItemFromSaleOrderCommand, DeleteLineItemFromSaleOrderAsync, CanDeleteLineItemFromSaleOrder);
+        
+        public DelegateCommand AddNewItemCommand => GetCommand(() => AddNewItemCommand, AddNewItem);
+
+        public SimpleAsyncDelegateCommand LoadNewShoItemsCommand => GetAsyncCommand(() => LoadNewShoItemsCommand, LoadNewShoItems, CanLoadNewShoItems);
+
+        public DelegateCommand AddNewUserCommand => GetCommand(() => AddNewUserCommand, AddNewUser);
+
+        public DelegateCommand ViewItemsCommand => GetCommand(() => ViewItemsCommand, ViewItems);
+
+        public DelegateCommand FlipLotCommand => GetCommand(() => FlipLotCommand, FlipLot);
+
+        /// <summary>
+        /// Disabled while a category sort is already loading, so two sort requests cannot overlap
+        /// and apply their results out of order.
+        /// </summary>
+        public SimpleAsyncDelegateCommand ToggleCategorySortCommand => GetAsyncCommand(() => ToggleCategorySortCommand, ToggleCategorySort, () => !_isLoadingCategorySort);
+        
+        /// <summary>
+        /// Clearing the filter only resets the query text. The setter raises no change
+        /// notification, so anything showing or filtering on it has to be refreshed separately.
+        /// </summary>
+        public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand, () => { SearchQuery = null; });
+        
+        public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
+        
+        /// <summary>
+        /// Opens serial number scanning only for a line that is not yet scanned.
+        /// OpenSerialNumbersCommand below opens it without that condition.
+        /// </summary>
+        public AsyncDelegateCommand<PickOrderItemViewModel> ScanSerialNumbersCommand => GetAsyncCommand(() => ScanSerialNumbersCommand, OpenScanSerialNumbersOnlyIfNotScanned);
+        
+        public AsyncDelegateCommand<PickOrderItemViewModel> OpenSerialNumbersCommand => GetAsyncCommand(() => OpenSerialNumbersCommand, ScanSerialNumbers);
+        
+        public DelegateCommand OpenItemQuickViewCommand => GetCommand(() => OpenItemQuickViewCommand, (long? id) => ItemQuickViewDetailedPanel.Show(id));
+        
+        public DelegateCommand LoadPickQtyCommand => GetCommand(() => LoadPickQtyCommand, LoadPickQty, CanLoadPickQty);
+        
+        public DelegateCommand SetZeroQtyCommand => GetCommand(() => SetZeroQtyCommand, SetZeroQty, CanSetZeroQty);
+        
+        public DelegateCommand FillPickQtyCommand => GetCommand(() => FillPickQtyCommand, FillPickQty);
+        
+        public AsyncDelegateCommand<NameDto> OpenPurchaseOrderCommand => GetAsyncCommand(() => OpenPurchaseOrderCommand, OpenPurchaseOrder);
+        
+        public AsyncDelegateCommand<NameDto> OpenVendorCommand => GetAsyncCommand(() => OpenVendorCommand, OpenVendor);
+
+        /// <summary>
+        /// Null when the manager has no form builder settings loaded, so callers have to allow for
+        /// a missing settings object.
+        /// </summary>
+        private IPickOrderFormBuilderSettingsViewModel PickOrderFormBuilderSettings =>
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel?.PickOrder;
+        
+        public UnreserveOrderItemsPanelViewModel UnreserveOrderItemsPanelViewModel { get; private set; }
+
+        public OrderListViewItemsPanelViewModel OrderListViewItemsPanelViewModel { get; private set; }
+
+        public PickOrderFlipLotsPanelViewModel PickOrderFlipLotsPanelViewModel { get; private set; }
+
+        public BulkIncreasePickOrderItemsPanelViewModel BulkIncreasePickOrderItemsPanel { get; private set; }
+
+        public ScanItemsDetailedPanelViewModel ScanItemsDetailedPanelViewModel { get; private set; }
+
+        public AttachFilesListViewModel AttachFilesList { get; set; }
+        
+        /// <summary>
+        /// Attachments are stored against an order id, so they stay hidden until the order has been
+        /// saved.
+        /// </summary>
+        public bool HideAttachments => !Model.Id.HasValue;
+        
+        public ColumnSelectorViewModel ColumnSelector => _columnSelector;
+
+        public bool SelectAll => _selectAll;
+
+        public string SearchQuery
+        {
+            get => _searchQuery;
+            set => _searchQuery = value;
+        }
+        
+        /// <summary>
+        /// The filtered, sorted view over Items that the grid binds to. Items itself holds every
+        /// line, including headers and empty rows.
+        /// </summary>
+        public ICollectionView OrderItemsView  => _orderItemsView;
+        
+        public bool UsePallets { get; set; }
+        
+        public bool AlwaysDisplayDefaultPickLocationFromItem { get; set; }
+        
+        public bool CanReserveFromStorageLocations { get; set; }
+        
+        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
+        
+        public bool EnablePickOrderCategorySort { get; set; }
+        
+        public bool IsSortedByCategory => _isSortedByCategory;
+
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+
+        public ShipOrderQuickViewPanelViewModel ShipOrderQuickViewDetailedPanel { get; set; }
+
+        public string Number => Model.Number;
+
+        public string CreatedBy => Model.CreatedBy;
+
+        public System.Collections.Generic.IList<NameDto> Customers => Model.Customers;
+
+        public System.Collections.Generic.IList<ShipOrderRouteDto> ShipOrders => Model.ShipOrders;
+
+        public System.Collections.Generic.IList<NameDto> SaleOrders => Model.SaleOrders;
+
+        public System.Collections.Generic.IList<NameDto> TransferOrders => Model.TransferOrders;
+        
+        public PickOrderStatus Status => Model.Status;
+        
+        public ObservableRangeCollection<PickOrderItemViewModel> Items => _items;
+        
+        public PickOrderItemViewModel SelectedItem => _selectedItem;
+        
+        public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
+        
+        /// <summary>
+        /// Header rows and empty placeholder rows are left out, so only real order lines count.
+        /// With no items collection the total is 0 rather than null.
+        /// </summary>
+        public decimal TotalPickQty => Items?.Where(x => !x.IsEmptyItem && !x.IsHeader)
+            .Sum(x => x.Model.PickOrderQty) ?? 0;
+        
+        /// <summary>
+        /// A line with no picked quantity yet counts as 0. For example, lines picked 3, not started
+        /// and 5 give a total of 8.
+        /// </summary>
+        public decimal TotalQtyPicked => Items?.Where(x => !x.IsEmptyItem && !x.IsHeader)
+            .Sum(x => x.PickedQty ?? 0) ?? 0;
+
+        public bool IsPicked => Status == PickOrderStatus.Picked;
+        
+        /// <summary>
+        /// Counts distinct items, not lines. Two lines of the same item count once, and lines with
+        /// no item chosen are skipped. For example, lines for items 7, 7 and 9 give 2.
+        /// </summary>
+        public decimal TotalSku => Items?.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null && !x.IsHeader)
+            .Select(x => x.SelectedItem.Id!.Value).Distinct().Count() ?? 0;
+        
+        public decimal TotalWeight => Model.TotalWeight;
+        
+        public string WeightUnitOfMeasureAbbreviation { get; set; }
+        
+        public decimal TotalCases => Model.TotalCases;
+        
+        public decimal TotalPallets => Model.TotalPallets;
+        
+        public decimal TotalCBM => Model.TotalCBM;
+        
+        public bool ShowTotalQtyToPick { get; set; }
+        
+        public bool ShowTotalWeight { get; set; }
+       
+        public bool ShowTotalCases { get; set; }
+
+        public bool ShowTotalPallets { get; set; }
+
+        /// <summary>
+        /// These four summaries fall back to 0 when Model is null, unlike the neighbouring
+        /// properties that read Model directly.
+        /// </summary>
+        public decimal ShoSummaryTotalQty => Model?.ShoSummaryTotalQty ?? 0;
+       
+        public decimal ShoSummaryPickedQty => Model?.ShoSummaryPickedQty ?? 0;
+
+        public decimal ShoSummaryTotalPallets => Model?.ShoSummaryTotalPallets ?? 0;
+
+        public decimal ShoSummaryTotalWeight => Model?.ShoSummaryTotalWeight ?? 0;
+        
+        /// <summary>
+        /// Marks the order date as required for validation. The property has no setter, so the date
+        /// itself is edited through Model.
+        /// </summary>
+        [RequiredRule]
+        public DateTime? Date => Model.Date;
+        
+        public DateTime? ShipDate => Model.ShipDate;
+        
+        public NameDto Warehouse => Model.Warehouse;
+
+        public ObservableCollection<UserListItemDto> PickUsers => Model.PickUsers;
+
+        public string Memo => Model.Memo;
+
+        public string ScacCodes => Model.ScacCodes;
+        
+        public ObservableRangeCollection<NameDto> Warehouses => _warehouses;
+        
+        public ObservableRangeCollection<UserListItemDto> Users => _users;
+        
+        public ObservableRangeCollection<UserListItemDto> Checkers => _checkers;
+
+        public ObservableCollection<UserListItemDto> CheckUsers => Model.CheckUsers;
+        
+        public bool IsAllowUpdate => _isAllowUpdate;
+        
+        public bool IsQCVerificationEnabled { get; set; }
+        
+        public string StatusDisplayName => _statusDisplayName;
+        
+        public bool PickOrderEnableCases => _pickOrderEnableCases;
+        
+        public bool UseCases => _useCases;
+        
+        public bool AutomaticallyRoundUpQty { get; set; }
+
+        public bool PickOrderAddNotProcessedShipOrderItems => _pickOrderAddNotProcessedShipOrderItems;
+
+        public bool IsFullyScanned => Model.IsFullyScanned;
+        
+        public bool IsQcRequired => Model.IsQcRequired;
+        
+        public bool AttentionNeeded => Model.AttentionNeeded;
+        
+        public string AttentionNeededMemo => Model.AttentionNeededMemo;
+        
+        public string AttentionNeededByUserName => Model.AttentionNeededByUserName;
+        
+        public DateTime? AttentionNeededDate => Model.AttentionNeededDate;
+        
+        public DateTime? PickerStartTime => Model.PickerStartTime;
+        
+        public DateTime? PickerEndTime => Model.PickerEndTime;
+        
+        public DateTime? CheckerStartTime => Model.CheckerStartTime;
+        
+        public DateTime? CheckerEndTime => Model.CheckerEndTime;
+        
+        public TimeSpan? TotalPickerTime => Model.TotalPickerTime;
+        
+        public TimeSpan? TotalCheckerTime => Model.TotalCheckerTime;
+        
+        public SimpleAsyncDelegateCommand MarkAttentionNeededCommand => GetAsyncCommand(() => MarkAttentionNeededCommand, MarkAttentionNeededAsync);
+        
+        public SimpleAsyncDelegateCommand RemoveAttentionNeededCommand => GetAsyncCommand(() => RemoveAttentionNeededCommand, RemoveAttentionNeededAsync);
+        
+        /// <summary>
+        /// Asks for an attention memo, prefilled with the current one, then sends it to the server
+        /// and reloads the order on success. Requires a saved order: Model.Id is dereferenced
+        /// without a check, so an unsaved order would throw.
+        /// </summary>
+        private async Task MarkAttentionNeededAsync()
+        {
+            var note = await ViewService.ShowInputGroupPopupAsync("{{MarkForAttention}}", "{{PleaseEnterTheAttentionMemo}}",
+                ["{{AttentionMemo}}"], new List<object> { Model.AttentionNeededMemo });
+            
+            // An empty or whitespace memo, or any reply containing the cancel text, is taken as
+            // the user backing out, so nothing is sent. A memo that happens to include the cancel
+            // word is dropped as well.
+            if (string.IsNullOrWhiteSpace(note) || note.Contains(MessageResources.Cancel))
+            {
+                return;
+            }
+
+            var result = await ControllerFactory.CreatePickOrdersController().MarkAttentionNeededAsync(Model.Id!.Value, note);
+            
+            // The server result is reported to the user whether it succeeded or failed. The reload
+            // only runs on success so that the displayed flag, memo, user and date match what the
+            // server stored.
+            this.ProcessServerExecutionResult(result);
+            
+            if (result.Success)
+            {
+                await LoadServerData();
+            }
+        }
+
+        /// <summary>
+        /// Clears the attention flag after the user confirms. Like marking, it needs a saved order
+        /// and reloads from the server only when the call succeeds.
+        /// </summary>
+        private async Task RemoveAttentionNeededAsync()
+        {
+            var confirmed = await ViewService.ShowConfirmationMessageAsync("{{RemoveAttention}}", "{{ClearAttentionNeededFlagConfirmation}}");
+
+            if (!confirmed)
+            {
+                return;
+            }
+            
+            var result = await ControllerFactory.CreatePickOrdersController().RemoveAttentionNeededAsync(Model.Id!.Value);
+            
+            this.ProcessServerExecutionResult(result);
+            
+            if (result.Success)
+            {
+                await LoadServerData();
+            }
+        }
+
+        public ObservableRangeCollection<ItemPickStatus> ItemStatuses => _itemStatuses;
+        
+        public List<ItemPickStatus> SelectedItemStatuses => _selectedItemStatuses;
+        
+        public ObservableRangeCollection<PickOrderItemVerifiedFilter> VerifiedStatuses => _verifiedStatuses;
+        
+        public List<PickOrderItemVerifiedFilter> SelectedVerifiedStatuses => _selectedVerifiedStatuses;
+        
+        public bool ShowRouteInfo => _showRouteInfo;
+        
+        public string RouteNumber => _routeNumber;
+        
+        public decimal? StopNumber => _stopNumber;
+
+        public bool ShowArea { get; set; }
+
+        public string AreaDictionaryName { get; set; }
+
+        public bool PickOrderAllowPickMoreThanOrderQty { get; set; }
+
+        public bool PickOrderSuggestSplitOrderedQtyForOverPicking { get; set; }
+        
+        public bool PickOrderShowServiceItemPdf { get; set; }
+
+        public bool SupportNegativeInventory { get; set; }
+
+        #endregion
+    }
+}

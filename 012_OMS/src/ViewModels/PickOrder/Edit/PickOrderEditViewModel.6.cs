@@ -1,0 +1,817 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Mvvm;
+using DevExpress.Xpf.Docking;
+using MireDex.Client.Base;
+using MireDex.Client.ViewModels;
+using NLog;
+using OMS.Binding.Common;
+using OMS.Binding.Common.Settings;
+using OMS.Binding.Interface;
+using OMS.Binding.Interface.Services.Common.Barcode;
+using OMS.Binding.Interface.Services.Common.ItemBarcode;
+using OMS.Binding.Interface.Services.CompanySettingsFormBuilder;
+using OMS.Binding.Interface.Services.ConfirmDataChanges;
+using OMS.Binding.Interface.Services.Core;
+using OMS.Binding.Interface.Services.FormBuilder;
+using OMS.Binding.Interface.Services.GoogleMaps;
+using OMS.Binding.Interface.Services.Item;
+using OMS.Binding.Interface.Services.PickOrder;
+using OMS.Binding.Interface.Services.SaleOrder;
+using OMS.Binding.Interface.Services.SerialNumber;
+using OMS.Binding.Interface.Services.ShipOrder;
+using OMS.Binding.Interface.Services.TransferOrder;
+using OMS.Business.Services.Item;
+using OMS.Core.Base;
+using OMS.Domain;
+using OMS.Domain.Models.Barcode;
+using OMS.Domain.Models.Base;
+using OMS.Domain.Models.Company;
+using OMS.Domain.Models.ItemCustomerInventoryLocation;
+using OMS.Domain.Models.ItemUnit;
+using OMS.Domain.Models.Manufacturer;
+using OMS.Domain.Models.Order;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.PickOrder;
+using OMS.Domain.Models.PickOrder.Enums;
+using OMS.Domain.Models.RelatedItem;
+using OMS.Domain.Models.ShipOrder;
+using OMS.Domain.Models.User;
+using OMS.Measurements;
+using OMS.Models.Shared;
+using OMS.Models.Shared.AttachedFile;
+using OMS.Models.Shared.Barcode;
+using OMS.Models.Shared.Business;
+using OMS.Models.Shared.Company;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Forklift.Fuel;
+using OMS.Models.Shared.Forklift.Usage;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Barcode;
+using OMS.Models.Shared.Item.Package;
+using OMS.Models.Shared.Item.Search;
+using OMS.Models.Shared.Item.UI;
+using OMS.Models.Shared.ItemCustomerInventoryLocation;
+using OMS.Models.Shared.ItemLocation;
+using OMS.Models.Shared.ItemUnit;
+using OMS.Models.Shared.Location;
+using OMS.Models.Shared.Manufacturer;
+using OMS.Models.Shared.MultiSelect;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.OrderDescription;
+using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.PickOrder.Enums;
+using OMS.Models.Shared.PickOrder.UI;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.QCModel;
+using OMS.Models.Shared.RelatedItem;
+using OMS.Models.Shared.SaleOrder.UI;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.SettingsData;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.User;
+using OMS.Reports.DataSources.Process.PickOrder;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.PickOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Utils;
+using OMS.ViewModels.Base;
+using OMS.ViewModels.Core.Behaviors.MonitorsProcess.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.DataSourceManagement;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Core.NavigationExplorer;
+using OMS.ViewModels.Core.NavigationExplorer.Interface;
+using OMS.ViewModels.Core.NavigationMenu;
+using OMS.ViewModels.Core.Services.ProcessManager;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.ViewModels.Core.Settings.FormBuilder.FormColumnConfig;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Edit.AttachedFiles.List;
+using OMS.ViewModels.Edit.PickOrder.List;
+using OMS.ViewModels.Item.Edit;
+using OMS.ViewModels.Lookup.Item.Customer.ItemsList;
+using OMS.ViewModels.PickOrder.Edit;
+using OMS.ViewModels.PickOrder.Edit.DetailedPanels;
+using OMS.ViewModels.PickOrder.Edit.DetailedPanels.Models;
+using OMS.ViewModels.PickOrder.Edit.Lots.Constants;
+using OMS.ViewModels.PickOrder.Edit.Lots.Core;
+using OMS.ViewModels.PickOrder.List;
+using OMS.ViewModels.Pricing.ResetItemPricesToDefault.List;
+using OMS.ViewModels.Properties;
+using OMS.ViewModels.SaleOrder.List.AddNewCOGSAccount.Models;
+using OMS.ViewModels.SaleOrder.List.AddNewCOGSAccount.Result;
+using OMS.ViewModels.SaleOrder.List.AddOrUpdateMultiMeasurementPriceModification.Commands;
+using OMS.ViewModels.SaleOrder.List.AddOrUpdateMultiMeasurementPriceModification.Models;
+using OMS.ViewModels.SaleOrder.List.BatchPriceModification.Models;
+using OMS.ViewModels.SaleOrder.List.BatchSpecialPrice.Models;
+using OMS.ViewModels.SaleOrder.List.BatchSummaryDiscountModification.Models;
+using OMS.ViewModels.SaleOrder.List.BatchSummaryDiscountModification.ViewableModels;
+using OMS.ViewModels.SaleOrder.List.CheckPalletsOrCases.Models;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultPressByQtyLevel.Commands;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultPressByQtyLevel.Models;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultPressByQtyLevel.ViewModels;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultSpecialPriceByQty.Commands;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultSpecialPriceByQty.Models;
+using OMS.ViewModels.SaleOrder.List.ChooseDefaultSpecialPriceByQty.ViewModels;
+using OMS.ViewModels.SaleOrder.List.ChooseLocationsToUnreserve.Models;
+using OMS.ViewModels.SaleOrder.List.ChooseLocationsToUnreserve.Models.Interface;
+using OMS.ViewModels.SaleOrder.List.ChooseLocationsToUnreserve.ViewModels;
+using OMS.ViewModels.SaleOrder.List.ChooseLocationsToUnreserve.ViewModels.Interface;
+using OMS.ViewModels.SaleOrder.List.ChoosePriceTemplateType.Result;
+using OMS.ViewModels.SaleOrder.List.CreateMultiplePromotionsGroupByCriteriaPanel.Commands;
+using OMS.ViewModels.SaleOrder.List.CreateMultiplePromotionsGroupByCriteriaPanel.Models;
+using OMS.ViewModels.SaleOrder.List.CreateMultiplePromotionsGroupByCriteriaPanel.ViewModels;
+using OMS.ViewModels.SaleOrder.List.CreateSaleOrderItemPanel;
+using OMS.ViewModels.SaleOrder.List.DefaultPricesByCustomerSetting.Result;
+using OMS.ViewModels.SaleOrder.List.EditStockAllocation.Commands;
+using OMS.ViewModels.SaleOrder.List.EditStockAllocation.Models;
+using OMS.ViewModels.SaleOrder.List.EditStockAllocation.ViewModels;
+using OMS.ViewModels.SaleOrder.List.EditUntaxableAmount.Commands;
+using OMS.ViewModels.SaleOrder.List.EditUntaxableAmount.Models;
+using OMS.ViewModels.SaleOrder.List.EditUntaxableAmount.ViewModels;
+using OMS.ViewModels.SaleOrder.List.LineItemPressByQty.Commands;
+using OMS.ViewModels.SaleOrder.List.LineItemPressByQty.Models;
+using OMS.ViewModels.SaleOrder.List.LineItemPressByQty.ViewModels;
+using OMS.ViewModels.SaleOrder.List.MultiMeasurementModification.Commands;
+using OMS.ViewModels.SaleOrder.List.MultiMeasurementModification.Models;
+using OMS.ViewModels.SaleOrder.List.MultiMeasurementModification.ViewModels;
+using OMS.ViewModels.SaleOrder.List.MultipleItems.Commands;
+using OMS.ViewModels.SaleOrder.List.MultipleItems.Models;
+using OMS.ViewModels.SaleOrder.List.OptimizeInventoryLocation.Commands;
+using OMS.ViewModels.SaleOrder.List.OptimizeInventoryLocation.Messages;
+using OMS.ViewModels.SaleOrder.List.OptimizeInventoryLocation.Models;
+using OMS.ViewModels.SaleOrder.List.OptimizeInventoryLocation.ViewModels;
+using OMS.ViewModels.SaleOrder.List.QuoteSaleOrders.Commands;
+using OMS.ViewModels.SaleOrder.List.QuoteSaleOrders.Models;
+using OMS.ViewModels.SaleOrder.List.RecalculateAllPressAndPackageFees.ViewModels;
+using OMS.ViewModels.SaleOrder.List.RecalculatePriceFromCommission.Commands;
+using OMS.ViewModels.SaleOrder.List.RecalculatePriceFromCommission.Models;
+using OMS.ViewModels.SaleOrder.List.RemoveAllSpecialPricingsForCustomer.Models;
+using OMS.ViewModels.SaleOrder.List.RemoveItemsWithZeroQty.Commands;
+using OMS.ViewModels.SaleOrder.List.RemoveItemsWithZeroQty.Models;
+using OMS.ViewModels.SaleOrder.List.RemoveItemsWithZeroQty.ViewModels;
+using OMS.ViewModels.SaleOrder.List.ResultForLocationChange.States;
+using OMS.ViewModels.SaleOrder.List.SalesTax.Core;
+using OMS.ViewModels.SaleOrder.List.Tables;
+using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems;
+using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems.Models;
+using OMS.ViewModels.SaleOrder.List.UpdateWithLastPurchasedCostModification.Models;
+using OMS.ViewModels.SaleOrder.List.UpdateWithLastPurchasedCostModification.RegularPrices.ResultViewModels;
+using OMS.ViewModels.SaleOrder.List.UpdateWithLastPurchasedCostModification.SpecialPrices.ResultViewModels;
+using OMS.ViewModels.SaleOrder.List.Validation;
+using OMS.ViewModels.SaleOrder.List.ZeroAllocatedItems.Models;
+using OMS.ViewModels.SaleOrder.List.ZeroAllocatedItems.ViewModels;
+using OMS.ViewModels.SaleOrder.List.ZeroCostItems.Models;
+using OMS.ViewModels.SaleOrder.List.ZeroCostItems.ViewModels;
+using OMS.ViewModels.ShipOrder.List;
+using OMS.ViewModels.ShipOrder.List.DetailedPanels;
+using OMS.ViewModels.ShipOrder.List.DetailedPanels.Models;
+using OMS.ViewModels.SlidePanels.Export.File;
+using OMS.ViewModels.TransferOrder.List;
+using OMS.ViewModels.WorkshopSetup;
+using OMS.ViewModels.WorkshopSetup.List.WorkshopSetupItemList;
+
+namespace OMS.ViewModels.PickOrder.Edit
+{
+	public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOrderModel>
+	{
+		private void DeleteItem()
+		{
+			if (_messageDialog.Show(Dictionary.m_UnpickItemConfirmMessage, Dictionary.t_UnpickItem, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+			{
+				return;
+			}
+			Items.Remove(SelectedItem);
+			UpdateRouteInfo();
+		}
+
+		private async Task DeleteLineItemFromSaleOrderAsync()
+		{
+			if (_messageDialog.Show(Locale.MessageLineItemDeleteConfirm, Dictionary.t_DeleteLineItemInSO, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+			{
+				return;
+			}
+			// The command parameter from the drill-down action holds the pick line. If parsing
+			// fails, only a log entry is written, and the sale line is not changed.
+			if (!_router.TryParseCommandParameterForAction<PickOrderItemViewModel>("DrillSourceOrderFromPickOrder", out var context))
+			{
+				Log.Error("Unable to parse Pick Order Data.");
+			}
+			else
+			{
+				var soItemViewModel = context.SaleOrderItem;
+				var model = soItemViewModel.Model;
+				// The sale line is flagged as removed, not deleted, and then sent to the server.
+				model.IsRemoved = true;
+				var dto = await _saleOrderService.UpdateSaleOrderItem(soItemViewModel.Model);
+				if (context.Model is not PickOrderItemModel pickOrderItemModel)
+				{
+					Log.Error("Context model is null");
+				}
+				else
+				{
+					var pickOrderItemDto = await _pickOrderItemService.UpdateOrderItemLink(pickOrderItemModel.Convert());
+					context.Model = PickOrderItemModel.Create<PickOrderItemModel>(pickOrderItemDto, CultureInfoManager);
+					if (context.SaleOrderItem != null)
+					{
+						// Finds the same sale line among the context's children that is not yet
+						// marked removed, and takes it out of the local list.
+						var modelChild = context.SaleOrderItems.FirstOrDefault(x => x.Id == dto.Id && x.IsRemoved != true);
+						if (modelChild != null)
+						{
+							context.SaleOrderItems.Remove(modelChild);
+						}
+					}
+					var pickOrderItem = Items.FirstOrDefault(x => x.Model.Id == pickOrderItemDto.Id);
+					if (pickOrderItem != null)
+					{
+						// Puts back the model from before the link update, not the reloaded one.
+						// The refresh below reloads all lines anyway.
+						pickOrderItem.Model = pickOrderItemModel;
+					}
+					await RefreshInternal();
+					ErrorProcess(Dictionary.i_Success);
+				}
+			}
+		}
+
+		public void AddNewItem()
+		{
+			// Adding a line is allowed only for a single ship order and single sale order, with no
+			// transfer orders, so the new line has one unambiguous source.
+			if (ShipOrders?.Count > 1 || (SaleOrders?.Count > 1 || TransferOrders?.Count > 0))
+			{
+				_messageDialog.Show("Item cannot be added to a Pick order that is linked to many Sales or Transfer orders.", MessageType.Warning);
+				return;
+			}
+			// An order with no lines passes All() as true, so this warning also shows when the
+			// item list is empty.
+			if (Items.All(x => x.IsShipped))
+			{
+				_messageDialog.Show("Item cannot be added to a Pick order because linked Ship Order was Shipped.", MessageType.Warning);
+				return;
+			}
+			var item = DependencyLocatorBase.Initialize<PickOrderItemViewModel>();
+			item.ParentViewModel = this;
+			item.IsEmptyItem = false;
+			item.NewItemName = string.Empty;
+			// A line added by hand starts as not reserved and editable. The lot-flip check below
+			// relies on this flag to allow flipping without lots.
+			item.Model.IsNotReservedItem = true;
+			item.Model.CanChange = true;
+			item.Model.CustomerNames = Customers;
+			item.Model.ShipOrders = ShipOrders;
+			item.Model.SourceOrders = SaleOrders;
+			Items.Add(item);
+			SelectedItem = item;
+		}
+
+		private bool CanLoadNewShoItems()
+			=> Model?.Id.HasValue == true && Model.Status == PickOrderStatus.Draft && IsAllowUpdate;
+
+		/// <summary>
+		/// Asks the server to copy lines that are new on the linked ship orders. The wait indicator
+		/// is cleared on every path through finally.
+		/// </summary>
+		private async Task LoadNewShoItems()
+		{
+			Wait(true);
+			try
+			{
+				var result = await _service.AddNewShipOrderItems(Model.Id.Value);
+				if (!result.HasNewItems)
+				{
+					_messageDialog.Show(result.Message ?? "No new items found on linked Ship Orders.", MessageType.Info);
+					return;
+				}
+				await RefreshInternal();
+				_messageDialog.Show(result.Message, MessageType.Info);
+				RaiseCanExecuteChanged();
+			}
+			finally
+			{
+				Wait(false);
+			}
+		}
+
+		private void AddNewUser(string name)
+		{
+			Wait(true);
+			ViewParams["AddNewSearch"] = name;
+			var value = _navigationExplorer.ShowUserEditDialog().GetOutputResult<UserModel>();
+			var user = new UserListItemDto
+			{
+				Id = value.Id,
+				Name = value.Name,
+				Email = value.Email
+			};
+			// The new user goes to the top of the list and is added to the pickers. A cancelled
+			// dialog that gives no user is not handled here.
+			Users.Insert(0, user);
+			PickUsers.Add(user);
+			Wait(false);
+		}
+
+		private async void AddedNewUser(UserModel value)
+		{
+			var users = await _userService.LoadByCompanyRoles(
+				new[]
+				{
+					UserCompanyRole.Employee
+				});
+			Users = new ObservableRangeCollection<UserListItemDto>(users);
+		}
+
+		private async void ViewItems()
+		{
+			if (!await CheckChangedItemLocations())
+			{
+				return;
+			}
+			// Unsaved orders and new lines are checked and saved first, because picking works with
+			// stored line ids.
+			if (!Model.Id.HasValue || Items.Any(x => x.IsNewItem))
+			{
+				if (!CheckNewItems())
+				{
+					return;
+				}
+				await SaveAndReload();
+			}
+			ViewItemsInternal(ActionsManagerNextAction.None, false, null);
+		}
+
+		private async void FlipLot()
+		{
+			// One checked line wins. Otherwise the grid's current row is used. Two or more checked
+			// lines fall back to the current row.
+			var selectedItems = Items.Where(x => x.Selected && !x.IsEmptyItem).ToList();
+			PickOrderItemModel? flipLotItem = null;
+			if (selectedItems.Count == 1)
+			{
+				flipLotItem = selectedItems.First().Model;
+			}
+
+			if (flipLotItem == null && SelectedItem != null && !SelectedItem.IsEmptyItem)
+			{
+				flipLotItem = SelectedItem.Model;
+			}
+
+			if (flipLotItem == null)
+			{
+				return;
+			}
+			// A line without lots can be flipped only if it is not reserved. Reserved lines must
+			// already have a lot.
+			if (flipLotItem.Lots == null || flipLotItem.Lots.Count == 0)
+			{
+				if (!flipLotItem.IsNotReservedItem)
+				{
+					_messageDialog.Show(string.Format(Dictionary.v_itemNotAllocatedToLotCannotFlip, PickOrderFormBuilderSettings.LotNumber.DisplayName), MessageType.Warning);
+					return;
+				}
+			}
+
+			if (!await CheckChangedItemLocations())
+			{
+				return;
+			}
+			if (!Model.Id.HasValue || Items.Any(x => x.IsNewItem))
+			{
+				if (!CheckNewItems())
+				{
+					return;
+				}
+				await SaveAndReload();
+			}
+
+			// The row number comes from SelectedItem, which may differ from the checked line
+			// chosen above. A missing row number becomes 0.
+			var model = new PickOrderFlipLotsPanelModel { PickOrderItem = flipLotItem, RowNumber = SelectedItem!.RowOrderNumber ?? 0 };
+			PickOrderFlipLotsPanelViewModel.Show(model);
+		}
+
+		/// <summary>
+		/// Runs the gate checks before picking and stops at the first one that fails. Then it
+		/// either picks directly (single-line transaction) or opens the choose-locations panel and
+		/// saves through SavePickOrderAndProcessItems. Settings are reloaded from the server on
+		/// every call, so a change made elsewhere takes effect without reopening the screen.
+		/// </summary>
+		private async void ViewItemsInternal(ActionsManagerNextAction actionsManagerNextAction, bool ignoreSelectedItems, IList<long>? forceFillAllocateZeroQtyItemIds, bool refreshOrder = true)
+		{
+			if (!CheckPickUsers())
+			{
+				return;
+			}
+
+			var settings = await _companySettingsFormBuilderService.LoadSettings(new LoadFormBuilderSettingsRequestModel
+			{
+				LoadPremadeSettings = false,
+				LoadCompanySettings = true,
+				LoadBaseCompanySettings = true,
+				KeepPagePath = "Picking/View",
+				LoadColumnConfigs = false
+			});
+
+			if (!Model.Id.HasValue)
+			{
+				SaveAndProcess();
+				return;
+			}
+
+			if (!await CheckOrderDayForPicker())
+			{
+				return;
+			}
+
+			// A null result means the user pressed Cancel on the continue-picking question, so the
+			// whole action stops. An empty list means there is nothing to unreserve, or the user
+			// chose Yes to skip.
+			var partiallyPickedItems = await GetPartiallyPickedForUnReserveItems(settings);
+			if (partiallyPickedItems == null)
+			{
+				return;
+			}
+
+			// Blocks picking of a single selected line when other linked lines are partially
+			// picked and no line has quantity left to pick. The company setting can turn this
+			// check off.
+			if (SelectedItem != null && partiallyPickedItems.Any() && !SelectedItem.IsEmptyItem && !Items.Any(x => x.QtyToPick > 0) && !settings.PickOrderHidePanelOnDecreaseIfOnlyOneOrderItemLInkedToPickOrderItem)
+			{
+				var node = new PickOrderItemHasPartiallyPickedDecreasedItemsModel(SelectedItem.RowOrderNumber, SelectedItem.ItemName);
+				_messageDialog.Show(node.GetMessageWithDecreasedQuantity());
+				return;
+			}
+
+			// A single selected row wins over checkbox selection unless the caller asks to ignore
+			// it. This means the grid's current row alone can decide what gets picked.
+			var selectedItems = SelectedItem != null && !SelectedItem.IsEmptyItem && !ignoreSelectedItems
+				? new List<PickOrderItemViewModel> { SelectedItem }
+				: Items.Where(x => x.Selected).ToList();
+			// A line counts as having quantity left only if it has remaining quantity and also
+			// picked plus scanned is below allocated. For example, allocated 10, picked 6 and
+			// scanned 4 gives no remaining quantity, even if RemainingQtyToPick is still positive.
+			var remainingQtyItems = Items.Where(x => x.RemainingQtyToPick > 0 && x.Model.PickedQty + x.ScannedQty < x.Model.AllocatedQty).ToList();
+			var isPickPartial = remainingQtyItems.Any();
+			if (selectedItems.Count == 1 && selectedItems.First().IsEmptyItem)
+			{
+				instance.Error(Dictionary.m_pickOrderEmptyRow);
+				return;
+			}
+			if (selectedItems.Any(x => x.ScannedQty > 0.0M))
+			{
+				_messageDialog.Show("Some of the items has started being picked. Please select other items and try again.", MessageType.Error);
+				return;
+			}
+			if (settings.PickOrderHidePanelWholeOrderIncreaseExceptIfPickedZeroQty && selectedItems.Count != Items.Count)
+			{
+				_messageDialog.Show(Dictionary.m_pickWholeOrder, MessageType.Warning);
+				return;
+			}
+			// Empty placeholder rows are left out of the count. For example, 5 rows with 1 empty
+			// need at least 4 selected.
+			if (settings.PickOrderHidePanelPartialOrderIncreaseExceptIfPickedZeroQty && selectedItems.Count < Items.Count - Items.Count(x => x.IsEmptyItem))
+			{
+				_messageDialog.Show("To use this button, you have to select all rows in the order. Please select all rows and re-try.", MessageType.Warning);
+				return;
+			}
+			// The trailing clause lets the case through where the only empty row is also the only
+			// selected row, so that case is not reported as decreased items.
+			if ((settings.PickOrderHidePanelOnIncreaseIfNoDecrease || settings.PickOrderHidePanelOnDecrease) && selectedItems.Count != Items.Count && remainingQtyItems.Count == 0 && (Items.Count(x => x.IsEmptyItem) != 1 || selectedItems.Count != 1 || !selectedItems.First().IsEmptyItem))
+			{
+				_messageDialog.Show("Selected order items contains decreased item(s)", "Info");
+				return;
+			}
+
+			if (settings.PickOrderValidateDecreaseItemByRowNumberSale && actionsManagerNextAction != ActionsManagerNextAction.Pick)
+			{
+				if (ValidateDecreaseItemsBySaleItemOrderNumber(selectedItems, Items))
+				{
+					_messageDialog.Show("Selected order items contains decreased item(s)", "Info");
+					return;
+				}
+			}
+			if (settings.PickOrderValidateDecreaseItemByRowNumberTransfer && actionsManagerNextAction != ActionsManagerNextAction.Pick)
+			{
+				if (ValidateDecreaseItemsByTransferItemOrderNumber(selectedItems, Items))
+				{
+					_messageDialog.Show("Selected order items contains decreased item(s)", "Info");
+					return;
+				}
+			}
+
+			if (!string.IsNullOrWhiteSpace(settings.PickOrderValidateAllocatedQtyRegex))
+			{
+				// Both the full item list and the selection are checked, so a selected line is
+				// tested twice; that does not change the result. Quantities are formatted with the
+				// invariant culture so the company pattern sees a '.' decimal separator whatever
+				// the user's locale is.
+				if (Items.Select(x => x.AllocatedQty).Concat(selectedItems.Select(x => x.AllocatedQty)).Any(x =>
+						Regex.IsMatch(x.GetValueOrDefault().ToString(CultureInfo.InvariantCulture), settings.PickOrderValidateAllocatedQtyRegex)))
+				{
+					_messageDialog.Show(string.Format(Dictionary.m_pickOrderItemAllocatedQtyShouldNotMatch, settings.PickOrderValidateAllocatedQtyRegex), MessageType.Error);
+					return;
+				}
+			}
+
+			var showErrorIfCannotPickWholeOrder = false;
+			if (!settings.PickOrderHidePanelWholeOrderIncreaseExceptIfPickedZeroQty && !settings.PickOrderHidePanelPartialOrderIncreaseExceptIfPickedZeroQty)
+			{
+				if (selectedItems.Count != Items.Count && (Items.Count(x => x.IsEmptyItem) != 1 || selectedItems.Count != 1 || !selectedItems.First().IsEmptyItem))
+				{
+					// A single line that has not been picked yet may go through alone when
+					// single-item transactions are enabled. Any other partial selection is flagged
+					// here and rejected further down, but only if quantity is still left to pick.
+					if (selectedItems.Count == 1 && SelectedItem != null && SelectedItem.Model.PickedQty.GetValueOrDefault(0.0M) == 0.0M && company.GetCompanySettings().PickOrderHidePanelOnSingleItemTransaction)
+					{
+						//single item transaction
+					}
+					else
+					{
+						showErrorIfCannotPickWholeOrder = true;
+					}
+				}
+			}
+			// Clears isPickPartial when nothing is left and no line has unpicked locations. The
+			// variable is not read again in this method.
+			if (settings.PickOrderHidePanelOnIncreaseIfNoDecrease && remainingQtyItems.Count == 0 && !Items.Any(x => x.Model.NotPickedLocations != null && x.Model.NotPickedLocations.Count > 0) && actionsManagerNextAction != ActionsManagerNextAction.Pick)
+			{
+				isPickPartial = false;
+			}
+			if (showErrorIfCannotPickWholeOrder && remainingQtyItems.Count > 0 && actionsManagerNextAction != ActionsManagerNextAction.Pick)
+			{
+				_messageDialog.Show("To use this button, you have to select all rows in the order. Please select all rows and re-try.");
+				return;
+			}
+
+			// Single-item transaction: skips the location panel and picks straight away. When
+			// direct picking is turned off for orders with new lines, this returns without doing
+			// anything while any new line exists.
+			if (SelectedItem != null && SelectedItem.Model.PickedQty.GetValueOrDefault(0.0M) == 0.0M && settings.PickOrderHidePanelOnSingleItemTransaction)
+			{
+				if (!settings.PickOrderDisableDirectPickingForPickOrderWithNewItems || Items.All(x => !x.IsNewItem))
+				{
+					await SavePickOrderAndProcessItems(selectedItems, ActionsManagerNextAction.Pick, ignoreSelectedItems, forceFillAllocateZeroQtyItemIds, refreshOrder);
+				}
+				return;
+			}
+			var viewModel = new ChooseLocationsToUnreserveViewModel(DependencyLocatorBase.Get<IMessageDialogService>(), DependencyLocatorBase.Get<ISoundEffectsService>(), DependencyLocatorBase.Get<ILocationService>(), _inventoryLocationService, DependencyLocatorBase.Get<ICompanyService>(), DependencyLocatorBase.Get<ValidationService<PickOrderModel>>());
+			viewModel.Model = new ChooseLocationsToUnreserveModel
+			{
+				PickOrderModel = Model,
+				IsSuggestedLocations = true,
+				ItemIds = selectedItems.Select(x => x.Model.ItemId.GetValueOrDefault()).ToList(),
+				SelectedWarehouses = Warehouses.Where(x => x.Selected).Select(x => x.Convert()).ToList(),
+				SalesTaxes = SalesTaxes.Convert().ToList(),
+				CheckForPickableQty = actionsManagerNextAction != ActionsManagerNextAction.Pick
+			};
+			// Zone suggestions are built as "Warehouse:Zone", and only for selected warehouses
+			// that have a zone set.
+			viewModel.Model.SuggestedZones = (from x in Warehouses.Where(x => x.Selected)
+				where !string.IsNullOrWhiteSpace(x.Zone)
+				select $"{x.Name}:{x.Zone}").ToList();
+			var result = DependencyLocatorBase.Initialize<ResultForLocationChangeViewModel>();
+			result.RunCommand(new OpenCommand(viewModel));
+			// Anything other than an executed command, such as the user closing the panel, stops
+			// the action without saving.
+			if (!(result.CurrentState is CommandExecutedResultState))
+			{
+				return;
+			}
+			// Pairs order lines with the lines chosen in the panel. A pair must have the same item
+			// and the same inventory location. If the order line has a sale line id, that id must
+			// match too. Transfer line ids must be both missing or both present and equal. An
+			// order line can appear more than once when it matches several panel lines.
+			var items = Items.SelectMany(s => viewModel.Model.Items.Select(x => x.Convert()), (modelItem, item) => new { modelItem, item }).Where(t => t.modelItem.ItemId.GetValueOrDefault() == t.item.ItemId.GetValueOrDefault() && (!t.modelItem.SaleOrderItemId.HasValue || (t.modelItem.SaleOrderItemId.HasValue && t.item.SaleOrderItemId.HasValue && t.modelItem.SaleOrderItemId.Value == t.item.SaleOrderItemId.Value)) && ((!t.item.TransferOrderItemId.HasValue && !t.modelItem.TransferOrderItemId.HasValue) || (t.item.TransferOrderItemId.HasValue && t.modelItem.TransferOrderItemId.HasValue && t.modelItem.TransferOrderItemId.Value == t.item.TransferOrderItemId.Value)) && t.modelItem.InventoryLocationId.GetValueOrDefault() == t.item.InventoryLocationId.GetValueOrDefault()).Select(t => t.modelItem).ToList();
+
+			await SavePickOrderAndProcessItems(selectedItems, actionsManagerNextAction, ignoreSelectedItems, forceFillAllocateZeroQtyItemIds, refreshOrder, async vm =>
+			{
+				if (vm.IsPartialRowNumberMatchedItemsSet)
+				{
+					await ConfirmPartialRowNumberMatchedItems(itemIds: items.Select(i => i.ItemId).ToList(), rowOrderNumbers: items.Select(i => i.RowOrderNumber).ToList());
+				}
+
+				// When a pick is requested but the panel reported validation errors, each line's
+				// allocated quantity is set back to its picked quantity. Missing picked quantities
+				// count as 0. The wait panel is then closed by hand because the normal flow ends
+				// here.
+				if (actionsManagerNextAction == ActionsManagerNextAction.Pick && viewModel.HasValidationErrors)
+				{
+					if (Model.Items != null)
+					{
+						foreach (var item in Model.Items)
+						{
+							item.AllocatedQty = item.PickedQty ?? 0;
+						}
+					}
+					_messageDialog.Show(Dictionary.m_allDecreasedItemsMustBeHandled);
+					RaiseCanExecuteChanged();
+					RemoteCommandManager.ClosePanel(KeepPagePath, "Wait");
+					return;
+				}
+			});
+		}
+
+		private bool FilterItems(object obj)
+		{
+			if (obj is PickOrderItemViewModel item)
+			{
+				if (SelectedItemStatuses != null && SelectedItemStatuses.Count > 0 && !SelectedItemStatuses.Contains(item.PickStatus))
+				{
+					return false;
+				}
+				// Lines are matched against the verified filter by their own flag. An empty filter
+				// set lets every line through.
+				if (SelectedVerifiedStatuses != null && SelectedVerifiedStatuses.Count > 0 && !(item.Verified ? SelectedVerifiedStatuses.Contains(PickOrderItemVerifiedFilter.Verified) : SelectedVerifiedStatuses.Contains(PickOrderItemVerifiedFilter.NotVerified)))
+				{
+					return false;
+				}
+				// With no search text, every line that passed the status filters is shown.
+				if (string.IsNullOrEmpty(SearchQuery))
+				{
+					return true;
+				}
+				// Search is a case-insensitive substring match on name, descriptions, manufacturer
+				// part number and barcodes. The first field that matches accepts the line.
+				if (item.ItemName.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
+				{
+					return true;
+				}
+				if (item.Descriptions?.Count > 0 && item.Descriptions.Any(x => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant())))
+				{
+					return true;
+				}
+				if (!string.IsNullOrEmpty(item.ManufacturerPartNumber) && item.ManufacturerPartNumber.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant()))
+				{
+					return true;
+				}
+				if (item.BarcodeList != null)
+				{
+					if (item.BarcodeList.Select(x => x.Barcode).ToList().Any(barcodeName => barcodeName.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant())))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Returns the sale and transfer lines linked to partially picked ship lines, each with the
+		/// locations not yet picked. This lets the unreserve panel suggest them. Orders that are
+		/// not Draft always get an empty list.
+		/// </summary>
+		private async Task<IList<UnreserveOrderItemsPanelItemModel>?> GetPartiallyPickedForUnReserveItems(CompanySettingsDto settings)
+		{
+			var result = new List<UnreserveOrderItemsPanelItemModel>();
+
+			if (Model.Status != PickOrderStatus.Draft)
+			{
+				return new List<UnreserveOrderItemsPanelItemModel>();
+			}
+
+			// Partially picked means allocated is more than picked, with a missing picked quantity
+			// counted as 0. Lines that are not reserved are skipped. A missing AllocatedQty makes
+			// the comparison false.
+			var partiallyPickedItems = Model.Items.Where(x => x.AllocatedQty > x.PickedQty.GetValueOrDefault() && !x.IsNotReservedItem).ToList();
+			if (Model.Id == null || partiallyPickedItems.Count > 0)
+			{
+				// Saves first so the server lookup below uses stored line relations and a real
+				// order id.
+				await SaveAndReload();
+			}
+			// Ship line ids are taken from the list built before the save, not from the reloaded
+			// model. Draft pick orders are included on purpose, so picks still in progress count
+			// as partial.
+			var partiallyPickedShoItems = await _shipOrderItemService.LoadShipOrderItemPartialPick(new() { ShipOrderItemIds = partiallyPickedItems.Where(x => x.PickOrderItemRelations != null).SelectMany(x => x.PickOrderItemRelations).Where(x => x.ShipOrderItemId.HasValue).Select(x => x.ShipOrderItemId!.Value).ToList(), IncludeDraftPickOrders = true });
+
+			if (partiallyPickedShoItems.Count > 0)
+			{
+				// The question is skipped while a save-and-process result is pending, so it is
+				// only asked on a fresh start.
+				if (!settings.PickOrderHidePanelOnDecreaseIfOnlyOneOrderItemLInkedToPickOrderItem && SaveAndProcessResult == null)
+				{
+					var messageBoxResult = _messageDialog.Show("Do you want to continue picking ?", MessageType.Question, MessageBoxButton.YesNoCancel);
+					if (messageBoxResult == MessageBoxResult.Cancel)
+					{
+						return null;
+					}
+
+					if (messageBoxResult == MessageBoxResult.Yes)
+					{
+						SkipValidateDecreaseItems = true;
+						return new List<UnreserveOrderItemsPanelItemModel>();
+					}
+				}
+
+				// A ship line linked to both a sale line and a transfer line adds two entries.
+				foreach (var itemDto in partiallyPickedShoItems)
+				{
+					//sale
+					if (itemDto.SaleOrderItemId.HasValue)
+					{
+						var soItem = new UnreserveOrderItemsPanelItemModel()
+						{
+							SaleOrderItemId = itemDto.SaleOrderItemId.Value,
+							SuggestedLocations = itemDto.NotPickedLocationsInfo,
+						};
+						result.Add(soItem);
+					}
+					//transfer
+					if (itemDto.TransferOrderItemId.HasValue)
+					{
+						var toItem = new UnreserveOrderItemsPanelItemModel()
+						{
+							TransferOrderItemId = itemDto.TransferOrderItemId.Value,
+							SuggestedLocations = itemDto.NotPickedLocationsInfo,
+						};
+						result.Add(toItem);
+					}
+				}
+			}
+			return result;
+		}
+
+		private bool ShowAreaColumn() => ShowArea && PickOrderFormBuilderSettings?.Area?.DisplayOnUi == true;
+
+		/// <summary>
+		/// Case and pallet columns need cases turned on both on the screen and for the company, and
+		/// the item form field must be set to display as a preset.
+		/// </summary>
+		private bool ShowUnitPerCaseColumn() => UseCases && PickOrderEnableCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Preset) == true;
+
+		/// <summary>
+		/// Shown when the setting is missing. Area and brand columns, by contrast, stay hidden
+		/// unless they are turned on explicitly.
+		/// </summary>
+		private bool ShowTotalQtyToPickColumn() => PickOrderFormBuilderSettings?.ShowTotalQtyToPickOnPdf?.DisplayOnUi ?? true;
+
+		private bool ShowTotalWeightColumn() => PickOrderFormBuilderSettings?.ShowTotalWeightOnPdf?.DisplayOnUi ?? true;
+
+		private bool ShowNumOfCasesColumn() => UseCases && PickOrderEnableCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfCases?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Preset) == true;
+
+		private bool ShowCasePerPalletColumn() => UseCases && PickOrderEnableCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Preset) == true;
+
+		private bool ShowNumOfPalletsColumn() => UseCases && PickOrderEnableCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Preset) == true;
+
+		private bool ShowBrandsColumn() => PickOrderFormBuilderSettings?.Brand?.DisplayOnUi == true;
+
+		private bool ShowDefaultPickLocationColumn() => AlwaysDisplayDefaultPickLocationFromItem;
+
+		private void AttachFiles() => AttachFilesList.Show(null);
+
+		/// <summary>
+		/// Returns true when nothing changed or when the user saved the location changes. Answering
+		/// No returns false, so the caller stops. The original location is updated before the
+		/// server call, so if the save fails the line no longer shows as changed.
+		/// </summary>
+		private async Task<bool> CheckChangedItemLocations()
+		{
+			var changedItems = Items.Where(x => x.InventoryLocationIsChanged).ToList();
+			if (changedItems.Count == 0)
+			{
+				return true;
+			}
+
+			if (_messageDialog.Show(Dictionary.m_pickOrderItemLocationChanged, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+			{
+				var itemsToSave = new List<ChangePickOrderItemLocationModel>();
+				foreach (var item in changedItems)
+				{
+					itemsToSave.Add(new ChangePickOrderItemLocationModel
+					{
+						PickOrderItemId = item.Model.Id!.Value,
+						NewInventoryLocationId = item.InventoryLocation?.Id
+					});
+					item.OriginalInventoryLocation = item.InventoryLocation?.DeepClone();
+				}
+				await _pickOrderItemService.ChangeItemLocations(itemsToSave);
+				return true;
+			}
+			return false;
+		}
+
+		private Task<bool> OpenScanSerialNumbersOnlyIfNotScanned(PickOrderItemViewModel pickOrderItem)
+		{
+			// When the scanned count (missing treated as 0) already equals the picked count,
+			// scanning is skipped and true is returned. A missing picked count never matches, so
+			// scanning opens.
+			if ((pickOrderItem.ScannedQty ?? 0.0M) == pickOrderItem.PickedQty)
+			{
+				return Task.FromResult(true);
+			}
+			return ScanSerialNumbers(pickOrderItem);
+		}
+	}
+}

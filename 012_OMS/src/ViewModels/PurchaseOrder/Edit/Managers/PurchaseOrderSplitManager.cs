@@ -1,0 +1,70 @@
+namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
+{
+    using System.Linq;
+    using MireDex.Client.Utils;
+    using OMS.Domain.Models.SessionCredentials;
+    using OMS.Navigation;
+    using OMS.Remote.Services.Orders.Order;
+    using OMS.Remote.Services.Orders.PurchaseOrder;
+    using OMS.Remote.Services.PriceList;
+    using OMS.Shared.Common.Enums.PurchaseOrder;
+    using OMS.View.Core.UserControls.Grid.Row;
+    using OMS.View.Core.UserControls.Grid.Total;
+    using OMS.View.Core.UserControls.TextBox;
+    using OMS.ViewModels.Core.Attributes;
+    using OMS.ViewModels.Core.Command;
+    using OMS.ViewModels.Core.Managers;
+    using OMS.ViewModels.Order.Edit.Managers;
+    using OMS.ViewModels.PurchaseOrder.Edit.Managers.Models;
+
+    /// <summary>
+    /// Decides whether the selected open items of a purchase order may be split off; Initialize
+    /// must run before CanSplitByItems.
+    /// </summary>
+    public class PurchaseOrderSplitManager : BaseViewModelManager<PurchaseOrderViewModel>
+    {
+        private readonly ViewParams _viewParams;
+        private readonly NavigationExplorer _navigationExplorer;
+        private readonly PurchaseOrderService _purchaseOrderService;
+
+        public PurchaseOrderSplitManager(ViewParams viewParams, NavigationExplorer navigationExplorer,
+            PurchaseOrderService purchaseOrderService)
+        {
+            _viewParams = viewParams;
+            _navigationExplorer = navigationExplorer;
+            _purchaseOrderService = purchaseOrderService;
+        }
+
+        public void Initialize(PurchaseOrderViewModel viewModel)
+        {
+            SetViewModel(viewModel);
+        }
+
+        public bool CanSplitByItems()
+        {
+            var model = GetViewModel();
+            // Only orders with status None, Backorder, Hold or Cancel can be split; every other
+            // status returns false before any item is looked at.
+            if (model.PurchaseOrderStatus != PurchaseOrderStatus.None
+                && model.PurchaseOrderStatus != PurchaseOrderStatus.Backorder
+                && model.PurchaseOrderStatus != PurchaseOrderStatus.Hold
+                && model.PurchaseOrderStatus != PurchaseOrderStatus.Cancel)
+            {
+                return false;
+            }
+
+            // Empty placeholder rows are excluded, so selecting only empty rows counts as no
+            // selection.
+            var selectedItems = model.OrderItems.Where(x => !x.IsEmptyItem && x.Selected).ToList();
+            // With no selected real items the answer is false, since All would be true on an empty
+            // list.
+            if (selectedItems.Count > 0)
+            {
+                // non-completed items
+                return selectedItems.All(x => x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Completed && x.Model.CltQty == decimal.Zero);
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,835 @@
+using DevExpress.Mvvm.Xpf;
+using DevExpress.Xpf.Core.Native;
+using DevExpress.Xpf.Core.WizardFramework;
+using DevExpress.XtraExport.Xls;
+using DevExpress.XtraReports.UI;
+using DevExpress.XtraReports.UserDesigner;
+using NLog;
+using OMS.Business.Implementations.Domains.Common.ByProperty;
+using OMS.Business.Implementations.Domains.PurchaseOrder.Item.SharedByQtyDates;
+using OMS.Client.Data.Implementations.Domains.Item;
+using OMS.Client.Data.Implementations.Domains.Jewerly;
+using OMS.Client.Data.Implementations.Domains.Permissions;
+using OMS.Client.Data.Implementations.Domains.PurchaseOrder;
+using OMS.Client.Data.Implementations.Domains.SaleOrder;
+using OMS.Client.Data.Implementations.Domains.Schedule;
+using OMS.Client.Data.Implementations.Domains.Shipping;
+using OMS.Client.Data.Implementations.Domains.StatusColor;
+using OMS.Client.Data.Implementations.Domains.Stocktaking;
+using OMS.Client.Data.Implementations.Domains.Vendor;
+using OMS.Client.Data.Implementations.Domains.Warehouse;
+using OMS.CoreBase.Implementations.Dialog;
+using OMS.Domain.Data;
+using OMS.Domain.Models.Authorization.Role;
+using OMS.Domain.Models.EntityAttachedNote;
+using OMS.Domain.Models.Item.SellingItem;
+using OMS.Domain.Models.Jewelry;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.PrintNote;
+using OMS.Domain.Models.ProductionRequest;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.PurchaseOrders.IncomingPayments;
+using OMS.Domain.Models.PurchaseOrders.LinkToClt;
+using OMS.Domain.Models.PurchaseOrders.RelatedCustomerOrderDetailedPanelList;
+using OMS.Domain.Models.PurchaseOrders.RelatedPurchaseOrderDetailedPanelList;
+using OMS.Domain.Models.PurchaseOrders.RelatedSaleOrderDetailedPanelList;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Domain.Models.Settings.FormBuilder.Project;
+using OMS.Domain.Models.Shipping;
+using OMS.Domain.Models.Stocktaking;
+using OMS.Domain.Models.StockTracking.UniqueStocktaking;
+using OMS.Domain.Models.UserTask;
+using OMS.Domain.Models.Vendor;
+using OMS.Domain.Models.Vendor.ContactCard;
+using OMS.Domain.Models.WarehouseTransfer;
+using OMS.Domain.Models.WorkOrder;
+using OMS.ECommerce.NetSuite.Models.Settings;
+using OMS.ECommerce.Shopify.Models.Settings;
+using OMS.ECommerce.Woo.Models.Settings;
+using OMS.Measurements.Models;
+using OMS.Models.Accounting;
+using OMS.Models.Shared;
+using OMS.Models.Shared.AdditionalDescription;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Column;
+using OMS.Models.Shared.CustomDictionary;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Carat;
+using OMS.Models.Shared.Dictionaries.Color;
+using OMS.Models.Shared.Dictionaries.Country;
+using OMS.Models.Shared.Dictionaries.CurrencyCode;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.Dictionaries.Department;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Models.Shared.Dictionaries.DimensionType;
+using OMS.Models.Shared.Dictionaries.Entity;
+using OMS.Models.Shared.Dictionaries.Item;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.Dictionaries.SchedulePriority;
+using OMS.Models.Shared.Dictionaries.Shape;
+using OMS.Models.Shared.Entity;
+using OMS.Models.Shared.Group;
+using OMS.Models.Shared.Holiday;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Item.Params;
+using OMS.Models.Shared.Item.MetalDescription;
+using OMS.Models.Shared.Module;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.OpenOrder.Params;
+using OMS.Models.Shared.OrderAllocationInfo.Params;
+using OMS.Models.Shared.OrderPaymentTerm;
+using OMS.Models.Shared.PackingList;
+using OMS.Models.Shared.Permission;
+using OMS.Models.Shared.POAttribute;
+using OMS.Models.Shared.PrintNote;
+using OMS.Models.Shared.ProductionRequest.Params;
+using OMS.Models.Shared.Project;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.PurchaseOrder.CreateNewPurchaseOrderItem;
+using OMS.Models.Shared.PurchaseOrder.Warehouse;
+using OMS.Models.Shared.PurchaseOrder.Warehouse.Detailed;
+using OMS.Models.Shared.RecentlySelectedItems;
+using OMS.Models.Shared.SaleOrder.Interfaces;
+using OMS.Models.Shared.Settings.FormBuilder.Organisation;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.Settings.GetSetting;
+using OMS.Models.Shared.Settings.Item;
+using OMS.Models.Shared.Settings.PurchaseOrder.DisplayPrice;
+using OMS.Models.Shared.Settings.Vendor;
+using OMS.Models.Shared.ShippingBox;
+using OMS.Models.Shared.StockOut.UniqueStocktakingList;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Vendor.ContactCard;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.Warehouse.BarCodeInfo;
+using OMS.Models.Shared.WarehouseTransfer;
+using OMS.Models.Vendor;
+using OMS.Models.Vendor.Search;
+using OMS.Notifications.Implementations.Domains.PurchaseOrder;
+using OMS.Remote;
+using OMS.Reports;
+using OMS.Reports.Client;
+using OMS.Reports.DataSources;
+using OMS.Reports.Dto;
+using OMS.Reports.Implementations.PurchaseOrder;
+using OMS.Reports.Services;
+using OMS.Reports.Utils;
+using OMS.Resources.Localization;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Server.ApiResponse.Shared.PurchaseOrder;
+using OMS.ServerError.Public;
+using OMS.Shared.Common.Converters;
+using OMS.Shared.Common.CustomExceptions.ExceptionTemplate.ServerSideExceptions;
+using OMS.Shared.Common.CustomExceptions.ExceptionTemplate.ServerSideExceptions.Templates;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.PersonSocialNetworkType;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Enums.PurchaseOrder.Warehouse;
+using OMS.Shared.Common.Models;
+using OMS.UI.Common.Managers.Settings;
+using OMS.UnitOfMeasure;
+using OMS.View;
+using OMS.View.Core.View.Base.Popup;
+using OMS.View.Core.View.Base.Popup.Reports;
+using OMS.View.Type.PurchaseOrder.Edit.ProductionRequestDetailedPanel;
+using OMS.View.Vendor.DetailedPanels.Managers;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Interfaces.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderDescriptions;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.OrderItem.Grouping;
+using OMS.ViewModels.Core.Base.Order.OrderItem.Grouping.WrappedGroupItems;
+using OMS.ViewModels.Core.Base.Order.OrderItem.WrappedItem;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.EntityImages;
+using OMS.ViewModels.Core.EntityImages.Base;
+using OMS.ViewModels.Customer.Edit.CustomerOrder.Related;
+using OMS.ViewModels.Dashboard.Projects;
+using OMS.ViewModels.Item.Interfaces;
+using OMS.ViewModels.Measure.Behavior;
+using OMS.ViewModels.Measure.Page.MeasurementsFilter;
+using OMS.ViewModels.Order.Open.Base;
+using OMS.ViewModels.Project;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.AdditionalDescription;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.CreateNewPoItem;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details.MetalCertified;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details.PurchaseOrderDetailsViewModel;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details.ItemGrades.ItemGradesList;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details.ItemGrades;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.Details.PurchaseOrderProperties;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.ExtraDescription;
+using OMS.ViewModels.PurchaseOrder.Edit.AdditionalPanel.LinkToClt;
+using OMS.ViewModels.PurchaseOrder.Edit.ConnectedOrderMainGrid.Panel;
+using OMS.ViewModels.PurchaseOrder.Edit.DetailedPanel;
+using OMS.ViewModels.PurchaseOrder.Edit.DetailedPanel.DownBar;
+using OMS.ViewModels.PurchaseOrder.Edit.DetailedPanel.Sub;
+using OMS.ViewModels.PurchaseOrder.Edit.Documents;
+using OMS.ViewModels.PurchaseOrder.Edit.Documents.Base;
+using OMS.ViewModels.PurchaseOrder.Edit.Interfaces;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment.Column;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment.EnterIP.Detailed.Manager;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment.EnterIP.Detailed.Single;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment.EnterIP.Shared;
+using OMS.ViewModels.PurchaseOrder.Edit.IncomingPayment.EnterIP.Single;
+using OMS.ViewModels.PurchaseOrder.Edit.MainGrid.Column;
+using OMS.ViewModels.PurchaseOrder.Edit.MainGrid.QuickFilter;
+using OMS.ViewModels.PurchaseOrder.Edit.PageModes.ItemEditor.Relations;
+using OMS.ViewModels.PurchaseOrder.Edit.PaymentTerms;
+using OMS.ViewModels.PurchaseOrder.Edit.POAttribute;
+using OMS.ViewModels.PurchaseOrder.Edit.PrintPoOptions;
+using OMS.ViewModels.PurchaseOrder.Edit.PrintPoOptions.MetalPage;
+using OMS.ViewModels.PurchaseOrder.Edit.PrintPoOptions.TagPage;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedCustomerOrderDetailedPanelList;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedCustomerOrderDetailedPanelList.RelatedCustomerOrder;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedPurchaseOrderDetailedPanelList;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedPurchaseOrderDetailedPanelList.RelatedPurchaseOrder;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedSaleOrderDetailedPanelList;
+using OMS.ViewModels.PurchaseOrder.Edit.RelatedSaleOrderDetailedPanelList.RelatedSaleOrder;
+using OMS.ViewModels.PurchaseOrder.Edit.RequestsList;
+using OMS.ViewModels.PurchaseOrder.Edit.ShippingBox;
+using OMS.ViewModels.PurchaseOrder.Edit.ShippingBox.Column;
+using OMS.ViewModels.PurchaseOrder.Edit.ShippingBox.Print;
+using OMS.ViewModels.PurchaseOrder.Managers;
+using OMS.ViewModels.PurchaseOrder.Managers.Create;
+using OMS.ViewModels.PurchaseOrder.Managers.Create.Base;
+using OMS.ViewModels.PurchaseOrder.Managers.Create.Tasks;
+using OMS.ViewModels.PurchaseOrder.Managers.Create.Tasks.Interfaces;
+using OMS.ViewModels.PurchaseOrder.Managers.CreateEdit;
+using OMS.ViewModels.PurchaseOrder.Managers.CreateEdit.Tasks;
+using OMS.ViewModels.PurchaseOrder.Managers.CreateEdit.Tasks.Interfaces;
+using OMS.ViewModels.PurchaseOrder.Managers.Delete.Enums;
+using OMS.ViewModels.PurchaseOrder.Managers.Edit;
+using OMS.ViewModels.PurchaseOrder.MainGrid.Tabs;
+using OMS.ViewModels.PurchaseOrder.Open;
+using OMS.ViewModels.PurchaseOrder.RequestsList;
+using OMS.ViewModels.PurchaseOrder.Search;
+using OMS.ViewModels.PurchaseOrder.Split;
+using OMS.ViewModels.PurchaseOrder.Split.Detailed;
+using OMS.ViewModels.SaleOrder.Orders.Banner;
+using OMS.ViewModels.ShippingBox;
+using OMS.ViewModels.Type.CustomColumn.Managers.PropertyInit;
+using OMS.ViewModels.Type.PurchaseOrder.ExportData;
+using OMS.ViewModels.Vendor.Commercial;
+using OMS.ViewModels.Vendor.DetailedPanels;
+using OMS.ViewModels.Vendor.DetailedPanels.EditMenu.MenuItem;
+using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.ViewModels.Vendor.DetailedPanels.QuickPanels;
+using OMS.ViewModels.Vendor.DetailedPanels.RePrice;
+using OMS.ViewModels.Vendor.DetailedPanels.RePrice.Manager;
+using OMS.ViewModels.Vendor.Search.Items.GridList;
+using OMS.ViewModels.Warehouse;
+using OMS.ViewModels.Warehouse.Header.Info;
+using OMS.ViewModels.Warehouse.Search;
+using OMS.Vue.Models.Vendor.Search.VendorItems;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Media.Media3D;
+using OMS.ViewModels.SaleOrder.Orders.BannerManager;
+
+namespace OMS.ViewModels.PurchaseOrder.Edit
+{
+    public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel
+    {
+        #region Methods
+
+        #region ItemManageAndActions
+
+
+        #region Private
+
+        #endregion
+
+        #endregion
+        
+        #region Public
+        public bool FinalisePreShippingRequired()
+        {
+            // Finalising is needed as soon as any line is shipped or partially shipped. It returns
+            // false when Items is empty.
+            return Items.Where(x =>
+                x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.PartiallyShipped ||
+                x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.Shipped).Any();
+        }
+
+        #region IOrderItemsViewModel For Cut/Paste
+
+        public List<PurchaseOrderItemViewModel> GetSelectedOrderItems(
+            bool checkForEmptyItems = true, 
+            bool takeAllItemsIfNoneSelected = false, 
+            bool checkForAvailableQtyZeroItems = false,
+            bool checkForEmptyDescription = false,
+            bool takeFirstItemIfNoEmptyDescription = true)
+        {
+            // The early empty result applies only when takeAllItemsIfNoneSelected is set. In other
+            // cases Items is used directly below and must not be null.
+            if (takeAllItemsIfNoneSelected && (Items == null || !Items.Any()))
+            {
+                return new List<PurchaseOrderItemViewModel>();
+            }
+            // When checking for empty items, group headers, group footers and lines that are
+            // shipped, partially shipped, closed, confirmed, fulfilled or complete are all
+            // excluded. Otherwise only group footers are dropped.
+            var returnItems = checkForEmptyItems
+                ? Items.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel) && !(x is PurchaseOrderGroupItemViewModel) && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Shipped
+                    && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.PartiallyShipped && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Closed && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Confirmed
+                    && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Fulfilled && !(
+                        x
+                        .PurchaseOrderItemStatus == PurchaseOrderItemStatus.Complete)).ToList()
+                : Items.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel)).ToList();
+            if (checkForAvailableQtyZeroItems == true)
+            {
+                // A null or zero available request quantity removes the line. Negative values are
+                // kept.
+                returnItems = returnItems.Where(x =>
+                    x.AvailablePoRequestsQty != null && x.AvailablePoRequestsQty.Value != 0).ToList();
+            }
+            
+            // Connected items are kept only for a Closed order where some selected line has a
+            // connection that lacks the SpecificQty label or has no labels at all. SpecificQty
+            // links count as fixed allocations and never trigger this.
+            bool includeConnectedItems = PurchaseOrderStatus == PurchaseOrderStatus.Closed && 
+                                         Items.Any(x => x.Selected && x.ConnectedItems != null && x.ConnectedItems.Where(y => y.ConnectedObjectLabels == null ||
+                                             !y.ConnectedObjectLabels.Contains(ConnectedObjectLabel.SpecificQty)).Any());
+            if (!includeConnectedItems)
+            {
+                // Unless connected items are kept, lines already shipped, partially shipped,
+                // closed or confirmed are dropped here. In Current and Closed orders they are
+                // always dropped; in Cut they stay only when unselected, in Pasted only when
+                // selected. This filter only matters when checkForEmptyItems is false, since the
+                // first filter already excludes those statuses.
+                returnItems.RemoveAll(x => (x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.Shipped || x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.PartiallyShipped || x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.Closed || x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.Confirmed) && 
+                                       ((PurchaseOrderStatus == PurchaseOrderStatus.Current || PurchaseOrderStatus == PurchaseOrderStatus.Closed) || (!(PurchaseOrderStatus == PurchaseOrderStatus.Cut && !x.Selected || PurchaseOrderStatus == PurchaseOrderStatus.Pasted && x.Selected))));
+            }
+            if (checkForEmptyDescription)
+            {
+                foreach (var item in returnItems)
+                {
+                    // When a line has no description, no descriptions, or already has a default
+                    // one, a placeholder default description is inserted at the front. This
+                    // changes the line's own collection, and calling the method again adds the
+                    // placeholder again.
+                    if (string.IsNullOrEmpty(item.Description) || !item.OrderDescriptions.Any() || item.OrderDescriptions.Any(x => x.ShowAsDefault))
+                    {
+                        item.OrderDescriptions.Insert(0,
+                            new OrderDescriptionModel()
+                            {
+                                FormatedName = NoItemDescriptionMessage,
+                                ShowAsDefault = true
+                            });
+                    }
+                }
+            }
+            else
+            {
+                // Without the empty-description check, descriptions left over from earlier calls
+                // are cleaned from each returned line.
+                returnItems.ForEach(x => RemoveRedundantDescription(x));
+            }
+
+            // When nothing is selected, the first returned line is marked Selected. This also
+            // happens by default through takeFirstItemIfNoEmptyDescription, so callers get at
+            // least one selected line whenever the list is not empty.
+            if ((takeAllItemsIfNoneSelected || takeFirstItemIfNoEmptyDescription) && returnItems.Any() && !returnItems.Any(x => x.Selected))
+            {
+                returnItems.FirstOrDefault().Selected = true;
+            }
+            return returnItems;
+        } // GetSelectedOrderItems
+
+        public List<IObjectNameDescription> GetAllItems()
+        {
+            return Items.Cast<IObjectNameDescription>().ToList();
+        } // GetAllItems
+
+        public List<IObjectNameDescription> GetAllSelectedItems(bool checkForEmptyItems)
+        {
+            return GetSelectedOrderItems(checkForEmptyItems).Cast<IObjectNameDescription>().ToList();
+        } // GetAllSelectedItems
+
+        public void CutRowItems(List<IObjectNameDescription> itemsToCut)
+        {
+            // The passed list is not used. What counts as cut is every focused line, which loses
+            // focus and selection, and then percentages are recalculated.
+            GetAllFocusedItems(true).ForEach(itemViewModel =>
+            {
+                itemViewModel.IsFocused = false;
+                itemViewModel.Selected = false;
+            });
+            SetPercentageValues();
+        }
+
+        public bool PasteNewRowItems(List<IObjectNameDescription> itemsToPaste)
+        {
+            return LoadPasteedFromOrderModels(itemsToPaste.Cast<PurchaseOrderItemViewModel>().ToList());
+        } // PasteNewRowItems
+
+        private bool LoadPasteedFromOrderModels(List<PurchaseOrderItemViewModel> itemsToPaste)
+        {
+            try
+            {
+                foreach (PurchaseOrderItemViewModel itemViewModel in itemsToPaste)
+                {
+                    var copyItem = Mapper.Map<PurchaseOrderItemShortModel>(itemViewModel);
+                    // Quantity starts empty. Only the Current/Closed rules below can fill it in,
+                    // so in other statuses a pasted line always arrives with no quantity.
+                    copyItem.Qty = null;
+                    if (PurchaseOrderStatus == PurchaseOrderStatus.Current ||
+                        PurchaseOrderStatus == PurchaseOrderStatus.Closed)
+                    {
+                        if (itemViewModel.ConnectedItems != null && itemViewModel.ConnectedItems.Any(x => x.ConnectedObjectLabels != null && (x.ConnectedObjectLabels.Contains(ConnectedObjectLabel.SpecificQty))))
+                        {
+                            var allocatedQtyToSaleOrder = itemViewModel.ConnectedItems
+                                .Where(x => x.ConnectedObjectLabels != null && x.ConnectedObjectLabels.Contains(ConnectedObjectLabel.SpecificQty)).Sum(x => x.LinkToOrderQty ?? 0);
+                            // The pasted line carries only the quantity not tied to a specific
+                            // sale order. Example: Qty 10 with SpecificQty links of 3 and 2 (a
+                            // null link counts as 0) gives 5. If Qty is null the result is null.
+                            copyItem.Qty = itemViewModel.Qty - allocatedQtyToSaleOrder;
+                            // A line that already exists on the server becomes a new line: the id
+                            // is cleared, the source id is kept as its parent, and both timestamps
+                            // are reset so the new line is not checked against the source's
+                            // modification state.
+                            if (copyItem.Id != null)
+                            {
+                                copyItem.Id = null;
+                                copyItem.CopyCutPasteParentId = itemViewModel.Id;
+                                copyItem.PurchaseOrderPoItemLastModifiedTimestamp = null;
+                                copyItem.PurchaseOrderItemStatusLastModifiedTimestamp = null;
+                            }
+                        }
+
+                        // Any link to an open order overrides the quantity worked out above and
+                        // sets it to 0, so the open order's demand is not moved along with the
+                        // line.
+                        if(itemViewModel.ConnectedItems != null && itemViewModel.ConnectedItems.Any(x => x.ConnectedObjectType == ConnectedObjectType.OpenOrder))
+                        {
+                            copyItem.Qty = 0;
+                        }
+                    }
+                    // After a cut the copy must be a new line, so its id is always cleared. After
+                    // a paste the id mapped from the source stays and the source becomes the
+                    // parent.
+                    if (PurchaseOrderStatus == PurchaseOrderStatus.Cut)
+                    {
+                        copyItem.Id = null;
+                    }
+                    else if (PurchaseOrderStatus == PurchaseOrderStatus.Pasted)
+                    {
+                        copyItem.CopyCutPasteParentId = itemViewModel.Id;
+                    }
+                    // The connected items are set on both the short model and the new view model.
+                    // The view model is given the source's connected items collection directly
+                    // after mapping.
+                    copyItem.ConnectedItems = itemViewModel.ConnectedItems;
+                    var viewModel = Mapper.Map<PurchaseOrderItemViewModel>(copyItem);
+                    viewModel.ConnectedItems = itemViewModel.ConnectedItems;
+                    viewModel.Selected = true;
+                    Items.Add(viewModel);
+                }
+                SetPercentageValues();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                // Any failure is logged and reported as false. Lines added before the failure stay
+                // in Items, and percentages are not recalculated for them.
+                LogManager.GetCurrentClassLogger().Error(ex);
+                return false;
+            }
+        }
+
+        public void SaveItemsOrDelete()
+        {
+
+        }
+
+        public void DeleteUnmodifiedItemsAfterRefresh()
+        {
+            if (Id != null)
+            {
+                // Only for a saved order, lines without an id are dropped after a refresh because
+                // they exist only on the client. A new order keeps all of its lines.
+                Items.RemoveAll(x => x.Id == null);
+            }
+        }
+
+        #endregion IOrderItemsViewModel For Cut/Paste
+
+        private void fillEmptyFieldsFromDefaultValues(PurchaseOrderItemViewModel viewModel)
+        {
+            // AddNewItemWithTheFirstSetting applies only the default rules flagged for the module
+            // the order was added from, and only when the current user has application rules
+            // turned on. The && binds tighter than ||, so each module branch is checked on its
+            // own.
+            if (OpenItemInPurchaseOrderConflictSetting == OpenItemInPurchaseOrderConflict.AddNewItemWithTheFirstSetting)
+            {
+                var toAdd =(PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder 
+                    ? Settings.SaleOrderItemDefaultConflictSettings : Settings.BriefOpenOderItemDefaultConflictSettings).Where(x =>
+                    (PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder) &&
+                    x.UseOnlyWhenCreatingNewCustomerOrder && CurrentUser.IsApplicationRuleUsed ||
+                    PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.OpenOrders && x.UseOnlyWhenCreatingNewOpenOrder && CurrentUser.IsApplicationRuleUsed).ToList();
+                
+                toAdd.ForEach(x => processDefaultConflictSettingItem(viewModel, x));
+            }
+            else
+            {
+                // UseDefaultSettingItems applies a rule only when all of its filter ids appear in
+                // the conflict dialog's current filter ids. A rule with no filter ids always
+                // matches. A null settings list applies nothing.
+                if (OpenItemInPurchaseOrderConflictSetting == OpenItemInPurchaseOrderConflict.UseDefaultSettingItems)
+                {
+                    var items = PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder
+                        ? Settings.SaleOrderItemDefaultConflictSettings
+                        : Settings.BriefOpenOderItemDefaultConflictSettings;
+                    items?.Where(x => x.FilterViewModelIds.All(y => AskItemConflictItemViewModel.FilterViewModelIds.Contains(y))).ToList()
+                        .ForEach(x => processDefaultConflictSettingItem(viewModel, x));
+                }
+                else if (OpenItemInPurchaseOrderConflictSetting == OpenItemInPurchaseOrderConflict.UseTheSameItemInPo)
+                {
+                    return;
+                }
+            }
+
+            return;
+        }
+
+        private void processDefaultConflictSettingItem(PurchaseOrderItemViewModel viewModel, DefaultConflictSettingItemDto x)
+        {
+            // The item field is looked up from the parameter option. If no entry matches, the
+            // default pair is used and its key is what gets set by name below.
+            var itemFieldParameterKvp = SubOrderItemFieldMap.FirstOrDefault(z => z.Value.Contains(x.ParameterOption));
+            
+            object value = x.ParameterValue;
+
+            switch (itemFieldParameterKvp.Key)
+            {
+                case ItemField.Origin_Model:
+                    // Origin model and warehouse values are stored as ids. They are turned into
+                    // name/description objects, or null when the id is unknown. long.Parse throws
+                    // on a value that is not a number, and this happens outside the try below.
+                    var originModelDto = OriginModelManager.Create().GetItemById(long.Parse(x.ParameterValue));
+                    value = originModelDto != null ? new NameDescriptionDto(null, originModelDto.Name, originModelDto.Description) : null;
+                    break;
+
+                case ItemField.Warehouse:
+                    var warehouseDto = WarehouseManager.Create().GetItemById(long.Parse(x.ParameterValue));
+                    value = warehouseDto != null ? new NameDescriptionDto(null, warehouseDto.Name, warehouseDto.Description) : null;
+                    break;
+            }
+
+            try
+            {
+                // The value is set by reflection, by the field's name. A missing property is
+                // skipped silently, and a type mismatch is logged rather than thrown.
+                viewModel.GetType().GetProperty(itemFieldParameterKvp.Key.ToString())?.SetValue(viewModel, value);
+            }
+            catch (Exception e)
+            {
+                LogManager.GetCurrentClassLogger().Error(e);
+            }
+        }
+
+        #region Validation
+
+        public new IBaseViewModel GetItemToScrollIfError()
+        {
+            // The first line that has a validation error on Qty, through the IDataErrorInfo
+            // indexer, is the one scrolled to. The result is null when there are no such errors.
+            var returnItem = Items.FirstOrDefault(x => !string.IsNullOrEmpty(x["Qty"]));
+            return returnItem;
+        }
+
+        #endregion Validation
+
+        public List<IObjectNameDescription> GetAllItemsForRePricing()
+        {
+            // Repricing covers only lines that are not group headers, have a positive shorted
+            // quantity and have no agreement statuses.
+            var returnItems = Items.Where(x =>
+                !(x is PurchaseOrderGroupItemViewModel) && x.ShortedQty != null && x.ShortedQty > 0 && !(
+                    x.AllPAgremenetStatuses.Any())
+                ).ToList();
+
+            return returnItems.Cast<IObjectNameDescription>().ToList();
+        } // GetAllItemsForRePricing
+
+        #region Clt
+        public async Task<(IEnumerable<PurchaseOrderLinkToCltItemModel>, IEnumerable<OMS.Domain.Models.PurchaseOrders.RelatedSaleOrderDetailedPanelList.RelatedSaleOrderModel>)> GetPurchaseOrderLinkToCltItems(long orderId)
+        {
+            // The request uses the order's own Id, which must have a value, rather than the
+            // orderId argument.
+            return await PurchaseOrderManager.Create().GetLinkToCltItems(Id.Value);
+        }
+        #endregion
+
+        #region Grade
+
+        public List<ItemPurchaseOrderGradeViewModel> GetGradesDataSource()
+        {
+            return ValueGradeColumns.Select(x => new ItemPurchaseOrderGradeViewModel()
+            {
+                Grade = x[nameof(ValueGradeItemShortModel.GradeValue)].ToString(),
+                GradeItemId = long.Parse(x["Id"].ToString()),
+                IsCurrent = IsCurrent,
+                GradeTypeId = GradeTypeId,
+                ValuesFileTypeModel = (ValueFileTypeAsApiResultModel) x[nameof(ValueGradeItemShortModel.ValuesFileType)]
+
+            }).ToList();
+        }
+
+        #endregion
+        #region Custom Dictionaries
+        public BaseItemService GetItemService(string column)
+        {
+            return this.GetItemService(column, DisplayCustomDictionaryItem.PurchaseOrder);
+        }
+        #endregion
+        #region Validation
+
+        private bool IsThereEmptyPoAttribute(PurchaseOrderPoAttributeItemShortModel[] items)
+        {
+            bool returnValue = false;
+            
+            // The result is true only when adjacent attributes differ in description id. A null or
+            // empty array gives false.
+            if (items == null || !items.Any())
+            {
+                returnValue = false;
+            }
+            else
+            {
+                var firstValue = items.FirstOrDefault();
+                foreach (var item in items)
+                {
+                    if (firstValue.PoAttributeDescriptionId != item.PoAttributeDescriptionId)
+                    {
+                        returnValue = true;
+                        break;
+                    }
+                    else
+                        firstValue = item;
+                }
+            }
+            return returnValue;
+        }
+
+        #endregion Validation
+
+        #region New Item Process
+
+        public async Task CreateNewItemFromModelRemote(IBaseOpenOrder viewModel, bool useRemembered, bool useDefaults = false, VendorItemShortModel vendorItem = null, bool refresh = false)
+        {
+            // The order is refreshed before the item is read, so the new line is built from the
+            // server's current state. Id must be set, because Id.Value is read next.
+            this.Refresh();
+            var resultModel = UserSettingsManager.GetModel(Id) ?? new UserSettingsModel();
+
+            var purchaseOrderItem = PurchaseOrderManager.Create().GetItemById(Id.Value);
+            var purchaseOrderItemViewModel = new PurchaseOrderItemViewModel(App.MainViewModel, purchaseOrderItem, PurchaseOrderManager.Create(), PurchaseOrderManager.Create());
+            fillEmptyFieldsFromDefaultValues(purchaseOrderItemViewModel);
+            var purchaseOrderControlPanel = App.MainViewModel.CurrentDetailedOrderPanel.GetControlForOrder(purchaseOrderItemViewModel);
+            purchaseOrderControlPanel.ViewModel = purchaseOrderItemViewModel;
+            var purchaseOrderItemPreparationResult = await purchaseOrderItemViewModel.PrepareForAddingToPurchaseOrder(viewModel.ItemDataModel, resultModel, true);
+            
+            // If preparation fails, an error popup is shown as a modal dialog over the main view
+            // and nothing is added or saved.
+            if (purchaseOrderItemPreparationResult.Success == false)
+            {
+                var popup = new OMS.View.Core.View.Base.Popup.Edit.Common.ErrorPopup(purchaseOrderItemPreparationResult.Error.Message, true);
+                popup.ShowInTaskbar = false;
+                popup.Owner = App.MainViewModel.CurrentMainView;
+                popup.ShowDialog();
+                return;
+            }
+            
+            // The line is added only if preparation picked an item. The open order's new request
+            // quantity is updated first, and the enable flags for moving items up and down are
+            // raised because the item count changed.
+            if (purchaseOrderItemViewModel.SelectedItem.Id != null)
+            {
+                (viewModel as BaseItemViewModel).UpdateNewPoRequestsQty();
+                Items.Add(purchaseOrderItemViewModel);
+                this.PrepareMainBarForReprice();
+                NotifyOfPropertyChange(nameof(EnablePurchaseOrderItemsMovingUpAndDown));
+                NotifyOfPropertyChange(nameof(EnableOpenItemMoveDownBtn));
+                NotifyOfPropertyChange(nameof(EnableOpenItemMoveUpBtn));
+                
+                CreateNewPurchaseOrderItemTipManager.ShowScheduleTipOnFirstCreateNewPurchaseOrderItemIfNeeded();
+                SetPercentageValues();
+                this.PrepareMainBarForCurrentReprice(true);
+            }
+            // Auto-save runs even when no line was added, provided the order has an id.
+            if (AutoSave && Id != null)
+            {
+                Save();
+                NotifyOfPropertyChange(nameof(CanGroupItems));
+            }
+        } // CreateNewItemFromModelRemote
+
+        private void FillWithDefaultValue(PurchaseOrderModel model)
+        {
+
+            // Each new order gets its own collections built from the default expenses and
+            // attributes, so edits do not affect the shared defaults.
+            model.PurchaseOrderExpenses = new ObservableCollection<PurchaseOrderExpenseModel>(defPOExpensesCollection);
+            model.PopAttributes = new ObservableCollection<PurchaseOrderPoAttributeItemShortModel>(
+                PurchaseOrderPOAttributeManager.Create().GetDefaultAttributes(DefaultSearchObject));
+        }
+
+        #region ForReportDesigner
+        /// <summary>
+        /// return - текущий выбранный ордер и его ид
+        /// </summary>
+        public long? SetCurrentOpenOrderId(long? id = null)
+        {
+            // An explicit id wins. Otherwise the selected order's id is used, and the result is
+            // null when nothing is selected.
+            if (!id.HasValue)
+            {
+                if (SelectedOrder != null)
+                {
+                    id = SelectedOrder.Id;
+                }
+            }
+            return id;
+        }
+
+        #endregion
+
+        #endregion New Item Process
+
+        #region OpenOrderMessages
+
+        private void NotifySubscribers(string messageType)
+        {
+            // Notifications go out only when the message type has subscribers. The async call is
+            // not awaited.
+            if (orderMessenger.Subscribers(messageType) != null)
+            {
+                orderMessenger.NotificationAsync(messageType);
+            }
+        }
+
+        #endregion OpenOrderMessages
+
+        #region ItemFilter
+
+        public void ResetOpenItemsFilter()
+        {
+            OrderModelQuickFilterItems.ForEach(x => x.Value = false);
+        }
+
+        #endregion ItemFilter
+
+        #region Custom List
+
+        public string CustomListFilterIds { get => SelectedCustomItemList.FilterIds; set => SelectedCustomItemList.FilterIds = value; }
+
+
+        #endregion Custom List
+
+        public string GetItemTitle(long id)
+        {
+            try
+            {
+                var model = this.GetItemById(id);
+                if (model != null)
+                {
+                    return model.FormatedName;
+                }
+                else
+                {
+                    // The literal "id" is returned both when no model is found and on any lookup
+                    // error.
+                    return "id";
+                }
+            }
+            catch (Exception e)
+            {
+                return "id";
+            }
+        }
+
+        #region Materials Allocations
+        
+        public async Task<List<MetalCertifiedWidgetImageListItemViewModel>> GetAvailableMetalCertificateItems(long itemId)
+        {
+            return (await PurchaseOrderManager.Create().GetAvailableMetalCertificateItems(itemId)).Select(x => new MetalCertifiedWidgetImageListItemViewModel(x.ToShortMetalCertificateModel())).ToList();
+        }
+        
+        #endregion
+        
+        #endregion
+        
+        #region DeleteOrder
+
+        public async Task<CancelStatus> DeleteConfirm(string message, string messageId)
+        {
+            // For Current, Cut and Pasted orders, a custom dialog lists what is linked to the
+            // order: production requests, customer orders and warehouse orders. Each kind adds its
+            // own contract type with a message id. Other statuses use the base confirmation.
+            if (this.PurchaseOrderStatus == PurchaseOrderStatus.Current ||
+                this.PurchaseOrderStatus == PurchaseOrderStatus.Cut ||
+                this.PurchaseOrderStatus == PurchaseOrderStatus.Pasted)
+            {
+                var saleOrderProductionRequests = await PurchaseOrderManager.Create()
+                   .GetPurchaseOrderProductionRequestsByPOId(this.Id.Value);
+                var saleOrderCustomerOrders = await PurchaseOrderManager.Create()
+                    .GetPurchaseOrderCustomerOrdersByPOId(this.Id.Value);
+                var saleOrderWarehouseOrders = (await PurchaseOrderManager.Create()
+                    .GetPurchaseOrderWhsOrdersByPOId(this.Id.Value)).PurchaseOrderWarehouses;
+
+                var customRequestedInDialog = new Dictionary<SmartContractType, string>();
+                if (saleOrderProductionRequests?.Any() == true)
+                {
+                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderWithPR, "1318");
+                }
+
+                if (saleOrderCustomerOrders?.Any() == true)
+                {
+                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderCO, "3504");
+                }
+
+                if (saleOrderWarehouseOrders?.Any() == true)
+                {
+                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderWWO, "4814");
+                }
+                
+                var dialogResult = (await DialogManager.ShowDialog(this.Messages.GetMessageById(messageId), null, null, null, false,
+                    (KeyValuePair<string, Func<SmartContractModel<ObservableCollection<UserTaskListItemModel>, ObservableCollection<UserTaskListItemModel>>, ModuleType,CancelStatus>>[])null
+                    , new ObservableCollection<string>() { this.Messages.SelectNextPOCaptionButton, this.Messages.SelectNextPOContentButton },
+                    null, new DialogManagerUIProperties(false, this.Messages.DeleteThisPurchaseOrderTitle, true, false,
+                        mainVM => true, parent: parent),
+                    customRequestedInDialog));
+
+                // Only an explicit Yes continues with the delete, returned as Saving. A closed
+                // dialog or any other answer cancels.
+                return dialogResult.HasValue && dialogResult.Value == DialogResult.Yes ? CancelStatus.Saving : CancelStatus.Cancel;
+            }
+
+            return await base.DeleteConfirm(message, messageId);
+        }
+        
+        #endregion
+
+        #endregion
+    }
+}

@@ -1,0 +1,263 @@
+using NLog;
+using OMS.Core.Base;
+using OMS.Core.Cache;
+using OMS.Core.Cache.Data.Settings.Client.Instance;
+using OMS.Domain.Models.Cache.CommonObjectList;
+using OMS.Domain.Models.CommonObjectList;
+using OMS.Domain.Models.CommonObjectList.Addresses;
+using OMS.Domain.Models.CommonObjectList.CommonSetting;
+using OMS.Domain.Models.EnumObjectList;
+using OMS.Domain.Models.PhoneCall;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.Employee;
+using OMS.Domain.Models.Schedule.Event;
+using OMS.Domain.Models.Shared;
+using OMS.Domain.Models.Stores;
+using OMS.Domain.Models.Warehouse;
+using OMS.Domain.Models.Warehouse.Location.Row.Bin;
+using OMS.Domain.Models.Warehouse.ReceiptCondition;
+using OMS.ECommerce.Models.Orders;
+using OMS.ECommerce.Models.Orders.SalesOrders;
+using OMS.ECommerce.Models.SalesProposals.Interface;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Resources;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums.Base;
+using OMS.Shared.Common.Enums.Orders;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models.ManageColumnVisibility;
+using OMS.Shared.ExceptionReporting;
+using OMS.ViewModels.Commands;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Common;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Validators;
+using OMS.ViewModels.Dialogs.Interfaces;
+using OMS.ViewModels.Dialogs.Models;
+using OMS.ViewModels.Item.ItemSearch;
+using OMS.ViewModels.Messaging;
+using OMS.ViewModels.Messaging.Models;
+using OMS.ViewModels.PurchaseOrder.Edit.RequestsList;
+using OMS.ViewModels.PurchaseOrder.Item.Container;
+using OMS.ViewModels.References.Warehouse;
+using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.View.Core;
+using OMS.View.Core.Controls.Dialog;
+using OMS.Widget.Core;
+using OMS.Widget.Core.Controls;
+using OMS.Widget.Core.Controls.ListControl;
+using OMS.Widget.Core.Controls.Menu;
+using OMS.Widget.Core.Controls.Repository;
+using OMS.Widget.Core.Controls.Tab;
+using OMS.Widget.Core.Enums;
+using OMS.Widget.Core.Events.DataNavigator;
+using OMS.Widget.Core.Events.Interface;
+using OMS.Widget.Core.Events.ListControl;
+using OMS.Widget.Core.Events.TableControl;
+using OMS.Widget.Core.Filtering;
+using OMS.Widget.Core.Grid;
+using OMS.Widget.Core.SaveDialog;
+using OMS.Widget.Core.Shared;
+using OMS.Widget.Core.Shared.DataNavigator;
+using OMS.Widget.Core.Shared.Interfaces;
+using OMS.Widget.Core.TableControl;
+using OMS.Widget.Core.TableControl.Shared;
+using OMS.Widget.Interface.PurchaseOrder;
+using SimpleInjector;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Markup;
+using OMS.Models.Shared.Item.Bom.Vendor;
+using Unit = OMS.Domain.Models.CommonObjectList.Unit;
+using RefreshItemModel = OMS.Domain.Models.CommonObjectList.RefreshItemModel;
+using OMS.Models.Shared;
+using OMS.Models.Shared.PurchaseOrder.SiteOrderWithSoftwarePro;
+using OMS.Resources.Models;
+using OMS.Measurements;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using Flurl.Http;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.UserControls.Dialogs;
+using OMS.Widget.Controls.Quoting;
+using OMS.ViewModels.Controls;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.ViewModels.ECommerce;
+using OMS.Models.Shared.Orders.SalesOrders;
+using OMS.Managers.Order;
+using OMS.Models.Schedule.SalesOrder;
+using OMS.UnitOfMeasure.Models.Enums;
+
+namespace OMS.ViewModels.PurchaseOrder.Edit;
+
+public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel
+{
+    /// <summary>
+    /// Pulls purchase requests into this order. With mergeItems the user picks how requests link to
+    /// existing lines, and requests are matched per item; otherwise every request becomes a new
+    /// line.
+    /// </summary>
+    public async Task ApplyRequests(PurchaseOrderRequestListItemShortViewModel[] requests, bool mergeItems)
+    {
+        if (mergeItems)
+        {
+            ViewParams["InputParameter"] = new RadioButtonDialogInitEnumModel()
+            {
+                EnumValues = new List<Enum>() { LinkPORequestToPOMethod.OnlyLinkRequests, LinkPORequestToPOMethod.LinkRequestsAndUpdateQuantity },
+                DefaultValue = LinkPORequestToPOMethod.OnlyLinkRequests,
+                Message = Dictionary.m_applyPORequestsMethodQuestion,
+                ApplyButtonName = "Link"
+            };
+
+            // A null result means the dialog was dismissed, so nothing is loaded or changed.
+            var linkPoRequestToPoMethodResult = await new DialogControl<Enum>(typeof(RadioButtonDialog)).ShowDialog();
+
+            if (linkPoRequestToPoMethodResult == null)
+                return;
+            
+            var method = (LinkPORequestToPOMethod)linkPoRequestToPoMethodResult;
+
+            // Requests without an item are left out of the item lookup, and each item is loaded
+            // once however many requests share it.
+            var selectedRequestItemIds = requests.Where(x => x.ItemId.HasValue).Select(c => c.ItemId.GetValueOrDefault()).Distinct().ToList();
+            var selectedItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+            {
+                Ids = selectedRequestItemIds,
+                UomType = UnitOfMeasureBusinessObjectType.BuyingUom,
+                WarehouseId = SelectedWarehouse?.Id,
+                VendorId = SelectedVendor?.Id
+            });
+            
+            // Requests are grouped by item, so each item makes one service call. A null ItemId
+            // forms its own group.
+            foreach (var request in requests.GroupBy(x => x.ItemId))
+            {
+                // Only a real top-level line matches. Empty rows and group sub-items are skipped,
+                // and the first matching line wins when several carry the same item.
+                var item = OrderItems.FirstOrDefault(x => x is { IsEmptyItem: false, SelectedItem: not null } && x is not PurchaseOrderGroupSubItemViewModel && x.SelectedItem.Id == request.Key);
+                    
+                // Passing the matched line's model lets the service link the requests to that line
+                // and, depending on the method, update its quantity. Without a match it makes new
+                // lines.
+                var poItems = await _purchaseOrderService.CreatePurchaseOrderItemsFromRequestAsync(Model.Id!.Value, request.Select(x => x.Id!.Value).ToArray(), item?.Model, method);
+
+                if (item != null)
+                {
+                    // When a line matched, only the first returned item is used to refresh it; any
+                    // further returned items are not added.
+                    var newPoItem = poItems.First();
+                    await item.Map(newPoItem, item.SelectedItem, false);
+
+                    // Keeps the quantity that came from the requests apart from the line's other
+                    // quantity.
+                    item.NewPoRequestsQty = newPoItem.Qty;
+
+                    item.CalculateCasesByQty();
+                    // Once the order is past New, a line that now carries request links is locked
+                    // against edits.
+                    if (PurchaseOrderStatus is not PurchaseOrderStatus.New)
+                    {
+                        item.CanChangeQty = false;
+                        item.CanChange = false;
+                    }
+                }
+                else
+                {
+                    // New lines go straight after the last line that has an item, so trailing
+                    // blank rows stay at the bottom. With no such line they start at index 0.
+                    var indexToInsert = 0;
+                    var lastItem = OrderItems.LastOrDefault(c => c.SelectedItem != null);
+
+                    if (lastItem != null)
+                    {
+                        var index = OrderItems.IndexOf(lastItem);
+                        indexToInsert = index + 1;
+                    }
+                    foreach (var purchaseOrderItemShortModel in poItems)
+                    {
+                        var vm = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
+                        vm.ParentViewModel = this;
+                        await vm.Initialize();
+
+                        // First throws when a returned line's item is not among the loaded items,
+                        // for example a request that had no item.
+                        await vm.Map(purchaseOrderItemShortModel, selectedItems.First(x => x.Id == purchaseOrderItemShortModel.ItemId), false);
+
+                        vm.CanChangeQty = CanUpdate;
+                        vm.CanChange = CanUpdate;
+                        // Lines created from requests skip the check against received quantity.
+                        vm.ValidateGreaterThanReceivedQty = false;
+                        
+                        OrderItems.Insert(indexToInsert, vm);
+                        // Moving the index forward keeps the inserted lines in the order the
+                        // service returned them.
+                        indexToInsert++;
+                    }
+                }
+            }
+
+            // Marks the order dirty. This path does not refresh totals or touch MergeBeforeSave,
+            // unlike the plain path.
+            IsChanged = true;
+        }
+        else
+        {
+            await ApplyRequests(requests);
+        }
+    }
+
+    private async Task ApplyRequests(PurchaseOrderRequestListItemShortViewModel[] requests)
+    {
+        // Requests without an Id are dropped here. The mergeItems path instead assumes every Id is
+        // present.
+        var poItems = await _purchaseOrderService.CreatePurchaseOrderItemsFromRequestAsync(Model.Id!.Value, requests.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToArray());
+        
+        var selectedRequestItemIds = requests.Where(x => x.ItemId.HasValue).Select(c => c.ItemId.GetValueOrDefault()).Distinct().ToList();
+        var selectedItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+        {
+            Ids = selectedRequestItemIds,
+            UomType = UnitOfMeasureBusinessObjectType.BuyingUom,
+            WarehouseId = SelectedWarehouse?.Id,
+            VendorId = SelectedVendor?.Id
+        });
+        
+        // Same insertion rule as above: after the last line with an item, or at the top when there
+        // is none.
+        var indexToInsert = 0;
+        var lastItem = OrderItems.LastOrDefault(c => c.SelectedItem != null);
+
+        if (lastItem != null)
+        {
+            var index = OrderItems.IndexOf(lastItem);
+            indexToInsert = index + 1;
+        }
+        foreach (var purchaseOrderItemShortModel in poItems)
+        {
+            var vm = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
+            vm.ParentViewModel = this;
+            await vm.Initialize();
+            
+            // Throws when a created line's ItemId is missing from the loaded items.
+            await vm.Map(purchaseOrderItemShortModel, selectedItems.First(x => x.Id == purchaseOrderItemShortModel.ItemId), false);
+                
+            vm.CanChangeQty = CanUpdate;
+            vm.CanChange = CanUpdate;
+            vm.ValidateGreaterThanReceivedQty = false;
+            
+            OrderItems.Insert(indexToInsert, vm);
+            indexToInsert++;
+        }
+
+        // The lines were just added on purpose, so they must not be merged before saving.
+        MergeBeforeSave = false;
+        UpdateTotal();
+    }
+}

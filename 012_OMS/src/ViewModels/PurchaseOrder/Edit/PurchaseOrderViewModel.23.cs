@@ -1,0 +1,315 @@
+#nullable disable
+using MireDex.Client.ViewModels;
+using Microsoft.VisualStudio.Threading;
+using OMS.Client.Data.DataClients;
+using OMS.Client.Data.DataClients.Vendor;
+using OMS.CoreApp.Services.Schedule.Common;
+using OMS.Domain.Common;
+using OMS.Domain.Common.Services;
+using OMS.Domain.Extensions;
+using OMS.Domain.InvoicePrinter;
+using OMS.Domain.Models.AddToOrder;
+using OMS.Domain.Models.Cell;
+using OMS.Domain.Models.Email;
+using OMS.Domain.Models.Preferences;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Settings;
+using OMS.Domain.Models.Sms;
+using OMS.Domain.Models.Storage;
+using OMS.Domain.Models.TransactionPanel;
+using OMS.Domain.Models.Vendor;
+using OMS.Domain.Printer;
+using OMS.Domain.Reports.Partials;
+using OMS.Domain.Reports.Partials.Render;
+using OMS.Domain.Views;
+using OMS.Domain.Views.DXW;
+using OMS.EmailService;
+using OMS.EmailService.Common;
+using OMS.EmailService.Common.DtoModels.Body;
+using OMS.EmailService.Common.Models;
+using OMS.EmailService.Common.Types;
+using OMS.GeckoScript.BrowserJsFunctions;
+using OMS.Managers.Manager;
+using OMS.Managers.Navigation;
+using OMS.ModelMapper;
+using OMS.Models.Schedule;
+using OMS.Models.Schedule.SchedulerSettings;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ECommerce;
+using OMS.Models.Shared.EmailView;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Notification.Consumers.SignalR;
+using OMS.Models.Shared.PO;
+using OMS.Models.Shared.PdfViewer;
+using OMS.Models.Shared.Printer;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.PurchaseOrder.Import;
+using OMS.Models.Shared.PurchaseOrderPick;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Storage;
+using OMS.Models.Shared.TelegramBot;
+using OMS.Models.Shared.Terminal;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Vendor.ScprMatrix;
+using OMS.Models.ViewModels;
+using OMS.Models.Workflow.Ticket;
+using OMS.ModelSettings.Preferences;
+using OMS.Printer;
+using OMS.Server.Common.Autocomplete.Common;
+using OMS.Service;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ApplicationSettings;
+using OMS.Shared.Common.Enums.HideSharedDomain;
+using OMS.Shared.Common.Enums.Invoices;
+using OMS.Shared.Common.Enums.Multimedia;
+using OMS.Shared.Common.Enums.Notifications;
+using OMS.Shared.Common.Enums.Order;
+using OMS.Shared.Common.Enums.Orders;
+using OMS.Shared.Common.Enums.Printers;
+using OMS.Shared.Common.Enums.RealtimeSync;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Enums.Tickets;
+using OMS.Shared.Common.Enums.Transactions;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.ExcelModels;
+using OMS.Shared.Common.Models.Form;
+using OMS.Shared.Common.Models.Vendor;
+using OMS.Shared.Common.Models.WooCommerce;
+using OMS.Shared.Common.Models.WooCommerce.Add;
+using OMS.Shared.Printer;
+using OMS.TelegramBot.Common.TelegramTypes;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers;
+using OMS.View.Core.Models;
+using OMS.Vs;
+using OMS.Vs.Common;
+using OMS.WinFormsApp;
+using OMS.WinFormsApp.Dialogs;
+using OMS.WinFormsApp.Dialogs.SalesOrders;
+using OMS.ZAplicationAdapters;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using OMS.Domain.Models.Product.Item;
+using OMS.Domain.Models.Vendor.Email;
+using OMS.CoreApp.Emails;
+using OMS.EmailService.Common.Interfaces;
+using OutputFileTypeInvoice = OMS.Shared.Common.Enums.HideSharedDomain.OutputFileTypeInvoice;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.TrackingInfo;
+using OMS.ViewModels.Core.Dialogs.BulkItemOperations;
+using OMS.ViewModels.PurchaseOrder.ReceivedGood;
+using OMS.ViewModels.PurchaseOrder.ReceivedGood.Items;
+using OMS.ViewModels.Shared.Ticket.Bill.Manage;
+using OMS.Models.Shared.InvoicePayments;
+using OMS.ViewModels.Core.Dialogs.Emails.Print;
+using OMS.ViewModels.PurchaseOrder.ReceivedGood.Items.Terminal;
+using OMS.ViewModels.Transaction;
+using OMS.Resources;
+using OMS.ViewModels.Core.Animation;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Dialogs.Print.Models;
+using OMS.ViewModels.Core.Dialogs.Tables.Base;
+using OMS.ViewModels.Core.Dialogs.Tables.Order.Item;
+using OMS.ViewModels.Core.Dialogs.Tables.Order.Item.Unit;
+using OMS.ViewModels.Core.Dialogs.Scheduler.Interfaces;
+using OMS.ViewModels.Core.ReceivedGood.Interfaces;
+using OMS.ViewModels.Hotkeys;
+using OMS.ViewModels.Impl.Models.Dialogs;
+using OMS.ViewModels.PO.Read;
+using OMS.ViewModels.PurchaseOrder.Receive;
+using OMS.ViewModels.Reports.Data;
+using OMS.ViewModels.Reports.Dialog;
+using OMS.ViewModels.Reports.Thermal;
+using OMS.ViewModels.Reports.TimeTracker.DataSource;
+using OMS.ViewModels.Scheduler.SchedulerSettings.Interfaces;
+using OMS.ViewModels.Shared.Base.View;
+using OMS.ViewModels.Shared.Print;
+using OMS.ViewModels.Vendor.DetailedPanels;
+using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.ViewModels.Vendor.Edit.Common.ScprMatrix;
+using OMS.Vs.Details.Multimedia;
+using OMS.CoreApp.Services.Dialogs;
+using OMS.View.Core.Common.Enums;
+using OMS.View.Core.LayoutControl.MessageBox;
+using OMS.WpfApp.Reports;
+using OMS.WpfApp.Views.Dialogs.SalesOrders;
+using DialogService = OMS.Domain.Common.Services.DialogService;
+using MessageBoxResult = OMS.View.Core.LayoutControl.MessageBox.MessageBoxResult;
+using OMS.Models.Shared.Terminals;
+using OMS.Domain.Models.Item;
+using OMS.Models.Shared.Transaction.AccountTransactions;
+using OMS.Models.Shared.InvoiceHistory;
+using OMS.Models.Shared.Shipper;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.CoreApp.Services.DispatchService;
+using OMS.Domain.ElectronicsShipment.Services;
+using OMS.Domain.Models.ElectronicsShipment;
+using OMS.Models.Shared.ElectronicsShipment;
+using OMS.Models.Shared.ElectronicsShipment.ShipmentQuery;
+using OMS.Reports.Client;
+using OMS.Reports.DataSources.DataProvider.Partial;
+using OMS.Models.Shared.Union;
+using OMS.Domain.Reports.Collections;
+using OMS.Domain.Reports.Partials.BodyPartials;
+using OMS.Domain.Reports.Partials.FooterPartials;
+using OMS.Domain.Reports.Partials.HeaderPartials;
+using OMS.Domain.Repositories.ItemUnitOfMeasures;
+using OMS.Domain.Views.CashManagment.View;
+using OMS.Managers.Dispatcher;
+using OMS.Models.Shared.Transaction;
+using OMS.Models.Shared.Zip;
+using OMS.Quoting.Models.Quote;
+using OMS.Shared.Common.Enums.AppTerminal;
+using OMS.Shared.Common.Enums.ElectronicsShipment;
+using OMS.Shared.Common.Enums.Shipper;
+using OMS.Shared.Common.Util.Helpers;
+using OMS.TelegramBot.Common.EditMessageTextType;
+using OMS.ViewModels.Core.Base.Attachment;
+
+namespace OMS.ViewModels.PurchaseOrder.Edit
+{
+    public partial class PurchaseOrderViewModel
+        : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel, IAskAndQuickSaveViewModel<PurchaseOrderModel>
+    {
+        /// <summary>
+        /// Runs when the vendor selection changes. Vendor-derived defaults are copied only when the
+        /// selection really changed, but the vendor info is refreshed on every call.
+        /// </summary>
+        private async Task SelectedVendorChangedAction(VendorListDto value)
+        {
+            // Keeps the first non-null vendor seen before any change. Later switches never
+            // overwrite it, so _savedVendor stays the vendor the order started with.
+            if (Model.Vendor != null && _savedVendor == null)
+                _savedVendor = Model.Vendor;
+
+            // SetProperty returns false when the value is unchanged. In that case the dirty flag,
+            // the PO number check and the copied defaults are all skipped.
+            if (SetProperty(() => SelectedVendor,
+                () => Model.Vendor, Model, value))
+            {
+                IsChanged = true;
+
+                // The vendor PO number check is re-run because its result depends on the vendor
+                // now selected.
+                await ValidateVendorPoNumberUnique();
+                // The payment term is cleared to null when the vendor is cleared, but consignment,
+                // the note option and the warehouse keep their previous values.
+                PaymentTerm = SelectedVendor?.PaymentTerm;
+                TransactionPanel.VendorId = SelectedVendor?.Id;
+                // The refresh is started without being awaited, so the vendor change does not wait
+                // for the transaction panel to reload.
+                TransactionPanel.RefreshData(false).Forget();
+                if (SelectedVendor != null)
+                {
+
+                    Consignment = SelectedVendor.Consignment;
+                    DisplayOnPoPdfCustomerNameFromLinkedSo = SelectedVendor.DisplayCustomerNameOnPurchaseOrderNote;
+                    // A vendor with no warehouse leaves the current warehouse selection as it is,
+                    // rather than clearing it.
+                    if (SelectedVendor.Warehouse != null)
+                        SelectedWarehouse = SelectedVendor.Warehouse;
+                }
+            }
+
+            // This runs outside the SetProperty check, so it also runs when the same vendor is
+            // chosen again.
+            await UpdateVendorInfo();
+        }
+
+        /// <summary>
+        /// Returns true when approved, false when rejected, and null when the dialog was cancelled.
+        /// A null result sends no message and saves nothing.
+        /// </summary>
+        public async Task<bool?> ApproveOrder()
+        {
+            bool? approved = null;
+
+            // The dialog reads its settings from ViewParams under this key, so the key must be set
+            // before the dialog is shown.
+            ViewParams["InputParameter"] = new AcknowledgementEditNavigationModel()
+            {
+                SaveButtonText = Dictionary.l_Approve,
+                Label = Dictionary.m_PleaseHowVendorApprove,
+                BusinessObjectType = BusinessObjectType.PurchaseOrder,
+                CanReject = true,
+                ConfrimationNumber = VendorPONumber,
+            };
+
+            var result = _navigationExplorer.ShowAcknowledgementEditDialog(Dictionary.t_SelfApprovePurchaseOrder);
+
+            // A null or false dialog result counts as a cancel.
+            if (result.Result != null && result.Result.Value)
+            {
+                Wait(true);
+                var outputResult = result.GetOutputResult<AcknowledgementEditResultModel>();
+
+                if (outputResult.AttachmentFiles != null)
+                {
+                    foreach (var attachmentFile in outputResult.AttachmentFiles)
+                    {
+                        // Each attachment is linked to this order before it is saved. Model.Id
+                        // must already have a value.
+                        attachmentFile.SourceId = Model.Id;
+                        attachmentFile.SourceType = StorageSourceType.PurchaseOrder;
+                        // The size is read from disk before upload. A file that was moved or
+                        // deleted since it was picked throws here, and that happens after
+                        // Wait(true), which leaves the wait state on.
+                        attachmentFile.FileSize = new FileInfo(attachmentFile.FilePath).Length;
+                        var fileSreamModel = new FileStreamModel()
+                        {
+                            FileInfo = attachmentFile
+                        };
+                        // The using declaration keeps the stream open until the end of this loop
+                        // iteration, which is after the awaited Save has finished with it.
+                        using var fileStream = new FileStream(fileSreamModel.FileInfo.FilePath, FileMode.Open, FileAccess.Read);
+
+                        fileSreamModel.File = fileStream;
+
+                        // The storage id is written back onto the attachment file object.
+                        attachmentFile.Id = await _fileStorageService.Save(fileSreamModel);
+                    }
+                }
+
+                // Attachments are uploaded before the approve or reject call, so they are stored
+                // even if that call then fails.
+                if (outputResult.IsReject)
+                {
+                    // Model.Id.Value throws when the order has no id yet.
+                    await _purchaseOrderService.RejectOrder(Model.Id.Value, outputResult.Text);
+                    approved = false;
+                }
+                else
+                {
+                    var model = new ApprovePurchaseOrderModel();
+                    model.Message = outputResult.Text;
+                    model.OrderId = Model.Id.Value;
+                    model.ConfirmationNumber = outputResult.ConfirmationNumber;
+                    model.ExpectedDate = outputResult.ExpectedDate;
+                    await _purchaseOrderService.ApproveOrder(model);
+                    approved = true;
+                }
+
+                // This is skipped if any upload or service call throws, because there is no
+                // finally block.
+                Wait(false);
+
+                // Listeners are told the order's approval state changed. The message goes out for
+                // both approval and rejection.
+                Messenger.Send(EventMessageTypes.PurchaseOrderApproveOrAcceptChanged, Model.Id);
+            }
+
+            return approved;
+        }
+    }
+}

@@ -1,0 +1,628 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using MireDex.Client.Commands;
+using MireDex.Client.Exceptions;
+using MoreLinq.Extensions;
+using NLog;
+using OMS.Core.DataModel.Temperatures.Enums;
+using OMS.Domain.ActionsManager.Enums;
+using OMS.Domain.ActionsManager.Models;
+using OMS.Domain.Base;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Calendar.Common;
+using OMS.Domain.Models.Filters.SaleOrderItems;
+using OMS.Domain.Models.FlipSheet;
+using OMS.Domain.Models.InvoiceDetailedPanel;
+using OMS.Domain.Models.Location;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.Packaging.Common;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.SaleOrderEntry;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Models.Shared.Address;
+using OMS.Models.Shared.Containers;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Dictionaries.Channel;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.Dictionaries.Shipper;
+using OMS.Models.Shared.Dictionaries.SupplierProductSpecialField;
+using OMS.Models.Shared.Dictionaries.SupplierProductSpecialField.Filters;
+using OMS.Models.Shared.FlipSheet;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Filters;
+using OMS.Models.Shared.Label;
+using OMS.Models.Shared.Labels;
+using OMS.Models.Shared.LogisticsSpecificInformation;
+using OMS.Models.Shared.Logs.Tracing.LogistPallet;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
+using OMS.Models.Shared.PurchaseOrders.Common;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.ProfitAndLoss;
+using OMS.Models.Shared.SalesPerson.SalesPersonName;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Shipment.Common.Models;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Warehouse;
+using OMS.Reports.Models.FlipSheets;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Enums.Seller;
+using OMS.Shared.Common.Enums.Template;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.DuplicateItem.Filters;
+using OMS.Shared.Common.Models.Time;
+using OMS.Shared.Common.Models.Time.Enums;
+using OMS.Shared.Common.Models.Time.Filters;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UserControls.Dialogs;
+using OMS.UserControls.Dialogs.ItemAllocations;
+using OMS.UserControls.Dialogs.SelectPurchaseOrderDialog;
+using OMS.UserControls.Edit.Base;
+using OMS.UserControls.FlipSheet;
+using OMS.UserControls.FlipSheet.Models;
+using OMS.UserControls.LinkFiles.Models;
+using OMS.UserControls.Order.PurchaseOrders;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Auth;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Messenger;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Groups;
+using OMS.ViewModels.Core.Menu;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.TransactionInfo;
+using OMS.ViewModels.CustomerPO.Behaviors;
+using OMS.ViewModels.Item.Common;
+using OMS.ViewModels.SaleOrder.CommonDataManipulation;
+using OMS.ViewModels.SaleOrder.EditInstruction;
+using OMS.ViewModels.SaleOrder.Edit.Behaviors;
+using OMS.ViewModels.SaleOrder.Edit.Common;
+using OMS.ViewModels.SaleOrderItemType.Edit.Commands;
+using OMS.ViewModels.Vendor.DetailedPanels;
+using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.View.Core;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Enums;
+using OMS.View.Core.Views.Windows;
+using OMS.UserControls;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Extensions;
+using OMS.View.View.PurchaseOrder;
+using Path = OMS.View.Core.Constants.Path;
+using OMS.Controls.NoteOrder;
+using OMS.UserControls.Order.DetailedPanel.OrderLog;
+using OMS.View.Core.UserControls.Dialogs;
+using OMS.ViewModels.EditInstruction;
+using TransactionPanelViewModel = OMS.ViewModels.TransactionPanel.TransactionPanelViewModel;
+using OMS.Domain.Models.DefaultOrder;
+using OMS.Models.Shared.Base.Filter;
+using System.ComponentModel.DataAnnotations;
+using OMS.ViewModels.General.Common;
+using OMS.Shared.Common.Infrastructure.Logging;
+using OMS.Models.Shared.Item.SupplierProduct;
+using OMS.Shared.Common.Models.Adjustment;
+using OMS.Shared.Common.Models.Express;
+using OMS.Domain.Models.ProfitAndLoss;
+using OMS.ViewModels.Core.Base.Order.Enums;
+using OMS.Remote.Authentication;
+using OMS.ViewModels.Core.Base.Consignment;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Behaviors.Interfaces;
+using OMS.Domain.Models.ProfitAndLoss.Common;
+using OMS.ViewModels.TransactionPanel;
+using OMS.UserControls.Edit.ProfitAndLose;
+using OMS.Quoting.Models;
+using Platform.Models.Enumeration.Doc;
+using OMS.Managers.Managers;
+using OMS.ViewModels.Core.Base.Order.Attachments;
+using OMS.Shared.Common.Models.ItemsLocations.Common;
+using OMS.Controls.SmartSearchPrompt;
+using OMS.Resources.Constants.Vendor;
+using OMS.Domain.Models.ChangeOrderDate;
+using OMS.Shared.Common.Models.CloneItems;
+using OMS.ECommerce.Models;
+using TransactionPanelHelper = OMS.ViewModels.SaleOrder.Edit.Common.TransactionPanelHelper;
+using OMS.Controls.ItemSearchPrompt;
+using FastAddItemsData = OMS.ViewModels.SaleOrder.CommonDataManipulation.FastAddItemsData;
+using CloneItemsData = OMS.ViewModels.SaleOrder.CommonDataManipulation.CloneItemsData;
+using OMS.UserControls.Edit;
+using OMS.Models.Shared.Specifications;
+using OMS.Measurements.Models;
+using OMS.Reports.Client.Services.UnitOfMeasure;
+using OMS.UserControls.Dialogs.Item;
+using OMS.Models.Schedule.MarkerTypes;
+using OMS.Controls;
+using OMS.ViewModels.ScheduleEntry.Common;
+using OMS.Models.Schedule;
+using OMS.ViewModels.Sales.Interfaces;
+using OMS.Remote.Services;
+using System.Collections.Concurrent;
+using OMS.Models.Shared.Settings.SystemSettings;
+using OMS.Models.Shared.Signature;
+using OMS.Models.Shared.Instruction.Common;
+using OMS.ViewModels.Backgrounds;
+using OMS.ViewModels.Consignment.Filters;
+using OMS.Models.Shared;
+using OMS.UserControls.Signature;
+using OMS.Models.Shared.Signature.Order;
+using OMS.ViewModels.Core.Base.CommonLogic.Common.Behaviors;
+using OMS.ViewModels.Consignment;
+using OMS.ViewModels.PurchaseOrder.ViewModels;
+
+namespace OMS.ViewModels.PurchaseOrder.Edit
+{
+    public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<
+            PurchaseOrderModel,
+            PurchaseOrderItemShortModel,
+            PurchaseOrderItemViewModel>,
+        IAddVendorItemsViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<PurchaseOrderModel>
+    {
+        /// <summary>
+        /// Loads all picked items in one call, fills empty rows, then loads costs and allocation
+        /// for the whole batch. Returns true once the rows are filled.
+        /// </summary>
+        public async Task<bool> AddVendorItems(IList<VendorItemsListInfoViewModel> itemList)
+        {
+            Wait(true);
+            var ids = itemList.Select(x => x.ItemId).ToList();
+            var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+            {
+                Ids = ids,
+                UomType = UnitOfMeasureBusinessObjectType.UnitOfSale,
+                WarehouseId = SelectedWarehouse?.Id,
+                VendorId = SelectedVendor?.Id
+            });
+
+            var itemCosts = new List<ItemUomParamDto>();
+            var idModels = new List<ShortSaleOrderItemTypeModel>();
+
+            // Property notifications are held back while rows are filled one by one. Each line
+            // raises its own changes at the end of the second loop instead.
+            ChangeSuppressProperty(true);
+
+            foreach (var listItem in itemList)
+            {
+                // Items the service did not return are skipped silently and get no row.
+                var purchaseItemModel = items.FirstOrDefault(x => x.Id == listItem.ItemId);
+
+                if (purchaseItemModel != null)
+                {
+                    var orderItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+
+                    if (orderItem == null)
+                    {
+                        CheckAddNewEmptyOrderItem();
+                        // First assumes CheckAddNewEmptyOrderItem leaves an empty row. If it
+                        // doesn't, this throws InvalidOperationException.
+                        orderItem = OrderItems.First(x => x.IsEmptyItem);
+                    }
+
+                    // A missing order quantity defaults to 1.
+                    await orderItem.SetItemAsync(purchaseItemModel, true, true, false, null, listItem.OrderQty ?? 1);
+                    itemCosts.Add(new ItemUomParamDto
+                    {
+                        ItemId = purchaseItemModel.Id.Value,
+                        UnitOfMeasureId = purchaseItemModel.UnitOfMeasureId
+                    });
+
+                    idModels.Add(new ShortSaleOrderItemTypeModel
+                    {
+                        ItemId = purchaseItemModel.Id.Value,
+                        UnitOfMeasureId = purchaseItemModel.UnitOfMeasureId
+                    });
+                }
+            }
+
+            ChangeSuppressProperty(false);
+
+            // Costs and allocation are loaded once for the batch after all rows are set, not per
+            // row.
+            var costs = await _itemService.LoadItemCosts(itemCosts, SelectedVendor?.Id);
+
+            var allocationInfo = await _allocationManagerService.LoadSaleOrderAllocationInfo(idModels,
+                SelectedWarehouse?.Id, null, false, Model.Id);
+
+            // This loop covers every non-empty line, including lines that were already on the
+            // order. Lines not in this batch get no cost from the service and fall back to
+            // SelectedItem.ItemCost, and they receive an empty notes list.
+            foreach (var purchaseOrderItemViewModel in OrderItems.Where(x => !x.IsEmptyItem).ToList())
+            {
+                var cost = costs.FirstOrDefault(x => x?.Id == purchaseOrderItemViewModel.SelectedItem?.Id);
+                purchaseOrderItemViewModel.ItemCost = cost?.ItemCost ?? purchaseOrderItemViewModel.SelectedItem?.ItemCost;
+
+                var itemAllocationModel = allocationInfo.FirstOrDefault(x => x.Id == purchaseOrderItemViewModel.SelectedItem?.Id);
+
+                if (itemAllocationModel != null)
+                {
+                    // The mapping crosses names: the allocation's incoming quantity fills
+                    // QuantityOnPurchaseOrders, and its QuantityOnPurchaseOrders fills the total.
+                    purchaseOrderItemViewModel.Model.QuantityOnPurchaseOrders =
+                        itemAllocationModel.QuantityIncoming;
+
+                    purchaseOrderItemViewModel.Model.TotalQuantityOnPurchaseOrders =
+                        itemAllocationModel.QuantityOnPurchaseOrders;
+                }
+
+                // Lookup is by ItemId, so if the same item appears twice in itemList, both lines
+                // take the first entry's notes.
+                var notes = itemList.FirstOrDefault(x =>
+                            x.ItemId == purchaseOrderItemViewModel.SelectedItem?.Id
+                        )
+                        ?.Notes
+                    ?? new List<OrderNoteModel>();
+
+                // This sets EntityType on the caller's note objects themselves, not on copies made
+                // here.
+                notes.ForEach(x => x.EntityType = BusinessObjectType.PurchaseOrderItem);
+
+                purchaseOrderItemViewModel.TryCreateNotes(notes);
+
+                purchaseOrderItemViewModel.RaisePropertiesChanged();
+            }
+
+            await UpdateChannelsInfo();
+
+            Wait(false);
+
+            return true;
+        }
+
+        private void OpenNotesDialog()
+        {
+            new EditNoteCommand().Execute(new EditNoteModel()
+            {
+                Notes = Notes,
+                Description = null,
+                BusinessObjectType = BusinessObjectType,
+                ShowTags = false,
+                ShowDescriptions = false,
+                Tags = new ObservableCollection<TagModel>()
+            });
+
+            // The dialog edits Notes, so the count is refreshed afterwards.
+            RaisePropertyChanged(nameof(NotesCount));
+        }
+
+        #region Commands
+
+        public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand, () =>
+        {
+            SelectedTabMenu = PurchaseOrderEditTabMenu.Items;
+        });
+
+        public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
+
+        #endregion
+
+        #region Navigation
+
+        #region Related Orders
+
+        private void OpenRelatedOrder(INameModel model)
+        {
+            // A null model or a model with no Id is ignored.
+            if (model?.Id is null)
+            {
+                return;
+            }
+
+            _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
+        }
+
+        #endregion Related Orders
+
+        #endregion Navigation
+
+        #region Load Data
+        /// <summary>
+        /// Only users who can see item amounts get grand totals.
+        /// </summary>
+        private async Task InitGrandTotal()
+        {
+            if (!CanViewItemAmountColumn)
+            {
+                return;
+            }
+
+            // A fresh grand-total view model replaces any previous one on each call.
+            TransactionPanel.TransactionTransactionsInfo.GrandTotal = DependencyLocatorBase.DependencyContainer.Resolve<TransactionGrandTotalViewModel>();
+
+            // Only a saved order has P&L totals to load. A new order keeps default values before
+            // UpdateTotal runs.
+            if (Id != null)
+            {
+                var so = await _reportDataSourceService.LoadPurchaseOrderProfitAndLossTotalsAsync(new PurchaseOrderProfitAndLossFilter()
+                {
+                    PurchaseOrderId = Id.Value
+                });
+
+                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalSo = so.TotalSalePrice;
+                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalProfit = so.TotalGrossMargin;
+                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalProfitPercent = so.GrossMarginPercent;
+                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalCostForItemsOnSo = so.TotalCostForItemsOnSo;
+                // The expense total is taken from the landed cost.
+                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalExpenseForItemsOnSo = so.TotalLandedCost;
+            }
+
+            UpdateTotal();
+        }
+
+        private async Task InitDeliveryTotals()
+        {
+            if (TransactionPanel?.DeliveryTotals == null)
+            {
+                return;
+            }
+
+            // The visibility flags are set before Initialize runs.
+            TransactionPanel.ShowDeliveryTotals = true;
+            TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
+            TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
+            TransactionPanel.DeliveryTotals.ShowTotalCBM = ShowTotalCBMInfo();
+
+            await TransactionPanel.DeliveryTotals.Initialize();
+
+            UpdateTotal();
+        }
+        #endregion
+
+        #region Validation
+
+        private bool ValidateBrands()
+        {
+            // Valid only when at least one brand is selected.
+            if (SelectedBrands == null || SelectedBrands.Count == 0) return false;
+            return true;
+        }
+
+        private bool HasExpensesErrors()
+        {
+            // Empty placeholder rows are not counted even if they have errors.
+            return Expenses.Any(x => !x.IsEmptyItem && x.HasErrors);
+        }
+
+        #endregion
+
+        #region Labels
+        private async Task RefreshLabels()
+        {
+            var labels = _labelService.Search(new LabelFilter
+            {
+                LabelIds = Model.Labels?.Where(x => x.Id.HasValue)?.Select(x => x.Id.Value)?.ToArray(),
+                Skip = 0,
+                Take = int.MaxValue
+            });
+
+            Labels = new ObservableCollection<LabelDto>(await labels);
+        }
+
+        private void AddNewLabel(string name)
+        {
+            // The typed text goes to the label dialog through ViewParams.
+            ViewParams["AddNewSearch"] = name;
+
+            var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
+
+            // A cancelled dialog or an inactive label adds nothing.
+            if (label != null && !label.IsInactive)
+            {
+                var newLabel = new LabelDto
+                {
+                    Id = label.Id,
+                    Name = label.Name,
+                };
+
+                // Only Id and Name are copied, and the new label goes to the top of the list.
+                Labels.Insert(0, newLabel);
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns true when Esc was used up by hiding the attachments panel.
+        /// </summary>
+        public bool EscapeHandle()
+        {
+            if (AttachFilesList.IsVisiblePanel)
+            {
+                AttachFilesList.IsVisiblePanel = false;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Returns true when the caller may go on (close, print, email) and false when the window
+        /// must stay open. The default message depends on isPrintingOrEmailing.
+        /// </summary>
+        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
+        {
+            if (string.IsNullOrWhiteSpace(message))
+            {
+                message = isPrintingOrEmailing ? Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosing;
+            }
+
+            // Users who cannot update a draft, or cannot create a non-draft, are never prompted.
+            // They proceed without saving, so nothing they can't save is attempted.
+            if (!_securityManager.CurrentUser.Roles.Contains(UserRoles.SC_PurchaseOrder_Update) && (PurchaseOrderStatus == PurchaseOrderStatus.Draft))
+            {
+                return true;
+            }
+
+            if (!_securityManager.CurrentUser.Roles.Contains(UserRoles.SC_PurchaseOrder_Create) && (PurchaseOrderStatus != PurchaseOrderStatus.Draft))
+            {
+                return true;
+            }
+
+            if (!IsChanged)
+            {
+                return true;
+            }
+
+            // Yes falls through the switch to the save path below.
+            var dialogResult = _messageDialog.Show(message, MessageType.Warning, MessageBoxButton.YesNoCancel);
+
+            switch (dialogResult)
+            {
+                case MessageBoxResult.Cancel:
+                    return false;
+                case MessageBoxResult.No:
+                    return true;
+            }
+
+            // Vendor and model checks run only after the user chooses Yes. A failure keeps the
+            // window open instead of discarding changes.
+            if (SelectedVendor == null)
+            {
+                _messageDialog.Show(Dictionary.VendorFieldIsRequired, MessageType.Error);
+                return false;
+            }
+
+            if (!CanSave())
+            {
+                _messageDialog.Show(Dictionary.m_InvalidModel, MessageType.Error);
+                return false;
+            }
+
+            if (PurchaseOrderStatus == PurchaseOrderStatus.Draft)
+            {
+                // Drafts go through DraftSaveAsync without saving first, then follow the normal
+                // save path below.
+                await DraftSaveAsync(save: false);
+            }
+
+            if (await SaveInternal(isClosing: true, navigateToEntity: false))
+            {
+                // Clearing IsChanged stops a second prompt on the same close.
+                IsChanged = false;
+                return true;
+            }
+
+            return false;
+        }
+
+        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
+        {
+            // A new, untouched order (only empty rows and no vendor) closes without asking to
+            // save.
+            if (OrderItems.All(x => x.IsEmptyItem) && SelectedVendor == null)
+            {
+                NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+                return true;
+            }
+
+            // Esc first closes the attachments panel, and the window stays open.
+            if (handleEscape && EscapeHandle())
+            {
+                return false;
+            }
+
+            if (!await CheckChangedAndQuickSave())
+            {
+                return false;
+            }
+
+            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+
+            return true;
+        }
+
+        private async Task CheckNumberUnique(string value)
+        {
+            var isPurchaseOrderUnique = await _purchaseOrderService.IsPurchaseOrderNumberUnique(value, Model.Id);
+
+            // A duplicate number only shows a dialog. The value is kept and nothing is blocked.
+            if (!isPurchaseOrderUnique)
+            {
+                ViewParams["Number"] = value;
+                ViewParams["OrderType"] = BusinessObjectType.SaleOrder;
+
+                var dialog = new DialogControl<object>(typeof(OrderNumberIsNotUniqueDialog));
+                await dialog.ShowDialog<object>();
+            }
+        }
+
+        private bool CheckAssignVendorItems(CompanySettingsDto settings)
+        {
+            // Returns false without asking when the company setting is off.
+            if (!settings.ShowMessageToLinkItemsToVendor)
+            {
+                return false;
+            }
+
+            var dialogResult = _messageDialog.Show(Dictionary.m_youWantToAssignItemsToVendor, MessageType.Warning, MessageBoxButton.YesNo);
+
+            return dialogResult == MessageBoxResult.Yes;
+        }
+
+        private void SortItems(SortModel model)
+        {
+            if (model is null)
+            {
+                return;
+            }
+
+            // Sorting is refused while group header rows are present.
+            if (OrderItems.Any(x => x is IGroupHeaderItem))
+            {
+                _messageDialog.Show(Dictionary.m_CantSortWithGroupItems, MessageType.Info);
+                return;
+            }
+
+            IsSorted = true;
+            OrderItemsView.SortDescriptions.Clear();
+            // The selection is cleared before new sort keys are applied.
+            SelectedOrderItem = null;
+            // Empty rows sort after filled ones (false before true) whatever direction is chosen.
+            // This key must stay first so the blank entry row stays at the bottom.
+            OrderItemsView.SortDescriptions.Add(new SortDescription("IsEmptyItem", ListSortDirection.Ascending));
+
+            var direction = model.OrderDirection == OrderDirection.Ascending
+                ? ListSortDirection.Ascending
+                : ListSortDirection.Descending;
+
+            // An unrecognised OrderBy leaves only the empty-row key, so the filled lines keep no
+            // explicit order.
+            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.LineNumberSort)))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(Model.RowOrderNumber), direction));
+            }
+
+            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.ItemNameSort)))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemNameString), direction));
+            }
+
+            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.DescriptionSort)))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Description), direction));
+            }
+
+            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.QtySort)))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Qty), direction));
+            }
+
+            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.RateSort)))
+            {
+                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemCost), direction));
+            }
+        }
+    }
+}

@@ -1,0 +1,596 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Commands.ObjectModel;
+using Flurl.Http;
+using Microsoft.VisualStudio.Threading;
+using OMS.Core;
+using OMS.Core.Banners;
+using OMS.Core.Base;
+using OMS.Core.CustomFields;
+using OMS.Domain.Base;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Base.Interfaces.ChildSave;
+using OMS.Domain.Base.Interfaces.Move;
+using OMS.Domain.Models.Common;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.ItemChannel.ItemChannel;
+using OMS.Domain.Models.ItemCustomDictionaries;
+using OMS.Domain.Models.ItemHistory.PriceHistory;
+using OMS.Domain.Models.ItemStock;
+using OMS.Domain.Models.ItemUnderReceiving;
+using OMS.Domain.Models.ItemUom.MoveUom;
+using OMS.Domain.Models.ItemUom.ResetMasterUnit;
+using OMS.Domain.Models.ItemWarehouse;
+using OMS.Domain.Models.LandedCost;
+using OMS.Domain.Models.Marker;
+using OMS.Domain.Models.Order;
+using OMS.Domain.Models.PurchaseItemRequest;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.PurchaseOrders.DetailedPanels;
+using OMS.Domain.Models.Quoting.Base;
+using OMS.Domain.Models.SaleOrder.SaleOrderAllocation;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.UnitOfMeasure;
+using OMS.Domain.Models.Vendor;
+using OMS.Domain.Models.Vendor.ContactCard;
+using OMS.Domain.Models.VendorItems;
+using OMS.Domain.Models.Workspace.FxTransactions;
+using OMS.Domain.Models.WorkspaceDocumentBase;
+using OMS.Managers;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.OrderChecklist;
+using OMS.Models.Shared.Booking;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Currency;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.EntityNote;
+using OMS.Models.Shared.Dictionaries.EntityNote.HintAttention;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.ExchangeRate;
+using OMS.Models.Shared.File;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Measurements;
+using OMS.Models.Shared.OrderChecklist;
+using OMS.Models.Shared.MarketPlaces.Order;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.PresetSettings;
+using OMS.Models.Shared.PrintBarcode;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.Service.Return;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Storage;
+using OMS.Models.Shared.Tasks.GetTasksBySource;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.Workspace.Project;
+using OMS.Models.Shared.Workspace.Project.Invoice;
+using OMS.Reports.Client;
+using OMS.Reports.Filter;
+using OMS.Server.ApiResponse.GetKeyValue;
+using OMS.Server.ApiResponse.GetUrl;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Common;
+using OMS.Shared.Common.Enums.Entity;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.ItemUom;
+using OMS.Shared.Common.Enums.PrintInvoice;
+using OMS.Shared.Common.Enums.Project;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.CustomDictionary;
+
+using OMS.Shared.Models;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.ItemOperation;
+using OMS.View.Core;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Utils;
+using OMS.View.Dialogs.CustomControls.BarCode.FindByBarcode;
+using OMS.View.Email.ViewModels;
+using OMS.ViewModels.Address;
+using OMS.ViewModels.Address.DetailedPanel;
+using OMS.ViewModels.Attachments;
+using OMS.ViewModels.Banners;
+using OMS.ViewModels.BatchSendEmail;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.ImportOrderItems;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.OrderItem.EditForOtherItem;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.CustomFields;
+using OMS.ViewModels.Core.DetailedPanels;
+using OMS.ViewModels.Core.Dialogs;
+using OMS.ViewModels.Core.Keyboard;
+using OMS.ViewModels.Core.Labels.AddRemoveLabel;
+using OMS.ViewModels.Core.LandedCost.DetailedPanels;
+using OMS.ViewModels.Core.LinkRelatedOrder;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Modules;
+using OMS.ViewModels.Core.OrderAllocation;
+using OMS.ViewModels.Core.OrderChecklist.DictionaryRecords.EditDialog;
+using OMS.ViewModels.Core.OrderProcess;
+using OMS.ViewModels.Core.PaymentTerms;
+using OMS.ViewModels.Core.Quote.ToSaleOrder;
+using OMS.ViewModels.Core.SearchFilter;
+using OMS.ViewModels.Core.SuggestStock;
+using OMS.ViewModels.Dialogs.AddEditAddress;
+using OMS.ViewModels.ExchangeRate;
+using OMS.ViewModels.File.DocumentWebPopups.FilesWebPopup;
+using OMS.ViewModels.FxTransaction;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.Inventory;
+using OMS.ViewModels.Item.Warehouses.DetailedPanel;
+using OMS.ViewModels.Notes;
+using OMS.ViewModels.ObjectSelector;
+using OMS.ViewModels.Orders.Currency;
+using OMS.ViewModels.PrintLabel.Base;
+using OMS.ViewModels.PrintLabel.PrintBarcode;
+using OMS.ViewModels.PrintLabel.PrintBarcode.Base;
+using OMS.ViewModels.PurchaseOrder.Edit.Dialogs.Bulk;
+using OMS.ViewModels.PurchaseOrder.Edit.ItemSuggestions.SaleOrderStockSuggestions;
+using OMS.ViewModels.PurchaseOrder.Edit.ItemSuggestions.StockSuggestions;
+using OMS.ViewModels.PurchaseOrder.Edit.Panels.LinkToClt;
+using OMS.ViewModels.PurchaseOrder.Edit.RequestsList;
+using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
+using OMS.ViewModels.Quoting.GenerateToSale;
+using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
+using OMS.ViewModels.SaleOrder.SaleOrderColumnsSettings;
+using OMS.ViewModels.SaleOrder.SetShippingInfo;
+using OMS.ViewModels.Shared;
+using OMS.ViewModels.Shared.EditGlAccountHandling;
+using OMS.ViewModels.Shared.OperationDialog;
+using OMS.ViewModels.TransactionPanel;
+using OMS.ViewModels.TransactionPanel.EditEntityNoteDialog;
+using OMS.ViewModels.UnitOfMeasure.ConfigurationDescription;
+using OMS.ViewModels.UnitOfMeasure.ManageDefaultUnits;
+using OMS.ViewModels.UnitOfMeasure.ResetMasterUnit;
+using OMS.ViewModels.Vendor.DetailedPanels;
+using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.ViewModels.Warehouse.CreateWarehouse;
+using OMS.ViewModels.Warehouse.TransferOrderItem;
+using OMS.ViewModels.WorkspaceDocumentBase;
+using OMS.ViewModels.WorkspaceDocumentBase.DataSourceInChain.Timeline;
+using OMS.ViewModels.WorkspaceDocumentBase.Projects.FinishDeleteProject;
+using OMS.ViewModels.WorkspaceDocumentBase.Projects.ManageCoRelatedProject;
+using OMS.Web.API.Utils;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.ECommerce.Models.Item.Unit;
+using OMS.Measurements.DetailedPanels;
+
+namespace OMS.ViewModels.PurchaseOrder.Edit
+{
+    public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel,
+        IBaseViewModel, ISyncEntityViewModel, IIdModel, IContainsMarkerDetailedPanel, IInvoiceDetailedPanelParent, IHandleEscOrder, IAskAndQuickSaveViewModel<PurchaseOrderModel>
+    {
+        #region Commands
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchWarehouseByNameCommand =>
+            GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchWarehouseByNameCommand, SearchWarehouses);
+
+        /// <summary>
+        /// The command parameter is the text the user typed, and it is passed on as the name of the
+        /// new warehouse.
+        /// </summary>
+        public DelegateCommand AddNewWarehouseCommand =>
+            GetCommand<DelegateCommand, string>(() => AddNewWarehouseCommand, AddNewWarehouse);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchPaymentTermsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchPaymentTermsByNameCommand, SearchPaymentTermsByName);
+
+        /// <summary>
+        /// Clearing the filter sets the query to null, not to an empty string.
+        /// </summary>
+        public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand, () => SearchQuery = null);
+
+        public DelegateCommand ShowCurrencyCommand => GetCommand(() => ShowCurrencyCommand, ShowCurrency);
+
+        /// <summary>
+        /// The link-to-CLT panel is available only when CanShowLinkToClt returns true.
+        /// </summary>
+        public DelegateCommand ShowLinkToCltCommand => GetCommand(() => ShowLinkToCltCommand, ShowLinkToClt, CanShowLinkToClt);
+
+        public DelegateCommand ShowLandedCostInfoDetailedPanelCommand =>
+            GetCommand<DelegateCommand, PurchaseOrderItemViewModel>(() => ShowLandedCostInfoDetailedPanelCommand,
+                ShowLandedCostInfoDetailedPanel);
+
+        public DelegateCommand OpenChannelInfoCommand => GetCommand<DelegateCommand, PurchaseOrderItemViewModel>(() => OpenChannelInfoCommand, OpenChannelInfo);
+
+        public DelegateCommand OpenNotesDialogCommand => GetCommand(() => OpenNotesDialogCommand, OpenNotesDialog);
+
+        /// <summary>
+        /// Only raises a change notification so the notes count refreshes. No data is reloaded.
+        /// </summary>
+        public DelegateCommand UpdateNotesCountCommand => GetCommand(() => UpdateNotesCountCommand, () => RaisePropertyChanged(nameof(NotesCount)));
+
+        public DelegateCommand OpenItemQuickViewCommand => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, OpenItemQuickView);
+
+        public DelegateCommand OpenRelatedOrderCommand => GetCommand<DelegateCommand, INameModel>(() => OpenRelatedOrderCommand, OpenRelatedOrder);
+
+        /// <summary>
+        /// The command parameter is the typed text, used as the name of the new label.
+        /// </summary>
+        public DelegateCommand AddNewLabelCommand =>
+            GetCommand<DelegateCommand, string>(() => AddNewLabelCommand, AddNewLabel);
+
+        /// <summary>
+        /// Quick save can run only while CanQuickSave allows it. The child control passed in
+        /// identifies where the save was requested from.
+        /// </summary>
+        public AsyncDelegateCommand<BaseChildControl> QuickSaveOrderCommand => GetAsyncCommand<AsyncDelegateCommand<BaseChildControl>, BaseChildControl>(() => QuickSaveOrderCommand, QuickSaveOrder, CanQuickSave);
+
+        public AsyncDelegateCommand<PurchaseOrderItemViewModel> MarkItemAttentionNeededCommand => GetAsyncCommand<AsyncDelegateCommand<PurchaseOrderItemViewModel>,  PurchaseOrderItemViewModel>(()
+           => MarkItemAttentionNeededCommand, MarkItemAttentionNeeded);
+
+        public AsyncDelegateCommand<PurchaseOrderItemViewModel> RemoveItemAttentionNeededCommand => GetAsyncCommand<AsyncDelegateCommand<PurchaseOrderItemViewModel>,  PurchaseOrderItemViewModel>(()
+           => RemoveItemAttentionNeededCommand, RemoveItemAttentionNeeded);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchTagsByNameCommand
+            => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchTagsByNameCommand, SearchTagsByName);
+
+        /// <summary>
+        /// The command parameter is the typed text, used as the name of the new tag.
+        /// </summary>
+        public DelegateCommand AddNewTagCommand
+            => GetCommand<DelegateCommand, string>(() => AddNewTagCommand, AddNewTag);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchAttentionNeededReasonsByNameCommand
+            => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAttentionNeededReasonsByNameCommand, SearchAttentionNeededReasonsByName);
+
+        /// <summary>
+        /// The command parameter is the typed text, used as the name of the new reason.
+        /// </summary>
+        public DelegateCommand AddNewAttentionNeededReasonCommand
+            => GetCommand<DelegateCommand, string>(() => AddNewAttentionNeededReasonCommand, AddNewAttentionNeededReason);
+
+        public SimpleAsyncDelegateCommand OpenAttentionNeededDialogCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => OpenAttentionNeededDialogCommand, OpenAttentionNeededDialog);
+
+        #endregion
+
+        #region Public Properties
+
+        public bool InfoTabHasErrors => _infoTabHasErrors;
+
+        public bool ItemsTabHasErrors => _itemsTabHasErrors;
+
+        public bool IsSorted => _isSorted;
+
+        public ObservableCollection<PurchaseOrderExpenseViewModel> Expenses => _expenses;
+
+        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
+
+        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
+
+        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
+
+        public long ItemsCount => _itemsCount;
+
+        public long ExpensesCount => _expensesCount;
+
+        public ObservableCollection<LabelDto> Labels => _labels;
+
+        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
+
+        public bool LinkItemDescriptionToVendor { get; set; }
+        public bool AutomateLinkingItemDescriptionToVendor { get; set; }
+
+        public bool ChangeDescription { get; set; }
+
+        public bool EmptyItemQtyByDefaultOnPo { get; set; }
+
+        public bool AskAboutAutoSaveBeforeEmailAndPrintPurchaseOrder => _askAboutAutoSaveBeforeEmailAndPrintPurchaseOrder;
+
+        public bool CanViewItemAmountColumn => _canViewItemAmountColumn;
+
+        public bool RequirePoTerm { get; set; }
+
+        #region ViewModels
+
+        public ItemStockDetailedViewModel ItemStockDetailedViewModel { get; set; }
+
+        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+
+        public LandedCostInfoDetailedPanelViewModel LandedCostInfoDetailedPanelViewModel { get; private set; }
+
+        public PurchaseOrderRequestListShortViewModel PurchaseOrderRequestListShortViewModel { get; private set; }
+
+        public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }
+
+        public PurchaseOrderItemWarehousesListViewModel PurchaseOrderItemWarehousesListViewModel { get; private set; }
+
+        public OrderCurrencyViewModel<PurchaseOrderModel> OrderCurrencyViewModel { get; private set; }
+
+        public PurchaseOrderLinkToCltViewModel PurchaseOrderLinkToCltViewModel { get; private set; }
+
+        public VendorLinkedItemsPanelViewModel VendorLinkedItemsPanelViewModel { get; private set; }
+
+        public SaleOrderMarkerWizardPanelViewModel SaleOrderMarkerWizardPanelViewModel { get; private set; }
+
+        public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get; set; }
+
+        public VendorListDto InitVendor { get; set; }
+        public ModulesViewModel ModulesViewModel { get; }
+
+        public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
+
+        #endregion
+
+
+        public bool SelectAll => _selectAll;
+        public bool SelectAllExpenses => _selectAllExpenses;
+
+        /// <summary>
+        /// Counts the order-level reason as at most one entry, plus one for each item flagged for
+        /// attention. Example: the order has a reason and 3 of 10 items are flagged, so the count
+        /// is 4. A null OrderItems collection adds nothing.
+        /// </summary>
+        public int AttentionEntriesCount => (HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
+
+        public ObservableRangeCollection<DocumentTagDto> TagSuggestions => _tagSuggestions;
+
+        public DocumentTagDto SelectedTag => _selectedTag;
+
+        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions => _attentionNeededReasonSuggestions;
+
+        public AttentionNeededReasonListItemDto SelectedAttentionNeededReason => _selectedAttentionNeededReason;
+        public bool UsePallets { get; set; }
+        public string SearchQuery => _searchQuery;
+        public bool UseCartons => _useCartons;
+        public bool AutomaticallyRoundUpQty { get; set; }
+        public ObservableCollection<VendorContactCardShortModel> ContactCards => _contactCards;
+        public ObservableCollection<VendorContactCardShortModel> SelectedContactCard => _selectedContactCard;
+        public ObservableCollection<PresetTimeSettingDto> PresetTimes => _resetTimes;
+
+        public ObservableCollection<PresetDaySettingDto> PresetDays => _presetDays;
+
+        public ObservableCollection<PresetTimeSettingDto> ConfirmedPresetTimes => _confirmedResetTimes;
+
+        public ObservableCollection<PresetDaySettingDto> ConfirmedPresetDays => _confirmedPresetDays;
+
+        public OrderDateSettingsModel OrderDateSettings => _orderDateSettings;
+
+        public bool CanShowReservedToStock => _canShowReservedToStock;
+
+        public PurchaseOrderExpenseViewModel SelectedExpense => _selectedExpense;
+
+        public bool IsOnHold => PurchaseOrderStatus == PurchaseOrderStatus.OnHold;
+
+        public EntitySyncStatus SyncStatus => _syncStatus;
+
+        public DateTime? LastSyncDate => _lastSyncDate;
+
+        public ObservableRangeCollection<OrderChecklistDto> Checklists => _checklists;
+
+        public ICollectionView OrderItemsView => _orderItemsView;
+        public ICollectionView ExpensesView => _expensesView;
+
+        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+
+        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+
+        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
+
+        public bool IsVendorPoNumberRequired => _isVendorPoNumberRequired;
+
+        public bool IsVendorPoNumberUnique => _isVendorPoNumberUnique;
+
+        public List<BrandDto> Brands => _brands;
+
+        public List<NameDescriptionDto> Categories => _categories;
+
+        /// <summary>
+        /// Changing the flag re-runs validation on SelectedBrands right away, so the error state
+        /// follows the new setting without waiting for the next edit.
+        /// </summary>
+        public bool EnabledBrandsValidation
+        {
+            get => _enabledBrandsValidation;
+            set
+            {
+                _enabledBrandsValidation = value;
+                Validate(() => SelectedBrands);
+            }
+        }
+
+        public bool ShowReceiveQty => _showReceiveQty;
+        public bool ShowReturnQty => _showReturnQty;
+
+        public bool ShowManufacturingDescription { get; set; }
+
+        #region Required Mapping
+
+        /// <summary>
+        /// Validated first within the "Info Tab" rule group.
+        /// </summary>
+        [RequiredRule(Order = 0, RuleGroup = "Info Tab")]
+        public VendorListDto SelectedVendor
+        {
+            // Assigning a vendor starts an asynchronous load and returns at once. Code that reads
+            // vendor-dependent state straight after the assignment may still see the old values.
+            set => SetVendor(value).Forget();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Ship-to cannot be edited on drop-ship orders or when CanChangeShipTo is false.
+        /// </summary>
+        public bool IsSelectedWarehouseDisabled => IsDropShip || !CanChangeShipTo;
+
+        /// <summary>
+        /// Returns zero when Notes is null.
+        /// </summary>
+        public int NotesCount => Notes?.Count ?? 0;
+
+        public IList<ProjectShortDto> Projects => _projects;
+
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
+
+        public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
+
+        public bool IsView => _isView;
+
+        public bool UseConsignment => _useConsignment;
+
+        /// <summary>
+        /// Sending by email is offered only while the order is not started or is an open purchase
+        /// order.
+        /// </summary>
+        public bool CanSendViaEmail => PurchaseOrderStatus is PurchaseOrderStatus.NotStarted or PurchaseOrderStatus.OpenPurchaseOrder;
+
+        public bool IsOpenTasksWebPopupOpen => _isOpenTasksWebPopupOpen;
+
+        public PurchaseOrderListItemModel? PurchaseOrderDraftListItemModel { get; private set; }
+
+        public long? PurchaseOrderId { get; private set; }
+        public IList<PurchaseOrderItemShortModel>? ReorderedItems { get; set; }
+
+        public long? VendorId { get; private set; }
+
+        public long[] DraftPurchaseOrdersToMergeIds { get; set; }
+
+        public IList<PurchaseOrderItemViewModel> FilteredItems { get; set; }
+
+        /// <summary>
+        /// True only when at least one non-empty item exists and every non-empty item uses serial
+        /// units. An order holding only empty placeholder rows is not treated as a service order,
+        /// since Any fails first.
+        /// </summary>
+        public bool ServicePo => OrderItems?.Any(x => !x.IsEmptyItem) == true && OrderItems.Where(x => !x.IsEmptyItem).All(x => x.UnitsType == UnitsType.Serials);
+
+        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
+
+        public ObservableRangeCollection<NameDto> Zones => _zones;
+
+        /// <summary>
+        /// While the view model is still initializing, every assignment is forced to false. Loading
+        /// data therefore does not mark the order as changed. HasUom is re-raised on every set,
+        /// including the forced ones.
+        /// </summary>
+        public override bool IsChanged
+        {
+            get => _isChanged;
+            set
+            {
+                // Assignments made before IsInitialized becomes true are dropped, so they cannot
+                // be restored later by toggling the flag.
+                if (IsInitialized)
+                {
+                    _isChanged = value;
+                }
+                else
+                {
+                    _isChanged = false;
+                }
+
+                RaisePropertyChanged(() => HasUom);
+            }
+        }
+
+        public bool IsChangedNotesAndDescriptions => _isChangedNotesAndDescriptions;
+
+        /// <summary>
+        /// Creates a placeholder expense row that is already bound to this order. When needAdd is
+        /// false, the caller owns the returned instance and must add it to Expenses itself.
+        /// </summary>
+        public PurchaseOrderExpenseViewModel AddNewEmptyExpense(bool needAdd = true)
+        {
+            var newExpenseViewModel = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderExpenseViewModel>();
+            // The parent link is set before Initialize runs so that initialization can reach the
+            // order.
+            newExpenseViewModel.ParentViewModel = this;
+            newExpenseViewModel.IsEmptyItem = true;
+            // Initialization is started but not awaited. The row is returned, and possibly added,
+            // before its initialization completes.
+            newExpenseViewModel.Initialize().Forget();
+            if (needAdd)
+            {
+                Expenses.Add(newExpenseViewModel);
+            }
+
+            return newExpenseViewModel;
+        }
+
+
+        public bool CanReceiveWithCreateInvoice => _canReceiveWithCreateInvoice;
+
+        /// <summary>
+        /// Save-and-process is offered only before the order has started.
+        /// </summary>
+        public bool CanShowSaveAndProcess => PurchaseOrderStatus is PurchaseOrderStatus.NotStarted;
+        /// <summary>
+        /// Override save covers every status after the order has been opened, including on hold.
+        /// NotStarted is left out, so that status uses save-and-process instead.
+        /// </summary>
+        public bool CanShowSaveOverride => PurchaseOrderStatus is PurchaseOrderStatus.PartiallyReceived or PurchaseOrderStatus.FullyReceived or PurchaseOrderStatus.OpenReceiver or PurchaseOrderStatus.OpenInvoice or PurchaseOrderStatus.OnHold or PurchaseOrderStatus.OpenPurchaseOrder;
+        public IList<long> RequestedItemIds { get; private set; }
+
+        public LinkedItemVendorModel LinkedItemVendor { get; private set; }
+
+        #region Custom data
+
+        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
+        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
+
+        #endregion
+
+        /// <summary>
+        /// Fixed for this screen. Any attempt to assign a value throws.
+        /// </summary>
+        public SuggestStockMode SuggestStockMode
+        {
+            get => SuggestStockMode.InitialThenAll;
+            // The setter exists only to satisfy the property's shape. A binding that writes to it
+            // fails at runtime.
+            set => throw new InvalidOperationException("readonly");
+        }
+
+        public bool UseBrands { get; set; }
+        public bool UseCategories { get; set; }
+        public bool DoNotTrackRefNumber { get; set; }
+        public bool UseLabels { get; set; }
+
+        public bool CanShowChannels => _canShowChannels;
+
+        public bool InsertHeaderLineOnPurchaseOrder => _insertHeaderLineOnPurchaseOrder;
+
+        public BulkSendEmailViewModel BulkSendEmailPanel { get; set; }
+        #endregion
+
+        #region Overrides
+
+        /// <summary>
+        /// Passing null to CanSave means any process validation failure hides or disables
+        /// processing.
+        /// </summary>
+        public bool HasProcessValidationErrors => !CanSave(null);
+
+        public bool CanShowSubtotalTitle { get; set; }
+        public bool CanShowSubtotalDescription { get; set; }
+
+        #endregion
+
+        /// <summary>
+        /// Set by whoever needs to wait for the pre-save step to finish. The stored source is
+        /// completed from outside this class.
+        /// </summary>
+        public TaskCompletionSource<bool> PreSaveActionTaskCompletion { get; set; }
+
+        public bool ShowArea { get; set; }
+        public string AreaDictionaryName { get; set; }
+    }
+}

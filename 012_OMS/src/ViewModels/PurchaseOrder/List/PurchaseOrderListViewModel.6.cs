@@ -1,0 +1,547 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
+using OMS.Client.Data.Helpers;
+using OMS.Core.Base.Extensions;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.User;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Enums.UserTask;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.DynamicDictionary;
+using OMS.Models.Shared.Filter.PurchaseOrder;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.Warehouse;
+using OMS.Reports.Client.Types;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Dictionaries;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models;
+using OMS.Utils;
+using OMS.Utils.NLog;
+using OMS.View.Core.Extensions;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.WithResult;
+using OMS.ViewModels.Core.WithResult.Views;
+using OMS.ViewModels.Core.WithResult.Views.Notes;
+using OMS.ViewModels.PurchaseOrder.ImportOrders;
+using UserRoles = OMS.Shared.Common.Enums.UserRoles;
+
+
+namespace OMS.ViewModels.PurchaseOrder.List
+{
+    public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderListItemModel,
+            OMS.Models.Shared.Filter.PurchaseOrder.PurchaseOrderFilter, PurchaseOrderListItemViewModel>,
+        IListViewModelWithStatuses
+    {
+        public PurchaseOrderListTab SelectedTab => _selectedTab;
+
+        public bool UseBuckets { get; set; }
+
+
+        #region Statuses
+        public ObservableRangeCollection<StatusViewModel> AvailableStatuses
+        {
+            get => _availableStatuses;
+            private set => _availableStatuses = value;
+        }
+
+        public bool ShowStatusesFilter => AvailableStatuses?.Any() == true;
+
+        public bool CanUnselectAll => AvailableStatuses?.Any(x => x.Selected) == true;
+
+        public bool AllStatusesSelected => _allStatusesSelected;
+
+        public void CheckSelection()
+        {
+            // "All selected" is also true when nothing is selected, because an empty selection
+            // applies no status filter.
+            _allStatusesSelected = AvailableStatuses.All(x => x.Selected) || AvailableStatuses.Count(x => x.Selected) == 0;
+            RaisePropertyChanged(() => AllStatusesSelected);
+            RaisePropertyChanged(() => CanUnselectAll);
+        }
+
+        /// <summary>
+        /// Builds one view model per PurchaseOrderStatus and per PurchaseOrderMethod.
+        /// IsNotNeedRefresh keeps toggling them from reloading the list on every click.
+        /// </summary>
+        private void InitStatuses()
+        {
+            var orderStatusesValues = Enum.GetValues(typeof(PurchaseOrderStatus)).Cast<PurchaseOrderStatus>().ToList();
+            
+            var orderStatuses =
+                (from PurchaseOrderStatus value in orderStatusesValues
+                    select new OMS.ViewModels.Core.Base.StatusViewModel<PurchaseOrderStatus>()
+                    {
+                        ParentViewModel = this,
+                        Value = value,
+                        IsNotNeedRefresh = true
+                    }).ToList();
+
+            var orderMethodsValues = Enum.GetValues(typeof(PurchaseOrderMethod)).Cast<PurchaseOrderMethod>().ToList();
+
+            var orderMethods =
+                (from PurchaseOrderMethod value in orderMethodsValues
+                    select new OMS.ViewModels.Core.Base.StatusViewModel<PurchaseOrderMethod>()
+                    {
+                        ParentViewModel = this,
+                        Value = value,
+                        IsNotNeedRefresh = true
+                    }).ToList();
+
+            _allStatuses = new List<StatusViewModel>();
+            
+            _allStatuses.AddRange(orderStatuses);
+            _allStatuses.AddRange(orderMethods);
+
+            InitAvailableStatuses();
+        }
+
+        /// <summary>
+        /// Clears every status and method selection first, so switching tab or bucket never carries
+        /// old checkboxes into the new list. Returns early if InitStatuses has not run yet.
+        /// </summary>
+        private void InitAvailableStatuses()
+        {
+	        if (_allStatuses == null)
+                return;
+            
+	        foreach (var status in _allStatuses)
+            {
+                status.SetSelection(false);
+            }
+
+            List<StatusViewModel> availableStatuses;
+
+	        // bucket tabs
+	        if (UseBuckets)
+	        {
+		        switch (SelectedBucket)
+		        {
+			        // dropship
+			        case PurchaseOrderBucket.DropShip:
+				        {
+					        var statuses = new List<PurchaseOrderStatus>
+					        {
+						        PurchaseOrderStatus.DropShip,
+						        PurchaseOrderStatus.Approved,
+						        PurchaseOrderStatus.ReceivedInStore,
+                                PurchaseOrderStatus.PartiallyReceived,
+						        PurchaseOrderStatus.Ordered,
+						        PurchaseOrderStatus.Complete,
+						        PurchaseOrderStatus.Closed
+					        };
+
+					        // First() throws if a status in this list has no view model in
+					        // _allStatuses. That cannot happen while _allStatuses is built from
+					        // every PurchaseOrderStatus value.
+					        availableStatuses = statuses.Select(status => _allStatuses.First(x => x is StatusViewModel<PurchaseOrderStatus> s && s.Value == status)).ToList();
+
+					        break;
+				        }
+
+				        // Buckets other than DropShip show no status filter. A new empty
+				        // collection replaces the old one, so ShowStatusesFilter reads false, but
+				        // the early return skips its change notification.
+				        default:
+				        {
+					        AvailableStatuses = new ObservableRangeCollection<StatusViewModel>();
+
+					        return;
+				        }
+			        }
+		        }
+            // other tabs
+            else
+            {
+                var availableStatusesCollection = _selectedTab.GetAvailableStatuses();
+                var availableMethodsCollection = _selectedTab.GetMethods();
+
+                // The list of statuses comes first and the methods follow, so the filter shows
+                // them in that order. Each lookup matches on the generic type as well as the
+                // value, because status and method enums can share numbers.
+                availableStatuses = availableStatusesCollection.Select(status => _allStatuses.First(x => x is StatusViewModel<PurchaseOrderStatus> s && s.Value == status)).ToList();
+                availableStatuses.AddRange(availableMethodsCollection.Select(method => _allStatuses.First(x => x is StatusViewModel<PurchaseOrderMethod> m && m.Value == method)));
+            }
+
+            // The existing collection is refilled in place so bindings that hold it keep working.
+            // A new collection is only built on first use.
+            if(AvailableStatuses != null)
+            {
+                AvailableStatuses.Clear();
+                AvailableStatuses.AddRange(availableStatuses);
+            }
+            else
+            {
+                AvailableStatuses = new ObservableRangeCollection<StatusViewModel>(availableStatuses);
+            }
+
+            // A fresh tab starts with nothing selected, and CheckSelection treats that the same as
+            // all selected.
+            _allStatusesSelected = true;
+
+            RaisePropertyChanged(() => AllStatusesSelected);
+            RaisePropertyChanged(() => ShowStatusesFilter);
+        }
+        #endregion
+
+        private bool CanPrintLabel() => Items.Count(x => x.Selected) > 0;
+
+        private void CreatedFromRequestsDraftPurchaseOrders(IList<PurchaseOrderListItemModel> orders)
+        {
+            RefreshData().Forget();
+        }
+
+        private void UpdateMergedDraftPurchaseOrders(long[] orderIds)
+        {
+            RefreshData().Forget();
+        }
+        private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
+        {
+            var data = await _customerService.SearchCustomersByName(filter, true, showDisplayName: ShowCustomerDisplayName);
+
+            // Skip 0 means a new search, so the list is replaced. Later pages are appended to it.
+            if (filter.Skip == 0)
+            {
+                Customers = new ObservableRangeCollection<CustomerShortDto>(data);
+            }
+            else
+            {
+                Customers.AddRange(data);
+            }
+
+            return data.Any();
+        }
+
+        private async Task<bool> ContextMenuOpening(bool param)
+        {
+            var item = SelectedModel;
+
+            // SelectedModel.Id.Value throws if the menu opens with no row selected or on an order
+            // that has no id.
+            item.UserTasksCount = await _userTaskProvider.LoadUserTasksCount(SelectedModel.Id.Value, UserTaskEntityType.PurchaseOrder);
+
+            return true;
+        }
+
+        private void OpenLinkedDocument(INameModel model)
+        {
+            if (model?.Id == null)
+                return;
+            
+            _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
+        }
+
+	/// <summary>
+	/// Falls back to the focused row when no checkbox is ticked, so single-row actions work without
+	/// ticking. The result is empty only when neither exists.
+	/// </summary>
+	private IList<PurchaseOrderListItemViewModel> GetSelectedItems()
+	{
+		var selected = this.Items.Where(x => x.Selected).ToList();
+
+		if(selected.Count == 0 && SelectedModel != null)
+		{
+			selected.Add(SelectedModel);
+		}
+
+		return selected;
+	}
+
+
+	private bool ShowBrandColumn() => UseBrands;
+	
+	private bool ShowCategoryColumn() => UseCategories;
+
+	private bool ShowHoldOnReasonColumn() => IsDropShip;
+    private bool ShowShippingAddressColumn() => IsDropShip;
+    /// <summary>
+    /// In bucket mode only the bucket decides, and the tab is ignored. Otherwise only the tab
+    /// decides.
+    /// </summary>
+    private bool ShowReceivedAmountColumn() => UseBuckets ? SelectedBucket is PurchaseOrderBucket.PartiallyReceived or PurchaseOrderBucket.FullyReceived : SelectedTab is PurchaseOrderListTab.PartiallyReceived or PurchaseOrderListTab.Received;
+
+        private async Task SavePurchaseOrdersExcelReport() => await SavePurchaseOrdersExcelReportInternal(showItems: false);
+
+        private async Task SavePurchaseOrdersExcelReportWithItems() => await SavePurchaseOrdersExcelReportInternal(showItems: true);
+
+        private async Task SavePurchaseOrdersExcelReportInternal(bool showItems)
+        {
+            try
+            {
+                this.Wait(true);
+
+                // The whole current filter is sent, not the ticked rows, so the report covers
+                // every order the filter matches.
+                var model = await _purchaseOrderService.CreatePurchaseOrderReportBatch(ParentViewModel.Filter, _securityManager.CurrentUser);
+
+                var builtReport = $@"{DateTime.Now.ToDateTimeFileNameString()}_{"ПДЗ Report"}.zip";
+
+                // The zip goes in the folder of a new temp file. GetTempFileName also creates an
+                // empty file there and leaves it behind.
+                await this.AskAndOpenBatchPdfReports(model, showItems, saveToPath: true, fileName: $"{Path.GetDirectoryName(Path.GetTempFileName())}/{builtReport}");
+            }
+            finally
+            {
+                this.Wait(false);
+            }
+        }
+
+	private async Task ExportItemBarcodes()
+        {
+            try
+            {
+                this.Wait(true);
+                
+                // Works on a copy so setting ExportType does not change the filter the list uses.
+                var filter = this.ParentViewModel.Filter.Copy();
+
+                filter.ExportType = ExportTypes.ExcelXml;
+
+                var result = await _purchaseOrderService.ExportPurchaseOrderItemBarcodesInfo(filter);
+
+                // The relative path writes into the process working directory, and each export
+                // overwrites the last one. The shell then opens the file with whatever handles
+                // .xls.
+                var writer = new StreamWriter("barcodes_export.xls", false, Encoding.UTF8);
+
+                await writer.WriteAsync(result.Data);
+                writer.Close();
+
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("barcodes_export.xls") { UseShellExecute = true });
+            }
+            catch (Exception e)
+            {
+                // Errors are logged and swallowed, so the user gets no message from this method.
+                Logger.Error(e, e.Message);
+
+                Log.Error(e.Message);
+            }
+            finally
+            {
+                this.Wait(false);
+            }
+        }
+
+        private async Task<bool> SearchWarehousesByName(SearchFilterModel filter)
+        {
+            var data = await _warehouseService.SearchByName(filter.GetNameFilter(), true);
+
+            if(filter.Skip == 0)
+            {
+                Warehouses = new ObservableRangeCollection<WarehouseShortDto>(data);
+            }
+            else
+            {
+                Warehouses.AddRange(data);
+            }
+
+            return data.Any();
+        }
+
+        private async Task OpenNotesDialog()
+        {
+            // Starts with an empty note set so the dialog only collects changes made in this
+            // session.
+            await this.WaitWhile(() =>
+            {
+                NotesToSave = new ObservableCollection<OrderNoteModel>();
+
+                return true;
+            });
+
+            var filter = new NoteFilter
+            {
+                NoteReferenceId = SelectedModel?.Id,
+                NoteReferenceType = NoteReferenceType.PurchaseOrder
+            };
+
+            var id = SelectedModel?.Id;
+
+            if(id == null)
+            {
+                return;
+            }
+
+            var window = new TargetOrderNoteListContentView(filter, id.Value, NotesToSave, this);
+
+            window.SetTitle(window.CloseSourceTitle);
+
+            await this.OpenInMainContent(window);
+
+            // Saving runs after the dialog closes, even when nothing was edited.
+            await SaveNotesDialog();
+        }
+
+        private async Task SaveNotesDialog()
+        {
+            if (SelectedModel == null)
+                return;
+
+            try
+            {
+                this.Wait(true);
+
+                var saved = await _purchaseOrderService.SavePurchaseOrderNotes(new TargetNoteModel
+                {
+                    Id = SelectedModel?.Id,
+                    Notes = NotesToSave
+                });
+
+                if (saved && SelectedModel != null)
+                {
+                    // The first note of type PurchaseOrder in the saved set becomes the row's
+                    // note. If there is none, the row's note becomes null.
+                    SelectedModel.OrderNote = NotesToSave.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.PurchaseOrder)?.Text;
+                }
+            }
+            finally
+            {
+                this.Wait(false);
+
+                // Reset in finally so a failed save does not leave notes behind for the next
+                // order.
+                NotesToSave = new ObservableCollection<OrderNoteModel>();
+            }
+        }
+
+        private async Task<bool> SearchUsersByName(SearchFilterModel filter)
+        {
+            var nameFilter = filter.GetNameFilter();
+
+            var userFilter = new UserFilter()
+            {
+                Name = nameFilter.Name,
+                Skip = nameFilter.Skip,
+                Take = nameFilter.Take
+            };
+            
+            // Users whose role limits them to their own warehouse only see users from that
+            // warehouse. If they have no WarehouseId, no limit is applied.
+            if(_securityManager.CurrentUser.Roles.Contains(UserRoles.DisableSeeAllWarehouses) && _securityManager.CurrentUser?.WarehouseId is { } warehouseId)
+            {
+                userFilter.WarehouseId = warehouseId ;
+            }
+            var data = await _userService.Search(userFilter);
+
+            // Materialised once so the count check and the collection do not enumerate the result
+            // twice.
+            var list = data as UserModel[] ?? data.ToArray();
+            if (filter.Skip == 0)
+            {
+                Users = new ObservableRangeCollection<UserModel>(list);
+            }
+            else
+            {
+                Users.AddRange(list);
+            }
+
+            return list.Any();
+        }
+
+        private async Task PrintLabelWithPrice()
+        {
+            // Ticked rows without an id are dropped. The focused row is not used, unlike
+            // GetSelectedItems.
+            var purchaseOrderIds = Items
+                .Where(x => x.Selected && x.Id != null)
+                .Select(x => x.Id.Value)
+                .ToList();
+
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: true);
+        }
+
+        private async Task PrintLabelWithoutPrice()
+        {
+            var purchaseOrderIds = Items
+                .Where(x => x.Selected && x.Id != null)
+                .Select(x => x.Id.Value)
+                .ToList();
+
+            // Generate Marker Label
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: false);
+        }
+
+        private async Task ImportPurchaseOrders()
+        {
+            // A null result means the user cancelled the vendor selection.
+            var vendorsResult = await this.AskSelectOrCreateVendor(onlyActive: true);
+
+            if (vendorsResult == null)
+                return;
+            
+            var purchaseOrderImport = new PurchaseOrderImportModel()
+            {
+                VendorId = vendorsResult.Id,
+                FileData = vendorsResult.NativeFileDataModel,
+                ProductionStatusAssignmentMode = await LoadDictionaryItems(DynamicDictionaryType.OrderProductionStatusAssignmentMode),
+                FulfilmentMethods = await LoadDictionaryItems(DynamicDictionaryType.FulfilmentMethod),
+                PaymentTerms = await LoadDictionaryItems(DynamicDictionaryType.PaymentTerm),
+                Currency = await LoadDictionaryItems(DynamicDictionaryType.Currency),
+                ReceiptLocation = await LoadDictionaryItems(DynamicDictionaryType.ReceiptLocation),
+                EstimatedWarehouseLocation = await LoadDictionaryItems(DynamicDictionaryType.EstimatedWarehouseLocation),
+                PurchaseOrderTypes = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderType),
+                PurchaseOrderCategory = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderCategory),
+                ContactStatuses = await LoadDictionaryItems(DynamicDictionaryType.ContactStatus),
+                Destinations = await LoadDictionaryItems(DynamicDictionaryType.DestinationList),
+                DocumentLanguages = await LoadDictionaryItems(DynamicDictionaryType.DocumentLanguage)
+            };
+
+            await this.OpenInMainContent(new PurchaseOrderImportViewModel(purchaseOrderImport, AmountItemsPerPage));
+        }
+
+        private async Task<ObservableCollection<NameDescriptionDto>> LoadDictionaryItems(DynamicDictionaryType type)
+        {
+            var data = await  _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
+            {
+                DictionaryType = type
+            });
+            
+            // The dictionary entry's Value goes into Name.
+            return new ObservableCollection<NameDescriptionDto>(data.Select(x => new NameDescriptionDto() {Id = x.Id, Name = x.Value, Description = x.Description}).ToList());
+        }
+
+        private bool CanBulkPrint() => Items.Any(x => x.Selected);
+
+        private async Task BulkPrint()
+        {
+            var selectedPOs = Items.Where(x => x.Selected).ToList();
+
+            List<string> pdfFiles;
+
+            this.Wait(true);
+            
+	        try
+	        {
+		        // Wait is turned off in finally so an exception does not leave the screen blocked.
+		        // The exception still propagates.
+		        pdfFiles = (await _purchaseOrderService.GenerateBulkPurchaseOrderPdf(selectedPOs.Select(d => d.Id)));
+	        }
+	        finally
+	        {
+		        this.Wait(false);
+	        }
+            
+	        // A null result means nothing to open. Each returned file is opened on its own.
+	        if (pdfFiles == null) return;
+
+            foreach (var file in pdfFiles)
+            {
+                ContentViewHelper.OpenPdfFile(file);
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using OMS.Models.Shared.Customer;
+using System.Collections.Generic;
+
+namespace OMS.ViewModels.Reports;
+
+/// <summary>
+/// Customer filter for reports. It holds one selected customer or a list of customer ids.
+/// </summary>
+public interface ICustomerReportViewModel
+{
+    #region Properties
+
+    CustomerShortDto SelectedCustomer { get; set; }
+
+    IList<long> CustomerIds { get; set; }
+
+    #endregion
+}

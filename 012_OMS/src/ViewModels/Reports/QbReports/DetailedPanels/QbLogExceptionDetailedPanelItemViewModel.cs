@@ -1,0 +1,32 @@
+using System;
+using OMS.Core.Extensions;
+using OMS.Models.Shared;
+using OMS.Shared.Common.Enums;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+
+namespace OMS.ViewModels.Reports.QbReports.DetailedPanels
+{
+    /// <summary>
+    /// Read-only row for a sync error log entry, exposing the fields of its model.
+    /// </summary>
+    public class QbLogExceptionDetailedPanelItemViewModel : EditViewModel<SyncLogExceptionDto>
+    {
+        public QbLogExceptionDetailedPanelItemViewModel(IValidationManager validationManager, MireDex.Client.Utils.ViewParams viewParams, NavigationManager navigationManager, Messenger messenger)
+            : base(validationManager, viewParams, navigationManager, messenger)
+        {
+        }
+
+        /// <summary>
+        /// Set from outside to record that the status changed.
+        /// </summary>
+        public bool StatusChanged { get; set; }
+        public long? OrderId => Model.OrderId;
+        public string QbId => Model.QbId;
+        public DateTime? CreateDate => Model.CreateDate;
+        public string Exception => Model.Exception;
+        public SyncLogExceptionStatus Status => Model.Status;
+    }
+}

@@ -1,0 +1,486 @@
+#nullable enable
+
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+
+using DevExpress.Xpf.Docking;
+
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+
+using Microsoft.VisualStudio.Threading;
+
+using OMS.Attributes;
+using OMS.Core;
+using OMS.Core.Base.Security;
+using OMS.Core.Enums;
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Core.Providers.ItemData;
+using OMS.Core.Queues.MovePickOrder;
+using OMS.Core.Utils;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Models;
+using OMS.Models.Item.PickOrderSettings;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Dictionaries;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.Settings.Long;
+using OMS.Models.Shared.Order.SaleOrder;
+using OMS.Models.Shared.Rfq.SaleOrder;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.ShippingInstruction;
+using OMS.Models.Shared.Taxes;
+using OMS.Navigation;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Dictionaries.Taxes;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Managers;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Rfq.SaleOrder;
+using OMS.Resources;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Item;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.AssemblyOrder;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Managers;
+using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
+using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Controls;
+using OMS.View.Core.CustomControls.Interfaces;
+using OMS.View.Core.Enums;
+using OMS.View.Core.SearchFilter.Models;
+using OMS.View.ModalDialogs.Infrastructure;
+using OMS.ViewModels.ArchiveItem;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base.CustomData;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Business;
+using OMS.ViewModels.Core.Dialogs;
+using OMS.ViewModels.Core.Dialogs.UnitsOfMeasure;
+using OMS.ViewModels.Core.Exceptions;
+using OMS.ViewModels.Core.FilterFields.Enums;
+using OMS.ViewModels.Core.FilterFields.Interfaces;
+using OMS.ViewModels.Core.FilterFields.LanSearchFilterModels;
+using OMS.ViewModels.Core.FilterFields.Models;
+using OMS.ViewModels.Core.FilterFields.SearchBy;
+using OMS.ViewModels.Core.FilterFields.SearchBy.Arguments;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.PriceLevels;
+using OMS.ViewModels.Core.SearchFilter;
+using OMS.ViewModels.Core.SearchFilter.Helpers;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Managers.Calculator;
+using OMS.ViewModels.SalesOrderPickTicket;
+
+namespace OMS.ViewModels.SaleOrder.Edit
+{
+    public partial class SaleOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<SaleOrderItemModel, SaleOrderViewModel>, IDiscountableItemModel, ITaxableItemViewModel, ICalculateSubtotalWithDimensionHeader
+    {
+        private readonly NavigationExplorer _navigationExplorer;
+        private readonly SaleOrderItemService _saleOrderItemService;
+        private readonly ItemService _itemService;
+        private readonly MessageDialog _messageDialog;
+        private readonly TaxCodeService _taxCodeService;
+        private readonly UnitOfMeasureManager _unitOfMeasureManager;
+        private readonly CompanySettingsProvider _companySettingsProvider;
+        private readonly SecurityManager _securityManager;
+        private readonly IArchiveItemManager _archiveItemManager;
+        private readonly ItemExpenseTemplateService _itemExpenseTemplateService;
+        private readonly ICalculatorManager _calculatorManager;
+        private readonly DynamicDictionaryService _dynamicDictionaryService;
+        private readonly ISaleOrderAllocationTypeManager _saleOrderAllocationTypeManager;
+        private readonly ICartonCaseManager _cartonCaseManager;
+
+        /// <summary>
+        /// The unit of measure chosen last, kept apart from SelectedUnitOfMeasure.
+        /// </summary>
+        private UnitOfMeasureDto? _lastSelectedMeasure;
+        private PriceLevelRateViewModel? _selectedPriceLevelRate;
+        private bool _isInventoryOrCustomAssemblyItem;
+        /// <summary>
+        /// The rate before any change, exposed through OriginalRate.
+        /// </summary>
+        private decimal? _originalRate;
+        private bool _canEditSettings;
+        private bool _isCostWarning;
+        private string? _costWarningMessage;
+
+        private string? _rateInfoMessage;
+        private bool _hasUomExtendedSettings;
+
+        private string? _newItemName;
+        private bool _hasOrderDiscount;
+        private bool _hasChannels;
+        private bool _showDamagedIcon;
+
+        private bool _hasPiecePerUnitRule;
+        private bool _needRate;
+        private bool _needAmount;
+        private bool _needQty;
+
+        private decimal? _taxAmount;
+        private string _taxMessage;
+        private bool _lostFocusHandling;
+
+        private bool _isUomBasedCase;
+        private bool _isCasedUom;
+
+        private ObservableRangeCollection<TaxCodeDto>? _taxCodes;
+        private ObservableCollection<NameDescriptionDto>? _dynamicDictionaryAreas;
+
+        private ObservableRangeCollection<SellingItemModel>? _items;
+        private ObservableRangeCollection<UnitOfMeasureDto>? _unitOfMeasures;
+
+        private ObservableRangeCollection<PriceLevelRateViewModel>? _priceLevelRates;
+        private IList<NameDto>? _lots;
+
+        public bool CanSetRateLowerThanPriceLevels { get; set; } = true;
+
+        /// <summary>
+        /// This is compared with Rate only when CanSetRateLowerThanPriceLevels is false. At its
+        /// default of decimal.MaxValue, every finite rate would fail that rule, so it has to be
+        /// lowered whenever the flag is cleared.
+        /// </summary>
+        public decimal MinItemRate { get; set; } = decimal.MaxValue;
+
+        /// <summary>
+        /// These hold the item state from before the latest item change.
+        /// </summary>
+        private SellingItemModel? _previousItemModel { get; set; }
+
+        private long? _previousItemId { get; set; }
+
+        private string? _previousItemName { get; set; }
+
+        private string? _previousPrimaryDescription { get; set; }
+
+        private decimal? _previousItemRate { get; set; }
+
+        public SaleOrderItemViewModel(IValidationManager validationManager,
+                                      SaleOrderItemService saleOrderItemService,
+                                      NavigationManager navigationManager,
+                                      ViewParams viewParams,
+                                      NavigationExplorer navigationExplorer,
+                                      MessageDialog messageDialog,
+                                      Messenger messenger,
+                                      TaxCodeService taxCodeService,
+                                      UnitOfMeasureManager unitOfMeasureManager,
+                                      IDiscountManager discountManager,
+                                      CompanySettingsProvider companySettingsProvider,
+                                      ItemService itemService,
+                                      ICartonCaseManager cartonCaseManager,
+                                      SecurityManager securityManager,
+                                      IArchiveItemManager archiveItemManager,
+                                      CustomDictionaryService customDictionaryService,
+                                      ItemExpenseTemplateService itemExpenseTemplateService,
+                                      ICalculatorManager calculatorManager,
+                                      DynamicDictionaryService dynamicDictionaryService,
+                                      ISaleOrderAllocationTypeManager saleOrderAllocationTypeManager) : base(validationManager, viewParams,
+                                                                                                             navigationManager, messenger,
+                                                                                                             customDictionaryService)
+        {
+            _saleOrderItemService = saleOrderItemService;
+            _messageDialog = messageDialog;
+            _taxCodeService = taxCodeService;
+            _unitOfMeasureManager = unitOfMeasureManager;
+            DiscountManager = discountManager;
+            _navigationExplorer = navigationExplorer;
+            _companySettingsProvider = companySettingsProvider;
+            _cartonCaseManager = cartonCaseManager;
+
+            // Created here so bindings and code that add price levels never see a null collection.
+            PriceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>();
+
+            _navigationExplorer = navigationExplorer;
+            _itemService = itemService;
+            _securityManager = securityManager;
+            _archiveItemManager = archiveItemManager;
+            _itemExpenseTemplateService = itemExpenseTemplateService;
+            _calculatorManager = calculatorManager;
+            _dynamicDictionaryService = dynamicDictionaryService;
+            _saleOrderAllocationTypeManager = saleOrderAllocationTypeManager;
+        }
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchTaxCodesByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchTaxCodesByNameCommand, SearchTaxCodesByName);
+        public AsyncDelegateCommand<SearchFilterModel> SearchAreasByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAreasByNameCommand, SearchAreasByName);
+        public AsyncDelegateCommand<string> AddNewItemOrderCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => AddNewItemOrderCommand, AddNewItem);
+        public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => OpenAddItemDialogCommand, OpenArchiveItemsDialog);
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
+        public AsyncDelegateCommand<AutoComplete.ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete.ResolveExactMatchModel>, AutoComplete.ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveItemExactMatch);
+        public DelegateCommand EditSettingsCommand => GetCommand<DelegateCommand>(() => EditSettingsCommand, EditSettings);
+        public DelegateCommand CancelToBeQuoteCommand => GetCommand<DelegateCommand>(() => CancelToBeQuoteCommand, CancelToBeQuote);
+        public AsyncDelegateCommand<bool?> ChangeOriginalRateCommand => GetAsyncCommand<AsyncDelegateCommand<bool?>, bool?>(() => ChangeOriginalRateCommand, ChangeOriginalRate);
+        public AsyncDelegateCommand<SearchFilterModel> SearchUnitsOfMeasureCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchUnitsOfMeasureCommand, SearchUnitsOfMeasure);
+        public DelegateCommand OpenDiscountCommand => GetCommand<DelegateCommand>(() => OpenDiscountCommand, OpenDiscount, CanOpenDiscount);
+
+        public SimpleAsyncDelegateCommand ShowUomSelectorEditDialogCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => ShowUomSelectorEditDialogCommand, ShowUomSelectorEditDialog);
+        public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, LoadToolTipItemsAsync);
+
+        public DelegateCommand DeleteSubtotalCommand => GetCommand<DelegateCommand>(() => DeleteSubtotalCommand, DeleteSubtotal);
+        public AsyncDelegateCommand<AutoComplete.AutoComplete> AddNewDictionaryValueCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete.AutoComplete>, AutoComplete.AutoComplete>(() => AddNewDictionaryValueCommand, AddNewDictionaryValue);
+
+        public DelegateCommand ValidateSplitShipQTYCommand => GetCommand<DelegateCommand>(() => ValidateSplitShipQTYCommand, ValidateSplitShipQTY);
+
+        public DelegateCommand FillSplitShipQTYCommand => GetCommand<DelegateCommand>(() => FillSplitShipQTYCommand, FillSplitShipQTY);
+        protected IDiscountManager DiscountManager { get; }
+        /// <summary>
+        /// HasPo and HasPickOrders read Model directly, so Model must be set before they are bound.
+        /// </summary>
+        public bool HasPo => Model.HasPo;
+        public bool HasPickOrders => Model.HasPickOrders;
+        public int Index => Model.Index;
+        /// <summary>
+        /// Null when the model or its item is null. ManufacturerPartNumber, by contrast, reads
+        /// Model without a check.
+        /// </summary>
+        public string ItemNameString => Model?.Item?.Name;
+        public string ManufacturerPartNumber => Model.Item?.ManufacturerPartNumber;
+        public bool IsCostWarning => _isCostWarning;
+        public bool ShowDamagedIcon => _showDamagedIcon;
+        public string? CostWarningMessage => _costWarningMessage;
+        /// <summary>
+        /// False when no item or no additional info is loaded.
+        /// </summary>
+        public bool IsFreightItem => SelectedItemShortModel?.AdditionalInfo?.IsFreightItem ?? false;
+
+        public virtual bool IsAssemblyItemChild => false;
+
+        /// <summary>
+        /// Null when no unit of measure is selected.
+        /// </summary>
+        public string UnitOfMeasureAbbreviation => SelectedUnitOfMeasure?.Abbreviation;
+        public decimal RealAvailableQty => Model.RealAvailableQty;
+        public bool NeedRate => _needRate;
+        public bool NeedAmount => _needAmount;
+        public bool NeedQty => _needQty;
+        public IList<NameDto>? Lots => _lots;
+        /// <summary>
+        /// Zero while the lot list has not been loaded.
+        /// </summary>
+        public long LotsCount => Lots?.Count ?? 0;
+
+        #region Validation Support
+
+        //Тут начинается костыль для обхода traversal при валидации. При любых изменениях в коде в этой области - настоятельная рекомендация обсудить.
+
+        public bool CanSeeQtyToolTip => !CanEditQty && !IsEmptyItem;
+        public bool CanChangeToReadyToShipByAvailable
+        {
+            get
+            {
+                // Only unprocessed inventory or assembly lines that reserve stock automatically
+                // are checked. Empty, processed, description and service lines, lines without
+                // AdditionalInfo, and lines marked DontReserveItemAutomatically always return
+                // false.
+                if (!IsEmptyItem && !IsProcessed && SelectedItemShortModel?.AdditionalInfo != null && SelectedItemShortModel.Type.IsInventoryOrAssembly() && !SelectedItemShortModel.AdditionalInfo.DontReserveItemAutomatically)
+                {
+                    var stockQty = SelectedItemShortModel.InStock;
+
+                    // The line can switch to ready-to-ship only when stock on hand covers the
+                    // whole ordered quantity and it is on hold with a sub-type other than None. A
+                    // line already ReadyToShip returns false, so the command is not offered twice.
+                    // With a null Ordered the comparison is false, so an empty quantity never
+                    // qualifies.
+                    if (stockQty >= Ordered && AllocationType == AllocationType.OnHoldAllocation && NotReserveAllocationSubType != NotReserveAllocationSubType.None)
+                    {
+                        return Status != SaleOrderItemStatus.ReadyToShip;
+                    }
+                }
+
+                return false;
+            }
+        }
+        public bool CanEditQty
+        {
+            get
+            {
+                // Quantity edits need three things: the contract is not locked for this user,
+                // CanChangeQty allows it, and the line has no pick orders unless the parent allows
+                // editing orders that have linked pick orders. ParentViewModel is dereferenced
+                // without a null check, so this must not be read before the parent is set.
+                return !ParentViewModel.IsContractLockedWithoutEditRight && CanChangeQty && (!HasPickOrders || !ParentViewModel.CantEditSoWithLinkedPickOrder);
+            }
+        }
+        public string QtyToolTipText => Dictionary.m_cantChangeQtyForPrintedAndPickedOrders;
+        /// <summary>
+        /// Under advance billing or on an estimate, the quantity may fall below the invoiced
+        /// quantity. A missing parent counts as neither.
+        /// </summary>
+        public bool DisabledValidationByInvoicedQty => IsAdvanceBilling || (ParentViewModel?.IsEstimate ?? false);
+
+        /// <summary>
+        /// These rules run in their Order values: required first, then at least the invoiced,
+        /// shipped and printed quantities. Each comparison rule runs only while CanChangeQty is
+        /// true. The invoiced rule is turned off by DisabledValidationByInvoicedQty. The printed
+        /// rule is turned off by AllowEditSoIfDocumentsPrintOnTheShippingSchedule. The shipped rule
+        /// has no way to turn it off. For example, with 10 shipped, entering 8 fails with "Must be
+        /// greater or equals than shipped quantity 10."
+        /// </summary>
+        [RequiredRule("“Qty” field is required", Order = 0, RuleGroup = "Items Tab")]
+        [GreaterOrEqualsThanValueNumericRule(
+            Order = 1,
+            OppositeProperty = nameof(InvoicedValidationQty),
+            ErrorMessage = "Must be greater or equals than invoiced quantity {0:#,0.#####}.",
+            IsEnableValidationProperty = nameof(CanChangeQty),
+            IsDisableValidationProperty = nameof(DisabledValidationByInvoicedQty),
+            ComparisonType = ComparisonType.GreaterOrEqual,
+            RuleGroup = "Items Tab")]
+        [GreaterOrEqualsThanValueNumericRule(
+            Order = 2,
+            OppositeProperty = nameof(ShippedQty),
+            ErrorMessage = "Must be greater or equals than shipped quantity {0:#,0.#####}.",
+            IsEnableValidationProperty = nameof(CanChangeQty),
+            ComparisonType = ComparisonType.GreaterOrEqual,
+            RuleGroup = "Items Tab")]
+        [GreaterOrEqualsThanValueNumericRule(
+            Order = 3,
+            OppositeProperty = nameof(PrintedQty),
+            ErrorMessage = "Must be greater or equals than printed quantity {0:#,0.#####}.",
+            IsEnableValidationProperty = nameof(CanChangeQty),
+            IsDisableValidationProperty = nameof(AllowEditSoIfDocumentsPrintOnTheShippingSchedule),
+            ComparisonType = ComparisonType.GreaterOrEqual,
+            RuleGroup = "Items Tab")]
+        public virtual decimal? Ordered
+        {
+            get => Model.Qty;
+        }
+
+        public decimal? OriginalDraftQty
+        {
+            get => Model.OriginalDraftQty;
+        }
+
+        /// <summary>
+        /// A negative quantity marks a return. A null quantity gives false.
+        /// </summary>
+        public bool IsItemReturn => Model.Qty < 0;
+        public long? ItemId => Model.Item?.Id;
+        public bool IsAdvanceBilling => ParentViewModel?.AdvanceBillingInvoice ?? false;
+
+        /// <summary>
+        /// With no parent this is true, which turns off the printed-quantity rule on Ordered.
+        /// </summary>
+        public bool AllowEditSoIfDocumentsPrintOnTheShippingSchedule => ParentViewModel?.AllowEditSoIfDocumentsPrintOnTheShippingSchedule ?? true;
+
+        [RequiredRule("“Tax” field is required", IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode), RuleGroup = "Items Tab")]
+        public virtual TaxCodeDto? SelectedTaxCode => Model.TaxCode;
+        public decimal? TaxAmount => _taxAmount;
+
+        public bool HasPiecePerUnitRule => _hasPiecePerUnitRule;
+        public decimal? PiecesPerUnit => Model.PiecesPerUnit;
+        public decimal? RatePerPiece => Model.RatePerPiece;
+        public PointOfSaleProcessingActionType PointOfSaleProcessingActionType => Model.PointOfSaleProcessingActionType;
+        public decimal? PiecesQty => Model.PiecesQty;
+        public bool UseEstimatedCostOnPo => Model.UseEstimatedCostOnPo;
+        public decimal? EstimatedCost => Model.EstimatedCost;
+
+        /// <summary>
+        /// Also false when no item is selected, so a line without an item gets no negative-rate
+        /// check.
+        /// </summary>
+        public bool NotNegativeRateValidationEnabled => SelectedItemShortModel?.Type is ItemType.Inventory or ItemType.Service;
+
+        /// <summary>
+        /// Header lines skip the required check. The minimum-rate check is skipped while lower
+        /// rates are allowed. Negative rates are rejected only for Inventory and Service items, so
+        /// for example a rate of -5 passes on other item types.
+        /// </summary>
+        [RequiredRule("“Rate” field is required", Order = 0, IsDisableValidationProperty = nameof(DisableRateRequiredValidation), RuleGroup = "Items Tab")]
+        [MoreThanOrEqualsNumericRule(Order = 1, OppositeProperty = nameof(MinItemRate), IsDisableValidationProperty = nameof(CanSetRateLowerThanPriceLevels), ErrorMessage = "Can not be less than {0:#,0.#####}", RuleGroup = "Items Tab")]
+        [NotNegativeRule(Order = 2, IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled), ErrorMessage = "Negative Rate is not allowed", RuleGroup = "Items Tab")]
+        public virtual decimal? Rate
+        {
+            get => Model.Rate;
+            set
+            {
+                // SetRate is asynchronous and not awaited, so the setter returns before the model
+                // is updated. Reading Rate right after setting it can still give the old value.
+                // Exceptions from SetRate are not raised to the caller of the setter.
+                SetRate(value, false, false, false).Forget();
+            }
+        }
+
+        public bool DisableRateRequiredValidation
+        {
+            // With no item selected this is false, so the rate is required.
+            get => SelectedItemShortModel?.IsHeader ?? false;
+        }
+
+        public bool CanViewItemCost { get; set; }
+        public decimal? OriginalRate => _originalRate;
+
+        public bool DontUpdatePriceAutomatically => SelectedItemShortModel?.AdditionalInfo?.DontUpdatePriceAutomatically ?? false;
+
+        public OrderItemGroupMode OrderItemGroupMode => Model.OrderItemGroupMode;
+
+        public long? RelatedAssemblyOrderChildItemId => Model.RelatedAssemblyOrderChildItemId;
+
+        public AssemblyOrderItemStatus? RelatedAssemblyOrderChildItemStatus => Model.RelatedAssemblyOrderChildItemStatus;
+
+        //Конец костыля
+
+        #endregion Validation Support
+
+        public decimal AvailableQty => Model.AvailableQty;
+        public decimal NonAvailableQty => Model.NonAvailableQty;
+        public long? GroupId => Model.GroupId;
+
+        public virtual bool CanVoidItem => Model.CanVoidItem;
+        public virtual bool CanRejectItem => Model.CanRejectItem;
+        public virtual bool CanDeleteItem => Model.CanDeleteItem;
+
+        public SaleOrderItemStatus Status => Model.Status;
+        public SaleOrderItemSubStatus SubStatus => Model.SubStatus;
+        public DateTime? EstTimeOfArrival => Model.EstTimeOfArrival;
+        public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
+        /// <summary>
+        /// The checks run in a fixed order. Description and service items are always treated as
+        /// available, even on drop-ship. Any other drop-ship line is never available. All other
+        /// lines are available only when NonAvailableQty is exactly zero.
+        /// </summary>
+        public bool AllQtyIsAvailable
+        {
+            get
+            {
+                if (SelectedItemShortModel != null && (SelectedItemShortModel.Type == ItemType.Description || SelectedItemShortModel.Type.IsServiceType()))
+                    return true;
+                if (IsDropShip)
+                    return false;
+                return this.NonAvailableQty == decimal.Zero;
+            }
+        }
+
+        public bool IsInventoryOrCustomAssemblyItem => _isInventoryOrCustomAssemblyItem;
+
+        /// <summary>
+        /// Settings stay read-only on a contract locked for this user, even after _canEditSettings
+        /// is set.
+        /// </summary>
+        public bool CanEditSettings => _canEditSettings && !ParentViewModel.IsContractLockedWithoutEditRight;
+
+        public decimal Tax => Model.Tax;
+
+        public string TaxMessage => _taxMessage;
+
+        public bool IsDropShip => Model.IsDropShip;
+        public bool IsPickUpItem => Model.IsPickUpItem;
+    }
+}

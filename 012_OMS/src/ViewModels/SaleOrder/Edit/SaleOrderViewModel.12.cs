@@ -1,0 +1,604 @@
+using MireDex.Client.ViewModels;
+using Nest;
+using OMS.Client.Data.Data;
+using OMS.Client.Data.Models.Base;
+using OMS.CommonEnums;
+using OMS.CommonEnums.SaleOrder;
+using OMS.Core;
+using OMS.Core.Attributes;
+using OMS.Core.Base;
+using OMS.Core.Extensions;
+using OMS.Core.Helper;
+using OMS.Core.Helpers;
+using OMS.Data.Models.Department;
+using OMS.Data.Models.UnitOfMeasure;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Data.Data.OMS_Data;
+using OMS.Domain.Helpers.AutoMapper;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Promotion;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.DataModels;
+using OMS.Domain.Models.SystemSetting.Printer;
+using OMS.Domain.Observables;
+using OMS.ECommerce.Models.MiniSale;
+using OMS.Managers;
+using OMS.Managers.Email;
+using OMS.Managers.Printer;
+using OMS.Models.Schedule.DataModels;
+using OMS.Models.Schedule.Enums;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Hubs;
+using OMS.Models.Shared.Hubs.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.ClassTree;
+using OMS.Models.Shared.Item.ClassTree.Base;
+using OMS.Models.Shared.Item.ErpItem;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Simple.Warehouse;
+using OMS.Models.Shared.ItemUnitOfMeasure;
+using OMS.Models.Shared.PromotionDiscounts;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.TerritoryManagement;
+using OMS.Models.Shared.UnitOfMeasure;
+using OMS.Models.Shared.Vendor;
+using OMS.PowerPanel.Model.PowerPanel;
+using OMS.Print;
+using OMS.Quoting.Models;
+using OMS.Repositories.Item;
+using OMS.Repositories.Item.SellingItem.Simple.Warehouse;
+using OMS.Services;
+using OMS.Services.PriceSortingMethods;
+using OMS.Services.PriceSortingMethods.Base;
+using OMS.Services.PriceSortingMethods.PriceRangeSortingMethods;
+using OMS.Services.PriceSortingMethods.PriceSorting.Base;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Discount.Services.AxDiscount.Item.Manually.SickDiscount;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Extensions.DependencyInjection;
+using OMS.Shared.Common.Extensions.Hub;
+using OMS.Shared.Common.Extensions.Item;
+using OMS.Shared.Common.Extensions.SaleOrder;
+using OMS.Shared.Common.Helpers;
+using OMS.View.Core.Interfaces;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.DataGridView.Customization;
+using OMS.View.DataGridView.Customization.Settings;
+using OMS.ViewModels.Comments;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Filter;
+using OMS.ViewModels.Core.Base.FullTextSearch;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Panel;
+using OMS.ViewModels.Core.Controls.CustomerAccounting.CreditCards;
+using OMS.ViewModels.Core.DataGrid;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.PowerPanel;
+using OMS.ViewModels.Core.Schedule.Common;
+using OMS.ViewModels.Core.Schedule.Common.Interfaces;
+using OMS.ViewModels.Core.ShippingCost;
+using OMS.ViewModels.Credit;
+using OMS.ViewModels.Customer;
+using OMS.ViewModels.DeliverySchedule;
+using OMS.ViewModels.DynamicPopup;
+using OMS.ViewModels.ImportOrder.Result;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Item.Managers.Base;
+using OMS.ViewModels.PowerPanel.ViewModel;
+using OMS.ViewModels.PriceHistoryPanel;
+using OMS.ViewModels.PrintZone;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.DetailedPanels;
+using OMS.ViewModels.SaleOrder.DetailedPanels.AddFreight;
+using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration;
+using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration.Models;
+using OMS.ViewModels.SaleOrder.ExceptionsAccounting.Vendors;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.SaleOrder.Managers.Models;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses.Filter;
+using OMS.ViewModels.SaleOrder.SaleOrderItemFilter;
+using OMS.ViewModels.Services.CompressLogService;
+using OMS.ViewModels.Services.Invoice;
+using OMS.ViewModels.Services.SaleOrders;
+using OMS.ViewModels.Services.UserDashboard;
+using OMS.ViewModels.Services.UserDashboard.DashboardWidget;
+using OMS.ViewModels.SystemSettings.PrinterConfiguration;
+using OMS.ViewModels.Tab;
+using OMS.ViewModels.TransactionPanel;
+using OMS.ViewModels.TransactionPanel.Models;
+using OMS.ViewModels.UserState;
+using OMS.Wpf.Locator;
+using OrderPriceManager;
+using PDFProcessorV2;
+using SimpleInjector;
+using System.Collections.Concurrent;
+using System.Windows;
+using Measurement = OMS.Quoting.Models.Measurement;
+using MidpointRounding = System.MidpointRounding;
+using Rules = MireDex.Client.ViewModels.Rules;
+using OMS.ViewModels.Core.Base.MainPanel;
+using OMS.Quoting;
+using OMS.EventHandler.Events;
+using OMS.Core.Discounts.UsedOnlyForSicklyDiscount;
+using OMS.Wpf.Services;
+using OMS.Wpf.Services.Services.Quoting;
+using OMS.Wpf.Services.Services.Quoting.QuickQuotingPanels;
+using OMS.Models.Shared.Vendor.VendorTerms;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.PromotionDiscounts;
+using OMS.ViewModels.SaleOrder.ExceptionsAccounting;
+using OMS.Shared.Common.Discount.Services.Manually;
+using OMS.ViewModels.SaleOrder.Asn;
+using OMS.ViewModels.SaleOrder.Asn.Managers;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Domain.Services.OfflineSaleOrderAllocationService;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Domain.Models.UnitOfMeasure;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Discount;
+using OMS.Shared.Common.Discount.Enums.Base;
+using OMS.Domain.Models.OrderProcessStatus;
+using OMS.Managers.Email.Models;
+using OMS.Core.AttachedDocuments.Models.Attachment;
+using OMS.FreightFee.Services;
+using OMS.Shared.Common.Helpers.VAT;
+using OMS.Managers.SaleOrder;
+using OMS.PowerPanel.Model.PowerPanel.Plugins.SaveOrderPlugin;
+using OMS.Shared.Common.Discount.Models.ItemDiscounts;
+using OMS.Helpers.TierSelection;
+using OMS.Helpers.Tax.Interfaces;
+using OMS.Shared.Common.Discount.Services.Date.Item;
+using OMS.ViewModels.SaleOrder.FETestHelpers;
+using OMS.Helpers.Tax;
+using OMS.Managers.SaleOrderEdit;
+using OMS.ViewModels.Utils;
+using OMS.ViewModels.SaleOrder.DetailedPanels.ReceiveItems;
+using OMS.ViewModels.SaleOrder.DetailedPanels.ReceiveItems.ReceiveItems;
+using OMS.ViewModels.Elements.Buttons;
+using OMS.Services.PriceSortingMethods.BaseSortingMethods;
+using OMS.ECommerce.Managers.ECommerceOrder;
+using OMS.Core.AttachedDocuments.Models.Elements.Grid;
+using OMS.SaleOrder.Services;
+using OMS.ViewModels.Core.DataGrid.Interfaces;
+using OMS.Shared.Common.Enums.SaleOrder.OrderExchange;
+using OMS.Domain.Models.Taxes;
+using OMS.ViewModels.Contracts.ContractMessage.Helpers;
+using OMS.ViewModels.Core.Base.MainPanel.Tooltips;
+using OMS.Quoting.Models.Base;
+using OMS.Helpers.ContractPricing;
+using OMS.ViewModels.Core.Base.Interfaces.ConstructorParameters;
+using OMS.Shared.Common.Enums.MeasureTemplateType;
+using OMS.CashRegisterService;
+using OMS.Shared.Common.Enums.Menu;
+using OMS.CommonEnums.Order;
+using OMS.Infrastructure.Localization;
+using PanelType = OMS.Domain.Models.Schedule.Enums.PanelType;
+using OMS.ViewModels.SaleOrder.SaleOrderItemAddtionInfo;
+using OMS.Utils.Tree;
+using System.Drawing.Printing;
+using OMS.ViewModels.ScannerListeningMode;
+
+namespace OMS.ViewModels.SaleOrder.Edit;
+
+public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel, IDiscountableOrderModel, IDiscountableOrder,
+    ICanAttachFileViewModel, ISaleOrderViewModel, ICustomerHoldOrder, IContainsMarkerDetailedPanel, ISyncEntityViewModel, IIdModel, ICalculateOrderTotal, IInvoiceDetailedPanelParent, IAddFreightParentViewModel,
+    IHandleEscOrder, IAskAndQuickSaveViewModel<SaleOrderModel>
+{
+    public void CheckItemsHasDiscount()
+    {
+        // The flag is true only when every real line, meaning not empty, not a header and with an
+        // item chosen, either ignores discounts or has a positive DiscountRate. When no such line
+        // exists, All returns true.
+        _hasItemDiscount = OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader && x.SelectedItemShortModel != null)
+            .All(x => x.SelectedItemShortModel.IgnoreDiscount || x.DiscountRate is > 0);
+        RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// Sets the backing field directly and raises the notification, without running any logic in
+    /// the IsDropShip setter.
+    /// </summary>
+    public void InitIsDropShip(bool value)
+    {
+        _isDropShip = value;
+        RaisePropertyChanged(() => IsDropShip, false, true);
+    }
+
+    /// <summary>
+    /// The order counts as drop-ship only when every non-empty line is drop-ship. With no lines, or
+    /// only empty placeholder rows, the current flag is left unchanged instead of being reset.
+    /// </summary>
+    public void CheckIsDropShip()
+    {
+        if (OrderItems == null || OrderItems.Count == 0)
+        {
+            return;
+        }
+
+        var orderItems = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+
+        if (orderItems.Count == 0)
+        {
+            return;
+        }
+
+        var isDropShip = orderItems.All(x => x.IsDropShip);
+
+        InitIsDropShip(isDropShip);
+    }
+    
+    public void RecalculateWriteOffForItems()
+    {
+        
+    }
+    public void WriteOffPaymentChanged()
+    {
+        
+    }
+    /// <summary>
+    /// Returns false and opens nothing when there is no invoice id.
+    /// </summary>
+    public bool ShowInvoiceQuickView(long? invoiceId)
+    {
+        if (!invoiceId.HasValue)
+        {
+            return false;
+        }
+
+        ParentViewModel.ShowInvoiceQuickView(invoiceId.Value);
+
+        return true;
+    }
+    public void OpenPrintConfiguration()
+    {
+        var items = MapPrintConfiguration();
+
+        var orderPrintConfigurationInputModel = new OrderPrintConfigurationInputModel
+        {
+            Items = items,
+            TaxRate = TaxRate,
+            DiscountRate = DiscountRate,
+            TotalPayments = PaymentPanel.PaymentViewModel.TotalPayments
+        };
+
+        OrderPrintConfigurationPanelViewModel.Show(orderPrintConfigurationInputModel);
+    }
+
+    public void ViewItemPriceHistory(SaleOrderItemViewModel orderItem)
+    {
+        var vendorPriceHistoryPanelInputParams = new VendorPriceHistoryPanelInputParams
+        {
+            ItemId = orderItem?.SelectedItemShortModel?.Id,
+            CustomerId = SelectedCustomer?.Id,
+            UnitOfMeasureId = orderItem?.SelectedUnitOfMeasure?.Id,
+            IsCustomerFlow = true
+        };
+
+        PriceHistoryDetailedPanelViewModel.ShowTabMode(vendorPriceHistoryPanelInputParams, false);
+    }
+
+    /// <summary>
+    /// Creates a placeholder sub-item row. The row may change quantity only while the order is not
+    /// processed. It is added to OrderItems only when needAdd is true; either way UpdateCounts
+    /// runs.
+    /// </summary>
+    public SaleOrderGroupSubItemViewModel InitOrderGroupSubItem(bool needAdd)
+    {
+        var item = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderGroupSubItemViewModel>();
+        item.ParentViewModel = this;
+        item.IsEmptyItem = true;
+        item.Initialize().Forget();
+        item.CanChangeQty = SalesOrderStatus.IsNotProcessed();
+        if (needAdd)
+        {
+            OrderItems.Add(item);
+        }
+
+        UpdateCounts();
+
+        return item;
+    }
+
+    /// <summary>
+    /// Unlike the sub-item, this row is not added to OrderItems here. Any active sort is cleared
+    /// first.
+    /// </summary>
+    public SaleOrderGroupItemViewModel InitOrderGroupItem()
+    {
+        var item = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderGroupItemViewModel>();
+        item.ParentViewModel = this;
+        item.IsEmptyItem = true;
+        item.Initialize().Forget();
+        if (IsSorted)
+            ClearSorting();
+        item.CanChangeQty = SalesOrderStatus.IsNotProcessed();
+        UpdateCounts();
+
+        return item;
+    }
+    public void UpdateHasSelected()
+    {
+        HasSelectedItems = OrderItems.Any(x => x.Selected && !x.IsEmptyItem);
+    }
+    public SaleOrderGroupItemFooterViewModel InitOrderGroupFooterItem()
+    {
+        var item = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderGroupItemFooterViewModel>();
+        item.ParentViewModel = this;
+        item.Initialize().Forget();
+
+        return item;
+    }
+    /// <summary>
+    /// This returns early when the transaction panel or its delivery totals is absent. The totals
+    /// are filled by the CalculateTotalAmount call at the end, after the panel is initialized.
+    /// </summary>
+    public async Task InitDeliveryTotals()
+    {
+        if (TransactionPanel?.DeliveryTotals == null)
+        {
+            return;
+        }
+
+        TransactionPanel.ShowDeliveryTotals = true;
+        TransactionPanel.HideDeliveryTotalsOnTransactionPanel = true;
+        TransactionPanel.DeliveryTotals.ParentViewModel = TransactionPanel;
+        TransactionPanel.AddFreightParentViewModel = this;
+        TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
+        TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
+        await TransactionPanel.DeliveryTotals.Initialize();
+
+        CalculateTotalAmount();
+    }
+    /// <summary>
+    /// Recomputes every order total from the item and expense lines, then pushes the results to the
+    /// transaction panel, payment panel and delivery totals. It does nothing while OrderItems is
+    /// null or SuppressPropertyChange is set, so callers that batch edits get one recalculation
+    /// when they clear the flag.
+    /// </summary>
+    public virtual void CalculateTotalAmount()
+    {
+        if (OrderItems == null || SuppressPropertyChange)
+        {
+            return;
+        }
+
+        var oldTotal = Total;
+
+        var result = _saleOrderCalculateManager.CalculateData(OrderItems, Expenses, Model?.ExcludedReturnLineIds);
+        // Expense totals are grouped by Code, so several lines with the same code show as one row
+        // with their quantity and amount summed. Empty placeholder rows are left out.
+        var expenses = Expenses.Where(x => !x.IsEmptyItem).GroupBy(x => x.Code)
+            .Select(x => new SaleOrderExpensesModel
+            {
+                Code = x.Key,
+                Quantity = x.Sum(y => y.Quantity),
+                Amount = x.Sum(y => y.Amount)
+            }).ToList();
+        ExpensesTotals = new(expenses);
+        RaisePropertyChanged(() => ExpensesTotals, false, true);
+
+        var subTotalAmount = result.SubTotalAmount;
+        var taxAmount = result.TaxAmount;
+        var totalFreightAmount = result.TotalFreightAmount;
+        // This stays null when Expenses is null, and then no landed cost is added.
+        var landedCostAmount = Expenses?.Where(x => !x.IsEmptyItem).Sum(x => x.ExtPrice);
+
+        // The LTL carrier check runs only when the case count changes, not on every recalculation.
+        if (LastSumNumberOfCases != result.NumOfCases)
+        {
+            LastSumNumberOfCases = result.NumOfCases;
+
+            CheckLtlCarrier(result.NumOfCases);
+        }
+
+        SubTotal = RoundHelper.RoundTotal(subTotalAmount);
+        ItemsDiscountAmount = result.DiscountAmount?.RoundTotal();
+        // RecalculateDiscount runs after SubTotal and ItemsDiscountAmount are set and before the
+        // grand total is built. The grand total subtracts DiscountAmount, so that amount must
+        // already reflect the new subtotal.
+        RecalculateDiscount();
+
+        // When the order discount is taxable, the same percentage comes off the tax. For example,
+        // a DiscountRate of 10 and a raw tax of 50.00 removes 5.00, so TaxAmount becomes 45.00.
+        // With no rate, or a non-taxable discount, the tax stays as calculated.
+        var discountTaxAmount = DiscountRate.HasValue && DiscountTaxable ? DiscountRate.Value / 100 * taxAmount : 0m;
+        TaxAmount = RoundHelper.RoundTotal(taxAmount - discountTaxAmount);
+
+        // Grand total is the subtotal, minus the order discount, plus the adjusted tax, plus the
+        // landed costs of the expense lines. For example, 100.00 - 10.00 + 45.00 + 20.00 gives
+        // 155.00. Freight is not added here; it is only passed on to OrderInfo.
+        var grandTotal = SubTotal;
+
+        if (DiscountAmount.HasValue)
+        {
+            grandTotal -= DiscountAmount.Value;
+        }
+
+        grandTotal += TaxAmount;
+
+        if (landedCostAmount.HasValue)
+        {
+            grandTotal += landedCostAmount.Value;
+        }
+
+        if (PaymentPanel?.PaymentViewModel != null && TransactionPanel?.OrderInfo != null)
+        {
+            // The same grand total goes to Total, OrderInfo.Total and the payment panel's
+            // InvoiceAmount. Due is read only after InvoiceAmount is assigned, so it comes from
+            // the new invoice amount. If either panel is missing, Total keeps its old value, and
+            // the comparison below still uses the newly computed total.
+            Total = TransactionPanel.OrderInfo.Total = PaymentPanel.PaymentViewModel.InvoiceAmount = grandTotal;
+            TransactionPanel.OrderInfo.FreightAmount = totalFreightAmount;
+            TransactionPanel.OrderInfo.HasFreightItem = HasFreightItem();
+            TransactionPanel.OrderInfo.ExpenseAmount = landedCostAmount;
+            TransactionPanel.OrderInfo.Due = PaymentPanel.PaymentViewModel.AmountDue;
+        }
+
+        Model.TotalWeight = RoundHelper.RoundWeight(result.TotalWeight);
+
+        if (TransactionPanel?.DeliveryTotals != null)
+        {
+            TransactionPanel.DeliveryTotals.TotalQty = result.Qty;
+            TransactionPanel.DeliveryTotals.TotalSku = result.TotalSku;
+            TransactionPanel.DeliveryTotals.TotalAmount = Total;
+            TransactionPanel.DeliveryTotals.TotalWeight = TotalWeight;
+            TransactionPanel.DeliveryTotals.TotalCases = result.NumOfCases;
+            TransactionPanel.DeliveryTotals.TotalPallets = result.TotalPallets ?? 0;
+        }
+        
+        RecalculatePaymentsOnPaymentTab();
+
+        CheckExpensesIsNotFullyApplied();
+
+        // The customer hold check and the deposit term recalculation run only when the total
+        // actually changes. Recalculations that leave the total equal don't repeat them.
+        if (!oldTotal.Equals(grandTotal) && !SuppressPropertyChange)
+        {
+            _saleOrderHoldOnManager.GetCustomerHoldOn(false).Forget();
+
+            ScheduleDepositTermRecalculation();
+        }
+
+        CalculateSubtotalAmount();
+        RefreshContractLockDifference();
+        RaisePropertyChanged(() => CurrencyTotal, false, true);
+        RaisePropertyChanged(() => AmountDue, false, true);
+        RaisePropertyChanged(() => AmountDueIsValid, false, true);
+
+        if (SplitShipping)
+        {
+            SaleOrderSplitShippingBalancePanel.RefreshData();
+        }
+
+        UpdateCounts();
+    }
+
+    public void UpdateTaxItem(TaxItemDto taxItem)
+    {
+        TaxItem = taxItem;
+    }
+
+    /// <summary>
+    /// When the expense list is empty, the flag is only ever cleared here. Otherwise it is set if
+    /// any live, non-cancelled expense line is not yet fully applied as landed cost.
+    /// </summary>
+    public void CheckExpensesIsNotFullyApplied()
+    {
+        if (!(UseExpenses && Expenses != null))
+        {
+            return;
+        }
+
+        if (Expenses.Count == 0 && ExpensesIsNotFullyApplied)
+        {
+            ExpensesIsNotFullyApplied = false;
+
+            return;
+        }
+
+        ExpensesIsNotFullyApplied = Expenses.Count(x => !x.IsEmptyItem && x.Status != SaleOrderItemStatus.Cancelled && !x.LandedCostIsFullyApplied) > 0;
+    }
+
+    /// <summary>
+    /// Отобразить сумму внесенных платежей
+    /// </summary>
+    public void UpdatePaymentTermTransactionInfo()
+    {
+        // Payment term info is built from the current Total and the amount already applied. It
+        // should therefore run after totals are recalculated.
+        var relatedPaymentTermOrders = RelatedPaymentTermOrders?.OfType<IOrderPaymentTermViewModel>().ToList();
+        var orderTotal = Total;
+        var orderAlreadyPaid = PaymentPanel?.PaymentViewModel?.TotalApplied ?? 0;
+        var orderPaymentTermSettings = PaymentPanel;
+        PaymentTermInfo = OrderPaymentTermHelper.CalculateSaleOrderInfo(relatedPaymentTermOrders, orderTotal, orderAlreadyPaid, orderPaymentTermSettings, TransactionPanel?.OrderInfo?.OrderPaymentTermSettings);
+        TransactionPanel?.RaisePropertyChanged(() => TransactionPanel.ShowOrderPaymentTermsTotals, false, true);
+        RaisePropertyChanged(() => AmountDue, false, true);
+        RaisePropertyChanged(() => AmountDueIsValid, false, true);
+    }
+
+    /// <summary>
+    /// Group sub-items and group footers are excluded, so "select all" reflects only top-level
+    /// lines. With no eligible lines it is false.
+    /// </summary>
+    public void SelectionChanged()
+    {
+        var items = OrderItems.Where(x => !x.IsEmptyItem && x is not SaleOrderGroupSubItemViewModel && x is not SaleOrderGroupItemFooterViewModel).ToList();
+        _selectedAll = items.Any() && items.All(x => x.Selected);
+
+        RaisePropertyChanged(() => SelectedAll, false, true);
+
+        if (ItemAdditionInfo.IsVisiblePanel)
+        {
+            ShowItemDetailPanel().Forget();
+        }
+    }
+    
+    public void SelectionChangedExpenses()
+    {
+        var items = Expenses.Where(x => !x.IsEmptyItem).ToList();
+        _selectedAllExpenses = items.Any() && items.All(x => x.Selected);
+
+        RaisePropertyChanged(() => SelectedAllExpenses, false, true);
+    }
+
+    /// <summary>
+    /// Ignores refresh requests for other orders.
+    /// </summary>
+    public async Task Refresh(long? saleOrderId)
+    {
+        if (saleOrderId != Id)
+        {
+            return;
+        }
+
+        await RefreshAsync();
+    }
+
+    /// <summary>
+    /// The customer is reloaded only when the incoming customer differs and the order has no real
+    /// lines yet, so filled orders keep their customer. When the incoming total differs, the price
+    /// cache is purged before rebalancing, so the recalculation does not reuse old prices.
+    /// </summary>
+    public async Task OrderUpdatedOutside(UpdateOrderHubModel model)
+    {
+        var updateCustomer = model.CustomerId != ElectronicDocumentsCustomerId && !OrderItems.Any(x => !x.IsEmptyItem);
+        var updateBalance = !Total.Equals(model.Total);
+
+        if (updateCustomer)
+        {
+            await RefreshCustomerAsync(new GetCustomerModel(SelectedCustomer?.Id)
+            {
+                SelectNew = true
+            });
+        }
+
+        if (updateBalance)
+        {
+           ShowTooltipForTotal(false, Resources.SaleOrder_AutomaticallyRecalculated);
+
+            await _saleOrderPriceCacheManager.Purge();
+            await RecalculateTotalBalance();
+        }
+    }
+    public bool IsCanSave(BaseChildControl window)
+    {
+        return CanSave(window);
+    }
+    
+    /// <summary>
+    /// Проверка наличия распределения
+    /// </summary>
+    /// <param name="toActionsManger">true - вызов из меню действий</param>
+    public bool CheckAllocationInfo(bool toActionsManger, SaleOrderItemViewModel selectedItem = null)
+    {
+        return _saleOrderUtilsManager.CheckAllocationInfo(toActionsManger, false, selectedItem);
+    }
+}

@@ -1,0 +1,826 @@
+using DevExpress.XtraSpreadsheet;
+using DevExpress.Xpf.Core;
+using MireDex.Client.Commands;
+using MireDex.Client.OverAsync;
+using MireDex.Client.Storage;
+using Microsoft.Extensions.Primitives;
+using Newtonsoft.Json;
+using OMS.Client.Api;
+using OMS.Client.Api.Base.Extensions;
+using OMS.Client.Api.Extensions;
+using OMS.Client.Data;
+using OMS.Client.Data.Managers.OrderManager.Outbox;
+using OMS.Client.Data.Managers.OrderManager.Outbox.Base.Models;
+using OMS.Client.Data.Managers.OrderManager.Sync;
+using OMS.Client.Data.Managers.OrderManager.Sync.DeleteOrder;
+using OMS.Client.Data.Managers.OrderManager.Sync.Params;
+using OMS.Client.Data.Managers.SaleOrders;
+using OMS.Client.Data.Managers.SaleOrders.Params;
+using OMS.CustomerInfoItem.Models;
+using OMS.Domain.Base.Data.Model;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models;
+using OMS.Domain.Models.ItemExpense;
+using OMS.Domain.Models.MarkerDetail;
+using OMS.Domain.Models.MiscellaneousModel;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.Quoting.Item;
+using OMS.Domain.Models.ReturnSplit;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.Schedule.CalendarGridJobs;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.Common.NotReadyJobs;
+using OMS.Domain.Models.Setting.RoundUpSettings;
+using OMS.FloatConvert;
+using OMS.Managers.BarcodeManager;
+using OMS.Managers.GlobalPrintManager;
+using OMS.Managers.GlobalPrintManager.Base;
+using OMS.Managers.PrintManager.Base;
+using OMS.Managers.PrintManager.Managers;
+using OMS.Measurements;
+using OMS.Remote.Data.Planning.Helpers;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Order;
+using OMS.Server.ApiResponse.Shared.Base.Order.Params.Base;
+using OMS.Server.ApiResponse.Shared.Base.Order.Params.DifferentFreightForAllocated;
+using OMS.Server.ApiResponse.Shared.Base.Order.Params.Retrieve;
+using OMS.Server.ApiResponse.Shared.Base.Order.Params.Save;
+using OMS.Server.ApiResponse.Shared.Base.Order.Params.SaveAndChangeCustomer;
+using OMS.Server.ApiResponse.Shared.Services.SaleOrder.Params;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Data.Warning;
+using OMS.Shared.Common.Discount.Interfaces.Managers;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ApplyFirstDiscount;
+using OMS.Shared.Common.Enums.RoundUpSettings;
+using OMS.Shared.Common.Enums.Sale;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Managers.ExpressionSolver.Interfaces;
+using OMS.Shared.Common.Managers.Item.Interfaces;
+using OMS.Shared.Common.Managers.Item.Item;
+using OMS.Shared.Common.Managers.Tax.Interfaces;
+using OMS.Shared.Common.Managers.Util;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Item;
+using OMS.Shared.Common.Models.SaleOrder;
+using OMS.Shared.Common.Models.SaleOrders;
+using OMS.Shared.Common.Models.Setting;
+using OMS.Shared.Common.Models.Setting.Description;
+using OMS.Shared.Common.Printer.Base.DataConverter;
+using OMS.Shared.Common.Printer.PrintArguments;
+using OMS.Shared.Common.Printer.PrintArguments.Barcode;
+using OMS.Shared.Common.Printer.PrintArguments.SaleOrder.SaleOrder;
+using OMS.Shared.Common.Printer.PrintArguments.SaleOrder.TicketPickOrder;
+using OMS.Shared.Common.Printer.Printers.SaleOrder.SaleOrder;
+using OMS.Shared.Common.QuantityRemoteEvaluator;
+using OMS.Shared.Common.Services.Interfaces;
+using OMS.Shared.Common.Wrapper;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Attachments;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Payments.Data.Model;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.UserControls.Information.Item;
+using OMS.ViewModels.Core.UserControls.Notification;
+using OMS.ViewModels.SaleOrder.Actions.AddPayments;
+using OMS.ViewModels.SaleOrder.Actions.AlertDuplicateOrder;
+using OMS.ViewModels.SaleOrder.Actions.AlertReleasedPoOrder;
+using OMS.ViewModels.SaleOrder.Actions.AllocateItem;
+using OMS.ViewModels.SaleOrder.Actions.AutomaticallyAddDiscount;
+using OMS.ViewModels.SaleOrder.Actions.BarcodeActions;
+using OMS.ViewModels.SaleOrder.Actions.BarcodeActions.PrintLabels;
+using OMS.ViewModels.SaleOrder.Actions.CalculateSelectedWipJobDates;
+using OMS.ViewModels.SaleOrder.Actions.ChangeCustomerActions;
+using OMS.ViewModels.SaleOrder.Actions.ConvertToInvoiceOption;
+using OMS.ViewModels.SaleOrder.Actions.CreateOrder;
+using OMS.ViewModels.SaleOrder.Actions.CreateOrderForWoNr;
+using OMS.ViewModels.SaleOrder.Actions.CreateSaleInvoice;
+using OMS.ViewModels.SaleOrder.Actions.CreateWipFromSaleOrderItems;
+using OMS.ViewModels.SaleOrder.Actions.DeliveryType;
+using OMS.ViewModels.SaleOrder.Actions.DeliveryType.Models;
+using OMS.ViewModels.SaleOrder.Actions.DeliveryType.Models.DeliveryScore;
+using OMS.ViewModels.SaleOrder.Actions.DeliveryType.Models.DeliveryScore.Data;
+using OMS.ViewModels.SaleOrder.Actions.EquipmentItemAction;
+using OMS.ViewModels.SaleOrder.Actions.ItemPrintOptions;
+using OMS.ViewModels.SaleOrder.Actions.OpenDetailedPanels;
+using OMS.ViewModels.SaleOrder.Actions.PrintSaleOrders;
+using OMS.ViewModels.SaleOrder.Actions.PrintSaleOrders.Helpers;
+using OMS.ViewModels.SaleOrder.Actions.ProductionBoard;
+using OMS.ViewModels.SaleOrder.Actions.RetrieveSaleOrderItems;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Base.Interfaces;
+using OMS.ViewModels.SaleOrder.Base.Item;
+using OMS.ViewModels.SaleOrder.CloseOrderForm;
+using OMS.ViewModels.SaleOrder.Details;
+using OMS.ViewModels.SaleOrder.Details.CustomInfo;
+using OMS.ViewModels.SaleOrder.Details.MailingDetail;
+using OMS.ViewModels.SaleOrder.Details.MarkerDetail;
+using OMS.ViewModels.SaleOrder.Details.MarkerJob;
+using OMS.ViewModels.SaleOrder.Details.ReleaseChildOrders;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse.RequestsItemsRelatedDateModalWindow;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse.RequestsItemsRelatedDateModalWindow.LotShelfShare;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse.UpdateBackOrder;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse.UpdateBackOrder.Models;
+using OMS.ViewModels.SaleOrder.Details.Reservation.ReservationItem.Warehouse.UpdateBackOrder.Slider;
+using OMS.ViewModels.SaleOrder.Details.ReservationsSplitViewModel;
+using OMS.ViewModels.SaleOrder.Details.RetrieveItemList;
+using OMS.ViewModels.SaleOrder.Details.SalesOrderCheckListDetailPanel;
+using OMS.ViewModels.SaleOrder.Details.ScheduleJobsWaitingForMaterialToArrivedDetail;
+using OMS.ViewModels.SaleOrder.Details.ScheduleNotReadyDetail;
+using OMS.ViewModels.SaleOrder.Details.ScheduleWipJobsDetail;
+using OMS.ViewModels.SaleOrder.Details.SendSalesOrder;
+using OMS.ViewModels.SaleOrder.Details.SendSalesOrder.Base;
+using OMS.ViewModels.SaleOrder.Details.SendSalesOrder.Models.GetBy;
+using OMS.ViewModels.SaleOrder.Details.SendSalesOrder.Models.Print;
+using OMS.ViewModels.SaleOrder.Details.SendSalesOrder.Models.SendMailLink;
+using OMS.ViewModels.SaleOrder.Details.ShareQuantity;
+using OMS.ViewModels.SaleOrder.Edit.BaseItem;
+using OMS.ViewModels.SaleOrder.Edit.ExtendedInformation;
+using OMS.ViewModels.SaleOrder.Edit.Managers.SaleOrderItem;
+using OMS.ViewModels.SaleOrder.Edit.Managers.SaleOrderItem.Base;
+using OMS.ViewModels.SaleOrder.Managers.Core;
+using OMS.ViewModels.SaleOrder.Managers.Items.Interfaces;
+using OMS.ViewModels.SaleOrder.Managers.Release.Interfaces;
+using OMS.ViewModels.SaleOrder.Managers.SaleOrderItem;
+using OMS.ViewModels.SaleOrder.Printing;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses.Interfaces;
+using OMS.ViewModels.SaleOrder.SaleOrderReleaseSearchStockOption;
+using OMS.ViewModels.Schedule.WipJobDetail.WipTasks.LaborTask;
+using OMS.ViewModels.Setting.Deposit;
+using OMS.ViewModels.Setting.Discount;
+using OMS.ViewModels.Setting.Sales;
+using OMS.ViewModels.Setting.Special;
+using OMS.ViewModels.Setting.Tax;
+using OMS.ViewModels.Setting.TieReceipts;
+using OMS.ViewModels.ShippingFreight;
+using OMS.View.Core.UserControls.Base;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using static OMS.ViewModels.SaleOrder.Edit.SaleOrderViewModel;
+
+namespace OMS.ViewModels.SaleOrder.Edit
+{
+    public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, 
+        SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel, ISaleOrderViewModel
+    {
+        #region Commands
+
+        /// <summary>
+        /// Gets the convert to draft command.
+        /// </summary>
+        /// <value>
+        /// The convert to draft command.
+        /// </value>
+        public DelegateCommand ConvertToDraftCommand
+        {
+            get => GetCommand(() => ConvertToDraftCommand, ConvertToDraft);
+        }
+
+        /// <summary>
+        /// Gets the close order command.
+        /// </summary>
+        /// <value>
+        /// The close sale order command.
+        /// </value>
+        public SimpleAsyncDelegateCommand CloseOrderCommand
+        {
+            get => GetAsyncCommand(() => CloseOrderCommand, () => CloseOrder(), CanCloseOrderCommand);
+        }
+
+        /// <summary>
+        /// Gets the bulk create command.
+        /// </summary>
+        /// <value>
+        /// The bulk create items command.
+        /// </value>
+        public SimpleAsyncDelegateCommand BulkCreateCommand
+        {
+            get => GetAsyncCommand(() => BulkCreateCommand, BulkCreate, CanBulkCreate);
+        }
+
+        /// <summary>
+        /// Gets the delete order item command.
+        /// </summary>
+        /// <value>
+        /// The delete sale order item command.
+        /// </value>
+        public SimpleAsyncDelegateCommand DeleteSaleItemCommand
+        {
+            get => GetAsyncCommand(() => DeleteSaleItemCommand, DeleteItem, CanDeleteItem);
+        }
+
+        /// <summary>
+        /// Gets the void item command.
+        /// </summary>
+        /// <value>
+        /// The void sale order item command.
+        /// </value>
+        public DelegateCommand VoidOrderItemCommand
+        {
+            get => GetCommand(() => VoidOrderItemCommand, VoidOrderItem, CanVoidItem);
+        }
+
+        /// <summary>
+        /// Gets the reject order item command.
+        /// </summary>
+        /// <value>
+        /// The reject sale order item command.
+        /// </value>
+        public DelegateCommand RejectOrderItemCommand
+        {
+            get => GetCommand(() => RejectOrderItemCommand, RejectOrderItem, CanRejectOrderItem);
+        }
+
+        /// <summary>
+        /// Gets the delete order item command.
+        /// </summary>
+        /// <value>
+        /// The delete sale order item command.
+        /// </value>
+        public SimpleAsyncDelegateCommand DeleteSelectedSaleItemCommand
+        {
+            get => GetAsyncCommand(() => DeleteSelectedSaleItemCommand, DeleteSelectedItem, CanDeleteItem);
+        }
+
+        /// <summary>
+        /// Gets the recalculate tax on item level command.
+        /// </summary>
+        /// <value>
+        /// The recalculate tax on item level command.
+        /// </value>
+        public SimpleAsyncDelegateCommand RecalculateTaxItemLevelCommand
+        {
+            get => GetAsyncCommand(() => RecalculateTaxItemLevelCommand, RecalculateTaxItemLevel, CanRecalculateTaxItemLevel);
+        }  
+
+        /// <summary>
+        /// Gets the recalculate tax on order level command.
+        /// </summary>
+        /// <value>
+        /// The recalculate tax on order level command.
+        /// </value>
+        public SimpleAsyncDelegateCommand RecalculateTaxOrderLevelCommand
+        {
+            get => GetAsyncCommand(() => RecalculateTaxOrderLevelCommand, RecalculateTaxOrderLevel);
+        }
+
+        /// <summary>
+        /// Gets the void item command.
+        /// </summary>
+        /// <value>
+        /// The void sale order item command.
+        /// </value>
+        public DelegateCommand VoidSelectedOrderItemCommand
+        {
+            get => GetCommand(() => VoidSelectedOrderItemCommand, VoidSelectedOrderItem, CanVoidItem);
+        }
+
+        /// <summary>
+        /// Gets the unVoid sale order item command.
+        /// </summary>
+        /// <value>
+        /// The unVoid sale order item command.
+        /// </value>
+        public DelegateCommand UnVoidSelectedOrderItemCommand
+        {
+            get => GetCommand(() => UnVoidSelectedOrderItemCommand, UnVoidSelectedOrderItem, CanUnVoidItem);
+        }
+        
+        /// <summary>
+        /// Gets the unReserve sale order item command.
+        /// </summary>
+        /// <value>
+        /// The unReserve sale order item command.
+        /// </value>
+        public DelegateCommand UnReserveOrderItemCommand
+        {
+            get => GetCommand(() => UnReserveOrderItemCommand, UnReserveItem, CanUnReserveItem);
+        }
+
+        /// <summary>
+        /// Gets the bulk round up command.
+        /// </summary>
+        /// <value>
+        /// The bulk round up command.
+        /// </value>
+        public DelegateCommand BulkRoundUpCommand
+        {
+            get => GetCommand(() => BulkRoundUpCommand, BulkRoundUp, () => UseCases && IsEditingEnabledWithLinkedPickOrders);
+        }
+
+        /// <summary>
+        /// Gets the round up item command.
+        /// </summary>
+        /// <value>
+        /// The round up sale order item command.
+        /// </value>
+        public AsyncDelegateCommand<SaleOrderItemViewModel> RoundUpItemCommand => 
+            GetAsyncCommand<AsyncDelegateCommand<SaleOrderItemViewModel>, SaleOrderItemViewModel>(() => RoundUpItemCommand, RoundUpItem);
+
+        /// <summary>
+        /// Gets the bulk set allocation type command.
+        /// </summary>
+        /// <value>
+        /// The bulk set allocation type command.
+        /// </value>
+        public DelegateCommand BulkSetAllocationTypeCommand
+        {
+            get => GetCommand<DelegateCommand, AllocationType>(() => BulkSetAllocationTypeCommand, BulkSetAllocationType, CanBulkSetAllocationType);
+        }
+
+        /// <summary>
+        /// Gets the bulk set not reserved allocation type command.
+        /// </summary>
+        /// <value>
+        /// The bulk set allocation sub type not reserved command.
+        /// </value>
+        public DelegateCommand BulkSetNotReservedAllocationTypeCommand
+        {
+            get => GetCommand<DelegateCommand, NotReserveAllocationSubType>(() => BulkSetNotReservedAllocationTypeCommand, BulkSetNotReservedAllocationType,
+                CanBulkSetNotReservedAllocationType);
+        }
+
+        /// <summary>
+        /// Gets the show last customer sold command.
+        /// </summary>
+        /// <value>
+        /// The show last customer sold command.
+        /// </value>
+        public DelegateCommand ShowLastCustomerSoldCommand
+        {
+            get => GetCommand(() => ShowLastCustomerSoldCommand, ShowLastCustomerSold,
+                () => SelectedCustomer != null && (IsEditingEnabledWithLinkedPickOrders || !CanAddOnlyServicedItems)
+                                               && CanAddNewItems);
+        }
+
+        public DelegateCommand LoadSplitShipQtyCommand
+        {
+            get => GetCommand(() => LoadSplitShipQtyCommand, LoadSplitShipQty);
+        }
+
+        public DelegateCommand SplitByPercentCommand
+        {
+            get => GetCommand(() => SplitByPercentCommand, SplitByPercent);
+        }
+
+        /// <summary>
+        /// Score Delivery
+        /// </summary>        
+        public SimpleAsyncDelegateCommand ScoreDeliveryCommand
+        {
+            get => GetAsyncCommand(() => ScoreDeliveryCommand, ScoreDelivery);
+        }
+
+        public SimpleAsyncDelegateCommand CreateDraftPurchaseOrderCommand => GetAsyncCommand(() => CreateDraftPurchaseOrderCommand, CreateDraftPurchaseOrder);
+
+        #endregion
+
+
+        public Task<bool> CheckCustomerOnHold()
+        {
+            return _saleOrderSaveManager.CheckCustomerOnHold();
+        }
+
+        #region Private methods
+
+
+        private void BulkSetNotReservedAllocationType(NotReserveAllocationSubType allocationType)
+        {
+            // The filter is materialised with ToList before the loop. Changing allocation settings
+            // inside the loop then cannot disturb the enumeration of the view.
+            foreach (SaleOrderItemViewModel item in OrderItemsView
+                .OfType<SaleOrderItemViewModel>()
+                .Where(x => !x.IsEmptyItem 
+                                    && x.Selected 
+                                    && x.CanEditSettings)
+                .ToList())
+            {
+                // Freight and header lines are skipped unless their matching setting allows bulk
+                // allocation. Ordinary lines always pass both checks.
+                var allowBulkAllocationForFreightItem = AllowBulkAllocationForFreightItem ||
+                                                        !item.IsFreightItem;
+
+                var allowBulkAllocationForHeaderItem = SOAllowBulkAllocationForHeaderItem ||
+                                                       !item.IsHeader;
+
+                if (allowBulkAllocationForFreightItem && allowBulkAllocationForHeaderItem)
+                {
+                    // The allocation type is set before the sub type, so each line ends up
+                    // NotReserved with the chosen sub type.
+                    item.AllocationType = AllocationType.NotReserved;
+
+                    item.NotReserveAllocationSubType = allocationType;
+                }
+            }
+        }
+
+        private void BulkSetAllocationType(AllocationType allocationType)
+        {
+            // This uses the same selection rule as the enable check: selected, not the empty
+            // placeholder line, and editable settings.
+            foreach (SaleOrderItemViewModel item in OrderItemsView
+                .OfType<SaleOrderItemViewModel>()
+                .Where(x => !x.IsEmptyItem
+                                && x.Selected 
+                                && x.CanEditSettings)
+                .ToList())
+            {
+                var allowBulkAllocationForFreightItem = AllowBulkAllocationForFreightItem ||
+                                                        !item.IsFreightItem;
+
+                var allowBulkAllocationForHeaderItem = SOAllowBulkAllocationForHeaderItem ||
+                                                       !item.IsHeader;
+
+                if (allowBulkAllocationForFreightItem && allowBulkAllocationForHeaderItem)
+                {
+                    // Only Production and PurchaseToOrder switch on PO request creation. Other
+                    // types leave the existing CanCreatePoRequest value as it is and never reset
+                    // it to false.
+                    if (allocationType == AllocationType.Production ||
+                        allocationType == AllocationType.PurchaseToOrder)
+                    {
+                        item.CanCreatePoRequest = true;
+                    }
+
+                    item.AllocationType = allocationType;
+
+                    // A reserve-by-unit line without enough available quantity drops back to
+                    // NotReserved/BackOrder when skipping allocation is allowed. The model is
+                    // written directly, and the status is then refreshed with false.
+                    if (item.AllocationType == AllocationType.ReservedItemByUnit && !item.AllQtyIsAvailable && CanSkipAllocation)
+                    {
+                        item.Model.NotReserveAllocationSubType = NotReserveAllocationSubType.BackOrder;
+                        item.Model.AllocationType = AllocationType.NotReserved;
+                        item.UpdateStatus(false);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The allocation type argument is ignored here. The command is enabled whenever at least
+        /// one line matches the selection rule used by the bulk setters.
+        /// </summary>
+        private bool CanBulkSetNotReservedAllocationType(NotReserveAllocationSubType allocationType) =>
+            OrderItems != null && OrderItemsView != null && OrderItems.Count > 0 &&
+            OrderItemsView
+                .OfType<SaleOrderItemViewModel>()
+                .Count(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings) > 0;
+
+        private bool CanBulkSetAllocationType(AllocationType allocationType) =>
+            OrderItems != null && OrderItemsView != null && OrderItems.Count > 0 &&
+            OrderItemsView
+                .OfType<SaleOrderItemViewModel>()
+                .Count(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings) > 0;
+
+        /// <summary>
+        /// Deletes the order and related sale order items async.
+        /// </summary>
+        private async Task<bool> DeleteOrder(BaseChildControl window)
+        {
+            // Save related transfers with lines
+            await UpdateItemsWithCatchCall(() => HandleLinkedTransferOrdersWithLines(TransferStatus.Rejected, true),
+                (ex) => OMSLogger.Error($"Failed to update linked TO lines for SO [{Model.OrderNo}]", ex));
+
+            // Linked transfer-order lines are rejected before the order itself is deleted. A
+            // failure there is only logged, so the delete still goes ahead. The result of this
+            // call alone decides whether any of the follow-up cleanup below runs.
+            var orderIsDeleted = await UpdateItemsWithCatchCall(() => _orderManager.DeleteSaleOrder(Model.Id ?? 0));
+
+            // Mark SO as deleted on the mobile;
+            await UpdateItemsWithCatchCall(() => _orderManager.MarkSaleOrderAsDeletedOnMobile(Model.Id ?? 0),
+                (exception) => _logger.Error($"Unable to mark SO as deleted on MOBILE. Order No: ${Model.OrderNo}", exception));
+
+            if (orderIsDeleted)
+            {
+                // Everything from here on runs only after a successful delete. If the delete
+                // fails, the pick orders, credits, WIP jobs and images are left untouched, and the
+                // method returns false.
+                _data3Manager.ResetCashDiscounts();
+
+                await HandleLinkedPickOrders(PickOrder.PickOrderViewModel.PickOrderStatus.Rejected);
+
+                await CreatePreOrderCreditOrRefund();
+
+                await CreateUnDeliveredWorkOrderOrCreditOrRefund();            
+
+                var viewModel = window?.ViewModel;
+
+                // While code scanning is active, the host view model's close command is run.
+                // Before that, the close callback is replaced with a no-op, so closing from here
+                // does not call back into the original close handling.
+                if (viewModel is BaseOrderWithCustomDataViewModel soVm &&  soVm.IsCodeScanActive)
+                {
+                    _closeMethod = (_) => { };
+                    soVm.CloseCommand.Execute();
+                }                
+
+                // WIP jobs are removed first, then the ready-for-production record, both inside
+                // one guarded call. If deleting WIP jobs throws, the ready-for-production record
+                // is not deleted either, and the error is only logged.
+                if (IsProductionReadyOrder)
+                {
+                    var orderIdParam = new OrderIdParam(Id, Model.Type, true);
+                    
+                    await UpdateItemsWithCatchCall(async () => {
+                        await _orderManager.DeleteAllWipJobsBySaleOrderItems(orderIdParam);
+                        await _orderManager.DeleteReadyForProductionOrderBySaleOrderId(Model.Id);
+                    }, 
+                        (exception) => _logger.Error($"Saved Wip jobs related to sale order items cannot be deleted .Sale Order No: {this.Model.OrderNo}",exception));
+                }
+
+                if (SelectedCustomer != null)
+                {
+                    await UpdateItemsWithCatchCall(
+                        () => _customersManager.UpdateCustomersMetadata(new[] { SelectedCustomer.Id }),
+                        (e) =>  _logger.Error($"Cannot update Customer MetaData. Order No {Model.OrderNo}" ,e));
+                }
+
+                DeleteImages();
+
+                if (IsCashier)
+                {
+                    await HandleAlreadyPrintedCreditOrDeliveriesOnInvoice();
+                }
+
+                // The order is marked as versioned last, so the delete is recorded only after all
+                // the linked cleanup has been attempted.
+                MarkOrderAsVersioned(ServerModels.Shared.Versioning.OmsUpdateType.DeleteSalesOrder);
+
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Void command invoked
+        /// </summary>
+        private void VoidSelectedOrderItem()
+        {
+            VoidOrderItem(SelectedOrderItem);
+        }
+
+        /// <summary>
+        /// Void command invoked
+        /// </summary>
+        private void VoidOrderItem()
+        {
+            VoidOrderItem(null);
+        }
+
+        private async Task RecalculateTaxItemLevel()
+        {
+            // When the warehouse ignores custom item tax codes, recalculation at item level does
+            // nothing. A null warehouse does not match this pattern, so recalculation goes ahead.
+            if (Warehouse is {IgnoreCustomItemTaxCodes: true})
+                return;
+
+            var orderItems = TaxableItems();
+
+            await _taxSelector.RecalculateItemLevel(orderItems);
+        }
+
+        private async Task RecalculateTaxOrderLevel()
+        {
+            await _taxSelector.RecalculateOrderLevel();
+        }
+
+        private bool CanRecalculateTaxItemLevel()
+        {
+            // A null OrderItems gives a null count, and null > 0 is false, so the command is then
+            // disabled.
+            return OrderItems?.Count(x => !x.IsEmptyItem) > 0;
+        }
+
+        private IList<ITaxableOrderItem> TaxableItems()
+        {
+            // Expense lines are taxed along with order lines. Union also removes duplicate taxable
+            // entries, using their default equality.
+            return OrderItems
+                .Where(item => !item.IsEmptyItem)
+                .Select(item => item.Taxable())
+                .Union(Expenses.Where(item => !item.IsEmptyItem).Select(item => item.Taxable()))
+                .ToList();
+        }
+
+        private async Task DeleteSelectedItem()
+        {
+            // Passing null when nothing is selected makes DeleteItem fall back to its
+            // SelectedOrderItem path, which then finds no item to delete.
+            await DeleteItem(SelectedOrderItem != null ? new List<SaleOrderItemViewModel>() { SelectedOrderItem} : null);
+        }
+
+        private async Task DeleteItem()
+        {
+            await DeleteItem(null);
+        }
+
+        public async Task DeleteItem(IList<SaleOrderItemViewModel> selectedOrderItems = null)
+        {
+            // A null list means "delete the current line". That is allowed only outside header and
+            // backup item levels. A non-empty list is always accepted. An empty list, or a null
+            // list with no current line, does nothing.
+            if (selectedOrderItems == null && (SelectedOrderItem != null && !IsHeaderItemLevel && !IsBackupItemLevel) || (selectedOrderItems is {Count: > 0}))
+            {
+                var list = new List<SaleOrderItemViewModel>();
+                var itemsToDelete = new List<SaleOrderItemViewModel>();
+
+                if (selectedOrderItems != null)
+                {
+                    list.AddRange(selectedOrderItems);
+                }
+                else
+                {
+                    list.Add(SelectedOrderItem);
+                }
+
+                // Reaching here with a null list guarantees SelectedOrderItem is set. The else
+                // branch below is kept only as a guard.
+                if (SelectedOrderItem != null || selectedOrderItems is {Count: > 0})
+                {
+                    Wait(true);
+
+                    foreach (var item in list)
+                    {
+                        // TryToDeleteItem decides which lines are actually removed by adding them
+                        // to itemsToDelete. Lines it rejects stay in the order.
+                        await TryToDeleteItem(item, itemsToDelete);
+                    }
+
+                    //delete items from the database
+                    if (itemsToDelete.Any())
+                    {
+                        // Lines with Id 0 or less are not in the database yet, so only stored ids
+                        // are sent. The unsaved lines are still removed locally below.
+                        var itemsIds = itemsToDelete.Where(x => x.Id > 0).Select(x => x.Id).ToArray();
+                        await _orderManager.DeleteOrderItems(itemsIds);
+                    }
+
+                    var updateInfo = new SyncUpdateEventArgs
+                    {
+                        SyncId = OmsSyncHelper.GenerateUniqueId(),
+                        SyncType = OmsSyncDataType.Item,
+                        EntityType = "Item",
+                        EntityIds = itemsToDelete.Select(_ => (double)_.Id)
+                    };
+                    OmsSyncManager.Instance.Update(updateInfo);
+
+                    // Lines are removed from split aggregation before they are removed from the
+                    // order and disposed, because the aggregation still refers to these view
+                    // models.
+                    RemoveTaxablesForSplitAggregation(itemsToDelete);
+
+                    RemoveItem(itemsToDelete);
+
+                    itemsToDelete.ForEach(_ => _.Dispose());
+
+                    // Payments, subtotal, discounts, splits and then taxes are recalculated in
+                    // that order. Tax runs last so that it works on the updated totals and splits.
+                    ResetPaymentLines();
+
+                    RefreshTiedReceiptPayments();
+
+                    CalculateSubTotalAmount();
+
+                    CheckAndRefreshSaleOrderDiscountReadOnlyStatus();
+
+                    await RefreshAggregatedItemSplits();
+
+                    await _taxSelector.RecalculateAllLevels();
+
+                    var markingEvents = TieWrap.MarkingEvents;
+                    // The pick ticket refresh runs inside a dirty-marking scope, so its changes
+                    // count as edits to the order.
+                    using var dirty = markingEvents.DirtyScope();
+                    RefreshPickTicketItem();
+
+                    // Wait is cleared only on this success path. If an exception is thrown above,
+                    // the wait state stays set.
+                    Wait();
+                    return;
+                }
+
+                if (!IsHeaderItemLevel && !IsBackupItemLevel)
+                {
+                    // This is reached only when a list was passed but SelectedOrderItem is null,
+                    // which cannot happen with a non-empty list. In practice this message depends
+                    // on the state checked at the outer condition.
+                    _messageBoxService.ShowMessage(LocalizationProvider.GetLocalization(MessageKeys.ItemSelectionRequiredForDeletion), LocalizationProvider.GetLocalization(Consts.Warning));
+                }
+            }
+        }
+
+        private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            if (ItemsRadioButtonIsChecked)
+            {
+                // The saved handler is fired and forgotten. Exceptions thrown by the async task
+                // are not observed here.
+                _ = SaleOrderActionsManagerPanelSaved();
+            }
+            else if(ExpensesRadioButtonIsChecked)
+            {
+                SaleOrderActionsManagerPanelSavedExpenses();
+            }
+        }
+
+                
+        private bool CanBulkCreate()
+        {
+            // A line qualifies for bulk creation when it is selected, not linked to a catalogue
+            // item, has a typed name and is not the empty placeholder. BulkCreate uses the same
+            // rule.
+            return OrderItems is not null && OrderItems.Any(x => x.Selected
+                        && x.Model.ItemId == null
+                        && !String.IsNullOrEmpty(x.NewItemName)
+                        && !x.IsEmptyItem);
+        }
+
+        private async Task BulkCreate()
+        {
+            var selectedItems = OrderItems
+                .Where(x => x.Selected && x.Model.ItemId == null && !string.IsNullOrEmpty(x.NewItemName) && !x.IsEmptyItem)
+                .ToList();
+            var bulkCreateDtos = selectedItems
+                .Select(x => new BulkCreateItemsModel
+                {
+                    ItemName = x.NewItemName,
+                    Description = x.Descriptions?.FirstOrDefault()?.Text,
+                    Rate = x.Rate,
+                })
+                .ToList();
+
+            try
+            {
+                Wait(true);
+
+                // The server creates one item per entry and returns their ids. The selling items
+                // are then reloaded by those ids with the current customer and warehouse context,
+                // so prices and stock match this order.
+                var itemIds = await _itemService.BulkCreate(bulkCreateDtos);
+
+                var sellingItems = await _itemService.LoadSellingItemsByIds(
+                    new LoadSellingItemsByIdsModel
+                    {
+                        Ids = itemIds,
+                        UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.SalesOrder,
+                        CustomerId = SelectedCustomer?.Id,
+                        WarehouseId = Warehouse?.Id,
+                        AllocationWarehouseId = AllocationWarehouse?.Id,
+                        CheckOtherStock = CheckOtherStores,
+                        ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
+                        LoadAllPriceLevels = true
+                    });
+
+                var vmItems = new List<SaleOrderItemViewModel>();
+
+                foreach (var item in sellingItems)
+                {
+                    // Created items are matched back to lines by exact name. If several selected
+                    // lines share a name, only the first one receives the item and the others stay
+                    // unlinked. An item whose name matches no line is ignored.
+                    var vm = selectedItems.FirstOrDefault(x => x.NewItemName == item.Name);
+                    
+                    if (vm is not null)
+                    {
+                        await vm.SetItemAsync(item);
+                        vmItems.Add(vm);
+                    }
+                }
+
+                // Only lines that were actually linked are checked for acknowledgement, and the
+                // totals are then recalculated. The finally block clears the wait state even when
+                // creation or loading throws.
+                CheckIsRequiredAcknowledgementItems(vmItems);
+
+                CalculateTotalAmount();
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+        #endregion
+    }
+}

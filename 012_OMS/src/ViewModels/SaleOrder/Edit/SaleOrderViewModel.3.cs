@@ -1,0 +1,606 @@
+using DevExpress.Xpf.Grid;
+using MireDex.Client.ViewModels;
+using OMS.Client.ApiWorker;
+using OMS.Client.ApiWorker.Interfaces;
+using OMS.Client.ApiWorker.SaleOrder;
+using OMS.Client.Data.Payments;
+using OMS.Client.SelectionDialog.Item;
+using OMS.Controls;
+using OMS.Controls.Helpers;
+using OMS.Core.Extensions;
+using OMS.Domain.Base.Mapping;
+using OMS.Domain.Models.Payments;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Main.Config;
+using OMS.Models.Shared;
+using OMS.Models.Shared.CashRegister;
+using OMS.Models.Shared.ECommerce;
+using OMS.Models.Shared.ECommerce.Pendings;
+using OMS.Models.Shared.ECommerce.Shopify;
+using OMS.Models.Shared.Infoboxes;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.LocationTag;
+using OMS.Models.Shared.Quoting;
+using OMS.Models.Shared.UnitOfMeasure;
+using OMS.Navigation.Explorers;
+using OMS.Navigation.Managers;
+using OMS.Navigation.Managers.Dictionaries;
+using OMS.Navigation.Managers.Documents.SaleOrder;
+using OMS.Remote.Base.Rest;
+using OMS.Remote.HubConnections;
+using OMS.Remote.Services.Infoboxes;
+using OMS.Remote.Services.Order;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.SelectionDialogItem;
+using OMS.Resources;
+using OMS.Resources.Base;
+using OMS.Shared.Cashing.GlobalCaching.Repositories.ItemCategory;
+using OMS.Shared.Cashing.GlobalCaching.Repositories.ItemRelatedServices;
+using OMS.Shared.Common.Cashing.Sync.Base;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Base;
+using OMS.Shared.Common.Enums.CashRegister;
+using OMS.Shared.Common.Enums.ECommerce;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Payments;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Extensions.Base;
+using OMS.Shared.Common.Extensions.SaleOrder;
+using OMS.Shared.Common.Helpers;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Common.DoubleDropDownEditor;
+using OMS.ViewModels.Common.SelectorDoubleDropDown;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Behaviors.ErrorComposition;
+using OMS.ViewModels.Core.Base.Composers.AltUnitTooltip;
+using OMS.ViewModels.Core.Base.Composers.ItemDescription;
+using OMS.ViewModels.Core.Base.Composers.ItemTooltip;
+using OMS.ViewModels.Core.Base.Composers.UnitOfMeasureTooltip;
+using OMS.ViewModels.Core.Base.Edit;
+using OMS.ViewModels.Core.Base.Edit.PrintingSettings;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Mapping;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Dialogs.AddFreight;
+using OMS.ViewModels.Core.Dialogs.AddFreight.Helpers;
+using OMS.ViewModels.Core.Dialogs.AddFreight.Result;
+using OMS.ViewModels.Core.Dialogs.SelectorDoubleDropDown;
+using OMS.ViewModels.Core.Dialogs.SelectorDoubleDropDown.Result;
+using OMS.ViewModels.Core.Offices;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Composer;
+using OMS.ViewModels.Core.Payments.Fetcher;
+using OMS.ViewModels.Core.Payments.Loader;
+using OMS.ViewModels.Core.Payments.Manager;
+using OMS.ViewModels.Core.Payments.Settings;
+using OMS.ViewModels.Core.Payments.States;
+using OMS.ViewModels.Core.Payments.Summary;
+using OMS.ViewModels.Core.Payments.Validators;
+using OMS.ViewModels.Core.PinPad;
+using OMS.ViewModels.Core.Remote;
+using OMS.ViewModels.Core.Services;
+using OMS.ViewModels.Core.SignalR;
+using OMS.ViewModels.Dialogs.EditRatesSelector;
+using OMS.ViewModels.Dialogs.RemoveAmountMatchingFilter;
+using OMS.ViewModels.Document.SaleOrder.Return;
+using OMS.ViewModels.Document.SaleOrderTemplate;
+using OMS.ViewModels.Helpers.Interfaces;
+using OMS.ViewModels.Managers.ECommerce.Helpers.OrderPayment.Interfaces;
+using OMS.ViewModels.Managers.ECommerce.Helpers.OrderPayment.PaymentSummry.Card;
+using OMS.ViewModels.Managers.ECommerce.OrderSearch.Search;
+using OMS.ViewModels.Resources;
+using OMS.ViewModels.Resources.Base;
+using OMS.ViewModels.Resources.Base.Rest;
+using OMS.ViewModels.SaleOrder.AltActions;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Base.GroupItem;
+using OMS.ViewModels.SaleOrder.Basket;
+using OMS.ViewModels.SaleOrder.Dialogs.ActiavtePendingBasket;
+using OMS.ViewModels.SaleOrder.Dialogs.SelectExistingLocationTag;
+using OMS.ViewModels.SaleOrder.Dialogs.SetItemDropShip;
+using OMS.ViewModels.SaleOrder.Dialogs.TransitOrders.Finished;
+using OMS.ViewModels.SaleOrder.Dialogs.TransitOrders.Transit;
+using OMS.ViewModels.SaleOrder.Dialogs.TransitOrders.Transit.LocationTag;
+using OMS.ViewModels.SaleOrder.Dialogs.TransitOrders.Transit.Reservation;
+using OMS.ViewModels.SaleOrder.ECommercePendings.Helpers;
+using OMS.ViewModels.SaleOrder.ECommercePendings.Models;
+using OMS.ViewModels.SaleOrder.ECommercePendings.StatusChain;
+using OMS.ViewModels.SaleOrder.Edit.SalePrintingSettings;
+using OMS.ViewModels.SaleOrder.ItemSummary;
+using OMS.ViewModels.SaleOrder.LinkedOrder;
+using OMS.ViewModels.SaleOrder.List;
+using OMS.ViewModels.SaleOrder.ListPopupPanel;
+using OMS.ViewModels.SaleOrder.LocationTag;
+using OMS.ViewModels.SaleOrder.NotShippedDialog;
+using OMS.ViewModels.SaleOrder.NotShippedDialog.AssignReleaseDialog;
+using OMS.ViewModels.SaleOrder.OrderTotalMismatch;
+using OMS.ViewModels.SaleOrder.Payment.Settings;
+using OMS.ViewModels.SaleOrder.PickList;
+using OMS.ViewModels.SaleOrder.PickList.Interfaces;
+using OMS.ViewModels.SaleOrder.Print;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor.Managers;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor.Outputs;
+using OMS.ViewModels.SaleOrder.Return;
+using OMS.ViewModels.SaleOrder.SelectorDoubleDropDown;
+using OMS.ViewModels.SaleOrder.ShipmentTracking;
+using OMS.ViewModels.SaleOrderTemplate;
+using SignalR.Hubs.ECommerce.CashRegister;
+using SignalR.Hubs.ECommerce.ECommercePending;
+using SignalR.Hubs.OrderOperation;
+using SimpleInjector;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Sync.SaleOrder;
+using OMS.ViewModels.Core.Base.Display.Payment;
+using OMS.ViewModels.SaleOrder.TaxesFeesCard;
+using OMS.Commands.Common;
+using OMS.ECommerce.Shopify.ApiWorker;
+using OMS.ECommerce.Shopify.ApiWorker.Interfaces;
+using OMS.ECommerce.Shopify.ApiWorker.Orders.Order;
+using OMS.Exceptions;
+using OMS.Managers.Notifications;
+using OMS.Models.ECommerce.Orders.Pendings;
+using OMS.Models.ECommerce.Orders.Pendings.CashRegister;
+using OMS.Models.Sync.Offices;
+using OMS.Remote.Dictionaries;
+using OMS.Remote.Services.ECommerce;
+using OMS.Shared.Common;
+using OMS.Shared.Common.TaxCalculation.TaxProvider.OrderItem;
+using OMS.Shared.Common.TaxCalculation.TaxProvider.OrderItem.Models;
+using OMS.Shared.Common.TaxCalculation.TaxProvider.OrderItem.StateFinder.Resolvers;
+using OMS.Shared.Common.TaxCalculation.TaxProvider.OrderItem.StateFinder.Resolvers.Models;
+using OMS.UnitOfMeasure.Services.Item;
+using OMS.UnitOfMeasure.ViewModels.Dictionaries.Converter;
+using OMS.ViewModels.Core.Base.Interfaces.Filter;
+using OMS.ViewModels.Core.Base.Utils;
+using OMS.ViewModels.Dictionaries.Item;
+using OMS.ViewModels.Managers.ECommerce.Helpers;
+using OMS.ViewModels.Managers.ECommerce.Helpers.OrderPayment;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.Logging;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.Logging.Calculation.TaxCalculation.AssignTaxGroups;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.Logging.Calculation.TaxCalculation.OrderItem.CalculateTax;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.Logging.Calculation.TaxCalculation.OrderItem.CalculateTax.ByAllocation;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.Logging.Calculation.TaxCalculation.OrderItem.CalculateTax.ByBreakdown;
+using OMS.ViewModels.Managers.ECommerce.Helpers.Taxes.TaxService;
+using OMS.ViewModels.Resources.Base.Constructors;
+using OMS.ViewModels.SaleOrder.CashRegister;
+using OMS.ViewModels.SaleOrder.CashRegister.Retrieve;
+using OMS.ViewModels.SaleOrder.Draw.SaleOrderItemDraw;
+using OMS.ViewModels.SaleOrder.Edit.LongPopups.Base;
+using OMS.ViewModels.SaleOrder.Edit.SalePrintingSettings.ViewModel;
+using OMS.ViewModels.SaleOrder.ItemSummary.PriceInformation;
+using OMS.ViewModels.SaleOrder.ItemSummary.PriceInformation.Data;
+using OMS.ViewModels.SaleOrder.ItemSummary.PriceInformation.DataProviders;
+using OMS.ViewModels.SaleOrder.Managers.TaxCodeFilter;
+using OMS.ViewModels.SaleOrder.PriceInformation;
+using OMS.ViewModels.SaleOrder.Sorting;
+using OMS.Models.Shared.ECommerce.EContentSearch.Interfaces;
+using OMS.Models.Shared.Item.Serial;
+using OMS.Models.Shared.LocationTag.LocationTagReference;
+using OMS.Navigation.Managers.Documents.SaleOrder.Models;
+using OMS.Remote.Calling.Params;
+using OMS.Remote.HubConnections.Base;
+using OMS.Remote.Services.Base;
+using OMS.Shared.Common.Cashing.Sync.Cashers.SyncCashers.ECommerce.Pendings;
+using OMS.Shared.Common.Helpers.Dtos.Prices;
+using OMS.UnitOfMeasure;
+using OMS.VMs.Resources.EnumConverters.Order.Return;
+using OMS.VMs.ViewModels.Core.Base.Composers.UnitOfMeasure;
+using OMS.VMs.ViewModels.Core.Base.Composers.UnitOfMeasure.Implementation;
+using OMS.ViewModels.Core.Base.Interfaces.InvoiceDetailedPanel;
+using OMS.ViewModels.Core.Documents.ListOfInvoices;
+using OMS.ViewModels.Core.Schedule.Markers;
+using OMS.ViewModels.SaleOrder.Helpers;
+using OMS.VMs.Resources.EnumConverters.SaleOrder;
+using OMS.ViewModels.SaleOrder.LinkedOrder.ConvertToInvoice;
+using OMS.ViewModels.SaleOrder.LinkedOrder.ConvertToSaleOrder.PickList;
+using OMS.ViewModels.SaleOrder.Print.Base;
+using OMS.ViewModels.SaleOrder.Print.Configuration;
+using OMS.ViewModels.SaleOrder.Print.Taxes;
+using OMS.ViewModels.SaleOrder.Returns;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Company;
+using OMS.Models.Shared.Infoboxes.Base;
+using OMS.Models.Shared.ItemCategory;
+using OMS.Models.Shared.LocationTag.LocationTagReference.Base;
+using OMS.Remote.Helpers;
+using OMS.Remote.Services.Base.Rest;
+using OMS.Remote.Services.GlobalCaching;
+using OMS.Remote.Services.ItemRelatedServices;
+using OMS.Resources.Base.EnumConverters.Item;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor.Outputs.ItemLocationTagInfo;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor.Outputs.ItemLocationTagInfo.Location;
+using OMS.ViewModels.SaleOrder.QuantityAtListingLocation.Processor.Outputs.ItemLocationTagInfo.Tags;
+using OMS.Shared.Common.Interfaces.Models;
+using OMS.Shared.Common.Models.DiscountModels.BaseDiscount;
+using OMS.Shared.Common.TaxCalculation.TaxProvider.OrderItem.Models.TaxableOrderItem;
+using OMS.UnitOfMeasure.Models.Converter;
+using OMS.Models.Shared.Dictionaries.Dimension;
+
+namespace OMS.ViewModels.SaleOrder.Edit
+{
+    public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel, ICanAttachFileViewModel,
+        ISaleOrderViewModel, ICustomerHoldOrder, IContainsMarkerDetailedPanel, ISyncEntityViewModel, ICalculateOrderTotal, IInvoiceDetailedPanelParent, IAddFreightParentViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<SaleOrderModel>
+    {
+        #region Visual items handlers
+
+        private bool CanDeleteItem()
+        {
+            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
+                return false;
+
+            // When nothing is ticked, the focused row alone is checked. Every chosen row must
+            // allow deletion, and rows that are not group sub rows must also allow quantity edits.
+            var items = OrderItemsView.Cast<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            if (items.Count > 0)
+                return items.All(x => x.CanDeleteItem && (x is SaleOrderGroupSubItemViewModel || x.CanEditQty));
+
+            return false;
+        }
+
+        private bool CanVoidItem()
+        {
+            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
+                return false;
+
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            // An assembly child whose header is also selected is left out of the check, since the
+            // header's own rules decide for the whole assembly.
+            var dependentItems = new List<SaleOrderItemViewModel>();
+            foreach (var item in items.Where(x => x.IsAssemblyItemChild && x is SaleOrderGroupSubItemViewModel))
+            {
+                var subItem = item as SaleOrderGroupSubItemViewModel;
+                if (items.Contains(subItem.HeaderItem))
+                    dependentItems.Add(item);
+            }
+
+            if (dependentItems.Any())
+                items = items.Except(dependentItems).ToList();
+
+            // Voiding is enabled if at least one remaining row can be voided and edited, while
+            // rejecting below requires every remaining row to qualify.
+            if (items.Count > 0)
+                return items.Any(x => x.CanVoidItem && x.CanEditQty);
+
+            return false;
+        }
+
+        private bool CanUnVoidItem()
+        {
+            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
+                return false;
+
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            // Rows voided by a pending Void action in this edit session are excluded, so only rows
+            // voided earlier can be unvoided. Rows without an Id are dropped too whenever such
+            // actions exist.
+            var voidedActionItemIds = new List<long>();
+
+            if (Actions != null && Actions.Count > 0)
+                voidedActionItemIds = Actions.Where(x => x.Action == ActionType.Void).Select(x => x.ObjectId).ToList();
+
+            if (voidedActionItemIds.Count > 0)
+                items = items.Where(x => x.Id.HasValue && !voidedActionItemIds.Contains(x.Id.Value)).ToList();
+
+            if (items.Count > 0)
+                return items.Any(x => x.Status == SaleOrderItemStatus.Voided);
+
+            return false;
+        }
+
+        private bool CanRejectOrderItem()
+        {
+            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
+                return false;
+
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            var dependentItems = new List<SaleOrderItemViewModel>();
+            foreach (var item in items.Where(x => x.IsAssemblyItemChild && x is SaleOrderGroupSubItemViewModel))
+            {
+                var subItem = item as SaleOrderGroupSubItemViewModel;
+                if (items.Contains(subItem.HeaderItem))
+                    dependentItems.Add(item);
+            }
+
+            if (dependentItems.Any())
+                items = items.Except(dependentItems).ToList();
+
+            if (items.Count > 0)
+                return items.All(x => x.CanRejectItem && x.CanEditQty);
+
+            return false;
+        }
+
+        private void UnReserveItem()
+        {
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            UnReserveItemInternal(items, ActionsManagerNextAction.NextStepNotification);
+        }
+
+        private async void UnVoidSelectedOrderItem()
+        {
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            // In update mode the unvoid is done locally and saved later; otherwise the server
+            // unvoids the rows directly and the order is reloaded.
+            if (CanUpdate)
+            {
+                foreach (var saleOrderItem in items.Where(x => x.Status == SaleOrderItemStatus.Voided).ToList())
+                {
+                    // Rows voided by a pending action in this session are skipped; only earlier
+                    // voids are reopened.
+                    if (Actions?.Where(x => x.Action == ActionType.Void && x.ObjectId == saleOrderItem.Id)?.FirstOrDefault() == null)
+                    {
+                        saleOrderItem.CanChange = true;
+                        saleOrderItem.CanChangeQty = true;
+                        saleOrderItem.CanChangeRate = true;
+                        saleOrderItem.CanEditSettings = true;
+                        saleOrderItem.CanVoidItem = true;
+                        saleOrderItem.Model.IsProcessed = false;
+                        saleOrderItem.Status = SaleOrderItemStatus.Open;
+                        // A reopened row comes back open with no allocation, and its available
+                        // quantity and status are recalculated from that state.
+                        saleOrderItem.AllocationType = AllocationType.NoAlloc;
+                        saleOrderItem.UpdateAvailableQty(true, false);
+                        saleOrderItem.UpdateStatus(false);
+                        saleOrderItem.RaisePropertiesChanged();
+                    }
+                }
+                
+                CalculateTotalAmount();
+            }
+            else
+            {
+                Wait(true);
+                // Only rows with an Id are sent, each once, because unsaved rows have nothing to
+                // unvoid on the server.
+                await _saleOrderItemService.UnvoidOrderItems(items.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList());
+                await RefreshAsync();
+                Wait(false);
+            }
+        }
+
+        private bool CanUnReserveItem()
+        {
+            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
+                return false;
+
+            // Group header rows that are ticked are ignored, but the focused row is still used as
+            // a fallback even if it is a header.
+            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected && !(x is SaleOrderGroupItemViewModel)).ToList();
+            if (items.Count == 0 && SelectedOrderItem != null)
+                items.Add(SelectedOrderItem);
+
+            // A row qualifies when it is processed, not voided, not empty and editable, or else
+            // when it can release a production reservation.
+            if (items.Count > 0)
+                return items.Any(x => !x.IsEmptyItem && x.IsProcessed && x.Status != SaleOrderItemStatus.Voided && x.CanEditQty || x.CanUnReserveProduction);
+
+            return false;
+        }
+
+        private void BulkRoundUp()
+        {
+            // A copy of the list is taken before iterating, so rounding that changes OrderItems
+            // does not break the loop.
+            foreach (var item in OrderItems.Where(x => x.CanChangeQty && !x.IsEmptyItem).ToList())
+                item.Roundup();
+        }
+
+        private async Task<bool> RoundUpItem(SaleOrderItemViewModel item)
+        {
+            // Returns false without rounding when the lost focus does not come from a correct text
+            // edit.
+            if (LostFocusHelper.IsNotCorrectTextEditLostFocus())
+                return false;
+
+            if (UseCases && IsEditingEnabledWithLinkedPickOrders && AutomaticallyRoundUpQty && item.CanChangeQty && !item.IsEmptyItem)
+            {
+                // The delay lets the quantity edit commit before rounding; the method still
+                // returns true whether or not it rounded.
+                await Task.Delay(750);
+                item.Roundup();
+            }
+
+            return true;
+        }
+
+        #endregion
+
+        private void ShowLastCustomerSold()
+        {
+            ItemSummaryPanel.CustomerId = SelectedCustomer?.Id;
+            ItemSummaryPanel.CustomerName = SelectedCustomer?.Name;
+            ItemSummaryPanel.Show();
+        }
+
+        /// <summary>
+        /// Adds rows from a customer's purchase history, grouped by OtherDimensionsGroup, together
+        /// with each item's related items; the wait indicator stays on for the whole batch.
+        /// </summary>
+        public async Task AddFromLastSold(IList<ShortAddSaleOrderItemModel> items, bool skipPriceLeveInfoUpdate = true, bool skipDuplicates = false, bool addWithDimensionsInfo = false, IList<SellingItemModel> sellingItems = null)
+        {
+            Wait(true);
+
+            var viewModels = new List<SaleOrderItemViewModel>();
+            // The lookup matches the first row where IsEmptyItem is true, despite the variable
+            // name; new rows are inserted at that row's index, or at -1 when the grid has no empty
+            // row.
+            var firstNotEmptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+            var index = OrderItems.IndexOf(firstNotEmptyItem);
+            var groups = items.GroupBy(x => x.OtherDimensionsGroup);
+
+            foreach (var resultGroup in groups)
+            {
+                var vms = new List<SaleOrderItemViewModel>();
+
+                foreach (var item in resultGroup)
+                {
+                    var vm = AddNewEmptyOrderItem(false);
+                    vms.Add(vm);
+
+                    // Duplicate skipping is turned off when rows are added as a dimension group,
+                    // so every variant in the group keeps its own row even if the item already
+                    // appears in the order.
+                    vm = await vm.SetItemAsync(item.Item, skipPriceLeveInfoUpdate, !addWithDimensionsInfo && skipDuplicates, vms);
+
+                    await vm.MapByAddInfo(item, viewModels);
+
+                    vm.IsDimensionGroupItem = addWithDimensionsInfo;
+
+                    // Kit and assembly rows reset the insert position to the empty row's current
+                    // index, because adding them can shift rows in OrderItems; their rate from the
+                    // customer's history is not applied.
+                    if (item.Item.Type == ItemType.Kit || item.Item.Type == ItemType.Assembly)
+                        index = OrderItems.IndexOf(firstNotEmptyItem);
+                    else
+                    {
+                        // The historical rate only replaces the computed price when a price level
+                        // exists for the item; otherwise the rate set by SetItemAsync stays.
+                        var isPricelevelExist = await vm.UpdatePriceLevelInfo();
+                        if (item.Rate.HasValue && isPricelevelExist)
+                            vm.Rate = item.Rate.Value;
+                    }
+
+                    if (item.RelatedItems?.Count > 0)
+                    {
+                        foreach (var relatedItem in item.RelatedItems)
+                        {
+                            var relatedVm = AddNewEmptyOrderItem(false);
+                            vms.Add(relatedVm);
+
+                            // A related item is only filled in when its selling item was passed
+                            // in; without a match the row stays empty but is still inserted with
+                            // the group.
+                            var sellingItem = sellingItems?.FirstOrDefault(x => x.Id == relatedItem.RelatedItemId);
+                            if (sellingItem != null)
+                            {
+                                // Related items always skip duplicates, so a related item that
+                                // already appears in the order is not added twice.
+                                relatedVm = await relatedVm.SetItemAsync(sellingItem, skipPriceLeveInfoUpdate, true, vms);
+
+                                var relatedVmItem = new ShortAddSaleOrderItemModel()
+                                {
+                                    Item = sellingItem,
+                                    UnitOfMeasure = relatedItem.UnitOfMeasure
+                                };
+
+                                await relatedVm.MapByAddInfo(relatedVmItem, viewModels);
+
+                                if (sellingItem.Type == ItemType.Kit || sellingItem.Type == ItemType.Assembly)
+                                    index = OrderItems.IndexOf(firstNotEmptyItem);
+                                else
+                                {
+                                    var isPricelevelExist = await relatedVm.UpdatePriceLevelInfo();
+                                    // Related items take their price from ItemCost rather than
+                                    // Rate, and only when a price level exists for them.
+                                    if (relatedItem.ItemCost.HasValue && isPricelevelExist)
+                                        relatedVm.Rate = relatedItem.ItemCost.Value;
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // All rows of one dimension group are inserted in a single step at the same index,
+                // keeping the group contiguous and in the order it was built.
+                OrderItems.InsertRange(vms, index);
+
+                if (addWithDimensionsInfo)
+                {
+                    var firstItem = vms.FirstOrDefault();
+                    if (firstItem != null)
+                    {
+                        // The header line is created from the group's first row and its dimension
+                        // key only after the rows are in OrderItems.
+                        await InsertHeaderLine(firstItem, resultGroup.Key);
+
+                        // The last row that is either a group header or a plain line is marked as
+                        // subtotal; group sub rows are passed over so the subtotal lands after a
+                        // whole group.
+                        vms.Last(x => x is SaleOrderGroupItemViewModel ||
+                                      !(x is SaleOrderGroupSubItemViewModel)).IsSubtotal = true;
+
+                        CalculateSubtotalAmount();
+                    }
+                }
+            }
+
+            // Indexes, the view, units, split availability, statuses and totals are recalculated
+            // once after all groups are added, rather than per row.
+            UpdateItemIndexes();
+            OrderItemsView.Refresh();
+            UpdateUom();
+            UpdateCanSplitItemsByAvailability();
+            UpdateSaleOrderItemStatuses();
+            CalculateTotalAmount();
+
+            Wait(false);
+        }
+
+        private void SplitByPercent()
+        {
+            // Does nothing unless shipping is split; when no rows are ticked, all rows are used.
+            if (!SplitShipping)
+                return;
+
+            var result = _navigationExplorer.ShowPercentSelectorDialog("Split Ship Qty by Percent");
+            var output = result?.OutputResult;
+
+            if (output is decimal)
+            {
+                var percentage = (decimal)output;
+                var itemViewModels = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+
+                if (itemViewModels.Count == 0)
+                    itemViewModels = OrderItemsView.OfType<SaleOrderItemViewModel>().ToList();
+
+                foreach (var itemViewModel in itemViewModels)
+                {
+                    // Voided rows, shipped rows and rows with nothing left to ship keep their
+                    // split quantity.
+                    if (itemViewModel.Status != SaleOrderItemStatus.Voided &&
+                        itemViewModel.Status.IsNotShipped() && itemViewModel.RemainingShipOrderItemQty != 0)
+                    {
+                        // Example: 7 remaining at 50 percent gives 3.5, rounded away from zero to
+                        // 4 when RoundTotal rounds to whole units.
+                        itemViewModel.SplitShipQTY = (itemViewModel.RemainingShipOrderItemQty *
+                                                      (percentage / 100)).RoundTotal(MidpointRounding.AwayFromZero);
+
+                        itemViewModel.ValidateSplitShipQTY();
+                    }
+                }
+            }
+        }
+    }
+}

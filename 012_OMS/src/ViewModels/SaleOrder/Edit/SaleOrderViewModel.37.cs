@@ -1,0 +1,176 @@
+using OMS.Core.Helper;
+using OMS.Core.Printing.QuestPDF;
+using OMS.Core.Tools;
+using OMS.Domain.Base.Extensions;
+using OMS.Domain.Models.Common.Address;
+using OMS.Domain.Models.ECommerce.ECommercePayment;
+using OMS.Domain.Models.ECommerce.Order;
+using OMS.Domain.Models.Item.ItemDescription;
+using OMS.Domain.Models.Measurements.MeasurementOut;
+using OMS.Domain.Models.Payments;
+using OMS.Domain.Models.PriceLevel;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.Extensions;
+using OMS.Domain.Models.User.User;
+using OMS.Domain.Models.Warehouse;
+using OMS.ECommerce.Models.Channel;
+using OMS.ECommerce.Models.Order;
+using OMS.ECommerce.Models.Product;
+using OMS.ECommerce.Models.Webhook;
+using OMS.Models.Managers;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Dimension;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.ItemConsumable.Shared;
+using OMS.Models.Shared.Item.ItemGroup;
+using OMS.Models.Shared.Item.StockQty;
+using OMS.Models.Shared.Item.UnitOfMeasure;
+using OMS.Models.Shared.Item.VendorItem;
+using OMS.Models.Shared.PdfTemplate;
+using OMS.Models.Shared.PrintingPdf;
+using OMS.Models.Shared.PrintingPdf.ModuleParams;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Restriction;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Webhook;
+using OMS.Shared.Common.Enums.Item;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Common.Address;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Item.ItemDescription;
+using OMS.ViewModels.Core.Base.Item.SerialLotInterfaces;
+using OMS.ViewModels.Core.Base.Item.StockQty;
+using OMS.ViewModels.Core.Base.Item.StockQty.Models;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Order.OrderItem;
+using OMS.ViewModels.Core.Base.Order.OrderItemMeasurement;
+using OMS.ViewModels.Core.Measurements.Help;
+using OMS.ViewModels.Core.Order.Note;
+using OMS.ViewModels.Core.Payments.Extensions;
+using OMS.ViewModels.GlobalNotes;
+using OMS.ViewModels.Item.Selling.Popup;
+using OMS.ViewModels.Managers;
+using OMS.ViewModels.Messages;
+using OMS.ViewModels.PopupWindow.Item;
+using OMS.ViewModels.PopupWindow.SalesOrders;
+using OMS.ViewModels.Printing.Models;
+using OMS.ViewModels.Quote.Edit;
+using OMS.ViewModels.ReportService;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.EcommerceOrder.Popup;
+using OMS.ViewModels.SaleOrder.Help;
+using OMS.ViewModels.SaleOrder.Helpers;
+using OMS.ViewModels.SaleOrder.Restriction;
+using OMS.ViewModels.Vendor.Help;
+using Rectangle = System.Drawing.Rectangle;
+using Timer = System.Threading.Timer;
+using OMS.ViewModels.PopupWindow.Item.Selling.Popup;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.View;
+using OMS.Client.Data.Mapper;
+
+namespace OMS.ViewModels.SaleOrder.Edit
+{
+    public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel,
+                                          SaleOrderItemViewModel>,
+                                      ICustomerPaymentBasedViewModel,
+                                      ISaleOrderViewModel,
+                                      ICustomerHoldOrder,
+                                      IHandleEscOrder,
+                                      IAskAndQuickSaveViewModel<SaleOrderModel>
+    {
+        /// <summary>
+        /// Opens the additional-info panel for the chosen lines; returns without showing anything
+        /// when no line is chosen and none is focused.
+        /// </summary>
+        private async Task ConnectedQtyCommit()
+        {
+            // Empty placeholder rows are dropped from both the full line list and the chosen list
+            // sent to the panel.
+            var items = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+            var selectedItems = items.Where(x => x.Selected).ToList();
+
+            // Falls back to the focused line only when no line is ticked, and only if that line
+            // has an item picked.
+            if (selectedItems.Count == 0)
+            {
+                if (SelectedOrderItem?.SelectedItemShortModel != null)
+                {
+                    selectedItems.Add(SelectedOrderItem);
+                }
+            }
+
+            if (selectedItems.Count == 0)
+            {
+                return;
+            }
+
+            var inputModel = new SaleOrderAdditionalInfoInputModel()
+            {
+                OrderId = Model.Id.Value,
+                Customer = SelectedCustomer,
+                Warehouse = Warehouse,
+                SaleOrderStatus = Model.Status.Value,
+                SaleOrderType = Model.SaleOrderType,
+                PriceLevelType = SelectedCustomer?.AdditionalInfo?.PriceLevelType,
+                IsAllowUpdateOrder = IsAllowUpdate,
+                OrderItems = items.Select(x => x.Model).ToList(),
+                SelectedOrderItems = selectedItems.Select(x => x.Model).ToList()
+            };
+
+            if (!CheckOtherStores)
+            {
+                inputModel.Warehouse = Warehouse;
+            }
+
+            // Bundle parts are listed only when exactly one line is chosen; with several lines
+            // chosen, BillOfMaterialItems stays unset.
+            if (selectedItems.Count == 1)
+            {
+                var i = selectedItems.First();
+
+                if (i.SelectedItemShortModel?.Type == ItemType.Group)
+                {
+                    // A line whose item type is Group may still not be a
+                    // SaleOrderGroupItemViewModel; then the cast yields null and no part list is
+                    // sent.
+                    var group = i as SaleOrderGroupItemViewModel;
+
+                    if (group != null)
+                    {
+                        inputModel.BillOfMaterialItems = new List<BillOfMaterialItemInfoDto>();
+                        // Parts are ordered by their model Index so the panel shows them in line
+                        // order, and empty placeholder rows are skipped.
+                        foreach (var grItem in group.GroupItems.Where(x => !x.IsEmptyItem).OrderBy(x => x.Model.Index)
+                            .ToList())
+                        {
+                            var bomI = new BillOfMaterialItemInfoDto()
+                            {
+                                Id = grItem.Model.Id,
+                                Name = grItem.SelectedItemShortModel?.Name,
+                                Description =
+                                    grItem.Descriptions
+                                        ?.Where(x => x.DescriptionType == DefaultItemDescriptionType.Main)
+                                        ?.FirstOrDefault()
+                                        ?.Text,
+                                Qty = grItem.Ordered ?? 0,
+                                UnitOfMeasureAbbreviation = grItem.SelectedUnitOfMeasure
+                                    ?.Abbreviation,
+                                AvailableQty = grItem.AvailableQty,
+                                NotAvailableQty = grItem.NonAvailableQty,
+                                AllQtyAvailable = grItem.AllQtyIsAvailable
+                            };
+
+                            inputModel.BillOfMaterialItems.Add(bomI);
+                        }
+                    }
+                }
+            }
+
+            // Nothing is shown when ItemAdditionInfo is null.
+            ItemAdditionInfo?.Show(inputModel);
+        }
+    }
+}

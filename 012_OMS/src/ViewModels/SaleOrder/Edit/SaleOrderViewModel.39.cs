@@ -1,0 +1,196 @@
+using System.ComponentModel.DataAnnotations;
+using MireDex.Commands;
+using OMS.Domain;
+using OMS.Domain.Base;
+using OMS.Domain.Models.Prepayment;
+using OMS.Domain.Models.ProjectViewLog;
+using OMS.Domain.Models.SaleQuote;
+using OMS.Domain.Models.Tax;
+using OMS.ViewModels.Core.AddFreight;
+using OMS.ViewModels.Core.Base.AddEditInvoiceDetails;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Payments.Base;
+using OMS.ViewModels.Payments.CustomerPayments;
+using OMS.ViewModels.Payments.Enums;
+using OMS.ViewModels.Payments.PrepaymentPayment;
+using OMS.ViewModels.PurchaseOrder.Edit;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Edit.AddAssembly;
+using OMS.ViewModels.SaleOrder.Edit.PaymentTerms;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.SaleOrderPrepaymentPayment;
+using OMS.ViewModels.SaleQuote.Edit;
+using OMS.ViewModels.TimeEntry.EditTimeEntry;
+using OMS.View.Core.Models;
+using OMS.ViewModels.Core.Base.Api;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.Domain.Models;
+using OMS.Domain.Models.CreditCardReader.Common;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Measurements.Enums;
+using OMS.Measurements.Models;
+using static System.Double;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.CreditCardLiveTransaction;
+using OMS.Models.Shared.Overrides;
+using OMS.Models.Shared.PaypalBraintree;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.UpdateReasons;
+using OMS.OmniPay.PayPal.Braintree.Resources;
+using OMS.Quoting.Models.AddItemsFromPlans;
+using OMS.Resources;
+using OMS.Shared.Common.Auth;
+using OMS.Shared.Common.Discount.Helpers;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Order;
+using OMS.Shared.Common.Enums.PriceLevel;
+using OMS.Shared.Common.Enums.Tax.Attributes;
+using OMS.Shared.Common.Enums.Validations;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Measurements;
+using OMS.Shared.Common.Settings;
+using OMS.Utils.Helpers.Messenger;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Parents;
+using OMS.ViewModels.Core.CashObjects;
+using OMS.ViewModels.Core.Customers;
+using OMS.ViewModels.Core.Entities;
+using OMS.ViewModels.Core.Enums.Entities;
+using OMS.ViewModels.Core.Payments.CreditCard;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Policies.Interfaces;
+using OMS.ViewModels.Core.ProjectViewLog.Common.Widgets;
+using OMS.ViewModels.Core.QuickSave.Interfaces;
+using OMS.ViewModels.Core.RemoteOperation;
+using OMS.ViewModels.Core.Reports.Solutions;
+using OMS.ViewModels.Core.Restorers;
+using OMS.ViewModels.Core.SalesForms;
+using OMS.ViewModels.DeliveryCharge;
+using OMS.ViewModels.Edit.SalesOrder;
+using OMS.ViewModels.SaleOrder.Edit.CreditCardPayment;
+using OMS.ViewModels.SaleOrder.Edit.CreditCardReader;
+using OMS.ViewModels.SaleOrder.Edit.Email;
+using OMS.ViewModels.SaleOrder.Edit.Email.Interfaces;
+using OMS.ViewModels.SaleOrder.Edit.SumUp;
+using ServiceItemType = OMS.Shared.Common.Enums.Item.ServiceItemType;
+
+namespace OMS.ViewModels.SaleOrder.Edit;
+
+public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>
+  , ICustomerPaymentBasedViewModel
+  , IDiscountableOrderModel
+  , ICanAttachFileViewModel
+  , ISaleOrderViewModel
+  , ICustomerHoldOrder
+  , IContainsMarkerDetailedPanel
+  , ISyncEntityViewModel
+  , ICalculateOrderTotal
+  , IInvoiceDetailedPanelParent
+  , IAddFreightParentViewModel
+  , IHandleEscOrder
+{
+  #region REVENUE IMPACT
+  /// <summary>
+  /// Voids the order after an administrator approves it. Any refund is tried before the void, so a
+  /// declined void can still follow a refund. Estimates are voided here at once; every other order
+  /// goes to the actions panel.
+  /// </summary>
+  public async Task TriggerVoidByUserAction()
+  {
+    // The admin dialog reads the required permission from ViewParams, so it must be set before the
+    // dialog is shown.
+    ViewParams["Permissions"] = new UserRoles[] { UserRoles.VoidSaleOrder };
+    var dialogResult = _navigationExplorer.ShowAdminVerificationDialog();
+    Wait(false);
+    // Only an explicit false result stops here; a null dialog result passes this check and then
+    // fails on the cast below.
+    if (dialogResult is { Result: false })
+    {
+      return;
+    }
+
+    // The refund runs before the void confirmation, so cancelling that confirmation for an
+    // estimate does not undo a refund already made.
+    await TryRefund();
+
+    // The reason typed by the administrator is nested two OutputResult levels deep; it is carried
+    // to the actions panel for non-estimates.
+    var adminOverrideInfo = (HoldedOrderAdminOverrideInfoDto)((DialogResult)dialogResult.OutputResult).OutputResult;
+
+    if (IsEstimate)
+    {
+      // The void goes ahead only when this confirmation returns true; on false nothing is voided
+      // and open views are left as they are.
+      var voidResult = await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Void);
+      if (!voidResult)
+      {
+        return;
+      }
+
+      // just a void directly as this requires action on UI
+      await _saleOrderService.VoidOrder(
+        new ActionModel
+        {
+          ObjectId = Model.Id!.Value,
+          ActionType = ActionType.Void
+        }
+      );
+      
+      // Open views are told to drop the order only after the service call has returned, so they
+      // are not cleared if the void throws.
+      Messenger.Send(EventMessageTypes.RemoveSaleOrder, Model.Id);
+      Messenger.Send(EventMessageTypes.CheckMarkerRemoved, Model.Id);
+      // Reloads this view so it shows the voided state.
+      await RefreshData();
+    }
+    else
+    {
+      // SalesOrderStatus must have a value here, since .Value throws on null.
+      SaleOrderActionManagerInputModel input = new SaleOrderActionManagerInputModel()
+      {
+        SaleOrderId = Model.Id,
+        SaleOrderStatus = SalesOrderStatus!.Value,
+        Action = ActionType.Void,
+        ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderActionManagerTitle, Number),
+        NextAction = ActionsManagerNextAction.Void,
+        Reason = adminOverrideInfo.Reason
+      };
+      // The panel is only opened here; the void happens there and is not awaited by this method.
+      SaleOrderActionsManagerPanelViewModel.Show(input);
+    }
+  }
+  #endregion
+}
+
+/// <summary>
+/// Adapts an item view model so tax-code rules can be matched and applied to it by price.
+/// </summary>
+public class TaxableSaleOrderItem : ITaxableOrderItem
+{
+  private readonly ITaxableItemViewModel _viewModel;
+
+  public TaxableSaleOrderItem(ITaxableItemViewModel viewModel)
+  {
+    _viewModel = viewModel;
+  }
+
+  /// <summary>
+  /// Matches when Rate lies within the rule's price range, with both ends inclusive. A null
+  /// MinPrice or MaxPrice leaves that side open, so a rule with neither set matches every rate. For
+  /// example, Min 10 and Max 50 match rates from 10 to 50.
+  /// </summary>
+  public bool Match(TaxCodeSetting rule)
+  {
+    bool priceConstraintis = (rule.MinPrice == null || _viewModel.Rate >= rule.MinPrice!.Value)
+                             && (rule.MaxPrice == null || _viewModel.Rate <= rule.MaxPrice!.Value);
+
+    return priceConstraintis;
+  }
+
+  public void UpdateTax(TaxCodeDto taxCode, TaxItemDto taxItem) => _viewModel.UpdateTaxCode(taxCode, taxItem);
+}

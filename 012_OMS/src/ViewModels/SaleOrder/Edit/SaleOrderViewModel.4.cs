@@ -1,0 +1,650 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.View.Core.UserControls;
+using DevExpress.Xpf.Grid;
+using MireDex.Client.Commands;
+using Flurl;
+using NLog;
+using OMS.Core.Base;
+using OMS.Core.Base.Models.History;
+using OMS.Core.Exceptions;
+using OMS.Controls.Dialogs;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Filters.Lookups.SellingItems;
+using OMS.Domain.Filters.Lookups.Users;
+using OMS.Domain.Models.Documents;
+using OMS.Domain.Models.EmailTemplate;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Users;
+using OMS.Measurements.Base;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Common.ItemCategory;
+using OMS.Models.Shared.Filter.Companies;
+using OMS.View.Core.Models;
+using OMS.ViewModels.SaleOrder.Managers.Core;
+using OMS.Shared.Application;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Models.Planning;
+using OMS.ScheduleService.Enums;
+using OMS.View.Core.Dialogs;
+using OMS.Core.Base.Exceptions;
+using OMS.Managers;
+using OMS.Utils;
+using OMS.Utils.Extensions;
+using OMS.View.Core;
+using OMS.View.Core.Services;
+using OMS.View.Core.Services.View;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Navigation.Excel;
+using OMS.ViewModels.Core.Navigation.Print;
+using OMS.Domain.Models.PriceList;
+using OMS.Domain.Models.PriceList.Base;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.Base;
+using OMS.Shared.Common.Discount.Enums;
+using OMS.Shared.Common.Utils;
+using OMS.Utils.Attributes;
+using OMS.View.Core.Navigation.Print;
+using OMS.View.Core.UserControls.Activity;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Activity.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Attributes;
+using OMS.ViewModels.Core.Base.Constants;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Base;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Validators;
+using OMS.ViewModels.Core.Base.WeightConfig;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Core.Messenger;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.PurchaseOrder.Base;
+using OMS.ViewModels.Core.PurchaseOrder.DockLayoutManagers.Main;
+using OMS.ViewModels.Core.SaleOrder;
+using OMS.ViewModels.Core.SaleOrder.Base;
+using OMS.ViewModels.Core.Validators.Tax;
+using OMS.ViewModels.Dialogs.Messages;
+using OMS.ViewModels.Dialogs.UnitOfMeasures;
+using OMS.ViewModels.ECommerce.Actions.Products.ProductAttributes;
+using System.Windows.Controls;
+using OMS.ViewModels.ICP.Interfaces.SellUnit;
+using OMS.ViewModels.IntraInventoryAdjustment.Edit;
+using OMS.ViewModels.IntraInventoryTransfer.Edit;
+using OMS.ViewModels.Item;
+using OMS.Shared.Common.Enums.Item.ItemOrigin;
+using OMS.ViewModels.Notes.Edit;
+using OMS.ViewModels.Notes.Main;
+using OMS.ViewModels.PickTicket.Edit;
+using OMS.ViewModels.QuickView.Models;
+using OMS.ViewModels.ReportViewModels;
+using OMS.ViewModels.ReportViewModels.Attachments;
+using OMS.ViewModels.ReportViewModels.Parameters;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Base.Commands;
+using OMS.ViewModels.SaleOrder.DockLayoutManagers.Items;
+using OMS.ViewModels.SaleOrder.DockLayoutManagers.Main;
+using OMS.Views.Controls.Dialogs.Invoices;
+using OMS.ViewModels.ArchiveItem;
+using OMS.ViewModels.ArchiveItem.Models;
+using OMS.ViewModels.ArchiveItem.Models.History;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.History;
+using OMS.ViewModels.Core.Printing;
+using OMS.Managers.Dictionaries;
+using OMS.ViewModels.Dialogs.Customers.Contacts;
+using OMS.ViewModels.ItemMarker.Models.ItemMarkerWizard.Settings;
+using OMS.ViewModels.ECommerce.Actions.Products;
+using OMS.ViewModels.ItemMarker.Models;
+using SimpleInjector;
+using OMS.Reports.Builders;
+using OMS.ViewModels.Core.Extensions;
+using OMS.Models.SaleOrder.CustomData;
+using OMS.Shared.Common.Models.Customer;
+using OMS.ViewModels.Dialogs.Customers;
+using OMS.ViewModels.Miscellaneous.Default;
+using OMS.View.Core.UserControls.Schedule;
+using OMS.ViewModels.ActualShipping.Edit;
+using OMS.ViewModels.CashRegister.Transaction.Edit;
+using OMS.ViewModels.CustomerCentralizedInfo.Main;
+using OMS.ViewModels.CustomerCentralizedInfo.QuickView;
+using OMS.ViewModels.QuickView;
+using OMS.ViewModels.SaleOrder.DockLayoutManagers.SaleOrderViewModelDockLayoutManager;
+using OMS.ViewModels.Temp;
+using OMS.ViewModels.ICP;
+using OMS.ViewModels.ICP.Commands;
+using OMS.Views.Dialogs;
+using OMS.ViewModels.Core.Helpers;
+using OMS.Domain.Models.CashRegister;
+using OMS.Shared.Common.Discount.Enums.Order;
+using OMS.Shared.Common.Models;
+using OMS.ViewModels.Core.Base.Order.Enums;
+using OMS.ViewModels.Dialogs.PricingShippingQuotes;
+using OMS.Domain.Filters.Lookups;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Managers.Dialogs.Dictionaries.Generic.Base;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.Core.Extensions.ViewModels;
+using OMS.ViewModels.Core.View;
+using OMS.ViewModels.ECommerce.Actions.Products.Quotes.Core;
+using OMS.ViewModels.Core.Notes;
+using OMS.Domain.Base;
+using OMS.Domain.Interfaces;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.ItemCategories;
+using OMS.Domain.Models.Lookups;
+using OMS.Models.SaleOrder;
+using OMS.Reports.DataSources;
+using OMS.ViewModels.ECommerce.Orders.Edit;
+using Microsoft.VisualStudio.Threading;
+using OMS.ViewModels.Core.Validators.Label;
+using OMS.View.Core.Models.Enum;
+using OMS.ViewModels.Core.Notification;
+using OMS.CashRegister.POS;
+using OMS.Models.Schedule.ShippingSchedule;
+using OMS.Shared.Common.Enums.Common;
+using TaskScheduler = OMS.Utils.TaskScheduler;
+using OMS.Core.Services;
+using OMS.Core.Store;
+using OMS.DashboardService.Enums;
+using OMS.Domain.Models.CVM.Helpers;
+using OMS.Domain.Models.DockLayoutManagers;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.SearchResult;
+using OMS.Domain.Services.Common;
+using OMS.Models.Schedule;
+using OMS.Models.Schedule.WorkOrders;
+using OMS.Quoting.Models;
+using OMS.Reports.Models.Filters;
+using OMS.RestApi.Domain.SaleOrder;
+using OMS.Shared.Application.Constants;
+using OMS.Shared.BusinessObjects;
+using OMS.Shared.BusinessObjects.SaleOrder;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Models.Item;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UnitOfMeasure.Services;
+using OMS.Utils.Attributes.BusinessObjectName;
+using OMS.View.Core.Extensions;
+using OMS.View.Core.UserControls.Document;
+using OMS.View.Core.UserControls.DockLayoutManager;
+using OMS.View.Core.UserControls.Grids;
+using OMS.ViewModels.Activity.Interfaces;
+using OMS.ViewModels.ActualShipping.Main;
+using OMS.ViewModels.ActualShipping.Managers;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Bookmarks.Models;
+using OMS.ViewModels.Core.Base.Attributes.NameKey;
+using OMS.ViewModels.Core.Base.Dialogs;
+using OMS.ViewModels.Core.Components.Interfaces;
+using OMS.ViewModels.Core.Validators;
+using OMS.ViewModels.ECommerce.Actions.Products.Quotes;
+using OMS.ViewModels.ECommerce.Actions.Products.Quotes.Extensions;
+using OMS.ViewModels.ECommerce.Actions.Products.Quotes.Interfaces;
+using OMS.ViewModels.ECommerce.DockLayout;
+using OMS.ViewModels.ECommerce.DockLayout.OrderItems;
+using OMS.ViewModels.ECommerce.Orders.Managers;
+using OMS.ViewModels.Extensions;
+using OMS.ViewModels.Item.Edit;
+using OMS.ViewModels.Item.Models;
+using OMS.ViewModels.Miscellaneous;
+using OMS.ViewModels.PickTicket;
+using OMS.ViewModels.QuickActions;
+using OMS.ViewModels.QuickActions.Models;
+using OMS.ViewModels.ReportViewModels.Parameters.History;
+using OMS.ViewModels.SaleOrder;
+using OMS.ViewModels.SaleOrder.Managers.Pricing;
+using OMS.Managers.Dictionaries.Base;
+using OMS.ViewModels.Dialogs.Customers.CustomerFilterings;
+using OMS.ViewModels.Dialogs.Customers.ShippingAddresses;
+using OMS.ViewModels.Managers.PackageDimension;
+using OMS.Shared.Common.Models.Ct.Tax;
+using OMS.ViewModels.ItemMarker.Models.ItemMarkerWizard;
+using OMS.ViewModels.CustomFields.Availability;
+using OMS.ViewModels.Core.Services;
+using SaleOrderViewModelDockLayoutManager = OMS.ViewModels.SaleOrder.Managers.SaleOrderViewModelDockLayoutManager;
+using System.Xml.Schema;
+using OMS.Domain.Models.Distribution.PricingSchema;
+using OMS.ViewModels.Item.Managers;
+using OMS.Shared.Common.Network;
+using OMS.ViewModels.ECommerce.Actions.Customers.Managers.Contracts;
+using OMS.Domain.Models.Item.ITem;
+using OMS.ViewModels.Core.Base.Filters;
+using OMS.Domain.Models;
+using OMS.Domain.Models.DtoModels.Base;
+using OMS.ViewModels.Core.Base.ViewModelRelations;
+using OMS.Shared.Common.Models.Base;
+using OMS.Domain.Services.Interfaces;
+using OMS.Domain.Models.Interfaces;
+using OMS.Domain.Models.Item.Common;
+using OMS.Domain.Models.PriceList.PriceChangeRequests;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Common.UnitOfMeasure;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Common;
+using OMS.Models.Shared.Item.ItemTag;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Pricing;
+using OMS.Models.Shared.Item.SellingItem.Pricing.Status;
+using OMS.Models.Shared.Item.UnitOfMeasure;
+using OMS.Models.Shared.ItemCategory;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.QuickView;
+using OMS.Models.Shared.Status;
+using OMS.Models.Shared.WorkZone;
+using OMS.Models.Shared.WorkZone.Dialog;
+using OMS.Navigation;
+using OMS.Navigation.Base.ViewModel;
+using OMS.Navigation.Browser;
+using OMS.Navigation.Custom;
+using OMS.Navigation.ExternalNavigation;
+using OMS.Navigation.PayInSlip;
+using OMS.Navigation.Services;
+using OMS.Navigation.Services.Browser;
+using OMS.Navigation.Services.ExternalNavigation;
+using OMS.Navigation.Services.Report;
+using OMS.Reports.Client;
+using OMS.Reports.Client.Budget;
+using OMS.Reports.Client.CashRegister;
+using OMS.Reports.Client.CustomerInventory;
+using OMS.Reports.Client.Financial;
+using OMS.Reports.Client.HistoricData.PurchaseOrders;
+using OMS.Reports.Client.Miscellaneous;
+using OMS.Reports.Client.ModelsView.CashRegister;
+using OMS.Reports.Client.ModelsView.CustomerInventory;
+using OMS.Reports.Client.ModelsView.Financial;
+using OMS.Reports.Client.ModelsView.HistoricData.PurchaseOrders;
+using OMS.Reports.Client.ModelsView.Miscellaneous;
+using OMS.Reports.Common.Constants;
+using OMS.Reports.Common.CustomerReport;
+using OMS.Reports.Common.Extensions;
+using OMS.Reports.DataSources.FieldRead;
+using OMS.Reports.Manager.Interfaces;
+using OMS.ScheduleService.Models;
+using OMS.Service.Base.ApiResponse;
+using OMS.ViewModels.ECommerce.Actions.Products.ProductImages;
+using OMS.ViewModels.ECommerce.Formatters;
+using OMS.ViewModels.ECommerce.Helpers;
+using OMS.ViewModels.ECommerce.Models.Products;
+using OMS.ViewModels.IntraInventoryTransfer.Main;
+using OMS.ViewModels.ItemCategories.QuickView;
+using OMS.ViewModels.PriceList.Edit;
+using OMS.ViewModels.PriceList.Main;
+using OMS.ViewModels.PriceList.Shared;
+using OMS.ViewModels.Repository.Main;
+using OMS.ViewModels.Widgets.Models;
+using MenuItem = OMS.ViewModels.Core.Menu.Models.MenuItem;
+using OMS.Core.Exceptions.FluentValidation;
+using OMS.ViewModels.Core.Interfaces.DetailedPanel;
+using OMS.ViewModels.Core.Validators.TaxItem;
+using OMS.Shared.Common.Utils.Tax;
+using OMS.ViewModels.Core.Validators.SellingItem;
+using OMS.ViewModels.SaleOrder.Messages;
+
+namespace OMS.ViewModels.SaleOrder.Edit
+{
+    public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel
+    {
+        #region MANAGE REPLACEMENT ITEMS SCHEDULING AFTER SAVE
+
+        /// <summary>
+        /// Creates a draft purchase order from this sale order and opens it. Model.Id.Value throws
+        /// if the order has no id yet, so the sale order has to be saved before this runs.
+        /// </summary>
+        private async Task CreateDraftPurchaseOrder()
+        {
+            using IViewControlService vs = ServiceLocator.Resolve<IViewControlService>();
+            PurchaseOrderModel po = await vs.CreateDraftPurchaseOrder(Model.Id.Value);
+            // If the purchase order cannot be opened, the method stops here. The draft was already
+            // created by the previous call, but the replacement link is not set and no message is
+            // shown.
+            if (!vs.TryOpenPurchaseOrder(po.BusinessObjectType, po.Id)) return;
+            // Only the first purchase order created this way becomes the replacement link. Later
+            // ones leave ReplacementPoId unchanged and only report the created order number.
+            if (Model.ReplacementPoId == null)
+            {
+                Model.ReplacementPoId = po.Id;
+                // In view mode the new id is written through CreateOrUpdateToMap. In any other
+                // mode only a property change for ReplacementPoId is raised, and the value is
+                // saved with the rest of the edit.
+                if (Equals(ViewActionMode, ViewOpenAction.View))
+                    Model.CreateOrUpdateToMap();
+                else
+                    RaisePropertyChanged(nameof(Model.ReplacementPoId));
+            }
+            else
+            {
+                // This is reached when a replacement purchase order is already linked, so the user
+                // is told about the extra order without it being linked.
+                ShowMessage(MessengerService.ShowOrderCreatedMessage(BusinessObjectType.SaleOrder, po.BusinessObjectType, po.OrderNo));
+            }
+        }
+
+        /// <summary>
+        /// Asks the user how replacement items should be split across purchase orders. Yes on the
+        /// first question gives (true, true). No leads to a second question about the consequences:
+        /// yes there gives (false, false), and no gives (true, false). The choice to keep the split
+        /// is therefore only returned by the first question.
+        /// </summary>
+        private async Task<(bool KeepReplacement, bool KeepPoSplit)> ResolveReplacementPoSplitChoice(IList<long> itemIds)
+        {
+            // This notice is shown every time, before either question, and the method does not
+            // wait for it.
+            ShowMessage(MessengerService.ReplacementPoCreatedNotice(PurchaseOrderModel.ModelName));
+
+            // The item ids are passed only to build the question text. This method does not change
+            // any items.
+            InfoMessageResult splitChoice = await ShowMessageAsync(MessengerService.ReplacementItemsOnDistinctPosAsk(itemIds));
+            if (splitChoice.WasYesClicked) return (true, true);
+
+            InfoMessageResult consequences = await ShowMessageAsync(MessengerService.ReplacementItemsPoSplitConsequencesAsk());
+            // The answer to the consequences question reverses the meaning. Yes drops the
+            // replacement, and no keeps the replacement without the split.
+            return consequences.WasYesClicked ? (false, false) : (true, false);
+        }
+
+        #endregion
+
+        #region COMMANDS
+
+        public DelegateCommand SortCommand => GetCommand(() => SortCommand, (SortModel m) => SortItems(m));
+
+        public DelegateCommand ClearSortingCommand => GetCommand(() => ClearSortingCommand, ClearSorting);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchTaxItemsByNameCommand => GetAsyncCommand(() => SearchTaxItemsByNameCommand, (SearchFilterModel m) => SearchTaxItemsByName(m));
+
+        public DelegateCommand AddNewCustomerCommand => GetCommand(() => AddNewCustomerCommand, (string m) => AddNewCustomer(m));
+
+        public DelegateCommand ShowCustomerQuickViewCommand => GetCommand(() => ShowCustomerQuickViewCommand, ShowCustomerQuickView);
+
+        /// <summary>
+        /// The detail panel can only open when an item is selected and new items are allowed. This
+        /// matters because ShowItemDetailPanel may add a new item.
+        /// </summary>
+        public SimpleAsyncDelegateCommand ShowItemDetailPanelCommand => GetAsyncCommand(() => ShowItemDetailPanelCommand, ShowItemDetailPanel, () => IsItemSelected() && CanAddNewItems);
+
+        /// <summary>
+        /// Available only while editing is enabled with linked pick orders taken into account, the
+        /// same condition used for OpenItemSelectorCommand.
+        /// </summary>
+        public DelegateCommand ShowPiecesPerUnitCommand => GetCommand(() => ShowPiecesPerUnitCommand, ShowPiecesPerUnit, () => IsEditingEnabledWithLinkedPickOrders);
+
+        public SimpleAsyncDelegateCommand MemorizeRecurringCommand => GetAsyncCommand(() => MemorizeRecurringCommand, MemorizeRecurring);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchCustomersByNameCommand => GetAsyncCommand(() => SearchCustomersByNameCommand, (SearchFilterModel m) => SearchCustomersByName(m));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchRepByNameCommand => GetAsyncCommand(() => SearchRepByNameCommand, (SearchFilterModel m) => SearchRepByName(m));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchPaymentTermsByNameCommand => GetAsyncCommand(() => SearchPaymentTermsByNameCommand, (SearchFilterModel m) => SearchPaymentTermsByName(m));
+
+        public SimpleAsyncDelegateCommand AddNewCustomerContactCardCommand => GetAsyncCommand(() => AddNewCustomerContactCardCommand, AddNewCustomerContactCard);
+
+        public AsyncDelegateCommand<string> AddNewCustomerContactCardForPhoneCommand => GetAsyncCommand(() => AddNewCustomerContactCardForPhoneCommand, (string m) => AddNewCustomerContactCardForPhone(m));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchCustomerContactCardsCommand => GetAsyncCommand(() => SearchCustomerContactCardsCommand, (SearchFilterModel m) => SearchCustomerContactCards(m));
+
+        public AsyncDelegateCommand<string> AddNewCustomerShippingAddressCommand => GetAsyncCommand(() => AddNewCustomerShippingAddressCommand, (string m) => AddNewCustomerShippingAddress(m));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchCustomerShippingAddressCommand => GetAsyncCommand(() => SearchCustomerShippingAddressCommand, (SearchFilterModel m) => SearchCustomerShippingAddress(m));
+
+        public SimpleAsyncDelegateCommand ShowShippingScheduleCommand => GetAsyncCommand(() => ShowShippingScheduleCommand, Schedule);
+
+        public SimpleAsyncDelegateCommand OpenTasksListCommand => GetAsyncCommand(() => OpenTasksListCommand, OpenTasksList);
+
+        public DelegateCommand OpenTaskInWebCommand => GetCommand(() => OpenTaskInWebCommand, (INameModel m) => OpenTaskInWeb(m));
+
+        public DelegateCommand AddNewUserTaskCommand => GetCommand(() => AddNewUserTaskCommand, AddNewUserTask);
+
+        public SimpleAsyncDelegateCommand CompletedTasksListCommand => GetAsyncCommand(() => CompletedTasksListCommand, CompletedTasksList, CanOpenCompletedTask);
+
+        /// <summary>
+        /// Customer account verification goes through the save-and-close path. Its can-execute
+        /// check uses CanSaveAndCloseWithoutValidate, so whether the button is enabled does not
+        /// depend on validation.
+        /// </summary>
+        public AsyncDelegateCommand<BaseChildControl> CustomerAccountVerificationCommand => GetAsyncCommand(() => CustomerAccountVerificationCommand, (BaseChildControl x) => _saleOrderSaveManager.SaveAndCloseAfterValidation(_saleOrderSaveManager.ProcessCustomerAccountVerification, x), _saleOrderSaveManager.CanSaveAndCloseWithoutValidate);
+
+        /// <summary>
+        /// The command parameter must not be null because it is dereferenced directly.
+        /// </summary>
+        public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, (INameModel model) => _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchTruckTypesByNameCommand => GetAsyncCommand(() => SearchTruckTypesByNameCommand, (SearchFilterModel m) => SearchTruckTypesByName(m));
+
+        /// <summary>
+        /// The truck type provider calls this callback with the created type. The new type is put
+        /// first in the list and selected, in the same way a new customer is handled.
+        /// </summary>
+        public DelegateCommand AddNewTruckTypeCommand => GetCommand(() => AddNewTruckTypeCommand, (string name) => _truckTypeProvider.Add(name, model =>
+        {
+            TruckTypes.Insert(0, model);
+            TruckType = model;
+        }));
+
+        public DelegateCommand SelectAllCommand => GetCommand(() => SelectAllCommand, _saleOrderUtilsManager.SelectAll);
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchZonesCommand => GetAsyncCommand(() => SearchZonesCommand, (SearchFilterModel m) => SearchZones(m));
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchCountriesCommand => GetAsyncCommand(() => SearchCountriesCommand, (SearchFilterModel m) => SearchCountries(m));
+
+        public DelegateCommand AddNewZoneCommand => GetCommand(() => AddNewZoneCommand, (string m) => AddZone(m));
+
+        public DelegateCommand AddNewCountryCommand => GetCommand(() => AddNewCountryCommand, (string m) => AddCountry(m));
+
+        public DelegateCommand AfterApplyShippingDateCommand => GetCommand(() => AfterApplyShippingDateCommand, () => AfterApplyShippingDate());
+
+        public SimpleAsyncDelegateCommand OpenItemSelectorCommand => GetAsyncCommand(() => OpenItemSelectorCommand, OpenItemSelector, () => IsEditingEnabledWithLinkedPickOrders);
+
+        public DelegateCommand LinkToCustomerCommand => GetCommand(() => LinkToCustomerCommand, LinkToCustomer, CanLinkToCustomer);
+
+        /// <summary>
+        /// SetLastPrice runs only when CanSetLastPrice allows it.
+        /// </summary>
+        public SimpleAsyncDelegateCommand SetLastPriceCommand => GetAsyncCommand(() => SetLastPriceCommand, SetLastPrice, CanSetLastPrice);
+
+        /// <summary>
+        /// Uses the same can-execute check as LinkToCustomerCommand, so both commands are enabled
+        /// and disabled together.
+        /// </summary>
+        public DelegateCommand LinkDescriptionToCustomerCommand => GetCommand(() => LinkDescriptionToCustomerCommand, LinkDescriptionToCustomer, CanLinkToCustomer);
+
+        public AsyncDelegateCommand<string> AddNewItemOrderCommand => GetAsyncCommand(() => AddNewItemOrderCommand, (string search) => AddNewItemOrder(search));
+
+        public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand(() => OpenAddItemDialogCommand, (string search) => OpenArchiveItemsDialog(search));
+
+        public SimpleAsyncDelegateCommand AddFreightItemCommand => GetAsyncCommand(() => AddFreightItemCommand, AddFreightItem);
+
+        public DelegateCommand ShowItemMarkerWizardCommand => GetCommand(() => ShowItemMarkerWizardCommand, (SaleOrderItemViewModel m) => ShowItemMarkerWizard(m), CanShowItemMarkerWizard);
+
+        public DelegateCommand RecalculateAreasCommand => GetCommand(() => RecalculateAreasCommand, RecalculateAreas);
+
+        /// <summary>
+        /// Payment is offered only when CanPaySaleOrder is true.
+        /// </summary>
+        public SimpleAsyncDelegateCommand PaySaleOrderCommand => GetAsyncCommand(() => PaySaleOrderCommand, PaySaleOrder, CanPaySaleOrder);
+
+        public DelegateCommand OpenCustomerTransactionsCommand => GetCommand(() => OpenCustomerTransactionsCommand, OpenCustomerTransactions, CanOpenCustomerTransactions);
+
+        public DelegateCommand AddNewLabelCommand => GetCommand(() => AddNewLabelCommand, (string m) => AddNewLabel(m));
+        #endregion
+
+        #region SAVE/ EXCEPTIONS
+        /// <summary>
+        /// Saving a quote is handled entirely by the save manager. This method and CanSaveQuote
+        /// only pass the call through.
+        /// </summary>
+        public async Task SaveQuote() => await _saleOrderSaveManager.SaveQuoteAsync();
+
+        public bool CanSaveQuote() => _saleOrderSaveManager.CanSaveQuote();
+
+        #endregion
+
+        /// <summary>
+        /// A null model is ignored. A new search item is inserted at the top and selected, so the
+        /// latest addition is always first.
+        /// </summary>
+        public override void SetSearchItem(SellingItemModel model)
+        {
+            if (null == model) { return; }
+            Items.Insert(0, model);
+            SelectedSearchItem = model;
+        }
+
+        #region ARCHIVE
+
+        /// <summary>
+        /// The archive dialog is scoped to the selected customer and warehouse. When either is
+        /// missing, a null id is sent instead of stopping the call.
+        /// </summary>
+        protected async Task<bool> OpenArchiveItemsDialog(string search)
+        {
+            return await _archiveItemManager.OpenAddItemDialog(new ArchiveItemOpenDialogParam
+            {
+                Search = search,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrder
+            });
+        }
+
+        /// <summary>
+        /// Uses the same parameters as OpenArchiveItemsDialog but calls AddNewItem rather than
+        /// opening the dialog.
+        /// </summary>
+        protected async Task<bool> AddNewItemOrder(string search)
+        {
+            return await _archiveItemManager.AddNewItem(new ArchiveItemOpenDialogParam
+            {
+                Search = search,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrder
+            });
+        }
+
+        /// <summary>
+        /// The event handler cannot be awaited, so the add runs fire-and-forget with Forget.
+        /// Failures are not returned to whoever raised the event.
+        /// </summary>
+        protected void AddSearchResultFromArchiveEventHandler(object sender, AddItemFromArchiveResultEventArgs e)
+            => AddSearchResultFromArchive(e.Data).Forget();
+
+        protected async Task<bool> AddSearchResultFromArchive(AddItemFromArchiveResult result)
+            => await this.AddSearchResultFromArchiveToOrder<SaleOrderViewModel, SaleOrderItemViewModel>(result);
+
+        #endregion
+
+        #region CUSTOMER
+
+        /// <summary>
+        /// The search text, the input flag and the company type are put into ViewParams before the
+        /// quick-add window is shown, so they are already in place when it opens.
+        /// </summary>
+        private void AddNewCustomer(string customerName)
+        {
+            ViewParams["AddNewSearch"] = customerName;
+            ViewParams["InputParameter"] = true;
+            ViewParams["OrderType"] = CompanyType.Customer;
+
+            DialogResult result = _navigationExplorer.ShowQuickAddCustomerWindow();
+            // Only an explicit true result counts. A false or null dialog result leaves the
+            // customer list unchanged.
+            if (result.Result == true)
+            {
+                var customer = result.GetOutputResult<CustomerShortDto>();
+                // A customer returned without an id is not added or selected.
+                if (customer?.Id == null) return;
+                // The new customer is inserted at the top and selected, so it replaces the current
+                // customer on the order.
+                Customers.Insert(0, customer);
+                SelectedCustomer = customer;
+            }
+        }
+
+        #endregion
+
+
+        /// <summary>
+        /// Opens the item detail panel for the selected line, or for a new line when nothing real
+        /// is selected. When the panel closes, the result is either added to the order or applied
+        /// to the selected line.
+        /// </summary>
+        private async Task ShowItemDetailPanel()
+        {
+            SaleOrderItemViewModel viewModel = SelectedItemAsSaleOrderItem;
+
+            // A missing selection or an item id of 0 is handled as a new line. Its values are
+            // copied from the item matching the selected search result, or otherwise from the
+            // selected item. If neither exists, the new line keeps its defaults.
+            if (viewModel == null || viewModel.ItemId == 0)
+            {
+                viewModel = _transactionUtilsManager.CreateNewOrderItem<SaleOrderItemViewModel>();
+
+                (Items.FirstOrDefault(x => x.Id == SelectedSearchResult?.Id) ?? SelectedItem)?.SetPropertiesTo(viewModel);
+
+                // The new line is marked for adding only when no packing control is active.
+                viewModel.AddNew = ActivePackingControl == null;
+            }
+            else
+            {
+                // An existing line is marked as not new, so the code after the panel edits it
+                // instead of adding it.
+                viewModel.IsNewItem = false;
+            }
+
+            ItemDetailViewModel itemViewModel = ViewModelToItemConverter(viewModel);
+
+            // A line without a sales unit of measure gets the item's selling unit. If that is also
+            // missing, the common default unit is used, so the panel always has a unit to show.
+            if (viewModel.ItemUnitOfMeasureSales == null)
+            {
+                itemViewModel.ItemUnitOfMeasureSales = new ItemUnitOfMeasureModelDto(itemViewModel.SellingUnitOfMeasure != null
+                    ? new UnitOfMeasureModel(itemViewModel.SellingUnitOfMeasure)
+                    : UnitOfMeasureService.GetDefaultUnitOfMeasure(UnitOfMeasureBusinessObjectType.Common));
+            }
+            await _transactionUtilsManager.OpenItemDetailPanelDialog(itemViewModel);
+            // The values from the panel are copied back into viewModel after the dialog closes.
+            // That is why the code below reads CurrentViewModel and not the values from before the
+            // dialog.
+            ItemDetailToTransactionItemConverter(viewModel, itemViewModel);
+
+            // The direct cast assumes CurrentViewModel is a SaleOrderItemViewModel. Any other type
+            // throws InvalidCastException here.
+            var soItemVm = (SaleOrderItemViewModel)viewModel.CurrentViewModel;
+            // When a purchase unit is set, the default cost per unit uses that unit's id.
+            // Otherwise the existing value is kept.
+            if (soItemVm.PurchaseUnitOfMeasure != null)
+                soItemVm.UnitOfMeasureIdDefaultCostPerUnit = soItemVm.PurchaseUnitOfMeasureId;
+            // The item selector flag is cleared before the item is added or edited.
+            Model.OpenItemSelector = false;
+            RaisePropertyChanged(nameof(DetailedPanelViewModel));
+            // Only a line with AddNew equal to true is appended. A false or null value falls
+            // through to the edit path.
+            if (soItemVm.AddNew == true)
+            {
+                soItemVm.SetOrderInDescription(DescriptionOrder);
+                Model.AddItem(soItemVm);
+            }
+            else
+            {
+                // The edit happens only if the selected item is a sale order line. Otherwise the
+                // panel's changes are not applied to the order.
+                if (SelectedItem is SaleOrderItemViewModel item)
+                {
+                    soItemVm.SetOrderInDescription(DescriptionOrder, item.DescriptionOrder);
+                    // The last argument is true only when the model's item count equals the count
+                    // in Items.
+                    Model.EditItem(item, soItemVm, Model.Items.Count==Items.Count);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,478 @@
+using System.Collections;
+using System.Numerics;
+using System.Windows;
+using DevExpress.Xpf.Core;
+using Microsoft.VisualStudio.Threading;
+using NLog;
+using OMS.Client.Data.Base.ViewModels;
+using OMS.CreditCardPayment;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Dimensions;
+using OMS.Domain.Models.Schedule.Base;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Models.Shared;
+using OMS.Models.Shared.ApiErrorResponses.Shared.SaleOrders;
+using OMS.Models.Shared.Base.Request;
+using OMS.Models.Shared.CostEstimation.TaxLevel;
+using OMS.Navigation;
+using OMS.NotificationUserControl;
+using OMS.Quoting.Models.CreationDetails.MaterialAddons;
+using OMS.Quoting.Models.CreationDetails.MaterialValues;
+using OMS.Quoting.Models.CreationDetails.ProcessValues;
+using OMS.Reports.Client.BusinessControls.SaleOrder;
+using OMS.Reports.Client.ConvertersObsolete;
+using OMS.Reports.Client.Print;
+using OMS.Reports.Client.Printing;
+using OMS.Reports.Client.Services;
+using OMS.Resources;
+using OMS.Scanner;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Flow;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Managers.Tax.Interfaces;
+using OMS.SignalRContracts;
+using OMS.SignalRContracts.MachineManagement;
+using OMS.SignalRContracts.MachineManagement.LicenseContractsV2;
+using OMS.SignalRContracts.MachineManagement.SuspendedMachinesContr;
+using OMS.Stuffing;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Navigation;
+using OMS.View.Shared.UserControls.Dialogs;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Grid;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.QuickPicking;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.BusinessControls;
+using OMS.ViewModels.SaleOrder.Editors;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.SaleOrder.Managers.Location;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.CostLayersDetails;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.LayoutHoles;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.PressRuns;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.SequenceDetails;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.SettingsDetails;
+using static OMS.Server.ApiResponse.Shared.TryApiHandlerError;
+using DialogResult = OMS.View.Core.Models.DialogResult;
+using OMS.Domain.Models.SaleOrders;
+using OMS.ProductionMachines.Models.V2;
+using static System.String;
+using OMS.QtyMeasurement;
+using OMS.QtyMeasurement.Models.QtyMeasurementModels;
+using ZXing.Aztec.Internal;
+using ZXing.QrCode.Internal;
+
+namespace OMS.ViewModels.SaleOrder.Edit;
+public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>
+	, ICustomerPaymentBasedViewModel, ICanAttachFileViewModel, ISaleOrderViewModel, ICustomerHoldOrder, IContainsMarkerDetailedPanel, ISyncEntityViewModel, ICalculateOrderTotal
+    , IInvoiceDetailedPanelParent, IAddFreightParentViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<SaleOrderModel>
+{
+    #region Helper methods
+
+    private void BulkSetAllocationType(AllocationType allocationType)
+    {
+	    // Only checked, non-empty rows whose settings are editable are changed; the set is copied
+	    // to a list before any item is modified.
+	    foreach (var orderItemViewModel in OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings).ToList())
+	    {
+		    if(!AllowBulkAllocationForFreightItem && orderItemViewModel.IsFreightItem)
+              continue;
+
+		    if (!SOAllowBulkAllocationForHeaderItem && orderItemViewModel.IsHeader)
+			    continue;
+		    
+		    // CanCreatePoRequest is only ever turned on here; other allocation types leave its
+		    // current value as it is.
+		    if (allocationType == AllocationType.ProductionOrder || allocationType == AllocationType.PurchaseOrder)
+            orderItemViewModel.CanCreatePoRequest = true;
+
+         orderItemViewModel.AllocationType = allocationType;
+
+
+         // An item left in plain NotReserve without full quantity is switched to the hidden
+         // NotReserveNotVisible type, marked as not coming from stock and has its status
+         // recomputed. This happens only when allocation may be skipped. Both fields are written
+         // straight to the Model, after the view-model setter above has run.
+         if (!orderItemViewModel.AllQtyIsAvailable && orderItemViewModel.AllocationType == AllocationType.NotReserve
+                                                   && CanSkipAllocation)
+         {
+            orderItemViewModel.Model.NotReserveAllocationSubType = NotReserveAllocationSubType.DoesNotComeFromStock; 
+            orderItemViewModel.Model.AllocationType = AllocationType.NotReserveNotVisible;
+            orderItemViewModel.UpdateStatus(false);
+         }
+      }
+    }
+
+    /// <summary>
+    /// True only when at least one checked, non-empty, editable row exists; null or empty
+    /// collections give false.
+    /// </summary>
+    private bool CanBulkSetNotReservedAllocationType(NotReserveAllocationSubType allocationType)
+    {
+	    if(OrderItems == null || OrderItemsView == null || OrderItems.Count == 0)
+			return false;
+
+	    return OrderItemsView.OfType<SaleOrderItemViewModel>().Count(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings) > 0;
+    }
+    
+    /// <summary>
+    /// Same rule as the not-reserved variant: at least one checked, non-empty, editable row.
+    /// </summary>
+    private bool CanBulkSetAllocationType(AllocationType allocationType)
+    {
+	    if(OrderItems == null || OrderItemsView == null || OrderItems.Count==0)
+			return false;
+	    
+	    return OrderItemsView.OfType<SaleOrderItemViewModel>().Count(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings) > 0;
+    }
+    
+    /// <summary>
+    /// The tab switches to the first one before any permission check, so a refused delete still
+    /// leaves the first tab showing.
+    /// </summary>
+    private async Task<bool> DeleteOrder(BaseChildControl window)
+    {
+       if (window is SaleOrderTabControl wnd)
+       {
+          wnd.SwitchTabToFirst();
+       }
+       if (!CanDelete)
+          return false;
+       if (CanEdit != true)
+          return false;
+
+       if (_messageDialog.Show(Dictionary.m_AreYouSureToDeleteSelectedRecords, MessageType.Question,
+              MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
+          return false;
+       
+       await Task.Run(() => Wait(true));
+       await Task.Run(() => _saleOrderService.Delete(Id.Value));
+       await Task.Run(() => Wait(false));
+       
+       // Navigation to the stock overview happens only when the screen is not hosted in a tab
+       // container.
+       if(tabControlContainerViewModel == null)
+          await _navigationManager.GoToViewModel<StockOverviewViewModel>();
+       
+       // True only after the service delete has completed.
+       return true;
+    }
+    
+    private async Task VoidOrder()
+    {
+       // The permission list is handed to the admin dialog through ViewParams, so it must be set
+       // before the dialog is shown.
+       ViewParams["Permissions"] = new[] { UserRoles.AdminOverride };
+       var result = _navigationExplorer.ShowAdminVerificationDialog();
+       Wait(false);
+       
+       // Only an explicit false from the admin check aborts; a null result carries on to the
+       // refund and void steps.
+       if (result.Result.HasValue)
+       {
+          if (!result.Result.Value)
+             return;
+       }
+
+       // The refund offer runs before the estimate confirmation, so declining that confirmation
+       // does not undo refunds already started.
+       await TryRefund();
+       
+       // The override reason is read here but used only for non-estimates, where it goes into the
+       // action panel.
+       var outputModel = (HoldedOrderAdminOverrideInfoDto)result.OutputResult.OutputResult;
+       
+       // Estimates are voided directly through the service. Orders go through the action manager
+       // panel, which saves afterwards.
+       if (IsEstimate)
+       {
+          if (!await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Void))
+	          return;
+
+          await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.VoidOrder });
+          // Both grids are notified before the order data is reloaded.
+          Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
+          Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
+          await RefreshData();
+       }
+       else
+       {
+          SaleOrderActionsManagerPanelViewModel.Show(new SaleOrderActionManagerInputModel
+          {
+             SaleOrderId = Model.Id,
+             SaleOrderStatus = SalesOrderStatus.Value,
+             Action = ActionType.VoidOrder,
+             ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderActionManagerTitle, Number),
+             NextAction = ActionsManagerNextAction.Save,
+             Reason = outputModel.Reason,
+          });
+       }
+    }
+
+    private async Task CloseOrder(bool explainedByRelatedOrderWarning = false)
+    {
+	    if (IsEstimate)
+	    {
+		    // A caller that has already shown the related-order warning passes true, which skips
+		    // the second confirmation.
+		    if (explainedByRelatedOrderWarning == false && 
+			        !await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Close))
+			    return;
+
+          await _saleOrderService.CloseOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.CloseOrder });
+	       Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
+	       Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
+	       await RefreshData();
+       }
+       else
+       {
+          SaleOrderActionsManagerPanelViewModel.Show(new SaleOrderActionManagerInputModel
+          {
+              SaleOrderId = Model.Id,
+              SaleOrderStatus = SalesOrderStatus.Value,
+              Action = ActionType.CloseOrder,
+              ActionDisplayName = string.Format(Dictionary.t_closeSaleOrderActionManagerTitle, Number),
+              NextAction = ActionsManagerNextAction.Save,
+              SaleOrderNumber = Number,
+              ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning
+          });
+       }
+    }
+
+    private async Task RejectEstimate()
+    {
+	    try
+	    {
+		    // If the user answers No, it returns before the busy indicator is raised; the finally
+		    // block still calls Wait(false).
+		    if (_messageDialog.Show("Are you sure you want to Reject order?", MessageType.Question,
+			        MessageBoxButton.YesNo) == MessageBoxResult.No)
+			    return;
+
+		    Wait(true);
+		    await _saleOrderService.RejectEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.RejectEstimate });
+		    Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
+		    Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
+		    await RefreshData();
+	    }
+	    finally
+	    {
+		    Wait(false);
+	    }
+    }
+
+    private async Task CompleteEstimate()
+    {
+	    try
+	    {
+		    if (_messageDialog.Show("Are you sure you want to Complete order?", MessageType.Question,
+			        MessageBoxButton.YesNo) == MessageBoxResult.No)
+			    return;
+
+		    Wait(true);
+		    await _saleOrderService.CompleteEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.CompleteEstimate });
+		    Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
+		    Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
+		    await RefreshData();
+	    }
+	    finally
+	    {
+		    Wait(false);
+	    }
+    }
+
+    private void ConvertToDraft()
+    {
+       SaleOrderActionsManagerPanelViewModel.Show(new SaleOrderActionManagerInputModel
+       {
+          SaleOrderId = Model.Id,
+          SaleOrderStatus = SalesOrderStatus.Value,
+          Action = ActionType.ConvertToDraft,
+          ActionDisplayName = string.Format(Dictionary.t_convertOrderToDraftActionManagerTitle, Number),
+          NextAction = ActionsManagerNextAction.Save,
+       });
+    }
+
+    private void VoidSelectedOrderItem()
+    {
+       VoidOrderItem(SelectedOrderItem);
+    }
+    
+    private void VoidOrderItem()
+    {
+       VoidOrderItem(null);
+    }
+
+    private void RejectOrderItem()
+    {
+       var selectedOrderItems = OrderItemsView.OfType<SaleOrderItemViewModel>()
+          .Where(x => x.Selected).ToList();
+       
+       // With no checked rows, the focused row is used instead.
+       if(selectedOrderItems.Count==0 && SelectedOrderItem != null)
+          selectedOrderItems.Add(SelectedOrderItem);
+
+       List<SaleOrderActionManagerInputModel> viewParamsList = new List<SaleOrderActionManagerInputModel>();
+       foreach (var selectedOrderItem in selectedOrderItems.Where(x => x.CanVoidItem && x.CanEditQty).ToList())
+       {
+          viewParamsList.Add(new SaleOrderActionManagerInputModel
+          {
+             SaleOrderId = Model.Id,
+             SaleOrderStatus = SalesOrderStatus.Value,
+             SaleOrderItemId = selectedOrderItem.Model.Id.Value,
+             SaleOrderItemStatus = selectedOrderItem.Status,
+             Action = ActionType.RejectEstimateItem,
+             ActionDisplayName = string.Format(Dictionary.t_rejectSaleOrderItemActionManagerTitle, selectedOrderItem.SelectedItemShortModel.Name),
+          });
+       }
+
+       SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
+    }
+    
+    private void VoidOrderItem(SaleOrderItemViewModel selectedOrderItem = null)
+    {
+	    // An explicitly passed item replaces the checkbox selection entirely.
+	    var selectedOrderItems = selectedOrderItem == null ? OrderItemsView.OfType<SaleOrderItemViewModel>()
+		    .Where(x => x.Selected).ToList() : new List<SaleOrderItemViewModel>(new []{selectedOrderItem});
+       
+       // If nothing is checked, it falls back to the focused row.
+       if(selectedOrderItems.Count==0 && SelectedOrderItem != null)
+          selectedOrderItems.Add(SelectedOrderItem);
+
+       List<SaleOrderActionManagerInputModel> viewParamsList = new List<SaleOrderActionManagerInputModel>();
+       // Only items that can be both voided and quantity-edited are queued. If none qualify, the
+       // panel is given an empty list.
+       foreach (var orderItem in selectedOrderItems.Where(x => x.CanVoidItem && x.CanEditQty).ToList())
+       {
+          viewParamsList.Add(new SaleOrderActionManagerInputModel
+          {
+             SaleOrderId = Model.Id,
+             SaleOrderStatus = SalesOrderStatus.Value,
+             SaleOrderItemId = orderItem.Model.Id.Value,
+             SaleOrderItemStatus = orderItem.Status,
+             Action = ActionType.VoidOrderItem,
+             ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderItemActionManagerTitle, orderItem.SelectedItemShortModel.Name),
+          });
+       }
+       SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
+    }
+
+    private async Task TryRefund()
+    {
+       var companySetting = await _companySettingsProvider.Get();
+       // When the company setting is on, one bulk-payments dialog opens per refundable payment, in
+       // turn. The customer id and payment id go through the shared ViewParams.
+       if (companySetting.SuggestPaymentRefundOnSoVoidDelete)
+       {
+           var paymentIds = await _paymentService.LoadAvailableToRefundPaymentIdsBySaleOrderId(Model.Id.Value);
+          if (paymentIds.Count > 0)
+          {
+             var result = _messageDialog.Show(Dictionary.m_DoYouWantToRefund, MessageType.Question, MessageBoxButton.YesNo);
+             if (result == MessageBoxResult.Yes)
+             {
+                foreach (var paymentId in paymentIds)
+                {
+                   ViewParams["Id"] = Model.Customer?.Id;
+                   ViewParams["InputParameter"] = paymentId;
+                   _navigationExplorer.ShowInvoiceBulkPaymentsDialog();
+                }
+             }
+          }
+       }
+    }
+
+    private async Task RecalculateTaxItemLevel()
+    {
+       // A warehouse that ignores custom item tax codes skips item-level recalculation; a null
+       // warehouse does not.
+       if (Warehouse?.IgnoreCustomItemTaxCodes is true)
+          return;
+       
+       await _taxSelector.RecalculateItemLevel(TaxableItems());
+    }
+
+    private async Task RecalculateTaxOrderLevel()
+    {
+      await _taxSelector.RecalculateOrderLevel();
+    }
+
+    private bool CanRecalculateTaxItemLevel()
+    {
+       // A null OrderItems yields null > 0, which is false.
+       return OrderItems?.Count(x => !x.IsEmptyItem) > 0;
+    }
+    private IList<ITaxableOrderItem> TaxableItems()
+    {
+       // Union drops duplicates by equality between order-item and expense taxables.
+       return OrderItems.Where(item => !item.IsEmptyItem).Select(item => item.Taxable())
+          .Union(Expenses.Where(item => !item.IsEmptyItem).Select(item => item.Taxable())).ToList();
+    }
+
+    private async Task DeleteSelectedItem()
+    {
+       // Passing null when no row is focused makes DeleteItem use the checked rows instead.
+       await DeleteItem(SelectedOrderItem != null ? new List<SaleOrderItemViewModel>() { SelectedOrderItem } : null);
+    }
+
+    private async Task DeleteItem()
+    {
+       await DeleteItem(null);
+    }
+
+    public async Task DeleteItem(IList<SaleOrderItemViewModel> selectedOrderItems = null)
+    {
+       // ??= replaces only a null argument. A list the caller passes in gets the focused item
+       // appended at the next step.
+       selectedOrderItems  ??= OrderItemsView.OfType<SaleOrderItemViewModel>()
+          .Where(x => x.Selected).ToList();
+       
+       if(selectedOrderItems.Count == 0 && SelectedOrderItem != null)
+          selectedOrderItems.Add(SelectedOrderItem);
+       
+       // The permission check comes after the selection is built, so the caller's list may already
+       // hold the focused item.
+       if (!CanDelete)
+          return;
+       List<SaleOrderActionManagerInputModel> viewParamsList = new List<SaleOrderActionManagerInputModel>();
+       foreach (var selectedItem in selectedOrderItems.Where(x => x.CanDeleteItem && x.CanEditQty).ToList())
+       {
+	       // Placeholder rows are never sent for deletion, even when checked.
+	       if(selectedItem.IsEmptyItem)
+		       continue;
+          viewParamsList.Add(new SaleOrderActionManagerInputModel
+          {
+             SaleOrderId = selectedItem.Model.SaleOrderId,
+             SaleOrderItemIds = new List<long> { selectedItem.Model.Id.Value },
+             SaleOrderStatus = SalesOrderStatus.Value,
+             SaleOrderItemStatus = selectedItem.Status,
+             Action = ActionType.VoidOrderItem,
+             ActionDisplayName = string.Format(Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel.Name),
+          });
+       }
+       // Validation receives the list even when no item qualified.
+       await ValidateDeletion(viewParamsList);
+    }
+
+    private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
+    {
+       // The items view takes priority. Its save handler runs asynchronously without being
+       // awaited, while the expenses handler runs synchronously.
+       if (ItemsRadioButtonIsChecked)
+           SaleOrderActionsManagerPanelSaved().Forget();
+       else if (ExpensesRadioButtonIsChecked)
+           SaleOrderActionsManagerPanelSavedExpenses();
+    }
+
+    #endregion
+}

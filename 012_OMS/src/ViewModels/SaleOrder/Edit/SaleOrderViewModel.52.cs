@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Editors;
+using OMS.CashRegister;
+using OMS.CashRegister.Models;
+using OMS.Controls.MessageBox;
+using OMS.Core.Base.Commands;
+using OMS.Domain.Models.ActionsManager;
+using OMS.Domain.Models.Order.Payment;
+using OMS.Domain.Models.Orders.PaymentTerm;
+using OMS.Domain.Models.PaymentReceipt;
+using OMS.Domain.Models.SaleOrders.ECommerce;
+using OMS.Domain.Models.Shared;
+using OMS.Reports.Models;
+using OMS.Domain.Models.Warehouse;
+using OMS.Measurements;
+using OMS.ModelHelpers.Domain.Helpers;
+using OMS.ModelHelpers.Models.Helpers;
+using OMS.Models.Customer;
+using OMS.Models.Schedule.Marker;
+using OMS.Models.Shared;
+using OMS.Models.Shared.ActionsManager;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.UserTask;
+using OMS.Models.Shared.SaleOrder.ProcessingRestrictions;
+using OMS.Quoting.Dtos;
+using OMS.Quoting.Models;
+using OMS.Remote.Services.CardPayment.IntegratedCardProviders;
+using OMS.Remote.Services.Measurements;
+using OMS.Remote.Services.Orders.PaymentTerm;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Quoting;
+using OMS.Remote.Services.Sales.SalesRep;
+using OMS.Remote.Services.PaymentReceipt;
+using OMS.Remote.Services.User;
+using OMS.Reports.Client.ByOrder.SaleOrder;
+using OMS.Resources;
+using OMS.SDK.CardProcessing.Processing;
+using OMS.Server.MireDexClient;
+using OMS.Server.MireDexClient.Core.Helpers;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Barcode;
+using OMS.Shared.Common.Enums.Discount;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Models.Files;
+using OMS.View.Core.Views.Entities.CustomerPayment;
+using OMS.Utils.Exceptions;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Config;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Redirect;
+using OMS.ViewModels.Core.Base.UserMessages.Toast;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.Domain.Models.Orders.Payment;
+using OMS.ViewModels.InvoicesPayments.Managers.Barcode;
+using OMS.ViewModels.SaleOrder.ActionManagers.Interfaces;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Edit.DetailedPanels;
+using OMS.ViewModels.SaleOrder.Edit.DetailGrid.Layout;
+using OMS.ViewModels.SaleOrder.Edit.Managers.ProcessingRestrictions;
+using OMS.ViewModels.SaleOrder.Edit.Managers.SaleOrderMarker;
+using OMS.ViewModels.SaleOrder.Edit.Managers.ShipVia;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.ViewModels.SaleOrder.Managers.Barcode;
+using OMS.Domain.Models.Mail.Configuration;
+using NLog;
+using OMS.Domain.Models.CustomerAvailableMarketingMail;
+using OMS.Shared.Common;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Label;
+using OMS.Domain.Models.PaymentMethods;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.UserTask;
+using OMS.Domain.Repositories.PaymentMethod.Abstraction;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Remote.Services.Exclusion;
+using OMS.Remote.Services.SalesCommission.IndependentSalesRep;
+using OMS.Shared.Common.Interfaces.Warehouse;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.UserMessages.Dialog;
+using OMS.ViewModels.Core.Users.ConfirmEmailTemplate;
+using OMS.ViewModels.Customer.Edit;
+using OMS.ViewModels.SaleOrder.ActionManagers;
+using OMS.ViewModels.SaleOrder.Edit.DetailedPanels.CustomerHold;
+using OMS.ViewModels.SaleOrder.Edit.DetailedPanels.PickFromQuote;
+using OMS.ViewModels.SaleOrder.Edit.DetailedPanels.SalesOrderSelect;
+using OMS.ViewModels.SaleOrder.Edit.Info;
+using OMS.ViewModels.SaleOrder.Edit.JobViewModelLayout;
+using OMS.ViewModels.SaleOrder.Edit.Managers.CustomerUpdate;
+using OMS.ViewModels.SaleOrder.Edit.Managers.Entities.SaleOrderUpsellProductEntityProcessingManager;
+using OMS.ViewModels.SaleOrder.Edit.Managers.Entities.SaleOrders;
+using OMS.ViewModels.SaleOrder.Edit.Managers.ModifyAvailableExpectedDate;
+using OMS.ViewModels.SaleOrder.Edit.Managers.PurchaseOrderCreation;
+using OMS.ViewModels.SaleOrder.Edit.Managers.SaleOrderUpsellProduct;
+using OMS.ViewModels.SaleOrder.Edit.Managers.Shortage;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.DCMethod;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.DepositMethod;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.LayAway;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.PaymentMethod;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.RowMethod;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.TransactionArea;
+using OMS.ViewModels.SaleOrder.Edit.Payments.Layout.Transactions;
+using OMS.ViewModels.SaleOrder.Electronic.ECommercePlatform;
+using OMS.ViewModels.SaleOrder.Electronic.ECommercePlatform.ShippingPlatforms;
+using OMS.ViewModels.SaleOrder.Electronic.ECommercePlatform.ShippingPlatforms.LineItemTax;
+using OMS.ViewModels.SaleOrder.JobFlow;
+using OMS.ViewModels.SaleOrder.Managers.Components;
+using OMS.ViewModels.SaleOrder.Managers.Events;
+using OMS.ViewModels.SaleOrder.OrderType;
+using OMS.ViewModels.SaleOrder.PurchaseOrder;
+using OMS.ViewModels.SaleOrder.PurchaseOrder.Issue;
+using OMS.ViewModels.SaleOrder.Shipping.Edit.Managers;
+using OMS.ViewModels.SaleOrder.Shipping.Edit.ShippingPanels.ECommerce;
+using OMS.ViewModels.SaleOrder.Edit.Manager;
+using OMS.ViewModels.SaleOrder.Edit.Managers.TransferTo;
+using OMS.ViewModels.SaleOrder.Edit.Payments.AvailableMethods;
+using OMS.ViewModels.SaleOrder.Enums;
+using OMS.ViewModels.SaleOrder.Extensions;
+using OMS.ViewModels.SaleOrder.KitLayout;
+using OMS.ViewModels.SaleOrder.ModifyAvailableExpectedDate;
+using OMS.ViewModels.SaleOrder.Shipping;
+using OMS.ViewModels.SaleOrder.Shipping.Edit;
+using OMS.ViewModels.SaleOrder.TemporarySelectBalance;
+using OMS.ViewModels.Shared;
+using Configuration = OMS.ViewModels.Quoting.Managers.Configuration;
+using OMS.Domain.Models.CustomRebate;
+using OMS.Domain.Models.Inventory;
+using OMS.Domain.Models.Label.JobFlow;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.Orders.Salepeson;
+using OMS.Domain.Models.Quoting;
+using OMS.Domain.Models.SaleOrders.EntityProcessing.UpsellProduct;
+using OMS.Domain.Models.Sales;
+using OMS.Domain.Models.Sales.OnlineStore;
+using OMS.Domain.Models.Schedule.Common;
+using OMS.Domain.Models.Schedule.Common.Callbacks;
+using OMS.Domain.Models.Services.Connection;
+using OMS.ECommerce.Models;
+using OMS.Models.Schedule;
+using OMS.Models.Schedule.Marker.Base;
+using OMS.Models.Shared.Customer.CustomInput;
+using OMS.Models.Shared.Order.PaymentTerm;
+using OMS.Models.Shared.Payment.Refund;
+using OMS.Models.Shared.Sale;
+using OMS.Quoting.Models.Jobs;
+using OMS.Quoting.Models.Jobs.Sections;
+using OMS.Quoting.Info;
+using OMS.Quoting.Models.Jobs.CustomerType;
+using OMS.Quoting.Models.Jobs.PriceBreak;
+using OMS.Quoting.Models.Jobs.Timestamp;
+using OMS.Reports.Client.Interfaces;
+using OMS.Reports.Common;
+using OMS.Reports.Common.Scripts.Models;
+using OMS.Reports.Data.EntityFrameworkCore.DbContext;
+using OMS.Reports.Models.Barcode;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Server.ApiResponse.Shared.Exceptions;
+using OMS.Remote.Services.Sales.OnlineStoreChannel;
+using Flurl.Http;
+using DateOnly = System.DateOnly;
+using Invoice = OMS.Domain.Models.SaleOrders.Invoice;
+using ViewModelBase = OMS.ViewModels.Core.Base.ViewModelBase;
+using OMS.Models.Shared.SaleOrders;
+using OMS.Domain.Enums.SaleOrder;
+using OMS.Domain.Models.SaleOrders.ECommerce.Import;
+using OMS.Remote.Services.CardPayment.CardProcessingLogRequest;
+using OMS.Remote.Services.Invoices;
+using OMS.Remote.Services.ShippingPackage;
+using OMS.ViewModels.ActionsManager.ViewModels;
+using OMS.ViewModels.Config.Enums;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces.Validatable;
+using OMS.ViewModels.Core.Base.UserMessages.Toast.Interfaces;
+using OMS.ViewModels.Core.Base.Validation;
+using OMS.ViewModels.Core.Managers.CheckConnectionToServer.Events;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Customer.Edit.Messages;
+using OMS.ViewModels.SaleOrder.Edit.Messages;
+using OMS.ViewModels.SaleOrder.Edit.NonTaxableCleaner;
+using OMS.ViewModels.SaleOrder.Export;
+using OMS.ViewModels.SaleOrder.Managers.CardProcessing;
+using OMS.ViewModels.SaleOrder.Managers.PaymentViewModel;
+using CashRegisterTransactionType = OMS.Models.CashRegister.Common.Enums.CashRegisterTransactionType;
+using CashTransactionType = OMS.Shared.Common.PaymentMethods.Enums.CashTransactionType;
+using BarcodeType = OMS.Shared.Common.Enums.BarcodeType;
+using Customer = OMS.Remote.Services.Customer.Customer;
+namespace OMS.ViewModels.SaleOrder.Edit;
+using SaleOrder = OMS.Remote.Services.Orders.SaleOrder.SaleOrder;
+public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel,
+        ICanAttachFileViewModel, ISaleOrderViewModel, ICustomerHoldOrder, IContainsMarkerDetailedPanel, ISyncEntityViewModel,
+        ICalculateOrderTotal, IInvoiceDetailedPanelParent, IAddFreightParentViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<SaleOrderModel>
+    {
+        private async Task RefreshDepositTerm(long? resolvedTemplateId, Func<bool> isStillCurrent)
+        {
+            // For a processed order whose terms were already resolved once since load, and whose
+            // term basis has not changed, the saved terms are put back instead of being resolved
+            // again.
+            if (!IsNotProcessed && _termsResolvedSinceLoad && !HasTermBasisChangedSinceLoad)
+            {
+                RestoreSavedTerms();
+                return;
+            }
+
+            // If both ids are null, this returns here, so the removal below runs only when the
+            // current terms did come from a template.
+            if (!CanAutoResolveDepositTerm || resolvedTemplateId == Model.OrderPaymentTermSettings?.CreatedFromTemplateId)
+                return;
+
+            // A null template id means no deposit term applies any more, so any term applied
+            // automatically is removed.
+            if (!resolvedTemplateId.HasValue)
+            {
+                RemoveAutomaticDepositTerm();
+                return;
+            }
+
+            var paymentTerm = await _orderPaymentTermSettingsService.Get(resolvedTemplateId.Value);
+            // The await gives other refreshes time to start and settings time to change, so the
+            // result is applied only if this call is still current, auto-resolve is still allowed
+            // and a payment panel exists. Otherwise the fetched term is dropped.
+            if (paymentTerm == null || !isStillCurrent() || !CanAutoResolveDepositTerm || PaymentPanel == null)
+                return;
+
+            // Stamping the term with its own id as the source template lets a later call with the
+            // same id stop at the template check below. It does not reapply the same term.
+            paymentTerm.CreatedFromTemplateId = paymentTerm.Id;
+            SetOrderPaymentTerm(paymentTerm, false);
+            // This is set only for processed orders. For unprocessed orders it stays false, so the
+            // shortcut above never applies to them.
+            _termsResolvedSinceLoad = !IsNotProcessed;
+            IsChanged = true;
+            // Every call passes the same toast id, so repeated auto-applies all share one toast
+            // identity.
+            _sendNotificationManager.Info(string.Format(Dictionary.m_soTermsAutoApplied, paymentTerm.Name), _depositTermToastId);
+        }
+
+        public async Task<bool> SaveAsync()
+        {
+            // When an open printed order cannot be edited, local changes or new payments are not
+            // saved. After the printing check passes, the order is reloaded from the server and
+            // the call reports success.
+            if (CanNotEditOpenPrintedOrder
+                && (IsChanged || (((IEditViewModelWithPayment)PaymentPanel)?.PaymentViewModel?.HasNewPayments ?? false)))
+            {
+                if (!CheckOnAllShipOrderPrintedOnPrinting())
+                    return false;
+
+                await _saleOrderInitManager.Init(this, Model.Id, null, false);
+                return true;
+            }
+
+            // This is the normal path. It returns false when the quick save does not go through.
+            if (!await CheckChangedAndQuickSave(null, true))
+                return false;
+
+            return true;
+        }
+
+        private async Task CheckSavedValidationStateAsync(int generation)
+        {
+            // Model and the processing state are read below, so this waits until initialization
+            // has finished.
+            await WhenInitializedAsync();
+
+            // A generation mismatch means a newer processing-state change has happened since this
+            // check was queued, so this call is stale. Only saved, unprocessed orders are checked.
+            if (generation != _processingStateGeneration || Model?.Id == null || !IsNotProcessed
+                || _savedValidationCheckedOrderId == Model.Id)
+                return;
+
+            // The order id is recorded before validation runs. Each order is therefore checked
+            // once, even if it turns out invalid or the save request fails.
+            _savedValidationCheckedOrderId = Model.Id;
+            // If the order is invalid, its errors are shown and no state is sent, so the server
+            // keeps whatever it had before.
+            if (!_saleOrderSaveManager.IsOrderValid(null))
+            {
+                await _saleOrderSaveManager.ShowValidationErrorsAsync();
+                return;
+            }
+
+            // A failed request is ignored. Because the id is already recorded, it is not retried
+            // for this order.
+            try
+            {
+                await _saleOrderCreditHoldService.SaveValidationState(new SaveSaleOrderValidationStateModel
+                {
+                    SaleOrderId = Model.Id.Value,
+                    HasValidationErrors = false
+                });
+            }
+            catch (RequestException)
+            {
+            }
+        }
+
+        public async Task OnClickClose(bool explainedByRelatedOrderWarning)
+        {
+            // Estimates are closed directly by the service. Every other order goes through the
+            // actions manager panel below.
+            if (IsEstimate)
+            {
+                // If the related-order warning already explained the action, the lifecycle
+                // confirmation is skipped.
+                if (!explainedByRelatedOrderWarning && !await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Close))
+                    return;
+
+                // Model.Id.Value throws for an order that has never been saved.
+                await _saleOrderService.CloseOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = 6 });
+                // The status-change and list-refresh messages go out before the local reload, so
+                // other views update even if the reload fails.
+                Messenger.Send<long?>(EventMessageTypes.SaleOrderStatusChanged, Model.Id);
+                Messenger.Send<long?>(EventMessageTypes.RefreshSaleOrderList, Model.Id);
+                await RefreshData();
+                return;
+            }
+
+            var inputModel = new SaleOrderActionManagerInputModel
+            {
+                SaleOrderId = Model.Id,
+                SaleOrderStatus = SalesOrderStatus.Value,
+                Action = ActionType.Close,
+                ActionDisplayName = string.Format(Dictionary.t_closeSaleOrderActionManagerTitle, Number),
+                NextAction = ActionsManagerNextAction.RefreshOrder,
+                SaleOrderNumber = Number,
+                ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning
+            };
+            // After the action completes, the panel refreshes this order because NextAction is
+            // RefreshOrder.
+            SaleOrderActionsManagerPanelViewModel.Show(inputModel);
+        }
+
+        public async Task OnClickComplete()
+        {
+            try
+            {
+                if (_messageDialog.Show("Are you sure you want to Complete order?", MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
+                    return;
+
+                // The matching Wait(false) is in finally, so the busy state clears even when the
+                // request throws. It also runs when the user declines, before Wait(true) was
+                // called.
+                Wait(true);
+                await _saleOrderService.CompleteEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = 15 });
+                Messenger.Send<long?>(EventMessageTypes.SaleOrderStatusChanged, Model.Id);
+                Messenger.Send<long?>(EventMessageTypes.RefreshSaleOrderList, Model.Id);
+                await RefreshData();
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        public async Task UpdateOpenTasks()
+        {
+            // An unsaved order has no id to look up tasks by, so Model.OpenUserTasks is left
+            // untouched.
+            if (!Model.Id.HasValue)
+                return;
+
+            var tasks = await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder, UserTaskStatus.Open);
+            // A null result from the service is treated as no open tasks.
+            var openTasks = tasks?.ToList() ?? new List<UserTaskListItemModel>();
+
+            Model.OpenUserTasks = openTasks;
+            RaisePropertyChanged("OpenUserTasks", false, true);
+
+            // Exactly one task opens straight in the browser. Several tasks open the popup so the
+            // user can choose. With none, nothing opens.
+            if (openTasks.Count == 1)
+                OpenTaskInWeb(openTasks[0]);
+            else if (openTasks.Count > 1)
+                IsOpenTasksWebPopupOpen = true;
+        }
+    }

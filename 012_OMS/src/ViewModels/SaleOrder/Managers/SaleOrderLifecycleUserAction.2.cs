@@ -1,0 +1,9 @@
+namespace OMS.ViewModels.SaleOrder.Managers
+{
+    public enum SaleOrderLifecycleUserAction
+    {
+        Close,
+        Void,
+        Delete
+    }
+}

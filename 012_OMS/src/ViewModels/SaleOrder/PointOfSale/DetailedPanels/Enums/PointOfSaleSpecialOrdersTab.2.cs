@@ -1,0 +1,8 @@
+namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels.Enums
+{
+    public enum PointOfSaleSpecialOrdersTab
+    {
+        SaleOrders,
+        SpecialOrders
+    }
+}

@@ -1,0 +1,389 @@
+using DevExpress.Xpf.Printing;
+using Flurl;
+using Flurl.Http;
+using Newtonsoft.Json;
+using OMS.Client.Data;
+using OMS.Client.Data.Models;
+using OMS.CRM.Data;
+using OMS.CRM.Data.Enums;
+using OMS.CRM.Data.Models.Opportunities;
+using OMS.CRM.Data.Models.Opportunities.Params;
+using OMS.Domain.Constants;
+using OMS.Domain.Enums;
+using OMS.Domain.Enums.Item;
+using OMS.Domain.Enums.Order;
+using OMS.Domain.Models.CaseEntries;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Responses.File.Enums;
+using OMS.Domain.Responses.File.Models;
+using OMS.Domain.Responses.Fleet.Models;
+using OMS.Domain.Responses.Order;
+using OMS.Domain.Responses.Order.Models;
+using OMS.Domain.Responses.Order.Models.Params;
+using OMS.Extensions;
+using OMS.Fleet.Managers.DI;
+using OMS.Managers.Models.VoucherEntry.Payments;
+using OMS.Managers.Utils;
+using OMS.Managers.Utils.Clients.Base;
+using OMS.Measurements.Managers.IM.Base;
+using OMS.Measurements.Models.IM;
+using OMS.Media;
+using OMS.Media.Camera.Hikvision.Base;
+using OMS.Models.Licensing.BoxoToKeyRequestAnswer;
+using OMS.Models.Licensing.BoxoToKeyRequestAnswer.Params;
+using OMS.Models.Licensing.KeyToBoxoRequestAnswer;
+using OMS.Models.Shared.BundleItem;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.Balance;
+using OMS.Models.Shared.Customer.Balance.Params;
+using OMS.Models.Shared.Customer.CreditSale;
+using OMS.Models.Shared.Customer.CreditSale.Params;
+using OMS.Models.Shared.Customer.Params;
+using OMS.Models.Shared.DashBoard.Sales;
+using OMS.Models.Shared.DashBoard.Sales.Params;
+using OMS.Models.Shared.Deliveries;
+using OMS.Models.Shared.Deliveries.Params;
+using OMS.Models.Shared.Email;
+using OMS.Models.Shared.Email.Params;
+using OMS.Models.Shared.FleetWorkStationStatus;
+using OMS.Models.Shared.FleetWorkStationStatus.Params;
+using OMS.Models.Shared.HumanResource.Employee;
+using OMS.Models.Shared.HumanResource.Employee.Params;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Item.AlternateUnitOfMeasure;
+using OMS.Models.Shared.Item.Item.Params;
+using OMS.Models.Shared.Item.ItemMaster;
+using OMS.Models.Shared.Item.ItemMaster.ItemPriceLevel;
+using OMS.Models.Shared.Item.ItemMaster.ItemPriceLevel.Param;
+using OMS.Models.Shared.Item.ItemMaster.Params;
+using OMS.Models.Shared.Item.ItemWarehouse;
+using OMS.Models.Shared.Item.ItemWarehouse.Params;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Params;
+using OMS.Models.Shared.NetProvider;
+using OMS.Models.Shared.NetProvider.Base;
+using OMS.Models.Shared.NetProvider.Params;
+using OMS.Models.Shared.NetProvider.Responses;
+using OMS.Models.Shared.NetProvider.SubscriptionMortgage;
+using OMS.Models.Shared.NetProvider.SubscriptionMortgage.Param;
+using OMS.Models.Shared.NetProvider.SubscriptionPackage;
+using OMS.Models.Shared.NetProvider.SubscriptionPackage.Params;
+using OMS.Models.Shared.PriceLevels;
+using OMS.Models.Shared.Promotion;
+using OMS.Models.Shared.Promotion.Params;
+using OMS.Models.Shared.Question;
+using OMS.Models.Shared.Question.Params;
+using OMS.Models.Shared.Quotation;
+using OMS.Models.Shared.Quotation.SalesQuotation;
+using OMS.Models.Shared.Quotation.SalesQuotation.Params;
+using OMS.Models.Shared.Quoting.Params;
+using OMS.Models.Shared.Roaming;
+using OMS.Models.Shared.Role;
+using OMS.Models.Shared.Role.Params;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Params;
+using OMS.Models.Shared.Season;
+using OMS.Models.Shared.Season.Params;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Subscription.SubscriptionCustomer;
+using OMS.Models.Shared.UnitOfMeasure;
+using OMS.Models.Shared.User.Params;
+using OMS.Models.Shared.User.Params.Store;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.StorageLocation.Params;
+using OMS.Models.UnitOfMeasure.Params;
+using OMS.Models.UOMConversion.Params;
+using OMS.Models.VoucherEntry;
+using OMS.Models.VoucherEntry.Params;
+using OMS.Models.VoucherEntry.Params.Store;
+using OMS.Models.Warehouse.Params;
+using OMS.Models.WorkOrder;
+using OMS.Models.WorkOrder.Params;
+using OMS.Resources;
+using OMS.Server.ApiResponse.Models.Shared;
+using OMS.Server.ApiResponse.Models.Shared.Params;
+using OMS.Shared.Base.TransactionLock;
+using OMS.Shared.Common.Discount.Engine;
+using OMS.Shared.Common.Discount.Engine.CouponItem;
+using OMS.Shared.Common.Discount.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Engine;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order.Coupon;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.ViewModels.Configuration.CompanySettings;
+using OMS.ViewModels.Core.AllocationFilter;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Events;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.CaseEntry.Interfaces;
+using OMS.ViewModels.Core.Controls;
+using OMS.ViewModels.Core.Dialogs;
+using OMS.ViewModels.Core.Orders.Quantity;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Reports;
+using OMS.ViewModels.Core.SubscriptionMortgage;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Base.Item;
+using OMS.ViewModels.SaleOrder.Drivers;
+using OMS.ViewModels.SaleOrder.Dto.Params;
+using OMS.ViewModels.SaleOrder.Dto.SubModels;
+using OMS.ViewModels.SaleOrder.Dto.SubModels.Params;
+using OMS.ViewModels.SaleOrder.Interfaces;
+using OMS.ViewModels.SaleOrder.LoyaltyPoints;
+using OMS.ViewModels.SaleOrder.PointOfSale.Enums;
+using OMS.ViewModels.SaleOrder.PointOfSale.Params;
+using OMS.ViewModels.Settings.BundleItem;
+using OMS.ViewModels.Settings.CompanySettings;
+using OMS.ViewModels.Settings.CompanySettings.Service;
+using OMS.ViewModels.Settings.Customer.Dialogs;
+using OMS.ViewModels.Settings.Driver;
+using OMS.ViewModels.Settings.Email;
+using OMS.ViewModels.Settings.Item.ItemMaster;
+using OMS.ViewModels.Settings.Item.PriceLevel;
+using OMS.ViewModels.Settings.MeterReader;
+using OMS.ViewModels.Settings.NetworkProvider;
+using OMS.ViewModels.Settings.NetworkProvider.MortgageSubscription;
+using OMS.ViewModels.Settings.NetworkProvider.Subscriptions.Package;
+using OMS.ViewModels.Settings.Promotion;
+using OMS.ViewModels.Settings.Promotion.PromotionConditions.Item;
+using OMS.ViewModels.Settings.SalePerson;
+using OMS.ViewModels.Settings.SaleSeason;
+using OMS.ViewModels.Settings.StorageLocation;
+using OMS.ViewModels.Settings.TaxCode;
+using OMS.ViewModels.Settings.UnitOfMeasure;
+using OMS.ViewModels.Settings.UOMConversion;
+using OMS.ViewModels.Settings.Warehouse;
+using OMS.ViewModels.Settings.WorkOrder.WorkOrderModuleSettings;
+using OMS.ViewModels.Shared.Customer;
+using OMS.ViewModels.Shared.Customer.Dialogs;
+using OMS.ViewModels.Shared.Item.SellWithin;
+using OMS.ViewModels.Shared.SaleOrders.Dialogs;
+using OMS.ViewModels.Shared.WorkOrder.Dialogs;
+using OMS.ViewModels.UnitOfMeasure;
+using OMS.ViewModels.WorkOrder.Enums;
+using OMS.ViewModels.Core.Measurements;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Item;
+using OMS.Measurements.Managers.IM;
+using System.Collections.Concurrent;
+using System.Runtime.Versioning;
+using System.Windows;
+using Message = OMS.Domain.Enums.Order.Message;
+using CustomerType = OMS.Domain.Enums.CRM.CustomerType;
+using OMS.Measurements.Models.IM.ResponseModels;
+using OMS.Resources.Core;
+using OMS.View.Core.Controls.Element.Validation;
+using DevExpress.Xpf.Core;
+using OMS.ViewModels.SaleSeason;
+using OMS.ViewModels.StorageLocation;
+using OMS.ViewModels.ItemRestriction;
+using OMS.ViewModels.UserPriceGroup;
+using SavedMessageModel = OMS.Domain.Enums.SavedMessageModel;
+using OMS.Domain.Base.Org;
+using OMS.Managers.AsyncProcesses.AutoBill;
+using OMS.Managers.AsyncProcesses.UpdateCash;
+using OMS.Shared.Item;
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale;
+
+public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISaleOrderViewModel
+{
+    /// <summary>
+    /// Refreshes available and damaged stock for every order line in one batched request. Lines
+    /// with no item id are skipped both when building the request and when applying results, so
+    /// they keep their old figures. raiseActionType is passed through to each line's
+    /// UpdateAvailableQty.
+    /// </summary>
+    public async Task UpdateAvailableQuantities(bool raiseActionType = true)
+    {
+        // A null or empty order list returns before company settings are loaded, so no service
+        // call is made.
+        if (OrderItems is null || OrderItems.Count == 0)
+        {
+            return;
+        }
+
+        var companySettings = await _companySettingsProvider.Get();
+
+        // Storage locations are left out of the availability figures when the company setting
+        // turns off automatic allocation from them.
+        var request = new LoadItemAvailableQtyStoreParam
+        {
+            ExcludeStorageLocations = companySettings.DontAutomaticallyAllocateFromStorageLocation
+        };
+
+        foreach (var orderItemViewModel in OrderItems)
+        {
+            if (orderItemViewModel.ShortModel?.Id is null)
+            {
+                continue;
+            }
+
+            var itemId = orderItemViewModel.ShortModel.Id!.Value;
+            var unitOfMeasureId = orderItemViewModel.SelectedUnitOfMeasure?.Id;
+            // The warehouse falls back from the line's own choice to the allocation warehouse,
+            // then to the order warehouse. It may still be null, and null is sent as a key value.
+            // The second loop must resolve it the same way or lookups will miss.
+            var warehouseId = orderItemViewModel.SelectedWarehouse?.Id ?? AllocationWarehouse?.Id ?? Warehouse?.Id;
+
+            // One request entry is sent per distinct (item, unit, warehouse) key. For example,
+            // three lines of item 5 in the same unit and warehouse produce a single entry, and all
+            // three later read the same result.
+            if (request.Items.Count(x => x.ItemId == itemId
+            && x.UnitOfMeasureId == unitOfMeasureId
+            && x.WarehouseId == warehouseId) <= 0)
+            {
+                request.Items.Add(new LoadItemAvailableQtyStoreParamItem
+                {
+                    ItemId = itemId,
+                    UnitOfMeasureId = unitOfMeasureId,
+                    WarehouseId = warehouseId
+                });
+            }
+        }
+
+        // Every line lacked an item id, so there is nothing to ask for.
+        if (request.Items.Count == 0)
+        {
+            return;
+        }
+
+        var availableData = await _itemService.LoadItemsAvailableQtyByStores(request);
+
+        foreach (var orderItemViewModel in OrderItems)
+        {
+            if (orderItemViewModel.ShortModel?.Id is null)
+            {
+                continue;
+            }
+
+            var itemId = orderItemViewModel.ShortModel.Id!.Value;
+            var unitOfMeasureId = orderItemViewModel.SelectedUnitOfMeasure?.Id;
+            var warehouseId = orderItemViewModel.SelectedWarehouse?.Id ?? AllocationWarehouse?.Id ?? Warehouse?.Id;
+
+            // Matching uses the same three-part key as the request. A line whose key is missing
+            // from the response, or a null response, is treated as zero stock and not damaged.
+            var availitem = availableData?.FirstOrDefault(x => x.ItemId == itemId
+            && x.UnitOfMeasureId == unitOfMeasureId
+            && x.WarehouseId == warehouseId);
+
+            // The model's real quantity and the short model's in-stock figure are both
+            // overwritten. A line with no match therefore shows 0, not its previous value.
+            orderItemViewModel.Model.RealAvailableQty = availitem?.AvailInStockQty ?? 0;
+            orderItemViewModel.ShortModel.InStock = availitem?.AvailInStockQty ?? 0;
+            // Damaged is a flag, set true for any positive damaged quantity, and the count itself
+            // is not stored.
+            orderItemViewModel.ShortModel.AdditionalInfo.Damaged = availitem is not null && availitem.DamagedQty > 0;
+
+            // The line's quantities are updated first so that the damaged messages and validation
+            // below work from the new stock figures.
+            orderItemViewModel.UpdateAvailableQty(raiseActionType);
+            // Update damaged messages.
+            orderItemViewModel.UpdateDamaged();
+            orderItemViewModel.Validate();
+        }
+    }
+
+    /// <summary>
+    /// Reprices lines for the new customer. It ignores empty lines and lines marked to keep their
+    /// rate on a customer change. A null customer changes nothing.
+    /// </summary>
+    protected override async Task OnCustomerShortChanged(CustomerShortDto customer)
+    {
+        if (customer is null)
+        {
+            return;
+        }
+
+        var items = OrderItems.Where(x => !x.IsEmptyItem && x.DontOverrideRateOnCustomerChange == false).ToList();
+
+        foreach (var item in items)
+        {
+            if (item.Model?.Item == null)
+                continue;
+
+            // Price-level info is refreshed first, because the unit conversion below starts from
+            // the rate this call leaves on the line.
+            await item.UpdatePriceLevelInfo(true);
+
+            // The rate is converted only when the selected unit differs from the item's base unit.
+            // The unit manager scales it from the base unit into the selected one.
+            if (item.Model.Item.AdditionalInfo?.UnitOfMeasure?.Id != item.SelectedUnitOfMeasure?.Id)
+            {
+                var itemToUpdate = item;
+                var response = await _unitOfMeasureManager.RecalculateItemRate(item.Rate, item.Model.Item.AdditionalInfo?.UnitOfMeasure, item.SelectedUnitOfMeasure);
+                itemToUpdate.Rate = response.Rate;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs after the customer change is confirmed. It resets delivery, refreshes stock, then
+    /// reapplies the store's tax, drop-ship and default-action settings.
+    /// </summary>
+    protected override async Task OnCustomerShortChangedConfirmed(SaleOrderModel? order)
+    {
+        TrySetDeliveryLocation(null);
+        // Stock is refreshed using the current AllocationWarehouse, which is reassigned only at
+        // the end of this method. The figures are therefore based on the allocation warehouse as
+        // it was before that reassignment.
+        await UpdateAvailableQuantities();
+        RaisePropertyChanged(() => IgnoreCustomItemTaxCodes);
+
+        // A store-forced drop-ship mode overrides the current choice. Request-delivery is switched
+        // on only when drop-ship ends up on and the store forces it. It is never switched off
+        // here.
+        if (Warehouse?.ForceDropShipMode != null)
+        {
+            IsDropShip = Warehouse.ForceDropShipMode.Value;
+
+            if (IsDropShip && Warehouse.ForceRequestDelivery)
+                RequestDelivery = true;
+        }
+
+        // The store's tax item applies only when tax is supported. Otherwise, when the tax item
+        // must come only from the store, it is cleared rather than kept.
+        if (Warehouse?.TaxItem != null && SupportTax)
+            TaxItem = Warehouse.TaxItem;
+        else if (ShowTaxItemOnlyFromStoreOnPos)
+            TaxItem = null;
+
+        // Default-action settings and the pickup, delivery and walk-in flags are reset only for
+        // non-drop-ship orders. Drop-ship orders keep their current action.
+        if (!IsDropShip)
+        {
+            var companySettings = await _companySettingsProvider.Get();
+            // The store's own default-action settings win unless its setting says to read from the
+            // company operation settings. With no store, the company values are used.
+            var opSettingsForWarehouse = Warehouse != null
+                && Warehouse.DefaultActionTypeOnPointOfSale != DefaultActionTypeOnPointOfSale.ReadFromCompanyOperationSettings;
+
+            PointOfSaleSkipDefaultAction = opSettingsForWarehouse
+                ? Warehouse!.PointOfSaleSkipDefaultAction
+                : companySettings.PointOfSaleSkipDefaultAction;
+
+            DefaultActionTypeOnPointOfSale = opSettingsForWarehouse
+                ? Warehouse!.DefaultActionTypeOnPointOfSale
+                : companySettings.DefaultActionTypeOnPointOfSale;
+
+            // All three action flags are cleared before CheckActionAsync, so it starts from a
+            // clean state with the new defaults.
+            IsPickup = false;
+            IsDelivery = false;
+            IsWalkIn = false;
+            await CheckActionAsync();
+        }
+
+        // The allocation warehouse is taken from the store. It becomes null when there is no store
+        // or the store defines none, and it is then validated.
+        AllocationWarehouse = Warehouse?.AllocationWarehouse;
+
+        Validate(() => AllocationWarehouse);
+        ValidateInfoPanel();
+        await UpdateMirrorScreenName();
+    }
+}

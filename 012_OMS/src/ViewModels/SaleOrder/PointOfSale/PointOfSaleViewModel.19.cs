@@ -1,0 +1,793 @@
+#region
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Xml.Serialization;
+using AutoMapper;
+using DevExpress.Xpf.Grid;
+using MireDex.Client.Infrastructure.Commands;
+using MireDex.Client.ViewModels;
+using Newtonsoft.Json;
+using NodaTime;
+using OMS.Client.Data.Services.SaleOrder.PointOfSale.Interfaces;
+using OMS.Core.Base.Managers.ColumnSelector.Providers;
+using OMS.Core.Repositories.Signature;
+using OMS.Domain.Enums.CashRegisters;
+using OMS.Domain.Enums.Modifiers;
+using OMS.Domain.Enums.Orders;
+using OMS.Domain.Enums.QuickBooks;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Warehouses;
+using OMS.Measurements;
+using OMS.Models.Core.Base;
+using OMS.Models.Core.Base.Address;
+using OMS.Models.Core.Base.Names;
+using OMS.Models.Core.CashRegisters.NCR;
+using OMS.Models.Core.CashRegisters.OpenCashDrawer;
+using OMS.Models.Core.CashRegisters.SentToDisplay;
+using OMS.Models.Core.Orders.Misc;
+using OMS.Models.Core.Quantity;
+using OMS.Models.Core.Shared.Base;
+using OMS.Models.EmailTemplates;
+using OMS.Models.EmailTemplates.EmailTemplateBuilders;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Allocation;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.BlindCashCheckup;
+using OMS.Models.Shared.Common;
+using OMS.Models.Shared.Component;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.EcommerceSettings;
+using OMS.Models.Shared.Freight;
+using OMS.Models.Shared.GiftCards;
+using OMS.Models.Shared.GiftCards.HistoryTracking;
+using OMS.Models.Shared.IntegratedPayments;
+using OMS.Models.Shared.Item.MultipleStoresItemGrid;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.POSScanBarcodeThroughNewWindow;
+using OMS.Models.Shared.PrePack.Ratio;
+using OMS.Models.Shared.Quote;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.UserScreenSetting;
+using OMS.Modules.Core.Context.Shared;
+using OMS.Modules.Scanner.Enums;
+using OMS.Reports.DataSources.Orders;
+using OMS.Reports.PublishModels;
+using OMS.Resources;
+using OMS.Server.ApiResponse.Shared;
+using OMS.Shared.Common.Api;
+using OMS.Shared.Common.Discount.Data.Models;
+using OMS.Shared.Common.Discount.Data.Models.Involceable;
+using OMS.Shared.Common.Discount.Data.Models.Order;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.CarryOut;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.SaleInvoice;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.SaleQuote;
+using OMS.Shared.Common.Enums.Shipping;
+using OMS.Shared.Common.Extensions.SaleOrder;
+using OMS.Shared.Common.Helpers.Files;
+using OMS.Shared.Common.Helpers.Price;
+using OMS.Shared.Common.Helpers.Storage;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Calculations;
+using OMS.Shared.Common.Models.InventoryQuantity;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UnitOfMeasure.Models.UomCalculation;
+using OMS.UnitOfMeasure.Models.UomCalculation.Interface;
+using OMS.UserControls.CashRegister.NCR;
+using OMS.UserControls.Customer.AddEdit.Payment;
+using OMS.UserControls.Orders;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
+using OMS.UserControls.Orders.SaleQuote;
+using OMS.ViewModels.Core.Address;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Model;
+using OMS.ViewModels.Core.Common.Responses;
+using OMS.ViewModels.Core.Customer;
+using OMS.ViewModels.Core.Customer.StoreCredits;
+using OMS.ViewModels.Core.Customers;
+using OMS.ViewModels.Core.Discount;
+using OMS.ViewModels.Core.GiftCards;
+using OMS.ViewModels.Core.GiftCards.HistoryTracking.Models;
+using OMS.ViewModels.Core.Invoice.Models;
+using OMS.ViewModels.Core.Order;
+using OMS.ViewModels.Core.Order.Misc;
+using OMS.ViewModels.Core.Payments;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Models;
+using OMS.ViewModels.Core.PriceLevels;
+using OMS.ViewModels.Core.PurchaseOrder;
+using OMS.ViewModels.Core.Quantity.Commands;
+using OMS.ViewModels.Core.RecycleBin;
+using OMS.ViewModels.Core.SalesRep.History;
+using OMS.ViewModels.Core.Vendors;
+using OMS.ViewModels.Core.Warehouse;
+using OMS.ViewModels.Core.Warehouses;
+using OMS.ViewModels.Customer.AddEdit;
+using OMS.ViewModels.DropShip;
+using OMS.ViewModels.DropShip.Models;
+using OMS.ViewModels.EmailTemplate.Models;
+using OMS.ViewModels.Invoice.SaleInvoice;
+using OMS.ViewModels.Item.Injection;
+using OMS.ViewModels.Layout;
+using OMS.ViewModels.Layout.BlindCashCheckups.ViewModels;
+using OMS.ViewModels.Layout.ComponentBuilder.ViewModels;
+using OMS.ViewModels.Layout.Shipping.Models;
+using OMS.ViewModels.Orders;
+using OMS.ViewModels.Orders.Invalidate;
+using OMS.ViewModels.Quote.SaleOrderQuote;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
+using OMS.ViewModels.SaleOrder.PointOfSale.HalfCaseAllocation;
+using OMS.ViewModels.SaleOrder.PointOfSale.LoadOrders;
+using OMS.ViewModels.SaleOrder.ShipPackages.Models;
+using OMS.ViewModels.SaleReturn;
+using OMS.ViewModels.Setting.ComponentBuilder;
+using OMS.ViewModels.Setting.Preferences.Warehouse;
+using OMS.ViewModels.Shipping.Model;
+using OMS.ViewModels.Shipping.Models;
+using OMS.ViewModels.Shipping.Models.Temp;
+using OMS.ViewModels.Shipping.Rates;
+using OMS.ViewModels.Shipping.Shipping;
+using OMS.ViewModels.Shipping.Shipping.History;
+using OMS.ViewModels.Shipping.Shipping.RateProvider;
+using OMS.ViewModels.StoreTaxes;
+using OMS.ViewModels.Transfers.Replenish.History;
+using OMS.ViewModels.Validation;
+
+#endregion
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale {
+    public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>,
+                                                ISaleOrderViewModel,
+                                                IQuickSaveOrderViewModel,
+                                                ICustomerPaymentBasedViewModel {
+
+        #region Methods
+
+        #region SaleOrderItemActions 
+
+        private async Task AddItemDialog(AddItemDialogModel model) {
+            if (model.IsMisc) {
+                DialogControl<AddMiscItemDialogModel> dialogControl = new DialogControl<AddMiscItemDialogModel>(typeof(PosAddMiscItemDialog));
+                var miscItemResult = await dialogControl.ShowDialog(model.Name, "Misc Item");
+                if (miscItemResult?.Item != null) {
+                    var item = miscItemResult.Item;
+                    // Misc items are always added as a new line without the rate and qty popup.
+                    // The rate from the dialog is applied afterwards to the line SelectItem left
+                    // selected, and a missing rate becomes 0.
+                    await SelectItem(item, null, forceNewItem: true, skipRateAndQtyPopupPos: true, isMisc: true);
+                    SelectedOrderItem.Rate = miscItemResult.Rate ?? 0;
+                    // Records the barcode that was not found on the misc line.
+                    SelectedOrderItem.AddDescription(string.Format(Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
+                }
+            }
+            else {
+                await QuickAddItem(model);
+            }
+        }
+
+        private async Task AddSellingItem(SellingItemModel item) {
+            // Loads the full item in the context of the customer and the sale and allocation
+            // stores. A missing id is sent as 0.
+            SelectedItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel {
+                Ids = new List<long> { item.Id ?? 0 },
+                UomType = UnitOfMeasureBusinessObjectType.Item,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                AllocationWarehouseId = AllocationWarehouse?.Id,
+                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
+            });
+        }
+
+        /// <summary>
+        /// Applies the level only to the other selected lines, never to currentItem, and only after
+        /// the user confirms. A line without that level receives null.
+        /// </summary>
+        public void SetPriceLevel(PriceLevelType priceLevelType, PointOfSaleItemViewModel currentItem) {
+            var items = OrderItems.Where(x => x.Selected && !x.Equals(currentItem)).ToList();
+
+            if (items.Count <= 0)
+                return;
+
+            if (_messageDialog.Show(Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, MessageType.Question, MessageBoxButton.YesNo) !=
+                MessageBoxResult.Yes) {
+                return;
+            }
+
+            foreach (var item in items) {
+                PriceLevelRateViewModel priceLevelRate = item.PriceLevelRates
+                    ?.FirstOrDefault(x => x.PriceLevelType == priceLevelType);
+
+                item.SetPriceLevelRate(priceLevelRate);
+            }
+        }
+
+        public async Task UpdateCustomerBalance(bool loadFreePayments = false) {
+            // Applies only to unsaved POS orders, and only when the company includes sale returns
+            // in the total.
+            if (!Id.HasValue && _companySettingsProvider.Get().Result.POSIncludeSaleReturnToTotal && Type == SaleOrderType.PointOfSale) {
+                var result = await _customerService.GetCustomerBalanceForPos(SelectedCustomer?.Id);
+                ShowShippingPayment = result.IsOnlyGiftCardPaymentRequired;
+                if (ShowShippingPayment) {
+                    PaymentViewModel.CustomersMoneyForPayment = result.Total;
+                    EditablePaymentViewModel giftCardPayment = null;
+                    // With no payments yet, a fresh gift card payment is built. It is not added to
+                    // PaymentViewModel here.
+                    if (PaymentViewModel.Payments.Count == 0) {
+                        Payments payments = new Payments();
+                        giftCardPayment = payments.GetPayment(PaymentMethodType.GiftCard);
+                    }
+                    else {
+                        // If several gift card payments exist, the last one is used.
+                        foreach (var payment in PaymentViewModel.Payments) {
+                            if ((PaymentMethodType)payment.PaymentMethodId == PaymentMethodType.GiftCard) {
+                                giftCardPayment = payment;
+                            }
+                        }
+
+                        if (giftCardPayment is not null) {
+                            // Gift card payments are locked while free payments load. The amount
+                            // is overwritten only by a positive balance.
+                            giftCardPayment.IsEnabled = !loadFreePayments;
+                            if (result.Total > 0) {
+                                giftCardPayment.Amount = result.Total;
+                                RefreshCanAddPayment();
+                            }
+                        }
+                    }
+
+                    // When loading free payments, a zero balance removes the gift card payment,
+                    // and AddedPayments is cleared either way.
+                    if (loadFreePayments && giftCardPayment is not null) {
+                        if (result.Total == 0) {
+                            PaymentViewModel.RemovePayment(giftCardPayment);
+                        }
+                        PaymentViewModel.AddedPayments.Clear();
+                    }
+
+                    OnTaxItemPropertyChanged();
+                    RefreshSignatures();
+                    IsAllowUpdate = true;
+
+                    // Payments already entered against a zero balance raise an error. Answering No
+                    // unlocks payment on the selected lines. The method returns before
+                    // EnableRequiredPaymentMethods is updated.
+                    if (this.PaymentViewModel.TotalPayments > 0 && result.Total == 0) {
+
+                        var dlgResult = await _messageDialog.ShowAsync(
+                            Dictionary.m_CanNotReturnMoneyBecausePaymentMoreThanCustomerBalance,
+                            MessageType.Error,
+                            MessageBoxButton.YesNo);
+
+                        IsAllowUpdate = false;
+
+                        if (dlgResult == MessageBoxResult.No) {
+                            foreach (var item in OrderItems.Where(f => f.Selected).ToList()) {
+                                SetPaymentLock(item, false);
+                            }
+                        }
+
+                        return;
+                    }
+
+                    EnableRequiredPaymentMethods = result.Total > 0;
+                }
+                else {
+                    ShowShippingPayment = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The customer's tax item is taken only when tax is supported, but tax codes are refreshed
+        /// on every line regardless.
+        /// </summary>
+        public void UpdateTaxByCustomer() {
+            if (CurrentCustomer?.AdditionalInfo?.TaxItem != null && SupportTax) {
+                TaxItem = CurrentCustomer?.AdditionalInfo?.TaxItem;
+            }
+
+            var orderItems = OrderItems.ToList();
+            foreach (var orderItem in orderItems) {
+                orderItem.SetTaxCode();
+            }
+        }
+
+        public void RecalculateWriteOffForItems() {
+        }
+
+        public void WriteOffPaymentChanged() {
+        }
+
+        /// <summary>
+        /// Writes the fields directly, so the SelectedCustomer setter does not run, and the
+        /// customer counts as saved.
+        /// </summary>
+        public void SetSelectedCustomer(CustomerShortDto customer) {
+            _selectedCustomer = customer;
+            _savedCustomer = customer;
+        }
+
+        #endregion
+
+        #region Order actions
+
+        public async Task SelectItem(SellingItemModel value, IList<SaveGiftCardResultModel> giftCards = null,
+            bool forceNewItem = false, bool skipRateAndQtyPopupPos = false, decimal? qty = null, bool skipFocusLogic = false, bool isBulkAdd = false, bool isMisc = false) {
+            // Only open orders and SubmittedPop accept new items.
+            if (Model.Status.IsOpen() == false && Model.Status != SaleOrderStatus.SubmittedPop) {
+                _messageDialog.Show(Dictionary.CannotAddAnyItemToProcessedPos, MessageType.Information);
+                return;
+            }
+
+            if (value == null) {
+                return;
+            }
+
+            if (value?.Locked == true) {
+                return;
+            }
+
+            if (ReturnWarehouse != null && Warehouse != null && TaxItem?.Id != Warehouse?.TaxItem?.Id) {
+                //changing Stores in return process when first item is allready scanned is not allowed
+                _messageDialog.Show(string.Format(Dictionary.m_POSDifferentSaleAndReturnStoreMessage, ReturnWarehouse.Name, Warehouse?.Name), MessageType.Warning);
+                ReturnWarehouse = null;
+            }
+
+            // Gift card lines are priced at the average refill amount, so cards of 20 and 40 give
+            // a rate of 30. This is null when no gift cards are passed.
+            var amount = giftCards?.Average(x => x.RefillAmount ?? 0);
+
+            // Qty precedence is the explicit qty, then the number of gift cards, then the
+            // multiplicator, then 1. In return mode the sign flips, so a multiplicator of 3 adds
+            // -3.
+            decimal currentQty = qty ?? giftCards?.Count ?? ItemQtyMultiplicator ?? 1m;
+            decimal defaultValue = IsReturn ? -currentQty : currentQty;
+
+            var companySettings = await _companySettingsProvider.Get();
+            // Picks the most recent line for the same item that is not back-ordered and has the
+            // same sign as the current mode, so a return scan only merges into a negative line.
+            // Gift card lines match only when their rate equals the average refill amount.
+            PointOfSaleItemViewModel existingItem = OrderItems.LastOrDefault(x => x.ShortModel?.Id == value.Id &&
+                                                                         x.AllocationType != AllocationType.BackOrder &&
+                                                                         (IsReturn
+                                                                             ? x.Ordered < 0
+                                                                             : x.Ordered > 0) &&
+                                                                         (x.SaleOrderItemModel.GiftCards != null && x.SaleOrderItemModel.GiftCards.Any()
+                                                                             ? x.Rate == amount
+                                                                             : true));
+
+            // A new line is forced when the item always makes new lines, when the company does not
+            // increase qty on repeat scans, when nothing matched, or while NextItemShouldIncrease
+            // is false. Gift cards follow their own setting and only merge into a matching line.
+            bool forceNewItemValue = forceNewItem;
+            if (forceNewItem == false) {
+                if (giftCards == null || !giftCards.Any()) {
+                    forceNewItemValue = value.AlwaysMakeNewOnPointOfSale || companySettings.POSIncreaseQTYForSameItemsAfterSearchOrScan == false ||
+                                        existingItem == null || (NextItemShouldIncrease == false);
+                }
+                else {
+                    forceNewItemValue = companySettings.GiftCardIncreaseQtyOnScan == false || existingItem == null;
+                }
+            }
+
+            // A merge adds RuleQty when the item has one, otherwise the scanned qty. The line is
+            // then moved to the end so the next LastOrDefault lookup finds it again.
+            if (forceNewItemValue == false) {
+                if (existingItem.Ordered == null) {
+                    existingItem.Ordered = value.RuleQty ?? defaultValue;
+                }
+                else {
+                    existingItem.Ordered += value.RuleQty ?? defaultValue;
+                }
+
+                var index = OrderItems.IndexOf(existingItem);
+                if (index != OrderItems.Count - 1) {
+                    OrderItems.Move(index, OrderItems.Count - 1);
+                }
+            }
+            else {
+                // A kit expands into one line per component. A component whose SetItem fails gets
+                // the default qty but is never added to OrderItems. After the loop existingItem is
+                // the last component, so the gift card and freight steps below act on it.
+                if (value.Type == ItemType.PartsKit) {
+                    var items = await _itemService.LoadGroupSellingItems((long)value.Id, SelectedCustomer?.Id, Warehouse?.Id);
+                    foreach (SellingItemModel model in items) {
+                        existingItem = AddNewEmptyOrderItem(false);
+                        if (!await existingItem.SetItem(model, skipRateAndQtyPopupPos, value.RuleQty)) {
+                            existingItem.Ordered = defaultValue;
+                        }
+                        else {
+                            OrderItems.Add(existingItem);
+                        }
+                    }
+                }
+                else {
+                    existingItem = AddNewEmptyOrderItem(false);
+                    bool itemSet = await existingItem.SetItem(value, skipRateAndQtyPopupPos, value.RuleQty);
+                    // This is set after the first new line, so a later scan of the same item may
+                    // merge into it. It is set even when SetItem fails.
+                    if (!NextItemShouldIncrease) {
+                        NextItemShouldIncrease = true;
+                    }
+
+                    // A failed SetItem leaves the line out of OrderItems and returns before
+                    // totals, selection and focus are refreshed.
+                    if (!itemSet) {
+                        existingItem.Ordered = defaultValue;
+                        return;
+                    }
+                    else {
+                        // An explicit qty overrides whatever SetItem assigned, including RuleQty.
+                        if (qty.HasValue) {
+                            existingItem.Ordered = qty.Value;
+                        }
+                    }
+                    
+                    existingItem.SaleOrderItemModel.NotFoundReplacedToMisc = isMisc;
+                    OrderItems.Add(existingItem);
+                }
+
+                // UOM and line discounts are checked only when lines are added. A merge changes
+                // qty only.
+                CheckUom();
+                CheckOrderItemsDiscounts();
+            }
+
+            if (giftCards?.Count > 0) {
+                existingItem.Rate = amount;
+                // One description line per card, marking reopened cards as refills. Any existing
+                // primary description is kept as the first line.
+                var itemDescriptions = giftCards
+                    .Select(x => $"Gift Card {(x.IsReopen ? "[Refill]" : string.Empty)} #{x.GiftCard.Number}")
+                    .ToList();
+
+                if (!string.IsNullOrWhiteSpace(existingItem.PrimaryDescription?.Text)) {
+                    itemDescriptions.Insert(0, existingItem.PrimaryDescription.Text);
+                }
+
+                existingItem.AddDescription(string.Join(Environment.NewLine, itemDescriptions));
+            }
+
+            // A freight item on an order that is not walk-in, delivery or pickup is switched to
+            // shipping, but only for a named (non-anonymous) customer.
+            if(value.AdditionalInfo?.IsFreightItem == true && !IsWalkIn && !IsDelivery && !IsPickup) {
+                if(SelectedCustomer?.IsAnonymous == false) {
+                    existingItem.ActionType = PointOfSaleProcessingActionType.ShipOrder;
+                }
+            }
+
+            CheckFreightItem(); // this should be made after UOM is assigned to item
+            // On a merge the new cards are appended to the ones already on the line. Otherwise the
+            // list is replaced, possibly with null, and SaleGiftCardOrderItem follows whether any
+            // cards remain.
+            if (existingItem!.SaleOrderItemModel.GiftCards?.Count > 0) {
+                existingItem.SaleOrderItemModel.GiftCards = existingItem.SaleOrderItemModel.GiftCards.Concat(giftCards).ToList();
+            }
+            else {
+                existingItem.SaleOrderItemModel.GiftCards = giftCards;
+            }
+            existingItem.SaleGiftCardOrderItem = existingItem.SaleOrderItemModel.GiftCards?.Count > 0;
+           
+            PaymentPanel.RaiseCanExecuteChanged();
+            ItemsSearch = string.Empty;
+            SelectedItem = null;
+
+            // Bulk adds skip the per-item total, payment and selection refresh.
+            if (!isBulkAdd) {
+                CalculateTotalAmount();
+                RefreshCanAddPayment();
+
+                // Assigning the same instance again would not count as a change, so the selection
+                // is cleared first.
+                if (SelectedOrderItem == existingItem) {
+                    SelectedOrderItem = null;
+
+                    // Allow UI time to update after removing selection
+                    await Task.Delay(100);
+                }
+
+                // Update selection to newly added item
+                SelectedOrderItem = existingItem;
+
+                // Raised explicitly so bindings refresh even when the selected item did not
+                // change.
+                RaisePropertyChanged(nameof(SelectedOrderItem));
+
+            }
+
+            if (!skipFocusLogic) {
+                ResetFocus(true);
+            }
+
+            RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// The order is closed only after a successful save, and the busy state is cleared either
+        /// way.
+        /// </summary>
+        public async Task<bool> QuickSave() {
+            Wait(true);
+            var result = await Save();
+            if (result.Success) {
+                await QuickClose(result.Data.Model);
+            }
+            Wait(false);
+            return result.Success != false;
+        }
+
+        /// <summary>
+        /// Inside a POS container the busy state is shown by the parent.
+        /// </summary>
+        public override void Wait(bool state) {
+            if (PosParentViewModel != null) {
+                PosParentViewModel.Wait(state);
+            }
+            else {
+                base.Wait(state);
+            }
+        }
+
+        /// <summary>
+        /// The void runs first, while Model still holds the order being replaced.
+        /// </summary>
+        public async Task Reset(bool skipNewModel, bool needVoid = false) {
+            if (needVoid) {
+                await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id ?? 0, Action = ActionType.Void, Reason = "New Order from POS was created" });
+            }
+
+            var settings = await _companySettingsProvider.Get();
+
+            // Payments and items are cleared before the customer changes, so the recalculation it
+            // triggers sees an empty order.
+            PaymentPanel.PaymentViewModel.Reset();
+            OrderItems.Clear();
+
+            RefreshBarcodeCancellationTokenSource();
+
+            await CloseCustomer(false);
+
+            ClearNotes();
+            if (!skipNewModel) {
+                Id = null;
+                Number = null;
+            }
+
+            _savedCustomer = null;
+            Customers = new ObservableRangeCollection<CustomerShortDto>();
+            SelectedCustomer = null;
+            ClearCustomerSearchQuery();
+            ClearItemSearchQuery();
+
+            // this will force recalculation by changing customer
+            CustomerShortDto newCustomer = await _customerService.GetFirstAnonymousCustomer();
+            await ChangeSelectedCustomer(newCustomer, false, true);
+            CurrentCustomer = newCustomer;
+
+            ResetFocus(false);
+
+            // Keeping the model is only honoured when it already has a number; otherwise a new
+            // empty order is loaded.
+            if (skipNewModel && string.IsNullOrEmpty(this.Number)) {
+                skipNewModel = false;
+            }
+
+            Model = skipNewModel
+                ? Model
+                : await _saleOrderService.GetNewEmptyOrderInfo(SaleOrderType.PointOfSale);
+            Model.ShipmentDate ??= new OrderDateModel();
+            OnAccountMode = false;
+
+            // A default tax item is applied only when none is set, so a tax item from the previous
+            // sale carries over.
+            if (TaxItem == null && settings.SupportTax) {
+                TaxItem = settings.DefaultTaxItem;
+            }
+
+            SalesOrderDate = DateTime.Now;
+            // The ship date equals the order date when configured, otherwise it is the next day.
+            ShipmentDate.Date = settings.POSShipDateEqualOrderDate ? SalesOrderDate : DateTime.Now.AddDays(1);
+            ItemsSearch = null;
+            CanSaveWithoutPayment = settings.ProcessPOSWithoutPayment;
+            NotNeedSalesRep = !settings.EmptyRequiredSalesRepOnPOS;
+            LinkItemDescriptionToCustomer = settings.LinkItemDescriptionToCustomer;
+            CompanySettingsAllocationType = settings.DefaultAllocationType;
+            CompanyRequiresCustomerPo = settings.SaleOrderCustomerPoRequired;
+            SupportTax = settings.SupportTax;
+            DontAutomaticallyAllocateFromStorageLocation = settings.DontAutomaticallyAllocateFromStorageLocation;
+            SupportConsignment = settings.CustomerConsignment;
+            SupportDropShip = settings.DropShip && settings.SupportDropshipOnPos;
+            DoNotRecalculateQtyAfterUnitPerCaseUpdated = settings.SaleOrderShipOrderDoNotRecalculateQtyAfterUnitPerCaseUpdated;
+            AllowAddDiscountWithAdminOverride = settings.SOAllowAddDiscountWithAdminOverride;
+            // A store with its own default POS action overrides both company action settings.
+            if (Warehouse != null && Warehouse.DefaultActionTypeOnPointOfSale != PointOfSaleProcessingActionType.None) {
+                PointOfSaleSkipDefaultAction = Warehouse.PointOfSaleSkipDefaultAction;
+                DefaultActionTypeOnPointOfSale = Warehouse.DefaultActionTypeOnPointOfSale;
+            }
+            else {
+                PointOfSaleSkipDefaultAction = settings.PointOfSaleSkipDefaultAction;
+                DefaultActionTypeOnPointOfSale = settings.DefaultActionTypeOnPointOfSale;
+            }
+
+            ExcludeWarehouseTypeStores = !settings.ShowWarehouseTypeStoreInStoreDropdown;
+            ExcludeSalesTypeInAllocationStores = !settings.ShowSalesTypeStoreInAllocationStoreDropdown;
+            DiscountCampaign = null;
+            DiscountCampaignSkipped = false;
+            IsDropShip = false;
+            IsCreatePoRequest = false;
+            IsPickup = false;
+            IsDelivery = false;
+            IsWalkIn = false;
+            HasUom = false;
+            HasOrderItemsDiscounts = false;
+            ShowTax = settings.SupportTax;
+
+            // Forced drop-ship mode takes precedence, and the default action check runs only when
+            // it is not skipped.
+            if (settings.ForceSaleOrderDropshipMode) {
+                IsDropShip = settings.ForceSaleOrderDropshipMode;
+            }
+            else if (!PointOfSaleSkipDefaultAction) {
+                await CheckActionAsync();
+            }
+
+            // The warehouse is loaded only when missing; otherwise its info is refreshed. The
+            // customer is set again afterwards, once the warehouse is settled.
+            if (Warehouse == null) {
+                Warehouse = await _warehouseService.GetDefaultByUser();
+            }
+            else {
+                await UpdateWarehouseInfo();
+            }
+
+            await SetCustomer(newCustomer, false);
+
+            IsAllowUpdate = true;
+            PosParentViewModel.CanOpenKiosk = true;
+            // Return mode is cleared last, after the customer and warehouse steps above.
+            IsReturn = false;
+
+            ColumnSelector.Refresh();
+            _shippingAddressHasChanges = false;
+            PosParentViewModel?.KioskViewModel?.Reset();
+        }
+
+        public void RecalculateDiscount() {
+            //if discount amount not empty and user open Edit PO like Delivery or Pickup
+            //if we executed DiscountCommand CalculateTotalAmount will call DiscountCommand in method and it is wrong recalculating
+            //that's  why execute it direct (it's faster at the same time)
+            if (DiscountRate != null) {
+                // Only a rate-based discount is recomputed, from the current SubTotal. With no
+                // rate, DiscountAmount is left as it is.
+                var result = _discountManager.ApplyDiscount(new ApplyDiscountModel {
+                    Rate = DiscountRate.Value,
+                    OriginalAmount = SubTotal
+                });
+                DiscountAmount = result.DiscountAmount;
+            }
+        }
+
+        public void SetSelectedItemByIndex(int index) {
+            // An out-of-range index leaves the selection unchanged.
+            if (index < 0 || OrderItems.Count <= index) {
+                return;
+            }
+
+            SelectedOrderItem = OrderItems[index];
+        }
+
+        /// <summary>
+        /// Both focus targets are cleared first so a new SetFocusModel triggers focus even on the
+        /// same field. The customer field is used only when not skipped; otherwise item search
+        /// always gets focus.
+        /// </summary>
+        public void ResetFocus(bool skipCustomer = false) {
+            IsSelectCustomerFieldFocused = null;
+            ScanItemFocusModel = null;
+
+            if (FocusCustomerByDefaultOnPOS && !skipCustomer) {
+                IsSelectCustomerFieldFocused = new SetFocusModel {
+                    Focus = true
+                };
+            }
+            else if (FocusItemSearchByDefaultOnPOS) {
+                ScanItemFocusModel = new SetFocusModel {
+                    Focus = true
+                };
+            }
+            else {
+                ScanItemFocusModel = new SetFocusModel {
+                    Focus = true
+                };
+            }
+        }
+
+        /// <summary>
+        /// Passes without a check outside return mode or while Total does not exceed payments.
+        /// Otherwise an admin must verify the ReturnMoreThanReceipt role, and only an explicit
+        /// false refusal blocks.
+        /// </summary>
+        public bool CanReturnMoreThanReceipt() {
+            if (!IsReturn || Total <= PaymentPanel.PaymentViewModel.TotalPayments) {
+                return true;
+            }
+
+            ViewParams["Permissions"] = new UserRoles[] {
+                UserRoles.ReturnMoreThanReceipt
+            };
+            var result = _navigationExplorer.ShowAdminVerificationDialog();
+            Wait(false);
+            if (result.Result != null) {
+                if (result.Result == false) {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        public async Task<bool> CreatePickOrder(IList<OrderPrintDialogTypes> createTypes, IList<OrderPrintDialogTypes> printTypes) {
+            // Pick lines are those allocated from stock that are not already build-to-pick items.
+            var selectedItem = OrderItems.Where(x => x.BuildToPickItem is null && x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AllocateFromStock).ToList();
+
+            // The server call is made only when PickAndHold is requested; otherwise a failed
+            // result is used, so the method returns false.
+            var result = (createTypes.Any(x => x == OrderPrintDialogTypes.PickAndHold)) ? await _saleOrderService.CreatePickOrder(Model.Id ?? 0,
+                selectedItem.Select(x => x.Model.Id ?? 0).ToList(),
+                Model.EmailTrackerUID) : new OperationResult<TrackOrderPickResult> {
+                Success = false
+            };
+            bool orderContainsDropship = selectedItem.Any(x => x.DropShipItem is not null);
+            bool canCreatePickOrder = CanCreatePickOrder(selectedItem.Select(x => x.Model).ToList());
+
+            // Barcode handling and printing require company barcodes, at least one drop-ship line
+            // among the pick lines, and a pickable line.
+            if (CompanyHasBarcodeForOrders && orderContainsDropship && canCreatePickOrder) {
+                var barcodeTasks = new Dictionary<string, Task<DataStreamResult>>();
+
+                if (result.Success && result.Data.BarcodeInformation != null) {
+                    Model.EmailTrackerUID = result.Data.EmailTrackerUID;
+                    Model.OrderStatusTypeName = result.Data.SaleOrderStatusTypeName;
+                    _initialPosState.UpdateFromSource?.Invoke();
+                }
+
+                if (createTypes.Any(x => x == OrderPrintDialogTypes.PrintPickTicket)) {
+                    // Printing for the create request is not awaited. The print request below is
+                    // awaited, and both share barcodeTasks.
+                    var _ = PrintPickTicketsStarted(selectedItem, barcodeTasks);
+                }
+
+                if (printTypes.Any(x => x == OrderPrintDialogTypes.PrintPickTicket)) {
+                    await PrintPickTicketsStarted(selectedItem, barcodeTasks);
+                }
+            }
+
+            return result.Success;
+        }
+
+        public bool CanCreatePickOrder(IList<SaleOrderItemModel> orderItems) {
+            // True when any line is allocated from stock or shipped; an empty list gives false.
+            if (orderItems.Any(x => x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AllocateFromStock
+                 || x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.ShipOrder)) {
+                return true;
+            }
+
+            return false;
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

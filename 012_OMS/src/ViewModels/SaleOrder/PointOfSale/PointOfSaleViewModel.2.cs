@@ -1,0 +1,991 @@
+using OMS.Client.Core.Models;
+using OMS.Client.Data.Filters;
+using OMS.Client.Data.Providers.Dictionary.Interfaces;
+using OMS.Client.Data.Providers.Dictionary.TaxItem.Interfaces;
+using OMS.Client.Data.Providers.Interfaces;
+using OMS.Controls.Common;
+using OMS.Controls.Dialog;
+using OMS.Controls.Input;
+using OMS.Core.Base;
+using OMS.Core.Base.Enums;
+using OMS.Core.Core;
+using OMS.Core.Enums;
+using OMS.Core.Interfaces;
+using OMS.Core.Interfaces.NavigationTransaction;
+using OMS.Core.Remote.Dictionaries.TruckType;
+using OMS.Core.Remote.SalesRepresentative;
+using OMS.Domain.Enums.SaleOrder;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Core;
+using OMS.Domain.Models.Customer.CompanyContact;
+using OMS.Domain.Models.Customer.ContactCards;
+using OMS.Domain.Models.Customer.CustomerCompany;
+using OMS.Domain.Models.Export.bases;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.LinkedSaleOrder;
+using OMS.Domain.Models.LinkedSaleOrder.Models;
+using OMS.Domain.Models.Order.Order.Models;
+using OMS.Domain.Models.SaleOrder.PointOfSale;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.ShippingAddresses;
+using OMS.Domain.Models.Taxes;
+using OMS.Models;
+using OMS.Models.Shared.Accounting.Appointments;
+using OMS.Models.Shared.Auth.Constants;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Base.Filter.Interfaces;
+using OMS.Models.Shared.CashRegister.CashTransactions;
+using OMS.Models.Shared.CashRegister.CashTransactions.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.ContactCards;
+using OMS.Models.Shared.Customer.CreditCards;
+using OMS.Models.Shared.Customer.CustomerCompany;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.Adyen;
+using OMS.Models.Shared.Enums.Converter;
+using OMS.Models.Shared.Enums.Dictionaries;
+using OMS.Models.Shared.Enums.EComerce;
+using OMS.Models.Shared.Enums.Payments.PointOfSale;
+using OMS.Models.Shared.Enums.PickTicket;
+using OMS.Models.Shared.Enums.SaleOrder;
+using OMS.Models.Shared.Enums.UnitOfMeasure;
+using OMS.Models.Shared.Filter.Customer;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Filter.SaleOrder;
+using OMS.Models.Shared.Importing;
+using OMS.Models.Shared.Importing.Settings;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.TaxGroup;
+using OMS.Models.Shared.PagingResult;
+using OMS.Models.Shared.Payments.PointOfSale;
+using OMS.Models.Shared.Products;
+using OMS.Models.Shared.Promotion;
+using OMS.Models.Shared.Quoting.Interfaces;
+using OMS.Models.Shared.Requests;
+using OMS.Models.Shared.Taxes;
+using OMS.Models.Shared.User;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Taxes;
+using OMS.Models.User;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Accounting;
+using OMS.Remote.Services.Auth;
+using OMS.Remote.Services.Base;
+using OMS.Remote.Services.CashRegister;
+using OMS.Remote.Services.Company;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Labels;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Pagination;
+using OMS.Remote.Services.PickTicket;
+using OMS.Remote.Services.Promotion;
+using OMS.Remote.Services.SaleOrder;
+using OMS.Remote.Services.SalesRepresentative;
+using OMS.Remote.Services.Tax;
+using OMS.Remote.Services.Tax.Interfaces;
+using OMS.Remote.Services.Taxes;
+using OMS.Remote.Services.UnitOfMeasure;
+using OMS.Remote.Services.UnitOfMeasure.Models;
+using OMS.Remote.Services.UnitOfMeasure.Services;
+using OMS.Remote.Services.User;
+using OMS.Remote.Services.UserManagment;
+using OMS.Remote.Services.Warehouses;
+using OMS.Remote.Services.Warehouses.Router;
+using OMS.Resources;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Customers;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Dto.Import;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Authentication;
+using OMS.Shared.Common.Enums.Customer;
+using OMS.Shared.Common.Enums.Dictionaries;
+using OMS.Shared.Common.Enums.PointOfSale;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Importing.Presenters.ExportPresenters.Report.Order.PointOfSale;
+using OMS.Shared.Common.Jobs.SendReport;
+using OMS.Shared.Common.Jobs.UploadAttachments;
+using OMS.Shared.Common.OmsDateTime;
+using OMS.Shared.Common.Payments;
+using OMS.Shared.Common.Payments.PointOfSale;
+using OMS.Shared.Common.Payments.PointOfSale.PayByCash;
+using OMS.Shared.Common.Payments.PointOfSale.PayByCreditCard;
+using OMS.Shared.Common.Payments.PointOfSale.PayByCustomerAccount;
+using OMS.Shared.Common.Quoting;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UnitOfMeasures;
+using OMS.UnitOfMeasures.Interfaces;
+using OMS.UnitOfMeasures.Services.PluralForm.Interfaces;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
+using OMS.Utils;
+using OMS.Validators.Core.Interfaces;
+using OMS.View;
+using OMS.View.Core.AssignCustomer;
+using OMS.View.Core.AssignCustomer.Interfaces;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Dialog.SelectQuickOrderCustomer;
+using OMS.ViewModels.Base;
+using OMS.ViewModels.Contracts.Customer.Company;
+using OMS.ViewModels.Contracts.Dictionaries.SalesRepresentative;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.BQuoting;
+using OMS.ViewModels.Core.Base.Extensions;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Customer;
+using OMS.ViewModels.Core.Customer.ContactCards;
+using OMS.ViewModels.Core.Data;
+using OMS.ViewModels.Core.Dictionaries;
+using OMS.ViewModels.Core.Dictionaries.SalesRepresentitive;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Floors;
+using OMS.ViewModels.Core.Formatters.ExportFormatter.Pdf;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Item;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.SalesOrderStatuses;
+using OMS.ViewModels.Core.Warehouse;
+using OMS.ViewModels.Enums;
+using OMS.ViewModels.Exceptions.CashRegister.CashSlide;
+using OMS.ViewModels.Factories;
+using OMS.ViewModels.Interfaces;
+using OMS.ViewModels.Interfaces.Customer.Points;
+using OMS.ViewModels.Interfaces.Order;
+using OMS.ViewModels.Interfaces.Shipment;
+using OMS.ViewModels.Interfaces.User;
+using OMS.ViewModels.Mappers;
+using OMS.ViewModels.Mappers.Order;
+using OMS.ViewModels.Mappers.SaleOrder;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.EmailReceipt.Interfaces;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
+using OMS.ViewModels.SaleOrder.PointOfSale.EmailTemplate;
+using OMS.ViewModels.SaleOrder.PointOfSale.EmailTemplate.Models;
+using OMS.ViewModels.SaleOrder.PointOfSale.Factory;
+using OMS.ViewModels.SaleOrder.PointOfSale.Mappers;
+using OMS.ViewModels.SaleOrder.PointOfSale.NoteBook;
+using OMS.ViewModels.SaleOrder.PointOfSale.Root.Interfaces;
+using OMS.ViewModels.SaleOrder.SaleQuote;
+using OMS.ViewModels.User.WarehouseProfile.Models;
+using OMS.ViewModels.ViewModels.User.Pos;
+using OMS.ViewModels.Warehouse;
+using OMS.Warehouses;
+using OMS.Warehouses.Interfaces;
+using ZXing;
+using Color = System.Drawing.Color;
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale;
+
+public partial class PointOfSaleViewModel
+    : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
+{
+
+    public void SetCreatePoRequest(bool value)
+    {
+        _isCreatePoRequest = value;
+        RaisePropertyChanged(() => IsCreatePoRequest);
+    }
+
+    public void SetDelivery(long? itemId)
+    {
+        if (itemId != null)
+        {
+            var orderItem = OrderItems.FirstOrDefault(x => x.ShortModel?.Id == itemId);
+            if (orderItem != null)
+                orderItem.ActionType = PointOfSaleProcessingActionType.InProcess;
+        }
+    }
+
+    private async Task OpenCustomerEditDialog()
+    {
+        await OpenCustomerEditDialogInternal();
+    }
+
+    private bool CanOpenCustomerEditDialog()
+    {
+        return CurrentCustomer != null && !CurrentCustomer.IsAnonymous;
+    }
+
+    private async Task OpenCustomerEditDialogInternal(bool openOnNotesTab = false)
+    {
+        var DialogControl = new DialogControl(typeof(EditCustomerControl));
+        var item = SelectedCustomer;
+
+
+        // The dialog work runs inside a Task passed to Execute; its async lambda makes it a
+        // fire-and-forget void delegate, so Execute only sees it start, not finish, and exceptions
+        // inside are not observed through that Task.
+        await Execute(new Task(async () =>
+        {
+            var customerModel = await TransactionResolver.Resolve<ICustomerTransaction>(item, (customerModel, token) =>
+                customerModel != null ? _customerService.LoadById(customerModel.Id.Value, token: token) : null);
+
+            DialogControl.ViewParams["OpenOnNotesTab"] = openOnNotesTab;
+            DialogControl.ViewParams["CurrentPointOfSale"] = new EditCustomerPosParametersModel
+            {
+                CurrentItemViewModel = SelectedOrderItem, UnitOfMeasureCacheItems = UnitOfMeasureCacheItems,
+                OrderId = !OrderLine.IsEmptyModel ? OrderLine.Order.Id : null,
+                OrderItem = OrderLine,
+                OrderProcess = _orderLineProcess
+            };
+
+            DialogControl.ViewParams["TransactionGuid"] = TransactionGuid;
+
+            DialogControl.DisableControlOnly = false;
+            var resultSaveSuccessfully = false;
+            var message = "";
+            if (customerModel != null)
+            {
+                _logger.Debug("OpenCustomerEdit ShowDialog");
+
+                var result = await DialogControl.ShowDialog(customerModel, customerModel.Name);
+
+                // A Func result means the dialog asks the caller to run a closing check; the loop
+                // runs it and reopens the dialog until it returns a plain value, so the same
+                // DialogControl and customer model are shown again each round.
+                while (result is Func<IDialogClosingService, Task<bool>> func)
+                {
+                    var cancelClose = false;
+                    var closingService = new DialogClosingService { PreventDefaultClosing = () => cancelClose = true };
+                    // A false answer from the closing check ends the whole flow with no save
+                    // message and no list update.
+                    if (!await func(closingService))
+                    {
+                        return;
+                    }
+
+                    // PreventDefaultClosing sets cancelClose through the closure, so the check
+                    // must be read after awaiting func; either way the flow stops here rather than
+                    // reopening.
+                    if (cancelClose)
+                    {
+                        return;
+                    }
+
+                    result = await DialogControl.ShowDialog(customerModel, customerModel.Name);
+                }
+
+                // Null means the dialog was closed without a result; the cast to bool below would
+                // throw on null, so this return also guards it.
+                if (result == null)
+                {
+                    return;
+                }
+
+                // Any non-null, non-Func result is cast to bool; a result of another type throws
+                // InvalidCastException here.
+                resultSaveSuccessfully = (bool)result == true;
+                message = Constants.MESSAGE_CUSTOMER_SAVE_SUCCESSFULLY;
+            }
+            else
+            {
+                _logger.Debug("OpenCustomerEdit ShowDialog");
+
+                var result = await DialogControl.ShowDialog(null, customerModel?.Name);
+
+                while (result is Func<IDialogClosingService, Task<bool>> func)
+                {
+                    var cancelClose = false;
+                    var closingService = new DialogClosingService { PreventDefaultClosing = () => cancelClose = true };
+                    if (!await func(closingService))
+                    {
+                        return;
+                    }
+
+                    if (cancelClose)
+                    {
+                        return;
+                    }
+
+                    result = await DialogControl.ShowDialog(null, customerModel?.Name);
+                }
+
+                if (result == null)
+                {
+                    return;
+                }
+
+                resultSaveSuccessfully = (bool)result == true;
+                if (resultSaveSuccessfully)
+                {
+                    message = Constants.MESSAGE_NEW_CUSTOMER_SAVED_SUCCESSFULLY;
+                    try
+                    {
+                        var responseResult =
+                            DialogControl.GetOutputResult<CustomerMainModel>();
+
+                        if (responseResult != null)
+                        {
+                            // The new customer is appended to a copy of Customers so the bound
+                            // collection is swapped in one assignment on the UI thread instead of
+                            // being mutated off it.
+                            var allCustomers =
+                                new ObservableRangeCollection<CustomerShortDto>(Customers) {
+                                    (CustomerShortDto) responseResult
+                                };
+
+                            // The call is not awaited, so the task ends before Customers and
+                            // SelectedCustomer are set; code placed after this block cannot rely
+                            // on the new selection.
+                            Device.InvokeOnMainThreadAsync(() =>
+                            {
+                                Customers = allCustomers;
+                                SelectedCustomer = (CustomerShortDto) responseResult;
+                            });
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.LogExceptions(e);
+                    }
+                }
+            }
+        }));
+    }
+
+    private async Task SetPopularItem(ShortAddSaleOrderItemModel popularItem)
+    {
+        // SelectItem must finish first because it sets SelectedOrderItem, which the next two lines
+        // then change.
+        await SelectItem(popularItem.Item);
+        // The unit of measure is set before Ordered so the quantity is kept in the popular item's
+        // unit rather than the item's default.
+        await SelectedOrderItem.SetUnitOfMeasureInternal(popularItem.UnitOfMeasure);
+        SelectedOrderItem.Ordered = popularItem.Ordered;
+    }
+
+    private void OpenCustomerEdit()
+    {
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Customer, SelectedCustomer?.Id);
+    }
+
+    private void AddNewCustomer(string customerName)
+    {
+        // These ViewParams are read by the quick-add window, so they must be set before it is
+        // shown.
+        ViewParams["AddNewSearch"] = customerName;
+        ViewParams["InputParameter"] = true;
+        ViewParams["OrderType"] = CompanyType.Customer;
+
+
+        var result = _navigationExplorer.ShowQuickAddCustomerWindow();
+
+
+        if (result.Result == true)
+        {
+            var customer = result.GetOutputResult<CustomerShortDto>();
+
+            // A result with no Id is ignored, since SetCustomer and later lookups work by Id.
+            if (customer?.Id == null)
+            {
+                return;
+            }
+
+            Customers.Insert(0, customer);
+            // Not awaited; the customer is already inserted at the top of the list, so the UI
+            // shows it before SetCustomer finishes.
+            _ = SetCustomer(customer, true);
+        }
+    }
+
+    private async Task QuickAddItem(AddItemDialogModel value)
+    {
+        // Wait(false) is only reached on the normal path; if LoadSingleSellingItemById throws, the
+        // busy state is left on.
+        Wait(true);
+        ViewParams["AddNewSearch"] = value;
+
+        var result = _navigationExplorer.ShowQuickItemEdit();
+
+        if (result.GetOutputResult<ItemDto>() is { } item)
+        {
+            var newItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long>
+                {
+                    item.Id ?? 0
+                },
+                UomType = UnitOfMeasureBusinessObjectType.Sku,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                AllocationWarehouseId = AllocationWarehouse?.Id,
+                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation
+            });
+
+            // Inserted at index 0 so the new item sits at the top of the list and can be selected
+            // at once.
+            Items.Insert(0, newItem);
+
+            SelectedItem = newItem;
+            RefreshCanAddPayment();
+        }
+
+        Wait(false);
+    }
+
+    private async Task QuickAddArchiveItem(ArchiveItemDto item)
+    {
+        Wait(true);
+        // The archive item is mapped to a new-item input model so the quick edit window opens
+        // already filled from it.
+        ViewParams["ItemInputModel"] = _archiveItemToNewItemMapper.Map(item);
+
+
+        var result = _navigationExplorer.ShowQuickItemEdit();
+
+        if (result.GetOutputResult<ItemDto>() is { } newItem)
+        {
+            var sellingItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long>
+                {
+                    newItem.Id ?? 0
+                },
+                UomType = UnitOfMeasureBusinessObjectType.Sku,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                AllocationWarehouseId = AllocationWarehouse?.Id,
+                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation
+            });
+
+            Items.Insert(0, sellingItem);
+
+            SelectedItem = sellingItem;
+            RefreshCanAddPayment();
+        }
+
+        Wait(false);
+    }
+
+    private async Task<bool> AddNewItem(string value)
+    {
+        Wait(true);
+        ViewParams["AddNewSearch"] = value;
+
+        var result = _navigationExplorer.ShowQuickItemEdit();
+
+        if (result.GetOutputResult<ItemDto>() is { } item)
+        {
+            var newItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long>
+                {
+                    item.Id ?? 0
+                },
+                UomType = UnitOfMeasureBusinessObjectType.Sku,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                AllocationWarehouseId = AllocationWarehouse?.Id,
+                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation
+            });
+
+            Items.Insert(0, newItem);
+
+            SelectedItem = newItem;
+            RefreshCanAddPayment();
+        }
+
+        Wait(false);
+
+        // Always returns true, even when the dialog is cancelled and no item is added.
+        return true;
+    }
+
+    private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
+    {
+        var result = await _customerService.SearchCustomersByName(filter, expandCountries: false,
+            onlyWithSalesOrders: false, onlyWithExportReports: false, showDisplayName: ShowCustomerDisplayName,
+            skipCompanyNameOrAccountCodeFilter: false);
+
+        // Skip 0 is a fresh search and replaces the list; a larger Skip is a further page and is
+        // appended. The search methods below follow the same rule.
+        if (filter.Skip == 0)
+        {
+            Customers = new ObservableRangeCollection<CustomerShortDto>(result);
+        }
+        else
+        {
+            Customers.AddRange(result);
+        }
+
+        // False tells the caller that this page was empty, so no further page is requested.
+        return result.Any();
+    }
+
+    private async Task SearchCustomersByPhone()
+    {
+        if (string.IsNullOrWhiteSpace(CustomerPhoneNumberSearch))
+        {
+            ResetFocus(true);
+            return;
+        }
+
+        // Only digits are sent, so "(555) 123-4567" is searched as "5551234567".
+        var numericPhoneNumber = CustomerPhoneNumberSearch.NumericOnly();
+
+        var filter = new SearchFilterModel { Search = numericPhoneNumber, Skip = 0, Take = 10 };
+        // Passed as skipCompanyNameOrAccountCodeFilter, so the digits are not matched against
+        // company name or account code.
+        var onlyCustomersWithPhoneNumber = true;
+
+
+        var result = await _customerService.SearchCustomersByName(filter, expandCountries: false,
+            onlyWithSalesOrders: false, onlyWithExportReports: false, showDisplayName: ShowCustomerDisplayName,
+            skipCompanyNameOrAccountCodeFilter: onlyCustomersWithPhoneNumber);
+
+        // Only an exact single match is picked at once; zero or several matches both open the
+        // not-found dialog, which lets staff create a customer.
+        if (result.Count == 1)
+        {
+            var customer = result.First();
+            SelectedCustomer = customer;
+            ClearCustomerSearchQuery();
+
+            ResetFocus(true);
+        }
+        else
+        {
+            var customerNotFoundMessage =
+                string.Format(Dictionary.m_systemCouldNotFindCustomerByPhone, CustomerPhoneNumberSearch);
+
+            ViewParams["InputParameter"] = CustomerPhoneNumberSearch;
+
+            var DialogControl =
+                new DialogControl<object>(typeof(PosCustomerNotFoundDialog));
+
+            var dialogResult = await DialogControl.ShowDialog(null, customerNotFoundMessage, null);
+
+            // The dialog returns the new customer's Id as a long; any other result, including
+            // cancel, leaves the selection as it was.
+            if (dialogResult is long newCustomerId)
+            {
+                var customer = await _customerService.LoadById(newCustomerId);
+
+                SelectedCustomer = customer;
+                ClearCustomerSearchQuery();
+
+                ResetFocus(true);
+            }
+            else
+            {
+                ResetFocus(false);
+            }
+        }
+    }
+
+    private async Task<bool> SearchWarehouses(SearchFilterModel filter)
+    {
+        var result = await _warehouseService.Search(filter.GetNameFilter(), ExcludeWarehouseTypeStores);
+
+        if (filter.Skip == 0)
+        {
+            Warehouses = new ObservableRangeCollection<WarehouseDto>(result);
+        }
+        else
+        {
+            Warehouses.AddRange(result);
+        }
+
+        return result.Any();
+    }
+
+    private async Task<bool> SearchAllocationWarehouses(SearchFilterModel filter)
+    {
+        var result =
+            await _warehouseService.Search(filter.GetNameFilter(), excludeSalesOrderType: ExcludeSalesTypeInAllocationStores);
+
+        if (filter.Skip == 0)
+        {
+            AllocationWarehouses = new ObservableRangeCollection<WarehouseDto>(result);
+        }
+        else
+        {
+            AllocationWarehouses.AddRange(result);
+        }
+
+        return result.Any();
+    }
+
+    private async Task<bool> SearchTaxItemsByName(SearchFilterModel filter)
+    {
+        var taxItemFilter = new TaxItemFilter
+        {
+            Name = filter.Search,
+            OrderBy = filter.OrderBy,
+            OrderDirection = filter.OrderDirection,
+            UpdatedFrom = filter.UpdatedFrom,
+            UpdatedTo = filter.UpdatedTo,
+            ActiveState = ActiveState.Active,
+            TaxTypes = new List<TaxType> { TaxType.Tax },
+            Skip = filter.Skip,
+            Take = filter.Take
+        };
+
+        if (ShowTaxItemOnlyFromStoreOnPos)
+        {
+            taxItemFilter.WarehouseId = Warehouse?.Id;
+        }
+
+        var result = await _taxItemsProvider.SearchTaxItemsByName(taxItemFilter);
+
+        if (filter.Skip == 0)
+        {
+            TaxItems = new ObservableRangeCollection<TaxItemDto>(result);
+        }
+        else
+        {
+            TaxItems.AddRange(result);
+        }
+
+        // Always returns true, even when a page is empty, so callers may keep requesting more
+        // pages.
+        return true;
+    }
+
+    private async Task<bool> AddNewCustomerShippingAddress(string name)
+    {
+        // An empty name stops the flow before the customer check, with no message shown.
+        if (name.IsNullOrEmpty())
+        {
+            return false;
+        }
+
+        // Addresses belong to a saved customer, so an unsaved or missing customer gets a message
+        // instead of the dialog.
+        if (CurrentCustomer == null || CurrentCustomer.IsNew())
+        {
+            _navigationExplorer.ShowExceptionMessage(Dictionary.m_saveCustomerDataBeforeAddingAddress);
+            return false;
+        }
+
+        ViewParams["EnableAddDelete"] = true;
+        ViewParams["ResultModel"] = _customerAddressAssembler.Format(new CustomerAddressDto(), SelectedCustomer);
+
+        Wait(true);
+
+        var result = _navigationExplorer.ShowCustomerAddresses();
+
+        if (result.Result == true)
+        {
+            var customerAddresses = result.GetOutputResult<List<CustomerAddressDto>>();
+
+            if (customerAddresses is { })
+            {
+                // The list is reloaded from the first page so the address just added in the dialog
+                // is present before it is matched by name.
+                await SearchCustomerShippingAddress(new SearchFilterModel { Skip = 0 });
+
+                // The first address whose location name equals the typed text is selected; if none
+                // matches, the selection becomes null.
+                SelectedShippingAddress = ShippingAddresses.FirstOrDefault(x => x.Location.Name == name);
+            }
+        }
+
+        Wait(false);
+
+        return true;
+    }
+
+    private async Task<bool> SearchCustomerShippingAddress(SearchFilterModel filter)
+    {
+        if (CurrentCustomer?.Id == null)
+        {
+            ShippingAddresses = new ObservableRangeCollection<CustomerAddressDto>();
+            return false;
+        }
+
+        var customerId = CurrentCustomer.Id.Value;
+
+        var result = await _customerService.SearchExtendedShippingAddresses(customerId, filter);
+
+        if (filter.Skip == 0)
+        {
+            ShippingAddresses = new ObservableRangeCollection<CustomerAddressDto>(result);
+        }
+        else
+        {
+            ShippingAddresses.AddRange(result);
+        }
+
+        return result.Any();
+    }
+
+    private async Task<bool> SearchRepByName(SearchFilterModel filter)
+    {
+        var result = await _salesRepresentativeService.Search(filter.GetNameFilter());
+        var results = result as SalesRepresentativeDto[] ?? result.ToArray();
+        if (filter.Skip == 0)
+        {
+            SalesRepresentatives = new ObservableRangeCollection<SalesRepresentativeDto>(results);
+        }
+        else
+        {
+            SalesRepresentatives.AddRange(results);
+        }
+
+        // The default rep is kept at the top of the list even when the search text would filter it
+        // out, so it stays selectable.
+        if (SalesRepresentativeDefaultModel != null &&
+            !SalesRepresentatives.Contains(SalesRepresentativeDefaultModel))
+        {
+            SalesRepresentatives.Insert(0, SalesRepresentativeDefaultModel);
+        }
+
+        return results.Any();
+    }
+
+    private async Task<bool> SearchCustomerContactCards(SearchFilterModel filter)
+    {
+        if (SelectedCustomer == null)
+        {
+            // No customer means no contact cards to load; true is returned, unlike the address
+            // search, which returns false.
+            return true;
+        }
+
+        var result = await _customerService.SearchShortContactCards(new CustomerContactCardFilter
+        {
+            Phone = true,
+            SaleOrder = true,
+            CustomerId = SelectedCustomer.Id.Value,
+            Name = filter.Search
+        });
+
+
+        if (filter.Skip == 0)
+        {
+            ContactCardModels = new ObservableRangeCollection<CustomerContactCardShortModel>(result);
+        }
+        else
+        {
+            ContactCardModels.AddRange(result);
+        }
+
+        return result.Any();
+    }
+
+    private async Task<bool> AddNewCustomerContactCardForPhone(string name)
+    {
+        if (name.IsNullOrWhiteSpace())
+        {
+            ResetFocus(false);
+
+            return false;
+        }
+
+        // The name length is checked against the model's limit before anything is sent to the
+        // server.
+        if (name.Length > LimitProvider.Limit(typeof(CustomerContactCardModel), nameof(CustomerContactCardModel.Name)))
+        {
+            _navigationExplorer.ShowExceptionMessage(Dictionary.m_contactCardsNameLengthExceed);
+
+            ResetFocus(false);
+            return false;
+        }
+
+        SelectedContactCard = new CustomerContactCardShortModel()
+        {
+            Name = name
+        };
+
+        // _wait is set directly here, not through Wait(), so the busy indicator is not changed; if
+        // ValidateContactCards throws, it stays true.
+        _wait = true;
+
+        var phone = IsPhoneNumber;
+
+        var result =
+            await _customerService.ValidateContactCards(new List<CustomerContactCardShortModel>() { SelectedContactCard }
+                , phone);
+
+        // An empty result means validation passed; any other text is the error message shown at
+        // the end.
+        if (string.IsNullOrWhiteSpace(result))
+        {
+            var countryIso2Model =
+                _countryIso2Provider.GetCountryByValue((PhoneNumber)CustomerPhoneNumberSearch,
+                    ((PhoneNumber)CustomerPhoneNumberSearch).iso2);
+
+            SelectedContactCard.PhoneNumber = CustomerPhoneNumberSearch;
+            SelectedContactCard.Iso2 = countryIso2Model.iso2;
+            SelectedContactCard.PhoneNumberCountryCode = countryIso2Model.phoneCode;
+
+            // The new card becomes the default for sale orders, sent documents and appointments.
+            SelectedContactCard.DefaultForSaleOrder = true;
+            SelectedContactCard.DefaultForSendDocument = true;
+            SelectedContactCard.DefaultForDefaultAppointment = true;
+
+            var filterSearch = new SearchFilterModel()
+            {
+                Skip = 0
+            };
+
+            // The contact list is reloaded from the first page so it shows the current cards;
+            // SelectedContactCard still holds the new local model.
+            await SearchCustomerContactCards(filterSearch);
+
+
+            _wait = false;
+
+            return true;
+        }
+
+        _wait = false;
+        _navigationExplorer.ShowExceptionMessage(result);
+
+        return false;
+    }
+
+    private async Task<bool> SearchTruckTypesByName(SearchFilterModel filter)
+    {
+        // The Id is saved before the list is replaced, so the selection can be restored to the
+        // matching object from the new list.
+        var selectedTruckTypeId = TruckType?.Id;
+        if (filter != null)
+        {
+            var result = await _truckTypeService.Search(new NameFilter { Name = filter.Search });
+            var results = result as NameDto[] ?? result.ToArray();
+            if (filter.Skip == 0)
+            {
+                TruckTypes = new ObservableRangeCollection<NameDto>(results);
+            }
+            else
+            {
+                TruckTypes.AddRange(results);
+            }
+
+            if (selectedTruckTypeId != null)
+            {
+                // If the selected truck type is not in the new results, TruckType becomes null.
+                TruckType = TruckTypes.FirstOrDefault(x => x.Id == selectedTruckTypeId);
+            }
+
+            return results.Any();
+        }
+
+        return true;
+    }
+
+    private async Task<bool> SearchShippingMethodsByName(SearchFilterModel filter)
+    {
+        // Only the search text is passed on, so every call fetches the same results whatever the
+        // Skip is; a later page appends the same items again.
+        var result = await _shippingMethodService.Search(new SearchFilterModel { Search = filter.Search });
+
+        var results = result as NameDto[] ?? result.ToArray();
+        if (filter.Skip == 0)
+        {
+            ShippingMethods = new ObservableRangeCollection<NameDto>(results);
+        }
+        else
+        {
+            ShippingMethods.AddRange(results);
+        }
+
+        return results.Any();
+    }
+
+    private async Task<bool> DeleteOrder(BaseChildControl window)
+    {
+        var order = await _loadSaleOrderById() as PosOrderDetailsModel;
+
+        if (order != null)
+        {
+            var promo = OrderItems.FirstOrDefault(item => item.PromoId != null);
+            // The promotion message names only the first promo line found.
+            var message = promo != null
+                ? string.Format(Dictionary.m_saleOrderPromoAppliedDelete, promo.PromoName, "Point Of Sale")
+                : string.Format(Dictionary.m_confirmDeletionSingle, "Point Of Sale", order.Id);
+
+            if (DialogProvider.ShowQuestion(message) == System.Windows.MessageBoxResult.OK)
+            {
+                try
+                {
+                    Wait(true);
+                    // A new order has not been saved yet, so closing its transaction is enough; a
+                    // saved order is deleted on the server.
+                    if (IsNew)
+                    {
+                        await _transactionNavigationHelper.CloseTransaction(BusinessObjectType.PointOfSale,
+                            TransactionGuid);
+                    }
+                    else
+                    {
+                        await _saleOrderService.DeleteSaleOrder(_order.Id.Value);
+                    }
+
+                    // A new order's window is closed twice, first with true and then with false.
+                    window?.CloseByResult(true);
+                    if (IsNew)
+                    {
+                        window?.CloseByResult(false);
+                    }
+
+                    // Not reached when an exception is thrown, so the catch leaves the busy state
+                    // on.
+                    Wait(false);
+                }
+                catch (Exception ex)
+                {
+                    window?.CloseByResult(false);
+                    _logger.Warn($"DeleteOrder Exception {ex.Message} \n {ex.StackTrace}");
+                    _navigationExplorer.ShowExceptionMessage(ex.Message);
+                }
+            }
+        }
+
+        // Always returns false, whether or not the order was deleted.
+        return false;
+    }
+
+    private IList<PointOfSaleItemViewModel> GetSelectedItems()
+    {
+        if (OrderItems == null || OrderItems.Count == 0)
+        {
+            return new List<PointOfSaleItemViewModel>();
+        }
+
+        var selectedOrderItems = OrderItems.Where(x => x.Selected).ToList();
+
+        // With nothing ticked, every order line counts as selected.
+        if (selectedOrderItems.Count == 0)
+        {
+            return OrderItems;
+        }
+
+        return selectedOrderItems;
+    }
+
+    private async Task RecalculateTaxItemLevel()
+    {
+        // A warehouse that ignores custom item tax codes skips item-level recalculation; with no
+        // warehouse, the recalculation still runs.
+        if (Warehouse is { IgnoreCustomItemTaxCodes: true })
+        {
+            return;
+        }
+
+        await _taxSelector.RecalculateItemLevel(TaxableItems());
+    }
+
+    private bool CanRecalculateTaxItemLevel()
+    {
+        // The count is nullable; with a null OrderItems the comparison is false, so the command is
+        // disabled.
+        return OrderItems?.Count(x => !x.IsEmptyItem) > 0;
+    }
+
+    private IList<ITaxableOrderItem> TaxableItems()
+    {
+        // Empty placeholder rows are left out so only real lines are taxed.
+        return OrderItems.Where(item => !item.IsEmptyItem).Select(item => item.Taxable()).ToList();
+    }
+}

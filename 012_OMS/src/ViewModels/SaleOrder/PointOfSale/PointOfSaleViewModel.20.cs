@@ -1,0 +1,728 @@
+using MireDex.Commands;
+using MireDex.Commands.Attributes;
+using NLog;
+using OMS.CashRegister;
+using OMS.CashRegister.Models;
+using OMS.CashRegister.Models.CashRegisterService.External;
+using OMS.Client.Data.Constants;
+using OMS.Client.Data.Helpers;
+using OMS.Contracts.Managers;
+using OMS.Contracts.Managers.Account;
+using OMS.Controls.Interfaces;
+using OMS.Core.Base;
+using OMS.Core.Base.Security;
+using OMS.Domain;
+using OMS.Domain.Models.Account;
+using OMS.Domain.Models.Common;
+using OMS.Domain.Models.Discount;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.Quote;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.BillOf;
+using OMS.Domain.Models.SaleOrders.BillOf.Item;
+using OMS.Domain.Models.Serialize;
+using OMS.ECommerce.Models.Order;
+using OMS.ECommerce.Models.Product.Response;
+using OMS.Measurements;
+using OMS.Models.Schedule.Enum;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Common;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Common.Contact;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.DriverRoute.DriverRoute;
+using OMS.Models.Shared.Customer.SpecialOrder;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.CashRegister;
+using OMS.Models.Shared.Dictionaries.CostCenter;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Driver;
+using OMS.Models.Shared.Dictionaries.Inventory;
+using OMS.Models.Shared.Dictionaries.Item.ItemReplacement;
+using OMS.Models.Shared.Dictionaries.Opportunity;
+using OMS.Models.Shared.Dictionaries.Route;
+using OMS.Models.Shared.Dictionaries.Written;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem.Base;
+using OMS.Models.Shared.Item.SellingItem.Dashboard;
+using OMS.Models.Shared.Item.SellingItem.Discount;
+using OMS.Models.Shared.Item.SellingItem.Lot;
+using OMS.Models.Shared.Item.SellingItem.SerialNumber;
+using OMS.Models.Shared.Menu.ServiceModule;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.PointOfSale;
+using OMS.Models.Shared.Quote;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.PreSaleOrderInvoice;
+using OMS.Models.Shared.Scaner;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Settings.Company;
+using OMS.Models.Shared.Settings.Company.Tab;
+using OMS.Models.Shared.Settings.User;
+using OMS.Models.Shared.Settings.User.MobileApp;
+using OMS.Models.Shared.Warehouse;
+using OMS.Quoting;
+using OMS.Quoting.Models;
+using OMS.Reports;
+using OMS.Reports.Client;
+using OMS.Resources;
+using OMS.Server.ApiRequest.Shared;
+using OMS.Services.Shared.Contracts.Authentication;
+using OMS.Services.Shared.Contracts.Customer;
+using OMS.Services.Shared.Contracts.Dictionaries;
+using OMS.Services.Shared.Contracts.Item;
+using OMS.Services.Shared.Contracts.Quote;
+using OMS.Services.Shared.Contracts.SaleOrder;
+using OMS.Services.Shared.Contracts.Shared;
+using OMS.Services.Shared.Contracts.Validator;
+using OMS.Shared.Common.Constants;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Backup;
+using OMS.Shared.Common.Enums.CashRegister;
+using OMS.Shared.Common.Enums.Common;
+using OMS.Shared.Common.Enums.Common.Address;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.MobileApp;
+using OMS.Shared.Common.Enums.Opportunity;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.SaleOrder.PointOfSaleOrderActionType;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Helpers.Item;
+using OMS.Shared.Common.Helpers.SaleOrder;
+using OMS.Shared.Common.Models.Address;
+using OMS.Shared.Common.ViewParameter;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.Utils;
+using OMS.Utils.Extensions;
+using OMS.Utils.Generic;
+using OMS.Utils.Messages.Catalog;
+using OMS.View.Core;
+using OMS.View.Core.Constants;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Controls.TextBox.PositiveNumber;
+using OMS.View.Core.Services;
+using OMS.Items.Enums;
+using OMS.View.Core.TableView.ColumnSelector;
+using OMS.View.Core.TableView.ColumnSelector.Extensions;
+using OMS.View.Core.TableView.ColumnSelector.Selector;
+using OMS.View.Core.UpdateViewModel;
+using OMS.View.Search;
+using OMS.View.Search.Models;
+using OMS.View.Search.Models.Common;
+using OMS.View.Search.Models.Search;
+using OMS.View.Services.Contracts.Entity;
+using OMS.View.Services.Contracts.ViewFactory;
+using OMS.View.Services.Contracts.ViewModelFactory;
+using OMS.ViewModels.Account.UserMenu;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Contracts;
+using OMS.ViewModels.Core.Discount.Services.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Core.Validation.Attributes;
+using OMS.ViewModels.Core.Validation.Attributes.Composition;
+using OMS.ViewModels.Core.Validation.Attributes.Conditional;
+using OMS.ViewModels.Core.Validation.Attributes.Conditional.Enum;
+using OMS.ViewModels.Core.Validation.Attributes.Email;
+using OMS.ViewModels.Core.Validation.Attributes.Range;
+using OMS.ViewModels.Core.Validation.Attributes.Required;
+using OMS.ViewModels.Integration.MobileApp;
+using OMS.ViewModels.Item.Validator;
+using OMS.ViewModels.OpportunityOrder.CustomerView;
+using OMS.ViewModels.OpportunityOrder.ManageOpportunities;
+using OMS.ViewModels.Order.Base;
+using OMS.ViewModels.OutsourceServiceOrder.Vendor;
+using OMS.ViewModels.PreSaleOrderInvoice;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Issue.Tracking;
+using OMS.ViewModels.SaleOrder.Payments;
+using OMS.ViewModels.SaleOrder.PointOfSale.Manager;
+using OMS.ViewModels.SaleOrder.PointOfSale.Manager.Items;
+using OMS.ViewModels.SaleOrder.PointOfSale.Models;
+using OMS.ViewModels.SaleOrder.SaleOrder;
+using OMS.ViewModels.SaleOrder.SaleOrder.Models;
+using OMS.ViewModels.SaleOrder.SaleOrder.Services;
+using OMS.ViewModels.SaleOrderScheduler.Quote;
+using OMS.Wpf;
+using OMS.Wpf.Printing;
+using OMS.UserControls.Issue.Tracking;
+using OMS.UserControls.Item.Dialog;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
+using prop = OMS.Utils.StaticReflection;
+using SimpleInjector;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Xml.Serialization;
+using Microsoft.VisualStudio.Threading;
+using System.Windows.Controls;
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale;
+
+public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel, IPaymentBasedViewModel, IDiscountableOrderModel, IDiscountableOrder, IDiscountable, ISaleOrderViewModel, IBaseViewModel, IQuickSaveOrderViewModel, ICalculateOrderTotal
+{
+    private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
+    {
+        SaleOrderActionsManagerPanelSaved().Forget();
+    }
+
+    private async Task SaleOrderActionsManagerPanelSaved()
+    {
+        // Only the first action's NextAction is acted on.
+        List<ActionModel> list = ViewParams.Get<IEnumerable<ActionModel>>("ActionsManagerResult")?.ToList();
+        if (list != null && list.Any())
+        {
+            switch (list.First()?.NextAction)
+            {
+                case ActionsManagerNextAction.OrderAllTransfers:
+                    {
+                        long num = Model.Id.Value;
+                        // Reopens the current order by its Id once the transfers have been
+                        // ordered.
+                        await PosParentViewModel.OpenOrder(num);
+                        break;
+                    }
+            }
+        }
+    }
+
+    private Task OpenBillingAddressDialog()
+    {
+        return OpenBillingAddressDialogInternal();
+    }
+
+    private async Task OpenNotesDialog()
+    {
+        // Only one note with the Pos reference type is handled here. Other notes in Notes are left
+        // alone.
+        OrderNoteModel orderNoteModel = Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos);
+        // This is captured before a new note is created below, because orderNoteModel is no longer
+        // null after that point.
+        bool isEmptyNote = orderNoteModel == null;
+        EditPosNotesDialogModel editPosNotesDialogModel;
+        // When the order cannot be updated, the dialog gets only the order Id. Otherwise it gets
+        // the note to edit.
+        if (!IsAllowUpdate)
+        {
+            base.ViewParams["Id"] = Model.Id;
+        }
+        else
+        {
+            if (orderNoteModel == null)
+            {
+                CompanySettingsDto companySettingsDto = await _companySettingsProvider.Get();
+                // The company setting flips both flags together, so a new note is either for
+                // everyone or internal, never both.
+                orderNoteModel = new OrderNoteModel
+                {
+                    EntityType = BusinessObjectType.Order,
+                    NoteReferenceType = NoteReferenceType.Pos,
+                    ToAll = !companySettingsDto.MakeNotesNotToAllByDefaultOnPos,
+                    Internal = companySettingsDto.MakeNotesNotToAllByDefaultOnPos
+                };
+            }
+            base.ViewParams["InputModel"] = new EditPosNotesDialogModel
+            {
+                Note = orderNoteModel
+            };
+        }
+        editPosNotesDialogModel = (await new DialogControl<object>(typeof(PosNotesDialog)).ShowDialog<object>(null, "Order Note") as EditPosNotesDialogModel);
+        // A null result means the dialog was cancelled, and the notes are left unchanged.
+        if (editPosNotesDialogModel != null)
+        {
+            // Saving empty text deletes the existing Pos note and restores the default label. An
+            // empty text on a note that never existed changes nothing.
+            if (string.IsNullOrEmpty(editPosNotesDialogModel.Note.Text))
+            {
+                if (!isEmptyNote)
+                {
+                    NoteText = OMS.Resources.Dictionary.m_OrderNote;
+                    ObservableCollection<OrderNoteModel> notes = Notes;
+                    notes.RemoveAt(notes.IndexOf(Notes.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos)));
+                }
+            }
+            else
+            {
+                NoteText = editPosNotesDialogModel.Note.Text;
+                if (isEmptyNote)
+                {
+                    Notes.Add(editPosNotesDialogModel.Note);
+                }
+                else
+                {
+                    int index = Notes.IndexOf((Notes?.FirstOrDefault((OrderNoteModel x) => x.NoteReferenceType == NoteReferenceType.Pos)));
+                    Notes[index] = editPosNotesDialogModel.Note;
+                }
+            }
+        }
+    }
+
+    private void ClearNotes()
+    {
+        Notes = new ObservableCollection<OrderNoteModel>();
+        NoteText = OMS.Resources.Dictionary.m_OrderNote;
+    }
+
+    private void IncreaseItemQty()
+    {
+        SelectedOrderItem?.IncreaseItemQty();
+    }
+
+    private void DecreaseItemQty()
+    {
+        SelectedOrderItem?.DecreaseItemQty();
+    }
+
+    public bool IsShippingAddressValid()
+    {
+        // The first address line checked depends on HideCustomerNameOnShipToAddress: Address1 when
+        // it is set, Address2 otherwise. City, country, state and zip are always required.
+        if (OrderShippingAddress != null && (HideCustomerNameOnShipToAddress ? (!string.IsNullOrEmpty(OrderShippingAddress!.Address1)) : (!string.IsNullOrEmpty(OrderShippingAddress!.Address2))) && !string.IsNullOrEmpty(OrderShippingAddress!.City) && !string.IsNullOrEmpty(OrderShippingAddress!.Country) && !string.IsNullOrEmpty(OrderShippingAddress!.State) && !string.IsNullOrEmpty(OrderShippingAddress!.Zip))
+        {
+            // A zone is required only when ShippingZoneRequired is set.
+            if (ShippingZoneRequired)
+            {
+                return OrderShippingAddress!.ZoneId.HasValue;
+            }
+            return true;
+        }
+        return false;
+    }
+
+    private async Task ShowTaxWarningDialog()
+    {
+        // Only a customer that has an Id can be looked up, so customers without one are never
+        // prompted.
+        long? id = SelectedCustomer!.Id;
+        if (!id.HasValue)
+        {
+            return;
+        }
+        string taxId = await _customerService.LoadCustomerTaxId(SelectedCustomer!.Id.Value);
+        if (!string.IsNullOrEmpty(taxId))
+        {
+            return;
+        }
+        base.ViewParams["Id"] = SelectedCustomer.Id;
+        DialogControl<string> dialogControl = new DialogControl<string>(typeof(PosCustomerTaxIdWarningDialog));
+        string updatedValue = await dialogControl.ShowDialog<object>(null, "Attention", null, true, false);
+        // An empty answer or a customer without AdditionalInfo means the entered tax ID is not
+        // kept locally.
+        if (string.IsNullOrEmpty(updatedValue) || SelectedCustomer!.AdditionalInfo == null)
+        {
+            return;
+        }
+        SelectedCustomer!.AdditionalInfo!.CustomerTaxId = updatedValue;
+    }
+
+    public void LoadCustomerPoRequirement()
+    {
+        // Clears the cached requirement so it is read again for the current customer.
+        _customerRequiresCustomerPo = null;
+        // Validation of the customer PO requirement stays suppressed while the properties are
+        // re-raised and revalidated. The finally block lifts the suppression even if validation
+        // throws.
+        _isCustomerPoRequirementValidationSuppressed = true;
+        try
+        {
+            RaiseCustomerPoRequirementChanged();
+            Validate(() => CustomerPO);
+            ValidateInfoPanel();
+        }
+        finally
+        {
+            _isCustomerPoRequirementValidationSuppressed = false;
+            // This is raised again after the suppression is lifted so bindings see the
+            // unsuppressed value.
+            RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled, false);
+        }
+    }
+
+    private void RaiseCustomerPoRequirementChanged()
+    {
+        RaisePropertyChanged(() => CustomerPoRequiredByCustomer, false);
+        RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled, false);
+    }
+
+    private bool IsCustomerPoEntered()
+    {
+        return !string.IsNullOrWhiteSpace(CustomerPO);
+    }
+
+    public void ValidateInfoPanel()
+    {
+        Type type = GetType();
+        // The info panel is valid only when Warehouse, SalesOrderDate and CustomerPO all return
+        // Success.
+        IsValidInfoPanel = ValidationManager.Validate(type.GetProperty("Warehouse"), this) == ValidationResult.Success && ValidationManager.Validate(type.GetProperty("SalesOrderDate"), this) == ValidationResult.Success && ValidationManager.Validate(type.GetProperty("CustomerPO"), this) == ValidationResult.Success;
+    }
+
+    private bool ShowUomColumn()
+    {
+        return HasUom;
+    }
+
+    private bool ShowCreatePoRequestColumn()
+    {
+        // The column needs the CreatePoRequest role, a selected customer, and a customer that is
+        // not anonymous.
+        if (_securityManager.CurrentUser.Roles.Contains(UserRoles.CreatePoRequest))
+        {
+            CustomerShortDto selectedCustomer = SelectedCustomer;
+            if (selectedCustomer != null)
+            {
+                return !IsAnonymous;
+            }
+            return false;
+        }
+        return false;
+    }
+
+    private async Task<bool> SearchDriversByName(SearchFilterModel filter)
+    {
+        IList<DriverListDto> list = await _driverService.Search(new DriverFilter
+        {
+            Name = filter.Search,
+            Skip = filter.Skip,
+            Take = filter.Take
+        });
+        // A Skip of 0 starts a new search and replaces the list. Later pages are appended.
+        if (filter.Skip == 0L)
+        {
+            Drivers = new ObservableRangeCollection<DriverListDto>(list);
+        }
+        else
+        {
+            Drivers.AddRange(list);
+        }
+        // An empty page returns false, which tells the caller there is nothing more to load.
+        return list.Any();
+    }
+
+    private async Task AddFreightItem()
+    {
+        // Only the first freight item with the default unit-of-measure type is used.
+        SellingItemModel sellingItemModel = (await _itemService.Search(new SellingItemFilter
+        {
+            SearchFreightItem = true,
+            UomType = UnitOfMeasureBusinessObjectType.Default,
+            Skip = 0L,
+            Take = 1L
+        })).FirstOrDefault();
+        if (sellingItemModel == null)
+        {
+            _messageDialog.Show("Freight item not found.", MessageType.Warning);
+        }
+        else
+        {
+            await SelectItem(sellingItemModel);
+        }
+    }
+
+    public void TrySetDeliveryLocation(PointOfSaleItemViewModel orderItem = null)
+    {
+        WarehouseDto warehouse = Warehouse;
+        // Without a default delivery warehouse on the current warehouse, nothing is changed.
+        if (warehouse == null || warehouse.DefaultDeliveryWarehouse == null)
+        {
+            return;
+        }
+        List<PointOfSaleItemViewModel> list = new List<PointOfSaleItemViewModel>();
+        // A given item is updated on its own. Otherwise every item with the Shipment action type
+        // is updated.
+        if (orderItem != null)
+        {
+            list.Add(orderItem);
+        }
+        else
+        {
+            list = OrderItems.Where((PointOfSaleItemViewModel x) => x.ActionType == PointOfSaleProcessingActionType.Shipment).ToList();
+        }
+        foreach (PointOfSaleItemViewModel item in list)
+        {
+            item.SelectedWarehouse = Warehouse?.DefaultDeliveryWarehouse;
+        }
+        // CheckOtherStores is switched on only when at least one item received the delivery
+        // warehouse.
+        if (list.Count > 0)
+        {
+            CheckOtherStores = true;
+        }
+    }
+
+    private void SelectedCashRegister(CashRegisterDto dto)
+    {
+        SelectedCashRegisterChanged(dto).Forget();
+    }
+
+    private async Task CustomerSelected(long? customerId)
+    {
+        if (customerId.HasValue)
+        {
+            CustomerShortDto selectedCustomer = await _customerService.LoadById(customerId.Value);
+            // The loaded customer's IsAnonymous flag is passed as generateNumber. A null customer
+            // passes false.
+            ChangeSelectedCustomer(selectedCustomer, selectedCustomer?.IsAnonymous ?? false).Forget();
+        }
+    }
+
+    private void OfflineStatusChanged(bool isOffline)
+    {
+        IsOffline = isOffline;
+    }
+
+    private async Task SelectedCashRegisterChanged(CashRegisterDto dto)
+    {
+        // The register's warehouse wins. A register without one falls back to the user's default
+        // warehouse.
+        if (dto?.Warehouse != null)
+        {
+            Warehouse = dto.Warehouse;
+        }
+        else
+        {
+            Warehouse = await _warehouseService.GetDefaultByUser();
+        }
+        // The register and activity log are written only when the order has neither yet, or the
+        // order is still New. This way a processed order keeps the register it was rung on.
+        if (!(Model.CashRegisterActivityLogId.HasValue || Model.CashRegisterId.HasValue) || Model.Status == SaleOrderStatus.New)
+        {
+            Model.CashRegisterActivityLogId = dto?.CurrentCashRegisterActivityLogId;
+            Model.CashRegisterId = dto?.Id;
+        }
+    }
+
+    /// <summary>
+    /// _savedCustomer holds the last customer the user confirmed. The first call has nothing to
+    /// compare against, so it adopts the incoming value.
+    /// </summary>
+    public async Task ChangeSelectedCustomer(CustomerShortDto value, bool generateNumber = true, bool doNotSetInternal = false)
+    {
+        if (_savedCustomer == null)
+        {
+            _savedCustomer = value;
+        }
+        // These are read before SetProperty replaces _selectedCustomer, so they describe the
+        // outgoing customer and its payments.
+        bool isAnonymous = _selectedCustomer?.IsAnonymous ?? false;
+        bool hasSavedPayments = PaymentPanel?.PaymentViewModel.HasSavedPayments ?? false;
+        bool updatePrices = false;
+        if (SetProperty(() => SelectedCustomer, ref _selectedCustomer, value))
+        {
+            if (PaymentPanel != null)
+            {
+                PaymentPanel.IsWalkIn = SelectedCustomer?.IsAnonymous ?? false;
+            }
+            await SetCustomerType();
+            // The user is asked only when a different customer replaces one while non-empty items
+            // exist, and either the order is not yet processed or the previous customer was not
+            // anonymous.
+            if (value != null && _savedCustomer != null && _savedCustomer.Id != SelectedCustomer?.Id && base.OrderItems.Any((PointOfSaleItemViewModel x) => !x.IsEmptyItem) && (IsNotProcessed || !_savedCustomer.IsAnonymous))
+            {
+                await Task.Delay(50);
+                // A null result means the user cancelled. True means reprice the items for the new
+                // customer. False means keep the current prices.
+                bool? flag = await ShowChangeCustomerWithRateDialog(_savedCustomer.Name, SelectedCustomer?.Name);
+                if (!flag.HasValue)
+                {
+                    // Cancelling restores the saved customer on the model and re-raises
+                    // SelectedCustomer so bound controls show it again. It returns before any
+                    // walk-in, pricing or address steps run.
+                    Model.Customer = _savedCustomer;
+                    RaisePropertyChanged(() => SelectedCustomer, false);
+                    Validate(() => SelectedCustomer);
+                    return;
+                }
+                // Payments are touched only when the outgoing customer was not anonymous. Saved
+                // payments are removed only if the user answers No. Unsaved payments are always
+                // removed.
+                if (!isAnonymous)
+                {
+                    if (hasSavedPayments)
+                    {
+                        if (_messageDialog.Show(OMS.Resources.Dictionary.PosChangeCustomerMessage, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
+                        {
+                            PaymentPanel?.PaymentViewModel.RemovePayments();
+                        }
+                    }
+                    else
+                    {
+                        PaymentPanel?.PaymentViewModel.RemovePayments();
+                    }
+                }
+                updatePrices = flag == true;
+                _savedCustomer = SelectedCustomer;
+            }
+            else if (value != null && _savedCustomer != null && _savedCustomer.Id != SelectedCustomer?.Id && Id.HasValue && PaymentPanel?.PaymentViewModel.HasSavedPayments == true)
+            {
+                if (!isAnonymous)
+                {
+                    if (hasSavedPayments)
+                    {
+                        if (_messageDialog.Show(OMS.Resources.Dictionary.PosChangeCustomerMessage, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
+                        {
+                            PaymentPanel?.PaymentViewModel.RemovePayments();
+                        }
+                    }
+                    else
+                    {
+                        PaymentPanel?.PaymentViewModel.RemovePayments();
+                    }
+                }
+                SelectedCustomer = _savedCustomer;
+            }
+            // Sets the backing field and raises IsWalkIn itself, then applies walk-in mode through
+            // SetWalkInInternal.
+            if (SelectedCustomer?.IsAnonymous ?? false)
+            {
+                _isWalkIn = true;
+                RaisePropertyChanged(() => IsWalkIn, false);
+                SetWalkInInternal(isWalkIn: true);
+            }
+            if (updatePrices)
+            {
+                await UpdatePriceBasedOnCustomer(SelectedCustomer);
+            }
+            // With doNotSetInternal, SetCustomer is skipped, so generateNumber has no effect.
+            if (!doNotSetInternal)
+            {
+                await SetCustomer(value, generateNumber);
+            }
+            // The shipping zone is derived from the postal code parsed out of the customer's
+            // default address. If no postal code is found, the zone is left as it was. If the zip
+            // has no zone, ZoneId becomes null.
+            if (!string.IsNullOrEmpty(SelectedCustomer?.AdditionalInfo?.DefaultShippingAddress?.FormattedAddress))
+            {
+                string postalCode = (await _geoCodeManager.ParseAddress(SelectedCustomer.AdditionalInfo.DefaultShippingAddress.FormattedAddress)).PostalCode;
+                if (!string.IsNullOrEmpty(postalCode))
+                {
+                    OMS.Models.Shared.Base.NameDto nameDto = await _zoneService.GetByZip(postalCode);
+                    Model.OrderShippingAddress.ZoneId = nameDto?.Id;
+                }
+            }
+            // Whatever customer ends up selected becomes the new baseline for the next change.
+            _savedCustomer = SelectedCustomer;
+            RaisePropertyChanged(() => HasLimitInfo, false);
+            RaisePropertyChanged(() => OpenSpecialOrdersCount, false);
+            base.ColumnSelector?.Refresh();
+        }
+    }
+
+    private async Task SetCustomerType()
+    {
+        long? customerTypeId = SelectedCustomer?.CustomerTypeId;
+        if (customerTypeId.HasValue)
+        {
+            IList<CustomerTypeDto> list = await _customerTypeService.Search(new CustomerTypeFilter
+            {
+                Id = customerTypeId
+            });
+            CustomerTypeName = (list.FirstOrDefault())?.DisplayName;
+        }
+        else
+        {
+            CustomerTypeName = null;
+        }
+    }
+
+    /// <summary>
+    /// Applies the order-level discount to each item, then pushes any rounding remainder onto the
+    /// last item so the item discounts add up exactly to the order discount. For example, an order
+    /// discount of 10.00 whose item shares sum to 9.99 leaves 0.01, and the last item goes from
+    /// 3.33 to 3.34. The list must not be empty whenever the order discount is non-zero, because
+    /// the remainder is written to Last().
+    /// </summary>
+    private void SetDiscountOnOrder(List<PointOfSaleItemViewModel> itemsWithoutDiscount, DiscountPriceResult outputResult)
+    {
+        itemsWithoutDiscount.ForEach(delegate (PointOfSaleItemViewModel x)
+        {
+            x.SetDiscount(outputResult);
+        });
+        decimal? num = outputResult.DiscountAmount;
+        decimal? num2 = itemsWithoutDiscount.Sum((PointOfSaleItemViewModel x) => x.DiscountAmount);
+        // Nullable decimal equality: the values match only when both have a value and the values
+        // are equal, or both are null. Sum over decimal? skips null entries.
+        if (!(num.GetValueOrDefault() == num2.GetValueOrDefault() & num.HasValue == num2.HasValue))
+        {
+            decimal? num3 = outputResult.DiscountAmount;
+            decimal? num4 = itemsWithoutDiscount.Sum((PointOfSaleItemViewModel x) => x.DiscountAmount);
+            decimal? num5 = ((!num3.HasValue || !num4.HasValue) ? ((decimal?)null) : new decimal?(num3.GetValueOrDefault() - num4.GetValueOrDefault()));
+            // Only the last item absorbs the remainder. Every other item keeps the share that
+            // SetDiscount gave it.
+            PointOfSaleItemViewModel pointOfSaleItemViewModel = itemsWithoutDiscount.Last();
+            num2 = pointOfSaleItemViewModel.DiscountAmount;
+            num3 = num5;
+            pointOfSaleItemViewModel.DiscountAmount = ((num2.HasValue && num3.HasValue) ? new decimal?(num2.GetValueOrDefault() + num3.GetValueOrDefault()) : ((decimal?)null));
+            num3 = pointOfSaleItemViewModel.DiscountAmount;
+            if (num3.HasValue)
+            {
+                num3 = pointOfSaleItemViewModel.Amount;
+                if (num3.HasValue)
+                {
+                    PointOfSaleItemViewModel pointOfSaleItemViewModel2 = pointOfSaleItemViewModel;
+                    num3 = pointOfSaleItemViewModel.DiscountAmount;
+                    decimal valueOrDefault = num3.GetValueOrDefault();
+                    num3 = pointOfSaleItemViewModel.Amount;
+                    // The rate is recomputed from the adjusted amount so that rate and amount
+                    // agree on the last item. With 3.34 on an amount of 50.00, the rate is 6.68
+                    // before RoundRate.
+                    pointOfSaleItemViewModel2.DiscountRate = new decimal?((valueOrDefault / num3.GetValueOrDefault() * 100m).RoundRate(MidpointRounding.AwayFromZero));
+                    pointOfSaleItemViewModel.CalculateAmount();
+                    return;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// ZoneId and TruckTypeId are wrapped in NameDto objects that carry only the Id. The wrappers
+    /// are created even when the Id is null.
+    /// </summary>
+    private OMS.Models.Shared.Customer.CustomerAddressDto Map(OrderAddressDto model, long customerId)
+    {
+        return new OMS.Models.Shared.Customer.CustomerAddressDto
+        {
+            Address = model.Address1,
+            Address2 = model.Address2,
+            Address3 = model.Address3,
+            Country = model.Country,
+            State = model.State,
+            City = model.City,
+            Zip = model.Zip,
+            Type = model.AddressType,
+            Phone = model.Phone,
+            Phone2 = model.Phone2,
+            Name = model.Name,
+            Note = model.Notes,
+            CustomerId = customerId,
+            Zone = new OMS.Models.Shared.Base.NameDto
+            {
+                Id = model.ZoneId
+            },
+            TruckType = new OMS.Models.Shared.Base.NameDto
+            {
+                Id = model.TruckTypeId
+            }
+        };
+    }
+}

@@ -1,0 +1,754 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.VisualStudio.Threading;
+using DevExpress.Mvvm;
+using DevExpress.Mvvm.DataAnnotations;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Core.FilteringUI;
+using OMS.AppClients;
+using OMS.BarcodeScanner;
+using OMS.CashRegister;
+using OMS.Client.Data;
+using OMS.Controls;
+using OMS.Core.Base;
+using OMS.Core.Base.Configuration;
+using OMS.Core.Core;
+using OMS.Core.Core.Startup;
+using OMS.Core.Helpers;
+using OMS.Core.Security;
+using OMS.Core.Security.Core;
+using OMS.Core.Services.WebScale;
+using OMS.Core.Startup;
+using OMS.Domain.Assignment.Fulfillment;
+using OMS.Domain.Assignment.Picking;
+using OMS.Domain.Exception;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Discount;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.ItemAlias;
+using OMS.Domain.Models.ItemBarcode;
+using OMS.Domain.Models.ItemDocument;
+using OMS.Domain.Models.ItemLocationQty;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.PaperWork;
+using OMS.Domain.Models.PrefetchPackage;
+using OMS.Domain.Models.PrefetchPackage.Warehouse.Customer;
+using OMS.Domain.Models.Printer;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Domain.Models.SaleOrders.AddressOptionDialog;
+using OMS.Domain.Models.SaleOrders.Quote;
+using OMS.Domain.Models.SaleOrders.SaleOrderActionsManager;
+using OMS.Domain.Models.Tag;
+using OMS.Domain.Models.User;
+using OMS.Domain.Models.User.Settings;
+using OMS.Domain.Models.Warehouse.Settings;
+using OMS.Factories;
+using OMS.Helpers;
+using OMS.Helpers.ReportDesigner;
+using OMS.Measurements;
+using OMS.Messages.Order;
+using OMS.Messages.SaleOrder;
+using OMS.Models.Schedule;
+using OMS.Models.Schedule.Objects;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.Credit;
+using OMS.Models.Shared.Customer.Ecommerce;
+using OMS.Models.Shared.Dictionaries.CashRegister;
+using OMS.Models.Shared.Dictionaries.CashRegister.UserIp;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Driver;
+using OMS.Models.Shared.Dictionaries.Driver.Filters;
+using OMS.Models.Shared.Dictionaries.Item;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.Dictionaries.Sales;
+using OMS.Models.Shared.Dictionaries.Shipping;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Filter.OrderDescription;
+using OMS.Models.Shared.Item.SaleOrder;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Settings.FormBuilder.DefaultForms.Columns;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Navigation;
+using OMS.PaperWork.PaperWorkSignatures.Models;
+using OMS.Processor;
+using OMS.Remote.Errors;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.SaleOrder;
+using OMS.Reports;
+using OMS.Resources;
+using OMS.Server.ApiResponse.Shared.Shipment;
+using OMS.Server.ApiResponse.Shared.Shipment.Options;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Excetions;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Models.Address;
+using OMS.Shared.Common.Models.WorkOrder;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UnitsOfMeasure.Models;
+using OMS.Utils;
+using OMS.View.Core.Extentions;
+using OMS.View.SaleOrder.PointOfSale;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Constants;
+using OMS.ViewModels.Core.CustomParameters;
+using OMS.ViewModels.Core.Discount.Interfaces;
+using OMS.ViewModels.Core.Discount.RoundingRules;
+using OMS.ViewModels.Core.ExportParameters;
+using OMS.ViewModels.Core.Factories;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Helpers.FormBuilderSettings;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Messenger;
+using OMS.ViewModels.Core.Models;
+using OMS.ViewModels.Core.Models.Order;
+using OMS.ViewModels.Core.Models.RelatedRecord;
+using OMS.ViewModels.Core.Organizer.Folder;
+using OMS.ViewModels.Core.Print;
+using OMS.ViewModels.Core.Print.Size;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.ViewModels.Core.Settings.FormBuilder.Builders;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Core.Settings.Tax;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Core.Validation.Common;
+using OMS.ViewModels.Core.Validation.Common.Interfaces;
+using OMS.ViewModels.Core.Validation.Extensions;
+using OMS.ViewModels.Order.Attachment;
+using OMS.ViewModels.Order.Attachment.Base;
+using OMS.ViewModels.SaleOrder.Base;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.ChangeCustomerWithRate;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.QuoteWithDifferentPriceOption;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.StoreMoneyExchange;
+using OMS.ViewModels.SaleOrder.PointOfSale.Models;
+using OMS.ViewModels.SaleOrder.Quote.Edit;
+using OMS.ViewModels.SaleOrder.Shared.Models.Checkboxes;
+using OMS.ViewModels.SaleOrder.Shared.Models.TextTypes;
+using OMS.ViewModels.Shipping.ShipmentItem;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Controls.Floater.CashPaid;
+using OMS.View.Core.Controls.Floater.ChangeDue;
+using OMS.View.Core.Controls.Search;
+using OMS.UserControls.Orders.SaleOrder;
+using OMS.UserControls.Orders.SaleOrder.Dialogs;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.AddCustomerDialog;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosGiftCard;
+using OMS.Client;
+using OMS.View.Core.Extensions;
+using OMS.ViewModels.Core.Constants.UserSettingPageId;
+using OMS.ViewModels.Core.Models.PreviewModels;
+using OMS.Client.Data.Application.Managers;
+using OMS.Client.Data.Managers;
+using OMS.Core.Utils.Extensions;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.Core.Extensions;
+using OMS.Domain.Exceptions;
+using OMS.Domain.Exceptions.Core;
+using OMS.Domain.Models.Drivers;
+using OMS.Domain.Models.RouteStop;
+using OMS.Models.Shared.Dictionaries.Ecommerce;
+using OMS.Navigation.RoutingSchedule;
+using OMS.UnitsOfMeasure.Managers;
+using OMS.ViewModels;
+using OMS.ViewModels.Core.Base.Validation;
+using OMS.ViewModels.Core.Associator;
+using OMS.ViewModels.Core.Constants.Input;
+using OMS.ViewModels.Core.Discount.Interfaces.Models;
+using OMS.ViewModels.Core.Discount.Interfaces.Totals;
+using OMS.ViewModels.Core.Expressions;
+using OMS.ViewModels.Core.Payments.Events;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentPart;
+using OMS.ViewModels.Core.Payments.Payment;
+using OMS.ViewModels.Core.Validation.Interfaces;
+using OMS.ViewModels.SaleOrder.Base.Interfaces;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.Address;
+using OMS.ViewModels.SaleOrder.PointOfSale.AddItemGridPanel;
+using OMS.ViewModels.SaleOrder.PointOfSale.GiftCard;
+using OMS.ViewModels.SaleOrder.PointOfSale.Shared.Models;
+using OMS.View.Core.Controls;
+using OMS.DataSources.Settings.SaleOrder;
+using Enums = OMS.Shared.Common.Enums;
+using LabelDto = OMS.Models.Shared.Dictionaries.Label.LabelDto;
+using OMS.Models.Shared.Filter.ShippingRoute;
+using OMS.Shared.Common.Discount.Interfaces.Details;
+using OMS.Shared.Common.Discount.Interfaces.Models;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Discount.Interfaces.Totals;
+using OMS.Navigation.Tabs;
+using OMS.Models.Shared.Item.PointOfSale;
+using OMS.Domain.Models.Payment.EventArgs;
+using OMS.Domain.Models.SaleOrders.Payment;
+using OMS.Models.Shared.Payment.Balance;
+using OMS.Remote.Services.Payment.Paycash;
+using OMS.Shared.Common.Models.GiftCard;
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.Shared;
+using OMS.UserControls.Shared.Models;
+using OMS.View.PrintEditor.Services.UserDatasetTypes;
+using OMS.ViewModels.Core.Payments.Factories;
+using EnumProcessor = OMS.Core.Extensions.EnumProcessor;
+using OMS.ViewModels.Core.Exceptions;
+using OMS.View.Id;
+using OMS.Models.Shared.Attributes.Filter;
+using OMS.Models.Shared.Item;
+using OMS.Shared.Common.Parameters;
+using OMS.Domain.Managers.Settings;
+using OMS.Domain.Models.PrefetchPackage.Order;
+using OMS.Managers;
+using OMS.Managers.Settings;
+using OMS.Management.Synchronization;
+using OMS.Management.Synchronization.Item;
+using OMS.Models.Shared.Item.ItemGrid;
+using OMS.Models.Shared.Warehouse;
+using OMS.Shared.Common.Models;
+using OMS.ViewModels.Core.EventArgs;
+using OMS.ViewModels.SaleOrder.Edit.EditGrid;
+using OMS.ViewModels.SaleOrder.PointOfSale.PrintPreview;
+using OMS.ViewModels.SaleOrder.PointOfSale.PrintPreview.PrintArea;
+using OMS.ViewModels.Shared.Models;
+using Enum = System.Enum;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using Unit = OMS.Domain.UnitsOfMeasure.Unit;
+using OMS.View.Core.ExtendLayout;
+using OMS.View.Core.Managers;
+using OMS.View.SaleOrder.Edit;
+using TabManager = OMS.Navigation.TabManager;
+using OMS.Events;
+using OMS.Models.Shared.Associator;
+using OMS.Models.Shared.ItemLocationQty;
+using OMS.Shared.Common.Models.AdminVerification;
+using OMS.UserControls.Orders.SaleOrder.Shared.Dialogs;
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale;
+
+public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>,
+    ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISaleOrderViewModel, IQuickSaveOrderViewModel, ICalculateOrderTotal
+{
+    /// <summary>
+    /// Discounts can only be applied by users with the ApplyDiscount role. Users without it can
+    /// still apply one through an admin override, but only when AllowAddDiscountWithAdminOverride
+    /// is enabled.
+    /// </summary>
+    private async Task OpenOrderDiscountDialog()
+    {
+        // The admin verification dialog reads its context and the required permission from
+        // ViewParams, so both entries must be set before the dialog is shown.
+        if (!_securityManager.CurrentUser.Roles.Contains(UserRoles.ApplyDiscount))
+        {
+            if (!AllowAddDiscountWithAdminOverride)
+            {
+                return;
+            }
+
+            ViewParams["InputParameter"] = BusinessObjectType.PointOfSale;
+            ViewParams["Permissions"] = new[] { UserRoles.ApplyDiscount };
+            var response = _navigationExplorer.ShowAdminVerificationDialog();
+            // Anything other than an explicit true, including null from a closed dialog, is
+            // treated as a refusal.
+            if (response.Result != true)
+            {
+                return;
+            }
+        }
+
+        // The order discount only targets lines with no discount of their own (null or 0 rate) and
+        // lines not flagged IgnoreDiscount. This leaves line-level discounts untouched. The dialog
+        // amount is the sum of these lines only; for example, lines of 40 and 60, with a third
+        // line already discounted, give 100.
+        var itemsWithoutDiscount = OrderItems.Where(x => x.DiscountRate == null || x.DiscountRate == 0)
+            .Where(x => x.IgnoreDiscount == false)
+            .ToList();
+
+        ViewParams["DiscountPriceInitParam"] = new DiscountPriceInitParam
+        {
+            IsView = false,
+            Amount = itemsWithoutDiscount.Sum(x => x.Amount),
+            CanDelete = false,
+            BusinessObjectType = BusinessObjectType.PointOfSale
+        };
+
+        var outputResult = await new DialogControl<object>(typeof(PosItemDiscountDialog))
+            .ShowDialog<object>(null, Dictionary.t_Discount);
+
+        // A cancelled dialog, or any result of another type, leaves the order unchanged.
+        if (outputResult is not DiscountPriceResult)
+        {
+            return;
+        }
+
+        SetDiscountOnOrder(itemsWithoutDiscount, outputResult as DiscountPriceResult);
+
+        ResetFocus(true);
+    }
+
+    private async Task OpenAcceptPaymentDialog()
+    {
+        // A zero total preselects NoCharge, so the cashier does not have to pick a tender for a
+        // free order. Any other total leaves the type open for the cashier to choose.
+        PaymentType? selectedType = Total == 0 ? PaymentType.NoCharge : null;
+        await OpenAcceptPaymentDialogInternal(selectedType);
+    }
+
+    private async Task OpenCashPaymentDialog()
+    {
+        await OpenAcceptPaymentDialogInternal(PaymentType.Cash);
+    }
+
+    private async Task OpenCreditCardPaymentDialog()
+    {
+        await OpenAcceptPaymentDialogInternal(PaymentType.CreditCard);
+    }
+
+    /// <summary>
+    /// The customer balance is refreshed after the dialog closes, whatever the dialog returned,
+    /// because a payment on account may have been posted inside it.
+    /// </summary>
+    private async Task OpenPayOnAccountDialog()
+    {
+        ViewParams["InputModel"] = SelectedCustomer;
+        ViewParams["Number"] = Number;
+        ViewParams["Warehouse"] = Warehouse?.Id;
+        await new DialogControl<object>(typeof(PosPayOnAccountDialog))
+            .ShowDialog<object>(null, Dictionary.t_PaymentOnAccount);
+
+        await UpdateCustomerBalance(true);
+    }
+
+    private void OpenCustomerInvoices()
+    {
+        ViewParams["OpenInvoiceCustomerId"] = CurrentCustomer.Id;
+        _navigationExplorer.ShowInvoices();
+    }
+
+    private async Task ShowCustomerCenterDialog()
+    {
+        ViewParams["Id"] = CurrentCustomer?.Id;
+        await new DialogControl<object>(typeof(PosCustomerCenterDialog)).ShowDialog<object>(null, Dictionary.t_CustomerTransactions);
+    }
+
+    public long? GetWarehouseId() => Warehouse?.Id;
+
+    /// <summary>
+    /// The payment part uses these values to adapt itself: anonymous customers and a negative total
+    /// (a refund) change which options apply. An unknown customer counts as not anonymous.
+    /// </summary>
+    private void PaymentPanelOnOnBeforePaymentPartShow(object sender, BeforePaymentPartShowEventArgs e)
+    {
+        e.IsAnonymousCustomer = SelectedCustomer?.IsAnonymous ?? false;
+        e.OwnerBalance = Balance;
+        e.NegativeAmount = Total < 0;
+    }
+
+    private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
+    {
+        SaleOrderActionsManagerPanelSaved().Forget();
+    }
+
+    private Task OpenBillingAddressDialog() =>
+        OpenBillingAddressDialogInternal();
+
+    private void ClearNotes()
+    {
+        Notes = new ObservableCollection<OrderNoteModel>();
+        NoteText = Dictionary.m_OrderNote;
+    }
+
+    private void IncreaseItemQty()
+    {
+        SelectedOrderItem?.IncreaseItemQty();
+    }
+
+    private void DecreaseItemQty()
+    {
+        SelectedOrderItem?.DecreaseItemQty();
+    }
+
+    /// <summary>
+    /// Which address line must be filled depends on HideCustomerNameOnShipToAddress. When the name
+    /// is hidden, Address1 is required; otherwise Address2 is required. City, country, state and
+    /// zip are always required. A zone id is required only when ShippingZoneRequired is set.
+    /// </summary>
+    public bool IsShippingAddressValid()
+    {
+        var isAddress1Valid = HideCustomerNameOnShipToAddress
+            ? OrderShippingAddress != null && !string.IsNullOrEmpty(OrderShippingAddress.Address1)
+            : OrderShippingAddress != null && !string.IsNullOrEmpty(OrderShippingAddress.Address2);
+
+        if (isAddress1Valid
+            && !string.IsNullOrEmpty(OrderShippingAddress.City)
+            && !string.IsNullOrEmpty(OrderShippingAddress.Country)
+            && !string.IsNullOrEmpty(OrderShippingAddress.State)
+            && !string.IsNullOrEmpty(OrderShippingAddress.Zip))
+        {
+            return ShippingZoneRequired ? OrderShippingAddress.ZoneId.HasValue : true;
+        }
+
+        return false;
+    }
+    private async Task ShowTaxWarningDialog()
+    {
+        
+        // The warning is shown only for a saved customer that has no tax id stored on the server.
+        if (SelectedCustomer.Id!=null && string.IsNullOrEmpty(await _customerService.LoadCustomerTaxId(SelectedCustomer.Id.Value)))
+        {
+            ViewParams["Id"] = SelectedCustomer.Id;
+            
+            var customerTaxId = await new DialogControl<string>(typeof(PosCustomerTaxIdWarningDialog))
+                .ShowDialog<object>(null, "Attention");
+
+            // The entered tax id is copied onto the local customer only when AdditionalInfo
+            // exists. An empty entry leaves the customer as it was.
+            if (!string.IsNullOrEmpty(customerTaxId) && SelectedCustomer.AdditionalInfo != null)
+            {
+                SelectedCustomer.AdditionalInfo.CustomerTaxId = customerTaxId;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The cached requirement is cleared so it is looked up again. Requirement validation is
+    /// suppressed while CustomerPO and the info panel are re-validated. The finally block ensures
+    /// suppression is always lifted, even if validation throws. It then raises ValidationEnabled so
+    /// bindings re-read it with suppression off.
+    /// </summary>
+    public void LoadCustomerPoRequirement()
+    {
+        _customerRequiresCustomerPo = null;
+        _isCustomerPoRequirementValidationSuppressed = true;
+
+        try
+        {
+            RaiseCustomerPoRequirementChanged();
+
+            Validate(() => CustomerPO);
+            ValidateInfoPanel();
+        }
+        finally
+        {
+            _isCustomerPoRequirementValidationSuppressed = false;
+            RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled);
+        }
+    }
+
+    private void RaiseCustomerPoRequirementChanged()
+    {
+        RaisePropertyChanged(() => CustomerPoRequiredByCustomer);
+        RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled);
+    }
+
+    private bool IsCustomerPoEntered()
+    {
+        return !string.IsNullOrWhiteSpace(CustomerPO);
+    }
+
+    /// <summary>
+    /// The info panel counts as valid only when Warehouse, SalesOrderDate and CustomerPO all pass.
+    /// Other properties do not affect IsValidInfoPanel.
+    /// </summary>
+    public void ValidateInfoPanel()
+    {
+        var type = GetType();
+
+        IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Success
+            && ValidationManager.Validate(type.GetProperty(nameof(SalesOrderDate)), this) == ValidationResult.Success
+            && ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Success;
+    }
+
+    private bool ShowUomColumn() => HasUom;
+
+    /// <summary>
+    /// The column is shown only when the user has the CreatePoRequest role and a named,
+    /// non-anonymous customer is selected.
+    /// </summary>
+    private bool ShowCreatePoRequestColumn()
+    {
+        return _securityManager.CurrentUser.Roles.Contains(UserRoles.CreatePoRequest) &&
+               SelectedCustomer != null &&
+               !IsAnonymous;
+    }
+
+    private async Task<bool> SearchDriversByName(SearchFilterModel filter)
+    {
+        var drivers = await _driverService.Search(new DriverFilter
+        {
+            Name = filter.Search,
+            Skip = filter.Skip,
+            Take = filter.Take
+        });
+
+        // Skip 0 means a new search, so the list is replaced. Any later page is appended to it.
+        // Returning whether the page had rows tells the caller whether to keep paging.
+        if (filter.Skip == 0)
+        {
+            Drivers = new ObservableRangeCollection<DriverListDto>(drivers);
+        }
+        else
+        {
+            Drivers.AddRange(drivers);
+        }
+
+        return drivers.Any();
+    }
+
+    private async Task AddFreightItem()
+    {
+        // Only the first freight item found is used. If several match, the server's order decides
+        // which one is added.
+        var items = await _itemService.Search(new SellingItemFilter
+        {
+            SearchFreightItem = true,
+            UomType = UnitOfMeasureBusinessObjectType.Item,
+            Skip = 0,
+            Take = 1
+        });
+        var freightItem = items.FirstOrDefault();
+
+        if (freightItem == null)
+        {
+            _messageDialog.Show("Freight item not found.", MessageType.Warning);
+            return;
+        }
+
+        // The freight item is added as if it were selected programmatically (isUserInput false),
+        // not as user input.
+        await SelectItem(freightItem, isUserInput: false);
+    }
+
+    /// <summary>
+    /// This does nothing when the warehouse has no default delivery warehouse. With an item passed,
+    /// only that item is updated. Without one, every pick-up line is updated. CheckOtherStores is
+    /// switched on only if at least one line changed.
+    /// </summary>
+    public void TrySetDeliveryLocation(PointOfSaleItemViewModel orderItem = null)
+    {
+        if (Warehouse?.DefaultDeliveryWarehouse == null)
+        {
+            return;
+        }
+
+        var itemsWithPickupLocation = new List<PointOfSaleItemViewModel>();
+
+        if (orderItem != null)
+        {
+            itemsWithPickupLocation.Add(orderItem);
+        }
+        else
+        {
+            itemsWithPickupLocation =
+                OrderItems.Where(x => x.ActionType == PointOfSaleProcessingActionType.PickUp).ToList();
+        }
+
+        foreach (var item in itemsWithPickupLocation)
+        {
+            item.SelectedWarehouse = Warehouse?.DefaultDeliveryWarehouse;
+        }
+
+        if (itemsWithPickupLocation.Count > 0)
+        {
+            CheckOtherStores = true;
+        }
+    }
+
+    private void SelectedCashRegister(CashRegisterDto dto)
+    {
+        SelectedCashRegisterChanged(dto).Forget();
+    }
+
+    /// <summary>
+    /// A null id is ignored. A customer that fails to load is passed on as null with the anonymous
+    /// flag set to false.
+    /// </summary>
+    private async Task CustomerSelected(long? customerId)
+    {
+        if (!customerId.HasValue)
+        {
+            return; 
+        }
+        
+        var customer = await _customerService.LoadById(customerId.Value);
+        ChangeSelectedCustomer(customer, customer?.IsAnonymous ?? false).Forget();
+    }
+
+    private void OfflineStatusChanged(bool isOffline)
+    {
+        IsOffline = isOffline;
+    }
+
+    private async Task SetCustomerType()
+    {
+        if (SelectedCustomer?.CustomerTypeId != null)
+        {
+            var customerType = await _customerTypeService.Search(new CustomerTypeFilter
+            {
+                Id = SelectedCustomer.CustomerTypeId
+            });
+
+            // If the type id matches no customer type, the name becomes null.
+            CustomerTypeName = customerType.FirstOrDefault()?.DisplayName;
+        }
+        else
+        {
+            CustomerTypeName = null;
+        }
+    }
+
+    /// <summary>
+    /// Each line computes its own share of the order discount, and per-line rounding can leave the
+    /// total off by a few cents. Any remainder is added to the last line, and that line's rate is
+    /// recomputed from its adjusted amount. For example, a 10.00 discount over three lines of
+    /// 33.33, 33.33 and 33.34 at a 10% rate gives line discounts of 3.33 + 3.33 + 3.33 = 9.99. The
+    /// remaining 0.01 goes to the last line, making it 3.34, with a rate of about 10.02%.
+    /// </summary>
+    private void SetDiscountOnOrder(List<PointOfSaleItemViewModel> itemsWithoutDiscount, DiscountPriceResult outputResult)
+    {
+        itemsWithoutDiscount
+            .ForEach(x => x.SetDiscount(outputResult));
+
+        if (itemsWithoutDiscount.Sum(x => x.DiscountAmount) == outputResult.DiscountAmount)
+        {
+            return;
+        }
+
+        var diff = outputResult.DiscountAmount - itemsWithoutDiscount.Sum(x => x.DiscountAmount);
+        var last = itemsWithoutDiscount.Last();
+
+        last.DiscountAmount += diff;
+
+        // The rate is recomputed only when both amounts are known, so null values never reach the
+        // division.
+        if (last.DiscountAmount is not null && last.Amount is not null)
+        {
+            last.DiscountRate = RoundHelper
+                .RoundRate((decimal)last.DiscountAmount / (decimal)last.Amount * 100);
+            last.CalculateAmount();
+        }
+    }
+
+    private CustomerAddressDto Map(OrderAddressDto model, long customerId)
+    {
+        return new CustomerAddressDto
+        {
+            Address = model.Address1,
+            Address2 = model.Address2,
+            Address3 = model.Address3,
+            Country = model.Country,
+            State = model.State,
+            City = model.City,
+            Zip = model.Zip,
+            Type = model.AddressType,
+            Phone = model.Phone,
+            Phone2 = model.Phone2,
+            Name = model.Name,
+            Zone = new NameDto { Id = model.ZoneId },
+            Note = model.Notes,
+            TruckType = new NameDto { Id = model.TruckTypeId },
+            CustomerId = customerId
+        };
+    }
+
+    private async Task<bool?> ShowChangeCustomerWithRateDialog(string oldCustomerName, string newCustomerName)
+    {
+        var input = new ChangeCustomerWithRateInputParam
+        {
+            OldCustomerName = oldCustomerName,
+            NewCustomerName = newCustomerName
+        };
+
+        var dialogResult = await new DialogControl<ChangeCustomerWithRateOutputParam>(typeof(ChangeCustomerWithRateControl))
+            .ShowDialog(input, null, null, false);
+
+        // A closed dialog or one with no output returns null. Callers therefore see three
+        // outcomes: change the rate, keep the rate, or cancelled.
+        return dialogResult?.ChangeRate;
+    }
+
+    /// <summary>
+    /// A new label is inserted at the top of the list so it is visible right away. Inactive labels
+    /// and cancelled edits are not added.
+    /// </summary>
+    private void AddNewLabel(string name)
+    {
+        ViewParams["AddNewSearch"] = name;
+
+        var outputResult = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
+
+        if (outputResult != null && !outputResult.IsInactive)
+        {
+            var newLabel = new LabelDto { Id = outputResult.Id, Name = outputResult.Name };
+            Labels.Insert(0, newLabel);
+        }
+    }
+
+    private bool CanBulkApplyTags()
+    {
+        return OrderItems.Any(x => x.Selected && !x.IsEmptyItem);
+    }
+
+    private async Task BulkApplyTagsAsync()
+    {
+        // The selection is captured before the dialog opens, so any change to the selection while
+        // the dialog is open does not affect which lines get tagged.
+        var selectedItems = OrderItems.Where(x => x.Selected && !x.IsEmptyItem).ToList();
+
+        ViewParams["InputModel"] = new EditPosNotesDialogModel
+        {
+            Note = null,
+            Descriptions = new List<OrderDescriptionModel>(),
+            TagModel = new List<TagModel>(),
+            ShowTags = true
+        };
+
+        if (await new DialogControl<object>(typeof(PosOrderTagsDialog))
+                .ShowDialog<object>(null, Dictionary.t_ApplyTags, null, true, true) is EditPosNotesDialogModel editPosNotes)
+        {
+            // Tags are appended to each line's existing tags, with no check for duplicates. Lines
+            // with no tag collection get a new collection copied from the result, so lines never
+            // share one list.
+            foreach (var item in selectedItems)
+            {
+                if (item.Tags == null)
+                {
+                    item.Tags = new ObservableCollection<TagModel>(editPosNotes.TagModel.ToList());
+                }
+                else
+                {
+                    item.Tags.AddRange(editPosNotes.TagModel);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The column requires both UseCases and a form builder setting that displays UnitsPerCase. A
+    /// missing setting anywhere in the chain hides the column.
+    /// </summary>
+    private bool ShowUnitPerCaseColumn() => UseCases && _formBuilderSettingsManager
+        ?.FormBuilderSettingsViewModel?.Item?.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions
+        ?.Any(x => x.Type == DisplaySelectorType.FormBuilderSettings) == true;
+}

@@ -1,0 +1,405 @@
+using System.Collections.ObjectModel;
+using System.Linq.Expressions;
+using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
+using MoreLinq;
+using OMS.Core.Base.Events;
+using OMS.Core.Providers;
+using OMS.Domain.Enums;
+using OMS.Domain.Models.RelatedItem;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Item.RelatedItem;
+using OMS.Models.Shared.Item.Item.SaleOrder;
+using OMS.Models.Shared.Item.Item.SubstitutedItem;
+using OMS.Models.Shared.Item.ItemGroup;
+using OMS.Models.Shared.Item.SaleOrderItems;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Settings;
+using OMS.Navigation;
+using OMS.Remote.Services.Item;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
+using OMS.ViewModels.Core.Validation;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Weak;
+
+namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
+
+public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewModel
+{
+	private SaleOrderItemInfoDto _saleOrderItemInfoModel;
+	private readonly ItemService _itemService;
+	private readonly ItemGroupService _itemGroupService;
+	private readonly NavigationExplorer _navigationExplorer;
+	private readonly CompanySettingsProvider _companySettingsProvider;
+	private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+	private decimal? _orderedQty;
+	
+	public FastSmartWeakEvent<EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>>> SavePopup { get; } = new FastSmartWeakEvent<EventHandler<GenericEventArgs<SaleOrderAdditionalInfoOutputModel>>>();
+
+	public SaleOrderAdditionalItemInfoViewModel(
+		IValidationManager validationManager, 
+		ViewParams viewParams, 
+		Messenger messenger, 
+		ItemService itemService, 
+		ItemGroupService itemGroupService, 
+		NavigationManager navigationManager, 
+		NavigationExplorer navigationExplorer,
+		ITransactionNavigationHelper transactionNavigationHelper,
+		CompanySettingsProvider companySettingsProvider)
+		: base(validationManager, viewParams, navigationManager, messenger)
+	{
+		_itemService = itemService;
+		_itemGroupService = itemGroupService;
+		_navigationExplorer = navigationExplorer;
+		_companySettingsProvider = companySettingsProvider;
+		_transactionNavigationHelper = transactionNavigationHelper;
+	}
+
+	public MireDex.Client.Commands.DelegateCommand OpenInvoiceCommand 
+		=> GetCommand(() => OpenInvoiceCommand, OpenInvoice);
+
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand AddRelatedItemsCommand
+		=> GetAsyncCommand(() => AddRelatedItemsCommand, AddRelatedItems, () => SubstitutedItemId.HasValue);
+
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand AddSubstitutedItemsCommand
+		=> GetAsyncCommand(() => AddSubstitutedItemsCommand, AddSubstitutedItems, () => SubstitutedItemId.HasValue);
+
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand SaveSubstitutedItemCommand =>
+		GetAsyncCommand(() => SaveSubstitutedItemCommand, SaveSelectedSubstitutedItem, () => SelectedSubstitutedItem != null);
+
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand SaveRelatedItemsCommand =>
+		GetAsyncCommand(() => SaveRelatedItemsCommand, SaveSelectedRelatedItem, () => SelectedRelatedItem != null);
+
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand SuggestItemsByStatisticsCommand =>
+		GetAsyncCommand(() => SuggestItemsByStatisticsCommand, SuggestItemsByStatistics);
+	
+	public MireDex.Client.Commands.SimpleAsyncDelegateCommand SmartSuggestItemsCommand =>
+		GetAsyncCommand(() => SmartSuggestItemsCommand, SmartSuggestItems);
+
+	public ObservableCollection<ItemSubstitutedItemDisplayDto> SubstitutedItems { get; private set; }
+	public ItemSubstitutedItemDisplayDto SelectedSubstitutedItem { get; private set; }
+	public ObservableCollection<ItemRelatedItemDisplayModel> RelatedItems { get; private set; }
+	public ObservableCollection<ItemInvoiceDto> InvoiceItems { get; private set; }
+	public ObservableCollection<BillOfMaterialItemInfoDto> BillOfMaterials { get; private set; }
+
+	public ItemRelatedItemDisplayModel SelectedRelatedItem { get; private set; }
+
+	public IList<long?> RelatedItemIds { get; private set; }
+	public long? SubstitutedItemId { get; private set; }
+	public CustomerShortDto Customer { get; private set; }
+	public OMS.Models.Shared.Base.NameDto Warehouse { get; private set; }
+	public SaleOrderViewModel ParentViewModel
+	{
+		get => _parentViewModel?.Target;
+		// Held weakly so the panel does not keep the sale order view model alive.
+		set => _parentViewModel = new WeakReferenceEx<SaleOrderViewModel>(value);
+	}
+
+	/// <summary>
+	/// While data is loading the panel counts as having items so the empty-state view does not
+	/// flash during the load.
+	/// </summary>
+	public bool HasItems => IsDataLoading || SelectedTab switch
+	{
+		SOItemAdditionalInfoTabs.Related => RelatedItems is { Count: > 0 },
+		SOItemAdditionalInfoTabs.Invoices => InvoiceItems is { Count: > 0 },
+		SOItemAdditionalInfoTabs.BillOfMaterials => BillOfMaterials is { Count: > 0 },
+		SOItemAdditionalInfoTabs.Substitute => SubstitutedItems is { Count: > 0 },
+		_ => false,
+	};
+
+	public SOItemAdditionalInfoTabs SelectedTab { get; private set; }
+
+
+	public bool ShowBomInfo { get; private set; }
+
+	public bool ShowSubstituteInfo { get; private set; }
+
+	protected SaleOrderAdditionalInfoInputModel InputModel { get; private set; }
+	private WeakReferenceEx<SaleOrderViewModel> _parentViewModel;
+
+	/// <summary>
+	/// The parent order view's commands are re-evaluated too, since the panel's state can affect
+	/// them.
+	/// </summary>
+	public override void RaiseCanExecuteChanged()
+	{
+		base.RaiseCanExecuteChanged();
+		ParentViewModel?.RaiseCanExecuteChanged();
+	}
+
+	protected override async Task InitData(object param)
+	{
+		var settings = await _companySettingsProvider.Get();
+		
+		// A null param leaves all state untouched; the add-item commands call InitData(null) after
+		// the edit dialog, so that call only reloads company settings.
+		if (param == null)
+			return;
+
+		// Raised before Wait(true) so bindings re-read HasItems as the load starts.
+		RaisePropertyChanged(nameof(HasItems));
+
+		Wait(true);
+
+		InputModel = (SaleOrderAdditionalInfoInputModel) param;
+
+		_saleOrderItemInfoModel = InitInputModel(InputModel);
+
+		RelatedItemIds = _saleOrderItemInfoModel.RelatedItemIds;
+		SubstitutedItemId = _saleOrderItemInfoModel.SubstitutedItemId;
+
+		_orderedQty = _saleOrderItemInfoModel.OrderedQty;
+		ShowBomInfo = _saleOrderItemInfoModel.SubstitutedItemType.HasValue &&
+		              _saleOrderItemInfoModel.SubstitutedItemType.Value == Shared.Common.Enums.Item.ItemType.Assembly;
+		ShowSubstituteInfo = _saleOrderItemInfoModel.SubstitutedItemType.HasValue &&
+		                     _saleOrderItemInfoModel.SubstitutedItemId.HasValue;
+
+		// With no related ids and no substituted id nothing is fetched, and the method returns
+		// while the wait state stays set and the lists keep the values they had before.
+		if (RelatedItemIds.All(x => x == null) && !SubstitutedItemId.HasValue)
+		{
+			return;
+		}
+		
+		var saleOrderListItemsInfoDto = await _itemService.GetSaleOrderItemDetails(_saleOrderItemInfoModel);
+		
+		// Tab choice: the related tab wins when the setting is on and either stock checks are off
+		// or at least one related item covers the ordered quantity (non-inventory items always
+		// count); otherwise the substitute rules are tried. If neither sets it, SelectedTab keeps
+		// its previous value.
+		if (settings.OpenAdditionalItemsOnSo)
+		{
+			// Related items with enough quantity
+			var preferredRelatedItems = saleOrderListItemsInfoDto.RelatedItems
+				.Where(x => x.ItemQty >= _saleOrderItemInfoModel.OrderedQty
+				            || x.Type == Shared.Common.Enums.Item.ItemType.NonInventory);
+			
+			if (!settings.AutoOpenRelatedItemsIfItemsInStock
+			    || preferredRelatedItems.Any())
+			{
+				SelectedTab = SOItemAdditionalInfoTabs.Related;
+				// Jumping to breakAll skips the substitute check, so a related-tab pick is never
+				// overridden by the substitute settings.
+				goto breakAll;
+			}
+		}
+		
+		if (settings.AutoOpenSubstitutedItems)
+		{
+			// Substituted items with enough quantity
+			var preferredSubstitutedItems = saleOrderListItemsInfoDto.SubstitutedItems
+				.Where(x => x.ItemQty >= _saleOrderItemInfoModel.OrderedQty);
+
+			if (!settings.AutoOpenSubstitutedItemsIfItemsInStock
+			    || preferredSubstitutedItems.Any())
+			{
+				SelectedTab = SOItemAdditionalInfoTabs.Substitute;
+			}
+		}
+		
+		breakAll:
+		
+		Wait(false);
+		
+		// 6. Display data
+		
+		RelatedItems = new ObservableCollection<ItemRelatedItemDisplayModel>(
+			saleOrderListItemsInfoDto.RelatedItems.Select(x => new ItemRelatedItemDisplayModel(x)));
+		SubstitutedItems = new ObservableCollection<ItemSubstitutedItemDisplayDto>(saleOrderListItemsInfoDto.SubstitutedItems);
+		// Past invoices of the current customer are excluded so the tab shows sales to other
+		// buyers; with Customer null, only rows whose CustomerId is also null are dropped.
+		InvoiceItems = new ObservableCollection<ItemInvoiceDto>(
+			saleOrderListItemsInfoDto.InvoiceItems.Where(x => x.CustomerId != Customer?.Id)
+		);
+
+		// The parts list applies only to assemblies, so it is loaded only after ShowBomInfo has
+		// been set from the item type above.
+		if (ShowBomInfo)
+		{
+			await LoadBillOfMaterials();
+		}
+
+		RaisePropertyChanged(nameof(HasItems));
+		RaiseCanExecuteChanged();
+	}
+
+	protected override Task<bool> InitializeInternal()
+	{
+		RelatedItems = new ObservableCollection<ItemRelatedItemDisplayModel>();
+		SubstitutedItems = new ObservableCollection<ItemSubstitutedItemDisplayDto>();
+		BillOfMaterials = new ObservableCollection<BillOfMaterialItemInfoDto>();
+
+		return base.InitializeInternal();
+	}
+
+	protected override void ClearDataInternal()
+	{
+		SubstitutedItemId = null;
+		RelatedItemIds = null;
+
+		// The lists are set to null rather than emptied, so anything reading them between
+		// ClearData and the next InitializeInternal must expect null.
+		RelatedItems = null;
+		SubstitutedItems = null;
+		BillOfMaterials = null;
+
+		// A null property name tells bindings that every property changed.
+		RaisePropertyChanged((string)null);
+	}
+	
+	protected override void ClosePanel()
+	{
+		base.ClosePanel();
+		ClearData();
+	}
+
+	protected override Task Save()
+	{
+		SelectedRelatedItem = null;
+		SelectedSubstitutedItem = null;
+		
+		// Only the related tab hands items back on save; the other tabs just close the panel.
+		switch (SelectedTab)
+		{
+			case SOItemAdditionalInfoTabs.Related:
+				SavePopup?.Raise(this, new GenericEventArgs<SaleOrderAdditionalInfoOutputModel>(
+					new SaleOrderAdditionalInfoOutputModel()
+					{
+						SelectedRelatedItems = RelatedItems.Where(x => x.Added == false && x.AddedQty.HasValue).Select(x => new Models.Shared.Base.IdQtyDto()
+						{
+							Id = x.Id,
+							Qty = x.AddedQty.GetValueOrDefault()
+						}).ToList()
+					}));
+				break;
+			case SOItemAdditionalInfoTabs.Invoices:
+				break;
+			case SOItemAdditionalInfoTabs.BillOfMaterials:
+				break;
+			case SOItemAdditionalInfoTabs.Substitute:
+				break;
+		}
+		
+		ClosePanel();
+		return Task.CompletedTask;
+	}
+
+	private Task SaveSelectedSubstitutedItem()
+	{
+		SelectedRelatedItem = null;
+		
+		SavePopup?.Raise(this, new GenericEventArgs<SaleOrderAdditionalInfoOutputModel>(new SaleOrderAdditionalInfoOutputModel()
+		{
+			SubstituteItem = new SubstitutedItemModel()
+			{
+				Id = SelectedSubstitutedItem?.Id,
+				Qty = SelectedSubstitutedItem?.ItemQty ?? 0,
+				Description = SelectedSubstitutedItem?.Description
+			}
+		}));
+		ClosePanel();
+		return Task.CompletedTask;
+	}
+
+	private void OpenInvoice(long? id)
+	{
+		_transactionNavigationHelper.OpenTransaction(Shared.Common.Enums.BusinessObjectType.Invoice, id).Forget();
+	}
+
+	private async Task LoadBillOfMaterials()
+	{
+		if (SubstitutedItemId.HasValue)
+		{
+			IList<BillOfMaterialItemInfoDto> bomItems = new List<BillOfMaterialItemInfoDto>();
+
+			var list = _saleOrderItemInfoModel.BillOfMaterialItems;
+			// A parts list passed in with the input model is used as is, without scaling or
+			// availability flags; only a list loaded from the service is scaled.
+			if (list != null && list.Count > 0)
+			{
+				bomItems = new List<BillOfMaterialItemInfoDto>(_saleOrderItemInfoModel.BillOfMaterialItems);
+			}
+			else
+			{
+				bomItems = await _itemGroupService.LoadAssemblyItemBillOfMaterialInfo(SubstitutedItemId.Value);
+				if (_orderedQty.HasValue)
+				{
+					// Per-unit quantities are multiplied by the ordered quantity, e.g. 2 per unit
+					// with 5 ordered gives Qty 10; with 7 in stock NotAvailableQty is 3, with 12
+					// in stock AllQtyAvailable is set. Without an ordered quantity the loaded rows
+					// stay per-unit and unflagged.
+					bomItems.ForEach(x =>
+					{
+						x.Qty = x.Qty * _orderedQty.Value;
+						x.AvailableQty = x.InStock;
+						if (x.AvailableQty < x.Qty)
+						{
+							x.NotAvailableQty = x.Qty - x.AvailableQty;
+						}
+						else
+						{
+							x.AllQtyAvailable = true;
+						}
+					});
+				}
+			}
+			BillOfMaterials = new ObservableCollection<BillOfMaterialItemInfoDto>(bomItems);
+		}
+
+		RaisePropertyChanged(nameof(HasItems));
+	}
+
+	private async Task AddRelatedItems()
+	{
+		ViewParams["Id"] = SubstitutedItemId;
+		ViewParams["ItemId"] = SubstitutedItemId;
+		ViewParams["TabIndex"] = ItemTab.RelatedItems;
+
+		_navigationExplorer.ShowItemEditDialog();
+		
+		await InitData(null);
+	}
+
+	private async Task AddSubstitutedItems()
+	{
+		ViewParams["Id"] = SubstitutedItemId;
+		ViewParams["ItemId"] = SubstitutedItemId;
+		ViewParams["TabIndex"] = ItemTab.Substitution;
+
+		_navigationExplorer.ShowItemEditDialog();
+		
+		await InitData(null);
+	}
+
+	private void InitRelatedItemsFromSuggest(IList<SellingItemModel> items)
+	{
+		// An empty suggestion clears the current list in place instead of replacing it.
+		if (!items.Any())
+		{
+			RelatedItems.Clear();
+			return;
+		}
+		
+		// Suggestions without an Id are dropped because the related row needs a non-null ItemId.
+		var list = items.Where(x => x.Id != null).Select(x => new ItemRelatedItemDisplayDto()
+		{
+			ItemId = x.Id.Value,
+			Description = x.Description,
+			Discount = x.RegularDiscountRate,
+			ItemCost = x.ItemCost,
+			ItemQty = x.InStock,
+			Name = x.DisplayName,
+			Type = x.Type,
+			UnitOfMeasure = x.UnitOfMeasure
+		}).ToList();
+
+		RelatedItems = new ObservableCollection<ItemRelatedItemDisplayModel>(
+			list.Select(x => new ItemRelatedItemDisplayModel(x)));
+	}
+}

@@ -1,0 +1,8 @@
+namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison.Enums
+{
+    public enum SplitSaleOrderComparisonTabMenu
+    {
+        Items,
+        Customers
+    }
+}

@@ -1,0 +1,186 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Core;
+using OMS.Remote.Services.Schedule.Common;
+using OMS.Schedule.Common.Exceptions;
+using OMS.Schedule.Production.Models.Scheduling;
+using OMS.Schedule.Production.Services;
+using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel;
+using OMS.Shared.Common.Exceptions;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Properties;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Schedule.Common.SchedulingPanel;
+using OMS.Views;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using OMS.ViewModels.Core.Services;
+
+namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel;
+
+/// <summary>
+/// Production scheduling panel: loads scheduling infos for the chosen plans, builds per-day groups
+/// from availability checks, and saves the result.
+/// </summary>
+public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
+{
+    private readonly ProductionSchedulingService _productionSchedulingService;
+    private ObservableRangeCollection<ProductionSchedulingGroupItemViewModel> _items;
+
+    public ProductionSchedulingPanelViewModel(IValidationManager validationManager, ViewParams viewParams,
+        NavigationManager navigationManager, Messenger messenger, ScheduleService scheduleService, ProductionSchedulingService productionSchedulingService)
+        : base(validationManager, viewParams, navigationManager, messenger, scheduleService)
+    {
+        _productionSchedulingService = productionSchedulingService;
+    }
+
+    public DelegateCommand ViewNextDaysCommand => GetCommand(() => ViewNextDaysCommand, ViewNextDays);
+
+    public ObservableRangeCollection<ProductionSchedulingGroupItemViewModel> Items => _items;
+
+    /// <summary>
+    /// async void, so every failure has to be caught here; otherwise it would escape to the
+    /// dispatcher.
+    /// </summary>
+    protected override async void CheckAvailabilityByProduction()
+    {
+        try
+        {
+            var response = await _productionSchedulingService.CheckPlanAvailabilityByProduction(new PlanSchedulingFilter
+            {
+                ScheduleInfos = SchedulingInfoItems.Select(x => x.Model).ToList()
+            });
+
+            // Each group resolves and initialises its own plan item view models, so rebuilding
+            // Items discards earlier edits.
+            Items = new ObservableRangeCollection<ProductionSchedulingGroupItemViewModel>(response.Select(x => new ProductionSchedulingGroupItemViewModel(x, this)));
+        }
+        catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
+        {
+            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+
+            SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
+        }
+        catch (Exception exception)
+        {
+            Messenger.Show(exception);
+        }
+    }
+
+    protected override async void CheckAvailabilityByShipping()
+    {
+        try
+        {
+            var response = await _productionSchedulingService.CheckPlanAvailabilityByShipping(new PlanSchedulingFilter
+            {
+                ScheduleInfos = SchedulingInfoItems.Select(x => x.Model).ToList()
+            });
+
+            Items = new ObservableRangeCollection<ProductionSchedulingGroupItemViewModel>(response.Select(x => new ProductionSchedulingGroupItemViewModel(x, this)));
+        }
+        catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
+        {
+            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+
+            SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
+        }
+        catch (Exception exception)
+        {
+            Messenger.Show(exception);
+        }
+    }
+
+    /// <summary>
+    /// Saving is allowed only when day groups exist and every plan item in every day passes
+    /// validation; with no groups loaded it returns false.
+    /// </summary>
+    protected override bool CanSchedule()
+    {
+        return Items?.All(x => x.PlanItems.All(c => c.Validate() == ValidationResult.Valid)) == true;
+    }
+
+    protected override async void Schedule()
+    {
+        try
+        {
+            await _productionSchedulingService.SchedulePlan(new PlanSchedulingFilter
+            {
+                ScheduleInfos = SchedulingInfoItems.Select(x => x.Model).ToList(),
+                PlanSchedulingModel = Items.Select(x => new ProductionPlanSchedulingModel
+                {
+                    Date = x.Date,
+                    PlanItems = x.PlanItems.Where(z => z.CanEdit && z.Qty > 0).Select(c => c.Model).ToList()
+                }).ToList()
+            });
+
+            // State is cleared and the view is asked to navigate back only after the save
+            // succeeds; a failure keeps the user's data on screen.
+            ClearData();
+            ViewParams.SetParam(ViewParamKeys.NAVIGATION_ACTION, NavigationAction.Back);
+            Messenger.Show(Resources.ScheduleSaven, Resources.Schedule, OkCancel.Ok);
+        }
+        catch (Exception exception)
+        {
+            Messenger.Show(exception);
+        }
+    }
+
+    protected override void ClearDataInternal()
+    {
+        base.ClearDataInternal();
+        Items = null;
+    }
+
+    /// <summary>
+    /// Base initialisation runs first because FilterIds and ScheduleService are used right after
+    /// it.
+    /// </summary>
+    protected override async Task InitData(object param)
+    {
+        await base.InitData(param);
+        SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>((
+            await ScheduleService.GetSchedulingInfosByPlanIds(new PlanSchedulingFilter { ViewInProjectIds = FilterIds })).Select(x => new SchedulingInfoViewModel(x, this)));
+    }
+
+    /// <summary>
+    /// Looks at the following days of production planning, starting from the current scheduling
+    /// infos.
+    /// </summary>
+    private async void ViewNextDays()
+    {
+        // Stops when Refresh reports false, so no request is sent from a state that failed to
+        // refresh.
+        if (!await Refresh())
+            return;
+
+        try
+        {
+            var response = await _productionSchedulingService.ViewNextPlanningByProduction(new PlanSchedulingFilter
+            {
+                ScheduleInfos = SchedulingInfoItems.Select(x => x.Model).ToList()
+            });
+
+            Items = new ObservableRangeCollection<ProductionSchedulingGroupItemViewModel>(response.Select(x => new ProductionSchedulingGroupItemViewModel(x, this)));
+
+            // Earlier availability results no longer match the newly loaded days, so they are
+            // cleared.
+            ClearCheckAvailability();
+        }
+        catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
+        {
+            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+
+            SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
+        }
+        catch (Exception exception)
+        {
+            Messenger.Show(exception);
+        }
+    }
+}

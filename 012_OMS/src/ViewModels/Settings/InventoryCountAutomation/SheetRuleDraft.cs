@@ -1,0 +1,20 @@
+using OMS.Models.Shared.InventoryCount.SheetRules;
+using OMS.Shared.Common.Enums.InventoryCount;
+
+namespace OMS.ViewModels.Settings.InventoryCountAutomation
+{
+	public class SheetRuleDraft
+	{
+		/// <summary>
+		/// New rules start disabled, so they do not run until turned on.
+		/// </summary>
+		public InventoryCountSheetRuleDto New(int index = 0)
+		{
+			return new InventoryCountSheetRuleDto
+			{
+				State = InventoryCountProgramState.Disabled,
+				Index = index
+			};
+		}
+	}
+}

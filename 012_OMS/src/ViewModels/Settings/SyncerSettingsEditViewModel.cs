@@ -1,0 +1,290 @@
+using System.Linq.Expressions;
+using DevExpress.Data.Filtering;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using Flurl.Util;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Settings;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Settings.Common.Validation;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Domain;
+using OMS.Shared.Common.Extensions;
+using OMS.UnitOfMeasure.Models.Model;
+using OMS.Utils;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Shared.UOM;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Validation;
+using OMS.Remote.Services.ChartOfAccount;
+using OMS.Remote.Services;
+using BusinessObject = OMS.Shared.Common.Enums.BusinessObjectType;
+
+namespace OMS.ViewModels.Settings
+{
+    /// <summary>
+    /// Settings screen for the syncer. Almost every property is a read-only projection of the
+    /// loaded SyncerSettingsDto, so the values shown change only when Model is replaced.
+    /// </summary>
+    public class SyncerSettingsEditViewModel : EditViewModel<SyncerSettingsDto>
+    {
+        private readonly SyncerSettingsService _service;
+        private readonly ChartOfAccountService _chartOfAccountService;
+
+        private ObservableRangeCollection<ChartOfAccountShortInfoDto> _chartOfAccounts;
+        
+        private ChartOfAccountShortInfoDto _paymentDebitJournalChartOfAccount;
+        private ChartOfAccountShortInfoDto _paymentCreditJournalChartOfAccount;
+
+        #region Constructor
+
+        public SyncerSettingsEditViewModel(IValidationManager validationManager, ViewParams viewParams,
+            NavigationManager navigationManager, Messenger messenger, SyncerSettingsService service, 
+            TransactionLogsDetailedPanelViewModel transactionLogsDetailedPanel, ChartOfAccountService chartOfAccountService)
+            : base(validationManager, viewParams, navigationManager, messenger)
+        {
+            _service = service;
+            TransactionLogsDetailedPanel = transactionLogsDetailedPanel;
+            // The panel is initialized here so ShowLogsCommand can call Show on it without any
+            // further setup.
+            TransactionLogsDetailedPanel.Initialize();
+            _chartOfAccountService = chartOfAccountService;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// The base initialization runs before the settings load. The method returns the base
+        /// result, so the outcome of Load does not change the return value.
+        /// </summary>
+        protected override async Task<bool> InitializeInternal ()
+        {
+            var result = await base.InitializeInternal();
+
+            // Model is replaced as a whole, and every projected property below reads from this new
+            // instance.
+            Model = await _service.Load();
+
+            return result;
+        }
+
+        #endregion
+       
+        #region Properties
+
+        #region Common
+
+        /// <summary>
+        /// RequiredRule is applied for the validation manager. A bool always has a value, so on
+        /// these properties the rule only marks them as required.
+        /// </summary>
+        [RequiredRule]
+        public string AppName => Model.AppName;
+
+        [RequiredRule]
+        public string ServerTimeZone => Model.ServerTimeZone;
+
+        [RequiredRule]
+        public bool InitialSync => Model.InitialSync;
+
+        [RequiredRule]
+        public bool QbAccessGranted => Model.QbAccessGranted;
+
+        [RequiredRule]
+        public bool QbToRemoteOnly => Model.QbToRemoteOnly;
+
+        [RequiredRule]
+        public bool SkipDatesCheck => Model.SkipDatesCheck;
+
+        [RequiredRule]
+        public bool ForceQbToRemote => Model.ForceQbToRemote;
+
+        [RequiredRule]
+        public bool ForceRemoteToQb => Model.ForceRemoteToQb;
+
+        [RequiredRule]
+        public bool SupportMultiCustomerShipTo => Model.SupportMultiCustomerShipTo;
+
+        [RequiredRule]
+        public bool CustomerForceQbToRemote => Model.CustomerForceQbToRemote;
+
+        [RequiredRule]
+        public bool RemoteToQbOnly => Model.RemoteToQbOnly;
+
+        [RequiredRule]
+        public bool MatchCustomerByName => Model.MatchCustomerByName;
+
+        [RequiredRule]
+        public bool MatchVendorByName => Model.MatchVendorByName;
+
+        [RequiredRule]
+        public bool MatchItemByName => Model.MatchItemByName;
+
+        [RequiredRule]
+        public bool MatchOMSCustomerByName => Model.MatchOMSCustomerByName;
+
+        [RequiredRule]
+        public bool MatchOMSVendorByName => Model.MatchOMSVendorByName;
+
+        [RequiredRule]
+        public bool MatchOMSItemByName => Model.MatchOMSItemByName;
+
+        [RequiredRule]
+        public bool SyncByReplaceSyncItemId => Model.SyncByReplaceSyncItemId;
+
+        [RequiredRule]
+        public bool SyncTypeAddOnly => Model.SyncTypeAddOnly;
+
+        [RequiredRule]
+        public bool CustomerQbToRemoteOnly => Model.CustomerQbToRemoteOnly;
+
+        [RequiredRule]
+        public bool VendorRemoteToQbOnly => Model.VendorRemoteToQbOnly;
+
+        [RequiredRule]
+        public bool SyncByOrderDate => Model.SyncByOrderDate;
+
+        /// <summary>
+        /// These dates have no RequiredRule, so null values are allowed to reach the view.
+        /// </summary>
+        public DateTime? SyncFrom => Model.SyncFrom;
+
+        public DateTime? SyncTo => Model.SyncTo;
+
+        public DateTime? SalesOrderSyncFrom => Model.SalesOrderSyncFrom;
+
+        public DateTime? SalesReceiptSyncFrom => Model.SalesReceiptSyncFrom;
+
+        public DateTime? PurchaseOrderSyncFrom => Model.PurchaseOrderSyncFrom;
+
+        public string ManagerEmail => Model.ManagerEmail;
+
+        public string OutboundEmail => Model.OutboundEmail;
+
+        public string SmtpServer => Model.SmtpServer;
+
+        public string SmtpUsername => Model.SmtpUsername;
+
+        public string SmtpPassword => Model.SmtpPassword;
+
+        public int SmtpPort => Model.SmtpPort;
+
+        public bool SmtpUseSsl => Model.SmtpUseSsl;
+
+        public string UomMissingEmailSubject => Model.UomMissingEmailSubject;
+
+        public string FeatureNotEnabledEmailSubject => Model.FeatureNotEnabledEmailSubject;
+
+        public string QbSyncFreezesEmailSubject => Model.QbSyncFreezesEmailSubject;
+
+        public string MainExceptionEmailSubject => Model.MainExceptionEmailSubject;
+
+        public string UomMissingEmailTemplate => Model.UomMissingEmailTemplate;
+
+        public string FeatureNotEnabledEmailTemplate => Model.FeatureNotEnabledEmailTemplate;
+
+        public string QbSyncFreezesEmailTemplate => Model.QbSyncFreezesEmailTemplate;
+        
+        public string MainExceptionEmailTemplate => Model.MainExceptionEmailTemplate;
+
+        public int MinSyncIntervalInHours => Model.MinSyncIntervalInHours;
+
+        public int MaxConsecutiveFailuresBeforeDown => Model.MaxConsecutiveFailuresBeforeDown;
+
+        public int MaxSessionsBeforeRecycle => Model.MaxSessionsBeforeRecycle;
+
+        public int MaxSessionMgrAgeMinutes => Model.MaxSessionMgrAgeMinutes;
+
+        /// <summary>
+        /// TimeSpan.Minutes is the minutes component (0–59), not the total. A 90-minute interval
+        /// reads as 30 here.
+        /// </summary>
+        public int BalancerInterval => Model.BalancerInterval.Minutes;
+
+        public int PaymentConsistencyLimit => Model.PaymentConsistencyLimit;
+
+        public int QBReportNeedResyncLatencyInMinutes => Model.QBReportNeedResyncLatencyInMinutes;
+
+        public bool AllowCustomerShipAddressesSyncQbToRemote => Model.AllowCustomerShipAddressesSyncQbToRemote;
+
+        public int UpdateCheckInterval => Model.UpdateCheckInterval.Minutes;
+
+        public SyncerPriorityType PriorityTypeSelected => Model.PriorityType;
+        
+        [RequiredRule]
+        public bool QBSyncBlockAfterReconcile => Model.QBSyncBlockAfterReconcile;
+
+        #endregion
+
+        #region Banking
+
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+
+        #endregion
+        #endregion
+
+        #region Commands
+
+        /// <summary>
+        /// Closes the active window without saving and always reports success.
+        /// </summary>
+        public override AsyncDelegateCommand<BaseChildControl> CancelCommand => GetAsyncCommand(() => CancelCommand, Cancel);
+
+        protected async Task<bool> Cancel(BaseChildControl window)
+        {
+            await NavigationManager.CloseActiveWindow();
+            
+            return true;
+        }
+        
+        public DelegateCommand ShowLogsCommand => GetCommand(() => ShowLogsCommand, () =>
+        {
+            // The Id and BusinessObjectType passed here select which log set the panel opens.
+            TransactionLogsDetailedPanel.Show(new NameDto { Id = 118, BusinessObjectType = BusinessObject.SyncLogs});
+        });
+        
+        public TransactionLogsDetailedPanelViewModel TransactionLogsDetailedPanel { get; set; }
+
+        public AsyncDelegateCommand<SearchFilterModel> SearchChartOfAccountsCommand => GetAsyncCommand(
+            () => SearchChartOfAccountsCommand, SearchChartOfAccounts);
+        
+        /// <summary>
+        /// Paged search that excludes inactive accounts. Skip == 0 starts a fresh list and drops
+        /// earlier results, and any later page appends to it. The return value is true only when
+        /// this page returned rows, so an empty page tells the caller to stop paging.
+        /// </summary>
+        private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
+        {
+            var result = await _chartOfAccountService.SearchByName(filter: filter, allowInactive: false);
+            
+            if (filter.Skip == 0)
+                ChartOfAccounts =
+                    new ObservableRangeCollection<ChartOfAccountShortInfoDto>(result);
+            else
+                ChartOfAccounts.AddRange(result);
+
+            return result.Any();
+        }
+
+        #endregion
+    }
+    
+    /// <summary>
+    /// Value and display-name pair for a price-level choice.
+    /// </summary>
+    public class SyncPriceLevelOption(SyncBetweenSystemsPriceLevelType value, string name)
+    {
+        public SyncBetweenSystemsPriceLevelType Value { get; } = value;
+
+        public string Name { get; } = name;
+    }
+}

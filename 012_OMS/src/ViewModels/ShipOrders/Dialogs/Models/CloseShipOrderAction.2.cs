@@ -1,0 +1,7 @@
+namespace OMS.ViewModels.ShipOrders.Dialogs.Models;
+
+public enum CloseShipOrderAction
+{
+    CloseOnly,
+    CloseAndCreateSo
+}

@@ -1,0 +1,319 @@
+using System.ComponentModel;
+using System.Linq.Expressions;
+using DevExpress.Mvvm.DataAnnotations;
+using OMS.Domain.Extensions;
+using OMS.Domain.Models.Customer.ContactCards;
+using OMS.Domain.Models.CustomerPo.CustomerPo.CustomerPoScan;
+using OMS.Domain.Models.DeliverySlot;
+using OMS.Domain.Models.DocumentTags;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.Item;
+using OMS.Domain.Models.MrpWorkOrder;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.Pallet.Case;
+using OMS.Domain.Models.PickTask.Picked;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Domain.Models.UserTask;
+using OMS.Managers.Dictionaries.FreightPacking;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Dictionaries.Buyer;
+using OMS.Models.Shared.Dictionaries.ConsolidationGroup;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Dictionaries.RouteTour;
+using OMS.Models.Shared.Dictionaries.TermOfSale;
+using OMS.Models.Shared.Dictionaries.WarrantyCertificateType;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.Packing.CasePacking;
+using OMS.Models.Shared.Quote;
+using OMS.Models.Shared.ReferralFee;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.FreightPacking;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Exceptions;
+using OMS.Shared.Common.Exceptions.Base;
+using OMS.Utils.Helpers.Dispacher;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Observable;
+using OMS.ViewModels.CompletePick;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.TreeView;
+using OMS.ViewModels.Core.Base.TreeView.Interfaces;
+using OMS.ViewModels.Core.Component.InjectUpd.ComponentInjectSelect.DocumentItem;
+using OMS.ViewModels.Core.CustomDictionary;
+using OMS.ViewModels.Core.Order;
+using OMS.ViewModels.Core.Pallet;
+using OMS.ViewModels.Document.FillingQuantity.Inject.Order;
+using OMS.ViewModels.Document.FillingQuantity.Inject.Order.Models.FillingQuantityOrderItemModel;
+using OMS.ViewModels.Document.FillingQuantity.Inject.Order.WithPallets;
+using OMS.ViewModels.InjectUpd;
+using OMS.ViewModels.ItemMaster.BOM;
+using OMS.ViewModels.ItemMaster.BOM.DetailedHoverPopup;
+using OMS.ViewModels.LocationTransfer.Details.Dialogs;
+using OMS.ViewModels.Packing.BasePacking;
+using OMS.ViewModels.Packing.CasePacking;
+using OMS.ViewModels.Packing.CasePacking.Dialogs.Model;
+using OMS.ViewModels.Packing.FreightPacking;
+using OMS.ViewModels.Packing.FreightPacking.Dialogs;
+using OMS.ViewModels.Packing.Pallet;
+using OMS.ViewModels.Packing.PalletPacking.Dialogs;
+using OMS.ViewModels.Packing.PalletPacking.Dialogs.Model;
+using OMS.ViewModels.PackingOrder.Book;
+using OMS.ViewModels.Quote;
+using OMS.ViewModels.ShipOrders.Edit.Base;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.AddItemFromMaterialPlanningWorkOrder;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.AddItemFromPurchaseOrder;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.Model;
+using OMS.ViewModels.ShipOrders.Edit.Models;
+using OMS.ViewModels.ShipOrders.Workflow;
+using OMS.ViewModels.TransactionHistory;
+using DevExpress.Xpo;
+using OMS.View.Core.Helpers;
+using OMS.View.Core.Infrastructure;
+using OMS.ViewModels.ShipOrders.Edit.Base.Models;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.DispatchSchedule;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.Expense;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.ConvertItemsToPickTask;
+using OMS.Domain.Utils.Packing.CasePackaging.Extensions;
+using OMS.Domain.Utils.Extensions.Concurrency;
+using OMS.ViewModels.Packing.BasePacking.Editor.WeightInputSearch;
+using OMS.ViewModels.Packing.PalletPacking;
+using Microsoft.Extensions.Caching.Memory;
+using MireDex.Services;
+using OMS.Domain.Models.ShipOrders.PackingItems;
+using OMS.ViewModels.Core.Base.Edit;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipmentAppointment;
+using OMS.Documents.FCL.Download;
+using OMS.Shared.Common.Exceptions.Validation;
+using System.Windows.Threading;
+using System.Windows;
+using OMS.Core.Providers;
+using OMS.Domain.Models.ShipOrder;
+using OMS.Domain.Models.ShipOrders.PackingItems.CaseCalculationMode;
+using OMS.Remote;
+using OMS.Domain.Models.ShipOrders.ShipmentAppointment;
+using OMS.Models.Shared.ShipmentAppointment;
+using OMS.Reports.Documents.DocumentsPreview.Commercial;
+using OMS.ViewModels.Core.Pallet.CreateOrAssign;
+using OMS.ViewModels.ShipOrders.Edit.Components.MarkAsComplete;
+using OMS.Reports.Document.Preview.ShipOrder;
+using OMS.Domain.Models.Sales;
+using OMS.Models.Shared.Sales;
+using OMS.ViewModels.ShipOrders.Edit.Components.PrintMarkAsComplete;
+using OMS.Domain.Models.PurchaseOrder;
+using OMS.Domain.Models.ShipOrders.Validation;
+using OMS.Core.Validation.Tracking;
+using OMS.Domain.Models.ShipOrders.Mapping;
+using OMS.Models.Shared.ProductRelation;
+using OMS.Managers.DataBase;
+using OMS.Managers.GetProperty;
+using OMS.Core.Base.Source;
+using OMS.Domain.Models.MrpWorkOrder.Allocation;
+using OMS.Domain.Models.Schedule.ScanRequest;
+using OMS.ViewModels.Core.Component.Entity;
+using OMS.ViewModels.Schedule;
+using OMS.ViewModels.ShipOrders;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.ConvertItemsToPickTask.Models;
+using OMS.Domain.Models.PickTask;
+using OMS.Models.Shared.PickTask;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ManageCaseStock;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.Packing.CasePacking.Model;
+using OMS.Domain.Models.ShipOrders.CustomerProductItemMissing;
+using OMS.ViewModels.PopupWindow;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.DispatchSchedule.QuickSchedule;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.CustomerProductItemMissing;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.Book;
+using OMS.Models.Shared.Packing.CaseCalculationMode;
+using OMS.Domain.Context;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ConvertToExpense;
+using OMS.Domain.Models.Item.CustomerSupplied;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.Master;
+using OMS.Models.Shared.Pallet;
+using OMS.Shared.Common.Extensions;
+using OMS.ViewModels.Packing.BasePacking.Editor.WeightStaggeredScan;
+using OMS.ViewModels.Search.Orders.Dialogs;
+using OMS.ViewModels.Packing.BasePacking.Editor;
+using OMS.ViewModels.Packing.BasePacking.Editor.PackingOrder.BookCases;
+using OMS.Core.Base;
+using OMS.Domain.Models.FreightBooking.Provider;
+using OMS.ViewModels.Search.SalesHistory;
+using OMS.Domain.Models.ShipOrders.Shipment;
+using OMS.Domain.Models.ShipOrders.Shipment.ChangeTracking;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.Shipment;
+using OMS.Shared.Common.Enums.ItemAttribute;
+using Enum = System.Enum;
+using OMS.Models.Shared.Settings.History;
+using OMS.Core.Base.BaseModel;
+using OMS.Shared.Common.Enums.InvoiceAutoCreation;
+using DevExpress.Mvvm;
+using OMS.ViewModels.Schedule.Editor;
+using OMS.Models.Shared.Transportation;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.PrintBatchLabel;
+using OMS.ViewModels.ShipOrders.Edit.Base.ImportedPallet.Edit.PrintPallet;
+using OMS.ViewModels.ShipOrders.Edit.Base.Mapping;
+using OMS.ViewModels.Schedule.Shared;
+using OMS.Domain.Models.ShipOrders.ExitDocument;
+using OMS.Domain.Models.PurchaseOrder.Expense;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ConvertToDispatchSlot.Dialogs.BulkAlter;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ConvertToDispatchSlot.Wizard.Single;
+using OMS.ViewModels.Tag.AttentionNeeded.Wizard;
+using Estimate = OMS.Models.Shared.Packing.CasePacking.Estimate;
+using OMS.Domain.Models.Item.Price.Selection;
+using OMS.Domain.Models.PurchaseOrder.PurchaseOrderSmallOrderDetail;
+using OMS.Domain.Models.Item.Revision;
+using TaxRateModel = OMS.ViewModels.PurchaseOrder.Models.TaxRateModel;
+using static OMS.Models.Shared.Order.CustomerUserSelectListItemDto;
+using OMS.Models.Shared.Import;
+using OMS.Domain.Models.VendorCalendar;
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipOrders.Base.Import;
+using OMS.Domain.Models.ShipOrders.ShipOrderMergeSuggestion;
+using OMS.ViewModels.Packing.BasePacking.Editor.WarrantyCertificate;
+using OMS.ViewModels.Packing.CasePacking.Dialogs.WarrantyCertificate;
+using OMS.Remote.Interfaces;
+
+namespace OMS.ViewModels.ShipOrders.Edit
+{
+    public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderModel>, IOrderViewModel
+    {
+        public void PopulateInlineAssignmentSelections()
+        {
+            // The picker is filled from values already on the model, so assignment side effects
+            // are held off while the property is set. The finally block lowers the flag even if
+            // the setter throws, otherwise later user picks would be ignored.
+            _suppressTagAssign = true;
+            try
+            {
+                // A DTO is built from the flat tag fields on the model so the picker shows the
+                // current tag; with no TagId the selection is null rather than an empty DTO.
+                SelectedTag = Model.TagId.HasValue
+                    ? new DocumentTagDto
+                    {
+                        Id = Model.TagId,
+                        Name = Model.TagName,
+                        Color = Model.TagColor,
+                        BusinessObjectType = BusinessObjectType.ShipOrder,
+                    }
+                    : null;
+            }
+            finally
+            {
+                _suppressTagAssign = false;
+            }
+
+            // Same guard as for the tag, with its own flag, so a failure in one setter cannot
+            // leave the other picker suppressed.
+            _suppressAttentionNeededReasonAssign = true;
+            try
+            {
+                // The reason is rebuilt from the stored Id, Name and Description; when
+                // AttentionNeededReasonId is null the picker shows nothing, whatever the name
+                // fields hold.
+                SelectedAttentionNeededReason = Model.AttentionNeededReasonId.HasValue
+                    ? new AttentionNeededReasonListItemDto
+                    {
+                        Id = Model.AttentionNeededReasonId,
+                        Name = Model.AttentionNeededReasonName,
+                        Description = Model.AttentionNeededReasonDescription,
+                        BusinessObjectType = BusinessObjectType.ShipOrder,
+                    }
+                    : null;
+            }
+            finally
+            {
+                _suppressAttentionNeededReasonAssign = false;
+            }
+        }
+        /// <summary>
+        /// Case-insensitive substring match. Descriptions with null or empty text never match, even
+        /// when SearchQuery is empty.
+        /// </summary>
+        private bool MatchesSearchQuery(OrderDescriptionModel x) => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(SearchQuery.ToUpperInvariant());
+        /// <summary>
+        /// Same rule as MatchesSearchQuery, but against the expense search text.
+        /// </summary>
+        private bool MatchesSearchExpenseQuery(OrderDescriptionModel x) => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(SearchExpenseQuery.ToUpperInvariant());
+
+        /// <summary>
+        /// A line counts as booked packing content only if it is not a placeholder and not a group
+        /// row. Service-type lines count only when ShowServiceItemOnPackingSlipPdfAndFreight is on,
+        /// or when the line is a header.
+        /// </summary>
+        private bool IsBookedPackingItem(ShipOrderItemViewModel x) =>
+            !x.IsEmptyItem && (ShowServiceItemOnPackingSlipPdfAndFreight || !x.Model.ItemType.IsServiceType() || x.Model.IsHeader)
+            && x.Model.Status == ShipOrderItemStatus.Book && x is not ShipOrderGroupItemViewModel;
+        
+        /// <summary>
+        /// The exact complement of IsBookedPackingItem on status alone: every other condition is
+        /// identical, so each eligible line lands in exactly one of the two sets.
+        /// </summary>
+        private bool IsNotBookedPackingItem(ShipOrderItemViewModel x) =>
+            !x.IsEmptyItem && (ShowServiceItemOnPackingSlipPdfAndFreight || !x.Model.ItemType.IsServiceType() || x.Model.IsHeader)
+            && x.Model.Status != ShipOrderItemStatus.Book && x is not ShipOrderGroupItemViewModel;
+
+        /// <summary>
+        /// Linear scan of PackingItems for every call, so filtering N lines against M packing items
+        /// costs N×M comparisons; an item is excluded as soon as any packing item points at its Id.
+        /// </summary>
+        private bool IsNotInPackingItems(ShipOrderItemViewModel item) => PackingItems.All(x => x.OrderItemId != item.Model.Id);
+        
+        /// <summary>
+        /// Applies attention entries that were removed elsewhere. A whole-bill entry clears the
+        /// order-level reason; any other entry clears the reason on the line whose model Id equals
+        /// the entry's EntityId.
+        /// </summary>
+        private void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+        {
+            foreach (var entry in removed)
+            {
+                if (entry.IsWholeBill)
+                {
+                    // All five order-level attention fields are cleared together so no name,
+                    // description, date or user is left behind without a reason Id.
+                    Model.AttentionNeededReasonId = null;
+                    Model.AttentionNeededReasonName = null;
+                    Model.AttentionNeededReasonDescription = null;
+                    Model.AttentionNeededCreatedDate = null;
+                    Model.AttentionNeededUserName = null;
+                    // The selection is cleared with the suppress flag raised so that setting it to
+                    // null updates the picker only and is not treated as a user assigning or
+                    // removing a reason, which would act on the order a second time.
+                    _suppressAttentionNeededReasonAssign = true;
+                    try { SelectedAttentionNeededReason = null;}
+                    finally {_suppressAttentionNeededReasonAssign = false;}
+                    // These notifications refresh bindings to the order-level attention properties
+                    // after the model fields were changed directly.
+                    RaisePropertyChanged(() => AttentionNeededReasonId);
+                    RaisePropertyChanged(() => AttentionNeededReasonName);
+                    RaisePropertyChanged(() => AttentionNeededReasonDescription);
+                    RaisePropertyChanged(() => HasAttentionNeededReason);
+                }
+                else
+                {
+                    // A line entry whose EntityId matches no loaded line is skipped silently. When
+                    // several whole-bill entries appear, clearing repeats harmlessly.
+                    var viewModel = ShipOrderItems.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
+                    if (viewModel != null)
+                        viewModel.AttentionNeededReason = null;
+                }
+            }
+
+            // Raised once after the loop rather than per entry. It runs even when the list is
+            // empty, so the count and the parent's tag drop-down are refreshed in every case.
+            RaisePropertyChanged(() => AttentionEntriesCount);
+            Messenger.Send(EventMessageTypes.RefreshDropDownTagsOnParentView, Model.Id);
+        }
+    }
+}

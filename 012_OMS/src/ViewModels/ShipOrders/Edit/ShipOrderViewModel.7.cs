@@ -1,0 +1,875 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
+using DevExpress.Xpf.Docking;
+using OMS.Managers;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Base.Print;
+using OMS.Models.Shared.Communication;
+using OMS.Models.Shared.Contracts;
+using OMS.Models.Shared.DataMigration;
+using OMS.Models.Shared.Dictionaries.BinLocations;
+using OMS.Models.Shared.Dictionaries.BinLocations.LockTypes.Batch;
+using OMS.Models.Shared.Dictionaries.Cases;
+using OMS.Models.Shared.Dictionaries.CasesCreation;
+using OMS.Models.Shared.Dictionaries.Driver;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Dictionaries.GS1;
+using OMS.Models.Shared.Dictionaries.Item;
+using OMS.Models.Shared.Dictionaries.ItemUom;
+using OMS.Models.Shared.Dictionaries.MultipleUom;
+using OMS.Models.Shared.Dictionaries.Parameter;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Dictionaries.Pallet.ClearPallet;
+using OMS.Models.Shared.Dictionaries.Pallet.DragAndDropLocations;
+using OMS.Models.Shared.Dictionaries.PalletType;
+using OMS.Models.Shared.Dictionaries.PalletType.PalletTypeActions;
+using OMS.Models.Shared.Dictionaries.UnitsForBatch;
+using OMS.Models.Shared.Dictionaries.Zones;
+using OMS.Models.Shared.Dictionaries.Zones.UnZone;
+using OMS.Models.Shared.Export;
+using OMS.Models.Shared.Export.ImportStatus;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.DynamicDictionary;
+using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Filter.ItemUom;
+using OMS.Models.Shared.Filter.Packing;
+using OMS.Models.Shared.Filter.Pallet;
+using OMS.Models.Shared.Filter.PalletType;
+using OMS.Models.Shared.Import;
+using OMS.Models.Shared.Import.Inbound;
+using OMS.Models.Shared.Inbound;
+using OMS.Models.Shared.Inbound.List;
+using OMS.Models.Shared.Inbound.ReceivingList.AddMultiple;
+using OMS.Models.Shared.Inventory;
+using OMS.Models.Shared.Inventory.Adjustment.Enums;
+using OMS.Models.Shared.Inventory.CreateManualTrans;
+using OMS.Models.Shared.Inventory.ListOfUnits;
+using OMS.Models.Shared.Inventory.UploadManualTrans;
+using OMS.Models.Shared.List.Export;
+using OMS.Models.Shared.Measurements.Item;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.Parameter;
+using OMS.Models.Shared.Picking;
+using OMS.Models.Shared.Picking.Export;
+using OMS.Models.Shared.Picking.PalletPicking;
+using OMS.Models.Shared.Picking.Statistics;
+using OMS.Models.Shared.Quoting;
+using OMS.Models.Shared.Reports.Client;
+using OMS.Models.Shared.Reports.Inbound;
+using OMS.Models.Shared.Reports.Inventory;
+using OMS.Models.Shared.Reports.Outbound;
+using OMS.Models.Shared.Reports.PO;
+using OMS.Models.Shared.RequestObjects.Item;
+using OMS.Models.Shared.RequestObjects.Pallet;
+using OMS.Models.Shared.RequestObjects.Receiving;
+using OMS.Models.Shared.RequestObjects.ShipOrder;
+using OMS.Models.Shared.ResponseObjects;
+using OMS.Models.Shared.ResponseObjects.Items;
+using OMS.Models.Shared.ResponseObjects.Pallet;
+using OMS.Models.Shared.ResponseObjects.Receiving;
+using OMS.Models.Shared.ResponseObjects.ShipOrder;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.Shipment;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.ShipOrder.Export;
+using OMS.Models.Shared.ShipOrder.Save;
+using OMS.Models.Shared.ShipOrderValidation;
+using OMS.Models.Shared.Wave;
+using OMS.Reports.Client.Engine;
+using OMS.Reports.Client.Extensions;
+using OMS.Reports.Client.Models;
+using OMS.Reports.Outbound;
+using OMS.Reports.PO;
+using OMS.ShowSource;
+using OMS.Utils;
+using OMS.View.Contracts;
+using OMS.View.Core.Commands;
+using OMS.View.Core.Dialogs.WorkersReceipts;
+using OMS.View.Core.Extensions;
+using OMS.View.Core.Extensions.ObservableCollectionOfModels;
+using OMS.View.Core.Managers.FormBuilderSettingsManager;
+using OMS.View.Core.Models;
+using OMS.View.Core.OmsWindow;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.ItemPreview;
+using OMS.View.Models;
+using OMS.View.UserControls.Outbound.ShipOrders;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Attributes;
+using OMS.Shared.Common.Enums.Dictionaries;
+using OMS.Shared.Common.Enums.EDI;
+using OMS.Shared.Common.Enums.Inbound;
+using OMS.Shared.Common.Enums.Inventory;
+using OMS.Shared.Common.Enums.Picking;
+using OMS.Shared.Common.Enums.Quote;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Enums.ShipOrders.ShipOrderValidation;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Managers;
+using OMS.Shared.Common.Models;
+using OMS.UnitOfMeasure.Models;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Adapters;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Commands;
+using OMS.ViewModels.Core.Commands.Items;
+using OMS.ViewModels.Core.Settings;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Dictionaries.Warehouse;
+using OMS.ViewModels.Picking;
+using OMS.ViewModels.Picking.PickToCart.Home;
+using OMS.ViewModels.ShowSource;
+using OMS.ViewModels.Ship.ShipOrders.Validation.Dialogs;
+using OMS.ViewModels.Wave;
+using OMS.Client.Data;
+using OMS.Controls.Delegates;
+using OMS.CampusGateway.Authentication.Services;
+using OMS.Contracts.Services.Item;
+using OMS.Controls;
+using OMS.Core.Commands.UserControls;
+using OMS.Core.Models.Commands;
+using OMS.Core.Models.Instructions;
+using OMS.Domain;
+using OMS.Domain.Base;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Items;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Enums.Outbound;
+using OMS.Gs1128Structure;
+using OMS.Resources;
+using OMS.ViewModels.Core.Base.Interfaces.Filter;
+using OMS.ViewModels.Core.Base.Interfaces.ListView;
+using OMS.ViewModels.Core.Commands.Virtualization;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.ViewModels.Dictionaries;
+using OMS.ViewModels.Filter;
+using OMS.ViewModels.Tasks;
+using OMS.Utils.Extensions;
+using OMS.Core.Base.Services;
+using OMS.CashRegister.IO;
+using OMS.Client.Data.Services.Dictionaries;
+using OMS.Common.Contracts.Services;
+using OMS.Contract.Services.PrintServer.STD;
+using OMS.ECommerce.Models.Dictionaries;
+using OMS.Managers.Managers.AutomationTypes;
+using OMS.ShowSource.Internal.Tasks;
+using OMS.Server.ApiResponse.Shared;
+using OMS.ViewModels.Dictionaries.PrintedDocument;
+using OMS.ViewModels.Dictionaries.Report;
+using OMS.ViewModels.Inventory.TransTypeReasonCode;
+using OMS.ViewModels.OrderConsolidation;
+using OMS.ViewModels.Outbound.ShipOrders;
+using OMS.ViewModels.Picking.BulkPick;
+using OMS.ViewModels.ShowSource.UserControls;
+using OMS.ViewModels.ShowSource.UserControls.Outbound;
+using CommunityToolkit.Mvvm.DependencyInjection;
+using OMS.View.Business.Tools.Printing;
+using OMS.View.Core.Helpers.Outbound;
+using OMS.View.UserControls.Dictionary.ReasonCode;
+using OMS.View.Core.UserControls.Dictionaries.AddBinWizard;
+using OMS.ViewModels.Core.Services.AdditionalServices;
+using OMS.View.UserControls.Dictionaries.AddPalletWizard;
+using OMS.View.Core.ViewModels.Picking;
+using OMS.View.UserControls.Picking.PackAndHold;
+using OMS.UserControls.Picking;
+using OMS.Quoting;
+using OMS.Quoting.Managers;
+using OMS.Remote;
+using OMS.View.Business.Tools.PreviewManager;
+using AngleSharp;
+using MireDex.Client.Services.Contracts;
+using EnumsNET;
+using Flurl;
+using Flurl.Http;
+using OMS.Contracts.Services.Settings;
+using OMS.Models.Contracts.Services;
+using OMS.Models.Contracts.Services.CheckAllocation;
+using OMS.Models.Contracts.Services.Inventory;
+using OMS.Models.Contracts.Services.Inventory.Adjustment;
+using OMS.Models.Shared.ECommerce;
+using OMS.Models.Shared.Extensions;
+using OMS.Models.Shared.RequestObjects.Inventory;
+using OMS.Quoting.Models;
+using OMS.Shared.Common.Enums.Constants;
+using OMS.Shared.Common.Exceptions;
+using OMS.Shared.Common.Models.RequestObjects.Pallet;
+using OMS.Shared.Common.Models.RequestObjects.PrintServer;
+using OMS.Shared.Common.Managers.OutboundHandlingUnit;
+using OMS.UnitOfMeasure.Dialogs;
+using OMS.Server.ApiResponse.Shared.Responses;
+using OMS.Server.ApiResponse.Shared.Responses.Enums;
+using OMS.View.Interfaces;
+using OMS.View.Core.Base.Dialogs.IncorrectPickedQuantity;
+using OMS.View.Core.Ecommerce;
+using OMS.View.Core.Managers.BackgroundTasksManager;
+using OMS.View.Core.Refreshers.Adapters;
+using OMS.View.Core.UserControls.Dictionaries.Item;
+using OMS.View.Core.UserControls.Helpers.GettingQuantityForWorkers;
+using OMS.View.Core.UserControls.ListView;
+using OMS.View.Core.UserControls.Outbound.ShipOrderCreateReturnDialog;
+using OMS.View.Utils;
+using OMS.uCheckForm;
+using OMS.Models.Shared.ECommerce.ApiModels;
+using OMS.Models.Shared.ECommerce.InventorySync;
+using OMS.Models.Shared.RequestObjects.Item.Measurements;
+using OMS.Models.Shared.Settings.CompanySettingsViewModel;
+using OMS.Models.Shared.SQL;
+using OMS.Models.WifiPrinterConnection;
+using OMS.View.Core.Controls.Dialog;
+using OMS.View.SQLDataViewer;
+using OMS.View.Core.Controls.AddressControl;
+using OMS.View.Core.UserControls.Picking.RepackingPallets;
+using Microsoft.Practices.ServiceLocation;
+using System.Collections.ObjectModel;
+using OMS.CashRegister;
+using OMS.Core;
+using OMS.Core.Exceptions;
+using OMS.Core.Models.UserControls;
+using OMS.Core.Settings;
+using OMS.Models.CashRegister;
+using OMS.Models.CashRegister.Client;
+using OMS.Models.Connection;
+using OMS.Models.EventAggregator;
+using OMS.Models.Printing;
+using OMS.Models.Printing.LabelAction;
+using OMS.Models.RemoteAccess;
+using OMS.Models.RemoteAccess.FileSend;
+using OMS.Models.Shared.Base.Interfaces;
+using OMS.Models.Shared.Common.Enums;
+using OMS.Models.Shared.Common.Models;
+using OMS.Models.Shared.Communication.ChatMessages;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Document;
+using OMS.Models.Shared.Dictionaries.Financial;
+using OMS.Models.Shared.Dictionaries.GS1.GS1RuleBuilder;
+using OMS.Models.Shared.Dictionaries.GS1.ValidationModels;
+using OMS.Models.Shared.Dictionaries.ItemUom.Enums;
+using OMS.Models.Shared.Dictionaries.LotDate;
+using OMS.Models.Shared.Dictionaries.MultipleUom.Enums;
+using OMS.Models.Shared.Dictionaries.Note;
+using OMS.Models.Shared.Dictionaries.Pallet.Enums;
+using OMS.Models.Shared.Dictionaries.Preference;
+using OMS.Models.Shared.Dictionaries.PrintedDocument;
+using OMS.Models.Shared.Dictionaries.PrintedDocument.MergeDocuments;
+using OMS.Models.Shared.Dictionaries.PrintedDocument.SoDocument;
+using OMS.Models.Shared.Dictionaries.Report;
+using OMS.Models.Shared.Dictionaries.Visitors;
+using OMS.Models.Shared.Export.BasicExports;
+using OMS.Models.Shared.Export.CompositeTask;
+using OMS.Models.Shared.Export.ExportStatus;
+using OMS.Models.Shared.Filter.CheckAllocation;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Filter.Inventory;
+using OMS.Models.Shared.ListView;
+using OMS.Models.Shared.ListView.Export;
+using OMS.Models.Shared.ListView.Helpers;
+using OMS.Models.Shared.ListView.Search;
+using OMS.Models.Shared.Monitors;
+using OMS.Models.Shared.Packing.Packages;
+using OMS.Models.Shared.Packing.SingleItemPacking.Outbound;
+using OMS.Models.Shared.Picking.PalletCheckAllocation;
+using OMS.Models.Shared.Picking.Save;
+using OMS.Models.Shared.Printing.Messages;
+using OMS.Models.Shared.Receiving;
+using OMS.Models.Shared.Receiving.Client;
+using OMS.Models.Shared.Receiving.Client.ReceivingAbnormalDamageModels;
+using OMS.Models.Shared.Receiving.Save;
+using OMS.Models.Shared.RequestObjects.Inventory.UploadManualTrans;
+using OMS.Models.Shared.RequestObjects.Outbound;
+using OMS.Models.Shared.RequestObjects.Picking;
+using OMS.Models.Shared.ResponseObjects.Dictionaries;
+using OMS.Models.Shared.ResponseObjects.Inventory.Adjustment;
+using OMS.Models.Shared.ResponseObjects.Picking;
+using OMS.Models.Shared.Settings.CompanySettingsViewModel.Outbound;
+using OMS.Models.Shared.Settings.FormBuilder;
+using OMS.Models.Shared.ShipOrderValidation.Ltl;
+using OMS.Models.Shared.ShipOrderValidation.UspsCarrierCardRate;
+using OMS.Models.Shared.SingleOrder;
+using OMS.Models.Shared.SingleOrder.Ecommerce;
+using OMS.Models.Shared.SingleOrder.Packing;
+using OMS.Models.Shared.SingleOrder.Packing.UpdateFiveLPerCarton;
+using OMS.Quoting.Models.POModels;
+using OMS.Reports.Client.Annotations;
+using OMS.ViewModels.Core.Base.Commands;
+using OMS.ViewModels.Core.Base.DataObjects;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Commands;
+using OMS.ViewModels.Core.Base.Interfaces.Commands.AsyncCommandBase;
+using OMS.ViewModels.Core.Base.Interfaces.Common;
+using OMS.ViewModels.Core.Base.Interfaces.Dictionaries;
+using OMS.ViewModels.Core.Base.Interfaces.Invoice;
+using OMS.ViewModels.Core.Base.Interfaces.PrintAndSave;
+using OMS.ViewModels.Core.Base.Interfaces.Receiving;
+using OMS.ViewModels.Core.Commands.Attributes;
+using OMS.ViewModels.Core.Commands.ShipOrders;
+using OMS.ViewModels.Core.Localization;
+using OMS.ViewModels.Core.Settings.DataGridColumns;
+using OMS.ViewModels.Core.Settings.Models.SavedFilters;
+using OMS.ViewModels.Core.ViewModel;
+using OMS.ViewModels.Dictionaries.Bin;
+using OMS.ViewModels.Dictionaries.Customer;
+using OMS.ViewModels.Dictionaries.Item.Edit;
+using OMS.ViewModels.Dictionaries.Item.ViewModel;
+using OMS.ViewModels.Filter.Common;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums.Filter;
+using OMS.Shared.Common.Enums.GS1Scanning;
+using OMS.Shared.Common.Messenger;
+using OMS.Shared.Common.Models.Extensions;
+using OMS.Shared.Packing.Outbound;
+using OMS.Reports;
+using OMS.Reports.DataSources;
+using OMS.Reports.DataSources.OutBound;
+using OMS.View;
+using OMS.View.Business.ShowSource.Widgets.Functionality;
+using OMS.View.Core.UserControls.ListView.Settings;
+using OMS.View.Core;
+using OMS.View.Core.Base.Dialogs.Item;
+using OMS.View.Core.Controls.CustomGridDocumentsControl;
+using OMS.View.Core.Helpers;
+using OMS.View.Core.Helpers.Commands;
+using OMS.View.Core.Managers;
+using OMS.View.Core.Models.Search;
+using OMS.View.Core.Refreshers;
+using OMS.View.Core.ViewModels;
+using OMS.View.Core.ViewModels.Dictionaries;
+using OMS.View.Core.ViewModels.Dictionaries.Item;
+using OMS.View.Core.ViewModels.Dictionaries.User;
+using OMS.View.UserControls.Dictionary;
+using OMS.View.UserControls.Dictionary.Item.Add;
+using OMS.View.UserControls.Dictionary.Item.Edit;
+using OMS.View.UserControls.Dictionary.Item.ListTemplates;
+using OMS.View.UserControls.Outbound;
+using OMS.View.UserControls.Picking;
+using OMS.View.UserControls.ShowSource.Widgets;
+using OMS.Utils.Net;
+using OMS.Client.Data.Services.Outbound;
+using OMS.Client.Data.Services.ShipOrders;
+using OMS.Core.Base.Models.Save;
+using OMS.Core.Commands;
+using OMS.ViewModels.Shared;
+using EnumsNET.NonGeneric;
+using OMS.Managers.Managers.DefaultPrinterManager;
+using OMS.Core.Models.Instructions.SubInstructions;
+using OMS.Client.Data.Services;
+using OMS.Managers.Packing.PackingQueueManager;
+using TCPLogger = OMS.Utils.TCPLogger;
+using OMS.Models.Printing.Common.Enums;
+using OMS.Models.Printing.Common.Inputs;
+using OMS.Client.Data.Services.Dictionaries.Item;
+using OMS.Client.Data.Services.Dictionaries.Document;
+using OMS.Client.Data.Services.Dictionaries.Financial;
+using OMS.Client.Data.Services.Dictionaries.Note;
+using OMS.Managers.TransTypeReasonCode;
+using OMS.Models.HangFire;
+using OMS.Models.Shared.LabelActionTypes.Services.Common;
+using OMS.Utils.LazyAsyncSynchronizationRequest;
+using OMS.Utils.SynchronizationContext;
+using OMS.ViewModels.Core.Services.Dictionaries.DynamicDictionary;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types.Outbound;
+using OMS.ViewModels.Customer;
+using OMS.ViewModels.Customer.ViewModel;
+using OMS.ViewModels.Dictionaries.DriverViewModel;
+using OMS.ViewModels.Dictionaries.PalletTypes;
+using OMS.ViewModels.Dictionaries.Shipper.ViewModel;
+using OMS.ViewModels.Pallet;
+using OMS.ViewModels.Picking.EditPallet;
+using OMS.ViewModels.Picking.PackAndHold.Edit;
+using OMS.View.Messages;
+using OMS.View.UserControls.Receiving;
+using OMS.View.ViewModels.Dictionary.Pallet;
+using Telerik.Windows.Documents;
+using Telerik.Windows.Documents.Fixed.Model.Data;
+using Telerik.Windows.Documents.Flow.Model.Fields;
+using Telerik.Windows.Documents.Model;
+
+namespace OMS.ViewModels.ShipOrders.Edit
+{
+    public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderModel>, IOrderViewModel
+    {
+        private bool ShowCasePerPalletColumn()
+        {
+            return EnableCasesForShipOrder && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Grid) == true;
+        }
+        private bool ShowNumOfPalletsColumn()
+        {
+            return EnableCasesForShipOrder && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Grid) == true;
+        }
+        private bool ShowConsignmentColumn()
+        {
+            return UseConsignment && _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.Consignment?.DisplayOnUi == true && _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.Brand?.DisplayOnUi == true;
+        }
+        private async Task<bool> UpdateLtlInfoInternal(bool skipTrackingNumberValidation)
+        {
+            // The calculated pallet total can be fractional, and the dialog expects whole pallets,
+            // so it is rounded up: 2.1 pallets becomes 3 and 4.0 stays 4. When no total is
+            // calculated the value stays null.
+            decimal? palletsQty = TotalPalletsCalculated.HasValue ? Math.Ceiling(TotalPalletsCalculated.Value) : null;
+
+            ViewParams[nameof(ShowLtlCreateDialogParameters.InputParameter)] = new ShipOrderLtlPalletsInfoModel
+            {
+                ShipOrder = new NameDto
+                {
+                    Id = Model.Id,
+                    BusinessObjectType = BusinessObjectType.ShipOrder,
+                    Name = Model.ShipOrderNumber
+                },
+                Carrier = Carrier,
+                TrackingNumber = TrackingNumber,
+                PickupNumber = PickupNumber,
+                TrailerNumber = this.Model.TrailerNumber,
+                SealNumber = this.Model.SealNumber,
+                SpecialInstructions = this.Model.LtlSpecialInstructions,
+                LtlNumOfPallets = LtlNumOfPallets ?? palletsQty,
+                ScacCode = ScacCode,
+                TotalWeight = TotalWeight,
+                CasesTotal = CasesTotal,
+                PackingItems = PackingItems,
+                VendorCarrierId = Model.VendorCarrierId,
+                ShipOrderItemPalletIds =
+                    ShipOrderItems.Where(x => x.Quantity > 0).SelectMany(x => x.SelectedPallets).NotEmpty(x => x.Id)
+                        .Distinct().ToList()
+            };
+            // The dialog reads this flag from ViewParams together with InputParameter, so both
+            // must be set before the dialog is constructed.
+            ViewParams[nameof(ShowLtlCreateDialogParameters.SkipTrackingNumberValidation)] = skipTrackingNumberValidation;
+            var dialogResult = await new DialogControl<SaveShipOrderLtlPalletsModel>(typeof(OMS.UserControls.Ship.Dialogs.CreateLtlPalletsDialogControl)).ShowDialog();
+            
+            // A null result means the dialog was cancelled. Nothing on the order has been touched
+            // at this point, so the caller skips the save.
+            if (dialogResult == null)
+            {
+                return false;
+            }
+
+            TrackingNumber = dialogResult.TrackingNumber;
+            PickupNumber = dialogResult.PickupNumber;
+            ScacCode = dialogResult.ScacCode;
+            // The pallet count now comes from the number of pallets the dialog returned, not from
+            // the earlier calculated or stored value.
+            LtlNumOfPallets = dialogResult.Pallets.Count;
+            Model.VendorCarrierId = dialogResult.CarrierVendorId;
+
+            Model.TrailerNumber = dialogResult.TrailerNumber;
+            Model.SealNumber = dialogResult.SealNumber;
+            Model.LtlSpecialInstructions = dialogResult.SpecialInstructions;
+
+            //Remove not used pallets. When we remove a pallet number on the wizard, some of packing items should be deleted
+            var existPallets = PackingItems.Where(x => x.Type == PackingItemType.Ltl).ToList();
+            foreach (var package in existPallets.Where(x => dialogResult.Pallets.All(y => x.Id != y.Id)).ToList())
+            {
+                PackingItems.Remove(package);
+            }
+
+            //Add new pallets
+            var newPallets = dialogResult.Pallets.Where(x => existPallets.All(y => x.Id != y.Id)).ToList();
+            PackingItems.AddRange(newPallets);
+
+
+            //Update data on pallets dimensions
+            foreach (var pallet in dialogResult.Pallets)
+            {
+                var existingPallet = PackingItems.FirstOrDefault(x => x.Id == pallet.Id);
+
+                if (existingPallet != null)
+                {
+                    existingPallet.Length = pallet.Length;
+                    existingPallet.Width = pallet.Width;
+                    existingPallet.Height = pallet.Height;
+                    existingPallet.Weight = pallet.Weight;
+                }
+            }
+
+            // Only an explicitly entered case total that differs from the calculated one is stored
+            // as an override. A null from the dialog leaves CasesTotal unchanged, so an earlier
+            // override survives a dialog run that returns no total.
+            if (dialogResult.CasesTotal.HasValue && dialogResult.CasesTotal != TotalCasesCalculated)
+            {
+                CasesTotal = dialogResult.CasesTotal;
+            }
+
+            // The weight works the same way: a returned weight that matches the current
+            // TotalWeight is not written to TotalWeightOverriden, so an unchanged dialog never
+            // creates an override.
+            if (dialogResult.TotalWeight.HasValue && dialogResult.TotalWeight != TotalWeight)
+            {
+                TotalWeightOverriden = dialogResult.TotalWeight;
+            }
+
+            // The packing summary is rebuilt last, after the add, remove and dimension steps, so
+            // it reflects the final set of pallets.
+            InitPackingInfo();
+            return true;
+        }
+
+        private async Task UpdateLtlInfo()
+        {
+            try
+            {
+                Wait(true);
+
+                var companySettings = await _companySettingsProvider.Get();
+
+                // Tracking number validation is skipped unless the company setting forbids
+                // shipping without one.
+                if (await UpdateLtlInfoInternal(!companySettings.ShipOrderCannotShipWithoutTrackingNumber))
+                {
+                    // A view-only order cannot go through a full save. It stores only the LTL
+                    // pallet data through a dedicated call, then reloads. An editable order is
+                    // saved and reloaded as a whole.
+                    if (IsView)
+                    {
+                        var model = new SaveShipOrderLtlPalletsModel()
+                        {
+                            Id = Model.Id,
+                            TrackingNumber = Model.TrackingNumber,
+                            ScacCode = Model.ScacCode,
+                            PickupNumber = Model.PickupNumber,
+                            CarrierVendorId = Model.VendorCarrierId,
+                            Pallets = PackingItems,
+                            TrailerNumber = Model.TrailerNumber,
+                            SealNumber = Model.SealNumber,
+                            SpecialInstructions = this.Model.LtlSpecialInstructions,
+                        };
+                        await _shipOrderService.SaveLtlPallets(model);
+                        await RefreshInternal();
+                    }
+                    else
+                    {
+                        await SaveAndReload();
+                    }
+                }
+            }
+            finally
+            {
+                // The wait indicator is cleared in finally, so a failed settings load, dialog or
+                // save never leaves the window blocked.
+                Wait(false);
+            }
+        }
+        private async Task<bool> SearchSCACNumbersByName(SearchFilterModel filter)
+        {
+            var searchResult = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
+            {
+                DictionaryType = DynamicDictionaryType.SCAC,
+                Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
+            });
+
+            // Skip 0 means a new search, so the list is replaced. Any other Skip is a next page
+            // and is appended. The return value tells the caller whether this page had results, so
+            // an empty page ends paging.
+            if (filter.Skip == 0)
+            {
+                SCACNumbers = new ObservableRangeCollection<DynamicDictionaryItemDto>(searchResult);
+            }
+            else
+            {
+                SCACNumbers.AddRange(searchResult);
+            }
+
+            return searchResult.Any();
+        }
+
+        private async Task<bool> SearchLtlPaymentTermsByName(SearchFilterModel filter)
+        {
+            var searchResult = await _dynamicDictionaryService.SearchItems(new DynamicDictionaryItemFilter
+            {
+                DictionaryType = DynamicDictionaryType.LtlPaymentTerms,
+                Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
+            });
+
+            // Same paging rule as the carrier code search: a zero Skip replaces the list, a later
+            // page appends to it.
+            if (filter.Skip == 0)
+            {
+                LtlPaymentTerms = new ObservableRangeCollection<DynamicDictionaryItemDto>(searchResult);
+            }
+            else
+            {
+                LtlPaymentTerms.AddRange(searchResult);
+            }
+
+            return searchResult.Any();
+        }
+
+        private async Task<bool> SearchDriversByName(SearchFilterModel filter)
+        {
+            var searchResult = await _driverService.Search(new DriverFilter
+            {
+                Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
+            });
+
+            // Same paging rule for drivers: a zero Skip replaces the list, a later page appends to
+            // it.
+            if (filter.Skip == 0)
+            {
+                Drivers = new ObservableRangeCollection<DriverListDto>(searchResult);
+            }
+            else
+            {
+                Drivers.AddRange(searchResult);
+            }
+
+            return searchResult.Any();
+        }
+
+        private bool CanShowSendToPick(BaseChildControl window)
+        {
+            // Sending to picking needs a saved order (non-null Id) that is also allowed to create
+            // labels.
+            return Model.CanCreateLabel && Model.Id != null;
+        }
+
+        private async void ShowSendToPick(BaseChildControl window)
+        {
+            // Both Warehouse.Id and Model.CustomerId are read with .Value, so they must be set
+            // whenever the command can execute. The window is closed only after the picking window
+            // call completes.
+            await ((ShipOrderWindow)window).SendToPickingWindow(Warehouse.Id.Value, Model.CustomerId.Value, Model.CallForPickOrder, BaseN(), true);
+            Close?.Invoke();
+        }
+
+        public void LoadPallets()
+        {
+            Pallets = new ObservableCollection<PalletListDto>(Model.Pallets ?? new List<PalletListDto>());
+        }
+
+        private async Task GeneratePalletAsync()
+        {
+            // These ViewParams are read by the pallet dialog when it opens, so all of them must be
+            // set before ShowGeneratePalletDialog is called.
+            ViewParams[nameof(GeneratePalletInternalWindowInputParameter.Warehouse)] = Warehouse;
+            ViewParams[nameof(GeneratePalletInternalWindowInputParameter.InputParameter)] = true;
+            ViewParams[nameof(GeneratePalletInternalWindowInputParameter.ShipOrderNumbers)] = new List<NameDto>
+            {
+                new NameDto(Model.Id, Model.ShipOrderNumber)
+            };
+            ViewParams[nameof(GeneratePalletInternalWindowInputParameter.IsOutboundHandlingUnitContext)] = true;
+
+            DialogResult pallet;
+            try
+            {
+                pallet = _navigationExplorer.ShowGeneratePalletDialog();
+            }
+            finally
+            {
+                // The outbound handling unit flag is reset in finally, so it cannot leak into a
+                // later dialog that reads the same ViewParams, even when this dialog throws.
+                ViewParams[nameof(GeneratePalletInternalWindowInputParameter.IsOutboundHandlingUnitContext)] = false;
+            }
+            var outPut = pallet.OutputResult;
+            if (outPut is PalletDto dto)
+            {
+                // Pallets are reloaded from Model.Pallets before the lookup. The new pallet is
+                // found only if the model's list already contains it; if not, the lookup returns
+                // null and null is added to SelectedPallets.
+                LoadPallets();
+                var p = Pallets.FirstOrDefault(x => x.Id == dto.Id);
+                if (SelectedPallets == null)
+                {
+                    SelectedPallets = new List<PalletListDto>();
+                }
+                SelectedPallets.Add(p);
+            }
+        }
+        private async Task BulkAssignPalletAsync()
+        {
+            var shipOrder = new NameDto()
+            {
+                Id = Model.Id,
+                Name = Model.ShipOrderNumber
+            };
+            ViewParams[nameof(BulkAssignPalletInternalWindowInputParameter.Ids)] = new List< NameDto>() { shipOrder };
+            ViewParams[nameof(BulkAssignPalletInternalWindowInputParameter.Warehouse)] = Warehouse.Id.Value;
+            // The dialog is told whether the order is already shipped. Warehouse.Id and
+            // Model.Customer.Id are read with .Value, so both must be set.
+            ViewParams[nameof(BulkAssignPalletInternalWindowInputParameter.IsShipped)] = (Model.ShipOrderStatus == ShipOrderStatus.Shipped);
+            ViewParams[nameof(BulkAssignPalletInternalWindowInputParameter.CustomerId)] = Model.Customer.Id.Value;
+            var companySettings = await _companySettingsProvider.Get();
+            // The dialog title depends on the company's outbound handling unit type. The data is
+            // refreshed after the dialog closes, because the assignments are made inside it.
+            _navigationExplorer.ShowBulkAssignPalletDialog(OutboundHandlingUnitTerms.For(companySettings.OutboundHandlingUnitType).BulkAssignTitle);
+            await RefreshData();
+        }
+
+        private async Task<bool> SearchZones(SearchFilterModel filter)
+        {
+            var searchResult = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter()));
+            // Same paging rule for zones. Here the name filter and paging both come from
+            // GetNameFilter.
+            if (filter.Skip == 0)
+            {
+                Zones = new ObservableRangeCollection<NameDto>(searchResult);
+            }
+            else
+            {
+                Zones.AddRange(searchResult);
+            }
+            return searchResult.Any();
+        }
+
+        private void AddZone(string name)
+        {
+            ViewParams[nameof(ZoneEditWindowInputParameter.AddNewSearch)] = name;
+            var result = _navigationExplorer.ShowZoneEditDialog();
+
+            // Only a confirmed dialog changes the zone. A zone that was saved as inactive is not
+            // assigned to the order.
+            if (result.Result.HasValue)
+            {
+                if (result.Result.Value)
+                {
+                    var zone = result.GetOutputResult<ZoneDto>();
+                    if (zone.Inactive)
+                        return;
+
+                    ShippingZone = new NameDto
+                    {
+                        Id = zone.Id,
+                        Name = zone.Name
+                    };
+                }
+            }
+        }
+
+        private async void PrintSoPoAddressLabel(BaseChildControl window)
+        {
+            var labelsCount = 1;
+            var countSpecified = false;
+            // When the settings ask for a count, the configured default count is offered. The
+            // regex allows only digits and requires at least one non-zero digit, so 0 and 000 are
+            // rejected and 010 is accepted.
+            if (SettingsManager.GetSettings().AskForSoPoAddressLabelCountOnPrint)
+            {
+                var answer = _navigationExplorer.Message(Resources.Dialogs_Label_MessageBox_EnterLabelCount, Resources.Dialogs_Label_MessageBox_LabelCount, MessageBoxButton.OKCancel, MessageBoxType.WPF);
+                if (answer == MessageBoxResult.Cancel)
+                    return;
+
+                countSpecified = true;
+                var inputDialog = new InputDialogView(Resources.Dialogs_Label_MessageBox_LabelCount, Resources.Dialogs_Label_MessageBox_EnterLabelCount.Trim(':'), null, SettingsManager.GetSettings().SoPoAddressLabelCount.ToString(), $"^[0-9]*[1-9][0-9]*$");
+                OmsWindow.SetParentWindow(inputDialog);
+                inputDialog.ShowDialog();
+
+                if (!inputDialog.DialogResult.Value)
+                    return;
+
+                // If parsing fails, for example on a number too large for int, TryParse sets
+                // labelsCount to 0.
+                int.TryParse(inputDialog.Answer, out labelsCount);
+            }
+
+            SoPrintTarget target = SoPrintTarget.Ship;
+            // Only cross-dock outbound orders offer a choice of department. Answering Yes sends
+            // the label to ProcessOn; any other answer keeps Ship.
+            if (CrossDockOut)
+            {
+                var chooseTarget = _navigationExplorer.Message(Resources.Message_PrintSoldToPoLabelForProcessOn, Resources.Dialogs_Label_ChooseDepartment, MessageBoxButton.YesNo, MessageBoxType.WPF);
+                if (chooseTarget == MessageBoxResult.Yes)
+                {
+                    target = SoPrintTarget.ProcessOn;
+                }
+            }
+
+            // An order with more than one PO prints one label per distinct sold-to instead, but
+            // only when no count was entered. An explicit count always goes to the single-label
+            // path. The chosen target is not passed to the per-unit path.
+            if (Model.HasMoreThanOnePo && !countSpecified)
+            {
+                await PrintCartonLabelsForOrderUnitsAsync(window, labelsCount);
+                return;
+            }
+
+            await PrintSoPoAddressLabelInternal(window, labelsCount, target);
+        }
+
+        private async Task PrintCartonLabelsForOrderUnitsAsync(BaseChildControl window, int labelsCount)
+        {
+            var labels = new List<CartonLabelOutbound>();
+            var units = await _shipOrderService.GetOrderUnitsForShipOrder(Model.Id.Value);
+            // Units without a sold-to are skipped. Units whose sold-to matches a label already
+            // built are skipped too, so each sold-to gets one label.
+            foreach (var u in units.Where(x => x.SoldTo != null))
+            {
+                if (!labels.Any(x => x.IsSame(u.SoldTo)))
+                {
+                    var cartonLabel = new CartonLabelOutbound()
+                    {
+                        Id = Model.Id.Value,
+                        CustomerName = u.SoldTo.Name,
+                        SplitOrderNumber = $"{u.ShipOrderNumber}{ShipOrderUnit.SplitDelimiter}{u.OrderNumber}",
+                        CustomerPurchaseOrder = u.CustomerPurchaseOrderNumber,
+                        Barcode125 = u.GetBarcode125(),
+                        ApiProperties = new List<ApiProperty>()
+                    };
+                    labels.Add(cartonLabel);
+                }
+            }
+
+            var result = new List<bool>();
+            foreach (var l in labels)
+            {
+                // Labels print one after another, each with the same count. The collected results
+                // are not read.
+                result.Add(await ((ShipOrderWindow)window).PrintSoldToPoLabel(l, labelsCount));
+            }
+        }
+
+        private async Task TrySetZone()
+        {
+            // Without an address or ZIP there is nothing to look up, so the current zone is kept.
+            if (OrderShippingAddress == null || string.IsNullOrEmpty(OrderShippingAddress.Zip))
+                return;
+
+            // This setting keeps a zone that was chosen by hand from being replaced when the
+            // address changes.
+            if (DontChangeShippingZoneAfterShippingAddressChangingOnSoSho)
+                return;
+
+            // The lookup result is assigned directly, even when it comes back empty.
+            ShippingZone = await _zoneService.GetByZip(OrderShippingAddress.Zip);
+        }
+
+        private bool ValidateShippingAddress()
+        {
+            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, HideCustomerNameOnShipToAddress, ContactCardRequiredOnAddressPopup);
+        }
+
+        private bool ValidateCarrier()
+        {
+            if (Model == null)
+                return false;
+
+            // The carrier is checked only when the order has linked closed quote requests. In that
+            // case it must be a Quote carrier; otherwise any carrier, including none, passes.
+            if (!Model.HasLinkedClosedQuoteRequests)
+                return true;
+
+            var carrier = Carrier;
+            return carrier != null && carrier.Type == CarrierType.Quote;
+        }
+
+        private void LinkProject()
+        {
+            // The order is passed as a one-item list. The refresh after the dialog closes is not
+            // awaited.
+            ViewParams[nameof(ProjectListWindowInputParameter.InputParameter)] = new List<NameDto> { new NameDto { Id = Model.Id, BusinessObjectType = BusinessObjectType.ShipOrder } };
+            _navigationExplorer.ShowProjectListDialog();
+            RefreshDataInternal().Forget();
+        }
+    }
+}

@@ -1,0 +1,764 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Linq.Expressions;
+using DevExpress.Mvvm.UI.Interactivity;
+using DevExpress.Xpf.Printing;
+using MireDex.Client.Commands;
+using MireDex.Commons.Utilities.Extensions;
+using NLog;
+using OMS.Utils;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Customer;
+using OMS.ViewModels.LocationTags;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Reserve;
+using OMS.ViewModels.Core.Client.Messages;
+using OMS.ViewModels.Core.CustomValues;
+using OMS.ViewModels.Core.DiscountCodes;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Printing;
+using OMS.ViewModels.Core.Validation;
+using OMS.View.Core;
+using OMS.View.Core.ServiceClasses.Constants;
+using OMS.Domain.Client.Models;
+using OMS.Domain.Models.Base;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Customer.ContactCards;
+using OMS.Domain.Models.Customer.WarehouseBalance;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Domain.Models.Tax;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Dictionaries.OrderChecklist;
+using OMS.Domain.Models.ProductionAndOperations.ProductionOrders;
+using OMS.Domain.Models.SalesOrders.CustomerOrders;
+using OMS.Domain.Models.ShippingOrders.AdditionalCharge;
+using OMS.Domain.Models.ShippingOrders.AdditionalCharge.Codes;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Document.Prints;
+using OMS.Models.Shared.CustomValues;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.Invoice;
+using OMS.Models.Shared.ECommerce.Order;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Customer;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.Printing;
+using OMS.Models.Shared.ProductionAndOperations.ProductionOrders;
+using OMS.Models.Shared.ProductionAndOperations.ProductionOrders.Production;
+using OMS.Models.Shared.Quoting;
+using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.SalesOrders.CustomerOrders;
+using OMS.Models.Shared.SalesOrders.CustomerOrders.Production;
+using OMS.Models.Shared.SalesOrders.CustomerOrders.Shipping;
+using OMS.Models.Shared.SalesOrders.Misc;
+using OMS.Models.Shared.ShippingOrders.AdditionalCharge;
+using OMS.Models.Shared.ShippingOrders.AdditionalCharge.Codes;
+using OMS.Models.Shared.ShippingOrders.AdditionalCharge.SalesTax;
+using OMS.Models.Shared.SortRequests;
+using OMS.Domain.Models.ShippingOrders.AdditionalCharge.SalesTax;
+using OMS.Domain.Models.ShippingOrders;
+using OMS.Domain.Models.ShippingOrders.AdditionalCharge.SalesTax.ExemptProducts;
+using OMS.Models.Shared.Dictionaries.PaymentForm;
+using OMS.Models.Shared.Dictionaries.ShippingType;
+using OMS.Models.Shared.Dictionaries.ShippingType.Scanning;
+using OMS.Models.Shared.Dictionaries.Trucks;
+using OMS.Models.Shared.Documents.Emailing;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.ServiceItem;
+using OMS.Models.Shared.ItemAttributes.Item;
+using OMS.Models.Shared.ItemAttributes.Predefined.Filters;
+using OMS.Models.Shared.ItemFavorites;
+using OMS.Models.Shared.Reports.Filters;
+using OMS.Models.Shared.SerialNumberFilters;
+using OMS.Models.Shared.ShippingOrders;
+using OMS.Models.Shared.ShippingType.Scanning;
+using OMS.Models.Shared.User.Contexts;
+using OMS.Models.Shared.Users;
+using OMS.Models.Shared.Vendors;
+using OMS.Models.Shared.Users.Contexts;
+using OMS.Models.Shared.UserOrderActivity;
+using OMS.ViewModels.Core.Base.Interface;
+using OMS.ViewModels.Core.Base.UCInterface;
+using OMS.ViewModels.Core.Documents;
+using OMS.ViewModels.Core.Tools.JobsQueueProcess;
+using OMS.ViewModels.Core.Base.Interfaces.Document;
+using OMS.ViewModels.ProductionAndOperations.ProductionOrders.Fast;
+using OMS.ViewModels.Quoting.Base.Interface;
+using OMS.ViewModels.Quoting.Edit;
+using OMS.ViewModels.Quoting.Edit.Base;
+using OMS.ViewModels.Quoting.Edit.ItemRows;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using OMS.Models.Shared.ItemAttributes.Dictionaries;
+using OMS.Models.Shared.Reports.Models;
+using OMS.Remote.Services.Offline.Customer.Invoice.Callbacks;
+using OMS.Remote.Services.OperationsAndProduction.ProductionOrders;
+using OMS.Remote.Services.Quoting;
+using OMS.Remote.Services.ShippingOrders;
+using OMS.Models.Shared.SepaMedia;
+using OMS.UnitOfMeasure.Service;
+using NLog.LayoutRenderers;
+using OMS.ECommerce.Domain.Models.Channels;
+using OMS.ECommerce.Service.Integration;
+using OMS.ECommerce.Service.OrderImport;
+using OMS.Models.Resources;
+using OMS.Domain.Customers;
+using OMS.Domain.Models.Dictionaries.OrderChecklists;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Client;
+using OMS.Domain.Reports.CustomReports.Lists.Models;
+using OMS.ViewModels.Core.Helpers;
+using OMS.Domain.Models.ItemAttributes.Predefined;
+using OMS.Models.Measurements.Formats;
+using OMS.Models.Shared.ItemAttributes.Predefined;
+using OMS.View.Core.Helpers;
+using OMS.Reports;
+using OMS.ViewModels.Core.ECommerce.Orders;
+using OMS.View.UserControls.Dictionary.PaymentForms;
+using OMS.ViewModels.Core.Base.Edit;
+using OMS.Domain.Models.EffectiveDates;
+using OMS.ViewModels.Core.WaterMark;
+using OMS.Modules.EInvoice;
+using OMS.Domain.Models.ShippingOrders.Packing;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.Persistence.Serialization;
+using OMS.ViewModels.ShipOrders.Actions;
+using OMS.Domain.Models.ShippingOrders.ShipOrders;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.Models.Shared.ShippingOrders.ShipOrders;
+using OMS.Models.Shared.Dictionaries.OrderChecklist;
+using OMS.Remote.Services.Application;
+using OMS.Remote.Services.Customer;
+using OMS.ViewModel.Customers;
+using OMS.ViewModel.Customers.Home;
+using OMS.ViewModels.Core.Reservation;
+using OMS.ViewModels.Core.Sessions;
+using OMS.ViewModels.Core.Transaction.PO;
+using OMS.ViewModels.PurchaseOrders.Edit;
+using OMS.ViewModels.Core.Transaction;
+using OMS.ViewModels.TimeBilling.Base;
+using OMS.Remote.Services.Print;
+using OMS.Remote.Services.Quoting.Quote;
+using OMS.Remote.Services.User;
+using OMS.ViewModels.Core.Base.TransferItems;
+using OMS.ViewModels.ProductionAndOperations.ProductionOrders;
+using DevExpress.XtraPrinting;
+using OMS.Domain.Models.Company.Location;
+using OMS.Domain.Models.ShipHistory;
+using OMS.Models.FreightMatrix;
+using OMS.Models.Measurements;
+using OMS.Models.Schedule;
+using OMS.Models.Schedule.Enums;
+using OMS.Remote.Services.DiscountCodes;
+using OMS.Remote.Services.Locations;
+using OMS.Remote.Services.Sessions;
+using OMS.Reports.Client.Models.EmailModels;
+using OMS.Reports.Client.Services;
+using OMS.Server.ApiResponse.ItemFavorites;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Models.Address;
+using OMS.ViewModels.Core.Clipboard;
+using OMS.ViewModels.Core.Client;
+
+namespace OMS.ViewModels.ShipOrders.Edit
+{
+    public partial class ShipOrderViewModel :
+        EditWithCustomDataViewModel<ShipOrderModel>,
+        IOrderViewModel,
+        IBaseOrderViewModel,
+        IHandleEscOrder,
+        IAskAndQuickSaveViewModel<ShipOrderModel>
+    {
+        #region Logic methods
+
+        private Task<IDictionary<long, IList<string>>> SerialNumbersSource()
+        {
+            // Builds a map from each saved row's id to a one-element list holding that same id;
+            // rows without an id are skipped. A null item collection yields an empty map, so the
+            // service is still called with nothing to load.
+            var itemAndUoms = (ShipOrderItems ?? new ObservableRangeCollection<ShipOrderItemViewModel>())
+                .Where(i => i.Model.Id.HasValue)
+                .ToDictionary<ShipOrderItemViewModel, long, IList<long>>(
+                    i => i.Model.Id.Value,
+                    i => new List<long> { i.Model.Id.Value });
+            return _shipOrderItemService.LoadSerialNumbers(itemAndUoms);
+        }
+
+        /// <summary>
+        /// Paging rule for the checklist lookup: a zero Skip means a fresh search and replaces the
+        /// list, any later page is appended. The true/false result tells the caller whether this
+        /// page returned anything, so an empty page stops further loading.
+        /// </summary>
+        private async Task<bool> SearchChecklists(SearchFilterModel filter)
+        {
+            // The search is scoped to the sale-order checklist type even though this screen edits
+            // a ship order.
+            IList<OrderChecklistDto> searchedChecklists = await _orderChecklistService.Search(filter.GetNameFilter(), BusinessObjectType.SaleOrder);
+
+            if (filter.Skip == 0)
+            {
+                Checklists = new ObservableRangeCollection<OrderChecklistDto>(searchedChecklists);
+            }
+            else
+            {
+                Checklists.AddRange(searchedChecklists);
+            }
+
+            return searchedChecklists.Any();
+        }
+
+        /// <summary>
+        /// Closing the tab only tears down the view model after CloseOrder has agreed; if the user
+        /// cancels the save prompt, the window stays open with its state intact.
+        /// </summary>
+        protected override async Task<bool> CloseMdi(IBaseChildControl window)
+        {
+            if (!await CloseOrder(window, false))
+            {
+                return false;
+            }
+
+            DestroyInternal();
+            base.OnWindowClosing();
+            return true;
+        }
+
+        public bool EscapeHandle()
+        {
+            if (AttachFilesList.IsVisiblePanel)
+            {
+                AttachFilesList.IsVisiblePanel = false;
+                return true;
+            }
+
+            return false;
+        }
+        
+        /// <summary>
+        /// Returns true only when the window was actually closed. A pending-closed order closes
+        /// straight away without any prompt or escape handling.
+        /// </summary>
+        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
+        {
+            if (Model.ShipOrderStatus != ShipOrderStatus.PendingClosed)
+            {
+                // An order whose rows are all empty placeholders has nothing worth saving, so it
+                // closes as a cancel without asking. A null item collection does not take this
+                // path and falls through to the save check.
+                if (ShipOrderItems != null && ShipOrderItems.All(x => x.IsEmptyItem))
+                {
+                    NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+                    return true;
+                }
+
+                // With Esc, an open attachments panel is hidden first and the window stays open; a
+                // second Esc then goes on to close.
+                if (handleEscape && EscapeHandle())
+                {
+                    return false;
+                }
+
+                if (!await CheckChangedAndQuickSave())
+                {
+                    return false;
+                }
+            }
+
+            // Reached both for pending-closed orders and after the user answered Yes (with a
+            // successful save) or No.
+            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+            return true;
+        }
+        #endregion
+
+        #region ------------IOrderViewModel--------------
+
+        /// <summary>
+        /// Every property set through this overload marks the order as changed unless change
+        /// tracking is suppressed, for example while loading. The flag is set even when the value
+        /// did not really change.
+        /// </summary>
+        protected override bool SetProperty(
+            Expression<Func<object>> firstExpression,
+            Expression<Func<object>> secondExpression,
+            object obj,
+            object value, 
+            bool skipPropertyRaise = false,
+            bool skipCanExecuteRaise = false)
+        {
+            var result =
+                base.SetProperty(firstExpression, secondExpression, obj, value, skipPropertyRaise, skipCanExecuteRaise);
+            if (SuppressPropertyChange == false)
+            {
+                Changed = true;
+            }
+
+            return result;
+        }
+            
+        public bool Changed { get; set; }
+
+        public bool IsChanged
+        {
+            get
+            {
+                return Changed;
+            }
+            set
+            {
+                Changed = value;
+            }
+        }
+
+        #region ------------Methods--------------
+
+        public void SetSearchItem(SellingItemModel model)
+        {
+        }
+
+        public object FindFirstEmptyOrderItem()
+        {
+            return ShipOrderItems?.FirstOrDefault(x => x.IsEmptyItem);
+        }
+
+        /// <summary>
+        /// The save prompt is shown only before the first print or email; once the order has been
+        /// printed or emailed, it goes ahead without asking.
+        /// </summary>
+        public async Task<bool> CheckIsPrintedAndChanges()
+        {
+            if (!base.Model.EmailSent && !base.Model.Printed)
+            {
+                var result = await CheckChangedAndQuickSave(isPrintingOrEmailing: true);
+                return result;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Returns false only when the user cancels or the save is refused; No discards the
+        /// question and returns true without saving. An empty or whitespace message is replaced
+        /// with the default text for printing/emailing or for closing.
+        /// </summary>
+        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
+        {
+            if (string.IsNullOrWhiteSpace(message))
+            {
+                message = isPrintingOrEmailing
+                    ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing
+                    : Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosing;
+            }
+
+            if (!Changed)
+            {
+                return true;
+            }
+
+            var result = _messageDialog.Show(message, MessageType.Confirmation, MessageBoxButton.YesNoCancel);
+
+            switch (result)
+            {
+                case MessageBoxResult.Cancel:
+                    return false;
+                case MessageBoxResult.No:
+                    return true;
+            }
+
+
+            // On Yes, the checks run before saving; if they fail, a warning is shown and false is
+            // returned, so the caller does not close or print with unsaved edits.
+            if (!CanSavePendingChanges())
+            {
+                return false;
+            }
+
+            await SaveInternal(null);
+            // Reset only after a completed save, so a failed save leaves the order marked as
+            // changed.
+            Changed = false;
+            
+            return true;
+        }
+
+        private bool CanSavePendingChanges()
+        {
+            // At least one real row is required; this is checked before the general model
+            // validation so the more specific message wins.
+            if (ShipOrderItems.All(x => x.IsEmptyItem))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
+                return false;
+            }
+
+            if (!CanSave(null))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_InvalidModel);
+                return false;
+            }
+
+            return true;
+        }
+        #endregion ------------Methods--------------
+        #endregion ------------IOrderItemViewModel--------------
+
+        #region Custom Data
+        public void OnCustomOrderDataValueChanged()
+        {
+        }
+
+        /// <summary>
+        /// Creates an unsaved phone contact card with the typed name, puts it first in the list,
+        /// and selects it. The cards are loaded first if they have never been loaded.
+        /// </summary>
+        private async Task<bool> AddNewCustomerContactCardForPhone(string name)
+        {
+            // Loading with a default filter fills ContactCardModels. If the order has no customer,
+            // the search returns early and the list stays null, so the Insert below needs a
+            // customer to be present.
+            if (ContactCardModels == null)
+            {
+                await SearchCustomerContactCards(new SearchFilterModel());
+            }
+
+            CustomerContactCardShortModel newLocation = new CustomerContactCardShortModel()
+            {
+                Name = name
+            };
+
+            ContactCardModels.Insert(0, newLocation);
+            base.Model.Phone = newLocation;
+            ShowPhoneSelector = true;
+
+            return true;
+        }
+
+        private async Task<bool> SearchCustomerContactCards(SearchFilterModel filter)
+        {
+            // With no customer, there is nothing to search; true is returned and the existing list
+            // is left unchanged.
+            if (base.Model.Customer?.Id == null)
+            {
+                return true;
+            }
+
+            var newContactCardModels = await _customerService.SearchShortContactCards(
+                new CustomerContactCardFilter
+                {
+                    Phone = true,
+                    SaleOrder = true,
+                    CustomerId = base.Model.Customer.Id.Value,
+                    Name = filter.Search
+                });
+
+            // Same paging rule as the checklist search: the first page replaces the list, later
+            // pages append.
+            if (filter.Skip == 0)
+            {
+                ContactCardModels = new ObservableRangeCollection<CustomerContactCardShortModel>(newContactCardModels);
+            }
+            else
+            {
+                ContactCardModels.AddRange(newContactCardModels);
+            }
+
+            return newContactCardModels.Any();
+        }
+        #endregion
+
+        #region Shipping Address
+        /// <summary>
+        /// A null address, or an address without an id while a customer is set, falls back to the
+        /// customer's default address. Afterward, the customer address id, sales tax and
+        /// payment-term due date are recalculated in this order, because tax and due date depend on
+        /// the resolved address.
+        /// </summary>
+        private async Task UpdateShippingAddressAsync(OrderAddressDto value, bool updateCustomerAddress = false)
+        {
+            if (value == null || !value.Id.HasValue && Model.Customer != null)
+            {
+                await UpdateShippingAddressToDefault(updateCustomerAddress);
+            }
+            else
+            {
+                Model.UpdateShippingAddress(value);
+            }
+
+            ShipToAddressChanged = false;
+            Model.UpdateCustomerShippingAddressId();
+            UpdateShippingAndBillingAddressCustomerSalesTax();
+            await UpdateDueDateByPaymentTerm();
+        }
+
+
+        #endregion
+
+        #region IBaseOrderViewModel
+
+        public IList<string> ViewingUserNames
+        {
+            get { return _viewingUserNames; }
+            private set { _viewingUserNames = value; }
+        }
+
+        public BusinessObjectType BusinessObjectType
+        {
+            get { return BusinessObjectType.ShipOrder; }
+        }
+
+        public AttachFilesListViewModel AttachFilesList { get; set; }
+
+        public bool HideAttachments
+        {
+            get
+            {
+                // Attachments need a saved record, so they are hidden until the order has an id.
+                return !base.Id.HasValue;
+            }
+        }
+
+        public AsyncDelegateCommand<long> SendOpenCommand => GetAsyncCommand(() => SendOpenCommand, SendOpen);
+
+        public AsyncDelegateCommand<long> SendCloseCommand => GetAsyncCommand(() => SendCloseCommand, SendClose);
+
+        public DelegateCommand LoadViewingUsersCommand =>
+                    GetCommand(() => LoadViewingUsersCommand, async (long id) => ViewingUserNames = await _userOrderActivityService.GetUsersViewingOrder(BusinessObjectType, id));
+
+        public DelegateCommand AttachFilesCommand =>
+                GetCommand(() => AttachFilesCommand, AttachFiles);
+
+        public DelegateCommand GoToItemsTabCommand =>
+                GetCommand(() => GoToItemsTabCommand, () =>
+                {
+                    SelectedTabMenu = ShipOrderEditTabMenu.Items;
+                });
+
+        private void AttachFiles()
+        {
+            AttachFilesList.Show();
+        }
+
+        public ShipOrderEditTabMenu SelectedTabMenu
+        {
+            get => _selectedTabMenu;
+            private set => _selectedTabMenu = value;
+        }
+
+        /// <summary>
+        /// Registers the current user as viewing this order so other sessions can list viewers;
+        /// SendClose removes that entry again.
+        /// </summary>
+        protected virtual async Task<bool> SendOpen(long id)
+        {
+            await _userOrderActivityService.SaveUserOrderActivity(BusinessObjectType, id);
+
+            return true;
+        }
+
+        protected virtual async Task<bool> SendClose(long id)
+        {
+            await _userOrderActivityService.DeleteUserOrderActivity(BusinessObjectType, id);
+
+            return true;
+        }
+        #endregion
+
+        #region Location tags
+
+        public AsyncDelegateCommand<LocationTagRowViewModel> OpenLocationTagCommand => GetAsyncCommand(() => OpenLocationTagCommand, OpenLocationTag);
+        public SimpleAsyncDelegateCommand AddLocationTagZoneCommand => GetAsyncCommand(() => AddLocationTagZoneCommand, AddLocationTagZone);
+        public AsyncDelegateCommand<LocationTagRowViewModel> OpenLocationTagHistoryCommand => GetAsyncCommand(() => OpenLocationTagHistoryCommand, _ => _locationTagsController.OpenHistory(Id, BusinessObjectType.ShipOrder));
+
+        private async Task InitLocationTags()
+        {
+            LocationTags.OpenRowCommand = OpenLocationTagCommand;
+            LocationTags.AddNewZoneCommand = AddLocationTagZoneCommand;
+            LocationTags.OpenHistoryCommand = OpenLocationTagHistoryCommand;
+            await _locationTagsController.Load(LocationTags, Id, BusinessObjectType.ShipOrder);
+        }
+
+        private Task<bool> OpenLocationTag(LocationTagRowViewModel row)
+        {
+            return _locationTagsController.OpenManageTag(
+                LocationTags,
+                row?.Id,
+                LinkedShipOrderIds(),
+                Model?.Number,
+                BusinessObjectType.ShipOrder);
+        }
+
+        private Task AddLocationTagZone()
+        {
+            return _locationTagsController.OpenManageTag(
+                LocationTags,
+                default(Guid?),
+                LinkedShipOrderIds(),
+                Model?.Number,
+                BusinessObjectType.ShipOrder);
+        }
+
+        /// <summary>
+        /// An unsaved order has no id, so an empty list is passed and no ship order is linked to
+        /// the tag.
+        /// </summary>
+        private IList<long> LinkedShipOrderIds()
+        {
+            if (!Id.HasValue)
+            {
+                return [];
+            }
+
+            return [Id.Value];
+        }
+        #endregion Location tags
+
+        #region ItemCommands
+
+        public DelegateCommand OpenItemCommand => GetCommand(
+                    () => OpenItemCommand,
+                    (BaseChildControl x) =>
+                    {
+                        // Nothing is opened when no row is selected or the selected row has no
+                        // item id.
+                        if (SelectedShipOrderItem?.ItemId is not { } id)
+                        {
+                            return;
+                        }
+                        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ServiceInvoiceItem, id);
+                    });
+
+        #endregion ItemCommands
+
+        #region PackingAndCasesCommands
+
+        public DelegateCommand ShowPackingPanelCommand => GetCommand(
+            () => ShowPackingPanelCommand,
+            ShowPackingPanel);
+
+        public DelegateCommand PrintLabelsCommand => GetCommand(
+                    () => PrintLabelsCommand,
+                    PrintCaseLabels,
+                    CanPrintCaseLabels);
+
+        public DelegateCommand PrintGroupedLabelsCommand => GetCommand(
+            () => PrintGroupedLabelsCommand,
+            PrintGroupedCaseLabels,
+            CanPrintCaseLabels);
+
+        public DelegateCommand PrintGenericLabelCommand => GetCommand(
+            () => PrintGenericLabelCommand,
+            PrintGenericLabel);
+
+        public DelegateCommand PrintReserveLabelsCommand => GetCommand(
+            () => PrintReserveLabelsCommand, 
+            PrintReserveLabels);
+
+        public DelegateCommand PrintCartonsCommand => GetCommand(
+                    () => PrintCartonsCommand,
+                    PrintCartons,
+                    CanPrintCartons);
+
+        public DelegateCommand PrintPalletsCommand => GetCommand(
+                    () => PrintPalletsCommand,
+                    PrintPallets,
+                    CanPrintPallets);
+
+        #endregion
+
+        #region Custom properties
+
+        public bool UseFreight
+        {
+            get { return _useFreight; }
+        }
+
+        public bool EnableCasesForShipOrder
+        {
+            get { return _enableCasesForShipOrder; }
+        }
+
+        public bool UseCases
+        {
+            get { return _useCases; }
+        }
+
+        public bool AutomaticallyRoundUpQty { get; set; }
+
+        public bool HideCasesLabelsOnShipOrder
+        {
+            get { return _hideCasesLabelsOnShipOrder; }
+        }
+
+        public bool ShowServiceItemOnPackingSlipPdfAndFreight
+        {
+            get { return _showServiceItemOnPackingSlipPdfAndFreight; }
+        }
+
+        public string PackingItemsInfo
+        {
+            get { return _packingItemsInfo; }
+        }
+
+        #endregion
+
+        #region My transactions total fields
+
+        public decimal? TotalWeight => base.Model.TotalWeight;
+
+        public decimal? TotalWeightOverriden => base.Model.TotalWeightOverriden;
+
+        /// <summary>
+        /// Only rows with a pallet count are summed; with no item collection the total is 0 rather
+        /// than null.
+        /// </summary>
+        public decimal? TotalPalletsCalculated =>
+            ShipOrderItems?.Where(x => x.NumberOfPallets.HasValue).Sum(x => x.NumberOfPallets) ?? 0;
+
+        /// <summary>
+        /// Packing rows, excluding fee units, take priority over the case-pack sum. For example, 3
+        /// packing rows give 3 whatever the case packs are; with no packing rows, case packs 2 and
+        /// 4 give 6.
+        /// </summary>
+        public decimal? TotalCasesCalculated { 
+            get {
+                var totalPacking = PackingItems?.Count(m => m.UnitOfMeasure.Type != InventoryUnitOfMeasureType.Fee) ?? 0;
+                // Null when there are no countable packing rows, so the comparison below is false
+                // and the case-pack sum is used.
+                decimal? casesTotal = totalPacking > 0 ? totalPacking : null;
+                if (casesTotal > 0)
+                {
+                    return casesTotal;
+                }
+
+                return ShipOrderItems?.Where(x => x.CasePack.HasValue).Sum(x => x.CasePack) ?? 0;
+            }
+        }
+
+        public decimal? CasesTotal => base.Model.CasesTotal;
+
+        public IList<ShipOrderPackingItemDto> PackingItems
+        {
+            get => base.Model.PackingItems;
+            // Replacing the packing rows refreshes the command states that depend on them and
+            // rebuilds the packing info text.
+            set
+            {
+                base.Model.PackingItems = value;
+                RaiseCanExecuteChanged();
+                InitPackingInfo();
+            }
+        }
+
+        #endregion
+    }
+}

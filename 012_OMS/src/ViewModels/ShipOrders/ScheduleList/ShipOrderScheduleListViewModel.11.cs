@@ -1,0 +1,563 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using MireDex.Client.Commands;
+using DevExpress.XtraReports.UI;
+using MireDex.Client.Services.Remote;
+using MireDex.Commons;
+using Microsoft.VisualStudio.Threading;
+using OMS.Shared.Common.Extensions;
+using OMS.Core.Providers;
+using OMS.Helpers.CartonLabelPrint;
+using OMS.Helpers.Html;
+using OMS.Helpers.Import.Invoice;
+using OMS.Helpers.OmsWebSite;
+using OMS.Helpers.Print;
+using OMS.Helpers.Report;
+using OMS.Jobs.Carriers;
+using OMS.Managers.Carriers.Base;
+using OMS.Models.Schedule.Common;
+using OMS.Models.Schedule.Common.Filters;
+using OMS.Models.Schedule.Receiving;
+using OMS.Models.Schedule.Shipping;
+using OMS.Models.Shared.Carriers;
+using OMS.Models.Shared.Dictionaries.CompanyLocation;
+using OMS.Models.Shared.Dictionaries.CompanyLocation.Detail;
+using OMS.Models.Shared.Dictionaries.CompanyLocation.List;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shipments;
+using OMS.Models.Vendors.List;
+using OMS.Remote.Services.Carriers;
+using OMS.Remote.Services.Dictionaries.CompanyLocation;
+using OMS.Remote.Services.Invoice;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.Remote.Services.Pallet;
+using OMS.Remote.Services.Shipments;
+using OMS.Resources.Languages;
+using OMS.Server.ApiResponse.Shared.Ecommerce;
+using OMS.ShadowCopyManager;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Helpers;
+using OMS.ViewModels.Helpers.Interfaces;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.Windows;
+using OMS.View.Windows.ShipOrders;
+using MireDex.Client.Services.Messenger;
+using Flurl.Http;
+using OMS.Common.Extensions;
+using OMS.Common.Helpers;
+using OMS.Configuration.Enums;
+using OMS.Controls.Controls.Customized.Editors;
+using OMS.Core;
+using OMS.Core.Base;
+using OMS.Core.Base.Exceptions;
+using OMS.Core.Providers.Base.Models;
+using OMS.Core.Providers.DbCache.LocalDefaultSettings;
+using OMS.Core.Providers.DbCache.SharedDefaultSettings;
+using OMS.Core.Helpers;
+using OMS.Core.Helpers.Synchronizations;
+using OMS.Domain.Base.Exceptions;
+using OMS.Domain.Helpers.Import.Models;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Carriers;
+using OMS.Domain.Models.CartonLabelPrint;
+using OMS.Domain.Models.Dictionaries.User;
+using OMS.Domain.Models.Dictionaries.User.Providers;
+using OMS.Domain.Models.Driver;
+using OMS.Domain.Models.Emails.Providers;
+using OMS.Domain.Models.EquipmentDriver;
+using OMS.Domain.Models.EquipmentDriver.Base.Providers;
+using OMS.Domain.Models.Export.Excel;
+using OMS.Domain.Models.Invoice;
+using OMS.Domain.Models.ReceivingOrder;
+using OMS.Domain.Models.Shipment;
+using OMS.Domain.Models.Shipment.Providers;
+using OMS.Domain.Models.Shipments;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Domain.Models.ShipOrders.Providers;
+using OMS.Domain.Models.Shop;
+using OMS.Domain.Models.Sku.Providers;
+using OMS.Domain.Models.Templates;
+using OMS.Helpers.Carriers;
+using OMS.Helpers.Interfaces.Settings;
+using OMS.Helpers.Interfaces.TaskOrders;
+using OMS.Helpers.Providers.Stats.Orders.Interfaces;
+using OMS.Helpers.Quoting.Carriers;
+using OMS.Helpers.TaskOrders;
+using OMS.Managers;
+using OMS.Managers.PurchaseOrder;
+using OMS.Jobs.Shipments;
+using OMS.Managers.ShipOrders;
+using OMS.Managers.CompanyLocation.Dictionaries;
+using OMS.Managers.Dictionaries;
+using OMS.Managers.Dictionaries.Attribute.Value;
+using OMS.Managers.Email;
+using OMS.Managers.Files;
+using OMS.Managers.Shipment;
+using OMS.Managers.Skus;
+using OMS.Managers.Tasks;
+using OMS.Measurements;
+using OMS.Models.Email.Base;
+using OMS.Models.Inventory;
+using OMS.Models.LicensePlate;
+using OMS.Models.Receiving;
+using OMS.Models.Schedule.Common.Models;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.Order;
+using OMS.Models.Shared.Files;
+using OMS.Models.Shared.Inventory;
+using OMS.Models.Shared.Orders.ShipOrders.Providers.Models;
+using OMS.Models.Shared.Orders.ShipOrders.Reports;
+using OMS.Models.ShipOrders;
+using OMS.Models.Skus;
+using OMS.Models.TaskOrders;
+using OMS.Models.TaskOrders.Filters;
+using OMS.Models.TaskOrders.List;
+using OMS.Models.Templates.Export;
+using OMS.Models.UnitOfMeasures;
+using OMS.Models.UnitOfMeasures.Filters;
+using OMS.Network;
+using OMS.Reports.Export.Excel.Report;
+using OMS.Reports.Printing;
+using OMS.Services;
+using OMS.Enums;
+using OMS.Resources.Helpers;
+using OMS.Services.OmsWebSite;
+using OMS.Services.OmsWebSite.Base.Interfaces;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Company;
+using OMS.Shared.Common.Enums.Shipment;
+using OMS.Shared.Common.Enums.Shipping;
+using OMS.Shared.Common.Providers.Vendor;
+using OMS.Shared.Common.Vendor;
+using OMS.View.Core.Windows.Message;
+using OMS.View.Core.Windows.Print;
+using OMS.View.Core.Windows.Print.Base;
+using OMS.View.Core.Windows.Scanner;
+using OMS.View.Helpers;
+using OMS.View.Helpers.Interfaces;
+using OMS.View.Windows;
+using OMS.View.Windows.Batch;
+using OMS.View.Windows.Carriers;
+using OMS.View.Windows.Dictionaries;
+using OMS.View.Windows.Inventory;
+using OMS.View.Windows.Inventory.MoveInventory;
+using OMS.View.Windows.PickupsDropOffs;
+using OMS.View.Windows.PurchaseOrders;
+using OMS.View.Windows.ReceivingOrders;
+using OMS.View.Windows.Shipments;
+using OMS.View.Windows.Skus;
+using OMS.View.Windows.Sorting;
+using OMS.View.Windows.Vendors;
+using OMS.Wpf.Helpers.Base;
+using OMS.Wpf.Helpers.Extensions;
+using OMS.Wpf.Helpers.PayPalServices;
+using OMS.Wpf.Helpers.Scanner;
+
+namespace OMS.ViewModels.ShipOrders.ScheduleList
+{
+    public partial class ShipOrderScheduleListViewModel :
+        SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>, IListViewModelWithStatuses
+    {
+        public DelegateCommand PrintInvoicesCommand => GetCommand(() => PrintInvoicesCommand, (window) => PrintInvoicesAsync(window).Forget(), CanPrintReport);
+        public DelegateCommand PrintInvoicesWithPackingSlipsCommand => GetCommand(() => PrintInvoicesWithPackingSlipsCommand, (window) => PrintInvoicesWithPackingSlipsAsync(window).Forget(), CanPrintReport);
+        public DelegateCommand PrintInvoicesWithPackingSlipsByQtyCommand => GetCommand(() => PrintInvoicesWithPackingSlipsByQtyCommand, (window) => PrintInvoicesWithPackingSlipsByQtyAsync(window).Forget(), CanPrintReport);
+        public DelegateCommand PrintShipOrderVendorPickUpItemsReportCommand => GetCommand(() => PrintShipOrderVendorPickUpItemsReportCommand, (window) => PrintShipOrderVendorPickUpItemsReportAsync(window).Forget(), CanPrintReport);
+        public SimpleAsyncDelegateCommand ExportPdfGroupedByZoneCommand => GetAsyncCommand(() => ExportPdfGroupedByZoneCommand, ExportPdfGroupedByZone);
+        public SimpleAsyncDelegateCommand ExportPdfAwaitingPOsCommand => GetAsyncCommand(() => ExportPdfAwaitingPOsCommand, ExportPdfAwaitingPOs);
+        public SimpleAsyncDelegateCommand ExportToExcelCommand => GetAsyncCommand(() => ExportToExcelCommand, ExportToExcel);
+        public SimpleAsyncDelegateCommand ExportToExcelWithItemsCommand => GetAsyncCommand(() => ExportToExcelWithItemsCommand, ExportToExcelWithItems);
+        public SimpleAsyncDelegateCommand ExportExcelAttentionItemsCommand => GetAsyncCommand(() => ExportExcelAttentionItemsCommand, ExportExcelAttentionItems);
+        public SimpleAsyncDelegateCommand ExportToExcelGroupedByZoneCommand => GetAsyncCommand(() => ExportToExcelGroupedByZoneCommand, ExportToExcelGroupedByZone);
+        public SimpleAsyncDelegateCommand ExportTo3PlCommand => GetAsyncCommand(() => ExportTo3PlCommand, ExportTo3Pl);
+        public DelegateCommand PrintBillOfLadingReportCommand => GetCommand(() => PrintBillOfLadingReportCommand, (window) => PrintBillOfLadingReportAsync(window).Forget(), CanPrintReport);
+        public DelegateCommand PrintExternalReportCommand => GetCommand(() => PrintExternalReportCommand, (window) => PrintExternalReportAsync(window).Forget(), CanPrintReport);
+        public SimpleAsyncDelegateCommand PrintPalletLabelCommand => GetAsyncCommand(() => PrintPalletLabelCommand, PrintPalletLabelAsync, CanPrintPalletLabel);
+        public SimpleAsyncDelegateCommand PrintListGroupedByZoneCommand => GetAsyncCommand(() => PrintListGroupedByZoneCommand, PrintListGroupedByZone, CanPrintListGroupedByZone);
+        public SimpleAsyncDelegateCommand PrintAwaitingPOsCommand => GetAsyncCommand(() => PrintAwaitingPOsCommand, PrintAwaitingPOs, CanPrintAwaitingPOs);
+
+        private bool CanPrintReport(BaseChildControl window) => HasApplicableShipOrders();
+
+        private bool CanPrintPackingSlip(BaseChildControl window) => IsSharedDocumentActionSelection();
+
+        /// <summary>
+        /// This is async void, so an exception thrown here is not returned to any caller.
+        /// </summary>
+        private async void PrintPallet(BaseChildControl window)
+        {
+            var shipOrders = await ResolveSelectedOrderIdsAsync();
+            // Labels are printed with a null argument and a count of 1 for the resolved ship
+            // orders.
+            await _shipOrderLabelPrintHelper.PrintPalletLabels(window, shipOrders, null, 1);
+        }
+
+        private void PrintReport(BaseChildControl window) => PrintReportInternalAsync(window).Forget();
+
+        private void PrintReportByOrderQty(BaseChildControl window) => PrintReportInternalAsync(window, true).Forget();
+
+        private async Task PrintReportInternalAsync(BaseChildControl window, bool printByOrderQty = false)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+
+            // With an empty selection this returns without opening a print dialog.
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await PrintShipOrderPackingSlipsAsync(window, printByOrderQty);
+        }
+
+        /// <summary>
+        /// The pallet label command is enabled only when at least one applicable ship order has
+        /// pallets counted.
+        /// </summary>
+        private bool CanPrintPalletLabel() => GetApplicableShipOrderModels().Any(x => x.TotalPallets > 0);
+
+        private bool CanPrintDocuments(BaseChildControl window) => IsSharedDocumentActionSelection();
+
+        private async Task PrintInvoicesWithPackingSlipsByQtyAsync(BaseChildControl window)
+        {
+            await PrintInvoicesWithPackingSlipsAsync(window, true);
+        }
+
+
+        private async Task PrintInvoicesWithPackingSlipsAsync(BaseChildControl window)
+        {
+            await PrintInvoicesWithPackingSlipsAsync(window, false);
+        }
+
+        /// <summary>
+        /// Each print reads the ShipOrderPrinter setting again, so a change in company settings
+        /// applies on the next print.
+        /// </summary>
+        private async Task PrintInvoicesWithPackingSlipsAsync(BaseChildControl window, bool printByOrderQty)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+
+
+            var selectedPrinter = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderPrinter));
+            await PrintInvoicesWithPackingSlipsInternalAsync(window, selectedPrinter, selectedOrderIds, printByOrderQty);
+        }
+
+        private async Task PrintShipOrderVendorPickUpItemsReportAsync(BaseChildControl window)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+
+            var shipOrders = await _shipOrderService.List(selectedOrderIds);
+
+            // The packing items are checked before any report is built.
+            _shipOrderPrintService.CheckPackingItems(shipOrders);
+
+            var selectedPrinter =
+                await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderPrinter));
+
+            var reports = new List<XtraReport>();
+
+            // An order without vendor pick-up items adds no report. If none of the orders has any,
+            // nothing is printed and no message is shown.
+            foreach (var shipOrder in shipOrders)
+            {
+                if (shipOrder.VendorPickUpItems.IsNotEmpty())
+                {
+                    var report = await _shipOrderPrintService.BuildVendorPickUpItemsReport(shipOrder, shipOrder.Vendor, shipOrder.VendorPickUpItems);
+                    reports.Add(report);
+                }
+            }
+
+            // Only reports that were actually built are merged, so an empty document is never sent
+            // to the printer.
+            if (reports.Count > 0)
+            {
+                var mergeReport = new XtraReport();
+
+                mergeReport.ModifyDocument(x =>
+                {
+                    x.AddPages(reports.SelectMany(x => x.Pages));
+                });
+
+                PrintHelperEx.PrintReport(mergeReport, window.ParentWindow, selectedPrinter);
+            }
+        }
+
+        private async Task PrintInvoicesWithPackingSlipsInternalAsync(BaseChildControl window, string selectedPrinter, List<long> selectedOrderIds, bool printByOrderQty = false)
+        {
+            var invoices = await _invoiceService.LoadInvoiceModelsByShipOrderIds(selectedOrderIds);
+            var shipOrders = await _shipOrderService.List(selectedOrderIds);
+
+            _shipOrderPrintService.CheckPackingItems(shipOrders);
+
+            var settings = await _companySettingsProvider.Get();
+
+            var reportMerge = new XtraReport();
+            // Each merged invoice and packing slip restarts its own page numbers instead of
+            // counting on across the whole print job.
+            reportMerge.PrintingSystem.ContinuousPageNumbering = false;
+            // The merge report gets a document built before any pages are appended to it through
+            // ModifyDocument.
+            await reportMerge.CreateDocumentAsync(CancellationToken.None);
+            var reports = new List<XtraReport>();
+
+            foreach (var invoice in invoices)
+            {
+                // A ship order linked to several of the loaded invoices matches each one, so its
+                // packing slip is built and printed once per invoice.
+                var shipOrdersToInvoice = shipOrders.Where(x => x.InvoiceIds.Contains(invoice.Id.Value)).ToList();
+
+                foreach (var shipOrder in shipOrdersToInvoice)
+                {
+                    var reportPack = await _shipOrderPrintService.BuildReport(shipOrder,
+                        shipOrder.ShipOrderItems,
+                        false,
+                        printByOrderQty,
+                        settings.PrintTwoInvoicesAndPackingSlips,
+                        1
+                    );
+
+                    reports.Add(reportPack);
+                }
+
+                // The invoice report is added after the packing slips of its ship orders, so each
+                // invoice follows its own slips in the merged output.
+                var reportInvoice = await _invoicePrintService.BuildReport(invoice, invoice.OrderItems, invoice.Expenses, false, false,
+                    settings.PrintTwoInvoicesAndPackingSlips);
+
+                reports.Add(reportInvoice);
+            }
+
+            // Only orders whose InvoiceIds is a non-null empty collection pass this check. A null
+            // InvoiceIds gives null from "?.Any()", which is not equal to false, so such an order
+            // is skipped here.
+            shipOrders = shipOrders.Where(x => x.InvoiceIds?.Any() == false).ToList();
+
+            // Ship orders with no invoice still get a packing slip, placed after all invoice
+            // groups.
+            foreach (var shipOrder in shipOrders)
+            {
+                var reportPack = await _shipOrderPrintService.BuildReport(shipOrder,
+                    shipOrder.ShipOrderItems,
+                    false,
+                    printByOrderQty,
+                    settings.PrintTwoInvoicesAndPackingSlips,
+                    1
+                );
+
+                reports.Add(reportPack);
+            }
+
+            reportMerge.ModifyDocument(x =>
+            {
+                // Pages are appended in list order, so the printed sequence follows how the
+                // reports were added above.
+                x.AddPages(reports.SelectMany(r => r.Pages));
+            });
+
+
+            // This passes the child control itself as the owner, while the vendor pick-up print
+            // passes window.ParentWindow.
+            PrintHelperEx.PrintReport(reportMerge, window, selectedPrinter);
+        }
+
+        private async Task ExportPdfGroupedByZone()
+        {
+            // Orders with no zone get the key -1, so they are grouped together as one zone group.
+            long CurrentZoneId(ShipOrderScheduleListItemViewModel item) => item.ShipOrderZoneId == null ? -1 : item.ShipOrderZoneId.Value;
+
+            // The dialog gets a copy of the current rows. "using" disposes it once ShowDialog
+            // returns after the window closes.
+            using var progressWindow = new ExportShipOrderPdfByZoneProgressWindow(Items.ToList(), CurrentZoneId, Models);
+            progressWindow.Owner = ParentWindow;
+            progressWindow.ShowDialog();
+        }
+
+        private async Task ExportPdfAwaitingPOs()
+        {
+            using var progressWindow = new ExportShipOrderPdfAwaitingPOsProgressWindow(Items.ToList());
+            progressWindow.Owner = ParentWindow;
+            progressWindow.ShowDialog();
+        }
+
+        /// <summary>
+        /// The command is enabled whenever the grid has any rows, whatever is selected. It is
+        /// disabled if Items is null.
+        /// </summary>
+        private bool CanPrintListGroupedByZone()
+        {
+            return Items?.Count > 0;
+        }
+
+        private async Task PrintListGroupedByZone()
+        {
+            // This is the same zone key as in the PDF export: a missing zone becomes -1 and forms
+            // its own group.
+            long CurrentZoneId(ShipOrderScheduleListItemViewModel item) => item.ShipOrderZoneId == null ? -1 : item.ShipOrderZoneId.Value;
+
+            var reports = new List<XtraReport>();
+
+            // Each zone group gives one order list report. The reports are then joined into a
+            // single job, in the order the groups come back from Query.
+            foreach (var groupOrders in Query(CurrentZoneId))
+            {
+                var report = await CreateOrderListReport(groupOrders.Key, groupOrders.ToList());
+
+                reports.Add(report);
+            }
+
+            var mergeReport = new XtraReport();
+
+            mergeReport.ModifyDocument(x =>
+            {
+                x.AddPages(reports.SelectMany(x => x.Pages));
+            });
+
+            // Lists grouped by zone use the schedule PDF printer, not the ship order printer used
+            // for invoices and slips.
+            var printer = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderSchedulePdfPrinter));
+
+            PrintHelperEx.PrintReport(mergeReport, ParentWindow, printer);
+        }
+
+        /// <summary>
+        /// Only rows that are ship orders and have an id are kept; other rows and rows without an
+        /// id are dropped.
+        /// </summary>
+        private List<long> ShipOrderIdsFromGrid() =>
+            Items.Where(x => x.IsShipOrderRow && x.Id.HasValue)
+                .Select(x => x.Id.Value)
+                .ToList();
+
+        private bool CanPrintAwaitingPOs()
+        {
+            return Items?.Count > 0;
+        }
+
+        private async Task PrintAwaitingPOs()
+        {
+            var printer = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderSchedulePdfPrinter));
+
+            // The report covers every row in the grid, not just the selected ones.
+            var report = await CreateAwaitingPOsReport(Items.ToList());
+
+            PrintHelperEx.PrintReport(report, ParentWindow, printer);
+        }
+
+        /// <summary>
+        /// Argument order: onlyNotReserved, showItems, groupByZone. The attention-items export sets
+        /// only onlyNotReserved.
+        /// </summary>
+        private async Task ExportToExcel() => await ExportExcelInternal();
+
+        private async Task ExportToExcelWithItems() => await ExportExcelInternal(false, true);
+
+        private async Task ExportExcelAttentionItems() => await ExportExcelInternal(true);
+
+        private async Task ExportToExcelGroupedByZone() => await ExportExcelInternal(false, false, true);
+
+        private async Task ExportTo3Pl()
+        {
+            var allItems = Items.ToList();
+            // The 3PL export uses its own default filter and settings for the company, not the
+            // status filter built in ExportExcelInternal.
+            var filter = ExportShipOrderHelper.Default3PlFilter(CompanyId);
+            var settings = await ExportShipOrderHelper.Load3PlSettings(CompanyId);
+            await ExportShipOrderHelper.ExportToExcel3Pl(allItems, filter, settings, ParentWindow, CompanyId);
+        }
+
+        private async Task ExportExcelInternal(bool onlyNotReserved = false, bool showItems = false, bool groupByZone = false)
+        {
+            // The export takes every loaded row, whatever is selected, and the list is copied
+            // first.
+            var allItemsToExport = Items.ToList();
+
+            // The start and end dates are cleared so that this filter limits the export by these
+            // three statuses alone.
+            var filter = new ShippingScheduleFilter
+            {
+                StartDate = null,
+                EndDate = null,
+                Statuses = new List<ShipOrderStatus>
+                {
+                    ShipOrderStatus.PartialConfirm,
+                    ShipOrderStatus.NotConfirmedYes,
+                    ShipOrderStatus.Pending
+                }
+            };
+
+            // The company settings are read through a new provider instance, not the injected
+            // _companySettingsProvider.
+            var service = new CompanySettingsProvider();
+            var settingsDto =
+                (await service.Get().ConfigureAwait(false))
+                .ToCompanySettings();
+
+            // The two-pallet space rule is switched on only when the company setting asks for it,
+            // and otherwise it stays at the filter default.
+            if (settingsDto.ShipOrderNonPalletsInReportAs2Pallets)
+            {
+                filter.AdjustSpacesFor2Pallets = true;
+            }
+
+            var loadSettings = settingsDto.ToLoadViewSettings();
+
+            await ExportShipOrderHelper.ExportToExcel(allItemsToExport, filter, loadSettings, ParentWindow, CompanyId, onlyNotReserved, showItems, groupByZone);
+        }
+
+        public bool IncludePickups
+        {
+            get => _includePickups;
+        }
+
+        public bool IncludeDropOffs
+        {
+            get => _includeDropOffs;
+        }
+
+        public bool CanIncludePickups
+        {
+            get => _canIncludePickups;
+        }
+
+        public bool CanIncludeDropOffs
+        {
+            get => _canIncludeDropOffs;
+        }
+
+        public ObservableCollection<SelectableViewModel<DocumentTagCounterDto>> RoutingTags
+        {
+            get => _routingTags;
+            private set => _routingTags = value;
+        }
+
+        /// <summary>
+        /// Routing documents can be included when at least one of pickups or drop-offs is allowed.
+        /// </summary>
+        public bool CanIncludeRoutingDocuments => CanIncludePickups || CanIncludeDropOffs;
+
+        private void InitRoutingTags()
+        {
+            // The rows appear in this order: Picked, NotStarted, then a row for documents that
+            // have no routing tag.
+            var routePickupStages = new List<SelectableViewModel<DocumentTagCounterDto>>()
+            {
+                RoutingStageRow(RoutePickupStage.Picked),
+                RoutingStageRow(RoutePickupStage.NotStarted),
+                NoRoutingTagRow()
+            };
+
+            // The whole collection is replaced here, not cleared and refilled.
+            RoutingTags = new ObservableCollection<SelectableViewModel<DocumentTagCounterDto>>(routePickupStages);
+        }
+    }
+}

@@ -1,0 +1,764 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Mail;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using OMS.Domain.Models.ActionsManager;
+using OMS.Domain.Models.ActionsManager.Result;
+using OMS.Domain.Models.ActionsManager.ShipOrders;
+using OMS.Domain.Models.ActionsManager.TransferOrder;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Shared.Enums;
+using OMS.Domain.Validation.ActionsManager.ShipOrders;
+using OMS.Resources;
+using OMS.Models.ProjectTracking;
+using OMS.Measurements;
+using OMS.Models.Schedule.Common.Filters;
+using OMS.Models.Schedule.Shipping;
+using OMS.Models.Schedule.Shipping.OnHold.Common.Validation;
+using OMS.Models.Schedule.Shipping.PrintLabels;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Currencies;
+using OMS.Models.Shared.Dictionaries.Operator;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Project;
+using OMS.Quoting.Models.Shared.Models;
+using OMS.Remote.XMLRPC.Constants;
+using OMS.Reports;
+using OMS.Reports.Client;
+using OMS.Reports.Client.View;
+using OMS.Reports.DataSources.ModelFormatter;
+using OMS.Reports.DataSources.ModelFormatter.Schedule.DataSource.Models;
+using OMS.Reports.DataSources.ModelFormatter.Schedule.DataSource.Models.ShippingOrder;
+using OMS.Shared.Common.Attributes.Shared;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Config;
+using OMS.Shared.Common.Enums.Range;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Extensions.Reservation.ItemSource;
+using OMS.Shared.Common.Flurl.FlurlExtensions;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Measurement;
+using OMS.Shared.Common.Models.Shared;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Shared.Interfaces;
+using OMS.Utils;
+using OMS.View.Core.Events.AutofilParameters;
+using OMS.View.Core.Events.Click;
+using OMS.View.Core.Events.DataGrid;
+using OMS.View.Core.Events.DataGrid.CustomRowFilter;
+using OMS.View.Core.Events.OrderScheduleList;
+using OMS.View.Core.Helpers.ReportViewer;
+using OMS.View.Core.Service;
+using OMS.View.Core.Services.Interfaces;
+using OMS.View.Core.UserControls.Base;
+using OMS.View.Core.UserControls.Dialogs;
+using OMS.View.Core.UserControls.Dialogs.MeasurementInputDialog;
+using OMS.View.Core.UserControls.Dialogs.MeasurementInputDialog.Models;
+using OMS.View.Core.UserControls.Dialogs.OrderItemSplitConfirmationDialog.Model;
+using OMS.View.Core.UserControls.MessagePanel.Model;
+using OMS.ViewModels.AutofilParameters;
+using OMS.ViewModels.AutofilParameters.ShipOrder;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Helpers.Bindings;
+using OMS.ViewModels.Core.Helpers.Bindings.Interfaces;
+using OMS.ViewModels.Core.Helpers.DataSearchFields;
+using OMS.ViewModels.Core.Helpers.DataSearchFields.Interfaces;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Customers;
+using OMS.ViewModels.Dictionaries.DocumentSettings;
+using OMS.ViewModels.Invoices.Payment.Common.BulkPayment;
+using OMS.ViewModels.MessagePanel;
+using OMS.Views.Dialog.Controllers.ActionsManager.Payments;
+using OMS.ViewModels.OrderScheduling.DataGrid.Columns.Models;
+using OMS.ViewModels.Orders.Interfaces;
+using OMS.ViewModels.Orders.ViewItemsPanel.Models;
+using OMS.ViewModels.Planner.PlannerNotification.Models;
+using OMS.ViewModels.ProjectTracking;
+using OMS.ViewModels.Reports.Viewer;
+using OMS.ViewModels.Reports.Viewer.Interfaces;
+using OMS.ViewModels.ReturnOrders.Common;
+using OMS.ViewModels.ReturnOrders.ListItem.Models;
+using OMS.ViewModels.ReturnOrders.ListItem.Models.Grid;
+using OMS.ViewModels.ReturnOrders.ListItem.Models.Search;
+using OMS.ViewModels.ReturnOrders.Statuses;
+using OMS.ViewModels.Schedule.Common.CurrentLocation;
+using OMS.ViewModels.SelectItems;
+using OMS.ViewModels.SelectItems.Sources;
+using OMS.ViewModels.Shared.Projects.ProjectPicker;
+using OMS.ViewModels.ShipOrders.Common;
+using OMS.ViewModels.ShipOrders.HoldReasons;
+using OMS.ViewModels.ShipOrders.ScheduleList.SearchFields;
+using OMS.ViewModels.TransferOrder.ShipOrdersScheduleList.Fields;
+using OMS.Views.Settings.Enums;
+using OMS.ViewModels.Shared.ActionsManager.DispatchesToManufacture;
+using OMS.Views.Shared.ActionsManager.ManufacturingDispatches.Models;
+using OMS.ViewModels.Shared.ActionsManager.ManufacturingDispatches.Models.Converters.Grid;
+using OMS.ViewModels.Shared.ActionsManager.ManufacturingDispatches.Services;
+using OMS.ViewModels.Shared.ActionsManager.ManufacturingDispatches.Services.Persistence;
+using OMS.Views.Core.Views.Dialogs.Shared;
+using OMS.Models.Shared.Enums.Dictionaries;
+using OMS.ViewModels.AutofilParameters.Common;
+using OMS.ViewModels.Shared.ActionsManager.PurchaseOrders;
+using OMS.ViewModels.ReservationsGrid.Common.Services.Grid.ReservationGrid;
+using OMS.Utils.Plan;
+using OMS.Models.Shared.Base.Search;
+using OMS.Shared.Common.Models.UnitOfMeasure;
+using OMS.ViewModels.ReservationsGrid.Common.Models;
+using OMS.Show.TrackingInfo;
+using OMS.ViewModels.Shared.Sales.Orders.Actions;
+using OMS.ViewModels.Core.Base.Methods;
+using OMS.ViewModels.Core.Base.Search;
+using OMS.Shared.Common.Exceptions;
+using OMS.ViewModels.Sales.Orders.Actions.QuickView;
+using OMS.ViewModels.Accounting.CreditMemo.Actions.QuickView;
+using OMS.ViewModels.PurchaseOrders.Actions.QuickView;
+using OMS.ViewModels.Accounting.Debit.Actions.QuickView;
+using OMS.ViewModels.PickOrders.Actions.QuickView;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Shared.ActionsManager.Schedule.Plan.Common.ScheduleItems;
+using OMS.ViewModels.ShipOrders.ScheduleList.PrintTag;
+using OMS.Models.EmailTemplate;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Dictionaries.Country;
+using OMS.Domain.Validation.ActionsManager.PurchaseOrders;
+using OMS.Domain.Models.Dictionaries.Location;
+using OMS.Domain.Models.SearchFields;
+using OMS.Shared.Common.Models.Reservations.OrderItem;
+using OMS.Shared.Common.Models.Reservations.TransferOrderItem;
+using OMS.Shared.Common.Models.Reservations;
+
+namespace OMS.ViewModels.ShipOrders.ScheduleList;
+
+public partial class ShipOrderScheduleListViewModel
+    : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>, IListViewModelWithStatuses
+{
+    #region ShowTrackingInfo
+    private void ShowTrackingInfo(long? shipOrderId)
+    {
+        // A row without a ship order has no tracking, so nothing is shown.
+        if (!shipOrderId.HasValue)
+            return;
+
+        TrackingInfoPanel.Show(new List<long>
+        {
+            shipOrderId.Value
+        });
+    }
+    #endregion
+
+    #region BulkShipOrders
+    private async Task BulkShipOrders()
+    {
+        List<ShipOrderScheduleListItemModel> bulkShipOrderModels = GetApplicableShipOrderModels();
+        List<long> shipOrderIds = bulkShipOrderModels
+            .Where(x => x.ShipOrder?.Id.HasValue == true)
+            .Select(x => x.ShipOrder.Id.Value)
+            .ToList();
+
+        // Facility ids come only from rows whose source order has an id, are deduplicated and drop
+        // nulls, so two rows from the same facility yield one id.
+        List<long> originFacilityIds = bulkShipOrderModels
+            .Where(x => x.SourceOrder?.Id.HasValue == true)
+            .Select(x => x.SourceOrder.OriginFacility?.Id)
+            .FilterNull()
+            .Distinct()
+            .ToList();
+
+        UserModel user = _authenticationHelper.GetUser();
+        await BulkShipOrdersEventHost.Fire(new BulkShipOrdersEventModel(shipOrderIds, originFacilityIds));
+        ((BaseChildControl)_navigation.Content).Close();
+        // Status refresh runs only for interactive users; when the current user is the Web API
+        // service account the statuses are left as they are.
+        if (user.Id != AppSettings.WebApiUserId)
+            await _orderStatusUpdateService.UpdateStatuses(GetAllOrders());
+
+        // The first id picks the row to reselect after the bulk ship; a zero from an empty list
+        // becomes null so no row key "0" is searched for.
+        SelectEntryByKey("Id", (shipOrderIds.FirstOrDefault() == 0 ? (long?)null : shipOrderIds.FirstOrDefault())?.ToString());
+    }
+    #endregion
+
+    #region BulkReserveItems
+    private async Task BulkReserveItems()
+    {
+        List<ShipOrderScheduleListItemModel> bulkShipOrderModels = GetApplicableShipOrderModels();
+
+        List<ReservationSourceWithOriginFacilityModel> bulkReservationModels = GetReservationSourceWithFacilityModels(bulkShipOrderModels);
+
+        try
+        {
+            await _reservationService.BulkReserveItems(bulkShipOrderModels);
+        }
+        catch (ObsoletedReservationException obsoletedReservationException)
+        {
+            // An obsoleted-reservation error carrying neither warehouse nor unit ids has nothing
+            // to report, so it is rethrown to the caller rather than swallowed.
+            if (obsoletedReservationException.ObsoletedWarehouseIds.IsEmpty() &&
+                obsoletedReservationException.ObsoletedUnitOfMeasureIds.IsEmpty())
+                throw;
+
+            string warehouseNames = GetExistingWarehouseNames(obsoletedReservationException.ObsoletedWarehouseIds);
+            string measurementNames =
+                GetExistingMeasurementNames(obsoletedReservationException.ObsoletedUnitOfMeasureIds);
+            string warehouseString = warehouseNames.IsNotNullOrEmpty() ? $"Warehouses = {warehouseNames}" : null;
+            string measurementString =
+                measurementNames.IsNotNullOrEmpty() ? $"Measurements = {measurementNames}" : null;
+            // Joins the two parts with a newline only when both exist; with just one, that one is
+            // used alone, and with neither the result is empty. For example "Warehouses = A" and
+            // "Measurements = B" become two lines.
+            string allExistingString = warehouseString + (measurementString.IsNotNullOrEmpty() && warehouseString.IsNotNullOrEmpty() ? $"\n{measurementString}" : measurementString);
+            // The warehouse message is chosen whenever any warehouse id is obsoleted; the
+            // measurement-only message applies only when the warehouse list is empty.
+            _messageDialog.Show(string.Format(obsoletedReservationException.ObsoletedWarehouseIds.IsEmpty()
+                ? Dictionary.m_ReservationDataIsChangedWithoutInput
+                : Dictionary.m_ReservationWarehouseDataIsChangedWithoutInput, allExistingString));
+        }
+    }
+    #endregion
+
+    #region ViewItems
+    private void ViewItems()
+    {
+        List<ShipOrderScheduleListItemModel> applicableModels = GetApplicableShipOrderModels();
+
+
+        List<NameDto> sourceOrders = applicableModels.Where(x => x.SourceOrder?.Id.HasValue == true)
+            .Select(x => x.SourceOrder)
+            .ToList();
+
+        // Rows without a source order id are ignored; if none remain the user is told and no panel
+        // opens.
+        if (sourceOrders.Count == 0)
+        {
+            _messageDialog.Show("At least one Order must be selected.");
+            return;
+        }
+
+        List<long> saleOrderIds = sourceOrders.Where(x => x.Id.HasValue && x.BusinessObjectType == BusinessObjectType.SaleOrder)
+            .Select(x => x.Id.Value)
+            .ToList();
+        List<long> transferOrdersIds = sourceOrders.Where(x => x.Id.HasValue && x.BusinessObjectType == BusinessObjectType.TransferOrder)
+            .Select(x => x.Id.Value)
+            .ToList();
+        List<long> shipOrderIds = applicableModels.Where(x => x.ShipOrder?.Id.HasValue == true)
+            .Select(x => x.ShipOrder.Id.Value)
+            .ToList();
+
+        // The Attention flag follows the currently selected bucket, so the items panel reflects
+        // that view.
+        SaleOrderListViewItemsPanelViewModel.Show(new OrderListViewItemsPanelModel
+        {
+            SaleOrderIds = saleOrderIds,
+            TransferOrderIds = transferOrdersIds,
+            IsAttention = SelectedBucket == ShipOrderSchedulingBucket.Attention,
+            ShipOrderIds = shipOrderIds
+        });
+    }
+    #endregion
+
+    #region ShowItemAvailability
+
+    public async Task ShowItemAvailability()
+    {
+        List<ShipOrderScheduleListItemModel> data = GetApplicableShipOrderModels();
+
+        List<NameDto> sourceOrders = data.Where(x => x.SourceOrder.Id != null)
+            .Select(x => x.SourceOrder)
+            .ToList();
+
+        if (sourceOrders.Count == 0)
+        {
+            _messageDialog.Show(Dictionary.m_AtLeastOneOrderMustBeSelected);
+            return;
+        }
+    }
+
+    #endregion
+
+    #region UnReserve
+    private async Task UnReserve()
+    {
+        List<ShipOrderScheduleListItemModel> list = GetApplicableShipOrderModels();
+
+        await RequestVoid(_reserveOrderItemsController.UnReserve<ShipOrderScheduleListItemModel>(list));
+    }
+    #endregion
+
+    #region Merge
+    private async Task Merge()
+    {
+        List<long?> shipOrderIds = GetApplicableShipOrderModels().Where(x => x.IsPlannedToMerge()).Select(x => x.ShipOrder?.Id).ToList();
+
+        // Merging needs at least two candidate rows; the count includes rows whose ship order id
+        // is null, which are filtered out only afterwards.
+        if (shipOrderIds is not { Count: > 1 })
+        {
+            _messageDialog.Show(Dictionary.m_AtLeastTwoShippingScheduleOrdersMustBeSelected);
+            return;
+        }
+
+        var ids = shipOrderIds.FilterNull().ToArray();
+        string confirmationKey = nameof(ValidateModelErrors) + nameof(ShippingScheduleAction
+        .Merge);
+
+        // An existing confirmation handler under this key is fired instead of asking again; the
+        // merge below then proceeds without checking a result.
+        if(ConfirmationHost.ExistsAndContainsKey(confirmationKey))
+        {
+            ConfirmationHost.Fire(confirmationKey);
+        }
+        else
+        {
+            ChangeVisibilityLoadingView(true);
+            // The loading view is shown only while waiting for the confirmation input; a null
+            // result means the dialog was dismissed and nothing is merged.
+            ModelWithValidationResult<long[]> result = await ConfirmationHost.FireInputWithParameter<long[], ModelWithValidationResult<long[]>>(ids);
+            ChangeVisibilityLoadingView(false);
+
+            if (result == null)
+                return;
+
+            if (result.ModelWithConfirmationResult != null)
+            {
+                if (!result.ModelWithConfirmationResult.Confirmed)
+                    return;
+
+                CancelNextAction = result.ModelWithConfirmationResult.CancelNextAction;
+                // Records that the generic confirmation was accepted so later steps in this view
+                // do not ask for it again.
+                ViewParams.Add(GenericConfirmMessagePanelValidationKey.ParameterName, true);
+            }
+        }
+
+        IList<ShipOrderScheduleListViewItemModel> mergedList = await _shipOrdersController.Merge(shipOrderIds);
+
+        // Rows planned for merge are dropped and replaced by the merged rows returned by the
+        // server, so the grid shows the result without a full reload.
+        LoadData(data => data.AsEnumerable()
+            .Where(x => !x.IsPlannedToMerge())
+            .Concat(mergedList));
+        // The cached last response is synced to the new rows so later filtering works on the
+        // merged data, not the pre-merge rows.
+        LastResponse.Update(x => x.Data = Models.AsEnumerable());
+    }
+    #endregion
+
+    #region Command SearchSalesRepByName
+
+    private async Task<bool> SearchSalesRepByName(SearchFilterModel filter)
+    {
+        IList<SalesRepresentativeDto> items = await _salesRepService.Search(filter.GetNameFilter(), true);
+
+        // A skip of zero means a fresh search, so the list is replaced; later pages are appended.
+        // Returns false once a page comes back empty, which ends paging.
+        if (filter.Skip == 0)
+            SalesReps = new ObservableRangeCollection<SalesRepresentativeDto>(items);
+        else
+            SalesReps.AddRange(items);
+
+        return items.Any();
+    }
+
+    #endregion
+
+    #region BulkCancelLabels
+
+    private bool CanBulkCancelLabel()
+    {
+        return GetApplicableShipOrderModels().Any(x => x.HasLabel);
+    }
+
+    private async Task BulkCancelLabels()
+    {
+        await _shipOrdersController.BulkCancelLabel(GetApplicableShipOrderModels());
+        Refresh();
+    }
+
+    #endregion
+
+
+    #region BulkPrintGenericLabel
+
+    private bool CanBulkPrintGenericLabel()
+    {
+        return GetApplicableShipOrderModels().Any(x => x.ShipOrder?.Id != null);
+    }
+
+    private async Task BulkPrintGenericLabel()
+    {
+        // Rows without a ship order id are skipped, matching CanBulkPrintGenericLabel.
+        List<ShippingLabelPrintModel> shipOrders = GetApplicableShipOrderModels().Where(x => x.ShipOrder?.Id != null)
+            .Select(x => new ShippingLabelPrintModel
+            {
+                ShipOrderId = x.ShipOrder.Id.Value,
+                ShippingLabelType = x.ShippingLabelType,
+                IsDoNotPrintPackingSlip = x.IsDoNotPrintPackingSlip,
+                ShipOrderStatus = x.ShipOrderStatus
+            })
+            .ToList();
+
+        await _shipOrdersController.BulkPrintGenericLabel(shipOrders);
+        Refresh();
+    }
+
+    #endregion
+
+    #region PrintLabel
+
+    private bool CanPrintLabel(BaseChildControl window)
+    {
+        return GetApplicableShipOrderModels().Any(x => x.HasLabel);
+    }
+
+    private async Task PrintLabel(BaseChildControl window, bool doNotPrintPackingSlip = false)
+    {
+        await _shipOrdersController.PrintLabel(GetApplicableShipOrderModels(), doNotPrintPackingSlip);
+        // The window is closed only after printing finishes, then the list is refreshed to show
+        // label state.
+        window.Close();
+        Refresh();
+    }
+
+    #endregion
+
+    #region BulkCloseTransferOrders
+
+    private bool CanBulkCloseTransferOrders()
+    {
+        // Reads SourceOrder without a null check, so every applicable row must have a source
+        // order.
+        return GetApplicableShipOrderModels().Any(x => x.SourceOrder.BusinessObjectType == BusinessObjectType.TransferOrder);
+    }
+
+    private void BulkCloseTransferOrders()
+    {
+        List<ShipOrderScheduleListItemModel> list = GetApplicableShipOrderModels();
+        if (list.Count == 0)
+            return;
+
+        // Asks for confirmation before any transfer order is collected; a No answer leaves
+        // everything unchanged.
+        MessageBoxResult r = _messageDialog.Show(AppendSkippedRoutingDocumentsNote(Dictionary._mAreYouSureWantCloseTransferOrder),
+            OMS.Shared.Common.Enums.MessageType.Question, MessageBoxButton.YesNo);
+        if (r != MessageBoxResult.Yes)
+            return;
+
+        // Only transfer-order rows with a source id are passed on; the action manager prepares
+        // them for closing rather than closing them here.
+        List<NameDto> applicable = list.Where(x => x.SourceOrder.BusinessObjectType == BusinessObjectType.TransferOrder)
+            .Where(x => x.SourceOrder.Id.HasValue)
+            .Select(x => new NameDto
+            {
+                Id = x.SourceOrder.Id,
+                BusinessObjectType = BusinessObjectType.TransferOrder,
+                Name = x.SourceOrder.Name
+            })
+            .ToList();
+
+        var data = new TransferOrderActionManagerInputModel
+        {
+            TransferOrdersToBulkClose = applicable,
+            Action = ActionType.PrepareForClosing,
+            ActionDisplayName = Dictionary.t_BulkCloseOrderActionManagerTitle,
+            NextAction = ActionsManagerNextAction.None,
+            CallerId = OrderListViewItemsPageType.ShipOrders
+        };
+
+        TransferOrderActionsManagerPanelViewModel.Show(data);
+    }
+
+    #endregion
+
+    #region OpenTaskInWeb
+    private void OpenTaskInWeb(INameModel task)
+    {
+        if (task?.Id == null)
+            return;
+
+        _webPortalNavigationHelper.OpenUserTaskInWeb(task.Id.Value);
+    }
+    #endregion
+
+    #region ShowQuickView
+    private void ShowQuickView(INameModel model)
+    {
+        if (model?.Id == null)
+            return;
+
+        // Opening a quick view first offers to discard unsaved edits in any visible panel;
+        // declining leaves the current panel untouched and opens nothing.
+        if (!TryLeaveDirtyQuickView())
+            return;
+
+        switch (model.BusinessObjectType)
+        {
+            case BusinessObjectType.SaleOrder:
+                SaleOrderQuickViewDetailedPanel.Show(model.Id);
+
+                break;
+
+            case BusinessObjectType.TransferOrder:
+                TransferOrderQuickViewPanel.Show(model.Id);
+
+                break;
+
+            case BusinessObjectType.ShipOrder:
+                ShipOrderQuickViewDetailedPanel.Show(model.Id);
+
+                break;
+
+            case BusinessObjectType.CustomerCredit:
+                CustomerCreditQuickViewDetailedPanel.Show(model.Id);
+
+                break;
+
+            case BusinessObjectType.PurchaseOrder:
+                PurchaseOrderQuickViewDetailedPanel.Show(model.Id);
+
+                break;
+
+            case BusinessObjectType.VendorCredit:
+                VendorCreditQuickViewDetailedPanel.Show(model.Id);
+
+                break;
+
+            // Types without a quick-view panel return early so the open panels stay visible.
+            default:
+                return;
+        }
+
+        // Only one quick-view panel is visible at a time: every panel except the one for this type
+        // is hidden.
+        HideOtherQuickViewPanels(model.BusinessObjectType);
+    }
+
+    /// <summary>
+    /// Returns true when no visible panel has unsaved changes, or when the user agrees to discard
+    /// them; the first dirty visible panel found is cleared and hidden.
+    /// </summary>
+    private bool TryLeaveDirtyQuickView()
+    {
+        DetailedPanelViewModel dirty = QuickViewPanels()
+            .Select(x => x.Panel)
+            .FirstOrDefault(x => x is { IsVisiblePanel: true } && x is IQuickViewUnsavedChanges u && u.HasUnsavedChanges);
+        if (dirty == null)
+            return true;
+
+        MessageBoxResult result = _messageDialog.Show(Dictionary.m_QuickViewDiscardUnsavedChanges,
+            OMS.Shared.Common.Enums.MessageType.Question,
+            MessageBoxButton.YesNo);
+        if (result != MessageBoxResult.Yes)
+            return false;
+
+        dirty.ClearData();
+        dirty.IsVisiblePanel = false;
+
+        return true;
+    }
+
+    private void HideOtherQuickViewPanels(BusinessObjectType keepOpen)
+    {
+        foreach ((BusinessObjectType businessObjectType, DetailedPanelViewModel panel) in QuickViewPanels())
+            if (businessObjectType != keepOpen)
+                panel.IsVisiblePanel = false;
+    }
+
+    /// <summary>
+    /// Lists every quick-view panel with its type; the Customer and PickOrder entries here let the
+    /// hide and dirty checks cover panels opened elsewhere.
+    /// </summary>
+    private IEnumerable<(BusinessObjectType BusinessObjectType, DetailedPanelViewModel Panel)> QuickViewPanels()
+    {
+        yield return (BusinessObjectType.SaleOrder, SaleOrderQuickViewDetailedPanel);
+        yield return (BusinessObjectType.TransferOrder, TransferOrderQuickViewPanel);
+        yield return (BusinessObjectType.ShipOrder, ShipOrderQuickViewDetailedPanel);
+        yield return (BusinessObjectType.CustomerCredit, CustomerCreditQuickViewDetailedPanel);
+        yield return (BusinessObjectType.PurchaseOrder, PurchaseOrderQuickViewDetailedPanel);
+        yield return (BusinessObjectType.VendorCredit, VendorCreditQuickViewDetailedPanel);
+        yield return (BusinessObjectType.Customer, CustomerQuickViewDetailedPanel);
+        yield return (BusinessObjectType.PickOrder, PickOrderQuickViewDetailedPanel);
+    }
+
+    private void ShowCustomerQuickView(long? customerId)
+    {
+        if (!customerId.HasValue)
+            return;
+
+        if (!TryLeaveDirtyQuickView())
+            return;
+
+        CustomerQuickViewDetailedPanel.Show(customerId.Value);
+
+        HideOtherQuickViewPanels(BusinessObjectType.Customer);
+    }
+
+    #endregion
+
+    #region AcceptPayment
+    /// <summary>
+    /// Uses the first selected row's customer; CanAcceptPayment guarantees a non-empty selection
+    /// with one shared customer id.
+    /// </summary>
+    private void AcceptPayment()
+    {
+        var customer = default(CustomerShortDto);
+        List<ShipOrderScheduleListItemModel> selectedEntries = GetSelectedOrderModels();
+        ShipOrderScheduleListItemModel model = selectedEntries
+            .First();
+
+        if (model.Customer != null &&
+            model.Customer.Id != null)
+        {
+            customer = new CustomerShortDto
+            {
+                Id = model.Customer?.Id,
+                Name = model.Customer?.Name
+            };
+        }
+
+        // Invoice ids are deduplicated because several ship orders can share one invoice.
+        List<long> invoiceIds = selectedEntries.Where(x => x.Invoice?.Id != null)
+            .Select(x => x.Invoice.Id.Value)
+            .Distinct()
+            .ToList();
+
+        ViewParams["InputParameter"] = invoiceIds;
+        // The customer parameter is set only when the first row has a customer id; otherwise the
+        // payment screen opens with invoices only.
+        if (customer != null)
+            ViewParams["Id"] = customer;
+
+        _navigationExplorer.ShowInvoiceBulkPayments();
+    }
+
+    private bool CanAcceptPayment()
+    {
+        List<ShipOrderScheduleListItemModel> selectedEntries = GetSelectedOrderModels();
+        if (selectedEntries.Count == 0)
+            return false;
+
+        long? customerId = selectedEntries
+            .First()
+            .Customer?.Id;
+        // All selected rows must share the first row's customer id; rows with no customer match
+        // each other because both sides are null.
+        return selectedEntries.All(x => x.Customer?.Id == customerId);
+    }
+    #endregion
+
+    #region CreateInvoice
+
+    private async Task<bool> CreateInvoice()
+    {
+        List<ShipOrderScheduleListItemModel> applicableModels = GetSelectedOrderModels();
+        List<long?> applicablePickOrders = applicableModels
+            .Select(TransformToSaleOrderModel())
+            .FilterNull()
+            .Select(x => x.SaleOrderPickId)
+            .ToList();
+
+        // Checked after the pick-order list is built; with no selection that list is simply empty.
+        if (applicableModels.Count == 0)
+            return false;
+
+        ModelWithValidationResult<List<ShipOrderScheduleListItemModel>> result =
+            await ConfirmationHost.FireInputWithParameter<List<ShipOrderScheduleListItemModel>, ModelWithValidationResult<List<ShipOrderScheduleListItemModel>>>(applicableModels);
+        if (result == null)
+            return false;
+
+        if (result.ModelWithConfirmationResult != null)
+        {
+            // A skipped or rejected confirmation stops invoice creation before anything is sent.
+            if (result.ModelWithConfirmationResult.Skipped)
+                return false;
+
+            if (!result.ModelWithConfirmationResult.Result)
+                return false;
+        }
+
+        // The selection is read again after confirmation, since the confirmation step can change
+        // which rows are applicable.
+        applicableModels = GetApplicableSelectedEntries();
+
+        if (applicableModels.Count == 0)
+            return false;
+
+        List<SourceInvoiceCreationResult> response =
+            await _documentCreatorController.CreateInvoice(applicableModels.Select(TransformToSaleOrderModel()).ToList());
+        if (response == null)
+            return false;
+
+        _refreshDataService.RefreshData(applicableModels.FilterNull(TransformToSaleOrderModel())
+            .Select(x => x.SaleOrderPickId as long?)
+            .ToByteArrayCollection());
+
+        // Results are grouped by invoice and only groups whose invoice has an id are kept, so one
+        // status update is made per created invoice, using the first pick order in each group.
+        IEnumerable<List<SourceInvoiceCreationResult>> grouped = response.GroupBy(x => x.Invoice)
+            .Where(x => x.Key?.Any(z => z.Id.HasValue) == true).Select(x => x.ToList());
+
+        await _refreshDataService.UpdateStatuses(grouped
+            .Select(x => x.FirstOrDefault(z => z.Invoice.Any(c => c.Id.HasValue)))
+            .Where(x => x != null)
+            .Select(x => x?.SaleOrderPick?.Id).FilterNull()
+            .ToList());
+
+        return true;
+    }
+
+    private bool CanCreateInvoice()
+    {
+        // Invoicing is offered only for sale-order rows without an invoice that are not waiting
+        // for accounting integration.
+        return GetSelectedOrderModels().Any(x => x.Invoice?.Id == null &&
+                                                 x.SourceOrder?.BusinessObjectType == BusinessObjectType.SaleOrder &&
+                                                 x.ShipOrderStatus != ShipOrderStatus.WaitingForAccountingIntegration);
+    }
+
+    private bool CanLinkProject()
+    {
+        return HasApplicableShipOrders();
+    }
+
+    #endregion
+
+    #region ResendShippedMessage
+
+    private async Task ResendShippedMessage()
+    {
+        CheckItemSerialsResultModel result = await ConfirmationHost.Fire<ResendShippedMessageInputModel, ModelWithValidationResult<CheckItemSerialsResultModel>>(new ResendShippedMessageInputModel
+        {
+            ShipOrderModels = GetApplicableShipOrderModels()
+        });
+
+        // The user's option from the serial check narrows which rows get the notice; a null or
+        // empty result sends nothing.
+        List<ShipOrderScheduleListItemModel> filteredModelsByOption = FilteredModelsByOption(result);
+
+        if (filteredModelsByOption is null || !filteredModelsByOption.Any())
+            return;
+
+        // The shipped notice is resent to internal recipients only; messageNeedsToSendToCustomer
+        // is false.
+        await _shipOrdersController.ResendShippedMessage(filteredModelsByOption.Select(w => w.ShipOrder)
+            .ToList(),
+            filteredModelsByOption.Select(w => w.SourceOrder.BusinessObjectType)
+                .ToList(),
+            messageNeedsToSendToCustomer: false);
+    }
+
+    private bool CanResendShippedMessage()
+    {
+        return HasApplicableShipOrders();
+    }
+    #endregion
+}

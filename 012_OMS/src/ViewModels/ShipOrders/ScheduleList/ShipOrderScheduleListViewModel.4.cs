@@ -1,0 +1,855 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using DevExpress.Xpf.Scheduling;
+using Microsoft.CodeAnalysis;
+using Microsoft.VisualStudio.Threading;
+using OMS.Controls.Helpers.HotKeys;
+using OMS.ECommerce.Models.Helpers;
+using OMS.Helpers.Report;
+using OMS.Models.Schedule.Common.Filters;
+using OMS.Models.Schedule.Interfaces;
+using OMS.Models.Schedule.Shipping;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Address;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Dictionaries.CustomerType;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.Label;
+using OMS.Models.Shared.EcommerceApi.TrackingPushEvent;
+using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.SalesRepresentative;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.ShipOrder.Route;
+using OMS.Models.Shared.Transfer;
+using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.User;
+using OMS.Models.Shared.VendorCredit;
+using OMS.Navigation;
+using OMS.Quoting.Models.AdditionalItem;
+using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Invoice;
+using OMS.Remote.Services.Orders.ItemReceipt;
+using OMS.Remote.Services.Orders.ItemShip;
+using OMS.Remote.Services.Orders.PickOrder;
+using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.Remote.Services.Orders.TransferOrder;
+using OMS.Remote.Services.Orders.VendorCredit;
+using OMS.Remote.Services.Schedule.Route;
+using OMS.Remote.Services.User;
+using OMS.Resources.Messages.Order;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Enums.User;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.ShipOrders.Check;
+using OMS.Utils;
+using OMS.Utils.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Settings;
+using OMS.View.Email.ViewModels;
+using OMS.View.Email.ViewModels.Base;
+using OMS.ViewModels.AdminVerification;
+using OMS.ViewModels.Client.SystemEmails.Attachment;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Dashboard.Interfaces;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Customer.DetailedPanels;
+using OMS.ViewModels.Dictionary.OrderChecklist.Managers;
+using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
+using OMS.ViewModels.EcommerceShippingSchedule.Managers;
+using OMS.ViewModels.Email.Managers;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.ItemReceipt.Edit.ActionsManager;
+using OMS.ViewModels.ItemReceipt.Edit.ShipProcess;
+using OMS.ViewModels.Orders;
+using OMS.ViewModels.Orders.Base;
+using OMS.ViewModels.Orders.ViewItemsPanel;
+using OMS.ViewModels.PickOrder;
+using OMS.ViewModels.PickOrder.DetailPanels;
+using OMS.ViewModels.PurchaseOrder.QuickView;
+using OMS.ViewModels.SaleOrder.QuickView;
+using OMS.ViewModels.ShipOrders.DetailedPanels;
+using OMS.ViewModels.ShipOrders.DetailedPanels.Split;
+using OMS.ViewModels.ShipOrders.ListEdit;
+using OMS.ViewModels.ShipOrders.PickDetails;
+using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems;
+using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PrintDelivery;
+using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule;
+using OMS.ViewModels.ShipOrders.ScheduleList.Helpers;
+using OMS.ViewModels.TransferOrder.DetailedPanels;
+using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
+using OMS.ViewModels.VendorCredit.QuickView;
+using MireDex.Client.Utils;
+using OMS.CashRegister.Models.ItemFilters;
+using OMS.Client.Data.ExportImport;
+using OMS.ECommerce.Models;
+using OMS.Managers.Interfaces;
+using OMS.Helpers;
+using OMS.Utils.Client;
+using OMS.Remote.Services.User.Scheduler;
+using OMS.Core.Providers;
+using OMS.Core.Settings;
+using OMS.Helpers.Report.FolderBuilder.FO.TransferOrder;
+using System.Management.Automation;
+using DevExpress.Xpf.Scheduling.Visualization;
+using OMS.Remote.Services.Dictionaries.ECommerce;
+using OMS.Remote.Services.ECommerce;
+using OMS.Remote.Services.Orders.SaleOrder.Actions;
+using OMS.Remote.Services.Schedule;
+using OMS.UnitOfMeasure.Models;
+using OMS.Models.Shared.Customer.PickupDetails;
+using OMS.Client.Data.Models;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries.SalesRepresentative;
+using OMS.Utils.Settings.Models;
+using OMS.ViewModels.PickOrder.Base;
+using OMS.Core.Base.Security;
+using OMS.Models.Dictionaries;
+using OMS.Models.Shared.Dictionaries.Driver;
+using OMS.Remote.Services.Dictionaries.Pallet;
+using OMS.Schedule.Common.ViewModels;
+using OMS.Schedule.Shipping.Services;
+using OMS.Server.ApiResponse.Shared.ExecutionResult;
+using OMS.Shared.Common;
+using OMS.ViewModels.AdminVerification.Response;
+using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Dictionary.OrderChecklist.ViewModels;
+using OMS.ViewModels.Dictionary.Statuses;
+using OMS.ViewModels.Dictionary.ViewModels;
+using OMS.ViewModels.Email.ViewModels;
+using OMS.ViewModels.Item.EditPopup;
+using OMS.ViewModels.ItemReceipt;
+using OMS.ViewModels.Orders.ShipDatePopup;
+using OMS.ViewModels.Purchasing.ViewModels;
+using OMS.ViewModels.Purchasing.ViewModels.Vendor;
+using OMS.ViewModels.ShipOrders.BatchCheck;
+using OMS.ViewModels.TransferOrder.CheckTransfer;
+using ChargeResult = OMS.Quoting.Models.AdditionalItem.ChargeResult;
+using OMS.ECommerce.Models.Orders;
+using System.Windows;
+using OMS.View.Email.ViewModels.SendEmailOptions;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models.File;
+using OMS.ViewModels.AdminVerification.Requests;
+using OMS.ViewModels.ShipOrders.DetailedPanels.ShippingRequirements;
+using OMS.Remote.Services.Welcome;
+using OMS.ViewModels.Core.EventPayload;
+using OMS.ViewModels.TransferOrder.Edit.PrintPackingSlip;
+using OMS.ViewModels.Dictionary.Reasons.ViewModels;
+using OMS.Managers.Helpers;
+using OMS.ViewModels.ShipOrders.BoxDetailsEdit;
+using OMS.ViewModels.Core.Helpers.MessageDialogHelpers;
+using OMS.Core.Dialogs;
+using OMS.Domain;
+using OMS.SystemAdministration.Common;
+using System.Text.Json.Nodes;
+using OMS.Client.Data.Models.ECommerce.MarketplaceApi;
+using System.Windows.Input;
+using OMS.Server.Models.Shared.Enums;
+using MireDex.FilteringLanguage.SoP;
+using OMS.Calendar.Common.Models;
+using OMS.Models.Shared.Base;
+using OMS.Remote.Services.Orders;
+using OMS.ViewModels.Core.Base.Helpers.Interfaces;
+using OMS.Resources.Icons;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using Microsoft.EntityFrameworkCore.ChangeTracking.Internal;
+using OMS.ViewModels.Core.Dashboard;
+using OMS.Client.Data.Models.ECommerce;
+using OMS.Client.Data.Models.ECommerce.DropShippingApi;
+using OMS.Core.ChangeTracking.Models;
+using OMS.Core.Models;
+using OMS.Core.Models.Events;
+using OMS.Models.Shared.Bookkeeping;
+using OMS.Models.Shared.ECommerce.Enums;
+using OMS.Models.Shared.ECommerce.Marketplace;
+using OMS.Models.Shared.ECommerce.Marketplace.Shipment;
+using OMS.Remote.Services.Common;
+using OMS.Remote.Services.Dictionaries.Brand;
+using OMS.Remote.Services.Dictionaries.PaymentTerm;
+using OMS.Remote.Services.Dictionaries.SalesRep;
+using OMS.Remote.Services.Dictionaries.TruckType;
+using OMS.Remote.Services.Dictionaries.Warehouse;
+using OMS.Shared.Common.Models.VersionHistory;
+using OMS.Shared.Common.OrderExport;
+using OMS.SystemAdministration.Shared.SaleOrderExportSendEventPublisher;
+using OMS.UnitOfMeasure.Models.Item;
+using OMS.ViewModels.Core.FileManagement;
+using OMS.ViewModels.Dictionary.GLAccount.Managers;
+using OMS.ViewModels.Item.SubItem;
+using OMS.ViewModels.ItemReceipt.Helpers;
+using OMS.ViewModels.License.ViewModels;
+using OMS.ViewModels.MarketplaceShipping.Managers;
+using OMS.ViewModels.SaleOrder.ViewModels.QuickView;
+using OMS.ViewModels.Scheduler.Interfaces;
+using OMS.ViewModels.ShipOrders.ChargeCreditCard;
+using OMS.ViewModels.ShipOrders.ListEdit.ViewModels;
+using OMS.ViewModels.TransferOrder.QuickView;
+using OMS.ViewModels.VendorCredit.Helpers;
+using DevExpressColumnType = MireDex.Client.Utils.ColumnType;
+using AdditionalHelpers = OMS.Helpers.AdditionalHelpers;
+using DevExpress.Printing.DataNodes;
+using OMS.ViewModels.Core.DocumentTags.Options;
+using OMS.ViewModels.Core.DocumentTags;
+using Nito.AsyncEx;
+using OMS.Models.Shared.SaveOptions;
+using OMS.Remote.Services.Orders.ShipOrder.ShippingRequirements;
+using OMS.ViewModels.Core.Base.Models;
+using OMS.ViewModels.Core.Managers.Base;
+using OMS.ViewModels.Core.Navigation.Links;
+using OMS.Shared.Common.Models.Attachments;
+using OMS.Shared.Common.Models.ShippingRequirement;
+using OMS.Calendar.Common.Models.Models.UpdateEvents;
+using OMS.Utils.Extensions.StringDateTime;
+using OMS.ViewModels.Core.Helpers.Enums;
+using OMS.ViewModels.Core.Base.Factories;
+using OMS.ViewModels.Core.ListControl;
+using OMS.ViewModels.Core.Views.DetailedPanelNavigationButtons;
+using OMS.Core.Providers.Models;
+using OMS.Reports.Client.Contracts.Models;
+using OMS.Shared.Common.Models.Attachments.Attachment;
+using OMS.Models.Printing.Base;
+using OMS.Client.Data;
+using OMS.ViewModels.Shared.Models.Schedule;
+using OMS.ViewModels.ShipOrders.Dispatch.Helpers;
+using OMS.Models.Shared.Services;
+using OMS.Shared.Common.Models.Services;
+using ScheduleSearchFilter = OMS.Models.Schedule.Common.Filters.ScheduleSearchFilter;
+using PrintOptions = OMS.Shared.Common.Models.PrintOptions;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using KeyEventHandler = System.Windows.Input.KeyEventHandler;
+using OMS.ECommerce.Models.Marketplace.Enums;
+using OMS.Models.Shared.Attachment;
+using OMS.ViewModels.Core.Helpers.FilterBuilder;
+using OMS.ViewModels.Core.Dashboard.Models;
+using HotKeysService = OMS.Controls.Helpers.HotKeys.HotKeysService;
+using OMS.ViewModels.ECommerceShippingSchedule.Helpers;
+using OMS.ViewModels.ShipOrders.ScheduleList.Managers;
+using OMS.Shared.Common.Permissions;
+using OMS.ViewModels.ShipOrders.ScheduleList.Managers.MarketplaceShipping.RequestBuilders;
+using OMS.Models.Shared.ECommerce.Marketplace.Rating;
+using OMS.Core.ChangeTracking.Models.ECommerceModels.OrderErrorModels;
+using OMS.ECommerce.Models.Orders.Base;
+using OMS.Remote.Services.OrderWms.ShipOrder.ShipOrderAttentionNeeded;
+using OMS.ViewModels.ShipOrders.ListEdit.Helpers;
+using OMS.ViewModels.Core.ColumnPicker.Models;
+using OMS.Utils.Services.LargeAttachmentSaver;
+using ThreadingTask = System.Threading.Tasks.Task;
+using OMS.ViewModels.ShipOrders.ScheduleList.ViewModels;
+using OMS.Core.ChangeTracking.Models.OrderExportLogs.ExportObjects.Base;
+using OMS.Remote.Services.Dictionaries.DocumentTag;
+using OMS.ViewModels.ItemReceipt.Edit.ActionsManager.Helpers;
+using OMS.ViewModels.Core.FilterSorting;
+using OMS.Models.Shared.Item.ItemLocation;
+using OMS.Utils.Constants;
+using OMS.ViewModels.Return;
+using OMS.ViewModels.Core.DataModels;
+using OMS.ViewModels.Customer.Managers;
+using OMS.ViewModels.Item.MassUpdate;
+using OMS.Core.Base;
+using OMS.Shared.Common.Helpers.Strings;
+using OMS.Remote.Services.Dictionaries.Shipping;
+using OMS.Shared.Common.Models.Orders.Base;
+using OMS.ViewModels.Core.Helpers.Storage;
+using OMS.ViewModels.Login.Account;
+using OMS.ViewModels.PickOrder.DetailPanels.Common;
+using OMS.Models.Dictionaries.ECommerce.Enums;
+using OMS.Models.Printing;
+using OMS.Shared.Common.Models.Base;
+using OMS.UnitOfMeasure.Models.Item.ItemUoM;
+using OMS.ViewModels.Core.BulkActionPopup.ViewModels;
+using OMS.ViewModels.ShipOrders.ScheduleList.Models;
+using SysMessages = OMS.Resources.Messages.SystemMessages.Resources;
+using OMS.Shared.Common.Models.Order;
+using OMS.Remote.Services.Orders.ECommerceShipping.CheckQuantityOverMax;
+using OMS.Remote.Services.Orders.ShipOrder.ShipOrderAttentionNeeded;
+using OMS.Remote.Services.Orders.PickOrder.Lines;
+using OMS.ViewModels.Core.Base.Navigation.RelatedOrders.Dispenser;
+using OMS.Client.Data.Models.DigitalDocuments;
+using OMS.ViewModels.Core.Messages;
+using OMS.ViewModels.CustomerCredit.QuickView;
+using OMS.Helpers.CartonLabelPrint;
+using OMS.Utils.Helpers;
+using OMS.Core.Helpers;
+using OMS.Shared.Common.DateRange;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.Vendor;
+using OMS.Models.Shared.Dictionaries.Brand;
+
+namespace OMS.ViewModels.ShipOrders.ScheduleList
+{
+    /// <summary>
+    /// Represents a view model for the list of shipping orders.
+    /// </summary>
+    public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,
+        IListViewModelWithStatuses
+    {
+        /// <summary>
+        /// Starts true.
+        /// </summary>
+        protected bool _showAll = true;
+
+        /// <summary>
+        /// Releases held orders after the user confirms how many are affected. Wait(false) runs in
+        /// the finally block, so the busy state is cleared on every exit from the try, including
+        /// the early return when nothing is on hold.
+        /// </summary>
+        private async ThreadingTask UnHoldOrder()
+        {
+            Wait(true);
+            var shipOrders = GetApplicableShipOrderModels();
+            try
+            {
+                // This is also true when there are no applicable orders, because All returns true
+                // for an empty sequence. In that case the user gets the prompt to pick held orders
+                // and no service call is made.
+                if (shipOrders.All(x => x.HoldOrder == false))
+                {
+                    _messageDialog.Show($"To {UnholdName}, please check orders marked as {HoldName}.", MessageBoxButton.OK);
+                    return;
+                }
+                // The IDs are resolved only after the hold check passes, so an invalid selection
+                // never makes this lookup.
+                var orderIds = await ResolveSelectedOrderIdsAsync();
+                // With AllSelected the count comes from the resolved IDs, which can cover more
+                // than the loaded rows. Otherwise only loaded rows with HoldOrder set are counted.
+                // For example, 5 loaded rows with 3 on hold give "3 Orders".
+                var count = AllSelected ? orderIds.Count : shipOrders.Count(x => x.HoldOrder);
+                var text = $"{count} Orders will be {UnholdName}.";
+                // A null note means nothing is added. Otherwise the note follows the count after a
+                // blank line.
+                var routingNote = BuildSkippedRoutingDocumentsNote(count);
+                if (routingNote != null)
+                    text += Environment.NewLine + Environment.NewLine + routingNote;
+                // The service call and refresh run only on OK. Cancel leaves the orders and the
+                // list as they were.
+                if (_messageDialog.Show(text, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                {
+                    await _shipOrderService.ToggleHoldOrder(orderIds);
+                    // The refresh comes after the service call completes, so the list shows the
+                    // new hold state.
+                    await RefreshData();
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Enabled whenever there are applicable orders, even if none are on hold. UnHoldOrder
+        /// handles that case with a message.
+        /// </summary>
+        private bool CanUnHoldOrder()
+        {
+            return HasApplicableShipOrders();
+        }
+
+        /// <summary>
+        /// A null model or empty DetailedInfo returns early. The popup flag and the previous
+        /// contents are then left unchanged.
+        /// </summary>
+        private void ShowFulfillmentInfo(ShipOrderFulfillmentModel model)
+        {
+            if (model == null)
+                return;
+            if (model.DetailedInfo == null || model.DetailedInfo.Count == 0)
+                return;
+            // The detail list is copied into a new collection before the popup flag is set, so the
+            // popup binds to a filled list.
+            _currentFulfillmentOrderInfo = new ObservableRangeCollection<ShipOrderFulfillmentOrderInfoDto>(model.DetailedInfo);
+            _showFulfillmentPopup = true;
+        }
+
+        public async ThreadingTask ShowRouteDetailsAsync()
+        {
+            // Does nothing when there is no selection or the selected row has no route ID. The
+            // pattern match also unwraps the nullable value into routeId.
+            if (SelectedModel?.Model?.ShippingRouteId is not { } routeId)
+                return;
+            // The panel flag is set before the await, so the panel can open while the route is
+            // still loading. Until the load finishes it shows the previous RouteDetails, and if
+            // the load throws, the panel stays open with stale data.
+            _showRouteDetails = true;
+            var orders = await _shippingRouteService.LoadRouteInfoAsync(routeId);
+            // The collection is replaced, not refilled, so bindings see a new instance each time.
+            _routeDetails = new ObservableRangeCollection<ShippingRouteOrderInfoDto>(orders);
+        }
+
+        private void OpenLinkedDocument(INameModel model)
+        {
+            // Returns early when there is no model or no ID to navigate to.
+            if (model?.Id == null)
+                return;
+            // The call is started and not awaited (Forget), so this method returns before
+            // navigation finishes. Failures from OpenTransaction do not reach this caller.
+            _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id, null, null).Forget();
+        }
+
+        /// <summary>
+        /// Keyed by model instance, so each list item model maps to one item view model.
+        /// </summary>
+        private readonly Dictionary<ShipOrderScheduleListItemModel, ShipOrderScheduleListItemViewModel> _appointmentItemViewModels = new Dictionary<ShipOrderScheduleListItemModel, ShipOrderScheduleListItemViewModel>();
+
+        /// <summary>
+        /// The view model is built by dependency injection. Every service and panel is stored here,
+        /// and the child panels that need a back reference get this instance as their parent.
+        /// </summary>
+        public ShipOrderScheduleListViewModel(ViewParams viewParams,
+            ShipOrderService service,
+            NavigationExplorer navigationExplorer,
+            NavigationManager navigationManager,
+            CustomerService customerService,
+            UserSettings userSettings,
+            Messenger messenger,
+            ColumnSelectorViewModel columnSelector,
+            TruckTypeService truckTypeService,
+            SearchItemViewModel searchItemViewModel,
+            BrandService brandService,
+            CategoryService categoryService,
+            CompanySettingsProvider companySettingsProvider,
+            ShipOrderPrintService shipOrderPrintService,
+            ShippingScheduleService shippingScheduleService,
+            CarrierService carrierService,
+            DynamicDictionaryService dynamicDictionaryService,
+            MessageDialog messageDialog,
+            SecurityManager securityManager,
+            ShipOrderScheduleViewItemsDetailedPanelViewModel shipOrderScheduleViewItemsDetailedPanelViewModel,
+            ScheduleShipOrderDetailedPanelViewModel scheduleShipOrderDetailedPanelViewModel,
+            ShipOrderLabelPrintHelper shipOrderLabelPrintHelper,
+            InvoiceService invoiceService,
+            InvoicePrintService invoicePrintService,
+            LabelService labelService,
+            CustomerTypeService customerTypeService,
+            ShipOrderPrintManager shipOrderPrintManager,
+            ScheduleDocumentPrintDispatcher scheduleDocumentPrintDispatcher,
+            PrinterSettingManager printerSettingManager,
+            WarehouseService warehouseService,
+            ShipOrderItemService shipOrderItemService,
+            DialogHelper dialogHelper,
+            SaleOrderQuickViewPanelViewModel saleOrderQuickViewPanelViewModel,
+            CustomerQuickViewDetailedPanelViewModel customerQuickViewDetailedPanelViewModel,
+            TransferOrderQuickViewPanelViewModel transferOrderQuickViewPanelViewModel,
+            ShipOrderQuickViewPanelViewModel shipOrderQuickViewPanelViewModel,
+            CustomerCreditQuickViewPanelViewModel customerCreditQuickViewPanelViewModel,
+            PurchaseOrderQuickViewPanelViewModel purchaseOrderQuickViewPanelViewModel,
+            VendorCreditQuickViewDetailedPanelViewModel vendorCreditQuickViewDetailedPanelViewModel,
+            BulkSendEmailViewModel sendEmailToTrackingCompaniesPanel,
+            SplitShipOrderListByItemsDetailedPanelViewModel splitShipOrderListByItemsDetailedPanelViewModel,
+            PaymentTermService paymentTermService,
+            OrderListViewItemsPanelViewModel saleOrderListViewItemsPanelViewModel,
+            ModulesSettingsStorage modulesSettingsStorage,
+            BillOfLadingPrintService billOfLadingPrintService,
+            ECommerceTrackingInfoDetailedPanelViewModel trackingInfoPanel,
+            TransferOrderService transferOrderService,
+            ItemReceiptService itemReceiptService,
+            ISendNotificationManager sendNotificationManager,
+            ITransactionNavigationHelper transactionNavigationHelper,
+            SalesRepresentativeService salesRepService,
+            EcommerceShippingScheduleService ecommerceShippingScheduleService,
+            HotKeysService hotKeysService,
+            UserOrderActivityService userOrderActivityService,
+            TransferOrderActionsManagerPanelViewModel transferOrderActionsManagerPanelViewModel,
+            SaleOrderService saleOrderService,
+            CreateLtlLabelManager createLtlLabelManager,
+            PalletService palletService,
+            ICheckAdminVerificationManager checkAdminVerificationManager,
+            WebPortalNavigationHelper webPortalNavigationHelper,
+            DriverService driverService,
+            OrderChecklistManager orderChecklistManager,
+            LabelPrintProvider labelPrintProvider,
+            UserService userService,
+            IFormBuilderSettingsManager formBuilderSettingsManager,
+            PickOrderService pickOrderService,
+            VendorService vendorService,
+            PickOrderQuickViewDetailedPanelViewModel pickOrderQuickViewDetailedPanelViewModel,
+            ShippingRouteService shippingRouteService,
+            DocumentTagService documentTagService,
+            DocumentTagWorkflowService documentTagWorkflowService,
+            AttentionNeededReasonService attentionNeededReasonService,
+            AccountLockService accountLockService,
+            OrderLockService orderLockService,
+            ShipBeforePrintManager shipBeforePrintManager,
+            ShippingScheduleRoutingBucketRule shippingScheduleRoutingBucketRule)
+            : base(viewParams, shippingScheduleService, navigationManager, messenger)
+        {
+            _orderLockService = orderLockService;
+            _shippingScheduleRoutingBucketRule = shippingScheduleRoutingBucketRule;
+            _accountLockService = accountLockService;
+            _navigationExplorer = navigationExplorer;
+            _customerService = customerService;
+            _shipOrderService = service;
+            _userSettings = userSettings;
+            _truckTypeService = truckTypeService;
+            _brandService = brandService;
+            _categoryService = categoryService;
+            _carrierService = carrierService;
+            _dynamicDictionaryService = dynamicDictionaryService;
+            _companySettingsProvider = companySettingsProvider;
+            _shipOrderPrintService = shipOrderPrintService;
+            _shippingScheduleService = shippingScheduleService;
+            _messageDialog = messageDialog;
+            _securityManager = securityManager;
+            _shipOrderLabelPrintHelper = shipOrderLabelPrintHelper;
+            _invoiceService = invoiceService;
+            _invoicePrintService = invoicePrintService;
+            _labelService = labelService;
+            _customerTypeService = customerTypeService;
+            _shipOrderPrintManager = shipOrderPrintManager;
+            _scheduleDocumentPrintDispatcher = scheduleDocumentPrintDispatcher;
+            _viewParams = viewParams;
+            _printerSettingManager = printerSettingManager;
+            _warehouseService = warehouseService;
+            _shipOrderItemService = shipOrderItemService;
+            _paymentTermService = paymentTermService;
+            _dialogHelper = dialogHelper;
+            _modulesSettingsStorage = modulesSettingsStorage;
+            _transferOrderService = transferOrderService;
+            _itemReceiptService = itemReceiptService;
+            _billOfLadingPrintService = billOfLadingPrintService;
+            _sendNotificationManager = sendNotificationManager;
+            _transactionNavigationHelper = transactionNavigationHelper;
+            _salesRepService = salesRepService;
+            _ecommerceShippingScheduleService = ecommerceShippingScheduleService;
+            _hotKeysService = hotKeysService;
+            _palletService = palletService;
+            _createLtlLabelManager = createLtlLabelManager;
+            _userOrderActivityService = userOrderActivityService;
+            _saleOrderService = saleOrderService;
+            _checkAdminVerificationManager = checkAdminVerificationManager;
+            _webPortalNavigationHelper = webPortalNavigationHelper;
+            _driverService = driverService;
+            _orderChecklistManager = orderChecklistManager;
+            _labelPrintProvider = labelPrintProvider;
+            _userService = userService;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _pickOrderService = pickOrderService;
+            _vendorService = vendorService;
+            ColumnSelector = columnSelector;
+
+            SearchItemViewModel = searchItemViewModel;
+            // The search panel gets this view model as its parent.
+            SearchItemViewModel.ParentViewModel = this;
+            // Sets the search panel's IsNotNeedRefresh flag.
+            SearchItemViewModel.IsNotNeedRefresh = true;
+            TrackingInfoPanel = trackingInfoPanel;
+            ShipOrderScheduleViewItemsDetailedPanelViewModel = shipOrderScheduleViewItemsDetailedPanelViewModel;
+            // The items panel gets this view model as its parent, like the search panel.
+            ShipOrderScheduleViewItemsDetailedPanelViewModel.ParentViewModel = this;
+
+            SaleOrderListViewItemsPanelViewModel = saleOrderListViewItemsPanelViewModel;
+
+            SplitShipOrderListByItemsDetailedPanelViewModel = splitShipOrderListByItemsDetailedPanelViewModel;
+
+            ScheduleOrderDetailedPanel = scheduleShipOrderDetailedPanelViewModel;
+
+            SaleOrderQuickViewDetailedPanel = saleOrderQuickViewPanelViewModel;
+            ShipOrderQuickViewDetailedPanel = shipOrderQuickViewPanelViewModel;
+            CustomerCreditQuickViewDetailedPanel = customerCreditQuickViewPanelViewModel;
+            PurchaseOrderQuickViewDetailedPanel = purchaseOrderQuickViewPanelViewModel;
+            VendorCreditQuickViewDetailedPanel = vendorCreditQuickViewDetailedPanelViewModel;
+
+            CustomerQuickViewDetailedPanel = customerQuickViewDetailedPanelViewModel;
+            TransferOrderQuickViewPanel = transferOrderQuickViewPanelViewModel;
+            SendEmailToTrackingCompaniesPanel = sendEmailToTrackingCompaniesPanel;
+            _pickOrderQuickViewDetailedPanel = pickOrderQuickViewDetailedPanelViewModel;
+            _shippingRouteService = shippingRouteService;
+            _documentTagService = documentTagService;
+            _documentTagWorkflowService = documentTagWorkflowService;
+            _attentionNeededReasonService = attentionNeededReasonService;
+            _shipBeforePrintManager = shipBeforePrintManager;
+
+            TransferOrderActionsManagerPanelViewModel = transferOrderActionsManagerPanelViewModel;
+            // Registers a handler for the transfer order actions panel's Saved event. The handler
+            // is attached once, at construction.
+            TransferOrderActionsManagerPanelViewModel.Saved.Add(TransferOrderActionsManagerPanelViewModel_Saved);
+        }
+        
+        /// <summary>
+        /// Get or Set property of Detailed View Model for ShipOrderScheduleViewItemsDetailedPanelViewModel.
+        /// </summary>
+        public ShipOrderScheduleViewItemsDetailedPanelViewModel ShipOrderScheduleViewItemsDetailedPanelViewModel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for OrderListViewItemsPanelViewModel.
+        /// </summary>
+        public OrderListViewItemsPanelViewModel SaleOrderListViewItemsPanelViewModel { get; private set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for SplitShipOrderListByItemsDetailedPanelViewModel.
+        /// </summary>
+        public SplitShipOrderListByItemsDetailedPanelViewModel SplitShipOrderListByItemsDetailedPanelViewModel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for SaleOrderQuickViewPanelViewModel.
+        /// </summary>
+        public SaleOrderQuickViewPanelViewModel SaleOrderQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for CustomerQuickViewDetailedPanelViewModel.
+        /// </summary>
+        public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for TransferOrderQuickViewPanelViewModel.
+        /// </summary>
+        public TransferOrderQuickViewPanelViewModel TransferOrderQuickViewPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for ShipOrderQuickViewPanelViewModel.
+        /// </summary>
+        public ShipOrderQuickViewPanelViewModel ShipOrderQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for CustomerCreditQuickViewPanelViewModel.
+        /// </summary>
+        public CustomerCreditQuickViewPanelViewModel CustomerCreditQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for PurchaseOrderQuickViewPanelViewModel.
+        /// </summary>
+        public PurchaseOrderQuickViewPanelViewModel PurchaseOrderQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for VendorCreditQuickViewDetailedPanelViewModel.
+        /// </summary>
+        public VendorCreditQuickViewDetailedPanelViewModel VendorCreditQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for ScheduleOrderDetailedPanel.
+        /// </summary>
+        public ScheduleShipOrderDetailedPanelViewModel ScheduleOrderDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for TrackingInfoPanel.
+        /// </summary>
+        public ECommerceTrackingInfoDetailedPanelViewModel TrackingInfoPanel { get; set; }
+
+        /// <summary>
+        /// Quick view panel for pick orders. It is exposed through this property.
+        /// </summary>
+        public PickOrderQuickViewDetailedPanelViewModel PickOrderQuickViewDetailedPanel { get; set; }
+
+        /// <summary>
+        /// Read-only view of the stored default for printing without a packing slip.
+        /// </summary>
+        public bool PrintWithoutPackingSlipByDefault => _printWithoutPackingSlipByDefault;
+
+        /// <summary>
+        /// Get or Set property of Detailed View Model for TransferOrderActionsManagerPanelViewModel.
+        /// </summary>
+        public TransferOrderActionsManagerPanelViewModel TransferOrderActionsManagerPanelViewModel { get; set; }
+
+        /// <summary>
+        /// Read-only flag the view reads to decide whether to focus the ship order number field.
+        /// </summary>
+        public bool FocusSHONumber
+        {
+            get => _focusSHONumber;
+        }
+
+        /// <summary>
+        /// Get property of Selected Scheduling Bucket.
+        /// </summary>
+        public ShipOrderSchedulingBucket SelectedBucket => _selectedBucket;
+
+        /// <summary>
+        /// The date the scheduler view is positioned on.
+        /// </summary>
+        public DateTime SchedulerDate => _schedulerDate;
+
+        public List<AppointmentsBaseResource> AppointmentsResources => _appointmentsResources;
+
+        public List<ShipOrderScheduleListAppointmentModel> Appointments => _appointments;
+
+        /// <summary>
+        /// Get property of Selected Appointments.
+        /// </summary>
+        public List<ShipOrderScheduleListAppointmentModel> SelectedAppointments => _selectedAppointments;
+
+        /// <summary>
+        /// Get property of SelectedListContentViewType.
+        /// </summary>
+        public ListContentViewType SelectedListContentViewType => _selectedListContentViewType;
+
+        /// <summary>
+        /// Get property of SelectedSchedulerType.
+        /// </summary>
+        public ViewType SelectedSchedulerType => _selectedSchedulerType;
+
+        /// <summary>
+        /// Get property of IsExtendedSearch.
+        /// </summary>
+        public bool IsExtendedSearch => _isExtendedSearch;
+
+        /// <summary>
+        /// Get property of DateRange.
+        /// </summary>
+        public DateRange DateRange => _dateRange;
+
+        /// <summary>
+        /// Zone IDs chosen in the zone filter. A HashSet keeps each ID only once.
+        /// </summary>
+        private HashSet<long> _selectedZoneIds = new HashSet<long>();
+
+        public ObservableCollection<ScheduleZoneViewModel> ShippingZones => _shippingZones;
+
+        public string SourceOrderNumber => _sourceOrderNumber;
+
+        public string ShippingOrderNumber => _shippingOrderNumber;
+
+        public string RouteNumber => _routeNumber;
+
+        public string TrackingNumber => _trackingNumber;
+
+        public DateRange SoDateRange => _soDateRange;
+
+        public DateRange ShipDateRange => _shipDateRange;
+
+        public DateRange RequestedShipDateRange => _requestedShipDateRange;
+
+        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+
+        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+
+        public string CustomerPO => _customerPo;
+
+        public string ShipTo => _shipTo;
+
+        public ObservableRangeCollection<ShipOrderStatus> SelectedOrderStatuses => _selectedOrderStatuses;
+
+        public ObservableRangeCollection<PickedStatus> SelectedPickedStatuses => _selectedPickedStatuses;
+
+        /// <summary>
+        /// Starts true, so all inventory statuses count as selected until the user narrows them.
+        /// </summary>
+        private bool _allInventoryStatusesSelected = true;
+
+        /// <summary>
+        /// Starts true, so all account statuses count as selected until the user narrows them.
+        /// </summary>
+        private bool _allAccountStatusesSelected = true;
+
+        public ObservableRangeCollection<OMS.Models.Shared.NameValueModel<QcSubStatus>> SelectedQcSubStatuses => _selectedQcSubStatuses;
+
+        public List<OMS.Models.Shared.NameValueModel<QcSubStatus>> QcSubStatusOptions => _qcSubStatusOptions;
+
+        public List<OMS.Models.Shared.User.UserListItemDto> SelectedPickers => _selectedPickers;
+
+        public List<OMS.Models.Shared.User.UserListItemDto> Pickers => _pickers;
+
+        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+
+        /// <summary>
+        /// When true, the fulfilment detail popup is shown. It is set by ShowFulfillmentInfo.
+        /// </summary>
+        public bool ShowFulfillmentPopup => _showFulfillmentPopup;
+
+        /// <summary>
+        /// Filled only from a model with at least one DetailedInfo entry.
+        /// </summary>
+        public ObservableRangeCollection<ShipOrderFulfillmentOrderInfoDto> CurrentFulfillmentOrderInfo => _currentFulfillmentOrderInfo;
+        /// <summary>
+        /// When true, the route details panel is shown. It is set by ShowRouteDetailsAsync.
+        /// </summary>
+        public bool ShowRouteDetails => _showRouteDetails;
+
+        public ObservableRangeCollection<ShippingRouteOrderInfoDto> RouteDetails => _routeDetails;
+
+        public WarehouseDto Warehouse => _warehouse;
+
+        public bool AttentionOnly => _attentionOnly;
+
+        public bool PickOrderAttentionOnly => _pickOrderAttentionOnly;
+
+        public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags => _tags;
+        public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons => _attentionNeededReasons;
+
+        public bool AttentionNeededOnly => _attentionNeededOnly;
+
+        public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+
+        public bool Printed => _printed;
+
+        public bool NotPrinted => _notPrinted;
+
+        public bool ChargeCC => _chargeCC;
+
+        public bool HoldOrder => _holdOrder;
+
+        public bool UnholdOrder => _unholdOrder;
+
+        public bool HasLabel => _hasLabel;
+
+        public bool HasNotLabel => _hasNotLabel;
+
+        public bool HasPartialLabel => _hasPartialLabel;
+
+        public bool HasNoRoute => _hasNoRoute;
+
+        public bool ViewAll
+        {
+            get => _userSettings.ViewAll;
+            // Reads and writes go straight to the user settings object instead of a local field,
+            // so the value follows UserSettings.ViewAll.
+            set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
+        }
+
+        public string RefNumber => _refNumber;
+
+        public string PickupNumber => _pickupNumber;
+
+        public DateRange PickupDateRange => _pickupDateRange;
+
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
+
+        public PaymentTermDto PaymentTerm => _paymentTerm;
+
+        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
+
+        public NameDto SelectedTruckType => _selectedTruckType;
+
+        public List<VendorListDto> Vendors => _vendors;
+
+        public List<VendorListDto> SelectedVendors => _selectedVendors;
+
+        public ObservableRangeCollection<DriverListDto> Drivers => _drivers;
+
+        public DriverListDto SelectedDriver => _selectedDriver;
+
+        public bool OnlyNoTruck => _onlyNoTruck;
+
+        public ObservableCollection<BrandDto> Brands => _brands;
+
+        public List<BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+
+        public List<NameDescriptionDto> SelectedCategories => _selectedCategories;
+
+        public OrderHoldOnReason? SelectedOrderHoldOnReason => _selectedOrderHoldOnReason;
+
+        public ObservableCollection<LabelDto> Labels => _labels;
+
+        public List<LabelDto> SelectedLabels => _selectedLabels;
+    }
+}

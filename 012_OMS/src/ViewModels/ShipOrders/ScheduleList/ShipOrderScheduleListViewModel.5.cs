@@ -1,0 +1,411 @@
+using DevExpress.Xpf.Grid;
+using OMS.Locators;
+using OMS.Managers;
+using OMS.Measurements.Shared.Enums;
+using OMS.Measurements.UI.Shared.Contracts;
+using OMS.Models.Schedule.Common.Filters;
+using OMS.Models.Schedule.Shipping;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.SaleOrder.Restriction;
+using OMS.Models.Shared.Search;
+using OMS.Resources;
+using OMS.Server.ApiResponse.Shared.ShipOrders;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.FreightPacking;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.UI.Shared.Contracts;
+using OMS.Utils;
+using OMS.View.Email.ViewModels;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Interfaces;
+using OMS.ViewModels.Core.Lists;
+using OMS.ViewModels.Item;
+using OMS.ViewModels.Shared.Behaviors;
+using OMS.ViewModels.Shared.SaleOrder;
+using System;
+using OMS.ViewModels.ShipOrders;
+using System.Collections;
+using System.Collections.Generic;
+using OMS.Measurements.Enums;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.ShipOrders.ScheduleList;
+
+public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,
+	IListViewModelWithStatuses, IListViewModel
+{
+	public bool NoLabels => _noLabels;
+
+	public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+
+	public CustomerTypeDto CustomerType => _customerType;
+
+	public ObservableRangeCollection<CompanySize> SelectedCompanySizes => _selectedCompanySizes;
+
+	public ObservableRangeCollection<SalesRepresentativeDto> SalesReps => _salesReps;
+
+	public SalesRepresentativeDto SelectedSalesRep => _selectedSalesRep;
+
+	public SalesRepresentativeDto DefaultSalesRep { get; set; }
+
+	public bool WithoutCompanySize => _withoutCompanySize;
+
+	public bool HasParentSalesOrder => _hasParentSalesOrder;
+
+	public bool HasNoParent => _hasNoParent;
+
+	public bool ExcludeChannels => _excludeChannels;
+
+	public bool ShowFirstSoShipOrder => _showFirstSoShipOrder;
+
+	public bool CanUnselectAllInventoryStatuses => InventoryStatuses?.Any((StatusViewModel x) => x.Selected) ?? false;
+
+	public bool CanUnselectAllAccountStatuses => AccountStatuses?.Any((StatusViewModel x) => x.Selected) ?? false;
+
+	public bool AllInventoryStatusesSelected => _allInventoryStatusesSelected;
+
+	public bool AllAccountStatusesSelected => _allAccountStatusesSelected;
+
+	public ObservableRangeCollection<StatusViewModel> InventoryStatuses => _inventoryStatuses;
+
+	public ObservableRangeCollection<StatusViewModel> AccountStatuses => _accountStatuses;
+
+	public ShippingScheduleCountDto Counters => _counters;
+
+	/// <summary>
+	/// With no row selected, the totals come from the server Counters for the whole filtered
+	/// result; once any row is selected, they are summed from the selected loaded rows only. Null
+	/// Counters yields zero.
+	/// </summary>
+	public int TotalShipOrders
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalShipOrders ?? 0;
+			}
+			return Items.Count((ShipOrderScheduleListItemViewModel x) => x.Selected);
+		}
+	}
+
+	/// <summary>
+	/// Same rule as TotalShipOrders: selected rows win over the server totals. For example, two
+	/// selected rows with quantities 10 and 5 give 15, whatever Counters holds.
+	/// </summary>
+	public decimal TotalQty
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalQty ?? decimal.Zero;
+			}
+			return Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected).Sum((ShipOrderScheduleListItemViewModel x) => x.Model.TotalQty);
+		}
+	}
+
+	public decimal TotalWeight
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalWeight ?? decimal.Zero;
+			}
+			return Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected).Sum((ShipOrderScheduleListItemViewModel x) => x.Model.TotalWeight);
+		}
+	}
+
+	public decimal TotalPallets
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalPallets ?? decimal.Zero;
+			}
+			return Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected).Sum((ShipOrderScheduleListItemViewModel x) => x.Model.TotalPallets);
+		}
+	}
+
+	public decimal TotalCartons
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalCartons ?? decimal.Zero;
+			}
+			return Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected).Sum((ShipOrderScheduleListItemViewModel x) => x.Model.TotalCartons);
+		}
+	}
+
+	public decimal TotalCBM
+	{
+		get
+		{
+			if (!(Items?.Any((ShipOrderScheduleListItemViewModel x) => x.Selected) ?? false))
+			{
+				return Counters?.TotalCBM ?? decimal.Zero;
+			}
+			return Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected).Sum((ShipOrderScheduleListItemViewModel x) => x.Model.TotalCBM);
+		}
+	}
+
+	public override string NoItemsMessage => Dictionary.l_shipOrdersNotFound;
+
+	public SearchItemViewModel SearchItemViewModel { get; }
+
+	public bool UseBrands { get; set; }
+
+	public bool UseCategories { get; set; }
+
+	public bool UseLabels { get; set; }
+
+	public bool UseCases { get; set; }
+
+	public bool ShowAllCarriers { get; set; }
+
+	public bool OpenPickOrderQuickViewByClickingOnPickOrderStatus { get; set; }
+
+	public bool RouteToActivePickOrderFromShippingSchedule { get; set; }
+
+	public IList<NumberDto> IdNumbers { get; set; }
+
+	public IList<long> Ids { get; set; }
+
+	public bool AllSelected { get; private set; }
+
+	public override bool SelectAll => _selectAll;
+
+	/// <summary>
+	/// A child deselection clears AllSelected unless the list-wide select-all flag is still set, so
+	/// AllSelected cannot outlive a manual change.
+	/// </summary>
+	public override void ChildSelectionChanged()
+	{
+		base.ChildSelectionChanged();
+		if (!_selectAll)
+		{
+			AllSelected = false;
+		}
+	}
+
+	public bool ShowCustomerDisplayName { get; set; }
+
+	public bool SupportVendorPickupFlow { get; set; }
+
+	public string HoldName { get; set; }
+
+	public string UnholdName { get; set; }
+
+	public string PalletNumber => _palletNumber;
+
+	public BulkSendEmailViewModel SendEmailToTrackingCompaniesPanel { get; set; }
+
+	public ObservableRangeCollection<CarrierDto> Carriers => _carriers;
+
+	public bool WithNoCarriers => _withNoCarriers;
+
+	public ObservableRangeCollection<CarrierDto> SelectedCarriers => _selectedCarriers;
+
+	public ObservableRangeCollection<DynamicDictionaryItemDto> ScacCodes => _scacCodes;
+
+	public ObservableRangeCollection<DynamicDictionaryItemDto> SelectedScacCodes => _selectedScacCodes;
+
+	public bool WithNoScacCode => _withNoScacCode;
+
+	public CustomerTypeDto DefaultFilterCustomerType { get; set; }
+
+	protected IList<CompanySize> DefaultCompanySizes { get; set; }
+
+	protected bool SupportNegativeInventory { get; set; }
+
+	public bool ShowCreateInvoice { get; set; }
+
+	public bool OpenSplit { get; set; }
+
+	protected bool ExcludeSalesTypeInAllocationStores { get; set; }
+
+	public OrderHoldDetailDto HoldDetail => _holdDetail;
+
+	public string HoldOverrideLabel => "Override Shipping";
+
+	public bool HoldDetailLoading => _holdDetailLoading;
+
+	public bool HoldDetailError => _holdDetailError;
+
+	public bool IsHoldCardOpen => _isHoldCardOpen;
+
+	/// <summary>
+	/// Only cartons, pallets and CBM are refreshed here; RaiseCounters refreshes every total,
+	/// including order count, quantity and weight.
+	/// </summary>
+	public void SelectionChanged()
+	{
+		RaisePropertyChanged(() => TotalCartons);
+		RaisePropertyChanged(() => TotalPallets);
+		RaisePropertyChanged(() => TotalCBM);
+	}
+
+	/// <summary>
+	/// When the selection may hold routing documents, an empty list is returned rather than a
+	/// partial one; ResolveSelectedOrderIdsAsync covers that case.
+	/// </summary>
+	public List<long> GetSelectedOrderIds()
+	{
+		if (SelectionMayContainRoutingDocuments)
+		{
+			return new List<long>();
+		}
+		return GetSelection().ShipOrderIds;
+	}
+
+	/// <summary>
+	/// In the scheduler view the selection comes from the chosen appointments, otherwise from the
+	/// selected grid rows. Entries without an Id are skipped in both, and a null appointment list
+	/// gives an empty result.
+	/// </summary>
+	private List<ShipOrderScheduleListItemModel> GetSelectedModelsInternal()
+	{
+        return (SelectedListContentViewType == ListContentViewType.Scheduler ? SelectedAppointments?.Where((ShipOrderScheduleListAppointmentModel x) => ((Appointment)x).Id.HasValue).Select((ShipOrderScheduleListAppointmentModel x) => x.Model).ToList() : Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected && ((EditViewModel)x).Id.HasValue).Select((ShipOrderScheduleListItemViewModel x) => x.Model).ToList()) ?? new List<ShipOrderScheduleListItemModel>();
+	}
+    public async Task<List<long>> ResolveSelectedOrderIdsAsync()
+    {
+        var selection = await ResolveSelectionAsync();
+
+        return selection.ShipOrderIds;
+    }
+
+    public void ClearSelection()
+    {
+        // The selected rows are copied first, because clearing Selected while enumerating the live
+        // filter could change what is being iterated.
+        foreach (var item in Items.Where(x => x.Selected).ToList())
+            item.Selected = false;
+    }
+    /// <summary>
+    /// An all-selected or a none-selected status group both count as "all", since either state
+    /// applies no status restriction. Empty groups are left untouched.
+    /// </summary>
+    public void CheckSelection()
+    {
+        if (InventoryStatuses.Count > 0)
+        {
+            _allInventoryStatusesSelected = InventoryStatuses.All(x => x.Selected) || InventoryStatuses.Count(x => x.Selected) == 0;
+            RaisePropertyChanged(() => AllInventoryStatusesSelected);
+            RaisePropertyChanged(() => CanUnselectAllInventoryStatuses);
+        }
+        if (AccountStatuses.Count > 0)
+        {
+            _allAccountStatusesSelected = AccountStatuses.All(x => x.Selected) || AccountStatuses.Count(x => x.Selected) == 0;
+            RaisePropertyChanged(() => AllAccountStatusesSelected);
+            RaisePropertyChanged(() => CanUnselectAllAccountStatuses);
+        }
+    }
+
+	public void MarkSelectedAsRead()
+	{
+		foreach (ShipOrderScheduleListItemViewModel item in Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected))
+		{
+			item.UnRead = false;
+		}
+	}
+
+	public void MarkSelectedAsPrinted()
+	{
+		SetPrintedOnSelectedShipOrderRows(printed: true);
+	}
+
+	public void MarkSelectedAsNotPrinted()
+	{
+		SetPrintedOnSelectedShipOrderRows(printed: false);
+	}
+
+	/// <summary>
+	/// Only ship-order rows take the printed flag; other selected rows are skipped.
+	/// </summary>
+	private void SetPrintedOnSelectedShipOrderRows(bool printed)
+	{
+		foreach (ShipOrderScheduleListItemViewModel item in Items.Where((ShipOrderScheduleListItemViewModel x) => x.Selected && x.IsShipOrderRow))
+		{
+			item.Printed = printed;
+		}
+	}
+
+	public void SetSelectedAppointments(IList<ShipOrderScheduleListAppointmentModel> selectedItems)
+	{
+		// Appointments are kept in date order, so later use of the selection sees the earliest
+		// first.
+		SelectedAppointments = selectedItems.OrderBy((ShipOrderScheduleListAppointmentModel x) => x.Date).ToList();
+	}
+
+
+	/// <summary>
+	/// Call this after Items, Counters or the selection change so that every total shown is
+	/// recomputed.
+	/// </summary>
+	public void RaiseCounters()
+	{
+		RaisePropertyChanged(() => TotalShipOrders);
+		RaisePropertyChanged(() => TotalQty);
+		RaisePropertyChanged(() => TotalWeight);
+		RaisePropertyChanged(() => TotalPallets);
+		RaisePropertyChanged(() => TotalCartons);
+		RaisePropertyChanged(() => TotalCBM);
+	}
+
+	protected override void InitViewParamsInternal()
+	{
+		// A list of order ids replaces any single ship-order number, so the view opens on those
+		// ids.
+		if (ViewParams.HasValue<IList<NumberDto>>("OrderIds"))
+		{
+			_shippingOrderNumber = null;
+			IdNumbers = ViewParams.Get<IList<NumberDto>>("OrderIds");
+		}
+		// Filter parameters passed in force ViewAll and take their bucket; the ship-order number
+		// is applied only when one is given.
+		if (ViewParams.HasValue<ShippingScheduleFilter>("InputFilterParams"))
+		{
+			ShippingScheduleFilter shippingScheduleFilter = ViewParams.Get<ShippingScheduleFilter>("InputFilterParams");
+			if (shippingScheduleFilter != null)
+			{
+				if (!string.IsNullOrEmpty(shippingScheduleFilter.ShipOrderNumber))
+				{
+					ShippingOrderNumber = shippingScheduleFilter.ShipOrderNumber;
+				}
+				SelectedBucket = shippingScheduleFilter.Bucket;
+				ViewAll = true;
+			}
+		}
+		// OpenSplit writes the backing field directly with -1, a value that may not name any
+		// bucket, and then raises the change by hand, bypassing the SelectedBucket setter.
+		if (ViewParams.HasValue<bool>("OpenSplit"))
+		{
+			OpenSplit = ViewParams.Get<bool>("OpenSplit");
+			_selectedBucket = (ShipOrderSchedulingBucket)(-1);
+			RaisePropertyChanged(() => SelectedBucket);
+		}
+	}
+
+	private OutboundHandlingUnitType OutboundHandlingUnitTypeSetting
+	{
+		get
+		{
+			// With no settings or company settings loaded, the enum's default value is used.
+			return DependencyLocator.Settings?.CompanySettings?.OutboundHandlingUnitType ?? default(OutboundHandlingUnitType);
+		}
+	}
+}

@@ -1,0 +1,626 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.VisualStudio.Threading;
+using Nest;
+using NLog;
+using MireDex.Client.Commands;
+using OMS.Client.Data.Repositories;
+using OMS.Client.Data.Repositories.Core;
+using OMS.Controls.Controls;
+using OMS.Core.Base.Events;
+using OMS.Core.GlobalObjects.Extensions;
+using OMS.Core.Providers;
+using OMS.CustomValidationRules.Interfaces.Helpers;
+using OMS.CustomValidationRules.ResolveActionManagerQuantityValidationRule;
+using OMS.Domain.Models;
+using OMS.Domain.Models.ActionsManager.TransferOrder;
+using OMS.Domain.Models.Client;
+using OMS.Domain.Models.Client.Validation;
+using OMS.Domain.Models.Client.ValidationRules;
+using OMS.Domain.Models.Core.Enums;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Item.BuildableItemStructure;
+using OMS.Domain.Models.Npup;
+using OMS.Domain.Models.Resolve;
+using OMS.Domain.Models.Schedule;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.Schedule.Common.MarkerWizard;
+using OMS.Domain.Models.TransferOrder;
+using OMS.Domain.Models.TransferOrder.PalletReassignment;
+using OMS.Measurements.Models.Enums.Measurements;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Base.Interfaces.NameWeightUse;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Dictionaries.Facility;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Dictionaries.Warehouse;
+using OMS.Models.Shared.Dictionaries.Zones;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Item.Base;
+using OMS.Models.Shared.Item.Common;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.OrderAllocationInfo;
+using OMS.Models.Shared.OrderAllocationInfo.Params;
+using OMS.Models.Shared.PackingList;
+using OMS.Models.Shared.Pallet;
+using OMS.Models.Shared.Pallet.Params;
+using OMS.Models.Shared.PalletMergeConflict;
+using OMS.Models.Shared.PickTransfer.Params;
+using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.TransferRequest.TransferSuggestion;
+using OMS.Models.Shared.Warehouse;
+using OMS.Modules.ActionsManager.Interfaces;
+using OMS.Navigation;
+using OMS.Remote.Interfaces.Orders;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Orders.TransferOrder;
+using OMS.Remote.Services.PickTransfer;
+using OMS.Remote.Services.Pickings.Base;
+using OMS.Resources;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Interfaces;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.MarkerToDoData;
+using OMS.Shared.Common.Enums.Orders;
+using OMS.Shared.Common.Enums.PalletMergeConflict;
+using OMS.Shared.Common.Enums.TransferOrder;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.DomainEntities;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.UnitOfMeasure.Models.Structures;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Common;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Printing;
+using OMS.ViewModels.Core.Reports;
+using OMS.ViewModels.Core.Statics;
+using OMS.ViewModels.Core.UserSettings;
+using OMS.ViewModels.Shared.Base;
+using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
+using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;
+using OMS.ViewModels.TransferOrder.Edit.DetailedPanels.Model;
+using OMS.ViewModels.TransferOrder.Edit.FindModel;
+using OMS.View.Core;
+using OMS.View.Core.Models;
+using OMS.View.Core.UserControls.Base;
+using System;
+using DevExpress.Xpf.Core;
+using OMS.Managers.Interfaces;
+using OMS.Shared.Common.Enums.UsersSettings;
+using OMS.UnitOfMeasure.Models.Utils;
+
+namespace OMS.ViewModels.TransferOrder.Edit
+{
+    public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrderModel,
+        TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder, IAskAndQuickSaveViewModel<TransferOrderModel>, IQuickSaveOrderViewModel
+    {
+        #region Commands
+
+        public DelegateCommand AttachFilesCommand
+        {
+            get { return GetCommand(() => AttachFilesCommand, AttachFiles); }
+        }
+
+        public DelegateCommand OpenTransferRequestsCommand
+        {
+            get { return GetCommand(() => OpenTransferRequestsCommand, OpenTransferRequests, CanOpenTransferRequests); }
+        }
+
+        public DelegateCommand OpenItemListCommand
+        {
+            get
+            {
+                // Bulk add and transfer suggestion use the same guard as opening transfer
+                // requests.
+                return GetCommand(() => OpenItemListCommand, OpenItemListDetailedPanel, CanOpenTransferRequests);
+            }
+        }
+
+        public DelegateCommand SuggestTransferCommand
+        {
+            get
+            {
+                return GetCommand(() => SuggestTransferCommand, SuggestTransfer, CanOpenTransferRequests);
+            }
+        }
+
+        #endregion
+
+        #region Order Details
+
+        public AttachFilesListViewModel AttachFilesList { get; set; }
+
+        /// <summary>
+        /// Returns true only after the order is saved and its window closed. A false result means
+        /// the save stopped: validation failed, a confirmation panel was opened, or the pallet
+        /// dialog was cancelled.
+        /// </summary>
+        private async Task<bool> UpdateProcessedOrderInternal(BaseChildControl window, bool ignoreRequests, bool ship, bool receive)
+        {
+            if (!ValidateCanSave())
+            {
+                return false;
+            }
+
+            Wait();
+            
+            // Receive is checked last, so it wins when both ship and receive are set. The panels
+            // get this value so they can continue with the same step.
+            ActionsManagerNextAction nextAction = ActionsManagerNextAction.SaveChanges;
+            
+            if (ship)
+            {
+                nextAction = ActionsManagerNextAction.Ship;
+            }
+
+            if (receive)
+            {
+                nextAction = ActionsManagerNextAction.Receive;
+            }
+
+            // Only real rows whose quantity differs from a known OriginalQty take part. Unchanged
+            // rows and rows with no OriginalQty send no action.
+            var toProcessed = OrderItems
+                .Where(x => !x.IsEmptyItem && x.OriginalQty != null && x.OriginalQty != x.Qty).ToList();
+
+            if (toProcessed.Count > 0)
+            {
+                var lstToUserCheck = new List<TransferOrderActionManagerInputModel>();
+                foreach (var item in toProcessed)
+                {
+                    if (item.OriginalQty == null)
+                    {
+                        continue;
+                    }
+
+                    // A row that already has an entry in _actions is not added again, so saving
+                    // more than once does not duplicate its action. Rows without an Id are skipped
+                    // here.
+                    var action = _actions.FirstOrDefault(x => x.ObjectId == item.Model.Id);
+                    if (item.Model.Id != null && action == null)
+                    {
+                        // Rows not yet processed get their action recorded without asking. For
+                        // example, OriginalQty 10 and Qty 7 gives Down with NewQty 7. A null Qty
+                        // is sent as 0.
+                        if (!item.IsProcessed)
+                        {
+                            var actionModel = new ActionModel
+                            {
+                                ObjectId = item.Model.Id!.Value,
+                                Action = item.OriginalQty > item.Qty ? ActionType.Down : ActionType.Up,
+                                NewQty = item.Qty ?? 0,
+                                OriginalQty = item.OriginalQty ?? 0
+                            };
+
+                            _actions.Add(actionModel);
+                        }
+                        else
+                        {
+                            // Processed rows need user confirmation. Equal quantities never get
+                            // here because of the filter above, so the else branch always means an
+                            // increase.
+                            if (item.OriginalQty > item.Qty)
+                            {
+                                lstToUserCheck.Add(new TransferOrderActionManagerInputModel
+                                {
+                                    TransferOrderId = Model.Id,
+                                    TransferOrderItemId = item.Model.Id,
+                                    Action = ActionType.Down,
+                                    OriginalQty = item.OriginalQty,
+                                    Qty = item.Qty,
+                                    ActionDisplayName = string.Format(Dictionary.t_decreaseOrderItemQtyActionManagerTitle, item.SelectedItem?.Name),
+                                    NextAction = nextAction
+                                });
+                            }
+                            else
+                            {
+                                lstToUserCheck.Add(new TransferOrderActionManagerInputModel
+                                {
+                                    TransferOrderId = Model.Id,
+                                    TransferOrderItemId = item.Model.Id,
+                                    Action = ActionType.Up,
+                                    OriginalQty = item.OriginalQty,
+                                    Qty = item.Qty,
+                                    ActionDisplayName = string.Format(Dictionary.t_increaseOrderItemQtyActionManagerTitle, item.SelectedItem?.Name),
+                                    NextAction = nextAction
+                                });
+                            }
+                        }
+                    }
+                }
+
+                // Any row needing confirmation stops the save here. Actions already added to
+                // _actions stay in the field for the next attempt.
+                if (lstToUserCheck.Count > 0)
+                {
+                    Wait(false);
+                    TransferOrderActionsManagerPanelViewModel.Show(lstToUserCheck);
+                    return false;
+                }
+            }
+
+            // Model.Items is rebuilt from the grid each time, leaving out the blank entry row.
+            Model.Items = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+
+            var companySettings = await _companySettingsProvider.Get();
+            // The open-requests check runs only when the company setting is on and the caller has
+            // not asked to skip it. Item ids are de-duplicated first.
+            if (companySettings.ShowTransferRequestsPanelOnSave && !ignoreRequests)
+            {
+                var itemIds = Model.Items
+                    .Where(x => x.Item is { Id: not null })
+                    .Select(x => x.Item.Id!.Value)
+                    .Distinct()
+                    .ToList();
+
+                if (await HasOpenRequests(itemIds))
+                {
+                    Wait(false);
+                    OpenTransferRequests(itemIds, nextAction);
+                    return false;
+                }
+            }
+
+            // A null result aborts the save and turns the wait indicator off.
+            var palletReassignmentDialogResult = await ShowPalletReassignmentDialogAsync();
+            if (palletReassignmentDialogResult == null)
+            {
+                Wait(false);
+                return false;
+            }
+
+            // Only decrease actions carry pallet reassignments and the skip-create flag, taken
+            // from the matching row. If no row matches, they get null and false.
+            foreach (var action in _actions.Where(x => x.Action == ActionType.Down))
+            {
+                var model = OrderItems.FirstOrDefault(x => x.Model.Id == action.ObjectId);
+
+                action.PalletReassignments = model?.Model.PalletReassignments;
+                action.SkipCreatePallets = model?.Model.SkipCreatePallets == true;
+            }
+
+            var orderId = await _transferOrderService.UpdateProcessed(Model, _actions, ship, receive);
+
+            Messenger.Send(EventMessageTypes.OrderUpdatedFromEdit, orderId);
+
+            // After a receive, the draft item receipt is opened when one exists. The id goes into
+            // ViewParams before ShowItemReceipt is called; keep that order.
+            if (receive)
+            {
+                var itemReceiptId = await _transferOrderService.GetDraftItemReceiptId(orderId);
+                if (itemReceiptId != null)
+                {
+                    ViewParams["Id"] = itemReceiptId;
+
+                    _navigationExplorer.ShowItemReceipt();
+                }
+            }
+
+            Wait(false);
+            // Closes the given window; with none given, the window that owns this view model is
+            // closed.
+            if (window != null)
+            {
+                _navigationExplorer.CloseWindow(window);
+            }
+            else
+            {
+                _navigationExplorer.CloseOwnerByViewModel(this);
+            }
+
+            return true;
+        }
+
+        #endregion
+
+        #region Events
+
+        /// <summary>
+        /// Each Esc closes only the first visible panel, in this order. Returns false when no panel
+        /// is open, so the caller can treat Esc another way.
+        /// </summary>
+        private bool EscapeHandle()
+        {
+            if (ItemListDetailedPanelViewModel.IsVisiblePanel)
+            {
+                ItemListDetailedPanelViewModel.IsVisiblePanel = false;
+
+                return true;
+            }
+
+            if (TransferOrderActionsManagerPanelViewModel.IsVisiblePanel)
+            {
+                TransferOrderActionsManagerPanelViewModel.IsVisiblePanel = false;
+
+                return true;
+            }
+
+            if (TransferRequestsListDetailedPanelViewModel.IsVisiblePanel)
+            {
+                TransferRequestsListDetailedPanelViewModel.IsVisiblePanel = false;
+
+                return true;
+            }
+
+            if (SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel)
+            {
+                SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel = false;
+                return true;
+            }
+
+            if (AttachFilesList.IsVisiblePanel)
+            {
+                AttachFilesList.IsVisiblePanel = false;
+                return true;
+            }
+
+            return false;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Does nothing without an id, so queued files are uploaded only once the order has one.
+        /// </summary>
+        public async Task UploadAttachedQueue(long? id)
+        {
+            if (id == null)
+            {
+                return;
+            }
+
+            await AttachFilesList.UploadAttachedQueue(id.Value);
+        }
+
+        private async Task ItemListDetailedPanelSaved()
+        {
+            // Runs only when the item list panel left an id list in OutputParameter. Duplicate ids
+            // are dropped, and an empty list changes nothing.
+            if (ViewParams.HasValue<IList<long>>("OutputParameter"))
+            {
+                var ids = ViewParams.Get<IList<long>>("OutputParameter");
+
+                ids = ids.Distinct().ToList();
+
+                if (ids.Count == 0)
+                {
+                    return;
+                }
+
+                Wait();
+
+                // Items are loaded for the source warehouse and with transfer-order units of
+                // measure.
+                var addList = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+                {
+                    Ids = ids,
+                    UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
+                    WarehouseId = WarehouseFrom.Id
+                });
+
+                var newItems = new List<TransferOrderItemViewModel>();
+
+                foreach (var item in addList)
+                {
+                    var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
+                    vm.ParentViewModel = this;
+                    // Each row is initialized before its item is set.
+                    await vm.Initialize();
+
+                
+                    await vm.SetItemInternal(item, false, true);
+                
+                    newItems.Add(vm);
+                }
+            
+                // New rows go in before the blank entry row so it stays at the end; with no blank
+                // row they are appended.
+                var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+
+                if (emptyItem != null)
+                {
+                    var index = OrderItems.IndexOf(emptyItem);
+
+                    OrderItems.InsertRange(newItems, index);
+                }
+                else
+                {
+                    OrderItems.AddRange(newItems);
+                }
+
+                Wait(false);
+            }
+        }
+
+        private void ItemListDetailedPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            // Event handlers cannot be awaited, so the work runs fire-and-forget.
+            ItemListDetailedPanelSaved().Forget();
+        }
+
+        /// <summary>
+        /// The destination's default source warehouse comes first, then the general transfer
+        /// default. With neither, WarehouseFrom keeps its value. The shipping zone always follows
+        /// the destination and becomes null when there is none.
+        /// </summary>
+        private async Task WarehouseToChanged()
+        {
+            if (WarehouseTo?.DefaultWarehouseTransferFrom != null)
+            {
+                WarehouseFrom = WarehouseTo.DefaultWarehouseTransferFrom;
+            }
+            else if (await _warehouseService.GetDefaultForTransfers() != null)
+            {
+                WarehouseDto defaultWarehouse = await _warehouseService.GetDefaultForTransfers();
+                WarehouseFrom = defaultWarehouse;
+            }
+
+            ShippingZone = WarehouseTo?.ShippingZone;
+        }
+
+        private bool ValidateCanSave()
+        {
+            // Orders with open pick orders cannot be saved from this screen.
+            if (Model.HasOpenPickOrders)
+            {
+                _messageDialog.Show(Dictionary.m_canNotSaveSendToPickTransferOrder, MessageType.Warning, button: MessageBoxButton.OK);
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Toggles selection on every real row. SelectedAll is then recomputed, so with no rows it
+        /// stays false.
+        /// </summary>
+        private void SelectAll()
+        {
+            var lst = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+            var selected = !SelectedAll;
+            lst.ForEach(x => x.Selected = selected);
+            SelectedAll = lst.Count > 0 && lst.All(x => x.Selected);
+
+            RaisePropertyChanged(() => SelectedAll, doValidate: false);
+        }
+
+        private bool CanReceiveByPallets()
+        {
+            return Model.Id != null;
+        }
+
+        private async Task<bool> SearchZones(SearchFilterModel filter)
+        {
+            var res = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter(), ActiveState.Active));
+
+            var resRight = res as NameDto[] ?? res.ToArray();
+            // Skip 0 means a fresh search, so the list is replaced; later pages are appended. The
+            // result tells the caller whether this page had any zones.
+            if (filter.Skip == 0)
+            {
+                Zones = new ObservableRangeCollection<NameDto>(resRight);
+            }
+            else
+            {
+                Zones.AddRange(resRight);
+            }
+
+            return resRight.Any();
+        }
+
+        private void AddZone(string name)
+        {
+            // The typed name is handed to the zone dialog through ViewParams.
+            ViewParams["AddNewSearch"] = name;
+
+            var res = _navigationExplorer.ShowZoneEditDialog();
+
+            // A cancelled or unconfirmed dialog changes nothing, and an inactive new zone is not
+            // assigned.
+            if (res.Result != null)
+            {
+                if ((bool)res.Result)
+                {
+                    var zone = res.GetOutputResult<ZoneDto>();
+
+                    if (zone.Inactive)
+                    {
+                        return;
+                    }
+
+                    ShippingZone = new NameDto
+                    {
+                        Id = zone.Id,
+                        Name = zone.Name,
+                    };
+                }
+            }
+        }
+
+        private void ShowAllocation()
+        {
+            // Rows without an Id are left out of the allocation request.
+            var itemList = OrderItems.Where(x => x.Id != null).ToList();
+            var descriptionItems = itemList.Select(x => new LoadOrderAllocationInfoParamItemModel
+            {
+                Id = x.Id,
+                Description =  x.Model.Item?.Description
+            }).ToList();
+            ViewParams["InputParameter"] = new LoadOrderAllocationInfoParam
+            {
+                Id = Model.Id!.Value,
+                Merge = Model.IsNew,
+                DescriptionItems = descriptionItems,
+                Ids = new IdsModel()
+                {
+                    Ids = itemList.Where(x => x.Model.Id != null).Select(x => x.Model.Id!.Value).Distinct().ToList(),
+                }
+                
+            };
+
+            OrderAllocationPanelViewModel.Show();
+        }
+
+        private void PrintAllocationInfo(object sender, GenericEventArgs<IList<OrderAllocationInfoGroupDto>> groups)
+        {
+            PrintAllocationInfoInternal(groups.EventData).Forget();
+        }
+
+        private void OpenItemListDetailedPanel()
+        {
+            // Bulk add offers only carpets and rugs, filtered by both warehouses.
+            ItemListDetailedPanelViewModel.Show(new TransferBulkItemListDetailedPanelModel
+            {
+                ItemTypes = new List<ItemType>
+                {
+                    ItemType.Carpet,
+                    ItemType.Rug,
+                },
+                WarehouseFrom = WarehouseFrom,
+                WarehouseTo = WarehouseTo
+            });
+        }
+
+        public void UpdateOrderItemStatuses()
+        {
+            // With no rows, ItemStatuses keeps its current value.
+            if (OrderItems == null || OrderItems.Count == 0)
+            {
+                return;
+            }
+
+            // The status filter list holds each status once and leaves out None and the blank
+            // entry row.
+            var llItems = OrderItems
+                .Where(x => !x.IsEmptyItem && x.Status != TransferOrderItemStatus.None)
+                .Select(x => x.Status).ToList();
+            ItemStatuses = new ObservableRangeCollection<TransferOrderItemStatus>(llItems.Distinct());
+        }
+
+        private void AttachFiles()
+        {
+            AttachFilesList.Show();
+        }
+
+        #endregion
+    }
+}

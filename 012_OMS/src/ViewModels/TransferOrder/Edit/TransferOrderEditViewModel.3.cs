@@ -1,0 +1,557 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using System.Windows;
+using Flurl.Http;
+using OMS.Common;
+using OMS.Core;
+using OMS.Core.Base.Settings;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.TransferOrder;
+using OMS.Domain.Models.SaleOrder;
+using OMS.Shared.Common.Enums.TransferOrder;
+using OMS.Shared.Common.Enums.Reports;
+using OMS.Shared.Common.Enums.Toast;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.UserLog;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Quoting;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order.Items.BarcodeSettings.DetailedPanels;
+using OMS.ViewModels.Core.Base.Order.List;
+using OMS.ViewModels.Core.Impl.Key.KeyMappings;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Reports.List;
+using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
+using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;
+using OMS.ViewModels.TransferOrder.Edit.DetailedPanels.Model;
+using OMS.ViewModels.Toast.Models;
+using OMS.ViewModels.Order.Edit.DetailedPanels;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Models.Setup.Settings.FormSettings;
+using OMS.Utils.Api.SystemInformation;
+using OMS.ViewModels.Core.Base.Effects;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Listeners;
+using OMS.ViewModels.Core.Base.ItemImages;
+using OMS.ViewModels.Core.Impl.Listeners;
+using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.ViewModels.Item.Edit;
+using OMS.ViewModels.Order.ActionsPanel;
+using OMS.ViewModels.Order.Edit;
+using OMS.ViewModels.Order.Edit.Effects;
+using OMS.ViewModels.Order.Edit.Items;
+using OMS.ViewModels.Order.Edit.Items.SerialsForm;
+using OMS.ViewModels.Order.Edit.Wizards.ChooseMessageSaleOrderMarker.Model;
+using OMS.Client.Data.Data;
+using OMS.Client.Data.Data.Enums;
+using OMS.Models.Shared.Base.Contractors;
+using OMS.Models.Shared.Base.Dictionaries;
+using OMS.Models.Shared.Base.Order.Document;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.ECommerce.Dropshipper;
+using OMS.Models.Shared;
+using OMS.Views.ViewParams.Base;
+using OMS.Views.ViewParams.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Document;
+using OMS.Views.ViewParams.TransferOrder;
+using OMS.Models.Shared.Order.Items.Base;
+using OMS.Models.Shared.Order;
+using OMS.Models.Shared.Order.Request;
+using OMS.Models.Shared.Order.Wizard.SaleOrderMarker;
+using OMS.Models.Shared.SaleOrder.Marker;
+using OMS.Models.Shared.Schedule.SaveActions;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.TransferOrder.Edit.Items;
+using OMS.ViewModels.TransferOrder.Edit.Items.RequestsForm;
+using OMS.Models.Shared.SaleOrder.Reports;
+using OMS.Models.Shared.TransferOrder.List;
+using OMS.Models.Shared.SaleOrder.Queteo;
+using OMS.Shared.Common.Enums.System;
+using OMS.Models.Shared.SaleOrder.QuoteForm;
+using OMS.Models.Shared.Base.Reports;
+using OMS.Models.Shared.Base.Notifications;
+using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.Activity;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.Models.Shared.Settings.FormBuilder.ItemsSettings;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.Shared.Item.Settings.StockRules.Event;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Base.ActivityLog;
+using OMS.Remote.Services.Base.Notifications;
+using OMS.Remote.Services.Code;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Document;
+using OMS.Remote.Services.Item;
+using OMS.Remote.Services.TransferOrder;
+using OMS.Remote.Services.Userlog;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.View.Core.UserControls.Base.SelectionForms;
+using OMS.View.Core.Utils;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.Base.Configurations;
+using OMS.Remote.Services.Configurations;
+using OMS.View.Core.UserControls.Base.SaleOrder;
+using OMS.ViewModels.Core.Managers.Notifications.Interfaces;
+using OMS.UnitOfMeasure.Models.Enums;
+using NLog;
+using OMS.Domain.Models.Item;
+using OMS.ViewModels.Core.Worksheets.Wrappers;
+using OMS.Models.Shared.Setup.Settings.Enums;
+using OMS.Domain.Models.User;
+using OMS.Utils.Extensions;
+using OMS.View.UserControls.OrderDocument.Helpers;
+using OMS.Models.Shared.Order.Items.RequestsForm;
+using OMS.Models.Shared.TransferOrder.Items;
+using OMS.Shared.Common.Enums.FormSettings;
+using OMS.View.Core.UserControls.Base.TransferOrder;
+using OMS.View.Core.UserControls.Base.TransferOrder.Panels;
+using OMS.ViewModels.Order.Edit.Shortcuts;
+using MireDex.Client.Extensions;
+using OMS.Core.Base.Toast;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Document;
+using OMS.Models.Shared.Setup.Counters;
+using OMS.Models.Shared.Setup.FieldVisibility;
+using OMS.Quoting.Enums;
+using OMS.Quoting.Models;
+using OMS.Reports.Client.Exceptions;
+using OMS.Shared.Common.Enums.Setup.Counters;
+using OMS.Shared.Common.Enums.Settings.FormSettings;
+using OMS.View.Core.UserControls;
+using OMS.View.Core.UserControls.Base.Service;
+using OMS.View.Core.UserControls.ViewWrappers;
+using OMS.View.UserControls.Common.EditItemDetailedPanel.Models;
+using OMS.View.UserControls.Dictionaries;
+using OMS.View.UserControls.OrderDocument.Controls;
+using OMS.View.UserControls.OrderDocument.Controls.Item;
+using OMS.View.UserControls.OrderDocument.Controls.Item.ListImages;
+using OMS.View.UserControls.UserLog.Canvas.Action;
+using OMS.View.View.OrderDocument;
+using OMS.ViewModels.Core.Base.Editable.BusinessObject.CustomSellFactors.Base;
+using OMS.ViewModels.Core.Base.Items.ItemFilter;
+using OMS.ViewModels.Core.Base.Items.ItemFilter.Model;
+using OMS.ViewModels.Core.Base.Order.DetailedPanels;
+using OMS.ViewModels.Core.Base.Order.DetailedPanels.ChooseItem;
+using OMS.ViewModels.Core.Base.Order.DetailedPanels.ItemFilter;
+using OMS.ViewModels.Core.Common.Models;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Impl.AttachFiles;
+using OMS.ViewModels.Core.Managers.BoundDeviceUser;
+using OMS.ViewModels.Core.Managers.Printers.Interface;
+using OMS.ViewModels.Core.Managers.Query;
+using OMS.ViewModels.Core.Managers.Theme;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+using OMS.ViewModels.Core.Settings.FormBuilder.Order;
+using OMS.ViewModels.Order.Edit.Items.ContractorItem.Events;
+using OMS.ViewModels.Order.Edit.Items.OrderItemBarcode.Models;
+using OMS.ViewModels.Order.Edit.ListImages;
+using OMS.ViewModels.Order.Edit.SaleOrderForm;
+using OMS.ViewModels.Order.Edit.Warehouse.DetailedPanels.Model;
+using OMS.ViewModels.Order.Quote;
+using OMS.ViewModels.Recurring.Base;
+using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Quote.Edit;
+using OMS.ViewModels.Wizard.ContractorItems.Model;
+using ZXing.Aztec.Internal;
+using ZXing.Common.ReedSolomon;
+using ZXing.Datamatrix;
+using ZXing.PDF417.Internal;
+using ZXing.QrCode.Internal;
+using ZXing;
+
+namespace OMS.ViewModels.TransferOrder.Edit
+{
+    public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrderModel, TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder, IAskAndQuickSaveViewModel<TransferOrderModel>, IQuickSaveOrderViewModel
+    {
+        /// <summary>
+        /// The column appears only when cartons are in use and form settings enable it for
+        /// transfers; a missing setting hides it.
+        /// </summary>
+        private bool ShowCasePerPalletColumn() => UseCartons && _formBuilderSettingsManager.FormBuilderSettingsViewModel
+                                                      .Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Transfer) == true;
+
+        private bool ShowNumOfPalletsColumn() => UseCartons && _formBuilderSettingsManager.FormBuilderSettingsViewModel
+                                                                   .Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.Transfer) == true;
+
+        private void UpdateExistingItemByNewRequests(TransferOrderItemViewModel existingItem, IList<TransferOrderListDto> newRequests)
+        {
+            if (existingItem.Model.RequestIds == null)
+            {
+                existingItem.Model.RequestIds = new List<long>();
+            }
+            
+            foreach (var request in newRequests)
+            {
+                // Request ids are appended without a duplicate check; callers pass requests not
+                // yet drafted on this order, since the request panel excludes ids already present
+                // in OrderItems.
+                existingItem.Model.RequestIds.Add(request.Id!.Value);
+            }
+            
+            // Both counters are null-coalesced to zero first, because adding to a null decimal?
+            // leaves it null and the request totals would be lost; with Qty 5 and two new requests
+            // of 3 and 4, Qty becomes 12.
+            existingItem.Qty ??= 0;
+            existingItem.Qty += newRequests.Sum(x => x.Total);
+            existingItem.Model.RequestsQty ??= 0;
+            existingItem.Model.RequestsQty += newRequests.Sum(x => x.Total);
+            
+            // Only requests that carry both a pallet id and a pallet number add a pallet entry,
+            // and a pallet already linked by id is skipped, so re-linking the same pallet never
+            // duplicates it.
+            foreach (var request in newRequests.Where(x => x.PalletId != null && !string.IsNullOrEmpty(x.PalletNumber)))
+            {
+                if (existingItem.Model.Pallets.All(x => x.Id != request.PalletId))
+                {
+                    // A new list is built and assigned back rather than mutated in place, and the
+                    // change is raised on the row view model explicitly so bound views showing
+                    // Pallets refresh.
+                    var pallets = existingItem.Model.Pallets?.ToList() ?? new List<OMS.Models.Shared.Base.NameDto>();
+                    pallets.Add(new OMS.Models.Shared.Base.NameDto
+                    {
+                        Id = request.PalletId,
+                        Name = request.PalletNumber
+                    });
+                
+                    existingItem.Model.Pallets = pallets;
+                    existingItem.RaisePropertyChanged(() => existingItem.Pallets);
+                }
+            }
+        }
+
+        private bool CanCreateReceipt(BaseChildControl window)
+        {
+            if (CanSave(window))
+            {
+                // Creating a receipt needs the order to be savable and at least one row with
+                // shipped quantity above zero; rows with null ShippedQty do not count.
+                return OrderItems.Any(x => x.ShippedQty > decimal.Zero);
+            }
+
+            return false;
+        }
+
+        private void TryShowRequestPanel()
+        {
+            if (LinkOrderItemIds is { Count: > 0 })
+            {
+                // Requests already attached to any row are collected so the panel can hide them
+                // and the same request is not linked twice.
+                var draftedRequestIds = OrderItems.Where(x => x.Model.RequestIds != null).SelectMany(x => x.Model.RequestIds).Distinct().ToList();
+                // Only real rows with a saved id that is in LinkOrderItemIds and a chosen item
+                // count; several rows with the same item collapse to one item id.
+                var itemIds = OrderItems.Where(x => !x.IsEmptyItem && x.Model.Id.HasValue && LinkOrderItemIds.Contains(x.Model.Id!.Value)).ToList().Where(x => x.SelectedItem?.Id != null)
+                    .Select(x=> x.SelectedItem.Id.Value).Distinct().ToList();
+
+                if (itemIds.Any())
+                {
+                    // A single item opens the panel filtered by ItemId, while several items use
+                    // the ItemIds list; both restrict results to the current warehouse pair, and
+                    // nothing opens when no row qualifies.
+                    if (itemIds.Count == 1)
+                    {
+                        var itemId = itemIds.First();
+                        TransferRequestsListDetailedPanelViewModel.Show(new TransferRequestsListDetailedPanelModel
+                        {
+                            ItemId = itemId,
+                            ExcludeRequestIds = draftedRequestIds,
+                            WarehouseFromId = WarehouseFrom?.Id,
+                            WarehouseToId = WarehouseTo?.Id
+                        });
+                    }
+                    else
+                    {
+                        TransferRequestsListDetailedPanelViewModel.Show(new TransferRequestsListDetailedPanelModel
+                        {
+                            ItemIds = itemIds,
+                            ExcludeRequestIds = draftedRequestIds,
+                            WarehouseFromId = WarehouseFrom?.Id,
+                            WarehouseToId = WarehouseTo?.Id
+                        });
+                    }
+                }
+            }
+        }
+
+        private IList<TransferOrderItemViewModel> GetSelectedItems()
+        {
+            var selecteditems = new List<TransferOrderItemViewModel>();
+            foreach (var itemViewmodel in OrderItems.Where(x => x.Selected && !x.IsEmptyItem))
+            {
+                selecteditems.Add(itemViewmodel);
+            }
+
+            // When no rows are ticked, the current row stands in as the selection so row actions
+            // still work on the focused item; the empty entry row is never returned.
+            if (selecteditems.Count == 0 && SelectedItem != null && !SelectedItem.IsEmptyItem)
+            {
+                selecteditems.Add(SelectedItem);
+            }
+
+            return selecteditems;
+        }
+
+        private bool ValidateWarehouseTo()
+        {
+            // The rule applies only when both warehouses are chosen; an unset side is left for
+            // other validation, so this returns true.
+            if (WarehouseFrom != null && WarehouseTo != null)
+            {
+                // Warehouses are compared by id, so two different instances of the same warehouse
+                // still count as the same source and destination.
+                return WarehouseFrom.Id != WarehouseTo.Id;
+            }
+
+            return true;
+        }
+
+        private bool ValidateReceiveDate()
+        {
+            // Once shipping has started or the order is completed the receive date is no longer
+            // checked, so existing documents stay valid even if the dates were edited.
+            if (Status == TransferOrderStatus.ShippedPartially || Status == TransferOrderStatus.Completed)
+            {
+                return true;
+            }
+
+            var receiveDate = ReceiveDate?.Date;
+            var requestDate = RequestDate?.Date;
+
+            // A missing receive or request date fails validation for all other statuses.
+            if (!receiveDate.HasValue || !requestDate.HasValue)
+            {
+                return false;
+            }
+
+            // Only calendar dates are compared, so a receive date on the same day as the request
+            // date passes whatever the time of day.
+            return receiveDate >= requestDate;
+        }
+
+        private void ClearFilter() => ItemSearch = null;
+
+        /// <summary>
+        /// The empty row is the placeholder for entering a new item; it is excluded from selection,
+        /// linking and receipt checks.
+        /// </summary>
+        TransferOrderItemViewModel CreateEmptyItem(){
+            var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
+            
+            vm.IsEmptyItem = true;
+            vm.ParentViewModel = this;
+            vm.Initialize().Forget();
+            return vm;
+        }
+
+        private async Task<bool> SearchFromWarehouses(SearchFilterModel filter)
+        {
+            var warehouses = (await _warehouseService.Search(filter.GetNameFilter(), false, ExcludeSalesTypeInAllocationStores, false)).ToArray();
+            // Skip of zero marks the first page of a search, so the list is replaced; later pages
+            // are appended for incremental loading. The return value tells the caller whether more
+            // results may follow.
+            if (filter.Skip == 0)
+            {
+                FromWarehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
+            }
+            else
+            {
+                FromWarehouses.AddRange(warehouses);
+            }
+
+            return warehouses.Any();
+        }
+        
+        private async Task<bool> SearchToWarehouses(SearchFilterModel filter)
+        {
+            var warehouses = (await _warehouseService.Search(filter.GetNameFilter(), false, ExcludeSalesTypeInAllocationStores, false)).ToArray();
+            if (filter.Skip == 0)
+            {
+                ToWarehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
+            }
+            else
+            {
+                ToWarehouses.AddRange(warehouses);
+            }
+
+            return warehouses.Any();
+        }
+
+        protected override TransferOrderItemViewModel AddNewEmptyOrderItemInternal(bool needAdd)
+        {
+            var vm = DependencyLocatorBase.DependencyContainer.Resolve<TransferOrderItemViewModel>();
+            vm.ParentViewModel = this;
+            vm.IsEmptyItem = true;
+            vm.Initialize().Forget();
+            if (needAdd)
+            {
+                OrderItems.Add(vm);
+            }
+
+            UpdateRowNumbers();
+
+            return vm;
+        }
+
+        protected override void AddNewEmptyOrderItemInternal(IList<TransferOrderItemViewModel> list)
+        {
+            OrderItems.AddRange(list);
+        }
+
+        private void ShippedTransferOrder(long id)
+        {
+            // Notifications for other transfer orders are ignored; only this order reloads.
+            if (Id != id)
+            {
+                return;
+            }
+
+            RefreshDataInternal().Forget();
+        }
+
+        private void ReceivedTransferOrder(long id)
+        {
+            if (Id != id)
+            {
+                return;
+            }
+
+            RefreshDataInternal().Forget();
+        }
+        
+        private void ItemListDetailedPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            ItemListDetailedPanelSaved().Forget();
+        }
+
+        private async Task ItemListDetailedPanelSaved()
+        {
+            if (ViewParams.HasValue<IList<long>>("OutputParameter"))
+            {
+                var ids = ViewParams.Get<IList<long>>("OutputParameter");
+                // Duplicate ids from the item picker are removed before loading, so each item is
+                // added once per save.
+                ids = ids.Distinct().ToList();
+                
+                if (ids.Count == 0) return;
+                
+                // The busy indicator is turned on only after the empty-list check, so an empty
+                // selection never leaves the screen waiting.
+                this.Wait(true);
+                // Items are loaded with transfer units of measure and against the source
+                // warehouse, so stock figures refer to where goods leave.
+                var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = ids, UomType = UnitOfMeasureBusinessObjectType.Transfer, WarehouseId = WarehouseFrom.Id});
+                var newItems = new List<TransferOrderItemViewModel>();
+
+                foreach (var item in items)
+                {
+                    var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
+                    
+                    vm.ParentViewModel = this;
+                    // Each row is initialized and its item set before insertion, so the grid never
+                    // shows a half-filled row.
+                    await vm.Initialize();
+                    await vm.SetItemInternal(item, false, true);
+                    
+                    newItems.Add(vm);
+                }
+
+                // New rows go just before the empty entry row so that row stays last; without one
+                // they are appended.
+                var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+                
+                if (emptyItem != null)
+                {
+                    var insertIndex = OrderItems.IndexOf(emptyItem);
+                    
+                    OrderItems.InsertRange(newItems, insertIndex);
+                }
+                else
+                {
+                    OrderItems.AddRange(newItems);
+                }
+                
+                this.Wait(false);
+            }
+            
+        }
+
+        private async Task WarehouseToChanged()
+        {
+            // Picking a destination sets the source to that warehouse's own default transfer
+            // source, falling back to the global transfer default; if neither exists the current
+            // source is kept.
+            if (WarehouseTo?.DefaultWarehouseTransferFrom != null)
+            {
+                WarehouseFrom = WarehouseTo.DefaultWarehouseTransferFrom;
+            }
+            else if (await _warehouseService.GetDefaultForTransfers() != null)
+            {
+                WarehouseFrom = await _warehouseService.GetDefaultForTransfers();
+            }
+
+            // The shipping zone always follows the destination and is cleared when no destination
+            // is set.
+            ShippingZone = WarehouseTo?.ShippingZone; 
+        }
+        
+        private void SelectAll()
+        {
+            var selectedItems = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+            // The toggle is based on the header state, not on each row, so a partly selected list
+            // becomes fully selected or fully cleared in one click.
+            var nextState = !SelectedAll;
+
+            selectedItems.ForEach(x => x.Selected = nextState);
+
+            // SelectedAll stays false when there are no real rows, so an empty order never shows
+            // as all selected.
+            SelectedAll = selectedItems.Count > 0  && selectedItems.All(x => x.Selected);
+            RaisePropertyChanged(() => SelectedAll);
+        }
+        
+        /// <summary>
+        /// Only the first visible panel in this order is closed per Escape press, and true tells
+        /// the caller the key was handled; false lets Escape fall through to default handling.
+        /// </summary>
+        private bool EscapeHandle()
+        {
+            if (ItemListDetailedPanelViewModel.IsVisiblePanel)
+            {
+                ItemListDetailedPanelViewModel.IsVisiblePanel = false;
+                return true;
+            }
+            else if (TransferOrderActionsManagerPanelViewModel.IsVisiblePanel)
+            {
+                TransferOrderActionsManagerPanelViewModel.IsVisiblePanel = false;
+                return true;
+            }
+            else if (TransferRequestsListDetailedPanelViewModel.IsVisiblePanel)
+            {
+                TransferRequestsListDetailedPanelViewModel.IsVisiblePanel = false;
+                return true;
+            }
+            else if (SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel)
+            {
+                SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel = false;
+                return true;
+            }
+            else if (AttachFilesList.IsVisiblePanel)
+            {
+                AttachFilesList.IsVisiblePanel = false;
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,474 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using DevExpress.Data;
+using JetBrains.Annotations;
+using Microsoft.VisualStudio.Threading;
+using OMS.Controls;
+using OMS.Core.Base.Events;
+using OMS.Domain.Extensions;
+using OMS.Domain.Models;
+using OMS.Domain.Models.ItemImage;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Domain.Models.TransferOrder;
+using OMS.Models.Schedule;
+using OMS.Models.ServerApiParameters;
+using OMS.Models.Shared.Common.Filters;
+using OMS.Models.Shared.Common.UOM;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Common.Filters.Item;
+using OMS.Models.Shared.Contracts.DataTableParameters;
+using OMS.Models.Shared.Enums.Measurements;
+using OMS.Models.Shared.InventoryCount.Contracts;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.Supplement;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Edit;
+using OMS.Models.Shared.Transaction;
+using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.TransferOrder.Contracts;
+using OMS.Models.Shared.TransferOrder.Edit;
+using OMS.Models.Shared.TransferOrder.ExistingTransferRequests;
+using OMS.Models.Shared.Warehouse;
+using OMS.Models.UnitOfMeasure;
+using OMS.Resources;
+using OMS.Shared.Common.Enums.FulfillMethod;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.ItemAllocationMethod;
+using OMS.Shared.Common.Enums.OrderAllocation;
+using OMS.Shared.Common.Enums.ReceivingReturn;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Enums.TransferOrder;
+using OMS.Utils;
+using OMS.Utils.Common.Constants;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces.Common;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Constants;
+using OMS.ViewModels.Core.Enums;
+using OMS.ViewModels.Core.Extensions;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Models.TransactionPanel;
+using OMS.ViewModels.Core.Models.TransactionPanel.Enums;
+using OMS.ViewModels.CustomGrid;
+using OMS.ViewModels.Item.Create;
+using OMS.ViewModels.Item.SearchItem;
+using OMS.ViewModels.TransferOrder.Edit;
+using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
+using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;
+using OMS.ViewModels.TransferOrder.Edit.Tables;
+using OMS.ViewModels.TransferOrder.History;
+using OMS.View.Core.UserControls.Base;
+using OMS.Remote.Services.Attachment;
+using OMS.Remote.Services.Items.ItemImage;
+using OMS.Remote.Services.Items.SellingItem;
+using OMS.Remote.Services.Measurements;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Orders.TransferOrder;
+using OMS.Remote.Services.Shifts;
+using OMS.ViewModels.Core.AttachFiles;
+using Parameters = OMS.Models.Shared.Common.Filters.Parameters;
+
+namespace OMS.ViewModels.TransferOrder.Edit;
+
+public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.Models.TransferOrder.TransferOrderModel, OMS.Domain.Models.TransferOrder.TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder, IAskAndQuickSaveViewModel<OMS.Domain.Models.TransferOrder.TransferOrderModel>, IQuickSaveOrderViewModel
+{
+    [RequiredRule]
+    [ActionRule(Action = "ValidateWarehouseTo", ErrorMessage = "Ship To store should not be the same as From store")]
+    public WarehouseDto WarehouseTo
+    {
+        get => Model.WarehouseTo;
+        set
+        {
+            // WarehouseToChanged runs fire-and-forget and only when the value actually changed.
+            // The setter does not wait for it.
+            if (SetProperty(() => WarehouseTo, () => Model.WarehouseTo, Model, value))
+            {
+                WarehouseToChanged().Forget();
+            }
+        }
+    }
+
+    public TransferOrderStatus Status
+    {
+        get => Model.Status;
+        set => SetProperty(() => Status, () => Model.Status, Model, value);
+    }
+
+    public InitNewTransferOrderModel InitNewTransferOrderInputModel { get; set; }
+    public List<InitTransferOrderDto> InitNewTransferOrderByMultipleItemsInputModel { get; set; }
+
+    public TransferOrderDto InputOrderModel { get; set; }
+
+    public ObservableCollection<OMS.Domain.Models.Note.OrderNoteModel> Notes
+    {
+        get => Model.Notes;
+        set => SetProperty(() => Notes, () => Model.Notes, Model, value);
+    }
+
+    public string ItemSearch
+    {
+        get => _itemSearch;
+        set
+        {
+            if (SetProperty(() => ItemSearch, ref _itemSearch, value))
+            {
+                // Refreshing the view re-runs Filter against the new search text.
+                ItemsView?.Refresh();
+            }
+        }
+    }
+
+    public string SearchQuery
+    {
+        get => _searchQuery;
+        set
+        {
+            if (SetProperty(() => SearchQuery, ref _searchQuery, value))
+            {
+                SearchItems(value).Forget();
+            }
+        }
+    }
+
+    public bool CanSearchItems
+    {
+        get => _canSearchItems;
+        set => SetProperty(() => CanSearchItems, ref _canSearchItems, value);
+    }
+
+    public bool CanEditUnitPerCaseOnTransferOrder
+    {
+        get => _canEditUnitPerCaseOnTransferOrder;
+        set => SetProperty(() => CanEditUnitPerCaseOnTransferOrder, ref _canEditUnitPerCaseOnTransferOrder, value);
+    }
+
+    public NameDto ShippingZone
+    {
+        get => Model.ShippingZone;
+        set => SetProperty(() => ShippingZone, () => Model.ShippingZone, Model, value);
+    }
+
+    public ObservableRangeCollection<NameDto> Zones
+    {
+        get => _zones;
+        set => SetProperty(() => Zones, ref _zones, value);
+    }
+
+    public IList<long> LinkOrderItemIds { get; set; }
+    public PickedStatus? PickedStatus => Model?.PickedStatus;
+    public bool ShowArea { get; set; }
+    public string AreaDictionaryName { get; set; }
+    protected bool ExcludeSalesTypeInAllocationStores { get; set; }
+
+    /// <summary>
+    /// Returns true to accept the item and false only when the user cancels the duplicate prompt. A
+    /// null item or one without an Id is accepted with no checks.
+    /// </summary>
+    public async Task<bool> CheckItemDuplicate(OMS.Models.Shared.Item.SellingItem.SellingItemModel item, TransferOrderItemViewModel currentItem)
+    {
+        if (item == null || !item.Id.HasValue)
+        {
+            return true;
+        }
+
+        // The row being edited is left out, so picking the same item again on that row does not
+        // count as a duplicate.
+        if (OrderItems.Where(x => !x.Equals(currentItem) && x.SelectedItem?.Id.HasValue == true).ToList().Any(x => x.SelectedItem.Id == item.Id))
+        {
+            // Only a duplicate on this order can reject the item. Matches on other open transfers
+            // below only show a panel and still accept it.
+            return _messageDialog.Show(Dictionary._mDuplicateItemOnTo, MessageType.Question, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
+        }
+
+        // Open transfers are looked up only once both stores have an Id, because the lookup is
+        // keyed by item, source and destination.
+        if (WarehouseFrom?.Id != null && WarehouseTo?.Id != null)
+        {
+            var inputModel = await _transferOrderService.LoadByItemAsync(item.Id.Value, WarehouseFrom.Id.Value, WarehouseTo.Id.Value);
+            // The order being edited is dropped so it never reports itself as an existing
+            // transfer.
+            inputModel = inputModel.Where(x => x.Id != Model.Id).ToList();
+
+            if (inputModel.Count > 0)
+            {
+                // This must be set before the navigation call so the opened view can read the list
+                // from ViewParams.
+                ViewParams["InputModel"] = inputModel;
+                
+                _navigationExplorer.ShowExistingTransferOrderItems();
+                
+                return true;
+            }
+        }
+
+        return true;
+    }
+
+    public void CheckHasUom()
+    {
+        HasUom = OrderItems.Any(x => x.SelectedItem?.UnitOfMeasure != null);
+    }
+
+    public void UpdateTotal()
+    {
+        // The trailing empty row is left out so it adds nothing to any total.
+        var items = OrderItems.Where(x => !x.IsEmptyItem).ToList();
+
+        // SKUs count distinct item ids and ignore rows without one. For example, rows with ids 5,
+        // 5 and 7 give 2 SKUs while their quantities are all summed.
+        var totalSku = items.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).Distinct().ToList().Count;
+        var totalCases = items.Sum(x => x.CasePack);
+        var totalPallets = items.Sum(x => x.NumberOfPallets);
+
+        // A null Qty counts as 0. Total is updated even when the panel has no delivery totals.
+        Total = items.Sum(x => x.Qty.GetValueOrDefault());
+
+        if (TransactionPanel?.DeliveryTotals != null)
+        {
+            TransactionPanel.DeliveryTotals.TotalQty    = Total;
+            TransactionPanel.DeliveryTotals.TotalSku    = totalSku;
+            TransactionPanel.DeliveryTotals.TotalCases  = totalCases;
+            TransactionPanel.DeliveryTotals.TotalPallets = totalPallets;
+        }
+    }
+
+    /// <summary>
+    /// Adds a blank entry row only when none exists, so repeated calls never stack blank rows.
+    /// </summary>
+    public void CheckAddEmptyItem()
+    {
+        if (OrderItems.Count(x => x.IsEmptyItem) == 0)
+        {
+            var model = CreateEmptyItem();
+            OrderItems.Add(model);
+        }
+    }
+
+    /// <summary>
+    /// Row filter for the item list. The empty row and rows with no item chosen always stay
+    /// visible, so new lines can still be entered while a filter is active. Any object that is not
+    /// a TransferOrderItemViewModel is hidden.
+    /// </summary>
+    public bool Filter(object obj)
+    {
+        if (obj is TransferOrderItemViewModel item)
+        {
+            // Allow empty item
+            if (item.IsEmptyItem)
+            {
+                return true;
+            }
+
+            if (item.SelectedItem == null)
+            {
+                return true;
+            }
+
+            // Name match is a case-insensitive substring test. The status filter applies only to
+            // rows that pass the name test.
+            if (string.IsNullOrEmpty(ItemSearch) || item.SelectedItem.Name.ToUpperInvariant().Contains(ItemSearch.ToUpperInvariant()))
+            {
+                if (!SelectedItemStatus.HasValue || item.Status == SelectedItemStatus)
+                {
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    public async Task<bool> QuickSave()
+    {
+        if (!ValidateCanSave())
+        {
+            return true;
+        }
+
+        // This is captured before the save, because the next lines overwrite Id with the value the
+        // server returns.
+        bool isNew = Id == null;
+        Wait(true);
+        // The blank entry row is stripped so it is never saved as an order line.
+        Model.Items = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+        var model = Model;
+        var result = await _transferOrderService.SaveDraft(Model);
+        Id = model.Id = result;
+
+        if (isNew)
+        {
+            // Attachments queued on a new order can only be uploaded once the save has given it an
+            // Id.
+            await UploadAttachedQueue(Model.Id);
+        }
+
+        await RefreshDataInternal(false);
+        Wait(false);
+        return true;
+    }
+
+    /// <summary>
+    /// Does nothing when the panel has no delivery totals. Display flags are set before Initialize,
+    /// and totals are filled afterwards so they reflect the current rows.
+    /// </summary>
+    public async Task InitDeliveryTotals()
+    {
+        if (TransactionPanel?.DeliveryTotals == null)
+        {
+            return;
+        }
+
+        TransactionPanel.ShowDeliveryTotals = true;
+        TransactionPanel.DeliveryTotals.IsExpanded = true;
+        TransactionPanel.DeliveryTotals.HideTotalAmount = true;
+        TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
+        TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
+        await TransactionPanel.DeliveryTotals.Initialize();
+        UpdateTotal();
+    }
+
+    protected override void InitViewParamsInternal()
+    {
+        base.InitViewParamsInternal();
+
+        if (ViewParams.HasValue<long?>("Id"))
+        {
+            Id = ViewParams.Get<long?>("Id");
+        }
+
+        // InputParameter may hold either one init model or a list of them. The single model is
+        // checked first, and at most one of the two properties is set.
+        if (ViewParams.HasValue<InitNewTransferOrderModel>("InputParameter"))
+        {
+            InitNewTransferOrderInputModel = ViewParams.Get<InitNewTransferOrderModel>("InputParameter");
+        }
+        else if (ViewParams.HasValue<List<InitTransferOrderDto>>("InputParameter"))
+        {
+            InitNewTransferOrderByMultipleItemsInputModel = ViewParams.Get<List<InitTransferOrderDto>>("InputParameter");
+        }
+
+        if (ViewParams.HasValue<IList<long>>("LinkOrderItemIds"))
+        {
+            LinkOrderItemIds = ViewParams.Get<IList<long>>("LinkOrderItemIds");
+        }
+    }
+
+    /// <summary>
+    /// On refresh only LinkOrderItemIds is re-read. Id and the init input keep their first values.
+    /// </summary>
+    protected override Task RefreshViewParamsInternal()
+    {
+        if (ViewParams.HasValue<IList<long>>("LinkOrderItemIds"))
+        {
+            LinkOrderItemIds = ViewParams.Get<IList<long>>("LinkOrderItemIds");
+        }
+
+        return Task.CompletedTask;
+    }
+
+    protected override void AttachEvents()
+    {
+        base.AttachEvents();
+
+        Messenger.Register<long>(EventMessageTypes.TransferOrderShipped, ShippedTransferOrder, this);
+        Messenger.Register<long>(EventMessageTypes.TransferOrderReceived, ReceivedTransferOrder, this);
+        Messenger.Register<IList<WarehouseTransferItemDto>>(EventMessageTypes.TransferOrderStockSuggested, TransferOrderStockSuggested, this);
+
+        // This handler is removed again in DestroyInternal while ColumnSelector still exists.
+        _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Add(ColumnSelector.RaiseDisplayNameEventHandler);
+    }
+
+    /// <summary>
+    /// Each panel is destroyed, its handlers detached and its reference cleared, so a destroyed
+    /// screen keeps no subscriptions.
+    /// </summary>
+    protected override void DestroyInternal()
+    {
+        base.DestroyInternal();
+
+        if (TransferOrderActionsManagerPanelViewModel != null)
+        {
+            TransferOrderActionsManagerPanelViewModel.Destroy();
+            TransferOrderActionsManagerPanelViewModel.Saved -= TransferOrderActionsManagerPanelViewModel_Saved;
+            TransferOrderActionsManagerPanelViewModel = null;
+        }
+
+        if (TransferRequestsListDetailedPanelViewModel != null)
+        {
+            TransferRequestsListDetailedPanelViewModel.Destroy();
+            TransferRequestsListDetailedPanelViewModel.Saved -= TransferRequestsListDetailedPanelViewModel_Saved;
+            TransferRequestsListDetailedPanelViewModel = null;
+        }
+
+        if (SaleOrderMarkerWizardPanelViewModel != null)
+        {
+            SaleOrderMarkerWizardPanelViewModel.Destroy();
+            SaleOrderMarkerWizardPanelViewModel = null;
+        }
+        
+        if (ItemListDetailedPanelViewModel != null)
+        {
+            ItemListDetailedPanelViewModel.Destroy();
+            ItemListDetailedPanelViewModel.Saved -= ItemListDetailedPanelViewModel_Saved;
+            ItemListDetailedPanelViewModel = null;
+        }
+        
+        if (AttachFilesList != null)
+        {
+            AttachFilesList?.Destroy();
+            AttachFilesList = null;
+        }
+        
+        if (ColumnSelector != null)
+        {
+            // The display-name handler must be removed before ColumnSelector is destroyed at the
+            // end of this method.
+            _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Remove(ColumnSelector.RaiseDisplayNameEventHandler);
+        }
+        
+        if (OrderAllocationPanelViewModel != null)
+        {
+            OrderAllocationPanelViewModel.Destroy();
+            OrderAllocationPanelViewModel.PrintAllocationInfo -= PrintAllocationInfo;
+            OrderAllocationPanelViewModel = null;
+        }
+        
+        ColumnSelector?.Destroy();
+    }
+
+    /// <summary>
+    /// Saving is blocked while the rows are not loaded. Validation errors on the blank entry row
+    /// are ignored.
+    /// </summary>
+    protected override bool CanSave(BaseChildControl window)
+    {
+        if (OrderItems == null)
+        {
+            return false;
+        }
+
+        var generalCanSave = base.CanSave(window);
+
+        var canSaveItems = OrderItems
+            .Where(x => !x.IsEmptyItem)
+            .All(x => !x.HasErrors);
+
+        return generalCanSave && canSaveItems;
+    }
+
+    protected override async Task<bool> Save(BaseChildControl window)
+    {
+        return await SaveInternal(window, false);
+    }
+}

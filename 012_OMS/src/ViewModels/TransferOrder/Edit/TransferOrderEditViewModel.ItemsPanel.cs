@@ -1,0 +1,22 @@
+using System.Threading.Tasks;
+using OMS.Domain.Models.TransferOrder;
+using OMS.Models.PrintJob;
+using OMS.Shared.Common.Enums.Printer;
+
+namespace OMS.ViewModels.TransferOrder.Edit;
+
+public partial class TransferOrderEditViewModel
+{
+    /// <summary>
+    /// The transfer print job carries only the barcode format; the order passed in is not copied
+    /// into it.
+    /// </summary>
+    protected override Task<BasePrintJobModel> CreatePrintModelForPrintBarcodeAsync(TransferOrderModel model,
+        BarcodeFormat barcodeFormat)
+    {
+        return Task.FromResult<BasePrintJobModel>(new PrintJobTransferOrderModel
+        {
+            Format = barcodeFormat
+        });
+    }
+}

@@ -1,0 +1,17 @@
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Factory;
+
+namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
+{
+    /// <summary>
+    /// Values follow declaration order, so inserting a tab renumbers every tab after it.
+    /// </summary>
+    public enum WorkOrderEditTabs
+    {
+        Info,
+        Tickets,
+        JournalEntry,
+        BillOfMaterials,
+        Notes
+    }
+}

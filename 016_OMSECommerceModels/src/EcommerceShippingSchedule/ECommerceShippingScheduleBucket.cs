@@ -1,0 +1,21 @@
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.ECommerce.Models.EcommerceShippingSchedule
+{
+    /// <summary>
+    /// Name gives the display label, as in SentToPick shown as "Sent to Pick".
+    /// </summary>
+    public enum ECommerceShippingScheduleBucket
+    {
+        [Name("All")]
+        All,
+        [Name("Unscheduled")]
+        Unscheduled,
+        [Name("Sent to Pick")]
+        SentToPick,
+        [Name("Shipped")]
+        Shipped,
+        [Name("Attention")]
+        Attention
+    }
+}

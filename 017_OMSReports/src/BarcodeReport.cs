@@ -1,0 +1,6 @@
+namespace OMS.Reports
+{
+    public partial class BarcodeReport : DevExpress.XtraReports.UI.XtraReport
+    {
+    }
+}

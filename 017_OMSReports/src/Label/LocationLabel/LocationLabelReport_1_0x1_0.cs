@@ -1,0 +1,46 @@
+using DevExpress.DataAccess.ObjectBinding;
+using DevExpress.XtraReports;
+using DevExpress.XtraReports.UI;
+using OMS.Reports.DataSources.Label.PelvevexLabel;
+
+namespace OMS.Reports.Label.LocationLabel
+{
+    public class LocationLabelReport_1_0x1_0 : XtraReport
+    {
+        private TopMarginBand TopMargin;
+        private BottomMarginBand BottomMargin;
+        private DetailBand Detail;
+        private XRBarCode xrBarCode;
+        private XRLabel lblBarcodeNumber;
+        private XRLabel lblLocationName;
+        private ObjectDataSource objectDataSource1;
+
+        public LocationLabelReport_1_0x1_0()
+        {
+            InitializeComponent();
+        }
+
+        #region Designer generated code
+
+        /// <summary>
+        /// This layout is loaded by resource name. Its bindings are resolved against
+        /// PelvevexLabelDataSourceRow, so the bound field names must exist on that type.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            ReportInitializer reportInitializer = new(this, "OMS.Reports.Label.LocationLabel.LocationLabelReport_1_0x1_0.vsrepx");
+            TopMargin = reportInitializer.GetControl<TopMarginBand>("TopMargin");
+            BottomMargin = reportInitializer.GetControl<BottomMarginBand>("BottomMargin");
+            Detail = reportInitializer.GetControl<DetailBand>("Detail");
+            xrBarCode = reportInitializer.GetControl<XRBarCode>("xrBarCode");
+            lblBarcodeNumber = reportInitializer.GetControl<XRLabel>("lblBarcodeNumber");
+            lblLocationName = reportInitializer.GetControl<XRLabel>("lblLocationName");
+            objectDataSource1 = reportInitializer.GetDataSource<ObjectDataSource>("objectDataSource1");
+            // 
+            // objectDataSource1
+            // 
+            this.objectDataSource1.DataSource = typeof(PelvevexLabelDataSourceRow);
+        }
+        #endregion
+    }
+}

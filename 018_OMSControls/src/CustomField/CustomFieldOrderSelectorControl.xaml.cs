@@ -1,0 +1,83 @@
+using OMS.ViewModels.Core.CustomDictionary;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OMS.Controls.CustomField
+{
+	/// <summary>
+	/// Логика взаимодействия для CustomFieldOrderSelectorControl.xaml
+	/// </summary>
+	public partial class CustomFieldOrderSelectorControl : UserControl
+	{
+		public CustomFieldOrderSelectorControl()
+		{
+			InitializeComponent();
+		}
+		/// <summary>
+		/// Items shown in order by the inner ItemsControl via an ElementName binding to this
+		/// control.
+		/// </summary>
+		public IList<ICustomFieldOrderSelectorViewModel> Fields
+		{
+			get { return (IList<ICustomFieldOrderSelectorViewModel>)GetValue(FieldsProperty); }
+			set { SetValue(FieldsProperty, value); }
+		}
+
+		public ItemsPanelTemplate ItemsPanelTemplate
+		{
+			get { return (ItemsPanelTemplate)GetValue(ItemsPanelTemplateProperty); }
+			set { SetValue(ItemsPanelTemplateProperty, value); }
+		}
+
+		public Thickness? OverrideMargin
+		{
+			get { return (Thickness?)GetValue(OverrideMarginProperty); }
+			set { SetValue(OverrideMarginProperty, value); }
+		}
+
+		/// <summary>
+		/// Defaults to 4. Nothing in this file reads it, so any layout that uses it has to bind to
+		/// it.
+		/// </summary>
+		public int ItemsPerRow
+		{
+			get { return (int)GetValue(ItemsPerRowProperty); }
+			set { SetValue(ItemsPerRowProperty, value); }
+		}
+
+		public static readonly DependencyProperty FieldsProperty
+		   = DependencyProperty.Register(nameof(Fields), typeof(IList<ICustomFieldOrderSelectorViewModel>), typeof(CustomFieldOrderSelectorControl), new PropertyMetadata(null));
+		public static readonly DependencyProperty ItemsPanelTemplateProperty
+			 = DependencyProperty.Register(nameof(ItemsPanelTemplate), typeof(ItemsPanelTemplate), typeof(CustomFieldOrderSelectorControl), new PropertyMetadata(null, ItemsPanelTemplate_Changed));
+		public static readonly DependencyProperty OverrideMarginProperty
+			 = DependencyProperty.Register(nameof(OverrideMargin), typeof(Thickness?), typeof(CustomFieldOrderSelectorControl), new PropertyMetadata(null));
+
+		public static readonly DependencyProperty ItemsPerRowProperty
+			= DependencyProperty.Register(nameof(ItemsPerRow), typeof(int), typeof(CustomFieldOrderSelectorControl), new PropertyMetadata(4));
+
+		/// <summary>
+		/// Copies a new panel template onto the ItemsControl that is this control's Content. A null
+		/// template leaves the previous panel in place instead of restoring the default.
+		/// </summary>
+		private static void ItemsPanelTemplate_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			// Reads the current value through the object rather than e.NewValue; inside the
+			// callback the two are the same.
+			var itemsPanelTemplate = d.GetValue(ItemsPanelTemplateProperty) as ItemsPanelTemplate;
+
+			if (itemsPanelTemplate != null)
+			{
+				var control = d as CustomFieldOrderSelectorControl;
+				if (control != null)
+				{
+					var content = control.Content as ItemsControl;
+					if (content != null)
+					{
+						content.ItemsPanel = itemsPanelTemplate;
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+namespace OMS.Controls.DateTimeControls;
+
+/// <summary>
+/// Identifies which order control should be opened automatically next.
+/// </summary>
+public enum AutoOpenItemType
+{
+	PresetDate,
+	TimeFrame,
+	PresetTime,
+	TruckType,
+	CancelDate,
+	ShippingInstructions,
+	Representative,
+	ContactName,
+	CustomerPo
+}

@@ -1,0 +1,56 @@
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using DevExpress.Xpf.Grid;
+
+namespace OMS.Controls.Helpers
+{
+    public static class LostFocusHelper
+    {
+        /// <summary>
+        /// Returns false when nothing has keyboard focus or when the focus is a grid's lightweight
+        /// cell editor; any other focused element gives true.
+        /// </summary>
+        public static bool IsNotCorrectTextEditLostFocus()
+        {
+            if (Keyboard.FocusedElement is not DependencyObject focusedElement)
+            {
+                return false;
+            }
+
+            if (focusedElement is LightweightCellEditor)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Walks up from the focused element and answers only at the first cell editor found, so an
+        /// outer grid's cell never matches when an inner editor holds focus.
+        /// </summary>
+        public static bool IsFocusInCell(object row, string columnName)
+        {
+            var current = Keyboard.FocusedElement as DependencyObject;
+            while (current != null)
+            {
+                if (current is CellEditorBase cellEditor)
+                {
+                    return cellEditor.Column?.Name == columnName && Equals(cellEditor.RowData?.Row, row);
+                }
+
+                current = GetParent(current);
+            }
+
+            return false;
+        }
+
+        private static DependencyObject GetParent(DependencyObject element)
+        {
+            // Elements that are not visuals, such as content elements, have no visual parent, so
+            // the logical tree is used to keep climbing.
+            return element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+        }
+    }
+}

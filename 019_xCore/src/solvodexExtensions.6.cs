@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using System.Web;
+using Microsoft.VisualBasic.CompilerServices;
+using Newtonsoft.Json;
+using SkiaSharp;
+
+namespace xCore
+{
+    public sealed partial class solvodexExtensions
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using xCore.xGateway;
+
+namespace xCore.xCDN
+{
+    public class CdnClient : ICdnClient
+    {
+        private readonly eHost Host;
+        private readonly CdnOptions Options;
+
+        public CdnClient(eHost host, CdnOptions options)
+        {
+            Host = host;
+            // A null options argument falls back to the defaults, including the 60000 timeout.
+            Options = options ?? new CdnOptions();
+        }
+
+        public byte[] DownloadBytes(string path)
+        {
+            // An empty accept-encoding is passed on every byte download.
+            return xWeb.DownloadData(url: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, acceptEncoding: "", alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
+        }
+
+        public string DownloadString(string path)
+        {
+            return xWeb.DownloadString(url: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
+        }
+    }
+}

@@ -1,0 +1,258 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using OMS.View.Core.Hooks;
+using OMS.View.Core.Windows.Base;
+
+namespace OMS.View.Core.Controls.Dialog
+{
+    public abstract class BaseDialogControl
+    {
+        protected IOwnerWindow OwnerWindow = null;
+
+        public abstract void SetResult(object result);
+
+        /// <summary>
+        /// OwnerWindow is set only for POS-style dialogs whose main window is an IOwnerWindow.
+        /// Otherwise it is null here.
+        /// </summary>
+        public void CloseRelatedWindow(Type relatedWindowType)
+        {
+            OwnerWindow.ManuallyClose(relatedWindowType.Name);
+        }
+    }
+
+    /// <summary>
+    /// Shows a content type in a modal window and completes with the first result set. Escape,
+    /// outside click and closing all give default(TResult).
+    /// </summary>
+    public class DialogControl<TResult> : BaseDialogControl
+    {
+        private readonly Type _contentType;
+        private const string PosStyleResourceName = "PosDialogWindowStyle";
+        private const string PosStyleNoteResourceName = "PosDialogNoteWindowStyle";
+
+        private TaskCompletionSource<TResult> _resultCompletionSource;
+        private Window _window;
+        private MouseHook _mouseHook;
+
+        public DialogControl(Type contentType)
+        {
+            _contentType = contentType;
+            _mouseHook = new MouseHook();
+        }
+
+        public async Task<TResult> ShowDialog<TParam>(TParam param, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
+        {
+            // The cast throws if the type is not a BaseDialogContent<TParam>.
+            var content = (BaseDialogContent<TParam>)Activator.CreateInstance(_contentType);
+            if (content == null)
+            {
+                return default;
+            }
+
+            // Set before initialization so the content can call SetResult from then on.
+            content.DialogContainer = this;
+            await content.InitializeAsync(param);
+            content.SetMessage(message);
+            content.SetSubMessage(subMessage);
+
+            var mainWindow = Application.Current.MainWindow;
+            // Owning the active window rather than always the main one centres the dialog over the
+            // window the user was working in.
+            var activatedWindow = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive);
+
+            _window = new BaseWindow
+            {
+                Owner = activatedWindow ?? mainWindow,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner,
+                ResizeMode = ResizeMode.NoResize,
+                Content = content,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                Title = title ?? "SquidERP"
+            };
+
+            _window.KeyDown += DefaultKeyDownHandler;
+
+            if (content.CloseOnOutsideClick)
+            {
+                _mouseHook.SetHook();
+                _mouseHook.MouseClickEvent += _mouseHook_MouseClickEvent;
+            }
+
+            if (usePosStyle)
+            {
+                if (Application.Current.MainWindow is IOwnerWindow owner)
+                {
+                    OwnerWindow = owner;
+                    OwnerWindow.DialogOpened(_contentType.Name, this);
+                }
+            }
+
+            // The note style applies only together with usePosStyle. If the resource is missing,
+            // the window keeps its default style.
+            if (usePosStyle && !usePosNoteStyle)
+            {
+                if (Application.Current.Resources.Contains(PosStyleResourceName))
+                {
+                    if (Application.Current.Resources[PosStyleResourceName] is Style style)
+                    {
+                        _window.Style = style;
+                    }
+                }
+            }
+            
+            if (usePosStyle && usePosNoteStyle)
+            {
+                if (Application.Current.Resources.Contains(PosStyleNoteResourceName))
+                {
+                    if (Application.Current.Resources[PosStyleNoteResourceName] is Style style)
+                    {
+                        _window.Style = style;
+                    }
+                }
+            }
+
+            _resultCompletionSource = new TaskCompletionSource<TResult>();
+            _window.Closing += WindowOnClosing;
+            // ShowDialog blocks until the window closes. When called off the UI thread, Invoke
+            // also blocks the calling thread for that time.
+            if (Application.Current.Dispatcher.CheckAccess())
+            {
+                _window.ShowDialog();
+            }
+            else
+            {
+                Application.Current.Dispatcher.Invoke(() => _window.ShowDialog());
+            }
+
+            // By now every close path has already set the result, so this await returns at once.
+            return await _resultCompletionSource.Task;
+        }
+
+        public async Task<TResult> ShowDialog()
+        {
+            return await this.ShowDialog<object>(null);
+        }
+
+        public override void SetResult(object result)
+        {
+            // A boxed MessageBoxResult passes when TResult is MessageBoxResult or its nullable
+            // form.
+            if (result != null && !(result is TResult))
+            {
+                throw new ArgumentException(nameof(result));
+            }
+
+            // null becomes default(TResult), e.g. MessageBoxResult.None for a message box.
+            if (result == null)
+            {
+                // TrySetResult ignores later calls, so the first result wins even if several close
+                // paths fire.
+                _resultCompletionSource.TrySetResult(default);
+            }
+            else
+            {
+                _resultCompletionSource.TrySetResult((TResult)result);
+            }
+
+            CloseWindow();
+        }
+
+        private void WindowOnClosing(object sender, CancelEventArgs e)
+        {
+            var content = _window?.Content as BaseDialogContent;
+            if (content != null)
+            {
+                content.WindowClosing(sender, e);
+                if (e.Cancel)
+                {
+                    return;
+                }
+            }
+            
+            // Closing by the title bar or Alt+F4 yields default(TResult).
+            SetResult(default(TResult));
+            CloseWindow();
+        }
+
+        private void CloseWindow()
+        {
+            OwnerWindow?.DialogClosed(_contentType.Name, this);
+            if (_window != null)
+            {
+                // Handlers are removed before Close so that Close does not run WindowOnClosing
+                // again.
+                _window.Closing -= WindowOnClosing;
+                _window.KeyDown -= DefaultKeyDownHandler;
+                _mouseHook.UnHook();
+                try
+                {
+                    // When this is reached from the Closing event, WPF throws on a second Close.
+                    // The exception is swallowed so _window is still cleared.
+                    _window.Close();
+                }
+                catch
+                {
+                }
+
+                _window = null;
+            }
+        }
+
+        /// <summary>
+        /// Content handlers run first. Marking the key handled suppresses the Escape close.
+        /// </summary>
+        private void DefaultKeyDownHandler(object sender, KeyEventArgs e)
+        {
+            var content = _window.Content as BaseDialogContent;
+            if (content != null)
+            {
+                content.HandleKeys(sender, e);
+                if (e.Handled)
+                {
+                    return;
+                }
+            }
+
+            if (e.Key == Key.Escape)
+            {
+                var baseContent = _window.Content as BaseDialogContent;
+                if (baseContent is { PreventCloseByEscape: true })
+                {
+                    return;
+                }
+
+                SetResult(default(TResult));
+                e.Handled = true;
+            }
+        }
+
+        private void _mouseHook_MouseClickEvent(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            // Only left clicks count as outside clicks.
+            if (e.Button != System.Windows.Forms.MouseButtons.Left)
+            {
+                return;
+            }
+
+            if (!this.IsMouseClickWithin(_window, new Point(e.X, e.Y)))
+            {
+                SetResult(default(TResult));
+            }
+        }
+
+        private bool IsMouseClickWithin(FrameworkElement element, Point point)
+        {
+            var pointElement = element.PointFromScreen(point);
+            // The comparisons are strict, so a click exactly on the window edge counts as outside
+            // and closes the dialog.
+            var xIsNoNegative = pointElement.X > 0 && element.ActualWidth > pointElement.X;
+            var yIsNoNegative = pointElement.Y > 0 && element.ActualHeight > pointElement.Y;
+            return xIsNoNegative && yIsNoNegative;
+        }
+    }
+}

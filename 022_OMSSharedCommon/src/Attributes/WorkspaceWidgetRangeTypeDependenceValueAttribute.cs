@@ -1,0 +1,21 @@
+using OMS.Shared.Common.Enums.Workspaces;
+using System;
+
+namespace OMS.Shared.Common.Attributes
+{
+    /// <summary>
+    /// Links a value to a widget type; Default marks that range as the default for the widget.
+    /// </summary>
+    public class WorkspaceWidgetRangeTypeDependenceValueAttribute: Attribute
+    {
+        public WorkspaceWidgetRangeTypeDependenceValueAttribute(WorkspaceWidgetType widgetType, bool defaultRange = false)
+        {
+            WidgetType = widgetType;
+            Default = defaultRange;
+        }
+
+        public WorkspaceWidgetType WidgetType { get; }
+
+        public bool Default { get; }
+    }
+}

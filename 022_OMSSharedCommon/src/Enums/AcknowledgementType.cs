@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums;
+
+/// <summary>
+/// None has an empty description, so it shows as a blank label.
+/// </summary>
+public enum AcknowledgementType
+{
+    [Description("")]
+    None,
+    [Description("Require Acknowledgement")]
+    Required,
+    [Description("Not Require Acknowledgement")]
+    NotRequired
+}

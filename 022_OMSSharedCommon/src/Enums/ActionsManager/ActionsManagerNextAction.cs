@@ -1,0 +1,27 @@
+namespace OMS.Shared.Common.Enums.ActionsManager;
+
+/// <summary>
+/// Values are implicit from zero, with None as the default; append new actions to keep existing
+/// numbers stable.
+/// </summary>
+public enum ActionsManagerNextAction
+{
+    None,
+    CloseOrder,
+    RefreshOrder,
+    SaveOrder,
+    SaveOrderAndReceiptOrder,
+    SaveOrderAndReceiptDropShipModeOrder,
+    CreateSaleOrder,
+    SaveDraftOrder,
+    ProcessOrder,
+    ProcessOrderAndShip,
+    Split,
+    AssignPallet,
+    SaveOrderAndRefresh,
+    ProcessOrderAndShipAndReceive,
+    SaveOrderAndShip,
+    SaveOrderAndShipAndReceive,
+    SaveOrderAndRefreshAndCreatePo,
+    SaveOrderAndSplit
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ActionsManager.PurchaseOrder;
+
+/// <summary>
+/// Shares its first two members and their values with the transfer order variant; DeleteQtyFromSO
+/// is two.
+/// </summary>
+public enum PurchaseOrderRequestDeleteActionType
+{
+    [Description("Void Qty from Sale Order")]
+    VoidSaleOrderItemQty,
+    [Description("Unreserve from Sale order")]    
+    UnreserveSaleOrderItemQty,
+    [Description("Delete qty from SO")]
+    DeleteQtyFromSO
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ActionsManager;
+
+/// <summary>
+/// Both members sit on implicit values zero and one.
+/// </summary>
+public enum TransferOrderRequestDeleteActionType
+{
+    [Description("Void Qty from Sale Order")]
+    VoidSaleOrderItemQty,
+    [Description("Unreserve from Sale order")]    
+    UnreserveSaleOrderItemQty
+}

@@ -1,0 +1,38 @@
+using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.Shared.Common.Enums.Bill
+{
+    /// <summary>
+    /// Deleted is minus one thousand and All minus one, both outside the zero-based range of real
+    /// states.
+    /// </summary>
+    public enum BillType
+    {
+        [Description("Deleted")]
+        [StatusColor("#F44336")] // red
+        Deleted = -1000,
+
+        /// <summary>
+        /// All has no StatusColor attribute, unlike the other members.
+        /// </summary>
+        [Description("All")]
+        All = -1,
+
+        [Description("In Review")]
+        [StatusColor("#2196F3")] // light blue
+        InReview = 0,
+
+        [Description("Open")]
+        [StatusColor("#4CAF50")] // green
+        Open = 1,
+
+        [Description("Paid")]
+        [StatusColor("#4CAF50")] // green
+        Paid = 2,
+
+        [Description("Proforma")]
+        [StatusColor("#757575")] // gray
+        Proforma = 3
+    }
+}

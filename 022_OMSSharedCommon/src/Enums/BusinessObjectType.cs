@@ -1,0 +1,454 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Numeric values are explicit and not contiguous, so existing numbers must stay fixed and a
+    /// new member needs an unused value. Skipped values include 27 to 29, 40, 44 and 99.
+    /// </summary>
+    public enum BusinessObjectType
+    {
+        /// <summary>
+        /// None is -1, so default(BusinessObjectType) is PurchaseOrder (0), not None. An unset
+        /// field therefore reads as a purchase order.
+        /// </summary>
+        [Description("None")]
+        [Name("None")]
+        None = -1,
+        [Description("PO")]
+        [Name("Purchase Order")]
+        PurchaseOrder = 0,
+        [Description("PR")]
+        [Name("Purchase Order Request")]
+        PurchaseOrderRequest = 1,
+        [Description("DS")]
+        [Name("Drop Ship Purchase Order Request")]
+        DropShipPurchaseOrderRequest = 2,
+        [Description("SO")]
+        [Name("Sale Order")]
+        SaleOrder = 3,
+        [Description("B")]
+        [Name("Bill")]
+        Bill = 4,
+        [Description("SHO")]
+        [Name("Ship Order")]
+        ShipOrder = 5,
+        [Description("I")]
+        [Name("Invoice")]
+        Invoice = 6,
+        [Description("Consignment")]
+        [Name("Consignment")]
+        Consignment = 7,
+        [Description("IRC")]
+        [Name("Item Receipt")]
+        ItemReceipt = 8,
+        /// <summary>
+        /// Description "CR" is shared with CashRegister, so a lookup from the short code back to a
+        /// member cannot tell these two apart.
+        /// </summary>
+        [Description("CR")]
+        [Name("Customer Credit")]
+        CustomerCredit = 9,
+        [Description("IRT")]
+        [Name("Item Return")]
+        ItemReturn = 10,
+        [Description("ADJ")]
+        [Name("Adjustment")]
+        Adjustment = 11,
+        [Description("II")]
+        [Name("Invoice Item")]
+        InvoiceItem = 12,
+        [Description("BI")]
+        [Name("Bill Item")]
+        BillItem = 13,
+        [Description("RCI")]
+        [Name("Receipt Item")]
+        ReceiptItem = 14,
+        [Description("AO")]
+        [Name("Assembly Order")]
+        AssemblyOrder = 15,
+        [Description("IS")]
+        [Name("Item Shipping")]
+        ItemShippingOrder = 16,
+        [Description("P")]
+        [Name("Payment")]
+        Payment = 17,
+        [Description("CPO")]
+        [Name("Pay Out")]
+        PayOut = 18,
+        [Description("Check")]
+        [Name("Check")]
+        Check = 19,
+        [Description("VC")]
+        [Name("Vendor Credit")]
+        VendorCredit = 20,
+        [Description("CR")]
+        [Name("Cash Register")]
+        CashRegister = 21,
+        [Description("VQ")]
+        [Name("Quote")]
+        VendorQuote = 22,
+        [Description("QR")]
+        [Name("Tender Order")]
+        TenderOrder = 23,
+        [Description("User Task")]
+        [Name("User Task")]
+        UserTask = 24,
+        [Description("SOI")]
+        [Name("Sale Order Item")]
+        SaleOrderItem = 25,
+        [Description("Quote Request")]
+        [Name("Quote Request")]
+        CustomerQuote = 26,
+        /// <summary>
+        /// Description "D" is shared with Deposit, and "P" is shared by Payment and VendorPayment.
+        /// Short codes are not unique keys.
+        /// </summary>
+        [Description("D")]
+        [Name("Discount")]
+        Discount = 30,
+        [Description("POI")]
+        [Name("Purchase Order Item")]
+        PurchaseOrderItem = 31,
+        [Description("D")]
+        [Name("Deposit")]
+        Deposit = 32,
+        [Description("T")]
+        [Name("Transfer Fund")]
+        TransferFund = 33,
+        [Description("DI")]
+        [Name("Deposit Item")]
+        DepositItem = 34,
+        [Description("CRI")]
+        [Name("Customer Credit Item")]
+        CustomerCreditItem = 35,
+        [Description("BE")]
+        [Name("Bill Expense")]
+        BillExpense = 36,
+        [Description("IRCI")]
+        [Name("Item Receipt Item")]
+        ItemReceiptItem = 37,
+        [Description("VCI")]
+        [Name("Vendor Credit Item")]
+        VendorCreditItem = 38,
+        [Description("SHOI")]
+        [Name("Ship Order Item")]
+        ShipOrderItem = 39,
+        [Description("VQI")]
+        [Name("Vendor Quote Item")]
+        VendorQuoteItem = 41,
+        [Description("W")]
+        [Name("Work Order")]
+        WorkOrder = 42,
+        [Description("QRI")]
+        [Name("Tender Order Item")]
+        TenderOrderItem = 43,
+        /// <summary>
+        /// The member is named VendorPayment but its display name is "Bill Payment", so code and UI
+        /// use different words for the same value.
+        /// </summary>
+        [Description("P")]
+        [Name("Bill Payment")]
+        VendorPayment = 45,
+        [Description("ISOI")]
+        [Name("Item Shipping Order Item")]
+        ItemShippingOrderItem = 46,
+        [Description("Available Order")]
+        [Name("Available Order")]
+        AvailableOrder = 47,
+        [Description("Rate Quote")]
+        [Name("Rate Quote")]
+        RateQuote = 48,
+        [Description("Restocking Fee")]
+        [Name("Restocking Fee")]
+        RestockingFeeItem = 49,
+        [Description("VCE")]
+        [Name("Vendor Credit Expense")]
+        VendorCreditExpense = 50,
+        [Description("ES")]
+        [Name("Estimate")]
+        Estimate = 51,
+        [Description("APR")]
+        [Name("Production Request")]
+        ProductionRequest = 52,
+        [Description("CO")]
+        [Name("Change Order")]
+        ChangeOrder = 53,
+        [Description("TO")]
+        [Name("Transfer Order")]
+        TransferOrder = 54,
+        [Description("Item")]
+        [Name("Item")]
+        Item = 55,
+        [Description("Vendor Item")]
+        [Name("Vendor Item")]
+        VendorItem = 56,
+        [Description("Sale Order Requirement Item")]
+        [Name("Sale Order Requirement Item")]
+        SaleOrderRequirementItem = 57,
+        [Description("Inventory Entity")]
+        [Name("Inventory Entity")]
+        Inventory = 58,
+        [Description("IC")]
+        [Name("Inventory Count Order")]
+        InventoryCountOrder = 59,
+        [Description("Emailtemplate")]
+        [Name("Email Template")]
+        EmailTemplate = 60,
+        [Description("JE")]
+        [Name("General Journal")]
+        JournalEntry = 61,
+        [Description("SLT")]
+        [Name("Shipment Load Tracking")]
+        ContainerLoadOrder = 62,
+        [Description("ContainerLoadOrderItem")]
+        [Name("ContainerLoadOrderItem")]
+        ContainerLoadOrderItem = 63,
+        [Description("Vendor")]
+        [Name("Vendor")]
+        Vendor = 64,
+        [Description("BO")]
+        [Name("Brand Opportunity")]
+        BrandOpportunity = 65,
+        [Description("PC")]
+        [Name("Pick Order")]
+        PickOrder = 66,
+        [Description("Pick Order Item")]
+        [Name("Pick Order Item")]
+        PickOrderItem = 67,
+        [Description("Inventory Count Order Item")]
+        [Name("Inventory Count Order Item")]
+        InventoryCountOrderItem = 68,
+        [Description("Brand Overview")]
+        [Name("Brand Overview")]
+        BrandOverview = 69,
+        [Description("Customer Statement")]
+        [Name("Customer Statement")]
+        CustomerStatement = 70,
+        [Description("Inventory Offer")]
+        [Name("Inventory Offer")]
+        InventoryOffer = 71,
+        [Description("Customer")]
+        [Name("Customer")]
+        Customer = 72,
+        [Description("TR")]
+        [Name("Transfer Request")]
+        TransferRequest = 73,
+        [Description("TO-I")]
+        [Name("Transaction Order Item")]
+        TransferOrderItem = 74,
+        [Description("Credit Card Charge")]
+        [Name("Credit Card Charge")]
+        CreditCardCharge = 75,
+        [Description("Item Scan")]
+        [Name("Item Scan")]
+        ItemReceiptScan = 76,
+        [Description("Credit Card Credit")]
+        [Name("Credit Card Credit")]
+        CreditCardCredit = 77,
+        [Description("Work Order Task")]
+        [Name("Work Order Task")]
+        WorkOrderTask = 78,
+        /// <summary>
+        /// Description "QR" is also used by TenderOrder, and the name "Quote Request" is also used
+        /// by CustomerQuote.
+        /// </summary>
+        [Description("QR")]
+        [Name("Quote Request")]
+        QuoteRequest = 79,
+        [Description("Item Barcode")]
+        [Name("Item Barcode")]
+        ItemBarcode = 80,
+        [Description("Gift Card")]
+        [Name("Gift Card")]
+        GiftCard = 81,
+        [Description("Channel Listing")]
+        [Name("Channel Listing")]
+        ChannelListing = 82,
+        [Description("REP")]
+        [Name("Sales Representative")]
+        SaleRep = 83,
+        [Description("Assembly Order Item")]
+        [Name("Assembly Order Item")]
+        AssemblyOrderItem = 84,
+        [Description("UOM")]
+        [Name("Unit of Measurement")]
+        UOM = 85,
+        /// <summary>
+        /// The display name is the same as UOM's, so both members show as "Unit of Measurement" in
+        /// lists.
+        /// </summary>
+        [Description("UOMMapper")]
+        [Name("Unit of Measurement")]
+        UOMMapper = 86,
+        [Description("QBS")]
+        [Name("QuickBooks Syncer")]
+        QuickBooksSyncer = 87,
+        /// <summary>
+        /// Members without a Description attribute have no short code. Any code reading Description
+        /// must handle that attribute being absent.
+        /// </summary>
+        [Name("Sale Order Expense")]
+        SaleOrderExpense = 88,
+        [Name("Movement")]
+        Movement = 89,
+        [Name("Voucher")]
+        Voucher = 90,
+        [Name("Discount Campaign")]
+        DiscountCampaign = 91,
+        [Name("Ltl Settings")]
+        LtlSettings = 92,
+        [Name("Shipping Company Settings")]
+        ShippingCompanySettings = 93,
+        [Name("Pallet")]
+        Pallet = 94,
+        [Description("PLR")]
+        [Name("Production Line Request")]
+        ProductionLineRequest = 95,
+        [Description("Work Order Ticket")]
+        [Name("Work Order Ticket")]
+        WorkOrderTicket = 96,
+        [Name("Route")]
+        Route = 97,
+        [Name("Dictionaries")]
+        Dictionaries = 98,
+        [Name("Mobile App")]
+        MobileApp = 100,
+        [Name("Report")]
+        Report = 101,
+        [Name("Archive Item")]
+        ArchiveItem = 102,
+        [Name("Carton CBM Rule")]
+        CartonCBMRule = 103,
+        [Name("Invite Customer")]
+        InviteCustomer = 104,
+        [Name("Tax Code")]
+        TaxCode = 105,
+        [Name("Tax Item")]
+        TaxItem = 106,
+        [Name("Item Receipt Unique Id")]
+        ItemReceiptUniqueId = 107,
+        /// <summary>
+        /// Shares "TO" with TransferOrder, and "PC" below is shared by PickOrder and two
+        /// notification kinds.
+        /// </summary>
+        [Description("TO")]
+        [Name("Transfer Order Email Notification")]
+        TransferOrderEmailNotification = 108,
+        [Description("COA")]
+        [Name("Chart of Accounts")]
+        ChartOfAccounts = 109,
+        [Description("Customer General")]
+        [Name("Customer General")]
+        CustomerGeneral = 110,
+        [Description("Invoice Expense")]
+        [Name("Invoice Expense")]
+        InvoiceExpense = 111,
+        [Description("Dimension")]
+        [Name("Dimension")]
+        Dimension = 112,
+        [Description("Dimension Value")]
+        [Name("Dimension Value")]
+        DimensionValue = 113,
+        [Description("Bill of Material")]
+        [Name("Bill of Material")]
+        BillOfMaterial = 114,
+        [Description("PC")]
+        [Name("Pick Order Email Notification")]
+        PickOrderEmailNotification = 115,
+        [Description("Order Checklist")]
+        [Name("Order Checklist")]
+        OrderChecklist=116,
+        [Description("Project")]
+        [Name("Project")]
+        Project = 117,
+        [Name("Quickbooks Syncer Settings")]
+        QuickbooksSyncerSettings=118,
+        [Description("Item Upload")]
+        [Name("Item Upload")]
+        ItemUpload = 119,
+        [Description("Workspace")]
+        [Name("Workspace")]
+        Workspace = 120,
+        [Description("Item List")]
+        [Name("Item List")]
+        ItemList = 121,
+        [Description("Customer Payment Link")]
+        [Name("Customer Payment Link")]
+        CustomerPaymentLink=122,
+        [Description("File")]
+        [Name("File")]
+        File = 123,
+        [Description("Workspace Lead")]
+        [Name("Workspace Lead")]
+        Lead = 124,
+        [Description("Company Settings")]
+        [Name("Company Settings")]
+        CompanySettings=125,
+        [Name("Bill Landed Cost")]
+        BillLandedCost = 126,
+        [Description("Workspace Reminder / Task")]
+        [Name("Workspace Reminder / Task")]
+        WorkspaceReminder = 127,
+        [Name("Route Stop")]
+        [Description("Route Stop")]
+        RouteStop = 128,
+        [Description("Item Master Settings")]
+        [Name("Item Master Settings")]
+        ItemMasterSettings=129,
+        [Description("PC")]
+        [Name("Pick Order Stock Email Notification")]
+        PickOrderStockEmailNotification = 130,
+        [Description("Invoice Journal")]
+        [Name("Invoice Journal")]
+        InvoiceJournal = 131,
+        [Description("Sales Receipt")]
+        [Name("Sales Receipt")]
+        SalesReceipt = 132,
+        [Description("CustomerCredit Journal")]
+        [Name("CustomerCredit Journal")]
+        CustomerCreditJournal = 133,
+        [Description("Bulk Invoices")]
+        [Name("Bulk Invoices")]
+        BulkInvoices  = 134,
+        [Description("Driver Arrival Notification")]
+        [Name("Driver Arrival Notification")]
+        DriverArrivalNotification = 135,
+        [Description("Bulk SO Purchasing")]
+        [Name("Bulk SO Purchasing")]
+        BulkSOPurchasing  = 136,
+        [Description("Inventory Adjustment Journal")]
+        [Name("Inventory Adjustment Journal")]
+        InventoryAdjustmentJournal = 137,
+        [Description("Recurring Order")]
+        [Name("Recurring Order")]
+        RecurringOrder = 138,
+        [Description("Item Stock Re-Creation")]
+        [Name("Item Stock Re-Creation")]
+        ItemStockReCreation  = 139,
+        [Description("Call")]
+        [Name("Call Event")]
+        CallEvent  = 140,
+        [Description("Safety Stock Digest")]
+        [Name("Safety Stock Digest")]
+        SafetyStockDigest = 141,
+        [Description("Customer Order Updates")]
+        [Name("Customer Order Updates")]
+        CustomerOrderUpdates = 142,
+        [Description("ContainerLoadOrderExpense")]
+        [Name("ContainerLoadOrderExpense")]
+        ContainerLoadOrderExpense = 143,
+        [Description("Payment Request")]
+        [Name("Payment Request")]
+        PaymentRequest = 144,
+        [Description("Collection Activity")]
+        [Name("Collection Activity")]
+        CollectionActivity = 145,
+        [Description("Payment Arrangement")]
+        [Name("Payment Arrangement")]
+        PaymentArrangement = 146,
+        [Name("Vendor Credit Landed Cost")]
+        VendorCreditLandedCost = 147,
+    }
+}

@@ -1,0 +1,27 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Numeric values are explicit, so members may be reordered without changing stored values.
+    /// </summary>
+    public enum CarrierType
+    {
+        [Description("None")]
+        None = 0,
+        [Description("USPS")]
+        USPS = 1,
+        [Description("FedEx")]
+        FedEx = 2,
+        [Description("UPS")]
+        UPS = 3,
+        [Description("LTL")]
+        LTLShipping = 4,
+        [Description("Small Parcel")]
+        SmallParcel = 5,
+        [Description("Pickup Carrier")]
+        PickupCarrier = 6,
+        [Description("Delivery Carrier")]
+        DeliveryCarrier = 7
+    }
+}

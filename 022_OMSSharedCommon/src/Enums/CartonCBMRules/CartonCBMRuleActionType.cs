@@ -1,0 +1,18 @@
+using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.Shared.Common.Enums.CartonCBMRules
+{
+    /// <summary>
+    /// Change is zero and Convert is one by declaration order.
+    /// </summary>
+    public enum CartonCBMRuleActionType
+    {
+        [Name("Change")]
+        [Description("Change")]
+        Change,
+        [Name("Convert")]
+        [Description("Convert")]
+        Convert
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Zero is None, so an unset setting means no allocation mode.
+    /// </summary>
+    public enum CompanySettingsAllocationType
+    {
+        [Description("None")]
+        None = 0,
+        [Description("Use In Stock Qty")]
+        UseInStock = 1,
+        [Description("Create New PO Request")]
+        CreateNewPORequest = 2,
+        [Description("Use In Stock Qty & Not Reserve")]
+        UseInStockAndNotReserve = 3,
+        [Description("Use In Stock Qty & Backorder")]
+        UseInStockAndBackOrder = 4
+    }
+}

@@ -1,0 +1,38 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ContainerLoadOrder;
+
+/// <summary>
+/// Only Departed and Arrived are user-selectable; Draft, Booked and Received carry
+/// CanBeSelected(false), so they are not offered as choices. Draft and Received share the same grey
+/// colour.
+/// </summary>
+public enum ContainerLoadOrderStatus
+{
+    [Name("Draft")]
+    [Description("Draft")]
+    [StatusColor("#757575")]
+    [CanBeSelected(false)]
+    Draft = 0,
+    [Name("Booked")]
+    [Description("Booked")]
+    [StatusColor("#EF9721")]
+    [CanBeSelected(false)]
+    Booked = 1,
+    [Name("Departed")]
+    [Description("Departed")]
+    [StatusColor("#2196F3")]
+    [CanBeSelected(true)]
+    Departed = 2,
+    [Name("Arrived")]
+    [Description("Arrived")]
+    [StatusColor("#4CAF50")]
+    [CanBeSelected(true)]
+    Arrived = 3,
+    [Name("Received")]
+    [Description("Received")]
+    [StatusColor("#757575")]
+    [CanBeSelected(false)]
+    Received = 4,
+}

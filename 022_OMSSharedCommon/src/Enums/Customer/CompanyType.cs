@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Customer;
+
+/// <summary>
+/// An empty label keeps an unset type blank in lists.
+/// </summary>
+public enum CompanyType
+{
+    [Description("")]
+    None = 0,
+
+    [Description("POS")]
+    Pos = 1,
+
+    [Description("Wholesale")]
+    Wholesale = 2,
+}

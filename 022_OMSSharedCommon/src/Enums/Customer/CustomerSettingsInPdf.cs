@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Customer;
+
+/// <summary>
+/// The member and label of value 1 differ, "UseCustomerMainSettings" against "Use General
+/// Settings", so read the meaning from the label shown.
+/// </summary>
+public enum CustomerSettingsInPdf
+{
+    [Description("")]
+    None = 0,
+
+    [Description("Use General Settings")]
+    UseCustomerMainSettings = 1,
+
+    [Description("Don't use Customer Main Settings")]
+    DontUseCustomerMainSettings = 2,
+}

@@ -1,0 +1,11 @@
+namespace OMS.Shared.Common.Enums.Customer;
+
+/// <summary>
+/// No labels are given, so these values are not shown by attribute-based display.
+/// </summary>
+public enum UpdateCustomerPriceType
+{
+    None = 0,
+    UpdateCorresponding = 1,
+    UpdateAllWithoutCustom = 2,
+}

@@ -1,0 +1,99 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Dashboard;
+
+/// <summary>
+/// Each value has a pair (current period, comparison period) plus an optional to-date flag. For
+/// example, ThisWeekLastMonthThisWeekToDate is (Week, Month, true): the current week is compared
+/// with the same week a month earlier, cut at the same point in time.
+/// </summary>
+public enum DashboardDateRangeType
+{
+    [Description("Today VS Yesterday")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
+    TodayYesterday = 0,
+
+    [Description("Today VS Last Month Today")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Month)]
+    TodayLastMonthToday = 1,
+
+    [Description("Today VS Last Year Today")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Year)]
+    TodayLastYearToday = 2,
+
+    /// <summary>
+    /// With the flag set, the earlier period is cut at the same elapsed point as the current one.
+    /// On a Wednesday, that means last week's Monday to Wednesday.
+    /// </summary>
+    [Description("This Week VS Last Week To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week, true)]
+    ThisWeekLastWeekToDate = 3,
+
+    /// <summary>
+    /// Without the flag, the whole earlier period is used.
+    /// </summary>
+    [Description("This Week VS Last Week")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week)]
+    ThisWeekLastWeek = 4,
+
+    [Description("This Week VS Last Month This Week To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Month, true)]
+    ThisWeekLastMonthThisWeekToDate = 5,
+
+    [Description("This Week VS Last Month This Week")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Month)]
+    ThisWeekLastMonthThisWeek = 6,
+
+    [Description("This Week VS Last Year This Week To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Year, true)]
+    ThisWeekLastYearThisWeekToDate = 7,
+
+    [Description("This Week VS Last Year This Week")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Year)]
+    ThisWeekLastYearThisWeek = 8,
+
+    [Description("This Month VS Last Month To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month, true)]
+    ThisMonthLastMonthToDate = 9,
+
+    [Description("This Month VS Last Month")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month)]
+    ThisMonthLastMonth = 10,
+
+    [Description("This Month VS Last Year This Month To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year, true)]
+    ThisMonthLastYearThisMonthToDate = 11,
+
+    [Description("This Month VS Last Year This Month")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year)]
+    ThisMonthLastYearThisMonth = 12,
+
+    [Description("This Quarter VS Last Quarter To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Quarter, true)]
+    ThisQuarterLastQuarterToDate = 13,
+
+    [Description("This Quarter VS Last Quarter")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Quarter)]
+    ThisQuarterLastQuarter = 14,
+
+    [Description("This Quarter VS Last Year This Quarter To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Year, true)]
+    ThisQuarterLastYearThisQuarterToDate = 15,
+
+    [Description("This Quarter VS Last Year This Quarter")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Year)]
+    ThisQuarterLastYearThisQuarter = 16,
+
+    /// <summary>
+    /// The flag is set here as well, making the pair year-to-date against last year to the same
+    /// date.
+    /// </summary>
+    [Description("This Year To Date VS Last Year To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
+    ThisYearToDateLastYearToDate = 17,
+
+    [Description("This Year VS Last Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year)]
+    ThisYearLastYear = 18,
+}

@@ -1,0 +1,72 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Dictionaries;
+
+/// <summary>
+/// Number 2 is unused. Keep the gap and do not reuse it, since stored numbers would then change
+/// meaning.
+/// </summary>
+public enum DynamicDictionaryType
+{
+    [Description(" ")]
+    None = 0,
+
+    [Description("SCAC #")]
+    ScacNumber = 1,
+
+    [Description("LTL Payment term")]
+    LtlPaymentTerm = 3,
+
+    /// <summary>
+    /// Has no Description and is Ignore-marked, so it is left out wherever the Ignore attribute is
+    /// checked.
+    /// </summary>
+    [Ignore]
+    InventoryAdjustmentType = 4,
+
+    [Description("Machine Type")]
+    MachineType = 5,
+
+    [Description("Machine Sub Type")]
+    MachineSubType = 6,
+
+    [Description("UOM")]
+    UnitOfMeasure = 7,
+
+    [Description("Item")]
+    Item = 8,
+
+    [Description("Size")]
+    Size = 9,
+
+    [Description("Color")]
+    Color = 10,
+
+    [Description("Project Type")]
+    ProjectType = 11,
+
+    [Description("Contact Type")]
+    ContactType = 12,
+
+    [Description("Lead Status")]
+    LeadStatus = 13,
+
+    [Description("Engagement Level")]
+    EngagementLevel = 14,
+
+    [Description("Lead Type")]
+    LeadType = 15,
+
+    [Description("Lead Source")]
+    LeadSource = 16,
+
+    [Description("Area")]
+    Area = 17,
+
+    [Description("Class")]
+    Class = 18,
+
+    [Description("Location Tag")]
+    LocationTag = 19,
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.Shared.Common.Enums;
+
+/// <summary>
+/// Workflow is 0, so a zero or unset group mode is Workflow, not Flag.
+/// </summary>
+public enum DocumentTagGroupMode
+{
+    [Description("Workflow")]
+    [Name("Workflow")]
+    Workflow = 0,
+
+    [Description("Flag")]
+    [Name("Flag")]
+    Flag = 1,
+}

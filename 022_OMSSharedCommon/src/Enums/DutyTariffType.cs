@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums;
+
+public enum DutyTariffType
+{
+    /// <summary>
+    /// None has an empty description, so it shows as a blank cell rather than a word.
+    /// </summary>
+    [Description("")]
+    None = 0,
+
+    [Description("Tariff")]
+    Tariff = 1,
+
+    [Description("Duty")]
+    Duty = 2
+}

@@ -1,0 +1,16 @@
+namespace OMS.Shared.Common.Enums.FreightPacking
+{
+    /// <summary>
+    /// Explicit values, so members may be reordered freely but the numbers must stay fixed; All is
+    /// -1 and Lot is set apart at 101.
+    /// </summary>
+    public enum FreightPackingType
+    {
+        All = -1,
+        Case = 0,
+        Item = 1,
+        Box = 2,
+        Pallet = 3,
+        Lot = 101,
+    }
+}

@@ -1,0 +1,26 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.InventoryCount
+{
+    public enum InventoryCountUnknownLocationPolicy
+    {
+        /// <summary>
+        /// Zero is the default, so an item with no known location goes to the attention queue.
+        /// </summary>
+        [Name("Items Needing Attention")]
+        [Description("Items Needing Attention")]
+        ItemsNeedingAttention = 0,
+
+        /// <summary>
+        /// Leads to Find Item rows for the item instead of a count at a known location.
+        /// </summary>
+        [Name("Find the item")]
+        [Description("Ask a counter to search the warehouse for it.")]
+        WarehouseSearchSheet = 1,
+
+        [Name("Do not include it")]
+        [Description("Leave the item off the count entirely.")]
+        DoNotInclude = 2
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.Shared.Common.Enums.Invoice;
+
+public enum InvoiceType
+{
+	/// <summary>
+	/// All is a filter value only, set below zero so it does not collide with a stored type.
+	/// </summary>
+	[Description("All")]
+	All = -1,
+
+	/// <summary>
+	/// Draft is shown as Proforma, so the name and the label differ.
+	/// </summary>
+	[Description("Proforma")]
+	[StatusColor("#757575")]
+	Draft = 0,
+
+	[Description("In Review")]
+	[StatusColor("#2196F3")]
+	InReview = 1,
+
+	[Description("Open")]
+	[StatusColor("#4CAF50")]
+	Open = 2,
+
+	[Description("Archived")]
+	[StatusColor("#F57C00")]
+	Archived = 3
+}

@@ -1,0 +1,18 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Item;
+
+public enum DefaultItemDescriptionType
+{
+	[Name("DESCRIPTION")]
+	[Description("DESCRIPTION")]
+	Primary = 0,
+
+	/// <summary>
+	/// Secondary has the description DESCRIPTION, so only its Name tells it apart from Primary.
+	/// </summary>
+	[Name("SECONDARY")]
+	[Description("DESCRIPTION")]
+	Secondary = 1
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Item;
+
+public enum InventoryCountRequestStatus
+{
+	/// <summary>
+	/// Open is zero, so a new request starts open.
+	/// </summary>
+	[Description("Open")]
+	Open = 0,
+
+	[Description("Closed")]
+	Closed = 1
+}

@@ -1,0 +1,44 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Item
+{
+    /// <summary>
+    /// Numeric values are stored and compared, so they must not be renumbered. All is -1 as a
+    /// filter sentinel outside the stored range; 2 is unused and Template sits apart at 101.
+    /// </summary>
+    public enum ItemType
+    {
+        [Description("All")]
+        All = -1,
+
+        [Description("Non Inventory Item")]
+        NonInventoryItem = 0,
+
+        [Description("Inventory Item")]
+        InventoryItem = 1,
+
+        [Description("Service")]
+        Service = 3,
+
+        [Description("Group")]
+        Group = 4,
+
+        [Description("Assembly Item")]
+        AssemblyItem = 5,
+
+        [Description("Other Charge Item")]
+        OtherChargeItem = 6,
+
+        [Description("Payment Item")]
+        PaymentItem = 7,
+
+        [Description("Discount Item")]
+        DiscountItem = 8,
+
+        [Description("Sales Tax Item")]
+        SalesTaxItem = 9,
+
+        [Description("Template")]
+        Template = 101
+    }
+}

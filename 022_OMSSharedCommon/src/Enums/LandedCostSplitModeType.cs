@@ -1,0 +1,23 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums;
+
+/// <summary>
+/// Implicit values run from Qty 0 to Duty 5. Tariff (4) and Duty (5) do not match the numbers in
+/// DutyTariffType (1 and 2).
+/// </summary>
+public enum LandedCostSplitModeType
+{
+    [Description("Qty")]
+    Qty,
+    [Description("Manual")]
+    Manual,
+    [Description("Amount")]
+    Amount,
+    [Description("CBM")]
+    CBM,
+    [Description("Tariff")]
+    Tariff,
+    [Description("Duty")]
+    Duty,
+}

@@ -1,0 +1,46 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums;
+
+public enum NoteReferenceType
+{
+    [Description("None")]
+    None = 0,
+
+    [Description("Order Note")]
+    Order = 1,
+
+    [Description("Customer Note")]
+    Customer = 2,
+
+    /// <summary>
+    /// PendingModification and RejectModification share the label "Note", so the label alone cannot
+    /// tell them apart.
+    /// </summary>
+    [Description("Note")]
+    PendingModification = 3,
+
+    [Description("Note")]
+    RejectModification = 4,
+
+    [Description("Item Note")]
+    OrderItemInternal = 5,
+
+    [Description("Vendor Note")]
+    Vendor = 6,
+
+    [Description("Memo")]
+    Memo = 7,
+
+    [Description("Request Note")]
+    RequestNote = 8,
+
+    [Description("Commission Note")]
+    CommissionNote = 9,
+
+    [Description("Commission Log")]
+    CommissionLog = 10,
+
+    [Description("Task Audit")]
+    TaskAudit = 11,
+}

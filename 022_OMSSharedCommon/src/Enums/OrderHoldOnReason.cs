@@ -1,0 +1,31 @@
+using System;
+using System.ComponentModel;
+
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Flags, so reasons combine. For example, PastDue | OverCreditLimit is 1 + 4 = 5.
+    /// </summary>
+    [Flags]
+    public enum OrderHoldOnReason
+    {
+        None =0,
+
+        [Description("Past Due")]
+        PastDue = 1,
+
+        [Description("Manual Hold")]
+        ManualHold = 2,
+
+        [Description("Over Credit limit")]
+        OverCreditLimit = 4,
+
+        /// <summary>
+        /// CreditApproved is a bit alongside the hold reasons, so it can be set together with them
+        /// in one value.
+        /// </summary>
+        [Description("Credit Approved")]
+        CreditApproved = 8,
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums;
+
+public enum OrderItemGroupMode
+{
+    /// <summary>
+    /// None is 0, labelled "Not grouped item".
+    /// </summary>
+    [Description("Not grouped item")]
+    None = 0,
+
+    [Description("Item Group")]
+    ItemGroup = 1,
+
+    [Description("Assembly Item")]
+    AssemblyItem = 2,
+
+    [Description("Virtual Group")]
+    VirtualGroup = 3
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.PurchaseOrder;
+
+/// <summary>
+/// None is 0 with empty display text, meaning no link method chosen.
+/// </summary>
+public enum LinkPORequestToPOMethod
+{
+    [Description("")]
+    None = 0,
+    [Description("Increase Qty for same item on PO")]
+    IncreaseQty = 1,
+    [Description("Reserve unallocated qty from PO")]
+    ReserveUnallocatedQty = 2
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.PurchaseOrder;
+
+/// <summary>
+/// Request -2 and All -1 are negative so filter-only buckets stay outside stored values; 5 is
+/// unused.
+/// </summary>
+public enum PurchaseOrderBucket
+{
+    [Description("Request")]
+    Request = -2,
+    [Description("All")]
+    All = -1,
+    [Description("Draft")]
+    Draft = 0,
+    [Description("In Process")]
+    InProcess = 1,
+    [Description("Requires Attention")]
+    RequiresAttention = 2,
+    [Description("Received")]
+    Received = 3,
+    [Description("Dropship")]
+    Dropship = 4,
+    [Description("Closed")]
+    Closed = 6,
+    /// <summary>
+    /// Displayed as Acknowledgement Pending though named PendingVendorConfirmation.
+    /// </summary>
+    [Description("Acknowledgement Pending")]
+    PendingVendorConfirmation = 7,
+    [Description("Attention")]
+    Attention = 8,
+}

@@ -1,0 +1,15 @@
+namespace OMS.Shared.Common.Enums.PurchaseOrder
+{
+    /// <summary>
+    /// No values are set, so each tab's number is its position. Inserting or reordering a tab
+    /// changes the numbers of the tabs after it.
+    /// </summary>
+    public enum PurchaseOrderListTab
+    {
+        PurchaseOrderRequests,
+        Drafts,
+        Open,
+        DropShip,
+        Closed,
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Values are implicit from zero starting at Check, unlike PaymentType, so the two numbering
+    /// schemes do not line up.
+    /// </summary>
+    public enum RefundType
+    {
+        [Description("Check")]
+        Check,
+        [Description("American Express")]
+        AmericanExpress,
+        [Description("Discover")]
+        Discover,
+        [Description("MasterCard")]
+        MasterCard,
+        [Description("Visa")]
+        Visa,
+        [Description("Cash")]
+        Cash,
+        [Description("Credit Card Charge")]
+        CreditCardCharge,
+        [Description("Credit Card Credit")]
+        CreditCardCredit,
+        [Description("Diners")]
+        Diners,
+        [Description("Jcb")]
+        Jcb
+    }
+}

@@ -1,0 +1,28 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder
+{
+    /// <summary>
+    /// No values are set, so None is 0 and the rest count up in order. Only OutOfStock is shown in
+    /// the alert colour.
+    /// </summary>
+    public enum NotReserveAllocationSubType
+    {
+
+        [Description("")]
+        [Attributes.StatusColor("#757575")]
+        None,
+        [Description("Not Reserved")]
+        [Attributes.StatusColor("#757575")]
+        NotReserve,
+        [Description("Backorder")]
+        [Attributes.StatusColor("#757575")]
+        BackOrder,
+        [Description("Out of Stock")]
+        [Attributes.StatusColor("#F44336")]
+        OutOfStock,
+        [Description("Check Stock")]
+        [Attributes.StatusColor("#757575")]
+        CheckStock
+    }
+}

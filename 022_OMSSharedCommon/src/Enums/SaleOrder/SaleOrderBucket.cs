@@ -1,0 +1,30 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder
+{
+    /// <summary>
+    /// All is -1 as a filter. NotStarted is labelled "Quote" and Estimates is 7, labelled
+    /// "Estimate". Member names and screen labels differ here.
+    /// </summary>
+    public enum SaleOrderBucket
+    {
+        [Description("All")]
+        All = -1,
+        [Description("Quote")]
+        NotStarted = 0,
+        [Description("Pending PO")]
+        PendingPO = 1,
+        [Description("In Process")]
+        InProcess = 2,
+        [Description("Ready To Ship")]
+        ReadyToShip = 3,
+        [Description("Partial Shipped")]
+        PartialShipped = 4,
+        [Description("Shipped")]
+        Shipped = 5,
+        [Description("Closed")]
+        Closed = 6,
+        [Description("Estimate")]
+        Estimates = 7
+    }
+}

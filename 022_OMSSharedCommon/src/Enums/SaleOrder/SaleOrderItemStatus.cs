@@ -1,0 +1,213 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder;
+
+/// <summary>
+/// Status of one sale order line. Each member carries display text, a hex status colour and a UI
+/// sort position. Numeric values are not contiguous: 14 has no member, and 1000 and 1001 sit apart
+/// from the rest.
+/// </summary>
+public enum SaleOrderItemStatus
+{
+    [Description("")]
+    [StatusColor("#757575")]
+    [Order(0)]
+    None = 0,
+    
+    [Description("Pending Quote Request")]
+    [StatusColor("#F57C00")]
+    [Order(1)]
+    PendingQuoteRequest = 1,
+    
+    [Description("Quote Approved")]
+    [StatusColor("#4CAF50")]
+    [Order(2)]
+    QuoteApproved = 2,
+    
+    [Description("Quote Rejected")]
+    [StatusColor("#F44336")]
+    [Order(3)]
+    QuoteRejected = 3,
+    
+    /// <summary>
+    /// Order sorts independently of the numeric value. PendingPO is 4 but sorts 13th, after the
+    /// customer approval states (10 to 12).
+    /// </summary>
+    [Description("Pending PO")]
+    [StatusColor("#F57C00")] 
+    [Order(13)]
+    PendingPO = 4,
+    
+    [Description("Pending Workorder")]
+    [StatusColor("#F57C00")]
+    [Order(14)]
+    PendingWorkorder = 5,
+    
+    [Description("PO in process")]
+    [StatusColor("#9C27B0")]
+    [Order(15)]
+    POInProcess = 6,
+    
+    [Description("Workorder In Process")]
+    [StatusColor("#9C27B0")]
+    [Order(16)]
+    WorkorderInProcess = 7,
+
+    /// <summary>
+    /// Attribute order on a member does not matter; only the values do.
+    /// </summary>
+    [StatusColor("#F57C00")]
+    [Description("Partial Shipped")]
+    [Order(22)]
+    PartialShipped = 8,
+    
+    [Description("Requires Attention")]
+    [StatusColor("#2196F3")]
+    [Order(17)]
+    RequiresAttention = 9,
+    
+    [Description("Ready to Ship")]
+    [StatusColor("#2196F3")]
+    [Order(19)]
+    ReadyToShip = 10,
+    
+    [Description("Shipping Scheduled")]
+    [StatusColor("#2196F3")]
+    [Order(20)]
+    ShippingScheduled = 11,
+    
+    [Description("Shipped")]
+    [StatusColor("#4CAF50")]
+    [Order(23)]
+    Shipped = 12,
+    
+    [Description("Void")]
+    [StatusColor("#F44336")]
+    [Order(24)]
+    Void = 13,
+    
+    /// <summary>
+    /// Value 15 follows Void (13); an enum value does not define where the member sorts.
+    /// </summary>
+    [Description("Modification Pending")]
+    [StatusColor("#F44336")]
+    [Order(18)]
+    ModificationPending = 15,
+    
+    [Description("To be Quoted")]
+    [StatusColor("#757575")]
+    [Order(5)]
+    ToBeQuoted = 16,
+    
+    [Description("Pending Customer")]
+    [StatusColor("#2196F3")]
+    [Order(10)]
+    PendingCustomer = 17,
+    
+    [Description("Customer Rejected")]
+    [StatusColor("#F44336")]
+    [Order(11)]
+    CustomerRejected = 18,
+    
+    [Description("Customer Approved")]
+    [StatusColor("#4CAF50")]
+    [Order(12)]
+    CustomerApproved = 19,
+    
+    /// <summary>
+    /// Cshipped, Dshipped, ItemReturn, Canceled and TransferOrderInProcess all sort at position 23,
+    /// beside Shipped. How ties are ordered is left to the caller's sort.
+    /// </summary>
+    [Description("Cshipped")]
+    [StatusColor("#4CAF50")]
+    [Order(23)]
+    Cshipped = 1000,
+     
+    [Description("Dshipped")]
+    [StatusColor("#4CAF50")]
+    [Order(23)]
+    Dshipped = 1001,
+    
+    [Description("Pending Production")]
+    [StatusColor("#F57C00")]
+    [Order(6)]
+    PendingProduction = 20,
+
+    [Description("Production Scheduled")]
+    [StatusColor("#9C27B0")]
+    [Order(7)]
+    ProductionScheduled = 21,
+    
+    [Description("In Production")]
+    [StatusColor("#9C27B0")]
+    [Order(8)]
+    InProduction = 22,
+    
+    [Description("Assembled")]
+    [StatusColor("#4CAF50")]
+    [Order(9)]
+    Assembled = 23,
+    
+    /// <summary>
+    /// Displayed as "Completed", so the label does not match the member name.
+    /// </summary>
+    [Description("Completed")]
+    [StatusColor("#4CAF50")]
+    [Order(21)]
+    ExpenseCompleted = 24,
+    
+    [Description("Pending TO")]
+    [StatusColor("#F57C00")]
+    [Order(22)]
+    PendingTransferOrder = 25,
+    
+    [Description("TO In process")]
+    [StatusColor("#9C27B0")]
+    [Order(23)]
+    TransferOrderInProcess = 26,
+    
+    [Description("Item Return")]
+    [StatusColor("#F44336")]
+    [Order(23)]
+    ItemReturn = 27,
+
+    [Description("Canceled")]
+    [StatusColor("#F44336")]
+    [Order(23)]
+    Canceled = 28,
+
+    [Description("In Process")]
+    [StatusColor("#2196F3")]
+    [Order(13)]
+    InProcess = 29,
+
+    [Description("Not Reserved")]
+    [StatusColor("#757575")]
+    [Order(4)]
+    NotReserved = 30,
+
+    /// <summary>
+    /// NotProcessed and BackOrder share the text "Backorder", so display text cannot be mapped back
+    /// to one member.
+    /// </summary>
+    [Description("Backorder")]
+    [StatusColor("#757575")]
+    [Order(4)]
+    NotProcessed = 31,
+
+    [Description("Backorder")]
+    [StatusColor("#757575")]
+    [Order(4)]
+    BackOrder = 32,
+
+    [Description("Out of Stock")]
+    [StatusColor("#F44336")]
+    [Order(4)]
+    OutOfStock = 33,
+
+    [Description("Check Stock")]
+    [StatusColor("#757575")]
+    [Order(4)]
+    CheckStock = 34,
+}

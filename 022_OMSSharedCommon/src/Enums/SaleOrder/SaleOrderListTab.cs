@@ -1,0 +1,13 @@
+namespace OMS.Shared.Common.Enums.SaleOrder;
+
+/// <summary>
+/// Tabs of the sale order list screen.
+/// </summary>
+public enum SaleOrderListTab
+{
+    Estimates = 0,
+    DraftOrders = 1,
+    Open = 2,
+    Closed = 3,
+    Request = 4,
+}

@@ -1,0 +1,42 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder;
+
+/// <summary>
+/// Quoting progress of an order.
+/// </summary>
+public enum SaleOrderQuotingStatus
+{
+    [Description("None")]
+    [StatusColor("#757575")]
+    None = 0,
+    
+    [Description("Pending Vendor Quote")]
+    [StatusColor("#F57C00")]
+    PendingVendorQuote = 1,
+    
+    /// <summary>
+    /// ApprovedByManager and ApprovedByCustomer show identical text and colour, so only the value
+    /// tells them apart.
+    /// </summary>
+    [Description("Quote Request was Approved")]
+    [StatusColor("#4CAF50")]
+    ApprovedByManager = 2,
+    
+    [Description("Quote Request was Approved")]
+    [StatusColor("#4CAF50")]
+    ApprovedByCustomer = 3,
+    
+    [Description("Rejected")]
+    [StatusColor("#F44336")]
+    QuoteRejected = 4,
+    
+    [Description("To Be Quoted")]
+    [StatusColor("#757575")]
+    ToBeQuoted = 5,
+
+    [Description("Vendor Quotes Received")]
+    [StatusColor("#2196F3")]
+    VendorQuotesReceived = 6,
+}

@@ -1,0 +1,80 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder;
+
+/// <summary>
+/// Order header status.
+/// </summary>
+public enum SaleOrderStatus
+{
+    /// <summary>
+    /// -1 is a filter value meaning every status. It has no colour, so it is not meant to be
+    /// rendered as a status chip.
+    /// </summary>
+    [Description("All")]
+    All = -1,
+    [Description("Draft")]
+    [StatusColor("#757575")]
+    Draft = 0,
+    [Description("Pending PO")]
+    [StatusColor("#F57C00")]
+    PendingPO = 1,
+    [Description("In Process")]
+    [StatusColor("#2196F3")]
+    InProcess = 2,
+    [Description("Ready To Ship")]
+    [StatusColor("#2196F3")]
+    ReadyToShip = 3,
+    [Description("Partial Shipped")]
+    [StatusColor("#F57C00")]
+    PartialShipped = 4,
+    [Description("Shipped")]
+    [StatusColor("#4CAF50")]
+    Shipped = 5,
+    [Description("Closed")]
+    [StatusColor("#4CAF50")]
+    Closed = 6,
+    [Description("Void")]
+    [StatusColor("#F44336")]
+    Void = 7,
+    [Description("Open Quotes")]
+    [StatusColor("#757575")]
+    OpenQuotes = 8,
+    [Description("Credit Hold")]
+    [StatusColor("#757575")]
+    CreditHold = 9,
+    [Description("Ready to Process")]
+    [StatusColor("#757575")]
+    ReadyToProcess = 10,
+    /// <summary>
+    /// The member name differs from its text "Pending Approval".
+    /// </summary>
+    [Description("Pending Approval")]
+    [StatusColor("#757575")]
+    AcknowledgementPending = 11,
+    [Description("Customer Approved")]
+    [StatusColor("#757575")]
+    CustomerApproved = 12,
+    /// <summary>
+    /// Shown as "Processed". The member name indicates it applies to estimates.
+    /// </summary>
+    [Description("Processed")]
+    [StatusColor("#2196F3")]
+    ProcessedEstimate = 13,
+    [Description("Request")]
+    [StatusColor("#757575")]
+    Request = 14,
+    [Description("Completed")]
+    [StatusColor("#4CAF50")]
+    Completed = 15,
+    [Description("Picked up")]
+    [StatusColor("#4CAF50")]
+    PickedUp = 16,
+    [Description("Canceled")]
+    [StatusColor("#F44336")]
+    Canceled = 17,
+    [Description("Rejected")]
+    [StatusColor("#F44336")]
+    Rejected = 18,
+}

@@ -1,0 +1,26 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.SaleOrder;
+
+/// <summary>
+/// Kind of sales document. Name and Description carry the same text.
+/// </summary>
+public enum SaleOrderType
+{
+    [Name("Sales Order")]
+    [Description("Sales Order")]
+    SaleOrder = 0,
+    
+    [Name("Estimate")]
+    [Description("Estimate")]
+    Estimate = 1,
+    
+    [Name("POS")]
+    [Description("POS")]
+    PointOfSale = 2,
+    
+    [Name("Change Order")]
+    [Description("Change Order")]
+    ChangeOrder = 3
+}

@@ -1,0 +1,14 @@
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// SalesRep is zero, so the default row type is a sales rep row.
+    /// </summary>
+    public enum SalesByCustomerSummaryRowType
+    {
+        SalesRep,
+        Customer,
+        Channel,
+        GroupedChannel,
+        Wholesale
+    }
+}

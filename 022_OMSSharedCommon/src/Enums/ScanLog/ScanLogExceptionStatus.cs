@@ -1,0 +1,30 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ScanLog;
+
+/// <summary>
+/// Lifecycle of a scan log exception, from New to Resolved or Stuck.
+/// </summary>
+public enum ScanLogExceptionStatus
+{
+    [Name("")]
+    [StatusColor("#757575")]
+    [Description("")]
+    None = 0,
+    
+    [Name("New")]
+    [StatusColor("#2196F3")]
+    [Description("New")]
+    New = 1,
+    
+    [Name("Resolved")]
+    [StatusColor("#4CAF50")]
+    [Description("Resolved")]
+    Resolved = 2,
+    
+    [Name("Stuck")]
+    [StatusColor("#F44336")]
+    [Description("Stuck")]
+    Stuck = 3,
+}

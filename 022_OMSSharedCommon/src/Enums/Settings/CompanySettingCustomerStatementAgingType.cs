@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Settings;
+
+/// <summary>
+/// Date used to age customer statement balances. InvoiceAndDueDate shows both.
+/// </summary>
+public enum CompanySettingCustomerStatementAgingType
+{
+    [Description("Due Date")]
+    DueDate = 0,
+
+    [Description("Invoice Date")]
+    InvoiceDate = 1,
+
+    [Description("Split: Invoice & Due Date")]
+    InvoiceAndDueDate = 2,
+
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Settings;
+
+/// <summary>
+/// How item lines are labelled. Value 3 shows both SKU and name.
+/// </summary>
+public enum ItemNameDisplayMode
+{
+    [Description("Show Item Name")]
+    ShowItemName = 0,
+
+    [Description("Show SKU")]
+    ShowSku = 1,
+
+    [Description("Not Show SKU or Item Name")]
+    NotShowSkuOrItemName = 2,
+
+    [Description("Show Sku and Item Name")]
+    ShowSkuAndItemName = 3,
+}

@@ -1,0 +1,30 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ShipOrders;
+
+/// <summary>
+/// Ship order list buckets. -1 is the filter for every bucket and is not a real state.
+/// </summary>
+public enum ShipOrderBucket
+{
+    [Description("All")]
+    All = -1,
+    
+    [Description("Draft")]
+    Draft = 0,
+    
+    [Description("Not Ready to Ship")]
+    NotReadyToShip = 1,
+    
+    [Description("Ready to Ship")]
+    ReadyToShip = 2,
+    
+    [Description("Scheduled to Ship")]
+    ScheduledToShip = 3,
+    
+    [Description("Shipped")]
+    Shipped = 4,
+
+    [Description("Closed")]
+    Closed = 5,
+}

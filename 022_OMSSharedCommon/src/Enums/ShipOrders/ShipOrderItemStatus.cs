@@ -1,0 +1,38 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ShipOrders
+{
+    /// <summary>
+    /// Readiness of a ship order line.
+    /// </summary>
+    public enum ShipOrderItemStatus
+    {
+        [Description("Not Ready to Ship")]
+        [StatusColor("#F57C00")]
+        NotReadyToShip = 0,
+
+        /// <summary>
+        /// RequiresAttention is displayed as "Ready 75%", so the label does not follow the name.
+        /// </summary>
+        [Description("Ready 75%")]
+        [StatusColor("#F57C00")]
+        RequiresAttention = 1,
+        
+        [Description("Ready to Ship")]
+        [StatusColor("#2196F3")]
+        ReadyToShip = 2,
+        
+        [Description("Pending Workorder")]
+        [StatusColor("#F57C00")]
+        PendingWorkorder = 3,
+        
+        [Description("Shipped")]
+        [StatusColor("#4CAF50")]
+        Shipped = 4,
+
+        [Description("Void")]
+        [StatusColor("#F44336")]
+        Void = 5
+    }
+}

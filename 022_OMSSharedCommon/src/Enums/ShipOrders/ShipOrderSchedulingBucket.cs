@@ -1,0 +1,44 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.ShipOrders;
+
+/// <summary>
+/// Scheduling view buckets. All (-1) is a filter and has no colour.
+/// </summary>
+public enum ShipOrderSchedulingBucket
+{
+    [Description("All")]
+    All = -1,
+
+    [Description("Un Scheduled")]
+    [StatusColor("#757575")]
+    UnScheduled = 0,
+
+    /// <summary>
+    /// Scheduled uses #EF9721, an orange different from the #F57C00 used by other states.
+    /// </summary>
+    [Description("Scheduled")]
+    [StatusColor("#EF9721")]
+    Scheduled = 1,
+
+    [Description("Shipped")]
+    [StatusColor("#4CAF50")]
+    Shipped = 2,
+
+    [Description("Closed")]
+    [StatusColor("#757575")]
+    Closed = 3,
+
+    [Description("Attention")]
+    [StatusColor("#F44336")]
+    Attention = 4,
+
+    [Description("In Transit")]
+    [StatusColor("#2196F3")]
+    InTransit = 5,
+
+    [Description("Hold Order")]
+    [StatusColor("#9C27B0")]
+    HoldOrder = 6,
+}

@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using OMS.Shared.Common.Attributes;
+
+namespace OMS.Shared.Common.Enums.ShipOrders;
+
+/// <summary>
+/// Numeric values are explicit, so they can be stored and compared as stable integers. Adding a
+/// status means giving it a new number rather than reordering.
+/// </summary>
+public enum ShipOrderStatus
+{
+    [Description("Not Ready to Ship")]
+    [StatusColor("#F57C00")]
+    NotReadyToShip = 0,
+
+    [StatusColor("#9C27B0")]
+    [Description("Pending Workorder")]
+    PendingWorkOrder = 1,
+
+    [Description("Ready to Ship")]
+    [StatusColor("#2196F3")]
+    ReadyToShip = 2,
+
+    [Description("Shipped")]
+    [StatusColor("#4CAF50")]
+    Shipped = 3,
+
+    [Description("Void")]
+    [StatusColor("#F44336")]
+    Void = 4,
+
+    /// <summary>
+    /// Shares its color with NotReadyToShip, so the two can only be told apart by the description
+    /// text.
+    /// </summary>
+    [Description("Partially Ready to Ship")]
+    [StatusColor("#F57C00")]
+    PartiallyReadyToShip = 5,
+
+    [Description("In Transit")]
+    [StatusColor("#2196F3")]
+    InTransit = 6,
+
+    [Description("Completed")]
+    [StatusColor("#4CAF50")]
+    Completed = 7,
+
+    [Description("Picked up")]
+    [StatusColor("#4CAF50")]
+    PickedUp = 8
+}

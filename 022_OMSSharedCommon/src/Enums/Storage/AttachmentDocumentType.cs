@@ -1,0 +1,37 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.Storage;
+
+/// <summary>
+/// None has an empty description, so anything that lists descriptions should skip it or expect
+/// blank text.
+/// </summary>
+public enum AttachmentDocumentType
+{
+    [Description("")]
+    None = 0,
+
+    [Description("Order Attachment")]
+    OrderAttachment = 1,
+
+    [Description("Delivery Attachment")]
+    DeliveryAttachment = 2,
+
+    [Description("Signature")]
+    Signature = 3,
+
+    [Description("Ltl Label")]
+    LtlLabel = 4,
+
+    [Description("External Packing Slip")]
+    ExternalPackingSlip = 5,
+
+    [Description("BOL")]
+    Bol = 6,
+
+    [Description("Important Document")]
+    ImportantDocument = 7,
+
+    [Description("Spec Sheet")]
+    SpecSheet = 8
+}

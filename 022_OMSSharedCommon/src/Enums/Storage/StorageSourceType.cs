@@ -1,0 +1,47 @@
+namespace OMS.Shared.Common.Enums.Storage;
+
+/// <summary>
+/// The values are explicit integers and are not fully grouped by meaning, so new sources must be
+/// added at the end and existing numbers never reused.
+/// </summary>
+public enum StorageSourceType
+{
+    None = 0,
+    Company = 1,
+    SaleOrder = 2,
+    PurchaseOrder = 3,
+    QuoteRequest = 4,
+    VendorQuote = 5,
+    Logo = 6,
+    ItemReceipt = 7,
+    Bill = 8,
+    ShipOrder = 9,
+    Invoice = 10,
+    CustomerCredit = 11,
+    AssemblyOrder = 12,
+    Brand = 13,
+    Item = 14,
+    Customer = 15,
+    Vendor = 16,
+    Folder = 17,
+    VendorCredit = 18,
+    ShipmentLoadTracking = 19,
+    CustomerLogo = 20,
+    VendorLogo = 21,
+    TransferOrder = 22,
+    Payment = 23,
+    BillPayment = 24,
+    PickOrder = 25,
+    ApplicationLogError = 26,
+    ItemClass = 27,
+    Category = 28,
+    Department = 29,
+    Workorder = 30,
+    Project = 31,
+    UserSignature = 32,
+    CompanyQrCode = 33,
+    ArchiveItem = 34,
+    ReportFile = 35,
+    UserTask = 36,
+    Lead = 37
+}

@@ -1,0 +1,25 @@
+using System;
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Flags, so a user can hold several roles at once; for example Picker and Driver together is
+    /// 5.
+    /// </summary>
+    [Flags]
+    public enum UserCompanyRole
+    {
+        /// <summary>
+        /// None is zero, meaning no roles, and must not be used as a bit to test.
+        /// </summary>
+        [Description("")]
+        None = 0,
+        [Description("Picker")]
+        Picker = 1 << 0,
+        [Description("Checker")]
+        Checker = 1 << 1,
+        [Description("Driver")]
+        Driver = 1 << 2
+    }
+}

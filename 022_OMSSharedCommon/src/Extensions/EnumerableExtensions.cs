@@ -1,0 +1,156 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace OMS.Shared.Common.Extensions
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Extracts hasValue ones with values and skipping null ones
+        /// </summary>
+        public static IEnumerable<TValue> NotEmpty<TModel, TValue>(this IEnumerable<TModel> collection, Func<TModel, TValue?> predicate) where TValue : struct
+        {
+            // Because this is an iterator, the null check only runs when enumeration starts, not
+            // at the call.
+            if (collection == null)
+            {
+                throw new ArgumentNullException(nameof(collection));
+            }
+            foreach (var item in collection)
+            {
+                var value = predicate(item);
+                if (value.HasValue)
+                    yield return value.Value;
+            }
+        }
+
+        /// <summary>
+        /// Extracts hasValue ones with values and skipping null ones
+        /// </summary>
+        public static List<TValue> NotEmptyList<TModel, TValue>(this IEnumerable<TModel> collection, Func<TModel, TValue?> predicate) where TValue : struct
+        {
+            // A null collection gives null here instead of an exception.
+            return collection?.NotEmpty(predicate).ToList();
+        }
+
+        /// <summary>
+        /// Extracts hasValue ones with values and skipping null ones
+        /// </summary>
+        public static List<TValue> NotEmptyUniqueList<TModel, TValue>(this IEnumerable<TModel> collection, Func<TModel, TValue?> predicate) where TValue : struct
+        {
+            return collection?.NotEmpty(predicate).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Extracts hasValue ones with values and skipping null ones
+        /// </summary>
+        public static TValue[] NotEmptyUniqueArray<TModel, TValue>(this IEnumerable<TModel> collection, Func<TModel, TValue?> predicate) where TValue : struct
+        {
+            return collection?.NotEmpty(predicate).Distinct().ToArray();
+        }
+
+
+        /// <summary>
+        /// Compare 2 collection with each other
+        /// and proof that elements are the same
+        /// </summary>
+        public static bool ContentEqual<T>(this IEnumerable<T> sourceCollection, IEnumerable<T> targetCollection)
+        {
+            // Count() runs over both sequences before the loop, so each one is enumerated more
+            // than once.
+            if (sourceCollection == null || targetCollection == null || sourceCollection.Count() != targetCollection.Count())
+                return false;
+
+            foreach (var source in sourceCollection)
+            {
+                // Only checks that every source item exists in the target, not how often: [1,1,2]
+                // and [1,2,2] compare equal.
+                if (!targetCollection.Any(x => EqualityComparer<T>.Default.Equals(x, source)))
+                    return false;
+            }
+
+            return true;
+        }
+
+
+        /// <summary>
+        /// Performs left semi join - get entities from the first collection that have matches in the second one.
+        /// Each entity of the first collection is returned at most once.
+        /// </summary>
+        /// <typeparam name="TSource">Left (first) collection entities type</typeparam>
+        /// <typeparam name="TTarget">Right (second) collection entities type</typeparam>
+        /// <param name="sourceCollection">Left (first) collection entities</param>
+        /// <param name="targetCollection">Right (second) collection entities</param>
+        /// <param name="equalPredicate">Predicate to compare entities between collections</param>
+        /// <returns>left found entities</returns>
+        public static IEnumerable<TSource> WhereInBy<TSource, TTarget>(
+            this IEnumerable<TSource> sourceCollection,
+            IEnumerable<TTarget> targetCollection,
+            Func<TSource, TTarget, bool> equalPredicate
+        )
+        {
+            foreach (var source in sourceCollection)
+            {
+                // The target is enumerated again for each source item, so it should be a
+                // collection that can be read many times.
+                foreach (var target in targetCollection)
+                {
+                    if (equalPredicate(source, target))
+                    {
+                        yield return source;
+                        break;
+                    }
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Performs left anti-semi join - skips all values from the first collection that matches with the second one.
+        /// </summary>
+        /// <typeparam name="TSource">Left (first) collection entities type</typeparam>
+        /// <typeparam name="TTarget">Right (second) collection entities type</typeparam>
+        /// <param name="sourceCollection">Left (first) collection entities</param>
+        /// <param name="targetCollection">Right (second) collection entities</param>
+        /// <param name="equalPredicate">Predicate to compare entities between collections</param>
+        /// <returns>left unique only entities from source collection</returns>
+        public static IEnumerable<TSource> WhereNotInBy<TSource, TTarget>(
+            this IEnumerable<TSource> sourceCollection,
+            IEnumerable<TTarget> targetCollection,
+            Func<TSource, TTarget, bool> equalPredicate
+        )
+        {
+            foreach (var source in sourceCollection)
+            {
+                var notFound = false;
+                foreach (var target in targetCollection)
+                {
+                    if (equalPredicate(source, target))
+                    {
+                        // Despite the name, this flag is true when a match was found; the source
+                        // item is returned only when it stays false.
+                        notFound = true;
+                        break;
+                    }
+                }
+
+                if (!notFound)
+                    yield return source;
+            }
+        }
+
+        public static TSource FirstOrDefaultEx<TSource>(
+            this IEnumerable<TSource> source,
+            Func<TSource, bool> predicate
+        )
+        {
+            var allResults = source.ToList();
+            var filteredResults = allResults.Where(predicate).ToList();
+
+            // When nothing matches, the first element of the whole sequence is returned instead of
+            // default, so the result can fail the predicate.
+            return filteredResults.Any() ? filteredResults.First() : allResults.FirstOrDefault();
+        }
+    }
+}

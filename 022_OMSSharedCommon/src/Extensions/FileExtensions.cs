@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using OMS.Shared.Common.Models;
+
+namespace OMS.Shared.Common.Extensions
+{
+    public static class FileExtensions
+    {
+        /// <summary>
+        /// File extensions recognized as images.
+        /// </summary>
+        public static IList<string> SupportedImageExtensions = new List<string>
+        {
+            ".JPG", ".JPEG", ".JPE", ".BMP", ".GIF", ".PNG"
+        };
+
+        public static IList<IFileInfo> FilterImages(this IList<IFileInfo> filesInfo)
+        {
+            var result = new List<IFileInfo>();
+            foreach (var fileInfo in filesInfo)
+            {
+                if (fileInfo.IsImageFile())
+                    result.Add(fileInfo);
+            }
+            return result;
+        }
+
+        public static bool IsImageFile(this IFileInfo filesInfo)
+        {
+            if (filesInfo == null)
+                return false;
+
+            var ext = Path.GetExtension(filesInfo.OriginalFileName);
+            // Compared case-insensitively; a name without an extension gives an empty string and
+            // never matches.
+            return SupportedImageExtensions.Any(x => x.Equals(ext, StringComparison.InvariantCultureIgnoreCase));
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Modules;
+
+/// <summary>
+/// Description texts are display labels and need not match member names.
+/// </summary>
+public enum ModuleType
+{
+    [Description("None")]
+    None,
+    [Description("Acknowledgement")]
+    Acknowledgement,
+    [Description("Quoting")]
+    Quoting,
+    [Description("VendorPricing")]
+    VendorPricing,
+    [Description("CashRegister")]
+    CashRegister,
+    [Description("ItemsConfigurator")]
+    ItemsConfigurator,
+    [Description("MultiLocation")]
+    MultiLocation,
+    [Description("ECommerceBasic")]
+    ECommerceBasic,
+    [Description("MultiCurrency")]
+    MultiCurrency,
+    [Description("ContainerLoadTracking")]
+    ContainerLoadTracking,
+    [Description("BrandCrm")]
+    BrandCrm,
+    [Description("LandedCost")]
+    LandedCost,
+    [Description("Markers")]
+    Markers,
+    [Description("ECommerce Shipping Schedule")]
+    ECommerceShippingSchedule,
+    [Description("EvveToReports")]
+    EvveToReports,
+    [Description("InventoryOverviewCrm")]
+    InventoryOverviewCrm,
+    [Description("FileStorage")]
+    FileStorage,
+    [Description("PrivoTraMessaging")]
+    PrivoTraMessaging,
+    /// <summary>
+    /// The description text differs from the member name; code that matches on descriptions must
+    /// use the text shown.
+    /// </summary>
+    [Description("TreePl")]
+    ThreePl,
+    [Description("Dashboard")]
+    Dashboard,
+    [Description("Negative Inventory")]
+    NegativeInventory,
+    [Description("Advance Billing")]
+    AdvanceBilling,
+    [Description("Payment Term Settings On Customer Flow")]
+    PaymentTermSettingsOnCustomerFlow,
+    [Description("Workspaces")]
+    Workspaces,
+    [Description("AiForecasting")]
+    AiForecasting,
+    [Description("AiSalesSuggest")]
+    AiSalesSuggest,
+    [Description("AiMovementsSuggest")]
+    AiMovementsSuggest,
+    [Description("AiDeliveryScorer")]
+    AiDeliveryScorer,
+    [Description("Landed cost on WorkOrders")]
+    LandedCostOnWorkOrders
+}

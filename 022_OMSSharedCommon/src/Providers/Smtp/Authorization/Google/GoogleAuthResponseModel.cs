@@ -1,0 +1,23 @@
+using System;
+
+namespace OMS.Shared.Common.Providers.Smtp.Authorization.Google
+{
+    public class GoogleAuthResponseModel
+    {
+        public string AccessToken { get; set; }
+
+        public long? ExpiresInSeconds { get; set; }
+
+        public string IdToken { get; set; }
+
+        public DateTime IssuedUtc { get; set; }
+
+        public string RefreshToken { get; set; }
+
+        public string Scope { get; set; }
+
+        public string TokenType { get; set; }
+
+        public string Error { get; set; }
+    }
+}

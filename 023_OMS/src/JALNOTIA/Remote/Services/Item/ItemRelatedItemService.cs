@@ -1,0 +1,50 @@
+using JALNOTIA.Core.Base;
+using JALNOTIA.Domain.Models.RelatedItem;
+using JALNOTIA.Models.Shared.Base;
+using JALNOTIA.Models.Shared.Item.ItemRelatedItem;
+using JALNOTIA.Remote.Mappers;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace JALNOTIA.Remote.Services.Item
+{
+    public class ItemRelatedItemService
+    {
+
+        private readonly HttpApiClient _httpClient;
+        /// <summary>
+        /// Converts client RelatedItemModel entries into the contract type the Save endpoint
+        /// expects.
+        /// </summary>
+        private readonly ItemRelatedItemMapper _itemRelatedItemMapper;
+
+
+        public ItemRelatedItemService(HttpApiClient httpClient, ItemRelatedItemMapper itemRelatedItemMapper)
+        {
+            _httpClient = httpClient;
+            _itemRelatedItemMapper = itemRelatedItemMapper;
+
+            _httpClient.SetRootSegments("item", "ItemRelatedItem");
+        }
+
+
+        /// <summary>
+        /// Each entry is mapped before sending, so the server receives ItemRelatedItemContract
+        /// objects; an empty list is still posted.
+        /// </summary>
+        public async Task<bool> Save(IList<RelatedItemModel> list) =>
+            await _httpClient.Post<IList<ItemRelatedItemContract>, bool>("Save", list.Select(_itemRelatedItemMapper.Map).ToList());
+
+		public async Task<IList<ItemRelatedItemDto>> GetRelatedItemsByItemIds(IList<long> itemIds)
+		{
+            // Ids are posted in the body, so a long item list does not lengthen the query string.
+            var data = await _httpClient.PostList<IdsModel, ItemRelatedItemDto>("GetRelatedItemsByItemIds", new IdsModel
+			{
+				Ids = itemIds
+			});
+
+            return data.List.ToList();
+		}
+	}
+}

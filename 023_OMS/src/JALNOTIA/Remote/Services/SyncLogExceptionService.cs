@@ -1,0 +1,30 @@
+using JALNOTIA.Core.Base;
+using JALNOTIA.Models.Shared;
+using JALNOTIA.Models.Shared.Filter;
+using JALNOTIA.Remote.Services.Interfaces;
+
+namespace JALNOTIA.Remote.Services;
+/// <summary>
+/// Search client for sync exceptions; the action names follow the method names via nameof.
+/// </summary>
+public class SyncLogExceptionService : ISearchService<SyncLogExceptionDto, SyncLogExceptionFilter>
+{
+    private readonly HttpApiClient _httpClient;
+
+    public SyncLogExceptionService(HttpApiClient httpClient)
+    {
+        _httpClient = httpClient;
+        // Sets the route root on the injected client, so this client instance must belong to this
+        // service alone.
+        _httpClient.SetRootSegments(nameof(SyncLogException));
+    }
+
+    public async Task<IList<SyncLogExceptionDto>> Search(SyncLogExceptionFilter filter) =>
+        (await _httpClient.PostList<SyncLogExceptionFilter, SyncLogExceptionDto>(nameof(Search), filter)).List.ToList();
+    /// <summary>
+    /// Sends the whole list in one post; the server reply is returned as the boolean result.
+    /// </summary>
+    public async Task<bool> BulkUpdate(IList<SyncLogExceptionDto> dtos) =>
+            await _httpClient.Post<IList<SyncLogExceptionDto>, bool>(nameof(BulkUpdate), dtos);
+
+}

@@ -1,0 +1,22 @@
+using JALNOTIA.Core.Base;
+
+
+namespace JALNOTIA.Remote.Services;
+
+public class TestStatusService
+{
+    private readonly HttpApiClient _httpClient;
+
+    public TestStatusService(HttpApiClient httpClient)
+    {
+        _httpClient = httpClient;
+        _httpClient.SetRootSegments(nameof(TestStatus));
+    }
+
+    /// <summary>
+    /// Returns the raw response stream; the caller owns it and must dispose it.
+    /// </summary>
+    public async Task<Stream> BuildTestDeployExcelReport() => 
+        await _httpClient.GetStream(nameof(BuildTestDeployExcelReport));
+
+}

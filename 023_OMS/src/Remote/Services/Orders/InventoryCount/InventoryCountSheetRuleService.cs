@@ -1,0 +1,42 @@
+using OMS.Core.Base;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.InventoryCount.SheetRules;
+
+namespace OMS.Remote.Services.Orders.InventoryCount
+{
+	/// <summary>
+	/// Client for sheet rule CRUD. Rules are keyed by Guid, while count orders use long ids.
+	/// </summary>
+	public class InventoryCountSheetRuleService
+	{
+		private readonly HttpApiClient _httpClient;
+
+		public InventoryCountSheetRuleService(HttpApiClient httpClient)
+		{
+			_httpClient = httpClient;
+			_httpClient.SetRootSegments("InventoryCountSheetRule");
+		}
+
+		/// <summary>
+		/// Inactive rules are left out unless asked for.
+		/// </summary>
+		public async Task<IList<InventoryCountSheetRuleDto>> LoadSheetRules(bool includeInactive = false)
+		{
+			var response = await _httpClient.GetList<object, InventoryCountSheetRuleDto>(
+				"LoadSheetRules", new { includeInactive });
+			return response.List;
+		}
+
+		public async Task<Guid> SaveSheetRule(InventoryCountSheetRuleDto dto)
+		{
+			// Returns the Guid the server gives the rule, which is the one for a new rule.
+			return await _httpClient.Post<InventoryCountSheetRuleDto, Guid>("SaveSheetRule", dto);
+		}
+
+		public async Task<bool> DeleteSheetRule(Guid id)
+		{
+			// The bool result is the server's answer on whether the delete happened.
+			return await _httpClient.Post<UIdModel, bool>("DeleteSheetRule", new UIdModel { Id = id });
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using OMS.Core.Base;
+using OMS.Models.Shared;
+
+namespace OMS.Remote.Services.Orders;
+
+/// <summary>
+/// Client for polling and cancelling long-running bulk order actions, keyed by the action's Guid.
+/// </summary>
+public class OrderBulkActionStatusService
+{
+    private readonly HttpApiClient _httpClient;
+
+    public OrderBulkActionStatusService(HttpApiClient httpApiClient)
+    {
+        _httpClient = httpApiClient;
+        // All endpoint names below resolve under this root.
+        _httpClient.SetRootSegments("OrderBulkActionStatus");
+    }
+
+    public async Task<IList<BulkActionProgressModel>> GetBulkActionStatus(Guid identifier)
+    {
+        return (await _httpClient.PostList<Guid, BulkActionProgressModel>("GetBulkActionStatus", identifier, false)).List;
+    }
+
+    public async Task<IList<BulkActionProgressModel>> GetBulkActionStatusByModel(BulkActionStatusKeyModel model)
+    {
+        return (await _httpClient.PostList<BulkActionStatusKeyModel, BulkActionProgressModel>("GetBulkActionStatusByModel", model, false)).List;
+    }
+
+    /// <summary>
+    /// Cancelling returns the action's progress entries, so callers can show the state right after
+    /// the cancel.
+    /// </summary>
+    public async Task<IList<BulkActionProgressModel>> CancelAction(Guid identifier)
+    {
+        return (await _httpClient.PostList<Guid, BulkActionProgressModel>("CancelAction", identifier, false)).List;
+    }
+}

@@ -1,0 +1,673 @@
+using Flurl;
+using OMS.Core.Base;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.RecentTransaction;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.Packing;
+using OMS.Models.Shared.RecentTransaction;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.ShipOrder.Save;
+using OMS.Remote.Mappers;
+using OMS.Remote.Mappers.Customer;
+using OMS.Remote.Services.Interfaces;
+using OMS.Server.ApiResponse.Shared.Models;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace OMS.Remote.Services.Orders.ShipOrder
+{
+    public class ShipOrderService :
+        ISearchService<ShipOrderListItemModel, ShipOrderFilter>
+    {
+        private readonly ShipOrderMapper _shipOrderMapper;
+        private readonly RecentTransactionMapper _recentTransactionMapper;
+        private readonly HttpApiClient _httpClient;
+        private readonly OrderNoteMapper _orderNoteMapper;
+        private readonly CustomerMapper _customerMapper;
+
+        public ShipOrderService(
+            ShipOrderMapper shipOrderMapper,
+            HttpApiClient httpApiClient,
+            RecentTransactionMapper recentTransactionMapper,
+            OrderNoteMapper orderNoteMapper,
+            CustomerMapper customerMapper)
+        {
+            _shipOrderMapper = shipOrderMapper;
+            _recentTransactionMapper = recentTransactionMapper;
+            _orderNoteMapper = orderNoteMapper;
+            _customerMapper = customerMapper;
+            _httpClient = httpApiClient;
+            // Every relative route below is resolved under the "ShipOrder" root segment. This
+            // method's own name, taken from the namespace segment, supplies that string. Renaming
+            // the namespace or the class would move all the routes.
+            _httpClient.SetRootSegments(Url.Combine(nameof(ShipOrder)));
+        }
+
+        public async Task<bool> DeleteSplitOrder(IList<long> ids)
+        {
+            // Route names come from nameof of the calling method. Renaming a method therefore
+            // changes the endpoint it posts to.
+            var response = await _httpClient.Post<IdsModel, bool>(
+                nameof(DeleteSplitOrder),
+                new IdsModel { Ids = ids });
+
+            return response;
+        }
+
+        public async Task<IList<NameDto>> LoadShortShipOrdersByIds(
+            IList<long> ids)
+        {
+            var response = await _httpClient.PostList<IdsModel, NameDto>(
+                nameof(LoadShortShipOrdersByIds),
+                new IdsModel
+                {
+                    Ids = ids
+                });
+
+            return response.List.ToList();
+        }
+
+        public async Task<IList<ShipOrderShortDto>> LoadShortShipOrdersBySaleOrderIds(
+            IList<long> ids)
+        {
+            var response = await _httpClient.PostList<IdsModel, ShipOrderShortDto>(
+                nameof(LoadShortShipOrdersBySaleOrderIds),
+                new IdsModel
+                {
+                    Ids = ids
+                });
+
+            return response.List.ToList();
+        }
+
+        public async Task<ShipOrderModel> Get(long id, OrderLoadType loadType = OrderLoadType.Default)
+        {
+            // The id and load type are sent as query values of a GET request, and the DTO is
+            // mapped through MapEditModel.
+            var result = await _httpClient.Get<object, ShipOrderDto>(nameof(Get), new { Id = id, LoadType = loadType });
+            return MapEditModel(result);
+        }
+
+        public async Task<IList<ShipOrderModel>> List(IList<long> ids, bool useListingInfo = false, OrderLoadType loadType = OrderLoadType.Default)
+        {
+            // Sent as a POST so the id list goes in the body, with the listing and load options
+            // alongside it.
+            var result = await _httpClient.PostList<object, ShipOrderDto>(nameof(List), new
+            {
+                Ids = ids,
+                UseListingInfo = useListingInfo,
+                LoadType = loadType
+            });
+
+            return result.List.Select(MapEditModel).ToList();
+        }
+
+        public async Task<IList<ShipOrderModel>> ListBySaleOrder(long saleOrderId, bool useListingInfo = false)
+        {
+            var response = await _httpClient.PostList<object, ShipOrderDto>(nameof(ListBySaleOrder), new { SaleOrderId = saleOrderId, UseListingInfo = useListingInfo });
+            return response.List.Select(MapEditModel).ToList();
+        }
+
+        public async Task<IList<ShipOrderModel>> ListByTransferOrder(long transferOrderId, bool useListingInfo = false)
+        {
+            var response = await _httpClient.PostList<object, ShipOrderDto>(nameof(ListByTransferOrder), new { TransferOrderId = transferOrderId, UseListingInfo = useListingInfo });
+            return response.List.Select(MapEditModel).ToList();
+        }
+
+        public async Task<bool> Override(long id)
+        {
+            var response = await _httpClient.Post<IdModel, bool>(
+                nameof(Override),
+                new IdModel
+                {
+                    Id = id
+                });
+
+            return response;
+        }
+
+        public async Task<ShipOrderSaveResult> InTransit(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems, bool overrideAccountShippingLock = false, string overrideReason = null)
+        {
+            var request = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, false, packingItems);
+            // As in Ship, the override values are applied after mapping, so the mapper's own
+            // values for them are replaced.
+            request.OverrideAccountShippingLock = overrideAccountShippingLock;
+            request.OverrideReason = overrideReason;
+            return await _httpClient.Post<UpdateShipOrderContract, ShipOrderSaveResult>(nameof(InTransit), request);
+        }
+
+        public async Task<ShipOrderSaveResult> SaveAndSchedule(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems)
+        {
+            var request = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, false, packingItems);
+            return await _httpClient.Post<UpdateShipOrderContract, ShipOrderSaveResult>(nameof(SaveAndSchedule), request);
+        }
+
+
+        public async Task<ShipOrderSaveResult> SaveAndUnSchedule(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems)
+        {
+            var request = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, false, packingItems);
+            return await _httpClient.Post<UpdateShipOrderContract, ShipOrderSaveResult>(nameof(SaveAndUnSchedule), request);
+        }
+
+        public async Task<bool> BackToScheduled(long? shipOrderId)
+        {
+            return await _httpClient.Post<IdModel, bool>(nameof(BackToScheduled),
+                new IdModel
+                {
+                    Id = shipOrderId
+                });
+        }
+
+        public async Task<bool> BackToUnScheduled(long? shipOrderId)
+        {
+            return await _httpClient.Post<IdModel, bool>(nameof(BackToUnScheduled),
+                new IdModel
+                {
+                    Id = shipOrderId
+                });
+        }
+
+        public async Task<ShipOrderSaveResult> Ship(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems, bool forceReceiveTransfer, bool overrideAccountShippingLock = false, string overrideReason = null)
+        {
+            // These extra flags are set after mapping, so they replace whatever the mapper put on
+            // the request. OverrideReason defaults to null when no override is requested.
+            var request = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, false, packingItems);
+            request.ForceReceiveTransfer = forceReceiveTransfer;
+            request.OverrideAccountShippingLock = overrideAccountShippingLock;
+            request.OverrideReason = overrideReason;
+            return await _httpClient.Post<UpdateShipOrderContract, ShipOrderSaveResult>(nameof(Ship), request);
+        }
+
+        public async Task<IList<ShipOrderListItemModel>> Search(ShipOrderFilter filter)
+        {
+            var response = await _httpClient.PostList<ShipOrderFilter, ShipOrderListItemDto>(nameof(Search), filter);
+
+            return response.List.Select(_shipOrderMapper.Map).ToList();
+        }
+
+        public async Task<ShipOrderCounters> LoadCounters(ShipOrderFilter filter)
+        {
+            // The counter request uses the filter's counter cancellation source when the filter
+            // has one. Otherwise it uses default(CancellationToken), which cannot be cancelled.
+            var response = await _httpClient.Post<ShipOrderFilter, ShipOrderCounters>(nameof(LoadCounters), filter, cancellationToken: filter.GetCounterCancellationToken()?.Token ?? default);
+            return response;
+        }
+
+        public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
+        {
+            var result = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { Id = id });
+            return _recentTransactionMapper.Map(result);
+        }
+
+        public async Task<IList<DocumentTagCounterDto>> LoadTagCounters(ShipOrderFilter filter)
+        {
+            var response = await _httpClient.PostList<ShipOrderFilter, DocumentTagCounterDto>(
+                nameof(LoadTagCounters),
+                filter);
+
+            return response.List;
+        }
+
+        public async Task<IList<NameCountDto>> LoadAttentionNeededReasonCounters(ShipOrderFilter filter)
+        {
+            var response = await _httpClient.PostList<ShipOrderFilter, NameCountDto>(
+                nameof(LoadAttentionNeededReasonCounters),
+                filter);
+
+            return response.List;
+        }
+
+        public async Task<long> Save(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems)
+        {
+            // The fourth mapper argument is true here and in Pick, but false in InTransit, Ship,
+            // SaveAndSchedule and SaveAndUnSchedule. Keep each caller's value when editing these
+            // methods, because the mapped request depends on it.
+            var shipOrderContract = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, true, packingItems);
+
+            var response = await _httpClient.Post<UpdateShipOrderContract, long>(nameof(Save), shipOrderContract);
+            return response;
+        }
+
+        public async Task<bool> UpdateShipOrderBySaleOrder(UpdateShipOrderBySaleOrderModel model)
+        {
+            var response = await _httpClient.Post<UpdateShipOrderBySaleOrderModel, bool>(nameof(UpdateShipOrderBySaleOrder), model);
+            return response;
+        }
+
+        public async Task<long> Pick(ShipOrderModel model, IList<ShipOrderItemModel> items, bool isUpdateAllRelatedShipOrders, IList<ShipOrderPackingItemDto> packingItems)
+        {
+            var request = _shipOrderMapper.Map(model, items, isUpdateAllRelatedShipOrders, true, packingItems);
+            // The mapper produces ShippedList, and every entry in it is forced to picked before
+            // posting. Any IsPicked value already set in the model is ignored for this call.
+            foreach (var item in request.ShippedList)
+            {
+                item.IsPicked = true;
+            }
+
+            return await _httpClient.Post<UpdateShipOrderContract, long>(nameof(Pick), request);
+        }
+
+        public async Task<IList<ShipOrderModel>> LoadByInvoiceId(long invoiceId)
+        {
+            var list = await _httpClient.GetList<object, ShipOrderDto>(nameof(LoadByInvoiceId), new { InvoiceId = invoiceId });
+            return list.List.Select(MapEditModel).ToList();
+        }
+
+        public async Task<IList<ShipOrderModel>> LoadByInvoiceIds(IList<long> invoiceIds)
+        {
+            var list = await _httpClient.PostList<IdsModel, ShipOrderDto>(nameof(LoadByInvoiceIds), new IdsModel { Ids = invoiceIds });
+            return list.List.Select(MapEditModel).ToList();
+        }
+
+        public async Task<IList<long>> LoadShipOrderIdsByInvoiceIds(IList<long> invoiceIds)
+        {
+            var list = await _httpClient.PostList<IdsModel, long>(nameof(LoadShipOrderIdsByInvoiceIds), new IdsModel { Ids = invoiceIds });
+            return list.List;
+        }
+
+        public async Task<IList<ShipOrderShortDto>> LoadShortBySaleOrders(IList<long> saleOrderIds)
+        {
+            var list = await _httpClient.PostList<IdsModel, ShipOrderShortDto>(
+                nameof(LoadShortBySaleOrders),
+                new IdsModel { Ids = saleOrderIds });
+            return list.List.ToList();
+        }
+
+        public async Task<IList<long>> LoadIdsByShoNumbers(IList<string> shoNumbers)
+        {
+            var list = await _httpClient.PostList<NamesModel, long>(
+                nameof(LoadIdsByShoNumbers),
+                new NamesModel { Names = shoNumbers });
+
+            return list.List.ToList();
+        }
+
+        public async Task<IList<ShipOrderSaveResult>> BulkShip(BulkShipShipOrdersModel model)
+        {
+            var list = await _httpClient.PostList<BulkShipShipOrdersModel, ShipOrderSaveResult>(
+                nameof(BulkShip),
+                model);
+
+            return list.List.ToList();
+        }
+
+        public async Task<bool> MarkAsRead(IList<long> ids)
+        {
+            // The ids are copied into an array before sending. A null list throws here, before the
+            // request is made.
+            var response = await _httpClient.Post<IdsModel, bool>(nameof(MarkAsRead), new IdsModel { Ids = ids.ToArray() });
+            return response;
+        }
+
+        public async Task<bool> MarkAsPrinted(IList<long> ids)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(MarkAsPrinted), new IdsModel { Ids = ids.ToArray() });
+        }
+
+        public async Task<bool> MarkAsUnRead(IList<long> ids)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(MarkAsUnRead), new IdsModel { Ids = ids.ToArray() });
+        }
+
+        public async Task<bool> MarkAsNotPrinted(IList<long> ids)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(MarkAsNotPrinted), new IdsModel { Ids = ids.ToArray() });
+        }
+
+        public async Task<bool> ToggleHoldOrder(IList<long> ids)
+        {
+            var response = await _httpClient.Post<IdsModel, bool>(nameof(ToggleHoldOrder), new IdsModel { Ids = ids.ToArray() });
+            return response;
+        }
+
+        public async Task<IList<CanPickShipOrderModel>> CanPick(IList<long> shipOrderIds)
+        {
+            var response = await _httpClient.PostList<IdsModel, CanPickShipOrderModel>(nameof(CanPick), new IdsModel { Ids = shipOrderIds });
+            return response.List.ToList();
+        }
+
+        public async Task<CanShipShipOrderResult> CanShip(long shipOrderId)
+        {
+            // Single-id convenience form of the list call. When the server returns no result for
+            // the id, this returns null.
+            var result = await CanShip(new List<long> { shipOrderId });
+            return result.FirstOrDefault();
+        }
+
+        public async Task<IList<CanShipShipOrderResult>> CanShip(IList<long> shipOrderIds)
+        {
+            var response = await _httpClient.PostList<IdsModel, CanShipShipOrderResult>(nameof(CanShip), new IdsModel { Ids = shipOrderIds });
+            return response.List.ToList();
+        }
+
+        public async Task<IList<CanShipShipOrderResult>> CanShipPallets(IList<long> palletIds)
+        {
+            var response = await _httpClient.PostList<IdsModel, CanShipShipOrderResult>(nameof(CanShipPallets), new IdsModel { Ids = palletIds });
+            return response.List.ToList();
+        }
+
+        public async Task<IList<long>> SplitByAvail(IList<long> shipOrderIds, DateTime? actualShipDate, long? shippingZoneId)
+        {
+            // The optional ship date and zone are passed to the server unchanged. Null values are
+            // sent as null.
+            var request = new SplitShipOrdersByAvailModel
+            {
+                Ids = shipOrderIds,
+                ActualShipDate = actualShipDate,
+                ShippingZoneId = shippingZoneId
+            };
+
+            var response = await _httpClient.PostList<SplitShipOrdersByAvailModel, long>(nameof(SplitByAvail), request);
+            return response.List.ToList();
+        }
+
+        public async Task<bool> ReceivePickUpShipOrder(long shipOrderId)
+        {
+            var response = await _httpClient.Post<IdModel, bool>(nameof(ReceivePickUpShipOrder), new IdModel { Id = shipOrderId });
+            return response;
+        }
+
+        public async Task<bool> AssignOrderTotalWeight(IList<long> shipOrderIds, decimal? weight)
+        {
+            return await _httpClient.Post<OrderWeightModel, bool>(nameof(AssignOrderTotalWeight), new OrderWeightModel
+            {
+                Ids = shipOrderIds,
+                Weight = weight,
+            });
+        }
+
+        public async Task<bool> DeleteFreightInfo(long? shipOrderId)
+        {
+            return await _httpClient.Post<IdModel, bool>(nameof(DeleteFreightInfo), new IdModel
+            {
+                Id = shipOrderId
+            });
+        }
+
+        public async Task<bool> SaveOrderNote(TargetNoteModel model)
+        {
+            var request = new TargetNotesDto
+            {
+                Id = model.Id,
+                Notes = model.Notes?.Select(_orderNoteMapper.Map).ToList() ?? new List<OrderNoteDto>()
+            };
+
+            return await _httpClient.Post<TargetNotesDto, bool>(nameof(SaveOrderNote), request);
+        }
+
+        public async Task<IList<ShipOrderLtlPalletsInfoModel>> NeedCreatePallets(IList<long> ids)
+        {
+            var result = await _httpClient.PostList<IdsModel, ShipOrderLtlPalletsInfoModel>(
+                nameof(NeedCreatePallets),
+                new IdsModel { Ids = ids });
+
+            // Only results with at least one packing item are linked. A null PackingItems gives a
+            // null count, and "null > 0" is false, so null lists are skipped rather than throwing.
+            foreach (var item in result.List.Where(x => x.PackingItems?.Count > 0))
+            {
+                MapPackingItems(item.PackingItems);
+            }
+
+            return result.List.ToList();
+        }
+
+        public async Task<bool> SaveLtlPallets(SaveShipOrderLtlPalletsModel model)
+        {
+            return await _httpClient.Post<SaveShipOrderLtlPalletsModel, bool>(nameof(SaveLtlPallets), model);
+        }
+
+        public async Task<IList<OrderUnReserveResult>> UnReserveOrders(IList<long> ids)
+        {
+            var list = await _httpClient.PostList<IdsModel, OrderUnReserveResult>(
+                nameof(UnReserveOrders),
+                new IdsModel { Ids = ids });
+
+            return list.List.ToList();
+        }
+
+        public async Task<IList<long>> MergeShipOrders(IList<long> ids)
+        {
+            var list = await _httpClient.PostList<IdsModel, long>(nameof(MergeShipOrders), new IdsModel { Ids = ids });
+
+            return list.List.ToList();
+        }
+
+        public async Task<bool> ReSyncToECommerce(IList<long> shipOrderIds)
+        {
+            var response = await _httpClient.Post<IdsModel, bool>(nameof(ReSyncToECommerce), new IdsModel { Ids = shipOrderIds });
+            return response;
+        }
+
+        public async Task<IList<ShipOrderRelationsDto>> ShipByPallets(IList<long> palletIds)
+        {
+            var ids = new IdsModel { Ids = palletIds };
+            var response = await _httpClient.PostList<IdsModel, ShipOrderRelationsDto>(nameof(ShipByPallets), ids);
+
+            return response.List.ToList();
+        }
+
+        public async Task<IList<long>> GetShippedOrdersByTransfer(long transferOrderId)
+        {
+            var response = await _httpClient.GetList<object, long>(
+                nameof(GetShippedOrdersByTransfer),
+                new { TransferOrderId = transferOrderId });
+
+            return response.List.ToList();
+        }
+
+        public async Task<IList<NameDto>> GetTransferOrderRelatedShipOrders(long transferOrderId)
+        {
+            var response = await _httpClient.GetList<object, NameDto>(
+                nameof(GetTransferOrderRelatedShipOrders),
+                new { TransferOrderId = transferOrderId });
+
+            return response.List.ToList();
+        }
+
+        public async Task<int> LoadShippingItemsCountByPallets(IList<long> palletIds)
+        {
+            var ids = new IdsModel { Ids = palletIds };
+            var response = await _httpClient.Post<IdsModel, int>(nameof(LoadShippingItemsCountByPallets), ids);
+
+            return response;
+        }
+
+        public async Task<IList<NameDto>> LoadByNumbers(IList<string> numbers)
+        {
+            // The raw string list is posted directly as the request body, with no wrapper model.
+            var response = await _httpClient.PostList<IList<string>, NameDto>(nameof(LoadByNumbers), numbers);
+            return response.List.ToList();
+        }
+
+        public async Task<CheckShipOrderHoldModel> CheckShipOrderHold(CheckShipOrderHoldContract model)
+        {
+            // A null response is replaced with an empty model, so callers never receive null from
+            // this method.
+            var response = await _httpClient.Post<CheckShipOrderHoldContract, CheckShipOrderHoldModel>(
+                nameof(CheckShipOrderHold), model) ?? new CheckShipOrderHoldModel();
+
+            return response;
+        }
+
+        public async Task<ShipOrderStatisticsModel> GetShipOrderStatisticsAsync()
+        {
+            // This route is a literal string that differs from the method name, so renaming the
+            // method does not change the route.
+            var response = await _httpClient.Get<ShipOrderStatisticsModel>("GetShipOrderStatisticsForUser");
+
+            return response;
+        }
+        
+        public async Task<IList<SaleOrdersAvailabilityDto>> CheckAvailabilityShipOrders(IList<long> ids)
+        {
+            var response = await _httpClient.PostList<IdsModel, SaleOrdersAvailabilityDto>(
+                nameof(CheckAvailabilityShipOrders),
+                new IdsModel { Ids = ids });
+
+            return response.List.ToList();
+        }
+
+        public async Task<bool> ResendShippedMessage(IList<long> ids)
+        {
+            var response = await _httpClient.Post<IdsModel, bool>(
+                nameof(ResendShippedMessage),
+                new IdsModel { Ids = ids });
+
+            return response;
+        }
+
+        public async Task<IList<IdQtyDto>> LoadShipOrdersPalletCount(IList<long> shipOrderIds)
+        {
+            var response = await _httpClient.PostList<IdsModel, IdQtyDto>(
+                nameof(LoadShipOrdersPalletCount),
+                new IdsModel { Ids = shipOrderIds });
+
+            return response.List;
+        }
+
+        public async Task<bool> SaveShipOrderPalletsCount(long shipOrderId, decimal palletCount)
+        {
+            // The pallet count travels in the decimal Qty field of IdQtyDto.
+            var response = await _httpClient.Post<IdQtyDto, bool>(
+                nameof(SaveShipOrderPalletsCount),
+                new IdQtyDto { Id = shipOrderId, Qty = palletCount });
+
+            return response;
+        }
+
+        public async Task<NeedToGenerateShipOrderPalletsModel> NeedToGeneratePallets(IList<long> shipOrderIds)
+        {
+            var response = await _httpClient.Post<IdsModel, NeedToGenerateShipOrderPalletsModel>(
+                nameof(NeedToGeneratePallets),
+                new IdsModel { Ids = shipOrderIds });
+
+            return response;
+        }
+
+        public async Task<IList<CloseAndCreateSaleOrderResult>> CloseAsync(IList<long> shipOrderIds, Guid actionIdentifier)
+        {
+            // The route is written as a literal rather than nameof, because the method name
+            // carries an Async suffix that the endpoint does not have.
+            var response = await _httpClient.PostList<BulkCloseShipOrderModel, CloseAndCreateSaleOrderResult>(
+                "Close",
+                new BulkCloseShipOrderModel { Ids = shipOrderIds, ActionIdentifier = actionIdentifier });
+
+            return response.List;
+        }
+
+        public async Task<IList<CloseAndCreateSaleOrderResult>> CloseAndCreateSaleOrderAsync(
+            IList<long> shipOrderIds,
+            Guid actionIdentifier)
+        {
+            // As in CloseAsync, the literal route leaves off the Async suffix of the method name.
+            var response = await _httpClient.PostList<BulkCloseShipOrderModel, CloseAndCreateSaleOrderResult>(
+                "CloseAndCreateSaleOrder",
+                new BulkCloseShipOrderModel { Ids = shipOrderIds, ActionIdentifier = actionIdentifier });
+
+            return response.List;
+        }
+
+        public async Task<RecalculateShipOrderPackingItemsResult> RecalculatePackingItemsAsync(
+            IList<ShipOrderPackingItemDto> packingItems,
+            IList<ShipOrderItemModel> shipOrderItems,
+            PalletShipmentModel palletShipment,
+            bool recalculatePallets)
+        {
+            // The arguments are copied into new lists before the request is built. A null
+            // packingItems, shipOrderItems or palletShipment fails here, before any request is
+            // sent.
+            var request = new RecalculateShipOrderPackingItemsDto(
+                packingItems.ToList(),
+                shipOrderItems.Select(x => _shipOrderMapper.Map(x)).ToList(),
+                palletShipment.Map(),
+                recalculatePallets);
+
+            return await _httpClient.Post<RecalculateShipOrderPackingItemsDto, RecalculateShipOrderPackingItemsResult>(
+                "RecalculatePackingItems", request);
+        }
+
+        /// <summary>
+        /// Builds the editable model from a server DTO. The base mapper runs first, and the fields
+        /// below are then set on top of its result. Any value the base mapper produced for these
+        /// fields is overwritten.
+        /// </summary>
+        private ShipOrderModel MapEditModel(ShipOrderDto contract)
+        {
+            var model = _shipOrderMapper.Map(contract);
+            model.PhoneContactCard = _customerMapper.MapContactCard(contract.PhoneContactCard);
+            // When the DTO has no item list, model.ShipOrderItems keeps whatever the base mapper
+            // gave it, and is not set to an empty list.
+            if (contract.ShipOrderItems != null)
+            {
+                model.ShipOrderItems = contract.ShipOrderItems.Select(_shipOrderMapper.Map).ToList();
+            }
+
+            if (contract.Expenses != null)
+            {
+                model.Expenses = contract.Expenses.Select(_shipOrderMapper.Map).ToList();
+            }
+
+            model.ItemsInventoryInfo = contract.ItemsInventoryInfo;
+            model.CustomerShippingAddress = contract.CustomerShippingAddress;
+            // The packing items are assigned by reference, so MapPackingItems below also changes
+            // the DTO's own list.
+            model.PackingItems = contract.PackingItems;
+
+            if (model.PackingItems?.Count > 0)
+            {
+                MapPackingItems(model.PackingItems);
+            }
+
+            // SaveAsDefault is copied from the customer address only when both addresses exist and
+            // their names match, ignoring case. A null order address name never matches. For
+            // example, "Main Dock" and "main dock" match, so the customer address's IsDefault flag
+            // is carried over.
+            if (model.OrderShippingAddress != null && model.CustomerShippingAddress != null)
+            {
+                if (model.OrderShippingAddress.Name?.Equals(model.CustomerShippingAddress.Name, StringComparison.InvariantCultureIgnoreCase) ?? false)
+                {
+                    model.OrderShippingAddress.SaveAsDefault = model.CustomerShippingAddress.IsDefault;
+                }
+            }
+
+            return model;
+        }
+
+        /// <summary>
+        /// Gives each persisted packing item (one with an Id) a fresh UniqueIdentifier and links it
+        /// to its parent object by ParentPackingItemId. Items without an Id are skipped entirely:
+        /// they get no identifier and are never linked to a parent. The list is changed in place,
+        /// so callers see the new identifiers and links on the same instances they passed in.
+        /// </summary>
+        private void MapPackingItems(IList<ShipOrderPackingItemDto> packingItems)
+        {
+            foreach (var packingItem in packingItems.Where(c => c.Id.HasValue))
+            {
+                // A new Guid is generated on every mapping, so loading the same order twice gives
+                // different identifiers. Nothing may compare these identifiers across separate
+                // loads.
+                packingItem.UniqueIdentifier = Guid.NewGuid();
+
+                if (packingItem.ParentPackingItemId.HasValue)
+                {
+                    // The parent is looked up only within this same list. When the parent id is
+                    // absent from the list, ParentPackingItem becomes null even though
+                    // ParentPackingItemId still holds a value. When ids repeat, the first match
+                    // wins.
+                    packingItem.ParentPackingItem = packingItems.FirstOrDefault(x => x.Id == packingItem.ParentPackingItemId);
+                }
+            }
+        }
+    }
+}

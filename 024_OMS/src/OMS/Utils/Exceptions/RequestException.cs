@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+
+namespace OMS.Utils.Exceptions;
+
+public class RequestException : Exception
+{
+    /// <summary>
+    /// The parameterless constructor leaves ExceptionType at its default value.
+    /// </summary>
+    public RequestException()
+    {
+    }
+
+    public RequestException(RequestExceptionType exceptionType) : this(exceptionType, null, null)
+    {
+    }
+
+    public RequestException(RequestExceptionType exceptionType, string? message) : this(exceptionType, message, null)
+    {
+    }
+
+    public RequestException(RequestExceptionType exceptionType, Exception? exception) : this(exceptionType, null, exception)
+    {
+    }
+
+    public RequestException(RequestExceptionType exceptionType, string? message, Exception? exception) : base(message, exception)
+    {
+        ExceptionType = exceptionType;
+    }
+
+    public RequestExceptionType ExceptionType { get; set; }
+
+    /// <summary>
+    /// Set after construction; none of the constructors fill it.
+    /// </summary>
+    public bool IsContractLockBlocked { get; set; }
+
+    public IReadOnlyDictionary<string, string>? Errors { get; set; }
+
+    /// <summary>
+    /// Returns false when Errors is null.
+    /// </summary>
+    public bool HasError(string errorKey) => Errors?.ContainsKey(errorKey) == true;
+}

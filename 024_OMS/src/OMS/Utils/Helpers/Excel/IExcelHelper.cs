@@ -1,0 +1,56 @@
+using OMS.Domain.Models;
+using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Models.Shared.Item.Filters;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Helpers.Interfaces;
+using OMS.Shared.Common.Models.ExcelModels;
+
+namespace OMS.Utils.Helpers.Excel;
+
+/// <summary>
+/// Spreadsheet import entry points. T must be a class with a parameterless constructor, so the
+/// parser can create one object per parsed row.
+/// </summary>
+public interface IExcelHelper : IExcelBaseHelper
+{
+    /// <summary>
+    /// All parameters after importType are optional. warningMassage is second here but last in both
+    /// UploadFileWithItems overloads, so pass it by name when switching between methods.
+    /// </summary>
+    Task<ParseExcelResultModel<T>> UploadFile<T>(
+        ExcelUploadObjectType importType,
+        string additionalMessage = null,
+        string warningMassage = null,
+        ExcelCustomOrderDataModel customOrderData = null,
+        IList<DynamicDictionaryInfoDto> dynamicDictionaries = null
+    ) where T : class, new();
+
+    /// <summary>
+    /// Items are selected by ids, by filter, or by both, with itemsCount as the expected total.
+    /// Passing nothing leaves ids and filter null and itemsCount 0.
+    /// </summary>
+    Task<ParseExcelResultModel<T>> UploadFileWithItems<T>(
+        ExcelUploadObjectType importType,
+        List<long> ids = null,
+        long itemsCount = 0,
+        ItemFilter filter = null,
+        string additionalMessage = null,
+        ExcelCustomOrderDataModel customOrderData = null,
+        IList<DynamicDictionaryInfoDto> dynamicDictionaries = null,
+        string warningMassage = null
+    ) where T : class, new();
+
+    /// <summary>
+    /// Unlike the other overload, the caller builds the template stream itself from the supplied
+    /// property list.
+    /// </summary>
+    Task<ParseExcelResultModel<TResult>> UploadFileWithItems<TResult>(
+        ExcelUploadObjectType importType,
+        Func<List<BuildExcelPropertyModel>, Task<Stream>> createItemsWithTemplateAction,
+        long itemsCount = 0,
+        string additionalMessage = null,
+        ExcelCustomOrderDataModel customOrderData = null,
+        IList<DynamicDictionaryInfoDto> dynamicDictionaries = null,
+        string warningMassage = null
+    ) where TResult : class, new();
+}

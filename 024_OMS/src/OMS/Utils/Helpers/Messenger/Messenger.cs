@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Timers;
+
+namespace OMS.Utils.Helpers.Messenger;
+
+/// <summary>
+/// Handlers are held weakly. A 60-second timer drops entries whose target was collected.
+/// </summary>
+public class Messenger : IDisposable
+{
+    private readonly ConcurrentDictionary<MessengerKey, object> _dictionary;
+    private readonly Timer _cleanerTimer;
+
+    public Messenger()
+    {
+        _dictionary = new ConcurrentDictionary<MessengerKey, object>();
+
+        _cleanerTimer = new Timer(60000);
+        _cleanerTimer.Elapsed += CleanerTimerOnElapsed;
+        _cleanerTimer.Start();
+    }
+
+    public void Register<T>(EventMessageTypes type, Action<T> action, object context)
+    {
+        var key = new MessengerKey(type, context);
+        var weakAction = new WeakAction<T>(action, false);
+
+        // TryAdd keeps the first handler for a given type and context, so a second Register with
+        // the same pair is ignored.
+        _dictionary.TryAdd(key, weakAction);
+    }
+    public void Register<T>(EventMessageTypes type, Func<T, Task> func, object context)
+    {
+        var key = new MessengerKey(type, context);
+        // Async handlers are wrapped as fire-and-forget; see GetAction.
+        var weakAction = new WeakAction<T>(GetAction(func), true);
+
+        _dictionary.TryAdd(key, weakAction);
+    }
+
+    public void Unregister(EventMessageTypes type, object context)
+    {
+        var key = new MessengerKey(type, context);
+
+        _dictionary.TryRemove(key, out _);
+    }
+
+    public void Unregister(object context)
+    {
+        var keys = _dictionary
+            .Where(r =>
+            {
+                var keyValuePair = r;
+                // Matches contexts by reference, unlike the key lookup, which uses Equals.
+                return keyValuePair.Key.Context == context;
+            })
+            .Select(x => x.Key);
+
+        foreach (var key in keys)
+        {
+            _dictionary.TryRemove(key, out _);
+        }
+    }
+
+    public void Send<T>(EventMessageTypes type, T message)
+    {
+        var weakActions = _dictionary
+            .Where(r =>
+            {
+                var keyValuePair = r;
+                // Entries registered with a null context never receive messages.
+                return keyValuePair.Key.Context != null && keyValuePair.Key.Type.Equals(type);
+            })
+            .Select(x => x.Value)
+            .OfType<WeakAction<T>>();
+
+        foreach (var weakAction in weakActions)
+        {
+            weakAction.Execute(message);
+        }
+    }
+
+    private void CleanerTimerOnElapsed(object sender, ElapsedEventArgs e)
+    {
+        // Runs on a thread-pool thread, concurrently with Send and Register.
+        for (int i = _dictionary.Count - 1; i >= 0; i--)
+        {
+            var pair = _dictionary.ElementAt(i);
+
+            if (pair.Value is IWeakAction weakAction &&
+                weakAction.IsAlive == false)
+            {
+                _dictionary.TryRemove(pair.Key, out _);
+            }
+        }
+    }
+
+    private Action<T> GetAction<T>(Func<T, Task> func)
+    {
+        return (T o) =>
+        {
+            // The task is discarded, so Send does not wait, and handler exceptions never reach the
+            // sender.
+            _ = func(o);
+        };
+    }
+
+    public void Dispose()
+    {
+        _cleanerTimer?.Stop();
+        _cleanerTimer?.Dispose();
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using OMS.Domain.Models.User;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Weak;
+using OMS.Utils.Helpers;
+
+namespace OMS.Core.Base.Security;
+
+/// <summary>
+/// Holds session state for the signed-in user; the hardware id is fixed for the manager's lifetime.
+/// </summary>
+public class SecurityManager
+{
+
+ #region Private members
+
+    /// <summary>
+    /// Store current user data
+    /// </summary>
+    private CurrentUserModel _currentUser;
+
+    #endregion
+
+    #region Constuctor
+
+    public SecurityManager()
+    {
+        HardwareId = HardwareInfoHelper.GenerateHardwareId();
+    }
+
+    #endregion
+
+    #region Events
+
+    public readonly FastSmartWeakEvent<EventHandler<EventArgs>> LoggedInfoChanged = new FastSmartWeakEvent<EventHandler<EventArgs>>();
+
+    /// <summary>
+    /// Event raised when User logged out from app
+    /// </summary>
+    public readonly FastSmartWeakEvent<EventHandler<EventArgs>> UserLogout = new FastSmartWeakEvent<EventHandler<EventArgs>>();
+
+    #endregion
+
+    #region Properties
+
+    /// <summary>
+    /// Current User
+    /// </summary>
+    public CurrentUserModel CurrentUser
+    {
+        get { return _currentUser; }
+        // Every assignment raises LoggedInfoChanged, including setting null on logout.
+        set
+        {
+            _currentUser = value;
+            RaiseLoggedInfoChanged();
+        }
+    }
+    
+    /// <summary>
+    /// Current Sales Rep
+    /// </summary>
+    public SalesRepresentativeDto CurrentSalesRep { get; set; }
+
+    /// <summary>
+    /// Get current user token
+    /// </summary>
+    public string Token { get; private set; }
+
+    /// <summary>
+    /// Hardware ID
+    /// </summary>
+    public string HardwareId { get; }
+
+    /// <summary>
+    /// Get Utc hour offset
+    /// </summary>
+    public int UtcHourOffSet => TimeZoneHelper.UtcOffset;
+
+    #endregion
+
+    #region Public methods
+
+    /// <summary>
+    /// Set user credentials after login or relogin
+    /// </summary>
+    /// <param name="token"> User token </param>
+    public void SetCredentials(string token)
+    {
+        Token = token;
+    }
+
+    /// <summary>
+    /// Logout
+    /// </summary>
+    public bool Logout()
+    {
+        // With no user there is nothing to announce, so only the token is cleared and no logout
+        // event fires.
+        if (CurrentUser == null)
+        {
+            Token = string.Empty;
+            return true;
+        }
+
+        // A locked user keeps both user and token; the call still reports true.
+        if (CurrentUser?.IsLockedUser ?? false)
+        {
+            return true;
+        }
+
+        // Raised before clearing, so handlers can still read CurrentUser and Token.
+        OnUserLogout();
+        CurrentUser = null;
+        Token = string.Empty;
+        return true;
+    }
+
+    #endregion
+
+    #region Public helpers
+
+    /// <summary>
+    /// Throws if no user is signed in, and if model.Type has no value.
+    /// </summary>
+    public void UpdateLoggedInfo(UserModel model)
+    {
+        // If model is the current user
+        if (model.Id != CurrentUser.Id)
+        {
+            // Edits to other users must not touch the signed-in profile or raise the event.
+            return;
+        }
+
+        CurrentUser.UserType = model.Type.Value;
+        CurrentUser.FullName = model.Name;
+        CurrentUser.Email = model.Email;
+        CurrentUser.AutoLogoutInterval = model.AutoLogoutInterval;
+
+        RaiseLoggedInfoChanged();
+    }
+
+    #endregion
+
+    #region Protected methods
+
+    /// <summary>
+    /// Raise user logout event
+    /// </summary>
+    public void OnUserLogout()
+    {
+        UserLogout.Raise(this, EventArgs.Empty);
+    }
+
+    protected void RaiseLoggedInfoChanged()
+    {
+        LoggedInfoChanged.Raise(this, EventArgs.Empty);
+    }
+
+    #endregion
+
+}

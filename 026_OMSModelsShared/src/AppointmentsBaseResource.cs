@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared
+{
+    public class AppointmentsBaseResource
+    {
+        public int? Id { get; set; }
+        public string Name { get; set; }
+    }
+}

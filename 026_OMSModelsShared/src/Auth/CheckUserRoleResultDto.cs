@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Auth;
+
+public class CheckUserRoleResultDto
+{
+    public bool NotExistInPlan { get; set; }
+
+    public bool HasNoAccess { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace OMS.Models.Shared.Auth;
+
+public class ExchangeHandoffCodeModel
+{
+    public string Code { get; set; }
+}

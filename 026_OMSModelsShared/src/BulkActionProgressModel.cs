@@ -1,0 +1,27 @@
+using System;
+using OMS.Shared.Common.Enums;
+
+namespace OMS.Models.Shared
+{
+    /// <summary>
+    /// Progress record for a bulk background job; Completed and Broken counts are parts of
+    /// AllTransactionCount.
+    /// </summary>
+    public class BulkActionProgressModel
+    {
+        public Guid ActionIdentifier { get; set; }
+        public Guid LinkedActionIdentifier { get; set; }
+        public long? OrderId { get; set; }
+        public BusinessObjectType OrderType { get; set; }
+        public BulkBackgroundActionType BulkActionType { get; set; }
+        public BulkBackgroundActionStatus Status { get; set; }
+        public long AllTransactionCount { get; set; }
+        public long CompletedTransactionCount { get; set; }
+        public long BrokenTransactionCount { get; set; }
+        public bool IsCompleted { get; set; }
+        public string AdditionalInfo { get; set; }
+        public string ResultJson { get; set; }
+        public DateTime? UpdateDate { get; set; }
+        public DateTime? CreateDate { get; set; }
+    }
+}

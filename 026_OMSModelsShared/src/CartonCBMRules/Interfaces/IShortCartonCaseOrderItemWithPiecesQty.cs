@@ -1,0 +1,6 @@
+namespace OMS.Models.Shared.CartonCBMRules.Interfaces;
+
+public interface IShortCartonCaseOrderItemWithPiecesQty : IShortCartonCaseOrderItem
+{
+    decimal? PiecesPerUnit { get; set; }
+}

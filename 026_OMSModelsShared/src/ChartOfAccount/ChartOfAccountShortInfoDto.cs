@@ -1,0 +1,17 @@
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Enums.ChartOfAccounts;
+using OMS.Shared.Common.Enums.ChartOfAccounts;
+
+namespace OMS.Models.Shared.ChartOfAccount;
+
+/// <summary>
+/// Compact account reference with its type and default-for type, both nullable when unset.
+/// </summary>
+public class ChartOfAccountShortInfoDto : NameDto
+{
+    public DefaultAccountTypes? AccountType { get; set; }
+
+    public DefaultChartOfAccountTypes? DefaultForType { get; set; }
+
+    public bool IsTransferVendor { get; set; }
+}

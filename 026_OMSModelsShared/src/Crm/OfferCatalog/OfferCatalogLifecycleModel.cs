@@ -1,0 +1,6 @@
+namespace OMS.Models.Shared.Crm.OfferCatalog;
+
+public class OfferCatalogLifecycleModel
+{
+    public long Id { get; set; }
+}

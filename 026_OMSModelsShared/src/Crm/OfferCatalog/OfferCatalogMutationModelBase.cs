@@ -1,0 +1,6 @@
+namespace OMS.Models.Shared.Crm.OfferCatalog;
+
+public abstract class OfferCatalogMutationModelBase
+{
+    public long OfferCatalogId { get; set; }
+}

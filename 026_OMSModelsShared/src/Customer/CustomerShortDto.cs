@@ -1,0 +1,66 @@
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Customer;
+using OMS.Models.Shared.Base;
+
+namespace OMS.Models.Shared.Customer
+{
+    /// <summary>
+    /// Compact customer view for pickers and lookups, including hierarchy position.
+    /// </summary>
+    public class CustomerShortDto : NameDto
+    {
+        public long? CustomerTypeId { get; set; }
+        public string CustomerType { get; set; }
+        public string MainPhone { get; set; }
+        public string HomePhone { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string MiddleName { get; set; }
+        public string BillingAddress { get; set; }
+        public int Level { get; set; }
+        public long? ParentId { get; set; }
+        public long? RootId { get; set; }
+        public string DisplayName { get; set; }
+        public string CompanyName { get; set; }
+        public bool IsParent { get; set; }
+        public bool IsInactive { get; set; }
+
+        /// <summary>
+        /// Returns null for null input. CustomerTypeId, phone and name parts, flags and
+        /// AdditionalInfo are not copied and stay default.
+        /// </summary>
+        public static CustomerShortDto MapFromCustomerDto(CustomerDto dto)
+        {
+            return dto == null ? null : new CustomerShortDto
+            {
+                Id = dto.Id,
+                Name = dto.CustomerName,
+                MainPhone = dto.MainPhone,
+                BillingAddress = dto.BillingAddress,
+                Level = dto.Level,
+                ParentId = dto.ParentId,
+                RootId = dto.RootId,
+                DisplayName = dto.DisplayName,
+                CompanyName = dto.CompanyName,
+                IsParent = dto.IsParent,
+                IsInactive = dto.IsInactive
+            };
+        }
+
+	    public bool Locked { get; set; }
+
+		public CustomerListAdditionalInfoDto AdditionalInfo { get; set; }
+		
+		/// <summary>
+        /// 0 - max, 1 - min
+        /// </summary>
+        public int? CompanySize { get; set; }
+        /// <summary>
+        /// How the customer's main settings are used in PDF output.
+        /// </summary>
+        public CustomerSettingsInPdf UseCustomerMainSettingsInPdf { get; set; }
+        public bool IsAnonymous { get; set; }
+        public bool RequiredCustomerNote { get; set; }
+        public bool RequireCustomerPo { get; set; }
+    }
+}

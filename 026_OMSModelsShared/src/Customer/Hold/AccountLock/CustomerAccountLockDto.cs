@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace OMS.Models.Shared.Customer.Hold.AccountLock
+{
+    /// <summary>
+    /// Full lock view for one customer: the locks in force now plus past ones.
+    /// </summary>
+    public class CustomerAccountLockDto
+    {
+        public long CustomerId { get; set; }
+
+        public string CustomerName { get; set; }
+
+        /// <summary>
+        /// Lock state that applies to the customer.
+        /// </summary>
+        public bool IsLocked { get; set; }
+
+        public IList<AccountLockRecordDto> ActiveLocks { get; set; } = new List<AccountLockRecordDto>();
+
+        public IList<AccountLockRecordDto> History { get; set; } = new List<AccountLockRecordDto>();
+    }
+}

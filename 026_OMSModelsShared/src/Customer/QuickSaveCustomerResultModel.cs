@@ -1,0 +1,11 @@
+namespace OMS.Models.Shared.Customer
+{
+    /// <summary>
+    /// Quick-save result; NameIsNotUnique flags a duplicate name.
+    /// </summary>
+    public class QuickSaveCustomerResultModel
+    {
+        public CustomerShortDto Customer { get; set; }
+        public bool NameIsNotUnique { get; set; }
+    }
+}

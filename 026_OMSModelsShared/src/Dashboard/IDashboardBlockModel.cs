@@ -1,0 +1,7 @@
+namespace OMS.Models.Shared.Dashboard
+{
+    public interface IDashboardBlockModel
+    {
+        DashboardBlockParamsModel Model { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace OMS.Models.Shared.Dictionaries.CustomDictionary
+{
+    /// <summary>
+    /// Pairs an offered dictionary with the value chosen for an order.
+    /// </summary>
+    public class CustomDictionaryOrderValueModel
+    {
+        public AvailableCustomDictionaryDto Dictionary { get; set; }
+        public CustomDictionaryItemDto Value { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Enums.ChartOfAccounts;
+
+/// <summary>
+/// Default account roles. The caption is the account label shown.
+/// </summary>
+public enum DefaultChartOfAccountTypes
+{
+    [Description("Asset account")] Asset,
+    [Description("Income account")] Income,
+    [Description("Cost of Goods Sold account")] CostOfGoodsSold,
+    [Description("Adjustment account")] Adjustment,
+    [Description("Bank")] Bank,
+    [Description("Credit Card")] CreditCard,
+    [Description("Undeposited Funds")] UndepositedFunds,
+    /// <summary>
+    /// Singular Account here, but plural Accounts in AccountsPayable.
+    /// </summary>
+    [Description("Account Receivable")] AccountReceivable,
+    [Description("Write Off")] WriteOff,
+    [Description("Accounts Payable")] AccountsPayable
+}

@@ -1,0 +1,11 @@
+namespace OMS.Models.Shared.Enums.Item;
+
+/// <summary>
+/// What linked expenses point to. None is 0.
+/// </summary>
+public enum LinkedExpensesTypes
+{
+    None,
+    BillItem,
+    BillExpense
+}

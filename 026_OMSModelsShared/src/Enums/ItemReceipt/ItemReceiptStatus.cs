@@ -1,0 +1,29 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Enums.ItemReceipt;
+
+/// <summary>
+/// All is -1, only for filtering, so Draft stays 0. The StatusColor attribute gives the display
+/// color.
+/// </summary>
+public enum ItemReceiptStatus
+{
+    [Description("All")]
+    [StatusColor("#757575")]
+    All = -1,
+    [Description("Draft")]
+    [StatusColor("#757575")]
+    Draft,
+
+    [Description("Attention")]
+    [StatusColor("#757575")]
+    Attention,
+
+    /// <summary>
+    /// Only Received has a different color from the rest.
+    /// </summary>
+    [Description("Received")]
+    [StatusColor("#2196F3")]
+    Received
+}

@@ -1,0 +1,17 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Enums.ItemReceipt;
+
+/// <summary>
+/// Receive or return. Both share the same color.
+/// </summary>
+public enum ItemReceiptType
+{
+    [Description("Receive")]
+    [StatusColor("#2196F3")]
+    Receive,
+    [Description("Return")]
+    [StatusColor("#2196F3")]
+    Return
+}

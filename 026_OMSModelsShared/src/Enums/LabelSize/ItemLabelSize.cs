@@ -1,0 +1,80 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Enums.LabelSize;
+
+/// <summary>
+/// Many sizes come in swapped pairs, such as Size22x10 and Size10x22. The first number in the name
+/// is the first dimension in the Description, so the order matters.
+/// </summary>
+public enum ItemLabelSize
+{
+    [Description("2.20\" x 2.20\"")]
+    Size22x22 = 0,
+    
+    [Description("2.20\" x 1.00\"")]
+    Size22x10 = 1,
+
+    [Description("1.00\" x 2.20\"")]
+    Size10x22 = 2,
+    
+    [Description("1.00\" x 1.50\"")]
+    Size10x15 = 3,
+    
+    [Description("1.50\" x 1.00\"")]
+    Size15x10 = 4,
+    
+    [Description("1.45\" x 0.95\"")]
+    Size145x095 = 5,
+    
+    [Description("0.95\" x 1.45\"")]
+    Size095x145 = 6,
+    
+    [Description("0.96\" x 1.25\"")]
+    Size096x125 = 7,
+
+    [Description("1.25\" x 0.96\"")]
+    Size125x096 = 8,
+    
+    [Description("1.00\" x 1.25\"")]
+    Size10x125 = 9,
+    
+    [Description("1.25\" x 1.00\"")]
+    Size125x10 = 10,
+    
+    [Description("1.14\" x 1.25\"")]
+    Size114x125 = 11,
+    
+    [Description("1.25\" x 1.14\"")]
+    Size125x114 = 12,
+    
+    [Description("1.75\" x 1.00\"")]
+    Size175x10 = 13,
+    
+    [Description("2.25\" x 1.25\"")]
+    Size225x125 = 14,
+    
+    [Description("6.00\" x 4.00\"")]
+    Size60x40 = 15,
+    
+    /// <summary>
+    /// This has the same Description as Size225x125 (14). Code that looks up a member by its
+    /// Description text cannot tell the two apart.
+    /// </summary>
+    [Description("2.25\" x 1.25\"")]
+    Size225x125Company = 16,
+    
+    [Description("1.50\" x 1.00\" with Brand / MP#")]
+    Size15x10WithBrand = 17,
+    
+    [Description("2.25\" x 1.25\" Alternate")]
+    Size225x125Alternate = 18,
+
+    /// <summary>
+    /// Size40x60 and Size60x40 are separate values: 19 and 15.
+    /// </summary>
+    [Description("4.00\" x 6.00\"")]
+    Size40x60 = 19,
+    
+    [Description("4.00\" x 2.00\"")]
+    Size40x20 = 20,
+}

@@ -1,0 +1,14 @@
+namespace OMS.Models.Shared.Enums;
+
+/// <summary>
+/// How much of an order to load, from the full order down to basic info without items.
+/// </summary>
+public enum OrderLoadType
+{
+    Full,
+    Short,
+    Middle,
+    Empty,
+    NoItems,
+    NoItemsBasicInfo
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Enums.Payment;
+
+/// <summary>
+/// None is 0, so an unset card is None. CreditCard (7) is a generic kind, separate from the named
+/// brands.
+/// </summary>
+public enum CreditCardTypes
+{
+    [Description("None")]
+    None = 0,
+    
+    [Description("Master Card")]
+    MasterCard = 1,
+    
+    [Description("VISA")]
+    Visa = 2,
+    
+    [Description("Amex")]
+    AmericanExpress = 3,
+    
+    [Description("Discover")]
+    Discover = 4,
+    
+    [Description("Diners Club")]
+    Diners = 5,
+ 
+    [Description("JCB")]
+    Jcb = 6,
+ 
+    [Description("Credit Card")]
+    CreditCard = 7
+}

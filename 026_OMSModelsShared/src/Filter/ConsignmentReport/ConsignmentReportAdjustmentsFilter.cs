@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Filter.ConsignmentReport;
+
+/// <summary>
+/// Consignment report adjustments section.
+/// </summary>
+public class ConsignmentReportAdjustmentsFilter : ConsignmentReportFilterModel
+{
+}

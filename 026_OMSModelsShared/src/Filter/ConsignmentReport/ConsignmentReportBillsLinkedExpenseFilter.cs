@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Filter.ConsignmentReport;
+
+/// <summary>
+/// Bills with linked expenses section.
+/// </summary>
+public class ConsignmentReportBillsLinkedExpenseFilter : ConsignmentReportFilterModel
+{
+}

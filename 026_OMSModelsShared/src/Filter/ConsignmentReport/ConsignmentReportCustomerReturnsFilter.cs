@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Filter.ConsignmentReport;
+
+/// <summary>
+/// Customer returns section.
+/// </summary>
+public class ConsignmentReportCustomerReturnsFilter : ConsignmentReportFilterModel
+{
+}

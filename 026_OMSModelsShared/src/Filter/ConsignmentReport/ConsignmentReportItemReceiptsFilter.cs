@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Filter.ConsignmentReport;
+
+/// <summary>
+/// Item receipts section.
+/// </summary>
+public class ConsignmentReportItemReceiptsFilter : ConsignmentReportFilterModel
+{
+}

@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared.Filter.ConsignmentReport;
+
+/// <summary>
+/// Vendor linked expenses section.
+/// </summary>
+public class ConsignmentReportVendorLinkedExpensesFilter : ConsignmentReportFilterModel
+{
+}

@@ -1,0 +1,26 @@
+using OMS.Models.Shared.Base.Filter;
+
+namespace OMS.Models.Shared.Filter.Customer;
+
+/// <summary>
+/// Filter for one customer's contact cards; each flag selects contacts marked for that kind of
+/// document or channel.
+/// </summary>
+public class CustomerContactCardFilter : NameFilter
+{
+    public long CustomerId { get; set; }
+
+    public bool SaleOrder { get; set; }
+    
+    public bool ShipOrder { get; set; }
+    
+    public bool Invoice { get; set; }
+
+    public bool Statements { get; set; }
+
+    public bool PaymentLinks { get; set; }
+
+    public bool Payment { get; set; }
+
+    public bool Phone { get; set; }
+}

@@ -1,0 +1,13 @@
+using OMS.Models.Shared.ItemDimension;
+
+namespace OMS.Models.Shared
+{
+    public class GeneralDimensionsModel
+    {
+        public decimal? Length { get; set; }
+        public decimal? Width { get; set; }
+        public decimal? Height { get; set; }
+        public decimal? Weight { get; set; }
+        
+    }
+}

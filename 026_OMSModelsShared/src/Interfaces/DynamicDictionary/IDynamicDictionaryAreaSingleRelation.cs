@@ -1,0 +1,15 @@
+using OMS.Models.Shared.Base;
+using System.Collections.Generic;
+
+namespace OMS.Models.Shared.Interfaces.DynamicDictionary;
+
+/// <summary>Dynamic Dictionary Area single relation
+/// Allow to get single Dynamic Dictionary Class.
+/// </summary>
+public interface IDynamicDictionaryAreaSingleRelation : IDynamicDictionaryBaseRelation
+{
+    /// <summary>Dynamic Dictionary Class.
+    /// Class` id must be present in model or in table, depends on used Implementations.
+    /// </summary>
+    public NameDescriptionDto DynamicDictionaryArea { get; set; }
+}

@@ -1,0 +1,11 @@
+using OMS.Models.Shared.Base.Filter;
+
+namespace OMS.Models.Shared.Item.Filters;
+
+/// <summary>
+/// A null Ids list and an empty one are different values to whatever reads this filter.
+/// </summary>
+public class ItemSetItemFilter : NameFilter
+{
+    public IList<long> Ids { get; set; }
+}

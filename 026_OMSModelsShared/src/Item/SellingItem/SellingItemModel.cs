@@ -1,0 +1,211 @@
+using Newtonsoft.Json;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.System;
+using OMS.Shared.Common.Enums.Item;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Item;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using OMS.Shared.Common.Models;
+
+namespace OMS.Models.Shared.Item.SellingItem
+{
+    public class SellingItemModel : NameDto, IUomSellingItem, IItem
+    {
+        public SellingItemModel()
+        {
+            // Each instance gets a fresh Guid, so copies made through this constructor never share
+            // an InternalUniqueId.
+            this.InternalUniqueId = Guid.NewGuid();
+
+            // ChildItems starts as an empty list so callers can add to it without a null check.
+            this.ChildItems = new List<SellingItemModel>();
+        }
+
+        public ItemType Type { get; set; }
+
+        public string TypeName { get; set; }
+        public string ItemTypeDescription { get; set; }
+
+        public string Description { get; set; }
+        public string? SecondaryDescription { get; set; }
+
+        public DefaultItemDescriptionType DefaultDescriptionType { get; set; }
+
+        public string InternalNote { get; set; }
+
+        public decimal InStock { get; set; }
+        public decimal AvailableQty { get; set; }
+        public decimal PhysicallyInStock { get; set; }
+        public decimal BlockedForSaleQty { get; set; }
+
+        public decimal OtherStoreInStock { get; set; }
+        public decimal OtherStorePhysicallyInStock { get; set; }
+
+        public decimal ItemCost { get; set; }
+
+        public decimal Rate { get; set; }
+        public decimal RegularRate { get; set; }
+        public decimal? RegularDiscountRate { get; set; }
+
+        public decimal? RuleQty { get; set; }
+
+        /// <summary>
+        /// Null when AdditionalInfo is not loaded, even though SalesPriceA itself is not nullable.
+        /// </summary>
+        public decimal? ItemPriceLevelA => this.AdditionalInfo?.SalesPriceA;
+
+        public long? ParentId { get; set; }
+        public string? ParentName { get; set; }
+        public int Level { get; set; }
+        public long? RootId { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public bool IsParent { get; set; }
+
+        public long? UnitOfMeasureId { get; set; }
+        /// <summary>
+        /// Current Item Uom or saved SaleOrderItem uom settings
+        /// </summary>
+        public UnitOfMeasureDto UnitOfMeasure { get; set; }
+
+        /// <summary>
+        /// Not serialized; it is derived from UnitOfMeasure and is null when UnitOfMeasure is null.
+        /// </summary>
+        [JsonIgnore]
+        public string UnitOfMeasureAbbreviation => this.UnitOfMeasure?.Abbreviation;
+
+        public long? UnitOfMeasureDefaultMeasureSettingId { get; set; }
+
+        public bool IsRoundUpEnabled { get; set; }
+
+        public bool IsHeader { get; set; }
+
+        public bool IsEmpty { get; set; }
+
+        public bool IsMisc { get; set; }
+
+        public SellingItemAdditionalInfoModel AdditionalInfo { get; set; }
+
+        public ItemSettingsDto Settings { get; set; }
+
+        public long? ImageId { get; set; }
+
+        public string? ImageUrl { get; set; }
+
+        public bool Locked { get; set; }
+
+        public long? VendorId { get; set; }
+
+        public string? ManufacturerPartNumber { get; set; }
+        public string? Barcode { get; set; }
+        public string? BarcodeForPrint { get; set; }
+
+        public bool AlwaysMakeNewOnPointOfSale { get; set; }
+
+        public Guid? InternalUniqueId { get; set; }
+
+        public string? SKUNumber { get; set; }
+
+        public string? OriginalSKU { get; set; }
+
+        public int? ShowGroupsItemMode { get; set; }
+
+        public bool IsInactive { get; set; }
+
+        public decimal? LastPrice { get; set; }
+
+        public long? GroupId { get; set; }
+
+        public decimal? OrderedInGroup => AdditionalInfo?.OrderedInGroup;
+
+        public string? Keywords { get; set; }
+
+        public IList<SellingItemModel>? ChildItems { get; set; }
+
+        public bool DontOverrideRateOnCustomerChange { get; set; }
+
+        public bool? Trackable { get; set; }
+
+        public IList<CustomFieldValueModel> CustomFields { get; set; } = new List<CustomFieldValueModel>();
+
+        /// <summary>
+        /// False when AdditionalInfo is missing, so an item without additional info never counts as
+        /// freight or package.
+        /// </summary>
+        public bool IsFreightOrPackage => this.AdditionalInfo != null && (this.AdditionalInfo.IsFreightItem || this.AdditionalInfo.IsPackage);
+
+        public bool IsHideOnItemReceipt()
+        {
+            return this.AdditionalInfo != null && this.AdditionalInfo.HideOnItemReceipt;
+        }
+
+        public bool IgnoreDiscount { get; set; }
+        public IList<CustomDictionaryItemDto> CustomDictionaries { get; set; } = new List<CustomDictionaryItemDto>();
+
+        //Used for scanning barcode for pieces
+        public UnitOfMeasureDto? GetUnitOfMeasureByExtendedSettings()
+        {
+            if (this.AdditionalInfo == null)
+            {
+                return this.UnitOfMeasure;
+            }
+
+            if (this.AdditionalInfo.HasUomExtendedSettings && this.AdditionalInfo.ExtendedUomSettings != null && this.UnitOfMeasure != null)
+            {
+                // Matching is by coefficient only, so the first setting with the same Coef wins.
+                var settings = this.AdditionalInfo.ExtendedUomSettings.FirstOrDefault(x => x.Coef == this.UnitOfMeasure.Coef);
+                if (settings != null)
+                {
+                    return settings;
+                }
+            }
+
+            return this.UnitOfMeasure;
+        }
+
+        /// <summary>
+        /// Print barcode priority is BarcodeForPrint, then OriginalSKU, then Barcode. Empty strings
+        /// are skipped like nulls, and the result may still be null.
+        /// </summary>
+        public string GetBarcodeForPrint()
+        {
+            if (!string.IsNullOrEmpty(this.BarcodeForPrint))
+            {
+                return this.BarcodeForPrint;
+            }
+            else if (!string.IsNullOrEmpty(this.OriginalSKU))
+            {
+                return this.OriginalSKU;
+            }
+            else
+            {
+                return this.Barcode;
+            }
+        }
+
+        public override string ToString()
+        {
+            return this.Name;
+        }
+
+        /// <summary>
+        /// An empty search never matches. Otherwise it matches the base comparison or an exact,
+        /// case-insensitive barcode.
+        /// </summary>
+        public override bool Compare(string search)
+        {
+            if (string.IsNullOrEmpty(search))
+            {
+                return false;
+            }
+
+            return base.Compare(search) ||
+                   (!string.IsNullOrEmpty(this.Barcode) && this.Barcode.Equals(search, StringComparison.InvariantCultureIgnoreCase));
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.Payment.Merchant.Enums
+{
+    /// <summary>
+    /// Payment system type
+    /// </summary>
+    public enum PaymentProviderType
+    {
+        /// <summary>
+        /// None is 0 and its Description is an empty string.
+        /// </summary>
+        [Description("")]
+        None = 0,
+
+        [Description("CardKnox")]
+        Cardknox = 1,
+
+        [Description("USAePay")]
+        USAePay = 2,
+
+        [Description("SequelPay")]
+        SequelPay = 3,
+
+        [Description("Banquest")]
+        Banquest = 4
+    }
+}

@@ -1,0 +1,45 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.PickOrder.Enums;
+
+/// <summary>
+/// Item pick status
+/// </summary>
+public enum ItemPickStatus
+{
+    /// <summary>
+    /// Need to pick item
+    /// </summary>
+    [Description("Not Picked")]
+    NotReadyToPick = 0,
+
+    /// <summary>
+    /// Partially picked
+    /// </summary>
+    [Description("Partially Picked")]
+    PartiallyPicked = 1,
+
+    /// <summary>
+    /// Item was picked
+    /// </summary>
+    [Description("Picked")]
+    Picked = 2,
+
+    /// <summary>
+    /// Can't find item
+    /// </summary>
+    [Description("Not Found")]
+    NotFound = 3,
+
+    /// <summary>
+    /// Get more items then need
+    /// </summary>
+    [Description("Over Picked")]
+    OverPicked = 4,
+
+    /// <summary>
+    /// Picked (Not in Full)
+    /// </summary>
+    [Description("Picked (Not in Full)")]
+    PickedNotInFull = 5
+}

@@ -1,0 +1,7 @@
+namespace OMS.Models.Shared.PickOrder.Params
+{
+    public class SendToQCModel
+    {
+        public long PickOrderId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Interfaces;
+
+namespace OMS.Models.Shared.PickOrder;
+
+public class ShortPickOrderInfoDto : NameDto, INotificationInfoModel
+{
+    public long? WarehouseId { get; set; } = null;
+
+    public string WarehouseName { get; set; } = null;
+
+    public DateTime UpdateDate { get; set; }
+}

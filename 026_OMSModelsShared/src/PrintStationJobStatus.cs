@@ -1,0 +1,8 @@
+namespace OMS.Models.Shared;
+
+public enum PrintStationJobStatus
+{
+    Pending,
+    AckedSuccess,
+    AckedFailure,
+}

@@ -1,0 +1,9 @@
+namespace OMS.Models.Shared.Reports;
+
+/// <summary>
+/// Sum of the amounts for a merchant log report.
+/// </summary>
+public class MerchantLogReportTotals
+{
+	public decimal TotalAmount { get; set; }
+}

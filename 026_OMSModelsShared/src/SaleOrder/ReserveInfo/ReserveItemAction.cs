@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+namespace OMS.Models.Shared.SaleOrder.ReserveInfo;
+
+/// <summary>
+/// None has an empty description so a choice not yet made shows blank. Values are implicit, so new
+/// actions belong at the end.
+/// </summary>
+public enum ReserveItemAction
+{
+    [Description("")]
+    None,
+    [Description("Create PO requests for left qty")]
+    CreatePoRequestForLeftQty,
+    [Description("Decrease qty from order item")]
+    DecreaseOrderQty,
+    /// <summary>
+    /// Some descriptions include invisible U+FEFF characters, so comparing them as text to a typed
+    /// string can fail even when they look equal.
+    /// </summary>
+    [Description("\uFEFFCreate new SO & un-reserve\uFEFF\uFEFF")]
+    CreateSaleOrderForLeftQtyAndUnReserve,
+    [Description("Create new SO & create PO request")]
+    CreateSaleOrderForLeftQtyAndCreatePoRequest,
+    [Description("\uFEFF\uFEFFCreate new SO & backorder\uFEFF\uFEFF")]
+    CreateSaleOrderForLeftQtyAndBackOrder,
+    [Description("\uFEFF\uFEFFSplit & create PO request for left qty")]
+    SplitItemAndCreatePORequestForLeftQty,
+    [Description("Increase qty in order item")]
+    IncreaseOrderQty,
+    [Description("Leave Unreserved for left Qty")]
+    LeaveUnreservedForLeftQty,
+    [Description("Leave Backorder for left Qty")]
+    LeaveBackorderForLeftQty,
+    [Description("Split order item & unreserve")]
+    SplitTransferOrderItemQty,
+    [Description("Keep Order QTY")]
+    KeepOrderQty,
+    [Description("Leave Check Stock for left Qty")]
+    LeaveCheckStockForLeftQty,
+}

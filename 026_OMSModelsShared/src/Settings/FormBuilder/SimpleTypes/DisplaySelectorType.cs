@@ -1,0 +1,29 @@
+namespace OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
+
+/// <summary>
+/// Implicit values; adding a member anywhere but the end renumbers every later one.
+/// </summary>
+public enum DisplaySelectorType
+{
+    None,
+    InventoryCaseFlow,
+    CustomerCaseFlow,
+    VendorCaseFlow,
+
+    SaleOrderPdf,
+    ShipOrderPdf,
+    PickOrderPdf,
+    PurchaseOrderPdf,
+    ItemReceiptPdf,
+    BillPdf,
+    SltPdf,
+    TransferOrderPdf,
+    InvoicePdf,
+    PosPdf,
+    CustomerCaseFlowPos,
+    CustomerCreditPdf,
+
+    ItemEdit,
+    ItemList,
+    ItemUpload,
+}

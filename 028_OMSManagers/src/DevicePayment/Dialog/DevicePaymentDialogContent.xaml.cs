@@ -1,0 +1,61 @@
+using System.ComponentModel;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Managers.DevicePayment.Models;
+using OMS.Models.Shared.Payment.Merchant.Results;
+using OMS.View.Core.Controls.Dialog;
+
+namespace OMS.Managers.DevicePayment.Dialog
+{
+	public partial class DevicePaymentDialogContent : BaseDialogContent<DevicePaymentInputModel>
+	{
+		public DevicePaymentDialogContent()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Escape must not close the dialog while a terminal operation may be in progress.
+		/// </summary>
+		public override bool PreventCloseByEscape => true;
+
+		public override void Initialize(DevicePaymentInputModel param)
+		{
+			Init(param);
+		}
+
+		public override Task InitializeAsync(DevicePaymentInputModel param)
+		{
+			Init(param);
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Closing the window cancels the terminal operation without setting a result from it, then
+		/// reports the dialog as user-canceled.
+		/// </summary>
+		public override void WindowClosing(object sender, CancelEventArgs e)
+		{
+			(DataContext as DevicePaymentDialogViewModel)?.CancelOperation(this, false);
+			DialogContainer.SetResult(new MerchantOperationResult
+			{
+				UserCanceled = true
+			});
+		}
+
+		private void Init(DevicePaymentInputModel param)
+		{
+			// Processing starts only once the view is loaded and has its view model. The task is
+			// discarded, so its exceptions are not observed here.
+			Loaded += async (sender, args) =>
+			{
+				var viewModel = DataContext as DevicePaymentDialogViewModel;
+				if (viewModel == null)
+				{
+					return;
+				}
+				_ = viewModel.Process(this, param);
+			};
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System.Threading.Tasks;
+using OMS.Utils.Helpers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Settings.FormBuilder;
+
+namespace OMS.Managers.Settings
+{
+    /// <summary>
+    /// Answers whether a form field is required by reading a boolean from the form-builder settings
+    /// view model.
+    /// </summary>
+    public class FormBuilderSettingsManager : IFormBuilderSettingsManager
+    {
+        public FormBuilderSettingsManager()
+        {
+        }
+
+        public IFormBuilderSettingsViewModel FormBuilderSettingsViewModel { get; set; }
+
+        /// <summary>
+        /// Resolves the view model only when none was assigned, so a model set beforehand is kept
+        /// and only initialized.
+        /// </summary>
+        public async Task Initialize()
+        {
+            if (FormBuilderSettingsViewModel == null)
+            {
+                FormBuilderSettingsViewModel = DependencyLocatorBase.Resolve<IFormBuilderSettingsViewModel>();
+            }
+
+            await FormBuilderSettingsViewModel.Initialize();
+        }
+
+        /// <summary>
+        /// propertyPath is a nested property path into the settings view model, and the value found
+        /// there must be a bool.
+        /// </summary>
+        public bool ResolveIsRequired(string propertyPath)
+        {
+            return MemberHelper.GetNestedPropertyValue<bool>(propertyPath, FormBuilderSettingsViewModel);
+        }
+    }
+}

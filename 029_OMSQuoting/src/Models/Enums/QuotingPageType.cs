@@ -1,0 +1,11 @@
+namespace OMS.Quoting.Models.Enums;
+
+/// <summary>
+/// Tells which kind of page the quoting screen is showing.
+/// </summary>
+public enum QuotingPageType
+{
+    QuoteRequest,
+    Quote
+
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.ViewModels.Base;
+
+namespace OMS.Quoting.UserControls.CustomerPrice;
+
+public partial class CustomerPriceEditWindow : BaseChildControl
+{
+    public CustomerPriceEditWindow()
+    {
+        // Creates dataGrid, ItemsControl and VendorsItemsControl; none of them exist before this
+        // call.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,10 @@
+namespace OMS.Models.Schedule.Common.Enums
+{
+    public enum ProductionLineScheduleTabs
+    {
+        Request,
+        Scheduled,
+        Production,
+        Closed
+    }
+}

@@ -1,0 +1,13 @@
+namespace OMS.Models.Schedule.Common.Enums
+{
+	/// <summary>
+	/// Values are explicit, so the numbers sent by clients stay fixed if members are reordered.
+	/// </summary>
+	public enum ScheduleTabs
+	{
+		Unscheduled = 0,
+		Scheduled = 1,
+		InProcess = 2,
+		Completed = 3
+	}
+}

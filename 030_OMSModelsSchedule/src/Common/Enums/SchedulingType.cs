@@ -1,0 +1,8 @@
+namespace OMS.Models.Schedule.Common.Enums
+{
+    public enum SchedulingType
+    {
+        Production,
+        Shipping
+    }
+}

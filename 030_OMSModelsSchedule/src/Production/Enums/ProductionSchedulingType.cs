@@ -1,0 +1,8 @@
+namespace OMS.Models.Schedule.Production.Enums
+{
+    public enum ProductionSchedulingType
+    {
+        ProductionPlan,
+        Production
+    }
+}

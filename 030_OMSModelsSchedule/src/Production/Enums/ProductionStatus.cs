@@ -1,0 +1,1 @@
+namespace OMS.Models.Schedule.Production.Enums{public enum ProductionStatus{NotStarted,InProcess,ReadyToShip}}

@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+using MireDex.Core.Interfaces;
+using OMS.View.Core.Constants;
+using OMS.View.Core.Models;
+using OMS.View.Core.Search;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Locators;
+
+namespace OMS.Measurements.UserControls
+{
+    public partial class ItemSelectorWindow : BaseChildControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML.
+        /// </summary>
+        public ItemSelectorWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

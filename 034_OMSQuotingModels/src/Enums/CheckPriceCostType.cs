@@ -1,0 +1,13 @@
+namespace OMS.Quoting.Models.Enums
+{
+    /// <summary>
+    /// Kind of check run on price and cost.
+    /// </summary>
+    public enum CheckPriceCostType
+    {
+        None = 0,
+        CreatePo = 1,
+        RateQuote = 2,
+        AvailableQuote = 3
+    }
+}

@@ -1,0 +1,36 @@
+using OMS.Shared.Common.Attributes;
+using System.ComponentModel;
+
+namespace OMS.Quoting.Models.Enums
+{
+    /// <summary>
+    /// Vendor quote status with display label and colour.
+    /// </summary>
+    public enum VendorQuoteStatus
+    {
+        /// <summary>
+        /// All is -1 and has no colour; it is a filter value and is not meant to be stored as a
+        /// status.
+        /// </summary>
+        [Description("All")]
+        All = -1,
+        [Description("Pending")]
+        [StatusColor("#F57C00")]
+        Pending = 0,
+        [Description("Approved")]
+        [StatusColor("#4CAF50")]
+        Approved = 1,
+        [Description("Received")]
+        [StatusColor("#2196F3")]
+        Received = 2,
+        [Description("Rejected")]
+        [StatusColor("#F44336")]
+        Rejected = 3,
+        [Description("Closed")]
+        [StatusColor("#9C27B0")]
+        Closed = 4,
+        [Description("Draft")]
+        [StatusColor("#757575")]
+        Draft = 5
+    }
+}

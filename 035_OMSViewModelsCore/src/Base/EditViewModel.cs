@@ -1,0 +1,144 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+
+using OMS.Shared.Common.Weak;
+
+using OMS.Utils.Helpers.Commands;
+using OMS.Utils.Helpers.Messenger;
+
+using OMS.View.Core.UserControls.Base;
+
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+
+namespace OMS.ViewModels.Core.Base;
+
+/// <summary>
+/// Базовая модель представления модальных окон<br />
+/// С аннотациями к модели<br />
+/// <br />
+/// Использует свойство <see cref="Id"/> для идентификации запроса данных по <see cref="ViewParams"/>
+/// </summary>
+public class EditViewModel : ValidationViewModel
+{
+    public long? Id { get; set; }
+
+    public EditViewModel(IValidationManager validationManager,
+        ViewParams viewParams,
+        NavigationManager navigationManager,
+        Messenger messenger) : base(
+        validationManager,
+        navigationManager,
+        messenger,
+        viewParams!)
+    {
+    }
+
+    public virtual AsyncDelegateCommand<BaseChildControl?> SaveCommand
+        => GetAsyncCommand(() => SaveCommand, Save, CanSave);
+
+    protected virtual Task<bool> Save(BaseChildControl? window)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// Saving is blocked while any unhandled or validation error exists.
+    /// </summary>
+    protected virtual bool CanSave(BaseChildControl? window)
+    {
+        if (HasUnhandledErrors)
+        {
+            return false;
+        }
+
+        return !HasErrors;
+    }
+
+    #region Infrastructure
+
+    /// <summary>
+    /// Instances are identified by the "Id" view parameter, so one edit view per record; a missing
+    /// Id gives null.
+    /// </summary>
+    public override object? GetHashId(ViewParams viewParams) => viewParams.Get<long?>(@"Id");
+    public override object? GetHashId() => Id;
+
+    public async Task ReInit() =>
+        await ReInitInternal();
+
+    protected virtual Task ReInitInternal() => Task.CompletedTask;
+
+    protected override void InitViewParamsInternal()
+    {
+    }
+
+    #endregion Infrastructure
+}
+
+/// <summary>
+/// Базовая модель представления модальных окон<br/>
+/// С аннотациями к модели<br/>
+/// <br/>
+/// Использует свойство <see cref="EditViewModel.Id"/> для идентификации запроса данных по <see cref="ViewParams"/>
+/// </summary>
+public class EditViewModel<T>(IValidationManager validationManager,
+    ViewParams viewParams,
+    NavigationManager navigationManager,
+    Messenger messenger) : EditViewModel(validationManager, viewParams, navigationManager, messenger)
+{
+    private T? _model;
+
+    public readonly FastSmartWeakEvent<EventHandler<EventArgs>> ModelLoaded = new();
+
+    public T? Model
+    {
+        get => _model;
+        set
+        {
+            // Raising all properties on model replacement also revalidates through the overridden
+            // RaisePropertiesChanged.
+            if (SetProperty(() => Model, ref _model, value))
+            {
+                RaisePropertiesChanged();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Call after a model is fetched so subscribers can react; the event is held weakly.
+    /// </summary>
+    public void OnModelLoaded()
+    {
+        ModelLoaded.Raise(this, EventArgs.Empty);
+    }
+
+    #region Infrastructure
+
+    /// <summary>
+    /// Unlike the panel, the model is created before base initialization so base steps already see
+    /// a non-null Model.
+    /// </summary>
+    protected override async Task<bool> InitializeInternal()
+    {
+        InitModel();
+        await base.InitializeInternal();
+        
+        return true;
+    }
+
+    protected virtual void InitModel()
+    {
+        if (Model == null || Model.Equals(default(T)))
+        {
+            InitModel(Activator.CreateInstance<T>());
+        }
+    }
+
+    protected virtual void InitModel(T model)
+    {
+        Model = model;
+    }
+
+    #endregion
+}

@@ -1,0 +1,8 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum CrmInventoryOverviewCreateOfferTabMenu
+    {
+        Items,
+        Email,
+    }
+}

@@ -1,0 +1,8 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum CrmTabMenu
+    {
+        BrandsOverview,
+        LeadsCenter
+    }
+}

@@ -1,0 +1,15 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum DashboardTabMenu
+    {
+        Sales,
+        PurchasingAndReceiving,
+        Shipping,
+        AccountReceivable,
+        PosSales,
+        SalesByRep,
+        Onboarding,
+        Quickbooks,
+        ECommerce
+    }
+}

@@ -1,0 +1,10 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum InvoiceEditTabMenu
+    {
+        Order,
+        OrderItems,
+        JournalEntry,
+        Cost
+    }
+}

@@ -1,0 +1,10 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum OpportunityStatus
+    {
+        Requested,
+        Responsed,
+        Sold,
+        Closed
+    }
+}

@@ -1,0 +1,23 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    /// <summary>
+    /// Tabs of the order edit screen; member order may drive tab order.
+    /// </summary>
+    public enum OrderEditTabMenu
+    {
+        Order,
+        Requirements,
+        OrderItems,
+        LinkedSaleOrders,
+        LinkedInvoices,
+        LinkedBills,
+        LinkedPurchaseOrders,
+        OrderCost,
+        LinkedShipOrders,
+        LinkedTransferOrders,
+        LinkedTransferRequests,
+        LinkedQuoteRequests,
+        JournalEntry,
+        OrderPaymentTerms
+    }
+}

@@ -1,0 +1,9 @@
+namespace OMS.ViewModels.Core.Base.Enums
+{
+    public enum PurchaseOrderEditTabMenu
+    {
+        Order,
+        OrderItems,
+        Payments
+    }
+}

@@ -1,0 +1,9 @@
+using MireDex.Client.Commands;
+
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface IAddFreightParentViewModel
+    {
+        SimpleAsyncDelegateCommand AddFreightItemCommand { get; }
+    }
+}

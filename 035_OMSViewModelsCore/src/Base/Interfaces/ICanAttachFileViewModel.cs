@@ -1,0 +1,9 @@
+using MireDex.Client.Commands;
+
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface ICanAttachFileViewModel
+    {
+        DelegateCommand AttachFilesCommand { get; }
+    }
+}

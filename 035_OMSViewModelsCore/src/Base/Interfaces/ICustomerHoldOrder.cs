@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface ICustomerHoldOrder
+    {
+        Task<bool> CheckCustomerOnHold();
+    }
+}

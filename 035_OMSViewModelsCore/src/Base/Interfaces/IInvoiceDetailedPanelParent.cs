@@ -1,0 +1,7 @@
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface IInvoiceDetailedPanelParent
+    {
+        bool ShowInvoiceQuickView(long? invoiceId);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface IListViewModel
+    {
+        Task Search(bool forceLoader = false);
+        void RaiseCanExecuteChanged();
+        Task RefreshData();
+    }
+}

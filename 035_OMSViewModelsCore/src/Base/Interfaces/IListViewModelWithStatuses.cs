@@ -1,0 +1,7 @@
+namespace OMS.ViewModels.Core.Base.Interfaces
+{
+    public interface IListViewModelWithStatuses : IListViewModel
+    {
+        void CheckSelection();
+    }
+}

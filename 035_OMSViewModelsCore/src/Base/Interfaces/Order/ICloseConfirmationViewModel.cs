@@ -1,0 +1,7 @@
+namespace OMS.ViewModels.Core.Base.Interfaces.Order
+{
+    public interface ICloseConfirmationViewModel
+    {
+        bool ForceClose { get; set; }
+    }
+}

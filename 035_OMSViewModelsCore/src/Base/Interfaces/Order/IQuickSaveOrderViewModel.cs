@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.Core.Base.Interfaces.Order
+{
+    public interface IQuickSaveOrderViewModel
+    {
+        Task<bool> QuickSave();
+    }
+}

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
+using MoreLinq;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Order;
+using OMS.Remote.Services.User;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Exceptions;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Order;
+using OMS.Shared.Common.Weak;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base.Enums;
+using OMS.ViewModels.Core.Base.Event;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Models.UnitOfMeasureIntegration;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.UnitOfMeasureIntegration;
+using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.ViewModels.Core.Base.Order;
+
+public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
+    EditViewModel<TModel>,
+    IBaseOrderViewModel,
+    IOrderViewModel
+    where TModel : IBaseOrderModel<TChildModel>
+    where TChildModel : IBaseOrderItemModel
+    where TChildViewModel : IBaseOrderItemViewModel
+{
+    /// <summary>
+    /// Raised by SelectMenu so a view can switch the order edit tab; handlers are held weakly, so a
+    /// subscriber does not keep this view model alive.
+    /// </summary>
+    public FastSmartWeakEvent<EventHandler<OrderEditTabMenuEventArgs>> SelectedMenuChanged { get; } = new();
+
+    /// <summary>
+    /// Size of each batch of blank rows that CheckAddNewEmptyOrderItem appends once the last row
+    /// stops being blank.
+    /// </summary>
+    protected const int NewItemsToAdd = 10;
+
+    private ObservableRangeCollection<TChildViewModel> _orderItems;
+    private TChildViewModel _selectedOrderItem;
+    private IList<string> _viewingUserNames;
+    private bool _canAddPayment;
+    private bool _hidePaymentsTotalBlock;
+    /// <summary>
+    /// Defaults to true, so the amount due is shown until a derived screen turns it off.
+    /// </summary>
+    private bool _сanViewAmountDue = true;
+
+    protected readonly IUpdateOrderItemRowNumberHelper UpdateOrderItemRowNumberHelper;
+    private readonly UserOrderActivityService _userOrderActivityService;
+    private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+    private ColumnSelectorViewModel _columnSelector;
+
+    public BaseOrderViewModel(
+        IValidationManager validationManager,
+        ViewParams viewParams,
+        NavigationManager navigationManager,
+        Messenger messenger,
+        UserOrderActivityService userOrderActivityService,
+        ITransactionNavigationHelper transactionNavigationHelper,
+        IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper)
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _userOrderActivityService = userOrderActivityService;
+        _transactionNavigationHelper = transactionNavigationHelper;
+        UpdateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
+    }
+
+    public AsyncDelegateCommand<long> SendOpenCommand => GetAsyncCommand(() => SendOpenCommand, SendOpen);
+
+    public AsyncDelegateCommand<long> SendCloseCommand => GetAsyncCommand(() => SendCloseCommand, SendClose);
+
+    public AsyncDelegateCommand<long> LoadViewingUsersCommand => GetAsyncCommand(() => LoadViewingUsersCommand, LoadViewingUsers);
+
+    public virtual DelegateCommand OpenItemCommand => GetCommand(() => OpenItemCommand, OpenItem);
+
+    public ColumnSelectorViewModel ColumnSelector
+    {
+        get => _columnSelector;
+        set => SetProperty(() => ColumnSelector, ref _columnSelector, value);
+    }
+
+    public virtual string Number
+    {
+        get => Model.Number;
+        set => SetProperty(() => Number, () => Model.Number, Model, value);
+    }
+
+    public virtual decimal Total
+    {
+        // Falls back to zero while no model is loaded, so bindings can read Total before the order
+        // arrives.
+        get => Model?.Total ?? decimal.Zero;
+        set => SetProperty(() => Total, () => Model.Total, Model, value);
+    }
+
+    public virtual bool IsChanged { get; set; }
+
+    public bool CanViewAmountDue
+    {
+        get => _сanViewAmountDue;
+        set => SetProperty(() => CanViewAmountDue, ref _сanViewAmountDue, value);
+    }
+
+    public bool CanAddPayment
+    {
+        get => _canAddPayment;
+        set => SetProperty(() => CanAddPayment, ref _canAddPayment, value);
+    }
+
+    public bool HidePaymentsTotalBlock
+    {
+        get => _hidePaymentsTotalBlock;
+        set => SetProperty(() => HidePaymentsTotalBlock, ref _hidePaymentsTotalBlock, value);
+    }
+
+    public virtual ObservableRangeCollection<TChildViewModel> OrderItems
+    {
+        get => _orderItems;
+        set => SetProperty(() => OrderItems, ref _orderItems, value);
+    }
+
+    public virtual TChildViewModel SelectedOrderItem
+    {
+        get => _selectedOrderItem;
+        set
+        {
+            // SelectedItemChanged runs only when the reference actually changes; setting the same
+            // row again does nothing.
+            if (SetProperty(() => SelectedOrderItem, ref _selectedOrderItem, value))
+            {
+                SelectedItemChanged();
+            }
+        }
+    }
+
+    public IList<string> ViewingUserNames
+    {
+        get => _viewingUserNames;
+        set => SetProperty(() => ViewingUserNames, ref _viewingUserNames, value);
+    }
+
+    public void SelectMenu(OrderEditTabMenu selectMenu)
+    {
+        SelectedMenuChanged?.Raise(this, new OrderEditTabMenuEventArgs(selectMenu));
+    }
+
+    /// <summary>
+    /// Keeps a trailing block of blank rows for typing new lines: when the last row is filled in,
+    /// ten more are built and added in a single range call.
+    /// </summary>
+    public virtual void CheckAddNewEmptyOrderItem()
+    {
+        // Last() throws on an empty collection, so OrderItems must already hold at least one row;
+        // a null last row counts as not blank and triggers a batch.
+        var lastItem = OrderItems.Last();
+
+        if (lastItem?.IsEmptyItem != true)
+        {
+            var newItems = new List<TChildViewModel>();
+
+            for (var i = 0; i < NewItemsToAdd; i++)
+            {
+                // needAdd false only creates each row, so the whole batch is inserted together
+                // below instead of raising one change per row.
+                newItems.Add(AddNewEmptyOrderItem(false));
+            }
+
+            AddNewEmptyOrderItemInternal(newItems);
+        }
+    }
+
+    public TChildViewModel AddNewEmptyOrderItem(bool needAdd)
+    {
+        return AddNewEmptyOrderItemInternal(needAdd);
+    }
+
+    protected override async Task<bool> InitializeInternal()
+    {
+        var res = await base.InitializeInternal();
+        // The column picker loads in the background and is not awaited, so initialization can
+        // finish before it does and any exception it throws is not seen here.
+        InitColumnPicker().Forget();
+        return res;
+    }
+
+    protected virtual Task<bool> InitColumnPicker()
+    {
+        return Task.FromResult(true);
+    }
+
+    /// <summary>
+    /// Does nothing before OrderItems is assigned; otherwise passes a snapshot of every row to the
+    /// helper to renumber.
+    /// </summary>
+    public virtual void UpdateRowNumbers()
+    {
+        if (OrderItems == null)
+        {
+            return;
+        }
+
+        // Cast throws if a row view model does not implement IOrderItemRowNumber.
+        UpdateOrderItemRowNumberHelper.Recalculate(OrderItems.Cast<IOrderItemRowNumber>().ToList());
+    }
+
+    public virtual void SetSearchItem(SellingItemModel model)
+    {
+    }
+
+    /// <summary>
+    /// Returns null both when there are no rows and when no row is blank.
+    /// </summary>
+    public virtual object FindFirstEmptyOrderItem()
+    {
+        if (OrderItems == null)
+        {
+            return null;
+        }
+
+        return OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+    }
+
+    protected virtual void SelectedItemChanged()
+    {
+    }
+
+    /// <summary>
+    /// Records the current user as viewing this order, so others see the name through
+    /// LoadViewingUsers; SendClose removes the record.
+    /// </summary>
+    protected virtual async Task<bool> SendOpen(long id)
+    {
+        await _userOrderActivityService.SaveUserOrderActivity(BusinessObjectType, id);
+        return true;
+    }
+
+    protected virtual async Task<bool> SendClose(long id)
+    {
+        await _userOrderActivityService.DeleteUserOrderActivity(BusinessObjectType, id);
+        return true;
+    }
+
+    protected virtual async Task<bool> LoadViewingUsers(long id)
+    {
+        ViewingUserNames = await _userOrderActivityService.GetUsersViewingOrder(BusinessObjectType, id);
+        return true;
+    }
+
+    /// <summary>
+    /// Does nothing when no row is selected; the transaction is always opened as an inventory
+    /// transfer, whatever BusinessObjectType this screen has.
+    /// </summary>
+    protected virtual void OpenItem(BaseChildControl window)
+    {
+        var selectedItemId = GetSelectedItemId();
+        if (selectedItemId is null)
+        {
+            return;
+        }
+
+        _transactionNavigationHelper.OpenTransaction(BusinessObjectType.InventoryTransfer, selectedItemId);
+    }
+}

@@ -1,0 +1,21 @@
+using OMS.Core.Base;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.ViewModels.Core.Validation;
+
+namespace OMS.ViewModels.Core.CustomDictionary
+{
+    /// <summary>
+    /// Editor for one custom field value on an order, validated through Validate.
+    /// </summary>
+    public interface ICustomFieldOrderSelectorViewModel
+    {
+        bool IsRequired { get; }
+        CustomFieldValueModel Model { get; set; }
+        IBaseViewModel ParentViewModel { get; set; }
+        string CustomFieldName { get; }
+        bool HasErrors { get; }
+        string Value { get; set; }
+
+        ValidationResult Validate();
+    }
+}

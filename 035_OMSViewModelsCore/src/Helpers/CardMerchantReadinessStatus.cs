@@ -1,0 +1,8 @@
+namespace OMS.ViewModels.Core.Helpers;
+
+public enum CardMerchantReadinessStatus
+{
+    Ready,
+    NotSetUpHere,
+    NeedsReentry,
+}

@@ -1,0 +1,100 @@
+namespace OMS.ViewModels.Core.Helpers
+{
+    using System.Windows;
+    using OMS.Shared.Common.Enums;
+    using OMS.View.Core.Windows;
+
+    public class MessageDialog
+    {
+        #region Confirmation messages
+
+        public MessageBoxResult Show(string message)
+        {
+            return Show(message, MessageType.None);
+        }
+
+        public MessageBoxResult Show(string message, MessageBoxButton button)
+        {
+            // Overloads without a caption use this fixed caption text.
+            return Show(message, "BradeRo", button);
+        }
+        
+        public MessageBoxResult Show(string message, MessageType type)
+        {
+            return Show(message, "BradeRo", type);
+        }
+        
+        public MessageBoxResult Show(string message, MessageType type, MessageBoxButton button, MessageBoxResult? defaultFocus = null)
+        {
+            return Show(message, "BradeRo", type, button, defaultFocus);
+        }
+        
+        public MessageBoxResult Show(string message, string caption)
+        {
+            return Show(message, caption, MessageType.None);
+        }
+        
+        public MessageBoxResult Show(string message, string caption, MessageBoxButton button)
+        {
+            return Show(message, caption, MessageType.None, button);
+        }
+        
+        public MessageBoxResult Show(string message, string caption, MessageType type)
+        {
+            return Show(message, caption, type, MessageBoxButton.OK);
+        }
+        
+        public MessageBoxResult Show(string message, string caption, MessageType type, MessageBoxButton button, MessageBoxResult? defaultFocus = null)
+        {
+            switch (type)
+            {
+                case MessageType.Question:
+                    // A null default focus becomes MessageBoxResult.None, the first enum value.
+                    return MessageBox.Show(message, caption, button, MessageBoxImage.Question, defaultFocus.GetValueOrDefault());
+                case MessageType.Information:
+                    return MessageBox.Show(message, caption, button, MessageBoxImage.Information, defaultFocus.GetValueOrDefault());
+                case MessageType.Warning:
+                    return MessageBox.Show(message, caption, button, MessageBoxImage.Warning, defaultFocus.GetValueOrDefault());
+                case MessageType.Error:
+                    return MessageBox.Show(message, caption, button, MessageBoxImage.Error, defaultFocus.GetValueOrDefault());
+                case MessageType.None:
+                    // No icon, and the default focus argument is ignored for this type.
+                    return MessageBox.Show(message, caption, button);
+                default:
+                    // Unknown types show nothing and return None, so callers cannot tell this
+                    // apart from a dialog that was dismissed.
+                    return MessageBoxResult.None;
+            }
+        }
+        
+        #endregion
+        
+        public RelatedOrderWarningChoice ShowRelatedOrderWarning(string header, string message)
+        {
+            // The dialog is centred on the main window, which is taken to exist when this is
+            // called.
+            var owner = Application.Current.MainWindow;
+
+            var msg = new RelatedOrderWarningWindow
+                      {
+                          Owner = owner,
+                          WindowStartupLocation = WindowStartupLocation.CenterOwner
+                      };
+
+            return msg.ShowWarning(header, message);
+        }
+        
+        public MessageBoxResult ShowMessageWindow(string message, string header = null, MessageBoxButton button = MessageBoxButton.OK)
+        {
+            var owner = Application.Current.MainWindow;
+            
+            var msg = new MessageAreaWindow
+            {
+                Owner = owner,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+            
+            return msg.ShowMessageArea(header, message, button);
+        }
+    }
+}

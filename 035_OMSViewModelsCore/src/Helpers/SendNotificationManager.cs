@@ -1,0 +1,89 @@
+using OMS.View.Core.Controls.Notification;
+using OMS.ViewModels.Core.Helpers.Interfaces;
+using System;
+using System.Threading.Tasks;
+
+namespace OMS.ViewModels.Core.Helpers
+{
+    public class SendNotificationManager : ISendNotificationManager
+    {
+        private readonly INotificationManager _notificationManager;
+
+        public SendNotificationManager(INotificationManager notificationManager)
+        {
+            _notificationManager = notificationManager;
+        }
+
+        /// <summary>
+        /// With an identifier the notice replaces any earlier one under that identifier; without
+        /// one it is added alongside the others.
+        /// </summary>
+        public void Info(string message, Guid? replaceIdentifier = null)
+        {
+            if (replaceIdentifier.HasValue)
+            {
+                // The close and the show run one after the other without being awaited, so the
+                // caller is not held up and any failure is not seen here.
+                _ = ReplaceAsync(
+                    replaceIdentifier.Value,
+                    message,
+                    NotificationType.Info,
+                    expirationTime: TimeSpan.FromSeconds(10));
+
+                return;
+            }
+
+            Show(message, NotificationType.Info, TimeSpan.FromSeconds(10));
+        }
+
+        /// <summary>
+        /// Success passes no expiration time, unlike the other kinds, which close after ten
+        /// seconds.
+        /// </summary>
+        public void Success(string message)
+        {
+            Show(message, NotificationType.Success);
+        }
+
+        public void Warning(string message)
+        {
+            Show(message, NotificationType.Warning, TimeSpan.FromSeconds(10));
+        }
+
+        public void Error(string message)
+        {
+            Show(message, NotificationType.Error, TimeSpan.FromSeconds(10));
+        }
+
+        private async Task ReplaceAsync(Guid identifier, string message, NotificationType notificationType, TimeSpan expirationTime)
+        {
+            // Closing before showing under the same identifier keeps a single notice per
+            // identifier instead of stacking a second one.
+            await _notificationManager.CloseAsync(identifier);
+            await _notificationManager.ShowAsync(
+                identifier,
+                new NotificationContent
+                {
+                    Title = "BradeRo",
+                    Message = message,
+                    Type = notificationType,
+                },
+                timeoutToCloseAfter: expirationTime);
+        }
+
+        /// <summary>
+        /// A null expiration time is handed on unchanged to the notification manager.
+        /// </summary>
+        private void Show(string message, NotificationType notificationType, TimeSpan? expirationTime = null)
+        {
+           _ = _notificationManager.ShowAsync(
+                new NotificationContent
+                {
+                    Title = "BradeRo",
+                    Message = message,
+                    Type = notificationType,
+                },
+                timeoutToCloseAfter: expirationTime);
+        }
+    }
+}

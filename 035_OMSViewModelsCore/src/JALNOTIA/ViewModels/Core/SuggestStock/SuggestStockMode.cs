@@ -1,0 +1,11 @@
+namespace JALNOTIA.ViewModels.Core.SuggestStock;
+
+/// <summary>
+/// Selects which kind of order stock suggestions are built for; Default is the value zero.
+/// </summary>
+public enum SuggestStockMode
+{
+    Default,
+    PurchaseOrder,
+    TransferOrder
+}

@@ -1,0 +1,13 @@
+using OMS.Domain.Models.Payment;
+
+namespace OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+
+/// <summary>
+/// Cash part; it shares the CheckNumber field with the check part.
+/// </summary>
+public interface IPaymentCashViewModel : IBasePaymentElementViewModel
+{
+    PaymentCashModel Model { get; set; }
+
+    string CheckNumber { get; set; }
+}

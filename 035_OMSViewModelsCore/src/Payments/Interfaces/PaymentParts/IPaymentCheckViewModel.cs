@@ -1,0 +1,13 @@
+using OMS.Domain.Models.Payment;
+
+namespace OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+
+/// <summary>
+/// Check payment part with its check number.
+/// </summary>
+public interface IPaymentCheckViewModel : IBasePaymentElementViewModel
+{
+    PaymentCheckModel Model { get; set; }
+
+    string CheckNumber { get; set; }
+}

@@ -1,0 +1,17 @@
+using OMS.Domain.Models.Payment;
+
+namespace OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+
+/// <summary>
+/// Gift card part; Balance is the card balance apart from the applied Amount.
+/// </summary>
+public interface IPaymentGiftCardViewModel : IBasePaymentElementViewModel
+{
+    PaymentGiftCardModel Model { get; set; }
+
+    long GiftCardId { get; set; }
+
+    string GiftCardNumber { get; set; }
+
+    decimal Balance { get; set; }
+}

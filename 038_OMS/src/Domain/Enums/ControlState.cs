@@ -1,0 +1,10 @@
+namespace OMS.Domain.Enums;
+
+/// <summary>
+/// Explicit values leave a gap between 0 and 10 for states in between.
+/// </summary>
+public enum ControlState
+{
+    Full = 0,
+    Minimum = 10,
+}

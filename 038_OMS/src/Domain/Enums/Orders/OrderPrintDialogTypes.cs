@@ -1,0 +1,33 @@
+using System.ComponentModel;
+
+namespace OMS.Domain.Enums.Orders;
+
+/// <summary>
+/// Print actions in the dialog; the Description text is the menu label. Values follow declaration
+/// order, so add new entries at the end. OrderPdf is labelled as a receipt PDF. IntegrationLabels
+/// is labelled "Print Labels". SendEmail is listed among the print actions here.
+/// </summary>
+public enum OrderPrintDialogTypes
+{
+    [Description("Print Receipt")] Receipt,
+    [Description("Print Pick List")] PickList,
+    [Description("Print Receipt PDF")] OrderPdf,
+    [Description("Print Tiny Label")] TinyLabel,
+    
+    [Description("Print Currency PDF")] CurrencyPdf,
+    [Description("Print Packing Slip")] PackingSlip,
+    [Description("Print Credit")] CustomerCredit,
+    [Description("Print Cases")] Cases,
+    [Description("Print Grouped Cases")] GroupedCases,
+    [Description("Print Cartons")] Cartons,
+    [Description("Print Pallets")] Pallets,
+    [Description("Print Invoice")] Invoice,
+    [Description("Send Email")] SendEmail,
+    [Description("Print Labels")] IntegrationLabels,
+    [Description("Print Gift Receipt")] GiftReceipt,
+    [Description("Print Bill of Lading")] BillOfLading,
+    [Description("Print External Packing Slip")] ExternalPackingSlip,
+    [Description("Print SO / PO Address Label")] SoPoAddressLabel,
+    [Description("Generic Pallet Label")] GenericPalletLabel,
+    [Description("Address Pallet Label")] AddressPalletLabel,
+}

@@ -1,0 +1,16 @@
+namespace OMS.Domain.Enums;
+
+/// <summary>
+/// Fields that can be edited when scanning an item.
+/// </summary>
+public enum ScanItemFieldType
+{
+    QtyPerCase,
+    NumberOfCases,
+    ScannedQty,
+    LooseQty,
+    OrderQty,
+    LotNumber,
+    SerialNumber,
+    ExpirationDate
+}

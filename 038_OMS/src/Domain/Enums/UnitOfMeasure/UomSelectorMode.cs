@@ -1,0 +1,10 @@
+namespace OMS.Domain.Enums.UnitOfMeasure;
+
+/// <summary>
+/// Unit of measure selector mode.
+/// </summary>
+public enum UomSelectorMode
+{
+    None,
+    AddNew,
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+
+namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
+{
+    /// <summary>
+    /// Choices offered when a whole purchase order is voided. The names and numbers match
+    /// PurchaseOrderItemVoidActionType member for member.
+    /// </summary>
+    public enum PurchaseOrderVoidActionType
+    {
+        [Description("Create PO Requests for left Qty if they are needed")]
+        CreateRequestsForLeftQty,
+
+        [Description("Void SO Qty from Sale Order and for Assembly order create PO Request for left QTY")]
+        VoidSOQty,
+
+        [Description("Create New Sale Order on remaining Qty. Create PO Request on remaining QTY")]
+        CreateNewSO,
+
+        [Description("Change Vendor")]
+        ChangeVendor,
+
+        [Description("Create PO Draft for left qty if the are needed")]
+        CreatePoDraft
+    }
+}

@@ -1,0 +1,13 @@
+namespace OMS.Domain.Models.Bill
+{
+    /// <summary>
+    /// Whether a tag is assigned to a single document or in general. Document is 0, the default
+    /// value.
+    /// </summary>
+    public enum AssignTagKind
+    {
+        Document,
+
+        General
+    }
+}

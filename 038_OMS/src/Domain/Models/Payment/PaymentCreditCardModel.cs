@@ -1,0 +1,27 @@
+using OMS.Domain.Models.Payment;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Enums.Payment;
+using OMS.Models.Shared.Payment.Base;
+
+namespace OMS.Domain.Models.Payment
+{
+    /// <summary>
+    /// Card part of a received payment, with an optional charge fee given as a percent or an
+    /// amount.
+    /// </summary>
+    public class PaymentCreditCardModel : MerchantPaymentBaseModel, IPaymentCreditCard
+    {
+        #region Properties
+        public decimal? CreditCardChargePercent { get; set; }
+        public decimal? CreditCardChargeAmount { get; set; }
+        public CreditCardTypes CardType { get; set; }
+        public string DisplayName { get; set; }
+        public long? CreditCardId { get; set; }
+        public ChartOfAccountShortInfoDto VendorCreditCardChartOfAccount { get; set; }
+        public bool SendEmail { get; set; }
+        public string Memo { get; set; }
+        public long? DepositToChartOfAccountId { get; set; }
+        public long? DepositVendorId { get; set; }
+        #endregion
+    }
+}

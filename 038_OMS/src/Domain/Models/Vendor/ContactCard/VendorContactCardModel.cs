@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using OMS.Domain.Base;
+using OMS.Models.Shared.Attributes;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
+
+namespace OMS.Domain.Models.Vendor.ContactCard
+{
+    /// <summary>
+    /// Full contact card with the document types it receives.
+    /// </summary>
+    public class VendorContactCardModel : VendorContactCardShortModel
+    {
+        /// <summary>
+        /// Gives every new card a fresh key, so settings and groups can refer to it before the
+        /// database assigns an Id.
+        /// </summary>
+        public VendorContactCardModel() : base()
+        {
+            IdForSave = Guid.NewGuid();
+        }
+
+        public long? VendorId { get; set; }
+        public string Mobile { get; set; }
+        public string Fax { get; set; }
+        public bool ItemReceipt { get; set; }
+        public bool PO { get; set; }
+        public bool Credit { get; set; }
+        public bool Bill { get; set; }
+        public bool VendorReport { get; set; }
+        public Guid? IdForSave { get; set; }
+        public List<VendorContactCardGroupInfoModel> GroupInfos { get; set; }
+    }
+
+    /// <summary>
+    /// Short contact card; its display text is ContactName.
+    /// </summary>
+    public class VendorContactCardShortModel : IdModel, IContactCardShortModel
+    {
+        public string ContactName { get; set; }
+        public string Title { get; set; }
+        public string Email { get; set; }
+        public string Phone { get; set; }
+        public bool CheckedByDefault { get; set; }
+        public NameModel Group { get; set; }
+        public long? OwnerId { get; set; }
+
+        public override string ToString() => ContactName;
+    }
+}

@@ -1,0 +1,18 @@
+using JALNOTIA.Models.Shared.Base;
+using JALNOTIA.Shared.Common.Enums;
+
+namespace JALNOTIA.Domain.Models.Payment
+{
+    /// <summary>
+    /// Amount applied from one credit source, with SourceType giving the kind of business object it
+    /// came from.
+    /// </summary>
+    public class AppliedCreditAmountModel : IdModel
+    {
+        public decimal Amount { get; set; }
+        
+        public BusinessObjectType SourceType { get; set; }
+        
+        public string Memo { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace JALNOTIA.Domain.Models.ProductionRequest
+{
+	/// <summary>
+	/// Groups the wizard rows under a single item, identified by ItemUniqueIdentifier when it is
+	/// set.
+	/// </summary>
+	public class ItemMarkerWizardResultModel
+	{
+		public Guid? ItemUniqueIdentifier { get; set; }
+
+		public IList<ItemMarkerWizardResultItemModel> Items { get; set; }
+	}
+}

@@ -1,0 +1,18 @@
+using JALNOTIA.Models.Shared.Base;
+using JALNOTIA.Models.Shared.Customer;
+
+namespace JALNOTIA.Domain.Models.ProductionRequest
+{
+	/// <summary>
+	/// One delivery target of a markered production request, giving a warehouse, a customer and a
+	/// quantity.
+	/// </summary>
+	public class ProductionMarkeredRequestAddStoreItemModel
+	{
+        public NameDto Warehouse { get; set; }
+
+        public CustomerShortDto Customer { get; set; }
+
+        public decimal? Qty { get; set; }
+	}
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using JALNOTIA.Models.Shared.Base;
+using JALNOTIA.Models.Shared.Item.ItemSetItem;
+using JALNOTIA.Models.Shared.Markers;
+
+namespace JALNOTIA.Domain.Models.ProductionRequest
+{
+    /// <summary>
+    /// DeliveryItems splits the request across warehouses and customers; nothing here checks that
+    /// their Qty values add up to Qty.
+    /// </summary>
+    public class ProductionMarkeredRequestModel: IdModel
+    {
+        public ItemSetItemDto Item { get; set; }
+        
+        public decimal? Qty { get; set; }
+        
+        public MarkerShortDto SelectedMarker { get; set; }
+
+        public decimal? SplitQty { get; set; }
+    
+        public decimal? MinOrderQty { get; set; }
+    
+        public NameDto WorkOrderTemplate { get; set; }
+        
+        public NameDto Warehouse { get; set; }
+        
+        public IList<ProductionMarkeredRequestAddStoreItemModel> DeliveryItems { get; set; }
+    }
+}

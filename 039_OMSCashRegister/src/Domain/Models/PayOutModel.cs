@@ -1,0 +1,30 @@
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Payment;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Dictionaries.CashRegister;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.TradeDocument;
+
+namespace OMS.CashRegister.Domain.Models
+{
+    /// <summary>
+    /// Input for a cash payout; CashRegister, ChartOfAccount and Customer are required when mapped
+    /// for saving.
+    /// </summary>
+    public class PayOutModel : IdModel
+    {
+        public CashRegisterDto CashRegister { get; set; }
+
+        public ChartOfAccountShortInfoDto ChartOfAccount { get; set; }
+
+        public CustomerWithTypeShortInfoModel Customer { get; set; }
+        public CheckModel CheckModel { get; set; }
+
+        /// <summary>
+        /// Nullable so the form can be empty; mapping turns null into zero.
+        /// </summary>
+        public decimal? Amount { get; set; }
+
+        public string Reason { get; set; }
+    }
+}

@@ -10,9 +10,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static OMS.Reports.DataSources.InvoiceReport;
-using static OMS.Reports.DataSources.PaymentsReport;
-using static OMS.Reports.DataSources.SaleOrderReport;
+using OMS.Reports.DataSources.InvoiceReport;
+using OMS.Reports.DataSources.PaymentsReport;
+using OMS.Reports.DataSources.SaleOrderReport;
 
 namespace OMS.Reports.DataSources
 {

@@ -1,6 +1,6 @@
 using DevExpress.DataAccess.ObjectBinding;
 using OMS.Shared.Common.Enums;
-using static OMS.Reports.DataSources.PaymentsReport;
+using OMS.Reports.DataSources.PaymentsReport;
 
 namespace OMS.Reports.DataSources
 {

@@ -39,9 +39,7 @@ public sealed class BackgroundPortalMonitor
         var uri = new Uri(source);
         var path = uri.AbsolutePath;
         var orders = path.LastIndexOf("/orders/", StringComparison.OrdinalIgnoreCase);
-        if (market != Domain.Marketplace.Trendyol || orders < 0) return new[] { source };
-        var prefix = uri.GetLeftPart(UriPartial.Authority) + path[..(orders + 8)];
-        return new[] { "pending", "ready-to-ship", "shipped", "cancelled" }.Select(tab => prefix + tab).ToArray();
+        return new[] { source };
     }
 
     public async Task<int> PollAsync(Domain.SellerAccount account, Domain.PortalConnection connection, CancellationToken token)

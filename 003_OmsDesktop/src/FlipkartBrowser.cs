@@ -1,6 +1,5 @@
 using System.Text.Json;
 using Microsoft.Web.WebView2.Core;
-using Oms.Application.Models;
 
 namespace Oms.Desktop;
 

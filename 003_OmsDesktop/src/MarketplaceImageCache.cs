@@ -84,7 +84,6 @@ internal static class MarketplaceImageCache
         if (string.IsNullOrWhiteSpace(sku)) throw new ArgumentException("A SKU is required to cache its product image.", nameof(sku));
         if (!forceRefresh && Find(store, account, sku) is { Length: > 0 } existing) return existing;
         var request = new HttpRequestMessage(HttpMethod.Get, url);
-        if (account.Marketplace == Marketplace.Shopify) CookieVault.Apply(request, store.ShopifyAdminCookieString(account.Id));
         using var response = await Client.SendAsync(request, token);
         using var body = await response.Content.ReadAsStreamAsync(token);
         if (!response.IsSuccessStatusCode) throw new InvalidOperationException(((int)response.StatusCode).ToString(CultureInfo.InvariantCulture));
@@ -99,11 +98,7 @@ internal static class MarketplaceImageCache
                 png = await convertUnsupported(raw, token);
                 image = Decode(png);
             }
-            if (account.Marketplace == Marketplace.Shopify)
-            {
-                if (image.PixelWidth != 1024 || image.PixelHeight != 1024) throw new InvalidOperationException("Shopify returned an image that was not 1024 × 1024 pixels.");
-            }
-            else if (!(GoogleImages.Signature(image) is 1600 or 2560))
+            if (!(GoogleImages.Signature(image) is 1600 or 2560))
                 throw new InvalidOperationException("Google Merchant did not return a preserved 1600 px image.");
             // The length is checked only when the server sent Content-Length.
             if (raw.LongLength != (response.Content.Headers.ContentLength ?? raw.LongLength)) throw new InvalidOperationException("The downloaded image length did not match the server.");

@@ -152,7 +152,7 @@ public partial class MarketplaceWindow
             .SelectMany(g => g.OrderBy(p => AmazonPageType(p) == "ShippingLabel" ? 0 : AmazonPageType(p) == "Invoice" ? 1 : 2)).ToArray();
     }
     private bool todayLabelsOnly = true;
-    private readonly ConcurrentDictionary<string, (DateTime LastAccess, Marketplace? Market, bool Amazon, DateTime BuiltAt, HashSet<int> FilterPages)> labelMetadata = new(StringComparer.OrdinalIgnoreCase);
+    private readonly ConcurrentDictionary<string, (DateTime DocumentDate, Marketplace? Marketplace, bool Conflict, DateTime LastScan, HashSet<int> AmazonAdditionalProductPages)> labelMetadata = new(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, WorkspaceSessionSelection> workspaceSessionSelections = new(StringComparer.Ordinal);
     private readonly Dictionary<string, DateTime> fileDays = new(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<(string Path, DateTime Day, int Page, int Width), BitmapSource> pagePreviewCache = [];
@@ -213,7 +213,7 @@ public partial class MarketplaceWindow
         {
             // Stopping on tick makes each start produce a single sync.
             inboxSyncDebounce.Stop();
-            await SyncDownloadedLabelsAsync(announce: false);
+            await SyncDownloadedLabelsAsync(showStatus: false, includeTodayDownloads: true);
         };
         PreviewKeyDown += (_, e) =>
         {
@@ -229,7 +229,7 @@ public partial class MarketplaceWindow
             // the dispatcher.
             Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, () => Guard(RefreshPrinters));
             ConfigureInboxWatcher();
-            await SyncDownloadedLabelsAsync(announce: false);
+            await SyncDownloadedLabelsAsync(showStatus: false, includeTodayDownloads: true);
             // The preview is built after the initial inbox sync has finished.
             Dispatcher.BeginInvoke(() => Guard(EnsureLabelPreview));
         };

@@ -39,7 +39,7 @@ public partial class MarketplaceWindow : Window
         // document, not just the changed ones.
         var savedOutputSource = (Account is null ? Array.Empty<LabelPage>() : store.Labels(Account.Id).ToArray())
             .GroupBy(p => p.DocumentId, StringComparer.Ordinal)
-            .Where(g => File.Exists(g.First().FilePath) && store.Page(g.Key, 1)?.FileSize == SafeFileLength(g.First().FilePath))
+            .Where(g => File.Exists(g.First().FilePath))
             .SelectMany(g => g).ToArray();
         fileDays.Clear();
         // Only the date part of the last write time is kept. An unreadable file maps to
@@ -48,7 +48,7 @@ public partial class MarketplaceWindow : Window
             fileDays[file] = SafeFileDate(file).Date;
         productImagePaths = new(StringComparer.OrdinalIgnoreCase);
         if (Account is not null)
-            foreach (var sku in orders.Select(o => o.Sku).Concat(savedOutputSource.SelectMany(p => p.Skus)).Distinct(StringComparer.OrdinalIgnoreCase))
+            foreach (var sku in orders.Select(o => o.Sku).Concat(savedOutputSource.SelectMany(p => Oms.Application.SkuDetector.Split(p.Sku))).Distinct(StringComparer.OrdinalIgnoreCase))
             {
                 var imagePath = MarketplaceImageCache.Find(store, Account, sku);
                 // An empty result from Find means no image, so no entry is stored for that SKU.
@@ -62,10 +62,11 @@ public partial class MarketplaceWindow : Window
         pages = savedOutputSource.Select(p => new PageRow
         {
             Source = p,
-            Page = store.Page(p.DocumentId, p.PageNumber)!,
-            OutputState = outputs.TryGetValue(Key(p), out var state) ? state : new LabelOutputState(),
-            Thumbnail = null,
-            DownloadedToday = IsDownloadedToday(p.FilePath)
+            OrderId = p.OrderId, Sku = p.Sku, Courier = p.Courier,
+            Output = outputs.TryGetValue(Key(p), out var state) ? state : null,
+            Include = !previousRows.TryGetValue(Key(p), out var previousRow) || previousRow.Include,
+            ProductImagePath = productImagePaths.GetValueOrDefault(p.Sku, ""),
+            ProductImage = LoadProductThumbnail(productImagePaths.GetValueOrDefault(p.Sku, ""))
         }).ToList();
         var currentPdfIds = pages.Select(p => p.Source.DocumentId).ToHashSet(StringComparer.Ordinal);
         // Selection rule: in today-only mode, or with nothing selected, today's PDFs are
@@ -92,8 +93,7 @@ public partial class MarketplaceWindow : Window
         if (accountChanged)
         {
             var preset = PresetBox.SelectedItem as PrintPreset;
-            LoadPreset(preset ?? new PrintPreset(), updateName: false);
-            if (Market == Marketplace.Walmart && preset is null) PaperBox.SelectedIndex = 0;
+            LoadPreset(preset ?? new PrintPreset());
             RestorePageSettings();
             if (Market == Marketplace.Amazon)
             {
@@ -113,7 +113,7 @@ public partial class MarketplaceWindow : Window
         Counts.Text = $"Imported orders: {orderCount}  •  Report lines: {orders.Count}";
         LabelsTab.Header = $"Labels & printing ({SourcePages().Count} selected PDF pages)";
         ReportSummary.Text = orders.Count == 0 ? "No order report imported. PDF pages are not an order count." :
-            "Saved statuses — " + string.Join("  |  ", orders.GroupBy(o => string.IsNullOrWhiteSpace(o.Status) ? "No status" : o.Status, StringComparer.OrdinalIgnoreCase)
+            "Saved statuses — " + string.Join("  |  ", orders.GroupBy(o => string.IsNullOrWhiteSpace(o.RemoteStatus) ? "No status" : o.RemoteStatus, StringComparer.OrdinalIgnoreCase)
                 .OrderBy(g => g.Key, StringComparer.OrdinalIgnoreCase).Select(g => $"{g.Key} {g.Count()}"));
         ReportHint.Text = orders.Count == 0
             ? "Open Seller portal and sign in for live order/status sync, or import an order report. Label PDFs remain separate."
@@ -308,12 +308,12 @@ public partial class MarketplaceWindow : Window
     }
     async void RefreshClick(object sender, RoutedEventArgs e)
     {
-        await SyncDownloadedLabelsAsync(notifyOnNew: true, forceDatabaseRead: true);
+        await SyncDownloadedLabelsAsync(showStatus: true, includeTodayDownloads: true);
         // Pages are saved and the workspace refreshed only after the sync completes.
         Guard(() => { SavePages(); RefreshWorkspace(); });
     }
     async void SyncDownloadsClick(object sender, RoutedEventArgs e)
-        => await SyncDownloadedLabelsAsync(notifyOnNew: true, forceDatabaseRead: true);
+        => await SyncDownloadedLabelsAsync(showStatus: true, includeTodayDownloads: true);
     void ConfigureInboxWatcher()
     {
         // At most one watcher exists at a time, and the previous one is disposed first.

@@ -4,6 +4,8 @@ using Oms.Application;
 using Oms.Domain;
 using Oms.Infrastructure;
 using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
@@ -52,7 +54,7 @@ public partial class MarketplaceWindow : Window
             var snapshot = SortPrintPages(LabelsGrid.Items.Cast<PageRow>().Where(p => p.Include && (Market != Marketplace.Amazon || AmazonPageType(p.Source) != "Unknown")).Select(p => p.Value).ToArray(), preset.Sort).ToArray();
             // Copies keep the render from seeing crop or rotation edits made while it runs.
             var crops = new Dictionary<string, CropArea>(overrides); var rotations = new Dictionary<string, int>(pageRotations);
-            await Task.Run(() => new LabelPrintService(new MuPdfPageRenderer()).Create(snapshot, new PdfPrintOptions(path, preset.Columns, preset.Rows, preset.Copies, preset.Margin, preset.CropMode, false, false, false), crops, rotations));
+            await Task.Run(() => ExportCombinedPdf(snapshot, preset, path, rotations, crops));
             FileInfo output = new(path);
             // A missing or zero-byte file counts as a failure even when the render threw nothing.
             if (!output.Exists || output.Length == 0) throw new IOException("The export completed without creating a non-empty PDF at the selected path.");
@@ -125,7 +127,7 @@ public partial class MarketplaceWindow : Window
         // it twice.
         if (workflowOwnsPdf)
         { Say($"Label PDF downloaded for {account.Marketplace}; verifying the selected order IDs before import."); return; }
-        await Work(() => ImportPath(path, false));
+        await Work(() => ImportPdfAsync(path));
         // The pending Flipkart print is consumed once; queuing it at Background priority lets the
         // import's UI refresh run first.
         if (account.Marketplace == Marketplace.Flipkart && pendingFlipkartAutoPrintAccountId == account.Id)
@@ -180,10 +182,10 @@ public partial class MarketplaceWindow : Window
                 // the backup fail and is not overwritten.
                 using var archive = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create);
                 archive.CreateEntryFromFile(consistent, "oms.db");
-                foreach (var document in external) archive.CreateEntryFromFile(document.Source, $"Documents/{document.AccountId}/{document.Id}.pdf");
+                foreach (var document in external) archive.CreateEntryFromFile(document.path, $"Documents/{document.accountId}/{document.documentId}.pdf");
                 // External documents were already stored under these entry names, so workspace
                 // files with the same name are skipped to avoid duplicate entries.
-                var internalProtected = external.Select(d => $"Documents/{d.AccountId}/{d.Id}.pdf").ToHashSet(StringComparer.OrdinalIgnoreCase);
+                var internalProtected = external.Select(d => $"Documents/{d.accountId}/{d.documentId}.pdf").ToHashSet(StringComparer.OrdinalIgnoreCase);
                 foreach (string folder in new[] { "Documents", "Inbox", "ProductImages", "MarketplaceImages" })
                 {
                     string root = Path.Combine(store.DataRoot, folder);

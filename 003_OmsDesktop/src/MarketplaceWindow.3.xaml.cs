@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using Oms.Domain;
 using Oms.Infrastructure;
-using static Oms.Desktop.Theme;
 namespace Oms.Desktop;
 public partial class MarketplaceWindow : Window
 {
@@ -106,12 +105,6 @@ public partial class MarketplaceWindow : Window
             if (added > 0)
             {
                 RefreshWorkspace();
-                // Each imported document id maps to the source of its first page. Ids with no page
-                // are dropped.
-                LabelSkus[] match = await StockImporter.MatchAndLoadAsync(
-                                        imported.Select(id => pages.FirstOrDefault(p =>
-                                            p.Source.DocumentId.Equals(id, StringComparison.Ordinal))?.Source).Where(s => s is not null)!, store, account.Id);
-                RebuildStockMatch(account.Id, match.Select(s => s.Sku));
                 ApplyLabelFilter();
             }
             if (showStatus)

@@ -269,9 +269,9 @@ public partial class MarketplaceWindow
                     // Pages that already have an order ID are never rematched.
                     if (!string.IsNullOrWhiteSpace(label.OrderId)) continue;
                     string? id = LabelPlanner.MatchOrder(reader.Text(label.Page),
-                        orderSnapshot.Select(o => account.Marketplace == Marketplace.MeeshoSupplier ? o.LineId : o.OrderId));
+                        orderSnapshot.Select(o => account.Marketplace == Marketplace.Meesho ? o.LineId : o.OrderId));
                     if (id is null) continue;
-                    var matchedLines = orderSnapshot.Where(o => (account.Marketplace == Marketplace.MeeshoSupplier ? o.LineId : o.OrderId) == id).ToArray();
+                    var matchedLines = orderSnapshot.Where(o => (account.Marketplace == Marketplace.Meesho ? o.LineId : o.OrderId) == id).ToArray();
                     // SKU and courier already set on the page are kept; they are copied from the
                     // matched order lines only when the page has none.
                     var couriers = matchedLines.Select(o => o.Courier).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
@@ -308,7 +308,7 @@ public partial class MarketplaceWindow
         var known = store.Accounts().SelectMany(a => store.Orders(a.Id)).Select(o => o.Sku)
             .Concat(new SqliteProductRepository(database).List().Select(p => p.Sku)).Concat(store.ProductPhotoSkus(accountId)).ToArray();
         var marketplace = store.Accounts().Where(a => a.Id == accountId).Select(a => (Marketplace?)a.Marketplace).FirstOrDefault();
-        bool detectOrderId = marketplace is Marketplace.AmazonIn or Marketplace.MeeshoSupplier or Marketplace.MyntraSeller;
+        bool detectOrderId = marketplace is Marketplace.Amazon or Marketplace.Meesho;
         var labels = store.Labels(accountId).Where(p => documentIds is null || documentIds.Contains(p.DocumentId)).ToArray();
         // The detected count starts with labels that already have a SKU, so it covers the whole
         // scope and not just this run.
@@ -328,7 +328,7 @@ public partial class MarketplaceWindow
                 string courier = label.Courier;
                 // Amazon.in pages with a known barcode pair skip OCR.
                 if (allowOcr && string.IsNullOrWhiteSpace(text)
-                    && !(marketplace == Marketplace.AmazonIn && AmazonDocumentPairs(label.FilePath).ContainsKey(label.Page)))
+                    && !(marketplace == Marketplace.Amazon && AmazonDocumentPairs(label.FilePath).ContainsKey(label.Page)))
                     text = LocalPdfOcr.Read(reader, label.Page);
                 // Only an empty SKU or an FMP placeholder code is replaced.
                 if (string.IsNullOrWhiteSpace(sku) || System.Text.RegularExpressions.Regex.IsMatch(sku, @"^FMP[A-Z0-9]{8,}$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
@@ -340,11 +340,11 @@ public partial class MarketplaceWindow
                 }
                 if (string.IsNullOrWhiteSpace(courier)) courier = LabelMetadataDetector.Courier(text);
                 string orderId = label.OrderId;
-                if (detectOrderId && string.IsNullOrWhiteSpace(orderId)) orderId = LabelMetadataDetector.OrderId(marketplace ?? Marketplace.AmazonIn, text);
+                if (detectOrderId && string.IsNullOrWhiteSpace(orderId)) orderId = LabelMetadataDetector.OrderId(marketplace ?? Marketplace.Amazon, text);
                 // For Amazon.in, the barcode pair's line ID is used only when the text gave no
                 // order ID.
-                if (marketplace == Marketplace.AmazonIn && string.IsNullOrWhiteSpace(orderId) && AmazonDocumentPairs(label.FilePath).TryGetValue(label.Page, out var pair))
-                    orderId = pair.LineId;
+                if (marketplace == Marketplace.Amazon && string.IsNullOrWhiteSpace(orderId) && AmazonDocumentPairs(label.FilePath).TryGetValue(label.Page, out var pair))
+                    orderId = pair.OrderId;
                 // The page is written back only when a field actually changed.
                 if (sku != label.Sku || courier != label.Courier || orderId != label.OrderId) store.AssignPage(accountId, label with { Sku = sku, Courier = courier, OrderId = orderId });
             }

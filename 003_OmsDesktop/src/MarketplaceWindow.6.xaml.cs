@@ -115,7 +115,7 @@ public partial class MarketplaceWindow : Window
         if (LabelsGrid.SelectedItem is not PageRow r) throw new ArgumentException("Select a PDF page first.");
         using var engine = new PdfEngine(r.Source.FilePath);
         var marketSignal = LabelAutoCrop.Detect(
-            engine.Render(r.Page), engine.Text(r.Page), Market, engine.LastTextBounds(r.Page, "Total"));
+            engine.Render(r.Page, 144), engine.Text(r.Page), Market, engine.LastTextBounds(r.Page, "Total"));
         var bounds = marketSignal.Crop;
         // Auto crop replaces the shared crop and discards every per-page override.
         sharedCropDraft = globalCrop = bounds; overrides.Clear(); SetCrop(bounds); DrawCrop(bounds);
@@ -141,7 +141,7 @@ public partial class MarketplaceWindow : Window
             // pages.
             using var engine = new PdfEngine(selected[0].Source.FilePath);
             var marketSignal = LabelAutoCrop.Detect(
-                engine.Render(selected[0].Page), engine.Text(selected[0].Page), cropMarket, engine.LastTextBounds(selected[0].Page, "Total"));
+                engine.Render(selected[0].Page, 144), engine.Text(selected[0].Page), cropMarket, engine.LastTextBounds(selected[0].Page, "Total"));
             var bounds = marketSignal.Crop;
             // Crop fields and controls are updated back on the dispatcher thread.
             Dispatcher.Invoke(() =>

@@ -2,8 +2,6 @@ using Microsoft.Win32;
 using Microsoft.Web.WebView2.Core;
 using Oms.Application;
 using Oms.Domain;
-using Oms.Infrastructure.Marketplaces;
-using Oms.Infrastructure.WebView2;
 using System.Buffers;
 using System.IO.Compression;
 using System.Net.Http;
@@ -29,7 +27,7 @@ public partial class MarketplaceWindow : Window
         ["Orders"] = [".csv", ".tsv", ".txt", ".xlsx"],
     };
 
-    private void PickingClick(object sender, RoutedEventArgs e)
+    private void CreatePickList()
     {
         RequireAccount();
         var path = ExportPath("Export picking list to a NEW file", "csv");
@@ -41,14 +39,14 @@ public partial class MarketplaceWindow : Window
         // A missing courier becomes an empty string, so those lines share one group per SKU and
         // sort before named couriers.
         var groups = lines
-            .GroupBy(l => (l.CourierPartner ?? "", l.Sku))
+            .GroupBy(l => (l.Courier ?? "", l.Sku))
             .OrderBy(g => g.Key.Item1)
             .ThenBy(g => g.Key.Item2);
         // An order with several lines of one SKU adds every quantity but is listed once, matched
         // case-insensitively.
         WriteCsv(path, new[] { new[] { "Courier", "SKU", "Total quantity", "Order IDs" } }
             .Concat(groups.Select(g => new[] { g.Key.Item1, g.Key.Item2, g.Sum(l => l.Quantity).ToString(),
-                string.Join(", ", g.Select(l => l.IdentityNumber).Distinct(StringComparer.OrdinalIgnoreCase)) })));
+                string.Join(", ", g.Select(l => l.OrderId).Distinct(StringComparer.OrdinalIgnoreCase)) })));
         // This counts order lines, not CSV rows.
         Say($"Picking list exported for {lines.Length} lines: {path}");
     }

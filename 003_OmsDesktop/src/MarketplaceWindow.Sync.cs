@@ -18,9 +18,9 @@ public partial class MarketplaceWindow
             using var engine = new PdfEngine(path);
             // Validation runs before AddDocument, so a PDF from another marketplace stores
             // nothing.
-            var problem = ValidateLabelMarketplace(path, engine, account.Marketplace, interactive: false);
+            var problem = ValidateLabelMarketplace(path, engine, account.Marketplace, requireIdentified: false);
             if (!string.IsNullOrEmpty(problem)) throw new InvalidDataException(problem);
-            var documentId = store.AddDocument(account.Id, path, engine.PageCount, copySource: true);
+            var documentId = store.AddDocument(account.Id, path, engine.PageCount, useOriginalLocation: false);
             return (engine.PageCount, documentId);
         });
         // Clamped at zero so a shrinking count never reports a negative number of pages.

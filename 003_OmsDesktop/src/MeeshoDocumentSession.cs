@@ -4,6 +4,7 @@ using System.Text.Json;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
+using System.IO;
 using Microsoft.Web.WebView2.Core;
 using Oms.Application;
 using Oms.Domain;
@@ -30,9 +31,9 @@ static class MeeshoLabelBatchRunner
         const int retryLimit=2; const int timeoutMilliseconds=900000;
         // The denominator is never below the row count. For example, total 120 with 130 rows shows
         // "x / 130".
-        int retrying=0,deferred=0; var total_=Math.Max(total,rows.Count);
+        int retrying=0,deferred=0,pages=0; var total_=Math.Max(total,rows.Count);
         while(queue.First is {} node)
-        { var ids=node.Value; try{var url=await fetch(ids, token); var (batch,count)=import(url,ids); batches.Add(batch); publish([batch]);
+        { var ids=node.Value; try{var url=await fetch(ids, token); var (batch,count)=import(url,ids); batches.Add(batch); pages+=count; publish([batch]);
 
             // The batch leaves the queue only after import and publish succeed. A throw from
             // either one goes to the catches below.
@@ -52,7 +53,7 @@ static class MeeshoLabelBatchRunner
             else
             {
                 foreach(var id in ids)
-                    errors.Add(new(id.LineId,$"Timed out after {timeoutMilliseconds/60000} minutes; {retryLimit} retries"));
+                    errors.Add(new([id.LineId],$"Timed out after {timeoutMilliseconds/60000} minutes; {retryLimit} retries"));
                 // Failed rows still advance the counter, so the progress line can reach the total.
                 // Deferred rows do not advance it.
                 loaded+=ids.Length;
@@ -71,10 +72,7 @@ static class MeeshoLabelBatchRunner
             failed(ids,reason); deferred+=ids.Length;progress($"{loaded} / {total_} labels loaded"+Progress(deferred,retrying));}
         }
         // With no rows, the queue starts empty and the run reports "Downloaded" with zero batches.
-        var status=errors.Count==0&&deferred==0?"Downloaded":batches.Count>0?"Partial":"Failed";
-        return new(status,status switch{"Downloaded"=>$"Downloaded {batches.Count} label batches.",
-            "Partial"=>$"Downloaded {batches.Count} batches; retained {errors.Count+deferred} for retry.",_=>"No label batch could be downloaded."},
-            batches,errors);
+        return new(total_,loaded,rows.Count,pages,batches,rows.Count-errors.Count-deferred,errors);
         static string Progress(int deferred, int retrying)
         {
             var notes=new List<string>();
@@ -87,7 +85,7 @@ static class MeeshoLabelBatchRunner
     }
 }
 
-public sealed class MeeshoSelectionWindow:Window
+public sealed partial class MeeshoSelectionWindow:Window
 {
     readonly System.Windows.Controls.CheckBox earlierLabels;
     public bool IncludeEarlierReadyLabels=>earlierLabels.IsChecked==true;

@@ -219,7 +219,7 @@ internal sealed class MeeshoWorkflow
         // allowRetry is false because acceptance has already happened by this point.
         throw new LabelDownloadException(
             "Accepted suborders are not yet available in Meesho Ready to Ship. They remain accepted. Use Retry labels only after the portal updates.",
-            allowRetry:false);
+            canSplit:false);
     }
     private async Task<MeeshoDownloadResult> DownloadRows(
         MeeshoReply snapshot,
@@ -271,7 +271,7 @@ internal sealed class MeeshoWorkflow
             if(DateTime.UtcNow>=availableUntil)
                 throw new LabelDownloadException(
                     "The Meesho label is not ready to download. Use Retry labels only when it is available.",
-                    allowRetry:false);
+                    canSplit:false);
             _progress("Meesho is still preparing the selected labels. Waiting for its download button…");
             await Task.Delay(500,token);
         }
@@ -287,7 +287,7 @@ internal sealed class MeeshoWorkflow
             catch(MeeshoPortalException ex) when(ex.Code=="LabelNotReady")
             {
                 throw new LabelDownloadException("The Meesho label download is unavailable: "+ex.Message,
-                    allowRetry:false);
+                    canSplit:false);
             }
             _progress($"Meesho label request sent for {ids.Length} suborder(s). Waiting for the PDF…");
             var deadline=DateTime.UtcNow.AddMinutes(2);
@@ -314,12 +314,12 @@ internal sealed class MeeshoWorkflow
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     throw new LabelDownloadException(
                         "Meesho could not generate or download the label: "+current.Message,
-                        allowRetry:carrierProblem);
+                        canSplit:carrierProblem);
                 }
             }
             throw new LabelDownloadException(
                 "The Meesho label PDF was not received in time. Check label generation, your sign-in session and internet connection. The order is already accepted; do not accept it again.",
-                allowRetry:false);
+                canSplit:false);
         }
         finally{_disarmDownload?.Invoke();}
     }
@@ -531,7 +531,7 @@ internal sealed class MeeshoWorkflow
                 _progress("Acceptance confirmation closed. No further action was taken.");return false;
             // Any outcome other than Confirmed or Cancelled throws, so acceptance is never
             // repeated blindly.
-            case not MeeshoAcceptanceOutcome.Confirmed:
+            case not MeeshoAcceptanceOutcome.Accepted:
                 throw new InvalidOperationException("Acceptance result is uncertain. Check Pending / Ready to Ship manually. Do not repeat acceptance without checking.");
         }
         string batch=Guid.NewGuid().ToString("N");

@@ -266,7 +266,7 @@ public sealed class PrintPreviewWindow : Window
                 var image = new System.Windows.Controls.Image { Source = sheet[i].Image, Width = r.Width, Height = r.Height, Stretch = Stretch.Fill };
                 FixedPage.SetLeft(image, r.X); FixedPage.SetTop(image, r.Y); page.Children.Add(image);
             }
-            var content = new PageContent(); content.AddChild(page); fixedDocument.Pages.Add(content);
+            var content = new PageContent(); ((System.Windows.Markup.IAddChild)content).AddChild(page); fixedDocument.Pages.Add(content);
         }
         return fixedDocument;
     }

@@ -81,7 +81,7 @@ internal static class UpdateService
         await File.WriteAllTextAsync(script, command);
         Process.Start(new ProcessStartInfo("powershell.exe") { UseShellExecute = false, CreateNoWindow = true, ArgumentList = { "-NoProfile", "-File", script } });
         // Exiting lets the script's WaitForExit return, then extract the files and relaunch.
-        Application.Current.Shutdown(0);
+        System.Windows.Application.Current.Shutdown(0);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace OMS.Models.Shared.Base
         /// <summary>
         /// Without a type argument, the type is set to Unknown.
         /// </summary>
-        public NameQtyDto(long? id, string name, decimal qty):base(id, name, BusinessObjectType.Unknown)
+        public NameQtyDto(long? id, string name, decimal qty):base(id, name, BusinessObjectType.None)
         {
             Qty = qty;
         }

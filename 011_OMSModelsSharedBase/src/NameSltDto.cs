@@ -7,7 +7,7 @@ namespace OMS.Models.Shared.Base
     /// </summary>
     public class NameSltDto : NameDto
     {
-        public ContainerLoadOrder.ContainerLoadOrderStatus Status { get; set; }
+        public OMS.Shared.Common.Enums.ContainerLoadOrder.ContainerLoadOrderStatus Status { get; set; }
         public string ContainerNumber { get; set; }
         public decimal Qty { get; set; }
     }

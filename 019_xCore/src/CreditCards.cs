@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic;
-using static modLogger;
+using static xCore.modLogger;
 using static xCore.solvodexParse.solvodexParse;
-using static solvodexExtensions;
+using static xCore.solvodexExtensions;
 
 namespace xCore
 {

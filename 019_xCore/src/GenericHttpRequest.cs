@@ -76,7 +76,7 @@ namespace xCore
 
             // Scheme, host, path base, path and query are joined; null parts become empty, so a
             // request without scheme gives "://host...", which the Uri constructor rejects.
-            return $"{(string)Nz(Request.Scheme, "")}{Scheme_TrailingCharacters}{(string)Nz(Request.Host.Value, "")}{(string)Nz(Request.PathBase.Value, "")}{(string)Nz(Request.Path.Value, "")}{(string)Nz(Request.QueryString.Value, "")}";
+            return $"{(string)solvodexCore.Nz(Request.Scheme, "")}{Scheme_TrailingCharacters}{(string)solvodexCore.Nz(Request.Host.Value, "")}{(string)solvodexCore.Nz(Request.PathBase.Value, "")}{(string)solvodexCore.Nz(Request.Path.Value, "")}{(string)solvodexCore.Nz(Request.QueryString.Value, "")}";
         }
     }
 

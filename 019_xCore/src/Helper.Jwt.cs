@@ -7,8 +7,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Authentication;
 using xCore;
-using xCore.Models;
-using xCore.Models.xCore;
 using static xCore.modLogger;
 
 namespace xCore;

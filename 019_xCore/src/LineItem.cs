@@ -1,13 +1,9 @@
-using Core.Settings;
 using Newtonsoft.Json;
 using SkiaSharp;
 using System.IO.Compression;
 using System.Security.Authentication;
 using System.Text.Encodings.Web;
 using System.Web;
-using xCore.Models.CMS;
-using xCore.Models.CMS.HC;
-using xCore.Models.HyperWallet;
 
 namespace xCore;
 

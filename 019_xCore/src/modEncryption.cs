@@ -620,7 +620,7 @@ public static class modEncryption
         return result;
     }
 
-    public static string RSAv2_EncryptTransactionData(RSAv2PublicKey rsaKeyData, Transaction.Request data)
+    public static string RSAv2_EncryptTransactionData(RSAv2PublicKey rsaKeyData, xGateway.Transaction.Request data)
     {
         return RSAv2_EncryptTransactionData(rsaKeyData, data.ToDictionary().ToCopy(true).ToString());
     }
@@ -660,7 +660,7 @@ public static class modEncryption
         return result;
     }
 
-    public static bool RequiresRSAv2Encryption(Transaction.Request request)
+    public static bool RequiresRSAv2Encryption(xGateway.Transaction.Request request)
     {
         return RequiresRSAv2Encryption(solvodexCore.Nz(solvodexCore.Nz(request.xMagstripe, request.xCardNum), request.xTag57));
     }

@@ -33,7 +33,7 @@ using static xCore.solvodexCore;
 namespace xCore;
 
 [StandardModule]
-public sealed class solvodexCore {
+public static class solvodexCore {
     public const string FormatDate24hr = "yyyy-MM-dd HH:mm:ss";
     public const string FormatDate24hr_FileSafe = "yyyy-MM-dd_HH-mm-ss";
     public const string FormatDate12hr = "yyyy-MM-dd hh:mm:ss tt";
@@ -128,7 +128,7 @@ public sealed class solvodexCore {
     /// {CR} and {TAB} are expanded before string.Format. With no args, string.Format is skipped, so
     /// literal braces in the text survive.
     /// </summary>
-    public static string F(string format, params object?[] args) {
+    public static string F(this string format, params object?[] args) {
         string formatedString = format;
         formatedString = format.Replace("{CR}", CR, StringComparison.CurrentCultureIgnoreCase);
         formatedString = formatedString.Replace("{TAB}", "\t", StringComparison.CurrentCultureIgnoreCase);
@@ -196,15 +196,15 @@ public sealed class solvodexCore {
         return result;
     }
 
-    public static string Nz(DataRowView value, string field, string nullValue = "") =>
+    public static string Nz(this DataRowView value, string field, string nullValue = "") =>
         Nz(value[field], nullValue);
-    public static string Nz(DataRow value, string field, string nullValue = "") =>
+    public static string Nz(this DataRow value, string field, string nullValue = "") =>
         Nz(value[field], nullValue);
     /// <summary>
     /// Null, DBNull and the empty string all map to nullValue. Any other value comes back as its
     /// ToString().
     /// </summary>
-    public static string Nz(object? value, string nullValue = "") {
+    public static string Nz(this object? value, string nullValue = "") {
         if (value == null) {
             return nullValue;
         }
@@ -224,13 +224,13 @@ public sealed class solvodexCore {
     public static string? Zn(string value) =>
         value.IsNullOrEmpty() ? null : value;
 
-    public static DateTime NzDate(DataRowView value, string field, DateTime nullValue = default) =>
+    public static DateTime NzDate(this DataRowView value, string field, DateTime nullValue = default) =>
         NzDate(value[field], nullValue);
     /// <summary>
     /// Text forms of zero dates, and DateTime.MinValue, are treated as "no date" and give nullValue
     /// rather than an error.
     /// </summary>
-    public static DateTime NzDate(object value, DateTime nullValue = default) {
+    public static DateTime NzDate(this object value, DateTime nullValue = default) {
         var skipDates = new HashSet<string> {
             "",
             "0000-00-00 00:00:00",
@@ -273,19 +273,19 @@ public sealed class solvodexCore {
         return new DateTime(1970, 1, 1).AddSeconds(value);
     }
 
-    public static int NzInt(object? value, int nullValue = 0) {
+    public static int NzInt(this object? value, int nullValue = 0) {
         return Conversions.ToInteger(NzValidateNumber(value, nullValue.ToString()));
     }
 
-    public static short NzShort(object? value, short nullValue = 0) {
+    public static short NzShort(this object? value, short nullValue = 0) {
         return Conversions.ToShort(NzValidateNumber(value, nullValue.ToString()));
     }
 
-    public static long NzLng(object? value, long nullValue = 0L) {
+    public static long NzLng(this object? value, long nullValue = 0L) {
         return Conversions.ToLong(NzValidateNumber(value, nullValue.ToString()));
     }
 
-    public static decimal NzDec(object? value, decimal nullValue = 0m) {
+    public static decimal NzDec(this object? value, decimal nullValue = 0m) {
         return Conversions.ToDecimal(NzValidateNumber(value, nullValue.ToString()));
     }
 
@@ -336,13 +336,13 @@ public sealed class solvodexCore {
         return str;
     }
 
-    public static bool NzBool(DataRowView value, string field, bool yesTrue = false) =>
+    public static bool NzBool(this DataRowView value, string field, bool yesTrue = false) =>
         NzBool(value[field], yesTrue);
     /// <summary>
     /// "1" and "true" are true. "yes" is true only when convertYesToTrue is set. Anything else,
     /// including null, is false.
     /// </summary>
-    public static bool NzBool(object? value, bool convertYesToTrue = false) {
+    public static bool NzBool(this object? value, bool convertYesToTrue = false) {
         if (value == null) {
             return false;
         }
@@ -377,7 +377,7 @@ public sealed class solvodexCore {
     /// <summary>
     /// NotSet gives false. Otherwise the enum name, "True" or "False", is parsed as text.
     /// </summary>
-    public static bool NzBool(EnumBoolean value) =>
+    public static bool NzBool(this EnumBoolean value) =>
         (value == EnumBoolean.NotSet) ? false : solvodexCore.NzBool(value.ToString());
 
     public enum EnumYesNo {
@@ -421,7 +421,7 @@ public sealed class solvodexCore {
     /// Accepts only ASCII digits, so signs, decimal points and spaces fail. An empty string is
     /// false.
     /// </summary>
-    public static bool IsNumeric_0to9(string number) {
+    public static bool IsNumeric_0to9(this string number) {
         if (number.IsNullOrEmpty()) {
             return false;
         }
@@ -429,7 +429,7 @@ public sealed class solvodexCore {
         int num = Strings.Len(number);
         for (int i = 1; i <= num; i++) {
             string @string = Strings.Mid(number, i, 1);
-            if (!@string.In(["0", "1", "2", "3", "4", "5", "6", "7", "8", "9"])) {
+            if (!@string.In("0", "1", "2", "3", "4", "5", "6", "7", "8", "9")) {
                 return false;
             }
         }
@@ -444,7 +444,7 @@ public sealed class solvodexCore {
         int num = Strings.Len(number);
         for (int i = 1; i <= num; i++) {
             string @string = Strings.Mid(number, i, 1);
-            if (@string.In(["0", "1", "2", "3", "4", "5", "6", "7", "8", "9"])) {
+            if (@string.In("0", "1", "2", "3", "4", "5", "6", "7", "8", "9")) {
                 return true;
             }
         }
@@ -699,7 +699,7 @@ public sealed class solvodexCore {
                 return length.In(BinEwic[bin]);
             }
             if (IsWorldPayEbtTestBin(bin)) {
-                return length.In([16]);
+                return length.In(16);
             }
             throw new InvalidValueException("Invalid Bin (L)");
         } catch (Exception ex) {
@@ -709,7 +709,7 @@ public sealed class solvodexCore {
         }
     }
 
-    public static bool IsEbtOrEwicBin(string bin) {
+    public static bool IsEbtOrEwicBin(this string bin) {
         return solvodexCore.IsEbtBin(bin) || solvodexCore.IsEwicBin(bin);
     }
 

@@ -18,7 +18,7 @@ using System.Web;
 
 namespace xCore;
 
-public sealed partial class solvodexExtensions
+public static partial class solvodexExtensions
 {
     public static string RemoveNonPrintableChars(string text)
     {
@@ -135,14 +135,14 @@ public sealed partial class solvodexExtensions
     }
 
 
-    public static string xRight(string value, int length)
+    public static string xRight(this string value, int length)
     {
         // The start is clamped to 1, so asking for more characters than exist returns the whole
         // string. For example "abcdef" with length 2 starts at position 5 and gives "ef".
         return xMid(value, Math.Max(1, Strings.Len(value) - length + 1));
     }
 
-    public static string xLeft(string value, int length)
+    public static string xLeft(this string value, int length)
     {
         return xMid(value, 1, length);
     }
@@ -206,12 +206,12 @@ public sealed partial class solvodexExtensions
 
     }
 
-    public static string xMid(string value, int start)
+    public static string xMid(this string value, int start)
     {
         return xMid(value, start, Strings.Len(value));
     }
 
-    public static string xMid(string value, int start, int length)
+    public static string xMid(this string value, int start, int length)
     {
         try
         {
@@ -227,7 +227,7 @@ public sealed partial class solvodexExtensions
     }
 
     [DebuggerStepThrough]
-    public static string xReplace(string value, string oldValue, string newValue)
+    public static string xReplace(this string value, string oldValue, string newValue)
     {
         if (IsNullOrEmpty(value))
             return "";
@@ -238,7 +238,7 @@ public sealed partial class solvodexExtensions
     /// <summary>
     /// Replace only the first instace of the string
     /// </summary>
-    public static string xReplaceFirst(string value, string oldValue, string newValue)
+    public static string xReplaceFirst(this string value, string oldValue, string newValue)
     {
         return xReplaceFirst(value, oldValue, newValue, 0);
     }
@@ -246,7 +246,7 @@ public sealed partial class solvodexExtensions
     /// <summary>
     /// Replace only the first instace of the string
     /// </summary>
-    public static string xReplaceFirst(string value, string oldValue, string newValue, int startIndex)
+    public static string xReplaceFirst(this string value, string oldValue, string newValue, int startIndex)
     {
         if (IsNullOrEmpty(value))
         {
@@ -272,7 +272,7 @@ public sealed partial class solvodexExtensions
         }
     }
 
-    public static string xMid(string value, string stringFrom, string stringTo)
+    public static string xMid(this string value, string stringFrom, string stringTo)
     {
         string trimvalue;
 
@@ -394,7 +394,7 @@ public sealed partial class solvodexExtensions
         }
     }
 
-    public static bool IsEmptyZeroFalse(string value)
+    public static bool IsEmptyZeroFalse(this string value)
     {
         if (IsNullOrWhiteSpace(value))
             return true;
@@ -508,31 +508,31 @@ public sealed partial class solvodexExtensions
     private static Regex regex_NonNumeric = new Regex(@"\D", RegexOptions.Compiled);
 
 
-    public static bool ContainsNonNumeric(string value)
+    public static bool ContainsNonNumeric(this string value)
     {
         return regex_NonNumeric.IsMatch(value);
     }
 
     [DebuggerStepThrough]
-    public static bool IsNullOrEmpty([NotNullWhen(false)] string value)
+    public static bool IsNullOrEmpty([NotNullWhen(false)] this string value)
     {
         return string.IsNullOrEmpty(value);
     }
 
     [DebuggerStepThrough]
-    public static bool IsNotNullOrEmpty([NotNullWhen(true)] string value)
+    public static bool IsNotNullOrEmpty([NotNullWhen(true)] this string value)
     {
         return !string.IsNullOrEmpty(value);
     }
 
     [DebuggerStepThrough]
-    public static bool IsNullOrWhiteSpace([NotNullWhen(returnValue: false)] string value)
+    public static bool IsNullOrWhiteSpace([NotNullWhen(returnValue: false)] this string value)
     {
         return string.IsNullOrWhiteSpace(value);
     }
 
     [DebuggerStepThrough]
-    public static bool IsNotNullOrWhiteSpace([NotNullWhen(returnValue: true)] string value)
+    public static bool IsNotNullOrWhiteSpace([NotNullWhen(returnValue: true)] this string value)
     {
         return !string.IsNullOrWhiteSpace(value);
     }
@@ -556,7 +556,7 @@ public sealed partial class solvodexExtensions
     /// <param name="prefix"></param>
     /// <param name="suffix"></param>
     /// <returns></returns>
-    public static string BetweenString(string text, string prefix, string suffix)
+    public static string BetweenString(this string text, string prefix, string suffix)
     {
         if (!text.Contains(prefix) || !text.Contains(suffix))
         {
@@ -580,7 +580,7 @@ public sealed partial class solvodexExtensions
 
         return text.Substring(prefixIndex + prefix.Length, suffixIndex - prefixIndex - prefix.Length);
     }
-    public static string Truncate(string text, int maxLength, string suffixIfTruncated)
+    public static string Truncate(this string text, int maxLength, string suffixIfTruncated)
     {
         // The suffix is added only when text was cut, so the result can be longer than maxLength
         // by the suffix's length. For example "abcdef", 3, "..." gives "abc...".
@@ -649,7 +649,7 @@ public sealed partial class solvodexExtensions
         return returnValue;
     }
 
-    public static T ToEnumItem<T>(string name)
+    public static T ToEnumItem<T>(this string name)
     {
         try
         {
@@ -661,7 +661,7 @@ public sealed partial class solvodexExtensions
         }
     }
 
-    public static object xEnumParse(Type type, string name)
+    public static object xEnumParse(this Type type, string name)
     {
         // Calls the generic overload through reflection, so the type must meet its struct
         // constraint or MakeGenericMethod throws.
@@ -669,7 +669,7 @@ public sealed partial class solvodexExtensions
                 .MakeGenericMethod(type).Invoke(null, new object[] { name });
     }
 
-    public static T xEnumParse<T>(string name) where T : struct, IConvertible
+    public static T xEnumParse<T>(this string name) where T : struct, IConvertible
     {
         try
         {
@@ -693,7 +693,7 @@ public sealed partial class solvodexExtensions
             throw xCore.modLogger.Logger.LogException(ex, "xEnumParse");
         }
     }
-    public static bool TryToEnumItem<T>(string name, out T enumItem) where T : struct, IConvertible //since 4.8
+    public static bool TryToEnumItem<T>(this string name, out T enumItem) where T : struct, IConvertible //since 4.8
     {
         try
         {

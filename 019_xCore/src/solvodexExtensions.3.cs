@@ -14,9 +14,9 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace xCore
 {
-    public sealed partial class solvodexExtensions
+    public static partial class solvodexExtensions
     {
-        public static string ToCsv(DataTable data, bool includeColumnHeaders = true, bool keepNumericColumnTypes = false, string textQualifier = "\"")
+        public static string ToCsv(this DataTable data, bool includeColumnHeaders = true, bool keepNumericColumnTypes = false, string textQualifier = "\"")
         {
             try
             {
@@ -177,7 +177,7 @@ namespace xCore
         }
 
         [Obsolete("Use 'SaveAsCsv'")]
-        public static void ToCsv(DataTable data, string filePath, bool includeColumnHeaders = true, bool keepNumericColumnTypes = false, string textQualifier = "\"")
+        public static void ToCsv(this DataTable data, string filePath, bool includeColumnHeaders = true, bool keepNumericColumnTypes = false, string textQualifier = "\"")
         {
             SaveAsCsv(data, filePath, includeColumnHeaders, keepNumericColumnTypes, textQualifier);
         }
@@ -366,7 +366,7 @@ namespace xCore
             return FromXML(data, xDocument.Root.Descendants(node).ElementAtOrDefault(0).ToString());
         }
 
-        public static solvodexDictionary XMLToDictionary(string xml)
+        public static solvodexDictionary XMLToDictionary(this string xml)
         {
             Dictionary<string, string> dictionary;
             solvodexDictionary result = new solvodexDictionary();
@@ -432,32 +432,35 @@ namespace xCore
             return result;
         }
 
-        public static string ToURLEncoded(object data, solvodexDictionary.EnumListTypes listType)
+        public static string ToURLEncoded(this object data, solvodexDictionary.EnumListTypes listType)
         {
             return ToDictionary(RuntimeHelpers.GetObjectValue(data), listType).ToString(true);
         }
 
-        public static string ToURLEncoded(IymwDictionary data)
+        public static string ToURLEncoded(this IymwDictionary data)
         {
             return ToDictionary(data).ToString(true);
         }
 
-        public static solvodexDictionary ToDictionary(object data, solvodexDictionary.EnumListTypes listType)
+        public static solvodexDictionary ToDictionary(this object data, solvodexDictionary.EnumListTypes listType)
         {
             return new solvodexDictionary(RuntimeHelpers.GetObjectValue(data), listType);
         }
 
-        public static solvodexDictionary ToDictionary(IymwDictionary data)
+        public static solvodexDictionary ToDictionary(this IymwDictionary data)
         {
             return new solvodexDictionary(data, data.ListType);
         }
 
-        public static solvodexDictionary ToDictionary(string data)
+        public static solvodexDictionary ToDictionary(this string data)
         {
             return new solvodexDictionary(data);
         }
 
-        public static bool CachedIsDefined(MemberInfo memberInfo, Type attributeType)
+        private static StaticLocalInitFlag rq;
+        private static ConcurrentDictionary<MemberInfo, ConcurrentDictionary<Type, bool>> rp;
+
+        public static bool CachedIsDefined(this MemberInfo memberInfo, Type attributeType)
         {
             // rq is created lazily with CompareExchange so that racing threads all end up locking
             // the same flag instance.
@@ -512,12 +515,12 @@ namespace xCore
 
 
 
-        public static bool IsEnumAsStringDefined(MemberInfo memberInfo)
+        public static bool IsEnumAsStringDefined(this MemberInfo memberInfo)
         {
             return CachedIsDefined(memberInfo, xEnumAsString.CachedType);
         }
 
-        public static bool IsEnumAsIntDefined(MemberInfo memberInfo)
+        public static bool IsEnumAsIntDefined(this MemberInfo memberInfo)
         {
             return CachedIsDefined(memberInfo, xEnumAsInt.CachedType);
         }
@@ -532,7 +535,7 @@ namespace xCore
             return CachedIsDefined(memberInfo, typeof(T));
         }
 
-        public static solvodexDictionary? ToDictionary(System.Collections.Specialized.NameValueCollection data, bool errorOnDuplicate = false, bool keyToLower = false)
+        public static solvodexDictionary? ToDictionary(this System.Collections.Specialized.NameValueCollection data, bool errorOnDuplicate = false, bool keyToLower = false)
         {
             // An empty collection returns null, not an empty dictionary, so callers must check for
             // null.
@@ -593,18 +596,18 @@ namespace xCore
             return "";
         }
 
-        public static string TryGetValue<T>(IDictionary<T, string> dictionary, T key)
+        public static string TryGetValue<T>(this IDictionary<T, string> dictionary, T key)
         {
             return solvodexCore.Nz(TryGetValueOrNothing(dictionary, key), "");
         }
 
-        public static TValue? TryGetValueOrNothing<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key)
+        public static TValue? TryGetValueOrNothing<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
         {
             dictionary.TryGetValue(key, out TValue? value);
             return value;
         }
 
-        public static string TryGetValue(IymwDictionary value, string key)
+        public static string TryGetValue(this IymwDictionary value, string key)
         {
             if (value.AdditionalParameters != null)
             {

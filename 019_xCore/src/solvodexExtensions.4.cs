@@ -17,14 +17,14 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.VisualBasic.CompilerServices;
-using modLogger;
+using static xCore.modLogger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace xCore
 {
-    public sealed partial class solvodexExtensions
+    public static partial class solvodexExtensions
     {
         public static solvodexDictionary TrimAll(solvodexDictionary data)
         {
@@ -41,7 +41,7 @@ namespace xCore
             return updatedDic;
         }
 
-        public static void AddOrUpdateRange<K, V>(Dictionary<K, V> data, IEnumerable<KeyValuePair<K, V>> additionalValues)
+        public static void AddOrUpdateRange<K, V>(this Dictionary<K, V> data, IEnumerable<KeyValuePair<K, V>> additionalValues)
 
         {
             try
@@ -102,7 +102,7 @@ namespace xCore
         }
 
         // source: http://stackoverflow.com/questions/6683275/convert-nameobjectcollection-into-dictionary
-        public static solvodexDictionary ToDictionary(IDictionary collection)
+        public static solvodexDictionary ToDictionary(this IDictionary collection)
         {
             var kvpDict = new solvodexDictionary();
 
@@ -222,12 +222,12 @@ namespace xCore
             return ToJSON(value, Newtonsoft.Json.NullValueHandling.Ignore, defaultValueHandling, "", Newtonsoft.Json.Formatting.Indented, null);
         }
 
-        public static string ToJSON(object value)
+        public static string ToJSON(this object value)
         {
             return ToJSON(value, Newtonsoft.Json.NullValueHandling.Ignore, Newtonsoft.Json.DefaultValueHandling.Ignore, "", Newtonsoft.Json.Formatting.None, null);
         }
 
-        public static string ToJSON(object value, NullValueHandling nullValueHandling, DefaultValueHandling defaultValueHandling, bool ignoreBlankProperties = false)
+        public static string ToJSON(this object value, NullValueHandling nullValueHandling, DefaultValueHandling defaultValueHandling, bool ignoreBlankProperties = false)
         {
             // This overload is the only one that uses the cached custom resolver, which allows
             // blank properties to be skipped.
@@ -254,7 +254,7 @@ namespace xCore
         // https://www.newtonsoft.com/json/help/html/NullValueHandling.htm
         // https://www.newtonsoft.com/json/help/html/DefaultValueHandling.htm
         // https://stackoverflow.com/questions/2774061/convert-object-to-json-using-json-net-with-different-datetimekind-than-the-objec
-        public static string ToJSON<T>(T value, NullValueHandling nullValueHandling, DefaultValueHandling defaultValueHandling, string dateFormatString, Newtonsoft.Json.Formatting formatting, IContractResolver contractResolver)
+        public static string ToJSON<T>(this T value, NullValueHandling nullValueHandling, DefaultValueHandling defaultValueHandling, string dateFormatString, Newtonsoft.Json.Formatting formatting, IContractResolver contractResolver)
         {
             string output;
             try
@@ -282,12 +282,12 @@ namespace xCore
             return output;
         }
 
-        public static string ToJSON<T>(T value, IContractResolver contractResolver)
+        public static string ToJSON<T>(this T value, IContractResolver contractResolver)
         {
             return ToJSON(value, Newtonsoft.Json.NullValueHandling.Ignore, Newtonsoft.Json.DefaultValueHandling.Ignore, "", Newtonsoft.Json.Formatting.None, contractResolver);
         }
 
-        public static string ToJSON<T>(T value, string dateFormatString)
+        public static string ToJSON<T>(this T value, string dateFormatString)
         {
             return ToJSON(value, Newtonsoft.Json.NullValueHandling.Ignore, Newtonsoft.Json.DefaultValueHandling.Ignore, dateFormatString, Newtonsoft.Json.Formatting.None, null);
         }
@@ -306,7 +306,7 @@ namespace xCore
             }
         }
 
-        public static T DeserializeJSON<T>(string value, JsonSerializerSettings settings)
+        public static T DeserializeJSON<T>(this string value, JsonSerializerSettings settings)
         {
             try
             {
@@ -339,7 +339,7 @@ namespace xCore
             }
         }
 
-        public static T DeserializeJSON<T>(string value)
+        public static T DeserializeJSON<T>(this string value)
         {
             try
             {
@@ -354,7 +354,7 @@ namespace xCore
             }
         }
 
-        public static T DeserializeJSON<T>(WebResponse value)
+        public static T DeserializeJSON<T>(this WebResponse value)
         {
             string json;
 
@@ -380,7 +380,7 @@ namespace xCore
             }
         }
 
-        public static XDocument JsonToXDocument(string value, string rootElement)
+        public static XDocument JsonToXDocument(this string value, string rootElement = null)
         {
             // https://stackoverflow.com/questions/12814235/json-converter-that-changes-json-into-xml/12814371#12814371
             return JsonConvert.DeserializeXNode(value, rootElement);
@@ -392,7 +392,7 @@ namespace xCore
         /// <param name="json"></param>
         /// <param name="delimiter"></param>
         /// <returns></returns>
-        public static solvodexDictionary DeserializeJsonToDictionary(string json, string delimiter = "_")
+        public static solvodexDictionary DeserializeJsonToDictionary(this string json, string delimiter = "_")
         {
             try
             {
@@ -504,13 +504,13 @@ namespace xCore
             }
         }
 
-        public static DataView JsonToDataView(string value, string[] dateTimeColumns = null, string[] decimalColumns = null)
+        public static DataView JsonToDataView(this string value, string[] dateTimeColumns = null, string[] decimalColumns = null)
         {
             return new DataView(JsonToDataTable(value, dateTimeColumns, decimalColumns));
         }
 
         /// See: https://stackoverflow.com/questions/5240566/deserializing-a-json-string-with-json-net-into-a-datatable
-        public static string JsonFix(string value, string arrayElementsName = "", string rootElementName = "")
+        public static string JsonFix(this string value, string arrayElementsName = "", string rootElementName = "")
         {
             // Objects placed back to back, as in "{..}{..}", are split with a comma and wrapped in
             // brackets, so "{a}{b}" becomes "[{a},{b}]" and deserializes as rows.
@@ -538,7 +538,7 @@ namespace xCore
             return output;
         }
 
-        public static DataTable JsonToDataTable(string value, string[] dateTimeColumns = null, string[] decimalColumns = null)
+        public static DataTable JsonToDataTable(this string value, string[] dateTimeColumns = null, string[] decimalColumns = null)
         {
             if (IsNullOrEmpty(value))
                 return null;
@@ -568,7 +568,7 @@ namespace xCore
             return dataTable;
         }
 
-        public static DataTable JsonToDataTable<T>(IList<T> data)
+        public static DataTable JsonToDataTable<T>(this IList<T> data)
         {
             // Code from https://stackoverflow.com/questions/16536490/converting-a-c-sharp-list-to-a-datatable
 
@@ -668,7 +668,7 @@ namespace xCore
             }
         }
 
-        public static string DictionaryToXML(solvodexDictionary data)
+        public static string DictionaryToXML(this solvodexDictionary data)
         {
             string output = "";
 
@@ -723,7 +723,7 @@ namespace xCore
             return lex;
         }
 
-        public static T FirstInnerException<T>(Exception ex)
+        public static T FirstInnerException<T>(this Exception ex)
             where T : System.Exception
         {
             Exception lex = ex;
@@ -739,17 +739,6 @@ namespace xCore
             while (lex is object);
 
             return null;
-        }
-        public static IEnumerable<string> ListInnerExceptionMessages(Exception ex)
-        {
-            do
-            {
-                // The outermost message comes first. A null ex throws on the first step, because
-                // the check only runs after the first yield.
-                yield return ex.Message;
-                ex = ex.InnerException;
-            }
-            while (ex != null);
         }
 
         public static int HttpStatusCode(WebException ex)

@@ -77,7 +77,7 @@ namespace xCore
             return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>);
         }
 
-        public static Stream AsStream(string input)
+        public static Stream AsStream(this string input)
         {
             return new MemoryStream(GetBytes(input, null));
         }

@@ -6,7 +6,7 @@ using SkiaSharp;
 
 namespace xCore
 {
-    public sealed partial class solvodexExtensions
+    public static partial class solvodexExtensions
     {
     }
 }

@@ -28,7 +28,7 @@ namespace xCore
 
         private static readonly Regex NonDigitRegex = new Regex("\\D", RegexOptions.Compiled);
 
-        public static string GetQueryString(HttpRequest Request)
+        public static string GetQueryString(this HttpRequest Request)
         {
             try
             {
@@ -99,7 +99,7 @@ namespace xCore
                 StringComparer.OrdinalIgnoreCase);
         }
 
-        public static string UserHostAddress_Forwarded(string forwardedFor, string userHostAddress,
+        public static string UserHostAddress_Forwarded(this string forwardedFor, string userHostAddress,
             string originSourceHeader)
         {
             try
@@ -325,7 +325,7 @@ namespace xCore
             }
         }
 
-        public static string GetString(IEnumerable<byte> data, System.Text.Encoding encoding = null)
+        public static string GetString(this IEnumerable<byte> data, System.Text.Encoding encoding = null)
         {
             if (encoding is null)
                 encoding = System.Text.Encoding.UTF8;
@@ -333,17 +333,17 @@ namespace xCore
             return encoding.GetString(data.ToArray());
         }
 
-        public static string ToHex(byte value)
+        public static string ToHex(this byte value)
         {
             return BitConverter.ToString(new[] { value });
         }
 
-        public static string ToHex(byte[] value)
+        public static string ToHex(this byte[] value)
         {
             return BitConverter.ToString(value);
         }
 
-        public static string ToChrW(byte[] value)
+        public static string ToChrW(this byte[] value)
         {
             string s = "";
 
@@ -422,7 +422,7 @@ namespace xCore
             return ToJoin(list, "");
         }
 
-        public static string ToBase64String(byte[] value)
+        public static string ToBase64String(this byte[] value)
         {
             return Convert.ToBase64String(value);
         }
@@ -469,12 +469,12 @@ namespace xCore
             return solvodexCore.Nz(text, "").Replace("-", "").Replace(" ", "").Replace("<", "").Replace(">", "");
         }
 
-        public static string Rot(string value, int rotBy)
+        public static string Rot(this string value, int rotBy)
         {
             return new string((from x in value select Rot(x, rotBy)).ToArray());
         }
 
-        public static char Rot(char value, int rotBy)
+        public static char Rot(this char value, int rotBy)
         {
             if (rotBy < 0)
                 throw new Exception("Invalid: RotBy (" + Conversions.ToString(rotBy) + "). Value cannot be negative");
@@ -503,7 +503,7 @@ namespace xCore
             return retVal;
         }
 
-        public static string RemoveHexWhitespace(string text)
+        public static string RemoveHexWhitespace(this string text)
         {
             string value = _RemoveHexWhitespace(text);
 
@@ -528,12 +528,12 @@ namespace xCore
                 return true;
         }
 
-        public static byte[] HexToBytes_MaskedValue(string value)
+        public static byte[] HexToBytes_MaskedValue(this string value)
         {
             return HexToBytes(value.Replace("x", "0"));
         }
 
-        public static bool TryHexToBytes(string value, ref byte[] result)
+        public static bool TryHexToBytes(this string value, ref byte[] result)
         {
             if (!TryRemoveHexWhitespace(ref value))
                 return false;
@@ -553,7 +553,7 @@ namespace xCore
             return true;
         }
 
-        public static byte[] HexToBytes(string value)
+        public static byte[] HexToBytes(this string value)
         {
             string text = RemoveHexWhitespace(value);
 
@@ -571,7 +571,7 @@ namespace xCore
             return bytes;
         }
 
-        public static string HexLength8(string text)
+        public static string HexLength8(this string text)
         {
             if (!byte.TryParse(Conversions.ToString(RemoveHexWhitespace(text).Length / 2), out byte i))
                 throw new Exception("Invalid Byte");
@@ -579,7 +579,7 @@ namespace xCore
             return i.ToString("X").PadLeft(2, '0');
         }
 
-        public static string HexLength16(string text)
+        public static string HexLength16(this string text)
         {
             if (!ushort.TryParse(Conversions.ToString(RemoveHexWhitespace(text).Length / 2), out ushort i))
                 throw new Exception("Invalid UInt16");
@@ -600,7 +600,7 @@ namespace xCore
             return text.PadLeft(checked(text.Length + (text.Length % 2)), '0');
         }
 
-        public static byte[] GetBytes(string data, System.Text.Encoding encoding = null)
+        public static byte[] GetBytes(this string data, System.Text.Encoding encoding = null)
         {
             if (encoding is null)
                 encoding = System.Text.Encoding.UTF8;
@@ -619,7 +619,7 @@ namespace xCore
             return "<" + ToHex(text) + " " + ToHex(new byte[(totalBytes - text.Length - 1) + 1]) + ">";
         }
 
-        public static string HexToAscii(string text)
+        public static string HexToAscii(this string text)
         {
             return ToChrW(HexToBytes(text));
         }
@@ -651,17 +651,17 @@ namespace xCore
                 return Regex.IsMatch(value, @"\A\b[0-9a-fA-F]+\b\Z") && value.Length % 2 == 0;
         }
 
-        public static string ToHex(string text)
+        public static string ToHex(this string text)
         {
             return ToHex(ToBytes_UTF8(text));
         }
 
-        public static byte[] ToBytes_UTF8(string text)
+        public static byte[] ToBytes_UTF8(this string text)
         {
             return System.Text.Encoding.UTF8.GetBytes(solvodexCore.Nz(text, ""));
         }
 
-        public static string ToBase64String(string text)
+        public static string ToBase64String(this string text)
         {
             return Convert.ToBase64String(ToBytes_UTF8(text));
         }
@@ -673,7 +673,7 @@ namespace xCore
             return Convert.FromBase64String(text);
         }
 
-        public static byte[] Base64ToBytes(string text)
+        public static byte[] Base64ToBytes(this string text)
         {
             return Convert.FromBase64String(text);
         }
@@ -749,7 +749,7 @@ namespace xCore
         }
 
         [DebuggerStepThrough]
-        public static string ToJoin<T>(IEnumerable<T> value, string delimiter)
+        public static string ToJoin<T>(this IEnumerable<T> value, string delimiter)
         {
             if (value is null)
                 return "";
@@ -757,12 +757,12 @@ namespace xCore
             return solvodexCore.Nz(string.Join(delimiter, value.ToList().ConvertAll(a => solvodexCore.Nz(a, ""))), "");
         }
 
-        public static string ToJoinComma<T>(IEnumerable<T> value)
+        public static string ToJoinComma<T>(this IEnumerable<T> value)
         {
             return ToJoin(value, ",");
         }
 
-        public static string ToJoin_<T>(IEnumerable<T> value)
+        public static string ToJoin_<T>(this IEnumerable<T> value)
         {
             return ToJoin(value, "_");
         }
@@ -772,7 +772,7 @@ namespace xCore
             return ToJoin(TrimAll(Strings.Split(value, delimeter, -1, CompareMethod.Text)).Distinct().ToArray(), delimeter);
         }
 
-        public static string RemoveNonNumerics(string text, bool allowDecimal = false)
+        public static string RemoveNonNumerics(this string text, bool allowDecimal = false)
         {
             if (allowDecimal)
             {

@@ -17,7 +17,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using xCore.modLogger;
+using static xCore.modLogger;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
 using Microsoft.VisualBasic;
@@ -27,7 +27,7 @@ using xCore.xNow;
 
 namespace xCore;
 
-public sealed partial class solvodexExtensions
+public static partial class solvodexExtensions
 {
 
     /// <summary>
@@ -39,7 +39,7 @@ public sealed partial class solvodexExtensions
     /// </summary>
     /// <param name="Request"></param>
     /// <returns></returns>
-    public static string UserHostAddress_Forwarded(Microsoft.AspNetCore.Http.HttpRequest Request)
+    public static string UserHostAddress_Forwarded(this Microsoft.AspNetCore.Http.HttpRequest Request)
     {
         string? xForwardFor = "";
         string? xOriginSource = "";
@@ -68,7 +68,7 @@ public sealed partial class solvodexExtensions
     }
 
 
-    public static int UrlPort_Forwarded(Microsoft.AspNetCore.Http.HttpRequest Request)
+    public static int UrlPort_Forwarded(this Microsoft.AspNetCore.Http.HttpRequest Request)
     {
         // Prefers the connection's remote port and falls back to the Host header's port, then to
         // 0.
@@ -84,7 +84,7 @@ public sealed partial class solvodexExtensions
     /// <param name="source"></param>
     /// <param name="list"></param>
     /// <returns></returns>
-    public static bool In<T>(IEnumerable<T> source, params T[] list)
+    public static bool In<T>(this IEnumerable<T> source, params T[] list)
     {
         if (source is null)
         {
@@ -122,7 +122,7 @@ public sealed partial class solvodexExtensions
         return true;
     }
 
-    public static bool ContainsAny<T>(IEnumerable<T> source, params T[] list)
+    public static bool ContainsAny<T>(this IEnumerable<T> source, params T[] list)
     {
         if (source is null)
         {
@@ -143,7 +143,7 @@ public sealed partial class solvodexExtensions
     /// <summary>
     /// Case-sensitive ordinal substring search. A null source throws once list is non-empty.
     /// </summary>
-    public static bool ContainsAny(string source, params string[] list) => list.Any(c => source.Contains(c));
+    public static bool ContainsAny(this string source, params string[] list) => list.Any(c => source.Contains(c));
 
     /// <summary>
     /// Case Sensitivity of a Contains check with a comparison operator
@@ -152,7 +152,7 @@ public sealed partial class solvodexExtensions
     /// <param name="comparisonType"></param>
     /// <param name="list"></param>
     /// <returns></returns>
-    public static bool ContainsAny(string source, StringComparison comparisonType, params string[] list) => list.Any(c => source.IndexOf(c, comparisonType) >= 0);
+    public static bool ContainsAny(this string source, StringComparison comparisonType, params string[] list) => list.Any(c => source.IndexOf(c, comparisonType) >= 0);
 
     /// <summary>
     /// Check to see if source is IN item(s) in list
@@ -161,7 +161,7 @@ public sealed partial class solvodexExtensions
     /// <param name="source"></param>
     /// <param name="list"></param>
     /// <returns></returns>
-    public static bool In<T>(T source, params T[] list)
+    public static bool In<T>(this T source, params T[] list)
     {
         if (source is null)
         {
@@ -173,7 +173,7 @@ public sealed partial class solvodexExtensions
     }
 
 
-    public static bool NotIn<T>(T source, params T[] list) => !In(source, list);
+    public static bool NotIn<T>(this T source, params T[] list) => !In(source, list);
 
     /// <summary>
     /// Strings: Case Insensitive compare
@@ -182,7 +182,7 @@ public sealed partial class solvodexExtensions
     /// <param name="list"></param>
     /// <returns></returns>
     [DebuggerStepThrough()]
-    public static bool In(string source, params string[] list)
+    public static bool In(this string source, params string[] list)
     {
         if (source is null)
         {
@@ -195,14 +195,14 @@ public sealed partial class solvodexExtensions
 
 
     [DebuggerStepThrough()]
-    public static bool NotIn(string source, params string[] list)
+    public static bool NotIn(this string source, params string[] list)
     {
         return !In(source, list);
     }
 
 
     [DebuggerStepThrough()]
-    public static bool In<T>(T source, HashSet<T> list)
+    public static bool In<T>(this T source, HashSet<T> list)
     {
         if (source is null)
         {
@@ -214,7 +214,7 @@ public sealed partial class solvodexExtensions
     }
 
     [DebuggerStepThrough()]
-    public static bool NotIn<T>(T source, HashSet<T> list)
+    public static bool NotIn<T>(this T source, HashSet<T> list)
     {
         return !In(source, list);
     }
@@ -261,13 +261,13 @@ public sealed partial class solvodexExtensions
     }
 
 
-    public static bool Between(int source, int startNumber, int endNumber) => source >= startNumber && source <= endNumber;
-    public static bool Between(long source, long startNumber, long endNumber) => source >= startNumber && source <= endNumber;
+    public static bool Between(this int source, int startNumber, int endNumber) => source >= startNumber && source <= endNumber;
+    public static bool Between(this long source, long startNumber, long endNumber) => source >= startNumber && source <= endNumber;
     /// <summary>
     /// Uses VB text comparison with the true flag, so the ordering ignores case and the bounds are
     /// included.
     /// </summary>
-    public static bool Between(string source, string startValue, string endValue) => Operators.CompareString(source, startValue, true) >= 0 && Operators.CompareString(source, endValue, true) <= 0;
+    public static bool Between(this string source, string startValue, string endValue) => Operators.CompareString(source, startValue, true) >= 0 && Operators.CompareString(source, endValue, true) <= 0;
 
     public static T[,] TransposeRowsAndColumns<T>(T[,] arr)
     {
@@ -386,7 +386,7 @@ public sealed partial class solvodexExtensions
     }
 
 
-    public static string ToHexHTML(Color c) => String.Format("#{0:X2}{1:X2}{2:X2}", c.R, c.G, c.B);
+    public static string ToHexHTML(this Color c) => String.Format("#{0:X2}{1:X2}{2:X2}", c.R, c.G, c.B);
 
     public static string ToRGB(Color c) => String.Format("RGB({0}, {1}, {2})", c.R, c.G, c.B);
 
@@ -401,12 +401,12 @@ public sealed partial class solvodexExtensions
     /// </summary>
     public static bool Expired(DateTime val, TimeSpan interval) => (bool)(xNow.xNow.Now().Subtract(val).TotalSeconds > interval.TotalSeconds);
 
-    public static bool IsEmpty(object input) => IsEmpty(solvodexCore.NzDate(input, DateTime.MinValue));
+    public static bool IsEmpty(this object input) => IsEmpty(solvodexCore.NzDate(input, DateTime.MinValue));
 
     /// <summary>
     /// MinValue and MaxValue both count as empty dates.
     /// </summary>
-    public static bool IsEmpty(DateTime input) => (bool)In(input, DateTime.MinValue, DateTime.MaxValue);
+    public static bool IsEmpty(this DateTime input) => (bool)In(input, DateTime.MinValue, DateTime.MaxValue);
 
 
     /// <summary>
@@ -531,7 +531,7 @@ public sealed partial class solvodexExtensions
 #region Extensions
 
     public static IEnumerable<V?> Values<K, V>(IEnumerable<KeyValuePair<K, V?>> list) => list.Select(kvp => kvp.Value).ToList();
-    public static IEnumerable<K?> Keys<K, V>(IEnumerable<KeyValuePair<K, V?>> list) => list.Select(kvp => kvp.Key).ToList();
+    public static IEnumerable<K?> Keys<K, V>(this IEnumerable<KeyValuePair<K, V?>> list) => list.Select(kvp => kvp.Key).ToList();
 
     public static DataTable ConvertToDataTable<T>(IList<T> data)
     {

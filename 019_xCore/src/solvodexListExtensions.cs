@@ -31,9 +31,9 @@ namespace xCore
     }
 
     [global::Microsoft.VisualBasic.CompilerServices.StandardModule]
-    public sealed class solvodexListExtensions
+    public static class solvodexListExtensions
     {
-        public static List<string> Add(List<string> value, DataTable source, string columnName)
+        public static List<string> Add(this List<string> value, DataTable source, string columnName)
         {
             var x = new DataView(source);
             return Add(value, x, columnName);
@@ -43,14 +43,14 @@ namespace xCore
         /// Adds one entry per row, in view order, with the column value passed through Nz with ""
         /// as the fallback. Returns the same list so calls can be chained.
         /// </summary>
-        public static List<string> Add(List<string> value, DataView source, string columnName)
+        public static List<string> Add(this List<string> value, DataView source, string columnName)
         {
             foreach (DataRowView row in source)
                 value.Add(solvodexCore.Nz(RuntimeHelpers.GetObjectValue(row[columnName]), ""));
             return value;
         }
 
-        public static List<string> Add(List<string> value, List<string> source)
+        public static List<string> Add(this List<string> value, List<string> source)
         {
             foreach (string column in source)
                 value.Add(column);

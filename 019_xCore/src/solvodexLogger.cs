@@ -78,7 +78,7 @@ namespace xCore
             this.MyLogger = NLog.LogManager.GetLogger(solvodexCore.ApplicationProductName());
 
             // Must come after MyLogger is assigned, because LogToFile writes through it.
-            LogToFile(this, $"Session Begin | Version: {solvodexCore.ApplicationVersion()} | xCore Version: {xCoreBuild.xCoreVersionFull.ToString()} | Release: {xCoreBuild.xCoreRelease} | Computer Name: {solvodexCore.ComputerName()} | User Name: {solvodexCore.Username()} | .NET Framework: net8.0 | Platform: AnyCPU | OS Version: {Environment.OSVersion.VersionString} | Architecture: {solvodexCore.ProcessArchitecture()} | Commit: {xCoreBuild.xCoreCommit}", LogLevel.Info, solvodexCore.MethodName(".ctor"));
+            LogToFile(this, $"Session Begin | Version: {solvodexCore.ApplicationVersion()} | xCore Version: {xCoreBuild.xCoreVersionFull.ToString()} | Release: {xCoreBuild.xCoreRelease} | Computer Name: {solvodexCore.ComputerName()} | User Name: {solvodexCore.Username()} | .NET Framework: net8.0 | Platform: AnyCPU | OS Version: {Environment.OSVersion.VersionString} | Architecture: {solvodexCore.ProcessArchitecture()} | Commit: {xCoreBuild.xCoreCommit}", LogLevel.Info, solvodexCore.get_MethodName(".ctor"));
         }
 
         private string MessageKVPsToString(solvodexDictionary messageDictionary)

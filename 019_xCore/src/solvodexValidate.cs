@@ -72,7 +72,7 @@ namespace xCore
                 // type is refused so that card numbers are not accepted as bank accounts.
                 if (!data.IsNumeric_0to9())
                     return "Invalid Value";
-                else if (data.Length >= 15 && data.Length <= 19 && CreditCard.LuhnCheck(data) && CreditCards.CreditCardType(data) != CreditCards.EnumCardTypes.None)
+                else if (data.Length >= 15 && data.Length <= 19 && CreditCard.LuhnCheck(data) && CreditCards.CreditCardType(data) != CreditCards.EnumCardTypes.Unknown)
                     return "Invalid Account Number (CC)";
                 else if (Strings.Len(data) < 4 || Strings.Len(data) > 17)
                     return solvodexCore.F("Invalid Length ({0})", Strings.Len(data));

@@ -480,7 +480,7 @@ namespace xCore
 					break;
 
 				default:
-					returnValue = Nz((tagValue.Length / 2.0), "");
+					returnValue = solvodexCore.Nz((tagValue.Length / 2.0), "");
 					returnValue = returnValue.PadLeft(lengthCharacters, '0');
 					break;
 			}
@@ -526,7 +526,7 @@ namespace xCore
 						returnValue = EnumCryptogram.TC;
 						break;
 					default:
-						throw new Exception(F("Unsupported CID (Tag 9F27): '{0}'", xTag9F27));
+						throw new Exception(solvodexCore.F("Unsupported CID (Tag 9F27): '{0}'", xTag9F27));
 				}
 			}
 			catch (Exception e)
@@ -790,7 +790,7 @@ namespace xCore
 			{
 				var objPropertyInfo = objPropertyInfos[i];
 				// Nz maps null to "", so a null tag value is treated as absent.
-				if (objPropertyInfo.Name.StartsWith("xtag", StringComparison.OrdinalIgnoreCase) && Nz(objPropertyInfo.GetValue(value, null), "") != "")
+				if (objPropertyInfo.Name.StartsWith("xtag", StringComparison.OrdinalIgnoreCase) && solvodexCore.Nz(objPropertyInfo.GetValue(value, null), "") != "")
 				{
 					return true;
 				}
@@ -800,7 +800,7 @@ namespace xCore
 			for (int i = 0, loopTo1 = objFieldInfos.Length - 1; i <= loopTo1; i++)
 			{
 				var objFieldInfo = objFieldInfos[i];
-				if (objFieldInfo.Name.StartsWith("xtag", StringComparison.OrdinalIgnoreCase) && Nz((objFieldInfo.GetValue(value)), "") != "")
+				if (objFieldInfo.Name.StartsWith("xtag", StringComparison.OrdinalIgnoreCase) && solvodexCore.Nz((objFieldInfo.GetValue(value)), "") != "")
 				{
 					return true;
 				}
@@ -1079,7 +1079,7 @@ namespace xCore
 			{
 				// Null has no length and sorts last in descending order, so a non-null tag is
 				// always chosen ahead of it.
-				returnValue = AID(Nz(new string[]{ Tag4F, Tag9F06, Tag84 }.OrderByDescending(s => s?.Length).First(), ""));
+				returnValue = AID(solvodexCore.Nz(new string[]{ Tag4F, Tag9F06, Tag84 }.OrderByDescending(s => s?.Length).First(), ""));
 			}
 
 			return returnValue;

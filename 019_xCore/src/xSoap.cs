@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using modLogger;
+using static xCore.modLogger;
 
 namespace xCore;
 

@@ -8,11 +8,9 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Net.NetworkInformation;
 using System.IO;
+using static xCore.modLogger;
 
-using static xConfig.modDeclares;
-using static xConfig.xConfig;
 
-using xConfig;
 using System.Data;
 
 using System.Net.Http;

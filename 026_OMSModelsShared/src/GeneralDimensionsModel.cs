@@ -1,4 +1,3 @@
-using OMS.Models.Shared.ItemDimension;
 
 namespace OMS.Models.Shared
 {

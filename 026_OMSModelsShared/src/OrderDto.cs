@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionaries.Dictionary;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
-using OMS.Models.Shared.Documents;
 using OMS.Models.Shared.InventoryLocation;
-using OMS.Models.Shared.InventoryLocation.LpfReg;
 using OMS.Models.Shared.Item;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Fulfillment;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Objects.Item;
 

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Constants.RegularExpressions;
 using System;
 using System.Collections.Generic;
 

@@ -41,6 +41,9 @@ namespace OMS.UnitOfMeasure.Models.Enums
         BillOfMaterial = 9,
 
         [Description("Production Request")]
-        ProductionRequest = 10
+        ProductionRequest = 10,
+        AssemblyOrder,
+        AssemblyOrderDecreaseFromApr,
+        AssemblyProductionRequest,
     }
 }

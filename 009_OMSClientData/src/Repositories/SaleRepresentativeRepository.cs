@@ -1,4 +1,3 @@
-using MireDex.Shared.Serializer;
 using OMS.Client.Data.Entities;
 using OMS.Client.Data.Core;
 using OMS.Models.Shared.Dictionaries.SaleRep;

@@ -1,7 +1,6 @@
 using NHibernate.Criterion;
 using OMS.Client.Data.Core;
 using OMS.Client.Data.Entities;
-using OMS.Client.Data.Entities.Extensions;
 using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Taxes;

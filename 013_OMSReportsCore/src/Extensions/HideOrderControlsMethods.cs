@@ -6,7 +6,7 @@ namespace OMS.Reports.Core.Extensions
 {
     public static class HideOrderControlsMethods
     {
-        public static void TryHideControls(object? source, params XRControl[] elements)
+        public static void TryHideControls(this object? source, params XRControl[] elements)
         {
             // A value counts as empty when it is a null or empty string, the boolean true, or
             // null; any other value keeps the controls visible.
@@ -15,7 +15,7 @@ namespace OMS.Reports.Core.Extensions
                 elements.ForEach(x => { x.BeforePrint += OnElementBeforePrint; });
         }
 		
-        public static void TryHideControls(object[] sources, params XRControl[] elements)
+        public static void TryHideControls(this object[] sources, params XRControl[] elements)
         {
             // Starts as true and combines with AND, so the controls are hidden only when every
             // source is empty; a null or empty array hides them.

@@ -9,7 +9,7 @@ using OMS.Reports.Core.Extensions;
 using OMS.Reports.Core.Helpers;
 using OMS.Reports.DataSources;
 using OMS.Shared.Common.Helpers;
-using static OMS.Reports.DataSources.BillReport;
+using OMS.Reports.DataSources.BillReport;
 
 namespace OMS.Reports.Bill
 {

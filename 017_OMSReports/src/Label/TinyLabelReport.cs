@@ -1,5 +1,4 @@
 using OMS.Reports.Core.Extensions;
-using DevExpress.DataProcessing;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.DataSources.Label.TinyLabel;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Utils;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Barcode;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.DataSources.Common;

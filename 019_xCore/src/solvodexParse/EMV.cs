@@ -186,7 +186,7 @@ namespace xCore.solvodexParse
             }
         }
 
-        public static solvodexDictionary ParseTags(byte[] data, int startPosition, string tagPrefix = "xTag")
+        public static solvodexDictionary ParseTags(this byte[] data, int startPosition = 0, string tagPrefix = "xTag")
         {
             var parser = new TagParser(data, startPosition);
             var parsedData = new solvodexDictionary();

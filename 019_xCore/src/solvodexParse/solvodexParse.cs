@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 namespace xCore.solvodexParse
 {
     [StandardModule]
-    public sealed class solvodexParse
+    public static class solvodexParse
     {
         private static readonly object mcFleetRegexLock = new object();
         private static Regex mcFleetRegex;
@@ -377,7 +377,7 @@ namespace xCore.solvodexParse
             return result;
         }
 
-        public static bool IsEMVServiceCode(string magstripe)
+        public static bool IsEMVServiceCode(this string magstripe)
         {
             // The card counts as chip-capable only when the service code starts with 2 or 6. A
             // missing code gives "", which means false.
@@ -749,7 +749,7 @@ namespace xCore.solvodexParse
             return flag;
         }
 
-        public static bool IsEMVTLVData(string data)
+        public static bool IsEMVTLVData(this string data)
         {
             bool flag;
             try
@@ -841,7 +841,7 @@ namespace xCore.solvodexParse
             // empty DUKPT.
             if (rawDukpt.Length == 32 | rawDukpt.Length == 36)
             {
-                dukpt.KSN = rawDukpt;
+                dukpt._fullKSN = rawDukpt;
             }
             else if (rawDukpt.Length <= 36)
             {
@@ -851,11 +851,11 @@ namespace xCore.solvodexParse
             {
                 // Longer data gives 32 characters starting at position 9 (1-based), or at position
                 // 10 when the data starts with "%02".
-                dukpt.KSN = Strings.Mid(rawDukpt, 9, 32);
+                dukpt._fullKSN = Strings.Mid(rawDukpt, 9, 32);
             }
             else
             {
-                dukpt.KSN = Strings.Mid(rawDukpt, 10, 32);
+                dukpt._fullKSN = Strings.Mid(rawDukpt, 10, 32);
             }
             return dukpt;
         }

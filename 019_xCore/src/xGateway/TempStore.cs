@@ -1,4 +1,3 @@
-using xCore.Api.Rijndael;
 
 namespace xCore.xGateway
 {

@@ -9,7 +9,6 @@ using System.Threading;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Newtonsoft.Json;
-using xCore.xGateway.Extensions;
 using xCore.xGateway.Report;
 using xCore.xGateway.Transaction;
 
@@ -588,7 +587,7 @@ namespace xCore.xGateway
         return result;
     }
 
-    public static Transaction.Response RequestFailedToConnectRecovery(Transaction.Request request, DateTime transactionDate, eHost host, Action<string> updateStatus)
+    public static Transaction.Response RequestFailedToConnectRecovery(Transaction.Request request, DateTime transactionDate, eHost host, Action<string> updateStatus = null)
     {
         Transaction.Response result;
 

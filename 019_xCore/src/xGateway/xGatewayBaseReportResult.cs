@@ -1,5 +1,3 @@
-using xCore.Response;
-using xCore.Utilities.Enums;
 using xCore.xGateway;
 
 namespace xCore.xGateway

@@ -13,9 +13,9 @@ namespace OMS.Shared.Common.Attributes
         /// The name is a plain string, so renaming the target property breaks the link without a
         /// compile error.
         /// </summary>
-        public DisplayObjectAttribute(string displayPropertyName)
+        public DisplayObjectAttribute(string displayName)
         {
-            DisplayPropertyName = displayPropertyName;
+            DisplayPropertyName = displayName;
         }
 
         public string DisplayPropertyName { get; set; }

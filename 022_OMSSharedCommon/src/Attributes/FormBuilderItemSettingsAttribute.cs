@@ -23,7 +23,7 @@ namespace OMS.Shared.Common.Attributes
             bool isRequired = false, bool isRequiredReadonly = false, bool displayOnExcel = false, bool displayOnExcelReadonly = false,
             bool hideIsRequiredSetting = false, bool hideOnSpecificCase = false, bool displayHideOnSpecificCaseSetting = false,
             bool hideOnSpecificCaseSettingReadonly = false, FormBuilderTabType tabType = FormBuilderTabType.Unknown, 
-            bool sortByDefaultOnPdf = false)
+            bool sortByDefaultOnPdf = false, bool interferenceSupport = false)
         {
             IsDisplayNameReadonly = isDisplayNameReadonly;
             DisplayOnUiDefaultValue = displayOnUiDefaultValue;
@@ -47,9 +47,11 @@ namespace OMS.Shared.Common.Attributes
             // The Unknown tab type is used when no tab is given.
             TabType = tabType;
             SortByDefaultOnPdf = sortByDefaultOnPdf;
+            InterferenceSupport = interferenceSupport;
         }
 
         public bool IsDisplayNameReadonly { get; set; }
+        public bool InterferenceSupport { get; set; }
         public bool DisplayOnUiDefaultValue { get; set; }
         public bool IsDisplayOnUiReadonly { get; set; }
         public bool HideDisplayOnUiSetting { get; set; }

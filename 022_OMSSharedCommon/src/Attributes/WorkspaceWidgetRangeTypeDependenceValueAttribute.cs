@@ -8,10 +8,10 @@ namespace OMS.Shared.Common.Attributes
     /// </summary>
     public class WorkspaceWidgetRangeTypeDependenceValueAttribute: Attribute
     {
-        public WorkspaceWidgetRangeTypeDependenceValueAttribute(WorkspaceWidgetType widgetType, bool defaultRange = false)
+        public WorkspaceWidgetRangeTypeDependenceValueAttribute(WorkspaceWidgetType widgetType, bool isSelectedDefault = false)
         {
             WidgetType = widgetType;
-            Default = defaultRange;
+            Default = isSelectedDefault;
         }
 
         public WorkspaceWidgetType WidgetType { get; }

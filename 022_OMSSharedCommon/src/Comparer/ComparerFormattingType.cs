@@ -7,6 +7,10 @@ namespace OMS.Shared.Common.Comparer
     {
         NewValue,
         FromTo,
-        JustMessage
+        JustMessage,
+        PlainText,
+        Template,
+        Custom,
+        HtmlDiff
     }
 }

@@ -12,12 +12,12 @@ namespace OMS.Shared.Common.Comparer
     public class SmartComparer<T>
     {
         private readonly List<PropertyInfo> _properties;
-        private readonly Comparer<T> _comparer;
+        private readonly ObjectsComparer.Comparer<T> _comparer;
 
         public SmartComparer(ComparisonSettings settings = null, BaseComparer parentComparer = null,
             IComparersFactory factory = null)
         {
-            _comparer = new Comparer<T>(settings, parentComparer, factory);
+            _comparer = new ObjectsComparer.Comparer<T>(settings, parentComparer, factory);
 
             // Reflection runs once per instance; reuse an instance to avoid repeating it.
             _properties = typeof(T).GetTypeInfo().GetProperties()

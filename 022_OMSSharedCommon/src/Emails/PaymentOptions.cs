@@ -1,4 +1,5 @@
 using OMS.Shared.Common.Markup;
+using Attribute = OMS.Shared.Common.Markup.Attribute;
 using OMS.Shared.Common.Resources;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using OMS.Shared.Common.Markup;
+using Attribute = OMS.Shared.Common.Markup.Attribute;
 
 namespace OMS.Shared.Common.Emails
 {

@@ -19,5 +19,6 @@ public enum AddressClassificationType
     POBox,
     [Name("Residential")] 
     [Description("Residential")] 
-    Residential
+    Residential,
+    Unknown,
 }

@@ -37,5 +37,15 @@ public enum AssemblyAction
 
     [Description("Create Production Line Request")]
     [StatusColor("Black")]
-    CreateProductionLineRequest
+    CreateProductionLineRequest,
+
+    [StatusColor("Black")]
+    Out,
+    ChangeQty,
+    Close,
+    Create,
+    DecreasePrimaryQty,
+    IncreasePrimaryQty,
+    Process,
+    Void,
 }

@@ -16,4 +16,8 @@ public enum DashboardPaymentType
     [Description("Gift Card")] GiftCard,
     [Description("Paid On Account")] PaidOnAccount,
     [Description("Redeem Voucher")] RedeemVoucher,
+    Manual,
+    Mastercard,
+    StripeCard,
+    Visa,
 }

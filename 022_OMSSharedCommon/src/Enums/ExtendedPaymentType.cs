@@ -26,5 +26,12 @@ namespace OMS.Shared.Common.Enums
         GiftCard,
         [Description("Voucher")]
         Voucher,
+        AmericanExpress,
+        BankTransfer,
+        Diners,
+        Discover,
+        MasterCard,
+        PO,
+        Visa,
     }
 }

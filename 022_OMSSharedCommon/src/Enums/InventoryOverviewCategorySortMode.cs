@@ -7,5 +7,7 @@ public enum InventoryOverviewCategorySortMode
     /// </summary>
     None        = 0,
     Alphabetical = 1,
-    Priority    = 2
+    Priority    = 2,
+    DocOrder,
+    ExportGridAlpha,
 }

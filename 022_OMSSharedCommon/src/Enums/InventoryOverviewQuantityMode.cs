@@ -7,5 +7,8 @@ public enum InventoryOverviewQuantityMode
     /// </summary>
     None                = 0,
     OfferedQuantity     = 1,
-    SuggestedQuantity   = 2
+    SuggestedQuantity   = 2,
+    AvailableWithSuggested,
+    OfferedOnly,
+    SuggestedQty,
 }

@@ -42,5 +42,6 @@ namespace OMS.Shared.Common.Enums
         [Name("Empty description")]
         [Description("The rebuilt description is empty, so the current description is kept")]
         EmptyDescription = 5,
+        FieldBecameEmpty,
     }
 }

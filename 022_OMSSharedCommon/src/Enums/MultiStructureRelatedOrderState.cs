@@ -36,5 +36,7 @@ public enum MultiStructureRelatedOrderState
 
     [Name("Deleted")]
     [Description("The related order was deleted in the other system")]
-    Deleted = 4
+    Deleted = 4,
+    Blocked,
+    InProgress,
 }

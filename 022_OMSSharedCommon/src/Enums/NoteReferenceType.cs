@@ -43,4 +43,7 @@ public enum NoteReferenceType
 
     [Description("Task Audit")]
     TaskAudit = 11,
+    CustomerWarning,
+    OrderItemWarning,
+    ShipViaWarning,
 }

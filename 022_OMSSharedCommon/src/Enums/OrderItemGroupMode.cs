@@ -17,5 +17,10 @@ public enum OrderItemGroupMode
     AssemblyItem = 2,
 
     [Description("Virtual Group")]
-    VirtualGroup = 3
+    VirtualGroup = 3,
+    AssemblyItems,
+    BumpItemGroup,
+    Child,
+    GroupAssemblyBom,
+    HideChildItems,
 }

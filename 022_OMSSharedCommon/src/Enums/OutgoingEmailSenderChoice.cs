@@ -17,4 +17,6 @@ public enum OutgoingEmailSenderChoice
     [Name("Mine")]
     [Description("Mine")]
     Mine = 2,
+    MyMailbox,
+    Settings,
 }

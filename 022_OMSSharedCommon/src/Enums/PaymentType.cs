@@ -33,6 +33,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Redeem Gift Card")]
         RedeemGiftCard,
         [Description("Voucher")]
-        Voucher
+        Voucher,
+        BankTransfer,
+        CreditCards,
+        Po,
     }
 }

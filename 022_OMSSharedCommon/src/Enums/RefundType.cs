@@ -27,6 +27,8 @@ namespace OMS.Shared.Common.Enums
         [Description("Diners")]
         Diners,
         [Description("Jcb")]
-        Jcb
+        Jcb,
+        DinersClub,
+        JCB,
     }
 }

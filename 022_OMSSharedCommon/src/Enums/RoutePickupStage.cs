@@ -31,6 +31,7 @@ namespace OMS.Shared.Common.Enums
         [Description("Received")]
         [Name("Received")]
         [StatusColor("#22C55E")]
-        Received        
+        Received,
+        ForScheduling,        
     }
 }

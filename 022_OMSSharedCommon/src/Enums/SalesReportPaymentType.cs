@@ -27,6 +27,10 @@ namespace OMS.Shared.Common.Enums
         [Name("Voucher")]
         Voucher,
         [Name("Multi")]
-        Multi
+        Multi,
+        Manual,
+        Mastercard,
+        StripeCard,
+        Visa,
     }
 }

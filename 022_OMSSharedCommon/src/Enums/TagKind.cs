@@ -16,6 +16,7 @@ namespace OMS.Shared.Common.Enums
         Document,
         [Description("Route Pickup")]
         [Name("Route Pickup")]
-        RoutePickup
+        RoutePickup,
+        Step,
     }
 }

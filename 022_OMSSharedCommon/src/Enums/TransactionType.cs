@@ -26,6 +26,7 @@ namespace OMS.Shared.Common.Enums
         NegativeInventory,
         [StatusColor("#2196F3")]
         [Description("Allocated for WO")]
-        AllocatedForWO
+        AllocatedForWO,
+        RawMaterialAssetsDecrease,
     }
 }

@@ -16,5 +16,6 @@ public enum UserType
     /// <summary>
     /// Service has no Description attribute, unlike the other members.
     /// </summary>
-    Service = 100
+    Service = 100,
+    System,
 }

@@ -8,7 +8,7 @@ namespace OMS.Shared.Common.Extensions
 		{
 			// The default value and Sales1Times both map to 1; every other member maps to its
 			// numeric value.
-			return option is default(SoldCount) or SoldCount.Sales1Times ? 1 : (int) option;
+			return option is default(SoldCount) or SoldCount.OneTime ? 1 : (int) option;
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace OMS.Shared.Common.Helpers
         /// </summary>
         public static bool ShouldPromoteProformaToInReview(InvoiceType invoiceType, SaleOrderStatus saleOrderStatus)
         {
-            return invoiceType == InvoiceType.Proforma
+            return invoiceType == InvoiceType.Draft
                 && saleOrderStatus != SaleOrderStatus.Amendment;
         }
     }

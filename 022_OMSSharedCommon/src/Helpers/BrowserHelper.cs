@@ -44,7 +44,7 @@ namespace OMS.Shared.Common.Helpers
             if (trackingNumbers == null
                 || !trackingNumbers.Any()
                 || trackingNumbers.All(string.IsNullOrWhiteSpace)
-                || carrierType == CarrierType.Unknown)
+                || carrierType == CarrierType.None)
             {
                 return;
             }

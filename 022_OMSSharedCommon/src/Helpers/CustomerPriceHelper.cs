@@ -119,7 +119,7 @@ namespace OMS.Shared.Common.Helpers
         /// <param name="rate">Rate value</param>
         /// <param name="cost">Cost value</param>
         /// <param name="disableRounding">Disable automatic rounding </param>
-        public static decimal CalculateMargin(decimal? rate, decimal? cost, bool disableRounding = false)
+        public static decimal CalculateMargin(this decimal? rate, decimal? cost, bool disableRounding = false)
         {
             if (rate == null || cost == null || rate == cost) return 0;
             // Margin as a percent of rate, e.g. rate 12.5 and cost 10 give 20; this value is

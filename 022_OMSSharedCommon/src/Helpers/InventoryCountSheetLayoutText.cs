@@ -22,7 +22,7 @@ namespace OMS.Shared.Common.Helpers
         {
             var extras = new List<string>();
 
-            if (grouping == InventoryCountSheetGrouping.Location)
+            if (grouping == InventoryCountSheetGrouping.SeparatePerLocation)
             {
                 extras.Add("one sheet for each location");
             }

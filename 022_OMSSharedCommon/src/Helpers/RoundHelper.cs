@@ -8,42 +8,42 @@ public static class RoundHelper
     /// Quantities, rates, CBM, qty per case and long qty keep 5 decimals, totals keep 2, and weight
     /// keeps 1. Midpoints go away from zero by default.
     /// </summary>
-    public static decimal RoundQty(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundQty(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 5, rounding);
     }
 
-    public static decimal RoundRate(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundRate(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 5, rounding);
     }
 
-    public static decimal RoundTotal(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundTotal(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 2, rounding);
     }
 
-    public static decimal RoundСbm(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundСbm(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 5, rounding);
     }
 
-    public static decimal RoundQtyPerCase(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundQtyPerCase(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 5, rounding);
     }
 
-    public static decimal RoundWeight(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundWeight(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 1, rounding);
     }
 
-    public static decimal RoundLongQty(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundLongQty(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 5, rounding);
     }
 
-    public static decimal RoundToWholeNumber(decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
+    public static decimal RoundToWholeNumber(this decimal value, MidpointRounding rounding = MidpointRounding.AwayFromZero)
     {
         return Math.Round(value, 0, rounding);
     }

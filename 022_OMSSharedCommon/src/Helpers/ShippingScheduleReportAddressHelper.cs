@@ -15,7 +15,7 @@ public class ShippingScheduleReportAddressHelper
     /// shipping address.
     /// </summary>
     public AddressType AddressTypeFor(BusinessObjectType documentType) =>
-        documentType == BusinessObjectType.Purchase || documentType == BusinessObjectType.VendorCredit
+        documentType == BusinessObjectType.PurchaseOrder || documentType == BusinessObjectType.VendorCredit
             ? AddressType.Billing
             : AddressType.ShippingAddress;
 

@@ -1,4 +1,4 @@
-using OMS.Shared.Common.Enums.TaxCode;
+using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Helpers.Interfaces;
 
 namespace OMS.Shared.Common.Helpers
@@ -11,7 +11,7 @@ namespace OMS.Shared.Common.Helpers
         /// </summary>
         public static ITaxCodeModel GetTaxCode(ITaxCodeModel customerTaxCode, ITaxCodeModel itemTaxCode)
         {
-            if (customerTaxCode == null || customerTaxCode.Type == TaxCodeType.NoTax)
+            if (customerTaxCode == null || customerTaxCode.Type == TaxCodeType.NonTaxable)
             {
                 return itemTaxCode;
             }

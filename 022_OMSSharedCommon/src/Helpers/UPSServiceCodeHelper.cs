@@ -1,14 +1,5 @@
 namespace OMS.Shared.Common.Helpers
 {
-    public interface IUPSServiceCodeHelper
-    {                
-        /// <summary>
-        /// Translates custom codes to UPS carrier's native service codes.
-        /// Like translation "03GFP" -> Ground with Freight Pricing to "03"
-        /// </summary>
-        string ToCarrierServiceCode(string serviceCode);
-    }
-
     public class UPSServiceCodeHelper : IUPSServiceCodeHelper
     {
         public bool IsGroundFreightPricing(string serviceCode)

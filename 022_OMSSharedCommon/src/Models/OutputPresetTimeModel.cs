@@ -12,7 +12,7 @@ namespace OMS.Shared.Common.Models
 		{
 		}
 
-		public OutputPresetTimeModel(DateTime dateTime, DateTime dateTimeFrom, DateTime? dateTimeTo)
+		public OutputPresetTimeModel(DateTime dateTime, DateTime dateTimeFrom, DateTime? dateTimeTo = null)
 		{
 			this.DateTime = dateTime;
 			this.DateTimeFrom = dateTimeFrom;
@@ -57,7 +57,7 @@ namespace OMS.Shared.Common.Models
 			{
 				// Between and Unknown print no prefix; any other frame type prints its lower-cased
 				// enum name before the start time.
-				if (this.TimeFrameType != TimeFrameType.Between && this.TimeFrameType != TimeFrameType.Unknown)
+				if (this.TimeFrameType != TimeFrameType.Between && this.TimeFrameType != TimeFrameType.None)
 				{
 					builder.Append($"{this.TimeFrameType.ToString().ToLowerInvariant()} ");
 				}

@@ -9,8 +9,6 @@ using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Dictionaries.Currency;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
-using OMS.Models.Shared.Dictionaries.PurchaseOrderPaymentTermSetting;
-using OMS.Models.Shared.EmailMessage;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Notes;
@@ -25,7 +23,6 @@ using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Warehouse;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Interfaces;
-using OMS.Models.Shared.Shipment;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Bill;
@@ -38,7 +35,6 @@ using OMS.UnitOfMeasure.Models.Item;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OMS.Models.Shared.Dictionaries.TemplateTitle;
 using OMS.Shared.Common.Enums.EmailTemplate;
 
 namespace OMS.Models.Shared.Bill
@@ -139,7 +135,7 @@ namespace OMS.Models.Shared.Bill
         /// </summary>
         public string ShippingAddress => OrderAddresses?
                                                 .Where(x => x is not null)?
-                                                .FirstOrDefault(x => x.AddressType == AddressType.Shipping)?
+                                                .FirstOrDefault(x => x.AddressType == AddressType.ShippingAddress)?
                                                 .FormattedAddress;
 
         public bool CanChangeShipTo { get; set; }

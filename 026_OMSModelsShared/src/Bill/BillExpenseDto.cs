@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ChartOfAccount;
 using System.Collections.Generic;
-using OMS.Models.Shared.CltExpense;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Interfaces.DynamicDictionary;

@@ -17,7 +17,6 @@ using OMS.UnitOfMeasure.Models.Item;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OMS.Models.Shared.Dictionaries.TemplateTitle;
 using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Interfaces.DynamicDictionary;
 

@@ -2,12 +2,10 @@ using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.DocumentTag;
 using OMS.Models.Shared.Interfaces;
-using OMS.Models.Shared.PaymentTerm.BillDiscount;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Bill;
 using OMS.Models.Shared.Dictionaries.Brand;
-using OMS.Models.Shared.Dictionaries.TagDictionary;
 
 namespace OMS.Models.Shared.Bill
 {

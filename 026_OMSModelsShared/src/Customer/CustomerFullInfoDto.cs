@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using OMS.Models.Shared.Customer.ContactCards;
 using OMS.Models.Shared.Customer.CreditCard;
 using OMS.Models.Shared.Customer.Integrations;
-using OMS.Models.Shared.Dictionaries.AchBank;
 using OMS.Models.Shared.Dictionaries.Zones;
 
 using OMS.Models.Shared.Warehouse;

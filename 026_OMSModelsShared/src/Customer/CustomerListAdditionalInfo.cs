@@ -1,5 +1,4 @@
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.DeliveryMethod;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Dictionaries.Zones;
 using OMS.Models.Shared.Interfaces;

@@ -5,7 +5,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Interfaces;
-using OMS.Models.Shared.Addresses.Shared;
 using OMS.Models.Shared.Customer.SpecialOrder;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Dictionaries.Zones;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Invoice;
 using OMS.Models.Shared.Enums.Customer;
 using OMS.Models.Shared.Base;
 
@@ -49,12 +50,12 @@ namespace OMS.Models.Shared.Customer
         public bool IsProformaInvoice =>
             SourceType == CustomerTransactionSourceType.Invoice
             && ObjectStatus.HasValue
-            && ObjectStatus.Value == (int)InvoiceStatus.Proforma;
+            && ObjectStatus.Value == (int)InvoiceType.Draft;
 
         public bool IsInReviewInvoice =>
             SourceType == CustomerTransactionSourceType.Invoice
             && ObjectStatus.HasValue
-            && ObjectStatus.Value == (int)InvoiceStatus.InReview;
+            && ObjectStatus.Value == (int)InvoiceType.InReview;
 
         public BusinessObjectType BusinessObjectType { get; set; }
 

@@ -37,7 +37,7 @@ namespace OMS.Models.Shared.Customer
 
         /// <summary>Eligibility flag for "Apply Custom Price" UI affordances.</summary>
         public bool CanApplyCustomPrice =>
-            PreferredPriceLevelType == (int)PriceLevelType.Custom && !HasUnresolvedDuplicate;
+            PreferredPriceLevelType == (int)PriceLevelType.PriceLevelCustom && !HasUnresolvedDuplicate;
 
         /// <summary>
         /// Any level not listed returns null, so null means no discount or unknown level.
@@ -49,7 +49,7 @@ namespace OMS.Models.Shared.Customer
                 case PriceLevelType.PriceLevelA: return DiscountSalePriceA;
                 case PriceLevelType.PriceLevelB: return DiscountSalePriceB;
                 case PriceLevelType.PriceLevelC: return DiscountSalePriceC;
-                case PriceLevelType.Custom: return DiscountSalePriceCustom;
+                case PriceLevelType.PriceLevelCustom: return DiscountSalePriceCustom;
                 default: return null;
             }
         }

@@ -1,8 +1,4 @@
 using System;
-using OMS.Models.Shared.Sales.Estimate;
-using OMS.Models.Shared.Sales.Order.Save;
-using OMS.Models.Shared.Transfer;
-using OMS.Models.Shared.VirtualSalesOrder;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.EmailTemplate;
 

@@ -10,5 +10,7 @@ public enum SuggestPurchaseOrderSplitDateRanges
     [Description("")] None,
     [Description("Day")] Day,
     [Description("Week")] Week,
-    [Description("Month")] Month
+    [Description("Month")] Month,
+    Days30,
+    Days45,
 }

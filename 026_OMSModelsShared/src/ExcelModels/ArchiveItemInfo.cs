@@ -64,11 +64,11 @@ namespace OMS.Models.Shared.ExcelModels
         {
             switch (type)
             {
-                case PriceLevelType.PriceA:
+                case PriceLevelType.PriceLevelA:
                     return PriceLevelA.GetValueOrDefault();
-                case PriceLevelType.PriceB:
+                case PriceLevelType.PriceLevelB:
                     return PriceLevelB.GetValueOrDefault();
-                case PriceLevelType.PriceC:
+                case PriceLevelType.PriceLevelC:
                     return PriceLevelC.GetValueOrDefault();
                 default:
                     return decimal.Zero;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Models.Interfaces;
-using OMS.Shared.Common.Utils;
-using OMS.Shared.Common.Utils.Conditions;
 
 namespace OMS.Models.Shared.ExcelModels;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using OMS.Shared.Common.Constants;
-using OMS.Shared.Common.Utils;
 
 namespace OMS.Models.Shared.ExcelModels;
 

@@ -1,8 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using OMS.Shared.Common.Enums.Invoice;
-using OMS.Shared.Common.Models.Interfaces;
-using OMS.Shared.Common.Utils.Conditions;
 
 namespace OMS.Models.Shared.ExcelModels;
 

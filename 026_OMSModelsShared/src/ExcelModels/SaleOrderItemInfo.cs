@@ -3,8 +3,6 @@ using Newtonsoft.Json;
 using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Interfaces;
-using OMS.Shared.Common.Models.Interfaces;
-using OMS.Shared.Common.Utils;
 
 namespace OMS.Models.Shared.ExcelModels;
 

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Models.Interfaces;
 
 namespace OMS.Models.Shared.ExcelModels;
 

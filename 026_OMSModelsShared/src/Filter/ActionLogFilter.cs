@@ -1,7 +1,6 @@
 using OMS.Models.Shared.Base.Filter;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Logs;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

@@ -1,5 +1,4 @@
 using OMS.Models.Shared.Base.Filter;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

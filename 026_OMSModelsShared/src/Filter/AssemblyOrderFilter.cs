@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Shared.Common.Enums.AssemblyOrder;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Enums.Automation;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

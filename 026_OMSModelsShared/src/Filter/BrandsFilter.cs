@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

@@ -1,6 +1,5 @@
 using OMS.Models.Shared.Base.Filter;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Interfaces.Filter;
 
 namespace OMS.Models.Shared.Filter;
 

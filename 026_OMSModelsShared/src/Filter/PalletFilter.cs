@@ -25,7 +25,7 @@ namespace OMS.Models.Shared.Filter
         /// <summary>
         /// Defaults to Any, so an unset type does not narrow the pallet kind.
         /// </summary>
-        public FreightPackingType Type { get; set; } = FreightPackingType.Any;
+        public FreightPackingType Type { get; set; } = FreightPackingType.All;
         public PalletStatus? Status { get; set; }
         /// <summary>
         /// WithClosed brings closed pallets into the results.

@@ -26,7 +26,6 @@ using OMS.Shared.Common.Enums.CollectionSettings;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.SaleOrder.Legacy;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.Address;
 using OMS.Shared.Common.Models.Emails;

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Models.LocationTracking;
 using System.Collections.Generic;
 
 namespace OMS.Models.Shared.ItemReceipt

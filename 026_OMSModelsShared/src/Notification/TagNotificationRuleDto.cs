@@ -15,7 +15,7 @@ namespace OMS.Models.Shared.Notification
         public BusinessObjectType DocumentType { get; set; }
         public long DocumentTagId { get; set; }
         public bool Enabled { get; set; }
-        public TagNotificationEventType EventType { get; set; } = TagNotificationEventType.Added;
+        public TagNotificationEventType EventType { get; set; } = TagNotificationEventType.TagAssigned;
         public bool InAppEnabled { get; set; }
         public bool EmailEnabled { get; set; }
         public bool SmsEnabled { get; set; }

@@ -34,16 +34,12 @@ using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.PurchaseOrder.PurchaseOrderRequest;
 using OMS.Models.Shared.Warehouse;
-using OMS.Models.Shared.OrderTruckType;
-using OMS.Models.Shared.ShippingZone;
-using OMS.Models.Shared.ItemLesserUnit;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Dictionaries.Dimension;
-using OMS.Shared.Common.Models.Interfaces;
 
 
 namespace OMS.Models.Shared.PurchaseOrder;
@@ -150,7 +146,7 @@ public class PurchaseOrderDto
     /// </summary>
     [EmailShortcut(EmailShortcutType.ShippingAddress)]
     public string ShippingAddress =>
-        OrderAddresses?.FirstOrDefault(x => x.AddressType == AddressType.Shipping)?.FormattedAddress;
+        OrderAddresses?.FirstOrDefault(x => x.AddressType == AddressType.ShippingAddress)?.FormattedAddress;
 
     [JsonIgnore] public long? TruckTypeId { get; set; }
     [EmailShortcut(EmailShortcutType.TruckType)] public NameDto TruckType { get; set; }

@@ -8,7 +8,6 @@ using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Interfaces.DynamicDictionary;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.ItemLesserUnit;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Orders;
@@ -19,15 +18,10 @@ using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.PurchaseOrder;
-using OMS.Shared.Common.Interfaces.Models.Item;
-using OMS.Shared.Common.Interfaces.Models.ReceivableAccount;
-using OMS.Shared.Common.Models.Interfaces.ProductionOrder;
-using OMS.Shared.Common.Models.Interfaces.PurchaseOrder;
 using OMS.UnitOfMeasure.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OMS.Shared.Common.Models.Interfaces;
 
 namespace OMS.Models.Shared.PurchaseOrder;
 
@@ -174,7 +168,7 @@ public class PurchaseOrderItemDto : BaseDto, IUomPurchaseOrderItem, ITargetNotes
     [JsonIgnore] public IList<long> BillItemIds { get; set; }
     public OrderItemGroupMode OrderItemGroupMode { get; set; }
     [JsonIgnore]
-    public bool IsAssemblyItemChild => GroupId.HasValue && OrderItemGroupMode == OrderItemGroupMode.Assembly;
+    public bool IsAssemblyItemChild => GroupId.HasValue && OrderItemGroupMode == OrderItemGroupMode.AssemblyItem;
     public PurchaseOrderItemProductionStatus ProductionStatus { get; set; }
     public decimal? Weight { get; set; }
 

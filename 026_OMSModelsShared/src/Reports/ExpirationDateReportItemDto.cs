@@ -3,7 +3,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
-using OMS.Shared.Common.Helpers.UnitOfMeasuredHelpers;
 using OMS.UnitOfMeasure.Models;
 
 namespace OMS.Models.Shared.Reports;

@@ -1,5 +1,4 @@
 using OMS.Models.Shared.Enums;
-using OMS.Models.Shared.MasterItem;
 using OMS.Models.Shared.PresetSettings;
 using OMS.Models.Shared.SaleOrder.ReserveInfo;
 using OMS.Models.Shared.Taxes;
@@ -10,8 +9,6 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Shared.Common.Enums.Settings;
 using System.ComponentModel;
-using OMS.Shared.Common.Enums.Assembly;
-using OMS.Models.Shared.Misc;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Models.Shared.Base;

@@ -8,7 +8,6 @@ using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.CommerceCentral;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Models.Address;

@@ -18,7 +18,6 @@ using OMS.Shared.Common.Providers.Smtp;
 using OMS.UnitOfMeasure.Models;
 using System.Collections.Generic;
 using OMS.Shared.Common.Enums.Notification;
-using OMS.Shared.Common.Exceptions;
 
 namespace OMS.Models.Shared.Settings;
 

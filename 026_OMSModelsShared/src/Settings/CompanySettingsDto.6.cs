@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using OMS.Models.Shared.Base.Attributes;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Models.Shared.Base;
@@ -7,12 +6,10 @@ using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Shared.Common.Providers.Smtp;
-using OMS.Shared.Common.Formatters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using OMS.Shared.Common.Models.Address;
 using OMS.Shared.Common.Enums.FreightPacking;
-using OMS.UnitOfMeasure.Models.DTOs;
 
 namespace OMS.Models.Shared.Settings
 {

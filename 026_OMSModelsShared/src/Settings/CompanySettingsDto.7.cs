@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
-using OMS.Models.Shared.Dictionaries.ItemMaster;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Models.Shared.Enums.ProductionLine;
 using OMS.Models.Shared.Item.Packaging;

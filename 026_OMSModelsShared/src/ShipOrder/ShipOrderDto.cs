@@ -235,7 +235,7 @@ namespace OMS.Models.Shared.ShipOrder
         /// </summary>
         [EmailShortcut(EmailShortcutType.ShipToAddress)]
 		[JsonIgnore]
-        public string ShipToAddress => OrderAddresses?.FirstOrDefault(x => x.AddressType == AddressType.ShipToAddress)?.FormattedAddress;
+        public string ShipToAddress => OrderAddresses?.FirstOrDefault(x => x.AddressType == AddressType.ShippingAddress)?.FormattedAddress;
 
         public DynamicDictionaryItemDto LtlPaymentTerm { get; set; }
         public string SsccCode { get; set; }

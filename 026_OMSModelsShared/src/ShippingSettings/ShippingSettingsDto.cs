@@ -3,7 +3,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Carrier;
-using OMS.Models.Shared.Dictionaries.Shipping;
 using OMS.Models.Shared.Dictionaries.ShippingType;
 using OMS.Models.Shared.Dictionaries.Zones;
 using OMS.Models.Shared.ServiceType;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Item.WarehouseLocation;
 
 namespace OMS.Models.Shared.Warehouse
 {

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Helpers.Logger;
 using System;
 using System.Collections.Generic;
 

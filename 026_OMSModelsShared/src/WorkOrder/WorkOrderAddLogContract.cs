@@ -1,6 +1,5 @@
 using OMS.Models.Shared.WorkOrder;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Workflow;
 using System;
 using System.Collections.Generic;
 

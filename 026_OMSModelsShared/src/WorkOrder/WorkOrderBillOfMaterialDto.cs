@@ -7,7 +7,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Shared.Common.Interfaces;
 using Newtonsoft.Json;
-using OMS.Shared.Common.Enums.WorkOrder.Print;
 
 namespace OMS.Models.Shared.WorkOrder
 {

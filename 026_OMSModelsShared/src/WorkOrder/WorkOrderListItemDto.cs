@@ -1,5 +1,4 @@
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.ProductionLineRequest;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Shared.Common.Interfaces;

@@ -14,7 +14,6 @@ using OMS.Core.Providers;
 using OMS.Models.Shared.Settings;
 using OMS.Core.Base.Security;
 using OMS.Utils;
-using OMS.View.Core.Controls.CachedImage;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Remote.Services.Item;
 using OMS.Models.Shared.Item.SellingItem;

@@ -14,7 +14,6 @@ using OMS.Reports.DataSources.TransferOrderReport;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Settings;
-using OMS.View.Core.Controls.CachedImage;
 using OMS.Core.Base.Security;
 using OMS.Utils;
 

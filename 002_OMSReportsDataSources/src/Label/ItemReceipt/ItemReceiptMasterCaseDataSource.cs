@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.DataAccess.ObjectBinding;
-using OMS.Shared.Common.Interfaces.Reports;
-using OMS.Shared.Common.Modules.ReportDesigner;
 
 namespace OMS.Reports.DataSources.Label.ItemReceipt
 {

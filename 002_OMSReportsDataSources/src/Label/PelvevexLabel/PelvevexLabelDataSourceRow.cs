@@ -1,7 +1,5 @@
 using DevExpress.DataAccess.ObjectBinding;
-using OMS.Shared.Common.Interfaces.Reports;
 using OMS.Shared.Common.Models.Address;
-using OMS.Shared.Common.Modules.ReportDesigner;
 
 namespace OMS.Reports.DataSources.Label.PelvevexLabel
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using DevExpress.DataAccess.ObjectBinding;
-using OMS.Shared.Common.Interfaces.Reports;
-using OMS.Shared.Common.Modules.ReportDesigner;
 using Newtonsoft.Json;
 using OMS.Shared.Common.Enums;
 

@@ -1,6 +1,4 @@
 using DevExpress.DataAccess.ObjectBinding;
-using OMS.Shared.Common.Interfaces.Reports;
-using OMS.Shared.Common.Modules.ReportDesigner;
 using System;
 
 namespace OMS.Reports.DataSources.Label.ProductionDoorStickerLabel

@@ -8,7 +8,7 @@ using DevExpress.XtraReports.UI;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.BarCode;
 using OMS.Reports.DataSources;
-using static OMS.Reports.DataSources.CustomerStatementsReport;
+using OMS.Reports.DataSources.CustomerStatementsReport;
 
 namespace OMS.Reports.Customer.CustomersStatements
 {

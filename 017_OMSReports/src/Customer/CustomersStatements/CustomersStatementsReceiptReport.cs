@@ -11,7 +11,7 @@ using DevExpress.XtraPrinting.BarCode;
 using OMS.Reports;
 using OMS.Reports.DataSources;
 using OMS.Reports.Core.Helpers;
-using static OMS.Reports.DataSources.CustomerStatementsReport;
+using OMS.Reports.DataSources.CustomerStatementsReport;
 
 namespace OMS.Reports.Customer.CustomersStatements
 {

@@ -8,7 +8,7 @@ internal static class TokenDataTypeExtensions
     /// This is the number of extra '_' metadata fields that come after the data type in version 2.
     /// Credit card has 2 and every other type has 0.
     /// </summary>
-    public static int ExtraDataPartsCount(TokenDataType tokenDataType)
+    public static int ExtraDataPartsCount(this TokenDataType tokenDataType)
     {
         switch (tokenDataType)
         {

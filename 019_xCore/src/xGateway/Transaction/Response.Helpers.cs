@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.VisualBasic.CompilerServices;
 
 using xCore.solvodexParse;
-using static xCore.modGateway;
+using static xCore.xGateway.modGateway;
 using static xCore.modLogger;
 using static xCore.solvodexCore;
 using static xCore.solvodexExtensions;
@@ -530,7 +530,7 @@ public partial class Response
     /// Produces the status, then ": error" when an error is present, then the reference number in
     /// parentheses with ":current" appended when xRefNumCurrent is set.
     /// </summary>
-    public string FormattedResponse() => F("{0}{1} {2}", new object[] { xStatus, IIfNotNull(": ", xError, ""), IIfNotNull("(", xRefNum + IIfNotNull(":", xRefNumCurrent, ""), ")") });
+    public string FormattedResponse() => solvodexCore.F("{0}{1} {2}", new object[] { xStatus, IIfNotNull(": ", xError, ""), IIfNotNull("(", xRefNum + IIfNotNull(":", xRefNumCurrent, ""), ")") });
 
     public override string ToString() => FormattedResponse();
 
@@ -589,7 +589,7 @@ public partial class Response
                 xSoftwareName = xSoftwareName,
                 xSoftwareVersion = xSoftwareVersion,
                 xCommandType = EnumCommandType.Trn_Signature,
-                xRefNum = NzLng(xRefNum, 0L),
+                xRefNum = solvodexCore.NzLng(xRefNum, 0L),
                 xSignature = xSignature
             }.Process(host, 10000);
             // Anything other than Approved or Success counts as a failure and is raised with the
@@ -624,7 +624,7 @@ public partial class Response
         // If xCardType does not parse, the card type stays at its default value and is still
         // passed to the Discover/Diners check.
         CreditCards.EnumCardTypes enumCardTypes = default;
-        xCardType.TryToEnumItem(ref enumCardTypes);
+        xCardType.TryToEnumItem(out enumCardTypes);
         // A CVM already returned by the gateway is never replaced by the derivation below, but the
         // refund mapping still applies to it.
         if (CVM == xEMV.EnumCVM.Unknown)

@@ -4,48 +4,17 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using xCore.Data;
-using xCore.Data.SqlClient;
-using xCore.Data.Conversion;
-using xCore.Extensions;
-using xCore.MessageBroker;
-using xCore.ServiceModel.Caching;
-using xCore.ServiceModel.Encoding;
-using xCore.ServiceModel.HashService;
-using xCore.ServiceModel.Logging;
-using xCore.ServiceModel.Messaging;
-using xCore.ServiceModel.Web;
-using xCore.solvodexSECURE;
 using xCore.solvodexParse;
-using xModel.xRequest;
-using xModel.xResponse;
-using xCore.ServiceModel.Sftp;
-using xCore.ServiceModel.Xml;
-using xCore.Service.Extensions;
-using xCore.Messaging.Health;
-using xCore.DataAccessLayer.HealthSystem;
-using xCore.xiPayKBAPI;
-using xCore.Messaging.Request.CPQ.Boarding;
-using xCore.Messaging.Extensions;
 
-using static xCore.ServiceModel.Logging.Globals;
 
 using static xCore.solvodexCore;
 using static xCore.solvodexParse.solvodexParse;
 using static xCore.xGateway.modGateway;
-using static modLogger.Logger;
-using static MessageBroker.Core;
-using static xEMV.CardBrand;
-using static xEMV.EMV;
-using static Helpers.Core;
-using static Software.Core;
-using static xCore.Federal.Core;
-using static xCore.DataAccessLayer.LiabilityP2P.Core;
-using xCore.solvodexGateway;
+using static xCore.modLogger;
 
 namespace xCore.xGateway.Transaction;
 
-public class Request : xGatewayBase
+public partial class Request : xGatewayBase
 {
 	/// <summary>
 	/// Transaction Amount
@@ -600,10 +569,10 @@ public class Request : xGatewayBase
 		this.xServicePostalCode = "";
 		this.xServiceCountry = "";
 
-		Log("New Transaction.Request");
+		Logger.Log("New Transaction.Request");
 
 		//Double check the regional settings - if Decimal separator is not ".", .Net will exception
-		if(!(Nz(1.2m, "").Contains(".")))
+		if(!(solvodexCore.Nz(1.2m, "").Contains(".")))
 		{
 			throw new Exception("Please change the Region Decimal Symbol to a Period");  //Exception - Can't translated these (.Net issue)
 			//No translation needed
@@ -644,7 +613,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -670,7 +639,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -678,7 +647,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -712,7 +681,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -720,7 +689,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -754,7 +723,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -762,7 +731,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -788,7 +757,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -796,7 +765,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -830,7 +799,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -838,7 +807,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -864,7 +833,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -872,7 +841,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			//Set Command Type
 			if (!this.xCommand.IsNullOrEmpty())
@@ -898,7 +867,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -910,7 +879,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			return Process(xGateway.modGateway.Host_eHost(host), timeout);
 		}
@@ -920,7 +889,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -928,7 +897,7 @@ public class Request : xGatewayBase
 	{
         try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
             // This call blocks on the asynchronous version. ProcessAsync returns a response rather
             // than throwing for gateway and validation errors.
@@ -936,7 +905,7 @@ public class Request : xGatewayBase
         }
         finally
         {
-            Log("Exit");
+            Logger.Log("Exit");
 		}
 	}
 
@@ -946,7 +915,7 @@ public class Request : xGatewayBase
 
         try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			// Validation runs before anything is sent, so a request with missing fields fails here
 			// and comes back through the outer catch as an exception response rather than reaching
@@ -957,7 +926,7 @@ public class Request : xGatewayBase
 
 			// The caller's own version is kept and the infrastructure service version is appended
 			// in brackets, so the gateway sees both values in one field.
-			sendRequest["xSoftwareVersion"] = F("{0} (IS: {1})",
+			sendRequest["xSoftwareVersion"] = solvodexCore.F("{0} (IS: {1})",
 				sendRequest["xSoftwareVersion"], // Original "version" of the software
 				"2.88.2606.10129"); // Infrastructure service version
 
@@ -970,7 +939,7 @@ public class Request : xGatewayBase
                 {
                     if (sendRequest.TryGetValue(kvp.Key).IsNullOrEmpty())
                     {
-                        Log($"Using: {kvp.Key}");
+                        Logger.Log($"Using: {kvp.Key}");
                         sendRequest[kvp.Key] = kvp.Value;
                     }
                 }
@@ -981,7 +950,7 @@ public class Request : xGatewayBase
             var requestStartTime = NowLambda();
 			xEMV.EnumHostDecision hostDecision = default;
 
-			Log("Start");
+			Logger.Log("Start");
 
 			try
 			{
@@ -1003,8 +972,8 @@ public class Request : xGatewayBase
 				hostDecision = xEMV.EnumHostDecision.FailedToConnect;
 			}
 
-			Log("End");
-			Log($"Response: {processResponse.FormattedResponse()}");
+			Logger.Log("End");
+			Logger.Log($"Response: {processResponse.FormattedResponse()}");
 
 			// A reply with no RefNum, Result or Status is treated the same as a failed connection,
 			// because there is nothing in it to act on.
@@ -1012,7 +981,7 @@ public class Request : xGatewayBase
 				&& processResponse.xResult.IsNullOrEmpty()
 				&& processResponse.xStatus.IsNullOrEmpty())
 			{
-				Log($"Empty Response: {processResponse.ToURLEncoded()}");
+				Logger.Log($"Empty Response: {processResponse.ToURLEncoded()}");
 
                 hostDecision = xEMV.EnumHostDecision.FailedToConnect;
             }
@@ -1060,7 +1029,7 @@ public class Request : xGatewayBase
 				modLogger.Logger.LogException_LogOnly(ex, "ProcessAsync");
 			}
 
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -1074,7 +1043,7 @@ public class Request : xGatewayBase
 		//Quick year Translation
 		if (_year <= 99)
 		{
-			_year = NzInt(NowLambda().ToString( "yyyy").xLeft(2) + year.ToString().PadLeft(2,'0'), 0);
+			_year = solvodexCore.NzInt(NowLambda().ToString( "yyyy").xLeft(2) + year.ToString().PadLeft(2,'0'), 0);
 			// The month must be between 1 and 12, otherwise the DateTime constructor throws.
 			if(new DateTime(_year, month, 1).CompareTo(NowLambda().AddYears(-25)) < 0)
 			{
@@ -1104,7 +1073,7 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
 			MyTempStore = data;
 
@@ -1116,7 +1085,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -1354,7 +1323,7 @@ public class Request : xGatewayBase
 						// The hash input is the lower-cased command with underscores turned into
 						// colons, followed by the invoice, the PIN and the amount, concatenated
 						// without separators.
-						xHash = MD5(Nz(xCommand, "").ToLower().Replace("_", ":") + xInvoice + xSecurityPIN + this.xAmount);
+						xHash = MD5(solvodexCore.Nz(xCommand, "").ToLower().Replace("_", ":") + xInvoice + xSecurityPIN + this.xAmount);
 					}
 				}
 
@@ -1477,7 +1446,7 @@ public class Request : xGatewayBase
 	{
         try
 		{
-            Log("Enter");
+            Logger.Log("Enter");
 
 			if (data.IsNullOrWhiteSpace())
 			{
@@ -1541,7 +1510,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 
@@ -1587,9 +1556,9 @@ public class Request : xGatewayBase
 	{
 		try
 		{
-			Log("Enter");
+			Logger.Log("Enter");
 
-			var tag9F39 = Nz(xTag9F39, xPOSEntryMode);
+			var tag9F39 = solvodexCore.Nz(xTag9F39, xPOSEntryMode);
 
             // This parse is tried only when neither field is set, and only when the magstripe
             // holds TLV data.
@@ -1656,7 +1625,7 @@ public class Request : xGatewayBase
 
 			// Unmatched codes are returned with the code itself in brackets, so unexpected values
 			// can be seen in the result.
-			return F("Unknown Entry Mode ({0})", Nz(xTag9F39, xPOSEntryMode));
+			return solvodexCore.F("Unknown Entry Mode ({0})", solvodexCore.Nz(xTag9F39, xPOSEntryMode));
 
 		}
 		catch(Exception ex)
@@ -1667,7 +1636,7 @@ public class Request : xGatewayBase
 		}
 		finally
 		{
-			Log("Exit");
+			Logger.Log("Exit");
 		}
 	}
 }

@@ -1,7 +1,9 @@
+using System.IO;
 using System.IO.IsolatedStorage;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
 using Newtonsoft.Json;
+using OMS.Shared.Common;
 using OMS.Shared.Common.Helpers;
 
 namespace OMS.View.Core.Helpers.Settings;

@@ -38,6 +38,15 @@ namespace OMS.Shared.Common.Enums.CollectionActivities
         ArInbox = 9,
 
         [Description("Payment Arrangement Schedule")]
-        PaymentArrangementSchedule = 10
+        PaymentArrangementSchedule = 10,
+        Call,
+        Copy,
+        Email,
+        Fax,
+        Manual,
+        PaymentRecived,
+        PaymentRequest,
+        Start,
+        Task,
     }
 }

@@ -23,6 +23,8 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
         /// PaymentSchedule is shown as "Payments to Process".
         /// </summary>
         [Description("Payments to Process")]
-        PaymentSchedule = 4
+        PaymentSchedule = 4,
+        Fax,
+        Field,
     }
 }

@@ -14,6 +14,8 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
         DueThisWeek = 1,
 
         [Description("Also: invoices becoming due this month")]
-        DueThisMonth = 2
+        DueThisMonth = 2,
+        MonthOnly,
+        WeekOnly,
     }
 }

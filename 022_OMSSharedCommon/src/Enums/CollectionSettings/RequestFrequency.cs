@@ -11,6 +11,7 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
         Weekly = 2,
 
         [Description("Bi-weekly")]
-        Biweekly = 3
+        Biweekly = 3,
+        OnStatementWithSendDay,
     }
 }

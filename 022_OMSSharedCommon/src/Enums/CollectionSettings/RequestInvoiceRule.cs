@@ -8,6 +8,7 @@ namespace OMS.Shared.Common.Enums.CollectionSettings
     public enum RequestInvoiceRule
     {
         [Description("Becoming due this week")]
-        DueThisWeek = 3
+        DueThisWeek = 3,
+        AllPriorToStatementIncludingCurrent,
     }
 }

@@ -20,4 +20,5 @@ public enum ConversationShortcutKind
 
     /// <summary>Row-level search expression; saved per user.</summary>
     CustomSavedSearch = 2,
+    Custom,
 }

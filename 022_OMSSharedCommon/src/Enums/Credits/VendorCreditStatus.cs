@@ -20,4 +20,6 @@ public enum VendorCreditStatus
     [Description("Approved")]
     [StatusColor("#4CAF50")]
     Approved = 1,
+    Draft,
+    Pushed,
 }

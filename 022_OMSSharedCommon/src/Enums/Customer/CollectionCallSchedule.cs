@@ -36,4 +36,7 @@ public enum CollectionCallSchedule
     /// </summary>
     [Description("First Business Day of the Month")]
     FirstBusinessDayOfMonth = 8,
+    Every1stMondayMonth,
+    FirstBusinessDay,
+    LastMondayInMonth,
 }

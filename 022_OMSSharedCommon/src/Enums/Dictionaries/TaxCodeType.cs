@@ -12,4 +12,5 @@ public enum TaxCodeType
 
     [Description("Non Taxable")]
     NonTaxable = 1,
+    Regular,
 }

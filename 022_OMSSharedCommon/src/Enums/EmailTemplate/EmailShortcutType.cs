@@ -514,6 +514,657 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	    /// </summary>
 	    [Description("Tag Name")]
 	    [Name("Tag Name")]
-	    TagName
+	    TagName,
+	    [Description("Aging Date")]
+	    [Name("Aging Date")]
+	    AgingDate,
+	    [Description("Assignee Name")]
+	    [Name("Assignee Name")]
+	    AssigneeName,
+	    [Description("Attachment")]
+	    [Name("Attachment")]
+	    Attachment,
+	    [Description("Bill Due Date")]
+	    [Name("Bill Due Date")]
+	    BillDueDate,
+	    [Description("Bill Vendor First Name")]
+	    [Name("Bill Vendor First Name")]
+	    BillVendorFirstName,
+	    [Description("Bill Vendor Last Name")]
+	    [Name("Bill Vendor Last Name")]
+	    BillVendorLastName,
+	    [Description("Bill Vendor Name")]
+	    [Name("Bill Vendor Name")]
+	    BillVendorName,
+	    [Description("Booking")]
+	    [Name("Booking")]
+	    Booking,
+	    [Description("CO Report")]
+	    [Name("CO Report")]
+	    COReport,
+	    [Description("CO Report Path")]
+	    [Name("CO Report Path")]
+	    COReportPath,
+	    [Description("Checklist Log")]
+	    [Name("Checklist Log")]
+	    ChecklistLog,
+	    [Description("Checklist Name")]
+	    [Name("Checklist Name")]
+	    ChecklistName,
+	    [Description("Checklist Notes")]
+	    [Name("Checklist Notes")]
+	    ChecklistNotes,
+	    [Description("Company Customer Name")]
+	    [Name("Company Customer Name")]
+	    CompanyCustomerName,
+	    [Description("Company Name Settings")]
+	    [Name("Company Name Settings")]
+	    CompanyNameSettings,
+	    [Description("Completed Date")]
+	    [Name("Completed Date")]
+	    CompletedDate,
+	    [Description("Create Date")]
+	    [Name("Create Date")]
+	    CreateDate,
+	    [Description("Created By")]
+	    [Name("Created By")]
+	    CreatedBy,
+	    [Description("Created User Name")]
+	    [Name("Created User Name")]
+	    CreatedUserName,
+	    [Description("Current Date")]
+	    [Name("Current Date")]
+	    CurrentDate,
+	    [Description("Customer")]
+	    [Name("Customer")]
+	    Customer,
+	    [Description("Customer Amount Due")]
+	    [Name("Customer Amount Due")]
+	    CustomerAmountDue,
+	    [Description("Customer Billing Address")]
+	    [Name("Customer Billing Address")]
+	    CustomerBillingAddress,
+	    [Description("Customer Company Name")]
+	    [Name("Customer Company Name")]
+	    CustomerCompanyName,
+	    [Description("Customer Credit Order Number")]
+	    [Name("Customer Credit Order Number")]
+	    CustomerCreditOrderNumber,
+	    [Description("Customer Full Name")]
+	    [Name("Customer Full Name")]
+	    CustomerFullName,
+	    [Description("Customer Name")]
+	    [Name("Customer Name")]
+	    CustomerName,
+	    [Description("Customer Name First Name")]
+	    [Name("Customer Name First Name")]
+	    CustomerNameFirstName,
+	    [Description("Customer Name Last Name")]
+	    [Name("Customer Name Last Name")]
+	    CustomerNameLastName,
+	    [Description("Customer Name Middle Name")]
+	    [Name("Customer Name Middle Name")]
+	    CustomerNameMiddleName,
+	    [Description("Customer Names")]
+	    [Name("Customer Names")]
+	    CustomerNames,
+	    [Description("Customer Or Vendor Address")]
+	    [Name("Customer Or Vendor Address")]
+	    CustomerOrVendorAddress,
+	    [Description("Customer Or Vendor Name")]
+	    [Name("Customer Or Vendor Name")]
+	    CustomerOrVendorName,
+	    [Description("Customer PO Number")]
+	    [Name("Customer PO Number")]
+	    CustomerPONumber,
+	    [Description("Customer Phone Number")]
+	    [Name("Customer Phone Number")]
+	    CustomerPhoneNumber,
+	    [Description("Customer Po")]
+	    [Name("Customer Po")]
+	    CustomerPo,
+	    [Description("Customerpurchase Order Number")]
+	    [Name("Customerpurchase Order Number")]
+	    CustomerpurchaseOrderNumber,
+	    [Description("Document")]
+	    [Name("Document")]
+	    Document,
+	    [Description("Document Balance")]
+	    [Name("Document Balance")]
+	    DocumentBalance,
+	    [Description("Document Number")]
+	    [Name("Document Number")]
+	    DocumentNumber,
+	    [Description("Document Status")]
+	    [Name("Document Status")]
+	    DocumentStatus,
+	    [Description("Document Total")]
+	    [Name("Document Total")]
+	    DocumentTotal,
+	    [Description("Dynamic Value Logged In Email")]
+	    [Name("Dynamic Value Logged In Email")]
+	    DynamicValueLoggedInEmail,
+	    [Description("Dynamic Value Logged In User Name")]
+	    [Name("Dynamic Value Logged In User Name")]
+	    DynamicValueLoggedInUserName,
+	    [Description("Dynamic Value Settings Company Name")]
+	    [Name("Dynamic Value Settings Company Name")]
+	    DynamicValueSettingsCompanyName,
+	    [Description("Early Pay Csv Path")]
+	    [Name("Early Pay Csv Path")]
+	    EarlyPayCsvPath,
+	    [Description("Edit Email Body Form Created By Created By")]
+	    [Name("Edit Email Body Form Created By Created By")]
+	    EditEmailBodyForm_CreatedBy_CreatedBy,
+	    [Description("Edit Email Body Form Ship Date Ship Date")]
+	    [Name("Edit Email Body Form Ship Date Ship Date")]
+	    EditEmailBodyForm_ShipDate_ShipDate,
+	    [Description("Edit Email Body Form Ship Orders Ship Orders")]
+	    [Name("Edit Email Body Form Ship Orders Ship Orders")]
+	    EditEmailBodyForm_ShipOrders_ShipOrders,
+	    [Description("Email Editor")]
+	    [Name("Email Editor")]
+	    EmailEditor,
+	    [Description("Estimate Departure Date")]
+	    [Name("Estimate Departure Date")]
+	    EstimateDepartureDate,
+	    [Description("Expected Date Time")]
+	    [Name("Expected Date Time")]
+	    ExpectedDateTime,
+	    [Description("First Name")]
+	    [Name("First Name")]
+	    FirstName,
+	    [Description("Flow")]
+	    [Name("Flow")]
+	    Flow,
+	    [Description("Full Date")]
+	    [Name("Full Date")]
+	    FullDate,
+	    [Description("Internal Attachment")]
+	    [Name("Internal Attachment")]
+	    InternalAttachment,
+	    [Description("Invoice Amount Due")]
+	    [Name("Invoice Amount Due")]
+	    InvoiceAmountDue,
+	    [Description("Invoice Customer PO")]
+	    [Name("Invoice Customer PO")]
+	    InvoiceCustomerPO,
+	    [Description("Invoice Total")]
+	    [Name("Invoice Total")]
+	    InvoiceTotal,
+	    [Description("Invoice User Email")]
+	    [Name("Invoice User Email")]
+	    InvoiceUserEmail,
+	    [Description("Invoice User Name")]
+	    [Name("Invoice User Name")]
+	    InvoiceUserName,
+	    [Description("Item Receipt Doc")]
+	    [Name("Item Receipt Doc")]
+	    ItemReceiptDoc,
+	    [Description("Item Receipt Item Receipt Labels Doc")]
+	    [Name("Item Receipt Item Receipt Labels Doc")]
+	    ItemReceiptItemReceiptLabelsDoc,
+	    [Description("Item Receipt Reference Number")]
+	    [Name("Item Receipt Reference Number")]
+	    ItemReceiptReferenceNumber,
+	    [Description("Item Receipt Simple Doc")]
+	    [Name("Item Receipt Simple Doc")]
+	    ItemReceiptSimpleDoc,
+	    [Description("Item Shipping Order Expected Ship Date")]
+	    [Name("Item Shipping Order Expected Ship Date")]
+	    ItemShippingOrderExpectedShipDate,
+	    [Description("Item Shipping Order Number")]
+	    [Name("Item Shipping Order Number")]
+	    ItemShippingOrderNumber,
+	    [Description("Items Data Table")]
+	    [Name("Items Data Table")]
+	    ItemsDataTable,
+	    [Description("Last Name")]
+	    [Name("Last Name")]
+	    LastName,
+	    [Description("Lead Create Date")]
+	    [Name("Lead Create Date")]
+	    LeadCreateDate,
+	    [Description("Lead Project")]
+	    [Name("Lead Project")]
+	    LeadProject,
+	    [Description("Lead Sales Rep")]
+	    [Name("Lead Sales Rep")]
+	    LeadSalesRep,
+	    [Description("Lead Source")]
+	    [Name("Lead Source")]
+	    LeadSource,
+	    [Description("Lead Url")]
+	    [Name("Lead Url")]
+	    LeadUrl,
+	    [Description("Lien Waiver Expiring Company Documents")]
+	    [Name("Lien Waiver Expiring Company Documents")]
+	    LienWaiverExpiringCompanyDocuments,
+	    [Description("Lien Waiver Expiring Payment Documents")]
+	    [Name("Lien Waiver Expiring Payment Documents")]
+	    LienWaiverExpiringPaymentDocuments,
+	    [Description("Link Title")]
+	    [Name("Link Title")]
+	    LinkTitle,
+	    [Description("Management User Name")]
+	    [Name("Management User Name")]
+	    Management_UserName,
+	    [Description("Mentioned On Document")]
+	    [Name("Mentioned On Document")]
+	    MentionedOnDocument,
+	    [Description("Mentioned On Document Link")]
+	    [Name("Mentioned On Document Link")]
+	    MentionedOnDocumentLink,
+	    [Description("Merchant Payment Link")]
+	    [Name("Merchant Payment Link")]
+	    MerchantPaymentLink,
+	    [Description("Middle Name")]
+	    [Name("Middle Name")]
+	    MiddleName,
+	    [Description("Note Reply CTA")]
+	    [Name("Note Reply CTA")]
+	    NoteReplyCTA,
+	    [Description("Notes")]
+	    [Name("Notes")]
+	    Notes,
+	    [Description("Number")]
+	    [Name("Number")]
+	    Number,
+	    [Description("Number PO")]
+	    [Name("Number PO")]
+	    NumberPO,
+	    [Description("Order Amount Due")]
+	    [Name("Order Amount Due")]
+	    OrderAmountDue,
+	    [Description("Order Company Name Settings")]
+	    [Name("Order Company Name Settings")]
+	    OrderCompanyNameSettings,
+	    [Description("Order Customer PO Number")]
+	    [Name("Order Customer PO Number")]
+	    OrderCustomerPONumber,
+	    [Description("Order Date As String")]
+	    [Name("Order Date As String")]
+	    OrderDateAsString,
+	    [Description("Order Number As Integer")]
+	    [Name("Order Number As Integer")]
+	    OrderNumberAsInteger,
+	    [Description("Order Shipping Address")]
+	    [Name("Order Shipping Address")]
+	    OrderShippingAddress,
+	    [Description("Order Shipping Date Time Info")]
+	    [Name("Order Shipping Date Time Info")]
+	    OrderShippingDateTimeInfo,
+	    [Description("Order Shipping Instructions")]
+	    [Name("Order Shipping Instructions")]
+	    OrderShippingInstructions,
+	    [Description("Order Total With Currency")]
+	    [Name("Order Total With Currency")]
+	    OrderTotalWithCurrency,
+	    [Description("Order Truck Type")]
+	    [Name("Order Truck Type")]
+	    OrderTruckType,
+	    [Description("Order User Email")]
+	    [Name("Order User Email")]
+	    OrderUserEmail,
+	    [Description("Order User Full Name")]
+	    [Name("Order User Full Name")]
+	    OrderUserFullName,
+	    [Description("PO Checklist Log")]
+	    [Name("PO Checklist Log")]
+	    POChecklistLog,
+	    [Description("PO Checklist Title")]
+	    [Name("PO Checklist Title")]
+	    POChecklistTitle,
+	    [Description("PO Created By Name")]
+	    [Name("PO Created By Name")]
+	    POCreatedByName,
+	    [Description("PO Customer Po Number")]
+	    [Name("PO Customer Po Number")]
+	    POCustomerPoNumber,
+	    [Description("POD")]
+	    [Name("POD")]
+	    POD,
+	    [Description("PO Order Complete Pick Order Date")]
+	    [Name("PO Order Complete Pick Order Date")]
+	    POOrderComplete_PickOrder_Date,
+	    [Description("PO Order Complete Pick Order Pick Users")]
+	    [Name("PO Order Complete Pick Order Pick Users")]
+	    POOrderComplete_PickOrder_PickUsers,
+	    [Description("Payment Date")]
+	    [Name("Payment Date")]
+	    PaymentDate,
+	    [Description("Pc Number")]
+	    [Name("Pc Number")]
+	    PcNumber,
+	    [Description("Pick List Path")]
+	    [Name("Pick List Path")]
+	    PickListPath,
+	    [Description("Pick Order")]
+	    [Name("Pick Order")]
+	    PickOrder,
+	    [Description("Pick Order Item List")]
+	    [Name("Pick Order Item List")]
+	    PickOrderItemList,
+	    [Description("Pick Order Memo")]
+	    [Name("Pick Order Memo")]
+	    PickOrderMemo,
+	    [Description("Pick Order Note")]
+	    [Name("Pick Order Note")]
+	    PickOrderNote,
+	    [Description("Pick Order Number")]
+	    [Name("Pick Order Number")]
+	    PickOrderNumber,
+	    [Description("Pick Order Path")]
+	    [Name("Pick Order Path")]
+	    PickOrderPath,
+	    [Description("Pick Order Picker User Names")]
+	    [Name("Pick Order Picker User Names")]
+	    PickOrderPickerUserNames,
+	    [Description("Picker Name")]
+	    [Name("Picker Name")]
+	    PickerName,
+	    [Description("Po No Vendor")]
+	    [Name("Po No Vendor")]
+	    PoNoVendor,
+	    [Description("Project")]
+	    [Name("Project")]
+	    Project,
+	    [Description("Project Address")]
+	    [Name("Project Address")]
+	    ProjectAddress,
+	    [Description("Project Customer Email")]
+	    [Name("Project Customer Email")]
+	    ProjectCustomerEmail,
+	    [Description("Project Customer First Display Name")]
+	    [Name("Project Customer First Display Name")]
+	    ProjectCustomerFirstDisplayName,
+	    [Description("Project Customer Phone Number")]
+	    [Name("Project Customer Phone Number")]
+	    ProjectCustomerPhoneNumber,
+	    [Description("Project Inprocess Task Link")]
+	    [Name("Project Inprocess Task Link")]
+	    ProjectInprocessTaskLink,
+	    [Description("Project Lead Name")]
+	    [Name("Project Lead Name")]
+	    ProjectLeadName,
+	    [Description("Purchase Order Document Email Vendor")]
+	    [Name("Purchase Order Document Email Vendor")]
+	    PurchaseOrderDocumentEmailVendor,
+	    [Description("Purchase Order Full Report Path")]
+	    [Name("Purchase Order Full Report Path")]
+	    PurchaseOrderFullReportPath,
+	    [Description("Purchase Order Report Path")]
+	    [Name("Purchase Order Report Path")]
+	    PurchaseOrderReportPath,
+	    [Description("Purchase Order Shipping Address")]
+	    [Name("Purchase Order Shipping Address")]
+	    PurchaseOrderShippingAddress,
+	    [Description("Receipt Date")]
+	    [Name("Receipt Date")]
+	    ReceiptDate,
+	    [Description("Receipt Return Date")]
+	    [Name("Receipt Return Date")]
+	    ReceiptReturnDate,
+	    [Description("Recipient Name")]
+	    [Name("Recipient Name")]
+	    RecipientName,
+	    [Description("Reminder")]
+	    [Name("Reminder")]
+	    Reminder,
+	    [Description("Request Accepted Send Email Form Customer Names Customer")]
+	    [Name("Request Accepted Send Email Form Customer Names Customer")]
+	    RequestAcceptedSendEmailForm_CustomerNames_Customer,
+	    [Description("Request Accepted Send Email Form Sale Order Numbers Sale Order")]
+	    [Name("Request Accepted Send Email Form Sale Order Numbers Sale Order")]
+	    RequestAcceptedSendEmailForm_SaleOrderNumbers_SaleOrder,
+	    [Description("Requested Truck Type")]
+	    [Name("Requested Truck Type")]
+	    RequestedTruckType,
+	    [Description("Revised Ship Date")]
+	    [Name("Revised Ship Date")]
+	    RevisedShipDate,
+	    [Description("Sale Order Date")]
+	    [Name("Sale Order Date")]
+	    SaleOrderDate,
+	    [Description("Sale Order Date With Time")]
+	    [Name("Sale Order Date With Time")]
+	    SaleOrderDateWithTime,
+	    [Description("Sale Order Number")]
+	    [Name("Sale Order Number")]
+	    SaleOrderNumber,
+	    [Description("Sales Order Complete Requested Delivery Date")]
+	    [Name("Sales Order Complete Requested Delivery Date")]
+	    SalesOrderComplete_RequestedDeliveryDate,
+	    [Description("Sales Order Date")]
+	    [Name("Sales Order Date")]
+	    SalesOrderDate,
+	    [Description("Sales Order Number")]
+	    [Name("Sales Order Number")]
+	    SalesOrderNumber,
+	    [Description("Sales Rep")]
+	    [Name("Sales Rep")]
+	    SalesRep,
+	    [Description("Scac Code Description")]
+	    [Name("Scac Code Description")]
+	    ScacCodeDescription,
+	    [Description("Scac Code Name")]
+	    [Name("Scac Code Name")]
+	    ScacCodeName,
+	    [Description("Scheduled Delivery Date")]
+	    [Name("Scheduled Delivery Date")]
+	    ScheduledDeliveryDate,
+	    [Description("Send To Pick Path")]
+	    [Name("Send To Pick Path")]
+	    SendToPickPath,
+	    [Description("Ship Date1")]
+	    [Name("Ship Date1")]
+	    ShipDate1,
+	    [Description("Ship Order Number")]
+	    [Name("Ship Order Number")]
+	    ShipOrderNumber,
+	    [Description("Shipment Container")]
+	    [Name("Shipment Container")]
+	    ShipmentContainer,
+	    [Description("Shipment Date")]
+	    [Name("Shipment Date")]
+	    ShipmentDate,
+	    [Description("Shipment Export Port")]
+	    [Name("Shipment Export Port")]
+	    ShipmentExportPort,
+	    [Description("Shipment Export Port Address")]
+	    [Name("Shipment Export Port Address")]
+	    ShipmentExportPortAddress,
+	    [Description("Shipment Import Port")]
+	    [Name("Shipment Import Port")]
+	    ShipmentImportPort,
+	    [Description("Shipment Import Port Address")]
+	    [Name("Shipment Import Port Address")]
+	    ShipmentImportPortAddress,
+	    [Description("Shipper Address")]
+	    [Name("Shipper Address")]
+	    ShipperAddress,
+	    [Description("Shipper Name")]
+	    [Name("Shipper Name")]
+	    ShipperName,
+	    [Description("Shipping Address")]
+	    [Name("Shipping Address")]
+	    ShippingAddress,
+	    [Description("Shipping Date Info")]
+	    [Name("Shipping Date Info")]
+	    ShippingDateInfo,
+	    [Description("Shipping Date Time Info")]
+	    [Name("Shipping Date Time Info")]
+	    ShippingDateTimeInfo,
+	    [Description("Shipping Truck Type")]
+	    [Name("Shipping Truck Type")]
+	    ShippingTruckType,
+	    [Description("Signle Sale Order Number")]
+	    [Name("Signle Sale Order Number")]
+	    SignleSaleOrderNumber,
+	    [Description("Signle Ship Order Number")]
+	    [Name("Signle Ship Order Number")]
+	    SignleShipOrderNumber,
+	    [Description("So Array Number")]
+	    [Name("So Array Number")]
+	    SoArrayNumber,
+	    [Description("So Number")]
+	    [Name("So Number")]
+	    SoNumber,
+	    [Description("So Numbers")]
+	    [Name("So Numbers")]
+	    SoNumbers,
+	    [Description("Static Text")]
+	    [Name("Static Text")]
+	    StaticText,
+	    [Description("Status")]
+	    [Name("Status")]
+	    Status,
+	    [Description("Subtitle User Name")]
+	    [Name("Subtitle User Name")]
+	    SubtitleUserName,
+	    [Description("Subtotal")]
+	    [Name("Subtotal")]
+	    Subtotal,
+	    [Description("Task Assignee Name")]
+	    [Name("Task Assignee Name")]
+	    TaskAssigneeName,
+	    [Description("Task Completed Date")]
+	    [Name("Task Completed Date")]
+	    TaskCompletedDate,
+	    [Description("Task Created By Name")]
+	    [Name("Task Created By Name")]
+	    TaskCreatedByName,
+	    [Description("Task Customer Or Vendor Name")]
+	    [Name("Task Customer Or Vendor Name")]
+	    TaskCustomerOrVendorName,
+	    [Description("Task Description")]
+	    [Name("Task Description")]
+	    TaskDescription,
+	    [Description("Task Document Balance")]
+	    [Name("Task Document Balance")]
+	    TaskDocumentBalance,
+	    [Description("Task Document Number")]
+	    [Name("Task Document Number")]
+	    TaskDocumentNumber,
+	    [Description("Task Document Status")]
+	    [Name("Task Document Status")]
+	    TaskDocumentStatus,
+	    [Description("Task Document Total")]
+	    [Name("Task Document Total")]
+	    TaskDocumentTotal,
+	    [Description("Task Due Date")]
+	    [Name("Task Due Date")]
+	    TaskDueDate,
+	    [Description("Task Flow")]
+	    [Name("Task Flow")]
+	    TaskFlow,
+	    [Description("Task Link")]
+	    [Name("Task Link")]
+	    TaskLink,
+	    [Description("Task Name")]
+	    [Name("Task Name")]
+	    TaskName,
+	    [Description("Task Project Name")]
+	    [Name("Task Project Name")]
+	    TaskProjectName,
+	    [Description("Task Recipient Name")]
+	    [Name("Task Recipient Name")]
+	    TaskRecipientName,
+	    [Description("Task Remind At")]
+	    [Name("Task Remind At")]
+	    TaskRemindAt,
+	    [Description("Task Sales Rep")]
+	    [Name("Task Sales Rep")]
+	    TaskSalesRep,
+	    [Description("Task Status")]
+	    [Name("Task Status")]
+	    TaskStatus,
+	    [Description("Task Tags")]
+	    [Name("Task Tags")]
+	    TaskTags,
+	    [Description("Time Frame")]
+	    [Name("Time Frame")]
+	    TimeFrame,
+	    [Description("To Who")]
+	    [Name("To Who")]
+	    ToWho,
+	    [Description("Total")]
+	    [Name("Total")]
+	    Total,
+	    [Description("Transfer Order Number")]
+	    [Name("Transfer Order Number")]
+	    TransferOrderNumber,
+	    [Description("Transfer Order Receive Date")]
+	    [Name("Transfer Order Receive Date")]
+	    TransferOrderReceiveDate,
+	    [Description("Transfer Order Ref Number")]
+	    [Name("Transfer Order Ref Number")]
+	    TransferOrderRefNumber,
+	    [Description("Transfer Order Request Date")]
+	    [Name("Transfer Order Request Date")]
+	    TransferOrderRequestDate,
+	    [Description("Transfer Order Warehouse From Name")]
+	    [Name("Transfer Order Warehouse From Name")]
+	    TransferOrderWarehouseFromName,
+	    [Description("Transfer Order Warehouse To Name")]
+	    [Name("Transfer Order Warehouse To Name")]
+	    TransferOrderWarehouseToName,
+	    [Description("Unsubscribe")]
+	    [Name("Unsubscribe")]
+	    Unsubscribe,
+	    [Description("User Company Name")]
+	    [Name("User Company Name")]
+	    UserCompanyName,
+	    [Description("User Full Name")]
+	    [Name("User Full Name")]
+	    UserFullName,
+	    [Description("Vao Number")]
+	    [Name("Vao Number")]
+	    VaoNumber,
+	    [Description("Vendor Company Name")]
+	    [Name("Vendor Company Name")]
+	    VendorCompanyName,
+	    [Description("Vendor Credit Number")]
+	    [Name("Vendor Credit Number")]
+	    VendorCreditNumber,
+	    [Description("Vendor Credit Number")]
+	    [Name("Vendor Credit Number")]
+	    VendorCredit_Number,
+	    [Description("Vendor Credit Return Date")]
+	    [Name("Vendor Credit Return Date")]
+	    VendorCredit_ReturnDate,
+	    [Description("Vendor Credit Vendor")]
+	    [Name("Vendor Credit Vendor")]
+	    VendorCredit_Vendor,
+	    [Description("Vendor Expected Date")]
+	    [Name("Vendor Expected Date")]
+	    VendorExpectedDate,
+	    [Description("Vendor Invoice No")]
+	    [Name("Vendor Invoice No")]
+	    VendorInvoiceNo,
+	    [Description("Vendor Name")]
+	    [Name("Vendor Name")]
+	    VendorName,
+	    [Description("Vendors List")]
+	    [Name("Vendors List")]
+	    VendorsList,
+	    [Description("Vessel Arrival Date")]
+	    [Name("Vessel Arrival Date")]
+	    VesselArrivalDate,
+	    [Description("Vessel Arrive Date")]
+	    [Name("Vessel Arrive Date")]
+	    VesselArriveDate,
+	    [Description("Warehouse")]
+	    [Name("Warehouse")]
+	    Warehouse,
+	    [Description("Warehouse Address")]
+	    [Name("Warehouse Address")]
+	    WarehouseAddress,
+	    [Description("Warehouse Name")]
+	    [Name("Warehouse Name")]
+	    WarehouseName,
+	    [Description("Your Name")]
+	    [Name("Your Name")]
+	    YourName
     }
 }

@@ -6,6 +6,7 @@ namespace OMS.Shared.Common.Enums.EmailTemplate
 	public enum EmailType
 	{
 		Out,
-		In 
+		In,
+		Output, 
 	}
 }

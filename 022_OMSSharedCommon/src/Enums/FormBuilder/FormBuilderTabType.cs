@@ -8,6 +8,7 @@ namespace OMS.Shared.Common.Enums.FormBuilder
         Unknown,
         Info,
         Grid,
-        Custom
+        Custom,
+        General
     }
 }

@@ -12,5 +12,7 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Box = 2,
         Pallet = 3,
         Lot = 101,
+        EachAllocation,
+        Unknown,
     }
 }

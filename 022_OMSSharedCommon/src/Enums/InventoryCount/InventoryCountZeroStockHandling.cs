@@ -25,6 +25,9 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("Count them at selected locations")]
         [Description("Count each item at the locations you name, to confirm they are empty.")]
-        CountAtSelectedLocations = 2
+        CountAtSelectedLocations = 2,
+
+        [Name("Decide at count time")]
+        DecideAtCount = 3
     }
 }

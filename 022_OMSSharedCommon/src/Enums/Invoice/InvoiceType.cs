@@ -28,5 +28,8 @@ public enum InvoiceType
 
 	[Description("Archived")]
 	[StatusColor("#F57C00")]
-	Archived = 3
+	Archived = 3,
+
+	[Description("Paid")]
+	Paid = 4
 }

@@ -43,5 +43,7 @@ public enum InventoryCountRequestReason
 	/// </summary>
 	[Name("Order Qty Reduced")]
 	[Description("Order Qty Reduced")]
-	OrderQuantityReduced = 5
+	OrderQuantityReduced = 5,
+	NotInStockReason,
+	PickingDiscrepancy,
 }

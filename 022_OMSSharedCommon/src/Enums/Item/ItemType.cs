@@ -39,6 +39,13 @@ namespace OMS.Shared.Common.Enums.Item
         SalesTaxItem = 9,
 
         [Description("Template")]
-        Template = 101
+        Template = 101,
+
+        [Description("None")]
+        None = -2,
+
+        [Description("Charge")]
+        Charge = 2,
+        KitBundle,
     }
 }

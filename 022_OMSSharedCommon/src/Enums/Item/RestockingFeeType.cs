@@ -9,6 +9,7 @@ namespace OMS.Shared.Common.Enums.Item
 
 		Value = 1,
 
-		Percent = 2
+		Percent = 2,
+		Amount,
 	}
 }

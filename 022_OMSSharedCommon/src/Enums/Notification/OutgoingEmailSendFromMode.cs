@@ -15,4 +15,6 @@ public enum OutgoingEmailSendFromMode
     [Name("Specific user")]
     [Description("Specific user")]
     User,
+    Company,
+    TempStore,
 }

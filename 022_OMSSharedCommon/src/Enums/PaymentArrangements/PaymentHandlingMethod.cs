@@ -16,5 +16,10 @@ public enum PaymentHandlingMethod
     [Description("Physical Pickup")]
     PhysicalPickup = 3,
     [Description("Email Reminder")]
-    EmailReminder = 4
+    EmailReminder = 4,
+    Email,
+    Fax,
+    Field,
+    Mail,
+    Manual,
 }

@@ -47,6 +47,8 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
 
         [Description("Completed")]
         [Attributes.StatusColor("#4CAF50")]
-        Completed = 10
+        Completed = 10,
+        Cancelled,
+        Deleted,
     }
 }

@@ -19,6 +19,7 @@ namespace OMS.Shared.Common.Enums.QuoteRequest
         Closed = 1,
         [Attributes.StatusColor("#F44336")]
         [Description("Re-schedule")]
-        ReSchedule = 2
+        ReSchedule = 2,
+        None = -2
     }
 }

@@ -25,6 +25,7 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Closed")]
         Closed = 6,
         [Description("Estimate")]
-        Estimates = 7
+        Estimates = 7,
+        None = -2
     }
 }

@@ -210,4 +210,8 @@ public enum SaleOrderItemStatus
     [StatusColor("#757575")]
     [Order(4)]
     CheckStock = 34,
+    Cancelled,
+    Deleted,
+    New,
+    ReversedExpense,
 }

@@ -77,4 +77,8 @@ public enum SaleOrderStatus
     [Description("Rejected")]
     [StatusColor("#F44336")]
     Rejected = 18,
+    [Description("Amendment")]
+    Amendment = 19,
+    HoldOn,
+    NotConfirmed,
 }

@@ -22,5 +22,6 @@ public enum SaleOrderType
     
     [Name("Change Order")]
     [Description("Change Order")]
-    ChangeOrder = 3
+    ChangeOrder = 3,
+    PointOfSaleOrder,
 }

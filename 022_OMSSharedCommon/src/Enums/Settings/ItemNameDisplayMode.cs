@@ -18,4 +18,10 @@ public enum ItemNameDisplayMode
 
     [Description("Show Sku and Item Name")]
     ShowSkuAndItemName = 3,
+    Default,
+    ItemName,
+    ItemNameAndItemSKU,
+    ItemNumberAndMillNumber,
+    ItemSKU,
+    MillNumber,
 }

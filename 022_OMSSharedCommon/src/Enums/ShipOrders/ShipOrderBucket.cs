@@ -27,4 +27,10 @@ public enum ShipOrderBucket
 
     [Description("Closed")]
     Closed = 5,
+
+    [Description("Completed")]
+    Completed = 6,
+
+    [Description("Picked Up")]
+    PickedUp = 7,
 }

@@ -33,6 +33,9 @@ namespace OMS.Shared.Common.Enums.ShipOrders
 
         [Description("Void")]
         [StatusColor("#F44336")]
-        Void = 5
+        Void = 5,
+        Allocated,
+        Created,
+        Ready,
     }
 }

@@ -41,4 +41,11 @@ public enum ShipOrderSchedulingBucket
     [Description("Hold Order")]
     [StatusColor("#9C27B0")]
     HoldOrder = 6,
+    Future,
+    Late,
+    NextWeek,
+    ThisWeek,
+    ThreeWeeks,
+    Today,
+    Tomorrow,
 }

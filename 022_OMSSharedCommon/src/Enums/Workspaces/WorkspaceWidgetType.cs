@@ -10,5 +10,6 @@ public enum WorkspaceWidgetType
     Updated = 2,
     LastDays = 3,
     TimeSpent = 4,
-    NewProject = 5
+    NewProject = 5,
+    AvgWorkSpeed,
 }

@@ -66,7 +66,7 @@ namespace OMS.Shared.Common.Providers.Smtp
             try
             {
                 //Password authentication
-                if (Settings.SmtpAuthorizationMode == SmtpAuthorizationMode.Password)
+                if (Settings.SmtpAuthorizationMode == SmtpAuthorizationMode.None)
                 {
                     smtpClient.Connect(Settings.SmtpServer, Settings.SmtpPort.Value, SecureSocketOptions.Auto);
                     smtpClient.Authenticate(Settings.SmtpUsername, Settings.SmtpPassword);

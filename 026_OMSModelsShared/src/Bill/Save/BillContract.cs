@@ -1,6 +1,5 @@
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CommissionSettingsRules;
-using OMS.Models.Shared.CustomerPayment;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Currency;
 using OMS.Models.Shared.Interfaces;

@@ -14,7 +14,7 @@ public class DashboardSalesOrderParamsInfo
     /// <summary>
     /// With no arguments it shows open orders with no status filter and no hold-only flag.
     /// </summary>
-    public DashboardSalesOrderParamsInfo() : this(SaleOrderListTab.OpenOrders)
+    public DashboardSalesOrderParamsInfo() : this(SaleOrderListTab.Open)
     {
     }
 

@@ -100,7 +100,7 @@ namespace OMS.Models.Shared.Dictionaries.Dimension
                 case DimensionViewType.Value:
                     DisplayOnWizardValue = Value;
                     break;
-                case DimensionViewType.ShortValue:
+                case DimensionViewType.Short:
                     DisplayOnWizardValue = ShortValue;
                     break;
                 case DimensionViewType.Name:
@@ -116,7 +116,7 @@ namespace OMS.Models.Shared.Dictionaries.Dimension
                 case DimensionViewType.Value:
                     DisplayOnItemCreationValue = Value;
                     break;
-                case DimensionViewType.ShortValue:
+                case DimensionViewType.Short:
                     DisplayOnItemCreationValue = ShortValue;
                     break;
                 case DimensionViewType.Name:

@@ -12,7 +12,7 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
 
         public int Count { get; set; }
 
-        public TagKind Kind { get; set; } = TagKind.Regular;
+        public TagKind Kind { get; set; } = TagKind.General;
 
         /// <summary>
         /// The stage is stored as an int. RoutePickupStage casts it without a range check, so any

@@ -13,5 +13,6 @@ public enum ItemReceiptType
     Receive,
     [Description("Return")]
     [StatusColor("#2196F3")]
-    Return
+    Return,
+    Regular,
 }

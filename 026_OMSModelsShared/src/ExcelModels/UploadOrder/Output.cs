@@ -20,6 +20,10 @@ namespace OMS.Models.Shared.ExcelModels.UploadOrder
         {
         }
 
+        public Output(SellingItemModel item) : this(new[] { item }, string.Empty)
+        {
+        }
+
         /// <summary>
         /// items may be null; the single-argument error constructor passes null for them.
         /// </summary>

@@ -12,7 +12,6 @@ using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Interfaces.DynamicDictionary;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.Item.ItemRelatedItem;
-using OMS.Models.Shared.Item.ItemSalesProfit;
 using OMS.Models.Shared.Item.Packaging;
 using OMS.Models.Shared.Item.Pricing;
 using OMS.Models.Shared.Item.SubstitutedItem;

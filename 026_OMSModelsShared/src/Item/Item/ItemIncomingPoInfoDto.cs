@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Orders.Document;
 using OMS.Shared.Common.Enums;
 using OMS.UnitOfMeasure.Models;
 

@@ -1,6 +1,5 @@
 using System;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Orders.Invoice;
 using OMS.Models.Shared.Pricing;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Invoice;

@@ -4,7 +4,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Interfaces.DynamicDictionary;
-using OMS.Models.Shared.ModelInterfaces;
 using OMS.Models.Shared.Orders;
 using OMS.Models.Shared.Taxes;
 using OMS.UnitOfMeasure.Models;

@@ -38,7 +38,7 @@ public class ItemPriceLevelDto : BaseDto, IDiscountDateRangeModel, IPriceLevelDi
     /// <summary>
     /// Derived from PriceLevelType only; it has no setter and is not stored separately.
     /// </summary>
-    public bool IsCustomPrice => PriceLevelType == PriceLevelType.Custom;
+    public bool IsCustomPrice => PriceLevelType == PriceLevelType.PriceLevelCustom;
 
     public bool IsInherited { get; set; }
     public long? InheritedFromCustomerId { get; set; }

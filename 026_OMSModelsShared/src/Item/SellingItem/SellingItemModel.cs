@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Models.Shared.Dictionaries.CustomField;
-using OMS.Models.Shared.System;
 using OMS.Shared.Common.Enums.Item;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Item;

@@ -27,7 +27,7 @@ namespace OMS.Models.Shared.Item.SellingItem
         public bool IsPreferred { get; set; }
 
         [JsonIgnore]
-        public bool IsCustomPrice => this.PriceLevelType == PriceLevelType.Custom;
+        public bool IsCustomPrice => this.PriceLevelType == PriceLevelType.PriceLevelCustom;
 
         /// <summary>
         /// Recalculates DiscountedSalesPrice from SalesPrice and a percentage DiscountRate. For

@@ -3,7 +3,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.Item.Filters;
-using OMS.Models.Shared.Item.Search;
 using OMS.Models.Shared.Notes;
 using System.Collections.Generic;
 

@@ -42,5 +42,6 @@ public enum PickOrderTabType
     /// </summary>
     [Description("Awaiting Verification")]
     [StatusColor("Yellow")]                // Override default color (is set ModalAction - use ActionButton style Small)
-    AwaitingVerification = 5
+    AwaitingVerification = 5,
+    Draft,
 }

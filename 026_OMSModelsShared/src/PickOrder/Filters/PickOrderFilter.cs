@@ -85,25 +85,25 @@ public class PickOrderFilter : BaseFilter
         if (tab == PickOrderTabType.Draft)
         {
             OrderBy = "PickOrderDate";
-            OrderDirection = OrderDirection.Desc;
+            OrderDirection = OrderDirection.Descending;
         }
 
         if (tab == PickOrderTabType.InProcess)
         {
             OrderBy = "UpdateDate";
-            OrderDirection = OrderDirection.Desc;
+            OrderDirection = OrderDirection.Descending;
         }
 
         if (tab == PickOrderTabType.AwaitingVerification)
         {
             OrderBy = "VerificationDate";
-            OrderDirection = OrderDirection.Desc;
+            OrderDirection = OrderDirection.Descending;
         }
 
         if (tab == PickOrderTabType.Picked)
         {
             OrderBy = "PickedDate";
-            OrderDirection = OrderDirection.Desc;
+            OrderDirection = OrderDirection.Descending;
         }
     }
 }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using OMS.UnitOfMeasure.Models;
-using UnitOfMeasureDto = OMS.Models.Shared.Base.UnitOfMeasureDto;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Warehouse;

@@ -1,7 +1,6 @@
 using OMS.Models.Shared.Customer;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.QuoteRequest;
-using OMS.Shared.Common.Enums.Security;
 
 namespace OMS.Models.Shared.QuoteRequest.List {
     /// <summary>

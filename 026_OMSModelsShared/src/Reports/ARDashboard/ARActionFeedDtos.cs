@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using OMS.Models.Shared.Json;
-using OMS.Models.Shared.Reports.ARCustomersSummary;
 using System;
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums.CollectionActivities;
 using OMS.Shared.Common.Enums.CollectionSettings;
 using OMS.Shared.Common.Enums.Customer;
-using OMS.Shared.Common.Enums.Delivery;
 
 namespace OMS.Models.Shared.Reports.ARDashboard {
     /// <summary>

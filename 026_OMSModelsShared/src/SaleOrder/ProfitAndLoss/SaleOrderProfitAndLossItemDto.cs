@@ -42,7 +42,7 @@ namespace OMS.Models.Shared.SaleOrder.ProfitAndLoss
         /// line's own IsProcessed flag says.
         /// </summary>
         [JsonIgnore]
-        public bool IsProcessedSo => !Extensions.SaleOrderStatusExtension.IsNotProcessed(SaleOrderStatus);
+        public bool IsProcessedSo => !Extensions::SaleOrderStatusExtension.IsNotProcessed(SaleOrderStatus);
 
         public decimal InvoicedQty { get; set; }
         public decimal ShippedQty { get; set; }
@@ -101,7 +101,7 @@ namespace OMS.Models.Shared.SaleOrder.ProfitAndLoss
         /// Flag that group contain several records and this record is group header.
         /// </summary>
         [JsonIgnore]
-        public bool IsGroupHeader => (OrderItemGroupMode == OrderItemGroupMode.Group ||
+        public bool IsGroupHeader => (OrderItemGroupMode == OrderItemGroupMode.ItemGroup ||
                                       OrderItemGroupMode == OrderItemGroupMode.GroupAssemblyBom)
                                      && !GroupId.HasValue;
 
@@ -111,7 +111,7 @@ namespace OMS.Models.Shared.SaleOrder.ProfitAndLoss
         /// Flag that assembly item contain includes in assembly.
         /// </summary>
         [JsonIgnore]
-        public bool IsAssemblyItemChild => OrderItemGroupMode == OrderItemGroupMode.Assembly
+        public bool IsAssemblyItemChild => OrderItemGroupMode == OrderItemGroupMode.AssemblyItem
                                            && GroupId.HasValue;
 
         /// <summary>

@@ -52,4 +52,8 @@ public enum OrderRestrictionType
     [Name("Contract Out of Balance"), Description("Contract Out of Balance"),
      AdditionalDescription(Value = RestrictionBadgeKeys.ContractLockOutOfBalance)]
     ContractLockOutOfBalance,
+    AccountDeposit,
+    AccountPastDue,
+    OpenLockOverride,
+    PastDueShippingLock,
 }

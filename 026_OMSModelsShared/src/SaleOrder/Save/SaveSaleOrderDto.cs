@@ -9,7 +9,6 @@ using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Dictionaries.Driver;
 using OMS.Models.Shared.Dictionaries.Label;
 using OMS.Models.Shared.Dictionaries.SaleRep;
-using OMS.Models.Shared.ECommerceChannel;
 using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Notes;

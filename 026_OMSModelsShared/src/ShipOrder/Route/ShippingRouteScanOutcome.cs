@@ -20,4 +20,7 @@ public enum ShippingRouteScanOutcome
     Unknown,
 
     WrongType,
+    AlreadyOnRoute,
+    CanMove,
+    NotFound,
 }

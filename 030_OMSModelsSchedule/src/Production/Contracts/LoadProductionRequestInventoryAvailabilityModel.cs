@@ -1,7 +1,6 @@
 using OMS.Models.Shared.ProductionRequest;
 using OMS.Models.Shared.Inventory;
 using OMS.Models.Schedule.Common;
-using OMS.Models.Shared.InventoryTransaction;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums;

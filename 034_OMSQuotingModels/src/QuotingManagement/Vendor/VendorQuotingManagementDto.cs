@@ -1,4 +1,3 @@
-using OMS.Models.Shared.DataSource;
 using OMS.Quoting.Models.Enums;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.EmailTemplate;
 
-using OMS.Shared.Common.Localization;
 
 namespace OMS.Domain.Models
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using DevExpress.DataAccess.ObjectBinding;
 using Newtonsoft.Json;
-using OMS.Shared.Common.Interfaces.Reports;
-using OMS.Shared.Common.Modules.ReportDesigner;
 
 namespace OMS.Reports.DataSources.Label.ShipOrder.Carton
 {

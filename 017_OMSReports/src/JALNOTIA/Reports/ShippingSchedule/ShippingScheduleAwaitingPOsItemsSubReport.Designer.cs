@@ -1,4 +1,4 @@
-namespace JALNOTIA.Reports.ShippingSchedule
+namespace OMS.Reports.ShippingSchedule
 {
     public class ShippingScheduleAwaitingPOsItemsSubReport : DevExpress.XtraReports.UI.XtraReport
     {

@@ -1,4 +1,4 @@
-namespace JALNOTIA.Reports.ShippingSchedule
+namespace OMS.Reports.ShippingSchedule
 {
     using System.Linq;
 

@@ -1,7 +1,7 @@
-namespace JALNOTIA.Reports.SpecSheetMergeReport
+namespace OMS.Reports.SpecSheetMergeReport
 {
-    using JALNOTIA.Reports.Core.Extensions;
-    using JALNOTIA.Reports.Core.Helpers;
+    using OMS.Reports.Core.Extensions;
+    using OMS.Reports.Core.Helpers;
 
     public class SpecSheetCoverReport : DevExpress.XtraReports.UI.XtraReport
     {

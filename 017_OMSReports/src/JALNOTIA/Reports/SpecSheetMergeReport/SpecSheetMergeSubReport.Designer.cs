@@ -1,4 +1,4 @@
-namespace JALNOTIA.Reports.SpecSheetMergeReport
+namespace OMS.Reports.SpecSheetMergeReport
 {
     public class SpecSheetMergeSubReport : DevExpress.XtraReports.UI.XtraReport
     {

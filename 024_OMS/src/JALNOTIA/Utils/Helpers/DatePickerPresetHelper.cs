@@ -1,4 +1,4 @@
-using JALNOTIA.Models.Shared.Enums;
+using OMS.Models.Shared.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

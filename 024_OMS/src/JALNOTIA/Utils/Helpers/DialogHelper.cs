@@ -1,5 +1,6 @@
 using JALNOTIA.Utils.Settings;
 using System.Diagnostics;
+using System.Drawing.Printing;
 using System.Windows.Forms;
 
 namespace JALNOTIA.Utils.Helpers

@@ -1,12 +1,11 @@
 using Newtonsoft.Json;
-using JALNOTIA.Models.Shared.Enums;
-using JALNOTIA.Models.Shared.Enums.LabelSize;
-using JALNOTIA.Models.Shared.Enums.LabelType;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Enums.LabelSize;
+using OMS.Models.Shared.Enums.LabelType;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
-using JALNOTIA.Domain.Models.Settings.CompanySettings;
-using JALNOTIA.Utils.Models;
+using OMS.Domain.Models.Settings.CompanySettings;
 using JALNOTIA.Utils.Settings.Terminal;
 
 namespace JALNOTIA.Utils.Settings
@@ -124,7 +123,7 @@ namespace JALNOTIA.Utils.Settings
         /// ShippingScheduleAwaitingPOsLandscape stays true. Members found only on the source are
         /// dropped. A null model gives null.
         /// </summary>
-        public static PrinterSettingsModel CopyFromOldModel(JALNOTIA.Domain.Models.Settings.CompanySettings.PrinterSettingsModel model)
+        public static PrinterSettingsModel CopyFromOldModel(OMS.Domain.Models.Settings.CompanySettings.PrinterSettingsModel model)
         {
             return JsonConvert.DeserializeObject<PrinterSettingsModel>(JsonConvert.SerializeObject(model));
         }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
-using JALNOTIA.Shared.Common.Enums.Settings;
-using JALNOTIA.Shared.Common.Helpers;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Helpers;
+using OMS.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -83,11 +83,11 @@ public static class StringExtension
                 type = CreditCardTypes.Discover;
             else if (creditCardNumber.StartsWith("30") || creditCardNumber.StartsWith("36") ||
                      creditCardNumber.StartsWith("38") || StartInRange(creditCardNumber, 300, 305))
-                type = CreditCardTypes.DinersClub;
+                type = CreditCardTypes.Diners;
             else if (creditCardNumber.StartsWith("31") || StartInRange(creditCardNumber, 3528, 3589))
-                type = CreditCardTypes.JCB;
+                type = CreditCardTypes.Jcb;
             else
-                type = CreditCardTypes.Unknown;
+                type = CreditCardTypes.None;
         }
 
         return type;

@@ -1,7 +1,7 @@
 namespace JALNOTIA.Core.Base;
 
 using System.ServiceModel;
-using JALNOTIA.Core.Base.Security;
+using OMS.Core.Base.Security;
 
 /// <summary>
 /// Extension methods for the WCF client base.

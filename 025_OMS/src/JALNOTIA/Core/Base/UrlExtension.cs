@@ -3,7 +3,7 @@ namespace JALNOTIA.Core.Base;
 using System;
 using Flurl;
 using Flurl.Http;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Shared.Common.Enums;
 
 internal static class UrlExtension
 {

@@ -24,9 +24,9 @@ public class InitNewItemModel
     /// First selling price for level A; null when PriceLevels is null or has no A entry. Duplicate
     /// levels after the first are ignored.
     /// </summary>
-    public decimal? PriceLevelA => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.A)?.SellingPrice;
-    public decimal? PriceLevelB => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.B)?.SellingPrice;
-    public decimal? PriceLevelC => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.C)?.SellingPrice;
+    public decimal? PriceLevelA => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA)?.SellingPrice;
+    public decimal? PriceLevelB => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB)?.SellingPrice;
+    public decimal? PriceLevelC => PriceLevels?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC)?.SellingPrice;
     public Guid? ArchiveItemId { get; set; }
     public long? ImageId { get; set; }
     public string ExternalImageLink { get; set; }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Zone;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using ObjectsComparer;
 using OMS.Domain.Base;
-using OMS.Domain.Mappers.Common;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
@@ -20,7 +19,6 @@ using OMS.Models.Shared.ItemReceipt;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Orders;
-using OMS.Models.Shared.Taxes.Taxes145;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Bill;

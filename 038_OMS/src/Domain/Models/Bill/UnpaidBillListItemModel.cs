@@ -1,7 +1,5 @@
 using OMS.Domain.Base;
-using OMS.Domain.Mappers.Common;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Common;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.DocumentTag;

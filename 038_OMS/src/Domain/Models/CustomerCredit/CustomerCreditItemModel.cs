@@ -35,6 +35,7 @@ namespace OMS.Domain.Models.CustomerCredit
         , IOrderDescriptionSource
         , IBrandRelation
         , ICategoryRelation
+        , IBaseOrderItemModel
         , IBaseOrderItemModel<CustomerCreditItemModel>
         , IBaseOrderItemCustomData
     {

@@ -28,12 +28,10 @@ using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.Address;
 using OMS.Shared.Common.Models.Emails;
 using OMS.Shared.Common.Models.Order;
-using OMS.Models.Shared.Emails;
 using OMS.Models.Shared.JournalEntry;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Orders;
 using OMS.Models.Shared.OrderPaymentTerm;
-using OMS.Models.Shared.Range;
 using OMS.Domain.Models.UserTask;
 using OMS.Domain.Models.DocumentTags;
 

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.ListItem;
 
 namespace OMS.Domain.Models.MerchantPayments
 {

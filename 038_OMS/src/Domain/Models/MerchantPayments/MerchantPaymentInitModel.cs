@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.ListItem;
 
 namespace OMS.Domain.Models.MerchantPayments
 {

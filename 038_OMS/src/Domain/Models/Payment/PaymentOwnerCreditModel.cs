@@ -1,4 +1,3 @@
-using OMS.Models.Shared.Dictionaries.Credit;
 using OMS.Shared.Common.Enums.Payment;
 
 namespace OMS.Domain.Models.Payment

@@ -3,7 +3,6 @@ namespace OMS.Domain.Models.RelatedItem
     using OMS.Models.Shared.Base.ItemSelector;
     using OMS.Models.Shared.Item.Item.RelatedItem;
     using OMS.Shared.Common.Enums.Item;
-    using OMS.Shared.Common.Extensions.Component;
     using OMS.UnitOfMeasure.Models;
     using System;
     using System.ComponentModel;

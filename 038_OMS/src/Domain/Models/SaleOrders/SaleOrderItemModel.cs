@@ -8,14 +8,11 @@ using OMS.Domain.Models.Measurements;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.OrderDescription;
-using OMS.Models.Shared.Accounts;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.BudgetSpending;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Dimension;
-using OMS.Models.Shared.Dictionaries.Wearhouse;
 using OMS.Models.Shared.GiftCards;
 using OMS.Models.Shared.Interfaces;
 using OMS.Models.Shared.Item;
@@ -24,14 +21,10 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Orders;
-using OMS.Models.Shared.PointOfSale;
-using OMS.Models.SaleOrder.Item;
 using OMS.Models.Shared.SaleOrder.Expense;
 using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Inventory;
-using OMS.Shared.Common.Enums.Notes;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Models.Order;
 using OMS.UnitOfMeasure.Models;
@@ -42,7 +35,7 @@ namespace OMS.Domain.Models.SaleOrders
 	/// <summary>
 	/// A sale order line; it can total its child lines and produce a fresh, unsaved copy of itself.
 	/// </summary>
-	public class SaleOrderItemModel: SaleOrderItemBaseModel, ICloneable, IOrderNoteSource, IOrderDescriptionSource, IBaseOrderItemModel<SaleOrderItemModel>, INotifyPropertyChanged, IBaseOrderItemCustomData, IBrandRelation
+	public class SaleOrderItemModel: SaleOrderItemBaseModel, ICloneable, IOrderNoteSource, IOrderDescriptionSource, IBaseOrderItemModel, IBaseOrderItemModel<SaleOrderItemModel>, INotifyPropertyChanged, IBaseOrderItemCustomData, IBrandRelation
 	{
 		private ObservableCollection<ItemIncomingPoInfoDto> _toolTipItemList;
 

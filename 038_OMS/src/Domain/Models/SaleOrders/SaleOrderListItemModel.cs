@@ -25,7 +25,7 @@ namespace OMS.Domain.Models.SaleOrders
     /// plain auto-properties do not, so the screen sees a change to them only when it rebinds the
     /// row.
     /// </summary>
-    public class SaleOrderListItemModel : SimpleNotifyModel, IBaseListItemModel, ISelectableChildViewModel
+    public class SaleOrderListItemModel : SimpleNotifyModel, IBaseListItemModel, ISelectableChildViewModel<ISelectableParentViewModel>
     {
         #region Fields
 

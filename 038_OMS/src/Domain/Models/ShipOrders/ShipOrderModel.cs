@@ -24,7 +24,6 @@ using OMS.Models.Shared.ServiceType;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Models.Shared.ShipOrder.Save;
 using OMS.Models.Shared.User;
-using OMS.Models.Shared.Users;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Models.Emails;

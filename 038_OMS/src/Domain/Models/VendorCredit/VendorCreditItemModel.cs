@@ -24,7 +24,7 @@ namespace OMS.Domain.Models.VendorCredit;
 /// Line item of a vendor credit. Child items nest through ChildItems and GroupId.
 /// </summary>
 public class VendorCreditItemModel : IdModel, IOrderNoteSource, IOrderDescriptionSource, IBrandRelation, ICategoryRelation,
-                                     IBaseOrderItemModel<VendorCreditItemModel>, IOrderItemCustomData
+                                     IBaseOrderItemModel, IBaseOrderItemModel<VendorCreditItemModel>, IOrderItemCustomData
 {
     /// <summary>
     /// Each instance gets a fresh Guid, so lines can be told apart before they have an Id.

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using MoreLinq.Extensions;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionaries.Machine;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ManualTask;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Models.Shared.WorkOrder.Logs;
-using OMS.Models.Shared.WorkOrder.ManualTask;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.ManualTask;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.UnitOfMeasure.Models;
 

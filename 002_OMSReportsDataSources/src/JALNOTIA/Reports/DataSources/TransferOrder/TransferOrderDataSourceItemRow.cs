@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.TransferOrder;
+namespace OMS.Reports.DataSources.TransferOrder;
 
 /// <summary>
 /// Implements IAreaHeader so lines can be grouped under area headings; IsHeader marks the heading

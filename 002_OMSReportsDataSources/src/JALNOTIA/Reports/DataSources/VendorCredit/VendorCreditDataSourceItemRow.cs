@@ -2,7 +2,7 @@ using DevExpress.DataAccess.ObjectBinding;
 using System.Collections.Generic;
 using System.IO;
 
-namespace JALNOTIA.Reports.DataSources.VendorCredit;
+namespace OMS.Reports.DataSources.VendorCredit;
 
 /// <summary>
 /// Credit line; implements IItemImage so ImageStream can be filled from ItemImageFileId.

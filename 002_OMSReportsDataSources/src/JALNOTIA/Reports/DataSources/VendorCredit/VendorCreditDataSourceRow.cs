@@ -1,11 +1,11 @@
 using DevExpress.DataAccess.ObjectBinding;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Enums;
-using JALNOTIA.Shared.Common.Enums.Settings;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Settings;
 using System;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.VendorCredit;
+namespace OMS.Reports.DataSources.VendorCredit;
 
 [HighlightedClass]
 public class VendorCreditDataSourceRow : BaseReportRow, IRouteDataSource

@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.VendorCredit;
+namespace OMS.Reports.DataSources.VendorCredit;
 
 /// <summary>
 /// Batches several vendor credits so they print as one document.

@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System;
 
-namespace JALNOTIA.Reports.DataSources.VendorCredit;
+namespace OMS.Reports.DataSources.VendorCredit;
 
 /// <summary>
 /// One flat list line; the Item fields are set only when the list shows item detail.

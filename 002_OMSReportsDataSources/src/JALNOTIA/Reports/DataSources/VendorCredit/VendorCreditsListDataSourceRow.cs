@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.VendorCredit;
+namespace OMS.Reports.DataSources.VendorCredit;
 
 /// <summary>
 /// The column lists let the layout show or hide columns at print time; ShowItems toggles the

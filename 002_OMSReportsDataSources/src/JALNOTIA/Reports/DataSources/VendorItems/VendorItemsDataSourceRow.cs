@@ -2,7 +2,7 @@ using DevExpress.DataAccess.ObjectBinding;
 using System;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.VendorItems;
+namespace OMS.Reports.DataSources.VendorItems;
 
 /// <summary>
 /// Wrapper row holding the item list plus the date the report was produced.

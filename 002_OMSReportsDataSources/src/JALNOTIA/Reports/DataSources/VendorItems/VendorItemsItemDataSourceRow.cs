@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System;
 
-namespace JALNOTIA.Reports.DataSources.VendorItems;
+namespace OMS.Reports.DataSources.VendorItems;
 
 /// <summary>
 /// One vendor item with cost, stock, incoming purchase quantity and sales history.

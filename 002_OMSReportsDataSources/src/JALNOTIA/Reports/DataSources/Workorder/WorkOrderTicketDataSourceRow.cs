@@ -1,15 +1,15 @@
 using DevExpress.DataAccess.ObjectBinding;
-using JALNOTIA.Models.Shared;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Tags;
-using JALNOTIA.Shared.Common.Attributes;
-using JALNOTIA.Shared.Common.Enums.WorkOrder;
-using JALNOTIA.UnitOfMeasure.Models;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Tags;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums.WorkOrder;
+using OMS.UnitOfMeasure.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace JALNOTIA.Reports.DataSources.Workorder;
+namespace OMS.Reports.DataSources.Workorder;
 
 /// <summary>
 /// HighlightedClass and HighlightedMember mark what report designers see; members without

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Linq;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
-using JALNOTIA.Reports.DataSources;
-using JALNOTIA.Shared.Common.Enums.Settings;
+using OMS.Reports.DataSources;
+using OMS.Shared.Common.Enums.Settings;
 
-namespace JALNOTIA.Reports.Customer.CustomersStatements
+namespace OMS.Reports.Customer.CustomersStatements
 {
     /// <summary>
     /// Statement report whose header and grouped lines are subreports fed from the current row in

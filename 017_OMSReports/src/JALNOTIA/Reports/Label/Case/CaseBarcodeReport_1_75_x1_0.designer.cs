@@ -10,7 +10,7 @@ using DevExpress.XtraReports.UI;
 #endregion Using Directives
 
 
-namespace JALNOTIA.Reports.Label.Case
+namespace OMS.Reports.Label.Case
 {
     public partial class CaseBarcodeReport_1_75_x1_0 : XtraReport
     {

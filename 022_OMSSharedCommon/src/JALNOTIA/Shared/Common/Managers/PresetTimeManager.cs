@@ -1,8 +1,8 @@
-using JALNOTIA.Shared.Common.Models;
-using JALNOTIA.Shared.Common.Models.Enums;
+using OMS.Shared.Common.Models;
+using OMS.Shared.Common.Models.Enums;
 using System;
 
-namespace JALNOTIA.Shared.Common.Managers
+namespace OMS.Shared.Common.Managers
 {
     /// <summary>
     /// Turns a weekday preset into a date with a from/to time window.

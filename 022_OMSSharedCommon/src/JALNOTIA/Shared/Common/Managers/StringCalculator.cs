@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-namespace JALNOTIA.Shared.Common.Managers
+namespace OMS.Shared.Common.Managers
 {
     /// <summary>
     /// Evaluates arithmetic text through DataTable.Compute. One DataTable is reused per instance.

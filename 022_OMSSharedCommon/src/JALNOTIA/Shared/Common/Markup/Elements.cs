@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JALNOTIA.Shared.Common.Enums.Files;
-using JALNOTIA.Shared.Common.Helpers;
+using OMS.Shared.Common.Enums.Files;
+using OMS.Shared.Common.Helpers;
 
-namespace JALNOTIA.Shared.Common.Markup
+namespace OMS.Shared.Common.Markup
 {
     #region Elements
 

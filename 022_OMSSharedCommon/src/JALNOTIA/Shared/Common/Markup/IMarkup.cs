@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace JALNOTIA.Shared.Common.Markup
+namespace OMS.Shared.Common.Markup
 {
     /// <summary>
     /// Node of the markup tree; format only puts line breaks between parts and does not indent.

@@ -1,6 +1,6 @@
-using JALNOTIA.Models.Shared.Payment.Merchant.Enums;
-using JALNOTIA.Shared.Common.Enums.SequelPayEngine;
-using JALNOTIA.Utils.Models;
+using OMS.Models.Shared.Payment.Merchant.Enums;
+using OMS.Shared.Common.Enums.SequelPayEngine;
+using OMS.Utils.Settings.Terminal;
 using System;
 using System.IO.Ports;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using OMS.Domain.Models;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Item.Filters;

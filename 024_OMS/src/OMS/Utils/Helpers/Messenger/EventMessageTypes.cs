@@ -172,5 +172,6 @@ public enum EventMessageTypes
     UserNotificationListOpened,
     IncomingCallReceived,
     SavedCatalogLifecycleChanged,
-    AccountLockChanged
+    AccountLockChanged,
+    ConnectionChanged
 }

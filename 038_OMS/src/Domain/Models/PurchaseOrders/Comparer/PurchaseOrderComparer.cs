@@ -1,4 +1,3 @@
-using OMS.Models.Shared.Item.SalesOrderItem;
 using OMS.Models.Shared.Settings;
 using OMS.Shared.Common.Comparer;
 using OMS.Shared.Common.Comparer.OrderLines;

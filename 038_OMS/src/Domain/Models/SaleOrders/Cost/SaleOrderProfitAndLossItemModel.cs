@@ -15,7 +15,6 @@ namespace OMS.Domain.Models.SaleOrders.Cost
     using OMS.Shared.Common.Enums.SaleOrder;
     using OMS.Shared.Common.Helpers;
     using OMS.UnitOfMeasure.Models;
-    using OMS.Domain.Constants.Orders;
     using OMS.Models.Shared.LandedCost;
     using OMS.Models.Shared.SaleOrder;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using OMS.Domain.Base;
-using OMS.Models.Shared.Attributes;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using OMS.Domain.Models.Note;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionaries.Note;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.WorkOrder;

@@ -1,6 +1,6 @@
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Domain.Models.Payment
+namespace OMS.Domain.Models.Payment
 {
     /// <summary>
     /// Type and Total of a payment with an admin override; the two flags say whether the reason and

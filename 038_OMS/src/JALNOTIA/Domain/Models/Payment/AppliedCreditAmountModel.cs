@@ -1,7 +1,7 @@
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Domain.Models.Payment
+namespace OMS.Domain.Models.Payment
 {
     /// <summary>
     /// Amount applied from one credit source, with SourceType giving the kind of business object it

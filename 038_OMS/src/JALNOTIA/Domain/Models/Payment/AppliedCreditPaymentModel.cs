@@ -1,8 +1,8 @@
 using System;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Domain.Models.Payment
+namespace OMS.Domain.Models.Payment
 {
 	/// <summary>
 	/// A credit available for applying. AppliedAmount is kept apart from OpenBalance, and

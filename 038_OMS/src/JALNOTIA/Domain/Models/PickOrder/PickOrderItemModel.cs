@@ -2,24 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using JALNOTIA.Domain.Models.Note;
-using JALNOTIA.Domain.Models.OrderDescription;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.CartonCBMRules;
-using JALNOTIA.Models.Shared.Dictionaries.Brand;
-using JALNOTIA.Models.Shared.InventoryLocation;
-using JALNOTIA.Models.Shared.Interfaces;
-using JALNOTIA.Models.Shared.Item.Barcode;
-using JALNOTIA.Models.Shared.Item.SellingItem;
-using JALNOTIA.Models.Shared.Notes;
-using JALNOTIA.Models.Shared.Orders;
-using JALNOTIA.Models.Shared.PickOrder;
-using JALNOTIA.Models.Shared.PickOrder.Params;
-using JALNOTIA.Models.Shared.ShipOrder;
-using JALNOTIA.Models.Shared.User;
-using JALNOTIA.UnitOfMeasure.Models;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.OrderDescription;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.CartonCBMRules;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.Models.Shared.Interfaces;
+using OMS.Models.Shared.Item.Barcode;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.Orders;
+using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.PickOrder.Params;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.User;
+using OMS.UnitOfMeasure.Models;
 
-namespace JALNOTIA.Domain.Models.PickOrder
+namespace OMS.Domain.Models.PickOrder
 {
     /// <summary>
     /// Each instance gets a fresh InternalUniqueId, so two lines that are not yet saved can still

@@ -1,8 +1,8 @@
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Enums.Item;
-using JALNOTIA.UnitOfMeasure.Models;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Enums.Item;
+using OMS.UnitOfMeasure.Models;
 
-namespace JALNOTIA.Domain.Models.PickOrder
+namespace OMS.Domain.Models.PickOrder
 {
     /// <summary>
     /// A flat row linking a pick line to the ship, sale or transfer order line and the location it

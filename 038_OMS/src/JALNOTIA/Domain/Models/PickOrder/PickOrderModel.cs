@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using JALNOTIA.Domain.Models.Note;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Interfaces;
-using JALNOTIA.Models.Shared.Orders;
-using JALNOTIA.Models.Shared.PickOrder.Enums;
-using JALNOTIA.Models.Shared.ShipOrder;
-using JALNOTIA.Models.Shared.User;
-using JALNOTIA.Shared.Common.Attributes;
-using JALNOTIA.Shared.Common.Enums.EmailTemplate;
-using JALNOTIA.Shared.Common.Enums.PickOrder;
-using JALNOTIA.Shared.Common.Enums.ShipOrders;
+using OMS.Domain.Models.Note;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Interfaces;
+using OMS.Models.Shared.Orders;
+using OMS.Models.Shared.PickOrder.Enums;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.User;
+using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums.EmailTemplate;
+using OMS.Shared.Common.Enums.PickOrder;
+using OMS.Shared.Common.Enums.ShipOrders;
 
-namespace JALNOTIA.Domain.Models.PickOrder
+namespace OMS.Domain.Models.PickOrder
 {
     /// <summary>
     /// The EmailShortcut attributes tie properties to email template placeholders, so renaming

@@ -1,6 +1,6 @@
-using JALNOTIA.Domain.Enums;
+using OMS.Domain.Enums;
 
-namespace JALNOTIA.Domain.Models.PointOfSale
+namespace OMS.Domain.Models.PointOfSale
 {
     /// <summary>
     /// Values returned from the point-of-sale add-item dialog; Rate and Qty stay null when they are

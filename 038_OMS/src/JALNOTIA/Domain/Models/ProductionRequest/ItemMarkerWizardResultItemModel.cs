@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using JALNOTIA.Models.Shared.Dictionaries.Dimension;
-using JALNOTIA.Models.Shared.Item.Item.RelatedItem;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Models.Shared.Item.Item.RelatedItem;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
 	/// <summary>
 	/// One row of the item marker wizard result; Qty is nullable, so a row can carry no quantity at

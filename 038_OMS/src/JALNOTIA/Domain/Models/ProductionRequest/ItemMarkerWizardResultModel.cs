@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
 	/// <summary>
 	/// Groups the wizard rows under a single item, identified by ItemUniqueIdentifier when it is

@@ -1,7 +1,7 @@
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Customer;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
 	/// <summary>
 	/// One delivery target of a markered production request, giving a warehouse, a customer and a

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Item.ItemSetItem;
-using JALNOTIA.Models.Shared.Markers;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.ItemSetItem;
+using OMS.Models.Shared.Markers;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
     /// <summary>
     /// DeliveryItems splits the request across warehouses and customers; nothing here checks that

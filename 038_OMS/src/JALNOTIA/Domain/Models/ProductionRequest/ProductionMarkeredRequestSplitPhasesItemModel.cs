@@ -1,4 +1,4 @@
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
     /// <summary>
     /// Qty is not nullable, so each split phase always carries a quantity, defaulting to 0.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Models;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Models;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
 	/// <summary>
 	/// The constructor fills RelatedSaleOrders, while RequestIds starts as null and must be checked

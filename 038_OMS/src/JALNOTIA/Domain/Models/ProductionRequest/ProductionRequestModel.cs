@@ -1,10 +1,10 @@
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Dictionaries.Pallet;
-using JALNOTIA.Models.Shared.Item.SellingItem;
-using JALNOTIA.Shared.Common.Enums;
-using JALNOTIA.UnitOfMeasure.Models;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Shared.Common.Enums;
+using OMS.UnitOfMeasure.Models;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
     /// <summary>
     /// Action, a non-nullable enum, defaults to the member whose value is 0 when it is not

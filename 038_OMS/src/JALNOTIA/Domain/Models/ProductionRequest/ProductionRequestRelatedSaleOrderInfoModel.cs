@@ -1,6 +1,6 @@
-using JALNOTIA.Models.Shared.Base;
+using OMS.Models.Shared.Base;
 
-namespace JALNOTIA.Domain.Models.ProductionRequest
+namespace OMS.Domain.Models.ProductionRequest
 {
     /// <summary>
     /// Displays as the sale order Number.

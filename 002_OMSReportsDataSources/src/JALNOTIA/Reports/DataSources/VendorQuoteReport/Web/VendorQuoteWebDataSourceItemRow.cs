@@ -1,7 +1,7 @@
 using DevExpress.DataAccess.ObjectBinding;
 using System;
 
-namespace JALNOTIA.Reports.DataSources.VendorQuoteReport.Web;
+namespace OMS.Reports.DataSources.VendorQuoteReport.Web;
 
 /// <summary>
 /// One line of a vendor quote, used for both the QuoteItems and OtherItems lists of the parent row.

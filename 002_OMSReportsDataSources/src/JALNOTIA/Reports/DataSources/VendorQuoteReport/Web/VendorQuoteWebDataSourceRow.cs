@@ -1,10 +1,10 @@
 using DevExpress.DataAccess.ObjectBinding;
-using JALNOTIA.Shared.Common.Enums.Settings;
-using JALNOTIA.Shared.Common.Models.Enums;
+using OMS.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Models.Enums;
 using System;
 using System.Collections.Generic;
 
-namespace JALNOTIA.Reports.DataSources.VendorQuoteReport.Web;
+namespace OMS.Reports.DataSources.VendorQuoteReport.Web;
 
 /// <summary>
 /// Header row of a vendor quote; its item lists feed detail bands.

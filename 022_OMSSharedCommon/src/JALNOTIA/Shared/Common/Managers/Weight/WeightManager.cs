@@ -1,6 +1,6 @@
-using JALNOTIA.Shared.Common.Managers.Weight.Interfaces;
+using OMS.Shared.Common.Managers.Weight.Interfaces;
 
-namespace JALNOTIA.Shared.Common.Managers.Weight
+namespace OMS.Shared.Common.Managers.Weight
 {
     /// <summary>
     /// Converts between a decimal weight in pounds and a pounds-plus-ounces pair, at 16 ounces to

@@ -1,10 +1,9 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Shared.Common.Enums;
 using Newtonsoft.Json;
-using JALNOTIA.Shared.Common.Models.Address.Interfaces;
 
-namespace JALNOTIA.Shared.Common.Models.Address
+namespace OMS.Shared.Common.Models.Address
 {
     /// <summary>
     /// Address record used both as a customer's default address and as an order address that

@@ -1,4 +1,4 @@
-namespace JALNOTIA.Shared.Common.Models.Address
+namespace OMS.Shared.Common.Models.Address
 {
     /// <summary>
     /// Shipping contact attached to an order address; the bool flags mark which documents and

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JALNOTIA.Shared.Common.Comparer.OrderLines;
-using JALNOTIA.Shared.Common.Enums.Settings;
+using OMS.Shared.Common.Comparer.OrderLines;
+using OMS.Shared.Common.Enums.Settings;
 
-namespace JALNOTIA.Domain.Models.PurchaseOrders.Comparer;
+namespace OMS.Domain.Models.PurchaseOrders.Comparer;
 
 /// <summary>
 /// Maps purchase order lines to comparable snapshots; holds no state, so one instance can serve any

@@ -1,4 +1,4 @@
-namespace JALNOTIA.Shared.Common.Managers.Weight.Interfaces
+namespace OMS.Shared.Common.Managers.Weight.Interfaces
 {
     public interface IWeightManager
     {

@@ -1,0 +1,10 @@
+namespace xCore.xGateway;
+
+public class Receipt
+{
+    public enum EnumLanguage
+    {
+        cfEnglish,
+        cfFrench
+    }
+}

@@ -1,0 +1,39 @@
+namespace OMS.View.Core.Models
+{
+    /// <summary>
+    /// The outcome of a dialog: Result is the window's dialog result, OutputResult what the view handed back.
+    /// </summary>
+    public class DialogResult
+    {
+        public DialogResult()
+        {
+        }
+
+        public DialogResult(bool? result)
+        {
+            Result = result;
+        }
+
+        public bool? Result { get; set; }
+
+        public object OutputResult { get; set; }
+
+        public bool HasOutputResult<T>()
+        {
+            return OutputResult is T;
+        }
+
+        /// <summary>
+        /// The output as T; a CloseParameter handed back by the view gives its own Result. default(T) when it is
+        /// not a T.
+        /// </summary>
+        public T GetOutputResult<T>()
+        {
+            if (OutputResult is T value)
+                return value;
+            if (OutputResult is CloseParameter parameter && parameter.Result is T inner)
+                return inner;
+            return default;
+        }
+    }
+}

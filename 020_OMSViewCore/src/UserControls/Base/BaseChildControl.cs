@@ -1,0 +1,75 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace OMS.View.Core.UserControls.Base
+{
+    /// <summary>
+    /// Base of the views opened in a tab or a dialog window. It carries the size and window capabilities the
+    /// navigation reads, the command run when the view is asked to close, and the clean-up run once it closed.
+    /// </summary>
+    public class BaseChildControl : UserControl, IBaseChildControl
+    {
+        public static readonly DependencyProperty CloseWindowCommandProperty = DependencyProperty.Register(
+            nameof(CloseWindowCommand), typeof(ICommand), typeof(BaseChildControl), new PropertyMetadata(null));
+
+        private bool _contentLoaded;
+        private bool _destroyed;
+
+        public BaseChildControl()
+        {
+            Loaded += OnLoaded;
+        }
+
+        public int DefaultWidth { get; set; } = 800;
+        public int? DefaultMinWidth { get; set; }
+        public int? DefaultMaxWidth { get; set; }
+        public int DefaultHeight { get; set; } = 600;
+        public int? DefaultMinHeight { get; set; }
+        public int? DefaultMaxHeight { get; set; }
+        public bool Resizable { get; set; } = true;
+        public bool CanMinimize { get; set; } = true;
+        public bool CanMaximize { get; set; } = true;
+        public bool CanClose { get; set; } = true;
+        public bool ShowWindowHeader { get; set; } = true;
+
+        public ICommand CloseWindowCommand
+        {
+            get => (ICommand)GetValue(CloseWindowCommandProperty);
+            set => SetValue(CloseWindowCommandProperty, value);
+        }
+
+        /// <summary>Runs once, the first time the view is loaded.</summary>
+        protected virtual void ContentLoaded()
+        {
+        }
+
+        public virtual void AfterCloseAction()
+        {
+        }
+
+        /// <summary>Releases what the view holds; runs once, from Dispose.</summary>
+        protected virtual void Destroy()
+        {
+        }
+
+        public void Dispose()
+        {
+            if (_destroyed)
+                return;
+            _destroyed = true;
+            Loaded -= OnLoaded;
+            Destroy();
+            GC.SuppressFinalize(this);
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_contentLoaded || DesignerProperties.GetIsInDesignMode(this))
+                return;
+            _contentLoaded = true;
+            ContentLoaded();
+        }
+    }
+}

@@ -1,0 +1,61 @@
+namespace MireDex.Client.Utils
+{
+    /// <summary>
+    /// Named parameters handed to a view and its view model when it opens, and read back by the
+    /// view model.
+    /// </summary>
+    public class ViewParams : Dictionary<string, object>
+    {
+        public const string InputParameter = "InputParameter";
+        public const string InputModel = "InputModel";
+
+        public ViewParams()
+        {
+        }
+
+        public ViewParams(IEnumerable<KeyValuePair<string, object>> items)
+        {
+            AddRange(items);
+        }
+
+        public string Title { get; set; }
+
+        /// <summary>
+        /// Reading a missing name gives null instead of throwing.
+        /// </summary>
+        public new object this[string key]
+        {
+            get => TryGetValue(key, out var value) ? value : null;
+            set => base[key] = value;
+        }
+
+        public static KeyValuePair<string, object> CreateItem(string key, object value) => new(key, value);
+
+        public object Get(string key) => this[key];
+
+        /// <summary>
+        /// default(T) when the name is missing or its value is not a T.
+        /// </summary>
+        public T Get<T>(string key) => TryGetValue(key, out var value) && value is T result ? result : default;
+
+        public bool HasValue(string key) => TryGetValue(key, out var value) && value != null;
+
+        public bool HasValue<T>(string key) => TryGetValue(key, out var value) && value is T;
+
+        public void AddOrReplace(string key, object value) => base[key] = value;
+
+        public void AddRange(IEnumerable<KeyValuePair<string, object>> items)
+        {
+            foreach (var item in items)
+                base[item.Key] = item.Value;
+        }
+
+        public void RemoveParams(params string[] keys)
+        {
+            foreach (var key in keys)
+                Remove(key);
+        }
+
+        public ViewParams Clone() => new(this) { Title = Title };
+    }
+}

@@ -1,0 +1,56 @@
+using xCore;
+using Xunit;
+
+namespace OMS.Tests.Payments;
+
+/// <summary>xCore's card checks that a card payment rests on.</summary>
+public class CardChecksTests
+{
+    [Theory]
+    [InlineData("4111111111111111", true)]
+    [InlineData("378282246310005", true)]
+    [InlineData("79927398713", true)]
+    [InlineData("4111111111111112", false)]
+    [InlineData("79927398710", false)]
+    public void LuhnCheck_AcceptsOnlyNumbersWithAValidCheckDigit(string number, bool valid)
+    {
+        Assert.Equal(valid, solvodexValidate.CreditCard.LuhnCheck(number));
+    }
+
+    [Theory]
+    [InlineData("4111111111111111", CreditCards.EnumCardTypes.Visa)]
+    [InlineData("5555555555554444", CreditCards.EnumCardTypes.MasterCard)]
+    [InlineData("2221000000000009", CreditCards.EnumCardTypes.MasterCard)]
+    [InlineData("378282246310005", CreditCards.EnumCardTypes.Amex)]
+    [InlineData("6011111111111117", CreditCards.EnumCardTypes.Discover)]
+    [InlineData("36227206271667", CreditCards.EnumCardTypes.Diners)]
+    [InlineData("3530111333300000", CreditCards.EnumCardTypes.JCB)]
+    [InlineData("9999999999999995", CreditCards.EnumCardTypes.Unknown)]
+    public void CreditCardType_IsReadFromTheNumber(string number, CreditCards.EnumCardTypes type)
+    {
+        Assert.Equal(type, CreditCards.CreditCardType(number));
+    }
+
+    [Theory]
+    [InlineData("1234", "378282246310005", "")]
+    [InlineData("123", "378282246310005", "Invalid CVV Length (3)")]
+    [InlineData("123", "4111111111111111", "")]
+    [InlineData("1234", "4111111111111111", "Invalid CVV Length (4)")]
+    [InlineData("NA", "4111111111111111", "")]
+    [InlineData("12345", "4111111111111111", "Invalid CVV Length (5)")]
+    public void CVV_LengthDependsOnTheCardBrand(string cvv, string number, string message)
+    {
+        Assert.Equal(message, solvodexValidate.CreditCard.CVV(cvv, number));
+    }
+
+    [Fact]
+    public void Exp_NormalisesAFutureDateAndRefusesAPastOrMalformedOne()
+    {
+        var nextYear = DateTime.Today.AddYears(1);
+
+        Assert.Equal(nextYear.ToString("MMyy"), solvodexValidate.CreditCard.Exp(nextYear.ToString("M/yy")));
+        Assert.Equal("Expired Card", Assert.Throws<InvalidValueException>(() => solvodexValidate.CreditCard.Exp("0120")).Message);
+        Assert.Equal("Invalid Expiration Length (2)", Assert.Throws<InvalidValueException>(() => solvodexValidate.CreditCard.Exp("12")).Message);
+        Assert.Equal("Invalid Expiration Date", Assert.Throws<InvalidValueException>(() => solvodexValidate.CreditCard.Exp("1399")).Message);
+    }
+}

@@ -9,7 +9,6 @@ using OMS.Quoting.Models.CustomerPrice;
 using OMS.Quoting.Services;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.EmailTemplate;
-using OMS.Shared.Common.Configs;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;

@@ -3,10 +3,7 @@
 using OMS.Core.Base;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Counters.QuotingManagement;
-using OMS.Domain.Models.MessagingCenter;
 using OMS.Domain.Models.RecentTransaction;
-using OMS.Domain.Models.RecentTransaction.Base;
-using OMS.Domain.Models.RecentTransaction.Common;
 using OMS.Models.Shared.Item.VendorItem;
 using OMS.Models.Shared.RecentTransaction;
 using OMS.Models.Shared.VendorItem;
@@ -17,7 +14,6 @@ using OMS.Quoting.Models.CustomerPrice;
 using OMS.Quoting.Models.Objects;
 using OMS.Quoting.Models.PreQuote;
 using OMS.Quoting.Models.QuoteRejectReason;
-using OMS.Quoting.Models.QuoteRejectReasons.Base;
 using OMS.Quoting.Models.QuoteRequest;
 using OMS.Quoting.Models.QuoteRequest.Create;
 using OMS.Quoting.Models.QuotingEmailNote;

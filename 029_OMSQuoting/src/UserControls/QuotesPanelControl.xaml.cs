@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using MireDex.Common.Extensions;
-using OMS.View.Core.Controls.AdditionalColumns;
-using OMS.View.Core.Controls.AggregatedRows;
-using OMS.View.Core.DataStorage;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls.Base;
 using GridControl = DevExpress.Xpf.Grid.GridControl;

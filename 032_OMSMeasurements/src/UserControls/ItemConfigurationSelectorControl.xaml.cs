@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using MireDex.Core.Interfaces;
-using OMS.Models.Core;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionaries.Color;
-using OMS.Models.Shared.Dictionaries.Material;
 using OMS.Models.Shared.SaleOrder.CreateRequirements;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Models.Shared.SaleOrder.CreateRequirements;
-using OMS.View.Core.Items;
 
 namespace OMS.Measurements.UserControls
 {

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using MireDex.Core.Interfaces;
-using OMS.View.Core.Constants;
 using OMS.View.Core.Models;
-using OMS.View.Core.Search;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Locators;
 

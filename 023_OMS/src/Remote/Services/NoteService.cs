@@ -3,7 +3,6 @@ using OMS.Domain.Models.Note;
 using OMS.Domain.Models.Orders;
 using OMS.Models.Shared.Notes;
 using OMS.Remote.Mappers;
-using OMS.Remote.Services.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Includes;
 using System;

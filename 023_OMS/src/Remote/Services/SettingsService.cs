@@ -9,7 +9,6 @@ using OMS.Models.Shared.PresetSettings;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.FormBuilder;
 using OMS.Remote.Mappers;
-using OMS.Remote.Services.Base;
 using OMS.Utils;
 using System.Collections.Generic;
 using System.Linq;

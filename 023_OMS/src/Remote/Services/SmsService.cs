@@ -1,7 +1,6 @@
 using Flurl.Http;
 using OMS.Core.Base;
 using OMS.Models.Shared;
-using OMS.Remote.Services.Base;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using OMS.Domain.Enums;
 using OMS.Managers.Core;
-using OMS.Managers.Email.Interfaces;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Notification;
 

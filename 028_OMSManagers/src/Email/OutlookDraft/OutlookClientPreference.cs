@@ -36,7 +36,7 @@ public static class OutlookClientPreference
         // The name check is needed because Enum.TryParse also accepts numeric strings such as "5",
         // which would give values outside the named members.
         var valid = Enum.GetNames(typeof(OutlookClient)).Any(name => string.Equals(name, value, StringComparison.OrdinalIgnoreCase));
-        if (valid && Enum.TryParse(value, true, out OutlookClient client) && client != OutlookClient.NotSpecified)
+        if (valid && Enum.TryParse(value, true, out OutlookClient client) && client != OutlookClient.None)
         {
             return client;
         }

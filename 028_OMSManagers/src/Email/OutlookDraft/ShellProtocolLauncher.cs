@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System.IO;
-using OMS.OutlookDraft.Core;
+using JALNOTIA.OutlookDraft.Core;
 using OMS.Shared.Common.Helpers;
 
 namespace OMS.Managers.Email.OutlookDraft;

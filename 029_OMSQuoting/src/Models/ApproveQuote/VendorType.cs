@@ -1,14 +1,10 @@
 using System.ComponentModel;
 using OMS.Domain.Enums;
-using OMS.Models.Shared.VendorQuote;
 using OMS.Quoting.Models.Enums;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.Extensions.Cloning;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Helpers.Cloning;
 using OMS.Shared.Common.Helpers.Interfaces;
-using OMS.Shared.Common.Helpers.Models;
 
 namespace OMS.Quoting.Models.ApproveQuote;
 

@@ -1,28 +1,14 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using OMS.ViewModels.Quoting.ViewModels.CustomerPrice;
 using OMS.View.Core.Controls.Dialog;
 using System.Windows.Controls;
 using DevExpress.Xpf.Printing;
-using OMS.View.Core.Attributes;
 using OMS.View.Core.UserControls.Base;
-using OMS.Domain.Filter;
-using OMS.ViewModels.Core.ViewModels.Base;
-using OMS.ViewModels.DataServices.Interfaces;
 using DevExpress.Xpf.DXStatusBar;
 using OMS.Quoting.UserControls.CustomerPrice;
-using OMS.View.Core.ServiceCollection;
-using OMS.Application.Core;
-using OMS.Domain.Entities.Quoting;
 using SimpleInjector.Lifestyles;
 using System.Windows.Input;
-using OMS.Domain.Events.Generic;
-using OMS.Resources.Resources;
-using OMS.View.Core.ServiceProvider;
-using OMS.Controls.Utils;
-using OMS.Resources.Statics;
-using OMS.Utils.Utils;
 
 namespace OMS.Quoting.UserControls.ComparePricing;
 

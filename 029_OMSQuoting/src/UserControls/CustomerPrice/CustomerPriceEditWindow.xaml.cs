@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.ViewModels.Base;
 
 namespace OMS.Quoting.UserControls.CustomerPrice;
 

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using OMS.ViewModels.Core.ViewModels.Base;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Interfaces;
 
 namespace OMS.Quoting.UserControls.PreQuote;
 

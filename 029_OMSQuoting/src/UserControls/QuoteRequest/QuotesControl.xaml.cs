@@ -1,5 +1,4 @@
 using OMS.Managers;
-using OMS.Models.Shared.Entity;
 using OMS.ViewModels.Core.Base;
 using System.Windows;
 using System.Windows.Controls;

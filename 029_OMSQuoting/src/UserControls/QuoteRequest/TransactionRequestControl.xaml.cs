@@ -1,4 +1,3 @@
-using OMS.Models.Shared.Entity;
 using System.Windows.Controls;
 
 namespace OMS.Quoting.UserControls.QuoteRequest

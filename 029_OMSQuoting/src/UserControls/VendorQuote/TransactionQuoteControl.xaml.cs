@@ -1,7 +1,4 @@
 using MireDex.Common.Extensions;
-using OMS.View.Core.Controls.AdditionalColumns;
-using OMS.View.Core.Controls.AggregatedRows;
-using OMS.View.Core.DataStorage;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;

@@ -8,7 +8,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Shared.Common.Models.Pricing;
-using OMS.Shared.Common.Models.Pricing.Vendor;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;

@@ -21,17 +21,10 @@ using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;
-using OMS.Utils.Helpers.Logger;
-using OMS.Domain.Enums.Item;
-using OMS.Domain.Navigation.QuickReport;
-using OMS.Domain.Models.VendorQuote;
-using OMS.Quoting.Models.Shared.Vendor;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.ViewModel;
 using System.Diagnostics;
 
 namespace OMS.Quoting.ViewModels.ApproveQuote

@@ -1,8 +1,6 @@
 using MireDex.Client.Utils;
-using OMS.Models.Shared.Entity;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Controls.AutoComplete.Interfaces;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Utils;
 using OMS.Quoting.Models.CustomerPrice;
-using OMS.Resources.Application;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;

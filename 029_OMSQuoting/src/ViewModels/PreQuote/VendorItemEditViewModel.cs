@@ -15,7 +15,6 @@ using OMS.Shared.Common.Enums.Vendor;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
-using OMS.Utils.Helpers.ExtensionMethods;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;

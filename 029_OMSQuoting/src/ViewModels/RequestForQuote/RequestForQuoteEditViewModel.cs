@@ -12,7 +12,6 @@ using OMS.Quoting.Models.PreQuote;
 using OMS.Quoting.Navigation;
 using OMS.Quoting.Navigation.Models;
 using OMS.Quoting.Services;
-using OMS.Quoting.Views.UserControls.RequestForQuote;
 using OMS.Remote.Services;
 using OMS.Resources;
 using OMS.Utils.Helpers.Messenger;

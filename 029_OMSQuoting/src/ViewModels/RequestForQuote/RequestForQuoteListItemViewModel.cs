@@ -13,7 +13,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using System.Collections.ObjectModel;
@@ -22,7 +21,6 @@ using OMS.Models.Shared.Filter.Vendor;
 using OMS.Shared.Common.Enums.Vendor;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.ViewModels.Core.ViewParams;
 using System.Threading.Tasks;
 using System.Linq;
 

@@ -25,7 +25,6 @@ using System.Linq;
 using OMS.Models.Shared.Item;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers;
-using OMS.ViewModels.Core.ViewParams;
 
 #endregion
 

@@ -1,9 +1,9 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services;
+namespace OMS.Remote.Services;
 /// <summary>
 /// Search client for sync exceptions; the action names follow the method names via nameof.
 /// </summary>

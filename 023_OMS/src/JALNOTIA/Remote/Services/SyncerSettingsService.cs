@@ -1,10 +1,10 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.ActionLog;
-using JALNOTIA.Models.Shared;
-using JALNOTIA.Remote.Mappers;
-using JALNOTIA.Utils;
+using OMS.Core.Base;
+using OMS.Domain.Models.ActionLog;
+using OMS.Models.Shared;
+using OMS.Remote.Mappers;
+using OMS.Utils;
 
-namespace JALNOTIA.Remote.Services
+namespace OMS.Remote.Services
 {
     /// <summary>
     /// Client for the sync settings endpoints; every call is routed under the root segment set in

@@ -1,7 +1,7 @@
-using JALNOTIA.Core.Base;
+using OMS.Core.Base;
 
 
-namespace JALNOTIA.Remote.Services;
+namespace OMS.Remote.Services;
 
 public class TestStatusService
 {

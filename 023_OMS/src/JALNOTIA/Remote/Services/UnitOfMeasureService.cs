@@ -1,12 +1,12 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.UnitOfMeasure.Models;
-using JALNOTIA.UnitOfMeasure.Models.Save;
-using JALNOTIA.UnitOfMeasure.Models.Table;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Save;
+using OMS.UnitOfMeasure.Models.Table;
 
-namespace JALNOTIA.Remote.Services;
+namespace OMS.Remote.Services;
 public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, UnitOfMeasureSetFilter>
 {
     private readonly HttpApiClient _httpClient;

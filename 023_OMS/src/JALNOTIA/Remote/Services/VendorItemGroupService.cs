@@ -1,13 +1,13 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.Filter;
-using JALNOTIA.Domain.Models.VendorItems;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.VendorItem;
-using JALNOTIA.Remote.Mappers.Vendor;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.VendorItems;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.VendorItem;
+using OMS.Remote.Mappers.Vendor;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services;
+namespace OMS.Remote.Services;
 /// <summary>
 /// Search service that maps DTOs to models in both directions around every call.
 /// </summary>

@@ -17,7 +17,6 @@ using OMS.Models.Shared.CustomerCredit;
 using OMS.Models.Shared.Filter.Customer;
 using OMS.Models.Shared.Item.Pricing;
 using OMS.Models.Shared.RecentTransaction;
-using OMS.Remote.Mappers.Address;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models.Address;

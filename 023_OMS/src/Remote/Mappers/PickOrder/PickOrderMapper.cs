@@ -7,7 +7,6 @@ using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.PickOrder;
 using OMS.Models.Shared.Tags;
 using OMS.Models.Shared.User;
-using OMS.Remote.Mappers.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.PickOrder;
 using OMS.UnitOfMeasure.Models;

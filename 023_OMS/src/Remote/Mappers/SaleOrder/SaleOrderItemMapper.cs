@@ -24,7 +24,6 @@ using OMS.Models.Shared.SaleOrder.Cost;
 using OMS.Models.Shared.SaleOrder.Save;
 using OMS.Models.Shared.Tags;
 using OMS.Models.Shared.UnitOfMeasure;
-using OMS.Remote.Mappers.Sales;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.AllocationMap;
 using OMS.Shared.Common.Enums.AssemblyOrder;

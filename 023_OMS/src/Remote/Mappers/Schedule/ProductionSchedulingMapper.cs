@@ -17,7 +17,6 @@ using OMS.Schedule.Production.Models;
 using OMS.Schedule.Production.Models.Filter;
 using OMS.Schedule.Production.Models.Scheduling;
 using OMS.Schedule.Production.Models.StartProduction;
-using OMS.Remote.Mappers.OrderTag;
 using OMS.Models.Shared.Tags;
 using System;
 using System.Collections.Generic;
@@ -25,6 +24,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Models.Shared.Notes;
+using ProductionPlanModel = OMS.Schedule.Production.Models.Scheduling.ProductionPlanModel;
 
 namespace OMS.Remote.Mappers.Schedule
 {

@@ -5,7 +5,6 @@ using OMS.Models.Shared.Filter.CommissionSettings;
 using System.Collections.Generic;
 using OMS.Models.Shared.CommissionSettingsRules;
 using OMS.Models.Shared.Base;
-using OMS.Remote.Services.Base;
 using OMS.Remote.Mappers;
 using System.Linq;
 using System.IO;

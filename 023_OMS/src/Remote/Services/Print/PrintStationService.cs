@@ -1,7 +1,6 @@
 using OMS.Core.Base;
 using OMS.Models.Shared;
 using OMS.Remote.Hubs.Interfaces;
-using OMS.Remote.Messages.Shared;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Settings;
 

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using JALNOTIA.Domain.Models.PurchaseOrders;
-using JALNOTIA.Models.Shared.PurchaseOrder;
-using JALNOTIA.Models.Shared.PurchaseOrder.Save;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.PurchaseOrder.Save;
 
-namespace JALNOTIA.Remote.Mappers.PurchaseOrder;
+namespace OMS.Remote.Mappers.PurchaseOrder;
 
 public class PurchaseOrderExpenseMapper
 {

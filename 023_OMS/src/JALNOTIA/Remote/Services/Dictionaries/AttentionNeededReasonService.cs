@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Dictionaries.AttentionNeededReason;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     public class AttentionNeededReasonService : ISearchService<AttentionNeededReasonListItemDto, AttentionNeededReasonFilter>
     {

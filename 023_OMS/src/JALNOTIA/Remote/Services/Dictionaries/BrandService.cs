@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.Filter;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.BrandSettings;
-using JALNOTIA.Models.Shared.Dictionaries.Brand;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Models.Shared.PurchaseOrder;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.BrandSettings;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     /// <summary>
     /// Implements three search contracts; the Search overload is picked by filter type, and two of

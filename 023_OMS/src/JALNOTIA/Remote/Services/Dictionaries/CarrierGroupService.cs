@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Dictionaries.Carrier;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     public class CarrierGroupService : ISearchService<CarrierGroupDto, CarrierGroupFilter>
     {

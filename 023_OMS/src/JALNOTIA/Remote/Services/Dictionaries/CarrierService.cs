@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.Dictionaries.Carrier;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     public class CarrierService : ISearchService<CarrierDto, CarrierFilter>
     {

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.Filter;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.Dictionaries.Category;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Models.Shared.Filter;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     /// <summary>
     /// Two search contracts: the full CategoriesFilter and a generic filter reduced to a name

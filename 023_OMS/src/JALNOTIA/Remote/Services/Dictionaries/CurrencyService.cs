@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base.Filter;
-using JALNOTIA.Models.Shared.Dictionaries.Currency;
-using JALNOTIA.Remote.Services.Interfaces;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Dictionaries.Currency;
+using OMS.Remote.Services.Interfaces;
 
-namespace JALNOTIA.Remote.Services.Dictionaries
+namespace OMS.Remote.Services.Dictionaries
 {
     /// <summary>
     /// Searches with a NameFilter sent as it is, with no conversion from a generic filter.

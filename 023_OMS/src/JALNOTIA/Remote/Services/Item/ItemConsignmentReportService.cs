@@ -1,15 +1,15 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Filter.ConsignmentReport;
-using JALNOTIA.Models.Shared.Item.Item.ConsignmentReport;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.Server.ApiResponse.Shared.Services.Contracts;
+using OMS.Core.Base;
+using OMS.Models.Shared.Filter.ConsignmentReport;
+using OMS.Models.Shared.Item.Item.ConsignmentReport;
+using OMS.Remote.Services.Interfaces;
+using OMS.Server.ApiResponse.Shared.Services.Contracts;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace JALNOTIA.Remote.Services.Item
+namespace OMS.Remote.Services.Item
 {
     /// <summary>
     /// Implements one search contract per consignment report tab; each filter type picks the
@@ -161,7 +161,7 @@ namespace JALNOTIA.Remote.Services.Item
 		/// <summary>
 		/// Like BuildExportReport, the caller must dispose the returned stream.
 		/// </summary>
-		public async Task<Stream> BuildItemSoldHistoryExcelReport(JALNOTIA.Models.Shared.Item.Report.ItemSoldHistoryReportModel model)
+		public async Task<Stream> BuildItemSoldHistoryExcelReport(OMS.Models.Shared.Item.Report.ItemSoldHistoryReportModel model)
 		{
 			return await _httpClient.PostStream("BuildItemSoldHistoryExcelReport", model);
 		}

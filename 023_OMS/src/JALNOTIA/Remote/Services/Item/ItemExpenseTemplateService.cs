@@ -1,18 +1,18 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.Filter;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Models.Shared.Filter.Enums;
-using JALNOTIA.Models.Shared.Item.ExpenseTemplate;
-using JALNOTIA.Models.Shared.Item.ExpenseTemplate.Filters;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.Server.ApiResponse.Shared.Services.Contracts;
-using JALNOTIA.UnitOfMeasure.Models.Enums;
+using OMS.Core.Base;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Enums;
+using OMS.Models.Shared.Item.ExpenseTemplate;
+using OMS.Models.Shared.Item.ExpenseTemplate.Filters;
+using OMS.Remote.Services.Interfaces;
+using OMS.Server.ApiResponse.Shared.Services.Contracts;
+using OMS.UnitOfMeasure.Models.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace JALNOTIA.Remote.Services.Item
+namespace OMS.Remote.Services.Item
 {
     public class ItemExpenseTemplateService :
         ISearchService<ExpenseTemplateListItemDto, ItemExpenseFilter>

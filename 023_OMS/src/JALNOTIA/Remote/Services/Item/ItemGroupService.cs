@@ -1,11 +1,11 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Item;
-using JALNOTIA.Models.Shared.Item.ItemGroup;
+using OMS.Core.Base;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.ItemGroup;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace JALNOTIA.Remote.Services.Item
+namespace OMS.Remote.Services.Item
 {
     public class ItemGroupService
     {

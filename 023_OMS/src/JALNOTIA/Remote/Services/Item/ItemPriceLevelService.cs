@@ -1,11 +1,11 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Item.Item.Params;
-using JALNOTIA.Models.Shared.Item.Pricing;
+using OMS.Core.Base;
+using OMS.Models.Shared.Item.Item.Params;
+using OMS.Models.Shared.Item.Pricing;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace JALNOTIA.Remote.Services.Item
+namespace OMS.Remote.Services.Item
 {
     public class ItemPriceLevelService
 	{

@@ -1,13 +1,13 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.RelatedItem;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Item.ItemRelatedItem;
-using JALNOTIA.Remote.Mappers;
+using OMS.Core.Base;
+using OMS.Domain.Models.RelatedItem;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Item.ItemRelatedItem;
+using OMS.Remote.Mappers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace JALNOTIA.Remote.Services.Item
+namespace OMS.Remote.Services.Item
 {
     public class ItemRelatedItemService
     {

@@ -1,23 +1,23 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.AssemblyOrder;
-using JALNOTIA.Domain.Models.RecentTransaction;
-using JALNOTIA.Models.Shared.Actions;
-using JALNOTIA.Models.Shared.AssemblyOrder.Save;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Enums;
-using JALNOTIA.Remote.Mappers;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.Shared.Common.Enums.ActionsManager;
-using JALNOTIA.Domain.Models.Orders;
-using JALNOTIA.Models.Shared;
-using JALNOTIA.Models.Shared.AssemblyOrder;
-using JALNOTIA.Models.Shared.Filter;
-using JALNOTIA.Models.Shared.Notes;
-using JALNOTIA.Models.Shared.RecentTransaction;
-using JALNOTIA.UnitOfMeasure.Models;
-using JALNOTIA.UnitOfMeasure.Models.AssemblyOrder;
+using OMS.Core.Base;
+using OMS.Domain.Models.AssemblyOrder;
+using OMS.Domain.Models.RecentTransaction;
+using OMS.Models.Shared.Actions;
+using OMS.Models.Shared.AssemblyOrder.Save;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Enums;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Domain.Models.Orders;
+using OMS.Models.Shared;
+using OMS.Models.Shared.AssemblyOrder;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.RecentTransaction;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.AssemblyOrder;
 
-namespace JALNOTIA.Remote.Services.Orders;
+namespace OMS.Remote.Services.Orders;
 /// <summary>
 /// Client for the server's AssemblyOrder endpoints. Each call posts or gets to a route named after
 /// the calling method via nameof, so renaming a method changes the route it hits.

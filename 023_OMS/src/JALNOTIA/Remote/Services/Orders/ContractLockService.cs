@@ -1,10 +1,10 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Invoice.ContractLock;
-using JALNOTIA.Models.Shared.SaleOrder.ContractLock;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Invoice.ContractLock;
+using OMS.Models.Shared.SaleOrder.ContractLock;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Remote.Services.Orders;
+namespace OMS.Remote.Services.Orders;
 
 /// <summary>
 /// Client for the server's ContractLock endpoints. The state routes use fixed names, while the

@@ -1,8 +1,8 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Shared.Common.Enums;
+using OMS.Core.Base;
+using OMS.Models.Shared.Base;
+using OMS.Shared.Common.Enums;
 
-namespace JALNOTIA.Remote.Services.Orders;
+namespace OMS.Remote.Services.Orders;
 /// <summary>
 /// Asks the server whether a record of the given business object type has been deleted.
 /// </summary>

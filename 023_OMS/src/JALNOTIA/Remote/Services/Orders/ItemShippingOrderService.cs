@@ -1,23 +1,23 @@
-using JALNOTIA.Core.Base;
+using OMS.Core.Base;
 
-using JALNOTIA.Domain.Models;
-using JALNOTIA.Domain.Models.ItemShippingOrder;
-using JALNOTIA.Domain.Models.RecentTransaction;
-using JALNOTIA.Models.Shared;
-using JALNOTIA.Models.Shared.Actions;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.ItemShipping.Save;
-using JALNOTIA.Remote.Mappers;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.UnitOfMeasure.Models;
-using JALNOTIA.UnitOfMeasure.Models.ItemShipping;
-using JALNOTIA.Shared.Common.Enums;
-using JALNOTIA.Domain.Models.Filter;
-using JALNOTIA.Models.Shared.ItemShipping;
-using JALNOTIA.Models.Shared.RecentTransaction;
-using ItemShippingOrderFilter = JALNOTIA.Domain.Models.Filter.ItemShippingOrderFilter;
+using OMS.Domain.Models;
+using OMS.Domain.Models.ItemShippingOrder;
+using OMS.Domain.Models.RecentTransaction;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Actions;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ItemShipping.Save;
+using OMS.Remote.Mappers;
+using OMS.Remote.Services.Interfaces;
+using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.ItemShipping;
+using OMS.Shared.Common.Enums;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.ItemShipping;
+using OMS.Models.Shared.RecentTransaction;
+using ItemShippingOrderFilter = OMS.Domain.Models.Filter.ItemShippingOrderFilter;
 
-namespace JALNOTIA.Remote.Services.Orders;
+namespace OMS.Remote.Services.Orders;
 
 /// <summary>
 /// Client for the server's ItemShippingOrder endpoints. Search maps the domain filter to the shared
@@ -97,7 +97,7 @@ public class ItemShippingOrderService : ISearchService<ItemShippingOrderListItem
     {
         // The filter type is written out in full because a using alias binds the short name to the
         // domain filter.
-        var response = await _httpClient.PostList<JALNOTIA.Models.Shared.ItemShipping.ItemShippingOrderFilter, ItemShippingOrderListItemDto>(nameof(Search), _itemShippingOrderMapper.MapFilter(filter));
+        var response = await _httpClient.PostList<OMS.Models.Shared.ItemShipping.ItemShippingOrderFilter, ItemShippingOrderListItemDto>(nameof(Search), _itemShippingOrderMapper.MapFilter(filter));
         return response.List.Select(_itemShippingOrderMapper.MapListItem).ToList();
     }
 

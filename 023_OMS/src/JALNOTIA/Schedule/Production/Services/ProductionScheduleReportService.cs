@@ -1,10 +1,10 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Schedule.Common;
-using JALNOTIA.Models.Shared.Reports;
-using JALNOTIA.Reports.DataSources.ProductionSchedule;
-using JALNOTIA.Shared.Common.Helpers;
+using OMS.Core.Base;
+using OMS.Models.Schedule.Common;
+using OMS.Models.Shared.Reports;
+using OMS.Reports.DataSources.ProductionSchedule;
+using OMS.Shared.Common.Helpers;
 
-namespace JALNOTIA.Schedule.Production.Services;
+namespace OMS.Schedule.Production.Services;
 public class ProductionScheduleReportService
 {
     private readonly HttpApiClient _httpClient;

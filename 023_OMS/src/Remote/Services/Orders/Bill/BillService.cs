@@ -16,7 +16,6 @@ using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.RecentTransaction;
 using OMS.Models.Shared.Reports.Inventory;
 using OMS.Remote.Mappers;
-using OMS.Remote.Services.Infrastructures;
 using OMS.Remote.Services.Interfaces;
 using OMS.Server.ApiResponse.Shared.Models;
 using OMS.Server.ApiResponse.Shared.Models.Bill;

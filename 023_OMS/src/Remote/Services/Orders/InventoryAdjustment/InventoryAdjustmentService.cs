@@ -9,7 +9,6 @@ using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Inventory;
 using OMS.Models.Shared.InventoryAdjustment;
 using OMS.Models.Shared.Item.Filters;
-using OMS.Remote.Contracts;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Interfaces;
 using OMS.UnitOfMeasure.Models;

@@ -1,7 +1,6 @@
 using OMS.Core.AppSettings.Interface;
 using OMS.Core.Base;
 using OMS.Models.Shared.SaleOrder.ProcessingRestrictions;
-using OMS.Remote.Services.Base;
 
 namespace OMS.Remote.Services.Orders.SaleOrder
 {

@@ -1,25 +1,25 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Domain.Models.Customer;
-using JALNOTIA.Domain.Models.Note;
-using JALNOTIA.Domain.Models.Orders;
-using JALNOTIA.Domain.Models.PurchaseOrders;
-using JALNOTIA.Domain.Models.RecentTransaction;
-using JALNOTIA.Domain.Models.Vendor.ContactCard;
-using JALNOTIA.Models.Shared.Enums;
-using JALNOTIA.Models.Shared.ExcelModels;
-using JALNOTIA.Models.Shared.Filter.PurchaseOrder;
-using JALNOTIA.Models.Shared.OrderAllocationInfo;
-using JALNOTIA.Models.Shared.OrderAllocationInfo.Params;
-using JALNOTIA.Models.Shared.PurchaseOrder;
-using JALNOTIA.Models.Shared.PurchaseOrder.Save;
-using JALNOTIA.Models.Shared.PurchaseOrder.Suggest;
-using JALNOTIA.Remote.Mappers;
-using JALNOTIA.Remote.Mappers.PurchaseOrder;
-using JALNOTIA.Remote.Services.Interfaces;
-using JALNOTIA.Shared.Common.Enums.PurchaseOrder;
+using OMS.Core.Base;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Note;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Domain.Models.RecentTransaction;
+using OMS.Domain.Models.Vendor.ContactCard;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Filter.PurchaseOrder;
+using OMS.Models.Shared.OrderAllocationInfo;
+using OMS.Models.Shared.OrderAllocationInfo.Params;
+using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.PurchaseOrder.Save;
+using OMS.Models.Shared.PurchaseOrder.Suggest;
+using OMS.Remote.Mappers;
+using OMS.Remote.Mappers.PurchaseOrder;
+using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using System.Collections.ObjectModel;
 
-namespace JALNOTIA.Remote.Services.Orders.PurchaseOrder;
+namespace OMS.Remote.Services.Orders.PurchaseOrder;
 
 /// <summary>
 /// Client for the server's purchase order API. It serves both the regular and the open-order
@@ -27,7 +27,7 @@ namespace JALNOTIA.Remote.Services.Orders.PurchaseOrder;
 /// models.
 /// </summary>
 public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, PurchaseOrderFilter>, 
-    ISearchService<OpenPurchaseOrderListItemModel, OpenPurchaseOrderFilter>, JALNOTIA.Remote.Services.Interfaces.IOrderAllocationService
+    ISearchService<OpenPurchaseOrderListItemModel, OpenPurchaseOrderFilter>, OMS.Remote.Services.Interfaces.IOrderAllocationService
 {
     private readonly HttpApiClient _httpClient;
 
@@ -329,7 +329,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 		return await _httpClient.Post<Models.Shared.Base.IdsModel,bool>("Ship", new Models.Shared.Base.IdsModel(){Ids = orderIds.ToList()});
 	}
 
-	public async Task<IList<Models.Shared.ConnectedObjectDto>> LoadConnectedObjects(long id, JALNOTIA.Shared.Common.Enums.ActionsManager.ActionType action)
+	public async Task<IList<Models.Shared.ConnectedObjectDto>> LoadConnectedObjects(long id, OMS.Shared.Common.Enums.ActionsManager.ActionType action)
 	{
 		var model = new Models.Shared.Actions.LoadConnectedObjectsModel();
 		// The server call takes a list of ids, but this method always sends exactly one.
@@ -361,7 +361,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	/// Maps a vendor contact card. The flat group id and group name become a nested NameModel.
 	/// MapModel uses this method for ContactCards.
 	/// </summary>
-	public VendorContactCardShortModel Map(JALNOTIA.Models.Shared.Vendor.ContactCard.VendorContactCardShortDto dto)
+	public VendorContactCardShortModel Map(OMS.Models.Shared.Vendor.ContactCard.VendorContactCardShortDto dto)
 	{
 		return new VendorContactCardShortModel()
 		{
@@ -369,7 +369,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 			ContactName = dto.ContactName, 
 			Email = dto.Email,
 			Title = dto.Title,
-			Group = new JALNOTIA.Domain.Base.NameModel()
+			Group = new OMS.Domain.Base.NameModel()
 			{
 				Id = dto.VendorContactGroupId,
 				Name = dto.VendorContactGroupName
@@ -405,7 +405,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 			contract = _purchaseOrderItemMapper.Map(purchaseOrderItem);
 		}
 
-		var dto = new JALNOTIA.Models.Shared.PurchaseOrder.Save.CreatePurchaseOrderItemsFromRequestModel()
+		var dto = new OMS.Models.Shared.PurchaseOrder.Save.CreatePurchaseOrderItemsFromRequestModel()
 		{
 			Ids = requestIds,
 			PurchaseOrderId = purchaseOrderId,
@@ -413,7 +413,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 			Method = method,
 		};
 		
-		var model = await _httpClient.PostList<JALNOTIA.Models.Shared.PurchaseOrder.Save.CreatePurchaseOrderItemsFromRequestModel, JALNOTIA.Models.Shared.PurchaseOrder.PurchaseOrderItemDto>("CreatePurchaseOrderItemsFromRequest", dto);
+		var model = await _httpClient.PostList<OMS.Models.Shared.PurchaseOrder.Save.CreatePurchaseOrderItemsFromRequestModel, OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemDto>("CreatePurchaseOrderItemsFromRequest", dto);
 
 		return model.List.Select(this._purchaseOrderItemMapper.Map).ToArray();
 	}
@@ -546,7 +546,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	/// </summary>
 	public async Task<TargetNoteModel> LoadPurchaseOrderNotes(long id)
 	{
-		var dto=await _httpClient.Get<object, JALNOTIA.Models.Shared.Notes.TargetNotesDto>(nameof(LoadPurchaseOrderNotes),new{id});
+		var dto=await _httpClient.Get<object, OMS.Models.Shared.Notes.TargetNotesDto>(nameof(LoadPurchaseOrderNotes),new{id});
 		return new TargetNoteModel()
 		{
             Id = dto.Id,
@@ -556,11 +556,11 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	
 	public async Task<bool> SavePurchaseOrderNotes(TargetNoteModel model)
 	{
-		var dto=new JALNOTIA.Models.Shared.Notes.TargetNotesDto(){
+		var dto=new OMS.Models.Shared.Notes.TargetNotesDto(){
 		    Id = model.Id,
-			Notes = model.Notes?.Select(this._orderNoteMapper.Map).ToList() ?? new List<JALNOTIA.Models.Shared.Notes.OrderNoteDto>()
+			Notes = model.Notes?.Select(this._orderNoteMapper.Map).ToList() ?? new List<OMS.Models.Shared.Notes.OrderNoteDto>()
 		};
-		return await _httpClient.Post<JALNOTIA.Models.Shared.Notes.TargetNotesDto, bool>(nameof(SavePurchaseOrderNotes), dto);
+		return await _httpClient.Post<OMS.Models.Shared.Notes.TargetNotesDto, bool>(nameof(SavePurchaseOrderNotes), dto);
 	}
 
 	public async Task<IList<Models.Shared.ExcelModels.PurchaseOrderListExcelInfo>> BulkCreateByInfo(

@@ -6,7 +6,6 @@ using Flurl.Http;
 using Flurl.Http.Configuration;
 using Flurl.Http.Newtonsoft;
 using NLog;
-using OMS.Core.Base.Storages;
 using OMS.Core.Managers.Theme;
 using OMS.Database;
 using OMS.Domain.Enums;

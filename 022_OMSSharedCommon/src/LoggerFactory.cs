@@ -1,6 +1,6 @@
 using NLog;
 
-namespace OMS.Shared.Common
+namespace OMS.Shared.Common.Helpers
 {
     /// <summary>
     /// Subclasses can override Create to supply a different logger.

@@ -42,6 +42,18 @@ namespace MireDex.Client.Commands
             }
         }
 
+        /// <summary>
+        /// Runs the command with the parameter when it can execute; false when it did not run.
+        /// </summary>
+        public async Task<bool> CheckCanExecuteAndRunAsync(T window)
+        {
+            if (!CanExecute(window))
+                return false;
+
+            await ExecuteAsync(window);
+            return true;
+        }
+
         protected override bool CanExecuteInternal(object parameter) => _canExecute?.Invoke(ConvertParameter<T>(parameter)) ?? true;
 
         protected override async void ExecuteInternal(object parameter)

@@ -50,6 +50,8 @@ namespace MireDex.Client.Commands
 
         public void Execute() => Execute(null);
 
+        public bool CanExecute() => CanExecute(null);
+
         public void RaiseCanExecuteChanged()
         {
             CanExecuteChanged?.Invoke(this, EventArgs.Empty);

@@ -38,6 +38,8 @@ namespace MireDex.Client.Utils
         /// </summary>
         public T Get<T>(string key) => TryGetValue(key, out var value) && value is T result ? result : default;
 
+        public T GetParameter<T>(string key) => Get<T>(key);
+
         public bool HasValue(string key) => TryGetValue(key, out var value) && value != null;
 
         public bool HasValue<T>(string key) => TryGetValue(key, out var value) && value is T;

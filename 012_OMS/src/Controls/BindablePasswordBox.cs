@@ -251,6 +251,17 @@ namespace OMS.Controls
         #endregion
 
         /// <summary>
+        /// Copies the Password property into the inner box; does nothing before the template is applied.
+        /// </summary>
+        private void SetPassword()
+        {
+            if (_passwordBox is not null)
+            {
+                _passwordBox.Password = Password ?? string.Empty;
+            }
+        }
+
+        /// <summary>
         /// Sets keyboard focus on the underlying <see cref="PasswordBox"/> control.
         /// </summary>
         public void SetFocus()

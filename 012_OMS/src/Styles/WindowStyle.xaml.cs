@@ -1,5 +1,4 @@
 using OMS.Extensions;
-using OMS.Styles.Util;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Windows.Base;

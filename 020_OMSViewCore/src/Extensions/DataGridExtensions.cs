@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using DevExpress.Xpf.Grid;
-using OMS.Core.Base.Interfaces;
 using OMS.Domain.Base;
 using OMS.View.Core.Controls;
 using OMS.Shared.Common.Enums;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using OMS.Core.UtilityExtensions;
-using OMS.Domain.SecurityTrading.Orders;
 
 namespace OMS.View.Core.Windows
 {

@@ -33,4 +33,7 @@ public enum ApplicationType
 
     [Name("System to System")]
     SystemToSystem,
+
+    [Name("API server")]
+    ApiServer,
 }

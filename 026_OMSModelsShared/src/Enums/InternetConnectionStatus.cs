@@ -8,5 +8,8 @@ public enum InternetConnectionStatus
     Connected,
     Disconnected,
     Limited,
-    Reconnecting
+    Reconnecting,
+    Unknown,
+    Undefined,
+    NoInternetConnection
 }

@@ -130,14 +130,14 @@ public class CustomerExcelInfo
 
             // The country is always "US".
             return AddressHelper.FormatAddress(
-                address1: ShipAddress1,
+                addressLine1: ShipAddress1,
                 city: ShipCity,
                 state: ShipState,
-                zip: ShipZip,
-                countryCode: "US",
-                companyName: ShippingAddressName,
-                phones: Phones,
-                address2:
+                zipCode: ShipZip,
+                country: "US",
+                name: ShippingAddressName,
+                phone: Phones,
+                addressLine2:
                 ShipAddress2);
         }
     }

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.IO;
 using OMS.Core.Base;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Counters.QuotingManagement;

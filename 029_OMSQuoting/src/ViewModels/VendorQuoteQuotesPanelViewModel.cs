@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace OMS.Quoting.ViewModels
 {
-    public class VendorQuoteQuotesPanelViewModel : QuotesPanelViewModel<VendorQuoteModel>
+    public class VendorQuoteQuotesPanelViewModel : QuotesPanelViewModel
     {
         public VendorQuoteQuotesPanelViewModel(NavigationManager navigationManager,
             Messenger messenger,

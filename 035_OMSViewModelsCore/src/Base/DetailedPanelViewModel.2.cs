@@ -101,7 +101,7 @@ public class DetailedPanelViewModel<T>(IValidationManager validationManager, Vie
         Model = model;
     }    
 
-    protected override void ClearData()
+    protected override void ClearDataInternal()
     {
         Model = default;
     }

@@ -3,7 +3,6 @@ using MireDex.Client.Utils;
 
 using OMS.Shared.Common.Weak;
 
-using OMS.Utils.Helpers.Commands;
 using OMS.Utils.Helpers.Messenger;
 
 using OMS.View.Core.UserControls.Base;

@@ -17,7 +17,6 @@ using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Weak;
 
 using OMS.Utils;
-using OMS.Utils.Helpers.Commands;
 using OMS.Utils.Helpers.Messenger;
 
 using OMS.ViewModels.Core.Navigation;

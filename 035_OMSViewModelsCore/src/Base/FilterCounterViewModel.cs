@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using OMS.Remote.Services.Interfaces.Base;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.Base.Interfaces;

@@ -9,7 +9,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.Utils.Helpers.Messenger;
 using System;
 using System.Linq.Expressions;
-using OMS.ViewModels.Core.Base.Helpers;
 using MoreLinq;
 
 namespace OMS.ViewModels.Core.Base

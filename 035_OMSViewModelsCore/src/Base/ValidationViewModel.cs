@@ -1,7 +1,6 @@
 using MireDex.Client.Utils;
 using OMS.Remote;
 using OMS.Utils.Helpers;
-using OMS.ViewModels.Core.HandledException;
 using OMS.ViewModels.Core.Navigation;
 using System;
 using OMS.Utils.Helpers.Messenger;
@@ -13,7 +12,6 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Validation;
 using JetBrains.Annotations;
 using System.Linq.Expressions;
-using OMS.Exceptions;
 using OMS.Resources;
 
 namespace OMS.ViewModels.Core.Base

@@ -7,7 +7,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using MireDex.Client.Utils;
-using OMS.Utils.Helpers.Common;
 
 namespace OMS.ViewModels.Core.Modules
 {

@@ -1,7 +1,6 @@
 using OMS.View.Core.Models;
 using OMS.View.Core;
 using OMS.Models.Shared.Contact;
-using OMS.Models.Shared.ItemLocation;
 
 namespace OMS.ViewModels.Core.Navigation
 {

@@ -576,11 +576,11 @@ public class NavigationManager
     {
         if (control != null)
         {
-            await control.AfterInitialize();
+            await control.ExecuteInitializeComponent(mdi);
 
             // The content shown afterwards is the element named "rootPanel" inside the current
             // content, not the control itself.
-            var panel = ((FrameworkElement)mdi.Content).FindChild<FrameworkElement>("rootPanel");
+            var panel = ((FrameworkElement)mdi.Content).FindChild("rootPanel");
             mdi.Content = panel;
             (control as IBaseWindowEvents)?.AfterInit?.Raise(panel, EventArgs.Empty);
             GetDataContext<IBaseViewModel>(mdi)?.TitleChanged.Add(NavigationManager_TitleChanged);

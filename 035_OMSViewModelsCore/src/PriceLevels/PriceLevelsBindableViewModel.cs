@@ -6,7 +6,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Enums;
-using OMS.Core.Managers.Base;
 using OMS.Remote.Services.Dictionaries;
 using OMS.ViewModels.Core.Managers;
 using OMS.Models.Shared.Base;

@@ -1,4 +1,3 @@
-using OMS.Core.Managers.Base;
 using OMS.Models.Shared.Dictionaries;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Providers.Cache;

@@ -3,7 +3,6 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Managers.Interfaces;
 using OMS.Domain.Models.Email;
-using OMS.Resources.Resources;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;

@@ -65,6 +65,8 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         [Description("Inventory Assets")]
         InventoryAssets,
         [Description("Undeposited Funds")]
-        UndepositedFunds
+        UndepositedFunds,
+        [Description("Retail Sales")]
+        RetailSales
     }
 }

@@ -8,6 +8,8 @@ namespace OMS.Shared.Common.Enums.Files
         Full,
         Medium,
         Thumbnail,
-        Small
+        Small,
+        Large,
+        M
     }
 }

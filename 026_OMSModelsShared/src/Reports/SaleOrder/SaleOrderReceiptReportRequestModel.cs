@@ -9,5 +9,5 @@ namespace OMS.Models.Shared.Reports.SaleOrder;
 public class SaleOrderReceiptReportRequestModel : ReportRequestModel<SaleOrderFullEditDto, SaleOrderItemDto>
 {
     public bool IsPos { get; set; }
-    public LabelSize.PaymentReceiptSize? ReceiptSize { get; set; }
+    public OMS.Models.Shared.Enums.LabelSize.PaymentReceiptSize? ReceiptSize { get; set; }
 }

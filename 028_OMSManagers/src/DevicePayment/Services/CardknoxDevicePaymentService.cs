@@ -1,3 +1,4 @@
+using JALNOTIA.Managers.DevicePayment;
 using Newtonsoft.Json;
 using OMS.Managers.DevicePayment.Services.Models;
 using OMS.Models.Shared.Customer.CreditCard;

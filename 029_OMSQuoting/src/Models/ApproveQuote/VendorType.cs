@@ -21,4 +21,7 @@ public enum VendorType
 
     [Description("RELATED VENDORS")]
     Related,
+
+    [Description("NOT QUOTED VENDORS")]
+    NotQuoted,
 }

@@ -3,8 +3,6 @@ using OMS.Domain.Enums;
 using System.Windows;
 using OMS.Quoting.UserControls.CustomerPrice;
 using OMS.View.Core.UserControls.Base;
-using DevExpress.Xpf.Core;
-using DevExpress.Xpf.DXStatusBar;
 using OMS.Quoting.Models;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Quoting.UserControls.ComparePricing;

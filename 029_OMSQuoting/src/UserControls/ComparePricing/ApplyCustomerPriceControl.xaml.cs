@@ -5,7 +5,6 @@ using OMS.View.Core.Controls.Dialog;
 using System.Windows.Controls;
 using DevExpress.Xpf.Printing;
 using OMS.View.Core.UserControls.Base;
-using DevExpress.Xpf.DXStatusBar;
 using OMS.Quoting.UserControls.CustomerPrice;
 using SimpleInjector.Lifestyles;
 using System.Windows.Input;

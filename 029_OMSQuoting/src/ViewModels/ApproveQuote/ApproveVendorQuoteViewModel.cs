@@ -1,3 +1,30 @@
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.VendorItems;
+using OMS.Models.Shared.Dictionaries.EmailTemplate;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Vendor;
+using OMS.Quoting.Models.ApproveQuote;
+using OMS.Quoting.Models.Enums;
+using OMS.Quoting.Models.QuoteRejectReason;
+using OMS.Quoting.Navigation;
+using OMS.Quoting.Services;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+
 namespace OMS.Quoting.ViewModels.ApproveQuote;
 
 public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVendorQuoteModel>

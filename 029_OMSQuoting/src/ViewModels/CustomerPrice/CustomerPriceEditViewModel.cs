@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Data;
 using DevExpress.Data;
 using MoreLinq;
-using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
 using MireDex.Client.Commands;

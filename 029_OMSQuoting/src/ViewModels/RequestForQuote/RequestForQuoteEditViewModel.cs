@@ -6,7 +6,6 @@ using MireDex.Client.Commands;
 using OMS.Controls;
 using OMS.Core.Models;
 using OMS.Domain.Models.VendorItems;
-using OMS.Navigation;
 using OMS.Quoting.Models.Enums;
 using OMS.Quoting.Models.PreQuote;
 using OMS.Quoting.Navigation;

@@ -1,4 +1,3 @@
-using DevExpress.Data.Filtering.Helpers;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;

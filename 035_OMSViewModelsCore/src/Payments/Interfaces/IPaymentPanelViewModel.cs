@@ -5,7 +5,6 @@ using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Utils.Settings.Terminal;
 using OMS.Models.Shared.Payment;
-using OMS.Models.Shared.Validation;
 using OMS.Models.Shared.Warehouse;
 
 namespace OMS.ViewModels.Core.Payments.Interfaces;

@@ -8,7 +8,6 @@ using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.Payment;
 using OMS.Models.Shared.Payment.Merchant.Results;
-using OMS.Models.Shared.Validation;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums;
@@ -20,7 +19,6 @@ using MireDex.Client.Commands;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 using OMS.Domain.Models.Filter;
-using OMS.UnitOfMeasure.Models.Validators;
 
 namespace OMS.ViewModels.Core.Payments.Interfaces;
 

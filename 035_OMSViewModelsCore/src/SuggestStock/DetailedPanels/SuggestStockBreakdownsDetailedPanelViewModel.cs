@@ -1,7 +1,6 @@
 using MireDex.Client.Utils;
 using OMS.Core.Managers;
 using OMS.Models.Shared.PurchaseOrder.Suggest;
-using OMS.Resources.Resources;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;

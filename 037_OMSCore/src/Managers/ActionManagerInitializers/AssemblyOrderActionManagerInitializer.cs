@@ -33,9 +33,9 @@ public class AssemblyOrderActionManagerInitializer : IAssemblyOrderActionManager
         {
             case ActionType.DeleteItem:
                 return Task.FromResult(InitDeleteOrderItem(connectedObjects));
-            case ActionType.Decrease:
+            case ActionType.DecreaseQty:
                 return Task.FromResult(InitDecreaseOrderItem(connectedObjects));
-            case ActionType.Increase:
+            case ActionType.IncreaseQty:
                 return Task.FromResult(InitIncreaseOrderItem(connectedObjects));
             case ActionType.VoidItem:
                 return Task.FromResult(InitVoidOrderItem(connectedObjects));

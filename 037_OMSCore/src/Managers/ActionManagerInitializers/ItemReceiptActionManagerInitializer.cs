@@ -19,7 +19,7 @@ public class ItemReceiptActionManagerInitializer : IItemReceiptActionManagerInit
     public List<KeyValuePair<int, string>> InitializeOrderItems(long orderItemId, ActionType actionType
                                                                 , IEnumerable<ConnectedObjectDto> connectedObjects)
     {
-        if (actionType == ActionType.Decrease)
+        if (actionType == ActionType.DecreaseQty)
         {
             return new List<KeyValuePair<int, string>>()
                    {
@@ -29,7 +29,7 @@ public class ItemReceiptActionManagerInitializer : IItemReceiptActionManagerInit
                                                      AttributeHelper.GetDisplayName(ItemReceiptItemChangeQtyActionType.ChangeCorrect))
                    };
         }
-        else if (actionType == ActionType.Increase)
+        else if (actionType == ActionType.IncreaseQty)
         {
             return new List<KeyValuePair<int, string>>()
                    {

@@ -3,7 +3,6 @@ using OMS.Domain.Models.Payment;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.TradeDocument;
 
 namespace OMS.CashRegister.Domain.Models
 {

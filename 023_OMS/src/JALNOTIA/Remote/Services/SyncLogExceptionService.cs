@@ -16,7 +16,7 @@ public class SyncLogExceptionService : ISearchService<SyncLogExceptionDto, SyncL
         _httpClient = httpClient;
         // Sets the route root on the injected client, so this client instance must belong to this
         // service alone.
-        _httpClient.SetRootSegments(nameof(SyncLogException));
+        _httpClient.SetRootSegments("SyncLogException");
     }
 
     public async Task<IList<SyncLogExceptionDto>> Search(SyncLogExceptionFilter filter) =>

@@ -10,7 +10,7 @@ public class TestStatusService
     public TestStatusService(HttpApiClient httpClient)
     {
         _httpClient = httpClient;
-        _httpClient.SetRootSegments(nameof(TestStatus));
+        _httpClient.SetRootSegments("TestStatus");
     }
 
     /// <summary>

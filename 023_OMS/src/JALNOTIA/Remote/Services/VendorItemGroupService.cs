@@ -22,7 +22,7 @@ public class VendorItemGroupService : ISearchService<VendorItemGroupModel, Searc
         _httpClient = httpClient;
         // Sets the route root on the injected client, so this service needs its own client
         // instance.
-        _httpClient.SetRootSegments(nameof(VendorItemGroup));
+        _httpClient.SetRootSegments("VendorItemGroup");
     }
 
     public async Task<IList<VendorItemGroupModel>> Search(SearchFilterModel filter)

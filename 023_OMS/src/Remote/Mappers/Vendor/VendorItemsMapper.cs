@@ -5,6 +5,7 @@ using OMS.Domain.Models.VendorItems;
 using OMS.Models.Shared.VendorItem;
 using System.Linq;
 using Item = OMS.Models.Shared.Item.VendorItem;
+using LinkedVendorModel = OMS.Models.Shared.VendorItem.LinkedVendorModel;
 
 namespace OMS.Remote.Mappers.Vendor
 {

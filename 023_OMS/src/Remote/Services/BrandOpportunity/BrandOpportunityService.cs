@@ -4,7 +4,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter.BrandOpportunity;
 using OMS.Models.Shared.BrandOpportunity;
 using OMS.Remote.Services.Interfaces;
-using OMS.Core.Base.Extensions;
 
 namespace OMS.Remote.Services.BrandOpportunity;
 

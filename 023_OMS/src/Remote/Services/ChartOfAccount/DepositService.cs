@@ -1,5 +1,4 @@
 using OMS.Core.Base;
-using OMS.Core.Base.Extensions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Deposit;

@@ -120,7 +120,7 @@ public class UserService : ISearchService<UserModel, UserFilter> {
 	public async Task<IList<UserListItemModel>> LoadByIds(IList<long> ids) {
 		return (await _httpClient.PostList<IdsModel, UserListItemDto>("LoadByIds", new IdsModel {
 			Ids = ids
-		})).List.ToList().Select(contract=> _userMapper.Map(contract)).ToList();
+		})).List.ToList().Select(contract=> _userMapper.Map(contract, null)).ToList();
 	}
 
 	public async Task<UserListItemModel> LoadById(long id) {

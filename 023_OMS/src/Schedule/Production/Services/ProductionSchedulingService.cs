@@ -29,6 +29,7 @@ using OMS.Schedule.Production.Models;
 using OMS.Schedule.Production.Models.Filter;
 using OMS.Schedule.Production.Models.Scheduling;
 using OMS.Schedule.Production.Models.StartProduction;
+using ProductionPlanModel = OMS.Schedule.Production.Models.Scheduling.ProductionPlanModel;
 
 namespace OMS.Schedule.Production.Services
 {

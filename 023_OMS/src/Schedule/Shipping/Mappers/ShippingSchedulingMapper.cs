@@ -1,5 +1,5 @@
 using System.Linq;
-using Common.Extensions;
+using OMS.Shared.Common.Extensions;
 using OMS.Models.Schedule.Shipping;
 using OMS.Models.Shared.Base;
 using OMS.Schedule.Common.Models.ShippingZone;

@@ -26,7 +26,7 @@ using OMS.Shared.Common.Helpers;
 using OMS.Utils;
 using OMS.Utils.Exceptions;
 
-namespace JALNOTIA.Core.Base;
+namespace OMS.Core.Base;
 
 public class HttpApiClient
 {
@@ -248,7 +248,7 @@ public class HttpApiClient
             // Headers-only completion lets the body be copied straight into a MemoryStream. The
             // caller then gets a buffered stream that does not depend on the HTTP response.
             var response = await BuildUrl(action)
-                .SetQueryParams(model, NullValueHandling.Ignore)
+                .SetQueryParams(model, Flurl.NullValueHandling.Ignore)
                 .AddHeaders(_securityManager.Token, _securityManager.HardwareId, _securityManager.UtcHourOffSet)
                 .SendAsync(HttpMethod.Get, null, HttpCompletionOption.ResponseHeadersRead);
 
@@ -408,7 +408,7 @@ public class HttpApiClient
                 if (hasModel)
                 {
                     TryConvertObjectsTimeZone(requestModel, true);
-                    request = request.SetQueryParams(requestModel, NullValueHandling.Ignore);
+                    request = request.SetQueryParams(requestModel, Flurl.NullValueHandling.Ignore);
                 }
 
                 task = request.GetAsync(HttpCompletionOption.ResponseContentRead, cancellationToken);

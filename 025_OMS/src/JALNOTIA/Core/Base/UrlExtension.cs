@@ -1,4 +1,4 @@
-namespace JALNOTIA.Core.Base;
+namespace OMS.Core.Base;
 
 using System;
 using Flurl;

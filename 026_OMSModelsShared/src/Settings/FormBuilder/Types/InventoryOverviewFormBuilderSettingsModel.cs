@@ -4,6 +4,95 @@ using OMS.Shared.Common.Enums.FormBuilder;
 namespace OMS.Models.Shared.Settings.FormBuilder.Types
 {
     /// <summary>
+    /// Form settings of the inventory overview sheet: one item per column, the quantity mode, the
+    /// export options and the export layout. A null flag means "not stored" and is read as enabled.
+    /// </summary>
+    public class InventoryOverviewFormBuilderSettingsModel : FormBuilderSettingsBaseModel
+    {
+        public FormBuilderSettingsItemModel Name { get; set; }
+
+        public FormBuilderSettingsItemModel Description { get; set; }
+
+        public FormBuilderSettingsItemModel CasePack { get; set; }
+
+        public FormBuilderSettingsItemModel ExpirationDate { get; set; }
+
+        public FormBuilderSettingsItemModel Lot { get; set; }
+
+        public FormBuilderSettingsItemModel QuantityOnPo { get; set; }
+
+        public FormBuilderSettingsItemModel TotalQuantity { get; set; }
+
+        public FormBuilderSettingsItemModel OfferedQuantity { get; set; }
+
+        public FormBuilderSettingsItemModel UnitPrice { get; set; }
+
+        public FormBuilderSettingsItemModel CasePrice { get; set; }
+
+        public FormBuilderSettingsItemModel UnitsAvailable { get; set; }
+
+        public FormBuilderSettingsItemModel Margin { get; set; }
+
+        public FormBuilderSettingsItemModel Available { get; set; }
+
+        public FormBuilderSettingsItemModel InStock { get; set; }
+
+        public FormBuilderSettingsItemModel MPNumber { get; set; }
+
+        public FormBuilderSettingsItemModel UPC { get; set; }
+
+        public FormBuilderSettingsItemModel Cost { get; set; }
+
+        public FormBuilderSettingsItemModel DateCreated { get; set; }
+
+        public FormBuilderSettingsItemModel LastReceivedOn { get; set; }
+
+        public FormBuilderSettingsItemModel Category { get; set; }
+
+        public FormBuilderSettingsItemModel Brand { get; set; }
+
+        public FormBuilderSettingsItemModel SuggestQty { get; set; }
+
+        public FormBuilderSettingsItemModel RatePerPiece { get; set; }
+
+        public FormBuilderSettingsItemModel Rate { get; set; }
+
+        public FormBuilderSettingsItemModel NetPercent { get; set; }
+
+        public FormBuilderSettingsItemModel NetValue { get; set; }
+
+        public FormBuilderSettingsItemModel TotalNetValue { get; set; }
+
+        public InventoryOverviewQuantityMode? QuantityMode { get; set; }
+
+        public bool? ExportExcelEnabled { get; set; }
+
+        public bool? ExportExcelWithImagesEnabled { get; set; }
+
+        public bool? ExportPdfEnabled { get; set; }
+
+        public bool? ExportEmailEnabled { get; set; }
+
+        public bool? ExportByBrandEnabled { get; set; }
+
+        public bool? ExportByBrandWithImagesEnabled { get; set; }
+
+        public string ExportTitle { get; set; }
+
+        public bool? ShowCompanyLogo { get; set; }
+
+        public bool? ShowRetailMsrp { get; set; }
+
+        public bool? ShowPriceRate { get; set; }
+
+        public bool? ShowLotExpirationDetails { get; set; }
+
+        public bool? HighlightIncomingPoRows { get; set; }
+
+        public InventoryOverviewCategorySortMode? ExportCategorySortMode { get; set; }
+    }
+
+    /// <summary>
     /// Resolves the effective category sort mode from <see cref="InventoryOverviewFormBuilderSettingsModel.ExportCategorySortMode"/>.
     /// When unset or any other value, <see cref="InventoryOverviewCategorySortMode.DocOrder"/> is used.
     /// </summary>

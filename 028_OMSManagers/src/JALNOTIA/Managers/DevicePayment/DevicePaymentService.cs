@@ -1,10 +1,10 @@
 using System.Threading.Tasks;
-using JALNOTIA.Managers.DevicePayment.Dialog;
-using JALNOTIA.Managers.DevicePayment.Models;
-using JALNOTIA.Models.Shared.Payment.Merchant;
-using JALNOTIA.Models.Shared.Payment.Merchant.Results;
-using JALNOTIA.Utils.Settings.Terminal;
-using JALNOTIA.View.Core.Controls.Dialog;
+using OMS.Managers.DevicePayment.Dialog;
+using OMS.Managers.DevicePayment.Models;
+using OMS.Models.Shared.Payment.Merchant;
+using OMS.Models.Shared.Payment.Merchant.Results;
+using OMS.Utils.Settings.Terminal;
+using OMS.View.Core.Controls.Dialog;
 
 namespace JALNOTIA.Managers.DevicePayment
 {

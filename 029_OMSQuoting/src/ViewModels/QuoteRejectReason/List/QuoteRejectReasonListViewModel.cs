@@ -122,7 +122,7 @@ namespace OMS.Quoting.ViewModels.QuoteRejectReason.List
             // is enumerated.
             return items.Select(x =>
             {
-                var model = DependencyLocator.Initialize<QuoteRejectReasonListItemViewModel>();
+                var model = DependencyLocatorBase.Initialize<QuoteRejectReasonListItemViewModel>();
                 model.Model = x;
                 return model;
             });

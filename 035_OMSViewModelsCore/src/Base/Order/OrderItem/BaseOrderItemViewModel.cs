@@ -12,18 +12,15 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Models.UnitOfMeasureIntegration;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using MireDex.Client.ViewModels.Validation;
 using JetBrains.Annotations;
-using OMS.Domain.Models.FieldValidations.DataValidations.Errors;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
-using OMS.ViewModels.Core.UnitOfMeasureIntegration;
 using OMS.Shared.Common;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Interfaces;
 
 namespace OMS.ViewModels.Core.Base.Order.OrderItem;
 

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using OMS.Domain.Models.Base;
 
 namespace OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 

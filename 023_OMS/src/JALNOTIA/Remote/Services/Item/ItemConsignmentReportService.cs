@@ -2,7 +2,6 @@ using OMS.Core.Base;
 using OMS.Models.Shared.Filter.ConsignmentReport;
 using OMS.Models.Shared.Item.Item.ConsignmentReport;
 using OMS.Remote.Services.Interfaces;
-using OMS.Server.ApiResponse.Shared.Services.Contracts;
 using System;
 using System.Collections.Generic;
 using System.IO;

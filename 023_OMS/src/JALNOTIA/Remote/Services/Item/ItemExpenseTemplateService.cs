@@ -5,7 +5,6 @@ using OMS.Models.Shared.Filter.Enums;
 using OMS.Models.Shared.Item.ExpenseTemplate;
 using OMS.Models.Shared.Item.ExpenseTemplate.Filters;
 using OMS.Remote.Services.Interfaces;
-using OMS.Server.ApiResponse.Shared.Services.Contracts;
 using OMS.UnitOfMeasure.Models.Enums;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using OMS.Core.AppSettings.Interface;
 using OMS.Core.Base;
 using OMS.Models.Shared.ShippingScanLog;
 

@@ -31,14 +31,14 @@ namespace OMS.Remote.Services.Orders.TransferOrder
         }
 
         /// <summary>
-        /// Order and items go through the mapper with forCalculations false; a null item list is
+        /// Order and items go through the mapper with mapItem false; a null item list is
         /// sent as null Items, not an empty list.
         /// </summary>
         public async Task<Stream> Create3PlExcelReport(TransferOrderModel model, IList<TransferOrderItemModel> items)
         {
             return await _httpClient.PostStream("Create3PlExcelReport", new ReportRequestModel<TransferOrderDto, TransferOrderItemDto>
             {
-                Model = _transferRequestMapper.Map(model, forCalculations: false),
+                Model = _transferRequestMapper.Map(model, mapItem: false),
                 Items = items?.Select(_transferRequestMapper.MapItem).ToList()
             }).ConfigureAwait(false);
         }
@@ -47,7 +47,7 @@ namespace OMS.Remote.Services.Orders.TransferOrder
         {
             ReportRequestModel<TransferOrderDto, TransferOrderItemDto> request = new ReportRequestModel<TransferOrderDto, TransferOrderItemDto>
             {
-                Model = _transferRequestMapper.Map(model, forCalculations: false),
+                Model = _transferRequestMapper.Map(model, mapItem: false),
                 Items = items?.Select(_transferRequestMapper.MapItem).ToList()
             };
 

@@ -5,26 +5,26 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
-using JALNOTIA.Core.Base.Security;
-using JALNOTIA.Domain.Models.Storage;
-using JALNOTIA.Models.Shared.Base;
-using JALNOTIA.Models.Shared.Files;
-using JALNOTIA.Models.Shared.Storage;
-using JALNOTIA.Resources;
-using JALNOTIA.Shared.Common.Enums.Storage;
-using JALNOTIA.Utils.Helpers;
-using JALNOTIA.Utils.Helpers.Messenger;
-using JALNOTIA.ViewModels.Core.Base;
-using JALNOTIA.ViewModels.Core.Helpers;
-using JALNOTIA.ViewModels.Core.Locators;
-using JALNOTIA.ViewModels.Core.Navigation;
-using JALNOTIA.ViewModels.Core.Validation;
-using JALNOTIA.Models.Shared.Communications;
-using JALNOTIA.View.Core.Models;
-using JALNOTIA.Remote.Services;
-using static JALNOTIA.ViewModels.Core.Locators.DependencyLocatorBase;
+using OMS.Core.Base.Security;
+using OMS.Domain.Models.Storage;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Files;
+using OMS.Models.Shared.Storage;
+using OMS.Resources;
+using OMS.Shared.Common.Enums.Storage;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Models.Shared.Communications;
+using OMS.View.Core.Models;
+using OMS.Remote.Services;
+using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
-namespace JALNOTIA.ViewModels.Core.AttachFiles;
+namespace OMS.ViewModels.Core.AttachFiles;
 
 /// <summary>
 ///     ViewModel de las listas de archivos adjuntos

@@ -1,7 +1,6 @@
-using JALNOTIA.Core.Base;
-using JALNOTIA.Models.Shared.Catalog.Types;
+using OMS.Core.Base;
 
-namespace JALNOTIA.ViewModels.Core.Stepper;
+namespace OMS.ViewModels.Core.Stepper;
 
 /// <summary>
 /// One step in a stepper; clicks are passed to ParentViewModel.ClickStatus.

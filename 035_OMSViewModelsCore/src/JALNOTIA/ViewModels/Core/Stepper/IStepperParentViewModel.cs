@@ -1,4 +1,4 @@
-namespace JALNOTIA.ViewModels.Core.Stepper;
+namespace OMS.ViewModels.Core.Stepper;
 
 /// <summary>
 /// Owner of a set of stepper items, receiving the clicked item.

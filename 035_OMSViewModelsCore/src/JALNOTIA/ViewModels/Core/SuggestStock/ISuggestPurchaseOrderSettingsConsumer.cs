@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
-using JALNOTIA.Domain.Models.PurchaseOrders;
-using JALNOTIA.ViewModels.Core.SuggestStock;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.ViewModels.Core.SuggestStock;
 
-namespace JALNOTIA.ViewModels.Core.SuggestStock;
+namespace OMS.ViewModels.Core.SuggestStock;
 
 /// <summary>
 /// A screen that takes purchase order suggestion settings and applies them in the mode it holds.

@@ -1,4 +1,4 @@
-namespace JALNOTIA.ViewModels.Core.SuggestStock;
+namespace OMS.ViewModels.Core.SuggestStock;
 
 /// <summary>
 /// Selects which kind of order stock suggestions are built for; Default is the value zero.

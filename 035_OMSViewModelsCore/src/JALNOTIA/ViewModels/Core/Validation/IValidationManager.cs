@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
-using JALNOTIA.Core.Base.Events;
-using JALNOTIA.Shared.Common.Weak;
-using ValidationResult = JALNOTIA.ViewModels.Core.Validation.ValidationResult;
+using OMS.Core.Base.Events;
+using OMS.Shared.Common.Weak;
+using ValidationResult = OMS.ViewModels.Core.Validation.ValidationResult;
 
-namespace JALNOTIA.ViewModels.Core.Validation;
+namespace OMS.ViewModels.Core.Validation;
 
 /// <summary>
 /// Keeps validation rules keyed by property name, plus named rule groups, and reports errors per

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace JALNOTIA.ViewModels.Core.Validation;
+namespace OMS.ViewModels.Core.Validation;
 
 /// <summary>
 /// Model that reports validation errors through INotifyDataErrorInfo using its own manager.

@@ -1,4 +1,4 @@
-namespace JALNOTIA.ViewModels.Core.Validation;
+namespace OMS.ViewModels.Core.Validation;
 
 /// <summary>
 /// One validation check on one property value.

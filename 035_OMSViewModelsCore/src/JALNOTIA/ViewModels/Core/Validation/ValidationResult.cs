@@ -1,4 +1,4 @@
-namespace JALNOTIA.ViewModels.Core.Validation;
+namespace OMS.ViewModels.Core.Validation;
 
 /// <summary>
 /// Validation outcome; only Fail counts as a hard error, while Warning sits between the two.

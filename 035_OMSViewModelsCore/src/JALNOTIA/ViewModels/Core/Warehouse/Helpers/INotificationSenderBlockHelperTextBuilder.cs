@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using JALNOTIA.Models.Shared.Settings;
-using JALNOTIA.Models.Shared.User;
-using JALNOTIA.Shared.Common.Enums;
-using JALNOTIA.ViewModels.Core.Warehouse.Models;
+using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.User;
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Warehouse.Models;
 
-namespace JALNOTIA.ViewModels.Core.Warehouse.Helpers;
+namespace OMS.ViewModels.Core.Warehouse.Helpers;
 
 /// <summary>
 /// Builds the helper text that tells the user which mailbox sends notifications for a document

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
-using JALNOTIA.Models.Shared.Settings.FormBuilder.Types;
+using OMS.Models.Shared.Settings.FormBuilder.Types;
 
-namespace JALNOTIA.ViewModels.Core.Settings.FormBuilder.Types;
+namespace OMS.ViewModels.Core.Settings.FormBuilder.Types;
 
 /// <summary>
 /// Settings for the shipping schedule screen: zero-value display, visible tabs, print actions,

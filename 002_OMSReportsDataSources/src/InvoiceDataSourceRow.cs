@@ -187,7 +187,7 @@ namespace OMS.Reports.DataSources
         /// <summary>
         /// This is fixed for the type, so every invoice row reports itself as a sales invoice.
         /// </summary>
-        public BusinessObjectType ObjectType => BusinessObjectType.SalesInvoice;
+        public BusinessObjectType ObjectType => BusinessObjectType.Invoice;
 
         public long? ShipOrderId { get; set; }
 

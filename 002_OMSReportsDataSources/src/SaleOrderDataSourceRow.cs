@@ -1,6 +1,5 @@
 using DevExpress.DataAccess.ObjectBinding;
 using OMS.Models.Shared.Base;
-using OMS.Reports.DataSources.GenericDocuments;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Models.Enums;
 using System;

@@ -3,7 +3,6 @@ using System;
 using DevExpress.DataAccess.ObjectBinding;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums.Settings;
-using OMS.Models.Shared.Base.SaleOrder;
 using OMS.Reports.DataSources.ShipOrderReport;
 using OMS.Shared.Common.Enums;
 using System.IO;

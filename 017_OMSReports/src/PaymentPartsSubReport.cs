@@ -6,7 +6,6 @@ using DevExpress.XtraReports.Expressions;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.Core.Extensions;
 using OMS.Reports.DataSources;
-using OMS.Reports.Extensions;
 using OMS.Shared.Common.Helpers;
 using System.ComponentModel;
 

@@ -7,7 +7,6 @@ using MireDex.Client.Commands;
 using OMS.Core.Base.Events;
 using System.Windows.Controls;
 using System.Windows;
-using OMS.Core.Base.DependencyObjects;
 using System.Threading.Tasks;
 using OMS.View.Core.Controls;
 

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using OMS.View.Core.Controls.AutoComplete;
-using OMS.Core.Base.DependencyObjects;
 
 namespace OMS.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Editors;
 
-namespace OMS.Controls;
+namespace OMS.Controls.DateTimeControls;
 
 /// <summary>
 /// Twelve-hour time picker built from hour and minute spin edits plus an AM/PM toggle, kept in step

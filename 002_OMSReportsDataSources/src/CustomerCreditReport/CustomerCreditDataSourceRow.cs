@@ -128,7 +128,7 @@ namespace OMS.Reports.DataSources.CustomerCreditReport
         /// </summary>
         public BusinessObjectType ObjectType
         {
-            get { return BusinessObjectType.Customer_Credit; }
+            get { return BusinessObjectType.CustomerCredit; }
         }
 
         /// <summary>

@@ -1,7 +1,4 @@
 using DevExpress.DataAccess.ObjectBinding;
-using OMS.Models.Shared.Enums.Settings;
-using OMS.Shared.Common.Const;
-using OMS.Shared.Common.Enums.Reporting;
 using System;
 using System.IO;
 

@@ -1,7 +1,6 @@
 using DevExpress.DataAccess.ObjectBinding;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums.ItemReceipt;
-using OMS.Shared.Common.Enums.Reporting;
 using OMS.Shared.Common.Enums.Settings;
 using System;
 using System.Collections.Generic;

@@ -39,6 +39,15 @@ namespace OMS.Reports.Core.Helpers
             return true;
         }
 
+        /// <summary>
+        /// Adds columnsCount value cells to every row of the table, none of them with the extra
+        /// right border.
+        /// </summary>
+        public static bool CreateValuesTableCells(XRTable table, int columnsCount, int columnWidth)
+        {
+            return CreateValuesTableCells(table, columnsCount, columnWidth, -1);
+        }
+
         public static XRTableCell CreateHeaderTableCell(string? text = null)
         {
             // Header cells get white bold text on a solid blue background, with a light right

@@ -4,7 +4,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.DataSources;
-using OMS.Reports.DataSources.Common;
 using OMS.Reports.DataSources.Movements;
 
 namespace OMS.Reports.Movement

@@ -4,10 +4,8 @@ using DevExpress.Data.Filtering;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
-using OMS.Reports.DataSources.Common;
-using OMS.Reports.DataSources.Inventory;
+using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Movements;
-using OMS.Reports.Inventory;
 
 namespace OMS.Reports.Movement
 {

@@ -6,7 +6,6 @@ using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
 using OMS.Models.Shared.Base;
 using OMS.Reports.Core.Helpers;
-using OMS.Reports.Core.Reports;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.PickOrder;
 using System;

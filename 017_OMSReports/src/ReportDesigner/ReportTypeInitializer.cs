@@ -39,7 +39,6 @@ using OMS.Reports.DataSources.Workorder;
 using OMS.Reports.ItemReceipt;
 using OMS.Reports.Invoice;
 using OMS.Reports.Label;
-using OMS.Reports.Label.BoxLabel;
 using OMS.Reports.Label.Case;
 using OMS.Reports.Label.ItemDiscountLabel;
 using OMS.Reports.Label.ItemLabel;

@@ -8,7 +8,6 @@ using DevExpress.XtraReports.Expressions;
 using DevExpress.XtraReports.UI;
 using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Enums;
-using OMS.Reports.Core.Base;
 using OMS.Reports.Core.Extensions;
 using OMS.Reports.Core.Helpers;
 using OMS.Reports.DataSources;

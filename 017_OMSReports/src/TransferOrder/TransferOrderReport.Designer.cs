@@ -33,7 +33,7 @@ namespace OMS.Reports.TransferOrder {
             this.tcStoreToValue = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcStoreToValue");
             this.lblMemo = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblMemo");
             this.srHeader = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("srHeader");
-            this.srHeader.ReportSource = new OMS.Reports.TransferOrder.DefaultHeaderSubReport();
+            this.srHeader.ReportSource = new OMS.Reports.DefaultHeaderSubReport();
             this.lblPageInfo = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRPageInfo>("lblPageInfo");
             this.line1 = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLine>("line1");
             this.lblNumber = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblNumber");

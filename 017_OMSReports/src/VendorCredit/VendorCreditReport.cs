@@ -274,7 +274,7 @@ public class VendorCreditReport : XtraReport
         this.xrLabel19 = voi.GetControl<DevExpress.XtraReports.UI.XRLabel>("xrLabel19");
         this.xrLabel17 = voi.GetControl<DevExpress.XtraReports.UI.XRLabel>("xrLabel17");
         this.srHeader = voi.GetControl<DevExpress.XtraReports.UI.XRSubreport>("srHeader");
-        ((DevExpress.XtraReports.UI.SubreportBase)this.srHeader).ReportSource = (DevExpress.XtraReports.UI.XtraReport)new OMS.Reports.VendorCredit.DefaultHeaderSubReport();
+        ((DevExpress.XtraReports.UI.SubreportBase)this.srHeader).ReportSource = (DevExpress.XtraReports.UI.XtraReport)new OMS.Reports.DefaultHeaderSubReport();
         this.lblPageInfo = voi.GetControl<DevExpress.XtraReports.UI.XRPageInfo>("lblPageInfo");
         this.xrLine1 = voi.GetControl<DevExpress.XtraReports.UI.XRLine>("xrLine1");
         this.label1 = voi.GetControl<DevExpress.XtraReports.UI.XRLabel>("label1");

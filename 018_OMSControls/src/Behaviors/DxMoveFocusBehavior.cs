@@ -35,13 +35,13 @@ namespace OMS.Controls.Behaviors
         {
             // The weak event manager keeps the grid from holding this behavior alive through the
             // handler.
-            WeakEventManager<GridControl, RoutedEventArgs>.AddHandler(AssociatedObject, nameof(Loaded), OnLoaded);
-            WeakEventManager<GridControl, RoutedEventArgs>.AddHandler(AssociatedObject, nameof(Unloaded), OnUnloaded);
+            WeakEventManager<GridControl, RoutedEventArgs>.AddHandler(AssociatedObject, nameof(GridControl.Loaded), OnLoaded);
+            WeakEventManager<GridControl, RoutedEventArgs>.AddHandler(AssociatedObject, nameof(GridControl.Unloaded), OnUnloaded);
         }
         protected override void OnDetaching()
         {
-            WeakEventManager<GridControl, RoutedEventArgs>.RemoveHandler(AssociatedObject, nameof(Loaded), OnLoaded);
-            WeakEventManager<GridControl, RoutedEventArgs>.RemoveHandler(AssociatedObject, nameof(Unloaded), OnUnloaded);
+            WeakEventManager<GridControl, RoutedEventArgs>.RemoveHandler(AssociatedObject, nameof(GridControl.Loaded), OnLoaded);
+            WeakEventManager<GridControl, RoutedEventArgs>.RemoveHandler(AssociatedObject, nameof(GridControl.Unloaded), OnUnloaded);
         }
 
         private TableView _tableView;

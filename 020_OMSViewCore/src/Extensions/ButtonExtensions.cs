@@ -19,7 +19,7 @@ public static class ButtonExtensions
     /// <summary>
     /// Accessors take UIElement, so XAML can attach these only to UIElements.
     /// </summary>
-    public static void SetIsMarked(UIElement element, Boolean value)
+    public static void SetIsMarked(this UIElement element, Boolean value)
     {
         element.SetValue(IsMarkedProperty, value);
     }

@@ -1,4 +1,3 @@
-using OMS.View.Core.Controls.NumericUpDown;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -68,7 +68,7 @@ namespace OMS.ViewModels.Core.Helpers
                     Message = message,
                     Type = notificationType,
                 },
-                timeoutToCloseAfter: expirationTime);
+                expirationTime: expirationTime);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace OMS.ViewModels.Core.Helpers
                     Message = message,
                     Type = notificationType,
                 },
-                timeoutToCloseAfter: expirationTime);
+                expirationTime: expirationTime);
         }
     }
 }

@@ -354,6 +354,13 @@ namespace DevExpress.XtraReports.UI
         protected virtual void BeforeReportPrint() { }
 
         public void CreateDocument(bool buildPagesInBackground) => CreateDocument();
+
+        /// <summary>Changes the built document's pages (e.g. appends the pages of other reports to a merged one).</summary>
+        public void ModifyDocument(Action<DevExpress.XtraPrinting.IDocumentModifier> callback)
+        {
+            if (callback == null) throw new ArgumentNullException(nameof(callback));
+            callback(new DevExpress.XtraPrinting.PageListModifier(Pages));
+        }
         public Task CreateDocumentAsync() { CreateDocument(); return Task.CompletedTask; }
         public Task CreateDocumentAsync(CancellationToken token) { CreateDocument(); return Task.CompletedTask; }
 

@@ -37,6 +37,11 @@ namespace DevExpress.Xpf.Editors
     /// <summary>An editor of one value.</summary>
     public abstract class BaseEdit : Control
     {
+        /// <summary>Selects the editor's whole text; editors without text have nothing to select.</summary>
+        public virtual void SelectAll()
+        {
+        }
+
         public static readonly DependencyProperty EditValueProperty = DependencyProperty.Register(
             nameof(EditValue), typeof(object), typeof(BaseEdit),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnEditValueChanged, CoerceEditValue));
@@ -194,7 +199,7 @@ namespace DevExpress.Xpf.Editors
             set { if (EditCore is TextBox box) box.SelectionLength = value; }
         }
 
-        public void SelectAll()
+        public override void SelectAll()
         {
             (EditCore as TextBox)?.SelectAll();
         }

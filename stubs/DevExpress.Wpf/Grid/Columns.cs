@@ -89,6 +89,16 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(HeaderProperty, value);
         }
 
+        public static readonly DependencyProperty AllowFocusProperty = DependencyProperty.Register(
+            nameof(AllowFocus), typeof(bool), typeof(BaseColumn), new PropertyMetadata(true));
+
+        /// <summary>Whether the column's cells can take focus; true by default.</summary>
+        public bool AllowFocus
+        {
+            get => (bool)GetValue(AllowFocusProperty);
+            set => SetValue(AllowFocusProperty, value);
+        }
+
         public bool Visible
         {
             get => (bool)GetValue(VisibleProperty);

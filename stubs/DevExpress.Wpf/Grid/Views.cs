@@ -29,6 +29,9 @@ namespace DevExpress.Xpf.Grid
 
         public GridControl Grid => DataControl as GridControl;
 
+        /// <summary>The editor of the cell being edited; null while no cell is in edit mode.</summary>
+        public DevExpress.Xpf.Editors.BaseEdit ActiveEditor { get; protected internal set; }
+
         public int FocusedRowHandle
         {
             get => (int)GetValue(FocusedRowHandleProperty);

@@ -20,5 +20,8 @@ namespace DevExpress.Xpf.Printing
             window.ShowDialog();
             return window;
         }
+
+        /// <summary>Shows the report's preview as a dialog over the owner window.</summary>
+        public static void ShowPrintPreviewDialog(Window owner, XtraReport report) => ShowPrintPreview(owner, report);
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using DevExpress.DataAccess.ObjectBinding;
 using OMS.Models.Shared.Enums.LabelSize;
-using OMS.Reports.DataSources.DocumentLib;
 
 namespace OMS.Reports.DataSources.ShipOrderReport.LtlIntegration
 {

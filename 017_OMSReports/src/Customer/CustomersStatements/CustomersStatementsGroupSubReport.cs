@@ -8,11 +8,7 @@ using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.CustomerStatementsReport;
 using OMS.Shared.Common.Extensions;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Reports.Extensions;
-using OMS.Models.Shared.Common.Extensions;
 using OMS.Reports.Core.Extensions;
-using DateTimeExtensions = OMS.Shared.Common.Extensions.DateTimeExtensions;
-using StringExtensions = OMS.Shared.Common.Extensions.StringExtensions;
 
 namespace OMS.Reports.Customer.CustomersStatements {
 	public partial class CustomersStatementsGroupSubReport : DevExpress.XtraReports.UI.XtraReport

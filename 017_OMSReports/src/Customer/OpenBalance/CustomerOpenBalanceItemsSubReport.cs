@@ -6,10 +6,6 @@ using OMS.Reports.DataSources;
 using OMS.Shared.Common.Extensions;
 using OMS.Reports.DataSources.Customer.OpenBalance;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Reports.Extensions;
-using OMS.Models.Shared.Common.Extensions;
-using DateTimeExtensions = OMS.Shared.Common.Extensions.DateTimeExtensions;
-using StringExtensions = OMS.Shared.Common.Extensions.StringExtensions;
 
 namespace OMS.Reports.Customer.OpenBalance {
 	public partial class CustomerOpenBalanceItemsSubReport : DevExpress.XtraReports.UI.XtraReport

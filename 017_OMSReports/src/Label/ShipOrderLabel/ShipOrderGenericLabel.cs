@@ -1,7 +1,6 @@
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
-using OMS.Models.XtraReports.Label.ShipOrder;
 using OMS.Reports.Core.Extensions;
 using OMS.Reports.DataSources.Label.ShipOrder;
 using OMS.Reports.DataSources.Label.ShipOrder.Carton;

@@ -1,5 +1,4 @@
 using DevExpress.XtraReports.UI;
-using OMS.Models.XtraReports.Label.ShipOrder;
 using OMS.Reports.Core.Extensions;
 using OMS.Reports.DataSources.Label.ShipOrder.Carton;
 using System.ComponentModel;

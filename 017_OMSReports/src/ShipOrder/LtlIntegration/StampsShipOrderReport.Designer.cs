@@ -77,7 +77,7 @@ public class StampsShipOrderReport : XtraReport
 
         if (DataSource is StampsShipOrderDataSourceRow[] data)
         {
-            if (data.FirstOrDefault()?.LabelSize == LtlLabelSize.FourByEight)
+            if (data.FirstOrDefault()?.LabelSize == LtlLabelSize.Size40X80)
             {
                 PageHeight = 800;
             }

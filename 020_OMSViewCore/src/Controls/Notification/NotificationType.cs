@@ -3,11 +3,11 @@ using System.Diagnostics.CodeAnalysis;
 namespace OMS.View.Core.Controls.Notification
 {
     /// <summary>
-    /// Information is member zero, so default(NotificationType) is Information.
+    /// Info is member zero, so default(NotificationType) is Info.
     /// </summary>
     public enum NotificationType
     {
-        Information,
+        Info,
         Success,
 
         Warning,

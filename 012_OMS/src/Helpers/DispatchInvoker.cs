@@ -1,3 +1,4 @@
+using System.Windows;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Editors;
 using MireDex.Client.Commands;
-using MireDex.Client.Interfaces.Navigation;
 using OMS.Client.Data.Core;
 using OMS.Client.Data.Entities;
 using OMS.Client.Data.Enums;

@@ -21,6 +21,7 @@ namespace OMS.Reports.BillOfLading
             this.ShipOrderItemsSubReport.ReportSource = new global::OMS.Reports.BillOfLading.BillOfLadingItemsSubReport();
             this.BillOfLadingPalletsSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("BillOfLadingPalletsSubReport");
             this.BillOfLadingPalletsSubReport.ReportSource = new global::OMS.Reports.BillOfLading.BillOfLadingPalletsSubReport();
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrOrderBarCode, this.tData1, this.lblPickupNumber, this.pbLogo, this.ShipOrderItemsSubReport, this.BillOfLadingPalletsSubReport });
 
             this.pbLogo.BeforePrint += this.pbLogo_BeforePrint;
             this.ShipOrderItemsSubReport.BeforePrint += this.ShipOrderItemsSubReport_BeforePrint;

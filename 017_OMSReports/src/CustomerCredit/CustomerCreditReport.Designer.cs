@@ -37,6 +37,7 @@ namespace OMS.Reports.CustomerCredit
             this.xrOrderBarCode = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRBarCode>("xrOrderBarCode");
             this.DefaultHeaderSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("DefaultHeaderSubReport");
             this.DefaultHeaderSubReport.ReportSource = new global::OMS.Reports.DefaultHeaderSubReport();
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.tData, this.CustomerCreditItemSubReport, this.lblStop, this.lblSubtotalValue, this.lblDiscountTitle, this.lblDiscountValue, this.lblTaxTitle, this.lblTaxValue, this.lblTotalValue, this.lblCustomerCreditNumber, this.xrOrderBarCode, this.DefaultHeaderSubReport });
 
             this.DefaultHeaderSubReport.BeforePrint += this.DefaultHeaderSubReport_BeforePrint;
         }

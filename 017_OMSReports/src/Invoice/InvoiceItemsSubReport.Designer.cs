@@ -92,6 +92,7 @@ namespace OMS.Reports.Invoice
             this.rtItemName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtItemName");
             this.bcItemBarcode = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRBarCode>("bcItemBarcode");
             this.rtDescription = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtDescription");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrMainTable, this.xrHeaderTable, this.pbItemImage, this.rtHeaderDescription, this.rtItemName, this.bcItemBarcode, this.rtDescription });
 
             this.xrTableCellNumber.BeforePrint += this.xrTableCellNumber_BeforePrint;
             this.xrTableCellImage.BeforePrint += this.xrTableCellImage_BeforePrint;

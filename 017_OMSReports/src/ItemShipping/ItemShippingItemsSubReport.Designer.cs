@@ -20,6 +20,7 @@ namespace OMS.Reports.ItemShipping
             this.xrTableCellTotalPriceTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellTotalPriceTitle");
             this.xrTableCellUomTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellUomTitle");
             this.trTitles = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trTitles");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrMainTable, this.xrHeaderTable });
 
             this.trTitles.BeforePrint += this.trTitles_BeforePrint;
         }

@@ -13,6 +13,7 @@ namespace OMS.Reports.SaleOrder
             this.lblDiscountInfo = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblDiscountInfo");
             this.lblBrand = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblBrand");
             this.tcQtyTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcQtyTitle");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblDiscountInfo, this.lblBrand });
 
             this.lblBrand.BeforePrint += this.lblBrand_BeforePrint;
         }

@@ -95,6 +95,7 @@ namespace OMS.Reports.SaleOrder
             this.CustomerQuestionsSubReport.ReportSource = new global::OMS.Reports.SaleOrder.SaleOrderCustomerQuestionsSubReport();
             this.rt = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rt");
             this.pbSignatureImage = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRPictureBox>("pbSignatureImage");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblDepositDueValue, this.lblChangeGivenValue, this.lblTotalCostValue, this.lblPaymentLink, this.lblTotalValue, this.xrOrderBarCode, this.tData1, this.tData2, this.tShippingInstructions, this.pbLogo, this.lblNumber, this.lblSaleOrderNumber, this.DefaultHeaderSubReport, this.SaleOrderItemsSubReport, this.ExpensesTotalSubReport, this.PaymentPartsSubReport, this.CustomerQuestionsSubReport, this.rt, this.pbSignatureImage });
 
             this.DefaultHeaderSubReport.BeforePrint += this.DefaultHeaderSubReport_BeforePrint;
             this.SaleOrderItemsSubReport.BeforePrint += this.SaleOrderItemsSubReport_BeforePrint;

@@ -59,6 +59,7 @@ namespace OMS.Reports.ShipOrder
             this.rtHeaderName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtHeaderName");
             this.rtItemName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtItemName");
             this.rtLots = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtLots");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.rtDescription, this.xrMainTable, this.xrHeaderTable, this.pbItemImage, this.rtHeaderName, this.rtItemName, this.rtLots });
 
             this.trTitles.BeforePrint += this.trTitles_BeforePrint;
             this.xrMainTable.BeforePrint += this.xrMainTable_BeforePrint;

@@ -13,6 +13,7 @@ namespace OMS.Reports.ShippingRoute
             this.xrTableCellCarrierTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellCarrierTitle");
             this.xrTableCellShipToNameTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellShipToNameTitle");
             this.xrTableCellShipToLine1Title = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellShipToLine1Title");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrHeaderTable });
         }
 
         private DevExpress.XtraReports.UI.XRTable xrHeaderTable;

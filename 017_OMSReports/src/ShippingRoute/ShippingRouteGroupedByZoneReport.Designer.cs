@@ -12,6 +12,7 @@ namespace OMS.Reports.ShippingRoute
             this.ItemsListSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("ItemsListSubReport");
             this.ItemsListSubReport.ReportSource = new global::OMS.Reports.ShippingRoute.ShippingRouteGroupedByZoneItemsSubReport();
             this.lblPageInfo = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblPageInfo");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.ItemsListSubReport, this.lblPageInfo });
 
             this.ItemsListSubReport.BeforePrint += this.ItemsListSubReport_BeforePrint;
             this.lblPageInfo.PrintOnPage += this.lblPageInfo_PrintOnPage;

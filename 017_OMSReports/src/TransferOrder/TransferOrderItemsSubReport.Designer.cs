@@ -26,6 +26,7 @@ namespace OMS.Reports.TransferOrder
             this.trValues = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trValues");
             this.rtHeaderName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtHeaderName");
             this.xrTableCellNumber = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellNumber");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrMainTable, this.xrHeaderTable, this.rtHeaderName });
 
             this.trTitles.BeforePrint += this.trTitles_BeforePrint;
             this.trHeader.BeforePrint += this.trHeader_BeforePrint;

@@ -13,6 +13,7 @@ namespace OMS.Reports.TransferOrder
             this.xrMainTable = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTable>("xrMainTable");
             this.tItemsHeader = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTable>("tItemsHeader");
             this.tcQtyTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcQtyTitle");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblDiscountInfo, this.xrMainTable, this.tItemsHeader });
         }
 
         private DevExpress.XtraReports.UI.XRLabel lblDiscountInfo;

@@ -23,6 +23,7 @@ namespace OMS.Reports.WorkOrder
             this.trItemValue = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trItemValue");
             this.tcNotes = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcNotes");
             this.tcLots = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcLots");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.tData, this.ItemsSubReport });
 
             this.ItemsSubReport.BeforePrint += this.ItemsSubReport_BeforePrint;
             this.trTitle.BeforePrint += this.trTitle_BeforePrint;

@@ -17,6 +17,7 @@ namespace OMS.Reports.WorkOrder
             this.lblBarcodeNumber = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblBarcodeNumber");
             this.xrBarCode = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRBarCode>("xrBarCode");
             this.tr2 = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("tr2");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblBarcodeNumber, this.xrBarCode });
 
             this.tcQtyPerCaseValue.BeforePrint += this.tcQtyPerCaseValue_BeforePrint;
             this.tcItemDescriptionValue.BeforePrint += this.tcItemDescriptionValue_BeforePrint;

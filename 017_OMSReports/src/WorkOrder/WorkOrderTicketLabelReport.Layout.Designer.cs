@@ -12,6 +12,7 @@ namespace OMS.Reports.WorkOrder
             this.lblNotes = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblNotes");
             this.lblLots = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblLots");
             this.tcItemDescriptionValue = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("tcItemDescriptionValue");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblNotes, this.lblLots });
 
             this.tcItemDescriptionValue.BeforePrint += this.tcItemDescriptionValue_BeforePrint;
             this.lblNotes.BeforePrint += this.lblNotes_BeforePrint;

@@ -102,7 +102,7 @@ public class DataGridExtensions
 
     public static readonly DependencyProperty AlternateBoolValueProperty = DependencyProperty.RegisterAttached("AlternateBoolValue", typeof(bool), typeof(DataGridExtensions), new PropertyMetadata(false));
 
-    public static bool GetAlternateBoolValue(DependencyObject element)
+    public static bool GetAlternateBoolValue(this DependencyObject element)
     {
         return (bool)element.GetValue(AlternateBoolValueProperty);
     }
@@ -338,7 +338,7 @@ public class DataGridExtensions
         sortModel = new SortModel
         {
             OrderBy = column.SortMemberPath,
-            OrderDirection = e.Column.SortDirection == ListSortDirection.Ascending ? OrderDirection.ASC : OrderDirection.DESC
+            OrderDirection = e.Column.SortDirection == ListSortDirection.Ascending ? OrderDirection.Ascending : OrderDirection.Descending
         };
         
         cmd?.Execute(sortModel);

@@ -345,7 +345,7 @@ namespace OMS.View.Core.Extensions
             var sortModel = new SortModel()
                             {
                                 OrderBy = hitInfo.Column.FieldName ?? hitInfo.Column.Header?.ToString(),
-                                OrderDirection = curState == SortOrder.Ascending ? OrderDirection.ASC : OrderDirection.DESC
+                                OrderDirection = curState == SortOrder.Ascending ? OrderDirection.Ascending : OrderDirection.Descending
                             };
             var command = GetSortCommand(dataGrid);
             command?.Execute(sortModel);

@@ -6,7 +6,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.AppNavigation;
 using OMS.Shared.Common.Data;
 using OMS.Utils;
-using MireDex.Client.Queries;
 using System.Linq.Expressions;
 using System.Linq;
 using static System.Linq.Queryable;

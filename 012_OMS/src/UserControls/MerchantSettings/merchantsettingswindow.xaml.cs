@@ -5,7 +5,6 @@ using OMS.Shared.Common.AppNavigation;
 using OMS.Shared.Common.Data;
 using OMS.Utils;
 using OMS.ViewModels.Users;
-using MireDex.Client.Queries;
 
 using static OMS.Core.Helpers.ApplicationSharedServicesRepository;
 using OMS.Core.Base.Services.Abstractions.Dialogs;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Utils.Extensions;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Managers;
 using OMS.Core.Providers;

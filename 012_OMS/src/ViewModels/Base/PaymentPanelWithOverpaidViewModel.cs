@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
-using MireDex.Client.Navigation;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Offline;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Models;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using OMS.Core.Providers.BoxLabel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using MireDex.Client.Commands;
-using MireDex.Client.Delegates;
 using MireDex.Client.Utils;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;

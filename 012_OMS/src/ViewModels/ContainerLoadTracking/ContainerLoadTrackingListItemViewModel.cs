@@ -14,7 +14,6 @@ namespace OMS.ViewModels.ContainerLoadTracking
     using OMS.Shared.Common;
     using OMS.ViewModels.Core.Base.Interfaces;
     using OMS.ViewModels.Core.Navigation;
-    using MireDex.Client.Core.Extensions;
     using OMS.Shared.Common.Enums;
 
     /// <summary>

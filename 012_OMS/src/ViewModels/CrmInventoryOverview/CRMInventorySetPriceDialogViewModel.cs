@@ -3,7 +3,6 @@ namespace OMS.ViewModels.CrmInventoryOverview
     using System.Threading.Tasks;
 
     using MireDex.Client.Commands;
-    using MireDex.Client.Core.Extensions;
     using MireDex.Client.Utils;
     using OMS.Domain.Models.CrmInventoryOverview;
     using OMS.Navigation;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using DevExpress.Xpf.Scheduling;
 using MireDex.Client.Commands;
-using MireDex.Client.Notifications;
 using MireDex.Client.Utils;
 using OMS.Client.Data.Filter;
 using OMS.Controls.Helpers.HotKeys;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Entities;
 using Microsoft.VisualStudio.Threading;
 using OMS.Client.Data.Dashboard;
 using OMS.Core;

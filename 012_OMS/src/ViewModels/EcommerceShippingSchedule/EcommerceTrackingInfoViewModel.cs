@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
-using MireDex.Client.Events;
 using OMS.ECommerce.Models.EcommerceShippingSchedule;
 using OMS.Remote.Services.ECommerce;
 using OMS.Shared.Common;

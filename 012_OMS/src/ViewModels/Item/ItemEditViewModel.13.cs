@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
 using MireDex.Client.Commands;
-using MireDex.Client.Messages;
 using NLog;
 using OMS.Client.Data.Client;
 using OMS.Client.Data.Core.ODataRequest;

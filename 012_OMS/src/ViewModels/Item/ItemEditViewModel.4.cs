@@ -5,8 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
-using MireDex.Client.Constants;
-using MireDex.Client.Exceptions;
 using Microsoft.VisualStudio.Threading;
 using MoreLinq;
 using OMS.Domain.Base;

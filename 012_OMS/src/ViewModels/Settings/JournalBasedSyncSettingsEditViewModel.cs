@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Enums;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using OMS.ViewModels.Core.Attributes;

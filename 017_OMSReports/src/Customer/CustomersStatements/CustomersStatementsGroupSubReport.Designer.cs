@@ -11,7 +11,9 @@ namespace OMS.Reports.Customer.CustomersStatements
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.trSummaryWarming = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trSummaryWarming");
             this.CustomersStatementsItemsSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("CustomersStatementsItemsSubReport");
+            this.CustomersStatementsItemsSubReport.ReportSource = new global::OMS.Reports.Customer.CustomersStatements.CustomersStatementsItemsSubReport();
             this.lblCustomerName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblCustomerName");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.CustomersStatementsItemsSubReport, this.lblCustomerName });
 
             this.CustomersStatementsItemsSubReport.BeforePrint += this.CustomersStatementsItemsSubReport_BeforePrint;
             this.lblCustomerName.BeforePrint += this.lblCustomerName_BeforePrint;

@@ -15,6 +15,7 @@ namespace OMS.Reports.Customer.CustomersStatements
             this.xrMainTable = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTable>("xrMainTable");
             this.xrTableCellShipDate = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellShipDate");
             this.rtDescription = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtDescription");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrHeaderTable, this.xrMainTable, this.rtDescription });
 
             this.rtDescription.BeforePrint += this.rtDescription_BeforePrint;
         }

@@ -13,6 +13,7 @@ namespace OMS.Reports.Customer.OpenBalance
             this.TopMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.TopMarginBand>("TopMargin");
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.FirstCell = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("FirstCell");
+            this.Detail.SubBands.AddRange(new DevExpress.XtraReports.UI.SubBand[] { this.sbCustomer, this.sbData, this.sbTotals });
 
             this.Detail.BeforePrint += this.Detail_BeforePrint;
             this.FirstCell.BeforePrint += this.FirstCell_BeforePrint;

@@ -10,6 +10,8 @@ namespace OMS.Reports.Customer.OpenBalance
             this.Detail = reportInitializer.GetControl<DevExpress.XtraReports.UI.DetailBand>("Detail");
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.ItemsSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("ItemsSubReport");
+            this.ItemsSubReport.ReportSource = new global::OMS.Reports.Customer.OpenBalance.CustomerOpenBalanceItemsSubReport();
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.ItemsSubReport });
 
             this.ItemsSubReport.BeforePrint += this.ItemsSubReport_BeforePrint;
         }

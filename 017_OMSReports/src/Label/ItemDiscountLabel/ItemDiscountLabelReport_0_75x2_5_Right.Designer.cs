@@ -11,6 +11,7 @@ namespace OMS.Reports.Label.ItemDiscountLabel
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.lblDescription = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblDescription");
             this.lblRegPrice = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblRegPrice");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblDescription, this.lblRegPrice });
 
             this.lblDescription.BeforePrint += this.lblDescription_BeforePrint;
             this.lblRegPrice.BeforePrint += this.lblRegPrice_BeforePrint;

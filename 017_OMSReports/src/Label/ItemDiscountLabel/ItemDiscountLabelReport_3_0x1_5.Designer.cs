@@ -11,6 +11,7 @@ namespace OMS.Reports.Label.ItemDiscountLabel
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.lblRegPrice = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblRegPrice");
             this.lblDescription = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblDescription");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblRegPrice, this.lblDescription });
 
             this.lblRegPrice.BeforePrint += this.lblRegPrice_BeforePrint;
             this.lblDescription.BeforePrint += this.lblDescription_BeforePrint;

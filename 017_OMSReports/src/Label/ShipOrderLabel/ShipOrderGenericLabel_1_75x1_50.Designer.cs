@@ -11,6 +11,7 @@ namespace OMS.Reports.Label.ShipOrderLabel
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.lblCustomerName = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblCustomerName");
             this.lblCustomerShipToAddress = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblCustomerShipToAddress");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.lblCustomerName, this.lblCustomerShipToAddress });
 
             this.lblCustomerShipToAddress.BeforePrint += this.lblCustomerShipToAddress_BeforePrint;
         }

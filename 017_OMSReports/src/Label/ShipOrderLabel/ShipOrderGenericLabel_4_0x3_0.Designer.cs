@@ -16,6 +16,7 @@ namespace OMS.Reports.Label.ShipOrderLabel
             this.trMemo = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trMemo");
             this.trLocationTag = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trLocationTag");
             this.lblPallet = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRLabel>("lblPallet");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrOrderBarCode, this.lblPallet });
 
             this.lblPallet.BeforePrint += this.lblPallet_BeforePrint;
         }

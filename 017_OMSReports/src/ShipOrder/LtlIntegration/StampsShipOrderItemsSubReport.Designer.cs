@@ -23,6 +23,7 @@ namespace OMS.Reports.ShipOrder.LtlIntegration
             this.xrHeaderTable = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTable>("xrHeaderTable");
             this.rtQty = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRRichText>("rtQty");
             this.trTitles = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableRow>("trTitles");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrMainTable, this.xrHeaderTable, this.rtQty });
 
             this.rtQty.BeforePrint += this.rtQty_BeforePrint;
             this.trTitles.BeforePrint += this.trTitles_BeforePrint;

@@ -22,6 +22,7 @@ namespace OMS.Reports.ShipOrder.ShipOrderPickList
             this.xrTableCellBoxesTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellBoxesTitle");
             this.xrTableCellPalletTitle = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellPalletTitle");
             this.xrTableCellDescription = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRTableCell>("xrTableCellDescription");
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.xrMainTable, this.xrHeaderTable });
         }
 
         private DevExpress.XtraReports.UI.XRTable xrMainTable;

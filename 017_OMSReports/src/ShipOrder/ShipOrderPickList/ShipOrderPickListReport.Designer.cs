@@ -10,6 +10,8 @@ namespace OMS.Reports.ShipOrder.ShipOrderPickList
             this.Detail = reportInitializer.GetControl<DevExpress.XtraReports.UI.DetailBand>("Detail");
             this.BottomMargin = reportInitializer.GetControl<DevExpress.XtraReports.UI.BottomMarginBand>("BottomMargin");
             this.DefaultHeaderLandscapeSubReport = reportInitializer.GetControl<DevExpress.XtraReports.UI.XRSubreport>("DefaultHeaderLandscapeSubReport");
+            this.DefaultHeaderLandscapeSubReport.ReportSource = new global::OMS.Reports.DefaultHeaderLandscapeSubReport();
+            this.Detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] { this.DefaultHeaderLandscapeSubReport });
 
             this.DefaultHeaderLandscapeSubReport.BeforePrint += this.DefaultHeaderLandscapeSubReport_BeforePrint;
         }

@@ -4,7 +4,6 @@ using OMS.View.Core.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using MireDex.Routing.Base.Utils;
 using OMS.Models.Comments;
 using OMS.Models.Taskxxx;
 using OMS.UI.Utils;

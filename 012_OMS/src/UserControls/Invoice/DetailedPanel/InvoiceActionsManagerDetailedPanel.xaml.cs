@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MireDex.Commands.Attributes;
-using MireDex.Extensions.WPF;
 using OMS.Core.Base.ViewModel;
 using OMS.ViewModels.Invoice;
 

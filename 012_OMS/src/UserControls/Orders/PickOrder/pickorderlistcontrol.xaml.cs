@@ -18,7 +18,6 @@ using OMS.Utils.Containers.TemplateColumns;
 using static OMS.Core.Helpers.ApplicationSharedServicesRepository;
 using OMS.Core.Base.Services.Abstractions.DataServices.Location;
 using OMS.View.Core.UserControls.Base;
-using MireDex.Models;
 using OMS.ViewModels.PickOrder.Edit.Main;
 
 namespace OMS.UserControls.Orders.PickOrder

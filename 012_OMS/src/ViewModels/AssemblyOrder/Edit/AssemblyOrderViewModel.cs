@@ -1,6 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Commands.Interfaces;
-using MireDex.Client.Dialogs.Extensions;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.ViewModels.Core.Locators;

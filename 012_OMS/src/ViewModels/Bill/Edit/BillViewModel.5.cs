@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using DevExpress.Data.Extensions;
 using DevExpress.XtraRichEdit.Import.Html;
 using DevExpress.XtraSpreadsheet.Model;
-using MireDex.Commons.Threading;
 using Microsoft.VisualStudio.Threading;
 using OMS.Client.Data.Managers.Base.Response;
 using OMS.Core.Events;

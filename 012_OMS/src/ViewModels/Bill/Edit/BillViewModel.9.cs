@@ -1,10 +1,5 @@
 using System.Windows.Input;
 using MireDex.Client;
-using MireDex.Core.Client.Interfaces;
-using MireDex.Core.ExtensionMethods;
-using MireDex.ExtensionMethods;
-using MireDex.ViewModels.ViewModels.Interfaces;
-using MireDex.ViewModels.ViewModels.Interfaces.Events;
 using Microsoft.VisualStudio.Threading;
 using NLog;
 using NLog.Fluent;

@@ -1,5 +1,3 @@
-using MireDex.Client.SqlServer.Utils;
-using MireDex.Commands;
 using OMS.Core;
 using OMS.Models.Schedule;
 using ECommerceConstants = OMS.ECommerce.Models.Constants.Constants;

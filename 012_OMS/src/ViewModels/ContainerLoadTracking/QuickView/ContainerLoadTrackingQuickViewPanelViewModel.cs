@@ -2,8 +2,6 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
-using MireDex.Commands.Core;
-using MireDex.Core.States.Validation;
 using Microsoft.Win32;
 using OMS.Controls.Watermark;
 using OMS.Core.Base.Security;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Commands.Base;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Base;
 using OMS.Domain.Base.Interfaces;

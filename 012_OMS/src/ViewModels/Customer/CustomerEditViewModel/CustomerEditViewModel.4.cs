@@ -1,9 +1,6 @@
 using DevExpress.Data.Extensions;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using MireDex.Core.Helpers.Extensions;
-using MireDex.Core.Logger;
-using MireDex.Server.ApiResponse.Shared.Exceptions;
 using Gravity;
 using Gravity.Extensions;
 using Microsoft.VisualStudio.Threading;

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using MireDex.Client.Extensibility;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base;

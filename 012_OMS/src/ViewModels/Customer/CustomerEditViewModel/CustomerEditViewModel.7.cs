@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core.Native;
 using MireDex.Client.Commands;
-using MireDex.Client.Commands.Extentions;
 using LinqKit;
 using Microsoft.VisualStudio.Threading;
 using Newtonsoft.Json;

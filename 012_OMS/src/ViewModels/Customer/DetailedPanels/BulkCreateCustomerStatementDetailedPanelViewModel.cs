@@ -78,7 +78,6 @@ using OMS.ViewModels.Managers.Print;
 using OMS.View.Email.Utils;
 using OMS.Models.Schedule;
 using OMS.Core.Helpers;
-using MireDex.Utils.Extensions;
 using OMS.Models.Shared.Rush;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;

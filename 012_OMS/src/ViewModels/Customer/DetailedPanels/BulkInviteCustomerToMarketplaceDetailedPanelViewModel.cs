@@ -2,7 +2,6 @@
 
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using MireDex.Commons.Core.Extensions;
 
 using OMS.Core.Base.Interfaces.Security;
 using OMS.Core.Base.Security;

@@ -7,7 +7,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using MireDex.Core.Base;
 using MireDex.Client.Utils;
 
 using Microsoft.VisualStudio.Threading;

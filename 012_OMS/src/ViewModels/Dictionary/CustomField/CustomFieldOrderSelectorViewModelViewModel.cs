@@ -1,7 +1,6 @@
 using OMS.Core.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
-using MireDex.Core.Base;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;

@@ -1,4 +1,3 @@
-using MireDex.Core.Base;
 using MireDex.Client.Utils;
 
 using OMS.Models.Shared.Dictionaries.CustomField;

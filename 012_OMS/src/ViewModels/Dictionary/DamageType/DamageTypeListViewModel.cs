@@ -1,4 +1,3 @@
-using MireDex.Core.Types.Interfaces;
 using MireDex.Client.Utils;
 
 using Microsoft.VisualStudio.Threading;

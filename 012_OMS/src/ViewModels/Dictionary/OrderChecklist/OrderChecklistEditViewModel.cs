@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Windows.Utils;
 using Microsoft.VisualStudio.Threading;
 using NLog;
 using OMS.Attributes;

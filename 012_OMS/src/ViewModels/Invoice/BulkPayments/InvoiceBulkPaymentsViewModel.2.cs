@@ -1,11 +1,7 @@
 using DevExpress.Mvvm;
 using MireDex.Client;
 using MireDex.Client.Extensions;
-using MireDex.Client.Resources;
 using MireDex.Client.Utils;
-using MireDex.Messaging;
-using MireDex.Messaging.Interfaces;
-using MireDex.Security.Claims;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;
 using OMS.Core.Extensions;

@@ -54,8 +54,6 @@ using OMS.ViewModels.Core.Customer.Panels.Interfaces.Edit;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Sale.SaleOrder.Interfaces;
-using MireDex.Client.Resources;
-using MireDex.Client.Services.Authorization;
 using MireDex.Client.ViewModels;
 using OMS.CommunicationInterfaces.Services.Common.Tag;
 using OMS.CommunicationInterfaces.Services.Store;

@@ -2,7 +2,6 @@ using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using MireDex.Client.Commands;
-using MireDex.Client.Services;
 using MireDex.Client.ViewModels;
 using FluentValidation;
 using FluentValidation.Results;

@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using MireDex.Client.Services;
 using NLog;
 using OMS.Client.Data.Contracts.Dictionaries.Area;
 using OMS.Client.Data.Contracts.Enum;

@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common.Enums;
-using MireDex.Core.Base.Enums;
 using OMS.Core.Base;
 using OMS.Domain.Models.Client;
 using OMS.Domain.Models.Invoice;

@@ -9,8 +9,6 @@ using System.Windows.Documents;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
-using MireDex.Client.Windows;
-using MireDex.Client.Windows.Interfaces;
 using NLog;
 using OMS.Constants.Views;
 using OMS.Constants.Views.Invoice;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
-using MireDex.Client.RemoteAccess.Infrastructure;
 using MireDex.Client.Utils;
 using OMS.Core.Enums;
 using OMS.Models.Shared.Filter;

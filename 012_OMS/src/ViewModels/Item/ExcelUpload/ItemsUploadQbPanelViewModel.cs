@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Data;
 using MireDex.Client.Commands;
-using MireDex.Client.Models;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
 using OMS.Domain.Models;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
-using MireDex.Client.ViewModels.Events;
 using MireDex.Client.Utils;
 using OMS.Core.Base;
 using OMS.Domain.Enums;

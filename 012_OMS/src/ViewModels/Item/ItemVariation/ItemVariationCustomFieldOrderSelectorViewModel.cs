@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MireDex.Client.Commands;
-using MireDex.Client.ViewModels.Events;
 using MireDex.Client.Utils;
 using OMS.Core.Base;
 using OMS.Domain.Enums;

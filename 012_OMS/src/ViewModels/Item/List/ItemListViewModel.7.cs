@@ -1,10 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Commands.Core;
-using MireDex.Commands.Core.MessageBox;
-using MireDex.Commands.Core.ProgressIndicator;
-using MireDex.Commands.Core.TreeView;
-using MireDex.Commands.Core.Validation;
-using MireDex.Commands.Core.Wizard;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;
 using OMS.Domain.Base.Shared.Errors;

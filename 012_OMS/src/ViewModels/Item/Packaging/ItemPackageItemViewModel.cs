@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Docking.Core.Services;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries;

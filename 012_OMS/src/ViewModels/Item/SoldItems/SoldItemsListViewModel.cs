@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MireDex.Client.Excel.Models;
 using MireDex.Client.Extensions;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;

@@ -1,5 +1,4 @@
 using MireDex.Client;
-using MireDex.Client.Patterns;
 using MireDex.Client.ViewModels;
 using OMS.Client.Data;
 using OMS.Domain.Models.ItemReceipt;

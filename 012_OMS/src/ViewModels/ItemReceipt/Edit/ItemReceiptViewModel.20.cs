@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using MireDex.Client.Commands;
-using MireDex.Client.Validation;
 using Flurl;
 using OMS.BarcodeScanner;
 using OMS.Client.Data;
@@ -102,7 +101,6 @@ using OMS.ViewModels.Library.ParentWarehouseItemSubstitution.Edit.Commands;
 using OMS.Managers.Base.Interface.SmsTwilio;
 using OMS.Models.Shared.SmsTwilio.SmsTwilioTemplate;
 using OMS.ViewModels.Core.Library.SmsTwilio.SmsTwilioTemplate.Edit;
-using MireDex.Commands.Core;
 using OMS.ViewModels.Library.Items.Models.Barcode;
 using OMS.ViewModels.Model.OrderItem.Sorting;
 using OMS.ViewModels.DetailPickOrder.Edit.Pallet;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using MireDex.CodeIdTemplate.Core.Common.Extensions.Xml;
 using Microsoft.VisualStudio.Threading;
 using NLog;
 using NLog.Targets;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Common;
 using OMS.Domain.Models.Base;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Domain.Models.Schedule.Common.Interfaces;

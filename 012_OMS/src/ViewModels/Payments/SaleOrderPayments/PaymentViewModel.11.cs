@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Core;
-using MireDex.Client.Exceptions;
 using MireDex.Client.Utils;
 using OMS.Controls;
 using OMS.Desktop.Utils;

@@ -1,9 +1,5 @@
 #region Using Directives
 
-using MireDex.Client.Core;
-using MireDex.Client.ViewModels.CommandExecutors;
-using MireDex.Client.ViewModels.Commands;
-using MireDex.Client.ViewModels.Invokers;
 using OMS.Api.Client.Exceptions;
 using OMS.Domain.Enums;
 using OMS.Domain.Mappings;
@@ -74,7 +70,6 @@ using System.ComponentModel.DataAnnotations;
 using OMS.Domain.SaleOrders;
 using OMS.Models.Shared.Enums.SaleOrders;
 using OMS.ViewModels.Payments.Common.ExpressionExtensions;
-using MireDex.Client.Core.LazyLoad;
 using OMS.ViewModels.Core.Base.Common.SelectorViewModels.Warehouses;
 using OMS.ViewModels.Core.Base.Common.SelectorViewModels.AccountingPeriods;
 using OMS.Grids.ViewModels.Infrastructure.Commands.PaymentsCommands;

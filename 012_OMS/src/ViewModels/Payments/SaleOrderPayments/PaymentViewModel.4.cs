@@ -1,6 +1,5 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpo;
-using MireDex.Client.ViewModels.Commands;
 using OMS.Client.Data.Models.SaleOrderPayment;
 using OMS.Core.ComponentModel;
 using OMS.CreditCard.Core.CreditCard.Models;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Enums;
 using MireDex.Client.Utils;
 using OMS.Client.Data.Managers;
 using OMS.Core.Base.Security;

@@ -9,8 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Xpf.Core;
 using MireDex.Client.Commands;
-using MireDex.Commands.Core;
-using MireDex.Core.Facades;
 using OMS.Client.Data;
 using OMS.Client.Data.Interfaces;
 using OMS.Client.Data.Models;

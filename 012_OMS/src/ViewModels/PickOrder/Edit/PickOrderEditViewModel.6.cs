@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Docking;
-using MireDex.Client.Base;
 using MireDex.Client.ViewModels;
 using NLog;
 using OMS.Binding.Common;

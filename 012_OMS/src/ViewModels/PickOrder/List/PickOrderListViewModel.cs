@@ -3,7 +3,6 @@ using System.ComponentModel;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
-using MireDex.Utils;
 using Microsoft.VisualStudio.Threading;
 using MoreLinq;
 using OMS.CashRegister.Core.Services;

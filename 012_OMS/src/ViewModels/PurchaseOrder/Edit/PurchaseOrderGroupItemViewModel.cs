@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using MireDex.Client.Commands;
-using MireDex.Client.Dispatchers;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;

@@ -7,7 +7,6 @@ using OMS.UnitOfMeasure.Models.PurchaseOrder;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using MireDex.Client.Infrastructure.Command;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.UnitOfMeasure;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Dynamic;
 using NLog;
 using OMS.Controls.CustomDictionaries.AddToAll;
 using OMS.Controls.Dictionary.Common;

@@ -6,7 +6,6 @@ using DevExpress.Mvvm;
 using DevExpress.Utils;
 using DevExpress.Utils.MVVM.Services;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Commands;
 using MoreLinq.Extensions;
 using OMS.Client.Data;
 using OMS.Core;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Commands;
-using MireDex.Client.Exceptions;
 using MoreLinq.Extensions;
 using NLog;
 using OMS.Core.DataModel.Temperatures.Enums;

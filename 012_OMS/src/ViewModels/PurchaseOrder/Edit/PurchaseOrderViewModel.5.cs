@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Commands.ObjectModel;
 using Flurl.Http;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;

@@ -1,6 +1,5 @@
 using MireDex.Client.ViewModels;
 using MireDex.Client.Utils;
-using MireDex.Client.ViewControllers.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

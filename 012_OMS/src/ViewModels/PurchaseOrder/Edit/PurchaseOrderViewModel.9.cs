@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using MireDex.Commands.Execution;
 using OMS.Client.Data.PurchaseOrder;
 using OMS.Client.Data.Vendor;
 using OMS.Core.Extensions;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using MireDex.Client.Commands;
-using MireDex.Client.Messages;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;

@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Base;
 using FluentValidation;
 using OMS.Models.Shared.Domain.Models.Validation;
 using OMS.Models.Shared.Reports.ShipOrder;

@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.ViewModels.Base;
 using Microsoft.Win32;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Vendor;

@@ -1,5 +1,4 @@
 using MireDex.Client.ViewModels;
-using MireDex.Client.Enumerations;
 using OMS.Models.Shared.Dictionaries.ProductCategory;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Utils.enums;
 using Microsoft.Win32;
 using OMS.Core.Providers;
 using OMS.Models.Schedule;

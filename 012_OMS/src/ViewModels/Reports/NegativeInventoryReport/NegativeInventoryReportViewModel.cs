@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Utils.EventArguments;
 using Microsoft.Win32;
 using OMS.Core.Providers;
 using OMS.Domain.Models.InventoryAdjustment;

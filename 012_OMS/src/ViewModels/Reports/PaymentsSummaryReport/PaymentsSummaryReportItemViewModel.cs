@@ -1,6 +1,5 @@
 using MireDex.Client.Attributes;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Core.Validation;
 using OMS.Core.Core;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;

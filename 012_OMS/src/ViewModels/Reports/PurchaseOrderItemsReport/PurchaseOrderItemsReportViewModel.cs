@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Core.Locators;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.Core.Core;

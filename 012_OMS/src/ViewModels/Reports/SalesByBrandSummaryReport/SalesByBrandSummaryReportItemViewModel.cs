@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using MireDex.Shared.Common.Extensions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Reports.SalesByReports;
 using OMS.Shared.Common;
@@ -8,7 +7,6 @@ using OMS.Shared.Common.Models;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport;
 using System.Linq.Expressions;
-using MireDex.Client.ViewModels.Models;
 
 namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
 {

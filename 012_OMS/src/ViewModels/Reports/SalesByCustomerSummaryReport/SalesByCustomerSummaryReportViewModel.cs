@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Wpf.Extensions;
 using OMS.Core.Base.Security;
 using OMS.Core.Wpf.Security;
 using OMS.Domain.Models.Filter;

@@ -47,7 +47,6 @@ using OMS.ViewModels.Item;
 using OMS.ViewModels.Reports.Commands;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
 using MireDex.Client.Commands;
-using MireDex.Client.Messages;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Reports.SalesByItemClassSummaryReport;

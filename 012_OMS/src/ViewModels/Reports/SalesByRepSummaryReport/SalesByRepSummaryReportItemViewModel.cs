@@ -1,5 +1,4 @@
 using MireDex.Client.ViewModels;
-using MireDex.Extensions;
 using OMS.Models.Enumerations;
 using OMS.Models.Shared.Json.Shared.Base;
 using OMS.Models.Shared.Reports.SalesByReports;

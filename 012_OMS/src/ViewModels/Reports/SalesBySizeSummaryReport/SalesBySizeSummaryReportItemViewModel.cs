@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Navigation;
 using MireDex.Client.ViewModels;
 using OMS.Domain;
 using OMS.Models.Shared.Reports.SalesByReports;

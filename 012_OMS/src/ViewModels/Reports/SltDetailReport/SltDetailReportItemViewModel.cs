@@ -1,5 +1,4 @@
 using MireDex.Client.ViewModels;
-using MireDex.Extensions.Linq.Expressions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Reports.Vendor;
 using OMS.Shared.Common;

@@ -1,4 +1,3 @@
-using MireDex.Client.ComponentModel;
 using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Reports.Payment;
 using OMS.Shared.Common;

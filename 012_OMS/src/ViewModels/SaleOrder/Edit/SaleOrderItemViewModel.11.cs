@@ -1,11 +1,6 @@
 using MireDex.Client.Attributes;
-using MireDex.Client.Events.ChildViewModels;
-using MireDex.Client.Events.Command;
-using MireDex.Client.Events.Loading;
 using MireDex.Client.Utils;
-using MireDex.Client.Validation;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Events;
 using OMS.Attributes.Custom.Authorize;
 using OMS.Core;
 using OMS.Core.Base.Constants;

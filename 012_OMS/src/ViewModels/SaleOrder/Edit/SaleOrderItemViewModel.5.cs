@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
-using MireDex.Client.Views;
 using OMS.Core.Base.Events;
 using OMS.ECommerce.Services;
 using OMS.ECommerce.Services.Calculation;

@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Core;
-using MireDex.Enums;
 using JetBrains.Annotations;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;

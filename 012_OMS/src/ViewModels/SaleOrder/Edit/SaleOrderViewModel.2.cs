@@ -1,8 +1,6 @@
 using DevExpress.XtraSpreadsheet;
 using DevExpress.Xpf.Core;
 using MireDex.Client.Commands;
-using MireDex.Client.OverAsync;
-using MireDex.Client.Storage;
 using Microsoft.Extensions.Primitives;
 using Newtonsoft.Json;
 using OMS.Client.Api;

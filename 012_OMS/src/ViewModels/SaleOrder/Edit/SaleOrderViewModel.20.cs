@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using DevExpress.Mvvm.POCO;
-using MireDex.Commands.Core;
 using MoreLinq;
 using OMS.Client.Data.Interfaces;
 using OMS.Core.Base;

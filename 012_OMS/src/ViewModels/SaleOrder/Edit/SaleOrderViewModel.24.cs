@@ -1,6 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Commands.Base;
-using MireDex.Client.ViewModels.Behaviours;
 using MoreLinq;
 using OMS.Core;
 using OMS.Core.Helpers;

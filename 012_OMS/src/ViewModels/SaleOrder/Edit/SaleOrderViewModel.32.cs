@@ -6,8 +6,6 @@ using System.Windows;
 using DevExpress.Xpf.Scheduling;
 using DevExpress.Xpf.Scheduling.Native;
 using MireDex.Client.Commands;
-using MireDex.WpfLib.Messaging;
-using MireDex.WpfLib.Messaging.Messengers.Interfaces;
 using Flurl.Http;
 using Microsoft.VisualStudio.Threading;
 using NLog;

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using MireDex.Commands;
 using OMS.Domain;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Prepayment;

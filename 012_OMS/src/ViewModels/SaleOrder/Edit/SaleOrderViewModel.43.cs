@@ -1,4 +1,3 @@
-using MireDex.Client.Rest.Annotations.Collections.Concurrent;
 using ModelClient.Rest;
 using OMS.Client.Data.Helpers;
 using OMS.Controls.Core.Base.Extensions;

@@ -51,7 +51,6 @@ using OMS.ViewModels.ShipOrder.ManualPackaging;
 using OMS.ViewModels.ShipOrder.Preview;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using MireDex.Client.Common.Collections;
 using MireDex.Client.Utils;
 using OMS.Shared.Common.Models.InteractiveMessage.DataMessages.Consts;
 using OMS.Shared.Common;

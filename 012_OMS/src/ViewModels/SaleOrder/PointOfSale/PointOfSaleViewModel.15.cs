@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using System.Windows;
-using MireDex.Client.ViewModels.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Client.Data.Credit;
 using OMS.Core;

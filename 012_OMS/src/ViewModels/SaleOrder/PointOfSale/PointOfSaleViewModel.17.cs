@@ -1,4 +1,3 @@
-using MireDex.Xamarin.StatefullModel;
 using MireDex.Client.ViewModels;
 using System.Linq;
 using OMS.ViewModels.Core.Attributes;

@@ -1,6 +1,5 @@
 using DevExpress.Data.Helpers;
 using DevExpress.Xpf.Core;
-using MireDex.Client.Base;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;

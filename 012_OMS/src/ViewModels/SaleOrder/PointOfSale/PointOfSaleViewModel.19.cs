@@ -11,7 +11,6 @@ using System.Windows;
 using System.Xml.Serialization;
 using AutoMapper;
 using DevExpress.Xpf.Grid;
-using MireDex.Client.Infrastructure.Commands;
 using MireDex.Client.ViewModels;
 using Newtonsoft.Json;
 using NodaTime;

@@ -1,5 +1,3 @@
-using MireDex.Commands;
-using MireDex.Commands.Attributes;
 using NLog;
 using OMS.CashRegister;
 using OMS.CashRegister.Models;

@@ -2,7 +2,6 @@ using System.Linq;
 using MireDex.Client.Attributes;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.ViewModels.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Constant;
 using OMS.Core.Base;

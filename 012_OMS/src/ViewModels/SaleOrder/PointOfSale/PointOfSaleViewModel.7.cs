@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Core;
-using MireDex.Client.Base;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using OMS.CashRegister.Interfaces;

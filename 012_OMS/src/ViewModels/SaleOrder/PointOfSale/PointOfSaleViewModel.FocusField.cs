@@ -1,4 +1,3 @@
-using MireDex.Client.Base;
 using MireDex.Client.Commands;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base.Base;

@@ -1,4 +1,3 @@
-using MireDex.Client.Base;
 using MireDex.Client.Commands;
 using OMS.Controls.Helpers;
 using OMS.Core.Managers;

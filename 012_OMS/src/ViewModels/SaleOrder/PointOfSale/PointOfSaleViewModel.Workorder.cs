@@ -1,4 +1,3 @@
-using MireDex.Client.Base;
 using MireDex.Client.Commands;
 using OMS.WorkOrder.ViewModels;
 using OMS.ViewModels.Core.Locators;

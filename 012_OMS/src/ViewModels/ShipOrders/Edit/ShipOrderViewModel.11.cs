@@ -92,7 +92,6 @@ using OMS.Domain.Utils.Extensions.Concurrency;
 using OMS.ViewModels.Packing.BasePacking.Editor.WeightInputSearch;
 using OMS.ViewModels.Packing.PalletPacking;
 using Microsoft.Extensions.Caching.Memory;
-using MireDex.Services;
 using OMS.Domain.Models.ShipOrders.PackingItems;
 using OMS.ViewModels.Core.Base.Edit;
 using OMS.ViewModels.ShipOrders.Edit.Dialogs.ShipmentAppointment;

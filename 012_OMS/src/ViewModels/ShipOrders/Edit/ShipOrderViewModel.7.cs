@@ -186,7 +186,6 @@ using OMS.Quoting.Managers;
 using OMS.Remote;
 using OMS.View.Business.Tools.PreviewManager;
 using AngleSharp;
-using MireDex.Client.Services.Contracts;
 using EnumsNET;
 using Flurl;
 using Flurl.Http;

@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Xpf.Printing;
 using MireDex.Client.Commands;
-using MireDex.Commons.Utilities.Extensions;
 using NLog;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;

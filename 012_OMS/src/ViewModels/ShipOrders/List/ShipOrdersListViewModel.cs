@@ -54,7 +54,6 @@ using OMS.Utils.Filters;
 using OMS.ViewModels.Invoice.QuickView;
 using OMS.ViewModels.PurchaseOrder.QuickView;
 using OMS.Core.Providers;
-using MireDex.Client.Accessors;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Reports.DataSources.Models.ShipOrder;
 using OMS.Reports.Client.Reports;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.UI;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Exceptions;
 using OMS.Core.Base.Security;

@@ -163,7 +163,6 @@ using System.Text.Json.Nodes;
 using OMS.Client.Data.Models.ECommerce.MarketplaceApi;
 using System.Windows.Input;
 using OMS.Server.Models.Shared.Enums;
-using MireDex.FilteringLanguage.SoP;
 using OMS.Calendar.Common.Models;
 using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Orders;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using MireDex.Commons.Core.Extensions;
-using MireDex.Commons.ViewModels.Core.Base.Interfaces;
 using Microsoft.VisualStudio.Threading;
 using MoreLinq;
 using NLog;

@@ -1,7 +1,6 @@
 namespace OMS.ViewModels.TransferOrder.Edit
 {
     using MireDex.Client.Commands;
-    using MireDex.Shared.Helpers;
     using Microsoft.VisualStudio.Threading;
     using NLog;
     using OMS.Client.Data.Types;

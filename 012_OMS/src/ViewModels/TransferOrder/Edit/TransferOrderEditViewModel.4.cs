@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
-using MireDex.Client.ViewModel;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Events;
 using OMS.Domain.Models.Filter;

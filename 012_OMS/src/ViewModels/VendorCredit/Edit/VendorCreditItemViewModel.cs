@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 
-using MireDex.Commons.Utils.Extensions;
 
 using Microsoft.VisualStudio.Threading;
 

@@ -8,7 +8,6 @@ using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Extensions;
 using Microsoft.VisualStudio.Threading;
 using NLog;
 using OMS.Core.Providers;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using MireDex.Client.Core.Ioc;
 using MireDex.Client.Utils;
 using OMS.Domain.Lists.BillTransaction;
 using OMS.Domain.Navigation.BillTransaction.BillTransactionQuickView;
@@ -22,8 +21,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common;
 using OMS.Domain.Models.Bill;
 using Domain.Common.ResultPattern;
-using MireDex.Client.Utils.ServiceResults;
-using MireDex.Client.Core.ViewModels.Services.ServiceResult;
 using OMS.Domain.Base.Exceptions;
 using OMS.Domain.Navigation.Bills;
 using OMS.View.Core.ViewModels.ViewService.ViewModalService;

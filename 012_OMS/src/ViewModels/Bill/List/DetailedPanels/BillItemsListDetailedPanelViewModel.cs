@@ -23,7 +23,6 @@ using System.Linq;
 using MoreLinq;
 using OMS.Remote.Services.Orders.Base;
 using System.Windows;
-using MireDex.Client.Context;
 using OMS.ViewModels.Core.Events;
 using OMS.ViewModels.Bill.Messages;
 using OMS.Domain.Base;

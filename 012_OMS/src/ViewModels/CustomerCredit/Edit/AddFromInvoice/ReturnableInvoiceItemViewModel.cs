@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using MireDex.Client.ViewModels.Base;
 using OMS.Models.Shared.CustomerCredit.InvoiceReturn;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;

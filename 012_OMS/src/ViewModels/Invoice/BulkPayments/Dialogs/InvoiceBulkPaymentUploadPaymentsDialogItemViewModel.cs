@@ -9,7 +9,6 @@ using OMS.ViewModels.Core.Base.Model;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Payments.Edit;
-using MireDex.Client.Interfaces;
 using OMS.Navigation;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Utils.ViewModel;
 using Microsoft.Win32;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Security;

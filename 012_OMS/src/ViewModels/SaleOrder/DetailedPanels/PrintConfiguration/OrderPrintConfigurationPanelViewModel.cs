@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MireDex.Client.Commands;
-using MireDex.Client.Services.Helpers;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.CashRegister.Factories;

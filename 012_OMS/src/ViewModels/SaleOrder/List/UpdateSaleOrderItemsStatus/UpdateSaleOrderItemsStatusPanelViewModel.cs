@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using MireDex.Client.Utils.Helpers;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Filter;

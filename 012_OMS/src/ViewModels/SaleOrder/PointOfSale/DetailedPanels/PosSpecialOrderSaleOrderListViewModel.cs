@@ -68,7 +68,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
 using OMS.ViewModels.Core;
 using MireDex.Client.ViewModels;
-using MireDex.Client.EventAggregator;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Enums.LabelSize;

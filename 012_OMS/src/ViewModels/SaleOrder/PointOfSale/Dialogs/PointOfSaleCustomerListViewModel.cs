@@ -10,7 +10,6 @@ using OMS.Utils.Helpers.Messenger;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MireDex.Core.DataContracts.Utils;
 using OMS.Core.Extension;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Navigation;

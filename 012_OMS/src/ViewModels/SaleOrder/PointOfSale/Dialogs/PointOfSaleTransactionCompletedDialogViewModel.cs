@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Commands.Attributes;
-using MireDex.Client.Localization.Attributes;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Offline;
 using OMS.Core.Providers;

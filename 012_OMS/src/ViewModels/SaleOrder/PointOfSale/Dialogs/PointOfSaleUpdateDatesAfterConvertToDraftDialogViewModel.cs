@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Commands.Attributes;
-using MireDex.Client.Localization.Attributes;
 using MireDex.Client.Utils;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Utils.Helpers.Messenger;

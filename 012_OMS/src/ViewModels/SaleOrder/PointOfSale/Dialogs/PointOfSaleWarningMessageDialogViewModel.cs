@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Commands.Attributes;
-using MireDex.Client.Localization.Attributes;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;

@@ -34,7 +34,6 @@ using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Helpers;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using MireDex.Client.Utils.Serialization;
 using OMS.Shared.Common.Discount.Data.Models;
 using OMS.Resources;
 

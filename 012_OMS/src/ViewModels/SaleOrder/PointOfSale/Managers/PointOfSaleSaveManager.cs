@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using MireDex.Client.Constants;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;

@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
-using MireDex.Core.Extensions;
 using OMS.ViewModels.Core.Controls.Widget;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Core.Providers;

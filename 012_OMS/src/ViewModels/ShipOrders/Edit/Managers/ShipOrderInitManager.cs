@@ -1,5 +1,3 @@
-using MireDex.Client.Data;
-using MireDex.Client.Models;
 using OMS.Core.Base.Security;
 using OMS.Core.Data;
 using OMS.Core.Enums;

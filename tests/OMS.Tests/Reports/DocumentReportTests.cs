@@ -1,0 +1,71 @@
+using DevExpress.XtraReports.UI;
+using OMS.Reports.Customer.OpenBalance;
+using OMS.Reports.DataSources;
+using OMS.Reports.DataSources.Customer.OpenBalance;
+using OMS.Reports.Invoice;
+using Xunit;
+
+namespace OMS.Tests.Reports;
+
+public class DocumentReportTests
+{
+    [Theory]
+    [InlineData(0, true, "PAID")]
+    [InlineData(25, true, null)]
+    [InlineData(0, false, null)]
+    public void Invoice_prints_the_paid_watermark_only_when_nothing_is_owed(decimal unpaid, bool showPaid, string? expected)
+    {
+        var rows = new[]
+        {
+            new InvoiceDataSourceRow
+            {
+                SONumbers = new[] { "SO-1", "SO-2" }, Total = 125m, UnpaidAmount = unpaid,
+                ShowPaidWatermark = showPaid, ShowItemAmountOnWebAndPdf = true, CurrencySymbol = "$",
+            },
+        };
+        var report = new InvoiceReport { DataSource = rows };
+        report.Watermark.Text = "PAID";
+
+        report.CreateDocument();
+
+        Assert.Equal("SO-1\nSO-2", rows[0].DisplaySONumbers);
+        Assert.True(report.ShowItemAmountOnWebAndPdf);
+        Assert.Equal(expected, report.Watermark.Text);
+    }
+
+    [Fact]
+    public void Open_balance_rolls_up_children_and_prints_one_band_per_line()
+    {
+        var child = new CustomerOpenBalanceItemDataSource
+        {
+            Transactions = new List<CustomerOpenBalanceItemTransactionDataSource> { new() { Amount = 40, OpenBalance = 10 } },
+        };
+        var customer = new CustomerOpenBalanceItemDataSource
+        {
+            Transactions = new List<CustomerOpenBalanceItemTransactionDataSource> { new() { Amount = 100, OpenBalance = 30 } },
+            ChildCustomers = new List<CustomerOpenBalanceItemDataSource> { child, new() },
+        };
+        Assert.Equal((140m, 40m), (customer.Total, customer.OpenBalance));
+
+        var lines = new List<CustomerOpenBalanceItemTransactionDataSource>
+        {
+            new() { IsCustomerRow = true, CustomerName = "Acme" },
+            new() { IsDataRow = true, Amount = 100, Level = 1 },
+            new() { IsTotalsRow = true, CustomerTotal = customer.Total },
+        };
+        var report = new CustomerOpenBalanceReport
+        {
+            DataSource = new[] { new CustomerOpenBalanceDataSource { ChildRows = lines } },
+        };
+
+        report.CreateDocument();
+
+        var items = (CustomerOpenBalanceItemsSubReport)((XRSubreport)report.Bands.GetBandByType<DetailBand>().FindControl("ItemsSubReport", false)).ReportSource;
+        Assert.Equal(lines, items.DataSource);
+        var subBands = items.Bands.GetBandByType<DetailBand>().SubBands.ToDictionary(b => b.Name);
+        // The last line printed is the totals line: only its band shows, the others take no space.
+        Assert.True(subBands["sbTotals"].Visible);
+        Assert.False(subBands["sbCustomer"].Visible);
+        Assert.Equal(0, subBands["sbData"].HeightF);
+    }
+}

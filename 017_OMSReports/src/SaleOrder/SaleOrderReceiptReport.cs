@@ -349,11 +349,11 @@ public class SaleOrderReceiptReport : XtraReport, ISaleOrderReceiptReport
             return;
         }
 
-        trMerchantAuthorization.Visible = currentRow.Type != MerchantPaymentType.BankAccount;
-        trMerchantCard.Visible = currentRow.Type != MerchantPaymentType.BankAccount;
-        trMerchantCheck.Visible = currentRow.Type == MerchantPaymentType.BankAccount;
-        trMerchantName.Visible = currentRow.Type != MerchantPaymentType.BankAccount;
-        tcMerchantTypeValue.Text = currentRow.Type == MerchantPaymentType.BankAccount ? "ACH" : currentRow.CardType;
+        trMerchantAuthorization.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        trMerchantCard.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        trMerchantCheck.Visible = currentRow.Type == MerchantPaymentType.AchCheck;
+        trMerchantName.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        tcMerchantTypeValue.Text = currentRow.Type == MerchantPaymentType.AchCheck ? "ACH" : currentRow.CardType;
     }
 
     private void pbSignatureImage_BeforePrint(object sender, CancelEventArgs e)

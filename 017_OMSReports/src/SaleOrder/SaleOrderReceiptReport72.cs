@@ -449,13 +449,13 @@ namespace OMS.Reports.SaleOrder
             // For Eeft transactions the authorization, card and name rows are hidden and the check
             // row is shown; every other type shows the reverse. These flags are set again for each
             // merchant row, so no row inherits the previous row's layout.
-            trMerchantAuthorization.Visible = row.Type != MerchantPaymentType.Eeft;
-            trMerchantCard.Visible = row.Type != MerchantPaymentType.Eeft;
-            trMerchantCheck.Visible = row.Type == MerchantPaymentType.Eeft;
-            trMerchantName.Visible = row.Type != MerchantPaymentType.Eeft;
+            trMerchantAuthorization.Visible = row.Type != MerchantPaymentType.AchCheck;
+            trMerchantCard.Visible = row.Type != MerchantPaymentType.AchCheck;
+            trMerchantCheck.Visible = row.Type == MerchantPaymentType.AchCheck;
+            trMerchantName.Visible = row.Type != MerchantPaymentType.AchCheck;
             // Eeft rows print the fixed text "ACH" as the type, and all other rows print the card
             // type.
-            tcMerchantTypeValue.Text = row.Type == MerchantPaymentType.Eeft ? "ACH" : row.CardType;
+            tcMerchantTypeValue.Text = row.Type == MerchantPaymentType.AchCheck ? "ACH" : row.CardType;
         }
 
         private void pbSignatureImage_BeforePrint(object sender, CancelEventArgs e)

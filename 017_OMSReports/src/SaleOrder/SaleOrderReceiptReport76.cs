@@ -131,7 +131,7 @@ public class SaleOrderReceiptReport76 : XtraReport, ISaleOrderReceiptReport
     {
         // A receipt counts as a refund only when some item has Refund status and the total is
         // negative; a negative total with no refunded item keeps the normal title.
-        var isRefund = source.Items?.Any(x => x.Status == SaleOrderItemStatus.Refund) == true && source.Total < 0;
+        var isRefund = source.Items?.Any(x => x.Status == SaleOrderItemStatus.Refunded) == true && source.Total < 0;
         if (isRefund)
         {
             tcTotalTitle.Text = "Refund Total:";
@@ -259,11 +259,11 @@ public class SaleOrderReceiptReport76 : XtraReport, ISaleOrderReceiptReport
         // ACH payments show the check row and hide the authorization, card and name rows; every
         // other type shows the card rows. The type cell prints "ACH" for ACH and the card type
         // otherwise.
-        trMerchantAuthorization.Visible = currentRow.Type != MerchantPaymentType.Ach;
-        trMerchantCard.Visible = currentRow.Type != MerchantPaymentType.Ach;
-        trMerchantCheck.Visible = currentRow.Type == MerchantPaymentType.Ach;
-        trMerchantName.Visible = currentRow.Type != MerchantPaymentType.Ach;
-        tcMerchantTypeValue.Text = currentRow.Type == MerchantPaymentType.Ach ? "ACH" : currentRow.CardType;
+        trMerchantAuthorization.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        trMerchantCard.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        trMerchantCheck.Visible = currentRow.Type == MerchantPaymentType.AchCheck;
+        trMerchantName.Visible = currentRow.Type != MerchantPaymentType.AchCheck;
+        tcMerchantTypeValue.Text = currentRow.Type == MerchantPaymentType.AchCheck ? "ACH" : currentRow.CardType;
     }
 
     private void pbSignatureImage_BeforePrint(object sender, System.ComponentModel.CancelEventArgs e)

@@ -282,11 +282,11 @@ namespace OMS.Reports.SaleOrder
 
             // ACH transactions show only the check row. Card transactions show the authorization,
             // card and name rows, and the type cell falls back to CardType.
-            trMerchantAuthorization.Visible = merchantTransactionInfo.Type != MerchantPaymentType.ACH;
-            trMerchantCard.Visible = merchantTransactionInfo.Type != MerchantPaymentType.ACH;
-            trMerchantCheck.Visible = merchantTransactionInfo.Type == MerchantPaymentType.ACH;
-            trMerchantName.Visible = merchantTransactionInfo.Type != MerchantPaymentType.ACH;
-            tcMerchantTypeValue.Text = (merchantTransactionInfo.Type == MerchantPaymentType.ACH) ? "ACH" : merchantTransactionInfo.CardType;
+            trMerchantAuthorization.Visible = merchantTransactionInfo.Type != MerchantPaymentType.AchCheck;
+            trMerchantCard.Visible = merchantTransactionInfo.Type != MerchantPaymentType.AchCheck;
+            trMerchantCheck.Visible = merchantTransactionInfo.Type == MerchantPaymentType.AchCheck;
+            trMerchantName.Visible = merchantTransactionInfo.Type != MerchantPaymentType.AchCheck;
+            tcMerchantTypeValue.Text = (merchantTransactionInfo.Type == MerchantPaymentType.AchCheck) ? "ACH" : merchantTransactionInfo.CardType;
         }
 
         private void pbSignatureImage_BeforePrint(object sender, CancelEventArgs e)

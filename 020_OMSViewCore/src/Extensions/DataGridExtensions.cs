@@ -102,7 +102,7 @@ public class DataGridExtensions
 
     public static readonly DependencyProperty AlternateBoolValueProperty = DependencyProperty.RegisterAttached("AlternateBoolValue", typeof(bool), typeof(DataGridExtensions), new PropertyMetadata(false));
 
-    public static bool GetAlternateBoolValue(this DependencyObject element)
+    public static bool GetAlternateBoolValue(DependencyObject element)
     {
         return (bool)element.GetValue(AlternateBoolValueProperty);
     }

@@ -23,7 +23,7 @@ public class DataGridRowExtensions
         return (bool)element.GetValue(IsParentRowSelectedProperty);
     }
 
-    public static void SetIsParentRowSelected(this UIElement element, bool value)
+    public static void SetIsParentRowSelected(UIElement element, bool value)
     {
         element.SetValue(IsParentRowSelectedProperty, value);
     }

@@ -1694,6 +1694,9 @@ public enum UserRoles : long
     [Description("Can View Quote Requests")]
     CanViewQuoteRequests = 10000793,
 
+    [Description("Quote Reject Reason Edit")]
+    QuoteRejectReasonEdit = 10000794,
+
     [Description("Can View Other Stores On Movement")]
     CanViewOtherStoresOnMovement = 10000891,
 

@@ -34,6 +34,7 @@ namespace DevExpress.XtraReports.UI
     public enum ProcessNullValues { Leave = 0, Suppress = 1, SuppressAndShrink = 2 }
 
     public delegate void PrintOnPageEventHandler(object sender, PrintOnPageEventArgs e);
+    public delegate void BeforePrintEventHandler(object sender, CancelEventArgs e);
 
     public class PrintOnPageEventArgs : EventArgs
     {
@@ -76,6 +77,10 @@ namespace DevExpress.XtraReports.UI
         {
             foreach (var b in bindings) Add(b);
         }
+
+        /// <summary>Takes the bindings as a params list; callers pass one binding without an array
+        /// (OMS.Reports ShipOrderReport).</summary>
+        public void AddRange(params ExpressionBinding[] bindings) => AddRange((IEnumerable<ExpressionBinding>)bindings);
     }
 
     public class XRControlCollection : Collection<XRControl>
@@ -206,7 +211,7 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
-        public event CancelEventHandler BeforePrint;
+        public event BeforePrintEventHandler BeforePrint;
         public event EventHandler AfterPrint;
         public event PrintOnPageEventHandler PrintOnPage;
         public event EventHandler TextChanged;
@@ -325,7 +330,7 @@ namespace DevExpress.XtraReports.UI
     public class XRTableCell : XRLabel
     {
         public XRTableRow Row => Parent as XRTableRow;
-        public float Weight { get; set; } = 1;
+        public double Weight { get; set; } = 1;
         public int RowSpan { get; set; } = 1;
         public int Index => Row?.Cells.IndexOf(this) ?? -1;
         public XRTableCell NextCell => Row != null && Index + 1 < Row.Cells.Count ? Row.Cells[Index + 1] : null;
@@ -357,7 +362,7 @@ namespace DevExpress.XtraReports.UI
         public XRTableRow() { Cells = new XRTableCellCollection(this); }
         public XRTableCellCollection Cells { get; }
         public XRTable Table => Parent as XRTable;
-        public float Weight { get; set; } = 1;
+        public double Weight { get; set; } = 1;
         public int Index => Table?.Rows.IndexOf(this) ?? -1;
 
         /// <summary>Removes the cell from this row; the remaining cells keep their weights.</summary>

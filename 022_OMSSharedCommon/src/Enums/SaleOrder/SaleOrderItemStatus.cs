@@ -214,4 +214,5 @@ public enum SaleOrderItemStatus
     Deleted,
     New,
     ReversedExpense,
+    Refunded,
 }

@@ -24,4 +24,5 @@ public enum SaleOrderType
     [Description("Change Order")]
     ChangeOrder = 3,
     PointOfSaleOrder,
+    Proposal,
 }

@@ -16,4 +16,8 @@ public enum CompanySettingCustomerStatementAgingType
     [Description("Split: Invoice & Due Date")]
     InvoiceAndDueDate = 2,
 
+    CalculateBySpecifiedDate = 3,
+
+    Hybrid = 4,
+
 }

@@ -16,5 +16,7 @@ public enum TimeFrameType
     [Description("At")]
     At,
     [Description("Between")]
-    Between
+    Between,
+    ExactTime,
+    FromModel
 }

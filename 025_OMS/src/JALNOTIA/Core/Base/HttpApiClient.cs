@@ -155,7 +155,7 @@ public class HttpApiClient
             _httpErrorManager.Show();
             _logger.Logger.Error(ex, "Request timed out.");
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.Undefined);
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
         }
         catch (FlurlHttpException ex)
         {
@@ -169,7 +169,7 @@ public class HttpApiClient
         catch (SocketException ex)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -216,7 +216,7 @@ public class HttpApiClient
             _httpErrorManager.Show();
             _logger.Logger.Error(ex, "Request timed out.");
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.Undefined);
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
         }
         catch (FlurlHttpException ex)
         {
@@ -227,7 +227,7 @@ public class HttpApiClient
         catch (SocketException ex)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -270,7 +270,7 @@ public class HttpApiClient
         {
             _httpErrorManager.Show();
             _logger.Logger.Error(ex, "Request timed out.");
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
         }
         catch (FlurlHttpException ex)
         {
@@ -281,7 +281,7 @@ public class HttpApiClient
         catch (SocketException ex)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -321,7 +321,7 @@ public class HttpApiClient
         {
             _httpErrorManager.Show();
             _logger.Logger.Error(ex, "Request timed out.");
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
         }
         catch (FlurlHttpException ex)
         {
@@ -332,7 +332,7 @@ public class HttpApiClient
         catch (SocketException ex)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -369,7 +369,7 @@ public class HttpApiClient
         {
             _httpErrorManager.Show();
             _logger.Logger.Error(ex, "Request timed out.");
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
 
         }
         catch (FlurlHttpException ex)
@@ -381,7 +381,7 @@ public class HttpApiClient
         catch (SocketException ex)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -448,7 +448,7 @@ public class HttpApiClient
             // A timeout leaves connectivity unknown, so the status is set to Undefined rather than
             // NoInternetConnection.
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.Undefined);
-            throw new RequestException(RequestExceptionType.TimedOut, ex);
+            throw new RequestException(RequestExceptionType.TimeoutException, ex);
         }
         catch (FlurlHttpException ex)
         {
@@ -463,7 +463,7 @@ public class HttpApiClient
             // A 400 response is mapped to NotAcceptable. In that case the body is read for the
             // server's message and error dictionary, so the caller gets those in place of a bare
             // status.
-            if (type == RequestExceptionType.NotAcceptable)
+            if (type == RequestExceptionType.BadRequest)
                 throw await BuildBadRequestException(ex);
 
             throw new RequestException(type, ex);
@@ -480,7 +480,7 @@ public class HttpApiClient
             }
 
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            throw new RequestException(RequestExceptionType.NoInternet, ex);
+            throw new RequestException(RequestExceptionType.ConnectionFailed, ex);
         }
         catch (Exception ex)
         {
@@ -527,12 +527,12 @@ public class HttpApiClient
         if (ex.Call != null)
         {
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
-            return RequestExceptionType.NoInternet;
+            return RequestExceptionType.ConnectionFailed;
         }
 
         _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.NoInternetConnection);
 
-        return RequestExceptionType.NoInternet;
+        return RequestExceptionType.ConnectionFailed;
     }
 
     private RequestExceptionType CheckStatusCodes(HttpResponseMessage response)
@@ -540,13 +540,13 @@ public class HttpApiClient
         if (response == null)
         {
             _httpErrorManager.Show();
-            return RequestExceptionType.NoInternet;
+            return RequestExceptionType.ConnectionFailed;
         }
 
         if (response.StatusCode == HttpStatusCode.InternalServerError)
         {
             _httpErrorManager.Show();
-            return RequestExceptionType.InternalException;
+            return RequestExceptionType.InternalServerError;
         }
 
         if (response.StatusCode == HttpStatusCode.Unauthorized)
@@ -554,12 +554,12 @@ public class HttpApiClient
             // A 401 logs the user out as a side effect, wherever this is called from, before
             // Unauthorized is returned.
             _securityManager.Logout();
-            return RequestExceptionType.Unauthorized;
+            return RequestExceptionType.UnauthorizedException;
         }
 
         if (response.StatusCode == HttpStatusCode.BadRequest)
         {
-            return RequestExceptionType.NotAcceptable;
+            return RequestExceptionType.BadRequest;
         }
 
         return RequestExceptionType.None;
@@ -572,7 +572,7 @@ public class HttpApiClient
         // IsContractLockBlocked is true only when the error dictionary holds a
         // "ContractLockBlocked" key. A missing body or an unreadable body leaves it false, with
         // Message and Errors null.
-        var userFriendly = new RequestException(RequestExceptionType.NotAcceptable, error?.Message, ex)
+        var userFriendly = new RequestException(RequestExceptionType.BadRequest, error?.Message, ex)
         {
             IsContractLockBlocked = error?.Errors?.ContainsKey("ContractLockBlocked") == true,
             Errors = error?.Errors,

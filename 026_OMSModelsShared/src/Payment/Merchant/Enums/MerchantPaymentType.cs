@@ -43,5 +43,11 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         /// </summary>
         [Description("ACH")]
         AchCheck = 10,
+
+        /// <summary>
+        /// Payment taken on the invoice entry page
+        /// </summary>
+        [Description("Invoice Entry Page")]
+        InvoiceEntryPage = 11,
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
 using OMS.Reports.DataSources;
+using CustomerStatementsReport = OMS.Reports.DataSources.CustomerStatementsReport;
 using OMS.Shared.Common.Enums.Settings;
 
 namespace OMS.Reports.Customer.CustomersStatements

@@ -1,0 +1,146 @@
+using System.Net.Http;
+using System.Text;
+using Flurl.Http;
+using Flurl.Http.Content;
+using Flurl.Http.Newtonsoft;
+using Flurl.Http.Testing;
+using Newtonsoft.Json.Linq;
+using OMS.Core.Base;
+using OMS.Core.Base.Helpers;
+using OMS.Core.Base.Offline;
+using OMS.Core.Base.Security;
+using OMS.Domain.Enums;
+using OMS.Domain.Models.Storage;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Storage;
+using OMS.Remote.Services;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums.Files;
+using OMS.Shared.Common.Helpers;
+using OMS.Utils;
+using OMS.Utils.Exceptions;
+using Xunit;
+
+namespace OMS.Tests.Remote;
+
+/// <summary>
+/// Server calls of OMS.Remote through HttpApiClient against Flurl's HttpTest (no server), with the
+/// Newtonsoft serializer set as App.xaml.cs sets it.
+/// </summary>
+public class RemoteServiceTests : IDisposable
+{
+    private const string BaseUrl = "https://oms.test/api";
+    private readonly HttpTest _http = new();
+    private readonly ConnectionLog _connection = new();
+
+    public RemoteServiceTests()
+    {
+        FlurlHttp.Clients.UseNewtonsoft();
+    }
+
+    public void Dispose() => _http.Dispose();
+
+    private HttpApiClient Client() => new(new TestAppConfig(), new SecurityManager(), new LoggerFactory("RemoteTests"),
+        new HttpErrorManager(), new Online(), new TimeZoneHelper(), _connection);
+
+    [Fact]
+    public async Task Query_sends_a_GET_with_query_values_and_reads_the_model()
+    {
+        _http.RespondWith("{\"Model\":{\"Id\":7,\"OriginalFileName\":\"invoice.pdf\",\"FileSize\":2048}}");
+
+        var file = await new FileStorageService(Client()).LoadFileModel(7);
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.Equal(HttpMethod.Get, call.HttpRequestMessage.Method);
+        Assert.Equal($"{BaseUrl}/StreamStorage/LoadFileModel?fileId=7", call.Request.Url.ToString());
+        Assert.Equal("invoice.pdf", file.OriginalFileName);
+        Assert.Equal(2048, file.FileSize);
+        Assert.Equal(InternetConnectionStatus.Connected, _connection.Last);
+    }
+
+    [Fact]
+    public async Task Save_posts_the_model_as_json_and_reads_the_saved_model()
+    {
+        _http.RespondWith("{\"Model\":{\"Id\":12,\"Name\":\"Acme\",\"Priority\":3}}");
+
+        var saved = await new BrandService(Client()).Save(new BrandDto { Name = "Acme", Priority = 3 });
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.Equal(HttpMethod.Post, call.HttpRequestMessage.Method);
+        Assert.Equal($"{BaseUrl}/Dictionaries/Brand/Save", call.Request.Url.ToString());
+        var body = JObject.Parse(call.RequestBody);
+        Assert.Equal("Acme", (string)body["Name"]);
+        Assert.Equal(3, (int)body["Priority"]);
+        Assert.Equal(12, saved.Id);
+        Assert.Equal("Acme", saved.Name);
+    }
+
+    [Fact]
+    public async Task Upload_posts_multipart_with_the_file_info_json_and_the_file_from_its_first_byte()
+    {
+        _http.RespondWith("{\"Model\":42}");
+        var stream = new MemoryStream(Encoding.UTF8.GetBytes("file-bytes"));
+        stream.Seek(0, SeekOrigin.End);
+
+        var id = await new FileStorageService(Client()).Save(new FileStreamModel
+        {
+            File = stream,
+            FileInfo = new FileModel { OriginalFileName = "logo.png", KeepFileExtension = true },
+        });
+
+        Assert.Equal(42, id);
+        var call = Assert.Single(_http.CallLog);
+        Assert.Equal($"{BaseUrl}/StreamStorage/SaveFile", call.Request.Url.ToString());
+        var parts = ((CapturedMultipartContent)call.HttpRequestMessage.Content).Parts.ToList();
+        var info = (CapturedJsonContent)parts.Single(p => p.Headers.ContentDisposition.Name == "fileInfo");
+        Assert.Equal("logo.png", (string)JObject.Parse(info.Content)["OriginalFileName"]);
+        var file = parts.Single(p => p.Headers.ContentDisposition.Name == "File");
+        Assert.Equal("file-bytes", await file.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Bad_request_reaches_the_caller_as_BadRequest_with_the_server_message_and_errors()
+    {
+        _http.RespondWith("{\"Message\":\"Name is taken\",\"Errors\":{\"ContractLockBlocked\":\"locked\"}}", 400);
+
+        var ex = await Assert.ThrowsAsync<RequestException>(() => new BrandService(Client()).Save(new BrandDto { Name = "Acme" }));
+
+        Assert.Equal(RequestExceptionType.BadRequest, ex.ExceptionType);
+        Assert.Equal("Name is taken", ex.Message);
+        Assert.True(ex.IsContractLockBlocked);
+    }
+
+    private sealed class ConnectionLog : ILostServerConnectionHelper
+    {
+        public InternetConnectionStatus? Last { get; private set; }
+        public bool RetryHttpCallOnSocketException { get; set; }
+        public void ServerConnectionLost(InternetConnectionStatus status) => Last = status;
+    }
+
+    private sealed class Online : IOfflineManager
+    {
+        public bool IsOffline { get; set; }
+    }
+
+    private sealed class TestAppConfig : IAppConfig
+    {
+        public string BaseUrl => RemoteServiceTests.BaseUrl;
+        public short ThermalPrintSpeed => 0;
+        public string ApiKey => null;
+        public string PlaceApiKey => null;
+        public string BarcodeLookupApiKey => null;
+        public string AppName => "OMS";
+        public string DataFolderName => null;
+        public string BaseWebPortalUrl => null;
+        public string GetFileUrl(long? itemImageId) => null;
+        public string GetImageUrl(long itemImageId, ImageSize imageSize) => null;
+        public double UserTaskPoolInterval => 0;
+        public double CheckOpenTransferOrdersInterval => 0;
+        public double CheckVersionInterval => 0;
+        public int PosPrinterCharacterSet => 0;
+        public bool AutoLogin => false;
+        public ApplicationMode AppMode => default;
+    }
+}

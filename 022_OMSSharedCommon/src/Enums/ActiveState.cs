@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace OMS.Shared.Common.Enums;
 
 /// <summary>
-/// ViewAll is a filter choice rather than a real state of a record.
+/// All is a filter choice rather than a real state of a record.
 /// </summary>
 public enum ActiveState
 {
@@ -12,5 +12,5 @@ public enum ActiveState
     [Description("Inactive")]
     Inactive,
     [Description("View All")]
-    ViewAll
+    All
 }

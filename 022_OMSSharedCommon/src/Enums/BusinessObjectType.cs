@@ -484,5 +484,6 @@ namespace OMS.Shared.Common.Enums
         VendorReturning,
         WarehouseOrder,
         WorkOrderTemplate,
+        OrderDescription,
     }
 }

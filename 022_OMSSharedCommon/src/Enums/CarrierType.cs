@@ -22,6 +22,12 @@ namespace OMS.Shared.Common.Enums
         [Description("Pickup Carrier")]
         PickupCarrier = 6,
         [Description("Delivery Carrier")]
-        DeliveryCarrier = 7
+        DeliveryCarrier = 7,
+        [Description("Courier")]
+        Courier = 8,
+        [Description("Economy")]
+        Economy = 9,
+        [Description("Economy And Delivery")]
+        EconomyAndDelivery = 10
     }
 }

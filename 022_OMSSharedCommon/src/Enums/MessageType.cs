@@ -8,6 +8,7 @@ namespace OMS.Shared.Common.Enums
         None = 0,
         Warning = 1,
         Info = 2,
+        Information = Info,
         Error = 3,
         Question = 4,
     }

@@ -10,5 +10,9 @@ public enum OrderLoadType
     Middle,
     Empty,
     NoItems,
-    NoItemsBasicInfo
+    NoItemsBasicInfo,
+    Default,
+    None,
+    All,
+    Normal
 }

@@ -16,6 +16,7 @@ namespace OMS.Shared.Common.Enums.PickOrder
         Picked,
         [Description("Closed")]
         [StatusColor("#4CAF50")]
-        Closed
+        Closed,
+        None
     }
 }

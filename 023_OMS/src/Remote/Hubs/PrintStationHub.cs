@@ -144,7 +144,7 @@ namespace OMS.Remote.Hubs
             try
             {
                 AddNotificationState(notificationName, true);
-                _messenger.Send(EventMessageTypes.PrintMessageReceived, model);
+                _messenger.Send(EventMessageTypes.PrintStationEvent, model);
             }
             finally
             {
@@ -159,7 +159,7 @@ namespace OMS.Remote.Hubs
             await Join();
             try
             {
-                _messenger.Send(EventMessageTypes.HubReconnected, true);
+                _messenger.Send(EventMessageTypes.PrintStationReconnectedEvent, true);
             }
             catch (Exception ex)
             {

@@ -45,7 +45,7 @@ namespace OMS.Remote.Hubs
                             AddNotificationState("PermissionChanged", true);
                             // The event only triggers a refresh; the permissions themselves are
                             // not part of the payload.
-                            _messenger.Send(EventMessageTypes.RefreshPermissions, true);
+                            _messenger.Send(EventMessageTypes.PermissionsChanged, true);
                         }
                     }
                     finally

@@ -38,7 +38,7 @@ namespace OMS.Remote.Hubs
                     try
                     {
                         AddNotificationState(notificationKey, true);
-                        _messenger.Send(EventMessageTypes.CompareDayByDayResponse, model);
+                        _messenger.Send(EventMessageTypes.ReportCheckerGeneratedNewDayByDayReport, model);
                     }
                     finally
                     {
@@ -57,7 +57,7 @@ namespace OMS.Remote.Hubs
                     try
                     {
                         AddNotificationState(notificationKey, true);
-                        _messenger.Send(EventMessageTypes.CompareResponse, model);
+                        _messenger.Send(EventMessageTypes.ReportCheckerGeneratedNewReport, model);
                     }
                     finally
                     {

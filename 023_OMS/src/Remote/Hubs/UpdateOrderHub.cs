@@ -75,7 +75,7 @@ namespace OMS.Remote.Hubs
                             // run in its context rather than on a pool thread.
                             _dispatchInvoker.Invoke(() =>
                             {
-                                _messenger.Send(EventMessageTypes.YmlCompanyOrderUpdated, model);
+                                _messenger.Send(EventMessageTypes.OrderHasBeenUpdatedOutside, model);
                             });
                         }
                         finally

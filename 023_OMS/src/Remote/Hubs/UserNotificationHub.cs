@@ -51,7 +51,7 @@ namespace OMS.Remote.Hubs
                         if (_securityManager.CurrentUser?.Id == model.UserId)
                         {
                             AddNotificationState(currentMethodKey, true);
-                            _messenger.Send(EventMessageTypes.NewUserNotification, model);
+                            _messenger.Send(EventMessageTypes.UserNotificationReceived, model);
                         }
                     }
                     finally

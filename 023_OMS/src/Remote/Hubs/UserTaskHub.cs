@@ -50,11 +50,11 @@ namespace OMS.Remote.Hubs
                         if (_securityManager.CurrentUser?.Id == model.AssignedUserId)
                         {
                             AddNotificationState(currentMethodKey, true);
-                            // Subscribers receive UserTaskChanged through the dispatch invoker
+                            // Subscribers receive UserTaskUpdatedNotificationReceived through the dispatch invoker
                             // rather than on the SignalR callback thread.
                             _dispatchInvoker.Invoke(() =>
                             {
-                                _messenger.Send(EventMessageTypes.UserTaskChanged, model);
+                                _messenger.Send(EventMessageTypes.UserTaskUpdatedNotificationReceived, model);
                             });
                         }
                     }

@@ -21,7 +21,7 @@ public class AddressMapper
         var address = new OrderAddressDto
         {
             Name = settings.CompanyName,
-            AddressType = AddressType.Shipping,
+            AddressType = AddressType.ShippingAddress,
             Address1 = settings.ShippingAddressName,
             Address2 = settings.ShippingAddress,
             City = settings.ShippingAddressCity,
@@ -151,7 +151,7 @@ public class AddressMapper
         if (warehouse == null)
         {
             // Even with no warehouse, the result is still a shipping address for the entity.
-            return new OrderAddressDto { EntityType = entityType, AddressType = AddressType.Shipping };
+            return new OrderAddressDto { EntityType = entityType, AddressType = AddressType.ShippingAddress };
         }
 
         var returnAddress = new OrderAddressDto
@@ -162,7 +162,7 @@ public class AddressMapper
             Country = warehouse.BillingAddressCountry,
             State = warehouse.BillingAddressState,
             Zip = warehouse.BillingAddressZipCode,
-            AddressType = AddressType.Shipping,
+            AddressType = AddressType.ShippingAddress,
             EntityType = entityType,
             Notes = origin?.Notes,
             Phone = origin?.Phone,

@@ -61,7 +61,7 @@ public class ContainerLoadOrderMapper
 		// Notes are mapped as purchase order notes, and a null Notes list becomes an empty
 		// collection. Items and Expenses get no such guard, so a DTO with a null Items or Expenses
 		// list throws.
-		model.Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.PO)).ToList() ?? new List<OrderNoteModel>());
+		model.Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.PurchaseOrder)).ToList() ?? new List<OrderNoteModel>());
 
 		model.VesselData = dto.VesselData;
 		model.IsDeleted = dto.IsDeleted;
@@ -230,7 +230,7 @@ public class ContainerLoadOrderMapper
 			UnitOfMeasure = dto.UnitOfMeasure,
 			Vendors = dto.Vendors,
 			PurchaseOrders = dto.PurchaseOrders,
-			Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.PO)).ToList() ?? new List<OrderNoteModel>()),
+			Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.PurchaseOrder)).ToList() ?? new List<OrderNoteModel>()),
 			Descriptions = dto.Descriptions?.Select(MapDescription).ToList(),
 			Tags = new ObservableCollection<TagModel>(dto.Tags?.Select(_orderTagMapper.Map) ?? new List<TagModel>()),
 			PoItemQtys = dto.PoItemQtys,
@@ -327,7 +327,7 @@ public class ContainerLoadOrderMapper
 			Id = model.Id,
 			IsVendorDescriptionSet = isVendorDescriptionSet,
 			DescriptionType = model.DescriptionType,
-			EntityType = BusinessObjectType.PO,
+			EntityType = BusinessObjectType.PurchaseOrder,
 			ShowAsDefault = model.ShowAsDefault,
 			Bold = model.Bold,
 			Italic = model.Italic,

@@ -159,7 +159,7 @@ public class InvoiceMapper
         Categories = contract.Categories?.ToList() ?? new List<NameDescriptionDto>(),
         Currency = contract.Currency,
         OrderBillingAddress = MapAddress(contract, AddressType.Billing),
-        OrderShippingAddress = MapAddress(contract, AddressType.Shipping),
+        OrderShippingAddress = MapAddress(contract, AddressType.ShippingAddress),
         ExchangeRate = contract.ExchangeRate,
         Payment = _paymentMapper.Map(contract.Payment),
         PickupDate = contract.PickupDate,

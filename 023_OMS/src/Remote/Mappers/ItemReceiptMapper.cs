@@ -86,7 +86,7 @@ namespace OMS.Remote.Mappers
                 VendorPONumbers = contract.VendorPONumbers,
                 TruckingInfo = contract.TruckingInfo,
                 CostChangeIndicator = contract.CostChangeIndicator,
-                DeliveryDateString = DateFromToHelper.ToUiLabelFormat(contract.DeliveryDate, contract.DeliveryDateFrom, contract.DeliveryDateTo)
+                DeliveryDateString = DateFromToHelper.ToUiLabelFormat(contract.DeliveryDate, contract.DeliveryDateFrom, contract.DeliveryDateTo, true, TimeFrameType.None, null, null)
             };
             
             return model;
@@ -208,7 +208,7 @@ namespace OMS.Remote.Mappers
                 IsDropShipMode = contract.IsDropShipMode,
                 ActualInvoiceAndBillDate = contract.ActualInvoiceAndBillDate,
                 CustomerBillingAddress = contract.CustomerBillingAddress,
-                OrderShippingAddress = MapAddress(contract, AddressType.Shipping),
+                OrderShippingAddress = MapAddress(contract, AddressType.ShippingAddress),
                 OrderBillingAddress = MapAddress(contract, AddressType.Billing),
                 InitVendorCreditIds = contract.InitVendorCreditIds,
                 FromProduction = contract.FromProduction,

@@ -157,7 +157,7 @@ public class ItemShippingOrderMapper
             Categories = dto.Categories?.ToList() ?? new List<NameDescriptionDto>(),
             Notes = new(dto.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.ItemShippingOrder)) ??
                         new List<OrderNoteModel>()),
-            OrderShippingAddress = MapAddress(dto, AddressType.Shipping),
+            OrderShippingAddress = MapAddress(dto, AddressType.ShippingAddress),
             OrderBillingAddress = MapAddress(dto, AddressType.Billing),
             TrackingNumber = dto.TrackingNumber,
             Carrier = dto.Carrier,

@@ -43,7 +43,7 @@ public class ShipOrderMapper
 
     public ShipOrderModel Map(ShipOrderDto contract)
     {
-        // The ship order level notes are mapped with BusinessObjectType.Shipping. A null note,
+        // The ship order level notes are mapped with BusinessObjectType.ShipOrder. A null note,
         // brand or category list becomes an empty collection, so the model never holds null for
         // these three. An LtlNumOfPallets of 0 becomes null, so the model treats zero pallets as
         // "not set". For example, 0 gives null and 3 stays 3. Both order addresses are always
@@ -90,7 +90,7 @@ public class ShipOrderMapper
             HoldOnReason              = contract.HoldOnReason,
             HoldOnStatus              = contract.HoldOnStatus,
             Notes                     = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(
-                                            contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.Shipping)) ?? new List<OrderNoteModel>()),
+                                            contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.ShipOrder)) ?? new List<OrderNoteModel>()),
             CountShipOrdersInSaleOrder = contract.CountShipOrdersInSaleOrder,
             Barcode                   = contract.Barcode,
             Warehouse                 = contract.Warehouse,
@@ -100,7 +100,7 @@ public class ShipOrderMapper
             LabelPrintSettings        = contract.LabelPrintSettings,
             BlindShipping             = contract.BlindShipping,
             InvoiceIds                = contract.InvoiceIds,
-            OrderShippingAddress      = MapAddress(contract, AddressType.Shipping),
+            OrderShippingAddress      = MapAddress(contract, AddressType.ShippingAddress),
             OrderBillingAddress       = MapAddress(contract, AddressType.Billing),
             HasLabels                 = contract.HasLabels,
             IsVendorPickUpOrder       = contract.IsVendorPickUpOrder,
@@ -187,7 +187,7 @@ public class ShipOrderMapper
                new Shared.Common.Models.Address.OrderAddressDto
                {
                    EntityId    = contract.Id.GetValueOrDefault(),
-                   EntityType  = BusinessObjectType.Shipping,
+                   EntityType  = BusinessObjectType.ShipOrder,
                    AddressType = addressType
                };
     }

@@ -88,10 +88,10 @@ namespace OMS.Remote.Mappers
                 Categories = contract.Categories?.ToList() ?? new List<OMS.Models.Shared.Base.NameDescriptionDto>(),
                 Labels = contract.Labels?.ToList() ?? new List<OMS.Models.Shared.Dictionaries.Label.LabelDto>(),
                 Notes = new ObservableCollection<OrderNoteModel>(contract.Notes?
-                        .Select(x => _orderNoteMapper.Map(x, OMS.Shared.Common.Enums.BusinessObjectType.VendorCreditNote)) ??
+                        .Select(x => _orderNoteMapper.Map(x, OMS.Shared.Common.Enums.BusinessObjectType.VendorCredit)) ??
                     new List<OrderNoteModel>()),
                 OrderShippingAddress =
-                MapAddress(contract, OMS.Shared.Common.Enums.AddressType.Shipping),
+                MapAddress(contract, OMS.Shared.Common.Enums.AddressType.ShippingAddress),
                 OrderBillingAddress = MapAddress(contract, OMS.Shared.Common.Enums.AddressType.Billing),
                 LinkedItemReceipt = contract.LinkedItemReceipt,
                 LinkedCustomerCredit = contract.LinkedCustomerCredit,

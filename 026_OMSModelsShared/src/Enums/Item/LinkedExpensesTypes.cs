@@ -7,5 +7,6 @@ public enum LinkedExpensesTypes
 {
     None,
     BillItem,
-    BillExpense
+    BillExpense,
+    SalesOrder
 }

@@ -255,7 +255,7 @@ public class CustomerMapper
 		// back in one AddressList.
 		foreach (var address in model.ShippingAddresses)
 		{
-			address.Type = AddressType.Shipping;
+			address.Type = AddressType.ShippingAddress;
 		}
 
 		// Shipping addresses come first, then billing, then third-party, with each of the last two
@@ -521,7 +521,7 @@ public class CustomerMapper
 			UseCustomerMainSettingsInPdf = contract.UseCustomerMainSettingsInPdf,
 			CurrentBalance = contract.CurrentBalance,
 			SaleOrderBalance = contract.SaleOrderBalance,
-			ShippingAddresses = contract.ShippingAddresses?.Where(x => x.Type == AddressType.Shipping).ToList() ?? new List<CustomerAddressDto>(),
+			ShippingAddresses = contract.ShippingAddresses?.Where(x => x.Type == AddressType.ShippingAddress).ToList() ?? new List<CustomerAddressDto>(),
 			InfoList = contract.InfoList?.Select(x => new CustomerInformationModel
 			{
 				Id = x.Id,
@@ -703,7 +703,7 @@ public class CustomerMapper
 		// Unlike the full map, the short form keeps only the first billing address and the first
 		// shipping address. When ShippingAddresses is null, both stay null.
 		model.BillingAddress = addresses?.FirstOrDefault(x => x.AddressType == AddressType.Billing);
-		model.ShippingAddress = addresses?.FirstOrDefault(x => x.AddressType == AddressType.Shipping);
+		model.ShippingAddress = addresses?.FirstOrDefault(x => x.AddressType == AddressType.ShippingAddress);
 		// CustomerShortInfo serves as the ICustomerPaymentSettings source, so its method and
 		// price-level lists must be filled before this call, as they are in the initializer above.
 		model.PaymentSettings = MapPaymentSettings(contract.PaymentSettings, model);

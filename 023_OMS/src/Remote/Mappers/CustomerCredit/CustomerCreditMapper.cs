@@ -143,7 +143,7 @@ namespace OMS.Remote.Mappers.CustomerCredit
                 Currency = contract.Currency,
                 ExchangeRate = contract.ExchangeRate,
                 OrderBillingAddress = MapAddress(contract, AddressType.Billing),
-                OrderShippingAddress = MapAddress(contract, AddressType.Shipping),
+                OrderShippingAddress = MapAddress(contract, AddressType.ShippingAddress),
                 SalesRepresentative = contract.SalesRepresentative,
                 Carrier = contract.Carrier,
                 ShippingZone = contract.ShippingZone,
@@ -286,7 +286,7 @@ namespace OMS.Remote.Mappers.CustomerCredit
                 {
                     EntityType = BusinessObjectType.CustomerCredit,
                     EntityId = model.Id.GetValueOrDefault(),
-                    AddressType = AddressType.Shipping
+                    AddressType = AddressType.ShippingAddress
                 };
             }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using OMS.Domain.Extensions;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared.PurchaseOrder.PurchaseOrderRequest;
 using OMS.Resources;
@@ -25,7 +26,7 @@ public class PurchaseOrderRequestMapper
             RequestNumbers = contract.RequestNumbers,
             Vendor = contract.Vendor,
             RequestType = contract.RequestType.HasValue
-                ? contract.RequestType.Value.GetDisplayName()
+                ? contract.RequestType.Value.GetDescription()
                 : Dictionary.l_mixed,
             RequestDate = contract.RequestDate,
             PODate = contract.PODate,

@@ -112,12 +112,12 @@ namespace OMS.Remote.Services.ChartOfAccount
         }
 
         /// <summary>
-        /// Same two-step lookup as above, but the fallback matches on account type AccReceivable
+        /// Same two-step lookup as above, but the fallback matches on account type AccountsReceivable
         /// rather than on the default chart-of-account type.
         /// </summary>
         public async Task<ChartOfAccountShortInfoDto> LoadAccountReceivable()
         {
-            var result = await SearchByDefaultTypes(new List<DefaultChartOfAccountTypes> { DefaultChartOfAccountTypes.AccountsReceivable });
+            var result = await SearchByDefaultTypes(new List<DefaultChartOfAccountTypes> { DefaultChartOfAccountTypes.AccountReceivable });
 
             if (result != null && result.Count > 0)
             {
@@ -128,7 +128,7 @@ namespace OMS.Remote.Services.ChartOfAccount
             {
                 Types = new List<DefaultAccountTypes>
                 {
-                    DefaultAccountTypes.AccReceivable
+                    DefaultAccountTypes.AccountsReceivable
                 },
                 Take = 1
             };

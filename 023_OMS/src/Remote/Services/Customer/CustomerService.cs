@@ -537,7 +537,7 @@ namespace OMS.Remote.Services.Customer
                              {
                                 Name = name,
                                 CustomerId = customerId,
-                                Type = AddressType.Shipping
+                                Type = AddressType.ShippingAddress
                              };
 
             var result = await _httpClient.PostList<CustomerAddressFilter, FormattedAddressDto>("SearchAddresses", nameFilter);
@@ -554,7 +554,7 @@ namespace OMS.Remote.Services.Customer
                          {
                              Name = searchFilter.Search,
                              CustomerId = customerId,
-                             Type = AddressType.Shipping,
+                             Type = AddressType.ShippingAddress,
                              Skip = searchFilter.Skip,
                              Take = searchFilter.Take
                          };

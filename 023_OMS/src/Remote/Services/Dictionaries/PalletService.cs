@@ -415,7 +415,7 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 	{
 		// Notes are mapped as ShippingPallet notes, while the other fields are copied one to one.
 		// Null notes become an empty ObservableCollection, so the UI can always bind to it.
-		var notes = dto.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.ShippingPallet)).ToList() ?? [];
+		var notes = dto.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.Pallet)).ToList() ?? [];
 
 		return new PalletListModel
 		{

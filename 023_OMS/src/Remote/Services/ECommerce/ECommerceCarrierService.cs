@@ -28,7 +28,7 @@ public class ECommerceCarrierService : ISearchService<CarrierDto, CarrierFilter>
         {
             Name = filter.Name,
             Query = filter.Query,
-            CarrierTypes = [CarrierType.Courier, CarrierType.Delivery, CarrierType.EconomyAndDelivery, CarrierType.Economy],
+            CarrierTypes = [CarrierType.Courier, CarrierType.DeliveryCarrier, CarrierType.EconomyAndDelivery, CarrierType.Economy],
             WarehouseId = filter.WarehouseId
         };
 

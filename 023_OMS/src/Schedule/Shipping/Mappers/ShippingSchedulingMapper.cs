@@ -52,8 +52,8 @@ namespace OMS.Schedule.Shipping.Mappers
                 CanPick = dto.CanPick,
                 ManualHoldOnReasonText = dto.ManualHoldOnReasonText,
                 InventoryAvailable = dto.InventoryAvailable,
-                Pallets = dto.Pallets ?? new(),
-                LinkedDocuments = dto.LinkedDocuments ?? new(),
+                Pallets = dto.Pallets ?? new List<NameDto>(),
+                LinkedDocuments = dto.LinkedDocuments ?? new List<NameDto>(),
                 Brands = dto.Brands,
                 Categories = dto.Categories,
                 IsPacked = dto.IsPacked,
@@ -117,9 +117,9 @@ namespace OMS.Schedule.Shipping.Mappers
                 CreatedFromShippingRouteId = dto.CreatedFromShippingRouteId,
                 CreatedFromShippingRouteNumber = dto.CreatedFromShippingRouteNumber,
                 HasLineAttentionNeeded = dto.HasLineAttentionNeeded,
-                LineAttentionDetails = dto.LineAttentionDetails ?? new(),
+                LineAttentionDetails = dto.LineAttentionDetails ?? new List<DocumentItemAttentionLineModel>(),
                 OpenUserTasksCount = dto.OpenUserTasksCount,
-                OpenUserTasks = dto.OpenUserTasks ?? new()
+                OpenUserTasks = dto.OpenUserTasks ?? new List<NameDto>()
             }.Self(i =>
             {
                 // ConfirmBy, SourceOrder, ShipOrder and Customer are only set when their ids are

@@ -173,5 +173,6 @@ public enum EventMessageTypes
     IncomingCallReceived,
     SavedCatalogLifecycleChanged,
     AccountLockChanged,
-    ConnectionChanged
+    ConnectionChanged,
+    UserTaskUpdatedNotificationReceived
 }

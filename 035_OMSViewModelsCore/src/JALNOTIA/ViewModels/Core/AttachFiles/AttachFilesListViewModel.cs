@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq.Expressions;
 using System.Windows;
 using MireDex.Client.Commands;

@@ -485,5 +485,6 @@ namespace OMS.Shared.Common.Enums
         WarehouseOrder,
         WorkOrderTemplate,
         OrderDescription,
+        OrderNote,
     }
 }

@@ -39,5 +39,15 @@ namespace OMS.Shared.Common.Extensions
             CollectionsMarshal.AsSpan(result)[0] = obj;
             return result;
         }
+
+        /// <summary>
+        /// Runs the action on the object and returns the same object, so it can finish an
+        /// object initializer.
+        /// </summary>
+        public static T Self<T>(this T obj, Action<T> action)
+        {
+            action(obj);
+            return obj;
+        }
     }
 }

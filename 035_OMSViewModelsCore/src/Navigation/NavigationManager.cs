@@ -15,6 +15,7 @@ using OMS.Shared.Common.Weak;
 using OMS.Utils;
 using OMS.View.Core;
 using OMS.View.Core.Controls;
+using OMS.View.Core.Extensions;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Helpers;
 using OMS.View.Core.Helpers.Settings;

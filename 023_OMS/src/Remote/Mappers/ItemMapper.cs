@@ -7,7 +7,6 @@ using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.Item.Item;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Models.Shared.Item.Labels;
 using OMS.Domain.Models.Dimension;
 using ItemContract = OMS.Models.Shared.Item.ItemContract;
 using ItemDimensionContract = OMS.Models.Shared.Item.Item.ItemDimensionContract;

@@ -207,7 +207,7 @@ public class ShipOrderMapper
             CartonCBMRule   = contract.CartonCBMRule,
             ItemType        = contract.ItemType,
             Name            = contract.Name,
-            ShippedQty      = contract.Status == ShipOrderItemStatus.FinalShipped
+            ShippedQty      = contract.Status == ShipOrderItemStatus.Shipped
                                 ? contract.ShippedQty
                                 : (contract.TotalUnits ?? contract.PickedQty ?? 0),
             Available       = contract.Available,

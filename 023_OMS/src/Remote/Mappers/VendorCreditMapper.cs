@@ -262,7 +262,7 @@ namespace OMS.Remote.Mappers
                 // Additional Info
                 Notes = new ObservableCollection<OrderNoteModel>(contract.Notes?
                         .Select(x =>
-                            _orderNoteMapper.Map(x, OMS.Shared.Common.Enums.BusinessObjectType.VendorCreditItemNote)) ??
+                            _orderNoteMapper.Map(x, OMS.Shared.Common.Enums.BusinessObjectType.VendorCreditItem)) ??
                     new List<OrderNoteModel>()),
                 Tags = new ObservableCollection<TagModel>(contract.Tags?.Select(_orderTagMapper.Map) ??
                                                           new List<TagModel>()),

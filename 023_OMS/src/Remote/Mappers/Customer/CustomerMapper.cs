@@ -270,7 +270,7 @@ public class CustomerMapper
 
 		if (model.ThirdPartyShippingAddress != null)
 		{
-			model.ThirdPartyShippingAddress.Type = AddressType.ThirdPartyShipping;
+			model.ThirdPartyShippingAddress.Type = AddressType.ThirdPartyShippingAddress;
 			addressList.Add(model.ThirdPartyShippingAddress);
 		}
 
@@ -620,7 +620,7 @@ public class CustomerMapper
 			model.BillingAddress = dtoBillingAddress;
 		}
 
-		var dtoThirdPartyShippingAddress = contract.ShippingAddresses?.FirstOrDefault(x => x.Type == AddressType.ThirdPartyShipping);
+		var dtoThirdPartyShippingAddress = contract.ShippingAddresses?.FirstOrDefault(x => x.Type == AddressType.ThirdPartyShippingAddress);
 		if (dtoThirdPartyShippingAddress != null)
 		{
 			model.ThirdPartyShippingAddress = dtoThirdPartyShippingAddress;

@@ -9,7 +9,6 @@ using OMS.Models.Shared.CustomerCredit.Save;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models.Address;
-using OMS.Shared.Common.Models.Notes;
 
 namespace OMS.Remote.Mappers.CustomerCredit
 {

@@ -342,7 +342,7 @@ public class PurchaseOrderItemMapper
             UnitOfMeasure = dto.UnitOfMeasure,
             WarehouseName = dto.WarehouseName,
             ReferenceNumber = dto.ReferenceNumber,
-            Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.LOAD)) ?? new List<OrderNoteModel>()),
+            Notes = new ObservableCollection<OrderNoteModel>(dto.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.ContainerLoadOrder)) ?? new List<OrderNoteModel>()),
             LandedCostAmountPerItemAmount = dto.LandedCostAmountPerItemAmount,
             LandedCostDocuments = dto.LandedCostDocuments,
             CbmRule = dto.CbmRule,

@@ -7,10 +7,8 @@ using OMS.Domain.Models.VendorItems;
 
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter.Vendor;
-using OMS.Models.Shared.Item.Inventory;
 using OMS.Models.Shared.Item.VendorItem;
 using OMS.Models.Shared.RecentTransaction;
-using OMS.Models.Shared.SalesOrderItem;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Vendor.ContactCard;
 

@@ -82,14 +82,14 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
             ActiveState = showInactive ? ActiveState.All : ActiveState.Active
         };
         // The two exclusions are exclusive, and the warehouse-type exclusion wins. If both flags
-        // are true, the filter gets CashSale and excludeSalesTypeStore has no effect.
+        // are true, the filter gets Sales and excludeSalesTypeStore has no effect.
         if (excludeWarehouseTypeStore)
         {
-            warehouseFilter.WarehouseAllocationType = Shared.Common.Enums.WarehouseAllocationType.CashSale;
+            warehouseFilter.WarehouseAllocationType = Shared.Common.Enums.WarehouseAllocationType.Sales;
         }
         else if (excludeSalesTypeStore)
         {
-            warehouseFilter.WarehouseAllocationType = Shared.Common.Enums.WarehouseAllocationType.InPlaceSwap;
+            warehouseFilter.WarehouseAllocationType = Shared.Common.Enums.WarehouseAllocationType.Warehouse;
         }
         return await Search(warehouseFilter);
     }

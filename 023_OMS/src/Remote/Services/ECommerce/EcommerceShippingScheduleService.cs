@@ -40,14 +40,14 @@ namespace OMS.Remote.Services.ECommerce
         /// cannot be cancelled.
         /// </summary>
         public async Task<EcommerceShippingScheduleCounters> LoadCounters(EcommerceShippingScheduleFilter filter) =>
-            await _httpClient.Post<EcommerceShippingScheduleFilter, EcommerceShippingScheduleCounters>(nameof(LoadCounters), filter, withException: false, cancellationToken: filter.GetCounterCancellationToken()?.Token ?? CancellationToken.None);
+            await _httpClient.Post<EcommerceShippingScheduleFilter, EcommerceShippingScheduleCounters>(nameof(LoadCounters), filter, cancellationToken: filter.GetCounterCancellationToken()?.Token ?? CancellationToken.None);
 
         /// <summary>
-        /// withException is false here, unlike most calls below, so a failed search is handled by
-        /// the client's no-exception path instead of throwing to the caller.
+        /// A failed search throws to the caller like the other calls: this HttpApiClient has no
+        /// withException (no-exception) path.
         /// </summary>
         public async Task<IList<EcommerceShippingScheduleItemDto>> Search(EcommerceShippingScheduleFilter filter) =>
-            (await _httpClient.PostList<EcommerceShippingScheduleFilter, EcommerceShippingScheduleItemDto>(nameof(Search), filter, withException: false, cancellationToken: filter.GetSearchCancellationToken()?.Token ?? CancellationToken.None)).List.ToList();
+            (await _httpClient.PostList<EcommerceShippingScheduleFilter, EcommerceShippingScheduleItemDto>(nameof(Search), filter, cancellationToken: filter.GetSearchCancellationToken()?.Token ?? CancellationToken.None)).List.ToList();
 
         public async Task<IList<ECommerceShippingScheduleSendToPickItemDto>> LoadSendToPickInfo(IList<long> shipOrderIds) =>
             (await _httpClient.PostList<IdsModel, ECommerceShippingScheduleSendToPickItemDto>(nameof(LoadSendToPickInfo), new IdsModel { Ids = shipOrderIds })).List.ToList();

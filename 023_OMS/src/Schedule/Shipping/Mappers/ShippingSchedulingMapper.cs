@@ -5,6 +5,7 @@ using OMS.Models.Shared.Base;
 using OMS.Schedule.Common.Models.ShippingZone;
 using OMS.Shared.Common.Enums;
 using OMS.Models.Schedule.Common.ScheduleZone;
+using OMS.Models.Shared.DocumentTag;
 
 namespace OMS.Schedule.Shipping.Mappers
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-namespace JALNOTIA.Utils.Helpers
+namespace OMS.Utils.Helpers
 {
     public class ActionLogParseHelper
     {

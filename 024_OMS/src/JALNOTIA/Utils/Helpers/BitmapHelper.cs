@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-namespace JALNOTIA.Utils.Helpers
+namespace OMS.Utils.Helpers
 {
     public class BitmapHelper
     {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace JALNOTIA.Utils.Helpers
+namespace OMS.Utils.Helpers
 {
     public class DatePickerPresetHelper
     {

@@ -1,9 +1,9 @@
-using JALNOTIA.Utils.Settings;
+using OMS.Utils.Settings;
 using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-namespace JALNOTIA.Utils.Helpers
+namespace OMS.Utils.Helpers
 {
     public class DialogHelper
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace JALNOTIA.Utils.Helpers
+namespace OMS.Utils.Helpers
 {
     /// <summary>
     /// Utility for validating export directories.

@@ -6,9 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using OMS.Domain.Models.Settings.CompanySettings;
-using JALNOTIA.Utils.Settings.Terminal;
+using OMS.Utils.Settings.Terminal;
 
-namespace JALNOTIA.Utils.Settings
+namespace OMS.Utils.Settings
 {
     /// <summary>
     /// Which printer, and for labels which size, each document and label kind uses on one print

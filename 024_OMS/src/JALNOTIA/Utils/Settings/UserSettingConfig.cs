@@ -1,6 +1,6 @@
 using System;
 
-namespace JALNOTIA.Utils.Settings
+namespace OMS.Utils.Settings
 {
     /// <summary>
     /// UserSettings does not persist this type; it saves its own private nested class.

@@ -11,7 +11,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
-namespace JALNOTIA.Utils.Settings
+namespace OMS.Utils.Settings
 {
     /// <summary>
     /// Per-user preferences stored as JSON in the isolated storage file "user_settings". Each

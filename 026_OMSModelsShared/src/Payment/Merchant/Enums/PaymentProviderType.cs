@@ -23,6 +23,9 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         SequelPay = 3,
 
         [Description("Banquest")]
-        Banquest = 4
+        Banquest = 4,
+
+        [Description("First Data Val2")]
+        FirstdataVal2 = 5
     }
 }

@@ -80,7 +80,7 @@ public class AssemblyOrderService : ISearchService<AssemblyOrderListItemDto, Ass
         return await _httpClient
                  .Post<AssemblyOrderFilter, AssemblyOrderCounters>(nameof(LoadCounters),
                                              filter,
-                                             ct: filter.GetCounterCancellationToken()?.Token ?? default);
+                                             cancellationToken: filter.GetCounterCancellationToken()?.Token ?? default);
     }
 
     public async Task<AssemblyOrderModel> Get(long id, OrderLoadType loadType = OrderLoadType.Normal)

@@ -148,7 +148,7 @@ public class WorkOrderService : ISearchService<WorkOrderListItemDto, WorkOrderFi
 
 	public Task<ApiResponseModel<ChangeWorkOrderTicketStatusResult>> ChangeTicketStatus(WorkOrderTicketDto ticket)
 	{
-		return _httpClient.RunRequest<WorkOrderTicketDto, ApiResponseModel<ChangeWorkOrderTicketStatusResult>>("ChangeTicketStatus", ticket);
+		return _httpClient.RunRequest<WorkOrderTicketDto, ApiResponseModel<ChangeWorkOrderTicketStatusResult>>("ChangeTicketStatus", ticket, true, RequestType.Post);
 	}
 
 	public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)

@@ -4,7 +4,7 @@ using OMS.Utils.Settings.Terminal;
 using System;
 using System.IO.Ports;
 
-namespace JALNOTIA.Utils.Settings.Terminal
+namespace OMS.Utils.Settings.Terminal
 {
     /// <summary>
     /// One stored payment terminal connection. It lives in PrinterSettingsModel.Terminals and is

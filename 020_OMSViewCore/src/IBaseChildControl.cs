@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
+using MireDex.Client.Utils;
+using OMS.Shared.Common.Weak;
 
 namespace OMS.View.Core
 {
@@ -30,6 +32,18 @@ namespace OMS.View.Core
 
         /// <summary>Called once the view has been closed and removed.</summary>
         void AfterCloseAction();
+
+        /// <summary>The hash of the view model: which record the open view shows.</summary>
+        string GetHash();
+
+        /// <summary>The hash the view model would have when opened with these parameters.</summary>
+        string CalculateHash(ViewParams viewParams);
+    }
+
+    /// <summary>A view that announces when its delayed content has been built and placed.</summary>
+    public interface IBaseWindowEvents
+    {
+        FastSmartWeakEvent<EventHandler<EventArgs>> AfterInit { get; }
     }
 
     /// <summary>A view that finishes its set-up after it has been placed.</summary>

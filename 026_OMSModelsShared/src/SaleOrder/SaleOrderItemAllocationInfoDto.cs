@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.SaleOrder.AllocationLifecycle;
+using OMS.Models.Shared.SaleOrder.AllocationManagement;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.SaleOrder;

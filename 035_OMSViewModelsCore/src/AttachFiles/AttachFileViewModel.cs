@@ -131,9 +131,9 @@ namespace OMS.ViewModels.Core.AttachFiles
             // lock on the temp copy.
             await using (var fs = File.Create(fullPath))
             {
-                fileStream.CopyStream(fs);
+                StreamHelper.CopyStream(fileStream, fs);
             }
-            fullPath.OpenFile();
+            FileHelperEx.OpenFile(fullPath);
         }
 
         /// <summary>

@@ -409,6 +409,21 @@ public class NavigationManager
         return null;
     }
 
+    /// <summary>
+    /// The dialog window whose hosted view shows this view model; null when it is not in a dialog.
+    /// </summary>
+    public ContainerDialog FindOwnerDialogWindowByViewModel(IBaseViewModel viewModel)
+    {
+        foreach (var window in Application.Current.Windows)
+        {
+            if (window is ContainerDialog dialog && dialog.GetTemplate()?.DataContext is { } dataContext &&
+                dataContext.Equals(viewModel))
+                return dialog;
+        }
+
+        return null;
+    }
+
     public IBaseWindow CreateWindow<T>() where T : IBaseWindow
     {
         var window = (T)Activator.CreateInstance(typeof(T));

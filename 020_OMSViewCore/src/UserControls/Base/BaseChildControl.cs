@@ -2,6 +2,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MireDex.Client.Utils;
+using OMS.Core.Models;
 
 namespace OMS.View.Core.UserControls.Base
 {
@@ -48,6 +50,11 @@ namespace OMS.View.Core.UserControls.Base
         public virtual void AfterCloseAction()
         {
         }
+
+        /// <summary>Null when the view model keeps no hash.</summary>
+        public string GetHash() => (DataContext as IHashModel)?.GetHash();
+
+        public string CalculateHash(ViewParams viewParams) => (DataContext as IHashModel)?.CalculateHash(viewParams);
 
         /// <summary>Releases what the view holds; runs once, from Dispose.</summary>
         protected virtual void Destroy()

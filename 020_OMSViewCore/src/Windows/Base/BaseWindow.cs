@@ -29,8 +29,25 @@ namespace OMS.View.Core.Windows.Base
             nameof(CloseWindowCommand), typeof(ICommand), typeof(BaseWindow), new PropertyMetadata(null));
 
         private bool _destroyed;
+        private bool _isModal;
 
         public CloseParameter Result { get; set; }
+
+        /// <summary>True while the window is shown with ShowDialog.</summary>
+        public bool IsModal() => _isModal;
+
+        public new bool? ShowDialog()
+        {
+            _isModal = true;
+            try
+            {
+                return base.ShowDialog();
+            }
+            finally
+            {
+                _isModal = false;
+            }
+        }
 
         public ICommand CloseWindowCommand
         {

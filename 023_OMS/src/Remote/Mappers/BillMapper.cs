@@ -343,7 +343,7 @@ public class BillMapper
 		};
 		// Notes are always a non-null observable collection, tagged as bill notes. The item mapper
 		// below tags its notes as item notes instead.
-		billModel.Notes = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(contract.Notes?.Select((OrderNoteDto c) => _orderNoteMapper.Map(c, BusinessObjectType.BillNote)).ToList() ?? new List<OrderNoteModel>());
+		billModel.Notes = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(contract.Notes?.Select((OrderNoteDto c) => _orderNoteMapper.Map(c, BusinessObjectType.Bill)).ToList() ?? new List<OrderNoteModel>());
 		billModel.Brands = contract.Brands?.ToList() ?? new List<BrandDto>();
 		billModel.Categories = contract.Categories?.ToList() ?? new List<NameDescriptionDto>();
 		billModel.CanChangeShipTo = contract.CanChangeShipTo;
@@ -366,7 +366,7 @@ public class BillMapper
 		billModel.LinkedToQuoteRequests = (contract.LinkedQuoteRequestIds != null && contract.LinkedQuoteRequestIds.Count > 0);
 		// Both addresses are always populated, falling back to vendor-named placeholders via
 		// MapAddress.
-		billModel.OrderShippingAddress = MapAddress(contract, AddressType.Shipment);
+		billModel.OrderShippingAddress = MapAddress(contract, AddressType.ShippingAddress);
 		billModel.OrderBillingAddress = MapAddress(contract, AddressType.Billing);
 		billModel.FromProduction = contract.FromProduction;
 		billModel.TotalAllocatedInventoriesQty = contract.TotalAllocatedInventoriesQty;

@@ -232,7 +232,7 @@ public class ShipOrderMapper
             ParentId        = contract.ParentId,
             DisplayName     = contract.DisplayName,
             Notes           = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(
-                                contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.ShippingItems)) ?? new List<OrderNoteModel>()),
+                                contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.ShipOrderItem)) ?? new List<OrderNoteModel>()),
             Descriptions    = contract.Descriptions?.Select(Map).ToList(),
             Brands          = contract.Brands?.ToList() ?? new List<BrandDto>(),
             Categories      = contract.Categories?.ToList() ?? new List<NameDescriptionDto>(),
@@ -297,7 +297,7 @@ public class ShipOrderMapper
             Description     = model.Text,
             Id              = model.Id,
             DescriptionType = model.DescriptionType,
-            EntityType      = BusinessObjectType.ShippingItems,
+            EntityType      = BusinessObjectType.ShipOrderItem,
             ShowAsDefault   = model.ShowAsDefault,
             Bold            = model.Bold,
             Italic          = model.Italic,

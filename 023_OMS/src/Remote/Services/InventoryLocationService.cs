@@ -22,7 +22,7 @@ public class InventoryLocationService : ISearchService<InventoryLocationListDto,
         _httpClient = httpClient;
         // The root segments are set on the injected client itself, so a client instance shared
         // with another service would have its root replaced by whichever constructor runs last.
-        _httpClient.SetRootSegments("Dictionaries", nameof(InventoryLocation));
+        _httpClient.SetRootSegments("Dictionaries", "InventoryLocation");
     }
 
     public async Task<IList<InventoryLocationDto>> SearchForReceive(InventoryReceiveLocationFilter filter)

@@ -14,7 +14,7 @@ public class JournalEntryService
     public JournalEntryService(HttpApiClient httpClient)
     {
         _httpClient = httpClient;
-        _httpClient.SetRootSegments(nameof(JournalEntry));
+        _httpClient.SetRootSegments("JournalEntry");
     }
 
     public async Task<JournalEntryInfoDto> Get(long id)

@@ -8,5 +8,6 @@ public enum LinkedExpensesTypes
     None,
     BillItem,
     BillExpense,
-    SalesOrder
+    SalesOrder,
+    PurchaseOrder
 }

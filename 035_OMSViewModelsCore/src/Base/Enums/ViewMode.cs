@@ -7,6 +7,7 @@ namespace OMS.ViewModels.Core.Base.Enums
     {
         Default,
         InnerOrderEdit,
-        DetailedPanel
+        DetailedPanel,
+        Page
     }
 }

@@ -84,7 +84,7 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
 
     public AsyncDelegateCommand<long> LoadViewingUsersCommand => GetAsyncCommand(() => LoadViewingUsersCommand, LoadViewingUsers);
 
-    public virtual DelegateCommand OpenItemCommand => GetCommand(() => OpenItemCommand, OpenItem);
+    public virtual DelegateCommand OpenItemCommand => GetCommand<DelegateCommand, BaseChildControl>(() => OpenItemCommand, OpenItem);
 
     public ColumnSelectorViewModel ColumnSelector
     {
@@ -185,6 +185,38 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
     public TChildViewModel AddNewEmptyOrderItem(bool needAdd)
     {
         return AddNewEmptyOrderItemInternal(needAdd);
+    }
+
+    /// <summary>
+    /// Creates a blank row (and adds it when needAdd is set); each order screen makes its own row type.
+    /// </summary>
+    protected virtual TChildViewModel AddNewEmptyOrderItemInternal(bool needAdd)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// Inserts a batch of rows at once; the first batch creates the collection.
+    /// </summary>
+    protected virtual void AddNewEmptyOrderItemInternal(IList<TChildViewModel> list)
+    {
+        if (OrderItems == null)
+        {
+            OrderItems = new ObservableRangeCollection<TChildViewModel>(list);
+        }
+        else
+        {
+            OrderItems.AddRange(list);
+        }
+    }
+
+    /// <summary>
+    /// The id of the item chosen on the selected row; the rows of each screen keep it differently, so
+    /// the base knows none.
+    /// </summary>
+    protected virtual long? GetSelectedItemId()
+    {
+        return null;
     }
 
     protected override async Task<bool> InitializeInternal()

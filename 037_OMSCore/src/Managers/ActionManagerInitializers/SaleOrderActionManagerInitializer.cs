@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using OMS.Core.ActionsManagers.SaleOrder.Enums;
 using OMS.Core.ActionsManagers.SaleOrderItem.Enums;
-using OMS.Core.Common;
 using OMS.Core.Helpers;
 using OMS.Core.Managers.ActionManagerInitializers.Interfaces;
 using OMS.Core.Providers;

@@ -20,7 +20,7 @@ namespace OMS.Remote.Services
             _httpClient = httpClient;
             // The root segment is set on the injected client, so the client must not be shared
             // with another service that sets its own root.
-            _httpClient.SetRootSegments(nameof(SyncerSettings));
+            _httpClient.SetRootSegments("SyncerSettings");
             _recentTransactionMapper = recentTransactionMapper;
         }
 

@@ -56,7 +56,7 @@ namespace OMS.Remote.Mappers.PurchaseOrder
 
         /// <summary>
         /// Dates pass through ToSpecifyKind before sending. A missing expected or confirmed date
-        /// still sends TimeFrameType.Specific. linkItemsToVendor is not part of the model and comes
+        /// still sends TimeFrameType.At. linkItemsToVendor is not part of the model and comes
         /// only from the caller.
         /// </summary>
         public PurchaseOrderContract Map(OMS.Domain.Models.PurchaseOrders.PurchaseOrderModel model, bool linkItemsToVendor)
@@ -75,13 +75,13 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 ExpectedDateFrom = model.ExpectedDate?.DateFrom?.ToSpecifyKind(),
                 ExpectedDateTo = model.ExpectedDate?.DateTo?.ToSpecifyKind(),
                 ExpectedDateMessage = model.ExpectedDate?.Message,
-                ExpectedTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ExpectedTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.At,
 
                 ConfirmedDate = model.ConfirmedDate?.Date?.ToSpecifyKind(),
                 ConfirmedDateFrom = model.ConfirmedDate?.DateFrom?.ToSpecifyKind(),
                 ConfirmedDateTo = model.ConfirmedDate?.DateTo?.ToSpecifyKind(),
                 ConfirmedDateMessage = model.ConfirmedDate?.Message,
-                ConfirmedTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ConfirmedTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.At,
 
                 CancelDate = model.CancelDate?.ToSpecifyKind(),
                 Total = model.Total,
@@ -152,12 +152,12 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 ExpectedDateFrom = model.ExpectedDate?.DateFrom?.ToSpecifyKind(),
                 ExpectedDateTo = model.ExpectedDate?.DateTo?.ToSpecifyKind(),
                 ExpectedDateMessage = model.ExpectedDate?.Message,
-                ExpectedTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ExpectedTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.At,
                 ConfirmedDate = model.ConfirmedDate?.Date?.ToSpecifyKind(),
                 ConfirmedDateFrom = model.ConfirmedDate?.DateFrom?.ToSpecifyKind(),
                 ConfirmedDateTo = model.ConfirmedDate?.DateTo?.ToSpecifyKind(),
                 ConfirmedDateMessage = model.ConfirmedDate?.Message,
-                ConfirmedTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ConfirmedTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.At,
                 CancelDate = model.CancelDate?.ToSpecifyKind(),
                 TermsAndConditions = model.TermsAndConditions,
                 SendEmailWithPrices = model.SendEmailWithPrices,
@@ -282,7 +282,7 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 OrderPaymentTermSettings = contract.OrderPaymentTermSettings,
                 DraftItemReceiptShortInfo = contract.DraftItemReceiptShortInfo,
                 OrderShippingAddress = MapAddress(contract, AddressType.ShippingAddress),
-                OrderBillingAddress = MapAddress(contract, AddressType.BillingAddress),
+                OrderBillingAddress = MapAddress(contract, AddressType.Billing),
                 HasClt = contract.HasClt,
                 CanCreateSaleOrderFromPo = contract.CanCreateSaleOrderFromPo,
                 CanConvertToDraft = contract.CanConvertToDraft,
@@ -329,7 +329,7 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 VendorPONumber = model.VendorPONumber,
                 PODate = model.PODate,
                 ExpectedDate = model.ExpectedDate?.Date,
-                ExpectedDateTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ExpectedDateTimeFrameType = model.ExpectedDate?.TimeFrameType ?? TimeFrameType.At,
                 ExpectedDateFrom = model.ExpectedDate?.DateFrom,
                 ExpectedDateMessage = model.ExpectedDate?.Message,
                 ExpectedDateTo = model.ExpectedDate?.DateTo,
@@ -354,7 +354,7 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 ConfirmedDateTo = model.ConfirmedDate?.DateTo,
                 ConfirmedDateMessage = model.ConfirmedDate?.Message,
                 CancelDate = model.CancelDate,
-                ConfirmedDateTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.Specific,
+                ConfirmedDateTimeFrameType = model.ConfirmedDate?.TimeFrameType ?? TimeFrameType.At,
 
                 SendEmailWithPrices = model.SendEmailWithPrices,
                 DisplayOnPoPdfCustomerNameFromLinkedSo = model.DisplayOnPoPdfCustomerNameFromLinkedSo,
@@ -472,7 +472,7 @@ namespace OMS.Remote.Mappers.PurchaseOrder
                 WarehouseName = contract.WarehouseName,
                 UserName = contract.UserName,
                 ContainerLoadOrders = contract.ContainerLoadOrders,
-                OrderNote = contract.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.InternalNotes)?.Text,
+                OrderNote = contract.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)?.Text,
                 OrderedQty = contract.OrderedQty,
                 ReceiveAmount = contract.ReceiveAmount,
                 ReceiveQty = contract.ReceiveQty,

@@ -599,7 +599,7 @@ namespace OMS.Remote.Services.Customer
         {
             // "Standart" selects the full load; GetCustomerShortInfo calls the same endpoint with
             // Short and maps it through the short mapper.
-            var loadType = OrderLoadType.Standart;
+            var loadType = OrderLoadType.Full;
             var result = await _httpClient.Get<object, CustomerFullInfoDto>("GetCustomerFullInfo", new { id, loadType });
             return _customerMapper.Map(result);
         }
@@ -637,7 +637,7 @@ namespace OMS.Remote.Services.Customer
             
             dtoSteps.Add(new QuickAddCustomerStepDto
                          {
-                             Type = AddCustomerFieldType.LinkToChildren,
+                             Type = AddCustomerFieldType.ParentCustomer,
                              ParentCustomerId = customerParentId
                          });
 
@@ -666,7 +666,7 @@ namespace OMS.Remote.Services.Customer
             
             dtoSteps.Add(new QuickAddCustomerStepDto
                          {
-                             Type = AddCustomerFieldType.SalesRepresentative,
+                             Type = AddCustomerFieldType.SalesRep,
                              SalesRepresentativeId = salesRepId
                          });
 

@@ -47,8 +47,8 @@ namespace OMS.Remote.Services.Payment
             ReceivePaymentModel model, IList<ReceivePaymentTransactionModel> amounts, long? vendorId)
         {
             var request = _paymentMapper.MapPaymentForOrder(
-                paymentId: null,
-                businessObjectType: null, model, amounts, vendorId);
+                id: null,
+                paymentType: null, model, amounts, vendorId);
             return await _httpClient.Post<PaymentForOrderContract, IList<long>, ShowMessageResponseActionModel>("PayBills", request);
         }
         
@@ -58,7 +58,7 @@ namespace OMS.Remote.Services.Payment
         /// </summary>
         public async Task<bool> UpdatePayment( ReceivePaymentModel model, IList<ReceivePaymentTransactionModel> amounts, long? vendorId, BusinessObjectType? paymentType)
         {
-            var request = _paymentMapper.MapPaymentForOrder(paymentId: model.Id, businessObjectType: paymentType, model, amounts, vendorId);
+            var request = _paymentMapper.MapPaymentForOrder(id: model.Id, paymentType: paymentType, model, amounts, vendorId);
             return await _httpClient.Post<PaymentForOrderContract, bool>("UpdatePayment", request);
         }
 

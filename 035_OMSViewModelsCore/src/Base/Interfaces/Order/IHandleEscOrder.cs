@@ -5,6 +5,6 @@ namespace OMS.ViewModels.Core.Base.Interfaces.Order
 {
     public interface IHandleEscOrder
     {
-        Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape);
+        Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape = true);
     }
 }

@@ -106,6 +106,14 @@ public abstract partial class BaseOrderItemViewModel<TModel, TParentViewModel> :
         set => SetProperty(() => ItemName, ref _itemName, value);
     }
 
+    /// <summary>
+    /// The item chosen on this row; null when the row type keeps no chosen item.
+    /// </summary>
+    protected virtual SellingItemModel GetSelectedItemModel()
+    {
+        return null;
+    }
+
     public virtual bool IsEmptyItem
     {
         get => _isEmptyItem;

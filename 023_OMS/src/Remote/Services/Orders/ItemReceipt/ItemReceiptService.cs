@@ -106,7 +106,7 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             var parameter = new SaveItemReceiptModel()
             {
-                ItemReceipt = _itemReceiptMapper.Map(model),
+                ItemReceipt = _itemReceiptMapper.Map(model, false),
                 Items = _itemReceiptItemMapper.Map(items).ToList(),
                 VendorCreditIds = model.InitVendorCreditIds,
                 Actions = model.Actions,

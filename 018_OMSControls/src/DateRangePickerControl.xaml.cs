@@ -8,7 +8,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using MireDex.Client.Commands;
-using MireDex.Common.Encapsulation;
 using MireDex.Common.Extensions;
 using MoreLinq;
 using OMS.Shared.Common.DateRange;

@@ -50,7 +50,7 @@ namespace OMS.ViewModels
         {
             await base.InitializeInternal();
 
-            Messenger.Register(EventMessageTypes.GlobalCurrentUserPermissionsChanged, PermissionsChanged, this);
+            Messenger.Register(EventMessageTypes.PermissionsChanged, PermissionsChanged, this);
 
             return true;
         }
@@ -67,7 +67,7 @@ namespace OMS.ViewModels
             RaisePropertiesChanged();
             RaiseCanExecuteChanged();
 
-            Messenger.Send(EventMessageTypes.GlobalCurrentUserPermissionsChanged_End, true);
+            Messenger.Send(EventMessageTypes.CurrentUserPermissionsUpdated, true);
         }
 
         private async Task<bool> CheckUserRoleAsync(UserRoles userRole)

@@ -260,7 +260,7 @@ namespace OMS.ViewModels
 
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsUpdated, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.WarehouseUpdated, this);
-			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.PermissionsUpdated, this);
+			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserPermissionsUpdated, this);
 			Messenger.Unregister(Utils.Helpers.Messenger.EventMessageTypes.CurrentUserProfileUpdated, this);
 
 			base.DestroyInternal();

@@ -637,7 +637,7 @@ namespace OMS.ViewModels
 			IsOffline = _offlineManager.IsOffline;
 			// Every subscription uses this instance as the recipient, so the handlers are tied to
 			// this view model.
-			Messenger.Register<bool>(EventMessageTypes.PermissionsUpdated, PermissionsUpdated, this);
+			Messenger.Register<bool>(EventMessageTypes.CurrentUserPermissionsUpdated, PermissionsUpdated, this);
 			Messenger.Register<bool>(EventMessageTypes.OfflineModeChanged, UpdateIsOffline, this);
 			Messenger.Register<UserTaskHubModel>(EventMessageTypes.UserTaskUpdatedNotificationReceived, UserTaskUpdated, this);
 			Messenger.Register<UserNotificationHubModel>(EventMessageTypes.UserNotificationReceived, OnUserNotificationReceived, this);

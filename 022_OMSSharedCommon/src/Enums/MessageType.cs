@@ -11,5 +11,6 @@ namespace OMS.Shared.Common.Enums
         Information = Info,
         Error = 3,
         Question = 4,
+        Confirmation = Question,
     }
 }

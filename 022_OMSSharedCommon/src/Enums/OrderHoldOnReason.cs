@@ -27,5 +27,11 @@ namespace OMS.Shared.Common.Enums
         /// </summary>
         [Description("Credit Approved")]
         CreditApproved = 8,
+
+        [Description("Request Min Cash On FOB")]
+        RequestMinCashOnFob = 16,
+
+        [Description("Request Full Payment")]
+        RequestFullPayment = 32,
     }
 }

@@ -158,7 +158,7 @@ namespace OMS.ViewModels.Core.Base
             base.AttachEvents();
 
             // The handler's task is not awaited by the messenger.
-            Messenger.Register(EventMessageTypes.PermissionsUpdated, (bool value) => PermissionsUpdated(value), this);
+            Messenger.Register(EventMessageTypes.CurrentUserPermissionsUpdated, (bool value) => PermissionsUpdated(value), this);
         }
 
         protected override async Task<bool> InitializeInternal()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using OMS.Models.Shared.Item.Pricing;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Models.Shared.Item.Storage;
 
 namespace OMS.Remote.Mappers;
 
@@ -48,17 +47,17 @@ public class ArchiveItemToNewItemMapper
     {
         new ()
         {
-            PriceLevelType = PriceLevelType.A,
+            PriceLevelType = PriceLevelType.PriceLevelA,
             SellingPrice = archiveItem.PriceLevelA,
         },
         new ()
         {
-            PriceLevelType = PriceLevelType.B,
+            PriceLevelType = PriceLevelType.PriceLevelB,
             SellingPrice = archiveItem.PriceLevelB ?? archiveItem.PriceLevelA,
         },
         new ()
         {
-            PriceLevelType = PriceLevelType.C,
+            PriceLevelType = PriceLevelType.PriceLevelC,
             SellingPrice = archiveItem.PriceLevelC ?? archiveItem.PriceLevelA,
         }
     };

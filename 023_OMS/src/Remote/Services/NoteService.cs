@@ -4,7 +4,6 @@ using OMS.Domain.Models.Orders;
 using OMS.Models.Shared.Notes;
 using OMS.Remote.Mappers;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Includes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

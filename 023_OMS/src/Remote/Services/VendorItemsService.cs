@@ -8,7 +8,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.ExcelModels.VendorItem;
 using OMS.Models.Shared.Filter.Vendor;
-using OMS.Models.Shared.Item.Filter;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.VendorItem.Params;
 using OMS.Remote.Mappers;

@@ -1,5 +1,4 @@
 using OMS.Core.Base;
-using OMS.Domain.Models.Base;
 using OMS.Domain.Models.Item;
 using OMS.Models.Shared;
 using OMS.Models.Shared.LinkedExpenses;

@@ -136,7 +136,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 			// Outside Group mode the header shows the net figures. GroupAmount is the sum of
 			// (Amount − DiscountAmount) over non-void children, for example (30−3)+(20−0)=47.
-			if (OrderItemGroupMode != OrderItemGroupMode.Group)
+			if (OrderItemGroupMode != OrderItemGroupMode.ItemGroup)
 			{
 				GroupAmount = GroupItems.Where(x => x.Status != SaleOrderItemStatus.Void)
 					.Sum(vm => (vm.Amount ?? decimal.Zero) - (vm.DiscountAmount ?? decimal.Zero));
@@ -211,7 +211,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		{
 			// In Group mode the discount sits on the header itself; otherwise it goes to the
 			// footer, which spreads it over the children.
-			if (OrderItemGroupMode == OrderItemGroupMode.Group)
+			if (OrderItemGroupMode == OrderItemGroupMode.ItemGroup)
 			{
 				base.ApplyDiscount(rate, ref original, taxable, discountAmount);
 			}
@@ -225,7 +225,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public override void OpenDiscount()
 		{
-			if (OrderItemGroupMode == OrderItemGroupMode.Group)
+			if (OrderItemGroupMode == OrderItemGroupMode.ItemGroup)
 			{
 				base.OpenDiscount();
 			}
@@ -326,7 +326,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		private void UpdateChildCanEditSettingsInfo()
 		{
 			// Child edit settings are refreshed only in Group mode.
-			if (GroupItems == null || OrderItemGroupMode != OrderItemGroupMode.Group)
+			if (GroupItems == null || OrderItemGroupMode != OrderItemGroupMode.ItemGroup)
 			{
 				return;
 			}

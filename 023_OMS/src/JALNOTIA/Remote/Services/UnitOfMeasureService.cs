@@ -4,7 +4,6 @@ using OMS.Models.Shared.Filter;
 using OMS.Remote.Services.Interfaces;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Save;
-using OMS.UnitOfMeasure.Models.Table;
 
 namespace OMS.Remote.Services;
 public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, UnitOfMeasureSetFilter>

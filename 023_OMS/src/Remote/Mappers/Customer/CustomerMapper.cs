@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Enums.Customer;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Customer.ContactCards;
@@ -765,7 +766,7 @@ public class CustomerMapper
 		{
 			Id = contract.Id,
 			SourceId = contract.SourceId ?? 0,
-			SourceType = contract.SourceType,
+			SourceType = (SearchCustomerTransactionType)contract.SourceType,
 			Type = contract.Type,
 			Number = contract.Number,
 			Date = contract.Date,

@@ -9,31 +9,20 @@ using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.SaleOrders.Cost;
 using OMS.Domain.Models.SaleOrders.Save;
-using OMS.Domain.Models.Tags;
 using OMS.Domain.Models.UnitOfMeasure;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Filters;
-using OMS.Models.Shared.ItemMaster;
-using OMS.Models.Shared.ItemMaster.Miscellaneous;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.SaleOrder.CreateRequirements;
 using OMS.Models.Shared.SaleOrder.ProfitAndLoss;
-using OMS.Models.Shared.SaleOrder.Cost;
 using OMS.Models.Shared.SaleOrder.Save;
 using OMS.Models.Shared.Tags;
-using OMS.Models.Shared.UnitOfMeasure;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.AllocationMap;
 using OMS.Shared.Common.Enums.AssemblyOrder;
-using OMS.Shared.Common.Enums.Common;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.ItemMaster;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Structs;
 using OMS.UnitOfMeasure.Models.Item;
-using OMS.UnitOfMeasure.Models.Vendor;
 
 namespace OMS.Remote.Mappers.SaleOrder
 {

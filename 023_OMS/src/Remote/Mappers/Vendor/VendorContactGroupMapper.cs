@@ -4,7 +4,6 @@ using OMS.Domain.Base;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.VendorContact;
 
 /// <summary>
 /// Maps vendor contact group names and search filters between client models and server records.

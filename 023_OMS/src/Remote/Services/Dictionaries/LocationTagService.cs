@@ -2,7 +2,6 @@ using OMS.Core.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.LocationTag;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Shared.LocationTag;
 using OMS.Remote.Services.Interfaces;
 using OMS.Shared.Common.Enums;
 using System;

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Filter.Invoice;
 using OMS.Models.Shared.Invoice;
 using OMS.Remote.Services.Interfaces;
 using OMS.Core.Base;
-using OMS.Reports.DataSources.Categories;
 using System.Collections.Generic;
 
 namespace OMS.Remote.Services.Invoice

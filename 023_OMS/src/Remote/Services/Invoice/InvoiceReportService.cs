@@ -3,7 +3,6 @@ using OMS.Models.Shared.Invoice;
 using OMS.Remote.Mappers;
 using OMS.Reports.DataSources;
 using OMS.Shared.Common.Helpers;
-using OMS.Utils.Common.Extensions;
 using System.Collections.Generic;
 using OMS.Core.Base;
 using OMS.Models.Shared.Base;

@@ -1,5 +1,4 @@
 using OMS.Client.Data.Entities;
-using OMS.Client.Data.Repositories.Filter;
 using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Core.Base;
 using OMS.Core.Base.Offline;
@@ -33,22 +32,17 @@ using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.Item.Item.SaleOrder;
 using OMS.Models.Shared.Item.Item.SubstitutedItem;
 using OMS.Models.Shared.Item.ItemGroup;
-using OMS.Models.Shared.Item.ItemSet;
 using OMS.Models.Shared.Item.ItemSetItem;
 using OMS.Models.Shared.Item.Packaging;
 using OMS.Models.Shared.Item.Pricing;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Item.TransactionHistory;
 using OMS.Models.Shared.LandedCost;
-using OMS.Models.Shared.QbProduct;
-using OMS.Models.Shared.TimeSpentOnMenu;
-using OMS.Models.Shared.VendorCart;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Mappers;
 using OMS.Remote.Mappers.Vendor;
 using OMS.Remote.Services.Interfaces;
 using OMS.Server.Core.DataContracts;
-using OMS.Shared.Common.Api;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Models;
@@ -62,7 +56,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using OMS.Models.Shared.ExcelModels.Reports;
 
 namespace OMS.Remote.Services.Item
 {
@@ -1799,7 +1792,7 @@ namespace OMS.Remote.Services.Item
         {
             // A is the fallback level, so an item without a customer-specific preference is priced
             // at sales price A.
-            var priceLevelType = PriceLevelType.A;
+            var priceLevelType = PriceLevelType.PriceLevelA;
             // PreferredPriceLevelType holds the enum as an int?. It is cast back here, so its
             // stored numbers must keep matching PriceLevelType.
             if (model.AdditionalInfo.PreferredPriceLevelType.HasValue)
@@ -1811,7 +1804,7 @@ namespace OMS.Remote.Services.Item
             // other levels keep what the local record held.
             switch (priceLevelType)
             {
-                case PriceLevelType.A:
+                case PriceLevelType.PriceLevelA:
                     model.Rate = model.AdditionalInfo.SalesPriceA;
                     // Precedence: the customer's own price-level discount, then the customer's
                     // general discount percent, then the item's stored discount. A null at one
@@ -1820,13 +1813,13 @@ namespace OMS.Remote.Services.Item
                         ?? customerDiscountPercent
                         ?? model.AdditionalInfo.DiscountRateA;
                     break;
-                case PriceLevelType.B:
+                case PriceLevelType.PriceLevelB:
                     model.Rate = model.AdditionalInfo.SalesPriceB;
                     model.AdditionalInfo.DiscountRateB = customerPriceLevelModel?.Discount
                         ?? customerDiscountPercent
                         ?? model.AdditionalInfo.DiscountRateB;
                     break;
-                case PriceLevelType.C:
+                case PriceLevelType.PriceLevelC:
                     model.Rate = model.AdditionalInfo.SalesPriceC;
                     model.AdditionalInfo.DiscountRateC = customerPriceLevelModel?.Discount
                         ?? customerDiscountPercent
@@ -1834,7 +1827,7 @@ namespace OMS.Remote.Services.Item
                     break;
                 // SalesPriceCustom is nullable, so a missing custom price gives a Rate of 0 rather
                 // than null.
-                case PriceLevelType.Custom:
+                case PriceLevelType.PriceLevelCustom:
                     model.Rate = model.AdditionalInfo.SalesPriceCustom.GetValueOrDefault();
                     model.AdditionalInfo.DiscountRateCustom = customerPriceLevelModel?.Discount
                         ?? customerDiscountPercent

@@ -64,7 +64,7 @@ namespace OMS.Remote.Services.Payment
                             Name = model.DeviceOperationResult.AuthCode,
                             RemoteId = 0,
                             SaleOrderKey = model.SaleOrderInternalUniqueId?.ToString(),
-                            Type = MerchantPaymentType.SaleOrder
+                            Type = MerchantPaymentType.Payment
                         };
                         // The whole save model is stored as JSON on the entity, so the row keeps
                         // the full request and not just the fields set above.

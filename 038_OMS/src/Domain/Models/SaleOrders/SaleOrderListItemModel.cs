@@ -356,7 +356,7 @@ namespace OMS.Domain.Models.SaleOrders
         /// test against this mask has to check the individual bits rather than compare for
         /// equality.
         /// </summary>
-        private const OrderHoldOnReason ActiveCreditHoldReasons = OrderHoldOnReason.CreditLimitExceeded |
+        private const OrderHoldOnReason ActiveCreditHoldReasons = OrderHoldOnReason.OverCreditLimit |
                                                                   OrderHoldOnReason.RequestMinCashOnFob |
                                                                   OrderHoldOnReason.RequestFullPayment;
 

@@ -16,7 +16,6 @@ using OMS.Reports.DataSources.ScanLog;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ScanLog;
-using OMS.Shared.Common.Items;
 
 namespace OMS.Remote.Services.Item.ScanItems;
 

@@ -7,7 +7,6 @@ using OMS.Domain.Models.Invoice;
 using OMS.Core.Base;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Bill;
-using OMS.Models.Shared.Bill.PaidBill;
 using OMS.Models.Shared.Bill.RelatedDocuments;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Models.Shared.ExcelModels;
@@ -27,6 +26,7 @@ using Flurl;
 using Flurl.Http;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Models.Shared;
 
 namespace OMS.Remote.Services.Orders.Bill
 {

@@ -1,7 +1,6 @@
 using OMS.Core.Base;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.RecentTransaction;
-using OMS.Domain.Models.ShipmentLoadTracking;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.ContainerLoadOrder.Params;

@@ -165,7 +165,7 @@ public class CustomerCreditService : ISearchService<CustomerCreditListItemModel,
       CustomerCredit = customerCreditSaveModel,
       CreditItems = _customerCreditItemMapper.Map(creditItems, customerCreditSaveModel.CustomerId),
       InvoiceAmounts = invoiceAmounts.ToKeyValuePairs(),
-      IsGoodProduct = returnReason == ReturnReason.GoodProductWillRestock,
+      IsGoodProduct = returnReason == ReturnReason.GoodProduct,
       CreateVendorCreditVendor = createVendorCreditVendor,
       CreateVendorCreditItems = createVendorCreditItems
     };

@@ -16,7 +16,6 @@ using OMS.Reports.DataSources.Label.PelvevexLabel;
 using OMS.Reports.DataSources.Label.ShipOrder.Carton;
 using OMS.Reports.DataSources.Label.ShipOrder.Pallet;
 using OMS.Reports.DataSources.Label.SoPoAddressLabel;
-using OMS.Reports.DataSources.Label.UsbLabel;
 using OMS.Reports.DataSources.ShippingSchedule.AwaitingPOs;
 using OMS.Reports.DataSources.ShippingSchedule.GroupedByZone;
 using OMS.Shared.Common.Helpers;

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Core.Base;
+using OMS.Models.SharedModels;
+using OMS.Server.ApiResponse.Shared.Models;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Actions;
 using OMS.Models.Shared.Base;
@@ -10,7 +12,6 @@ using OMS.Models.Shared.SaleOrder.ReserveInfo;
 using OMS.Models.Shared.TransferOrder;
 using OMS.Models.Shared.TransferOrder.Pallets;
 using OMS.Models.Shared.TransferOrder.ReserveInfo;
-using OMS.Models.SharedModels;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.TransferOrder;
@@ -50,7 +51,7 @@ public class TransferOrderItemService
 
     public async Task<IList<ConnectedObjectDto>> LoadConnectedObjects(IList<long> ids, ActionType action)
     {
-        PaginateResult<ConnectedObjectDto>? result =
+        ListResponseModel<ConnectedObjectDto>? result =
             await _httpClient.PostList<LoadConnectedObjectsModel, ConnectedObjectDto>("LoadConnectedObjects", new LoadConnectedObjectsModel
             {
                 Ids = ids,
@@ -85,7 +86,7 @@ public class TransferOrderItemService
 
     public async Task<IList<OrderItemInfoForReserveDto>> LoadTransferOrderItemsInfoForReserve(LoadOrderItemsInfoForReserveModel model)
     {
-        PaginateResult<OrderItemInfoForReserveDto>? result = await _httpClient.PostList<LoadOrderItemsInfoForReserveModel, OrderItemInfoForReserveDto>("LoadTransferOrderItemsInfoForReserve", model).ConfigureAwait(false);
+        ListResponseModel<OrderItemInfoForReserveDto>? result = await _httpClient.PostList<LoadOrderItemsInfoForReserveModel, OrderItemInfoForReserveDto>("LoadTransferOrderItemsInfoForReserve", model).ConfigureAwait(false);
         return result.List.ToList();
     }
 
@@ -112,7 +113,7 @@ public class TransferOrderItemService
     /// </summary>
     public async Task<List<long>> UnReserveTransferOrderItems(IList<UnReserveOrderItemContract> models)
     {
-        PaginateResult<long>? result = await _httpClient.PostList<IList<UnReserveOrderItemContract>, long>("UnReserveTransferOrderItems", models).ConfigureAwait(false);
+        ListResponseModel<long>? result = await _httpClient.PostList<IList<UnReserveOrderItemContract>, long>("UnReserveTransferOrderItems", models).ConfigureAwait(false);
 
         return result.List.ToList();
     }
@@ -139,7 +140,7 @@ public class TransferOrderItemService
     /// </summary>
     public async Task<IList<TransferOrderPalletReassignmentDto>> PredictPalletReassignmentsOnDecrease(IdsQtyModel model)
     {
-        PaginateResult<TransferOrderPalletReassignmentDto>? result = await _httpClient.PostList<IdsQtyModel, TransferOrderPalletReassignmentDto>("PredictPalletReassignmentsOnDecrease", model).ConfigureAwait(false);
+        ListResponseModel<TransferOrderPalletReassignmentDto>? result = await _httpClient.PostList<IdsQtyModel, TransferOrderPalletReassignmentDto>("PredictPalletReassignmentsOnDecrease", model).ConfigureAwait(false);
         return result.List.ToList();
     }
 }

@@ -6,6 +6,7 @@ namespace OMS.ViewModels.Core.Validation;
 public enum ValidationResult
 {
     Successful,
+    Success = Successful,
     Warning,
     Fail
 }

@@ -112,7 +112,7 @@ namespace OMS.Domain.Models.SaleOrders.Cost
         /// A header has neither a persisted GroupId nor a client-side header Guid. If either one is
         /// set, the line counts as a child instead.
         /// </summary>
-        public bool IsGroupHeader => (this.OrderItemGroupMode == OrderItemGroupMode.Group ||
+        public bool IsGroupHeader => (this.OrderItemGroupMode == OrderItemGroupMode.ItemGroup ||
                                       this.OrderItemGroupMode == OrderItemGroupMode.BumpItemGroup) &&
                                      this.GroupId == null &&
                                      this.GroupHeaderInternalUniqueId == Guid.Empty;
@@ -129,7 +129,7 @@ namespace OMS.Domain.Models.SaleOrders.Cost
                                            (this.GroupId != null ||
                                             this.GroupHeaderInternalUniqueId != Guid.Empty);
         
-        public bool IsGroupChild => (this.OrderItemGroupMode == OrderItemGroupMode.Group
+        public bool IsGroupChild => (this.OrderItemGroupMode == OrderItemGroupMode.ItemGroup
                                     || this.OrderItemGroupMode == OrderItemGroupMode.BumpItemGroup) &&
                                    (this.GroupId != null ||
                                     this.GroupHeaderInternalUniqueId != Guid.Empty);

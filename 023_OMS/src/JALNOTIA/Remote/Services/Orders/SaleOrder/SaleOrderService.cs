@@ -5,7 +5,6 @@ using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Core.Base;
 using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
-using OMS.Domain.Base.Uuid;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Customer.ContactCards;
 using OMS.Domain.Models.Note;
@@ -180,8 +179,8 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return await _httpClient.Post<IdsModel, NotReservedSaleOrdersTotalInfo>(nameof(CalculateNotReservedSaleOrdersTotal), new IdsModel { Ids = ids });
     }
 
-    public async Task<SaveSaleOrderResultModel> SaveQuote(SaleOrderModel model, List<SaleOrderItemModel> saleOrderItems, ReceivePaymentModel payment, OrderHoldOnReason holdOnReason = OrderHoldOnReason.NoHold,
-        SaleOrderRequestedSubStatus saleOrderRequestedSubStatus = SaleOrderRequestedSubStatus.NotProcessed,
+    public async Task<SaveSaleOrderResultModel> SaveQuote(SaleOrderModel model, List<SaleOrderItemModel> saleOrderItems, ReceivePaymentModel payment, OrderHoldOnReason holdOnReason = OrderHoldOnReason.None,
+        SaleOrderRequestedSubStatus saleOrderRequestedSubStatus = SaleOrderRequestedSubStatus.Default,
         bool isHold = false,
         bool isQuickSave = false,
         Dictionary<int, IList<SaveGiftCardResultModel>> giftCards = null,

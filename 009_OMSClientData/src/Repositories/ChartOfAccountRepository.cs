@@ -128,7 +128,7 @@ namespace OMS.Client.Data.Repositories
                 query.AndRestrictionOn(x => x.DefaultForType).Not.IsIn(filter.ChartOfAccountTypes.ToList());
             }
 
-            query.And(x => x.AccountType != (int?)DefaultAccountTypes.RetailSales);
+            query.And(x => x.AccountType != DefaultAccountTypes.RetailSales);
 
             // Paging happens first, and sorting only reorders the fetched page in memory.
             // OrderByDescending replaces Name as the primary key, and the stable sort keeps Name

@@ -191,7 +191,7 @@ namespace OMS.Shared.Common.Helpers
         /// the same in every process, unlike string.GetHashCode, but different strings can still
         /// collide.
         /// </summary>
-        public static int StringToNumber(string str)
+        public static int StringToNumber(this string str)
         {
             using (var md5 = MD5.Create())
             {

@@ -46,6 +46,7 @@ namespace OMS.Shared.Common.Enums.Item
 
         [Description("Charge")]
         Charge = 2,
-        KitBundle,
+        KitBundle = 10,
+        Manufacture = 11,
     }
 }

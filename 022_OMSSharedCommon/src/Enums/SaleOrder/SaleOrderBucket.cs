@@ -26,6 +26,9 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Closed = 6,
         [Description("Estimate")]
         Estimates = 7,
-        None = -2
+        None = -2,
+        ReadyToPick = 8,
+        ReadyToPack = 9,
+        Others = 10
     }
 }

@@ -215,4 +215,8 @@ public enum SaleOrderItemStatus
     New,
     ReversedExpense,
     Refunded,
+    SplitQuantity = 40,
+    TransferConsignment = 41,
+    TransferToDropShip = 42,
+    ToBeOrdered = 43,
 }

@@ -69,7 +69,7 @@ public class ArchiveItemToNewItemMapper
     private ItemType? MapItemType(ItemType? archiveItemType) => archiveItemType switch
     {
         null => null,
-        ItemType.InventoryPart or ItemType.Manufacture or ItemType.Assembly => archiveItemType,
-        _ => ItemType.InventoryPart
+        ItemType.InventoryItem or ItemType.Manufacture or ItemType.AssemblyItem => archiveItemType,
+        _ => ItemType.InventoryItem
     };
 }

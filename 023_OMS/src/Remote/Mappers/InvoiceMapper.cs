@@ -340,7 +340,7 @@ public class InvoiceMapper
         AttentionNeededReason = contract.AttentionNeededReason,
         AttentionNeededCreatedDate = contract.AttentionNeededCreatedDate,
         AttentionNeededUserName = contract.AttentionNeededUserName,
-        Notes = contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.Lines)).ToObservableCollection() ?? [],
+        Notes = contract.Notes?.Select(c => _orderNoteMapper.Map(c, BusinessObjectType.InvoiceItem)).ToObservableCollection() ?? [],
         Brands = contract.Brands?.ToList() ?? new List<BrandDto>(),
         Categories = contract.Categories?.ToList() ?? new List<NameDescriptionDto>(),
         Tags = contract.Tags.Select(_orderTagMapper.Map).ToObservableCollection(),
@@ -510,7 +510,7 @@ public class InvoiceMapper
     };
 
     /// <summary>
-    /// EntityType is always set to Lines, whatever Type the model holds, so a description reaching
+    /// EntityType is always set to InvoiceItem, whatever Type the model holds, so a description reaching
     /// this method is saved as a line description.
     /// </summary>
     public OrderDescriptionDto Map(OrderDescriptionModel model, bool isCustomerDescriptionSet) => new()
@@ -518,7 +518,7 @@ public class InvoiceMapper
         Id = model.Id,
         Description = model.Text,
         DescriptionType = model.DescriptionType,
-        EntityType = BusinessObjectType.Lines,
+        EntityType = BusinessObjectType.InvoiceItem,
         IsCustomerDescriptionSet = isCustomerDescriptionSet,
         ShowAsDefault = model.ShowAsDefault,
         Bold = model.Bold,
@@ -777,7 +777,7 @@ public class InvoiceMapper
                 DiscountRate = contract.DiscountRate,
                 GroupId = contract.GroupId,
                 OrderedInGroup = contract.OrderedInGroup,
-                Notes = contract.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.ProfitAndLoss)).ToObservableCollection() ?? [],
+                Notes = contract.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.InvoiceItem)).ToObservableCollection() ?? [],
                 ActualCostDocuments = contract.ActualCostDocuments?.ToList() ?? new List<ActualCostDocumentModel>(),
                 LinkedExpenses = _saleOrderItemMapper.Map(contract.LinkedExpenses),
                 LandedCostLinkedToOrderItemDocument = contract.LandedCostLinkedToOrderItemDocument,

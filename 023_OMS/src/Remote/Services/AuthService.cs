@@ -77,9 +77,9 @@ public class AuthService
                 new OAuthLoginModel
                 {
                     IdToken = idToken,
-                    VersionType = _appConfig.AppMode == ApplicationMode.Desktop
-                        ? VersionType.Desktop
-                        : VersionType.Mobile
+                    VersionType = _appConfig.AppMode == ApplicationMode.Default
+                        ? VersionType.Client
+                        : VersionType.ClientPointOfSale
                 });
 
             _offlineManager.IsOffline = false;
@@ -103,9 +103,9 @@ public class AuthService
                 new QuickLoginModel()
                 {
                     Key = key,
-                    VersionType = _appConfig.AppMode == ApplicationMode.Desktop
-                        ? VersionType.Desktop
-                        : VersionType.Mobile,
+                    VersionType = _appConfig.AppMode == ApplicationMode.Default
+                        ? VersionType.Client
+                        : VersionType.ClientPointOfSale,
                     SkipTwoFactorAuth = skipTwoFactorAuth
                 });
         }
@@ -147,9 +147,9 @@ public class AuthService
             {
                 Email = login,
                 Password = password,
-                VersionType = _appConfig.AppMode == ApplicationMode.Desktop
-                    ? VersionType.Desktop
-                    : VersionType.Mobile,
+                VersionType = _appConfig.AppMode == ApplicationMode.Default
+                    ? VersionType.Client
+                    : VersionType.ClientPointOfSale,
                 SkipTwoFactorAuth = skipTwoFactorAuth
             };
 
@@ -194,9 +194,9 @@ public class AuthService
             {
                 Email = login,
                 Password = password,
-                VersionType = _appConfig.AppMode == ApplicationMode.Desktop
-                    ? VersionType.Desktop
-                    : VersionType.Mobile
+                VersionType = _appConfig.AppMode == ApplicationMode.Default
+                    ? VersionType.Client
+                    : VersionType.ClientPointOfSale
             };
 
             var result1 = await _httpClient.Post<LoginModel, CurrentUserDto>("CheckLogin", form, true);

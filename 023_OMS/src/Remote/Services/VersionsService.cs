@@ -10,7 +10,7 @@ namespace OMS.Remote.Services;
 
 /// <summary>
 /// Checks the running client version against the server and looks up update links, picking the
-/// production or test channel from the app mode.
+/// client or point-of-sale channel from the app mode.
 /// </summary>
 public class VersionsService
 {
@@ -40,7 +40,7 @@ public class VersionsService
         var model = new VersionDto
         {
             Version = version,
-            VersionType = _appConfig.AppMode == ApplicationMode.Production ? VersionType.Production : VersionType.Test
+            VersionType = _appConfig.AppMode == ApplicationMode.Default ? VersionType.Client : VersionType.ClientPointOfSale
         };
         var result = await _httpClient.Post<VersionDto, bool>("CheckVersion", model);
         return result;
@@ -48,7 +48,7 @@ public class VersionsService
 
     public async Task<string> GetLastVersionUri()
     {
-        var versionType = _appConfig.AppMode == ApplicationMode.Production ? VersionType.Production : VersionType.Test;
+        var versionType = _appConfig.AppMode == ApplicationMode.Default ? VersionType.Client : VersionType.ClientPointOfSale;
 
         // Uses the same mode-to-channel rule as CheckVersion so the link matches the channel that
         // was checked.
@@ -58,7 +58,7 @@ public class VersionsService
 
     public async Task<string> GetLastReleaseNotesUri()
     {
-        var versionType = _appConfig.AppMode == ApplicationMode.Production ? VersionType.Production : VersionType.Test;
+        var versionType = _appConfig.AppMode == ApplicationMode.Default ? VersionType.Client : VersionType.ClientPointOfSale;
 
         var result = await _httpClient.Get<object, string>("GetLastReleaseNotes", new { VersionType = versionType });
         return result;

@@ -3,6 +3,8 @@ namespace OMS.Models.Schedule.Common.Enums
     public enum SchedulingType
     {
         Production,
-        Shipping
+        Shipping,
+        Week = 2,
+        Schedule = 3
     }
 }

@@ -239,7 +239,7 @@ namespace OMS.Remote.Mappers.SaleOrder
                 AutomaticEmailConfirmation = contract.AutomaticEmailConfirmation,
                 HoldOrder = contract.HoldOrder,
                 IsPickUpOrder = contract.IsPickUpOrder,
-                Notes = new ObservableCollection<OrderNoteModel>(contract.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.SaleOrders)).ToList() ?? new List<OrderNoteModel>()),
+                Notes = new ObservableCollection<OrderNoteModel>(contract.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.SaleOrder)).ToList() ?? new List<OrderNoteModel>()),
                 CheckPriceCostJson = contract.CheckPriceCostJson,
                 ShippingZone = contract.Zone == null ? null : new NameDto
                 {
@@ -556,7 +556,7 @@ namespace OMS.Remote.Mappers.SaleOrder
             // both are missing. The phone fields come from the phone contact card and stay null
             // without one.
             address.Name = contract.BuyerName ?? contract.Customer?.DisplayName;
-            address.EntityType = BusinessObjectType.SaleOrders;
+            address.EntityType = BusinessObjectType.SaleOrder;
             address.AddressType = addressType;
             address.Phone = contract.PhoneContactCard?.Phone;
             address.Phone2 = contract.PhoneContactCard?.Phone2;
@@ -575,7 +575,7 @@ namespace OMS.Remote.Mappers.SaleOrder
                 Id = model.Id,
                 DescriptionType = model.DescriptionType,
                 Description = model.Text,
-                EntityType = BusinessObjectType.SOLinesDescription,
+                EntityType = BusinessObjectType.SaleOrderItem,
                 IsCustomerDescriptionSet = isCustomerDescriptionSet,
                 ShowAsDefault = model.ShowAsDefault,
                 Bold = model.Bold,
@@ -808,7 +808,7 @@ namespace OMS.Remote.Mappers.SaleOrder
                 SalesRepresentative = contract.SalesRepresentative,
                 PaymentTerm = contract.PaymentTerm,
                 ShippingZoneName = contract.ShippingZoneName,
-                OrderNote = contract.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.OrderNote)?.Text,
+                OrderNote = contract.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)?.Text,
                 ContainsReturn = contract.ContainsReturn,
                 FullReturn = contract.FullReturn,
                 Aging = contract.Aging,

@@ -15,6 +15,7 @@ using OMS.Remote.Services.Interfaces;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.LandedCost;
 using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Production.Enums;
 using OMS.Domain.Models.Schedule.Production;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Models.Schedule.Common.Filters;

@@ -88,17 +88,17 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
                 // (qty)" with a null id even if a pallet is set.
                 if (!locationId.HasValue)
                 {
-                    return new NameQtyDto(null, $"No location ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ScanItems, qty);
+                    return new NameQtyDto(null, $"No location ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ItemReceiptScan, qty);
                 }
 
                 // Without a pallet the text is "location (qty)"; with one it is "location/pallet
                 // (qty)", e.g. "A1/P7 (12)".
                 if (!palletId.HasValue)
                 {
-                    return new NameQtyDto(locationId, $"{locationName} ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ScanItems, qty);    
+                    return new NameQtyDto(locationId, $"{locationName} ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ItemReceiptScan, qty);    
                 }
                 
-                return new NameQtyDto(locationId, $"{locationName}/{palletName} ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ScanItems, qty);
+                return new NameQtyDto(locationId, $"{locationName}/{palletName} ({string.Format(RoundConstants.QtyShortStringFormat, qty)})", BusinessObjectType.ItemReceiptScan, qty);
             })
             .ToList();
     }
@@ -274,7 +274,7 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
         var contract = Map(model);
 
         contract.Type = ScanLogType.Exception;
-        contract.Status = ScanLogExceptionStatus.Unresolved;
+        contract.Status = ScanLogExceptionStatus.New;
         // These fields are copied again after Map; ExceptionLog and SecondaryLog are not set by
         // Map at all, and the order values here replace the model's own.
         contract.ExceptionLog = model.ExceptionLog;

@@ -1,4 +1,4 @@
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Common.Enums;
 
 namespace OMS.Schedule.Common.Models.Filters
 {

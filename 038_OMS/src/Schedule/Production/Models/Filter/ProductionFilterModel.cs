@@ -1,4 +1,4 @@
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Production.Enums;
 using OMS.Schedule.Common.Models.Filters;
 
 namespace OMS.Schedule.Production.Models.Filter

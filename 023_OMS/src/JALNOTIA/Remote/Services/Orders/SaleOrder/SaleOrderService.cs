@@ -246,7 +246,7 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
                 {
                     // This changes the mapped contract, not the caller's SaleOrderItemModel
                     // objects.
-                    add.AllocationType = AllocationType.Unallocated;
+                    add.AllocationType = AllocationType.None;
                     add.NotReserveAllocationSubType = NotReserveAllocationSubType.None;
                     add.Status = SaleOrderItemStatus.ToBeOrdered;
                 }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using OMS.Domain.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Models.Shared.Base;
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Production.Enums;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.Domain.Models.Schedule.Common.Base;

@@ -98,7 +98,7 @@ namespace OMS
                 _databaseConfig.InitDb();
                 // Any mode other than Normal opens the point-of-sale login instead of the staff
                 // login.
-                if (_appConfig.AppMode == ApplicationMode.Normal)
+                if (_appConfig.AppMode == ApplicationMode.Default)
                     StartupUri = new Uri("/OMS;component/Windows/LoginWindow.xaml", UriKind.Relative);
                 else
                     StartupUri = new Uri("/OMS;component/UserControls/Orders/SaleOrder/PointOfSale/PointOfSaleLoginWindow.xaml", UriKind.Relative);

@@ -8,6 +8,8 @@ namespace MireDex.Common.IoC
     /// </summary>
     public interface IIocModule
     {
-        void Register(Container container);
+        void Register(Container container)
+        {
+        }
     }
 }

@@ -74,7 +74,7 @@ namespace OMS.Helpers
         {
             get
             {
-                ApplicationMode result = ApplicationMode.Production;
+                ApplicationMode result = ApplicationMode.Default;
 
                 // A missing AppMode key defaults to Production. A present but invalid value makes
                 // Enum.Parse throw, and the key match is case-sensitive.

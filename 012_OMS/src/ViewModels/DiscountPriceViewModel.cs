@@ -50,17 +50,17 @@ namespace OMS.ViewModels
 
         #region Commands
 
-        public DelegateCommand ApplyPercentCommand => GetCommand(() => ApplyPercentCommand, ApplyPercent);
+        public DelegateCommand ApplyPercentCommand => GetCommand<DelegateCommand, string>(() => ApplyPercentCommand, ApplyPercent);
 
-        public DelegateCommand ApplyCommand => GetCommand(() => ApplyCommand, Apply, CanApply);
+        public DelegateCommand ApplyCommand => GetCommand<DelegateCommand, BaseChildControl>(() => ApplyCommand, Apply, CanApply);
 
-        public DelegateCommand DeleteCommand => GetCommand(() => DeleteCommand, Delete);
+        public DelegateCommand DeleteCommand => GetCommand<DelegateCommand, BaseChildControl>(() => DeleteCommand, Delete);
 
-        public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
+        public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
 
-        public DelegateCommand SaveDialogCommand => GetCommand(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
+        public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
 
-        public DelegateCommand DeleteSaveDialogCommand => GetCommand(() => DeleteSaveDialogCommand, DeleteSaveDialog);
+        public DelegateCommand DeleteSaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => DeleteSaveDialogCommand, DeleteSaveDialog);
 
         #endregion
 

@@ -275,7 +275,7 @@ namespace OMS.ViewModels
 				_explorer.ShowStartPOSScreen();
 			}
 
-			if (_appConfig.AppMode == ApplicationMode.Normal)
+			if (_appConfig.AppMode == ApplicationMode.Default)
 			{
 				var savedSessions = NavigationManager.GetSavedTabSessions();
 

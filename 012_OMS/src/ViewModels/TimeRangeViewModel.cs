@@ -6,7 +6,6 @@ namespace OMS.ViewModels
     using OMS.Shared.Common;
     using OMS.Shared.Common.DateRange;
     using OMS.Shared.Common.Helpers;
-    using OMS.Shared.Common.Shared;
     using OMS.ViewModels.Core.Attributes;
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Navigation;

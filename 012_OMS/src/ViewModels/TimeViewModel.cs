@@ -11,7 +11,6 @@ namespace OMS.ViewModels
 
     using System;
     using System.Globalization;
-    using OMS.Shared.Common.Shared;
     using OMS.Shared.Common;
 
     /// <summary>

@@ -16,6 +16,7 @@ namespace OMS.Shared.Common.Enums
         [Description("None")]
         [Name("None")]
         None = -1,
+        Unknown = None,
         [Description("PO")]
         [Name("Purchase Order")]
         PurchaseOrder = 0,

@@ -1,5 +1,3 @@
-using MireDex.Core.Base;
-using MireDex.Core.Interfaces;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;

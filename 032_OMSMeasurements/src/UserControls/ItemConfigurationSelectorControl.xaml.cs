@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MireDex.Core.Interfaces;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.SaleOrder.CreateRequirements;
 using OMS.View.Core.Models;

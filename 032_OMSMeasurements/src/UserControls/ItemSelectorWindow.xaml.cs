@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using MireDex.Core.Interfaces;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Locators;

@@ -159,7 +159,7 @@ public abstract class BaseOrderReportService<TModel, TShortModel, TParam>
         await Task.Delay(5000);
         foreach (var path in filePath)
         {
-            FileHelper.SafeFileDelete(path);
+            FileHelperEx.SafeFileDelete(path);
         }
     }
 

@@ -403,6 +403,7 @@ namespace DevExpress.XtraReports.UI
 
         public void Print() => EnsureDocument();
         public void Print(string printerName) => EnsureDocument();
+        public Task PrintAsync(string printerName) { EnsureDocument(); return Task.CompletedTask; }
 
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }

@@ -1,10 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Core.Base.Strings.Extensions;
-using OMS.ViewModels.Core.TransactionPanels;
-using OMS.View.Core.Views;
-using OMS.View.Enums;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

@@ -1,4 +1,3 @@
-using OMS.Resources.ResourceWrappers.Resx;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Address.Models;
 using System.Windows;

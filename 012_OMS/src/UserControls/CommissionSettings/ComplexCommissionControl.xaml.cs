@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using OMS.Models.Commission.Shared;
 
 namespace OMS.UserControls.CommissionSettings;
 

@@ -1,4 +1,3 @@
-using OMS.View.Core.Controls.Common.MiniToolbars;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.ContainerLoadTracking;
 using System.Windows;

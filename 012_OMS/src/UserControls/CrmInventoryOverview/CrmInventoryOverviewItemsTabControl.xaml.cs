@@ -1,6 +1,3 @@
-using OMS.CrmInventoryOverview.Models;
-using OMS.Models.CommonModels;
-using OMS.UserControls.CrmInventoryOverview.Core;
 using DevExpress.Xpf.Docking;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
@@ -8,14 +5,8 @@ using System.Windows.Controls;
 using Expander = System.Windows.Controls.Expander;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using OMS.CrmInventoryOverview.ViewModels;
-using OMS.Models.Shared.Base.Enums;
-using OMS.Quoting.Models.Types;
-using OMS.Quoting.Types;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
-using OMS.Utils.Vars;
 using OMS.Utils;
-using OMS.View.Core.Components.Base;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.UserControls;
 

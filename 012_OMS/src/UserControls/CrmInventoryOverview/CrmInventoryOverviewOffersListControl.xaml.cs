@@ -1,8 +1,4 @@
-using OMS.Models.CommonModels;
 using DevExpress.Xpf.Editors;
-using OMS.ErpModels.Reports;
-using OMS.Quoting.Models.View;
-using OMS.UserControls.Editors;
 using OMS.Utils;
 
 namespace OMS.UserControls.CrmInventoryOverview

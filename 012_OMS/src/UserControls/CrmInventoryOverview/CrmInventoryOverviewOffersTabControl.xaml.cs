@@ -1,11 +1,6 @@
 using DevExpress.Xpf.Grid;
-using OMS.Models.CommonModels;
-using OMS.Quoting.Models.Types;
-using OMS.Quoting.Types;
-using OMS.UserControls.CrmInventoryOverview.Core;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
 using OMS.Utils;
-using OMS.Utils.Vars;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,12 +1,6 @@
-using OMS.Models.CommonModels;
-using OMS.Quoting.Models.Types;
-using OMS.Quoting.Types;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
 using OMS.Utils;
-using OMS.View.Core.Common.Helpers;
-using OMS.View.Core.Components.Base;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Utils;
 using System.Windows;
 using System.Windows.Controls;
 

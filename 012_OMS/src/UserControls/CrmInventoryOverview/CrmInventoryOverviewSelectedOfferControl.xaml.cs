@@ -1,9 +1,4 @@
 using DevExpress.Xpf.Grid;
-using OMS.Models.CommonModels;
-using OMS.Quoting.Models.Information;
-using OMS.Quoting.Models.View;
-using OMS.Quoting.Types;
-using OMS.UserControls.CrmInventoryOverview.Dialogs.OfferDetailDialog;
 using OMS.Utils;
 
 namespace OMS.UserControls.CrmInventoryOverview

@@ -1,14 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Models.CommonModels;
-using OMS.Quoting.Types;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
-using OMS.UserControls.CrmInventoryOverview.ViewModels;
-using OMS.UserControls.CrmInventoryOverview.Core;
-using OMS.UserControls.TimeStamps;
-using OMS.UserControls.CrmInventoryOverview.Contracts;
 using OMS.Utils;
-using OMS.ViewModels.Base.Logging;
 
 namespace OMS.UserControls.CrmInventoryOverview
 {

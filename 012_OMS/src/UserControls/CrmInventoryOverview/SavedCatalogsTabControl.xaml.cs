@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using DevExpress.Xpf.Grid;
 
-using OMS.UserControls.CrmInventoryOverview.Contracts;
 
 namespace OMS.UserControls.CrmInventoryOverview
 {

@@ -1,5 +1,4 @@
 using OMS.View.Core.Controls.AutoComplete;
-using OMS.ViewModels.Deposit.ViewModels;
 
 namespace OMS.UserControls.Deposit;
 

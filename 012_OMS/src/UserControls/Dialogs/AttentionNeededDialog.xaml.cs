@@ -1,5 +1,4 @@
 using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.OrdersList;
 
 namespace OMS.UserControls.Dialogs;
 

@@ -1,11 +1,5 @@
 using DevExpress.Xpf.Grid;
-using OMS.Client.Managers;
-using OMS.Controls.DataGridControl.ColumnTypes;
-using OMS.Client.Managers.Origins;
 using OMS.Shared.Common.Managers;
-using OMS.Main.Views.Base;
-using OMS.Models.AccountTransactions;
-using OMS.UserControls.Base;
 using OMS.View.Core.UserControls.Base;
 using System.Collections.Generic;
 using System.Windows;

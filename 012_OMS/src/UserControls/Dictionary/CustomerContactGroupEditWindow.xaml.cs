@@ -1,4 +1,3 @@
-using OMS.Models.CustomerContactGroups;
 using OMS.Client.Data;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;

@@ -1,6 +1,4 @@
 using DevExpress.Xpf.Grid;
-using OMS.UserControls.EmailTemplates;
-using OMS.UserControls.Selectors;
 using OMS.View.Core.UserControls.Base;
 using System.Windows.Controls;
 using OMS.Client.Data;

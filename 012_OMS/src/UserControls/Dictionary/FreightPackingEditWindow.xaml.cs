@@ -1,6 +1,4 @@
 using FluentValidation;
-using OMS.Controls.Dialog;
-using OMS.Models.FreightPacking;
 using OMS.Client.Data;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.UserControls.Base;

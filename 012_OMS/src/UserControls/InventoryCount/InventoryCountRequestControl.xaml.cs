@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using OMS.View.Core.Common;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.InventoryCount;
 

@@ -1,4 +1,3 @@
-using OMS.View.Core.Common;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.InventoryLocation;

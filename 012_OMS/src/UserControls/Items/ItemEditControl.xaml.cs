@@ -1,9 +1,7 @@
 using OMS.View.Core;
 using OMS.View.Core.Controls.AutoComplete;
-using OMS.ViewModels.Items;
 using System.Windows;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Items.Edit;
 
 namespace OMS.UserControls.Items;
 

@@ -1,14 +1,10 @@
 using System.Windows;
-using OMS.ViewModels.Customers;
 using OMS.Client.Data;
-using OMS.Domain.Common.Enums;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Items;
 
-using OMS.ViewModels.Items.Edit;
-using OMS.ViewModels.Quoting;
 /// <summary>
 /// Interaction logic for ItemOverviewControl.xaml
 /// </summary>

@@ -1,4 +1,3 @@
-using OMS.UserControls.Common.ResultWindows;
 using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;
 using System.Windows.Controls;

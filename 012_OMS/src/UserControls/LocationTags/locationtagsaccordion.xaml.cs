@@ -1,9 +1,7 @@
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
-using OMS.Shared.Common.Data;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;
-using OMS.ViewModels.Tags;
 using System.Windows;
 using System.Windows.Controls;
 

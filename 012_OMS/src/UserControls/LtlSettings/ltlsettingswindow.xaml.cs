@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using OMS.UserControls.Dialogs;
 using OMS.Client.Data;
 using OMS.Shared.Common;
-using OMS.Shared.Common.AppNavigation;
-using OMS.Shared.Common.Data;
 using OMS.Utils;
 using System.Linq.Expressions;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using OMS.Core.Base.Services.Abstractions.Dialogs;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
 

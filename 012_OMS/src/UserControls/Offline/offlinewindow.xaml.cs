@@ -3,8 +3,6 @@ using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Utils;
 
-using static OMS.ViewModels.Common;
-using OMS.ViewModels.Interfaces.Base.Base;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Offline

@@ -1,5 +1,4 @@
 using OMS.View.Core.UserControls.Base;
-using OMS.VM.Core.OutputDispatch;
 using System.Windows;
 
 namespace OMS.UserControls.Payments

@@ -1,8 +1,5 @@
-using OMS.Application.Core;
-using OMS.Application.Core.Enums;
 using OMS.Domain.Models.PointOfSale;
 using OMS.View.Core;
-using OMS.View.Core.Configuration;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,9 +1,6 @@
 using System.Windows;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Grid;
-using OMS.Client.Data.Interfaces;
-using OMS.Common.Lib;
-using OMS.Common.Lib.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.PurchaseOrder.List;
 

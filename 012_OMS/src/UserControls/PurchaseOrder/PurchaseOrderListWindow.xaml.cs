@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using OMS.Controls.Commands;
 using OMS.Managers;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.PurchaseOrder;

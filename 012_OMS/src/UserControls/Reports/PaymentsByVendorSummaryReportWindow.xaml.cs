@@ -10,7 +10,6 @@ using OMS.Shared.Common.Enums;
 using OMS.View.Core.Helpers;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Helpers;
-using static OMS.Domain.Vendor;
 
 namespace OMS.UserControls.Reports;
 

@@ -1,4 +1,3 @@
-using OMS.ViewModels.Core.Reports;
 using System.Windows.Input;
 
 namespace OMS.UserControls.Reports

@@ -1,5 +1,4 @@
 using OMS.Quoting;
-using OMS.ViewModels.Core.Reports;
 
 namespace OMS.UserControls.Reports
 {

@@ -1,5 +1,4 @@
 using OMS.Domain.Models;
-using OMS.ViewModels.Core.Reports;
 using System.Windows;
 
 namespace OMS.UserControls.Reports

@@ -1,4 +1,3 @@
-using OMS.ViewModels.Core.Reports;
 
 namespace OMS.UserControls.Reports
 {

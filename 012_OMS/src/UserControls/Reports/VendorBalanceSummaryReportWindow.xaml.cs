@@ -1,14 +1,10 @@
 using System.Text.Json;
-using OMS.Core.Base.Lookups;
-using OMS.Models.Shared.Base.Bases.Domains;
 using OMS.Resources;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils.Helpers;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports;
 

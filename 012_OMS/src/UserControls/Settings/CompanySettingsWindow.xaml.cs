@@ -1,8 +1,6 @@
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Types.Common;
 using System.Windows;
 using System.Windows.Controls;
-using static OMS.Utils.ExtensionMethods.UIElementExtensionMethods;
 
 namespace OMS.UserControls.Settings
 {

@@ -1,5 +1,4 @@
 using OMS.Core;
-using OMS.View.Core.Enum;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
 

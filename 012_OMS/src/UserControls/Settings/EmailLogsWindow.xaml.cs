@@ -1,5 +1,4 @@
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Enum;
 using System.Windows;
 
 namespace OMS.UserControls.Settings;

@@ -1,4 +1,3 @@
-using OMS.View.Core.Enum;
 using OMS.View.Core.UserControls.Base;
 
 using System.Windows;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using static OMS.Core.Session;
 
 namespace OMS.UserControls.Settings;
 

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 
 using OMS.Core;
-using OMS.Core.ViewModels.Base;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using static OMS.Core.ViewModels.SessionViewModel;
 
 namespace OMS.UserControls.Settings;
 

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
-using static OMS.Core.ViewModels.SessionViewModel;
 
 namespace OMS.UserControls.Settings;
 

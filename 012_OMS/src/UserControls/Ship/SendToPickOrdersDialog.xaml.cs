@@ -1,4 +1,3 @@
-using OMS.Resources.Languages;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Ship

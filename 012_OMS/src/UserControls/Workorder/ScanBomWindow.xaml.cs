@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Manager;
 using OMS.ViewModels.WorkOrder;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Dtos.WorkOrder;
-using OMS.Shared.Common.Dtos.WorkOrder.Info;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Workorder;

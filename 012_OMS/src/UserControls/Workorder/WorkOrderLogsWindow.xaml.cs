@@ -1,6 +1,4 @@
-using OMS.Shared.Common.Dtos.Core;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.WorkOrder.Info;
 
 namespace OMS.UserControls.Workorder;
 

@@ -75,8 +75,7 @@ namespace OMS.ViewModels.BoxLabel
         public AsyncDelegateCommand<BaseChildControl> PrintCommand => GetAsyncCommand(() => PrintCommand,
             Print, CanPrintInternal);
 
-        public DelegateCommand ShowBoxAllocationCommand => GetCommand(() => ShowBoxAllocationCommand,
-            ShowBoxAllocation,
+        public DelegateCommand ShowBoxAllocationCommand => GetCommand<DelegateCommand, BoxLabelItemViewModel>(() => ShowBoxAllocationCommand, ShowBoxAllocation,
             CanShowBoxAllocation);
 
         public DelegateCommand ApplyReferenceToSelectedCommand => GetCommand(() => ApplyReferenceToSelectedCommand,

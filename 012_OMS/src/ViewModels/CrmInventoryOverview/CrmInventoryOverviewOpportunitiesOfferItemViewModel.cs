@@ -10,9 +10,7 @@ using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Common;
 using OMS.ViewModels.Core.Locators;
-using OMS.Views.CrmInventoryOverview;
 
 
 namespace OMS.ViewModels.CrmInventoryOverview

@@ -8,7 +8,6 @@ using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

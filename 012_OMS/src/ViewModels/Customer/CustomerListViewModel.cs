@@ -50,8 +50,6 @@ using OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.ViewModels.Customer.CustomerTransaction;
 using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.ViewModels.Customer.Models;
-using OMS.ViewModels.Dialog;
-using OMS.ViewModels.Pasting;
 using OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;
 using OMS.View.Email.Models;
 using SimpleInjector;
@@ -438,7 +436,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
     public SalesRepresentativeDto DefaultSalesRep { get; set; }
 
-    public override string NoItemsMessage => Dictionary.l_customersNotFound;
+    public override string NoItemsMessage => Resources.Dictionary.l_customersNotFound;
     public CustomerTransactionTabs? SelectedTab { get; set; }
 
     public AmountPastDueDto TotalAmountPastDue
@@ -916,7 +914,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     /// </summary>
     private async Task UploadFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerExcelInfo>(Dictionary.l_uploadCustomerListFile);
+        var result = await _excelHelper.ConvertToExcelModel<CustomerExcelInfo>(Resources.Dictionary.l_uploadCustomerListFile);
 
         if (result is null || result.Errors.Any())
         {
@@ -940,7 +938,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             goodModels.Where(r => !batchResult.AllSucceeded && batchResult.DuplicatedReferencedIds.ContainsKey(r.Model.NCASEPK)).ForEach(c =>
             {
                 c.Error = true;
-                c.ResultComment = $"{Dictionary.l_customerWithSuchReferenceAlreadyExists}: {batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Key} ({batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Value})";
+                c.ResultComment = $"{Resources.Dictionary.l_customerWithSuchReferenceAlreadyExists}: {batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Key} ({batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Value})";
             });
 
             Wait(false);
@@ -962,7 +960,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     /// </summary>
     private async Task UploadCustomerItemsFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerItemsExcelInfo>(Dictionary.l_uploadCustomerItemsFile);
+        var result = await _excelHelper.ConvertToExcelModel<CustomerItemsExcelInfo>(Resources.Dictionary.l_uploadCustomerItemsFile);
 
         if (result is null || result.Errors.Any())
         {
@@ -993,7 +991,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     /// </summary>
     private async Task UploadPaymentsFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<PaymentInfo>(Dictionary.l_uploadPaymentsFile);
+        var result = await _excelHelper.ConvertToExcelModel<PaymentInfo>(Resources.Dictionary.l_uploadPaymentsFile);
 
         if (result is null || result.Errors.Any())
         {
@@ -1051,7 +1049,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
 
         goodModels
             .Where(x => succeededPaymentNumbers.Contains(x.Num))
-            .ForEach(c => c.ResultComment = Dictionary.l_savedSuccessfully);
+            .ForEach(c => c.ResultComment = Resources.Dictionary.l_savedSuccessfully);
 
         goodModels
             .Where(x => failedPaymentNumbers.Contains(x.Num))
@@ -1060,7 +1058,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
                 // Every failed row gets the same message, which lists all the payment numbers that
                 // failed, not only its own.
                 c.ResultComment =
-                    $"{Dictionary.l_theGeneralLedgerTheFollowingPaymentsCouldNotBeProcessed} {string.Join(", ", failedPaymentNumbers)}";
+                    $"{Resources.Dictionary.l_theGeneralLedgerTheFollowingPaymentsCouldNotBeProcessed} {string.Join(", ", failedPaymentNumbers)}";
                 c.Error = true;
             });
 
@@ -1095,7 +1093,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     /// </summary>
     private async Task UploadCustomerContactsAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerContactsExcelInfo>(Dictionary.l_uploadContactsPaymentsFile);
+        var result = await _excelHelper.ConvertToExcelModel<CustomerContactsExcelInfo>(Resources.Dictionary.l_uploadContactsPaymentsFile);
 
         if (result is null || result.Errors.Any())
         {
@@ -1137,9 +1135,9 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         {
             Filter = FileHelper.GetFileNameFilter(true),
             FilterIndex = 0,
-            FileName = $"{Dictionary.l_customers}_{DateTime.Now:dd_MM_yyyy}",
+            FileName = $"{Resources.Dictionary.l_customers}_{DateTime.Now:dd_MM_yyyy}",
             AddExtension = true,
-            Title = Dictionary.l_customersExcelExport,
+            Title = Resources.Dictionary.l_customersExcelExport,
         };
 
         var response = saveFileDialog.ShowDialog();
@@ -1162,9 +1160,9 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         {
             Filter = FileHelper.GetFileNameFilter(true),
             FilterIndex = 0,
-            FileName = $"{Dictionary.l_customerItems}_{DateTime.Now:dd_MM_yyyy}",
+            FileName = $"{Resources.Dictionary.l_customerItems}_{DateTime.Now:dd_MM_yyyy}",
             AddExtension = true,
-            Title = Dictionary.l_customerItemsExcelExport,
+            Title = Resources.Dictionary.l_customerItemsExcelExport,
         };
 
         var response = saveFileDialog.ShowDialog();

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base;
-using OMS.Domain.Base.Enums;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.OrderPaymentTerm;

@@ -7,8 +7,6 @@ using OMS.Core.Base.Security;
 using OMS.Domain.Models;
 using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Payment;
-using OMS.Domain.Models.PaymentMethodInfo;
-using OMS.Domain.Models.PaymentWithChangeModel;
 using OMS.Helpers.Report;
 using OMS.Models.Shared.Customer;
 using OMS.Remote.Services.Customer;
@@ -24,7 +22,6 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Customer.CustomerTransaction;
 using OMS.ViewModels.Managers.CashRegister;
 using MireDex.Client.Utils;
-using OMS.Core.Base.Security.Extensions;
 
 namespace OMS.ViewModels.Customer
 {

@@ -11,7 +11,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Mappings;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;

@@ -93,9 +93,9 @@ public class CustomerCreditListItemViewModel : NotificationObject, IBaseListItem
     /// Sync status and last sync date have no setter here, so they keep their default values unless
     /// set inside this class.
     /// </summary>
-    public EntitySyncStatus SyncStatus => _syncStatus;
+    public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-    public DateTime? LastSyncDate => _lastSyncDate;
+    public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
     public string Number
     {
@@ -292,7 +292,7 @@ public class CustomerCreditListItemViewModel : NotificationObject, IBaseListItem
     /// <summary>
     /// Selection changes only through SetSelection so it can control how the change is raised.
     /// </summary>
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public void SetSelection(bool value)
     {

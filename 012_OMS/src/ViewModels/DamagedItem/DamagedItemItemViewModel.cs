@@ -1,3 +1,4 @@
+using MireDex.Client.Utils;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;

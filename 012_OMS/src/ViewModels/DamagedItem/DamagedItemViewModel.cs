@@ -1,3 +1,4 @@
+using MireDex.Client.Utils;
 using MireDex.Client.Commands;
 using OMS.Models.Shared.Item;
 using OMS.Remote.Services.Dictionaries;

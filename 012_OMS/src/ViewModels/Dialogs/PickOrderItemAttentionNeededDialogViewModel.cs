@@ -26,8 +26,8 @@ namespace OMS.ViewModels.Dialogs
         {
         }
 
-        public DelegateCommand ApplyCommand => GetCommand(() => ApplyCommand, Apply, CanApply);
-        public DelegateCommand CloseDialogCommand => GetCommand(() => CloseDialogCommand, CloseDialog);
+        public DelegateCommand ApplyCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => ApplyCommand, Apply, CanApply);
+        public DelegateCommand CloseDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CloseDialogCommand, CloseDialog);
         public bool IsDamaged => _isDamaged;
         public bool IsSubstitute => _isSubstitute;
         public bool IsOther => _isOther;

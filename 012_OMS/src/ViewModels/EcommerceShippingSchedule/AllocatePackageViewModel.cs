@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;
@@ -36,8 +35,8 @@ public class AllocatePackageViewModel : ValidationViewModel
     private decimal? _weightOz;
     
     public AsyncDelegateCommand<SearchFilterModel> SearchPackagesCommand => GetAsyncCommand(() => SearchPackagesCommand, SearchPackages);
-    public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
-    public DelegateCommand SaveDialogCommand => GetCommand(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
+    public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
+    public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog, CanSaveDialog);
     
     public ObservableRangeCollection<PackageItemDto> PackagingTypes { get => _packagingTypes; private set => _packagingTypes = value; }
     public PackageItemDto SelectedPackageType => _selectedPackageType;

@@ -82,5 +82,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 			_selected = value;
 			RaisePropertyChanged(() => Selected, raiseModelPropertyNotifcationsInViewModel: true);
 		}
+
+		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 	}
 }

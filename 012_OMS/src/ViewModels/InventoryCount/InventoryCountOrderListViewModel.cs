@@ -31,7 +31,6 @@ using OMS.Domain;
 using OMS.Shared.Common.Enums.InventoryCount;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Criterion;
 using OMS.Shared.Common.DateRange;
 
 namespace OMS.ViewModels.InventoryCount;

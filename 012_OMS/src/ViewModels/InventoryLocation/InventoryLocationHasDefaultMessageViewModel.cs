@@ -1,7 +1,6 @@
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.Navigation;
-using OMS.Remote.ApiClients.Services.Interfaces;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers;

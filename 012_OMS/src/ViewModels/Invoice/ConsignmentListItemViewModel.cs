@@ -70,7 +70,7 @@ namespace OMS.ViewModels.Invoice
         
         public decimal NeedQty => Model.NeedQty;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SelectInternal(value); }
 
         public string Description => Model.Description;
 

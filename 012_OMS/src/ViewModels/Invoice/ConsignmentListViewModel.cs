@@ -83,7 +83,7 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
         RaisePropertyChanged(() => SelectAll);
     }
 
-    public override string NoItemsMessage => Dictionary.l_consignmentsNotFound;
+    public override string NoItemsMessage => Resources.Dictionary.l_consignmentsNotFound;
 
     /// <summary>
     /// Only the customer, phone, item, sales order number and date range are copied from the given

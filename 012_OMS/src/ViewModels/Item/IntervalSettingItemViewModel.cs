@@ -6,7 +6,6 @@ namespace OMS.ViewModels.Item
     using OMS.Navigation;
     using OMS.UnitOfMeasure.Models;
     using OMS.Utils.Helpers.Messenger;
-    using OMS.Utils.Helpers.Validation.Strings;
     using OMS.ViewModels.Core.Attributes;
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Navigation;

@@ -22,17 +22,13 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.Schedule;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Sync;
-using OMS.UnitOfMeasure.Abstract;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Interfaces;
 using OMS.ViewModels.Item.CartonCBMRules;
 using OMS.ViewModels.Item.Interfaces;
 using OMS.Models.Shared.Base;
@@ -42,7 +38,6 @@ using OMS.ViewModels.Item.Packaging;
 using OMS.Models.Shared.EcommerceShippingSchedule;
 using OMS.ECommerce.Models.EcommerceShippingSchedule;
 using System.Collections.ObjectModel;
-using OMS.Shared.Common.Models.Base;
 
 namespace OMS.ViewModels.Item
 {

@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using NLog;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Remote.Core;
-using OMS.Models.Shared.Account.Admin;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Models.Shared.Item;
@@ -103,6 +101,8 @@ namespace OMS.ViewModels.Item
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         
         #endregion
 

@@ -1,3 +1,20 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Item.ItemGroup;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.Navigation;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums.Item;
+using OMS.UnitOfMeasure.Models;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using OMS.Core.Managers;
 namespace OMS.ViewModels.Item;
 
 public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>

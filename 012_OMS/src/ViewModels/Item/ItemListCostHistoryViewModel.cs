@@ -1,3 +1,14 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Item;
+using OMS.Models.Shared.Item.Item;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common.Models;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+using System.Collections.ObjectModel;
 namespace OMS.ViewModels.Item;
 
 public partial class ItemListCostHistoryViewModel : DetailedPanelViewModel

@@ -10,7 +10,6 @@ using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

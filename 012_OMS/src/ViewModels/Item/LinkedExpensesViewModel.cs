@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Bill;
-using OMS.Domain.Models.Data;
 using OMS.Domain.Models.Item;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums.Item;
@@ -11,8 +10,6 @@ using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Shared.Base;
-using OMS.ViewModels.Shared.Base.Grid;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;

@@ -10,7 +10,6 @@ namespace OMS.ViewModels.Item
     using OMS.UnitOfMeasure.Models;
     using OMS.Utils;
     using OMS.Utils.Helpers.Messenger;
-    using OMS.Utils.Helpers.Validation.Strings;
     using OMS.View.Core.Models;
     using OMS.ViewModels.Core.Attributes;
     using OMS.ViewModels.Core.Base;

@@ -1,13 +1,10 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
-using OMS.Domain.Models.Reports;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.ItemReceipt;
-using OMS.Models.Shared.Sorting;
 using OMS.Navigation;
-using OMS.Remote.Services.Merge;
 using OMS.Remote.Services.Orders.ContainerLoadOrder;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
@@ -25,7 +22,6 @@ using System.Threading.Tasks;
 using OMS.Utils.Helpers.Messenger;
 using System.Linq;
 using System.Collections.Generic;
-using OMS.ViewModels.Core.PriceChangeIndicator;
 
 namespace OMS.ViewModels.ItemReceipt
 {

@@ -43,6 +43,7 @@ namespace OMS.ViewModels.ItemReceipt
 		/// the change notice.
 		/// </summary>
 		public bool Selected => _selected;
+		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
 		#endregion
 

@@ -21,11 +21,9 @@ using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Modules;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Models.DeviceSettings;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.DeviceSettings;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Locators;
@@ -115,6 +113,7 @@ namespace OMS.ViewModels.ItemReceipt
         #region Public Properties
 
         public bool SelectAll => _selectAll;
+        bool ISelectableParentViewModel.SelectAll { get => _selectAll; set { _selectAll = value; RaisePropertyChanged(() => SelectAll); } }
 
         public void ChildSelectionChanged()
         {

@@ -19,7 +19,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.ShellServices;
 using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;

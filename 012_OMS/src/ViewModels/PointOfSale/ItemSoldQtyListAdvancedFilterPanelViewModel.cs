@@ -17,7 +17,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.VisualStudio.Threading;
-using OMS.Core.Interfaces.Navigation;
 using OMS.Domain.Models.Filter;
 using OMS.Utils.Helpers.Messenger;
 using MireDex.Client.Utils;

@@ -1,4 +1,3 @@
-using OMS.Shared.Common.Enums.DocumentRequest;
 using OMS.Shared.Common.Helpers;
 using OMS.Domain.Enums;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using OMS.Shared.Common.Enums.DocumentRequest;
 using OMS.Shared.Common.Helpers;
 using OMS.Domain.Enums;
 using OMS.Utils.Helpers.Messenger;

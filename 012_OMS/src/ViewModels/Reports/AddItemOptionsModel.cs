@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using OMS.Shared.Common.DateRange;
-using OMS.Shared.Common.Enums.DocumentRequest;
 using OMS.Shared.Common.Helpers;
 using OMS.Domain.Enums;
 

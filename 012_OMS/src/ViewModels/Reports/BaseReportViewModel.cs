@@ -9,7 +9,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
-using OMS.View.Core.Controls.Tile;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.Item;

@@ -10,7 +10,7 @@ public interface ICustomerReportViewModel
 {
     #region Properties
 
-    CustomerShortDto SelectedCustomer { get; set; }
+    CustomerShortDto SelectedCustomer { get; }
 
     IList<long> CustomerIds { get; set; }
 

@@ -182,5 +182,7 @@ namespace OMS.ViewModels.Reports
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

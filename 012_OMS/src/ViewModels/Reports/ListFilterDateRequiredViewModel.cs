@@ -4,7 +4,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Controls;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using OMS.Core.Managers;
-using OMS.Domain.Core.Helpers.Unitofmeasure;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Filter;

@@ -7,11 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Commands;
-using OMS.Commands;
 using OMS.Core;
-using OMS.Core.Settings.Response;
-using OMS.Core.Settings.Results;
-using OMS.Core.Validators;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
@@ -28,10 +24,8 @@ using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Utils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Settings.Import;
 using OMS.ViewModels.Settings.Notifications;
 using OverdueSettingsAlertDelayModel = OMS.Models.Shared.Settings.Notification.OverdueSettingsAlertDelayModel;
-using OMS.Shared.Common.Enums.Products;
 using OMS.Core.Settings;
 
 namespace OMS.ViewModels.Settings

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text.Json;
 using System.Data;
-using OMS.Client.Data.Extensions;
 using OMS.Domain.Extensions;
 using DevExpress.Xpf.Core.ConditionalFormatting;
 using Nest;
@@ -10,14 +9,15 @@ using OMS.Measurements;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Extensions;
 using OMS.Models.Shared.Enums.UserTask;
-using OMS.Models.Shared.Settings.RoutingSettings.Routes;
-using OMS.Models.Shared.Validation;
-using OMS.Reports.DataSources.DataSources;
 using OMS.Shared.Common.Extensions;
-using OMS.ViewModels.Core.UnitOfWorks;
 using OMS.ViewModels.Settings.Notifications;
 using OMS.ViewModels.Settings.Notifications.Helpers;
 using System.Text.Json.Serialization;
+using MireDex.Client.Commands;
+using OMS.Domain.Models;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared;
+using OMS.Utils;
 
 namespace OMS.ViewModels.Settings;
 

@@ -13,7 +13,6 @@ using OMS.Shared.Common.Enums.Settings;
 using OMS.View;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using OMS.Utils;
 using OMS.Shared.Common;
 

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
-using OMS.Models.Shared.Permission;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.Warehouse;
@@ -20,6 +19,7 @@ using SaleOrderEnums = OMS.Shared.Common.Enums.SaleOrder;
 using LabelSizeEnums = OMS.Models.Shared.Enums.LabelSize;
 using ItemReceiptEnums = OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.PresetSettings;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Settings
 {

@@ -10,6 +10,7 @@ using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Utils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Settings
 {

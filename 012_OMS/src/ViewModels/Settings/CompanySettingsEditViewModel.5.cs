@@ -2,32 +2,22 @@ using System.Collections.Generic;
 using System.Linq;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Dictionaries.Label;
-using OMS.Models.Shared.Dictionaries.Storage;
-using OMS.Models.Shared.Invoices;
-using OMS.Models.Shared.Items;
-using OMS.Models.Shared.OpenOrders;
 using OMS.Models.Shared.PaymentTerm;
-using OMS.Models.Shared.Salesrep;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Vendor;
-using OMS.Reports.DataSources.CustomFields.Products;
 using OMS.Server.ApiResponse.Shared;
-using OMS.Shared.Common.Db.Tables.Packaging;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.ReceiveItems.ItemReceipt;
-using OMS.Shared.Common.Enums.Roles;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Enums.Settings;
-using OMS.Shared.Common.Enums.User;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Messages;
 using OMS.Client.Data;
 using OMS.Models.Shared.Base;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Settings
 {

@@ -60,7 +60,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Settings.Notifications;
 using OMS.ViewModels.Settings.OutgoingEmails.Models;
-using OMS.ViewModels.TransactionPanel.DetailedPanels;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Settings
 {

@@ -1,5 +1,4 @@
 using OMS.Core.Base.Security;
-using OMS.Localization;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
@@ -10,7 +9,6 @@ using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.ViewModels;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;

@@ -32,8 +32,6 @@ using Nest;
 using OMS.Models.Shared.Dictionaries.ShippingType;
 using OMS.Models.Shared.ServiceType;
 using OMS.Models.Shared.EcommerceShippingSchedule;
-using OMS.Models.Shared.Filter.EcommerceShippingSchedule;
-using OMS.Models.Shared.ECommerce;
 
 namespace OMS.ViewModels.Settings;
 

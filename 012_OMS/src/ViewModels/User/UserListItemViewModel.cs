@@ -43,6 +43,7 @@ namespace OMS.ViewModels.User
 		{
 			get { return Model.Id; }
 		}
+		long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
 		public string Name
 		{

@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Base;
-using OMS.Domain.Constants;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.User;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Domain.Constants;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.SellingItem;

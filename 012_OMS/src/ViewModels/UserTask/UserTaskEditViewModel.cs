@@ -1,7 +1,5 @@
 using MireDex.Client.Commands;
 using OMS.Core.Base.Security;
-using OMS.Core.Enums.Dictionary;
-using OMS.Core.Extensions;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Core.Providers.UserTask;
@@ -10,15 +8,11 @@ using OMS.Domain.Enums;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Note;
-using OMS.Domain.Models.Purchase;
-using OMS.Domain.Models.Sales;
 using OMS.Domain.Models.User;
 using OMS.Domain.Models.UserTask;
 using OMS.Helpers;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Enums.Purchase;
-using OMS.Models.Shared.Enums.Sales;
 using OMS.Models.Shared.Enums.UserTask;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.SellingItem;
@@ -32,7 +26,6 @@ using OMS.Remote.Services.User;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Utils;
-using OMS.Utils.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
@@ -46,9 +39,7 @@ using OMS.ViewModels.UserTask.Models;
 using OMS.Models.Shared.Settings;
 using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Utils;
-using OMS.Models.Shared.UserTask.Summary;
-using OMS.Shared.Common.Enums.StockMove;
-using OMS.ViewModels.Core.Info;
+using OMS.Domain.Models.Filter;
 
 namespace OMS.ViewModels.UserTask
 {

@@ -112,8 +112,10 @@ namespace OMS.ViewModels.Vendor
         }
 
         public EntitySyncStatus SyncStatus => _syncStatus;
+        EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
         public DateTime? LastSyncDate => _lastSyncDate;
+        DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
         /// <summary>
         /// Held through a weak reference, so this editor does not keep the management screen alive.

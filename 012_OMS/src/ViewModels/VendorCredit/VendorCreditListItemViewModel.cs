@@ -88,8 +88,10 @@ public class VendorCreditListItemViewModel : NotificationObject,
     /// No member shown here writes the sync fields, so these read their default values.
     /// </summary>
     public EntitySyncStatus SyncStatus => _syncStatus;
+    EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
     public DateTime? LastSyncDate => _lastSyncDate;
+    DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
     public string Number { get; set; }
 
@@ -177,6 +179,7 @@ public class VendorCreditListItemViewModel : NotificationObject,
     /// notification.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public void SetSelection(bool value)
     {

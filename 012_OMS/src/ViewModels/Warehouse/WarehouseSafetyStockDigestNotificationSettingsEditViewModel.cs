@@ -15,7 +15,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Suite;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

@@ -10,7 +10,6 @@ using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Notification;
-using OMS.Models.Shared.Sales.Quote.Notification;
 using OMS.Models.Shared.Settings.Helpers;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
@@ -22,7 +21,6 @@ using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Notification;
-using OMS.Shared.Common.Models.Base;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
@@ -36,6 +34,7 @@ using OMS.ViewModels.Core.Warehouse.Models;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Warehouse;
 

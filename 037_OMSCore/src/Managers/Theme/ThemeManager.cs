@@ -3,10 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
-using OMS.Models.Shared.Base.Responses;
-using OMS.Models.Shared.Responses;
 using OMS.Remote.Services.User;
-using OMS.Shared.Common.Enums.Directories.Company.Settings;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Utils.Settings;
 
@@ -63,7 +60,7 @@ namespace OMS.Core.Managers.Theme
         /// </summary>
         public async Task ApplyTheme()
         {
-            if (_userSettings.ThemeColorMode == ThemeColorMode.Default && _securityManager.CurrentUser is not null)
+            if (_userSettings.ThemeColorMode == ThemeColorMode.None && _securityManager.CurrentUser is not null)
             {
                 await UpdateThemeInternal();
 
@@ -73,9 +70,9 @@ namespace OMS.Core.Managers.Theme
             var mode = _userSettings.ThemeColorMode;
 
             // With no signed-in user there is nothing to look up, so Dark is used.
-            if (mode == ThemeColorMode.Default)
+            if (mode == ThemeColorMode.None)
             {
-                mode = ThemeColorMode.Dark;
+                mode = ThemeColorMode.DarkGraphite;
             }
 
             // Skips reloading the XAML when the same mode is already applied.
@@ -83,7 +80,7 @@ namespace OMS.Core.Managers.Theme
             {
                 switch (mode)
                 {
-                    case ThemeColorMode.Blue:
+                    case ThemeColorMode.ClassicBlue:
                         {
                             var uriForDictionary = new Uri("Styles/Themes/BlueThemeBrushes.xaml", UriKind.Relative);
                             var resourceDictionary = new ResourceDictionary() { Source = uriForDictionary };
@@ -96,7 +93,7 @@ namespace OMS.Core.Managers.Theme
                             Application.Current.Resources.MergedDictionaries.Insert(0, resourceDictionary);
                             break;
                         }
-                    case ThemeColorMode.Dark:
+                    case ThemeColorMode.DarkGraphite:
                         {
                             var uriForDictionary = new Uri("Styles/Themes/DarkThemeBrushes.xaml", UriKind.Relative);
                             var resourceDictionary = new ResourceDictionary() { Source = uriForDictionary };
@@ -209,7 +206,7 @@ namespace OMS.Core.Managers.Theme
                 return;
             }
 
-            if (userModel.ThemeColorMode != ThemeColorMode.Default)
+            if (userModel.ThemeColorMode != ThemeColorMode.None)
             {
                 _userSettings.ThemeColorMode = userModel.ThemeColorMode;
             }

@@ -3,7 +3,7 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Domain;
 using OMS.Domain.Enums;
 using OMS.Remote.Services.Customer;
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Common.Enums;
 using OMS.Schedule.Common.Models.Filters;
 using OMS.Schedule.Common.Services.Base;
 using OMS.Schedule.Common.ViewModels.Interfaces;

@@ -40,6 +40,7 @@ public class ScheduleZoneViewModel : NotificationObject, ISelectableItemViewMode
     /// without triggering a search.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
     /// <summary>
     /// Name, Qty and CustomerInfos are backed directly by the model, so edits here change the model
     /// itself.

@@ -1,12 +1,5 @@
 using System.Net.NetworkInformation;
-using OMS.Core.Services.ProcessManagement;
-using OMS.Models.Schedule.Production.ReadModels;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionWindow.Grid.Models;
-using OMS.Shared.Common.Api.Contracts.Modules.ProductionSchedule.Management;
-using OMS.Utils.Extensions.Collections;
-using OMS.Utils.Extensions.Types;
 using OMS.Utils.Helpers;
-using OMS.Utils.Models.Logic;
 
 namespace OMS.Schedule.Production.UserControls;
 

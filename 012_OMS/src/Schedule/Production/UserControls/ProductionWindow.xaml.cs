@@ -1,5 +1,4 @@
 using System.Windows;
-using OMS.Schedule.Production.ViewModels.ProductionWindow;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.Schedule.Production.UserControls;

@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 
-using OMS.Models.Sales.Order.Shared;
 using OMS.Resources;
-using OMS.View.Core.Components;
 using OMS.View.Core.Helpers;
 
 namespace OMS.UserControls.CommissionSettings.DetailedPanels;

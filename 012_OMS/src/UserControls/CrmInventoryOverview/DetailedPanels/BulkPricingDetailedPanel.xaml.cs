@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using OMS.ViewModels.CrmInventoryOverview.DataGrid;
 using OMS.ViewModels.CrmInventoryOverview.DetailedPanels;
 using OMS.ViewModels.CrmInventoryOverview;
 

@@ -1,5 +1,4 @@
 using OMS.UserControls.CrmInventoryOverview;
-using OMS.ViewModels.CrmInventoryOverview.DataGrid;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,13 +1,8 @@
 using DevExpress.Xpf.Editors;
-using OMS.CrmInventoryOverview.Models;
-using OMS.UserControls.CrmInventoryOverview.Contracts;
-using OMS.UserControls.CrmInventoryOverview.Core;
-using OMS.UserControls.TimeStamps;
 using OMS.Utils;
 using OMS.View.Core.Controls.Dialog;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.CrmInventoryOverview.TransferContracts;
 
 namespace OMS.UserControls.CrmInventoryOverview.Dialogs
 {

@@ -1,11 +1,9 @@
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Models.Customer;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.View.Core;
 using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.Core.DialogResult;
 using OMS.ViewModels.Customer.CustomerEditViewModel.DialogModels;
 
 namespace OMS.UserControls.Customer.Dialogs

@@ -1,7 +1,6 @@
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core.Controls.AutoComplete;
-using OMS.ViewModels.Dictionary.ArchiveItem.ViewModels;
 
 namespace OMS.UserControls.Dictionary.ArchiveItem;
 

@@ -1,15 +1,10 @@
-using OMS.UserControls.Common;
-using OMS.Domain.Entities.Base;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.UserControls.Dictionary.Dimension;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.DataGrid;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.UserControls.Common.Base;
 
 namespace OMS.UserControls.Dictionary.Dimension
 {

@@ -1,17 +1,10 @@
-using OMS.UserControls.Common;
-using OMS.Domain.Entities.Document;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.Services;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.DataGrid;
-using OMS.View.Core.Toastr;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.UserControls.Common.Base;
-using OMS.ViewModels.Core.UserControls.Dictionary.Color;
 
 namespace OMS.UserControls.Dictionary.DocumentTag
 {

@@ -1,14 +1,9 @@
-using OMS.UserControls.Common;
-using OMS.Domain.Entities.FreightPacking;
 using OMS.ViewModels.Core;
 using System.Collections.Generic;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.DataGrid;
-using OMS.ViewModels.Core.UserControls.Common.Base;
-using OMS.ViewModels.Core.UserControls.Dictionary.FreightPacking;
 
 namespace OMS.UserControls.Dictionary.FreightPacking
 {

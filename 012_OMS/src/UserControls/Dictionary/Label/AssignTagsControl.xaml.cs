@@ -1,9 +1,4 @@
-using OMS.Utils.Interfaces;
-using OMS.Utils.Models.Procurement.Position.PositionPrint;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils;
-using OMS.ViewModels.Core.Dictionary.Label;
-using OMS.ViewModels.Core.Procurement.Position.PositionPrint;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Core.Base.Providers;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Dictionary.Pallet;

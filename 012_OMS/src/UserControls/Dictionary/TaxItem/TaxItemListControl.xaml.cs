@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Controls.List.ColumnWrapers;
-using OMS.Core.UserControls.Dictionaries;
 // ReSharper disable RedundantNameQualifier
 
 namespace OMS.UserControls.Dictionary.TaxItem

@@ -1,5 +1,3 @@
-using OMS.Control.Managers;
-using OMS.Models.Vendors;
 using OMS.Client.Data;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;

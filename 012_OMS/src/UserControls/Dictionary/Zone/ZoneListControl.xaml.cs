@@ -1,5 +1,3 @@
-using OMS.Control.Managers;
-using OMS.Models.Zones;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
 using System.Windows.Controls;

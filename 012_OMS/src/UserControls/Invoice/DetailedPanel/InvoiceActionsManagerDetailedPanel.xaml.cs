@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Core.Base.ViewModel;
 using OMS.ViewModels.Invoice;
 
 namespace OMS.UserControls.Invoice.DetailedPanel;

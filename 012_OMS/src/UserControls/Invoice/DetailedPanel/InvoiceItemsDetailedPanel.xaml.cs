@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using OMS.Core.Utils;
 
 namespace OMS.UserControls.Invoice.DetailedPanel;
 

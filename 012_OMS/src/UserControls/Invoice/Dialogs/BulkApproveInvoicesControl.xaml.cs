@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using OMS.Domain;
-using OMS.View.Core.Common;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Invoice.Dialogs;
 

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Core.Base.Dialog;
 using OMS.Domain;
-using OMS.View.Core.Common;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Invoice.Dialogs;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using OMS.ViewModels.Invoice.Tabs;
 
 namespace OMS.UserControls.Invoice.Tabs;
 

@@ -1,15 +1,10 @@
-using OMS.Core.Base.Services.Abstractions.Dialogs;
 using OMS.Models;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Data;
 using OMS.Shared.Common.Extensions;
 using OMS.UserControls.Orders.PickOrder.Dialogs;
 using OMS.Utils;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels;
-using OMS.ViewModels.Results.History;
-using OMS.ViewModels.Results.Orders.Shared.Dialogs;
-using OMS.ViewModels.Tags;
 using System.Windows;
 using System.Windows.Controls;
 

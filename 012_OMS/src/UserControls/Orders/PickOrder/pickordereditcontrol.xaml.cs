@@ -4,7 +4,6 @@ using DevExpress.Xpf.Grid;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Extensions;
 using System.Linq.Expressions;
-using OMS.UserControls.Products.ItemLot;
 using OMS.View.Core.Helpers;
 using OMS.View.Core.UserControls.Base;
 

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Core.Base.Services.Abstractions.Dialogs;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Utils;
-using OMS.ViewModels.PickOrder.Edit.Main;
 using OMS.Utils.Extensions;
 
 namespace OMS.UserControls.Orders.PickOrder

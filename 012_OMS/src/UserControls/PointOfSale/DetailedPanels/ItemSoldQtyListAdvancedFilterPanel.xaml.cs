@@ -1,7 +1,4 @@
-using OMS.CrossCutting;
 using OMS.View.Core;
-using OMS.View.Core.UserControls._Bases;
-using OMS.ViewModels.Reports.POSItemSoldQty;
 using System.Windows;
 using System.Windows.Controls;
 

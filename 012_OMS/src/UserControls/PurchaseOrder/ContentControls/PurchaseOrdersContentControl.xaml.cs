@@ -1,9 +1,5 @@
-using OMS.Domain.Models.Shared;
-using OMS.Domain.Models.Single;
 using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;
-using OMS.VM.PurchaseOrderPayable;
-using OMS.VM.Vendors;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,13 +1,5 @@
-using OMS.Application.Core;
-using OMS.CrossCutting;
 using OMS.Domain.Models;
-using OMS.Domain.Models.PurchaseOrder;
-using OMS.Domain.Models.Shared;
-using OMS.Domain.Models.Single;
 using OMS.View.Core;
-using OMS.VM.Core.Lists.Shared;
-using OMS.VM.PurchaseOrderPayable;
-using OMS.VM.Vendors;
 using System.Windows;
 using System.Windows.Controls;
 

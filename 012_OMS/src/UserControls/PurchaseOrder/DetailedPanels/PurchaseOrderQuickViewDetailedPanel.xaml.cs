@@ -1,5 +1,4 @@
 using OMS.View.Core;
-using OMS.VM.PurchaseOrderPayable;
 using System.Windows;
 using System.Windows.Controls;
 

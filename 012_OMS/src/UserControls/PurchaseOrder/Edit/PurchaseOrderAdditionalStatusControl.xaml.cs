@@ -1,8 +1,5 @@
-using OMS.Application.Core;
 using OMS.Domain.Models;
-using OMS.Domain.Models.PurchaseOrder;
 using OMS.View.Core;
-using OMS.ViewModels.PurchaseOrderPayable;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,4 @@
 using OMS.Domain.Models;
-using OMS.Domain.Models.PurchaseOrder;
 using System.Windows;
 using System.Windows.Controls;
 

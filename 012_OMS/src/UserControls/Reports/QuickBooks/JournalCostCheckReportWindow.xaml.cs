@@ -1,10 +1,8 @@
 using System.Text.Json;
-using OMS.Models.Shared.Base.Bases.Domains;
 using OMS.Resources;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.QuickBooks;
 

@@ -1,4 +1,3 @@
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.QuickBooks;
 

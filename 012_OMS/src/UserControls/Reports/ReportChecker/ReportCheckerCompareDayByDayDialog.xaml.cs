@@ -1,6 +1,5 @@
 using System.Windows;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.ReportChecker;
 

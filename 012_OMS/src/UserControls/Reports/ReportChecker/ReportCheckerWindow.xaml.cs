@@ -1,20 +1,11 @@
 using System.Text.Json;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Models.Documents;
-using OMS.Models.Shared.Base.Bases.Domains;
-using OMS.Models.Shared.Enums.Documents;
-using OMS.Models.Views.Common;
-using OMS.Reports.Models.Report;
-using OMS.Reports.Processing.ReportChecker;
 using OMS.Resources;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Inventory;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils.Helpers;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.ReportChecker;
 

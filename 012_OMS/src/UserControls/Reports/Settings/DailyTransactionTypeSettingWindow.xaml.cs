@@ -1,15 +1,10 @@
 using System.Text.Json;
 using System.Windows;
-using OMS.Models.Shared.Base.Bases.Domains;
-using OMS.Models.Shared.Instance;
 using OMS.Reports;
-using OMS.Reports.Printing;
 using OMS.Resources;
 using OMS.Shared.Common.Managers;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils.Helpers;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.Settings;
 

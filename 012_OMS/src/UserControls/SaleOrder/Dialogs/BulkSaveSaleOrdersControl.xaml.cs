@@ -1,17 +1,11 @@
-using OMS.Common.Extensions;
-using OMS.Domain.Remote;
-using OMS.Domain.Remote.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.SaleOrders;
 using OMS.View.Core;
 using OMS.View.Core.UserControls.Base;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.ExpressionEditor;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Shared.Common.Models.ProductionSchedule;
 
 namespace OMS.UserControls.SaleOrder.Dialogs
 {

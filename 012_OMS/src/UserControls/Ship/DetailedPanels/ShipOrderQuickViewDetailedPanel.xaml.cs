@@ -1,6 +1,5 @@
 #region
 
-using OMS.ViewModels.Core.Ship.DetailedPanels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,8 +1,6 @@
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.LayoutControl;
 using System.Windows;
 using System.Windows.Controls;
-using OMS.ViewModels.UserControls.Windows.WorkOrder;
 
 namespace OMS.UserControls.Workorder.DetailedPanels
 {

@@ -1,6 +1,4 @@
 using OMS.ViewModels.WorkOrder.ProductionLine;
-using OMS.ViewModels.WorkOrder.ProductionLine.SubViewModels;
-using OMS.ViewModels.WorkOrderMaterialAllocation;
 using System.Windows.Controls;
 
 namespace OMS.UserControls.Workorder.ProductionLine

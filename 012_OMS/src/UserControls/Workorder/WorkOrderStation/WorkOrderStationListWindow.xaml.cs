@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using OMS.Controls.Grid;
-using OMS.Styles.Themes.Controls.DataGrid;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Dtos.Core;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.WorkOrder;
 

@@ -211,9 +211,11 @@ namespace OMS.ViewModels.Bill.BulkPayments
 
         /// <inheritdoc />
         public EntitySyncStatus SyncStatus => _syncStatus;
+        EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
         /// <inheritdoc />
         public DateTime? LastSyncDate => _lastSyncDate;
+        DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
         /// <inheritdoc />
         public override bool SelectAll => _selectAll;

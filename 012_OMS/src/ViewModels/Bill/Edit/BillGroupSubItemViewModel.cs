@@ -44,6 +44,7 @@ public class BillGroupSubItemViewModel : BillItemViewModel, IGroupSubItem
     /// The per-group count is multiplied by the header quantity in UpdateGroupItemsQty.
     /// </summary>
     public decimal? OrderedInGroup => Model.OrderedInGroup;
+    decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
     /// <summary>
     /// Item search for a sub-item leaves out grouped items, so a group cannot be placed inside

@@ -244,7 +244,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public ObservableCollection<InventoryLocationDto> Locations => _locations;
 
-        public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+        public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
         public ObservableRangeCollection<SellingItemModel> Items => _items;
 

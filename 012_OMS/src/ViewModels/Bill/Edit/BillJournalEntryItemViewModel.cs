@@ -144,9 +144,11 @@ public class BillJournalEntryItemViewModel
 
     /// <inheritdoc/>
     public EntitySyncStatus SyncStatus => _syncStatus;
+    EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
     /// <inheritdoc/>
     public DateTime? LastSyncDate => _lastSyncDate;
+    DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
     #endregion
     #endregion
 

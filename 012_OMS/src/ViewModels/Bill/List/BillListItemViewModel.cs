@@ -104,10 +104,13 @@ namespace OMS.ViewModels.Bill.List
         #region Properties
 
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.Bill;
         public EntitySyncStatus SyncStatus => _syncStatus;
+        EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
         public DateTime? LastSyncDate => _lastSyncDate;
+        DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
         public string BillNumber => Model.BillNumber;
 
         public string ReferenceNumber => Model.ReferenceNumber;
@@ -144,10 +147,12 @@ namespace OMS.ViewModels.Bill.List
         public string WarehouseName => Model.WarehouseName;
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         public IList<string> LinkedExpenses => Model.LinkedExpenses;
 
         public int UserTasksCount => _userTasksCount;
+        int IUserTaskOrderViewModel.UserTasksCount { get => _userTasksCount; set { _userTasksCount = value; RaisePropertyChanged(() => UserTasksCount); } }
 
         public int OpenUserTasksCount => Model.OpenUserTasksCount;
 

@@ -61,6 +61,7 @@ namespace OMS.ViewModels.Bill.List
         #region Model properties
 
         public long? Id => base.Model.Id;
+        long? IIdModel.Id { get => base.Model.Id; set => base.Model.Id = value; }
         public decimal? LandedCostAmount => Model.LandedCostAmount;
 
         /// <summary>
@@ -95,6 +96,7 @@ namespace OMS.ViewModels.Bill.List
         #endregion
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public BillItemListItemViewModel(IValidationManager validationManager,
             ViewParams viewParams,

@@ -99,10 +99,12 @@ namespace OMS.ViewModels.Bill.List
         public ObservableRangeCollection<OrderShortInfo> PurchaseOrders { get; set; }
 
         public long? Id => Model.Id;
+        long? IOpenBillListItemViewModel.Id { get => Model.Id; set => Model.Id = value; }
         public string ReferenceNumber => Model.ReferenceNumber;
         public string WarehouseName => Model.WarehouseName;
         public bool IsEnabled => _isEnabled;
         public decimal PaidAmount => Model.PaidAmount;
+        decimal IOpenBillListItemViewModel.PaidAmount { get => Model.PaidAmount; set => Model.PaidAmount = value; }
         public IList<NameModel> LinkedDocuments => Model.LinkedDocuments;
         public IList<NameDto> LinkedSlt => Model.LinkedSlt;
         public bool LandedCostNotFullyApplied => Model.LandedCostNotFullyApplied;
@@ -136,6 +138,7 @@ namespace OMS.ViewModels.Bill.List
         [NotNegativeRule(Order = 0)]
         [NumericMaxValueRule(MaxValueProperty = nameof(WriteOffAmountMaxValue), ErrorMessageProperty = nameof(WriteOffAmountError))]
         public decimal? WriteOffAmount => Model.WriteOffAmount;
+        decimal? IOpenBillListItemViewModel.WriteOffAmount { get => Model.WriteOffAmount; set => Model.WriteOffAmount = value; }
 
         /// <summary>
         /// Credit is required only on a selected row with no positive payment. One of the two
@@ -167,6 +170,7 @@ namespace OMS.ViewModels.Bill.List
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedCreditAmount))]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = nameof(NotNeedPayment))]
         public decimal? CreditAmount => _creditAmount;
+        decimal? IOpenBillListItemViewModel.CreditAmount { get => _creditAmount; set { _creditAmount = value; RaisePropertyChanged(() => CreditAmount); } }
 
         public string BillNumber => Model.BillNumber;
 
@@ -181,6 +185,7 @@ namespace OMS.ViewModels.Bill.List
         public decimal OriginalAmount => Model.OriginalAmount;
 
         public decimal OpenBalance => Model.OpenBalance;
+        decimal IOpenBillListItemViewModel.OpenBalance { get => Model.OpenBalance; set => Model.OpenBalance = value; }
 
         public IList<BrandDto> Brands => Model.Brands;
         public IList<NameDescriptionDto> Categories => Model.Categories;
@@ -189,12 +194,14 @@ namespace OMS.ViewModels.Bill.List
         public IList<NameDto> ContainerNumbers => Model.ContainerNumbers;
 
         public bool Selected => _selected;
+        bool IOpenBillListItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = nameof(NotNeedPayment))]
         [ActionRule(Action = nameof(ValidatePaymentAmount), ErrorMessageCode = "v_paymentAmountIsMoreThanBalance")]
         public decimal? Payment => _payment;
+        decimal? IOpenBillListItemViewModel.Payment { get => _payment; set { _payment = value; RaisePropertyChanged(() => Payment); } }
 
         public IList<string> LinkedExpenses => Model.LinkedExpenses;
 

@@ -1,10 +1,6 @@
 using System.Windows;
 using OMS.Core.Base;
-using OMS.Core.Dispatcher;
 using OMS.View.Core.Models;
-using OMS.ViewModels.BoxLabel.View;
-using OMS.View.Core.UserControls.Dialogs.CustomMessageBox;
-using OMS.ViewModels.Common.CustomMessageBox;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.ViewModels.BoxLabel.Prompts

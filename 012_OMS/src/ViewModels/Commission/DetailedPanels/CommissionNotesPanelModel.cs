@@ -1,5 +1,4 @@
 using OMS.Core.Base;
-using OMS.Domain.Models.Orders.Panel;
 using OMS.Shared.Common.Enums;
 using System;
 

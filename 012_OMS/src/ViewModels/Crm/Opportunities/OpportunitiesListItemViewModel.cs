@@ -5,9 +5,7 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Brand;
 using OMS.Models.Shared.BrandOpportunity;
-using OMS.Models.Shared.Crm.Customer;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Storage;
 using OMS.Remote.Services;
@@ -24,12 +22,10 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Shared.DateRange;
 using System;
 using System.Linq.Expressions;
 using MireDex.Client.Extensions;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.Dictionaries.Vendor;
 
 namespace OMS.ViewModels.Crm.Opportunities;
 

@@ -2,7 +2,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Crm.Brand.PurchaseSchedule;
-using OMS.Models.Shared.Dictionaries.Vendor;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;

@@ -24,7 +24,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		}
 
 		public DelegateCommand CloseCommand =>
-			GetCommand(() => CloseCommand, Close);
+			GetCommand<DelegateCommand, BaseDialogContent>(() => CloseCommand, Close);
 
 		private string _itemName;
 		private IList<LotLineDto> _lots = new List<LotLineDto>();

@@ -5,8 +5,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using OMS.Logger;
-using OMS.Shared.Common.Infrastructure;
 
 namespace OMS.ViewModels.Customer.AccountLock;
 
@@ -49,11 +47,13 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool IsVisible
     {
         get => _isVisible;
+        set => SetProperty(() => IsVisible, ref _isVisible, value);
     }
 
     public bool IsOverridden
     {
         get => _isOverridden;
+        set => SetProperty(() => IsOverridden, ref _isOverridden, value);
     }
 
     public bool IsOverrideAdminApproved
@@ -114,8 +114,8 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool ShowDetailsToggle => !AlwaysExpanded;
 
     public string DetailsToggleLabel => EffectiveExpanded
-        ? Dictionary.l_hideDetails
-        : Dictionary.l_details;
+        ? Resources.Dictionary.l_hideDetails
+        : Resources.Dictionary.l_details;
 
     public bool ShowOverrideButton
     {

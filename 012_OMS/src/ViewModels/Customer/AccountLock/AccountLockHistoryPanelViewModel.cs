@@ -40,6 +40,7 @@ public class AccountLockHistoryPanelViewModel : DetailedPanelViewModel
     public string? CustomerName
     {
         get => _customerName;
+        set => SetProperty(() => CustomerName, ref _customerName, value);
     }
 
     public ObservableRangeCollection<AccountLockAuditEntry>? Entries

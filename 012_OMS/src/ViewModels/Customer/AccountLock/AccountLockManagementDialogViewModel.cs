@@ -120,15 +120,15 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
         {
             if (LockOrderEntry && LockShipping)
             {
-                return Dictionary.l_bothOrderEntryAndShippingWillBeLocked;
+                return Resources.Dictionary.l_bothOrderEntryAndShippingWillBeLocked;
             }
 
             if (LockShipping)
             {
-                return Dictionary.l_shippingOnlySaleOrdersCanStillBeEnteredAndProcessed;
+                return Resources.Dictionary.l_shippingOnlySaleOrdersCanStillBeEnteredAndProcessed;
             }
 
-            return Dictionary.v_selectAtLeastOneLockTypeOrderEntryOrShipping;
+            return Resources.Dictionary.v_selectAtLeastOneLockTypeOrderEntryOrShipping;
         }
     }
 
@@ -409,13 +409,13 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
         var lockType = BuildLockType();
         if (lockType == AccountLockFlags.None)
         {
-            ValidationMessage = Dictionary.v_selectAtLeastOneLockTypeForTheLock;
+            ValidationMessage = Resources.Dictionary.v_selectAtLeastOneLockTypeForTheLock;
             return;
         }
 
         if (string.IsNullOrWhiteSpace(Reason))
         {
-            ValidationMessage = Dictionary.v_reasonRequiredToApplyTheLock;
+            ValidationMessage = Resources.Dictionary.v_reasonRequiredToApplyTheLock;
             return;
         }
 

@@ -50,7 +50,7 @@ public partial class AccountLockRelatedRowViewModel : EditViewModel<RelatedAccou
         {
             if (DistinctCustomerName != null)
             {
-                return string.Format(Dictionary.l_displayNameWithCustomerNameFormat, DisplayLeafName, DistinctCustomerName);
+                return string.Format(Resources.Dictionary.l_displayNameWithCustomerNameFormat, DisplayLeafName, DistinctCustomerName);
             }
 
             return DisplayLeafName;

@@ -142,13 +142,13 @@ public class AccountLockRemoveViewModel : EditViewModel<AccountLockRemoveResult>
         // closing.
         if (CanExcludeThisCustomer && !SelectedScope.HasValue)
         {
-            ValidationMessage = Dictionary.v_selectWhatToRemove;
+            ValidationMessage = Resources.Dictionary.v_selectWhatToRemove;
             return;
         }
 
         if (string.IsNullOrWhiteSpace(Reason))
         {
-            ValidationMessage = Dictionary.v_reasonRequiredToRemoveTheLock;
+            ValidationMessage = Resources.Dictionary.v_reasonRequiredToRemoveTheLock;
             return;
         }
 

@@ -45,7 +45,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         private decimal _maxAmount;
         private CurrentUserModel _loggedUser;
         private SaleOrderProcessingRestrictionDto _depositRestriction;
-        private readonly string _adminOverrideNoPermissionMessage = Dictionary.m_adminOverrideNoPermission;
+        private readonly string _adminOverrideNoPermissionMessage = Resources.Dictionary.m_adminOverrideNoPermission;
         private bool _hasHoldRestrictions = true;
         private bool _overrideHoldSelected = true;
         private bool _overrideDepositSelected = true;
@@ -275,27 +275,27 @@ namespace OMS.ViewModels.Customer.AccountLock
             if (AccountLockIsActive || customerHoldReasons.Contains(CustomerHoldOnReason.AccountLock))
             {
                 reasonLabels.Add(!string.IsNullOrWhiteSpace(AccountLockInheritedFrom)
-                    ? string.Format(Dictionary.l_prefixInheritedFromFormat,
-                        Dictionary.l_accountLock,
+                    ? string.Format(Resources.Dictionary.l_prefixInheritedFromFormat,
+                        Resources.Dictionary.l_accountLock,
                         AccountLockInheritedFrom)
-                    : Dictionary.l_accountLock);
+                    : Resources.Dictionary.l_accountLock);
             }
 
             if (customerHoldReasons.Contains(CustomerHoldOnReason.PastDue))
             {
-                reasonLabels.Add(Dictionary.l_pastDue);
+                reasonLabels.Add(Resources.Dictionary.l_pastDue);
             }
 
             if (customerHoldReasons.Contains(CustomerHoldOnReason.CreditLimitReached))
             {
-                reasonLabels.Add(Dictionary.l_creditHoldOverCreditLimit);
+                reasonLabels.Add(Resources.Dictionary.l_creditHoldOverCreditLimit);
             }
 
             // An order lock without a label adds nothing, even when the override flag is set.
             if (IsOrderLockOverride && !string.IsNullOrWhiteSpace(OrderLockLabel))
             {
                 reasonLabels.Add(!string.IsNullOrWhiteSpace(OrderLockReason)
-                    ? string.Format(Dictionary.l_orderLockReasonFormat, OrderLockLabel, OrderLockReason)
+                    ? string.Format(Resources.Dictionary.l_orderLockReasonFormat, OrderLockLabel, OrderLockReason)
                     : OrderLockLabel);
             }
 
@@ -307,13 +307,13 @@ namespace OMS.ViewModels.Customer.AccountLock
                 {
                     if (ShippingPaymentDepositDue > decimal.Zero)
                     {
-                        reasonLabels.Add(string.Format(Dictionary.l_depositDueFormat,
+                        reasonLabels.Add(string.Format(Resources.Dictionary.l_depositDueFormat,
                             string.Format(RoundConstants.TotalWithCurrencySymbolStringFormat, ShippingPaymentDepositDue)));
                     }
 
                     if (ShippingPaymentShippingDue > decimal.Zero)
                     {
-                        reasonLabels.Add(string.Format(Dictionary.l_shippingPaymentDueFormat,
+                        reasonLabels.Add(string.Format(Resources.Dictionary.l_shippingPaymentDueFormat,
                             string.Format(RoundConstants.TotalWithCurrencySymbolStringFormat,
                                 ShippingPaymentShippingDue)));
                     }
@@ -321,19 +321,19 @@ namespace OMS.ViewModels.Customer.AccountLock
                 else
                 {
                     reasonLabels.Add(string.IsNullOrWhiteSpace(ShippingPaymentMessage)
-                        ? Dictionary.l_requiredPaymentBeforeShipping
+                        ? Resources.Dictionary.l_requiredPaymentBeforeShipping
                         : ShippingPaymentMessage);
                 }
 
                 // The required-permission line is always added for a shipping-payment override,
                 // whichever labels precede it.
-                reasonLabels.Add(string.Format(Dictionary.l_requiredPermissionFormat,
-                    Dictionary.l_overrideRequiredPaymentBeforeShippingPermission));
+                reasonLabels.Add(string.Format(Resources.Dictionary.l_requiredPermissionFormat,
+                    Resources.Dictionary.l_overrideRequiredPaymentBeforeShippingPermission));
             }
 
             if (HasDepositOption)
             {
-                reasonLabels.Add(string.Format(Dictionary.l_depositUnpaidFormat,
+                reasonLabels.Add(string.Format(Resources.Dictionary.l_depositUnpaidFormat,
                     string.Format(RoundConstants.TotalWithCurrencySymbolStringFormat, DepositRestriction.RemainingAmount)));
             }
 
@@ -352,7 +352,7 @@ namespace OMS.ViewModels.Customer.AccountLock
             {
                 if (IsReasonRequired && string.IsNullOrWhiteSpace(Reason))
                 {
-                    _messageDialog.Show(Dictionary.v_depositOverrideReasonRequired, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.v_depositOverrideReasonRequired, MessageType.Error);
                     return;
                 }
 
@@ -367,7 +367,7 @@ namespace OMS.ViewModels.Customer.AccountLock
 
                 if (result is not { Id: not null })
                 {
-                    _messageDialog.Show(Dictionary.m_LoginFailed, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_LoginFailed, MessageType.Error);
                     return;
                 }
 
@@ -434,13 +434,13 @@ namespace OMS.ViewModels.Customer.AccountLock
             }
 
             var missingRestrictions = new List<string>();
-            if (HoldApplies && !overrideHold) missingRestrictions.Add(Dictionary.l_creditHoldRestriction);
-            if (DepositApplies && !overrideDeposit) missingRestrictions.Add(Dictionary.l_depositRequired);
+            if (HoldApplies && !overrideHold) missingRestrictions.Add(Resources.Dictionary.l_creditHoldRestriction);
+            if (DepositApplies && !overrideDeposit) missingRestrictions.Add(Resources.Dictionary.l_depositRequired);
             // A partial approval still closes the dialog with the granted part. The warning lists
             // only the restrictions that applied but were refused.
             if (missingRestrictions.Count > 0)
             {
-                _messageDialog.Show(string.Format(Dictionary.m_overridePartialPermission, authorizer.FullName,
+                _messageDialog.Show(string.Format(Resources.Dictionary.m_overridePartialPermission, authorizer.FullName,
                         string.Join(", ", missingRestrictions)),
                     MessageType.Warning);
             }
@@ -473,7 +473,7 @@ namespace OMS.ViewModels.Customer.AccountLock
             return !IsShippingPaymentOverride ||
                    roles.Contains(UserRoles.OverrideRequiredPaymentBeforeShipping)
                 ? _adminOverrideNoPermissionMessage
-                : Dictionary.m_noPermissionToOverrideShippingPaymentBeforeShipping;
+                : Resources.Dictionary.m_noPermissionToOverrideShippingPaymentBeforeShipping;
         }
 
         private bool CanAuthorizeHold(IList<UserRoles> roles)

@@ -1,5 +1,4 @@
 using OMS.Domain.Models.User;
-using OMS.Models.Enums.Hold;
 using OMS.Models.Shared.Customer.Hold.AccountLock;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;

@@ -5,11 +5,9 @@ using System.Windows;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.Customer;
 using OMS.Models.Shared.Customer.CreditCard;
-using OMS.Models.Shared.Customer.CreditCard.Mappers;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.OrderAddress;
 using OMS.Resources;
-using OMS.Shared.Common.Enums.Common;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils;
@@ -17,12 +15,10 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Session;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Payments;
 using MireDex.Client.Utils;
 using NLog;
-using OMS.Client.Data.File;
 using OMS.Remote.Services.Customer;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 
@@ -78,7 +74,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
         [StringLengthRule(12, 300, Order = 1)]
         [ActionRule(Order = 2, Action = nameof(ValidateCreditCardNumber), ValidateNullValue = false, ErrorMessageCode = "v_notValidNumberVreditCard")]
-        public string CreditCardNumber => Model?.CreditCardNumber;
+        public string CreditCardNumber { get => Model?.CreditCardNumber; set => SetProperty(() => CreditCardNumber, () => Model.CreditCardNumber, Model, value); }
 
         /// <summary>
         /// Gets or sets the card month.
@@ -86,7 +82,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// <value>The card month.</value>
         [RequiredRule(Order = 0)]
         [StringLengthRule(2, Order = 1)]
-        public string CreditCardMonth => Model?.CreditCardMonth;
+        public string CreditCardMonth { get => Model?.CreditCardMonth; set => SetProperty(() => CreditCardMonth, () => Model.CreditCardMonth, Model, value); }
 
         /// <summary>
         /// Gets or sets the card year.
@@ -94,14 +90,14 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// <value>The card year.</value>
         [RequiredRule(Order = 0)]
         [StringLengthRule(4, Order = 1)]
-        public string CreditCardYear => Model?.CreditCardYear;
+        public string CreditCardYear { get => Model?.CreditCardYear; set => SetProperty(() => CreditCardYear, () => Model.CreditCardYear, Model, value); }
 
         /// <summary>
         /// Gets or sets the full name.
         /// </summary>
         /// <value>The full name.</value>
         [StringLengthRule(150, Order = 0)]
-        public string NameOnCard => Model?.NameOnCard;
+        public string NameOnCard { get => Model?.NameOnCard; set => SetProperty(() => NameOnCard, () => Model.NameOnCard, Model, value); }
 
         /// <summary>
         /// Gets or sets the CVV.
@@ -233,7 +229,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
             if (result != null && result.Success)
             {
                 OMS.Logger.Logger.Instance.Write($"OMS.ViewModels.CustomerCreditCard.Save: {LogMessage.SaveDone}", LogLevel.Info);
-                _sendNotificationManager.Info(Dictionary.m_SaveCreditCardDone);
+                _sendNotificationManager.Info(Resources.Dictionary.m_SaveCreditCardDone);
                 ClosePanel();
             }
             else if (result != null)
@@ -247,7 +243,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
             }
             else
             {
-                _sendNotificationManager.Error(Dictionary.e_commonServerError);
+                _sendNotificationManager.Error(Resources.Dictionary.e_commonServerError);
             }
         }
 
@@ -279,7 +275,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// </summary>
         private async void DeleteCreditCard()
         {
-            if (await ShowConfirmationPopup(Dictionary.q_DeleteCreditCardQuestion))
+            if (await ShowConfirmationPopup(Resources.Dictionary.q_DeleteCreditCardQuestion))
             {
                 OnClosedAction += (s, e) => SendMessage(e, LogMessage.DeleteDone, Messengers.Keys.CustomerCreditCardDeleted);
                 ClosePanel();
@@ -300,7 +296,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
             // The data is stored under the DTO type name so that address fields elsewhere can read
             // it back under the same key.
             Clipboard.SetData(nameof(ClipboardAddressDto), clipboardAddressDto);
-            _sendNotificationManager.Info(Dictionary.m_AddressCopied);
+            _sendNotificationManager.Info(Resources.Dictionary.m_AddressCopied);
         }
 
         private bool ValidateCreditCardNumber()

@@ -89,7 +89,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                       // treated as a failed login.
                                                                                                                                                                       if (result?.Id == null)
                                                                                                                                                                       {
-                                                                                                                                                                          _messageDialog.Show(Dictionary.m_LoginFailed, MessageType.Error);
+                                                                                                                                                                          _messageDialog.Show(Resources.Dictionary.m_LoginFailed, MessageType.Error);
                                                                                                                                                                           _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                           return;
@@ -104,7 +104,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                       // array passes for any user.
                                                                                                                                                                       if (!Capabilities.All(x => result.Roles.Contains(x)))
                                                                                                                                                                       {
-                                                                                                                                                                          _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                          _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                           _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                           return;
@@ -124,7 +124,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                           {
                                                                                                                                                                               if(CustomerHoldOnReasons.Contains(CustomerHoldOnReason.CreditLimitReached) && !result.Roles.Contains(UserRoles.HoldedSaleOrderAdminOverrideCreditLimit2))
                                                                                                                                                                               {
-                                                                                                                                                                                  _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                  _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                   _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                   return;
@@ -132,7 +132,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                                                                                                                                                                               if (CustomerHoldOnReasons.Contains(CustomerHoldOnReason.CreditLimitCrossed) && !result.Roles.Contains(UserRoles.HoldedSaleOrderAdminOverrideCreditLimit3))
                                                                                                                                                                               {
-                                                                                                                                                                                  _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                  _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                   _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                   return;
@@ -140,7 +140,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                                                                                                                                                                               if (CustomerHoldOnReasons.Contains(CustomerHoldOnReason.PaymentsOverdue) && !result.Roles.Contains(UserRoles.HoldedSaleOrderAdminOverrideCreditLimit4))
                                                                                                                                                                               {
-                                                                                                                                                                                  _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                  _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                   _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                   return;
@@ -160,7 +160,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                                   if(HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Cashier && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit2) ||
                                                                                                                                                                                      HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Payment && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit5))
                                                                                                                                                                                   {
-                                                                                                                                                                                      _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                      _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                       _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                       return;
@@ -172,7 +172,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                                   if(HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Cashier && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit3) ||
                                                                                                                                                                                      HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Payment && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit6))
                                                                                                                                                                                   {
-                                                                                                                                                                                      _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                      _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                       _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                       return;
@@ -184,7 +184,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
                                                                                                                                                                                   if(HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Cashier && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit4) ||
                                                                                                                                                                                      HoldedOrderAdminOverrideType == HoldedOrderAdminOverrideType.Payment && !result.Roles.Contains(UserRoles.HoldedOrderAdminOverrideCreditLimit7))
                                                                                                                                                                                   {
-                                                                                                                                                                                      _messageDialog.Show(Dictionary.m_NotEnoughPermissions, MessageType.Error);
+                                                                                                                                                                                      _messageDialog.Show(Resources.Dictionary.m_NotEnoughPermissions, MessageType.Error);
                                                                                                                                                                                       _commandExecutionManager.SetCommandFinished("OverrideCommand");
 
                                                                                                                                                                                       return;

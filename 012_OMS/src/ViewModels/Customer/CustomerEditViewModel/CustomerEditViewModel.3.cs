@@ -37,7 +37,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // The "none" entry always sits at index 0; a null service result leaves it as the only
         // choice.
-        List<NameDto> channels = new() { new NameDto { Name = Dictionary.l_none } };
+        List<NameDto> channels = new() { new NameDto { Name = Resources.Dictionary.l_none } };
         channels.AddRange(await _eCommerceChannelService.LoadShortChannels() ?? Enumerable.Empty<NameDto>());
         EcommerceChannels = new ObservableRangeCollection<NameDto>(channels);
         // SelectedEcommerceChannel is raised again because the list it resolves against has just

@@ -4,29 +4,15 @@ using MireDex.Client.ViewModels;
 using Gravity;
 using Gravity.Extensions;
 using Microsoft.VisualStudio.Threading;
-using OMS.Client.Local.Db;
-using OMS.Client.Local.Db.Helpers;
-using OMS.Controls.Buttons.ToggleButton.Interfaces;
-using OMS.Core.Base.Extensions;
-using OMS.Domain.Base.Extensions;
-using OMS.Domain.Base.Models;
-using OMS.Domain.Base.Models.Stage;
-using OMS.Domain.Base.Models.Sync;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
-using OMS.Domain.Models.Portal;
-using OMS.Domain.Models.Reports;
-using OMS.Domain.Models.Stage;
-using OMS.Managers.Helpers.Extensions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Carrier;
 using OMS.Models.Shared.Enums.Customer;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Settings;
-using OMS.Remote.Local.Db;
-using OMS.Remote.Services.Audit;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
@@ -37,26 +23,13 @@ using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Toast;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
 using OMS.ViewModels.Customer.Interfaces;
-using OMS.ViewModels.EmailServices;
-using OMS.ViewModels.Settings.CustomerService;
-using OMS.ViewModels.SalesOrder.SalesOrderEdit;
 using OMS.ViewModels.Settings;
 using OMS.Resources;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.ViewModels.Core.Printing;
-using OMS.ViewModels.EDI.EDIAppointmentRequestEdit;
-using OMS.ViewModels.ExternalClientPortal.ClientAddInformation;
-using OMS.Models.Shared.Mail;
-using OMS.Remote.Services.Common;
-using OMS.Domain.Models.Customer.RegionalCarrier;
-using OMS.Domain.Models.Customer.Note;
-using OMS.Models.Shared.Customer.RegionalCarrier;
-using OMS.Remote.Services.Customer.RegionalCarrier;
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel
 {
@@ -185,7 +158,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             {
                 if (!skipMessage)
                 {
-                    _messageDialog.Show(Dictionary.m_cantAddEmptyAddress, MessageType.Warning);
+                    _messageDialog.Show(Resources.Dictionary.m_cantAddEmptyAddress, MessageType.Warning);
                 }
                 return;
             }

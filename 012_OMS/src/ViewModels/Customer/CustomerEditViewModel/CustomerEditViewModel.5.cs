@@ -8,17 +8,13 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using NLog;
 using OMS.Core.Base;
-using OMS.Core.Base.Attributes;
 using OMS.Core.Base.Events;
 using OMS.Core.Base.Security;
-using OMS.Core.Constants;
-using OMS.Core.Extensions;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Base;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models;
-using OMS.Domain.Models.AccountReceivable;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Managers;
@@ -28,37 +24,21 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Carrier;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Enums.Customer;
-using OMS.Models.Shared.Enums.QuickBooks;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
 using OMS.Reports.DataSources.Customer;
 using OMS.Reports.DataSources.Payments;
-using OMS.Reports.DataSources.Prices;
-using OMS.Reports.DataSources.QuickBooks;
-using OMS.Reports.DataSources.RMA;
-using OMS.Reports.DataSources.Warehouses;
 using OMS.Remote.Services;
-using OMS.Remote.Services.AccountReceivable;
-using OMS.Remote.Services.Carrier;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Remote.Services.Dictionaries.InventoryLocation;
 using OMS.Remote.Services.Dictionaries.Taxes;
 using OMS.Remote.Services.ECommerce;
-using OMS.Remote.Services.Pallet;
 using OMS.Remote.Services.Payment;
-using OMS.Remote.Services.QuickBooks;
-using OMS.Remote.Services.RMA;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
-using OMS.Shared.Common.Interfaces.AttachFiles;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Payment;
-using OMS.Shared.Common.Models.Schedule;
-using OMS.Shared.Common.Models.Schedule.History;
-using OMS.Shared.Common.Models.Shipping;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
@@ -69,29 +49,19 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Customer.AccountLock;
 using OMS.ViewModels.Customer.CreditCardDetailPanel;
-using OMS.ViewModels.Customer.CustomerEditViewModel.ContactCustomization;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts.AssignGroup;
-using OMS.ViewModels.Customer.CustomerEditViewModel.EmailTemplates;
 using OMS.ViewModels.Customer.CustomerEditViewModel.ItemPricing;
 using OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems;
-using OMS.ViewModels.Customer.CustomerEditViewModel.OpeningBalance;
-using OMS.ViewModels.Customer.Enums;
 using OMS.ViewModels.Customer.HoldDetailPanel;
 using OMS.ViewModels.Customer.Interfaces;
 using OMS.ViewModels.Customer.Managers;
 using OMS.ViewModels.Customer.PastDueOverrideDetailedPanel;
 using OMS.ViewModels.Dictionary.Zone;
-using OMS.ViewModels.Email.Delivery;
-using OMS.ViewModels.Fax.Delivery;
-using OMS.ViewModels.FulfillmentSettings;
-using OMS.ViewModels.QuickBooks.Mapping;
-using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using WssErrorResponse = OMS.Shared.Common.Models.Payment.CreditCard.WssErrorResponse;
 #endregion
 
@@ -386,11 +356,11 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         #endregion
 
         #region SyncStatus
-        public EntitySyncStatus SyncStatus => _syncStatus;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
         #endregion
 
         #region LastSyncDate
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
         #endregion
 
         #region UseCustomerMainSettingsInPdfLabel

@@ -1,6 +1,5 @@
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
-using OMS.Remote.Attributes;
 using OMS.Remote.Services.Customer;
 using OMS.Shared.Common;
 using OMS.Utils;

@@ -6,7 +6,6 @@ using DevExpress.XtraReports.UI;
 using Microsoft.Win32;
 using OMS.Managers.Reports;
 using OMS.Models.Shared.Customer;
-using OMS.Remote.Attributes;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Reports.Client.Services;

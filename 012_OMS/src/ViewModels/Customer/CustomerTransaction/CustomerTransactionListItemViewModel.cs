@@ -6,7 +6,6 @@ using OMS.Models.Shared.Enums.Customer;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Interfaces;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -39,13 +38,13 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
         GetAsyncCommand(() => OpenOrderEditCommand, () => OpenOrderEdit(false));
 
     public MireDex.Client.Commands.SimpleAsyncDelegateCommand OpenOrderQuickViewCommand => GetAsyncCommand(() => OpenOrderQuickViewCommand, () => OpenOrderEdit(true));
-    public long? Id => Model.Id;
+    public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
 
     public Shared.Common.Enums.BusinessObjectType BusinessObjectType => Model.BusinessObjectType;
 
 
-    public EntitySyncStatus SyncStatus => _syncStatus;
-    public DateTime? LastSyncDate => _lastSyncDate;
+    public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
+    public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
     public bool? IsVoucherOrder => _isVoucherOrder;
 
     #region Properties

@@ -45,11 +45,11 @@ public class CustomerTransactionTabItemViewModel : EditViewModel<CustomerDto>, I
     {
     }
 
-    public long? Id => Model.Id;
+    public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
 
-    public EntitySyncStatus SyncStatus => _syncStatus;
+    public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-    public DateTime? LastSyncDate => _lastSyncDate;
+    public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
     public CustomerListViewModel ParentViewModel
     {
@@ -58,7 +58,7 @@ public class CustomerTransactionTabItemViewModel : EditViewModel<CustomerDto>, I
         set => _parentViewModel = new WeakReferenceEx<CustomerListViewModel>(value);
     }
     
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public string MainPhone => Model.MainPhone;
     public bool IsParent => Model.IsParent;
@@ -112,18 +112,18 @@ public class CustomerTransactionTabItemViewModel : EditViewModel<CustomerDto>, I
     /// </summary>
     private string BuildAccountLockTooltip(CustomerAccountLockSummaryDto s)
     {
-        var parts = new List<string> { Dictionary.t_accountLocked };
+        var parts = new List<string> { Resources.Dictionary.t_accountLocked };
 
         if (!string.IsNullOrWhiteSpace(s.LockTypeLabel))
-            parts.Add(string.Format(Dictionary.l_scopeFormat, s.LockTypeLabel));
+            parts.Add(string.Format(Resources.Dictionary.l_scopeFormat, s.LockTypeLabel));
 
         // An inherited lock with no origin name falls back to the "locked directly" wording.
         parts.Add(s.IsInherited && !string.IsNullOrWhiteSpace(s.OriginName)
-            ? string.Format(Dictionary.l_InheritedFromFormat, s.OriginName)
-            : Dictionary.l_lockedDirectlyOnThisAccount);
+            ? string.Format(Resources.Dictionary.l_InheritedFromFormat, s.OriginName)
+            : Resources.Dictionary.l_lockedDirectlyOnThisAccount);
 
         if (!string.IsNullOrWhiteSpace(s.Reason))
-            parts.Add(string.Format(Dictionary.l_reasonFormat, s.Reason));
+            parts.Add(string.Format(Resources.Dictionary.l_reasonFormat, s.Reason));
 
         return string.Join(Environment.NewLine, parts);
     }

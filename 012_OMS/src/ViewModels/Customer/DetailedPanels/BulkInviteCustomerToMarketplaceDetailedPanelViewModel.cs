@@ -3,7 +3,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 
-using OMS.Core.Base.Interfaces.Security;
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;

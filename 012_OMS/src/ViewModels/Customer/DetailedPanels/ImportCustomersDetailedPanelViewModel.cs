@@ -272,8 +272,8 @@ namespace OMS.ViewModels.Customer.DetailedPanels
                     var msgModel = new ImportMessageModel
                     {
                         Type = ShowOpenBalance ? ExcelUploadObjectType.OpenBalanceInvoices : ExcelUploadObjectType.Customers,
-                        ErrorMessage = Dictionary.m_ImportCustomersErrorMessage,
-                        BaseErrorMessage = Dictionary.m_BaseImportCustomersErrorMessage,
+                        ErrorMessage = Resources.Dictionary.m_ImportCustomersErrorMessage,
+                        BaseErrorMessage = Resources.Dictionary.m_BaseImportCustomersErrorMessage,
                         ImportResult = _items,
                     };
 

@@ -49,6 +49,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         public bool Selected
         {
             get => _selected;
+            set => SelectInternal(value);
         }
 
         public long? ExistingId

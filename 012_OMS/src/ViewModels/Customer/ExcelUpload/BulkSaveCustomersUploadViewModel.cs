@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 
 namespace OMS.ViewModels.Customer.ExcelUpload;
@@ -119,7 +120,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, icon: MessageType.Question,
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, icon: MessageType.Question,
                 button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
         {
             return false;
@@ -248,7 +249,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
     private async Task StopAction()
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, icon: MessageType.Question,
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, icon: MessageType.Question,
                 button: MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

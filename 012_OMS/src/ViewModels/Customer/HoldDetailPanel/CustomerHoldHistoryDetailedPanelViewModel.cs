@@ -30,7 +30,7 @@ public class CustomerHoldHistoryDetailedPanelViewModel : DetailedPanelViewModel<
 	public bool IsOnHold => _isOnHold;
 
 	[OMSAttributes.RequiredRule(Order = 0)]
-	public string Reason => _reason;
+	public string Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
 
 	public ObservableRangeCollection<CustomerHoldHistoryModel> CustomerHoldHistoryList => _customerHoldHistoryList;
 
@@ -67,12 +67,12 @@ public class CustomerHoldHistoryDetailedPanelViewModel : DetailedPanelViewModel<
 		IsView = holdPanelParameter?.IsView ?? false;
 		if (IsView)
 		{
-			Title = Dictionary.t_accountHoldHistory;
+			Title = Resources.Dictionary.t_accountHoldHistory;
 		}
 		else
 		{
 			// Edit mode requires StartValue. True means the account is being put on hold.
-			Title = (holdPanelParameter.StartValue.Value ? Dictionary.t_putAccountOnHold : Dictionary.t_removeAccountHold);
+			Title = (holdPanelParameter.StartValue.Value ? Resources.Dictionary.t_putAccountOnHold : Resources.Dictionary.t_removeAccountHold);
 			IsOnHold = holdPanelParameter.StartValue.Value;
 		}
 		if (holdPanelParameter.CustomerId.HasValue)

@@ -21,13 +21,13 @@ public class HoldDetailCardViewModel : NotificationObject
 		IsHoldCardOpen = false;
 	});
 
-	public bool IsHoldCardOpen => _isHoldCardOpen;
+	public bool IsHoldCardOpen { get => _isHoldCardOpen; set => SetProperty(ref _isHoldCardOpen, value); }
 
-	public bool IsLoading => _isLoading;
+	public bool IsLoading { get => _isLoading; set => SetProperty(ref _isLoading, value); }
 
-	public bool IsError => _isError;
+	public bool IsError { get => _isError; set => SetProperty(ref _isError, value); }
 
-	public OrderHoldDetailDto? HoldDetail => _holdDetail;
+	public OrderHoldDetailDto? HoldDetail { get => _holdDetail; set => SetProperty(ref _holdDetail, value); }
 
 	public bool HoldOverrideVisible => false;
 

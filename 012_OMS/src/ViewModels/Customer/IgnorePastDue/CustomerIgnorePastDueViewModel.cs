@@ -8,11 +8,9 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Locators.Navigation;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
-using OMS.ViewModels.Core.Validation.Rules.Customer.AccountLock;
 using OMS.ViewModels.Customer.AccountLock;
 using OMS.View.Core.Models;
 using OMS.Shared.Common.Enums;
@@ -53,15 +51,15 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 			{
 				if (!TurningOn)
 				{
-					return Dictionary.t_turnOffIgnoreDepositTerms;
+					return Resources.Dictionary.t_turnOffIgnoreDepositTerms;
 				}
-				return Dictionary.t_turnOnIgnoreDepositTerms;
+				return Resources.Dictionary.t_turnOnIgnoreDepositTerms;
 			}
 			if (!TurningOn)
 			{
-				return Dictionary.t_turnOffIgnorePastDue;
+				return Resources.Dictionary.t_turnOffIgnorePastDue;
 			}
-			return Dictionary.t_turnOnIgnorePastDue;
+			return Resources.Dictionary.t_turnOnIgnorePastDue;
 		}
 	}
 
@@ -71,9 +69,9 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 		{
 			if (!TurningOn)
 			{
-				return Dictionary.l_turnOff;
+				return Resources.Dictionary.l_turnOff;
 			}
-			return Dictionary.l_turnOn;
+			return Resources.Dictionary.l_turnOn;
 		}
 	}
 
@@ -81,7 +79,7 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 
 	public string? ValidationMessage => _validationMessage;
 
-	public IList<AccountLockRelatedRowViewModel> RelatedAccounts => _relatedAccounts;
+	public IList<AccountLockRelatedRowViewModel> RelatedAccounts { get => _relatedAccounts; set => SetProperty(() => RelatedAccounts, ref _relatedAccounts, value); }
 
 	/// <summary>
 	/// The list also holds the origin row, so a single row means there are no other related
@@ -192,7 +190,7 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 		// A reason that is null or whitespace stops the flow before any confirmation prompt.
 		if (string.IsNullOrWhiteSpace(Reason))
 		{
-			ValidationMessage = Dictionary.v_reasonIsRequired;
+			ValidationMessage = Resources.Dictionary.v_reasonIsRequired;
 			return;
 		}
 		// CustomerOnly takes only the origin row, and the other scopes take the checked rows. For
@@ -200,7 +198,7 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 		List<AccountLockRelatedRowViewModel> list = ((_scopeType == AccountLockScopeType.CustomerOnly) ? RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.IsOrigin).ToList() : RelatedAccounts.Where((AccountLockRelatedRowViewModel x) => x.Selected).ToList());
 		// When no rows are loaded, as when turning off, the message names the customer id instead.
 		string text = ((list.Count > 0) ? string.Join("\n", list.Select((AccountLockRelatedRowViewModel x) => x.NameWithCustomerName)) : _request.CustomerId.ToString());
-		string template = ((_flag == CustomerFamilyFlag.IgnoreCompanyDepositTerms) ? Dictionary.m_confirmIgnoreDepositTermsChange : Dictionary.m_confirmIgnorePastDueChange);
+		string template = ((_flag == CustomerFamilyFlag.IgnoreCompanyDepositTerms) ? Resources.Dictionary.m_confirmIgnoreDepositTermsChange : Resources.Dictionary.m_confirmIgnorePastDueChange);
 		if (_messageDialog.Show(string.Format(template, ConfirmText, text), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 		{
 			// Only SelectedRelated sends explicit ids. The other scopes send an empty list, and

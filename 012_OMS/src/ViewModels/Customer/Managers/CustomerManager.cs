@@ -1,6 +1,5 @@
 using OMS.Navigation;
 using OMS.Remote.Services.Customer;
-using OMS.ViewModels.Core.Locators.Navigation;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Customer.Managers;

@@ -27,7 +27,7 @@ public class PastDueOverrideDetailPanelViewModel : DetailedPanelViewModel<Custom
 	}
 
 	[RequiredRule(Order = 0)]
-	public int? AmountOfDays => base.Model?.AmountOfDays;
+	public int? AmountOfDays { get => base.Model?.AmountOfDays; set => SetProperty(() => AmountOfDays, () => Model.AmountOfDays, Model, value); }
 
 	[RequiredRule(Order = 0)]
 	public string Reason => base.Model?.Reason;

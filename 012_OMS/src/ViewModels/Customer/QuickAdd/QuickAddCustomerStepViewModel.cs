@@ -14,12 +14,10 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.View.Core.Commands;
 
 using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using OMS.Models.Shared.Attributes;
 
 namespace OMS.ViewModels.Customer.QuickAdd
 {

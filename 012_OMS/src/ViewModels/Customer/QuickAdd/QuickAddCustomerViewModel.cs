@@ -37,7 +37,6 @@ using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Controls;
-using OMS.View.Core.IoC;
 using OMS.View.Core.Models;
 using OMS.View.Core;
 using OMS.Models.Shared.Filter.Dictionary;
@@ -45,7 +44,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Resources;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
-using OMS.Utilities;
 
 namespace OMS.ViewModels.Customer.QuickAdd
 {
@@ -112,7 +110,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
         /// </summary>
         public AsyncDelegateCommand<BaseChildControl> NextCommand => GetAsyncCommand(() => NextCommand, Next, CanGoNext);
 
-        public DelegateCommand SetUpCommand => GetCommand(() => SetUpCommand, SetUp);
+        public DelegateCommand SetUpCommand => GetCommand<DelegateCommand, BaseChildControl>(() => SetUpCommand, SetUp);
 
         public AsyncDelegateCommand<BaseChildControl> SaveCommand => GetAsyncCommand(() => SaveCommand, Save, CanSave);
 

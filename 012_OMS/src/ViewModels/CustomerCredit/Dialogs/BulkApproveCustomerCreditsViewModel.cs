@@ -105,7 +105,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -203,7 +203,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
             {
                 StopTimer();
 
-                ProgressMessage = Dictionary.m_bulkApproveCustomerCreditsCanceled;
+                ProgressMessage = Resources.Dictionary.m_bulkApproveCustomerCreditsCanceled;
             }
             else
             {
@@ -213,7 +213,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                     AllOrdersCount = ActionProgressModel.AllTransactionCount;
                     BrokenOrdersCount = ActionProgressModel.BrokenTransactionCount;
                     ProgressMessage = string.Format(
-                        Dictionary.m_bulkApproveCustomerCreditsProgress,
+                        Resources.Dictionary.m_bulkApproveCustomerCreditsProgress,
                         CompletedOrdersCount,
                         AllOrdersCount);
                 }
@@ -229,17 +229,17 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
                     // completed with 2 broken reads as 8 approved and 2 skipped.
                     ProgressMessage = BrokenOrdersCount > 0
                         ? string.Format(
-                            Dictionary.m_bulkApproveCustomerCreditsCompletedWithSkipped,
+                            Resources.Dictionary.m_bulkApproveCustomerCreditsCompletedWithSkipped,
                             CompletedOrdersCount - BrokenOrdersCount,
                             BrokenOrdersCount)
-                        : Dictionary.m_bulkApproveCustomerCreditsOperationCompleted;
+                        : Resources.Dictionary.m_bulkApproveCustomerCreditsOperationCompleted;
                 }
             }
         }
 
         private async void StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is MessageBoxResult.Yes)
             {
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
 

@@ -105,7 +105,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is not MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -228,7 +228,7 @@ namespace OMS.ViewModels.CustomerCredit.Dialogs
 
         private async void StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) is MessageBoxResult.Yes)
             {
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
 

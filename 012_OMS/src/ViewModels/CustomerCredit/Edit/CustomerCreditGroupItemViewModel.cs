@@ -60,7 +60,7 @@ public class CustomerCreditGroupItemViewModel : CustomerCreditItemViewModel, IGr
     public bool IsItemsHidden
     {
         get => _isItemsHidden;
-        private set => _isItemsHidden = value;
+        set => _isItemsHidden = value;
     }
     public decimal GroupRate
     {

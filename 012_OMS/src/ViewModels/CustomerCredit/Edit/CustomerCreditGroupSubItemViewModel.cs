@@ -56,7 +56,7 @@ public class CustomerCreditGroupSubItemViewModel : CustomerCreditItemViewModel, 
     public decimal? OrderedInGroup
     {
         get => Model.OrderedInGroup;
-        private set => Model.OrderedInGroup = value;
+        set => Model.OrderedInGroup = value;
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Events;
-using OMS.Core.Extensions.Common;
 using OMS.Core.Managers;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Domain.Models.CustomerCredit;
@@ -63,7 +62,6 @@ using OMS.UnitOfMeasure.Models.Item;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -71,7 +69,6 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.ArchiveItem;
 using OMS.ViewModels.ArchiveItem.Models;
-using OMS.ViewModels.ArchiveItem.Tab;
 using OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.Models;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.Extensions;
@@ -277,6 +274,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool IsHidden
         {
             get => _isHidden;
+            set => SetProperty(() => IsHidden, ref _isHidden, value);
         }
 
         public bool CanChangeQty
@@ -317,7 +315,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public long? Id => Model.Id;
 
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set => SetProperty(() => GroupId, () => Model.GroupId, Model, value); }
 
         public bool IsDamaged => Model.IsDamaged;
 
@@ -444,7 +442,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public string? SourceInvoiceNumber => Model?.SourceInvoiceNumber;
 
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
         public bool CanDelete => Model.CanDelete;
 
@@ -468,17 +466,17 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public bool CanUseUnitsOfMeasure { get; set; }
 
-        public bool IsDiscountApplied => _isDiscountApplied;
+        public bool IsDiscountApplied { get => _isDiscountApplied; set => SetProperty(() => IsDiscountApplied, ref _isDiscountApplied, value); }
 
         public bool IsRestockingFeeApplied
         {
             get => _isRestockingFeeApplied;
         }
 
-        public bool DiscountAppliedToGroup => Model.DiscountAppliedToGroup;
+        public bool DiscountAppliedToGroup { get => Model.DiscountAppliedToGroup; set => SetProperty(() => DiscountAppliedToGroup, () => Model.DiscountAppliedToGroup, Model, value); }
 
         [RequiredRule(RuleGroup = "Items Tab", IsDisableValidationProperty = nameof(NotNeedAmount))]
-        public decimal? TotalAmount => _totalAmount;
+        public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
 
         #endregion
 
@@ -490,11 +488,11 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public string RestockingFeeInfo =>
             $"Restocking Fee: -{RoundHelper.FormatTotalString(RestockingFeeRate)}% Original Price: ${RoundHelper.FormatTotalString(TotalAmount + (RestockingFeeValue ?? 0))}";
 
-        public decimal? DiscountAmount => Model.DiscountAmount;
+        public decimal? DiscountAmount { get => Model.DiscountAmount; set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value); }
 
-        public decimal? DiscountRate => Model.DiscountRate;
+        public decimal? DiscountRate { get => Model.DiscountRate; set => SetProperty(() => DiscountRate, () => Model.DiscountRate, Model, value); }
 
-        public bool DiscountTaxable => Model.DiscountTaxable;
+        public bool DiscountTaxable { get => Model.DiscountTaxable; set => SetProperty(() => DiscountTaxable, () => Model.DiscountTaxable, Model, value); }
 
         public decimal? RestockingFeeRate => Model.RestockingFeeRate;
 
@@ -528,6 +526,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public override List<OrderDescriptionModel> Descriptions
         {
             get => Model.Descriptions;
+            set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value);
         }
 
         public ObservableCollection<TagModel> Tags
@@ -1024,7 +1023,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         private void UpdatePricesByUom(SaleOrderItemUomModel uomModel)
         {
             RateInfoMessage =
-                string.Format(Dictionary.m_saleOrderItemRateInfoMessage,
+                string.Format(Resources.Dictionary.m_saleOrderItemRateInfoMessage,
                     RoundHelper.FormatRateString(uomModel.ItemCost),
                     Environment.NewLine,
                     RoundHelper.FormatRateString(uomModel.AvgCost),
@@ -1353,7 +1352,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 && IsDescriptionChanged
                 && !ParentViewModel.AutomateLinkingItemDescriptionToCustomer)
             {
-                IsCustomerDescriptionSet = _messageDialog.Show(Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo)
+                IsCustomerDescriptionSet = _messageDialog.Show(Resources.Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo)
                                            == MessageBoxResult.Yes;
             }
 

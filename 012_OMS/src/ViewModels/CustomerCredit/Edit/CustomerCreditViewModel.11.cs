@@ -24,7 +24,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             // Reselecting the same customer never removes invoice-linked lines.
             if (value?.Id != SelectedCustomer?.Id)
             {
-                if (_messageDialog.Show(Dictionary.m_customerCreditChangeRemovesInvoiceLinkedItems, MessageType.Important,
+                if (_messageDialog.Show(Resources.Dictionary.m_customerCreditChangeRemovesInvoiceLinkedItems, MessageType.Important,
                         MessageBoxButton.YesNo) == MessageBoxResult.No) return;
                 RemoveInvoiceLinkedItems();
             }

@@ -13,7 +13,6 @@ using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.Resources;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Remote.Services.Filters;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Credits;
@@ -237,7 +236,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
         ShowSalesHistoryPanel();
         AddFromInvoiceDetailedPanelViewModel.IsVisiblePanel = true;
-        AddFromInvoiceDetailedPanelViewModel.ErrorMessage = Dictionary.v_creditDeletedCannotBeChanged;
+        AddFromInvoiceDetailedPanelViewModel.ErrorMessage = Resources.Dictionary.v_creditDeletedCannotBeChanged;
 
         return true;
     }
@@ -451,7 +450,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     /// </summary>
     public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
     {
-        if (string.IsNullOrWhiteSpace(message)) message = isPrintingOrEmailing ? Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosing;
+        if (string.IsNullOrWhiteSpace(message)) message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosing;
         if (!Changed) return true;
 
         var result = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNoCancel);
@@ -473,13 +472,13 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
         if (OrderItems.All(x => x.IsEmptyItem))
         {
-            _messageDialog.Show(Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
+            _messageDialog.Show(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
             return false;
         }
 
         if (!CanSave())
         {
-            _messageDialog.Show(Dictionary.m_InvalidModel);
+            _messageDialog.Show(Resources.Dictionary.m_InvalidModel);
             return false;
         }
 

@@ -4,41 +4,22 @@ using MireDex.Client.Commands;
 using MireDex.Client.Extensions;
 using MireDex.Client.ViewModels;
 using NLog;
-using OMS.Client.Data.Extensions;
-using OMS.Client.Shared;
 using OMS.Controls.Helpers;
 using OMS.Core;
-using OMS.Core.Base.Models.Document;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Shared.Common;
 using OMS.Domain;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.CustomerCredit;
-using OMS.Domain.Models.CustomerCredit.Partials;
-using OMS.Domain.Providers.CompanySettings;
-using OMS.Models.Part;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Base.InvoiceBase;
-using OMS.Models.Shared.Base.InvoiceBase.Financial;
-using OMS.Models.Shared.Comment;
-using OMS.Models.Shared.CompanyCustomer;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.CustomerCredit;
-using OMS.Models.Shared.CustomerCredit.OrderItem;
-using OMS.Models.Shared.Document;
-using OMS.Models.Shared.DocumentPrinting;
-using OMS.Models.Shared.General.Emailing;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Item.SellingItem.OrderItems;
-using OMS.Models.Shared.Item.SellingItem.Variant;
-using OMS.Models.Shared.Lot;
 using OMS.Models.Shared.Packing;
-using OMS.Models.Shared.Rules;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.UnitOfMeasures;
 using OMS.Models.Shared.User;
 
 using OMS.Models.Shared.Warehouse;
@@ -47,7 +28,6 @@ using OMS.Reports.Client;
 using OMS.Reports.DataSources;
 using OMS.Navigation;
 using OMS.Resources;
-using OMS.ViewModels.Helpers.Address;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
@@ -56,20 +36,15 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Data;
-using OMS.ViewModels.Core.Data.Relational;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
-using OMS.ViewModels.Core.Modals;
 using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Credits;
-using OMS.Shared.Common.Enums.Documents;
 using OMS.Domain.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Web.Shared.Extensions;
 using OMS.View.Core.Extensions;
 using System;
 using System.Collections.Generic;
@@ -82,21 +57,9 @@ using System.Linq.Expressions;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 
-using OMS.Domain.Models.PricingCalculator;
 using OMS.Helpers;
 using OMS.Managers;
 using OMS.ViewModels.CustomerCredit.Edit.Managers;
-using OMS.Models.Shared.Tax;
-using OMS.Models.Shared.Tax.Order;
-using OMS.Shared.Common.ApiResponse;
-using OMS.Shared.Common.Discount.Interfaces.Helpers;
-using OMS.Shared.Common.Models.CustomerCredit;
-using OMS.Shared.Common.Models.Discount;
-using OMS.Domain.Models.BackOrder.PricingCalculator;
-using OMS.Domain.Models.CustomerCredit.PricingCalculator;
-using OMS.Domain.Models.Orders.Base.PricingCalculator;
-using OMS.Domain.Models.PaymentMethod;
-using OMS.Domain.Models.Preshipment.PricingCalculator;
 
 namespace OMS.ViewModels.CustomerCredit.Edit;
 
@@ -218,7 +181,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
                 if (lotQty < orderItem.Qty)
                 {
                     if (_messageDialog.Show(
-                            Dictionary.m_ManagePallets_DecreaseQtyOnIRC,
+                            Resources.Dictionary.m_ManagePallets_DecreaseQtyOnIRC,
                                             MessageType.Question,
                                             MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                                 orderItem.Qty = lotQty;
@@ -399,7 +362,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     /// target.
     /// </summary>
     public string ReturnActionLabel =>
-        HasSalesHistoryLinkTarget ? Dictionary.l_selectInvoice : Dictionary.l_returnAction;
+        HasSalesHistoryLinkTarget ? Resources.Dictionary.l_selectInvoice : Resources.Dictionary.l_returnAction;
 
     public CustomerCreditItemViewModel SalesHistoryLinkTarget => _salesHistoryLinkTarget;
 

@@ -20,7 +20,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Item.DetailedPanels.List;
 using ViewModels.Core.Base.Order;
-using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<CustomerCreditModel, CustomerCreditItemModel, CustomerCreditItemViewModel>,
   IDiscountableOrderModel,
@@ -126,7 +125,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     var invoices = GetLinkedSourceInvoices();
     // The summary stays null rather than an empty string when no source invoices are linked.
     _linkedInvoicesSummaryText = invoices.Count > 0
-      ? string.Format(Dictionary.l_linkedInvoicesFormat, string.Join(", ", invoices.Select(x => x.Number)))
+      ? string.Format(Resources.Dictionary.l_linkedInvoicesFormat, string.Join(", ", invoices.Select(x => x.Number)))
       : null;
   }
 

@@ -122,7 +122,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     protected override Task<bool> Save(BaseChildControl window)
     {
         var dialogResult =
-            _messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+            _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
         if (dialogResult != System.Windows.MessageBoxResult.Yes)
         {
             return Task.FromResult(false);
@@ -262,7 +262,7 @@ public class BulkSaveCustomerCreditsUploadViewModel : EditViewModel
     private async void StopAction()
     {
         var dialogResult =
-            _messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+            _messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
         if (dialogResult == System.Windows.MessageBoxResult.Yes)
         {
             // Completed is set only after the cancel call returns; the next poll then reports

@@ -9,7 +9,6 @@ using MireDex.Client.ViewModels;
 using OMS.Utils.Helpers.Messenger;
 using System.Collections.Generic;
 using System.Linq;
-using OMS.Core.Interfaces.Navigation;
 using OMS.ViewModels.Invoice.JournalEntry;
 using OMS.ViewModels.JournalEntry;
 using OMS.Core.Providers;

@@ -41,19 +41,12 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Helpers.Extensions;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using DocumentTagSettings = OMS.Models.Shared.Dictionaries.DocumentTag.DocumentTagSettings;
 using ShippingRouteStatus = OMS.Shared.Common.Enums.ShipOrders.ShippingRouteStatus;
 using OMS.ViewModels.DocumentTags;
-using OMS.Core.ControllerGuard;
-using OMS.Core.ControllerGuard.Events;
-using OMS.Domain.Extensions.Dto;
-using OMS.Domain.Mappings.Controller.Dto;
-using OMS.Remote.Services.DocumentUploader;
-using OMS.Shared.Common.Enums.Email;
 
 namespace OMS.ViewModels.CustomerCredit.QuickView
 {

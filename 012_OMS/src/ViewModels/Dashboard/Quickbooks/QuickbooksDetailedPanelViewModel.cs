@@ -8,7 +8,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared;
 using OMS.Models.Shared.QuickBooks;
-using OMS.Shared.Common.Enums.UserInterface;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
@@ -18,7 +17,6 @@ using OMS.ViewModels.Core.Validation;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
-using OMS.Shared.Common.Enums.Navigation;
 
 namespace OMS.ViewModels.Dashboard.Quickbooks
 {

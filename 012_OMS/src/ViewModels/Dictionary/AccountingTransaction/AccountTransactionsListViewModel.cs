@@ -13,9 +13,7 @@ using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.Filter;
-using OMS.Models.Shared.Receipt;
 using OMS.Reports.Client.Services;
-using OMS.Reports.Models.ExcelExport;
 using OMS.Remote.Services.ChartOfAccount;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
@@ -28,7 +26,6 @@ using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 

@@ -8,7 +8,6 @@ using OMS.Resources;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Dictionaries.AttentionNeededReason;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
 using Microsoft.VisualStudio.Threading;

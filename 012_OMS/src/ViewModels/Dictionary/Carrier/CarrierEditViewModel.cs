@@ -7,7 +7,6 @@ using MireDex.Client.Utils;
 using OMS.Attributes;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
-using OMS.Enums;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.Carrier;
 using OMS.Models.Shared.Filter;
@@ -32,12 +31,8 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Enums;
-using OMS.ViewModels.Helpers;
-using OMS.ViewModels.Item.SellingItem;
 using OMS.Remote.Services;
 using Filter = OMS.Models.Shared.Base.Filter;
-using SearchType = OMS.Enums.SearchType;
 
 namespace OMS.ViewModels.Dictionary.Carrier
 {

@@ -5,7 +5,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Attributes;
 using OMS.Domain.Models.Filter;
-using OMS.Enums;
 using OMS.Models.Shared.Dictionaries.Carrier;
 using OMS.Models.Shared.Filter;
 using OMS.Remote.Services.Dictionaries;
@@ -19,7 +18,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using SearchType = OMS.Enums.SearchType;
 
 namespace OMS.ViewModels.Dictionary.CarrierGroup
 {

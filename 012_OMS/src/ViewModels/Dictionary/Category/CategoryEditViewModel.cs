@@ -3,10 +3,8 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Categories;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Resources.Extensions;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View;
@@ -20,7 +18,6 @@ using MireDex.Client.Utils;
 using OMS.Models.Shared;
 using OMS.Resources;
 using OMS.Core.Providers;
-using OMS.Core.Services;
 using OMS.Helpers;
 using OMS.Models.Shared.Settings;
 

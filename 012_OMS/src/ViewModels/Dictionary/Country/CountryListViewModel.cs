@@ -13,11 +13,9 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Events;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Modules;
 using OMS.ViewModels.Core.Navigation;
-using OMS.View.Core.Shared.Models.Screen;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Dictionary.Country;

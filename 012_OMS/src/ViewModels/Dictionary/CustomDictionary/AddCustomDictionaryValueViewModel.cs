@@ -3,7 +3,6 @@ using MireDex.Client.Utils;
 using OMS.Attributes;
 using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Shared.Tools.Core;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;

@@ -4,7 +4,6 @@ using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.BusinessObject;
 using OMS.Shared.Common.Enums.CustomDictionary;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;

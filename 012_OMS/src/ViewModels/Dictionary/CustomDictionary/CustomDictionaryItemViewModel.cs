@@ -97,6 +97,8 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
             RaisePropertyChanged(() => Selected, false, true);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         #endregion
 
         #region << Public Methods >>

@@ -7,7 +7,6 @@ using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Tools.Core;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;

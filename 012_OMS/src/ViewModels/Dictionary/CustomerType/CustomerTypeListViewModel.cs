@@ -14,7 +14,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using IServiceProvider = OMS.Core.IServiceProvider;
 
 namespace OMS.ViewModels.Dictionary.CustomerType;
 

@@ -15,7 +15,6 @@ using OMS.ViewModels.Core.Navigation;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Messenger;
 
 namespace OMS.ViewModels.Dictionary.DeletionReason;
 

@@ -1,7 +1,6 @@
 using OMS.Attributes;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Department;
-using OMS.Remote.Services.Base.Editable;
 using OMS.Remote.Services.Dictionaries;
 using OMS.View;
 using OMS.View.Core.UserControls.Base;
@@ -17,7 +16,6 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Messenger;
 
 namespace OMS.ViewModels.Dictionary.Department;
 

@@ -12,7 +12,6 @@ using OMS.Navigation;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Messenger;
 using OMS.ViewModels.Core.Base;
 using System.Collections.Generic;
 using OMS.Remote.Services.Interfaces;

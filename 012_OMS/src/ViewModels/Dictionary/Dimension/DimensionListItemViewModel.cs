@@ -59,5 +59,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
             _selected = value;
             RaisePropertyChanged(nameof(Selected), false);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -25,8 +25,6 @@ using OMS.ViewModels.Dictionary.Dimension;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Excel;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Managers;
-using OMS.Utils.Managers.Progress;
 
 namespace OMS.ViewModels.Dictionary.Dimension
 {

@@ -8,7 +8,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
-using OMS.Shared.Common.Search;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;

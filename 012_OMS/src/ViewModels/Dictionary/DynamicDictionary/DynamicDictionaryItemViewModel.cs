@@ -11,6 +11,7 @@ using OMS.ViewModels.Core.Validation;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Dictionary.DynamicDictionary;
 
@@ -90,6 +91,8 @@ public class DynamicDictionaryItemViewModel
 
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
     protected override void AttachEvents()
     {

@@ -4,7 +4,6 @@ using OMS.Attributes;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
 using OMS.Managers;
-using OMS.Models.Shared.Dictionaries.Address;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Security;

@@ -8,7 +8,6 @@ using OMS.Shared.Common.Enums.FreightPacking;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
-using OMS.View.Core.Navigation;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;

@@ -1,7 +1,5 @@
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionary.NumberFormat;
-using OMS.Models.Shared.Filter.Dictionary.NumberFormat;
 using OMS.Models.Shared.Filter.InventoryLocation;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Remote.Services;
@@ -42,6 +40,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         }
         
         public long? Id => Model.Id;
+        long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
         public string Name => Model.Name;
 

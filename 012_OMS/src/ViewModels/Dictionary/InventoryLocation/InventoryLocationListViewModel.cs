@@ -4,8 +4,6 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Dictionary.NumberFormat;
-using OMS.Models.Shared.Filter.Dictionary.NumberFormat;
 using OMS.Models.Shared.Filter.InventoryLocation;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Warehouse;

@@ -88,6 +88,8 @@ public class LocationMovementHistoryListItemViewModel : NotificationObject<Locat
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
 
     private void OpenLinkedDocument(INameModel model)
     {

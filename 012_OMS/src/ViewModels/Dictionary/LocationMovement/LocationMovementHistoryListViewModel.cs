@@ -2,9 +2,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
-using OMS.Managers.Lib.Enums;
 using OMS.Managers.Reports;
-using OMS.Models.Shared.Enums.Settings;
 using OMS.Models.Shared.Filter.LocationMovement;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.LocationMovement;
@@ -13,8 +11,6 @@ using OMS.Remote.Services;
 using OMS.Reports.DataSources.Movements;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.Helpers.Misc;
-using OMS.Shared.Common.Interfaces.DTO.Item;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -28,7 +24,6 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using OMS.Resources.Lib.Properties;
 using OMS.Shared.Common;
 
 namespace OMS.ViewModels.Dictionary.LocationMovement

@@ -30,6 +30,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dictionary.LocationMovement.DetailedPanels;
+using OMS.Shared.Common.DateRange;
 
 namespace OMS.ViewModels.Dictionary.LocationMovement
 {
@@ -61,7 +62,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public LocationMovementHistoryListViewModel HistoryList { get => _historyList; set { _historyList = value; RaisePropertyChanged(() => HistoryList); } }
 
-        public DateRange.DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(() => DateRange); } }
 
         public string BatchNumber { get => _batchNumber; set { _batchNumber = value; RaisePropertyChanged(() => BatchNumber); } }
 
@@ -116,7 +117,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         private LocationMovementTab _selectedTab;
         private LocationMovementListViewModel _movementList;
         private LocationMovementHistoryListViewModel _historyList;
-        private DateRange.DateRange _dateRange;
+        private DateRange _dateRange;
         private string _batchNumber;
         private string _sourceNumber;
         private string _itemName;
@@ -425,7 +426,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         private void ClearFilter()
         {
-            DateRange = new DateRange.DateRange(null, null);
+            DateRange = new DateRange(null, null);
             SelectedPallet = null;
             Pallet = null;
             BatchNumber = null;

@@ -4,7 +4,6 @@ using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Dtos.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;

@@ -77,6 +77,8 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 		_selected = isSelected;
 		RaisePropertyChanged(() => Selected);
 	}
+
+	bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 	protected async override Task<bool> InitializeInternal()
 	{
 		await base.InitializeInternal();

@@ -13,7 +13,6 @@ using OMS.Models.Shared.Dictionaries.OrderChecklist;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Utils;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using MireDex.Client.Utils;
 using OMS.Attributes;
-using OMS.Core.Navigation;
 using OMS.Models.Shared.Dictionaries;
 using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
@@ -9,7 +8,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Messaging.Core.Enums;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 

@@ -62,4 +62,6 @@ public class PalletListItemViewModel: NotificationObject<PalletListDto>, IBaseLi
         _selected = value;
         RaisePropertyChanged((() => Selected));
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -7,7 +7,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
-using OMS.Controls.Dialogs.Result.SelectableArgs;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Schedule;
 using OMS.Models.Shared.Dictionaries;

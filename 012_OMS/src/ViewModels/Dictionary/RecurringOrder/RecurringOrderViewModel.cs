@@ -23,11 +23,11 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Dictionary.RecurringOrder.Model;
-using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using OMS.ViewModels;
 
 namespace OMS.ViewModels.Dictionary.RecurringOrder
 {

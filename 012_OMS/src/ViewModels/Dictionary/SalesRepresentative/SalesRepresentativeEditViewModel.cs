@@ -34,8 +34,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Dictionary.SalesRepresentative.Models;
-using OMS.Views.Controls.User;
-using OMS.Views.Helpers;
 
 namespace OMS.ViewModels.Dictionary.SalesRepresentative
 {

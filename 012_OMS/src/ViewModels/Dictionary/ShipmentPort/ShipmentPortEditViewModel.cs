@@ -8,7 +8,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Utils;
-using OMS.Utils.ExtensionMethods;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;

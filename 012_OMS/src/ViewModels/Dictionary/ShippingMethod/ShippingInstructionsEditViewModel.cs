@@ -4,7 +4,6 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.ShippingType;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
-using OMS.Utils.ExtensionMethods;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;

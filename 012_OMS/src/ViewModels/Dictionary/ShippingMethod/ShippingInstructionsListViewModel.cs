@@ -9,7 +9,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.Core.Navigation;
 using System.Windows;
 

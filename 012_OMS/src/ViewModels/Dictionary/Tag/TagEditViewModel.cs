@@ -3,7 +3,6 @@ using OMS.Attributes;
 using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
-using OMS.Utils.ExtensionMethods;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

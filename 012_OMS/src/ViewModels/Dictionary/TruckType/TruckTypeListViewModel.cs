@@ -9,8 +9,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Services;
-using OMS.ViewModels.Core.Services.Messenger;
 
 namespace OMS.ViewModels.Dictionary.TruckType
 {

@@ -1,3 +1,4 @@
+using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base.Filter;
@@ -17,7 +18,6 @@ using MireDex.Client.Commands;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Shared.Helpers.Extensions.Collections;
 
 namespace OMS.ViewModels.Dictionary.UnitOfMeasure;
 

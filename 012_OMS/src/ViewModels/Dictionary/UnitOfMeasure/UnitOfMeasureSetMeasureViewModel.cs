@@ -7,9 +7,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
 using OMS.Attributes;
 using OMS.ViewModels.Core.Attributes;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.Core.Navigation;
-using OMS.View.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.UnitOfMeasure
 {

@@ -10,9 +10,7 @@ using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Core.Attributes;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.Core.Navigation;
-using OMS.View.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.UnitOfMeasure
 {

@@ -18,6 +18,7 @@ using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.UserGroup
 {

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Attributes;
-using OMS.Core.Enums;
 using OMS.Domain.Models.VendorItems;
 using OMS.Shared.Common.Enums.Vendor;
 using OMS.Remote.Services;

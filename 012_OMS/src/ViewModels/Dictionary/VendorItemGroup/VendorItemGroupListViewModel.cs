@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
-using OMS.Core.Enums;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.VendorItems;
 using OMS.Remote.Services;

@@ -8,7 +8,6 @@ using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Shared.Common.Messenger;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.ViewModels.Dictionary.VendorType

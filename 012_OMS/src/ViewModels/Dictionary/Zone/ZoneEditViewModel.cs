@@ -1,14 +1,11 @@
 using MireDex.Client.Utils;
 using OMS.Attributes;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Shared.Common.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Threading;
-using OMS.Domain.JobSchedule.Shared.ShippingSchedule;
 using OMS.Models.Shared.Dictionaries.Zones;
 using OMS.View.Core.Controls;
 using OMS.View.Core.UserControls.Base;

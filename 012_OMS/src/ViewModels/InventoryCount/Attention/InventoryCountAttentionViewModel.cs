@@ -20,7 +20,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Services;
 
 namespace OMS.ViewModels.InventoryCount.Attention
 {

@@ -1,5 +1,4 @@
 using OMS.Shared.Common.Enums.InventoryCount;
-using OMS.Shared.Common.Helpers.InventoryCount;
 
 namespace OMS.ViewModels.InventoryCount.Edit
 {

@@ -12,7 +12,6 @@ using OMS.Models.Shared.ScanLogHistory;
 using OMS.Models.Shared.User;
 using OMS.Remote.Services.User;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Models.Lot;
 using OMS.Shared.Common.Models.Order;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
@@ -29,7 +28,6 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Base.EntityStatus;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.Item;
 using OMS.Navigation;
@@ -38,7 +36,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Shared.Common.Enums.InventoryCount;
-using OMS.Shared.Common.Helpers.InventoryCount;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.ViewModels.Core.Attributes;
@@ -342,6 +339,8 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
     /// <summary>
     /// Sets the location on the model without the property setter.

@@ -11,11 +11,9 @@ using OMS.Core.Settings;
 using OMS.Models.Shared.InventoryCount.Edit;
 using OMS.Models.Shared.Item.Item.InventoryCountRequest;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Warehouse.Base;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Enums.InventoryCount;
-using OMS.Shared.Common.Infrastructure.Transfer.Import;
 
 namespace OMS.ViewModels.InventoryCount.Managers
 {

@@ -81,7 +81,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 			}
 			set
 			{
-				SetSelected(value);
+				SelectInternal(value);
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
 		public IList<NameDto> LinkedDocuments => Model.LinkedDocuments;
 
-		public decimal PaidAmount => Model.PaidAmount;
+		public decimal PaidAmount { get => Model.PaidAmount; set => SetProperty(() => PaidAmount, () => Model.PaidAmount, Model, value); }
 
 		public decimal TotalAmount => Model.TotalAmount;
 
@@ -154,19 +154,19 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		[RequiredRule(IsEnableValidationProperty = "IsEnableWriteOffChartOfAccountRequired", IsDisableValidationProperty = "IsDisableWriteOffChartOfAccountRequired")]
 		public NameDto WriteOffChartOfAccount => Model.WriteOffChartOfAccount;
 
-		public decimal OpenBalance => Model.OpenBalance;
+		public decimal OpenBalance { get => Model.OpenBalance; set => SetProperty(() => OpenBalance, () => Model.OpenBalance, Model, value); }
 
 		public decimal? SuggestDepositAmount => Model.SuggestDepositAmount;
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = "OpenBalance", IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? Payment => Model.Payment;
+        public decimal? Payment { get => Model.Payment; set => SetProperty(() => Payment, () => Model.Payment, Model, value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedCreditAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedCreditAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = "OpenBalance", IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? CreditAmount => _creditAmount;
+        public decimal? CreditAmount { get => _creditAmount; set => SetProperty(() => CreditAmount, ref _creditAmount, value); }
 
 		public string PaymentTermsType => Model.PaymentTermsType;
 

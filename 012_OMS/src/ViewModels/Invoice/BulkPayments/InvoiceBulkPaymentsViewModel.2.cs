@@ -4,57 +4,31 @@ using MireDex.Client.Extensions;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;
-using OMS.Core.Extensions;
-using OMS.Core.Services;
 using OMS.Domain.Models;
 using OMS.Extensions;
-using OMS.Extensions.Models;
 using OMS.Managers.Core;
-using OMS.Managers.CustomerPayments;
-using OMS.Managers.CustomerPayments.Interfaces;
-using OMS.Managers.Payment.Interfaces;
-using OMS.Managers.Quoting.Interfaces;
 using OMS.Measurements;
-using OMS.Messaging;
-using OMS.Messaging.ViewInteraction;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Application;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Customer.Enums;
-using OMS.Models.Shared.Filter.Common;
 using OMS.Models.Shared.Filter.Customer;
-using OMS.Models.Shared.Filter.Items;
-using OMS.Models.Shared.Filter.Items.Inventory;
 using OMS.Models.Shared.Filter.Payments;
-using OMS.Models.Shared.Items;
 using OMS.Models.Shared.Payment;
-using OMS.Models.Shared.Payment.CardPointe;
-using OMS.Models.Shared.Payment.CardPointe.Enums;
-using OMS.Models.Shared.Payment.Enums;
 using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Enums;
-using OMS.Models.Shared.Permissions.Constants;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote;
-using OMS.Remote.Extensions;
-using OMS.Remote.Interfaces.Client;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Extensions.Models;
 using OMS.Utils;
-using OMS.Utils.Hardware;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Invoice;
 using OMS.ViewModels.Core.Payments;
-using OMS.ViewModels.Core.Payments.Args;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
-using OMS.ViewModels.TransactionDisplay;
 using OMS.ViewModels.TransactionPanel;
-using OMS.ViewModels.Warehouses.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -167,7 +141,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 if (missingPayment > 0)
                 {
                     PayMethodMissing = PaymentPanel.PaymentViewModel.PaymentsMissings = missingPayment;
-                    result = Dictionary.m_BulkPaymentSaveValidation;
+                    result = Resources.Dictionary.m_BulkPaymentSaveValidation;
                 }
                 else
                 {
@@ -179,7 +153,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             }
         }
 
-        public override string NoItemsMessage => Dictionary.l_invoicesNotFound;
+        public override string NoItemsMessage => Resources.Dictionary.l_invoicesNotFound;
 
         /// <inheritdoc/>
         public CustomerShortDto SelectedCustomer

@@ -8,48 +8,26 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core;
 using OMS.Core.Base;
-using OMS.Core.Base.Models;
 using OMS.Domain.Models.ActionLog;
-using OMS.Models.Schedule.Grid;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Filter.Payments;
 using OMS.Models.Shared.Payment;
 using OMS.Remote.Services.Customer;
-using OMS.Remote.Services.Excel;
 using OMS.Remote.Services.Payment;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.UserControls.Invoice.BulkPayments.Dialogs;
 using OMS.Utils;
-using OMS.Utils.Dispatch;
 using OMS.Utils.Extensions;
-using OMS.Utils.Helpers.HandyUI;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Controls.MessageBox;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Actions;
-using OMS.ViewModels.Core.Base.EditModel.Payment;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Base.LookupEdit;
-using OMS.ViewModels.Core.Base.LookupEdit.Customer;
-using OMS.ViewModels.Core.Base.Payment;
-using OMS.ViewModels.Core.Dictionaries;
-using OMS.ViewModels.Core.Enums;
-using OMS.ViewModels.Core.History;
 using OMS.ViewModels.Core.Invoice;
-using OMS.ViewModels.Core.Invoice.Filter;
-using OMS.ViewModels.Core.Login.Interfaces;
-using OMS.ViewModels.Core.Manager.Interfaces;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Payments.WindowsAdvServer.Models;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.History;
-using OMS.ViewModels.Order;
 using OMS.ViewModels.Payments;
-using OMS.ViewModels.Payments.Edit;
 using Dictionary = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.Invoice.BulkPayments;
@@ -93,7 +71,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
                     {
                         if (_savedCustomer.Id != SelectedCustomer?.Id)
                         {
-                            string m = string.Format(Dictionary.m_sureToChangeCustomerOnBulkPayments, _savedCustomer.Name,
+                            string m = string.Format(Resources.Dictionary.m_sureToChangeCustomerOnBulkPayments, _savedCustomer.Name,
                                 SelectedCustomer.Name);
 
                             if (_messageDialog.Show(m, MessageType.Question, MessageBoxButton.YesNo) ==

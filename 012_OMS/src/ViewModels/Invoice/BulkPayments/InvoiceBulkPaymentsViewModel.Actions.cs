@@ -1,4 +1,3 @@
-using OMS.View.Core.Managers.Base;
 using OMS.View.Core.UserControls.Base;
 using System.Threading.Tasks;
 

@@ -3,19 +3,14 @@ using Microsoft.Scripting.Utils;
 using Microsoft.VisualStudio.Threading;
 using MoreLinq;
 using OMS.Domain;
-using OMS.Domain.Base.Extensions;
 using OMS.Models.Shared.Filter.Payments;
 using OMS.Models.Shared.Invoice;
-using OMS.Models.Shared.Invoice.Enums;
 using OMS.Models.Shared.Payment;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Storage;
-using OMS.UnitOfMeasure.Extensions;
-using OMS.View.Core.Managers.Base;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Invoice.BulkPayments.PaymentItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +18,6 @@ using System.Threading.Tasks;
 using Flurl.Http.Content;
 using OMS.Domain.Base;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Payment.CreditPayment;
-using OMS.ViewModels.Core.Payments.Interfaces.PaymentItems;
 
 namespace OMS.ViewModels.Invoice.BulkPayments
 {

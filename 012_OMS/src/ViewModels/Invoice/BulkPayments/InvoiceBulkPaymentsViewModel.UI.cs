@@ -1,15 +1,12 @@
 using MoreLinq;
 using OMS.Models.Shared.Payment;
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Payments.Interfaces.PaymentItems;
-using OMS.ViewModels.Invoice.BulkPayments.PaymentItems;
 using System;
 using System.Linq;
 using OMS.Shared.Common.Enums.Storage;
 using System.Threading.Tasks;
 using OMS.Domain;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.Domain.Base.Extensions;
 using MireDex.Client.ViewModels;
 using System.Linq.Expressions;
 using OMS.Resources;

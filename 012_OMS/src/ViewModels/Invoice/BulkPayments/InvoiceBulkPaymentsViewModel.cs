@@ -8,27 +8,18 @@ using DevExpress.Office;
 using DevExpress.XtraRichEdit.Layout;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
-using OMS.Client.Data.Utils;
 using OMS.Core;
 using OMS.Core.Base.Security;
-using OMS.Core.Exceptions;
-using OMS.Core.Importer;
-using OMS.Core.Importer.Settings;
 using OMS.Core.Managers;
-using OMS.Core.Notifications.Settings;
 using OMS.Core.Providers;
 using OMS.Domain.Base.Interfaces;
-using OMS.Domain.Models.Common;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Payment;
-using OMS.Domain.SaleOrdersStatistics;
 using OMS.Helpers.Report;
-using OMS.Localization;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Filter.Common;
 using OMS.Models.Shared.Filter.Invoice;
 using OMS.Models.Shared.Filter.Payments;
 using OMS.Models.Shared.Invoice;
@@ -46,7 +37,6 @@ using OMS.Remote.Services.Payment;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Services.Dictionaries;
 using OMS.Utils;
 using OMS.Utils.Helpers.Excel;
 using OMS.Utils.Helpers.Messenger;
@@ -56,25 +46,18 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.Documents;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Invoice;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Reports.Invoices;
-using OMS.ViewModels.Core.Sketches.Invoices;
 using OMS.ViewModels.Customer.DetailedPanels;
-using OMS.ViewModels.Customer.List.Customer;
 using OMS.ViewModels.Deposit.QuickView;
 using OMS.ViewModels.Invoice.DetailedPanels;
-using OMS.ViewModels.Invoice.List.APCheck;
-using OMS.ViewModels.Invoice.Panels;
 using OMS.ViewModels.Invoice.QuickView;
 using OMS.ViewModels.Managers;
 using OMS.ViewModels.Managers.CashRegister;
-using OMS.ViewModels.Payment;
 using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.ViewModels.TransactionPanel;
 using Payment = OMS.Models.Shared.Payment.Payment;
@@ -555,11 +538,13 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		public EntitySyncStatus SyncStatus
 		{
 			get { return _syncStatus; }
+			set => SetProperty(() => SyncStatus, ref _syncStatus, value);
 		}
 
 		public DateTime? LastSyncDate
 		{
 			get { return _lastSyncDate; }
+			set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value);
 		}
 
 		#endregion

@@ -59,9 +59,9 @@ namespace OMS.ViewModels.Invoice.Cost
 			}
 		}
 
-		public int? RowOrderNumber => _rowOrderNumber;
+		public int? RowOrderNumber { get => _rowOrderNumber; set => SetProperty(() => RowOrderNumber, ref _rowOrderNumber, value); }
 
-		public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
+		public int? RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set => SetProperty(() => RowOrderNumberGroupEndNumber, ref _rowOrderNumberGroupEndNumber, value); }
 
 		public bool IsNew => !Model.Id.HasValue;
 
@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Invoice.Cost
 			}
 		}
 
-		public bool Selected => _selected;
+		public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
 		public List<OrderDescriptionModel> Descriptions => Model.Descriptions;
 
@@ -219,11 +219,11 @@ namespace OMS.ViewModels.Invoice.Cost
 			}
 		}
 
-		public bool IsEmptyItem => _isEmptyItem;
+		public bool IsEmptyItem { get => _isEmptyItem; set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
 
 		public string ChannelName => Model.ChannelName;
 
-		public bool IsHeader => _isHeader;
+		public bool IsHeader { get => _isHeader; set => SetProperty(() => IsHeader, ref _isHeader, value); }
 
 		/// <summary>
 		/// This raises change notifications for the derived values only and changes no state. Call

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Remote.Services.Payment;
-using OMS.Shared.Common.Common.Operations.QueryParameters;
-using OMS.Shared.Common.Common.Operations.Results;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;

@@ -132,7 +132,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) !=
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) !=
                 MessageBoxResult.Yes)
                 return false;
 
@@ -255,7 +255,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
         /// </summary>
         private async void StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
                 MessageBoxResult.Yes)
             {
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -21,7 +22,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Base;
 using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.Invoice.Dialogs
@@ -175,7 +175,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
         protected override async Task<bool> Save(BaseChildControl window)
         {
             // Returning false leaves the dialog unchanged when the user declines.
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Info, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Info, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -316,7 +316,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
 
         private async void StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Info, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Info, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
                 // Setting Completed here disables Save and Stop without waiting for the poll to

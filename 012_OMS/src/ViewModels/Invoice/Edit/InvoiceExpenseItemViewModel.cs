@@ -26,7 +26,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Dictionaries.Item;
 using OMS.ViewModels.Managers.Calculator;
 
 namespace OMS.ViewModels.Invoice.Edit;
@@ -124,7 +123,7 @@ public class InvoiceExpenseItemViewModel : InvoiceItemViewModel
                     await UpdatePriceLevelInfo(false);
                 }
 
-                RateInfoMessage = string.Format(Dictionary.m_saleOrderItemRateInfoMessage, value.ItemCost, Environment.NewLine,
+                RateInfoMessage = string.Format(Resources.Dictionary.m_saleOrderItemRateInfoMessage, value.ItemCost, Environment.NewLine,
                     value.AdditionalInfo?.AvgCost, Environment.NewLine,
                     value.AdditionalInfo?.ListCost);
 

@@ -46,7 +46,7 @@ namespace OMS.ViewModels.Invoice.Edit
 		public bool IsItemsHidden
 		{
 			get => _isItemsHidden;
-			private set
+			set
 			{
 				_isItemsHidden = value;
 				RaisePropertyChanged(() => IsItemsHidden);

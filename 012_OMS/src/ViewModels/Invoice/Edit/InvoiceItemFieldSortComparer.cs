@@ -1,6 +1,5 @@
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Invoice.Edit.Base;
 using Remote.Shared;
 
 

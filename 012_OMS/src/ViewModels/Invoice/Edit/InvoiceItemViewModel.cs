@@ -125,7 +125,7 @@ namespace OMS.ViewModels.Invoice.Edit
         public DelegateCommand DeleteSubtotalCommand => GetCommand(() => DeleteSubtotalCommand, DeleteSubtotal);
 
         private bool _isHidden;
-        public bool IsHidden => _isHidden;
+        public bool IsHidden { get => _isHidden; set => SetProperty(() => IsHidden, ref _isHidden, value); }
 
         public bool DisableValidation { get; set; }
 
@@ -224,7 +224,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public decimal RealAvailableQty => _realAvailableQty;
 
-        public decimal? OrderedInGroup => Model.OrderedInGroup;
+        public decimal? OrderedInGroup { get => Model.OrderedInGroup; set => SetProperty(() => OrderedInGroup, () => Model.OrderedInGroup, Model, value); }
 
         public bool NotNegativeRateValidationEnabled =>
             SelectedItem is { Type: ItemType.Inventory or ItemType.NonInventory };
@@ -284,7 +284,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
 
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
         public long? SaleOrderId => Model.SaleOrderId;
 

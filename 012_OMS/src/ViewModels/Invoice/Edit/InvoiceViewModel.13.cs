@@ -62,7 +62,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 var input = new InvoiceActionManagerInputModel
                 {
-                    Title = string.Format(Dictionary.t_approveOrderActionManagerTitle, Number),
+                    Title = string.Format(Resources.Dictionary.t_approveOrderActionManagerTitle, Number),
                     InvoiceId = Model.Id.Value,
                     ActionType = ActionType.ApproveInvoice,
                     IsDropShip = IsDropShip,

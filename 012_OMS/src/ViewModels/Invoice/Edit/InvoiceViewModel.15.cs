@@ -1,198 +1,81 @@
 using DevExpress.Xpf.Core;
 using NLog;
 using OMS.CashRegister;
-using OMS.Client.Data.Common.Attributes;
 using OMS.Controls;
-using OMS.Controls.CreditCardForm.Models;
-using OMS.Controls.DataGrid.ColumnDefinition;
-using OMS.Controls.DataGrid.Models;
-using OMS.Core.Base.Interfaces.Mediator;
 using OMS.Domain;
 using OMS.Domain.Base;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Enums;
-using OMS.Domain.Models.CreditCard;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.Payment;
-using OMS.Domain.Models.Payment.Interfaces;
-using OMS.Domain.Models.QuoteInvoice;
-using OMS.Domain.Models.Return;
-using OMS.Domain.Models.Sale;
-using OMS.Domain.Models.SaleOrder;
-using OMS.Domain.Models.SalesOrganization;
-using OMS.Domain.Models.Shipping;
 using OMS.Domain.Models.Vendor;
-using OMS.Domain.Options;
-using OMS.Flurl.Http.Api;
 using OMS.Helpers;
-using OMS.Helpers.Barcode;
-using OMS.Helpers.Printer;
 using OMS.Helpers.Report;
 using OMS.Managers;
-using OMS.Managers.Payment.Models;
-using OMS.Managers.SkyIdp;
-using OMS.Managers.SkyIdp.Models;
-using OMS.Models.Schedule.Enums;
-using OMS.Models.Shared.AccountingOperation;
-using OMS.Models.Shared.Allocation;
-using OMS.Models.Shared.AppSettings;
-using OMS.Models.Shared.AppSettings.CompanySettings;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.ChartOfAccount;
-using OMS.Models.Shared.ClosedPeriod;
 using OMS.Models.Shared.Contact;
-using OMS.Models.Shared.Credit;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Dictionaries.Account;
 using OMS.Models.Shared.Dictionaries.Currency;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Dictionaries.SaleRep;
-using OMS.Models.Shared.ECommerce.Order;
-using OMS.Models.Shared.Expense;
 using OMS.Models.Shared.Item;
-using OMS.Models.Shared.Item.Interfaces;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.JournalEntry;
 using OMS.Models.Shared.Orders;
-using OMS.Models.Shared.Orders.Invoice;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Models.Shared.Pricing;
 using OMS.Models.Shared.PurchaseOrder;
-using OMS.Models.Shared.Recurring;
-using OMS.Models.Shared.Recurring.Requests;
-using OMS.Models.Shared.Return;
-using OMS.Models.Shared.ReturnSalesPrice;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.Settings.CompanySettings;
-using OMS.Models.Shared.Shipping;
-using OMS.Models.Shared.Shipping.ShippingLabelType;
 using OMS.Models.Shared.Taxes;
-using OMS.Models.Shared.UnitOfMeasure;
 using OMS.Models.Shared.Warehouse;
 using OMS.Quoting;
 using OMS.Quoting.Models;
-using OMS.Quoting.Models.Input;
-using OMS.Quoting.Models.Input.Item;
-using OMS.Quoting.Models.Output;
 using OMS.Reports.Client;
-using OMS.Reports.Client.Enums;
 using OMS.Resources;
 using OMS.Server.ApiResponse.Shared;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Discount.Interfaces.Models;
-using OMS.Shared.Common.Discount.Interfaces.Models.Dictionary;
 using OMS.Shared.Common.Discount.Interfaces.Models.Item;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using OMS.Shared.Common.Discount.Models;
-using OMS.Shared.Common.Discount.Models.Base;
-using OMS.Shared.Common.Discount.Models.ItemLine;
-using OMS.Shared.Common.Discount.Models.Order;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
-using OMS.Shared.Common.Enums.CompanySettings;
 using OMS.Shared.Common.Enums.CustomDictionary;
 using OMS.Shared.Common.Enums.CustomField;
-using OMS.Shared.Common.Enums.Discount;
-using OMS.Shared.Common.Enums.ECommerce;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.NavBarItems;
-using OMS.Shared.Common.Enums.Recurring;
-using OMS.Shared.Common.Enums.Relationship;
-using OMS.Shared.Common.Enums.Shipping;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.CatalogItem;
-using OMS.Shared.Common.Models.CreditCard;
-using OMS.Shared.Common.Models.CustomFields;
-using OMS.Shared.Common.Models.Dictionaries;
 using OMS.Shared.Common.Models.Order;
-using OMS.Shared.Common.Models.Taxes;
 using OMS.UnitOfMeasure.Models;
-using OMS.UnitOfMeasure.Models.CatalogItem;
 using OMS.Utils;
-using OMS.Utils.Attributes;
 using OMS.Utils.Exceptions;
-using OMS.Utils.Exceptions.PurchaseOrder;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Controls.Enums;
-using OMS.View.Core.DialogEditors.Enums;
-using OMS.View.Core.Menu;
-using OMS.View.Core.Menu.ButtonMenu;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.Base.DockedNavigation;
-using OMS.View.Core.Utils.TabColor;
 using OMS.ViewModels.Base;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Base.ControlBase;
-using OMS.ViewModels.Core.Base.ControlBase;
-using OMS.ViewModels.Core.Base.Document;
-using OMS.ViewModels.Core.Base.DocumentType;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Base.Interfaces.Orders;
-using OMS.ViewModels.Core.Base.Investments;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Base.Order.BaseEntity;
-using OMS.ViewModels.Core.Base.Order.JournalEntry;
-using OMS.ViewModels.Core.Base.Order.Models;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.OrderWithCustomField;
-using OMS.ViewModels.Core.Base.OrderWithCustomField.DiscountApply;
-using OMS.ViewModels.Core.CatalogItem;
-using OMS.ViewModels.Core.CatalogItem.Interfaces;
-using OMS.ViewModels.Core.CatalogItem.Models;
 using OMS.ViewModels.Core.CustomDictionary;
-using OMS.ViewModels.Core.Item;
-using OMS.ViewModels.Core.Item.Interfaces;
-using OMS.ViewModels.Core.Item.Models;
-using OMS.ViewModels.Core.Items;
-using OMS.ViewModels.Core.Order;
-using OMS.ViewModels.Core.Order.Interfaces;
 using OMS.ViewModels.Core.Payments;
-using OMS.ViewModels.Core.Payments.Base;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Report;
-using OMS.ViewModels.Core.Shipping;
-using OMS.ViewModels.Core.Shipping.ShippingLabel.Interfaces;
 using OMS.ViewModels.Invoice.Edit.ActionsManager;
 using OMS.ViewModels.Invoice.Edit.ActionsManager.Models;
-using OMS.ViewModels.Invoice.Edit.HistoryControl.PriceHistory;
-using OMS.ViewModels.Invoice.Edit.TransferQty.Models;
 using OMS.ViewModels.Item;
-using OMS.ViewModels.PaymentTerm.Edit.InvoicePaymentTerm;
-using OMS.ViewModels.PurchaseOrder.Edit.AmountLinesAllocation;
-using OMS.ViewModels.Returns.Invoice.Models;
-using OMS.ViewModels.ReturnSalesPrice.List;
-using OMS.ViewModels.SalesPriceRule;
-using OMS.ViewModels.Shipping.Models;
 using OMS.UserControls.Dialogs;
-using OMS.ViewModels.Invoice.ShippingReport;
-using OMS.ViewModels.Shipping.ShippingLabel.Models;
 using System.Linq.Expressions;
 using System.Windows;
-using OMS.Models.Shared.PaymentMethod;
-using OMS.Models.Shared.Dictionaries.PaymentMethods;
-using OMS.CashRegister.Exceptions;
-using OMS.CashRegister.Models;
-using OMS.CashRegister.Models.Base;
-using OMS.CashRegister.Models.Enums;
-using OMS.Managers.Base;
-using OMS.Managers.Payment;
-using OMS.Managers.Payment.Models.Response;
-using OMS.Models.Shared.Payments.GiftCard;
-using OMS.Utils.Payments;
-using OMS.ViewModels.Core.Order.CommentsControl;
-using OMS.ViewModels.Customer.CreditBalance;
 using OMS.ViewModels.Invoice.List;
-using OMS.ViewModels.Returns.Invoice.Edit;
 using Action = System.Action;
 using SendDocumentsViewModel = OMS.ViewModels.Invoice.Common.SendDocuments.SendInvoicesViewModel;
 
@@ -335,7 +218,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 var inputModel = new InvoiceActionManagerInputModel
                 {
-                    Title = string.Format(Dictionary.t_approveOrderActionManagerTitle, Number),
+                    Title = string.Format(Resources.Dictionary.t_approveOrderActionManagerTitle, Number),
                     InvoiceId = Model.Id!.Value,
                     ActionType = ActionsManager.ActionType.ApproveInvoice,
                     IsDropShip = IsDropShip,
@@ -434,13 +317,13 @@ namespace OMS.ViewModels.Invoice.Edit
             // Proposal.
             if (ConsignmentOrder && Type != InvoiceType.InReview && Type != InvoiceType.Proposal)
             {
-                _messageDialog.Show(Dictionary.m_youCannotconvertBecauseOfConsignmentOrder, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.m_youCannotconvertBecauseOfConsignmentOrder, MessageType.Warning);
                 return;
             }
 
             var inputModel = new InvoiceActionManagerInputModel
             {
-                Title = string.Format(Dictionary.t_convertOrderToInReviewActionManagerTitle, Number),
+                Title = string.Format(Resources.Dictionary.t_convertOrderToInReviewActionManagerTitle, Number),
                 InvoiceId = Model.Id!.Value,
                 ActionType = ActionsManager.ActionType.ConvertInvoiceToInReviewInvoice,
                 IsDropShip = IsDropShip,

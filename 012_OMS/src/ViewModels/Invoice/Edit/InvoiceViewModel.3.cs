@@ -6,54 +6,24 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.Domain.Models.Customer;
-using OMS.Domain.Models.Estimate;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Invoice;
 using OMS.ECommerce.Models;
-using OMS.Models.Consignment;
-using OMS.Models.ConvertOrder;
-using OMS.Models.PaymentMethod;
-using OMS.Models.Schedule.Orders;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.Cart.ItemsGroups;
 using OMS.Models.Shared.Contact;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Item.SaleSettings;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Item.UnitOfMeasure;
-using OMS.Models.Shared.Location;
 using OMS.Models.Shared.PaymentTerm;
-using OMS.Quoting.Models.Quote;
-using OMS.Remote.TableObjects.ItemsGroups;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Shared.Dictionaries.TerminalDetails;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
-using OMS.Shared.Common.Enums.ItemsGroups;
-using OMS.Shared.Common.Events.Invoice;
-using OMS.Shared.Common.Sync;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.StoreSelector;
-using OMS.View.Interfaces.Invoice.Payment;
-using OMS.View.Interfaces.LineItem.Pattern;
-using OMS.View.Interfaces.LineItem.QR;
-using OMS.View.Interfaces.UserActivity;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.Property.Order;
-using OMS.ViewModels.Core.Customer;
-using OMS.ViewModels.Core.Payments.Dtos;
 using OMS.ViewModels.Item;
-using OMS.ViewModels.Shared;
-using OMS.ViewModels.Shared.Dictionaries;
-using OMS.ViewModels.Shared.DTO;
-using OMS.ViewModels.Shared.Location;
-using OMS.ViewModels.Shared.Payment;
-using OMS.ViewModels.Shared.PaymentTerm;
-using OMS.ViewModels.Shared.Scheduler;
 using Enum = System.Enum;
 
 #endregion
@@ -200,12 +170,12 @@ public partial class InvoiceViewModel
         {
             if (deletedItems.Count == consignmentItems)
             {
-                _messageDialog.Show(Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
+                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
                 return;
             }
 
             var answer = _messageDialog.Show(
-                Dictionary.m_skipConsignmentItemsOnDelete,
+                Resources.Dictionary.m_skipConsignmentItemsOnDelete,
                 MessageType.Question,
                 MessageBoxButton.YesNo);
             if (answer == MessageBoxResult.No)
@@ -319,12 +289,12 @@ public partial class InvoiceViewModel
         {
             if (deletedItems.Count == consignmentItems)
             {
-                _messageDialog.Show(Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
+                _messageDialog.Show(Resources.Dictionary.m_youCannotDeleteBecauseOfConsignmentItem, MessageType.Alert);
                 return;
             }
 
             var answer = _messageDialog.Show(
-                Dictionary.m_skipConsignmentItemsOnDelete,
+                Resources.Dictionary.m_skipConsignmentItemsOnDelete,
                 MessageType.Question,
                 MessageBoxButton.YesNo);
             if (answer == MessageBoxResult.No)

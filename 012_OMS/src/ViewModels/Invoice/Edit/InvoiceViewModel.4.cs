@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Base.Candy;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.PaymentTerm;
@@ -16,133 +14,46 @@ using OMS.Resources;
 using OMS.Models.Shared.Warehouse;
 using System.Linq;
 using System.Collections.Generic;
-using OMS.Shared.Common.UnitOfMeasure;
 using OMS.Models.Shared.ChartOfAccount;
-using OMS.Domain.Models.Filter.OrderItem;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Invoice.Edit.ActionsManager;
 using OMS.ViewModels.Item.DetailedPanels;
 using System.Windows.Controls.Primitives;
-using OMS.ViewModels.Core.StaticDictionary;
 using System.Windows.Data;
-using OMS.Client.Data.Base.CustomDictionaryProperty;
-using OMS.Models.Shared.Base.CustomDictionaryProperty;
-using OMS.Shared.Common.Enums.Dictionaries.CustomDictionarys;
 using System.Threading.Tasks;
-using OMS.Domain.Exceptions;
-using OMS.Exceptions;
 using OMS.ViewModels.Core.Groups;
 using OMS.ViewModels.Core.CustomDictionary;
-using OMS.Client.Data.CustomDictionary;
 using OMS.Utils;
-using OMS.Models.Shared.Dictionaries.Expenses;
-using OMS.Models.Shared.MemoAllocation;
-using OMS.ViewModels.Core.DetailedPanelBase;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.ResolverToViewModel;
-using OMS.Models.Shared.Customer.Address;
-using OMS.Models.Shared.Base.Interfaces.Customers;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using MireDex.Client.ViewModels;
-using OMS.Services.Core.ExpenseEvent.Args;
-using OMS.Services.Core.LogisticEvent;
-using OMS.Services.Core.LogisticEvent.Arg;
-using OMS.Services.Core.NavigatingToItem.Args;
-using OMS.Services.Core.Printing;
-using OMS.Shared.Common.LinesCollection;
 using OMS.Models.Shared.Invoice;
-using OMS.Models.Shared.Invoice.ApplyFromSaleOrder;
 using OMS.Models.Shared.Item;
 using System.ComponentModel;
-using OMS.Shared.Common.HashtagSigns;
-using OMS.Models.Shared.Customer.ProductCode;
-using OMS.Domain.Interfaces.Events;
-using OMS.Utils.Events.Order;
-using OMS.Caching;
 using OMS.Domain.Base;
-using OMS.Models.Shared.Invoice.Events.EventArgs;
-using OMS.Server.ApiResponse.Shared.Enums.Entity;
-using OMS.Shared.Common.Ai;
-using OMS.Shared.Common.Ai.Ocr;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.Order.Events.EventArgs;
-using OMS.ViewModels.Core.Idle.EventArgs;
-using OMS.ViewModels.Core.Idle.Interfaces;
-using OMS.ViewModels.Invoice.Advance;
-using OMS.ViewModels.Invoice.Edit.ActionsManager.Idle;
-using OMS.ViewModels.Invoice.Edit.ActionsManager.Item;
-using OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs;
-using OMS.ViewModels.Invoice.Paid;
 using Expense = OMS.Models.Shared.SaleOrderExpense.Expense;
 using SaleOrderExpense = OMS.Models.Shared.SaleOrderExpense.SaleOrderExpense;
 using InvoiceItemOptionsChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.InvoiceItemOptionsChangedEventArgs;
-using OMS.Measurements.Common.Measurement;
-using OMS.ShippingIntegration.Interfaces.Services.Base;
 using OMS.Shared.Common.Enums;
-using OMS.Quoting.UI.Services;
-using OMS.Shared.Common.Enums.Common;
-using OMS.Services.Core.ItemExpenses;
-using OMS.Services.Core.ItemExpenses.EventArgs;
-using OMS.Services.Core.Sorting;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.Base.Item;
-using OMS.Models.Shared.Base.ShortInfo;
-using OMS.Services.Events;
-using OMS.Services.Events.Args;
-using OMS.Shared.Common.Enums.Cash;
-using OMS.Shared.Common.Enums.InventoryLevel;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Primitives.Scalar.SerialNumbers;
-using OMS.ViewModels.Core.Payments.Args;
-using OMS.ViewModels.Core.Popup;
-using OMS.ViewModels.Item.Items;
-using OMS.Domain.Exceptions.SaleOrderFromInvoice;
 using OMS.ViewModels.Core.Base;
-using OMS.Domain.Models.Container;
-using OMS.Embedded.Sdk.Core.Messages.Base;
-using OMS.Embedded.Sdk.SaleOrderGrid.Dtos;
-using OMS.SaleOrder.Shipping.Chariot;
-using OMS.Services.Events.Invoice.Args;
-using OMS.Services.Events.Payment.Args;
-using OMS.ViewModels.Account.Edit;
-using OMS.ViewModels.Commissions;
-using OMS.ViewModels.Core.Base.Interfaces.Order.Interfaces;
 using OMS.ViewModels.TransactionPanel;
 using IsSortedChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.IsSortedChangedEventArgs;
 using System.Linq.Expressions;
-using OMS.Events.EventArgs.ECommerce.Shipping;
-using OMS.Models.Shared.Base.Address;
-using OMS.Shared.Common.Models.Container;
-using OMS.Shared.Common.Models.Containerization;
-using OMS.ViewModels.ECommerce.Misc;
 using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
-using OMS.ViewModels.SalesOrders.Edit;
 using OMS.ViewModels.SaleOrder.ContractLock;
 using OMS.ViewModels.SaleOrder.ContractLock.Models;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Models.Shared.Invoice.ContractLock;
 using System.Text;
-using OMS.Utils.Events.Tracker;
-using OMS.Domain.Models.Container.State;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.Comments;
-using OMS.ViewModels.Core.Comments.EditTab;
-using OMS.ViewModels.Core.ESC;
 using OMS.ViewModels.Invoice;
-using OMS.ViewModels.Invoice.Details;
-using OMS.ViewModels.Loads;
-using OMS.ViewModels.Popups.SerialAndLots;
-using OMS.ViewModels.ScanDialog;
-using OMS.ViewModels.ZplTemplates;
-using OMS.ViewModels.Core.Popups;
 using OMS.ViewModels.Core.Report;
-using OMS.ViewModels.Discounts;
-using OMS.ViewModels.Measurement.Popup;
 using LineSortOption = OMS.Shared.Common.Enums.Invoice.LineSortOption;
-using OMS.ViewModels.Core.OperationIssue;
-using OMS.Shared.Common.Enums.Item.InventoryTracking;
-using OMS.Shared.Common.Primitives.Round;
 using OMS.View.Core.UserControls.Base;
 namespace OMS.ViewModels.Invoice.Edit
 {
@@ -166,7 +77,7 @@ namespace OMS.ViewModels.Invoice.Edit
             if (!results.HasValue)
             {
                 await MessageDialog
-                    .ShowAsync(Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId.Format(Model.Id), MessageType.Cancel).ConfigureAwait(true);
+                    .ShowAsync(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId.Format(Model.Id), MessageType.Cancel).ConfigureAwait(true);
 
                 return;
             }
@@ -203,7 +114,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
             var messageResult =await _messageDialog
                         .ShowAsync(
-                            string.Format(Dictionary.message_DeleteOrderQuestion, Dictionary.m_Invoice, Id),
+                            string.Format(Resources.Dictionary.message_DeleteOrderQuestion, Resources.Dictionary.m_Invoice, Id),
                             MessageType.Question,
                             MessageBoxButton.YesNo)
                         .ConfigureAwait(true);
@@ -314,7 +225,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // away from their group headers.
             if (OrderItems.Any(x => x is IGroupHeaderItem))
             {
-                _messageDialog.Show(Dictionary.m_CantSortWithGroupItems, MessageType.Cancel);
+                _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems, MessageType.Cancel);
                 return;
             }
 
@@ -366,7 +277,7 @@ namespace OMS.ViewModels.Invoice.Edit
         /// </summary>
         public bool CanViewContractLockDetails =>
             (_invoiceContractLockState?.IsFrozen ?? false)
-            && _invoiceContractLockState.Rights.HasFlag(ContractLockRights.ViewContractLockedOrderDetails);
+            && _invoiceContractLockState.Rights.HasFlag(ContractLockRights.View);
 
         /// <summary>
         /// Lines changed against the contract-lock baseline.
@@ -393,8 +304,8 @@ namespace OMS.ViewModels.Invoice.Edit
                 if (IsContractLockedWithoutEditRight)
                 {
                     return CanViewContractLockDetails
-                        ? Dictionary.v_contractLockNoEditPermissionInvoice
-                        : Dictionary.v_contractLockNoRightsEditInvoice;
+                        ? Resources.Dictionary.v_contractLockNoEditPermissionInvoice
+                        : Resources.Dictionary.v_contractLockNoRightsEditInvoice;
                 }
 
                 // Users who cannot view details get no inline balance message, so the locked total
@@ -405,7 +316,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 // totals are out of balance rather than comparing the difference to zero itself.
                 return _contractLockBalanceHelper.IsOutOfBalance(
                     Total, _invoiceContractLockState.LockedTotal)
-                    ? Dictionary.v_contractLockInvoiceMustReturnToLockedAmount
+                    ? Resources.Dictionary.v_contractLockInvoiceMustReturnToLockedAmount
                     : null;
             }
         }
@@ -482,7 +393,7 @@ namespace OMS.ViewModels.Invoice.Edit
             var isFrozen = _invoiceContractLockState?.IsFrozen ?? false;
             var lockedTotal = _invoiceContractLockState?.LockedTotal ?? 0m;
             var rights = _invoiceContractLockState?.Rights ?? ContractLockRights.None;
-            var canViewDetails = rights.HasFlag(ContractLockRights.ViewContractLockedOrderDetails);
+            var canViewDetails = rights.HasFlag(ContractLockRights.View);
 
             TransactionPanel.OrderInfo.IsContractLocked = isContractLocked;
             TransactionPanel.OrderInfo.IsContractLockFrozen = isFrozen;
@@ -535,8 +446,8 @@ namespace OMS.ViewModels.Invoice.Edit
                     ? null
                     : AppendChangedLines(
                         CanViewContractLockDetails
-                            ? Dictionary.v_contractLockNoEditPermissionInvoice
-                            : Dictionary.v_contractLockNoRightsEditInvoice,
+                            ? Resources.Dictionary.v_contractLockNoEditPermissionInvoice
+                            : Resources.Dictionary.v_contractLockNoRightsEditInvoice,
                         changes);
             }
 
@@ -574,7 +485,7 @@ namespace OMS.ViewModels.Invoice.Edit
             builder.AppendLine();
             builder.AppendLine();
 
-            builder.Append(Dictionary.l_contractLockChangedLines);
+            builder.Append(Resources.Dictionary.l_contractLockChangedLines);
             builder.Append(" (").Append(changes.Count).Append(')');
 
             foreach (var change in changes)
@@ -773,10 +684,12 @@ namespace OMS.ViewModels.Invoice.Edit
         public EntitySyncStatus SyncStatus
         {
             get { return _syncStatus; }
+            set => SetProperty(() => SyncStatus, ref _syncStatus, value);
         }
         public DateTime? LastSyncDate
         {
             get { return _lastSyncDate; }
+            set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value);
         }
         public bool ShowOnlyAttentionItems
         {
@@ -810,7 +723,7 @@ namespace OMS.ViewModels.Invoice.Edit
         /// </summary>
         public bool IsContractLockedWithoutEditRight =>
             (_invoiceContractLockState?.IsLocked ?? false) &&
-            !_invoiceContractLockState.Rights.HasFlag(ContractLockRights.EditContractLockedOrder);
+            !_invoiceContractLockState.Rights.HasFlag(ContractLockRights.Edit);
         public bool SuppressCalculateAmount { get; set; }
         public bool CanWriteOffPayment
         {

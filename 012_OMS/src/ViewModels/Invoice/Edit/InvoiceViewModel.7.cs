@@ -6,82 +6,37 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
 using OMS.CashRegister;
-using OMS.CashRegister.Interfaces;
 using OMS.Core;
 using OMS.Domain.Base;
-using OMS.Domain.Localization;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.Payment.EventArgs;
-using OMS.Domain.Models.PaymentTerm;
-using OMS.Domain.Models.TaxItem;
 using OMS.Measurements;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.ECommerce;
 using OMS.Models.Shared.Taxes;
 using OMS.Reports.Client;
-using OMS.Reports.Client.Interfaces;
-using OMS.Reports.CommandLine;
-using OMS.Reports.DataSources.Extentions;
-using OMS.Reports.DataSources.PackingList;
-using OMS.Reports.Models.Invoice;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Helpers.Edit;
-using OMS.Shared.Common.Models.Loan;
-using OMS.Shared.Common.Models.Reports;
-using OMS.Shared.Common.Security.Interfaces.Models;
-using OMS.UnitOfMeasure.Models.ItemUnitOfMeasures;
 using OMS.UserControls;
 using OMS.View.Core.Controls;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Helpers;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.Queries;
-using OMS.ViewModels.Core.Combos.ItemCost;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
-using OMS.ViewModels.Core.Payments.Combos;
-using OMS.ViewModels.Core.Payments.Controls;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Payments.Managers;
-using OMS.ViewModels.Core.Payments.Models;
-using OMS.ViewModels.Core.Services;
-using OMS.ViewModels.ECommerce.Orders;
-using OMS.ViewModels.ECommerce.Orders.BulkActions;
-using OMS.ViewModels.ECommerce.Orders.OrderActionsPopup;
-using OMS.ViewModels.ECommerce.Orders.Queries.Base;
-using OMS.ViewModels.ECommerce.Orders.ToolButton.EditCommandSetPanel;
-using OMS.ViewModels.EInvoice.Queries;
-using OMS.ViewModels.EInvoice.Queries.Param;
-using OMS.ViewModels.Emails.OutgoingEmail;
-using OMS.ViewModels.Invoice.Edit.AddProductsFromHistoryPopup;
-using OMS.ViewModels.Invoice.Edit.Common.ViewModels;
-using OMS.ViewModels.Invoice.Edit.IsLastItemCostPopup;
-using OMS.ViewModels.Invoice.Edit.OtherSaleOrdersRestrictionPopup;
-using OMS.ViewModels.Invoice.Edit.PickTicketQtyOverrider;
-using OMS.ViewModels.Invoice.Managers.LoanManager;
-using OMS.ViewModels.Invoice.RelatedSaleOrders;
-using OMS.ViewModels.Invoice.WarehouseReceipt;
-using OMS.ViewModels.Loan.LoanItem;
 using OMS.ViewModels.Orders.Currency;
-using OMS.ViewModels.ReportDestinationChooser;
-using OMS.ViewModels.SalesSetupEmail;
-using OMS.ViewModels.ShippedOrders.ItemShippedOrders;
-using OMS.ViewModels.UserManagement;
 
 namespace OMS.ViewModels.Invoice.Edit
 {
@@ -379,7 +334,7 @@ namespace OMS.ViewModels.Invoice.Edit
         private async Task ShowStatusConflict(string message)
         {
             // Only an explicit Yes reloads; any other answer keeps the user's unsaved edits.
-            if (_messageDialog.Show($"{message}{Environment.NewLine}{Environment.NewLine}{Dictionary.m_invoiceStatusConflictReload}", MessageType.Info, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show($"{message}{Environment.NewLine}{Environment.NewLine}{Resources.Dictionary.m_invoiceStatusConflictReload}", MessageType.Info, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }

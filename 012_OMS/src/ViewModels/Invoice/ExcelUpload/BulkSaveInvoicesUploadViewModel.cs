@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -139,7 +140,7 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
 
     protected override Task<bool> Save(BaseChildControl window)
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) !=
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) !=
             MessageBoxResult.Yes)
             return Task.FromResult(false);
 
@@ -247,7 +248,7 @@ public class BulkSaveInvoicesUploadViewModel : EditViewModel
 
     private async void StopAction()
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
             MessageBoxResult.Yes)
         {
             await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

@@ -5,7 +5,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.Invoice.CreateNewInvoice.Params;
-using OMS.Remote.Services.Client;
 using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders;
 using OMS.ViewModels.Core.Attributes;
@@ -14,9 +13,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common.Enums;
 using OMS.Core.Base;
-using OMS.Domain.Models.Client;
 using OMS.Domain.Models.Invoice;
-using OMS.Remote.Services.Vendor;
 using OMS.Resources;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
@@ -48,6 +45,7 @@ public class InvoicesUploadItemViewModel : EditViewModel<InvoiceInfoModel>, ISel
     public bool Selected
     {
         get { return _selected; }
+        set => SetProperty(() => Selected, ref _selected, value);
     }
 
     /// <summary>

@@ -19,7 +19,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using OMS.Shared.Common;
 using OMS.ViewModels.Core.Base;
-using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.Invoice.JournalEntry
 {

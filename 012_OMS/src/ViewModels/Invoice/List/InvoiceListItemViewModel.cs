@@ -20,7 +20,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Invoice;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.StateMachine;
 using OMS.ViewModels.Core.Validation;
 using System;
 using System.Collections.Generic;
@@ -122,7 +121,7 @@ namespace OMS.ViewModels.Invoice.List
         /// <summary>
         /// Is invoice selected or not
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         /// <summary>
         /// Credit amount is required only on a selected row with no positive payment; a positive
@@ -255,7 +254,7 @@ namespace OMS.ViewModels.Invoice.List
 
         public IList<NameModel> LinkedDocuments => Model.LinkedDocuments;
 
-        public decimal PaidAmount => Model.PaidAmount;
+        public decimal PaidAmount { get => Model.PaidAmount; set => SetProperty(() => PaidAmount, () => Model.PaidAmount, Model, value); }
 
         public decimal TotalAmount => Model.TotalAmount;
 
@@ -275,7 +274,7 @@ namespace OMS.ViewModels.Invoice.List
             }
         }
 
-        public decimal OpenBalance => Model.OpenBalance;
+        public decimal OpenBalance { get => Model.OpenBalance; set => SetProperty(() => OpenBalance, () => Model.OpenBalance, Model, value); }
 
         /// <summary>
         /// Zero-rate items block approval unless the model explicitly allows approval with zero
@@ -291,7 +290,7 @@ namespace OMS.ViewModels.Invoice.List
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedPaymentAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? Payment => _payment;
+        public decimal? Payment { get => _payment; set => SetProperty(() => Payment, ref _payment, value); }
 
         /// <summary>
         /// Same rule set as Payment, disabled through NotNeedCreditAmount, so one of the two
@@ -300,7 +299,7 @@ namespace OMS.ViewModels.Invoice.List
         [RequiredRule(Order = 0, IsDisableValidationProperty = "NotNeedCreditAmount")]
         [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = "NotNeedCreditAmount")]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = "NotNeedPayment")]
-        public decimal? CreditAmount => _creditAmount;
+        public decimal? CreditAmount { get => _creditAmount; set => SetProperty(() => CreditAmount, ref _creditAmount, value); }
 
         /// <summary>
         /// Payment terms type

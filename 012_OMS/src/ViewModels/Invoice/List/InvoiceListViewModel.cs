@@ -14,67 +14,30 @@ using Flurl.Http;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using NLog;
-using OMS.CashRegister.Delegates;
-using OMS.CashRegister.Enums;
-using OMS.CashRegister.Interfaces;
 using OMS.Client.Data;
-using OMS.Controls.Base;
 using OMS.Core;
-using OMS.Core.Base.Interfaces.Security;
 using OMS.Core.Base.Security;
-using OMS.Core.Enums.Locations;
 using OMS.Core.Helpers;
-using OMS.Core.Helpers.Extensions;
-using OMS.Core.Logging;
 using OMS.Core.Managers;
-using OMS.Core.Managers.Location;
 using OMS.Core.Providers;
-using OMS.Core.ScanArea;
 using OMS.Core.Settings;
-using OMS.Core.Status;
-using OMS.CustomProvider;
 using OMS.Domain;
 using OMS.Domain.Enums;
-using OMS.Domain.Enums.BatchRecord;
-using OMS.Domain.Enums.Common;
-using OMS.Domain.Enums.CommonDict;
-using OMS.Domain.Enums.Customers;
-using OMS.Domain.Enums.Inventory;
-using OMS.Domain.Enums.Items;
 using OMS.Domain.Enums.Orders;
-using OMS.Domain.Enums.SalesReceipts;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models;
-using OMS.Domain.Models.AssignToBatch;
-using OMS.Domain.Models.Cart;
-using OMS.Domain.Models.Common;
 using OMS.Domain.Models.Customer;
-using OMS.Domain.Models.Customers;
-using OMS.Domain.Models.DeviceStructure;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Email;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.ItemReceipt;
-using OMS.Domain.Models.Location;
-using OMS.Domain.Models.LocationOperation;
-using OMS.Domain.Models.LocationOperationReason;
 using OMS.Domain.Models.Orders;
 using OMS.Domain.Models.Payment;
-using OMS.Domain.Models.PickTicket;
-using OMS.Domain.Models.QueueTask;
-using OMS.Domain.Models.ReceivingLogItem;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.Shared;
 using OMS.Domain.Models.ShipOrders;
 using OMS.Domain.Models.UserTask;
-using OMS.Domain.Models.Vendors;
-using OMS.Domain.Services;
-using OMS.Helpers.DeviceStructure;
-using OMS.Helpers.Extensions;
 using OMS.Helpers.Report;
-using OMS.Helpers.Validator;
-using OMS.Models.Invoice;
 using OMS.Models.Schedule;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
@@ -93,117 +56,49 @@ using OMS.Remote.Mappers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders;
-using OMS.Remote.Services.Orders.ReceiptItem;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.Orders.ShipOrder;
-using OMS.Remote.Services.PickTicket;
-using OMS.Remote.Services.QueueTask;
-using OMS.Reports.Client.Helpers;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Managers.Invoice.Models;
-using OMS.Shared.Common.Managers.Item.Models;
-using OMS.Shared.Common.Managers.ShipOrder.Models;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Filter;
-using OMS.Shared.Common.Models.Inventory;
 using OMS.Shared.Common.Modules;
 using OMS.UnitOfMeasure.Models;
-using OMS.UserControls.Customers;
-using OMS.UserControls.DialogManager;
 using OMS.UserControls.Orders;
-using OMS.UserControls.SaleOrders.Edit;
-using OMS.UserControls.SaleOrders.List;
-using OMS.UserControls.Vendors.ListDetail;
 using OMS.Utils;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
-using OMS.Utils.Helpers.AppSettings;
 using OMS.Utils.Helpers.Excel;
-using OMS.Utils.Helpers.LocationOperation;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.UiHelpers;
-using OMS.Utils.LogFiles;
-using OMS.Utils.Models;
-using OMS.Utils.Security;
 using OMS.Utils.Settings;
-using OMS.Utils.Templates;
-using OMS.View.Core.Base.Models.Dialog;
-using OMS.View.Core.ClientApp.FilterControl.MultiSelect;
-using OMS.View.Core.ClientApp.FilterControl.SingleSelect;
-using OMS.View.Core.Controls.Base.AdditionalInputs;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Modules.Base;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Email.Helpers;
-using OMS.View.Email.Interfaces;
 using OMS.View.Email.Models;
 using OMS.View.Email.ViewModels;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Base;
-using OMS.ViewModels.Batch.Details;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Common;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
-using OMS.ViewModels.Core.Billing.View;
-using OMS.ViewModels.Core.Bills.Interface;
-using OMS.ViewModels.Core.Bills.Temp;
-using OMS.ViewModels.Core.Cart.Models;
-using OMS.ViewModels.Core.Common;
-using OMS.ViewModels.Core.Customer;
-using OMS.ViewModels.Core.DefaultPrinters;
-using OMS.ViewModels.Core.Dialogs;
-using OMS.ViewModels.Core.Dictionaries.AttentionNeededReasonDict;
-using OMS.ViewModels.Core.Dictionaries.CreditExpenseReasonDict.Cards;
-using OMS.ViewModels.Core.Dictionaries.CreditReason;
-using OMS.ViewModels.Core.Documents.Models;
-using OMS.ViewModels.Core.Email;
-using OMS.ViewModels.Core.FilterControl.SingleSelect;
-using OMS.ViewModels.Core.Filters;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Interface;
-using OMS.ViewModels.Core.Interface.Settings;
 using OMS.ViewModels.Core.Invoice;
-using OMS.ViewModels.Core.ItemReceipt;
-using OMS.ViewModels.Core.ItemReceipt.Edit.DetailedPanel;
-using OMS.ViewModels.Core.ItemReceipt.LineEdit;
-using OMS.ViewModels.Core.Location;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Login;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Notification;
-using OMS.ViewModels.Core.OrderLine;
-using OMS.ViewModels.Core.Orders;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.PickTicket.Model;
-using OMS.ViewModels.Core.Print.Interfaces;
-using OMS.ViewModels.Core.Profile;
-using OMS.ViewModels.Core.Reports;
-using OMS.ViewModels.Core.Reports.Other;
 using OMS.ViewModels.Invoice.ExcelUpload;
-using OMS.ViewModels.Invoice.NextGen.Details;
-using OMS.ViewModels.Invoice.Qbo;
 using OMS.ViewModels.Invoice.QuickView;
 using OMS.ViewModels.ItemReceipt;
 using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
-using OMS.ViewModels.ItemReceipt.Qbo;
 using OMS.ViewModels.Orders;
-using OMS.ViewModels.PickTicket;
 using OMS.ViewModels.SaleOrder;
-using OMS.ViewModels.SalesReceipt;
 using OMS.ViewModels.ShipOrders;
-using OMS.ViewModels.UserTask.Edit.DetailedPanels;
 using OMS.ViewModels.Vendor.List;
-using OMS.View.Core.Controls.Base.Dialog;
-using OMS.ViewModels.Invoice.List.SendEmailInterface;
-using OMS.ViewModels.SaleOrder.BulkEmail;
 
 namespace OMS.ViewModels.Invoice.List
 {
@@ -258,7 +153,7 @@ namespace OMS.ViewModels.Invoice.List
             set => _parentOrderLinkedDocumentsModel = new WeakReferenceEx<OrderLinkedDocumentsViewModel>(value);
         }
 
-        public override string NoItemsMessage => Dictionary.l_invoicesNotFound;
+        public override string NoItemsMessage => Resources.Dictionary.l_invoicesNotFound;
 
         public InvoiceQuickViewPanelViewModel InvoiceQuickViewDetailedPanel { get; set; }
         public ItemReceiptQuickViewDetailedPanelViewModel ItemReceiptQuickViewDetailedPanel { get; set; }
@@ -424,7 +319,7 @@ namespace OMS.ViewModels.Invoice.List
             var invoiceListItemModels = await _service.Load(SelectedIds);
             LoadedItems = MapSearchResultToItems(invoiceListItemModels);
 
-            _messageDialog.Show(Dictionary.m_approveBulkSuccess);
+            _messageDialog.Show(Resources.Dictionary.m_approveBulkSuccess);
         }
 
         private async Task BulkCreateAdvanceBillingSaleOrders()
@@ -435,7 +330,7 @@ namespace OMS.ViewModels.Invoice.List
             var invoiceListItemModels = await _service.Load(SelectedIds);
             LoadedItems = MapSearchResultToItems(invoiceListItemModels);
 
-            _messageDialog.Show(Dictionary.m_createAdvanceBillingSalOrdersBulkSuccess);
+            _messageDialog.Show(Resources.Dictionary.m_createAdvanceBillingSalOrdersBulkSuccess);
         }
 
         private bool CanAcceptPayment()
@@ -508,8 +403,8 @@ namespace OMS.ViewModels.Invoice.List
             // the other for 2 or more. For example, 3 selected gives "3" followed by the
             // multiple-invoices text.
             var message = ids.Count < 2
-                ? ids.Count + Dictionary.m_BulkApproveAndPrintSingleInvoice
-                : ids.Count + Dictionary.m_BulkApproveAndPrintMultipleInvoices;
+                ? ids.Count + Resources.Dictionary.m_BulkApproveAndPrintSingleInvoice
+                : ids.Count + Resources.Dictionary.m_BulkApproveAndPrintMultipleInvoices;
 
             ViewParams["InputModel"] = new BulkApproveAndPrintDialogModel
             {
@@ -600,11 +495,11 @@ namespace OMS.ViewModels.Invoice.List
             {
                 if (data.InvoiceType == InvoiceType.RMA)
                 {
-                    _messageDialog.Show(Dictionary.m_noShipOrdersForRMA, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_noShipOrdersForRMA, MessageType.Error);
                 }
                 else
                 {
-                    _messageDialog.Show(Dictionary.m_noShipOrdersForReturn, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_noShipOrdersForReturn, MessageType.Error);
                 }
 
                 return;
@@ -612,7 +507,7 @@ namespace OMS.ViewModels.Invoice.List
 
             // In NewNote mode the copy path is always taken. Otherwise the user chooses between
             // copying the invoice and opening the first ship order in return mode.
-            var res = ViewMode == ViewMode.NewNote ? MessageBoxResult.Yes : _messageDialog.Show(Dictionary.m_doYouWantToMakeACopyOfInvoice, MessageType.Confirm, MessageBoxButton.YesNo);
+            var res = ViewMode == ViewMode.NewNote ? MessageBoxResult.Yes : _messageDialog.Show(Resources.Dictionary.m_doYouWantToMakeACopyOfInvoice, MessageType.Confirm, MessageBoxButton.YesNo);
 
             if (res == MessageBoxResult.Yes)
             {
@@ -641,7 +536,7 @@ namespace OMS.ViewModels.Invoice.List
             var selectedItems = Items.Where(x => x.Selected && x.IsCheck == false).ToList();
             if (selectedItems.Count < 2)
             {
-                _messageDialog.Show(Dictionary.m_selectInvoicesForMerge);
+                _messageDialog.Show(Resources.Dictionary.m_selectInvoicesForMerge);
                 return;
             }
 
@@ -651,7 +546,7 @@ namespace OMS.ViewModels.Invoice.List
             // warehouse. This is a hard stop, with no way to continue.
             if (selectedItems.Any(x => x.CustomerId != firstSelectedItem.CustomerId || x.WarehouseId != firstSelectedItem.WarehouseId || x.AllocationWarehouseId != firstSelectedItem.AllocationWarehouseId))
             {
-                _messageDialog.Show(Dictionary.m_errorMergeInvoices, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.m_errorMergeInvoices, MessageType.Error);
                 return;
             }
 
@@ -684,14 +579,14 @@ namespace OMS.ViewModels.Invoice.List
 
         private async void Resync()
         {
-            var res = _messageDialog.Show(Dictionary.m_areYouSureSync, MessageType.Confirm, MessageBoxButton.YesNo);
+            var res = _messageDialog.Show(Resources.Dictionary.m_areYouSureSync, MessageType.Confirm, MessageBoxButton.YesNo);
 
             if (res == MessageBoxResult.Yes)
             {
                 var invoices = Items.Where(x => x.Selected).Select(x => x.Model).ToList();
                 if (invoices.Count == 0)
                 {
-                    _messageDialog.Show(Dictionary.m_atleastOneInvoiceMustBeSelected, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceMustBeSelected, MessageType.Error);
                     return;
                 }
 
@@ -702,7 +597,7 @@ namespace OMS.ViewModels.Invoice.List
 
                 if (notValid != null)
                 {
-                    var text = string.Format(Dictionary.m_notSeletedAllLinkedWithQBO, notValid.CustomerName, notValid.Number);
+                    var text = string.Format(Resources.Dictionary.m_notSeletedAllLinkedWithQBO, notValid.CustomerName, notValid.Number);
                     _messageDialog.Show(text, MessageType.Error);
                     return;
                 }
@@ -723,7 +618,7 @@ namespace OMS.ViewModels.Invoice.List
                     }
                 }
 
-                _messageDialog.Show(Dictionary.m_invoiceSyncSuccessfull);
+                _messageDialog.Show(Resources.Dictionary.m_invoiceSyncSuccessfull);
             }
         }
 
@@ -749,13 +644,13 @@ namespace OMS.ViewModels.Invoice.List
 
                 if (Items.Count == 0)
                 {
-                    _messageDialog.Show(Dictionary.m_atleastOneInvoiceMustBeSelected);
+                    _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceMustBeSelected);
                     return;
                 }
 
                 if (CanChangeInvoiceDate() != true)
                 {
-                    _messageDialog.Show(Dictionary.m_invoiceChangeDateValidItems);
+                    _messageDialog.Show(Resources.Dictionary.m_invoiceChangeDateValidItems);
                     return;
                 }
 
@@ -843,7 +738,7 @@ namespace OMS.ViewModels.Invoice.List
                 ParentModel.SelectedInvoice.InvoiceDate = result.Result.Date;
             }
 
-            _messageDialog.Show(Dictionary.m_invoiceDateChangingSuccessfull);
+            _messageDialog.Show(Resources.Dictionary.m_invoiceDateChangingSuccessfull);
         }
 
         public InvoiceListViewModel(ViewParams viewParams,
@@ -1079,13 +974,13 @@ namespace OMS.ViewModels.Invoice.List
             var selectedItems = Items.Where(x => x.Selected).ToList();
             if (selectedItems.Count == 0)
             {
-                _messageDialog.Show(Dictionary.m_invoiceMustBeSelected, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.m_invoiceMustBeSelected, MessageType.Warning);
                 return;
             }
 
             if (selectedItems.Count > 1)
             {
-                _messageDialog.Show(Dictionary.m_selectOnlyOneInvoice);
+                _messageDialog.Show(Resources.Dictionary.m_selectOnlyOneInvoice);
                 return;
             }
 
@@ -1139,7 +1034,7 @@ namespace OMS.ViewModels.Invoice.List
 
                 if (!orders.Any())
                 {
-                    _messageDialog.Show(Dictionary.m_atleastOneInvoiceMustBeSelected, MessageType.Warning);
+                    _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceMustBeSelected, MessageType.Warning);
                     return;
                 }
             }
@@ -1444,7 +1339,7 @@ namespace OMS.ViewModels.Invoice.List
             if (invoices.Any(x => x.ItemsWithLocationsQty > 0))
             {
                 // Cancel stops the whole print. OK goes on and prints anyway.
-                if (_messageDialog.Show(Dictionary.m_noLocationExistsForSomeOfSelectedItems, MessageType.Confirm, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
+                if (_messageDialog.Show(Resources.Dictionary.m_noLocationExistsForSomeOfSelectedItems, MessageType.Confirm, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
                 {
                     return;
                 }
@@ -1645,7 +1540,7 @@ namespace OMS.ViewModels.Invoice.List
             {
                 var errorsFile = _invoiceMapper.InvoiceInfoListToFile(invoiceInfoModels);
                 _messageDialog.Show(
-                    Dictionary.m_invoiceInfoHaveError.Inject(invoiceInfoModels.Count(x => x.Error) > 1 ? Dictionary.m_forProductPlural : Dictionary.m_forProductSingular),
+                    Resources.Dictionary.m_invoiceInfoHaveError.Inject(invoiceInfoModels.Count(x => x.Error) > 1 ? Resources.Dictionary.m_forProductPlural : Resources.Dictionary.m_forProductSingular),
                     MessageType.Error,
                     errorsDownloadFunc: () => _messageDialog.SaveBytesToFile(errorsFile));
             }
@@ -1724,7 +1619,7 @@ namespace OMS.ViewModels.Invoice.List
             // without a message.
             if (row.IsCopy == true)
             {
-                _messageDialog.Show(Dictionary.m_newDocumentsNotSupportAssigningTask);
+                _messageDialog.Show(Resources.Dictionary.m_newDocumentsNotSupportAssigningTask);
                 return false;
             }
 
@@ -1764,7 +1659,7 @@ namespace OMS.ViewModels.Invoice.List
             // is not set, so each action is valid in only one state.
             if (SelectedModel.AttentionNeededMark == true)
             {
-                _messageDialog.Show(Dictionary.m_cannotHasAttentionNeededMark);
+                _messageDialog.Show(Resources.Dictionary.m_cannotHasAttentionNeededMark);
                 return;
             }
 
@@ -1788,7 +1683,7 @@ namespace OMS.ViewModels.Invoice.List
         {
             if (SelectedModel.AttentionNeededMark != true)
             {
-                _messageDialog.Show(Dictionary.m_cannotResetAttentionNeededMark);
+                _messageDialog.Show(Resources.Dictionary.m_cannotResetAttentionNeededMark);
                 return;
             }
 

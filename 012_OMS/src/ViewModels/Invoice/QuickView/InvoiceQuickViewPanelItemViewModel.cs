@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Invoice.QuickView
         public string SubtotalDescription => Model.SubtotalDescription;
         public bool CanEditSubtotalDescription { get; set; }
         public bool CanShowSubtotalDescription { get; set; }
-        public decimal? SubtotalAmount => Model.SubtotalAmount;
+        public decimal? SubtotalAmount { get => Model.SubtotalAmount; set => SetProperty(() => SubtotalAmount, () => Model.SubtotalAmount, Model, value); }
         public DelegateCommand CollapseItemsCommand => GetCommand(() => CollapseItemsCommand, CollapseItems);
         /// <summary>
         /// A row is a group header only when it has at least one child. IsGroupChild depends only

@@ -2,23 +2,16 @@ using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
-using OMS.Domain.Base.Extensions;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.Payment;
-using OMS.Domain.Models.Quote;
 using OMS.Helpers.AttachFiles;
-using OMS.Models.Extensions;
-using OMS.Models.Schedule.Extensions;
-using OMS.Models.Schedule.OrderTimeLine;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
-using OMS.Models.Shared.Dictionaries.ChartOfAccounts;
 using OMS.Models.Shared.Dictionaries.Currency;
 using OMS.Models.Shared.Dictionaries.Department;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
-using OMS.Models.Shared.Dictionaries.UnitOfMeasure;
 using OMS.Models.Shared.Files;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Settings;
@@ -33,21 +26,10 @@ using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Managers.BatchNumberValidator.Models;
-using OMS.Shared.Common.Managers.CartonsCase.BuilderHandler.SimpleTypes;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.Shared.Common.Models.Address;
-using OMS.Shared.Common.Models.Attentions;
-using OMS.Shared.Common.Models.Invoice;
-using OMS.Shared.Common.Models.Invoice.BatchChange;
-using OMS.Shared.Common.Models.Quote;
-using OMS.Shared.Common.Models.ReportEmailing;
-using OMS.Shared.Common.Models.Sales;
-using OMS.Shared.Common.Models.Settings.Integrations.ChargeHub.Ixx.ResponseObjects;
-using OMS.Shared.Common.Models.SystemMessages;
 using OMS.Shared.Common.Primitives.Scalar.SerialNumbers;
-using OMS.Shared.Common.Primitives.ValueObjects.Emailing.Objects;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Extensions;
@@ -55,38 +37,13 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Base.Interfaces.Order.OrderItemInfo;
-using OMS.ViewModels.Core.Banner;
-using OMS.ViewModels.Core.Controllers.Form;
-using OMS.ViewModels.Core.Dialogs.PrintWithReturnToWarehouse;
-using OMS.ViewModels.Core.Dialogs.PrintWithReturnToWarehouse.Interfaces;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Managers;
-using OMS.ViewModels.Core.Managers.BatchChange;
-using OMS.ViewModels.Core.Managers.BatchChange.Models;
-using OMS.ViewModels.Core.Managers.Clipboard;
-using OMS.ViewModels.Core.Managers.Clipboard.Helper;
-using OMS.ViewModels.Core.Managers.Clipboard.Helper.ClipboardFormat;
-using OMS.ViewModels.Core.Managers.Clipboard.Models;
-using OMS.ViewModels.Core.Managers.Clipboard.Models.Order;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Interfaces;
-using OMS.ViewModels.Core.Notifiers;
-using OMS.ViewModels.Core.Notifiers.StickerPrint;
-using OMS.ViewModels.Core.Notifiers.StickerPrint.BatchValidation.Interfaces;
-using OMS.ViewModels.Core.Notifiers.StickerPrint.GridView;
-using OMS.ViewModels.Core.Payments.Email;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Settings.BatchPrint;
-using OMS.ViewModels.Core.Settings.EmailReports;
-using OMS.ViewModels.Core.Wrappers;
 using OMS.ViewModels.DocumentTags;
-using OMS.ViewModels.Extensions;
-using OMS.ViewModels.Invoice.Helpers;
 using OMS.ViewModels.Invoice.Managers;
-using OMS.ViewModels.Invoice.Messages;
-using OMS.ViewModels.Invoice.Wrappers.Interfaces;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -424,7 +381,7 @@ namespace OMS.ViewModels.Invoice.QuickView
         public override void CopyTitle(string text)
         {
             base.CopyTitle(text);
-            _sendNotificationManager.Success(Dictionary.m_OrderNumberWasCopied);
+            _sendNotificationManager.Success(Resources.Dictionary.m_OrderNumberWasCopied);
         }
 
         #region Overrides
@@ -753,7 +710,7 @@ namespace OMS.ViewModels.Invoice.QuickView
 
             if (items.Count == 0)
             {
-                _messageDialog.Show(Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Warning);
                 return null;
             }
 
@@ -778,7 +735,7 @@ namespace OMS.ViewModels.Invoice.QuickView
         {
             if (string.IsNullOrWhiteSpace(message))
             {
-                message = isPrintingOrEmailing ? Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Dictionary.m_DoYouWantToSaveInvoiceBeforeClosing;
+                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Resources.Dictionary.m_DoYouWantToSaveInvoiceBeforeClosing;
             }
             if(!Changed)
             {
@@ -805,13 +762,13 @@ namespace OMS.ViewModels.Invoice.QuickView
             var areAllItemsEmpty = OrderItems.All(x => x.IsEmptyItem);
             if(areAllItemsEmpty)
             {
-                _messageDialog.Show(Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Warning);
                 return false;
             }
 
             if(!CanSave())
             {
-                _messageDialog.Show(Dictionary.m_InvalidModel, MessageType.Error, MessageBoxButton.OK);
+                _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Error, MessageBoxButton.OK);
                 return false;
             }
             await Save();

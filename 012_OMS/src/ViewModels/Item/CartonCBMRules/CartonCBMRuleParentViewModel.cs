@@ -8,10 +8,7 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.Shared.Common.Enums.UnitOfMeasure;
 using OMS.ViewModels.Item.CartonCBMRules.Interface;
-using OMS.ViewModels.Item.Interface;
-using OMS.ViewModels.Utils.Managers;
 
 namespace OMS.ViewModels.Item.CartonCBMRules
 {

@@ -3,16 +3,12 @@ using System.Threading.Tasks;
 using OMS.Models.Shared.Filter.ConsignmentReport;
 using OMS.Models.Shared.Item.Item.ConsignmentReport;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Item;
-using OMS.Shared.Common.Models.ItemVendor;
 using OMS.Remote.Services.Item;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Models.Vendor;
 using MireDex.Client.Extensions;
 using MireDex.Client.Utils;
-using OMS.Client.Data.Controls.ViewParams;
 
 namespace OMS.ViewModels.Item.ConsignmentReport;
 

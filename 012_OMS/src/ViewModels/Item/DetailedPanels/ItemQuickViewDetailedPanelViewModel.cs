@@ -37,7 +37,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Item.Interfaces;
 using MireDex.Client.ViewModels;
-using OMS.ViewModels.Core.Base.Dialogs;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Base;
@@ -61,8 +60,6 @@ using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.Dictionaries.Department;
-using OMS.ViewModels.Core.Managers.Interfaces;
-using OMS.ViewModels.Core.Notifications;
 namespace OMS.ViewModels.Item.DetailedPanels;
 /// <summary>
 /// Read-only quick view of one item: loads the item, its price levels, barcodes, stock totals and

@@ -12,7 +12,6 @@ using OMS.ViewModels.Item.Interfaces;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
-using OMS.Models.Shared.Base.ListItem;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Navigation;
@@ -24,6 +23,7 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Item.SubpanelViewModels;
 
 namespace OMS.ViewModels.Item.DetailedPanels
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Core.Enums;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.Item.Item;
@@ -13,13 +12,11 @@ using OMS.Remote.Services.Item;
 using OMS.Resources;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Events;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using System.Linq;
-using OMS.Utils.Enum;
 
 namespace OMS.ViewModels.Item.Dialogs
 {

@@ -4,43 +4,29 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core;
-using OMS.Core.Base.DependencyInjection.Managers.Model;
 using OMS.Domain;
 using OMS.Models.Shared;
 
 using OMS.Models.Shared.Item.Dimensions;
-using OMS.Remote.PrintQueue.Mappers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.SimpleInjector;
 using OMS.View;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 
-using OMS.ViewModels.Core.DependencyInjection.Managers.Catalog;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Item.Measurement;
-using OMS.Domain.SystemMessages.Items;
-using OMS.Remote.Mappers.Warehouses;
-using OMS.Remote.Services.Application;
 using OMS.Shared.Common;
 
-using OMS.ViewModels.Core.DependencyInjection;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.Core.Validation;
-using OMS.Models.Shared.Warehouse.WarehouseItemQuantity;
-using OMS.Shared.Common.Configurator.ModuleEnablers;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Helpers;
-using OMS.Utils.Helpers.Barcode;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Warehouse;
-using OMS.Models.Shared.Warehouse.WarehouseProcessEvent;
 
 namespace OMS.ViewModels.Item.Dimensions
 {

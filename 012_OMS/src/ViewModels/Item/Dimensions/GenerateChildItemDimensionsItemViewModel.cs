@@ -1,6 +1,5 @@
 using OMS.Models.Shared.Dictionaries.Dimension;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Validator;
 using MireDex.Client.ViewModels;
 using OMS.Shared.Common;
 using OMS.Utils;

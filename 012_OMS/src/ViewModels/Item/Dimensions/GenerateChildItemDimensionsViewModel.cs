@@ -15,7 +15,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Validator;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using System;

@@ -6,22 +6,16 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Client.Data.Models.BookmarkGroup;
 using OMS.Core;
-using OMS.Core.Base.DependencyInjection.Managers.Model;
 using OMS.Domain.Models;
 using MireDex.Client.Utils;
 using OMS.Core;
-using OMS.Core.Base.DependencyInjection.Managers.Model;
 using OMS.Domain;
-using OMS.Domain.Events.Order;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Orders;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Core.Basis.Common;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.DependencyInjection;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -31,10 +25,7 @@ using OMS.Remote.Services.Orders;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Ecommerce;
-using OMS.Shared.Common.Models.Currency;
-using OMS.ViewModels.Core.DependencyInjection.Managers.Catalog;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Lock;
 
 namespace OMS.ViewModels.Item.Ecommerce
 {

@@ -1,6 +1,7 @@
 using OMS.Shared.Common.Enums.Item;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.SubpanelViewModels;
 
 namespace OMS.ViewModels.Item.Interfaces
 {

@@ -2,6 +2,7 @@ using OMS.Models.Shared.Customer;
 using OMS.Shared.Common.Enums.Item;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Item.DetailedPanels;
+using OMS.ViewModels.Item.SubpanelViewModels;
 
 namespace OMS.ViewModels.Item.Interfaces;
 

@@ -64,6 +64,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
                 return Model.Id;
             }
         }
+        long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
         
         public IList<long> Ids => Model.Ids;
 
@@ -107,5 +108,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

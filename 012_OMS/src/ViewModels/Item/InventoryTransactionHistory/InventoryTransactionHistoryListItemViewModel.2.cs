@@ -1,22 +1,11 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.BusinessObject.Item.BOPurchaseOrder;
 using OMS.Measurements;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Customer.Customer;
-using OMS.Models.Shared.Item.BillOfMaterial;
 using OMS.Models.Shared.Item.Item;
-using OMS.Models.Shared.Sales;
-using OMS.Models.Shared.UnitOfMeasures;
-using OMS.Models.Shared.Vendor.Vendor;
-using OMS.Models.User;
 using OMS.Navigation;
 using OMS.Remote.Services;
-using OMS.Remote.Services.BillOfMaterial;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Vendor;
-using OMS.Remote.Utils;
-using OMS.Resources.Localization;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
@@ -26,8 +15,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.Views.Customer;
-using OMS.Views.PurchaseOrder;
 
 namespace OMS.ViewModels.Item.InventoryTransactionHistory;
 

@@ -65,6 +65,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
         }
 
         public long? Id => Model.Id;
+        long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
         public bool IsSelectionEnabled => Id != null || Customer != null;
 

@@ -7,7 +7,6 @@ using OMS.Models.Shared.Item;
 using OMS.Navigation;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common;
-using OMS.UI.CommonLegacy.Controls.List;
 using OMS.UserControls.Items.Dialogs;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;

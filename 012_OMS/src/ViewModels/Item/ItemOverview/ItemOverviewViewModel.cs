@@ -18,8 +18,6 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using OMS.Localization.Resources;
-using OMS.Reports.Models;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Item.ItemOverview

@@ -1,17 +1,14 @@
 using System.Collections.ObjectModel;
 using MireDex.Client.Commands;
-using OMS.Models.Shared.Capacity;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.Item;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Core.Architecture.Commands;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
-using OMS.Utils.Localization;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Item.ItemPriceHistory;

@@ -6,16 +6,12 @@ using MireDex.Client.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Resources.Messages;
-using OMS.ViewModels.Resources.Texts;
-using OMS.Utils.Env;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common.Enums;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.Item;
 using OMS.Domain.Models.ShipOrders;
 using OMS.UnitOfMeasure.Models;
-using OMS.Models.ShipOrders.Load;
 
 namespace OMS.ViewModels.Item.ItemStockPackingPanel
 {

@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Shared.Common.ValueConverters;
 
 namespace OMS.ViewModels.Item.ItemVendor;
 

@@ -23,7 +23,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Resources;
 using System.Linq.Expressions;
-using OMS.Shared.Common.ValueConverters;
 
 namespace OMS.ViewModels.Item.ItemVendor;
 

@@ -13,7 +13,6 @@ using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -28,7 +27,6 @@ using System.Windows;
 using OMS.Models.Shared.Base.Filter;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.ViewModels.Vendor.Detail;
 
 namespace OMS.ViewModels.Item.ItemVendor
 {

@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Item.SellingItem;
 namespace OMS.ViewModels.Item.Labels;
 
 using System.Collections.Generic;

@@ -14,7 +14,6 @@ using OMS.Domain.Models.Filter;
 using OMS.ECommerce.Models;
 using OMS.ECommerce.Models.Enums;
 using OMS.Helpers.Report;
-using OMS.Primitives;
 using OMS.Reports.Client.Services;
 using OMS.Utils;
 using OMS.Models.Shared.Enums.Item;
@@ -33,7 +32,6 @@ using OMS.ViewModels.Item.DetailedPanels;
 using OMS.View.Core.UserControls.Base;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
-using OMS.Schedule.Resources;
 using OMS.Reports.DataSources.Label.ProductionAssemblyLabel;
 using OMS.Reports.DataSources.Label.ItemLabel;
 using OMS.Reports.Label.ItemLabel;
@@ -42,11 +40,6 @@ using OMS.Reports;
 using OMS.Reports.Label.OutlineLabel;
 using OMS.Reports.Label.PrinerexLabel;
 using OMS.Schedule.Helpers.Report;
-using OMS.Models.Item.SellingItem.Reports;
-using OMS.Resources.Dictionaries;
-using OMS.Remote.Services.Common.Settings;
-using OMS.Reports.Client.Base.ReportTypes;
-using OMS.Reports.Client.Base.ReportFields;
 
 namespace OMS.ViewModels.Item.Labels
 {

@@ -22,19 +22,16 @@ using OMS.Reports.DataSources.Label.ItemLabel;
 using OMS.Utils;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base;
-using OMS.Header;
 using OMS.Helpers.Report;
 using System.ComponentModel;
 using Microsoft.VisualStudio.Threading;
 using OMS.Navigation;
 using OMS.Core.Providers;
 using OMS.ViewModels.Core.Locators;
-using OMS.Models.Shared.Filter.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Schedule.Helpers.Report;
 using OMS.View.Core.UserControls.Base;
-using OMS.Utils.Sizes;
 
 namespace OMS.ViewModels.Item.Labels
 {

@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Item.Filters;
 namespace OMS.ViewModels.Item.List
 {
     using System;
@@ -14,7 +15,6 @@ namespace OMS.ViewModels.Item.List
     using Domain.Models.Schedule.Common.Enums;
     using Domain.Models.Schedule.Common.Interfaces;
     using OMS.Models.Shared.Dictionaries.Brand;
-    using OMS.UnitOfMeasure.Models.Dictionaries.Brand;
     using OMS.View.Core;
     using OMS.View.Core.Models;
     using OMS.ViewModels.Core.Base;

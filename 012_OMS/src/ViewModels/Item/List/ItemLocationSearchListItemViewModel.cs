@@ -1,5 +1,4 @@
 using MireDex.Client.Utils;
-using OMS.Client.Data.Http.Api.Item.ItemLocationSearch;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -73,5 +72,7 @@ namespace OMS.ViewModels.Item.List
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -5,7 +5,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Dictionary.ExpenseTemplate;
-using OMS.ViewModels.Item.Item;
 using OMS.ViewModels.Item.ItemVariation;
 
 namespace OMS.ViewModels.Item.Managers

@@ -1,3 +1,21 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Core.Providers;
+using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Warehouse;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Item;
+using OMS.Shared.Common.DateRange;
+using OMS.Shared.Common.Discount.Data.Enums;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Item;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
 namespace OMS.ViewModels.Item.Pricing;
 
 public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel

@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;
-using OMS.Domain.Models.ShoppingCart;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.ItemRelatedItem;
 using OMS.Models.Shared.Item.SellingItem;

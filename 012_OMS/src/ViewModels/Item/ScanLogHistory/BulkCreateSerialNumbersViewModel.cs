@@ -1,4 +1,3 @@
-using OMS.UserControls.Items.Inventory.Components;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Locators;

@@ -227,6 +227,8 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             RaisePropertyChanged(() => Selected);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         /// <summary>
         /// ItemId is derived from SelectedItem, so both change notifications are raised together.
         /// </summary>

@@ -7,7 +7,6 @@ using OMS.Models.Shared.Settings;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Managers.Barcode;
 using OMS.Shared.Common.Managers.Barcode.Models;
-using OMS.UnitOfMeasure.Services;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
@@ -16,7 +15,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.WindowsManager;
 
 namespace OMS.ViewModels.Item.ScanLogHistory
 {

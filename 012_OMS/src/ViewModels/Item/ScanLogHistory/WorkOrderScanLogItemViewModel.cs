@@ -45,5 +45,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
 
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Item;
-using OMS.Domain.Models.SellingItem;
 using OMS.Domain.Models.SubstitutedItem;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.SellingItem;

@@ -3,7 +3,6 @@ using OMS.Remote.Services.Item;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Domain.Models.SellingItem;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;

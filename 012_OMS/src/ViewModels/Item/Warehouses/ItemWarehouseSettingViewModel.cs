@@ -14,7 +14,6 @@ namespace OMS.ViewModels.Item.Warehouses
     using OMS.Shared.Common.Enums.Item;
     using OMS.Utils;
     using OMS.Utils.Helpers.Messenger;
-    using OMS.Utils.Helpers.Validation.Numeric;
     using OMS.ViewModels.Core.Attributes;
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Navigation;

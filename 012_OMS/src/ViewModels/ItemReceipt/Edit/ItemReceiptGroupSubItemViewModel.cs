@@ -3,7 +3,6 @@ using MireDex.Client.ViewModels;
 using OMS.Managers.InventoryLocations;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Exceptions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
@@ -17,12 +16,9 @@ using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.ItemReceipt;
-using OMS.Remote.Services.ReturnAuthorization;
 using System;
-using OMS.ViewModels.Core.FifoCosting;
 using OMS.Core.Managers;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.DomainSelections;
 using OMS.ViewModels.ArchiveItem;
 using OMS.Utils.Helpers.Messenger;
 
@@ -64,8 +60,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         #region properties
         public long? GroupId => Model.GroupId;
+        long? IGroupSubItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         public decimal? OrderedInGroup => Model.OrderedInGroup;
+        decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
         public ItemReceiptGroupItemViewModel HeaderItem
         {

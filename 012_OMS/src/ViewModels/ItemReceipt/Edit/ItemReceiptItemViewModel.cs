@@ -17,7 +17,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Exceptions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Utils;
@@ -32,7 +31,6 @@ using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Context;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -41,39 +39,23 @@ using System.Threading.Tasks;
 using System.Windows;
 using OMS.Core.Managers;
 using OMS.Shared.Common.Extensions;
-using OMS.Controls.Other;
 using OMS.Core.Base;
 using OMS.Domain;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Domain.Models.ItemReceipt;
-using OMS.Domain.Models.Packing;
 using OMS.Domain.Models.UnitOfMeasure;
-using OMS.View.Core.Controls.AutoComplete.Factories;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Other;
-using OMS.ViewModels.DataSelector.Factories;
-using OMS.ViewModels.ItemReceipt.EditGrid;
-using OMS.ViewModels.Packing.Base;
-using OMS.ViewModels.Packing.Interfaces;
-using OMS.ViewModels.SaleOrders.Edit;
 using SimpleInjector;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Managers.Dictionaries;
-using OMS.Remote.Services.Item.Filter;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.CartonCBMRules;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
-using OMS.Shared.Common.Managers.Packing.Interfaces;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.ItemReceipt;
-using OMS.ViewModels.AccountsPayable.BillDetails.Edit;
-using OMS.ViewModels.ChooseLots;
-using OMS.ViewModels.DataSelector;
-using OMS.ViewModels.Putaway.DimensionQuantities;
-using OMS.ViewModels.UnitOfMeasureSelector;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
@@ -83,15 +65,13 @@ using OMS.Models.Shared.Filter.DynamicDictionary;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Packing;
-using OMS.Models.Shared.Purchase;
 using OMS.Models.Shared.ScanLogHistory;
 using OMS.Models.Shared.Settings;
-using OMS.Measurements.Models.Item;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Dimension;
 using OMS.Models.Shared.Notes;
-using OMS.View.Core.Controls.Packing.Selector;
-using OMS.View.Core.Models.Packing;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Attributes;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
@@ -636,6 +616,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		}
 
 		public decimal? SubtotalAmount => Model.SubtotalAmount;
+		decimal? ICalculateSubtotalBase.SubtotalAmount { get => Model.SubtotalAmount; set => Model.SubtotalAmount = value; }
 
 		public string SubtotalDescription => Model.SubtotalDescription;
 

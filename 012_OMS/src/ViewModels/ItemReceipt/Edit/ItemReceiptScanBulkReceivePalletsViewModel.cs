@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using MireDex.Client.Commands;
-using OMS.Client.Data.Providers;
-using OMS.Client.Data.Providers.Base;
 using OMS.Domain.Models.Pallet;
 using OMS.Navigation;
 using OMS.Shared.Common;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
-using OMS.Client.Data.Providers;
 using OMS.Domain.Models.Storage;
 using OMS.Models.Shared.Base;
 using OMS.Navigation;

@@ -46,7 +46,6 @@ using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Report;
 using OMS.ViewModels.Core.Validation;
-using OMS.Views.Scan.ItemReceiptScan.Dialogs;
 using System;
 using System.Collections;
 using System.Collections.Generic;

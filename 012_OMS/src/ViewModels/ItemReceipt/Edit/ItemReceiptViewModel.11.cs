@@ -12,7 +12,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Dialog.ViewParams.QuickAdd;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Item.DetailedPanels;
 

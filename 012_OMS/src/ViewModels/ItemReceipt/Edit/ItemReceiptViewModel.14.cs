@@ -5,26 +5,15 @@ using System.Threading.Tasks;
 using OMS.Core;
 using OMS.Core.Base;
 using OMS.Core.Helpers;
-using OMS.Domain.Models.CustomData;
-using OMS.Domain.Models.DocumentSearch;
 using OMS.Domain.Models.ItemReceipt;
-using OMS.Domain.Models.ScheduleVisitDetail;
-using OMS.ECommerce.Models.DeliveryGroup.Response;
-using OMS.ECommerce.Models.Services;
 using OMS.Measurements;
-using OMS.Measurements.Base.Interfaces;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.OrderChecklist;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ScanLogHistory;
 using OMS.Reports;
-using OMS.Reports.Models.Enums;
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Base.EditViewModel;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.Windows.Helpers;
-using OMS.XamlControls.Messages;
-using Microsoft.Extensions.Configuration;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
@@ -32,11 +21,6 @@ using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Quoting;
 using OMS.Quoting.Models;
-using OMS.Server.ApiResponse.Shared.ECommerce;
-using OMS.Shared.Common.Enums.Reports.ItemReceiving;
-using OMS.View.Core.Enums.Ribbon;
-using OMS.XamlControls.MarkerDetailedPanel;
-using OMS.XamlControls.RFIDScanBox;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {

@@ -5,13 +5,11 @@ using Microsoft.Win32;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Domain.Models.OrderDescription;
-using OMS.Domain.Models.PurchaseOrder.Interfaces;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.Models.Shared.Dictionaries.Dimension;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.ItemReceipt;
 using OMS.Resources;
-using OMS.Managers.Managers.Barcode;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Reports;
@@ -23,11 +21,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.ItemReceipt.Edit.Managers;
-using OMS.Domain.Services.Item.Validators;
-using OMS.Remote.Services.Logging;
-using OMS.Remote.Services.Order.ItemReceipt;
-using Shared.Common.ValidationBuilders.BarcodeValidation;
-using OMS.Shared.Common.Utils;
 using OMS.Shared.Common;
 
 namespace OMS.ViewModels.ItemReceipt.Edit {

@@ -1,8 +1,6 @@
 using MireDex.Client.Commands;
-using OMS.Domain.Models.Base;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
-using OMS.Models.ECommerce.ProductCatalog;
 using OMS.Models.Schedule.Common;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.InventoryLocation;

@@ -34,10 +34,7 @@ using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;
 using OMS.Remote.Services;
 using OMS.Shared.Common.Enums.AssemblyOrder;
-using OMS.Shared.Common.Enums.PurchaseOrders;
-using OMS.ViewModels.ItemReceipt.Edit.Discounts;
 using OMS.ViewModels.ItemReceipt.Edit.Enums;
-using OMS.ViewModels.ItemReceipt.ChangeLog;
 using OMS.Shared.Common.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Utils.Helpers.Messenger;
@@ -46,7 +43,6 @@ using System.Collections.Generic;
 using System.Linq;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Resources;
 using static OMS.Core.Constants.AppConstants.Orders;
 
 namespace OMS.ViewModels.ItemReceipt.Edit;

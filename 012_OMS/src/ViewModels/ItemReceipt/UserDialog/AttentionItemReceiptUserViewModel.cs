@@ -1,3 +1,13 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.User;
+using OMS.Remote.Services.User;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
 namespace OMS.ViewModels.ItemReceipt.UserDialog;
 
 /// <summary>

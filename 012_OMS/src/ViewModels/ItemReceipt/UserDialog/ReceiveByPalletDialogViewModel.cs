@@ -10,6 +10,15 @@ using OMS.Utils.Settings;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.ShipOrders.Edit.Dialogs;
 using System.Windows;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Dictionaries.Pallet;
+using OMS.Models.Shared.Filter;
+using OMS.Navigation;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.ItemReceipt.UserDialog;
 

@@ -1,9 +1,7 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Models.ItemShippingOrder;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Common;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Item;

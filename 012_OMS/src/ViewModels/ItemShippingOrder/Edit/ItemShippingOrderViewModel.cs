@@ -20,7 +20,6 @@ using OMS.Models.Shared.Dictionaries.Category;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.Dictionaries.Filter;
 using OMS.Models.Shared.Filter.DynamicDictionary;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Models.Shared.Settings;
@@ -50,6 +49,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Report.ItemShipping;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.TransactionPanel;
+using OMS.Utils.Constants;
 using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 using NameDto = OMS.Models.Shared.Base.NameDto;
 

@@ -53,6 +53,7 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
     public bool IsEmptyItem => _isEmptyItem;
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public bool IsHidden => _isHidden;
 

@@ -41,6 +41,7 @@ public class SourceOrderLandedCostLinkedDetailedPanelGroupItemViewModel : EditVi
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// Read-only pass-throughs over Model; they raise no change notifications, so the view sees a

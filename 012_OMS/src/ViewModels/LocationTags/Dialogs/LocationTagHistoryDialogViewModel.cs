@@ -50,7 +50,7 @@ namespace OMS.ViewModels.LocationTags.Dialogs
             _formBuilderSettingsManager = formBuilderSettingsManager;
         }
 
-        public DelegateCommand CloseDialogCommand => GetCommand(() => CloseDialogCommand, CloseDialog);
+        public DelegateCommand CloseDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CloseDialogCommand, CloseDialog);
 
         public bool IsEmpty => _isLoaded && Entries.Count == 0;
 

@@ -6,14 +6,12 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.XtraReports.UI;
 using Microsoft.Win32;
-using OMS.Client.Data.Services;
 using OMS.Managers.Reports;
 using OMS.Models.Shared.Customer;
 using OMS.Reports.Client.Services;
 using OMS.Reports.Customer.CustomersStatements;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.CustomerStatementsReport;
-using OMS.ViewModels.ViewModelActions.CustomerViewModelActions.Action;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 

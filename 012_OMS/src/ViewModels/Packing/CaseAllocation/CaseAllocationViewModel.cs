@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Packing.CaseAllocation
 
         #region Commands
 
-        public DelegateCommand SaveCommand => GetCommand(() => SaveCommand, Save, CanSave);
+        public DelegateCommand SaveCommand => GetCommand<DelegateCommand, BaseChildControl>(() => SaveCommand, Save, CanSave);
         public DelegateCommand AssignCommand => GetCommand(() => AssignCommand, Assign, CanAssign);
 
         private void Save(BaseChildControl window)

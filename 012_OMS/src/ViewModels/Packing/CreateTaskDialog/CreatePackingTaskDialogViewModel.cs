@@ -48,7 +48,7 @@ namespace OMS.ViewModels.Packing.CreateTaskDialog
 
         public AsyncDelegateCommand<SearchFilterModel> SearchUsersByNameCommand => GetAsyncCommand(() => SearchUsersByNameCommand, SearchUsersByName);
 
-        public DelegateCommand ApplyCommand => GetCommand(() => ApplyCommand, Apply, CanApply);
+        public DelegateCommand ApplyCommand => GetCommand<DelegateCommand, BaseChildControl>(() => ApplyCommand, Apply, CanApply);
         private async Task<bool> SearchUsersByName(SearchFilterModel filter)
         {
             // Replaces the whole list on each search; the result tells the search control whether

@@ -151,6 +151,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 	public DelegateCommand ShowLotsHistoryCommand => GetCommand(() => ShowLotsHistoryCommand, ShowLotsHistory);
 	public bool Selected => _selected;
+	bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 	
 	public string NewItemName => _newItemName;
 
@@ -175,12 +176,16 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public IList<NameDto> Vendors => Model.Vendors;
 
 	public int? RowOrderNumber => _rowOrderNumber;
+	int? IOrderItemRowNumber.RowOrderNumber { get => _rowOrderNumber; set { _rowOrderNumber = value; RaisePropertyChanged(() => RowOrderNumber); } }
 
 	public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
+	int? IOrderItemRowNumber.RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set { _rowOrderNumberGroupEndNumber = value; RaisePropertyChanged(() => RowOrderNumberGroupEndNumber); } }
 
 	public bool IsEmptyItem => _isEmptyItem;
+	bool IOrderItemRowNumber.IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
 	public bool IsHeader => _isHeader;
+	bool IOrderItemRowNumber.IsHeader { get => _isHeader; set { _isHeader = value; RaisePropertyChanged(() => IsHeader); } }
 
 	public bool LotNumberedItem => Model.SellingItem?.AdditionalInfo?.LotNumberedItem ?? false;
 

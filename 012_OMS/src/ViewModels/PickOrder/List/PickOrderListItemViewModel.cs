@@ -51,6 +51,7 @@ namespace OMS.ViewModels.PickOrder.List
         /// This is read-only to bindings; SelectInternal is the only writer shown.
         /// </summary>
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         public long? Id
         {

@@ -38,8 +38,7 @@ public class ProductionRequestListItemViewModel : EditViewModel<ProductionReques
         _transactionNavigationHelper = transactionNavigationHelper;
     }
 
-    public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand,
-        OpenLinkedDocument);
+    public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
     public ProductionRequestsListViewModel ParentViewModel
     {

@@ -75,6 +75,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// This must match the header's GroupId for the footer to belong to that group.
         /// </summary>
         public long? GroupId => Model.GroupId;
+        long? IGroupFooterItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         /// <summary>
         /// The header is held weakly, so the header and footer do not keep each other alive.

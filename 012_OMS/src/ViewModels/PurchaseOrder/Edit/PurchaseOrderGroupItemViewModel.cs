@@ -76,6 +76,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         private bool _isItemsHidden;
         public bool IsItemsHidden => _isItemsHidden;
+        bool IGroupHeaderItem.IsItemsHidden { get => _isItemsHidden; set { _isItemsHidden = value; RaisePropertyChanged(() => IsItemsHidden); } }
 
         [RequiredRule(Order = 0)]
         public override decimal? Qty => Model.Qty;

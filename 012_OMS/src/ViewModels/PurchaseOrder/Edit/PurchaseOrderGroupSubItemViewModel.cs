@@ -35,6 +35,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// Общий Qty всех позиций в группе с одинаковым артикулом. Care about performance => keep this value on the level of model
         /// </summary>
         public decimal? OrderedInGroup => Model.OrderedInGroup;
+        decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
         public override bool IsAssemblyItemChild => Model.IsAssemblyItemChild;
 

@@ -49,6 +49,7 @@ public class PurchaseOrderItemListItemViewModel : EditViewModel<PurchaseOrderIte
     }
 
     public long? Id => Model.Id;
+    long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public string PurchaseOrderNumber => Model.PurchaseOrderNumber;
     public DateTime PurchaseOrderDate => Model.PurchaseOrderDate;

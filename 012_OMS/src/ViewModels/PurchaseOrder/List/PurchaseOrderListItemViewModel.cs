@@ -41,6 +41,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         public string RelatedOrderTooltip => _relatedOrderTooltip;
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
         public PurchaseOrderListViewModel ParentViewModel
         {
             get => _parentViewModel?.Target;

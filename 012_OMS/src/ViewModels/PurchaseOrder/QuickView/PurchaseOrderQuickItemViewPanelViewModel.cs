@@ -162,6 +162,7 @@ namespace OMS.ViewModels.PurchaseOrder.QuickView
 
         /// <inheritdoc cref="ICalculateSubtotalBase.SubtotalAmount" />
         public decimal? SubtotalAmount => Model.SubtotalAmount;
+        decimal? ICalculateSubtotalBase.SubtotalAmount { get => Model.SubtotalAmount; set => Model.SubtotalAmount = value; }
 
         /// <inheritdoc cref="ICalculateSubtotalBase.SubtotalDescription" />
         public string SubtotalDescription => Model.SubtotalDescription;

@@ -152,6 +152,7 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     public bool IsDropShip { get; set; }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public string CreatedBy { get; set; }
 

@@ -64,6 +64,8 @@ public class APAgingSummaryReportItemViewModel : NotificationObject<APSummaryRep
 		RaisePropertyChanged(() => Selected);
 	}
 
+	bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
 	#endregion
 
 	#region Fields

@@ -3,8 +3,6 @@ using System.IO;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
-using OMS.Controls.TreeListView.Data;
-using OMS.Models.Shared.DataGrid.Selection.ExportExcel;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Reports.APSummary;
 using OMS.Models.Shared.Vendor;
@@ -16,8 +14,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Helpers;
-using OMS.ViewModels.Reports.Base;
 using OMS.ViewModels.Vendor.List;
 
 namespace OMS.ViewModels.Reports.APAgingSummaryReport;

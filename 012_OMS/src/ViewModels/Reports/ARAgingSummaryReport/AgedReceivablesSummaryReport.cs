@@ -1,4 +1,3 @@
-using OMS.Models.Shared.Reports.ARAgingSummary;
 
 namespace OMS.ViewModels.Reports.ARAgingSummaryReport;
 

@@ -54,5 +54,7 @@ namespace OMS.ViewModels.Reports.AvgDaysToPayReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

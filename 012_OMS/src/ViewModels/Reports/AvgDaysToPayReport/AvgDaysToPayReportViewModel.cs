@@ -9,17 +9,14 @@ using OMS.Reports.Client.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Period;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.AdminVerification;
-using OMS.ViewModels.Controls.Reports;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Models;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.CustomerCredit.QuickView;
 using OMS.ViewModels.Invoice.QuickView;
@@ -29,7 +26,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using OMS.Remote.Extensions;
 using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.Reports.AvgDaysToPayReport

@@ -24,7 +24,6 @@ using OMS.Utils.Helpers;
 
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Commands;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;

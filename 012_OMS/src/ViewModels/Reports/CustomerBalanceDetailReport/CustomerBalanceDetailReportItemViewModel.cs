@@ -210,5 +210,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
             _selected = value;
             RaisePropertyChanged(() => Selected, force: true);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

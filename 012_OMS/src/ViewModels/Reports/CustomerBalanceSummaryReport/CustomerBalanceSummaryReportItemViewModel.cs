@@ -149,4 +149,6 @@ public class CustomerBalanceSummaryReportItemViewModel : NotificationObject<Cust
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }

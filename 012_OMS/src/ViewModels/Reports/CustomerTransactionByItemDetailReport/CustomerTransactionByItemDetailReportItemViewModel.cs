@@ -106,5 +106,7 @@ namespace OMS.ViewModels.Reports.CustomerTransactionByItemDetailReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using MireDex.Client.ViewModels;
 using FluentValidation;
-using OMS.Models.Shared.Domain.Models.Validation;
 using OMS.Models.Shared.Reports.ShipOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
@@ -52,5 +51,7 @@ public class DailySalesSummaryReportItemViewModel : NotificationObject<DailySale
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     #endregion
 }

@@ -3,12 +3,8 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Reports.Transaction;
 using OMS.Models.Shared.Reports.Vendor;
-using OMS.Models.Shared.Shelf;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
-using OMS.Utils.Enums.Item;
-using OMS.ViewModels.Base.PromoRequestTypes;
-using OMS.ViewModels.Core.Helpers.InfoIds;
 using System;
 
 namespace OMS.ViewModels.Reports.DailySoldByVendorReport

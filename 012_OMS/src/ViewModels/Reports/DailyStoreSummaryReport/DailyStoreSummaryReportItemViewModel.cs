@@ -1,11 +1,9 @@
 using MireDex.Client.ViewModels;
-using OMS.Models.Shared.Dictionaries.ProductCategory;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using System;
 using OMS.Models.Shared.Reports.Transaction;
 using OMS.Models.Shared.Dictionaries.ItemClass;
-using OMS.Models.Shared.Reports.DailyTransactionReport.CustomerType;
 using OMS.Models.Shared.Warehouse;
 
 namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
@@ -104,5 +102,7 @@ namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
 			_selected = value;
 			RaisePropertyChanged(() => Selected);
 		}
+
+		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 	}
 }

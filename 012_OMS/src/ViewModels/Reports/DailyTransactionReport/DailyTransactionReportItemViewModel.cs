@@ -107,5 +107,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -55,5 +55,7 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

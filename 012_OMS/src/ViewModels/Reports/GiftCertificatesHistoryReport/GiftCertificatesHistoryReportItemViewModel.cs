@@ -48,4 +48,6 @@ public class GiftCertificatesHistoryReportItemViewModel : NotificationObject<Gif
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

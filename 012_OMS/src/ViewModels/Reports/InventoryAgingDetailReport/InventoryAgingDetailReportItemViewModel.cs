@@ -60,5 +60,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
             _selected = value;
             RaisePropertyChanged(() => Selected, raiseOldNewEventArgs: true);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -61,5 +61,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingSummary
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -66,6 +66,8 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
             RaisePropertyChanged(() => Selected);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         #endregion
     }
 }

@@ -53,6 +53,8 @@ namespace OMS.ViewModels.Reports.InventoryItemScanLogReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
      
         #endregion
     }

@@ -2,8 +2,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.Measurements;
-using OMS.Models.Core.MeasuredNumber;
-using OMS.Models.Shared.Core;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Reports;
 using OMS.Remote.Services.Interfaces;
@@ -16,7 +14,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.View;
 using OMS.ViewModels.Item;
 
 namespace OMS.ViewModels.Reports.InventoryItemScanLogReport

@@ -128,4 +128,6 @@ public class InventoryValuationDetailReportItemViewModel : NotificationObject<In
         // Raised even when the value is unchanged, so bindings refresh on every call.
         RaisePropertyChanged(() => Selected, raiseOnlyWhenChanged: false);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -74,4 +74,6 @@ public class InventoryValuationSummaryReportItemViewModel : NotificationObject<I
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

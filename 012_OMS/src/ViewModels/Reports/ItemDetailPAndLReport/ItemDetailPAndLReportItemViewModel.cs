@@ -69,4 +69,6 @@ public class ItemDetailPAndLReportItemViewModel : NotificationObject<CustomerSal
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -1,6 +1,5 @@
 using OMS.Models.Shared.Reports.Vendor;
 using OMS.Shared.Common;
-using OMS.Shared.Common.ColumnPicker;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Remote.Services;

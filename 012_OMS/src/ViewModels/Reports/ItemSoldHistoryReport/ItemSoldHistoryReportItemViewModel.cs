@@ -90,6 +90,8 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
             _selected = value;
             RaisePropertyChanged(() => Selected, false);
         } 
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
             #endregion
     }
 }

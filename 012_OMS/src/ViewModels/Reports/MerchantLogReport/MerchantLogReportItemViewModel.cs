@@ -53,6 +53,8 @@ namespace OMS.ViewModels.Reports.MerchantLogReport
    RaisePropertyChanged(() => Selected, false, true);
   }
 
+  bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
   #endregion
 
   #region Private Methods

@@ -78,6 +78,8 @@ public class MerchantOnlineTransactionReportItemViewModel : EditViewModel<Mercha
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     #region LookUps
 
     public ObservableRangeCollection<CustomerShortDto> CustomersForItems

@@ -51,4 +51,6 @@ public class NegativeInventoryReportItemViewModel : NotificationObject<NegativeI
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -5,9 +5,7 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
-using OMS.Client.Data.Utils;
 using OMS.Core.Base.Security;
-using OMS.Domain.Models.Excel;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
@@ -18,7 +16,6 @@ using OMS.Models.Shared.Reports.SaleOrder;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
 using OMS.Reports.Client.Services;
-using OMS.Reports.Utils;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
@@ -29,7 +26,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Reports.FullFilledMultipleQuantitiesReport;
 using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
@@ -40,10 +36,8 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using System.Runtime.CompilerServices;
 using MireDex.Client.ViewModels;
-using OMS.Domain.Base.Models;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Shared.Common.Models;
-using OMS.ViewModels.Core.Behaviors.Export;
 
 namespace OMS.ViewModels.Reports.OpenDraftSaleOrdersReport;
 
@@ -93,6 +87,8 @@ public class OpenDraftSaleOrdersReportItemViewModel : NotificationObject<DraftOp
         _selected = value;
         RaisePropertyChanged(() => Selected, false, true);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }
 
 public partial class OpenDraftSaleOrdersReportViewModel : BaseSalesRepReportViewModel<DraftOpenSOReportListItemDto, DraftOpenSOReportFilter, OpenDraftSaleOrdersReportItemViewModel>

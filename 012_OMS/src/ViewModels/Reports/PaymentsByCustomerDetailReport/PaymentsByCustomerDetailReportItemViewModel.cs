@@ -367,6 +367,8 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
             RaisePropertyChanged(() => Selected);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         /// <summary>
         /// Writes through to the DTO so the received flag survives in the underlying model, then
         /// notifies bindings.

@@ -41,7 +41,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.CustomerCredit.QuickView;
 using OMS.ViewModels.Invoice.BulkPayments.DetailedPanels;
 using OMS.ViewModels.Invoice.QuickView;
-using OMS.ViewModels.Reports.Base;
 using OMS.ViewModels.Reports.Commands;
 using System;
 using System.Collections.Generic;

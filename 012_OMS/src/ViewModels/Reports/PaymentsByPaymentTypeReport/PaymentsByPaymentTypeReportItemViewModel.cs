@@ -58,5 +58,7 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -45,6 +45,8 @@ public class PaymentsByRepDetailReportItemViewModel : NotificationObject<Custome
         RaisePropertyChanged(() => Selected);
 	}
 
+	bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
 	public void SetReceived()
 	{
 		// Changes the local model only; nothing here sends the received state to the server.

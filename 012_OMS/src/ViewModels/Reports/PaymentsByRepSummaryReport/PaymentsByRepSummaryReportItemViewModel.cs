@@ -41,5 +41,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

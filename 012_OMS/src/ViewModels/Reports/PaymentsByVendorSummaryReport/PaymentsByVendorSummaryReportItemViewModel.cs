@@ -43,5 +43,7 @@ namespace OMS.ViewModels.Reports.PaymentsByVendorSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -46,5 +46,7 @@ namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

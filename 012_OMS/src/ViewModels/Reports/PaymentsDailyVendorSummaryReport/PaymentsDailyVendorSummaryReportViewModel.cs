@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.IO;
-using OMS.Resources.String;
 using Microsoft.Win32;
 
 namespace OMS.ViewModels.Reports.PaymentsDailyVendorSummaryReport

@@ -1,22 +1,16 @@
 using MireDex.Client.Attributes;
 using MireDex.Client.ViewModels;
-using OMS.Core.Core;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Enums.BillPayments;
-using OMS.Models.Shared.Enums.CreditCard;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Reports.Payment;
-using OMS.Models.Shared.Tyro;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Interfaces;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.User;
-using OMS.ViewModels.Order.Customer.Credit.Refund;
 using System;
 using System.Collections.Generic;
 
@@ -107,6 +101,8 @@ public class PaymentsSummaryReportItemViewModel : NotificationObject<PaymentsSum
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
     /// <summary>
     /// Only updates the local model and the binding. Nothing here saves the received state back to

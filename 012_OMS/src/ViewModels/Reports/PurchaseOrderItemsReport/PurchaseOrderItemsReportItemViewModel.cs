@@ -63,5 +63,7 @@ namespace OMS.ViewModels.Reports.PurchaseOrderItemsReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -74,5 +74,7 @@ namespace OMS.ViewModels.Reports.PurchaseOrderRequestsReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

@@ -170,6 +170,8 @@ namespace OMS.ViewModels.Reports.ReceivingByVendorDetailReport
             RaisePropertyChanged(() => Selected);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         #endregion ISelectableItemViewModel
         #endregion [====== Methods ======]
     }

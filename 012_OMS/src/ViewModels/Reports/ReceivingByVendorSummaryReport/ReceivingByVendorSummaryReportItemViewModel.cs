@@ -64,4 +64,6 @@ public class ReceivingByVendorSummaryReportItemViewModel : NotificationObject<Re
 
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -82,6 +82,8 @@ public class ReportCheckerItemViewModel : EditViewModel, ISelectableItemViewMode
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     private void ShowDetails()
     {
         // Goes up two weak links, item to tab to checker. It does nothing if either link is gone.

@@ -49,4 +49,6 @@ public class SaleOrderAndInvoicePaymentDifferenceItemReportViewModel(): Notifica
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

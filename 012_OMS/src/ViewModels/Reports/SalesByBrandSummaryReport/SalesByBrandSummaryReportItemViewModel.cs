@@ -65,6 +65,8 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
 			RaisePropertyChanged(() => Selected);
 		}
 
+		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
 		/// <summary>
 		/// Passes the order and credit item ids behind this row so the commission panel shows only
 		/// those items. ParentViewModel is dereferenced without a null check, so the parent must

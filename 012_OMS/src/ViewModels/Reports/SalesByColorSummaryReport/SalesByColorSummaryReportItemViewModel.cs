@@ -3,7 +3,6 @@ using OMS.Models.Shared.Reports.SalesByReports;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
-using OMS.ViewModels.Reports.SalesReport.SalesByItemSummaryReport;
 
 namespace OMS.ViewModels.Reports.SalesByColorSummaryReport
 {

@@ -31,7 +31,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports;
-using OMS.Reports.Client.Enums;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;

@@ -127,6 +127,8 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport
             this._selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         #endregion
 
         #region Private methods

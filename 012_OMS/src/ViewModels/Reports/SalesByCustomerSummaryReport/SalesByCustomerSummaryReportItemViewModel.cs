@@ -130,6 +130,8 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
             RaisePropertyChanged(() => Selected);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         private void OpenCommissionDetailedInfo()
         {
             var filterParams = new CommissionDetailedFilterParams()

@@ -27,7 +27,6 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Navigation;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;

@@ -68,6 +68,8 @@ public class SalesByItemClassSummaryReportItemViewModel : NotificationObject<Sal
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     /// <summary>
     /// Passes both the sale line ids and the credit line ids so the detailed view covers sales and
     /// returns together.

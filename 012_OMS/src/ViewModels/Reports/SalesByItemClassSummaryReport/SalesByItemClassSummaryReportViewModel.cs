@@ -21,7 +21,6 @@ using OMS.Models.Shared.Dictionaries.ItemClass;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Dictionary;
-using OMS.Models.Shared.Filter.LookUp;
 using OMS.Models.Shared.Filter.Reports.SalesByReports;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Reports.SalesByReports;

@@ -1,7 +1,6 @@
 using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Reports.SalesByReports;
-using OMS.Models.Shared.Reports.SalesByReports.SalesByItemReport;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.CommissionRules;

@@ -46,8 +46,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.Item.DetailedPanels;
-using OMS.ViewModels.Item.DetailedPanels.DetailedEditors;
-using OMS.ViewModels.Reports.Base;
 using OMS.ViewModels.Reports.Commands;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
 using OMS.ViewModels.Invoice.QuickView;

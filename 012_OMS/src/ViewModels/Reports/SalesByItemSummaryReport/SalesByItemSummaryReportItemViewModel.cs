@@ -5,6 +5,7 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
 using System.Collections.Generic;
+using OMS.Models.Shared.Base;
 
 namespace OMS.ViewModels.Reports.SalesByItemSummaryReport
 {
@@ -96,6 +97,8 @@ namespace OMS.ViewModels.Reports.SalesByItemSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
         /// <summary>
         /// Opens the commission breakdown for this row's sale order and customer credit lines.

@@ -77,4 +77,6 @@ public class SalesByRepDetailReportItemViewModel : NotificationObject<CustomerSa
         _selected = value;
         RaisePropertyChanged(() => Selected, false, true);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

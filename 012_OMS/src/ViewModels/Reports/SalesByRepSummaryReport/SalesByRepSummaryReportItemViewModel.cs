@@ -1,11 +1,10 @@
 using MireDex.Client.ViewModels;
-using OMS.Models.Enumerations;
-using OMS.Models.Shared.Json.Shared.Base;
 using OMS.Models.Shared.Reports.SalesByReports;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using OMS.Models.Shared.Base;
 
 namespace OMS.ViewModels.Reports.SalesByRepSummaryReport
 {

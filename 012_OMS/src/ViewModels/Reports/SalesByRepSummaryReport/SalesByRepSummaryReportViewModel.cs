@@ -12,7 +12,6 @@ using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Reports.Client.Services;
-using OMS.Reports.DataSources.DataSets.SalesByReports;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
@@ -22,11 +21,11 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.User.CommandPermission;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Reports.SalesByRepSummaryReport
 {
@@ -58,7 +57,7 @@ namespace OMS.ViewModels.Reports.SalesByRepSummaryReport
         private bool _includeProforma;
 
         public SalesByRepSummaryReportViewModel(ViewParams viewParams, ReportDataSourceService service, NavigationManager navigationManager,
-            Messenger.Messenger messenger, SalesRepresentativeService salesRepService, OMS.Core.Base.Security.SecurityManager securityManager, CustomerTypeService customerTypeService,
+            Messenger messenger, SalesRepresentativeService salesRepService, OMS.Core.Base.Security.SecurityManager securityManager, CustomerTypeService customerTypeService,
             WarehouseService warehouseService, DialogHelper dialogHelper, ColumnSelectorViewModel columnSelector, NavigationExplorer navigationExplorer,
             ListFilterDateRangeRequiredViewModel listFilterDateRangeRequiredViewModel, ECommerceChannelService eCommerceChannelService,
             ICheckAdminVerificationManager checkAdminVerificationManager, DynamicDictionaryService dynamicDictionaryService, Remote.Services.User.UserService userService,

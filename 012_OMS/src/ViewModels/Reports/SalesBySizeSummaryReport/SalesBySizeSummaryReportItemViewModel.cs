@@ -10,7 +10,6 @@ using OMS.Utils.Constants;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.SalesByItemSummaryReport.CommissionDetailed;
-using OMS.ViewModels.Reports.SalesByPurchaseOrderItemSummaryReport.PurchaseOrderTransactions;
 
 namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
 {

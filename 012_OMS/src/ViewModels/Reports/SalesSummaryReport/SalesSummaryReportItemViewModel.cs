@@ -4,13 +4,10 @@ using OMS.Models.Shared.Reports.SalesSummary;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Rules;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Shared.ViewModels.Interfaces;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Logging;
 using MireDex.Client.Utils;
 
 
@@ -78,6 +75,8 @@ namespace OMS.ViewModels.Reports.SalesSummaryReport
             _selected = value;
             this.RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         #endregion
 
         #region IBaseListItemModel

@@ -17,9 +17,6 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Extensions;
-using OMS.UserMessages.Client.Base;
-using OMS.UserMessages.Client.Base.UserDialogs;
-using OMS.UserMessages.Client.Messages;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
@@ -38,7 +35,6 @@ using System.Threading.Tasks;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using OMS.Core.Providers;
-using OMS.Models.Shared.Filter.SaleRep;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.Reports.SalesSummaryReport;

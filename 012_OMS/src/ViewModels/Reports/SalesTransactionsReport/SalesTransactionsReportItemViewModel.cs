@@ -124,6 +124,8 @@ namespace OMS.ViewModels.Reports.SalesTransactionsReport
             // still notifies listeners.
             RaisePropertyChanged(() => Selected, raiseOnlyIfNotEqual: false, raiseOnlyIfNotNull: true);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         #endregion Methods
     }
 }

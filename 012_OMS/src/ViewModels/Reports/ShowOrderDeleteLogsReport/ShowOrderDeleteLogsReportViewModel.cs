@@ -1,8 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Common.Extensions;
 using OMS.Core.Base.Security;
-using OMS.Core.Locators;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base.Filter;

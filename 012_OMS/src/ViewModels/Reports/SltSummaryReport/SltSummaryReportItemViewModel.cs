@@ -47,5 +47,7 @@ namespace OMS.ViewModels.Reports.SltSummaryReport
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 }

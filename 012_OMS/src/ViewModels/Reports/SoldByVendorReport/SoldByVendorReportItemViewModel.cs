@@ -1,3 +1,7 @@
+using MireDex.Client.ViewModels;
+using OMS.Models.Shared.Reports.Vendor;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Models;
 namespace OMS.ViewModels.Reports.SoldByVendorReport;
 
 /// <summary>
@@ -61,4 +65,6 @@ public class SoldByVendorReportItemViewModel : NotificationObject<SoldByVendorLi
 
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -48,5 +48,7 @@ namespace OMS.ViewModels.Reports.StoreValuationSummaryReport
 			_selected = value;
 			RaisePropertyChanged(() => Selected);
 		}
+
+		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 	}
 }

@@ -1,3 +1,21 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Core.Base.Security;
+using OMS.Core.Providers;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Reports.Inventory;
+using OMS.Models.Shared.Warehouse;
+using OMS.Navigation;
+using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.ECommerce;
+using OMS.Remote.Services.User;
+using OMS.Reports.Client.Services;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.AdminVerification;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Navigation;
 namespace OMS.ViewModels.Reports.StoreValuationSummaryReport;
 
 /// <summary>

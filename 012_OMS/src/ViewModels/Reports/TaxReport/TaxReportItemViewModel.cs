@@ -1,6 +1,5 @@
 using MireDex.Client.ViewModels;
 using OMS.Models.Shared.Reports.Tax;
-using OMS.Models.Shared.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core;
@@ -66,4 +65,6 @@ public class TaxReportItemViewModel : NotificationObject<TaxReportListItemDto>, 
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -48,4 +48,6 @@ public class TransactionTotalByPaymentTypeReportItemViewModel : NotificationObje
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using OMS.Models.Shared.Filter.Reports.Payment;
 using OMS.Models.Shared.Filter.Reports.Transaction;
 using OMS.Models.Shared.Reports.Payment;
-using OMS.Models.Shared.Resources;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;

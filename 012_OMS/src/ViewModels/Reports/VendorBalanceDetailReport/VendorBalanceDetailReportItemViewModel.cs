@@ -1,5 +1,4 @@
 using MireDex.Client.ViewModels;
-using OMS.Models.Shared.Manager;
 using OMS.Models.Shared.Reports.VendorBalanceDetail;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;

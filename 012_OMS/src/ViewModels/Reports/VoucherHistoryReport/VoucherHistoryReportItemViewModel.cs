@@ -57,6 +57,8 @@ namespace OMS.ViewModels.Reports.VoucherHistoryReport
             RaisePropertyChanged(() => Selected, false, true);
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         #endregion
     }
 }

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             }
         }
 
-        public bool Selected => this._selected;
+        public bool Selected { get => this._selected; set => SetSelected(value); }
 
         public string Name => this.Model.Name;
 

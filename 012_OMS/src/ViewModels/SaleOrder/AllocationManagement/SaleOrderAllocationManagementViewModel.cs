@@ -25,7 +25,6 @@ using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
-using OMS.Shared.Common.Validators;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core;

@@ -56,7 +56,7 @@ public class ContractLockApplyViewModel : EditViewModel<ContractLockApplyResult>
     {
         // The caller passes the order's agreed total as the plain input parameter, not as an input
         // model.
-        _lockedTotal = ViewParams.Get<decimal>(ViewParameterKeys.InputParameter);
+        _lockedTotal = ViewParams.Get<decimal>(ViewParams.InputParameter);
     }
 
     protected override async Task<bool> InitializeInternal()

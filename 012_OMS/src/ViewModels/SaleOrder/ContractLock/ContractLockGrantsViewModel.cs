@@ -136,8 +136,8 @@ public class ContractLockGrantsViewModel : NotificationObject
         ViewUsers = MatchUsers(grants, ContractLockRights.View);
         EditRoleGroups = MatchRoleGroups(grants, ContractLockRights.Edit);
         EditUsers = MatchUsers(grants, ContractLockRights.Edit);
-        RemoveRoleGroups = MatchRoleGroups(grants, ContractLockRights.Remove);
-        RemoveUsers = MatchUsers(grants, ContractLockRights.Remove);
+        RemoveRoleGroups = MatchRoleGroups(grants, ContractLockRights.RemoveLock);
+        RemoveUsers = MatchUsers(grants, ContractLockRights.RemoveLock);
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ public class ContractLockPermissionsViewModel : EditViewModel<ContractLockPermis
     {
         // With no input model, initialization below falls back to order id 0 and no grants,
         // showing empty selections.
-        _input = ViewParams.Get<ContractLockPermissionsInput>(ViewParameterKeys.InputModel);
+        _input = ViewParams.Get<ContractLockPermissionsInput>(ViewParams.InputModel);
     }
 
     protected override async Task<bool> InitializeInternal()

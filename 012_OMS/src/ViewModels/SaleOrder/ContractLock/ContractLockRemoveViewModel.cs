@@ -58,7 +58,7 @@ public class ContractLockRemoveViewModel : EditViewModel<ContractLockRemoveResul
 
     protected override void InitViewParamsInternal()
     {
-        _lockedTotal = ViewParams.Get<decimal>(ViewParameterKeys.InputParameter);
+        _lockedTotal = ViewParams.Get<decimal>(ViewParams.InputParameter);
     }
 
     private void Confirm(BaseChildControl window)
@@ -67,7 +67,7 @@ public class ContractLockRemoveViewModel : EditViewModel<ContractLockRemoveResul
         {
             // The window stays open with a message instead of closing, so a blank reason never
             // reaches the caller.
-            ValidationMessage = Dictionary.v_contractLockRemoveReasonRequired;
+            ValidationMessage = Resources.Dictionary.v_contractLockRemoveReasonRequired;
             return;
         }
 

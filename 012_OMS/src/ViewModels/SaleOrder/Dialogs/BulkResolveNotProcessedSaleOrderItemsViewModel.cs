@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -12,7 +13,6 @@ using NLog;
 using OMS.Core.Providers;
 using OMS.Models.Shared;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.Remote.Services.Validations;
 using OMS.Resources;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.SaleOrder.ReserveInfo;
@@ -155,7 +155,7 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -351,7 +351,7 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
         /// </summary>
         private async void StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) ==
                 MessageBoxResult.Yes)
             {
                 await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

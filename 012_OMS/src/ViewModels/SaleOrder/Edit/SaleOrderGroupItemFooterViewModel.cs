@@ -11,13 +11,9 @@ using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
 using OMS.ViewModels.Core.Groups;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Interfaces.Base;
-using OMS.ViewModels.Core.Interfaces.Data;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
-using OMS.ViewModels.Shared.Common.Managers.Discount;
-using OMS.ViewModels.Shared.Common.Managers.Discount.Data.Models;
 using System;
 using System.Linq;
 using OMS.Core.Base.Security;
@@ -28,10 +24,8 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Discount.Data.Models;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Sales.Interfaces;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core;
-using OMS.Client.Data.Models.User;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

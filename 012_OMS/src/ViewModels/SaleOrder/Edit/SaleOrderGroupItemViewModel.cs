@@ -15,14 +15,12 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
-using OMS.Shared.Common.Sales.Interfaces;
 using OMS.UnitOfMeasure.Models.Item;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Groups;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Interfaces.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
@@ -34,7 +32,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.Client.Data.Models.User;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -82,7 +79,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public bool IsItemsHidden
 		{
 			get => _isItemsHidden;
-			private set => _isItemsHidden = value;
+			set => _isItemsHidden = value;
 		}
 
 		public decimal GroupRate

@@ -8,7 +8,6 @@ using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Discount.Interfaces;
-using OMS.Shared.Common.Extensions.SaleOrderExtensions;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
 using OMS.Utils.Helpers.Messenger;
@@ -22,18 +21,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
-using OMS.Client.Data.Models.UI;
-using OMS.Client.Data.OrdersModels.SaleOrder;
 using OMS.Core;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
-using OMS.Models.Shared.Company;
-using OMS.Models.Shared.Dictionary.CompanyProfile;
-using OMS.Models.Shared.Dictionaries.ChargeProfile;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Extensions;
-using OMS.ViewModels.Core.Messaging;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -65,7 +58,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             set => _headerItem = new WeakReferenceEx<SaleOrderGroupItemViewModel>(value);
         }
 
-        public decimal? OrderedInGroup => Model.OrderedInGroup;
+        public decimal? OrderedInGroup { get => Model.OrderedInGroup; set => SetProperty(() => OrderedInGroup, () => Model.OrderedInGroup, Model, value); }
 
         public override bool IsAssemblyItemChild => Model.IsAssemblyItemChild;
 

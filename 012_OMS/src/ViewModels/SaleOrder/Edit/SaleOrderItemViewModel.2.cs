@@ -3,17 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Calculation.Services.Implementations;
-using OMS.DataAccess.Interfaces;
-using OMS.Domain.Business.Implementations;
-using OMS.Domain.Business.Interfaces;
-using OMS.Domain.Constants;
-using OMS.Domain.Exceptions;
 using OMS.Domain.Models.Item.InventoryAdjustment;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
-using OMS.Domain.Models.QuotingItem;
-using OMS.Domain.Models.Ixnotec.Base;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CartonCBMRules;
@@ -24,15 +16,11 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Taxes;
-using OMS.Settings;
-using OMS.Shared.Common.Discount.Interfaces.Calculators;
 using OMS.Shared.Common.Discount.Interfaces.Models.Item;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Enums.UserTasks;
 using OMS.Shared.Common.Extensions.SaleOrder;
-using OMS.Shared.Common.Discount.Models.Item;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase;
@@ -41,33 +29,14 @@ using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.ViewModels.Core.PriceLevels;
-using OMS.ViewModels.Core.CheckAdjustment;
-using OMS.ViewModels.Core.MMS.ItemAdjustment;
-using OMS.ViewModels.Core.MMSUploads;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using Microsoft.VisualStudio.Threading;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Base.Manager;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.Order.Surcharge;
-using OMS.ViewModels.Core.Interfaces.Item;
-using OMS.ViewModels.Core.Interfaces.Stocks;
-using OMS.ViewModels.Core.Interfaces.TagNotesDescription;
-using OMS.ViewModels.Core.MultipleNewItemLines;
-using OMS.ViewModels.Core.Prepayment;
-using OMS.ViewModels.Core.PriceLevels.Interfaces;
-using OMS.ViewModels.Core.Recalculate.StrategyForSaleOrders;
-using OMS.ViewModels.Core.Shipping;
-using OMS.ViewModels.Core.Tags.Tab;
-using OMS.Views.Notes.Pages.Item;
-using OMS.Views.Prepayment;
 using OMS.ViewModels.Core.Base.Order;
 using MireDex.Client.ViewModels;
-using OMS.ViewModels.Core.Interfaces.Custom;
-using OMS.Shared.Common.ExpressionTree;
-using OMS.Shared.Common.Discount.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -84,6 +53,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public decimal? Amount
         {
             get => Model.Amount;
+            set => SetProperty(() => Amount, () => Model.Amount, Model, value);
         }
 
         [RequiredRule("“Amount” field is required", RuleGroup = "Items Tab")]
@@ -91,16 +61,17 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public decimal? TotalAmount
         {
             get => Model.TotalAmount;
+            set => SetProperty(() => TotalAmount, () => Model.TotalAmount, Model, value);
         }
 
-        public bool IsDiscountApplied => Model.IsDiscountApplied;
-        public bool DiscountAppliedToGroup => Model.DiscountAppliedToGroup;
+        public bool IsDiscountApplied { get => Model.IsDiscountApplied; set => SetProperty(() => IsDiscountApplied, () => Model.IsDiscountApplied, Model, value); }
+        public bool DiscountAppliedToGroup { get => Model.DiscountAppliedToGroup; set => SetProperty(() => DiscountAppliedToGroup, () => Model.DiscountAppliedToGroup, Model, value); }
         public string DiscountInfo => $"Discount: -{RoundHelper.FormatTotalString(DiscountRate)}% Original Price: ${RoundHelper.FormatTotalString(Amount)}";
-        public decimal? DiscountAmount => Model.DiscountAmount;
-        public decimal? DiscountRate => Model.DiscountRate;
-        public bool DiscountTaxable => Model.DiscountTaxable;
+        public decimal? DiscountAmount { get => Model.DiscountAmount; set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value); }
+        public decimal? DiscountRate { get => Model.DiscountRate; set => SetProperty(() => DiscountRate, () => Model.DiscountRate, Model, value); }
+        public bool DiscountTaxable { get => Model.DiscountTaxable; set => SetProperty(() => DiscountTaxable, () => Model.DiscountTaxable, Model, value); }
 
-        public decimal? SubtotalAmount => Model.SubtotalAmount;
+        public decimal? SubtotalAmount { get => Model.SubtotalAmount; set => SetProperty(() => SubtotalAmount, () => Model.SubtotalAmount, Model, value); }
         public string SubtotalDescription => Model.SubtotalDescription;
         public bool IsSubtotal => Model.IsSubtotal;
         
@@ -255,7 +226,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
         public ObservableCollection<TagModel> Tags => Model.Tags;
-        public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+        public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
         public CreateItemAdjustmentShortModel Adjustment => Model.Adjustment;
 
         public string NewItemName => _newItemName;

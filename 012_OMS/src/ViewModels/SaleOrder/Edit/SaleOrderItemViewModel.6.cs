@@ -12,78 +12,37 @@ using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Events;
 using OMS.Core.Base.Security;
-using OMS.Domain.Defaults;
-using OMS.Domain.Defaults.DataLayer;
-using OMS.Domain.Models.ECommerce.Mapping;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Measurements.ViewModels;
-using OMS.Models.CartonCase;
-using OMS.Models.ECommerce.SaleOrders.SaleOrderItemServicesCharange;
-using OMS.Models.ECommerce.SaleOrders.SpecialOrder;
-using OMS.Models.Enums;
-using OMS.Models.Schedule.SaleOrderItemCartonCaseScheduling;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Physical.Item;
-using OMS.Physical.Order;
-using OMS.Quoting.Common.Models.Quote;
-using OMS.Quoting.Common.Models.Quote.Interfaces;
-using OMS.Quoting.ViewModels.Quote;
-using OMS.Reports.DataSources.Models.SaleOrders;
-using OMS.Reports.Helpers;
-using OMS.Reports.Models.SpecialOrder;
-using OMS.Shared.Common.Discount.Enums;
-using OMS.Shared.Common.Discount.Interfaces.Managers;
-using OMS.Shared.Common.Discount.Interfaces.Models.Common;
 using OMS.Shared.Common.Discount.Interfaces.Models.Item;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
-using OMS.Shared.Common.Models.CartonsCase;
-using OMS.Shared.Item.QuantityUOM;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UnitOfMeasure.Models.Item;
-using OMS.UnitOfMeasure.Services;
-using OMS.UnitOfMeasure.ViewModels.Controls;
-using OMS.UnitOfMeasure.ViewModels.SubViewModels;
-using OMS.UserControls.Models;
-using OMS.UserControls.Orders.ItemServicesCharge.Dialogs.SaleOrderItemServicesCharge;
-using OMS.UserControls.Orders.ItemServicesCharge.Dialogs.SaleOrderItemServicesCharge.Models;
 using OMS.UserControls.Orders.SaleOrder.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.Dialogs.SpecialOrder;
-using OMS.UserControls.SaleOrderItemCartonCaseScheduling.models;
-using OMS.UserControls.SmartControls.Dialogs;
 using OMS.Utils;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.CartonCBM;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.Base.EntityBase;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.PriceLevels;
-using OMS.ViewModels.Core.Static;
-using OMS.ViewModels.Item.Edit.Controls;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels.ChangeItemUpdates;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
-using OMS.ViewModels.SaleOrder.SaleOrderDynamicFields;
-using OMS.ViewModels.SaleOrder.SaleResponsiblePerson;
-using OMS.Reports.DataSources.Models;
-using OMS.Reports.Models.Provider;
-using OMS.Reports.Models.Reciept;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Shared.Response.Item;
-using OMS.UserControls.SmartControls.Dialogs.SaleOrder.ItemCustomer;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -298,8 +257,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             var DialogControl = new DialogControl<IUomSaleItemSelectorViewModel>(typeof(UomSaleItemSelectorControl));
             await DialogControl.ShowDialog(uomSelectionViewModel,
-                Dictionary.m_uomSelector,
-                Dictionary.m_save,
+                Resources.Dictionary.m_uomSelector,
+                Resources.Dictionary.m_save,
                 isCancelButtonVisible: true);
             // Cancel, a closed dialog or no chosen unit leaves the line unchanged, including the
             // price level.
@@ -614,7 +573,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 IsDescriptionChanged &&
                 !ParentViewModel.AutomateLinkingItemDescriptionToCustomer)
             {
-                IsCustomerDescriptionSet = _messageDialog.Show(Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                IsCustomerDescriptionSet = _messageDialog.Show(Resources.Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
             }
 
             if (ParentViewModel.AutomateLinkingItemDescriptionToCustomer)

@@ -1,5 +1,4 @@
 using MireDex.Client.ViewModels;
-using OMS.Common.Assets.Helpers;
 using OMS.Core.Managers;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Domain.Models.SaleOrders;

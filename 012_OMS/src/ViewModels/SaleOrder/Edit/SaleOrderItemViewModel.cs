@@ -16,35 +16,23 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Core;
 using OMS.Core.Base.Security;
-using OMS.Core.Enums;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
-using OMS.Core.Providers.ItemData;
-using OMS.Core.Queues.MovePickOrder;
-using OMS.Core.Utils;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models;
-using OMS.Models.Item.PickOrderSettings;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item;
-using OMS.Models.Shared.Item.Dictionaries;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Item.Settings.Long;
-using OMS.Models.Shared.Order.SaleOrder;
-using OMS.Models.Shared.Rfq.SaleOrder;
 using OMS.Models.Shared.SaleOrder;
-using OMS.Models.Shared.ShippingInstruction;
 using OMS.Models.Shared.Taxes;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Dictionaries.Taxes;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Managers;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.Remote.Services.Rfq.SaleOrder;
 using OMS.Resources;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Discount.Interfaces.Models;
@@ -61,34 +49,17 @@ using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls;
-using OMS.View.Core.CustomControls.Interfaces;
 using OMS.View.Core.Enums;
-using OMS.View.Core.SearchFilter.Models;
-using OMS.View.ModalDialogs.Infrastructure;
 using OMS.ViewModels.ArchiveItem;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Attributes;
-using OMS.ViewModels.Core.Base.CustomData;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Business;
-using OMS.ViewModels.Core.Dialogs;
-using OMS.ViewModels.Core.Dialogs.UnitsOfMeasure;
-using OMS.ViewModels.Core.Exceptions;
-using OMS.ViewModels.Core.FilterFields.Enums;
-using OMS.ViewModels.Core.FilterFields.Interfaces;
-using OMS.ViewModels.Core.FilterFields.LanSearchFilterModels;
-using OMS.ViewModels.Core.FilterFields.Models;
-using OMS.ViewModels.Core.FilterFields.SearchBy;
-using OMS.ViewModels.Core.FilterFields.SearchBy.Arguments;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.PriceLevels;
-using OMS.ViewModels.Core.SearchFilter;
-using OMS.ViewModels.Core.SearchFilter.Helpers;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
-using OMS.ViewModels.SalesOrderPickTicket;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -319,7 +290,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return !ParentViewModel.IsContractLockedWithoutEditRight && CanChangeQty && (!HasPickOrders || !ParentViewModel.CantEditSoWithLinkedPickOrder);
             }
         }
-        public string QtyToolTipText => Dictionary.m_cantChangeQtyForPrintedAndPickedOrders;
+        public string QtyToolTipText => Resources.Dictionary.m_cantChangeQtyForPrintedAndPickedOrders;
         /// <summary>
         /// Under advance billing or on an estimate, the quantity may fall below the invoiced
         /// quantity. A missing parent counts as neither.
@@ -429,7 +400,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool DontUpdatePriceAutomatically => SelectedItemShortModel?.AdditionalInfo?.DontUpdatePriceAutomatically ?? false;
 
-        public OrderItemGroupMode OrderItemGroupMode => Model.OrderItemGroupMode;
+        public OrderItemGroupMode OrderItemGroupMode { get => Model.OrderItemGroupMode; set => SetProperty(() => OrderItemGroupMode, () => Model.OrderItemGroupMode, Model, value); }
 
         public long? RelatedAssemblyOrderChildItemId => Model.RelatedAssemblyOrderChildItemId;
 
@@ -441,7 +412,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public decimal AvailableQty => Model.AvailableQty;
         public decimal NonAvailableQty => Model.NonAvailableQty;
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set => SetProperty(() => GroupId, () => Model.GroupId, Model, value); }
 
         public virtual bool CanVoidItem => Model.CanVoidItem;
         public virtual bool CanRejectItem => Model.CanRejectItem;

@@ -4,12 +4,9 @@ using System.Linq.Expressions;
 using System.Resources;
 using DevExpress.Mvvm.UI.Native;
 using Microsoft.VisualStudio.Threading;
-using OMS.CashRegister.ViewModels;
-using OMS.Client.Rest.HttpClient;
 using OMS.Reports.Client;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Modules;
-using OMS.ViewModels.Core.ViewFactory;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems;
 using ZXing.Rendering;
 using Convert = System.Convert;
@@ -110,9 +107,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public bool HasPickOrders => _hasPickOrders;
 
-		public EntitySyncStatus SyncStatus => _syncStatus;
+		public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-		public DateTime? LastSyncDate => _lastSyncDate;
+		public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
 		public bool ThreadAssemblyItemAsInventoryIfHasStock { get; set; }
 
@@ -244,7 +241,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public new bool CanWriteOffPayment { get; set; }
 
-		public bool ShowPaymentsPanel => _showPaymentsPanel;
+		public bool ShowPaymentsPanel { get => _showPaymentsPanel; set => SetProperty(() => ShowPaymentsPanel, ref _showPaymentsPanel, value); }
 
 		public IPaymentPanelViewModel PaymentPanel => _paymentPanel;
 
@@ -253,7 +250,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		/// </summary>
 		public bool OpenComparePricingOnProcess { set => OpenComparePricingOnProcessChanged(value); }
 
-		public bool IsDisplayOverrideBtnBlock => _isDisplayOverrideBtnBlock;
+		public bool IsDisplayOverrideBtnBlock { get => _isDisplayOverrideBtnBlock; set => SetProperty(() => IsDisplayOverrideBtnBlock, ref _isDisplayOverrideBtnBlock, value); }
 
 		/// <summary>
 		/// An order on hold for a past due account does not count here; only a hold whose

@@ -11,22 +11,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using OMS.Core.Base;
 using OMS.Domain.Base.Interfaces;
-using OMS.Domain.Models.Base.Screen;
-using OMS.Domain.Models.Core.Payment.Core;
 using OMS.Domain.Models.Customer;
-using OMS.Domain.Models.EDoc.Common;
 using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.ProductionRequest;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.SaleOrders.FreightRequest;
 using OMS.Domain.Models.SaleOrders.Save;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
-using OMS.Domain.Models.Settings.ContractLock;
-using OMS.Domain.Models.Settings.GrandAccount;
-using OMS.Domain.StateKeys;
-using OMS.Measurements.Converter;
-using OMS.Measurements.Interfaces;
-using OMS.Models.Core.Quote;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
@@ -36,29 +26,24 @@ using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Navigation;
-using OMS.Navigation.Extensions;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Repository.Common.Results;
 using OMS.Resources;
 using OMS.Schedule.Shipping.Services;
 using OMS.Server.ApiResponse;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Core;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Shipping;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Common.Messages;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Payments.Interfaces;
@@ -277,7 +262,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // With no other selected rows the user is not asked at all.
             if (collection.Count <= 0) return;
             if (_messageDialog.Show(
-                    Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, messageButton: MessageBoxButton.YesNo) !=
+                    Resources.Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, messageButton: MessageBoxButton.YesNo) !=
                 MessageBoxResult.Yes) return;
 
             foreach (var x in collection)

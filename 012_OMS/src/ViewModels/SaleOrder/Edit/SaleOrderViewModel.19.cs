@@ -29,7 +29,6 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces;
@@ -219,14 +218,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool ShowApprovalStatus => DecisionState != SaleOrderProcessingApprovalState.None && IsNotProcessed;
         public string ApprovalStatusText => DecisionState switch
         {
-            SaleOrderProcessingApprovalState.Requested => Dictionary.l_waitingForAdminApproval,
-            SaleOrderProcessingApprovalState.Approved => Dictionary.l_adminApproved,
-            SaleOrderProcessingApprovalState.Rejected => Dictionary.l_adminRejected,
+            SaleOrderProcessingApprovalState.Requested => Resources.Dictionary.l_waitingForAdminApproval,
+            SaleOrderProcessingApprovalState.Approved => Resources.Dictionary.l_adminApproved,
+            SaleOrderProcessingApprovalState.Rejected => Resources.Dictionary.l_adminRejected,
             _ => null
         };
         public string ProcessingBlockersText =>
             ProcessingRestrictionsState?.ProcessingBlockers?.Count > 0
-                ? string.Format(Dictionary.m_processingStillBlockedBy, string.Join(", ", ProcessingRestrictionsState.ProcessingBlockers))
+                ? string.Format(Resources.Dictionary.m_processingStillBlockedBy, string.Join(", ", ProcessingRestrictionsState.ProcessingBlockers))
                 : null;
         public bool ShowProcessingBlockers => ShowApprovalStatus && !string.IsNullOrEmpty(ProcessingBlockersText);
 
@@ -320,7 +319,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 ParentViewModel.SelectedTabMenu = OrderEditTabMenu.Ticket;
             }
-            _sendNotificationManager.Info(Dictionary.m_takeDepositPaymentHint);
+            _sendNotificationManager.Info(Resources.Dictionary.m_takeDepositPaymentHint);
         }
 
         /// <summary>
@@ -514,7 +513,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 if (!cancellationToken.IsCancellationRequested)
                 {
                     MarkSuggestedTermUnknown();
-                    _sendNotificationManager.Warning(Dictionary.m_suggestedTermLoadFailed);
+                    _sendNotificationManager.Warning(Resources.Dictionary.m_suggestedTermLoadFailed);
                 }
             }
             finally

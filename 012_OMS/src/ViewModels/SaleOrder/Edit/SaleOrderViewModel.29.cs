@@ -8,94 +8,51 @@ using DevExpress.Mvvm;
 using NLog;
 using OMS.Core.Base;
 using OMS.Domain.Base.Interfaces;
-using OMS.Domain.Customer.Constants;
 using OMS.Domain.Enums.SaleOrder;
-using OMS.Domain.Enums.WorkOrder;
-using OMS.Domain.Enums.WorkOrder.ProductionLine;
-using OMS.Domain.Models.Orders.Global;
 using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
-using OMS.Domain.Models.Schedule.Common.Models;
 using OMS.Domain.Models.UserTask;
 using OMS.Domain.Models.WorkOrder.ProductionLine;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Comments.Interfaces;
-using OMS.Models.Shared.Comments.Models;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Models.Shared.SaleOrder;
-using OMS.Models.Shared.StandInvoice;
 using OMS.Models.Shared.UserTask;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Resources;
 using OMS.Server.ApiResponse.Shared;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using OMS.Shared.Common.Dtos.Customer;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Models;
 using OMS.UserControls.Orders.SaleOrder;
 using OMS.UserControls.Orders.SaleOrder.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.Managers;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Quoting.Interfaces;
 using OMS.ViewModels.SaleOrder.Base;
-using OMS.ViewModels.SaleOrder.Creation;
-using OMS.ViewModels.SaleOrder.DialogModels.LinesPartialPayment;
-using OMS.ViewModels.SaleOrder.DialogModels.OrderSaveChangesConfirmation;
-using OMS.ViewModels.SaleOrder.Dialogs.OrderQueryDialog.DialogModels;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels.ConfirmChannelAssignment;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.Freights;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.OrderImport;
 using OMS.ViewModels.SaleOrder.List;
 using OMS.ViewModels.SaleOrder.Managers;
-using OMS.ViewModels.TaskTodo;
-using OMS.ViewModels.TaskTodo.Utils;
-using OMS.ViewModels.Views;
-using OMS.ViewModels.WorkOrder.DialogModels.Block;
-using OMS.ViewModels.Workstation;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Windows;
-using OMS.Utils.Dates;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
-using OMS.Models.Shared.Schedule.Filters;
 using Formatters = OMS.Utils.Formatting.Format;
 using Constants = OMS.Domain.Customer.Constants.Constants;
 using EventMessageTypes = OMS.Utils.Helpers.Messenger.EventMessageTypes;
-using OMS.Domain.Models.Estimates;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.Client.Data.Dto.Order;
 using OMS.Domain.Models;
-using OMS.Domain.Models.CashRegister;
-using OMS.Domain.Models.Common.Workstation;
-using OMS.Domain.Models.Inventory;
 using OMS.Domain.Models.WorkOrder;
-using OMS.Models.Shared.InvoicePayment;
-using OMS.Shared.Common.Models.Search;
 using OMS.UserControls.Dialogs;
-using OMS.UserControls.Invoices;
-using OMS.UserControls.Orders.SaleOrder.Columns;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
-using OMS.ViewModels.Core.WorkOrder.Managers;
-using OMS.ViewModels.INLineDefinitions;
-using OMS.ViewModels.Inventory;
-using OMS.ViewModels.PCB.Helpers.Flows;
 using OMS.ViewModels.Payments;
-using OMS.ViewModels.SaleOrder.Dialogs.ApproveQuote;
-using OMS.ViewModels.SaleOrder.Dialogs.OrderItemsQueryDialog.DialogModels;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.MailAttachmentPreview;
-using OMS.ViewModels.SaleOrder.Edit.Modals.OperationsTime;
-using OMS.ViewModels.SaleOrder.Managers.SaleOrderCreationManager;
-using OMS.ViewModels.SaleOrder.Validation;
 using OMS.ViewModels.WorkOrder;
 using Dictionary = OMS.Resources.Dictionary;
 
@@ -124,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 // Non-estimates are closed through the actions manager panel instead of a direct
                 // service call. The panel gets the current status and the warning flag.
-                var actionsManagerInputModel = new SaleOrderActionManagerInputModel { SaleOrderId = Model.Id, SaleOrderStatus = SalesOrderStatus.Value, Action = ActionType.CloseSaleOrderAction, ActionDisplayName = string.Format(Dictionary.t_closeSaleOrderActionManagerTitle, Number), NextAction = ActionsManagerNextAction.CloseEstimate, SaleOrderNumber = Number, ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning };
+                var actionsManagerInputModel = new SaleOrderActionManagerInputModel { SaleOrderId = Model.Id, SaleOrderStatus = SalesOrderStatus.Value, Action = ActionType.CloseSaleOrderAction, ActionDisplayName = string.Format(Resources.Dictionary.t_closeSaleOrderActionManagerTitle, Number), NextAction = ActionsManagerNextAction.CloseEstimate, SaleOrderNumber = Number, ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning };
 
                 SaleOrderActionsManagerPanelViewModel.Show(actionsManagerInputModel);
             }
@@ -159,7 +116,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The channel name is null when the channel is missing from the loaded list.
             var channelName = EcommerceChannels?.FirstOrDefault(e => e.Id == channelId)?.Name;
             var input = new ConfirmChannelAssignmentInputParam { ChannelName = channelName, CustomerName = customer.Name };
-            var output = await _navigationExplorer.ShowDialogControl<ConfirmChannelAssignmentInputParam, ConfirmChannelAssignmentOutputParam, ConfirmChannelAssignmentControl>(input, Dictionary.m_SetDefaultChannelForThisCustomer, null, null, false, false);
+            var output = await _navigationExplorer.ShowDialogControl<ConfirmChannelAssignmentInputParam, ConfirmChannelAssignmentOutputParam, ConfirmChannelAssignmentControl>(input, Resources.Dictionary.m_SetDefaultChannelForThisCustomer, null, null, false, false);
 
             if (output?.AssignToCustomer != true)
             {

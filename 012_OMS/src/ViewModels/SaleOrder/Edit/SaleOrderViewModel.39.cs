@@ -1,81 +1,31 @@
 using System.ComponentModel.DataAnnotations;
 using OMS.Domain;
 using OMS.Domain.Base;
-using OMS.Domain.Models.Prepayment;
-using OMS.Domain.Models.ProjectViewLog;
-using OMS.Domain.Models.SaleQuote;
 using OMS.Domain.Models.Tax;
-using OMS.ViewModels.Core.AddFreight;
-using OMS.ViewModels.Core.Base.AddEditInvoiceDetails;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Payments;
-using OMS.ViewModels.Payments.Base;
-using OMS.ViewModels.Payments.CustomerPayments;
-using OMS.ViewModels.Payments.Enums;
-using OMS.ViewModels.Payments.PrepaymentPayment;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.SaleOrder.Base;
-using OMS.ViewModels.SaleOrder.Edit.AddAssembly;
 using OMS.ViewModels.SaleOrder.Edit.PaymentTerms;
 using OMS.ViewModels.SaleOrder.Managers;
-using OMS.ViewModels.SaleOrderPrepaymentPayment;
-using OMS.ViewModels.SaleQuote.Edit;
-using OMS.ViewModels.TimeEntry.EditTimeEntry;
 using OMS.View.Core.Models;
-using OMS.ViewModels.Core.Base.Api;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.Domain.Models;
-using OMS.Domain.Models.CreditCardReader.Common;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Measurements.Enums;
 using OMS.Measurements.Models;
 using static System.Double;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.CreditCardLiveTransaction;
-using OMS.Models.Shared.Overrides;
-using OMS.Models.Shared.PaypalBraintree;
 using OMS.Models.Shared.Taxes;
-using OMS.Models.Shared.UpdateReasons;
-using OMS.OmniPay.PayPal.Braintree.Resources;
-using OMS.Quoting.Models.AddItemsFromPlans;
 using OMS.Resources;
-using OMS.Shared.Common.Auth;
-using OMS.Shared.Common.Discount.Helpers;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.Order;
-using OMS.Shared.Common.Enums.PriceLevel;
-using OMS.Shared.Common.Enums.Tax.Attributes;
-using OMS.Shared.Common.Enums.Validations;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Measurements;
-using OMS.Shared.Common.Settings;
 using OMS.Utils.Helpers.Messenger;
 using OMS.UnitOfMeasure.Models;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Base.Parents;
-using OMS.ViewModels.Core.CashObjects;
-using OMS.ViewModels.Core.Customers;
-using OMS.ViewModels.Core.Entities;
-using OMS.ViewModels.Core.Enums.Entities;
-using OMS.ViewModels.Core.Payments.CreditCard;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Policies.Interfaces;
-using OMS.ViewModels.Core.ProjectViewLog.Common.Widgets;
-using OMS.ViewModels.Core.QuickSave.Interfaces;
-using OMS.ViewModels.Core.RemoteOperation;
-using OMS.ViewModels.Core.Reports.Solutions;
-using OMS.ViewModels.Core.Restorers;
-using OMS.ViewModels.Core.SalesForms;
-using OMS.ViewModels.DeliveryCharge;
-using OMS.ViewModels.Edit.SalesOrder;
-using OMS.ViewModels.SaleOrder.Edit.CreditCardPayment;
-using OMS.ViewModels.SaleOrder.Edit.CreditCardReader;
-using OMS.ViewModels.SaleOrder.Edit.Email;
-using OMS.ViewModels.SaleOrder.Edit.Email.Interfaces;
-using OMS.ViewModels.SaleOrder.Edit.SumUp;
 using ServiceItemType = OMS.Shared.Common.Enums.Item.ServiceItemType;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
@@ -155,7 +105,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         SaleOrderId = Model.Id,
         SaleOrderStatus = SalesOrderStatus!.Value,
         Action = ActionType.Void,
-        ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderActionManagerTitle, Number),
+        ActionDisplayName = string.Format(Resources.Dictionary.t_voidSaleOrderActionManagerTitle, Number),
         NextAction = ActionsManagerNextAction.Void,
         Reason = adminOverrideInfo.Reason
       };

@@ -4,72 +4,34 @@ using System.Windows;
 using DevExpress.Xpf.Core;
 using Microsoft.VisualStudio.Threading;
 using NLog;
-using OMS.Client.Data.Base.ViewModels;
-using OMS.CreditCardPayment;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models;
-using OMS.Domain.Models.Dimensions;
-using OMS.Domain.Models.Schedule.Base;
 using OMS.Domain.Models.Schedule.Common;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.Models.Shared;
-using OMS.Models.Shared.ApiErrorResponses.Shared.SaleOrders;
-using OMS.Models.Shared.Base.Request;
-using OMS.Models.Shared.CostEstimation.TaxLevel;
 using OMS.Navigation;
-using OMS.NotificationUserControl;
-using OMS.Quoting.Models.CreationDetails.MaterialAddons;
-using OMS.Quoting.Models.CreationDetails.MaterialValues;
-using OMS.Quoting.Models.CreationDetails.ProcessValues;
-using OMS.Reports.Client.BusinessControls.SaleOrder;
-using OMS.Reports.Client.ConvertersObsolete;
-using OMS.Reports.Client.Print;
-using OMS.Reports.Client.Printing;
 using OMS.Reports.Client.Services;
 using OMS.Resources;
-using OMS.Scanner;
 using OMS.Server.ApiResponse.Shared;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
-using OMS.Shared.Common.Enums.Flow;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Managers.Tax.Interfaces;
-using OMS.SignalRContracts;
-using OMS.SignalRContracts.MachineManagement;
-using OMS.SignalRContracts.MachineManagement.LicenseContractsV2;
-using OMS.SignalRContracts.MachineManagement.SuspendedMachinesContr;
-using OMS.Stuffing;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Navigation;
-using OMS.View.Shared.UserControls.Dialogs;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Grid;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.QuickPicking;
 using OMS.ViewModels.SaleOrder.Base;
-using OMS.ViewModels.SaleOrder.BusinessControls;
-using OMS.ViewModels.SaleOrder.Editors;
 using OMS.ViewModels.SaleOrder.Managers;
-using OMS.ViewModels.SaleOrder.Managers.Location;
-using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.CostLayersDetails;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
-using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.LayoutHoles;
-using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.PressRuns;
-using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.SequenceDetails;
-using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.SettingsDetails;
-using static OMS.Server.ApiResponse.Shared.TryApiHandlerError;
 using DialogResult = OMS.View.Core.Models.DialogResult;
 using OMS.Domain.Models.SaleOrders;
-using OMS.ProductionMachines.Models.V2;
 using static System.String;
-using OMS.QtyMeasurement;
-using OMS.QtyMeasurement.Models.QtyMeasurementModels;
 using ZXing.Aztec.Internal;
 using ZXing.QrCode.Internal;
 
@@ -152,7 +114,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        if (CanEdit != true)
           return false;
 
-       if (_messageDialog.Show(Dictionary.m_AreYouSureToDeleteSelectedRecords, MessageType.Question,
+       if (_messageDialog.Show(Resources.Dictionary.m_AreYouSureToDeleteSelectedRecords, MessageType.Question,
               MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
           return false;
        
@@ -213,7 +175,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              SaleOrderId = Model.Id,
              SaleOrderStatus = SalesOrderStatus.Value,
              Action = ActionType.VoidOrder,
-             ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderActionManagerTitle, Number),
+             ActionDisplayName = string.Format(Resources.Dictionary.t_voidSaleOrderActionManagerTitle, Number),
              NextAction = ActionsManagerNextAction.Save,
              Reason = outputModel.Reason,
           });
@@ -242,7 +204,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
               SaleOrderId = Model.Id,
               SaleOrderStatus = SalesOrderStatus.Value,
               Action = ActionType.CloseOrder,
-              ActionDisplayName = string.Format(Dictionary.t_closeSaleOrderActionManagerTitle, Number),
+              ActionDisplayName = string.Format(Resources.Dictionary.t_closeSaleOrderActionManagerTitle, Number),
               NextAction = ActionsManagerNextAction.Save,
               SaleOrderNumber = Number,
               ExplainedByRelatedOrderWarning = explainedByRelatedOrderWarning
@@ -299,7 +261,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
           SaleOrderId = Model.Id,
           SaleOrderStatus = SalesOrderStatus.Value,
           Action = ActionType.ConvertToDraft,
-          ActionDisplayName = string.Format(Dictionary.t_convertOrderToDraftActionManagerTitle, Number),
+          ActionDisplayName = string.Format(Resources.Dictionary.t_convertOrderToDraftActionManagerTitle, Number),
           NextAction = ActionsManagerNextAction.Save,
        });
     }
@@ -333,7 +295,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              SaleOrderItemId = selectedOrderItem.Model.Id.Value,
              SaleOrderItemStatus = selectedOrderItem.Status,
              Action = ActionType.RejectEstimateItem,
-             ActionDisplayName = string.Format(Dictionary.t_rejectSaleOrderItemActionManagerTitle, selectedOrderItem.SelectedItemShortModel.Name),
+             ActionDisplayName = string.Format(Resources.Dictionary.t_rejectSaleOrderItemActionManagerTitle, selectedOrderItem.SelectedItemShortModel.Name),
           });
        }
 
@@ -362,7 +324,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              SaleOrderItemId = orderItem.Model.Id.Value,
              SaleOrderItemStatus = orderItem.Status,
              Action = ActionType.VoidOrderItem,
-             ActionDisplayName = string.Format(Dictionary.t_voidSaleOrderItemActionManagerTitle, orderItem.SelectedItemShortModel.Name),
+             ActionDisplayName = string.Format(Resources.Dictionary.t_voidSaleOrderItemActionManagerTitle, orderItem.SelectedItemShortModel.Name),
           });
        }
        SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
@@ -378,7 +340,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
            var paymentIds = await _paymentService.LoadAvailableToRefundPaymentIdsBySaleOrderId(Model.Id.Value);
           if (paymentIds.Count > 0)
           {
-             var result = _messageDialog.Show(Dictionary.m_DoYouWantToRefund, MessageType.Question, MessageBoxButton.YesNo);
+             var result = _messageDialog.Show(Resources.Dictionary.m_DoYouWantToRefund, MessageType.Question, MessageBoxButton.YesNo);
              if (result == MessageBoxResult.Yes)
              {
                 foreach (var paymentId in paymentIds)
@@ -457,7 +419,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              SaleOrderStatus = SalesOrderStatus.Value,
              SaleOrderItemStatus = selectedItem.Status,
              Action = ActionType.VoidOrderItem,
-             ActionDisplayName = string.Format(Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel.Name),
+             ActionDisplayName = string.Format(Resources.Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel.Name),
           });
        }
        // Validation receives the list even when no item qualified.

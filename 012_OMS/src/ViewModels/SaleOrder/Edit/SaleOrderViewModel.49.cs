@@ -11,12 +11,9 @@ using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Enums.SaleOrder;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
-using OMS.Models.EmailExchange;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Payment;
 using OMS.Models.Shared.RecentTransaction;
-using OMS.Models.Shared.Report;
-using OMS.Models.Shared.Report.Settings.Base;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Quoting.Models.CustomerPrice;
@@ -566,12 +563,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     .Select(DescribeRefusal).ToList());
 
             var detail = restrictedShipOrders.Count == 0
-                ? Dictionary.m_notEveryShipmentShipped
-                : Dictionary.m_notEveryShipmentShipped + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, restrictedShipOrders);
+                ? Resources.Dictionary.m_notEveryShipmentShipped
+                : Resources.Dictionary.m_notEveryShipmentShipped + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, restrictedShipOrders);
 
             // The result is true only when the user picks the option that allows customer payment.
             return ShowValidationInfo(
-                Dictionary.m_openShippingRestrictionDenied(),
+                Resources.Dictionary.m_openShippingRestrictionDenied(),
                 detail).ResultType == DialogResultType.AllowCustomerPayment;
         }
 
@@ -594,8 +591,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
 
             return restrictedShipOrders.Count == 0
-                ? Dictionary.m_notEveryShipmentShipped
-                : Dictionary.m_notEveryShipmentShipped + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, restrictedShipOrders);
+                ? Resources.Dictionary.m_notEveryShipmentShipped
+                : Resources.Dictionary.m_notEveryShipmentShipped + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, restrictedShipOrders);
         }
 
         private async Task<IList<ShipOrderShortDto>> LoadOpenShipOrdersAsync()

@@ -7,7 +7,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Core.Attention;
 using OMS.ViewModels.SaleOrder.ContractLock.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit;

@@ -2,125 +2,53 @@ using DevExpress.Xpf.Grid;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using MoreLinq;
-using OMS.Client.Data.Network;
-using OMS.Client.Data.Network.Endpoints.Domain.InvoiceEntities;
-using OMS.Client.Data.Network.Endpoints.Domain.SaleOrderEntities;
 using OMS.Domain;
 using OMS.Domain.Base;
 using OMS.Domain.Models;
-using OMS.Domain.Models.CustomData;
-using OMS.Domain.Models.Entity;
 using OMS.Domain.Models.Note;
-using OMS.Domain.Models.Payments;
-using OMS.Domain.Models.Payments.Save;
-using OMS.Domain.Models.PurchaseOrders.Editable;
-using OMS.Domain.Models.Sales;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.SaleOrders.Help;
-using OMS.Domain.Models.SaleOrders.New;
-using OMS.Domain.Models.SaleOrders.New.Main;
 using OMS.Domain.Models.SaleOrders.Save;
-using OMS.Domain.Models.SaleOrders.Show;
-using OMS.Domain.Models.SalesReport;
 using OMS.Domain.Models.Schedule;
-using OMS.Domain.Models.Terms;
 using OMS.Measurements.Models.Navigation;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item;
-using OMS.Models.Shared.Layout;
 using OMS.Models.Shared.Notes;
-using OMS.Models.Shared.Payments;
-using OMS.Models.Shared.Prices;
-using OMS.Models.Shared.Prices.Contracts;
-using OMS.Models.Shared.Purchases;
 using OMS.Models.Shared.SaleOrder.ContractLock;
-using OMS.Models.Shared.SaleOrder.Show;
-using OMS.Models.Shared.Sales;
 using OMS.Navigation;
 using OMS.Resources;
 using OMS.Server.ApiResponse.Shared;
-using OMS.Server.ApiResponse.Shared.Customers;
-using OMS.Server.ApiResponse.Shared.CustomerVendor;
-using OMS.Server.ApiResponse.Shared.Data;
-using OMS.Server.ApiResponse.Shared.Domain;
-using OMS.Server.ApiResponse.Shared.Glue;
-using OMS.Server.ApiResponse.Shared.Items;
-using OMS.Server.ApiResponse.Shared.Sales;
-using OMS.Server.ApiResponse.Shared.UserRoles;
-using OMS.Services.Contracts.Data;
-using OMS.Services.Contracts.Data.SaleOrder.Save;
-using OMS.Services.Contracts.Domain;
-using OMS.Services.Contracts.Domain.Customers;
-using OMS.Services.Contracts.Domain.Customers.Save;
-using OMS.Services.Contracts.Domain.SaleOrder.Save;
-using OMS.Shell.AppInit;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Notes;
 using OMS.View.Core;
-using OMS.View.Core.Dialogs;
 using OMS.View.Core.Models;
-using OMS.View.Core.Models.MessageBus;
 using OMS.ViewModels.CashRegister;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Commands;
-using OMS.ViewModels.Core.Base.Commands.Models;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Base.PDF.Models;
-using OMS.ViewModels.Core.Base.Quoting;
-using OMS.ViewModels.Core.Commands;
-using OMS.ViewModels.Core.Commands.Commissions;
-using OMS.ViewModels.Core.Data;
-using OMS.ViewModels.Core.Dialogs;
 using OMS.ViewModels.Core.Groups;
-using OMS.ViewModels.Core.Hotkeys.Structs;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
-using OMS.ViewModels.Core.NotesManager;
-using OMS.ViewModels.Core.NotesManager.Interfaces;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Printing;
-using OMS.ViewModels.Core.Printing.ProductTags.ProductTagsDesign;
-using OMS.ViewModels.Core.Prompt.PurchasePrompt;
-using OMS.ViewModels.Core.Quoting;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Enums;
-using OMS.ViewModels.ModularRate.BaseFormula;
 using OMS.ViewModels.PurchaseOrder.Edit.Commands;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.ContractLock;
-using OMS.ViewModels.SaleOrder.ContractLock.Commands;
 using OMS.ViewModels.SaleOrder.ContractLock.Helpers;
 using OMS.ViewModels.SaleOrder.ContractLock.Models;
 using OMS.ViewModels.SaleOrder.Edit;
-using OMS.ViewModels.SaleOrder.Edit.Builders;
-using OMS.ViewModels.SaleOrder.Edit.Commands.Copy;
 using OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 using OMS.ViewModels.SaleOrder.Edit.Commands.Models;
-using OMS.ViewModels.SaleOrder.Edit.Commands.OrderItemSort;
-using OMS.ViewModels.SaleOrder.Edit.Commands.Shared.Mappers.OrderItems;
-using OMS.ViewModels.SaleOrder.Edit.Mappers.Data;
-using OMS.ViewModels.SaleOrder.Fulfillment;
-using OMS.ViewModels.SaleOrder.IsContractLock.Interfaces;
 using OMS.ViewModels.SaleOrder.List;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
-using OMS.ViewModels.SaleOrder.SaleOrderFactory;
-using OMS.ViewModels.SaleOrder.SaleOrderPayments;
-using OMS.ViewModels.SaleOrder.Shared;
-using OMS.ViewModels.SaleOrder.Shared.Builders.Popup;
-using OMS.ViewModels.SaleOrder.Shared.Commands;
-using OMS.ViewModels.SaleOrder.Shared.Extensions;
-using OMS.ViewModels.Shared.Mappers.Item;
 using OMS.ViewModels.UnitOfMeasure;
 using System;
 using System.Collections.Generic;
@@ -185,7 +113,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         // headers from their sub-items and footers.
         if (OrderItems.Any(x => x is IGroupHeaderItem))
         {
-            _messageDialog.Show(Dictionary.m_CantSortWithGroupItems);
+            _messageDialog.Show(Resources.Dictionary.m_CantSortWithGroupItems);
             return;
         }
 
@@ -232,7 +160,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     {
         if (SelectedCustomer == null)
         {
-            InternalAppEnvironment.StatusBarManager.SetStatus(Dictionary.msg_selectCustomerFirst, MessageType.Error);
+            InternalAppEnvironment.StatusBarManager.SetStatus(Resources.Dictionary.msg_selectCustomerFirst, MessageType.Error);
             return;
         }
 
@@ -616,7 +544,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
                                                    !_contractLockState.Rights.HasFlag(ContractLockRights.Edit);
 
     public bool CanRemoveContractLock => _contractLockState != null &&
-                                        _contractLockState.Rights.HasFlag(ContractLockRights.Remove);
+                                        _contractLockState.Rights.HasFlag(ContractLockRights.RemoveLock);
 
     public bool ContractLockToggle
     {

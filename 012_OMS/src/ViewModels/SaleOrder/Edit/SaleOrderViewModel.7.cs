@@ -8,47 +8,29 @@ using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Customer.SalesRepresentative;
 using OMS.Models.Shared.Contact;
 using OMS.Models.Shared.Dictionaries.Dimension;
-using OMS.Models.Shared.Item.ItemAdditionalInfo;
-using OMS.Models.Shared.Item.ItemStock;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.JobSite;
 using OMS.Models.Shared.SaleOrder.ContractLock;
-using OMS.Models.Shared.TaxCode;
-using OMS.Models.Shared.UnitOfMeasure;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Sync;
 using OMS.Resources;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Discount;
-using OMS.Shared.Common.Discount.Enums;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Discount;
-using OMS.Shared.Common.Helpers.BatchDetails;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.CommandParameters;
-using OMS.Shared.Common.Models.Miller;
-using OMS.Shared.Common.Models.TxValidator;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Extensions;
-using OMS.View.Core.Models.EventArgs;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Models;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Invoice.Edit;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.ContractLock.Helpers;
 using OMS.ViewModels.SaleOrder.ContractLock.Models;
-using OMS.ViewModels.SaleOrder.Edit.DataAccess;
-using OMS.ViewModels.Tax.Edit;
 using OMS.ViewModels.TransactionPanel;
 using System;
 using System.Collections.Generic;
@@ -225,8 +207,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // rights and edit rights shows the locked and current totals.
             var message = IsContractLockedWithoutEditRight
                 ? CanViewContractLockDetails
-                    ? Dictionary.v_contractLockNoEditPermissionOrder
-                    : Dictionary.v_contractLockNoRightsEditOrder
+                    ? Resources.Dictionary.v_contractLockNoEditPermissionOrder
+                    : Resources.Dictionary.v_contractLockNoRightsEditOrder
                 : CanViewContractLockDetails
                     ? _contractLockBalanceHelper.BuildValidationMessage(ContractLockedTotal, Total)
                     : _contractLockBalanceHelper.BuildBlockedWithoutDetailsMessage(lineChanges.Count);
@@ -243,7 +225,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var sb = new StringBuilder(message);
             sb.AppendLine();
             sb.AppendLine();
-            sb.Append(Dictionary.l_contractLockChangedLines).Append(" (").Append(lineChanges.Count).Append(')');
+            sb.Append(Resources.Dictionary.l_contractLockChangedLines).Append(" (").Append(lineChanges.Count).Append(')');
 
             foreach (var change in lineChanges)
             {
@@ -290,7 +272,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             if (error != null)
             {
-                _messageDialog.Show(error, Dictionary.t_contractLockedOrder, MessageBoxButton.OK);
+                _messageDialog.Show(error, Resources.Dictionary.t_contractLockedOrder, MessageBoxButton.OK);
 
                 return false;
             }
@@ -328,7 +310,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // A null result is treated as a failure and shows an empty message.
             if (result?.Success != true)
             {
-                _messageDialog.Show(result?.Message ?? string.Empty, Dictionary.t_contractLockedOrder, MessageBoxButton.OK);
+                _messageDialog.Show(result?.Message ?? string.Empty, Resources.Dictionary.t_contractLockedOrder, MessageBoxButton.OK);
 
                 return;
             }

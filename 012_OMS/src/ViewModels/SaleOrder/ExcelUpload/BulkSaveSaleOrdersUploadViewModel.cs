@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -153,7 +154,7 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 
 	protected override Task<bool> Save(BaseChildControl window)
 	{
-		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != System.Windows.MessageBoxResult.Yes)
+		if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != System.Windows.MessageBoxResult.Yes)
 		{
 			return Task.FromResult(result: false);
 		}
@@ -260,7 +261,7 @@ public class BulkSaveSaleOrdersUploadViewModel : EditViewModel
 
 	private async void StopAction()
 	{
-		if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+		if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
 		{
 			await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
 			// Marked completed without waiting for the server, which disables both Save and Stop.

@@ -4,13 +4,11 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
-using OMS.Core.Dependency;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Purchasing.RawMaterial;
 
 namespace OMS.ViewModels.SaleOrder.ExistingSaleOrders;
 

@@ -9,7 +9,6 @@ using OMS.Models.Shared.Filter.Reports.SalesByReports;
 using OMS.Models.Shared.Reports.SalesByReports;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Lists;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports;
 using OMS.Reports.Client.Services;

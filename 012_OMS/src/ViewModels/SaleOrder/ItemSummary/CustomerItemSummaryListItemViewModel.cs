@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Reports.Item;
-using OMS.Remote.Services.Orders.Shipping;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
@@ -37,7 +36,7 @@ public class CustomerItemSummaryListItemViewModel : EditViewModel<SalesByItemSum
         set => _parentViewModel = new(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public long? ItemId => Model.Id;
 

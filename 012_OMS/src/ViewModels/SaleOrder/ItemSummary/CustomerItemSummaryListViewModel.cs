@@ -281,7 +281,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
                 ItemId = SelectedModel.ItemId,
             };
 
-            await _navigationExplorer.ShowDialogControl<object, object, PosSalesItemDetailDialog>(null, Dictionary.t_SalesByOrderDetails, null, null, true, false);
+            await _navigationExplorer.ShowDialogControl<object, object, PosSalesItemDetailDialog>(null, Resources.Dictionary.t_SalesByOrderDetails, null, null, true, false);
         }
 
         private void OpenDetailReport()

@@ -1,5 +1,4 @@
 using OMS.Models.Schedule;
-using OMS.Models.Schedule.Base;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.SaleOrder.Restriction;
 using OMS.Shared.Common.Enums.SaleOrder;
@@ -7,86 +6,34 @@ using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.ViewModels.Core.Base;
 using OMS.Domain.Base;
 using OMS.Domain.Base.Interfaces;
-using OMS.Domain.Base.Models;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Shared.Client.Interactive;
-using OMS.Shared.Common.Collections;
-using OMS.Shared.Common.Data;
-using OMS.Shared.Common.Exceptions;
-using OMS.Shared.Common.Extensions.User;
-using OMS.Shared.Common.Helpers.Files;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.InteractiveMessage.DataMessages;
-using OMS.Shared.Common.Models.Payments;
-using OMS.Models.Shared.SaleOrder.Line;
-using OMS.Models.Shared.SaleOrder.Order;
-using OMS.Shared.Common.Models.SaleOrder.PreferredVendor;
-using OMS.Shared.Common.Models.SaleRep;
 using OMS.Models;
-using OMS.Models.Shared.QuickOrder;
 using OMS.Models.Shared.SalesRepresentative;
-using OMS.Models.Shared.ShipVia;
-using OMS.Models.Shared.Templates;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.Extensions.Types;
-using OMS.Shared.Common.Helpers.FormatWriters;
-using OMS.Shared.Common.Helpers.SaleOrder;
 using OMS.Shared.Common.Managers;
 using OMS.Shared.Common.Managers.SaleOrder.Models;
-using OMS.Shared.Common.Managers.SaleOrder.QuickOrder;
 using OMS.Shared.Common.Models.Address;
-using OMS.ViewModels.Core.BarCode;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Strategies;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Models.Search;
 using OMS.ViewModels.Payments;
-using OMS.ViewModels.SaleOrder.Line;
-using OMS.ViewModels.SaleOrder.NonInventory;
-using OMS.ViewModels.ShipOrder.Base;
-using OMS.ViewModels.ShipOrder.ManualPackaging;
-using OMS.ViewModels.ShipOrder.Preview;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using MireDex.Client.Utils;
-using OMS.Shared.Common.Models.InteractiveMessage.DataMessages.Consts;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Enums.Payments;
 using OMS.Client.Data;
 using OMS.Models.Shared.SaleOrder.Restriction;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
-using OMS.CashRegister.Printers;
-using OMS.Client.Common.Models.Employees;
 using OMS.Client.Data;
 using OMS.Core;
-using OMS.Core.Base.Interfaces;
-using OMS.Models.ECommerce;
 using OMS.Domain.Extensions;
-using OMS.Models.OrderTemplates;
-using OMS.Models.Payments;
-using OMS.Models.Shared.SaleOrder.Base.Models;
-using OMS.Models.Shared.SaleOrder.Line;
-using OMS.Models.Shared.SaleOrder.Order;
-using OMS.Models.Shared.SaleOrder.QuickOrder;
-using OMS.Models.Shared.SaleRep;
-using OMS.Remote.Consts;
-using OMS.Shared.Client.RecentlyViewedHistory.Interfaces;
-using OMS.Shared.Common.Enums.SaleOrder.CancelReStockModal;
-using OMS.Shared.Common.Enums.V3;
-using OMS.Shared.Common.Extensions.SaleOrder.LineAttentionNote;
-using OMS.Shared.Common.Models.Restrictions;
-using OMS.Shared.Common.Models.SaleOrder.CancelReStockModal;
-using OMS.View.Models.CashRegister;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Models.CashRegister;
-using OMS.ViewModels.Models.SaleOrder;
-using OMS.ViewModels.ShipOrder.Models;
 
 namespace OMS.ViewModels.SaleOrder.List;
 
@@ -159,7 +106,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     public HoldOnStatus HoldOnStatus => this.Model.HoldOnStatus;
     public bool HoldOrder => this.Model.HoldOrder;
     public HoldOrderStatus HoldOrderStatus => this.Model.HoldOrderStatus;
-    public long? Id => this.Model.Id;
+    public long? Id { get => this.Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
     public SaleOrderInventoryStatus InventoryStatus => this.Model.InventoryStatus;
     public bool IsApprovedByCustomer => this.Model.IsApprovedByCustomer;
     public bool IsFailedEmail => this.Model.IsFailedEmail;
@@ -239,11 +186,11 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     public long? AttentionNeededReasonId => this.Model.AttentionNeededReasonId;
     public bool HasLineAttentionNeeded => this.Model.HasLineAttentionNeeded;
     public bool IsAvailableOrder => this.Model.IsAvailableOrder;
-    public DateTime? LastSyncDate => this.Model.LastSyncDate;
+    public DateTime? LastSyncDate { get => this.Model.LastSyncDate; set => SetProperty(() => LastSyncDate, () => Model.LastSyncDate, Model, value); }
     public IList<OMS.Models.Shared.DocumentTag.DocumentItemAttentionLineModel> LineAttentionDetails => this.Model.LineAttentionDetails;
     public string OrderNote => this.Model.OrderNote;
     public SaleOrderProfitAndLossSummary ProfitAndLossSummary => this.Model.ProfitAndLossSummary;
-    public EntitySyncStatus SyncStatus => this.Model.SyncStatus;
+    public EntitySyncStatus SyncStatus { get => this.Model.SyncStatus; set => SetProperty(() => SyncStatus, () => Model.SyncStatus, Model, value); }
     public string TagColor => this.Model.TagColor;
     public string TagHighlightColor => this.Model.TagHighlightColor;
     public long? TagId => this.Model.TagId;
@@ -355,7 +302,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
                 return string.Empty;
 
             if (PrimaryRestrictionIsFullyOverridden)
-                return Dictionary.l_overridden;
+                return Resources.Dictionary.l_overridden;
 
             // When the server sent no label, the enum name is used, so the badge is never blank
             // while a restriction exists.
@@ -422,7 +369,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     /// Before processing the action locks the whole order; after that only shipping can be locked.
     /// </summary>
     public string OrderLockActionLabel =>
-        Status.IsNotProcessed() ? Dictionary.l_lockOrder : Dictionary.l_lockShipping;
+        Status.IsNotProcessed() ? Resources.Dictionary.l_lockOrder : Resources.Dictionary.l_lockShipping;
 
     /// <summary>
     /// True when this row's primary restriction is <c>OrderLockedForCbd</c>.

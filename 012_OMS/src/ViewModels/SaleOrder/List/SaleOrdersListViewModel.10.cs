@@ -59,7 +59,7 @@ namespace OMS.ViewModels.SaleOrder.List {
             {
                 _messageDialog.Show(Dictionary.AtLeastOneSaleOrderShouldbeSelected);
             }
-            else if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            else if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 // The credit check runs only for a single selected order that is on hold with a
                 // reason, or that sits on a locked row.
@@ -106,7 +106,7 @@ namespace OMS.ViewModels.SaleOrder.List {
                             .Select(x => $"{x.SaleOrderNumber}: {x.Reason}")
                             .ToList();
                         _messageDialog.Show(
-                            text: string.Format(Dictionary.m_bulkProcessOrdersBlocked, nonContractLockedBlocked) +
+                            text: string.Format(Resources.Dictionary.m_bulkProcessOrdersBlocked, nonContractLockedBlocked) +
                                   (blockedReasons.Count > 0 ? Environment.NewLine + string.Join(Environment.NewLine, blockedReasons) : string.Empty),
                             messageType: MessageType.Warning);
                     }

@@ -1,6 +1,5 @@
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base;
-using OMS.Core.Base.Interfaces.Commands;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Filter;
@@ -9,21 +8,11 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.View.Core.Models;
-using OMS.View.Report.Contracts.Services.Report;
-using OMS.View.SearchBar.Enums;
-using OMS.ViewModels.Base.Interfaces.Navigation;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Customer.CustomerAccountVerification;
 using OMS.ViewModels.Customer.CustomerAccountVerification.Enums;
 using OMS.ViewModels.Customer.CustomerAccountVerification.Models;
-using OMS.ViewModels.Payment.Commands;
-using OMS.ViewModels.Payment.DepositPayment;
-using OMS.ViewModels.Payment.FinalPayment.ProcessPayment.Utils;
-using OMS.ViewModels.SaleOrder.ColumnFactories;
-using OMS.ViewModels.SaleOrder.Commands.Strategy;
-using OMS.ViewModels.SaleOrder.CopySaleOrder;
-using OMS.ViewModels.SalesReturn.Utils;
 using Prism.Events;
 
 namespace OMS.ViewModels.SaleOrder.List

@@ -64,21 +64,21 @@ namespace OMS.ViewModels.SaleOrder.List
                 .ToList();
 
             var message = new StringBuilder();
-            message.AppendLine(string.Format(Dictionary.m_bulkDepositBlockedHeader, blocked.Count));
+            message.AppendLine(string.Format(Resources.Dictionary.m_bulkDepositBlockedHeader, blocked.Count));
 
             foreach (var item in blocked)
             {
                 var depositLine = string.Format(
-                    Dictionary.m_bulkDepositBlockedLine,
+                    Resources.Dictionary.m_bulkDepositBlockedLine,
                     string.Format(RoundConstants.TotalWithCurrencySymbolStringFormat, item.Deposit.RemainingAmount),
                     string.Format(RoundConstants.TotalWithCurrencySymbolStringFormat, item.Deposit.RequiredAmount),
                     item.Deposit.DepositPercent ?? 0);
 
                 message.AppendLine();
-                message.Append(string.Format(Dictionary.l_orderDetailLineFormat, GetBulkOrderName(item.Order.SaleOrderNumber, item.Order.SaleOrderId), depositLine));
+                message.Append(string.Format(Resources.Dictionary.l_orderDetailLineFormat, GetBulkOrderName(item.Order.SaleOrderNumber, item.Order.SaleOrderId), depositLine));
             }
 
-            message.AppendLine().AppendLine().Append(Dictionary.m_bulkDepositBlockedChoice);
+            message.AppendLine().AppendLine().Append(Resources.Dictionary.m_bulkDepositBlockedChoice);
 
             Wait(false);
             var choice = _messageDialog.Show(message.ToString(), MessageType.Question, MessageBoxButton.YesNoCancel);
@@ -141,7 +141,7 @@ namespace OMS.ViewModels.SaleOrder.List
                     if (fragment is not null)
                     {
                         failedFragments.Add(string.Format(
-                            Dictionary.l_orderDetailLineFormat,
+                            Resources.Dictionary.l_orderDetailLineFormat,
                             GetBulkOrderName(item.Order.SaleOrderNumber, item.Order.SaleOrderId),
                             fragment));
                     }
@@ -158,7 +158,7 @@ namespace OMS.ViewModels.SaleOrder.List
                 Wait(false);
                 _messageDialog.Show(
                     string.Concat(
-                        string.Format(Dictionary.m_bulkDepositOverrideFailed, failedFragments.Count),
+                        string.Format(Resources.Dictionary.m_bulkDepositOverrideFailed, failedFragments.Count),
                         Environment.NewLine,
                         Environment.NewLine,
                         string.Join(Environment.NewLine, failedFragments)),

@@ -251,7 +251,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     public bool ExcludeChannels => _excludeChannels;
     public bool ExcludeWholesale => _excludeWholesale;
 
-    public override string NoItemsMessage => Dictionary.l_ordersNotFound;
+    public override string NoItemsMessage => Resources.Dictionary.l_ordersNotFound;
 
     public OrderListViewItemsPanelViewModel SaleOrderListViewItemsPanelViewModel { get; private set; }
     public UpdateSaleOrderItemsStatusPanelViewModel UpdateSaleOrderItemsStatusPanelViewModel { get; private set; }
@@ -513,10 +513,10 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// the label would read l_overrideShipping, but HoldOverrideVisible is false then.
     /// </summary>
     public string HoldOverrideLabel => !HoldOrderEntryLocked
-        ? Dictionary.l_overrideShipping
+        ? Resources.Dictionary.l_overrideShipping
         : HoldShippingLocked
-            ? Dictionary.l_override
-            : Dictionary.l_overrideOrder;
+            ? Resources.Dictionary.l_override
+            : Resources.Dictionary.l_overrideOrder;
 
     public bool HoldDetailLoading => _holdDetailLoading;
     public bool HoldDetailError => _holdDetailError;

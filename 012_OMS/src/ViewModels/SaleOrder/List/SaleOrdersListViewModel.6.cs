@@ -1,13 +1,8 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Grid;
 using Microsoft.VisualStudio.Threading;
-using OMS.Check.WPF.View.Core.Components;
 using OMS.Core.Base.Security;
-using OMS.Core.Base.Service;
-using OMS.Core.Managers.LabelPrinting;
-using OMS.Core.Managers.ZebraPrinter;
 using OMS.Core.Providers.UserTask;
-using OMS.Domain.Enums.Tsd;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.SaleOrders;
@@ -16,63 +11,37 @@ using OMS.Helpers;
 using OMS.Managers;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base.Filter;
-using OMS.Models.Shared.CreateOrderFromReference;
 using OMS.Models.Shared.Filter;
-using OMS.Models.Shared.Restriction.Request;
 using OMS.Models.Shared.SaleOrder.ProcessingRestrictions;
 using OMS.Models.Shared.SaleOrder.Restriction;
 using OMS.Models.Shared.Warehouse;
 using OMS.Quoting;
-using OMS.Reports.Client.SaleOrder;
-using OMS.Reports.DataSource.Models.Orders;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.User;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Buckets;
-using OMS.Shared.Common.Enums.Entity;
-using OMS.Shared.Common.Enums.Monitor;
 using OMS.Shared.Common.Enums.Reports;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Enums.StyleItems;
-using OMS.Shared.Common.Enums.User;
-using OMS.Shared.Common.Helpers.ObjectExtensions;
 using OMS.Shared.Common.Managers.SaleOrder.Models;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Buckets;
-using OMS.Shared.Common.Models.Reports;
-using OMS.Shared.Common.Models.SaleOrder;
-using OMS.Shared.Common.SendNotification.Models;
-using OMS.Shared.Common.SendNotification.Template.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.UserControls;
 using OMS.Utils;
 using OMS.Utils.Exceptions;
-using OMS.View.Core.Base;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Extensions.Window;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Attention.Models;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.CheckEntry;
-using OMS.ViewModels.Core.Base.EntryQueue;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Parameters;
 using OMS.ViewModels.Customer;
 using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.ViewModels.Dialogs.Models;
-using OMS.ViewModels.Orders.ViewEntryMonitor.Models;
-using OMS.ViewModels.Print.QueuePrintLabel;
 using OMS.ViewModels.PurchaseOrder.QuickView;
 using OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus;
 using OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus.Models;
-using OMS.ViewModels.SaleOrder.ModificationHistory;
 using OMS.ViewModels.SaleOrder.QuickView;
-using OMS.ViewModels.Sync;
-using OMS.ViewModels.Tote;
 using OMS.ViewModels.Warehouse;
 using System;
 using System.Collections.Generic;
@@ -345,13 +314,13 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     {
         if (SelectedModel is null)
         {
-            _sendNotificationManager.Warning(Dictionary.m_SelectSaleOrder);
+            _sendNotificationManager.Warning(Resources.Dictionary.m_SelectSaleOrder);
             return;
         }
 
         ViewParams["InputParameter"] = new ActionReasonDialogInitModel
         {
-            ReasonLabel = Dictionary.c_DestinationCustomerNumber,
+            ReasonLabel = Resources.Dictionary.c_DestinationCustomerNumber,
             ReasonMaxLength = 50,
             IsReasonIsRequired = true
         };
@@ -389,7 +358,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             if (string.IsNullOrWhiteSpace(customerNumberFilter) == true)
             {
-                _sendNotificationManager.Warning(Dictionary.m_SpecifyCustomerNumber);
+                _sendNotificationManager.Warning(Resources.Dictionary.m_SpecifyCustomerNumber);
 
                 return;
             }
@@ -401,7 +370,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             if (foundedCustomer == null)
             {
-                _sendNotificationManager.Warning(Dictionary.m_CustomerWasNotFound);
+                _sendNotificationManager.Warning(Resources.Dictionary.m_CustomerWasNotFound);
 
                 return;
             }
@@ -419,8 +388,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             }
 
             var title = !string.IsNullOrWhiteSpace(response.Result?.SaleOrderNumber)
-                ? $"{Dictionary.c_Order} {response.Result.SaleOrderNumber} {Dictionary.c_Created}"
-                : Dictionary.m_SaleOrderWasSuccessfulyCreated;
+                ? $"{Resources.Dictionary.c_Order} {response.Result.SaleOrderNumber} {Resources.Dictionary.c_Created}"
+                : Resources.Dictionary.m_SaleOrderWasSuccessfulyCreated;
 
             // The print action is offered only when the server asks for it, and the report is
             // built for the new order's id.
@@ -434,7 +403,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         }
         catch (OperationCanceledException) when (CancellationTokenSource.IsCancellationRequested)
         {
-            _sendNotificationManager.Warning(Dictionary.m_RequestWasRejectedByTimeout);
+            _sendNotificationManager.Warning(Resources.Dictionary.m_RequestWasRejectedByTimeout);
         }
         finally
         {
@@ -455,7 +424,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             return;
         }
 
-        _sendNotificationManager.Error(Dictionary.m_AccessDenied);
+        _sendNotificationManager.Error(Resources.Dictionary.m_AccessDenied);
     }
 
     private bool ShowBrandColumn() => IsExtendedSearch && UseBrands;
@@ -747,7 +716,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             await RefreshData();
 
-            _sendNotificationManager.Success(Dictionary.c_TasksMerged);
+            _sendNotificationManager.Success(Resources.Dictionary.c_TasksMerged);
         }
         catch (Exception ex)
         {
@@ -765,7 +734,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         if (items.Count == 0)
         {
-            _sendNotificationManager.Warning(message: Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
+            _sendNotificationManager.Warning(message: Resources.Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
 
             return;
         }
@@ -834,7 +803,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             }
         }
 
-        _sendNotificationManager.Info(Dictionary.m_ItemsBarcodesFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
+        _sendNotificationManager.Info(Resources.Dictionary.m_ItemsBarcodesFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
     }
 
     private async Task SaveSaleOrdersExcelReport() => await SaveSaleOrdersExcelReportInternal(false);
@@ -983,7 +952,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             }
         }
 
-        _sendNotificationManager.Info(Dictionary.m_SaleOrdersExcelFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
+        _sendNotificationManager.Info(Resources.Dictionary.m_SaleOrdersExcelFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
     }
 
     private async Task<bool> SearchWarehouses(SearchFilterModel filter)
@@ -1058,7 +1027,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         if (items.Count == 0)
         {
-            _sendNotificationManager.Warning(message: Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
+            _sendNotificationManager.Warning(message: Resources.Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
 
             return;
         }
@@ -1096,7 +1065,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         if (items.Count == 0)
         {
-            _sendNotificationManager.Warning(message: Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
+            _sendNotificationManager.Warning(message: Resources.Dictionary.m_AtLeastOneSaleOrderMustBeSelected);
 
             return;
         }
@@ -1142,7 +1111,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             if (selectedItems.Count == 0)
             {
-                _sendNotificationManager.Warning(message: Dictionary.m_SelectSaleOrder);
+                _sendNotificationManager.Warning(message: Resources.Dictionary.m_SelectSaleOrder);
 
                 IsBusy = false;
 
@@ -1167,7 +1136,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
                     // blocking reason gets the too-late message.
                     if (SaleOrderProcessingError.ResolveBlockingError(blocked.ProcessingErrors) == SaleOrderProcessingError.ShippingEarly)
                     {
-                        _messageDialog.Show(string.Format(Dictionary.m_SaleOrderTooEarlyOrderMessage, blockedNumber));
+                        _messageDialog.Show(string.Format(Resources.Dictionary.m_SaleOrderTooEarlyOrderMessage, blockedNumber));
 
                         var planPanel = new OMS.ViewModels.SaleOrder.PlanPanel.SaleOrderPlanPanelViewModel(_model,
                             _saleOrderService,
@@ -1177,7 +1146,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
                     }
                     else
                     {
-                        _messageDialog.Show(string.Format(Dictionary.m_SaleOrderTooLateCannotBeProcessedMessage, blockedNumber));
+                        _messageDialog.Show(string.Format(Resources.Dictionary.m_SaleOrderTooLateCannotBeProcessedMessage, blockedNumber));
                     }
 
                     return;
@@ -1225,7 +1194,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             .Select(x => GetBulkOrderName(x.SaleOrderNo, x.SaleOrderId))
             .ToList();
 
-        var message = string.Format(Dictionary.m_BulkDepositBlockedMessage,
+        var message = string.Format(Resources.Dictionary.m_BulkDepositBlockedMessage,
             deposit == null ? 0m : deposit.ChargedAmount,
             deposit == null ? 0m : deposit.RequiredAmount,
             deposit == null ? 0m : deposit.RemainingAmount,
@@ -1320,11 +1289,11 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             // An empty server message falls back to the generic HTTP error text, so a failure
             // string is never null. A null return means success.
-            return string.IsNullOrWhiteSpace(response?.Message) ? Dictionary.m_GlogalHttpErrorMessage : response.Message;
+            return string.IsNullOrWhiteSpace(response?.Message) ? Resources.Dictionary.m_GlogalHttpErrorMessage : response.Message;
         }
         catch (RequestException)
         {
-            return Dictionary.m_GlogalHttpErrorMessage;
+            return Resources.Dictionary.m_GlogalHttpErrorMessage;
         }
     }
 
@@ -1334,5 +1303,5 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     private string GetBulkOrderName(string saleOrderNumber, long saleOrderId)
         => !string.IsNullOrWhiteSpace(saleOrderNumber)
             ? saleOrderNumber
-            : string.Format(Dictionary.l_orderIdFallbackFormat, saleOrderId);
+            : string.Format(Resources.Dictionary.l_orderIdFallbackFormat, saleOrderId);
 }

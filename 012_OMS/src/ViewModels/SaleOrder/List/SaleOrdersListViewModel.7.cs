@@ -9,10 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Mvvm;
 using Microsoft.VisualStudio.Threading;
-using OMS.Client.Data.Services.Inventory;
-using OMS.ClientService.Data;
 using OMS.Controls.NoteOrder;
-using OMS.Core.Barcode;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.Orders;
@@ -27,34 +24,22 @@ using OMS.Models.Shared.Extensions;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Messaging;
 using OMS.Remote;
-using OMS.Remote.Extensions;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
-using OMS.Reports.Services.SaleOrder;
-using OMS.Shared.Common.CustomizationVariables.Ranges;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Models.ExcelModels;
-using OMS.Shared.Common.QualityAssurance;
 using OMS.Utils;
 using OMS.View.Core.Extensions;
-using OMS.View.Core.Helpers.Settings.Interfaces;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Dictionaries.Customer;
-using OMS.ViewModels.Dictionaries.DynamicDictionary;
-using OMS.ViewModels.Dictionaries.SaleRep;
 using SimpleInjector;
 using Flurl.Http;
 using OMS.Models.Shared;
-using OMS.UnitOfMeasure.Models.Calculators;
 using Dictionary = OMS.Resources.Dictionary;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.Views;
-using OMS.ViewModels.Dictionaries.Item.Tag;
 using OMS.ViewModels.SaleOrder.Managers;
-using OMS.Quoting.Models.Orders;
 
 namespace OMS.ViewModels.SaleOrder.List
 {
@@ -90,7 +75,7 @@ namespace OMS.ViewModels.SaleOrder.List
                                                        .Select(x => GetBulkOrderName(x.SaleOrderNumber, x.SaleOrderId))
                                                        .ToList();
             if (processedNames.Count > 0)
-                summary.AppendLine().AppendLine(string.Format(Dictionary.m_bulkProcessedOrders, string.Join(", ", processedNames)));
+                summary.AppendLine().AppendLine(string.Format(Resources.Dictionary.m_bulkProcessedOrders, string.Join(", ", processedNames)));
 
             foreach (BulkProcessOrderResult order in notProcessed)
             {
@@ -174,12 +159,12 @@ namespace OMS.ViewModels.SaleOrder.List
             List<string> lines = new List<string>();
             if (decisions.CloseOurs.Count > 0)
                 lines.Add(string.Format(
-                    Dictionary.m_relatedOrderBulkProcessSummaryClosed,
+                    Resources.Dictionary.m_relatedOrderBulkProcessSummaryClosed,
                     decisions.CloseOurs.Count,
                     RelatedOrderDecisions.Describe(decisions.CloseOurs, 10)));
             if (decisions.LeaveAlone.Count > 0)
                 lines.Add(string.Format(
-                    Dictionary.m_relatedOrderBulkProcessSummarySkipped,
+                    Resources.Dictionary.m_relatedOrderBulkProcessSummarySkipped,
                     decisions.LeaveAlone.Count,
                     RelatedOrderDecisions.Describe(decisions.LeaveAlone, 10)));
 
@@ -190,7 +175,7 @@ namespace OMS.ViewModels.SaleOrder.List
             string summary = string.Join("\n", lines);
             // When nothing is left to process, the summary is wrapped in the nothing-to-do message
             // so the user knows the bulk action stops here.
-            _messageDialog.Show(processedCount > 0 ? summary : string.Format(Dictionary.m_relatedOrderBulkProcessNothingToDo, summary), Dictionary.t_relatedOrderBulkProcessSummary, MessageType.Information);
+            _messageDialog.Show(processedCount > 0 ? summary : string.Format(Resources.Dictionary.m_relatedOrderBulkProcessNothingToDo, summary), Resources.Dictionary.t_relatedOrderBulkProcessSummary, MessageType.Information);
         }
 
         public async Task BulkCloseOrders()
@@ -205,7 +190,7 @@ namespace OMS.ViewModels.SaleOrder.List
             //check if there is at least one item selected
             if (!orderIds.Any())
             {
-                _sendNotificationManager.Warning(Dictionary.e_NoItemsSelected);
+                _sendNotificationManager.Warning(Resources.Dictionary.e_NoItemsSelected);
                 return;
             }
 
@@ -216,8 +201,8 @@ namespace OMS.ViewModels.SaleOrder.List
 
             MessageViewModel message = new MessageViewModel
             {
-                Message = string.Format(Dictionary.m_AreYouSureYouWantToCloseOrders, orderIds.Count),
-                Caption = string.Format(Dictionary.t_AreYouSureYouWantTo, Dictionary.Close),
+                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToCloseOrders, orderIds.Count),
+                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Close),
                 MessageType = MessageType.Warning
             };
 
@@ -361,7 +346,7 @@ namespace OMS.ViewModels.SaleOrder.List
             //check if there is at least one item selected
             if (selectedItems.IsNullOrEmpty())
             {
-                _sendNotificationManager.Warning(Dictionary.e_NoItemsSelected);
+                _sendNotificationManager.Warning(Resources.Dictionary.e_NoItemsSelected);
                 return;
             }
 
@@ -376,8 +361,8 @@ namespace OMS.ViewModels.SaleOrder.List
 
             MessageViewModel message = new MessageViewModel
             {
-                Message = string.Format(Dictionary.m_AreYouSureYouWantToReserveItemsFromOrders, selectedItems.Count),
-                Caption = string.Format(Dictionary.t_AreYouSureYouWantTo, Dictionary.Reserve),
+                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToReserveItemsFromOrders, selectedItems.Count),
+                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Reserve),
                 MessageType = MessageType.Warning
             };
 
@@ -424,7 +409,7 @@ namespace OMS.ViewModels.SaleOrder.List
             List<SaleOrderListItemViewModel> selectedItems = Items.Where(i => i.Selected == true).ToList();
             if (selectedItems.IsNullOrEmpty())
             {
-                _sendNotificationManager.Warning(Dictionary.e_NoItemsSelected);
+                _sendNotificationManager.Warning(Resources.Dictionary.e_NoItemsSelected);
                 return;
             }
 
@@ -432,8 +417,8 @@ namespace OMS.ViewModels.SaleOrder.List
 
             MessageViewModel message = new MessageViewModel
             {
-                Message = string.Format(Dictionary.m_AreYouSureYouWantToUnreserveItemsFromOrders, selectedItems.Count),
-                Caption = string.Format(Dictionary.t_AreYouSureYouWantTo, Dictionary.Unreserve),
+                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToUnreserveItemsFromOrders, selectedItems.Count),
+                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Unreserve),
                 MessageType = MessageType.Warning
             };
             message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
@@ -476,7 +461,7 @@ namespace OMS.ViewModels.SaleOrder.List
             //check if there is at least one item selected
             if (orderIds.IsNullOrEmpty())
             {
-                _sendNotificationManager.Warning(Dictionary.e_NoItemsSelected);
+                _sendNotificationManager.Warning(Resources.Dictionary.e_NoItemsSelected);
                 return;
             }
 
@@ -487,8 +472,8 @@ namespace OMS.ViewModels.SaleOrder.List
 
             MessageViewModel message = new MessageViewModel
             {
-                Message = string.Format(Dictionary.m_AreYouSureYouWantToDeleteOrders, orderIds.Count),
-                Caption = string.Format(Dictionary.t_AreYouSureYouWantTo, Dictionary.Delete),
+                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToDeleteOrders, orderIds.Count),
+                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Delete),
                 MessageType = MessageType.Warning
             };
 
@@ -582,7 +567,7 @@ namespace OMS.ViewModels.SaleOrder.List
             List<long> ids = Items.Select(x => x.Id).Where(x => x.HasValue).Select(x => x.Value).ToList();
             if (ids.Count == 0)
             {
-                _sendNotificationManager.Warning(Dictionary.e_NoItemsSelectedToShowAvailability);
+                _sendNotificationManager.Warning(Resources.Dictionary.e_NoItemsSelectedToShowAvailability);
                 return;
             }
 

@@ -1,5 +1,4 @@
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Remote;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Settings;

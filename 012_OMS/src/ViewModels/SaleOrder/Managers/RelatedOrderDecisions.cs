@@ -52,9 +52,9 @@ namespace OMS.ViewModels.SaleOrder.Managers
         {
             switch (action)
             {
-                case SaleOrderLifecycleUserAction.Close: return Dictionary.m_systemToSystemCloseExplanation;
-                case SaleOrderLifecycleUserAction.Void: return Dictionary.m_systemToSystemVoidExplanation;
-                case SaleOrderLifecycleUserAction.Delete: return Dictionary.m_systemToSystemDeleteExplanation;
+                case SaleOrderLifecycleUserAction.Close: return Resources.Dictionary.m_systemToSystemCloseExplanation;
+                case SaleOrderLifecycleUserAction.Void: return Resources.Dictionary.m_systemToSystemVoidExplanation;
+                case SaleOrderLifecycleUserAction.Delete: return Resources.Dictionary.m_systemToSystemDeleteExplanation;
                 default: return null;
             }
         }
@@ -64,7 +64,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             var name = state?.RelatedSystemName;
             // A blank system name falls back to the generic "other system" label, so the message
             // never has an empty slot.
-            return string.IsNullOrWhiteSpace(name) ? Dictionary.l_otherSystem : name;
+            return string.IsNullOrWhiteSpace(name) ? Resources.Dictionary.l_otherSystem : name;
         }
 
         public static string ListIndicatorTooltip(RelatedOrderStateDto state, string counterpartLabel)
@@ -76,7 +76,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             }
 
             return string.Format(
-                Dictionary.m_relatedOrderListIndicator,
+                Resources.Dictionary.m_relatedOrderListIndicator,
                 counterpartLabel,
                 DisplayName(state),
                 state.State.GetEnumName());
@@ -85,7 +85,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
         public static string ProcessingWarning(RelatedOrderStateDto state)
         {
             return string.Format(
-                Dictionary.m_relatedPurchaseOrderClosedWarning,
+                Resources.Dictionary.m_relatedPurchaseOrderClosedWarning,
                 DisplayName(state),
                 state.State.GetEnumName());
         }
@@ -103,7 +103,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             var headline = string.Format(pattern, systems);
 
             return headline + "\n\n" + string.Format(
-                Dictionary.m_systemToSystemBulkAffects,
+                Resources.Dictionary.m_systemToSystemBulkAffects,
                 linked.Count,
                 Describe(linked));
         }
@@ -135,14 +135,14 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
         public static string ProcessingTitle(OrderRelatedStateDto order, int position, int total)
         {
-            var title = string.Format(Dictionary.t_relatedOrderWarningTitleForOrder, Describe(new[] { order }));
+            var title = string.Format(Resources.Dictionary.t_relatedOrderWarningTitleForOrder, Describe(new[] { order }));
             // A single order gets a plain title, with no "1 of 1".
             if (total <= 1)
             {
                 return title;
             }
 
-            return string.Format(Dictionary.t_relatedOrderWarningTitleProgress, title, position, total);
+            return string.Format(Resources.Dictionary.t_relatedOrderWarningTitleProgress, title, position, total);
         }
     }
 }

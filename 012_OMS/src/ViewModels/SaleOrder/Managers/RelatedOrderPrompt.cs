@@ -94,7 +94,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             }
 
             return _messageDialog.ShowRelatedOrderWarning(
-                Dictionary.t_relatedOrderWarningTitle,
+                Resources.Dictionary.t_relatedOrderWarningTitle,
                 RelatedOrderDecisions.ProcessingWarning(state));
         }
 

@@ -18,7 +18,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.Converters;
-using OMS.ViewModels.SaleOrder.Helpers;
 using OMS.ViewModels.SaleOrder.Managers.Core;
 using OMS.View.Core.UserControls.Base;
 using System;
@@ -30,9 +29,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using OMS.Domain.Enums.SaleOrder;
 using MireDex.Client.Utils;
-using OMS.Shared.Common.Models.Lookup;
 using Newtonsoft.Json;
-using OMS.ViewModels.UnitOfMeasures.Helpers;
 
 namespace OMS.ViewModels.SaleOrder.Managers
 {

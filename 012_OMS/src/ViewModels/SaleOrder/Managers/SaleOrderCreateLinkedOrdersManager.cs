@@ -2,8 +2,6 @@ using MireDex.Client.Utils;
 using OMS.Domain.Enums.SaleOrder;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Models.Invoice;
-using OMS.Models.SaleOrderItems;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders.SaleOrder;

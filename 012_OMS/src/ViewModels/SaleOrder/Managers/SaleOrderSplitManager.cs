@@ -1,6 +1,5 @@
 using MireDex.Client.Utils;
 using OMS.Domain.Enums;
-using OMS.Domain.Models.Base;
 using OMS.Domain.Models.Measurements;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;

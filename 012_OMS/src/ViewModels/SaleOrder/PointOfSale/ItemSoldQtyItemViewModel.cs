@@ -34,7 +34,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 		public bool Selected
 		{
 			get { return _selected; }
-			private set { _selected = value; }
+			set { _selected = value; }
 		}
 
 		public string NotReservedMessage

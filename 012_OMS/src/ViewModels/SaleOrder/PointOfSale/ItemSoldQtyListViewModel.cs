@@ -24,7 +24,6 @@ using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.PointOfSale;
 using System;
-using OMS.Models.Shared.Dictionaries.Common;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Item.Params;

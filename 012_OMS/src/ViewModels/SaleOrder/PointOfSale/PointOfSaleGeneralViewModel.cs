@@ -8,34 +8,23 @@ using OMS.CashRegister.Services;
 using OMS.Controls.Helpers.HotKeys;
 using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
-using OMS.Core.Base.Helpers.ClientInfo;
-using OMS.Core.Builders.SaleOrder;
-using OMS.Core.Builders.SaleOrder.Return;
 using OMS.Core.Helpers;
 using OMS.Core.Providers.CheckLastVersion;
 using OMS.Core.Providers.CheckLastVersion.Models;
 using OMS.Core.Providers;
-using OMS.Core.Providers.Order.Excel;
 using OMS.Core.Providers.TransferOrder;
 using OMS.Core.Providers.TransferOrder.Models;
-using OMS.Core.Services.KioskTankApi;
 using OMS.Core.Settings;
-using OMS.Core.ViewModels.Attachments;
 using OMS.Domain.Enums;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Validation.Orders.SaleOrders;
-using OMS.Helpers.Card;
-using OMS.Helpers.Printer.Tips;
 using OMS.Helpers.Report;
-using OMS.Helpers.RetailPriceSettings;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Models.Shared.Filter.Transfer;
 using OMS.Models.Shared.GiftCards;
 using OMS.Models.Shared.Item.GlobalItem;
-using OMS.Models.Shared.Item.PosItem;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Settings;
@@ -46,44 +35,29 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.Orders.TransferOrder;
-using OMS.Reports.Client.Invoice;
-using OMS.Reports.View.Customer;
-using OMS.Server.ApiResponse.Shared.Base;
-using OMS.Server.ApiResponse.Shared.GiftCards;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
-using OMS.SignalRHubClient.Shared.Domain.Entity.Dto.Base;
-using OMS.SignalRHubClient.Shared.Domain.Entity.Enums;
-using OMS.SignalRHubClient.Shared.Domain.Entity.Settings;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.GiftCards;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 using OMS.UserControls.Support;
 using OMS.Utils;
-using OMS.Utils.Helpers.Reports;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Providers;
 using OMS.Utils.Settings;
 using OMS.View.Core;
-using OMS.View.Core.Constants;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Extensions;
-using OMS.View.Core.Loading;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Helpers;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Enums;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Extensions;
 using OMS.ViewModels.Customer.DetailedPanels;
-using OMS.ViewModels.Customer.Validation;
 using OMS.ViewModels.Invoice.QuickView;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.Managers.CashRegister;
@@ -95,23 +69,10 @@ using OMS.ViewModels.SaleOrder.PointOfSale.Models;
 using OMS.ViewModels.SaleOrder.PointOfSale.Vouchers;
 using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.ViewModels.TransferOrder.DetailedPanels;
-using OMS.Views.SaleOrder.PointOfSale.Services;
 using OMS.Windows;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
-using OMS.SignalRHubClient.Shared.Domain.Entity;
-using OMS.SignalRHubClient.Shared.Domain.Entity.Models;
-using OMS.SignalRHubClient.Shared.PrinterAgent;
-using OMS.SignalRHubClient.Shared.PrinterAgent.Models;
-using OMS.ViewModels.SaleOrder.Helpers;
-using OMS.ViewModels.SaleOrder.PointOfSale.Discounts;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionRequestPanel;
-using OMS.SignalRHubClient.CashDrawer;
-using OMS.SignalRHubClient.CashDrawer.Models;
-using OMS.SignalRHubClient.Shared.LabelPrinterAgent;
-using OMS.SignalRHubClient.Shared.SignalRService;
-using OMS.SignalRHubClient.Shared.Quoting;
-using OMS.Core.Providers.SignalR.Quoting;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 
@@ -1430,7 +1391,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     public void CloseWindow()
     {
-        if (_appConfig.AppMode == ApplicationMode.Normal)
+        if (_appConfig.AppMode == ApplicationMode.Default)
         {
             if ( _messageDialog.Show(Resources.Dictionary.m_DoYouWantToClosePos, MessageType.Question, MessageBoxButton.YesNo)
                 == MessageBoxResult.Yes)

@@ -9,7 +9,6 @@ using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Enums;
-using OMS.Domain.Exceptions;
 using OMS.Domain.Models;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Domain.Models.Discount;
@@ -20,12 +19,10 @@ using OMS.Domain.Models.PointOfSale;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Helpers;
 using OMS.Helpers.Report;
-using OMS.Managers.Mobility;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item;
-using OMS.Models.Shared.Item.DamagedItem;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Settings;
@@ -34,8 +31,6 @@ using OMS.Models.Shared.Warehouse;
 using OMS.Reports.Client;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.Label.ItemLabel;
-using OMS.Reports.Helpers;
-using OMS.Reports.Printing.Extensions;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Discount;
@@ -47,12 +42,10 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Extensions.SaleOrder;
-using OMS.Shared.Common.ExtenstionMethods;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
-using OMS.Shared.Common.Managers.ItemSearch;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UnitOfMeasure.Models.Item;
@@ -66,7 +59,6 @@ using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -77,7 +69,6 @@ using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.Converters;
 using OMS.ViewModels.SaleOrder.Managers;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
-using OMS.ViewModels.SaleOrders.Messenger.Models;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Discount.Interfaces.Models.Item;
 using Dictionary = OMS.Resources.Dictionary;
@@ -86,34 +77,15 @@ using Messenger = OMS.Utils.Helpers.Messenger.Messenger;
 using MessageType = OMS.Shared.Common.Enums.MessageType;
 using Microsoft.VisualStudio.Threading;
 using OMS.Navigation;
-using OMS.View.Core.Controls.Loading;
-using OMS.View.Core.Controls.Printing.Models;
 using FluentValidation.Results;
 using Microsoft.Win32;
-using OMS.Controls.Controls.Item;
-using OMS.Domain.Models.SaleOrders.ImportSerialLot;
-using OMS.Models.Shared.Location;
 using OMS.Remote.Services.Dictionaries.Taxes;
-using OMS.Remote.Services.Dictionaries.Warehouse;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.Shared.Common.Helpers.Base;
 using OMS.Shared.Common.Helpers.Interfaces;
-using OMS.Shared.Common.Managers.Item.SellingItem.Models;
-using OMS.UserControls.Item.UnitOfMeasures.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.DamagedItem;
-using OMS.UserControls.SaleOrder.PointOfSale.InventoryAdjustment.Dialogs;
-using OMS.ViewModels.Customer.Dialogs;
-using OMS.ViewModels.DamagedItem.Dialogs;
-using OMS.ViewModels.DamagedItem.Models;
-using OMS.ViewModels.SaleOrder.PointOfSale.CustomerShippingAddress.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
-using OMS.ViewModels.SaleOrder.PointOfSale.ForkliftToLoad.Dialogs;
-using OMS.Domain.Models.Transfer;
 using MireDex.Client.Attributes;
-using OMS.Core.Managers.Mobility;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.CartonCBMRules.Filters;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Dimension;
 using NotificationObject = MireDex.Client.ViewModels.NotificationObject;
@@ -257,7 +229,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
 
-        public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+        public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
 
         public List<BrandDto> SelectedBrands => Model.Brands;
 
@@ -272,7 +244,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public ObservableCollection<TagModel> Tags => Model.Tags;
 
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
         /// <summary>
         /// Признак повреждения элемента
@@ -327,7 +299,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public bool RequestDelivery => Model.RequestDelivery;
 
-        public bool IsDiscountApplied => _isDiscountApplied;
+        public bool IsDiscountApplied { get => _isDiscountApplied; set => SetProperty(() => IsDiscountApplied, ref _isDiscountApplied, value); }
         public bool IgnoreDiscount => ShortModel?.IgnoreDiscount ?? false;
 
         public bool IsDiscountCampaignApplied
@@ -336,13 +308,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => _isDiscountCampaignApplied = value;
         }
 
-        public bool DiscountAppliedToGroup => Model.DiscountAppliedToGroup;
+        public bool DiscountAppliedToGroup { get => Model.DiscountAppliedToGroup; set => SetProperty(() => DiscountAppliedToGroup, () => Model.DiscountAppliedToGroup, Model, value); }
 
         public bool CanCreatePoRequest => Model.CanCreatePoRequest;
 
         [RequiredRule]
         [NotNegativeRule(Order = 1, IsDisableValidationProperty = nameof(IsItemReturn))]
-        public decimal? TotalAmount => _totalAmount;
+        public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
 
         /// <summary>
         /// Shows the unit rate after the percent discount. Example: 50 at 10% gives ($45).
@@ -350,13 +322,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public string DiscountInfo => "($" + RoundHelper.FormatTotalString(Rate - Rate * DiscountRate.GetValueOrDefault() / 100) + ")";
         public bool ShowDamagedIcon => _showDamagedIcon;
 
-        public decimal? DiscountAmount => Model.DiscountAmount;
+        public decimal? DiscountAmount { get => Model.DiscountAmount; set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value); }
 
-        public decimal? DiscountRate => Model.DiscountRate;
+        public decimal? DiscountRate { get => Model.DiscountRate; set => SetProperty(() => DiscountRate, () => Model.DiscountRate, Model, value); }
 
         public SaleOrderItemStatus Status => Model.Status;
 
-        public bool DiscountTaxable => Model.DiscountTaxable;
+        public bool DiscountTaxable { get => Model.DiscountTaxable; set => SetProperty(() => DiscountTaxable, () => Model.DiscountTaxable, Model, value); }
         public string DiscountRateDisplayName => string.Format(RoundConstants.TotalWithPercentSymbolStringFormat, DiscountRate);
 
         public bool CreatePoRequest
@@ -990,7 +962,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     CalculateAmount();
 
                     RateInfoMessage = string.Format(
-                        Dictionary.m_saleOrderItemRateInfoMessage,
+                        Resources.Dictionary.m_saleOrderItemRateInfoMessage,
                         RoundHelper.FormatRateString(Model.ItemCost),
                         Environment.NewLine,
                         RoundHelper.FormatRateString(Model.Item?.AdditionalInfo?.AvgCost),
@@ -1358,7 +1330,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // если ранее была цена введена пользователем из пункта 3.2, то тогда заполняем сообщение и кастомную ставку значением, с которого начался ввод
             if (OriginalRate != default(decimal?))
             {
-                notCoveredRate = Dictionary.m_RateNotCoveredByPriceLevels.Replace(
+                notCoveredRate = Resources.Dictionary.m_RateNotCoveredByPriceLevels.Replace(
                     "[1]",
                     $"{RoundHelper.RoundRate(rate)}");
 
@@ -1384,7 +1356,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private void UpdatePricesByUOM(SaleOrderItemUomModel uomModel)
         {
             RateInfoMessage = string.Format(
-                        Dictionary.m_saleOrderItemRateInfoMessage,
+                        Resources.Dictionary.m_saleOrderItemRateInfoMessage,
                         RoundHelper.FormatRateString(uomModel.ItemCost),
                         Environment.NewLine,
                         RoundHelper.FormatRateString(uomModel.AvgCost),
@@ -1510,7 +1482,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             var dialog = new DialogControl<object>(typeof(PosNotesDialog));
 
-            var editModel = await dialog.ShowDialog(title: Dictionary.t_ItemNote) as EditPosNotesDialogModel;
+            var editModel = await dialog.ShowDialog(title: Resources.Dictionary.t_ItemNote) as EditPosNotesDialogModel;
             if (editModel != null)
             {
                 // Empty text removes an existing first note and returns before descriptions and
@@ -1666,7 +1638,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
             else
             {
-                _messageDialog.Show(Dictionary.m_NotFound, MessageType.Information);
+                _messageDialog.Show(Resources.Dictionary.m_NotFound, MessageType.Information);
             }
         }
 
@@ -1682,7 +1654,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var dialog = new DialogControl<object>(typeof(PosItemPrintLabelDialog));
 
             // вызываем диалоговое окно для печати этикетки
-            var result = await dialog.ShowDialog(title: Dictionary.t_PrintLabel);
+            var result = await dialog.ShowDialog(title: Resources.Dictionary.t_PrintLabel);
 
             int copies;
 
@@ -1815,7 +1787,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             ViewParams["Id"] = ShortModel.Id.Value;
             var dialog = new DialogControl<object>(typeof(PosItemInventoryDialog));
 
-            await dialog.ShowDialog(title: Dictionary.t_Inventory);
+            await dialog.ShowDialog(title: Resources.Dictionary.t_Inventory);
         }
 
         #endregion - Item Inventory Dialog -
@@ -1878,7 +1850,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 DiscountTaxable = DiscountTaxable
             };
 
-            var title = IsItemReturn ? Dictionary.t_RestockingFee : Dictionary.t_Discount;
+            var title = IsItemReturn ? Resources.Dictionary.t_RestockingFee : Resources.Dictionary.t_Discount;
 
             var dialog = new DialogControl<object>(typeof(PosItemDiscountDialog));
             var result = await dialog.ShowDialog(title: title);
@@ -1994,7 +1966,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 Items = Model.DamagedItems,
                 ShowRma = false,
                 RowItemsCount = 5
-            }, title: Dictionary.t_GradeOfDamage);
+            }, title: Resources.Dictionary.t_GradeOfDamage);
 
             if (result != null)
             {
@@ -2017,7 +1989,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             };
 
             var dialog = new DialogControl<object>(typeof(PosItemDetailsDialog));
-            var result = await dialog.ShowDialog(title: Dictionary.t_ItemDetails) as SellingItemModel;
+            var result = await dialog.ShowDialog(title: Resources.Dictionary.t_ItemDetails) as SellingItemModel;
             if (result != null)
             {
                 // описание первой и второй строки может могло изменится в диалоговом окне

@@ -10,7 +10,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.Address;
-using OMS.Shared.Common.Models.UnitOfMeasure;
 using System;
 using System.Collections.Generic;
 
@@ -41,7 +40,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// Read-only on purpose: selection is changed only through SetSelection, so the list
         /// decides which rows are selected.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
         public string OrderNumber => Model.OrderNumber;
         public DateTime CreateDate => Model.CreateDate;
         public DateTime? OrderDate => Model.OrderDate;

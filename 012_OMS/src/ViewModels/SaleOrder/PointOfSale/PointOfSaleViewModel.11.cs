@@ -2,22 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OMS.Controls;
-using OMS.Controls.Interfaces;
-using OMS.Core.Extensions;
 using OMS.Domain.Enums.SaleOrder;
-using OMS.Domain.Models.CRM.Stores;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Resources;
-using OMS.Managers.Interfaces;
-using OMS.Managers.Interfaces.Order.PointOfSale;
-using OMS.Models.Shared.ECommerce.CardConnect;
-using OMS.Models.Shared.Report;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.UI.Menu;
 using OMS.Models.Shared.Warehouse;
-using OMS.Remote.Authorization;
-using OMS.Remote.Interfaces;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
@@ -26,26 +15,16 @@ using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Providers.Interfaces;
-using OMS.UnitOfMeasure.Managers;
-using OMS.UnitOfMeasure.Managers.Interfaces;
 using OMS.View.Core.Controls;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.MenuManager;
-using OMS.ViewModels.Core.Base.Commands;
 using System.Windows;
-using OMS.Shared.Common.Helpers.Models;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using OMS.View.ViewModels.Base;
 using OMS.Models.Shared.Base;
-using OMS.Reports.DataSource;
 using OMS.Reports.DataSources;
-using OMS.ViewModels.Core.Base.Interfaces.ProductRestriction;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
-using OMS.ViewModels.Products.Acks;
 using OMS.ViewModels.SaleOrder.Lots.Models;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
@@ -195,7 +174,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                 var dialogResult = await new DialogControl<MessageBoxResult>(typeof(CustomMessageBoxControl))
                     .ShowDialog(MessageBoxButton.YesNo,
                         "BradeRo",
-                        Dictionary.m_DoYouWantRecalculateItemTaxCode);
+                        Resources.Dictionary.m_DoYouWantRecalculateItemTaxCode);
 
                 if (dialogResult == MessageBoxResult.Cancel)
                 {
@@ -218,7 +197,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             {
                 var vm = new CanAllocateFromSameLotErrorModel
                 {
-                    ErrorMessage = string.Format(Dictionary.m_PosOrderLotAllocationError, lotAllocationResult.ErrorSaleOrderItems.Count),
+                    ErrorMessage = string.Format(Resources.Dictionary.m_PosOrderLotAllocationError, lotAllocationResult.ErrorSaleOrderItems.Count),
                     Model = lotAllocationResult
                 };
                 ViewParams["InputModel"] = vm;
@@ -266,7 +245,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             object? payment = null;
             if (type == null)
             {
-                payment = await new DialogControl<object>(typeof(PosAcceptPaymentDialog)).ShowDialog(PaymentPanel, Dictionary.t_AcceptPayment);
+                payment = await new DialogControl<object>(typeof(PosAcceptPaymentDialog)).ShowDialog(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
             }
             else if (type == PaymentType.Cash)
             {

@@ -124,7 +124,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
         var popup = new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.Addresses.
             PosAddressDetailsDialog));
-        var result = await popup.ShowDialog(input, title: Dictionary.t_shipInfo);
+        var result = await popup.ShowDialog(input, title: Resources.Dictionary.t_shipInfo);
 
         // Only an EditPosCustomerAddressesResult applies changes; any other result leaves the
         // order's addresses, ship date and change flag untouched, though ValidShipToAddress and
@@ -233,7 +233,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             {
                 if (!emptyNote)
                 {
-                    NoteText = Dictionary.m_OrderNote;
+                    NoteText = Resources.Dictionary.m_OrderNote;
                     // Looked up again instead of reusing currentNote, since the dialog returns its
                     // own note instance.
                     Notes.RemoveAt(Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Notes)));

@@ -18,7 +18,7 @@ public class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrder
         // A return store whose tax item differs from the current one is dropped after the warning.
         if (ReturnWarehouse != null && Warehouse != null && TaxItem?.Id != Warehouse.TaxItem?.Id)
         {
-            _messageDialog.Show(string.Format(Dictionary.m_POSDifferentSaleAndReturnStoreMessage, ReturnWarehouse.Name, Warehouse?.Name), MessageType.Warning);
+            _messageDialog.Show(string.Format(Resources.Dictionary.m_POSDifferentSaleAndReturnStoreMessage, ReturnWarehouse.Name, Warehouse?.Name), MessageType.Warning);
             ReturnWarehouse = null;
         }
 
@@ -238,7 +238,7 @@ public class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrder
         var customerHoldOnInfo = await _customersProvider.GetForHold(customer.Id!.Value);
         if (customerHoldOnInfo.IsOnHold == true)
         {
-            _messageDialog.Show(Ext(Dictionary.m_OnHoldCannotBeOperatedUntill, customer.Name, customerHoldOnInfo.FormattedHoldOnDate), allowRepeat: false);
+            _messageDialog.Show(Ext(Resources.Dictionary.m_OnHoldCannotBeOperatedUntill, customer.Name, customerHoldOnInfo.FormattedHoldOnDate), allowRepeat: false);
             return;
         }
 
@@ -254,7 +254,7 @@ public class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrder
         // puts the previous customer's model back in place.
         if (OrderItems.Count > 0 && (customer.IsRegularCustomer || customer.IsAnonymous == true))
         {
-            var result = await _messageDialog.Confirm(Ext(Dictionary.m_NeedToSetUnTaxable, customer.Name));
+            var result = await _messageDialog.Confirm(Ext(Resources.Dictionary.m_NeedToSetUnTaxable, customer.Name));
 
             if (result == MessageBoxResult.Yes)
             {

@@ -14,134 +14,36 @@ using DevExpress.Xpf.Grid;
 using MireDex.Client.ViewModels;
 using Newtonsoft.Json;
 using NodaTime;
-using OMS.Client.Data.Services.SaleOrder.PointOfSale.Interfaces;
-using OMS.Core.Base.Managers.ColumnSelector.Providers;
-using OMS.Core.Repositories.Signature;
-using OMS.Domain.Enums.CashRegisters;
-using OMS.Domain.Enums.Modifiers;
 using OMS.Domain.Enums.Orders;
-using OMS.Domain.Enums.QuickBooks;
 using OMS.Domain.Models;
-using OMS.Domain.Models.Warehouses;
 using OMS.Measurements;
-using OMS.Models.Core.Base;
-using OMS.Models.Core.Base.Address;
-using OMS.Models.Core.Base.Names;
-using OMS.Models.Core.CashRegisters.NCR;
-using OMS.Models.Core.CashRegisters.OpenCashDrawer;
-using OMS.Models.Core.CashRegisters.SentToDisplay;
-using OMS.Models.Core.Orders.Misc;
-using OMS.Models.Core.Quantity;
-using OMS.Models.Core.Shared.Base;
-using OMS.Models.EmailTemplates;
-using OMS.Models.EmailTemplates.EmailTemplateBuilders;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Allocation;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.BlindCashCheckup;
-using OMS.Models.Shared.Common;
-using OMS.Models.Shared.Component;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.EcommerceSettings;
-using OMS.Models.Shared.Freight;
 using OMS.Models.Shared.GiftCards;
-using OMS.Models.Shared.GiftCards.HistoryTracking;
-using OMS.Models.Shared.IntegratedPayments;
-using OMS.Models.Shared.Item.MultipleStoresItemGrid;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.POSScanBarcodeThroughNewWindow;
-using OMS.Models.Shared.PrePack.Ratio;
-using OMS.Models.Shared.Quote;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.UserScreenSetting;
-using OMS.Modules.Core.Context.Shared;
-using OMS.Modules.Scanner.Enums;
-using OMS.Reports.DataSources.Orders;
-using OMS.Reports.PublishModels;
 using OMS.Resources;
 using OMS.Server.ApiResponse.Shared;
-using OMS.Shared.Common.Api;
 using OMS.Shared.Common.Discount.Data.Models;
-using OMS.Shared.Common.Discount.Data.Models.Involceable;
-using OMS.Shared.Common.Discount.Data.Models.Order;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.CarryOut;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.SaleInvoice;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Enums.SaleQuote;
-using OMS.Shared.Common.Enums.Shipping;
 using OMS.Shared.Common.Extensions.SaleOrder;
-using OMS.Shared.Common.Helpers.Files;
-using OMS.Shared.Common.Helpers.Price;
-using OMS.Shared.Common.Helpers.Storage;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Calculations;
-using OMS.Shared.Common.Models.InventoryQuantity;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Enums;
-using OMS.UnitOfMeasure.Models.UomCalculation;
-using OMS.UnitOfMeasure.Models.UomCalculation.Interface;
-using OMS.UserControls.CashRegister.NCR;
-using OMS.UserControls.Customer.AddEdit.Payment;
 using OMS.UserControls.Orders;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using OMS.UserControls.Orders.SaleQuote;
 using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Base.Model;
-using OMS.ViewModels.Core.Common.Responses;
-using OMS.ViewModels.Core.Customer;
-using OMS.ViewModels.Core.Customer.StoreCredits;
-using OMS.ViewModels.Core.Customers;
-using OMS.ViewModels.Core.Discount;
-using OMS.ViewModels.Core.GiftCards;
-using OMS.ViewModels.Core.GiftCards.HistoryTracking.Models;
-using OMS.ViewModels.Core.Invoice.Models;
-using OMS.ViewModels.Core.Order;
-using OMS.ViewModels.Core.Order.Misc;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Payments.Models;
 using OMS.ViewModels.Core.PriceLevels;
-using OMS.ViewModels.Core.PurchaseOrder;
-using OMS.ViewModels.Core.Quantity.Commands;
-using OMS.ViewModels.Core.RecycleBin;
-using OMS.ViewModels.Core.SalesRep.History;
-using OMS.ViewModels.Core.Vendors;
 using OMS.ViewModels.Core.Warehouse;
-using OMS.ViewModels.Core.Warehouses;
-using OMS.ViewModels.Customer.AddEdit;
-using OMS.ViewModels.DropShip;
-using OMS.ViewModels.DropShip.Models;
-using OMS.ViewModels.EmailTemplate.Models;
-using OMS.ViewModels.Invoice.SaleInvoice;
-using OMS.ViewModels.Item.Injection;
-using OMS.ViewModels.Layout;
-using OMS.ViewModels.Layout.BlindCashCheckups.ViewModels;
-using OMS.ViewModels.Layout.ComponentBuilder.ViewModels;
-using OMS.ViewModels.Layout.Shipping.Models;
 using OMS.ViewModels.Orders;
-using OMS.ViewModels.Orders.Invalidate;
-using OMS.ViewModels.Quote.SaleOrderQuote;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
-using OMS.ViewModels.SaleOrder.PointOfSale.HalfCaseAllocation;
-using OMS.ViewModels.SaleOrder.PointOfSale.LoadOrders;
-using OMS.ViewModels.SaleOrder.ShipPackages.Models;
-using OMS.ViewModels.SaleReturn;
-using OMS.ViewModels.Setting.ComponentBuilder;
-using OMS.ViewModels.Setting.Preferences.Warehouse;
-using OMS.ViewModels.Shipping.Model;
-using OMS.ViewModels.Shipping.Models;
-using OMS.ViewModels.Shipping.Models.Temp;
-using OMS.ViewModels.Shipping.Rates;
-using OMS.ViewModels.Shipping.Shipping;
-using OMS.ViewModels.Shipping.Shipping.History;
-using OMS.ViewModels.Shipping.Shipping.RateProvider;
-using OMS.ViewModels.StoreTaxes;
-using OMS.ViewModels.Transfers.Replenish.History;
-using OMS.ViewModels.Validation;
 
 #endregion
 
@@ -167,7 +69,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                     await SelectItem(item, null, forceNewItem: true, skipRateAndQtyPopupPos: true, isMisc: true);
                     SelectedOrderItem.Rate = miscItemResult.Rate ?? 0;
                     // Records the barcode that was not found on the misc line.
-                    SelectedOrderItem.AddDescription(string.Format(Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
+                    SelectedOrderItem.AddDescription(string.Format(Resources.Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
                 }
             }
             else {
@@ -198,7 +100,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             if (items.Count <= 0)
                 return;
 
-            if (_messageDialog.Show(Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, MessageType.Question, MessageBoxButton.YesNo) !=
+            if (_messageDialog.Show(Resources.Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, MessageType.Question, MessageBoxButton.YesNo) !=
                 MessageBoxResult.Yes) {
                 return;
             }
@@ -264,7 +166,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                     if (this.PaymentViewModel.TotalPayments > 0 && result.Total == 0) {
 
                         var dlgResult = await _messageDialog.ShowAsync(
-                            Dictionary.m_CanNotReturnMoneyBecausePaymentMoreThanCustomerBalance,
+                            Resources.Dictionary.m_CanNotReturnMoneyBecausePaymentMoreThanCustomerBalance,
                             MessageType.Error,
                             MessageBoxButton.YesNo);
 
@@ -339,7 +241,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
 
             if (ReturnWarehouse != null && Warehouse != null && TaxItem?.Id != Warehouse?.TaxItem?.Id) {
                 //changing Stores in return process when first item is allready scanned is not allowed
-                _messageDialog.Show(string.Format(Dictionary.m_POSDifferentSaleAndReturnStoreMessage, ReturnWarehouse.Name, Warehouse?.Name), MessageType.Warning);
+                _messageDialog.Show(string.Format(Resources.Dictionary.m_POSDifferentSaleAndReturnStoreMessage, ReturnWarehouse.Name, Warehouse?.Name), MessageType.Warning);
                 ReturnWarehouse = null;
             }
 

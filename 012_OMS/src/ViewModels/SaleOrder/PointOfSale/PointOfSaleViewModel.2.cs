@@ -1,184 +1,57 @@
-using OMS.Client.Core.Models;
 using OMS.Client.Data.Filters;
-using OMS.Client.Data.Providers.Dictionary.Interfaces;
-using OMS.Client.Data.Providers.Dictionary.TaxItem.Interfaces;
-using OMS.Client.Data.Providers.Interfaces;
-using OMS.Controls.Common;
-using OMS.Controls.Dialog;
-using OMS.Controls.Input;
 using OMS.Core.Base;
-using OMS.Core.Base.Enums;
-using OMS.Core.Core;
-using OMS.Core.Enums;
-using OMS.Core.Interfaces;
-using OMS.Core.Interfaces.NavigationTransaction;
-using OMS.Core.Remote.Dictionaries.TruckType;
-using OMS.Core.Remote.SalesRepresentative;
 using OMS.Domain.Enums.SaleOrder;
 using OMS.Domain.Models;
-using OMS.Domain.Models.Core;
-using OMS.Domain.Models.Customer.CompanyContact;
 using OMS.Domain.Models.Customer.ContactCards;
-using OMS.Domain.Models.Customer.CustomerCompany;
-using OMS.Domain.Models.Export.bases;
 using OMS.Domain.Models.Filter;
-using OMS.Domain.Models.LinkedSaleOrder;
-using OMS.Domain.Models.LinkedSaleOrder.Models;
-using OMS.Domain.Models.Order.Order.Models;
-using OMS.Domain.Models.SaleOrder.PointOfSale;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.ShippingAddresses;
-using OMS.Domain.Models.Taxes;
 using OMS.Models;
-using OMS.Models.Shared.Accounting.Appointments;
-using OMS.Models.Shared.Auth.Constants;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Base.Filter.Interfaces;
-using OMS.Models.Shared.CashRegister.CashTransactions;
-using OMS.Models.Shared.CashRegister.CashTransactions.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Customer.ContactCards;
-using OMS.Models.Shared.Customer.CreditCards;
-using OMS.Models.Shared.Customer.CustomerCompany;
 using OMS.Models.Shared.Dictionaries.SaleRep;
-using OMS.Models.Shared.Dictionaries.Warehouse;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Shared.Enums.Adyen;
-using OMS.Models.Shared.Enums.Converter;
-using OMS.Models.Shared.Enums.Dictionaries;
-using OMS.Models.Shared.Enums.EComerce;
-using OMS.Models.Shared.Enums.Payments.PointOfSale;
-using OMS.Models.Shared.Enums.PickTicket;
 using OMS.Models.Shared.Enums.SaleOrder;
-using OMS.Models.Shared.Enums.UnitOfMeasure;
 using OMS.Models.Shared.Filter.Customer;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.SaleOrder;
-using OMS.Models.Shared.Importing;
-using OMS.Models.Shared.Importing.Settings;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Item.TaxGroup;
-using OMS.Models.Shared.PagingResult;
-using OMS.Models.Shared.Payments.PointOfSale;
-using OMS.Models.Shared.Products;
-using OMS.Models.Shared.Promotion;
-using OMS.Models.Shared.Quoting.Interfaces;
-using OMS.Models.Shared.Requests;
 using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
-using OMS.Models.Taxes;
-using OMS.Models.User;
 using OMS.Remote.Services;
-using OMS.Remote.Services.Accounting;
-using OMS.Remote.Services.Auth;
-using OMS.Remote.Services.Base;
-using OMS.Remote.Services.CashRegister;
-using OMS.Remote.Services.Company;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Labels;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.Remote.Services.Pagination;
-using OMS.Remote.Services.PickTicket;
-using OMS.Remote.Services.Promotion;
-using OMS.Remote.Services.SaleOrder;
-using OMS.Remote.Services.SalesRepresentative;
-using OMS.Remote.Services.Tax;
-using OMS.Remote.Services.Tax.Interfaces;
-using OMS.Remote.Services.Taxes;
-using OMS.Remote.Services.UnitOfMeasure;
-using OMS.Remote.Services.UnitOfMeasure.Models;
-using OMS.Remote.Services.UnitOfMeasure.Services;
 using OMS.Remote.Services.User;
-using OMS.Remote.Services.UserManagment;
-using OMS.Remote.Services.Warehouses;
-using OMS.Remote.Services.Warehouses.Router;
 using OMS.Resources;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Customers;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using OMS.Shared.Common.Dto.Import;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Authentication;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.Dictionaries;
-using OMS.Shared.Common.Enums.PointOfSale;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Importing.Presenters.ExportPresenters.Report.Order.PointOfSale;
-using OMS.Shared.Common.Jobs.SendReport;
-using OMS.Shared.Common.Jobs.UploadAttachments;
-using OMS.Shared.Common.OmsDateTime;
-using OMS.Shared.Common.Payments;
-using OMS.Shared.Common.Payments.PointOfSale;
-using OMS.Shared.Common.Payments.PointOfSale.PayByCash;
-using OMS.Shared.Common.Payments.PointOfSale.PayByCreditCard;
-using OMS.Shared.Common.Payments.PointOfSale.PayByCustomerAccount;
-using OMS.Shared.Common.Quoting;
 using OMS.UnitOfMeasure.Models.Enums;
-using OMS.UnitOfMeasures;
-using OMS.UnitOfMeasures.Interfaces;
-using OMS.UnitOfMeasures.Services.PluralForm.Interfaces;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 using OMS.Utils;
-using OMS.Validators.Core.Interfaces;
 using OMS.View;
-using OMS.View.Core.AssignCustomer;
-using OMS.View.Core.AssignCustomer.Interfaces;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.Dialog.SelectQuickOrderCustomer;
 using OMS.ViewModels.Base;
-using OMS.ViewModels.Contracts.Customer.Company;
-using OMS.ViewModels.Contracts.Dictionaries.SalesRepresentative;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.BQuoting;
-using OMS.ViewModels.Core.Base.Extensions;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Customer;
-using OMS.ViewModels.Core.Customer.ContactCards;
-using OMS.ViewModels.Core.Data;
-using OMS.ViewModels.Core.Dictionaries;
-using OMS.ViewModels.Core.Dictionaries.SalesRepresentitive;
-using OMS.ViewModels.Core.Enums;
-using OMS.ViewModels.Core.Floors;
-using OMS.ViewModels.Core.Formatters.ExportFormatter.Pdf;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Item;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.SalesOrderStatuses;
 using OMS.ViewModels.Core.Warehouse;
-using OMS.ViewModels.Enums;
-using OMS.ViewModels.Exceptions.CashRegister.CashSlide;
-using OMS.ViewModels.Factories;
-using OMS.ViewModels.Interfaces;
-using OMS.ViewModels.Interfaces.Customer.Points;
-using OMS.ViewModels.Interfaces.Order;
-using OMS.ViewModels.Interfaces.Shipment;
-using OMS.ViewModels.Interfaces.User;
-using OMS.ViewModels.Mappers;
-using OMS.ViewModels.Mappers.Order;
-using OMS.ViewModels.Mappers.SaleOrder;
 using OMS.ViewModels.SaleOrder.Base;
-using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.EmailReceipt.Interfaces;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
-using OMS.ViewModels.SaleOrder.PointOfSale.EmailTemplate;
-using OMS.ViewModels.SaleOrder.PointOfSale.EmailTemplate.Models;
-using OMS.ViewModels.SaleOrder.PointOfSale.Factory;
-using OMS.ViewModels.SaleOrder.PointOfSale.Mappers;
-using OMS.ViewModels.SaleOrder.PointOfSale.NoteBook;
-using OMS.ViewModels.SaleOrder.PointOfSale.Root.Interfaces;
-using OMS.ViewModels.SaleOrder.SaleQuote;
-using OMS.ViewModels.User.WarehouseProfile.Models;
-using OMS.ViewModels.ViewModels.User.Pos;
 using OMS.ViewModels.Warehouse;
-using OMS.Warehouses;
-using OMS.Warehouses.Interfaces;
 using ZXing;
 using Color = System.Drawing.Color;
 
@@ -554,7 +427,7 @@ public partial class PointOfSaleViewModel
         else
         {
             var customerNotFoundMessage =
-                string.Format(Dictionary.m_systemCouldNotFindCustomerByPhone, CustomerPhoneNumberSearch);
+                string.Format(Resources.Dictionary.m_systemCouldNotFindCustomerByPhone, CustomerPhoneNumberSearch);
 
             ViewParams["InputParameter"] = CustomerPhoneNumberSearch;
 
@@ -662,7 +535,7 @@ public partial class PointOfSaleViewModel
         // instead of the dialog.
         if (CurrentCustomer == null || CurrentCustomer.IsNew())
         {
-            _navigationExplorer.ShowExceptionMessage(Dictionary.m_saveCustomerDataBeforeAddingAddress);
+            _navigationExplorer.ShowExceptionMessage(Resources.Dictionary.m_saveCustomerDataBeforeAddingAddress);
             return false;
         }
 
@@ -785,7 +658,7 @@ public partial class PointOfSaleViewModel
         // server.
         if (name.Length > LimitProvider.Limit(typeof(CustomerContactCardModel), nameof(CustomerContactCardModel.Name)))
         {
-            _navigationExplorer.ShowExceptionMessage(Dictionary.m_contactCardsNameLengthExceed);
+            _navigationExplorer.ShowExceptionMessage(Resources.Dictionary.m_contactCardsNameLengthExceed);
 
             ResetFocus(false);
             return false;
@@ -902,8 +775,8 @@ public partial class PointOfSaleViewModel
             var promo = OrderItems.FirstOrDefault(item => item.PromoId != null);
             // The promotion message names only the first promo line found.
             var message = promo != null
-                ? string.Format(Dictionary.m_saleOrderPromoAppliedDelete, promo.PromoName, "Point Of Sale")
-                : string.Format(Dictionary.m_confirmDeletionSingle, "Point Of Sale", order.Id);
+                ? string.Format(Resources.Dictionary.m_saleOrderPromoAppliedDelete, promo.PromoName, "Point Of Sale")
+                : string.Format(Resources.Dictionary.m_confirmDeletionSingle, "Point Of Sale", order.Id);
 
             if (DialogProvider.ShowQuestion(message) == System.Windows.MessageBoxResult.OK)
             {

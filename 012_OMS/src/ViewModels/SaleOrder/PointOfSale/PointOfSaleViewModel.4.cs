@@ -1,93 +1,33 @@
 using DevExpress.Mvvm.CodeGenerators;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
-using OMS.Core.Base.ViewModel.Base;
-using OMS.Core.Base.ViewModel.Core.Base;
-using OMS.CrmClient.Domain.Models.Crm;
-using OMS.Dialogs;
 using OMS.Domain.Models.Customer;
-using OMS.Domain.Models.Payments;
 using OMS.Domain.Models.SaleOrders;
-using OMS.DomainServices.Helpers.TaxHelper;
-using OMS.DomainServices.Interfaces;
-using OMS.DomainServices.Interfaces.Sales;
-using OMS.DomainServices.Models.Company;
-using OMS.Dto.Customers;
-using OMS.Models.Dto.BuisnessObjects.SaleOrders.Models.Pos;
-using OMS.Models.Dto.SaleOrders.PointOfSale;
-using OMS.Models.Quoting.SaleOrder;
-using OMS.Models.Shared.CreditPayment;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Label;
-using OMS.Models.Shared.Events.CustomerCreationEvent;
 using OMS.Models.Shared.Filter;
-using OMS.Models.Shared.Filter.SaleOrder.PointOfSale;
 using OMS.Models.Shared.GiftCards;
-using OMS.Models.Shared.Helpers;
 using OMS.Models.Shared.Item;
-using OMS.Models.Shared.Item.Constants;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Order;
-using OMS.Models.Shared.Order.PriceLevel;
-using OMS.Models.Shared.Order.SaleOrder;
-using OMS.Models.Shared.Order.SaleOrder.Base;
-using OMS.Models.Shared.Order.SaleOrderItem;
-using OMS.Models.Shared.PaymentItem;
 using OMS.Models.Shared.PresetSettings;
-using OMS.Models.Shared.Quoting;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.Store;
 using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.Warehouse;
-using OMS.Printers.PosPrinters.Domain.Models;
-using OMS.Reports.Client.ReportDataSources.Attributes;
-using OMS.Reports.Client.ReportDataSources.Interfaces;
-using OMS.Reports.DataSources.Domain.DataSourceModels.Reports;
-using OMS.Reports.Models.UI.Printing;
-using OMS.Reports.Pdf.DataSources.Domain.Constants;
-using OMS.Reports.Printers;
-using OMS.ResourceModule;
-using OMS.Server.ApiResponse.Shared.SaleOrders;
-using OMS.Server.ApiResponse.Shared.SaleOrders.Returns;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Common;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Extensions.Common;
-using OMS.Shared.Common.Extensions.Customer;
-using OMS.Shared.Common.Extensions.Item;
 using OMS.Shared.Common.Extensions.SaleOrder;
-using OMS.Shared.Common.Extensions.UocQuantitySchema;
-using OMS.Shared.Common.Extensions.WarehouseItem;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.SearchProvider.Dto.SaleOrders.PointOfSale;
-using OMS.Shared.SearchProvider.InMemorySearchProviders.Filters;
-using OMS.Shared.SearchProvider.InMemorySearchProviders.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Models;
-using OMS.User_Controls.Orders.SalesOrder.Dialogs;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.EditView;
-using OMS.ViewModels.Core.Order.OrderLine;
-using OMS.ViewModels.Inventory.Common.Dialog.TransferItemsFromSito;
-using OMS.ViewModels.Sales.Customer.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
-using OMS.ViewModels.SaleOrder.PointOfSale.Models.Customer;
-using OMS.ViewModels.SaleOrder.PointOfSale.Models.ItemModels;
-using OMS.ViewModels.SaleOrder.PointOfSale.PurchaseReceipt;
-using OMS.ViewModels.SaleOrder.PointOfSale.QuickOrder;
-using OMS.ViewModels.SaleOrder.PointOfSale.SpecialOrder;
-using OMS.ViewModels.SalesOrder.Dialog;
-using OMS.ViewModels.SlideOutMessageBox;
-using OMS.ViewModels.Core.Base.Interfaces.Customer;
 using OMS.View.Core.Controls.Dialog;
-using OMS.Models.Shared.Dictionaries.GlCode;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -97,18 +37,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using ZXing.Common;
 using ZXing.Windows.Compatibility;
-using OMS.CrmClient.Common.Enums.Crm;
-using OMS.DomainServices;
 using OMS.Resources;
-using OMS.Shared.Common.Discount.Extensions.Models.Order.Discount;
-using OMS.Shared.Common.Discount.Helpers.Interfaces;
-using OMS.Shared.Common.ViewModels.Models.Order.Base;
-using OMS.ViewModels.BuyItem.Common.Interfaces;
-using OMS.ViewModels.BuyItem.Common.Constants.QuantitySelector;
-using OMS.ViewModels.Core.Payments.Base;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.SaleOrder.Base;
-using OMS.ViewModels.SaleOrder.PointOfSale.Models.DayPhaseSettingsList;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
@@ -119,7 +50,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public bool HasLimitInfo => CreditLimit != null || !string.IsNullOrEmpty(PaymentTerm);
         public string CustomerPhoneNumberSearch => _customePhoneNumberSearch;
         public bool IsAnonymous => _isAnonymous;
-        public string NoCustomerMessage => Dictionary.m_NoCustomerMessage;
+        public string NoCustomerMessage => Resources.Dictionary.m_NoCustomerMessage;
         public string ItemsSearch => _itemsSearch;
         public bool IsOpenSaleOrder => !IsNewSaleOrder && SalesOrderStatus.IsOpen();
         /// <summary>
@@ -178,7 +109,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// An order is treated as on hold only when the hold is not due to a past-due account.
         /// </summary>
         public bool IsOnHold => SalesOrderStatus == SaleOrderStatus.OnHold && CustomerHoldOnInfo?.AccountPastDue != true;
-        public bool IsDisplayOverrideBtnBlock => _isDisplayOverrideBtnBlock;
+        public bool IsDisplayOverrideBtnBlock { get => _isDisplayOverrideBtnBlock; set => SetProperty(() => IsDisplayOverrideBtnBlock, ref _isDisplayOverrideBtnBlock, value); }
         public bool ShowCustomerDisplayName { get; set; }
         public bool POSIncreaseQTYForSameItemsAfterSearchOrScan { get; set; }
         public bool FreightIsRequiredOnPOS { get; set; }
@@ -228,7 +159,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             var settings = await _companySettingsProvider.Get();
 
-            var coNumberTitle = string.IsNullOrEmpty(settings.CoNumberTitle) ? Dictionary.t_COnumber : settings.CoNumberTitle;
+            var coNumberTitle = string.IsNullOrEmpty(settings.CoNumberTitle) ? Resources.Dictionary.t_COnumber : settings.CoNumberTitle;
 
             // True here means at least one hold reason exists. The name does not mean the order is
             // valid.
@@ -253,7 +184,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // The dialog fills this list. Only its DialogResult is read afterward.
             List<CustomerDto> selectedCustomers = [];
             await Router.NavigateToWithMenu<NotAvailableCustomersFormulatorDialog, List<CustomerDto>>(Router, OMSApplication.MainWindow, selectedCustomers, DialogUtils.Format, typeof(PointOfSaleViewModel),
-                ViewParams.CreateItem("Caption", Dictionary.m_CanNotBeExported),
+                ViewParams.CreateItem("Caption", Resources.Dictionary.m_CanNotBeExported),
                 ViewParams.CreateItem("IsCleanButtonVisible", false),
                 ViewParams.CreateItem("SearchStringHintVisibility", Visibility.Collapsed),
                 ViewParams.CreateItem("ColumnsVisibility", Visibility.Collapsed),
@@ -603,7 +534,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // lines still count here, unlike in the totals.
             if (!PosParentViewModel.RestockingFeeEnabled)
             {
-                DiscountLabel = Dictionary.t_Discount;
+                DiscountLabel = Resources.Dictionary.t_Discount;
             }
             else
             {
@@ -613,14 +544,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 // stays Discount.
                 if (nonEmptyModels.All(x => !x.IsItemReturn))
                 {
-                    DiscountLabel = Dictionary.t_Discount;
+                    DiscountLabel = Resources.Dictionary.t_Discount;
                 }
 
                 if (nonEmptyModels.Count > 0)
                 {
                     if (nonEmptyModels.All(x => x.IsItemReturn))
                     {
-                        DiscountLabel = Dictionary.t_RestockingFee;
+                        DiscountLabel = Resources.Dictionary.t_RestockingFee;
                     }
                 }
 
@@ -628,7 +559,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 {
                     if (nonEmptyModels.Any(x => !x.IsItemReturn))
                     {
-                        DiscountLabel = Dictionary.t_DiscountAndRestockingFee;
+                        DiscountLabel = Resources.Dictionary.t_DiscountAndRestockingFee;
                     }
                 }
             }
@@ -650,7 +581,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             while (true)
             {
-                var errorText = string.Format(Dictionary.m_systemCouldNotFindItem, itemName);
+                var errorText = string.Format(Resources.Dictionary.m_systemCouldNotFindItem, itemName);
                 // The shared ViewParams are set before each dialog opens, because the dialogs read
                 // their input from them.
                 ViewParams["InputParameter"] = itemName;
@@ -742,7 +673,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     var item = miscItemResult.Item;
                     await SelectItem(item, null, true, true, null, false, false, true);
                     SelectedOrderItem.Rate = miscItemResult.Rate ?? default(decimal);
-                    SelectedOrderItem.AddDescription(string.Format(Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
+                    SelectedOrderItem.AddDescription(string.Format(Resources.Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
                 }
             }
             else

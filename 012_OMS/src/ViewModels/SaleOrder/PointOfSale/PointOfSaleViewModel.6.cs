@@ -12,238 +12,91 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.FilteringUI;
-using OMS.AppClients;
-using OMS.BarcodeScanner;
 using OMS.CashRegister;
 using OMS.Client.Data;
 using OMS.Controls;
 using OMS.Core.Base;
-using OMS.Core.Base.Configuration;
-using OMS.Core.Core;
-using OMS.Core.Core.Startup;
 using OMS.Core.Helpers;
 using OMS.Core.Security;
-using OMS.Core.Security.Core;
-using OMS.Core.Services.WebScale;
-using OMS.Core.Startup;
-using OMS.Domain.Assignment.Fulfillment;
-using OMS.Domain.Assignment.Picking;
-using OMS.Domain.Exception;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Discount;
 using OMS.Domain.Models.Filter;
-using OMS.Domain.Models.ItemAlias;
-using OMS.Domain.Models.ItemBarcode;
-using OMS.Domain.Models.ItemDocument;
-using OMS.Domain.Models.ItemLocationQty;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
-using OMS.Domain.Models.PaperWork;
-using OMS.Domain.Models.PrefetchPackage;
-using OMS.Domain.Models.PrefetchPackage.Warehouse.Customer;
-using OMS.Domain.Models.Printer;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.SaleOrders.AddressOptionDialog;
-using OMS.Domain.Models.SaleOrders.Quote;
-using OMS.Domain.Models.SaleOrders.SaleOrderActionsManager;
-using OMS.Domain.Models.Tag;
 using OMS.Domain.Models.User;
-using OMS.Domain.Models.User.Settings;
-using OMS.Domain.Models.Warehouse.Settings;
-using OMS.Factories;
 using OMS.Helpers;
-using OMS.Helpers.ReportDesigner;
 using OMS.Measurements;
-using OMS.Messages.Order;
-using OMS.Messages.SaleOrder;
 using OMS.Models.Schedule;
-using OMS.Models.Schedule.Objects;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Customer.Credit;
-using OMS.Models.Shared.Customer.Ecommerce;
 using OMS.Models.Shared.Dictionaries.CashRegister;
-using OMS.Models.Shared.Dictionaries.CashRegister.UserIp;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Dictionaries.Driver;
-using OMS.Models.Shared.Dictionaries.Driver.Filters;
-using OMS.Models.Shared.Dictionaries.Item;
 using OMS.Models.Shared.Dictionaries.Label;
-using OMS.Models.Shared.Dictionaries.Sales;
-using OMS.Models.Shared.Dictionaries.Shipping;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.Item;
-using OMS.Models.Shared.Filter.OrderDescription;
-using OMS.Models.Shared.Item.SaleOrder;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Notes;
-using OMS.Models.Shared.Order;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.Settings.FormBuilder.DefaultForms.Columns;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.Navigation;
-using OMS.PaperWork.PaperWorkSignatures.Models;
-using OMS.Processor;
-using OMS.Remote.Errors;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.SaleOrder;
 using OMS.Reports;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Shared.Shipment;
-using OMS.Server.ApiResponse.Shared.Shipment.Options;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Excetions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models.Address;
-using OMS.Shared.Common.Models.WorkOrder;
 using OMS.UnitOfMeasure.Models.Enums;
-using OMS.UnitsOfMeasure.Models;
 using OMS.Utils;
-using OMS.View.Core.Extentions;
-using OMS.View.SaleOrder.PointOfSale;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Constants;
-using OMS.ViewModels.Core.CustomParameters;
-using OMS.ViewModels.Core.Discount.Interfaces;
-using OMS.ViewModels.Core.Discount.RoundingRules;
-using OMS.ViewModels.Core.ExportParameters;
-using OMS.ViewModels.Core.Factories;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Helpers.FormBuilderSettings;
 using OMS.ViewModels.Core.Managers;
-using OMS.ViewModels.Core.Messenger;
-using OMS.ViewModels.Core.Models;
-using OMS.ViewModels.Core.Models.Order;
-using OMS.ViewModels.Core.Models.RelatedRecord;
-using OMS.ViewModels.Core.Organizer.Folder;
-using OMS.ViewModels.Core.Print;
-using OMS.ViewModels.Core.Print.Size;
 using OMS.ViewModels.Core.Settings.FormBuilder;
-using OMS.ViewModels.Core.Settings.FormBuilder.Builders;
 using OMS.ViewModels.Core.Settings.FormBuilder.Types;
-using OMS.ViewModels.Core.Settings.Tax;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Common;
-using OMS.ViewModels.Core.Validation.Common.Interfaces;
-using OMS.ViewModels.Core.Validation.Extensions;
-using OMS.ViewModels.Order.Attachment;
-using OMS.ViewModels.Order.Attachment.Base;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels.ChangeCustomerWithRate;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.QuoteWithDifferentPriceOption;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.StoreMoneyExchange;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
-using OMS.ViewModels.SaleOrder.Quote.Edit;
-using OMS.ViewModels.SaleOrder.Shared.Models.Checkboxes;
-using OMS.ViewModels.SaleOrder.Shared.Models.TextTypes;
-using OMS.ViewModels.Shipping.ShipmentItem;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Controls.Floater.CashPaid;
-using OMS.View.Core.Controls.Floater.ChangeDue;
-using OMS.View.Core.Controls.Search;
 using OMS.UserControls.Orders.SaleOrder;
 using OMS.UserControls.Orders.SaleOrder.Dialogs;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.AddCustomerDialog;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosGiftCard;
 using OMS.Client;
 using OMS.View.Core.Extensions;
-using OMS.ViewModels.Core.Constants.UserSettingPageId;
-using OMS.ViewModels.Core.Models.PreviewModels;
-using OMS.Client.Data.Application.Managers;
-using OMS.Client.Data.Managers;
-using OMS.Core.Utils.Extensions;
 using OMS.ViewModels.SaleOrder.Edit;
-using OMS.Core.Extensions;
-using OMS.Domain.Exceptions;
-using OMS.Domain.Exceptions.Core;
-using OMS.Domain.Models.Drivers;
-using OMS.Domain.Models.RouteStop;
-using OMS.Models.Shared.Dictionaries.Ecommerce;
-using OMS.Navigation.RoutingSchedule;
-using OMS.UnitsOfMeasure.Managers;
 using OMS.ViewModels;
-using OMS.ViewModels.Core.Base.Validation;
-using OMS.ViewModels.Core.Associator;
-using OMS.ViewModels.Core.Constants.Input;
-using OMS.ViewModels.Core.Discount.Interfaces.Models;
-using OMS.ViewModels.Core.Discount.Interfaces.Totals;
-using OMS.ViewModels.Core.Expressions;
-using OMS.ViewModels.Core.Payments.Events;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using OMS.ViewModels.Core.Payments.Interfaces.PaymentPart;
-using OMS.ViewModels.Core.Payments.Payment;
-using OMS.ViewModels.Core.Validation.Interfaces;
-using OMS.ViewModels.SaleOrder.Base.Interfaces;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.Address;
-using OMS.ViewModels.SaleOrder.PointOfSale.AddItemGridPanel;
-using OMS.ViewModels.SaleOrder.PointOfSale.GiftCard;
-using OMS.ViewModels.SaleOrder.PointOfSale.Shared.Models;
 using OMS.View.Core.Controls;
-using OMS.DataSources.Settings.SaleOrder;
 using Enums = OMS.Shared.Common.Enums;
 using LabelDto = OMS.Models.Shared.Dictionaries.Label.LabelDto;
-using OMS.Models.Shared.Filter.ShippingRoute;
-using OMS.Shared.Common.Discount.Interfaces.Details;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using OMS.Shared.Common.Discount.Interfaces.Totals;
-using OMS.Navigation.Tabs;
-using OMS.Models.Shared.Item.PointOfSale;
 using OMS.Domain.Models.Payment.EventArgs;
-using OMS.Domain.Models.SaleOrders.Payment;
-using OMS.Models.Shared.Payment.Balance;
-using OMS.Remote.Services.Payment.Paycash;
-using OMS.Shared.Common.Models.GiftCard;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.Shared;
-using OMS.UserControls.Shared.Models;
-using OMS.View.PrintEditor.Services.UserDatasetTypes;
-using OMS.ViewModels.Core.Payments.Factories;
 using EnumProcessor = OMS.Core.Extensions.EnumProcessor;
-using OMS.ViewModels.Core.Exceptions;
-using OMS.View.Id;
-using OMS.Models.Shared.Attributes.Filter;
 using OMS.Models.Shared.Item;
-using OMS.Shared.Common.Parameters;
-using OMS.Domain.Managers.Settings;
-using OMS.Domain.Models.PrefetchPackage.Order;
 using OMS.Managers;
 using OMS.Managers.Settings;
-using OMS.Management.Synchronization;
-using OMS.Management.Synchronization.Item;
-using OMS.Models.Shared.Item.ItemGrid;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Models;
-using OMS.ViewModels.Core.EventArgs;
-using OMS.ViewModels.SaleOrder.Edit.EditGrid;
-using OMS.ViewModels.SaleOrder.PointOfSale.PrintPreview;
-using OMS.ViewModels.SaleOrder.PointOfSale.PrintPreview.PrintArea;
-using OMS.ViewModels.Shared.Models;
 using Enum = System.Enum;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using Unit = OMS.Domain.UnitsOfMeasure.Unit;
-using OMS.View.Core.ExtendLayout;
 using OMS.View.Core.Managers;
-using OMS.View.SaleOrder.Edit;
 using TabManager = OMS.Navigation.TabManager;
-using OMS.Events;
-using OMS.Models.Shared.Associator;
-using OMS.Models.Shared.ItemLocationQty;
-using OMS.Shared.Common.Models.AdminVerification;
-using OMS.UserControls.Orders.SaleOrder.Shared.Dialogs;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 
@@ -294,7 +147,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         };
 
         var outputResult = await new DialogControl<object>(typeof(PosItemDiscountDialog))
-            .ShowDialog<object>(null, Dictionary.t_Discount);
+            .ShowDialog<object>(null, Resources.Dictionary.t_Discount);
 
         // A cancelled dialog, or any result of another type, leaves the order unchanged.
         if (outputResult is not DiscountPriceResult)
@@ -335,7 +188,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         ViewParams["Number"] = Number;
         ViewParams["Warehouse"] = Warehouse?.Id;
         await new DialogControl<object>(typeof(PosPayOnAccountDialog))
-            .ShowDialog<object>(null, Dictionary.t_PaymentOnAccount);
+            .ShowDialog<object>(null, Resources.Dictionary.t_PaymentOnAccount);
 
         await UpdateCustomerBalance(true);
     }
@@ -349,7 +202,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     private async Task ShowCustomerCenterDialog()
     {
         ViewParams["Id"] = CurrentCustomer?.Id;
-        await new DialogControl<object>(typeof(PosCustomerCenterDialog)).ShowDialog<object>(null, Dictionary.t_CustomerTransactions);
+        await new DialogControl<object>(typeof(PosCustomerCenterDialog)).ShowDialog<object>(null, Resources.Dictionary.t_CustomerTransactions);
     }
 
     public long? GetWarehouseId() => Warehouse?.Id;
@@ -376,7 +229,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     private void ClearNotes()
     {
         Notes = new ObservableCollection<OrderNoteModel>();
-        NoteText = Dictionary.m_OrderNote;
+        NoteText = Resources.Dictionary.m_OrderNote;
     }
 
     private void IncreaseItemQty()
@@ -725,7 +578,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         };
 
         if (await new DialogControl<object>(typeof(PosOrderTagsDialog))
-                .ShowDialog<object>(null, Dictionary.t_ApplyTags, null, true, true) is EditPosNotesDialogModel editPosNotes)
+                .ShowDialog<object>(null, Resources.Dictionary.t_ApplyTags, null, true, true) is EditPosNotesDialogModel editPosNotes)
         {
             // Tags are appended to each line's existing tags, with no check for duplicates. Lines
             // with no tag collection get a new collection copied from the result, so lines never

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using OMS.View.Core.Models;
-using OMS.ViewModels.Core.Base.Base;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {

@@ -1,15 +1,7 @@
 using MireDex.Client.Commands;
-using OMS.WorkOrder.ViewModels;
 using OMS.ViewModels.Core.Locators;
-using OMS.Client.Modal.Services.Interfaces;
 using OMS.ViewModels.Core.Managers;
-using OMS.WorkOrder.Models;
-using OMS.ViewModels.Core.SelectedModels;
 using OMS.Core.Models;
-using OMS.ViewModels.Core.Dispatcher;
-using OMS.Control.Core.Helper;
-using OMS.Controls.ViewModels.Task;
-using OMS.Shared.Lib.Modals.Starter.Entities;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {

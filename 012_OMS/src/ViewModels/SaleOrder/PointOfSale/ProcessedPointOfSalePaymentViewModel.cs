@@ -6,46 +6,28 @@ using DevExpress.Xpf.Core;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
 using OMS.Domain.Enums.SaleOrder;
-using OMS.Domain.Models.CreditCards;
 using OMS.Domain.Models.MerchantPayments;
-using OMS.Domain.Models.Oauth;
 using OMS.Domain.Models.Payment;
-using OMS.Helpers.Payment.ProcessingViewModels;
 using OMS.Helpers.Report;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Customer.Bases;
-using OMS.Models.Shared.Order;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Navigation;
-using OMS.Navigation.Base;
 using OMS.Remote.Services;
-using OMS.Remote.Services.Code;
-using OMS.Remote.Services.Core;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
 using OMS.Shared;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.General;
-using OMS.Shared.Common.Orders.SaleOrders;
-using OMS.Shared.Common.Payment.Enums;
-using OMS.Shared.Databases.Core;
 using OMS.Utils.Helpers;
 using OMS.Utils.Settings;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Interfaces.UserControls;
 using OMS.View.Core.UserControls;
 using OMS.View.Core.UserControls.Base;
-using OMS.Viewmodels.Core.Base.Model;
-using OMS.Viewmodels.Core.CashRegister.Consts;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
-using OMS.ViewModels.Core.Payments.ViewModels;
-using OMS.ViewModels.Interfaces;
 using OMS.ViewModels.SaleOrder.PointOfSale.Managers;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
@@ -158,7 +140,7 @@ public class ProcessedPointOfSalePaymentViewModel : ICustomerPaymentBasedViewMod
         _viewParams["Total"] = ParentViewModel.PaymentPanel.PaymentViewModel.AmountDue;
 
         var dlg = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog));
-        var result = await dlg.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Dictionary.t_AcceptPayment);
+        var result = await dlg.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
 
         if (result != null)
         {

@@ -19,7 +19,6 @@ using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.Base.ItemFormat;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -27,13 +26,11 @@ using PrintOptions = OMS.ViewModels.Core.Base.Reports.PrintOptions;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Models.Shared.Item.Item;
-using OMS.Domain.Models.ExpenseItem;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Base;
 using System.Collections.ObjectModel;
 using System.Linq;
-using OMS.Domain.Models.CumulativeDiscount;
 using OMS.Core.Providers;
 
 namespace OMS.ViewModels.SaleOrder.QuickView;
@@ -204,7 +201,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
     public string SubtotalDescription => Model.SubtotalDescription;
     public bool CanEditSubtotalDescription { get; set; }
     public bool CanShowSubtotalDescription { get; set; }
-    public decimal? SubtotalAmount => Model.SubtotalAmount;
+    public decimal? SubtotalAmount { get => Model.SubtotalAmount; set => SetProperty(() => SubtotalAmount, () => Model.SubtotalAmount, Model, value); }
     public DateTime? EstTimeOfArrival => Model.EstTimeOfArrival;
     public bool IsCustomerDescriptionSet
     {
@@ -234,7 +231,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
         }
     }
 
-    public OrderItemGroupMode OrderItemGroupMode => Model.OrderItemGroupMode;
+    public OrderItemGroupMode OrderItemGroupMode { get => Model.OrderItemGroupMode; set => SetProperty(() => OrderItemGroupMode, () => Model.OrderItemGroupMode, Model, value); }
 
     public List<BrandDto> SelectedBrands => Model.Brands;
     #endregion
@@ -254,7 +251,7 @@ public class SaleOrderQuickItemViewPanelViewModel : EditViewModel<SaleOrderItemM
         {
             if (IsDescriptionChanged && companySettingsDto.AutomateLinkingItemDescriptionToCustomer == false)
             {
-                IsCustomerDescriptionSet = _messageDialog.Show(Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                IsCustomerDescriptionSet = _messageDialog.Show(Resources.Dictionary.m_wantToSetCustomerDescription, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
             }
         }
 

@@ -111,7 +111,7 @@ public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPane
             // A lock counts only when an order entry exists, is locked and is not overridden; an
             // overridden lock is passed as unlocked.
             var isOrderLocked = orderLock.OrderEntry != null && orderLock.OrderEntry.IsLocked && !orderLock.OrderEntry.IsOverridden;
-            AccountLockBannerBuilder.PopulateOrderLockLevel(OrderLockBanner, orderLock, isOrderLocked, Dictionary.l_override, OpenSaleOrderEditorForOverrideCommand);
+            AccountLockBannerBuilder.PopulateOrderLockLevel(OrderLockBanner, orderLock, isOrderLocked, Resources.Dictionary.l_override, OpenSaleOrderEditorForOverrideCommand);
         }
 
         // The order lock banner is filled independently, so a missing account lock still leaves it
@@ -121,7 +121,7 @@ public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPane
 
         var accountLock = holdDetail.AccountLock;
         var isAccountLocked = accountLock.OrderEntry != null && accountLock.OrderEntry.IsLocked && !accountLock.OrderEntry.IsOverridden;
-        AccountLockBannerBuilder.PopulateOrderLevel(AccountLockBanner, accountLock, isAccountLocked, Dictionary.l_override, OpenSaleOrderEditorForOverrideCommand);
+        AccountLockBannerBuilder.PopulateOrderLevel(AccountLockBanner, accountLock, isAccountLocked, Resources.Dictionary.l_override, OpenSaleOrderEditorForOverrideCommand);
     }
 
     private async Task<bool> SetOverrideOnHold(bool value)

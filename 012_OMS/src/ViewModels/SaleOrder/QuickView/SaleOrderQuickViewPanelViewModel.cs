@@ -292,7 +292,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public long? PaymentId { get; set; }
 
-        public bool CanAddPayment => _canAddPayment;
+        public bool CanAddPayment { get => _canAddPayment; set => SetProperty(() => CanAddPayment, ref _canAddPayment, value); }
 
         public bool CanWriteOffPayment { get; set; }
 
@@ -300,13 +300,13 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public IPaymentPanelViewModel PaymentPanel { get; set; }
 
-        public decimal SubTotal => Model?.SubTotal ?? 0;
+        public decimal SubTotal { get => Model?.SubTotal ?? 0; set => SetProperty(() => SubTotal, () => Model.SubTotal, Model, value); }
 
         public decimal? DiscountAmount => Model?.DiscountAmount;
 
-        public decimal TaxAmount => Model?.TaxAmount ?? 0;
+        public decimal TaxAmount { get => Model?.TaxAmount ?? 0; set => SetProperty(() => TaxAmount, () => Model.TaxAmount, Model, value); }
 
-        public decimal Total => Model?.Total ?? 0;
+        public decimal Total { get => Model?.Total ?? 0; set => SetProperty(() => Total, () => Model.Total, Model, value); }
 
         public bool SimulatePaymentEdit { get; set; }
 
@@ -314,9 +314,9 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.SaleOrder;
 
-        public EntitySyncStatus SyncStatus => _syncStatus;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
         public bool HasLabel => Model?.HasLabel ?? false;
 
@@ -432,7 +432,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public string CarrierName { get; set; }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(CarrierIsRequired))]
-        [ActionRule(Action = nameof(ValidateCarrier), ErrorMessageCode = nameof(Dictionary.v_canNotChangeCarrierWithClosedQuoteRequests))]
+        [ActionRule(Action = nameof(ValidateCarrier), ErrorMessageCode = nameof(Resources.Dictionary.v_canNotChangeCarrierWithClosedQuoteRequests))]
         public CarrierDto? SelectedCarrier => Model?.Carrier;
 
         public bool CustomerPoRequired { get; set; }
@@ -669,7 +669,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public override void CopyTitle(string text)
         {
             base.CopyTitle(text);
-            _sendNotificationManager.Success(Dictionary.m_OrderNumberWasCopied);
+            _sendNotificationManager.Success(Resources.Dictionary.m_OrderNumberWasCopied);
         }
 
         #region Commands methods
@@ -957,7 +957,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             ViewParams["Ids"] = shippingIds;
 
             var dialogControl = new DialogControl<object>(typeof(ECommerceTransactionInfoDialog));
-            await dialogControl.ShowDialog(title: Dictionary.t_TrackingInfo);
+            await dialogControl.ShowDialog(title: Resources.Dictionary.t_TrackingInfo);
         }
 
         private void CalculateWeight(SaleOrderItemModel item)
@@ -1056,13 +1056,13 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             if (!AllowEditSoIfDocumentsPrintOnTheShippingSchedule && Model.AllShipOrdersPrinted)
             {
 
-                result = _messageDialog.Show(Dictionary.m_AllShoPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                result = _messageDialog.Show(Resources.Dictionary.m_AllShoPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
 
             }
             else if (!AllowEditSoIfDocumentsPrintOnRoutes && Model.PrintedRoute)
             {
-                result = _messageDialog.Show(Dictionary.m_AllRoutesPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+                result = _messageDialog.Show(Resources.Dictionary.m_AllRoutesPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             }
 
@@ -1411,7 +1411,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
                 if ((OriginalShipmentDate?.Date is not null || ShipmentDate?.Date is not null) &&
                     OriginalShipmentDate?.Date != ShipmentDate?.Date && ShipOrders?.Count > 0)
                 {
-                    if (_messageDialog.Show(Dictionary.m_soChangeRequestedShipDateQuestion, MessageType.Warning,
+                    if (_messageDialog.Show(Resources.Dictionary.m_soChangeRequestedShipDateQuestion, MessageType.Warning,
                             MessageBoxButton.YesNo) == MessageBoxResult.No)
                     {
                         ShipmentDate = OriginalShipmentDate;

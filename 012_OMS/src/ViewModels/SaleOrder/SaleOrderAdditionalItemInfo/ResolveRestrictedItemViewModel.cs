@@ -16,7 +16,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;

@@ -13,7 +13,6 @@ using OMS.Models.Shared.Item.Item.RelatedItem;
 using OMS.Models.Shared.Item.Item.SaleOrder;
 using OMS.Models.Shared.Item.Item.SubstitutedItem;
 using OMS.Models.Shared.Item.ItemGroup;
-using OMS.Models.Shared.Item.SaleOrderItems;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
 using OMS.Navigation;

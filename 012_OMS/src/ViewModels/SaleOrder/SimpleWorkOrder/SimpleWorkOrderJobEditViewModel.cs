@@ -239,7 +239,7 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
     /// </summary>
     private async Task<bool> DeleteDialog(BaseDialogContent dialog)
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
         {
             return false;
         }

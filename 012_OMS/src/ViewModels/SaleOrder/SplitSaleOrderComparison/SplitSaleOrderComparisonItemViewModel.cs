@@ -32,14 +32,14 @@ public class SplitSaleOrderComparisonItemViewModel : EditViewModel<SplitSaleOrde
     {
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// Fails validation when the allocated total exceeds the ordered Qty.
     /// </summary>
     [GreaterOrEqualsThanValueNumericRule(Order = 0, OppositeProperty = nameof(AllocatedQty), ComparisonType = ComparisonType.GreaterOrEqual, Invert = true, ErrorMessage = "Sum of allocated qty shouldn’t be greater than Item Qty")]
     public decimal? Qty => Model.Qty;
-    public decimal? AllocatedQty => _allocatedQty;
+    public decimal? AllocatedQty { get => _allocatedQty; set => SetProperty(() => AllocatedQty, ref _allocatedQty, value); }
     public decimal? RemainingQty
     {
         get

@@ -454,7 +454,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
         {
             if (SelectedCustomer != null)
             {
-                if (_messageDialog.Show(Dictionary.m_deleteCustomer, MessageBoxButton.YesNo) ==
+                if (_messageDialog.Show(Resources.Dictionary.m_deleteCustomer, MessageBoxButton.YesNo) ==
                     MessageBoxResult.No)
                 {
                     return;
@@ -593,7 +593,7 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
 
         private void ClearAll()
         {
-            if (_messageDialog.Show(Dictionary.m_clearAllQtyFromSplit, MessageBoxButton.YesNo) ==
+            if (_messageDialog.Show(Resources.Dictionary.m_clearAllQtyFromSplit, MessageBoxButton.YesNo) ==
                 MessageBoxResult.No)
             {
                 return;

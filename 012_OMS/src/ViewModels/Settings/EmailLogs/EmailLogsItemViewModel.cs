@@ -56,6 +56,7 @@ namespace OMS.ViewModels.Settings.EmailLogs
         /// A null Id is passed through as is.
         /// </summary>
         public long? Id => Model.Id;
+        long? OMS.Shared.Common.Models.IIdModel.Id { get => Id; set => Model.Id = value; }
 
         public bool Selected => _selected;
 

@@ -1,6 +1,5 @@
 using OMS.ViewModels.Core.Base;
 using OMS.Core.Providers;
-using OMS.Core.Settings.Context;
 using OMS.Models.Shared.Settings.FormBuilder;
 using OMS.Models.Shared.Settings.FormBuilder.Types;
 using OMS.Remote.Hubs.Interfaces;

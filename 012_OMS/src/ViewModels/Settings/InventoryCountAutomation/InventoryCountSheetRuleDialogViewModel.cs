@@ -17,7 +17,6 @@ using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.InventoryCount;
-using OMS.Remote.Services.Orders.InventoryCount.Base;
 using OMS.Remote.Services.User;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.InventoryCount;

@@ -1,6 +1,5 @@
 using OMS.Models.Shared.InventoryCount.SheetRules;
 using OMS.Models.Shared.User;
-using OMS.Models.Shared.Warehouses;
 using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation

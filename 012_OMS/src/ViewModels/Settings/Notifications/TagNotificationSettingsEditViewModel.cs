@@ -6,7 +6,6 @@ using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Notifications;
 using OMS.Shared.Common.Enums.Notification;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Enums;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

@@ -245,7 +245,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
 
     public ItemInventoryInfoDto ItemInventoryInfo { get; set; }
     public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
-    public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+    public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
     public List<BrandDto> SelectedBrands => Model.Brands;
     public List<NameDescriptionDto> SelectedCategories => Model.Categories;
     public ObservableCollection<TagModel> Tags => Model.Tags;

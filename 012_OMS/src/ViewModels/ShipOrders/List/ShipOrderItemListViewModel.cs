@@ -135,6 +135,7 @@ namespace OMS.ViewModels.ShipOrders.List
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>
         /// Does nothing when the model or its Id is null; otherwise the document opens by its

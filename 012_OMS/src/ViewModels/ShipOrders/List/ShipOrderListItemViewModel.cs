@@ -127,6 +127,7 @@ public class ShipOrderListItemViewModel : NotificationObject, IBaseListItemModel
 	public long CustomerId { get; set; }
 
 	public bool Selected => _selected;
+	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
 	public int UserTasksCount { get => _userTasksCount; set { _userTasksCount = value; RaisePropertyChanged(() => UserTasksCount); } }
 

@@ -56,7 +56,7 @@ public class AssignZoneViewModel : BaseViewModel
     }
 
     public DelegateCommand AddNewZoneCommand =>
-        GetCommand(() => AddNewZoneCommand, AddZone);
+        GetCommand<DelegateCommand, string>(() => AddNewZoneCommand, AddZone);
 
     public ObservableRangeCollection<NameDto> Zones { get => _zones; set => _zones = value; }
     public NameDto ShippingZone { get => _shippingZone; set => _shippingZone = value; }

@@ -51,7 +51,7 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
 
         public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand(() => SearchItemsByNameCommand, SearchItemsByNameAsync);
 
-        public DelegateCommand OpenShipOrderCommand => GetCommand(() => OpenShipOrderCommand, OpenShipOrder);
+        public DelegateCommand OpenShipOrderCommand => GetCommand<DelegateCommand, long>(() => OpenShipOrderCommand, OpenShipOrder);
 
         public ObservableRangeCollection<SellingItemModel> Items
         {

@@ -40,6 +40,7 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public long? Id
     {

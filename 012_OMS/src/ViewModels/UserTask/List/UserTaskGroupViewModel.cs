@@ -16,7 +16,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Core.Providers.UserTask;

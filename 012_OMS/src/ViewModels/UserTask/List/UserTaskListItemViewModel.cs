@@ -4,7 +4,6 @@ using MireDex.Client.Utils;
 using OMS.Domain.Base;
 using OMS.Domain.Models.UserTask;
 using OMS.Models.Shared.Enums.UserTask;
-using OMS.Models.Shared.Models;
 using OMS.Navigation;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

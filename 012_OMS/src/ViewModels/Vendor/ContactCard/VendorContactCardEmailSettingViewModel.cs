@@ -1,3 +1,4 @@
+using MireDex.Client.Utils;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;

@@ -35,6 +35,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         public string ContactName => Model.ContactName;
 

@@ -35,6 +35,7 @@ public class VendorItemsListInfoViewModel : ValidationViewModel, IBaseListItemMo
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
     public VendorLinkedItemsListViewModel? ParentViewModel
     {
@@ -45,6 +46,7 @@ public class VendorItemsListInfoViewModel : ValidationViewModel, IBaseListItemMo
     public LinkedItemVendorModel Model => _model;
 
     public long? Id => Model.Id;
+    long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public long ItemId => Model.ItemId;
 

@@ -24,7 +24,9 @@ namespace OMS.ViewModels.Vendor.List
         /// </summary>
         public BusinessObjectType BusinessObjectType { get {return BusinessObjectType.Vendor; } }
         public EntitySyncStatus SyncStatus { get => _syncStatus; }
+        EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
         public DateTime? LastSyncDate { get => _lastSyncDate;  }
+        DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
         public string Name { get; set; }
         public PaymentTermDto PaymentTerm { get; set; }

@@ -39,11 +39,13 @@ namespace OMS.ViewModels.Vendor.List
 		/// Синхронизированно ли физически с бд бух. системы
 		/// </summary>
 		public EntitySyncStatus SyncStatus => _syncStatus;
+		EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
 		/// <summary>
 		/// Дата синхронизации с бух. системой
 		/// </summary>
 		public DateTime? LastSyncDate => _lastSyncDate;
+		DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
 		#endregion
 

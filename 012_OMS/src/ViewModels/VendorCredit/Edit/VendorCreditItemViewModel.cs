@@ -188,7 +188,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     [RequiredRule(Order = 0)]
     public virtual decimal? ItemCost => Model.ItemCost;
 
-    public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+    public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
     public IList<string> LinkedExpenses => _linkedExpenses;
 

@@ -83,8 +83,10 @@ public class VendorCreditJournalEntryItemViewModel : EditViewModel<VendorCreditJ
     public decimal? Amount => Model.Amount;
 
     public EntitySyncStatus SyncStatus => _syncStatus;
+    EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
     public DateTime? LastSyncDate => _lastSyncDate;
+    DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
     #endregion //Properties
 

@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MoreLinq;
-using OMS.Domain.Users;
 using OMS.Models.Shared.LandedCost;
 using OMS.Schedule.LandedCost.ViewModels.DetailedPanels.Models;
 using OMS.Schedule.Production.Services;

@@ -1,6 +1,5 @@
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
-using OMS.Domain.Users;
 using OMS.Models.Shared.LandedCost;
 using OMS.Schedule.LandedCost.ViewModels.DetailedPanels.Models;
 using OMS.Shared.Common;

@@ -2,13 +2,7 @@ using System.CodeDom;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.CustomerUnscheduled;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionWindow;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionWindow.ProductionScheduleDetail.Models;
-using OMS.Utils.Helpers.Grid;
-using OMS.Utils.Models.Orders.Sales.ReadModels;
 using OMS.View.Core;
-using OMS.View.Core.UserControls.Contracts.AutoComplete;
 using DataControlBase = DevExpress.Xpf.Grid.DataControlBase;
 
 namespace OMS.Schedule.Production.UserControls.DetailedPanels;

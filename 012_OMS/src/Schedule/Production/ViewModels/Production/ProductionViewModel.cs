@@ -1,5 +1,5 @@
 using OMS.Remote.Services.Customer;
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Production.Enums;
 using OMS.Schedule.Common.ViewModels;
 using OMS.Schedule.Production.Models;
 using OMS.Schedule.Production.Models.Filter;

@@ -35,7 +35,7 @@ using MireDex.Client.Utils;
 using OMS.Domain.Models.Customer;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.LandedCost;
-using OMS.Schedule.Common.Models.Enums;
+using OMS.Models.Schedule.Common.Enums;
 using OMS.Schedule.Common.ViewModels;
 using OMS.Schedule.Production.Models.Filters;
 using OMS.Schedule.Production.Services;

@@ -2,8 +2,6 @@ using OMS.Core.Base;
 using OMS.Managers;
 using OMS.Resources;
 using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.Core.Dictionary.Pallet.Dialogs;
-using OMS.ViewModels.Core.Dictionary.Pallet.Dialogs.Types;
 using System.Collections.Generic;
 
 namespace OMS.UserControls.Dictionary.Pallet.Dialogs

@@ -2,7 +2,6 @@ using OMS.Core.Base;
 using OMS.Managers;
 using OMS.Resources;
 using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.Core.Dictionary.Pallet.Dialogs;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.PickOrder;
-using static OMS.Core.Helpers.ApplicationSharedServicesRepository;
-using OMS.ViewModels.PickOrder.Edit.Main;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Orders.PickOrder.Dialogs

@@ -1,8 +1,5 @@
-using OMS.Core.Base.Reports.Configuration;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.SaleOrder.Edit.CommandInputs;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.GeneratePurchaseOrdersSettings;
 using System.Windows;
 
 namespace OMS.UserControls.Orders.SaleOrder.ComparePrices

@@ -1,8 +1,4 @@
-using OMS.UIServices.Abstraction.SaleOrder.DialogModel.ProcessingRestriction;
-using OMS.View.Core.Services.Main.DialogService;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.SaleOrder.AdjustmentAndCreditHoldAndEmail;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.ProcessingRestrictions;
 using System.Windows;
 
 namespace OMS.UserControls.Orders.SaleOrder.CreditHold

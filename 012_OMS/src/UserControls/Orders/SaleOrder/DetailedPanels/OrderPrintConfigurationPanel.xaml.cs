@@ -1,4 +1,3 @@
-using OMS.View.Core.UserControls.Panels;
 using System.Windows.Controls;
 
 namespace OMS.UserControls.Orders.SaleOrder.DetailedPanels

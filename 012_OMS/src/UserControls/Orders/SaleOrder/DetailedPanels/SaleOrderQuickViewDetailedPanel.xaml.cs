@@ -1,5 +1,3 @@
-using OMS.ViewModels.SaleOrder.Edit.CommandInputs;
-using OMS.ViewModels.SaleOrder.Edit.ItemQuickView;
 using System.Windows.Controls;
 using System.Windows;
 

@@ -1,8 +1,4 @@
-using OMS.Models.Shared.SaleOrder.ManualPaymentInfo;
-using OMS.UIServices.Abstraction.SaleOrder.DialogModel.SplitShipping;
-using OMS.View.Core.Services.Main.DialogService;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.SaleOrder.Edit.DialogModels.SplitShipping;
 using System.Windows;
 
 namespace OMS.UserControls.Orders.SaleOrder.Dialogs

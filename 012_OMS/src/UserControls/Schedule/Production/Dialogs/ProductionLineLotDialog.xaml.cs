@@ -1,4 +1,3 @@
-using OMS.Domain.Remote;
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
 using System.Windows.Controls;

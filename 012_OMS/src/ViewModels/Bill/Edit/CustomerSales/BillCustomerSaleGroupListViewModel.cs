@@ -44,7 +44,7 @@ public class BillCustomerSaleGroupListViewModel : ListViewModel<BillInventorySou
         => GetAsyncCommand(() => ExpandGroupCommand, ExpandGroup);
 
     public DelegateCommand CollapseGroupCommand
-        => GetCommand(() => CollapseGroupCommand, CollapseGroup);
+        => GetCommand<DelegateCommand, BillCustomerSaleGroupItemViewModel>(() => CollapseGroupCommand, CollapseGroup);
 
     public AsyncDelegateCommand<BillCustomerSaleRowItemViewModel> OpenSaleOrderCommand
         => GetAsyncCommand(() => OpenSaleOrderCommand, OpenSaleOrder);

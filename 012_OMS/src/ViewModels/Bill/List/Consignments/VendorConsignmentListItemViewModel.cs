@@ -37,6 +37,7 @@ namespace OMS.ViewModels.Bill.List.Consignments
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
         public long? Id => this.Model.Id;
         public string Name => this.Model.Name;
         public string UnitOfMeasure => this.Model.UnitOfMeasure;

@@ -38,50 +38,50 @@ public static class AccountLockBannerBuilder
         // Approval is read only when the lock is overridden, and isOverridden is false whenever
         // doc is null, so doc is not dereferenced on that path.
         banner.IsOverrideAdminApproved = isOverridden && doc.AdminApproved;
-        banner.Title = isOverridden ? Dictionary.t_accountLockOverridden : Dictionary.t_accountLocked;
+        banner.Title = isOverridden ? Resources.Dictionary.t_accountLockOverridden : Resources.Dictionary.t_accountLocked;
 
         if (isOverridden)
         {
             // The scope names only the parts that are overridden, for example OrderEntry
             // overridden and Shipping not gives just the OrderEntry flag description.
             banner.ScopeLabel = BuildOverriddenScopeLabel(al);
-            banner.InlineReasonLabel = Dictionary.l_overriddenBy;
+            banner.InlineReasonLabel = Resources.Dictionary.l_overriddenBy;
             banner.InlineReasonValue = doc.OverriddenByUserName;
 
             // One row per present document so a partial override shows which part is still locked.
             if (al.OrderEntry != null)
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_saleOrderOrderEntry,
-                    al.OrderEntry.IsOverridden ? Dictionary.l_overridden : Dictionary.l_locked));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_saleOrderOrderEntry,
+                    al.OrderEntry.IsOverridden ? Resources.Dictionary.l_overridden : Resources.Dictionary.l_locked));
 
             if (al.Shipping != null)
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_shipOrderShipping,
-                    al.Shipping.IsOverridden ? Dictionary.l_overridden : Dictionary.l_locked));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_shipOrderShipping,
+                    al.Shipping.IsOverridden ? Resources.Dictionary.l_overridden : Resources.Dictionary.l_locked));
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overriddenBy, doc.OverriddenByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideDate, FormatDate(doc.OverriddenAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overriddenBy, doc.OverriddenByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideDate, FormatDate(doc.OverriddenAt)));
             // An empty or whitespace override reason adds no row rather than a blank one.
             if (!string.IsNullOrWhiteSpace(doc.OverrideReason))
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideReason, doc.OverrideReason));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideReason, doc.OverrideReason));
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalLockScope, al.LockType.GetEnumFlagDescription()));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalReason, al.Reason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, al.LockedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalLockScope, al.LockType.GetEnumFlagDescription()));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalReason, al.Reason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, al.LockedByUserName));
             // The same customer name is labelled as inherited for a lock affecting related
             // customers, otherwise as where the lock originated.
             banner.Fields.Add(isInherited
-                ? new AccountLockBannerField(Dictionary.l_inheritedFrom, al.OriginCustomerName)
-                : new AccountLockBannerField(Dictionary.l_originatedAt, al.OriginCustomerName));
+                ? new AccountLockBannerField(Resources.Dictionary.l_inheritedFrom, al.OriginCustomerName)
+                : new AccountLockBannerField(Resources.Dictionary.l_originatedAt, al.OriginCustomerName));
         }
         else
         {
             banner.ScopeLabel = al.LockType.GetEnumFlagDescription();
-            banner.InlineReasonLabel = Dictionary.l_reasonWithColon;
+            banner.InlineReasonLabel = Resources.Dictionary.l_reasonWithColon;
             banner.InlineReasonValue = al.Reason;
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, al.LockedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_dateAndTime, FormatDate(al.LockedAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, al.LockedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_dateAndTime, FormatDate(al.LockedAt)));
             banner.Fields.Add(isInherited
-                ? new AccountLockBannerField(Dictionary.l_inheritedFrom, al.OriginCustomerName)
-                : new AccountLockBannerField(Dictionary.l_originatedAt, al.OriginCustomerName));
+                ? new AccountLockBannerField(Resources.Dictionary.l_inheritedFrom, al.OriginCustomerName)
+                : new AccountLockBannerField(Resources.Dictionary.l_originatedAt, al.OriginCustomerName));
         }
 
         // Button settings and visibility are set last, after every label and field, so the banner
@@ -114,40 +114,40 @@ public static class AccountLockBannerBuilder
         banner.IsOverrideAdminApproved = dto.IsOverridden && dto.IsOverrideAdminApproved;
 
         banner.Title = dto.IsOverridden
-            ? Dictionary.t_accountLockOverridden
-            : Dictionary.t_accountLocked;
+            ? Resources.Dictionary.t_accountLockOverridden
+            : Resources.Dictionary.t_accountLocked;
 
         // A blank lock type label falls back to the generic shipping scope text.
         banner.ScopeLabel = string.IsNullOrWhiteSpace(dto.LockTypeLabel)
-            ? Dictionary.l_shipping
+            ? Resources.Dictionary.l_shipping
             : dto.LockTypeLabel;
 
         if (dto.IsOverridden)
         {
-            banner.InlineReasonLabel = Dictionary.l_overriddenBy;
+            banner.InlineReasonLabel = Resources.Dictionary.l_overriddenBy;
             banner.InlineReasonValue = dto.OverriddenByUserName;
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_shipOrderShipping, Dictionary.l_overridden));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overriddenBy, dto.OverriddenByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideDate, FormatDate(dto.OverriddenAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_shipOrderShipping, Resources.Dictionary.l_overridden));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overriddenBy, dto.OverriddenByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideDate, FormatDate(dto.OverriddenAt)));
             if (!string.IsNullOrWhiteSpace(dto.OverrideReason))
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideReason, dto.OverrideReason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalReason, dto.Reason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, dto.AppliedByUserName));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideReason, dto.OverrideReason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalReason, dto.Reason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, dto.AppliedByUserName));
             banner.Fields.Add(isInherited
-                ? new AccountLockBannerField(Dictionary.l_inheritedFrom, dto.OriginCustomerName)
-                : new AccountLockBannerField(Dictionary.l_originatedAt, dto.OriginCustomerName));
+                ? new AccountLockBannerField(Resources.Dictionary.l_inheritedFrom, dto.OriginCustomerName)
+                : new AccountLockBannerField(Resources.Dictionary.l_originatedAt, dto.OriginCustomerName));
         }
         else
         {
-            banner.InlineReasonLabel = Dictionary.l_reasonWithColon;
+            banner.InlineReasonLabel = Resources.Dictionary.l_reasonWithColon;
             banner.InlineReasonValue = dto.Reason;
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, dto.AppliedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_dateAndTime, FormatDate(dto.AppliedAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, dto.AppliedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_dateAndTime, FormatDate(dto.AppliedAt)));
             banner.Fields.Add(isInherited
-                ? new AccountLockBannerField(Dictionary.l_inheritedFrom, dto.OriginCustomerName)
-                : new AccountLockBannerField(Dictionary.l_originatedAt, dto.OriginCustomerName));
+                ? new AccountLockBannerField(Resources.Dictionary.l_inheritedFrom, dto.OriginCustomerName)
+                : new AccountLockBannerField(Resources.Dictionary.l_originatedAt, dto.OriginCustomerName));
         }
 
         // The override button is offered only while shipping is still blocked, whatever the caller
@@ -155,7 +155,7 @@ public static class AccountLockBannerBuilder
         banner.ShowOverrideButton = showOverrideButton && dto.IsBlocked;
         // The button label is fixed to the shipping override text here, unlike the order-level
         // methods which take it from the caller.
-        banner.OverrideButtonLabel = Dictionary.l_overrideShipping;
+        banner.OverrideButtonLabel = Resources.Dictionary.l_overrideShipping;
         banner.OverrideCommand = overrideCommand;
         banner.IsVisible = true;
     }
@@ -184,44 +184,44 @@ public static class AccountLockBannerBuilder
         // independent of which document status is present.
         if (ol.CoversOrderEntry)
             banner.Title = isOverridden
-                ? Dictionary.t_orderLockOverridden
-                : Dictionary.t_lockedOrder;
+                ? Resources.Dictionary.t_orderLockOverridden
+                : Resources.Dictionary.t_lockedOrder;
         else
             banner.Title = isOverridden
-                ? Dictionary.t_shippingLockOverridden
-                : Dictionary.t_shippingLocked;
+                ? Resources.Dictionary.t_shippingLockOverridden
+                : Resources.Dictionary.t_shippingLocked;
 
         if (isOverridden)
         {
             // Falls back to the original lock type when neither document is marked overridden.
             banner.ScopeLabel = BuildOverriddenScopeLabelFromDocs(ol.OrderEntry, ol.Shipping, ol.LockType);
-            banner.InlineReasonLabel = Dictionary.l_overriddenBy;
+            banner.InlineReasonLabel = Resources.Dictionary.l_overriddenBy;
             banner.InlineReasonValue = doc.OverriddenByUserName;
 
             if (ol.OrderEntry != null)
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_saleOrderOrderEntry,
-                    ol.OrderEntry.IsOverridden ? Dictionary.l_overridden : Dictionary.l_locked));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_saleOrderOrderEntry,
+                    ol.OrderEntry.IsOverridden ? Resources.Dictionary.l_overridden : Resources.Dictionary.l_locked));
 
             if (ol.Shipping != null)
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_shipOrderShipping,
-                    ol.Shipping.IsOverridden ? Dictionary.l_overridden : Dictionary.l_locked));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overriddenBy, doc.OverriddenByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideDate, FormatDate(doc.OverriddenAt)));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_shipOrderShipping,
+                    ol.Shipping.IsOverridden ? Resources.Dictionary.l_overridden : Resources.Dictionary.l_locked));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overriddenBy, doc.OverriddenByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideDate, FormatDate(doc.OverriddenAt)));
             if (!string.IsNullOrWhiteSpace(doc.OverrideReason))
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideReason, doc.OverrideReason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalLockScope, ol.LockType.GetEnumFlagDescription()));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalReason, ol.Reason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, ol.LockedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_appliesTo, Dictionary.l_thisOrderOnly));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideReason, doc.OverrideReason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalLockScope, ol.LockType.GetEnumFlagDescription()));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalReason, ol.Reason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, ol.LockedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_appliesTo, Resources.Dictionary.l_thisOrderOnly));
         }
         else
         {
             banner.ScopeLabel = ol.LockType.GetEnumFlagDescription();
-            banner.InlineReasonLabel = Dictionary.l_reasonWithColon;
+            banner.InlineReasonLabel = Resources.Dictionary.l_reasonWithColon;
             banner.InlineReasonValue = ol.Reason;
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, ol.LockedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_dateAndTime, FormatDate(ol.LockedAt)));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_appliesTo, Dictionary.l_thisOrderOnly));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, ol.LockedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_dateAndTime, FormatDate(ol.LockedAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_appliesTo, Resources.Dictionary.l_thisOrderOnly));
         }
 
         // The caller decides visibility of the button here; there is no blocked-state check as in
@@ -253,41 +253,41 @@ public static class AccountLockBannerBuilder
         banner.IsOverrideAdminApproved = dto.OrderLockIsOverridden && dto.OrderLockIsOverrideAdminApproved;
 
         banner.Title = dto.OrderLockIsOverridden
-            ? Dictionary.t_shippingLockOverridden
-            : Dictionary.t_shippingLocked;
+            ? Resources.Dictionary.t_shippingLockOverridden
+            : Resources.Dictionary.t_shippingLocked;
 
         // Scope is always shipping, since this DTO only carries the shipping side of the order
         // lock.
-        banner.ScopeLabel = Dictionary.l_shipping;
+        banner.ScopeLabel = Resources.Dictionary.l_shipping;
 
         if (dto.OrderLockIsOverridden)
         {
-            banner.InlineReasonLabel = Dictionary.l_overriddenBy;
+            banner.InlineReasonLabel = Resources.Dictionary.l_overriddenBy;
             banner.InlineReasonValue = dto.OrderLockOverriddenByUserName;
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_shipOrderShipping, Dictionary.l_overridden));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overriddenBy, dto.OrderLockOverriddenByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideDate, FormatDate(dto.OrderLockOverriddenAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_shipOrderShipping, Resources.Dictionary.l_overridden));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overriddenBy, dto.OrderLockOverriddenByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideDate, FormatDate(dto.OrderLockOverriddenAt)));
             if (!string.IsNullOrWhiteSpace(dto.OrderLockOverrideReason))
-                banner.Fields.Add(new AccountLockBannerField(Dictionary.l_overrideReason, dto.OrderLockOverrideReason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_originalReason, dto.OrderLockReason));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, dto.OrderLockAppliedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_appliesTo, Dictionary.l_thisOrderOnly));
+                banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_overrideReason, dto.OrderLockOverrideReason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_originalReason, dto.OrderLockReason));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, dto.OrderLockAppliedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_appliesTo, Resources.Dictionary.l_thisOrderOnly));
         }
         else
         {
-            banner.InlineReasonLabel = Dictionary.l_reasonWithColon;
+            banner.InlineReasonLabel = Resources.Dictionary.l_reasonWithColon;
             banner.InlineReasonValue = dto.OrderLockReason;
 
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_lockedByLabel, dto.OrderLockAppliedByUserName));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_dateAndTime, FormatDate(dto.OrderLockAppliedAt)));
-            banner.Fields.Add(new AccountLockBannerField(Dictionary.l_appliesTo, Dictionary.l_thisOrderOnly));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, dto.OrderLockAppliedByUserName));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_dateAndTime, FormatDate(dto.OrderLockAppliedAt)));
+            banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_appliesTo, Resources.Dictionary.l_thisOrderOnly));
         }
 
         // As with the account shipping lock, the button requires the order lock to still be
         // blocked.
         banner.ShowOverrideButton = showOverrideButton && dto.OrderLockIsBlocked;
-        banner.OverrideButtonLabel = Dictionary.l_overrideShipping;
+        banner.OverrideButtonLabel = Resources.Dictionary.l_overrideShipping;
         banner.OverrideCommand = overrideCommand;
         banner.IsVisible = true;
     }

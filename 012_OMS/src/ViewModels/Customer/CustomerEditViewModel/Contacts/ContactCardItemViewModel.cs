@@ -79,7 +79,7 @@ public class ContactCardItemViewModel : EditViewModel<CustomerContactCardModel>,
         set => _parentViewModel = new WeakReferenceEx<IBaseViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public long? Id
     {

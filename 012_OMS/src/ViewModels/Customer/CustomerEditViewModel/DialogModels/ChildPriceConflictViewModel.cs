@@ -38,19 +38,19 @@ public class ChildPriceConflictViewModel : BaseViewModel
 
     public DelegateCommand SetAllParentCommand => GetCommand(() => SetAllParentCommand, UseAllParent);
 
-    public DelegateCommand ToggleGroupCommand => GetCommand(() => ToggleGroupCommand, ToggleGroup);
+    public DelegateCommand ToggleGroupCommand => GetCommand<DelegateCommand, ChildPriceConflictItemGroup>(() => ToggleGroupCommand, ToggleGroup);
 
-    public DelegateCommand SetGroupChildCommand => GetCommand(() => SetGroupChildCommand, KeepGroupChild);
+    public DelegateCommand SetGroupChildCommand => GetCommand<DelegateCommand, ChildPriceConflictItemGroup>(() => SetGroupChildCommand, KeepGroupChild);
 
-    public DelegateCommand SetGroupParentCommand => GetCommand(() => SetGroupParentCommand, UseGroupParent);
+    public DelegateCommand SetGroupParentCommand => GetCommand<DelegateCommand, ChildPriceConflictItemGroup>(() => SetGroupParentCommand, UseGroupParent);
 
-    public DelegateCommand SetRowChildCommand => GetCommand(() => SetRowChildCommand, KeepRowChild);
+    public DelegateCommand SetRowChildCommand => GetCommand<DelegateCommand, ChildPriceConflictRow>(() => SetRowChildCommand, KeepRowChild);
 
-    public DelegateCommand SetRowParentCommand => GetCommand(() => SetRowParentCommand, UseRowParent);
+    public DelegateCommand SetRowParentCommand => GetCommand<DelegateCommand, ChildPriceConflictRow>(() => SetRowParentCommand, UseRowParent);
 
-    public DelegateCommand ApplyCommand => GetCommand(() => ApplyCommand, Apply);
+    public DelegateCommand ApplyCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => ApplyCommand, Apply);
 
-    public DelegateCommand CancelCommand => GetCommand(() => CancelCommand, Cancel);
+    public DelegateCommand CancelCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelCommand, Cancel);
 
     #endregion
 

@@ -10,7 +10,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Item;

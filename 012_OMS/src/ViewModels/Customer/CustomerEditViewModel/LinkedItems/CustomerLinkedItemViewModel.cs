@@ -61,10 +61,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
 
         #region Properties
 
-        public long? Id => Model.Id;
+        public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
 
         private bool _selected;
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         /// <summary>
         /// Held weakly so this row does not keep the list view model alive; the getter returns null

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using OMS.Domain.Models.CustomerCredit;
-using OMS.Models.Shared.CreateModel;
 using OMS.Models.Shared.CustomerCredit;
 using OMS.Models.Shared.CustomerCredit.InvoiceReturn;
 using OMS.Models.Shared.Item.SellingItem;
@@ -13,7 +12,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.ViewModelParam;
 using OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice.Helpers;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Services.PagingDataProviders;
 
 namespace OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice
 {
@@ -34,6 +33,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice
         public bool Selected
         {
             get => _selected;
+            set => SetProperty(() => Selected, ref _selected, value);
         }
 
         public decimal? ReturnQty

@@ -15,7 +15,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using MireDex.Client.Utils;
 using OMS.Navigation;
-using OMS.Navigation.Warehouse;
 
 namespace OMS.ViewModels.Dictionary.CashRegister.List
 {

@@ -10,7 +10,6 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Dictionary.Category.Interfaces;
-using OMS.ViewModels.Dictionary.Goods;
 
 using MireDex.Client.Utils;
 

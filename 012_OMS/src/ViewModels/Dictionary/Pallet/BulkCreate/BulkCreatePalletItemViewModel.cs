@@ -104,6 +104,8 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     /// <summary>
     /// The model is changed first, then the binding is notified, then validation runs so errors
     /// reflect the new value.

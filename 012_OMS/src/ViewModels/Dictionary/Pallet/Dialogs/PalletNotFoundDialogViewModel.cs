@@ -32,9 +32,9 @@ public class PalletNotFoundDialogViewModel : ListViewModel<PalletListDto, Pallet
 
 	#region Commands
 
-	public DelegateCommand CloseDialogCommand => GetCommand(() => CloseDialogCommand, CloseDialog);
+	public DelegateCommand CloseDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CloseDialogCommand, CloseDialog);
 
-	public DelegateCommand AddToOrderCommand => GetCommand(() => AddToOrderCommand, AddToOrder, CanAddToOrder);
+	public DelegateCommand AddToOrderCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => AddToOrderCommand, AddToOrder, CanAddToOrder);
 
 	public SimpleAsyncDelegateCommand CreatePalletCommand => GetAsyncCommand(() => CreatePalletCommand, CreatePalletAsync);
 

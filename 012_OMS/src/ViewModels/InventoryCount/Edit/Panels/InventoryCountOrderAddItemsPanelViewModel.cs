@@ -29,7 +29,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Messages;
 using OMS.Remote.Services;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Filter.Vendor;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MoreLinq;
-using OMS.Domain.Base.Extensions;
 using OMS.Domain.Models.InventoryCount;
 using OMS.Models.Shared.InventoryCount.Edit;
 using OMS.Shared.Common;
@@ -113,6 +112,8 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
     }
 
     /// <summary>

@@ -12,7 +12,6 @@ using OMS.Navigation;
 using OMS.Remote.Services.Orders.InventoryCount;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Models.Base;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;

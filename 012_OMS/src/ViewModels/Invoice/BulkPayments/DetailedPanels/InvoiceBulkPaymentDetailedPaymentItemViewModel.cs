@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Core.Common.Services;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Payment;
 using OMS.Reports.Client.Services;
@@ -11,12 +10,8 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Configurations;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.ViewModels.Reports.Common.MireDex;
-using OMS.ViewModels.ViewModels.Reports.Common;
-using OMS.ViewModels.ViewModels.Reports.Common.MireDex;
 using System;
 using System.Threading.Tasks;
 

@@ -5,10 +5,8 @@ using OMS.Models.Shared.Payment;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Model;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Payments.Edit;
 using OMS.Navigation;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
@@ -48,7 +46,7 @@ public class InvoiceBulkPaymentUploadPaymentsDialogItemViewModel : EditViewModel
         set => _parentViewModel = new WeakReferenceEx<InvoiceBulkPaymentUploadPaymentsDialogViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public decimal OpenBalance => Model.OpenBalance;
     

@@ -181,7 +181,7 @@ namespace OMS.ViewModels.Invoice.Edit.ActionsManager
                 var result = await _invoiceService.DeleteInvoice(deleteInvoiceModel);
                 // The question is only asked when the delete returned at least one sale order id;
                 // "Yes" opens every one of them.
-                if (result.SaleOrderIds is { Count: > 0 } && _messageDialog.Show(Dictionary.m_wantOpenRelatedSaleOrders,
+                if (result.SaleOrderIds is { Count: > 0 } && _messageDialog.Show(Resources.Dictionary.m_wantOpenRelatedSaleOrders,
                         MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     foreach (var id in result.SaleOrderIds)
@@ -205,7 +205,7 @@ namespace OMS.ViewModels.Invoice.Edit.ActionsManager
                     Messenger.Send(EventMessageTypes.InvoiceApproved, InputModel.InvoiceId);
                 }
                 else {
-                    _messageDialog.Show(Dictionary.m_invoiceNotConvertedToInReview, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_invoiceNotConvertedToInReview, MessageType.Error);
                 }
             }
 

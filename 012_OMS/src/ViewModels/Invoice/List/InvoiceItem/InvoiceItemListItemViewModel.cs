@@ -60,7 +60,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
             get => _parentViewModel?.Target;
             set => _parentViewModel = new WeakReferenceEx<InvoiceItemListViewModel>(value);
         }
-        public long? Id => Model.Id;
+        public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
         public decimal? LandedCostAmount => Model.LandedCostAmount;
         /// <summary>
         /// A null LandedCostAmount is passed to the formatter unchanged, so what the message shows
@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
         /// Selected is read-only here; only SetSelection changes it, so every change raises
         /// PropertyChanged.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         #endregion
 

@@ -141,7 +141,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
             }
         }
 
-        public override string NoItemsMessage => Dictionary.l_invoiceItemsNotFound;
+        public override string NoItemsMessage => Resources.Dictionary.l_invoiceItemsNotFound;
         /// <summary>
         /// Page size for each request to the invoice item service.
         /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using OMS.Domain.Base;
-using OMS.Domain.Models.List;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;

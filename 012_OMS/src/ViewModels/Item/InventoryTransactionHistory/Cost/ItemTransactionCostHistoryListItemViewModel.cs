@@ -102,6 +102,8 @@ namespace OMS.ViewModels.Item.InventoryTransactionHistory.Cost {
       RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     /// <summary>
     /// Explicit implementation maps the interface id onto the base Id.
     /// </summary>

@@ -9,9 +9,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Customer.List;
 using OMS.ViewModels.Item.List;
-using OMS.Views.Customer;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -22,14 +22,10 @@ using OMS.Models.Shared.Files;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services;
-using OMS.Remote.Services.Documents;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Schedule.Helpers.Report; 
-using OMS.Shared.Common.Const;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Document;
-using OMS.Shared.Common.Enums.Favorite;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.Storage;
@@ -47,6 +43,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Report;
 using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.ItemReceipt.Pdf;
 using Dictionary = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels

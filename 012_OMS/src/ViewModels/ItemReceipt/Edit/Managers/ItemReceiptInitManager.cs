@@ -6,10 +6,8 @@ using System.Windows.Data;
 
 using Microsoft.VisualStudio.Threading;
 
-using OMS.Domain.Models.ConsignmentPayment.Base;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Domain.Models.Note;
-using OMS.Model.Storage.Object.AccountOwner;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
@@ -17,12 +15,9 @@ using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.Files;
 using OMS.Models.Shared.ItemReceipt;
-using OMS.Models.Shared.Item.BillOfMaterial.Base;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.Location.BinLocation;
 using OMS.Models.Shared.Orders;
 using OMS.Models.Shared.Packing;
-using OMS.Models.Shared.PartialReceive;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Shared.Common.Enums;
@@ -30,11 +25,7 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.PartialReceive.Edit;
-using OMS.ViewModels.PartialReceive.EditAllocation;
-using OMS.ViewModels.Purchasing.Edit.Base;
 using OMS.ViewModels.TransactionPanel;
-using OMS.ViewModels.TransactionPanel.Models.Header;
 
 using MireDex.Client.Utils;
 using OMS.Core.Managers;
@@ -43,18 +34,12 @@ using OMS.Helpers.AttachFiles;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Mappers;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
 using OMS.ViewModels.Core.Settings.FormBuilder.Types;
 using OMS.ViewModels.Dictionary.CustomDictionary;
 using OMS.ViewModels.Dictionary.CustomField;
-using OMS.ViewModels.ItemReceipt.Edit.Item;
-using OMS.ViewModels.Order.Managers.ScheduleDelivery;
-using OMS.ViewModels.PartialReceive;
-using OMS.ViewModels.Transfer.Note.Context;
-using OMS.ViewModels.Transfer.Note.Managers;
 
 /// <summary>
 /// Represents a manager for initializing the ItemReceipt view model.

@@ -1,6 +1,6 @@
 #nullable enable
 using MireDex.Client.Utils;
-using Domain.Extensions;
+using OMS.Domain.Extensions;
 using MoreLinq;
 using OMS.Domain.Models.ItemReceipt;
 using OMS.Managers.ResponseActions;
@@ -12,10 +12,8 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Dictionaries;
 using OMS.Server.ApiResponse.Shared.Models;
 using OMS.Server.ApiResponse.Shared.Models.ItemReceipt;
-using OMS.Server.ApiResponse.Warehouses;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ItemReceipt;
 using OMS.UserControls.ItemReceipt.Dialogs;

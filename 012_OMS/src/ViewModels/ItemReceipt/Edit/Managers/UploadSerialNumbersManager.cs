@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using OMS.Models.Shared.Dictionaries.ImportMessage;
 using OMS.Models.Shared.ExcelModels;
 using OMS.Navigation;
-using OMS.Remote.Services.Orders.CustomerOrder;
 using OMS.Remote.Services.Item;
 using OMS.Resources;
 using OMS.Shared.Common;

@@ -68,6 +68,7 @@ public class LandedCostAddToOrderItemBaseViewModel : EditViewModel<LandedCostAdd
     public bool IsHidden => _isHidden;
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public virtual bool CanSelect => !IsEmptyItem;
 

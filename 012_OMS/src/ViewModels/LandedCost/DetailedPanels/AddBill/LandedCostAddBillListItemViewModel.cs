@@ -47,6 +47,7 @@ public class LandedCostAddBillListItemViewModel : EditViewModel<LandedCostBillOr
     /// them.
     /// </summary>
     public long? Id => Model.Id;
+    long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public string Number => Model.Number;
 

@@ -55,6 +55,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.Invoice
         /// </summary>
         public LandedCostAddInvoiceListViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<LandedCostAddInvoiceListViewModel>(value); }
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
         public string Number => Model.Number;
         public decimal AvailableToAllocateLandedCostAmount => Model.AvailableToAllocateLandedCostAmount;
         public DateTime InvoiceDate => Model.InvoiceDate;

@@ -45,6 +45,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         /// binding.
         /// </summary>
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public string Number => Model.Number;
         
@@ -61,6 +62,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         /// notification.
         /// </summary>
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         #endregion
 

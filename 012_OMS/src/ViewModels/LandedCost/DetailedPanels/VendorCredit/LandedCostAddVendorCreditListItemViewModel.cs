@@ -65,6 +65,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
         /// These getters read Model on each call, so Model must be set before they are bound.
         /// </summary>
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public string Number => Model.Number;
 

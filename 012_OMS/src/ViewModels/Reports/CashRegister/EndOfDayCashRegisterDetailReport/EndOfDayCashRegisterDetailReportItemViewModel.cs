@@ -63,6 +63,8 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
 
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         #endregion
     }
 }

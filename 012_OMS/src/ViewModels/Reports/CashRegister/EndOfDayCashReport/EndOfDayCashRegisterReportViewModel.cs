@@ -9,7 +9,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Security;
-using OMS.CrossCuttingModels.Enums;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.User;
@@ -37,7 +36,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.SaleOrder.PrintOptions;
 using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashReport;

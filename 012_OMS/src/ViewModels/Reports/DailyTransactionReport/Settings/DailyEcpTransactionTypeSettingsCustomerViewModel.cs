@@ -1,4 +1,3 @@
-using OMS.Domain.Reports.DailyTransactionReport.DailyEcpTransactionType;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.ItemClass;
@@ -12,7 +11,6 @@ using OMS.Shared.Common.Interfaces;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Shared.Common.Enums;
-using OMS.Models.Shared.Reports.DailyTransactionReport.CustomerType;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using System;

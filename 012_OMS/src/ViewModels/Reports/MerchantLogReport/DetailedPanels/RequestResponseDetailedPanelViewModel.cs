@@ -1,5 +1,4 @@
 using MireDex.Client.Utils;
-using OMS.Models.Constants;
 using OMS.Models.Shared.Reports;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;

@@ -1,5 +1,4 @@
 using System;
-using OMS.Core.Extensions;
 using OMS.Models.Shared;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;

@@ -1,3 +1,9 @@
+using MireDex.Client.ViewModels;
+using OMS.Models.Shared.Reports.QuickBooks;
+using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.JournalEntry;
+using OMS.Shared.Common.Models;
 namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal;
 
 /// <summary>

@@ -1,3 +1,18 @@
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Core.Providers;
+using OMS.Models.Shared.Filter.Reports.QuickBooks;
+using OMS.Models.Shared.Reports.QuickBooks;
+using OMS.Remote.Services;
+using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.JournalEntry;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Navigation;
 #nullable disable
 namespace OMS.ViewModels.Reports.QbReports.QbAssetJournalSync;
 

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Shared.Common.Enums;
 using System.Linq.Expressions;
 using MireDex.Client.ViewModels;
-using OMS.Models.Shared.Sync;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
 
@@ -53,4 +52,6 @@ public class QbCustomerReportItemViewModel : NotificationObject<QbCustomerListDt
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -5,15 +5,8 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.AdminVerification;
-using OMS.ViewModels.Controls.Contact.Fields;
-using OMS.ViewModels.Controls.Quotes.Work;
-using OMS.ViewModels.Controls.QuoteWork.GridControl;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Global;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Messages.Global;
-using OMS.ViewModels.Main;
-using OMS.ViewModels.Quotes.Details.Base;
 using System;
 using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Shared.Common;
@@ -100,4 +93,6 @@ public class QbCustomerTransactionReportItemViewModel
         _selected = value;
         RaisePropertyChanged(() => Selected, false, true);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums;
 namespace OMS.ViewModels.Reports.QbReports.QbItemReport;
 
 using MireDex.Client.ViewModels;
@@ -85,4 +86,6 @@ public class QbItemReportItemViewModel : NotificationObject<QbItemReportListDto>
         _selected = value;
         RaisePropertyChanged(() => Selected);
     }
+
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 }

@@ -3,7 +3,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using Microsoft.Win32;
-using OMS.Core.Enums.Report;
 using OMS.Core.Managers;
 using OMS.Models.Shared.QuickBooks;
 using OMS.Models.Shared.Filter.Reports.QuickBooks;
@@ -11,8 +10,6 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Resources.Text;
-using OMS.Utils.Extentions;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
@@ -20,9 +17,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.Reports.QbReports.DetailedPanels;
-using OMS.ViewModels.Sync;
 using OMS.Utils.Helpers;
-using OMS.Shared.Common.Resources.Text;
 
 namespace OMS.ViewModels.Reports.QbReports.QbItemReport;
 

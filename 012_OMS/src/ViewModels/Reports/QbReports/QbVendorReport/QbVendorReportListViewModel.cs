@@ -18,7 +18,6 @@ using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Models.Shared.Vendor;
 using OMS.Remote.Services;
 using OMS.Reports.Client.Services;
-using OMS.Reports.Common.Reports;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers;
@@ -29,7 +28,6 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.QbReports.DetailedPanels;
-using OMS.ViewModels.Reports.QbReports.LogException;
 
 namespace OMS.ViewModels.Reports.QbReports.QbVendorReport;
 

@@ -1,3 +1,12 @@
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Vendor;
+using OMS.Utils;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Reports.QbReports.DetailedPanels;
 namespace OMS.ViewModels.Reports.QbReports.QbVendorReport;
 
 using MireDex.Client.Commands;
@@ -11,7 +20,6 @@ using Microsoft.Win32;
 using Models.Shared.Reports.QuickBooks;
 using OMS.Core.Managers;
 using OMS.Reports.Client.Services;
-using OMS.Shared.Common.Models.Notification;
 using ViewModels.AdminVerification;
 
 /// <summary>

@@ -4,7 +4,6 @@ using OMS.Shared.Common.Enums;
 using OMS.UnitOfMeasure.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Models.Common;
 using System.Collections.ObjectModel;
 using System.Data;
 

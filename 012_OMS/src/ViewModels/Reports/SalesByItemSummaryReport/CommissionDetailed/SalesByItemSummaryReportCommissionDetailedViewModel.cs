@@ -3,13 +3,10 @@ using OMS.ECommerce.Models.EcpRemoteApi.Orders.Commission;
 using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Orders.CustomerCredit;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.ViewModels.Common.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Models.SaleOrderItems;
-using OMS.ViewModels.Reports.SalesByItemReport;
 using System.Collections.ObjectModel;
 using INavigationManager = OMS.ViewModels.Core.Navigation.NavigationManager;
 

@@ -1,4 +1,3 @@
-using OMS.Models.Shared.SaleOrder.Allocations;
 using OMS.Utils;
 
 namespace OMS.ViewModels.SaleOrder.AllocationManagement.Interfaces;

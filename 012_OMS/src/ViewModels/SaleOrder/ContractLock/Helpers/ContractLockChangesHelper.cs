@@ -59,7 +59,7 @@ namespace OMS.ViewModels.SaleOrder.ContractLock.Helpers
                         Key = line.Key,
                         LineNumber = line.LineNumber,
                         ItemCode = line.ItemCode,
-                        Kind = ContractLockChangeKind.Updated,
+                        Kind = ContractLockChangeKind.Modified,
                         Fields = fields,
                         Impact = impact
                     });
@@ -77,7 +77,7 @@ namespace OMS.ViewModels.SaleOrder.ContractLock.Helpers
                         Key = line.Key,
                         LineNumber = line.LineNumber,
                         ItemCode = line.ItemCode,
-                        Kind = ContractLockChangeKind.Removed,
+                        Kind = ContractLockChangeKind.Deleted,
                         Fields = new System.Collections.Generic.List<ContractLockFieldChange>(),
                         Impact = RoundHelper.RoundTotal(-RoundHelper.RoundTotal(line.Amount))
                     });

@@ -28,11 +28,11 @@ namespace OMS.ViewModels.SaleOrder.ContractLock.Helpers
             // lists yields a single row with both flags.
             Add(roleGroupGrants, viewRoleGroupIds, ContractLockRights.View);
             Add(roleGroupGrants, editRoleGroupIds, ContractLockRights.Edit);
-            Add(roleGroupGrants, removeRoleGroupIds, ContractLockRights.Remove);
+            Add(roleGroupGrants, removeRoleGroupIds, ContractLockRights.RemoveLock);
 
             Add(userGrants, viewUserIds, ContractLockRights.View);
             Add(userGrants, editUserIds, ContractLockRights.Edit);
-            Add(userGrants, removeUserIds, ContractLockRights.Remove);
+            Add(userGrants, removeUserIds, ContractLockRights.RemoveLock);
 
             var grants = new List<ContractLockGrantDto>();
 

@@ -33,7 +33,7 @@ public class ContractLockLineChange
     /// Only modified lines list their fields, as "Field: old → new" joined by commas; other kinds
     /// show the kind's name alone.
     /// </summary>
-    public string Description => Kind == ContractLockChangeKind.ModifiedData
+    public string Description => Kind == ContractLockChangeKind.Modified
         ? string.Join(", ", Fields.Select(x => $"{x.Field.GetEnumName()}: {x.Previous} → {x.Current}"))
         : Kind.GetEnumName();
 }

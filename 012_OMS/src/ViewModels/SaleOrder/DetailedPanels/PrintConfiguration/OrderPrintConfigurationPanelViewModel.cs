@@ -1,23 +1,17 @@
+using MireDex.Client.Utils;
 using System;
 using System.Collections.Generic;
 using MireDex.Client.Commands;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.CashRegister.Factories;
 using OMS.Shared.Common;
-using OMS.BusinessLogic.SaleOrders.PrintSaleOrderConfig;
 using OMS.Core.Base.Security;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Common.Enums.UnitOfMeasure;
-using OMS.Shared.Common.Translations;
 using OMS.Utils;
 using OMS.Shared.Common.Extensions;
-using OMS.View.Core.Messages;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils;
-using OMS.Utils.DataValidation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -25,7 +19,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration.Models;
 using OMS.ViewModels.SaleOrder.Edit;
-using OMS.BusinessLogic.Base;
 
 namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
 {

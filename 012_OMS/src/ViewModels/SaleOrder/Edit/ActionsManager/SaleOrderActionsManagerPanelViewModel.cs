@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.ViewModels;
-using OMS.Core.ExtensionMethods;
 using OMS.Core.Managers.ActionManagerInitializers.Interfaces;
 using OMS.Core.Providers;
 using OMS.Models.Shared;
@@ -10,7 +9,6 @@ using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.TaskUtils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
@@ -20,12 +18,9 @@ using OMS.ViewModels.SaleOrder.Managers;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Domain.Models.SaleOrders.Coil;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.ViewModels.SaleOrder.Managers.OrdersConnection;
-using OMS.ViewModels.Sequencing.EditOptimize;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -401,11 +396,11 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
             {
                 if (result.Count(x => x.Type is BusinessObjectType.BackToBackPurchaseOrder or BusinessObjectType.TransferOrder or BusinessObjectType.DropShipPurchaseOrder) > 0)
                 {
-                    WarningMessage = Dictionary.m_ConvertSOToDraftLinkedPurchaseOrTransferOrderMessage;
+                    WarningMessage = Resources.Dictionary.m_ConvertSOToDraftLinkedPurchaseOrTransferOrderMessage;
                 }
                 else
                 {
-                    WarningMessage = Dictionary.m_ConvertSOToDraftLinkedNoPurchaseAndTransferOrderMessage;
+                    WarningMessage = Resources.Dictionary.m_ConvertSOToDraftLinkedNoPurchaseAndTransferOrderMessage;
                 }
             }
             // The draft pick order warning is appended to any ConvertSOToDraft warning instead of
@@ -413,8 +408,8 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
             if (result.Count(x => x.Type is BusinessObjectType.LSOPickOrder) > 0)
             {
                 WarningMessage = string.IsNullOrEmpty(WarningMessage)
-                    ? Dictionary.m_soActionWithLinkedDraftPickOrderMessage
-                    : WarningMessage + "\r\n" + Dictionary.m_soActionWithLinkedDraftPickOrderMessage;
+                    ? Resources.Dictionary.m_soActionWithLinkedDraftPickOrderMessage
+                    : WarningMessage + "\r\n" + Resources.Dictionary.m_soActionWithLinkedDraftPickOrderMessage;
             }
 
             // The connected objects are split into two lists: objects without errors are shown as
@@ -430,7 +425,7 @@ namespace OMS.ViewModels.SaleOrder.Edit.ActionsManager
                 // missing order number is formatted as an empty string.
                 if (BlockedObjects.Any(x => x.Type == BusinessObjectType.ShipOrder))
                 {
-                    InTransitMessage = String.Format(Dictionary.m_SaleOrderInTransitCannotClose,  String.IsNullOrEmpty(CurrentActionModel.SaleOrderNumber) ? string.Empty : CurrentActionModel.SaleOrderNumber);
+                    InTransitMessage = String.Format(Resources.Dictionary.m_SaleOrderInTransitCannotClose,  String.IsNullOrEmpty(CurrentActionModel.SaleOrderNumber) ? string.Empty : CurrentActionModel.SaleOrderNumber);
                 }
             }
             // The panel validates before raising property changes, because setters such as Reason

@@ -2,13 +2,10 @@ using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Extensions.Base;
-using OMS.Utils.Logger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Interfaces;
 using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.SaleOrder.Edit.Cost;

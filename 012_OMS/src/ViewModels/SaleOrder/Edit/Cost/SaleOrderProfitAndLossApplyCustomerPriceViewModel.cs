@@ -3,8 +3,6 @@ using MireDex.Client.Extensions;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Enums;
 using OMS.Shared.Common.Extensions.SaleOrder;
-using OMS.Utils.Helpers.Notifications;
-using OMS.Utils.Logger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
@@ -12,8 +10,6 @@ using OMS.ViewModels.Core.Validation;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Models;
 using OMS.Domain.Models.SaleOrders.Cost;
-using OMS.DomainInterface;
-using OMS.Utils.Extension;
 using OMS.ViewModels.SaleOrder.Edit.Cost.Models;
 using OMS.Utils.Helpers.Messenger;
 

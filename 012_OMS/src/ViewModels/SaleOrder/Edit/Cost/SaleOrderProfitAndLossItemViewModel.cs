@@ -44,7 +44,6 @@ using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel.Enums;
-using OMS.ViewModels.SaleOrder.Interfaces;
 using OMS.Core.Base.Security;
 using OMS.Remote.Services.Dictionaries;
 
@@ -141,9 +140,9 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     #region Row Order Number
 
-    public int? RowOrderNumber => _rowOrderNumber;
+    public int? RowOrderNumber { get => _rowOrderNumber; set => SetProperty(() => RowOrderNumber, ref _rowOrderNumber, value); }
 
-    public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
+    public int? RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set => SetProperty(() => RowOrderNumberGroupEndNumber, ref _rowOrderNumberGroupEndNumber, value); }
 
     #endregion
 
@@ -158,7 +157,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public ObservableRangeCollection<SellingItemModel> Items => _items;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public List<BrandDto> SelectedBrands => Model.Brands;
 
@@ -176,7 +175,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsView))] 
     [NotNegativeRule(Order = 1)]
-    public decimal? Qty => Model.Qty;
+    public decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
     /// <summary>
     /// Stock is shown only for inventory and assembly items and adds this store to the other
@@ -375,7 +374,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsView))] 
     [NotNegativeRule(Order = 1)]
-    public decimal? TotalAmount => _totalAmount;
+    public decimal? TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
 
     /// <summary>
     /// Net value per piece. A net amount of 500, a quantity of 10 and a total cost of 42 give
@@ -421,11 +420,11 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     #region Indicators/Flags
 
-    public bool IsEmptyItem => _isEmptyItem;
+    public bool IsEmptyItem { get => _isEmptyItem; set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
 
     public string ChannelName => Model.ChannelName;
 
-    public bool IsHeader => _isHeader;
+    public bool IsHeader { get => _isHeader; set => SetProperty(() => IsHeader, ref _isHeader, value); }
 
     #endregion
 

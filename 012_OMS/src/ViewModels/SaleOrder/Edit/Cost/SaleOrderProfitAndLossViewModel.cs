@@ -14,7 +14,6 @@ using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders.Cost;
-using OMS.Domain.Models.SaleOrders.Dependencies;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.CommissionSettingsRules;
@@ -59,7 +58,6 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Orders.Interfaces;
 using OMS.ViewModels.SaleOrder.Edit.Cost.DetailedPanel;
 using OMS.ViewModels.SaleOrder.Edit.Cost.Models;
-using OMS.ViewModels.UnitOfMeasure.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit.Cost
 {

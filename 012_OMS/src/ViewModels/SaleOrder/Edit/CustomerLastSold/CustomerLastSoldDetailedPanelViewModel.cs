@@ -15,7 +15,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using OMS.ViewModels.CustomerCredit.Edit;
 using OMS.ViewModels.Customer;
-using OMS.ViewModels.SaleOrder.Edit.CreateNewOrder;
 using OMS.ViewModels.SaleOrder.Edit.Dialogs.SaleOrderSplitDistributeItems;
 
 namespace OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;

@@ -20,7 +20,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.SaleOrder.Edit.PopularItems;
 using System;
 using System.Collections.Generic;
 using System.IO;

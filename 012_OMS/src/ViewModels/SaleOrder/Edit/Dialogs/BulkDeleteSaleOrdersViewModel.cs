@@ -190,7 +190,7 @@ public class BulkDeleteSaleOrdersViewModel : EditViewModel
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
         {
             return false;
         }
@@ -313,7 +313,7 @@ public class BulkDeleteSaleOrdersViewModel : EditViewModel
     /// </summary>
     private async Task StopAction()
     {
-        if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _orderBulkActionStatusService.CancelAction(ActionIdentifier);
             Completed = true;

@@ -12,7 +12,6 @@ using OMS.Navigation;
 using OMS.Remote.Mappers.Customer;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
-using OMS.Shared.Common.Enums.Customer.ContactCard;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils;

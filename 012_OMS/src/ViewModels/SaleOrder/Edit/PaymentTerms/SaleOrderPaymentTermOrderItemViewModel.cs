@@ -5,10 +5,7 @@ using OMS.Models.Shared.SaleOrder.OrderPaymentTerm;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Helpers;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.SalesForms;
-using OMS.ViewModels.Edit.SalesOrder;
 using OMS.ViewModels.PurchaseOrder.Edit;
-using OMS.ViewModels.SaleQuote.Edit;
 using MireDex.Client.ViewModels;
 using OMS.UnitOfMeasure.Models;
 

@@ -107,7 +107,7 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -125,8 +125,8 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
                 var importResult = new ImportMessageModel()
                 {
                     Type = ExcelUploadObjectType.ShipSaleOrderItem,
-                    ErrorMessage = Dictionary.m_ImportShipSaleOrderItemByExcelErrorMessage,
-                    BaseErrorMessage = Dictionary.m_BaseImportShipSaleOrderItemByExcelOErrorMessage,
+                    ErrorMessage = Resources.Dictionary.m_ImportShipSaleOrderItemByExcelErrorMessage,
+                    BaseErrorMessage = Resources.Dictionary.m_BaseImportShipSaleOrderItemByExcelOErrorMessage,
                     ImportResult = invalidInfo
                 };
 
@@ -238,7 +238,7 @@ namespace OMS.ViewModels.SaleOrder.List.Dialogs
 
         private async Task StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }

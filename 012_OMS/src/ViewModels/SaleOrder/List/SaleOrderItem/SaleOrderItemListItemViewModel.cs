@@ -55,7 +55,7 @@ namespace OMS.ViewModels.SaleOrder.List.SaleOrderItem
 
         #region properties
 
-        public long? Id => Model.Id;
+        public long? Id { get => Model.Id; set => SetProperty(() => Id, () => Model.Id, Model, value); }
         public decimal? LandedCostAmount => Model.LandedCostAmount;
         /// <summary>
         /// The text is built on every read; a null amount is passed to RoundHelper as is.
@@ -76,7 +76,7 @@ namespace OMS.ViewModels.SaleOrder.List.SaleOrderItem
         /// <summary>
         /// Read-only here; change it through SetSelection so the change notification is raised.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
         #endregion
 
         #region PrivateMethods

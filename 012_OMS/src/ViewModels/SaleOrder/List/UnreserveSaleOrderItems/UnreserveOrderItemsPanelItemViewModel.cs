@@ -60,7 +60,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
             set { _parentViewModel = new WeakReferenceEx<UnreserveOrderItemsPanelViewModel>(value); }
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         public string Name => Model.Name;
 

@@ -72,7 +72,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public OrderItemInfoForReserveDto Model { get; set; }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         /// <summary>
         /// These pass-throughs read Model directly, so Model must be assigned before the row is
@@ -114,9 +114,9 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public SaleOrderItemStatus? SelectedStatus => _selectedStatus;
 
-        public bool FirstItemInGroup => _firstItemInGroup;
+        public bool FirstItemInGroup { get => _firstItemInGroup; set => SetProperty(() => FirstItemInGroup, ref _firstItemInGroup, value); }
 
-        public bool LastItemInGroup => _lastItemInGroup;
+        public bool LastItemInGroup { get => _lastItemInGroup; set => SetProperty(() => LastItemInGroup, ref _lastItemInGroup, value); }
 
         #endregion
 

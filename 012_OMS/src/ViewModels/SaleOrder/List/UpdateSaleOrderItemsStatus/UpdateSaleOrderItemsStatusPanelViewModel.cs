@@ -10,7 +10,6 @@ using MireDex.Client.Utils;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Filter;
-using OMS.Models.Shared.Item.Order;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Settings;

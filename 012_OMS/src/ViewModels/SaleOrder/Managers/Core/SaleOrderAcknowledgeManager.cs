@@ -11,17 +11,9 @@ using OMS.ViewModels.Core.CustomDictionary;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.View.Core.UserControls.Base;
-using OMS.Core.Base.Extensions;
 using OMS.Domain.Models.Payment;
 using OMS.Resources;
-using OMS.Shared.Common.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Core.Documents.ESign;
-using OMS.Utils.Helpers.Messenger.Managers;
-using OMS.Utils.Helpers.Messenger.Models;
-using OMS.View.Core.External;
-using OMS.ViewModels.Core.Email;
-using OMS.Remote.Dtos.Email;
 
 namespace OMS.ViewModels.SaleOrder.Managers.Core
 {

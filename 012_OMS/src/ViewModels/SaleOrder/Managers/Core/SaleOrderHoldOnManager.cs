@@ -468,7 +468,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                     {
                         // A null result shows the generic HTTP error message, and the flow never
                         // goes on to processing.
-                        _messageDialog.Show(overrideResult?.Message ?? Dictionary.m_GlogalHttpErrorMessage, MessageType.Warning, MessageBoxButton.OK);
+                        _messageDialog.Show(overrideResult?.Message ?? Resources.Dictionary.m_GlogalHttpErrorMessage, MessageType.Warning, MessageBoxButton.OK);
                         return MessageBoxResult.No;
                     }
 
@@ -511,7 +511,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                     // POS never asks the user and always proceeds; other views let the clerk
                     // decline processing.
-                    var messageResult = isPos ? MessageBoxResult.Yes : _messageDialog.Show(Dictionary.m_processSaleOrder, MessageType.Question,
+                    var messageResult = isPos ? MessageBoxResult.Yes : _messageDialog.Show(Resources.Dictionary.m_processSaleOrder, MessageType.Question,
                         MessageBoxButton.YesNo);
 
                     return messageResult;
@@ -549,7 +549,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                     // Processing is offered only when approval was granted and nothing still
                     // blocks the order.
                     return outcome.Approved && !outcome.StillBlocked
-                        ? _messageDialog.Show(Dictionary.m_processSaleOrder, MessageType.Question, MessageBoxButton.YesNo)
+                        ? _messageDialog.Show(Resources.Dictionary.m_processSaleOrder, MessageType.Question, MessageBoxButton.YesNo)
                         : MessageBoxResult.No;
                 default:
                     return MessageBoxResult.No;
@@ -607,7 +607,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 // Aborts before the id is taken or any receipt is e-mailed, since the order was
                 // not saved.
                 viewModel.Wait(false);
-                _messageDialog.Show(result.Errors?.FirstOrDefault() ?? Dictionary.t_contractLockedOrder,
+                _messageDialog.Show(result.Errors?.FirstOrDefault() ?? Resources.Dictionary.t_contractLockedOrder,
                     MessageType.Warning, MessageBoxButton.OK);
                 return false;
             }

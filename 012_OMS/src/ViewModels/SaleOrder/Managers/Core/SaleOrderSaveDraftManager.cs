@@ -314,7 +314,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         {
             viewModel.Wait(false);
             _messageDialog.Show(responseModel.Errors?.FirstOrDefault()
-                                ?? Dictionary.t_contractLockedOrder,
+                                ?? Resources.Dictionary.t_contractLockedOrder,
                 MessageType.Error);
             return false;
         }
@@ -423,7 +423,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
 
                     _viewParams["SaleOrderActionManagerInputModel"] = managerActions;
 
-                    var title = string.Format(Dictionary.t_decreaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
+                    var title = string.Format(Resources.Dictionary.t_decreaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
                     _navigationExplorer.ShowSaleOrderActionsManagerDialog(title);
                 }
                 else
@@ -499,7 +499,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                     }
                     else
                     {
-                        var title = string.Format(Dictionary.t_increaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
+                        var title = string.Format(Resources.Dictionary.t_increaseOrderItemQtyActionManagerTitle, expense.SelectedItem?.Name);
                         _navigationExplorer.ShowSaleOrderActionsManagerDialog(title);
                     }
                 }

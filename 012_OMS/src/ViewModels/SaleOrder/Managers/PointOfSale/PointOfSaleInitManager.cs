@@ -2,11 +2,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.PointOfSale;
 
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
-using OMS.Domain.Models.CustomerPrice;
-using OMS.Domain.Models.Exceptions;
 using OMS.Domain.Models.Note;
-using OMS.Domain.Models.PointOfSale.Base;
-using OMS.Domain.Models.SaleOrderEngravingOption;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;

@@ -1,10 +1,8 @@
-using OMS.Core.Domain.Sell.Services.Item;
 using OMS.Managers.Sound;
 using OMS.Remote.Services.Item;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.ViewModels.SaleOrder.PointOfSale;
-using OMS.Remote.Services.Product;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Helpers;
@@ -12,14 +10,10 @@ using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Remote.Managers.PriceList;
-using OMS.Shared.Common.Enums.PriceList;
 using System.Collections.Concurrent;
 using NLog;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.StaticModels;
 using OMS.Models.Shared.Enums;
-using OMS.UnitOfMeasure.Models.DTO.ForSale;
 
 
 namespace OMS.ViewModels.SaleOrder.Managers.PointOfSale

@@ -10,7 +10,6 @@ using OMS.Quoting.Models.CustomerPrice;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Shared.Common.Helpers;
-using OMS.Utils.Common.Extensions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Navigation.Messages;
 

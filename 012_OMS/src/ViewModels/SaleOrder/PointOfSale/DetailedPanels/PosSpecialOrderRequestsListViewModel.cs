@@ -20,7 +20,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Messenger.Attributes;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
@@ -124,7 +123,7 @@ public class PosSpecialOrderRequestsListViewModel
     }
 
 
-    public override string NoItemsMessage => Dictionary.l_purchaseOrderRequestsNotFound;
+    public override string NoItemsMessage => Resources.Dictionary.l_purchaseOrderRequestsNotFound;
 
     #endregion
     #region Public methods

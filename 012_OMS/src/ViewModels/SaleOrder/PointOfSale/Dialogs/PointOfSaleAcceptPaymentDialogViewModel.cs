@@ -15,7 +15,6 @@ using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.SaleOrder.PointOfSale.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Remote.Requests;
 using OMS.Remote.Services.Item;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;

@@ -1,19 +1,15 @@
 using OMS.Resources;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Models.Shared.Base.Address;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Resources.Enums;
 using OMS.ViewModels.Address;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Services.Interface;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Enums;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
 using System;
 using System.Threading.Tasks;
@@ -115,14 +111,14 @@ public class PointOfSaleAddressesViewModel : ValidationViewModel
     {
         if (ShippingAddressViewModel.HasChanges || BillingAddressViewModel.HasChanges)
         {
-            var resultMessageBox = _messageDialog.Show(Dictionary.m_WantChangeCustomerAddress, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+            var resultMessageBox = _messageDialog.Show(Resources.Dictionary.m_WantChangeCustomerAddress, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
             if (resultMessageBox == System.Windows.MessageBoxResult.Yes)
             {
                 if (ShippingAddressViewModel.HasChanges)
                 {
                     if (!await ShippingAddressViewModel.IsNameUniqueAsync(ShippingAddressViewModel.SelectedShippingAddress?.Id, ShippingAddressViewModel.Model.Name))
                     {
-                        _messageDialog.Show(Dictionary.v_NameIsNotUnique, MessageType.Warning);
+                        _messageDialog.Show(Resources.Dictionary.v_NameIsNotUnique, MessageType.Warning);
                         return false;
                     }
                 }

@@ -4,20 +4,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Core.EventMessengers.Base;
-using OMS.CustomerStatement.Models;
-using OMS.MiredexShared.Common.Enums.Tax;
-using OMS.Shared.Common.Utils.Extensions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Filter.Customer.CustomerTransaction;
 using OMS.Remote.Services.Customer;
 using OMS.Shared.Common.Enums;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Attributes;
-using OMS.Common.Shared.Messages.Base;
-using OMS.Remote.Services.Customer.CustomerTransaction;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -28,14 +21,9 @@ using OMS.ViewModels.SaleOrder.PointOfSale.Models;
 using OMS.Resources;
 using OMS.Utils.Helpers.Messenger;
 using System.Windows;
-using OMS.Core.Extension;
 using OMS.Core;
-using OMS.Core.Enums;
 using OMS.Helpers.Report;
 using OMS.Navigation;
-using OMS.Remote.Services.Orders.SaleOrders;
-using OMS.Shared.Common.Enums.Orders;
-using OMS.ViewModels.SaleOrder.PointOfSale.Enums;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {

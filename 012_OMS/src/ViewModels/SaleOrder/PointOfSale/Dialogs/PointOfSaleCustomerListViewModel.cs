@@ -10,7 +10,6 @@ using OMS.Utils.Helpers.Messenger;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Core.Extension;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Navigation;
 using OMS.Remote.Services.Interfaces;
@@ -52,7 +51,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         /// runs by name.
         /// </summary>
         public override string NoItemsMessage =>
-            string.Format(Dictionary.m_systemCouldNotFindCustomerByPhone, Filter.CustomerPhone);
+            string.Format(Resources.Dictionary.m_systemCouldNotFindCustomerByPhone, Filter.CustomerPhone);
 
         protected override void InitViewParamsInternal()
         {

@@ -8,8 +8,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;
 using System.Threading.Tasks;
-using OMS.Core.Extension;
-using OMS.Models.Shared.Filter.Customer.CustomerTransaction;
 using OMS.Shared.Common.Enums.Customer;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
@@ -35,7 +33,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             _customerService = customerService;
         }
 
-        public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
+        public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
         public AsyncDelegateCommand<BaseDialogContent> SaveDialogCommand => GetAsyncCommand(() => SaveDialogCommand,
             SaveDialog, CanSaveDialog);
 

@@ -31,8 +31,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         #region Commands
 
-        public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
-        public DelegateCommand SaveDialogCommand => GetCommand(() => SaveDialogCommand, SaveDialog);
+        public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
+        public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog);
 
         #endregion
 

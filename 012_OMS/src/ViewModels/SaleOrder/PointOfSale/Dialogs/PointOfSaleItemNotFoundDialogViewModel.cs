@@ -20,11 +20,9 @@ using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using OMS.Client.Shared.Messages.Item;
 using OMS.Core.Base;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Item.Barcode;
-using OMS.Remote.Services.Item.Dtos.Barcode;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
@@ -72,7 +70,7 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
     public bool SelectedAll => _selectedAll;
     public string SearchQuery => _searchQuery;
     public bool UseBrands { get; set; }
-    public override string NoItemsMessage => string.Format(Dictionary.m_systemCouldNotFindItem, Filter.Name);
+    public override string NoItemsMessage => string.Format(Resources.Dictionary.m_systemCouldNotFindItem, Filter.Name);
 
     protected override void InitViewParamsInternal()
     {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Client.Shared.Messages.ItemArchive;
 using OMS.Core.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Item.Filters;
@@ -42,10 +41,10 @@ public class PointOfSaleItemNotFoundSearchArchiveDialogViewModel : ListViewModel
 
     public DelegateCommand AddItemToOrderCommand => GetCommand(() => AddItemToOrderCommand, AddItemToOrder, CanAddItem);
     
-    public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
+    public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
     public AsyncDelegateCommand<BaseDialogContent> AddMiscCommand => GetAsyncCommand(() => AddMiscCommand, AddMiscAsync, CanAddMisc);
     public string SearchQuery => _searchQuery;
-    public override string NoItemsMessage => string.Format(Dictionary.m_systemCouldNotFindItem, Filter.Name);
+    public override string NoItemsMessage => string.Format(Resources.Dictionary.m_systemCouldNotFindItem, Filter.Name);
 
     protected override void InitViewParamsInternal()
     {
@@ -87,7 +86,7 @@ public class PointOfSaleItemNotFoundSearchArchiveDialogViewModel : ListViewModel
         if (model != null)
         {
             // SelectedModel is assumed to be non-null here because CanAddMisc requires it.
-            model.Description = string.Format(Dictionary.m_NotFountByBarcode, SelectedModel.Barcode);
+            model.Description = string.Format(Resources.Dictionary.m_NotFountByBarcode, SelectedModel.Barcode);
             if (SelectedModel.Cost.HasValue)
             {
                 model.ItemCost = SelectedModel.Cost.Value;

@@ -97,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             ItemsFunded = new ObservableCollection<PointOfSaleItemUnlinkBarcodeDialogItemViewModel>(items);
             // The message is built even when the list is empty. For barcode "123" shared by 2
             // items, the arguments are "123" and 2.
-            InfoBarcode = string.Format(Dictionary.m_BarcodehasAlreadyLinkedToItem, searchBarcode, sellingItems.Count());
+            InfoBarcode = string.Format(Resources.Dictionary.m_BarcodehasAlreadyLinkedToItem, searchBarcode, sellingItems.Count());
 
             return true;
         }

@@ -30,8 +30,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
-using OMS.ViewModels.SaleOrders.SaleOrder;
-using OMS.ViewModels.SaleOrders.SaleOrder.SliderItems;
 using Logger = NLog.Logger;
 using NameDto = OMS.Models.Shared.Base.NameDto;
 using Messenger = OMS.Utils.Helpers.Messenger.Messenger;
@@ -154,7 +152,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
 
     public ObservableRangeCollection<NameDto> Pallets => _pallets;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public AllocationType AllocationType => Model.AllocationType;
 
@@ -324,7 +322,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
         };
 
         var control = new DialogControl<object>(typeof(PosNotesDialog));
-        var orderNotesModel = await control.ShowDialog<object>(null, Dictionary.t_ItemNote, null, true, true, null) as EditPosNotesDialogModel;
+        var orderNotesModel = await control.ShowDialog<object>(null, Resources.Dictionary.t_ItemNote, null, true, true, null) as EditPosNotesDialogModel;
         if (orderNotesModel != null)
         {
             // An empty note text removes the existing first note. If there was none, nothing is

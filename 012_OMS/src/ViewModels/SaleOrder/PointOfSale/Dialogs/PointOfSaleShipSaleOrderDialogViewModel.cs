@@ -631,7 +631,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             {
                 var count = Items.Count(x => x.Selected && x.ChangedAllocationType);
 
-                if (_messageDialog.Show(String.Format(Dictionary.m_InventoryActionWasChangedNItemsDoYouWantSaveChanges, count), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(String.Format(Resources.Dictionary.m_InventoryActionWasChangedNItemsDoYouWantSaveChanges, count), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     await Reallocate();
                 }
@@ -799,7 +799,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                         return;
                     }
 
-                    NoteText = Dictionary.m_OrderNote;
+                    NoteText = Resources.Dictionary.m_OrderNote;
                     Notes.RemoveAt(Notes.IndexOf(Notes.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.Order)));
 
                     return;
@@ -846,7 +846,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 _viewParams["SendEmailModel"] = sendEmailModel;
 
                 await new DialogControl<object>(typeof(Dialogs.PosSendEmailOrSmsDialog)).ShowDialog<object>(
-                    null, Dictionary.t_SendSms, null, true, false);
+                    null, Resources.Dictionary.t_SendSms, null, true, false);
             }
             finally
             {

@@ -97,7 +97,7 @@ public class PointOfSaleShipTransferOrderDialogItemViewModel
     [ActionRule(Action = "ValidateShipQty", ErrorMessageProperty = "ShipQtyErrorMessage")]
     public decimal? ShipQty => _shipQty;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SelectInternal(value); }
 
     private decimal? CanShipQty => Qty - ShippedQty;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

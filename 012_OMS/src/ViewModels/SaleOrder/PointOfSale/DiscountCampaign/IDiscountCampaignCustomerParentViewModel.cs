@@ -1,4 +1,3 @@
-using OMS.Models.Shared.SaleOrder.DiscountCampaign;
 using OMS.Utils;
 using System.Threading.Tasks;
 

@@ -7,7 +7,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Helpers.Report;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.GiftCards;
-using OMS.Models.Shared.Orders.Common;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
@@ -381,7 +380,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
 
         private async Task<bool> DeleteGiftCard(BaseDialogContent content)
         {
-            var msg = _messageDialog.Show(Dictionary.m_deleteGriftCard, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+            var msg = _messageDialog.Show(Resources.Dictionary.m_deleteGriftCard, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
             // Only an explicit No cancels; any other dialog result goes on with the delete.
             if (msg == System.Windows.MessageBoxResult.No)
             {
@@ -389,7 +388,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             }
             if (!await _giftCardService.Delete(Id))
             {
-                _messageDialog.Show(Dictionary.m_canNotDeleteGiftCard, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.m_canNotDeleteGiftCard, MessageType.Error);
                 return false;
             }
             // A null result closes the dialog just as Close does, so callers cannot tell a delete

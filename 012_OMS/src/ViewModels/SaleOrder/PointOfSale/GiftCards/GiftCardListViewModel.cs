@@ -1,5 +1,3 @@
-using OMS.Domain.Base.Interface;
-using OMS.Domain.Logging.Interfaces;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.GiftCards;
@@ -43,7 +41,7 @@ public class GiftCardListViewModel : ListViewModel<GiftCardListDto, NameFilter, 
     protected override async void ShowEditDialog()
     {
         await new DialogControl<List<SaveGiftCardResultModel>>(typeof(GiftCardEditDialog))
-            .ShowDialog<object>(null, Dictionary.t_GiftCard);
+            .ShowDialog<object>(null, Resources.Dictionary.t_GiftCard);
 
         RefreshData().Forget();
     }

@@ -117,7 +117,7 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
 
             var dialog = new DialogControl<object>(typeof(PosItemVariationsDialog));
 
-            if (await dialog.ShowDialog<object>(null, Dictionary.t_ItemDetails, null, true) is not SaleOrderItemVariationResultModel result)
+            if (await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ItemDetails, null, true) is not SaleOrderItemVariationResultModel result)
             {
                 _isCanceled = true;
             }

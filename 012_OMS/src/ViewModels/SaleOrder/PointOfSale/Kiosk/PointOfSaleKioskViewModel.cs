@@ -609,7 +609,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
 
             var dialog = new DialogControl<object>(typeof(PosItemDiscountDialog));
 
-            var result = await dialog.ShowDialog<object>(header: Dictionary.t_Discount);
+            var result = await dialog.ShowDialog<object>(header: Resources.Dictionary.t_Discount);
 
             // A closed or canceled dialog returns something other than DiscountPriceResult, and
             // the current discount is kept.

@@ -8,20 +8,14 @@ using OMS.Core.Base.Offline;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
-using OMS.Domain.Models.Integrations;
-using OMS.Domain.Models.Orders.Warehouse;
 using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.SaleOrders.PointOfSale;
-using OMS.Domain.Models.Stores;
 using OMS.Helpers.Report;
 using OMS.Managers.Core;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Exeptions;
 using OMS.Models.Shared.GiftCards;
-using OMS.Models.Shared.Helpers;
-using OMS.Models.Shared.Integrations;
 using OMS.Models.Shared.Payment;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Models.Shared.Settings;
@@ -32,22 +26,15 @@ using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Features;
-using OMS.Shared.Common.Enums.Menu;
 using OMS.Shared.Common.Enums.Payment;
-using OMS.Shared.Common.Enums.Payment.Merchant;
 using OMS.Shared.Common.Enums.SaleOrder;
-using OMS.Shared.Helpers;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
-using OMS.View.Core.Commands;
-using OMS.View.Core.Commands.Interfaces;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Managers;
@@ -57,8 +44,6 @@ using OMS.ViewModels.Dialogs;
 using OMS.ViewModels.Managers.CashRegister;
 using OMS.ViewModels.SaleOrder.Managers.Core;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
-using OMS.ViewModels.Shared;
-using OMS.ViewModels.VMs.Products.Measurements;
 using SimpleInjector;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
@@ -209,7 +194,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
             // saved.
             if (viewModel.IsAnonymous && viewModel.PaymentPanel.PaymentViewModel.AmountDue > 0)
             {
-                _messageDialog.Show(Dictionary.m_YouCantProcessNotFullyPaidOrderForWalkInCustomer, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.m_YouCantProcessNotFullyPaidOrderForWalkInCustomer, MessageType.Error);
                 return;
             }
 

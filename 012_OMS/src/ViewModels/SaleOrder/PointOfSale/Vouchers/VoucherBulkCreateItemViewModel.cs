@@ -61,7 +61,7 @@ public class VoucherBulkCreateItemViewModel : ValidationViewModel
     [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date")]
     public DateTime? ExpirationDate { get => _expirationDate; }
     public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; }
-    public SetFocusModel ScanNumberFocusModel { get => _scanNumberFocusModel; }
+    public SetFocusModel ScanNumberFocusModel { get => _scanNumberFocusModel; set => SetProperty(() => ScanNumberFocusModel, ref _scanNumberFocusModel, value); }
 
     public bool IsValid
     {

@@ -7,13 +7,11 @@ using OMS.Models.Shared.Vouchers;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Resources;
-using OMS.UserControls.Orders.Filter;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Vouchers;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Controls.Widget;
 using OMS.View.Core.Controls.Dialog;
 using OMS.Core.Providers;
 using OMS.Utils.Helpers.Messenger;
@@ -114,7 +112,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         protected override async void ShowEditDialog()
         {
             var dialog = new DialogControl<List<long>>(typeof(VoucherEditDialog));
-            await dialog.ShowDialog(null, Dictionary.t_Voucher);
+            await dialog.ShowDialog(null, Resources.Dictionary.t_Voucher);
             await RefreshData();
         }
 

@@ -95,7 +95,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             set => _parentViewModel = new WeakReferenceEx<SaleOrderViewModel>(value);
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         [NumericMinValueRule(Order = 0, MinValue = 0.01, RuleGroup = "Items Tab")]
         [NumericMaxValueRule(Order = 1, MaxValue = 100, RuleGroup = "Items Tab")]

@@ -21,7 +21,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 

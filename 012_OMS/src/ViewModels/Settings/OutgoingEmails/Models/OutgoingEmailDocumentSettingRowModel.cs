@@ -8,7 +8,6 @@ using OMS.Models.Shared.Settings.Helpers;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Domain;
 using OMS.Shared.Common.Enums.Notification;
 
 namespace OMS.ViewModels.Settings.OutgoingEmails.Models;

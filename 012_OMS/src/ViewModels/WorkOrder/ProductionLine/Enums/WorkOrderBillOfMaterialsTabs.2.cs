@@ -1,10 +1,6 @@
-using OMS.Shared.Common.Builders;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Core.BaseEdit;
-using OMS.ViewModels.Core.BaseEdit.Interfaces;
-using OMS.ViewModels.Core.Factory;
 using OMS.ViewModels.Core.Managers;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums.Item;

@@ -1,5 +1,4 @@
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Factory;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
 {

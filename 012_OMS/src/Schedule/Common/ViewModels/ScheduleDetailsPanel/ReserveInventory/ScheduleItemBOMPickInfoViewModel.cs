@@ -38,7 +38,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             Model = model;
         }
 
-        public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+        public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
         public ScheduleItemBOMPickInfoDto Model { get; }
 
         public ISelectableListViewModel ParentViewModel

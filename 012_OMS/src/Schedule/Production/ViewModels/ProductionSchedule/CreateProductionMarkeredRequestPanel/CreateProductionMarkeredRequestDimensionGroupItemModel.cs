@@ -1,11 +1,6 @@
-using OMS.Models.Shared.Common.Dictionaries;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
-using OMS.Models.Shared.OrderDetailProcess.Results.ProductionRequest.Markered;
-using OMS.Models.Shared.OrderDetailProcess.Results.ProductionRequest.Markered.MarkerHeaderInput;
-using OMS.Models.Shared.ParentCodeControl.Results;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Base;
 using OMS.Shared.Common;
-using OMS.Utils.Helpers.ExceptionHandler;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.CustomDictionary;
 using OMS.ViewModels.Core.Navigation;

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Threading.Tasks;
-using OMS.QBO.Server.Domain.Orders;
-using OMS.QBO.Server.Services.Order;
 using OMS.View.Core.UserControls.Base;
 using DevExpress.Xpf.Editors;
 using OMS.View.Core.Windows;

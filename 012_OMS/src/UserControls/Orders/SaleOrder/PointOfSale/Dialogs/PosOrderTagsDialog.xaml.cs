@@ -1,8 +1,6 @@
 using System.Windows.Threading;
-using OMS.View.Core.CustomAttributes;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Logging;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
 namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs

@@ -1,4 +1,3 @@
-using OMS.View.Core.CustomAttributes;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.CustomAttributes;
 
 namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
 {

@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Utils;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.DiscountCampaign;

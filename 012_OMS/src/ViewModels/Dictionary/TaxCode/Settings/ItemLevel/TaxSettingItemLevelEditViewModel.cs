@@ -22,7 +22,6 @@ using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
-using OMS.Core.Extensions;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Warehouse;
 using OMS.Resources;

@@ -191,6 +191,8 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             _selected = value;
             RaisePropertyChanged(() => Selected);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
         
         #region Private
 

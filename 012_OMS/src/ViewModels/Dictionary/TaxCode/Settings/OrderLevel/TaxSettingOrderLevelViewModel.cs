@@ -16,12 +16,10 @@ using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Consts.Messages;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Serialization.SignalR;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
@@ -221,6 +219,8 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             _selected = value;
             RaisePropertyChanged(()=>Selected, raiseNotForwarding:true);
         }
+
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
         private void CheckEmpty()
         {

@@ -55,6 +55,7 @@ public class PurchaseOrderLinkToCltItemViewModel : NotificationObject<Model>, IS
     /// Gets a value indicating whether the item is selected.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// Gets or sets the order.

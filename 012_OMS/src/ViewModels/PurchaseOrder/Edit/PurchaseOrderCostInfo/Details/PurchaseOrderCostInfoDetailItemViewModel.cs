@@ -12,7 +12,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
-using PurchaseOrderOption = OMS.ViewModels.PurchaseOrder.Options.OptionsViewModel<OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderGroupBy>;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo.Details;
 

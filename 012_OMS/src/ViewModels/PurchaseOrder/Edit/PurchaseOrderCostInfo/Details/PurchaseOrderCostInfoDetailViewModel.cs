@@ -22,7 +22,6 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Shared.Common.Helpers.PurchaseOrder;
 using OMS.Shared.Common.Logging;
-using PurchaseOrderOption = OMS.ViewModels.PurchaseOrder.Options.OptionsViewModel<OMS.Shared.Common.Enums.PurchaseOrder.PurchaseOrderGroupBy>;
 using ReportOption = OMS.Reports.Client.Models.ReportOption;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo.Details;

@@ -52,7 +52,7 @@ public class SaleOrderSplitDistributeItemsCompanyValueViewModel : ValidationView
             return true;
         }
         // Outside percent mode no sum rule applies.
-        if (ParentViewModel.DistributeQtyType != Models.DistributeQtyType.Percent)
+        if (ParentViewModel.DistributeQtyType != Models.DistributeQtyType.BasedOnPercent)
         {
             return true;
         }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Customer;
-using OMS.Utils.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;

@@ -6,7 +6,6 @@ using MireDex.Client.Utils;
 using OMS.Remote.Services;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Messenger.Attributes;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

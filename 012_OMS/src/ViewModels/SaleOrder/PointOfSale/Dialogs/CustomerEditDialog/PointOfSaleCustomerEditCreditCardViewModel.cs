@@ -71,17 +71,17 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [StringLengthRule(12, 20, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [ActionRule(Order = 2, Action = nameof(ValidateCreditCardNumber), ValidateNullValue = false, ErrorMessageCode = "v_notValidNumberVreditCard", IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
-    public string CreditCardNumber => Model?.CreditCardNumber;
+    public string CreditCardNumber { get => Model?.CreditCardNumber; set => SetProperty(() => CreditCardNumber, () => Model.CreditCardNumber, Model, value); }
 
-    public string NameOnCard => Model?.NameOnCard;
+    public string NameOnCard { get => Model?.NameOnCard; set => SetProperty(() => NameOnCard, () => Model.NameOnCard, Model, value); }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [StringLengthRule(2, null, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
-    public string CreditCardMonth => Model?.CreditCardMonth;
+    public string CreditCardMonth { get => Model?.CreditCardMonth; set => SetProperty(() => CreditCardMonth, () => Model.CreditCardMonth, Model, value); }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [StringLengthRule(4, null, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
-    public string CreditCardYear => Model?.CreditCardYear;
+    public string CreditCardYear { get => Model?.CreditCardYear; set => SetProperty(() => CreditCardYear, () => Model.CreditCardYear, Model, value); }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]
     [StringLengthRule(3, 4, Order = 1, IsDisableValidationProperty = nameof(IsCardInfoReadonly))]

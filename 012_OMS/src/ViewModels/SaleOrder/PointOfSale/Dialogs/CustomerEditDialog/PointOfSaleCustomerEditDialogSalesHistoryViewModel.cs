@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
 using Microsoft.Win32;
-using OMS.ECommerce.Models.Models.Repo.Sync;
 using OMS.Helpers.Report;
 using OMS.Models.Shared.Filter;
 using OMS.Remote.Services.Interfaces;
@@ -56,7 +55,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
     public SimpleAsyncDelegateCommand OpenExportPdfDialogCommand => GetAsyncCommand(() => OpenExportPdfDialogCommand, OpenExportPdfDialog);
     public AsyncDelegateCommand<BaseChildControl> PrintSaleOrderReportCommand => GetAsyncCommand(() => PrintSaleOrderReportCommand, PrintSaleOrderReport);
     public AsyncDelegateCommand<BaseChildControl> PrintReceiptCommand => GetAsyncCommand(() => PrintReceiptCommand, PrintReceipt);
-    public override string NoItemsMessage => Dictionary.l_ordersNotFound;
+    public override string NoItemsMessage => Resources.Dictionary.l_ordersNotFound;
     public IList<SaleOrderStatus> Status { get; set; }
 
     public IList<SaleOrderBucket> Bucket { get; set; }
@@ -158,7 +157,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
     private async Task OpenPrintReportDialog()
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Dictionary.t_PrintReport);
+        await dialog.ShowDialog(null, Resources.Dictionary.t_PrintReport);
     }
 
     private async Task ExportToExcel()
@@ -173,13 +172,13 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
     private async Task OpenExportPdfDialog()
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Dictionary.t_ExportPdf);
+        await dialog.ShowDialog(null, Resources.Dictionary.t_ExportPdf);
     }
 
     private async Task<bool> PrintReceipt(BaseChildControl window)
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Dictionary.t_PrintReceipt);
+        await dialog.ShowDialog(null, Resources.Dictionary.t_PrintReceipt);
 
         return false;
     }

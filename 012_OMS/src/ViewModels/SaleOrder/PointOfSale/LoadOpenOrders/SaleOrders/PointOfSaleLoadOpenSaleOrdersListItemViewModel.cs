@@ -208,7 +208,7 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
         var dialog = new DialogControl<object>(typeof(PosSendEmailOrSmsDialog));
         // A null dialog result means it was cancelled, and only a non-null result refreshes the
         // grandparent list of sale orders.
-        if (await dialog.ShowDialog(caption: Dictionary.t_SendSms) != null)
+        if (await dialog.ShowDialog(caption: Resources.Dictionary.t_SendSms) != null)
         {
             ParentViewModel?.ParentViewModel?.RefreshSaleOrders();
         }

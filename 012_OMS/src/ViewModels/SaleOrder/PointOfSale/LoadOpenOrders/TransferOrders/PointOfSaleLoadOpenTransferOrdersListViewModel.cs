@@ -21,7 +21,6 @@ using OMS.Remote.Services.Interfaces;
 using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.Reports;
-using OMS.Reports.Enums;
 using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
@@ -40,7 +39,6 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.ViewModels.Dialogs;
 using ColumnSelectorViewModel = OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.TransferOrders;

@@ -25,7 +25,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs
         /// <summary>
         /// Enabled only when a lot number has been entered.
         /// </summary>
-        public DelegateCommand SaveCommand => GetCommand(() => SaveCommand, Save, CanSave);
+        public DelegateCommand SaveCommand => GetCommand<DelegateCommand, BaseChildControl>(() => SaveCommand, Save, CanSave);
 
         public string LotNumber => _lotNumber;
 

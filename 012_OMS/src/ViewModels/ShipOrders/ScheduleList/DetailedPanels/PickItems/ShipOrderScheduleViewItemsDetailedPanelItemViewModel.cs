@@ -49,6 +49,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems
 		}
 
 		public bool Selected => _selected;
+		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 		public string ItemName => Model.Name;
 		public string ManufacturerPartNumber => Model.ManufacturerPartNumber;
 		public string Description => Model.Description;

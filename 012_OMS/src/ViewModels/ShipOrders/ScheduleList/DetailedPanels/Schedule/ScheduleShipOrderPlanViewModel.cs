@@ -86,6 +86,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
 		}
 
 		public bool Selected => _selected;
+		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 		/// <summary>
 		/// Only plans not yet saved can be edited; the day group uses this as its approval flag.
 		/// </summary>

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.QBO.Server.Enums;
-using OMS.QBO.Server.Services.Order;
-using OMS.UserControls.Orders.SaleOrder.Edit.Cost.Model.SoCosting;
 
 namespace OMS.UserControls.Orders.SaleOrder.Edit.Cost.DetailedPanel
 {

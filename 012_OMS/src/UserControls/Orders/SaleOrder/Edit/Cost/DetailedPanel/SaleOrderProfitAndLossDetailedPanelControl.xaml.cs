@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.BusinessLogic.UnitOfMeasure.Managers;
 
 namespace OMS.UserControls.Orders.SaleOrder.Edit.Cost.DetailedPanel
 {

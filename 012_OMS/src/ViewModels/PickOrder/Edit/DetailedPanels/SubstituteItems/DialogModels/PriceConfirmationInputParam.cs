@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using OMS.ViewModels.Core.Dialog;
 
 namespace OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems.DialogModels;
 

@@ -1,4 +1,3 @@
-using OMS.ViewModels.Core.Dialog;
 
 namespace OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems.DialogModels;
 

@@ -1,6 +1,4 @@
-using OMS.Models.Shared.Measurement.Segment;
 using OMS.Models.Shared.Settings;
-using OMS.Schedule.Production.Models.ProductionSchedule;
 using OMS.UnitOfMeasure.Models;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Dialogs.Models

@@ -1,9 +1,0 @@
-namespace OMS.ViewModels.SaleOrder.Managers
-{
-    public enum SaleOrderLifecycleUserAction
-    {
-        Close,
-        Void,
-        Delete
-    }
-}

@@ -1,8 +1,0 @@
-namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels.Enums
-{
-    public enum PointOfSaleSpecialOrdersTab
-    {
-        SaleOrders,
-        SpecialOrders
-    }
-}

@@ -1,8 +1,0 @@
-namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison.Enums
-{
-    public enum SplitSaleOrderComparisonTabMenu
-    {
-        Items,
-        Customers
-    }
-}

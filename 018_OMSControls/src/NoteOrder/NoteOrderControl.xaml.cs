@@ -105,7 +105,7 @@ namespace OMS.Controls.NoteOrder
             
         public static readonly DependencyProperty BusinessObjectTypeProperty =
             DependencyProperty.Register("BusinessObjectType", typeof(BusinessObjectType), typeof(NoteOrderControl),
-                new PropertyMetadata(BusinessObjectType.UnSpecified));
+                new PropertyMetadata(BusinessObjectType.None));
             
         /// <summary>
         /// The default is a boxed int 10, which unboxes to int? in the wrapper.

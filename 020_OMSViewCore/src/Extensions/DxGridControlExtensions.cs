@@ -369,14 +369,14 @@ namespace OMS.View.Core.Extensions
         /// ["Name": "Kind", "Index": 520, "Group": "Order" "ExportPropName": "CustomData.Fields[520]"]
         /// </summary>
         public static readonly DependencyProperty OrderCustomDataProperty = DependencyProperty.RegisterAttached(
-            nameof(OrderCustomData), typeof(CustomOrderDataModel), typeof(DxGridControlExtensions),
+            "OrderCustomData", typeof(CustomOrderDataModel), typeof(DxGridControlExtensions),
             new PropertyMetadata(null, OnCustomColumnsChanged));
 
         /// <summary>
         /// Только для чтения, чтобы не переписать сам <see cref="OrderCustomDataProperty"/> при любых действиях
         /// </summary>
         public static readonly DependencyProperty ReadonlyOrderCustomDataProperty = DependencyProperty.RegisterAttached(
-            nameof(ReadonlyOrderCustomData), typeof(CustomOrderDataModel), typeof(DxGridControlExtensions),
+            "ReadonlyOrderCustomData", typeof(CustomOrderDataModel), typeof(DxGridControlExtensions),
             new PropertyMetadata(null, OnReadonlyCustomColumnsChanged));
 
         public static void SetOrderCustomData(DependencyObject element, OrderCustomDataInfoModel value)
@@ -404,7 +404,7 @@ namespace OMS.View.Core.Extensions
         /// </summary>
         public static readonly DependencyProperty CustomFieldColumnsGeneratorTemplateProperty =
             DependencyProperty.RegisterAttached(
-                nameof(CustomFieldColumnsGeneratorTemplate), typeof(DataTemplate), typeof(DxGridControlExtensions));
+                "CustomFieldColumnsGeneratorTemplate", typeof(DataTemplate), typeof(DxGridControlExtensions));
 
         public static void SetCustomFieldColumnsGeneratorTemplate(DependencyObject element, DataTemplate value)
         {
@@ -421,7 +421,7 @@ namespace OMS.View.Core.Extensions
         /// </summary>
         public static readonly DependencyProperty CustomDictionaryColumnsGeneratorTemplateProperty =
             DependencyProperty.RegisterAttached(
-                nameof(CustomDictionaryColumnsGeneratorTemplate), typeof(DataTemplate), typeof(DxGridControlExtensions));
+                "CustomDictionaryColumnsGeneratorTemplate", typeof(DataTemplate), typeof(DxGridControlExtensions));
 
         public static void SetCustomDictionaryColumnsGeneratorTemplate(DependencyObject element, DataTemplate value)
         {

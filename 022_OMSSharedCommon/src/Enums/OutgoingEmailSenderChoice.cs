@@ -19,4 +19,5 @@ public enum OutgoingEmailSenderChoice
     Mine = 2,
     MyMailbox,
     Settings,
+    Auto,
 }

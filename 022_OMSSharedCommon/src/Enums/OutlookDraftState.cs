@@ -32,4 +32,8 @@ public enum OutlookDraftState
     [Name("Expired")]
     [Description("Expired")]
     Expired = 5,
+
+    PendingHelper = 6,
+
+    HelperHandoffCreated = 7,
 }

@@ -33,7 +33,7 @@ namespace OMS.Managers.DevicePayment
             _services = new Dictionary<PaymentProviderType, IDevicePaymentService>
             {
                 {PaymentProviderType.Cardknox, cardknoxDevicePaymentService},
-                {PaymentProviderType.NMI, sequelPayDevicePaymentService},
+                {PaymentProviderType.SequelPay, sequelPayDevicePaymentService},
             };
         }
 

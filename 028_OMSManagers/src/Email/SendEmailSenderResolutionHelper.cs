@@ -47,7 +47,7 @@ public class SendEmailSenderResolutionHelper : ISendEmailSenderResolutionHelper
         // The server address is shown only when all three agree: a sender is configured, Server is
         // selected and the configured mode is Server. Any mismatch falls back to the user's own
         // text.
-        if (!hasConfiguredSender || selectedChoice != OutgoingEmailSenderChoice.Server ||
+        if (!hasConfiguredSender || selectedChoice != OutgoingEmailSenderChoice.Configured ||
             configuredSenderMode != OutgoingEmailSendFromMode.Server)
         {
             return mineText;

@@ -81,7 +81,7 @@ namespace OMS.Managers.Sms
             {
                 switch (sendEmailModel.PageType)
                 {
-                    case PageType.SaleOrder or PageType.CreditInvoice:
+                    case PageType.SalesOrders or PageType.CustomerCredit:
                         link = await _saleOrderService.GetWebLink((long)sendEmailModel.OrderId, sendEmailModel.ContactCardTo);
                         break;
 

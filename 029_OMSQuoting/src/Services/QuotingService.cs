@@ -10,6 +10,7 @@ using OMS.Models.Shared.RecentTransaction;
 using OMS.Models.Shared.VendorItem;
 using OMS.Quoting.Mappers;
 using OMS.Quoting.Models;
+using OMS.Quoting.Models.Enums;
 using OMS.Quoting.Models.ApproveQuote;
 using OMS.Quoting.Models.CustomerPrice;
 using OMS.Quoting.Models.Objects;
@@ -261,7 +262,7 @@ public class QuotingService : ISearchService<VendorQuotingManagementModel, Vendo
         // The ToBeQuote tab counts quote requests, while every other tab counts vendor quotes.
         // Each side uses its own filter mapping and endpoint, and this branch must stay in step
         // with the one in Search.
-        if (filter.SelectedTab == TabConstant.ToBeQuote)
+        if (filter.SelectedTab == VendorManagementQuotingTabType.Requests)
         {
             // The counter request can be cancelled through the filter's counter token. With no
             // token source it falls back to CancellationToken.None, so the request still runs but
@@ -286,7 +287,7 @@ public class QuotingService : ISearchService<VendorQuotingManagementModel, Vendo
         IList<VendorQuotingManagementDto> dtos;
         // The same tab split as in the counters: requests for ToBeQuote and quotes otherwise. Both
         // endpoints return the same row DTO, so one mapping path serves both.
-        if (filter.SelectedTab == TabConstant.ToBeQuote)
+        if (filter.SelectedTab == VendorManagementQuotingTabType.Requests)
         {
             dtos = (await _httpClient.PostList<VendorQuotingManagementRequestFilter, VendorQuotingManagementDto>(
                 "SearchListVendorQuotingManagementRequests", _quotingMapper.MapRequestFilter(filter))).List

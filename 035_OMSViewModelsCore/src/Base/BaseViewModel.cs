@@ -145,7 +145,7 @@ namespace OMS.ViewModels.Core.Base
         /// Writes the field directly rather than through SetProperty, so the notification goes out
         /// even when the value has not changed.
         /// </summary>
-        public virtual void Wait(bool state)
+        public virtual void Wait(bool state = true)
         {
             _isDataLoading = state;
             SimpleRaisePropertyChanged("IsDataLoading", ignoreChanges: true);

@@ -45,10 +45,10 @@ public class PriceLevelsBindableViewModel : BaseViewModel, IPriceLevelsProvider
     #endregion
 
     #region Properties
-    public string NameA => GetName(PriceLevelType.A);
-    public string NameB => GetName(PriceLevelType.B);
-    public string NameC => GetName(PriceLevelType.C);
-    public string NameCustom => GetName(PriceLevelType.Custom);
+    public string NameA => GetName(PriceLevelType.PriceLevelA);
+    public string NameB => GetName(PriceLevelType.PriceLevelB);
+    public string NameC => GetName(PriceLevelType.PriceLevelC);
+    public string NameCustom => GetName(PriceLevelType.PriceLevelCustom);
     #endregion
 
     #region Public
@@ -70,7 +70,7 @@ public class PriceLevelsBindableViewModel : BaseViewModel, IPriceLevelsProvider
     {
         return _levels.TryGetValue(priceLevelType, out var level) && !string.IsNullOrWhiteSpace(level.Code)
             ? level.Code
-            : priceLevelType == PriceLevelType.Custom ? CustomFallbackBadge : priceLevelType.GetEnumName();
+            : priceLevelType == PriceLevelType.PriceLevelCustom ? CustomFallbackBadge : priceLevelType.GetEnumName();
     }
 
     #endregion

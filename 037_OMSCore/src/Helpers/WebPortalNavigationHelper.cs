@@ -6,7 +6,7 @@ using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.Workspace;
+using OMS.Shared.Common.Enums.Workspaces;
 using OMS.Utils;
 
 namespace OMS.Core.Helpers;
@@ -35,16 +35,16 @@ public class WebPortalNavigationHelper(IAppConfig appConfig)
         // Unlisted item types open nothing.
         switch (itemType)
         {
-            case ItemType.Inventory:
+            case ItemType.InventoryItem:
                 url += $"/{InventoryPart}/";
                 break;
-            case ItemType.NonInventory:
+            case ItemType.NonInventoryItem:
                 url += $"/{NonInventoryPart}/";
                 break;
             case ItemType.Service:
                 url += $"/{ServicePart}/";
                 break;
-            case ItemType.Assembly:
+            case ItemType.AssemblyItem:
                 url += $"/{AssemblyPart}/";
                 break;
             default:

@@ -64,7 +64,7 @@ namespace OMS.Core.Managers
             // Units of measure apply only when the company setting is on and the item is
             // inventory, assembly or has no type set yet.
             return (await _companySettingsProvider.Get()).UseUnitsOfMeasure &&
-                   (type.IsInventoryOrAssembly() || type == ItemType.NotSet);
+                   (type.IsInventoryOrAssembly() || type == ItemType.None);
         }
 
         /// <summary>
@@ -251,10 +251,10 @@ namespace OMS.Core.Managers
                     DiscountedSalesPrice = x.DiscountedSalesPrice,
                     PriceLevelType = x.PriceLevelType
                 }).ToList(),
-                SalesPriceA = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceA)?.SalesPrice,
-                SalesPriceB = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceB)?.SalesPrice,
-                SalesPriceC = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceC)?.SalesPrice,
-                SalesPriceCustom = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceCustom)?.SalesPrice,
+                SalesPriceA = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelA)?.SalesPrice,
+                SalesPriceB = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelB)?.SalesPrice,
+                SalesPriceC = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelC)?.SalesPrice,
+                SalesPriceCustom = priceLevelRates?.FirstOrDefault(x => x.PriceLevelType == PriceLevelType.PriceLevelCustom)?.SalesPrice,
                 Weight = weight,
                 Ordered = ordered,
                 Shipped = shipped,

@@ -59,7 +59,7 @@ namespace OMS.Core.Providers
 
             var xtraReport = (await _customReportService.Load(new CustomReportFilter()
             {
-                Type = ReportTypes.WorkOrderTicketLabel
+                Type = ReportTypes.WorkOrderLabel
             })).FirstOrDefault()?.Id;
             // A custom layout, when set up, takes precedence; otherwise the built-in ticket label
             // is used.

@@ -31,8 +31,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
-using OMS.Shared.Common.Models.Filter;
-using OMS.Shared.Common.Models.ViewModels;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Extensions;
@@ -189,7 +187,7 @@ public class BulkSendEmailOwnerContactsViewModel : ValidationViewModel, ISelecta
         set => SetProperty(() => SelectedContactCardBCC, ref _selectedContactCardBcc, value);
     }
 
-    [ActionRule(Action = "IsContactsValid", ErrorMessageCode = nameof(Resources.Strings.v_invalidEmails),
+    [ActionRule(Action = "IsContactsValid", ErrorMessageCode = nameof(Resources.Dictionary.v_invalidEmails),
         ValidateNullValue = true)]
     public string ContactCardTo
     {

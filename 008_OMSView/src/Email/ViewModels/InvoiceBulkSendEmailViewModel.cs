@@ -2,6 +2,7 @@ using MireDex.Client.Utils;
 using Newtonsoft.Json;
 using OMS.Core.Providers;
 using OMS.Models.Shared;
+using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.Payment.CustomerPayment;
 using OMS.Models.Shared.Settings;

@@ -17,4 +17,5 @@ public enum OutgoingEmailSendFromMode
     User,
     Company,
     TempStore,
+    Server,
 }

@@ -69,7 +69,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             Config = _accessSettings,
             Terminal = terminal,
             Command = "cc:Sale",
-            PaymentType = MerchantPaymentType.Debit
+            PaymentType = MerchantPaymentType.Payment
         };
 
         var useEngine = await CheckUseEngine();
@@ -84,7 +84,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             Config = _accessSettings,
             Terminal = terminal,
             Command = "cc:AuthOnly",
-            PaymentType = MerchantPaymentType.Debit
+            PaymentType = MerchantPaymentType.Payment
         };
 
         var useEngine = await CheckUseEngine();
@@ -99,7 +99,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
             Config = _accessSettings,
             Terminal = terminal,
             Command = "cc:Credit",
-            PaymentType = MerchantPaymentType.Credit
+            PaymentType = MerchantPaymentType.Refund
         };
 
         var useEngine = await CheckUseEngine();
@@ -375,7 +375,7 @@ public class CardknoxDevicePaymentService : IDevicePaymentService
         // Setup the device to interact with
         switch (setting.ConnectionType)
         {
-            case TerminalConnectionType.Network:
+            case TerminalConnectionType.IP:
                 request.Device_Set(setting.DeviceName, setting.IP, setting.Port);
                 break;
             default:

@@ -172,7 +172,7 @@ namespace OMS.Managers.DevicePayment.Services
 			// A null engine response is still logged, with placeholder text and an UnknownState
 			// status.
 			log.ResponseJson = engineResult != null ? JsonConvert.SerializeObject(engineResult) : "Something went wrong. Unhandled exception.";
-			log.TransactionStatus = engineResult?.TransactionStatus ?? MerchantTransactionStatus.UnknownState;
+			log.TransactionStatus = engineResult?.TransactionStatus ?? MerchantTransactionStatus.None;
 
 			// The log is saved before returning, so a failure to save it throws past the result
 			// even if the card was already charged.

@@ -34,7 +34,7 @@ namespace OMS.Managers.Settings.Tax
             IList<TaxCodeSetting> settings = await _settings.Search(
                 new TaxCodeSettingsFilter
                 {
-                    Type = TaxSettingType.Item,
+                    Type = TaxSettingType.ItemLevel,
                     WarehouseId = _orderTotal.Warehouse?.Id,
                     ZipCode = _orderTotal.OrderShippingAddress?.Zip,
                 });
@@ -71,7 +71,7 @@ namespace OMS.Managers.Settings.Tax
                 IList<TaxCodeSetting> shipping = await _settings.Search(
                     new TaxCodeSettingsFilter
                     {
-                        Type = TaxSettingType.Shipping,
+                        Type = TaxSettingType.OrderLevel,
                         WarehouseId = _orderTotal.Warehouse?.Id,
                         ZipCode = _orderTotal.OrderShippingAddress?.Zip,
                     });

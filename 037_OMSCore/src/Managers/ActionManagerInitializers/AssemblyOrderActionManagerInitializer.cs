@@ -31,13 +31,13 @@ public class AssemblyOrderActionManagerInitializer : IAssemblyOrderActionManager
     {
         switch (actionType)
         {
-            case ActionType.DeleteItem:
+            case ActionType.DeleteOrderItem:
                 return Task.FromResult(InitDeleteOrderItem(connectedObjects));
             case ActionType.DecreaseQty:
                 return Task.FromResult(InitDecreaseOrderItem(connectedObjects));
             case ActionType.IncreaseQty:
                 return Task.FromResult(InitIncreaseOrderItem(connectedObjects));
-            case ActionType.VoidItem:
+            case ActionType.VoidOrderItem:
                 return Task.FromResult(InitVoidOrderItem(connectedObjects));
             default:
                 return null;
@@ -57,10 +57,10 @@ public class AssemblyOrderActionManagerInitializer : IAssemblyOrderActionManager
             case ActionType.Close:
                 return InitClose(orderId);
 
-            case ActionType.Void:
+            case ActionType.VoidOrder:
                 return InitVoid(orderId);
 
-            case ActionType.Delete:
+            case ActionType.DeleteOrder:
                 return InitDelete(orderId);
 
             default:

@@ -48,11 +48,11 @@ public class SaleOrderActionManagerInitializer : ISaleOrderActionManagerInitiali
                 return InitIncreaseQtyOrderItem();
             case ActionType.DecreaseQty:
                 return await InitDecreaseQtyOrderItem(connectedObjects, itemStatus);
-            case ActionType.DeleteItem:
+            case ActionType.DeleteOrderItem:
                 return await InitDeleteOrderItem(connectedObjects, itemStatus);
-            case ActionType.VoidItem:
+            case ActionType.VoidOrderItem:
                 return await InitVoidOrderItem(connectedObjects, itemStatus);
-            case ActionType.SaleOrderItemsUnreserve:
+            case ActionType.UnreserveItem:
                 return InitUnReserveOrderItem();
             default:
                 return null;
@@ -68,13 +68,13 @@ public class SaleOrderActionManagerInitializer : ISaleOrderActionManagerInitiali
     {
         switch (actionType)
         {
-            case ActionType.Delete:
+            case ActionType.DeleteOrder:
                 return await InitDeleteOrder(connectedObjects, orderStatus);
-            case ActionType.Void:
+            case ActionType.VoidOrder:
                 return await InitVoidOrder(connectedObjects, orderStatus);
             case ActionType.Close:
                 return InitCloseOrder(connectedObjects, orderStatus);
-            case ActionType.SaleOrderConvertToDraft:
+            case ActionType.ConvertToDraft:
                 return await InitConvertToDraft(connectedObjects, orderStatus);
             default:
                 return null;

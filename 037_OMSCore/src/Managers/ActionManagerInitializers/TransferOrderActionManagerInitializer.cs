@@ -39,7 +39,7 @@ public class TransferOrderActionManagerInitializer : ITransferOrderActionManager
         TransferOrderStatus orderStatus,
         TransferOrderStatus itemStatus)
     {
-        if (actionType == ActionType.DeleteItem)
+        if (actionType == ActionType.DeleteOrderItem)
         {
             return await InitDeleteOrderItem(orderItemId);
         }
@@ -58,7 +58,7 @@ public class TransferOrderActionManagerInitializer : ITransferOrderActionManager
     {
         switch (actionType)
         {
-            case ActionType.Delete:
+            case ActionType.DeleteOrder:
                 return await InitDeleteOrder(orderId);
             case ActionType.ClosePurchaseOrderAndBackorder:
                 return await Task.FromResult(new List<KeyValuePair<int, string>> { });

@@ -1,7 +1,6 @@
 using OMS.Client.Data.Core;
 using OMS.Client.Data.Entities;
 using OMS.Client.Data.Enums;
-using OMS.Client.Data.Extensions;
 using OMS.Client.Data.Filters;
 using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Core.Offline.SyncAction.Base;
@@ -136,7 +135,7 @@ namespace OMS.Core.Offline.SyncAction
 					// This creates an empty order on the server. Card payments and the final save
 					// attach to its id, and the catch block below deletes it again if saving
 					// fails.
-					var remoteResult = await _saleOrderService.GetNewEmptyOrderInfo(SaleOrderType.Sales,
+					var remoteResult = await _saleOrderService.GetNewEmptyOrderInfo(SaleOrderType.SaleOrder,
 						model.SaleOrder.Barcode, entity.CreateDate);
 
 					model.SaleOrder.Id = remoteResult.Id;

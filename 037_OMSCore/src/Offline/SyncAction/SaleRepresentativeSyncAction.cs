@@ -26,7 +26,7 @@ public class SaleRepresentativeSyncAction : SyncAction<SaleRepresentativeEntity,
         _salesRepresentativeService = salesRepresentativeService;
     }
 
-    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.SaleRepresentative;
+    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.SalesRepresentative;
 
     /// <summary>
     /// Passes lastSyncDate as UpdatedFrom so only records changed since then are fetched; a null

@@ -24,7 +24,7 @@ public class TaxCodeSyncAction : SyncAction<TaxCodeEntity, TaxCodeDto>
         _taxCodeService = taxCodeService;
     }
 
-    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.TaxCodes;
+    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.TaxCode;
 
     /// <summary>
     /// The second Search argument is true here, while the sales representative action passes false.

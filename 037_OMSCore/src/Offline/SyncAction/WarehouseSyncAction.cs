@@ -25,7 +25,7 @@ public class WarehouseSyncAction : SyncAction<WarehouseEntity, WarehouseDto>
         _warehouseService = warehouseService;
     }
 
-    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.Warehouses;
+    public override OfflineSyncEntities OfflineEntity => OfflineSyncEntities.Warehouse;
 
     /// <summary>
     /// Uses a NameFilter, like sales representatives, with only the change date and paging set.

@@ -1,11 +1,11 @@
 using OMS.Core.Providers.CheckLastVersion.Models;
-using OMS.Models.Shared.Models.UserTasks;
 using OMS.Remote.Services;
 using OMS.Utils;
 using OMS.Utils.Constants;
 using System;
 
 using System.Timers;
+using Timer = System.Timers.Timer;
 using OMS.Shared.Common.Weak;
 
 namespace OMS.Core.Providers.CheckLastVersion

@@ -6,6 +6,7 @@ using OMS.Utils.Constants;
 using OMS.Shared.Common.Weak;
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace OMS.Core.Providers.SaleOrder
 {

@@ -1,11 +1,11 @@
 using OMS.Core.Providers.TransferOrder.Models;
 using OMS.Models.Shared.Filter.Transfer;
-using OMS.Models.Shared.Models.Orders.TransferOrder;
 using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.Shared.Common.Weak;
 using OMS.Utils;
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 namespace OMS.Core.Providers.TransferOrder
 {
     /// <summary>

@@ -32,4 +32,5 @@ public enum PageType
     InviteCustomer,
     InventoryOffer,
     PickOrder,
+    CalendarEvent,
 }

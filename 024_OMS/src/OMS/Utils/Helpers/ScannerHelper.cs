@@ -1,5 +1,4 @@
 using NAPS2.Images.Wpf;
-using NAPS2.Ocr;
 using NAPS2.Pdf;
 using NAPS2.Scan;
 using System.Collections.Generic;

@@ -45,6 +45,10 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [StatusColor("#F57C00")]
         Refund = 5,
 
+        [Description("Finished")]
+        [StatusColor("#4CAF50")]
+        Finished = 6,
+
         /// <summary>
         /// Failure statuses sit at 10, 11 and 100, apart from the success statuses 0 to 5, and all
         /// show in the same red.
@@ -56,6 +60,10 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Void")]
         [StatusColor("#F44336")]
         Void = 11,
+
+        [Description("Aborted")]
+        [StatusColor("#F44336")]
+        Aborted = 12,
 
         [Description("Failed")]
         [StatusColor("#F44336")]

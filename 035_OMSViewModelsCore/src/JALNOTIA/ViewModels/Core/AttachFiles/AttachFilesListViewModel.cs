@@ -67,7 +67,7 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
 
     private ObservableCollection<AttachEmailFileViewModel> _emailFiles;
 
-    private AttachFilesTabType _selectedTab = AttachFilesTabType.AttachedFiles;
+    private AttachFilesTabType _selectedTab = AttachFilesTabType.Files;
 
     private bool _isReadOnly;
 

@@ -190,10 +190,10 @@ public class UploadImageViewModel : BaseViewModel
         if (SourceType == StorageSourceType.Clinic)
         {
             var fileModel = (await _fileStorageService.List(
-                extensionSourceId: null,
-                source: StorageSourceType.Clinic,
-                linkedAttachments: [],
-                attachmentDocumentTypes: []))?.FirstOrDefault();
+                sourceId: null,
+                sourceType: StorageSourceType.Clinic,
+                linkedAttachmentSources: [],
+                attachmentTypes: []))?.FirstOrDefault();
 
             _previousImageId = fileModel?.Id;
         }

@@ -73,6 +73,10 @@ namespace xCore.xGateway
         STG_US_EAST_2 = 28,
         QA_US_WEST_2 = 29,
         QA_US_EAST_2 = 30,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        xAdminHost = 31,
+        xPatchHost = 32,
     }
 
     // Note: All new enum values must be added at the end.  Additionally, there cannot be gaps in the enum numbering

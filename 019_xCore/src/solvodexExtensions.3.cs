@@ -627,7 +627,7 @@ namespace xCore
             };
         }
 
-        public static object? ToClass(IymwDictionary data, IymwDictionary destination, bool removeEmptyZeroFalseValues = true)
+        public static object? ToClass(this IymwDictionary data, IymwDictionary destination, bool removeEmptyZeroFalseValues = true)
         {
             return ToDictionary(data).ToCopy(removeEmptyZeroFalseValues).ToClass(destination);
         }

@@ -45,5 +45,12 @@ namespace OMS.UnitOfMeasure.Models.Enums
         AssemblyOrder,
         AssemblyOrderDecreaseFromApr,
         AssemblyProductionRequest,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Item = 24,
+        None = 28,
+        SaleOrderItem = 43,
+        SaleUoM = 44,
+        SellingItem = 46,
     }
 }

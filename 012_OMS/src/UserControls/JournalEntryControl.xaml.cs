@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.Models.Register.Base;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Notes;
 

@@ -503,7 +503,7 @@ public class ReportTypeInitializer
     /// Always returns ItemReceiptCartonLabel whatever subType is passed, although
     /// LoadReportSubTypes still lists sizes for this kind.
     /// </summary>
-    public XtraReport GetItemReceiptCartonLabel(int? subType) => new ItemReceiptCartonLabel();
+    public XtraReport GetItemReceiptCartonLabel(int? subType = null) => new ItemReceiptCartonLabel();
 
     /// <summary>
     /// Only 1 and 2 select reserve label sizes. Everything else, including null, gives the default.

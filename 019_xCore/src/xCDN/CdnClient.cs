@@ -16,13 +16,13 @@ namespace xCore.xCDN
 
         public byte[] DownloadBytes(string path)
         {
-            // An empty accept-encoding is passed on every byte download.
-            return xWeb.DownloadData(url: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, acceptEncoding: "", alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
+            // No accept-encoding is sent on byte downloads (this xWeb sets none).
+            return xWeb.DownloadData(address: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
         }
 
         public string DownloadString(string path)
         {
-            return xWeb.DownloadString(url: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
+            return xWeb.DownloadString(address: modGateway.Url(Host, path), userAgent: Options.UserAgent, timeout: Options.Timeout, cacheControl: Options.CacheControl, alternateIP: Options.AlternateIP, useAlternateIP: Options.UseAlternateIP);
         }
     }
 }

@@ -160,14 +160,14 @@ namespace OMS.View.Core.Extensions
 
             // The coefficient is read from the grid when there is one, so it can be set on the
             // GridControl rather than on its internal ScrollViewer.
-            var diffValue = GetInfiniteScrollDiffCoefficient(grid ?? scrollViewer);
+            var diffValue = GetInfiniteScrollDiffCoefficient((DependencyObject)grid ?? scrollViewer);
 
             if (f > diffValue)
             {
                 // This fires on every downward scroll event past the threshold, so the command has
                 // to tolerate repeated calls while a load is running. It throws if no command is
                 // attached.
-                GetScrollChangedCommand(grid ?? scrollViewer).Execute(e);
+                GetScrollChangedCommand((DependencyObject)grid ?? scrollViewer).Execute(e);
             }
         }
 

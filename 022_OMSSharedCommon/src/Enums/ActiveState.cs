@@ -12,5 +12,11 @@ public enum ActiveState
     [Description("Inactive")]
     Inactive,
     [Description("View All")]
-    All
+    All,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Both")]
+    Both = 7,
+    [Description("No")]
+    No = 10,
 }

@@ -14,5 +14,9 @@ public enum AddressType
     ShippingAddress,
 
     [Description("Third Party Shipping Address")]
-    ThirdPartyShippingAddress
+    ThirdPartyShippingAddress,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("None")]
+    None = 6,
 }

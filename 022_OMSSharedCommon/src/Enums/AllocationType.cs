@@ -56,5 +56,51 @@ public enum AllocationType
     /// CreateBill is pinned to 101, apart from the stock allocation choices.
     /// </summary>
     [Description("Create Bill")]
-    CreateBill = 101
+    CreateBill = 101,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bill Of Material")]
+    BillOfMaterial = 126,
+    [Description("Drop Ship")]
+    DropShip = 140,
+    [Description("In Stock Power Order Blend")]
+    InStockPowerOrderBlend = 147,
+    [Description("Inventory And Purchasing")]
+    InventoryAndPurchasing = 150,
+    [Description("Light Roast")]
+    LightRoast = 153,
+    [Description("Manufacture")]
+    Manufacture = 156,
+    [Description("Merchandise")]
+    Merchandise = 158,
+    [Description("Mto Bill Of Material")]
+    MtoBillOfMaterial = 159,
+    [Description("Mto Light Roast")]
+    MtoLightRoast = 160,
+    [Description("Mto Shared Bill Of Material")]
+    MtoSharedBillOfMaterial = 161,
+    [Description("Mto Shared Light Roast")]
+    MtoSharedLightRoast = 162,
+    [Description("No Available Inventory")]
+    NoAvailableInventory = 166,
+    [Description("Not Allocated")]
+    NotAllocated = 169,
+    [Description("Not Reserved")]
+    NotReserved = 174,
+    [Description("Not Set")]
+    NotSet = 175,
+    [Description("On Demand")]
+    OnDemand = 176,
+    [Description("Open Kit")]
+    OpenKit = 180,
+    [Description("Open PO")]
+    OpenPO = 181,
+    [Description("Open Prod Kit")]
+    OpenProdKit = 182,
+    [Description("Preferred")]
+    Preferred = 189,
+    [Description("Reserved Test Flight")]
+    ReservedTestFlight = 210,
+    [Description("Stock PO")]
+    StockPO = 215,
 }

@@ -35,4 +35,28 @@ public enum BulkBackgroundActionStatus
     [Description("Same action already running")]
     [Name("Same action already running")]
     SameActionAlreadyRunning = 6,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Already Run")]
+    AlreadyRun = 8,
+    [Name("Already Running")]
+    AlreadyRunning = 9,
+    [Name("Cancelled")]
+    Cancelled = 10,
+    [Name("Conflict")]
+    Conflict = 11,
+    [Name("Duplicate Bulk Action")]
+    DuplicateBulkAction = 12,
+    [Name("Failed")]
+    Failed = 14,
+    [Name("New")]
+    New = 19,
+    [Name("Obsoleted")]
+    Obsoleted = 20,
+    [Name("Pending")]
+    Pending = 22,
+    [Name("Stopped")]
+    Stopped = 27,
+    [Name("Stopping")]
+    Stopping = 28,
 }

@@ -24,5 +24,9 @@ public enum ContractLockChangedField
     Rate,
     [Name("Discount")]
     [Description("Discount")]
-    Discount
+    Discount,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Qty")]
+    Qty = 5,
 }

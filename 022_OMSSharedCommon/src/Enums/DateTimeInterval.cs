@@ -14,5 +14,9 @@ public enum DateTimeInterval
     [Name("Weekly")]
     Weekly = 1,
     [Name("Monthly")]
-    Monthly = 2
+    Monthly = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Months")]
+    Months = 3,
 }

@@ -19,5 +19,10 @@ public enum ECommerceChannelStoreType
     OverStock,
     Zoro,
     Wayfair,
-    DoItBest
+    DoItBest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Homedepot = HomeDepot,
+    Overstock = OverStock,
+    Woocommerce = WooCommerce,
 }

@@ -13,5 +13,13 @@ public enum EntitySyncStatus
     [Description("Broken Record")]
     BrokenRecord=2,
     [Description("Deleted in QB")]
-    DeletedInQB=3
+    DeletedInQB=3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Broken")]
+    Broken = 5,
+    [Description("Broken Sync Due To Error")]
+    BrokenSyncDueToError = 6,
+    [Description("Unsynced")]
+    Unsynced = 11,
 }

@@ -9,6 +9,11 @@ namespace OMS.Shared.Common.Enums
         None,
         OnlySaleOrder,
         OnlyShipOrder,
-        SaleAndShipOrders
+        SaleAndShipOrders,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Cashier = 4,
+        Payment = 6,
+        SaleOrder = 8,
     }
 }

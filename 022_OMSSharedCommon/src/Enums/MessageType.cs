@@ -12,5 +12,8 @@ namespace OMS.Shared.Common.Enums
         Error = 3,
         Question = 4,
         Confirmation = Question,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Exclamation = 12,
     }
 }

@@ -46,4 +46,11 @@ public enum NoteReferenceType
     CustomerWarning,
     OrderItemWarning,
     ShipViaWarning,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    DetailAdded = 17,
+    Header = 20,
+    Mailroom = 25,
+    ReceivingHeader = 37,
+    Request = 38,
 }

@@ -93,6 +93,18 @@ namespace OMS.Shared.Common.Enums
         PriceLevelY = 25,        
         [Name("Z")]
         [Description("Price Level Z")]
-        PriceLevelZ = 26
+        PriceLevelZ = 26,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("A")]
+        A = 27,
+        [Description("B")]
+        B = 29,
+        [Description("C")]
+        C = 31,
+        [Description("Custom")]
+        Custom = 33,
+        [Description("None")]
+        None = 53,
     }
 }

@@ -19,7 +19,12 @@ namespace OMS.Shared.Common.Enums
         Fail,
         [Description("Pending")]
         [StatusColor("#F57C00")]
-        Pending
+        Pending,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Failed = 4,
+        Synced = 5,
+        Unsynced = 6,
     }
     /// <summary>
     /// Every non-None type shares one colour, so colour does not tell sync types apart.

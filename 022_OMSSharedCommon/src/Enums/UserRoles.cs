@@ -2267,4 +2267,128 @@ public enum UserRoles : long
 
     [Description("Can Edit Main NoteOn Lead Page")]
     CanEditMainNoteOnLeadPage = 1000120009,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Access AR Aging Summary Report")]
+    AccessARAgingSummaryReport = 1000120010,
+    [Description("Access Daily Payment Summary Report")]
+    AccessDailyPaymentSummaryReport = 1000120011,
+    [Description("Access Daily Sales Summary Report")]
+    AccessDailySalesSummaryReport = 1000120012,
+    [Description("Administration Management")]
+    AdministrationManagement = 1000120013,
+    [Description("Alt Sales Rep Restricted")]
+    AltSalesRepRestricted = 1000120014,
+    [Description("Can Manage Brands")]
+    CanManageBrands = 1000120015,
+    [Description("Create Qb Chart Of Account Report")]
+    CreateQbChartOfAccountReport = 1000120016,
+    [Description("Create Qb Customer Report")]
+    CreateQbCustomerReport = 1000120017,
+    [Description("Create Qb Item Report")]
+    CreateQbItemReport = 1000120018,
+    [Description("Create Qb Vendor Report")]
+    CreateQbVendorReport = 1000120019,
+    [Description("Dictionary Control")]
+    DictionaryControl = 1000120020,
+    [Description("Driver Control")]
+    DriverControl = 1000120021,
+    [Description("Duty Tariff Control")]
+    DutyTariffControl = 1000120022,
+    [Description("EDIT SO IF DOCUMENTS PRINT ON ROUTES")]
+    EDIT_SO_IF_DOCUMENTS_PRINT_ON_ROUTES = 1000120023,
+    [Description("EDIT SO IF DOCUMENTS PRINT ON THE SHIPPING SCHEDULE")]
+    EDIT_SO_IF_DOCUMENTS_PRINT_ON_THE_SHIPPING_SCHEDULE = 1000120024,
+    [Description("EDIT SO WITH LINKED PICK ORDER")]
+    EDIT_SO_WITH_LINKED_PICK_ORDER = 1000120025,
+    [Description("Edit User Task Type")]
+    EditUserTaskType = 1000120026,
+    [Description("Edit Vendor Expense")]
+    EditVendorExpense = 1000120027,
+    [Description("Eldavo Editing")]
+    EldavoEditing = 1000120028,
+    [Description("Expense Control")]
+    ExpenseControl = 1000120029,
+    [Description("Holded Order Admin Override")]
+    HoldedOrderAdminOverride = 1000120030,
+    [Description("Holded Order Admin Override Cashier")]
+    HoldedOrderAdminOverrideCashier = 1000120031,
+    [Description("Holded Order Admin Override Credit Limit2")]
+    HoldedOrderAdminOverrideCreditLimit2 = 1000120032,
+    [Description("Holded Order Admin Override Credit Limit3")]
+    HoldedOrderAdminOverrideCreditLimit3 = 1000120033,
+    [Description("Holded Order Admin Override Credit Limit4")]
+    HoldedOrderAdminOverrideCreditLimit4 = 1000120034,
+    [Description("Holded Order Admin Override Credit Limit5")]
+    HoldedOrderAdminOverrideCreditLimit5 = 1000120035,
+    [Description("Holded Order Admin Override Credit Limit6")]
+    HoldedOrderAdminOverrideCreditLimit6 = 1000120036,
+    [Description("Holded Order Admin Override Credit Limit7")]
+    HoldedOrderAdminOverrideCreditLimit7 = 1000120037,
+    [Description("Holded Sale Order Admin Override Credit Limit2")]
+    HoldedSaleOrderAdminOverrideCreditLimit2 = 1000120038,
+    [Description("Holded Sale Order Admin Override Credit Limit3")]
+    HoldedSaleOrderAdminOverrideCreditLimit3 = 1000120039,
+    [Description("Holded Sale Order Admin Override Credit Limit4")]
+    HoldedSaleOrderAdminOverrideCreditLimit4 = 1000120040,
+    [Description("Is Ship Order User")]
+    IsShipOrderUser = 1000120041,
+    [Description("Main Sales Rep Restricted")]
+    MainSalesRepRestricted = 1000120042,
+    [Description("Manager Vendor")]
+    ManagerVendor = 1000120043,
+    [Description("Map")]
+    Map = 1000120044,
+    [Description("Module Dictionary Item Class Maintainer")]
+    ModuleDictionaryItemClassMaintainer = 1000120045,
+    [Description("Module Dictionary Net Color Selector")]
+    ModuleDictionaryNetColorSelector = 1000120046,
+    [Description("Module Dictionary Net Color Selector Edit")]
+    ModuleDictionaryNetColorSelectorEdit = 1000120047,
+    [Description("Module Dictionary Order Payment Term Template Maintainer")]
+    ModuleDictionaryOrderPaymentTermTemplateMaintainer = 1000120048,
+    [Description("Module Dictionary Order Term Template Maintainer")]
+    ModuleDictionaryOrderTermTemplateMaintainer = 1000120049,
+    [Description("Module Dictionary Package Unit Maintainer")]
+    ModuleDictionaryPackageUnitMaintainer = 1000120050,
+    [Description("Orders Page")]
+    OrdersPage = 1000120051,
+    [Description("Sales By Color Summary Report")]
+    SalesByColorSummaryReport = 1000120052,
+    [Description("Sales By Customer Summary Report")]
+    SalesByCustomerSummaryReport = 1000120053,
+    [Description("Sales By Item Detail Report")]
+    SalesByItemDetailReport = 1000120054,
+    [Description("Sales By Size Summary Report")]
+    SalesBySizeSummaryReport = 1000120055,
+    [Description("Sales By Store Summary Report")]
+    SalesByStoreSummaryReport = 1000120056,
+    [Description("Show Order Delete Logs Report")]
+    ShowOrderDeleteLogsReport = 1000120057,
+    [Description("UC DEPARTMENT MODIFY")]
+    UC_DEPARTMENT_MODIFY = 1000120058,
+    [Description("UC MANUAL TASK MODIFY")]
+    UC_MANUAL_TASK_MODIFY = 1000120059,
+    [Description("UC PAYMENT TERM MODIFY")]
+    UC_PAYMENT_TERM_MODIFY = 1000120060,
+    [Description("UC SALES REPRESENTATIVE MODIFY")]
+    UC_SALES_REPRESENTATIVE_MODIFY = 1000120061,
+    [Description("UC SHIPPING INSTRUCTIONS MODIFY")]
+    UC_SHIPPING_INSTRUCTIONS_MODIFY = 1000120062,
+    [Description("UC VENDOR ITEM GROUPS MODIFY")]
+    UC_VENDOR_ITEM_GROUPS_MODIFY = 1000120063,
+    [Description("View Open Draft Sale Order Report")]
+    ViewOpenDraftSaleOrderReport = 1000120064,
+    [Description("View Reports")]
+    ViewReports = 1000120065,
+    [Description("View Sales By Brand Summary Report")]
+    ViewSalesByBrandSummaryReport = 1000120066,
+    [Description("View Sales By Category Summary Report")]
+    ViewSalesByCategorySummaryReport = 1000120067,
+    [Description("Warehouse Admin Control")]
+    WarehouseAdminControl = 1000120068,
+    [Description("Work With Orders")]
+    WorkWithOrders = 1000120069,
+    [Description("Super Admin")]
+    SuperAdmin = 1000120070,
 }

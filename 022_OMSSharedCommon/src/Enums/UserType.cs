@@ -18,4 +18,7 @@ public enum UserType
     /// </summary>
     Service = 100,
     System,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Employee = 105,
 }

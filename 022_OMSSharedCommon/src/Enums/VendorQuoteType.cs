@@ -15,6 +15,12 @@ namespace OMS.Shared.Common.Enums
 
         [Name("Rate Quote")]
         [Description("Rate Quote")]
-        RateQuote
+        RateQuote,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("AO")]
+        AO = 2,
+        [Description("RO")]
+        RO = 6,
     }
 }

@@ -93,6 +93,14 @@ namespace OMS.Shared.Common.Helpers
         }
 
         /// <summary>
+        /// The callers that pass an enum value alone: read as GetDisplayName(object, Type) reads it.
+        /// </summary>
+        public static string GetDisplayName(Enum enumValue)
+        {
+            return GetDisplayName(enumValue, enumValue.GetType());
+        }
+
+        /// <summary>
         /// Throws when the member of T has no NameAttribute, since the first attribute is indexed
         /// without a length check.
         /// </summary>

@@ -68,5 +68,9 @@ public enum ModuleType
     [Description("AiDeliveryScorer")]
     AiDeliveryScorer,
     [Description("Landed cost on WorkOrders")]
-    LandedCostOnWorkOrders
+    LandedCostOnWorkOrders,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Item Markups Report")]
+    ItemMarkupsReport = 36,
 }

@@ -10,5 +10,9 @@ public enum ApplyCustomerPriceType
     /// <summary>
     /// Pinned to 3, so the value 2 is never produced by this list.
     /// </summary>
-    LastCustomerPrice = 3
+    LastCustomerPrice = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ByMargin = 4,
+    ByMarkup = 5,
 }

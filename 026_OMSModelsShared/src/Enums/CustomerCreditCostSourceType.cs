@@ -32,5 +32,17 @@ public enum CustomerCreditCostSourceType
     ItemLastCost,
 
     [Description("Manual Entry")]
-    ManualEntry
+    ManualEntry,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Invoice Inventory")]
+    InvoiceInventory = 9,
+    [Description("Invoice Non Trackable")]
+    InvoiceNonTrackable = 10,
+    [Description("Invoice Non Trackable PO")]
+    InvoiceNonTrackablePO = 11,
+    [Description("Purchase Order Customer Request")]
+    PurchaseOrderCustomerRequest = 13,
+    [Description("Purchase Order Item Request")]
+    PurchaseOrderItemRequest = 14,
 }

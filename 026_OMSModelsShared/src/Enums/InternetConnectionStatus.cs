@@ -11,5 +11,11 @@ public enum InternetConnectionStatus
     Reconnecting,
     Unknown,
     Undefined,
-    NoInternetConnection
+    NoInternetConnection,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    DatabaseOffline = 7,
+    NoConnection = 8,
+    NoInternet = 9,
+    NoServerConnection = 10,
 }

@@ -14,5 +14,8 @@ public enum OrderLoadType
     Default,
     None,
     All,
-    Normal
+    Normal,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ForEdit = 11,
 }

@@ -6,5 +6,9 @@ namespace OMS.Models.Shared.Enums;
 public enum ProfitAndLossCostType
 {
     EstimatedCost,
-    ActualCost
+    ActualCost,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Estimated = 3,
+    Processed = 4,
 }

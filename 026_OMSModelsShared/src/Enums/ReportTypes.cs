@@ -59,5 +59,32 @@ public enum ReportTypes
     /// Added after the reports, so its value follows ShippingRouteReport. Insert new entries at the
     /// end to keep stored values stable.
     /// </summary>
-    [Description("Box Label")] BoxLabel
+    [Description("Box Label")] BoxLabel,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Bill = 35,
+    BillOfLading = 36,
+    CaseBarcode = 39,
+    CashRegisterPayOut = 40,
+    ContainerLoadTracking = 42,
+    CustomerCredit = 43,
+    GenericLabel = 44,
+    Invoice = 45,
+    ItemBarcodeLabel = ItemBarCodeLabel,
+    ItemPriceTinyLabel = 47,
+    ItemReceipt = 48,
+    PayOutReport = 50,
+    Payment = 51,
+    PickOrder = 52,
+    PurchaseOrder = 55,
+    ReserveCartonLabel = 57,
+    SaleOrder = 58,
+    ShipOrder = 63,
+    ShipOrderCartonLabel = 64,
+    ShipOrderLtlLabel = 65,
+    ShipOrderPalletLabel = 67,
+    ShipOrderReserveLabel = 68,
+    TinyLabel = 71,
+    VendorCredit = 72,
+    WorkOrderTicket = 73,
 }

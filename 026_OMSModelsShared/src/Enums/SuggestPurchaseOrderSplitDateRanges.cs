@@ -13,4 +13,7 @@ public enum SuggestPurchaseOrderSplitDateRanges
     [Description("Month")] Month,
     Days30,
     Days45,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Weeks = 6,
 }

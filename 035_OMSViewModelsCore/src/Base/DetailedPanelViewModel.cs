@@ -73,7 +73,7 @@ public partial class DetailedPanelViewModel : ValidationViewModel, IDetailedPane
     /// <summary>
     /// Unlike Show, this waits for InitData, and the panel is made visible before loading starts.
     /// </summary>
-    public async Task ShowAsync(object param)
+    public async Task ShowAsync(object param = null)
     {
         if(!IsVisiblePanel)
         {

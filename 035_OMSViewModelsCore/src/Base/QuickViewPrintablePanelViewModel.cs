@@ -139,7 +139,7 @@ namespace OMS.ViewModels.Core.Base
 
             var model = GetReportParamModel(printCurrency, false);
             // The panel's own attachment source is the only linked source sent with the e-mail.
-            model.LinkedSources = new()
+            model.LinkedSources = new List<KeyValuePair<long, StorageSourceType>>
             {
                 new (AttachmentsSourceId.Value, AttachmentsSourceType)
             };

@@ -5,4 +5,8 @@ public enum CardMerchantReadinessStatus
     Ready,
     NotSetUpHere,
     NeedsReentry,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    HalfCovered = 3,
+    NotCompatible = 4,
 }

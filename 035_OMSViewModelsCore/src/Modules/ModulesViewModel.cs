@@ -37,12 +37,12 @@ namespace OMS.ViewModels.Core.Modules
         public ObservableCollection<ModuleType> EnabledModules
         {
             get => _enabledModules;
-            set => SetProperty(() => _enabledModules, value);
+            set => SetProperty(ref _enabledModules, value);
         }
         public ObservableCollection<ModuleType> WasInUseModules
         {
             get => _wasInUseModules;
-            set => SetProperty(() => _wasInUseModules, value);
+            set => SetProperty(ref _wasInUseModules, value);
         }
         #endregion
         

@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.QuickBooks;
@@ -71,7 +72,7 @@ namespace OMS.Core.Managers
             // Unlike status loading, records of Unknown type are also left out, so only records
             // with both an Id and a known type are re-synced.
             var idEntityTypeDtos = entities
-                .Where(x => x.Id.HasValue && x.BusinessObjectType != SyncBusinessObjectType.Unknown)
+                .Where(x => x.Id.HasValue && x.BusinessObjectType != BusinessObjectType.Unknown)
                 .Select(x => new IdEntityTypeDto()
                 {
                     Id = x.Id,
@@ -85,7 +86,7 @@ namespace OMS.Core.Managers
             // Same filter as the view model overload, reading the type from Type instead of
             // BusinessObjectType.
             var idEntityTypeDtos = entities
-                .Where(x => x.Id.HasValue && x.Type != SyncBusinessObjectType.Unknown)
+                .Where(x => x.Id.HasValue && x.Type != BusinessObjectType.Unknown)
                 .Select(x => new IdEntityTypeDto()
                 {
                     Id = x.Id,

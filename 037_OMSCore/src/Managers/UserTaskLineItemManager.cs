@@ -11,8 +11,6 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Models.Shared.Enums;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.Orders.ItemReceipt;
-using OMS.Domain.Models.UserTasks;
-using OMS.Shared.Common.Enums.Orders;
 using OMS.Domain.Base;
 
 namespace OMS.Core.Managers

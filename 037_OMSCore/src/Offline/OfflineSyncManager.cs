@@ -1,12 +1,10 @@
 using OMS.Client.Data.Core;
 using OMS.Client.Data.Entities;
 using OMS.Client.Data.Enums;
-using OMS.Client.Data.Repositories.Helpers;
 using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Core.Offline.SyncAction;
 using OMS.Core.Offline.SyncAction.Base;
 using OMS.Remote.Services;
-using OMS.Remote.ServicesV2.Common;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 using SimpleInjector;

@@ -84,7 +84,7 @@ namespace OMS.Core.Providers
             // printer.
             if (!string.IsNullOrEmpty(printer))
             {
-                await PrintHelperEx.PrintReportCopiesAsync(report, copies: 1, pname: printer);
+                await PrintHelperEx.PrintReportCopiesAsync(report, null, copies: 1, selectedPrinter: printer);
             }
             else
             {
@@ -140,7 +140,7 @@ namespace OMS.Core.Providers
             var printer = _printerSettingManager.Settings.WorkOrderTicketLabelPrinter;
             if (!string.IsNullOrEmpty(printer))
             {
-                await PrintHelperEx.PrintReportCopiesAsync(report, copies: 1, pname: printer);
+                await PrintHelperEx.PrintReportCopiesAsync(report, null, copies: 1, selectedPrinter: printer);
             }
             else
             {

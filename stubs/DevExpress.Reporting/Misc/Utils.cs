@@ -17,4 +17,15 @@ namespace DevExpress.Utils
     public enum DefaultBoolean { True = 0, False = 1, Default = 2 }
     public enum HorzAlignment { Default = 0, Near = 1, Center = 2, Far = 3 }
     public enum VertAlignment { Default = 0, Top = 1, Center = 2, Bottom = 3 }
+
+    /// <summary>The types a saved layout may rebuild from its embedded data; any other is refused.</summary>
+    public static class DeserializationSettings
+    {
+        private static readonly HashSet<Type> _trusted = new();
+
+        public static void RegisterTrustedClass(Type type)
+        {
+            lock (_trusted) _trusted.Add(type);
+        }
+    }
 }

@@ -401,9 +401,9 @@ namespace DevExpress.XtraReports.UI
         public static XtraReport FromFile(string path) => new XtraReport();
         public static XtraReport FromFile(string path, bool loadState) => new XtraReport();
 
-        public void Print() => EnsureDocument();
-        public void Print(string printerName) => EnsureDocument();
-        public Task PrintAsync(string printerName) { EnsureDocument(); return Task.CompletedTask; }
+        public void Print() => Print(null);
+        public void Print(string printerName) { EnsureDocument(); PrintingSystem.RaisePrint(printerName); }
+        public Task PrintAsync(string printerName) { Print(printerName); return Task.CompletedTask; }
 
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }

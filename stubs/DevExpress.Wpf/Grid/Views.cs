@@ -142,7 +142,8 @@ namespace DevExpress.Xpf.Grid
         ColumnHeader,
         ColumnHeaderPanel,
         GroupRow,
-        DataArea
+        DataArea,
+        HeaderGlyph
     }
 
     /// <summary>What lies under a point of a table view.</summary>
@@ -159,7 +160,7 @@ namespace DevExpress.Xpf.Grid
         public int RowHandle { get; }
         public GridColumn Column { get; }
         public bool InRow => HitTest is TableViewHitTest.Row or TableViewHitTest.RowCell;
-        public bool InColumnHeader => HitTest == TableViewHitTest.ColumnHeader;
+        public bool InColumnHeader => HitTest is TableViewHitTest.ColumnHeader or TableViewHitTest.HeaderGlyph;
         public bool InRowCell => HitTest == TableViewHitTest.RowCell;
     }
 
@@ -195,7 +196,8 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>
         /// Finds the header or row under the point from the visual tree: a GridColumnHeaderBase gives the header of
-        /// its column, an element whose DataContext is a row of the grid gives that row.
+        /// its column (HeaderGlyph when the point lies on the header's element named PART_SortGlyph), an element
+        /// whose DataContext is a row of the grid gives that row.
         /// </summary>
         public TableViewHitInfo CalcHitInfo(Point point)
         {
@@ -206,10 +208,14 @@ namespace DevExpress.Xpf.Grid
 
         public TableViewHitInfo CalcHitInfo(DependencyObject element)
         {
+            var onGlyph = false;
             for (var current = element; current != null; current = VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current))
             {
+                if (current is FrameworkElement { Name: GridColumnHeaderBase.SortGlyphPartName })
+                    onGlyph = true;
                 if (current is GridColumnHeaderBase header)
-                    return new TableViewHitInfo(TableViewHitTest.ColumnHeader, DataControlBase.InvalidRowHandle, header.DataContext as GridColumn);
+                    return new TableViewHitInfo(onGlyph ? TableViewHitTest.HeaderGlyph : TableViewHitTest.ColumnHeader,
+                        DataControlBase.InvalidRowHandle, header.DataContext as GridColumn);
                 if (current is FrameworkElement fe && fe.DataContext != null && DataControl != null && fe != this)
                 {
                     var handle = DataControl.FindRow(fe.DataContext);
@@ -225,6 +231,8 @@ namespace DevExpress.Xpf.Grid
     /// <summary>The header cell of a column.</summary>
     public class GridColumnHeaderBase : ContentControl
     {
+        /// <summary>Name of the element of a header's template that shows the sort glyph.</summary>
+        public const string SortGlyphPartName = "PART_SortGlyph";
     }
 
     /// <summary>Navigation commands; the grid (or its view) is the target.</summary>

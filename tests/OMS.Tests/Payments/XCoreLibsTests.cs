@@ -6,23 +6,15 @@ namespace OMS.Tests.Payments;
 
 public class XCoreLibsTests
 {
-    // tests/OMS.Tests/bin/<Configuration>/<tfm>/ -> the same configuration of the OMS program.
-    private static string OmsXCoreLibs()
-    {
-        var testOut = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-        var configuration = testOut.Parent!.Name;
-        var root = testOut.Parent.Parent!.Parent!.Parent!.Parent!.FullName;
-        return Path.Combine(root, "012_OMS", "bin", configuration, "net8.0-windows", "xCoreLibs");
-    }
-
     [Fact]
     public void OmsBuild_PutsTheTerminalLibrariesWhereTheLoadContextFindsThePaymentRequest()
     {
-        var libs = OmsXCoreLibs();
-        foreach (var dll in new[] { "xCore.dll", "xCore.Forms.dll", "PaymentEngine.dll" })
-            Assert.True(File.Exists(Path.Combine(libs, dll)), $"{dll} missing from {libs}");
+        var omsLibs = XCoreLibsFolder.OmsBuild();
+        foreach (var dll in XCoreLibsFolder.Libraries)
+            Assert.True(File.Exists(Path.Combine(omsLibs, dll)), $"{dll} missing from {omsLibs}");
 
         // OMS.Managers' CardknoxDevicePaymentService creates the request the same way.
+        var libs = XCoreLibsFolder.BesideTests();
         var contextType = Assembly.Load("OMS.Managers").GetType("JALNOTIA.Managers.DevicePayment.XCoreLoadContext", throwOnError: true)!;
         var context = (AssemblyLoadContext)contextType.GetMethod("GetInstance")!.Invoke(null, new object[] { libs })!;
         var engine = context.LoadFromAssemblyPath(Path.Combine(libs, "PaymentEngine.dll"));

@@ -21,6 +21,7 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Core.Managers;
+using OMS.Core.Helpers;
 using OMS.Models.Shared.GiftCards;
 
 namespace OMS.Reports.Client.Offline.SaleOrder

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.Core.Managers;
+using OMS.Core.Helpers;
 using OMS.Core.Providers;
 using OMS.Domain.Models.TransferOrder;
 using OMS.Models.Shared.Customer;

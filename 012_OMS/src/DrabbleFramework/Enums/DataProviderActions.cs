@@ -10,6 +10,9 @@ namespace OMS.DrabbleFramework.Enums
         None = 0,
         QueryContinueDrag = 1 << 0,
         GiveFeedback = 1 << 1,
-        DoDragDrop_Done = 1 << 2
+        DoDragDrop_Done = 1 << 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        All = 8,
     }
 }

@@ -1,8 +1,5 @@
-using OMS.Core.Base.Settings.ConfigSettings.General.ItemReceiptSettings;
 using OMS.Core.Providers;
-using OMS.Domain.BusinessLogic.Order.ItemReceiptWorkflow;
 using OMS.Domain.Models.ItemReceipt;
-using OMS.Domain.Services.Orders.ItemReceipts;
 using OMS.Managers.Reports;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Models.Shared.ItemReceipt.LabelInfo;
@@ -18,8 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Core.PrintLabels;
-using OMS.Core.Base.Settings.ConfigSettings.Shipping;
 using OMS.Models.Shared.Packing;
 using OMS.Models.Shared.Reports.ItemReceipt;
 

@@ -10,12 +10,10 @@ using OMS.Remote.Services.Orders.ContainerLoadOrder;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 using OMS.ViewModels.Core.Report;
-using OMS.Models.Shared.Parameters;
 using OMS.Domain.Models.Email;
 using System.Collections.Generic;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Shared.ExternalApi;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Storage;
 

@@ -1,7 +1,5 @@
 using FluentValidation;
 using OMS.Attributes;
-using OMS.Controls.Dialog;
-using OMS.Models.Departments;
 using OMS.Client.Data;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

@@ -1,11 +1,8 @@
 using OMS.Attributes;
-using OMS.Models.ManualTasks;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core.UserControls.Base;
-using OMS.Main.Dictionary;
 using FluentValidation;
-using OMS.Controls.Dialog;
 using OMS.View.Core.Controls.Dialog;
 using System.Windows;
 using OMS.Client.Data;

@@ -1,8 +1,5 @@
 using FluentValidation;
 using OMS.Attributes;
-using OMS.Controls.Dialog;
-using OMS.Models.PaymentTerms;
-using OMS.Models.SalesRepresentatives;
 using OMS.Client.Data;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

@@ -1,6 +1,4 @@
 using FluentValidation;
-using OMS.Controls.Dialog;
-using OMS.Models.ShippingInstructions;
 using OMS.Client.Data;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.UserControls.Base;

@@ -1,7 +1,4 @@
 using FluentValidation;
-using OMS.Controls.Dialog;
-using OMS.Models.Tags;
-using OMS.UserControls.TagGroup;
 using OMS.Client.Data;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

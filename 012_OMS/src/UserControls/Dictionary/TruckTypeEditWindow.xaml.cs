@@ -1,7 +1,4 @@
 using OMS.Attributes;
-using OMS.Controls.Dialog;
-using OMS.Main.Dictionary;
-using OMS.Models.TruckType;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core.Controls.Dialog;

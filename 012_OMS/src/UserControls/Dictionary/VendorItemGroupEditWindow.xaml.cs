@@ -1,6 +1,4 @@
 using FluentValidation;
-using OMS.Controls.Dialog;
-using OMS.Models.VendorGroups;
 using OMS.Client.Data;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

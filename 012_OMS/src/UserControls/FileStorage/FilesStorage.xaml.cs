@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using OMS.Utils.DragAndDrop;
 using OMS.View.Core.UserControls.Base;
-using OMS.Utils.ExceptionHandler;
 using OMS.ViewModels.Core.AttachFiles;
 
 

@@ -1,6 +1,5 @@
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Reports;
 
 namespace OMS.UserControls.Reports
 {

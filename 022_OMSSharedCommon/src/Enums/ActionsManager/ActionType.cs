@@ -54,5 +54,23 @@ public enum ActionType
     [Description("Reject Estimate Item")]
     RejectEstimateItem,
     [Description("Unvoid Item")]
-    UnvoidItem
+    UnvoidItem,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Apply Discount")]
+    ApplyDiscount = 21,
+    [Description("Cancel")]
+    Cancel = 25,
+    [Description("Close Purchase Order And Backorder")]
+    ClosePurchaseOrderAndBackorder = 36,
+    [Description("Complete")]
+    Complete = 39,
+    [Description("Delete")]
+    Delete = 48,
+    [Description("Delete Row")]
+    DeleteRow = 55,
+    [Description("On Hold")]
+    OnHold = 68,
+    [Description("Void")]
+    Void = 91,
 }

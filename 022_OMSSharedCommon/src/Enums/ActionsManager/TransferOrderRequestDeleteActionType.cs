@@ -10,5 +10,11 @@ public enum TransferOrderRequestDeleteActionType
     [Description("Void Qty from Sale Order")]
     VoidSaleOrderItemQty,
     [Description("Unreserve from Sale order")]    
-    UnreserveSaleOrderItemQty
+    UnreserveSaleOrderItemQty,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Default")]
+    Default = 2,
+    [Description("Unreserve Sale Orders")]
+    UnreserveSaleOrders = 3,
 }

@@ -47,6 +47,13 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
 
         [Description("Void")]
         [StatusColor("#F44336")] // red
-        Void = 9
+        Void = 9,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Cancelled = 10,
+        PartiallyShippedOut = 11,
+        PoRequestCreated = 12,
+        ReadyToShip = 13,
+        Returned = 14,
     }
 }

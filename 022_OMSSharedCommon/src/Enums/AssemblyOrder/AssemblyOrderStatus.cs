@@ -45,6 +45,9 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
 
         [Description("Void")]
         [StatusColor("#F44336")] // red
-        Void = 8
+        Void = 8,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Allocated = 9,
     }
 }

@@ -13,6 +13,10 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Change,
         [Name("Convert")]
         [Description("Convert")]
-        Convert
+        Convert,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Create For Non Quote")]
+        CreateForNonQuote = 4,
     }
 }

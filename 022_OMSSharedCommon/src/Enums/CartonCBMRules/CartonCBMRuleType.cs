@@ -17,6 +17,14 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         SellingCarton,
         [Name("Transfer CBM Rule")]
         [Description("Transfer CBM Rule")]
-        TransferCarton
+        TransferCarton,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Net Weight")]
+        NetWeight = 5,
+        [Description("Piece Count")]
+        PieceCount = 7,
+        [Description("Purchase")]
+        Purchase = 8,
     }
 }

@@ -41,6 +41,10 @@ namespace OMS.Shared.Common.Enums.ComparePrices
         /// </summary>
         [Description("Update Date")]
         [Name("UpdateDate")]
-        UpdateDate
+        UpdateDate,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Name("Selected Index")]
+        SelectedIndex = 9,
     }
 }

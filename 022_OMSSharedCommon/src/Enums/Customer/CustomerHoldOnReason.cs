@@ -29,4 +29,9 @@ public enum CustomerHoldOnReason
     /// User explicitly placed the customer on hold (manual only).
     /// </summary>
     ManualHold = 1 << 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    CreditLimitCrossed = 64,
+    CreditLimitReached = 256,
+    PaymentsOverdue = 32768,
 }

@@ -8,4 +8,8 @@ public enum UpdateCustomerPriceType
     None = 0,
     UpdateCorresponding = 1,
     UpdateAllWithoutCustom = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    UpdatePriceNotOverride = 3,
+    UpdatePriceOverride = 4,
 }

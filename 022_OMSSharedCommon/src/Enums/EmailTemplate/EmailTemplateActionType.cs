@@ -25,5 +25,15 @@ public enum EmailTemplateActionType
     /// </summary>
     [Description("Finished Scanning")]
     [Name("Finished Scanning")]
-    FinishingScanning
+    FinishingScanning,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Create")]
+    Create = 9,
+    [Name("Purchase Order Create Update")]
+    PurchaseOrderCreateUpdate = 31,
+    [Name("Send")]
+    Send = 43,
+    [Name("Update")]
+    Update = 46,
 }

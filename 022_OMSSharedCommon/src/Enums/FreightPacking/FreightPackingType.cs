@@ -14,5 +14,10 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Lot = 101,
         EachAllocation,
         Unknown,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Custom = 108,
+        Package = 118,
+        Undefined = 121,
     }
 }

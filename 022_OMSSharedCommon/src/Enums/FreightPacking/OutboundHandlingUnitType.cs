@@ -10,6 +10,12 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         [Description("Pallet")]
         Pallet,
         [Description("Master Case")]
-        MasterCase
+        MasterCase,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Car Factory Wagon")]
+        CarFactoryWagon = 2,
+        [Description("Undefined")]
+        Undefined = 3,
     }
 }

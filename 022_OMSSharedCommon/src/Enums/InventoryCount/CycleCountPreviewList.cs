@@ -56,7 +56,35 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		NextRunKnownLocationRows,
 		[Name("Find Item tasks")]
 		[Description("Find Item tasks")]
-		NextRunFindItemTasks
+		NextRunFindItemTasks,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Already On Open Count")]
+		AlreadyOnOpenCount = 15,
+		[Description("Eligible")]
+		Eligible = 16,
+		[Description("Eligible Rows")]
+		EligibleRows = 17,
+		[Description("Find Item Tasks")]
+		FindItemTasks = 18,
+		[Description("Matching Items")]
+		MatchingItems = 20,
+		[Description("Needing Attention")]
+		NeedingAttention = 21,
+		[Description("Negative Stock")]
+		NegativeStock = 22,
+		[Description("Never Counted")]
+		NeverCounted = 23,
+		[Description("Next Run")]
+		NextRun = 24,
+		[Description("Next Run Sheets")]
+		NextRunSheets = 25,
+		[Description("Output Rows")]
+		OutputRows = 26,
+		[Description("Positive Stock")]
+		PositiveStock = 27,
+		[Description("Zero Stock")]
+		ZeroStock = 30,
 	}
 
 	/// <summary>
@@ -73,7 +101,11 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		Items,
 		[Name("Locations")]
 		[Description("Locations")]
-		Locations
+		Locations,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Location")]
+		Location = 3,
 	}
 
 	/// <summary>
@@ -89,6 +121,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		FixedDailyCount,
 		[Name("Full Count Target Period")]
 		[Description("Full Count Target Period")]
-		FullCoveragePeriod
+		FullCoveragePeriod,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Fit To Period")]
+		FitToPeriod = 3,
 	}
 }

@@ -30,6 +30,9 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Description("Not Found")]
         [StatusColor("#757575")]
-        NotFound = 4
+        NotFound = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Done = 7,
     }
 }

@@ -27,6 +27,12 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("Paused")]
         [Description("Paused")]
-        Paused = 2
+        Paused = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Disabled")]
+        Disabled = 3,
+        [Description("Running")]
+        Running = 5,
     }
 }

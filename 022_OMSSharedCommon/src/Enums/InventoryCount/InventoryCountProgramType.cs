@@ -25,6 +25,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("Scheduled Rule Count")]
         [Description("Scheduled Rule Count")]
-        ScheduledRuleCount = 3
+        ScheduledRuleCount = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Scheduled Rules")]
+        ScheduledRules = 5,
     }
 }

@@ -48,6 +48,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         [Name("Interrupted")]
         [Description("Interrupted")]
         [StatusColor("#F57C00")]
-        Interrupted = 6
+        Interrupted = 6,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        NotRun = 7,
+        Skipped = 8,
     }
 }

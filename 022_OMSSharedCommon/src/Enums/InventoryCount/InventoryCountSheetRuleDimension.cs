@@ -42,6 +42,12 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Name("Default Item Location")]
         [Description("Default Item Location")]
-        DefaultItemLocation = 7
+        DefaultItemLocation = 7,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("By Location")]
+        ByLocation = 8,
+        [Description("By Lot Serial")]
+        ByLotSerial = 9,
     }
 }

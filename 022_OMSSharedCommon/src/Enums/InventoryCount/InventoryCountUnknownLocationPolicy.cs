@@ -21,6 +21,12 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Name("Do not include it")]
         [Description("Leave the item off the count entirely.")]
-        DoNotInclude = 2
+        DoNotInclude = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Flag For Attention")]
+        FlagForAttention = 4,
+        [Description("Queue Find Item")]
+        QueueFindItem = 7,
     }
 }

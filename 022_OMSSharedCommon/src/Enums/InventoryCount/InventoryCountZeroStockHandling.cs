@@ -28,6 +28,16 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         CountAtSelectedLocations = 2,
 
         [Name("Decide at count time")]
-        DecideAtCount = 3
+        DecideAtCount = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Name("Count In Placed Location")]
+        CountInPlacedLocation = 7,
+        [Name("Exclude")]
+        Exclude = 9,
+        [Name("Search")]
+        Search = 11,
+        [Name("Separate Find Item Task")]
+        SeparateFindItemTask = 12,
     }
 }

@@ -35,6 +35,18 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Name("All eligible warehouse locations")]
         [Description("The employee searches anywhere in this warehouse that can be counted.")]
-        AllEligibleLocations = 4
+        AllEligibleLocations = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Active Zero Stock Locations Only")]
+        ActiveZeroStockLocationsOnly = 5,
+        [Description("Allow Settings And Configuration")]
+        AllowSettingsAndConfiguration = 6,
+        [Description("Allow User Override")]
+        AllowUserOverride = 7,
+        [Description("Location Area Defined In Aisle Rack Addressing Only")]
+        LocationAreaDefinedInAisleRackAddressingOnly = 11,
+        [Description("Location Count Area Quantity Only")]
+        LocationCountAreaQuantityOnly = 12,
     }
 }

@@ -48,5 +48,14 @@ namespace OMS.Shared.Common.Enums.Item
         Charge = 2,
         KitBundle = 10,
         Manufacture = 11,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Discount = 120,
+        GroupHeaderItem = 137,
+        Inventory = 145,
+        NonInventory = 163,
+        Section = 186,
+        SellingStockItem = 188,
+        SingleItem = 192,
     }
 }

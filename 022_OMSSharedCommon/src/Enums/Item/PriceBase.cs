@@ -17,6 +17,12 @@ namespace OMS.Shared.Common.Enums.Item
         LastCost = 2,
 
         [Description("List Cost")]
-        ListCost = 3
+        ListCost = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Item Cost")]
+        ItemCost = 5,
+        [Description("None")]
+        None = 7,
     }
 }

@@ -9,5 +9,8 @@ public enum CaseLabelPrintType
     /// RegularPrint is 0 and is the default print type.
     /// </summary>
     RegularPrint = 0,
-    BlindPrint = 1
+    BlindPrint = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Single = 2,
 }

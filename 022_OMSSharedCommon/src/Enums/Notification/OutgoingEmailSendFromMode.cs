@@ -18,4 +18,12 @@ public enum OutgoingEmailSendFromMode
     Company,
     TempStore,
     Server,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    CompanyDefault = 6,
+    ImapSmtpSettings = 7,
+    SpecificUser = 9,
+    SpecificUserMailAccount = 10,
+    Unset = 11,
+    UseOutgoingEmailDefault = 12,
 }

@@ -22,5 +22,9 @@ public enum TagNotificationChannel
 
     [Name("SMS")]
     [Description("SMS")]
-    Sms = 3
+    Sms = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Popup")]
+    Popup = 4,
 }

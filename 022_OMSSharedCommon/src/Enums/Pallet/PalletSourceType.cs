@@ -20,6 +20,10 @@ namespace OMS.Shared.Common.Enums.Pallet
         Receipt,
         [Description("Bulk Assign Pallet")]
         [StatusColor("#2196F3")]
-        Shipment
+        Shipment,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        MixedPallet = 5,
+        SinglePallet = 7,
     }
 }

@@ -49,6 +49,16 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         /// </summary>
         [Description("Credit Hold")]
         [Attributes.StatusColor("#757575")]
-        DropshipOnHold = 10
+        DropshipOnHold = 10,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Assigned = 16,
+        ConfirmedByVendor = 26,
+        InProduction = 36,
+        InShipping = 38,
+        PartiallyReceived = 55,
+        PartiallyShipped = 56,
+        PendingPickup = 61,
+        Sent = 66,
     }
 }

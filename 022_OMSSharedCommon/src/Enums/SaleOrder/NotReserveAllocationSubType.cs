@@ -23,6 +23,13 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         OutOfStock,
         [Description("Check Stock")]
         [Attributes.StatusColor("#757575")]
-        CheckStock
+        CheckStock,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        FutureAllocation = 13,
+        MemoOut = 15,
+        Preview = 28,
+        Regular = 30,
+        SpecialOrder = 35,
     }
 }

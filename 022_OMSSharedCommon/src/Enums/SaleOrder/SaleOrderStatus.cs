@@ -81,4 +81,7 @@ public enum SaleOrderStatus
     Amendment = 19,
     HoldOn,
     NotConfirmed,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    AvlForPicking = 31,
 }

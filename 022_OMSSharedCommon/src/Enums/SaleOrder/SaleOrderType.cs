@@ -25,4 +25,8 @@ public enum SaleOrderType
     ChangeOrder = 3,
     PointOfSaleOrder,
     Proposal,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Credit = 7,
+    Quote = 17,
 }

@@ -24,4 +24,7 @@ public enum ItemNameDisplayMode
     ItemNumberAndMillNumber,
     ItemSKU,
     MillNumber,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Hide = 13,
 }

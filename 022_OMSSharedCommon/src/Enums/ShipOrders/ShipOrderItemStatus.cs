@@ -37,5 +37,10 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         Allocated,
         Created,
         Ready,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Backordered = 9,
+        Removed = 20,
+        ToBePrepared = 22,
     }
 }

@@ -19,5 +19,9 @@ public enum AttachFilesTabType
 
     [Description("From Email")]
     [Name("From Email")]
-    FromEmail = 2
+    FromEmail = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Attached Files")]
+    AttachedFiles = 3,
 }

@@ -33,5 +33,11 @@ public enum AttachmentDocumentType
     ImportantDocument = 7,
 
     [Description("Spec Sheet")]
-    SpecSheet = 8
+    SpecSheet = 8,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Proof Of Delivery")]
+    ProofOfDelivery = 15,
+    [Description("Receiving Document")]
+    ReceivingDocument = 16,
 }

@@ -43,5 +43,8 @@ public enum StorageSourceType
     ArchiveItem = 34,
     ReportFile = 35,
     UserTask = 36,
-    Lead = 37
+    Lead = 37,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    MedicalHistoryDocument = 51,
 }

@@ -18,5 +18,11 @@ public enum TimeFrameType
     [Description("Between")]
     Between,
     ExactTime,
-    FromModel
+    FromModel,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Deadline = 7,
+    NoLaterThan = 9,
+    NotSpecified = 10,
+    Range = 11,
 }

@@ -7,5 +7,8 @@ public enum ConsignmentSalesFilterType
 {
     All = -1,
     NoConsignment,
-    Consignment
+    Consignment,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    NotConsignment = 2,
 }

@@ -25,5 +25,8 @@ public enum ItemReceiptStatus
     /// </summary>
     [Description("Received")]
     [StatusColor("#2196F3")]
-    Received
+    Received,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Open = 11,
 }

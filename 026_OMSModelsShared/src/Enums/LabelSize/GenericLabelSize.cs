@@ -17,5 +17,9 @@ public enum GenericLabelSize
     Size175X150 = 2,
 
     [Description("4.00\" x 3.00\"")]
-    Size40X30 = 3
+    Size40X30 = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    General = 4,
+    LP3 = 5,
 }

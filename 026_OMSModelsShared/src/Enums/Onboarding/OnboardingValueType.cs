@@ -21,5 +21,10 @@ public enum OnboardingValueType
     /// <summary>Incorrect Count, ex. inventory duplicate upc count
 
 
-    IncorrectCount
+    IncorrectCount,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Amount = 5,
+    Bool = 6,
+    Progress = 8,
 }

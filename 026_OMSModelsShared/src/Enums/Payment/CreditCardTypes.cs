@@ -30,5 +30,17 @@ public enum CreditCardTypes
     Jcb = 6,
  
     [Description("Credit Card")]
-    CreditCard = 7
+    CreditCard = 7,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Gift")]
+    Gift = 12,
+    [Description("N A")]
+    N_A = 14,
+    [Description("Tarjetas Regionales")]
+    TarjetasRegionales = 18,
+    [Description("Unk")]
+    Unk = 20,
+    [Description("Unknown")]
+    Unknown = 21,
 }

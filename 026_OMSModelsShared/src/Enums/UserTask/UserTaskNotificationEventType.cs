@@ -13,4 +13,12 @@ public enum UserTaskNotificationEventType
     [Description("Status Change")] StatusChange = 3,
     [Description("Mentioned In Note")] Mentioned = 4,
     [Description("Note Replied")] NoteReplied = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Assigned = 6,
+    DueDateReminder = 7,
+    Overdue = 8,
+    Reminder = 9,
+    StatusChanged = 10,
+    UnresolvedDocumentReminder = 11,
 }

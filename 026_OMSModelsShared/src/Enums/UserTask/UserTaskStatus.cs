@@ -20,5 +20,11 @@ public enum UserTaskStatus
     NotApproved = 1,
     [Description("Completed")]
     [StatusColor("#4CAF50")]
-    Completed = 2
+    Completed = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Active = 3,
+    Null = 8,
+    Open = 9,
+    PastDue = 10,
 }

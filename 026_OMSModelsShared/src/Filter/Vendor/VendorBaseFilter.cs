@@ -26,7 +26,7 @@ public class VendorBaseFilter : NameFilter, IVendorCodeFilter
     /// Builds a filter from a name filter; skipIds is kept as the same list, and a null list means
     /// nothing is left out.
     /// </summary>
-    public static VendorBaseFilter FromNameFilter(NameFilter filter, ActiveState activeState, IList<long> skipIds = null, long? vendorTypeId = null, bool excludeRestricted = false, bool excludeHidedFromPurchasing = false) =>
+    public static VendorBaseFilter FromNameFilter(NameFilter filter, ActiveState activeState = ActiveState.Active, IList<long> skipIds = null, long? vendorTypeId = null, bool excludeRestricted = false, bool excludeHidedFromPurchasing = false) =>
         new()
         {
             ActiveState = activeState,

@@ -38,4 +38,16 @@ public enum ReserveItemAction
     KeepOrderQty,
     [Description("Leave Check Stock for left Qty")]
     LeaveCheckStockForLeftQty,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Create New Sale Order And PO Request For Item")]
+    CreateNewSaleOrderAndPORequestForItem = 13,
+    [Description("Create New Sale Order For Item")]
+    CreateNewSaleOrderForItem = 14,
+    [Description("Create Reorder Request")]
+    CreateReorderRequest = 15,
+    [Description("Decrease Item Qty")]
+    DecreaseItemQty = 17,
+    [Description("Do Nothing")]
+    DoNothing = 18,
 }

@@ -6,6 +6,8 @@ namespace OMS.Quoting.Models.Enums;
 public enum QuotingPageType
 {
     QuoteRequest,
-    Quote
+    Quote,
 
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Quotes = 2,
 }

@@ -12,6 +12,7 @@ using OMS.Models.Shared;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Modules;

@@ -17,5 +17,9 @@ public enum BuildReportOption
     [Name("All Buckets")]
     AllBuckets,
     [Name("All Buckets, including Proforma ")]
-    AllBucketsIncludingProforma
+    AllBucketsIncludingProforma,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Regular")]
+    Regular = 7,
 }

@@ -33,4 +33,8 @@ public enum PageType
     InventoryOffer,
     PickOrder,
     CalendarEvent,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    BillManagement = 31,
+    ShipOrder = 71,
 }

@@ -1,11 +1,8 @@
-using OMS.Domain.Entities.Base;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.UserControls.Dictionary.DamageType;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core;
-using OMS.View.Core.Toastr;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Dictionary.DamageType;

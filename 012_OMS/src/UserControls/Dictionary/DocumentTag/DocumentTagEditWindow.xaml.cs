@@ -1,17 +1,9 @@
-using OMS.Domain.Entities.Document;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.UserControls.Dictionary.Color;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core;
-using OMS.View.Core.Resources;
-using OMS.View.Core.Toastr;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.UserControls.Common.Interfaces;
-using OMS.HIDAdapter;
-using OMS.Shared.Common.Enums.ReportManager;
-using OMS.ViewModels.Core.Services;
 
 namespace OMS.UserControls.Dictionary.DocumentTag
 {

@@ -1,13 +1,8 @@
-using OMS.Domain.Entities.Auth;
-using OMS.Domain.Entities.Dispatch;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.UserControls.Dictionary.Driver;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.Resources;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.Common.Base;
 
 namespace OMS.UserControls.Dictionary.Driver
 {

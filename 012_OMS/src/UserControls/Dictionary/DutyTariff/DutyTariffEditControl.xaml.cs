@@ -1,22 +1,11 @@
-using OMS.Domain.Entities.Base;
-using OMS.Server.ApiResponse.Shared.Exceptions;
-using OMS.View.Core.DataGrid;
-using OMS.View.Core.DataGrid.Support;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.Communication;
-using OMS.ViewModels.Core.UnitOfMeasure;
-using OMS.ViewModels.Core.UserControls.Dictionary.Dimension;
-using OMS.ViewModels.Core.UserControls.Dictionary.DutyTariff;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Models.GridColumnBehavior;
 using OMS.View.Core;
-using OMS.View.Core.Toastr;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.Common.Base;
 
 namespace OMS.UserControls.Dictionary.DutyTariff
 {

@@ -1,14 +1,10 @@
 using OMS.Controls.EmailShortcut;
-using OMS.Domain.Entities.Email.Campaign;
-using OMS.Domain.Entities.Shared.Enums.Admin;
 using OMS.View.Core;
-using OMS.View.Core.Toastr;
 using OMS.ViewModels.Core;
 using System.Collections.Generic;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.Resources;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.UserControls.Dictionary.EmailTemplate;

@@ -1,11 +1,8 @@
-using OMS.Domain.Entities.Expenses;
 using OMS.ViewModels.Core;
 using System.Windows;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
-using OMS.View.Core.Resources;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.Common.Base;
 
 namespace OMS.UserControls.Dictionary.ExpenseTemplate;
 

@@ -1,9 +1,4 @@
-using OMS.UserControls.Settings.NumberingSeries;
-using OMS.Utils.Interfaces;
-using OMS.Utils.Models.Procurement.Position.PositionPrint;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.Dictionary.PackageUnit;
-using OMS.ViewModels.Core.Procurement.Position.PositionPrint;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,4 @@
 using OMS.Attributes;
-using OMS.Controls.Dialog;
-using OMS.Models.Vendors;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core.Controls.Dialog;

@@ -1,5 +1,3 @@
-using OMS.Controls.Dialog;
-using OMS.Models.Zones;
 using OMS.Client.Data;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;

@@ -1,12 +1,9 @@
 using System.Text.Json;
-using OMS.Models.Shared.Base.Bases.Domains;
 using OMS.Resources;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Utils.Helpers;
-using OMS.View.Core.Views.Core;
 
 namespace OMS.UserControls.Reports.QuickBooks;
 

@@ -1,16 +1,11 @@
-using DevExpress.Xpf.Core.WPFCompatibility.Extensions;
 using DevExpress.Xpf.Docking;
-using OMS.Export.Excel;
 using OMS.ViewModels.WorkOrder;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
-using OMS.View.Core.Controls.Visibility;
 using OMS.View.Core.Extensions;
-using OMS.View.Core.Services;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.Windows.Interfaces;
 
 namespace OMS.UserControls.Workorder.WorkOrderStation;
 

@@ -5,7 +5,6 @@ using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Dialogs;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 

@@ -25,7 +25,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using ValidationError = DevExpress.Mvvm.DataAnnotations.ValidationError;
 using System;
 
 namespace OMS.ViewModels.Dictionary.TaxItem

@@ -53,7 +53,6 @@ using OMS.ViewModels.Core.Payments;
 using OMS.Domain.Models.Customer.ContactCards;
 using DevExpress.Mvvm;
 using OMS.CashRegister;
-using MessageType = DevExpress.Xpf.Core.MessageType;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -14,6 +14,12 @@ namespace OMS.Shared.Common.Discount.Data.Enums
         Percentage = 0,
 
         [Description("Val.")]
-        Value = 1
+        Value = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Fixed")]
+        Fixed = 4,
+        [Description("Markup")]
+        Markup = 6,
     }
 }

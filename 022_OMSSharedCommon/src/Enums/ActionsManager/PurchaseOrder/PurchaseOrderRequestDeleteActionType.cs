@@ -13,5 +13,13 @@ public enum PurchaseOrderRequestDeleteActionType
     [Description("Unreserve from Sale order")]    
     UnreserveSaleOrderItemQty,
     [Description("Delete qty from SO")]
-    DeleteQtyFromSO
+    DeleteQtyFromSO,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Delete Request")]
+    DeleteRequest = 3,
+    [Description("Un Reserve Sale And Delete Request")]
+    UnReserveSaleAndDeleteRequest = 4,
+    [Description("Un Reserve Sale Order Item")]
+    UnReserveSaleOrderItem = 5,
 }

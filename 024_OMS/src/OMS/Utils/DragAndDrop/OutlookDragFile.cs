@@ -153,7 +153,7 @@ namespace OMS.Utils.DragAndDrop
                     // GetFileName drops any directory parts carried in the descriptor name.
                     var filePath = Path.Combine(tempPath, Path.GetFileName(fileName ?? string.Empty));
                     // The returned path, not the combined one, is what gets validated and written.
-                    filePath = _uniqueFileNameChecker.CheckFile(filePath,null);
+                    filePath = _uniqueFileNameChecker.CheckFile(filePath, tempPath);
                     // Rejects attachment names that escape the temp folder or leave no file name,
                     // such as "..", which resolves to the temp folder's parent, or a null name,
                     // which resolves to the folder itself. The exception propagates out of

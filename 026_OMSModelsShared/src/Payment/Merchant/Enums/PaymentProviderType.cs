@@ -26,6 +26,10 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Banquest = 4,
 
         [Description("First Data Val2")]
-        FirstdataVal2 = 5
+        FirstdataVal2 = 5,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("General Settings")]
+        GeneralSettings = 9,
     }
 }

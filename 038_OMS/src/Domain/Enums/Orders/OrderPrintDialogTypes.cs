@@ -30,4 +30,8 @@ public enum OrderPrintDialogTypes
     [Description("Print SO / PO Address Label")] SoPoAddressLabel,
     [Description("Generic Pallet Label")] GenericPalletLabel,
     [Description("Address Pallet Label")] AddressPalletLabel,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Estimate = 28,
+    ReturnReceipt = 69,
 }

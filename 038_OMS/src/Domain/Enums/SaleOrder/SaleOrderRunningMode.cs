@@ -8,5 +8,8 @@ public enum SaleOrderRunningMode
     Default,
     AcknowledgementFirst,
     QuotingFirst,
-    AllocationAndQuoting
+    AllocationAndQuoting,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Standard = 4,
 }

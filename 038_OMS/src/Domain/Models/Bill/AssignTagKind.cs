@@ -8,6 +8,10 @@ namespace OMS.Domain.Models.Bill
     {
         Document,
 
-        General
+        General,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        AssignTag = 2,
+        RemoveTag = 5,
     }
 }

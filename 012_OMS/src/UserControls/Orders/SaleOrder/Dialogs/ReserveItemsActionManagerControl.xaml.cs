@@ -1,6 +1,5 @@
 using OMS.Models.Shared.SaleOrder.ReserveInfo;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Services.Main.DialogService;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels.ReserveItemsActionManager;
 using System.Threading.Tasks;
 using System.Windows;

@@ -9,7 +9,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common;
-using OMS.ViewModels.Core.Extensions;
 
 namespace OMS.ViewModels.PickOrder.Edit.DetailedPanels;
 

@@ -68,7 +68,7 @@ public class PickOrderItemService {
         // many models come back.
         var list = await _httpClient.PostList<IList<PickOrderItemDto>, PickOrderItemDto>("ConvertToDefault", dtos);
 
-        return _mapper.MapItems(list.List.ToList());
+        return _mapper.MapItems(list.List.ToList(), PickOrderStatus.None);
     }
 
     public async Task<IList<PickOrderItemRelationInfoModel>> LoadRelatedOrderItemsInfo(IList<long> orderItemIds) {

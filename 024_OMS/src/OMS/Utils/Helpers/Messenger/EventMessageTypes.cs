@@ -174,5 +174,16 @@ public enum EventMessageTypes
     SavedCatalogLifecycleChanged,
     AccountLockChanged,
     ConnectionChanged,
-    UserTaskUpdatedNotificationReceived
+    UserTaskUpdatedNotificationReceived,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    AssignUserTaskFromModel = 182,
+    CompanySettingsValueChanged = 206,
+    ConnectionStatusChanged = 207,
+    FileUploadedToMedicalRecord = 239,
+    GiftCardChanged = 242,
+    QuoteRequestEdit = 331,
+    RefreshMedicalRecordDocuments = 339,
+    ReloadResourcesCompanySettings = 351,
+    ShowUserTasksList = 378,
 }

@@ -8,5 +8,9 @@ public enum ValidationResult
     Successful,
     Success = Successful,
     Warning,
-    Fail
+    Fail,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    NoError = 10,
+    NoErrors = 11,
 }

@@ -9,5 +9,8 @@ namespace OMS.Domain.Models.Customer.AssignPrice
         AssignPriceLevel,
 
         AssignCustomPrice,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        AssignCustomSellingPrice = 3,
     }
 }

@@ -16,4 +16,12 @@ public enum AssemblyOrderCloseActionType
     UnreserveAndCreateRequest,
     [Description("Close AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Assemble")]
+    Assemble = 4,
+    [Description("Close Short")]
+    CloseShort = 5,
+    [Description("Force")]
+    Force = 6,
 }

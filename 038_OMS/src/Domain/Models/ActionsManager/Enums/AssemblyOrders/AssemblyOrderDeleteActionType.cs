@@ -16,4 +16,12 @@ public enum AssemblyOrderDeleteActionType
     UnreserveAndCreateRequest,
     [Description("Delete AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bring Then Delete")]
+    BringThenDelete = 4,
+    [Description("Force Delete")]
+    ForceDelete = 5,
+    [Description("Receive Then Delete")]
+    ReceiveThenDelete = 6,
 }

@@ -18,4 +18,16 @@ public enum AssemblyOrderItemChangeQtyActionType
     UnreserveSaleOrderItem,
     [Description("Unlink qty from related PO")]
     UnlinkFromPurchaseOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bring Back")]
+    BringBack = 5,
+    [Description("Change Manual")]
+    ChangeManual = 6,
+    [Description("Change Simply")]
+    ChangeSimply = 7,
+    [Description("Receive Change")]
+    ReceiveChange = 8,
+    [Description("Transfer")]
+    Transfer = 9,
 }

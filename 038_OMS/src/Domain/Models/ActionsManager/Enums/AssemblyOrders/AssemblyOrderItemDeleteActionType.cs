@@ -13,4 +13,12 @@ public enum AssemblyOrderItemDeleteActionType
     UnlinkFromPurchaseOrder,
     [Description("Unreserve item qty from Linked SO")]
     UnreserveFromSaleOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bring Then Delete")]
+    BringThenDelete = 3,
+    [Description("Delete")]
+    Delete = 4,
+    [Description("Receive Then Delete")]
+    ReceiveThenDelete = 5,
 }

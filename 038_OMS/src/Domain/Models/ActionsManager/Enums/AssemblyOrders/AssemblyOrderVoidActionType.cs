@@ -16,4 +16,12 @@ public enum AssemblyOrderVoidActionType
     UnreserveAndCreateRequest,
     [Description("Void AO & Create APR for remaining Qty & Reserve raw material")]
     UnreserveAndProcessRequest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bring Void")]
+    BringVoid = 4,
+    [Description("Force Void")]
+    ForceVoid = 5,
+    [Description("Receive Void")]
+    ReceiveVoid = 6,
 }

@@ -16,4 +16,14 @@ public enum ItemReceiptItemChangeQtyActionType
     DecreaseAndKeepAssemblyOrderOpen,
     [Description("Void decreased Qty from AO")]
     DecreaseQtyAndVoidFromAssemblyOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Change Bring Off Item")]
+    ChangeBringOffItem = 4,
+    [Description("Change Correct")]
+    ChangeCorrect = 5,
+    [Description("Change Manual")]
+    ChangeManual = 6,
+    [Description("Change Simply")]
+    ChangeSimply = 7,
 }

@@ -27,5 +27,15 @@ namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
 
         [Description("Create PO Draft for left qty if the are needed")]
         CreatePoDraft,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Delete Item Only")]
+        DeleteItemOnly = 6,
+        [Description("Delete Order Request")]
+        DeleteOrderRequest = 7,
+        [Description("Unreserve Sale Order Item")]
+        UnreserveSaleOrderItem = 8,
+        [Description("Unreserve Sale Order Item And Delete Order Request")]
+        UnreserveSaleOrderItemAndDeleteOrderRequest = 9,
     }
 }

@@ -26,6 +26,16 @@ namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
         ChangeVendor,
 
         [Description("Create PO Draft for left qty if the are needed")]
-        CreatePoDraft
+        CreatePoDraft,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Delete Order Request")]
+        DeleteOrderRequest = 5,
+        [Description("Unreserve Sale Order Item")]
+        UnreserveSaleOrderItem = 6,
+        [Description("Unreserve Sale Order Item And Delete Order Request")]
+        UnreserveSaleOrderItemAndDeleteOrderRequest = 7,
+        [Description("Void Item Only")]
+        VoidItemOnly = 8,
     }
 }

@@ -21,6 +21,18 @@ namespace OMS.Domain.Models.ActionsManager.Enums.PurchaseOrders
         ChangeVendor,
 
         [Description("Create PO Draft for left qty if the are needed")]
-        CreatePoDraft
+        CreatePoDraft,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Void Po")]
+        VoidPo = 5,
+        [Description("Void Po And Delete Order Request")]
+        VoidPoAndDeleteOrderRequest = 6,
+        [Description("Void Po And Unlink Order Request")]
+        VoidPoAndUnlinkOrderRequest = 7,
+        [Description("Void Po And Unreserve Sale Order Item")]
+        VoidPoAndUnreserveSaleOrderItem = 8,
+        [Description("Void Po And Unreserve Sale Order Item And Delete Order Request")]
+        VoidPoAndUnreserveSaleOrderItemAndDeleteOrderRequest = 9,
     }
 }

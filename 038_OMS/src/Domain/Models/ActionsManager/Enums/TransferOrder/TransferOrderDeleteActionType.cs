@@ -17,6 +17,12 @@ namespace OMS.Domain.Models.ActionsManager.Enums.TransferOrder
         /// Deletes the transfer order and releases the sale order items it reserved.
         /// </summary>
         [Description("Delete TO & Unreserve SO items")]
-        UnreserveSaleOrderItems
+        UnreserveSaleOrderItems,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Unreserve Linked Sale Order Items")]
+        UnreserveLinkedSaleOrderItems = 3,
+        [Description("Unreserve Linked Sale Order Items And Unreceive Related Invoices")]
+        UnreserveLinkedSaleOrderItemsAndUnreceiveRelatedInvoices = 4,
     }
 }

@@ -223,7 +223,7 @@ public class UploadImageViewModel : BaseViewModel
             // OnLoad decodes fully now, so the stream can be disposed when this method returns.
             var imageFrame = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             Image = imageFrame;
-            RaisePropertyChanged(() => Image, canExecute: true);
+            RaisePropertyChanged(() => Image, skipCanExecuteRaise: false);
         }
         else
         {
@@ -256,7 +256,7 @@ public class UploadImageViewModel : BaseViewModel
             Image = null;
         }
 
-        RaisePropertyChanged(() => Image, canExecute: true);
+        RaisePropertyChanged(() => Image, skipCanExecuteRaise: false);
 
         ParentViewModel?.DeleteImageLink();
     }

@@ -680,13 +680,13 @@ namespace OMS.Controls
 
 			if(_selectedControl == SelectedControl.From)
 			{
-				FromTextBox.SetIsDummyFocused(true);
-				ToTextBox.SetIsDummyFocused(false);
+				TextBoxExtension.SetIsDummyFocused(FromTextBox, true);
+				TextBoxExtension.SetIsDummyFocused(ToTextBox, false);
 			}
 			else
 			{
-				FromTextBox.SetIsDummyFocused(false);
-				ToTextBox.SetIsDummyFocused(true);
+				TextBoxExtension.SetIsDummyFocused(FromTextBox, false);
+				TextBoxExtension.SetIsDummyFocused(ToTextBox, true);
 			}
 		}
 

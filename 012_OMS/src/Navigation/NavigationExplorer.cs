@@ -4,19 +4,10 @@ using Flurl.Http;
 using OMS.Domain;
 using OMS.Domain.Enums;
 using OMS.Measurements.UserControls;
-using OMS.Models.Schedule.Search;
-using OMS.Models.Search;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Enums.Customer;
-using OMS.Models.Shared.Holding.Common;
-using OMS.Models.Shared.Holding.DiscountCampaign;
-using OMS.Models.Shared.Holding.ECommerce;
-using OMS.Models.Shared.Holding.PrintLabelQueue;
-using OMS.Server.Dto.CashRegister.Response;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Interfaces.Entities;
-using OMS.Shared.Common.Interfaces.InventoryCountAutomation;
 using OMS.UnitOfMeasure.Models;
 using OMS.UserControls;
 using OMS.UserControls.AssemblyOrder;
@@ -26,12 +17,8 @@ using OMS.UserControls.Bill.Dialogs;
 using OMS.UserControls.BoxLabel;
 using OMS.UserControls.CartonCBMRules;
 using OMS.UserControls.CashRegister;
-using OMS.UserControls.CashRegister.ReportControls;
-using OMS.UserControls.Client;
-using OMS.UserControls.Commission;
 using OMS.UserControls.CommissionSettings;
 using OMS.UserControls.CommissionSettings.Dialogs;
-using OMS.UserControls.Common;
 using OMS.UserControls.ContainerLoadTracking;
 using OMS.UserControls.Crm;
 using OMS.UserControls.Crm.Opportunities;
@@ -40,88 +27,60 @@ using OMS.UserControls.CrmInventoryOverview;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
 using OMS.UserControls.Customer;
 using OMS.UserControls.Customer.Controls;
-using OMS.UserControls.Customer.Customers;
 using OMS.UserControls.Customer.DetailedPanels;
 using OMS.UserControls.Customer.Dialogs;
 using OMS.UserControls.Customer.ItemPricing;
 using OMS.UserControls.CustomerCredit.Dialogs;
 using OMS.UserControls.Dashboard.Quickbooks;
 using OMS.UserControls.Deposit;
-using OMS.UserControls.DiscountCampaign;
-using OMS.UserControls.DiscountCampaign.DetailedPanels;
 using OMS.UserControls.Dictionary;
 using OMS.UserControls.Dictionary.ArchiveItem;
-using OMS.UserControls.Dictionary.ArchiveItem.DetailedPanels;
 using OMS.UserControls.Dictionary.Brand;
 using OMS.UserControls.Dictionary.Carrier;
-using OMS.UserControls.Dictionary.Carrier.DetailedPanels;
 using OMS.UserControls.Dictionary.CarrierGroup;
-using OMS.UserControls.Dictionary.CarrierGroup.DetailedPanels;
 using OMS.UserControls.Dictionary.CashRegister;
 using OMS.UserControls.Dictionary.Category;
 using OMS.UserControls.Dictionary.ChartOfAccount;
-using OMS.UserControls.Dictionary.ChartOfAccount.DetailedPanels;
 using OMS.UserControls.Dictionary.Country;
 using OMS.UserControls.Dictionary.CustomDictionary;
 using OMS.UserControls.Dictionary.CustomDictionary.Dialogs;
-using OMS.UserControls.Dictionary.CustomDictionary.FormDetailedPanel;
-using OMS.UserControls.Dictionary.CustomDictionary.ListDetailedPanel;
 using OMS.UserControls.Dictionary.CustomField;
-using OMS.UserControls.Dictionary.CustomerContactGroup;
 using OMS.UserControls.Dictionary.CustomerType;
 using OMS.UserControls.Dictionary.DamageType;
-using OMS.UserControls.Dictionary.DamageType.DetailedPanels;
 using OMS.UserControls.Dictionary.Department;
-using OMS.UserControls.Dictionary.Department.DetailedPanels;
 using OMS.UserControls.Dictionary.Dimension;
 using OMS.UserControls.Dictionary.DocumentTag;
 using OMS.UserControls.Dictionary.Driver;
-using OMS.UserControls.Dictionary.Driver.DetailedPanels;
 using OMS.UserControls.Dictionary.DutyTariff;
-using OMS.UserControls.Dictionary.DutyTariff.DetailedPanels;
 using OMS.UserControls.Dictionary.DynamicDictionary;
-using OMS.UserControls.Dictionary.DynamicDictionary.DetailedPanels;
-using OMS.UserControls.Dictionary.DynamicDictionary.Dialogs;
-using OMS.UserControls.Dictionary.DynamicDictionary.FormDetailedPanel;
-using OMS.UserControls.Dictionary.DynamicDictionary.TableDetailedPanel;
 using OMS.UserControls.Dictionary.EmailTemplate;
 using OMS.UserControls.Dictionary.ExpenseTemplate;
-using OMS.UserControls.Dictionary.ExpenseTemplate.DetailedPanels;
 using OMS.UserControls.Dictionary.FreightPacking;
 using OMS.UserControls.Dictionary.InventoryLocation;
 using OMS.UserControls.Dictionary.ItemClass;
-using OMS.UserControls.Dictionary.ItemClass.DetailedPanels;
 using OMS.UserControls.Dictionary.Label;
 using OMS.UserControls.Dictionary.LocationMovements;
 using OMS.UserControls.Dictionary.ManualTask;
 using OMS.UserControls.Dictionary.NetColorSelector;
-using OMS.UserControls.Dictionary.NetColorSelector.DetailedPanels;
 using OMS.UserControls.Dictionary.OrderChecklist;
 using OMS.UserControls.Dictionary.OrderPaymentTermTemplate;
-using OMS.UserControls.Dictionary.OrderPaymentTermTemplate.DetailedPanels;
 using OMS.UserControls.Dictionary.PackageUnit;
 using OMS.UserControls.Dictionary.PaymentTerm;
-using OMS.UserControls.Dictionary.PaymentTerm.DetailedPanels;
 using OMS.UserControls.Dictionary.Performer;
 using OMS.UserControls.Dictionary.Pallet;
 using OMS.UserControls.Dictionary.Project;
 using OMS.UserControls.Dictionary.RecurringOrder;
 using OMS.UserControls.Dictionary.SalesRepresentatives;
-using OMS.UserControls.Dictionary.SalesRepresentatives.DetailedPanels;
 using OMS.UserControls.Dictionary.ShipmentContainer;
-using OMS.UserControls.Dictionary.ShipmentContainer.DetailedPanels;
 using OMS.UserControls.Dictionary.ShipmentPort;
-using OMS.UserControls.Dictionary.ShipmentPort.DetailedPanels;
 using OMS.UserControls.Dictionary.ShippingInstruction;
 using OMS.UserControls.Dictionary.Tag;
-using OMS.UserControls.Dictionary.TagCategory;
 using OMS.UserControls.Dictionary.TaxCode;
 using OMS.UserControls.Dictionary.TaxItem;
 using OMS.UserControls.Dictionary.TermsAndConditionsSettings;
 using OMS.UserControls.Dictionary.TruckType;
 using OMS.UserControls.Dictionary.UnitOfMeasureSet;
 using OMS.UserControls.Dictionary.UserGroup;
-using OMS.UserControls.Dictionary.UserTask;
 using OMS.UserControls.Dictionary.UserTaskType;
 using OMS.UserControls.Dictionary.VendorExpense;
 using OMS.UserControls.Dictionary.VendorGroup;
@@ -130,18 +89,10 @@ using OMS.UserControls.Dictionary.Zone;
 using OMS.UserControls.EcommerceShippingSchedule;
 using OMS.UserControls.FileStorage;
 using OMS.UserControls.FundTransfer;
-using OMS.UserControls.Inventory;
 using OMS.UserControls.Invoice;
 using OMS.UserControls.Invoice.BulkPayments;
-using OMS.UserControls.Invoice.Controls;
 using OMS.UserControls.Invoice.Dialogs;
-using OMS.UserControls.InventoryAge;
-using OMS.UserControls.InventoryAge.Reports;
 using OMS.UserControls.InventoryCount;
-using OMS.UserControls.InventoryCount.DetailedPanels;
-using OMS.UserControls.InventoryCountAutomation;
-using OMS.UserControls.InventoryCountAutomation.Dialogs;
-using OMS.UserControls.InventoryCountAutomation.DetailedPanels;
 using OMS.UserControls.InventoryLocation;
 using OMS.UserControls.ItemLocations;
 using OMS.UserControls.ItemShippingOrder;
@@ -158,7 +109,6 @@ using OMS.UserControls.MerchantSettings;
 using OMS.UserControls.Notification;
 using OMS.UserControls.Offline;
 using OMS.UserControls.Orders;
-using OMS.UserControls.Orders.Common;
 using OMS.UserControls.Orders.OrderPaymentTerm;
 using OMS.UserControls.Orders.PickOrder;
 using OMS.UserControls.Orders.PickOrder.DetailedPanels;
@@ -167,7 +117,6 @@ using OMS.UserControls.Orders.SaleOrder;
 using OMS.UserControls.Orders.SaleOrder.AdditionalInfo.Expenses;
 using OMS.UserControls.Orders.SaleOrder.ComparePrices;
 using OMS.UserControls.Orders.SaleOrder.CreditHold;
-using OMS.UserControls.Orders.SaleOrder.CreditHold.DetailedPanels;
 using OMS.UserControls.Orders.SaleOrder.Dialogs;
 using OMS.UserControls.Orders.SaleOrder.Edit.Cost;
 using OMS.UserControls.Orders.SaleOrder.List;
@@ -175,19 +124,15 @@ using OMS.UserControls.Orders.SaleOrder.Lots;
 using OMS.UserControls.Orders.SaleOrder.MirrorScreen;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.DiscountCampaign;
-using OMS.UserControls.Orders.SaleOrder.SaleOrderBill;
-using OMS.UserControls.Orders.SaleOrder.SaleOrderShip;
 using OMS.UserControls.Orders.TransferOrder.Edit;
 using OMS.UserControls.Orders.TransferOrder.List;
 using OMS.UserControls.Packing;
-using OMS.UserControls.PackingTask;
 using OMS.UserControls.Payments;
 using OMS.UserControls.Payments.Dialogs;
 using OMS.UserControls.PointOfSale;
 using OMS.UserControls.PurchaseOrder;
 using OMS.UserControls.PurchaseOrder.Dialogs;
 using OMS.UserControls.PurchaseOrder.PurchaseOrderCostInfo;
-using OMS.UserControls.Quickbooks.QbSyncDomain;
 using OMS.UserControls.QuickSearch;
 using OMS.UserControls.QuoteRequest.List;
 using OMS.UserControls.Reports;
@@ -222,10 +167,11 @@ using OMS.Windows;
 using OMS.UserControls.CustomerCredit;
 using OMS.Utils;
 using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Customer.ExcelUpload;
 using OMS.ViewModels.Reports.DailyTransactionReport;
 using OMS.Locators;
 using OMS.Schedule.Production.UserControls.Dialogs;
-using OMS.UserControls.TwoFactorAuth;
 
 namespace OMS.Navigation
 {
@@ -338,9 +284,9 @@ namespace OMS.Navigation
         {
             switch (_appConfig.AppMode)
             {
-                case ApplicationMode.Desktop:
+                case ApplicationMode.Default:
                     return NavigationManager.ShowDialog<LoginWindow>();
-                case ApplicationMode.Server:
+                case ApplicationMode.PointOfSale:
                     return NavigationManager.ShowDialog<PointOfSaleLoginWindow>();
                 default:
                     return true;
@@ -437,7 +383,7 @@ namespace OMS.Navigation
         /// </summary>
         public void ShowNewPointOfSale()
         {
-            var maximized = _appConfig.AppMode == ApplicationMode.Desktop;
+            var maximized = _appConfig.AppMode == ApplicationMode.Default;
             NavigationManager.ShowMdi<NewPointOfSaleWindow>("Point of Sale", maximized);
         }
 
@@ -2366,7 +2312,7 @@ namespace OMS.Navigation
             var dialogSettings = new View.Core.Models.OpenDialogSettings
             {
                 Title = $"{Resources.Dictionary.BulkSaveCustomerItems}",
-                DataContext = DependencyLocator.BulkSaveCustomerItemsUploadDialog
+                DataContext = DependencyLocatorBase.Initialize<BulkSaveCustomerItemsUploadViewModel>()
             };
 
             return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);
@@ -2381,7 +2327,7 @@ namespace OMS.Navigation
             var dialogSettings = new View.Core.Models.OpenDialogSettings
             {
                 Title = $"{Resources.Dictionary.BulkSaveCustomerContacts}",
-                DataContext = DependencyLocator.BulkSaveCustomerContactsUploadDialog
+                DataContext = DependencyLocatorBase.Initialize<BulkSaveCustomerContactsUploadViewModel>()
             };
 
             return NavigationManager.ShowDialogContainer<BulkSaveControl>(dialogSettings);

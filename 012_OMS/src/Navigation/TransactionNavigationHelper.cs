@@ -131,11 +131,11 @@ namespace OMS.Navigation
                     {
                         canOpen = roles.Contains(UserRoles.EstimatePermission_Create);
                     }
-                    else if (appMode == ApplicationMode.StandardSales)
+                    else if (appMode == ApplicationMode.Default)
                     {
                         canOpen = roles.Contains(UserRoles.SaleOrderPermission);
                     }
-                    else if (appMode == ApplicationMode.Retail)
+                    else if (appMode == ApplicationMode.PointOfSale)
                     {
                         canOpen = roles.Contains(UserRoles.SaleOrderPermission) || roles.Contains(UserRoles.RetailPOSPermission);
                     }
@@ -244,7 +244,7 @@ namespace OMS.Navigation
                         // modes require a create role, even when an existing adjustment is being
                         // opened.
                         var roleAvailable = UserRoles.InventoryAdjustmentPermission_Create;
-                        if (_appConfig.AppMode == ApplicationMode.Retail)
+                        if (_appConfig.AppMode == ApplicationMode.PointOfSale)
                         {
                             roleAvailable = UserRoles.InventoryAdjustmentIPermission_Create;
                         }

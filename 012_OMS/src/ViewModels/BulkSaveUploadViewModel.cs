@@ -100,7 +100,7 @@ namespace OMS.ViewModels
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question,
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question,
                     MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return false;
@@ -214,7 +214,7 @@ namespace OMS.ViewModels
 
         private async Task StopAction()
         {
-            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question,
+            if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, MessageType.Question,
                     MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;

@@ -41,6 +41,7 @@ using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Sign-in screen. A successful password, quick, Google or Microsoft login all end in
     /// HandleAuthResult, then LoadData, which sets up the session and opens the main window.

@@ -11,6 +11,7 @@ using OMS.ViewModels.Reports.DailyTransactionReport;
 #nullable enable
 namespace OMS.ViewModels
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	public partial class MainViewModel : BaseViewModel
 	{
 	/// <summary>

@@ -62,6 +62,7 @@ using ModifierKeys = System.Windows.Input.ModifierKeys;
 
 namespace OMS.ViewModels
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	public partial class MainViewModel : BaseViewModel
 	{
 		private readonly NavigationExplorer _explorer;

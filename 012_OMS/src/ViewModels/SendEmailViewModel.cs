@@ -67,6 +67,7 @@ using PageType = OMS.Domain.Enums.PageType;
 
 namespace OMS.ViewModels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for composing and sending an e-mail or SMS about one business document; the same
     /// fields serve both, and IsSms switches validation, contact lookup and the send path.

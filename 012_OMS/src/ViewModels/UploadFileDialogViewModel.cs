@@ -28,6 +28,7 @@ using System.Threading.Tasks;
 using System.Windows;
 
 namespace OMS.ViewModels;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Dialog for one upload object type: saves an empty import template or one prefilled with items,

@@ -10,7 +10,7 @@ namespace OMS.Reports.Core.Helpers
         /// Builds a new instance of the same runtime type and reloads the original's saved layout
         /// into it, so the original itself is never modified.
         /// </summary>
-        public static XtraReport Clone(XtraReport original)
+        public static XtraReport Clone(this XtraReport original)
         {
             if (original == null)
                 throw new ArgumentNullException(nameof(original));

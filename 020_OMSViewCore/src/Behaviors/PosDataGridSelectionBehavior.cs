@@ -203,7 +203,7 @@ namespace OMS.View.Core.Behaviors
                 {
                     // Rows flagged by GetAlternateBoolValue use the danger brush instead of the
                     // unselected brush.
-                    var unselectBrush = item.GetAlternateBoolValue() ? PosDangerBrush : PosUnSelectedBrush;
+                    var unselectBrush = DataGridExtensions.GetAlternateBoolValue(item) ? PosDangerBrush : PosUnSelectedBrush;
                     ChangeInternalBrushes(item, unselectBrush, false);
                 }
             }
@@ -259,7 +259,7 @@ namespace OMS.View.Core.Behaviors
                 var selectedRow = associatedObject.FirstOrDefault(x => x.DataContext == removedItem);
                 if (selectedRow != null)
                 {
-                    var unselectBrush = selectedRow.GetAlternateBoolValue() ? PosDangerBrush : PosUnSelectedBrush;
+                    var unselectBrush = DataGridExtensions.GetAlternateBoolValue(selectedRow) ? PosDangerBrush : PosUnSelectedBrush;
                     ChangeInternalBrushes(selectedRow, unselectBrush, false);
                 }
             }
@@ -339,7 +339,7 @@ namespace OMS.View.Core.Behaviors
                 // Text boxes inside an AutoComplete are skipped here.
                 if (textBox != null && autoCompleteControl == null)
                 {
-                    textBox.SetIsParentRowSelected(isSelected);
+                    DataGridRowExtensions.SetIsParentRowSelected(textBox, isSelected);
                 }
                 if (textEdit != null)
                 {
@@ -393,7 +393,7 @@ namespace OMS.View.Core.Behaviors
 
             foreach (var item in checkbox)
             {
-                item.SetIsParentRowSelected(isSelected);
+                DataGridRowExtensions.SetIsParentRowSelected(item, isSelected);
             }
 
             foreach (var item in textEditCollection)

@@ -504,7 +504,7 @@ namespace OMS.View.Core.MDI
                     throw new Exception("Command must be async AsyncDelegateCommand");
                 }
 
-                await closeWindowCommand.ExecuteAsync(Content);
+                await closeWindowCommand.ExecuteAsync(baseChildControl);
             }
             else
             {

@@ -19,4 +19,10 @@ public enum ActiveState
     Both = 7,
     [Description("No")]
     No = 10,
+    [Description("Expired")]
+    Expired = 11,
+    [Description("Not Set")]
+    NotSet = 12,
+    [Description("Undefined")]
+    Undefined = 13,
 }

@@ -59,4 +59,8 @@ public enum BulkBackgroundActionStatus
     Stopped = 27,
     [Name("Stopping")]
     Stopping = 28,
+    [Name("Failed Task Token Mismatch")]
+    FailedTaskTokenMismatch = 29,
+    [Name("Running")]
+    Running = 30,
 }

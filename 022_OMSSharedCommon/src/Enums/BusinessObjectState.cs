@@ -8,5 +8,8 @@ public enum BusinessObjectState
     Regular,
     Draft,
     IsDropShip,
-    BackOrder
+    BackOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    New = 4,
 }

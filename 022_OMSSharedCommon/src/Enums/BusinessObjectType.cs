@@ -539,5 +539,33 @@ namespace OMS.Shared.Common.Enums
         VendorCreditLine = 542,
         VendorInvoice = 545,
         VendorInvoiceLine = 546,
+        ChartOfAccount = ChartOfAccounts,
+        EstimateOrder = 557,
+        CompanySettingsItem = 558,
+        SOTransferOrder = 547,
+        ReceiveSupplies = 548,
+        [Description("Property")]
+        [Name("Property")]
+        Property = 549,
+        CustomerTenderOrderManagement = 550,
+        VendorRequestForQuoteManagement = 551,
+        VendorQuoteManagement = 552,
+        QuoteRequestItem = 553,
+        PreQuote = 554,
+        Plugin = 555,
+        Process = 556,
+        BrandEvent = 559,
+        ContainerLoadTracking = 560,
+        CustomerPayment = 561,
+        LoanRequest = 562,
+        ManageCustomer = 563,
+        ProjectOpportunity = 564,
+        QuotingQuoteRequest = 565,
+        SalesRepresentative = 566,
+        TransferOrders = 567,
+
+        // Read by the code under other names: Po and So stand for PurchaseOrder and SaleOrder.
+        PoOrder = PurchaseOrder,
+        SoOrder = SaleOrder,
     }
 }

@@ -39,6 +39,9 @@ namespace OMS.Shared.Common.Enums
         CustomerContacts = 29,
         TaxItem = 30,
         TaxSettingOrderLevel = 31,
-        TaxSettingItemLevel = 32
+        TaxSettingItemLevel = 32,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        VersionableMeasurements = 33
     }
 }

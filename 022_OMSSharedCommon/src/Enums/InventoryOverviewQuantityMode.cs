@@ -11,4 +11,7 @@ public enum InventoryOverviewQuantityMode
     AvailableWithSuggested,
     OfferedOnly,
     SuggestedQty,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ActualQty = 6,
 }

@@ -15,5 +15,6 @@ namespace OMS.Shared.Common.Enums
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         Exclamation = 12,
+        Alert = 13,
     }
 }

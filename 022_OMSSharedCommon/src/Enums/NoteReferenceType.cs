@@ -53,4 +53,7 @@ public enum NoteReferenceType
     Mailroom = 25,
     ReceivingHeader = 37,
     Request = 38,
+
+    [Description("Order Note")]
+    OrderNote = 39,
 }

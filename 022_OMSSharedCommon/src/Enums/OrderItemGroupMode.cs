@@ -23,4 +23,8 @@ public enum OrderItemGroupMode
     Child,
     GroupAssemblyBom,
     HideChildItems,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Hide In Receipt")]
+    HideInReceipt = 9,
 }

@@ -7,6 +7,9 @@ namespace OMS.Shared.Common.Enums
     {
         None = 0,
         Success,
-        Failed
+        Failed,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Deleted = 3
     }
 }

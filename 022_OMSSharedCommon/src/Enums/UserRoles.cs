@@ -2391,4 +2391,80 @@ public enum UserRoles : long
     WorkWithOrders = 1000120069,
     [Description("Super Admin")]
     SuperAdmin = 1000120070,
+    [Description("Warehouse Order Picking")]
+    WarehouseOrderPicking = 1000120071,
+    [Description("Ecommerce Account Managers")]
+    EcommerceAccountManagers = 1000120072,
+    [Description("Inventory Location Search Filter")]
+    InventoryLocationSearchFilter = 1000120073,
+    [Description("OM Admin App")]
+    OMAdminApp = 1000120074,
+    [Description("Sales Representatives")]
+    SalesRepresentatives = 1000120075,
+    [Description("UOM Warehouse Selector")]
+    UOMWarehouseSelector = 1000120076,
+    [Description("Bill Permission Create")]
+    BillPermission_Create = 1000120077,
+    [Description("Bill Permission Edit")]
+    BillPermission_Edit = 1000120078,
+    [Description("Container Load Tracking Permission Create")]
+    ContainerLoadTrackingPermission_Create = 1000120079,
+    [Description("Container Load Tracking Permission Edit")]
+    ContainerLoadTrackingPermission_Edit = 1000120080,
+    [Description("Customer Credit Permission Create")]
+    CustomerCreditPermission_Create = 1000120081,
+    [Description("Customer Credit Permission Edit")]
+    CustomerCreditPermission_Edit = 1000120082,
+    [Description("Customer Payment Permission Edit")]
+    CustomerPaymentPermission_Edit = 1000120083,
+    [Description("Estimate Permission Create")]
+    EstimatePermission_Create = 1000120084,
+    [Description("Inventory Adjustment IPermission Create")]
+    InventoryAdjustmentIPermission_Create = 1000120085,
+    [Description("Inventory Adjustment Permission Create")]
+    InventoryAdjustmentPermission_Create = 1000120086,
+    [Description("Inventory Count Order Permission Create")]
+    InventoryCountOrderPermission_Create = 1000120087,
+    [Description("Inventory Count Order Permission Edit")]
+    InventoryCountOrderPermission_Edit = 1000120088,
+    [Description("Invoice Permission")]
+    InvoicePermission = 1000120089,
+    [Description("Item Receipt Permission Create")]
+    ItemReceiptPermission_Create = 1000120090,
+    [Description("Item Receipt Permission View")]
+    ItemReceiptPermission_View = 1000120091,
+    [Description("Manage Customer Permission Create")]
+    ManageCustomerPermission_Create = 1000120092,
+    [Description("Manage Customer Permission Edit")]
+    ManageCustomerPermission_Edit = 1000120093,
+    [Description("Pick Order Permission Create")]
+    PickOrderPermission_Create = 1000120094,
+    [Description("Purchase Order Permission Create")]
+    PurchaseOrderPermission_Create = 1000120095,
+    [Description("Purchase Order Permission View")]
+    PurchaseOrderPermission_View = 1000120096,
+    [Description("Retail POSPermission")]
+    RetailPOSPermission = 1000120097,
+    [Description("Sale Order Permission")]
+    SaleOrderPermission = 1000120098,
+    [Description("Sales Order Permission")]
+    SalesOrderPermission = 1000120099,
+    [Description("Ship Order Permission")]
+    ShipOrderPermission = 1000120100,
+    [Description("Transfer Order Item Permission Create")]
+    TransferOrderItemPermission_Create = 1000120101,
+    [Description("Transfer Order Permission Create")]
+    TransferOrderPermission_Create = 1000120102,
+    [Description("Transfer Order Permission Edit")]
+    TransferOrderPermission_Edit = 1000120103,
+    [Description("Vendor Credit Permission Create")]
+    VendorCreditPermission_Create = 1000120104,
+    [Description("Vendor Credit Permission Edit")]
+    VendorCreditPermission_Edit = 1000120105,
+    [Description("Vendor Payment Permission Edit")]
+    VendorPaymentPermission_Edit = 1000120106,
+    [Description("Vendor Permission Create")]
+    VendorPermission_Create = 1000120107,
+    [Description("Vendor Permission Edit")]
+    VendorPermission_Edit = 1000120108,
 }

@@ -199,7 +199,7 @@ namespace OMS.Shared.Common.Helpers
             }
         }
 
-        public static string GetEmailFormattedCompanyName(string str)
+        public static string GetEmailFormattedCompanyName(this string str)
         {
             if (string.IsNullOrEmpty(str))
             {

@@ -87,4 +87,5 @@ public enum ReportTypes
     TinyLabel = 71,
     VendorCredit = 72,
     WorkOrderTicket = 73,
+    SaleOrders = 74,
 }

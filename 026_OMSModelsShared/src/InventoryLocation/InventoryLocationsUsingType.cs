@@ -10,6 +10,8 @@ namespace OMS.Models.Shared.InventoryLocation
         Receive = 2,
         Movement = 3,
         CustomerReturn = 4,
-        Adjustment = 5
+        Adjustment = 5,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        PurchasePrimary = 6,
     }
 }

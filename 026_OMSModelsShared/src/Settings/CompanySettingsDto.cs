@@ -786,4 +786,8 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Use Expenses for Customer Flow Orders")]
     public bool UseExpensesForCustomerFlowOrders { get; set; }
+
+    // Read by the item selector (OMS.Measurements), not declared in the first commit.
+    [Description("Has Requirements")]
+    public bool HasRequirements { get; set; }
 }

@@ -133,7 +133,7 @@ public partial class QuotingEmailManager
                 
                 if (!string.IsNullOrEmpty(reportPath))
                 {
-                    FileHelper.SafeFileDelete(reportPath);
+                    FileHelperEx.SafeFileDelete(reportPath);
                 }
 
                 reportPath = null;
@@ -170,7 +170,7 @@ public partial class QuotingEmailManager
         // overwriting each other's file.
         var fullPath = _uniqueFileNameChecker.CheckFile(fileName);
         var reportResult = await _quotingService.BuildVendorQuoteReport(vendorQuoteId.Value);
-        using (FileStream output = System.IO.File.Create(fullPath))
+        using (System.IO.FileStream output = System.IO.File.Create(fullPath))
         {
             StreamHelper.CopyStream(reportResult, output);
         }

@@ -113,6 +113,19 @@ namespace OMS.Quoting.Navigation
             NavigationManager.ShowMdi<QuoteRequestEditWindow>(title);
         }
 
+        /// <summary>
+        /// Modal variant of ShowQuoteRequestEdit that returns how the dialog was closed.
+        /// </summary>
+        public DialogResult ShowQuoteRequestEditDialogWindow()
+        {
+            var openDialogSettings = new OpenDialogSettings
+            {
+                Title = Dictionary.t_QuoteRequest
+            };
+
+            return NavigationManager.ShowDialogContainer<QuoteRequestEditWindow>(openDialogSettings);
+        }
+
         public void ShowQuoteEdit()
         {
             NavigationManager.ShowMdi<VendorQuoteEditWindow>(Dictionary.t_Quote);

@@ -235,13 +235,13 @@ public class ItemSelectorViewModel : EditViewModel
 
     protected override async Task<bool> InitializeInternal()
     {
-        var itemSets = await _itemService.GetItemSetsWithNamesByItemId(_itemSelectorNavigationModel.ItemId, _itemSelectorNavigationModel.IsTreeItem);
+        var itemSets = _itemSelectorNavigationModel.ItemSetShortModels;
 
         ItemSets = itemSets.GroupBy(x => ((BaseDto)x).Id)
             .Select(c => c.First())
             .ToList();
 
-        var configuration = await _companySettingsProvider.GetCompanySettings();
+        var configuration = await _companySettingsProvider.Get();
 
         HasRequirements = configuration.HasRequirements;
 
@@ -562,7 +562,7 @@ public class ItemSelectorViewModel : EditViewModel
 
         _currentStep = stepViewModel;
 
-        RaisePropertyChanged(() => CurrentStep, raiseCanExecuteChangedForCommand: true);
+        RaisePropertyChanged(() => CurrentStep, skipCanExecuteRaise: false);
 
         CurrentStep.RaisePropertyChanged<bool>(() => CurrentStep.IsLastItem);
 

@@ -151,6 +151,12 @@ namespace OMS.Measurements.ViewModels
             await CheckValues(null);
         }
 
+        public void Map(ConfigurationMasterStepModel step, OMS.Models.Shared.Item.ItemVariationContract model)
+        {
+            // Variation steps get an ItemVariableStepViewModel; this step is built only through the generic Map overload.
+            throw new NotSupportedException();
+        }
+
         public async Task<bool> CheckValues(IList<IItemStepViewModelBase> prevSteps)
         {
             // No previous steps (the initial call from Map) or a step backed by an enum shows

@@ -34,5 +34,13 @@ namespace OMS.Quoting.Models.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         Completed = 6,
         PurchaseOrderGenerated = 7,
+        [Description("Preorder")]
+        Preorder = 8,
+        [Description("None")]
+        None = 9,
+        [Description("New")]
+        New = 10,
+        [Description("Open")]
+        Open = 11,
     }
 }

@@ -13,6 +13,11 @@ namespace OMS.Quoting.Models.Enums
         AvailableOrder = 0,
         [Description("Rate Quote")]
         [Name("Rate Quote")]
-        RateQuote = 1
+        RateQuote = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("None")]
+        [Name("None")]
+        None = 2
     }
 }

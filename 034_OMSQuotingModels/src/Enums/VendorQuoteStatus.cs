@@ -31,6 +31,10 @@ namespace OMS.Quoting.Models.Enums
         Closed = 4,
         [Description("Draft")]
         [StatusColor("#757575")]
-        Draft = 5
+        Draft = 5,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("None")]
+        None = 6
     }
 }

@@ -12,6 +12,29 @@ namespace OMS.ViewModels.Core.Attributes
         public string Action { get; set; }
         public bool ValidateNullValue { get; set; }
 
+        public ActionRuleAttribute()
+        {
+        }
+
+        public ActionRuleAttribute(string action)
+        {
+            Action = action;
+        }
+
+        public ActionRuleAttribute(int order, string action)
+        {
+            Order = order;
+            Action = action;
+        }
+
+        public ActionRuleAttribute(int order, string action, string errorMessage, bool validateNullValue)
+            : base(errorMessage)
+        {
+            Order = order;
+            Action = action;
+            ValidateNullValue = validateNullValue;
+        }
+
         /// <summary>
         /// Runs the parameterless method named by Action on the model and fails when it returns
         /// false.

@@ -17,6 +17,15 @@ namespace OMS.ViewModels.Core.Attributes
 
         public bool SkipOnOppositePropertyNull { get; set; }
 
+        public LessThanOrEqualsNumericRuleAttribute()
+        {
+        }
+
+        public LessThanOrEqualsNumericRuleAttribute(int order)
+        {
+            Order = order;
+        }
+
         public override ValidationResult Validate(object model, object objectValue)
         {
             if (model == null)

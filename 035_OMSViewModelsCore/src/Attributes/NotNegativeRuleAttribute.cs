@@ -17,6 +17,12 @@ namespace OMS.ViewModels.Core.Attributes
             ErrorMessage = errorMessage;
         }
 
+        public NotNegativeRuleAttribute(int order)
+            : this()
+        {
+            Order = order;
+        }
+
         /// <summary>
         /// Fails only for negative int or decimal values. Zero, other types and null pass.
         /// </summary>

@@ -15,6 +15,12 @@ namespace OMS.ViewModels.Core.Attributes
         {
         }
 
+        public RequiredRuleAttribute(int order)
+            : this()
+        {
+            Order = order;
+        }
+
         /// <summary>
         /// Fails for null and for strings that are empty after trimming. Empty collections pass.
         /// </summary>

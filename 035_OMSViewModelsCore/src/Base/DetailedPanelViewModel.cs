@@ -60,7 +60,7 @@ public partial class DetailedPanelViewModel : ValidationViewModel, IDetailedPane
     /// Data is cleared only when the panel opens from hidden, so showing it again while open keeps
     /// the current values. InitData runs unawaited and the panel shows before loading ends.
     /// </summary>
-    public void Show(object param)
+    public void Show(object param = null)
     {
         if(!IsVisiblePanel)
         {

@@ -103,7 +103,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public void Map(string columnKey, bool show, Func<bool> showAction, Func<string> getDisplayName = null)
+		public void Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null)
 		{
 			ColumnKey = columnKey;
 			ShowAction = showAction;

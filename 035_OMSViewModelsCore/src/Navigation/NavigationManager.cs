@@ -168,7 +168,7 @@ public class NavigationManager
     /// The MDI tabs are searched first, then the tracked dialogs. The first match wins and the
     /// method returns, so a child hosted in both places is closed only as a tab.
     /// </summary>
-    public void CloseWindow(IBaseChildControl child, CloseParameter closeParameter)
+    public void CloseWindow(IBaseChildControl child, CloseParameter closeParameter = null)
     {
         // ToList takes a snapshot, so closing a panel cannot change the sequence while it is being
         // walked.

@@ -22,7 +22,7 @@ public static class PrintHelperEx
     /// Without a printer name the preview opens and the task completes at once, so the report is
     /// not printed directly.
     /// </summary>
-    public static Task PrintReportAsync(this XtraReport report, System.Windows.FrameworkElement window, string selectedPrinter = null, short? pageCopies = null, bool collate = false)
+    public static Task PrintReportAsync(this XtraReport report, System.Windows.FrameworkElement window = null, string selectedPrinter = null, short? pageCopies = null, bool collate = false)
     {
         if (string.IsNullOrEmpty(selectedPrinter))
         {

@@ -21,6 +21,13 @@ namespace DevExpress.Xpf.Printing
             return window;
         }
 
+        /// <summary>Sends the report straight to the default printer.</summary>
+        public static void Print(XtraReport report)
+        {
+            if (report == null) throw new ArgumentNullException(nameof(report));
+            report.Print();
+        }
+
         /// <summary>Shows the report's preview as a dialog over the owner window.</summary>
         public static void ShowPrintPreviewDialog(Window owner, XtraReport report) => ShowPrintPreview(owner, report);
     }

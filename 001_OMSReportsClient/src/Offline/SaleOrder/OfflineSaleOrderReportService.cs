@@ -332,7 +332,7 @@ namespace OMS.Reports.Client.Offline.SaleOrder
             // This fills company and customer details on the row and may overwrite fields set
             // earlier. It must run before the uppercase step so that the CompanyAddress it sets is
             // also uppercased.
-            _offlineCompanyDataSettingProvider.FillCustomerCompanyData(receiptRow, model.Customer, model.SalesRepresentative, fillDefaultWhenCompanyDataIsEmpty: true, warehouseDto: model.Warehouse, settingsShowCustomerName: false, settings: settings);
+            _offlineCompanyDataSettingProvider.FillCustomerCompanyData(receiptRow, model.Customer, model.SalesRepresentative, forSalesReceipt: true, warehouse: model.Warehouse, skipShippingAddressCountry: false, companySettings: settings);
 
             if (settings.ShowAddressCapsOnPDF)
             {

@@ -1,7 +1,6 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
-using OMS.Client.Managers;
 using OMS.Core.Helpers;
 using OMS.Core.Managers.Interfaces;
 using OMS.Core.Providers;
@@ -12,7 +11,6 @@ using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Settings;
 using OMS.Managers.Reports;
 using OMS.Remote.Mappers;
-using OMS.Remote.Services.Files;
 using OMS.Remote.Services.Orders.ContainerLoadOrder;
 using OMS.Remote.Services.Reports;
 using OMS.Reports;
@@ -38,7 +36,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Export.Xl;
 using DevExpress.XtraPrinting.Export;
-using OMS.Client.Extensions;
 using OMS.Domain.Models.Email;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Reports;
@@ -47,7 +44,6 @@ using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Settings;
 using OMS.Reports.Core.Helpers;
-using OMS.Client.ViewModels.ContainerLoadOrder.Services.Models.Report;
 
 namespace OMS.Helpers.Report;
 

@@ -7,7 +7,6 @@ using System.Windows;
 using DevExpress.XtraReports.UI;
 using Microsoft.Win32;
 using OMS.Domain.Models.ItemShippingOrder;
-using OMS.Helpers.ApiServices.Order.ItemShipping;
 using OMS.Remote.Services.Orders.ItemShipping;
 using OMS.Reports.DataSources.ItemShipping;
 using OMS.Reports.ItemShipping;
@@ -27,7 +26,6 @@ using OMS.Shared.Common.Enums.Storage;
 using OMS.Core.Helpers;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.ViewModels.Core.Report;
-using OMS.Core.Base.Extensions;
 
 namespace OMS.Helpers.Report;
 

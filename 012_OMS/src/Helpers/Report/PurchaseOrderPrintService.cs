@@ -37,13 +37,8 @@ using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers;
 using OMS.Utils.Settings;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Helpers.Print2.Barcodes.Enums;
-using OMS.View.ReportsDesigner.DataSources;
-using OMS.View.ReportsDesigner.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Report;
-using OMS.ViewModels.Core.Views.Manager;
-using OMS.ViewModels.Core.Views.Report;
 
 namespace OMS.Helpers.Report
 {

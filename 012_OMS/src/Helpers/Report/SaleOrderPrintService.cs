@@ -51,7 +51,6 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Settings;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Report;
-using SaleOrderDto = OMS.Models.Schedule.SaleOrderDto;
 using SaleOrderDataSourceItemRow = OMS.Reports.DataSources.SaleOrderDataSourceItemRow;
 using SaleOrderDataSourceRow = OMS.Reports.DataSources.SaleOrderDataSourceRow;
 using SaleOrderStatus = OMS.Shared.Common.Enums.SaleOrder.SaleOrderStatus;

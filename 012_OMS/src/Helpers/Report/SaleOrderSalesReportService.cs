@@ -14,6 +14,7 @@ using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 using OMS.ViewModels.Core.Report;
 using System.Globalization;
+using System.IO;
 
 namespace OMS.Helpers.Report;
 

@@ -3,7 +3,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
-using OMS.Controls.Models;
 using OMS.Core.Base.Security;
 using OMS.Core.Helpers;
 using OMS.Core.Managers.Interfaces;
@@ -15,7 +14,6 @@ using OMS.Domain.Models.VendorCredit;
 using OMS.Managers.Reports;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums;
-using OMS.Models.Shared.EmailTemplate.Templates.VendorCredit;
 using OMS.Models.Shared.Files;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Settings;
@@ -26,7 +24,6 @@ using OMS.Remote.Services.Reports;
 using OMS.Reports.Core.Helpers;
 using OMS.Reports.DataSources;
 using OMS.Reports.DataSources.VendorCredit;
-using OMS.Reports.Printing;
 using OMS.Reports.ReportDesigner;
 using OMS.Reports.VendorCredit;
 using OMS.Shared.Common.Enums.Credits;
@@ -47,13 +44,6 @@ using UIAction = System.Action;
 using UIFunc = System.Func<string, bool>;
 using Action = System.Action;
 using Func = System.Func<string, bool>;
-using OMS.Domain.Models.Files;
-using OMS.Models.Shared.Enums.Files;
-using OMS.Domain.Models.PrintedDocument;
-using OMS.Helpers.PrintedDocument.Stats;
-using OMS.Helpers.PrintedDocument;
-using OMS.Shared.Common.Constants.EmailTemplate;
-using OMS.Remote.Services.PrintedDocument;
 
 namespace OMS.Helpers.Report
 {

@@ -19,7 +19,7 @@ using OMS.Managers.Dictionaries;
 using OMS.Managers.Email;
 using OMS.Managers.ProcessCommunication;
 using OMS.Managers.ResponseActions;
-using OMS.MSRP;
+using JALNOTIA.MSRP;
 using OMS.Remote;
 using OMS.Utils;
 using OMS.Utils.Helpers;

@@ -1,5 +1,3 @@
-using DevExpress.Mvvm.Native;
-using OMS.ViewModels.Base;
 using System.Windows;
 using System.Windows.Controls;
 

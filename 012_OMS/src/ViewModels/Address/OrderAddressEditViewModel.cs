@@ -65,6 +65,7 @@ using OMS.Models.Shared.OrderService.Dictionaries;
 
 namespace OMS.ViewModels.Address
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class OrderAddressEditViewModel : EditViewModel<OrderAddressDto>, IContactCardEditViewModel
     {
         /// <summary>

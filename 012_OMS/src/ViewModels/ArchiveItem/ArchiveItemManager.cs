@@ -23,6 +23,7 @@ using OMS.UserControls;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 
 namespace OMS.ViewModels.ArchiveItem;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Offers the choices for a failed item search and reports the chosen item through

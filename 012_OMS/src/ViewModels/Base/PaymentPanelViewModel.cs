@@ -34,6 +34,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Base
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public abstract class PaymentPanelViewModel : ValidationViewModel, IPaymentPanelViewModel, IEditViewModelWithPayment
     {
         #region privates

@@ -17,6 +17,7 @@ using OMS.Resources;
 
 namespace OMS.ViewModels.BoxLabel
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Dialog for splitting a total quantity across boxes; all rules and totals live in the editor
     /// session passed in as "InputModel".

@@ -24,6 +24,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.BoxLabel
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Drives the box label screen: row selection, bulk reference and quantity edits, the
     /// allocation editor and printing.

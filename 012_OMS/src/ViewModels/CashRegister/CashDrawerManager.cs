@@ -1,5 +1,4 @@
 using OMS.Navigation;
-using OMS.Printing.Label.Printer;
 using OMS.Utils.Settings;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Helpers;

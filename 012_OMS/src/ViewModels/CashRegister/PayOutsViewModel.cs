@@ -1,10 +1,6 @@
 using MireDex.Client.Commands;
-using OMS.CashRegister.Domain.Enums;
 using OMS.CashRegister.Domain.Models;
 using OMS.CashRegister.Services;
-using OMS.Client.Data.Dictionaries;
-using OMS.Domain.Enums.ChartOfAccount;
-using OMS.Domain.Enums.Enums;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.ChartOfAccount;

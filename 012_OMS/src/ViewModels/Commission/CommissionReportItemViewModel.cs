@@ -56,8 +56,10 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
     public CommissionReportItemDto Model => _model;
 
     public long? Id => Model.Id;
+    long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
     public NameDto? SalesRep => Model.SalesRep;
 

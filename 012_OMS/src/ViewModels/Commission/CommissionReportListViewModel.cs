@@ -61,6 +61,7 @@ using OMS.ViewModels.SaleOrder.QuickView;
 
 namespace OMS.ViewModels.Commission
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CommissionReportListViewModel : BaseSalesRepReportViewModel<CommissionReportItemDto, CommissionReportFilter, CommissionReportItemViewModel>, ISelectableBaseViewModel
     {
         #region private fields

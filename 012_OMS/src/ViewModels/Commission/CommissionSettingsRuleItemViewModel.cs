@@ -5,7 +5,6 @@ using MireDex.Client.Utils;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CommissionSettingsRules;
-using OMS.Resources.Properties;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.CommissionRules;
 using OMS.Shared.Common.Models;
@@ -59,6 +58,7 @@ namespace OMS.ViewModels.Commission
         public bool Selected => _selected;
 
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public NameDto? UserGroup => Model.UserGroup;
 

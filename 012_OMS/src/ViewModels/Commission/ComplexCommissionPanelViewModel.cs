@@ -17,7 +17,7 @@ public class ComplexCommissionPanelViewModel : BaseViewModel
         _items = new ObservableRangeCollection<ComplexCommissionDto>();
     }
 
-    public ObservableRangeCollection<ComplexCommissionDto> Items => _items;
+    public ObservableRangeCollection<ComplexCommissionDto> Items { get => _items; private set => SetProperty(() => Items, ref _items, value); }
 
     public void Update(IEnumerable<ComplexCommissionDto> items)
     {

@@ -70,6 +70,7 @@ using OMS.ViewModels.ContainerLoadTracking.QuickView;
 
 namespace OMS.ViewModels.ContainerLoadTracking
 {
+    using Dictionary = OMS.Resources.Dictionary;
   public partial class ContainerLoadTrackingListViewModel : ListViewModel<ContainerLoadTrackingListItemModel, ContainerLoadOrderFilterModel, ContainerLoadTrackingListItemViewModel>, IListViewModelWithStatuses
   {
     private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;

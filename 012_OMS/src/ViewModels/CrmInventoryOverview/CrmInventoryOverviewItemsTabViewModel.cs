@@ -405,8 +405,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
     public string SelectedItemsCountText =>
         SelectedItemsCount == 1
-            ? Dictionary.l_CrmItemSelectedOne
-            : string.Format(Dictionary.l_CrmItemSelectedMany, SelectedItemsCount);
+            ? OMS.Resources.Dictionary.l_CrmItemSelectedOne
+            : string.Format(OMS.Resources.Dictionary.l_CrmItemSelectedMany, SelectedItemsCount);
 
     public IInventoryOverviewFormBuilderSettingsViewModel FormBuilderSettings => _formBuilderSettingsManager.FormBuilderSettingsViewModel.InventoryOverview;
 
@@ -832,12 +832,12 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         // Landed Cost, Total Cost and Net Color have no visibility function, so they are always
         // offered.
         column.Map("Landed Cost", defaultValue: true,
-            getHeaderNameFunc: () => Dictionary.l_CrmColumnLandedCost);
+            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnLandedCost);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Total Cost", defaultValue: true,
-            getHeaderNameFunc: () => Dictionary.l_CrmColumnTotalCost);
+            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnTotalCost);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -849,7 +849,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("MSRP Disc %", defaultValue: true,
             getDisplayValueFunc: () => showMsrp,
-            getHeaderNameFunc: () => Dictionary.l_CrmColumnMsrpDiscountPercent);
+            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnMsrpDiscountPercent);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -903,7 +903,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         column.Map("Last Customer Price",
             defaultValue: true,
             getDisplayValueFunc: () => !IsCatalogMode,
-            getHeaderNameFunc: () => Dictionary.l_CrmColumnLastCustomerPrice);
+            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnLastCustomerPrice);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -973,7 +973,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         var rows = await ResolveSelectedRowsAsync();
         var pendingPriceRows = GetPendingPriceRows(rows);
         // With no pending price edits this returns SheetOnly without showing a dialog.
-        var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, Dictionary.l_CrmSavePriceDefaultTarget);
+        var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceDefaultTarget);
         if (priceChoice == SavePriceChangesChoice.Cancel) return;
 
         // Regular Price A is written before the offer panel opens. The rows are then marked clean
@@ -1020,7 +1020,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         if (selectedItems.Count == 0) return;
 
         var pendingPriceRows = GetPendingPriceRows(selectedItems);
-        var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, Dictionary.l_CrmSavePriceCatalogTarget);
+        var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceCatalogTarget);
         if (priceChoice == SavePriceChangesChoice.Cancel) return;
 
         var incomingPoCount = SelectedIncomingPos?.Count(p => p is not null) ?? 0;
@@ -1067,9 +1067,9 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 priceASaveFailed = true;
                 _log.Error(ex, "Offer Sheet: catalog {0} was created but the regular Price A update failed.", newCatalogId);
                 _messageDialog.Show(
-                    string.Format(Dictionary.m_CrmCatalogCreatedButPriceAFailed, dialogResult.CatalogName) + Environment.NewLine + Environment.NewLine +
-                    Dictionary.m_CrmCatalogPriceAFailedDetail + Environment.NewLine + Environment.NewLine +
-                    Dictionary.m_CrmCatalogPriceAFailedRetryHint, MessageType.Warning);
+                    string.Format(OMS.Resources.Dictionary.m_CrmCatalogCreatedButPriceAFailed, dialogResult.CatalogName) + Environment.NewLine + Environment.NewLine +
+                    OMS.Resources.Dictionary.m_CrmCatalogPriceAFailedDetail + Environment.NewLine + Environment.NewLine +
+                    OMS.Resources.Dictionary.m_CrmCatalogPriceAFailedRetryHint, MessageType.Warning);
             }
         }
 
@@ -1098,7 +1098,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
     {
         await CatalogCreatedPopupHelper.Show(NavigationManager, _navigationExplorer,
             newCatalogId, catalogName, itemCount, brandDisplay,
-            headline ?? Dictionary.l_CrmCatalogCreatedHeadline);
+            headline ?? OMS.Resources.Dictionary.l_CrmCatalogCreatedHeadline);
     }
 
     private bool CanCreateOrders()
@@ -1280,7 +1280,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         if (Utils.Helpers.ExportDirectoryHelper.IsUsable(configured))
             return configured;
 
-        _messageDialog.Show(string.Format(Dictionary.m_exportDirectoryUnavailable, configured), MessageType.Warning);
+        _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_exportDirectoryUnavailable, configured), MessageType.Warning);
         return documentsDir;
     }
 
@@ -1495,7 +1495,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         generateReportModel.InputValues = MergeExportLotOverlays(inputValues);
 
         var dialogControl = new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportToExcelDialogControl));
-        var result = await dialogControl.ShowDialog<object>(title: Dictionary.t_exportToExcel);
+        var result = await dialogControl.ShowDialog<object>(title: OMS.Resources.Dictionary.t_exportToExcel);
         // A null result from the export dialog means the user cancelled, and nothing is generated.
         if (result == null) return false;
 
@@ -1541,7 +1541,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             TableKey = "Inventory_CRM_Find_Items_Export_Email"
         };
 
-        if (await new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportEmailConfiguratorDialogControl)).ShowDialog<object>(null, Dictionary.t_exportToOutlook) == null) return false;
+        if (await new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportEmailConfiguratorDialogControl)).ShowDialog<object>(null, OMS.Resources.Dictionary.t_exportToOutlook) == null) return false;
 
         Wait(true);
 
@@ -1607,7 +1607,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             // Missing attachments leave the choice to the user: send without them or abort.
             if (notExistedAttachments.Any())
             {
-                if (_messageDialog.Show(Dictionary.m_CrmLinkedFilesMissing, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                if (_messageDialog.Show(OMS.Resources.Dictionary.m_CrmLinkedFilesMissing, MessageType.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                     return;
 
                 foreach (var notExistedAttachment in notExistedAttachments)
@@ -1623,7 +1623,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 // One forbidden extension stops the whole send.
                 if (EmailManager.NotAllowedFileExtensions.Contains(fileExtension))
                 {
-                    _messageDialog.Show(string.Format(Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Danger);
+                    _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Danger);
                     return;
                 }
             }
@@ -1631,7 +1631,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             // The limit for all attachments together is 10,000,000 bytes.
             if (!FileHelperEx.CheckFilesSize(10000000, filePaths.ToArray()))
             {
-                _messageDialog.Show(Dictionary.m_CrmAttachmentsTooLarge, MessageType.Danger);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_CrmAttachmentsTooLarge, MessageType.Danger);
                 return;
             }
 
@@ -1656,11 +1656,11 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         catch (ParseException e)
         {
             _loggerFactory.Logger.Error(e);
-            _messageDialog.Show(Dictionary.m_openOutlookError, MessageType.Danger);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_openOutlookError, MessageType.Danger);
         }
         catch (Exception e)
         {
-            _messageDialog.Show(Dictionary.m_SendEmailException, MessageType.Danger);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SendEmailException, MessageType.Danger);
         }
         finally
         {

@@ -62,31 +62,31 @@ public class SaveRecoveryPlan
         var failed = Names(outcomes, ItemMasterPhaseOutcome.Failed);
         var unknown = Names(outcomes, ItemMasterPhaseOutcome.Unknown);
 
-        var message = Dictionary.m_CrmCatalogSaved;
+        var message = OMS.Resources.Dictionary.m_CrmCatalogSaved;
 
         if (updated.Count > 0)
         {
             message += Environment.NewLine + Environment.NewLine +
-                       string.Format(Dictionary.m_CrmCatalogSavedAlsoUpdated, StringHelper.JoinWithAnd(updated));
+                       string.Format(OMS.Resources.Dictionary.m_CrmCatalogSavedAlsoUpdated, StringHelper.JoinWithAnd(updated));
         }
 
         if (failed.Count > 0)
         {
             message += Environment.NewLine + Environment.NewLine +
-                       string.Format(Dictionary.m_CrmCatalogSaveItemUpdatesFailed, StringHelper.JoinWithAnd(failed)) +
-                       Environment.NewLine + Dictionary.m_CrmCatalogSaveItemUpdatesFailedHint;
+                       string.Format(OMS.Resources.Dictionary.m_CrmCatalogSaveItemUpdatesFailed, StringHelper.JoinWithAnd(failed)) +
+                       Environment.NewLine + OMS.Resources.Dictionary.m_CrmCatalogSaveItemUpdatesFailedHint;
         }
 
         if (unknown.Count > 0)
         {
             message += Environment.NewLine + Environment.NewLine +
-                       string.Format(Dictionary.m_CrmCatalogSaveItemUpdatesUnknown, StringHelper.JoinWithAnd(unknown)) +
-                       Environment.NewLine + Dictionary.m_CrmCatalogSaveItemUpdatesUnknownHint;
+                       string.Format(OMS.Resources.Dictionary.m_CrmCatalogSaveItemUpdatesUnknown, StringHelper.JoinWithAnd(unknown)) +
+                       Environment.NewLine + OMS.Resources.Dictionary.m_CrmCatalogSaveItemUpdatesUnknownHint;
         }
 
         // The retry hint is always appended, because this method only runs when at least one phase
         // needs attention.
-        message += Environment.NewLine + Environment.NewLine + Dictionary.m_CrmCatalogSaveRetryHint;
+        message += Environment.NewLine + Environment.NewLine + OMS.Resources.Dictionary.m_CrmCatalogSaveRetryHint;
 
         return message;
     }

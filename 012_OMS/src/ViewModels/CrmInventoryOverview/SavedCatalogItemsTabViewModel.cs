@@ -288,8 +288,8 @@ namespace OMS.ViewModels.CrmInventoryOverview
         }
 
         public string ShowRemovedActionText => _showRemoved
-            ? Dictionary.l_CrmCatalogHideRemoved
-            : Dictionary.l_CrmCatalogShowRemoved;
+            ? OMS.Resources.Dictionary.l_CrmCatalogHideRemoved
+            : OMS.Resources.Dictionary.l_CrmCatalogShowRemoved;
 
         public long OfferCatalogId => _offerCatalogId;
 
@@ -671,9 +671,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
             if (_offerCatalogId == 0)
                 return;
 
-            if (!await ConfirmLifecycle(Dictionary.t_CrmCatalogArchiveTitle, Dictionary.m_CrmCatalogArchiveQuestion,
-                    string.Format(Dictionary.m_CrmCatalogArchiveDetail, CatalogName),
-                    Dictionary.l_CrmCatalogArchiveAction, false))
+            if (!await ConfirmLifecycle(OMS.Resources.Dictionary.t_CrmCatalogArchiveTitle, OMS.Resources.Dictionary.m_CrmCatalogArchiveQuestion,
+                    string.Format(OMS.Resources.Dictionary.m_CrmCatalogArchiveDetail, CatalogName),
+                    OMS.Resources.Dictionary.l_CrmCatalogArchiveAction, false))
                 return;
 
             var result = await _offerCatalogService.Archive(_offerCatalogId);
@@ -689,9 +689,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
             if (_offerCatalogId == 0)
                 return;
 
-            if (!await ConfirmLifecycle(Dictionary.t_CrmCatalogRestoreTitle, Dictionary.m_CrmCatalogRestoreQuestion,
-                    string.Format(Dictionary.m_CrmCatalogRestoreDetail, CatalogName),
-                    Dictionary.l_CrmCatalogRestoreAction, false))
+            if (!await ConfirmLifecycle(OMS.Resources.Dictionary.t_CrmCatalogRestoreTitle, OMS.Resources.Dictionary.m_CrmCatalogRestoreQuestion,
+                    string.Format(OMS.Resources.Dictionary.m_CrmCatalogRestoreDetail, CatalogName),
+                    OMS.Resources.Dictionary.l_CrmCatalogRestoreAction, false))
                 return;
 
             var result = await _offerCatalogService.Restore(_offerCatalogId);
@@ -707,9 +707,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
             if (_offerCatalogId == 0)
                 return;
 
-            if (!await ConfirmLifecycle(Dictionary.t_CrmCatalogDeleteTitle, Dictionary.m_CrmCatalogDeleteQuestion,
-                    string.Format(Dictionary.m_CrmCatalogDeleteDetail, CatalogName, CatalogItemCount),
-                    Dictionary.l_CrmCatalogDeleteAction, true))
+            if (!await ConfirmLifecycle(OMS.Resources.Dictionary.t_CrmCatalogDeleteTitle, OMS.Resources.Dictionary.m_CrmCatalogDeleteQuestion,
+                    string.Format(OMS.Resources.Dictionary.m_CrmCatalogDeleteDetail, CatalogName, CatalogItemCount),
+                    OMS.Resources.Dictionary.l_CrmCatalogDeleteAction, true))
                 return;
 
             // The id is copied before the delete so the change message still carries it after the
@@ -763,7 +763,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             if (!HasUnsavedEdits)
                 return true;
 
-            return _messageDialogRef.Show(Dictionary.m_CrmCatalogDiscardUnsavedEdits, MessageType.Question,
+            return _messageDialogRef.Show(OMS.Resources.Dictionary.m_CrmCatalogDiscardUnsavedEdits, MessageType.Question,
                 MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
@@ -810,7 +810,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             var pendingPriceRows = GetPendingPriceRows(_dirtyItemIds.Select(RowFor));
             // Cancel leaves everything untouched. No catalog or item-record write has happened
             // yet.
-            var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, Dictionary.l_CrmSavePriceCatalogTarget);
+            var priceChoice = await AskWherePriceChangesGo(pendingPriceRows, OMS.Resources.Dictionary.l_CrmSavePriceCatalogTarget);
             if (priceChoice == SavePriceChangesChoice.Cancel)
                 return;
 

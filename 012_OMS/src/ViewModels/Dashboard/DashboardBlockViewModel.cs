@@ -3,7 +3,6 @@ using MireDex.Client.Utils;
 using OMS.Models.Shared.Dashboard;
 using OMS.Models.Shared.Dashboard.BlockModels;
 using OMS.Remote.Services;
-using OMS.Reports.Shared.Core.Filters.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Shared.Common;
@@ -19,7 +18,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using OMS.Models.Shared.Filter.Reports.AccountReceivable;
-using OMS.Reports.Shared.Core.Enums;
 
 namespace OMS.ViewModels.Dashboard;
 

@@ -17,7 +17,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Reports;
 using MoreLinq.Extensions;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;

@@ -1,9 +1,7 @@
 using OMS.Models.Shared.Dashboard;
 using OMS.Models.Shared.Dashboard.BlockModels;
 using OMS.Models.Shared.Dictionaries.Customer;
-using OMS.Models.Shared.Dictionaries.SalesTax;
 using OMS.Models.Shared.Filter.Reports.SalesByReports;
-using OMS.Models.Shared.General.Region;
 using OMS.Navigation;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.DateRange;

@@ -1,5 +1,4 @@
 using OMS.Models.Shared.Dictionaries.Customer;
-using OMS.Reports.Client.Reports;
 using OMS.Utils;
 using OMS.Managers;
 using OMS.ViewModels.Dashboard.DetailedPanels;

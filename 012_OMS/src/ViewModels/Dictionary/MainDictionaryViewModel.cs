@@ -24,6 +24,7 @@ using System.ComponentModel;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Dictionary;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Hosts one list view model per reference-data tab and mirrors each list's IsDataLoading onto

@@ -17,6 +17,7 @@ using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace OMS.ViewModels.DocumentTags;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Facade over document-tag and attention-needed workflows. Wraps

@@ -22,6 +22,7 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.FundTransfer
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for moving an amount between two chart-of-accounts entries. Each side has its own
     /// search list and shows that account's balance.

@@ -18,6 +18,7 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Invoice;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, ConsignmentFilter, ConsignmentListItemViewModel>
 {

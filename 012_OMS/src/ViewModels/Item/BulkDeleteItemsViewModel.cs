@@ -38,7 +38,7 @@ public class BulkDeleteItemsViewModel : EditViewModel
     private Guid _actionIdentifier;
 
     private IList<long> _ids = new List<long>();
-    private string _warningMessage = Dictionary.BulkDeleteItemsWarningMessage;
+    private string _warningMessage = OMS.Resources.Dictionary.BulkDeleteItemsWarningMessage;
 
     public BulkDeleteItemsViewModel(
         IValidationManager validationManager,
@@ -179,7 +179,7 @@ public class BulkDeleteItemsViewModel : EditViewModel
 
     private async void StopAction()
     {
-        var result = _messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo);
+        var result = _messageDialog.Show(OMS.Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo);
         if (result != MessageBoxResult.Yes)
         {
             return;
@@ -196,7 +196,7 @@ public class BulkDeleteItemsViewModel : EditViewModel
 
     private async void Delete(BaseChildControl window)
     {
-        var result = _messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo);
+        var result = _messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo);
         if (result != MessageBoxResult.Yes)
         {
             return;

@@ -95,9 +95,9 @@ namespace OMS.ViewModels.Item
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.Item;
 
-        public EntitySyncStatus SyncStatus => _syncStatus;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
         #endregion
 
         #region AssignPriceDetailedPanel
@@ -164,7 +164,7 @@ namespace OMS.ViewModels.Item
         [StringLengthRule(31, null, Order = 1)]
         [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [QbSpecialSymbolsRule(Order = 3)]
-        public override string Name => Model.Name;
+        public override string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
         /// <summary>
         /// The uniqueness check runs on the server, so Name is validated again only after the
@@ -186,12 +186,12 @@ namespace OMS.ViewModels.Item
 
         [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
         [StringLengthRule(4000, null, Order = 0)]
-        public override string Description => Model.Description;
+        public override string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
         public bool IsParent => Model.IsParent;
 
         [StringLengthRule(5000, null, Order = 0)]
-        public string SecondaryDescription => Model.SecondaryDescription;
+        public string SecondaryDescription { get => Model.SecondaryDescription; set => SetProperty(() => SecondaryDescription, () => Model.SecondaryDescription, Model, value); }
 
         public DefaultItemDescriptionType DefaultDescriptionType => Model.DefaultDescriptionType;
 
@@ -216,7 +216,7 @@ namespace OMS.ViewModels.Item
         [NotNegativeRule(Order = 0, IsDisableValidationProperty = nameof(IsNotNew))]
         public decimal? OnHand => Model.OnHand;
 
-        public decimal? ItemCost => Model.ItemCost;
+        public decimal? ItemCost { get => Model.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
         public decimal? LandedCost => Model.LandedCost;
         public decimal? MSRP => Model.MSRP;
         public decimal? MSRPDiscountPercent
@@ -256,7 +256,7 @@ namespace OMS.ViewModels.Item
         public bool ShowMsrp => _settings?.ShowMSRPDiscountPercent ?? true;
         public bool ShowMsrpSection => !IsGroup && ShowMsrp;
         public decimal? LastLandedCost => Model.LastLandedCost;
-        public decimal AvgCost => Model.AvgCost;
+        public decimal AvgCost { get => Model.AvgCost; set => SetProperty(() => AvgCost, () => Model.AvgCost, Model, value); }
         /// <summary>
         /// A missing landed cost adds nothing, so an AvgCost of 10 with no LandedCost gives 10.
         /// </summary>
@@ -277,7 +277,7 @@ namespace OMS.ViewModels.Item
                 }
             }
         }
-        public decimal? ListCost => Model.ListCost;
+        public decimal? ListCost { get => Model.ListCost; set => SetProperty(() => ListCost, () => Model.ListCost, Model, value); }
 
         public int? LeadTime => Model.LeadTime;
 
@@ -307,7 +307,7 @@ namespace OMS.ViewModels.Item
 
         [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired")]
         [StringLengthRule(255, null, Order = 0)]
-        public string ManufacturerPartNumber => Model.ManufacturerPartNumber;
+        public string ManufacturerPartNumber { get => Model.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }
 
         [RequiredRule(Order = 0)]
         public ItemType SelectedItemType => Model.Type;
@@ -626,6 +626,7 @@ namespace OMS.ViewModels.Item
         public List<BrandDto> SelectedBrands
         {
             get => Model.Brands;
+            set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value);
         }
 
         public ObservableCollection<NameDescriptionDto> DynamicDictionaries => _dynamicDictionaries;

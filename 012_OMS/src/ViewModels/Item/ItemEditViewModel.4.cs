@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Item
 
         public string ItemImageUrl => _itemImageUrl;
 
-        public FileModel DefaultImage => _defaultImage;
+        public FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
 
         public string ExternalImageLink => Model.ExternalImageLink;
 

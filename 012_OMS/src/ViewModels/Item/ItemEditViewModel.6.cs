@@ -295,7 +295,7 @@ namespace OMS.ViewModels.Item
             if (!IsImageLinkCorrect())
             {
                 _messageDialog.Show(
-                    Dictionary.m_LinkIsNotCorrect,
+                    OMS.Resources.Dictionary.m_LinkIsNotCorrect,
                     MessageType.Exclamation,
                     MessageBoxButton.OK);
                 return;
@@ -314,7 +314,7 @@ namespace OMS.ViewModels.Item
                         && response.Content.Headers.ContentType?.MediaType != "image/png"))
                 {
                     _messageDialog.Show(
-                        Dictionary.m_LinkDoesNotHaveImage,
+                        OMS.Resources.Dictionary.m_LinkDoesNotHaveImage,
                         MessageType.Exclamation,
                         MessageBoxButton.OK);
                     return;
@@ -368,7 +368,7 @@ namespace OMS.ViewModels.Item
 
         public string? ECommerceSafetyStockManagedByParentText =>
             IsECommerceSafetyStockManagedByParent
-                ? string.Format(Dictionary.l_eCommerceSafetyStockManagedByParentItem, Model.ECommerceSafetyStockManagedByParentItemName)
+                ? string.Format(OMS.Resources.Dictionary.l_eCommerceSafetyStockManagedByParentItem, Model.ECommerceSafetyStockManagedByParentItemName)
                 : null;
 
         public long? ECommerceSafetyStockManagedByParentItemId => Model?.ECommerceSafetyStockManagedByParentItemId;
@@ -406,7 +406,7 @@ namespace OMS.ViewModels.Item
             if (enabling)
             {
                 if (_messageDialog.Show(
-                        Dictionary.m_applyECommerceSafetyStockToChildItemsConfirm,
+                        OMS.Resources.Dictionary.m_applyECommerceSafetyStockToChildItemsConfirm,
                         MessageType.Warning,
                         MessageBoxButton.OKCancel) != MessageBoxResult.OK)
                 {
@@ -421,7 +421,7 @@ namespace OMS.ViewModels.Item
             // whether child values are removed or only stop being replicated. Both questions
             // default to No.
             if (_messageDialog.Show(
-                    Dictionary.m_stopApplyingECommerceSafetyStockToChildItems,
+                    OMS.Resources.Dictionary.m_stopApplyingECommerceSafetyStockToChildItems,
                     MessageType.Warning,
                     MessageBoxButton.YesNo,
                     MessageBoxResult.No) != MessageBoxResult.Yes)
@@ -430,7 +430,7 @@ namespace OMS.ViewModels.Item
             }
 
             if (_messageDialog.Show(
-                    Dictionary.m_removeECommerceSafetyStockFromChildItems,
+                    OMS.Resources.Dictionary.m_removeECommerceSafetyStockFromChildItems,
                     MessageType.Warning,
                     MessageBoxButton.YesNo,
                     MessageBoxResult.No) == MessageBoxResult.Yes)

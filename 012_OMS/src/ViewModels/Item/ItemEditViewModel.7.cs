@@ -529,7 +529,7 @@ namespace OMS.ViewModels.Item
             if (settings == null) return;
             // Markup is used when the company prices by markup, otherwise margin. The column
             // header and mode always change together.
-            PercentHeader = settings.UseMarkupForSellingPrice ? Dictionary.m_Markup : Dictionary.m_Margin;
+            PercentHeader = settings.UseMarkupForSellingPrice ? OMS.Resources.Dictionary.m_Markup : OMS.Resources.Dictionary.m_Margin;
             IsMarkupMode = settings.UseMarkupForSellingPrice;
 
             RaisePropertyChanged(() => IsMarkupMode);

@@ -127,7 +127,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
     }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NeedPriceUom))]
-    public UnitOfMeasureDto SelectedPriceUom => Model.SalesPriceUnitOfMeasure;
+    public UnitOfMeasureDto SelectedPriceUom { get => Model.SalesPriceUnitOfMeasure; set => SetProperty(() => SelectedPriceUom, () => Model.SalesPriceUnitOfMeasure, Model, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NeedInventoryUom))]
     public UnitOfMeasureDto SelectedInventoryUom => Model.InventoryUnitOfMeasure;

@@ -66,11 +66,11 @@ namespace OMS.ViewModels.Item
         {
             if (preselectedValueItemViewModel.IsUsed)
             {
-                _messageDialog.Show(Dictionary.m_DeleteSetInUse, MessageType.Warning);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_DeleteSetInUse, MessageType.Warning);
                 return;
             }
 
-            if (_messageDialog.Show(Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
+            if (_messageDialog.Show(OMS.Resources.Dictionary.m_ShureWantToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
             {
                 return;
             }

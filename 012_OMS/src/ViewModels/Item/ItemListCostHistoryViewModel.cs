@@ -53,19 +53,19 @@ public partial class ItemListCostHistoryViewModel : DetailedPanelViewModel
     public ObservableCollection<CostHistoryListItemDto> Items
     {
         get { return _items; }
-        set { SetProperty(ref _items, value, () => Items); }
+        set { SetProperty(() => Items, ref _items, value); }
     }
 
     public string ItemName
     {
         get { return _itemName; }
-        set { SetProperty(ref _itemName, value, () => ItemName); }
+        set { SetProperty(() => ItemName, ref _itemName, value); }
     }
 
     public bool NoItems
     {
         get { return _noItems; }
-        set { SetProperty(ref _noItems, value, () => NoItems); }
+        set { SetProperty(() => NoItems, ref _noItems, value); }
     }
 
     #endregion

@@ -74,7 +74,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
 
     public bool IsEmptyItem => _isEmptyItem;
     public bool NeedValidate { get; set; }
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public PriceLevelType PriceLevelType => _priceLevelType;
     public string PriceLevelName { get; private set; }
@@ -178,7 +178,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
         {
             if (!HasParentValue || string.IsNullOrEmpty(_inheritedFromCustomerName))
                 return null;
-            return string.Format(Dictionary.l_InheritedFromFormat, _inheritedFromCustomerName);
+            return string.Format(OMS.Resources.Dictionary.l_InheritedFromFormat, _inheritedFromCustomerName);
         }
     }
 
@@ -225,7 +225,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
         get
         {
             if (HasOwnOverride)
-                return Dictionary.l_YourOverride;
+                return OMS.Resources.Dictionary.l_YourOverride;
             return InheritedFromLabel;
         }
     }

@@ -297,17 +297,17 @@ namespace OMS.ViewModels.Item
         private int CountFor(ItemTab tab) => SaveProblems.Where(x => x.Tab == tab).Sum(x => x.Count);
 
         // Tab headers get a problem count appended so the user sees where to go.
-        public string GeneralTabHeader => Decorate(Dictionary.l_itemTabGeneral, GeneralErrorCount);
+        public string GeneralTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabGeneral, GeneralErrorCount);
 
-        public string PricingTabHeader => Decorate(Dictionary.l_itemTabPricingAndUom, PricingErrorCount);
+        public string PricingTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabPricingAndUom, PricingErrorCount);
 
-        public string CustomersTabHeader => Decorate(Dictionary.l_itemTabCustomers, CustomersErrorCount);
+        public string CustomersTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabCustomers, CustomersErrorCount);
 
-        public string VendorsTabHeader => Decorate(Dictionary.l_itemTabVendors, VendorsErrorCount);
+        public string VendorsTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabVendors, VendorsErrorCount);
 
-        public string VariationsTabHeader => Decorate(Dictionary.l_itemTabItemVariations, VariationsErrorCount);
+        public string VariationsTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabItemVariations, VariationsErrorCount);
 
-        public string BarcodesTabHeader => Decorate(Dictionary.l_itemTabBarcodes, BarcodesErrorCount);
+        public string BarcodesTabHeader => Decorate(OMS.Resources.Dictionary.l_itemTabBarcodes, BarcodesErrorCount);
 
         /// <summary>
         /// With zero errors the caption is returned unchanged. Otherwise the localized pattern gets
@@ -315,7 +315,7 @@ namespace OMS.ViewModels.Item
         /// </summary>
         private string Decorate(string caption, int errors)
         {
-            return errors > 0 ? string.Format(Dictionary.l_itemTabHeaderWithErrors, caption, errors) : caption;
+            return errors > 0 ? string.Format(OMS.Resources.Dictionary.l_itemTabHeaderWithErrors, caption, errors) : caption;
         }
 
         // Tooltip listing the problems on a tab.
@@ -395,14 +395,14 @@ namespace OMS.ViewModels.Item
             // whole answer.
             if (ItemEdit == null)
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabGeneral, Dictionary.v_itemSaveNotLoaded));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGeneral, OMS.Resources.Dictionary.v_itemSaveNotLoaded));
                 return problems;
             }
 
             // General tab: the item details.
             if (!ItemEdit.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabGeneral, Dictionary.v_itemSaveDetailsInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGeneral, OMS.Resources.Dictionary.v_itemSaveDetailsInvalid));
             }
             else if (ItemEdit.SelectedItemType != ItemType.Master)
             {
@@ -419,30 +419,30 @@ namespace OMS.ViewModels.Item
                         () => ItemEdit.DiscountPriceTo
                     }))
                 {
-                    problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabGeneral, Dictionary.v_itemSaveDetailsInvalid));
+                    problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGeneral, OMS.Resources.Dictionary.v_itemSaveDetailsInvalid));
                 }
             }
             else if (HasUnhandledErrors || HasErrors)
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabGeneral, Dictionary.v_itemSaveDetailsInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGeneral, OMS.Resources.Dictionary.v_itemSaveDetailsInvalid));
             }
 
             // A missing price level list counts as a problem rather than as empty, so an unloaded
             // pricing tab blocks the save.
             if (ItemEdit.ItemPriceLevels == null)
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, Dictionary.l_itemTabPricingAndUom, Dictionary.v_itemSavePriceLevelsNotLoaded));
+                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsNotLoaded));
             }
             else if (ItemEdit.ItemPriceLevels.Any(x => x.HasErrors) || !ItemEdit.ItemPriceLevels.All(x => x.IsValid()))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, Dictionary.l_itemTabPricingAndUom, Dictionary.v_itemSavePriceLevelsInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSavePriceLevelsInvalid));
             }
 
             // Reported under Pricing because the unit of measure selector sits on the combined
             // pricing and UoM tab.
             if (!ItemEdit.IsUomSelectorValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Pricing, Dictionary.l_itemTabPricingAndUom, Dictionary.v_itemSaveUomIncomplete));
+                problems.Add(new ItemSaveProblem(ItemTab.Pricing, OMS.Resources.Dictionary.l_itemTabPricingAndUom, OMS.Resources.Dictionary.v_itemSaveUomIncomplete));
             }
 
             // Customers: surface incomplete rows and the pricing conflicts behind the generic
@@ -452,7 +452,7 @@ namespace OMS.ViewModels.Item
             {
                 if (!customers.IsValid())
                 {
-                    problems.Add(new ItemSaveProblem(ItemTab.ItemCustomers, Dictionary.l_itemTabCustomers, Dictionary.v_itemSaveCustomerRowInvalid));
+                    problems.Add(new ItemSaveProblem(ItemTab.ItemCustomers, OMS.Resources.Dictionary.l_itemTabCustomers, OMS.Resources.Dictionary.v_itemSaveCustomerRowInvalid));
                 }
 
                 // For names A, B and C the message reads "A" followed by the "more" text with 2,
@@ -462,18 +462,18 @@ namespace OMS.ViewModels.Item
                 if (customers.HasPricingConflicts)
                 {
                     var names = customers.ConflictedCustomerNames ?? new List<string>();
-                    var first = names.Count > 0 ? names[0] : Dictionary.l_itemSavePricingConflictLead;
+                    var first = names.Count > 0 ? names[0] : OMS.Resources.Dictionary.l_itemSavePricingConflictLead;
                     var more = names.Count > 1
-                        ? string.Format(Dictionary.l_itemSavePricingConflictMore, names.Count - 1)
+                        ? string.Format(OMS.Resources.Dictionary.l_itemSavePricingConflictMore, names.Count - 1)
                         : string.Empty;
 
                     // This is the only problem built with a fix action. EnsureValidForSave offers
                     // it to the user, and it resolves through the customers list's own command.
                     problems.Add(new ItemSaveProblem(
                         ItemTab.ItemCustomers,
-                        Dictionary.l_itemTabCustomers,
-                        string.Format(Dictionary.v_itemSavePricingConflict, first + more),
-                        Dictionary.l_itemSaveReviewPricing,
+                        OMS.Resources.Dictionary.l_itemTabCustomers,
+                        string.Format(OMS.Resources.Dictionary.v_itemSavePricingConflict, first + more),
+                        OMS.Resources.Dictionary.l_itemSaveReviewPricing,
                         () => customers.ResolvePricingConflictsCommand.ExecuteAsync(),
                         Math.Max(1, names.Count)));
                 }
@@ -486,20 +486,20 @@ namespace OMS.ViewModels.Item
                 && ItemEdit.LinkedItemVendorsEdit.Items.Any(
                     x => !x.IsEmptyItem && x.Validate() == ValidationResult.Invalid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Vendors, Dictionary.l_itemTabVendors, Dictionary.v_itemSaveVendorRowInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Vendors, OMS.Resources.Dictionary.l_itemTabVendors, OMS.Resources.Dictionary.v_itemSaveVendorRowInvalid));
             }
 
             // A variations view model that was never created counts as invalid, so the Variations
             // badge shows one problem until the tab is initialised.
             if (ItemVariations == null || !ItemVariations.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.ItemVariations, Dictionary.l_itemTabItemVariations, Dictionary.v_itemSaveVariationInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.ItemVariations, OMS.Resources.Dictionary.l_itemTabItemVariations, OMS.Resources.Dictionary.v_itemSaveVariationInvalid));
             }
 
             if (ItemEdit.Barcodes != null
                 && !ItemEdit.Barcodes.All(x => x.Validate() == ValidationResult.Valid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Barcodes, Dictionary.l_itemTabBarcodes, Dictionary.v_itemSaveBarcodeInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Barcodes, OMS.Resources.Dictionary.l_itemTabBarcodes, OMS.Resources.Dictionary.v_itemSaveBarcodeInvalid));
             }
 
             // RelatedItems, SubstitutedItems and Warehouses have no header counter or tooltip
@@ -507,18 +507,18 @@ namespace OMS.ViewModels.Item
             // to.
             if (ItemEdit.RelatedItemsEdit == null || !ItemEdit.RelatedItemsEdit.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.RelatedItems, Dictionary.l_itemTabRelatedItems, Dictionary.v_itemSaveRelatedItemInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.RelatedItems, OMS.Resources.Dictionary.l_itemTabRelatedItems, OMS.Resources.Dictionary.v_itemSaveRelatedItemInvalid));
             }
 
             if (ItemEdit.SubstitutedItemsEdit == null || !ItemEdit.SubstitutedItemsEdit.IsValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.SubstitutedItems, Dictionary.l_itemTabSubstitutedItems, Dictionary.v_itemSaveSubstitutedItemInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.SubstitutedItems, OMS.Resources.Dictionary.l_itemTabSubstitutedItems, OMS.Resources.Dictionary.v_itemSaveSubstitutedItemInvalid));
             }
 
             if (ItemEdit.Warehouses != null
                 && ItemEdit.Warehouses.Any(x => x.Validate() == ValidationResult.Invalid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.Warehouses, Dictionary.l_itemTabWarehouses, Dictionary.v_itemSaveWarehouseRowInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.Warehouses, OMS.Resources.Dictionary.l_itemTabWarehouses, OMS.Resources.Dictionary.v_itemSaveWarehouseRowInvalid));
             }
 
             // Packaging, custom dictionaries, custom fields, carton CBM rules and group items are
@@ -527,7 +527,7 @@ namespace OMS.ViewModels.Item
             if (ItemEdit.PackageItems != null
                 && ItemEdit.PackageItems.Any(x => x.Validate() == ValidationResult.Invalid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabPackaging, Dictionary.v_itemSavePackagingRowInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabPackaging, OMS.Resources.Dictionary.v_itemSavePackagingRowInvalid));
             }
 
             // The Count check is redundant with Any but harmless; an empty collection never adds a
@@ -536,25 +536,25 @@ namespace OMS.ViewModels.Item
                 && ItemEdit.CustomDictionaries.Count > 0
                 && ItemEdit.CustomDictionaries.Any(x => x.Validate() == ValidationResult.Invalid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabCustomDictionaries, Dictionary.v_itemSaveCustomDictionaryInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabCustomDictionaries, OMS.Resources.Dictionary.v_itemSaveCustomDictionaryInvalid));
             }
 
             if (ItemEdit.CustomFields != null
                 && ItemEdit.CustomFields.Count > 0
                 && ItemEdit.CustomFields.Any(x => x.Validate() == ValidationResult.Invalid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabCustomFields, Dictionary.v_itemSaveCustomFieldInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabCustomFields, OMS.Resources.Dictionary.v_itemSaveCustomFieldInvalid));
             }
 
             if (!ItemEdit.IsCartonCBMRulesValid())
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabCartonCbmRules, Dictionary.v_itemSaveCartonCbmRuleInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabCartonCbmRules, OMS.Resources.Dictionary.v_itemSaveCartonCbmRuleInvalid));
             }
 
             if (ItemEdit.GroupItems != null
                 && !ItemEdit.GroupItems.Where(x => !x.IsEmptyItem).All(x => x.Validate() == ValidationResult.Valid))
             {
-                problems.Add(new ItemSaveProblem(ItemTab.General, Dictionary.l_itemTabGroupItems, Dictionary.v_itemSaveGroupItemInvalid));
+                problems.Add(new ItemSaveProblem(ItemTab.General, OMS.Resources.Dictionary.l_itemTabGroupItems, OMS.Resources.Dictionary.v_itemSaveGroupItemInvalid));
             }
 
             return problems;
@@ -587,15 +587,15 @@ namespace OMS.ViewModels.Item
             switch (result.ECommerceSafetyStockChildrenAction)
             {
                 case ECommerceSafetyStockChildrenAction.Applied:
-                    _messageDialog.Show(string.Format(Dictionary.m_eCommerceSafetyStockAppliedToChildItems, result.ECommerceSafetyStockAffectedChildCount));
+                    _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_eCommerceSafetyStockAppliedToChildItems, result.ECommerceSafetyStockAffectedChildCount));
                     break;
 
                 case ECommerceSafetyStockChildrenAction.Retained:
-                    _messageDialog.Show(Dictionary.m_eCommerceSafetyStockChildItemsKept);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_eCommerceSafetyStockChildItemsKept);
                     break;
 
                 case ECommerceSafetyStockChildrenAction.Removed:
-                    _messageDialog.Show(string.Format(Dictionary.m_eCommerceSafetyStockRemovedFromChildItems, result.ECommerceSafetyStockAffectedChildCount));
+                    _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_eCommerceSafetyStockRemovedFromChildItems, result.ECommerceSafetyStockAffectedChildCount));
                     break;
             }
         }
@@ -642,7 +642,7 @@ namespace OMS.ViewModels.Item
         {
             var saveDialog = new Microsoft.Win32.SaveFileDialog
             {
-                FileName = Dictionary.l_item_Overview,
+                FileName = OMS.Resources.Dictionary.l_item_Overview,
                 Filter = "Excel Files|*.xlsx",
                 InitialDirectory = _dialogHelper.DefaultPath
             };
@@ -920,8 +920,8 @@ namespace OMS.ViewModels.Item
 
             // Each line pairs a section name with its message, so entries counted on the General
             // tab still name the packaging, custom field or other section they came from.
-            var lines = problems.Select(x => string.Format(Dictionary.l_itemSaveProblemLine, x.TabName, x.Message));
-            var text = Dictionary.m_itemSaveNotSaved + System.Environment.NewLine + System.Environment.NewLine + string.Join(System.Environment.NewLine, lines);
+            var lines = problems.Select(x => string.Format(OMS.Resources.Dictionary.l_itemSaveProblemLine, x.TabName, x.Message));
+            var text = OMS.Resources.Dictionary.m_itemSaveNotSaved + System.Environment.NewLine + System.Environment.NewLine + string.Join(System.Environment.NewLine, lines);
 
             // If one of the problems offers a fix action, let the user open it from the prompt.
             var fixable = problems.FirstOrDefault(x => x.Action != null);
@@ -930,7 +930,7 @@ namespace OMS.ViewModels.Item
             {
                 var open = _messageDialog.Show(
                     text + System.Environment.NewLine + System.Environment.NewLine
-                    + string.Format(Dictionary.m_itemSaveOpenActionPrompt, fixable.ActionLabel),
+                    + string.Format(OMS.Resources.Dictionary.m_itemSaveOpenActionPrompt, fixable.ActionLabel),
                     MessageType.Warning,
                     MessageBoxButton.YesNo);
 

@@ -155,7 +155,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     /// </summary>
     public decimal TotalLastCost => (ItemCost ?? 0) + (LastLandedCost ?? 0);
 
-    public decimal AvgCost => Model.AvgCost;
+    public decimal AvgCost { get => Model.AvgCost; set => SetProperty(() => AvgCost, () => Model.AvgCost, Model, value); }
 
     public decimal? AvgCostInUom { get; set; }
 
@@ -182,9 +182,9 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     public string PercentHeader { get; set; }
 
-    public UnitOfMeasureDto SelectedPriceUom => Model.SalesPriceUnitOfMeasure;
+    public UnitOfMeasureDto SelectedPriceUom { get => Model.SalesPriceUnitOfMeasure; set => SetProperty(() => SelectedPriceUom, () => Model.SalesPriceUnitOfMeasure, Model, value); }
 
-    public OMS.Models.Shared.Storage.FileModel DefaultImage => _defaultImage;
+    public OMS.Models.Shared.Storage.FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
 
     public long? ImageId => Model.ImageId;
 
@@ -202,12 +202,12 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     public string Name => Model.Name;
 
     [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
-    public string Description => Model.Description;
+    public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
-    public string SecondaryDescription => Model.SecondaryDescription;
+    public string SecondaryDescription { get => Model.SecondaryDescription; set => SetProperty(() => SecondaryDescription, () => Model.SecondaryDescription, Model, value); }
 
     [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired")]
-    public string ManufacturerPartNumber => Model?.ManufacturerPartNumber;
+    public string ManufacturerPartNumber { get => Model?.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }
 
     public DefaultItemDescriptionType DefaultDescriptionType => Model.DefaultDescriptionType;
 
@@ -257,7 +257,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     }
 
     [FormBuilderRequiredRule("ItemEdit.Brand.IsRequired")]
-    public List<BrandDto> SelectedBrands => Model.Brands;
+    public List<BrandDto> SelectedBrands { get => Model.Brands; set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value); }
 
     public ObservableCollection<NameDescriptionDto> Categories {
         get => _categories;

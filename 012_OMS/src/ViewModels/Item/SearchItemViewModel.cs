@@ -34,9 +34,9 @@ namespace OMS.ViewModels.Item
         }
 
 
-        public ObservableRangeCollection<SellingItemModel> Items => _items;
+        public ObservableRangeCollection<SellingItemModel> Items { get => _items; private set => SetProperty(ref _items, value); }
 
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(ref _selectedItem, value); }
 
         /// <summary>
         /// When set, searching goes to the items linked to the SLT, filtered by WarehouseId, and

@@ -100,18 +100,18 @@ namespace OMS.ViewModels.ItemReceipt
 				{
 					// For example, two failed receipts give "2 items:" followed by their reference
 					// numbers, each wrapped in parentheses and separated by commas.
-					var message = string.Format(Dictionary.m_DoneButWarning, "create receipts", $"{creationErrors.Count()} items:\n({string.Join("), (", creationErrors.Select(x => x.ReferenceNumber))})");
+					var message = string.Format(OMS.Resources.Dictionary.m_DoneButWarning, "create receipts", $"{creationErrors.Count()} items:\n({string.Join("), (", creationErrors.Select(x => x.ReferenceNumber))})");
 					_sendNotificationManager.Message(message);
 				}
 				else
 				{
 					if (newItemReceipts.Any())
-						_sendNotificationManager.Done(Dictionary.m_ReceiptCreated);
+						_sendNotificationManager.Done(OMS.Resources.Dictionary.m_ReceiptCreated);
 				}
 			}
 			else
 			{
-				_sendNotificationManager.Error(Dictionary.m_NoDataProvided);
+				_sendNotificationManager.Error(OMS.Resources.Dictionary.m_NoDataProvided);
 			}
 		}
 
@@ -134,7 +134,7 @@ namespace OMS.ViewModels.ItemReceipt
 			}
 			// Reached both when the role is missing and when the selected row has no id, so both
 			// cases show the access-denied message.
-			_sendNotificationManager.Error(Dictionary.m_AccessDenied);
+			_sendNotificationManager.Error(OMS.Resources.Dictionary.m_AccessDenied);
 		}
 
 		#endregion

@@ -133,7 +133,7 @@ namespace OMS.ViewModels.ItemReceipt
         }
 
         public ItemReceiptQuickViewDetailedPanelViewModel ItemReceiptQuickViewPanel { get; set; }
-        public override string NoItemsMessage => Dictionary.l_itemReceiptsNotFound;
+        public override string NoItemsMessage => OMS.Resources.Dictionary.l_itemReceiptsNotFound;
 
         #endregion  Public Properties
         #region Public Methods
@@ -286,7 +286,7 @@ namespace OMS.ViewModels.ItemReceipt
             // bill is requested through the input parameter.
             if (!companySettings.AutoApproveBillAfterReceipt)
             {
-                var result = _messageDialog.Show(Dictionary.m_createBillQuestion, MessageType.OkeyCancel, MessageBoxButton.YesNo);
+                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_createBillQuestion, MessageType.OkeyCancel, MessageBoxButton.YesNo);
                 createBill = result == MessageBoxResult.Yes;
             }
 
@@ -359,7 +359,7 @@ namespace OMS.ViewModels.ItemReceipt
                 }
                 else
                 {
-                    _messageDialog.Show(Dictionary.m_atleastOneItemReceiptMustBeSelected);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_atleastOneItemReceiptMustBeSelected);
                     return;
                 }
             }
@@ -374,7 +374,7 @@ namespace OMS.ViewModels.ItemReceipt
 
                 if (vendorIds.Any(x => x != firstVendorId))
                 {
-                    _messageDialog.Show(Dictionary.m_createReturnFromReceiptsVendorErrorMessage);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_createReturnFromReceiptsVendorErrorMessage);
                     return;
                 }
             }
@@ -452,7 +452,7 @@ namespace OMS.ViewModels.ItemReceipt
                 return;
             }
 
-            _sendNotificationManager.Error(Dictionary.m_AccessDenied);
+            _sendNotificationManager.Error(OMS.Resources.Dictionary.m_AccessDenied);
         }
 
         private void OpenLinkedDocument(INameModel model)
@@ -542,7 +542,7 @@ namespace OMS.ViewModels.ItemReceipt
 
             // The default file name comes from the localized resource, so it follows the UI
             // language.
-            var saveFileDialog = new SaveFileDialog() { Filter = "Excel files (*.xlsx)|*.xlsx", FileName = Dictionary.l_ItemReceipts };
+            var saveFileDialog = new SaveFileDialog() { Filter = "Excel files (*.xlsx)|*.xlsx", FileName = OMS.Resources.Dictionary.l_ItemReceipts };
 
             if (saveFileDialog.ShowDialog() != true)
             {
@@ -558,7 +558,7 @@ namespace OMS.ViewModels.ItemReceipt
 
         private async Task ExportItemBarcodes()
         {
-            var saveFileDialog = new SaveFileDialog() { Filter = "Excel files (*.xlsx)|*.xlsx", FileName = Dictionary.l_ItemReceipts };
+            var saveFileDialog = new SaveFileDialog() { Filter = "Excel files (*.xlsx)|*.xlsx", FileName = OMS.Resources.Dictionary.l_ItemReceipts };
 
             if (saveFileDialog.ShowDialog() != true)
             {

@@ -1,7 +1,5 @@
 using System.Windows;
-using OMS.Core.Config;
 using OMS.Core.Providers;
-using OMS.CultureInfoProvider.Resolver;
 using OMS.Models.Shared.Bill;
 using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.Dictionaries.DutyTariff;
@@ -10,7 +8,6 @@ using OMS.Models.Shared.PurchaseOrder;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Utils;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Company;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.Remote.Services.Orders.Bill;
@@ -30,11 +27,10 @@ using OMS.ViewModels.LandedCost.AddToItem.Base;
 using OMS.ViewModels.ProductionRequest.DetailedPanel;
 using OMS.Remote.Services.Production;
 using OMS.ViewModels.LandedCost.AddToItem;
-using Utils.Extensions;
-using GlobalItem = OMS.Resources.Manager.GlobalItem;
 using OMS.Resources;
 
 namespace OMS.ViewModels.LandedCost;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class LandedCostMainViewModel : BaseViewModel
 {

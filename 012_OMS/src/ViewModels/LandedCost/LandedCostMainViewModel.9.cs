@@ -6,14 +6,10 @@ namespace OMS.ViewModels.LandedCost
 
     using Microsoft.VisualStudio.Threading;
 
-    using OMS.Core.Utils;
-    using OMS.Managers.Interfaces;
     using OMS.Models.Shared.LandedCost;
     using OMS.Models.Shared.Settings;
-    using OMS.Server.Schedule.Base;
     using OMS.Shared.Common.Enums;
     using OMS.Shared.Common.Enums.Bill;
-    using OMS.Shared.Common.Enums.Dto.General;
     using OMS.Shared.Common.Enums.Item;
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Locators;
@@ -21,7 +17,6 @@ namespace OMS.ViewModels.LandedCost
     using OMS.ViewModels.LandedCost.AddToItem;
     using OMS.ViewModels.LandedCost.AddToItem.Base;
     using OMS.ViewModels.LandedCost.Managers;
-    using OMS.Managers.Interfaces.Providers.Settings;
 
     using System;
     using System.Collections.Generic;

@@ -9,17 +9,14 @@ using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils;
-using OMS.Utils.Helpers.ObjectComparer;
 using OMS.ViewModels.Bill.List.DetailedPanels;
 using OMS.ViewModels.ContainerLoadTracking.DetailedPanels;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.ColumnPicker.ColumnDefinitions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Pagination;
 using OMS.ViewModels.Invoice.DetailedPanels;
 using OMS.ViewModels.LandedCost.AddFromItem;
 using OMS.ViewModels.LandedCost.AddToItem.Base;
@@ -33,7 +30,6 @@ using OMS.ViewModels.PurchaseOrder.List.DetailedPanels;
 using OMS.ViewModels.SaleOrder.DetailedPanels;
 using OMS.ViewModels.ShipOrders.DetailedPanels;
 using OMS.ViewModels.WorkOrder.DetailedPanels;
-using OMS.ViewModels.WorkOrder.EditPanels;
 
 namespace OMS.ViewModels.LandedCost
 {

@@ -31,6 +31,7 @@ using OMS.ViewModels.TransactionPanel.DetailedPanels;
 
 namespace OMS.ViewModels.LtlSettings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class LtlSettingsViewModel : BaseViewModel
     {
         #region Private Fields

@@ -9,7 +9,6 @@ using OMS.Remote.Services;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Demo.Payment;
 using OMS.ViewModels.MerchantSettings.Banquest;
 using OMS.ViewModels.MerchantSettings.Base;
 using OMS.ViewModels.MerchantSettings.Cardknox;

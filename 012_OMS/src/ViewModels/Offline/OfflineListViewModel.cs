@@ -19,6 +19,7 @@ using OMS.Core.Offline.SyncAction.Base;
 using OMS.Core.Base.Offline;
 
 namespace OMS.ViewModels.Offline;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Offline screen: switches offline mode, runs or stops sync, and deletes offline data or the local

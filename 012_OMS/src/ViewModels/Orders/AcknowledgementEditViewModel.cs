@@ -31,6 +31,7 @@ using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Orders
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for the acknowledgement dialog. The caller gets its input only through the
     /// AcknowledgementEditResultModel passed to CloseWindow, and IsReject tells a rejection apart

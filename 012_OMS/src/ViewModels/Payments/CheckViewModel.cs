@@ -33,8 +33,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Models;
-using OMS.View.Core.Navigation;
-using OMS.View.Core.Utils;
 using OMS.Resources;
 using OMS.View.Core.UserControls;
 using OMS.ViewModels.Core;
@@ -54,6 +52,7 @@ using OMS.Models.Shared.Warehouse;
 
 namespace OMS.ViewModels.Payments
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CheckViewModel : EditViewModel<CheckModel>
     {
         private readonly NavigationExplorer _navigationExplorer;

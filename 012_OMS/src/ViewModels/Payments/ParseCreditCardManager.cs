@@ -1,4 +1,4 @@
-using OMS.MSRP;
+using JALNOTIA.MSRP;
 using OMS.ViewModels.Payments;
 
 namespace OMS.ViewModels.Payments
@@ -45,7 +45,7 @@ namespace OMS.ViewModels.Payments
 				return;
 			}
 
-			if ((cardInfo.TrackType is CCInfoTrackType.Track1or2 or CCInfoTrackType.Track1and2) && cardInfo.Track1 != null)
+			if ((cardInfo.TrackType is CCInfoTrackType.Track1 or CCInfoTrackType.Track1And2) && cardInfo.Track1 != null)
 			{
 				var month = $"{cardInfo.Track1.ExpirationDate.Month:00}";
 				var year = cardInfo.Track1.ExpirationDate.Year.ToString();

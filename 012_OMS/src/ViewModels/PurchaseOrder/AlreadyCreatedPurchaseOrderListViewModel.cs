@@ -66,6 +66,6 @@ namespace OMS.ViewModels.PurchaseOrder
         }
 
         private void OpenPurchaseOrder(long purchaseOrderId) => _transactionNavigationHelper
-            .OpenTransaction(BusinessObjectType.PurchaseOrder, purchaseOrderId: purchaseOrderId);
+            .OpenTransaction(BusinessObjectType.PurchaseOrder, businessObjectId: purchaseOrderId);
     }
 }

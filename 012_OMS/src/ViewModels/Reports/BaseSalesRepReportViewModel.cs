@@ -191,6 +191,11 @@ namespace OMS.ViewModels.Reports
             {
                 return excludeChannels;
             }
+            protected set
+            {
+                excludeChannels = value;
+                RaisePropertyChanged(() => ExcludeChannels);
+            }
         }
         public UserModel SelectedUser
         {

@@ -68,7 +68,7 @@ public class ListFilterDateRangeRequiredViewModel : ValidationViewModel
     public DateRange DateRange
     {
         get => _dateRange;
-        private set => _dateRange = value;
+        set => _dateRange = value;
     }
     
     public bool NeedRefresh { get; set; }

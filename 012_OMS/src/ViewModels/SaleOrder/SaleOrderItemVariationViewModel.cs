@@ -30,6 +30,7 @@ using OMS.Scripting;
 using OMS.View.Core;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Attributes;
+using System.IO;
 
 namespace OMS.ViewModels.SaleOrder;
 

@@ -93,7 +93,7 @@ public class CompanyInfoSettingItemViewModel : EditViewModel<CompanyInfoSettingD
     public bool UseInInvoicePdf => Model.UseInInvoicePdf;
     public bool UseInCustomerCreditPdf => Model.UseInCustomerCreditPdf;
     public NameDto SelectedShippingMethod => Model.DefaultShippingMethod;
-    public ObservableRangeCollection<NameDto> ShippingMethods => _shippingMethods;
+    public ObservableRangeCollection<NameDto> ShippingMethods { get => _shippingMethods; private set => SetProperty(() => ShippingMethods, ref _shippingMethods, value); }
 
     #region Commands
 

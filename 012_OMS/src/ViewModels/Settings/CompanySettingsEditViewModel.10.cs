@@ -22,6 +22,7 @@ using Bill = OMS.Domain.Models.Purchase.Bill;
 using VendorCredit = OMS.Domain.Models.Purchase.VendorCredit;
 
 namespace OMS.ViewModels.Settings {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto> {
 
         public bool LeadNotifyEmailIfSalesRepAssigned => Model.LeadNotifyEmailIfSalesRepAssigned;

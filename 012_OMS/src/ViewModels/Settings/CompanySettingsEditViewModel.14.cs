@@ -24,6 +24,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Settings;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>
 {

@@ -30,6 +30,7 @@ using OMS.Core.Settings;
 
 namespace OMS.ViewModels.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>
     {
         public bool PrefillPickQtyOnBulkPick => Model.PrefillPickQtyOnBulkPick;

@@ -59,6 +59,7 @@ using Module = OMS.Models.Shared.User.Module;
 
 namespace OMS.ViewModels.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>
     {
         /// <summary>

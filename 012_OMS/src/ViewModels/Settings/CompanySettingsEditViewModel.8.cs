@@ -36,6 +36,7 @@ using System.Collections.ObjectModel;
 
 namespace OMS.ViewModels.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>
     {
         #region SearchAutoApproveDropshipInvoicesEmailTemplates

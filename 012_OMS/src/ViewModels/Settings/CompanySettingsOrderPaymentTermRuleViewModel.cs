@@ -70,6 +70,7 @@ namespace OMS.ViewModels.Settings
         public ObservableCollection<CustomerTypeDto> CustomerTypes
         {
             get { return _customerTypes; }
+            set { SetProperty(() => CustomerTypes, ref _customerTypes, value); }
         }
 
         public CustomerTypeDto CustomerType
@@ -79,6 +80,7 @@ namespace OMS.ViewModels.Settings
         public ObservableCollection<OrderPaymentTermSettingsDto> OrderPaymentTerms
         {
             get { return _orderPaymentTerms; }
+            set { SetProperty(() => OrderPaymentTerms, ref _orderPaymentTerms, value); }
         }
         
          [RequiredRule]

@@ -20,6 +20,7 @@ using Dictionary = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Manages one business object type's custom document info entries: loading, adding, deleting
     /// and validating them. The whole list is handed back through GetModels.
@@ -70,9 +71,9 @@ namespace OMS.ViewModels.Settings
         public NameDto SelectedCustomerShippingMethod => _selectedCustomerShippingMethod;
         public ObservableRangeCollection<NameDto> ShippingMethods => _shippingMethods;
 
-        public ObservableRangeCollection<CompanyInfoSettingItemViewModel> Items => _items;
+        public ObservableRangeCollection<CompanyInfoSettingItemViewModel> Items { get => _items; private set => SetProperty(() => Items, ref _items, value); }
             
-        public CompanyInfoSettingItemViewModel SelectedItem => _selectedItem;
+        public CompanyInfoSettingItemViewModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
         #endregion Properties
 

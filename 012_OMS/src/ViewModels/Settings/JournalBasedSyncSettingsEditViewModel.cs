@@ -34,6 +34,7 @@ using WindowsModalWindowsProvider = OMS.View.Core.Provider.WindowsModalWindowsPr
 
 namespace OMS.ViewModels.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Edit screen for journal-entry posting settings. Saving goes through three checks in turn:
     /// attribute rules, the compliance driver, and the per-section debit/credit pair checks.

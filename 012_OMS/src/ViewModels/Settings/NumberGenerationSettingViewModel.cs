@@ -15,6 +15,7 @@ using OMS.Models.Shared.Settings;
 using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Settings;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Edits the prefix and last number for one document type. Which rules apply depends on the type

@@ -1,5 +1,6 @@
 namespace OMS.ViewModels.TransactionPanel
 {
+    using Dictionary = OMS.Resources.Dictionary;
     using MireDex.Client.Commands;
     using MireDex.Client.Utils;
     using OMS.Domain.Enums;

@@ -1,6 +1,5 @@
 using MireDex.Client.Utils;
 using NLog.Filters;
-using OMS.Domain.Models.Bill.ProfitAndLoss;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Bill.ProfitAndLoss;
 using OMS.Reports.Client.Services;
@@ -8,7 +7,6 @@ using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Shared.Common.Enums;
 using OMS.Resources;

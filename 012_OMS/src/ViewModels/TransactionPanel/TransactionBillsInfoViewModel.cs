@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.RecentTransaction;
-using OMS.Remote.Services.Orders.Quote;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

@@ -56,13 +56,13 @@ public class TransactionLogsViewModel : BaseViewModel
         GetCommand(() => ClearLogsFilterCommand, () => _searchLogsQuery = null);
 
     public DelegateCommand OpenLogItemCommand =>
-        GetCommand(() => OpenLogItemCommand, OpenLogItem);
+        GetCommand<DelegateCommand, AdditionalLogInfo>(() => OpenLogItemCommand, OpenLogItem);
 
     public DelegateCommand OpenLogChildItemCommand =>
-        GetCommand(() => OpenLogChildItemCommand, OpenLogChildItem);
+        GetCommand<DelegateCommand, AdditionalLogInfo>(() => OpenLogChildItemCommand, OpenLogChildItem);
 
     public DelegateCommand OpenRouteLogItemCommand =>
-        GetCommand(() => OpenRouteLogItemCommand, OpenRouteLogItem);
+        GetCommand<DelegateCommand, AdditionalLogInfo>(() => OpenRouteLogItemCommand, OpenRouteLogItem);
 
     #endregion
 

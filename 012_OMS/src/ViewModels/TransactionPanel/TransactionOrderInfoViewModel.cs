@@ -35,6 +35,7 @@ using System.Linq.Expressions;
 
 namespace OMS.ViewModels.TransactionPanel
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Side-panel view model for an order's info tab. One instance serves every order page type,
     /// and RefreshData picks the service that fills Model from the page type.

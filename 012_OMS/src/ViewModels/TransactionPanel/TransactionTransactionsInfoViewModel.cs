@@ -6,7 +6,6 @@ using OMS.Domain.Extensions;
 using OMS.Domain.Models.ActionLog;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.RecentTransaction;
-using OMS.Domain.Models.Response;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.OrderPaymentTerm;
 using OMS.Remote.Services.Orders.Bill;

@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Domain.Models.PriceList;
 using OMS.Domain.Models.RecentTransaction;
 using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;

@@ -13,6 +13,7 @@ using NextStepMode = OMS.Shared.Common.Enums.NextStepMode;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.UserTask;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Completes user tasks that were created by a document tag, letting the user

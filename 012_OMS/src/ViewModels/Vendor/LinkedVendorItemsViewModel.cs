@@ -8,14 +8,12 @@ using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
-using OMS.Domain.Models.EnumModels;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.VendorItems;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Department;
 using OMS.Models.Shared.ExcelModels.VendorItem;
-using OMS.Models.Shared.Item.Base;
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings;
@@ -26,7 +24,6 @@ using OMS.Quoting.Navigation.Models;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.Models;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
@@ -42,10 +39,10 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.Item.DetailedPanels;
-using OMS.ViewModels.Item.PriceHistory;
 
 namespace OMS.ViewModels.Vendor
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class LinkedVendorItemsViewModel : ListViewModel<LinkedItemVendorModel, VendorItemFilterModel, LinkedVendorItemViewModel>
     {
         private readonly VendorService _vendorService;

@@ -7,7 +7,6 @@ using OMS.Remote.Services;
 using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Vendor.DetailedPanels;

@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
-using OMS.Core.Base.Access;
 using OMS.Core.Base.Events;
 using OMS.Domain.Models.Vendor;
 using OMS.Domain.Navigation;
@@ -15,7 +14,6 @@ using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Helpers.DialogResult;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Vendor.ContactCard;

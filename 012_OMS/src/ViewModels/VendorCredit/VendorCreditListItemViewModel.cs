@@ -2,7 +2,6 @@ using MireDex.Client.ViewModels;
 using OMS.Domain.Base.Interfaces;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.DocumentTag;
-using OMS.Models.Shared.Orders.Expenses;
 using OMS.Models.Shared.VendorCredit;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;

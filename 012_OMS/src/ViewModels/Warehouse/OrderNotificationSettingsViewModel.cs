@@ -76,7 +76,7 @@ public class OrderNotificationSettingsViewModel : EditViewModel<OrderNotificatio
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(SendEmail))]
     public EmailTemplateDto EmailTemplate => Model.EmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     /// <summary>
     /// Sets which templates the picker offers; call it before searching, as a null argument means

@@ -122,7 +122,7 @@ namespace OMS.ViewModels.Warehouse {
                 if (string.IsNullOrWhiteSpace(value)) {
                     return null;
                 }
-                return Regex.IsMatch(value, EmailPattern) ? null : Dictionary.v_invalidEmail;
+                return Regex.IsMatch(value, EmailPattern) ? null : OMS.Resources.Dictionary.v_invalidEmail;
             }
         }
 

@@ -89,7 +89,7 @@ namespace OMS.ViewModels.Warehouse
                 }
 
                 return !Regex.IsMatch(email, "(?i)^(?!\\.)(\"([^\"\\r\\\\]|\\\\[\"\\r\\\\])*\"|([-a-z0-9!#$%&'*+/=?^_`{|}~]|(?<!\\.)\\.)*)(?<!\\.)@[a-z0-9][\\w\\.-]*[a-z0-9]\\.[a-z][a-z\\.]*[a-z]$", RegexOptions.IgnoreCase)
-                    ? Dictionary.v_invalidEmail
+                    ? OMS.Resources.Dictionary.v_invalidEmail
                     : null;
             }
         }

@@ -73,4 +73,8 @@ public enum ActionType
     OnHold = 68,
     [Description("Void")]
     Void = 91,
+    [Description("In Review To Draft")]
+    InReviewToDraft = 92,
+    [Description("Convert To In Review")]
+    ConvertToInReview = 93,
 }

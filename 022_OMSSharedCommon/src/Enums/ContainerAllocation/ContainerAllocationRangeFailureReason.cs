@@ -9,5 +9,13 @@ public enum ContainerAllocationRangeFailureReason
     MissingRange,
     RangeOutOfBounds,
     InvalidQty,
-    InvalidContainerCount
+    InvalidContainerCount,
+
+    // Read by the code under other names for the same failures.
+    IncompleteRange = MissingRange,
+    StartOutsideTotalBoxes = RangeOutOfBounds,
+    QtyMustBePositive = InvalidQty,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    EndNotAvailable = 5,
 }

@@ -11,5 +11,12 @@ public enum ContainerAllocationValidationFailureReason
     ContainerCountMismatch,
     NonPositiveContainerQty,
     Underallocated,
-    Overallocated
+    Overallocated,
+
+    // Read by the code under other names for the same failures.
+    TotalQtyMustBePositive = InvalidTotalQty,
+    NumberOfBoxesMustBePositive = MissingRows,
+    InvalidItemsCount = MissingRows,
+    AllocationRowCountMismatch = ContainerCountMismatch,
+    BoxQtyMustBePositive = NonPositiveContainerQty,
 }

@@ -36,4 +36,12 @@ public enum EmailTemplateActionType
     Send = 43,
     [Name("Update")]
     Update = 46,
+    [Name("Vendor Quote")]
+    VendorQuote = 47,
+    [Name("Sale Order Added")]
+    SaleOrderAdded = 48,
+    [Name("Sale Order Processed")]
+    SaleOrderProcessed = 49,
+    [Name("Print Preview Save")]
+    PrintPreviewSave = 50,
 }

@@ -30,5 +30,8 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Scheduled Rules")]
         ScheduledRules = 5,
+
+        [Description("Recount")]
+        Recount = 6,
     }
 }

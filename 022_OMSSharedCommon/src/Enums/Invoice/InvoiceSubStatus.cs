@@ -19,4 +19,8 @@ public enum InvoiceSubStatus
 	[Description("Advance Billing")]
 	[StatusColor("#9C27B0")]
 	AdvanceBilling = 2,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Bill Order")]
+	BillOrder = 3,
 }

@@ -14,5 +14,15 @@ public enum DefaultItemDescriptionType
 	/// </summary>
 	[Name("SECONDARY")]
 	[Description("DESCRIPTION")]
-	Secondary = 1
+	Secondary = 1,
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Name("COMMON")]
+	[Description("COMMON")]
+	Common = 2,
+	[Name("DEFAULT INFO")]
+	[Description("DEFAULT INFO")]
+	DefaultInfo = 3,
+	[Name("UNSET")]
+	[Description("UNSET")]
+	Unset = 4,
 }

@@ -7,6 +7,8 @@ namespace OMS.Shared.Common.Enums.Item
         /// ByAllItemLocations is 1.
         /// </summary>
         ByLocationInTheRequest,
-        ByAllItemLocations
+        ByAllItemLocations,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        None = 2,
     }
 }

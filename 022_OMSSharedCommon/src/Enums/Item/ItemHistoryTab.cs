@@ -7,5 +7,7 @@ public enum ItemHistoryTab
 	/// </summary>
 	InvoiceRate = 0,
 	VendorCost = 1,
-	WithoutTabs = 2
+	WithoutTabs = 2,
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	Purchase = 3,
 }

@@ -57,5 +57,8 @@ namespace OMS.Shared.Common.Enums.Item
         Section = 186,
         SellingStockItem = 188,
         SingleItem = 192,
+        Assembly = AssemblyItem,
+        Cost = 193,
+        Item = 194,
     }
 }

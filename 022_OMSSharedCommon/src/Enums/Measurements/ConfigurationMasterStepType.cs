@@ -19,6 +19,22 @@ namespace OMS.Shared.Common.Enums.Measurements
         [Description("Substituted Items")]
         SubstitutedItems = 4,
         [Description("Manual Style")]
-        ManualStyle = 5
+        ManualStyle = 5,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Dimension")]
+        Dimension = 6,
+        [Description("Variation")]
+        Variation = 7,
+        [Description("General")]
+        General = 8,
+        [Description("Measurement")]
+        Measurement = 9,
+        [Description("Item Property")]
+        ItemProperty = 10,
+        [Description("Label")]
+        Label = 11,
+        [Description("Filtered By Item Sets Defaulted")]
+        FilteredByItemSetsDefaulted = 12
     }
 }

@@ -22,5 +22,21 @@ public enum SwingType
     [Description("Left Out Swing")]
     LeftOutSwing = 6,
     [Description("Right Out Swing")]
-    RightOutSwing = 7
+    RightOutSwing = 7,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Non Swing")]
+    NonSwing = 8,
+    [Description("Swing In")]
+    SwingIn = 9,
+    [Description("Swing Out")]
+    SwingOut = 10,
+    [Description("Received Swing In")]
+    ReceivedSwingIn = 11,
+    [Description("Received Swing Out")]
+    ReceivedSwingOut = 12,
+    [Description("In Swing Door Swing In")]
+    InSwingDoorSwingIn = 13,
+    [Description("In Swing Door Swing Out")]
+    InSwingDoorSwingOut = 14
 }

@@ -16,6 +16,15 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.Name("Pick up"), Description("Pick up")]
         Pickup = 7,
         [Attributes.Name("Dropship"), Description("DropShip")]
-        DropShip = 8
+        DropShip = 8,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        PickUp = Pickup,
+        [Attributes.Name("Shipped"), Description("Shipped")]
+        Shipped = 9,
+        [Attributes.Name("Complete"), Description("Complete")]
+        Complete = 10,
+        [Attributes.Name("Create"), Description("Create")]
+        Create = 11,
     }
 }

@@ -29,6 +29,12 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         None = -2,
         ReadyToPick = 8,
         ReadyToPack = 9,
-        Others = 10
+        Others = 10,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Ordered")]
+        Ordered = 11,
+        [Description("Actual")]
+        Actual = 12
     }
 }

@@ -261,4 +261,6 @@ public enum SaleOrderItemStatus
     WaitingForLot = 1039,
     WaitingForSubAllocate = 1040,
     WaitingForTestFlightProcessing = 1041,
+    [Description("Voided")]
+    Voided = 1042,
 }

@@ -29,4 +29,5 @@ public enum SaleOrderType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Credit = 7,
     Quote = 17,
+    Sale = 18,
 }

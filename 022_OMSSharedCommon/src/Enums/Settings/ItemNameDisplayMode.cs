@@ -27,4 +27,22 @@ public enum ItemNameDisplayMode
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Hide = 13,
+
+    [Description("Name")]
+    Name = 14,
+
+    [Description("Name And Sku")]
+    NameAndSku = 15,
+
+    [Description("Name And Description")]
+    NameAndDescription = 16,
+
+    [Description("SKU Number")]
+    SKUNumber = 17,
+
+    [Description("Item Name SKU Number")]
+    ItemNameSKUNumber = 18,
+
+    [Description("Vendor And Hide Customer")]
+    VendorAndHideCustomer = 19,
 }

@@ -24,4 +24,8 @@ public enum AttachFilesTabType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Attached Files")]
     AttachedFiles = 3,
+
+    [Description("All Files")]
+    [Name("All Files")]
+    AllFiles = 4,
 }

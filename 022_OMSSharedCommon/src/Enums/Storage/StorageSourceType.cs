@@ -47,4 +47,5 @@ public enum StorageSourceType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     MedicalHistoryDocument = 51,
+    Clinic = 52,
 }

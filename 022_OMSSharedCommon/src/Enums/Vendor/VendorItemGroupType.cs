@@ -17,5 +17,23 @@ public enum VendorItemGroupType
     Silver = 2,
 
     [Description("Bronze")]
-    Bronze = 3
+    Bronze = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Preferred Vendor")]
+    PreferredVendor = 4,
+    [Description("Most Recent Cost")]
+    MostRecentCost = 5,
+    [Description("Lowest Cost")]
+    LowestCost = 6,
+    [Description("All")]
+    All = 7,
+    [Description("Item")]
+    Item = 8,
+    [Description("Catalog Item")]
+    CatalogItem = 9,
+    [Description("Nonstock")]
+    Nonstock = 10,
+    [Description("Unknown")]
+    Unknown = 11
 }

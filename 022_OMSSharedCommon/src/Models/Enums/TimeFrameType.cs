@@ -25,4 +25,6 @@ public enum TimeFrameType
     NoLaterThan = 9,
     NotSpecified = 10,
     Range = 11,
+    [Description("Low Rate")]
+    LowRate = 12,
 }

@@ -137,7 +137,7 @@ namespace OMS.Remote.Services
         /// The stock query can take both warehouseId and allocationWarehouseId. Either one may be
         /// null.
         /// </summary>
-        public async Task<IList<SaleOrderAllocationManagementInStockItemModel>> LoadInventoryInStock(IList<ItemUomParamDto> idModels, long? warehouseId, long? allocationWarehouseId, long? customerId)
+        public async Task<IList<SaleOrderAllocationManagementInStockItemModel>> LoadInventoryInStock(IList<ItemUomParamDto> idModels, long? warehouseId, long? allocationWarehouseId = null, long? customerId = null)
         {
             var param = new AllocationInfoFilter
             {

@@ -10,4 +10,11 @@ public enum CreateTaskMode
     No = 2,
 
     AskUser = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Always = 4,
+
+    Never = 5,
+
+    AskDefaultChecked = 6,
 }

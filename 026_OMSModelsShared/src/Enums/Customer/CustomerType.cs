@@ -9,5 +9,8 @@ public enum CustomerType
 {
     [Name("Customer")] Customer,
     [Name("Vendor")] Vendor,
-    [Name("ECP")] Ecp
+    [Name("ECP")] Ecp,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Point Of Sale")] PointOfSale = 3,
 }

@@ -15,5 +15,7 @@ public enum PrintItemLabelType
     /// The two marker labels differ only by whether price is printed.
     /// </summary>
     [Description("Print Marker Label With Price")] PrintMarkerLabelWithPrice,
-    [Description("Print Marker Label Without Price")] PrintMarkerLabelWithoutPrice
+    [Description("Print Marker Label Without Price")] PrintMarkerLabelWithoutPrice,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Item Barcode")] ItemBarcode = 6,
 }

@@ -15,5 +15,7 @@ public enum ItemReceiptLabelPrintType
     /// <summary>
     /// SHO in the caption corresponds to ShipOrder in the member name.
     /// </summary>
-    [Description("SHO Case Label")] ShipOrderCaseLabel
+    [Description("SHO Case Label")] ShipOrderCaseLabel,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Case")] Case = 6,
 }

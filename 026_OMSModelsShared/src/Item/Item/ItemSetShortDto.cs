@@ -38,4 +38,7 @@ public class ItemSetShortDto : NameDto
     public long? WidthDimensionId { get; set; }
 
     public long? JamDimensionId { get; set; }
+
+    // Read by the item selector (OMS.Measurements), not declared in the first commit.
+    public IList<NameDto> ItemConfigurations { get; set; }
 }

@@ -99,7 +99,7 @@ public partial class QuotingReportService
             {
                 if (System.IO.File.Exists(file))
                 {
-                    FileHelper.SafeFileDelete(file);
+                    FileHelperEx.SafeFileDelete(file);
                 }
             }
         });

@@ -222,7 +222,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Selected vendor
     /// </summary>
-    [ActionRule("ValidateSelectedVendor", Order = 0, ErrorMessageCode = "v_vendorIsAlreadyUsed")]
+    [ActionRule(Action = "ValidateSelectedVendor", Order = 0, ErrorMessageCode = "v_vendorIsAlreadyUsed")]
     public VendorListDto? SelectedVendor
     {
         get => _selectedVendor;
@@ -802,7 +802,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     /// <summary>
     /// Selected emails of vendor contacts
     /// </summary>
-    [ActionRule("ValidateVendorContacts", Order = 1, ErrorMessageCode = "v_RequiredMessage", ValidateNullValue = true)]
+    [ActionRule(Action = "ValidateVendorContacts", Order = 1, ErrorMessageCode = "v_RequiredMessage", ValidateNullValue = true)]
     public ObservableCollection<string> SelectedVendorContacts
     {
         get => _selectedVendorContacts;

@@ -190,7 +190,7 @@ public partial class PreQuoteEditViewModel : EditViewModel
                 // For each vendor group, Single requires exactly one linked record for this item;
                 // a vendor with no link to the item, or with two links, throws here.
                 var input = groupedByVendor.Select(c => c.Single(f => f.ItemId == quoteItemNavigationModel.ItemId)).ToArray();
-                var model = DependencyContainer.Resolve<QuoteItemViewModel>();
+                var model = DependencyLocatorBase.DependencyContainer.Resolve<QuoteItemViewModel>();
                 model.ParentViewModel = this;
                 model.Map(quoteItemNavigationModel, input);
                 model.Initialize();
@@ -271,7 +271,7 @@ public partial class PreQuoteEditViewModel : EditViewModel
                 // Every entry in the group passed the SelectedVendor filter, so the first one
                 // supplies the vendor details for the new row.
                 var vendorTemp = groupedVendor.First().SelectedVendor;
-                var viewModel = DependencyContainer.Resolve<VendorUnquotedSettingViewModel>();
+                var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<VendorUnquotedSettingViewModel>();
                 viewModel.Map(vendorTemp);
                 viewModel.IsEnabled = v;
                 viewModel.ShowUnquotedSoItems = this.ShowUnquotedSoItems;

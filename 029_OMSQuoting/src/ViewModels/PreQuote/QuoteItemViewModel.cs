@@ -149,8 +149,8 @@ namespace OMS.Quoting.ViewModels.PreQuote
 
         private void RaiseSelectedVendorsAndCostUpdated()
         {
-            RaisePropertyChanged(nameof(SelectedVendors), forceInvalidate: true);
-            RaisePropertyChanged(nameof(IsCostUpdatedLastWeek), forceInvalidate: true);
+            RaisePropertyChanged(nameof(SelectedVendors), forceImmediateExecute: true);
+            RaisePropertyChanged(nameof(IsCostUpdatedLastWeek), forceImmediateExecute: true);
         }
 
         private void CreateNewVendor()

@@ -21,6 +21,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.Extensions;
 
 namespace OMS.Quoting.ViewModels.PreQuote
 {
@@ -228,7 +229,7 @@ namespace OMS.Quoting.ViewModels.PreQuote
         {
             // Fire-and-forget: fetched e-mails are appended, not replacing earlier ones, and all
             // are preselected.
-            var result = await _vendorService.GetVendorEmails(SelectedVendor.Id.Value);
+            var result = await _vendorService.GetVendorEmailAddresses(SelectedVendor.Id.Value);
 
             VendorEmails.AddRange(result);
             SelectedVendorEmails.AddRange(result);
@@ -262,7 +263,7 @@ namespace OMS.Quoting.ViewModels.PreQuote
         {
             Wait();
 
-            var vendorItemModel = await _vendorItemsService.GetModelByIds(ParentViewModel.ItemId, VendorId);
+            var vendorItemModel = await _vendorItemsService.GetLinkedVendorItemAsync(VendorId, ParentViewModel.ItemId);
 
             // Re-mapping with the loaded model resets the selection flag from the fresh cost
             // update date.

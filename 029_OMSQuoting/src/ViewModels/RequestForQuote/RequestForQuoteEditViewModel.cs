@@ -250,10 +250,10 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
 
             // The quote request is created on the server before the edit dialog opens. Cancelling
             // that dialog keeps this window open but does not undo the creation.
-            var tenderOrderId = await _quotingService.CreatePreQuoteAsync(createQuoteRequestModel);
+            var tenderOrderId = await _quotingService.CreateQuoteRequest(createQuoteRequestModel);
             ViewParams["InputParameter"] = new TenderOrderNavigationModel
             {
-                TenderOrderId = tenderOrderId,
+                TenderOrderId = tenderOrderId!.Value,
             };
 
             var navigationWindow = _quotingNavigationExplorer.ShowQuoteRequestEditDialogWindow();

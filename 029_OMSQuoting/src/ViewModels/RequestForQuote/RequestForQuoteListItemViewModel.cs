@@ -131,7 +131,7 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
 
         public DateTime? CostUpdateDate => Model.CostUpdateDate;
         
-        public string CostUpdateDateDays => Model.CostUpdateDate.DateTimeToDaysAgo("Updated");
+        public string CostUpdateDateDays => DateFromToHelper.DateTimeToDaysAgo(Model.CostUpdateDate, "Updated");
 
         /// <summary>
         /// True only when the cost update is within the last seven days of UTC now; a null
@@ -280,6 +280,32 @@ namespace OMS.Quoting.ViewModels.RequestForQuote
         /// async void, so callers do not wait: contacts are filled in after the setter returns, and
         /// exceptions are not returned to the caller.
         /// </summary>
+        /// <summary>
+        /// Opens the new-contact dialog for the selected vendor and adds the new contact's e-mail to
+        /// the contacts and the selected recipients, each once, ignoring case.
+        /// </summary>
+        private Task AddNewContact()
+        {
+            ViewParams["InputParameter"] = new VendorCreateContactCardModel { VendorId = SelectedVendor.Id.Value };
+
+            var dialogResult = _navigationExplorer.ShowVendorContactCardEditDialog();
+
+            if (dialogResult.GetOutputResult<VendorContactCardModel>() is var newItem && newItem != null)
+            {
+                if (!VendorContacts.Any(x => x.Equals(newItem.Email, StringComparison.OrdinalIgnoreCase)))
+                {
+                    VendorContacts.Add(newItem.Email);
+                }
+
+                if (!SelectedVendorContacts.Any(x => x.Equals(newItem.Email, StringComparison.OrdinalIgnoreCase)))
+                {
+                    SelectedVendorContacts.Add(newItem.Email);
+                }
+            }
+
+            return Task.CompletedTask;
+        }
+
         private async void LoadVendorContactCards()
         {
             if (SelectedVendor == null || SelectedVendor.Id == null)

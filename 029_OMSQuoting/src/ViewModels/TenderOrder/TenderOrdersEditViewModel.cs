@@ -256,6 +256,32 @@ namespace OMS.Quoting.ViewModels.TenderOrder
             return true;
         }
 
+        /// <summary>
+        /// Asks for the reason in the reject dialog and rejects the whole request with it; the
+        /// window closes only when the server confirms the rejection.
+        /// </summary>
+        private async Task<bool> Reject(BaseChildControl window)
+        {
+            // The reject dialog reads the source id and type from the shared ViewParams.
+            ViewParams["Id"] = Id.Value;
+            ViewParams["InputParameter"] = RejectQuoteSource.QuoteRequest;
+
+            var dialogResult = _quotingNavigationExplorer.ShowRejectQuoteDialog(Resources.Dictionary.t_QuoteRequest);
+            var rejectModel = dialogResult.GetOutputResult<Models.RejectQuoteModel>();
+            if (rejectModel == null)
+            {
+                return false;
+            }
+
+            var rejected = await _quotingService.RejectQuoteRequestById(Id.Value, rejectModel.Description);
+            if (rejected)
+            {
+                Cancel(window);
+            }
+
+            return rejected;
+        }
+
         private void Compare(BaseChildControl window)
         {
             // The next window reads its input from the shared ViewParams under "InputParameter",

@@ -21,6 +21,16 @@ namespace OMS.Measurements.ViewModels.Enums
         [Description("Select Values")]
         SelectItemConfigurator,
         [Description("Select Dimensions")]
-        SelectDimensions
+        SelectDimensions,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Default")]
+        Default = 4,
+        [Description("Item No Configuration")]
+        ItemNoConfiguration = 5,
+        [Description("Configuration List")]
+        ConfigurationList = 6,
+        [Description("Item Configuration")]
+        ItemConfiguration = 7
     }
 }

@@ -8,6 +8,12 @@ namespace OMS.ViewModels.Core.Base.Enums
         Default,
         InnerOrderEdit,
         DetailedPanel,
-        Page
+        Page,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Edit = 4,
+        Modal = 5,
+        ListView = 6,
+        Select = 7,
+        NoSearchPanel = 8,
     }
 }

@@ -12,13 +12,13 @@ public interface IFormBuilderSettingsItemViewModel : IFormBuilderSettingsItemVie
 {
     FormBuilderSettingsItemModel Model { get; set; }
 
-    List<DisplaySelectorItemModel> DisplayOnUiSelectorOptions { get; set; }
+    IList<DisplaySelectorItemModel> DisplayOnUiSelectorOptions { get; set; }
 
-    List<DisplaySelectorItemModel> DisplayOnUiSelectorSelectedOptions { get; set; }
+    IList<DisplaySelectorItemModel> DisplayOnUiSelectorSelectedOptions { get; set; }
 
-    List<DisplaySelectorItemModel> DisplayOnPdfSelectorOptions { get; set; }
+    IList<DisplaySelectorItemModel> DisplayOnPdfSelectorOptions { get; set; }
 
-    List<DisplaySelectorItemModel> DisplayOnPdfSelectorSelectedOptions { get; set; }
+    IList<DisplaySelectorItemModel> DisplayOnPdfSelectorSelectedOptions { get; set; }
 
     /// <summary>
     /// When true, the field setting is locked against edits.

@@ -11,6 +11,7 @@ using OMS.Domain.Models.ActionsManager.Enums.SaleOrders;
 using OMS.Models.Shared;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.Invoice;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions.SaleOrder;

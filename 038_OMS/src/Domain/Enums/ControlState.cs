@@ -11,4 +11,6 @@ public enum ControlState
     // Read by the code, not declared in the first commit: values continue after the highest.
     Style = 14,
     Window = 15,
+    Compact = 16,
+    Open = 17,
 }

@@ -37,4 +37,6 @@ public enum PageType
     // Read by the code, not declared in the first commit: values continue after the highest.
     BillManagement = 31,
     ShipOrder = 71,
+    QuoteRequest = 72,
+    SaleOrder = 73,
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using OMS.Domain.Models.OrderDescription;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.Domain.Models
 {
@@ -20,5 +21,10 @@ namespace OMS.Domain.Models
         /// A command the caller supplies to run after saving.
         /// </summary>
         public ICommand PostSaveCommand { get; set; }
+
+        /// <summary>
+        ///     Business object type the descriptions belong to.
+        /// </summary>
+        public BusinessObjectType BusinessObjectType { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OMS.ViewModels.Project;
 
 namespace OMS.UserControls.Dictionary.Project;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using OMS.View.Core.UserControls.Base;
-using OMS.Managers.CollectionManager;
 using OMS.ViewModels.Reports.CashRegister;
 using System.Windows.Controls;
 

@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using System.Windows;
 
 namespace OMS.ViewModels.ArchiveItem.ExcelUpload;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Saves spreadsheet rows as archive items in batches after confirmation, tracking progress,

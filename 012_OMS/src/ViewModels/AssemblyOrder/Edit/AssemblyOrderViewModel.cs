@@ -105,6 +105,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace OMS.ViewModels.AssemblyOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderModel, AssemblyOrderItemModel, AssemblyOrderItemViewModel>, IOrderViewModel
 {

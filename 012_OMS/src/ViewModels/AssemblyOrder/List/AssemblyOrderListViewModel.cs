@@ -28,6 +28,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.AssemblyOrder.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class AssemblyOrderListViewModel : ListViewModel<AssemblyOrderListItemDto, AssemblyOrderFilter, AssemblyOrderListItemDto>
     {
         #region ========= FIELDS =========

@@ -1,5 +1,4 @@
 using OMS.Core.Managers;
-using OMS.Domain.Base.Extensions;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Enums;
 using OMS.Domain.Models.ActionLog;
@@ -9,11 +8,9 @@ using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.Payment.EventArgs;
 using OMS.Helpers.Report;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Bill.QuickView;
 using OMS.Models.Shared.Filter.Bill;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.Payment;
-using OMS.Models.Shared.Purchase.QuickView;
 using OMS.Models.Shared.Vendor;
 using OMS.Navigation;
 using OMS.Remote.Services;
@@ -38,7 +35,6 @@ using OMS.ViewModels.ContainerLoadTracking.QuickView;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Locators;
@@ -62,6 +58,7 @@ using MoreLinq;
 
 namespace OMS.ViewModels.Bill.BulkPayments
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class BillBulkPaymentsViewModel : SelectableListViewModel<UnpaidBillListItemModel, UnpaidBillFilter, OpenBillListItemViewModel>, IOpenBillListViewModel, ISelectableParentViewModel, IPaymentBasedViewModel, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IBulkPaymentBasedViewModel
     {
         #region Service

@@ -16,7 +16,6 @@ using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Enums.Item;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
-using OMS.Remote.Services.Orders.Purchase;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Customer;
 using OMS.ViewModels.Core.Attributes;

@@ -10,10 +10,7 @@ using System.Windows;
 using Microsoft.VisualStudio.Threading;
 using OMS.CashRegister;
 using OMS.Client.Data.Core;
-using OMS.Core.Base.Dependency;
 using OMS.Core.Base.Events;
-using OMS.Core.Base.Extentions;
-using OMS.Core.Base.Navigation;
 using OMS.Core.Managers;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Bill;
@@ -26,12 +23,10 @@ using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.UnitOfMeasure;
 using OMS.Managers.InventoryLocations;
-using OMS.Measurement.Models;
 using OMS.Models.Shared.Item.Item;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Item;
-using OMS.RemoteDb.Managers;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
@@ -49,30 +44,21 @@ using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Orders.Bill;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Shared.Core.UnitOfMeasureSet;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Attributes;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
-using OMS.Shared.Common.Enums.Item.ItemDescription;
 using OMS.Shared.Common.Enums.CartonCBMRules;
 using OMS.Shared.Common.Enums.Customer;
-using OMS.Shared.Common.Exceptions;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.Shared.Common.Models;
-using OMS.UnitOfMeasure.Managers;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Bill;
 using OMS.UnitOfMeasure.Models.Enums;
-using OMS.Utils.Helpers.ExceptionHelper;
-using OMS.Utils.Shared.Common.Exceptions;
-using OMS.Utils.Utilities.Logs;
-using OMS.Utils.Wrappers;
 using OMS.Utils;
-using OMS.Utils.Extentions;
 using OMS.Utils.Helpers;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.View.Core.Extensions;
@@ -81,30 +67,21 @@ using OMS.ViewModels.ArchiveItem;
 using OMS.ViewModels.ArchiveItem.Models;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Bill;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using OMS.ViewModels.Core.Enums;
-using OMS.ViewModels.Core.Enums.BusinessLogic;
-using OMS.ViewModels.Core.Enums.Item.Description;
-using OMS.ViewModels.Core.Events;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
-using OMS.ViewModels.Core.Managers.Document.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 using Dto = OMS.Models.Shared.CartonCBMRules;
 using OMS.ViewModels.Core.Validation;
 using Utils = OMS.Utils;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Client.Data.Item;
-using OMS.Models.Shared.Item.Expense;
-using OMS.ViewModels.Core.BusinessLogic;
-using OMS.Core.Base.Managers;
 using OMS.Models.Shared.Settings;
 
 namespace OMS.ViewModels.Bill.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class BillItemViewModel : BaseOrderItemWithCustomDataViewModel<BillItemModel, BillViewModel>, IAttentionLineItemSource
     {
         private readonly NavigationExplorer _navigationExplorer;
@@ -238,7 +215,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public long? ItemId => Model.Item?.Id;
 
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
 

@@ -14,7 +14,6 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Interfaces;
 using MireDex.Client.Utils;
 using ShortInfo = OMS.Models.Shared.ChartOfAccount.ChartOfAccountShortInfoDto;
 

@@ -19,7 +19,6 @@ using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Models;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 

@@ -5,8 +5,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
-using OMS.CashRegister.Models.LandedCost;
-using OMS.Client.Data.Models.Xls;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Core.Settings;
@@ -43,10 +41,10 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.PagedInterface;
 using OMS.ViewModels.Orders;
 
 namespace OMS.ViewModels.Bill.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class BillListViewModel : SelectableListViewModel<BillListItemModel, BillFilter, BillListItemViewModel>
 {

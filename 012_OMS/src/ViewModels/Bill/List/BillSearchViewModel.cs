@@ -35,6 +35,7 @@ using MireDex.Client.ViewModels;
 
 namespace OMS.ViewModels.Bill.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class BillItemListItemViewModel : EditViewModel<BillItemListItemDto>, IBaseListItemModel, ISelectableItemViewModel
     {
         bool _selected;

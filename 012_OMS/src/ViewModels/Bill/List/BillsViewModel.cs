@@ -1,12 +1,12 @@
 namespace OMS.ViewModels.Bill.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
     using Core.Base;
     using Core.Base.Interfaces;
     using Core.Locators;
     using Core.Navigation;
     using MireDex.Client.Commands;
     using MireDex.Client.Utils;
-    using Domain.Bill;
     using Domain.Models.Bill;
     using Domain.Models.DocumentTags;
     using Domain.Models.Filter;
@@ -24,7 +24,6 @@ namespace OMS.ViewModels.Bill.List
     using OMS.Core.Base.Security;
     using OMS.Core.Providers;
     using OMS.Domain.Models.Filter;
-    using OMS.Domain.Models.PurchaseOrder;
     using OMS.Domain.Models.Vendor;
     using OMS.Helpers;
     using OMS.Models.Shared.Base;
@@ -47,7 +46,6 @@ namespace OMS.ViewModels.Bill.List
     using OMS.ViewModels.Bill.Helpers;
     using OMS.ViewModels.Bill.List.Consignments;
     using OMS.ViewModels.Bill.List.DetailedPanels;
-    using OMS.ViewModels.Bill.List.Enums;
     using OMS.ViewModels.Bill.QuickView;
     using OMS.ViewModels.Core.Managers;
     using OMS.ViewModels.ContainerLoadTracking.DetailedPanels;

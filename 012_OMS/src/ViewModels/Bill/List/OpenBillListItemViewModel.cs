@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Shared.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +25,6 @@ using OMS.Models.Shared.DocumentTag;
 using OMS.Models.Shared.Enums.UserTask;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Tools;
 
 namespace OMS.ViewModels.Bill.List
 {

@@ -24,7 +24,6 @@ using OMS.Remote.Services.Orders;
 using OMS.Remote.Services.Orders.Bill;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Interfaces.Models;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Modules;
 using OMS.ViewModels.Core.ColumnPicker;

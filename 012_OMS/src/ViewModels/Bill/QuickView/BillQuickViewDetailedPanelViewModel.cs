@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Report;
 using OMS.ViewModels.Core.Validation;
@@ -38,7 +37,6 @@ using OMS.Models.Shared.Files;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Resources;
 using OMS.ViewModels.Bill.Helpers;
-using OMS.Models.Shared.Dictionaries.Base;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using MireDex.Client.ViewModels;
 using OMS.Remote.Services.Dictionaries;
@@ -47,6 +45,7 @@ using OMS.ViewModels.DocumentTags;
 
 namespace OMS.ViewModels.Bill.QuickView
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class BillQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelViewModel<BillModel>
     {
         #region Private Readonly fields

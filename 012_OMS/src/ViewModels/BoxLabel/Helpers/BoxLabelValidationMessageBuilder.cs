@@ -4,6 +4,7 @@ using OMS.ViewModels.BoxLabel.Models;
 
 namespace OMS.ViewModels.BoxLabel.Helpers
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public static class BoxLabelValidationMessageBuilder
     {
         public static string BuildRowStatus(BoxLabelItemSession item)

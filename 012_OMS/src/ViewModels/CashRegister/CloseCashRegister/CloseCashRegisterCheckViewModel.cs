@@ -28,4 +28,5 @@ public class CloseCashRegisterCheckViewModel : EditViewModel<CloseCashRegisterCh
     public decimal Amount => Model.Amount;
     public bool IsNotFound => Model.IsNotFound;
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 }

@@ -37,9 +37,9 @@ public class PayoutDetailsPanelItemViewModel : EditViewModel<PayoutDetailsRegist
     }
 
 
-    public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
-    public DelegateCommand OpenOwnerEditFromListCommand => GetCommand(() => OpenOwnerEditFromListCommand, OpenOwnerEdit);
-    public DelegateCommand OpenCheckEditFromListCommand => GetCommand(() => OpenCheckEditFromListCommand, OpenCheckEdit);
+    public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, INameModel?>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+    public DelegateCommand OpenOwnerEditFromListCommand => GetCommand<DelegateCommand, NameDto?>(() => OpenOwnerEditFromListCommand, OpenOwnerEdit);
+    public DelegateCommand OpenCheckEditFromListCommand => GetCommand<DelegateCommand, NameDto?>(() => OpenCheckEditFromListCommand, OpenCheckEdit);
 
     public string CustomerName => OwnerType == BusinessObjectType.Customer
         ? Model.CustomerName
@@ -49,6 +49,7 @@ public class PayoutDetailsPanelItemViewModel : EditViewModel<PayoutDetailsRegist
     public string Memo => Model.Memo;
     public decimal? Amount => Model.Amount;
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// A row with an empty customer name counts as a vendor payout.

@@ -43,17 +43,17 @@ public class CommissionNotesDetailedPanelViewModel : DetailedPanelViewModel<Comm
     public IList<OrderNoteDto> Notes
     {
         get => _notes;
-        set => SetValue(ref _notes, value);
+        set => SetProperty(ref _notes, value);
     }
     public IList<OrderNoteDto> Logs
     {
         get => _logs;
-        set => SetValue(ref _logs, value);
+        set => SetProperty(ref _logs, value);
     }
     public string NewNoteText
     {
         get => _newNoteText;
-        set => SetValue(ref _newNoteText, value);
+        set => SetProperty(ref _newNoteText, value);
     }
 
     #region Overrides

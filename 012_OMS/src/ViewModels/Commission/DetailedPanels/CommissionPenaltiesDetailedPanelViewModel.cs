@@ -9,7 +9,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.ViewFactory;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Commission.DetailedPanels

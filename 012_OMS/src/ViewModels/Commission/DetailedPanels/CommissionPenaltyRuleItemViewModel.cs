@@ -11,7 +11,6 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.ViewFactory;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Commission.DetailedPanels
@@ -56,6 +55,7 @@ namespace OMS.ViewModels.Commission.DetailedPanels
             => GetCommand(() => OpenCommissionPenaltiesExceptionsCommand, OpenCommissionPenaltiesExceptions);
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         /// <summary>
         /// Both day bounds are optional; the range check only applies when both are set.
@@ -75,6 +75,7 @@ namespace OMS.ViewModels.Commission.DetailedPanels
         public decimal? Value => _value;
 
         public long? Id => _id;
+        long? IIdModel.Id { get => _id; set => _id = value; }
 
         public CommissionPenaltyAdditionalRulesDto AdditionalRules => _additionalRules;
 

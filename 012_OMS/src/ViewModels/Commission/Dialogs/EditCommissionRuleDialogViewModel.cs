@@ -99,58 +99,58 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public UserGroupDto UserGroup
     {
         get => _userGroup;
-        set => SetValue(ref _userGroup, value);
+        set => SetProperty(ref _userGroup, value);
     }
     public ObservableRangeCollection<UserGroupDto> UserGroups
     {
         get => _userGroups;
-        set => SetValue(ref _userGroups, value);
+        set => SetProperty(ref _userGroups, value);
     }
 
     public UserDto User
     {
         get => _user;
-        set => SetValue(ref _user, value);
+        set => SetProperty(ref _user, value);
     }
     public ObservableRangeCollection<UserDto> Users
     {
         get => _users;
-        set => SetValue(ref _users, value);
+        set => SetProperty(ref _users, value);
     }
 
     public CategoryDto Category
     {
         get => _category;
-        set => SetValue(ref _category, value);
+        set => SetProperty(ref _category, value);
     }
     public ObservableRangeCollection<CategoryDto> Categories
     {
         get => _categories;
-        set => SetValue(ref _categories, value);
+        set => SetProperty(ref _categories, value);
     }
 
     public NameDto SelectedItem
     {
         get => _selectedItem;
-        set => SetValue(ref _selectedItem, value);
+        set => SetProperty(ref _selectedItem, value);
     }
     public ObservableRangeCollection<NameDto> Items
     {
         get => _items;
-        set => SetValue(ref _items, value);
+        set => SetProperty(ref _items, value);
     }
 
     [RequiredRule]
     public CommissionType? CommissionType
     {
         get => _commissionType;
-        set => SetValue(ref _commissionType, value);
+        set => SetProperty(ref _commissionType, value);
     }
     [RequiredRule]
     public decimal? Value
     {
         get => _value;
-        set => SetValue(ref _value, value);
+        set => SetProperty(ref _value, value);
     }
     /// <summary>
     /// With a percent commission type the base is not required; for any other type the
@@ -162,7 +162,7 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public CommissionBase? CommissionBase
     {
         get => _commissionBase;
-        set => SetValue(ref _commissionBase, value);
+        set => SetProperty(ref _commissionBase, value);
     }
     /// <summary>
     /// Start and end of the profit range are each required only when the other is set: both empty
@@ -180,7 +180,7 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public decimal? StartProfitPercent
     {
         get => _startProfitPercent;
-        set => SetValue(ref _startProfitPercent, value);
+        set => SetProperty(ref _startProfitPercent, value);
     }
     public bool UpToProfitPercentValidationEnabled => StartProfitPercent.HasValue;
 
@@ -189,12 +189,12 @@ public class EditCommissionRuleDialogViewModel : ValidationViewModel
     public decimal? UpToProfitPercent
     {
         get => _upToProfitPercent;
-        set => SetValue(ref _upToProfitPercent, value);
+        set => SetProperty(ref _upToProfitPercent, value);
     }
     public bool ExcludeMainSalesRepWithAltSalesRep
     {
         get => _excludeMainSalesRepWithAltSalesRep;
-        set => SetValue(ref _excludeMainSalesRepWithAltSalesRep, value);
+        set => SetProperty(ref _excludeMainSalesRepWithAltSalesRep, value);
     }
 
     #region Overrides

@@ -4,6 +4,7 @@ using OMS.Models.Shared.Filter;
 using OMS.Resources;
 
 namespace OMS.ViewModels.Commission.Helpers;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class BillCreationSummaryModel
 {

@@ -43,6 +43,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ContainerLoadTrackingItemViewModel : EditItemWithCustomDataViewModel<ContainerLoadTrackingItemModel, ContainerLoadTrackingViewModel>, 
         IOrderItemRowNumber,
         ISelectableItemViewModel

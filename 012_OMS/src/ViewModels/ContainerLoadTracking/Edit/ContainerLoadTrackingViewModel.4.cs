@@ -72,6 +72,7 @@ using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.MultiDocuments;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ContainerLoadTrackingViewModel {
         /// <summary>
         /// With several rows ticked, every ticked row must allow deletion; with none ticked, only

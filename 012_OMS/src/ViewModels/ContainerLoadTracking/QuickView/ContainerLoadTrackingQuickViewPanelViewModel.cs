@@ -50,6 +50,7 @@ using OMS.ViewModels.DocumentTags;
 
 namespace OMS.ViewModels.ContainerLoadTracking.QuickView
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ContainerLoadTrackingQuickViewPanelViewModel : QuickViewAttachmentsPanelViewModel<ContainerLoadTrackingModel>
     {
         private ObservableRangeCollection<ContainerLoadTrackingQuickItemViewPanelViewModel> _items;

@@ -100,22 +100,22 @@ public class MultiRecipientEmailPanelViewModel :
         get => _selectAll;
     }
 
-    public EmailTemplateDto SelectedEmailTemplate => _selectedEmailTemplate;
+    public EmailTemplateDto SelectedEmailTemplate { get => _selectedEmailTemplate; set => SetProperty(() => SelectedEmailTemplate, ref _selectedEmailTemplate, value); }
 
     public DateTime? ScheduleDate => _scheduleDate;
 
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     [RequiredRule(Order = 0)]
-    public string DefaultSubject => _defaultSubject;
+    public string DefaultSubject { get => _defaultSubject; set => SetProperty(() => DefaultSubject, ref _defaultSubject, value); }
 
-    public string DefaultEmailBody => _defaultEmailBody;
+    public string DefaultEmailBody { get => _defaultEmailBody; set => SetProperty(() => DefaultEmailBody, ref _defaultEmailBody, value); }
 
-    public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles => _attachmentFiles;
+    public ObservableRangeCollection<AttachFileViewModel> AttachmentFiles { get => _attachmentFiles; set => SetProperty(() => AttachmentFiles, ref _attachmentFiles, value); }
 
-    public ObservableRangeCollection<BulkSendEmailOwnerContactsViewModel> OwnerContacts => _ownerContacts;
+    public ObservableRangeCollection<BulkSendEmailOwnerContactsViewModel> OwnerContacts { get => _ownerContacts; set => SetProperty(() => OwnerContacts, ref _ownerContacts, value); }
 
-    public ObservableRangeCollection<EmailShortcutDto> EmailShortcuts => _emailShortcuts;
+    public ObservableRangeCollection<EmailShortcutDto> EmailShortcuts { get => _emailShortcuts; set => SetProperty(() => EmailShortcuts, ref _emailShortcuts, value); }
 
     public bool CanAttachFiles => Model.CanAttachFiles;
 
@@ -286,7 +286,7 @@ public class MultiRecipientEmailPanelViewModel :
         {
             _messageDialog.Show(
                 string.Format(
-                    Dictionary.m_SendEmailFileExtensionError, string.Join( ", ",
+                    OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join( ", ",
                         EmailManager.NotAllowedFileExtensions ) ), MessageType.Error );
             return;
         }
@@ -294,7 +294,7 @@ public class MultiRecipientEmailPanelViewModel :
         var fileName = Path.GetFileName( path );
         if ( !FileHelperEx.CheckFilesSize( MaxFileSize, path ) )
         {
-            _messageDialog.Show( Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Error );
+            _messageDialog.Show( OMS.Resources.Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Error );
             return;
         }
 

@@ -37,10 +37,10 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private readonly CompanySettingsProvider _companySettingsProvider;
         private readonly CRMInventoryService _crmInventoryService;
 
-        private static readonly string UseExistingPriceGroup = Dictionary.l_CrmBulkGroupUseExistingPrice;
-        private static readonly string CalculateFromCostGroup = Dictionary.l_CrmBulkGroupCalculateFromCost;
-        private static readonly string AdjustPriceGroup = Dictionary.l_CrmBulkGroupAdjustPrice;
-        private static readonly string CalculateFromMsrpGroup = Dictionary.l_CrmBulkGroupCalculateFromMsrp;
+        private static readonly string UseExistingPriceGroup = OMS.Resources.Dictionary.l_CrmBulkGroupUseExistingPrice;
+        private static readonly string CalculateFromCostGroup = OMS.Resources.Dictionary.l_CrmBulkGroupCalculateFromCost;
+        private static readonly string AdjustPriceGroup = OMS.Resources.Dictionary.l_CrmBulkGroupAdjustPrice;
+        private static readonly string CalculateFromMsrpGroup = OMS.Resources.Dictionary.l_CrmBulkGroupCalculateFromMsrp;
 
         /// <summary>
         /// The pricing methods the panel offers and the group each one is listed under.
@@ -51,12 +51,12 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             string Description,
             string Group)[] MethodMeta =
         {
-            (BulkPricingMethod.UseExistingPrice, Dictionary.l_CrmMethodCopyCurrentToRateTitle, Dictionary.l_CrmMethodCopyCurrentToRateDesc, UseExistingPriceGroup),
-            (BulkPricingMethod.CostPlusMarkup, Dictionary.l_CrmMethodCostPlusMarkupTitle, Dictionary.l_CrmMethodCostPlusMarkupDesc, CalculateFromCostGroup),
-            (BulkPricingMethod.CostPlusLandedCostMarkup, Dictionary.l_CrmMethodCostPlusLandedTitle, Dictionary.l_CrmMethodCostPlusLandedDesc, CalculateFromCostGroup),
-            (BulkPricingMethod.AddPercentToCurrent, Dictionary.l_CrmMethodAddPercentTitle, Dictionary.l_CrmMethodAddPercentDesc, AdjustPriceGroup),
-            (BulkPricingMethod.DeductPercentFromCurrent, Dictionary.l_CrmMethodDeductPercentTitle, Dictionary.l_CrmMethodDeductPercentDesc, AdjustPriceGroup),
-            (BulkPricingMethod.MsrpDiscount, Dictionary.l_CrmMethodMsrpDiscountTitle, Dictionary.l_CrmMethodMsrpDiscountDesc, CalculateFromMsrpGroup),
+            (BulkPricingMethod.UseExistingPrice, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateTitle, OMS.Resources.Dictionary.l_CrmMethodCopyCurrentToRateDesc, UseExistingPriceGroup),
+            (BulkPricingMethod.CostPlusMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusMarkupTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusMarkupDesc, CalculateFromCostGroup),
+            (BulkPricingMethod.CostPlusLandedCostMarkup, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedTitle, OMS.Resources.Dictionary.l_CrmMethodCostPlusLandedDesc, CalculateFromCostGroup),
+            (BulkPricingMethod.AddPercentToCurrent, OMS.Resources.Dictionary.l_CrmMethodAddPercentTitle, OMS.Resources.Dictionary.l_CrmMethodAddPercentDesc, AdjustPriceGroup),
+            (BulkPricingMethod.DeductPercentFromCurrent, OMS.Resources.Dictionary.l_CrmMethodDeductPercentTitle, OMS.Resources.Dictionary.l_CrmMethodDeductPercentDesc, AdjustPriceGroup),
+            (BulkPricingMethod.MsrpDiscount, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountTitle, OMS.Resources.Dictionary.l_CrmMethodMsrpDiscountDesc, CalculateFromMsrpGroup),
         };
 
         private static readonly string[] GroupOrder =
@@ -69,10 +69,10 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         private static readonly (BulkPricingRoundMode Mode, string Title, string Description)[] RoundModeMeta =
         {
-            (BulkPricingRoundMode.None, Dictionary.l_CrmRoundNoneTitle, Dictionary.l_CrmRoundNoneDesc),
-            (BulkPricingRoundMode.TwoDecimalPlaces, Dictionary.l_CrmRoundCentTitle, Dictionary.l_CrmRoundCentDesc),
-            (BulkPricingRoundMode.RoundToStep, Dictionary.l_CrmRoundStepTitle, Dictionary.l_CrmRoundStepDesc),
-            (BulkPricingRoundMode.CharmPriceEnding, Dictionary.l_CrmRoundCharmTitle, Dictionary.l_CrmRoundCharmDesc),
+            (BulkPricingRoundMode.None, OMS.Resources.Dictionary.l_CrmRoundNoneTitle, OMS.Resources.Dictionary.l_CrmRoundNoneDesc),
+            (BulkPricingRoundMode.TwoDecimalPlaces, OMS.Resources.Dictionary.l_CrmRoundCentTitle, OMS.Resources.Dictionary.l_CrmRoundCentDesc),
+            (BulkPricingRoundMode.RoundToStep, OMS.Resources.Dictionary.l_CrmRoundStepTitle, OMS.Resources.Dictionary.l_CrmRoundStepDesc),
+            (BulkPricingRoundMode.CharmPriceEnding, OMS.Resources.Dictionary.l_CrmRoundCharmTitle, OMS.Resources.Dictionary.l_CrmRoundCharmDesc),
         };
 
         private static readonly string[] StepChipValues =
@@ -89,9 +89,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         private static readonly (BulkPricingDirection Direction, string Label)[] DirectionMeta =
         {
-            (BulkPricingDirection.Nearest, Dictionary.l_CrmDirectionNearest),
-            (BulkPricingDirection.Up, Dictionary.l_CrmDirectionRoundUp),
-            (BulkPricingDirection.Down, Dictionary.l_CrmDirectionRoundDown),
+            (BulkPricingDirection.Nearest, OMS.Resources.Dictionary.l_CrmDirectionNearest),
+            (BulkPricingDirection.Up, OMS.Resources.Dictionary.l_CrmDirectionRoundUp),
+            (BulkPricingDirection.Down, OMS.Resources.Dictionary.l_CrmDirectionRoundDown),
         };
 
         public BulkPricingDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger, MessageDialog messageDialog, ItemService itemService, CompanySettingsProvider companySettingsProvider, CRMInventoryService crmInventoryService) : base(validationManager, viewParams, navigationManager, messenger)
@@ -147,7 +147,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         public string Section2Summary =>
             SelectedMethod != BulkPricingMethod.UseExistingPrice
                 ? string.Concat(AmountBaseExpression(), " · ", RoundShort())
-                : Dictionary.l_CrmBulkNoAmountNeeded;
+                : OMS.Resources.Dictionary.l_CrmBulkNoAmountNeeded;
 
         public string Section3Summary
         {
@@ -155,8 +155,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 var labels = GetCheckedFieldLabels();
                 return labels.Count > 0
-                    ? string.Format(Dictionary.l_CrmBulkSavingFields, string.Join(", ", labels))
-                    : Dictionary.l_CrmBulkNoPermanentChanges;
+                    ? string.Format(OMS.Resources.Dictionary.l_CrmBulkSavingFields, string.Join(", ", labels))
+                    : OMS.Resources.Dictionary.l_CrmBulkNoPermanentChanges;
             }
         }
 
@@ -226,36 +226,36 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public string PercentLabel => SelectedMethod switch
         {
-            BulkPricingMethod.MsrpDiscount => Dictionary.l_CrmAmountLabelDiscount,
-            BulkPricingMethod.DeductPercentFromCurrent => Dictionary.l_CrmAmountLabelDecrease,
-            BulkPricingMethod.AddPercentToCurrent => Dictionary.l_CrmAmountLabelIncrease,
-            _ => Dictionary.l_CrmAmountLabelMarkup,
+            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmAmountLabelDiscount,
+            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelDecrease,
+            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.l_CrmAmountLabelIncrease,
+            _ => OMS.Resources.Dictionary.l_CrmAmountLabelMarkup,
         };
 
         public bool ShowPercentValidation => ShowPercent && !Percent.HasValue;
 
         public string PercentValidationMessage => SelectedMethod switch
         {
-            BulkPricingMethod.MsrpDiscount => Dictionary.v_CrmDiscountPercentRequired,
-            BulkPricingMethod.DeductPercentFromCurrent => Dictionary.v_CrmDecreasePercentRequired,
-            BulkPricingMethod.AddPercentToCurrent => Dictionary.v_CrmIncreasePercentRequired,
-            _ => Dictionary.v_CrmMarkupPercentRequired,
+            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.v_CrmDiscountPercentRequired,
+            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.v_CrmDecreasePercentRequired,
+            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.v_CrmIncreasePercentRequired,
+            _ => OMS.Resources.Dictionary.v_CrmMarkupPercentRequired,
         };
 
         public string DirectionHint => RoundMode switch
         {
             BulkPricingRoundMode.RoundToStep => Direction switch
             {
-                BulkPricingDirection.Nearest => Dictionary.l_CrmDirectionNearestHelp,
-                BulkPricingDirection.Up => Dictionary.l_CrmDirectionUpHelp,
-                BulkPricingDirection.Down => Dictionary.l_CrmDirectionDownHelp,
+                BulkPricingDirection.Nearest => OMS.Resources.Dictionary.l_CrmDirectionNearestHelp,
+                BulkPricingDirection.Up => OMS.Resources.Dictionary.l_CrmDirectionUpHelp,
+                BulkPricingDirection.Down => OMS.Resources.Dictionary.l_CrmDirectionDownHelp,
                 _ => string.Empty,
             },
             BulkPricingRoundMode.CharmPriceEnding => Direction switch
             {
-                BulkPricingDirection.Nearest => string.Format(Dictionary.l_CrmBulkDirectionNearest, EndingText()),
-                BulkPricingDirection.Up => string.Format(Dictionary.l_CrmBulkDirectionUp, EndingText()),
-                BulkPricingDirection.Down => string.Format(Dictionary.l_CrmBulkDirectionDown, EndingText()),
+                BulkPricingDirection.Nearest => string.Format(OMS.Resources.Dictionary.l_CrmBulkDirectionNearest, EndingText()),
+                BulkPricingDirection.Up => string.Format(OMS.Resources.Dictionary.l_CrmBulkDirectionUp, EndingText()),
+                BulkPricingDirection.Down => string.Format(OMS.Resources.Dictionary.l_CrmBulkDirectionDown, EndingText()),
                 _ => string.Empty,
             },
             _ => string.Empty,
@@ -273,19 +273,19 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 
         public bool IsValid => AmountOk;
 
-        public string SelectedCountText => Plural(SelectedCount, Dictionary.l_CrmBulkItemNoun);
+        public string SelectedCountText => Plural(SelectedCount, OMS.Resources.Dictionary.l_CrmBulkItemNoun);
 
         public string SelectedRowsText =>
             SelectedCount == 1
-                ? Dictionary.l_CrmBulkRowsOne
-                : string.Format(Dictionary.l_CrmBulkRowsMany, SelectedCount);
+                ? OMS.Resources.Dictionary.l_CrmBulkRowsOne
+                : string.Format(OMS.Resources.Dictionary.l_CrmBulkRowsMany, SelectedCount);
 
-        public string ItemMasterIntroText => string.Format(Dictionary.l_CrmBulkItemMasterIntro, SelectedRowsText);
+        public string ItemMasterIntroText => string.Format(OMS.Resources.Dictionary.l_CrmBulkItemMasterIntro, SelectedRowsText);
 
-        public string AppliedText => string.Format(Dictionary.l_CrmBulkAppliedBanner, SelectedCountText);
+        public string AppliedText => string.Format(OMS.Resources.Dictionary.l_CrmBulkAppliedBanner, SelectedCountText);
 
         private string Plural(int count, string noun) =>
-            count == 1 ? string.Format(Dictionary.l_CrmBulkPluralOne, noun) : string.Format(Dictionary.l_CrmBulkPluralMany, count, noun);
+            count == 1 ? string.Format(OMS.Resources.Dictionary.l_CrmBulkPluralOne, noun) : string.Format(OMS.Resources.Dictionary.l_CrmBulkPluralMany, count, noun);
 
         public string ApplyButtonLabel
         {
@@ -293,15 +293,15 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 var fields = GetCheckedFieldLabels();
                 if (fields.Count == 0)
-                    return string.Format(Dictionary.l_CrmBulkApplyOfferRateOnly, SelectedCountText);
+                    return string.Format(OMS.Resources.Dictionary.l_CrmBulkApplyOfferRateOnly, SelectedCountText);
 
-                var fieldLabel = fields.Count == 1 ? fields[0] : Dictionary.l_CrmBulkPricingWord;
-                return string.Format(Dictionary.l_CrmBulkApplyFields, fieldLabel, SelectedCountText);
+                var fieldLabel = fields.Count == 1 ? fields[0] : OMS.Resources.Dictionary.l_CrmBulkPricingWord;
+                return string.Format(OMS.Resources.Dictionary.l_CrmBulkApplyFields, fieldLabel, SelectedCountText);
             }
         }
 
         public string ConfirmButtonLabel => string.Format(
-            Dictionary.l_CrmBulkApplyFields,
+            OMS.Resources.Dictionary.l_CrmBulkApplyFields,
             StringHelper.JoinWithAnd(GetCheckedFieldLabels()),
             SelectedCountText);
 
@@ -423,9 +423,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         {
             AvailableBases = new List<EnumerationMember>
             {
-                new EnumerationMember { Value = BulkPricingBase.Cost, Description = Dictionary.l_CrmBaseCost },
-                new EnumerationMember { Value = BulkPricingBase.LandedCost, Description = Dictionary.l_CrmBaseLandedCost },
-                new EnumerationMember { Value = BulkPricingBase.TotalCost, Description = Dictionary.l_CrmBaseTotalCost },
+                new EnumerationMember { Value = BulkPricingBase.Cost, Description = OMS.Resources.Dictionary.l_CrmBaseCost },
+                new EnumerationMember { Value = BulkPricingBase.LandedCost, Description = OMS.Resources.Dictionary.l_CrmBaseLandedCost },
+                new EnumerationMember { Value = BulkPricingBase.TotalCost, Description = OMS.Resources.Dictionary.l_CrmBaseTotalCost },
             };
             RaisePropertyChanged(() => SelectedBase);
 
@@ -569,46 +569,46 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             };
         }
 
-        private string ConfirmationTitle => Dictionary.t_CrmBulkConfirmationTitle;
+        private string ConfirmationTitle => OMS.Resources.Dictionary.t_CrmBulkConfirmationTitle;
 
         private string ConfirmationSubtitle => SelectedMethod switch
         {
-            BulkPricingMethod.UseExistingPrice => Dictionary.m_CrmBulkExplainCopyPrice,
-            BulkPricingMethod.CostPlusMarkup => Dictionary.m_CrmBulkExplainCostPlus,
-            BulkPricingMethod.CostPlusLandedCostMarkup => Dictionary.m_CrmBulkExplainCostPlusLanded,
-            BulkPricingMethod.AddPercentToCurrent => Dictionary.m_CrmBulkExplainAddPercent,
-            BulkPricingMethod.DeductPercentFromCurrent => Dictionary.m_CrmBulkExplainDeductPercent,
-            BulkPricingMethod.MsrpDiscount => Dictionary.m_CrmBulkExplainMsrpDiscount,
-            _ => Dictionary.m_CrmBulkExplainDefault,
+            BulkPricingMethod.UseExistingPrice => OMS.Resources.Dictionary.m_CrmBulkExplainCopyPrice,
+            BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlus,
+            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.m_CrmBulkExplainCostPlusLanded,
+            BulkPricingMethod.AddPercentToCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainAddPercent,
+            BulkPricingMethod.DeductPercentFromCurrent => OMS.Resources.Dictionary.m_CrmBulkExplainDeductPercent,
+            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.m_CrmBulkExplainMsrpDiscount,
+            _ => OMS.Resources.Dictionary.m_CrmBulkExplainDefault,
         };
 
         private string SourceColumnHeader => SelectedMethod switch
         {
-            BulkPricingMethod.CostPlusMarkup => Dictionary.l_CrmBulkSourceCost,
-            BulkPricingMethod.CostPlusLandedCostMarkup => Dictionary.l_CrmBulkSourceTotalCost,
-            BulkPricingMethod.MsrpDiscount => Dictionary.l_CrmBulkSourceMsrp,
-            _ => Dictionary.l_CrmBulkSourcePriceA,
+            BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceCost,
+            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceTotalCost,
+            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceMsrp,
+            _ => OMS.Resources.Dictionary.l_CrmBulkSourcePriceA,
         };
 
         private string SourceValueName => SelectedMethod switch
         {
-            BulkPricingMethod.CostPlusMarkup => Dictionary.l_CrmBulkSourceValueCost,
-            BulkPricingMethod.CostPlusLandedCostMarkup => Dictionary.l_CrmBulkSourceValueTotalCost,
-            BulkPricingMethod.MsrpDiscount => Dictionary.l_CrmBulkSourceValueMsrp,
-            _ => Dictionary.l_CrmBulkSourceValuePrice,
+            BulkPricingMethod.CostPlusMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueCost,
+            BulkPricingMethod.CostPlusLandedCostMarkup => OMS.Resources.Dictionary.l_CrmBulkSourceValueTotalCost,
+            BulkPricingMethod.MsrpDiscount => OMS.Resources.Dictionary.l_CrmBulkSourceValueMsrp,
+            _ => OMS.Resources.Dictionary.l_CrmBulkSourceValuePrice,
         };
 
         private string WillUpdateExplanation => SelectedMethod == BulkPricingMethod.UseExistingPrice
-            ? Dictionary.l_CrmBulkWillUpdateCopy
-            : string.Format(Dictionary.l_CrmBulkWillUpdateCalc, SourceValueName);
+            ? OMS.Resources.Dictionary.l_CrmBulkWillUpdateCopy
+            : string.Format(OMS.Resources.Dictionary.l_CrmBulkWillUpdateCalc, SourceValueName);
 
         private string AlreadyMatchesExplanation => SelectedMethod == BulkPricingMethod.UseExistingPrice
-            ? Dictionary.l_CrmBulkAlreadyMatchCopy
-            : Dictionary.l_CrmBulkAlreadyMatchCalc;
+            ? OMS.Resources.Dictionary.l_CrmBulkAlreadyMatchCopy
+            : OMS.Resources.Dictionary.l_CrmBulkAlreadyMatchCalc;
 
         private string CannotUpdateExplanation => SkipsEmptySourceRows
-            ? Dictionary.l_CrmBulkCannotUpdateCopy
-            : string.Format(Dictionary.l_CrmBulkCannotUpdateCalc, SourceValueName);
+            ? OMS.Resources.Dictionary.l_CrmBulkCannotUpdateCopy
+            : string.Format(OMS.Resources.Dictionary.l_CrmBulkCannotUpdateCalc, SourceValueName);
 
         public PricingPreviewGroups BuildPreviewGroups(IList<CrmInventoryOverviewItemsTabItemViewModel> rows)
         {
@@ -737,24 +737,24 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private string BuildItemRecordExplanation(int changeCount, int unchangedCount, int unknownCount)
         {
             var text = changeCount == 1
-                ? Dictionary.l_CrmBulkItemRecordChangeOne
-                : string.Format(Dictionary.l_CrmBulkItemRecordChangeMany, changeCount);
+                ? OMS.Resources.Dictionary.l_CrmBulkItemRecordChangeOne
+                : string.Format(OMS.Resources.Dictionary.l_CrmBulkItemRecordChangeMany, changeCount);
 
             if (unchangedCount > 0)
             {
                 text += unchangedCount == 1
-                    ? Dictionary.l_CrmBulkItemRecordUnchangedOne
-                    : string.Format(Dictionary.l_CrmBulkItemRecordUnchangedMany, unchangedCount);
+                    ? OMS.Resources.Dictionary.l_CrmBulkItemRecordUnchangedOne
+                    : string.Format(OMS.Resources.Dictionary.l_CrmBulkItemRecordUnchangedMany, unchangedCount);
             }
 
             if (unknownCount > 0)
             {
                 text += unknownCount == 1
-                    ? Dictionary.l_CrmBulkItemRecordUnknownOne
-                    : string.Format(Dictionary.l_CrmBulkItemRecordUnknownMany, unknownCount);
+                    ? OMS.Resources.Dictionary.l_CrmBulkItemRecordUnknownOne
+                    : string.Format(OMS.Resources.Dictionary.l_CrmBulkItemRecordUnknownMany, unknownCount);
             }
 
-            return text + Dictionary.l_CrmBulkItemRecordSeparateNote;
+            return text + OMS.Resources.Dictionary.l_CrmBulkItemRecordSeparateNote;
         }
 
         /// <summary>
@@ -863,7 +863,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 Fields = !pushToMaster ? OfferSheetOnlyFields : GetItemMasterEffectLabels(),
                 ConfirmButtonLabel = pushToMaster
                     ? ConfirmButtonLabel
-                    : string.Format(Dictionary.l_CrmBulkConfirmUpdateItems, changeRows.Count),
+                    : string.Format(OMS.Resources.Dictionary.l_CrmBulkConfirmUpdateItems, changeRows.Count),
             };
 
             var previewFingerprint = BuildPreviewFingerprint(groups);
@@ -876,7 +876,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             var recheckedGroups = BuildPreviewGroups(_selectedRows);
             if (BuildPreviewFingerprint(recheckedGroups) != previewFingerprint)
             {
-                _messageDialog.Show(Dictionary.m_CrmBulkPreviewStale, MessageType.Warning);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_CrmBulkPreviewStale, MessageType.Warning);
                 return;
             }
 
@@ -1213,11 +1213,11 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         {
             var labels = new List<string>();
             if (UpdateCost)
-                labels.Add(Dictionary.l_CrmBulkFieldListCost);
+                labels.Add(OMS.Resources.Dictionary.l_CrmBulkFieldListCost);
             if (ShowMsrp && UpdateMsrp)
-                labels.Add(Dictionary.l_CrmBulkFieldMsrp);
+                labels.Add(OMS.Resources.Dictionary.l_CrmBulkFieldMsrp);
             if (UpdatePriceRate)
-                labels.Add(Dictionary.l_CrmBulkFieldRegularPriceA);
+                labels.Add(OMS.Resources.Dictionary.l_CrmBulkFieldRegularPriceA);
             return labels;
         }
 

@@ -188,7 +188,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                     // Failing the check aborts the whole save with nothing stored.
                     if (!FileHelperEx.CheckFilesSize(MaxFileSize, AttachmentFiles.Select(x => x.Model.FilePath).ToArray()))
                     {
-                        _messageDialog.Show(Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Critical);
+                        _messageDialog.Show(OMS.Resources.Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Critical);
                         return;
                     }
                     foreach (var selectedFile in AttachmentFiles)
@@ -309,7 +309,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 ShowPositiveNegativeSymbols = false,
                 Description = "Markup on all selected items",
-                Title = Dictionary.t_ItemMarkup
+                Title = OMS.Resources.Dictionary.t_ItemMarkup
             };
             var result = _navigationExplorer.ShowSetPriceDialog("BradeRo");
             if (result.Result.HasValue && result.Result.Value && result.HasOutputResult<decimal>())
@@ -328,7 +328,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             {
                 ShowPositiveNegativeSymbols = true,
                 Description = "Markup on all selected items",
-                Title = Dictionary.t_Change_Price
+                Title = OMS.Resources.Dictionary.t_Change_Price
             };
             var result = _navigationExplorer.ShowSetPriceDialog("BradeRo");
             if (result.Result.HasValue && result.Result.Value && result.HasOutputResult<decimal>())
@@ -352,7 +352,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             // EmailManager.NotAllowedFileExtensions.
             if (EmailManager.NotAllowedFileExtensions.Contains(fileExtension))
             {
-                _messageDialog.Show(string.Format(Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Critical);
+                _messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Critical);
                 return;
             }
 
@@ -361,7 +361,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
             // time.
             if (!FileHelperEx.CheckFilesSize(MaxFileSize, file))
             {
-                _messageDialog.Show(Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Critical);
+                _messageDialog.Show(OMS.Resources.Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Critical);
                 return;
             }
 

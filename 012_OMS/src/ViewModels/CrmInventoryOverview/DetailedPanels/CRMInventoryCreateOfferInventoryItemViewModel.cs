@@ -47,7 +47,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         /// <summary>
         /// Shows whether this row is selected in the parent <see cref="CRMInventoryCreateOfferDetailedPanelViewModel"/> items.
         /// </summary>
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         /// <summary>
         /// <see cref="ItemDto.Name"/>

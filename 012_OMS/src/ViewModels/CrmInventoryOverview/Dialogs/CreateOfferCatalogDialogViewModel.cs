@@ -97,13 +97,13 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
 
     public string ItemCountText =>
         ItemCount == 1
-            ? Dictionary.l_CrmCatalogItemCountOne
-            : string.Format(Dictionary.l_CrmCatalogItemCountMany, ItemCount);
+            ? OMS.Resources.Dictionary.l_CrmCatalogItemCountOne
+            : string.Format(OMS.Resources.Dictionary.l_CrmCatalogItemCountMany, ItemCount);
 
     public string IncomingPoSummaryText =>
         IncomingPoCount > 0
-            ? string.Format(Dictionary.l_CrmCatalogIncomingPosIncluded, IncomingPoCount)
-            : Dictionary.l_CrmCatalogIncomingPosNone;
+            ? string.Format(OMS.Resources.Dictionary.l_CrmCatalogIncomingPosIncluded, IncomingPoCount)
+            : OMS.Resources.Dictionary.l_CrmCatalogIncomingPosNone;
 
     public string NameError
     {
@@ -169,14 +169,14 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
         var name = CatalogName?.Trim();
         if (string.IsNullOrWhiteSpace(name))
         {
-            ShowNameError(Dictionary.v_CrmCatalogNameRequired);
+            ShowNameError(OMS.Resources.Dictionary.v_CrmCatalogNameRequired);
             return false;
         }
         // An empty selection is reported through the name error label, because the dialog has only
         // that one error slot.
         if (_lines == null || _lines.Count == 0)
         {
-            ShowNameError(Dictionary.v_CrmCatalogNoItems);
+            ShowNameError(OMS.Resources.Dictionary.v_CrmCatalogNoItems);
             return false;
         }
 
@@ -194,7 +194,7 @@ public class CreateOfferCatalogDialogViewModel : EditViewModel
         if (existing is not null && existing.Any(
                 c => string.Equals(c.Name?.Trim(), name, System.StringComparison.OrdinalIgnoreCase)))
         {
-            ShowNameError(Dictionary.v_CrmCatalogNameDuplicate);
+            ShowNameError(OMS.Resources.Dictionary.v_CrmCatalogNameDuplicate);
             return false;
         }
 

@@ -16,11 +16,11 @@ public class EditLotRowViewModel : NotificationObject
 
     private string _error;
 
-    public decimal? Qty => _qty;
+    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
 
-    public string LotNumber => _lotNumber;
+    public string LotNumber { get => _lotNumber; set => SetProperty(() => LotNumber, ref _lotNumber, value); }
 
-    public DateTime? ExpirationDate => _expirationDate;
+    public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
 
-    public string Error => _error;
+    public string Error { get => _error; set => SetProperty(() => Error, ref _error, value); }
 }

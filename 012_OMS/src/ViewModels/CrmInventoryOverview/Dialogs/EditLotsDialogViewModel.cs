@@ -37,7 +37,7 @@ public class EditLotsDialogViewModel : BaseViewModel
     public DelegateCommand CancelCommand => GetCommand<BaseDialogContent>(() => CancelCommand, Cancel);
 
     public string HeaderText => _headerText;
-    public bool ShowValidation => _showValidation;
+    public bool ShowValidation { get => _showValidation; set => SetProperty(() => ShowValidation, ref _showValidation, value); }
 
     public ObservableCollection<EditLotRowViewModel> Rows => _rows;
 

@@ -72,11 +72,11 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
 
     public DelegateCommand CloseDialogCommand => GetCommand<BaseDialogContent>(() => CloseDialogCommand, CloseDialog);
 
-    public ColumnSelectorViewModel ColumnSelector => _columnSelector;
+    public ColumnSelectorViewModel ColumnSelector { get => _columnSelector; set => SetProperty(() => ColumnSelector, ref _columnSelector, value); }
 
-    public bool SelectAll => _selectAll;
+    public bool SelectAll { get => _selectAll; set => SetProperty(() => SelectAll, ref _selectAll, value); }
 
-    public ObservableCollection<ExportEmailConfiguratorItemViewModel> Items => _items;
+    public ObservableCollection<ExportEmailConfiguratorItemViewModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
     public ExportEmailConfiguratorItemViewModel SelectedModel => _selectedModel;
     
@@ -85,11 +85,11 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
     public bool AttachmentOnly => _attachmentOnly;
     public bool PictureInBodyOfTheEmailOnly => _pictureInBodyOfTheEmailOnly;
     public bool AttachmentsAndPicturesInBodyOfTheEmail => _attachmentsAndPicturesInBodyOfTheEmail;
-    public bool OriginalSize => _originalSize;
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
+    public bool OriginalSize { get => _originalSize; set => SetProperty(() => OriginalSize, ref _originalSize, value); }
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     [RequiredRule]
-    public EmailTemplateDto SelectedEmailTemplate => _selectedEmailTemplate;
+    public EmailTemplateDto SelectedEmailTemplate { get => _selectedEmailTemplate; set => SetProperty(() => SelectedEmailTemplate, ref _selectedEmailTemplate, value); }
 
     public ExportEmailConfiguratorDialogInputModel InputModel { get; set; }
 
@@ -320,7 +320,7 @@ public class ExportEmailConfiguratorItemViewModel : NotificationObject, ISelecta
         set => _parentViewModel = new WeakReferenceEx<ExportEmailConfiguratorDialogViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public string ColumnName => _columnName;
 

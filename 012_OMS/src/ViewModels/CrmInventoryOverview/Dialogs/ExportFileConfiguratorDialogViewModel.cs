@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using DevExpress.Mvvm.POCO;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
@@ -74,7 +73,7 @@ public class ExportFileConfiguratorDialogViewModel : BaseViewModel, ISelectableP
         }
     }
 
-    public bool SelectAll => _selectAll;
+    public bool SelectAll { get => _selectAll; set => SetProperty(() => SelectAll, ref _selectAll, value); }
 
     public ObservableCollection<ExportFileConfiguratorItemViewModel> Items
     {

@@ -134,10 +134,10 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		public int SelectedCount => Options?.Count(x => x.IsChecked) ?? 0;
 
 		public string SelectedCountText =>
-			string.Format(Dictionary.l_CrmIncomingPoSelectedCount,
+			string.Format(OMS.Resources.Dictionary.l_CrmIncomingPoSelectedCount,
 				SelectedCount,
 				Options?.Count ?? 0,
-				(Options?.Count ?? 0) == 1 ? Dictionary.l_CrmIncomingPoSingular : Dictionary.l_CrmIncomingPoPlural);
+				(Options?.Count ?? 0) == 1 ? OMS.Resources.Dictionary.l_CrmIncomingPoSingular : OMS.Resources.Dictionary.l_CrmIncomingPoPlural);
 
 		private int MatchingCount => Options?.Count(FilterRow) ?? 0;
 
@@ -147,8 +147,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		/// </summary>
 		public string SelectAllText =>
 			HasSearch
-				? string.Format(Dictionary.l_CrmIncomingPoSelectAllMatching, MatchingCount)
-				: string.Format(Dictionary.l_CrmIncomingPoSelectAll, Options?.Count ?? 0);
+				? string.Format(OMS.Resources.Dictionary.l_CrmIncomingPoSelectAllMatching, MatchingCount)
+				: string.Format(OMS.Resources.Dictionary.l_CrmIncomingPoSelectAll, Options?.Count ?? 0);
 
 		private bool HasSearch =>
 			!string.IsNullOrWhiteSpace(_poSearchText) || !string.IsNullOrWhiteSpace(_vendorSearchText);
@@ -303,7 +303,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 			_quickViewRequestId++;
 			QuickViewPoId = poId;
 			// Falls back to a formatted title when the id is not among the options.
-			QuickViewTitle = row?.PoNumber ?? string.Format(Dictionary.l_CrmIncomingPoQuickViewTitle, poId);
+			QuickViewTitle = row?.PoNumber ?? string.Format(OMS.Resources.Dictionary.l_CrmIncomingPoQuickViewTitle, poId);
 
 			QuickViewHasError = false;
 			QuickViewErrorMessage = null;
@@ -383,7 +383,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 				QuickViewHasError = true;
 				// The error text is shown in the pane alongside a localised preface, separated by
 				// a blank line.
-				QuickViewErrorMessage = Dictionary.m_CrmIncomingPoLoadFailed
+				QuickViewErrorMessage = OMS.Resources.Dictionary.m_CrmIncomingPoLoadFailed
 					+ System.Environment.NewLine + System.Environment.NewLine
 					+ ex.Message;
 			}

@@ -26,7 +26,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
         /// <summary>
         /// Fallback label used until input supplies a non-blank target name.
         /// </summary>
-        private string _targetName = Dictionary.l_CrmSavePriceDefaultTarget;
+        private string _targetName = OMS.Resources.Dictionary.l_CrmSavePriceDefaultTarget;
 
         #endregion
 
@@ -72,8 +72,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
                 // Exactly one change uses the singular text; zero or many use the plural format
                 // with the count, e.g. 0 gives the "many" header with 0.
                 return ChangeCount == 1
-                    ? Dictionary.l_CrmSavePriceHeaderOne
-                    : string.Format(Dictionary.l_CrmSavePriceHeaderMany, ChangeCount);
+                    ? OMS.Resources.Dictionary.l_CrmSavePriceHeaderOne
+                    : string.Format(OMS.Resources.Dictionary.l_CrmSavePriceHeaderMany, ChangeCount);
             }
         }
 
@@ -82,20 +82,20 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
             get
             {
                 var itemText = ChangeCount == 1
-                    ? Dictionary.l_CrmSavePriceItemCountOne
-                    : string.Format(Dictionary.l_CrmSavePriceItemCountMany, ChangeCount);
+                    ? OMS.Resources.Dictionary.l_CrmSavePriceItemCountOne
+                    : string.Format(OMS.Resources.Dictionary.l_CrmSavePriceItemCountMany, ChangeCount);
 
-                return string.Format(Dictionary.l_CrmSavePriceExplanation, itemText);
+                return string.Format(OMS.Resources.Dictionary.l_CrmSavePriceExplanation, itemText);
             }
         }
 
-        public string SheetOnlyTitle => string.Format(Dictionary.l_CrmSavePriceSheetOnlyTitle, _targetName);
+        public string SheetOnlyTitle => string.Format(OMS.Resources.Dictionary.l_CrmSavePriceSheetOnlyTitle, _targetName);
 
-        public string SheetOnlyDescription => string.Format(Dictionary.l_CrmSavePriceSheetOnlyDescription, _targetName);
+        public string SheetOnlyDescription => string.Format(OMS.Resources.Dictionary.l_CrmSavePriceSheetOnlyDescription, _targetName);
 
-        public string SheetAndPriceATitle => string.Format(Dictionary.l_CrmSavePriceAndPriceATitle, _targetName);
+        public string SheetAndPriceATitle => string.Format(OMS.Resources.Dictionary.l_CrmSavePriceAndPriceATitle, _targetName);
 
-        public string SheetAndPriceADescription => Dictionary.l_CrmSavePriceAndPriceADescription;
+        public string SheetAndPriceADescription => OMS.Resources.Dictionary.l_CrmSavePriceAndPriceADescription;
 
         public string ReviewButtonText
         {
@@ -104,10 +104,10 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
                 // Once expanded, the button reads as "hide" whatever the count; collapsed, it
                 // shows the singular or plural review text.
                 return _isReviewExpanded
-                    ? Dictionary.l_CrmSavePriceHideChanges
+                    ? OMS.Resources.Dictionary.l_CrmSavePriceHideChanges
                     : ChangeCount == 1
-                        ? Dictionary.l_CrmSavePriceReviewOne
-                        : string.Format(Dictionary.l_CrmSavePriceReviewMany, ChangeCount);
+                        ? OMS.Resources.Dictionary.l_CrmSavePriceReviewOne
+                        : string.Format(OMS.Resources.Dictionary.l_CrmSavePriceReviewMany, ChangeCount);
             }
         }
 
@@ -137,7 +137,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
                 var input = ViewParams.Get<SavePriceChangesInput>("InputModel");
                 // A null, empty or whitespace target name falls back to the default label used in
                 // the option titles.
-                _targetName = string.IsNullOrWhiteSpace(input.TargetName) ? Dictionary.l_CrmSavePriceDefaultTarget : input.TargetName;
+                _targetName = string.IsNullOrWhiteSpace(input.TargetName) ? OMS.Resources.Dictionary.l_CrmSavePriceDefaultTarget : input.TargetName;
 
                 // A null list is treated as empty and null entries are skipped, so ChangeCount
                 // counts only real rows.

@@ -77,23 +77,23 @@ public class CreateCatalogOfferRateRule
         // are reported. The entered-rate sentence is dropped when that count is zero.
         if (!useCurrentPrice)
         {
-            var typedMessage = Dictionary.l_CrmCreateCatalogRatesAsEntered;
+            var typedMessage = OMS.Resources.Dictionary.l_CrmCreateCatalogRatesAsEntered;
 
             if (summary.PreservedExistingRate > 0)
             {
-                typedMessage += this.Count(summary.PreservedExistingRate, Dictionary.l_CrmCreateCatalogRatesHaveRateOne, Dictionary.l_CrmCreateCatalogRatesHaveRateMany);
+                typedMessage += this.Count(summary.PreservedExistingRate, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesHaveRateOne, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesHaveRateMany);
             }
 
             // The unpriced sentence is appended even at zero, through the plural format.
-            return typedMessage + this.Count(summary.RemainsUnpriced, Dictionary.l_CrmCreateCatalogRatesNoRateOne, Dictionary.l_CrmCreateCatalogRatesNoRateMany);
+            return typedMessage + this.Count(summary.RemainsUnpriced, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesNoRateOne, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesNoRateMany);
         }
 
         // All three sentences are always included, with zero counts using the plural text.
         var sentences = new List<string>
         {
-            this.Count(summary.FilledFromCurrentPrice, Dictionary.l_CrmCreateCatalogRatesUseCurrentOne, Dictionary.l_CrmCreateCatalogRatesUseCurrentMany),
-            this.Count(summary.PreservedExistingRate, Dictionary.l_CrmCreateCatalogRatesPreservedOne, Dictionary.l_CrmCreateCatalogRatesPreservedMany),
-            this.Count(summary.RemainsUnpriced, Dictionary.l_CrmCreateCatalogRatesNoPriceOne, Dictionary.l_CrmCreateCatalogRatesNoPriceMany),
+            this.Count(summary.FilledFromCurrentPrice, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesUseCurrentOne, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesUseCurrentMany),
+            this.Count(summary.PreservedExistingRate, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesPreservedOne, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesPreservedMany),
+            this.Count(summary.RemainsUnpriced, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesNoPriceOne, OMS.Resources.Dictionary.l_CrmCreateCatalogRatesNoPriceMany),
         };
 
         return string.Join(" ", sentences);

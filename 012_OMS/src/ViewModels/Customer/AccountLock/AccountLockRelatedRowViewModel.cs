@@ -26,6 +26,7 @@ public partial class AccountLockRelatedRowViewModel : EditViewModel<RelatedAccou
 
     public long CustomerId => Model?.CustomerId ?? 0;
     public string CustomerName => Model?.CustomerName;
+    public string DisplayLeafName => Model?.DisplayLeafName;
 
     public string DistinctCustomerName
     {

@@ -87,7 +87,7 @@ public partial class AccountLockWarningViewModel : EditViewModel<CustomerAccount
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
-        RaisePropertyChanged(() => CustomerDisplayName);
+        RaisePropertyChanged(() => CustomerName);
         RaisePropertyChanged(() => IsInherited);
         RaisePropertyChanged(() => ParentName);
         RaisePropertyChanged(() => LocksSaleOrders);

@@ -30,7 +30,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         /// </summary>
         private readonly AuthService _authService;
         private readonly AccountLockService _accountLockService;
-        private readonly Core.Base.Security.SecurityManager _securityManager;
+        private readonly OMS.Core.Base.Security.SecurityManager _securityManager;
         private readonly MessageDialog _messageDialog;
 
         private long _customerId;
@@ -49,7 +49,7 @@ namespace OMS.ViewModels.Customer.AccountLock
             Messenger messenger,
             AuthService authService,
             AccountLockService accountLockService,
-            Core.Base.Security.SecurityManager securityManager,
+            OMS.Core.Base.Security.SecurityManager securityManager,
             MessageDialog messageDialog)
             : base(validationManager, viewParams, navigationManager, messenger)
         {
@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Customer.AccountLock
         public string? LockedAccountName =>
             !string.IsNullOrWhiteSpace(CustomerName) ? CustomerName : Lock?.OriginCustomerName;
 
-        public CurrentUserModel? LoggedUser => _loggedUser;
+        public CurrentUserModel? LoggedUser { get => _loggedUser; set => SetProperty(() => LoggedUser, ref _loggedUser, value); }
 
         public bool NeedCredentials => LoggedUser == null;
 
@@ -134,7 +134,7 @@ namespace OMS.ViewModels.Customer.AccountLock
 
             // The lock is fetched after base initialization, and the base result is returned
             // whatever the fetch gives.
-            _lock = await _accountLockService.GetShipOrderLock(_shipOrderId);
+            _lock = await _accountLockService.GetShippingLockForShipOrder(_customerId, _shipOrderId);
 
             return result;
         }
@@ -154,7 +154,7 @@ namespace OMS.ViewModels.Customer.AccountLock
                 if (user == null)
                     return false;
 
-                authorizingUserId = user.Id;
+                authorizingUserId = user.User.Id;
             }
 
             // Confirmed is always true here; the cancel path sends null rather than Confirmed =

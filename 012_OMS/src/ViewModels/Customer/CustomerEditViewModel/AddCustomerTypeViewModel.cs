@@ -1,3 +1,4 @@
+using MireDex.Client.Commands;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Customer;

@@ -1,3 +1,5 @@
+using MireDex.Client.Commands;
+using MireDex.Client.ViewModels;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Remote.Services.Customer;

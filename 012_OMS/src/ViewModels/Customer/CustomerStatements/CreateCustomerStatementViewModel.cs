@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.IO;
+using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using OMS.View.Core.Models;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using Microsoft.Win32;
@@ -56,7 +58,7 @@ public class CreateCustomerStatementViewModel : EditViewModel<CreateCustomerStat
 
     public DelegateCommand AddCustomerCommand => GetCommand(() => AddCustomerCommand, AddCustomer);
 
-    public DelegateCommand RemoveCustomerCommand => GetCommand(() => RemoveCustomerCommand, RemoveCustomer);
+    public DelegateCommand RemoveCustomerCommand => GetCommand<DelegateCommand, CreateCustomerStatementCustomerViewModel>(() => RemoveCustomerCommand, RemoveCustomer);
 
     [RequiredRule]
     public DateTime? StatementDate { get => Model.StatementDate; set => Model.StatementDate = value; }

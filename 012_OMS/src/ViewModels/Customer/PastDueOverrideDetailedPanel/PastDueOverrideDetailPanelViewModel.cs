@@ -30,9 +30,9 @@ public class PastDueOverrideDetailPanelViewModel : DetailedPanelViewModel<Custom
 	public int? AmountOfDays { get => base.Model?.AmountOfDays; set => SetProperty(() => AmountOfDays, () => Model.AmountOfDays, Model, value); }
 
 	[RequiredRule(Order = 0)]
-	public string Reason => base.Model?.Reason;
+	public string Reason { get => base.Model?.Reason; set => SetProperty(() => Reason, () => Model.Reason, Model, value); }
 
-	public ObservableRangeCollection<CustomerTemporaryPastDueOverrideHistoryModel> HistoryList => _historyList;
+	public ObservableRangeCollection<CustomerTemporaryPastDueOverrideHistoryModel> HistoryList { get => _historyList; set => SetProperty(() => HistoryList, ref _historyList, value); }
 
 	protected override void ClearDataInternal()
 	{

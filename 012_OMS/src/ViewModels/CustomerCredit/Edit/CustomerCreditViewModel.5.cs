@@ -30,6 +30,7 @@ using OMS.UserControls.Orders.SaleOrder.Dialogs;
 
 
 namespace OMS.ViewModels.CustomerCredit.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<CustomerCreditModel, CustomerCreditItemModel, CustomerCreditItemViewModel>,
     IDiscountableOrderModel, IHandleEscOrder, IAskAndQuickSaveViewModel<CustomerCreditModel>

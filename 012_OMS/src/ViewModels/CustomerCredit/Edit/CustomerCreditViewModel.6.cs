@@ -62,6 +62,7 @@ using OMS.Managers;
 using OMS.ViewModels.CustomerCredit.Edit.Managers;
 
 namespace OMS.ViewModels.CustomerCredit.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<CustomerCreditModel, CustomerCreditItemModel, CustomerCreditItemViewModel>, IDiscountableOrderModel
 {

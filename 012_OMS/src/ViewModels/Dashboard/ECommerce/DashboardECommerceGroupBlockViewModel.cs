@@ -4,25 +4,17 @@ using MoreLinq;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Controls;
 using OMS.Managers;
-using OMS.Models.Shared.Apps;
 using OMS.Models.Shared.Dashboard;
 using OMS.Models.Shared.Dashboard.ECommerce;
 using OMS.Models.Shared.Dashboard.Filter;
-using OMS.Models.Shared.Observers;
-using OMS.Models.Shared.Trace;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions;
-using OMS.View.Core.ViewModels;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Clipboard;
-using OMS.ViewModels.Core.Input;
 using OMS.ViewModels.Core.Navigation;
-using ConstantsConfiguration = OMS.Utils.ConstantsConfiguration;
-using OMSConfig = OMS.Utils.ConfigurationManager;
 
 namespace OMS.ViewModels.Dashboard.ECommerce
 {

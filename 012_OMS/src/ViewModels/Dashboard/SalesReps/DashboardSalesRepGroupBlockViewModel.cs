@@ -42,6 +42,7 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dashboard.SalesReps
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class DashboardSalesRepGroupBlockViewModel : BaseViewModel
     {
         protected CancellationTokenSource CancellationTokenSource = null;

@@ -15,6 +15,7 @@ using OMS.Models.Shared.Filter;
 
 namespace OMS.ViewModels.Dictionary.ApprovalReason
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// List of approval reasons; it refreshes itself whenever an edit screen announces a newly
     /// added reason.

@@ -39,6 +39,7 @@ public class ArchiveItemListItemViewModel : NotificationObject<ArchiveItemDto>, 
     /// Never changes inside this class; _selected keeps its default false here.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
     public string Name => Model?.Name;
 

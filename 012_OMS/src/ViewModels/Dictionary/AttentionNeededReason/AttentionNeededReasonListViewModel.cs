@@ -17,6 +17,7 @@ using System.Collections.Generic;
 
 namespace OMS.ViewModels.Dictionary.AttentionNeededReason
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class AttentionNeededReasonListViewModel : ListViewModel<AttentionNeededReasonListItemDto,
         AttentionNeededReasonFilter, AttentionNeededReasonListItemDto>
     {

@@ -50,10 +50,10 @@ public class CategoryEditViewModel : EditViewModel<CategoryDto>
     /// </summary>
     public DelegateCommand AddQuestionCommand => GetCommand(() => AddQuestionCommand, AddQuestion, () => Questions != null);
 
-    public ObservableRangeCollection<CategoryDto> Categories => _categories;
+    public ObservableRangeCollection<CategoryDto> Categories { get => _categories; private set => SetProperty(() => Categories, ref _categories, value); }
     public CategoryDto SelectedParent => Model.Parent;
 
-    public bool IsNameUnique => _isNameUnique;
+    public bool IsNameUnique { get => _isNameUnique; set => _isNameUnique = value; }
 
     /// <summary>
     /// Rules run by Order: required first, then the server uniqueness check read from IsNameUnique,

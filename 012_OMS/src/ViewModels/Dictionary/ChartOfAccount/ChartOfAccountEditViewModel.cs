@@ -168,11 +168,13 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
     public EntitySyncStatus SyncStatus
     {
         get => _syncStatus;
+        set => _syncStatus = value;
     }
 
     public DateTime? LastSyncDate
     {
         get => _lastSyncDate;
+        set => _lastSyncDate = value;
     }
 
     #endregion
@@ -230,7 +232,7 @@ public class ChartOfAccountEditViewModel : EditViewModel<ChartOfAccountListItemD
         IsBankAccount = SelectedAccountType?.Type == DefaultAccountTypes.Bank;
 
         await _syncEntityManager.LoadStatus(this);
-        Wait(isBusy: false);
+        Wait(false);
 
         return true;
     }

@@ -89,11 +89,13 @@ public class ChartOfAccountListItemViewModel : EditViewModel<ChartOfAccountListI
     public EntitySyncStatus SyncStatus
     {
         get => _syncStatus;
+        set => _syncStatus = value;
     }
 
     public DateTime? LastSyncDate
     {
         get => _lastSyncDate;
+        set => _lastSyncDate = value;
     }
 
     #endregion

@@ -19,6 +19,7 @@ using OMS.ViewModels.Core.Navigation;
 using MireDex.Client.Utils;
 
 namespace OMS.ViewModels.Dictionary.Country;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Country list screen: search by name, refresh when a country is added elsewhere, and delete only

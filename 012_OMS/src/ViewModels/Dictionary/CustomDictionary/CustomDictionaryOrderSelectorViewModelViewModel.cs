@@ -78,6 +78,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsRequired))]
         public CustomDictionaryItemDto Value => Model.Value;
+        CustomDictionaryItemDto ICustomDictionaryOrderSelectorViewModel.Value { get => Model.Value; set => SetValue(value); }
 
         public ObservableRangeCollection<CustomDictionaryItemDto> Values { get => _values; set => _values = value; }
         

@@ -44,6 +44,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
         public bool Edited { get; set; }
         
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         #region DTO Properties
 

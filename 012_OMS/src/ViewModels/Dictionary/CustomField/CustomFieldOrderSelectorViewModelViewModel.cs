@@ -37,5 +37,5 @@ public class CustomFieldOrderSelectorViewModelViewModel : EditViewModel<CustomFi
     /// Validation is enforced only when the field is marked required.
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsRequired))]
-    public string Value => Model.Value;
+    public string Value { get => Model.Value; set => SetProperty(() => Value, () => Model.Value, Model, value); }
 }

@@ -59,6 +59,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
             GetAsyncCommand(() => SearchDepartmentsByNameCommand, SearchDepartmentsByName);
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
 
         public DimensionViewModel ParentViewModel
         {

@@ -23,6 +23,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.EmailTemplate
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Filter screen for e-mail templates: Name, Subject, action, type and the selected business
     /// object types are copied into the filter on each search; deleting a template is blocked while

@@ -23,6 +23,7 @@ using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.Dictionary.InventoryLocation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Edit screen for one inventory location; on save it broadcasts the model so open location
     /// lists can refresh.
@@ -133,7 +134,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
                 // _initWarehouseId.Value throws when no "InputParameter" was passed, so opening a
                 // new location relies on the caller setting it.
                 var selectedWarehouse = initializeResult
-                    ? await _warehouseService.GetById(_initWarehouseId.Value)
+                    ? await _warehouseService.Get(_initWarehouseId.Value)
                         .ConfigureAwait(false)
                     : null;
                 if (selectedWarehouse is not null)

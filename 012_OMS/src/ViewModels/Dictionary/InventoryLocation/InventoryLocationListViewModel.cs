@@ -22,6 +22,7 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.InventoryLocation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     using OMS.ViewModels.Core.Locators;
 
     public partial class InventoryLocationListViewModel : ListViewModel<InventoryLocationListDto, InventoryLocationFilter,

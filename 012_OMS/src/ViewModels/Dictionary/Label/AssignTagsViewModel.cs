@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using MoreLinq;
 using OMS.Models.Shared.Dictionaries.Label;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;

@@ -24,6 +24,7 @@ public class NetColorSelectorListItemViewModel : NotificationObject<OMS.Models.S
 
     private bool _selected;
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 
     public NetColorSelectorListItemViewModel(ColorSelectorDto model, NetColorSelectorListViewModel parentViewModel)

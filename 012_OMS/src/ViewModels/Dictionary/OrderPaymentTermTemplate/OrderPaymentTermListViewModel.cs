@@ -12,6 +12,7 @@ using OMS.Resources;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.Dictionary.OrderPaymentTermTemplate;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// List of payment-term templates with search by name, in-use protection on delete and refresh on

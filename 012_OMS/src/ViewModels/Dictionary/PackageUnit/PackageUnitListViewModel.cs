@@ -12,6 +12,7 @@ using OMS.ViewModels.Core.Navigation;
 using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.PackageUnit;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// List of packaging units filtered by name; refreshes when a RefreshPackageUnit message arrives

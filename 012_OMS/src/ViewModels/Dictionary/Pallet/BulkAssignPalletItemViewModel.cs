@@ -48,6 +48,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
             }
         }
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
         /// <summary>
         /// Held by a weak reference so that a row does not keep its parent list alive.
         /// </summary>

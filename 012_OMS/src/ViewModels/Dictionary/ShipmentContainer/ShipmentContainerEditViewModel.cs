@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
                 return true;
             }
 
-            Model = await _shipmentContainerService.GetById(Id.Value);
+            Model = await _shipmentContainerService.Get(Id.Value);
             // A null result from GetById, such as for a removed entry, makes initialization fail
             // instead of editing an empty model.
             return Model != null;

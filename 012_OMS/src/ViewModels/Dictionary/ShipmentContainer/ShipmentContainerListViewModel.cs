@@ -17,6 +17,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.ShipmentContainer
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Searchable list of shipment container types that reloads when another view adds an entry.
     /// </summary>

@@ -15,6 +15,7 @@ using OMS.ViewModels.Core.Navigation;
 using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.ShipmentPort;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// List of shipment ports, filtered by name and optional type.

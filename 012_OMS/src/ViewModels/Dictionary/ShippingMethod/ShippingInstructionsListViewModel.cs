@@ -13,6 +13,7 @@ using OMS.ViewModels.Core.Navigation;
 using System.Windows;
 
 namespace OMS.ViewModels.Dictionary.ShippingMethod;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// List of shipping instructions; deletion first checks that the item is not in use.

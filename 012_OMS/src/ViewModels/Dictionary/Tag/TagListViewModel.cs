@@ -9,6 +9,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.Tag;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// List of tags, searched by name.

@@ -41,6 +41,7 @@ public class TaxCodeListModel : NotificationObject<TaxCodeDto>, IBaseListItemMod
     /// Read-only for binding; changes go through SetSelected so the change notification is raised.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
     
     public long? Id { get => Model.Id; set => Model.Id = value; }
     
@@ -56,8 +57,10 @@ public class TaxCodeListModel : NotificationObject<TaxCodeDto>, IBaseListItemMod
     public BusinessObjectType BusinessObjectType => BusinessObjectType.TaxCode;
 
     public EntitySyncStatus SyncStatus => _syncStatus;
+    EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
     public DateTime? LastSyncDate => _lastSyncDate;
+    DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
     
     public void SetSelected(bool value)
     {

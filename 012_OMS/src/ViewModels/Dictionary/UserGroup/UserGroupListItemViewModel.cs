@@ -29,6 +29,7 @@ namespace OMS.ViewModels.Dictionary.UserGroup
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         public string Name => Model?.Name;
         public string Description => Model?.Description;

@@ -93,7 +93,7 @@ namespace OMS.ViewModels.Dictionary.VendorExpense
         {
             if (Id != null)
             {
-                Model = await _vendorExpenseService.GetByIdAsync(Id.Value);
+                Model = await _vendorExpenseService.GetAsync(Id.Value);
             }
             else
             {

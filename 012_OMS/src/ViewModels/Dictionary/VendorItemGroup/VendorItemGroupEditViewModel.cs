@@ -77,7 +77,7 @@ public class VendorItemGroupEditViewModel : EditViewModel<VendorItemGroupModel>
     {
         if (Id != null)
         {
-            Model = await _vendorItemGroupService.GetItemById(Id.Value);
+            Model = await _vendorItemGroupService.Get(Id.Value);
         }
         else
         {

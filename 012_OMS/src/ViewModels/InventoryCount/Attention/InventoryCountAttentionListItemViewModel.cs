@@ -31,6 +31,13 @@ namespace OMS.ViewModels.InventoryCount.Attention {
             // There is no setter, and _selected is never assigned in this class, so Selected
             // always reads false.
             get => _selected;
+            set => SelectInternal(value);
+        }
+
+        public void SelectInternal(bool value)
+        {
+            _selected = value;
+            RaisePropertyChanged(() => Selected);
         }
 
         /// <summary>

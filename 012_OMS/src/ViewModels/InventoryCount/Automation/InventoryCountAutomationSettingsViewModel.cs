@@ -210,7 +210,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     }
 
     /// <summary>Why the generate-now buttons are refusing because of unsaved edits, or null when there are none.</summary>
-    public string GenerateNowBlockedHint => HasUnsavedChanges ? Dictionary.m_inventoryCountAutomationSaveBeforeGenerating : null;
+    public string GenerateNowBlockedHint => HasUnsavedChanges ? OMS.Resources.Dictionary.m_inventoryCountAutomationSaveBeforeGenerating : null;
 
     public int SelectedTabIndex => _selectedTabIndex;
 
@@ -367,20 +367,20 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     }
 
     public bool NeedsRotationBasis => CycleCounts != null && CycleCounts.RotationBasis == CycleCountRotationBasis.Unassigned;
-    public string RotationBasisPrompt => NeedsRotationBasis ? Dictionary.m_inventoryCountCycleChooseRotation : null;
+    public string RotationBasisPrompt => NeedsRotationBasis ? OMS.Resources.Dictionary.m_inventoryCountCycleChooseRotation : null;
     public bool IsFixedDailyTarget => SelectedTargetMode == CycleCountTargetMode.FixedDaily;
     public bool IsTargetPeriod => SelectedTargetMode == CycleCountTargetMode.TargetPeriod;
     public string FixedDailyLabel => SelectedRotationBasis == CycleCountRotationBasis.Locations
-        ? Dictionary.l_inventoryCountCycleLocationsPerDay
-        : Dictionary.l_inventoryCountCycleItemsPerDay;
+        ? OMS.Resources.Dictionary.l_inventoryCountCycleLocationsPerDay
+        : OMS.Resources.Dictionary.l_inventoryCountCycleItemsPerDay;
 
     public string RotationBasisHint => SelectedRotationBasis == CycleCountRotationBasis.Locations
-        ? Dictionary.m_inventoryCountCycleLocationBasisHint
-        : Dictionary.m_inventoryCountCycleItemBasisHint;
+        ? OMS.Resources.Dictionary.m_inventoryCountCycleLocationBasisHint
+        : OMS.Resources.Dictionary.m_inventoryCountCycleItemBasisHint;
 
     public string ZeroStockHint => SelectedRotationBasis == CycleCountRotationBasis.Locations
-        ? Dictionary.m_inventoryCountCycleZeroStockLocationHint
-        : Dictionary.m_inventoryCountCycleZeroStockItemHint;
+        ? OMS.Resources.Dictionary.m_inventoryCountCycleZeroStockLocationHint
+        : OMS.Resources.Dictionary.m_inventoryCountCycleZeroStockItemHint;
 
     public string CycleCountSummary => _cycleCountDescriber.Summary(CycleCountPreview, SelectedRotationBasis, SelectedTargetMode);
     public string CycleCountPreviewBreakdown => _cycleCountDescriber.Breakdown(CycleCountPreview, SelectedRotationBasis);
@@ -769,7 +769,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         var users = await _userService.SearchDtoByName(null, true, true);
         AssignableUsers.Clear();
         // The first entry has a null id, so choosing it sets the assigned user to none.
-        AssignableUsers.Add(new NameDto { Id = null, Name = Dictionary.l_inventoryCountAutomationUnassigned });
+        AssignableUsers.Add(new NameDto { Id = null, Name = OMS.Resources.Dictionary.l_inventoryCountAutomationUnassigned });
         foreach (var user in users) AssignableUsers.Add(new NameDto { Id = user.Id, Name = user.Name });
     }
 
@@ -957,7 +957,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         // default warehouse.
         draft.WarehouseId = _sheetRuleDraft.WarehouseId(draft.WarehouseId, _warehouseDefault.Resolve());
         var dialog = new DialogControl<InventoryCountSheetRuleDialogViewModel>(typeof(InventoryCountSheetRuleDialogControl), new InventoryCountSheetRuleDialogViewModel(draft, _sheetRuleService), minWidth: 800, minHeight: 760);
-        await dialog.ShowDialog<object>(null, draft.RuleId == 0 ? Dictionary.l_inventoryCountSheetRulesAdd : Dictionary.l_inventoryCountSheetRulesEdit);
+        await dialog.ShowDialog<object>(null, draft.RuleId == 0 ? OMS.Resources.Dictionary.l_inventoryCountSheetRulesAdd : OMS.Resources.Dictionary.l_inventoryCountSheetRulesEdit);
         // The dialog reports no result, so the rules are reloaded whether the user saved or
         // cancelled.
         await LoadRules();
@@ -967,7 +967,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     private async Task<bool> DeleteRuleAsync(InventoryCountSheetRuleDto rule)
     {
         // A null rule or any answer other than Yes returns false without deleting anything.
-        if (rule == null || _messageDialog.Show(Dictionary.m_inventoryCountSheetRuleDeleteConfirm, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return false;
+        if (rule == null || _messageDialog.Show(OMS.Resources.Dictionary.m_inventoryCountSheetRuleDeleteConfirm, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return false;
         await _sheetRuleService.DeleteSheetRule(rule.Id);
         await LoadRules();
         return true;
@@ -1021,7 +1021,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         RaisePropertyChanged(() => CycleCountPauseLabel);
     }
 
-    private string PauseLabel(IInventoryCountWarehouseProgramSettings program) => program?.State == InventoryCountProgramState.Disabled ? Dictionary.l_inventoryCountAutomationResume : Dictionary.l_inventoryCountAutomationPause;
+    private string PauseLabel(IInventoryCountWarehouseProgramSettings program) => program?.State == InventoryCountProgramState.Disabled ? OMS.Resources.Dictionary.l_inventoryCountAutomationResume : OMS.Resources.Dictionary.l_inventoryCountAutomationPause;
 
     /// <summary>
     /// Generating works from what is stored, so unsaved edits block it; otherwise a run would use

@@ -21,10 +21,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
       {
         return new InventoryCountDeleteConfirmation
         {
-          Title = Dictionary.t_inventoryCountDelete,
-          Headline = Dictionary.l_inventoryCountDeleteCount,
-          Message = Dictionary.m_inventoryCountOrderDeleteConfirm,
-          ConfirmText = Dictionary.l_inventoryCountDeleteCount
+          Title = OMS.Resources.Dictionary.t_inventoryCountDelete,
+          Headline = OMS.Resources.Dictionary.l_inventoryCountDeleteCount,
+          Message = OMS.Resources.Dictionary.m_inventoryCountOrderDeleteConfirm,
+          ConfirmText = OMS.Resources.Dictionary.l_inventoryCountDeleteCount
         };
       }
 
@@ -34,32 +34,32 @@ namespace OMS.ViewModels.InventoryCount.Edit
 
         return new InventoryCountDeleteConfirmation
         {
-          Title = Dictionary.t_inventoryCountDeleteGenerated,
-          Headline = Dictionary.t_inventoryCountDeleteGenerated,
+          Title = OMS.Resources.Dictionary.t_inventoryCountDeleteGenerated,
+          Headline = OMS.Resources.Dictionary.t_inventoryCountDeleteGenerated,
           Message = plan.TargetCountDate.HasValue
-            ? string.Format(Dictionary.m_inventoryCountGeneratedDeleteConfirmWithDate, orderNumber, LongDate(plan))
-            : string.Format(Dictionary.m_inventoryCountGeneratedDeleteConfirm, orderNumber),
-          ConfirmText = Dictionary.l_inventoryCountDeleteCount
+            ? string.Format(OMS.Resources.Dictionary.m_inventoryCountGeneratedDeleteConfirmWithDate, orderNumber, LongDate(plan))
+            : string.Format(OMS.Resources.Dictionary.m_inventoryCountGeneratedDeleteConfirm, orderNumber),
+          ConfirmText = OMS.Resources.Dictionary.l_inventoryCountDeleteCount
         };
       }
 
       // Exactly two numbers use a dedicated two-item text; three or more list the count and all
       // numbers comma-separated.
       var message = count == 2
-        ? string.Format(Dictionary.m_inventoryCountBatchDeleteConfirmTwo, orderNumbers[0], orderNumbers[1])
-        : string.Format(Dictionary.m_inventoryCountBatchDeleteConfirm, count, string.Join(", ", orderNumbers));
+        ? string.Format(OMS.Resources.Dictionary.m_inventoryCountBatchDeleteConfirmTwo, orderNumbers[0], orderNumbers[1])
+        : string.Format(OMS.Resources.Dictionary.m_inventoryCountBatchDeleteConfirm, count, string.Join(", ", orderNumbers));
 
       // When the batch has a target date, a sentence about freeing that date is appended after a
       // space.
       if (plan.TargetCountDate.HasValue)
-        message += " " + string.Format(Dictionary.m_inventoryCountBatchDeleteFreesDate, LongDate(plan));
+        message += " " + string.Format(OMS.Resources.Dictionary.m_inventoryCountBatchDeleteFreesDate, LongDate(plan));
 
       return new InventoryCountDeleteConfirmation
       {
-        Title = Dictionary.t_inventoryCountDelete,
-        Headline = Dictionary.l_inventoryCountDeleteEntireBatch,
+        Title = OMS.Resources.Dictionary.t_inventoryCountDelete,
+        Headline = OMS.Resources.Dictionary.l_inventoryCountDeleteEntireBatch,
         Message = message,
-        ConfirmText = Dictionary.l_inventoryCountDeleteEntireBatch
+        ConfirmText = OMS.Resources.Dictionary.l_inventoryCountDeleteEntireBatch
       };
     }
 
@@ -67,14 +67,14 @@ namespace OMS.ViewModels.InventoryCount.Edit
     {
       // Blank names are replaced by the unnamed-item label and others are trimmed, so the count
       // includes blanks.
-      var names = (itemNames ?? []).Select(name => string.IsNullOrWhiteSpace(name) ? Dictionary.l_inventoryCountUnnamedItem : name.Trim()).ToList();
+      var names = (itemNames ?? []).Select(name => string.IsNullOrWhiteSpace(name) ? OMS.Resources.Dictionary.l_inventoryCountUnnamedItem : name.Trim()).ToList();
 
       return new InventoryCountNotFoundConfirmation
       {
-        Title = Dictionary.t_inventoryCountMarkNotFound,
-        Headline = names.Count == 1 ? string.Format(Dictionary.m_inventoryCountMarkNotFoundOne, names[0]) : string.Format(Dictionary.m_inventoryCountMarkNotFoundMany, names.Count),
-        Message = string.Format(Dictionary.m_inventoryCountMarkNotFoundMessage, string.Join("\n", names)),
-        ConfirmText = names.Count == 1 ? Dictionary.t_inventoryCountMarkNotFound : string.Format(Dictionary.l_inventoryCountMarkAllNotFound, names.Count)
+        Title = OMS.Resources.Dictionary.t_inventoryCountMarkNotFound,
+        Headline = names.Count == 1 ? string.Format(OMS.Resources.Dictionary.m_inventoryCountMarkNotFoundOne, names[0]) : string.Format(OMS.Resources.Dictionary.m_inventoryCountMarkNotFoundMany, names.Count),
+        Message = string.Format(OMS.Resources.Dictionary.m_inventoryCountMarkNotFoundMessage, string.Join("\n", names)),
+        ConfirmText = names.Count == 1 ? OMS.Resources.Dictionary.t_inventoryCountMarkNotFound : string.Format(OMS.Resources.Dictionary.l_inventoryCountMarkAllNotFound, names.Count)
       };
     }
 

@@ -127,12 +127,12 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
 
     public bool LocationNotRequiredYet => _locationRequirement.NotRequiredYet(Model.GeneratedRowType, Status, CountedQty, CountingFinished);
 
-    public int? RowOrderNumber => _rowOrderNumber;
-    public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
+    public int? RowOrderNumber { get => _rowOrderNumber; set => SetProperty(() => RowOrderNumber, ref _rowOrderNumber, value); }
+    public int? RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set => SetProperty(() => RowOrderNumberGroupEndNumber, ref _rowOrderNumberGroupEndNumber, value); }
 
     public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
-    public bool IsHeader => _isHeader;
+    public bool IsHeader { get => _isHeader; set => SetProperty(() => IsHeader, ref _isHeader, value); }
 
     public List<NameDto> UPCList { get => Model.UPCList; set { Model.UPCList = value; RaisePropertyChanged(() => UPCList); } }
 

@@ -17,7 +17,7 @@ using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.Invoice.BulkPayments
 {
-	public partial class InvoiceBulkPaymentsItemViewModel : EditViewModel<OrderForPaymentDto>, IInvoiceListItemViewModel
+	public partial class InvoiceBulkPaymentsItemViewModel : EditViewModel<OrderForPaymentDto>, IInvoiceListItemViewModel, ISelectableChildViewModel<IInvoiceListViewModel>
 	{
 		private readonly ITransactionNavigationHelper _transactionNavigationHelper;
 
@@ -217,13 +217,13 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 				paymentAmount = null;
 			}
 			Model.Payment = paymentAmount;
-			RaisePropertyChanged(() => Payment, refreshValidationErrors: false, forceRevalidation: true);
+			RaisePropertyChanged(() => Payment, false, true);
 			if (creditAmount.GetValueOrDefault() == 0m && creditAmount.HasValue)
 			{
 				creditAmount = null;
 			}
 			_creditAmount = creditAmount;
-			RaisePropertyChanged(() => CreditAmount, refreshValidationErrors: false, forceRevalidation: true);
+			RaisePropertyChanged(() => CreditAmount, false, true);
 			Validate(() => CreditAmount);
 			Validate(() => Payment);
 			// Entering any amount selects the row through the field only, so the parent is not
@@ -306,6 +306,20 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 			}
 		}
 
+		/// <summary>
+		/// Writes the write-off as given. updateTotal asks the parent screen to recompute its total
+		/// write-off; the parent's own distribution passes false.
+		/// </summary>
+		public void SetWriteOffAmount(decimal? writeOffAmount, bool updateTotal = false)
+		{
+			Model.WriteOffAmount = writeOffAmount;
+			RaisePropertyChanged(() => WriteOffAmount);
+			if (updateTotal)
+			{
+				(ParentViewModel as OMS.ViewModels.Core.Payments.Interfaces.IEditableWriteOffViewModel)?.UpdateTotalWriteOff();
+			}
+		}
+
 		private void SetSelectedInternal()
 		{
 			if (Selected)
@@ -325,7 +339,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 			if (Payment == 0.0m)
 			{
 				Model.Payment = null;
-				RaisePropertyChanged(() => Payment, refreshValidationErrors: false, forceRevalidation: true);
+				RaisePropertyChanged(() => Payment, false, true);
 				Validate(() => Payment);
 			}
 		}

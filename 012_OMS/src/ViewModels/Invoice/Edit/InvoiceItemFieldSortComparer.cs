@@ -1,6 +1,5 @@
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using Remote.Shared;
 
 
 namespace OMS.ViewModels.Invoice.Edit

@@ -57,6 +57,7 @@ using LineSortOption = OMS.Shared.Common.Enums.Invoice.LineSortOption;
 using OMS.View.Core.UserControls.Base;
 namespace OMS.ViewModels.Invoice.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class InvoiceViewModel :
         BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>,
         ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISyncEntityViewModel,

@@ -98,7 +98,7 @@ namespace OMS.ViewModels.Invoice.List
         /// </summary>
         public ICommand OpenUserTasksCommand => GetCommand(() => OpenUserTasksCommand, () =>
         {
-            _userTaskProvider.OpenUserTasks((Id!.Value), Model.InvoiceNumber, UserTaskEntityType.Invoice);
+            _userTaskProvider.OpenUserTasks((Id!.Value), Model.InvoiceNumber, UserTaskEntityType.Invoices);
         });
 
         public IInvoiceListViewModel ParentViewModel
@@ -512,7 +512,7 @@ namespace OMS.ViewModels.Invoice.List
         private async Task<bool> ContextMenuOpening(bool param)
         {
             // Id.Value throws if the invoice has no Id.
-            int count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Invoice);
+            int count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Invoices);
             UserTasksCount = count;
 
             return true;

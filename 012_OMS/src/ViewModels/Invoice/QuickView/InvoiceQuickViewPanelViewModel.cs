@@ -57,6 +57,7 @@ using Invoice = OMS.Navigation.Invoice;
 
 namespace OMS.ViewModels.Invoice.QuickView
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class InvoiceQuickViewPanelViewModel : QuickViewAttachmentsPanelViewModel<InvoiceModel>,
         IAskAndQuickSaveViewModel<InvoiceModel>
     {

@@ -89,6 +89,7 @@ namespace OMS.ViewModels.Item.AssignItemPrices
             {
                 return _customer;
             }
+            set => SetProperty(() => Customer, ref _customer, value);
         }
 
         public string ParentCustomerName
@@ -105,6 +106,7 @@ namespace OMS.ViewModels.Item.AssignItemPrices
             {
                 return _customers;
             }
+            set => SetProperty(() => Customers, ref _customers, value);
         }
 
         #endregion

@@ -47,21 +47,25 @@ namespace OMS.ViewModels.Item.CartonCBMRules
             // Nothing in this class assigns the backing field, so this stays null unless set
             // elsewhere.
             get { return _baseUnitOfMeasure; }
+            set { _baseUnitOfMeasure = value; RaisePropertyChanged(nameof(BaseUnitOfMeasure)); }
         }
 
         public ObservableCollection<CartonCBMRuleViewModel> PurchaseCartonCBMRules
         {
             get { return _purchaseCartonCBMRules; }
+            set { _purchaseCartonCBMRules = value; RaisePropertyChanged(nameof(PurchaseCartonCBMRules)); }
         }
 
         public ObservableCollection<CartonCBMRuleViewModel> SellingCartonCBMRules
         {
             get { return _sellingCartonCBMRules; }
+            set { _sellingCartonCBMRules = value; RaisePropertyChanged(nameof(SellingCartonCBMRules)); }
         }
 
         public ObservableCollection<CartonCBMRuleViewModel> TransferCartonCBMRules
         {
             get { return _transferCartonCBMRules; }
+            set { _transferCartonCBMRules = value; RaisePropertyChanged(nameof(TransferCartonCBMRules)); }
         }
 
         public ObservableCollection<CartonCBMRuleViewModel> GetRulesByType(CartonCBMRuleType type)

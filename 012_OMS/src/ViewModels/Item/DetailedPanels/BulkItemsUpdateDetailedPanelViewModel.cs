@@ -21,6 +21,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using MessagesResource = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.Item.DetailedPanels;
 

@@ -56,11 +56,11 @@ namespace OMS.ViewModels.Item.DetailedPanels
                 // Null panel or hidden panel both give the plain sales-history title.
                 if (ReturnItemsViewModel?.IsVisiblePanel != true)
                 {
-                    return Dictionary.t_salesHistory;
+                    return OMS.Resources.Dictionary.t_salesHistory;
                 }
 
                 // A missing selected invoice formats as an empty number rather than failing.
-                return string.Format(Dictionary.t_returnItemsForInvoiceFormat, ReturnItemsViewModel.SelectedInvoice?.Number);
+                return string.Format(OMS.Resources.Dictionary.t_returnItemsForInvoiceFormat, ReturnItemsViewModel.SelectedInvoice?.Number);
             }
         }
 

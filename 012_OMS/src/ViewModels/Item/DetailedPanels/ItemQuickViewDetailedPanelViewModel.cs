@@ -250,9 +250,9 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     public BusinessObjectType BusinessObjectType => BusinessObjectType.Item;
 
-    public EntitySyncStatus SyncStatus => _syncStatus;
+    public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-    public DateTime? LastSyncDate => _lastSyncDate;
+    public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
     [FormBuilderRequiredRule("ItemEdit.ItemName.IsRequired", Order = 0)]
     [StringLengthRule(31, Order = 1)]
@@ -261,7 +261,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public string Name => Model?.Name;
 
     [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired", Order = 0)]
-    public string ManufacturerPartNumber => Model?.ManufacturerPartNumber;
+    public string ManufacturerPartNumber { get => Model?.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }
 
     public decimal? MSRP => Model?.MSRP;
 
@@ -343,10 +343,10 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
     [StringLengthRule(4000, Order = 0)]
-    public string Description => Model?.Description;
+    public string Description { get => Model?.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
     [StringLengthRule(5000, Order = 0)]
-    public string SecondaryDescription => Model?.SecondaryDescription;
+    public string SecondaryDescription { get => Model?.SecondaryDescription; set => SetProperty(() => SecondaryDescription, () => Model.SecondaryDescription, Model, value); }
 
     public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
 
@@ -365,7 +365,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public ObservableCollection<BrandDto> Brands => _brands;
 
     [FormBuilderRequiredRule("ItemEdit.Brand.IsRequired")]
-    public List<BrandDto> SelectedBrands => Model?.Brands;
+    public List<BrandDto> SelectedBrands { get => Model?.Brands; set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value); }
 
     public ObservableCollection<NameDescriptionDto> Categories => _categories;
 
@@ -380,15 +380,15 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     public ICollectionView ItemPriceLevelsView => _itemPriceLevelsView;
 
-    public decimal? ItemCost => Model?.ItemCost;
+    public decimal? ItemCost { get => Model?.ItemCost; set => SetProperty(() => ItemCost, () => Model.ItemCost, Model, value); }
 
     public decimal? LandedCost => Model?.LandedCost;
 
     public decimal? LastLandedCost => Model?.LastLandedCost;
 
-    public decimal? ListCost => Model?.ListCost;
+    public decimal? ListCost { get => Model?.ListCost; set => SetProperty(() => ListCost, () => Model.ListCost, Model, value); }
 
-    public decimal AvgCost => Model?.AvgCost ?? 0m;
+    public decimal AvgCost { get => Model?.AvgCost ?? 0m; set => SetProperty(() => AvgCost, () => Model.AvgCost, Model, value); }
 
     public decimal TotalAvgCost => AvgCost + (LandedCost ?? 0);
 
@@ -400,7 +400,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public bool ShowInventoriesInfo => _showInventoriesInfo;
 
     [RequiredRule(IsDisableValidationProperty = nameof(NeedPriceUom))]
-    public UnitOfMeasureDto SelectedPriceUom => Model?.SalesPriceUnitOfMeasure;
+    public UnitOfMeasureDto SelectedPriceUom { get => Model?.SalesPriceUnitOfMeasure; set => SetProperty(() => SelectedPriceUom, () => Model.SalesPriceUnitOfMeasure, Model, value); }
 
     public WarehouseDto Warehouse => _warehouse;
 
@@ -412,7 +412,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     public ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes => _barcodes;
 
-    public FileModel DefaultImage => _defaultImage;
+    public FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
 
     public long? ImageId => Model.ImageId;
 
@@ -1340,7 +1340,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         if (settings == null)
             return;
 
-        PercentHeader = settings.UseMarkupForSellingPrice ? Dictionary.m_Markup : Dictionary.m_Margin;
+        PercentHeader = settings.UseMarkupForSellingPrice ? OMS.Resources.Dictionary.m_Markup : OMS.Resources.Dictionary.m_Margin;
         IsMarkupMode = settings.UseMarkupForSellingPrice;
         RaisePropertyChanged(() => IsMarkupMode);
         RaisePropertyChanged(() => PercentHeader);

@@ -47,7 +47,7 @@ namespace OMS.ViewModels.Item.DetailedPanels
             set => _parentViewModel = new WeakReferenceEx<IItemSalesHistoryViewModel>(value);
         }
 
-        public override string NoItemsMessage => Dictionary.l_noOrders;
+        public override string NoItemsMessage => OMS.Resources.Dictionary.l_noOrders;
 
         private void OpenInvoice(long? id)
         {

@@ -93,8 +93,8 @@ namespace OMS.ViewModels.Item.Dialogs
         }
 
         public string Summary => LoadFailed
-            ? Dictionary.m_itemPricingConflictsLoadFailed
-            : (Conflicts.Count == 0 ? Dictionary.m_itemPricingConflictsAllResolved : Dictionary.m_itemPricingConflictsSummary);
+            ? OMS.Resources.Dictionary.m_itemPricingConflictsLoadFailed
+            : (Conflicts.Count == 0 ? OMS.Resources.Dictionary.m_itemPricingConflictsAllResolved : OMS.Resources.Dictionary.m_itemPricingConflictsSummary);
 
         /// <summary>
         /// Counts customers with a chosen option; this drives both the Apply caption and CanApply.
@@ -102,8 +102,8 @@ namespace OMS.ViewModels.Item.Dialogs
         public int SelectedCount => Conflicts.Count(x => x.SelectedOption != null);
 
         public string ApplyCaption => SelectedCount > 0
-            ? string.Format(Dictionary.l_itemPricingConflictsApplyWithCount, SelectedCount)
-            : Dictionary.l_itemPricingConflictsApply;
+            ? string.Format(OMS.Resources.Dictionary.l_itemPricingConflictsApplyWithCount, SelectedCount)
+            : OMS.Resources.Dictionary.l_itemPricingConflictsApply;
 
         public bool IsSaving
         {
@@ -312,7 +312,7 @@ namespace OMS.ViewModels.Item.Dialogs
                 {
                     // Shown position is one-based, e.g. "2 of 5" while the second customer is
                     // saved.
-                    ProgressText = string.Format(Dictionary.l_itemPricingConflictsSaving, ProgressCompleted + 1, ProgressTotal, conflict.CustomerName);
+                    ProgressText = string.Format(OMS.Resources.Dictionary.l_itemPricingConflictsSaving, ProgressCompleted + 1, ProgressTotal, conflict.CustomerName);
 
                     // The option is captured before the call so the failure record holds exactly
                     // what was sent.
@@ -352,7 +352,7 @@ namespace OMS.ViewModels.Item.Dialogs
                     ProgressCompleted++;
                 }
 
-                ProgressText = Dictionary.l_itemPricingConflictsRefreshing;
+                ProgressText = OMS.Resources.Dictionary.l_itemPricingConflictsRefreshing;
                 var refreshed = true;
                 string refreshError = null;
                 IList<long> unrestorable = new List<long>();
@@ -419,11 +419,11 @@ namespace OMS.ViewModels.Item.Dialogs
                 // if at least one of them exists.
                 if (failed.Count - lost.Count > 0)
                 {
-                    problem += Dictionary.m_itemPricingConflictsRetryHint;
+                    problem += OMS.Resources.Dictionary.m_itemPricingConflictsRetryHint;
                 }
                 if (lost.Count > 0)
                 {
-                    problem += string.Format(Dictionary.m_itemPricingConflictsChoiceLost, string.Join(NameSeparator, lost));
+                    problem += string.Format(OMS.Resources.Dictionary.m_itemPricingConflictsChoiceLost, string.Join(NameSeparator, lost));
                 }
 
                 problems.Add(problem);
@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Item.Dialogs
             if (refreshed)
             {
                 successes.Add(Conflicts.Count == 0
-                    ? Dictionary.m_itemPricingConflictsAllResolved
+                    ? OMS.Resources.Dictionary.m_itemPricingConflictsAllResolved
                     : string.Format(Conflicts.Count == 1 ? OMS.Resources.Dictionary.m_itemPricingConflictsRemainingOne : OMS.Resources.Dictionary.m_itemPricingConflictsRemainingMany,
                         Conflicts.Count));
             }

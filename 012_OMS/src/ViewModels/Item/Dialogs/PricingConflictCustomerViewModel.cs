@@ -58,10 +58,10 @@ public class PricingConflictCustomerViewModel : NotificationObject {
 
         public string Header =>
             !string.IsNullOrEmpty( ParentName )
-                ? string.Format( Dictionary.l_itemPricingChildOfParent, CustomerName, ParentName )
+                ? string.Format( OMS.Resources.Dictionary.l_itemPricingChildOfParent, CustomerName, ParentName )
                 : CustomerName;
 
-        public string StatusLabel => Dictionary.l_itemPricingNeedsReview;
+        public string StatusLabel => OMS.Resources.Dictionary.l_itemPricingNeedsReview;
 
         public ObservableRangeCollection<PricingConflictOptionViewModel> Options { get; }
 

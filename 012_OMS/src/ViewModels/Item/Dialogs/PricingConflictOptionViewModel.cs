@@ -36,8 +36,8 @@ public class PricingConflictOptionViewModel : NotificationObject {
             // exists, the price shows as the not-set text.
             CustomerItemPricingConflictDto sourceRow = rows.FirstOrDefault( row => row.PriceLevelType == candidate.PreferredPriceLevelType );
             Caption = candidate.PreferredPriceLevelType == PriceLevelType.Custom
-                ? string.Format( Dictionary.l_itemPricingKeepCustomPrice, Format( sourceRow?.SellingPrice ) )
-                : string.Format( Dictionary.l_itemPricingKeepLevel, LevelName( candidate.PreferredPriceLevelType ), Format( sourceRow?.SellingPrice ) );
+                ? string.Format( OMS.Resources.Dictionary.l_itemPricingKeepCustomPrice, Format( sourceRow?.SellingPrice ) )
+                : string.Format( OMS.Resources.Dictionary.l_itemPricingKeepLevel, LevelName( candidate.PreferredPriceLevelType ), Format( sourceRow?.SellingPrice ) );
 
             List<string> differences = new List<string>( );
             // Rows with no price, discount, margin or window are skipped, and the rest are listed
@@ -45,7 +45,7 @@ public class PricingConflictOptionViewModel : NotificationObject {
             foreach( CustomerItemPricingConflictDto row in rows.Where( HasAnyValue )
                 .OrderBy( row => row.PriceLevelType ) ) {
                 string description = DescribeRow( row );
-                string difference = string.Format( Dictionary.l_itemPricingLevelDifference, LevelName( row.PriceLevelType ), description );
+                string difference = string.Format( OMS.Resources.Dictionary.l_itemPricingLevelDifference, LevelName( row.PriceLevelType ), description );
                 // Rows whose description is empty are dropped even though the formatted difference
                 // was already built.
                 if( !string.IsNullOrEmpty( description ) ) {
@@ -56,19 +56,19 @@ public class PricingConflictOptionViewModel : NotificationObject {
             // is never empty.
             SubCaption = differences.Count > 0
                 ? string.Join( DifferenceSeparator, differences )
-                : Dictionary.l_itemPricingNoOwnValues;
+                : OMS.Resources.Dictionary.l_itemPricingNoOwnValues;
 
-            List<string> details = new List<string> { string.Format( Dictionary.l_itemPricingAssignmentId, candidate.CustomerLinkedItemId ) };
+            List<string> details = new List<string> { string.Format( OMS.Resources.Dictionary.l_itemPricingAssignmentId, candidate.CustomerLinkedItemId ) };
             if( candidate.AssignmentCreateDate.HasValue ) {
-                details.Add( string.Format( Dictionary.l_itemPricingCreatedOn,
+                details.Add( string.Format( OMS.Resources.Dictionary.l_itemPricingCreatedOn,
                     candidate.AssignmentCreateDate.Value.ToString( ShortDateFormat, CultureInfo.CurrentCulture ) ) );
             }
             if( candidate.LastHistoryPrice.HasValue ) {
                 // Last change date may be null while the price is set; the date slot is then
                 // formatted as an empty string.
-                string change = string.Format( Dictionary.l_itemPricingLastChange, Format( candidate.LastHistoryPrice ), candidate.LastHistoryDate?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ) );
+                string change = string.Format( OMS.Resources.Dictionary.l_itemPricingLastChange, Format( candidate.LastHistoryPrice ), candidate.LastHistoryDate?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ) );
                 if( !string.IsNullOrEmpty( candidate.LastHistoryUserName ) ) {
-                    change += string.Format( Dictionary.l_itemPricingLastChangeBy, candidate.LastHistoryUserName );
+                    change += string.Format( OMS.Resources.Dictionary.l_itemPricingLastChangeBy, candidate.LastHistoryUserName );
                 }
                 details.Add( change );
             }
@@ -84,9 +84,9 @@ public class PricingConflictOptionViewModel : NotificationObject {
 
             CustomerLinkedItemId = null;
             IsInheritOption = true;
-            Caption = string.Format( Dictionary.l_itemPricingUseParentPrice, Format( candidate.ParentSellingPrice ) );
-            SubCaption = string.Format( Dictionary.l_itemPricingFollowsParent, sourceName );
-            Details = string.Format( Dictionary.l_itemPricingResolvesThroughParent, sourceName );
+            Caption = string.Format( OMS.Resources.Dictionary.l_itemPricingUseParentPrice, Format( candidate.ParentSellingPrice ) );
+            SubCaption = string.Format( OMS.Resources.Dictionary.l_itemPricingFollowsParent, sourceName );
+            Details = string.Format( OMS.Resources.Dictionary.l_itemPricingResolvesThroughParent, sourceName );
         }
 
         public static PricingConflictOptionViewModel ForInherit( CustomerItemPricingConflictDto candidate ) {
@@ -123,6 +123,11 @@ public class PricingConflictOptionViewModel : NotificationObject {
             return new PricingChoice( CustomerLinkedItemId, IsInheritOption );
         }
 
+        public void ClearSelection( ) {
+            _isSelected = false;
+            RaisePropertyChanged( nameof( IsSelected ) );
+        }
+
         #endregion
 
         #region Methods
@@ -141,15 +146,15 @@ public class PricingConflictOptionViewModel : NotificationObject {
                 parts.Add( Format( row.SellingPrice ) );
             }
             if( row.Discount.HasValue ) {
-                parts.Add( string.Format( Dictionary.l_itemPricingDiscountPart, Percent( row.Discount ) ) );
+                parts.Add( string.Format( OMS.Resources.Dictionary.l_itemPricingDiscountPart, Percent( row.Discount ) ) );
             }
             if( row.Margin.HasValue ) {
-                parts.Add( string.Format( Dictionary.l_itemPricingMarginPart, Percent( row.Margin ) ) );
+                parts.Add( string.Format( OMS.Resources.Dictionary.l_itemPricingMarginPart, Percent( row.Margin ) ) );
             }
             // A discount window with only one bound still shows; the missing bound formats as
             // empty.
             if( row.DiscountPriceFrom.HasValue || row.DiscountPriceTo.HasValue ) {
-                parts.Add( string.Format( Dictionary.l_itemPricingWindowPart, row.DiscountPriceFrom?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ), row.DiscountPriceTo?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ) ) );
+                parts.Add( string.Format( OMS.Resources.Dictionary.l_itemPricingWindowPart, row.DiscountPriceFrom?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ), row.DiscountPriceTo?.ToString( ShortDateFormat, CultureInfo.CurrentCulture ) ) );
             }
             return string.Join( PartSeparator, parts );
         }
@@ -157,19 +162,19 @@ public class PricingConflictOptionViewModel : NotificationObject {
         private string LevelName( PriceLevelType level ) {
             // Strips "PriceLevel" from the enum name, so a member named PriceLevelA would display
             // as "A".
-            return level == PriceLevelType.Custom ? Dictionary.l_itemPricingCustomPriceLevel : string.Format( Dictionary.l_itemPricingNamedPriceLevel, level.ToString( ).Replace( "PriceLevel", string.Empty ) );
+            return level == PriceLevelType.Custom ? OMS.Resources.Dictionary.l_itemPricingCustomPriceLevel : string.Format( OMS.Resources.Dictionary.l_itemPricingNamedPriceLevel, level.ToString( ).Replace( "PriceLevel", string.Empty ) );
         }
 
         private string Percent( decimal? value ) {
             // Invariant culture with up to four decimals, so 12.5 shows as "12.5%" and 10.0000 as
             // "10%".
-            return value.HasValue ? value.Value.ToString( "0.####", CultureInfo.InvariantCulture ) + "%" : Dictionary.l_itemPricingValueNone;
+            return value.HasValue ? value.Value.ToString( "0.####", CultureInfo.InvariantCulture ) + "%" : OMS.Resources.Dictionary.l_itemPricingValueNone;
         }
 
         private string Format( decimal? value ) {
             // Currency with four decimals in the current culture, e.g. 3.5 shows as "$3.5000"
             // under en-US.
-            return value.HasValue ? value.Value.ToString( "C4", CultureInfo.CurrentCulture ) : Dictionary.l_itemPricingValueNotSet;
+            return value.HasValue ? value.Value.ToString( "C4", CultureInfo.CurrentCulture ) : OMS.Resources.Dictionary.l_itemPricingValueNotSet;
         }
 
         #endregion

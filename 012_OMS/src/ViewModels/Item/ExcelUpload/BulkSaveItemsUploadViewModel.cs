@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            var result = _messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question,
+            var result = _messageDialog.Show(OMS.Resources.Dictionary.m_areYouSure, MessageType.Question,
                 System.Windows.MessageBoxButton.YesNo);
 
             if (result != System.Windows.MessageBoxResult.Yes)
@@ -245,7 +245,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
         private async void StopAction()
         {
-            var result = _messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question,
+            var result = _messageDialog.Show(OMS.Resources.Dictionary.m_areYouSure, MessageType.Question,
                 System.Windows.MessageBoxButton.YesNo);
             if (result == System.Windows.MessageBoxResult.Yes)
             {

@@ -56,30 +56,30 @@ namespace OMS.ViewModels.Item.ExcelUpload
         #region Properties
         public ItemsUploadPanelViewModel ParentViewModel { get; set; }
 
-        public long? ItemId => _itemId;
+        public long? ItemId { get => _itemId; set => SetProperty(() => ItemId, ref _itemId, value); }
 
-        public bool Saved => _saved;
+        public bool Saved { get => _saved; set => SetProperty(() => Saved, ref _saved, value); }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         /// <summary>
         /// Rules run in Order: required, then ValidateItem, then the special-symbol check; with
         /// ValidateNullValue the action rule also runs on an empty name.
         /// </summary>
         [RequiredRule(Order = 1)]
-        [ActionRule(Order = 2, Action = nameof(ValidateItem), ErrorMessageCode = nameof(Dictionary.v_RequiredMessage), ValidateNullValue = true)]
+        [ActionRule(Order = 2, Action = nameof(ValidateItem), ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage), ValidateNullValue = true)]
         [QbSpecialSymbolsRule(Order = 3)]
-        public string ItemName => _itemName;
-        public string Description => _description;
-        public string Keywords => _keywords;
-        public string ManufacturingSkuNumber => _manufacturingSkuNumber;
-        public decimal? ItemCost => _itemCost;
+        public string ItemName { get => _itemName; set => SetProperty(() => ItemName, ref _itemName, value); }
+        public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
+        public string Keywords { get => _keywords; set => SetProperty(() => Keywords, ref _keywords, value); }
+        public string ManufacturingSkuNumber { get => _manufacturingSkuNumber; set => SetProperty(() => ManufacturingSkuNumber, ref _manufacturingSkuNumber, value); }
+        public decimal? ItemCost { get => _itemCost; set => SetProperty(() => ItemCost, ref _itemCost, value); }
         public IList<TaxCodeDto> TaxCodes { get => _taxCodes; set { _taxCodes = value; RaisePropertyChanged(() => TaxCodes); } }
 
         [RequiredRule]
-        public TaxCodeDto TaxCode => _taxCode;
-        public NameDto ParentItem => _parentItem;
-        public bool? Trackable => _trackable;
+        public TaxCodeDto TaxCode { get => _taxCode; set => SetProperty(() => TaxCode, ref _taxCode, value); }
+        public NameDto ParentItem { get => _parentItem; set => SetProperty(() => ParentItem, ref _parentItem, value); }
+        public bool? Trackable { get => _trackable; set => SetProperty(() => Trackable, ref _trackable, value); }
         public bool? LotNumbered => _lotNumbered;
         public IList<CustomFieldValueModel> CustomFields { get; set; }
         public IList<CustomDictionaryItemDto> CustomDictionaries { get; set; }

@@ -367,8 +367,8 @@ namespace OMS.ViewModels.Item.ExcelUpload
                 var param = new ImportMessageModel
                 {
                     Type = ExcelUploadObjectType.Item,
-                    ErrorMessage = Dictionary.m_ImportItemsErrorMessage,
-                    BaseErrorMessage = Dictionary.m_BaseImportItemsErrorMessage,
+                    ErrorMessage = OMS.Resources.Dictionary.m_ImportItemsErrorMessage,
+                    BaseErrorMessage = OMS.Resources.Dictionary.m_BaseImportItemsErrorMessage,
                     ImportResult = _excelResult.Result
                 };
 

@@ -69,7 +69,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
 
         public bool IsSelectionEnabled => Id != null || Customer != null;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         public string ItemName => Customer?.DisplayName;
 
@@ -146,7 +146,7 @@ namespace OMS.ViewModels.Item.ItemCustomer
         /// stays empty.
         /// </summary>
         public string InheritedFromLabel => IsInherited && !string.IsNullOrEmpty(InheritedFromCustomerName)
-            ? string.Format(Dictionary.l_InheritedFromFormat, InheritedFromCustomerName)
+            ? string.Format(OMS.Resources.Dictionary.l_InheritedFromFormat, InheritedFromCustomerName)
             : null;
 
         public bool IsPendingDuplicateCandidate => Model.IsPendingDuplicateCandidate;

@@ -83,6 +83,7 @@ namespace OMS.ViewModels.Item.ItemStockPackingPanel
         public IList<NameDto> SltOrders
         {
             get { return _sltOrders; }
+            set { _sltOrders = value; RaisePropertyChanged(() => SltOrders); }
         }
     }
 }

@@ -56,7 +56,7 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// not flagged before submission.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(NeedValidation))]
-        public CustomDictionaryItemDto DictionaryValue => Model.Value;
+        public CustomDictionaryItemDto DictionaryValue { get => Model.Value; set => SetProperty(() => DictionaryValue, () => Model.Value, Model, value); }
         public ObservableRangeCollection<CustomDictionaryItemDto> DictionaryValues
         {
             get => _dictionaryValues;
@@ -75,7 +75,7 @@ namespace OMS.ViewModels.Item.ItemVariation
             get => AdditionalCharges?
                 .FirstOrDefault(x => x.CustomDictionaryItem?.Id == DictionaryValue?.Id)?.Cost;
         }
-        public bool IsRequired => Model.IsRequired;
+        public bool IsRequired { get => Model.IsRequired; set => SetProperty(() => IsRequired, () => Model.IsRequired, Model, value); }
         public bool NeedValidation { get; set; }
         public IList<AdditionalChargeDto> AdditionalCharges => Model.AdditionalCharges;
         /// <summary>

@@ -73,8 +73,8 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// The required check applies only while NeedValidation is true.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(NeedValidation))]
-        public string CustomFieldValue => Model.Value;
-        public bool IsRequired => Model.IsRequired;
+        public string CustomFieldValue { get => Model.Value; set => SetProperty(() => CustomFieldValue, () => Model.Value, Model, value); }
+        public bool IsRequired { get => Model.IsRequired; set => SetProperty(() => IsRequired, () => Model.IsRequired, Model, value); }
         public bool NeedValidation { get; set; }
 
         public decimal? SelectedAdditionalChargeCost => null;

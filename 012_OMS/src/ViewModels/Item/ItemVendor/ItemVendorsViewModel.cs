@@ -46,16 +46,16 @@ namespace OMS.ViewModels.Item.ItemVendor
                 string message = null;
                 if (UnassignedVendors.Count == One)
                 {
-                    message = string.Format(Dictionary.l_VendorDisconnectedPattern, UnassignedVendors.First().Name);
+                    message = string.Format(OMS.Resources.Dictionary.l_VendorDisconnectedPattern, UnassignedVendors.First().Name);
                 }
                 else if (UnassignedVendors.Count <= Three)
                 {
                     IEnumerable<string> items = UnassignedVendors.Select(c => c.Name);
-                    message = string.Format(Dictionary.l_VendorsDisconnectedPattern, string.Join(", ", items));
+                    message = string.Format(OMS.Resources.Dictionary.l_VendorsDisconnectedPattern, string.Join(", ", items));
                 }
                 else
                 {
-                    message = string.Format(Dictionary.l_VendorsCountDisconnectedPattern, UnassignedVendors.Count);
+                    message = string.Format(OMS.Resources.Dictionary.l_VendorsCountDisconnectedPattern, UnassignedVendors.Count);
                 }
 
                 return message;

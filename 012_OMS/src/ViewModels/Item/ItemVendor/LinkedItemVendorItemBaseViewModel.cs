@@ -157,7 +157,7 @@ namespace OMS.ViewModels.Item.ItemVendor
             get
             {
                 string vendorName = SelectedVendor?.Name;
-                var format = UnassignedItemsCount == 1 ? Dictionary.l_VendorDisconnectedItemPattern : Dictionary.l_VendorDisconnectedItemsPattern;
+                var format = UnassignedItemsCount == 1 ? OMS.Resources.Dictionary.l_VendorDisconnectedItemPattern : OMS.Resources.Dictionary.l_VendorDisconnectedItemsPattern;
                 return string.Format(format, vendorName, UnassignedItemsCount);
             }
         }

@@ -290,7 +290,7 @@ public class LinkedItemVendorsEditViewModel : ValidationViewModel, ILinkedItemVe
 
             if (hasFilledCostVendors)
             {
-                if (_messageDialog.Show(Dictionary.m_AddVendors, MessageType.General, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(OMS.Resources.Dictionary.m_AddVendors, MessageType.General, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     IsVendorsTabSelected = true;
 

@@ -165,7 +165,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         protected override async Task Save()
         {
             Wait(true);
-            string message = string.Format(Dictionary.m_VendorsItemsSaveMessagePattern, Items.Count);
+            string message = string.Format(OMS.Resources.Dictionary.m_VendorsItemsSaveMessagePattern, Items.Count);
             MessageBoxResult result = _messageDialog.Show(message, MessageType.Information, MessageBoxButton.OKCancel);
             if (result == MessageBoxResult.OK)
             {

@@ -62,7 +62,7 @@ public class PrintItemLabelWithBarcodeSelectionListItemViewModel
 	[StringLengthRule(25, null)]
 	public string Note => _note;
 
-	public bool Selected => _selected;
+	public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
 	public void SelectInternal(
 		bool value)

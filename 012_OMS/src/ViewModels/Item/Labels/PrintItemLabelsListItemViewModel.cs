@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Item.Labels
 
 		public int LabelsCount => _labelsCount;
 
-		public bool Selected => _selected;
+		public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
 		#endregion
 

@@ -232,7 +232,7 @@ namespace OMS.ViewModels.Item.List
             var sortingParameters = GetSortingParams();
             // The export runs only when the user answers yes to ignoring items without a barcode.
             // Answering no cancels the export.
-            if(await MessageDialog.Instance.ShowQuestion(Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
+            if(await MessageDialog.Instance.ShowQuestion(OMS.Resources.Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
             {
                 var filter = GetFilter() as ItemFilter;
                 await _itemService.SaveExportBarcodeFile(sortingParameters, filter, ApplicationParameterStore.LocationHandlingFeatureBarcodeProvider());

@@ -817,7 +817,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// The text shown when a search returns no rows.
         /// </summary>
-        public override string NoItemsMessage => Dictionary.l_itemsNotFound;
+        public override string NoItemsMessage => OMS.Resources.Dictionary.l_itemsNotFound;
 
         /// <summary>
         /// If enabled, the barcode will be sku

@@ -196,7 +196,7 @@ public class ItemLocationSearchListViewModel : ListViewModel<ItemLocationSearchD
     {
         if (SelectedModel == null)
         {
-            _messageDialog.Show(Dictionary.m_itemMustBeSelected);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_itemMustBeSelected);
             return;
         }
 

@@ -635,7 +635,7 @@ namespace OMS.ViewModels.Item.List
         {
             if (SelectedModel == null)
             {
-                _messageDialog.Show(Dictionary.m_itemMustBeSelected);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemMustBeSelected);
                 return;
             }
 

@@ -36,7 +36,7 @@ namespace OMS.ViewModels.Item.LotSerial
         public SimpleAsyncDelegateCommand ClearFilterCommand => GetAsyncCommand(() => ClearFilterCommand, ClearFilter);
 
         public SimpleAsyncDelegateCommand SearchCommand => GetAsyncCommand(() => SearchCommand, SearchAsync);
-        public DelegateCommand OpenDocumentCommand => GetCommand(() => OpenDocumentCommand, OpenDocument);
+        public DelegateCommand OpenDocumentCommand => GetCommand<INameModel>(() => OpenDocumentCommand, OpenDocument);
 
         public SearchSerializedInventoriesViewModel SerializedInventories { get; }
         public SearchArchivedSerialViewModel SearchArchivedSerialNumbers { get; }

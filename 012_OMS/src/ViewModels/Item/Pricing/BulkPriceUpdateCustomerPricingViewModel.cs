@@ -102,19 +102,19 @@ namespace OMS.ViewModels.Item.Pricing
 		public AsyncDelegateCommand<SearchFilterModel> SearchCustomerTypesCommand => GetAsyncCommand(() => SearchCustomerTypesCommand, SearchCustomerTypes);
 		public DelegateCommand AssignCustomersCommand => GetCommand(() => AssignCustomersCommand, () => AssignCustomersAsync().Forget());
 		public DelegateCommand ClearFilterCommand => GetCommand(() => ClearFilterCommand, ClearFilters);
-		public DelegateCommand ApplyCustomerPricingCommand => GetCommand(() => ApplyCustomerPricingCommand, window => ApplyCustomerPricingAsync(window).Forget(), CanApplyCustomerPricing);
+		public DelegateCommand ApplyCustomerPricingCommand => GetCommand<BaseChildControl>(() => ApplyCustomerPricingCommand, window => ApplyCustomerPricingAsync(window).Forget(), CanApplyCustomerPricing);
 
 		#endregion
 
 		#region Properties
 
-		public NameDto SelectedCustomerZone => _selectedCustomerZone;
-		public ObservableRangeCollection<NameDto> Zones => _zones;
+		public NameDto SelectedCustomerZone { get => _selectedCustomerZone; set => SetProperty(() => SelectedCustomerZone, ref _selectedCustomerZone, value); }
+		public ObservableRangeCollection<NameDto> Zones { get => _zones; set => SetProperty(() => Zones, ref _zones, value); }
 
-		public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
-		public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+		public CustomerTypeDto SelectedCustomerType { get => _selectedCustomerType; set => SetProperty(() => SelectedCustomerType, ref _selectedCustomerType, value); }
+		public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
 
-		public ObservableRangeCollection<AssignItemPricesCustomerViewModel> Customers => _customers;
+		public ObservableRangeCollection<AssignItemPricesCustomerViewModel> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
 
 		public AssignCustomerItemsPriceActionType AssignCustomerItemsPriceActionType => _assignCustomerItemsPriceActionType;
 
@@ -132,8 +132,8 @@ namespace OMS.ViewModels.Item.Pricing
 		public DiscountType DiscountTypeBasedPrice => _discountTypeBasedPrice;
 		public DiscountType DiscountTypeCustomPrice => _discountTypeCustomPrice;
 
-		public ObservableCollection<PriceLevelDto> PriceLevels => _priceLevels;
-		public PriceLevelDto SelectedPriceLevel => _selectedPriceLevel;
+		public ObservableCollection<PriceLevelDto> PriceLevels { get => _priceLevels; set => SetProperty(() => PriceLevels, ref _priceLevels, value); }
+		public PriceLevelDto SelectedPriceLevel { get => _selectedPriceLevel; set => SetProperty(() => SelectedPriceLevel, ref _selectedPriceLevel, value); }
 
 		public PriceBaseEx? SelectedPriceBaseCustomPrice => _selectedPriceBaseCustomPrice;
 
@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Item.Pricing
 				var companySettings = await _companySettingsProvider.Get();
 				// The percent column is labelled markup or margin to match how the company
 				// computes selling prices.
-				PercentHeader = companySettings.UseMarkupForSellingPrice ? Dictionary.m_Markup : Dictionary.m_Margin;
+				PercentHeader = companySettings.UseMarkupForSellingPrice ? OMS.Resources.Dictionary.m_Markup : OMS.Resources.Dictionary.m_Margin;
 
 				if (ViewParams.HasValue<BulkPriceUpdateFilter>("InputModel"))
 				{

@@ -39,7 +39,7 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
         _itemService = itemService;
     }
 
-    public DelegateCommand ApplyItemPricingCommand => GetCommand(() => ApplyItemPricingCommand, window => ApplyItemPricingAsync(window).Forget(), CanApplyItemPricingAsync);
+    public DelegateCommand ApplyItemPricingCommand => GetCommand<BaseChildControl>(() => ApplyItemPricingCommand, window => ApplyItemPricingAsync(window).Forget(), CanApplyItemPricingAsync);
 
     #region properties
 
@@ -141,7 +141,7 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
     /// ValidateNullValue makes the rule run even while the range is null, which is the case the
     /// date range check has to reject when a discount is set.
     /// </summary>
-    [ActionRule(Action = nameof(ValidateDiscountDateRange), ValidateNullValue = true, ErrorMessageCode = nameof(Dictionary.v_RequiredMessage))]
+    [ActionRule(Action = nameof(ValidateDiscountDateRange), ValidateNullValue = true, ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage))]
     public DateRange? DiscountDateRange { get => _discountDateRange; set => _discountDateRange = value; }
 
     private BulkPriceUpdateFilter? _filter;
@@ -189,7 +189,7 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
 
     private string GetDefaultPercentHeader()
     {
-        return IsMarkupMode ? Dictionary.m_Markup : Dictionary.m_Margin;
+        return IsMarkupMode ? OMS.Resources.Dictionary.m_Markup : OMS.Resources.Dictionary.m_Margin;
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
         set => _parentViewModel = new WeakReferenceEx<BulkPriceUpdateViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
     public bool IsParentItem { get; set; }
 
@@ -114,7 +114,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
     }
 
     [RequiredRule(IsEnableValidationProperty = nameof(SelectedPriceLevelSellingPriceValidation))]
-    public decimal? SelectedPriceLevelSellingPrice => _selectedPriceLevelSellingPrice;
+    public decimal? SelectedPriceLevelSellingPrice { get => _selectedPriceLevelSellingPrice; set => SetProperty(() => SelectedPriceLevelSellingPrice, ref _selectedPriceLevelSellingPrice, value); }
 
     /// <summary>
     /// The selected price level selling price is required only while the parent has a selected
@@ -122,7 +122,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
     /// </summary>
     public bool SelectedPriceLevelSellingPriceValidation => ParentViewModel?.SelectedCustomer?.Id is not null;
 
-    public PriceLevelType SelectedPriceLevelType => _selectedPriceLevelType;
+    public PriceLevelType SelectedPriceLevelType { get => _selectedPriceLevelType; set => SetProperty(() => SelectedPriceLevelType, ref _selectedPriceLevelType, value); }
     public string PriceLevelCode => Model?.PriceLevelCode;
 
     public DateTime? DateLastUpdated => Model.LastUpdateDate;

@@ -24,7 +24,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         }
         public string ImageSource => _imageSource;
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         public void SetSelected(bool value)
         {

@@ -340,9 +340,9 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     public void InitLabels(bool isVendorMode)
     {
-        CasePackLabel = isVendorMode ? Dictionary.scan_Items_CasePack_Vendor : Dictionary.scan_Items_CasePack_Customer;
-        QtyCasePackLabel = isVendorMode ? Dictionary.scan_Items_QtyCasePack_Vendor : Dictionary.scan_Items_QtyCasePack_Customer;
-        PalletsLabel = isVendorMode ? Dictionary.scan_Items_Pallets_Vendor : Dictionary.scan_Items_Pallets_Customer;
+        CasePackLabel = isVendorMode ? OMS.Resources.Dictionary.scan_Items_CasePack_Vendor : OMS.Resources.Dictionary.scan_Items_CasePack_Customer;
+        QtyCasePackLabel = isVendorMode ? OMS.Resources.Dictionary.scan_Items_QtyCasePack_Vendor : OMS.Resources.Dictionary.scan_Items_QtyCasePack_Customer;
+        PalletsLabel = isVendorMode ? OMS.Resources.Dictionary.scan_Items_Pallets_Vendor : OMS.Resources.Dictionary.scan_Items_Pallets_Customer;
         PiecesPerUnitLabel = _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.PiecesPerUnit.DisplayName;
         RaisePropertyChanged(() => CasePackLabel);
         RaisePropertyChanged(() => QtyCasePackLabel);
@@ -668,8 +668,8 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     private async Task ResetLogsAsync()
     {
-        if (!await _messageDialog.Confirm(Dictionary.scan_Items_ResetConfirmationText,
-                Dictionary.scan_Items_ResetConfirmation, MessageDialog.Yes, MessageDialog.No))
+        if (!await _messageDialog.Confirm(OMS.Resources.Dictionary.scan_Items_ResetConfirmationText,
+                OMS.Resources.Dictionary.scan_Items_ResetConfirmation, MessageDialog.Yes, MessageDialog.No))
         {
             return;
         }
@@ -775,8 +775,8 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     private async Task DeleteLog()
     {
-        if (!await _messageDialog.Confirm(Dictionary.scan_Items_DeleteLogConfirmationText,
-                Dictionary.scan_Items_DeleteLogConfirmation, MessageDialog.Yes, MessageDialog.No))
+        if (!await _messageDialog.Confirm(OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmationText,
+                OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmation, MessageDialog.Yes, MessageDialog.No))
         {
             return;
         }

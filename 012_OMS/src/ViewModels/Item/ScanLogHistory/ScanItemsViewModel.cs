@@ -493,7 +493,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task UploadLogoAsync()
     {
-        var openFileDialogModel = new OpenFileDialogModel { Filter = "Image (.jpg)|*.jpg;*.jpeg;*.png;*.bmp|", Title = Dictionary.UploadPicture };
+        var openFileDialogModel = new OpenFileDialogModel { Filter = "Image (.jpg)|*.jpg;*.jpeg;*.png;*.bmp|", Title = OMS.Resources.Dictionary.UploadPicture };
 
         var file = await _fileStorageService.Upload(openFileDialogModel, new FileUploadModel());
 
@@ -612,7 +612,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             ) as ProductItemResult;
 
             if (barcodeLookup == null)
-                throw new Exception(Dictionary.BarcodeWasNotDetected);
+                throw new Exception(OMS.Resources.Dictionary.BarcodeWasNotDetected);
 
             // A UPC takes priority over the raw decoded text when one is returned.
             Search = string.IsNullOrEmpty(barcodeLookup.Upc) ? barcodeLookup.InputText : barcodeLookup.Upc;
@@ -1262,7 +1262,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         if ((CurrentShipOrders == null || CurrentShipOrders.Count == 0) && 
             (OrderType == BusinessObjectType.SalesOrder || OrderType == BusinessObjectType.PickOrder)) // Prohibit pallets that don't have ship orders. 
         {
-            _messageDialog.Show(Dictionary.PleaseSelectItem, MessageType.Error);
+            _messageDialog.Show(OMS.Resources.Dictionary.PleaseSelectItem, MessageType.Error);
             return;
         }
         
@@ -1284,7 +1284,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             // the reference.
             if (shipOrders.Any(x => x.CustomerId != firstCustomerId))
             {
-                _messageDialog.Show(Dictionary.CannotAddPalletToDifferentCustomers, MessageType.Error);
+                _messageDialog.Show(OMS.Resources.Dictionary.CannotAddPalletToDifferentCustomers, MessageType.Error);
                 return;
             }
 

@@ -98,11 +98,11 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         /// </summary>
         public void InitLabels(bool isVendorMode)
         {
-            CasePackLabel = isVendorMode ? Dictionary.scan_Items_CasePack_Vendor : Dictionary.scan_Items_CasePack_Customer;
+            CasePackLabel = isVendorMode ? OMS.Resources.Dictionary.scan_Items_CasePack_Vendor : OMS.Resources.Dictionary.scan_Items_CasePack_Customer;
             QtyCasePackLabel = isVendorMode
-                ? Dictionary.scan_Items_QtyCasePack_Vendor
-                : Dictionary.scan_Items_QtyCasePack_Customer;
-            PalletsLabel = isVendorMode ? Dictionary.scan_Items_Pallets_Vendor : Dictionary.scan_Items_Pallets_Customer;
+                ? OMS.Resources.Dictionary.scan_Items_QtyCasePack_Vendor
+                : OMS.Resources.Dictionary.scan_Items_QtyCasePack_Customer;
+            PalletsLabel = isVendorMode ? OMS.Resources.Dictionary.scan_Items_Pallets_Vendor : OMS.Resources.Dictionary.scan_Items_Pallets_Customer;
 
             RaisePropertyChanged(() => CasePackLabel);
             RaisePropertyChanged(() => QtyCasePackLabel);

@@ -30,11 +30,11 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             _transactionNavigationHelper = transactionNavigationHelper;
         }
 
-        public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
+        public DelegateCommand CancelDialogCommand => GetCommand<BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
 
         public AsyncDelegateCommand<BaseDialogContent> SaveDialogCommand => GetAsyncCommand(() => SaveDialogCommand, SaveDialog);
 
-        public DelegateCommand OpenTransactionCommand => GetCommand(() => OpenTransactionCommand, OpenTransaction);
+        public DelegateCommand OpenTransactionCommand => GetCommand<NameDto>(() => OpenTransactionCommand, OpenTransaction);
 
         public string SerialNumber => _serialNumber;
 

@@ -46,7 +46,7 @@ public class ItemVendorPriceHistoryListViewModel : ListViewModel<ItemPriceHistor
     public long? ExcludeVendorId { get; set; }
     public long? UnitOfMeasureId { get; set; }
 
-    public override string NoItemsMessage => Dictionary.l_noOrders;
+    public override string NoItemsMessage => OMS.Resources.Dictionary.l_noOrders;
 
     public IItemSalesHistoryViewModel ParentViewModel
     {

@@ -603,7 +603,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public bool HasChannels => _hasChannels;
 
-		public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+		public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
 
 		public bool HasUomExtendedSettings
 		{

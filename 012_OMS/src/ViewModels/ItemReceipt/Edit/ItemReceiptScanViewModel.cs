@@ -462,7 +462,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
             {
                 // Declining activation clears the item and returns focus to the item field so
                 // another can be scanned.
-                if (_messageDialog.Show(string.Format(Dictionary.m_Scan_IRC_DoYouWantToActivateItem, item.Name), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (_messageDialog.Show(string.Format(OMS.Resources.Dictionary.m_Scan_IRC_DoYouWantToActivateItem, item.Name), MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     await _itemService.Activate(item.Id.Value);
                     item.IsInactive = false;
@@ -714,13 +714,13 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
 
     private void ItemNotFoundError()
     {
-        ItemErrorMessage = Dictionary.t_itemNotFound;
+        ItemErrorMessage = OMS.Resources.Dictionary.t_itemNotFound;
         _soundManager.PlayPosErrorBeepSound();
     }
 
     private void ItemFoundMoreThanOneItemError()
     {
-        ItemErrorMessage = Dictionary.m_BulkAssignPallet_FoundMoreThanOneItem;
+        ItemErrorMessage = OMS.Resources.Dictionary.m_BulkAssignPallet_FoundMoreThanOneItem;
         _soundManager.PlayPosErrorBeepSound();
     }
 
@@ -992,7 +992,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
         var itemReceipt = await _itemReceiptService.Get(Model.Id.Value, OrderLoadType.Full);
         if (itemReceipt.Status == ItemReceiptStatus.Closed)
         {
-            _messageDialog.Show(Dictionary.m_ClosedStatus, MessageType.Warning);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_ClosedStatus, MessageType.Warning);
             NavigationManager.CloseWindow(null);
             return false;
         }
@@ -1270,7 +1270,7 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
         var itemReceipt = ItemReceipt?.Id != null ? await _itemReceiptService.Get(ItemReceipt.Id.Value) : ItemReceipt;
         if (await _itemReceiptPrintService.SendByEmail(itemReceipt, GetReportParamModel(false, false)))
         {
-            _messageDialog.Show(Dictionary.m_sendSuccessful, MessageType.Info);
+            _messageDialog.Show(OMS.Resources.Dictionary.m_sendSuccessful, MessageType.Info);
         }
     }
 }

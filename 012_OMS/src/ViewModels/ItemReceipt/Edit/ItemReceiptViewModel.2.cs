@@ -239,11 +239,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit {
         }
 
         private void ShowNoBoxLabelRowsMessage() {
-            _messageDialog.Show(Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Inform);
+            _messageDialog.Show(OMS.Resources.Dictionary.v_boxLabelNoEligibleSourceLines, MessageType.Inform);
         }
 
         private void ShowBoxLabelFailedMessage(Exception error) {
-            _messageDialog.Show(Dictionary.v_boxLabelCouldNotBePrepared, MessageType.Warning);
+            _messageDialog.Show(OMS.Resources.Dictionary.v_boxLabelCouldNotBePrepared, MessageType.Warning);
         }
         #endregion PrintBoxLabel
 

@@ -212,7 +212,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                     _uploadSerialNumbersManager.CleanCache();
                 }
 
-                _messageDialog.Show(Dictionary.m_SuccessfullyUploaded, MessageType.Info);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_SuccessfullyUploaded, MessageType.Info);
             }
         }
 
@@ -237,7 +237,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
             if (HasContainerLoadOrder && Items.Any(x => x.ContainerLoadOrderQty > x.ReceivedQty))
             {
-                if (_messageDialog.Show(Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Question, MessageBoxButton.OKCancel) ==
+                if (_messageDialog.Show(OMS.Resources.Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Question, MessageBoxButton.OKCancel) ==
                     MessageBoxResult.Cancel)
                 {
                     return false;

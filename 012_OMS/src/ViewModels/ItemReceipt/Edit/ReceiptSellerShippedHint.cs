@@ -14,7 +14,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				return null;
 
 			return string.Format(
-				Dictionary.m_receiptSellerShippedTooltip,
+				OMS.Resources.Dictionary.m_receiptSellerShippedTooltip,
 				Quantity(sellerShippedQty.Value),
 				Quantity(openOnPoQty ?? 0m));
 		}

@@ -118,7 +118,7 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
         }
     }
 
-    public override string NoItemsMessage => Dictionary.l_purchaseOrdersNotFound;
+    public override string NoItemsMessage => OMS.Resources.Dictionary.l_purchaseOrdersNotFound;
 
     /// <summary>
     /// Loading state is shown on the parent tab; with no parent the call does nothing.
@@ -295,12 +295,12 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
         var itemReceiptPositions = await _itemReceiptService.GetItemReceiptItemCounters(
             selectedOrders.Where(po => po.Id.HasValue).Select(po => po.Id!.Value), type == ItemReceiptType.Return ? -1 : 1);
 
-        if (itemReceiptPositions.Any(x => x.SLTCount > 0) && Dictionary.m_SLTProductNotAvailableContinue.AskForConfirmation() != ConfirmationResult.Yes)
+        if (itemReceiptPositions.Any(x => x.SLTCount > 0) && OMS.Resources.Dictionary.m_SLTProductNotAvailableContinue.AskForConfirmation() != ConfirmationResult.Yes)
         {
             return;
         }
 
-        if (selectedOrders.Any(x => x.PaidAmount > 0) && Dictionary.m_PrepaidOrderWarning.AskForConfirmation() != ConfirmationResult.Yes)
+        if (selectedOrders.Any(x => x.PaidAmount > 0) && OMS.Resources.Dictionary.m_PrepaidOrderWarning.AskForConfirmation() != ConfirmationResult.Yes)
         {
             return;
         }
@@ -314,7 +314,7 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
         // ones with a vendor.
         if (selectedOrders.Select(x => x.VendorId).Any(x => x != firstVendorId))
         {
-            _sendNotificationManager.Warn(Dictionary.m_purchaseOrdersWithDifferentVendors);
+            _sendNotificationManager.Warn(OMS.Resources.Dictionary.m_purchaseOrdersWithDifferentVendors);
             return;
         }
 
@@ -327,7 +327,7 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
                 return false;
             })?.ItemReceiptId;
 
-        if (draftReceiptId.HasValue && Dictionary.m_DraftItemReceiptExists.AskForConfirmation() != ConfirmationResult.Yes)
+        if (draftReceiptId.HasValue && OMS.Resources.Dictionary.m_DraftItemReceiptExists.AskForConfirmation() != ConfirmationResult.Yes)
         {
             return;
         }
@@ -410,7 +410,7 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
         }
         else
         {
-            _sendNotificationManager.Error(Dictionary.m_AccessDenied);
+            _sendNotificationManager.Error(OMS.Resources.Dictionary.m_AccessDenied);
         }
     }
 

@@ -41,7 +41,7 @@ public class AttentionItemReceiptUserViewModel : BaseViewModel
     {
         get
         {
-            return GetCommand(() => ApplyCommand, Apply, CanApply);
+            return GetCommand<BaseChildControl>(() => ApplyCommand, Apply, CanApply);
         }
     }
 

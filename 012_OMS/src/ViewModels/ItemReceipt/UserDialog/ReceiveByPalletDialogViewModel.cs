@@ -110,7 +110,7 @@ public class ReceiveByPalletDialogViewModel : BaseShipReceiveByPalletDialogViewM
         // cleared, and the pallet is not added.
         if (pallet.Status == PalletStatus.Closed)
         {
-            var message = string.Format(Dictionary.PalletAlreadyReceived, pallet.Name);
+            var message = string.Format(OMS.Resources.Dictionary.PalletAlreadyReceived, pallet.Name);
             MessageDialog.Show(message, MessageType.Warning, MessageBoxButton.OK, null);
             Clear();
             return false;

@@ -41,6 +41,7 @@ using OMS.Navigation;
 using OMS.Resources;
 
 namespace OMS.ViewModels.ItemShippingOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class ItemShippingOrderItemViewModel(
     IValidationManager validationManager,

@@ -55,6 +55,7 @@ using NameDto = OMS.Models.Shared.Base.NameDto;
 
 namespace OMS.ViewModels.ItemShippingOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class ItemShippingOrderViewModel : EditViewModel<ItemShippingOrderModel>, IOrderViewModel
     {
         private readonly NavigationExplorer _navigationExplorer;

@@ -3,10 +3,7 @@ using MireDex.Client.Utils;
 using OMS.Models.Shared.LandedCost;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Notification;
-using OMS.Utils.Localization;
 using OMS.Utils;
-using OMS.View.Core.Keyboard.Enums;
 using OMS.View.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -18,9 +15,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
-using OMS.Utils.Converter;
-using OMS.Resources.Properties;
-using OMS.View.Assets;
 
 namespace OMS.ViewModels.LandedCost.DetailedPanels
 {

@@ -1,13 +1,10 @@
 namespace OMS.ViewModels.LandedCost.Managers
 {
     using System.Collections.Generic;
-    using OMS.Managers.Interfaces;
     using OMS.Models.Shared.LandedCost;
     using OMS.Models.Shared.Settings;
-    using OMS.Server.Schedule.Base;
     using OMS.Shared.Common.Enums;
     using OMS.Shared.Common.Enums.Bill;
-    using OMS.Shared.Common.Enums.Dto.General;
     using OMS.Shared.Common.Enums.Item;
     using OMS.ViewModels.Core.Locators;
     using OMS.ViewModels.LandedCost.AddFromItem;

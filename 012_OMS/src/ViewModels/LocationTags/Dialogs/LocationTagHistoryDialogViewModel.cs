@@ -16,6 +16,7 @@ using OMS.Resources;
 
 namespace OMS.ViewModels.LocationTags.Dialogs
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Read-only LT history grid for the host entity.
     /// </summary>

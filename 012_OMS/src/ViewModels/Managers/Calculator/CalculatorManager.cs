@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Managers.Calculator
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class CalculatorManager : ICalculatorManager
     {
         private readonly ViewParams _viewParams;

@@ -15,7 +15,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.CustomValidators;
 using OMS.ViewModels.MerchantSettings.Base;
 using OMS.ViewModels.Core.Locators;
 

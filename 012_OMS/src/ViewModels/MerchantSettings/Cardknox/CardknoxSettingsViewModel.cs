@@ -16,7 +16,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.CustomValidators;
 using OMS.ViewModels.MerchantSettings.Base;
 
 namespace OMS.ViewModels.MerchantSettings.Cardknox

@@ -23,6 +23,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Orders.Currency;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Currency editor panel for an order. Save writes the currency and rate to the parent model and

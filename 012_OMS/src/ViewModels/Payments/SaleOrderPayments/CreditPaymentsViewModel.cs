@@ -32,6 +32,7 @@ using System.Windows;
 using System.Windows.Data;
 
 namespace OMS.ViewModels.Payments.SaleOrderPayments;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class CreditPaymentsViewModel : ValidationViewModel, ICreditPaymentsViewModel
 {

@@ -16,7 +16,6 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
     using OMS.Shared.Common;
     using OMS.Shared.Common.Models;
     using OMS.Utils.Helpers.Messenger;
-    using OMS.ViewModels.Core.Utils;
 
     /// <summary>
     /// The free payment's view model.
@@ -52,16 +51,19 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public bool Selected
         {
             get { return _selected; }
+            set { SetSelection(value); }
         }
 
         public string Number
         {
             get { return Model.Number; }
+            set { Model.Number = value; RaisePropertyChanged(() => Number); }
         }
 
         public decimal OpenBalance
         {
             get { return Model.OpenBalance; }
+            set { Model.OpenBalance = value; RaisePropertyChanged(() => OpenBalance); }
         }
 
         /// <summary>
@@ -72,6 +74,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal AppliedAmount
         {
             get { return Model.AppliedAmount; }
+            set { Model.AppliedAmount = value; RaisePropertyChanged(() => AppliedAmount); }
         }
 
         public string ReferenceNumber

@@ -51,6 +51,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string CheckNumber
         {
             get { return Model.CheckNumber; }
+            set { Model.CheckNumber = value; RaisePropertyChanged(() => CheckNumber); }
         }
 
         public string AddedByUserName

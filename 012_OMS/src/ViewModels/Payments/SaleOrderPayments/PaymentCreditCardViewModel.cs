@@ -49,6 +49,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal? CreditCardChargeAmount
         {
             get { return Model.CreditCardChargeAmount; }
+            set { Model.CreditCardChargeAmount = value; RaisePropertyChanged(() => CreditCardChargeAmount); }
         }
 
         /// <summary>
@@ -104,6 +105,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public CreditCardTypes CardType
         {
             get { return Model.CardType; }
+            set { Model.CardType = value; RaisePropertyChanged(() => CardType); }
         }
 
         public ChartOfAccountShortInfoDto VendorCreditCardChartOfAccount
@@ -114,11 +116,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string DisplayName
         {
             get { return Model.DisplayName; }
+            set { Model.DisplayName = value; RaisePropertyChanged(() => DisplayName); }
         }
 
         public long? CreditCardId
         {
             get { return Model.CreditCardId; }
+            set { Model.CreditCardId = value; RaisePropertyChanged(() => CreditCardId); }
         }
 
         public string AddedByUserName

@@ -36,6 +36,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string GiftCardNumber
         {
             get { return Model.GiftCardNumber; }
+            set { Model.GiftCardNumber = value; RaisePropertyChanged(() => GiftCardNumber); }
         }
 
         /// <summary>
@@ -46,6 +47,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public long GiftCardId
         {
             get { return Model.GiftCardId; }
+            set { Model.GiftCardId = value; RaisePropertyChanged(() => GiftCardId); }
         }
         #endregion
 

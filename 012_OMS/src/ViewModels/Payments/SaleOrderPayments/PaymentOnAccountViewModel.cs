@@ -9,7 +9,6 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
     using Domain.Models.Payment;
 
-    using OMS.ViewModels.Core.Utils;
 
     using Utils.Helpers.Messenger;
 
@@ -54,6 +53,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// </summary>
         PaymentBaseModel IPaymentOnAccountViewModel.Model
         {
+            get { return Model; }
             set
             {
                 Model = value;

@@ -16,7 +16,6 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
     using OMS.Shared.Common;
     using OMS.Utils.Helpers.Messenger;
     using OMS.ViewModels.Core.Navigation;
-    using OMS.ViewModels.Core.Utils;
 
     /// <summary>
     /// All payment parts should be derived from this class.
@@ -66,11 +65,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal Amount
         {
             get { return Model.Amount; }
+            set { Model.Amount = value; RaisePropertyChanged(() => Amount); }
         }
 
         public DateTime CreateDate
         {
             get { return Model.CreateDate; }
+            set { Model.CreateDate = value; RaisePropertyChanged(() => CreateDate); }
         }
 
         public DateTime? PaymentDate
@@ -81,7 +82,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public bool UIIgnorable
         {
             get { return Model.UIIgnorable; }
+            set { Model.UIIgnorable = value; RaisePropertyChanged(() => UIIgnorable); }
         }
+
+        public bool IsNew => Model.IsNew;
 
         #endregion
 
@@ -92,6 +96,11 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// RemoveCheck.
         /// </summary>
         protected abstract void RemoveItem();
+
+        /// <summary>
+        /// A part stays removable while its payment is still being edited.
+        /// </summary>
+        protected virtual bool CanRemoveItem() => ParentViewModel != null && !ParentViewModel.IsView;
 
         #endregion
     }

@@ -20,7 +20,6 @@ using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Payments.ConstantsAndEnums;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 

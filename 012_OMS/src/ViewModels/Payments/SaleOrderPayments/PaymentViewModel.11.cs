@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using DevExpress.Xpf.Core;
 using MireDex.Client.Utils;
 using OMS.Controls;
-using OMS.Desktop.Utils;
 using OMS.Domain;
 using OMS.Domain.Extensions;
 using OMS.Domain.Helpers;
@@ -12,38 +11,27 @@ using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Payment;
 using OMS.Managers;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Helpers;
-using OMS.Models.Shared.Integration;
-using OMS.Models.Shared.Integration.PayByLinkService;
-using OMS.Models.Shared.Inventory.InventoryService;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Results;
 using OMS.Remote;
 using OMS.Resources;
-using OMS.Server.ApiResponse.Shared.Payment;
-using OMS.Server.ApiResponse.Shared.Sale;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Services;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosCardReaderDialogs;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Document.Notification;
-using OMS.ViewModels.Core.Document.SyncResponseTask;
-using OMS.ViewModels.Core.Document.SyncResponseTask.Interfaces;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
-using OMS.Views.Documents;
 
 namespace OMS.ViewModels.Payments.SaleOrderPayments
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPaymentViewModel
     {
         /// <summary>

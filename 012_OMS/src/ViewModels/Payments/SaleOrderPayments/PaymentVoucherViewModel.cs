@@ -29,6 +29,6 @@ public class PaymentVoucherViewModel : PaymentPartBaseViewModel<PaymentVoucherMo
         ParentViewModel.RemoveVoucher(this);
     }
 
-    public long VoucherId => Model.VoucherId;
+    public long VoucherId { get => Model.VoucherId; set { Model.VoucherId = value; RaisePropertyChanged(() => VoucherId); } }
     public DateTime? VoucherExpirationDate => Model.VoucherExpirationDate;
 }

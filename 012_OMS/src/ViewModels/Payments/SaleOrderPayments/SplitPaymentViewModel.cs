@@ -5,7 +5,6 @@ using OMS.Navigation;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Payments.SaleOrderPayments;

@@ -78,6 +78,7 @@ using MasterPackBarcodeModel = OMS.Domain.Models.MasterPackBarcodeModel;
 
 namespace OMS.ViewModels.PickOrder.DetailPanels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// ViewModel for the detailed information panel displayed in the PickOrder quick view.
     /// </summary>

@@ -44,6 +44,7 @@ using OMS.ViewModels.MobileSimulator;
 using Task = System.Threading.Tasks.Task;
 
 namespace OMS.ViewModels.PickOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOrderModel>
 {

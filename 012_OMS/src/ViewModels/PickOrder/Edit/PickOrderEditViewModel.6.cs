@@ -183,6 +183,7 @@ using OMS.ViewModels.WorkshopSetup.List.WorkshopSetupItemList;
 
 namespace OMS.ViewModels.PickOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOrderModel>
 	{
 		private void DeleteItem()

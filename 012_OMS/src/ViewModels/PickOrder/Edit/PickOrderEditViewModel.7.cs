@@ -35,6 +35,7 @@ using Newtonsoft.Json;
 
 namespace OMS.ViewModels.PickOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOrderModel>
     {
         private async Task<bool> ScanSerialNumbers(PickOrderItemViewModel pickOrderItem)

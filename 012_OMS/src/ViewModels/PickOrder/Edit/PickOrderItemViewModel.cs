@@ -69,6 +69,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Sound.Enums;
 
 namespace OMS.ViewModels.PickOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<PickOrderItemModel, PickOrderEditViewModel>,
 	IOrderItemRowNumber, ISelectableItemViewModel

@@ -4,7 +4,6 @@ using OMS.Core.Managers;
 using OMS.Models.Shared.Dictionaries;
 using OMS.Navigation;
 using OMS.Remote.Services;
-using OMS.Remote.Services.AccountingItem;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.PurchaseOrder;

@@ -9,7 +9,6 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared.Dictionaries;
 using OMS.Navigation;
 using OMS.Remote.Services;
-using OMS.Remote.Services.AccountingItem;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.PurchaseOrder;

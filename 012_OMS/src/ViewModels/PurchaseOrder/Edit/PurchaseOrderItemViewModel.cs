@@ -17,7 +17,6 @@ using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.UnitOfMeasure;
-using OMS.Models.Schedule.Filter.Items;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
@@ -48,7 +47,6 @@ using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UnitOfMeasure.Models.PurchaseOrder;
 using OMS.Utils;
-using OMS.Utils.Common.Extensions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.AutoComplete;
 using OMS.ViewModels.ArchiveItem;
@@ -60,15 +58,14 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.Helpers.Messenger;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.PurchaseOrder.Edit.Commands;
-using OMS.Client.Data.ModelClasses;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PurchaseOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<PurchaseOrderItemShortModel, PurchaseOrderViewModel>, ICalculateSubtotalWithDimensionHeader
     {
         private readonly OMS.Navigation.NavigationExplorer _navigationExplorer;
@@ -722,6 +719,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 return Model.Descriptions;
             }
+            set { Model.Descriptions = value; }
         }
 
         public string ItemNameString => Model?.Item?.Name;
@@ -764,6 +762,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public decimal? SubtotalAmount
         {
             get { return Model.SubtotalAmount; }
+            set { Model.SubtotalAmount = value; }
         }
 
         public string SubtotalDescription

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Localization;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.PurchaseOrder;
 using OMS.ViewModels.Core.Base;
@@ -11,7 +10,6 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Domain.Models.UnitOfMeasure;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Item.ItemPrice;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
@@ -47,7 +45,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return res;
         }
 
-        public override async Task ChooseUnitOfMeasure()
+        public async Task ChooseUnitOfMeasure()
         {
             // The selector needs both the item id and its unit-of-measure set id; without them
             // nothing happens.

@@ -1,23 +1,11 @@
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Scheduling;
-using DevExpress.XtraScheduler;
 using Flurl.Util;
-using OMS.ApiProxy.Dictionaries;
-using OMS.Client.Data.Server;
 using OMS.Controls.Helpers.HotKeys;
 using OMS.Core.Base;
 using OMS.Core.Base.Events;
-using OMS.Core.Base.EventsArgs;
-using OMS.Core.Filters;
-using OMS.Core.Filters.TransactionPanel;
-using OMS.Core.TransactionProcessor;
-using OMS.Core.TransactionProcessor.Services.TransactionPanelData;
-using OMS.Domain.Base.Objects;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.PurchaseOrders;
-using OMS.Domain.Models.Schedule.Common.Enums;
-using OMS.Measurements.Core;
-using OMS.Measurements.Domains;
 using OMS.Measurements.Services;
 using OMS.Models.Schedule;
 using OMS.Models.Shared.Item.SellingItem;
@@ -28,49 +16,18 @@ using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
-using OMS.ViewModels.Core.Base.Output.Pages;
-using OMS.ViewModels.Core.Base.Workspace;
-using OMS.ViewModels.Core.Dialogs;
-using OMS.ViewModels.Core.Dialogs.AdressesDialogs;
 using OMS.ViewModels.Core.Helpers;
-using OMS.ViewModels.Core.MediaCapturer.Base;
-using OMS.ViewModels.ECommerce.LinkedItems;
-using OMS.ViewModels.ItemViewBinMap;
-using OMS.ViewModels.PurchaseOrder.Edit.ProPanel;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList;
 using OMS.ViewModels.PurchaseOrder.Edit.WarehousesList.Model;
-using OMS.ViewModels.PurchaseOrderHelpers;
-using OMS.ViewModels.PurchaseOrders.Edit;
-using OMS.ViewModels.PurchaseOrderRequest.Edit;
-using OMS.ViewModels.Quoting;
-using OMS.ViewModels.Quoting.SaleQuote;
-using OMS.ViewModels.Quoting.SaleQuote.Edit;
-using OMS.ViewModels.Quoting.SaleQuote.Edit.DetailedPanels.MarginLabelDetailedPanel;
-using OMS.ViewModels.Quoting.WorkOrder.Structure.Services;
-using OMS.ViewModels.Reports.DetailedPanels.PackSlipReportPanel;
-using OMS.ViewModels.SaleOrder.Edit.DetailedPanels.MarkerWizardPanel.Factories;
-using OMS.ViewModels.SaleOrder.Shared;
-using OMS.ViewModels.SalesOrders.Edit;
-using OMS.ViewModels.Shared.Base.TransactionPanel;
-using OMS.ViewModels.Shared.DetailedPanels.TransactionParameters;
-using OMS.ViewModels.Shared.Factories;
-using OMS.ViewModels.Shared.FormBuilder.Models;
-using OMS.ViewModels.Shared.FormBuilder.Services;
-using OMS.ViewModels.Shared.Indicators;
-using OMS.ViewModels.Shared.Local.PickList;
-using OMS.ViewModels.Shared.Local.PickList.Services;
-using OMS.ViewModels.Shared.Managers;
-using OMS.ViewModels.Shared.TransactionParameters;
 using OMS.ViewModels.TransactionPanel;
-using OMS.ViewModels.TransactionPanel.Composite;
 using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PreviewFileType = OMS.ViewModels.Shared.Local.PickList.Models.PreviewFileType;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel
     {
         /// <summary>

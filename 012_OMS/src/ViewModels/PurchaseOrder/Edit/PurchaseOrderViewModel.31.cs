@@ -23,6 +23,7 @@ using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Represents view model for purchase order
     /// </summary>

@@ -1,9 +1,6 @@
 using DevExpress.Xpf.Core;
 using Microsoft.VisualStudio.Threading;
-using OMS.Common.Tables;
-using OMS.Domain.Base.Models.InventoryRestrictions;
 using OMS.Domain.Extensions;
-using OMS.Domain.Models.InventoryRestrictions;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared;
@@ -15,22 +12,6 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.ViewModels.Core.Base.EditViewModel.EditLine;
 using OMS.ViewModels.Core.Base.EditViewModel.EditLine.detailed;
-using OMS.ViewModels.Items.Items;
-using OMS.ViewModels.Items.Items.detailedPanels.Interfaces;
-using OMS.ViewModels.PurchaseOrder.DetailPanels.InventoryRestrictionDetailPanels.Interfaces;
-using OMS.ViewModels.PurchaseOrder.DetailPanels.ItemReceipt;
-using OMS.ViewModels.PurchaseOrder.DetailPanels.ItemReceipt.Interfaces;
-using OMS.ViewModels.PurchaseOrder.Edit.EditLine;
-using OMS.ViewModels.PurchaseOrder.Navigation.NavigationTree;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.DetailPanels.BulkCreate;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.DetailPanels.BulkCreate.Interfaces;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.DetailPanels.issueDropShipPoCredit.Interfaces;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.DetailPanels.ItemReceipt;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.DetailPanels.ItemReceipt.Interfaces;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.EditLine;
-using OMS.ViewModels.PurchaseOrder.PurchaseOrderEdit.EditLine.detailed.Interfaces;
-using OMS.ViewModels.Shared.Item.addItem.AddNewItemFromScan;
-using OMS.ViewModels.UoM.DetailedPanels.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +21,7 @@ using ActionsManager = OMS.Shared.Common.Enums.ActionsManager;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PurchaseOrderViewModel
     {
         /// <summary>

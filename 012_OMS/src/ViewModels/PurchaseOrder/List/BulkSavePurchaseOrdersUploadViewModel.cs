@@ -22,6 +22,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.PurchaseOrder.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Bulk-creates purchase orders after the user confirms, then polls the server every 3 seconds

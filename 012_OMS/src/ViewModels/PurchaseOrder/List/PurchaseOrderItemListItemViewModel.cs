@@ -84,6 +84,8 @@ public class PurchaseOrderItemListItemViewModel : EditViewModel<PurchaseOrderIte
         RaisePropertyChanged(() => Selected);
     }
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     private void OpenPurchaseOrder()
     {
         _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, Model.PurchaseOrderId);

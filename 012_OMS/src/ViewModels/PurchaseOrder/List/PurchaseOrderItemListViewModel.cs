@@ -12,7 +12,6 @@ using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Remote.Services.Interfaces;
 using OMS.Remote.Services.Orders.PurchaseOrder;
-using OMS.Remote.Services.Search;
 using OMS.Remote.Services;
 using OMS.Resources;
 using OMS.Shared.Common;
@@ -25,12 +24,12 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Helpers;
 using OMS.ViewModels.Item;
 using OMS.Shared.Common.DateRange;
 using OMS.Models.Shared.Vendor;
 
 namespace OMS.ViewModels.PurchaseOrder.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Purchase order item list with vendor, item, PO number, date range and container filters; loads

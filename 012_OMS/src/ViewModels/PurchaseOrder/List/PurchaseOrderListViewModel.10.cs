@@ -14,16 +14,13 @@ using OMS.Client.Data;
 using MireDex.Client.Commands;
 using OMS.Domain.Enums;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.EmailSending;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Customer.CustomerAccountVerification;
-using OMS.ViewModels.Shared.Base;
 using OMS.Models.Shared;
-using Strings = OMS.View.Core.Strings;
 
 namespace OMS.ViewModels.PurchaseOrder.List
 {

@@ -40,6 +40,7 @@ using OMS.ViewModels.Core.Base.Enums;
 
 namespace OMS.ViewModels.PurchaseOrder.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	public partial class PurchaseOrderListViewModel :
 		ListViewModel<PurchaseOrderListItemModel, PurchaseOrderFilter, PurchaseOrderListItemViewModel>,
 		IListViewModelWithStatuses

@@ -36,6 +36,7 @@ using OMS.Models.Shared.PurchaseOrder;
 using OMS.ViewModels.Core.Helpers;
 
 namespace OMS.ViewModels.PurchaseOrder.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderListItemModel, PurchaseOrderFilter, PurchaseOrderListItemViewModel>, IListViewModelWithStatuses
 {

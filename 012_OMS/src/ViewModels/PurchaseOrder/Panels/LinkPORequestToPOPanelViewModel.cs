@@ -8,9 +8,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Lookup;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Options;
 using OMS.ViewModels.Core.Validation;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.SellingItem;
@@ -26,6 +24,7 @@ using OMS.ViewModels.PurchaseOrder.RequestsList;
 
 namespace OMS.ViewModels.PurchaseOrder.Panels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class LinkPORequestToPOPanelViewModel : DetailedPanelViewModel<List<PurchaseOrderRequestListItemViewModel>>
     {
         private readonly PurchaseOrderRequestService _purchaseOrderRequestService;

@@ -35,6 +35,7 @@ using OMS.ViewModels.QuoteRequest.DetailedPanels;
 using OMS.ViewModels.QuoteRequest.DetailedPanels.Models;
 
 namespace OMS.ViewModels.QuoteRequest.DetailedPanels;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// View model for the quote request detail panel: loads one request by id, exposes its fields for

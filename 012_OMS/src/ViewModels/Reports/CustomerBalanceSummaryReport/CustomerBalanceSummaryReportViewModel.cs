@@ -27,6 +27,7 @@ using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
+using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.CustomerBalanceDetailReport;
 using OMS.Navigation;

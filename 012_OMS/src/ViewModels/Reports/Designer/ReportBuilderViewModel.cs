@@ -31,6 +31,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Reports.Designer
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model behind the report layout designer: loads the custom layout for the selected
     /// report type and subtype, or the cached default when none is stored, and saves or removes it.

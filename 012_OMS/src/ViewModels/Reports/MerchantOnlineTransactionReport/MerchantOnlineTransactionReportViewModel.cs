@@ -46,6 +46,7 @@ using System.Windows.Controls;
 
 namespace OMS.ViewModels.Reports.MerchantOnlineTransactionReport
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class MerchantOnlineTransactionReportViewModel: ListViewModel<MerchantOnlineTransactionsReportListItemDto, MerchantOnlineTransactionsReportFilter, MerchantOnlineTransactionReportItemViewModel>
     {
         private bool _selectAll;

@@ -32,6 +32,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Reports.SaleOrderAndInvoicePaymentDifferenceReport
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class SaleOrderAndInvoicePaymentDifferenceReportViewModel : BaseReportViewModel<SaleOrderAndInvoicePaymentDifferenceListItemDto, SaleOrderAndInvoicePaymentDifferenceFilter, SaleOrderAndInvoicePaymentDifferenceItemReportViewModel>
     {
         private readonly ReportDataSourceService _reportService;

@@ -484,7 +484,7 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
         {
             _hideExcludeItems = _initFilter.HideExcludeItems;
             _selectedSaleOrderShippingStatus = _initFilter.SaleOrderShippingStatus;
-            _excludeChannels = _initFilter.ExcludeChannels;
+            ExcludeChannels = _initFilter.ExcludeChannels;
             // The init filter stores the inverse flag, so ExcludeProforma true means
             // IncludeProforma false; ApplySearchParams inverts it back.
             _includeProforma = !_initFilter.ExcludeProforma;

@@ -24,6 +24,7 @@ using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
+using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.Reports.Commands;

@@ -10,6 +10,7 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.ECommerce;
 using OMS.Remote.Services.User;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;

@@ -33,7 +33,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using Condition = OMS.Shared.Common.Enums.Condition;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

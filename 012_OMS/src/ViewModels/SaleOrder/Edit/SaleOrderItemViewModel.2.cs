@@ -37,6 +37,7 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Base.Order;
 using MireDex.Client.ViewModels;
+using OMS.Domain.Base;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

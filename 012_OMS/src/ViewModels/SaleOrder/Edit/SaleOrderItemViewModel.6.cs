@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DevExpress.Utils.MVVM;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Events;

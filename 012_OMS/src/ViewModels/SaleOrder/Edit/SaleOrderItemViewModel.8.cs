@@ -29,8 +29,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using ApiResponse = OMS.ViewModels.Core.Base.ApiResponse;
-using ShopDesignPricingProductMasterFilterDto = OMS.Models.Shop.Shared.ShopDesign.ShopDesignPricingProductMaster.SearchFilter.ShopDesignPricingProductMasterFilterDto;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

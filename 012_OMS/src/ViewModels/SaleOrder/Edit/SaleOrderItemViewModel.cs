@@ -60,6 +60,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
+using OMS.View.Core.Controls.AutoComplete;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -39,14 +39,10 @@ using OMS.ViewModels.SaleOrder.Managers;
 using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.ViewModels.TransactionPanel;
-using OrderPriceManager;
-using PDFProcessorV2;
 using SimpleInjector;
 using System.Collections.Concurrent;
 using System.Windows;
-using Measurement = OMS.Quoting.Models.Measurement;
 using MidpointRounding = System.MidpointRounding;
-using Rules = MireDex.Client.ViewModels.Rules;
 using OMS.Quoting;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.Shared.Common.Enums.SaleOrder;
@@ -56,8 +52,10 @@ using OMS.Domain.Models.UnitOfMeasure;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Discount;
 using OMS.Managers.Email.Models;
-using PanelType = OMS.Domain.Models.Schedule.Enums.PanelType;
 using System.Drawing.Printing;
+using OMS.Domain.Models.SaleOrders;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
+using OMS.Shared.Common.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

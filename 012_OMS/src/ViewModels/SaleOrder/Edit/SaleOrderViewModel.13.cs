@@ -1,5 +1,3 @@
-using AutoMapper;
-using DevExpress.Mvvm.POCO;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 using NLog;

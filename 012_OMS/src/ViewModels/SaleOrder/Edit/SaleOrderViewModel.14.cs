@@ -81,7 +81,6 @@ using OMS.Utils;
 using OMS.View.Core.Models;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.Domain.Enums.SaleOrder;
-using DevExpress.Mvvm.Native;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;

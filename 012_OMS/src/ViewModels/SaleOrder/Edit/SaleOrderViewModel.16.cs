@@ -56,7 +56,6 @@ using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Interfaces;
-using IIdModel = OMS.Models.Shared.Base.IIdModel;
 using NameDto = OMS.Models.Shared.Base.NameDto;
 using OMS.Domain.Models.Settings;
 using OMS.Shared.Common.Enums.Payment;

@@ -1,6 +1,4 @@
-using DevExpress.Pdf.Native;
 using DevExpress.XtraReports.UI;
-using DevExpress.Xpo;
 using MoreLinq;
 using NLog;
 using OMS.CashRegister;
@@ -65,7 +63,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Task = System.Threading.Tasks.Task;
-using WorkflowState = OMS.Domain.Models.Electronics.FileStorageServer.WorkflowState;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

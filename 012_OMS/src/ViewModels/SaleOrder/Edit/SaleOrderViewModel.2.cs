@@ -1,4 +1,3 @@
-using DevExpress.XtraSpreadsheet;
 using DevExpress.Xpf.Core;
 using MireDex.Client.Commands;
 using Microsoft.Extensions.Primitives;

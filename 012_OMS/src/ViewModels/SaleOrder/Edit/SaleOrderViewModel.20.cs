@@ -1,5 +1,3 @@
-using CommunityToolkit.Mvvm.Input;
-using DevExpress.Mvvm.POCO;
 using MoreLinq;
 using OMS.Core.Base;
 using OMS.Core.Base.Security;

@@ -32,7 +32,6 @@ using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.Edit.PaymentTerms;
 using OMS.ViewModels.TransactionPanel;
-using OrderDelivery.DataLibrary.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -53,6 +53,8 @@ using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls;
 using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Windows;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.SaleOrder.Base;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

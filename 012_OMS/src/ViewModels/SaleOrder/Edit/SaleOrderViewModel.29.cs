@@ -43,8 +43,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Windows;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
-using Formatters = OMS.Utils.Formatting.Format;
-using Constants = OMS.Domain.Customer.Constants.Constants;
 using EventMessageTypes = OMS.Utils.Helpers.Messenger.EventMessageTypes;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.Domain.Models;

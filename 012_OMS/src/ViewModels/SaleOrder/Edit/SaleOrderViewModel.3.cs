@@ -27,9 +27,6 @@ using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.ItemSummary;
 using OMS.ViewModels.SaleOrder.List;
-using SignalR.Hubs.ECommerce.CashRegister;
-using SignalR.Hubs.ECommerce.ECommercePending;
-using SignalR.Hubs.OrderOperation;
 using SimpleInjector;
 using System;
 using System.Collections.Generic;
@@ -41,6 +38,8 @@ using OMS.Shared.Common;
 using OMS.UnitOfMeasure;
 using OMS.Remote.Helpers;
 using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Domain.Base.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Xpf.Scheduling;
-using DevExpress.Xpf.Scheduling.Native;
 using MireDex.Client.Commands;
 using Flurl.Http;
 using Microsoft.VisualStudio.Threading;

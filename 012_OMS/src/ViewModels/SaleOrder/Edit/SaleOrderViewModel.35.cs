@@ -1,5 +1,4 @@
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.POCO;
 using Newtonsoft.Json;
 using OMS.Core.Helpers;
 using OMS.Domain.Models.Customer;
@@ -44,6 +43,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

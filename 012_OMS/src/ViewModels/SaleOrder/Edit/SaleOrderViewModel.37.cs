@@ -19,6 +19,8 @@ using OMS.ViewModels.SaleOrder.Base;
 using Rectangle = System.Drawing.Rectangle;
 using Timer = System.Threading.Timer;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.ViewModels.Core.Payments.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

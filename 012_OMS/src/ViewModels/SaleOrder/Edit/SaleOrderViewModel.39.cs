@@ -26,7 +26,9 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.UnitOfMeasure.Models;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces;
-using ServiceItemType = OMS.Shared.Common.Enums.Item.ServiceItemType;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
+using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

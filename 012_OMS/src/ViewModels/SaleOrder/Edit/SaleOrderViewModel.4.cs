@@ -45,7 +45,6 @@ using OMS.Domain.Base;
 using OMS.Domain.Models.Item;
 using OMS.Reports.DataSources;
 using Microsoft.VisualStudio.Threading;
-using TaskScheduler = OMS.Utils.TaskScheduler;
 using OMS.Domain.Models.Schedule;
 using OMS.Models.Schedule;
 using OMS.Quoting.Models;
@@ -57,7 +56,6 @@ using OMS.ViewModels.Core;
 using OMS.ViewModels.Item.Models;
 using OMS.ViewModels.SaleOrder;
 using OMS.Managers.Dictionaries.Base;
-using SaleOrderViewModelDockLayoutManager = OMS.ViewModels.SaleOrder.Managers.SaleOrderViewModelDockLayoutManager;
 using System.Xml.Schema;
 using OMS.ViewModels.Item.Managers;
 using OMS.Domain.Models;
@@ -67,7 +65,6 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Navigation;
 using OMS.Reports.Client;
-using MenuItem = OMS.ViewModels.Core.Menu.Models.MenuItem;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -1,4 +1,3 @@
-using ModelClient.Rest;
 using OMS.Core.Base;
 using OMS.Domain.Base;
 using OMS.Domain.Models;

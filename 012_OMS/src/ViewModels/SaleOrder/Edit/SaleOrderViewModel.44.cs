@@ -19,8 +19,6 @@ using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;
-using DevExpress.Xpo;
-using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
 using OMS.Domain.Models;
 using OMS.Domain.Models.SaleOrders;
@@ -41,18 +39,11 @@ using OMS.Shared.Common;
 using OMS.Measurements;
 using OMS.Models.Shared.Payment;
 using OMS.Managers;
-using VM.Core.MVVM.Dialogs.Dialogs.DialogInvoker.Args;
-using VM.Core.MVVM.Dialogs.Dialogs.Mvvm.InitializationViewModel;
-using VM.Core.MVVM.Dialogs.Dialogs.Mvvm.ViewModels.ResultViewModelWithFinish;
-using VM.Shared.Common.Discount.Enums;
-using PriceModel = OMS.Domain.Models.Price.PriceModel;
-using ProductSettingsModel = OMS.Domain.Models.Products.Settings.ProductSettingsModel;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Core;
 using OMS.Domain.Enums;
 using OMS.Core.Helpers;
 using OMS.Domain.Base.Interfaces;
-using ExcelColumn = OMS.Controls.Models.ExcelColumn;
 using OMS.ViewModels.Core.Managers;
 
 namespace OMS.ViewModels.SaleOrder.Edit

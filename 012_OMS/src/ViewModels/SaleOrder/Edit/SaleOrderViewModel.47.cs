@@ -42,16 +42,13 @@ using OMS.View.Core.Extensions;
 using OMS.Client.Data;
 using OMS.Quoting.Models.CustomerPrice;
 using OMS.CashRegister;
-using Constants = OMS.Resources.Constants;
 using OMS.Shared.Common;
 using MireDex.Client.ViewModels;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using Microsoft.AspNetCore.Builder.Extensions;
 
 using OMS.Quoting.Models;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.Utils.Exceptions;
-using SaveOrderLogicCollection = OMS.ViewModels.SaleOrder.SaveOrderLogic.SaveOrderLogicCollection;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

@@ -57,6 +57,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Schedule.Common.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

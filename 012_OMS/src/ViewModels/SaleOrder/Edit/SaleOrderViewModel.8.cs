@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Data;
 using DevExpress.Xpf.Core.Native;
-using DevExpress.XtraPrinting.Native;
 using MireDex.Client;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;

@@ -15,6 +15,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.List {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrderListItemModel, SaleOrderFilter, SaleOrderListItemViewModel>, IListViewModelWithStatuses, global::OMS.ViewModels.Core.Base.Interfaces.IListViewModel, global::OMS.ViewModels.Core.Base.Interfaces.ISelectableBaseViewModel, global::OMS.Core.Base.IBaseViewModel {
         public async Task LoadStatuses(bool concat = false) {
             await base.LoadAddedItems(concat);

@@ -13,7 +13,6 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Customer.CustomerAccountVerification;
 using OMS.ViewModels.Customer.CustomerAccountVerification.Enums;
 using OMS.ViewModels.Customer.CustomerAccountVerification.Models;
-using Prism.Events;
 
 namespace OMS.ViewModels.SaleOrder.List
 {

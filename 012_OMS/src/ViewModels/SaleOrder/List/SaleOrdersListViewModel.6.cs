@@ -53,7 +53,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
 using ZXing.Common;
-using SaleOrderListViewItemsPanelViewModel = OMS.ViewModels.SaleOrder.List.Panels.SaleOrderListViewItemsPanelViewModel;
 
 namespace OMS.ViewModels.SaleOrder.List;
 

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows;
-using Common.Shared.Manager.CashRegister.Payments;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;

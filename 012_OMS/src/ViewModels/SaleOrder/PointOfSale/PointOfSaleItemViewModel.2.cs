@@ -32,6 +32,7 @@ using OMS.ViewModels.UnitOfMeasure;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PointOfSaleItemViewModel : BaseOrderItemViewModel<SaleOrderItemModel, PointOfSaleViewModel>, IDiscountableItemModel, ITaxableItemViewModel
     {
         /// <summary>

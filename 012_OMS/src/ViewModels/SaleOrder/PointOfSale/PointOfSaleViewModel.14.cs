@@ -1,4 +1,12 @@
+using OMS.Domain.Models.SaleOrders;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.CashRegister;
+using OMS.Models.Shared.GiftCards;
+using OMS.Models.Shared.Item.SellingItem;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Payments.Interfaces;
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
 {

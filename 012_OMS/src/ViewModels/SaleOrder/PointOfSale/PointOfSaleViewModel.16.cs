@@ -30,10 +30,7 @@ using OMS.Shared.Common;
 using System.Collections.Concurrent;
 using System.Runtime.Versioning;
 using System.Windows;
-using Message = OMS.Domain.Enums.Order.Message;
-using CustomerType = OMS.Domain.Enums.CRM.CustomerType;
 using DevExpress.Xpf.Core;
-using SavedMessageModel = OMS.Domain.Enums.SavedMessageModel;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 

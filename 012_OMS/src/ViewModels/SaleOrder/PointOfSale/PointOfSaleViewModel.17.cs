@@ -32,7 +32,6 @@ using OMS.Shared.Common.Extensions;
 using OMS.Models.Shared.PresetSettings;
 using OMS.Remote.Mappers;
 using OMS.Utils.Events;
-using TaxDto = OMS.Models.Shared.Taxes.TaxDto;
 using OMS.Models.Shared.Taxes;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.Dictionaries.Driver;

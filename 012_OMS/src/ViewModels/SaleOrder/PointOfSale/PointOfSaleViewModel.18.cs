@@ -1,4 +1,3 @@
-using DevExpress.Data.Helpers;
 using DevExpress.Xpf.Core;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
@@ -23,10 +22,8 @@ using OMS.ViewModels.SaleOrder.Base;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
-using ResourcesLang = OMS.Resources.Properties.Resources;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
-using ShippingZoneInfoModel = OMS.ViewModels.Orders.ShippingZoneInfoModel;
 using OMS.Models.Shared.Customer;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.Models.Shared;

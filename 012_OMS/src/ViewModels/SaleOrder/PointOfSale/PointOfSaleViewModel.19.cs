@@ -9,11 +9,9 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
-using AutoMapper;
 using DevExpress.Xpf.Grid;
 using MireDex.Client.ViewModels;
 using Newtonsoft.Json;
-using NodaTime;
 using OMS.Domain.Enums.Orders;
 using OMS.Domain.Models;
 using OMS.Measurements;
@@ -44,10 +42,14 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Warehouse;
 using OMS.ViewModels.Orders;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
+using OMS.Domain.Models.SaleOrders;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.SaleOrder.Base;
 
 #endregion
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>,
                                                 ISaleOrderViewModel,
                                                 IQuickSaveOrderViewModel,

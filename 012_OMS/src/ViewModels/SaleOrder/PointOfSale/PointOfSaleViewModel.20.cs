@@ -55,7 +55,6 @@ using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
-using prop = OMS.Utils.StaticReflection;
 using SimpleInjector;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.CodeGenerators;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Customer;

@@ -9,9 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.FilteringUI;
 using OMS.CashRegister;
 using OMS.Client.Data;
 using OMS.Controls;
@@ -86,7 +84,6 @@ using LabelDto = OMS.Models.Shared.Dictionaries.Label.LabelDto;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Domain.Models.Payment.EventArgs;
-using EnumProcessor = OMS.Core.Extensions.EnumProcessor;
 using OMS.Models.Shared.Item;
 using OMS.Managers;
 using OMS.Managers.Settings;
@@ -94,9 +91,7 @@ using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Models;
 using Enum = System.Enum;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using Unit = OMS.Domain.UnitsOfMeasure.Unit;
 using OMS.View.Core.Managers;
-using TabManager = OMS.Navigation.TabManager;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 

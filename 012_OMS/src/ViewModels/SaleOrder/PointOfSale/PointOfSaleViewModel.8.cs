@@ -44,13 +44,12 @@ using OMS.Models.Shared.Settings;
 using OMS.Quoting;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Discount.Interfaces.Models;
-using DevExpress.Mvvm.DataAnnotations;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Measurements;
 using System.ComponentModel;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.Models.Shared.WorkOrder.Simple;
-using CommunityToolkit.Mvvm.Input;
+using OMS.ViewModels.Core.Base.Interfaces;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {

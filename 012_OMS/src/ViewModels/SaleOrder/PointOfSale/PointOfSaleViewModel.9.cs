@@ -1,4 +1,9 @@
+using OMS.Domain.Models.SaleOrders;
+using OMS.ViewModels.Core.Base.Order;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.SaleOrder.Base;
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
+using Dictionary = OMS.Resources.Dictionary;
 
 using System.Windows;
 using OMS.Models.Shared.Customer;

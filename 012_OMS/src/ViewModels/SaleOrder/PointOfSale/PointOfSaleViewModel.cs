@@ -1,4 +1,3 @@
-using DevExpress.XtraReports.Design;
 using MireDex.Client.Commands;
 using Flurl.Http;
 using NLog.LayoutRenderers;
@@ -72,11 +71,9 @@ using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums.Ecommerce;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Discount.Interfaces.Models;
-using DevExpress.XtraReports.Native.Data.Helpers;
 using OMS.Controls;
 using OMS.ECommerce.Models;
 using FluentValidation;
-using MiscExtensions = OMS.Shared.Common.Utils.MiscExtensions;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {

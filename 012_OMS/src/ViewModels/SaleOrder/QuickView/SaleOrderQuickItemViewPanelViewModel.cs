@@ -22,7 +22,6 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using PrintOptions = OMS.ViewModels.Core.Base.Reports.PrintOptions;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Models.Shared.Item.Item;

@@ -79,6 +79,7 @@ using OMS.ViewModels.TransactionPanel;
 
 namespace OMS.ViewModels.SaleOrder.QuickView
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPanelViewModel<SaleOrderModel>, ICustomerPaymentBasedViewModel, ISyncEntityViewModel
     {
         private bool _isRefreshedPastDue;

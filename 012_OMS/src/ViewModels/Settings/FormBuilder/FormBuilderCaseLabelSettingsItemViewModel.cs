@@ -29,33 +29,33 @@ namespace OMS.ViewModels.Settings.FormBuilder
 
         #region IFormBuilderCaseLabelSettingsItemViewModel
 
-        public string DisplayName => Model.DisplayName;
+        public string DisplayName { get => Model.DisplayName; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
 
         /// <summary>
         /// Nullable flags pass null through unchanged, so the view must treat null as its own state
         /// rather than false.
         /// </summary>
-        public bool? IsDisplayNameReadonly => Model.IsDisplayNameReadonly;
+        public bool? IsDisplayNameReadonly { get => Model.IsDisplayNameReadonly; set => SetProperty(() => IsDisplayNameReadonly, () => Model.IsDisplayNameReadonly, Model, value); }
 
-        public bool? DisplayOnUi => Model.DisplayOnUi;
+        public bool? DisplayOnUi { get => Model.DisplayOnUi; set => SetProperty(() => DisplayOnUi, () => Model.DisplayOnUi, Model, value); }
 
-        public bool? IsDisplayOnUiReadonly => Model.IsDisplayOnUiReadonly;
+        public bool? IsDisplayOnUiReadonly { get => Model.IsDisplayOnUiReadonly; set => SetProperty(() => IsDisplayOnUiReadonly, () => Model.IsDisplayOnUiReadonly, Model, value); }
 
-        public bool? DisplayOnPdf => Model.DisplayOnPdf;
+        public bool? DisplayOnPdf { get => Model.DisplayOnPdf; set => SetProperty(() => DisplayOnPdf, () => Model.DisplayOnPdf, Model, value); }
 
-        public bool? IsDisplayOnPdfReadonly => Model.IsDisplayOnPdfReadonly;
+        public bool? IsDisplayOnPdfReadonly { get => Model.IsDisplayOnPdfReadonly; set => SetProperty(() => IsDisplayOnPdfReadonly, () => Model.IsDisplayOnPdfReadonly, Model, value); }
 
-        public bool? ShowOnPdfEvenWhenEmpty => Model.ShowOnPdfEvenWhenEmpty;
+        public bool? ShowOnPdfEvenWhenEmpty { get => Model.ShowOnPdfEvenWhenEmpty; set => SetProperty(() => ShowOnPdfEvenWhenEmpty, () => Model.ShowOnPdfEvenWhenEmpty, Model, value); }
 
         /// <summary>
         /// The option list and the selected list come from the model as they are, so edits to
         /// either list act on the model's own list.
         /// </summary>
-        public IList<DisplaySelectorCaseLabelSizeItemModel> CaseLabelDisplayOnPdfSelectorOptions =>
-            Model.CaseLabelDisplayOnPdfSelectorOptions;
+        public IList<DisplaySelectorCaseLabelSizeItemModel> CaseLabelDisplayOnPdfSelectorOptions { get =>
+            Model.CaseLabelDisplayOnPdfSelectorOptions; set => SetProperty(() => CaseLabelDisplayOnPdfSelectorOptions, () => Model.CaseLabelDisplayOnPdfSelectorOptions, Model, value); }
 
-        public IList<DisplaySelectorCaseLabelSizeItemModel> CaseLabelDisplayOnPdfSelectorSelectedOptions =>
-            Model.CaseLabelDisplayOnPdfSelectorSelectedOptions;
+        public IList<DisplaySelectorCaseLabelSizeItemModel> CaseLabelDisplayOnPdfSelectorSelectedOptions { get =>
+            Model.CaseLabelDisplayOnPdfSelectorSelectedOptions; set => SetProperty(() => CaseLabelDisplayOnPdfSelectorSelectedOptions, () => Model.CaseLabelDisplayOnPdfSelectorSelectedOptions, Model, value); }
 
         #endregion
     }

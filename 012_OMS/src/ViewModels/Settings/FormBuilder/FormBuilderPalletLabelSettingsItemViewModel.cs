@@ -28,33 +28,33 @@ namespace OMS.ViewModels.Settings.FormBuilder
 
         #region IFormBuilderPalletLabelSettingsItemViewModel
 
-        public string DisplayName => Model.DisplayName;
+        public string DisplayName { get => Model.DisplayName; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
 
         /// <summary>
         /// Null read-only and display flags are passed through unchanged, so bindings must handle a
         /// missing value themselves.
         /// </summary>
-        public bool? IsDisplayNameReadonly => Model.IsDisplayNameReadonly;
+        public bool? IsDisplayNameReadonly { get => Model.IsDisplayNameReadonly; set => SetProperty(() => IsDisplayNameReadonly, () => Model.IsDisplayNameReadonly, Model, value); }
 
-        public bool? DisplayOnUi => Model.DisplayOnUi;
+        public bool? DisplayOnUi { get => Model.DisplayOnUi; set => SetProperty(() => DisplayOnUi, () => Model.DisplayOnUi, Model, value); }
 
-        public bool? IsDisplayOnUiReadonly => Model.IsDisplayOnUiReadonly;
+        public bool? IsDisplayOnUiReadonly { get => Model.IsDisplayOnUiReadonly; set => SetProperty(() => IsDisplayOnUiReadonly, () => Model.IsDisplayOnUiReadonly, Model, value); }
 
-        public bool? DisplayOnPdf => Model.DisplayOnPdf;
+        public bool? DisplayOnPdf { get => Model.DisplayOnPdf; set => SetProperty(() => DisplayOnPdf, () => Model.DisplayOnPdf, Model, value); }
 
-        public bool? IsDisplayOnPdfReadonly => Model.IsDisplayOnPdfReadonly;
+        public bool? IsDisplayOnPdfReadonly { get => Model.IsDisplayOnPdfReadonly; set => SetProperty(() => IsDisplayOnPdfReadonly, () => Model.IsDisplayOnPdfReadonly, Model, value); }
 
-        public bool? ShowOnPdfEvenWhenEmpty => Model.ShowOnPdfEvenWhenEmpty;
+        public bool? ShowOnPdfEvenWhenEmpty { get => Model.ShowOnPdfEvenWhenEmpty; set => SetProperty(() => ShowOnPdfEvenWhenEmpty, () => Model.ShowOnPdfEvenWhenEmpty, Model, value); }
 
         /// <summary>
         /// Both pallet size lists are the model's own, so a selection made through them edits the
         /// model with no copy taken.
         /// </summary>
-        public IList<DisplaySelectorPalletLabelSizeItemModel> PalletLabelDisplayOnPdfSelectorOptions =>
-            Model.PalletLabelDisplayOnPdfSelectorOptions;
+        public IList<DisplaySelectorPalletLabelSizeItemModel> PalletLabelDisplayOnPdfSelectorOptions { get =>
+            Model.PalletLabelDisplayOnPdfSelectorOptions; set => SetProperty(() => PalletLabelDisplayOnPdfSelectorOptions, () => Model.PalletLabelDisplayOnPdfSelectorOptions, Model, value); }
 
-        public IList<DisplaySelectorPalletLabelSizeItemModel> PalletLabelDisplayOnPdfSelectorSelectedOptions =>
-            Model.PalletLabelDisplayOnPdfSelectorSelectedOptions;
+        public IList<DisplaySelectorPalletLabelSizeItemModel> PalletLabelDisplayOnPdfSelectorSelectedOptions { get =>
+            Model.PalletLabelDisplayOnPdfSelectorSelectedOptions; set => SetProperty(() => PalletLabelDisplayOnPdfSelectorSelectedOptions, () => Model.PalletLabelDisplayOnPdfSelectorSelectedOptions, Model, value); }
 
         #endregion
     }

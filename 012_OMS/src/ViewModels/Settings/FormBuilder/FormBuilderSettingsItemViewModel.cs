@@ -49,51 +49,51 @@ namespace OMS.ViewModels.Settings.FormBuilder
         /// Null display names become an empty string so bindings never receive null; the other
         /// pass-through members do not do this.
         /// </summary>
-        public string DisplayName => Model.DisplayName ?? string.Empty;
+        public string DisplayName { get => Model.DisplayName ?? string.Empty; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
 
-        public bool? IsDisplayNameReadonly => Model.IsDisplayNameReadonly;
+        public bool? IsDisplayNameReadonly { get => Model.IsDisplayNameReadonly; set => SetProperty(() => IsDisplayNameReadonly, () => Model.IsDisplayNameReadonly, Model, value); }
 
-        public bool? DisplayOnUi => Model.DisplayOnUi;
+        public bool? DisplayOnUi { get => Model.DisplayOnUi; set => SetProperty(() => DisplayOnUi, () => Model.DisplayOnUi, Model, value); }
 
-        public bool? IsDisplayOnUiReadonly => Model.IsDisplayOnUiReadonly;
+        public bool? IsDisplayOnUiReadonly { get => Model.IsDisplayOnUiReadonly; set => SetProperty(() => IsDisplayOnUiReadonly, () => Model.IsDisplayOnUiReadonly, Model, value); }
 
         public bool? HideDisplayOnUiSetting => Model.HideDisplayOnUiSetting;
 
-        public bool? DisplayOnPdf => Model.DisplayOnPdf;
+        public bool? DisplayOnPdf { get => Model.DisplayOnPdf; set => SetProperty(() => DisplayOnPdf, () => Model.DisplayOnPdf, Model, value); }
 
-        public bool? IsDisplayOnPdfReadonly => Model.IsDisplayOnPdfReadonly;
+        public bool? IsDisplayOnPdfReadonly { get => Model.IsDisplayOnPdfReadonly; set => SetProperty(() => IsDisplayOnPdfReadonly, () => Model.IsDisplayOnPdfReadonly, Model, value); }
 
         public bool? HideDisplayOnPdfSetting => Model.HideDisplayOnPdfSetting;
 
-        public List<DisplaySelectorItemModel> DisplayOnUiSelectorOptions => Model.DisplayOnUiSelectorOptions;
+        public IList<DisplaySelectorItemModel> DisplayOnUiSelectorOptions { get => Model.DisplayOnUiSelectorOptions; set => SetProperty(() => DisplayOnUiSelectorOptions, () => Model.DisplayOnUiSelectorOptions, Model, value); }
 
-        public List<DisplaySelectorItemModel> DisplayOnUiSelectorSelectedOptions =>
-            Model.DisplayOnUiSelectorSelectedOptions;
+        public IList<DisplaySelectorItemModel> DisplayOnUiSelectorSelectedOptions { get =>
+            Model.DisplayOnUiSelectorSelectedOptions; set => SetProperty(() => DisplayOnUiSelectorSelectedOptions, () => Model.DisplayOnUiSelectorSelectedOptions, Model, value); }
 
-        public List<DisplaySelectorItemModel> DisplayOnPdfSelectorOptions => Model.DisplayOnPdfSelectorOptions;
+        public IList<DisplaySelectorItemModel> DisplayOnPdfSelectorOptions { get => Model.DisplayOnPdfSelectorOptions; set => SetProperty(() => DisplayOnPdfSelectorOptions, () => Model.DisplayOnPdfSelectorOptions, Model, value); }
 
-        public List<DisplaySelectorItemModel> DisplayOnPdfSelectorSelectedOptions =>
-            Model.DisplayOnPdfSelectorSelectedOptions;
+        public IList<DisplaySelectorItemModel> DisplayOnPdfSelectorSelectedOptions { get =>
+            Model.DisplayOnPdfSelectorSelectedOptions; set => SetProperty(() => DisplayOnPdfSelectorSelectedOptions, () => Model.DisplayOnPdfSelectorSelectedOptions, Model, value); }
 
-        public bool Locked => Model.Locked;
+        public bool Locked { get => Model.Locked; set => SetProperty(() => Locked, () => Model.Locked, Model, value); }
 
-        public bool IsRequired => Model.IsRequired;
+        public bool IsRequired { get => Model.IsRequired; set => SetProperty(() => IsRequired, () => Model.IsRequired, Model, value); }
 
         public bool IsRequiredReadonly => Model.IsRequiredReadonly;
 
-        public bool ShowOnlyTwoDecimalOnPdf => Model.ShowOnlyTwoDecimalOnPdf;
+        public bool ShowOnlyTwoDecimalOnPdf { get => Model.ShowOnlyTwoDecimalOnPdf; set => SetProperty(() => ShowOnlyTwoDecimalOnPdf, () => Model.ShowOnlyTwoDecimalOnPdf, Model, value); }
 
-        public bool RequiredForItemUpload => Model.RequiredForItemUpload;
+        public bool RequiredForItemUpload { get => Model.RequiredForItemUpload; set => SetProperty(() => RequiredForItemUpload, () => Model.RequiredForItemUpload, Model, value); }
 
-        public bool PutCustomFieldAfter => Model.PutCustomFieldAfter;
+        public bool PutCustomFieldAfter { get => Model.PutCustomFieldAfter; set => SetProperty(() => PutCustomFieldAfter, () => Model.PutCustomFieldAfter, Model, value); }
 
         public bool IsPutCustomFieldAfterReadonly => Model.IsPutCustomFieldAfterReadonly;
 
-        public bool DisplayOnExcel => Model.DisplayOnExcel;
+        public bool DisplayOnExcel { get => Model.DisplayOnExcel; set => SetProperty(() => DisplayOnExcel, () => Model.DisplayOnExcel, Model, value); }
 
         public bool DisplayOnExcelReadonly => Model.DisplayOnExcelReadonly;
 
-        public bool? HideOnSpecificCase => Model.HideOnSpecificCase;
+        public bool? HideOnSpecificCase { get => Model.HideOnSpecificCase; set => SetProperty(() => HideOnSpecificCase, () => Model.HideOnSpecificCase, Model, value); }
 
         public bool? DisplayHideOnSpecificCaseSetting => Model.DisplayHideOnSpecificCaseSetting;
 
@@ -101,9 +101,9 @@ namespace OMS.ViewModels.Settings.FormBuilder
 
         public bool HideIsRequiredSetting => Model.HideIsRequiredSetting;
 
-        public bool SortByDefaultOnPdf => Model.SortByDefaultOnPdf;
+        public bool SortByDefaultOnPdf { get => Model.SortByDefaultOnPdf; set => SetProperty(() => SortByDefaultOnPdf, () => Model.SortByDefaultOnPdf, Model, value); }
 
-        public bool? ShowOnPdfEvenWhenEmpty => Model.ShowOnPdfEvenWhenEmpty;
+        public bool? ShowOnPdfEvenWhenEmpty { get => Model.ShowOnPdfEvenWhenEmpty; set => SetProperty(() => ShowOnPdfEvenWhenEmpty, () => Model.ShowOnPdfEvenWhenEmpty, Model, value); }
 
         /// <summary>
         /// The only member here that writes to the model, so it must raise the change itself for

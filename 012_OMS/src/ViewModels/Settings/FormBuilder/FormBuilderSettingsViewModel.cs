@@ -181,181 +181,181 @@ public class
     public IItemFormBuilderSettingsViewModel Item
     {
         get => _item;
-        private set => _item = value;
+        set => _item = value;
     }
 
     public IItemListFormBuilderSettingsViewModel ItemList
     {
         get => _itemList;
-        private set => _itemList = value;
+        set => _itemList = value;
     }
 
     public IItemEditFormBuilderSettingsViewModel ItemEdit
     {
         get => _itemEdit;
-        private set => _itemEdit = value;
+        set => _itemEdit = value;
     }
 
     public IItemUploadFormBuilderSettingsViewModel ItemUpload
     {
         get => _itemUpload;
-        private set => _itemUpload = value;
+        set => _itemUpload = value;
     }
 
     public ISaleOrderFormBuilderSettingsViewModel SaleOrder
     {
         get => _saleOrder;
-        private set => _saleOrder = value;
+        set => _saleOrder = value;
     }
 
     public ISaleOrderCostFormBuilderSettingsViewModel SaleOrderCost
     {
         get => _saleOrderCost;
-        private set => _saleOrderCost = value;
+        set => _saleOrderCost = value;
     }
     
     public ISaleOrderPackingSlipPaymentTermPdfSettingsViewModel SaleOrderPackingSlipPaymentTermPdf {
-        get => _saleOrderPackingSlipPaymentTermPdf; private set => _saleOrderPackingSlipPaymentTermPdf = value;
+        get => _saleOrderPackingSlipPaymentTermPdf; set => _saleOrderPackingSlipPaymentTermPdf = value;
     }
 
     public IPointOfSaleFormBuilderSettingsViewModel PointOfSale
     {
         get => _pointOfSale;
-        private set => _pointOfSale = value;
+        set => _pointOfSale = value;
     }
 
     public IShipOrderFormBuilderSettingsViewModel ShipOrder
     {
         get => _shipOrder;
-        private set => _shipOrder = value;
+        set => _shipOrder = value;
     }
 
     public IShippingScheduleFormBuilderSettingsViewModel ShippingSchedule
     {
         get => _shippingSchedule;
-        private set => _shippingSchedule = value;
+        set => _shippingSchedule = value;
     }
 
-    public IPurchaseOrderFormBuilderSettingsViewModel PurchaseOrder { get => _purchaseOrder; private set => _purchaseOrder = value; }
+    public IPurchaseOrderFormBuilderSettingsViewModel PurchaseOrder { get => _purchaseOrder; set => _purchaseOrder = value; }
 
-    public IAssemblyOrderFormBuilderSettingsViewModel AssemblyOrder { get => _assemblyOrder; private set => _assemblyOrder = value; }
+    public IAssemblyOrderFormBuilderSettingsViewModel AssemblyOrder { get => _assemblyOrder; set => _assemblyOrder = value; }
 
-    public IItemReceiptFormBuilderSettingsViewModel ItemReceipt { get => _itemReceipt; private set => _itemReceipt = value; }
+    public IItemReceiptFormBuilderSettingsViewModel ItemReceipt { get => _itemReceipt; set => _itemReceipt = value; }
 
     public IItemReceiptScanFormBuilderSettingsViewModel ItemReceiptScan {
-        get => _itemReceiptScan; private set => _itemReceiptScan = value;
+        get => _itemReceiptScan; set => _itemReceiptScan = value;
     }
 
     public IManagePalletLotFormBuilderSettingsViewModel ManageLotPallet {
-        get => _manageLotPallet; private set => _manageLotPallet = value;
+        get => _manageLotPallet; set => _manageLotPallet = value;
     }
 
     public IPickOrderFormBuilderSettingsViewModel PickOrder
     {
         get => _pickOrder;
-        private set => _pickOrder = value;
+        set => _pickOrder = value;
     }
 
     public IInvoiceFormBuilderSettingsViewModel Invoice
     {
         get => _invoice;
-        private set => _invoice = value;
+        set => _invoice = value;
     }
 
     public IInvoiceCostFormBuilderSettingsViewModel InvoiceCost
     {
         get => _invoiceCost;
-        private set => _invoiceCost = value;
+        set => _invoiceCost = value;
     }
 
     public IPaymentLinkInvoiceQuickViewFormBuilderSettingsViewModel PaymentLinkInvoiceQuickView
     {
         get => _paymentLinkInvoiceQuickView;
-        private set => _paymentLinkInvoiceQuickView = value;
+        set => _paymentLinkInvoiceQuickView = value;
     }
 
     public ICustomerCreditFormBuilderSettingsViewModel CustomerCredit
     {
         get => _customerCredit;
-        private set => _customerCredit = value;
+        set => _customerCredit = value;
     }
 
     public IWorkOrderFormBuilderSettingsViewModel WorkOrder
     {
         get => _workOrder;
-        private set => _workOrder = value;
+        set => _workOrder = value;
     }
 
     public ILabelsFormBuilderSettingsViewModel Labels
     {
         get => _labels;
-        private set => _labels = value;
+        set => _labels = value;
     }
 
     public IPalletLabelFormBuilderSettingsViewModel PalletLabel
     {
         get => _palletLabel;
-        private set => _palletLabel = value;
+        set => _palletLabel = value;
     }
 
     public IEcommerceShipOrderLabelFormBuilderSettingsViewModel EcommerceShipOrderLabel
     {
         get => _ecommerceShipOrderLabel;
-        private set => _ecommerceShipOrderLabel = value;
+        set => _ecommerceShipOrderLabel = value;
     }
 
     public IGenericLabelFormBuilderSettingsViewModel GenericLabel
     {
         get => _genericLabel;
-        private set => _genericLabel = value;
+        set => _genericLabel = value;
     }
 
     public IInventoryOverviewFormBuilderSettingsViewModel InventoryOverview
     {
         get => _inventoryOverview;
-        private set => _inventoryOverview = value;
+        set => _inventoryOverview = value;
     }
 
     public IInventoryAdjustmentFormBuilderSettingsViewModel InventoryAdjustment
     {
         get => _inventoryAdjustment;
-        private set => _inventoryAdjustment = value;
+        set => _inventoryAdjustment = value;
     }
 
     public ILeadEditFormBuilderSettingsViewModel LeadEdit
     {
         get => _leadEdit;
-        private set => _leadEdit = value;
+        set => _leadEdit = value;
     }
 
     public ILeadListFormBuilderSettingsViewModel LeadList
     {
         get => _leadList;
-        private set => _leadList = value;
+        set => _leadList = value;
     }
     
     public IBillPaymentEditFormBuilderSettingsViewModel BillPaymentEdit
     {
         get => _billPaymentEdit;
-        private set => _billPaymentEdit = value;
+        set => _billPaymentEdit = value;
     }
 
     public ISendEmailFormBuilderSettingsViewModel SendEmail
     {
         get => _sendEmail;
-        private set => _sendEmail = value;
+        set => _sendEmail = value;
     }
     
     public IDocumentTagsFormBuilderSettingsViewModel DocumentTags
     {
         get => _documentTags;
-        private set => _documentTags = value;
+        set => _documentTags = value;
     }
 
     public ILocationTagsFormBuilderSettingsViewModel LocationTags
     {
         get => _locationTags;
-        private set => _locationTags = value;
+        set => _locationTags = value;
     }
     
     /// <summary>

@@ -15,6 +15,7 @@ using OMS.Resources;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     // Full list of items in one inventory cycle-count bucket, or in one scheduled
     // count sheet rule, read one page at a time as the user scrolls.
     public partial class CycleCountPreviewRowsDialogViewModel : BaseViewModel

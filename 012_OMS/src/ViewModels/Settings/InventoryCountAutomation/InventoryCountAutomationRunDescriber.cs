@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     // Outcome message for a single inventory-count program run. A run that
     // already ran is reported as a skip alone.
     public class InventoryCountAutomationRunDescriber

@@ -2,6 +2,7 @@ using OMS.Resources;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation
 {
+	using Dictionary = OMS.Resources.Dictionary;
 	public class PreviewRowsStatusText
 	{
 		/// <summary>

@@ -12,6 +12,7 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	/// <summary>
 	/// Loads the preview sheets for one rule once on open and lets the user open an item from a
 	/// row.

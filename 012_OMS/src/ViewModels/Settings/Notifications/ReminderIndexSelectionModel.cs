@@ -13,5 +13,5 @@ public class ReminderIndexSelectionModel : NotificationObject
 
     public int OffsetIndex { get; set; }
     public string DisplayLabel { get; set; }
-    public bool IsSelected { get => _isSelected; }
+    public bool IsSelected { get => _isSelected; set => SetProperty(ref _isSelected, value); }
 }

@@ -37,6 +37,7 @@ using System.Windows.Controls;
 
 namespace OMS.ViewModels.Settings.Notifications
 {
+    using Dictionary = OMS.Resources.Dictionary;
 	public class TagNotificationSettingsEditViewModel : EditViewModel<TagNotificationSettingsDto>
 	{
 		#region Services
@@ -102,7 +103,7 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public bool IsEditable => !_isReadOnly;
 
-		public IList<AvailableSenderMailboxDto> AvailableMailboxes => _availableMailboxes;
+		public IList<AvailableSenderMailboxDto> AvailableMailboxes { get => _availableMailboxes; set => SetProperty(() => AvailableMailboxes, ref _availableMailboxes, value); }
 
 		public TagNotificationDocumentTypeNavItem SelectedDocumentTypeItem => _selectedDocumentTypeItem;
 

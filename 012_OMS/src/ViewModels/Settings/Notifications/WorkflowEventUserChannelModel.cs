@@ -39,7 +39,7 @@ public class WorkflowEventUserChannelModel : NotificationObject
 
     public bool OnlyIfShortPicked => _onlyIfShortPicked;
 
-    public ObservableCollection<ReminderIndexSelectionModel> ReminderIndexSelections => _reminderIndexSelections;
+    public ObservableCollection<ReminderIndexSelectionModel> ReminderIndexSelections { get => _reminderIndexSelections; set => SetProperty(ref _reminderIndexSelections, value); }
     public int SelectedReminderCount => _reminderIndexSelections?.Count(s => s.IsSelected) ?? 0;
 
     private void AttachReminderSelectionHandlers(ObservableCollection<ReminderIndexSelectionModel> collection)

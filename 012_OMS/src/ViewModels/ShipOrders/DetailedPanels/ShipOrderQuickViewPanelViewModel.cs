@@ -76,6 +76,7 @@ using OMS.ViewModels.SaleOrder.Managers;
 
 namespace OMS.ViewModels.ShipOrders.DetailedPanels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrderQuickViewPanelViewModel : QuickViewAttachmentsPanelViewModel<ShipOrderModel>
     {
         private readonly AddressManager _addressManager;

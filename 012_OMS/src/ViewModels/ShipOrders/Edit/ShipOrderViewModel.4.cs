@@ -117,6 +117,7 @@ using OMS.ViewModels.Common.Utils.EditRecordMessages.Primitives;
 
 namespace OMS.ViewModels.ShipOrders.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderModel>, IOrderViewModel
     {
         #region Private Methods

@@ -35,6 +35,7 @@ using System.Windows;
 using static OMS.Utils.Helpers.Messenger.EventMessageTypes;
 
 namespace OMS.ViewModels.ShipOrders.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderModel>, IOrderViewModel
 {

@@ -90,6 +90,7 @@ using OMS.ViewModels.ShipOrders.Hold.ViewModels;
 
 namespace OMS.ViewModels.ShipOrders.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrdersListViewModel : SelectableListViewModel<ShipOrderListItemModel, ShipOrderFilter, ShipOrderListItemViewModel>
     {
         private readonly NavigationExplorer _navigationExplorer;

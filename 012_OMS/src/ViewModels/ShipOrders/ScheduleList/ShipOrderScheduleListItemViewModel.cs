@@ -34,6 +34,7 @@ using System.Windows.Input;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrderScheduleListItemViewModel :
         EditViewModel<ShipOrderScheduleListItemModel>, IBaseListGroupItemModel, ISelectableChildViewModel<ShipOrderScheduleListViewModel>
     {

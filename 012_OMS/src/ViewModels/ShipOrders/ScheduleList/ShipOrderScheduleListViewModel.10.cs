@@ -83,6 +83,7 @@ using HandlingUnitListItemModel = OMS.Models.Shared.HandlingUnit.HandlingUnitLis
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrderScheduleListViewModel :
         SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,
         IListViewModelWithStatuses

@@ -22,6 +22,7 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.ShipOrders.ScheduleList.Models;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class ShipOrderScheduleListViewModel :
     SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,

@@ -11,6 +11,7 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.ShipOrders.Dialogs.Models;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class ShipOrderScheduleListViewModel
     : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel

@@ -39,6 +39,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>, IListViewModelWithStatuses, IListViewModel
     {
         /// <summary>

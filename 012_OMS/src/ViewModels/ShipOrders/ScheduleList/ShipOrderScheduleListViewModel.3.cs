@@ -137,6 +137,7 @@ using OMS.Shared.Common.Models.Reservations.TransferOrderItem;
 using OMS.Shared.Common.Models.Reservations;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class ShipOrderScheduleListViewModel
     : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>, IListViewModelWithStatuses

@@ -40,6 +40,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,
 	IListViewModelWithStatuses, IListViewModel

@@ -33,6 +33,7 @@ using System.Windows;
 
 namespace OMS.ViewModels.ShipOrders.ShippingScan
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class ScanShippingItemsViewModel : ShippingScanBaseViewModel
     {
         private readonly ShippingScanLogService _shippingScanLogService;

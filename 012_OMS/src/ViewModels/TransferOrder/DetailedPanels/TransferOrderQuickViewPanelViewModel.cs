@@ -32,6 +32,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.TransferOrder.DetailedPanels
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Quick-view side panel for one transfer order: loads the order and its line items, shows
     /// viewers, notes and attachments, and offers open, notes, report and 3PL export actions.

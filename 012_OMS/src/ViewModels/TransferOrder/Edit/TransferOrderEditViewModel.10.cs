@@ -108,6 +108,7 @@ using OMS.UnitOfMeasure.Models.Utils;
 
 namespace OMS.ViewModels.TransferOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrderModel,
         TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder, IAskAndQuickSaveViewModel<TransferOrderModel>, IQuickSaveOrderViewModel
     {

@@ -55,6 +55,7 @@ using OMS.ViewModels.TransferOrder.Edit.Contracts;
 using OMS.Wave.Resources;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrderModel,
     TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder,

@@ -17,6 +17,7 @@ using OMS.ViewModels.SuggestPurchaseOrder.Models;
 using OMS.ViewModels.TransferOrder.Edit.Dialogs.Models;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrderModel, TransferOrderItemModel, TransferOrderItemViewModel>,
                                          IContainsMarkerDetailedPanel,
                                          IHandleEscOrder, IAskAndQuickSaveViewModel<TransferOrderModel>,

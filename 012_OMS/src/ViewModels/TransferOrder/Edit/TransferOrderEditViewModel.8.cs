@@ -30,6 +30,7 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class TransferOrderEditViewModel
     : BaseOrderViewModel<TransferOrderModel, TransferOrderItemModel, TransferOrderItemViewModel>,

@@ -80,6 +80,7 @@ using OMS.ViewModels.Core.AttachFiles;
 using Parameters = OMS.Models.Shared.Common.Filters.Parameters;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.Models.TransferOrder.TransferOrderModel, OMS.Domain.Models.TransferOrder.TransferOrderItemModel, TransferOrderItemViewModel>, IContainsMarkerDetailedPanel, IHandleEscOrder, IAskAndQuickSaveViewModel<OMS.Domain.Models.TransferOrder.TransferOrderModel>, IQuickSaveOrderViewModel
 {

@@ -65,6 +65,7 @@ using System.Windows;
 using ModelMapper = OMS.Domain.Models.TransferOrder.ModelMapper;
 
 namespace OMS.ViewModels.TransferOrder.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class TransferOrderListViewModel : ListViewModel<TransferOrderListDto, TransferFilter, TransferOrderListItemViewModel>
 {

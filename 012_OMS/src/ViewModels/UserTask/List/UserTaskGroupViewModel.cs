@@ -27,6 +27,7 @@ using OMS.Models.Shared.User;
 using System;
 
 namespace OMS.ViewModels.UserTask.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class UserTaskGroupViewModel(
     ViewParams viewParams,

@@ -30,6 +30,7 @@ using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.Vendor.ContactCard
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public class VendorContactCardViewModel : EditViewModel
     {
         #region Fields

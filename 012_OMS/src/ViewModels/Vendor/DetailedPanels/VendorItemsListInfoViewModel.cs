@@ -43,7 +43,7 @@ public class VendorItemsListInfoViewModel : ValidationViewModel, IBaseListItemMo
         set => _parentViewModel = new WeakReferenceEx<VendorLinkedItemsListViewModel>(value);
     }
 
-    public LinkedItemVendorModel Model => _model;
+    public LinkedItemVendorModel Model { get => _model; set => SetProperty(() => Model, ref _model, value); }
 
     public long? Id => Model.Id;
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Base.Interfaces;
-using OMS.Domain.Models.Base;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.Deposit;

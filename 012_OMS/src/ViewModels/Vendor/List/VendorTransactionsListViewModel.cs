@@ -34,6 +34,7 @@ using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Vendor.List
 {
+    using Dictionary = OMS.Resources.Dictionary;
   public partial class VendorTransactionsListViewModel : ListViewModel<VendorTransactionModel, VendorTransactionFilter, VendorTransactionItemViewModel>
   {
     #region Fields

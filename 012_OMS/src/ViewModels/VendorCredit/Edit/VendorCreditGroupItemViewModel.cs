@@ -6,8 +6,6 @@ using OMS.Domain.Models.VendorCredit;
 using OMS.Managers.InventoryLocations;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.UnitOfMeasure;
-using OMS.Models.Shared.UnitOfMeasure.CustomUnit;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
@@ -15,7 +13,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Constants;
-using OMS.Shared.Common.ZentaToHelpers;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.Item;
@@ -34,7 +31,6 @@ using System.Linq;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Item;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.Location;
 
 namespace OMS.ViewModels.VendorCredit.Edit
 {

@@ -4,7 +4,6 @@ using MireDex.Client.Utils;
 
 using Microsoft.VisualStudio.Threading;
 
-using OMS.Client.ViewModels.Base.OrderItem;
 using OMS.Core.Managers;
 using OMS.Domain;
 using OMS.Domain.Base;
@@ -13,7 +12,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.VendorCredit;
-using OMS.Managers.Core.Helpers;
 using OMS.Managers.InventoryLocations;
 using OMS.Models.Shared;
 using OMS.Models.Shared.CartonCBMRules;
@@ -46,7 +44,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Proxy;
 using OMS.ViewModels.Core.Validation;
 using OMS.View.Core.Controls.AutoComplete;
 
@@ -159,7 +156,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedShowItemLocation))]
     [ActionRule(Order = 1, Action = "ValidateLocation", ErrorMessage = "Not enough on selected location", ValidateNullValue = true)]
-    public virtual InventoryLocationDto SelectedLocation => Model.InventoryLocation;
+    public virtual InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => Model.InventoryLocation = value; }
 
     public bool HasLinkedExpenses => _hasLinkedExpenses;
 
@@ -186,7 +183,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public SellingItemModel SelectedItem => Model.Item;
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? ItemCost => Model.ItemCost;
+    public virtual decimal? ItemCost { get => Model.ItemCost; set => Model.ItemCost = value; }
 
     public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
@@ -288,7 +285,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
     public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
     [RequiredRule(Order = 0)]
-    public virtual decimal? Amount => Model.Amount;
+    public virtual decimal? Amount { get => Model.Amount; set => Model.Amount = value; }
 
     public bool DisableValidation { get; set; }
 

@@ -19,6 +19,7 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.WorkOrder.AssemblyJob;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Lists assembly job templates, filtered by name and by a manual task they contain.

@@ -35,6 +35,7 @@ using OMS.View.Core.WorkOrder;
 using FilterModel = OMS.Domain.Models.Filter.SearchFilterModel;
 
 namespace OMS.ViewModels.WorkOrder.List;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Searchable list of production orders filtered by number, source order, item, template and

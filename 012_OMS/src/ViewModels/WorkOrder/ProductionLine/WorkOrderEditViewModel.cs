@@ -93,6 +93,7 @@ using UomWorkOrder = OMS.UnitOfMeasure.Models.WorkOrder.UomWorkOrder;
 using UomWorkOrderBillOfMaterialPart = OMS.UnitOfMeasure.Models.WorkOrder.UomWorkOrderBillOfMaterialPart;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISyncEntityViewModel, IIdModel
 {

@@ -46,6 +46,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.WorkOrder.Assemblies;
 
 namespace OMS.ViewModels.WorkOrder.Scanning;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class ScanBomViewModel : EditViewModel<ScanBomModel>
 {

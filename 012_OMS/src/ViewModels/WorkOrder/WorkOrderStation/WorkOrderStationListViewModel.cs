@@ -16,6 +16,7 @@ using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.WorkOrder.WorkOrderStation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Station list that filters by name and reloads when an edit view reports a newly added
     /// station.

@@ -27,4 +27,16 @@ public class SyncLogExceptionService : ISearchService<SyncLogExceptionDto, SyncL
     public async Task<bool> BulkUpdate(IList<SyncLogExceptionDto> dtos) =>
             await _httpClient.Post<IList<SyncLogExceptionDto>, bool>(nameof(BulkUpdate), dtos);
 
+    /// <summary>
+    /// The exceptions logged for one reference number, sent as the "refNumber" query parameter.
+    /// </summary>
+    public async Task<IList<SyncLogExceptionDto>> GetLogExceptionsByRefNumber(long refNumber) =>
+        (await _httpClient.GetList<object, SyncLogExceptionDto>(nameof(GetLogExceptionsByRefNumber), new { refNumber })).List.ToList();
+
+    /// <summary>
+    /// Sends the changed exceptions in one post so the server stores their new statuses.
+    /// </summary>
+    public async Task<bool> UpdateLogExceptionsStatuses(IList<SyncLogExceptionDto> dtos) =>
+            await _httpClient.Post<IList<SyncLogExceptionDto>, bool>(nameof(UpdateLogExceptionsStatuses), dtos);
+
 }

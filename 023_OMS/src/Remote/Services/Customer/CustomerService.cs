@@ -337,7 +337,7 @@ namespace OMS.Remote.Services.Customer
         }
 
         public async Task<IList<CustomerShortDto>> SearchCustomersByName(SearchFilterModel filter,
-                                                                         bool showWithInactive,
+                                                                         bool showWithInactive = false,
                                                                          long? parentId = null,
                                                                          long? salesRepId = null,
                                                                          bool returnCustomerDisplayName = false,

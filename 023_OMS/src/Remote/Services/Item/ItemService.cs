@@ -934,6 +934,20 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
+        /// <summary>
+        /// Saved configurations of an item set (read by the item selector, not declared in the first commit).
+        /// </summary>
+        public async Task<IList<NameDto>> GetItemConfigurations(long itemSetId)
+        {
+            var result = await _httpClient.GetList<object, NameDto>(
+                "GetItemConfigurations",
+                new
+                {
+                    itemSetId = itemSetId
+                });
+            return result.List.ToList();
+        }
+
         public async Task<IList<ItemRelatedItemDisplayDto>> GetRelatedItems(long itemId, bool loadChildInfo = false)
         {
             var result = await _httpClient.GetList<object, ItemRelatedItemDisplayDto>(

@@ -52,5 +52,9 @@ public enum SaleOrderAllocationLifecycleType
 
     [Name("BO")]
     [Description("Backorder")]
-    Backorder
+    Backorder,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Unknown")]
+    [Description("Unknown")]
+    Unknown = 10,
 }

@@ -7,5 +7,8 @@ public enum AutoResolveDimensionBy
     None,
     Height,
     Width,
-    Jamb
+    Jamb,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    NotResolved = 4
 }

@@ -1,10 +1,7 @@
-using OMS.UserControls.Results.Orders;
 using OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems.DialogModels;
-using OMS.ViewModels.Results.Orders;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using static OMS.Core.Helpers.ApplicationSharedServicesRepository;
 using OMS.View.Core.Controls.Dialog;
 
 namespace OMS.UserControls.Orders.PickOrder.Dialogs

@@ -7,7 +7,6 @@ using OMS.View.Core.Managers;
 using Microsoft.VisualStudio.Threading;
 
 using OMS.UserControls.Orders.SaleOrder;
-using MessageBox = OMS.Controls.Messaging.MessageBox;
 
 
 namespace OMS.UserControls.Orders.SaleOrder.SaleOrderControlAggregators

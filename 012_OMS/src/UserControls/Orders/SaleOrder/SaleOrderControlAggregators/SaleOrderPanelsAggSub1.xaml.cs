@@ -4,7 +4,6 @@ using OMS.UserControls.CommissionSettings.DetailedPanels;
 using OMS.UserControls.Customer.DetailedPanels;
 using OMS.UserControls.EcommerceShippingSchedule;
 using OMS.UserControls.Invoice.DetailedPanel;
-using OMS.UserControls.IO.ControlUnits;
 using OMS.UserControls.ItemReceipt.DetailedPanel;
 using OMS.UserControls.Items;
 using OMS.UserControls.Items.DetailedPanelContentControls;

@@ -15,11 +15,8 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Messenger.Extensions;
-using OMS.Utils.Immutable;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -28,6 +25,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Payments.SaleOrderPayments;
 
 namespace OMS.ViewModels.Bill.BulkPayments.DetailedPanels;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelViewModel<ReceivePaymentModel>
 {

@@ -26,6 +26,7 @@ using System.Threading.Tasks;
 using OMS.Models.Shared.Base;
 
 namespace OMS.ViewModels.Bill.Edit.ActionsManager;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Confirmation panel for deleting or updating a bill: lists linked documents, warns or blocks,

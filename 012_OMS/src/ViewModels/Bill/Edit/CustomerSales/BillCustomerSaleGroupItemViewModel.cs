@@ -33,13 +33,13 @@ public class BillCustomerSaleGroupItemViewModel : NotificationObject<BillInvento
     /// <summary>
     /// Null while collapsed; the list view model sets and clears it on expand and collapse.
     /// </summary>
-    public BillCustomerSaleRowListViewModel Rows => _rows;
+    public BillCustomerSaleRowListViewModel Rows { get => _rows; set => SetProperty(() => Rows, ref _rows, value); }
 
-    public bool IsExpanded => _isExpanded;
+    public bool IsExpanded { get => _isExpanded; set => SetProperty(() => IsExpanded, ref _isExpanded, value); }
 
-    public bool IsRowsLoading => _isRowsLoading;
+    public bool IsRowsLoading { get => _isRowsLoading; set => SetProperty(() => IsRowsLoading, ref _isRowsLoading, value); }
 
-    public bool AreRowsEmpty => _areRowsEmpty;
+    public bool AreRowsEmpty { get => _areRowsEmpty; set => SetProperty(() => AreRowsEmpty, ref _areRowsEmpty, value); }
 
     #endregion
 }

@@ -5,7 +5,6 @@ using OMS.Remote.Services.Interfaces;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Weak;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Common;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -49,7 +48,7 @@ public class BillCustomerSaleGroupListViewModel : ListViewModel<BillInventorySou
     public AsyncDelegateCommand<BillCustomerSaleRowItemViewModel> OpenSaleOrderCommand
         => GetAsyncCommand(() => OpenSaleOrderCommand, OpenSaleOrder);
 
-    public bool HasMoreGroups => _hasMoreGroups;
+    public bool HasMoreGroups { get => _hasMoreGroups; set => SetProperty(() => HasMoreGroups, ref _hasMoreGroups, value); }
 
     public long BillId { get; set; }
 

@@ -2,7 +2,6 @@ using MireDex.Client.Utils;
 using OMS.Models.Shared.Bill.RelatedDocuments;
 using OMS.Remote.Services.Interfaces;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Common;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
@@ -23,7 +22,7 @@ public class BillCustomerSaleRowListViewModel : ListViewModel<BillInventorySourc
 
     public override bool AutoLoadOnInit => false;
 
-    public bool HasMoreRows => _hasMoreRows;
+    public bool HasMoreRows { get => _hasMoreRows; set => SetProperty(() => HasMoreRows, ref _hasMoreRows, value); }
 
     public long BillId { get; set; }
 

@@ -50,13 +50,17 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     public BillCustomerSaleGroupListViewModel Groups { get; }
 
-    public BillCustomerSalesPanelTab SelectedTab => _selectedTab;
+    public BillCustomerSalesPanelTab SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
 
     public long CustomerCount => _customerCount;
 
     public bool CanViewProfitAndLoss => _canViewProfitAndLoss;
 
-    public bool HasLoaded => _hasLoaded;
+    public bool HasLoaded { get => _hasLoaded; set => SetProperty(() => HasLoaded, ref _hasLoaded, value); }
+
+    public bool IsEmpty => HasLoaded && Customers.Items?.Count == 0;
+
+    public bool AreGroupsEmpty => _hasLoadedGroups && Groups.Items?.Count == 0;
 
     protected override async Task<bool> InitializeInternal()
     {

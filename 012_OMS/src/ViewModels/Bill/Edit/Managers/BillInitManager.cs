@@ -1,3 +1,8 @@
+using OMS.Core.Managers;
+using OMS.Core.Providers;
+using OMS.Domain.Models.Bill;
+using OMS.Models.Shared.Settings;
+using OMS.ViewModels.Core.Managers;
 #nullable enable
 namespace OMS.ViewModels.Bill.Edit.Managers;
 
@@ -5,16 +10,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
-using Base;
-using Base.Interfaces.Order;
-using CustomDictionary;
-using CustomField;
-using CustomOrderData;
 using MireDex.Client.ViewModels;
 using Domain.Extensions;
 using Domain.Models.Note;
 using Extensions;
-using Interfaces.Payments;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.User;
 using OMS.Shared.Common.Enums;
@@ -27,9 +26,7 @@ using OMS.ViewModels.Bill.Edit.ProfitAndLoss;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Dictionary.CustomDictionary;
 using OMS.ViewModels.Dictionary.CustomField;
-using OMS.ViewModels.Extensions;
 using OMS.ViewModels.TransactionPanel;
-using OMS.ViewModels.TransactionPanel.Totals;
 using Remote.Mappers;
 using Remote.Services.Orders.Bill;
 

@@ -1,8 +1,6 @@
 using MireDex.Client.Utils;
-using OMS.ViewModels.Bill.Common;
 using OMS.ViewModels.Bill.Dialogs;
 using OMS.ViewModels.Core.Helpers;
-using OMS.Views;
 
 namespace OMS.ViewModels.Bill.Edit.Managers;
 

@@ -21,23 +21,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MoreLinq;
-using OMS.Remote.Services.Orders.Base;
 using System.Windows;
-using OMS.ViewModels.Core.Events;
-using OMS.ViewModels.Bill.Messages;
 using OMS.Domain.Base;
 using OMS.Shared.Common;
-using OMS.ViewModels.MasterData.List.Item;
-using OMS.ViewModels.Item.Details.Kit;
 using OMS.Shared.Common.Models;
-using OMS.ViewModels.Core.Extensions;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Models.Shared.DocumentTag;
 using OMS.ViewModels.Bill.Helpers;
 using OMS.Domain.Models.DocumentTags;
 using OMS.ViewModels.Bill.List.Consignments;
 using System.Linq.Expressions;
-using OMS.Models.Shared.Dictionary;
 
 namespace OMS.ViewModels.Bill.List.DetailedPanels;
 

@@ -26,6 +26,7 @@ public class LoadLinkedPalletOrdersItemViewModel : NotificationObject<ShipOrderP
 	#region Bindable Properties
 
 	public bool Selected => _selected;
+	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 	public LoadLinkedPalletOrdersDialogViewModel ParentViewModel
 	{

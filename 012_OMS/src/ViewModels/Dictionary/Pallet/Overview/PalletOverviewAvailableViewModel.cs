@@ -4,6 +4,7 @@ using OMS.Shared.Common;
 
 namespace OMS.ViewModels.Dictionary.Pallet.Overview
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for the "Available" overview block.
     /// Only visible when there is something left after allocation.

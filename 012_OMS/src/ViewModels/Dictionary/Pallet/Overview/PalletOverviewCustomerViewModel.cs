@@ -8,6 +8,7 @@ using System;
 
 namespace OMS.ViewModels.Dictionary.Pallet.Overview
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for the "Who Is It For?" / ShipOrder info block.
     /// Visible only when a customer name is known (HasData == true).

@@ -29,6 +29,7 @@ using OMS.Utils;
 using MireDex.Client.ViewModels;
 
 namespace OMS.ViewModels.Invoice.BulkPayments.Dialogs;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Класс, описывающий бизнес-логику диалога загрузки платежей по счетам.

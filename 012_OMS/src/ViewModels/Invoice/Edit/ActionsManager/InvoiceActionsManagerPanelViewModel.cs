@@ -57,7 +57,7 @@ namespace OMS.ViewModels.Invoice.Edit.ActionsManager
 
         public DelegateCommand OpenCommand
         {
-            get { return GetCommand(() => OpenCommand, Open, CanOpen); }
+            get { return GetCommand<DelegateCommand, ConnectedObjectDto>(() => OpenCommand, Open, CanOpen); }
         }
 
         /// <summary>

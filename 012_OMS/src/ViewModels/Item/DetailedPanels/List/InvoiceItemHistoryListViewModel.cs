@@ -75,6 +75,7 @@ public partial class InvoiceItemHistoryListViewModel
     public ObservableRangeCollection<CustomerShortDto> Customers
     {
         get => _customers;
+        set => SetProperty(() => Customers, ref _customers, value);
     }
 
     public CustomerShortDto? SelectedCustomer
@@ -90,6 +91,7 @@ public partial class InvoiceItemHistoryListViewModel
     public CustomerCreditSalesHistoryTotalsDto Totals
     {
         get => _totals;
+        set => SetProperty(() => Totals, ref _totals, value);
     }
 
     public long? CustomerId { get; set; }

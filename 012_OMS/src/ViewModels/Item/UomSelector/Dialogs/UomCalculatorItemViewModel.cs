@@ -48,7 +48,7 @@ public class UomCalculatorItemViewModel : EditViewModel<UnitOfMeasureCalculatorI
     [RequiredRule]
     public UnitOfMeasureSetMeasureDto SelectedUom => Model.UnitOfMeasure;
 
-    public ObservableCollection<UnitOfMeasureSetMeasureDto> AvailableUoms => _availableUoms;
+    public ObservableCollection<UnitOfMeasureSetMeasureDto> AvailableUoms { get => _availableUoms; set => SetProperty(() => AvailableUoms, ref _availableUoms, value); }
 
     /// <summary>
     /// The parent recompute is started without being awaited, and only when the base reports that

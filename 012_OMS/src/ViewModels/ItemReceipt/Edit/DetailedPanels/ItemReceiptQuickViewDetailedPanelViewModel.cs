@@ -196,7 +196,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         {
             base.CopyTitle(text);
 
-            _sendNotificationManager.Success(Dictionary.m_OrderNumberWasCopied);
+            _sendNotificationManager.Success(OMS.Resources.Dictionary.m_OrderNumberWasCopied);
         }
 
         protected override StorageSourceType AttachmentsSourceType => StorageSourceType.ItemReceipt;
@@ -484,11 +484,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                 await _noteService.Save(Notes.FirstOrDefault(), (long)BusinessObjectType.ItemReceipt,
                     Model.Id ?? 0);
                 // Any failure is reported as a notification and is not rethrown.
-                _sendNotificationManager.Success(Dictionary.NotesWasSaved);
+                _sendNotificationManager.Success(OMS.Resources.Dictionary.NotesWasSaved);
             }
             catch (Exception)
             {
-                _sendNotificationManager.Fail(Dictionary.FailedToSaveNotes);
+                _sendNotificationManager.Fail(OMS.Resources.Dictionary.FailedToSaveNotes);
             }
 
             Wait(false);
@@ -538,7 +538,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                 return;
             }
 
-            var result = _messageDialog.Show(Dictionary.YouWantToSaveOrder, MessageType.Question, MessageBoxButton.YesNo);
+            var result = _messageDialog.Show(OMS.Resources.Dictionary.YouWantToSaveOrder, MessageType.Question, MessageBoxButton.YesNo);
 
             // Saving happens only on Yes and only while the receipt is Opened. The receipt is then
             // reloaded, so the report uses the stored data.

@@ -363,7 +363,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 
                         if (landedCostList != null && landedCostList.Count > 0)
                         {
-                            var boolean = _messageDialog.Show(Dictionary.m_askUpdateLandedCostOnTheLinkedSaleOrder,
+                            var boolean = _messageDialog.Show(OMS.Resources.Dictionary.m_askUpdateLandedCostOnTheLinkedSaleOrder,
                                 MessageType.Confirmation, MessageBoxButton.YesNo);
 
                             if (boolean == MessageBoxResult.Yes)
@@ -385,7 +385,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
                         // user is asked only when there are orders to open.
                         if (locationTagsInfo != null &&
                             (locationTagsInfo.Sections?.Count ?? 0) > 0 &&
-                            _messageDialog.Show(Dictionary.m_wantOpenRelatedSaleOrders, MessageType.Confirmation,
+                            _messageDialog.Show(OMS.Resources.Dictionary.m_wantOpenRelatedSaleOrders, MessageType.Confirmation,
                                 MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                         {
                             foreach (var section in locationTagsInfo.Sections!)
@@ -526,7 +526,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
         {
             return !settings.ShowMessageToLinkItemsToVendor
                 ? false
-                : _messageDialog.Show(Dictionary.m_youWantToAssignItemsToVendor, MessageType.Confirmation,
+                : _messageDialog.Show(OMS.Resources.Dictionary.m_youWantToAssignItemsToVendor, MessageType.Confirmation,
                       MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 

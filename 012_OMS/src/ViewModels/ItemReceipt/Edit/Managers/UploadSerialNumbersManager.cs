@@ -78,7 +78,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 			// More than 20000 rows is rejected before any server validation call is made.
 			if (result.Result.Count > 20000)
 			{
-				m_messageDialog.Show(string.Format(Dictionary.FileIsToBigError, 20000), MessageType.Warning);
+				m_messageDialog.Show(string.Format(OMS.Resources.Dictionary.FileIsToBigError, 20000), MessageType.Warning);
 				return;
 			}
 
@@ -92,8 +92,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 				var inputModel = new ImportMessageModel
 				{
 					Type = ExcelUploadObjectType.ItemSerialCatalog,
-					ErrorMessage = Dictionary.m_ImportItemsErrorMessage,
-					BaseErrorMessage = Dictionary.m_BaseImportItemsErrorMessage,
+					ErrorMessage = OMS.Resources.Dictionary.m_ImportItemsErrorMessage,
+					BaseErrorMessage = OMS.Resources.Dictionary.m_BaseImportItemsErrorMessage,
 					ImportResult = validationResult
 				};
 				// The import message dialog reads its model from this shared "InputModel" key, so

@@ -32,7 +32,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
-using OMS.ViewModels.Extensions;
 
 namespace OMS.ViewModels.LandedCost.DetailedPanels.AddBill;
 

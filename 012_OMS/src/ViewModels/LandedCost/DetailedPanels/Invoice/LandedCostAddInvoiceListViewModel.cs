@@ -32,6 +32,7 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
 
 namespace OMS.ViewModels.LandedCost.DetailedPanels.Invoice;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Paged list of invoices that can receive landed costs; filter state is kept in the properties and

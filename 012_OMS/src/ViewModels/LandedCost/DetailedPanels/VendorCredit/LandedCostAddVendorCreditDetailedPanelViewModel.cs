@@ -1,6 +1,5 @@
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Localization;
 using OMS.View.Core;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;

@@ -8,7 +8,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.Brand;
-using OMS.Models.Shared.Filter.Dictionaries;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.Label;
 using OMS.Models.Shared.VendorCredit.LandedCost;

@@ -1,8 +1,6 @@
 using Microsoft.VisualStudio.Threading;
-using OMS.Common.Extensions.Collections;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Managers.Core;
-using OMS.Models.Shared.Base.Authorize;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
@@ -11,7 +9,6 @@ using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.PurchaseOrder.Edit.PaymentTerms;
-using OMS.ViewModels.Select.Models;
 using OMS.ViewModels.TransactionPanel;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit.Commands;

@@ -1,5 +1,4 @@
 using OMS.Core.Providers;
-using OMS.Core.Utils.Models.Calculations;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Managers.Core;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;

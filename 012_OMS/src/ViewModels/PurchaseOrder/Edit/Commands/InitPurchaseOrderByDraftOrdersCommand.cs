@@ -1,7 +1,5 @@
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
-using OMS.Core.Utils.Models.Calculations;
-using OMS.Domain.Models.CustomerOrders;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Managers.Core;
 using OMS.Models.Shared.Settings;

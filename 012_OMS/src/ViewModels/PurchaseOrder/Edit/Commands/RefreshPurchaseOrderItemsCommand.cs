@@ -1,14 +1,11 @@
 using OMS.Core.Providers;
-using OMS.Core.Utils.Models.Calculations;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Managers.Core;
 using OMS.Models.Shared.Orders;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Warnings;
 using OMS.ViewModels.TransactionPanel;
-using OMS.ViewModels.TransactionPanel.Common.InfoPanel.PaymentTerm;
 using System;
 using System.Collections.Generic;
 using System.Linq;

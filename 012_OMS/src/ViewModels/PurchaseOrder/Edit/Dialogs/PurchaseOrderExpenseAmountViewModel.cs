@@ -1,17 +1,12 @@
 using System;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Domain.Mapping.ModelMappers;
-using OMS.Domain.Models.CustomerOrders;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Command;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.Models.Order.Calculations.ExpenseAmount;
-using OMS.ViewModels.Order.Edit.Managers.Models.Params;
 using OMS.ViewModels.PurchaseOrder.Edit.Dialogs.Models;
 using OMS.Navigation;
 using OMS.Shared.Common.Helpers;

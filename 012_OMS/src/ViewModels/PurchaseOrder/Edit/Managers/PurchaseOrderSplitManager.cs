@@ -2,19 +2,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
 {
     using System.Linq;
     using MireDex.Client.Utils;
-    using OMS.Domain.Models.SessionCredentials;
     using OMS.Navigation;
-    using OMS.Remote.Services.Orders.Order;
     using OMS.Remote.Services.Orders.PurchaseOrder;
-    using OMS.Remote.Services.PriceList;
     using OMS.Shared.Common.Enums.PurchaseOrder;
-    using OMS.View.Core.UserControls.Grid.Row;
-    using OMS.View.Core.UserControls.Grid.Total;
-    using OMS.View.Core.UserControls.TextBox;
     using OMS.ViewModels.Core.Attributes;
-    using OMS.ViewModels.Core.Command;
     using OMS.ViewModels.Core.Managers;
-    using OMS.ViewModels.Order.Edit.Managers;
     using OMS.ViewModels.PurchaseOrder.Edit.Managers.Models;
 
     /// <summary>

@@ -6,7 +6,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Interfaces;
 using System.Windows;
 using OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo.Summary;
 using OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo.Details;

@@ -70,5 +70,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
 			_selected = value;
 			RaisePropertyChanged(() => Selected);
 		}
+
+		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 	}
 }

@@ -34,6 +34,7 @@ using PurchaseOrderViewModel = OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderVi
 
 namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// List of open purchase-order requests shown inside a purchase order edit screen; the user
     /// picks requests and Apply hands them to the parent order, merged or not.

@@ -8,7 +8,6 @@ using OMS.Models.Shared.PurchaseOrder;
 using OMS.Shared.Common;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Helpers.Messenger.Enums;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;

@@ -9,7 +9,6 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.PurchaseOrder;
-using OMS.Models.Shared.Surchange;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -17,9 +16,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.PurchaseOrder.List.DetailedPanels.Models;
 using OMS.Models.Shared.Filter.Item;
-using OMS.Remote.Services.Items;
-using OMS.ViewModels.Shared.Enums;
-using OMS.ViewModels.Services.Dialogs;
 
 namespace OMS.ViewModels.PurchaseOrder.List.DetailedPanels
 {

@@ -38,6 +38,7 @@ using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class DailyEcpTransactionTypeSettingsViewModel : ValidationViewModel
     {
         public const string SelectCustomer = "Select customer";

@@ -22,10 +22,11 @@ namespace OMS.ViewModels.Reports.QbReports.DetailedPanels
         /// Set from outside to record that the status changed.
         /// </summary>
         public bool StatusChanged { get; set; }
+        public QbLogExceptionDetailedPanelViewModel ParentViewModel { get; set; }
         public long? OrderId => Model.OrderId;
         public string QbId => Model.QbId;
         public DateTime? CreateDate => Model.CreateDate;
         public string Exception => Model.Exception;
-        public SyncLogExceptionStatus Status => Model.Status;
+        public SyncLogExceptionStatus Status { get => Model.Status; set => Model.Status = value; }
     }
 }

@@ -24,6 +24,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.QbReports.DetailedPanels;
 
 namespace OMS.ViewModels.Reports.QbReports.QbChartOfAccountReport;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class QbChartOfAccountReportViewModel : ListViewModel<QbChartOfAccountReportListDto, QbChartOfAccountReportFilter, QbChartOfAccountItemViewModel>
 {
@@ -247,6 +248,11 @@ public partial class QbChartOfAccountReportViewModel : ListViewModel<QbChartOfAc
             await Search();
         }
     }
+    private void ShowLogExceptionDetailedPanel()
+    {
+        QbLogExceptionDetailedPanel.Show(SelectedModel.Model.Id);
+    }
+
     private bool CanShowLogExceptionDetailedPanel()
     {
         return SelectedModel != null;

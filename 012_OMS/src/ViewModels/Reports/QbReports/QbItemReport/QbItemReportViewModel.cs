@@ -258,6 +258,11 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
         _transactionNavigationHelper.OpenTransaction(SelectedModel.Model.Type, SelectedModel.Model.Id, null, null);
     }
 
+    private void ShowLogExceptionDetailedPanel()
+    {
+        QbLogExceptionDetailedPanel.Show(SelectedModel.Model.Id);
+    }
+
     private bool CanShowLogExceptionDetailedPanel()
     {
         return SelectedModel != null;

@@ -234,6 +234,11 @@ public partial class QbVendorReportListViewModel : ListViewModel<QbVendorListDto
    }
 
 
+   private void ShowLogExceptionDetailedPanel()
+   {
+      QbLogExceptionDetailedPanel.Show(SelectedModel.Model.Id);
+   }
+
    private bool CanShowLogExceptionDetailedPanel()
    {
       return SelectedModel != null;

@@ -11,7 +11,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 

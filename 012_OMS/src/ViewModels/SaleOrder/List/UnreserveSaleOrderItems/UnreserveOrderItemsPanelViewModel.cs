@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;

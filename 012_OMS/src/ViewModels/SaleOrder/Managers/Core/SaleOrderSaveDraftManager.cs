@@ -30,6 +30,7 @@ using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.Navigation;
 
 namespace OMS.ViewModels.SaleOrder.Managers.Core;
+using Dictionary = OMS.Resources.Dictionary;
 
 public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderViewModel>
 {

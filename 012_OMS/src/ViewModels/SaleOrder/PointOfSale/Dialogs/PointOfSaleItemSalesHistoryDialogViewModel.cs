@@ -19,6 +19,7 @@ using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using OMS.ViewModels.Item.SubpanelViewModels;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {

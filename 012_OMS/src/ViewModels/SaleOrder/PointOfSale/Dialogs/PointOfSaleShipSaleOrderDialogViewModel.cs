@@ -41,6 +41,7 @@ using OMS.Core.Providers;
 using OMS.Reports.ReportDesigner;
 using OMS.ViewModels.SaleOrder.PointOfSale.Models;
 using OMS.Shared.Common.Models.Address;
+using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {

@@ -41,7 +41,6 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using ViewModel = MireDex.Client.ViewModel;
 using System.Collections;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Item;

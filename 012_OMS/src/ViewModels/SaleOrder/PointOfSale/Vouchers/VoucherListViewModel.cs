@@ -17,7 +17,6 @@ using OMS.Core.Providers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Remote.Services.Interfaces;
 using OMS.Utils;
-using Conditions = OMS.ViewModels.Core.Managers.Conditions;
 using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;

@@ -35,38 +35,38 @@ public class EcommerceShipOrderLabelFormBuilderSettingsViewModel : BaseFormBuild
 
     #region Public Properties
 
-    public IFormBuilderSettingsItemViewModel OrderNumber => _orderNumber;
+    public IFormBuilderSettingsItemViewModel OrderNumber { get => _orderNumber; set => _orderNumber = value; }
 
-    public IFormBuilderSettingsItemViewModel Date => _date;
+    public IFormBuilderSettingsItemViewModel Date { get => _date; set => _date = value; }
     
-    public IFormBuilderSettingsItemViewModel CustomerPo => _customerPo;
+    public IFormBuilderSettingsItemViewModel CustomerPo { get => _customerPo; set => _customerPo = value; }
     
-    public IFormBuilderSettingsItemViewModel InvoiceNumber => _invoiceNumber;
+    public IFormBuilderSettingsItemViewModel InvoiceNumber { get => _invoiceNumber; set => _invoiceNumber = value; }
     
-    public IFormBuilderSettingsItemViewModel VendorPoNumber => _vendorPoNumber;
+    public IFormBuilderSettingsItemViewModel VendorPoNumber { get => _vendorPoNumber; set => _vendorPoNumber = value; }
     
     
-    public IFormBuilderSettingsItemViewModel PackageType => _packageType;
+    public IFormBuilderSettingsItemViewModel PackageType { get => _packageType; set => _packageType = value; }
     
-    public IFormBuilderSettingsItemViewModel ShipTo => _shipTo;
+    public IFormBuilderSettingsItemViewModel ShipTo { get => _shipTo; set => _shipTo = value; }
     
-    public IFormBuilderSettingsItemViewModel OrderInformation => _orderInformation;
+    public IFormBuilderSettingsItemViewModel OrderInformation { get => _orderInformation; set => _orderInformation = value; }
     
-    public IFormBuilderSettingsItemViewModel Memo => _memo;
+    public IFormBuilderSettingsItemViewModel Memo { get => _memo; set => _memo = value; }
 
-    public IFormBuilderSettingsItemViewModel TermsAndConditions => _termsAndConditions;
+    public IFormBuilderSettingsItemViewModel TermsAndConditions { get => _termsAndConditions; set => _termsAndConditions = value; }
 
-    public IFormBuilderSettingsItemViewModel ItemName => _itemName;
+    public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
 
-    public IFormBuilderSettingsItemViewModel Sku => _sku;
+    public IFormBuilderSettingsItemViewModel Sku { get => _sku; set => _sku = value; }
 
-    public IFormBuilderSettingsItemViewModel Description => _description;
+    public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
 
-    public IFormBuilderSettingsItemViewModel ManufacturerPartNumber => _manufacturerPartNumber;
+    public IFormBuilderSettingsItemViewModel ManufacturerPartNumber { get => _manufacturerPartNumber; set => _manufacturerPartNumber = value; }
 
-    public IFormBuilderSettingsItemViewModel Qty => _qty;
+    public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
 
-    public IFormBuilderSettingsItemViewModel Location => _location;
+    public IFormBuilderSettingsItemViewModel Location { get => _location; set => _location = value; }
 
 
     #endregion

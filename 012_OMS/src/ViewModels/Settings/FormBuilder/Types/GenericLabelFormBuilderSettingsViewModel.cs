@@ -19,9 +19,9 @@ public class GenericLabelFormBuilderSettingsViewModel : BaseFormBuilderSettingsV
 
     #region Public Properties
 
-    public IFormBuilderSettingsItemViewModel PackagingName => _packagingName;
+    public IFormBuilderSettingsItemViewModel PackagingName { get => _packagingName; set => _packagingName = value; }
 
-    public IFormBuilderSettingsItemViewModel LocationTag => _locationTag;
+    public IFormBuilderSettingsItemViewModel LocationTag { get => _locationTag; set => _locationTag = value; }
 
     #endregion
 

@@ -20,8 +20,8 @@ public class InventoryAdjustmentFormBuilderSettingsViewModel : BaseFormBuilderSe
 
     #region Public Properties
 
-    public IFormBuilderSettingsItemViewModel LotNumber => _lotNumber;
-    public IFormBuilderSettingsItemViewModel QtyDifference => _qtyDifference;
+    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
+    public IFormBuilderSettingsItemViewModel QtyDifference { get => _qtyDifference; set => _qtyDifference = value; }
 
     #endregion
 

@@ -11,6 +11,7 @@ using System.Windows;
 using OMS.Utils.Settings;
 
 namespace OMS.ViewModels.Settings.FormBuilder.Types;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Settings for the inventory offer sheet. Besides the per-column items, it holds export formats,
@@ -99,87 +100,87 @@ public class InventoryOverviewFormBuilderSettingsViewModel : BaseFormBuilderSett
 
     #region Public Properties
 
-    public IFormBuilderSettingsItemViewModel Name => _name;
+    public IFormBuilderSettingsItemViewModel Name { get => _name; set => _name = value; }
     
-    public IFormBuilderSettingsItemViewModel Description => _description;
+    public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
     
-    public IFormBuilderSettingsItemViewModel CasePack => _casePack;
+    public IFormBuilderSettingsItemViewModel CasePack { get => _casePack; set => _casePack = value; }
     
-    public IFormBuilderSettingsItemViewModel ExpirationDate => _expirationDate;
+    public IFormBuilderSettingsItemViewModel ExpirationDate { get => _expirationDate; set => _expirationDate = value; }
     
-    public IFormBuilderSettingsItemViewModel Lot => _lot;
+    public IFormBuilderSettingsItemViewModel Lot { get => _lot; set => _lot = value; }
     
-    public IFormBuilderSettingsItemViewModel QuantityOnPo => _quantityOnPo;
+    public IFormBuilderSettingsItemViewModel QuantityOnPo { get => _quantityOnPo; set => _quantityOnPo = value; }
     
-    public IFormBuilderSettingsItemViewModel TotalQuantity => _totalQuantity;
+    public IFormBuilderSettingsItemViewModel TotalQuantity { get => _totalQuantity; set => _totalQuantity = value; }
     
-    public IFormBuilderSettingsItemViewModel OfferedQuantity => _offeredQuantity;
+    public IFormBuilderSettingsItemViewModel OfferedQuantity { get => _offeredQuantity; set => _offeredQuantity = value; }
 
-    public IFormBuilderSettingsItemViewModel CasePrice => _casePrice;
+    public IFormBuilderSettingsItemViewModel CasePrice { get => _casePrice; set => _casePrice = value; }
 
-    public IFormBuilderSettingsItemViewModel UnitsAvailable => _unitsAvailable;
+    public IFormBuilderSettingsItemViewModel UnitsAvailable { get => _unitsAvailable; set => _unitsAvailable = value; }
 
-    public IFormBuilderSettingsItemViewModel UnitPrice => _unitPrice;
+    public IFormBuilderSettingsItemViewModel UnitPrice { get => _unitPrice; set => _unitPrice = value; }
 
-    public IFormBuilderSettingsItemViewModel Margin => _margin;
+    public IFormBuilderSettingsItemViewModel Margin { get => _margin; set => _margin = value; }
 
-    public IFormBuilderSettingsItemViewModel Available => _available;
+    public IFormBuilderSettingsItemViewModel Available { get => _available; set => _available = value; }
 
-    public IFormBuilderSettingsItemViewModel InStock => _inStock;
+    public IFormBuilderSettingsItemViewModel InStock { get => _inStock; set => _inStock = value; }
 
-    public IFormBuilderSettingsItemViewModel MPNumber => _mpNumber;
+    public IFormBuilderSettingsItemViewModel MPNumber { get => _mpNumber; set => _mpNumber = value; }
 
-    public IFormBuilderSettingsItemViewModel UPC => _upc;
+    public IFormBuilderSettingsItemViewModel UPC { get => _upc; set => _upc = value; }
 
-    public IFormBuilderSettingsItemViewModel Cost => _cost;
+    public IFormBuilderSettingsItemViewModel Cost { get => _cost; set => _cost = value; }
 
-    public IFormBuilderSettingsItemViewModel DateCreated => _dateCreated;
+    public IFormBuilderSettingsItemViewModel DateCreated { get => _dateCreated; set => _dateCreated = value; }
 
-    public IFormBuilderSettingsItemViewModel LastReceivedOn => _lastReceivedOn;
+    public IFormBuilderSettingsItemViewModel LastReceivedOn { get => _lastReceivedOn; set => _lastReceivedOn = value; }
 
-    public IFormBuilderSettingsItemViewModel Category => _category;
+    public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
 
-    public IFormBuilderSettingsItemViewModel Brand => _brand;
+    public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
 
-    public IFormBuilderSettingsItemViewModel SuggestQty => _suggestQty;
+    public IFormBuilderSettingsItemViewModel SuggestQty { get => _suggestQty; set => _suggestQty = value; }
 
-    public IFormBuilderSettingsItemViewModel RatePerPiece => _ratePerPiece;
+    public IFormBuilderSettingsItemViewModel RatePerPiece { get => _ratePerPiece; set => _ratePerPiece = value; }
 
-    public IFormBuilderSettingsItemViewModel Rate => _rate;
+    public IFormBuilderSettingsItemViewModel Rate { get => _rate; set => _rate = value; }
 
-    public IFormBuilderSettingsItemViewModel NetPercent => _netPercent;
+    public IFormBuilderSettingsItemViewModel NetPercent { get => _netPercent; set => _netPercent = value; }
 
-    public IFormBuilderSettingsItemViewModel NetValue => _netValue;
+    public IFormBuilderSettingsItemViewModel NetValue { get => _netValue; set => _netValue = value; }
 
-    public IFormBuilderSettingsItemViewModel TotalNetValue => _totalNetValue;
+    public IFormBuilderSettingsItemViewModel TotalNetValue { get => _totalNetValue; set => _totalNetValue = value; }
 
-    public InventoryOverviewQuantityMode QuantityMode => _quantityMode;
+    public InventoryOverviewQuantityMode QuantityMode { get => _quantityMode; set => _quantityMode = value; }
     
-    public bool ExportExcelEnabled => _exportExcelEnabled;
+    public bool ExportExcelEnabled { get => _exportExcelEnabled; set => _exportExcelEnabled = value; }
 
-    public bool ExportExcelWithImagesEnabled => _exportExcelWithImagesEnabled;
+    public bool ExportExcelWithImagesEnabled { get => _exportExcelWithImagesEnabled; set => _exportExcelWithImagesEnabled = value; }
 
-    public bool ExportPdfEnabled => _exportPdfEnabled;
+    public bool ExportPdfEnabled { get => _exportPdfEnabled; set => _exportPdfEnabled = value; }
 
-    public bool ExportEmailEnabled => _exportEmailEnabled;
+    public bool ExportEmailEnabled { get => _exportEmailEnabled; set => _exportEmailEnabled = value; }
 
-    public bool ExportByBrandEnabled => _exportByBrandEnabled;
+    public bool ExportByBrandEnabled { get => _exportByBrandEnabled; set => _exportByBrandEnabled = value; }
 
-    public bool ExportByBrandWithImagesEnabled => _exportByBrandWithImagesEnabled;
+    public bool ExportByBrandWithImagesEnabled { get => _exportByBrandWithImagesEnabled; set => _exportByBrandWithImagesEnabled = value; }
 
-    public string ExportTitle => _exportTitle;
+    public string ExportTitle { get => _exportTitle; set => _exportTitle = value; }
     
-    public bool ShowCompanyLogo => _showCompanyLogo;
+    public bool ShowCompanyLogo { get => _showCompanyLogo; set => _showCompanyLogo = value; }
     
-    public bool ShowRetailMsrp => _showRetailMsrp;
+    public bool ShowRetailMsrp { get => _showRetailMsrp; set => _showRetailMsrp = value; }
     
-    public bool ShowPriceRate => _showPriceRate;
+    public bool ShowPriceRate { get => _showPriceRate; set => _showPriceRate = value; }
     
-    public bool ShowLotExpirationDetails => _showLotExpirationDetails;
+    public bool ShowLotExpirationDetails { get => _showLotExpirationDetails; set => _showLotExpirationDetails = value; }
     
-    public bool HighlightIncomingPoRows => _highlightIncomingPoRows;
+    public bool HighlightIncomingPoRows { get => _highlightIncomingPoRows; set => _highlightIncomingPoRows = value; }
 
-    public InventoryOverviewCategorySortMode ExportCategorySortMode => _exportCategorySortMode;
+    public InventoryOverviewCategorySortMode ExportCategorySortMode { get => _exportCategorySortMode; set => _exportCategorySortMode = value; }
 
     /// <summary>
     /// Mirrors `UserSettings.OfferSheetExportDirectory` so the export dialog can

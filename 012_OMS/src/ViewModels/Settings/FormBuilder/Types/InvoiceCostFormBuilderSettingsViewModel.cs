@@ -34,31 +34,31 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _totalNetDollar;
         private IFormBuilderSettingsItemViewModel _channel;
 
-        public IFormBuilderSettingsItemViewModel UPC { get => _upc; private set => _upc = value; }
-        public IFormBuilderSettingsItemViewModel Item { get => _item; private set => _item = value; }
-        public IFormBuilderSettingsItemViewModel Description { get => _description; private set => _description = value; }
-        public IFormBuilderSettingsItemViewModel Available { get => _available; private set => _available = value; }
-        public IFormBuilderSettingsItemViewModel Qty { get => _qty; private set => _qty = value; }
-        public IFormBuilderSettingsItemViewModel Uom { get => _uom; private set => _uom = value; }
-        public IFormBuilderSettingsItemViewModel EstCost { get => _estCost; private set => _estCost = value; }
-        public IFormBuilderSettingsItemViewModel CostDiff { get => _costDiff; private set => _costDiff = value; }
-        public IFormBuilderSettingsItemViewModel ActualCost { get => _actualCost; private set => _actualCost = value; }
-        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; private set => _itemCost = value; }
-        public IFormBuilderSettingsItemViewModel OtherExpense { get => _otherExpense; private set => _otherExpense = value; }
-        public IFormBuilderSettingsItemViewModel Commission { get => _commission; private set => _commission = value; }
+        public IFormBuilderSettingsItemViewModel UPC { get => _upc; set => _upc = value; }
+        public IFormBuilderSettingsItemViewModel Item { get => _item; set => _item = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel Available { get => _available; set => _available = value; }
+        public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+        public IFormBuilderSettingsItemViewModel Uom { get => _uom; set => _uom = value; }
+        public IFormBuilderSettingsItemViewModel EstCost { get => _estCost; set => _estCost = value; }
+        public IFormBuilderSettingsItemViewModel CostDiff { get => _costDiff; set => _costDiff = value; }
+        public IFormBuilderSettingsItemViewModel ActualCost { get => _actualCost; set => _actualCost = value; }
+        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; set => _itemCost = value; }
+        public IFormBuilderSettingsItemViewModel OtherExpense { get => _otherExpense; set => _otherExpense = value; }
+        public IFormBuilderSettingsItemViewModel Commission { get => _commission; set => _commission = value; }
         /// <summary>
         /// This property reads and writes the _costPerUnit field; the public name and the field
         /// name differ, so search by both when renaming.
         /// </summary>
-        public IFormBuilderSettingsItemViewModel TotalCostPerItem { get => _costPerUnit; private set => _costPerUnit = value; }
-        public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; private set => _totalCost = value; }
-        public IFormBuilderSettingsItemViewModel SalePrice { get => _salePrice; private set => _salePrice = value; }
-        public IFormBuilderSettingsItemViewModel DiscountPercent { get => _discountPercent; private set => _discountPercent = value; }
-        public IFormBuilderSettingsItemViewModel TotalSalePrice { get => _totalSalePrice; private set => _totalSalePrice = value; }
-        public IFormBuilderSettingsItemViewModel NetPercent { get => _netPercent; private set => _netPercent = value; }
-        public IFormBuilderSettingsItemViewModel NetDollar { get => _netDollar; private set => _netDollar = value; }
-        public IFormBuilderSettingsItemViewModel TotalNetDollar { get => _totalNetDollar; private set => _totalNetDollar = value; }
-        public IFormBuilderSettingsItemViewModel Channel { get => _channel; private set => _channel = value; }
+        public IFormBuilderSettingsItemViewModel TotalCostPerItem { get => _costPerUnit; set => _costPerUnit = value; }
+        public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; set => _totalCost = value; }
+        public IFormBuilderSettingsItemViewModel SalePrice { get => _salePrice; set => _salePrice = value; }
+        public IFormBuilderSettingsItemViewModel DiscountPercent { get => _discountPercent; set => _discountPercent = value; }
+        public IFormBuilderSettingsItemViewModel TotalSalePrice { get => _totalSalePrice; set => _totalSalePrice = value; }
+        public IFormBuilderSettingsItemViewModel NetPercent { get => _netPercent; set => _netPercent = value; }
+        public IFormBuilderSettingsItemViewModel NetDollar { get => _netDollar; set => _netDollar = value; }
+        public IFormBuilderSettingsItemViewModel TotalNetDollar { get => _totalNetDollar; set => _totalNetDollar = value; }
+        public IFormBuilderSettingsItemViewModel Channel { get => _channel; set => _channel = value; }
         /// <summary>
         /// Each item is created and initialized in turn, because every await finishes before the
         /// next column starts. Properties not yet reached stay null if a creation throws, and

@@ -66,38 +66,38 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
             set => _parentViewModel = new WeakReferenceEx<IFormBuilderSettingsViewModel>(value);
         }
 
-        public IFormBuilderSettingsItemViewModel Store { get => _store; private set => _store = value; }
-        public IFormBuilderSettingsItemViewModel AllocationStore { get => _allocationStore; private set => _allocationStore = value; }
-        public IFormBuilderSettingsItemViewModel ShippingZone { get => _shippingZone; private set => _shippingZone = value; }
-        public IFormBuilderSettingsItemViewModel DepositDue { get => _depositDue; private set => _depositDue = value; }
-        public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; private set => _lineNumber = value; }
-        public IFormBuilderSettingsItemViewModel Area { get => _area; private set => _area = value; }
-        public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; private set => _itemImage = value; }
-        public IFormBuilderSettingsItemViewModel Item { get => _item; private set => _item = value; }
-        public IFormBuilderSettingsItemViewModel Sku { get => _sku; private set => _sku = value; }
-        public IFormBuilderSettingsItemViewModel SaleOrderItemStatus { get => _saleOrderItemStatus; private set => _saleOrderItemStatus = value; }
-        public IFormBuilderSettingsItemViewModel ManufacturePartNumber { get => _manufacturePartNumber; private set => _manufacturePartNumber = value; }
-        public IFormBuilderSettingsItemViewModel Description { get => _description; private set => _description = value; }
-        public IFormBuilderSettingsItemViewModel Brand { get => _brand; private set => _brand = value; }
-        public IFormBuilderSettingsItemViewModel Category { get => _category; private set => _category = value; }
-        public IFormBuilderSettingsItemViewModel Qty { get => _qty; private set => _qty = value; }
-        public IFormBuilderSettingsItemViewModel ReturnedQty { get => _returnedQty; private set => _returnedQty = value; }
-        public IFormBuilderSettingsItemViewModel Ordered { get => _ordered; private set => _ordered = value; }
-        public IFormBuilderSettingsItemViewModel Shipped { get => _shipped; private set => _shipped = value; }
-        public IFormBuilderSettingsItemViewModel UOM { get => _uom; private set => _uom = value; }
-        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; private set => _itemCost = value; }
-        public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; private set => _totalCost = value; }
-        public IFormBuilderSettingsItemViewModel Price { get => _price; private set => _price = value; }
-        public IFormBuilderSettingsItemViewModel Discount { get => _discount; private set => _discount = value; }
-        public IFormBuilderSettingsItemViewModel Amount { get => _amount; private set => _amount = value; }
-        public IFormBuilderSettingsItemViewModel Boxes { get => _boxes; private set => _boxes = value; }
-        public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; private set => _pallets = value; }
-        public IFormBuilderSettingsItemViewModel Tax { get => _tax; private set => _tax = value; }
-        public IFormBuilderSettingsItemViewModel TaxAmount { get => _taxAmount; private set => _taxAmount = value; }
-        public IFormBuilderSettingsItemViewModel SaleOrderNumber { get => _saleOrderNumber; private set => _saleOrderNumber = value; }
-        public IFormBuilderSettingsItemViewModel Consignment { get => _consignment; private set => _consignment = value; }
-        public IFormBuilderSettingsItemViewModel UserTasks { get => _userTasks; private set => _userTasks = value; }
-        public IFormBuilderSettingsItemViewModel ItemBarcode { get => _itemBarcode; private set => _itemBarcode = value; }
+        public IFormBuilderSettingsItemViewModel Store { get => _store; set => _store = value; }
+        public IFormBuilderSettingsItemViewModel AllocationStore { get => _allocationStore; set => _allocationStore = value; }
+        public IFormBuilderSettingsItemViewModel ShippingZone { get => _shippingZone; set => _shippingZone = value; }
+        public IFormBuilderSettingsItemViewModel DepositDue { get => _depositDue; set => _depositDue = value; }
+        public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+        public IFormBuilderSettingsItemViewModel Area { get => _area; set => _area = value; }
+        public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
+        public IFormBuilderSettingsItemViewModel Item { get => _item; set => _item = value; }
+        public IFormBuilderSettingsItemViewModel Sku { get => _sku; set => _sku = value; }
+        public IFormBuilderSettingsItemViewModel SaleOrderItemStatus { get => _saleOrderItemStatus; set => _saleOrderItemStatus = value; }
+        public IFormBuilderSettingsItemViewModel ManufacturePartNumber { get => _manufacturePartNumber; set => _manufacturePartNumber = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+        public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+        public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+        public IFormBuilderSettingsItemViewModel ReturnedQty { get => _returnedQty; set => _returnedQty = value; }
+        public IFormBuilderSettingsItemViewModel Ordered { get => _ordered; set => _ordered = value; }
+        public IFormBuilderSettingsItemViewModel Shipped { get => _shipped; set => _shipped = value; }
+        public IFormBuilderSettingsItemViewModel UOM { get => _uom; set => _uom = value; }
+        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; set => _itemCost = value; }
+        public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; set => _totalCost = value; }
+        public IFormBuilderSettingsItemViewModel Price { get => _price; set => _price = value; }
+        public IFormBuilderSettingsItemViewModel Discount { get => _discount; set => _discount = value; }
+        public IFormBuilderSettingsItemViewModel Amount { get => _amount; set => _amount = value; }
+        public IFormBuilderSettingsItemViewModel Boxes { get => _boxes; set => _boxes = value; }
+        public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; set => _pallets = value; }
+        public IFormBuilderSettingsItemViewModel Tax { get => _tax; set => _tax = value; }
+        public IFormBuilderSettingsItemViewModel TaxAmount { get => _taxAmount; set => _taxAmount = value; }
+        public IFormBuilderSettingsItemViewModel SaleOrderNumber { get => _saleOrderNumber; set => _saleOrderNumber = value; }
+        public IFormBuilderSettingsItemViewModel Consignment { get => _consignment; set => _consignment = value; }
+        public IFormBuilderSettingsItemViewModel UserTasks { get => _userTasks; set => _userTasks = value; }
+        public IFormBuilderSettingsItemViewModel ItemBarcode { get => _itemBarcode; set => _itemBarcode = value; }
         public List<IFormBuilderSettingsItemViewModel> AllFields { get => _allFields; private set => _allFields = value; }
 
         /// <summary>

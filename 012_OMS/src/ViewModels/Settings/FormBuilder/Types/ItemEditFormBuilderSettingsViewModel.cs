@@ -26,19 +26,19 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _priceLevelB;
         private IFormBuilderSettingsItemViewModel _priceLevelC;
 
-        public IFormBuilderSettingsItemViewModel ItemLink { get => _itemLink; private set => _itemLink = value; }
-        public IFormBuilderSettingsItemViewModel SKU { get => _sku; private set => _sku = value; }
-        public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; private set => _itemName = value; }
-        public IFormBuilderSettingsItemViewModel Description { get => _description; private set => _description = value; }
-        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber { get => _manufacturerPartNumber; private set => _manufacturerPartNumber = value; }
-        public IFormBuilderSettingsItemViewModel ItemClass { get => _itemClass; private set => _itemClass = value; }
-        public IFormBuilderSettingsItemViewModel Department { get => _department; private set => _department = value; }
-        public IFormBuilderSettingsItemViewModel Category { get => _category; private set => _category = value; }
-        public IFormBuilderSettingsItemViewModel Brand { get => _brand; private set => _brand = value; }
-        public IFormBuilderSettingsItemViewModel SafetyStock { get => _safetyStock; private set => _safetyStock = value; }
-        public IFormBuilderSettingsItemViewModel PriceLevelA { get => _priceLevelA; private set => _priceLevelA = value; }
-        public IFormBuilderSettingsItemViewModel PriceLevelB { get => _priceLevelB; private set => _priceLevelB = value; }
-        public IFormBuilderSettingsItemViewModel PriceLevelC { get => _priceLevelC; private set => _priceLevelC = value; }
+        public IFormBuilderSettingsItemViewModel ItemLink { get => _itemLink; set => _itemLink = value; }
+        public IFormBuilderSettingsItemViewModel SKU { get => _sku; set => _sku = value; }
+        public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber { get => _manufacturerPartNumber; set => _manufacturerPartNumber = value; }
+        public IFormBuilderSettingsItemViewModel ItemClass { get => _itemClass; set => _itemClass = value; }
+        public IFormBuilderSettingsItemViewModel Department { get => _department; set => _department = value; }
+        public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+        public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+        public IFormBuilderSettingsItemViewModel SafetyStock { get => _safetyStock; set => _safetyStock = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelA { get => _priceLevelA; set => _priceLevelA = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelB { get => _priceLevelB; set => _priceLevelB = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelC { get => _priceLevelC; set => _priceLevelC = value; }
         /// <summary>
         /// Items are created one after another, in the order the properties are listed. If a
         /// creation fails, that property and every one after it stay null, and GetModel saves null

@@ -27,20 +27,20 @@ public class ItemFormBuilderSettingsViewModel : BaseFormBuilderSettingsViewModel
     private IFormBuilderSettingsItemViewModel _lowestQtyInCaseUom;
 
 
-    public IFormBuilderSettingsItemViewModel UnitsPerCase => _unitsPerCase;
-    public IFormBuilderSettingsItemViewModel NumOfCases => _numOfCases;
-    public IFormBuilderSettingsItemViewModel CartonWeight => _cartonWeight;
-    public IFormBuilderSettingsItemViewModel CasePerPallet => _casePerPallet;
-    public IFormBuilderSettingsItemViewModel NumOfPallets => _numOfPallets;
-    public IFormBuilderSettingsItemViewModel WeightPerPallet => _weightPerPallet;
-    public IFormBuilderSettingsItemViewModel SqFtPerCase => _sqFtPerCase;
-    public IFormBuilderSettingsItemViewModel SqFtPerPallet => _sqFtPerPallet;
-    public IFormBuilderSettingsItemViewModel PiecesPerUnit => _piecesPerUnit;
-    public IFormBuilderSettingsItemViewModel PiecesQty => _piecesQty;
-    public IFormBuilderSettingsItemViewModel RatePerPiece => _ratePerPiece;
-    public IFormBuilderSettingsItemViewModel UomSet => _uomSet;
-    public IFormBuilderSettingsItemViewModel LowestCaseUom => _lowestCaseUom;
-    public IFormBuilderSettingsItemViewModel LowestQtyInCaseUom => _lowestQtyInCaseUom;
+    public IFormBuilderSettingsItemViewModel UnitsPerCase { get => _unitsPerCase; set => _unitsPerCase = value; }
+    public IFormBuilderSettingsItemViewModel NumOfCases { get => _numOfCases; set => _numOfCases = value; }
+    public IFormBuilderSettingsItemViewModel CartonWeight { get => _cartonWeight; set => _cartonWeight = value; }
+    public IFormBuilderSettingsItemViewModel CasePerPallet { get => _casePerPallet; set => _casePerPallet = value; }
+    public IFormBuilderSettingsItemViewModel NumOfPallets { get => _numOfPallets; set => _numOfPallets = value; }
+    public IFormBuilderSettingsItemViewModel WeightPerPallet { get => _weightPerPallet; set => _weightPerPallet = value; }
+    public IFormBuilderSettingsItemViewModel SqFtPerCase { get => _sqFtPerCase; set => _sqFtPerCase = value; }
+    public IFormBuilderSettingsItemViewModel SqFtPerPallet { get => _sqFtPerPallet; set => _sqFtPerPallet = value; }
+    public IFormBuilderSettingsItemViewModel PiecesPerUnit { get => _piecesPerUnit; set => _piecesPerUnit = value; }
+    public IFormBuilderSettingsItemViewModel PiecesQty { get => _piecesQty; set => _piecesQty = value; }
+    public IFormBuilderSettingsItemViewModel RatePerPiece { get => _ratePerPiece; set => _ratePerPiece = value; }
+    public IFormBuilderSettingsItemViewModel UomSet { get => _uomSet; set => _uomSet = value; }
+    public IFormBuilderSettingsItemViewModel LowestCaseUom { get => _lowestCaseUom; set => _lowestCaseUom = value; }
+    public IFormBuilderSettingsItemViewModel LowestQtyInCaseUom { get => _lowestQtyInCaseUom; set => _lowestQtyInCaseUom = value; }
 
     /// <summary>
     /// Creates one child view model per field. Each await finishes before the next starts, so the

@@ -67,57 +67,57 @@ public class ItemListFormBuilderSettingsViewModel : BaseFormBuilderSettingsViewM
     private IFormBuilderSettingsItemViewModel _channel;
     private IFormBuilderSettingsItemViewModel _lotNumber;
 
-    public IFormBuilderSettingsItemViewModel SKU => _sku;
-    public IFormBuilderSettingsItemViewModel ItemImage => _itemImage;
-    public IFormBuilderSettingsItemViewModel Name => _name;
-    public IFormBuilderSettingsItemViewModel Description => _description;
-    public IFormBuilderSettingsItemViewModel MPNumber => _mPNumber;
-    public IFormBuilderSettingsItemViewModel ItemClass => _itemClass;
-    public IFormBuilderSettingsItemViewModel Department => _department;
-    public IFormBuilderSettingsItemViewModel Category => _category;
-    public IFormBuilderSettingsItemViewModel Brand => _brand;
-    public IFormBuilderSettingsItemViewModel SafetyStock => _safetyStock;
-    public IFormBuilderSettingsItemViewModel Dropship => _dropship;
-    public IFormBuilderSettingsItemViewModel Received => _received;
-    public IFormBuilderSettingsItemViewModel SoldQty => _soldQty;
-    public IFormBuilderSettingsItemViewModel InStock => _inStock;
-    public IFormBuilderSettingsItemViewModel NegativeStock => _negativeStock;
-    public IFormBuilderSettingsItemViewModel Allocated => _allocated;
-    public IFormBuilderSettingsItemViewModel Available => _available;
-    public IFormBuilderSettingsItemViewModel NotReserved => _notReserved;
-    public IFormBuilderSettingsItemViewModel SoDraftQty => _soDraftQty;
-    public IFormBuilderSettingsItemViewModel InProduction => _inProduction;
-    public IFormBuilderSettingsItemViewModel PendingProduction => _pendingProduction;
-    public IFormBuilderSettingsItemViewModel ProducedQty => _producedQty;
-    public IFormBuilderSettingsItemViewModel DateCreated => _dateCreated;
-    public IFormBuilderSettingsItemViewModel UmPc => _umPc;
-    public IFormBuilderSettingsItemViewModel IncomingPO => _incomingPO;
-    public IFormBuilderSettingsItemViewModel AvailableFromIncomingPO => _availableFromIncomingPO;
-    public IFormBuilderSettingsItemViewModel SLT => _slt;
-    public IFormBuilderSettingsItemViewModel AvailableFromSlt => _availableFromSlt;
-    public IFormBuilderSettingsItemViewModel InTransit => _inTransit;
-    public IFormBuilderSettingsItemViewModel PriceLevelA => _priceLevelA;
-    public IFormBuilderSettingsItemViewModel PriceLevelB => _priceLevelB;
-    public IFormBuilderSettingsItemViewModel PriceLevelC => _priceLevelC;
-    public IFormBuilderSettingsItemViewModel AvgPrice => _avgPrice;
-    public IFormBuilderSettingsItemViewModel LastCost => _lastCost;
-    public IFormBuilderSettingsItemViewModel LastLandedCost => _lastLandedCost;
-    public IFormBuilderSettingsItemViewModel Total => _total;
-    public IFormBuilderSettingsItemViewModel AvgCOGS => _avgCOGS;
-    public IFormBuilderSettingsItemViewModel LandedCost => _landedCost;
-    public IFormBuilderSettingsItemViewModel TotalCost => _totalCost;
-    public IFormBuilderSettingsItemViewModel MSRP => _msrp;
-    public IFormBuilderSettingsItemViewModel Percent => _percent;
-    public IFormBuilderSettingsItemViewModel InvValue => _invValue;
-    public IFormBuilderSettingsItemViewModel Orderable => _orderable;
-    public IFormBuilderSettingsItemViewModel Channel => _channel;
-    public IFormBuilderSettingsItemViewModel LotNumber => _lotNumber;
+    public IFormBuilderSettingsItemViewModel SKU { get => _sku; set => _sku = value; }
+    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
+    public IFormBuilderSettingsItemViewModel Name { get => _name; set => _name = value; }
+    public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+    public IFormBuilderSettingsItemViewModel MPNumber { get => _mPNumber; set => _mPNumber = value; }
+    public IFormBuilderSettingsItemViewModel ItemClass { get => _itemClass; set => _itemClass = value; }
+    public IFormBuilderSettingsItemViewModel Department { get => _department; set => _department = value; }
+    public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+    public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+    public IFormBuilderSettingsItemViewModel SafetyStock { get => _safetyStock; set => _safetyStock = value; }
+    public IFormBuilderSettingsItemViewModel Dropship { get => _dropship; set => _dropship = value; }
+    public IFormBuilderSettingsItemViewModel Received { get => _received; set => _received = value; }
+    public IFormBuilderSettingsItemViewModel SoldQty { get => _soldQty; set => _soldQty = value; }
+    public IFormBuilderSettingsItemViewModel InStock { get => _inStock; set => _inStock = value; }
+    public IFormBuilderSettingsItemViewModel NegativeStock { get => _negativeStock; set => _negativeStock = value; }
+    public IFormBuilderSettingsItemViewModel Allocated { get => _allocated; set => _allocated = value; }
+    public IFormBuilderSettingsItemViewModel Available { get => _available; set => _available = value; }
+    public IFormBuilderSettingsItemViewModel NotReserved { get => _notReserved; set => _notReserved = value; }
+    public IFormBuilderSettingsItemViewModel SoDraftQty { get => _soDraftQty; set => _soDraftQty = value; }
+    public IFormBuilderSettingsItemViewModel InProduction { get => _inProduction; set => _inProduction = value; }
+    public IFormBuilderSettingsItemViewModel PendingProduction { get => _pendingProduction; set => _pendingProduction = value; }
+    public IFormBuilderSettingsItemViewModel ProducedQty { get => _producedQty; set => _producedQty = value; }
+    public IFormBuilderSettingsItemViewModel DateCreated { get => _dateCreated; set => _dateCreated = value; }
+    public IFormBuilderSettingsItemViewModel UmPc { get => _umPc; set => _umPc = value; }
+    public IFormBuilderSettingsItemViewModel IncomingPO { get => _incomingPO; set => _incomingPO = value; }
+    public IFormBuilderSettingsItemViewModel AvailableFromIncomingPO { get => _availableFromIncomingPO; set => _availableFromIncomingPO = value; }
+    public IFormBuilderSettingsItemViewModel SLT { get => _slt; set => _slt = value; }
+    public IFormBuilderSettingsItemViewModel AvailableFromSlt { get => _availableFromSlt; set => _availableFromSlt = value; }
+    public IFormBuilderSettingsItemViewModel InTransit { get => _inTransit; set => _inTransit = value; }
+    public IFormBuilderSettingsItemViewModel PriceLevelA { get => _priceLevelA; set => _priceLevelA = value; }
+    public IFormBuilderSettingsItemViewModel PriceLevelB { get => _priceLevelB; set => _priceLevelB = value; }
+    public IFormBuilderSettingsItemViewModel PriceLevelC { get => _priceLevelC; set => _priceLevelC = value; }
+    public IFormBuilderSettingsItemViewModel AvgPrice { get => _avgPrice; set => _avgPrice = value; }
+    public IFormBuilderSettingsItemViewModel LastCost { get => _lastCost; set => _lastCost = value; }
+    public IFormBuilderSettingsItemViewModel LastLandedCost { get => _lastLandedCost; set => _lastLandedCost = value; }
+    public IFormBuilderSettingsItemViewModel Total { get => _total; set => _total = value; }
+    public IFormBuilderSettingsItemViewModel AvgCOGS { get => _avgCOGS; set => _avgCOGS = value; }
+    public IFormBuilderSettingsItemViewModel LandedCost { get => _landedCost; set => _landedCost = value; }
+    public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; set => _totalCost = value; }
+    public IFormBuilderSettingsItemViewModel MSRP { get => _msrp; set => _msrp = value; }
+    public IFormBuilderSettingsItemViewModel Percent { get => _percent; set => _percent = value; }
+    public IFormBuilderSettingsItemViewModel InvValue { get => _invValue; set => _invValue = value; }
+    public IFormBuilderSettingsItemViewModel Orderable { get => _orderable; set => _orderable = value; }
+    public IFormBuilderSettingsItemViewModel Channel { get => _channel; set => _channel = value; }
+    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
 
     /// <summary>
     /// Exposes the same list instance. Callers that change it also change what the custom field
     /// marker logic sees.
     /// </summary>
-    public List<IFormBuilderSettingsItemViewModel> AllFields => _allFields;
+    public List<IFormBuilderSettingsItemViewModel> AllFields { get => _allFields; private set => _allFields = value; }
 
     /// <summary>
     /// The list must be created before the first CreateViewModel call, because each call appends to

@@ -49,58 +49,72 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         public IFormBuilderSettingsItemViewModel LineNumber
         {
             get => _lineNumber;
+            set => _lineNumber = value;
         }
         public IFormBuilderSettingsItemViewModel Area
         {
             get => _area;
+            set => _area = value;
         }
         public IFormBuilderSettingsItemViewModel ItemImage
         {
             get => _itemImage;
+            set => _itemImage = value;
         }
         public IFormBuilderSettingsItemViewModel ItemName
         {
             get => _itemName;
+            set => _itemName = value;
         }
         public IFormBuilderSettingsItemViewModel ManufacturePartNumber
         {
             get => _manufacturePartNumber;
+            set => _manufacturePartNumber = value;
         }
         public IFormBuilderSettingsItemViewModel Description
         {
             get => _description;
+            set => _description = value;
         }
         public IFormBuilderSettingsItemViewModel Location
         {
             get => _location;
+            set => _location = value;
         }
         public IFormBuilderSettingsItemViewModel UOM
         {
             get => _uom;
+            set => _uom = value;
         }
         public IFormBuilderSettingsItemViewModel OrderedQty
         {
             get => _orderedQty;
+            set => _orderedQty = value;
         }
         public IFormBuilderSettingsItemViewModel ReceivedQty
         {
             get => _receivedQty;
+            set => _receivedQty = value;
         }
         public IFormBuilderSettingsItemViewModel DamagedQty
         {
             get => _damagedQty;
+            set => _damagedQty = value;
         }
         public IFormBuilderSettingsItemViewModel LotNumber
         {
             get => _lotNumber;
+            set => _lotNumber = value;
         }
         public IFormBuilderSettingsItemViewModel PrintBoxLabel
         {
             get => _printBoxLabel;
+            set => _printBoxLabel = value;
         }
         public List<IFormBuilderSettingsItemViewModel> AllFields
         {
             get => _allFields;
+            private set => _allFields = value;
         }
 
         #endregion

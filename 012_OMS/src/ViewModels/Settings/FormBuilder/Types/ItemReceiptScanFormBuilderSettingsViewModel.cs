@@ -30,41 +30,49 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         public IFormBuilderSettingsItemViewModel ScanPallet
         {
             get => _scanPallet;
+            set => _scanPallet = value;
         }
 
         public IFormBuilderSettingsItemViewModel PiecesPerUnit
         {
             get => _piecesPerUnit;
+            set => _piecesPerUnit = value;
         }
 
         public IFormBuilderSettingsItemViewModel UnitPerCase
         {
             get => _unitPerCase;
+            set => _unitPerCase = value;
         }
 
         public IFormBuilderSettingsItemViewModel TotalCases
         {
             get => _totalCases;
+            set => _totalCases = value;
         }
 
         public IFormBuilderSettingsItemViewModel Length
         {
             get => _length;
+            set => _length = value;
         }
 
         public IFormBuilderSettingsItemViewModel Width
         {
             get => _width;
+            set => _width = value;
         }
 
         public IFormBuilderSettingsItemViewModel Height
         {
             get => _height;
+            set => _height = value;
         }
 
         public IFormBuilderSettingsItemViewModel ItemWeight
         {
             get => _itemWeight;
+            set => _itemWeight = value;
         }
 
         #endregion

@@ -75,61 +75,61 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         /// <summary>
         /// Read-only access to the column items. These return null until Initialize has run.
         /// </summary>
-        public IFormBuilderSettingsItemViewModel Upc => _upc;
-        public IFormBuilderSettingsItemViewModel Sku => _sku;
-        public IFormBuilderSettingsItemViewModel ImageLink => _imageLink;
-        public IFormBuilderSettingsItemViewModel ParentItem => _parentItem;
-        public IFormBuilderSettingsItemViewModel ItemName => _itemName;
-        public IFormBuilderSettingsItemViewModel Description => _description;
-        public IFormBuilderSettingsItemViewModel Keywords => _keywords;
-        public IFormBuilderSettingsItemViewModel ItemClass => _itemClass;
-        public IFormBuilderSettingsItemViewModel Orderable => _orderable;
-        public IFormBuilderSettingsItemViewModel Department => _department;
-        public IFormBuilderSettingsItemViewModel Brand => _brand;
-        public IFormBuilderSettingsItemViewModel Category => _category;
-        public IFormBuilderSettingsItemViewModel VendorName => _vendorName;
-        public IFormBuilderSettingsItemViewModel MarkVendorAsPreferred => _markVendorAsPreferred;
-        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber => _manufacturerPartNumber;
-        public IFormBuilderSettingsItemViewModel SafetyStock => _safetyStock;
-        public IFormBuilderSettingsItemViewModel StockItem => _stockItem;
-        public IFormBuilderSettingsItemViewModel CreatePoRequest => _createPoRequest;
-        public IFormBuilderSettingsItemViewModel SyncItemAs => _syncItemAs;
-        public IFormBuilderSettingsItemViewModel ReplaceOnSync => _replaceOnSync;
-        public IFormBuilderSettingsItemViewModel IsDropShip => _isDropShip;
-        public IFormBuilderSettingsItemViewModel Package => _package;
-        public IFormBuilderSettingsItemViewModel RawMaterial => _rawMaterial;
-        public IFormBuilderSettingsItemViewModel OrderCost => _orderCost;
+        public IFormBuilderSettingsItemViewModel Upc { get => _upc; set => _upc = value; }
+        public IFormBuilderSettingsItemViewModel Sku { get => _sku; set => _sku = value; }
+        public IFormBuilderSettingsItemViewModel ImageLink { get => _imageLink; set => _imageLink = value; }
+        public IFormBuilderSettingsItemViewModel ParentItem { get => _parentItem; set => _parentItem = value; }
+        public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel Keywords { get => _keywords; set => _keywords = value; }
+        public IFormBuilderSettingsItemViewModel ItemClass { get => _itemClass; set => _itemClass = value; }
+        public IFormBuilderSettingsItemViewModel Orderable { get => _orderable; set => _orderable = value; }
+        public IFormBuilderSettingsItemViewModel Department { get => _department; set => _department = value; }
+        public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+        public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+        public IFormBuilderSettingsItemViewModel VendorName { get => _vendorName; set => _vendorName = value; }
+        public IFormBuilderSettingsItemViewModel MarkVendorAsPreferred { get => _markVendorAsPreferred; set => _markVendorAsPreferred = value; }
+        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber { get => _manufacturerPartNumber; set => _manufacturerPartNumber = value; }
+        public IFormBuilderSettingsItemViewModel SafetyStock { get => _safetyStock; set => _safetyStock = value; }
+        public IFormBuilderSettingsItemViewModel StockItem { get => _stockItem; set => _stockItem = value; }
+        public IFormBuilderSettingsItemViewModel CreatePoRequest { get => _createPoRequest; set => _createPoRequest = value; }
+        public IFormBuilderSettingsItemViewModel SyncItemAs { get => _syncItemAs; set => _syncItemAs = value; }
+        public IFormBuilderSettingsItemViewModel ReplaceOnSync { get => _replaceOnSync; set => _replaceOnSync = value; }
+        public IFormBuilderSettingsItemViewModel IsDropShip { get => _isDropShip; set => _isDropShip = value; }
+        public IFormBuilderSettingsItemViewModel Package { get => _package; set => _package = value; }
+        public IFormBuilderSettingsItemViewModel RawMaterial { get => _rawMaterial; set => _rawMaterial = value; }
+        public IFormBuilderSettingsItemViewModel OrderCost { get => _orderCost; set => _orderCost = value; }
         /// <summary>
         /// ItemCost is listed among the costs here, while its field is declared near the end of the
         /// field list; the order of declarations has no bearing on behaviour.
         /// </summary>
-        public IFormBuilderSettingsItemViewModel ItemCost => _itemCost;
-        public IFormBuilderSettingsItemViewModel ListCost => _listCost;
-        public IFormBuilderSettingsItemViewModel MSRP => _msrp;
-        public IFormBuilderSettingsItemViewModel PriceLevelA => _priceLevelA;
-        public IFormBuilderSettingsItemViewModel PriceLevelB => _priceLevelB;
-        public IFormBuilderSettingsItemViewModel PriceLevelC => _priceLevelC;
-        public IFormBuilderSettingsItemViewModel TaxCode => _taxCode;
-        public IFormBuilderSettingsItemViewModel WeightPerUnit => _weightPerUnit;
-        public IFormBuilderSettingsItemViewModel LengthPerUnit => _lengthPerUnit;
-        public IFormBuilderSettingsItemViewModel WidthPerUnit => _widthPerUnit;
+        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; set => _itemCost = value; }
+        public IFormBuilderSettingsItemViewModel ListCost { get => _listCost; set => _listCost = value; }
+        public IFormBuilderSettingsItemViewModel MSRP { get => _msrp; set => _msrp = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelA { get => _priceLevelA; set => _priceLevelA = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelB { get => _priceLevelB; set => _priceLevelB = value; }
+        public IFormBuilderSettingsItemViewModel PriceLevelC { get => _priceLevelC; set => _priceLevelC = value; }
+        public IFormBuilderSettingsItemViewModel TaxCode { get => _taxCode; set => _taxCode = value; }
+        public IFormBuilderSettingsItemViewModel WeightPerUnit { get => _weightPerUnit; set => _weightPerUnit = value; }
+        public IFormBuilderSettingsItemViewModel LengthPerUnit { get => _lengthPerUnit; set => _lengthPerUnit = value; }
+        public IFormBuilderSettingsItemViewModel WidthPerUnit { get => _widthPerUnit; set => _widthPerUnit = value; }
         /// <summary>
         /// HeightPerUnit sits with the other per-unit dimensions here, although its field is
         /// declared after the account fields.
         /// </summary>
-        public IFormBuilderSettingsItemViewModel HeightPerUnit => _heightPerUnit;
-        public IFormBuilderSettingsItemViewModel CaseLength => _caseLength;
-        public IFormBuilderSettingsItemViewModel CaseWidth => _caseWidth;
-        public IFormBuilderSettingsItemViewModel CaseHeight => _caseHeight;
-        public IFormBuilderSettingsItemViewModel CaseWeight => _caseWeight;
-        public IFormBuilderSettingsItemViewModel IsDefaultCaseRule => _isDefaultCaseRule;
-        public IFormBuilderSettingsItemViewModel RoundupCaseRule => _roundupCaseRule;
-        public IFormBuilderSettingsItemViewModel ItemType => _itemType;
-        public IFormBuilderSettingsItemViewModel IncomeAccount => _incomeAccount;
-        public IFormBuilderSettingsItemViewModel CogsAccount => _cogsAccount;
-        public IFormBuilderSettingsItemViewModel AssetAccount => _assetAccount;
-        public IFormBuilderSettingsItemViewModel SerializedItem => _serializedItem;
-        public IFormBuilderSettingsItemViewModel LotNumbered => _lotNumbered;
+        public IFormBuilderSettingsItemViewModel HeightPerUnit { get => _heightPerUnit; set => _heightPerUnit = value; }
+        public IFormBuilderSettingsItemViewModel CaseLength { get => _caseLength; set => _caseLength = value; }
+        public IFormBuilderSettingsItemViewModel CaseWidth { get => _caseWidth; set => _caseWidth = value; }
+        public IFormBuilderSettingsItemViewModel CaseHeight { get => _caseHeight; set => _caseHeight = value; }
+        public IFormBuilderSettingsItemViewModel CaseWeight { get => _caseWeight; set => _caseWeight = value; }
+        public IFormBuilderSettingsItemViewModel IsDefaultCaseRule { get => _isDefaultCaseRule; set => _isDefaultCaseRule = value; }
+        public IFormBuilderSettingsItemViewModel RoundupCaseRule { get => _roundupCaseRule; set => _roundupCaseRule = value; }
+        public IFormBuilderSettingsItemViewModel ItemType { get => _itemType; set => _itemType = value; }
+        public IFormBuilderSettingsItemViewModel IncomeAccount { get => _incomeAccount; set => _incomeAccount = value; }
+        public IFormBuilderSettingsItemViewModel CogsAccount { get => _cogsAccount; set => _cogsAccount = value; }
+        public IFormBuilderSettingsItemViewModel AssetAccount { get => _assetAccount; set => _assetAccount = value; }
+        public IFormBuilderSettingsItemViewModel SerializedItem { get => _serializedItem; set => _serializedItem = value; }
+        public IFormBuilderSettingsItemViewModel LotNumbered { get => _lotNumbered; set => _lotNumbered = value; }
 
         #endregion
 

@@ -41,42 +41,42 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         /// Read-only accessors, one per field, paired with the backing fields above. They are null
         /// until Initialize has created the matching item.
         /// </summary>
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelAddressFrom => _caseLabelAddressFrom;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelAddressFrom { get => _caseLabelAddressFrom; set => _caseLabelAddressFrom = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelAddressTo => _caseLabelAddressTo;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelAddressTo { get => _caseLabelAddressTo; set => _caseLabelAddressTo = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelSaleOrderNumber => _caseLabelSaleOrderNumber;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelSaleOrderNumber { get => _caseLabelSaleOrderNumber; set => _caseLabelSaleOrderNumber = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCustomerPoNumber => _caseLabelCustomerPoNumber;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCustomerPoNumber { get => _caseLabelCustomerPoNumber; set => _caseLabelCustomerPoNumber = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelItemBarcode => _caseLabelItemBarcode;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelItemBarcode { get => _caseLabelItemBarcode; set => _caseLabelItemBarcode = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelShippingInstructions => _caseLabelShippingInstructions;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelShippingInstructions { get => _caseLabelShippingInstructions; set => _caseLabelShippingInstructions = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCustomer => _caseLabelCustomer;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCustomer { get => _caseLabelCustomer; set => _caseLabelCustomer = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelShipOrderNumber => _caseLabelShipOrderNumber;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelShipOrderNumber { get => _caseLabelShipOrderNumber; set => _caseLabelShipOrderNumber = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCase => _caseLabelCase;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCase { get => _caseLabelCase; set => _caseLabelCase = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelUom => _caseLabelUom;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelUom { get => _caseLabelUom; set => _caseLabelUom = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelItemName => _caseLabelItemName;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelItemName { get => _caseLabelItemName; set => _caseLabelItemName = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTag => _caseLabelTag;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTag { get => _caseLabelTag; set => _caseLabelTag = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelManufacturerPartNumber => _caseLabelManufacturerPartNumber;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelManufacturerPartNumber { get => _caseLabelManufacturerPartNumber; set => _caseLabelManufacturerPartNumber = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelParentItemName => _caseLabelParentItemName;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelParentItemName { get => _caseLabelParentItemName; set => _caseLabelParentItemName = value; }
 
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelBrand => _caseLabelBrand;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelDepartment => _caseLabelDepartment;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCategory => _caseLabelCategory;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelLocation => _caseLabelLocation;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelDescription => _caseLabelDescription;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTotalQty => _caseLabelTotalQty;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTotalCartons => _caseLabelTotalCartons;
-        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelUnitPerCase => _caseLabelUnitPerCase;
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelBrand { get => _caseLabelBrand; set => _caseLabelBrand = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelDepartment { get => _caseLabelDepartment; set => _caseLabelDepartment = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelCategory { get => _caseLabelCategory; set => _caseLabelCategory = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelLocation { get => _caseLabelLocation; set => _caseLabelLocation = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelDescription { get => _caseLabelDescription; set => _caseLabelDescription = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTotalQty { get => _caseLabelTotalQty; set => _caseLabelTotalQty = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelTotalCartons { get => _caseLabelTotalCartons; set => _caseLabelTotalCartons = value; }
+        public IFormBuilderCaseLabelSettingsItemViewModel CaseLabelUnitPerCase { get => _caseLabelUnitPerCase; set => _caseLabelUnitPerCase = value; }
 
         /// <summary>
         /// Each field gets its own view model from CreateCaseLabelViewModel, created one after

@@ -28,31 +28,31 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _leadSource;
         private IFormBuilderSettingsItemViewModel _leadValue;
 
-        public IFormBuilderSettingsItemViewModel LeadType => _leadType;
+        public IFormBuilderSettingsItemViewModel LeadType { get => _leadType; set => _leadType = value; }
 
-        public IFormBuilderSettingsItemViewModel SalesRep => _salesRep;
+        public IFormBuilderSettingsItemViewModel SalesRep { get => _salesRep; set => _salesRep = value; }
 
-        public IFormBuilderSettingsItemViewModel Company => _company;
+        public IFormBuilderSettingsItemViewModel Company { get => _company; set => _company = value; }
 
-        public IFormBuilderSettingsItemViewModel Address => _address;
+        public IFormBuilderSettingsItemViewModel Address { get => _address; set => _address = value; }
 
-        public IFormBuilderSettingsItemViewModel ContactName => _contactName;
+        public IFormBuilderSettingsItemViewModel ContactName { get => _contactName; set => _contactName = value; }
 
-        public IFormBuilderSettingsItemViewModel Phone => _phone;
+        public IFormBuilderSettingsItemViewModel Phone { get => _phone; set => _phone = value; }
 
-        public IFormBuilderSettingsItemViewModel Email => _email;
+        public IFormBuilderSettingsItemViewModel Email { get => _email; set => _email = value; }
 
-        public IFormBuilderSettingsItemViewModel Zone => _zone;
+        public IFormBuilderSettingsItemViewModel Zone { get => _zone; set => _zone = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadStatus => _leadStatus;
+        public IFormBuilderSettingsItemViewModel LeadStatus { get => _leadStatus; set => _leadStatus = value; }
 
-        public IFormBuilderSettingsItemViewModel EngagementLevel => _engagementLevel;
+        public IFormBuilderSettingsItemViewModel EngagementLevel { get => _engagementLevel; set => _engagementLevel = value; }
 
-        public IFormBuilderSettingsItemViewModel MainNote => _mainNote;
+        public IFormBuilderSettingsItemViewModel MainNote { get => _mainNote; set => _mainNote = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadSource => _leadSource;
+        public IFormBuilderSettingsItemViewModel LeadSource { get => _leadSource; set => _leadSource = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadValue => _leadValue;
+        public IFormBuilderSettingsItemViewModel LeadValue { get => _leadValue; set => _leadValue = value; }
 
         /// <summary>
         /// Creates one item view model per field, awaiting each in turn. An exception part way

@@ -33,41 +33,41 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _createProject;
         private IFormBuilderSettingsItemViewModel _delete;
 
-        public IFormBuilderSettingsItemViewModel LeadStatus => _leadStatus;
+        public IFormBuilderSettingsItemViewModel LeadStatus { get => _leadStatus; set => _leadStatus = value; }
 
-        public IFormBuilderSettingsItemViewModel TaskAssignee => _taskAssignee;
+        public IFormBuilderSettingsItemViewModel TaskAssignee { get => _taskAssignee; set => _taskAssignee = value; }
 
-        public IFormBuilderSettingsItemViewModel EngagementLevel => _engagementLevel;
+        public IFormBuilderSettingsItemViewModel EngagementLevel { get => _engagementLevel; set => _engagementLevel = value; }
 
-        public IFormBuilderSettingsItemViewModel SalesRep => _salesRep;
+        public IFormBuilderSettingsItemViewModel SalesRep { get => _salesRep; set => _salesRep = value; }
 
-        public IFormBuilderSettingsItemViewModel Company => _company;
+        public IFormBuilderSettingsItemViewModel Company { get => _company; set => _company = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadType => _leadType;
+        public IFormBuilderSettingsItemViewModel LeadType { get => _leadType; set => _leadType = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadValue => _leadValue;
+        public IFormBuilderSettingsItemViewModel LeadValue { get => _leadValue; set => _leadValue = value; }
 
-        public IFormBuilderSettingsItemViewModel LeadSource => _leadSource;
+        public IFormBuilderSettingsItemViewModel LeadSource { get => _leadSource; set => _leadSource = value; }
 
-        public IFormBuilderSettingsItemViewModel Created => _created;
+        public IFormBuilderSettingsItemViewModel Created { get => _created; set => _created = value; }
 
-        public IFormBuilderSettingsItemViewModel DueDate => _dueDate;
+        public IFormBuilderSettingsItemViewModel DueDate { get => _dueDate; set => _dueDate = value; }
 
-        public IFormBuilderSettingsItemViewModel Notes => _notes;
+        public IFormBuilderSettingsItemViewModel Notes { get => _notes; set => _notes = value; }
 
-        public IFormBuilderSettingsItemViewModel Reminder => _reminder;
+        public IFormBuilderSettingsItemViewModel Reminder { get => _reminder; set => _reminder = value; }
 
-        public IFormBuilderSettingsItemViewModel Zone => _zone;
+        public IFormBuilderSettingsItemViewModel Zone { get => _zone; set => _zone = value; }
 
-        public IFormBuilderSettingsItemViewModel ContactName => _contactName;
+        public IFormBuilderSettingsItemViewModel ContactName { get => _contactName; set => _contactName = value; }
 
-        public IFormBuilderSettingsItemViewModel Contact => _contact;
+        public IFormBuilderSettingsItemViewModel Contact { get => _contact; set => _contact = value; }
 
-        public IFormBuilderSettingsItemViewModel Address => _address;
+        public IFormBuilderSettingsItemViewModel Address { get => _address; set => _address = value; }
 
-        public IFormBuilderSettingsItemViewModel CreateProject => _createProject;
+        public IFormBuilderSettingsItemViewModel CreateProject { get => _createProject; set => _createProject = value; }
 
-        public IFormBuilderSettingsItemViewModel Delete => _delete;
+        public IFormBuilderSettingsItemViewModel Delete { get => _delete; set => _delete = value; }
 
         /// <summary>
         /// Item view models are created sequentially in declaration order, each awaited before the

@@ -23,15 +23,15 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _totalBoxes;
         private IFormBuilderSettingsItemViewModel _addNewZone;
 
-        public IFormBuilderSettingsItemViewModel SectionTitle => _sectionTitle;
+        public IFormBuilderSettingsItemViewModel SectionTitle { get => _sectionTitle; set => _sectionTitle = value; }
 
-        public IFormBuilderSettingsItemViewModel ZoneSingular => _zoneSingular;
+        public IFormBuilderSettingsItemViewModel ZoneSingular { get => _zoneSingular; set => _zoneSingular = value; }
 
-        public IFormBuilderSettingsItemViewModel Zones => _zones;
+        public IFormBuilderSettingsItemViewModel Zones { get => _zones; set => _zones = value; }
 
-        public IFormBuilderSettingsItemViewModel BoxSingular => _boxSingular;
+        public IFormBuilderSettingsItemViewModel BoxSingular { get => _boxSingular; set => _boxSingular = value; }
 
-        public IFormBuilderSettingsItemViewModel Boxes => _boxes;
+        public IFormBuilderSettingsItemViewModel Boxes { get => _boxes; set => _boxes = value; }
 
         public string ZoneSingularName => Resolve(ZoneSingular, DictResources.l_locationTagZoneSingularDefault);
 
@@ -100,11 +100,11 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
             return !string.IsNullOrWhiteSpace(name) && !string.Equals(name, shippedDefault) ? name : derived;
         }
 
-        public IFormBuilderSettingsItemViewModel Note => _note;
+        public IFormBuilderSettingsItemViewModel Note { get => _note; set => _note = value; }
 
-        public IFormBuilderSettingsItemViewModel TotalBoxes => _totalBoxes;
+        public IFormBuilderSettingsItemViewModel TotalBoxes { get => _totalBoxes; set => _totalBoxes = value; }
 
-        public IFormBuilderSettingsItemViewModel AddNewZone => _addNewZone;
+        public IFormBuilderSettingsItemViewModel AddNewZone { get => _addNewZone; set => _addNewZone = value; }
 
         /// <summary>
         /// Item view models are created sequentially, each awaited in turn. Until a given item

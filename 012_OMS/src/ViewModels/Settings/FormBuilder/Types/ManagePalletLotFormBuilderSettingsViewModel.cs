@@ -21,15 +21,15 @@ public class ManagePalletLotFormBuilderSettingsViewModel : BaseFormBuilderSettin
     private IFormBuilderSettingsItemViewModel _lotNumber;
     private IFormBuilderSettingsItemViewModel _expirationDate;
 
-    public IFormBuilderSettingsItemViewModel ManageLotPalletTitle { get => _manageLotPalletTitle; private set => _manageLotPalletTitle = value; }
-    public IFormBuilderSettingsItemViewModel ItemNameHeader { get => _itemNameHeader; private set => _itemNameHeader = value; }
-    public IFormBuilderSettingsItemViewModel QtyHeader { get => _qtyHeader; private set => _qtyHeader = value; }
-    public IFormBuilderSettingsItemViewModel LotPalletHeader { get => _lotPalletHeader; private set => _lotPalletHeader = value; }
-    public IFormBuilderSettingsItemViewModel Qty { get => _qty; private set => _qty = value; }
-    public IFormBuilderSettingsItemViewModel Pallet { get => _pallet; private set => _pallet = value; }
-    public IFormBuilderSettingsItemViewModel Location { get => _location; private set => _location = value; }
-    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; private set => _lotNumber = value; }
-    public IFormBuilderSettingsItemViewModel ExpirationDate { get => _expirationDate; private set => _expirationDate = value; }
+    public IFormBuilderSettingsItemViewModel ManageLotPalletTitle { get => _manageLotPalletTitle; set => _manageLotPalletTitle = value; }
+    public IFormBuilderSettingsItemViewModel ItemNameHeader { get => _itemNameHeader; set => _itemNameHeader = value; }
+    public IFormBuilderSettingsItemViewModel QtyHeader { get => _qtyHeader; set => _qtyHeader = value; }
+    public IFormBuilderSettingsItemViewModel LotPalletHeader { get => _lotPalletHeader; set => _lotPalletHeader = value; }
+    public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+    public IFormBuilderSettingsItemViewModel Pallet { get => _pallet; set => _pallet = value; }
+    public IFormBuilderSettingsItemViewModel Location { get => _location; set => _location = value; }
+    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
+    public IFormBuilderSettingsItemViewModel ExpirationDate { get => _expirationDate; set => _expirationDate = value; }
 
     /// <summary>
     /// Creates one item view model per field, awaiting each in turn, so the items are built one

@@ -21,14 +21,14 @@ public class PalletLabelFormBuilderSettingsViewModel : BaseFormBuilderSettingsVi
     private IFormBuilderPalletLabelSettingsItemViewModel _cartonsOnPallet;
     private IFormBuilderPalletLabelSettingsItemViewModel _totalForShipment;
 
-    public IFormBuilderPalletLabelSettingsItemViewModel PalletName { get => _palletName; private set => _palletName = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel AddressTo { get => _addressTo; private set => _addressTo = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel AddressFrom { get => _addressFrom; private set => _addressFrom = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel Brand { get => _brand; private set => _brand = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel CustomerPoNumber { get => _customerPoNumber; private set => _customerPoNumber = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel ShippingInstructions { get => _shippingInstructions; private set => _shippingInstructions = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel CartonsOnPallet { get => _cartonsOnPallet; private set => _cartonsOnPallet = value; }
-    public IFormBuilderPalletLabelSettingsItemViewModel TotalForShipment { get => _totalForShipment; private set => _totalForShipment = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel PalletName { get => _palletName; set => _palletName = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel AddressTo { get => _addressTo; set => _addressTo = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel AddressFrom { get => _addressFrom; set => _addressFrom = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel CustomerPoNumber { get => _customerPoNumber; set => _customerPoNumber = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel ShippingInstructions { get => _shippingInstructions; set => _shippingInstructions = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel CartonsOnPallet { get => _cartonsOnPallet; set => _cartonsOnPallet = value; }
+    public IFormBuilderPalletLabelSettingsItemViewModel TotalForShipment { get => _totalForShipment; set => _totalForShipment = value; }
 
     /// <summary>
     /// Each field needs its own instance from CreatePalletLabelViewModel. Sharing one instance

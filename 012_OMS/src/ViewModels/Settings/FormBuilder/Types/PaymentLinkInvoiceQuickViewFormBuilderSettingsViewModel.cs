@@ -41,93 +41,93 @@ public class PaymentLinkInvoiceQuickViewFormBuilderSettingsViewModel : BaseFormB
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Customer' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel Customer { get => _customer; private set => _customer = value; }
+    public IFormBuilderSettingsItemViewModel Customer { get => _customer; set => _customer = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Sales representative' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel SaleRepresentative { get => _saleRepresentative; private set => _saleRepresentative = value; }
+    public IFormBuilderSettingsItemViewModel SaleRepresentative { get => _saleRepresentative; set => _saleRepresentative = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Payment term' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel PaymentTerm { get => _paymentTerm; private set => _paymentTerm = value; }
+    public IFormBuilderSettingsItemViewModel PaymentTerm { get => _paymentTerm; set => _paymentTerm = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Invoice number' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel InvoiceNumber { get => _invoiceNumber; private set => _invoiceNumber = value; }
+    public IFormBuilderSettingsItemViewModel InvoiceNumber { get => _invoiceNumber; set => _invoiceNumber = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Billing address' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel BillingAddress { get => _billingAddress; private set => _billingAddress = value; }
+    public IFormBuilderSettingsItemViewModel BillingAddress { get => _billingAddress; set => _billingAddress = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Shipping address' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ShippingAddress { get => _shippingAddress; private set => _shippingAddress = value; }
+    public IFormBuilderSettingsItemViewModel ShippingAddress { get => _shippingAddress; set => _shippingAddress = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Date' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel InvoiceDate { get => _invoiceDate; private set => _invoiceDate = value; }
+    public IFormBuilderSettingsItemViewModel InvoiceDate { get => _invoiceDate; set => _invoiceDate = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Due date' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel DueDate { get => _dueDate; private set => _dueDate = value; }
+    public IFormBuilderSettingsItemViewModel DueDate { get => _dueDate; set => _dueDate = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Customer p.o.' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel CustomerPo { get => _customerPo; private set => _customerPo = value; }
+    public IFormBuilderSettingsItemViewModel CustomerPo { get => _customerPo; set => _customerPo = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'User' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel User { get => _user; private set => _user = value; }
+    public IFormBuilderSettingsItemViewModel User { get => _user; set => _user = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Store' of an invoice to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel Store { get => _store; private set => _store = value; }
+    public IFormBuilderSettingsItemViewModel Store { get => _store; set => _store = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Image' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; private set => _itemImage = value; }
+    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Name' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; private set => _itemName = value; }
+    public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Description' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemDescription { get => _itemDescription; private set => _itemDescription = value; }
+    public IFormBuilderSettingsItemViewModel ItemDescription { get => _itemDescription; set => _itemDescription = value; }
 
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Qty' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemQty { get => _itemQty; private set => _itemQty = value; }
+    public IFormBuilderSettingsItemViewModel ItemQty { get => _itemQty; set => _itemQty = value; }
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Uom' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemUom { get => _itemUom; private set => _itemUom = value; }
+    public IFormBuilderSettingsItemViewModel ItemUom { get => _itemUom; set => _itemUom = value; }
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Price' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemPrice { get => _itemPrice; private set => _itemPrice = value; }
+    public IFormBuilderSettingsItemViewModel ItemPrice { get => _itemPrice; set => _itemPrice = value; }
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Discount' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemDiscount { get => _itemDiscount; private set => _itemDiscount = value; }
+    public IFormBuilderSettingsItemViewModel ItemDiscount { get => _itemDiscount; set => _itemDiscount = value; }
     /// <summary>
     /// Gets the <see cref="IFormBuilderSettingsItemViewModel"/> containing the settings for the 'Amount' of an item to be shown in the 'Payment Link Quick View'.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel ItemAmount { get => _itemAmount; private set => _itemAmount = value; }
+    public IFormBuilderSettingsItemViewModel ItemAmount { get => _itemAmount; set => _itemAmount = value; }
     
     /// <summary>
     /// Assigns a separate item view model to each of the nineteen fields, awaiting each call before

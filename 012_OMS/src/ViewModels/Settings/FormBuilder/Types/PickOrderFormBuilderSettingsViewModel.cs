@@ -116,84 +116,84 @@ public class PickOrderFormBuilderSettingsViewModel : BaseFormBuilderSettingsView
     }
 
 
-    public IFormBuilderSettingsItemViewModel Store { get => _store; }
-    public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; }
-    public IFormBuilderSettingsItemViewModel Area { get => _area; }
-    public IFormBuilderSettingsItemViewModel ItemUpc { get => _itemUpc; }
-    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; }
-    public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; }
-    public IFormBuilderSettingsItemViewModel Description { get => _description; }
-    public IFormBuilderSettingsItemViewModel ItemBarcode { get => _itemBarcode; }
-    public IFormBuilderSettingsItemViewModel Brand { get => _brand; }
-    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; }
-    public IFormBuilderSettingsItemViewModel RouteNumber { get => _routeNumber; }
-    public IFormBuilderSettingsItemViewModel PurchaseOrderNumber { get => _purchaseOrderNumber; }
-    public IFormBuilderSettingsItemViewModel VendorName { get => _vendorName; }
-    public IFormBuilderSettingsItemViewModel ShoStatus { get => _shoStatus; }
-    public IFormBuilderSettingsItemViewModel ShoBarcode { get => _shoBarcode; }
-    public IFormBuilderSettingsItemViewModel ExpirationDate { get => _expirationDate; }
-    public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; }
-    public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; }
-    public IFormBuilderSettingsItemViewModel Location { get => _location; }
-    public IFormBuilderSettingsItemViewModel OrderCheckList { get => _orderCheckList; }
-    public IFormBuilderSettingsItemViewModel PrintGroupedCases { get => _printGroupedCases; }
-    public IFormBuilderSettingsItemViewModel PrintSoPoAddressLabel { get => _printSoPoAddressLabel; }
-    public IFormBuilderSettingsItemViewModel ShowTotalQtyToPickOnPdf { get => _showTotalQtyToPickOnPdf; }
-    public IFormBuilderSettingsItemViewModel ShowTotalWeightOnPdf { get => _showTotalWeightOnPdf; }
-    public IFormBuilderSettingsItemViewModel ShowNumOfCasesOnPdf { get => _showNumOfCasesOnPdf; }
-    public IFormBuilderSettingsItemViewModel ShowNumOfPalletsOnPdf { get => _showNumOfPalletsOnPdf; }
-    public IFormBuilderSettingsItemViewModel ShowAwaitingPODetailsOnSplitPickOrderPdf { get => _showAwaitingPODetailsOnSplitPickOrderPdf; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintPickList { get => _preferencesPrintPickList; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintCases { get => _preferencesPrintCases; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintGroupedCases { get => _preferencesPrintGroupedCases; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintPackingSlip { get => _preferencesPrintPackingSlip; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintInvoice { get => _preferencesPrintInvoice; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintBillOfLading { get => _preferencesPrintBillOfLading; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintExternalPackingSlip { get => _preferencesPrintExternalPackingSlip; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintGenericPalletLabel { get => _preferencesPrintGenericPalletLabel; }
-    public IFormBuilderSettingsItemViewModel PreferencesPrintPalletAddressLabel { get => _preferencesPrintPalletAddressLabel; }
-    public IFormBuilderSettingsItemViewModel DisplayPalletsWhenZero { get => _displayPalletsWhenZero; }
-    public IFormBuilderSettingsItemViewModel DisplayCasesWhenZero { get => _displayCasesWhenZero; }
-    public IFormBuilderSettingsItemViewModel DisplayCases { get => _displayCases; }
-    public IFormBuilderSettingsItemViewModel SaveDraftAndSendToQCBtnName { get => _saveDraftAndSendToQCBtnName; }
-    public IFormBuilderSettingsItemViewModel SaveDraftAndSendBackBtnName { get => _saveDraftAndSendBackBtnName; }
-    public IFormBuilderSettingsItemViewModel ReadyToPickStatusName { get => _readyToPickStatusName; }
-    public IFormBuilderSettingsItemViewModel InProcessStatusName { get => _inProcessStatusName; }
-    public IFormBuilderSettingsItemViewModel PickedStatusName { get => _pickedStatusName; }
-    public IFormBuilderSettingsItemViewModel AwaitingVerificationStatusName { get => _awaitingVerificationStatusName; }
-    public IFormBuilderSettingsItemViewModel InCheckingStatusName { get => _inCheckingStatusName; }
-    public IFormBuilderSettingsItemViewModel VerifiedStatusName { get => _verifiedStatusName; }
-    public IFormBuilderSettingsItemViewModel StartCheckingBtnName { get => _startCheckingBtnName; }
-    public IFormBuilderSettingsItemViewModel ClosedStatusName { get => _closedStatusName; }
-    public IFormBuilderSettingsItemViewModel StartPickingBtnName { get => _startPickingBtnName; }
-    public IFormBuilderSettingsItemViewModel RemainingToPickProgressColumn { get => _remainingToPickProgressColumn; }
-    public IFormBuilderSettingsItemViewModel PickerCheckerStatusColumn { get => _pickerCheckerStatusColumn; }
-    public IFormBuilderSettingsItemViewModel AwaitingPOColumn { get => _awaitingPOColumn; }
-    public IFormBuilderSettingsItemViewModel AwaitingVerificationCheckerStatusName { get => _awaitingVerificationCheckerStatusName; }
+    public IFormBuilderSettingsItemViewModel Store { get => _store; set => _store = value; }
+    public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+    public IFormBuilderSettingsItemViewModel Area { get => _area; set => _area = value; }
+    public IFormBuilderSettingsItemViewModel ItemUpc { get => _itemUpc; set => _itemUpc = value; }
+    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
+    public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
+    public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+    public IFormBuilderSettingsItemViewModel ItemBarcode { get => _itemBarcode; set => _itemBarcode = value; }
+    public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
+    public IFormBuilderSettingsItemViewModel RouteNumber { get => _routeNumber; set => _routeNumber = value; }
+    public IFormBuilderSettingsItemViewModel PurchaseOrderNumber { get => _purchaseOrderNumber; set => _purchaseOrderNumber = value; }
+    public IFormBuilderSettingsItemViewModel VendorName { get => _vendorName; set => _vendorName = value; }
+    public IFormBuilderSettingsItemViewModel ShoStatus { get => _shoStatus; set => _shoStatus = value; }
+    public IFormBuilderSettingsItemViewModel ShoBarcode { get => _shoBarcode; set => _shoBarcode = value; }
+    public IFormBuilderSettingsItemViewModel ExpirationDate { get => _expirationDate; set => _expirationDate = value; }
+    public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; set => _carrier = value; }
+    public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; set => _pallets = value; }
+    public IFormBuilderSettingsItemViewModel Location { get => _location; set => _location = value; }
+    public IFormBuilderSettingsItemViewModel OrderCheckList { get => _orderCheckList; set => _orderCheckList = value; }
+    public IFormBuilderSettingsItemViewModel PrintGroupedCases { get => _printGroupedCases; set => _printGroupedCases = value; }
+    public IFormBuilderSettingsItemViewModel PrintSoPoAddressLabel { get => _printSoPoAddressLabel; set => _printSoPoAddressLabel = value; }
+    public IFormBuilderSettingsItemViewModel ShowTotalQtyToPickOnPdf { get => _showTotalQtyToPickOnPdf; set => _showTotalQtyToPickOnPdf = value; }
+    public IFormBuilderSettingsItemViewModel ShowTotalWeightOnPdf { get => _showTotalWeightOnPdf; set => _showTotalWeightOnPdf = value; }
+    public IFormBuilderSettingsItemViewModel ShowNumOfCasesOnPdf { get => _showNumOfCasesOnPdf; set => _showNumOfCasesOnPdf = value; }
+    public IFormBuilderSettingsItemViewModel ShowNumOfPalletsOnPdf { get => _showNumOfPalletsOnPdf; set => _showNumOfPalletsOnPdf = value; }
+    public IFormBuilderSettingsItemViewModel ShowAwaitingPODetailsOnSplitPickOrderPdf { get => _showAwaitingPODetailsOnSplitPickOrderPdf; set => _showAwaitingPODetailsOnSplitPickOrderPdf = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintPickList { get => _preferencesPrintPickList; set => _preferencesPrintPickList = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintCases { get => _preferencesPrintCases; set => _preferencesPrintCases = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintGroupedCases { get => _preferencesPrintGroupedCases; set => _preferencesPrintGroupedCases = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintPackingSlip { get => _preferencesPrintPackingSlip; set => _preferencesPrintPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintInvoice { get => _preferencesPrintInvoice; set => _preferencesPrintInvoice = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintBillOfLading { get => _preferencesPrintBillOfLading; set => _preferencesPrintBillOfLading = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintExternalPackingSlip { get => _preferencesPrintExternalPackingSlip; set => _preferencesPrintExternalPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintGenericPalletLabel { get => _preferencesPrintGenericPalletLabel; set => _preferencesPrintGenericPalletLabel = value; }
+    public IFormBuilderSettingsItemViewModel PreferencesPrintPalletAddressLabel { get => _preferencesPrintPalletAddressLabel; set => _preferencesPrintPalletAddressLabel = value; }
+    public IFormBuilderSettingsItemViewModel DisplayPalletsWhenZero { get => _displayPalletsWhenZero; set => _displayPalletsWhenZero = value; }
+    public IFormBuilderSettingsItemViewModel DisplayCasesWhenZero { get => _displayCasesWhenZero; set => _displayCasesWhenZero = value; }
+    public IFormBuilderSettingsItemViewModel DisplayCases { get => _displayCases; set => _displayCases = value; }
+    public IFormBuilderSettingsItemViewModel SaveDraftAndSendToQCBtnName { get => _saveDraftAndSendToQCBtnName; set => _saveDraftAndSendToQCBtnName = value; }
+    public IFormBuilderSettingsItemViewModel SaveDraftAndSendBackBtnName { get => _saveDraftAndSendBackBtnName; set => _saveDraftAndSendBackBtnName = value; }
+    public IFormBuilderSettingsItemViewModel ReadyToPickStatusName { get => _readyToPickStatusName; set => _readyToPickStatusName = value; }
+    public IFormBuilderSettingsItemViewModel InProcessStatusName { get => _inProcessStatusName; set => _inProcessStatusName = value; }
+    public IFormBuilderSettingsItemViewModel PickedStatusName { get => _pickedStatusName; set => _pickedStatusName = value; }
+    public IFormBuilderSettingsItemViewModel AwaitingVerificationStatusName { get => _awaitingVerificationStatusName; set => _awaitingVerificationStatusName = value; }
+    public IFormBuilderSettingsItemViewModel InCheckingStatusName { get => _inCheckingStatusName; set => _inCheckingStatusName = value; }
+    public IFormBuilderSettingsItemViewModel VerifiedStatusName { get => _verifiedStatusName; set => _verifiedStatusName = value; }
+    public IFormBuilderSettingsItemViewModel StartCheckingBtnName { get => _startCheckingBtnName; set => _startCheckingBtnName = value; }
+    public IFormBuilderSettingsItemViewModel ClosedStatusName { get => _closedStatusName; set => _closedStatusName = value; }
+    public IFormBuilderSettingsItemViewModel StartPickingBtnName { get => _startPickingBtnName; set => _startPickingBtnName = value; }
+    public IFormBuilderSettingsItemViewModel RemainingToPickProgressColumn { get => _remainingToPickProgressColumn; set => _remainingToPickProgressColumn = value; }
+    public IFormBuilderSettingsItemViewModel PickerCheckerStatusColumn { get => _pickerCheckerStatusColumn; set => _pickerCheckerStatusColumn = value; }
+    public IFormBuilderSettingsItemViewModel AwaitingPOColumn { get => _awaitingPOColumn; set => _awaitingPOColumn = value; }
+    public IFormBuilderSettingsItemViewModel AwaitingVerificationCheckerStatusName { get => _awaitingVerificationCheckerStatusName; set => _awaitingVerificationCheckerStatusName = value; }
     public IFormBuilderSettingsItemViewModel SortedBasedOnWeightLabelName { get => _sortedBasedOnWeightLabelName; }
     public IFormBuilderSettingsItemViewModel WeightPriorityLabelName { get => _weightPriorityLabelName; }
-    public IFormBuilderSettingsItemViewModel QuickViewLineNumber { get => _quickViewLineNumber; }
-    public IFormBuilderSettingsItemViewModel QuickViewArea { get => _quickViewArea; }
-    public IFormBuilderSettingsItemViewModel QuickViewCustomer { get => _quickViewCustomer; }
-    public IFormBuilderSettingsItemViewModel QuickViewShipOrder { get => _quickViewShipOrder; }
-    public IFormBuilderSettingsItemViewModel QuickViewRouteNumber { get => _quickViewRouteNumber; }
-    public IFormBuilderSettingsItemViewModel QuickViewItemName { get => _quickViewItemName; }
-    public IFormBuilderSettingsItemViewModel QuickViewManufacturerPartNumber { get => _quickViewManufacturerPartNumber; }
-    public IFormBuilderSettingsItemViewModel QuickViewDescription { get => _quickViewDescription; }
-    public IFormBuilderSettingsItemViewModel QuickViewOrderQty { get => _quickViewOrderQty; }
-    public IFormBuilderSettingsItemViewModel QuickViewSuggestedQty { get => _quickViewSuggestedQty; }
-    public IFormBuilderSettingsItemViewModel QuickViewPickQty { get => _quickViewPickQty; }
-    public IFormBuilderSettingsItemViewModel QuickViewUnitsPerCase { get => _quickViewUnitsPerCase; }
-    public IFormBuilderSettingsItemViewModel QuickViewNumOfCases { get => _quickViewNumOfCases; }
-    public IFormBuilderSettingsItemViewModel QuickViewPallets { get => _quickViewPallets; }
-    public IFormBuilderSettingsItemViewModel QuickViewPicker { get => _quickViewPicker; }
-    public IFormBuilderSettingsItemViewModel QuickViewLotNumber { get => _quickViewLotNumber; }
-    public IFormBuilderSettingsItemViewModel QuickViewChecked { get => _quickViewChecked; }
-    public IFormBuilderSettingsItemViewModel QuickViewStatus { get => _quickViewStatus; }
-    public IFormBuilderSettingsItemViewModel QuickViewInStockQty { get => _quickViewInStockQty; }
-    public IFormBuilderSettingsItemViewModel QuickViewAvailable { get => _quickViewAvailable; }
-    public IFormBuilderSettingsItemViewModel QuickViewAllocated { get => _quickViewAllocated; }
-    public IFormBuilderSettingsItemViewModel QuickViewShoStatus { get => _quickViewShoStatus; }
+    public IFormBuilderSettingsItemViewModel QuickViewLineNumber { get => _quickViewLineNumber; set => _quickViewLineNumber = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewArea { get => _quickViewArea; set => _quickViewArea = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewCustomer { get => _quickViewCustomer; set => _quickViewCustomer = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewShipOrder { get => _quickViewShipOrder; set => _quickViewShipOrder = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewRouteNumber { get => _quickViewRouteNumber; set => _quickViewRouteNumber = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewItemName { get => _quickViewItemName; set => _quickViewItemName = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewManufacturerPartNumber { get => _quickViewManufacturerPartNumber; set => _quickViewManufacturerPartNumber = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewDescription { get => _quickViewDescription; set => _quickViewDescription = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewOrderQty { get => _quickViewOrderQty; set => _quickViewOrderQty = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewSuggestedQty { get => _quickViewSuggestedQty; set => _quickViewSuggestedQty = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewPickQty { get => _quickViewPickQty; set => _quickViewPickQty = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewUnitsPerCase { get => _quickViewUnitsPerCase; set => _quickViewUnitsPerCase = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewNumOfCases { get => _quickViewNumOfCases; set => _quickViewNumOfCases = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewPallets { get => _quickViewPallets; set => _quickViewPallets = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewPicker { get => _quickViewPicker; set => _quickViewPicker = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewLotNumber { get => _quickViewLotNumber; set => _quickViewLotNumber = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewChecked { get => _quickViewChecked; set => _quickViewChecked = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewStatus { get => _quickViewStatus; set => _quickViewStatus = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewInStockQty { get => _quickViewInStockQty; set => _quickViewInStockQty = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewAvailable { get => _quickViewAvailable; set => _quickViewAvailable = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewAllocated { get => _quickViewAllocated; set => _quickViewAllocated = value; }
+    public IFormBuilderSettingsItemViewModel QuickViewShoStatus { get => _quickViewShoStatus; set => _quickViewShoStatus = value; }
     /// <summary>
     /// The list is filled by CreateViewModel during Initialize and is null before that, so callers
     /// such as the custom-field methods must not run earlier.

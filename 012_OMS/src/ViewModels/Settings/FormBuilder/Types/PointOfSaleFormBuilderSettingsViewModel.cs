@@ -20,8 +20,8 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
 
         #region Public properties
 
-        public IFormBuilderSettingsItemViewModel PriceOnDraftReceiptPdf => _priceOnDraftReceiptPdf;
-        public IFormBuilderSettingsItemViewModel PriceOnDraftInvoicePdf => _priceOnDraftInvoicePdf;
+        public IFormBuilderSettingsItemViewModel PriceOnDraftReceiptPdf { get => _priceOnDraftReceiptPdf; set => _priceOnDraftReceiptPdf = value; }
+        public IFormBuilderSettingsItemViewModel PriceOnDraftInvoicePdf { get => _priceOnDraftInvoicePdf; set => _priceOnDraftInvoicePdf = value; }
 
         #endregion
 

@@ -68,38 +68,38 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
             set => _parentViewModel = new WeakReferenceEx<IFormBuilderSettingsViewModel>(value);
         }
 
-        public IFormBuilderSettingsItemViewModel PrintBoxLabel => _printBoxLabel;
-        public IFormBuilderSettingsItemViewModel CancelDate => _cancelDate;
-        public IFormBuilderSettingsItemViewModel Brands => _brands;
-        public IFormBuilderSettingsItemViewModel DepositDue => _depositDue;
-        public IFormBuilderSettingsItemViewModel LineNumber => _lineNumber;
-        public IFormBuilderSettingsItemViewModel Area => _area;
-        public IFormBuilderSettingsItemViewModel ItemImage => _itemImage;
-        public IFormBuilderSettingsItemViewModel ItemName => _itemName;
-        public IFormBuilderSettingsItemViewModel ItemTransactionInfo => _itemTransactionInfo;
-        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber => _manufacturerPartNumber;
-        public IFormBuilderSettingsItemViewModel ItemDescription => _itemDescription;
-        public IFormBuilderSettingsItemViewModel ItemBrand => _itemBrand;
-        public IFormBuilderSettingsItemViewModel ItemCategory => _itemCategory;
-        public IFormBuilderSettingsItemViewModel ItemOriginalQty => _itemOriginalQty;
-        public IFormBuilderSettingsItemViewModel ItemActualQty => _itemActualQty;
-        public IFormBuilderSettingsItemViewModel ItemOrderQty => _itemOrderQty;
-        public IFormBuilderSettingsItemViewModel ItemUnitOfMeasure => _itemUnitOfMeasure;
-        public IFormBuilderSettingsItemViewModel ItemInStock => _itemInStock;
-        public IFormBuilderSettingsItemViewModel ItemIncomingPo => _itemIncomingPo;
-        public IFormBuilderSettingsItemViewModel ItemPrice => _itemPrice;
-        public IFormBuilderSettingsItemViewModel ItemLandedCost => _itemLandedCost;
-        public IFormBuilderSettingsItemViewModel ItemAmount => _itemAmount;
-        public IFormBuilderSettingsItemViewModel ItemReceivedQty => _itemReceivedQty;
-        public IFormBuilderSettingsItemViewModel ItemReturnQty => _itemReturnQty;
-        public IFormBuilderSettingsItemViewModel ItemShippedQty => _itemShippedQty;
-        public IFormBuilderSettingsItemViewModel ItemEstimateTimeOfArrival => _itemEstimateTimeOfArrival;
-        public IFormBuilderSettingsItemViewModel ItemStatus => _itemStatus;
-        public IFormBuilderSettingsItemViewModel ItemChannel => _itemChannel;
-        public IFormBuilderSettingsItemViewModel ItemTasks => _itemTasks;
-        public IFormBuilderSettingsItemViewModel TotalCBM => _totalCBM;
-        public IFormBuilderSettingsItemViewModel ItemCBM => _itemCBM;
-        public List<IFormBuilderSettingsItemViewModel> AllFields => _allFields;
+        public IFormBuilderSettingsItemViewModel PrintBoxLabel { get => _printBoxLabel; set => _printBoxLabel = value; }
+        public IFormBuilderSettingsItemViewModel CancelDate { get => _cancelDate; set => _cancelDate = value; }
+        public IFormBuilderSettingsItemViewModel Brands { get => _brands; set => _brands = value; }
+        public IFormBuilderSettingsItemViewModel DepositDue { get => _depositDue; set => _depositDue = value; }
+        public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+        public IFormBuilderSettingsItemViewModel Area { get => _area; set => _area = value; }
+        public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
+        public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
+        public IFormBuilderSettingsItemViewModel ItemTransactionInfo { get => _itemTransactionInfo; set => _itemTransactionInfo = value; }
+        public IFormBuilderSettingsItemViewModel ManufacturerPartNumber { get => _manufacturerPartNumber; set => _manufacturerPartNumber = value; }
+        public IFormBuilderSettingsItemViewModel ItemDescription { get => _itemDescription; set => _itemDescription = value; }
+        public IFormBuilderSettingsItemViewModel ItemBrand { get => _itemBrand; set => _itemBrand = value; }
+        public IFormBuilderSettingsItemViewModel ItemCategory { get => _itemCategory; set => _itemCategory = value; }
+        public IFormBuilderSettingsItemViewModel ItemOriginalQty { get => _itemOriginalQty; set => _itemOriginalQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemActualQty { get => _itemActualQty; set => _itemActualQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemOrderQty { get => _itemOrderQty; set => _itemOrderQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemUnitOfMeasure { get => _itemUnitOfMeasure; set => _itemUnitOfMeasure = value; }
+        public IFormBuilderSettingsItemViewModel ItemInStock { get => _itemInStock; set => _itemInStock = value; }
+        public IFormBuilderSettingsItemViewModel ItemIncomingPo { get => _itemIncomingPo; set => _itemIncomingPo = value; }
+        public IFormBuilderSettingsItemViewModel ItemPrice { get => _itemPrice; set => _itemPrice = value; }
+        public IFormBuilderSettingsItemViewModel ItemLandedCost { get => _itemLandedCost; set => _itemLandedCost = value; }
+        public IFormBuilderSettingsItemViewModel ItemAmount { get => _itemAmount; set => _itemAmount = value; }
+        public IFormBuilderSettingsItemViewModel ItemReceivedQty { get => _itemReceivedQty; set => _itemReceivedQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemReturnQty { get => _itemReturnQty; set => _itemReturnQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemShippedQty { get => _itemShippedQty; set => _itemShippedQty = value; }
+        public IFormBuilderSettingsItemViewModel ItemEstimateTimeOfArrival { get => _itemEstimateTimeOfArrival; set => _itemEstimateTimeOfArrival = value; }
+        public IFormBuilderSettingsItemViewModel ItemStatus { get => _itemStatus; set => _itemStatus = value; }
+        public IFormBuilderSettingsItemViewModel ItemChannel { get => _itemChannel; set => _itemChannel = value; }
+        public IFormBuilderSettingsItemViewModel ItemTasks { get => _itemTasks; set => _itemTasks = value; }
+        public IFormBuilderSettingsItemViewModel TotalCBM { get => _totalCBM; set => _totalCBM = value; }
+        public IFormBuilderSettingsItemViewModel ItemCBM { get => _itemCBM; set => _itemCBM = value; }
+        public List<IFormBuilderSettingsItemViewModel> AllFields { get => _allFields; private set => _allFields = value; }
 
         #endregion
 

@@ -48,31 +48,31 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
 
         #region Public properties
 
-        public IFormBuilderSettingsItemViewModel UPC => _upc;
-        public IFormBuilderSettingsItemViewModel Brand => _brand;
-        public IFormBuilderSettingsItemViewModel Item => _item;
-        public IFormBuilderSettingsItemViewModel Description => _description;
-        public IFormBuilderSettingsItemViewModel Available => _available;
-        public IFormBuilderSettingsItemViewModel Qty => _qty;
-        public IFormBuilderSettingsItemViewModel Uom => _uom;
-        public IFormBuilderSettingsItemViewModel Settings => _settings;
-        public IFormBuilderSettingsItemViewModel Status => _status;
-        public IFormBuilderSettingsItemViewModel EstCost => _estCost;
-        public IFormBuilderSettingsItemViewModel CostDiff => _costDiff;
-        public IFormBuilderSettingsItemViewModel ActualCost => _actualCost;
-        public IFormBuilderSettingsItemViewModel ItemCost => _itemCost;
-        public IFormBuilderSettingsItemViewModel OtherExpense => _otherExpense;
-        public IFormBuilderSettingsItemViewModel Commission => _commission;
-        public IFormBuilderSettingsItemViewModel CostPerUnit => _costPerUnit;
-        public IFormBuilderSettingsItemViewModel TotalCost => _totalCost;
-        public IFormBuilderSettingsItemViewModel SalePrice => _salePrice;
-        public IFormBuilderSettingsItemViewModel DiscountPercent => _discountPercent;
-        public IFormBuilderSettingsItemViewModel TotalSalePrice => _totalSalePrice;
-        public IFormBuilderSettingsItemViewModel NetPercent => _netPercent;
-        public IFormBuilderSettingsItemViewModel NetDollar => _netDollar;
-        public IFormBuilderSettingsItemViewModel TotalNetDollar => _totalNetDollar;
-        public IFormBuilderSettingsItemViewModel Channel => _channel;
-        public List<IFormBuilderSettingsItemViewModel> AllFields => _allFields;
+        public IFormBuilderSettingsItemViewModel UPC { get => _upc; set => _upc = value; }
+        public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+        public IFormBuilderSettingsItemViewModel Item { get => _item; set => _item = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel Available { get => _available; set => _available = value; }
+        public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+        public IFormBuilderSettingsItemViewModel Uom { get => _uom; set => _uom = value; }
+        public IFormBuilderSettingsItemViewModel Settings { get => _settings; set => _settings = value; }
+        public IFormBuilderSettingsItemViewModel Status { get => _status; set => _status = value; }
+        public IFormBuilderSettingsItemViewModel EstCost { get => _estCost; set => _estCost = value; }
+        public IFormBuilderSettingsItemViewModel CostDiff { get => _costDiff; set => _costDiff = value; }
+        public IFormBuilderSettingsItemViewModel ActualCost { get => _actualCost; set => _actualCost = value; }
+        public IFormBuilderSettingsItemViewModel ItemCost { get => _itemCost; set => _itemCost = value; }
+        public IFormBuilderSettingsItemViewModel OtherExpense { get => _otherExpense; set => _otherExpense = value; }
+        public IFormBuilderSettingsItemViewModel Commission { get => _commission; set => _commission = value; }
+        public IFormBuilderSettingsItemViewModel CostPerUnit { get => _costPerUnit; set => _costPerUnit = value; }
+        public IFormBuilderSettingsItemViewModel TotalCost { get => _totalCost; set => _totalCost = value; }
+        public IFormBuilderSettingsItemViewModel SalePrice { get => _salePrice; set => _salePrice = value; }
+        public IFormBuilderSettingsItemViewModel DiscountPercent { get => _discountPercent; set => _discountPercent = value; }
+        public IFormBuilderSettingsItemViewModel TotalSalePrice { get => _totalSalePrice; set => _totalSalePrice = value; }
+        public IFormBuilderSettingsItemViewModel NetPercent { get => _netPercent; set => _netPercent = value; }
+        public IFormBuilderSettingsItemViewModel NetDollar { get => _netDollar; set => _netDollar = value; }
+        public IFormBuilderSettingsItemViewModel TotalNetDollar { get => _totalNetDollar; set => _totalNetDollar = value; }
+        public IFormBuilderSettingsItemViewModel Channel { get => _channel; set => _channel = value; }
+        public List<IFormBuilderSettingsItemViewModel> AllFields { get => _allFields; private set => _allFields = value; }
 
         #endregion
 

@@ -78,53 +78,53 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _depositDue;
         private IFormBuilderSettingsItemViewModel _requestedShipDate;
 
-        public IFormBuilderSettingsItemViewModel LineNumber => _lineNumber;
-        public IFormBuilderSettingsItemViewModel Area => _area;
-        public IFormBuilderSettingsItemViewModel OriginalQty => _originalQty;
-        public IFormBuilderSettingsItemViewModel Qty => _qty;
-        public IFormBuilderSettingsItemViewModel Item => _item;
-        public IFormBuilderSettingsItemViewModel Sku => _sku;
-        public IFormBuilderSettingsItemViewModel Description => _description;
-        public IFormBuilderSettingsItemViewModel ManufacturePartNumber => _manufacturePartNumber;
-        public IFormBuilderSettingsItemViewModel Brand => _brand;
-        public IFormBuilderSettingsItemViewModel Category => _category;
-        public IFormBuilderSettingsItemViewModel Rate => _rate;
-        public IFormBuilderSettingsItemViewModel Amount => _amount;
-        public IFormBuilderSettingsItemViewModel Tax => _tax;
-        public IFormBuilderSettingsItemViewModel TaxAmount => _taxAmount;
-        public IFormBuilderSettingsItemViewModel RemainingToShip => _remainingToShip;
-        public IFormBuilderSettingsItemViewModel SplitShipQTY => _splitShipQty;
-        public IFormBuilderSettingsItemViewModel SplitShipQTYByCase => _splitShipQTYByCase;
-        public IFormBuilderSettingsItemViewModel Settings => _settings;
-        public IFormBuilderSettingsItemViewModel Avail => _avail;
-        public IFormBuilderSettingsItemViewModel Status => _status;
-        public IFormBuilderSettingsItemViewModel LotNumber => _lotNumber;
-        public IFormBuilderSettingsItemViewModel PurchaseDate => _purchaseDate;
-        public IFormBuilderSettingsItemViewModel Channel => _channel;
-        public IFormBuilderSettingsItemViewModel UOM => _uom;
-        public IFormBuilderSettingsItemViewModel Invoiced => _invoiced;
-        public IFormBuilderSettingsItemViewModel ScheduleToShip => _scheduleToShip;
-        public IFormBuilderSettingsItemViewModel Shipped => _shipped;
-        public IFormBuilderSettingsItemViewModel WorkOrder => _workOrder;
-        public IFormBuilderSettingsItemViewModel Document => _document;
-        public IFormBuilderSettingsItemViewModel Image => _image;
-        public IFormBuilderSettingsItemViewModel Cost => _cost;
-        public IFormBuilderSettingsItemViewModel Discount => _discount;
-        public IFormBuilderSettingsItemViewModel UnitsPerCase => _unitsPerCase;
-        public IFormBuilderSettingsItemViewModel NumOfCases => _numOfCases;
-        public IFormBuilderSettingsItemViewModel CasePerPallet => _casePerPallet;
-        public IFormBuilderSettingsItemViewModel NumOfPallets => _numOfPallets;
-        public IFormBuilderSettingsItemViewModel PiecesQty => _piecesQty;
-        public IFormBuilderSettingsItemViewModel RatePerPiece => _ratePerPiece;
-        public IFormBuilderSettingsItemViewModel SplitShipping => _splitShipping;
-        public IFormBuilderSettingsItemViewModel LoadSplitShipQty => _loadSplitShipQty;
-        public IFormBuilderSettingsItemViewModel Store => _store;
-        public IFormBuilderSettingsItemViewModel AllocationStore => _allocationStore;
-        public IFormBuilderSettingsItemViewModel CancelDate => _cancelDate;
-        public IFormBuilderSettingsItemViewModel UseForPo => _useForPo;
-        public IFormBuilderSettingsItemViewModel Carrier => _carrier;
-        public IFormBuilderSettingsItemViewModel DepositDue => _depositDue;
-        public IFormBuilderSettingsItemViewModel RequestedShipDate => _requestedShipDate;
+        public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+        public IFormBuilderSettingsItemViewModel Area { get => _area; set => _area = value; }
+        public IFormBuilderSettingsItemViewModel OriginalQty { get => _originalQty; set => _originalQty = value; }
+        public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+        public IFormBuilderSettingsItemViewModel Item { get => _item; set => _item = value; }
+        public IFormBuilderSettingsItemViewModel Sku { get => _sku; set => _sku = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel ManufacturePartNumber { get => _manufacturePartNumber; set => _manufacturePartNumber = value; }
+        public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+        public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+        public IFormBuilderSettingsItemViewModel Rate { get => _rate; set => _rate = value; }
+        public IFormBuilderSettingsItemViewModel Amount { get => _amount; set => _amount = value; }
+        public IFormBuilderSettingsItemViewModel Tax { get => _tax; set => _tax = value; }
+        public IFormBuilderSettingsItemViewModel TaxAmount { get => _taxAmount; set => _taxAmount = value; }
+        public IFormBuilderSettingsItemViewModel RemainingToShip { get => _remainingToShip; set => _remainingToShip = value; }
+        public IFormBuilderSettingsItemViewModel SplitShipQTY { get => _splitShipQty; set => _splitShipQty = value; }
+        public IFormBuilderSettingsItemViewModel SplitShipQTYByCase { get => _splitShipQTYByCase; set => _splitShipQTYByCase = value; }
+        public IFormBuilderSettingsItemViewModel Settings { get => _settings; set => _settings = value; }
+        public IFormBuilderSettingsItemViewModel Avail { get => _avail; set => _avail = value; }
+        public IFormBuilderSettingsItemViewModel Status { get => _status; set => _status = value; }
+        public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
+        public IFormBuilderSettingsItemViewModel PurchaseDate { get => _purchaseDate; set => _purchaseDate = value; }
+        public IFormBuilderSettingsItemViewModel Channel { get => _channel; set => _channel = value; }
+        public IFormBuilderSettingsItemViewModel UOM { get => _uom; set => _uom = value; }
+        public IFormBuilderSettingsItemViewModel Invoiced { get => _invoiced; set => _invoiced = value; }
+        public IFormBuilderSettingsItemViewModel ScheduleToShip { get => _scheduleToShip; set => _scheduleToShip = value; }
+        public IFormBuilderSettingsItemViewModel Shipped { get => _shipped; set => _shipped = value; }
+        public IFormBuilderSettingsItemViewModel WorkOrder { get => _workOrder; set => _workOrder = value; }
+        public IFormBuilderSettingsItemViewModel Document { get => _document; set => _document = value; }
+        public IFormBuilderSettingsItemViewModel Image { get => _image; set => _image = value; }
+        public IFormBuilderSettingsItemViewModel Cost { get => _cost; set => _cost = value; }
+        public IFormBuilderSettingsItemViewModel Discount { get => _discount; set => _discount = value; }
+        public IFormBuilderSettingsItemViewModel UnitsPerCase { get => _unitsPerCase; set => _unitsPerCase = value; }
+        public IFormBuilderSettingsItemViewModel NumOfCases { get => _numOfCases; set => _numOfCases = value; }
+        public IFormBuilderSettingsItemViewModel CasePerPallet { get => _casePerPallet; set => _casePerPallet = value; }
+        public IFormBuilderSettingsItemViewModel NumOfPallets { get => _numOfPallets; set => _numOfPallets = value; }
+        public IFormBuilderSettingsItemViewModel PiecesQty { get => _piecesQty; set => _piecesQty = value; }
+        public IFormBuilderSettingsItemViewModel RatePerPiece { get => _ratePerPiece; set => _ratePerPiece = value; }
+        public IFormBuilderSettingsItemViewModel SplitShipping { get => _splitShipping; set => _splitShipping = value; }
+        public IFormBuilderSettingsItemViewModel LoadSplitShipQty { get => _loadSplitShipQty; set => _loadSplitShipQty = value; }
+        public IFormBuilderSettingsItemViewModel Store { get => _store; set => _store = value; }
+        public IFormBuilderSettingsItemViewModel AllocationStore { get => _allocationStore; set => _allocationStore = value; }
+        public IFormBuilderSettingsItemViewModel CancelDate { get => _cancelDate; set => _cancelDate = value; }
+        public IFormBuilderSettingsItemViewModel UseForPo { get => _useForPo; set => _useForPo = value; }
+        public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; set => _carrier = value; }
+        public IFormBuilderSettingsItemViewModel DepositDue { get => _depositDue; set => _depositDue = value; }
+        public IFormBuilderSettingsItemViewModel RequestedShipDate { get => _requestedShipDate; set => _requestedShipDate = value; }
 
         /// <summary>
         /// Every item from CreateViewModel is added here in creation order, so the list follows the

@@ -27,21 +27,21 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _rate;
         private IFormBuilderSettingsItemViewModel _amount;
 
-        public IFormBuilderSettingsItemViewModel BillTo => _billTo;
-        public IFormBuilderSettingsItemViewModel ShipTo => _shipTo;
-        public IFormBuilderSettingsItemViewModel Date => _date;
-        public IFormBuilderSettingsItemViewModel Rep => _rep;
-        public IFormBuilderSettingsItemViewModel CustomerPO => _customerPO;
-        public IFormBuilderSettingsItemViewModel Terms => _terms;
-        public IFormBuilderSettingsItemViewModel Note => _note;
-        public IFormBuilderSettingsItemViewModel LineNumber => _lineNumber;
-        public IFormBuilderSettingsItemViewModel Image => _image;
-        public IFormBuilderSettingsItemViewModel ItemName => _itemName;
-        public IFormBuilderSettingsItemViewModel Description => _description;
-        public IFormBuilderSettingsItemViewModel Qty => _qty;
-        public IFormBuilderSettingsItemViewModel Uom => _uom;
-        public IFormBuilderSettingsItemViewModel Rate => _rate;
-        public IFormBuilderSettingsItemViewModel Amount => _amount;
+        public IFormBuilderSettingsItemViewModel BillTo { get => _billTo; set => _billTo = value; }
+        public IFormBuilderSettingsItemViewModel ShipTo { get => _shipTo; set => _shipTo = value; }
+        public IFormBuilderSettingsItemViewModel Date { get => _date; set => _date = value; }
+        public IFormBuilderSettingsItemViewModel Rep { get => _rep; set => _rep = value; }
+        public IFormBuilderSettingsItemViewModel CustomerPO { get => _customerPO; set => _customerPO = value; }
+        public IFormBuilderSettingsItemViewModel Terms { get => _terms; set => _terms = value; }
+        public IFormBuilderSettingsItemViewModel Note { get => _note; set => _note = value; }
+        public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+        public IFormBuilderSettingsItemViewModel Image { get => _image; set => _image = value; }
+        public IFormBuilderSettingsItemViewModel ItemName { get => _itemName; set => _itemName = value; }
+        public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+        public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+        public IFormBuilderSettingsItemViewModel Uom { get => _uom; set => _uom = value; }
+        public IFormBuilderSettingsItemViewModel Rate { get => _rate; set => _rate = value; }
+        public IFormBuilderSettingsItemViewModel Amount { get => _amount; set => _amount = value; }
 
         /// <summary>
         /// Creates each field in turn. Until this finishes, the fields are null and GetModel

@@ -15,9 +15,9 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _termsAndConditionsQuestion;
         private IFormBuilderSettingsItemViewModel _paymentTermsQuestion;
 
-        public IFormBuilderSettingsItemViewModel PublicLink => _publicLink;
-        public IFormBuilderSettingsItemViewModel TermsAndConditionsQuestion => _termsAndConditionsQuestion;
-        public IFormBuilderSettingsItemViewModel PaymentTermsQuestion => _paymentTermsQuestion;
+        public IFormBuilderSettingsItemViewModel PublicLink { get => _publicLink; set => _publicLink = value; }
+        public IFormBuilderSettingsItemViewModel TermsAndConditionsQuestion { get => _termsAndConditionsQuestion; set => _termsAndConditionsQuestion = value; }
+        public IFormBuilderSettingsItemViewModel PaymentTermsQuestion { get => _paymentTermsQuestion; set => _paymentTermsQuestion = value; }
 
         /// <summary>
         /// Builds a new model from the three items. Before Initialize, all three entries are null.

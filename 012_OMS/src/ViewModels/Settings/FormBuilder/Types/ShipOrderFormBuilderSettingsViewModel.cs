@@ -98,57 +98,57 @@ public class ShipOrderFormBuilderSettingsViewModel : BaseFormBuilderSettingsView
     /// The setters are private, so entries are replaced only by Initialize. Outside code changes an
     /// entry through its Model, not by swapping the entry.
     /// </summary>
-    public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; private set => _lineNumber = value; }
-    public IFormBuilderSettingsItemViewModel Area { get => _area; private set => _area = value; }
-    public IFormBuilderSettingsItemViewModel Store { get => _store; private set => _store = value; }
-    public IFormBuilderSettingsItemViewModel TruckType { get => _truckType; private set => _truckType = value; }
-    public IFormBuilderSettingsItemViewModel User { get => _user; private set => _user = value; }
-    public IFormBuilderSettingsItemViewModel TotalCbm { get => _totalCbm; private set => _totalCbm = value; }
-    public IFormBuilderSettingsItemViewModel CancelDate { get => _cancelDate; private set => _cancelDate = value; }
-    public IFormBuilderSettingsItemViewModel ShippingZone { get => _shippingZone; private set => _shippingZone = value; }
-    public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; private set => _carrier = value; }
-    public IFormBuilderSettingsItemViewModel SuggestedPicker { get => _suggestedPicker; private set => _suggestedPicker = value; }
-    public IFormBuilderSettingsItemViewModel DatePrinted { get => _datePrinted; private set => _datePrinted = value; }
-    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; private set => _itemImage = value; }
-    public IFormBuilderSettingsItemViewModel Item { get => _item; private set => _item = value; }
-    public IFormBuilderSettingsItemViewModel ManufacturePartNumber { get => _manufacturePartNumber; private set => _manufacturePartNumber = value; }
-    public IFormBuilderSettingsItemViewModel Description { get => _description; private set => _description = value; }
-    public IFormBuilderSettingsItemViewModel Brand { get => _brand; private set => _brand = value; }
-    public IFormBuilderSettingsItemViewModel Category { get => _category; private set => _category = value; }
-    public IFormBuilderSettingsItemViewModel Qty { get => _qty; private set => _qty = value; }
-    public IFormBuilderSettingsItemViewModel UOM { get => _uom; private set => _uom = value; }
-    public IFormBuilderSettingsItemViewModel ScannedQty { get => _scannedQty; private set => _scannedQty = value; }
-    public IFormBuilderSettingsItemViewModel ShipAvailable { get => _shipAvailable; private set => _shipAvailable = value; }
-    public IFormBuilderSettingsItemViewModel PickStatus { get => _pickStatus; private set => _pickStatus = value; }
-    public IFormBuilderSettingsItemViewModel ShipQty { get => _shipQty; private set => _shipQty = value; }
-    public IFormBuilderSettingsItemViewModel LandedCost { get => _landedCost; private set => _landedCost = value; }
-    public IFormBuilderSettingsItemViewModel Location { get => _location; private set => _location = value; }
-    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; private set => _lotNumber = value; }
-    public IFormBuilderSettingsItemViewModel PalletNumber { get => _palletNumber; private set => _palletNumber = value; }
-    public IFormBuilderSettingsItemViewModel Consignment { get => _consignment; private set => _consignment = value; }
-    public IFormBuilderSettingsItemViewModel Status { get => _status; private set => _status = value; }
-    public IFormBuilderSettingsItemViewModel Weight { get => _weight; private set => _weight = value; }
-    public IFormBuilderSettingsItemViewModel Boxes { get => _boxes; private set => _boxes = value; }
-    public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; private set => _pallets = value; }
-    public IFormBuilderSettingsItemViewModel PrintPackingSlip { get => _printPackingSlip; private set => _printPackingSlip = value; }
-    public IFormBuilderSettingsItemViewModel PrintPackingSlipByOrderQty { get => _printPackingSlipByOrderQty; private set => _printPackingSlipByOrderQty = value; }
-    public IFormBuilderSettingsItemViewModel QuickPrintPackingSlip { get => _quickPrintPackingSlip; private set => _quickPrintPackingSlip = value; }
-    public IFormBuilderSettingsItemViewModel PrintWithHiddenEmptyFreight { get => _printWithHiddenEmptyFreight; private set => _printWithHiddenEmptyFreight = value; }
-    public IFormBuilderSettingsItemViewModel PrintInvoiceAndPackingSlipByQty { get => _printInvoiceAndPackingSlipByQty; private set => _printInvoiceAndPackingSlipByQty = value; }
-    public IFormBuilderSettingsItemViewModel PrintBillOfLading { get => _printBillOfLading; private set => _printBillOfLading = value; }
-    public IFormBuilderSettingsItemViewModel PrintExternalPackingSlip { get => _printExternalPackingSlip; private set => _printExternalPackingSlip = value; }
-    public IFormBuilderSettingsItemViewModel PrintSsccPackingSlip { get => _printSsccPackingSlip; private set => _printSsccPackingSlip = value; }
-    public IFormBuilderSettingsItemViewModel PrintSsccPackingSlip4x6 { get => _printSsccPackingSlip4x6; private set => _printSsccPackingSlip4x6 = value; }
-    public IFormBuilderSettingsItemViewModel PrintSsccLabel { get => _printSsccLabel; private set => _printSsccLabel = value; }
-    public IFormBuilderSettingsItemViewModel PrintCases { get => _printCases; private set => _printCases = value; }
-    public IFormBuilderSettingsItemViewModel PrintGroupedCases { get => _printGroupedCases; private set => _printGroupedCases = value; }
-    public IFormBuilderSettingsItemViewModel PrintGenericLabel { get => _printGenericLabel; private set => _printGenericLabel = value; }
-    public IFormBuilderSettingsItemViewModel PrintReserveLabel { get => _printReserveLabel; private set => _printReserveLabel = value; }
-    public IFormBuilderSettingsItemViewModel PrintCartons { get => _printCartons; private set => _printCartons = value; }
-    public IFormBuilderSettingsItemViewModel PrintPallets { get => _printPallets; private set => _printPallets = value; }
-    public IFormBuilderSettingsItemViewModel PrintLtlLabels { get => _printLtlLabels; private set => _printLtlLabels = value; }
-    public IFormBuilderSettingsItemViewModel PrintLtlLabelsWithoutPackingSlip { get => _printLtlLabelsWithoutPackingSlip; private set => _printLtlLabelsWithoutPackingSlip = value; }
-    public IFormBuilderSettingsItemViewModel PrintSoPoAddressLabel { get => _printSoPoAddressLabel; private set => _printSoPoAddressLabel = value; }
+    public IFormBuilderSettingsItemViewModel LineNumber { get => _lineNumber; set => _lineNumber = value; }
+    public IFormBuilderSettingsItemViewModel Area { get => _area; set => _area = value; }
+    public IFormBuilderSettingsItemViewModel Store { get => _store; set => _store = value; }
+    public IFormBuilderSettingsItemViewModel TruckType { get => _truckType; set => _truckType = value; }
+    public IFormBuilderSettingsItemViewModel User { get => _user; set => _user = value; }
+    public IFormBuilderSettingsItemViewModel TotalCbm { get => _totalCbm; set => _totalCbm = value; }
+    public IFormBuilderSettingsItemViewModel CancelDate { get => _cancelDate; set => _cancelDate = value; }
+    public IFormBuilderSettingsItemViewModel ShippingZone { get => _shippingZone; set => _shippingZone = value; }
+    public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; set => _carrier = value; }
+    public IFormBuilderSettingsItemViewModel SuggestedPicker { get => _suggestedPicker; set => _suggestedPicker = value; }
+    public IFormBuilderSettingsItemViewModel DatePrinted { get => _datePrinted; set => _datePrinted = value; }
+    public IFormBuilderSettingsItemViewModel ItemImage { get => _itemImage; set => _itemImage = value; }
+    public IFormBuilderSettingsItemViewModel Item { get => _item; set => _item = value; }
+    public IFormBuilderSettingsItemViewModel ManufacturePartNumber { get => _manufacturePartNumber; set => _manufacturePartNumber = value; }
+    public IFormBuilderSettingsItemViewModel Description { get => _description; set => _description = value; }
+    public IFormBuilderSettingsItemViewModel Brand { get => _brand; set => _brand = value; }
+    public IFormBuilderSettingsItemViewModel Category { get => _category; set => _category = value; }
+    public IFormBuilderSettingsItemViewModel Qty { get => _qty; set => _qty = value; }
+    public IFormBuilderSettingsItemViewModel UOM { get => _uom; set => _uom = value; }
+    public IFormBuilderSettingsItemViewModel ScannedQty { get => _scannedQty; set => _scannedQty = value; }
+    public IFormBuilderSettingsItemViewModel ShipAvailable { get => _shipAvailable; set => _shipAvailable = value; }
+    public IFormBuilderSettingsItemViewModel PickStatus { get => _pickStatus; set => _pickStatus = value; }
+    public IFormBuilderSettingsItemViewModel ShipQty { get => _shipQty; set => _shipQty = value; }
+    public IFormBuilderSettingsItemViewModel LandedCost { get => _landedCost; set => _landedCost = value; }
+    public IFormBuilderSettingsItemViewModel Location { get => _location; set => _location = value; }
+    public IFormBuilderSettingsItemViewModel LotNumber { get => _lotNumber; set => _lotNumber = value; }
+    public IFormBuilderSettingsItemViewModel PalletNumber { get => _palletNumber; set => _palletNumber = value; }
+    public IFormBuilderSettingsItemViewModel Consignment { get => _consignment; set => _consignment = value; }
+    public IFormBuilderSettingsItemViewModel Status { get => _status; set => _status = value; }
+    public IFormBuilderSettingsItemViewModel Weight { get => _weight; set => _weight = value; }
+    public IFormBuilderSettingsItemViewModel Boxes { get => _boxes; set => _boxes = value; }
+    public IFormBuilderSettingsItemViewModel Pallets { get => _pallets; set => _pallets = value; }
+    public IFormBuilderSettingsItemViewModel PrintPackingSlip { get => _printPackingSlip; set => _printPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PrintPackingSlipByOrderQty { get => _printPackingSlipByOrderQty; set => _printPackingSlipByOrderQty = value; }
+    public IFormBuilderSettingsItemViewModel QuickPrintPackingSlip { get => _quickPrintPackingSlip; set => _quickPrintPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PrintWithHiddenEmptyFreight { get => _printWithHiddenEmptyFreight; set => _printWithHiddenEmptyFreight = value; }
+    public IFormBuilderSettingsItemViewModel PrintInvoiceAndPackingSlipByQty { get => _printInvoiceAndPackingSlipByQty; set => _printInvoiceAndPackingSlipByQty = value; }
+    public IFormBuilderSettingsItemViewModel PrintBillOfLading { get => _printBillOfLading; set => _printBillOfLading = value; }
+    public IFormBuilderSettingsItemViewModel PrintExternalPackingSlip { get => _printExternalPackingSlip; set => _printExternalPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PrintSsccPackingSlip { get => _printSsccPackingSlip; set => _printSsccPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PrintSsccPackingSlip4x6 { get => _printSsccPackingSlip4x6; set => _printSsccPackingSlip4x6 = value; }
+    public IFormBuilderSettingsItemViewModel PrintSsccLabel { get => _printSsccLabel; set => _printSsccLabel = value; }
+    public IFormBuilderSettingsItemViewModel PrintCases { get => _printCases; set => _printCases = value; }
+    public IFormBuilderSettingsItemViewModel PrintGroupedCases { get => _printGroupedCases; set => _printGroupedCases = value; }
+    public IFormBuilderSettingsItemViewModel PrintGenericLabel { get => _printGenericLabel; set => _printGenericLabel = value; }
+    public IFormBuilderSettingsItemViewModel PrintReserveLabel { get => _printReserveLabel; set => _printReserveLabel = value; }
+    public IFormBuilderSettingsItemViewModel PrintCartons { get => _printCartons; set => _printCartons = value; }
+    public IFormBuilderSettingsItemViewModel PrintPallets { get => _printPallets; set => _printPallets = value; }
+    public IFormBuilderSettingsItemViewModel PrintLtlLabels { get => _printLtlLabels; set => _printLtlLabels = value; }
+    public IFormBuilderSettingsItemViewModel PrintLtlLabelsWithoutPackingSlip { get => _printLtlLabelsWithoutPackingSlip; set => _printLtlLabelsWithoutPackingSlip = value; }
+    public IFormBuilderSettingsItemViewModel PrintSoPoAddressLabel { get => _printSoPoAddressLabel; set => _printSoPoAddressLabel = value; }
     /// <summary>
     /// Null until Initialize runs. After that it is the same list instance that CreateViewModel
     /// appends to.

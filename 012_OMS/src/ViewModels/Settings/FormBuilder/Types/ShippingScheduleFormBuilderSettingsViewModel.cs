@@ -79,55 +79,55 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
             get => _parentViewModel?.Target;
             set => _parentViewModel = new WeakReferenceEx<IFormBuilderSettingsViewModel>(value);
         }
-        public IFormBuilderSettingsItemViewModel DisplayPalletsWhenZero => _displayPalletsWhenZero;
-        public IFormBuilderSettingsItemViewModel DisplayCasesWhenZero => _displayCasesWhenZero;
-        public IFormBuilderSettingsItemViewModel DisplayCases => _displayCases;
-        public IFormBuilderSettingsItemViewModel Carrier => _carrier;
-        public IFormBuilderSettingsItemViewModel AllTab => _allTab;
-        public IFormBuilderSettingsItemViewModel HoldTab => _holdTab;
-        public IFormBuilderSettingsItemViewModel UnscheduledTab => _unscheduledTab;
-        public IFormBuilderSettingsItemViewModel ScheduledTab => _scheduledTab;
-        public IFormBuilderSettingsItemViewModel InTransitTab => _inTransitTab;
-        public IFormBuilderSettingsItemViewModel ShippedTab => _shippedTab;
-        public IFormBuilderSettingsItemViewModel ClosedTab => _closedTab;
-        public IFormBuilderSettingsItemViewModel AttentionTab => _attentionTab;
-        public IFormBuilderSettingsItemViewModel Picker => _picker;
-        public IFormBuilderSettingsItemViewModel PrintPackingSlip => _printPackingSlip;
-        public IFormBuilderSettingsItemViewModel PrintPackingSlipByOrderQty => _printPackingSlipByOrderQty;
-        public IFormBuilderSettingsItemViewModel PrintInvoice => _printInvoice;
-        public IFormBuilderSettingsItemViewModel PrintInvoiceAndPackingSlipByQty => _printInvoiceAndPackingSlipByQty;
-        public IFormBuilderSettingsItemViewModel PrintPackingSlipForVendorPickup => _printPackingSlipForVendorPickup;
-        public IFormBuilderSettingsItemViewModel PrintBillOfLading => _printBillOfLading;
-        public IFormBuilderSettingsItemViewModel PrintExternalPackingSlip => _printExternalPackingSlip;
+        public IFormBuilderSettingsItemViewModel DisplayPalletsWhenZero { get => _displayPalletsWhenZero; set => _displayPalletsWhenZero = value; }
+        public IFormBuilderSettingsItemViewModel DisplayCasesWhenZero { get => _displayCasesWhenZero; set => _displayCasesWhenZero = value; }
+        public IFormBuilderSettingsItemViewModel DisplayCases { get => _displayCases; set => _displayCases = value; }
+        public IFormBuilderSettingsItemViewModel Carrier { get => _carrier; set => _carrier = value; }
+        public IFormBuilderSettingsItemViewModel AllTab { get => _allTab; set => _allTab = value; }
+        public IFormBuilderSettingsItemViewModel HoldTab { get => _holdTab; set => _holdTab = value; }
+        public IFormBuilderSettingsItemViewModel UnscheduledTab { get => _unscheduledTab; set => _unscheduledTab = value; }
+        public IFormBuilderSettingsItemViewModel ScheduledTab { get => _scheduledTab; set => _scheduledTab = value; }
+        public IFormBuilderSettingsItemViewModel InTransitTab { get => _inTransitTab; set => _inTransitTab = value; }
+        public IFormBuilderSettingsItemViewModel ShippedTab { get => _shippedTab; set => _shippedTab = value; }
+        public IFormBuilderSettingsItemViewModel ClosedTab { get => _closedTab; set => _closedTab = value; }
+        public IFormBuilderSettingsItemViewModel AttentionTab { get => _attentionTab; set => _attentionTab = value; }
+        public IFormBuilderSettingsItemViewModel Picker { get => _picker; set => _picker = value; }
+        public IFormBuilderSettingsItemViewModel PrintPackingSlip { get => _printPackingSlip; set => _printPackingSlip = value; }
+        public IFormBuilderSettingsItemViewModel PrintPackingSlipByOrderQty { get => _printPackingSlipByOrderQty; set => _printPackingSlipByOrderQty = value; }
+        public IFormBuilderSettingsItemViewModel PrintInvoice { get => _printInvoice; set => _printInvoice = value; }
+        public IFormBuilderSettingsItemViewModel PrintInvoiceAndPackingSlipByQty { get => _printInvoiceAndPackingSlipByQty; set => _printInvoiceAndPackingSlipByQty = value; }
+        public IFormBuilderSettingsItemViewModel PrintPackingSlipForVendorPickup { get => _printPackingSlipForVendorPickup; set => _printPackingSlipForVendorPickup = value; }
+        public IFormBuilderSettingsItemViewModel PrintBillOfLading { get => _printBillOfLading; set => _printBillOfLading = value; }
+        public IFormBuilderSettingsItemViewModel PrintExternalPackingSlip { get => _printExternalPackingSlip; set => _printExternalPackingSlip = value; }
         /// <summary>
         /// Unlike its neighbours this is an auto-property with no backing field. Initialize,
         /// SetModel and GetModel never touch it, so it is not loaded or saved with the model.
         /// </summary>
         public IFormBuilderSettingsItemViewModel PrintPalletLabel { get; set; }
-        public IFormBuilderSettingsItemViewModel PrintPallet => _printPallet;
-        public IFormBuilderSettingsItemViewModel PrintListGroupedByZone => _printListGroupedByZone;
-        public IFormBuilderSettingsItemViewModel AwaitingVerificationFilterName => _awaitingVerificationFilterName;
-        public IFormBuilderSettingsItemViewModel InCheckingFilterName => _inCheckingFilterName;
-        public IFormBuilderSettingsItemViewModel VerifiedFilterName => _verifiedFilterName;
-        public IFormBuilderSettingsItemViewModel ExportTo3Pl => _exportTo3Pl;
-        public IFormBuilderSettingsItemViewModel ThreePlOrderType => _threePlOrderType;
-        public IFormBuilderSettingsItemViewModel ThreePlOrderNumber => _threePlOrderNumber;
-        public IFormBuilderSettingsItemViewModel ThreePlShipOrderNumber => _threePlShipOrderNumber;
-        public IFormBuilderSettingsItemViewModel ThreePlCustomer => _threePlCustomer;
-        public IFormBuilderSettingsItemViewModel ThreePlDestinationWarehouse => _threePlDestinationWarehouse;
-        public IFormBuilderSettingsItemViewModel ThreePlItemNumber => _threePlItemNumber;
-        public IFormBuilderSettingsItemViewModel ThreePlItemDescription => _threePlItemDescription;
-        public IFormBuilderSettingsItemViewModel ThreePlQuantity => _threePlQuantity;
-        public IFormBuilderSettingsItemViewModel ThreePlOrderNotes => _threePlOrderNotes;
-        public IFormBuilderSettingsItemViewModel ThreePlShipToName => _threePlShipToName;
-        public IFormBuilderSettingsItemViewModel ThreePlAddress1 => _threePlAddress1;
-        public IFormBuilderSettingsItemViewModel ThreePlAddress2 => _threePlAddress2;
-        public IFormBuilderSettingsItemViewModel ThreePlCity => _threePlCity;
-        public IFormBuilderSettingsItemViewModel ThreePlState => _threePlState;
-        public IFormBuilderSettingsItemViewModel ThreePlZip => _threePlZip;
-        public IFormBuilderSettingsItemViewModel ThreePlCountry => _threePlCountry;
-        public IFormBuilderSettingsItemViewModel ThreePlPhone => _threePlPhone;
-        public IFormBuilderSettingsItemViewModel ThreePlPhone2 => _threePlPhone2;
+        public IFormBuilderSettingsItemViewModel PrintPallet { get => _printPallet; set => _printPallet = value; }
+        public IFormBuilderSettingsItemViewModel PrintListGroupedByZone { get => _printListGroupedByZone; set => _printListGroupedByZone = value; }
+        public IFormBuilderSettingsItemViewModel AwaitingVerificationFilterName { get => _awaitingVerificationFilterName; set => _awaitingVerificationFilterName = value; }
+        public IFormBuilderSettingsItemViewModel InCheckingFilterName { get => _inCheckingFilterName; set => _inCheckingFilterName = value; }
+        public IFormBuilderSettingsItemViewModel VerifiedFilterName { get => _verifiedFilterName; set => _verifiedFilterName = value; }
+        public IFormBuilderSettingsItemViewModel ExportTo3Pl { get => _exportTo3Pl; set => _exportTo3Pl = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlOrderType { get => _threePlOrderType; set => _threePlOrderType = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlOrderNumber { get => _threePlOrderNumber; set => _threePlOrderNumber = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlShipOrderNumber { get => _threePlShipOrderNumber; set => _threePlShipOrderNumber = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlCustomer { get => _threePlCustomer; set => _threePlCustomer = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlDestinationWarehouse { get => _threePlDestinationWarehouse; set => _threePlDestinationWarehouse = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlItemNumber { get => _threePlItemNumber; set => _threePlItemNumber = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlItemDescription { get => _threePlItemDescription; set => _threePlItemDescription = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlQuantity { get => _threePlQuantity; set => _threePlQuantity = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlOrderNotes { get => _threePlOrderNotes; set => _threePlOrderNotes = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlShipToName { get => _threePlShipToName; set => _threePlShipToName = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlAddress1 { get => _threePlAddress1; set => _threePlAddress1 = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlAddress2 { get => _threePlAddress2; set => _threePlAddress2 = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlCity { get => _threePlCity; set => _threePlCity = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlState { get => _threePlState; set => _threePlState = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlZip { get => _threePlZip; set => _threePlZip = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlCountry { get => _threePlCountry; set => _threePlCountry = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlPhone { get => _threePlPhone; set => _threePlPhone = value; }
+        public IFormBuilderSettingsItemViewModel ThreePlPhone2 { get => _threePlPhone2; set => _threePlPhone2 = value; }
 
         /// <summary>
         /// Must finish before SetModel or GetModel is called. Both dereference every item without

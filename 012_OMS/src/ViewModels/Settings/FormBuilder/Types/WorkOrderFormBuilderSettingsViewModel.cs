@@ -23,11 +23,11 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         private IFormBuilderSettingsItemViewModel _serviceItems;
         private IFormBuilderSettingsItemViewModel _assemblyItems;
 
-        public IFormBuilderSettingsItemViewModel BillOfMaterials => _billOfMaterials;
-        public IFormBuilderSettingsItemViewModel InventoryItems => _inventoryItems;
-        public IFormBuilderSettingsItemViewModel NonInventoryItems => _nonInventoryItems;
-        public IFormBuilderSettingsItemViewModel ServiceItems => _serviceItems;
-        public IFormBuilderSettingsItemViewModel AssemblyItems => _assemblyItems;
+        public IFormBuilderSettingsItemViewModel BillOfMaterials { get => _billOfMaterials; set => _billOfMaterials = value; }
+        public IFormBuilderSettingsItemViewModel InventoryItems { get => _inventoryItems; set => _inventoryItems = value; }
+        public IFormBuilderSettingsItemViewModel NonInventoryItems { get => _nonInventoryItems; set => _nonInventoryItems = value; }
+        public IFormBuilderSettingsItemViewModel ServiceItems { get => _serviceItems; set => _serviceItems = value; }
+        public IFormBuilderSettingsItemViewModel AssemblyItems { get => _assemblyItems; set => _assemblyItems = value; }
 
         public override async Task Initialize()
         {

@@ -3,6 +3,7 @@ using OMS.Resources;
 using OMS.Shared.Common.Enums.Notifications;
 
 namespace OMS.ViewModels.Settings.Notifications.Helpers;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class TagNotificationRuleValidator
 {
@@ -74,7 +75,7 @@ public class TagNotificationRuleValidator
         if (candidate.DocumentTagId <= 0)
             errors.Add(Dictionary.v_tagNotificationSelectTag);
 
-        if (candidate.EventType != TagNotificationEventType.Assigned)
+        if (candidate.EventType != TagNotificationEventType.TagAssigned)
             errors.Add(Dictionary.v_tagNotificationEventNotSupported);
     }
 

@@ -11,6 +11,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Notification;
 
 namespace OMS.ViewModels.Settings.OutgoingEmails.Models;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 ///     View-model wrapper around an outgoing-email document setting. Exposes the underlying

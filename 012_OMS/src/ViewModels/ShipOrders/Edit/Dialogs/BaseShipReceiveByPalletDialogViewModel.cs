@@ -41,6 +41,7 @@ using OMS.Utils.Helpers.Container;
 using OMS.ViewModels.Core.Validation.Base;
 
 namespace OMS.ViewModels.ShipOrders.Edit.Dialogs;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// Shared base for dialogs that build a list of pallets by scan or search, keep one row per pallet

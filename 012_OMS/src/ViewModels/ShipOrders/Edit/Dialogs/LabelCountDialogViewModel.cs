@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace OMS.ViewModels.ShipOrders.Edit.Dialogs
 {
+    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Asks for a package count and returns it as the window's close result.
     /// </summary>

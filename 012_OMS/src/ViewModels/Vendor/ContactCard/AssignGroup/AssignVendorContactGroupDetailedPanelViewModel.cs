@@ -10,7 +10,6 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.Shared.Common;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;

@@ -11,14 +11,13 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.Schedule.Common.ViewModels.Interfaces;
 using OMS.Domain.Base.Interfaces;
 using OMS.Models.Shared.ExcelModels;
-using OMS.ViewModels.Core.Base.NotificationModels;
 
 namespace OMS.ViewModels.Vendor.DetailedPanels.ImportExcel
 {
     /// <summary>
     /// One spreadsheet row describing a vendor, shown for review and ticked for import.
     /// </summary>
-    public class ImportVendorItemViewModel : EditViewModel<VendorExcelInfoDto>, IBaseSelectableListItemModel
+    public class ImportVendorItemViewModel : EditViewModel<VendorExcelInfoDto>, IBaseSelectableListItemModel, IIdModel
     {
         private bool _selected;
         /// <summary>

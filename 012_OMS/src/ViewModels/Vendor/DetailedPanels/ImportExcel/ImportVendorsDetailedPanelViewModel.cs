@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Common.Exceptions;
 using OMS.Models.Shared.ExcelModels;
 using OMS.Navigation;
 using OMS.Remote.Services;
@@ -19,6 +18,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.Vendor.DetailedPanels.ImportExcel;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<VendorExcelInfoDto>>, ISelectableListViewModel
 {

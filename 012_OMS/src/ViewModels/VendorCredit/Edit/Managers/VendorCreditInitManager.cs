@@ -1,5 +1,4 @@
 using OMS.Core.Managers;
-using OMS.Core.Managers.BusinessLogic.Orders.VendorCreditManager;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.VendorCredit;
@@ -16,12 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Core.Managers.OrderManager;
 using OMS.Models.Shared.Orders;
-using OMS.Domain.Models.VendorCredit.OrderCalculation;
-using OMS.Domain.Factories.VendorCredit.Loaders;
-using OMS.Invoice.Models.AddressInfo;
-using OMS.ViewModels.Core.Extensions;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.VendorCredit;
 using OMS.Shared.Common.Enums.Item;

@@ -186,4 +186,21 @@ public enum EventMessageTypes
     RefreshMedicalRecordDocuments = 339,
     ReloadResourcesCompanySettings = 351,
     ShowUserTasksList = 378,
+    ItemSelectorDeleteSaleOrderItemRequested = 379,
+    ItemSelectorDeleteSaleOrderItemRequired = 380,
+    ItemSelectorSaveRequestedFromRequirements = 381,
+    MeasurementsRefreshRequired = 382,
+    PurchaseOrderChanged = 383,
+    InvoiceApproved = 384,
+    InvoiceDeleted = 385,
+    ReportInventoryCountRequestsChanged = 386,
+
+    // Read by the code under other names for the same messages.
+    OptionsOpenedToPurchaseOrder = OpenPoList,
+    OpenItemPoRequestsList = OpenPoRequestsList,
+    GoToSalesOrder = OpenSoEdit,
+    GoToPurchaseOrder = OpenPoEdit,
+    GoToVendor = OpenVendor,
+    GoToCustomer = OpenCustomer,
+    GoToShipOrder = OpenShipOrder,
 }

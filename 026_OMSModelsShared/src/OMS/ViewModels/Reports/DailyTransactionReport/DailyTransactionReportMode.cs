@@ -7,5 +7,11 @@ public enum DailyTransactionReportMode
 {
     Default = 0,
     POS = 1,
-    Ecommerce = 2
+    Ecommerce = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Pos = POS,
+    Ecp = 3,
+    CashRegister = 4,
+    Normal = 5
 }

@@ -7,10 +7,15 @@ public enum ValidationResult
 {
     Successful,
     Success = Successful,
+    Valid = Successful,
     Warning,
     Fail,
+    WithErrors = Fail,
+    Invalid = Fail,
+    Error = Fail,
 
-    // Read by the code, not declared in the first commit: values continue after the highest.
-    NoError = 10,
-    NoErrors = 11,
+    // Read by the code, not declared in the first commit: other names of Successful.
+    NoError = Successful,
+    NoErrors = Successful,
+    Succeeded = Successful,
 }

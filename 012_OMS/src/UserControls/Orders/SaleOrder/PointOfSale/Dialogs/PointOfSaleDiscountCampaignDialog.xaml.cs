@@ -1,5 +1,4 @@
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Extentions;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using System.Windows;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Input;
 using OMS.View.Core.Extensions;
-using OMS.View.Core.Logging;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
 namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs

@@ -1,4 +1,13 @@
 using OMS.Reports.Client.Services;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Remote.Services.Interfaces;
+using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss.Details;
 

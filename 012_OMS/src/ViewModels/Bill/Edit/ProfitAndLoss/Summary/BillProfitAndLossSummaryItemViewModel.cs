@@ -1,5 +1,7 @@
 using OMS.Shared.Common;
 using OMS.Shared.Common.Models;
+using MireDex.Client.ViewModels;
+using OMS.Models.Shared.Bill.ProfitAndLoss;
 
 namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss.Summary;
 

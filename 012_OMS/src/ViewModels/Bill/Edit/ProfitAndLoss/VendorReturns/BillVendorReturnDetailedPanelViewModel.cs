@@ -1,3 +1,9 @@
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
 namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss.VendorReturns;
 
 public class BillVendorReturnDetailedPanelViewModel : DetailedPanelViewModel<BillProfitAndLossSummaryDto>

@@ -1,4 +1,7 @@
 using OMS.Shared.Common.Extensions;
+using MireDex.Client.ViewModels;
+using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Shared.Common.Enums.Credits;
 
 namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss.VendorReturns;
 

@@ -1,6 +1,7 @@
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
+using MoreLinq;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -347,7 +348,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                 UpdatedFrom = filter.UpdatedFrom,
                 UpdatedTo = filter.UpdatedTo,
                 ActiveState = ActiveState.Active,
-                TaxLevels = new List<TaxLevel>() { TaxLevel.OrderLevel },
+                TaxLevels = new List<TaxLevel>() { TaxLevel.Order },
                 Skip = filter.Skip,
                 Take = filter.Take
             }, false);

@@ -132,7 +132,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         [ActionRule(Order = 2, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
         public string ZipCodeTo => Model.ZipCodeTo;
 
-        public bool ZipCodeUnique => _zipCodeUnique;
+        public bool ZipCodeUnique { get => _zipCodeUnique; set => _zipCodeUnique = value; }
         
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         public TaxItemDto TaxItem => Model.TaxItem;

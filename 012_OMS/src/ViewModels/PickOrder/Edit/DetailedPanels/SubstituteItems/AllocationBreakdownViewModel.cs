@@ -5,6 +5,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems;
+using Dictionary = OMS.Resources.Dictionary;
 
 /// <summary>
 /// One line of a partial-substitution breakdown: a quantity and an order number joined by wording

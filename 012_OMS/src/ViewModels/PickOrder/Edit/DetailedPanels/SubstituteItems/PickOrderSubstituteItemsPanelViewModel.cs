@@ -17,6 +17,7 @@ using OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems.DialogModels;
 using System.Collections.ObjectModel;
 
 namespace OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems;
+using Dictionary = OMS.Resources.Dictionary;
 
 public class PickOrderSubstituteItemsPanelViewModel : DetailedPanelViewModel<PickOrderSubstituteItemsPanelModel>
 {

@@ -4,13 +4,6 @@ using Microsoft.Win32;
 using OMS.Models.Shared;
 using OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
 using OMS.Reports.Client.Services;
-using OMS.Reports.DataSources.PurchaseOrders.ProfitAndLoss;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.NoSOAndOnlySO;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.ByPO;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.ByPO.NoSOAndOnlySO;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.ByPOS;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.ByPOS.NoSOAndOnlySO;
-using OMS.Reports.PurchaseOrders.ProfitAndLoss.ByPOSSO;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Remote.Services.Interfaces;
@@ -20,9 +13,6 @@ using OMS.ViewModels.Item;
 using OMS.ViewModels.Core.Locators;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.PurchaseOrder;
-using OMS.Shared.Common.Helpers.PurchaseOrder;
-using OMS.Shared.Common.Logging;
-using ReportOption = OMS.Reports.Client.Models.ReportOption;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit.PurchaseOrderCostInfo.Details;
 

@@ -1,17 +1,14 @@
 using MireDex.Client.ViewModels;
 using OMS.Domain.Models.Item;
-using OMS.Models.Shared.ECommerce;
 using OMS.Models.Shared.Filter.Item;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.PurchaseOrder.ProfitAndLoss;
 using OMS.Remote.Services.Interfaces;
 using OMS.Remote.Services.Item;
-using OMS.Remote.Services.PurchaseOrder;
 using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.ItemCharges;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.PurchaseOrder.Edit;

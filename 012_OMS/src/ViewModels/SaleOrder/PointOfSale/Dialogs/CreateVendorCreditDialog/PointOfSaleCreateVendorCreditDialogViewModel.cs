@@ -33,9 +33,9 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     private readonly Remote.Services.Dictionaries.LabelService _labelService;
     private readonly OMS.Core.Providers.CompanySettingsProvider _companySettingsProvider;
 
-    private ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> _vendors;
-    private ObservableRangeCollection<Models.Shared.Base.NameDto> _warehouses;
-    private ObservableRangeCollection<Models.Shared.Base.NameDto> _labels;
+    private ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto> _vendors;
+    private ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> _warehouses;
+    private ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> _labels;
     #endregion
 
     #region Constructors
@@ -72,24 +72,24 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     #region Properties
     public IList<PointOfSaleCreateVendorCreditItemDialogViewModel> Items { get; set; }
 
-    public ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> Vendors
+    public ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto> Vendors
     {
         get => _vendors;
         set => _vendors = value;
     }
 
     [RequiredRule]
-    public Models.Shared.Vendor.VendorListDto Vendor => Model.Vendor;
+    public OMS.Models.Shared.Vendor.VendorListDto Vendor => Model.Vendor;
 
-    public ObservableRangeCollection<Models.Shared.Base.NameDto> Warehouses
+    public ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> Warehouses
     {
         get => _warehouses;
         set => _warehouses = value;
     }
 
-    public Models.Shared.Base.NameDto Warehouse => Model.Warehouse;
+    public OMS.Models.Shared.Base.NameDto Warehouse => Model.Warehouse;
 
-    public ObservableRangeCollection<Models.Shared.Base.NameDto> Labels
+    public ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> Labels
     {
         get => _labels;
         set => _labels = value;
@@ -108,7 +108,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
 
         if (customerCredit is not null)
         {
-            Models.Shared.Vendor.VendorListDto vendor = null;
+            OMS.Models.Shared.Vendor.VendorListDto vendor = null;
 
             // A default vendor is picked only for drop-ship credits; otherwise Vendor starts null
             // and the required rule makes the user choose one.
@@ -171,13 +171,13 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
         }
 
         // Take = int.MaxValue loads every label in one call so the picker needs no paging.
-        var labels = await _labelService.Search(new Models.Shared.Label.LabelFilter
+        var labels = await _labelService.Search(new OMS.Models.Shared.Label.LabelFilter
         {
             Skip = 0,
             Take = int.MaxValue
         });
 
-        Labels = new ObservableRangeCollection<Models.Shared.Base.NameDto>(labels);
+        Labels = new ObservableRangeCollection<OMS.Models.Shared.Base.NameDto>(labels);
     }
     #endregion
 #region Helpers
@@ -228,7 +228,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     private async Task<bool> SearchVendorsByName(Domain.Models.Filter.SearchFilterModel filter)
     {
         var vendors = await _vendorService.SearchVendors(
-            Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
+            OMS.Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
                 filter.GetNameFilter(),
                 Shared.Common.Enums.ActiveState.Active,
                 salesType: (long?) null, includeSpecialVendors: false, forPrint: false
@@ -239,7 +239,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
         // value tells the lookup whether more rows may follow.
         if (filter.Skip == 0)
         {
-            Vendors = new ObservableRangeCollection<Models.Shared.Vendor.VendorListDto>(vendors);
+            Vendors = new ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto>(vendors);
         }
         else
         {
@@ -257,7 +257,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
 
         if (filter.Skip == 0)
         {
-            Warehouses = new ObservableRangeCollection<Models.Shared.Base.NameDto>(warehouses);
+            Warehouses = new ObservableRangeCollection<OMS.Models.Shared.Base.NameDto>(warehouses);
         }
         else
         {

@@ -17,11 +17,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CreateVendorCreditDialog;
 /// One line of the vendor credit dialog; lets the user choose a supplier, labels and delivery per
 /// returned item.
 /// </summary>
-public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<Models.Shared.VendorCredit.Create.CreateVendorCreditByCustomerCreditItemModel>
+public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<OMS.Models.Shared.VendorCredit.Create.CreateVendorCreditByCustomerCreditItemModel>
 {
     #region Fields
     private readonly VendorService _vendorService;
-    private ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> _vendors;
+    private ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto> _vendors;
 
     #endregion
 
@@ -44,7 +44,7 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<Mo
 
     #region Properties
 
-    public ObservableRangeCollection<Models.Shared.Vendor.VendorListDto> Vendors
+    public ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto> Vendors
     {
         get => _vendors;
         set => _vendors = value;
@@ -53,8 +53,8 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<Mo
     /// <summary>
     /// These pass through to Model, so Model must be set before the view binds to them.
     /// </summary>
-    public Models.Shared.Vendor.VendorListDto Vendor => Model.Vendor;
-    public List<Models.Shared.Dictionaries.Label.LabelDto> SelectedLabels => Model.Labels;
+    public OMS.Models.Shared.Vendor.VendorListDto Vendor => Model.Vendor;
+    public List<OMS.Models.Shared.Dictionaries.Label.LabelDto> SelectedLabels => Model.Labels;
 
     public bool RequestDelivery => Model.RequestDelivery;
 
@@ -68,7 +68,7 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<Mo
     private async Task<bool> SearchVendorsByName(Domain.Models.Filter.SearchFilterModel filter)
     {
         var vendors = await _vendorService.SearchVendors(
-            Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
+            OMS.Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
                 filter.GetNameFilter(),
                 Shared.Common.Enums.ActiveState.Active,
                 salesType: (long?) null, includeSpecialVendors: false, forPrint: false
@@ -77,7 +77,7 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<Mo
 
         if (filter.Skip == 0)
         {
-            Vendors = new ObservableRangeCollection<Models.Shared.Vendor.VendorListDto>(vendors);
+            Vendors = new ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto>(vendors);
         }
         else
         {

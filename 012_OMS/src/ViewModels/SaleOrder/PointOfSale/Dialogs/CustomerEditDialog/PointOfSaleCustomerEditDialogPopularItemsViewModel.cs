@@ -14,7 +14,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using PanZoomPortable.Ext.MireDexClient;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
 
@@ -22,7 +21,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
 /// Popular-items panel for the customer dialog: lists the customer's frequently sold items and
 /// hands the chosen ones back to the parent dialog as order lines.
 /// </summary>
-public class PointOfSaleCustomerEditDialogPopularItemsViewModel : ListViewModel<Domain.Models.Customer.CustomerLastSoldModel, Models.Shared.Filter.Customer.CustomerLastSoldFilter, PointOfSaleCustomerEditDialogPopularItemsItemViewModel>
+public class PointOfSaleCustomerEditDialogPopularItemsViewModel : ListViewModel<Domain.Models.Customer.CustomerLastSoldModel, OMS.Models.Shared.Filter.Customer.CustomerLastSoldFilter, PointOfSaleCustomerEditDialogPopularItemsItemViewModel>
 {
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
     private readonly CompanySettingsProvider _companySettingsProvider;

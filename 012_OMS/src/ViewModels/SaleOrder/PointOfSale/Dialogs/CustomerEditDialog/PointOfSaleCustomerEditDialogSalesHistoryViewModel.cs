@@ -23,7 +23,6 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
-using PanZoomPortable.Ext.MireDexClient;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog;
 

@@ -1,4 +1,5 @@
 namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders;
+using Dictionary = OMS.Resources.Dictionary;
 
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;

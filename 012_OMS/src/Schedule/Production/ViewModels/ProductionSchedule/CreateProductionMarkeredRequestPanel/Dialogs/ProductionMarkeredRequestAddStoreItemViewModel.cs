@@ -4,21 +4,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
-using OMS.Models.Shared.ImportUnitOfMeasure;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Reports;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.Transfer.CalculateRunLengthPanel.ListModels.Options;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Dictionaries.Measurement.Segment;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.ProductionRequest;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Warehouse;
-using OMS.Remote.Services.UnitOfMeasure;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Dialogs.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
@@ -27,7 +23,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common;
-using OMS.ViewModels.Measurement.Base;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMarkeredRequestPanel.Dialogs
 {

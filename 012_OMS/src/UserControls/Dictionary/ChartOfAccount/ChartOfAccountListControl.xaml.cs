@@ -1,0 +1,14 @@
+using OMS.View.Core.UserControls.Base;
+
+namespace OMS.UserControls.Dictionary.ChartOfAccount;
+
+/// <summary>
+/// Interaction logic for ChartOfAccountListControl.xaml
+/// </summary>
+public partial class ChartOfAccountListControl : BaseChildControl
+{
+    public ChartOfAccountListControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,10 @@
+namespace OMS.ECommerce.Models.EcpRemoteApi.Orders.Shipment
+{
+    /// <summary>
+    /// Optional pallet of a shipment notice (EcpShipmentOrderParameterDto.Pallets). Written from its
+    /// caller, which only carries it and reads no member of it.
+    /// </summary>
+    public class EcpPalletParameterDto
+    {
+    }
+}

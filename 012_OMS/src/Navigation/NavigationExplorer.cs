@@ -203,7 +203,7 @@ namespace OMS.Navigation
         /// Passes every argument through to the manager unchanged. The POS style flags pick the
         /// dialog's look.
         /// </summary>
-        public Task<TResult> ShowDialogControl<TParam, TResult, TDialog>(TParam param,
+        public Task<TResult> ShowDialogControl<TParam, TResult, TDialog>(TParam param = default,
             string title = null,
             string message = null, string subMessage = null, bool usePosStyle = false, bool usePosNoteStyle = false)
         {

@@ -2,13 +2,10 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Navigation;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Core.ApplicationTitle;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Dispatch;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Main.MoveProduct;
 using OMS.Utils.Helpers.Messenger;
 using System.Threading.Tasks;
 

@@ -19,7 +19,6 @@ using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Models.Emails;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Mvvm;
 using OMS.View.Core;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;

@@ -563,9 +563,16 @@ namespace OMS.Shared.Common.Enums
         QuotingQuoteRequest = 565,
         SalesRepresentative = 566,
         TransferOrders = 567,
+        Document = 568,
+        ProformaInvoice = 569,
+        SOMultiLocationTransferRequest = 570,
+        PriceAdjustment = 573,
+        User = 574,
 
         // Read by the code under other names: Po and So stand for PurchaseOrder and SaleOrder.
         PoOrder = PurchaseOrder,
         SoOrder = SaleOrder,
+        InvoiceForQuote = 571,
+        RequestOrder = 572,
     }
 }

@@ -36,5 +36,9 @@ namespace OMS.Shared.Common.Enums
         /// </summary>
         [Description("Pick Order")]
         PickOrder = 102,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Return")]
+        Return = 103,
     }
 }

@@ -13,6 +13,9 @@ namespace OMS.Shared.Common.Enums
         SeeAll,
         [Name("Selected Carriers Only")]
         [Description("Selected Carriers Only")]
-        SelectedCarriersOnly
+        SelectedCarriersOnly,
+
+        // Read by the code under another name for the same mode.
+        ShowSelectedCarriers = SelectedCarriersOnly
     }
 }

@@ -13,6 +13,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Customers")]
         Customers = 1,
         [Description("Vendors")]
-        Vendors = 2
+        Vendors = 2,
+
+        // Read by the code under another name: the program's own (internal) users.
+        OMS = InternalUsers
     }
 }

@@ -2467,4 +2467,8 @@ public enum UserRoles : long
     VendorPermission_Create = 1000120107,
     [Description("Vendor Permission Edit")]
     VendorPermission_Edit = 1000120108,
+    [Description("Delete Discount")]
+    DeleteDiscount = 1000120109,
+    [Description("Create Discount Exceed")]
+    CreateDiscountExceed = 1000120110,
 }

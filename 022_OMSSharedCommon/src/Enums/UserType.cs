@@ -21,4 +21,5 @@ public enum UserType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Employee = 105,
+    Client = 106,
 }

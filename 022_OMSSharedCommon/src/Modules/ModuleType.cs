@@ -73,4 +73,6 @@ public enum ModuleType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Item Markups Report")]
     ItemMarkupsReport = 36,
+    [Description("Purchasing")]
+    Purchasing = 37,
 }

@@ -77,4 +77,8 @@ public enum ActionType
     InReviewToDraft = 92,
     [Description("Convert To In Review")]
     ConvertToInReview = 93,
+    [Description("Change Sale Order Item Qty")]
+    ChangeSaleOrderItemQty = 94,
+    [Description("Set Allocation Type")]
+    SetAllocationType = 95,
 }

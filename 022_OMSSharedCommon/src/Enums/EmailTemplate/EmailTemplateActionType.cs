@@ -44,4 +44,6 @@ public enum EmailTemplateActionType
     SaleOrderProcessed = 49,
     [Name("Print Preview Save")]
     PrintPreviewSave = 50,
+    [Name("Invite")]
+    Invite = 51,
 }

@@ -263,4 +263,10 @@ public enum SaleOrderItemStatus
     WaitingForTestFlightProcessing = 1041,
     [Description("Voided")]
     Voided = 1042,
+    Allocated = 1043,
+    Booked = 1044,
+    Canceling = 1045,
+    Packed = 1046,
+    PartiallyBooked = 1047,
+    WaitingAggregation = 1048,
 }

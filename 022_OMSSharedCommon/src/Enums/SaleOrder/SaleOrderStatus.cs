@@ -84,4 +84,6 @@ public enum SaleOrderStatus
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     AvlForPicking = 31,
+    Booked = 32,
+    PartiallyBooked = 33,
 }

@@ -47,5 +47,8 @@ public enum ShipOrderStatus
 
     [Description("Picked up")]
     [StatusColor("#4CAF50")]
-    PickedUp = 8
+    PickedUp = 8,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Canceled = 9,
 }

@@ -11,4 +11,8 @@ public enum ProductionLineTicketLabelType
     LabelWithoutLogo = 0,
     [Description("Label with Logo")]
     LabelWithLogo = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Case Content")]
+    CaseContent = 2,
 }

@@ -12,4 +12,7 @@ public enum RequestExceptionType
     UnauthorizedException,
     SocketException,
     BadRequest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    LockedByExternal = 7,
 }

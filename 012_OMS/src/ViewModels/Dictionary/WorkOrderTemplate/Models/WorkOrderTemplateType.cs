@@ -10,6 +10,9 @@ namespace OMS.ViewModels.Dictionary.WorkOrderTemplate.Models
 		/// </summary>
 		Production = 0,
 
-		Simple = 1
+		Simple = 1,
+
+		// Read by the code under another name: the production work order templates.
+		WorkOrder = Production
 	}
 }

@@ -25,4 +25,16 @@ public enum ActiveState
     NotSet = 12,
     [Description("Undefined")]
     Undefined = 13,
+    [Description("None")]
+    None = 14,
+    [Description("This")]
+    This = 15,
+    [Description("This And Inactive")]
+    ThisAndInactive = 16,
+    [Description("No Matter")]
+    NoMatter = 17,
+    [Description("Yes")]
+    Yes = 18,
+    [Description("Archived")]
+    Archived = 19,
 }

@@ -63,4 +63,10 @@ public enum BulkBackgroundActionStatus
     FailedTaskTokenMismatch = 29,
     [Name("Running")]
     Running = 30,
+    [Name("Exists")]
+    Exists = 31,
+    [Name("Pack List In Progress")]
+    PackListInProgress = 32,
+    [Name("In Progress")]
+    InProgress = 33,
 }

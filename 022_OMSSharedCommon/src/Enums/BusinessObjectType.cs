@@ -574,5 +574,10 @@ namespace OMS.Shared.Common.Enums
         SoOrder = SaleOrder,
         InvoiceForQuote = 571,
         RequestOrder = 572,
+        CustomerRequest = 575,
+        AdjustmentOrder = 576,
+        CrossLinkTransaction = 577,
+        Expense = 578,
+        SaleOrderPO = 579,
     }
 }

@@ -42,6 +42,7 @@ namespace OMS.Shared.Common.Enums
         TaxSettingItemLevel = 32,
 
         // Read by the code, not declared in the first commit: values continue after the highest.
-        VersionableMeasurements = 33
+        VersionableMeasurements = 33,
+        ShipSaleOrderItem = 34,
     }
 }

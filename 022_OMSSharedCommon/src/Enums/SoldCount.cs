@@ -28,5 +28,8 @@ namespace OMS.Shared.Common.Enums
         [Name("Unknown")]
         [Description("Unknown")]
         Unknown = 11,
+        [Name("All")]
+        [Description("All")]
+        All = 12,
     }
 }

@@ -2471,4 +2471,12 @@ public enum UserRoles : long
     DeleteDiscount = 1000120109,
     [Description("Create Discount Exceed")]
     CreateDiscountExceed = 1000120110,
+    [Description("Production")]
+    Production = 1000120111,
+    [Description("Point Of Sale Order Return Available Admin")]
+    PointOfSaleOrderReturnAvailableAdmin = 1000120112,
+    [Description("Administrator")]
+    Administrator = 1000120113,
+    [Description("Item Marker Printer")]
+    ItemMarkerPrinter = 1000120114,
 }

@@ -88,4 +88,6 @@ public enum ReportTypes
     VendorCredit = 72,
     WorkOrderTicket = 73,
     SaleOrders = 74,
+    [Description("Purchase Orders")] PurchaseOrders = 75,
+    [Description("Purchase Authorization")] PurchaseAuthorization = 76,
 }

@@ -22,6 +22,11 @@ public class EditViewModel : ValidationViewModel
 {
     public long? Id { get; set; }
 
+    /// <summary>
+    /// True when the edited record already has an id (an existing record rather than a new one).
+    /// </summary>
+    public bool HasId => Id.HasValue;
+
     public EditViewModel(IValidationManager validationManager,
         ViewParams viewParams,
         NavigationManager navigationManager,

@@ -281,6 +281,23 @@ public class BillPrintService : BaseOrderReportService<BillModel, BillItemModel,
         return combinedFileName;
     }
 
+    protected override OMS.Domain.Models.Email.SendEmailModel Map(BillModel model, string[] filePath, OMS.Domain.Models.Email.SendEmailExtModel ext = null, IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
+    {
+        var email = model.Email;
+        model.UserName = _securityManager.CurrentUser?.FullName;
+        return new OMS.Domain.Models.Email.SendEmailModel
+        {
+            OrderId = model.Id,
+            VendorId = model.Vendor?.Id,
+            TemplateOrder = model,
+            PageType = OMS.Domain.Enums.PageType.Bills,
+            EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+            FilePaths = filePath,
+            Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
+            LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+        };
+    }
+
     protected override string GetFileName(BillModel model)
     {
         if (model == null)

@@ -478,6 +478,23 @@ namespace OMS.Helpers.Report
             return path;
         }
 
+        protected override OMS.Domain.Models.Email.SendEmailModel Map(InvoiceModel model, string[] filePath, OMS.Domain.Models.Email.SendEmailExtModel ext = null, IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
+        {
+            var email = model.Email;
+            model.UserName = _securityManager.CurrentUser?.FullName;
+            return new OMS.Domain.Models.Email.SendEmailModel
+            {
+                OrderId = model.Id,
+                CustomerId = model.CustomerId,
+                TemplateOrder = model,
+                PageType = OMS.Domain.Enums.PageType.Invoices,
+                EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+                FilePaths = filePath,
+                Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
+                LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+            };
+        }
+
         protected override String GetFileName(InvoiceModel model)
         {
             // A trailing "-D" is stripped from the model's own Number, so the model is changed as

@@ -334,6 +334,22 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
     /// This mutates the model: one trailing "-D" is dropped, but Replace removes every "-D" in the
     /// number. For example, "12-D" becomes "ItemReceipt_12.pdf".
     /// </summary>
+    protected override OMS.Domain.Models.Email.SendEmailModel Map(ItemReceiptModel model, string[] filePath, OMS.Domain.Models.Email.SendEmailExtModel ext = null, IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
+    {
+        var email = model.Vendor?.Email;
+        return new OMS.Domain.Models.Email.SendEmailModel
+        {
+            OrderId = model.Id,
+            VendorId = model.VendorId,
+            TemplateOrder = model,
+            PageType = OMS.Domain.Enums.PageType.ItemReceipt,
+            EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+            FilePaths = filePath,
+            Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
+            LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+        };
+    }
+
     protected override string GetFileName(ItemReceiptModel model)
     {
         model.Number = model.Number.EndsWith("-D") ? model.Number.Replace("-D", string.Empty) : model.Number;

@@ -1,88 +1,46 @@
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
+using System.IO;
 using Microsoft.Win32;
-using OMS.Controls.TilesDataTemplates.PickOrder;
 using OMS.Core;
 using OMS.Core.Helpers;
 using OMS.Core.Managers;
 using OMS.Core.Managers.Interfaces;
 using OMS.Core.Providers;
-using OMS.Core.Utils;
-using OMS.Domain.Constants;
 using OMS.Domain.Helpers;
-using OMS.Domain.Models.ItemLocation;
 using OMS.Domain.Models.PickOrder;
-using OMS.Domain.Resources;
 using OMS.Managers;
 using OMS.Managers.Reports;
 using OMS.Managers.Settings;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.Common;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Enums.LabelSize;
-using OMS.Models.Shared.ErrorHandler;
 using OMS.Models.Shared.Item;
-using OMS.Models.Shared.ItemLocation;
 using OMS.Models.Shared.Mappers;
-using OMS.Models.Shared.Orders.Distributing;
-using OMS.Models.Shared.Orders.PickOrder;
-using OMS.Models.Shared.Orders.SaleOrder;
-using OMS.Models.Shared.Orders.SaleOrderDispatch;
-using OMS.Models.Shared.Orders.SaleOrderSlip;
 using OMS.Models.Shared.PickOrder;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Settings;
 using OMS.Reports.Core.Helpers;
 using OMS.Reports.DataSources;
-using OMS.Reports.DataSources.ItemLocation;
 using OMS.Reports.DataSources.Label.ShipOrder;
 using OMS.Reports.DataSources.PickOrder;
-using OMS.Reports.ItemLocation;
-using OMS.Reports.ItemLocation.Models.ZebraRf;
 using OMS.Reports.PickOrder;
-using OMS.Reports.PickOrder.ZebraHd820;
 using OMS.Reports.ReportDesigner;
-using OMS.Reports.Shared;
 using OMS.Remote.Mappers.PickOrder;
-using OMS.Remote.Services.ItemUom;
-using OMS.Remote.Services.Lookup;
 using OMS.Remote.Services.Orders;
-using OMS.Remote.Services.Orders.DistributionOrder;
-using OMS.Remote.Services.Orders.LabelRemoteService;
 using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Remote.Services.Orders.SaleOrder;
-using OMS.Remote.Services.Orders.SaleOrderDispatch;
-using OMS.Remote.Services.Orders.SaleOrderSlip;
 using OMS.Remote.Services.Reports;
-using OMS.Shared.Common.Enums.Folder;
-using OMS.Shared.Common.Enums.ImportTemplate;
 using OMS.Shared.Common.Helpers;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers;
 using OMS.Utils.Settings;
-using OMS.View.Core.Dialogs.Base;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Dialogs.Item;
-using OMS.View.Dialogs.Orders.Label;
-using OMS.View.Dialogs.Orders.PickOrder;
-using OMS.View.ItemLocation;
-using OMS.View.ItemLocation.Models;
-using OMS.View.Orders.Distribution.Base;
-using OMS.View.Orders.PickOrder;
-using OMS.View.SaleOrder.Base;
-using OMS.View.SaleOrderDispatch.Base;
 using OMS.ViewModels;
-using OMS.ViewModels.Core.Commands.EditCommands.PickOrder;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Report;
 using OMS.Helpers;
 using OMS.Shared.Common.Enums.EmailTemplate;
-using OMS.ViewModels.Core.Commands.PickOrder;
-using OMS.Domain.Report;
-using OMS.Shared.Common.Enums.Utils;
-using OMS.Models.Shared.File;
-using OMS.Models.Shared.Item.UnitOfMeasures;
-using OMS.UnitOfMeasure.Utils;
 
 namespace OMS.Helpers.Report;
 
@@ -224,6 +182,19 @@ public class PickOrderPrintService : BaseOrderReportService<PickOrderModel, Pick
             return EmailReportAction(param.Model, files.ToArray(), param.Ext, param.LinkedSources);
         }, param, true);
         return true;
+    }
+
+    protected override OMS.Domain.Models.Email.SendEmailModel Map(PickOrderModel model, string[] filePath, OMS.Domain.Models.Email.SendEmailExtModel ext = null, IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
+    {
+        return new OMS.Domain.Models.Email.SendEmailModel
+        {
+            OrderId = model.Id,
+            TemplateOrder = model,
+            PageType = OMS.Domain.Enums.PageType.PickOrder,
+            EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+            FilePaths = filePath,
+            LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+        };
     }
 
     protected override string GetFileName(PickOrderModel model)

@@ -3,7 +3,6 @@ using OMS.Navigation;
 using OMS.UserControls.CrmInventoryOverview;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
 using OMS.View.Core.Controls.Dialog;
-using OMS.ViewModels.Core.Localization;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.CrmInventoryOverview.Dialogs.Models;
 using System.Threading.Tasks;

@@ -2,8 +2,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
-using OMS.Models.Schedule.Event;
-using OMS.Models.Schedule.Event.OutOfOffice;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Crm.Inventory;
 using OMS.Models.Shared.Dictionaries.Brand;
@@ -16,10 +14,8 @@ using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums.Crm.Inventory;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Common;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.Views.CrmInventoryOverview;
 using System.Collections.ObjectModel;
 
 namespace OMS.ViewModels.CrmInventoryOverview

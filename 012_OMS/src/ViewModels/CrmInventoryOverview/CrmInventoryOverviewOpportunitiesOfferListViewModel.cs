@@ -11,10 +11,8 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Common;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.Views.CrmInventoryOverview;
 
 namespace OMS.ViewModels.CrmInventoryOverview
 {

@@ -24,7 +24,6 @@ using OMS.Shared.Common.Enums.Crm.Inventory;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Helpers;
 using OMS.UserControls.CrmInventoryOverview.Dialogs;
-using OMS.Utils.Helpers.Extensions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
 using OMS.View.Core.Controls.Dialog;

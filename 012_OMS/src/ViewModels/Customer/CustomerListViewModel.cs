@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.Native;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;

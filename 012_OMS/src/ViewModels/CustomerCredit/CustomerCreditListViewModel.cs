@@ -1,4 +1,3 @@
-using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;

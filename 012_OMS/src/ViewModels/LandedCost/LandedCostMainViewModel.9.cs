@@ -2,7 +2,6 @@ namespace OMS.ViewModels.LandedCost
 {
     #region Using Directives
 
-    using global::OMS.Resources.Properties;
 
     using Microsoft.VisualStudio.Threading;
 

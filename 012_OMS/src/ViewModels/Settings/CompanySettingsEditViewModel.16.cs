@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Text.Json;
 using System.Data;
 using OMS.Domain.Extensions;
-using DevExpress.Xpf.Core.ConditionalFormatting;
 using Nest;
 using OMS.Measurements;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;

@@ -35,7 +35,6 @@ using OMS.ViewModels.Settings.Notifications.Helpers;
 using OMS.ViewModels.Settings.OutgoingEmails.Models;
 using OMS.ViewModels.UnitOfMeasure;
 using OMS.Models.Shared.TransferOrder;
-using DevExpress.XtraReports.Native.Providers;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Quoting.Models;
 using OMS.UnitOfMeasure.Models;

@@ -1,4 +1,3 @@
-using DevExpress.XtraPrinting.NativeBricks;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Customer;
 using OMS.Remote.Services;

@@ -18,7 +18,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Item.ScanLogHistory;
-using OMS.ViewModels.WorkOrder.Interfaces.BillOfMaterials;
 
 namespace OMS.ViewModels.WorkOrder;
 

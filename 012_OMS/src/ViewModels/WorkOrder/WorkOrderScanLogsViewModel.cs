@@ -1,6 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Models.Item.ScanLogHistory;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Item.ScanItems;
 using OMS.Shared.Common.Enums.ScanLog;

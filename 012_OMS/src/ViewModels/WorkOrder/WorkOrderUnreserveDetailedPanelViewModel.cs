@@ -16,8 +16,6 @@ using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Validation.Validators;
-using OMS.ViewModels.ItemTransaction;
 
 namespace OMS.ViewModels.WorkOrder;
 

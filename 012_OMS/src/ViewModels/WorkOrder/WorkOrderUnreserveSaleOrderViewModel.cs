@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Validation.Validators;
 using System.Linq.Expressions;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.WorkOrder;

@@ -81,4 +81,24 @@ public enum ActionType
     ChangeSaleOrderItemQty = 94,
     [Description("Set Allocation Type")]
     SetAllocationType = 95,
+    [Description("Delete PO Request Bulk")]
+    DeletePORequestBulk = 96,
+    [Description("Request Delete")]
+    Request_Delete = 97,
+    [Description("Cancel Order")]
+    CancelOrder = 98,
+    [Description("Delete PORequest")]
+    DeletePORequest = 99,
+    [Description("Delete Draft")]
+    DeleteDraft = 100,
+    [Description("Delete Draft Item")]
+    DeleteDraftItem = 101,
+    [Description("Close Order Item")]
+    CloseOrderItem = 102,
+    [Description("Mark Complete Order")]
+    MarkCompleteOrder = 103,
+    [Description("Draft Open Delete")]
+    DraftOpenDelete = 104,
+    [Description("Update Bill")]
+    UpdateBill = 105,
 }

@@ -23,5 +23,10 @@ public enum ActionsManagerNextAction
     SaveOrderAndShip,
     SaveOrderAndShipAndReceive,
     SaveOrderAndRefreshAndCreatePo,
-    SaveOrderAndSplit
+    SaveOrderAndSplit,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    CloseManager = 18,
+    ForClosedTransactionDelete = 19,
+    ForStockWithActionManagerDelete = 20,
 }

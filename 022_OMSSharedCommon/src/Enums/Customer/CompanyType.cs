@@ -19,4 +19,6 @@ public enum CompanyType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Supplier")]
     Supplier = 5,
+    [Description("Customer")]
+    Customer = 6,
 }

@@ -46,4 +46,6 @@ public enum EmailTemplateActionType
     PrintPreviewSave = 50,
     [Name("Invite")]
     Invite = 51,
+    [Name("Default")]
+    Default = 52,
 }

@@ -17,4 +17,28 @@ public enum EmailTemplateType
     [Description("Popup")]
     [Name("Popup")]
     Popup,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Html")]
+    [Name("Html")]
+    Html = 3,
+    [Description("Html Email")]
+    [Name("Html Email")]
+    HtmlEmail = 4,
+    [Description("Crm Email")]
+    [Name("Crm Email")]
+    CrmEmail = 5,
+    [Description("User")]
+    [Name("User")]
+    User = 6,
+    [Description("Customer Email")]
+    [Name("Customer Email")]
+    CustomerEmail = 7,
+    [Description("Outgoing")]
+    [Name("Outgoing")]
+    Outgoing = 8,
+    [Description("Popup Notification")]
+    [Name("Popup Notification")]
+    PopupNotification = 9,
+    SMS = Sms,
 }

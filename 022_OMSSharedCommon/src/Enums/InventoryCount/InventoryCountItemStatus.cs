@@ -34,5 +34,12 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         Done = 7,
+        Error = 8,
+        Skipped = 9,
+        Pending = 10,
+        CountGiven = 11,
+        FindMore = 12,
+        Completed = 13,
+        Open = 14,
     }
 }

@@ -33,5 +33,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Description("Recount")]
         Recount = 6,
+        [Description("Unspecified")]
+        Unspecified = 7,
     }
 }

@@ -60,5 +60,11 @@ namespace OMS.Shared.Common.Enums.Item
         Assembly = AssemblyItem,
         Cost = 193,
         Item = 194,
+        Master = 195,
+        [Description("Stock")]
+        Stock = 196,
+        [Description("Set")]
+        Set = 197,
+        Standard = 198,
     }
 }

@@ -32,6 +32,14 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		Remove,
 		[StatusColor("#EF9721")]
 		[Description("Dedup")]
-		Dedup
+		Dedup,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Expense Amount Mismatch")]
+		ExpenseAmountMismatch = 7,
+		[Description("No Journal Entry")]
+		NoJournalEntry = 8,
+		[Description("Removed")]
+		Removed = 9
 	}
 }

@@ -25,6 +25,18 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		RemoveFromQb,
 		[StatusColor("#EF9721")]
 		[Description("Needs Resync")]
-		NeedsResync
+		NeedsResync,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("In Sync")]
+		InSync = 7,
+		[Description("Not In Sync")]
+		NotInSync = 8,
+		[Description("Re Sync")]
+		ReSync = 9,
+		[Description("Re Sync Deleted")]
+		ReSyncDeleted = 10,
+		[Description("Deleted From Oms")]
+		DeletedFromOms = 11
 	}
 }

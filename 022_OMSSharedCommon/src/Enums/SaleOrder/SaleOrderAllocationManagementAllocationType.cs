@@ -59,5 +59,8 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ReserveFromExistingProductionLineRequest,
         [Description("Use in Stock & Reserve from existing Production Line Request")]
         UseInStockAndReserveFromExistingProductionLineRequest,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Skip Reserve")]
+        SkipReserve = 25,
     }
 }

@@ -10,4 +10,7 @@ public enum SaleOrderListTab
     Open = 2,
     Closed = 3,
     Request = 4,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Quotes = 5,
+    DraftSO = 6,
 }

@@ -11,4 +11,8 @@ public enum SaleOrderRequestedSubStatus
     Default = 0,
     [Description("Request")]
     Request = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("None")]
+    None = 2,
 }

@@ -86,4 +86,6 @@ public enum SaleOrderStatus
     AvlForPicking = 31,
     Booked = 32,
     PartiallyBooked = 33,
+    [Description("Sys Held")]
+    SysHeld = 34,
 }

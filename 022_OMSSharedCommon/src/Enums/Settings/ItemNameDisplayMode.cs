@@ -45,4 +45,10 @@ public enum ItemNameDisplayMode
 
     [Description("Vendor And Hide Customer")]
     VendorAndHideCustomer = 19,
+
+    [Description("Distributor Sku")]
+    DistributorSku = 20,
+
+    [Description("Only Inventory")]
+    OnlyInventory = 21,
 }

@@ -9,4 +9,7 @@ public enum ShipOrderActionType
     InTransit = 1,
     Schedule = 2,
     UnSchedule = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ShipOnly = 4,
 }

@@ -40,4 +40,12 @@ public enum AttachmentDocumentType
     ProofOfDelivery = 15,
     [Description("Receiving Document")]
     ReceivingDocument = 16,
+    [Description("Customer Po")]
+    CustomerPo = 17,
+    [Description("Deposit")]
+    Deposit = 18,
+    [Description("Email Attachment")]
+    EmailAttachment = 19,
+    [Description("Part Of Documenation")]
+    PartOfDocumenation = 20,
 }

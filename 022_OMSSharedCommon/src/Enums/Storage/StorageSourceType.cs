@@ -48,4 +48,9 @@ public enum StorageSourceType
     // Read by the code, not declared in the first commit: values continue after the highest.
     MedicalHistoryDocument = 51,
     Clinic = 52,
+    ItemDelivery = 53,
+    RuntimeReport = 54,
+    Sale = 55,
+    ShippingOrder = 56,
+    Order = 57,
 }

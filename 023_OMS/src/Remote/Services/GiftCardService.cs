@@ -238,6 +238,12 @@ namespace OMS.Remote.Services
         /// Offline, the remote id takes priority over offlineId; null is returned when neither is
         /// given or nothing matches.
         /// </summary>
+        public async Task<IList<ErrorResultModel<SaveGiftCardResultModel>>> BulkCreate(IEnumerable<SaveGiftCardDto> models)
+        {
+            return (await _httpClient.PostList<IList<SaveGiftCardDto>, ErrorResultModel<SaveGiftCardResultModel>>(
+                "BulkCreate", models.ToList())).List.ToList();
+        }
+
         public async Task<GiftCardDto> Get(long? id, long? offlineId = null)
         {
             if (!_offlineManager.IsOffline)

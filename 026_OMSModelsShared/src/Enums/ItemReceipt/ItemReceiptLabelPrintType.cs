@@ -18,4 +18,11 @@ public enum ItemReceiptLabelPrintType
     [Description("SHO Case Label")] ShipOrderCaseLabel,
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Case")] Case = 6,
+    [Description("Generic Case")] GenericCase = 7,
+    [Description("Ship Order Case")]
+    ShipOrderCase = 8,
+    [Description("Receipt")]
+    Receipt = 9,
+    [Description("Carton")]
+    Carton = 10,
 }

@@ -14,6 +14,7 @@ public class DailySoldByVendorFilter : BaseReportFilter
     public string Description { get; set; }
     public long? VendorId { get; set; }
     public IList<long> CategoryIds { get; set; }
+    public bool IsExport { get; set; }
 
     /// <summary>
     /// This is a shallow copy, so the list properties stay shared with the original. Number, Ids

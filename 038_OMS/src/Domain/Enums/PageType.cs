@@ -39,4 +39,11 @@ public enum PageType
     ShipOrder = 71,
     QuoteRequest = 72,
     SaleOrder = 73,
+    EstimateOrder = 74,
+    SalesOrder = 75,
+    Invoice = 76,
+    Bill = 77,
+    Vendor = 78,
+    Quote = 79,
+    TransferOrderReports = 80,
 }

@@ -23,5 +23,15 @@ public enum TransactionTabs
     [Description("LOGS")]
     Logs = 1 << 5,
     [Description("Bills")]
-    Bills = 1 << 6
+    Bills = 1 << 6,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("BILL AND PROFIT LOSS")]
+    BillAndProfitLoss = 1 << 7,
+    [Description("DELIVERY TOTALS")]
+    DeliveryTotals = 1 << 8,
+    [Description("QUOTE INFO")]
+    QuoteInfo = 1 << 9,
+    [Description("ORDER INFO")]
+    OrderInfo = 1 << 10,
 }

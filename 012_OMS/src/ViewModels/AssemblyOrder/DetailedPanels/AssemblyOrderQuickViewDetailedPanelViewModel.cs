@@ -9,7 +9,6 @@ using OMS.Domain.Models.AssemblyOrder;
 using OMS.Domain.Models.Note;
 using OMS.Remote.Services.Orders;
 using OMS.ViewModels.AssemblyOrder.Edit;
-using OMS.ViewModels.AssemblyOrder.Validators;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;

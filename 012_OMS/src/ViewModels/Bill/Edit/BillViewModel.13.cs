@@ -46,7 +46,6 @@ using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.ObservableRangeCollection;
 using OMS.View;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;

@@ -2,7 +2,6 @@ using OMS.Models.Shared.Base;
 using OMS.ViewModels.BoxLabel.Helpers;
 using OMS.ViewModels.BoxLabel.Loading;
 using OMS.ViewModels.BoxLabel.Models;
-using OMS.ViewModels.BoxLabel.Paginators;
 using OMS.ViewModels.ItemReceipt.Edit;
 
 namespace OMS.ViewModels.BoxLabel.Adapters

@@ -1,7 +1,6 @@
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Item.Barcode;
-using OMS.Models.Shared.Item.Newspaper;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.ViewModels.BoxLabel.Helpers;

@@ -1,7 +1,6 @@
 using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Item.Barcode;
-using OMS.Models.Shared.Item.Newspaper;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Shared.Common;
-using OMS.Core.Base.Payments.Interfaces;
 using OMS.Shared.Common.Discount.Data.Models;
 using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Helpers;

@@ -8,7 +8,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Tabs.ChildWindow;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

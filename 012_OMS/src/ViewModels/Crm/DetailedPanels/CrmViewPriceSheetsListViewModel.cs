@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Filter.BrandOpportunity;
-using OMS.Models.Shared.Filter.Shared.Sales.Orders;
 using OMS.Remote.Services.BrandOpportunity;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;

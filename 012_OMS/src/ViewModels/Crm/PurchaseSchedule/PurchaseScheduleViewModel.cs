@@ -4,7 +4,6 @@ using MireDex.Client.Utils;
 using MoreLinq;
 using OMS.Models.Shared.BrandSettings;
 using OMS.Models.Shared.Crm.Brand.PurchaseSchedule;
-using OMS.Models.Shared.Crm.Customer;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Vendor;

@@ -30,7 +30,6 @@ using OMS.View.Email.ViewModels;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;

@@ -1,8 +1,6 @@
 using DevExpress.Data.Extensions;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using Gravity;
-using Gravity.Extensions;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Customer;

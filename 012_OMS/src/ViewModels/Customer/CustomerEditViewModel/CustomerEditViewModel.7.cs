@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core.Native;
 using MireDex.Client.Commands;
-using LinqKit;
 using Microsoft.VisualStudio.Threading;
 using Newtonsoft.Json;
 using OMS.Domain.Models.Customer;
@@ -30,7 +29,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Customer.HoldDetailPanel;
 using OMS.ViewModels.Customer.Interfaces;
-using ServiceLocator.Core.Domain;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -47,9 +45,6 @@ using System.Windows.Markup;
 using Control = System.Windows.Controls.Control;
 using Microsoft.VisualBasic;
 using OMS.CashRegister.Services;
-using ServiceLocator.Core.Markup;
-using ServiceLocator.Core.Services;
-using DevExpress.Xpf.Editors.ExpressionEditor.Native;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
 using OMS.Models.Shared.Payment;
 

@@ -2,7 +2,6 @@ using DevExpress.Data.Extensions;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
-using DevExpress.XtraSpellChecker.Native;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using NLog;
@@ -41,7 +40,6 @@ using OMS.ViewModels.Schedule;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using LegacyAddress = OMS.Models.Shared.Customer.Address;
 

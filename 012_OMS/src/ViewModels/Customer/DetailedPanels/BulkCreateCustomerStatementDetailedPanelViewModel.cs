@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Core.ConditionalFormatting;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using Microsoft.Win32;

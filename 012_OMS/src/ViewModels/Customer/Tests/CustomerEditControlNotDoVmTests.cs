@@ -1,6 +1,3 @@
-using DevExpress.Mvvm.POCO;
-using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Moq;
 using OMS.Domain.Base;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Filter;

@@ -30,7 +30,7 @@ using OMS.ViewModels.CustomerCredit.DetailedPanels;
 using OMS.ViewModels.CustomerCredit.Edit.Panels.CreateVendorCreditPanel.Models;
 using OMS.ViewModels.CustomerCredit.JournalEntry;
 using OMS.ViewModels.TransactionPanel;
-using CustomerType = OMS.Domain.Enums.Credit.CustomerType;
+using CustomerType = OMS.Models.Shared.Enums.Customer.CustomerType;
 
 namespace OMS.ViewModels.CustomerCredit.Edit
 {

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.UI.Native.ViewGenerator;
 using DevExpress.Xpf.Bars;
 using MireDex.Client.Commands;
 using MireDex.Client.Extensions;

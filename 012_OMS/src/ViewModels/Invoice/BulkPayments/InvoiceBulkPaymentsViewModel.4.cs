@@ -1,5 +1,3 @@
-using DevExpress.Mvvm.Native;
-using DevExpress.XtraPrinting.Native;
 using OMS.Domain.Base.Interfaces;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Documents;
-using DevExpress.Office;
-using DevExpress.XtraRichEdit.Layout;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
 using OMS.Core;

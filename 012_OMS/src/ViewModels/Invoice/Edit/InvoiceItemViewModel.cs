@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Invoice.Edit
         private readonly OMS.Shared.Common.Managers.CartonsCase.Interfaces.ICartonCaseManager _cartonCaseManager;
         private readonly Core.Managers.IFormBuilderSettingsManager _formBuilderSettingsManager;
         private readonly Remote.Services.Dictionaries.DynamicDictionaryService _dynamicDictionaryService;
-        private readonly Managers.Calculator.ICalculatorManager _calculatorManager;
+        private readonly OMS.ViewModels.Managers.Calculator.ICalculatorManager _calculatorManager;
         protected readonly Remote.Services.Dictionaries.Taxes.TaxCodeService TaxCodeService;
 
         public bool CanChangeItem { get; set; } = true;
@@ -84,7 +84,7 @@ namespace OMS.ViewModels.Invoice.Edit
             Core.Managers.IFormBuilderSettingsManager formBuilderSettingsManager,
             Remote.Services.Dictionaries.CustomDictionaryService customDictionaryService,
             Remote.Services.Dictionaries.DynamicDictionaryService dynamicDictionaryService,
-            Managers.Calculator.ICalculatorManager calculatorManager)
+            OMS.ViewModels.Managers.Calculator.ICalculatorManager calculatorManager)
             : base(validationManager, viewParams, navigationManager, messenger, customDictionaryService)
         {
             TaxCodeService = taxCodeService;

@@ -1,4 +1,3 @@
-using ExceptionHandling.MessageBox.Handling.Exceptions;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.Invoice;
 using OMS.Models.Shared.Inventory;

@@ -48,7 +48,6 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Invoice.JournalEntry;
-using ServiceReference1;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -77,7 +77,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using OMS.ViewModels.Invoice.List;
 using Action = System.Action;
-using SendDocumentsViewModel = OMS.ViewModels.Invoice.Common.SendDocuments.SendInvoicesViewModel;
 
 namespace OMS.ViewModels.Invoice.Edit
 {

@@ -48,9 +48,9 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         /// </summary>
         private WeakReferenceEx<ItemEditViewModel> _parentViewModel;
 
-        private ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> _brands;
+        private ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto> _brands;
         private ObservableCollection<NameDescriptionDto> _categories;
-        private ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> _selectedBrands;
+        private ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto> _selectedBrands;
         private ObservableCollection<NameDescriptionDto> _selectedCategories;
         private NameDto _selectedDepartment;
         private ObservableRangeCollection<NameDto> _departments;
@@ -161,7 +161,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             }
         }
 
-        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> Brands
+        public ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto> Brands
         {
             get
             {
@@ -177,7 +177,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             }
         }
 
-        public ObservableCollection<Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands
+        public ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands
         {
             get
             {
@@ -431,7 +431,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             Wait(true);
 
             ViewParams["AddNewSearch"] = name;
-            var category = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<Models.Shared.Dictionaries.Category.CategoryDto>();
+            var category = _navigationExplorer.ShowCategoryEditDialog().GetOutputResult<OMS.Models.Shared.Dictionaries.Category.CategoryDto>();
             if (category != null)
             {
                 Categories.Insert(0, category);

@@ -29,7 +29,7 @@ namespace OMS.ViewModels.Item.Interfaces
         /// DTOs in BarcodesForRemove.
         /// </summary>
         ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes { get; }
-        List<Models.Shared.Item.Barcode.ItemBarcodeDto> BarcodesForRemove { get; set; }
+        List<OMS.Models.Shared.Item.Barcode.ItemBarcodeDto> BarcodesForRemove { get; set; }
         FileModel DefaultImage { get; set; }
 
         void RemoveBarcode(ItemBarcodeEditViewModel item);

@@ -8,7 +8,7 @@ using Remote.Services.Item;
 using MireDex.Client.Utils;
 using ViewModels.Core.Attributes;
 using ViewModels.Core.Base;
-using Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.Item.SellingItem;
 using Shared.Common.Models;
 using Shared.Common;
 using ViewModels.Core.Navigation;

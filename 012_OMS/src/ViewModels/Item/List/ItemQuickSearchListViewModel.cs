@@ -7,7 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using DevExpress.Spreadsheet;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;

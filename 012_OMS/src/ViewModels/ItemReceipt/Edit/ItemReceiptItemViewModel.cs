@@ -1,5 +1,3 @@
-using DevExpress.Mvvm.Native;
-using DevExpress.Xpo;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;

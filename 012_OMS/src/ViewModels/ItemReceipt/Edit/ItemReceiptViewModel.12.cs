@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Docking;
-using FastMember;
 using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Helpers;
 using OMS.Domain.Extensions;
@@ -32,15 +31,10 @@ using OMS.ViewModels.Core.Base.Order.OrderItem;
 using Nest;
 using Newtonsoft.Json;
 using OMS.ViewModels.PurchaseOrder.Models;
-using ReportToolGenerator.Domain.Interfaces;
-using TwainDotNet;
 using OMS.Core;
-using Syncfusion.GridExcelConverter;
-using Essentials.NET;
 using PdfSharp.Pdf;
 using PdfSharp.UniversalAccessibility.Drawing;
 using NLog;
-using DevExpress.Xpo.DB;
 using OMS.Models.Shared.Dictionaries.Dimension;
 
 namespace OMS.ViewModels.ItemReceipt.Edit

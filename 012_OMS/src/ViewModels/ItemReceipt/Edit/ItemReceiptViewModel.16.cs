@@ -59,7 +59,6 @@ using OMS.Models.Shared.Base;
 using OMS.Remote;
 using OMS.Remote.Services.ECommerce;
 using static OMS.Models.Shared.Email.Templates.EmailTemplateTypeEnum;
-using Vendor;
 using System.Text.Json.Nodes;
 #pragma warning disable 1573
 

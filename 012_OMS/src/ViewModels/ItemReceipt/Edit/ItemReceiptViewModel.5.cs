@@ -1,4 +1,3 @@
-using DevExpress.XtraPrinting.DataNodes;
 using Microsoft.VisualStudio.Threading;
 using Newtonsoft.Json;
 using OMS.Core.Base.Events;

@@ -51,7 +51,6 @@ using System.Printing;
 using System.Drawing.Printing;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Remote.Services.Item;
-using PropertyChanged;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
 using OMS.Models.Shared.Dictionaries.Brand;

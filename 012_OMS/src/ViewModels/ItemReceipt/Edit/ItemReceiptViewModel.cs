@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using DevExpress.Xpf.Controls;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Nest;

@@ -70,7 +70,7 @@ public class SourceOrderLandedCostLinkedDetailedPanelGroupItemViewModel : EditVi
     public void SetSelection(bool value)
     {
         _selected = value;
-        RaisePropertyChanged(() => Selected, transmitToServer: false);
+        RaisePropertyChanged(() => Selected);
         // Both parent links may be null once the weak targets are collected; the call is then
         // skipped.
         ParentViewModel?.ParentViewModel?.RaiseCanExecuteChanged();

@@ -53,6 +53,6 @@ public class SourceOrderLandedCostLinkedDetailedPanelGroupViewModel : BaseViewMo
         // An empty group is never "all selected", which keeps the select-all box unchecked when
         // there are no rows.
         _selectAll = Items.Count > 0 && Items.All(x => x.Selected);
-        RaisePropertyChanged(() => SelectAll, transmitToServer: false);
+        RaisePropertyChanged(() => SelectAll);
     }
 }

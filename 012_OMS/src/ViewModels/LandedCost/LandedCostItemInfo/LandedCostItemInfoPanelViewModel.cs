@@ -63,7 +63,7 @@ public class LandedCostItemInfoPanelViewModel : BaseViewModel
         private set
         {
             _items = value;
-            RaisePropertyChanged(() => Items, transmitToServer: false);
+            RaisePropertyChanged(() => Items);
         }
     }
 

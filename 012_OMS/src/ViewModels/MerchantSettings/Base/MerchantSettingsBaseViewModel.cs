@@ -6,7 +6,6 @@ using OMS.Models.Shared.Payment.Merchant.Settings;
 using OMS.Remote.Services;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Common.MerchantSettings;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;

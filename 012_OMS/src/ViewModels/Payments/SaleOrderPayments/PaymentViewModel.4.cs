@@ -1,5 +1,4 @@
 using DevExpress.Mvvm;
-using DevExpress.Xpo;
 using OMS.Domain.Models.Payment;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Payment;
@@ -20,7 +19,6 @@ using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 using OMS.ViewModels.Invoice.BulkPayments;
 using OMS.ViewModels.SaleOrder;
-using SandyBridge.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

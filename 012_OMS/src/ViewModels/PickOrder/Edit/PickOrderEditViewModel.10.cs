@@ -1,73 +1,27 @@
-using AutoMapper;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
-using OMS.CashRegister.Models.Item;
-using OMS.CashRegister.Models.ScanItem;
-using OMS.Client.Data.Settings.Schedule;
-using OMS.Core.Base.Extensions;
 using OMS.Domain.Base;
-using OMS.Domain.Core;
-using OMS.Domain.Models.ControllerProcessor.Authentication;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PickOrder;
-using OMS.Domain.Models.PickOrderItemLog;
-using OMS.Domain.Models.PickOrderSerialNumber;
-using OMS.Domain.Models.SearchCriteria;
-using OMS.Domain.Models.SearchCriteria.Base;
-using OMS.Models.Ftp;
-using OMS.Models.Schedule.Application.Scheduling.Base;
-using OMS.Models.Schedule.Options.Pdf;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
-using OMS.Models.Shared.Dictionaries.Location;
-using OMS.Models.Shared.Dictionaries.Tags;
-using OMS.Models.Shared.Measurements;
 using OMS.Models.Shared.PickOrder.Enums;
-using OMS.Models.Shared.PickOrder.Settings;
-using OMS.Models.Shared.Printer.PrintStation;
-using OMS.Models.Shared.Printer.PrintStation.Dictionary;
-using OMS.Models.Shared.ServorderHelper.ItemCountHistory;
 using OMS.Models.Shared.Settings;
-using OMS.Models.Shared.ShipOrder.Enums;
 using OMS.Models.Shared.User;
-using OMS.Operations.Interfaces.PickOrder.FlipLots;
-using OMS.Processor.Domain;
-using OMS.Processor.Interfaces.Item.Lookup;
-using OMS.Processor.Models.Item.Lookup;
 using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Reports.DataSources;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Barcode;
-using OMS.Shared.Common.Enums.CashRegister;
-using OMS.Shared.Common.Enums.Controllers.Config;
 using OMS.Shared.Common.Enums.Dictionaries;
-using OMS.Shared.Common.Enums.Grid.Columns;
-using OMS.Shared.Common.Enums.Lookup;
 using OMS.Shared.Common.Enums.PickOrder;
-using OMS.Shared.Common.Enums.Printer;
-using OMS.Shared.Common.Enums.ReportType;
-using OMS.Shared.Common.Enums.ScanItem;
 using OMS.Shared.Common.Enums.Storage;
-using OMS.Shared.Common.Enums.Task.Enum;
-using OMS.Shared.Common.Enums.Warehouses;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.Utils;
 using OMS.Utils;
-using OMS.Utils.ExcelExporter;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
-using OMS.Utils.Helpers.Mapper;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
-using OMS.ViewModels.Core.Managers.OrderType;
 using OMS.ViewModels.Core.Settings.FormBuilder.Types;
-using OMS.ViewModels.Core.Settings.KeyboardShortcuts;
-using OMS.ViewModels.Core.Settings.QCVerification;
-using OMS.ViewModels.Core.Settings.SharedToolbar;
-using OMS.Views.DynamicDictionaries.Base.Search.Extensions;
-using OMS.Views.DynamicDictionaries.Locations.Search;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,7 +38,7 @@ public partial class PickOrderEditViewModel : EditWithCustomDataViewModel<PickOr
     /// wires filtering and the scan message. Returns whether settings loaded; the rest still runs
     /// when they did not.
     /// </summary>
-    public async override Task<bool> InitializeInternal()
+    protected async override Task<bool> InitializeInternal()
     {
         var isSettingsLoaded = await HandleLoadSettings();
 

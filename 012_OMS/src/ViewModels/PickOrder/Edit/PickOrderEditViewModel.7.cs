@@ -21,7 +21,6 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Helpers;
 using OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems;
 using OMS.ViewModels.LocationTags;
 using OMS.Navigation;

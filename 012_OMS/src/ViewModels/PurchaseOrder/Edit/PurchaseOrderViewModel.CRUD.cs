@@ -10,8 +10,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.PurchaseOrder;
-using OMS.ViewModels.Core.Base.EditViewModel.EditLine;
-using OMS.ViewModels.Core.Base.EditViewModel.EditLine.detailed;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using OMS.Shared.Common.Extensions;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
@@ -171,7 +172,7 @@ public class GiftCertificatesHistoryReportViewModel : BaseReportViewModel<GiftCa
 
         if (dlg.ShowDialog() == true)
         {
-            var filter = Filter.CloneObject();
+            var filter = Filter.DeepClone();
             filter.PageSize = int.MaxValue;
             // All rows selected exports every row matching the filter; otherwise only the selected
             // ids are exported, unless none of the selected rows has an id.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using OMS.Shared.Common.Extensions;
 using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
@@ -270,7 +271,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
 
             if (dlg.ShowDialog() == true)
             {
-                var filter = Filter.CloneObject();
+                var filter = Filter.DeepClone();
                 filter.PageSize = int.MaxValue;
                 // When every row is selected, the whole filtered result is exported with the page
                 // size lifted to int.MaxValue so paging does not cut it.

@@ -196,7 +196,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<string> AddNewItemOrderCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => AddNewItemOrderCommand, AddNewItem);
         public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => OpenAddItemDialogCommand, OpenArchiveItemsDialog);
         public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
-        public AsyncDelegateCommand<AutoComplete.ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete.ResolveExactMatchModel>, AutoComplete.ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveItemExactMatch);
+        public AsyncDelegateCommand<ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<ResolveExactMatchModel>, ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveItemExactMatch);
         public DelegateCommand EditSettingsCommand => GetCommand<DelegateCommand>(() => EditSettingsCommand, EditSettings);
         public DelegateCommand CancelToBeQuoteCommand => GetCommand<DelegateCommand>(() => CancelToBeQuoteCommand, CancelToBeQuote);
         public AsyncDelegateCommand<bool?> ChangeOriginalRateCommand => GetAsyncCommand<AsyncDelegateCommand<bool?>, bool?>(() => ChangeOriginalRateCommand, ChangeOriginalRate);
@@ -207,7 +207,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, LoadToolTipItemsAsync);
 
         public DelegateCommand DeleteSubtotalCommand => GetCommand<DelegateCommand>(() => DeleteSubtotalCommand, DeleteSubtotal);
-        public AsyncDelegateCommand<AutoComplete.AutoComplete> AddNewDictionaryValueCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete.AutoComplete>, AutoComplete.AutoComplete>(() => AddNewDictionaryValueCommand, AddNewDictionaryValue);
+        public AsyncDelegateCommand<AutoComplete> AddNewDictionaryValueCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete>, AutoComplete>(() => AddNewDictionaryValueCommand, AddNewDictionaryValue);
 
         public DelegateCommand ValidateSplitShipQTYCommand => GetCommand<DelegateCommand>(() => ValidateSplitShipQTYCommand, ValidateSplitShipQTY);
 

@@ -75,6 +75,6 @@ public class CustomerItemSummaryListItemViewModel : EditViewModel<SalesByItemSum
         _selected = value;
         RaisePropertyChanged(() => Selected, false);
         // Revalidates at once because the Required rule depends on Selected, which just changed.
-        Validate(exp: () => QtyToOrder);
+        Validate(() => QtyToOrder);
     }
 }

@@ -382,6 +382,16 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     /// </summary>
     public bool IsWaitingForAdminApproval => RestrictionInfo?.WaitingForAdminApproval ?? false;
 
+    /// <summary>
+    /// True when the admin approved the override request on this row.
+    /// </summary>
+    public bool IsAdminApproved => RestrictionInfo?.AdminApprovalState == SaleOrderProcessingApprovalState.Approved;
+
+    /// <summary>
+    /// True when the admin rejected the override request on this row.
+    /// </summary>
+    public bool IsAdminRejected => RestrictionInfo?.AdminApprovalState == SaleOrderProcessingApprovalState.Rejected;
+
     #endregion
 
     #endregion

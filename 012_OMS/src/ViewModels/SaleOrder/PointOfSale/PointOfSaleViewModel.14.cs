@@ -8,7 +8,7 @@ using OMS.ViewModels.Core.Payments.Interfaces;
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 using Dictionary = OMS.Resources.Dictionary;
 
-public class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
+public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
 {
     #region [ External Methods ]
 

@@ -107,7 +107,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         }
 
         [RequiredRule]
-        [ActionRule(Action = nameof(ValidateInactiveStore), ErrorMessageCode = nameof(ErrorMessageResourceType.StoreIsInactiveErrorMessage))]
+        [ActionRule(Action = nameof(ValidateInactiveStore), ErrorMessageCode = nameof(Resources.Dictionary.StoreIsInactiveErrorMessage))]
         public WarehouseDto Warehouse
         {
             get => Model?.Warehouse;
@@ -122,7 +122,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        [ActionRule(Action = nameof(ValidateAllocationStore), ErrorMessageCode = nameof(ErrorMessageResourceType.AllocationStoreDuplicateErrorMessage))]
+        [ActionRule(Action = nameof(ValidateAllocationStore), ErrorMessageCode = nameof(Resources.Dictionary.AllocationStoreDuplicateErrorMessage))]
         public WarehouseDto AllocationWarehouse
         {
             get => Model.AllocationWarehouse;

@@ -1,10 +1,7 @@
 using MireDex.Client.Commands;
 using OMS.Core.Helpers;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Sales.Save;
-using OMS.Models.Shared.Sales.Save.PickOrderCreation;
 using OMS.Remote.Services.Orders;
-using OMS.Remote.Services.Orders.Models;
 using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Shared.Common.Enums;

@@ -11,8 +11,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.ShipOrders;
-using OMS.Managers.Validation.Views;
-using OMS.Managers.Validators;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
@@ -45,11 +43,9 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Helpers;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Utils;
 
 namespace OMS.ViewModels.ShipOrders.Edit;
 

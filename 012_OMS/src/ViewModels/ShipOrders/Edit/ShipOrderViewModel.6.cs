@@ -1,4 +1,3 @@
-using OMS.Core.Extensions;
 using OMS.Domain.Enums;
 using OMS.Domain.Enums.Orders;
 using OMS.Domain.Models.Customer;

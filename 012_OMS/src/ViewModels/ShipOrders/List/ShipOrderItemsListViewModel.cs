@@ -1,4 +1,3 @@
-using OMS.ClientDataService.Core.AbstractRepositories;
 using OMS.Domain.Helpers;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
@@ -11,8 +10,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.Helpers;
-using OMS.Shared.Common.Utils;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;

@@ -5,7 +5,6 @@ using OMS.Models.Shared.Dictionaries.Carrier;
 using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Schedule.Shipping.Services;
-using OMS.Shared.Common.Exceptions.Infrastructure;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;

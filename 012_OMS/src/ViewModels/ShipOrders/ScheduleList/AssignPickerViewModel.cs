@@ -8,7 +8,6 @@ using OMS.Models.Shared.User;
 using OMS.Navigation;
 using OMS.Remote.Services.User;
 using OMS.Schedule.Shipping.Services;
-using OMS.Shared.Common.Exceptions.Infrastructure;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;

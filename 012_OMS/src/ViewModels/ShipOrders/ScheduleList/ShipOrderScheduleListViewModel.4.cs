@@ -276,7 +276,6 @@ using OMS.Shared.Common.Models.Base;
 using OMS.UnitOfMeasure.Models.Item.ItemUoM;
 using OMS.ViewModels.Core.BulkActionPopup.ViewModels;
 using OMS.ViewModels.ShipOrders.ScheduleList.Models;
-using SysMessages = OMS.Resources.Messages.SystemMessages.Resources;
 using OMS.Shared.Common.Models.Order;
 using OMS.Remote.Services.Orders.ECommerceShipping.CheckQuantityOverMax;
 using OMS.Remote.Services.Orders.ShipOrder.ShipOrderAttentionNeeded;

@@ -3,7 +3,6 @@ using MoreLinq;
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Measurements;
-using OMS.Measurements.Quoting;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Item.SellingItem;

@@ -16,7 +16,6 @@ using OMS.Shared.Common.Enums.TransferOrder;
 using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Report;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers.Interfaces;

@@ -3,8 +3,6 @@ namespace OMS.ViewModels.TransferOrder.Edit
     using MireDex.Client.Commands;
     using Microsoft.VisualStudio.Threading;
     using NLog;
-    using OMS.Client.Data.Types;
-    using OMS.Core.Base.Interfaces;
     using OMS.Core.Base.Security;
     using OMS.Domain.Models.Filter;
     using OMS.Domain.Models.Schedule.Common.Interfaces;
@@ -26,17 +24,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
     using OMS.ViewModels.Core.Base.Interfaces.Order;
     using OMS.ViewModels.Core.Base.Order;
     using OMS.ViewModels.Core.ColumnPicker;
-    using OMS.ViewModels.Core.Enums;
-    using OMS.ViewModels.Core.Extensions;
     using OMS.ViewModels.Core.Helpers;
     using OMS.ViewModels.Core.Locators;
     using OMS.ViewModels.Core.Managers;
     using OMS.ViewModels.Core.OrderAllocation;
     using OMS.ViewModels.Core.Settings.FormBuilder.Types;
-    using OMS.ViewModels.Core.ViewModels;
     using OMS.ViewModels.Item.DetailedPanels;
     using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
-    using OMS.ViewModels.Shared.Events;
     using OMS.ViewModels.TransactionPanel;
     using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
     using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;

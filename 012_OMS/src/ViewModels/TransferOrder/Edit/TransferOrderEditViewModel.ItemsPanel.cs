@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
 using OMS.Domain.Models.TransferOrder;
-using OMS.Models.PrintJob;
-using OMS.Shared.Common.Enums.Printer;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
 

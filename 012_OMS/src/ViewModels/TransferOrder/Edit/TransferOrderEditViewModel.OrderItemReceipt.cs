@@ -1,14 +1,9 @@
 using System.Threading.Tasks;
-using OMS.Domain.Common.Shared.ClientServer;
 using OMS.Models.Shared.Base;
-using OMS.Models.Shared.ClientServer.Response.Order;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.ItemReceipt;
-using OMS.Models.Shared.Order.ItemReceipt;
 using OMS.Models.Shared.Pallet;
 using OMS.Models.Shared.TransferOrder;
-using OMS.Shared.Common.Enums.Validation;
-using OMS.ViewModels.Core.TabItem;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
 

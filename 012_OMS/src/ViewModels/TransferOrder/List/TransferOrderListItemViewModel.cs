@@ -6,7 +6,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Enums.TransferOrder;
-using OMS.Shared.Common.EventAggregator;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;
 

@@ -7,7 +7,6 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.WorkOrder;
-using OMS.Managers.PluginService;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter.WorkOrder;
@@ -29,9 +28,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Item;
 using OMS.Resources;
-using OMS.View.Core.DialogCommands;
-using OMS.View.Core.DialogParameters;
-using OMS.View.Core.WorkOrder;
 using FilterModel = OMS.Domain.Models.Filter.SearchFilterModel;
 
 namespace OMS.ViewModels.WorkOrder.List;

@@ -14,7 +14,6 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Managers.Barcode;
 using OMS.Shared.Common.Managers.Barcode.Models;
 using OMS.UnitOfMeasure.Models.Enums;
-using OMS.Utils.Helpers.Logging;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
 using OMS.View.Core.UserControls.Base;

@@ -1,5 +1,4 @@
 using MireDex.Client.Commands;
-using OMS.Core.Base.Models;
 using OMS.Models.Shared.WorkOrder.Simple;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common;
@@ -12,11 +11,9 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.WorkOrder.Simple.WorkOrder;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.WorkOrder.AssemblyJob;
-using PropertyChanged;
 
 namespace OMS.ViewModels.WorkOrder.Simple;
 

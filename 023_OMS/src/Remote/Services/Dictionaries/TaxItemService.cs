@@ -81,6 +81,8 @@ public class TaxItemService : ISearchService<TaxItemDto, TaxItemFilter>
         return await _httpClient.Get<object, TaxItemDto>("Get", new { id });
     }
 
+    public async Task<TaxItemDto> GetByIdAsync(long? id) => await _httpClient.Get<object, TaxItemDto>("Get", new { id });
+
     public async Task<IList<TaxItemDto>> Load(IList<long> ids)
     {
         // A null or empty id list returns an empty list without touching the local store or the

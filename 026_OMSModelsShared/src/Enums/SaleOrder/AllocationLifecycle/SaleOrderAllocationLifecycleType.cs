@@ -57,4 +57,7 @@ public enum SaleOrderAllocationLifecycleType
     [Name("Unknown")]
     [Description("Unknown")]
     Unknown = 10,
+    [Name("Mto Builder Item")]
+    [Description("Mto Builder Item")]
+    MtoBuilderItem = 11,
 }

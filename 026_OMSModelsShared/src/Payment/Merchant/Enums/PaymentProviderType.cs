@@ -31,5 +31,10 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("General Settings")]
         GeneralSettings = 9,
+
+        [Description("Demo")]
+        Demo = 10,
+
+        Usaepay = USAePay,
     }
 }

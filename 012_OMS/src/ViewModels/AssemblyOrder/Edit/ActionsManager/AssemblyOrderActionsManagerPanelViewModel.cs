@@ -20,7 +20,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static OMS.View.Core.DetailedPanelUserControl;
 
 namespace OMS.ViewModels.AssemblyOrder.Edit.ActionsManager;
 

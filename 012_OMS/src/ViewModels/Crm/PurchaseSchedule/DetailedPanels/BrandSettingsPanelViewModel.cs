@@ -2,7 +2,6 @@ using OMS.Models.Shared.BrandSettings;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Resources;
 using OMS.Shared.Common;
-using OMS.Shared.Common.Enums.Brand;
 using OMS.Shared.Common.Enums.BrandSettings;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers.Messenger;

@@ -1,4 +1,3 @@
-using DevExpress.XtraReports.Native;
 using MireDex.Client.Utils;
 using OMS.Core.Managers;
 using OMS.Core.Providers;

@@ -5,7 +5,6 @@ using OMS.Models.Shared.PickOrder.Flip;
 using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 
@@ -39,7 +38,7 @@ public class PickOrderFlipAllocatedLotViewModel : EditViewModel<PickOrderItemFli
     public string LotName => Model?.LotName;
     public decimal LotQty => Model?.LotQty ?? 0m;
     public string UnitOfMeasure => Model?.UnitOfMeasure?.Abbreviation;
-    public string ValidationError => _validationError;
+    public string ValidationError { get => _validationError; set => _validationError = value; }
     public bool HasValidationError => !string.IsNullOrEmpty(ValidationError);
     public ObservableCollection<PickOrderFlipSuggestedLotViewModel> SuggestedLots => _suggestedLots;
 

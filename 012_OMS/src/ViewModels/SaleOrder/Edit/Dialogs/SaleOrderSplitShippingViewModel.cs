@@ -294,7 +294,7 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
     #region Private Methods
     private async Task<bool> SearchAllocationWarehouses(SearchFilterModel filter)
     {
-        var allocationWarehouses = await _warehouseService.SearchByName(filter.Search);
+        var allocationWarehouses = await _warehouseService.Search(filter.GetNameFilter());
 
         // Skip 0 starts a new search and replaces the list; any other value is a further page
         // appended to it. Returning false tells the caller that no more items came back.

@@ -100,7 +100,7 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
         public decimal? UnreservedQty => _unreservedQty;
 
         [RequiredRule(Order = 0)]
-        public UnreserveOrderItemActionType Action => _action;
+        public UnreserveOrderItemActionType Action { get => _action; set => _action = value; }
 
         #endregion
 

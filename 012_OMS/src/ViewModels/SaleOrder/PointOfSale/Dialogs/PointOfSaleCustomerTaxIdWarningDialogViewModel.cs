@@ -77,7 +77,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         /// </summary>
         private async Task<bool> SaveDialog(BaseDialogContent dialog)
         {
-            if (!CanSave())
+            if (!CanSave(null))
                 return false;
             
             await  _customerService.Save(CustomerId, TaxId, TaxIdSave.CustomerOnly);
@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         private bool CanSaveDialog(BaseDialogContent dialog)
         {
-            return CanSave();
+            return CanSave(null);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             if (_param.ImageId.HasValue)
             {
                 // Only the thumbnail is requested, not the full image.
-                var image = await _fileStorageService.GetFile(_param.ImageId.Value, thumbnail: true);
+                var image = await _fileStorageService.LoadThumbnailImage(_param.ImageId.Value);
                 Image = ConvertImageStream(image);
             }
 

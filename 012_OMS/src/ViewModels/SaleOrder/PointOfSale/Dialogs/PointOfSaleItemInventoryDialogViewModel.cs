@@ -61,7 +61,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         {
             await base.InitializeInternal();
 
-            var warehouse = await _warehouseService.GetWarehouseByUser();
+            var warehouse = await _warehouseService.GetDefaultByUser();
 
             // A null warehouse id comes through when the user has no warehouse, and the query gets
             // it as is.

@@ -77,7 +77,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             IValidationManager validationManager,
             ViewParams viewParams,
             NavigationManager navigationManager,
-            Messenger.Messenger messenger,
+            Messenger messenger,
             ItemService itemService,
             NavigationExplorer navigationExplorer,
             MessageDialog messageDialog,

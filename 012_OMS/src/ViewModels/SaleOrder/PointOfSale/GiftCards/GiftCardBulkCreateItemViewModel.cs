@@ -123,7 +123,7 @@ public class GiftCardBulkCreateItemViewModel : ValidationViewModel
             return;
         }
 
-        var numberUnique = await _giftCardService.NumberUnique(Number);
+        var numberUnique = await _giftCardService.NumberUnique(Number, null, null);
         
         // A number is accepted only if the server accepts it and it appears at most once in the
         // parent's rows.

@@ -308,7 +308,7 @@ public class GiftCardBulkCreateViewModel : ValidationViewModel
     {
         // Only rows with a blank number are filled; rows that already have a number keep it.
         var list = _items?.Where(x => string.IsNullOrWhiteSpace(x.Number)).ToList() ?? new List<GiftCardBulkCreateItemViewModel>();
-        var numbersResult = await _giftCardService.GenerateBulkNumbers(list.Count);
+        var numbersResult = await _giftCardService.GenerateMultipleNumbers(list.Count);
         if (numbersResult?.Any() == true)
         {
             var i = 0;

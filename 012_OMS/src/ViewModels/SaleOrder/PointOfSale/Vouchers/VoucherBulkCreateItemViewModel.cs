@@ -53,14 +53,14 @@ public class VoucherBulkCreateItemViewModel : ValidationViewModel
     [RequiredRule(Order = 0)]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNumberUnique), ErrorMessage = "Name is not unique.")]
     [StringLengthRule(100, Order = 2)]
-    public string Number { get => _number; }
+    public string Number { get => _number; set => _number = value; }
     public bool IsNumberUnique { get => _isNumberUnique; set => _isNumberUnique = value; }
 
-    public decimal? Amount { get => _amount; }
+    public decimal? Amount { get => _amount; set => _amount = value; }
 
     [ActionRule(Action = nameof(ValidateExpirationDate), ErrorMessage = "The Expired Date must be equal or greatest than Creating Voucher Date")]
-    public DateTime? ExpirationDate { get => _expirationDate; }
-    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; }
+    public DateTime? ExpirationDate { get => _expirationDate; set => _expirationDate = value; }
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => _selectedWarehouse = value; }
     public SetFocusModel ScanNumberFocusModel { get => _scanNumberFocusModel; set => SetProperty(() => ScanNumberFocusModel, ref _scanNumberFocusModel, value); }
 
     public bool IsValid
@@ -91,7 +91,7 @@ public class VoucherBulkCreateItemViewModel : ValidationViewModel
             return;
         }
 
-        var isDbUnique = await this._voucherService.NumberUnique(Number);
+        var isDbUnique = await this._voucherService.NumberUnique(Number, null);
 
         IsNumberUnique = isDbUnique && ParentViewModel.NumberUniqueLocal(Number);
     }

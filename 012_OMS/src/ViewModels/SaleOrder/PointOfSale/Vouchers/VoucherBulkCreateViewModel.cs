@@ -338,7 +338,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             // Qty numbers are requested even when fewer rows are blank, and one number is
             // requested when Qty is null. If fewer numbers come back than there are blank rows,
             // the extra rows get null.
-            var numbers = (await _voucherService.GenerateNumbers(Qty ?? 1)).ToList();
+            var numbers = (await _voucherService.GenerateMultipleNumbers(Qty ?? 1)).ToList();
 
             foreach (var item in items)
             {

@@ -5,7 +5,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Schedule.Shipping;
 using OMS.Models.Shared.Dictionaries.Pallet;
-using OMS.Models.Shared.Enums.Labels;
 using OMS.Models.Shared.Filter;
 using OMS.Navigation;
 using OMS.Reports;
@@ -13,7 +12,6 @@ using OMS.Reports.ReportDesigner;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Reports;
 using OMS.Utils;
-using OMS.Utils.Helpers.Language;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
 using OMS.View.Core.UserControls.Base;
@@ -24,10 +22,6 @@ using OMS.Core.Providers;
 using OMS.View.Core.Models;
 using OMS.Models.Shared.Warehouse;
 using DevExpress.Xpf.Docking;
-using OMS.View.Core.UserControls.Base.SearchAndGridView;
-using OMS.Shared.Common.Validation.Models;
-using OMS.Utils.Helpers.Container;
-using OMS.ViewModels.Core.Validation.Base;
 
 namespace OMS.ViewModels.ShipOrders.Edit.Dialogs;
 

@@ -1,7 +1,6 @@
 using MireDex.Client;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
-using OMS.Remote.Services.Items;
 using OMS.Shared.Common;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;

@@ -1,24 +1,18 @@
 using System.Collections.ObjectModel;
-using DevExpress.ClipboardSource.SpreadsheetML;
-using DevExpress.Xpf.CodeView;
 using MireDex.Client;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Flurl.Util;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
-using OMS.Localization;
-using OMS.Models.Shared.Article;
 using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.Dictionaries.Pallet.BulkAssign;
 using OMS.Models.Shared.Enums.LabelSize;
-using OMS.Models.Shared.Enums.ReportSource;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
 using OMS.Reports.DataSources.Label;
 using OMS.Reports.ReportDesigner;
-using OMS.Reports.Enums;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Reports;
 using OMS.Shared.Common;
@@ -29,7 +23,6 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.PrintJobs;
 using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.TransferOrder.Edit.Dialogs;
@@ -115,7 +108,7 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
     [RequiredRule(Order = 0)]
     [NotZeroQtyRule(Order = 1)]
     [NotNegativeRule(Order = 2)]
-    public decimal? Qty => _qty;
+    public decimal? Qty { get => _qty; set => _qty = value; }
 
     #endregion
 

@@ -11,23 +11,14 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.View.Core;
 using OMS.Resources;
-using OMS.View.Core.Commands;
-using OMS.View.Core.DialogCommands;
-using OMS.View.Core.DialogParameters;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using OMS.Domain.Models.Shipping;
-using OMS.Models.Schedule.WorkOrder;
 using OMS.Models.Shared;
-using OMS.Models.Shared.ItemRegistry;
-using OMS.Models.Shared.Filter.Shipping;
-using OMS.Models.Shared.Shipping;
 using OMS.Shared.Common.Models;
 using OMS.Utils;
 using OMS.Utils.Extensions;
-using OMS.Managers.PluginService;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement;
 

@@ -6,7 +6,6 @@ using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Models.Shared.WorkOrder;
-using OMS.Shared.Extensions;
 
 namespace OMS.ViewModels.WorkOrder.ProductionLine.Dialogs
 {

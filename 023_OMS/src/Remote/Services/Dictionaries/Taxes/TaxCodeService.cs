@@ -81,6 +81,8 @@ namespace OMS.Remote.Services.Dictionaries.Taxes
 			return await _httpClient.Get<object, TaxCodeDto>("Get", new { id });
 		}
 
+		public async Task<TaxCodeDto> GetByIdAsync(long? id) => await _httpClient.Get<object, TaxCodeDto>("Get", new { id });
+
 		public async Task<IList<TaxCodeDto>> Load(IList<long> ids)
 		{
 			if (_offlineManager.IsOffline) {

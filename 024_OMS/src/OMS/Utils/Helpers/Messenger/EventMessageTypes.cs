@@ -224,4 +224,14 @@ public enum EventMessageTypes
     // Read by the code, not declared in the first commit: values continue after the highest.
     AddedNewModel = 387,
     EntityAddOrEdited = 388,
+    NewRecord = 389,
+    AddNewBill = 390,
+    PurchaseOrderListItemUpdated = 391,
+    DiscountCampaignListRefresh = 392,
+    BillDeleted = 393,
+    PurchaseOrderListItemDeleted = 394,
+    NewItemSaved = 395,
+    ItemDeleted = 396,
+    CompanySettingsLoaded = 397,
+    NewWarehouseSaved = 398,
 }

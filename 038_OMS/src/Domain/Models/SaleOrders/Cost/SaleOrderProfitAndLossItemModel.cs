@@ -22,7 +22,7 @@ namespace OMS.Domain.Models.SaleOrders.Cost
     /// One profit-and-loss line. It can be a group or assembly header, a child line, or a line with
     /// nested other expenses.
     /// </summary>
-    public class SaleOrderProfitAndLossItemModel : IdModel, IOrderNoteSource, IOrderDescriptionSource, IProfitAndLossItemModel
+    public class SaleOrderProfitAndLossItemModel : IdModel, IOrderNoteSource, IOrderDescriptionSource, IProfitAndLossItemModel, OMS.Models.Shared.Interfaces.IBaseOrderItemCustomData
     {
         public SellingItemModel Item { get; set; }
 

@@ -1,7 +1,5 @@
 using MireDex.Client.Utils;
-using OMS.Models.Shared.Item.Item.ItemType;
 using OMS.Models.Shared.Item.Item.SubstitutedItem;
-using OMS.UnitOfMeasure.Models.Dtos;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

@@ -492,6 +492,19 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildTaxExcelReport", filter);
     }
 
+    /// <summary>
+    /// Writes the tax report export into target and closes it. The tax report has only the Excel
+    /// export, so format is not read.
+    /// </summary>
+    public async Task ExportReportAsync(TaxReportFilter filter, Stream target, string format)
+    {
+        await using (target)
+        await using (var source = await BuildTaxExcelReport(filter))
+        {
+            await source.CopyToAsync(target);
+        }
+    }
+
     // ─── GIFT CARD HISTORY ────────────────────────────────────────────────────
 
     public async Task<IList<GiftCardHistoryListItemDto>> Search(GiftCardHistoryFilter filter)

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
-using OMS.Shared.Common.Services.Camera;
 using OMS.View.Core.Windows.Base;
 using Size = System.Drawing.Size;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
-using OMS.Core.Interfaces;
 using OMS.Core.Providers;
 using OMS.Domain.Enums.Orders;
 using OMS.Domain.Models.Orders;

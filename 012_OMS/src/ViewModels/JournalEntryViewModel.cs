@@ -11,7 +11,6 @@ using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Forms;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;

@@ -1,6 +1,5 @@
 using System.Windows;
 using MireDex.Client.Commands;
-using OMS.Client.Data.API.Base.Helpers;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers.Theme;
@@ -41,7 +40,6 @@ using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels
 {
-    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// Sign-in screen. A successful password, quick, Google or Microsoft login all end in
     /// HandleAuthResult, then LoadData, which sets up the session and opens the main window.
@@ -300,7 +298,7 @@ namespace OMS.ViewModels
 
                 if (isConnectionError)
                 {
-                    var answer = _messageDialog.Show(Dictionary._mAreYouSureWantLoginOffline, MessageBoxButton.YesNo);
+                    var answer = _messageDialog.Show(Resources.Dictionary._mAreYouSureWantLoginOffline, MessageBoxButton.YesNo);
 
                     if (answer == MessageBoxResult.Yes)
                     {
@@ -442,7 +440,7 @@ namespace OMS.ViewModels
             }
             catch (RequestException ex) when (ex.Message.ContainsIgnoreCase("Quick login setting is off or Email quick login option is not enabled"))
             {
-                var becauseQuickLogin = _messageDialog.Show(Dictionary._mSomethingWrongMessage, Dictionary._mEnterTheSystemAsAnotherUser, MessageBoxButton.YesNoCancel);
+                var becauseQuickLogin = _messageDialog.Show(Resources.Dictionary._mSomethingWrongMessage, Resources.Dictionary._mEnterTheSystemAsAnotherUser, MessageBoxButton.YesNoCancel);
 
                 // log out
                 if (becauseQuickLogin == MessageBoxResult.Yes)

@@ -7,7 +7,6 @@ using OMS.Quoting;
 using OMS.Quoting.Models;
 using OMS.Quoting.Navigation;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Client;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Shared.Common.Interfaces;
@@ -15,15 +14,9 @@ using OMS.UnitOfMeasure.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using System.Windows;
-using OMS.Navigation.SalesOrder;
-using OMS.Navigation.PurchaseOrder;
-using OMS.Navigation.CustomerPayments;
-using OMS.Navigation.Schedule;
 using OMS.Models.Schedule;
-using OMS.Models.Filter;
 using OMS.Domain.Models;
 using OMS.Shared.Common;
-using OMS.Navigation.Print;
 
 namespace OMS.ViewModels;
 

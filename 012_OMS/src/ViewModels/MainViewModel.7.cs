@@ -11,7 +11,6 @@ using OMS.ViewModels.Reports.DailyTransactionReport;
 #nullable enable
 namespace OMS.ViewModels
 {
-    using Dictionary = OMS.Resources.Dictionary;
 	public partial class MainViewModel : BaseViewModel
 	{
 	/// <summary>
@@ -83,7 +82,7 @@ namespace OMS.ViewModels
 		/// ShowDialog = false opens the chat as a non-modal window, so the user can keep working in
 		/// the main window while it stays open.
 		/// </summary>
-		public DelegateCommand SupportCommand => GetCommand(() => SupportCommand, () => _explorer.ShowDialogContainer<SupportChat>(new OpenDialogSettings { ShowDialog = false, Title = Dictionary.t_Chat }));
+		public DelegateCommand SupportCommand => GetCommand(() => SupportCommand, () => _explorer.ShowDialogContainer<SupportChat>(new OpenDialogSettings { ShowDialog = false, Title = Resources.Dictionary.t_Chat }));
 		/// <summary>
 		/// The title is a literal here, unlike the chat title, which comes from the Dictionary
 		/// resources, so it is not localized.

@@ -62,7 +62,6 @@ using ModifierKeys = System.Windows.Input.ModifierKeys;
 
 namespace OMS.ViewModels
 {
-    using Dictionary = OMS.Resources.Dictionary;
 	public partial class MainViewModel : BaseViewModel
 	{
 		private readonly NavigationExplorer _explorer;
@@ -773,11 +772,11 @@ namespace OMS.ViewModels
 			{
 				// The completed message takes the task name and the user. The postponed message
 				// below takes only the task name.
-				_sendNotificationManager.Info(string.Format(Dictionary.m_taskCompletedByUser, model.Name, model.User));
+				_sendNotificationManager.Info(string.Format(Resources.Dictionary.m_taskCompletedByUser, model.Name, model.User));
 			}
 			if (model.Status == UserTaskNotificationState.Postponed)
 			{
-				_sendNotificationManager.Info(string.Format(Dictionary.m_taskNotCompletedOnTime, model.Name));
+				_sendNotificationManager.Info(string.Format(Resources.Dictionary.m_taskNotCompletedOnTime, model.Name));
 			}
 		}
 	}

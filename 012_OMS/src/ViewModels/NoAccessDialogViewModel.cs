@@ -3,8 +3,6 @@ using MireDex.Client.Utils;
 using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
 using OMS.View.Core;
-using OMS.View.Core.Interfaces;
-using OMS.View.Core.Winforms;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;

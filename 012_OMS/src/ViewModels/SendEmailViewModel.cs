@@ -67,7 +67,6 @@ using PageType = OMS.Domain.Enums.PageType;
 
 namespace OMS.ViewModels
 {
-    using Dictionary = OMS.Resources.Dictionary;
     /// <summary>
     /// View model for composing and sending an e-mail or SMS about one business document; the same
     /// fields serve both, and IsSms switches validation, contact lookup and the send path.
@@ -258,7 +257,7 @@ namespace OMS.ViewModels
         /// The 170-character limit applies only when IsSms is true; e-mail bodies have no length
         /// rule here.
         /// </summary>
-        [StringLengthRule(170, Order = 0, IsEnableValidationProperty = nameof(IsSms), ErrorMessageCode = nameof(Dictionary.v_tooManyCharactersForSms))]
+        [StringLengthRule(170, Order = 0, IsEnableValidationProperty = nameof(IsSms), ErrorMessageCode = nameof(Resources.Dictionary.v_tooManyCharactersForSms))]
         public string EmailText { get => _emailText; set => _emailText = value; }
 
         public ObservableDictionary<string, string> AttachmentFiles => _attachmentFiles;
@@ -551,7 +550,7 @@ namespace OMS.ViewModels
                     {
                         var customModal = new DialogControl<MessageBoxResult>(typeof(SendEmailWarningDialog));
                         var dialogResult = await customModal.ShowDialog(MessageBoxButton.YesNo, null,
-                            Dictionary.m_InvoiceContainsItemsWithZeroPrice);
+                            Resources.Dictionary.m_InvoiceContainsItemsWithZeroPrice);
                         // Cancel here returns true without sending, so the caller closes the
                         // window as if the send had worked. Yes and No both go on to send.
                         if (dialogResult == MessageBoxResult.Cancel) return true;
@@ -567,7 +566,7 @@ namespace OMS.ViewModels
                     if (EmailManager.NotAllowedFileExtensions.Contains(fileext))
                     {
                         _messageDialog.Show(
-                            string.Format(Dictionary.m_SendEmailFileExtensionError,
+                            string.Format(Resources.Dictionary.m_SendEmailFileExtensionError,
                                 string.Join(", ", EmailManager.NotAllowedFileExtensions)),
                             MessageType.Error);
                         Wait(false);
@@ -578,7 +577,7 @@ namespace OMS.ViewModels
                 // One cap on the sum of all attachments, not on each file.
                 if (!FileHelperEx.CheckFilesSize(MaxFileSize, AttachmentFiles.Select(x => x.Key).ToArray()))
                 {
-                    _messageDialog.Show(Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Error);
                     Wait(false);
                     return false;
                 }
@@ -641,7 +640,7 @@ namespace OMS.ViewModels
             catch (ParseException e)
             {
                 _loggerFactory.Logger.Error(e);
-                _messageDialog.Show(Dictionary.m_openOutlookError, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.m_openOutlookError, MessageType.Error);
 
                 Wait(false);
                 return false;
@@ -652,11 +651,11 @@ namespace OMS.ViewModels
 
                 if (IsSms)
                 {
-                    _messageDialog.Show(Dictionary.m_SomethingWentWrong , MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_SomethingWentWrong , MessageType.Error);
                 }
                 else
                 {
-                    _messageDialog.Show(Dictionary.m_SendEmailException, MessageType.Error);
+                    _messageDialog.Show(Resources.Dictionary.m_SendEmailException, MessageType.Error);
                 }
 
                 Wait(false);
@@ -1174,7 +1173,7 @@ namespace OMS.ViewModels
 
             if (EmailManager.NotAllowedFileExtensions.Contains(fileext))
             {
-                _messageDialog.Show(string.Format(Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Error);
+                _messageDialog.Show(string.Format(Resources.Dictionary.m_SendEmailFileExtensionError, string.Join(", ", EmailManager.NotAllowedFileExtensions)), MessageType.Error);
                 return;
             }
 
@@ -1182,7 +1181,7 @@ namespace OMS.ViewModels
             var maxSizeInbytes = 25000000L;
             if (!FileHelperEx.CheckFilesSize(maxSizeInbytes, new[] { path }))
             {
-                _messageDialog.Show(Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.YouCannotSendFileLargerThan25Mb, MessageType.Error);
                 return;
             }
 
@@ -1190,13 +1189,13 @@ namespace OMS.ViewModels
             // over the limit; SendInternal catches that.
             if (!FileHelperEx.CheckFilesSize(maxSizeInbytes, AttachmentFiles.Select(x=>x.Key).ToArray()))
             {
-                _messageDialog.Show(Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Error);
+                _messageDialog.Show(Resources.Dictionary.SizeOfAttachmentsShouldNotExceed25Mb, MessageType.Error);
                 return;
             }
 
             if (AttachmentFiles.ContainsKey(path))
             {
-                _messageDialog.Show(Dictionary.FileAlreadyAdded, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.FileAlreadyAdded, MessageType.Warning);
                 return;
             }
 
@@ -1253,16 +1252,16 @@ namespace OMS.ViewModels
         public bool IsSenderLockedHelpVisible => HasConfiguredSender;
 
         public string SenderLockedHelpText => !AllowChangeSender
-            ? string.Format(Dictionary.l_setByOutgoingEmails, GetBusinessObjectTypeBy(Model.PageType).GetEnumName())
-            : Dictionary.l_sendEmailFromHelpUnlocked;
+            ? string.Format(Resources.Dictionary.l_setByOutgoingEmails, GetBusinessObjectTypeBy(Model.PageType).GetEnumName())
+            : Resources.Dictionary.l_sendEmailFromHelpUnlocked;
 
         public bool IsBccLockedHelpVisible => HasRow && !AllowChangeBcc;
 
-        public string BccLockedHelpText => string.Format(Dictionary.l_setByOutgoingEmails, GetBusinessObjectTypeBy(Model.PageType).GetEnumName());
+        public string BccLockedHelpText => string.Format(Resources.Dictionary.l_setByOutgoingEmails, GetBusinessObjectTypeBy(Model.PageType).GetEnumName());
 
         public string SendFooterText => _sendEmailSenderResolutionHelper.ResolveSendFooterText(
             HasConfiguredSender, SelectedFromOption?.Choice, ConfiguredSenderMode, SelectedFromOption?.Address,
-            Dictionary.l_sendEmailFooterServer, Dictionary.l_sendEmailFooterMine);
+            Resources.Dictionary.l_sendEmailFooterServer, Resources.Dictionary.l_sendEmailFooterMine);
 
         /// <summary>
         /// Loads the sender choices for e-mails tied to a saved document. On a request error it
@@ -1297,9 +1296,9 @@ namespace OMS.ViewModels
             // the bare address is shown instead of the formatted label.
             var configuredLabel = string.Equals(result.ConfiguredAddress?.Trim(), result.MineAddress?.Trim(), StringComparison.OrdinalIgnoreCase)
                 ? result.ConfiguredAddress
-                : string.Format(Dictionary.l_outgoingEmailSenderConfiguredFormat, result.ConfiguredAddress);
+                : string.Format(Resources.Dictionary.l_outgoingEmailSenderConfiguredFormat, result.ConfiguredAddress);
             
-            string mineLabel = string.Format(Dictionary.l_outgoingEmailSenderMineFormat, result.MineAddress);
+            string mineLabel = string.Format(Resources.Dictionary.l_outgoingEmailSenderMineFormat, result.MineAddress);
 
             var options = OutgoingEmailSenderHelper.BuildSenderOptions(configuredLabel, result.ConfiguredAddress, mineLabel, result.MineAddress);
 

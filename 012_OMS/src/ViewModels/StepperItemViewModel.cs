@@ -32,5 +32,7 @@ namespace OMS.ViewModels
         public object Value { get; set; }
         public string StatusColor => _statusColor;
         public bool CanBeSelected => _canBeSelected;
+        string IStepperItemViewModel.StatusColor { get => _statusColor; set { _statusColor = value; RaisePropertyChanged(() => StatusColor); } }
+        bool IStepperItemViewModel.CanBeSelected { get => _canBeSelected; set { _canBeSelected = value; RaisePropertyChanged(() => CanBeSelected); } }
     }
 }

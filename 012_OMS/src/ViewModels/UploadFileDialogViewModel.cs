@@ -15,7 +15,6 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;

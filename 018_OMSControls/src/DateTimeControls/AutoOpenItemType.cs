@@ -13,5 +13,8 @@ public enum AutoOpenItemType
 	ShippingInstructions,
 	Representative,
 	ContactName,
-	CustomerPo
+	CustomerPo,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	Approve = 9,
 }

@@ -48,4 +48,9 @@ public enum AssemblyAction
     IncreasePrimaryQty,
     Process,
     Void,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Quick Sale")]
+    [StatusColor("Black")]
+    QuickSale = 15,
 }

@@ -69,4 +69,8 @@ public enum BulkBackgroundActionStatus
     PackListInProgress = 32,
     [Name("In Progress")]
     InProgress = 33,
+    [Name("Running By Another")]
+    RunningByAnother = 34,
+    [Name("Skipped To Other Thread")]
+    SkippedToOtherThread = 35,
 }

@@ -579,5 +579,18 @@ namespace OMS.Shared.Common.Enums
         CrossLinkTransaction = 577,
         Expense = 578,
         SaleOrderPO = 579,
+        PurchasingOrder = PurchaseOrder,
+        item = Item,
+        Carrier = 580,
+        SyncLogs = 581,
+        Requisition = 582,
+        Note = 583,
+        PURCHASE_HISTORY_VENDOR_CREDIT = 584,
+        ReceiptDecreased = 585,
+        FutureOrder = 586,
+        ContractOrder = 587,
+        WorkExecution = 588,
+        InvoiceOrder = 589,
+        VendorCredits = 590,
     }
 }

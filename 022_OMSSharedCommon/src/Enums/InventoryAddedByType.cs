@@ -40,5 +40,9 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Return")]
         Return = 103,
+        [Description("Container Load")]
+        ContainerLoad = 104,
+        [Description("Request Order")]
+        RequestOrder = 105,
     }
 }

@@ -16,5 +16,7 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         Exclamation = 12,
         Alert = 13,
+        Confirm = 14,
+        General = 15,
     }
 }

@@ -106,5 +106,12 @@ namespace OMS.Shared.Common.Enums
         Custom = 33,
         [Description("None")]
         None = 53,
+        Level1 = PriceLevelA,
+        Level2 = PriceLevelB,
+        Level3 = PriceLevelC,
+        Level4 = PriceLevelCustom,
+        [Name("Price Level")]
+        [Description("Price Level")]
+        PriceLevel = 54,
     }
 }

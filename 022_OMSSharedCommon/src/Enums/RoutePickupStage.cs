@@ -33,5 +33,10 @@ namespace OMS.Shared.Common.Enums
         [StatusColor("#22C55E")]
         Received,
         ForScheduling,        
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("NA")]
+        [Name("NA")]
+        NA = 7,
     }
 }

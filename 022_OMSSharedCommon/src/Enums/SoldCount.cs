@@ -31,5 +31,8 @@ namespace OMS.Shared.Common.Enums
         [Name("All")]
         [Description("All")]
         All = 12,
+        [Name("Default")]
+        [Description("Default")]
+        Default = 13,
     }
 }

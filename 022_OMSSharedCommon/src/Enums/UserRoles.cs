@@ -2479,4 +2479,8 @@ public enum UserRoles : long
     Administrator = 1000120113,
     [Description("Item Marker Printer")]
     ItemMarkerPrinter = 1000120114,
+    [Description("Point Of Sale Order Return Apply Any")]
+    PointOfSaleOrderReturnApplyAny = 1000120115,
+    [Description("IT")]
+    IT = 1000120116,
 }

@@ -22,5 +22,8 @@ namespace OMS.Shared.Common.Enums
         AO = 2,
         [Description("RO")]
         RO = 6,
+        AvailableToOrder = AvailableOrder,
+        Order = AvailableOrder,
+        Quote = RateQuote,
     }
 }

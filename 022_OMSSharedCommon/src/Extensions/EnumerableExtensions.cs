@@ -152,5 +152,13 @@ namespace OMS.Shared.Common.Extensions
             // default, so the result can fail the predicate.
             return filteredResults.Any() ? filteredResults.First() : allResults.FirstOrDefault();
         }
+
+        /// <summary>
+        /// True when the sequence is null or every element matches (so also when it is empty).
+        /// </summary>
+        public static bool NullOrAll<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return source == null || source.All(predicate);
+        }
     }
 }

@@ -137,7 +137,7 @@ namespace OMS.Shared.Common.Helpers
         /// <param name="cost">Cost value</param>
         /// <param name="margin">Margin value</param>
         /// <param name="disableRounding">Disable automatic rounding </param>
-        public static decimal CalculateRateByMargin(decimal? cost, decimal? margin, bool disableRounding = false)
+        public static decimal CalculateRateByMargin(this decimal? cost, decimal? margin, bool disableRounding = false)
         {
             if (cost == null || margin == null || cost == default(decimal)) return 0;
             if (margin == 0) return cost.Value;
@@ -160,7 +160,7 @@ namespace OMS.Shared.Common.Helpers
         /// <param name="cost">Cost value</param>
         /// <param name="markup">Markup value</param>
         /// <param name="disableRounding">Disable automatic rounding </param>
-        public static decimal CalculateRateByMarkup(decimal? cost, decimal? markup, bool disableRounding = false)
+        public static decimal CalculateRateByMarkup(this decimal? cost, decimal? markup, bool disableRounding = false)
         {
             if (cost == null || markup == null || cost == default(decimal)) return 0;
             if (markup == default(decimal)) return cost.Value;

@@ -16,6 +16,14 @@ public static class EnumEx
     }
 
     /// <summary>
+    /// Extension form for nullable values, as the view models call it: null is in none of the values.
+    /// </summary>
+    public static bool NotIn<T>(this T? value, params T[] values) where T : struct, Enum
+    {
+        return value == null || !values.Contains(value.Value);
+    }
+
+    /// <summary>
     /// Parses a name or number, ignoring case and surrounding spaces; only defined values pass.
     /// </summary>
     public static bool TryParseEx<T>(string text, out T value) where T : struct, Enum

@@ -62,5 +62,9 @@ namespace OMS.Models.Shared.Customer
         public bool IsAnonymous { get; set; }
         public bool RequiredCustomerNote { get; set; }
         public bool RequireCustomerPo { get; set; }
+        /// <summary>
+        /// Contacts whose e-mail addresses receive documents sent to this customer.
+        /// </summary>
+        public IList<CustomerContactCardShortDto> SendingEmails { get; set; }
     }
 }

@@ -19,5 +19,9 @@ namespace OMS.Models.Shared.Reports
         Item,
         Size,
         Color,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        BrandDictionary = 14,
+        DepartmentOnly = 15,
     }
 }

@@ -22,7 +22,22 @@ namespace OMS.Quoting.Models.ApproveQuote
         [Description("Close Quotes")]
         CloseQuotes,
         [Description("Create Awaiting Confirmation PO")]
-        CreateAwaitingConfirmationPO
+        CreateAwaitingConfirmationPO,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Approved By Comparison")]
+        ApprovedByComparison = 5,
+        AwaitingConfirmation = CreateAwaitingConfirmationPO,
+        [Description("Approved By Sale Order")]
+        ApprovedBySaleOrder = 6,
+        [Description("Approve Quote")]
+        ApproveQuote = 7,
+        [Description("Approve And Create PO")]
+        ApproveAndCreatePo = 8,
+        [Description("Approve And Create Quote")]
+        ApproveAndCreateQuote = 9,
+        [Description("Quote Selected For Order")]
+        QuoteSelectedForOrder = 10,
     }
 
     /// <summary>

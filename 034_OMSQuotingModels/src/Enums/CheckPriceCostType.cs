@@ -8,6 +8,10 @@ namespace OMS.Quoting.Models.Enums
         None = 0,
         CreatePo = 1,
         RateQuote = 2,
-        AvailableQuote = 3
+        AvailableQuote = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        OrderAvailable = 4,
+        RegularComparisonOrder = 5,
     }
 }

@@ -42,5 +42,11 @@ namespace OMS.Quoting.Models.Enums
         New = 10,
         [Description("Open")]
         Open = 11,
+        [Description("Received")]
+        Received = 12,
+        [Description("Manage Order Items")]
+        ManageOrderItems = 13,
+        [Description("Quoted")]
+        Quoted = 14,
     }
 }

@@ -13,5 +13,9 @@ namespace OMS.Quoting.Models.Enums
         ItemUnavailable,
         [Description("Item Available")]
         ItemAvailable,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Quoted")]
+        Quoted = 3,
     }
 }

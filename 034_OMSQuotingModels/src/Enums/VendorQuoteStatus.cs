@@ -35,6 +35,26 @@ namespace OMS.Quoting.Models.Enums
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("None")]
-        None = 6
+        None = 6,
+        [Description("Accepted")]
+        Accepted = 7,
+        [Description("Canceled")]
+        Canceled = 8,
+        [Description("Complete")]
+        Complete = 9,
+        [Description("Updated")]
+        Updated = 10,
+        [Description("No Quote")]
+        NoQuote = 11,
+        [Description("Did Not Quote")]
+        DidNotQuote = 12,
+        [Description("Quoted")]
+        Quoted = 13,
+        [Description("Submitted")]
+        Submitted = 14,
+        [Description("Not Quoted")]
+        NotQuoted = 15,
+        [Description("Ordered")]
+        Ordered = 16,
     }
 }

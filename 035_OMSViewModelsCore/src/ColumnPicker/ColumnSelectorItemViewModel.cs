@@ -103,7 +103,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public void Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null)
+		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null)
 		{
 			ColumnKey = columnKey;
 			ShowAction = showAction;
@@ -117,6 +117,8 @@ namespace OMS.ViewModels.Core.ColumnPicker
             RaisePropertyChanged(() => Show);
             RaisePropertyChanged(() => ShowRow);
             RaisePropertyChanged(() => ShowRowVisibility);
+            // Returned so a column can be resolved, mapped and added in one expression.
+            return this;
 		}
 
 		/// <summary>

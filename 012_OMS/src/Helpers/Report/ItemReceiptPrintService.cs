@@ -99,8 +99,8 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         var printerSettingModel = _printerSettingManager.Settings;
         var selectedPrinter = printerSettingModel.ItemReceiptPdfPrinter;
 
-        var res = await _itemReceiptReportService.CreateDataSource(_itemReceiptMapper.Map(model),
-            _itemReceiptItemMapper.Map(items.AsEnumerable()).ToList());
+        var res = await _itemReceiptReportService.CreateDataSource(_itemReceiptMapper.MapToDto(model),
+            items.Select(_itemReceiptItemMapper.Map).ToList());
 
         // Logo and item images are streamed into the data source before the report binds to it, so
         // they show up on the page.

@@ -183,7 +183,7 @@ public class PaymentsPrintService :
                 {
                     if (System.IO.File.Exists(path))
                     {
-                        FileHelper.SafeFileDelete(path);
+                        FileHelperEx.SafeFileDelete(path);
                     }
                 }
             });
@@ -350,7 +350,7 @@ public class PaymentsPrintService :
                 {
                     if (System.IO.File.Exists(path))
                     {
-                        FileHelper.SafeFileDelete(path);
+                        FileHelperEx.SafeFileDelete(path);
                     }
                 }
             });
@@ -605,6 +605,21 @@ public class PaymentsPrintService :
     {
         // An empty payment number yields "Payment_Receipt_.pdf".
         return "Payment_Receipt_" + model.PaymentNumber + ".pdf";
+    }
+
+    protected override SendEmailModel Map(PaymentReportModel model, string[] filePath, SendEmailExtModel ext = null,
+        IList<KeyValuePair<long, OMS.Shared.Common.Enums.Storage.StorageSourceType>> linkedSources = null)
+    {
+        // Same e-mail shape as EmailReport above: the payment receipt page, sent manually.
+        return new SendEmailModel
+        {
+            OrderId = model.PaymentId,
+            CustomerId = model.CustomerId,
+            PageType = PageType.PaymentMade,
+            EmailTemplateActionType = EmailTemplateActionType.Manual,
+            FilePaths = filePath,
+            TemplateOrder = model
+        };
     }
 
     #endregion

@@ -135,7 +135,7 @@ namespace OMS.UserControls.BoxLabel
 
 			// A failed value keeps focus in the editor and swallows the key, so the user must fix
 			// it first.
-			if (Validation.GetHasError(editor))
+			if (System.Windows.Controls.Validation.GetHasError(editor))
 			{
 				e.Handled = true;
 				return;

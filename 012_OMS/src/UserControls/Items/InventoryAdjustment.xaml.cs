@@ -3,18 +3,13 @@ using OMS.Controls;
 using OMS.ViewModels.InventoryAdjustment;
 using OMS.Reports.Client;
 using OMS.Domain;
-using DevExpress.Xpf.Grid.Printing;
 using OMS.Utils;
 using OMS.Resources;
 using OMS.Client.Data;
-using OMS.ViewModels.Items;
-using OMS.Events.ChangedEvents;
-using OMS.Events.WindowsOpenedEvents;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.Domain.Base;
 using DevExpress.Xpf.Grid;
-using OMS.View.Core.Events.EventArguments;
 
 namespace OMS.UserControls.Items;
 

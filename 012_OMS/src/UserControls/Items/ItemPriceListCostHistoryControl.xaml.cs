@@ -1,4 +1,3 @@
-using OMS.ViewModels.Items;
 using System.Windows;
 using System.Windows.Controls;
 using OMS.ViewModels.Core;
@@ -24,7 +23,7 @@ public partial class ItemPriceListCostHistoryControl : UserControl
     public static readonly DependencyProperty ShowTabsProperty =
         DependencyProperty.Register(nameof(ShowTabs), 
             typeof(bool), 
-            typeof(ItemPriceHistoryDetailedPanel));
+            typeof(ItemPriceListCostHistoryControl));
 
     /// <summary>
     /// Only loads the markup; ShowTabs is read by the XAML to decide whether the tabs appear.

@@ -1,4 +1,3 @@
-using OMS.UserControls.Notification.ViewModel;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Locators;
 

@@ -34,7 +34,7 @@ public partial class PurchaseOrderShippingAdditionalContent : UserControl, IAddi
 
     public bool CanApply()
     {
-        return !Validation.GetHasError(ComboBoxEx);
+        return !System.Windows.Controls.Validation.GetHasError(ComboBoxEx);
     }
 
     /// <summary>

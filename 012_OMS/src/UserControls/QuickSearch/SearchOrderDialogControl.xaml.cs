@@ -1,6 +1,5 @@
 using OMS.View.Core.UserControls.Base;
 using System.Windows;
-using OMS.Controls.Commands;
 using OMS.ViewModels.QuickSearch;
 
 namespace OMS.UserControls.QuickSearch

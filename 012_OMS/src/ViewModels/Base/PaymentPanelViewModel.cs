@@ -21,7 +21,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers.Interfaces;
-using OMS.ViewModels.Core.Hotkeys;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;

@@ -13,7 +13,6 @@ using OMS.Domain.Enums.SaleOrder;
 using OMS.Domain.Models.Payment;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Models.Shared.Enums.Payment;
-using OMS.Models.Shared.Enums.Settings;
 using OMS.Models.Shared.Extensions;
 using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Results;
@@ -21,8 +20,6 @@ using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Payment;
-using OMS.Shared.Common.Enums.Logging;
-using OMS.Shared.Common.Shared.Shared.Base.Add;
 using OMS.Utils;
 using OMS.Utils.Exceptions;
 using OMS.Utils.Helpers.Messenger;
@@ -34,9 +31,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Shared.Enums;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.Shared;
 using OverpaymentResult = OMS.Domain.Enums.SaleOrder.OverpaymentDialogResult;
 
 namespace OMS.ViewModels.Base
@@ -153,7 +148,7 @@ namespace OMS.ViewModels.Base
             private set => _overpaymentWarningMessage = value;
         }
 
-        public override bool CanRemovePayments => _canRemovePayments;
+        public override bool CanRemovePayments { get => _canRemovePayments; set => _canRemovePayments = value; }
 
         /// <summary>
         /// Returns true when the caller may continue: either nothing is overpaid, or the cashier

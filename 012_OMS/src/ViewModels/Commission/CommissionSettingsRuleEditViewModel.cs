@@ -13,7 +13,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.CommissionRules;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.ViewModels.Base.Messages;
 using OMS.ViewModels.Commission.DetailedPanels;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
@@ -118,10 +117,10 @@ public class CommissionSettingsRuleEditViewModel : ListViewModel<CommissionSetti
     public CommissionType? CommissionType { get; private set; }
     public decimal? Value { get; private set; }
     public CommissionBase? CommissionBase { get; private set; }
-    public ObservableRangeCollection<NameDto> UserGroups { get; private set; }
-    public ObservableRangeCollection<NameDto> Categories { get; private set; }
-    public ObservableRangeCollection<NameDto> Users { get; private set; }
-    public ObservableRangeCollection<NameDto> InventoryItems { get; private set; }
+    public ObservableRangeCollection<NameDto> UserGroups { get; set; }
+    public ObservableRangeCollection<NameDto> Categories { get; set; }
+    public ObservableRangeCollection<NameDto> Users { get; set; }
+    public ObservableRangeCollection<NameDto> InventoryItems { get; set; }
 
     /// <summary>
     /// Clears DeletedItemIds only after the load. Deletions are tracked against the loaded rows,

@@ -48,6 +48,7 @@ namespace OMS.ViewModels.ContainerLoadTracking
         public bool Selected => _selected;
 
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public string Number => Model.Number;
 

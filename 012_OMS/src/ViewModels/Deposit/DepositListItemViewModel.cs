@@ -33,7 +33,7 @@ namespace OMS.ViewModels.Deposit
             _transactionNavigationHelper = transactionNavigationHelper;
         }
 
-        public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+        public DelegateCommand OpenLinkedDocumentCommand => GetCommand<INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
         public DepositListViewModel ParentViewModel
         {
@@ -64,6 +64,7 @@ namespace OMS.ViewModels.Deposit
         {
             get { return _syncStatus; }
         }
+        EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
         public DateTime? LastSyncDate
         {
@@ -74,6 +75,8 @@ namespace OMS.ViewModels.Deposit
         {
             get { return _selected; }
         }
+        DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
 
         #endregion IBaseListItemModel
 

@@ -41,6 +41,7 @@ using OMS.Utils;
 using OMS.Utils.CurrencyMath;
 using OMS.Models.Shared.Dictionaries.Shipment;
 using OMS.Shared.Common;
+using DateRange = OMS.Shared.Common.DateRange;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Repositories;
 using OMS.ViewModels.Core.ViewModels;

@@ -19,7 +19,6 @@ using OMS.Models.Shared.EcommerceShippingSchedule;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Packing;
 using OMS.Models.Shared.ServiceType;
-using OMS.ModelsForProcedures;
 using OMS.Remote.Services.ECommerce;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
@@ -34,8 +33,6 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.EcommerceShippingSchedule.Helpers;
-using OMS.ViewModels.EcommerceShippingSchedule.Models;
 
 namespace OMS.ViewModels.EcommerceShippingSchedule
 {
@@ -86,6 +83,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private bool _selected;
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
 
         private string _errorMessage;
         public string ErrorMessage => _errorMessage;

@@ -96,6 +96,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
 
         public DateTime? Date => Model.Date;
 

@@ -16,7 +16,6 @@ using OMS.ViewModels.Core.Folders;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.ViewModelParams.Base;
 using System.Collections.ObjectModel;
 using System.IO;
 using Microsoft.VisualStudio.Threading;

@@ -9,7 +9,6 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Folders;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Messenger;
 using OMS.ViewModels.Core.Navigation;
 using System;
 using System.Collections.Generic;

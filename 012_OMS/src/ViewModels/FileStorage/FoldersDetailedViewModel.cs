@@ -1,10 +1,8 @@
 using OMS.Models.Shared.Storage;
-using OMS.Models.Shared.Storage.RequestParam;
 using OMS.Remote.Services.Storage;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.ToastService;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Folders;
 using OMS.ViewModels.Core.Locators;

@@ -52,6 +52,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 
 namespace OMS.ViewModels.Item
 {

@@ -69,7 +69,7 @@ namespace OMS.ViewModels.Item
         /// required rules.
         /// </summary>
         public bool IsEmpty => string.IsNullOrWhiteSpace(Name) && Value == null && SelectedSet == null;
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasureSets => _unitOfMeasureSets;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasureSets { get => _unitOfMeasureSets; set => SetProperty(() => UnitOfMeasureSets, ref _unitOfMeasureSets, value); }
 
         /// <summary>
         /// Builds the parent choices, then selects the one matching the model's ParentId.

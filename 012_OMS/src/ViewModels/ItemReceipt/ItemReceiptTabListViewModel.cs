@@ -40,7 +40,6 @@ using OMS.Utils.Settings;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Navigation;
-using Control = OMS.Locators.Controls.Control;
 
 namespace OMS.ViewModels.ItemReceipt
 {

@@ -8,7 +8,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.Carrier;
-using OMS.Models.Shared.ECommerceTrackingFilter;
 using OMS.Models.Shared.LtlSettings;
 using OMS.Models.Shared.LtlSettings.UPS;
 using OMS.Models.Shared.Warehouse;

@@ -2,7 +2,6 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.Orders;
-using OMS.ECommerce.Common.Enums;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;

@@ -51,6 +51,7 @@ namespace OMS.ViewModels.Notes
 		{
 			get { return this._selected; }
 		}
+		bool ISelectableItemViewModel.Selected { get => this._selected; set { this._selected = value; RaisePropertyChanged(() => Selected); } }
 
 		public void Map(TagModel tagModel)
 		{

@@ -87,6 +87,8 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     /// </summary>
     public bool Selected => _selected;
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelected(value); }
+
     /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" />'s children need to be shown.
     /// </summary>

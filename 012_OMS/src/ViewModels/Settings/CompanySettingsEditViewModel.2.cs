@@ -15,6 +15,7 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.Utils;
 using OMS.Shared.Common;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 
 namespace OMS.ViewModels.Settings
 {

@@ -61,6 +61,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Settings.Notifications;
 using OMS.ViewModels.Settings.OutgoingEmails.Models;
 using OMS.ViewModels;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 
 namespace OMS.ViewModels.Settings
 {

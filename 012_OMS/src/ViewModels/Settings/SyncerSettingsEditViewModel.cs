@@ -20,6 +20,7 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Validation;
 using OMS.Remote.Services.ChartOfAccount;
 using OMS.Remote.Services;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using BusinessObject = OMS.Shared.Common.Enums.BusinessObjectType;
 
 namespace OMS.ViewModels.Settings

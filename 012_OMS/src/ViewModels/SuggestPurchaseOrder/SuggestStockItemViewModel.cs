@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.ECommerce.Models.Options;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item;
@@ -13,10 +12,8 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;
-using OMS.UnitOfMeasure.Models.Options;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.Zxing;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
@@ -25,18 +22,11 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.SuggestStock;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.Core.Validation.Rules;
-using OMS.ViewModels.Domain.Base;
-using OMS.ViewModels.Item.Common;
-using OMS.ViewModels.Item.Items;
-using OMS.ViewModels.Item.ViewModelPreparers;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.View.Core.Models;
-using OMS.Models.Shared.Options;
 using OMS.Models.Shared.PurchaseOrder;
-using OMS.ViewModels.Core.Models.PurchaseOrder.Suggest;
 using OMS.ECommerce.Models;
 
 namespace OMS.ViewModels.SuggestPurchaseOrder;
@@ -151,7 +141,7 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
         set => _parentViewModel = new WeakReferenceEx<SuggestStockViewModel>(value);
     }
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(nameof(Selected)); } }
 
     public bool IsOpenBreakdownsPopup
     {

@@ -18,6 +18,7 @@ namespace OMS.ViewModels.TransactionPanel
     using OMS.View.Core.Models;
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Navigation;
+    using ViewParam = OMS.Utils.ViewParamsDefaultKeys;
     using OMS.Domain.Base;
     using OMS.Resources;
     using System;

@@ -15,6 +15,7 @@ namespace OMS.ViewModels.TransactionPanel
     using OMS.ViewModels.Core.Base;
     using OMS.ViewModels.Core.Navigation;
     using OMS.ViewModels.Core.Validation;
+    using ViewParam = OMS.Utils.ViewParamsDefaultKeys;
     using System.Collections.Generic;
 
     /// <summary>

@@ -52,7 +52,7 @@ public class TransactionBillsInfoViewModel : EditViewModel<RelatedTransactionInf
     /// command runs.
     /// </summary>
     public DelegateCommand OpenTransactionCommand =>
-        GetCommand(() => OpenTransactionCommand,
+        GetCommand<RecentTransactionItemModel>(() => OpenTransactionCommand,
             x => _transactionPanelNavigationHelper.OpenTransaction(x, true,
                 ParentViewModel.VendorId));
 

@@ -38,6 +38,7 @@ namespace OMS.ViewModels.User
 				return this._selected;
 			}
 		}
+		bool OMS.Shared.Common.Models.ISelectableItemViewModel.Selected { get => this._selected; set => SelectInternal(value); }
 
 		public long? Id
 		{

@@ -101,4 +101,14 @@ public enum ActionType
     DraftOpenDelete = 104,
     [Description("Update Bill")]
     UpdateBill = 105,
+    [Description("Change Warehouse")]
+    ChangeWarehouse = 106,
+    [Description("Receipts Decreased")]
+    ReceiptsDecreased = 107,
+    [Description("Removing Assembly Order Item")]
+    RemovingAssemblyOrderItem = 108,
+    [Description("Increase Build Quantity")]
+    IncreaseBuildQuantity = 109,
+    [Description("Close Order")]
+    CloseOrder = 110,
 }

@@ -29,4 +29,5 @@ public enum ActionsManagerNextAction
     CloseManager = 18,
     ForClosedTransactionDelete = 19,
     ForStockWithActionManagerDelete = 20,
+    TryClose = 21,
 }

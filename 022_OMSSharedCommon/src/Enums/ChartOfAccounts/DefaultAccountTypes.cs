@@ -67,6 +67,10 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         [Description("Undeposited Funds")]
         UndepositedFunds,
         [Description("Retail Sales")]
-        RetailSales
+        RetailSales,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Cash")]
+        Cash = 30,
     }
 }

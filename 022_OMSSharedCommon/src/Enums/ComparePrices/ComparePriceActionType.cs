@@ -22,6 +22,14 @@ namespace OMS.Shared.Common.Enums.ComparePrices
 
         [Description("Hide Qty")]
         [Name("Hide Qty")]
-        HideQty
+        HideQty,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Pre Reject")]
+        [Name("Pre Reject")]
+        PreReject = 4,
+        [Description("Accepted")]
+        [Name("Accepted")]
+        Accepted = 5,
     }
 }

@@ -46,5 +46,10 @@ namespace OMS.Shared.Common.Enums.ComparePrices
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Name("Selected Index")]
         SelectedIndex = 9,
+        NotShow = None,
+        VendorCost = VendorTotal,
+        [Description("Extended Cost")]
+        [Name("Extended Cost")]
+        ExtendedCost = 10,
     }
 }

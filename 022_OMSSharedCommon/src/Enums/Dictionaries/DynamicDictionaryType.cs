@@ -73,4 +73,7 @@ public enum DynamicDictionaryType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Measurement Of Area")]
     MeasurementOfArea = 20,
+
+    [Description("Item Spec")]
+    ItemSpec = 21,
 }

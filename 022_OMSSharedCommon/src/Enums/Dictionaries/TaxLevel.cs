@@ -17,4 +17,6 @@ public enum TaxLevel
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("On Total")]
     OnTotal = 2,
+    [Description("Level 1")]
+    Level1 = 3,
 }

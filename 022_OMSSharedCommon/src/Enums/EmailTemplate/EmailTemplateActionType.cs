@@ -48,4 +48,6 @@ public enum EmailTemplateActionType
     Invite = 51,
     [Name("Default")]
     Default = 52,
+    [Name("Manual")]
+    Manual = 53,
 }

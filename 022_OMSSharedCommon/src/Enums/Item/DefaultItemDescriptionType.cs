@@ -25,4 +25,7 @@ public enum DefaultItemDescriptionType
 	[Name("UNSET")]
 	[Description("UNSET")]
 	Unset = 4,
+	[Name("NOTES")]
+	[Description("NOTES")]
+	Notes = 5,
 }

@@ -66,5 +66,17 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Set")]
         Set = 197,
         Standard = 198,
+        [Description("Non Stock")]
+        NonStock = 199,
+        [Description("Temp")]
+        Temp = 200,
+        [Description("Assembly Service")]
+        AssemblyService = 201,
+        [Description("Product")]
+        Product = 202,
+        [Description("Vmi")]
+        Vmi = 203,
+        [Description("Not Landed Cost")]
+        NotLandedCost = 204,
     }
 }

@@ -31,4 +31,7 @@ public enum PurchaseOrderBucket
     PendingVendorConfirmation = 7,
     [Description("Attention")]
     Attention = 8,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("New")]
+    New = 9,
 }

@@ -60,5 +60,8 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         PartiallyShipped = 56,
         PendingPickup = 61,
         Sent = 66,
+        [Description("Open")]
+        Open = 67,
+        Cancelled = Void,
     }
 }

@@ -62,5 +62,13 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Skip Reserve")]
         SkipReserve = 25,
+        [Description("Full")]
+        Full = 26,
+        [Description("Allocation Reserves And Incoming Skip Reserve")]
+        AllocationReservesAndIncomingSkipReserve = 27,
+        [Description("Reserve From Others Stores")]
+        ReserveFromOthersStores = 28,
+        [Description("Update Warehouse")]
+        UpdateWarehouse = 29,
     }
 }

@@ -35,6 +35,20 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Ordered")]
         Ordered = 11,
         [Description("Actual")]
-        Actual = 12
+        Actual = 12,
+        [Description("Ready")]
+        Ready = 13,
+        [Description("Open")]
+        Open = 14,
+        [Description("Back Order")]
+        BackOrder = 15,
+        [Description("Parent SO")]
+        ParentSO = 16,
+        [Description("Waiting For Payment")]
+        WaitingForPayment = 17,
+        [Description("Re Prepared")]
+        RePrepared = 18,
+        [Description("Low Priority")]
+        LowPriority = 19,
     }
 }

@@ -269,4 +269,7 @@ public enum SaleOrderItemStatus
     Packed = 1046,
     PartiallyBooked = 1047,
     WaitingAggregation = 1048,
+    PartiallyShipped = 1049,
+    Completed = 1050,
+    Ordered = 1051,
 }

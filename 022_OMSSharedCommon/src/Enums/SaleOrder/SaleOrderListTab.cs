@@ -13,4 +13,5 @@ public enum SaleOrderListTab
     // Read by the code, not declared in the first commit: values continue after the highest.
     Quotes = 5,
     DraftSO = 6,
+    Estimate = 7,
 }

@@ -88,4 +88,9 @@ public enum SaleOrderStatus
     PartiallyBooked = 33,
     [Description("Sys Held")]
     SysHeld = 34,
+    [Description("Cancelled Awaiting Confirmation")]
+    CancelledAwaitingConfirmation = 35,
+    [Description("Ready To Convert")]
+    ReadyToConvert = 36,
+    WaitingForAcknowledgment = AcknowledgementPending,
 }

@@ -30,4 +30,10 @@ public enum SaleOrderType
     Credit = 7,
     Quote = 17,
     Sale = 18,
+    [Name("Rate")]
+    [Description("Rate")]
+    Rate = 19,
+    [Name("Order Rate Quote")]
+    [Description("Order Rate Quote")]
+    OrderRateQuote = 20,
 }

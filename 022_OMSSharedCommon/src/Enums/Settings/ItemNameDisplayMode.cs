@@ -51,4 +51,6 @@ public enum ItemNameDisplayMode
 
     [Description("Only Inventory")]
     OnlyInventory = 21,
+    [Description("Item Description")]
+    ItemDescription = 22,
 }

@@ -48,4 +48,8 @@ public enum AttachmentDocumentType
     EmailAttachment = 19,
     [Description("Part Of Documenation")]
     PartOfDocumenation = 20,
+    [Description("Unknown")]
+    Unknown = 21,
+    [Description("Supplier")]
+    Supplier = 22,
 }

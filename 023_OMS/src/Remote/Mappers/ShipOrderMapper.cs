@@ -601,6 +601,22 @@ public class ShipOrderMapper
     }
 
     /// <summary>
+    /// Report form of the ship order: the full contract with the model's own packing items.
+    /// </summary>
+    public ShipOrderDto ToDomainModel(ShipOrderModel model)
+    {
+        return Map(model, model.PackingItems);
+    }
+
+    /// <summary>
+    /// Report form of the ship order lines, one DTO per item in the same order.
+    /// </summary>
+    public IList<ShipOrderItemDto> ToItemDomainModels(IList<ShipOrderItemModel> items)
+    {
+        return items.Select(Map).ToList();
+    }
+
+    /// <summary>
     /// Maps a row of the ship order list. Shipment and actual ship dates pass through
     /// ToSpecifyKind. Null brands, categories, line attention details and open user tasks become
     /// empty lists, so the grid can bind without null checks.

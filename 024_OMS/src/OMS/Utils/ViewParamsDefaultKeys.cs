@@ -107,6 +107,10 @@ namespace OMS.Utils
         public const string DepositRestriction = "DepositRestriction";
 
         public const string HasHoldRestrictions = "HasHoldRestrictions";
+        public const string Customer = "Customer";
+        public const string CashRegisterId = "CashRegisterId";
+        public const string ContainsReturn = "ContainsReturn";
+        public const string FullReturn = "FullReturn";
 
 	}
 }

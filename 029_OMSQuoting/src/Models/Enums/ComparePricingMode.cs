@@ -6,5 +6,8 @@ namespace OMS.Quoting.Models.Enums;
 public enum ComparePricingMode
 {
     Old,
-    New
+    New,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Set = 2,
 }

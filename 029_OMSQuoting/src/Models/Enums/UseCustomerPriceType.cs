@@ -8,5 +8,8 @@ public enum UseCustomerPriceType
     Default,
     ApplyMargin,
     ApplyMarkup,
-    LastCustomerPrice
+    LastCustomerPrice,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ApplyMarkupByPriceLevel = 4,
 }

@@ -1776,7 +1776,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
     {
         var dialog = new DialogControl<object>(typeof(ApplyCustomerPriceControl));
 
-        var itemResult = await dialog.ShowDialog<object>() as ApplyCustomerPriceModel;
+        var itemResult = await dialog.ShowDialog() as ApplyCustomerPriceModel;
 
         if (itemResult != null)
         {
@@ -2013,7 +2013,7 @@ public class ApproveQuoteEditViewModel : EditViewModel
         if (!vendorIds.Any())
             return;
 
-        IList<EmailTemplateDto> items = await _emailTemplateService.LoadVendorsTemplate(vendorIds, objectType.Value);
+        IList<EmailTemplateDto> items = await _emailTemplateService.LoadVendorsTemplate(vendorIds, objectType.Value, EmailTemplateActionType.VendorQuote);
 
         if (SelectedEmailTemplate == null || force)
         {

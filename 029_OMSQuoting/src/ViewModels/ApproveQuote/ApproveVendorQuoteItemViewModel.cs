@@ -26,6 +26,10 @@ using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;
 using OMS.Shared.Common.Extensions;
 using System.Diagnostics;
+using ComparePrices = OMS.Shared.Common.Enums.ComparePrices;
+using PurchaseOrder = OMS.Shared.Common.Enums.PurchaseOrder;
+using LinkVendorsToItemsModel = OMS.Domain.Models.VendorItems.LinkVendorsToItemsModel;
+using LinkedVendorModel = OMS.Domain.Models.VendorItems.LinkedVendorModel;
 
 namespace OMS.Quoting.ViewModels.ApproveQuote
 {

@@ -5,9 +5,11 @@ using MireDex.Client.Utils;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.Vendor.ContactCard;
 using OMS.Domain.Models.VendorItems;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.Vendor;
 using OMS.Quoting.Models.ApproveQuote;
 using OMS.Quoting.Models.Enums;
@@ -18,10 +20,14 @@ using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.PurchaseOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Models;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 
@@ -904,7 +910,7 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
             var businessObjectType = ParentViewModel.GetBusinessObjectType();
             if (businessObjectType != null)
             {
-                SelectedEmailTemplate = await _emailTemplateService.LoadVendorTemplate(Model.VendorId, businessObjectType.Value);
+                SelectedEmailTemplate = await _emailTemplateService.LoadVendorTemplate(Model.VendorId, businessObjectType.Value, EmailTemplateActionType.VendorQuote);
             }
             else
             {
@@ -1512,6 +1518,65 @@ public partial class ApproveVendorQuoteViewModel : QuoteViewModelBase<ApproveVen
     private void LoadVendorEmails()
     {
         LoadVendorContactCards(true);
+    }
+
+    /// <summary>
+    /// Loads the emails of the vendor's purchase order contact cards (each once, plus the vendor's
+    /// own email when no card carries it) into VendorContacts. With selectDefault the selection is
+    /// replaced by the cards checked by default; otherwise MapVendorContacts keeps it.
+    /// </summary>
+    public async Task LoadVendorContactCards(bool selectDefault = false)
+    {
+        var cards = new List<VendorContactCardShortModel>();
+        if (SelectedVendor?.Id != null)
+        {
+            cards = await _vendorService.SearchShortContactCards(new VendorContactCardFilterModel
+            {
+                VendorIds = new List<long> { SelectedVendor.Id.Value },
+                Name = string.Empty,
+                PurchaseOrder = true,
+            });
+        }
+
+        var emails = cards.Where(x => !string.IsNullOrEmpty(x.Email)).Select(x => x.Email).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+        if (!string.IsNullOrWhiteSpace(SelectedVendor?.Email) && !emails.Contains(SelectedVendor.Email, StringComparer.OrdinalIgnoreCase))
+        {
+            emails.Add(SelectedVendor.Email);
+        }
+
+        Model.VendorEmails = emails;
+        if (selectDefault)
+        {
+            _selectedVendorContacts = new ObservableCollection<string>(cards.Where(x => x.CheckedByDefault && !string.IsNullOrEmpty(x.Email)).Select(x => x.Email).Distinct(StringComparer.OrdinalIgnoreCase));
+        }
+
+        MapVendorContacts();
+    }
+
+    /// <summary>
+    /// Opens the contact card dialog for the selected vendor (the card is saved at once), then
+    /// reloads the contacts and adds the new card's email to the selection.
+    /// </summary>
+    private async Task AddNewContact()
+    {
+        ViewParams["InputParameter"] = new VendorCreateContactCardModel
+        {
+            VendorId = SelectedVendor!.Id!.Value,
+            SaveImmediately = true
+        };
+
+        var contactCardId = _navigationExplorer.ShowVendorContactCardEditDialog().GetOutputResult<long>();
+        if (contactCardId == default)
+        {
+            return;
+        }
+
+        await LoadVendorContactCards();
+        var email = (await _vendorService.LoadShortContactCardsByIds(new List<long> { contactCardId })).FirstOrDefault()?.Email;
+        if (!string.IsNullOrEmpty(email) && SelectedVendorContacts?.Contains(email) != true)
+        {
+            SelectedVendorContacts = new ObservableCollection<string>((SelectedVendorContacts ?? new ObservableCollection<string>()).Append(email));
+        }
     }
 
     private void AssignVendorToAll()

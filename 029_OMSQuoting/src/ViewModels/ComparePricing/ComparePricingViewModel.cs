@@ -76,9 +76,9 @@ namespace OMS.Quoting.ViewModels.ComparePricing
         public SimpleAsyncDelegateCommand SaveOrderCommand => GetAsyncCommand(() => SaveOrderCommand, SaveOrder, CanSaveOrder);
         public SimpleAsyncDelegateCommand SendOrderCommand => GetAsyncCommand(() => SendOrderCommand, SendOrder, CanSendOrder);
         public SimpleAsyncDelegateCommand SaveAndCreateQuoteCommand => GetAsyncCommand(() => SaveAndCreateQuoteCommand, SendOrder, CanSendOrder);
-        public DelegateCommand SaveDialogCommand => GetCommand(() => SaveDialogCommand, SaveDialog, CanSave);
-        public DelegateCommand SaveAndOpenOutlookCommand => GetCommand(() => SaveAndOpenOutlookCommand, SaveAndOpenOutlookDialog, CanSave);
-        public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
+        public DelegateCommand SaveDialogCommand => GetCommand<BaseChildControl>(() => SaveDialogCommand, SaveDialog, CanSave);
+        public DelegateCommand SaveAndOpenOutlookCommand => GetCommand<BaseChildControl>(() => SaveAndOpenOutlookCommand, SaveAndOpenOutlookDialog, CanSave);
+        public DelegateCommand CancelDialogCommand => GetCommand<BaseChildControl>(() => CancelDialogCommand, CancelDialog);
         public SelectVendorsViewModel SelectVendorsViewModel { get; set; }
         public ManageVendorsViewModel ManageVendorsViewModel { get; set; }
 
@@ -390,7 +390,6 @@ namespace OMS.Quoting.ViewModels.ComparePricing
             Id = id;
 
             await InitializeViewModel(false, false);
-            ClearSessionTime();
             IsInitialized = true;
         }
 
@@ -802,7 +801,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
                 IsRateQuote = false;
                 if (!IsCreatePo)
                 {
-                    if (SaleOrderType != SaleOrderType.OrderRateQuote)
+                    if (SaleOrderType != Shared.Common.Enums.SaleOrder.SaleOrderType.OrderRateQuote)
                     {
                         IsCreatePo = true;
                     }
@@ -1320,7 +1319,7 @@ namespace OMS.Quoting.ViewModels.ComparePricing
         /// </summary>
         private bool CanCreatePo(bool ignoreAcknowledgement = false)
         {
-            if (SaleOrderStatus == SaleOrderStatus.WaitingForAcknowledgment && !ignoreAcknowledgement)
+            if (SaleOrderStatus == Shared.Common.Enums.SaleOrder.SaleOrderStatus.WaitingForAcknowledgment && !ignoreAcknowledgement)
             {
                 return false;
             }

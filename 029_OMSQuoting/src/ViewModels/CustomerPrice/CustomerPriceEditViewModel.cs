@@ -17,10 +17,12 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Quoting.Models.CustomerPrice;
 using OMS.Quoting.Navigation.Models;
 using OMS.Quoting.Services;
+using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
@@ -64,7 +66,7 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
         public AsyncDelegateCommand<BaseChildControl> SaveQuoteCommand => GetAsyncCommand(() => SaveQuoteCommand,
             SaveQuote);
 
-        public DelegateCommand DefaultCommand => GetCommand(() => DefaultCommand, DefaultMargins);
+        public DelegateCommand DefaultCommand => GetCommand<BaseChildControl>(() => DefaultCommand, DefaultMargins);
         #endregion
 
         #region Properties
@@ -208,8 +210,8 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
         private async Task<bool> ApproveQuote(BaseChildControl window)
         {
-            var response = await _messageDialog.AskYesNoQuestion(Text.CustomerPrice_ApplyPricesQuestion,
-                Text.CustomerPrice_ApplyPricesHeader);
+            var response = _messageDialog.Show(Dictionary.m_SureSetCustomerPrice,
+                Dictionary.t_CustomerPrice, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             if(!response)
             {
@@ -218,23 +220,17 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
             // Approve and save share the confirmation, the save model and the result handling;
             // only the service call differs.
-            var result = await _service.ApproveQuoteCustomerPrice(GetSaveModel());
+            var result = await _service.ApproveCustomerPrice(GetSaveModel());
 
-            if(result.Result == ApproveResultType.Saved)
+            // The result carries no status: a failed call surfaces as an error of the service call.
+            if(result != null)
             {
                 // The model is replaced by one holding just the id so Initialize reloads
                 // everything from the service before the dialog closes.
-                Model = new CustomerPriceModel(Model.Id);
+                Model = new Models.CustomerPrice.CustomerPriceModel { Id = Model.Id };
                 await Initialize();
-                window.CloseDialog();
+                NavigationManager.CloseWindow(window, new CloseParameter());
                 return true;
-            }
-
-            // Any result other than Saved or HasErrors returns false with no message.
-            if(result.Result == ApproveResultType.HasErrors)
-            {
-                _messageDialog.ShowMessage(result.ErrorMessage, Text.Error,
-                    DialogButton.OK, MessageDialog.DialogIconType.Error);
             }
 
             return false;
@@ -301,8 +297,8 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
         private async Task<bool> SaveQuote(BaseChildControl window)
         {
-            var response = await _messageDialog.AskYesNoQuestion(Text.CustomerPrice_ApplyPricesQuestion,
-                Text.CustomerPrice_ApplyPricesHeader);
+            var response = _messageDialog.Show(Dictionary.m_SureSetCustomerPrice,
+                Dictionary.t_CustomerPrice, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             if(!response)
             {
@@ -311,18 +307,13 @@ namespace OMS.Quoting.ViewModels.CustomerPrice
 
             var result = await _service.SaveCustomerPrice(GetSaveModel());
 
-            if(result.Result == ApproveResultType.Saved)
+            // The result carries no status: a failed call surfaces as an error of the service call.
+            if(result != null)
             {
-                Model = new CustomerPriceModel(Model.Id);
+                Model = new Models.CustomerPrice.CustomerPriceModel { Id = Model.Id };
                 await Initialize();
-                window.CloseDialog();
+                NavigationManager.CloseWindow(window, new CloseParameter());
                 return true;
-            }
-
-            if(result.Result == ApproveResultType.HasErrors)
-            {
-                _messageDialog.ShowMessage(result.ErrorMessage, Text.Error,
-                    DialogButton.OK, MessageDialog.DialogIconType.Error);
             }
 
             return false;

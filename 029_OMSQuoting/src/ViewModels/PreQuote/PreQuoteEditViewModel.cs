@@ -333,6 +333,26 @@ public partial class PreQuoteEditViewModel : EditViewModel
     }
 
     /// <summary>
+    /// Creates the request as comparison only (nothing is sent to vendors) and opens the compare
+    /// pricing dialog on it; the dialog reads the model, with its new id, from "InputParameter".
+    /// </summary>
+    private async Task<bool> ComparePrices(BaseChildControl baseChildControl)
+    {
+        Wait(true);
+        var saveModel = GetSaveModel();
+        saveModel.JustComparison = true;
+        saveModel.QuoteRequestId = await _quotingService.CreateQuoteRequest(saveModel);
+        Wait(false);
+
+        if (saveModel.QuoteRequestId == null)
+            return false;
+
+        ViewParams["InputParameter"] = saveModel;
+        _quotingNavigationExplorer.ShowComparePricingDialog();
+        return true;
+    }
+
+    /// <summary>
     /// Builds the request from items that have at least one ticked, error-free vendor; items
     /// without one are left out silently.
     /// </summary>

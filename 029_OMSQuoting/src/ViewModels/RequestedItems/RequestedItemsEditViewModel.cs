@@ -424,6 +424,92 @@ public partial class RequestedItemsEditViewModel :
         SuggestPurchaseOrderSettingsEditViewModel.IsSuggestPurchaseOrderSettingsVisible = true;
     }
 
+    /// <summary>
+    /// Called by the suggest-PO settings panel: the server computes suggestions for the settings,
+    /// and each item with a positive suggested quantity is added as a row (quantities of several
+    /// warehouses summed) after the rows that already hold an item, followed by blank rows.
+    /// </summary>
+    public async Task Apply(SuggestPurchaseOrderSettingsModel model)
+    {
+        Wait();
+        var suggestions = await _purchaseOrderService.CalculateSuggestPurchaseOrderItemsAsync(model);
+        var suggested = suggestions.Where(x => x.SuggestQty > 0).GroupBy(x => x.ItemId).ToList();
+
+        if (suggested.Count > 0)
+        {
+            var sellingItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+            {
+                Ids = suggested.Select(x => x.Key).ToList(),
+                VendorId = model.Vendor?.Id
+            });
+
+            var filledItems = Items?.Where(c => c.SelectedItem != null).ToList() ?? new List<RequestedItemEditViewModel>();
+            MapItems(sellingItems);
+            foreach (var item in Items)
+            {
+                var itemSuggestions = suggested.First(x => x.Key == item.SelectedItem.Id);
+                item.Qty = itemSuggestions.Sum(x => x.SuggestQty);
+                if (itemSuggestions.First().UnitOfMeasure?.Id != null)
+                {
+                    item.SelectedUnitOfMeasure = itemSuggestions.First().UnitOfMeasure;
+                }
+            }
+
+            Items.InsertRange(filledItems, 0);
+            AddEmptyItems(35);
+        }
+
+        SuggestPurchaseOrderSettingsEditViewModel.IsSuggestPurchaseOrderSettingsVisible = false;
+        Wait(false);
+    }
+
+    /// <summary>
+    /// Sets the quantity of every row holding an item to that item's safety stock; rows whose item
+    /// has no safety stock keep their quantity.
+    /// </summary>
+    private async Task SafetyStock()
+    {
+        var rows = Items?.Where(c => c.SelectedItem?.Id != null).ToList();
+        if (rows == null || rows.Count == 0)
+        {
+            return;
+        }
+
+        Wait();
+        var safetyStocks = await _itemService.LoadItemsSafetyStockByIdsAsync(rows.Select(x => x.SelectedItem.Id!.Value).Distinct().ToList());
+        foreach (var row in rows)
+        {
+            var safetyStock = safetyStocks.FirstOrDefault(x => x.Id == row.SelectedItem.Id)?.SafetyStock;
+            if (safetyStock != null)
+            {
+                row.Qty = safetyStock;
+            }
+        }
+
+        Wait(false);
+    }
+
+    /// <summary>
+    /// Creates a comparison-only quote request from the rows with an item and opens the compare
+    /// pricing dialog on it; the dialog reads the model, with its new id, from "InputParameter".
+    /// </summary>
+    private async Task<bool> ComparePrices(BaseChildControl window)
+    {
+        Wait();
+        var model = GetSaveModel();
+        model.QuoteRequestId = await _quotingService.CreateQuoteRequest(model);
+        Wait(false);
+
+        if (model.QuoteRequestId == null)
+        {
+            return false;
+        }
+
+        ViewParams["InputParameter"] = model;
+        _quotingNavigationExplorer.ShowComparePricingDialog();
+        return true;
+    }
+
     #endregion
 
     /// <summary>

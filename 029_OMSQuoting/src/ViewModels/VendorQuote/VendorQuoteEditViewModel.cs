@@ -12,12 +12,16 @@ using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.VendorItem;
 using OMS.Quoting.Helpers.Reports;
 using OMS.Quoting.Mappers;
+using OMS.Quoting.Models;
+using OMS.Quoting.Models.ApproveQuote;
 using OMS.Quoting.Models.Enums;
 using OMS.Quoting.Models.VendorQuote;
 using OMS.Quoting.Navigation;
+using OMS.Quoting.Navigation.Models;
 using OMS.Quoting.Services;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Models.Order;
 using OMS.View.Core;
@@ -197,7 +201,7 @@ namespace OMS.Quoting.ViewModels.VendorQuote
                 vendorQuote.Items?.ForEach((item) =>
                 {
                     item.TryInitOrderNotes(BusinessObjectType.VendorQuoteItem, string.Empty);
-                    item.TryInitOrderDescriptions(BusinessObjectType.VendorQuoteItem, string.Empty, string.Empty);
+                    item.TryInitOrderDescriptions(BusinessObjectType.VendorQuoteItem, string.Empty, string.Empty, DefaultItemDescriptionType.Primary);
                 });
 
                 Model = vendorQuote;
@@ -382,6 +386,96 @@ namespace OMS.Quoting.ViewModels.VendorQuote
             };
         }
 
+        #region Actions
+        /// <summary>
+        /// Asks for the reason in the reject dialog and rejects this vendor quote with it; the
+        /// window closes only when the server confirms the rejection.
+        /// </summary>
+        private async Task<bool> RejectQuote(BaseChildControl window)
+        {
+            // The reject dialog reads the source id and type from the shared ViewParams.
+            ViewParams["Id"] = Id.Value;
+            ViewParams["InputParameter"] = RejectQuoteSource.VendorQuote;
+
+            var rejectModel = _quotingNavigationExplorer.ShowRejectQuoteDialog(Dictionary.t_Quote).GetOutputResult<RejectQuoteModel>();
+            if (rejectModel == null)
+            {
+                return false;
+            }
+
+            var rejected = await _quotingService.RejectVendorQuote(Id.Value, rejectModel.Description);
+            if (rejected)
+            {
+                await CloseMdi(window);
+            }
+
+            return rejected;
+        }
+
+        /// <summary>
+        /// Saves the quote, asks in the approvement dialog what becomes of the other quotes, and
+        /// approves this quote together with the vendor item prices of its lines. A dismissed
+        /// dialog approves nothing and leaves the window open.
+        /// </summary>
+        private async Task<bool> ApproveQuote(BaseChildControl window)
+        {
+            ViewParams["InputParameter"] = new QuoteApprovementNavigationModel
+            {
+                CanShowOtherQuotesStatus = Model.HasOtherOpenVendorQuotes,
+                CanShowApproveQuoteResultType = false
+            };
+
+            var result = _quotingNavigationExplorer.ShowQuoteApprovementDialogWindow();
+            if (result.Result != true)
+            {
+                return false;
+            }
+
+            var resultModel = result.GetOutputResult<QuoteApprovementModel>();
+
+            Wait();
+            try
+            {
+                await SaveInternal(true);
+                await _quotingService.ApproveVendorQuote(new ApproveSingleVendorQuoteModel
+                {
+                    VendorQuoteId = Id.Value,
+                    ApproveQuoteRequestResultType = resultModel.ApproveQuoteRequestResult,
+                    ChangingStatusReason = resultModel.Reason,
+                    RelatedVendorQuotesStatus = resultModel.Status,
+                    KeepRelatedQuotesOpen = resultModel.KeepRelatedQuotesOpen
+                }, GetUpdateVendorItemsPriceModel());
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            RefreshRelatedSaleOrder();
+            await CloseMdi(window);
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the vendor rates of the lines to the vendor's item costs; once it succeeds the
+        /// command stays disabled.
+        /// </summary>
+        private async Task UpdatePrice()
+        {
+            Wait();
+            try
+            {
+                IsPriceUpdated = await _vendorItemsService.UpdatePricesAsync(GetUpdateVendorItemsPriceModel());
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            RaiseCanExecuteChanged();
+        }
+        #endregion
+
         #region Messages
         private async Task<bool> OpenVendorQuoteChat(long? vendorQuoteId)
         {
@@ -416,6 +510,43 @@ namespace OMS.Quoting.ViewModels.VendorQuote
         private async Task<bool> QuickSaveReport(BaseChildControl window)
         {
             return await SaveReportInternal(true);
+        }
+
+        private Task<bool> PrintReportInternal(BaseChildControl window, bool quickPrint = false)
+        {
+            return _quotingReportService.PrintReport(window, Id.Value, Model.QuoteType, Model.ShowCost, Model.ShowUnquotedSoItems, quickPrint);
+        }
+
+        /// <summary>
+        /// True when the report was written to a file.
+        /// </summary>
+        private async Task<bool> SaveReportInternal(bool quickSave = false)
+        {
+            var path = await _quotingReportService.SaveReport(Id.Value, Model.QuoteType, Model.ShowCost, Model.ShowUnquotedSoItems, quickSave);
+            return !string.IsNullOrEmpty(path);
+        }
+
+        /// <summary>
+        /// Opens the send-email dialog for this quote with its report attached, addressed to the
+        /// quote's SendTo. The command parameter is not read.
+        /// </summary>
+        private async Task<bool> SendEmail(bool? parameter)
+        {
+            return await _quotingReportService.EmailReport(new VendorQuoteEmailInfoModel
+            {
+                QuoteId = Id.Value,
+                VendorId = Model.VendorId,
+                VendorEmail = Model.SendTo,
+                VendorName = Model.VendorName,
+                RequestedTruckType = Model.RequestedTruckTypeName,
+                RequestedDeliveryDateTime = Model.RequestedDeliveryDate?.Date,
+                Status = Model.Status,
+                VendorQuoteType = Model.QuoteType,
+                ShippingAddress = Model.ShippingAddress,
+                VaoNumber = Model.VqNumber,
+                ShowCost = Model.ShowCost,
+                ShowUnquotedSoItems = Model.ShowUnquotedSoItems
+            });
         }
         #endregion
         #endregion

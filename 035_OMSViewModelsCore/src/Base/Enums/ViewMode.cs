@@ -15,5 +15,8 @@ namespace OMS.ViewModels.Core.Base.Enums
         ListView = 6,
         Select = 7,
         NoSearchPanel = 8,
+        SelectMode = 9,
+        Selection = 10,
+        MultiSelect = 11,
     }
 }

@@ -7,4 +7,7 @@ public enum ApplicationMode
 {
     Default,
     PointOfSale,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Quoting = 2,
 }

@@ -46,4 +46,6 @@ public enum PageType
     Vendor = 78,
     Quote = 79,
     TransferOrderReports = 80,
+    PaymentMade = 81,
+    VendorPaymentReceipt = 82,
 }

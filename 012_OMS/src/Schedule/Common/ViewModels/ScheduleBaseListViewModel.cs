@@ -10,7 +10,6 @@ using OMS.Schedule.Common.Models;
 using OMS.Schedule.Common.Models.Enums;
 using OMS.Schedule.Common.Models.Filters;
 using OMS.Schedule.Common.Models.ShippingZone;
-using OMS.Schedule.Common.Models.ShippingZone.Dto;
 using OMS.Schedule.Common.Services.Base;
 using OMS.Schedule.Common.ViewModels.Interfaces;
 using OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel;
@@ -74,6 +73,8 @@ public abstract partial class ScheduleBaseListViewModel<TModel, TFilter, TListIt
     #endregion
 
     public abstract void SelectionChanged(TListItemModel model);
+
+    public abstract void MarkSelectedAsRead();
 
     /// <summary>
     /// Zone totals are reloaded after every data refresh so they match the list shown.

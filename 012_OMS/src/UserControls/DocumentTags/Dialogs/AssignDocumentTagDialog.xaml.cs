@@ -1,12 +1,7 @@
 using DevExpress.Xpf.Core.Native;
 using OMS.Client.Data;
-using OMS.Client.Managers;
-using OMS.Controls.Dialog;
 using OMS.Managers.Core;
-using OMS.Models.DocumentTags;
-using OMS.UserControls.Base;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Dialogs;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,4 @@
-using OMS.UserControls.Inventory.DetailedPanels;
-using OMS.Utils.ExtensionMethods;
 using OMS.ViewModels.Base;
-using OMS.ViewModels.Common;
 using OMS.ViewModels.SuggestPurchaseOrder;
 using System.Windows.Controls;
 

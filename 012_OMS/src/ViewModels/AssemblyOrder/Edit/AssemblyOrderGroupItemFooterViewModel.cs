@@ -40,7 +40,7 @@ public class AssemblyOrderGroupItemFooterViewModel : AssemblyOrderItemViewModel,
     {
     }
 
-    public long? GroupId => Model.GroupId;
+    public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
     /// <summary>
     /// This is a plain field with no change notification. A bound view does not see the change
     /// until it re-reads the row.
@@ -267,7 +267,7 @@ public class AssemblyOrderGroupSubItemViewModel : AssemblyOrderItemViewModel, IG
         get => Model.Qty;
     }
 
-    public long? GroupId => Model.GroupId;
+    public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
     public bool IsHidden { get => _isHidden; set => _isHidden = value; }
     /// <summary>
     /// Quantity of this item per one unit of the header. The header multiplies it by its own

@@ -171,7 +171,7 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
 
     #region Descriptions
 
-    public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
+    public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
     #endregion
 

@@ -32,7 +32,6 @@ using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Item.DetailedPanels;
-using TaskExtensions = Microsoft.VisualStudio.Threading.TaskExtensions;
 
 namespace OMS.ViewModels.Bill.Edit;
 /// <summary>

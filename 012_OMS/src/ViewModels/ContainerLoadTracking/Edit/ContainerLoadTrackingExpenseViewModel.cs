@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
-using OMS.Domain.Models.ContainerLoad;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.Filter;
 using OMS.ViewModels.Core.Attributes;
@@ -11,8 +10,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
-using OMS.Shared.Common.Models.ContainerLoad;
-using OMS.Shared.Common.Models.ContainerLoad.OrderItems;
 using OMS.Shared.Common.Models.Order;
 using OMS.Utils;
 using OMS.ViewModels.Core.Validation;
@@ -35,17 +32,11 @@ using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Helpers;
-using OMS.Shared.Common.Models.Item;
-using OMS.Shared.Common.Models.LocationPurchase;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Remote.Services.Dictionaries;
-using OMS.ViewModels.Core.Events;
 using OMS.Shared.Common.Helpers;
-using OMS.Models.Shared.Audit;
 using OMS.Shared.Common.Constants;
-using OMS.ViewModels.Core.Services.ContainerLoadTracking;
-using OMS.ECommerce.Models.Attachments;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit
 {
@@ -95,6 +86,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
         
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> Accounts
         {

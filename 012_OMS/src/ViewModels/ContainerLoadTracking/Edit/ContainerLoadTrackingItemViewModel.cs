@@ -3,7 +3,6 @@ using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using OMS.Domain.Models.CartonCBM;
 using OMS.Domain.Models.ContainerLoadTracking;
-using OMS.Domain.Models.LocationPurchase;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Models.Shared.Base;
@@ -18,19 +17,15 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.CartonCBMRules;
 using OMS.Shared.Common.Enums.ContainerLoadOrder;
-using OMS.Shared.Common.Enums.LocationPurchase;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.ContainerLoad.OrderItems;
-using OMS.Shared.Common.Models.Note;
 using OMS.Shared.Common.Models.Order;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Constants;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -84,6 +79,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public DelegateCommand OpenLinkedDocumentCommand
             => GetCommand<INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
@@ -97,6 +93,10 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         public bool IsEmptyItem => _isEmptyItem;
         public bool IsHeader => _isHeader;
+        int? IOrderItemRowNumber.RowOrderNumber { get => _rowOrderNumber; set { _rowOrderNumber = value; RaisePropertyChanged(() => RowOrderNumber); } }
+        int? IOrderItemRowNumber.RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set { _rowOrderNumberGroupEndNumber = value; RaisePropertyChanged(() => RowOrderNumberGroupEndNumber); } }
+        bool IOrderItemRowNumber.IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
+        bool IOrderItemRowNumber.IsHeader { get => _isHeader; set { _isHeader = value; RaisePropertyChanged(() => IsHeader); } }
 
         public SellingItemModel SelectedItem => Model.Item;
         

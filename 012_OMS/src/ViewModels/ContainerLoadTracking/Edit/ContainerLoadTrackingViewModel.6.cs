@@ -2,61 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.Client.Data.Api.ContainerLoadTracking;
-using OMS.Client.Data.Api.CustomDictionary;
-using OMS.Client.Data.Api.CustomField;
-using OMS.Client.Data.Api.PurchaseOrder;
-using OMS.Client.Data.Api.PurchaseOrder.ContainerLoadPurchaseOrder;
-using OMS.Client.Data.Api.Sellers.WarehouseSelector;
-using OMS.Client.Data.Api.Settings.CompanySettings;
-using OMS.Client.Data.Api.Vendor;
-using OMS.Client.Data.Api.Warehouse;
-using OMS.Client.Data.Api.Warehouse.WarehouseBin;
-using OMS.Common.Exceptions;
-using OMS.Common.Utils.Converter;
-using OMS.Core.Publishers.Purchase.ContainerLoadTracking;
-using OMS.Core.Validators.ContainerLoadTracking;
-using OMS.Domain.Enums.Order;
-using OMS.Domain.Models.Account.Vendor;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.User;
-using OMS.Domain.Params.ContainerLoadTracking;
-using OMS.Domain.Params.Order;
-using OMS.Domain.Params.PurchaseOrders.PurchaseOrder.ContainerLoadPurchaseOrder;
-using OMS.Domain.Params.Settings.CompanySettings;
-using OMS.Domain.Params.Settings.FormBuilder.Warehouse;
-using OMS.Domain.Params.Vendor;
-using OMS.Domain.Params.Warehouse.Bin;
 using OMS.View.Core.UserControls.Base;
-using OMS.View.Core.UserControls.ContainerLoadTracking.Edit;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Base.Helpers.Horizontal;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
-using OMS.ViewModels.Core.Base.Interfaces.Order.Dictionary.AllowApplyAllRows;
 using OMS.ViewModels.Core.CustomDictionary;
-using OMS.ViewModels.Core.EditorDialog.ExceptionEditorDialog;
-using OMS.ViewModels.Core.EditorDialog.OrderExceptionEditorDialog;
-using OMS.ViewModels.Core.FormBuilder;
-using OMS.ViewModels.Core.Helpers.Dialog;
-using OMS.ViewModels.Core.Helpers.Email;
-using OMS.ViewModels.Core.Helpers.Navigation;
-using OMS.ViewModels.Core.Helpers.Order.Edit.AssignRows;
-using OMS.ViewModels.Core.Helpers.Order.ExceptionEditorDialog;
-using OMS.ViewModels.Core.Helpers.OrderNumerator;
 using OMS.ViewModels.Core.Report;
-using OMS.ViewModels.Core.Report.Formatting;
-using OMS.ViewModels.Core.Services.Order.Persistence;
-using OMS.ViewModels.Core.Services.Setup;
-using OMS.ViewModels.Core.Services.WarehouseSelector;
 using OMS.ViewModels.Core.Warehouse;
-using OMS.ViewModels.PurchaseOrder.PurchaseLineExpenses.List;
-using OMS.ViewModels.PurchaseOrder.VendorPaymentTerm;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit;
 
 #nullable enable
-public class ContainerLoadTrackingViewModel
+public partial class ContainerLoadTrackingViewModel
 : EditWithCustomDataViewModel<ContainerLoadTrackingModel>, IOrderViewModel, IHandleEscOrder,
     IAskAndQuickSaveViewModel<ContainerLoadTrackingModel>
 {

@@ -70,6 +70,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
         public ContainerLoadOrderStatus Status => Model.Status;
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         /// <summary>
         /// The parent list is held through a weak reference, so a row does not keep the list alive.

@@ -8,7 +8,6 @@ using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.Filter.ContainerLoadOrder;
 using OMS.Models.Shared.Filter.Vendor;
 using OMS.Models.Shared.Item.SellingItem;
-using OMS.Models.Shared.UnitOfMeasure;
 using OMS.Models.Shared.Vendor;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Orders.ContainerLoadOrder;

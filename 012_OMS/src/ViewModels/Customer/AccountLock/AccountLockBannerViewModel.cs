@@ -59,6 +59,7 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool IsOverrideAdminApproved
     {
         get => _isOverrideAdminApproved;
+        set => SetProperty(() => IsOverrideAdminApproved, ref _isOverrideAdminApproved, value);
     }
 
     /// <summary>
@@ -74,26 +75,31 @@ public class AccountLockBannerViewModel : NotificationObject
     public string? Title
     {
         get => _title;
+        set => SetProperty(() => Title, ref _title, value);
     }
 
     public string? ScopeLabel
     {
         get => _scopeLabel;
+        set => SetProperty(() => ScopeLabel, ref _scopeLabel, value);
     }
 
     public string? RefNo
     {
         get => _refNo;
+        set => SetProperty(() => RefNo, ref _refNo, value);
     }
 
     public string? InlineReasonLabel
     {
         get => _inlineReasonLabel;
+        set => SetProperty(() => InlineReasonLabel, ref _inlineReasonLabel, value);
     }
 
     public string? InlineReasonValue
     {
         get => _inlineReasonValue;
+        set => SetProperty(() => InlineReasonValue, ref _inlineReasonValue, value);
     }
 
     public bool AlwaysExpanded
@@ -104,6 +110,7 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool IsExpanded
     {
         get => _isExpanded;
+        set => SetProperty(() => IsExpanded, ref _isExpanded, value);
     }
 
     /// <summary>
@@ -120,16 +127,19 @@ public class AccountLockBannerViewModel : NotificationObject
     public bool ShowOverrideButton
     {
         get => _showOverrideButton;
+        set => SetProperty(() => ShowOverrideButton, ref _showOverrideButton, value);
     }
 
     public string? OverrideButtonLabel
     {
         get => _overrideButtonLabel;
+        set => SetProperty(() => OverrideButtonLabel, ref _overrideButtonLabel, value);
     }
 
     public ICommand? OverrideCommand
     {
         get => _overrideCommand;
+        set => SetProperty(() => OverrideCommand, ref _overrideCommand, value);
     }
 
     /// <summary>

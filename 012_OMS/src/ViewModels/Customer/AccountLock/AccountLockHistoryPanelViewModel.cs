@@ -46,6 +46,7 @@ public class AccountLockHistoryPanelViewModel : DetailedPanelViewModel
     public ObservableRangeCollection<AccountLockAuditEntry>? Entries
     {
         get => _entries;
+        set => SetProperty(() => Entries, ref _entries, value);
     }
 
     public bool HasEntries => Entries is { Count: > 0 };
@@ -63,7 +64,7 @@ public class AccountLockHistoryPanelViewModel : DetailedPanelViewModel
         _customerId = keyValuePair.Key.Value;
         CustomerName = keyValuePair.Value;
 
-        var state = await _accountLockService.GetStateAsync(_customerId);
+        var state = await _accountLockService.GetCustomerAccountLock(_customerId);
         // A new collection is assigned, so the HasEntries flags have to be raised by hand to
         // update the empty-state view.
         Entries = new ObservableRangeCollection<AccountLockAuditEntry>(BuildEntries(state));

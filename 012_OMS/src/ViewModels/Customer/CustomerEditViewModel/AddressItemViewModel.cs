@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public ObservableRangeCollection<NameDto> Zones { get => _zones; set => _zones = value; }
         public bool IsDefault => Model?.IsDefault ?? false;
         public AddressType AddressType { get; set; }
-        public bool EnableGoogleAddressSearch => _enableGoogleAddressSearch;
+        public bool EnableGoogleAddressSearch { get => _enableGoogleAddressSearch; set => _enableGoogleAddressSearch = value; }
         public bool AutoPrefillAddressByZipCode { get; set; }
         public bool IsAddressNameUnique { get => _isAddressNameUnique; set => _isAddressNameUnique = value; }
         public GoogleAddressSearchViewModel GoogleAddressSearch { get; set; }

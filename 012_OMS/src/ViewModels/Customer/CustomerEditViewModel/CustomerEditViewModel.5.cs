@@ -47,6 +47,7 @@ using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Navigation;

@@ -50,6 +50,7 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Customer.AccountLock;

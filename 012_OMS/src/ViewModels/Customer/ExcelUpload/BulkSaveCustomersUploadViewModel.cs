@@ -120,7 +120,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, icon: MessageType.Question,
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, type: MessageType.Question,
                 button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
         {
             return false;
@@ -219,7 +219,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
                 Processing = false;
                 ProgressMessage = string.Empty;
             }
-            _messageDialog.Show("Bulk approve action already running", icon: MessageType.Error);
+            _messageDialog.Show("Bulk approve action already running", type: MessageType.Error);
         }
         else if (ActionProgressModel?.Status == BulkBackgroundActionStatus.Canceled)
         {
@@ -249,7 +249,7 @@ public partial class BulkSaveCustomersUploadViewModel : EditViewModel
 
     private async Task StopAction()
     {
-        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, icon: MessageType.Question,
+        if (_messageDialog.Show(Resources.Dictionary.m_areYouSure, type: MessageType.Question,
                 button: MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             await _orderBulkActionStatusService.CancelAction(ActionIdentifier);

@@ -23,16 +23,16 @@ public class CustomerHoldHistoryDetailedPanelViewModel : DetailedPanelViewModel<
 	private string _reason;
 	private long _customerId;
 
-	public string Title => _title;
+	public string Title { get => _title; set => SetProperty(() => Title, ref _title, value); }
 
-	public bool IsView => _isView;
+	public bool IsView { get => _isView; set => SetProperty(() => IsView, ref _isView, value); }
 
-	public bool IsOnHold => _isOnHold;
+	public bool IsOnHold { get => _isOnHold; set => SetProperty(() => IsOnHold, ref _isOnHold, value); }
 
 	[OMSAttributes.RequiredRule(Order = 0)]
 	public string Reason { get => _reason; set => SetProperty(() => Reason, ref _reason, value); }
 
-	public ObservableRangeCollection<CustomerHoldHistoryModel> CustomerHoldHistoryList => _customerHoldHistoryList;
+	public ObservableRangeCollection<CustomerHoldHistoryModel> CustomerHoldHistoryList { get => _customerHoldHistoryList; set => SetProperty(() => CustomerHoldHistoryList, ref _customerHoldHistoryList, value); }
 
 	public CustomerHoldHistoryModel CustomerHoldOnReason => _customerHoldOnReason;
 

@@ -59,6 +59,8 @@ public class DepositEditItemViewPanelViewModel : EditViewModel<DepositItemModel>
     public decimal? Amount => Model.Amount;
     public bool Selected => _selected;
 
+    bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
     #endregion
 
     #region methods

@@ -276,9 +276,9 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         [RequiredRule(Order = 0)]
         [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
         [StringLengthRule(255, Order = 2)]
-        public override string Name => Model?.Name;
+        public override string Name { get => Model?.Name; set => Model.Name = value; }
 
-        public override string Description => Model?.Description;
+        public override string Description { get => Model?.Description; set => Model.Description = value; }
 
         public override bool CopyPackageRuleToAllTransferPurchaseSelling
         {

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		
 		public DelegateCommand UnAssignHardwareIdCommand => GetCommand(() => UnAssignHardwareIdCommand, UnAssignHardwareId);
 
-		public bool IsNameUnique => _isNameUnique;
+		public bool IsNameUnique { get => _isNameUnique; set => SetProperty(() => IsNameUnique, ref _isNameUnique, value); }
 		
 		[RequiredRule]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
@@ -70,18 +70,18 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		[RequiredRule]
 		public ChartOfAccountShortInfoDto ChartOfAccount => Model.ChartOfAccount;
 
-		public bool IsHardwareAssigned => _isHardwareAssigned;
+		public bool IsHardwareAssigned { get => _isHardwareAssigned; set => SetProperty(() => IsHardwareAssigned, ref _isHardwareAssigned, value); }
 		
 		/// <summary>
 		/// Required is checked first; the server check only reports after a value is present.
 		/// </summary>
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsHardwareAssigned), ErrorMessage = "Computer assigned into another Register")]
-		public string HardwareId => Model.HardwareId;
+		public string HardwareId { get => Model.HardwareId; set => SetProperty(() => HardwareId, () => Model.HardwareId, Model, value); }
 		
 		public decimal? DefaultOpenBalance => Model.DefaultOpenBalance;
 		
-		public bool IsCashRegisterUidUnique => _isCashRegisterUidUnique;
+		public bool IsCashRegisterUidUnique { get => _isCashRegisterUidUnique; set => SetProperty(() => IsCashRegisterUidUnique, ref _isCashRegisterUidUnique, value); }
 		
 		/// <summary>
 		/// The uid is unique within a store, not globally, so the check sends the warehouse id
@@ -90,9 +90,9 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 		[RequiredRule(Order = 0)]
 		[ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsCashRegisterUidUnique), ErrorMessage = "Register uid is not unique")]
 		[StringLengthRule(2, null, ErrorMessage = "Max field length is 2 characters")]
-		public string CashRegisterUid => Model.CashRegisterUid;
+		public string CashRegisterUid { get => Model.CashRegisterUid; set => SetProperty(() => CashRegisterUid, () => Model.CashRegisterUid, Model, value); }
 
-		public ObservableCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+		public ObservableCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value); }
 		
 		[RequiredRule]
 		[ActionRule(Action = nameof(ValidateInactiveStore),ErrorMessageCode = "StoreIsInactiveErrorMessage")]
@@ -117,7 +117,7 @@ namespace OMS.ViewModels.Dictionary.CashRegister
 			}
 		}
 		
-		public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+		public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
 		protected override void InitViewParamsInternal()
 		{

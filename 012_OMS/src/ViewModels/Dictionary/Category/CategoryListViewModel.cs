@@ -39,9 +39,9 @@ public class CategoryListViewModel : ListViewModel<CategoryDto, CategoriesFilter
 
     public bool SelectAll => _selectAll;
 
-    public string Name => _name;
+    public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
-    public bool OnlyExcluded => _onlyExcluded;
+    public bool OnlyExcluded { get => _onlyExcluded; set => SetProperty(() => OnlyExcluded, ref _onlyExcluded, value); }
 
     public void ExternalClearFilter()
     {

@@ -48,9 +48,9 @@ public partial class ChartOfAccountListViewModel : ListViewModel<ChartOfAccountL
     public DelegateCommand MakeNewChartOfAccountCommand => GetCommand(() => MakeNewChartOfAccountCommand, MakeNewChartOfAccount);
 
     public override string NoItemsMessage => OMS.Resources.Dictionary.l_ChartOfAccountsNotFound;
-    public ObservableRangeCollection<ChartOfAccountTypeDto> Types => _types;
-    public ChartOfAccountTypeDto SelectedType => _selectedType;
-    public string Name => _name;
+    public ObservableRangeCollection<ChartOfAccountTypeDto> Types { get => _types; set => SetProperty(() => Types, ref _types, value); }
+    public ChartOfAccountTypeDto SelectedType { get => _selectedType; set => SetProperty(() => SelectedType, ref _selectedType, value); }
+    public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
     protected override async Task ClearFilter()
     {

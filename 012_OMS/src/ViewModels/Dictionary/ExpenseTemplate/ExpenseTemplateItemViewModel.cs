@@ -107,6 +107,7 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
     public bool IsEmptyItem
     {
         get { return _isEmptyItem; }
+        set { SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
     }
 
     #endregion

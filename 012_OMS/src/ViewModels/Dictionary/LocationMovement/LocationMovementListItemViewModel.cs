@@ -147,7 +147,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         [RequiredRule(IsEnableValidationProperty = "Selected")]
         [LessThanOrEqualsNumericRule(OppositeProperty = "ValidationQty", IsEnableValidationProperty = "Selected")]
-        public decimal? MoveQty => Model.NewQty;
+        public decimal? MoveQty { get => Model.NewQty; set => SetProperty(() => MoveQty, () => Model.NewQty, Model, value); }
 
         public decimal? QtyOnToLocation => Model.QtyOnToLocation;
 

@@ -9,6 +9,7 @@ using OMS.Navigation;
 using OMS.ViewModels.Core.Helpers;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Dictionary.ManualTask;
 

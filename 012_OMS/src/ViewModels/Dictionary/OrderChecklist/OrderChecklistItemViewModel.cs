@@ -39,7 +39,7 @@ public class OrderChecklistItemViewModel : EditViewModel<OrderChecklistItemDto>
 		ValidateNullValue = false)]
 	public bool Checked => Model.Checked;
 
-	public bool Required => Model.Required;
+	public bool Required { get => Model.Required; set => SetProperty(() => Required, () => Model.Required, Model, value); }
 	
 	public string Value => Model?.Value;
 

@@ -33,7 +33,7 @@ public class OrderChecklistListItemViewModel : NotificationObject<OrderChecklist
 	{
 		get => Model?.Id;
 		// The setter writes through to Model.Id and does not raise CanExecuteChanged.
-		set => SetProperty(() => Id, () => Model.Id, Model, value, raiseCanExecuteChanged: false);
+		set => SetProperty(() => Id, () => Model.Id, Model, value, skipCanExecuteRaise: true);
 	}
 
 	/// <summary>
@@ -42,6 +42,7 @@ public class OrderChecklistListItemViewModel : NotificationObject<OrderChecklist
 	public bool Selected
 	{
 		get => _selected;
+		set => SetProperty(() => Selected, ref _selected, value);
 	}
 
 	public string Title => Model?.Name;

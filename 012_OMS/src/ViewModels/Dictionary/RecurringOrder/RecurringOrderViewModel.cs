@@ -28,6 +28,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.ViewModels;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 
 namespace OMS.ViewModels.Dictionary.RecurringOrder
 {

@@ -57,7 +57,7 @@ public class ShipmentPortListViewModel : ListViewModel<ShipmentPortDto, Shipment
     {
         // Registers for the add message before base initialization, so a save made during loading
         // still triggers a refresh.
-        Messenger.Register<ShipmentPortDto>(EventMessageType.ShipmentPortDtoAdd, AddedNewModel, this);
+        Messenger.Register<ShipmentPortDto>(EventMessageTypes.ShipmentPortDtoAdd, AddedNewModel, this);
         return base.InitializeInternal();
     }
 

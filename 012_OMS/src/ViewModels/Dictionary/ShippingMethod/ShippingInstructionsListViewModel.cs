@@ -51,7 +51,7 @@ public class ShippingInstructionsListViewModel : ListViewModel<NameDto, SearchFi
         Filter = new();
         InitFilterParams();
         // Refreshes after an edit screen sends AddedNewShippingInstruction.
-        Messenger.Register<NameDto>(EventMessageType.AddedNewShippingInstruction, AddedNewModel, this);
+        Messenger.Register<NameDto>(EventMessageTypes.AddedNewShippingInstruction, AddedNewModel, this);
         RefreshData().Forget();
         return Task.FromResult(true);
     }

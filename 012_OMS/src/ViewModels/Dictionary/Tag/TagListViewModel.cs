@@ -47,7 +47,7 @@ public class TagListViewModel : ListViewModel<NameDto, NameFilter, NameDto>
         Filter = new();
         InitFilterParams();
         // Refreshes when an AddedNewPartner message arrives, not a tag-specific message.
-        Messenger.Register<OMS.Domain.Base.NameModel>(EventMessageType.AddedNewPartner, AddedNewModel, this);
+        Messenger.Register<OMS.Domain.Base.NameModel>(Utils.Helpers.Messenger.EventMessageTypes.AddedNewPartner, AddedNewModel, this);
         // Loading is started without awaiting so that initialization completes at once.
         RefreshData().Forget();
         return Task.FromResult(true);

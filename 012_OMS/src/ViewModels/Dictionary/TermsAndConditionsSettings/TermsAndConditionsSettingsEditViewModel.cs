@@ -12,7 +12,7 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
-using AsyncHelper = Microsoft.VisualStudio.Threading.AsyncHelper;
+using AsyncHelper = OMS.Shared.Common.Helpers.AsyncHelper;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         protected override async Task<bool> Save(BaseChildControl window)
         {
             ValidateUnique();
-            AsyncHelper.JoinableTaskFactory.Run(async () => await Task.Delay(100));
+            AsyncHelper.RunSync(async () => await Task.Delay(100));
 
             if (!await ValidationManager.Validate())
                 return false;

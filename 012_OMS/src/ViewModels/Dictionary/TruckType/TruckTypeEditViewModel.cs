@@ -7,7 +7,7 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Validation;
 using OMS.View.Core.UserControls.Base;
-using AsyncHelper = Microsoft.VisualStudio.Threading.AsyncHelper;
+using AsyncHelper = OMS.Shared.Common.Helpers.AsyncHelper;
 using OMS.ViewModels.Core.Navigation;
 
 
@@ -64,7 +64,7 @@ namespace OMS.ViewModels.Dictionary.TruckType
 			// Fire-and-forget call; it sets IsNameUnique when the server replies, and the short
 			// wait below gives it that time before validation reads the flag.
 			ValidateNameUnique();
-			AsyncHelper.JoinableTaskFactory.Run(async () => await Task.Delay(100));
+			AsyncHelper.RunSync(async () => await Task.Delay(100));
 
 			if (!await ValidationManager.Validate())
 				return false;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.ECommerce.Models.EcommerceShippingSchedule;
-using OMS.Resources.Localization;
 using OMS.Shared.Common;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;

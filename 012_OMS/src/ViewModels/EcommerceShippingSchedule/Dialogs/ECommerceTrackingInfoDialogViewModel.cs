@@ -1,18 +1,13 @@
 using OMS.ECommerce.Models.EcommerceShippingSchedule;
-using OMS.Models.EcommerceShippingSchedule.TrackingInfo;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Commands;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using System.Collections.Generic;
 using MireDex.Client.Utils;
-using OMS.Resources.Localization;
-using OMS.Utils.ObjectMapping;
 using OMS.ViewModels.Core.Validation;
-using OMS.ViewModels.EcommerceShippingSchedule.Views;
 using OMS.Shared.Common.Constants;
 
 namespace OMS.ViewModels.EcommerceShippingSchedule.Dialogs;

@@ -23,7 +23,6 @@ using OMS.Domain.Models.Filter;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Utils;
 using OMS.Shared.Common.Enums;
-using OMS.ViewModels.Core.Constants;
 using OMS.Shared.Common;
 using OMS.Domain.Models.Customer.ContactCards;
 using OMS.Domain.Models;
@@ -31,7 +30,6 @@ using OMS.Models.Shared.Dictionaries;
 
 namespace OMS.ViewModels.Email.Dialogs
 {
-    using OMS.Shared.Res;
 
     public class BulkSendEmailOrSmsDialogItemViewModel : EditViewModel<BulkSendEmailOrSmsDialogItemModel>
     {

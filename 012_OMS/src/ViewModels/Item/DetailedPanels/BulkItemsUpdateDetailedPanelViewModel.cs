@@ -67,6 +67,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public ObservableCollection<ItemListModel> Items
     {
         get => _items;
+        set => SetProperty(() => Items, ref _items, value);
     }
 
     private decimal? _safetyStock;
@@ -97,6 +98,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public ObservableRangeCollection<TaxCodeDto> TaxCodes
     {
         get => _taxCodes;
+        set => SetProperty(() => TaxCodes, ref _taxCodes, value);
     }
 
     private TaxCodeDto _selectedTaxCode;
@@ -236,6 +238,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems
     {
         get => _replaceOnSyncItems;
+        set => SetProperty(() => ReplaceOnSyncItems, ref _replaceOnSyncItems, value);
     }
 
     private SellingItemModel _selectedReplaceOnSyncItem;
@@ -254,6 +257,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public ObservableRangeCollection<DutyListItemDto> Duties
     {
         get => _duties;
+        set => SetProperty(() => Duties, ref _duties, value);
     }
 
     /// <summary>
@@ -276,6 +280,7 @@ public class BulkItemsUpdateDetailedPanelViewModel : DetailedPanelViewModel<List
     public ObservableRangeCollection<DutyListItemDto> Tariffs
     {
         get => _tariffs;
+        set => SetProperty(() => Tariffs, ref _tariffs, value);
     }
 
     private DutyListItemDto? _selectedTariff;

@@ -42,7 +42,7 @@ public class MoveQtyBetweenLocationsItemViewModel : EditViewModel<MoveQtyBetween
         get => _parentViewModel?.Target;
         set => _parentViewModel = new WeakReferenceEx<MoveQtyBetweenLocationsDetailedPanelViewModel>(value);
     }
-    public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
+    public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
     [RequiredRule]
     [ActionRule(Action = "ValidateLocation")]
     public InventoryLocationDto SelectedLocation => Model.Location;

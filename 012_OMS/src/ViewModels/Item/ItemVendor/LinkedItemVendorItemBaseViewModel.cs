@@ -92,6 +92,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         public bool IsEmptyItem
         {
             get => _isEmptyItem;
+            set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value);
         }
 
         public bool Selected

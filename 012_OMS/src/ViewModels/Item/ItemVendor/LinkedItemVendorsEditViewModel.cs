@@ -23,6 +23,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Resources;
 using System.Linq.Expressions;
+using MoreLinq;
 
 namespace OMS.ViewModels.Item.ItemVendor;
 

@@ -27,11 +27,9 @@ namespace OMS.ViewModels.Item.List
     using OMS.Models.Shared.Item.Filters;
     using OMS.Models.Shared.Settings;
     using OMS.Models.Shared.Settings.FormBuilder;
-    using Invoice = Shared.Common.Constants.Invoice;
     using Microsoft.Win32;
     using Shared.Common.Enums;
     using Utils;
-    using UnitOfMeasure.Models.Item;
     using System.Windows.Controls;
 
     public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter, ItemListModel>,

@@ -81,7 +81,6 @@ using OMS.ViewModels.Item.RelatedItem;
 using OMS.ViewModels.Item.SubstitutedItem;
 using OMS.ViewModels.Item.Warehouses.DetailedPanel;
 using SimpleInjector;
-using ExcelImportItemError = OMS.Domain.Models.DocumentFile.ExcelImport.Item.ExcelImportItemError;
 
 
 namespace OMS.ViewModels.Item.List

@@ -47,8 +47,6 @@ using ZXing.Windows.Compatibility;
 using OMS.UnitOfMeasure;
 using OMS.UnitOfMeasure.Models.Item;
 using OMS.ViewModels.Orders;
-using static OMS.Core.Shared.Dialog.IDialogService;
-using static OMS.Core.Shared.Dialog.IDialogService.PlacementOptions;
 #if !MAC
 #endif
 using OMS.Models.Shared.Item;

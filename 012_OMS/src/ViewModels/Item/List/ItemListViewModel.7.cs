@@ -19,14 +19,12 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Item.Packaging;
 using OMS.ViewModels.Item.Pricing;
 using OMS.ViewModels.Warehouse;
-using ImportOrderMode = OMS.Domain.Enums.ImportOrderMode;
-using ItemImportViewModel = OMS.ViewModels.Item.ItemImport.ItemImportViewModel;
 using OMS.View.Core;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
-using static OMS.Services.Item.Packaging.PackagingService;
 using OMS.UnitOfMeasure.Models;
 using System.Diagnostics.CodeAnalysis;
+using System.ComponentModel;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Dictionaries.Customer;
@@ -39,7 +37,6 @@ using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Utils;
 using Action = System.Action;
-using Model = OMS.Client.Data.Models.Model;
 
 namespace OMS.ViewModels.Item.List;
 

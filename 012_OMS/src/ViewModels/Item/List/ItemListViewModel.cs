@@ -50,7 +50,6 @@ using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
-using ExportRestriction = OMS.Models.Shared.Report.ReportRestriction.ExportRestriction;
 
 namespace OMS.ViewModels.Item.List;
 

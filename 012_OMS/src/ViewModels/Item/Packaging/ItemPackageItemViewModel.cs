@@ -91,11 +91,11 @@ public class ItemPackageItemViewModel : EditViewModel<ItemPackageItemDto>
     [NotNegativeRule(ErrorMessageCode = "v_notNegativeValue")]
     public decimal? TotalCBM => Model.TotalCartonCBM;
 
-    public ObservableRangeCollection<PackageItemDto> PackageItems => _packageItems;
+    public ObservableRangeCollection<PackageItemDto> PackageItems { get => _packageItems; set => SetProperty(() => PackageItems, ref _packageItems, value); }
 
-    public ObservableRangeCollection<PackageUnitDto> PackageUnits => _packageUnits;
+    public ObservableRangeCollection<PackageUnitDto> PackageUnits { get => _packageUnits; set => SetProperty(() => PackageUnits, ref _packageUnits, value); }
 
-    public UnitOfMeasureDto SelectedPackageWeightUom => _selectedPackageWeightUom;
+    public UnitOfMeasureDto SelectedPackageWeightUom { get => _selectedPackageWeightUom; set => SetProperty(() => SelectedPackageWeightUom, ref _selectedPackageWeightUom, value); }
 
     public bool NoRepackRequired => Model.NoRepackRequired;
 

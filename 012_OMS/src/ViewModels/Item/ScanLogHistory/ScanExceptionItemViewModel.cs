@@ -94,6 +94,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public ObservableRangeCollection<SellingItemModel> Items
         {
             get { return _items; }
+            set { SetProperty(() => Items, ref _items, value); }
         }
 
         public long? ItemId
@@ -104,6 +105,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public SellingItemModel SelectedItem
         {
             get { return _selectedItem; }
+            set { SetProperty(() => SelectedItem, ref _selectedItem, value); }
         }
 
         public bool HasChanges { get; set; }

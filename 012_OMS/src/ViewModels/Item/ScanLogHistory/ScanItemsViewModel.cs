@@ -64,12 +64,9 @@ using OMS.ViewModels.Dictionary.CustomDictionary;
 using OMS.ViewModels.Item.ScanLogHistory.DetailedPanels.Models;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using Pallet = OMS.Client.Data.Dictionaries.Pallets.Pallet;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Extensions;
 using OMS.Models.Shared.ShipOrder;
-using static OMS.Domain.Extensions.GridLayoutExtension;
-using AutoComplete = OMS.Client.Data.Items.AutoComplete;
 
 namespace OMS.ViewModels.Item.ScanLogHistory;
 

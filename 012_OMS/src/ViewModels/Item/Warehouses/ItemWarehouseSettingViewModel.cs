@@ -76,7 +76,7 @@ namespace OMS.ViewModels.Item.Warehouses
         public InventoryLocationDto DefaultAdjustmentLocation => Model.DefaultAdjustmentLocation;
         public InventoryLocationDto DefaultCheckStockLocation => Model.DefaultCheckStockLocation;
 
-        public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
+        public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 
         public decimal? ReplenishmentQty => Model.ReplenishmentQty;
 

@@ -59,9 +59,6 @@ using OMS.Models.Schedule.Common;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using System.Security.Policy;
 using System.Runtime.InteropServices.ComTypes;
-using static OMS.Remote.Services.ItemWarehouseLocation.ItemWarehouseLocationService;
-using Message = OMS.ViewModels.Core.Helpers.MessageDialog.Message;
-using CreateComponentPanelInputParams = OMS.ViewModels.Schedule.Production.ActiveJobs.ActiveJobCardPanel.CreateComponentPanel.Models.CreateComponentPanelInputParams;
 using OMS.Models.Shared.ScanLogHistory;
 
 namespace OMS.ViewModels.ItemReceipt.Edit

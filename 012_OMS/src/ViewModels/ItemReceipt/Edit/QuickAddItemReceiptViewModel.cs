@@ -43,7 +43,6 @@ using System.Collections.Generic;
 using System.Linq;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums;
-using static OMS.Core.Constants.AppConstants.Orders;
 
 namespace OMS.ViewModels.ItemReceipt.Edit;
 

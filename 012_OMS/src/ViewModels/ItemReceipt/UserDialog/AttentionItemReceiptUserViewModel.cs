@@ -5,6 +5,7 @@ using OMS.Domain.Models.User;
 using OMS.Remote.Services.User;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

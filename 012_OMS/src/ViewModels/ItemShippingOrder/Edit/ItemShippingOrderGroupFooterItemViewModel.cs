@@ -33,8 +33,10 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         /// Null until the group has been saved.
         /// </summary>
         public long? GroupId => Model.GroupId;
+        long? IGroupFooterItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         public bool IsHidden => _isHidden;
+        bool IGroupFooterItem.IsHidden { get => _isHidden; set { _isHidden = value; OnPropertyChanged(() => IsHidden); } }
 
         /// <summary>
         /// Plain auto-property, so setting it skips any per-line logic the base property runs; only

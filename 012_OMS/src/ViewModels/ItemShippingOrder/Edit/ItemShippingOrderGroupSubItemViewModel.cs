@@ -37,11 +37,13 @@ public class ItemShippingOrderGroupSubItemViewModel : ItemShippingOrderItemViewM
     #region Model
 
     public long? GroupId => Model.GroupId;
+    long? IGroupSubItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
     /// <summary>
     /// Per-group amount the header quantity is multiplied by to give this row's shipped quantity.
     /// </summary>
     public decimal? OrderedInGroup => Model.OrderedInGroup;
+    decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
     public bool IsHidden
     {

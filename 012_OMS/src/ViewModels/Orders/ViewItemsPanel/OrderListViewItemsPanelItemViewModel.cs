@@ -107,6 +107,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         [ActionRule(Action = nameof(ValidateReserveItemAction), ValidateNullValue = true, ErrorMessageCode = nameof(CoreResources.v_RequiredMessage))]
         public ReserveItemAction? ReserveItemAction

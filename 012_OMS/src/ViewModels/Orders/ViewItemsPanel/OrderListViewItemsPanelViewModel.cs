@@ -4,10 +4,8 @@ using System.Linq.Expressions;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using OMS.Core.Base;
-using OMS.Core.Base.Helpers.Report;
 using OMS.Core.Providers;
 using OMS.Helpers.Report;
-using OMS.Measurements.Report;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.Orders.ShipOrder;
@@ -23,21 +21,17 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
 {
     using MireDex.Client.Utils;
     using Domain.Models.PickOrder;
-    using Models.Shared;
-    using Models.Shared.Base;
-    using Models.Shared.Filter.SaleOrder;
-    using Models.Shared.SaleOrder;
-    using Models.Shared.SaleOrder.ReserveInfo;
-    using Models.Shared.ShipOrder;
-    using Models.Shared.TransferOrder.ReserveInfo;
+    using OMS.Models.Shared;
+    using OMS.Models.Shared.Base;
+    using OMS.Models.Shared.Filter.SaleOrder;
+    using OMS.Models.Shared.SaleOrder;
+    using OMS.Models.Shared.SaleOrder.ReserveInfo;
+    using OMS.Models.Shared.ShipOrder;
+    using OMS.Models.Shared.TransferOrder.ReserveInfo;
     using OMS.Remote.Services.Orders.PickOrder;
     using OMS.Utils.Helpers.Messenger;
-    using OMS.Utils.Providers.Logger;
-    using OMS.ViewModels.Orders.ViewItemsPanel.Items;
     using Shared.Common.Enums;
     using Shared.Common.Enums.PickOrder;
-    using Shared.Common.Utils.Extensions;
-    using Shared.Utils.Helpers.Extensions;
 
     public class OrderListViewItemsPanelViewModel : DetailedPanelViewModel<OrderListViewItemsPanelModel>
     {

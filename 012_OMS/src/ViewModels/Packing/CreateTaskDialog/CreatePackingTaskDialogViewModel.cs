@@ -91,7 +91,7 @@ namespace OMS.ViewModels.Packing.CreateTaskDialog
 
         public string Description => _description;
 
-        public ObservableRangeCollection<UserListItemModel> Users => _users;
+        public ObservableRangeCollection<UserListItemModel> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
 
         #endregion Properties
     }

@@ -22,6 +22,7 @@ using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Remote.Services.Print;
 using OMS.Remote.Services.User;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.TransactionPanel.DetailedPanels;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Domain.Enums;
 using OMS.Helpers.CartonLabelPrint;

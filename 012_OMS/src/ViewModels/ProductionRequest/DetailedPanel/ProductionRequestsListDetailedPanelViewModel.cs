@@ -2,21 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.View.Core.Interfaces.Navigation;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.ProductionRequest.List;
-using OMS.Models.Shared.Common;
 using OMS.Models.Shared.ProductionRequest;
 using MireDex.Client.Utils;
-using OMS.Core.Interfaces.Navigation;
 using OMS.Reports.Client.Services;
 using OMS.ViewModels.AdminVerification;
 using OMS.Utils.Helpers;
 using OMS.Reports.DataSources;
-using OMS.View.Core.Modals;
 using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.ProductionRequest.DetailedPanel

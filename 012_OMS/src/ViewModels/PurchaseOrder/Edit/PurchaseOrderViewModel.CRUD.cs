@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
-using ActionsManager = OMS.Shared.Common.Enums.ActionsManager;
+using ActionsManagerEnums = OMS.Shared.Common.Enums.ActionsManager;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
@@ -65,8 +65,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // for it, or a Void action that does not keep it in the order.
                 var isAllowWithActions = Actions?.Count > 0
                                          && selectedItem.Model.Id.HasValue
-                                         && ((Actions.Count(x => x.Action == ActionsManager.ActionType.Delete && x.ObjectId == selectedItem.Model.Id) > 0)
-                                            || (Actions.Count(x => x.Action == ActionsManager.ActionType.Void && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder)) > 0);
+                                         && ((Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.Delete && x.ObjectId == selectedItem.Model.Id) > 0)
+                                            || (Actions.Count(x => x.Action == ActionsManagerEnums.ActionType.Void && x.ObjectId == selectedItem.Model.Id && !x.KeepItemInOrder)) > 0);
 
                 // Unsaved lines on a canceled order, and lines cleared by a pending action, are
                 // removed now and skip the confirmation panel.
@@ -133,7 +133,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         PurchaseOrderItemStatus = selectedItem.PurchaseOrderItemStatus,
                         ItemName = selectedItem.SelectedItem?.Name,
                         Description = selectedItem.Descriptions?.Where(x => x.ShowAsDefault).FirstOrDefault()?.Text,
-                        Action = ActionsManager.ActionType.Delete,
+                        Action = ActionsManagerEnums.ActionType.Delete,
                         ActionDisplayName = string.Format(Dictionary.t_deletePOItemActionManagerTitle, selectedItem.SelectedItem?.Name),
                         DropShip = IsDropShip
                     };
@@ -263,7 +263,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// Returns true when no quantity change needs confirmation. Returns false after opening the
         /// panel, so the caller's next step is left to the actions manager through nextAction.
         /// </summary>
-        private bool CheckResolveChangedQty(ActionsManager.ActionsManagerNextAction nextAction)
+        private bool CheckResolveChangedQty(ActionsManagerEnums.ActionsManagerNextAction nextAction)
         {
             // A saved, non-canceled, non-voided line qualifies if its quantity was edited. It also
             // qualifies if an acknowledged available quantity differs from the original and new PO
@@ -300,13 +300,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // an increase.
                 if (item.OriginalQty > item.Qty)
                 {
-                    purchaseOrderActionManagerInputModel.Action = ActionsManager.ActionType.DecreaseQty;
+                    purchaseOrderActionManagerInputModel.Action = ActionsManagerEnums.ActionType.DecreaseQty;
                     purchaseOrderActionManagerInputModel.ActionDisplayName =
                         string.Format(Dictionary.t_decreasePOItemQtyActionManagerTitle, item.SelectedItem?.Name);
                 }
                 else
                 {
-                    purchaseOrderActionManagerInputModel.Action = ActionsManager.ActionType.IncreaseQty;
+                    purchaseOrderActionManagerInputModel.Action = ActionsManagerEnums.ActionType.IncreaseQty;
                     purchaseOrderActionManagerInputModel.ActionDisplayName =
                         string.Format(Dictionary.t_increasePOItemQtyActionManagerTitle, item.SelectedItem?.Name);
                 }

@@ -87,6 +87,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
         public long? Id => Model.Id;
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelectionInternal(value); }
 
         public CompanySettingsDto CompanySettings { get; set; }
 

@@ -4,15 +4,12 @@ using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.QuoteRequest.List;
 using OMS.Shared.Common;
-using OMS.Models.Shared.Items;
 using OMS.Shared.Common.Enums.QuoteRequest;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
 using OMS.Core.Providers;
-using OMS.ViewModels.Shipping.Shipment.List;
 using OMS.Models.Shared;
 using OMS.Shared.Common.Enums;
-using OMS.ECommerce.Models.QuoteRequest;
 using System.Runtime.CompilerServices;
 
 namespace OMS.ViewModels.QuoteRequest.List;
@@ -40,6 +37,7 @@ public class QuoteRequestListItemViewModel : NotificationObject<QuoteRequestList
 	}
 
 	public bool Selected => _selected;
+	bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
 	public long? Id
 	{

@@ -358,7 +358,7 @@ public class DailySoldByVendorReportViewModel : BaseReportViewModel<DailySoldByV
         // IsExport is set on the shared Filter and is never reset here, so later loads that reuse
         // Filter carry the flag.
         Filter.IsExport = true;
-        await using Stream file = await _reportService.LoadInventoryAssetReport(Filter);
+        await using Stream file = await _reportService.BuildDailySoldByVendorExcelReport(Filter);
         // FileMode.Create overwrites an existing file at the chosen path.
         await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
         await file.CopyToAsync(fileStream);

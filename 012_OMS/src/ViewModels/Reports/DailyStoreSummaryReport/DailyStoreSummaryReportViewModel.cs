@@ -13,7 +13,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.AdminVerification;
-using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Helpers;

@@ -173,7 +173,7 @@ public class GiftCertificatesHistoryReportViewModel : BaseReportViewModel<GiftCa
         if (dlg.ShowDialog() == true)
         {
             var filter = Filter.DeepClone();
-            filter.PageSize = int.MaxValue;
+            filter.Take = int.MaxValue;
             // All rows selected exports every row matching the filter; otherwise only the selected
             // ids are exported, unless none of the selected rows has an id.
             if (!Items.All(x => x.Selected))
@@ -186,7 +186,7 @@ public class GiftCertificatesHistoryReportViewModel : BaseReportViewModel<GiftCa
             }
             // The export stream is written to the chosen path, replacing any existing file, and
             // then opened.
-            await using (Stream stream = await _reportService.ExportGiftCardHistoryReportExcel(filter))
+            await using (Stream stream = await _reportService.BuildGiftCertificatesHistoryExcelReport(filter))
             await using (FileStream fileStream = new FileStream(dlg.FileName, FileMode.Create))
             {
                 await stream.CopyToAsync(fileStream);

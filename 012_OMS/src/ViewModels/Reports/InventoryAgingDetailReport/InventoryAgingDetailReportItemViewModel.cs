@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
         public void SetSelection(bool value)
         {
             _selected = value;
-            RaisePropertyChanged(() => Selected, raiseOldNewEventArgs: true);
+            RaisePropertyChanged(() => Selected);
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -272,7 +272,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
             if (dlg.ShowDialog() == true)
             {
                 var filter = Filter.DeepClone();
-                filter.PageSize = int.MaxValue;
+                filter.Take = int.MaxValue;
                 // When every row is selected, the whole filtered result is exported with the page
                 // size lifted to int.MaxValue so paging does not cut it.
                 if (!Items.All(x => x.Selected))
@@ -288,7 +288,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingDetailReport
                 }
                 // The server stream is copied to the chosen file, and both streams are disposed
                 // before the file is opened.
-                await using (Stream stream = await _reportService.ExportInventoryAgingDetailReportExcel(filter))
+                await using (Stream stream = await _reportService.BuildInventoryAgingDetailExcelReport(filter))
                 await using (FileStream fileStream = new FileStream(dlg.FileName, FileMode.Create))
                 {
                     await stream.CopyToAsync(fileStream);

@@ -126,7 +126,7 @@ public class InventoryValuationDetailReportItemViewModel : NotificationObject<In
             return;
         _selected = value;
         // Raised even when the value is unchanged, so bindings refresh on every call.
-        RaisePropertyChanged(() => Selected, raiseOnlyWhenChanged: false);
+        RaisePropertyChanged(() => Selected);
     }
 
     bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Reports.InventoryValuationDetailReport
                 SearchCustomersByName);
 
         public DelegateCommand ShowQuickViewCommand =>
-            GetCommand(() => ShowQuickViewCommand, ShowQuickView);
+            GetCommand<DelegateCommand, INameModel>(() => ShowQuickViewCommand, ShowQuickView);
 
         public SimpleAsyncDelegateCommand ExportExcelCommand =>
             GetAsyncCommand(() => ExportExcelCommand, ExportExcel);

@@ -1,4 +1,3 @@
-using DevExpress.Printing.Native.DocumentExport.Excel;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Flurl.Http;

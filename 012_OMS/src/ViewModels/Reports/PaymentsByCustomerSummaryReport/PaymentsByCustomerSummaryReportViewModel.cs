@@ -25,6 +25,7 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.Commands;
+using System.IO;
 
 namespace OMS.ViewModels.Reports.PaymentsByCustomerSummaryReport;
 
@@ -457,7 +458,7 @@ public class PaymentsByCustomerSummaryReportViewModel
         if (!resultDialog.HasValue) return;
         if (!resultDialog.Value) return;
 
-        var stream = await _reportService.ExportPaymentsByCustomerSummaryReportByFilter(Filter);
+        var stream = await _reportService.BuildPaymentsByCustomerSummaryExcelReport(Filter);
         // FileMode.Create overwrites an existing file at the chosen path.
         await using var fs = new FileStream(dlg.FileName, FileMode.Create);
         await stream.CopyToAsync(fs);

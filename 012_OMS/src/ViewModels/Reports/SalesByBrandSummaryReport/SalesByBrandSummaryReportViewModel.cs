@@ -498,7 +498,7 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
             {
                 // Each row is resolved from the container so its dependencies are injected; the
                 // query is lazy, so a new instance is created every time the result is enumerated.
-                var model = DependencyLocator.DependencyContainer.Resolve<SalesByBrandSummaryReportItemViewModel>();
+                var model = DependencyLocatorBase.DependencyContainer.Resolve<SalesByBrandSummaryReportItemViewModel>();
                 model.ParentViewModel = this;
                 model.Model = x;
                 return model;
@@ -601,7 +601,7 @@ namespace OMS.ViewModels.Reports.SalesByBrandSummaryReport
             // later, so visibility follows ShowCost and the piece setting at display time.
             void AddColumn(string name, Func<bool> isVisible = null, Func<string> displayName = null)
             {
-                var column = DependencyLocator.DependencyContainer.Resolve<Core.ColumnPicker.ColumnSelectorItemViewModel>();
+                var column = DependencyLocatorBase.DependencyContainer.Resolve<Core.ColumnPicker.ColumnSelectorItemViewModel>();
                 column.Map(name, true, isVisible, displayName);
                 cols.Add(column);
             }

@@ -32,7 +32,6 @@ using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.AdminVerification;
-using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;

@@ -1,5 +1,4 @@
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
 using Flurl;

@@ -16,6 +16,7 @@ using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.ColumnPicker;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 namespace OMS.ViewModels.Reports.StoreValuationSummaryReport;
 

@@ -56,7 +56,6 @@ public partial class SaleOrderViewModel :
 {
     #region Private fields
 
-    private bool _isSaleOrderComparePricesShowing;
 
     #endregion
 

@@ -114,6 +114,14 @@ namespace OMS.ViewModels.SaleOrder.Lots
         public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, LotSoldHistoryItemDto>
             (() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
+        private void OpenLinkedDocument(LotSoldHistoryItemDto model)
+        {
+            // Rows without an order id have no document to open.
+            if (model == null || !model.OrderId.HasValue) { return; }
+
+            _transactionNavigationHelper.OpenTransaction(model.OrderType, model.OrderId);
+        }
+
         protected bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
         public bool ShowCustomerDisplayName { get; set; }
 
@@ -267,7 +275,7 @@ namespace OMS.ViewModels.SaleOrder.Lots
 
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var customers = await _customerService.SearchCustomersByName(filter, true, showDisplayName: ShowCustomerDisplayName);
+            var customers = await _customerService.SearchCustomersByName(filter, true, returnCustomerDisplayName: ShowCustomerDisplayName);
 
             // Same paging rule as the item search: Skip of zero replaces the list, anything else
             // appends.

@@ -42,6 +42,7 @@ using OMS.UserControls.Orders.SaleOrder.PointOfSale.GiftCards;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 using OMS.UserControls.Support;
 using OMS.Utils;
+using ViewParam = OMS.Utils.ViewParamsDefaultKeys;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;

@@ -55,7 +55,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
 	public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel, IQuickSaveOrderViewModel, ICalculateOrderTotal, IDiscountableOrderModel, ISaleOrderViewModel
     {
-        public ObservableRangeCollection<SellingItemModel> Items { get; }
 
         /// <summary>
         /// Brings the order's simple work order in line with the current order lines. Work order

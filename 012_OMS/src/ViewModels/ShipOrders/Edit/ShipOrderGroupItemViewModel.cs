@@ -47,6 +47,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             // refreshed by it.
             private set => _isItemsHidden = value;
         }
+        bool IGroupHeaderItem.IsItemsHidden { get => IsItemsHidden; set => IsItemsHidden = value; }
 
         /// <summary>
         /// Sets IsHidden to the opposite of isVisible on every sub-line whose GroupId equals this

@@ -41,6 +41,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             get => Model.OrderedInGroup;
         }
+        decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
+        long? IGroupSubItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         /// <summary>
         /// Explicit implementation routes the group interface to the base IsHidden, so the header's

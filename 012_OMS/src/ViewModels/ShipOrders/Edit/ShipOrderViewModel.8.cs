@@ -509,6 +509,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             get { return _viewingUserNames; }
             private set { _viewingUserNames = value; }
         }
+        IList<string> IOrderViewModel.ViewingUserNames { get => ViewingUserNames; set => ViewingUserNames = value; }
 
         public BusinessObjectType BusinessObjectType
         {

@@ -50,7 +50,7 @@ namespace OMS.ViewModels.ShipOrders.List
         }
 
 
-        public long ItemId
+        public long? ItemId
         {
             get => Model.ItemId;
         }

@@ -485,6 +485,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             this.RaisePropertyChanged(nameof(Selected));
         }
 
+        bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }
+
         /// <summary>
         /// Opening the context menu makes this row the list's selected model first, so menu
         /// commands act on it. The task count is fetched fresh each time, and only for ship order

@@ -87,7 +87,7 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
 
         public bool HasUom => _hasUom;
 
-        public bool SearchQueryFocused => _searchQueryFocused;
+        public bool SearchQueryFocused { get => _searchQueryFocused; set { _searchQueryFocused = value; RaisePropertyChanged(() => SearchQueryFocused); } }
 
         public SellingItemModel SelectedItem => _selectedItem;
 

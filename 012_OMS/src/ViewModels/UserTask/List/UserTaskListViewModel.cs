@@ -912,6 +912,9 @@ namespace OMS.ViewModels.UserTask.List
             return viewModel;
         }
 
+        protected override IEnumerable<UserTaskListItemViewModel> MapSearchResultToItems(IEnumerable<UserTaskListItemModel> items)
+            => items.Select(MapItemModel);
+
         /// <summary>
         /// Opens the edit view for the appointment that raised the event. Events that carry no
         /// appointment id are ignored.

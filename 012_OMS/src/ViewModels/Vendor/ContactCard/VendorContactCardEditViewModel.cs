@@ -57,12 +57,12 @@ public class VendorContactCardEditViewModel : EditViewModel<VendorContactCardMod
 		get { return GetCommand<DelegateCommand, string>(() => AddNewGroupCommand, AddNewGroup); }
 	}
 
-	public ObservableCollection<VendorContactGroupModel> Groups => _groups;
+	public ObservableCollection<VendorContactGroupModel> Groups { get => _groups; set => SetProperty(ref _groups, value); }
 
-	public ObservableCollection<VendorContactGroupModel> SelectedGroups => _selectedGroups;
+	public ObservableCollection<VendorContactGroupModel> SelectedGroups { get => _selectedGroups; set => SetProperty(ref _selectedGroups, value); }
 
 	[RequiredRule(Order = 0), StringLengthRule(100, Order = 1)]
-	public string ContactName => Model.ContactName;
+	public string ContactName { get => Model.ContactName; set => Model.ContactName = value; }
 
 	[StringLengthRule(100)]
 	public string Title => Model.Title;
@@ -80,13 +80,13 @@ public class VendorContactCardEditViewModel : EditViewModel<VendorContactCardMod
 	[EmailRule(Order = 1), StringLengthRule(50, Order = 2)]
 	public string Email => Model.Email;
 
-	public bool ItemReceipt => Model.ItemReceipt;
+	public bool ItemReceipt { get => Model.ItemReceipt; set => Model.ItemReceipt = value; }
 
-	public bool PO => Model.PO;
+	public bool PO { get => Model.PO; set => Model.PO = value; }
 
-	public bool Credit => Model.Credit;
+	public bool Credit { get => Model.Credit; set => Model.Credit = value; }
 
-	public bool Bill => Model.Bill;
+	public bool Bill { get => Model.Bill; set => Model.Bill = value; }
 
 	public bool VendorReport => Model.VendorReport;
 

@@ -31,6 +31,7 @@ public class AssemblyJobListItemViewModel : NotificationObject<AssemblyJobListDt
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
     public long? Id
     {

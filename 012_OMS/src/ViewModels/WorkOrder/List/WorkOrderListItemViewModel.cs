@@ -47,8 +47,10 @@ public class WorkOrderListItemViewModel : EditViewModel<WorkOrderListItemDto>, I
     }
 
     public long? Id => Model.Id;
+    long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// Null when the model is not a NumberDto.

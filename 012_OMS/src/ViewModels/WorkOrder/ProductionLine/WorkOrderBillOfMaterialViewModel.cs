@@ -90,6 +90,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         }
         
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
         
         public bool IsEmptyItem
         {

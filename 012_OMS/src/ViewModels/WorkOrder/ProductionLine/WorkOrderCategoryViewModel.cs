@@ -87,6 +87,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
                 return _selected;
             }
         }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public WorkOrderEditViewModel ParentViewModel
         {

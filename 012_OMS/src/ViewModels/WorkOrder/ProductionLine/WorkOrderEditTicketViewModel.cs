@@ -48,6 +48,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
                 return _selected;
             }
         }
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         /// <summary>
         /// Writes go straight to the model and raise no property change from this class.

@@ -34,7 +34,7 @@ namespace OMS.Remote.Services.Dictionaries
         /// Wraps the paging and name search in a template filter that matches exactly one order
         /// type; a null action type or template type is passed through as it is.
         /// </summary>
-        public async Task<IList<EmailTemplateDto>> Search(SearchFilterModel searchFilter, BusinessObjectType orderType, EmailTemplateActionType? emailTemplateActionType, EmailTemplateType? type)
+        public async Task<IList<EmailTemplateDto>> Search(SearchFilterModel searchFilter, BusinessObjectType orderType, EmailTemplateActionType? emailTemplateActionType = null, EmailTemplateType? type = null)
         {
             var filter = new EmailTemplateFilter
             {

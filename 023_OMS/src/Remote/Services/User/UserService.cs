@@ -60,7 +60,7 @@ public class UserService : ISearchService<UserModel, UserFilter> {
 		});
 	}
 
-	public async Task<IList<UserListItemModel>> SearchByName(string name, long? currentAssignedUser, bool loadInternal) {
+	public async Task<IList<UserListItemModel>> SearchByName(string name, long? currentAssignedUser = null, bool loadInternal = false) {
 		// currentAssignedUser is not sent to the server. It is used only by the mapper when
 		// building each list item.
 		return (await _httpClient.GetList<object, UserListItemDto>("SearchByName", new {

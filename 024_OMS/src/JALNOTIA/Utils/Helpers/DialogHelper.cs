@@ -25,6 +25,21 @@ namespace OMS.Utils.Helpers
                 Arguments = arguments
             });
         }
+
+        public void ShowInformation(string message)
+        {
+            System.Windows.MessageBox.Show(message, string.Empty, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+        }
+
+        public void OpenFile(string file)
+        {
+            // Opens the file in the program the system associates with its extension.
+            Process.Start(new ProcessStartInfo()
+            {
+                FileName = file,
+                UseShellExecute = true
+            });
+        }
         
         public PrinterSettings OpenPrintingDialog()
         {

@@ -15,4 +15,5 @@ public enum RequestExceptionType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     LockedByExternal = 7,
+    Connection = ConnectionFailed,
 }

@@ -28,4 +28,5 @@ public enum DisplaySelectorType
     ItemUpload,
     // Read by the code, not declared in the first commit: values continue after the highest.
     Item = 19,
+    Checkbox = 20,
 }

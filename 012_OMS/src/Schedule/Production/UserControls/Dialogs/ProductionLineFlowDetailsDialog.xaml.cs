@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLinesFlow;
-using OMS.Schedule.Production.ViewModels.ProductionSchedule.ProductionLinesFlow.ProductionItemDetails.Models;
 using OMS.View.Core.UserControls.Base;
 
 namespace OMS.Schedule.Production.UserControls.Dialogs;

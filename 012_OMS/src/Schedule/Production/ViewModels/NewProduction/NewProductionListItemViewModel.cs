@@ -37,6 +37,7 @@ public class NewProductionListItemViewModel : NotificationObject<NewProductionLi
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     /// <summary>
     /// Raises Selected even when the value is unchanged.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.Domain.Models.Enums;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Schedule.Production;
 using OMS.Models.Schedule.Production.Enums;

@@ -7,7 +7,6 @@ using OMS.Schedule.Production.Services;
 using OMS.Schedule.Production.ViewModels.Production.ProductionItems;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
-using OMS.ViewModels.Core.Navigation.Interfaces;
 using OMS.Utils.Helpers.Messenger;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;

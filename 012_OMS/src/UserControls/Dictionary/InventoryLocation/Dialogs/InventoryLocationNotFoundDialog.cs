@@ -1,8 +1,6 @@
 using System.Windows;
-using OMS.Domain.Entities.UnitOfMeasure;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Core.UserControls.Base;
 
 namespace OMS.UserControls.Dictionary.InventoryLocation.Dialogs;
 

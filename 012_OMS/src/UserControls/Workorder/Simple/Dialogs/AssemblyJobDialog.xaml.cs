@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using OMS.ViewModels.WorkOrder.AssemblyJob;
 using OMS.View.Core.Controls.Dialog;
-using OMS.View.Core.Windows.Helpers;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.UserControls.Workorder.Simple.Dialogs;

@@ -45,8 +45,10 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
         /// only ApplyQty checks for null.
         /// </summary>
         public long? Id => Model.Id;
+        long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
         public SellingItemModel SelectedItem => Model.Item;
 

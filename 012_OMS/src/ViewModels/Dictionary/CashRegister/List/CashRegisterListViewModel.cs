@@ -41,13 +41,13 @@ namespace OMS.ViewModels.Dictionary.CashRegister.List
 			_warehouseService             = warehouseService;
 		}
 
-		public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+		public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-		public List<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+		public List<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value); }
 
 		public bool SelectAll => _selectAll;
 
-		public string Name => _name;
+		public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
 		public void CheckSelection()
 		{

@@ -33,7 +33,7 @@ namespace OMS.ViewModels.Dictionary.Category.DetailedPanels
 			get => _parentViewModel?.Target;
 			set => _parentViewModel = new WeakReferenceEx<IHaveCategoriesViewModel>(value);
 		}
-		public CategoryListViewModel ViewModel => _viewModel;
+		public CategoryListViewModel ViewModel { get => _viewModel; set => SetProperty(() => ViewModel, ref _viewModel, value); }
 
 		protected override void ClearDataInternal()
 		{

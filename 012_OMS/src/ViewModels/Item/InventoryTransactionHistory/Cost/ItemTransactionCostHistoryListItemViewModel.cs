@@ -49,7 +49,7 @@ namespace OMS.ViewModels.Item.InventoryTransactionHistory.Cost {
     /// <summary>
     /// A null amount is passed to FormatTotalString as is; the dollar sign is fixed text.
     /// </summary>
-    public string LandedCostMessage => "Applied landed cost: $" + LandedCostAmount.FormatTotalString();
+    public string LandedCostMessage => "Applied landed cost: $" + RoundHelper.FormatTotalString(LandedCostAmount);
 
     public string OrderNumber => Model.OrderNumber;
 

@@ -40,7 +40,7 @@ public class UomCalculatorItemViewModel : EditViewModel<UnitOfMeasureCalculatorI
         set => _parentViewModel = new WeakReferenceEx<UomCalculatorViewModel>(value);
     }
 
-    public string Name => Model.Name;
+    public string Name { get => Model.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
     
     [RequiredRule]
     public decimal? Count => Model.Count;

@@ -56,12 +56,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Кол-во</summary>
 		[NotNegativeRule]
-		public int? ReceiptCount => Model.ReceiptCount;
+		public int? ReceiptCount { get => Model.ReceiptCount; set => Model.ReceiptCount = value; }
 		
 		/// <summary>Примечание</summary>
 		public string? Note => Model.Note;
 		
-		public bool PrintReceipt => Model.PrintReceipt;
+		public bool PrintReceipt { get => Model.PrintReceipt; set => Model.PrintReceipt = value; }
 
 
 		private void OpenTransaction(NameDto model)

@@ -53,9 +53,9 @@ namespace OMS.ViewModels.ItemReceipt.Edit.PrintPreview
 		
 		/// <summary>Кол-во</summary>
 		[NotNegativeRule]
-		public int? PrintCount => Model.PrintCount;
+		public int? PrintCount { get => Model.PrintCount; set => Model.PrintCount = value.GetValueOrDefault(); }
 		
-		public bool PrintLabel => Model.PrintLabel;
+		public bool PrintLabel { get => Model.PrintLabel; set => Model.PrintLabel = value; }
 
 
 		private void OpenTransaction(NameDto model)

@@ -34,7 +34,7 @@ public class LandedCostAddBillListItemViewModel : EditViewModel<LandedCostBillOr
         _transactionNavigationHelper = transactionNavigationHelper;
     }
 
-    public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+    public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
 
     public LandedCostAddBillListViewModel ParentViewModel
     {

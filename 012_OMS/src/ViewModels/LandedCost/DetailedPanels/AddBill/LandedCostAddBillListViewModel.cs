@@ -138,7 +138,7 @@ public class LandedCostAddBillListViewModel : ListViewModel<LandedCostBillOrderL
     public AsyncDelegateCommand<SearchFilterModel> SearchVendorsByNameCommand =>
         GetAsyncCommand(() => SearchVendorsByNameCommand, SearchVendorsByName);
 
-    public DelegateCommand OpenBillOrderCommand => GetCommand(() => OpenBillOrderCommand, OpenBillOrder);
+    public DelegateCommand OpenBillOrderCommand => GetCommand<DelegateCommand, long?>(() => OpenBillOrderCommand, OpenBillOrder);
 
     public AsyncDelegateCommand<SearchFilterModel> SearchWarehouseByNameCommand =>
         GetAsyncCommand(() => SearchWarehouseByNameCommand, SearchWarehouses);

@@ -101,7 +101,7 @@ public class LandedCostAddInvoiceListViewModel : ListViewModel<LandedCostInvoice
 
     #region Commands
 
-    public DelegateCommand OpenInvoiceCommand => GetCommand(() => OpenInvoiceCommand, OpenInvoice);
+    public DelegateCommand OpenInvoiceCommand => GetCommand<DelegateCommand, long?>(() => OpenInvoiceCommand, OpenInvoice);
     
     public AsyncDelegateCommand<SearchFilterModel> SearchWarehouseByNameCommand =>
         GetAsyncCommand(() => SearchWarehouseByNameCommand, SearchWarehouses);
@@ -410,7 +410,7 @@ public class LandedCostAddInvoiceListViewModel : ListViewModel<LandedCostInvoice
 
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
-        var result = await _customerService.SearchCustomersByName(filter, true, isDisplay: ShowCustomerDisplayName);
+        var result = await _customerService.SearchCustomersByName(filter, true, returnCustomerDisplayName: ShowCustomerDisplayName);
 
         if (filter.Skip == 0)
         {

@@ -20,7 +20,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         private bool _selected;
         
         #region COMMANDS
-        public DelegateCommand OpenLinkedDocumentCommand => GetCommand(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
+        public DelegateCommand OpenLinkedDocumentCommand => GetCommand<DelegateCommand, INameModel>(() => OpenLinkedDocumentCommand, OpenLinkedDocument);
         #endregion
 
         #region LINKED VIEWMODELS

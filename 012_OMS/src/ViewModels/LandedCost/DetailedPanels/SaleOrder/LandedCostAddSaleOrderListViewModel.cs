@@ -236,7 +236,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
             RaisePropertyChanged(() => SelectAll);
 
             // Refresh after clearing so the list matches the now-empty filter.
-            await Search(refresh: true);
+            await Search(true);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.SaleOrder
         
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var res = await _customerService.SearchCustomersByName(filter, useDisplayName: ShowCustomerDisplayName);
+            var res = await _customerService.SearchCustomersByName(filter, returnCustomerDisplayName: ShowCustomerDisplayName);
             
             if (filter.Skip == 0)
             {

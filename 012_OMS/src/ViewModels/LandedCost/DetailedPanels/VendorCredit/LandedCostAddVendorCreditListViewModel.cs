@@ -87,7 +87,7 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels.VendorCredit
 
         public AsyncDelegateCommand<SearchFilterModel> SearchWarehouseByNameCommand => GetAsyncCommand(() => SearchWarehouseByNameCommand, SearchWarehouses);
 
-        public DelegateCommand OpenVendorCreditCommand => GetCommand(() => OpenVendorCreditCommand, OpenVendorCredit);
+        public DelegateCommand OpenVendorCreditCommand => GetCommand<DelegateCommand, long?>(() => OpenVendorCreditCommand, OpenVendorCredit);
 
         #endregion
 

@@ -40,7 +40,7 @@ public class PickOrderFlipAllocatedLotViewModel : EditViewModel<PickOrderItemFli
     public string UnitOfMeasure => Model?.UnitOfMeasure?.Abbreviation;
     public string ValidationError { get => _validationError; set => _validationError = value; }
     public bool HasValidationError => !string.IsNullOrEmpty(ValidationError);
-    public ObservableCollection<PickOrderFlipSuggestedLotViewModel> SuggestedLots => _suggestedLots;
+    public ObservableCollection<PickOrderFlipSuggestedLotViewModel> SuggestedLots { get => _suggestedLots; set { _suggestedLots = value; RaisePropertyChanged(() => SuggestedLots); } }
 
     /// <summary>
     /// True when any selected suggestion in this lot's list matches the given one on lot, quantity,

@@ -1,4 +1,3 @@
-using DevExpress.Xpo;
 using MireDex.Client.Attributes;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
@@ -32,7 +31,6 @@ using OMS.Models.Shared.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using OMS.Reports.Client.Services;
 using OMS.Utils;
-using Measure.Data.Helpers;
 
 namespace OMS.ViewModels.Reports.QbReports.QbCustomerReport;
 

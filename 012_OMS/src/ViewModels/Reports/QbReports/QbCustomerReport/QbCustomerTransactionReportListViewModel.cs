@@ -25,7 +25,6 @@ using System.Threading.Tasks;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Shared.Common;
-using Common.Enums;
 using OMS.ViewModels.AdminVerification;
 
 namespace OMS.ViewModels.Reports.QbReports.QbCustomerReport

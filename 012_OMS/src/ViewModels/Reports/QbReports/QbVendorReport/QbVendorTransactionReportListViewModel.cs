@@ -10,12 +10,9 @@ using OMS.ViewModels.Reports.QbReports.DetailedPanels;
 namespace OMS.ViewModels.Reports.QbReports.QbVendorReport;
 
 using MireDex.Client.Commands;
-using Exceptions;
-using Localizations;
 using Models.Shared.Filter.Reports.QuickBooks;
 using Remote.Services;
 using Shared.Common.Enums;
-using View.Core.Services;
 using Microsoft.Win32;
 using Models.Shared.Reports.QuickBooks;
 using OMS.Core.Managers;

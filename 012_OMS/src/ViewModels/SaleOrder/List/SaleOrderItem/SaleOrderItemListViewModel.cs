@@ -119,7 +119,7 @@ public class SaleOrderItemListViewModel : ListViewModel<SaleOrderItemListDto, Sa
     public bool ViewAll
     {
         get => _userSettings.ViewAll;
-        set => SetProperty(value: value, fieldExp: () => ViewAll, propertyExp: () => _userSettings.ViewAll, entity: _userSettings);
+        set => SetProperty(value: value, firstExpression: () => ViewAll, secondExpression: () => _userSettings.ViewAll, obj: _userSettings);
     }
 
     protected bool ExcludeWarehouseTypeStores { get; set; }
@@ -248,7 +248,7 @@ public class SaleOrderItemListViewModel : ListViewModel<SaleOrderItemListDto, Sa
 
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
-        var customers = await _customerService.SearchCustomersByName(filter, isActive: true, showDisplayName: ShowCustomerDisplayName);
+        var customers = await _customerService.SearchCustomersByName(filter, showWithInactive: false, returnCustomerDisplayName: ShowCustomerDisplayName);
         // Skip 0 starts a new result list; later pages are appended to the existing one, which
         // must already exist.
         if (filter.Skip == 0)

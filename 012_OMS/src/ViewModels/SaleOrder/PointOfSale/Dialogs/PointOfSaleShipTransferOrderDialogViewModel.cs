@@ -50,7 +50,6 @@ using OMS.Models.Shared.Enums.LabelSize;
 using LabelSize = OMS.Models.Shared.Enums.LabelSize;
 using OMS.Domain;
 using OMS.Models.Shared.Warehouse;
-using Value = OMS.ViewModels.Line.Value;
 using OMS.Domain.Models.TransferOrder;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;

@@ -55,5 +55,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
             // Selection goes through SetSelected rather than assigning the field directly.
             set { SetSelected(value); }
         }
+
+        public void SetSelected(bool value)
+        {
+            _selected = value;
+            RaisePropertyChanged(() => Selected);
+        }
     }
 }

@@ -111,7 +111,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         protected override async void ShowEditDialog()
         {
             var dialog = new DialogControl<List<long>>(typeof(VoucherEditDialog));
-            await dialog.ShowDialog(null, Resources.Dictionary.t_Voucher);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Voucher);
             await RefreshData();
         }
 
@@ -138,7 +138,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
 
         async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var items = await _customerService.SearchCustomersByName(filter, false, showCustomerDisplayName: ShowCustomerDisplayName);
+            var items = await _customerService.SearchCustomersByName(filter, false, returnCustomerDisplayName: ShowCustomerDisplayName);
 
             // Skip 0 replaces the customer list, and later pages are appended. The return value
             // tells the caller whether this page had any results.

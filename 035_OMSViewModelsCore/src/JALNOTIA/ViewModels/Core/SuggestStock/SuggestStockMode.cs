@@ -7,5 +7,8 @@ public enum SuggestStockMode
 {
     Default,
     PurchaseOrder,
-    TransferOrder
+    TransferOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Vendor = 3,
 }

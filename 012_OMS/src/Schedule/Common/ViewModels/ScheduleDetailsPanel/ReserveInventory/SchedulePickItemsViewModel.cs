@@ -20,7 +20,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Utils.Helpers.Messenger;
-using OMS.View.Core.Commands;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

@@ -5,7 +5,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using MireDex.Client.ViewModels;
-using OMS.Schedule.Common.Utils;
 
 namespace OMS.Schedule.Production.ViewModels.Production.ProductionItems
 {
@@ -43,6 +42,7 @@ namespace OMS.Schedule.Production.ViewModels.Production.ProductionItems
 		}
 
 		public bool Selected => _selected;
+		bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelected(value); }
 
 		public long? Id
         {

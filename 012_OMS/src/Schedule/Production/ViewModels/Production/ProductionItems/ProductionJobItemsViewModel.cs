@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
-using OMS.Managers.Models.Sale.SaleOrder.SaleOrder;
 using OMS.Models.Schedule.Production.Enums;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;

@@ -69,6 +69,7 @@ public partial class CompleteProductionWorkOrderFlowItemViewModel : EditViewMode
     /// elsewhere in the partial class.
     /// </summary>
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
     /// <summary>
     /// Priority, Performer, Date and ReceiveQty are required fields checked by the validation

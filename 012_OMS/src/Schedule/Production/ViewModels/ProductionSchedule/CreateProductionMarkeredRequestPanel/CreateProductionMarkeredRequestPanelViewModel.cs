@@ -16,7 +16,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Production;
-using OMS.Remote.Services.Production.Interfaces;
 using OMS.Remote.Services.Schedule.Common;
 using OMS.Schedule.Common.Models.Enums;
 using OMS.Schedule.Helpers.Report;

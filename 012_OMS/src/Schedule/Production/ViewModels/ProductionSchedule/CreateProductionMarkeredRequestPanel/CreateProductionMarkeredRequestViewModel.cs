@@ -18,7 +18,6 @@ using OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionMark
 using OMS.Shared.Common;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.UnitOfMeasure.Models.UnitOfMeasure;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;

@@ -122,6 +122,7 @@ public class StartProductionItemViewModel : EditViewModel<StartProductionItemMod
     }
 
     public bool Selected => _selected;
+    bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     #endregion
 

@@ -1,5 +1,7 @@
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Bill.ProfitAndLoss;
+using OMS.Shared.Common.Helpers;
+using Microsoft.VisualStudio.Threading;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

@@ -2,10 +2,12 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Bill.ProfitAndLoss;
 using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Navigation;
+using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 namespace OMS.ViewModels.Bill.Edit.ProfitAndLoss.VendorReturns;
 
 /// <summary>

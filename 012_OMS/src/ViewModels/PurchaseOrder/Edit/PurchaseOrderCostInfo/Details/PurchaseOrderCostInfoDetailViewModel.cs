@@ -133,7 +133,7 @@ public partial class PurchaseOrderCostInfoDetailViewModel
         if(!result.GetValueOrDefault())
             return;
         
-        IsLoading = true;
+        IsDataLoading = true;
 	    
 	    switch (Session.PurchaseOrderGroupBy)
         {
@@ -151,7 +151,7 @@ public partial class PurchaseOrderCostInfoDetailViewModel
                 break;
         }
 
-        IsLoading = false;
+        IsDataLoading = false;
 
         Messenger.Send(new NotificationMessageAction<string>(this, LocalizationHelper.DataSavedSuccessfully, _ => { },
             NotificationType.Info, NotificationCategory.Info));

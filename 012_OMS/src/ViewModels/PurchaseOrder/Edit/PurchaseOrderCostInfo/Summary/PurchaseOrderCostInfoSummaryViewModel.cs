@@ -139,7 +139,7 @@ public partial class PurchaseOrderCostInfoSummaryViewModel
 			return;
 		}
 
-		IsLoading = true;
+		IsDataLoading = true;
 
 		// The report layout follows the session's grouping option. A value not listed here writes
 		// no file but still reports success.
@@ -160,7 +160,7 @@ public partial class PurchaseOrderCostInfoSummaryViewModel
 		}
 
 		// The success notice is sent whether or not the grouping matched a case.
-		IsLoading = false;
+		IsDataLoading = false;
 		Messenger.Send(new NotificationMessageAction<string>(this, LocalizationHelper.DataSavedSuccessfully, _ => { },
 			NotificationType.Info, NotificationCategory.Info));
 	}

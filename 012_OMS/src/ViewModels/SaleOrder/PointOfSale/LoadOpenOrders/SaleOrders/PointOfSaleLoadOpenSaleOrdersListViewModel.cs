@@ -47,6 +47,7 @@ using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Utils;
+using ViewParam = OMS.Utils.ViewParamsDefaultKeys;
 using OMS.Utils.Helpers;
 using OMS.Utils.Settings;
 using OMS.View.Core.Controls.Dialog;

@@ -16,7 +16,6 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Reports;
 using OMS.Reports.DataSources.Label;
-using OMS.Reports.Enums;
 using OMS.Reports.ReportDesigner;
 using OMS.Server.ApiResponse.Shared.Models;
 using OMS.Shared.Common.Enums.WorkOrder;

@@ -68,6 +68,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs
         public decimal? Qty => Model.Qty;
 
         public bool Selected => _selected;
+        bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         public IList<WorkOrderTicketLogDto> Logs
         {

@@ -1,6 +1,4 @@
 using MireDex.Client.ViewModels;
-using OMS.Core.Extensions;
-using OMS.Models.Schedule.Enums;
 using OMS.Models.Schedule.Production.Scheduling;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Shared.Common;

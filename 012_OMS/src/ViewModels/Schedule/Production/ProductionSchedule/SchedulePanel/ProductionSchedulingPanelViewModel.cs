@@ -2,25 +2,19 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core;
 using OMS.Remote.Services.Schedule.Common;
-using OMS.Schedule.Common.Exceptions;
 using OMS.Schedule.Production.Models.Scheduling;
 using OMS.Schedule.Production.Services;
 using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel;
-using OMS.Shared.Common.Exceptions;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Base;
-using OMS.ViewModels.Core.Enums;
-using OMS.ViewModels.Core.Properties;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Schedule.Common.SchedulingPanel;
-using OMS.Views;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using OMS.ViewModels.Core.Services;
 
 namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel;
 

@@ -6,5 +6,11 @@ namespace OMS.Models.Shared.Base
     public class NameDescriptionDto : NameDto
     {
         public string Description { get; set; }
+
+        /// <summary>
+        /// A placeholder entry of a picker list, one with no Id.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public bool IsEmptyItem => Id == null;
     }
 }

@@ -52,5 +52,23 @@ namespace OMS.UnitOfMeasure.Models.Enums
         SaleOrderItem = 43,
         SaleUoM = 44,
         SellingItem = 46,
+        [Description("Assembly")]
+        Assembly = 47,
+        [Description("Infrastructure")]
+        Infrastructure = 48,
+        [Description("Main")]
+        Main = 49,
+        [Description("Sale Order")]
+        SaleOrder = 50,
+        [Description("Standard")]
+        Standard = 51,
+        [Description("Buying Uom")]
+        BuyingUom = 52,
+        [Description("Unit Of Sale")]
+        UnitOfSale = 53,
+        [Description("Warehouse")]
+        Warehouse = 54,
+        [Description("Price Level")]
+        PriceLevel = 55,
     }
 }

@@ -50,7 +50,7 @@ namespace OMS.ViewModels
         {
             await base.InitializeInternal();
 
-            Messenger.Register(EventMessageTypes.PermissionsChanged, PermissionsChanged, this);
+            Messenger.Register<bool>(EventMessageTypes.PermissionsChanged, PermissionsChanged, this);
 
             return true;
         }

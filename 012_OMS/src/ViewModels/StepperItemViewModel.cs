@@ -30,8 +30,8 @@ namespace OMS.ViewModels
             set =>  _parentViewModel = new WeakReferenceEx<IStepperParentViewModel>(value);
         }
         public object Value { get; set; }
-        public string StatusColor => _statusColor;
-        public bool CanBeSelected => _canBeSelected;
+        public string StatusColor { get => _statusColor; set => SetProperty(() => StatusColor, ref _statusColor, value); }
+        public bool CanBeSelected { get => _canBeSelected; set => SetProperty(() => CanBeSelected, ref _canBeSelected, value); }
         string IStepperItemViewModel.StatusColor { get => _statusColor; set { _statusColor = value; RaisePropertyChanged(() => StatusColor); } }
         bool IStepperItemViewModel.CanBeSelected { get => _canBeSelected; set { _canBeSelected = value; RaisePropertyChanged(() => CanBeSelected); } }
     }

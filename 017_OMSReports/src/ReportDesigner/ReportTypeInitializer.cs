@@ -571,7 +571,7 @@ public class ReportTypeInitializer
     /// Always returns the same layout whatever subType is passed, although sizes are listed for
     /// this kind.
     /// </summary>
-    public XtraReport GetSoPoAddressLabel(int? subType) => new SoPoAddressLabelReport();
+    public XtraReport GetSoPoAddressLabel(int? subType = null) => new SoPoAddressLabelReport();
 
     /// <summary>
     /// Only 1 selects the 4.0x3.0 layout. Null and every other value give the default.

@@ -12,5 +12,15 @@ public enum AcknowledgementType
     [Description("Require Acknowledgement")]
     Required,
     [Description("Not Require Acknowledgement")]
-    NotRequired
+    NotRequired,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("By Default")]
+    ByDefault = 3,
+    [Description("By Request")]
+    ByRequest = 4,
+    [Description("For Request Approval")]
+    ForRequestApproval = 5,
+    [Description("Not For Approval")]
+    NotForApproval = 6,
 }

@@ -19,4 +19,6 @@ public enum AddressType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 6,
+    [Description("Shipping")]
+    Shipping = 7,
 }

@@ -592,5 +592,67 @@ namespace OMS.Shared.Common.Enums
         WorkExecution = 588,
         InvoiceOrder = 589,
         VendorCredits = 590,
+        [Description("ASN")]
+        ASN = 591,
+        [Description("Assemble")]
+        Assemble = 592,
+        [Description("Assembly Material")]
+        AssemblyMaterial = 593,
+        [Description("Blind Receipt")]
+        BlindReceipt = 594,
+        [Description("CRM Inventory Offer")]
+        CRMInventoryOffer = 595,
+        [Description("Create Inventories")]
+        CreateInventories = 596,
+        [Description("Crm Inventory Overview")]
+        CrmInventoryOverview = 597,
+        [Description("Inspection")]
+        Inspection = 598,
+        [Description("Inventory Count Request")]
+        InventoryCountRequest = 599,
+        [Description("Inventory Warehouse")]
+        InventoryWarehouse = 600,
+        [Description("Manufacturing Order")]
+        ManufacturingOrder = 601,
+        [Description("Material Making")]
+        MaterialMaking = 602,
+        [Description("Order PO")]
+        OrderPO = 603,
+        [Description("Order Sale")]
+        OrderSale = 604,
+        [Description("Packing List")]
+        PackingList = 605,
+        [Description("Purchasing Voucher")]
+        PurchasingVoucher = 606,
+        [Description("Receive MO")]
+        ReceiveMO = 607,
+        [Description("Received Picked")]
+        ReceivedPicked = 608,
+        [Description("Sales Order Item")]
+        SalesOrderItem = 609,
+        [Description("Scan Log")]
+        ScanLog = 610,
+        [Description("Scan Log History")]
+        ScanLogHistory = 611,
+        [Description("Sln")]
+        Sln = 612,
+        [Description("Stock Movement")]
+        StockMovement = 613,
+        [Description("Refund")]
+        Refund = 614,
+        [Description("Return Order")]
+        ReturnOrder = 615,
+        [Description("Payment Adjustment")]
+        PaymentAdjustment = 616,
+        [Description("Delivery")]
+        Delivery = 617,
+        [Description("Employee Expense")]
+        EmployeeExpense = 618,
+        [Description("Course List")]
+        CourseList = 619,
+        [Description("Bill Order Item")]
+        BillOrderItem = 620,
+        [Description("Item Shipping Order Line Item")]
+        ItemShippingOrderLineItem = 621,
     }
 }

@@ -28,6 +28,16 @@ namespace OMS.Shared.Common.Enums
         [Description("Economy")]
         Economy = 9,
         [Description("Economy And Delivery")]
-        EconomyAndDelivery = 10
+        EconomyAndDelivery = 10,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Integrated With Dhl")]
+        IntegratedWithDhl = 11,
+        [Description("Integrated With Endicia Usps")]
+        IntegratedWithEndiciaUsps = 12,
+        [Description("Integrated With Ups")]
+        IntegratedWithUps = 13,
+        [Description("Integrated With Usps")]
+        IntegratedWithUsps = 14,
     }
 }

@@ -44,5 +44,6 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         VersionableMeasurements = 33,
         ShipSaleOrderItem = 34,
+        ItemBulkUpdatePrice = 35,
     }
 }

@@ -18,5 +18,7 @@ namespace OMS.Shared.Common.Enums
         HoldOn = 3,
         [Description("Active")]
         Active = 4,
+        [Description("Holded")]
+        Holded = 5,
     }
 }

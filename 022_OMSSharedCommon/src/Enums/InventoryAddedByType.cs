@@ -44,5 +44,17 @@ namespace OMS.Shared.Common.Enums
         ContainerLoad = 104,
         [Description("Request Order")]
         RequestOrder = 105,
+        [Description("Assembly Material")]
+        AssemblyMaterial = 106,
+        [Description("Inspection")]
+        Inspection = 107,
+        [Description("Inventory")]
+        Inventory = 108,
+        [Description("Receive Material")]
+        ReceiveMaterial = 109,
+        [Description("Receive Mo")]
+        ReceiveMo = 110,
+        [Description("Sales Order")]
+        SalesOrder = 111,
     }
 }

@@ -34,6 +34,26 @@ namespace OMS.Shared.Common.Enums
         /// </summary>
         [Description("Pick Order")]
         PickOrder = 102,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("ASN")]
+        ASN = 103,
+        [Description("Assembly Material")]
+        AssemblyMaterial = 104,
+        [Description("Manufacturing Order")]
+        ManufacturingOrder = 105,
+        [Description("Materials Making")]
+        MaterialsMaking = 106,
+        [Description("Others")]
+        Others = 107,
+        [Description("Packing List")]
+        PackingList = 108,
+        [Description("Purchase Order")]
+        PurchaseOrder = 109,
+        [Description("Return")]
+        Return = 110,
+        [Description("Sales Order")]
+        SalesOrder = 111,
     }
 
 

@@ -14,4 +14,8 @@ public enum InventoryLocationType
     Received = 1,
     [Name("Pick")][Description("Pick")]
     Pick = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Standart")]
+    Standart = 3,
 }

@@ -35,6 +35,10 @@ namespace OMS.Shared.Common.Enums
         /// The member name has a From prefix, but the label is just "Offer Catalog".
         /// </summary>
         [Name("Offer Catalog")]
-        FromOfferCatalog = 8
+        FromOfferCatalog = 8,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        OfferCatalog = 9,
+        Pricing = 10,
     }
 }

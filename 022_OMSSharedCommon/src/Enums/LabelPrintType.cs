@@ -27,6 +27,20 @@ namespace OMS.Shared.Common.Enums
         //3 - with amount and date
         [Name("With Amount & Date")]
         [Description("With Amount & Date")]
-        WithAmountAndDate = 3
+        WithAmountAndDate = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Default")]
+        Default = 4,
+        [Description("Maximum")]
+        Maximum = 5,
+        [Description("Minimum")]
+        Minimum = 6,
+        [Description("No Price")]
+        NoPrice = 7,
+        [Description("Regular")]
+        Regular = 8,
+        [Description("With Price")]
+        WithPrice = 9,
     }
 }

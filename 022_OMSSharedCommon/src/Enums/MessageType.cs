@@ -18,5 +18,8 @@ namespace OMS.Shared.Common.Enums
         Alert = 13,
         Confirm = 14,
         General = 15,
+        Critical = 16,
+        Danger = 17,
+        Success = 18,
     }
 }

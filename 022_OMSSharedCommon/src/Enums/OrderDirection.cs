@@ -6,6 +6,9 @@ namespace OMS.Shared.Common.Enums
         /// Ascending is 0, so an unset direction sorts ascending.
         /// </summary>
         Ascending = 0,
-        Descending = 1
+        Descending = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Asc = 2,
     }
 }

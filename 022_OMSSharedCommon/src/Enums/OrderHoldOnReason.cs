@@ -40,5 +40,11 @@ namespace OMS.Shared.Common.Enums
         CreditHold = 128,
         [Description("Credit Limit")]
         CreditLimit = 256,
+        [Description("Credit Hold Account Check")]
+        CREDIT_HOLD_ACCOUNT_CHECK = 512,
+        [Description("Credit Hold Credit Card Transaction")]
+        CREDIT_HOLD_CREDIT_CARD_TRANSACTION = 1024,
+        [Description("Credit Hold Convey Pay Credit Check")]
+        CREDIT_HOLD_CONVEY_PAY_CREDIT_CHECK = 2048,
     }
 }

@@ -27,4 +27,8 @@ public enum OrderItemGroupMode
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Hide In Receipt")]
     HideInReceipt = 9,
+    [Description("Header Only")]
+    HeaderOnly = 10,
+    [Description("On Line Per Item Full Group")]
+    OnLinePerItemFullGroup = 11,
 }

@@ -22,6 +22,10 @@ namespace OMS.Shared.Common.Enums
         ThisYear,
         [Name("Last Year")]
         [Description("Last Year")]
-        LastYear
+        LastYear,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Undefined")]
+        Undefined = 5,
     }
 }

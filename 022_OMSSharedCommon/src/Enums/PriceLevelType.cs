@@ -113,5 +113,55 @@ namespace OMS.Shared.Common.Enums
         [Name("Price Level")]
         [Description("Price Level")]
         PriceLevel = 54,
+        [Description("Average Cost")]
+        AverageCost = 55,
+        [Description("Custom Price")]
+        CustomPrice = 56,
+        [Description("Default")]
+        Default = 57,
+        [Description("Duty")]
+        Duty = 58,
+        [Description("First")]
+        First = 59,
+        [Description("Fixed")]
+        Fixed = 60,
+        [Description("Freight")]
+        Freight = 61,
+        [Description("Host")]
+        Host = 62,
+        [Description("Landed")]
+        Landed = 63,
+        [Description("Last Cost")]
+        LastCost = 64,
+        [Description("List Cost")]
+        ListCost = 65,
+        [Description("Normal")]
+        Normal = 66,
+        [Description("Novelty")]
+        Novelty = 67,
+        [Description("Price")]
+        Price = 68,
+        [Description("Price Level1")]
+        PriceLevel1 = 69,
+        [Description("Price Level2")]
+        PriceLevel2 = 70,
+        [Description("Price Level3")]
+        PriceLevel3 = 71,
+        [Description("Regular")]
+        Regular = 72,
+        [Description("Regular Price Level A")]
+        RegularPriceLevelA = 73,
+        [Description("Regular Price Level B")]
+        RegularPriceLevelB = 74,
+        [Description("Regular Price Level C")]
+        RegularPriceLevelC = 75,
+        [Description("Retail")]
+        Retail = 76,
+        [Description("Web")]
+        Web = 77,
+        [Description("Wholesale")]
+        Wholesale = 78,
+        [Description("Cost")]
+        Cost = 79,
     }
 }

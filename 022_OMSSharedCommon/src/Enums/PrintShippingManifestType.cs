@@ -10,6 +10,10 @@ namespace OMS.Shared.Common.Enums
         [Name("Print without Items")]
         PrintWithoutItems = 0,
         [Name("Print with Items")]
-        PrintWithItems = 1
+        PrintWithItems = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Name("None")]
+        None = 2,
     }
 }

@@ -30,5 +30,9 @@ namespace OMS.Shared.Common.Enums
         RawMaterialAssetsDecrease,
         // Read by the code, not declared in the first commit: values continue after the highest.
         InventoryIn = 1005,
+        [Description("Credit")]
+        Credit = 1006,
+        [Description("Debit")]
+        Debit = 1007,
     }
 }

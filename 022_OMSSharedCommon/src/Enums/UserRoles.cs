@@ -2483,4 +2483,58 @@ public enum UserRoles : long
     PointOfSaleOrderReturnApplyAny = 1000120115,
     [Description("IT")]
     IT = 1000120116,
+    [Description("CEO Only")]
+    CEO_Only = 1000120117,
+    [Description("Consignment Vendors")]
+    ConsignmentVendors = 1000120118,
+    [Description("Factory Vendors")]
+    FactoryVendors = 1000120119,
+    [Description("Inventory Adjustment Purchase Manage")]
+    InventoryAdjustmentPurchaseManage = 1000120120,
+    [Description("Inventory Adjustment View Manage")]
+    InventoryAdjustmentViewManage = 1000120121,
+    [Description("Item Add Only With Prinerex Tag")]
+    ItemAddOnlyWithPrinerexTag = 1000120122,
+    [Description("Order Sale Create")]
+    OrderSale_Create = 1000120123,
+    [Description("Sale Price Less Than Cost")]
+    SalePriceLessThanCost = 1000120124,
+    [Description("Store Admin")]
+    StoreAdmin = 1000120125,
+    [Description("Temporary Vendors")]
+    TemporaryVendors = 1000120126,
+    [Description("Ui Vendor Cost Restriction")]
+    UiVendorCostRestriction = 1000120127,
+    [Description("Ui View Item Cost")]
+    UiViewItemCost = 1000120128,
+    [Description("View Cost Or Price")]
+    ViewCostOrPrice = 1000120129,
+    [Description("View Item Cost")]
+    ViewItemCost = 1000120130,
+    [Description("Warehouse Locations Extended")]
+    WarehouseLocationsExtended = 1000120131,
+    [Description("Warehouse User")]
+    WarehouseUser = 1000120132,
+    [Description("BASIC INFO ITEM QUICK VIEW")]
+    BASIC_INFO_ITEM_QUICK_VIEW = 1000120133,
+    [Description("Can Edit Inbound Shipping Status")]
+    CanEditInboundShippingStatus = 1000120134,
+    [Description("Can Edit Outbound Shipping Status")]
+    CanEditOutboundShippingStatus = 1000120135,
+    [Description("Purchase Order Add")]
+    PurchaseOrderAdd = 1000120136,
+    [Description("Purchase Order Edit")]
+    PurchaseOrderEdit = 1000120137,
+    [Description("Purchase Order Request All Users")]
+    PurchaseOrderRequestAllUsers = 1000120138,
+    [Description("Purchase Order Request Just Creater")]
+    PurchaseOrderRequestJustCreater = 1000120139,
+    [Description("Purchase Order View")]
+    PurchaseOrderView = 1000120140,
+    [Description("ROLE ITEM INQUIRY VIEW")]
+    ROLE_ITEM_INQUIRY_VIEW = 1000120141,
+    [Description("Viewing Bill Profit Loss")]
+    ViewingBillProfitLoss = 1000120142,
+    [Description("Warehouse Counter")]
+    WarehouseCounter = 1000120143,
 }

@@ -22,4 +22,6 @@ public enum UserType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Employee = 105,
     Client = 106,
+    [Description("Bill Payment")]
+    BillPayment = 107,
 }

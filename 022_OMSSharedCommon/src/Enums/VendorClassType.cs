@@ -14,6 +14,12 @@ namespace OMS.Shared.Common.Enums
         [Name("Class B")]
         ClassB,
         [Name("Class C")]
-        ClassC
+        ClassC,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Consignment = 4,
+        Factory = 5,
+        Regular = 6,
+        Temporary = 7,
     }
 }

@@ -13,6 +13,10 @@ namespace OMS.Shared.Common.Enums
         Inside,
         [Name("Outside")]
         [Description("Outside")]
-        Outside
+        Outside,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Warehouse Type Regular")]
+        WarehouseTypeRegular = 2,
     }
 }

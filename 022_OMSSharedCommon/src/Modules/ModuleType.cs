@@ -75,4 +75,12 @@ public enum ModuleType
     ItemMarkupsReport = 36,
     [Description("Purchasing")]
     Purchasing = 37,
+    [Description("Channels")]
+    Channels = 38,
+    [Description("Printing")]
+    Printing = 39,
+    [Description("Warehouse")]
+    Warehouse = 40,
+    [Description("Marketplace Listing")]
+    MarketplaceListing = 41,
 }

@@ -90,4 +90,26 @@ public enum ReportTypes
     SaleOrders = 74,
     [Description("Purchase Orders")] PurchaseOrders = 75,
     [Description("Purchase Authorization")] PurchaseAuthorization = 76,
+    [Description("Item")]
+    Item = 77,
+    [Description("Sale Order Tiny")]
+    SaleOrderTiny = 78,
+    [Description("Pallet Address")]
+    PalletAddress = 79,
+    [Description("Carton Labels")]
+    CartonLabels = 80,
+    [Description("Bulk Pallet Labels")]
+    BulkPalletLabels = 81,
+    [Description("So Po Address")]
+    SoPoAddress = 82,
+    [Description("Sale Order Receipt")]
+    SaleOrderReceipt = 83,
+    [Description("Ship Order Packing Slip")]
+    ShipOrderPackingSlip = 84,
+    [Description("Container Load Order")]
+    ContainerLoadOrder = 85,
+    [Description("Shipping Route")]
+    ShippingRoute = 86,
+    [Description("Slt Pdf")]
+    SltPdf = 87,
 }

@@ -13,5 +13,7 @@ namespace OMS.Models.Shared.InventoryLocation
         Adjustment = 5,
         // Read by the code, not declared in the first commit: values continue after the highest.
         PurchasePrimary = 6,
+        ScanLogHistory = 7,
+        UseInOrders = 8,
     }
 }

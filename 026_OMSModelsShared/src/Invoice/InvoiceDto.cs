@@ -208,6 +208,7 @@ public class InvoiceDto
     public bool IsDeleted { get; set; }
     public decimal? TotalCogs { get; set; }
     public IList<long> ShipOrderIds { get; set; }
+    public IList<long> ItemReceiptIds { get; set; }
     public bool LandedCostWasAdded { get; set; }
     public IList<LandedCostOrderLinkedDocumentModel> LandedOrderLinkedToDocuments { get; set; }
     public bool AppliedAsLandedCost { get; set; }

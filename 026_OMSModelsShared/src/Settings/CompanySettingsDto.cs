@@ -790,4 +790,8 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the item selector (OMS.Measurements), not declared in the first commit.
     [Description("Has Requirements")]
     public bool HasRequirements { get; set; }
+
+    // Read by the item editor (default carrier and service of new items), not declared in the first commit.
+    [Description("Preferred Carrier")]
+    public PreferredCarrierSelectorDto PreferredCarrierSelector { get; set; }
 }

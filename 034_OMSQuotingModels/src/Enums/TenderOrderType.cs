@@ -18,6 +18,10 @@ namespace OMS.Quoting.Models.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("None")]
         [Name("None")]
-        None = 2
+        None = 2,
+        [Description("Order By Item")]
+        OrderByItem = 3,
+        [Description("Request Quote")]
+        RequestQuote = 4,
     }
 }

@@ -51,10 +51,16 @@ public static class PrintHelperEx
     }
 
     /// <summary>
+    /// Prints straight to the named printer (no owner window), in the given number of copies.
+    /// </summary>
+    public static Task PrintReportAsync(this XtraReport report, string printerName, short copies = 1)
+        => PrintReportAsync(report, null, printerName, copies);
+
+    /// <summary>
     /// With quickPrint the report goes to the printer without preview; print failures are ignored
     /// and the task is not awaited.
     /// </summary>
-    public static void QuickPrintReport(this XtraReport report, System.Windows.FrameworkElement window, bool quickPrint = false, string selectedPrinter = null)
+    public static void QuickPrintReport(this XtraReport report, System.Windows.FrameworkElement window = null, bool quickPrint = false, string selectedPrinter = null)
     {
         if (quickPrint)
         {

@@ -376,6 +376,7 @@ namespace DevExpress.XtraReports.UI
         public void ExportToImage(Stream stream, ImageExportOptions options) => EnsureDocument();
         public void ExportToImage(string path) => EnsureDocument();
         public void ExportToImage(string path, ImageExportOptions options) => EnsureDocument();
+        public Task ExportToImageAsync(Stream stream, ImageExportOptions options = null, CancellationToken token = default) { EnsureDocument(); return Task.CompletedTask; }
         public void ExportToXlsx(Stream stream) => EnsureDocument();
         public void ExportToXlsx(Stream stream, XlsxExportOptions options) => EnsureDocument();
         public void ExportToXlsx(string path) => EnsureDocument();

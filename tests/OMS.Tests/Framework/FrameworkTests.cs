@@ -39,6 +39,12 @@ namespace OMS.Tests.Framework
 
             public TaskCompletionSource Gate { get; } = new();
 
+            public DelegateCommand AddCommand => GetCommand(() => AddCommand, Add, CanAdd);
+
+            private void Add(int amount) => Count += amount;
+
+            private bool CanAdd(int amount) => amount > 0;
+
             [LockCommand]
             public SimpleAsyncDelegateCommand SaveCommand => GetAsyncCommand(() => SaveCommand, () => Gate.Task);
 
@@ -67,6 +73,20 @@ namespace OMS.Tests.Framework
             viewModel.Limit = 5;
             Assert.True(changes > 0);
             Assert.True(command.CanExecute(null));
+        }
+
+        [Fact]
+        public void Plain_command_built_from_a_method_with_a_parameter_hands_the_parameter_on()
+        {
+            var viewModel = new CounterViewModel();
+            var command = viewModel.AddCommand;
+
+            Assert.False(command.CanExecute(0));
+            command.Execute(3);
+            command.Execute(0);
+
+            Assert.Equal(3, viewModel.Count);
+            Assert.Throws<InvalidCastException>(() => command.Execute(new object()));
         }
 
         [Fact]

@@ -20,12 +20,12 @@ namespace OMS.Helpers.AttachFiles
         {
             // A missing model or item list yields null rather than an empty array, so callers must
             // handle both.
-            if (model?.Items == null)
+            if (model?.OrderItems == null)
                 return null;
 
             // Sale orders come first and item receipts second in the result; the order follows the
             // AddRange calls.
-            var saleOrderIds = model.Items.Select(x => x.SaleOrderId);
+            var saleOrderIds = model.OrderItems.Select(x => x.SaleOrderId);
             var result = new List<LinkedAttachmentSourceModel>();
 
             result.AddRange(Build(saleOrderIds, StorageSourceType.SaleOrder));

@@ -35,7 +35,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Export.Xl;
-using DevExpress.XtraPrinting.Export;
 using OMS.Domain.Models.Email;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.Reports;
@@ -166,7 +165,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
             EmailTemplateActionType = model.Status == ContainerLoadOrderStatus.New ? EmailTemplateActionType.Create : EmailTemplateActionType.Update,
             FilePaths = filePath,
             Email = string.IsNullOrWhiteSpace(email) ? null : new[] { email },
-            LinkedAttachmentSources = linkedSources?.Select(x => new Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+            LinkedAttachmentSources = linkedSources?.Select(x => new global::OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
         };
 
         return emailModel;
@@ -196,7 +195,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
 
         // The first custom SltPdf layout is used if one exists; otherwise the built-in
         // ContainerLoadTrackingReport is used.
-        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
+        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
         var report = await _reportSettingsCacheManager.GetById(reportId, true)
                      ?? new ContainerLoadTrackingReport();
         
@@ -243,7 +242,7 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
         
         var reports = new List<XtraReport>();
 
-        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
+        var reportId = (await _customReportService.Load(new CustomReportFilter() { Type = global::OMS.Models.Shared.Enums.ReportTypes.SltPdf })).FirstOrDefault()?.Id;
         var cachedReport = await _reportSettingsCacheManager.GetById(reportId, true);
         
         foreach (var dataSource in dataSources)

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
@@ -280,7 +279,7 @@ namespace OMS.Helpers.Report
                 OrderId = model.Id,
                 CustomerId = model.Customer?.Id,
                 TemplateOrder = model,
-                PageType = PageType.CustomerCreditTemplate,
+                PageType = PageType.CustomerCredit,
                 EmailTemplateActionType = model.Status == CustomerCreditStatus.Draft ? EmailTemplateActionType.Created : EmailTemplateActionType.Approved,
                 FilePaths = filePath,
                 Email = string.IsNullOrWhiteSpace(customerEmail) ? null : new [] { customerEmail },

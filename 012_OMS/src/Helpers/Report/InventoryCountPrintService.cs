@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using DevExpress.Printing.Core.Native;
 using DevExpress.Xpf.Printing;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
@@ -141,6 +140,22 @@ public class InventoryCountPrintService(DialogHelper dialogHelper, LoggerFactory
         }
 
         return $"InventoryCount_{model.Number}_from_{StringHelper.GetEmailFormattedCompanyName(model.CompanyNameSettings)}.pdf";
+    }
+
+    /// <summary>
+    /// An inventory count has no vendor or customer, so the email opens with no recipient; only
+    /// the order and the attached files are passed on.
+    /// </summary>
+    protected override SendEmailModel Map(InventoryCountOrderDto model, string[] filePath, SendEmailExtModel ext = null, IList<KeyValuePair<long, StorageSourceType>> linkedSources = null)
+    {
+        return new SendEmailModel
+        {
+            OrderId = model.Id,
+            TemplateOrder = model,
+            EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+            FilePaths = filePath,
+            LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+        };
     }
 
     protected override async Task<string?> SaveReportInternal(Func<InventoryCountOrderDto, string[], bool> afterSaveAction, BaseOrderReportParam<InventoryCountOrderDto, InventoryCountOrderItemDto> param, bool ignoreShowDialog = false)

@@ -366,7 +366,7 @@ namespace OMS.Helpers.Report
                     {
                         if (File.Exists(f))
                         {
-                            FileHelper.SafeFileDelete(f);
+                            FileHelperEx.SafeFileDelete(f);
                         }
                     }
                 });

@@ -286,10 +286,12 @@ namespace OMS.Helpers.Report
             bool isGiftReceipt = false,
             int copiesCount = 1,
             bool isPos = false,
-            bool decreaseGiftCardBalance = true)
+            bool decreaseGiftCardBalance = true,
+            bool isPreview = false)
         {
             var printerSettings = _printerSettingManager.Settings;
-            var selectedPrinter = printerSettings.PaymentReceiptPrinter;
+            // No printer: the receipt opens in the preview.
+            var selectedPrinter = isPreview ? null : printerSettings.PaymentReceiptPrinter;
             companySettings ??= await _companySettingsProvider.Get();
             if (model.ReceivePayment?.WithCashBack ?? false)
             {

@@ -187,7 +187,7 @@ namespace OMS.Helpers.Report
                 // Each document is generated and watermarked before its pages are taken. Pages are
                 // read only after the document exists.
                 await report.CreateDocumentAsync();
-                report.AssignWatermarkToReport();
+                ReportWatermarkHelper.AssignWatermarkToReport(report);
 
                 reports.Add(report);
             }

@@ -108,7 +108,7 @@ namespace OMS.Locators.Modules
 
             // A single AppContext is shared across the process. Code that mutates it affects every
             // screen.
-            container.RegisterSingleton<AppContext>();
+            container.RegisterSingleton<OMS.View.Core.Helpers.AppContext>();
 
             container.RegisterSingleton<ProcessCommunicationHelper>();
 

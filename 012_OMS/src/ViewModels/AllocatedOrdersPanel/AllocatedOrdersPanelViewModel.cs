@@ -59,7 +59,7 @@ public class AllocatedOrdersPanelViewModel : DetailedPanelViewModel<AllocatedOrd
     private async Task LoadData()
     {
         var mainResponse =
-            await _itemService.GetAllocatedOrdersInfo(_inputParam.ItemId, _inputParam.WarehouseId, false);
+            await _itemService.LoadAllocatedItemOrdersInfo(_inputParam.ItemId, _inputParam.WarehouseId, _inputParam.UnitOfMeasureId, _inputParam.InventoryLocationId);
 
 
         var responseItems = mainResponse;

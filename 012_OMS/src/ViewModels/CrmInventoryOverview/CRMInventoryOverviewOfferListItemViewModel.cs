@@ -23,7 +23,7 @@ public class CRMInventoryOverviewOfferListItemViewModel : NotificationObject, IB
 
     public long? Id { get; set; }
 
-    public CRMInventoryOfferListItemDto Model => _model;
+    public CRMInventoryOfferListItemDto Model { get => _model; set => SetProperty(() => Model, ref _model, value); }
 
     public string OfferSubject => Model.OfferName;
 

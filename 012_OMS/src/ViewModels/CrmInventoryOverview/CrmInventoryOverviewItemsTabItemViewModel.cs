@@ -48,7 +48,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
         #endregion
         private bool _isCatalogRemoved;
 
-        public bool IsCatalogRemoved => _isCatalogRemoved;
+        public bool IsCatalogRemoved { get => _isCatalogRemoved; set => SetProperty(() => IsCatalogRemoved, ref _isCatalogRemoved, value); }
 
         private ObservableCollection<LotLineDto> _manualLots = new ObservableCollection<LotLineDto>();
 
@@ -587,7 +587,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             set;
         }
 
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
         public void SelectInternal(bool value)
         {

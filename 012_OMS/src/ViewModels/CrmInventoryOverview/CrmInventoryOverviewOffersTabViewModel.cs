@@ -85,10 +85,10 @@ namespace OMS.ViewModels.CrmInventoryOverview
         }
 
         public CrmInventoryOverviewOffersCustomersViewModel CustomersViewModel { get; set; }
-        public ObservableCollection<BrandDto> Brands { get => _brands; }
-        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; }
-        public ObservableCollection<NameDto> Departments { get => _departments; }
-        public ObservableCollection<NameDto> SalesReps { get => _salesReps; }
+        public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
+        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
+        public ObservableCollection<NameDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
+        public ObservableCollection<NameDto> SalesReps { get => _salesReps; set => SetProperty(() => SalesReps, ref _salesReps, value); }
         public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; }
         public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; }
         public ObservableCollection<NameDto> SelectedDepartments { get => _selectedDepartments; }

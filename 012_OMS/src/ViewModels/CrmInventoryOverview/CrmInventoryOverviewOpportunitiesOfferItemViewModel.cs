@@ -23,7 +23,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
     {
         private CRMInventoryOfferItemOverviewDto _model;
         private IList<AttachFileViewModel> _files;
-        public CRMInventoryOfferItemOverviewDto Model => _model;
+        public CRMInventoryOfferItemOverviewDto Model { get => _model; set => SetProperty(() => Model, ref _model, value); }
         /// <summary>
         /// Reads and writes go straight through to the model, so Model has to be set before Id is
         /// used.
@@ -35,7 +35,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
         /// Built by the list view model from the model's files, not read from the model on each
         /// access.
         /// </summary>
-        public IList<AttachFileViewModel> Files => _files;
+        public IList<AttachFileViewModel> Files { get => _files; set => SetProperty(() => Files, ref _files, value); }
         public IList<NameDto> Items => Model.Items;
         public string UserName => Model.UserName;
         public InventoryOfferStatus Status => Model.Status;

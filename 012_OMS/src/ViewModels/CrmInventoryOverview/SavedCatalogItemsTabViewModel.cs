@@ -130,7 +130,7 @@ namespace OMS.ViewModels.CrmInventoryOverview
             CustomerService customerService, IFormBuilderSettingsManager formBuilderSettingsManager,
             ColorSelectorService colorSelectorService, Utils.Helpers.UniqueFileNameChecker uniqueFileNameChecker,
             FileStorageService fileStorageService, MessageDialog messageDialog,
-            Managers.Email.EmailManager sendEmailManager, Shared.Common.Helpers.LoggerFactory loggerFactory,
+            OMS.Managers.Email.EmailManager sendEmailManager, Shared.Common.Helpers.LoggerFactory loggerFactory,
             CRMInventoryService crmInventoryService, OMS.Core.Providers.CompanySettingsProvider companySettingsProvider,
             OfferCatalogService offerCatalogService, ItemService itemService,
             UserSettings userSettings,

@@ -171,6 +171,44 @@ namespace OMS.ViewModels.DocumentTags
         public bool HasAttentionNeededReason => Model?.AttentionNeededReasonId.HasValue == true
             && !string.IsNullOrEmpty(Model.AttentionNeededReasonName);
 
+        public ObservableRangeCollection<DocumentTagDto> TagSuggestions
+        {
+            get => _tagSuggestions;
+            set => SetProperty(() => TagSuggestions, ref _tagSuggestions, value);
+        }
+
+        /// <summary>
+        /// A pick by the user goes through the confirm dialog; assignments made under
+        /// _suppressTagAssign only update the selection.
+        /// </summary>
+        public DocumentTagDto SelectedTag
+        {
+            get => _selectedTag;
+            set
+            {
+                var previous = _selectedTag;
+                if (!SetProperty(() => SelectedTag, ref _selectedTag, value) || _suppressTagAssign) return;
+                _ = ConfirmTagSelectionViaDialog(value, previous);
+            }
+        }
+
+        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions
+        {
+            get => _attentionNeededReasonSuggestions;
+            set => SetProperty(() => AttentionNeededReasonSuggestions, ref _attentionNeededReasonSuggestions, value);
+        }
+
+        public AttentionNeededReasonListItemDto SelectedAttentionNeededReason
+        {
+            get => _selectedAttentionNeededReason;
+            set
+            {
+                var previous = _selectedAttentionNeededReason;
+                if (!SetProperty(() => SelectedAttentionNeededReason, ref _selectedAttentionNeededReason, value) || _suppressAttentionNeededReasonAssign) return;
+                _ = ConfirmAttentionNeededSelectionViaDialog(value, previous);
+            }
+        }
+
         /// <summary>
         /// Evaluated on every access through the host's accessor. It is null before Initialize and
         /// after Destroy.

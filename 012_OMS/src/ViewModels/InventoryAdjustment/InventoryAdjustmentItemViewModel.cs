@@ -172,15 +172,15 @@ public partial class InventoryAdjustmentItemViewModel :
 
   public string SKUNumber => SelectedItem?.SKUNumber;
 
-  public decimal? AvailableInStock => _availableInStock;
+  public decimal? AvailableInStock { get => _availableInStock; set => SetProperty(() => AvailableInStock, ref _availableInStock, value); }
 
-  public decimal? UnitPerCase => _unitPerCase;
+  public decimal? UnitPerCase { get => _unitPerCase; set => SetProperty(() => UnitPerCase, ref _unitPerCase, value); }
 
-  public decimal? NumberOfCases => _numberOfCases;
+  public decimal? NumberOfCases { get => _numberOfCases; set => SetProperty(() => NumberOfCases, ref _numberOfCases, value); }
 
-  public decimal? Allocated => _allocated;
+  public decimal? Allocated { get => _allocated; set => SetProperty(() => Allocated, ref _allocated, value); }
 
-  public decimal? TotalQtyInStock => _totalQtyInStock;
+  public decimal? TotalQtyInStock { get => _totalQtyInStock; set => SetProperty(() => TotalQtyInStock, ref _totalQtyInStock, value); }
 
   /// <summary>
   /// This is the whole quantity in stock, counting a missing figure as 0.
@@ -215,9 +215,9 @@ public partial class InventoryAdjustmentItemViewModel :
   [ActionRule(Order = 2, Action = "ValidateLocation", ErrorMessage = "Not enough on selected location")]
   [ActionRule(ErrorMessageCode = "v_duplicatedInventoryAdjustmentItem", Order = 1, Action = "ValidateSelectedItem")]
   [RequiredRule(Order = 0)]
-  public InventoryLocationDto SelectedLocation => _selectedLocation;
+  public InventoryLocationDto SelectedLocation { get => _selectedLocation; set => SetProperty(() => SelectedLocation, ref _selectedLocation, value); }
 
-  public ObservableCollection<InventoryLocationDto> Locations => _locations;
+  public ObservableCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 
   public override List<OMS.Domain.Models.OrderDescription.OrderDescriptionModel> Descriptions { get; set; }
 
@@ -229,16 +229,16 @@ public partial class InventoryAdjustmentItemViewModel :
     set => SetItem(value).Forget();
   }
 
-  public bool ShowUnallocateWarning => _showUnallocateWarning;
+  public bool ShowUnallocateWarning { get => _showUnallocateWarning; set => SetProperty(() => ShowUnallocateWarning, ref _showUnallocateWarning, value); }
 
   [RequiredRule(IsDisableValidationProperty = "DisableItemValidation", Order = 0)]
   [ActionRule(ErrorMessage = "New qty should be less than 0.", Order = 11, Action = "ValidateNewQty")]
-  public decimal? NewQty => _newQty;
+  public decimal? NewQty { get => _newQty; set => SetProperty(() => NewQty, ref _newQty, value); }
 
   [RequiredRule(Order = 0)]
-  public decimal? QtyDifference => _qtyDifference;
+  public decimal? QtyDifference { get => _qtyDifference; set => SetProperty(() => QtyDifference, ref _qtyDifference, value); }
 
-  public DateTime? ExpirationDate => _expirationDate;
+  public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
 
   public CartonCBMRuleDto SelectedCartonCBMRule
   {
@@ -247,20 +247,20 @@ public partial class InventoryAdjustmentItemViewModel :
   }
 
   [RequiredRule(Order = 0)]
-  public SyncAdjustmentQBType? SelectedSyncAdjustmentQBType => _selectedSyncAdjustmentQBType;
+  public SyncAdjustmentQBType? SelectedSyncAdjustmentQBType { get => _selectedSyncAdjustmentQBType; set => SetProperty(() => SelectedSyncAdjustmentQBType, ref _selectedSyncAdjustmentQBType, value); }
 
   public IList<long> InventoryCountOrderItemIds { get; set; }
 
-  public decimal? ItemCost => _itemCost;
+  public decimal? ItemCost { get => _itemCost; set => SetProperty(() => ItemCost, ref _itemCost, value); }
 
   public bool IsItemAvgCost => _isItemAvgCost;
 
   [StringLengthRule(500, Order = 1)]
-  public string Memo => _memo;
+  public string Memo { get => _memo; set => SetProperty(() => Memo, ref _memo, value); }
 
-  public long? CreatorId => _creatorId;
+  public long? CreatorId { get => _creatorId; set => SetProperty(() => CreatorId, ref _creatorId, value); }
 
-  public string CreatorName => _creatorName;
+  public string CreatorName { get => _creatorName; set => SetProperty(() => CreatorName, ref _creatorName, value); }
 
   /// <summary>
   /// Value is null until an item, a quantity difference and an item cost are all known. With a zero
@@ -285,9 +285,9 @@ public partial class InventoryAdjustmentItemViewModel :
     set => _predictedItem = value;
   }
 
-  public ObservableRangeCollection<InventoryAdjustmentItemModel> Items => _items;
+  public ObservableRangeCollection<InventoryAdjustmentItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
-  public string NewItemName => _newItemName;
+  public string NewItemName { get => _newItemName; set => SetProperty(() => NewItemName, ref _newItemName, value); }
 
   public bool CanUseUnitsOfMeasure { get; set; }
 
@@ -300,9 +300,9 @@ public partial class InventoryAdjustmentItemViewModel :
 
   public string SelectedUnitOfMeasureAbbreviation => SelectedUnitOfMeasure?.Abbreviation;
 
-  public long? InventoryUnitOfMeasureId => _inventoryUnitOfMeasureId;
+  public long? InventoryUnitOfMeasureId { get => _inventoryUnitOfMeasureId; set => SetProperty(() => InventoryUnitOfMeasureId, ref _inventoryUnitOfMeasureId, value); }
 
-  public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+  public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
 
   /// <summary>
   /// Only packing rows with a name count as lots. One lot shows its name, several show a count such
@@ -319,7 +319,7 @@ public partial class InventoryAdjustmentItemViewModel :
     }
   }
 
-  public List<InventoryAdjustmentPackingItemDto> PackingItems => _packingItems;
+  public List<InventoryAdjustmentPackingItemDto> PackingItems { get => _packingItems; set => SetProperty(() => PackingItems, ref _packingItems, value); }
 
   /// <summary>
   /// Lots can be shown only for a chosen item with a known difference that is 0 or more.
@@ -368,9 +368,9 @@ public partial class InventoryAdjustmentItemViewModel :
 
   public IList<long> InventoryCountRequestIds { get; set; }
 
-  public bool HasUomExtendedSettings => _hasUomExtendedSettings;
+  public bool HasUomExtendedSettings { get => _hasUomExtendedSettings; set => SetProperty(() => HasUomExtendedSettings, ref _hasUomExtendedSettings, value); }
 
-  public bool IsLotNumberedItem => _isLotNumberedItem;
+  public bool IsLotNumberedItem { get => _isLotNumberedItem; set => SetProperty(() => IsLotNumberedItem, ref _isLotNumberedItem, value); }
 
   public InventoryAdjustmentItemViewModel(
     IValidationManager validationManager,

@@ -62,7 +62,7 @@ public class InventoryAdjustmentSourceViewModel : BaseViewModel
     public DelegateCommand OpenOrderCommand => GetCommand(() => OpenOrderCommand, OpenOrder);
     
     public string SourceName => _sourceName;
-    public InventoryAdjustmentShortModel SelectedSearchInventoryAdjustmentItem => _selectedSearchInventoryAdjustmentItem;
+    public InventoryAdjustmentShortModel SelectedSearchInventoryAdjustmentItem { get => _selectedSearchInventoryAdjustmentItem; set => SetProperty(() => SelectedSearchInventoryAdjustmentItem, ref _selectedSearchInventoryAdjustmentItem, value); }
 
     public async Task LoadSourceName()
     {

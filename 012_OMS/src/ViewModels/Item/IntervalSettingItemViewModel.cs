@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Item
         public decimal? To => Model.To;
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public PreselectedValueItemViewModel SelectedSet => _selectedSet;
+        public PreselectedValueItemViewModel SelectedSet { get => _selectedSet; set => SetProperty(() => SelectedSet, ref _selectedSet, value); }
 
         /// <summary>
         /// An entirely blank row is treated as a placeholder, so new rows do not show errors until

@@ -168,9 +168,9 @@ namespace OMS.ViewModels.Item
 
         public decimal? ItemQty => Model.ItemQty;
 
-        public bool LockSku => _lockSku;
+        public bool LockSku { get => _lockSku; set => SetProperty(() => LockSku, ref _lockSku, value); }
 
-        public bool IsSku => Model.IsSku;
+        public bool IsSku { get => Model.IsSku; set => SetProperty(() => IsSku, () => Model.IsSku, Model, value); }
 
         public bool DefaultForPrint => Model.DefaultForPrint;
 

@@ -81,12 +81,13 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
     private async void SetPackageTypeDefaultValue(int? preselectedPackageType)
     {
         // An id that is null or absent from the list leaves PackageType unchanged.
-        List<PackageTypeModel> list = await _packageTypeDataSource.PackageTypes();
+        // The package types are the list TryLoadPackageTypesAsync loaded for the carrier and service.
+        List<NameDto> list = (PackageTypes ?? new ObservableRangeCollection<NameDto>()).ToList();
 
-        PackageTypeModel packageType = list.FirstOrDefault(pt => pt.Id == preselectedPackageType);
+        NameDto packageType = list.FirstOrDefault(pt => pt.Id == preselectedPackageType);
         if (packageType != null)
         {
-            PackageType = packageType;
+            SelectedPackageType = packageType;
         }
     }
 }

@@ -283,7 +283,7 @@ namespace OMS.ViewModels.Item
         #endregion
         #region [Split carrier]
 
-        public CarrierDto SplitCarrier => _splitCarrier;
+        public CarrierDto SplitCarrier { get => _splitCarrier; set => SetProperty(() => SplitCarrier, ref _splitCarrier, value); }
 
         public ObservableRangeCollection<CarrierDto> SplitCarriers
         {
@@ -339,8 +339,8 @@ namespace OMS.ViewModels.Item
         public IReadOnlyList<SafetyStockPoRequestScopeOption> SafetyStockPoRequestScopeOptions { get; } = new[]
         {
             new SafetyStockPoRequestScopeOption(null, "(Follow company setting)"),
-            new SafetyStockPoRequestScopeOption(SafetyStockPoRequestScope.AllStores, "All stores"),
-            new SafetyStockPoRequestScopeOption(SafetyStockPoRequestScope.TriggeredStoreOnly, "Triggered store only")
+            new SafetyStockPoRequestScopeOption(OMS.Shared.Common.Enums.Settings.SafetyStockPoRequestScope.AllStores, "All stores"),
+            new SafetyStockPoRequestScopeOption(OMS.Shared.Common.Enums.Settings.SafetyStockPoRequestScope.TriggeredStoreOnly, "Triggered store only")
         };
         public ObservableRangeCollection<ItemGroupItemViewModel> GroupItems { get; set; } = new();
         public ObservableRangeCollection<ItemGroupCategoryViewModel> GroupCategories { get; set; } = new();

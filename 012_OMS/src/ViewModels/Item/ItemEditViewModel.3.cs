@@ -75,15 +75,15 @@ namespace OMS.ViewModels.Item
         #endregion
 
         #region replaces on Sync
-        public bool ReplaceOnSyncIsRequired => _replaceOnSyncIsRequired;
+        public bool ReplaceOnSyncIsRequired { get => _replaceOnSyncIsRequired; set => SetProperty(() => ReplaceOnSyncIsRequired, ref _replaceOnSyncIsRequired, value); }
 
-        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.SellingItem.SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.SellingItem.SellingItemModel> ReplaceOnSyncItems { get => _replaceOnSyncItems; set => SetProperty(() => ReplaceOnSyncItems, ref _replaceOnSyncItems, value); }
 
         /// <summary>
         /// The replacement item is required only when ReplaceOnSyncIsRequired is true.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(ReplaceOnSyncIsRequired))]
-        public OMS.Models.Shared.Item.SellingItem.SellingItemModel SelectedReplaceOnSyncItem => _selectedReplaceOnSyncItem;
+        public OMS.Models.Shared.Item.SellingItem.SellingItemModel SelectedReplaceOnSyncItem { get => _selectedReplaceOnSyncItem; set => SetProperty(() => SelectedReplaceOnSyncItem, ref _selectedReplaceOnSyncItem, value); }
         #endregion
 
         #region SyncData
@@ -111,7 +111,7 @@ namespace OMS.ViewModels.Item
 
         public bool UseSku => Model.UseSKUForItems;
 
-        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.Item.ParentItemDto> ParentItems => _parentItems;
+        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Item.Item.ParentItemDto> ParentItems { get => _parentItems; set => SetProperty(() => ParentItems, ref _parentItems, value); }
 
         /// <summary>
         /// Orders 0, 1 and 3 are run in that sequence. The null-value checks are skipped, so having
@@ -175,9 +175,9 @@ namespace OMS.ViewModels.Item
 
         public bool IsNameUnique { get => _isNameUnique; set => _isNameUnique = value; }
 
-        public bool IsItemInUse { get => _isItemInUse; }
+        public bool IsItemInUse { get => _isItemInUse; set => SetProperty(() => IsItemInUse, ref _isItemInUse, value); }
 
-        public bool CanChangeCost { get => _canChangeCost; }        
+        public bool CanChangeCost { get => _canChangeCost; set => SetProperty(() => CanChangeCost, ref _canChangeCost, value); }        
 
         [FormBuilderRequiredRule("ItemEdit.Description.IsRequired")]
         [StringLengthRule(4000, null, Order = 0)]
@@ -276,7 +276,7 @@ namespace OMS.ViewModels.Item
 
         public int? LeadTime => Model.LeadTime;
 
-        public bool IgnoreAllDiscountTypes => _ignoreAllDiscountTypes;
+        public bool IgnoreAllDiscountTypes { get => _ignoreAllDiscountTypes; set => SetProperty(() => IgnoreAllDiscountTypes, ref _ignoreAllDiscountTypes, value); }
 
         /// <summary>
         /// Null values are validated too, so that filling only one of the two dates is reported as
@@ -307,9 +307,9 @@ namespace OMS.ViewModels.Item
         [RequiredRule(Order = 0)]
         public ItemType SelectedItemType => Model.Type;
 
-        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields { get => _customFields; set => SetProperty(() => CustomFields, ref _customFields, value); }
 
-        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
+        public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries { get => _customDictionaries; set => SetProperty(() => CustomDictionaries, ref _customDictionaries, value); }
 
         public List<ItemType> ItemTypes => _itemTypes;
 
@@ -405,45 +405,45 @@ namespace OMS.ViewModels.Item
 
         public bool IsPackage => Model.IsPackage;
 
-        public bool LineProduction => Model.LineProduction;
+        public bool LineProduction { get => Model.LineProduction; set => SetProperty(() => LineProduction, () => Model.LineProduction, Model, value); }
 
-        public bool CreateInOtherSystems => Model.CreateInOtherSystems;
+        public bool CreateInOtherSystems { get => Model.CreateInOtherSystems; set => SetProperty(() => CreateInOtherSystems, () => Model.CreateInOtherSystems, Model, value); }
 
-        public bool CreateAsInventoryInOtherSystems => Model.CreateAsInventoryInOtherSystems;
+        public bool CreateAsInventoryInOtherSystems { get => Model.CreateAsInventoryInOtherSystems; set => SetProperty(() => CreateAsInventoryInOtherSystems, () => Model.CreateAsInventoryInOtherSystems, Model, value); }
 
-        public bool SyncGeneratedBarcodes => Model.SyncGeneratedBarcodes;
+        public bool SyncGeneratedBarcodes { get => Model.SyncGeneratedBarcodes; set => SetProperty(() => SyncGeneratedBarcodes, () => Model.SyncGeneratedBarcodes, Model, value); }
 
-        public bool UseSourceBarcodesOnly => Model.UseSourceBarcodesOnly;
+        public bool UseSourceBarcodesOnly { get => Model.UseSourceBarcodesOnly; set => SetProperty(() => UseSourceBarcodesOnly, () => Model.UseSourceBarcodesOnly, Model, value); }
 
-        public bool FastProductionFlow => Model.FastProductionFlow;
+        public bool FastProductionFlow { get => Model.FastProductionFlow; set => SetProperty(() => FastProductionFlow, () => Model.FastProductionFlow, Model, value); }
 
-        public bool ShowSingleOnShippingSchedule => Model.ShowSingleOnShippingSchedule;
-
-
-        public bool DoNotShowOnPointOfSale => Model.DoNotShowOnPointOfSale;
-
-        public bool DoNotShowOnComparisonScreen => _doNotShowOnComparisonScreen;
-
-        public bool HideOnBulkPurchasing => _hideOnBulkPurchasing;
-
-        public bool AlwaysMakeNewOnPointOfSale => Model.AlwaysMakeNewOnPointOfSale;
-
-        public bool Trackable => Model.Trackable;
-
-        public bool ShowSerializedItemSetting => _showSerializedItemSetting;
-
-        public bool EnableSerializedNumberForAllInventoryItems => _enableSerializedNumberForAllInventoryItems;
+        public bool ShowSingleOnShippingSchedule { get => Model.ShowSingleOnShippingSchedule; set => SetProperty(() => ShowSingleOnShippingSchedule, () => Model.ShowSingleOnShippingSchedule, Model, value); }
 
 
-        public bool LotNumberedItem => Model.LotNumberedItem;
+        public bool DoNotShowOnPointOfSale { get => Model.DoNotShowOnPointOfSale; set => SetProperty(() => DoNotShowOnPointOfSale, () => Model.DoNotShowOnPointOfSale, Model, value); }
 
-        public bool LotNumberedExpirationDateItem => Model.LotNumberedExpirationDateItem;
+        public bool DoNotShowOnComparisonScreen { get => _doNotShowOnComparisonScreen; set => SetProperty(() => DoNotShowOnComparisonScreen, ref _doNotShowOnComparisonScreen, value); }
 
-        public bool ShowLotNumberSettings => _showLotNumberSettings;
+        public bool HideOnBulkPurchasing { get => _hideOnBulkPurchasing; set => SetProperty(() => HideOnBulkPurchasing, ref _hideOnBulkPurchasing, value); }
 
-        public bool EnableExpirationDateForLotNumberedItems => _enableExpirationDateForLotNumberedItems;
+        public bool AlwaysMakeNewOnPointOfSale { get => Model.AlwaysMakeNewOnPointOfSale; set => SetProperty(() => AlwaysMakeNewOnPointOfSale, () => Model.AlwaysMakeNewOnPointOfSale, Model, value); }
 
-        public MergeMode MergePurchaseOrderRequestsToPurchaseOrderMode => Model.MergePurchaseOrderRequestsToPurchaseOrderMode;
+        public bool Trackable { get => Model.Trackable; set => SetProperty(() => Trackable, () => Model.Trackable, Model, value); }
+
+        public bool ShowSerializedItemSetting { get => _showSerializedItemSetting; set => SetProperty(() => ShowSerializedItemSetting, ref _showSerializedItemSetting, value); }
+
+        public bool EnableSerializedNumberForAllInventoryItems { get => _enableSerializedNumberForAllInventoryItems; set => SetProperty(() => EnableSerializedNumberForAllInventoryItems, ref _enableSerializedNumberForAllInventoryItems, value); }
+
+
+        public bool LotNumberedItem { get => Model.LotNumberedItem; set => SetProperty(() => LotNumberedItem, () => Model.LotNumberedItem, Model, value); }
+
+        public bool LotNumberedExpirationDateItem { get => Model.LotNumberedExpirationDateItem; set => SetProperty(() => LotNumberedExpirationDateItem, () => Model.LotNumberedExpirationDateItem, Model, value); }
+
+        public bool ShowLotNumberSettings { get => _showLotNumberSettings; set => SetProperty(() => ShowLotNumberSettings, ref _showLotNumberSettings, value); }
+
+        public bool EnableExpirationDateForLotNumberedItems { get => _enableExpirationDateForLotNumberedItems; set => SetProperty(() => EnableExpirationDateForLotNumberedItems, ref _enableExpirationDateForLotNumberedItems, value); }
+
+        public MergeMode MergePurchaseOrderRequestsToPurchaseOrderMode { get => Model.MergePurchaseOrderRequestsToPurchaseOrderMode; set => SetProperty(() => MergePurchaseOrderRequestsToPurchaseOrderMode, () => Model.MergePurchaseOrderRequestsToPurchaseOrderMode, Model, value); }
 
         public bool HasProductionRequests => Model.HasProductionRequests;
 
@@ -451,13 +451,13 @@ namespace OMS.ViewModels.Item
 
         public bool IsDimensionSet => Model.IsDimensionSet;
 
-        public bool CanChangeBillOfMaterials { get => _canChangeBillOfMaterials; }
+        public bool CanChangeBillOfMaterials { get => _canChangeBillOfMaterials; set => SetProperty(() => CanChangeBillOfMaterials, ref _canChangeBillOfMaterials, value); }
 
         public AcknowledgementType AcknowledgementType => Model.AcknowledgementType;
 
         public bool Orderable => Model.Orderable;
 
-        public bool UseForReplaceOnSync => Model.UseForReplaceOnSync;
+        public bool UseForReplaceOnSync { get => Model.UseForReplaceOnSync; set => SetProperty(() => UseForReplaceOnSync, () => Model.UseForReplaceOnSync, Model, value); }
         /// <summary>
         /// Can be edited only while the saved value is false, and only by a super admin. Once saved
         /// as true, it stays locked. With no current user, it is not editable.
@@ -470,7 +470,7 @@ namespace OMS.ViewModels.Item
         public bool IsInactive
         {
             get => Model.IsInactive;
-            set => SetIsInactive(value);
+            set => VerifyItemDeactivation(value);
         }
 
         public bool IsMisc => Model.IsMisc;
@@ -489,20 +489,21 @@ namespace OMS.ViewModels.Item
 
         #endregion
 
-        public OMS.Utils.ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes => _barcodes;
+        public OMS.Utils.ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes { get => _barcodes; set => SetProperty(() => Barcodes, ref _barcodes, value); }
 
         public List<ItemDimensionViewModel> Dimensions
         {
             get => _dimensions;
+            set => SetProperty(() => Dimensions, ref _dimensions, value);
         }
 
-        public bool IsInventory => _isInventory;
+        public bool IsInventory { get => _isInventory; set => SetProperty(() => IsInventory, ref _isInventory, value); }
 
-        public bool IsNonInventory => _isNonInventory;
+        public bool IsNonInventory { get => _isNonInventory; set => SetProperty(() => IsNonInventory, ref _isNonInventory, value); }
 
-        public bool IsService => _isService;
+        public bool IsService { get => _isService; set => SetProperty(() => IsService, ref _isService, value); }
 
-        public bool IsCopyItem => _isCopyItem;
+        public bool IsCopyItem { get => _isCopyItem; set => SetProperty(() => IsCopyItem, ref _isCopyItem, value); }
 
         public Guid? ArchiveItemId => _archiveItemId;
         public bool CannotUseInventory => !CanUseInventory;
@@ -518,41 +519,41 @@ namespace OMS.ViewModels.Item
         /// Groups are available only for the InventoryAssembly and Group types.
         /// </summary>
         public bool CanUseGroups => SelectedItemType == ItemType.InventoryAssembly || SelectedItemType == ItemType.Group;
-        public bool CannotChangeItemType => _cannotChangeItemType;
+        public bool CannotChangeItemType { get => _cannotChangeItemType; set => SetProperty(() => CannotChangeItemType, ref _cannotChangeItemType, value); }
         public bool IsItemTypeDropDownOpen => _isItemTypeDropDownOpen;
 
-        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts => _incomeAccounts;
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts { get => _incomeAccounts; set => SetProperty(() => IncomeAccounts, ref _incomeAccounts, value); }
 
-        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> AssetAccounts => _assetAccounts;
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> AssetAccounts { get => _assetAccounts; set => SetProperty(() => AssetAccounts, ref _assetAccounts, value); }
 
         /// <summary>
         /// Each account is required unless the matching NotNeed flag is set.
         /// </summary>
         [RequiredRule(IsDisableValidationProperty = nameof(NotNeedAssetAccount))]
-        public ChartOfAccountShortInfoDto SelectedAssetAccount => Model.AssetChartOfAccount;
+        public ChartOfAccountShortInfoDto SelectedAssetAccount { get => Model.AssetChartOfAccount; set => SetProperty(() => SelectedAssetAccount, () => Model.AssetChartOfAccount, Model, value); }
 
-        public bool NotNeedAssetAccount => _notNeedAssetAccount;
+        public bool NotNeedAssetAccount { get => _notNeedAssetAccount; set => SetProperty(() => NotNeedAssetAccount, ref _notNeedAssetAccount, value); }
 
-        public bool NotNeedIncomeAccount => _notNeedIncomeAccount;
+        public bool NotNeedIncomeAccount { get => _notNeedIncomeAccount; set => SetProperty(() => NotNeedIncomeAccount, ref _notNeedIncomeAccount, value); }
 
-        public bool NotNeedSoldAccount => _notNeedSoldAccount;
+        public bool NotNeedSoldAccount { get => _notNeedSoldAccount; set => SetProperty(() => NotNeedSoldAccount, ref _notNeedSoldAccount, value); }
 
-        public bool HideAccounts => _hideAccounts;
+        public bool HideAccounts { get => _hideAccounts; set => SetProperty(() => HideAccounts, ref _hideAccounts, value); }
 
         [RequiredRule(IsDisableValidationProperty = nameof(NotNeedIncomeAccount))]
-        public ChartOfAccountShortInfoDto SelectedIncomeAccount => Model.IncomeChartOfAccount;
+        public ChartOfAccountShortInfoDto SelectedIncomeAccount { get => Model.IncomeChartOfAccount; set => SetProperty(() => SelectedIncomeAccount, () => Model.IncomeChartOfAccount, Model, value); }
 
-        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> SoldAccounts => _soldAccounts;
+        public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> SoldAccounts { get => _soldAccounts; set => SetProperty(() => SoldAccounts, ref _soldAccounts, value); }
 
         [RequiredRule(IsDisableValidationProperty = nameof(NotNeedSoldAccount))]
-        public ChartOfAccountShortInfoDto SelectedSoldAccount => Model.SoldChartOfAccount;
+        public ChartOfAccountShortInfoDto SelectedSoldAccount { get => Model.SoldChartOfAccount; set => SetProperty(() => SelectedSoldAccount, () => Model.SoldChartOfAccount, Model, value); }
 
         #region UnitOfMeasure
-        public UnitOfMeasureDto CompanySettingsWeightUom => _companySettingsWeightUom;
-        public UnitOfMeasureDto CompanySettingsItemSizeUom => _companySettingsItemSizeUom;
-        public UnitOfMeasureDto CompanySettingsPurchaseSizeUom => _companySettingsPurchaseSizeUom;
-        public UnitOfMeasureDto CompanySettingsSellingSizeUom => _companySettingsSellingSizeUom;
-        public UnitOfMeasureDto CompanySettingsMeterSizeUom => _companySettingsMeterSizeUom;
+        public UnitOfMeasureDto CompanySettingsWeightUom { get => _companySettingsWeightUom; set => SetProperty(() => CompanySettingsWeightUom, ref _companySettingsWeightUom, value); }
+        public UnitOfMeasureDto CompanySettingsItemSizeUom { get => _companySettingsItemSizeUom; set => SetProperty(() => CompanySettingsItemSizeUom, ref _companySettingsItemSizeUom, value); }
+        public UnitOfMeasureDto CompanySettingsPurchaseSizeUom { get => _companySettingsPurchaseSizeUom; set => SetProperty(() => CompanySettingsPurchaseSizeUom, ref _companySettingsPurchaseSizeUom, value); }
+        public UnitOfMeasureDto CompanySettingsSellingSizeUom { get => _companySettingsSellingSizeUom; set => SetProperty(() => CompanySettingsSellingSizeUom, ref _companySettingsSellingSizeUom, value); }
+        public UnitOfMeasureDto CompanySettingsMeterSizeUom { get => _companySettingsMeterSizeUom; set => SetProperty(() => CompanySettingsMeterSizeUom, ref _companySettingsMeterSizeUom, value); }
         #endregion
         public bool IsDirty { get; private set; }
 
@@ -574,7 +575,7 @@ namespace OMS.ViewModels.Item
         public RelatedItemsEditViewModel RelatedItemsEdit { get; }
         public SubstitutedItemsEditViewModel SubstitutedItemsEdit { get; }
 
-        public OMS.Utils.ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
+        public OMS.Utils.ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => SetProperty(() => TaxCodes, ref _taxCodes, value); }
 
         #region Company settings
         public bool CompanySyncAssemblyAsNonInventory { get; set; }
@@ -624,20 +625,21 @@ namespace OMS.ViewModels.Item
             set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value);
         }
 
-        public ObservableCollection<NameDescriptionDto> DynamicDictionaries => _dynamicDictionaries;
+        public ObservableCollection<NameDescriptionDto> DynamicDictionaries { get => _dynamicDictionaries; set => SetProperty(() => DynamicDictionaries, ref _dynamicDictionaries, value); }
         public List<NameDescriptionDto> SelectedDynamicDictionaries
         {
             get => Model.DynamicDictionaryItems;
         }
 
-        public ObservableCollection<NameDescriptionDto> Colors => _colors;
+        public ObservableCollection<NameDescriptionDto> Colors { get => _colors; set => SetProperty(() => Colors, ref _colors, value); }
         public List<NameDescriptionDto> SelectedColors
         {
             get => Model.Colors;
+            set => SetProperty(() => SelectedColors, () => Model.Colors, Model, value);
         }
 
-        public ObservableCollection<NameDescriptionDto> Sizes => _sizes;
-        public List<NameDescriptionDto> SelectedSizes => Model.Sizes;
+        public ObservableCollection<NameDescriptionDto> Sizes { get => _sizes; set => SetProperty(() => Sizes, ref _sizes, value); }
+        public List<NameDescriptionDto> SelectedSizes { get => Model.Sizes; set => SetProperty(() => SelectedSizes, () => Model.Sizes, Model, value); }
 
         /// <summary>
         /// Contains name of current dynamic dictionary

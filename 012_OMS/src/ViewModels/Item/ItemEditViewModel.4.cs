@@ -52,49 +52,49 @@ namespace OMS.ViewModels.Item
         public ObservableCollection<NameDescriptionDto> Categories => _categories;
 
         [FormBuilderRequiredRule("ItemEdit.Category.IsRequired")]
-        public List<NameDescriptionDto> SelectedCategories => Model.Categories;
+        public List<NameDescriptionDto> SelectedCategories { get => Model.Categories; set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value); }
 
         public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
 
         [FormBuilderRequiredRule("ItemEdit.ItemClass.IsRequired")]
         public List<NameDescriptionDto> SelectedItemClasses => Model.ItemClasses;
 
-        public DiscountType ECommerceSyncStockType => Model.ECommerceSyncStockType;
+        public DiscountType ECommerceSyncStockType { get => Model.ECommerceSyncStockType; set => SetProperty(() => ECommerceSyncStockType, () => Model.ECommerceSyncStockType, Model, value); }
 
-        public decimal? ECommerceSyncStockValue => Model.ECommerceSyncStockValue;
+        public decimal? ECommerceSyncStockValue { get => Model.ECommerceSyncStockValue; set => SetProperty(() => ECommerceSyncStockValue, () => Model.ECommerceSyncStockValue, Model, value); }
 
-        public bool ECommerceCheckSafetyStock => Model.ECommerceCheckSafetyStock;
+        public bool ECommerceCheckSafetyStock { get => Model.ECommerceCheckSafetyStock; set => SetProperty(() => ECommerceCheckSafetyStock, () => Model.ECommerceCheckSafetyStock, Model, value); }
 
-        public decimal? ECommerceBelowSafetyStockSyncValue => Model.ECommerceBelowSafetyStockSyncValue;
+        public decimal? ECommerceBelowSafetyStockSyncValue { get => Model.ECommerceBelowSafetyStockSyncValue; set => SetProperty(() => ECommerceBelowSafetyStockSyncValue, () => Model.ECommerceBelowSafetyStockSyncValue, Model, value); }
 
         public long? OriginalId { get; set; }
 
         public decimal? ReplenishmentQty => Model.ReplenishmentQty;
 
-        public ObservableRangeCollection<ItemMasterSettingDto> ItemMasterSettings => _itemMasterSettings;
+        public ObservableRangeCollection<ItemMasterSettingDto> ItemMasterSettings { get => _itemMasterSettings; set => SetProperty(() => ItemMasterSettings, ref _itemMasterSettings, value); }
 
         public ItemMasterSettingDto SelectedItemMasterSetting => Model.ItemMasterSetting;
 
-        public bool CanShowReplenishmentQty => _canShowReplenishmentQty;
+        public bool CanShowReplenishmentQty { get => _canShowReplenishmentQty; set => SetProperty(() => CanShowReplenishmentQty, ref _canShowReplenishmentQty, value); }
 
-        public ObservableRangeCollection<ItemPriceLevelViewModel> ItemPriceLevels => _itemPriceLevels;
+        public ObservableRangeCollection<ItemPriceLevelViewModel> ItemPriceLevels { get => _itemPriceLevels; set => SetProperty(() => ItemPriceLevels, ref _itemPriceLevels, value); }
 
-        public ObservableRangeCollection<NameDto> Departments => _departments;
+        public ObservableRangeCollection<NameDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
 
-        public ObservableRangeCollection<FileModel> AttachedImages => _attachedImages;
+        public ObservableRangeCollection<FileModel> AttachedImages { get => _attachedImages; set => SetProperty(() => AttachedImages, ref _attachedImages, value); }
 
         public BitmapFrame ItemImage { get; set; }
 
-        public string ItemImageUrl => _itemImageUrl;
+        public string ItemImageUrl { get => _itemImageUrl; set => SetProperty(() => ItemImageUrl, ref _itemImageUrl, value); }
 
         public FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
 
         public string ExternalImageLink => Model.ExternalImageLink;
 
-        public bool IsImagePopupVisible => _isImagePopupVisible;
+        public bool IsImagePopupVisible { get => _isImagePopupVisible; set => SetProperty(() => IsImagePopupVisible, ref _isImagePopupVisible, value); }
 
         [FormBuilderRequiredRule("ItemEdit.Department.IsRequired")]
-        public NameDto SelectedDepartment => Model.Department;
+        public NameDto SelectedDepartment { get => Model.Department; set => SetProperty(() => SelectedDepartment, () => Model.Department, Model, value); }
 
         public bool IsNew => !Model.Id.HasValue;
 
@@ -226,7 +226,7 @@ namespace OMS.ViewModels.Item
                           !(priceLevel.NetLastCost == null &&
                             priceLevel.NetAvgCost == null &&
                             priceLevel.Percent == 0 &&
-                            priceLevel.PriceBase == 0)) || !x.HasContent).ToList())
+                            priceLevel.PriceBase == 0)) || x.IsEmptyItem).ToList())
             {
                 item.SetEmptyValues(priceLevel.SellingPrice, priceLevel.NetLastCost, priceLevel.NetAvgCost, priceLevel.Percent, priceLevel.PriceBase);
             }
@@ -537,7 +537,7 @@ namespace OMS.ViewModels.Item
         {
             var searchModel = new SearchFilterModel { Search = filter.Search, Take = filter.Take, Skip = filter.Skip };
 
-            var searchResult = await _imageService.Search(searchModel);
+            var searchResult = await _fileStorageService.Search(searchModel);
             if (filter.Skip == 0)
             {
                 AttachedImages = new ObservableRangeCollection<FileModel>(searchResult);

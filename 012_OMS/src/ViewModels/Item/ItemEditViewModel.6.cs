@@ -356,7 +356,7 @@ namespace OMS.ViewModels.Item
 
         public ECommerceSafetyStockChildrenAction ECommerceSafetyStockChildrenAction => _eCommerceSafetyStockChildrenAction;
 
-        public bool ApplyECommerceSafetyStockToChildren => Model.ApplyECommerceSafetyStockToChildren;
+        public bool ApplyECommerceSafetyStockToChildren { get => Model.ApplyECommerceSafetyStockToChildren; set => SetProperty(() => ApplyECommerceSafetyStockToChildren, () => Model.ApplyECommerceSafetyStockToChildren, Model, value); }
 
         /// <summary>
         /// The option to push safety stock to children is shown only for a parent whose own safety
@@ -372,6 +372,8 @@ namespace OMS.ViewModels.Item
                 : null;
 
         public long? ECommerceSafetyStockManagedByParentItemId => Model?.ECommerceSafetyStockManagedByParentItemId;
+
+        public bool IsECommerceSafetyStockManagedByParent => Model?.ECommerceSafetyStockManagedByParentItemId != null;
 
         /// <summary>
         /// Raises every derived safety-stock property together, because they all depend on the same
@@ -466,7 +468,7 @@ namespace OMS.ViewModels.Item
 
         #endregion
 
-        public bool CanUseMarkerDimension => _canUseMarkerDimension;
+        public bool CanUseMarkerDimension { get => _canUseMarkerDimension; set => SetProperty(() => CanUseMarkerDimension, ref _canUseMarkerDimension, value); }
 
         public decimal GroupTotalLastCost { get; set; }
         
@@ -485,9 +487,9 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public ItemGroupItemViewModel SelectedGroupItem => _selectedGroupItem;
+        public ItemGroupItemViewModel SelectedGroupItem { get => _selectedGroupItem; set => SetProperty(() => SelectedGroupItem, ref _selectedGroupItem, value); }
 
-        public ItemGroupCategoryViewModel SelectedGroupCategory => _selectedGroupCategory;
+        public ItemGroupCategoryViewModel SelectedGroupCategory { get => _selectedGroupCategory; set => SetProperty(() => SelectedGroupCategory, ref _selectedGroupCategory, value); }
 
         public bool SelectedAllCategories => _selectedAllCategories;
 

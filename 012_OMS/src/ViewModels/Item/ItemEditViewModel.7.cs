@@ -68,8 +68,8 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public WarehouseDto Warehouse => _warehouse;
-        public bool ShowPriceWarehouses => _showPriceWarehouses;
+        public WarehouseDto Warehouse { get => _warehouse; set => SetProperty(() => Warehouse, ref _warehouse, value); }
+        public bool ShowPriceWarehouses { get => _showPriceWarehouses; set => SetProperty(() => ShowPriceWarehouses, ref _showPriceWarehouses, value); }
 
         public ObservableRangeCollection<WarehouseDto> PriceWarehouses
         {
@@ -226,17 +226,17 @@ namespace OMS.ViewModels.Item
         /// The command stays disabled until the question collection exists.
         /// </summary>
         public DelegateCommand AddQuestionCommand => GetCommand(() => AddQuestionCommand, AddQuestion, () => Questions != null);
-        public ObservableRangeCollection<NameDto> WorkOrderTemplates => _workOrderTemplates;
-        public NameDto SelectedWorkOrderTemplate => _selectedWorkOrderTemplate;
-        public bool BuiltWithAssembly => _builtWithAssembly;
-        public ObservableRangeCollection<NameModel> RelatedWorkOrders => _relatedWorkOrders;
-        public bool AutoPrintWorkOrderTicketOnSave => _autoPrintWorkOrderTicketOnSave;
-        public bool AutoOpenTicket => _autoOpenTicket;
-        public bool DontAllowPurchases => _dontAllowPurchases;
-        public bool CanCreatePoRequest => _canCreatePoRequest;
-        public bool PromtToSaveChangesToTemplate => _promtToSaveChangesToTemplate;
-        public bool EnablingAddingMoreTaskGroups => _enablingAddingMoreTaskGroups;
-        public bool ShowGroupInSeparateTab => _showGroupInSeparateTab;
+        public ObservableRangeCollection<NameDto> WorkOrderTemplates { get => _workOrderTemplates; set => SetProperty(() => WorkOrderTemplates, ref _workOrderTemplates, value); }
+        public NameDto SelectedWorkOrderTemplate { get => _selectedWorkOrderTemplate; set => SetProperty(() => SelectedWorkOrderTemplate, ref _selectedWorkOrderTemplate, value); }
+        public bool BuiltWithAssembly { get => _builtWithAssembly; set => SetProperty(() => BuiltWithAssembly, ref _builtWithAssembly, value); }
+        public ObservableRangeCollection<NameModel> RelatedWorkOrders { get => _relatedWorkOrders; set => SetProperty(() => RelatedWorkOrders, ref _relatedWorkOrders, value); }
+        public bool AutoPrintWorkOrderTicketOnSave { get => _autoPrintWorkOrderTicketOnSave; set => SetProperty(() => AutoPrintWorkOrderTicketOnSave, ref _autoPrintWorkOrderTicketOnSave, value); }
+        public bool AutoOpenTicket { get => _autoOpenTicket; set => SetProperty(() => AutoOpenTicket, ref _autoOpenTicket, value); }
+        public bool DontAllowPurchases { get => _dontAllowPurchases; set => SetProperty(() => DontAllowPurchases, ref _dontAllowPurchases, value); }
+        public bool CanCreatePoRequest { get => _canCreatePoRequest; set => SetProperty(() => CanCreatePoRequest, ref _canCreatePoRequest, value); }
+        public bool PromtToSaveChangesToTemplate { get => _promtToSaveChangesToTemplate; set => SetProperty(() => PromtToSaveChangesToTemplate, ref _promtToSaveChangesToTemplate, value); }
+        public bool EnablingAddingMoreTaskGroups { get => _enablingAddingMoreTaskGroups; set => SetProperty(() => EnablingAddingMoreTaskGroups, ref _enablingAddingMoreTaskGroups, value); }
+        public bool ShowGroupInSeparateTab { get => _showGroupInSeparateTab; set => SetProperty(() => ShowGroupInSeparateTab, ref _showGroupInSeparateTab, value); }
 
         public bool CanShowGroupInSeparateTab
         {
@@ -248,15 +248,15 @@ namespace OMS.ViewModels.Item
             }
         }
 
-        public MaterialMode MaterialMode => _materialMode;
-        public TaskFlowMode TaskFlowMode => _taskFlowMode;
-        public ShowGroupsItem ShowGroupsItem => _showGroupsItem;
+        public MaterialMode MaterialMode { get => _materialMode; set => SetProperty(() => MaterialMode, ref _materialMode, value); }
+        public TaskFlowMode TaskFlowMode { get => _taskFlowMode; set => SetProperty(() => TaskFlowMode, ref _taskFlowMode, value); }
+        public ShowGroupsItem ShowGroupsItem { get => _showGroupsItem; set => SetProperty(() => ShowGroupsItem, ref _showGroupsItem, value); }
 
         void OpenTicketTemplate()
         {
             // Reuses the Id key expected by the work order screen. SelectedWorkOrderTemplate must
             // be set before this command runs.
-            ViewParams[nameof(QuoteEditViewModel.Id)] = SelectedWorkOrderTemplate.Id;
+            ViewParams[nameof(Id)] = SelectedWorkOrderTemplate.Id;
             _navigationExplorer.ShowWorkOrder();
         }
 
@@ -264,7 +264,7 @@ namespace OMS.ViewModels.Item
         {
             // A null row is ignored, so nothing is opened.
             if (model == null) return;
-            ViewParams[nameof(QuoteEditViewModel.Id)] = model.Id;
+            ViewParams[nameof(Id)] = model.Id;
             _navigationExplorer.ShowWorkOrder();
         }
         #endregion
@@ -273,30 +273,30 @@ namespace OMS.ViewModels.Item
 
         public bool CanShowSettings => SelectedItemType == ItemType.Service || SelectedItemType == ItemType.NegativeService;
 
-        public bool EnableRestockingFee => _enableRestockingFee;
-        public bool DontUpdatePriceAutomatically => _dontUpdatePriceAutomatically;
-        public bool ExcludeFromCustomerDiscount => _excludeFromCustomerDiscount;
-        public bool ExcludeFromWarehouseDiscount => _excludeFromWarehouseDiscount;
-        public bool DontUpdateCostAutomatically => _dontUpdateCostAutomatically;
-        public decimal? RestockingFeeValue => _restockingFeeValue;
-        public bool DoNotAssignVendorWhenPurchasingOrComparison => _doNotAssignVendorWhenPurchasingOrComparison;
-        public bool DoNotShowOnApp => _doNotShowOnApp;
-        public bool IsFreightItem => _isFreightItem;
-        public bool HideOnItemReceipt => _hideOnItemReceipt;
-        public bool DontApplyLandedCost => _dontApplyLandedCost;
-        public bool ExcludeFromReportsAndDashboard => _excludeFromReportsAndDashboard;
-        public bool ExcludeFromPickOrder => _excludeFromPickOrder;
-        public bool DontReserveItemAutomatically => _dontReserveItemAutomatically;
+        public bool EnableRestockingFee { get => _enableRestockingFee; set => SetProperty(() => EnableRestockingFee, ref _enableRestockingFee, value); }
+        public bool DontUpdatePriceAutomatically { get => _dontUpdatePriceAutomatically; set => SetProperty(() => DontUpdatePriceAutomatically, ref _dontUpdatePriceAutomatically, value); }
+        public bool ExcludeFromCustomerDiscount { get => _excludeFromCustomerDiscount; set => SetProperty(() => ExcludeFromCustomerDiscount, ref _excludeFromCustomerDiscount, value); }
+        public bool ExcludeFromWarehouseDiscount { get => _excludeFromWarehouseDiscount; set => SetProperty(() => ExcludeFromWarehouseDiscount, ref _excludeFromWarehouseDiscount, value); }
+        public bool DontUpdateCostAutomatically { get => _dontUpdateCostAutomatically; set => SetProperty(() => DontUpdateCostAutomatically, ref _dontUpdateCostAutomatically, value); }
+        public decimal? RestockingFeeValue { get => _restockingFeeValue; set => SetProperty(() => RestockingFeeValue, ref _restockingFeeValue, value); }
+        public bool DoNotAssignVendorWhenPurchasingOrComparison { get => _doNotAssignVendorWhenPurchasingOrComparison; set => SetProperty(() => DoNotAssignVendorWhenPurchasingOrComparison, ref _doNotAssignVendorWhenPurchasingOrComparison, value); }
+        public bool DoNotShowOnApp { get => _doNotShowOnApp; set => SetProperty(() => DoNotShowOnApp, ref _doNotShowOnApp, value); }
+        public bool IsFreightItem { get => _isFreightItem; set => SetProperty(() => IsFreightItem, ref _isFreightItem, value); }
+        public bool HideOnItemReceipt { get => _hideOnItemReceipt; set => SetProperty(() => HideOnItemReceipt, ref _hideOnItemReceipt, value); }
+        public bool DontApplyLandedCost { get => _dontApplyLandedCost; set => SetProperty(() => DontApplyLandedCost, ref _dontApplyLandedCost, value); }
+        public bool ExcludeFromReportsAndDashboard { get => _excludeFromReportsAndDashboard; set => SetProperty(() => ExcludeFromReportsAndDashboard, ref _excludeFromReportsAndDashboard, value); }
+        public bool ExcludeFromPickOrder { get => _excludeFromPickOrder; set => SetProperty(() => ExcludeFromPickOrder, ref _excludeFromPickOrder, value); }
+        public bool DontReserveItemAutomatically { get => _dontReserveItemAutomatically; set => SetProperty(() => DontReserveItemAutomatically, ref _dontReserveItemAutomatically, value); }
         public IList<NotReserveAllocationSubType> DefaultNotReserveTypes => _defaultNotReserveTypes;
         
         [ActionRule(Action = nameof(ValidateDefaultNotReserveType), ErrorMessage = "Default not reserve type is required.")]
-        public NotReserveAllocationSubType SelectedDefaultNotReserveType => _selectedDefaultNotReserveType;
+        public NotReserveAllocationSubType SelectedDefaultNotReserveType { get => _selectedDefaultNotReserveType; set => SetProperty(() => SelectedDefaultNotReserveType, ref _selectedDefaultNotReserveType, value); }
         
         public bool CompanyDontReserveItemAutomaticallyEnabled =>  _settings?.DontReserveItemAutomatically ?? false;
-        public bool CanBeApprovedWithZeroPrice => _canBeApprovedWithZeroPrice;
-        public bool IgnoreDefaultPickSetting => _ignoreDefaultPickSetting;
+        public bool CanBeApprovedWithZeroPrice { get => _canBeApprovedWithZeroPrice; set => SetProperty(() => CanBeApprovedWithZeroPrice, ref _canBeApprovedWithZeroPrice, value); }
+        public bool IgnoreDefaultPickSetting { get => _ignoreDefaultPickSetting; set => SetProperty(() => IgnoreDefaultPickSetting, ref _ignoreDefaultPickSetting, value); }
 
-        public bool RequireNotAnonymousCustomer => _requireNotAnonymousCustomer;
+        public bool RequireNotAnonymousCustomer { get => _requireNotAnonymousCustomer; set => SetProperty(() => RequireNotAnonymousCustomer, ref _requireNotAnonymousCustomer, value); }
 
         public bool DefaultForGiftCards
         {
@@ -348,22 +348,22 @@ namespace OMS.ViewModels.Item
             DefaultForVouchers = false;
         }
 
-        public bool ShowItemSelectionOnItemDetails => Model.ShowItemSelectionOnItemDetails;
-        public bool ItemSelectionOnItemDetailsIsRequired => Model.ItemSelectionOnItemDetailsIsRequired;
+        public bool ShowItemSelectionOnItemDetails { get => Model.ShowItemSelectionOnItemDetails; set => SetProperty(() => ShowItemSelectionOnItemDetails, () => Model.ShowItemSelectionOnItemDetails, Model, value); }
+        public bool ItemSelectionOnItemDetailsIsRequired { get => Model.ItemSelectionOnItemDetailsIsRequired; set => SetProperty(() => ItemSelectionOnItemDetailsIsRequired, () => Model.ItemSelectionOnItemDetailsIsRequired, Model, value); }
 
         public bool CanUseRestockingFee => SelectedItemType.IsInventoryOrAssembly() || SelectedItemType == ItemType.NonInventory ||
             SelectedItemType == ItemType.ServiceInventory;
 
         public bool IsVendorPricingEnabled { get; set; }
 
-        public RestockingFeeType RestockingFeeType => _restockingFeeType;
+        public RestockingFeeType RestockingFeeType { get => _restockingFeeType; set => SetProperty(() => RestockingFeeType, ref _restockingFeeType, value); }
 
-        public bool DontOverrideRateOnCustomerChange => _dontOverrideRateOnCustomerChange;
+        public bool DontOverrideRateOnCustomerChange { get => _dontOverrideRateOnCustomerChange; set => SetProperty(() => DontOverrideRateOnCustomerChange, ref _dontOverrideRateOnCustomerChange, value); }
 
         #endregion
 
         #region Questions
-        public ObservableRangeCollection<QuestionEditViewModel> Questions => _questions;
+        public ObservableRangeCollection<QuestionEditViewModel> Questions { get => _questions; set => SetProperty(() => Questions, ref _questions, value); }
 
         #endregion
         #endregion
@@ -513,15 +513,15 @@ namespace OMS.ViewModels.Item
         /// </summary>
         private async Task LoadSettingsAsync()
         {
-            _settings = await _settingsManager.GetCompanySettingsAsync();
+            _settings = await _companySettingsProvider.Get();
             CheckPercentHeader(_settings);
             // Seeds the "All" entry so the picker has a value before any search runs.
-            PriceWarehouses.Add(new WarehouseDto { Name = DictionaryEnum.All.GetName() });
+            PriceWarehouses.Add(new WarehouseDto { Name = "All" });
             // Preselects the warehouse that is both regular and default. If none matches,
             // Warehouse stays null, which shows only the levels with no warehouse and disables
             // clearing.
-            _warehouse = _settings.Warehouses
-                .FirstOrDefault(x => x.Warehouse.Type == WarehouseType.WarehouseTypeRegular && x.Warehouse.IsDefault) ?.Warehouse;;
+            _warehouse = new[] { _settings.DefaultWarehouse }
+                .FirstOrDefault(x => x?.Type == WarehouseType.WarehouseTypeRegular && x.IsDefault);
         }
         private void CheckPercentHeader(CompanySettingsDto settings)
         {

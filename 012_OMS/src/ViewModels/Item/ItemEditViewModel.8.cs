@@ -65,7 +65,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
     public bool CanShowUnitOfMeasureSetFormBuilder { get; set; }
     public bool CanShowCaseUnitOfMeasure { get; set; }
     public bool CanShowQtyInCaseUom { get; set; }
-    public bool CanShowUomSelector => _canShowUomSelector;
+    public bool CanShowUomSelector { get => _canShowUomSelector; set => SetProperty(() => CanShowUomSelector, ref _canShowUomSelector, value); }
 
     public bool CanUseUnitOfMeasure
     {
@@ -107,7 +107,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
         }
     }
 
-    public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+    public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
 
     public bool NeedPriceUom => SelectedUnitOfMeasureSet == null;
     public bool NeedInventoryUom => SelectedUnitOfMeasureSet == null;
@@ -130,10 +130,10 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
     public UnitOfMeasureDto SelectedPriceUom { get => Model.SalesPriceUnitOfMeasure; set => SetProperty(() => SelectedPriceUom, () => Model.SalesPriceUnitOfMeasure, Model, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NeedInventoryUom))]
-    public UnitOfMeasureDto SelectedInventoryUom => Model.InventoryUnitOfMeasure;
+    public UnitOfMeasureDto SelectedInventoryUom { get => Model.InventoryUnitOfMeasure; set => SetProperty(() => SelectedInventoryUom, () => Model.InventoryUnitOfMeasure, Model, value); }
 
     public CartonCBMRuleDto SelectedSellingCartonForPriceLevel => Model.SellingCartonForPriceLevel;
-    public ObservableRangeCollection<CartonCBMRuleDto> SellingCartonsForPriceLevel => _sellingCartonsForPriceLevel;
+    public ObservableRangeCollection<CartonCBMRuleDto> SellingCartonsForPriceLevel { get => _sellingCartonsForPriceLevel; set => SetProperty(() => SellingCartonsForPriceLevel, ref _sellingCartonsForPriceLevel, value); }
 
     public string UnitOfMeasureAbbreviation => SelectedUnitOfMeasureSet?.DefaultAbbreviation;
     public string UnitOfMeasureInventoryAbbreviation => SelectedInventoryUom?.Abbreviation;
@@ -168,7 +168,7 @@ public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, 
         }
     }
 
-    public bool IsRoundUpEnabled => Model.IsRoundUpEnabled;
+    public bool IsRoundUpEnabled { get => Model.IsRoundUpEnabled; set => SetProperty(() => IsRoundUpEnabled, () => Model.IsRoundUpEnabled, Model, value); }
 
     public bool AlwaysShowUnitOfMeasurePopup => Model.AlwaysShowUnitOfMeasurePopup;
 

@@ -182,7 +182,7 @@ namespace OMS.ViewModels.Item
             WeightLb = default;
             WeightOz = default;
             if (model.Weight != null)
-                _weightManager.TotalWeightToPoundsOunces(model.Weight.Value, out _weightLb, out _weightOz);
+                _weightManager.WeightToPoundsOunces(model.Weight.Value, out _weightLb, out _weightOz);
             // The collection is created only once and then cleared, so reloading replaces the
             // questions instead of appending to them. Null model questions leave the list empty.
             Questions ??= new ObservableRangeCollection<QuestionEditViewModel>();
@@ -249,11 +249,11 @@ namespace OMS.ViewModels.Item
             // either preference is missing. The service is replaced together with the carrier even
             // if a service was stored, so the pair stays consistent. Nothing changes when the
             // company has no default carrier.
-            if ((SettingId == null || _carrier == null || _serviceType == null) &&
-                _companySettings?.PreferredCarrierSelector?.DefaultCarrier != null)
+            if ((_settingId == null || _carrier == null || _serviceType == null) &&
+                _settings?.PreferredCarrierSelector?.DefaultCarrier != null)
             {
-                _carrier = _companySettings.PreferredCarrierSelector.DefaultCarrier;
-                _serviceType = _companySettings.PreferredCarrierSelector.DefaultService;
+                _carrier = _settings.PreferredCarrierSelector.DefaultCarrier;
+                _serviceType = _settings.PreferredCarrierSelector.DefaultService;
             }
             SplitCarrier = model.SplitCarrier;
             SyncAs = model.SyncAs;
@@ -317,7 +317,7 @@ namespace OMS.ViewModels.Item
         /// Valid unless automatic reservation is turned off while no default reserve type has been
         /// chosen.
         /// </summary>
-        private bool ValidateDefaultNotReserveType() => !DontReserveItemAutomatically || SelectedDefaultNotReserveType != DefaultNotReserveType.NotSelected;
+        private bool ValidateDefaultNotReserveType() => !DontReserveItemAutomatically || SelectedDefaultNotReserveType != OMS.Shared.Common.Enums.SaleOrder.NotReserveAllocationSubType.None;
 
         private void AddQuestion()
         {
@@ -394,7 +394,7 @@ namespace OMS.ViewModels.Item
             set => _packageType = value;
         }
 
-        public IList<ItemSyncRuleType> SyncRules => _syncRules;
+        public IList<ItemSyncRuleType> SyncRules { get => _syncRules; set => SetProperty(() => SyncRules, ref _syncRules, value); }
 
         public ItemSyncRuleType SyncAs
         {
@@ -460,6 +460,48 @@ namespace OMS.ViewModels.Item
         public bool IsDropShip => _isDropShip;
 
         public bool DontAddPackagingRulesAfterSavingOrder => _dontAddPackagingRulesAfterSavingOrder;
+
+        // The stored carrier, service, duty and tariff are put into their lists, so the selectors
+        // can show them before the user searches; the selections themselves are not changed here.
+        private Task SetSelectedCarrier(CarrierDto carrier)
+        {
+            Carriers = carrier == null ? new ObservableRangeCollection<CarrierDto>() : new ObservableRangeCollection<CarrierDto>(new[] { carrier });
+            RaisePropertyChanged(() => Carrier);
+            return Task.CompletedTask;
+        }
+
+        private Task SetSelectedService(ECommerceServiceTypeDto serviceType)
+        {
+            ServiceTypes = serviceType == null ? new ObservableRangeCollection<ECommerceServiceTypeDto>() : new ObservableRangeCollection<ECommerceServiceTypeDto>(new[] { serviceType });
+            RaisePropertyChanged(() => ServiceType);
+            return Task.CompletedTask;
+        }
+
+        private Task SetSelectedDuty(DutyListItemDto duty)
+        {
+            Duties = duty == null ? new ObservableRangeCollection<DutyListItemDto>() : new ObservableRangeCollection<DutyListItemDto>(new[] { duty });
+            RaisePropertyChanged(() => SelectedDuty);
+            return Task.CompletedTask;
+        }
+
+        private Task SetSelectedTariff(DutyListItemDto tariff)
+        {
+            Tariffs = tariff == null ? new ObservableRangeCollection<DutyListItemDto>() : new ObservableRangeCollection<DutyListItemDto>(new[] { tariff });
+            RaisePropertyChanged(() => SelectedTariff);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Rewrites the entered weight as whole pounds plus ounces (for example 2.5 lb becomes
+        /// 2 lb 8 oz), through the total weight.
+        /// </summary>
+        private void SplitWeight()
+        {
+            var total = _weightManager.WeightPoundsOuncesToTotalWeight(ref _weightLb, ref _weightOz);
+            _weightManager.WeightToPoundsOunces(total, out _weightLb, out _weightOz);
+            RaisePropertyChanged(() => WeightLb);
+            RaisePropertyChanged(() => WeightOz);
+        }
 
         /// <summary>
         /// Fire-and-forget wrapper around TryLoadPackageTypesAsync for callers that cannot await.
@@ -630,7 +672,7 @@ namespace OMS.ViewModels.Item
             return items.Any();
         }
 
-        public bool CanShowPackaging => _canShowPackaging;
+        public bool CanShowPackaging { get => _canShowPackaging; set => SetProperty(() => CanShowPackaging, ref _canShowPackaging, value); }
 
         public override bool CopyPackageRuleToAllTransferPurchaseSelling { get; set; }
 

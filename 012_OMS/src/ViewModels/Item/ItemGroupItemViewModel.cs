@@ -8,6 +8,8 @@ using OMS.Remote.Services.Item;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Item;
 using OMS.UnitOfMeasure.Models;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.Models.Shared.Filter;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
@@ -102,7 +104,7 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
     public ObservableRangeCollection<SellingItemModel> AvailableItems
     {
         get { return _availableItems; }
-        set { SetProperty(ref _availableItems, value, () => AvailableItems); }
+        set { SetProperty(() => AvailableItems, ref _availableItems, value); }
     }
 
     public string Description
@@ -189,7 +191,7 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
         set
         {
             var oldMeasure = _selectedUnitOfMeasure;
-            if (SetProperty(ref _selectedUnitOfMeasure, value, () => SelectedUnitOfMeasure))
+            if (SetProperty(() => SelectedUnitOfMeasure, ref _selectedUnitOfMeasure, value))
             {
                 Model.UnitOfMeasure = value;
                 UpdateItemCost(oldMeasure, value);
@@ -200,7 +202,7 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
     public ObservableRangeCollection<UnitOfMeasureDto> UnitsOfMeasure
     {
         get { return _unitsOfMeasure; }
-        set { SetProperty(ref _unitsOfMeasure, value, () => UnitsOfMeasure); }
+        set { SetProperty(() => UnitsOfMeasure, ref _unitsOfMeasure, value); }
     }
 
     public bool IsDefault
@@ -226,7 +228,7 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
     public IList<ItemGroupItemDto> ItemGroupItems
     {
         get { return _itemGroupItems; }
-        set { SetProperty(ref _itemGroupItems, value, () => ItemGroupItems); }
+        set { SetProperty(() => ItemGroupItems, ref _itemGroupItems, value); }
     }
 
     public bool UseMarkerDimension

@@ -155,12 +155,12 @@ namespace OMS.ViewModels.Item
 
         public bool IsView => _isView;
 
-        public bool IsNew => _isNew;
+        public bool IsNew { get => _isNew; set => SetProperty(() => IsNew, ref _isNew, value); }
 
         public ItemTab SelectedTabIndex
         {
             get => _selectedTabIndex;
-            private set
+            set
             {
                 _selectedTabIndex = value;
                 RaisePropertyChanged(() => SelectedTabIndex, false, true);
@@ -179,11 +179,11 @@ namespace OMS.ViewModels.Item
 
         public TransactionLogsDetailedPanelViewModel TransactionLogsDetailedPanel { get; set; }
 
-        public ItemEditViewModel ItemEdit => _itemEditViewModel;
+        public ItemEditViewModel ItemEdit { get => _itemEditViewModel; set => SetProperty(() => ItemEdit, ref _itemEditViewModel, value); }
 
-        public ItemVariationsEditViewModel ItemVariations => _itemVairationsViewModel;
+        public ItemVariationsEditViewModel ItemVariations { get => _itemVairationsViewModel; set => SetProperty(() => ItemVariations, ref _itemVairationsViewModel, value); }
 
-        public ExpenseTemplateListViewModel ExpenseTemplateList => _expenseTemplateList;
+        public ExpenseTemplateListViewModel ExpenseTemplateList { get => _expenseTemplateList; set => SetProperty(() => ExpenseTemplateList, ref _expenseTemplateList, value); }
 
         /// <summary>
         /// A null ItemEdit is ruled out by the first check. The fallback to Master only matters if

@@ -63,7 +63,7 @@ namespace OMS.ViewModels.Item
         public bool IsUsed => Model.IsUsed;
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public UnitOfMeasureDto SelectedSet => _selectedSet;
+        public UnitOfMeasureDto SelectedSet { get => _selectedSet; set => SetProperty(() => SelectedSet, ref _selectedSet, value); }
         /// <summary>
         /// A row with blank name, no value and no parent counts as empty and is exempt from the
         /// required rules.

@@ -155,7 +155,7 @@ public class PrintStationManager
     {
         var settings = _printerSettingManager.Settings;
         // With no station id configured (null or empty Guid), nothing is registered.
-        if (settings.PrintStationId is null or Guid.Empty) return;
+        if (settings.PrintStationId is null || settings.PrintStationId == Guid.Empty) return;
 
         // Falls back to the machine name when the label is null, empty or only whitespace.
         var name = string.IsNullOrWhiteSpace(settings.PrintStationLabel) ? Environment.MachineName : settings.PrintStationLabel;
@@ -208,7 +208,7 @@ public class PrintStationManager
         {
             var stationId = _printerSettingManager.Settings.PrintStationId;
             // Without a station id there is no queue to load.
-            if (stationId is null or Guid.Empty) return;
+            if (stationId is null || stationId == Guid.Empty) return;
 
             // Any failure while loading ends the whole cycle through the catch below, and no job
             // from this run is printed.
@@ -236,7 +236,7 @@ public class PrintStationManager
     {
         // A job with no id (null or empty Guid) cannot be claimed, so it counts as claimed and
         // always prints. SendAck also skips it, so the server gets no result for it.
-        if (model.Id is null or Guid.Empty) return true;
+        if (model.Id is null || model.Id == Guid.Empty) return true;
         // When the claim request itself fails, for example because the server is unreachable, the
         // job still prints. A job claimed by another station can then print twice, but queued work
         // is not dropped while offline.
@@ -275,7 +275,7 @@ public class PrintStationManager
 
     private async Task SendAck(PrintMessageDto model, bool success, string? error)
     {
-        if (model.Id is null or Guid.Empty) return;
+        if (model.Id is null || model.Id == Guid.Empty) return;
         // Ack failures are swallowed. The job stays claimed on the server without a result.
         try { await _printStationService.AckPrintJob(model.Id.Value, model.PrintStationId, success, error); }
         catch { }
@@ -299,9 +299,9 @@ public class PrintStationManager
             await _saleOrderPrintManager.PrintTinyLabel(saleOrderTinyPrintModel);
         }
         else if (model.ReportType == ReportTypes.PalletAddress &&
-                 JsonExtensions.DeserializeOrNull<OMS.Models.Shared.Reports.Pallet.PalletAddressLabelPrintModel>(model.PrintParams) is { } labelModel)
+                 JsonExtensions.DeserializeOrNull<OMS.Models.Shared.Reports.Pallet.PalletAddressLabelPrintModel>(model.PrintParams) is { } addressLabelModel)
         {
-            await _labelPrintProvider.PrintPalletAddressLabel(labelModel);
+            await _labelPrintProvider.PrintPalletAddressLabel(addressLabelModel);
         }
         else if (model.ReportType == ReportTypes.PalletAddress &&
                  JsonExtensions.DeserializeOrNull<List<long>>(model.PrintParams) is { } ids)
@@ -389,13 +389,13 @@ public class PrintStationManager
                  saleOrderReceiptReportModel.Model.Id is not null)
         {
             // Receipts always print one copy, whatever the job's NumberOfCopies.
-            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, [saleOrderReceiptReportModel.Model.Id.Value], null, false, printCopies: 1, isPos: saleOrderReceiptReportModel.IsPos);
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, [saleOrderReceiptReportModel.Model.Id.Value], null, false, copiesCount: 1, isPos: saleOrderReceiptReportModel.IsPos);
         }
         else if (model.ReportType == ReportTypes.SaleOrderReceipt &&
                  JsonExtensions.DeserializeOrNull<ReportRequestByIdsModel>(model.PrintParams) is
                      { } saleOrderReceiptReportByIdsModel)
         {
-            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, saleOrderReceiptReportByIdsModel.Ids, null, false, printCopies: 1, isPos: saleOrderReceiptReportByIdsModel.IsPos);
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, saleOrderReceiptReportByIdsModel.Ids, null, false, copiesCount: 1, isPos: saleOrderReceiptReportByIdsModel.IsPos);
         }
         else if (model.ReportType == ReportTypes.SaleOrder &&
                  JsonExtensions.DeserializeOrNull<SaleOrderReportRequestModel>(model.PrintParams) is { } saleOrderReportModel &&
@@ -403,13 +403,13 @@ public class PrintStationManager
         {
             // One copy here as well. Unlike the ids form below, this call passes no ShowItemCost
             // or IsPosDraft.
-            await _saleOrderPrintService.PrintReport(null, [saleOrderReportModel.Model.Id.Value], saleOrderReportModel.PrintCurrency, printCopies: 1);
+            await _saleOrderPrintService.PrintReport(null, [saleOrderReportModel.Model.Id.Value], saleOrderReportModel.PrintCurrency, copiesCount: 1);
         }
         else if (model.ReportType == ReportTypes.SaleOrder &&
                  JsonExtensions.DeserializeOrNull<SaleOrderReportRequestByIdsModel>(model.PrintParams) is
                      { } saleOrderReportByIdsModel)
         {
-            await _saleOrderPrintService.PrintReport(null, saleOrderReportByIdsModel.Ids, saleOrderReportByIdsModel.PrintCurrency, saleOrderReportByIdsModel.ShowItemCost, printCopies: 1, isPosDraft: saleOrderReportByIdsModel.IsPosDraft);
+            await _saleOrderPrintService.PrintReport(null, saleOrderReportByIdsModel.Ids, saleOrderReportByIdsModel.PrintCurrency, saleOrderReportByIdsModel.ShowItemCost, copiesCount: 1, isPosDraft: saleOrderReportByIdsModel.IsPosDraft);
         }
         else if (model.ReportType == ReportTypes.ShipOrderPackingSlip)
         {
@@ -436,7 +436,7 @@ public class PrintStationManager
                         false,
                         reportShipOrderModel.PrintByOrderQty,
                         reportShipOrderModel.CheckPrintTwoInvoicesAndPackingSlipsSetting,
-                        printCopies: 1,
+                        copiesCount: 1,
                         isPosDraft: reportShipOrderModel.IsPosDraft);
                 }
                 else
@@ -553,8 +553,7 @@ public class PrintStationManager
                     null,
                     customerCreditModel,
                     items,
-                    reportModel.PrintCurrency,
-                    validateWebViewer: false);
+                    reportModel.PrintCurrency);
             }
             else if (JsonExtensions.DeserializeOrNull<ReportRequestByIdsModel>(model.PrintParams) is { } reportByIdsModel)
             {

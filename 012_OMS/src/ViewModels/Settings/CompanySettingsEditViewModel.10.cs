@@ -18,8 +18,6 @@ using OMS.ViewModels.Settings.Notifications;
 using System.Collections.ObjectModel;
 using System.Net.Mail;
 using System.Text.RegularExpressions;
-using Bill = OMS.Domain.Models.Purchase.Bill;
-using VendorCredit = OMS.Domain.Models.Purchase.VendorCredit;
 
 namespace OMS.ViewModels.Settings {
     using Dictionary = OMS.Resources.Dictionary;
@@ -57,13 +55,7 @@ namespace OMS.ViewModels.Settings {
         /// instance, so contents should be replaced in place rather than by assigning a new
         /// collection.
         /// </summary>
-        public ObservableRangeCollection<EmailTemplateDto> LeadEmailTemplates {
-            get => _leadEmailTemplates;
-        }
 
-        public ObservableRangeCollection<EmailTemplateDto> ReminderEmailTemplates {
-            get => _reminderEmailTemplates;
-        }
 
         public bool ReminderNotifyUserByEmail => Model.ReminderNotifyUserByEmail;
 
@@ -187,8 +179,6 @@ namespace OMS.ViewModels.Settings {
         /// <summary>
         /// Validation is skipped while the notification is off, so an empty user is accepted then.
         /// </summary>
-        [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyItemReceiptWithDamagedGoods))]
-        public UserDto UserToNotifyItemReceiptWithDamagedGoodsUser => _userToNotifyItemReceiptWithDamagedGoodsUser;
 
         public bool NotifyPoRequestCreated => Model.NotifyPoRequestCreated;
 
@@ -200,12 +190,9 @@ namespace OMS.ViewModels.Settings {
             get => !NotifyPoRequestCreated;
         }
 
-        [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyPoRequestCreated))]
-        public UserDto UserToNotifyPoRequestCreated => _userToNotifyPoRequestCreated;
 
         public bool NotifyUsersSalesRepChangedItemRateOnSaleOrder => Model.NotifyUsersSalesRepChangedItemRateOnSaleOrder;
 
-        public ObservableRangeCollection<UserToNotifyViewModel> UsersToNotifySalesRepChangedItemRateOnSaleOrder => _usersToNotifySalesRepChangedItemRateOnSaleOrder;
 
         public bool NotifyPickOrderWasSavedAsDraft => Model.NotifyPickOrderWasSavedAsDraft;
 
@@ -218,23 +205,16 @@ namespace OMS.ViewModels.Settings {
         /// notification editor. SelectedPickOrderWorkflowEvent reflects the row currently chosen in
         /// it.
         /// </summary>
-        public ObservableCollection<PickOrderWorkflowEventSettingModel> PickOrderWorkflowEventSettings => _pickOrderWorkflowEventSettings;
 
-        public PickOrderWorkflowEventSettingModel SelectedPickOrderWorkflowEvent => _selectedPickOrderWorkflowEvent;
 
-        public ObservableCollection<ColorModel> PickOrderPopupColors => _pickOrderPopupColors;
 
-        public ObservableRangeCollection<EmailTemplateDto> PickOrderWorkflowPopupTemplates => _pickOrderWorkflowPopupTemplates;
 
-        public ObservableRangeCollection<EmailTemplateDto> PickOrderWorkflowEmailTemplates => _pickOrderWorkflowEmailTemplates;
 
-        public ObservableRangeCollection<EmailTemplateDto> PickOrderWorkflowSmsTemplates => _pickOrderWorkflowSmsTemplates;
 
         /// <summary>
         /// The external e-mail entry is unbound to Model. Its validity is reported separately
         /// through NewPickOrderExternalEmailError.
         /// </summary>
-        public string NewPickOrderExternalEmail => _newPickOrderExternalEmail;
 
         /// <summary>
         /// Returns null for empty or whitespace input, so a blank field shows no error. A non-blank
@@ -256,7 +236,6 @@ namespace OMS.ViewModels.Settings {
             }
         }
 
-        public string NewPickOrderExternalPhone => _newPickOrderExternalPhone;
 
         public bool NotifyCustomerIfItemShippingWasSaved => Model.NotifyCustomerIfItemShippingWasSaved;
 
@@ -267,10 +246,7 @@ namespace OMS.ViewModels.Settings {
         [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerIfItemShippingWasSaved))]
         public EmailTemplateDto NotifyCustomerIfItemShippingWasSavedEmailTemplate => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate;
 
-        public ObservableRangeCollection<EmailTemplateDto> NotifyCustomerIfItemShippingWasSavedEmailTemplates => _notifyCustomerIfItemShippingWasSavedEmailTemplates;
 
-        public ObservableRangeCollection<UserToNotifyViewModel> UsersToNotifySaleOrderOnHold => _usersToNotifySaleOrderOnHold;
 
-        public ObservableRangeCollection<UserToNotifyViewModel> UsersToNotifyIfExpectedDateIsEmptyTwoDaysInOpenPO => _usersToNotifyIfExpectedDateIsEmptyTwoDaysInOpenPO;
     }
 }

@@ -44,17 +44,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         _selectedIndex = OutgoingEmailsTabIndex;
     }
 
-    public ObservableCollection<OutgoingEmailDocumentSettingRowModel> OutgoingEmailRows
-    {
-        get => _outgoingEmailRows;
-        set => _outgoingEmailRows = value;
-    }
 
-    public OutgoingEmailDocumentSettingRowModel SelectedOutgoingEmailRow
-    {
-        get => _selectedOutgoingEmailRow;
-        set => _selectedOutgoingEmailRow = value;
-    }
 
     public void InitializeOutgoingEmailSettings()
     {
@@ -160,17 +150,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool                                            CopyPackageRuleToAllTransferPurchaseSelling => Model.CopyPackageRuleToAllTransferPurchaseSelling;
     public bool                                            ItemAutomaticallyLinkRuleAfterSavingOrder   => Model.ItemAutomaticallyLinkRuleAfterSavingOrder;
     
-    public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto> WeightUnitOfMeasureSets
-    {
-        get => _weightUnitOfMeasureSets;
-        set => _weightUnitOfMeasureSets = value;
-    }
 
-    public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto> SizeUnitOfMeasureSets
-    {
-        get => _sizeUnitOfMeasureSets;
-        set => _sizeUnitOfMeasureSets = value;
-    }
     
     public bool PurchaseOrderPaymentTermsRequired => Model.PurchaseOrderPaymentTermsRequired;
     
@@ -180,11 +160,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
     public OMS.UnitOfMeasure.Models.UnitOfMeasureSetShortDto WeightUnitOfMeasureSet => Model.PackageWeightUnitOfMeasureSet;
     
-    public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto>      SizeUnitOfMeasures
-    {
-        get => _sizeUnitOfMeasures;
-        set => _sizeUnitOfMeasures = value;
-    }
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
     public OMS.UnitOfMeasure.Models.UnitOfMeasureDto ItemSizeUnitOfMeasure => Model.ItemSizeUnitOfMeasure;
@@ -198,11 +173,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
     public OMS.UnitOfMeasure.Models.UnitOfMeasureDto MeterSizeUnitOfMeasure => Model.MeterSizeUnitOfMeasure;
 
-    public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto> WeightUnitOfMeasures
-    {
-        get => _weightUnitOfMeasures;
-        set => _weightUnitOfMeasures = value;
-    }
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
     public OMS.UnitOfMeasure.Models.UnitOfMeasureDto WeightUnitOfMeasure => Model.PackageWeightUnitOfMeasure;
@@ -211,11 +181,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
     public OMS.Models.Shared.Item.Packaging.PackageItemDto DefaultPalletPackageItem => Model.DefaultPalletPackageItem;
      
-    public ObservableRangeCollection<OMS.Models.Shared.Item.Packaging.PackageItemDto> Packages
-    {
-        get => _packages;
-        set => _packages = value;
-    }
 
     /// <summary>
     /// The search commands share one paging rule. A skip of zero means a new search that replaces

@@ -25,7 +25,6 @@ using OMS.Utils;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Settings.Notifications;
-using OverdueSettingsAlertDelayModel = OMS.Models.Shared.Settings.Notification.OverdueSettingsAlertDelayModel;
 using OMS.Core.Settings;
 
 namespace OMS.ViewModels.Settings
@@ -51,11 +50,9 @@ namespace OMS.ViewModels.Settings
         public bool PickOrderHidePanelOnIncreaseIfOnlyOneOrderItemLInkedToPickOrderItem => Model.PickOrderHidePanelOnIncreaseIfOnlyOneOrderItemLInkedToPickOrderItem;
         public bool PickOrderHidePanelOnDecreaseIfOnlyOneOrderItemLInkedToPickOrderItem => Model.PickOrderHidePanelOnDecreaseIfOnlyOneOrderItemLInkedToPickOrderItem;
         public bool PickOrderHidePanelOnReserveOrPartialPick => Model.PickOrderHidePanelOnReserveOrPartialPick;
-        public ObservableRangeCollection<UnreserveOrderItemActionType> PickOrderUnReserveOrderItemActionTypes => _pickOrderUnReserveOrderItemActionTypes;
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOderDefaultActionOnTheUnReserve))]
         public UnreserveOrderItemActionType PickOderDefaultActionOnTheUnReserve => Model.PickOderDefaultActionOnTheUnReserve;
-        public ObservableRangeCollection<PickOrderDefaultActionOnReserveInventory> PickOrderDefaultActionOnReserveInventoryActions => _pickOrderDefaultActionOnReserveInventoryActions;
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOrderDefaultActionOnReserveInventory))]
         public PickOrderDefaultActionOnReserveInventory PickOrderDefaultActionOnReserveInventory => Model.PickOrderDefaultActionOnReserveInventory;
@@ -110,15 +107,6 @@ namespace OMS.ViewModels.Settings
         public SimpleAsyncDelegateCommand AddNextPriceLevelCommand =>
             GetAsyncCommand(() => AddNextPriceLevelCommand, ExecuteAddNextPriceLevel, CanAddNextPriceLevel);
 
-        public ObservableRangeCollection<PriceLevelEditViewModel> PriceLevels
-        {
-            get => _priceLevels;
-            set
-            {
-                _priceLevels = value;
-                this.RaisePropertyChanged(nameof(PriceLevels));
-            }
-        }
 
         /// <summary>
         /// Replaces the whole collection instead of refilling it, then re-evaluates the add command
@@ -252,18 +240,7 @@ namespace OMS.ViewModels.Settings
         public bool SafetyStockDigestEnabled => SafetyStock.Enabled;
         public bool NotSafetyStockDigestEnabled => !SafetyStockDigestEnabled;
         public TimeSpan SafetyStockDigestSendTime => SafetyStock.SendTime;
-        public ObservableCollection<SafetyStockDigestUserRecipientModel> SafetyStockDigestInternalUsers => _safetyStockDigestInternalUsers;
-        public ObservableCollection<string> SafetyStockDigestExternalEmails => _safetyStockDigestExternalEmails;
 
-        public string NewSafetyStockDigestExternalEmail
-        {
-            get => _newSafetyStockDigestExternalEmail;
-            set
-            {
-                _newSafetyStockDigestExternalEmail = value;
-                this.RaisePropertyChanged(nameof(NewSafetyStockDigestExternalEmail));
-            }
-        }
 
         public string NewSafetyStockDigestExternalEmailError
         {
@@ -288,25 +265,7 @@ namespace OMS.ViewModels.Settings
 
         public long? SafetyStockDigestEmailTemplateId => SafetyStock.EmailTemplateId;
 
-        public EmailTemplateDto SafetyStockDigestEmailTemplate
-        {
-            get => _safetyStockDigestEmailTemplate;
-            set
-            {
-                _safetyStockDigestEmailTemplate = value;
-                this.RaisePropertyChanged(nameof(SafetyStockDigestEmailTemplate));
-            }
-        }
 
-        public ObservableRangeCollection<EmailTemplateDto> SafetyStockDigestEmailTemplates
-        {
-            get => _safetyStockDigestEmailTemplates;
-            set
-            {
-                _safetyStockDigestEmailTemplates = value;
-                this.RaisePropertyChanged(nameof(SafetyStockDigestEmailTemplates));
-            }
-        }
 
         public bool SafetyStockDigestIncludePoRequest => SafetyStock.IncludePoRequest;
         public bool SafetyStockDigestIncludePoDraft => SafetyStock.IncludePoDraft;
@@ -428,13 +387,9 @@ namespace OMS.ViewModels.Settings
 
         public AsyncDelegateCommand<SearchFilterModel> SearchShippingTypesCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchShippingTypesCommand, SearchShippingTypes);
 
-        public ShippingTypeDto ShippingType => _shippingType;
 
-        public ObservableCollection<ShippingTypeDto> ShippingTypes => _shippingTypes;
 
-        public ICollectionView ShippingSettingsView => _shippingSettingsView;
 
-        public ObservableCollection<ShippingSettingItemViewModel> ShippingSettings => _shippingSettings;
 
         public async Task RefreshShippingSettingsView()
         {

@@ -16,7 +16,14 @@ using MireDex.Client.Commands;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared;
+using OMS.Models.Shared.Dictionaries.ShippingType;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Notification;
+using OMS.Models.Shared.ShippingSettings;
+using OMS.Models.Shared.StoreAllocateSettings;
+using OMS.Shared.Common.Enums;
 using OMS.Utils;
+using Locator = OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.Settings;
 
@@ -69,15 +76,7 @@ public partial class CompanySettingsEditViewModel
     }
 
 
-    public ObservableCollection<StoreAllocateSettingItemViewModel> StoreAllocateSettings
-    {
-        get { return _storeAllocateSettings; }
-    }
 
-    public ICollectionView StoreAllocateSettingsView
-    {
-        get { return _storeAllocateSettingsView; }
-    }
 
     public DelegateCommand AddStoreAllocateSettingRuleCommand
     {
@@ -128,18 +127,6 @@ public partial class CompanySettingsEditViewModel
         RaiseCanExecuteChanged();
     }
 
-    public IReadOnlyList<SyncPriceLevelOption>? SyncItemCostPriceLevelOptions
-    {
-        get
-        {
-            return _syncItemCostPriceLevelOptions;
-        }
-        set
-        {
-            _syncItemCostPriceLevelOptions = value;
-            RaisePropertyChanged(() => SyncItemCostPriceLevelOptions);
-        }
-    }
     /// <summary>
     /// Builds one option per sync price-level value. When a value maps to a default price level,
     /// that level's name from PriceLevels is used. The enum description is the fallback when there
@@ -261,15 +248,6 @@ public partial class CompanySettingsEditViewModel
         get { return Model.ShowBoxPrefixFromStore; }
     }
 
-    public TagNotificationSettingsEditViewModel? TagNotificationSettings
-    {
-        get { return _tagNotificationSettings; }
-        set
-        {
-            _tagNotificationSettings = value;
-            RaisePropertyChanged(() => TagNotificationSettings);
-        }
-    }
 
     public async Task LoadTagNotificationSettings()
     {

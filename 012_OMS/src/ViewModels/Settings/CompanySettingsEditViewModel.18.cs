@@ -38,8 +38,6 @@ using OMS.Models.Shared.TransferOrder;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Quoting.Models;
 using OMS.UnitOfMeasure.Models;
-using CompanySettings = OMS.Resources.Languages.CompanySettings;
-using Item = OMS.Resources.Languages.Item;
 
 namespace OMS.ViewModels.Settings;
 public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>

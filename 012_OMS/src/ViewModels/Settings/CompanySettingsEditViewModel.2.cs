@@ -108,7 +108,7 @@ namespace OMS.ViewModels.Settings
         /// The selected indices and the search text read backing fields instead of Model, so they
         /// are screen state and are not saved with the settings.
         /// </summary>
-        public int SelectedIndex => _selectedIndex;
+        public int SelectedIndex { get => _selectedIndex; set { _selectedIndex = value; RaisePropertyChanged(() => SelectedIndex); } }
         public string Search => _search;
         public CustomCompanyDataSettingsViewModel VendorCompanyDataViewModel { get; set; }
         public CustomCompanyDataSettingsViewModel CustomerCompanyDataViewModel { get; set; }
@@ -125,12 +125,10 @@ namespace OMS.ViewModels.Settings
         public ThemeColorMode CurrentThemeColorMode => Model.CurrentThemeColorMode;
 
         public IEnumerable<TimeZoneValue> TimeZones { get; set; }
-        public IList<AvailableSenderMailboxDto> AvailableMailboxes => _availableMailboxes;
         /// <summary>
         /// Read from a field and not from Model, so it can differ from the model until something
         /// synchronizes the two.
         /// </summary>
-        public TimeZoneValue CurrentTimeZone => _currentTimeZone;
         public string SupportTicketLink => Model.SupportTicketLink;
         public string RemoteConnectLink => Model.RemoteConnectLink;
         public bool ShowGlobalErrorMessage => Model.ShowGlobalErrorMessage;
@@ -241,7 +239,6 @@ namespace OMS.ViewModels.Settings
         /// Backed by a field, not Model, so the selected shipping method object lives on the view
         /// model.
         /// </summary>
-        public NameDto SelectedCustomerShippingMethod => _selectedCustomerShippingMethod;
 
         [StringLengthRule(256)]
         public string CustomerPhone => Model.CustomerPhone;
@@ -301,7 +298,6 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Backed by a field, like the customer selection above.
         /// </summary>
-        public NameDto SelectedVendorShippingMethod => _selectedVendorShippingMethod;
 
         [StringLengthRule(256)]
         public string VendorPhone => Model.VendorPhone;

@@ -257,9 +257,7 @@ namespace OMS.ViewModels.Settings
         /// Model. Those fields must be kept in line with the model by the rest of this partial
         /// class, or the screen will show an account that is not the one saved.
         /// </summary>
-        public ChartOfAccountShortInfoDto DebitJournalChartOfAccount => _debitJournalChartOfAccount;
 
-        public ChartOfAccountShortInfoDto CreditJournalChartOfAccount => _creditJournalChartOfAccount;
 
         /// <summary>
         /// Invoice Journals start from date
@@ -270,9 +268,7 @@ namespace OMS.ViewModels.Settings
         /// The landed-cost journal accounts come from fields as well. Their names end in Id, yet
         /// they hold the whole ChartOfAccountShortInfoDto that the property returns.
         /// </summary>
-        public ChartOfAccountShortInfoDto DebitInvoiceLandedCostJournalChartOfAccount => _debitInvoiceLandedCostJournalChartOfAccountId;
 
-        public ChartOfAccountShortInfoDto CreditInvoiceLandedCostJournalChartOfAccount => _creditInvoiceLandedCostJournalChartOfAccountId;
 
         /// <summary>
         /// Pdf
@@ -330,7 +326,6 @@ namespace OMS.ViewModels.Settings
         /// template is read from Model, while the list comes from a field, so the chosen item is
         /// expected to be one of these entries for the selector to show it.
         /// </summary>
-        public ObservableRangeCollection<EmailTemplateDto> AutoApproveDropshipInvoicesEmailTemplates => _autoApproveDropshipInvoicesEmailTemplates;
 
         /// <summary>
         /// General
@@ -341,7 +336,6 @@ namespace OMS.ViewModels.Settings
         /// The cut-off time is a separate TimeViewModel held in a field, not a Model value. Any
         /// change to it must be copied back to Model by other code before saving.
         /// </summary>
-        public TimeViewModel InvoiceCutOffTime => _invoiceCutOffTime;
 
         /// <summary>
         /// General
@@ -540,13 +534,11 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Has Shipping method
         /// </summary>
-        public NameDto SelectedShippingMethod => _selectedShippingMethod;
 
         /// <summary>
         /// These are the shipping methods offered for SelectedShippingMethod, and both values come
         /// from fields, not from Model.
         /// </summary>
-        public ObservableRangeCollection<NameDto> ShippingMethods => _shippingMethods;
 
         #endregion
 
@@ -670,12 +662,10 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Has AllocationTypes
         /// </summary>
-        public ObservableRangeCollection<CompanySettingsAllocationType> AllocationTypes => _allocationTypes;
 
         /// <summary>
         /// Has AllocationTypes
         /// </summary>
-        public ObservableRangeCollection<OMS.Models.Shared.SaleOrder.ReserveInfo.ReserveItemAction> SaleOrderItemReserveItemActions => _saleOrderItemReserveItemActions;
 
         /// <summary>
         /// The default allocation type is read from Model, but the choices come from the
@@ -822,21 +812,15 @@ namespace OMS.ViewModels.Settings
         /// this tab. SelectedTaxItem and SelectedWarehouse are also kept in fields rather than in
         /// Model.
         /// </summary>
-        public ObservableRangeCollection<TaxItemDto> TaxItems => _taxItems;
 
-        public TaxItemDto SelectedTaxItem => _selectedTaxItem;
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
 
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
 
         /// <summary>
         /// The bank accounts are kept apart from the full chart of accounts.
         /// DefaultBankChartOfAccount is expected to be picked from this shorter list.
         /// </summary>
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> BankAccounts => _bankAccounts;
 
-        public WarehouseDto SelectedWarehouse => _selectedWarehouse;
 
         #endregion
 
@@ -887,7 +871,6 @@ namespace OMS.ViewModels.Settings
         /// sizes. DefaultBarcodeLabelSize itself is not nullable, so it can never hold that empty
         /// choice.
         /// </summary>
-        public List<KeyValuePair<LabelSizeEnums.ItemLabelSize?, string>> ItemBarcodeLabelSizes => _itemBarcodeLabelSizes;
 
         public LabelSizeEnums.ItemLabelSize DefaultBarcodeLabelSize => Model.DefaultBarcodeLabelSize;
 

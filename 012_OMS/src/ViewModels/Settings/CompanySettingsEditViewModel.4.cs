@@ -155,7 +155,6 @@ namespace OMS.ViewModels.Settings
         /// Comes from a working field rather than straight from Model, so edits go through the
         /// TimeViewModel before they reach the stored settings.
         /// </summary>
-        public TimeViewModel ShippingScheduleTimeOfEndDay => _shippingScheduleTimeOfEndDay;
 
         #endregion
 
@@ -163,13 +162,11 @@ namespace OMS.ViewModels.Settings
         /// Backed by a working collection so the list can be refilled as a range instead of one
         /// item at a time.
         /// </summary>
-        public ObservableRangeCollection<CompanySize> PrefilledCustomerCompanySizes => _prefilledCustomerCompanySizes;
 
         /// <summary>
         /// The choices for the default ship button action; DefaultDefaultShipButtonHeaderAction is
         /// read from Model and is expected to be one of these.
         /// </summary>
-        public ObservableRangeCollection<DefaultShipButtonAction> DefaultShipButtonHeaderActionsList => _defaultShipButtonHeaderActionsList;
 
         public DefaultShipButtonAction DefaultDefaultShipButtonHeaderAction => Model.DefaultDefaultShipButtonHeaderAction;
 
@@ -327,17 +324,11 @@ namespace OMS.ViewModels.Settings
         /// Selected account and its list both come from working fields, so the chosen item is
         /// expected to be one of the listed accounts.
         /// </summary>
-        public NameDto DepositCashToAccount => _depositCashToAccount;
 
-        public List<NameDto> DepositCashToAccounts => _depositCashToAccounts;
 
-        public NameDto DepositCheckToAccount => _depositCheckToAccount;
 
-        public List<NameDto> DepositCheckToAccounts => _depositCheckToAccounts;
 
-        public NameDto DepositCreditCardToAccount => _depositCreditCardToAccount;
 
-        public List<NameDto> DepositCreditCardToAccounts => _depositCreditCardToAccounts;
 
         #endregion
 
@@ -598,9 +589,7 @@ namespace OMS.ViewModels.Settings
         /// Hours and minutes are held as separate working fields, not read from Model, so the
         /// delivery buffer is split into two parts for editing.
         /// </summary>
-        public int? DeliveryBufferTimeHours => _deliveryBufferTimeHours;
 
-        public int? DeliveryBufferTimeMinutes => _deliveryBufferTimeMinutes;
 
         public bool CustomerCreditAutoApplyOnAccount => Model.CustomerCreditAutoApplyOnAccount;
 
@@ -652,7 +641,6 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Held in a working field like the end-of-day time, not read straight from Model.
         /// </summary>
-        public TimeViewModel ScheduleRouteForTomorrowTime=> _scheduleRouteForTomorrowTime;
         #endregion
     }
 }

@@ -48,7 +48,6 @@ namespace OMS.ViewModels.Settings
         /// Backed by a field rather than Model, so the collection belongs to the view model and is
         /// not saved with the settings.
         /// </summary>
-        public ObservableRangeCollection<LabelDto> Labels => _labels;
 
 
         /// <summary>
@@ -69,11 +68,9 @@ namespace OMS.ViewModels.Settings
         /// Model, so the selected value must be one of the listed items for the selector to show
         /// it.
         /// </summary>
-        public ObservableRangeCollection<DefaultTransferHeaderButtonAction> DefaultDraftTransferHeaderButtonActionList => _defaultDraftTransferHeaderButtonActionList;
 
         public DefaultTransferHeaderButtonAction DefaultDraftTransferHeaderButtonAction => Model.DefaultDraftTransferHeaderButtonAction;
 
-        public ObservableRangeCollection<DefaultTransferHeaderButtonAction> DefaultProcessTransferHeaderButtonActionList => _defaultProcessTransferHeaderButtonActionList;
 
         public DefaultTransferHeaderButtonAction DefaultProcessTransferHeaderButtonAction => Model.DefaultProcessTransferHeaderButtonAction;
 
@@ -91,7 +88,6 @@ namespace OMS.ViewModels.Settings
 
         public bool AutoAllocateAndIncreaseSaleOrderQtyOnOverproductionProductionLine => Model.AutoAllocateAndIncreaseSaleOrderQtyOnOverproductionProductionLine;
 
-        public ObservableRangeCollection<ItemType> SelectedProductionLineItemTypes => _selectedProductionLineItemTypes;
 
         public bool DontAllowOverreceiveProductionLine => Model.DontAllowOverreceiveProductionLine;
 
@@ -155,7 +151,6 @@ namespace OMS.ViewModels.Settings
         /// The choices are held by the view model. The default customer type comes from Model and
         /// is matched against this collection.
         /// </summary>
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
 
         public CustomerTypeDto DefaultCustomerType => Model.DefaultCustomerType;
 
@@ -163,9 +158,8 @@ namespace OMS.ViewModels.Settings
         /// The choices are held by the view model. The default payment term comes from Model and is
         /// matched against this collection.
         /// </summary>
-        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
 
-        public PaymentTermDto DefaultPaymentTerm => Model.DefaultPaymentTerm;
+        public PaymentTermDto DefaultPaymentTerm { get => Model.DefaultPaymentTerm; set { Model.DefaultPaymentTerm = value; RaisePropertyChanged(() => DefaultPaymentTerm); } }
 
         public bool IncludeProformaInvoicesInCustomerBalance => Model.IncludeProformaInvoicesInCustomerBalance;
 
@@ -217,19 +211,14 @@ namespace OMS.ViewModels.Settings
         /// Unlike most settings, the default drop-ship vendor reads a view-model field, not Model,
         /// so it reflects whatever that field holds rather than Model.
         /// </summary>
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
 
-        public VendorListDto DefaultDropShipVendor => _defaultDropShipVendor;
 
         /// <summary>
         /// Like the default drop-ship vendor, the forwarder and freight-company types read
         /// view-model fields, not Model.
         /// </summary>
-        public ObservableRangeCollection<NameDto> VendorTypes => _vendorTypes;
 
-        public NameDto ForwarderVendorType => _forwarderVendorType;
 
-        public NameDto FreightCompanyVendorType => _freightCompanyVendorType;
 
         public bool BillAskUpdateCost => Model.BillAskUpdateCost;
 
@@ -389,11 +378,9 @@ namespace OMS.ViewModels.Settings
         /// A plain List, not an observable one, so adding or removing items after binding will not
         /// refresh the UI.
         /// </summary>
-        public List<SaleOrderDefaultSaveOptionOnMobile> SaleOrderDefaultSaveOptionsOnMobile => _saleOrderDefaultSaveOptionsOnMobile;
 
         public bool SupportPartialAllocationOnMobile => Model.SupportPartialAllocationOnMobile;
 
-        public ObservableRangeCollection<MobileSaleOrderPartialAllocationType> MobileSaleOrderPartialAllocationTypes => _mobileSaleOrderPartialAllocationTypes;
 
         /// <summary>
         /// Uses the generic required message and checks through
@@ -444,7 +431,6 @@ namespace OMS.ViewModels.Settings
         /// The selected default is validated against None. None counts as "not chosen", and only
         /// when automatic reservation is off.
         /// </summary>
-        public ObservableRangeCollection<NotReserveAllocationSubType> CompanyDefaultNotReserveTypes => _companyDefaultNotReserveTypes;
 
         public bool DontReserveItemAutomatically => Model.DontReserveItemAutomatically;
 
@@ -482,7 +468,6 @@ namespace OMS.ViewModels.Settings
         /// The cutoff time is wrapped in a TimeViewModel field rather than read from Model. The
         /// edit goes through that wrapper.
         /// </summary>
-        public TimeViewModel SaleOrderRequestedShipDatePrefillForTomorrowOnProcessAfterTimeValue => _saleOrderRequestedShipDatePrefillForTomorrowOnProcessAfterTimeValue;
 
         public bool DoNotPreFillDefaultShippingAddress => Model.DoNotPreFillDefaultShippingAddress;
 
@@ -525,7 +510,6 @@ namespace OMS.ViewModels.Settings
         /// Read from a field, not Model, so it describes the current data and is not a setting that
         /// gets saved.
         /// </summary>
-        public bool SystemHasNegativeInventories => _systemHasNegativeInventories;
 
         public bool SortItemByDescription => Model.SortItemByDescription;
     }

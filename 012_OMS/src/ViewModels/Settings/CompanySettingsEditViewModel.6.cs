@@ -40,10 +40,6 @@ using OMS.ViewModels.Warehouse;
 using Flurl.Http;
 using DevExpress.Xpf.Core;
 using ZXing;
-using BarcodeFormat = OMS.Shared.Common.Enums.Settings.BarcodeFormat;
-using ParameterImageSource = OMS.Models.Shared.ParameterImageSource;
-using QuoteWarehouseSettingsModel = OMS.Models.Shared.Settings.WarehouseSetting.QuoteWarehouseSettings.QuoteWarehouseSettingsModel;
-using Models = OMS.Workflow.Settings.People.AddressBookProfile.Models;
 using OMS.Models.Shared.SaleOrder.Questions;
 using OMS.ViewModels;
 
@@ -176,14 +172,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// The required rule applies only while UseCreditCardFee is true. With the fee turned off, an
     /// empty fee item passes validation.
     /// </summary>
-    [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(UseCreditCardFee))]
-    public SellingItemModel SelectedCreditCardFeeItem => _selectedCreditCardFeeItem;
 
     /// <summary>
     /// Field-backed list of candidate fee items that SelectedCreditCardFeeItem is chosen from. The
     /// same instance is returned on every read.
     /// </summary>
-    public ObservableRangeCollection<SellingItemModel> CreditCardFeeItems => _creditCardFeeItems;
 
     public bool UseCreditCardFeeOnPaymentLink => Model.UseCreditCardFeeOnPaymentLink;
 
@@ -228,7 +221,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Backed by a field instead of Model, so it can differ from any customer type id stored in the
     /// DTO until code copies it across.
     /// </summary>
-    public CustomerTypeDto DefaultFilterCustomerType => _defaultFilterCustomerType;
 
     public bool ShowOnlyLtlOnShippingSchedule => Model.ShowOnlyLtlOnShippingSchedule;
 
@@ -332,7 +324,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// A field-backed time view model rather than a Model value. Changes in it reach the DTO only
     /// when other code copies them.
     /// </summary>
-    public TimeViewModel BulkPurchasingDateFilterTimeOfEndDay => _bulkPurchasingDateFilterTimeOfEndDay;
 
     public bool NeverUpdateSoNumberOnCustomerChange => Model.NeverUpdateSoNumberOnCustomerChange;
 
@@ -426,13 +417,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Field-backed collection. Callers see the same instance, and changes to its contents show up
     /// through the collection's own notifications.
     /// </summary>
-    public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
 
     /// <summary>
     /// Field-backed selection that is not stored in Model. Keeping it in step with the DTO is left
     /// to the code that sets the field.
     /// </summary>
-    public SellingItemModel SelectedReplaceOnSyncItem => _selectedReplaceOnSyncItem;
 
     public bool PreventPurchaseOrderRequestForProductionLineItems => Model.PreventPurchaseOrderRequestForProductionLineItems;
 

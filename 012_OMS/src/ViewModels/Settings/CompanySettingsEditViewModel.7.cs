@@ -51,9 +51,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.ViewModels.Settings.OutgoingEmails;
 using OMS.ViewModels.Settings.OutgoingEmails.Models;
-using WorkspaceServices;
 using ItemType = OMS.Shared.Common.Enums.Item.ItemType;
-using Module = OMS.Models.Shared.User.Module;
 
 namespace OMS.ViewModels.Settings
 {

@@ -209,36 +209,12 @@ namespace OMS.ViewModels.Settings
         public long? CustomerOrderUpdatesEmailTemplateId =>
             CustomerOrderUpdates.EmailTemplateId;
 
-        public EmailTemplateDto CustomerOrderUpdatesEmailTemplate
-        {
-            get => _customerOrderUpdatesEmailTemplate;
-            set => _customerOrderUpdatesEmailTemplate = value;
-        }
 
-        public ObservableRangeCollection<EmailTemplateDto> CustomerOrderUpdatesEmailTemplates
-        {
-            get => _customerOrderUpdatesEmailTemplates;
-            set => _customerOrderUpdatesEmailTemplates = value;
-        }
 
-        public CustomerOrderUpdatesFrequency CustomerOrderUpdatesAssignedSalesRepFrequency =>
-            _customerOrderUpdatesAssignedSalesRepFrequency;
 
-        public CustomerOrderUpdatesFrequency CustomerOrderUpdatesSaleOrderCreatedByFrequency =>
-            _customerOrderUpdatesSaleOrderCreatedByFrequency;
 
-        public ObservableCollection<CustomerOrderUpdatesRecipientRowModel> CustomerOrderUpdatesInternalUsers =>
-            _customerOrderUpdatesInternalUsers;
 
-        public ObservableCollection<CustomerOrderUpdatesExternalEmailRowModel> CustomerOrderUpdatesExternalEmails =>
-            _customerOrderUpdatesExternalEmails;
 
-        [EmailRule]
-        public string NewCustomerOrderUpdatesExternalEmail
-        {
-            get => _newCustomerOrderUpdatesExternalEmail;
-            set => _newCustomerOrderUpdatesExternalEmail = value;
-        }
 
         public string NewCustomerOrderUpdatesExternalEmailError
         {

@@ -60,10 +60,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// IsEnableValidationProperty; it therefore points at the negated flag NotNotifyReadyToShip
     /// rather than at NotifyReadyToShip itself.
     /// </summary>
-    [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyReadyToShip))]
-    public UserDto UserToNotifyReadyToShip => _userToNotifyReadyToShip;
 
-    public ObservableRangeCollection<UserDto> Users => _users;
 
     public bool NotifyWhenPoQtyWasChanged => Model.NotifyWhenPoQtyWasChanged;
 
@@ -87,22 +84,18 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Reads a backing field, not the model, unlike the neighbouring template properties, so the
     /// field must be kept in step with the model when either one changes.
     /// </summary>
-    [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerWhenSaleOrderIsShipped))]
-    public EmailTemplateDto NotifyCustomerWhenSaleOrderIsShippedEmailTemplate => _notifyCustomerWhenSaleOrderIsShippedEmailTemplate;
 
     public bool NotifyCustomerContactsIfSoWasShippedFromApp => Model.NotifyCustomerContactsIfSoWasShippedFromApp;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerContactsIfSoWasShippedFromApp))]
     public EmailTemplateDto NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate => Model.NotifyCustomerContactsIfSoWasShippedFromAppEmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
 
     public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerAfterPayingByLink))]
     public EmailTemplateDto NotifyCustomerAfterPayingByLinkEmailTemplate => Model.NotifyCustomerAfterPayingByLinkEmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> NotifyCustomerAfterPayingByLinkEmailTemplates => _notifyCustomerAfterPayingByLinkEmailTemplates;
 
     public bool NotifySalesRepAfterPayingByLink => Model.NotifySalesRepAfterPayingByLink;
 
@@ -118,14 +111,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Holds the contact cards picked for the sales rep;
     /// NotifySalesRepAfterPayingByLinkContactCardTo is the string that gets validated.
     /// </summary>
-    public ObservableCollection<IContactCardShortModel> SelectedNotifySalesRepAfterPayingByLinkContactCardTo => _selectedNotifySalesRepAfterPayingByLinkContactCardTo;
 
-    public ObservableCollection<IContactCardShortModel> NotifySalesRepAfterPayingByLinkContactCards => _notifySalesRepAfterPayingByLinkContactCards;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
     public EmailTemplateDto NotifySalesRepAfterPayingByLinkEmailTemplate => Model.NotifySalesRepAfterPayingByLinkEmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> NotifySalesRepAfterPayingByLinkEmailTemplates => _notifySalesRepAfterPayingByLinkEmailTemplates;
 
     public bool NotifyUserAfterPayingByLink => Model.NotifyUserAfterPayingByLink;
 
@@ -134,17 +124,14 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// RequiredRule, and it reports the standard required message; the check runs only while
     /// NotifyUserAfterPayingByLink is true.
     /// </summary>
-    [ActionRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink), Action = nameof(ValidateNotifyUserAfterPayingByLinkUser), ErrorMessageCode = nameof(Constants.v_RequiredMessage))]
+    [ActionRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink), Action = nameof(ValidateNotifyUserAfterPayingByLinkUser), ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage))]
     public List<UserDto> NotifyUserAfterPayingByLinkUser => Model.NotifyUserAfterPayingByLinkUser;
 
-    public List<UserDto> NotifyUserAfterPayingByLinkUsers => _notifyUserAfterPayingByLinkUsers;
 
-    public List<UserDto> SaleOrderCreditApprovalUsers => _saleOrderCreditApprovalUsers;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
     public EmailTemplateDto NotifyUserAfterPayingByLinkEmailTemplate => Model.NotifyUserAfterPayingByLinkEmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> NotifyUserAfterPayingByLinkEmailTemplates => _notifyUserAfterPayingByLinkEmailTemplates;
 
     public bool NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO => Model.NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO;
 
@@ -162,26 +149,18 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// Picked contact cards for the payment receipt; validation applies to the string property
     /// AutoEmailUserWithPaymentReceiptContactCardTo, not to this collection.
     /// </summary>
-    public ObservableCollection<IContactCardShortModel> SelectedAutoEmailUserWithPaymentReceiptContactCardTo => _selectedAutoEmailUserWithPaymentReceiptContactCardTo;
 
-    public ObservableCollection<IContactCardShortModel> AutoEmailUserWithPaymentReceiptContactCards => _autoEmailUserWithPaymentReceiptContactCards;
 
     [RequiredRule(IsEnableValidationProperty = nameof(AutoEmailUserWithPaymentReceipt))]
     public EmailTemplateDto AutoEmailUserWithPaymentReceiptEmailTemplate => Model.AutoEmailUserWithPaymentReceiptEmailTemplate;
 
-    public ObservableRangeCollection<EmailTemplateDto> AutoEmailUserWithPaymentReceiptTemplates => _autoEmailUserWithPaymentReceiptTemplates;
 
     public List<CustomDayOfWeek> ReminderWorkingDays => Model.ReminderWorkingDays;
 
-    public TimeViewModel DailyReminderAlertsAt => _dailyReminderAlertsAt;
 
-    public TimeViewModel RemindersWorkingHoursFrom => _remindersWorkingHoursFrom;
 
-    public TimeViewModel RemindersWorkingHoursTo => _remindersWorkingHoursTo;
 
-    public TimeIntervalViewModel ReminderPeriod => _reminderPeriod;
 
-    public TimeIntervalViewModel TaskDuePeriod => _taskDuePeriod;
 
     /// <summary>
     /// The CanAdd predicate controls whether the add button is enabled; removal has no such guard.
@@ -205,7 +184,6 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// </summary>
     public AsyncDelegateCommand<SearchFilterModel> SearchEmailTemplatesCommand => GetAsyncCommand(() => SearchEmailTemplatesCommand, SearchEmailTemplates);
 
-    public ObservableRangeCollection<EmailTemplateDto> ProjectEmailTemplates => _projectEmailTemplates;
 
     public bool ProjectNotifyUserByEmail => Model.ProjectNotifyUserByEmail;
 

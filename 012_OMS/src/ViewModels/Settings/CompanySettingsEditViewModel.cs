@@ -8,8 +8,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using OMS.Attributes;
 using OMS.Core.Managers;
 using OMS.Core.Managers.Theme;
+using OMS.ViewModels.Core.Attributes;
 using OMS.Core.Providers;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
@@ -402,7 +404,7 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Read-only, so bindings always see the sub-editor held in _tagNotificationSettings.
         /// </summary>
-        public TagNotificationSettingsEditViewModel TagNotificationSettings => _tagNotificationSettings;
+        public TagNotificationSettingsEditViewModel TagNotificationSettings { get => _tagNotificationSettings; set { _tagNotificationSettings = value; RaisePropertyChanged(() => TagNotificationSettings); } }
 
         #region When User Task(s) Upon Certain Event(s) - Per-Workflow-Event Settings
 
@@ -1282,6 +1284,7 @@ namespace OMS.ViewModels.Settings
 
         #region Set Credit Card Fee Item
 
+        [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(UseCreditCardFee))]
         public SellingItemModel SelectedCreditCardFeeItem
         {
             get => _selectedCreditCardFeeItem;
@@ -1415,6 +1418,7 @@ namespace OMS.ViewModels.Settings
             }
         }
 
+        [EmailRule]
         public string NewCustomerOrderUpdatesExternalEmail
         {
             get => _newCustomerOrderUpdatesExternalEmail;
@@ -1455,6 +1459,7 @@ namespace OMS.ViewModels.Settings
 
         #region Notify User(s) When Order(s) Are Ready To Ship
 
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyReadyToShip))]
         public UserDto UserToNotifyReadyToShip
         {
             get => _userToNotifyReadyToShip;
@@ -1479,6 +1484,7 @@ namespace OMS.ViewModels.Settings
 
         #region When Receiving Damaged Goods
 
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyItemReceiptWithDamagedGoods))]
         public UserDto UserToNotifyItemReceiptWithDamagedGoodsUser
         {
             get => _userToNotifyItemReceiptWithDamagedGoodsUser;
@@ -1685,6 +1691,7 @@ namespace OMS.ViewModels.Settings
 
         #region Notify Customer When Shipped
 
+        [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerWhenSaleOrderIsShipped))]
         public EmailTemplateDto NotifyCustomerWhenSaleOrderIsShippedEmailTemplate
         {
             get => _notifyCustomerWhenSaleOrderIsShippedEmailTemplate;
@@ -1767,6 +1774,7 @@ namespace OMS.ViewModels.Settings
 
         #region When Creating New PO Request
 
+        [RequiredRule(IsDisableValidationProperty = nameof(NotNotifyPoRequestCreated))]
         public UserDto UserToNotifyPoRequestCreated
         {
             get => _userToNotifyPoRequestCreated;

@@ -223,7 +223,7 @@ public class ShipOrderPrintManager
         var reports = new List<XtraReport>();
         foreach (var shipOrder in shipOrders)
         {
-            var report = await _shipOrderPrintService.BuildReport(shipOrder, shipOrder.ShipOrderItems, false, printByOrderQty, checkCopiesCount, copies: 1);
+            var report = await _shipOrderPrintService.BuildReport(shipOrder, shipOrder.ShipOrderItems, false, printByOrderQty, checkCopiesCount, copiesCount: 1);
             reports.Add(report);
         }
 

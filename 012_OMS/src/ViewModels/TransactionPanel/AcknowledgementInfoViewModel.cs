@@ -276,7 +276,7 @@ namespace OMS.ViewModels.TransactionPanel
                                 if (await _purchaseOrderService.RejectOrder(_orderId, reason.Text))
                                 {
                                     await RefreshData(_orderId, _pageType);
-                                    Messenger.Send<long>(EventMessageTypes.PurchaseOrderIsRejected, _orderId);
+                                    Messenger.Send<long>(EventMessageTypes.PurchaseOrderModelRejected, _orderId);
                                     return;
                                 }
                             }
@@ -296,7 +296,7 @@ namespace OMS.ViewModels.TransactionPanel
                                 if (await _purchaseOrderService.ApproveOrder(model))
                                 {
                                     await RefreshData(_orderId, _pageType);
-                                    Messenger.Send<ApprovePurchaseOrderModel>(EventMessageTypes.PurchaseOrderIsApproved, model);
+                                    Messenger.Send<ApprovePurchaseOrderModel>(EventMessageTypes.PurchaseOrderModelApproved, model);
                                 }
                             }
                         }

@@ -55,7 +55,7 @@ public class TransactionInvoicesInfoViewModel : EditViewModel<RelatedTransaction
     /// must be set.
     /// </summary>
     public DelegateCommand OpenTransactionCommand =>
-        GetCommand(() => OpenTransactionCommand,
+        GetCommand<DelegateCommand, RecentTransactionItemModel>(() => OpenTransactionCommand,
             x => _transactionPanelNavigationHelper.OpenTransaction(x, true,
                 ParentViewModel.Customer?.Id));
 
@@ -63,8 +63,8 @@ public class TransactionInvoicesInfoViewModel : EditViewModel<RelatedTransaction
     /// Opens by the bound item's own business object type and id, without needing the parent.
     /// </summary>
     public DelegateCommand OpenRelatedTransactionCommand =>
-        GetCommand(() => OpenRelatedTransactionCommand,
-            x => _transactionPanelNavigationHelper.OpenTransaction(x.BusinessObjectType, x.Id));
+        GetCommand<DelegateCommand, RecentTransactionItemModel>(() => OpenRelatedTransactionCommand,
+            x => _transactionPanelNavigationHelper.OpenTransaction(x.TransactionDocumentType, x.Id));
 
     #endregion
 

@@ -357,7 +357,7 @@ namespace OMS.ViewModels.TransactionPanel
         /// </summary>
         public async Task<IList<ActionLogModel>> RefreshData(IList<long> orderIds, PageType pageType)
         {
-            if (pageType != PageType.InvoiceInfo)
+            if (pageType != PageType.Invoice)
             {
                 throw new NotImplementedException("Use RefreshData(long? orderId, PageType pageType)");
             }
@@ -400,7 +400,7 @@ namespace OMS.ViewModels.TransactionPanel
                 case PageType.ShippingOrder:
                     if (orderId != null) { Model = await _shipOrderService.LoadShipOrderRecentTransactionsGroupByOwner(orderId.Value); }
                     break;
-                case PageType.InvoiceInfo:
+                case PageType.Invoice:
                     break;
                 case PageType.CustomerCreditInfo:
                     if (orderId != null) { Model = await _customerCreditService.LoadCustomerCreditRecentTransactionsGroupByOwner(orderId.Value); }

@@ -76,7 +76,7 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     public DelegateCommand OpenTransactionCommand =>
         GetCommand<DelegateCommand, RecentTransactionItemModel>(() => OpenTransactionCommand,
             x => _transactionPanelNavigationHelper
-                .OpenTransaction(x, canView: true, vendorId: ParentViewModel.VendorId).Forget());
+                .OpenTransaction(x, canView: true, ownerId: ParentViewModel.VendorId).Forget());
 
     public string? CreatedBy => Model?.CreatedBy;
     public long? CreatedById => Model?.CreatedById;
@@ -97,7 +97,7 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     public bool HasIgnoredPastDue => (CustomerHoldOnInfo?.IgnorePastDue ?? false) && CustomerHoldOnInfo.PastDue > 0;
     public bool ShowOnHoldHeader => CustomerHoldOnInfo != null &&
                                     CustomerHoldOnInfo.AccountPastDue == false &&
-                                    CustomerHoldOnInfo.HoldOnReason != HoldOnReason.None;
+                                    CustomerHoldOnInfo.HoldOnReason != OMS.Shared.Common.Enums.Customer.CustomerHoldOnReason.None;
     public AcknowledgementInfoViewModel AcknowledgementInfo => _acknowledgementInfoViewModel;
 
     /// <summary>

@@ -111,4 +111,20 @@ public enum ActionType
     IncreaseBuildQuantity = 109,
     [Description("Close Order")]
     CloseOrder = 110,
+    [Description("Acknowledge")]
+    Acknowledge = 111,
+    [Description("Cancel Transfer")]
+    CancelTransfer = 112,
+    [Description("Change Qty")]
+    ChangeQty = 113,
+    [Description("Create Sales Order")]
+    CreateSalesOrder = 114,
+    [Description("Edit Qty")]
+    EditQty = 115,
+    [Description("Revaluation")]
+    Revaluation = 116,
+    [Description("Schedule For")]
+    ScheduleFor = 117,
+    [Description("Transfer")]
+    Transfer = 118,
 }

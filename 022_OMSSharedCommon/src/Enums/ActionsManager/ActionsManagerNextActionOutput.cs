@@ -7,5 +7,9 @@ public enum ActionsManagerNextActionOutput
 {
     None,
     Print,
-    Email
+    Email,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    EmailTo = 3,
+    Nothing = 4,
 }

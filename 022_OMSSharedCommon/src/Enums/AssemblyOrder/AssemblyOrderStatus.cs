@@ -49,5 +49,11 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         Allocated = 9,
+        [Description("Completed")]
+        Completed = 10,
+        [Description("New")]
+        New = 11,
+        [Description("Open")]
+        Open = 12,
     }
 }

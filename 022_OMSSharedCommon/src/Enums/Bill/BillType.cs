@@ -39,5 +39,17 @@ namespace OMS.Shared.Common.Enums.Bill
         ApprovedBill = 4,
         Bill = 5,
         ReversingApproveBill = 26,
+        [Description("Cash Bill")]
+        CashBill = 27,
+        [Description("Credit")]
+        Credit = 28,
+        [Description("Pro Forma Bill")]
+        ProFormaBill = 29,
+        [Description("Read Only")]
+        ReadOnly = 30,
+        [Description("Return")]
+        Return = 31,
+        [Description("Unknown")]
+        Unknown = 32,
     }
 }

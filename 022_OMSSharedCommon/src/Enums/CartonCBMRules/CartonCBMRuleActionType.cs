@@ -18,5 +18,17 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Create For Non Quote")]
         CreateForNonQuote = 4,
+        [Description("Apply Rules")]
+        ApplyRules = 5,
+        [Description("None")]
+        None = 6,
+        [Description("Preserve Qty")]
+        PreserveQty = 7,
+        [Description("Recalculate Case")]
+        RecalculateCase = 8,
+        [Description("Recalculate Qty")]
+        RecalculateQty = 9,
+        [Description("Use Case Uom")]
+        UseCaseUom = 10,
     }
 }

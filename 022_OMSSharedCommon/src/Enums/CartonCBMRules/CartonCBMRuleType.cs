@@ -26,5 +26,17 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         PieceCount = 7,
         [Description("Purchase")]
         Purchase = 8,
+        [Description("Inbound")]
+        Inbound = 9,
+        [Description("Outbound")]
+        Outbound = 10,
+        [Description("Purchasing")]
+        Purchasing = 11,
+        [Description("Sales")]
+        Sales = 12,
+        [Description("Selling")]
+        Selling = 13,
+        [Description("Transfer")]
+        Transfer = 14,
     }
 }

@@ -35,4 +35,14 @@ public enum ContainerLoadOrderStatus
     [StatusColor("#757575")]
     [CanBeSelected(false)]
     Received = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Closed")]
+    Closed = 5,
+    [Description("In Transit")]
+    InTransit = 6,
+    [Description("Open")]
+    Open = 7,
+    [Description("New")]
+    New = 8,
 }

@@ -22,4 +22,8 @@ public enum VendorCreditStatus
     Approved = 1,
     Draft,
     Pushed,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Unpaid")]
+    Unpaid = 4,
 }

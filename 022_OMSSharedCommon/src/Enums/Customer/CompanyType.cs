@@ -21,4 +21,6 @@ public enum CompanyType
     Supplier = 5,
     [Description("Customer")]
     Customer = 6,
+    [Description("Vendor")]
+    Vendor = 7,
 }

@@ -76,4 +76,34 @@ public enum DynamicDictionaryType
 
     [Description("Item Spec")]
     ItemSpec = 21,
+    [Description("Brand")]
+    Brand = 22,
+    [Description("Category")]
+    Category = 23,
+    [Description("Colors")]
+    Colors = 24,
+    [Description("Inventory Adjustment")]
+    InventoryAdjustment = 25,
+    [Description("Item Class")]
+    ItemClass = 26,
+    [Description("Item Size")]
+    ItemSize = 27,
+    [Description("Item Type")]
+    ItemType = 28,
+    [Description("Matrix Matching")]
+    MatrixMatching = 29,
+    [Description("Areas")]
+    Areas = 30,
+    [Description("Bill Transport Orders")]
+    BillTransportOrders = 31,
+    [Description("Clearance Area Info")]
+    ClearanceAreaInfo = 32,
+    [Description("Dynamic Dictionary Area")]
+    DynamicDictionaryArea = 33,
+    [Description("Dynamic Dictionary Class")]
+    DynamicDictionaryClass = 34,
+    [Description("Dynamic Dictionary Class Info")]
+    DynamicDictionaryClassInfo = 35,
+    [Description("SCAC Number Info")]
+    SCACNumberInfo = 36,
 }

@@ -13,4 +13,10 @@ public enum TaxCodeType
     [Description("Non Taxable")]
     NonTaxable = 1,
     Regular,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Default Tax Code")]
+    DefaultTaxCode = 3,
+    [Description("Product And Service")]
+    ProductAndService = 4,
 }

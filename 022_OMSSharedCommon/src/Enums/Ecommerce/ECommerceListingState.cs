@@ -19,4 +19,8 @@ public enum ECommerceListingState
     [Description("Publish")]
     [StatusColor("#4CAF50")]
     Publish = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Published")]
+    Published = 3,
 }

@@ -50,4 +50,18 @@ public enum EmailTemplateActionType
     Default = 52,
     [Name("Manual")]
     Manual = 53,
+    [Description("Document Add Email")]
+    DocumentAddEmail = 54,
+    [Description("Created")]
+    Created = 55,
+    [Description("Approved")]
+    Approved = 56,
+    [Description("Po Send Email")]
+    PoSendEmail = 57,
+    [Description("Proforma Send Email")]
+    ProformaSendEmail = 58,
+    [Description("Default Edit Modal")]
+    DefaultEditModal = 59,
+    [Description("Close Vendor Credit")]
+    CloseVendorCredit = 60,
 }

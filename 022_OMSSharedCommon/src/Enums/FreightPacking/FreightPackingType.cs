@@ -19,5 +19,7 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Custom = 108,
         Package = 118,
         Undefined = 121,
+        General = 122,
+        ParcelArea = 123,
     }
 }

@@ -26,5 +26,11 @@ public enum InventoryCountBucket
     [Name("Completed")]
     [Description("Completed")]
     [StatusColor("#4CAF50")]
-    Completed = 2
+    Completed = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Damaged")]
+    Damaged = 3,
+    [Description("Inventory Adjust")]
+    InventoryAdjust = 4,
 }

@@ -28,4 +28,8 @@ public enum DefaultItemDescriptionType
 	[Name("NOTES")]
 	[Description("NOTES")]
 	Notes = 5,
+	[Description("Description")]
+	Description = 6,
+	[Description("Purchasing")]
+	Purchasing = 7,
 }

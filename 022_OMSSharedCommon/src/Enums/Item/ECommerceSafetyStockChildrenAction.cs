@@ -25,5 +25,13 @@ public enum ECommerceSafetyStockChildrenAction
 
 	[Name("Disable And Clear")]
 	[Description("Disable And Clear")]
-	DisableAndClear = 3
+	DisableAndClear = 3,
+
+	// Read by the code, not declared in the first commit: other names of the actions above.
+	Applied = EnableAndApply,
+	Removed = DisableAndClear,
+	Retained = DisableAndKeep,
+	ApplyToChildren = EnableAndApply,
+	RemoveFromChildren = DisableAndClear,
+	StopReplicating = DisableAndKeep,
 }

@@ -11,5 +11,9 @@ public enum InventoryCountRequestStatus
 	Open = 0,
 
 	[Description("Closed")]
-	Closed = 1
+	Closed = 1,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Complete")]
+	Complete = 2,
 }

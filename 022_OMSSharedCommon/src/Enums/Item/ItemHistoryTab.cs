@@ -10,4 +10,5 @@ public enum ItemHistoryTab
 	WithoutTabs = 2,
 	// Read by the code, not declared in the first commit: values continue after the highest.
 	Purchase = 3,
+	Sale = 4,
 }

@@ -20,5 +20,23 @@ public enum ItemSyncRuleType
 	OtherChargeItem = 3,
 
 	[Description("Inventory")]
-	InventoryItem = 4
+	InventoryItem = 4,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Budget Only")]
+	BudgetOnly = 5,
+	[Description("Config")]
+	Config = 6,
+	[Description("Do Not Sync")]
+	DoNotSync = 7,
+	[Description("Generic")]
+	Generic = 8,
+	[Description("Piece")]
+	Piece = 9,
+	[Description("Sync As Inventory")]
+	SyncAsInventory = 10,
+	[Description("Sync As Inventory Assembly")]
+	SyncAsInventoryAssembly = 11,
+	[Description("Sync As Service")]
+	SyncAsService = 12,
 }

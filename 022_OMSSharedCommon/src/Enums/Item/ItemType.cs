@@ -78,5 +78,71 @@ namespace OMS.Shared.Common.Enums.Item
         Vmi = 203,
         [Description("Not Landed Cost")]
         NotLandedCost = 204,
+        [Description("Adjustable")]
+        Adjustable = 205,
+        [Description("Assembly Or Kit")]
+        AssemblyOrKit = 206,
+        [Description("Compose")]
+        Compose = 207,
+        [Description("Consignment")]
+        Consignment = 208,
+        [Description("Fitting Service")]
+        FittingService = 209,
+        [Description("Folder")]
+        Folder = 210,
+        [Description("GL Account")]
+        GLAccount = 211,
+        [Description("Generic")]
+        Generic = 212,
+        [Description("Inventory Assembly")]
+        InventoryAssembly = 213,
+        [Description("Inventory Part")]
+        InventoryPart = 214,
+        [Description("Inventory Part Assembly")]
+        InventoryPartAssembly = 215,
+        [Description("Kit")]
+        Kit = 216,
+        [Description("Make Package")]
+        MakePackage = 217,
+        [Description("Negative Service")]
+        NegativeService = 218,
+        [Description("Note")]
+        Note = 219,
+        [Description("Other Charge")]
+        OtherCharge = 220,
+        [Description("Part")]
+        Part = 221,
+        [Description("Payment")]
+        Payment = 222,
+        [Description("Raw Material")]
+        RawMaterial = 223,
+        [Description("Sales Tax")]
+        SalesTax = 224,
+        [Description("Service Inventory")]
+        ServiceInventory = 225,
+        [Description("Sub Account")]
+        SubAccount = 226,
+        [Description("Unknown")]
+        Unknown = 227,
+        [Description("Vehicle")]
+        Vehicle = 228,
+        [Description("Charges")]
+        Charges = 229,
+        [Description("Footer")]
+        Footer = 230,
+        [Description("Group Header")]
+        GroupHeader = 231,
+        [Description("INVENTORY ITEM")]
+        INVENTORY_ITEM = 232,
+        [Description("OWN COST VS LANDED")]
+        OWN_COST_VS_LANDED = 233,
+        [Description("Package")]
+        Package = 234,
+        [Description("Regular")]
+        Regular = 235,
+        [Description("SERVICE ITEM")]
+        SERVICE_ITEM = 236,
+        [Description("Header")]
+        Header = 237,
     }
 }

@@ -9,6 +9,17 @@ namespace OMS.Shared.Common.Enums.Item
         LineItemQtyMultiplication = 0,
         CreateSeparateTaskGroupsPerQty = 1,
         SeparateGroupsForEachLineItem = 2,
-        SeparateGroupsForSameQty = 3
+        SeparateGroupsForSameQty = 3,
+
+        // Read by the code, not declared in the first commit: other names of the modes above
+        // (the code sets the Multiply, PerItem, CreateGroup and Grouped flags in this order).
+        Multiply = LineItemQtyMultiplication,
+        PerItem = CreateSeparateTaskGroupsPerQty,
+        CreateGroup = SeparateGroupsForEachLineItem,
+        GroupedInTheSameGroup = SeparateGroupsForSameQty,
+        Class = LineItemQtyMultiplication,
+        Separate = CreateSeparateTaskGroupsPerQty,
+        Multiple = SeparateGroupsForEachLineItem,
+        GroupAsOne = SeparateGroupsForSameQty,
     }
 }

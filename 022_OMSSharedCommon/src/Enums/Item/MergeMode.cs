@@ -21,6 +21,10 @@ namespace OMS.Shared.Common.Enums.Item
         /// Not merge
         /// </summary>
         [Description("Not Merge item")]
-        NotMerge = 2
+        NotMerge = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Default")]
+        Default = 3,
     }
 }

@@ -24,5 +24,8 @@ namespace OMS.Shared.Common.Enums.Item
         ItemCost = 5,
         [Description("None")]
         None = 7,
+        [Description("Book Cost")]
+        BookCost = 8,
+        ListPrice = ListCost,
     }
 }

@@ -30,6 +30,10 @@ namespace OMS.Shared.Common.Enums.Item
         CurrentPrice = 6,
 
         [Description("Overwrite Price")]
-        OverwritePrice = 7
+        OverwritePrice = 7,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Last")]
+        Last = 8,
     }
 }

@@ -11,6 +11,10 @@ namespace OMS.Shared.Common.Enums.Item
         [Name("Replace Qty")]
         Replace = 0,
         [Name("Deduct/Add")]
-        AddOrDeduct = 1
+        AddOrDeduct = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Edited = 2,
+        OnRemainingQty = 3,
     }
 }

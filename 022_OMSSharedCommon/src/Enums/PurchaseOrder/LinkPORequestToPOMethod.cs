@@ -12,5 +12,11 @@ public enum LinkPORequestToPOMethod
     [Description("Increase Qty for same item on PO")]
     IncreaseQty = 1,
     [Description("Reserve unallocated qty from PO")]
-    ReserveUnallocatedQty = 2
+    ReserveUnallocatedQty = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Link Requests And Update Quantity")]
+    LinkRequestsAndUpdateQuantity = 3,
+    [Description("Only Link Requests")]
+    OnlyLinkRequests = 4,
 }

@@ -34,4 +34,16 @@ public enum PurchaseOrderBucket
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("New")]
     New = 9,
+    [Description("Awaiting Acceptance Approval")]
+    AwaitingAcceptanceApproval = 10,
+    [Description("Cancelled")]
+    Cancelled = 11,
+    [Description("Completed")]
+    Completed = 12,
+    [Description("Open All Open")]
+    OpenAllOpen = 13,
+    [Description("Pending")]
+    Pending = 14,
+    [Description("Hold")]
+    Hold = 15,
 }

@@ -50,5 +50,25 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Completed = 10,
         Cancelled,
         Deleted,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Back Order")]
+        BackOrder = 13,
+        [Description("Canceled")]
+        Canceled = 14,
+        [Description("Change Date")]
+        ChangeDate = 15,
+        [Description("Closed")]
+        Closed = 16,
+        [Description("Obsolete")]
+        Obsolete = 17,
+        [Description("Partial")]
+        Partial = 18,
+        [Description("Postponed Until Future Date")]
+        PostponedUntilFutureDate = 19,
+        [Description("Received With Discrepancy")]
+        ReceivedWithDiscrepancy = 20,
+        [Description("Voided")]
+        Voided = 21,
     }
 }

@@ -63,5 +63,57 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         [Description("Open")]
         Open = 67,
         Cancelled = Void,
+        [Description("PO")]
+        PO = 68,
+        [Description("Approved")]
+        Approved = 69,
+        [Description("Approved By Admin")]
+        ApprovedByAdmin = 70,
+        [Description("Awaiting Approval")]
+        AwaitingApproval = 71,
+        [Description("Backorder")]
+        Backorder = 72,
+        [Description("Cancel")]
+        Cancel = 73,
+        [Description("Canceled")]
+        Canceled = 74,
+        [Description("Confirmed")]
+        Confirmed = 75,
+        [Description("Created")]
+        Created = 76,
+        [Description("Fully Received")]
+        FullyReceived = 77,
+        [Description("Hold")]
+        Hold = 78,
+        [Description("Invoiced")]
+        Invoiced = 79,
+        [Description("New")]
+        New = 80,
+        [Description("None")]
+        None = 81,
+        [Description("Not Started")]
+        NotStarted = 82,
+        [Description("On Hold")]
+        OnHold = 83,
+        [Description("Open Invoice")]
+        OpenInvoice = 84,
+        [Description("Open Purchase Order")]
+        OpenPurchaseOrder = 85,
+        [Description("Open Receiver")]
+        OpenReceiver = 86,
+        [Description("Opened")]
+        Opened = 87,
+        [Description("PO Check")]
+        POCheck = 88,
+        [Description("Pending")]
+        Pending = 89,
+        [Description("Pending Approval")]
+        PendingApproval = 90,
+        [Description("Saved")]
+        Saved = 91,
+        [Description("Shipped")]
+        Shipped = 92,
+        [Description("Submitted")]
+        Submitted = 93,
     }
 }

@@ -50,5 +50,9 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         RePrepared = 18,
         [Description("Low Priority")]
         LowPriority = 19,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("To Be Completed")]
+        ToBeCompleted = 20,
     }
 }

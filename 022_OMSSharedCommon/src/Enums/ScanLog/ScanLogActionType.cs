@@ -14,5 +14,13 @@ public enum ScanLogActionType
     
     [Name("Add to Order")]
     [Description("Add to Order")]
-    AddToOrder = 1
+    AddToOrder = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Inventory Count")]
+    InventoryCount = 2,
+    [Description("Item")]
+    Item = 3,
+    [Description("Scan Item")]
+    ScanItem = 4,
 }

@@ -31,4 +31,14 @@ public enum ScanLogExceptionStatus
     [Name("Completed")]
     [Description("Completed")]
     Completed = 4,
+    [Description("Added")]
+    Added = 5,
+    [Description("Closed")]
+    Closed = 6,
+    [Description("Inventory Count")]
+    InventoryCount = 7,
+    [Description("Item Not Found")]
+    ItemNotFound = 8,
+    [Description("Open")]
+    Open = 9,
 }

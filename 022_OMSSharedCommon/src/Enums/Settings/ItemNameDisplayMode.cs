@@ -53,4 +53,10 @@ public enum ItemNameDisplayMode
     OnlyInventory = 21,
     [Description("Item Description")]
     ItemDescription = 22,
+    [Description("Customer Item Name")]
+    CustomerItemName = 23,
+    [Description("None")]
+    None = 24,
+    [Description("Dont Use")]
+    DontUse = 25,
 }

@@ -12,4 +12,5 @@ public enum ShipOrderActionType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     ShipOnly = 4,
+    ScheduleToTransit = 5,
 }

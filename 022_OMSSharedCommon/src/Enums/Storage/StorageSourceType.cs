@@ -53,4 +53,6 @@ public enum StorageSourceType
     Sale = 55,
     ShippingOrder = 56,
     Order = 57,
+    Icon = 58,
+    ShipOrders = 59,
 }

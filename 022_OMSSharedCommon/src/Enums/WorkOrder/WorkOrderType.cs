@@ -12,4 +12,8 @@ public enum WorkOrderType
 
     [Description("Autoflow")]
     Autoflow = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Work Order")]
+    WorkOrder = 3,
 }

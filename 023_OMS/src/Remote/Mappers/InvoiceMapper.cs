@@ -188,6 +188,7 @@ public class InvoiceMapper
         HideItemNameOnPdf = contract.HideItemNameOnPdf,
         CreatedBy = contract.CreatedBy,
         ShipOrderIds = contract.ShipOrderIds,
+        ItemReceiptIds = contract.ItemReceiptIds,
         HasLabel = contract.HasLabel,
         NegativeInventorySubStatus = contract.NegativeInventorySubStatus,
         IsDeleted = contract.IsDeleted,

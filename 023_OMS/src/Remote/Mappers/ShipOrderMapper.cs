@@ -380,7 +380,7 @@ public class ShipOrderMapper
     /// </summary>
     public ShipOrderDto Map(
         ShipOrderModel model,
-        IList<ShipOrderPackingItemDto> packingItems)
+        IList<ShipOrderPackingItemDto> packingItems = null)
     {
         return new()
         {

@@ -119,6 +119,14 @@ public class FileStorageService
         return await _httpClient.PostMultipartAsync<List<FileModel>, long?>("BulkSaveFiles", list, "fileInfos", files);
     }
 
+    /// <summary>
+    /// Searches the stored images by name, one page at a time (Skip and Take of the filter).
+    /// </summary>
+    public async Task<IList<FileModel>> Search(OMS.Domain.Models.Filter.SearchFilterModel filter)
+    {
+        return (await _httpClient.PostList<OMS.Domain.Models.Filter.SearchFilterModel, FileModel>("SearchImages", filter)).List.ToList();
+    }
+
     public async Task<bool> Delete(FileModel file)
     {
         return await _httpClient.Post<FileModel, bool>("DeleteFile", file);

@@ -104,6 +104,9 @@ public class VendorService :
     public async Task<IList<VendorListDto>> LoadVendorsAwaitingPo() =>
         (await _httpClient.PostList<VendorListDto>("LoadVendorsAwaitingPo")).List.ToList();
 
+    public async Task<IList<VendorListDto>> GetListForSalePurchase() =>
+        (await _httpClient.PostList<VendorListDto>(nameof(GetListForSalePurchase))).List.ToList();
+
     #endregion
 
     public async Task<IList<VendorListDto>> SearchVendorsLinkedToSlt(SearchVendorLinkedToSltFilter filter)

@@ -19,5 +19,17 @@ public enum DefaultChartOfAccountTypes
     /// </summary>
     [Description("Account Receivable")] AccountReceivable,
     [Description("Write Off")] WriteOff,
-    [Description("Accounts Payable")] AccountsPayable
+    [Description("Accounts Payable")] AccountsPayable,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Inventory Service")]
+    InventoryService = 10,
+    [Description("Other Costs Of Sales")]
+    OtherCostsOfSales = 11,
+    [Description("Other Current Assets")]
+    OtherCurrentAssets = 12,
+    [Description("Revenue")]
+    Revenue = 13,
+    [Description("Sales Income")]
+    SalesIncome = 14,
 }

@@ -10,5 +10,11 @@ public enum ItemStockInfoType
     [Description("In Stock")] InStock,
     [Description("Available")] Available,
     [Description("Allocated")] Allocated,
-    [Description("Incoming PO")] IncomingPo
+    [Description("Incoming PO")] IncomingPo,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Packing")]
+    Packing = 4,
+    [Description("Shelf")]
+    Shelf = 5,
 }

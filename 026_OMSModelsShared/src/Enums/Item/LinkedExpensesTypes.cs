@@ -9,5 +9,11 @@ public enum LinkedExpensesTypes
     BillItem,
     BillExpense,
     SalesOrder,
-    PurchaseOrder
+    PurchaseOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Item = 5,
+    OrderExpenses = 6,
+    PayableToHerSide = 7,
+    ReceivableFromHerSide = 8,
 }

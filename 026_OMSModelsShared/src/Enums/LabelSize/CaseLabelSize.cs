@@ -24,5 +24,11 @@ public enum CaseLabelSize
     Size30X20 = 3,
     
     [Description("4.00\" x 3.00\"")]
-    Size40X30 = 4
+    Size40X30 = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Four Inches Merged")]
+    FourInchesMerged = 5,
+    [Description("Small")]
+    Small = 6,
 }

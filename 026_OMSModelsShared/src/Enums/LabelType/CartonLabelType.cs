@@ -14,5 +14,9 @@ public enum CartonLabelType
     TypeTwo = 1,
     
     [Description("SSCC Label")]
-    Sscc = 2
+    Sscc = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Ssccii")]
+    Ssccii = 3,
 }

@@ -45,6 +45,10 @@ public enum UserTaskEntityType
     VendorCredits = 15,
     [Description("Container Load Orders")]
     ContainerLoadOrders = 16,
+    // Read by the code, not declared in the first commit: another name of an existing member.
+    ShipOrder = ShippingOrders,
+    Bill = Bills,
+    PurchaseOrder = PurchaseOrders,
     [Description("All Open Tasks")]
     Open = 1000,
     [Description("All Completed Tasks")]

@@ -9,5 +9,8 @@ public enum ExpenseTemplateSearchMode
     /// </summary>
     NotLinkedToItem = 0,
     LinkedToItem = 1,
-    Both = 2
+    Both = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    OnlyExactTemplates = 3
 }

@@ -13,6 +13,9 @@ namespace OMS.Models.Shared.Item.Filters
         /// <summary>
         /// Excel
         /// </summary>
-        Excel
+        Excel,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Csv = 2,
     }
 }

@@ -19,5 +19,12 @@ namespace OMS.ViewModels.Core.Base.Enums
         CurrentRate,
         [Description("Landed Cost")]
         LandedCost,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Case Price")]
+        CasePrice = 6,
+        Msrp = MSRP,
+        [Description("Rate A")]
+        RateA = 7,
     }
 }

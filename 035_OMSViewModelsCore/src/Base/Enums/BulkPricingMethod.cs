@@ -19,5 +19,16 @@ namespace OMS.ViewModels.Core.Base.Enums
         AddPercent,
         [Description("Deduct %")]
         DeductPercent,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Add Percent To Current")]
+        AddPercentToCurrent = 6,
+        [Description("Cost Plus Landed Cost Markup")]
+        CostPlusLandedCostMarkup = 7,
+        [Description("Deduct Percent From Current")]
+        DeductPercentFromCurrent = 8,
+        MsrpDiscount = MSRPDiscount,
+        [Description("Use Existing Price")]
+        UseExistingPrice = 9,
     }
 }

@@ -4,6 +4,10 @@ namespace OMS.ViewModels.Core.Base.Enums
     {
         Order,
         OrderItems,
-        Payments
+        Payments,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Items = 3,
+        Schedule = 4,
     }
 }

@@ -10,4 +10,5 @@ public enum ApplicationMode
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Quoting = 2,
+    QuickBooks = 3,
 }

@@ -18,5 +18,12 @@ public enum ItemTab
     Related = 7,
     Vendors = 10,
     Customers = 11,
-    Warehouses = 14
+    Warehouses = 14,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Grouping = 15,
+    ItemCustomers = 16,
+    Pricing = 17,
+    RelatedItems = 18,
+    SubstitutedItems = 19,
 }

@@ -12,5 +12,10 @@ public enum ScanItemFieldType
     OrderQty,
     LotNumber,
     SerialNumber,
-    ExpirationDate
+    ExpirationDate,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    CasePack = 8,
+    Pallet = 9,
+    QtyCasePack = 10,
 }

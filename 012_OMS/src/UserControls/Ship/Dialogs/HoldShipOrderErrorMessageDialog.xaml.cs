@@ -76,12 +76,12 @@ namespace OMS.UserControls.Ship.Dialogs
 		/// </summary>
 		private void InitInternal(HoldShipOrderErrorMessageDialogInput param)
 		{
-			var message = string.Format(Dictionary.m_youCannotShipHoldShipOrder, param.HoldName);
+			var message = string.Format(OMS.Resources.Dictionary.m_youCannotShipHoldShipOrder, param.HoldName);
 
 			if (param.Action == ShipOrderActionType.ScheduleToTransit)
 			{
 				ShipAnyWayButton.Visibility = Visibility.Collapsed;
-				message = string.Format(Dictionary.m_youCannotTransitHoldShipOrder, param.HoldName);
+				message = string.Format(OMS.Resources.Dictionary.m_youCannotTransitHoldShipOrder, param.HoldName);
 			}
 			else
 			{

@@ -59,7 +59,7 @@ namespace OMS.ViewModels.Bill.Edit
             }
         }
         
-        protected override async Task<bool> HandleEscape(IBaseChildControl window, bool handleEscape)
+        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape = true)
         {
             // Unknown and Return bills close at once, with no check for unsaved changes.
             if (Model.Type == BillType.Unknown || Model.Type == BillType.Return)
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Bill.Edit
             return false;
         }
 
-        protected override async Task ActionsManagerResult()
+        protected async Task ActionsManagerResult()
         {
             var actionManagerData = ViewParams.Get<ActionModel>("ActionsManagerResult");
 

@@ -220,9 +220,9 @@ namespace OMS.ViewModels.Bill.Edit
         /// </summary>
         public bool CanUpdate => Type != BillType.ProFormaBill && Type != BillType.ReadOnly;
 
-        public EntitySyncStatus SyncStatus => _syncStatus;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
         public VendorListDto InitVendor { get; set; }
 

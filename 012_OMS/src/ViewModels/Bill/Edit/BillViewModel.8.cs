@@ -27,7 +27,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// Creates a vendor credit from the selected bill lines. Does nothing for an unsaved bill
         /// (no Id), since the service call is keyed by the bill Id.
         /// </summary>
-        protected override async Task OnCreateVendorCreditClick()
+        protected async Task OnCreateVendorCreditClick()
         {
             if (Model.Id != null)
             {
@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         #region Actions
 
-        protected override async Task OnActionsManagerRefreshActionExecuteInternal()
+        protected async Task OnActionsManagerRefreshActionExecuteInternal()
         {
             var result = ViewParams.Get<ActionModel>("ActionsManagerResult");
             if (result != null)

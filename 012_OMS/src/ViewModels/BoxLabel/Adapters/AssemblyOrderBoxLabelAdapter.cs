@@ -75,5 +75,12 @@ namespace OMS.ViewModels.BoxLabel.Adapters
 
             return result;
         }
+
+        private string ResolveAprNumber(
+            AssemblyOrderItemViewModel row,
+            IDictionary<long, IList<string>> aprNumbersByAssemblyOrderItem)
+            => aprNumbersByAssemblyOrderItem.TryGetValue(row.Model.Id!.Value, out var aprNumbers)
+                ? _attributeFormatter.Format(aprNumbers)
+                : string.Empty;
     }
 }

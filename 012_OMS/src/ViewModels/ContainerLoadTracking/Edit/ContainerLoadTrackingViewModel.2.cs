@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Miredex.PlugIn.Core.Dictionary.Interfaces;
 using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using NLog;
@@ -34,6 +33,7 @@ using OMS.ViewModels.Core.Settings.FormBuilder.Types;
 using OMS.ViewModels.Dictionary.CustomDictionary;
 using OMS.ViewModels.Dictionary.CustomField;
 using OMS.ViewModels.Item.DetailedPanels;
+using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit
 {
@@ -74,11 +74,23 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public string SearchQuery
         {
             get { return _searchQuery; }
+            set
+            {
+                _searchQuery = value;
+                RaisePropertyChanged(() => SearchQuery);
+                ItemsView?.Refresh();
+            }
         }
 
         public string SearchQueryExpenses
         {
             get { return _searchQueryExpenses; }
+            set
+            {
+                _searchQueryExpenses = value;
+                RaisePropertyChanged(() => SearchQueryExpenses);
+                ExpensesView?.Refresh();
+            }
         }
 
         public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
@@ -347,6 +359,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public bool PreventSetTotalUnitQtyBulk
         {
             get { return _preventSetTotalUnitQtyBulk; }
+            set { _preventSetTotalUnitQtyBulk = value; }
         }
 
         public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries

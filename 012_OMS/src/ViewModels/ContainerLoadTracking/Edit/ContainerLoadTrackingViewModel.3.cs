@@ -25,7 +25,6 @@ using OMS.Utils;
 using OMS.Models.Shared.Base;
 using OMS.Domain.Models.Vendor;
 using OMS.Models.Shared.Item.SellingItem;
-using static OMS.ViewModels.Reports.Models.GoodsReceiptNote.GoodsReceiptNoteReportModelHelper;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit
 {

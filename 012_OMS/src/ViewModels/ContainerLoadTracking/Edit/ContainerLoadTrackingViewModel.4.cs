@@ -1,6 +1,5 @@
 using OMS.Core;
 using OMS.Models.Schedule;
-using ECommerceConstants = OMS.ECommerce.Models.Constants.Constants;
 using OMS.Measurements.Models;
 using OMS.Models.Schedule;
 using OMS.Models.Shared;

@@ -238,6 +238,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
 
         public IList<string> ViewingUserNames => _viewingUserNames;
+        IList<string> IOrderViewModel.ViewingUserNames { get => _viewingUserNames; set { _viewingUserNames = value; RaisePropertyChanged(() => ViewingUserNames); } }
 
         public async Task UploadAttachedQueue(long? id)
         {

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using DevExpress.Mvvm.POCO;
 using Flurl.Http;
 using Microsoft.Win32;
 using NLog;

@@ -167,6 +167,61 @@ public partial class ContainerLoadTrackingViewModel : EditWithCustomDataViewMode
 
     private OrderEditTabMenu _selectedTabMenu;
 
+    public ContainerLoadTrackingViewModel(
+        OMS.ViewModels.Core.Validation.IValidationManager validationManager,
+        MireDex.Client.Utils.ViewParams viewParams,
+        NavigationManager navigationManager,
+        OMS.Utils.Helpers.Messenger.Messenger messenger,
+        ContainerLoadOrderService containerLoadOrderService,
+        UserOrderActivityService userOrderActivityService,
+        VendorService vendorService,
+        WarehouseService warehouseService,
+        ShipmentPortService shipmentPortService,
+        ShipmentContainerService shipmentContainerService,
+        NavigationExplorer navigationExplorer,
+        MessageDialog messageDialog,
+        ContainerLoadTrackingPrintService containerLoadTrackingPrintService,
+        ContainerLoadTracking3PlPrintService containerLoadTracking3PlPrintService,
+        ContainerLoadTrackingSoldaVia3PlPrintService containerLoadTrackingSoldaVia3PlPrintService,
+        ItemService itemService,
+        DialogHelper dialogHelper,
+        ContainerLoadTrackingInitManager containerLoadTrackingInitManager,
+        PurchaseOrderItemService purchaseOrderItemService,
+        IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
+        ITransactionNavigationHelper transactionNavigationHelper,
+        BillMapper billMapper,
+        SecurityManager securityManager,
+        CompanySettingsProvider companySettingsProvider,
+        IFormBuilderSettingsManager formBuilderSettingsManager,
+        ISuppressViewModelManager suppressViewModelManager,
+        DocumentTagAttentionController tagAttentionController)
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _containerLoadOrderService = containerLoadOrderService;
+        _userOrderActivityService = userOrderActivityService;
+        _vendorService = vendorService;
+        _warehouseService = warehouseService;
+        _shipmentPortService = shipmentPortService;
+        _shipmentContainerService = shipmentContainerService;
+        _navigationExplorer = navigationExplorer;
+        _messageDialog = messageDialog;
+        _containerLoadTrackingPrintService = containerLoadTrackingPrintService;
+        _containerLoadTracking3PlPrintService = containerLoadTracking3PlPrintService;
+        _containerLoadTrackingSoldaVia3PlPrintService = containerLoadTrackingSoldaVia3PlPrintService;
+        _itemService = itemService;
+        _dialogHelper = dialogHelper;
+        _containerLoadTrackingInitManager = containerLoadTrackingInitManager;
+        _purchaseOrderItemService = purchaseOrderItemService;
+        _updateOrderItemRowNumberHelper = updateOrderItemRowNumberHelper;
+        _transactionNavigationHelper = transactionNavigationHelper;
+        _billMapper = billMapper;
+        _securityManager = securityManager;
+        _companySettingsProvider = companySettingsProvider;
+        _formBuilderSettingsManager = formBuilderSettingsManager;
+        _suppressViewModelManager = suppressViewModelManager;
+        _tagAttentionController = tagAttentionController;
+    }
+
     /// <summary>
     /// Bulk Round Up the items where selected.
     /// </summary>

@@ -23,7 +23,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 		/// Read-only from outside, so choosing an option goes through SelectCommand; the
 		/// auto-properties above raise no change notifications.
 		/// </summary>
-		public bool IsSelected => _isSelected;
+		public bool IsSelected { get => _isSelected; set => SetProperty(() => IsSelected, ref _isSelected, value); }
 
 		public DelegateCommand SelectCommand { get; set; }
 

@@ -23,7 +23,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
 		/// Read-only from outside, so choosing a rounding mode goes through SelectCommand; Mode,
 		/// Title and Description raise no change notifications.
 		/// </summary>
-		public bool IsSelected => _isSelected;
+		public bool IsSelected { get => _isSelected; set => SetProperty(() => IsSelected, ref _isSelected, value); }
 
 		public DelegateCommand SelectCommand { get; set; }
 

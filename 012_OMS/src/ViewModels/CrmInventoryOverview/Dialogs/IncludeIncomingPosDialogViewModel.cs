@@ -102,24 +102,24 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		/// Panel of the purchase order shown in the quick-view pane. Loaded panels are kept per
 		/// purchase order for the session, so reopening one does not reload it.
 		/// </summary>
-		public PurchaseOrderQuickViewPanelViewModel QuickViewPanel => _quickViewPanel;
+		public PurchaseOrderQuickViewPanelViewModel QuickViewPanel { get => _quickViewPanel; set => SetProperty(() => QuickViewPanel, ref _quickViewPanel, value); }
 
-		public bool IsQuickViewOpen => _isQuickViewOpen;
+		public bool IsQuickViewOpen { get => _isQuickViewOpen; set => SetProperty(() => IsQuickViewOpen, ref _isQuickViewOpen, value); }
 
-		public bool IsQuickViewLoading => _isQuickViewLoading;
+		public bool IsQuickViewLoading { get => _isQuickViewLoading; set => SetProperty(() => IsQuickViewLoading, ref _isQuickViewLoading, value); }
 
-		public bool QuickViewHasError => _quickViewHasError;
+		public bool QuickViewHasError { get => _quickViewHasError; set => SetProperty(() => QuickViewHasError, ref _quickViewHasError, value); }
 
 		/// <summary>
 		/// The editor is shown only while the pane is open and neither loading nor failed.
 		/// </summary>
 		public bool IsQuickViewContentVisible => IsQuickViewOpen && !IsQuickViewLoading && !QuickViewHasError;
 
-		public string QuickViewErrorMessage => _quickViewErrorMessage;
+		public string QuickViewErrorMessage { get => _quickViewErrorMessage; set => SetProperty(() => QuickViewErrorMessage, ref _quickViewErrorMessage, value); }
 
-		public string QuickViewTitle => _quickViewTitle;
+		public string QuickViewTitle { get => _quickViewTitle; set => SetProperty(() => QuickViewTitle, ref _quickViewTitle, value); }
 
-		public long? QuickViewPoId => _quickViewPoId;
+		public long? QuickViewPoId { get => _quickViewPoId; set => SetProperty(() => QuickViewPoId, ref _quickViewPoId, value); }
 
 		#endregion
 
@@ -155,8 +155,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 
 		private string _poSearchText;
 		private string _vendorSearchText;
-		public string PoSearchText => _poSearchText;
-		public string VendorSearchText => _vendorSearchText;
+		public string PoSearchText { get => _poSearchText; set => SetProperty(() => PoSearchText, ref _poSearchText, value); }
+		public string VendorSearchText { get => _vendorSearchText; set => SetProperty(() => VendorSearchText, ref _vendorSearchText, value); }
 
 		#endregion
 

@@ -26,6 +26,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.Enums
         NotRequested,
         Written,
         Failed,
-        Unknown
+        Unknown,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Unconfirmed = 5,
     }
 }

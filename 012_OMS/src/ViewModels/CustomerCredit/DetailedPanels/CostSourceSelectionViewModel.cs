@@ -203,7 +203,7 @@ public class CostSourceSelectionViewModel : BaseViewModel
 
         // Each option is resolved from the container, so it receives its own navigation helper for
         // opening source documents.
-        var option = OMS.Utils.Helpers.AutofacHelper.GetService<CostSourceOptionViewModel>();
+        var option = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<CostSourceOptionViewModel>();
         option.InitializeFromDto(dto);
         option.ParentViewModel = this;
 

@@ -304,6 +304,12 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             get => _notNeedAmount;
         }
 
+        public bool NotNeedLocation => ParentViewModel.Model.NotTrackableInventoryOrder || SelectedItem == null || !SelectedItem.Type.IsInventoryOrAssembly();
+
+        public virtual bool IsDisableValidationSelectedTaxCode =>
+            SelectedItem == null || SelectedItem.IsEmpty || !ParentViewModel.SupportTax
+            || SelectedItem.Type == ItemType.OtherCharge || SelectedItem.Type == ItemType.SalesTax;
+
         [RequiredRule(Order = 0, RuleGroup = "Items Tab",
             IsDisableValidationProperty = nameof(NotNeedLocation))]
         public InventoryLocationDto SelectedLocation

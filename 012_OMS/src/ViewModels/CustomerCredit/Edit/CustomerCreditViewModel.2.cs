@@ -37,35 +37,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
     public partial class CustomerCreditViewModel : OMS.ViewModels.Core.Base.Order.BaseOrderWithCustomDataViewModel<OMS.Domain.Models.CustomerCredit.CustomerCreditModel, OMS.Domain.Models.CustomerCredit.CustomerCreditItemModel, OMS.ViewModels.CustomerCredit.Edit.CustomerCreditItemViewModel>, OMS.Shared.Common.Discount.Interfaces.Models.Order.IDiscountableOrderModel, OMS.Shared.Common.Discount.Interfaces.Models.Order.IDiscountableOrder, OMS.Shared.Common.Discount.Interfaces.Models.IDiscountable, OMS.Domain.Base.Interfaces.ISyncEntityViewModel, OMS.Shared.Common.Models.IIdModel, OMS.ViewModels.Core.Base.Interfaces.Order.IHandleEscOrder, OMS.ViewModels.Core.Base.Interfaces.Order.IAskAndQuickSaveViewModel<OMS.Domain.Models.CustomerCredit.CustomerCreditModel>
     {
         #region Public
-        public long? CustomerId => SelectedCustomer?.Id;
-        public bool HideCustomerNameOnShipToAddress { get; set; }
-        public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
-        public bool IsView => _isView;
-        public UnitOfMeasureDto WeightUnitOfMeasure => _weightUnitOfMeasure;
-        public bool CanAddDiscount => _canAddDiscount;
-        public bool CanApprove => _canApprove;
-        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
-        public OMS.Domain.Enums.Credit.ReturnReason ReturnReason
-        {
-            set => SetReturnReason(value);
-            get => _returnReasonReason;
-        }
-        public bool CanChangeCustomer => _canChangeCustomer;
-        public bool CanChangeTax => _canChangeTax;
-        public ObservableRangeCollection<OMS.Models.Shared.Warehouse.WarehouseDto> Warehouses => _warehouses;
-        public ObservableRangeCollection<OMS.Models.Shared.Warehouse.WarehouseDto> AllocationWarehouses => _allocationWarehouses;
-        public ObservableCollection<BrandDto> Brands => _brands;
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
-        public List<SalesRepresentativeDto> AltSalesReps => _altSalesReps;
         #endregion
 
         #region FromBase
-
-        public ObservableRangeCollection<SalesRepresentativeDto> SalesRepresentatives => _salesRepresentatives;
-
-        public ObservableRangeCollection<CarrierDto> Carriers => _carriers;
-
-        public ObservableRangeCollection<NameDto> Zones => _zones;
 
         public bool UseBrands { get; set; }
 

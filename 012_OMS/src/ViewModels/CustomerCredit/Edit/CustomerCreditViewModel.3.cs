@@ -12,6 +12,7 @@ using OMS.Domain.Models.CustomerCredit;
 using OMS.Domain.Models.Discount;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.CustomerCredit.Save;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Taxes;
 using OMS.Navigation;
@@ -418,14 +419,6 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             }
         }
 
-        private async Task UpdatePriceBasedOnCustomer()
-        {
-            if (CustomerId != null)
-            {
-                var result = await _customerService.QuoteItems(CustomerId.Value);
-                UpdateOrderItemsFromQuoteItemModelIds(result);
-            }
-        }
         #endregion
 
         #region Take From Invoices

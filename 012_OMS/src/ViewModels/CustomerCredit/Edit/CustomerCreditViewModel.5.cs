@@ -393,6 +393,18 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         return false;
     }
 
+    public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
+    {
+        if (handleEscape && EscapeHandle()) return false;
+
+        if (!await CheckChangedAndQuickSave())
+            return false;
+
+        NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = true });
+
+        return true;
+    }
+
     /// <summary>
     /// DestroyInternal and the base closing run only after CloseOrder succeeds. A cancelled prompt
     /// keeps the window and its state alive.

@@ -251,110 +251,38 @@ public partial class CustomerCreditViewModel :
 
     public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
 
-    public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
-    
     private bool _infoTabHasErrors;
-    public bool InfoTabHasErrors => _infoTabHasErrors;
-
     private bool _itemsTabHasErrors;
-    public bool ItemsTabHasErrors => _itemsTabHasErrors;
-    
-    public IFormBuilderSettingsManager IFormBuilderSettingsManager => _formBuilderSettingsManager;
-    /// <summary>
-    /// When set, the quantity is not recalculated after units per case change, so an edited
-    /// quantity is kept.
-    /// </summary>
-    public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
-
     private EntitySyncStatus _syncStatus;
 
-    public EntitySyncStatus SyncStatus => _syncStatus;
-
     private DateTime? _lastSyncDate;
-    public DateTime? LastSyncDate => _lastSyncDate;
-
     private string _searchQuery;
-
-    public string SearchQuery => _searchQuery;
 
     private ICollectionView _orderItemsView;
 
-    public ICollectionView OrderItemsView => _orderItemsView;
-
     private bool _selectedAll;
 
-    public bool SelectedAll => _selectedAll;
-
     private bool _hasLinkedInvoiceItems;
-    public bool HasLinkedInvoiceItems => this._hasLinkedInvoiceItems;
-
     private bool _isCashRefund;
-
-    /// <summary>
-    /// IsCashRefund, IsCreditRefund and NoRefund are separate fields with no setter shown here;
-    /// nothing in this class keeps more than one from being true at once.
-    /// </summary>
-    public bool IsCashRefund
-    {
-        get => _isCashRefund;
-    }
 
     private bool _isCreditRefund;
 
-    public bool IsCreditRefund
-    {
-        get => _isCreditRefund;
-    }
-    
     /// <summary>
     /// Holds card numbers that are already masked, for display; the full numbers are not stored in
     /// this field.
     /// </summary>
     private string _maskedCardNumbers;
 
-    public string MaskedCardNumbers
-    {
-        get => _maskedCardNumbers;
-    }
-
     private bool _noRefund;
 
-    public bool NoRefund
-    {
-        get => _noRefund;
-    }
-
-    public InvoiceItemHistoryDetailedPanelViewModel InvoiceItemHistoryDetailedPanelViewModel { get; private set; }
-    public CustomerLastSoldDetailedPanelViewModel CustomerLastSoldDetailedPanelViewModel { get; private set; }
-    public AddFromInvoiceDetailedPanelViewModel AddFromInvoiceDetailedPanelViewModel { get; private set; }
-    /// <summary>
-    /// CompanySettings has a public setter and is separate from the private _settings field; the
-    /// two are not kept in step by any code here.
-    /// </summary>
-    public CompanySettingsDto CompanySettings { get; set; }
-    public CustomerCreditApplyViewModel CreditApplyViewModel{ get; private set; }
-    public OrderCurrencyViewModel<Domain.Models.CustomerCredit.CustomerCreditModel> OrderCurrencyViewModel{ get; private set; }
-    public CreateVendorCreditPanelViewModel CreateVendorCreditPanelViewModel { get; private set; }
-    public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
-    public SaleOrderCommissionsDetailedPanelViewModel SaleOrderCommissionsDetailedPanel { get; private set; }
-
-    public bool IsNew => _isNew;
     private bool _isNew;
     
     private bool _showTax;
-    public bool ShowTax => _showTax;
-
     private bool _isVisibleInfoPanel;
     private bool _isValidInfoPanel;
 
     private string _linkedInvoicesSummaryText;
 
-    /// <summary>
-    /// Customer to preselect when the screen opens, such as when a credit is started from a
-    /// customer context.
-    /// </summary>
-    public CustomerShortDto InitCustomerModel { get; set; }
-    
     private readonly IInvoiceReturnRestrictionHelper _invoiceReturnRestrictionHelper;
     
     /// <summary>
@@ -368,30 +296,6 @@ public partial class CustomerCreditViewModel :
     /// </summary>
     private TaskCompletionSource<bool> _saveTcs = new TaskCompletionSource<bool>();
     private ObservableRangeCollection<CustomerShortDto> _customers;
-
-    /// <summary>
-    /// Validated first in the "Info Tab" rule group (Order = 0), so a missing customer is reported
-    /// ahead of other Info Tab rules and can feed InfoTabHasErrors.
-    /// </summary>
-    [RequiredRule(RuleGroup = "Info Tab", Order = 0)]
-    public CustomerShortDto SelectedCustomer
-    {
-        // The setter starts SetCustomer and returns at once; it is not awaited and Forget drops
-        // the task, so code that reads customer-dependent state right after assigning sees the old
-        // values until the load finishes. Errors from SetCustomer are not raised here.
-        set
-        {
-            SetCustomer(value).Forget();
-        }
-    }
-
-    public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
-
-    public ObservableRangeCollection<TaxItemDto> TaxItems
-    {
-        get => _taxItems;
-        set => SetValueExt(value, ref _taxItems, () => TaxItems);
-    }
 
     private ObservableRangeCollection<SalesRepresentativeDto> _salesRepresentatives;
     private bool _isView;

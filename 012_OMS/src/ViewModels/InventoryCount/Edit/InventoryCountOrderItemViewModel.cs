@@ -99,7 +99,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     /// the parent is collected.
     /// </summary>
     public InventoryCountOrderEditViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<InventoryCountOrderEditViewModel>(value); }
-    public ObservableRangeCollection<UserListItemDto> Users => _users;
+    public ObservableRangeCollection<UserListItemDto> Users { get => _users; set => SetProperty(() => Users, ref _users, value); }
     public ObservableRangeCollection<UserListItemDto> SelectedUsers { get => _selectedUsers; set { _selectedUsers = value; RaisePropertyChanged(() => SelectedUsers); } }
     /// <summary>
     /// A missing scan reads as 0 here, while HasScannedQty still tells "not scanned" apart from
@@ -167,7 +167,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     [NotNegativeRule]
     public decimal? CountedQty { get => Model.CountedQty; set { Model.CountedQty = value; RaisePropertyChanged(() => CountedQty); } }
 
-    public bool CountingFinished => Model.CountingFinished;
+    public bool CountingFinished { get => Model.CountingFinished; set => SetProperty(() => CountingFinished, () => Model.CountingFinished, Model, value); }
 
     public decimal? DifferenceQty { get => Model.DifferenceQty; set { Model.DifferenceQty = value; RaisePropertyChanged(() => DifferenceQty); } }
 
@@ -196,7 +196,7 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
 
     public NameDto InventoryAdjustment => Model.InventoryAdjustment;
     
-    public InventoryCountItemStatus Status => Model.Status;
+    public InventoryCountItemStatus Status { get => Model.Status; set => SetProperty(() => Status, () => Model.Status, Model, value); }
 
     public ObservableRangeCollection<SellingItemModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
@@ -218,14 +218,14 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
 
     public IList<NameDto> Channels => Model?.Item?.AdditionalInfo?.Channels;
     
-    public IList<MoveFromLocationModel> MoveFromLocations => Model.MoveFromLocations;
+    public IList<MoveFromLocationModel> MoveFromLocations { get => Model.MoveFromLocations; set => SetProperty(() => MoveFromLocations, () => Model.MoveFromLocations, Model, value); }
     
     /// <summary>
     /// Only the move sources tied to a pallet are counted as pallets.
     /// </summary>
     public IList<MoveFromLocationModel> MoveFromPallets => MoveFromLocations?.Where(x => x.Pallet?.Id != null).ToList();
     
-    public IList<long> InventoryCountRequestIds => Model.InventoryCountRequestIds;
+    public IList<long> InventoryCountRequestIds { get => Model.InventoryCountRequestIds; set => SetProperty(() => InventoryCountRequestIds, () => Model.InventoryCountRequestIds, Model, value); }
     
     public void CheckScannedQty()
     {

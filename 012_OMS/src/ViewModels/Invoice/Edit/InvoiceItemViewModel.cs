@@ -274,10 +274,6 @@ namespace OMS.ViewModels.Invoice.Edit
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode), RuleGroup = "Items Tab")]
         public virtual TaxCodeDto SelectedTaxCode => Model.TaxCode;
 
-        public List<BrandDto> SelectedBrands => Model.Brands;
-
-        public List<NameDescriptionDto> SelectedCategories => Model.Categories;
-
 
         private ObservableCollection<NameDescriptionDto> _dynamicDictionaryAreas;
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas => _dynamicDictionaryAreas;
@@ -286,205 +282,16 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
-        public long? SaleOrderId => Model.SaleOrderId;
-
-        public string SaleOrderNumber => Model.SaleOrderNumber;
-
-        public long? PurchaseOrderId => Model.PurchaseOrderId;
-
         
 
         private ObservableRangeCollection<TaxCodeDto> _taxCodes;
-        public ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
-        public bool CanUseUnitsOfMeasure { get; set; }
-
-        public bool NotNeedUnitOfMeasure => !CanUseUnitsOfMeasure;
-
         private UnitOfMeasureDto _lastSelectedMeasure;
 
-        [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure), RuleGroup = "Items Tab")]
-        public UnitOfMeasureDto SelectedUnitOfMeasure
-        {
-            get => Model.UnitOfMeasure;
-            set
-            {
-                SetUnitOfMeasure(value).Forget();
-            }
-        }
-
-        [Core.Attributes.RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableValidation), RuleGroup = "Items Tab")]
-        [Core.Attributes.ActionRule(Order = 1, Action = nameof(ValidateSalesTaxItem), ValidateNullValue = true, ErrorMessage = "Sales tax item cannot be the same as order tax item", RuleGroup = "Items Tab")]
-        public SellingItemModel SelectedItem
-        {
-            get => Model.Item;
-            set
-            {
-                SetSelectedItem(value).Forget();
-            }
-        }
-
-        public int OpenUserTasksCount => Model.OpenUserTasksCount;
-
-        public PriceLevelType PriceLevelType => Model.PriceLevelType;
-
         private ObservableRangeCollection<Core.PriceLevels.PriceLevelRateViewModel> _priceLevelRates;
-        public ObservableRangeCollection<Core.PriceLevels.PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
-
         private Core.PriceLevels.PriceLevelRateViewModel _selectedPriceLevelRate;
-        public Core.PriceLevels.PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
-
         private string _rateInfoMessage;
-        public string RateInfoMessage => _rateInfoMessage;
-
-        public bool IsDiscountApplied => Model.IsDiscountApplied;
-
-        public bool DiscountAppliedToGroup => Model.DiscountAppliedToGroup;
-
-        [Core.Attributes.RequiredRule(Order = 1, IsDisableValidationProperty = nameof(DisableValidation), RuleGroup = "Items Tab")]
-        [Core.Attributes.ActionRule(Order = 1, Action = nameof(ValidateDiscountItemAmount), ValidateNullValue = false, ErrorMessageCode = "v_discountItemCantBePositive", RuleGroup = "Items Tab")]
-        public decimal? TotalAmount => Model.TotalAmount;
-        
-        public string DiscountInfo => "Discount: -" + Shared.Common.Helpers.RoundHelper.FormatTotalString(DiscountRate) + "% Original Price: $" + Shared.Common.Helpers.RoundHelper.FormatTotalString(Amount);
-
-        public decimal? DiscountAmount => Model.DiscountAmount;
-
-        public decimal? DiscountRate => Model.DiscountRate;
-
-        public bool DiscountTaxable => Model.DiscountTaxable;
-
-        public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
-
-        public override List<OrderDescriptionModel> Descriptions => Model.Descriptions;
-
-        public string ItemNameString => Model?.Item?.Name;
-
-        /// <summary>
-        /// Lines without a merge group sort last.
-        /// </summary>
-        public int MergeGroupOrder => Model?.MergeGroup ?? int.MaxValue;
-
-        public void InitValidationManager()
-        {
-            InitValidationManager(true);
-        }
-
-        public ObservableCollection<OMS.Models.Shared.Notes.TagModel> Tags => Model.Tags;
-
-        public bool CanEditNotes => ParentViewModel.Type == InvoiceType.Invoice
-                                    || ParentViewModel.Type == InvoiceType.Return
-                                    || ParentViewModel.Type == InvoiceType.ForwardOnOrder;
-
-
-        public string CostWarningMessage { get; set; }
-
-        public decimal? OrderedQty => Model.OrderedQty;
-
-        public decimal? ShippedQty => Model.ShippedQty;
-
-        public decimal? NotTrackableItemCost => Model.NotTrackableItemCost;
-
-        public decimal? NotTrackableTotalCost => Model.NotTrackableTotalCost;
-
-        protected Shared.Common.Discount.Interfaces.IDiscountManager DiscountManager { get; }
-
-        public decimal? SubtotalAmount => Model.SubtotalAmount;
-
-        public bool CanShowSubtotalTitle { get; set; }
-
-        public string SubtotalDescription => Model.SubtotalDescription;
-        public bool CanShowSubtotalDescription { get; set; }
-
-        public bool IsSubtotal => Model.IsSubtotal;
-
-        public bool SkipSubTotal => false;
-
-        public bool IgnoreDiscount => SelectedItem?.IgnoreDiscount ?? false;
-
-        public bool IsSalesTax(TaxItemDto taxItem)
-        {
-            if (IsEmptyItem)
-            {
-                return false;
-            }
-
-            if (SelectedItem == null)
-            {
-                return false;
-            }
-
-            if (SelectedItem.Type != ItemType.SalesTax)
-            {
-                return false;
-            }
-
-            return SelectedItem.Name.Equals(taxItem.Name);
-        }
-
-        public void ValidateItem()
-        {
-            Validate(() => SelectedItem);
-        }
 
         
-
-        public void SetTaxCode()
-        {
-            SelectedTaxCode = (TaxCodeDto)OMS.Shared.Common.Helpers.TaxCodeHelper.GetTaxCode(
-                ParentViewModel?.SelectedCustomer?.AdditionalInfo?.TaxCode,
-                SelectedItem?.AdditionalInfo?.TaxCode);
-        }
-
-        public void CalculateTax()
-        {
-            // A missing or exempt tax code always yields zero tax and leaves TaxMessage unchanged.
-            if (SelectedTaxCode == null || SelectedTaxCode.Type == Shared.Common.Enums.Dictionaries.TaxCodeType.Exempt)
-            {
-                TaxAmount = 0;
-                return;
-            }
-
-            // Tax is computed from qty times rate, not from the stored Amount. A taxable discount
-            // reduces the base first: 10 x 5 with a 20% discount gives a base of 40.
-            var amount = (Qty ?? 0) * (Rate ?? 0);
-
-            if (DiscountRate.HasValue && DiscountTaxable)
-            {
-                amount = amount * (1 - DiscountRate.Value / 100);
-            }
-
-            var taxRate = ParentViewModel.TaxRate / 100;
-
-            // A tax item on the line overrides the invoice-level rate, and only then is a message
-            // shown.
-            if (Model.TaxItem != null)
-            {
-                taxRate = Model.TaxItem.TaxRate / 100;
-                TaxMessage =
-                    $"{Model.TaxItem.Name} ({Model.TaxItem.TaxRateRounded} %) = ${(amount * taxRate):0.######}";
-            }
-            else
-            {
-                TaxMessage = null;
-            }
-
-
-            TaxAmount = amount * taxRate;
-        }
-
-        public bool IsValid()
-        {
-            if (HasUnhandledErrors)
-            {
-                return false;
-            }
-
-            return !HasErrors;
-        }
-
-        public override async Task SetItem(SetItemModel item)
-        {
-            await SetSelectedItem(item.Item);
-        }
 
         public void SetItem(InvoiceItemModel item)
         {

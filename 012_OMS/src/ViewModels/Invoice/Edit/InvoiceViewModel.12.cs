@@ -57,7 +57,6 @@ using System.Windows;
 using System.Windows.Threading;
 using ZXing;
 using ZXing.Common;
-using GlCode = OMS.Shared.Common.Enums.GlCode;
 
 namespace OMS.ViewModels.Invoice.Edit;
 

@@ -84,33 +84,6 @@ namespace OMS.ViewModels.Invoice.Edit
         ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISyncEntityViewModel, IInvoiceDetailedPanelParent,
         IHandleEscOrder, IAskAndQuickSaveViewModel<InvoiceModel>, ICalculateOrderTotal
     {
-        /// <summary>
-        /// Uses the checked expenses, or the current expense when none is checked. Deletion needs
-        /// at least one of them without DisableValidation, and is never allowed while the invoice's
-        /// sync status is InQueue.
-        /// </summary>
-        private bool CanDeleteExpense()
-        {
-            var selectedExpenseViewModels = Expenses?.Where(x => x.Selected).ToList() ?? [];
-            if (selectedExpenseViewModels.Count == 0 && SelectedOrderExpense != null)
-            {
-                selectedExpenseViewModels = [SelectedOrderExpense];
-            }
-
-            var isNotInReviewExpense = SyncStatus != EntitySyncStatus.InQueue;
-            return selectedExpenseViewModels.Count > 0 && selectedExpenseViewModels.Any(x => !x.DisableValidation) && isNotInReviewExpense;
-        }
-        
-        /// <summary>
-        /// Total is set before Show so the panel has the current order total when it receives the
-        /// mapped items.
-        /// </summary>
-        private void ShowCurrency()
-        {
-            var items = GetItems();
-            OrderCurrencyViewModel.Total = Total;
-            OrderCurrencyViewModel.Show(_orderCurrencyItemMapper.Map(items));
-        }
         
         private void ViewItemPriceHistory(InvoiceItemViewModel item)
         {
@@ -125,25 +98,6 @@ namespace OMS.ViewModels.Invoice.Edit
             };
             
             PriceHistoryDetailedPanelViewModel.ShowTabMode(param);
-        }
-        
-        /// <summary>
-        /// A Skip of 0 starts a new result list, and a later page is appended. The return value
-        /// tells whether the page had rows, so an empty page returns false.
-        /// </summary>
-        private async Task<bool> SearchPaymentTermsByName(SearchFilterModel filter)
-        {
-            var items = await _paymentTermService.Search(filter);
-
-            if (filter.Skip == 0)
-            {
-                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>(items);
-            }
-            else
-            {
-                PaymentTerms.AddRange(items);
-            }
-            return items.Any();
         }
         
         private async Task<bool> SearchRepByName(SearchFilterModel filter)
@@ -343,56 +297,6 @@ namespace OMS.ViewModels.Invoice.Edit
             TrackingInfoPanel.Show(Model?.ShipOrderIds.ToList());
         }
         
-        private async Task<bool> SearchWarehouses(SearchFilterModel filter)
-        {
-            // Store exclusion here follows ExcludeWarehouseTypeStores. Allocation warehouses below
-            // use a separate flag and collection, so the two lists never mix.
-            var items = await _warehouseService.Search(filter.GetNameFilter(), ExcludeWarehouseTypeStores);
-
-            if (filter.Skip == 0)
-            {
-                Warehouses = new ObservableRangeCollection<WarehouseDto>(items);
-            }
-            else
-            {
-                Warehouses.AddRange(items);
-            }
-
-            return items.Any();
-        }
-        
-        private async Task<bool> SearchAllocationWarehouses(SearchFilterModel filter)
-        {
-            var items = await _warehouseService.Search(filter.GetNameFilter(), excludeSalesTypeStores: ExcludeSalesTypeInAllocationStores);
-
-            if (filter.Skip == 0)
-            {
-                AllocationWarehouses = new ObservableRangeCollection<WarehouseDto>(items);
-            }
-            else
-            {
-                AllocationWarehouses.AddRange(items);
-            }
-
-            return items.Any();
-        }
-        
-        private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
-        {
-            var items = await _chartOfAccountService.SearchByName(filter);
-
-            if (filter.Skip == 0)
-            {
-                ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(items);
-            }
-            else
-            {
-                ChartOfAccounts.AddRange(items);
-            }
-
-            return items.Any();
-        }
-        
         private bool CanAddSubtotalLine()
         {
             // Not offered while the grid is sorted.
@@ -405,14 +309,6 @@ namespace OMS.ViewModels.Invoice.Edit
             return SelectedOrderItem is { Model.IsSubtotal: false, IsHeader: false };
         }
 
-        private void AddSubtotalLine()
-        {
-            // Turns the selected line itself into a subtotal rather than inserting a new row.
-            // Amounts are recalculated at once.
-            SelectedOrderItem!.IsSubtotal = true;
-            CalculateSubtotalAmount();
-        }
-        
         private async Task GeneratePaymentLink()
         {
             // Requires a selected customer with an Id. The invoice Id is read through IdModel.

@@ -21,8 +21,6 @@ namespace OMS.ViewModels.Invoice.Edit
 {
     public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>, ICustomerPaymentBasedViewModel, IPaymentBasedViewModel, IDiscountableOrderModel, IDiscountableOrder, IDiscountable, ISyncEntityViewModel, IIdModel, IInvoiceDetailedPanelParent, IHandleEscOrder, IAskAndQuickSaveViewModel<InvoiceModel>, ICalculateOrderTotal
     {
-        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries { get => _customDictionaries; set => SetProperty(ref _customDictionaries, value); }
-        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields { get => _customFields; set => SetProperty(ref _customFields, value); }
 
         public bool SkipSync
         {
@@ -56,18 +54,11 @@ namespace OMS.ViewModels.Invoice.Edit
             set => SetProperty(ref _customers, value);
         }
 
-        public long? PaymentId { get; set; }
-
         /// <summary>
         /// Both conditions must hold: the model must allow changes, and a contract lock must not
         /// apply without the Edit right.
         /// </summary>
         public bool CanModify => Model.CanModify && !IsContractLockedWithoutEditRight;
-        /// <summary>
-        /// Null lock state counts as unlocked, and the short-circuit keeps Rights from being read
-        /// then. Blocks only when the lock is on and Rights lacks the Edit flag.
-        /// </summary>
-        public bool IsContractLockedWithoutEditRight => (_invoiceContractLockState?.IsLocked).GetValueOrDefault() && !_invoiceContractLockState.Rights.HasFlag(Models.Shared.Invoice.ContractLock.InvoiceContractLockRights.Edit);
 
         /// <summary>
         /// Reads only Model.CanModify and ignores the contract lock, so it can be false while
@@ -95,23 +86,11 @@ namespace OMS.ViewModels.Invoice.Edit
             }
         }
 
-        /// <summary>
-        /// Plain auto-property with no change notification, so bound controls do not refresh when
-        /// it changes.
-        /// </summary>
-        public bool SuppressCalculateAmount { get; set; }
-
-        public IPaymentPanelViewModel PaymentPanel { get; set; }
-
-        public InvoiceActionsManagerPanelViewModel InvoiceActionsManagerPanelViewModel { get; set; }
-
         public bool CanWriteOffPayment
         {
             get => _canWriteOffPayment;
             set => SetProperty(ref _canWriteOffPayment, value);
         }
-
-        public bool Changed { get; set; }
 
         public bool IsView
         {
@@ -206,8 +185,6 @@ namespace OMS.ViewModels.Invoice.Edit
             get => _usePallets;
             set => SetProperty(ref _usePallets, value);
         }
-
-        public bool SimulatePaymentEdit { get; set; }
 
         public ObservableRangeCollection<Models.Shared.Dictionaries.SaleRep.SalesRepresentativeDto> SalesRepresentatives
         {

@@ -98,10 +98,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         set => SetProperty(() => ShippingAddress, ref _shippingAddress, value);
     }
     
-    public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
-
-    public bool ContactCardRequiredOnAddressPopup { get; set; }
-
     [Entry(Order = 0, Action = nameof(ValidateShippingAddress), RuleGroup = "Info Tab")]
     public OrderAddressDto OrderShippingAddress
     {
@@ -127,10 +123,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         }
     }
 
-    public bool TakeCustomerNameFromShipTo { get; set; }
-
-    public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
-
     [RequiredRule(RuleGroup = "Info Tab")]
     public CustomerShortDto SelectedCustomer
     {
@@ -139,8 +131,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         // CustomerId may still return the previous customer right after this setter returns.
         set => SetCustomer(value).Forget();
     }
-
-    public long? CustomerId => SelectedCustomer?.Id;
 
     /// <summary>
     /// A PO is demanded only while the invoice is editable and not combined. A customer-level flag,
@@ -245,16 +235,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     }
     #endregion
 
-    public DocumentUserTasksViewModel UserTasks { get; }
-    public int OpenUserTasksCount => UserTasks.OpenUserTasksCount;
-    public int CompletedUserTasksCount => UserTasks.CompletedUserTasksCount;
 
-    public DocumentTagAttentionViewModel TagAttention { get; }
-
-    public InvoiceModel InputModel { get; set; }
-
-    public string CompanyNameFromSettings { get; set; }
-    protected bool NeedOpenReturn { get; set; }
 
     #region Discount
 

@@ -99,7 +99,6 @@ namespace OMS.ViewModels.Invoice.Edit
             get => Model.AltSalesReps;
             set => SetProperty(() => SelectedAltSalesReps, () => Model.AltSalesReps, Model, value);
         }
-        public InvoiceJournalEntryViewModel    InvoiceJournalEntry { get; set; }
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {
             get => _chartOfAccounts;
@@ -167,30 +166,8 @@ namespace OMS.ViewModels.Invoice.Edit
                 }
             }
         }
-        public bool                            UseBrands { get; set; }
-        public bool                            UseCategories { get; set; }
-        public bool                            SupportNegativeInventory { get; set; }
-        public bool                            ShowActionManagerSettings { get; set; }
-        public bool                            AutomaticallyTaxRecalculation { get; set; }
-        /// <summary>
-        /// False when no warehouse is set.
-        /// </summary>
-        public bool                            IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
-        public bool                            ShowJournalEntryTab { get; set; }
-        public IList<long>                     InvoiceIds { get; set; }
-        /// <summary>
-        /// False when InvoiceIds is null or empty.
-        /// </summary>
-        public bool                            IsMergedInvoice => InvoiceIds?.Count > 0;
-        public OrderCurrencyViewModel<InvoiceModel> OrderCurrencyViewModel { get; private set; }
-        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
 
-        public InvoiceQuickViewPanelViewModel  InvoiceQuickViewPanel { get; set; }
-        public InvoiceFreightPanelViewModel    FreightPanel { get; set; }
 
-        public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
-
-        public bool SupportTax { get; set; }
         public bool NotTrackableInventoryOrder
         {
             get => Model.NotTrackableInventoryOrder;
@@ -217,14 +194,11 @@ namespace OMS.ViewModels.Invoice.Edit
                 }
             }
         }
-        public IList<long>                     DeletedItemIds { get; set; }
         public bool                            HasLabel
         {
             get => Model.HasLabel;
             set => SetProperty(() => HasLabel, () => Model.HasLabel, Model, value);
         }
-        public bool                            IsAllowUpdate { get; set; }
-        public bool                            UseExpenses { get; set; }
         public bool                            ShowTax
         {
             get => _showTax;
@@ -235,8 +209,6 @@ namespace OMS.ViewModels.Invoice.Edit
             get => _useCases;
             set => SetProperty(() => UseCases, ref _useCases, value);
         }
-        public bool                            AutomaticallyRoundUpQty { get; set; }
-        public InvoiceCostViewModel            InvoiceCost { get; private set; }
         public bool                            ViewDiscountAsHorizontalLine
         {
             get => _viewDiscountAsHorizontalLine;
@@ -247,11 +219,6 @@ namespace OMS.ViewModels.Invoice.Edit
             get => Model.LandedCostNotFullyApplied;
             set => SetProperty(() => LandedCostNotFullyApplied, () => Model.LandedCostNotFullyApplied, Model, value);
         }
-        public bool                            NeedReorganizeDiscount { get; set; }
-        public bool                            ShowArea { get; set; }
-        public string                          AreaDictionaryName { get; set; }
-        protected   bool                       ExcludeWarehouseTypeStores { get; set; }
-        protected   bool                       ExcludeSalesTypeInAllocationStores { get; set; }
         /// <summary>
         /// Counts shown for the items and expenses tabs.
         /// </summary>
@@ -288,116 +255,5 @@ namespace OMS.ViewModels.Invoice.Edit
             return false;
         }
 
-        /// <summary>
-        /// Handles validation-state events per tab group. Keys other than "Info Tab" and "Items
-        /// Tab" are ignored. The info flag mirrors the event value directly.
-        /// </summary>
-        public void GroupValidationStateChanged(object sender, GenericEventArgs<KeyValuePair<string, bool>> e)
-        {
-            if ("Info Tab" == e.EventData.Key)
-            {
-                InfoTabHasErrors = e.EventData.Value;
-            }
-            else if ("Items Tab" == e.EventData.Key)
-            {
-                // A true value is taken at once. A false value only clears the flag after the
-                // checks below, because the items tab flag also covers row errors and expense
-                // errors that the group event does not report.
-                if (e.EventData.Value)
-                {
-                    ItemsTabHasErrors = e.EventData.Value;
-                    return;
-                }
-
-                if (ValidationManager.HasGroupErrors("Items Tab"))
-                {
-                    ItemsTabHasErrors = true;
-                    return;
-                }
-
-                // Empty placeholder rows are skipped so that an untouched entry row cannot mark
-                // the tab as invalid.
-                if (OrderItems.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors))
-                {
-                    ItemsTabHasErrors = true;
-                    return;
-                }
-
-                // Expense rows share the items tab flag. This is the last check, so the flag ends
-                // false only when the group, the item rows and the expense rows are all free of
-                // errors.
-                var dynamicTabErrors = Expenses.Where(x => !x.IsEmptyItem).Any(x => x.HasErrors);
-                ItemsTabHasErrors = dynamicTabErrors;
-            }
-        }
-
-        /// <summary>
-        /// Returns true when the caller may go on with closing, printing or emailing, and false to
-        /// stop it. Any message passed in is used only when there are no new payments.
-        /// </summary>
-        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
-        {
-            // Unsaved new payments replace the caller's message and force Changed, so the user is
-            // asked even if nothing else on the invoice was edited.
-            if (PaymentPanel?.PaymentViewModel?.HasNewPayments == true)
-            {
-                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforePrintingEmailingPayments : Resources.Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosingPaymentsLoose;
-                Changed = true;
-            }
-
-            // A null, empty or whitespace message falls back to the invoice default for closing,
-            // or for printing and emailing.
-            if (string.IsNullOrWhiteSpace(message))
-                message = isPrintingOrEmailing ? Resources.Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Resources.Dictionary.m_DoYouWantToSaveInvoiceBeforeClosing;
-
-            // Nothing to save, so the caller continues without asking.
-            if (!Changed) return true;
-            var msgBoxResult = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNoCancel);
-
-            // Cancel stops the caller and No lets it continue without saving. Only Yes falls
-            // through to the checks and the save below.
-            switch (msgBoxResult)
-            {
-                case MessageBoxResult.Cancel:
-                    return false;
-                case MessageBoxResult.No:
-                    return true;
-            }
-
-            // Each failed check shows its own message and returns false, leaving Changed set, so
-            // the caller stops and the edits are kept.
-            if (SelectedCustomer == null)
-            {
-                _messageDialog.Show(Resources.Dictionary.CustomerFieldIsRequired, MessageType.Error);
-                return false;
-            }
-
-            if (OrderItems.All(x => x.IsEmptyItem))
-            {
-                _messageDialog.Show(Resources.Dictionary.m_atleastOneInvoiceItemErrorMessage, MessageType.Warning);
-                return false;
-            }
-
-            if (!CanSave())
-            {
-                _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Error);
-                return false;
-            }
-
-            await QuickSave();
-            // Changed is cleared only after QuickSave completes. If it throws, Changed stays true.
-            Changed = false;
-            return true;
-        }
-
-        /// <summary>
-        /// Returns false without opening the panel when no id is given.
-        /// </summary>
-        public bool ShowInvoiceQuickView(long? invoiceId)
-        {
-            if (invoiceId == null) return false;
-            InvoiceQuickViewPanel.Show(invoiceId.Value);
-            return true;
-        }
     }
 }

@@ -234,12 +234,6 @@ namespace OMS.ViewModels.Invoice.Edit
             return true;
         }
 
-        private async Task ShowContractLockRefusal(string message)
-        {
-            var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
-            await dialog.ShowDialog<object>(new List<string> { message }, Resources.Dictionary.t_Attention);
-        }
-
         private async Task ShowStatusConflict(string message)
         {
             var choice = _messageDialog.Show(
@@ -256,28 +250,6 @@ namespace OMS.ViewModels.Invoice.Edit
             Changed = false;
         }
 
-        private async Task<bool> QuickSave(BaseChildControl window = null)
-        {
-            // Only a payment-model break makes this return false; the result of SaveBase decides
-            // only whether the screen is re-initialised. Passing true, true skips the payment
-            // email and keeps the screen open.
-            var paymentModelResponse = GetPaymentModel();
-            if (paymentModelResponse.Break)
-                return false;
-
-            if (await SaveBase(true, true))
-                await _invoiceInitManager.Init(this);
-
-            // Clears the busy state whichever path SaveBase took, including its early returns that
-            // never set it.
-            Wait(false);
-
-            return true;
-        }
-        
-        private void InvoiceActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
-            => InvoiceActionsManagerPanelSaved().Forget();
-        
         private async Task InvoiceActionsManagerPanelSaved()
         {
             // A null result means the panel produced no action, so only the busy state set before
@@ -379,30 +351,6 @@ namespace OMS.ViewModels.Invoice.Edit
         }
         
         /// <summary>
-        /// Each column needs both its feature flag and its form-builder setting. A missing settings
-        /// object or field hides the column.
-        /// </summary>
-        private bool ShowAreaColumn() =>
-            ShowArea && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Area?.DisplayOnUi == true;
-
-        private bool ShowBrandColumn() =>
-            UseBrands && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Brand?.DisplayOnUi == true;
-        
-        private bool ShowCategoryColumn() =>
-            UseCategories && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Category?.DisplayOnUi == true;
-        
-        private bool ShowReturnedQtyColumnInColumnSelector() =>
-            ShowReturnedQtyColumn &&
-            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.ReturnedQty?.DisplayOnUi == true;
-
-        /// <summary>
-        /// Ordered and Shipped are hidden on sales invoices.
-        /// </summary>
-        private bool ShowOrderedColumn() => 
-            Type != InvoiceType.Sales &&
-            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Ordered?.DisplayOnUi == true;
-
-        /// <summary>
         /// Case and pallet columns read the item settings, not the invoice ones. They show only
         /// when at least one selected display option is Shown, and a null option list counts as
         /// hidden.
@@ -427,21 +375,6 @@ namespace OMS.ViewModels.Invoice.Edit
             (_formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x =>
                 x.Type == DisplaySelectorType.Shown) ?? false);
 
-        private bool ShowShippedColumn() =>
-            Type != InvoiceType.Sales &&
-            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.Shipped?.DisplayOnUi == true;
-
-        /// <summary>
-        /// Cost columns appear only for orders flagged NotTrackableInventoryOrder.
-        /// </summary>
-        private bool ShowItemCostColumn() =>
-            NotTrackableInventoryOrder &&
-            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.ItemCost?.DisplayOnUi == true;
-        
-        private bool ShowTotalCostColumn() =>
-            NotTrackableInventoryOrder &&
-            _formBuilderSettingsManager.FormBuilderSettingsViewModel.Invoice?.TotalCost?.DisplayOnUi == true;
-            
         #endregion
     }
 }

@@ -354,7 +354,7 @@ namespace OMS.ViewModels.Invoice.Edit
         /// null, that check is null rather than false, so the save path is taken. POS sales always
         /// close straight away.
         /// </summary>
-        public async Task<bool> HandleBackgroundClose(IBaseChildControl window, bool handleEscape)
+        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
               {
                    if (Model.Type != InvoiceType.POSSale)
                    {
@@ -472,20 +472,5 @@ namespace OMS.ViewModels.Invoice.Edit
       
 
 
-        /// <summary>
-        /// Any exception from the save goes to the handler, and the handler's result is returned in
-        /// place of throwing.
-        /// </summary>
-        public async Task<bool> QuickSave(int? railIndex)
-        {
-            try
-            {
-                return await DoWithQuickSaveWarning(CheckInvoiceIntegrityAndWarn, railIndex); 
-            }
-            catch (Exception e)
-            {
-              return  await HandleExceptionSaveReturningFalse(e);
-            }
-        }
     }
 }

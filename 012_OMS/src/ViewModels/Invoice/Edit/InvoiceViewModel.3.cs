@@ -399,20 +399,6 @@ public partial class InvoiceViewModel
         OrderCurrencyViewModel.Show(_orderCurrencyItemMapper.Map(items));
     }
 
-    private void ViewItemPriceHistory(InvoiceItemViewModel item)
-    {
-        // Missing item, unit or customer ids are passed as null rather than blocking the panel
-        // from opening.
-        var parameters = new VendorPriceHistoryPanelInputParams
-        {
-            ItemId = item?.SelectedItem?.Id,
-            CustomerId = SelectedCustomer?.Id,
-            UnitOfMeasureId = item?.SelectedUnitOfMeasure?.Id,
-            IsCustomerFlow = true
-        };
-        PriceHistoryDetailedPanelViewModel.ShowTabMode(parameters, false);
-    }
-
     private async Task<bool> SearchPaymentTermsByName(SearchFilterModel filter)
     {
         var loadedItems = await _paymentTermService.Search(filter);
@@ -428,19 +414,4 @@ public partial class InvoiceViewModel
         return loadedItems.Any();
     }
 
-    private async Task<bool> SearchRepByName(SearchFilterModel filter)
-    {
-        var loadedItems =
-            await _salesRepresentativeService.Search(filter.GetNameFilter(), false);
-        if (filter.Skip == 0)
-        {
-            SalesRepresentatives = new ObservableRangeCollection<OMS.Models.Shared.Dictionaries.SaleRep.SalesRepresentativeDto>(loadedItems);
-        }
-        else
-        {
-            SalesRepresentatives.AddRange(loadedItems);
-        }
-
-        return loadedItems.Any();
-    }
 }

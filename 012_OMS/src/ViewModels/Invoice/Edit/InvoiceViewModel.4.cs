@@ -32,17 +32,14 @@ using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.Item;
 using System.ComponentModel;
 using OMS.Domain.Base;
+using OMS.Domain.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
-using Expense = OMS.Models.Shared.SaleOrderExpense.Expense;
-using SaleOrderExpense = OMS.Models.Shared.SaleOrderExpense.SaleOrderExpense;
-using InvoiceItemOptionsChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.InvoiceItemOptionsChangedEventArgs;
 using OMS.Shared.Common.Enums;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Primitives.Scalar.SerialNumbers;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.TransactionPanel;
-using IsSortedChangedEventArgs = OMS.ViewModels.Invoice.Edit.ActionsManager.Item.EventArgs.IsSortedChangedEventArgs;
 using System.Linq.Expressions;
 using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
 using OMS.ViewModels.SaleOrder.ContractLock;
@@ -53,7 +50,6 @@ using System.Text;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Invoice;
 using OMS.ViewModels.Core.Report;
-using LineSortOption = OMS.Shared.Common.Enums.Invoice.LineSortOption;
 using OMS.View.Core.UserControls.Base;
 namespace OMS.ViewModels.Invoice.Edit
 {
@@ -198,15 +194,6 @@ namespace OMS.ViewModels.Invoice.Edit
             }
 
             return result.Any();
-        }
-
-        private bool CanAddSubtotalLine()
-        {
-            // Subtotal lines cannot be added while the view is sorted, since their position among
-            // lines would not hold; headers and lines already subtotal are refused too.
-            return !IsSorted && SelectedOrderItem?.Model is not null &&
-                   !SelectedOrderItem.Model.IsSubtotal &&
-                   !SelectedOrderItem.IsHeader;
         }
 
         private void AddSubtotalLine()
@@ -712,10 +699,6 @@ namespace OMS.ViewModels.Invoice.Edit
         {
             get { return _customFields; }
         }
-        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Customer.CustomerShortDto> Customers
-        {
-            get { return _customers; }
-        }
         public long? PaymentId { get; set; }
 
         /// <summary>
@@ -726,62 +709,10 @@ namespace OMS.ViewModels.Invoice.Edit
             (_invoiceContractLockState?.IsLocked ?? false) &&
             !_invoiceContractLockState.Rights.HasFlag(ContractLockRights.Edit);
         public bool SuppressCalculateAmount { get; set; }
-        public bool CanWriteOffPayment
-        {
-            get { return _canWriteOffPayment; }
-        }
         public bool Changed { get; set; }
         public IPaymentPanelViewModel PaymentPanel { get; set; }
         public InvoiceActionsManagerPanelViewModel InvoiceActionsManagerPanelViewModel { get; set; }
-        public System.ComponentModel.ICollectionView OrderItemsView
-        {
-            get { return _orderItemsView; }
-        }
-        public bool IsView
-        {
-            get { return _isView; }
-        }
-        public bool ShowPaymentsPanel
-        {
-            get { return _showPaymentsPanel; }
-        }
-        public bool SelectedAll
-        {
-            get { return _selectedAll; }
-        }
-        public bool SelectedAllExpenses
-        {
-            get { return _selectedAllExpenses; }
-        }
-        public decimal TotalWeight
-        {
-            get { return _totalWeight; }
-        }
-        public decimal? TotalPallets
-        {
-            get { return _totalPallets; }
-        }
-        public bool UsePallets
-        {
-            get { return _usePallets; }
-        }
         public bool SimulatePaymentEdit { get; set; }
-        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.Dictionaries.SaleRep.SalesRepresentativeDto> SalesRepresentatives
-        {
-            get { return _salesRepresentatives; }
-        }
-        public OMS.Utils.ObservableRangeCollection<OMS.Models.Shared.PaymentTerm.PaymentTermDto> PaymentTerms
-        {
-            get { return _paymentTerms; }
-        }
-        public string BillingAddress
-        {
-            get { return _billingAddress; }
-        }
-        public string ShippingAddress
-        {
-            get { return _shippingAddress; }
-        }
         public OMS.Models.Shared.Settings.AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
         public bool ContactCardRequiredOnAddressPopup { get; set; }
         public bool TakeCustomerNameFromShipTo { get; set; }

@@ -66,27 +66,7 @@ namespace OMS.ViewModels.Invoice.Edit
     {
         #region Public Properties
 
-        /// <summary>
-        /// Rule group "Info Tab" must match the key tested in GroupValidationStateChanged, or Info
-        /// tab errors stop being flagged.
-        /// </summary>
-        [RequiredRule(RuleGroup = "Info Tab")]
-        public CustomerShortDto SelectedCustomer
-        {
-            // The setter starts SetCustomer without awaiting it, so the getter can still return
-            // the old customer right after assignment, and any exception from SetCustomer is not
-            // seen by the caller.
-            set => SetCustomer(value).Forget();
-        }
-
         public long? CustomerId => SelectedCustomer?.Id;
-
-        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
-
-        /// <summary>
-        /// Tax items
-        /// </summary>
-        public ObservableRangeCollection<TaxItemDto> TaxItems => _taxItems;
 
         public DocumentUserTasksViewModel UserTasks { get; }
 
@@ -102,37 +82,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         protected bool NeedOpenReturn { get; set; }
 
-        public decimal? ItemsDiscountAmount { get => _itemsDiscountAmount; set => _itemsDiscountAmount = value; }
-
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-
-        public ObservableRangeCollection<WarehouseDto> AllocationWarehouses => _allocationWarehouses;
-
-        public ObservableCollection<BrandDto> Brands => _brands;
-
-        public List<NameDescriptionDto> Categories => _categories;
-
-        public List<SalesRepresentativeDto> AltSalesReps => _altSalesReps;
-
         public InvoiceJournalEntryViewModel InvoiceJournalEntry { get; set; }
-
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
-
-        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
-
-        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
-
-        public long ItemsCount { get => _itemsCount; set => _itemsCount = value; }
-
-        public long ExpensesCount { get => _expensesCount; set => _expensesCount = value; }
-
-        public ObservableRangeCollection<InvoiceExpenseItemViewModel> Expenses => _expenses;
-
-        public ObservableRangeCollection<SaleOrderExpensesModel> ExpensesTotals => _expensesTotals;
-
-        public ICollectionView ExpensesView => _expensesView;
-
-        public virtual InvoiceExpenseItemViewModel SelectedOrderExpense => _selectedOrderExpense;
 
         public bool UseBrands { get; set; }
 
@@ -177,15 +127,9 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public bool UseExpenses { get; set; }
 
-        public bool ShowTax => _showTax;
-
-        public bool UseCases => _useCases;
-
         public bool AutomaticallyRoundUpQty { get; set; }
 
         public InvoiceCostViewModel InvoiceCost { get; private set; }
-
-        public bool ViewDiscountAsHorizontalLine => _viewDiscountAsHorizontalLine;
 
         public bool NeedReorganizeDiscount { get; set; }
 
@@ -200,17 +144,6 @@ namespace OMS.ViewModels.Invoice.Edit
         #endregion
 
         #region Public Methods
-
-        /// <summary>
-        /// Group footer rows and empty rows are excluded so that the counts show only real lines.
-        /// For example, three items plus one footer plus the trailing empty row gives ItemsCount =
-        /// 3.
-        /// </summary>
-        public void UpdateCounts()
-        {
-            ItemsCount = OrderItems.Count(x => !x.IsEmptyItem && x is not InvoiceGroupFooterItemViewModel);
-            ExpensesCount = Expenses.Count(x => !x.IsEmptyItem);
-        }
 
         /// <summary>
         /// Keeps the per-tab error flags in step with validation group state. The keys are the

@@ -300,6 +300,17 @@ namespace OMS.ViewModels.Invoice.Edit
             return Warehouse?.Id;
         }
 
+        public Task InitMerchantPaymentModel(OMS.Domain.Models.MerchantPayments.MerchantPaymentInitModel model)
+        {
+            model.OrderId = Model.Id;
+            model.OrderNumber = Model.Number;
+            model.BusinessObjectType = BusinessObjectType.Invoice;
+            model.CustomerId = Model.Customer.Id!.Value;
+            model.WarehouseId = Model.Warehouse?.Id;
+
+            return Task.CompletedTask;
+        }
+
         /// <summary>
         /// Matches the line by InternalUniqueId; an unknown id is ignored.
         /// </summary>
@@ -329,21 +340,6 @@ namespace OMS.ViewModels.Invoice.Edit
         {
             var dialogControl = new DialogControl<object>(typeof(ValidationInfoDialog));
             await dialogControl.ShowDialog(new List<string> { message }.ToList(), OMS.Resources.Dictionary.t_Attention);
-        }
-
-        private async Task ShowStatusConflict(string message)
-        {
-            // Only an explicit Yes reloads; any other answer keeps the user's unsaved edits.
-            if (_messageDialog.Show($"{message}{Environment.NewLine}{Environment.NewLine}{Resources.Dictionary.m_invoiceStatusConflictReload}", MessageType.Info, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
-            {
-                return;
-            }
-
-            // reload invoice in case there is a problem with concurrency
-            await RefreshDataInternal(false);
-            // After reloading, the screen matches stored data, so the change flag is cleared to
-            // avoid a save prompt.
-            Changed = false;
         }
 
         private async Task<bool> QuickSave(BaseChildControl window = null)

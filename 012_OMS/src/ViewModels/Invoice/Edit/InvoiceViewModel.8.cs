@@ -5,6 +5,7 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models;
 using OMS.Domain.Models.Discount;
 using OMS.Domain.Models.Invoice;
 using OMS.Helpers;
@@ -100,22 +101,6 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
 
         return false;
     }
-
-    /// <summary>
-    /// Case and pallet columns also need the "inside column" display option selected for the item
-    /// field.
-    /// </summary>
-    private bool ShowUnitPerCaseColumn() =>
-        UseCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.UnitsPerCase?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.InsideColumn) == true;
-
-    private bool ShowNumOfCasesColumn() =>
-        UseCases && _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfCases?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.InsideColumn) == true;
-
-    private bool ShowCasePerPalletColumn() => UsePallets &&
-                                              _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.CasePerPallet?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.InsideColumn) == true;
-
-    private bool ShowNumOfPalletsColumn() => UsePallets &&
-                                             _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfPallets?.DisplayOnUiSelectorSelectedOptions?.Any(x => x.Type == DisplaySelectorType.InsideColumn) == true;
 
     private bool ShowShippedColumn()
     {

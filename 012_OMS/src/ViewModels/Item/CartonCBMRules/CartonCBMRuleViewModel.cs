@@ -204,6 +204,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
         public UnitOfMeasureDto CaseUnitOfMeasure
         {
             get => Model.CaseUnitOfMeasure;
+            set => SetProperty(() => CaseUnitOfMeasure, () => Model.CaseUnitOfMeasure, Model, value);
         }
 
         public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures
@@ -259,7 +260,7 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         public int? Qty { get => _qty; }
 
-        public int RuleNumber { get => _ruleNumber; }
+        public int RuleNumber { get => _ruleNumber; set => SetProperty(() => RuleNumber, ref _ruleNumber, value); }
 
         public CartonCBMRuleType RuleType
         {
@@ -599,12 +600,129 @@ namespace OMS.ViewModels.Item.CartonCBMRules
 
         #endregion
 
+        #region Change
+
+        // Each setter stores the value in the model. Only a real change is copied to the rules at
+        // the same position of the other rule lists (CopyValueToTransferOrPurchase), so the copy
+        // stops at the first rule that already holds the value. A change of the carton size or of
+        // the units per carton recalculates the carton volume (RecalculateCBM).
+
+        private void ChangePiecesPerUnit(decimal? value)
+        {
+            if (!SetProperty(() => PiecesPerUnit, () => Model.PiecesPerUnit, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => PiecesPerUnit);
+        }
+
+        private void ChangeUnitsPerCarton(decimal? value)
+        {
+            if (!SetProperty(() => UnitsPerCarton, () => Model.UnitsPerCase, Model, value))
+                return;
+
+            RecalculateCBM();
+            CopyValueToTransferOrPurchase(value, () => UnitsPerCarton);
+        }
+
+        private void ChangeCartonLength(decimal? value)
+        {
+            if (!SetProperty(() => CartonLength, () => Model.CartonLength, Model, value))
+                return;
+
+            RecalculateCBM();
+            CopyValueToTransferOrPurchase(value, () => CartonLength);
+        }
+
+        private void ChangeCartonWidth(decimal? value)
+        {
+            if (!SetProperty(() => CartonWidth, () => Model.CartonWidth, Model, value))
+                return;
+
+            RecalculateCBM();
+            CopyValueToTransferOrPurchase(value, () => CartonWidth);
+        }
+
+        private void ChangeCartonHeight(decimal? value)
+        {
+            if (!SetProperty(() => CartonHeight, () => Model.CartonHeight, Model, value))
+                return;
+
+            RecalculateCBM();
+            CopyValueToTransferOrPurchase(value, () => CartonHeight);
+        }
+
+        private void ChangeCaronCBM(decimal? value)
+        {
+            if (!SetProperty(() => CartonCBM, () => Model.CartonCBM, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => CartonCBM);
+        }
+
+        private void ChangeCartonWeight(decimal? value)
+        {
+            if (!SetProperty(() => CartonWeight, () => Model.CartonWeight, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => CartonWeight);
+        }
+
+        private void ChangeCartonPerPallet(decimal? value)
+        {
+            if (!SetProperty(() => CartonPerPallet, () => Model.CartonPerPallet, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => CartonPerPallet);
+        }
+
+        private void ChangeWeightPerPallet(decimal? value)
+        {
+            if (!SetProperty(() => WeightPerPallet, () => Model.WeightPerPallet, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => WeightPerPallet);
+        }
+
+        private void ChangeSqFtPerCase(decimal? value)
+        {
+            if (!SetProperty(() => SqFtPerCase, () => Model.SqFtPerCase, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => SqFtPerCase);
+        }
+
+        private void ChangeSqFtPerPallet(decimal? value)
+        {
+            if (!SetProperty(() => SqFtPerPallet, () => Model.SqFtPerPallet, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => SqFtPerPallet);
+        }
+
+        private void ChangeIsDefault(bool value)
+        {
+            if (!SetProperty(() => IsDefault, () => Model.IsDefault, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => IsDefault);
+        }
+
+        private void ChangeRoundUp(bool value)
+        {
+            if (!SetProperty(() => RoundUp, () => Model.RoundUp, Model, value))
+                return;
+
+            CopyValueToTransferOrPurchase(value, () => RoundUp);
+        }
+
+        #endregion
+
         #region Search
 
         private async Task<bool> SearchUnitOfMeasures(SearchFilterModel filter)
         {
             var unitOfMeasures = await _unitOfMeasureManager.SearchBySetIdWithoutCustom(
-                new Models.Shared.Filter.UnitOfMeasureFilter
+                new OMS.Models.Shared.Filter.UnitOfMeasureFilter
                 {
                     UnitOfMeasureSetId = ParentViewModel.SelectedUnitOfMeasureSet?.Id,
                     Name = filter.Search,

@@ -54,13 +54,13 @@ public class PrintItemLabelWithBarcodeSelectionListItemViewModel
 
 	public string Barcode => Model.Barcode;
 
-	public decimal? Rate => _rate;
+	public decimal? Rate { get => _rate; set => SetProperty(() => Rate, ref _rate, value); }
 
 	[NotNegativeRule]
-	public int? LabelsCount => _labelsCount;
+	public int? LabelsCount { get => _labelsCount; set => SetProperty(() => LabelsCount, ref _labelsCount, value); }
 
 	[StringLengthRule(25, null)]
-	public string Note => _note;
+	public string Note { get => _note; set => SetProperty(() => Note, ref _note, value); }
 
 	public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 

@@ -91,7 +91,7 @@ namespace OMS.ViewModels.Item.Labels
 
         public List<PrintItemLabelType> PrintItemLabelTypeList => _printItemLabelTypeList;
         public PrintItemLabelType? SelectedPrintItemLabelType => _selectedPrintItemLabelType;
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
         public WarehouseDto? SelectedWarehouse => _selectedWarehouse;
 
         public int? LabelsCount => _labelsCount;

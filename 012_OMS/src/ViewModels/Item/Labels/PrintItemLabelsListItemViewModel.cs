@@ -57,9 +57,9 @@ namespace OMS.ViewModels.Item.Labels
 		[StringLengthRule(25)]
 		public string Note => _note;
 
-		public decimal? Rate => _rate;
+		public decimal? Rate { get => _rate; set => SetProperty(() => Rate, ref _rate, value); }
 
-		public int LabelsCount => _labelsCount;
+		public int LabelsCount { get => _labelsCount; set => SetProperty(() => LabelsCount, ref _labelsCount, value); }
 
 		public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 

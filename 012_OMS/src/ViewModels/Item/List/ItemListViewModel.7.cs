@@ -50,7 +50,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
     /// handle null.
     /// </summary>
     public ItemCounters? ListCounters { get; set; }
-    public WarehouseDto DefaultWarehouse => _defaultWarehouse;
+    public WarehouseDto DefaultWarehouse { get => _defaultWarehouse; set => SetProperty(() => DefaultWarehouse, ref _defaultWarehouse, value); }
 
     /// <summary>
     /// Setter raises the change with the second argument false, like every filter setter here;
@@ -66,8 +66,8 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
         }
     }
 
-    public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-    public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+    public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
+    public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(() => Vendors, ref _vendors, value); }
 
     public VendorListDto? SelectedVendor
     {

@@ -58,15 +58,15 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
 
     public string Name => Model.Name;
     public string Description => Model.Description;
-    public decimal? ListCost => _listCost;
+    public decimal? ListCost { get => _listCost; set => SetProperty(() => ListCost, ref _listCost, value); }
     public decimal? LastCost => Model.LastCost;
     public decimal AvgCost => Model.AvgCost;
     public decimal? LandedCost => Model.LandedCost;
     public decimal? TotalCost => Model.TotalCost;
-    public decimal? DiscountPrice => _discountPrice;
+    public decimal? DiscountPrice { get => _discountPrice; set => SetProperty(() => DiscountPrice, ref _discountPrice, value); }
 
     [RequiredRule]
-    public decimal? PriceA => _priceA;
+    public decimal? PriceA { get => _priceA; set => SetProperty(() => PriceA, ref _priceA, value); }
 
     public decimal? TotalCostPriceADiffPercent
     {
@@ -84,7 +84,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
     }
 
     [RequiredRule]
-    public decimal? PriceB => _priceB;
+    public decimal? PriceB { get => _priceB; set => SetProperty(() => PriceB, ref _priceB, value); }
 
     public decimal? TotalCostPriceBDiffPercent
     {
@@ -99,7 +99,7 @@ public partial class BulkPriceUpdateItemViewModel : EditViewModel<BulkPriceUpdat
     }
 
     [RequiredRule]
-    public decimal? PriceC => _priceC;
+    public decimal? PriceC { get => _priceC; set => SetProperty(() => PriceC, ref _priceC, value); }
 
     public decimal? TotalCostPriceCDiffPercent
     {

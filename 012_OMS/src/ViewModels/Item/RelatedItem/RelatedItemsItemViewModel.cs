@@ -53,9 +53,9 @@ public class RelatedItemsItemViewModel : EditViewModel<ItemRelatedItemDto>
         private set => _items = value;
     }
 
-    public SellingItemModel SelectedItem => _selectedItem;
+    public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
-    public string Description => Model.Description;
+    public string Description { get => Model.Description; set => SetProperty(() => Description, () => Model.Description, Model, value); }
 
     public string Note => Model.Note;
 

@@ -123,7 +123,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         }
     }
 
-    public bool ShowLooseQty => _showLooseQty;
+    public bool ShowLooseQty { get => _showLooseQty; set => SetProperty(() => ShowLooseQty, ref _showLooseQty, value); }
 
     public bool CanEditOrder
     {
@@ -135,7 +135,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         }
     }
 
-    public bool DetailedPanelMode => _detailedPanelMode;
+    public bool DetailedPanelMode { get => _detailedPanelMode; set => SetProperty(() => DetailedPanelMode, ref _detailedPanelMode, value); }
 
     public bool SelectAll
     {

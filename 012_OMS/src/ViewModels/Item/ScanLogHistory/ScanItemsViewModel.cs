@@ -303,7 +303,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     public DelegateCommand CreateSerialNumbersCommand =>
         GetCommand(() => CreateSerialNumbersCommand, CreateSerialNumbers);
 
-    public IList<ScanItemFieldType> Fields => _fields;
+    public IList<ScanItemFieldType> Fields { get => _fields; set => SetProperty(() => Fields, ref _fields, value); }
 
     public bool HasSerialNumberField => Fields.Contains(ScanItemFieldType.SerialNumber);
     
@@ -311,12 +311,12 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     public bool HasExpirationDateField => Fields.Contains(ScanItemFieldType.ExpirationDate);
     
-    public bool LockLocation => _lockLocation;
+    public bool LockLocation { get => _lockLocation; set => SetProperty(() => LockLocation, ref _lockLocation, value); }
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableLocationValidation))]
     public InventoryLocationDto Location => Model?.Location;
-    public bool HasCustomDictionary => _hasCustomDictionary;
-    public ICustomDictionaryOrderSelectorViewModel CustomDictionarySelectorViewModel => _customDictionarySelectorViewModel;
-    public ObservableCollection<InventoryLocationDto> Locations => _locations;
+    public bool HasCustomDictionary { get => _hasCustomDictionary; set => SetProperty(() => HasCustomDictionary, ref _hasCustomDictionary, value); }
+    public ICustomDictionaryOrderSelectorViewModel CustomDictionarySelectorViewModel { get => _customDictionarySelectorViewModel; set => SetProperty(() => CustomDictionarySelectorViewModel, ref _customDictionarySelectorViewModel, value); }
+    public ObservableCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
     /// <summary>
     /// This flags a case count with a fraction, such as 2.5, which the rounding check detects
     /// because 3 does not equal 2.5.
@@ -326,27 +326,27 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     /// This flags a pallet count with a fraction, in the same way as the case warning.
     /// </summary>
     public bool WarningsPallet => NumberOfPallets.HasValue && Math.Round(NumberOfPallets.Value) != NumberOfPallets.Value;
-    public string SearchQuery => _searchQuery;
-    public string Search => _search;
+    public string SearchQuery { get => _searchQuery; set => SetProperty(() => SearchQuery, ref _searchQuery, value); }
+    public string Search { get => _search; set => SetProperty(() => Search, ref _search, value); }
     public ScanLogExceptionStatus DefaultStatus { get; set; }
     public ScanLogActionType DefaultAction { get; set; }
     public bool EnableSearch => !IsExceptionMode;
-    public bool IsExceptionMode => _isExceptionMode;
+    public bool IsExceptionMode { get => _isExceptionMode; set => SetProperty(() => IsExceptionMode, ref _isExceptionMode, value); }
     public bool InventoryCountMode { get; set; }
-    public ObservableRangeCollection<PalletListDto> Pallets => _pallets;
-    public PalletListDto SelectedPallet => _selectedPallet;
-    public  ObservableRangeCollection<PalletListDto> PalletsTo => _palletsTo;
-    public  PalletListDto SelectedPalletTo => _selectedPalletTo;
-    public string ExceptionLog => Model.ExceptionLog;
-    public string SecondaryLog => Model.SecondaryLog;
+    public ObservableRangeCollection<PalletListDto> Pallets { get => _pallets; set => SetProperty(() => Pallets, ref _pallets, value); }
+    public PalletListDto SelectedPallet { get => _selectedPallet; set => SetProperty(() => SelectedPallet, ref _selectedPallet, value); }
+    public  ObservableRangeCollection<PalletListDto> PalletsTo { get => _palletsTo; set => SetProperty(() => PalletsTo, ref _palletsTo, value); }
+    public  PalletListDto SelectedPalletTo { get => _selectedPalletTo; set => SetProperty(() => SelectedPalletTo, ref _selectedPalletTo, value); }
+    public string ExceptionLog { get => Model.ExceptionLog; set => SetProperty(() => ExceptionLog, () => Model.ExceptionLog, Model, value); }
+    public string SecondaryLog { get => Model.SecondaryLog; set => SetProperty(() => SecondaryLog, () => Model.SecondaryLog, Model, value); }
     public SetFocusModel QtyCasePackFieldFocusModel => _qtyCasePackFieldFocusModel;
-    public bool UsePallets => _usePallets;
-    public bool UseCases => _useCases;
+    public bool UsePallets { get => _usePallets; set => SetProperty(() => UsePallets, ref _usePallets, value); }
+    public bool UseCases { get => _useCases; set => SetProperty(() => UseCases, ref _useCases, value); }
     public SetFocusModel AutoCompleteFieldFocusModel => _autoCompleteFieldFocusModel;
-    public SetFocusModel ScannedQtyFieldFocusModel => _scannedQtyFieldFocusModel;
-    public SetFocusModel SearchFieldFocusModel => _searchFieldFocusModel;
-    public SetFocusModel LooseQtyFieldFocusModel => _looseQtyFieldFocusModel;
-    public SellingItemModel SelectedItem => _selectedItem;
+    public SetFocusModel ScannedQtyFieldFocusModel { get => _scannedQtyFieldFocusModel; set => SetProperty(() => ScannedQtyFieldFocusModel, ref _scannedQtyFieldFocusModel, value); }
+    public SetFocusModel SearchFieldFocusModel { get => _searchFieldFocusModel; set => SetProperty(() => SearchFieldFocusModel, ref _searchFieldFocusModel, value); }
+    public SetFocusModel LooseQtyFieldFocusModel { get => _looseQtyFieldFocusModel; set => SetProperty(() => LooseQtyFieldFocusModel, ref _looseQtyFieldFocusModel, value); }
+    public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
     /// <summary>
     /// ScannedQty and LooseQty make each other optional. When both are empty, both are required.
     /// Filling either one lifts the rule on the other.
@@ -373,17 +373,17 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     /// serial number.
     /// </summary>
     public bool IsSerialNumberFilled => !Trackable || _serialNumbers.Count > 0;
-    public bool Trackable => _trackable;
-    public bool LotNumberedItem => _lotNumberedItem;
-    public bool LotNumberedExpirationDateItem => _lotNumberedExpirationDateItem;
+    public bool Trackable { get => _trackable; set => SetProperty(() => Trackable, ref _trackable, value); }
+    public bool LotNumberedItem { get => _lotNumberedItem; set => SetProperty(() => LotNumberedItem, ref _lotNumberedItem, value); }
+    public bool LotNumberedExpirationDateItem { get => _lotNumberedExpirationDateItem; set => SetProperty(() => LotNumberedExpirationDateItem, ref _lotNumberedExpirationDateItem, value); }
     public bool IsPickOrder => OrderType == BusinessObjectType.PickOrder;
     public bool CanEditCases => Model.CanEditCases;
     public bool CanEditPallets => Model.CanEditPallets;
-    public bool ItemNotFoundValidationVisible => _itemNotFoundValidationVisible;
-    public bool ItemFoundMoreThanOneItemValidationVisible => _itemFoundMoreThanOneItemValidationVisible;
-    public decimal TotalQty => _totalQty;
+    public bool ItemNotFoundValidationVisible { get => _itemNotFoundValidationVisible; set => SetProperty(() => ItemNotFoundValidationVisible, ref _itemNotFoundValidationVisible, value); }
+    public bool ItemFoundMoreThanOneItemValidationVisible { get => _itemFoundMoreThanOneItemValidationVisible; set => SetProperty(() => ItemFoundMoreThanOneItemValidationVisible, ref _itemFoundMoreThanOneItemValidationVisible, value); }
+    public decimal TotalQty { get => _totalQty; set => SetProperty(() => TotalQty, ref _totalQty, value); }
     public bool SetAsDefaultLocation => Model.SetAsDefaultLocation;
-    public string SearchTerm => Model.SearchTerm;
+    public string SearchTerm { get => Model.SearchTerm; set => SetProperty(() => SearchTerm, () => Model.SearchTerm, Model, value); }
 
     public long? WarehouseId { get; set; }
 
@@ -405,7 +405,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     public Stream ImageStream => _imageStream;
 
-    public ObservableRangeCollection<SellingItemModel> Items => _items;
+    public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
     public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
 
     protected override void InitViewParamsInternal()

@@ -32,7 +32,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         /// <summary>
         /// Null until the group has been saved.
         /// </summary>
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
         long? IGroupFooterItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         public bool IsHidden => _isHidden;

@@ -56,7 +56,7 @@ public class ItemShippingOrderItemViewModel(
     VendorItemsService vendorItemsService) : EditViewModel<ItemShippingOrderItemModel>(validationManager, viewParams,
     navigationManager, messenger)
 {
-    private UnitOfMeasure.Models.UnitOfMeasureDto _lastSelectedUnitOfMeasure;
+    private OMS.UnitOfMeasure.Models.UnitOfMeasureDto _lastSelectedUnitOfMeasure;
     private readonly NavigationExplorer _navigationExplorer = navigationExplorer;
 
     private WeakReferenceEx<ItemShippingOrderViewModel> _parentViewModel;
@@ -69,7 +69,7 @@ public class ItemShippingOrderItemViewModel(
     private ObservableRangeCollection<PriceLevelRateViewModel> _priceLevelRates;
     private PriceLevelRateViewModel _selectedPriceLevelRate;
     private ObservableRangeCollection<SellingItemModel> _items;
-    private ObservableRangeCollection<UnitOfMeasure.Models.UnitOfMeasureDto> _unitOfMeasures;
+    private ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto> _unitOfMeasures;
     private bool _canUseUnitsOfMeasure;
     private bool _isEmptyItem;
 
@@ -120,7 +120,7 @@ public class ItemShippingOrderItemViewModel(
     public bool IsEmptyItem { get => _isEmptyItem; set => _isEmptyItem = value; }
 
     public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => _items = value; }
-    public ObservableRangeCollection<UnitOfMeasure.Models.UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => _unitOfMeasures = value; }
+    public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => _unitOfMeasures = value; }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
     public SellingItemModel SelectedItem
@@ -159,7 +159,7 @@ public class ItemShippingOrderItemViewModel(
     public PriceLevelType PriceLevelType => Model.PriceLevelType;
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-    public UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get => Model.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get => Model.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
 
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates { get => _priceLevelRates; set => _priceLevelRates = value; }
 
@@ -236,7 +236,7 @@ public class ItemShippingOrderItemViewModel(
         {
             SelectedItem.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel()
             {
-                Ids = new() { SelectedItem.Id ?? 0 },
+                Ids = new List<long> { SelectedItem.Id ?? 0 },
                 UomType = UnitOfMeasureBusinessObjectType.Item,
                 CustomerId = ParentViewModel?.Customer?.Id,
                 LoadAllPriceLevels = true
@@ -258,7 +258,7 @@ public class ItemShippingOrderItemViewModel(
                 header.ShippedQty = 1;
                 ParentViewModel.Items.Remove(this);
                 ParentViewModel.Items.Insert(index, header);
-                var items = await _itemService.LoadGroupSellingItems((long)SelectedItem.Id!, priceLevelType: null, vendorId: ParentViewModel?.Vendor?.Id);
+                var items = await _itemService.LoadGroupSellingItems((long)SelectedItem.Id!, customerId: null, warehouseId: null, vendorId: ParentViewModel?.Vendor?.Id);
                 foreach (var item1 in items)
                 {
                     var subItem = ParentViewModel.AddNewGroupSubItem();
@@ -334,7 +334,7 @@ public class ItemShippingOrderItemViewModel(
         {
             if (ParentViewModel.LinkItemDescriptionToVendor && !ParentViewModel.AutomateLinkingItemDescriptionToVendor)
             {
-                var dialog = _messageDialog.Show(Dictionary.m_wantToSetVendorDescription, MessageType.Query, MessageBoxButton.YesNo);
+                var dialog = _messageDialog.Show(Dictionary.m_wantToSetVendorDescription, MessageType.Question, MessageBoxButton.YesNo);
                 IsVendorDescriptionSet = dialog == MessageBoxResult.Yes;
             }
             if (ParentViewModel.AutomateLinkingItemDescriptionToVendor)
@@ -394,7 +394,7 @@ public class ItemShippingOrderItemViewModel(
 
         if (filter.Skip == 0)
         {
-            UnitOfMeasures = new ObservableRangeCollection<UnitOfMeasure.Models.UnitOfMeasureDto>(model);
+            UnitOfMeasures = new ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto>(model);
         }
         else
         {
@@ -423,7 +423,7 @@ public class ItemShippingOrderItemViewModel(
     /// new one through the service. The last unit with a value is remembered, so that the
     /// conversion still has a source unit when the old value arrives as null.
     /// </summary>
-    private async void RecalculateValues(UnitOfMeasure.Models.UnitOfMeasureDto oldMeasure, UnitOfMeasure.Models.UnitOfMeasureDto newMeasure)
+    private async void RecalculateValues(OMS.UnitOfMeasure.Models.UnitOfMeasureDto oldMeasure, OMS.UnitOfMeasure.Models.UnitOfMeasureDto newMeasure)
     {
         if (IsEmptyItem)
         {

@@ -95,7 +95,7 @@ namespace OMS.ViewModels.Managers.Print
         public async Task PrintShippingRouteReport(BuildShippingRouteReportInputModel model)
         {
             var settings = await _companySettingsProvider.Get();
-            var groupByZone = settings.DefaultManifestPdf == DefaultManifestPdf.GroupingByZone;
+            var groupByZone = settings.DefaultManifestPdf == DefaultManifestPdf.ManifestPdfGroupedByZone;
 
             var printerSettings = _printerSettingManager.Settings;
             var routePrinter = printerSettings.RoutePaperworkPdfPrinter;

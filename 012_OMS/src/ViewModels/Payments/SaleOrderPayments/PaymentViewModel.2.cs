@@ -63,8 +63,8 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     public FastSmartWeakEvent<EventHandler<PaymentTotalChangedEventArgs>> TotalChanged => _totalChanged;
     public FastSmartWeakEvent<EventHandler<ChargePaymentApprovedEventArgs>> ChargePaymentApproved => _chargePaymentApproved;
 
-    public bool CanChargePayment => _canChargePayment;
-    public bool CanChargeAch => _canChargeAch;
+    public bool CanChargePayment { get => _canChargePayment; set => SetProperty(() => CanChargePayment, ref _canChargePayment, value); }
+    public bool CanChargeAch { get => _canChargeAch; set => SetProperty(() => CanChargeAch, ref _canChargeAch, value); }
 
     public bool DoNotShowChargePaymentPopup { get; set; }
     public TerminalSetting Terminal { get; set; }
@@ -85,9 +85,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         set => _creditPaymentsViewModel = value;
     }
 
-    public BusinessObjectType PaymentType => _paymentType;
+    public BusinessObjectType PaymentType { get => _paymentType; set => SetProperty(() => PaymentType, ref _paymentType, value); }
 
-    public bool IsView => _isView;
+    public bool IsView { get => _isView; set => SetProperty(() => IsView, ref _isView, value); }
     public ChartOfAccountShortInfoDto ChartOfAccount { get; set; }
     public NameDto CustomerDepositVendor { get; set; }
     public CheckDto VendorCheck { get; set; }
@@ -97,13 +97,13 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// </summary>
     public bool NotNeedWriteOffValidation => !WriteOffPayment;
 
-    public bool ValidateWriteOffByAmountDue => _validateWriteOffByAmountDue;
+    public bool ValidateWriteOffByAmountDue { get => _validateWriteOffByAmountDue; set => SetProperty(() => ValidateWriteOffByAmountDue, ref _validateWriteOffByAmountDue, value); }
     /// <summary>
     /// Exact inverse of ValidateWriteOffByAmountDue, so exactly one of the two write-off maximum
     /// rules is enabled.
     /// </summary>
     public bool ValidateWriteOffByAmountDueWithoutWriteOff => !ValidateWriteOffByAmountDue;
-    public bool WriteOffPayment => _writeOffPayment;
+    public bool WriteOffPayment { get => _writeOffPayment; set => SetProperty(() => WriteOffPayment, ref _writeOffPayment, value); }
     public bool IsWriteOffEditing => _isWriteOffEditing;
     public bool WriteOffWasManuallyApplied { get; set; }
 
@@ -121,18 +121,18 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         IsEnableValidationProperty = nameof(ValidateWriteOffByAmountDueWithoutWriteOff))]
     public decimal? EditingWriteOffAmount => _editingWriteOffAmount;
 
-    public decimal WriteOffAmount => _writeOffAmount;
+    public decimal WriteOffAmount { get => _writeOffAmount; set => SetProperty(() => WriteOffAmount, ref _writeOffAmount, value); }
     public decimal AppliedWriteOffAmount => _appliedWriteOffAmount;
-    public IList<AppliedWriteOffModel> AppliedWriteOffs => _appliedWriteOffs;
+    public IList<AppliedWriteOffModel> AppliedWriteOffs { get => _appliedWriteOffs; set => SetProperty(() => AppliedWriteOffs, ref _appliedWriteOffs, value); }
     public bool NotWriteOffPayment => !WriteOffPayment;
 
-    public bool IsEnableWriteOffChartOfAccountRequired => _isEnableWriteOffChartOfAccountReqired;
+    public bool IsEnableWriteOffChartOfAccountRequired { get => _isEnableWriteOffChartOfAccountReqired; set => SetProperty(() => IsEnableWriteOffChartOfAccountRequired, ref _isEnableWriteOffChartOfAccountReqired, value); }
 
     /// <summary>
     /// Required only for a write-off payment, and only when the required-account switch is on.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NotWriteOffPayment), IsEnableValidationProperty = nameof(IsEnableWriteOffChartOfAccountRequired))]
-    public ChartOfAccountShortInfoDto WriteOffChartOfAccount => Model?.WriteOffChartOfAccount;
+    public ChartOfAccountShortInfoDto WriteOffChartOfAccount { get => Model?.WriteOffChartOfAccount; set => SetProperty(() => WriteOffChartOfAccount, () => Model.WriteOffChartOfAccount, Model, value); }
 
     /// <summary>
     /// True for any non-vendor owner. Also false when ParentViewModel is null, which switches the
@@ -153,7 +153,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// The vendor bank and card accounts below are required only for vendor payments.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
-    public ChartOfAccountShortInfoDto SelectedVendorCreditCardChartOfAccount => _selectedVendorCreditCardChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedVendorCreditCardChartOfAccount { get => _selectedVendorCreditCardChartOfAccount; set => SetProperty(() => SelectedVendorCreditCardChartOfAccount, ref _selectedVendorCreditCardChartOfAccount, value); }
 
     public bool NeedSelectedVendorCreditsChartOfAccount
     {
@@ -175,17 +175,17 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// NeedSelectedVendorCreditsChartOfAccount is false.
     /// </summary>
     [RequiredRule(IsDisableValidationProperty = nameof(NeedSelectedVendorCreditsChartOfAccount))]
-    public ChartOfAccountShortInfoDto SelectedVendorCreditsChartOfAccount => _selectedVendorCreditsChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedVendorCreditsChartOfAccount { get => _selectedVendorCreditsChartOfAccount; set => SetProperty(() => SelectedVendorCreditsChartOfAccount, ref _selectedVendorCreditsChartOfAccount, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
-    public ChartOfAccountShortInfoDto SelectedVendorCheckBankChartOfAccount => _selectedVendorCheckBankChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedVendorCheckBankChartOfAccount { get => _selectedVendorCheckBankChartOfAccount; set => SetProperty(() => SelectedVendorCheckBankChartOfAccount, ref _selectedVendorCheckBankChartOfAccount, value); }
 
     [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
-    public ChartOfAccountShortInfoDto SelectedVendorCashBankChartOfAccount => _selectedVendorCashBankChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedVendorCashBankChartOfAccount { get => _selectedVendorCashBankChartOfAccount; set => SetProperty(() => SelectedVendorCashBankChartOfAccount, ref _selectedVendorCashBankChartOfAccount, value); }
 
     public CustomerAchAccountModel SelectedCustomerAchCheck => _selectedCustomerAchCheck;
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorCreditCardChartOfAccounts => _vendorCreditCardChartOfAccounts;
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount => _selectedCustomerDepositCashBankChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount { get => _selectedCustomerDepositCashBankChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCashBankChartOfAccount, ref _selectedCustomerDepositCashBankChartOfAccount, value); }
 
     /// <summary>
     /// A transfer vendor is needed only when the deposit account is a transfer-vendor account, no
@@ -202,9 +202,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// Required only while IsVendorTransferCashBankChartOfAccount holds.
     /// </summary>
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCashBankChartOfAccount))]
-    public VendorListDto SelectedCustomerDepositCashVendor => _selectedCustomerDepositCashVendor;
+    public VendorListDto SelectedCustomerDepositCashVendor { get => _selectedCustomerDepositCashVendor; set => SetProperty(() => SelectedCustomerDepositCashVendor, ref _selectedCustomerDepositCashVendor, value); }
 
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCheckBankChartOfAccount => _selectedCustomerDepositCheckBankChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCheckBankChartOfAccount { get => _selectedCustomerDepositCheckBankChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCheckBankChartOfAccount, ref _selectedCustomerDepositCheckBankChartOfAccount, value); }
 
     public bool IsVendorTransferCheckBankChartOfAccount =>
         SelectedCustomerDepositCheckBankChartOfAccount != null
@@ -213,9 +213,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         && CanViewDepositTo;
 
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCheckBankChartOfAccount))]
-    public VendorListDto SelectedCustomerDepositCheckVendor => _selectedCustomerDepositCheckVendor;
+    public VendorListDto SelectedCustomerDepositCheckVendor { get => _selectedCustomerDepositCheckVendor; set => SetProperty(() => SelectedCustomerDepositCheckVendor, ref _selectedCustomerDepositCheckVendor, value); }
 
-    public ChartOfAccountShortInfoDto SelectedCustomerDepositCreditCardChartOfAccount => _selectedCustomerDepositCreditCardChartOfAccount;
+    public ChartOfAccountShortInfoDto SelectedCustomerDepositCreditCardChartOfAccount { get => _selectedCustomerDepositCreditCardChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCreditCardChartOfAccount, ref _selectedCustomerDepositCreditCardChartOfAccount, value); }
 
     public bool IsVendorTransferCreditCardBankChartOfAccount =>
         SelectedCustomerDepositCreditCardChartOfAccount != null
@@ -224,14 +224,14 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         && CanViewDepositTo;
 
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCreditCardBankChartOfAccount))]
-    public VendorListDto SelectedCustomerDepositCreditCardVendor => _selectedCustomerDepositCreditCardVendor;
+    public VendorListDto SelectedCustomerDepositCreditCardVendor { get => _selectedCustomerDepositCreditCardVendor; set => SetProperty(() => SelectedCustomerDepositCreditCardVendor, ref _selectedCustomerDepositCreditCardVendor, value); }
 
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> CustomerDepositChartOfAccounts => _customerDepositChartOfAccounts;
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorBankChartOfAccounts => _vendorBankChartOfAccounts;
     public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
     public ObservableRangeCollection<CustomerAchAccountModel> CustomerAchChecks => _customerAchChecks;
-    public bool SendEmail => _sendEmail;
-    public CashRegisterDto LoggedCashRegister => _loggedCashRegister;
+    public bool SendEmail { get => _sendEmail; set => SetProperty(() => SendEmail, ref _sendEmail, value); }
+    public CashRegisterDto LoggedCashRegister { get => _loggedCashRegister; set => SetProperty(() => LoggedCashRegister, ref _loggedCashRegister, value); }
     public decimal RealApplied { get; set; }
 
     /// <summary>
@@ -279,9 +279,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     #region ReceivePayment Properties
 
     [RequiredRule]
-    public DateTime? PaymentDate => _paymentDate;
+    public DateTime? PaymentDate { get => _paymentDate; set => SetProperty(() => PaymentDate, ref _paymentDate, value); }
 
-    public decimal InvoiceAmount => _invoiceAmount;
+    public decimal InvoiceAmount { get => _invoiceAmount; set => SetProperty(() => InvoiceAmount, ref _invoiceAmount, value); }
     public bool SkipOnAccountConfirmation { get; set; }
 
     #endregion
@@ -302,8 +302,8 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// </summary>
     [RequiredRule(Order = 0)]
 
-    [StringLengthRule(propertyDependency: nameof(MaxCheckLength), Order = 1)]
-    public string CheckNumber => _checkNumber;
+    [StringLengthRule(oppositeMaxProperty: nameof(MaxCheckLength), Order = 1)]
+    public string CheckNumber { get => _checkNumber; set => SetProperty(() => CheckNumber, ref _checkNumber, value); }
 
     public string CheckErrorMessage { get; set; } = RRes.DocumentAmountExceedsChecksErrorMessage;
 
@@ -315,14 +315,14 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [ActionRule(Order = 2, Action = nameof(ValidateCheckAmount), ErrorMessageProperty = nameof(CheckErrorMessage))]
-    public decimal? CheckAmount => _checkAmount;
+    public decimal? CheckAmount { get => _checkAmount; set => SetProperty(() => CheckAmount, ref _checkAmount, value); }
 
     public string CheckMemo => _checkMemo;
 
     public DateTime? PaymentPartDate => _paymentPartDate;
 
     [RequiredRule]
-    public WarehouseDto Warehouse => _warehouse;
+    public WarehouseDto Warehouse { get => _warehouse; set => SetProperty(() => Warehouse, ref _warehouse, value); }
 
     #endregion
 
@@ -330,15 +330,15 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     #region CreditCard Properties
 
-    public CreditCardTypes? CreditCardType => _creditCardType;
+    public CreditCardTypes? CreditCardType { get => _creditCardType; set => SetProperty(() => CreditCardType, ref _creditCardType, value); }
 
     /// <summary>
     /// Limit of 4095 characters, as the message text states.
     /// </summary>
     [StringLengthRule(4095, "4095 QB characters maximum was reached")]
-    public string Memo => Model?.Memo;
+    public string Memo { get => Model?.Memo; set => SetProperty(() => Memo, () => Model.Memo, Model, value); }
 
-    public ChartOfAccountShortInfoDto AccountingChartOfAccount => Model?.AccountingChartOfAccount;
+    public ChartOfAccountShortInfoDto AccountingChartOfAccount { get => Model?.AccountingChartOfAccount; set => SetProperty(() => AccountingChartOfAccount, () => Model.AccountingChartOfAccount, Model, value); }
 
     /// <summary>
     /// Credit needs an owner and a positive open balance. CreditPaymentsViewModel must be set
@@ -354,9 +354,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [ActionRule(Order = 2, Action = nameof(ValidateCreditCardAmount), ErrorMessageProperty = nameof(CreditCardErrorMessage))]
-    public decimal? CreditCardAmount => _creditCardAmount;
+    public decimal? CreditCardAmount { get => _creditCardAmount; set => SetProperty(() => CreditCardAmount, ref _creditCardAmount, value); }
 
-    public decimal? CreditCardChargePercent => _creditCardChargePercent;
+    public decimal? CreditCardChargePercent { get => _creditCardChargePercent; set => SetProperty(() => CreditCardChargePercent, ref _creditCardChargePercent, value); }
     /// <summary>
     /// Fee is rounded on its own, away from zero, then added to the base amount. Example: 100.00 at
     /// 2.5% gives a fee of 2.50 and a total of 102.50. A null or zero amount yields 0, not the fee
@@ -373,7 +373,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [ActionRule(Order = 2, Action = nameof(ValidateCashAmount), ErrorMessage = "Unable to refund more than Total")]
-    public decimal? CashAmount => _cashAmount;
+    public decimal? CashAmount { get => _cashAmount; set => SetProperty(() => CashAmount, ref _cashAmount, value); }
 
     public string CashMemo => _cashMemo;
 
@@ -384,7 +384,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(Order = 0)]
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [ActionRule(Order = 2, Action = nameof(ValidateAccountAmount), ErrorMessage = "Unable to refund more than Total")]
-    public decimal? AccountAmount => _accountAmount;
+    public decimal? AccountAmount { get => _accountAmount; set => SetProperty(() => AccountAmount, ref _accountAmount, value); }
 
     #endregion
 
@@ -407,7 +407,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     #region Gift Card
 
-    public string GiftCardNumber => _giftCardNumber;
+    public string GiftCardNumber { get => _giftCardNumber; set => SetProperty(() => GiftCardNumber, ref _giftCardNumber, value); }
     public string CreditCardFeeItemName => _creditCardFeeItemName;
 
     public bool CanViewDepositTo => _canViewDepositTo;
@@ -422,7 +422,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(GiftCardBalance))]
     [ActionRule(Action = nameof(ValidateGiftCardAmount), ErrorMessage = "Unable to overpay by gift card")]
-    public decimal? GiftCardAmount => _giftCardAmount;
+    public decimal? GiftCardAmount { get => _giftCardAmount; set => SetProperty(() => GiftCardAmount, ref _giftCardAmount, value); }
 
     public decimal GiftCardBalance => _giftCardBalance;
 
@@ -430,9 +430,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public bool GiftCardActive => _giftCardActive;
 
-    public string SearchGiftCardQuery => _searchGiftCardQuery;
+    public string SearchGiftCardQuery { get => _searchGiftCardQuery; set => SetProperty(() => SearchGiftCardQuery, ref _searchGiftCardQuery, value); }
 
-    public string VoucherNumber => _voucherNumber;
+    public string VoucherNumber { get => _voucherNumber; set => SetProperty(() => VoucherNumber, ref _voucherNumber, value); }
 
     public long? VoucherId { get; set; }
 
@@ -444,9 +444,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [NumericMinValueRule(Order = 2, MinValue = 0.001, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(DisableAmountValidation))]
     [LessThanOrEqualsNumericRule(Order = 3, OppositeProperty = nameof(VoucherBalance), SkipOnOppositePropertyNull = true)]
     [ActionRule(Action = nameof(ValidateVoucherAmount), ErrorMessage = "Unable to overpay by voucher")]
-    public decimal? VoucherAmount => _voucherAmount;
+    public decimal? VoucherAmount { get => _voucherAmount; set => SetProperty(() => VoucherAmount, ref _voucherAmount, value); }
 
-    public DateTime? VoucherExpirationDate => _voucherExpirationDate;
+    public DateTime? VoucherExpirationDate { get => _voucherExpirationDate; set => SetProperty(() => VoucherExpirationDate, ref _voucherExpirationDate, value); }
 
     public decimal? VoucherBalance => _voucherBalance;
 
@@ -454,7 +454,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public string SearchVoucherQuery => _searchVoucherQuery;
 
-    public bool ScanCardFocused => _scanCardFocused;
+    public bool ScanCardFocused { get => _scanCardFocused; set => SetProperty(() => ScanCardFocused, ref _scanCardFocused, value); }
 
     #endregion
 

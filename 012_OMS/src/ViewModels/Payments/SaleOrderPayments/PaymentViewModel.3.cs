@@ -24,8 +24,6 @@ using OMS.Reports;
 using OMS.Resources;
 using OMS.Domain.Models.Invoice;
 using OMS.ViewModels.Invoice.BulkPayments;
-using Payment = OMS.Models.Payments.Payment;
-using PaymentStatus = OMS.Models.Shared.Payment.PaymentStatus;
 
 namespace OMS.ViewModels.Payments.SaleOrderPayments
 {
@@ -65,6 +63,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return _cards;
             }
+            set
+            {
+                SetProperty(() => Cards, ref _cards, value);
+            }
         }
 
         public ICollectionView ChecksView { get; }
@@ -75,6 +77,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return _checks;
             }
+            set
+            {
+                SetProperty(() => Checks, ref _checks, value);
+            }
         }
 
         public ObservableRangeCollection<IPaymentOnAccountViewModel> OnAccounts
@@ -82,6 +88,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get
             {
                 return _onAccounts;
+            }
+            set
+            {
+                SetProperty(() => OnAccounts, ref _onAccounts, value);
             }
         }
 
@@ -101,6 +111,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return _cash;
             }
+            set
+            {
+                SetProperty(() => Cash, ref _cash, value);
+            }
         }
 
         public ObservableRangeCollection<IPaymentGiftCardViewModel> GiftCards
@@ -109,6 +123,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return _giftCards;
             }
+            set
+            {
+                SetProperty(() => GiftCards, ref _giftCards, value);
+            }
         }
 
         public ObservableRangeCollection<IPaymentVoucherViewModel> Vouchers
@@ -116,6 +134,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get
             {
                 return _vouchers;
+            }
+            set
+            {
+                SetProperty(() => Vouchers, ref _vouchers, value);
             }
         }
         public ObservableRangeCollection<PaymentOwnerCreditModel> CustomerCredits
@@ -148,6 +170,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get
             {
                 return Model?.SalesRepresentative;
+            }
+            set
+            {
+                SetProperty(() => SelectedSalesRep, () => Model.SalesRepresentative, Model, value);
             }
         }
 

@@ -202,7 +202,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <value>
         /// The available invoice payment.
         /// </value>
-        public decimal? AvailableInvoicePayment => _availableInvoicePayment;
+        public decimal? AvailableInvoicePayment { get => _availableInvoicePayment; set => SetProperty(() => AvailableInvoicePayment, ref _availableInvoicePayment, value); }
 
         /// <summary>
         /// Gets the available amount.
@@ -210,7 +210,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <value>
         /// The available amount.
         /// </value>
-        public decimal AvailableAmount => _availableAmount;
+        public decimal AvailableAmount { get => _availableAmount; set => SetProperty(() => AvailableAmount, ref _availableAmount, value); }
         
         /// <summary>
         /// Gets the unpaid amount.
@@ -218,7 +218,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <value>
         /// The unpaid amount.
         /// </value>
-        public decimal UnpaidAmount => _unpaidAmount;
+        public decimal UnpaidAmount { get => _unpaidAmount; set => SetProperty(() => UnpaidAmount, ref _unpaidAmount, value); }
 
         /// <summary>
         /// Gets the payment due.
@@ -274,7 +274,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <value>
         /// The put on balance.
         /// </value>
-        public decimal PutOnBalance => -_putOnBalance;
+        public decimal PutOnBalance { get => -_putOnBalance; set => SetProperty(() => PutOnBalance, ref _putOnBalance, -value); }
 
         /// <summary>
         /// Gets the deposit due.
@@ -282,7 +282,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// <value>
         /// The deposit due.
         /// </value>
-        public decimal? DepositDue => _depositDue;
+        public decimal? DepositDue { get => _depositDue; set => SetProperty(() => DepositDue, ref _depositDue, value); }
 
         /// <summary>
         /// Gets the amount due is valid.
@@ -502,9 +502,9 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             RaisePropertiesChanged();
         }
 
-        public decimal PaymentsMissings => _paymentsMissings;
+        public decimal PaymentsMissings { get => _paymentsMissings; set => SetProperty(() => PaymentsMissings, ref _paymentsMissings, value); }
 
-        public decimal CreditsMissing => _creditsMissing;
+        public decimal CreditsMissing { get => _creditsMissing; set => SetProperty(() => CreditsMissing, ref _creditsMissing, value); }
 
         public ObservableRangeCollection<MerchantOperationResult> MerchantOperationInfo => _merchantOperationInfo;
 

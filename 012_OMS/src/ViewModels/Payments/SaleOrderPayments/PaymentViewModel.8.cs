@@ -33,15 +33,11 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
-using FileInfo = OMS.Domain.Models.Shared.FileInfo;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Extensions;
 using System.IO;
 using OMS.Resources;
-using DataManager = OMS.Client.Data.Managers.DataManager;
 using OMS.Core.Models;
-using Payment = OMS.Resources.Payment;
-using Resources = OMS.Resources.Resources;
 using ePaymentType = OMS.Shared.Common.Enums.PaymentType;
 
 namespace OMS.ViewModels.Payments.SaleOrderPayments;

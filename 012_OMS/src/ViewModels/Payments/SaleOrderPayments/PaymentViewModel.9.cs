@@ -960,11 +960,6 @@ When: {DateTime.Now.ToString("MM/dd/yyyy")}",
             IsWriteOffEditing = true;
         }
 
-        private bool? _selectedCardReadyForDefaultMerchant;
-        private string? _readinessAccessSettingId;
-        private PaymentProviderType? _readinessProviderType;
-        private bool _readinessMerchantResolved;
-
         private bool ValidateCreditCardAmount()
         {
             if (ParentViewModel?.ParentViewModel == null)

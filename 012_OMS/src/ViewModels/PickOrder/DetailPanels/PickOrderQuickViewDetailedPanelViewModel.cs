@@ -49,7 +49,6 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Domain.Models;
 using OMS.ViewModels.Core.Attributes;
-using MasterPackBarcodeModel = OMS.Domain.Models.MasterPackBarcodeModel;
 
 namespace OMS.ViewModels.PickOrder.DetailPanels
 {

@@ -157,7 +157,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         /// </summary>
         public bool HideAttachments => !Model.Id.HasValue;
         
-        public ColumnSelectorViewModel ColumnSelector => _columnSelector;
+        public ColumnSelectorViewModel ColumnSelector { get => _columnSelector; set { _columnSelector = value; RaisePropertyChanged(() => ColumnSelector); } }
 
         public bool SelectAll => _selectAll;
 
@@ -183,7 +183,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         
         public bool EnablePickOrderCategorySort { get; set; }
         
-        public bool IsSortedByCategory => _isSortedByCategory;
+        public bool IsSortedByCategory { get => _isSortedByCategory; set { _isSortedByCategory = value; RaisePropertyChanged(() => IsSortedByCategory); } }
 
         public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
 
@@ -203,9 +203,9 @@ namespace OMS.ViewModels.PickOrder.Edit
         
         public PickOrderStatus Status => Model.Status;
         
-        public ObservableRangeCollection<PickOrderItemViewModel> Items => _items;
+        public ObservableRangeCollection<PickOrderItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
         
-        public PickOrderItemViewModel SelectedItem => _selectedItem;
+        public PickOrderItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
         
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
         
@@ -279,27 +279,27 @@ namespace OMS.ViewModels.PickOrder.Edit
 
         public string ScacCodes => Model.ScacCodes;
         
-        public ObservableRangeCollection<NameDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
         
-        public ObservableRangeCollection<UserListItemDto> Users => _users;
+        public ObservableRangeCollection<UserListItemDto> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
         
-        public ObservableRangeCollection<UserListItemDto> Checkers => _checkers;
+        public ObservableRangeCollection<UserListItemDto> Checkers { get => _checkers; set { _checkers = value; RaisePropertyChanged(() => Checkers); } }
 
         public ObservableCollection<UserListItemDto> CheckUsers => Model.CheckUsers;
         
-        public bool IsAllowUpdate => _isAllowUpdate;
+        public bool IsAllowUpdate { get => _isAllowUpdate; set { _isAllowUpdate = value; RaisePropertyChanged(() => IsAllowUpdate); } }
         
         public bool IsQCVerificationEnabled { get; set; }
         
         public string StatusDisplayName => _statusDisplayName;
         
-        public bool PickOrderEnableCases => _pickOrderEnableCases;
+        public bool PickOrderEnableCases { get => _pickOrderEnableCases; set { _pickOrderEnableCases = value; RaisePropertyChanged(() => PickOrderEnableCases); } }
         
-        public bool UseCases => _useCases;
+        public bool UseCases { get => _useCases; set { _useCases = value; RaisePropertyChanged(() => UseCases); } }
         
         public bool AutomaticallyRoundUpQty { get; set; }
 
-        public bool PickOrderAddNotProcessedShipOrderItems => _pickOrderAddNotProcessedShipOrderItems;
+        public bool PickOrderAddNotProcessedShipOrderItems { get => _pickOrderAddNotProcessedShipOrderItems; set { _pickOrderAddNotProcessedShipOrderItems = value; RaisePropertyChanged(() => PickOrderAddNotProcessedShipOrderItems); } }
 
         public bool IsFullyScanned => Model.IsFullyScanned;
         
@@ -383,19 +383,19 @@ namespace OMS.ViewModels.PickOrder.Edit
             }
         }
 
-        public ObservableRangeCollection<ItemPickStatus> ItemStatuses => _itemStatuses;
+        public ObservableRangeCollection<ItemPickStatus> ItemStatuses { get => _itemStatuses; set { _itemStatuses = value; RaisePropertyChanged(() => ItemStatuses); } }
         
         public List<ItemPickStatus> SelectedItemStatuses => _selectedItemStatuses;
         
-        public ObservableRangeCollection<PickOrderItemVerifiedFilter> VerifiedStatuses => _verifiedStatuses;
+        public ObservableRangeCollection<PickOrderItemVerifiedFilter> VerifiedStatuses { get => _verifiedStatuses; set { _verifiedStatuses = value; RaisePropertyChanged(() => VerifiedStatuses); } }
         
         public List<PickOrderItemVerifiedFilter> SelectedVerifiedStatuses => _selectedVerifiedStatuses;
         
-        public bool ShowRouteInfo => _showRouteInfo;
+        public bool ShowRouteInfo { get => _showRouteInfo; set { _showRouteInfo = value; RaisePropertyChanged(() => ShowRouteInfo); } }
         
-        public string RouteNumber => _routeNumber;
+        public string RouteNumber { get => _routeNumber; set { _routeNumber = value; RaisePropertyChanged(() => RouteNumber); } }
         
-        public decimal? StopNumber => _stopNumber;
+        public decimal? StopNumber { get => _stopNumber; set { _stopNumber = value; RaisePropertyChanged(() => StopNumber); } }
 
         public bool ShowArea { get; set; }
 

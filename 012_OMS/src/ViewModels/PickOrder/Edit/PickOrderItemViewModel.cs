@@ -141,7 +141,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public bool Selected => _selected;
 	bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 	
-	public string NewItemName => _newItemName;
+	public string NewItemName { get => _newItemName; set { _newItemName = value; RaisePropertyChanged(() => NewItemName); } }
 
 	public bool IsNewItem => !Model.Id.HasValue;
 
@@ -169,7 +169,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
 	int? IOrderItemRowNumber.RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set { _rowOrderNumberGroupEndNumber = value; RaisePropertyChanged(() => RowOrderNumberGroupEndNumber); } }
 
-	public bool IsEmptyItem => _isEmptyItem;
+	public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 	bool IOrderItemRowNumber.IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
 	public bool IsHeader => _isHeader;
@@ -255,7 +255,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 	public bool NotFound => Model.NotFound;
 
-	public int LineNumber => _lineNumber;
+	public int LineNumber { get => _lineNumber; set { _lineNumber = value; RaisePropertyChanged(() => LineNumber); } }
 	
 	public bool AttentionNeeded => Model.AttentionNeeded;
 
@@ -598,6 +598,19 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		}
 
 		return InventoryLocationIsValid;
+	}
+
+	/// <summary>
+	/// A storage location fails only when the company settings do not allow allocating from storage.
+	/// </summary>
+	private bool ValidateStorageLocation()
+	{
+		if (InventoryLocation == null || ParentViewModel == null || ParentViewModel.CanReserveFromStorageLocations)
+		{
+			return true;
+		}
+
+		return InventoryLocation.LocationType != InventoryLocationType.Storage;
 	}
 
 	public virtual async Task<bool> SetItemAsync(SellingItemModel value)

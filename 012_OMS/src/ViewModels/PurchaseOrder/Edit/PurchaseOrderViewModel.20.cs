@@ -34,7 +34,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// <summary>
         /// Always returns true once every awaited step completes.
         /// </summary>
-        public override async Task<bool> Init()
+        public async Task<bool> Init()
         {
             // Suppression is added first and released only at the end of Init, so view models
             // registered here stay suppressed while settings, dictionaries and lists load.

@@ -274,9 +274,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public bool IsOnHold => PurchaseOrderStatus == PurchaseOrderStatus.OnHold;
 
-        public EntitySyncStatus SyncStatus => _syncStatus;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
 
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
 
         public ObservableRangeCollection<OrderChecklistDto> Checklists => _checklists;
 

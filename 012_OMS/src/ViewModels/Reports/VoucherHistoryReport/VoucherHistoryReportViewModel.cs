@@ -219,12 +219,12 @@ namespace OMS.ViewModels.Reports.VoucherHistoryReport
             {
                 return;
             }
-            using (var stream = await DialogHelper.ShowLoading(() => _reportService.VoucherHistoryExportExcel(Filter)))
+            using (var stream = await _dialogHelper.ShowLoading(() => _reportService.VoucherHistoryExportExcel(Filter)))
             using (var fileStream = new System.IO.FileStream(def.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 stream.CopyTo(fileStream);
             }
-            await DialogHelper.ShowConfirmationDialog(Strings.MsgConfirmExportToExcel);
+            await _dialogHelper.ShowConfirmationDialog(Strings.MsgConfirmExportToExcel);
         }
 
         private bool CanSearch()

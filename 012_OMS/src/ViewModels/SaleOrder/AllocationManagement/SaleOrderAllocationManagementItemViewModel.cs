@@ -1597,6 +1597,37 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
         }
         #endregion
 
+        /// <summary>
+        /// Opens the lots history of this line's item for the order's customer and stores; the
+        /// history view reads its input from ViewParams under "InputModel".
+        /// </summary>
+        private void ShowLotsHistory()
+        {
+            if (!CanShowLotsHistory)
+            {
+                return;
+            }
+
+            var inputModel = new OMS.ViewModels.SaleOrder.Lots.Models.LotsHistoryInputModel
+            {
+                CustomerId = ParentViewModel?.InputModel?.CustomerId,
+                WarehouseId = ParentViewModel?.InputModel?.WarehouseId,
+                AllocationWarehouseId = ParentViewModel?.InputModel?.DefaultAllocationWarehouseId,
+                CheckOtherStores = ParentViewModel?.InputModel?.CheckOtherStores ?? false,
+                CurrentItemId = Model.Id,
+                UnitOfMeasureId = ItemViewModel?.UnitOfMeasure?.Id
+            };
+
+            if (ParentViewModel?.InputModel?.OrderId != null)
+            {
+                inputModel.SaleOrderIds.Add(ParentViewModel.InputModel.OrderId.Value);
+            }
+
+            ViewParams["InputModel"] = inputModel;
+
+            _navigationExplorer.ShowLotHistory();
+        }
+
         protected override async Task<bool> InitializeInternal()
         {
             var result = await base.InitializeInternal();

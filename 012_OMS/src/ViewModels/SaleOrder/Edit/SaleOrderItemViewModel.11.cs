@@ -83,7 +83,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             return !await HasPricingConflict(item.Id.Value, customerId.Value);
         }
         
-        public override async Task<bool> Search(object selectedItem, int order)
+        public async Task<bool> Search(object selectedItem, int order)
         {
             // Incoming purchase orders are loaded only for cancelled or closed lines that have an
             // item. Other lines keep their tooltip unchanged.

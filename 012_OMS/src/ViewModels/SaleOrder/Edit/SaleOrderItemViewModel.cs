@@ -354,6 +354,28 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         [RequiredRule("“Tax” field is required", IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode), RuleGroup = "Items Tab")]
         public virtual TaxCodeDto? SelectedTaxCode => Model.TaxCode;
+
+        /// <summary>
+        /// The tax code is not required without an item, for empty, other-charge and sales-tax
+        /// lines, or when the order does not support tax.
+        /// </summary>
+        public bool IsDisableValidationSelectedTaxCode
+        {
+            get
+            {
+                if (SelectedItemShortModel == null || IsEmptyItem)
+                {
+                    return true;
+                }
+
+                if (SelectedItemShortModel.Type == ItemType.OtherCharge || SelectedItemShortModel.Type == ItemType.SalesTax)
+                {
+                    return true;
+                }
+
+                return ParentViewModel?.SupportTax != true;
+            }
+        }
         public decimal? TaxAmount => _taxAmount;
 
         public bool HasPiecePerUnitRule => _hasPiecePerUnitRule;

@@ -717,6 +717,29 @@ namespace OMS.ViewModels.SaleOrder.Edit
             return AllocationWarehouse.Id != Warehouse.Id;
         }
 
+        private bool ValidateShippingZone()
+        {
+            return !ShippingZoneRequired || ShippingZone != null;
+        }
+
+        /// <summary>
+        /// With closed quote requests linked to the order, only a quote carrier is accepted.
+        /// </summary>
+        private bool ValidateCarrier()
+        {
+            if (Model == null)
+            {
+                return false;
+            }
+
+            if (!Model.HasLinkedClosedQuoteRequests)
+            {
+                return true;
+            }
+
+            return SelectedCarrier != null && SelectedCarrier.Type == CarrierType.Quote;
+        }
+
         private void OpenNotesDialog()
         {
             new EditNoteCommand().Execute(new EditNoteModel

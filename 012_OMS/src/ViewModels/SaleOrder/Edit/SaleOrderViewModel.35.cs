@@ -81,12 +81,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// This is async void, so an error thrown during the quick save cannot be caught by the
         /// caller.
         /// </summary>
-        public override async void SaveCurrent()
+        public async void SaveCurrent()
         {
             await AskQuickSaveAsync(this.OnQuickSaveRequestedAsync);
         }
 
-        public override async Task MinimizeAsync()
+        public async Task MinimizeAsync()
         {
             // The UI must be fully loaded before the save prompt. The window is minimized only
             // after the prompt has finished.

@@ -17,6 +17,7 @@ using OMS.Models.Shared.Orders;
 using OMS.Models.Shared.Taxes;
 using OMS.Models.Shared.Warehouse;
 using OMS.Resources;
+using OMS.ViewModels.Core.Attributes;
 using OMS.Shared;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
@@ -196,6 +197,42 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
                     _ = UpdateItemAvailByWarehouse();
 
                 // The order is marked dirty only when the value really changed.
+                IsChanged = true;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The order's store. A real change marks the order as changed and re-checks the allocation
+    /// store, which must differ from it.
+    /// </summary>
+    [RequiredRule(RuleGroup = "Info Tab")]
+    public WarehouseDto Warehouse
+    {
+        get => Model.Warehouse;
+        set
+        {
+            if (this.SetProperty(() => Warehouse, () => Model.Warehouse, Model, value))
+            {
+                Validate(() => AllocationWarehouse);
+                IsChanged = true;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The store items are allocated from. A real change moves the items to it and marks the
+    /// order as changed.
+    /// </summary>
+    [ActionRule(Action = nameof(ValidateAllocationStore), ErrorMessageCode = nameof(Resources.Dictionary.AllocationStoreDuplicateErrorMessage), RuleGroup = "Info Tab")]
+    public WarehouseDto AllocationWarehouse
+    {
+        get => Model.AllocationWarehouse;
+        set
+        {
+            if (this.SetProperty(() => AllocationWarehouse, () => Model.AllocationWarehouse, Model, value))
+            {
+                UpdateItemsByAllocationWarehouse();
                 IsChanged = true;
             }
         }

@@ -154,7 +154,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     /// Checked by ValidateSelectedContactCard in the "Info Tab" group, and only while RequiredEmail
     /// enables it. A failure reports EmailRequiredErrorMessage.
     /// </summary>
-    [ActionRule(Action = nameof(ValidateSelectedContactCard), ErrorMessageCode = nameof(EmailRequiredErrorMessage), IsEnableValidationProperty = nameof(RequiredEmail), RuleGroup = "Info Tab")]
+    [ActionRule(Action = nameof(ValidateSelectedContactCard), ErrorMessageCode = nameof(Resources.Dictionary.EmailRequiredErrorMessage), IsEnableValidationProperty = nameof(RequiredEmail), RuleGroup = "Info Tab")]
     public ObservableCollection<CustomerContactCardShortModel> SelectedContactCard
     {
         // Unlike SelectedContactCardModel, this selection lives in a view-model field and not on

@@ -54,7 +54,6 @@ using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.ViewModels.Core.Base.Order;
 namespace OMS.ViewModels.SaleOrder.Edit;
-using SaleOrder = OMS.Remote.Services.Orders.SaleOrder.SaleOrder;
 public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleOrderModel, SaleOrderItemModel, SaleOrderItemViewModel>, ICustomerPaymentBasedViewModel,
         ICanAttachFileViewModel, ISaleOrderViewModel, ICustomerHoldOrder, IContainsMarkerDetailedPanel, ISyncEntityViewModel,
         ICalculateOrderTotal, IInvoiceDetailedPanelParent, IAddFreightParentViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<SaleOrderModel>

@@ -234,7 +234,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private CustomerShortDto _savedCustomer;
         private bool _expensesIsNotFullyApplied;
         private ICollectionView _orderItemsView;
-        private decimal? _itemsDiscountAmount;
         private bool _useCases;
         private ObservableCollection<ICustomDictionaryOrderSelectorViewModel> _customDictionaries;
         private ObservableCollection<ICustomFieldOrderSelectorViewModel> _customFields;
@@ -253,7 +252,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private ObservableCollection<CustomerContactCardShortModel> _selectedContactCard;
         private ObservableRangeCollection<CustomerContactCardShortModel> _contactCardModels;
         private ObservableRangeCollection<NameDto> _truckTypes;
-        private ObservableRangeCollection<OrderChecklistDto> _checklists;
         private readonly ShippingMethodService _shippingMethodService;
         private readonly TruckTypeService _truckTypeService;
         private readonly SaleOrderInitManager _saleOrderInitManager;
@@ -285,12 +283,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private bool _canShipAndInvoice;
         private bool _hasPickOrders;
         private string _piecesPerUnitWarningMessage;
-        private ObservableCollection<LabelDto> _labels;
-        private ObservableRangeCollection<NameDto> _zones;
-        private bool _itemsRadioButtonIsChecked;
-        private bool _expensesRadioButtonIsChecked;
-        private long _itemsCount;
-        private long _expensesCount;
         private string _saleOrderTypeTabName;
         private decimal? _subtotalAmount;
         private bool _viewDiscountAsHorizontalLine;
@@ -332,18 +324,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private SaleOrderCommissionsDetailedPanelViewModel _saleOrderCommissionsDetailedPanel;
         private SaleOrderMarkerWizardPanelViewModel _saleOrderMarkerWizardPanelViewModel;
         private CustomerQuickViewDetailedPanelViewModel _customerQuickViewDetailedPanel;
-        private SaleOrderSplitShippingBalancePanelViewModel _saleOrderSplitShippingBalancePanel;
-        private ObservableRangeCollection<NameDto> _countries;
-        private List<BrandDto> _brands;
-        private List<NameDescriptionDto> _categories;
-        private List<SalesRepresentativeDto> _altSalesReps;
-        private SaleOrderItemExpenseItemViewModel _selectedExpense;
         private ObservableRangeCollection<SaleOrderItemExpenseItemViewModel> _expenses;
         private ObservableRangeCollection<SaleOrderExpensesModel> _expensesTotals;
         private ICollectionView _expensesView;
         private bool _showTax;
         private IList<ProjectShortDto> _projects;
-        private bool _isChanged;
         private const int DepositTermDebounceMilliseconds = 400;
         private readonly SaleOrderCreditHoldService _saleOrderCreditHoldService;
         private CancellationTokenSource _depositTermCancellation;

@@ -267,6 +267,8 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public SaleOrderType SaleOrderType => Model?.SaleOrderType ?? SaleOrderType.SaleOrder;
 
+        public bool IsPos => SaleOrderType == SaleOrderType.PointOfSaleOrder;
+
         [RequiredRule("“SO Date” field is required", Order = 0)]
         public DateTime? SaleOrderDate => Model?.SalesOrderDate;
         
@@ -920,6 +922,11 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
             // When closed quote requests exist on this order, only a quote carrier is accepted.
             return SelectedCarrier != null && SelectedCarrier.Type == CarrierType.Quote;
+        }
+
+        private bool ValidateShippingZone()
+        {
+            return !ShippingZoneRequired || ShippingZone != null;
         }
 
         /// <summary>

@@ -301,10 +301,10 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// set. For example, ON_HOLD with only a non-credit reason gives false, and ON_HOLD with
         /// CREDIT_HOLD_ACCOUNT_CHECK together with another reason gives true.
         /// </summary>
-        public bool IsCreditHold => HoldOnStatus == HoldOnStatus.ON_HOLD
+        public bool IsCreditHold => HoldOnStatus == HoldOnStatus.OnHold
                                     && (HoldOnReason & (OrderHoldOnReason.CREDIT_HOLD_ACCOUNT_CHECK
                                         | OrderHoldOnReason.CREDIT_HOLD_CREDIT_CARD_TRANSACTION
-                                        | OrderHoldOnReason.CREDIT_HOLD_CONVEY_PAY_CREDIT_CHECK)) != OrderHoldOnReason.NONE;
+                                        | OrderHoldOnReason.CREDIT_HOLD_CONVEY_PAY_CREDIT_CHECK)) != OrderHoldOnReason.None;
 
         public OrderRestrictionInfoDto RestrictionInfo => Model.RestrictionInfo;
 
@@ -404,6 +404,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public string RoutingMovementLabel => Model?.RoutingMovementLabel;
         public string CounterpartyName => Model?.CounterpartyName;
+        public bool HasCustomer => Customer?.Id != null;
         public bool HasNoCustomer => !HasCustomer;
         public string AttentionNeededReasonDescription => Model?.AttentionNeededReasonDescription;
         public string AttentionNeededUserName => Model?.AttentionNeededUserName;
@@ -532,7 +533,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 if (ParentViewModel.RouteToActivePickOrderFromShippingSchedule)
                 {
                     var activePickOrder = pickOrders
-                        .Where(x => x.Status != PickOrderStatus.COMPLETED)
+                        .Where(x => x.Status != PickOrderStatus.Closed)
                         .OrderByDescending(x => x.Id)
                         .FirstOrDefault();
 

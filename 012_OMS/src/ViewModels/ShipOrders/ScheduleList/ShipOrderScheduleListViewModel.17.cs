@@ -1,74 +1,27 @@
 using MireDex.Client.Utils;
-using OMS.Controls.Dialogs;
-using OMS.Core.Contants.RequestDocument.MessageFilters;
-using OMS.Core.Models.BulkOrderRequests;
-using OMS.Core.Models.BulkOrderRequests.Common;
-using OMS.Core.Models.BulkOrderRequests.Common.MessageFilters;
-using OMS.Dictionaries;
+using OMS.Attributes;
 using OMS.Domain.Models.ShipOrders;
-using OMS.Managers.Core.ErrorsAndAttentionNeeded;
-using OMS.Models.Receiving.ReceiverItemSchedules.Columns;
-using OMS.Models.Schedule.Base;
 using OMS.Models.Schedule.Common;
 using OMS.Models.Schedule.Common.Filters;
 using OMS.Models.Schedule.Shipping;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
-using OMS.Models.Shared.Dictionaries.RequestDocument;
-using OMS.Models.Shared.Dictionaries.User;
-using OMS.Models.Shared.Dictionaries.User.Conversions;
-using OMS.Models.Shared.Products.Vendor.Requests;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Quoting.Models;
-using OMS.Reports.Common;
-using OMS.Reports.DataSources.ShipOrders.ShipOrderPackSlips;
-using OMS.Reports.DataSources.ShippingLabel;
-using OMS.Reports.DataSources.ShippingLabel.PalletAddressLabel;
-using OMS.Reports.DataSources.ShippingLabel.ShipOrderShippingLabels;
-using OMS.Reports.Models.Tasks;
-using OMS.Reports.Property;
-using OMS.Reports.Reports.PrintPreviewReport;
-using OMS.Reports.Reports.ShipOrderScheduleListReport;
-using OMS.Reports.Reports.ShipOrders.ShippingLabelReport;
-using OMS.Remote.ControllerFactory;
-using OMS.Remote.Services.Customers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Payment;
-using OMS.Remote.Services.ShipOrderSchedule;
-using OMS.Remote.Services.Users;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.UserControls.Dialogs;
-using OMS.UserControls.ShipOrders;
-using OMS.UserControls.ShipOrders.Manifest;
-using OMS.UserControls.ShipOrders.Schedule;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Helpers;
-using OMS.View.Core.Navigation;
-using OMS.View.Core.ParameterObjects;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
-using OMS.ViewModels.Customers;
-using OMS.ViewModels.CustomOrders;
-using OMS.ViewModels.Dictionaries.Pallets;
-using OMS.ViewModels.Dictionaries.User;
-using OMS.ViewModels.Interfaces;
-using OMS.ViewModels.Products.Vendor.Requests;
-using OMS.ViewModels.Quote.Common;
-using OMS.ViewModels.ShipOrders.PackSlips;
-using OMS.ViewModels.ShipOrders.Packing;
-using OMS.ViewModels.ShipOrders.ReleaseRequests;
-using OMS.ViewModels.ShipOrders.ReleaseRequests.Models;
 using OMS.ViewModels.ShipOrders.ScheduleList.Models;
-using OMS.ViewModels.ShipOrders.Warehouse;
-using OMS.ViewModels.Yard;
-using OMS.ViewModels.Yard.Appointment;
 using System.Linq.Expressions;
-using WpfAsmxExchangeController;
-using WpfAsmxExchangeController.Models;
 using ZXing;
 using ZXing.QrCode;
 using ZXing.Rendering;
@@ -118,8 +71,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     #endregion
 
     #region AllSelected
-    private bool _loadingAll;
-    public async Task AllSelected()
+    public async Task LoadAllData()
     {
         try
         {

@@ -7,20 +7,15 @@ using DevExpress.Xpf.Scheduling;
 using Microsoft.CodeAnalysis;
 using Microsoft.VisualStudio.Threading;
 using OMS.Controls.Helpers.HotKeys;
-using OMS.ECommerce.Models.Helpers;
 using OMS.Helpers.Report;
 using OMS.Models.Schedule.Common.Filters;
-using OMS.Models.Schedule.Interfaces;
 using OMS.Models.Schedule.Shipping;
 using OMS.Models.Shared;
-using OMS.Models.Shared.Address;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
 using OMS.Models.Shared.Dictionaries.Carrier;
-using OMS.Models.Shared.Dictionaries.CustomerType;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Models.Shared.Dictionaries.Label;
-using OMS.Models.Shared.EcommerceApi.TrackingPushEvent;
 using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.PickOrder;
@@ -28,17 +23,14 @@ using OMS.Models.Shared.PurchaseOrder;
 using OMS.Models.Shared.SalesRepresentative;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Models.Shared.ShipOrder.Route;
-using OMS.Models.Shared.Transfer;
 using OMS.Models.Shared.TransferOrder;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.VendorCredit;
 using OMS.Navigation;
-using OMS.Quoting.Models.AdditionalItem;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Invoice;
 using OMS.Remote.Services.Orders.ItemReceipt;
-using OMS.Remote.Services.Orders.ItemShip;
 using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Remote.Services.Orders.SaleOrder;
@@ -47,26 +39,20 @@ using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.Remote.Services.Orders.VendorCredit;
 using OMS.Remote.Services.Schedule.Route;
 using OMS.Remote.Services.User;
-using OMS.Resources.Messages.Order;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
-using OMS.Shared.Common.Enums.User;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models;
-using OMS.Shared.Common.Models.ShipOrders.Check;
 using OMS.Utils;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Utils.Settings;
 using OMS.View.Email.ViewModels;
-using OMS.View.Email.ViewModels.Base;
 using OMS.ViewModels.AdminVerification;
-using OMS.ViewModels.Client.SystemEmails.Attachment;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.Dashboard.Interfaces;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
@@ -74,12 +60,8 @@ using OMS.ViewModels.Customer.DetailedPanels;
 using OMS.ViewModels.Dictionary.OrderChecklist.Managers;
 using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
 using OMS.ViewModels.EcommerceShippingSchedule.Managers;
-using OMS.ViewModels.Email.Managers;
 using OMS.ViewModels.Item;
-using OMS.ViewModels.ItemReceipt.Edit.ActionsManager;
-using OMS.ViewModels.ItemReceipt.Edit.ShipProcess;
 using OMS.ViewModels.Orders;
-using OMS.ViewModels.Orders.Base;
 using OMS.ViewModels.Orders.ViewItemsPanel;
 using OMS.ViewModels.PickOrder;
 using OMS.ViewModels.PickOrder.DetailPanels;
@@ -87,202 +69,50 @@ using OMS.ViewModels.PurchaseOrder.QuickView;
 using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.ViewModels.ShipOrders.DetailedPanels;
 using OMS.ViewModels.ShipOrders.DetailedPanels.Split;
-using OMS.ViewModels.ShipOrders.ListEdit;
-using OMS.ViewModels.ShipOrders.PickDetails;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems;
-using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PrintDelivery;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule;
 using OMS.ViewModels.ShipOrders.ScheduleList.Helpers;
 using OMS.ViewModels.TransferOrder.DetailedPanels;
 using OMS.ViewModels.TransferOrder.Edit.ActionsManager;
 using OMS.ViewModels.VendorCredit.QuickView;
 using MireDex.Client.Utils;
-using OMS.CashRegister.Models.ItemFilters;
-using OMS.Client.Data.ExportImport;
 using OMS.ECommerce.Models;
-using OMS.Managers.Interfaces;
 using OMS.Helpers;
-using OMS.Utils.Client;
-using OMS.Remote.Services.User.Scheduler;
 using OMS.Core.Providers;
 using OMS.Core.Settings;
-using OMS.Helpers.Report.FolderBuilder.FO.TransferOrder;
-using System.Management.Automation;
-using DevExpress.Xpf.Scheduling.Visualization;
-using OMS.Remote.Services.Dictionaries.ECommerce;
 using OMS.Remote.Services.ECommerce;
-using OMS.Remote.Services.Orders.SaleOrder.Actions;
 using OMS.Remote.Services.Schedule;
 using OMS.UnitOfMeasure.Models;
-using OMS.Models.Shared.Customer.PickupDetails;
-using OMS.Client.Data.Models;
 using OMS.Remote.Services;
-using OMS.Remote.Services.Dictionaries.SalesRepresentative;
-using OMS.Utils.Settings.Models;
-using OMS.ViewModels.PickOrder.Base;
 using OMS.Core.Base.Security;
-using OMS.Models.Dictionaries;
 using OMS.Models.Shared.Dictionaries.Driver;
-using OMS.Remote.Services.Dictionaries.Pallet;
 using OMS.Schedule.Common.ViewModels;
 using OMS.Schedule.Shipping.Services;
-using OMS.Server.ApiResponse.Shared.ExecutionResult;
 using OMS.Shared.Common;
-using OMS.ViewModels.AdminVerification.Response;
 using OMS.ViewModels.Core.Helpers.Interfaces;
-using OMS.ViewModels.Dictionary.OrderChecklist.ViewModels;
-using OMS.ViewModels.Dictionary.Statuses;
-using OMS.ViewModels.Dictionary.ViewModels;
-using OMS.ViewModels.Email.ViewModels;
-using OMS.ViewModels.Item.EditPopup;
 using OMS.ViewModels.ItemReceipt;
-using OMS.ViewModels.Orders.ShipDatePopup;
-using OMS.ViewModels.Purchasing.ViewModels;
-using OMS.ViewModels.Purchasing.ViewModels.Vendor;
-using OMS.ViewModels.ShipOrders.BatchCheck;
-using OMS.ViewModels.TransferOrder.CheckTransfer;
-using ChargeResult = OMS.Quoting.Models.AdditionalItem.ChargeResult;
-using OMS.ECommerce.Models.Orders;
 using System.Windows;
-using OMS.View.Email.ViewModels.SendEmailOptions;
 using OMS.Shared.Common.Extensions;
-using OMS.Shared.Common.Models.File;
-using OMS.ViewModels.AdminVerification.Requests;
-using OMS.ViewModels.ShipOrders.DetailedPanels.ShippingRequirements;
-using OMS.Remote.Services.Welcome;
-using OMS.ViewModels.Core.EventPayload;
-using OMS.ViewModels.TransferOrder.Edit.PrintPackingSlip;
-using OMS.ViewModels.Dictionary.Reasons.ViewModels;
-using OMS.Managers.Helpers;
-using OMS.ViewModels.ShipOrders.BoxDetailsEdit;
-using OMS.ViewModels.Core.Helpers.MessageDialogHelpers;
-using OMS.Core.Dialogs;
 using OMS.Domain;
-using OMS.SystemAdministration.Common;
 using System.Text.Json.Nodes;
-using OMS.Client.Data.Models.ECommerce.MarketplaceApi;
 using System.Windows.Input;
-using OMS.Server.Models.Shared.Enums;
-using OMS.Calendar.Common.Models;
 using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Orders;
-using OMS.ViewModels.Core.Base.Helpers.Interfaces;
-using OMS.Resources.Icons;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Microsoft.EntityFrameworkCore.ChangeTracking.Internal;
-using OMS.ViewModels.Core.Dashboard;
-using OMS.Client.Data.Models.ECommerce;
-using OMS.Client.Data.Models.ECommerce.DropShippingApi;
-using OMS.Core.ChangeTracking.Models;
 using OMS.Core.Models;
-using OMS.Core.Models.Events;
-using OMS.Models.Shared.Bookkeeping;
-using OMS.Models.Shared.ECommerce.Enums;
-using OMS.Models.Shared.ECommerce.Marketplace;
-using OMS.Models.Shared.ECommerce.Marketplace.Shipment;
-using OMS.Remote.Services.Common;
-using OMS.Remote.Services.Dictionaries.Brand;
-using OMS.Remote.Services.Dictionaries.PaymentTerm;
-using OMS.Remote.Services.Dictionaries.SalesRep;
-using OMS.Remote.Services.Dictionaries.TruckType;
-using OMS.Remote.Services.Dictionaries.Warehouse;
-using OMS.Shared.Common.Models.VersionHistory;
-using OMS.Shared.Common.OrderExport;
-using OMS.SystemAdministration.Shared.SaleOrderExportSendEventPublisher;
 using OMS.UnitOfMeasure.Models.Item;
-using OMS.ViewModels.Core.FileManagement;
-using OMS.ViewModels.Dictionary.GLAccount.Managers;
-using OMS.ViewModels.Item.SubItem;
-using OMS.ViewModels.ItemReceipt.Helpers;
-using OMS.ViewModels.License.ViewModels;
-using OMS.ViewModels.MarketplaceShipping.Managers;
-using OMS.ViewModels.SaleOrder.ViewModels.QuickView;
-using OMS.ViewModels.Scheduler.Interfaces;
-using OMS.ViewModels.ShipOrders.ChargeCreditCard;
-using OMS.ViewModels.ShipOrders.ListEdit.ViewModels;
-using OMS.ViewModels.TransferOrder.QuickView;
-using OMS.ViewModels.VendorCredit.Helpers;
-using DevExpressColumnType = MireDex.Client.Utils.ColumnType;
-using AdditionalHelpers = OMS.Helpers.AdditionalHelpers;
-using DevExpress.Printing.DataNodes;
-using OMS.ViewModels.Core.DocumentTags.Options;
-using OMS.ViewModels.Core.DocumentTags;
 using Nito.AsyncEx;
-using OMS.Models.Shared.SaveOptions;
-using OMS.Remote.Services.Orders.ShipOrder.ShippingRequirements;
-using OMS.ViewModels.Core.Base.Models;
-using OMS.ViewModels.Core.Managers.Base;
-using OMS.ViewModels.Core.Navigation.Links;
-using OMS.Shared.Common.Models.Attachments;
-using OMS.Shared.Common.Models.ShippingRequirement;
-using OMS.Calendar.Common.Models.Models.UpdateEvents;
-using OMS.Utils.Extensions.StringDateTime;
-using OMS.ViewModels.Core.Helpers.Enums;
-using OMS.ViewModels.Core.Base.Factories;
-using OMS.ViewModels.Core.ListControl;
-using OMS.ViewModels.Core.Views.DetailedPanelNavigationButtons;
-using OMS.Core.Providers.Models;
-using OMS.Reports.Client.Contracts.Models;
-using OMS.Shared.Common.Models.Attachments.Attachment;
-using OMS.Models.Printing.Base;
 using OMS.Client.Data;
-using OMS.ViewModels.Shared.Models.Schedule;
-using OMS.ViewModels.ShipOrders.Dispatch.Helpers;
-using OMS.Models.Shared.Services;
-using OMS.Shared.Common.Models.Services;
-using ScheduleSearchFilter = OMS.Models.Schedule.Common.Filters.ScheduleSearchFilter;
-using PrintOptions = OMS.Shared.Common.Models.PrintOptions;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using KeyEventHandler = System.Windows.Input.KeyEventHandler;
-using OMS.ECommerce.Models.Marketplace.Enums;
-using OMS.Models.Shared.Attachment;
-using OMS.ViewModels.Core.Helpers.FilterBuilder;
-using OMS.ViewModels.Core.Dashboard.Models;
 using HotKeysService = OMS.Controls.Helpers.HotKeys.HotKeysService;
-using OMS.ViewModels.ECommerceShippingSchedule.Helpers;
-using OMS.ViewModels.ShipOrders.ScheduleList.Managers;
-using OMS.Shared.Common.Permissions;
-using OMS.ViewModels.ShipOrders.ScheduleList.Managers.MarketplaceShipping.RequestBuilders;
-using OMS.Models.Shared.ECommerce.Marketplace.Rating;
-using OMS.Core.ChangeTracking.Models.ECommerceModels.OrderErrorModels;
-using OMS.ECommerce.Models.Orders.Base;
-using OMS.Remote.Services.OrderWms.ShipOrder.ShipOrderAttentionNeeded;
-using OMS.ViewModels.ShipOrders.ListEdit.Helpers;
-using OMS.ViewModels.Core.ColumnPicker.Models;
-using OMS.Utils.Services.LargeAttachmentSaver;
 using ThreadingTask = System.Threading.Tasks.Task;
-using OMS.ViewModels.ShipOrders.ScheduleList.ViewModels;
-using OMS.Core.ChangeTracking.Models.OrderExportLogs.ExportObjects.Base;
-using OMS.Remote.Services.Dictionaries.DocumentTag;
-using OMS.ViewModels.ItemReceipt.Edit.ActionsManager.Helpers;
-using OMS.ViewModels.Core.FilterSorting;
-using OMS.Models.Shared.Item.ItemLocation;
 using OMS.Utils.Constants;
-using OMS.ViewModels.Return;
-using OMS.ViewModels.Core.DataModels;
 using OMS.ViewModels.Customer.Managers;
-using OMS.ViewModels.Item.MassUpdate;
 using OMS.Core.Base;
-using OMS.Shared.Common.Helpers.Strings;
-using OMS.Remote.Services.Dictionaries.Shipping;
-using OMS.Shared.Common.Models.Orders.Base;
-using OMS.ViewModels.Core.Helpers.Storage;
-using OMS.ViewModels.Login.Account;
-using OMS.ViewModels.PickOrder.DetailPanels.Common;
-using OMS.Models.Dictionaries.ECommerce.Enums;
-using OMS.Models.Printing;
-using OMS.Shared.Common.Models.Base;
-using OMS.UnitOfMeasure.Models.Item.ItemUoM;
-using OMS.ViewModels.Core.BulkActionPopup.ViewModels;
 using OMS.ViewModels.ShipOrders.ScheduleList.Models;
 using OMS.Shared.Common.Models.Order;
-using OMS.Remote.Services.Orders.ECommerceShipping.CheckQuantityOverMax;
-using OMS.Remote.Services.Orders.ShipOrder.ShipOrderAttentionNeeded;
-using OMS.Remote.Services.Orders.PickOrder.Lines;
-using OMS.ViewModels.Core.Base.Navigation.RelatedOrders.Dispenser;
-using OMS.Client.Data.Models.DigitalDocuments;
-using OMS.ViewModels.Core.Messages;
 using OMS.ViewModels.CustomerCredit.QuickView;
 using OMS.Helpers.CartonLabelPrint;
 using OMS.Utils.Helpers;
@@ -651,7 +481,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Read-only view of the stored default for printing without a packing slip.
         /// </summary>
-        public bool PrintWithoutPackingSlipByDefault => _printWithoutPackingSlipByDefault;
+        public bool PrintWithoutPackingSlipByDefault { get => _printWithoutPackingSlipByDefault; set { _printWithoutPackingSlipByDefault = value; RaisePropertyChanged(() => PrintWithoutPackingSlipByDefault); } }
 
         /// <summary>
         /// Get or Set property of Detailed View Model for TransferOrderActionsManagerPanelViewModel.
@@ -669,21 +499,21 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Get property of Selected Scheduling Bucket.
         /// </summary>
-        public ShipOrderSchedulingBucket SelectedBucket => _selectedBucket;
+        public ShipOrderSchedulingBucket SelectedBucket { get => _selectedBucket; set { _selectedBucket = value; RaisePropertyChanged(() => SelectedBucket); } }
 
         /// <summary>
         /// The date the scheduler view is positioned on.
         /// </summary>
-        public DateTime SchedulerDate => _schedulerDate;
+        public DateTime SchedulerDate { get => _schedulerDate; set { _schedulerDate = value; RaisePropertyChanged(() => SchedulerDate); } }
 
-        public List<AppointmentsBaseResource> AppointmentsResources => _appointmentsResources;
+        public List<AppointmentsBaseResource> AppointmentsResources { get => _appointmentsResources; set { _appointmentsResources = value; RaisePropertyChanged(() => AppointmentsResources); } }
 
-        public List<ShipOrderScheduleListAppointmentModel> Appointments => _appointments;
+        public List<ShipOrderScheduleListAppointmentModel> Appointments { get => _appointments; set { _appointments = value; RaisePropertyChanged(() => Appointments); } }
 
         /// <summary>
         /// Get property of Selected Appointments.
         /// </summary>
-        public List<ShipOrderScheduleListAppointmentModel> SelectedAppointments => _selectedAppointments;
+        public List<ShipOrderScheduleListAppointmentModel> SelectedAppointments { get => _selectedAppointments; set { _selectedAppointments = value; RaisePropertyChanged(() => SelectedAppointments); } }
 
         /// <summary>
         /// Get property of SelectedListContentViewType.
@@ -693,7 +523,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// <summary>
         /// Get property of SelectedSchedulerType.
         /// </summary>
-        public ViewType SelectedSchedulerType => _selectedSchedulerType;
+        public ViewType SelectedSchedulerType { get => _selectedSchedulerType; set { _selectedSchedulerType = value; RaisePropertyChanged(() => SelectedSchedulerType); } }
 
         /// <summary>
         /// Get property of IsExtendedSearch.
@@ -710,29 +540,29 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// </summary>
         private HashSet<long> _selectedZoneIds = new HashSet<long>();
 
-        public ObservableCollection<ScheduleZoneViewModel> ShippingZones => _shippingZones;
+        public ObservableCollection<ScheduleZoneViewModel> ShippingZones { get => _shippingZones; set { _shippingZones = value; RaisePropertyChanged(() => ShippingZones); } }
 
-        public string SourceOrderNumber => _sourceOrderNumber;
+        public string SourceOrderNumber { get => _sourceOrderNumber; set { _sourceOrderNumber = value; RaisePropertyChanged(() => SourceOrderNumber); } }
 
-        public string ShippingOrderNumber => _shippingOrderNumber;
+        public string ShippingOrderNumber { get => _shippingOrderNumber; set { _shippingOrderNumber = value; RaisePropertyChanged(() => ShippingOrderNumber); } }
 
-        public string RouteNumber => _routeNumber;
+        public string RouteNumber { get => _routeNumber; set { _routeNumber = value; RaisePropertyChanged(() => RouteNumber); } }
 
-        public string TrackingNumber => _trackingNumber;
+        public string TrackingNumber { get => _trackingNumber; set { _trackingNumber = value; RaisePropertyChanged(() => TrackingNumber); } }
 
-        public DateRange SoDateRange => _soDateRange;
+        public DateRange SoDateRange { get => _soDateRange; set { _soDateRange = value; RaisePropertyChanged(() => SoDateRange); } }
 
-        public DateRange ShipDateRange => _shipDateRange;
+        public DateRange ShipDateRange { get => _shipDateRange; set { _shipDateRange = value; RaisePropertyChanged(() => ShipDateRange); } }
 
-        public DateRange RequestedShipDateRange => _requestedShipDateRange;
+        public DateRange RequestedShipDateRange { get => _requestedShipDateRange; set { _requestedShipDateRange = value; RaisePropertyChanged(() => RequestedShipDateRange); } }
 
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(() => Customers); } }
 
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
-        public string CustomerPO => _customerPo;
+        public string CustomerPO { get => _customerPo; set { _customerPo = value; RaisePropertyChanged(() => CustomerPO); } }
 
-        public string ShipTo => _shipTo;
+        public string ShipTo { get => _shipTo; set { _shipTo = value; RaisePropertyChanged(() => ShipTo); } }
 
         public ObservableRangeCollection<ShipOrderStatus> SelectedOrderStatuses => _selectedOrderStatuses;
 
@@ -750,13 +580,13 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public ObservableRangeCollection<OMS.Models.Shared.NameValueModel<QcSubStatus>> SelectedQcSubStatuses => _selectedQcSubStatuses;
 
-        public List<OMS.Models.Shared.NameValueModel<QcSubStatus>> QcSubStatusOptions => _qcSubStatusOptions;
+        public List<OMS.Models.Shared.NameValueModel<QcSubStatus>> QcSubStatusOptions { get => _qcSubStatusOptions; set { _qcSubStatusOptions = value; RaisePropertyChanged(() => QcSubStatusOptions); } }
 
-        public List<OMS.Models.Shared.User.UserListItemDto> SelectedPickers => _selectedPickers;
+        public List<OMS.Models.Shared.User.UserListItemDto> SelectedPickers { get => _selectedPickers; set { _selectedPickers = value; RaisePropertyChanged(() => SelectedPickers); } }
 
-        public List<OMS.Models.Shared.User.UserListItemDto> Pickers => _pickers;
+        public List<OMS.Models.Shared.User.UserListItemDto> Pickers { get => _pickers; set { _pickers = value; RaisePropertyChanged(() => Pickers); } }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
 
         /// <summary>
         /// When true, the fulfilment detail popup is shown. It is set by ShowFulfillmentInfo.
@@ -774,36 +604,36 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public ObservableRangeCollection<ShippingRouteOrderInfoDto> RouteDetails => _routeDetails;
 
-        public WarehouseDto Warehouse => _warehouse;
+        public WarehouseDto Warehouse { get => _warehouse; set { _warehouse = value; RaisePropertyChanged(() => Warehouse); } }
 
-        public bool AttentionOnly => _attentionOnly;
+        public bool AttentionOnly { get => _attentionOnly; set { _attentionOnly = value; RaisePropertyChanged(() => AttentionOnly); } }
 
-        public bool PickOrderAttentionOnly => _pickOrderAttentionOnly;
+        public bool PickOrderAttentionOnly { get => _pickOrderAttentionOnly; set { _pickOrderAttentionOnly = value; RaisePropertyChanged(() => PickOrderAttentionOnly); } }
 
-        public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags => _tags;
-        public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons => _attentionNeededReasons;
+        public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags { get => _tags; set { _tags = value; RaisePropertyChanged(() => Tags); } }
+        public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons { get => _attentionNeededReasons; set { _attentionNeededReasons = value; RaisePropertyChanged(() => AttentionNeededReasons); } }
 
-        public bool AttentionNeededOnly => _attentionNeededOnly;
+        public bool AttentionNeededOnly { get => _attentionNeededOnly; set { _attentionNeededOnly = value; RaisePropertyChanged(() => AttentionNeededOnly); } }
 
-        public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
+        public bool NoAttentionNeededOnly { get => _noAttentionNeededOnly; set { _noAttentionNeededOnly = value; RaisePropertyChanged(() => NoAttentionNeededOnly); } }
 
         public bool Printed => _printed;
 
         public bool NotPrinted => _notPrinted;
 
-        public bool ChargeCC => _chargeCC;
+        public bool ChargeCC { get => _chargeCC; set { _chargeCC = value; RaisePropertyChanged(() => ChargeCC); } }
 
-        public bool HoldOrder => _holdOrder;
+        public bool HoldOrder { get => _holdOrder; set { _holdOrder = value; RaisePropertyChanged(() => HoldOrder); } }
 
-        public bool UnholdOrder => _unholdOrder;
+        public bool UnholdOrder { get => _unholdOrder; set { _unholdOrder = value; RaisePropertyChanged(() => UnholdOrder); } }
 
-        public bool HasLabel => _hasLabel;
+        public bool HasLabel { get => _hasLabel; set { _hasLabel = value; RaisePropertyChanged(() => HasLabel); } }
 
-        public bool HasNotLabel => _hasNotLabel;
+        public bool HasNotLabel { get => _hasNotLabel; set { _hasNotLabel = value; RaisePropertyChanged(() => HasNotLabel); } }
 
         public bool HasPartialLabel => _hasPartialLabel;
 
-        public bool HasNoRoute => _hasNoRoute;
+        public bool HasNoRoute { get => _hasNoRoute; set { _hasNoRoute = value; RaisePropertyChanged(() => HasNoRoute); } }
 
         public bool ViewAll
         {
@@ -813,41 +643,41 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
         }
 
-        public string RefNumber => _refNumber;
+        public string RefNumber { get => _refNumber; set { _refNumber = value; RaisePropertyChanged(() => RefNumber); } }
 
-        public string PickupNumber => _pickupNumber;
+        public string PickupNumber { get => _pickupNumber; set { _pickupNumber = value; RaisePropertyChanged(() => PickupNumber); } }
 
-        public DateRange PickupDateRange => _pickupDateRange;
+        public DateRange PickupDateRange { get => _pickupDateRange; set { _pickupDateRange = value; RaisePropertyChanged(() => PickupDateRange); } }
 
-        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set { _paymentTerms = value; RaisePropertyChanged(() => PaymentTerms); } }
 
-        public PaymentTermDto PaymentTerm => _paymentTerm;
+        public PaymentTermDto PaymentTerm { get => _paymentTerm; set { _paymentTerm = value; RaisePropertyChanged(() => PaymentTerm); } }
 
-        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
+        public ObservableRangeCollection<NameDto> TruckTypes { get => _truckTypes; set { _truckTypes = value; RaisePropertyChanged(() => TruckTypes); } }
 
-        public NameDto SelectedTruckType => _selectedTruckType;
+        public NameDto SelectedTruckType { get => _selectedTruckType; set { _selectedTruckType = value; RaisePropertyChanged(() => SelectedTruckType); } }
 
-        public List<VendorListDto> Vendors => _vendors;
+        public List<VendorListDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
 
-        public List<VendorListDto> SelectedVendors => _selectedVendors;
+        public List<VendorListDto> SelectedVendors { get => _selectedVendors; set { _selectedVendors = value; RaisePropertyChanged(() => SelectedVendors); } }
 
-        public ObservableRangeCollection<DriverListDto> Drivers => _drivers;
+        public ObservableRangeCollection<DriverListDto> Drivers { get => _drivers; set { _drivers = value; RaisePropertyChanged(() => Drivers); } }
 
-        public DriverListDto SelectedDriver => _selectedDriver;
+        public DriverListDto SelectedDriver { get => _selectedDriver; set { _selectedDriver = value; RaisePropertyChanged(() => SelectedDriver); } }
 
-        public bool OnlyNoTruck => _onlyNoTruck;
+        public bool OnlyNoTruck { get => _onlyNoTruck; set { _onlyNoTruck = value; RaisePropertyChanged(() => OnlyNoTruck); } }
 
-        public ObservableCollection<BrandDto> Brands => _brands;
+        public ObservableCollection<BrandDto> Brands { get => _brands; set { _brands = value; RaisePropertyChanged(() => Brands); } }
 
-        public List<BrandDto> SelectedBrands => _selectedBrands;
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+        public List<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
+        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set { _categories = value; RaisePropertyChanged(() => Categories); } }
 
-        public List<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public List<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
-        public OrderHoldOnReason? SelectedOrderHoldOnReason => _selectedOrderHoldOnReason;
+        public OrderHoldOnReason? SelectedOrderHoldOnReason { get => _selectedOrderHoldOnReason; set { _selectedOrderHoldOnReason = value; RaisePropertyChanged(() => SelectedOrderHoldOnReason); } }
 
-        public ObservableCollection<LabelDto> Labels => _labels;
+        public ObservableCollection<LabelDto> Labels { get => _labels; set { _labels = value; RaisePropertyChanged(() => Labels); } }
 
-        public List<LabelDto> SelectedLabels => _selectedLabels;
+        public List<LabelDto> SelectedLabels { get => _selectedLabels; set { _selectedLabels = value; RaisePropertyChanged(() => SelectedLabels); } }
     }
 }

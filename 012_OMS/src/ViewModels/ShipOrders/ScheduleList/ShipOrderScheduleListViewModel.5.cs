@@ -35,17 +35,17 @@ using Dictionary = OMS.Resources.Dictionary;
 public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<ShipOrderScheduleListItemModel, ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>,
 	IListViewModelWithStatuses, IListViewModel
 {
-	public bool NoLabels => _noLabels;
+	public bool NoLabels { get => _noLabels; set { _noLabels = value; RaisePropertyChanged(() => NoLabels); } }
 
-	public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+	public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set { _customerTypes = value; RaisePropertyChanged(() => CustomerTypes); } }
 
-	public CustomerTypeDto CustomerType => _customerType;
+	public CustomerTypeDto CustomerType { get => _customerType; set { _customerType = value; RaisePropertyChanged(() => CustomerType); } }
 
 	public ObservableRangeCollection<CompanySize> SelectedCompanySizes => _selectedCompanySizes;
 
-	public ObservableRangeCollection<SalesRepresentativeDto> SalesReps => _salesReps;
+	public ObservableRangeCollection<SalesRepresentativeDto> SalesReps { get => _salesReps; set { _salesReps = value; RaisePropertyChanged(() => SalesReps); } }
 
-	public SalesRepresentativeDto SelectedSalesRep => _selectedSalesRep;
+	public SalesRepresentativeDto SelectedSalesRep { get => _selectedSalesRep; set { _selectedSalesRep = value; RaisePropertyChanged(() => SelectedSalesRep); } }
 
 	public SalesRepresentativeDto DefaultSalesRep { get; set; }
 
@@ -55,9 +55,9 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public bool HasNoParent => _hasNoParent;
 
-	public bool ExcludeChannels => _excludeChannels;
+	public bool ExcludeChannels { get => _excludeChannels; set { _excludeChannels = value; RaisePropertyChanged(() => ExcludeChannels); } }
 
-	public bool ShowFirstSoShipOrder => _showFirstSoShipOrder;
+	public bool ShowFirstSoShipOrder { get => _showFirstSoShipOrder; set { _showFirstSoShipOrder = value; RaisePropertyChanged(() => ShowFirstSoShipOrder); } }
 
 	public bool CanUnselectAllInventoryStatuses => InventoryStatuses?.Any((StatusViewModel x) => x.Selected) ?? false;
 
@@ -67,11 +67,11 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public bool AllAccountStatusesSelected => _allAccountStatusesSelected;
 
-	public ObservableRangeCollection<StatusViewModel> InventoryStatuses => _inventoryStatuses;
+	public ObservableRangeCollection<StatusViewModel> InventoryStatuses { get => _inventoryStatuses; set { _inventoryStatuses = value; RaisePropertyChanged(() => InventoryStatuses); } }
 
-	public ObservableRangeCollection<StatusViewModel> AccountStatuses => _accountStatuses;
+	public ObservableRangeCollection<StatusViewModel> AccountStatuses { get => _accountStatuses; set { _accountStatuses = value; RaisePropertyChanged(() => AccountStatuses); } }
 
-	public ShippingScheduleCountDto Counters => _counters;
+	public ShippingScheduleCountDto Counters { get => _counters; set { _counters = value; RaisePropertyChanged(() => Counters); } }
 
 	/// <summary>
 	/// With no row selected, the totals come from the server Counters for the whole filtered
@@ -201,21 +201,21 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	public string UnholdName { get; set; }
 
-	public string PalletNumber => _palletNumber;
+	public string PalletNumber { get => _palletNumber; set { _palletNumber = value; RaisePropertyChanged(() => PalletNumber); } }
 
 	public BulkSendEmailViewModel SendEmailToTrackingCompaniesPanel { get; set; }
 
-	public ObservableRangeCollection<CarrierDto> Carriers => _carriers;
+	public ObservableRangeCollection<CarrierDto> Carriers { get => _carriers; set { _carriers = value; RaisePropertyChanged(() => Carriers); } }
 
-	public bool WithNoCarriers => _withNoCarriers;
+	public bool WithNoCarriers { get => _withNoCarriers; set { _withNoCarriers = value; RaisePropertyChanged(() => WithNoCarriers); } }
 
 	public ObservableRangeCollection<CarrierDto> SelectedCarriers => _selectedCarriers;
 
-	public ObservableRangeCollection<DynamicDictionaryItemDto> ScacCodes => _scacCodes;
+	public ObservableRangeCollection<DynamicDictionaryItemDto> ScacCodes { get => _scacCodes; set { _scacCodes = value; RaisePropertyChanged(() => ScacCodes); } }
 
-	public ObservableRangeCollection<DynamicDictionaryItemDto> SelectedScacCodes => _selectedScacCodes;
+	public ObservableRangeCollection<DynamicDictionaryItemDto> SelectedScacCodes { get => _selectedScacCodes; set { _selectedScacCodes = value; RaisePropertyChanged(() => SelectedScacCodes); } }
 
-	public bool WithNoScacCode => _withNoScacCode;
+	public bool WithNoScacCode { get => _withNoScacCode; set { _withNoScacCode = value; RaisePropertyChanged(() => WithNoScacCode); } }
 
 	public CustomerTypeDto DefaultFilterCustomerType { get; set; }
 
@@ -229,15 +229,15 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
 	protected bool ExcludeSalesTypeInAllocationStores { get; set; }
 
-	public OrderHoldDetailDto HoldDetail => _holdDetail;
+	public OrderHoldDetailDto HoldDetail { get => _holdDetail; set { _holdDetail = value; RaisePropertyChanged(() => HoldDetail); } }
 
 	public string HoldOverrideLabel => "Override Shipping";
 
-	public bool HoldDetailLoading => _holdDetailLoading;
+	public bool HoldDetailLoading { get => _holdDetailLoading; set { _holdDetailLoading = value; RaisePropertyChanged(() => HoldDetailLoading); } }
 
-	public bool HoldDetailError => _holdDetailError;
+	public bool HoldDetailError { get => _holdDetailError; set { _holdDetailError = value; RaisePropertyChanged(() => HoldDetailError); } }
 
-	public bool IsHoldCardOpen => _isHoldCardOpen;
+	public bool IsHoldCardOpen { get => _isHoldCardOpen; set { _isHoldCardOpen = value; RaisePropertyChanged(() => IsHoldCardOpen); } }
 
 	/// <summary>
 	/// Only cartons, pallets and CBM are refreshed here; RaiseCounters refreshes every total,

@@ -22,7 +22,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList;
 
 public partial class ShipOrderScheduleListViewModel :
     SelectableListViewModel
-    <Models.Schedule.Shipping.ShipOrderScheduleListItemModel,
+    <OMS.Models.Schedule.Shipping.ShipOrderScheduleListItemModel,
         ShippingScheduleFilter, ShipOrderScheduleListItemViewModel>, IListViewModelWithStatuses
 {
     protected override async Task<bool> InitColumnPicker()
@@ -52,75 +52,75 @@ public partial class ShipOrderScheduleListViewModel :
         {
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Order #"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Shipping Sched.", action: () => ShowScheduledColumns()),
+                .Map("Shipping Sched.", showAction: () => ShowScheduledColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Order Date"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Requested Ship Date",
-                action: () => ShowRequestedShipDateColumns(), getName: () => "Requested Date"),
+                showAction: () => ShowRequestedShipDateColumns(), getDisplayName: () => "Requested Date"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Create Date"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Customer PO"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("SHO#"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Route #",
-                action: () => canViewRoutes && SelectedBucket != ShipOrderSchedulingBucket.AllActive &&
+                showAction: () => canViewRoutes && SelectedBucket != ShipOrderSchedulingBucket.AllActive &&
                               SelectedBucket != ShipOrderSchedulingBucket.OnHold),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Customer"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Store",
-                getName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.Store?.DisplayName),
+                getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShipOrder?.Store?.DisplayName),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Payment Term", action: () => ShowExtendedColumns()),
+                .Map("Payment Term", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Total", action: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.GENERAL_VIEWTOTALS)),
+                .Map("Total", showAction: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.GENERAL_VIEWTOTALS)),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Invoice Total"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Invoice Open Balance"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Ship To"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Pallet",
-                action: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.VAL_HIDE_PALLET_COLUMN_ON_UI),
-                getName: () => OutboundHandlingUnitTerms.For(OutboundHandlingUnitTypeSetting).Singular),
+                showAction: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.VAL_HIDE_PALLET_COLUMN_ON_UI),
+                getDisplayName: () => OutboundHandlingUnitTerms.For(OutboundHandlingUnitTypeSetting).Singular),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Carrier",
-                action: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Carrier
+                showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Carrier
                     ?.DisplayOnUi == true,
-                getName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Carrier
+                getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Carrier
                     ?.DisplayName),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Pre-Shipping", action: () => ShowExtendedColumns()),
+                .Map("Pre-Shipping", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Confirm.", action: () => ShowExtendedColumns()),
+                .Map("Confirm.", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Zone"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Pickers",
-                action: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Picker
+                showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Picker
                     ?.DisplayOnUi == true,
-                getName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Picker
+                getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.ShippingSchedule?.Picker
                     ?.DisplayName),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Truck / Driver"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Stop",
-                action: () => SelectedBucket != ShipOrderSchedulingBucket.AllActive),
+                showAction: () => SelectedBucket != ShipOrderSchedulingBucket.AllActive),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Note"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Awaiting PO",
-                action: () => SelectedBucket != ShipOrderSchedulingBucket.Completed &&
+                showAction: () => SelectedBucket != ShipOrderSchedulingBucket.Completed &&
                               SelectedBucket != ShipOrderSchedulingBucket.ReadyForPacking),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Order Status"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Inventory Status",
-                action: () => SelectedBucket == ShipOrderSchedulingBucket.All ||
+                showAction: () => SelectedBucket == ShipOrderSchedulingBucket.All ||
                               SelectedBucket == ShipOrderSchedulingBucket.HoldForInventory),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Picked Status"),
-            DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Project", action: () => _securityManager.CurrentUser.Roles != null &&
+            DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Project", showAction: () => _securityManager.CurrentUser.Roles != null &&
                 _securityManager.CurrentUser.Roles.Contains(UserRoles.ENABLE_SALES_ORDER_PROJECT_DISTRIBUTION)),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Pallet Assign",
-                action: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.VAL_HIDE_PALLET_COLUMN_ON_UI)),
+                showAction: () => _securityManager.CurrentUser.Roles != null && _securityManager.CurrentUser.Roles.Contains(UserRoles.VAL_HIDE_PALLET_COLUMN_ON_UI)),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("LTL Status"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Created By"),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Amount To Collect", action: () => ShowExtendedColumns()),
+                .Map("Amount To Collect", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Credit Hold",
-                action: () => IsExtendedSearch),
-            DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Brand", action: () => ShowBrandColumn()),
+                showAction: () => IsExtendedSearch),
+            DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Brand", showAction: () => ShowBrandColumn()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Category",
-                action: () => ShowCategoryColumn()),
+                showAction: () => ShowCategoryColumn()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Invent. Avail", action: () => ShowExtendedColumns()),
+                .Map("Invent. Avail", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Purchase Order #", action: () => ShowExtendedColumns()),
+                .Map("Purchase Order #", showAction: () => ShowExtendedColumns()),
             DependencyContainer.Resolve<ColumnSelectorItemViewModel>()
-                .Map("Reference #", action: () => ShowExtendedColumns())
+                .Map("Reference #", showAction: () => ShowExtendedColumns())
         };
 
         // The columns reach the selector in this list order under the "Shipping Schedule" name.

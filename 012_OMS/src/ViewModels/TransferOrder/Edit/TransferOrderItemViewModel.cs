@@ -175,6 +175,14 @@ namespace OMS.ViewModels.TransferOrder.Edit
             ParentViewModel != null && ParentViewModel.Status != TransferOrderStatus.Closed &&
             ParentViewModel.Status != TransferOrderStatus.Rejected;
 
+        /// <summary>
+        /// Qty stays editable until the line is received, on an order that is neither closed nor rejected.
+        /// </summary>
+        public bool CanChangeQty =>
+            ReceiveStatus != TransferOrderItemReceiveStatus.Received &&
+            ParentViewModel != null && ParentViewModel.Status != TransferOrderStatus.Closed &&
+            ParentViewModel.Status != TransferOrderStatus.Rejected;
+
         public bool CanUseUnitsOfMeasure => Model?.Item?.UnitOfMeasure != null;
         public bool NotNeedUnitOfMeasure => !CanUseUnitsOfMeasure;
 

@@ -398,8 +398,8 @@ namespace OMS.ViewModels.VendorCredit.Edit
             get { return GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchZonesCommand, SearchZones); }
         }
         public bool SupportNegativeInventory { get; set; }
-        public EntitySyncStatus SyncStatus => _syncStatus;
-        public DateTime? LastSyncDate => _lastSyncDate;
+        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
+        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
         public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
         public ObservableCollection<BrandDto> Brands => _brands;
         public ObservableCollection<NameDescriptionDto> Categories => _categories;

@@ -584,6 +584,11 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     
     public bool IsBillOfMaterialsTabVisible => _isBillOfMaterialsTabVisible;
 
+    /// <summary>
+    /// The display unit is required once the selected item has a unit of measure set to pick from.
+    /// </summary>
+    public bool NeedValidateDisplayUnitOfMeasure => SelectedItem?.AdditionalInfo?.UnitOfMeasureSetId is not null;
+
     [RequiredRule(IsEnableValidationProperty = nameof(NeedValidateDisplayUnitOfMeasure))]
     public UnitOfMeasureDto DisplayUnitOfMeasure
     {
@@ -622,8 +627,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     }
 
     public EntitySyncStatus SyncStatus => _syncStatus;
+    EntitySyncStatus ISyncEntityViewModel.SyncStatus { get => _syncStatus; set { _syncStatus = value; RaisePropertyChanged(() => SyncStatus); } }
 
     public DateTime? LastSyncDate => _lastSyncDate;
+    DateTime? ISyncEntityViewModel.LastSyncDate { get => _lastSyncDate; set { _lastSyncDate = value; RaisePropertyChanged(() => LastSyncDate); } }
 
     public bool CasePerPalletRequired { get; set; }
 

@@ -30,4 +30,7 @@ public enum InventoryOfferStatus
     [Name("Closed")]
     [CanBeSelected(true)]
     Closed = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    All = 5,
 }

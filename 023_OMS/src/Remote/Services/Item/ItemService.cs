@@ -1092,6 +1092,14 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// The first selling item the search finds, or null when it finds none.
+        /// </summary>
+        public async Task<SellingItemModel> SearchFirst(SellingItemFilter filter)
+        {
+            return (await Search(filter))?.FirstOrDefault();
+        }
+
+        /// <summary>
         /// Selling item search. Offline, it reads from the local database and applies customer
         /// pricing. Online, it calls the server and can be cancelled through the filter's search
         /// token.

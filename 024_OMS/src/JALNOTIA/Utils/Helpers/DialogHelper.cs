@@ -70,5 +70,298 @@ namespace OMS.Utils.Helpers
 
             return null;
         }
+
+        // Message boxes. The caption is left empty where the caller gives none, as in ShowInformation.
+        private static System.Windows.MessageBoxResult Message(string message, string caption, System.Windows.MessageBoxButton button, System.Windows.MessageBoxImage image)
+        {
+            return System.Windows.MessageBox.Show(message, caption ?? string.Empty, button, image);
+        }
+
+        public System.Windows.MessageBoxResult ShowMessage(string message)
+        {
+            return Message(message, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+        }
+
+        public System.Windows.MessageBoxResult ShowMessage(string caption, string message, System.Windows.MessageBoxButton button, System.Windows.MessageBoxImage image)
+        {
+            return Message(message, caption, button, image);
+        }
+
+        public void AddMessageOk(string message) => ShowMessage(message);
+
+        public void ShowNotification(string message) => ShowMessage(message);
+
+        public void ShowNotification(string caption, string message) => Message(message, caption, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+
+        public void SuccessNotification(string message) => ShowMessage(message);
+
+        public void ShowDialogExport() => ShowMessage("Export completed.");
+
+        // The icon follows the message type; an unknown type shows no icon.
+        public Task<System.Windows.MessageBoxResult> Show(string message, OMS.Shared.Common.Enums.MessageType type, System.Windows.MessageBoxButton button)
+        {
+            var image = type switch
+            {
+                OMS.Shared.Common.Enums.MessageType.Question => System.Windows.MessageBoxImage.Question,
+                OMS.Shared.Common.Enums.MessageType.Info => System.Windows.MessageBoxImage.Information,
+                OMS.Shared.Common.Enums.MessageType.Warning => System.Windows.MessageBoxImage.Warning,
+                OMS.Shared.Common.Enums.MessageType.Error => System.Windows.MessageBoxImage.Error,
+                _ => System.Windows.MessageBoxImage.None
+            };
+            return Task.FromResult(Message(message, null, button, image));
+        }
+
+        public void ShowToastNotification(string message) => ShowMessage(message);
+
+        public void ShowSuccessfulDialog(string message) => ShowMessage(message);
+
+        public Task ShowDialogWindow(string message)
+        {
+            ShowMessage(message);
+            return Task.CompletedTask;
+        }
+
+        public Task Information(string message)
+        {
+            ShowInformation(message);
+            return Task.CompletedTask;
+        }
+
+        public Task ShowAlert(string message)
+        {
+            Message(message, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
+            return Task.CompletedTask;
+        }
+
+        public Task ShowAlert(string caption, string message)
+        {
+            Message(message, caption, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
+            return Task.CompletedTask;
+        }
+
+        public Task ShowGrowlDialogAsync(string caption, string message) => ShowAlert(caption, message);
+
+        public void ShowWarning(string message) => Message(message, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+
+        public void ShowWarningDialog(string message) => ShowWarning(message);
+
+        public void Error(string message) => Message(message, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+
+        public void ShowErrorDialog(string message) => Error(message);
+
+        public Task ShowErrorMessage(string message)
+        {
+            Error(message);
+            return Task.CompletedTask;
+        }
+
+        public void ShowException(Exception exception) => Error(exception.Message);
+
+        // Questions: true (or Yes) only when the user answers Yes.
+        public bool Question(string message)
+        {
+            return Message(message, null, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes;
+        }
+
+        public Task<bool> Question(string caption, string message)
+        {
+            return Task.FromResult(Message(message, caption, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question) == System.Windows.MessageBoxResult.Yes);
+        }
+
+        public Task<System.Windows.MessageBoxResult> ShowQuestion(string message, string caption = null, System.Windows.MessageBoxButton buttons = System.Windows.MessageBoxButton.YesNo)
+        {
+            return Task.FromResult(Message(message, caption, buttons, System.Windows.MessageBoxImage.Question));
+        }
+
+        public Task<bool> ShowYesNoMessage(string message) => Question(null, message);
+
+        public Task<bool> ShowConfirmDialog(string message) => Question(null, message);
+
+        public Task<bool> ShowConfirmDialog(string caption, string message) => Question(caption, message);
+
+        public Task<bool> ShowConfirmationDialog(string message = null) => Question(null, message ?? "Are you sure?");
+
+        public Task<bool> ShowConfirmationDeleteDialog() => Question(null, "Are you sure you want to delete the selected records?");
+
+        public bool ShowConfirmation(string message, string question)
+        {
+            return Question($"{message}{Environment.NewLine}{question}");
+        }
+
+        // Runs the action only when the user answers Yes.
+        public async Task ShowConfirmation(string message, string caption, Func<Task> onConfirm)
+        {
+            if (await Question(caption, message))
+            {
+                await onConfirm();
+            }
+        }
+
+        public Task ShowDeleteConfirmation(Func<Task> onDelete)
+        {
+            return ShowConfirmation("Are you sure you want to delete the selected records?", string.Empty, onDelete);
+        }
+
+        // Yes stands for the first button text, No for the second; Cancel when the box is closed.
+        public System.Windows.MessageBoxResult ShowTwoButtonConfirmation(string message, string yesText, string noText)
+        {
+            return Message($"{message}{Environment.NewLine}{Environment.NewLine}Yes: {yesText}{Environment.NewLine}No: {noText}",
+                null, System.Windows.MessageBoxButton.YesNoCancel, System.Windows.MessageBoxImage.Question);
+        }
+
+        public async Task ShowDocumentOpenDialog(string caption, string question, Action open)
+        {
+            if (await Question(caption, question))
+            {
+                open();
+            }
+        }
+
+        // After a file was written: offers to open it (or its folder).
+        public void ShowDialog(string fileName)
+        {
+            if (Question($"The file was saved to {fileName}.{Environment.NewLine}Do you want to open it?"))
+            {
+                OpenFile(fileName);
+            }
+        }
+
+        public void ShowOpenFile(string fileName) => ShowDialog(fileName);
+
+        public Task ShowSuccessfullExcelFileExportMessage(string fileName)
+        {
+            ShowDialog(fileName);
+            return Task.CompletedTask;
+        }
+
+        public void OpenReportView(string fileName) => OpenFile(fileName);
+
+        public async Task AskToOpenDocumentFolder(string fileName)
+        {
+            if (await Question(null, $"The file was saved to {fileName}.{Environment.NewLine}Do you want to open the folder?"))
+            {
+                OpenFolder(fileName);
+            }
+        }
+
+        // Null when cancelled, true to print, false to open.
+        public Task<bool?> ShowPrintOrOpenConfirmationForExcel()
+        {
+            var result = Message("Do you want to print the file? Choose No to open it.", null, System.Windows.MessageBoxButton.YesNoCancel, System.Windows.MessageBoxImage.Question);
+            return Task.FromResult(result switch
+            {
+                System.Windows.MessageBoxResult.Yes => (bool?)true,
+                System.Windows.MessageBoxResult.No => false,
+                _ => null
+            });
+        }
+
+        public Task PrintExcelFile(string fileName)
+        {
+            // The program the system associates with the file prints it.
+            return Task.Run(() => Process.Start(new ProcessStartInfo()
+            {
+                FileName = fileName,
+                Verb = "print",
+                UseShellExecute = true
+            })?.WaitForExit());
+        }
+
+        // File dialogs.
+        public string DefaultPath => Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+
+        public Microsoft.Win32.SaveFileDialog CreateSaveFileDialog(string description = null, string extension = null, string filter = null, string filename = null)
+        {
+            return new Microsoft.Win32.SaveFileDialog
+            {
+                Filter = filter ?? $"{description} (*.{extension})|*.{extension}",
+                DefaultExt = extension,
+                FileName = filename ?? string.Empty,
+                InitialDirectory = DefaultPath
+            };
+        }
+
+        public Microsoft.Win32.SaveFileDialog GetFileSaveDialog(string extension)
+        {
+            extension = extension.TrimStart('.');
+            return CreateSaveFileDialog(extension.ToUpperInvariant(), extension);
+        }
+
+        public Microsoft.Win32.SaveFileDialog PreparePdfDialog(string fileName)
+        {
+            return CreateSaveFileDialog("PDF", "pdf", filename: fileName);
+        }
+
+        // Null when the user cancels.
+        public Microsoft.Win32.SaveFileDialog ShowExcelFileDialog(string fileName)
+        {
+            var dialog = CreateSaveFileDialog("Excel", "xlsx", filename: fileName);
+            return dialog.ShowDialog() == true ? dialog : null;
+        }
+
+        public bool ShowSaveFileDialog(Microsoft.Win32.SaveFileDialog dialog)
+        {
+            return dialog.ShowDialog() == true;
+        }
+
+        // The chosen file opened for writing, null when the user cancels.
+        public Task<System.IO.Stream> ShowWindowsSaveFileDialog(Microsoft.Win32.SaveFileDialog dialog, string fileType)
+        {
+            var extension = System.IO.Path.GetExtension(dialog.FileName).TrimStart('.');
+            dialog.Filter = $"{fileType} (*.{extension})|*.{extension}";
+            dialog.DefaultExt = extension;
+            return Task.FromResult(dialog.ShowDialog() == true ? (System.IO.Stream)System.IO.File.Create(dialog.FileName) : null);
+        }
+
+        // The chosen files, empty when the user cancels.
+        public string[] ShowOpenFileDialog(string filter)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Filter = filter,
+                Multiselect = true,
+                InitialDirectory = DefaultPath
+            };
+            return dialog.ShowDialog() == true ? dialog.FileNames : Array.Empty<string>();
+        }
+
+        // Long operations: the wait cursor shows while they run; a failure is shown and passed on.
+        public async Task<T> BusyIndicateOperation<T>(Func<Task<T>> operation)
+        {
+            var cursor = System.Windows.Input.Mouse.OverrideCursor;
+            System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+            try
+            {
+                return await operation();
+            }
+            finally
+            {
+                System.Windows.Input.Mouse.OverrideCursor = cursor;
+            }
+        }
+
+        public Task<T> ShowLoading<T>(Func<Task<T>> operation) => BusyIndicateOperation(operation);
+
+        public async Task<T> TryExecuteInDialog<T>(Func<Task<T>> operation)
+        {
+            try
+            {
+                return await BusyIndicateOperation(operation);
+            }
+            catch (Exception ex)
+            {
+                Error(ex.Message);
+                throw;
+            }
+        }
+
+        public Task TryExecuteInDialog(Func<Task> operation)
+        {
+            return TryExecuteInDialog(async () =>
+            {
+                await operation();
+                return true;
+            });
+        }
     }
 }

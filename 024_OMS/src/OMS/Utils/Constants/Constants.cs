@@ -15,6 +15,7 @@ public class Constants
     /// </summary>
     public const int MaxQbTextLength = 4095;
     public const int MaxPriceLevels = 26;
+    public const int DESCRIPTION_LENGTH_5000 = 5000;
 
     /// <summary>
     /// Alternation splits this pattern in two: either digits followed by a dot and one or two

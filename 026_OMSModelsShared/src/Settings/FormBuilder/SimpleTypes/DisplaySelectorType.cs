@@ -29,4 +29,9 @@ public enum DisplaySelectorType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Item = 19,
     Checkbox = 20,
+    ItemPackageRule = 21,
+    Items = 22,
+    Pos = 23,
+    Bill = 24,
+    PurchaseOrder = 25,
 }

@@ -34,4 +34,19 @@ public enum OrderPrintDialogTypes
     // Read by the code, not declared in the first commit: values continue after the highest.
     Estimate = 28,
     ReturnReceipt = 69,
+    [Description("Print Pick Order")] PickOrder = 70,
+    [Description("Account Invoice")]
+    AccountInvoice = 71,
+    [Description("Case Label")]
+    CaseLabel = 72,
+    [Description("Grouped Case Label")]
+    GroupedCaseLabel = 73,
+    [Description("Pallet Label")]
+    PalletLabel = 74,
+    [Description("So Po Address Labels")]
+    SoPoAddressLabels = 75,
+    [Description("Pallet Address Labels")]
+    PalletAddressLabels = 76,
+    [Description("Pallet Destination Label")]
+    PalletDestinationLabel = 77,
 }

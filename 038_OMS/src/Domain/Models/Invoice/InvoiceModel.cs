@@ -178,6 +178,7 @@ namespace OMS.Domain.Models.Invoice
 
         public string CreatedBy { get; set; }
         public IList<long> ShipOrderIds { get; set; }
+        public IList<long> ItemReceiptIds { get; set; }
         public bool HasLabel { get; set; }
         public bool IsDeleted { get; set; }
         public bool IsDropShip { get; set; }

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Bill;

@@ -8,6 +8,9 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs.Models
     {
         None,
         SheetOnly,
-        SheetAndRegularPriceA
+        SheetAndRegularPriceA,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Cancel = 3,
     }
 }

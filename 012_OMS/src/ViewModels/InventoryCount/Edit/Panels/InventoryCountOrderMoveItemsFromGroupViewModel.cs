@@ -32,9 +32,9 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
 
         public bool FirstGroup { get; set; }
 
-        public InventoryLocationQtyDto Location => _location;
+        public InventoryLocationQtyDto Location { get => _location; set => SetProperty(() => Location, ref _location, value); }
 
-        public decimal? AvailableQty => _availableQty;
+        public decimal? AvailableQty { get => _availableQty; set => SetProperty(() => AvailableQty, ref _availableQty, value); }
 
         /// <summary>
         /// Validated to stay between 0 and AvailableQty.
@@ -42,7 +42,7 @@ namespace OMS.ViewModels.InventoryCount.Edit.Panels
         [NumericRangeRule(MinValue = 0, MaxValueOppositeProperty = nameof(AvailableQty), ErrorMessagePattern = "Move Qty should be in the range of {0} to {1}.")]
         public decimal? MoveQty => _moveQty;
 
-        public ObservableCollection<InventoryCountOrderMoveItemsFromItemViewModel> ItemsFrom => _itemsFrom;
+        public ObservableCollection<InventoryCountOrderMoveItemsFromItemViewModel> ItemsFrom { get => _itemsFrom; set => SetProperty(() => ItemsFrom, ref _itemsFrom, value); }
 
         #endregion Public Properties
 

@@ -75,9 +75,9 @@ public class DiscountCampaignItemViewModel : EditViewModel<DiscountCampaignFilte
     }
 
     [ActionRule(Action = nameof(ValidateItem), ErrorMessage = "Selected Item already exists in Campaign")]
-    public SellingItemModel SelectedItem => Model.Item;
+    public SellingItemModel SelectedItem { get => Model.Item; set => SetProperty(() => SelectedItem, () => Model.Item, Model, value); }
 
-    public IList<DiscountCampaignCustomerDto> Customers => Model.Customers;
+    public IList<DiscountCampaignCustomerDto> Customers { get => Model.Customers; set => SetProperty(() => Customers, () => Model.Customers, Model, value); }
 
     public DiscountType DiscountType => Model.DiscountType;
 

@@ -645,6 +645,15 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         }
 
         /// <summary>
+        /// Asks the server whether the coupon number is unique; the given campaign, customer or item
+        /// is the one that owns the number, so its own number does not count.
+        /// </summary>
+        public async Task<bool> ValidateCoupon(string couponNumber, DiscountCampaignViewModel campaign = null, DiscountCampaignCustomerViewModel customer = null, DiscountCampaignItemViewModel item = null)
+        {
+            return await _discountCampaignService.CouponNumberIsUnique(couponNumber, campaign?.Id, customer?.Model.Id, item?.Model.Id);
+        }
+
+        /// <summary>
         /// Exports the selected customers; if none are selected, all filled rows are exported; if
         /// there are none, nothing happens and no dialog opens.
         /// </summary>

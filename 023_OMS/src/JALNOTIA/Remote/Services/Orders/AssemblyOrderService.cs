@@ -107,6 +107,12 @@ public class AssemblyOrderService : ISearchService<AssemblyOrderListItemDto, Ass
         return await _httpClient.Post<AssemblyOrderSaveContract, bool>(nameof(QuickSave), contract);
     }
 
+    public async Task<RelatedTransactionInfoModel> LoadAssemblyOrderRecentTransactionsGroupByOwner(long id)
+    {
+        var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadAssemblyOrderRecentTransactionsGroupByOwner), new { id });
+        return _recentTransactionMapper.Map(dto);
+    }
+
     public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
     {
         var info = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { id });

@@ -116,6 +116,12 @@ public class ItemShippingOrderService : ISearchService<ItemShippingOrderListItem
         return response.List;
     }
 
+    public async Task<RelatedTransactionInfoModel> LoadShippingOrderRecentTransactionsGroupByOwner(long id)
+    {
+        var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadShippingOrderRecentTransactionsGroupByOwner), new { id });
+        return _recentTransactionMapper.Map(dto);
+    }
+
     public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
     {
         var info = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { id });

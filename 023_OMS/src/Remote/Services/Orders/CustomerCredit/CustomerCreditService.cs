@@ -194,6 +194,12 @@ public class CustomerCreditService : ISearchService<CustomerCreditListItemModel,
     return await _httpClient.Post<CustomerCreditSaveParameter, long>("SaveDraft", saveModel);
   }
 
+  public async Task<RelatedTransactionInfoModel> LoadCustomerCreditRecentTransactionsGroupByOwner(long id)
+  {
+      var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadCustomerCreditRecentTransactionsGroupByOwner), new { id });
+      return _recentTransactionMapper.Map(dto);
+  }
+
   public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
   {
     var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>("LoadRelatedTransactionInfo", new
@@ -382,6 +388,18 @@ public class CustomerCreditService : ISearchService<CustomerCreditListItemModel,
       .PostList<CustomerCreditItemCostOptionsFilter, CustomerCreditCostSourceDto>("GetCustomerCreditItemCostOptions", filter))
     ?.List?
     .ToList();
+
+  /// <summary>
+  /// Cost options of one item on a saved credit, through GetCustomerCreditItemCostOptions.
+  /// </summary>
+  public Task<IList<CustomerCreditCostSourceDto>> GetCostSourcesAsync(long customerCreditId, long itemId, DateTime? returnDate) =>
+    GetCustomerCreditItemCostOptions(new CustomerCreditItemCostOptionsFilter { CustomerCreditId = customerCreditId, ItemIds = new[] { itemId }, ReturnDate = returnDate });
+
+  /// <summary>
+  /// Cost options of one item before the credit is saved (no credit id); the item name is not sent.
+  /// </summary>
+  public Task<IList<CustomerCreditCostSourceDto>> GetBasicSourcesAsync(long itemId, string itemName, DateTime? returnDate) =>
+    GetCustomerCreditItemCostOptions(new CustomerCreditItemCostOptionsFilter { ItemIds = new[] { itemId }, ReturnDate = returnDate });
 
   /// <summary>
   /// Posts with no body and returns the number text as the server produced it.

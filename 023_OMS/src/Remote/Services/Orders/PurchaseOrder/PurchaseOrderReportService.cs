@@ -134,7 +134,7 @@ public class PurchaseOrderReportService
         return row;
     }
 
-    public async Task<IList<PurchaseOrderDataSourceRow>> CreateDataSources(IList<long> ids, bool printCurrency)
+    public async Task<IList<PurchaseOrderDataSourceRow>> CreateDataSources(IList<long> ids, bool printCurrency = false)
     {
         var models = new ReportRequestByIdsModel()
         {

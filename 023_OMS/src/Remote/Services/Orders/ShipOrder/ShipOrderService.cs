@@ -204,6 +204,12 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response;
         }
 
+        public async Task<RelatedTransactionInfoModel> LoadShipOrderRecentTransactionsGroupByOwner(long id)
+        {
+            var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadShipOrderRecentTransactionsGroupByOwner), new { id });
+            return _recentTransactionMapper.Map(dto);
+        }
+
         public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
         {
             var result = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { Id = id });

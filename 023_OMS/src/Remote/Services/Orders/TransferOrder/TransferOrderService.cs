@@ -238,6 +238,12 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     /// </summary>
     /// <param name="id">Transaction item Id</param>
     /// <returns><see cref="RelatedTransactionInfoModel"/></returns>
+    public async Task<RelatedTransactionInfoModel> LoadTransferRequestRecentTransactionsGroupByOwner(long id)
+    {
+        var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadTransferRequestRecentTransactionsGroupByOwner), new { id });
+        return _recentTransactionMapper.Map(dto);
+    }
+
     public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
     {
         var result = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { id });

@@ -151,6 +151,12 @@ public class WorkOrderService : ISearchService<WorkOrderListItemDto, WorkOrderFi
 		return _httpClient.RunRequest<WorkOrderTicketDto, ApiResponseModel<ChangeWorkOrderTicketStatusResult>>("ChangeTicketStatus", ticket, true, RequestType.Post);
 	}
 
+	public async Task<RelatedTransactionInfoModel> LoadWorkOrderRecentTransactionsGroupByOwner(long id)
+	{
+		var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadWorkOrderRecentTransactionsGroupByOwner), new { id });
+		return _recentTransactionMapper.Map(dto);
+	}
+
 	public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
 	{
 		var dto = (await _httpClient.Get<object, RelatedTransactionInfoDto>("LoadRelatedTransactionInfo", new { id }));

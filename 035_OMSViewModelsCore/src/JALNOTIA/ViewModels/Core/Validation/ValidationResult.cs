@@ -18,4 +18,5 @@ public enum ValidationResult
     NoError = Successful,
     NoErrors = Successful,
     Succeeded = Successful,
+    None = 3,
 }

@@ -8,5 +8,10 @@ namespace OMS.Schedule.Common.Models.Enums
         ProductionRequest = 0,
 
         ItemMarkerWizard,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        ByItemSingle = 2,
+        SaleOrderWizards = 3,
+        Default = 4,
     }
 }

@@ -718,6 +718,12 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return _saleOrderMapper.Map(response);
     }
 
+    public async Task<RelatedTransactionInfoModel> LoadSaleOrderRecentTransactionsGroupByOwner(long id)
+    {
+        var dto = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadSaleOrderRecentTransactionsGroupByOwner), new { id });
+        return _recentTransactionMapper.Map(dto);
+    }
+
     public async Task<RelatedTransactionInfoModel> LoadRelatedTransactionInfo(long id)
     {
         var response = await _httpClient.Get<object, RelatedTransactionInfoDto>(nameof(LoadRelatedTransactionInfo), new { id });

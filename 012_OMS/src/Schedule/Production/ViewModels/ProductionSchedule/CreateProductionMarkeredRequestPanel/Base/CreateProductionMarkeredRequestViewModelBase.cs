@@ -33,7 +33,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
     /// the cheapest related items and the stock check for its bill of materials.
     /// </summary>
     public abstract class CreateProductionMarkeredRequestViewModelBase
-        : EditViewModel<ProductionMarkeredRequestModel>, IBaseSelectableListItemModel
+        : EditViewModel<ProductionMarkeredRequestModel>, IBaseSelectableListItemModel, IIdModel
     {
         /// <summary>
         /// The parent panel is held through a weak reference, so a row never keeps the panel alive.
@@ -108,7 +108,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         public virtual decimal? Qty
         {
             get => Model.Qty;
-            set => SetProperty(() => Qty, () => Model.Qty, value);
+            set => SetProperty(() => Qty, () => Model.Qty, Model, value);
         }
 
         public List<ItemRelatedItemDisplayDto> RelatedItems
@@ -166,11 +166,11 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             return searchResult.Any();
         }
 
-        protected async Task SetItem(ItemSetItemDto value, bool setDefaultValue = true, bool isDisabled = false)
+        public virtual async Task SetItem(ItemSetItemDto value, bool setDefaultValue = true, bool isDisabled = false)
         {
             // SetProperty returns false when the value is unchanged, so reselecting the same item
             // does nothing.
-            if (SetProperty(() => SelectedItem, () => Model.Item, value))
+            if (SetProperty(() => SelectedItem, () => Model.Item, Model, value))
             {
                 // The quantity defaults to 1 only when one was not already entered, and never when
                 // the selection is cleared.

@@ -1,3 +1,5 @@
+using OMS.Utils.Helpers;
+
 namespace OMS.Helpers;
 
 public class GetDownloadFilePathByUrlHelper : IGetDownloadFilePathByUrlHelper

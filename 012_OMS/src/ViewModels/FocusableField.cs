@@ -23,6 +23,7 @@ namespace OMS.ViewModels
             {
                 return _locked;
             }
+            set => SetProperty(() => Locked, ref _locked, value);
         }
 
         public SetFocusModel FocusModel

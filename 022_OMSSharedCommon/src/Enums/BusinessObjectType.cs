@@ -654,5 +654,7 @@ namespace OMS.Shared.Common.Enums
         BillOrderItem = 620,
         [Description("Item Shipping Order Line Item")]
         ItemShippingOrderLineItem = 621,
+        [Description("Proforma")]
+        Proforma = 622,
     }
 }

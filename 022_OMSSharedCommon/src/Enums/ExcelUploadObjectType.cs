@@ -45,5 +45,6 @@ namespace OMS.Shared.Common.Enums
         VersionableMeasurements = 33,
         ShipSaleOrderItem = 34,
         ItemBulkUpdatePrice = 35,
+        ItemAsSaleOrder = 36,
     }
 }

@@ -2537,4 +2537,6 @@ public enum UserRoles : long
     ViewingBillProfitLoss = 1000120142,
     [Description("Warehouse Counter")]
     WarehouseCounter = 1000120143,
+    [Description("Product Editor")]
+    ProductEditor = 1000120144,
 }

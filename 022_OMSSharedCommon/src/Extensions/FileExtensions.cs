@@ -8,6 +8,10 @@ namespace OMS.Shared.Common.Extensions
 {
     public static class FileExtensions
     {
+        // Excel file extensions, used as save-dialog filters and default extensions.
+        public const string Excel2007 = ".xlsx";
+        public const string Excel2003 = ".xls";
+
         /// <summary>
         /// File extensions recognized as images.
         /// </summary>

@@ -67,6 +67,14 @@ namespace OMS.ViewModels.Core.Helpers
             }
         }
         
+        /// <summary>
+        /// Asks a Yes/No question with the warning icon; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> QuestionWarningDialogAsync(string message)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, MessageType.Warning, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+        
         #endregion
         
         public RelatedOrderWarningChoice ShowRelatedOrderWarning(string header, string message)

@@ -167,7 +167,7 @@ namespace OMS.ViewModels.Dashboard
                     WarehouseIds = GetWarehouseIds()
                 };
                 filter.SetCounterCancellationToken(DayCancellationTokenSource);
-                var reportModel = await _dashboardService.LoadDayRevenueReport(filter);
+                var reportModel = await _dashboardService.LoadSalesDayRevenueReport(filter);
                 // Map runs only when the service returns without throwing; on cancellation or
                 // failure the finally still clears the wait state, and the exception reaches the
                 // caller.

@@ -57,7 +57,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
 
     public bool SelectedAll => _selectedAll;
 
-    public ObservableRangeCollection<WorkOrderScanLogItemViewModel> ScanLogs => _scanLogs;
+    public ObservableRangeCollection<WorkOrderScanLogItemViewModel> ScanLogs { get => _scanLogs; set => SetProperty(() => ScanLogs, ref _scanLogs, value); }
 
     public void CheckSelection()
     {

@@ -144,5 +144,6 @@ namespace OMS.Shared.Common.Enums.Item
         SERVICE_ITEM = 236,
         [Description("Header")]
         Header = 237,
+        GroupedItem = Group,
     }
 }

@@ -7,6 +7,10 @@ namespace OMS.Shared.Common.Enums.Reports
     {
         None = 0,
         SalesReceipt = 1,
-        Invoice = 2
+        Invoice = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        AllTransactions = 3,
+        Invoices = Invoice
     }
 }

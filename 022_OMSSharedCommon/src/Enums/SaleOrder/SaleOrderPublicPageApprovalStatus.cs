@@ -19,4 +19,9 @@ public enum SaleOrderPublicPageApprovalStatus
     [Description("Order was approved by Customer")]
     [StatusColor("#757575")]
     Approved = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Declined")]
+    [StatusColor("#757575")]
+    Declined = 3,
 }

@@ -39,4 +39,15 @@ public enum SaleOrderQuotingStatus
     [Description("Vendor Quotes Received")]
     [StatusColor("#2196F3")]
     VendorQuotesReceived = 6,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Open")]
+    [StatusColor("#757575")]
+    Open = 7,
+    [Description("Sent")]
+    [StatusColor("#757575")]
+    Sent = 8,
+    [Description("Sending Quote")]
+    [StatusColor("#757575")]
+    SendingQuote = 9,
 }

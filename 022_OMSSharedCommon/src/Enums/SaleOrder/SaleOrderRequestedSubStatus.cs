@@ -15,4 +15,8 @@ public enum SaleOrderRequestedSubStatus
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 2,
+    [Description("Pricing Requested")]
+    PricingRequested = 3,
+    [Description("Awaiting Approval")]
+    AwaitingApproval = 4,
 }

@@ -92,5 +92,9 @@ public enum SaleOrderStatus
     CancelledAwaitingConfirmation = 35,
     [Description("Ready To Convert")]
     ReadyToConvert = 36,
+    [Description("Pending")]
+    Pending = 37,
+    [Description("In Queue")]
+    InQueue = 38,
     WaitingForAcknowledgment = AcknowledgementPending,
 }

@@ -51,4 +51,6 @@ public enum ShipOrderStatus
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Canceled = 9,
+    [Description("Avl For Picking")]
+    AvlForPicking = 10,
 }

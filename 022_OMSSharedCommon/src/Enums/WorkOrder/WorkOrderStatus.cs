@@ -26,4 +26,12 @@ public enum WorkOrderStatus
     [Description("Closed")]
     [StatusColor("#4CAF50")]
     Closed = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("New")]
+    New = 4,
+    [Description("In Progress")]
+    InProgress = 5,
+    [Description("Paused")]
+    Paused = 6,
 }

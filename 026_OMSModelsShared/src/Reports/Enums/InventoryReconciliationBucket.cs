@@ -21,5 +21,11 @@ public enum InventoryReconciliationBucket
     TransfersAndCounts,
 
     [Description("Timing")]
-    Timing
+    Timing,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Qb Transaction")]
+    QbTransaction = 5,
+    [Description("Valuation Gap")]
+    ValuationGap = 6
 }

@@ -76,6 +76,17 @@ public abstract partial class ScheduleBaseListViewModel<TModel, TFilter, TListIt
 
     public abstract void MarkSelectedAsRead();
 
+    protected ScheduleBaseListViewModel(MireDex.Client.Utils.ViewParams viewParams, IScheduleService<TModel, TFilter> service,
+        NavigationManager navigationManager, Messenger messenger, CustomerService customerService,
+        MessageDialog messageDialog, ITransactionNavigationHelper transactionNavigationHelper)
+        : base(viewParams, service, navigationManager, messenger)
+    {
+        ScheduleService = service;
+        MessageDialog = messageDialog;
+        _customerService = customerService;
+        _transactionNavigationHelper = transactionNavigationHelper;
+    }
+
     /// <summary>
     /// Zone totals are reloaded after every data refresh so they match the list shown.
     /// </summary>

@@ -46,7 +46,6 @@ namespace OMS.ViewModels.Bill.Edit
             get => _itemsRadioButtonIsChecked;
             set => SetProperty(ref _itemsRadioButtonIsChecked, value);
         }
-        public IList<BillItemModel> DeletedItems { get; set; }
         public bool ExpensesRadioButtonIsChecked
         {
             get => _expensesRadioButtonIsChecked;
@@ -89,26 +88,6 @@ namespace OMS.ViewModels.Bill.Edit
                 : BillDate.Value.AddDays(PaymentTerm.DiscountDays.Value)
             : null;
 
-        /// <summary>
-        /// The warning shows only when today is strictly after the discount date and the bill is
-        /// not fully paid. On the discount date itself it stays off.
-        /// </summary>
-        public bool ShowPaymentTermsDiscountDateWarning
-        {
-            get
-            {
-                if (PaymentTermsDiscountDate.HasValue)
-                {
-                    if (DateTime.Today > PaymentTermsDiscountDate.Value)
-                    {
-                        return PaidAmount < Total;
-                    }
-                }
-
-                return false;
-            }
-        }
-
         public bool IsNew
         {
             get => _isNew;
@@ -132,8 +111,6 @@ namespace OMS.ViewModels.Bill.Edit
             get => _useCartons;
             set => SetProperty(ref _useCartons, value);
         }
-        public bool AutomaticallyRoundUpQty { get; set; }
-        public bool HasUnlinkedLandedCost { get; set; }
         public bool CanDeleteItems
         {
             get => _canDeleteItems;
@@ -176,11 +153,6 @@ namespace OMS.ViewModels.Bill.Edit
             get => Model.Notes;
             set => SetProperty(() => Notes, Model, value);
         }
-
-        /// <summary>
-        /// This is 0 when the notes collection is null, so bindings never see a null count.
-        /// </summary>
-        public int NotesCount => Notes?.Count ?? 0;
 
         /// <summary>
         /// A bill-level attention reason counts as one entry, and each flagged item adds one. A

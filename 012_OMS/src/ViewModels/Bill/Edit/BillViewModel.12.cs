@@ -91,11 +91,6 @@ namespace OMS.ViewModels.Bill.Edit
         public bool RecurringTemplate => Model.RecurringTemplate;
 
         /// <summary>
-        /// Gets a value indicating whether the bill type is proforma or not.
-        /// </summary>
-        public bool IsProforma => Type == BillType.Proforma;
-
-        /// <summary>
         /// Required only while IsProforma enables the rule. The 20-character length rule applies to
         /// every bill type.
         /// </summary>
@@ -172,25 +167,6 @@ namespace OMS.ViewModels.Bill.Edit
         }
 
         /// <summary>
-        /// These are plain auto-properties with no change notification, so bindings do not see
-        /// later assignments.
-        /// </summary>
-        public long? PaymentId { get; set; }
-
-        public bool CanWriteOffPayment { get; set; }
-
-        public bool ShowPaymentsPanel { get; set; }
-
-        public decimal TaxAmount { get; set; }
-
-        /// <summary>
-        /// True for payment computation. User is not editing the order during SIMULATED state
-        /// </summary>
-        public bool SimulatePaymentEdit { get; set; }
-
-        public bool SkipCreditCardOverpaymentValidation { get; }
-
-        /// <summary>
         /// Gets current exchange rate and calcaulted total amount in the currency
         /// </summary>
         public decimal? CurrencyTotal
@@ -234,21 +210,6 @@ namespace OMS.ViewModels.Bill.Edit
         /// Gets the model LinkedToQuoteRequests.
         /// </summary>
         public bool LinkedToQuoteRequests => Model.LinkedToQuoteRequests;
-
-        /// <summary>
-        /// Gets or sets the bill merge model.
-        /// </summary>
-        public BillMergeModel BillMergeModel { get; private set; }
-
-        /// <summary>
-        /// The context menu tearm from PO items that we should link to on save MakeLandedCost 
-        /// </summary>
-        public IList<long> LandedCostPurchaseOrderItemIds { get; set; }
-
-        /// <summary>
-        /// Gets the bill model parameter.
-        /// </summary>
-        public BillModel BillModelParam { get; private set; }
 
         public TransactionPanelViewModel TransactionPanel
         {
@@ -354,6 +315,11 @@ namespace OMS.ViewModels.Bill.Edit
         }
 
         /// <summary>
+        /// Read by the warehouse required rule: the rule is off while the warehouse cannot be changed.
+        /// </summary>
+        public bool IsSelectedWarehouseDisabled => !CanChangeWarehouse;
+
+        /// <summary>
         /// Gets or sets the brands.
         /// </summary>
         public List<OMS.Models.Shared.Dictionaries.Brand.BrandDto> Brands
@@ -369,14 +335,6 @@ namespace OMS.ViewModels.Bill.Edit
         {
             get => _categories;
             set => SetProperty(() => Categories, ref _categories, value);
-        }
-
-        public void RecalculateWriteOffForItems()
-        {
-        }
-
-        public void WriteOffPaymentChanged()
-        {
         }
     }
 }

@@ -71,18 +71,6 @@ namespace OMS.ViewModels.Bill.Edit
     /// </summary>
 	public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IAskAndQuickSaveViewModel<BillModel>, IPaymentBasedViewModel
 	{
-        private void ShowLandedCostInfoDetailedPanel(BillItemViewModel item)
-        {
-            // Description is the text of the line's first description, or null when it has none.
-            var model = new LandedCostInfoDetailedPanelModel
-            {
-                Id = item.Model.Id,
-                ItemName = item.SelectedItem?.Name,
-                Description = item.Model.Descriptions.FirstOrDefault()?.Text,
-                LinkedLandedCostDocuments = item.Model.LandedCostDocuments
-            };
-            LandedCostInfoDetailedPanelViewModel.Show(model);
-        }
 
         private void LandedCostInfoDetailedPanelViewModel_Saved(object sender, EventArgs e)
         {
@@ -95,11 +83,6 @@ namespace OMS.ViewModels.Bill.Edit
                 var item = OrderItems.FirstOrDefault(x => x.Model.Id == result?.Id);
                 item?.UpdateLandedCostDocuments(result.LinkedLandedCostDocuments);
             }
-        }
-
-        private void ShowLinkedLandedCost()
-        {
-            BillLandedCostLinkedDetailedPanelViewModel.Show(LandedOrderLinkedToDocuments);
         }
 
         private void BillLandedCostLinkedDetailedPanelViewModel_Saved(object sender, EventArgs e)
@@ -365,34 +348,6 @@ namespace OMS.ViewModels.Bill.Edit
             }
         }
 
-        private void ViewItemPriceHistory(BillItemViewModel orderItem)
-        {
-            // Item, vendor and unit may each be null when the line or vendor is not yet chosen.
-            var parameters = new VendorPriceHistoryPanelInputParams
-            {
-                ItemId = orderItem?.SelectedItem?.Id,
-                VendorId = SelectedVendor?.Id,
-                UnitOfMeasureId = orderItem?.SelectedUnitOfMeasure?.Id,
-            };
-            PriceHistoryDetailedPanelViewModel.ShowTabMode(parameters, true);
-        }
-
-        private void OpenNotesDialog()
-        {
-            new EditNoteCommand().Execute(new EditNoteModel()
-            {
-                Notes = Notes,
-                Description = null,
-                BusinessObjectType = BusinessObjectType,
-                ShowTags = false,
-                ShowDescriptions = false,
-                Tags = new ObservableCollection<TagModel>()
-            });
-
-            // The dialog may have changed the notes, so the count is raised again afterwards.
-            RaisePropertyChanged(nameof(NotesCount), false, true);
-        }
-
         private List<AttentionNeededEntryModel> BuildAttentionEntries()
         {
             // Combines the bill-level reason with per-line reasons. Empty lines are excluded.
@@ -537,18 +492,6 @@ namespace OMS.ViewModels.Bill.Edit
                 Wait(false);
             }
         }
-        private bool CanSetItemListCost()
-        {
-            // Needs at least one selected line with an item id. It is false when OrderItems is
-            // null.
-            return OrderItems?.Any(x => x.SelectedItem?.Id != null && x.Selected) == true;
-        }
-
-        private void BillActionsManagerPanel_Saved(object sender, EventArgs e)
-        {
-            // An event handler cannot await, so the async work runs fire-and-forget.
-            BillActionsManagerPanelSaved().Forget();
-        }
 
         private async Task BillActionsManagerPanelSaved()
         {
@@ -664,14 +607,6 @@ namespace OMS.ViewModels.Bill.Edit
             }
 
             return false;
-        }
-
-        private void BulkRoundUp()
-        {
-            // Only selected, non-empty lines are rounded.
-            OrderItems.Where(x => !x.IsEmptyItem && x.Selected)
-                .ToList()
-                .ForEach(x => x.Roundup());
         }
 
         private bool CanBulkRoundUp()

@@ -205,11 +205,15 @@ namespace OMS.ViewModels.Bill.Edit
 
         public DelegateCommand OpenTaskInWebCommand => GetCommand<DelegateCommand, INameModel>(() => OpenTaskInWebCommand, OpenTaskInWeb);
 
-        public bool InfoTabHasErrors => _infoTabHasErrors;
+        public bool InfoTabHasErrors { get => _infoTabHasErrors; set => SetProperty(ref _infoTabHasErrors, value); }
 
-        public bool ItemsTabHasErrors => _itemsTabHasErrors;
+        public bool ItemsTabHasErrors
+        {
+            get => _itemsTabHasErrors;
+            set => SetProperty(ref _itemsTabHasErrors, value);
+        }
 
-        public bool IsSorted => _isSorted;
+        public bool IsSorted { get => _isSorted; set => SetProperty(ref _isSorted, value); }
 
         public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
 
@@ -243,7 +247,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// </summary>
         public bool UsePallets { get; set; }
 
-        public string SearchQuery => _searchQuery;
+        public string SearchQuery { get => _searchQuery; set => SetProperty(ref _searchQuery, value); }
 
         public bool SelectAll => _selectAll;
 
@@ -253,11 +257,11 @@ namespace OMS.ViewModels.Bill.Edit
 
         public bool SupportNegativeInventory { get; set; }
 
-        public ICollectionView OrderItemsView => _orderItemsView;
+        public ICollectionView OrderItemsView { get => _orderItemsView; set => SetProperty(ref _orderItemsView, value); }
 
-        public ICollectionView ExpensesView => _expensesView;
+        public ICollectionView ExpensesView { get => _expensesView; set => SetProperty(ref _expensesView, value); }
 
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+        public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(ref _vendors, value); }
 
         /// <summary>
         /// Grouped under the Info Tab rules, so a missing vendor is reported on that tab.
@@ -274,11 +278,11 @@ namespace OMS.ViewModels.Bill.Edit
         /// The address text is checked as an e-mail list and grouped with the Info Tab rules.
         /// </summary>
         [EmailListRule(RuleGroup = "Info Tab")]
-        public string VendorEmail => _vendorMail;
+        public string VendorEmail { get => _vendorMail; set => SetProperty(ref _vendorMail, value); }
 
         public bool ShowJournalEntryTab { get; set; }
 
-        public bool ShowProfitAndLossTab => _showProfitAndLossTab;
+        public bool ShowProfitAndLossTab { get => _showProfitAndLossTab; set => SetProperty(ref _showProfitAndLossTab, value); }
 
         /// <summary>
         /// Falls back to false when there is no current user or role list, so the profit and loss
@@ -286,23 +290,11 @@ namespace OMS.ViewModels.Bill.Edit
         /// </summary>
         public bool CanViewBillProfitAndLoss => _securityManager?.CurrentUser?.Roles?.Contains(UserRoles.ViewingBillProfitLoss) ?? false;
 
-        public BillProfitAndLossViewModel ProfitAndLoss => _profitAndLoss;
+        public BillProfitAndLossViewModel ProfitAndLoss { get => _profitAndLoss; set => SetProperty(ref _profitAndLoss, value); }
 
         public BillCustomerSalesDetailedPanelViewModel CustomerSalesPanel { get; set; }
 
-        public List<BillJournalEntryItemViewModel> BillJournalEntryItemViewModels => _billJournalEntryItemViewModels;
-
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
-
-        public ObservableRangeCollection<BillExpenseViewModel> Expences => _expences;
-
-        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
-
         public IList<BillItemModel> DeletedItems { get; set; }
-
-        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
-
-        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
 
         public bool ShowPaymentTermsDiscountDateWarning
         {
@@ -321,33 +313,9 @@ namespace OMS.ViewModels.Bill.Edit
             }
         }
 
-        public bool IsNew => _isNew;
-
-        public bool IsView => _isView;
-
-        public bool CanUseAsLandedCost => _canUseAsLandedCost;
-
-        public bool UseCartons => _useCartons;
-
         public bool AutomaticallyRoundUpQty { get; set; }
 
         public bool HasUnlinkedLandedCost { get; set; }
-
-        public bool CanDeleteItems => _canDeleteItems;
-
-        public bool CanDeleteExpence => _canDeleteExpence;
-
-        /// <summary>
-        /// The name begins with a Cyrillic letter, so a binding or nameof that uses the Latin
-        /// spelling will not resolve to this member.
-        /// </summary>
-        public bool СanChangeItem => _canChangeItem;
-
-        /// <summary>
-        /// As with the item flag, the first letter is Cyrillic, and bindings must use this exact
-        /// spelling.
-        /// </summary>
-        public bool СanChangeVendor => _canChangeVendor;
 
         /// <summary>
         /// Zero when there are no notes loaded.
@@ -355,27 +323,9 @@ namespace OMS.ViewModels.Bill.Edit
         public int NotesCount => Notes?.Count ?? 0;
 
         /// <summary>
-        /// Counts the bill-level reason as one entry, plus one for each item flagged as needing
-        /// attention; a null item list adds nothing.
-        /// </summary>
-        public int AttentionEntriesCount => (HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
-
-        public ObservableRangeCollection<LabelDto> RelatedGeneralTags => _relatedGeneralTags;
-
-        public ObservableRangeCollection<DocumentTagDto> TagSuggestions => _tagSuggestions;
-
-        public DocumentTagDto SelectedTag => _selectedTag;
-
-        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions => _attentionNeededReasonSuggestions;
-
-        public AttentionNeededReasonListItemDto SelectedAttentionNeededReason => _selectedAttentionNeededReason;
-
-        /// <summary>
         /// A pro forma bill is also excluded by CanUpdate, so it can never be edited here.
         /// </summary>
         public bool IsProforma => Type == BillType.ProFormaBill;
-
-        public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers => _scacNumbers;
 
         public long? PaymentId { get; set; }
 
@@ -406,16 +356,10 @@ namespace OMS.ViewModels.Bill.Edit
         {
         }
 
-        public BillExpenseViewModel SelectedExpence => _selectedExpence;
-
         public BillMergeModel BillMergeModel { get; private set; }
 
         public IList<long> LandedCostPurchaseOrderItemIds { get; set; }
 
         public BillModel BillModelParam { get; private set; }
-
-        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
-
-        public bool IsOpenTasksWebPopupOpen => _isOpenTasksWebPopupOpen;
     }
 }

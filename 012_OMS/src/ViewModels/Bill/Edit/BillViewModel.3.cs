@@ -30,20 +30,6 @@ namespace OMS.ViewModels.Bill.Edit
 {
     public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel, BillItemModel, BillItemViewModel>, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IAskAndQuickSaveViewModel<BillModel>, IPaymentBasedViewModel
     {
-        public ObservableRangeCollection<WarehouseDto> Warehouses
-        {
-            get => _warehouses;
-        }
-
-        public List<BrandDto> Brands
-        {
-            get => _brands;
-        }
-
-        public List<NameDescriptionDto> Categories
-        {
-            get => _categories;
-        }
 
         public bool UseBrands { get; set; }
 
@@ -74,11 +60,13 @@ namespace OMS.ViewModels.Bill.Edit
         public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries
         {
             get => _customDictionaries;
+            set => SetProperty(ref _customDictionaries, value);
         }
 
         public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields
         {
             get => _customFields;
+            set => SetProperty(ref _customFields, value);
         }
 
         public bool HasUom
@@ -96,16 +84,19 @@ namespace OMS.ViewModels.Bill.Edit
         public DynamicDictionaryInfoDto SCACNumberInfo
         {
             get => _scacNumberInfo;
+            set => SetProperty(ref _scacNumberInfo, value);
         }
 
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas
         {
             get => _dynamicDictionaryAreas;
+            set => SetProperty(ref _dynamicDictionaryAreas, value);
         }
 
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryClasses
         {
             get => _dynamicDictionaryClasses;
+            set => SetProperty(ref _dynamicDictionaryClasses, value);
         }
 
         public bool ShowArea { get; set; }

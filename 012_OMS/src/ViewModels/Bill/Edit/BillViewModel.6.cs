@@ -81,51 +81,9 @@ namespace OMS.ViewModels.Bill.Edit
             LandedCostInfoDetailedPanelViewModel.Show(model);
         }
 
-        private void LandedCostInfoDetailedPanelViewModel_Saved(object sender, EventArgs e)
-        {
-            if (ViewParams.HasValue<LandedCostInfoDetailedPanelModel>("OutputParameter"))
-            {
-                var result = ViewParams.Get<LandedCostInfoDetailedPanelModel>("OutputParameter");
-                // The panel's output is matched back to its line by model id. If the line has been
-                // removed in the meantime, the result is dropped.
-                OrderItems.FirstOrDefault(x => x.Model.Id == result?.Id)?.UpdateLandedCostDocuments(result.LinkedLandedCostDocuments);
-            }
-        }
-
         private void ShowLinkedLandedCost()
         {
             BillLandedCostLinkedDetailedPanelViewModel.Show(LandedOrderLinkedToDocuments);
-        }
-
-        private async void OpenLandedCostWindow(BaseChildControl window)
-        {
-            // Yielding first lets the command that started this finish before the landed cost
-            // window opens. As async void, any exception thrown here is not seen by the caller.
-            await Task.Yield();
-
-            var success = OpenOrderLandedCostWindowInternal(Id, null, null, window, model => LandedOrderLinkedToDocuments = new OrderLinkedLandedCostDocumentsModel
-            {
-                LandedOrderId = model.LinkedOrderId,
-                LandedOrderNumber = model.OrderNumber,
-                LandedOrderDocumentStatus = model.OrderDocumentStatus,
-                LandedOrderType = model.LandedOrderType
-            }, BillLandingCostDetailedPanelViewModel);
-
-            // The item receipt grid is told to refresh only when linking succeeded, because landed
-            // costs change the item costs shown there.
-            if (success)
-            {
-                MessengerInstance.Send(new UpdateItemReceiptItemGridMessage(Id));
-            }
-        }
-
-        private async void SaveBillNumber()
-        {
-            await Task.Yield();
-            // The command is fetched under the SaveCommand key, so renumbering shares the save
-            // command's can-execute state.
-            var asyncCommand = GetAsyncCommand(() => SaveCommand, x => Order.UpdateOrderNumber(Id.Value, Model.Number, x));
-            await asyncCommand.CheckCanExecuteAndRunAsync(window: null);
         }
 
         private void ViewItemPriceHistory(BillItemViewModel orderItem)
@@ -158,43 +116,6 @@ namespace OMS.ViewModels.Bill.Edit
             RaisePropertyChanged(nameof(NotesCount));
         }
 
-        private async Task OpenAttentionNeededDialog()
-        {
-            var entries = await _tagAttentionController.OpenAttentionNeededDialog(BuildAttentionEntries(), BusinessObjectType.Bill);
-
-            // A null or empty result means the dialog was dismissed or nothing was changed, so no
-            // entries are removed.
-            if (entries == null || entries.Count == 0)
-            {
-                return;
-            }
-
-            ApplyRemovedAttentionEntries(entries);
-        }
-
-        private async void SetItemListCost()
-        {
-            await Task.Yield();
-
-            // The mass list cost is normalized as a rate before it is sent. It is applied on the
-            // server, and then the bill is reloaded so the lines show the new costs.
-            await Order.SaveListCost(Id.Value, null, CommonExtensions.NormalizeRateAmount(MassListCost));
-
-            await LoadModelByIdInternal(Id.Value);
-        }
-
-        private async void SetItemLastCost()
-        {
-            await Task.Yield();
-
-            // Lines are updated one at a time, in order, awaiting each one. Only selected lines
-            // that have an item are included.
-            foreach (var item in OrderItems.Where(x => x.SelectedItem?.Id != null && x.Selected))
-            {
-                await item.SetLastCost();
-            }
-        }
-
         private bool CanSetItemListCost()
         {
             return OrderItems?.Any(x => x.SelectedItem?.Id != null && x.Selected) == true;
@@ -214,14 +135,6 @@ namespace OMS.ViewModels.Bill.Edit
             {
                 item.Roundup();
             }
-        }
-
-        private bool CanBulkRoundUp()
-        {
-            var itemsSelected = OrderItems?.Where(x => !x.IsEmptyItem && x.Selected).ToList();
-            // Round up only applies when cartons are in use and at least one real line is
-            // selected.
-            return UseCartons && itemsSelected?.Any() == true;
         }
 
         private void OpenItemQuickView(long? itemId)

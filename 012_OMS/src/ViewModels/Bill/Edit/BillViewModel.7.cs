@@ -57,6 +57,7 @@ public partial class BillViewModel :
     public BillEditTabMenu SelectedTabMenu
     {
         get { return _selectedTabMenu; }
+        set { SetProperty(ref _selectedTabMenu, value); }
     }
     
     /// <summary>

@@ -26,6 +26,7 @@ using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;

@@ -65,6 +65,7 @@ namespace OMS.ViewModels.Dashboard.Onboarding
         public OnboardingValueType Type
         {
             get { return _type; }
+            set { _type = value; }
         }
 
         public OnboardingPlanResultModel Result

@@ -257,6 +257,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _name;
             }
+            set => SetProperty(() => Name, ref _name, value);
         }
 
         public string Description
@@ -265,6 +266,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _description;
             }
+            set => SetProperty(() => Description, ref _description, value);
         }
 
         public string ManufacturerPartNumber
@@ -273,6 +275,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _manufacturerPartNumber;
             }
+            set => SetProperty(() => ManufacturerPartNumber, ref _manufacturerPartNumber, value);
         }
 
         public decimal? PriceAFrom
@@ -281,6 +284,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceAFrom;
             }
+            set => SetProperty(() => PriceAFrom, ref _priceAFrom, value);
         }
 
         public decimal? PriceATo
@@ -289,6 +293,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceATo;
             }
+            set => SetProperty(() => PriceATo, ref _priceATo, value);
         }
 
         public decimal? PriceBFrom
@@ -297,6 +302,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceBFrom;
             }
+            set => SetProperty(() => PriceBFrom, ref _priceBFrom, value);
         }
 
         public decimal? PriceBTo
@@ -305,6 +311,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceBTo;
             }
+            set => SetProperty(() => PriceBTo, ref _priceBTo, value);
         }
 
         public decimal? PriceCFrom
@@ -313,6 +320,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceCFrom;
             }
+            set => SetProperty(() => PriceCFrom, ref _priceCFrom, value);
         }
 
         public decimal? PriceCTo
@@ -321,6 +329,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _priceCTo;
             }
+            set => SetProperty(() => PriceCTo, ref _priceCTo, value);
         }
 
         public decimal? CostFrom
@@ -329,6 +338,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _costFrom;
             }
+            set => SetProperty(() => CostFrom, ref _costFrom, value);
         }
 
         public decimal? CostTo
@@ -337,6 +347,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _costTo;
             }
+            set => SetProperty(() => CostTo, ref _costTo, value);
         }
 
         public decimal? ListCostFrom
@@ -345,6 +356,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _listCostFrom;
             }
+            set => SetProperty(() => ListCostFrom, ref _listCostFrom, value);
         }
 
         public decimal? ListCostTo
@@ -353,6 +365,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _listCostTo;
             }
+            set => SetProperty(() => ListCostTo, ref _listCostTo, value);
         }
 
         public List<KeyValuePair<LinkedRegularItem?, string>> LinkedRegularItemTypes
@@ -361,6 +374,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _linkedRegularItemTypes;
             }
+            set => SetProperty(() => LinkedRegularItemTypes, ref _linkedRegularItemTypes, value);
         }
 
         public LinkedRegularItem? SelectedLinkedRegularItem
@@ -369,6 +383,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedLinkedRegularItem;
             }
+            set => SetProperty(() => SelectedLinkedRegularItem, ref _selectedLinkedRegularItem, value);
         }
 
         public ObservableCollection<BrandDto> Brands
@@ -377,6 +392,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _brands;
             }
+            set => SetProperty(() => Brands, ref _brands, value);
         }
 
         public ObservableCollection<BrandDto> SelectedBrands
@@ -385,6 +401,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedBrands;
             }
+            set => SetProperty(() => SelectedBrands, ref _selectedBrands, value);
         }
 
         public ObservableCollection<NameDescriptionDto> Categories
@@ -393,6 +410,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _categories;
             }
+            set => SetProperty(() => Categories, ref _categories, value);
         }
 
         public ObservableCollection<NameDescriptionDto> SelectedCategories
@@ -401,6 +419,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedCategories;
             }
+            set => SetProperty(() => SelectedCategories, ref _selectedCategories, value);
         }
 
         public ObservableCollection<NameDescriptionDto> ItemClasses
@@ -409,6 +428,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _itemClasses;
             }
+            set => SetProperty(() => ItemClasses, ref _itemClasses, value);
         }
 
         public ObservableCollection<NameDescriptionDto> SelectedItemClasses
@@ -417,6 +437,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedItemClasses;
             }
+            set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value);
         }
 
         public ObservableRangeCollection<NameDto> DepartmentsFilter
@@ -425,6 +446,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _departmentsFilter;
             }
+            set => SetProperty(() => DepartmentsFilter, ref _departmentsFilter, value);
         }
 
         public NameDto SelectedDepartmentFilter
@@ -433,6 +455,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedDepartmentFilter;
             }
+            set => SetProperty(() => SelectedDepartmentFilter, ref _selectedDepartmentFilter, value);
         }
 
         public KeyValuePair<string, ItemType?> SelectedType
@@ -441,6 +464,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedType;
             }
+            set => SetProperty(() => SelectedType, ref _selectedType, value);
         }
 
         public bool? ShowOnlySyncToQb
@@ -466,6 +490,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _syncRules;
             }
+            set => SetProperty(() => SyncRules, ref _syncRules, value);
         }
 
         public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems
@@ -474,6 +499,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _replaceOnSyncItems;
             }
+            set => SetProperty(() => ReplaceOnSyncItems, ref _replaceOnSyncItems, value);
         }
 
         public SellingItemModel SelectedReplaceOnSyncItem
@@ -482,6 +508,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedReplaceOnSyncItem;
             }
+            set => SetProperty(() => SelectedReplaceOnSyncItem, ref _selectedReplaceOnSyncItem, value);
         }
 
         public VendorListDto SelectedVendor
@@ -490,6 +517,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedVendor;
             }
+            set => SetProperty(() => SelectedVendor, ref _selectedVendor, value);
         }
 
         public ObservableRangeCollection<VendorListDto> Vendors
@@ -498,6 +526,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _vendors;
             }
+            set => SetProperty(() => Vendors, ref _vendors, value);
         }
 
         public KeyValuePair<string, ItemSyncRuleType?> SelectedSyncRule
@@ -506,6 +535,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
             {
                 return _selectedSyncRule;
             }
+            set => SetProperty(() => SelectedSyncRule, ref _selectedSyncRule, value);
         }
 
         public void ExternalClearFilter()

@@ -22,8 +22,16 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public BusinessObjectType TargetType { get; init; }
 
 		public string DisplayName => TargetType.GetName();
-		public long? LinkedTagId => _linkedTagId;
-		public string LinkedTagName => _linkedTagName;
+		public long? LinkedTagId
+		{
+			get => _linkedTagId;
+			set { _linkedTagId = value; RaisePropertyChanged(() => LinkedTagId); RaisePropertyChanged(() => HasLinkedTag); }
+		}
+		public string LinkedTagName
+		{
+			get => _linkedTagName;
+			set { _linkedTagName = value; RaisePropertyChanged(() => LinkedTagName); }
+		}
 		/// <summary>
 		/// A target counts as linked only when it has a tag Id; the name alone does not decide it.
 		/// </summary>

@@ -96,7 +96,7 @@ public class DynamicDictionaryListViewModel(
             return;
         }
 
-        var deleteResult = await _dynamicDictionaryService.Delete(SelectedModel.Id!.Value);
+        var deleteResult = await _dynamicDictionaryService.DeleteById(SelectedModel.Id!.Value);
 
         // The list is refreshed only after a successful delete; a failed delete leaves it
         // unchanged.

@@ -61,12 +61,17 @@ public class ManualTaskEditViewModel : EditViewModel<ManualTaskDto>
         return true;
     }
     /// <summary>
+    /// Tells the open task lists that a task was added or changed.
+    /// </summary>
+    private void AddedOrUpdatedModel() => Messenger.Send(EventMessageTypes.ManualTaskChanged, Model);
+
+    /// <summary>
     /// The service returns the stored task, or null on failure, in which case the dialog stays
     /// open.
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        var savedModel = await _manualTaskService.SaveManualTask(Model);
+        var savedModel = await _manualTaskService.Save(Model);
 
         if (savedModel != null)
         {

@@ -61,12 +61,17 @@ public class NetColorSelectorEditViewModel : EditViewModel<ColorSelectorDto>
         return true;
     }
     /// <summary>
+    /// Tells the open colour lists that a range was added or changed.
+    /// </summary>
+    private void AddedOrUpdatedModel() => Messenger.Send(EventMessageTypes.NetColorSelectorChanged, Model);
+
+    /// <summary>
     /// The casts to decimal rely on the required rules on FromValue and ToValue having passed; a
     /// null value here would throw InvalidOperationException.
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        var id = await _colorSelectorService.SaveNetColorValues(new OMS.Models.Shared.Dictionaries.ColorSelectorDto
+        var id = await _colorSelectorService.Save(new OMS.Models.Shared.Dictionaries.ColorSelectorDto
         {
             Id = Model.Id,
             FromValue = (decimal)FromValue,

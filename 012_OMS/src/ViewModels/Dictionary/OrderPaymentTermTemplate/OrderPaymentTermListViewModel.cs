@@ -87,7 +87,7 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 		if (SelectedModel?.Id == null)
 			return;
 
-		if (await _orderPaymentTermSettingsService.IsInUse((long)SelectedModel.Id))
+		if (await _orderPaymentTermSettingsService.TemplateIsInUse((long)SelectedModel.Id))
 		{
 			_messageDialog.Show(Dictionary.m_OrderPaymentTermIsUsed, MessageType.Error);
 			return;
@@ -99,7 +99,7 @@ public class OrderPaymentTermListViewModel : ListViewModel<OrderPaymentTermModel
 			return;
 
 		// The row is removed locally only after the server confirms the delete.
-		if (await _orderPaymentTermSettingsService.Delete((long)SelectedModel.Id))
+		if (await _orderPaymentTermSettingsService.DeleteById((long)SelectedModel.Id))
 		{
 			Items.Remove(SelectedModel);
 		}

@@ -154,10 +154,10 @@ public class TaxCodeListViewModel : ListViewModel<TaxCodeDto, TaxCodeFilter, Tax
     {
         var messageBox = new DialogControl<MessageBoxResult>(typeof(CustomMessageBoxControl));
         var forDeletion = await messageBox.ShowDialog(
-           buttons: MessageBoxButton.YesNo,
+           param: MessageBoxButton.YesNo,
             message: OMS.Resources.Dictionary.YouSureToDeleteTaxCode,
            title: "SquidERP",
-           note: OMS.Resources.Dictionary.YouSureToDeleteTaxCodeNote);
+           subMessage: OMS.Resources.Dictionary.YouSureToDeleteTaxCodeNote);
 
         if (forDeletion == MessageBoxResult.Yes)
         {

@@ -138,17 +138,17 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
     }
     
     /// <inheritdoc />
-    public override async Task<bool> AskAndQuickSave(string message, bool isPrintingOrEmailing = false) {
+    public async Task<bool> AskAndQuickSave(string message, bool isPrintingOrEmailing = false) {
         // When printing or emailing, this returns true without saving. The message argument is not
         // used.
         return isPrintingOrEmailing || (await QuickSave());
     }
     
     /// <inheritdoc />
-    public override async Task<bool> AskAndClose(BaseChildControl window) {
+    public async Task<bool> AskAndClose(BaseChildControl window) {
         // Shipping is recalculated before the base close logic runs.
         await RecalculateShipping(true);
 
-        return await base.AskAndClose(window);
+        return await CloseOrder(window, false);
     }
 }

@@ -24,7 +24,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
   public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
   {
     /// <inheritdoc/>
-    public override async Task Map(
+    public async Task Map(
       ItemReceiptItemModel savedItem)
     {
       ItemReceiptViewModel itemReceiptViewModel = this;

@@ -573,63 +573,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return result == MessageBoxResult.Yes;
         }
         #endregion validation
-
         #region sorting logic
-        private void SortItems(SortModel model)
-        {
-            if (model is null)
-            {
-                return;
-            }
 
-            // Sorting would break group header rows away from their items, so it is refused while
-            // any group exists.
-            if (OrderItems.Any(x => x is IGroupHeaderItem))
-            {
-                _messageDialog.Show(Dictionary.m_CantSortWithGroupItems, MessageType.Information);
-
-                return;
-            }
-
-            IsSorted = true;
-            // Old sort keys are cleared so only the chosen column applies. The selection is reset
-            // so it does not point at a row that has moved.
-            OrderItemsView.SortDescriptions.Clear();
-
-            SelectedOrderItem = null;
-            // The first key keeps empty placeholder rows after real ones, because false sorts
-            // before true, whatever direction is chosen.
-            OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.IsEmptyItem), ListSortDirection.Ascending));
-            var sortDirection = model.OrderDirection == OrderDirection.Asc ? ListSortDirection.Ascending : ListSortDirection.Descending;
-
-
-            // An unknown OrderBy value adds no second key, so the rows are ordered only by the
-            // empty-row key.
-            if (model.OrderBy.Equals("LineNumberSort"))
-            {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.RowOrderNumber), sortDirection));
-            }
-
-            if (model.OrderBy.Equals("ItemNameSort"))
-            {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemNameString), sortDirection));
-            }
-
-            if (model.OrderBy.Equals("DescriptionSort"))
-            {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Description), sortDirection));
-            }
-
-            if (model.OrderBy.Equals("QtySort"))
-            {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Qty), sortDirection));
-            }
-
-            if (model.OrderBy.Equals("RateSort"))
-            {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemCost), sortDirection));
-            }
-        }
 
         #endregion sorting logic
     }

@@ -85,7 +85,7 @@ public partial class PurchaseOrderViewModel :
     /// </summary>
     public bool HasUom => OrderItems?.Any(x => x.SelectedItem?.UnitOfMeasure != null) == true;
 
-    public PurchaseOrderEditTabMenu SelectedTabMenu => _selectedTabMenu;
+    public PurchaseOrderEditTabMenu SelectedTabMenu { get => _selectedTabMenu; set => SetProperty(ref _selectedTabMenu, value); }
 
     public async Task<bool> CloseOrder(IBaseChildControl window)
     {
@@ -344,9 +344,9 @@ public partial class PurchaseOrderViewModel :
     /// </summary>
     public decimal PaymentOnBill => TotalApplied - DepositAmount;
 
-    public ObservableRangeCollection<PurchaseOrderPaymentTermOrderViewModel>? RelatedPaymentTermOrders => _relatedPaymentTermOrders;
+    public ObservableRangeCollection<PurchaseOrderPaymentTermOrderViewModel>? RelatedPaymentTermOrders { get => _relatedPaymentTermOrders; set => SetProperty(ref _relatedPaymentTermOrders, value); }
 
-    public OrderPaymentTermInfoModel? PaymentTermInfo => _paymentTermInfo;
+    public OrderPaymentTermInfoModel? PaymentTermInfo { get => _paymentTermInfo; set => SetProperty(ref _paymentTermInfo, value); }
 
     public string? OrderPaymentTermSettingsName => OrderPaymentTermSettings?.Name;
 

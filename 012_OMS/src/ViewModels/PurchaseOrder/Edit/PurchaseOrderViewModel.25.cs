@@ -29,44 +29,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<PurchaseOrderModel, PurchaseOrderItemShortModel, PurchaseOrderItemViewModel>, IAddVendorItemsViewModel
     {
-        private string _searchQuery;
-
-        public ObservableRangeCollection<WarehouseDto> Warehouses { get; set; }
-
-        public CurrencyDto Currency { get; set; }
-
-        /// <summary>
-        /// Overridden so this screen can set it directly. SelectedLabels sets it when the labels
-        /// change.
-        /// </summary>
-        public override bool IsChanged { get; set; }
-
-        private bool _selectAll;
-        private bool _selectAllExpenses;
-        private bool _useCartons;
-        private bool _canViewItemAmountColumn;
-        private bool _askAboutAutoSaveBeforeEmailAndPrintPurchaseOrder;
-
-        private ObservableCollection<PurchaseOrderExpenseViewModel> _expenses;
-        private bool _itemsRadioButtonIsChecked;
-        private bool _expensesRadioButtonIsChecked;
-        private long _itemsCount;
-        private long _expensesCount;
-        private ObservableCollection<LabelDto> _labels;
-        private ObservableRangeCollection<DocumentTagDto> _tagSuggestions;
-        private DocumentTagDto _selectedTag;
-        private bool _suppressTagAssign;
-        private ObservableRangeCollection<AttentionNeededReasonListItemDto> _attentionNeededReasonSuggestions;
-        private AttentionNeededReasonListItemDto _selectedAttentionNeededReason;
-        private bool _suppressAttentionNeededReasonAssign;
 
         public ObservableCollection<PurchaseOrderExpenseViewModel> Expenses
         {
             get => _expenses;
             set => SetProperty(ref _expenses, value);
         }
-
-        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
 
         public bool ItemsRadioButtonIsChecked
         {
@@ -129,15 +97,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
-
-        public bool LinkItemDescriptionToVendor { get; set; }
-        public bool AutomateLinkingItemDescriptionToVendor { get; set; }
-
-        public bool ChangeDescription { get; set; }
-
-        public bool EmptyItemQtyByDefaultOnPo { get; set; }
-
         public bool AskAboutAutoSaveBeforeEmailAndPrintPurchaseOrder
         {
             get => _askAboutAutoSaveBeforeEmailAndPrintPurchaseOrder;
@@ -149,36 +108,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get => _canViewItemAmountColumn;
             set => SetProperty(ref _canViewItemAmountColumn, value);
         }
-
-        public bool RequirePoTerm { get; set; }
-
-        public ItemStockDetailedViewModel ItemStockDetailedViewModel { get; set; }
-
-        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
-
-        public LandedCostInfoDetailedPanelViewModel LandedCostInfoDetailedPanelViewModel { get; private set; }
-
-        public PurchaseOrderRequestListShortViewModel PurchaseOrderRequestListShortViewModel { get; private set; }
-
-        public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }
-
-        public PurchaseOrderItemWarehousesListViewModel PurchaseOrderItemWarehousesListViewModel { get; private set; }
-
-        public OrderCurrencyViewModel<PurchaseOrderModel> OrderCurrencyViewModel { get; private set; }
-
-        public PurchaseOrderLinkToCltViewModel PurchaseOrderLinkToCltViewModel { get; private set; }
-
-        public VendorLinkedItemsPanelViewModel VendorLinkedItemsPanelViewModel { get; private set; }
-
-        public SaleOrderMarkerWizardPanelViewModel SaleOrderMarkerWizardPanelViewModel { get; private set; }
-
-        public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get; set; }
-
-        public VendorListDto InitVendor { get; set; }
-
-        public ModulesViewModel ModulesViewModel { get; }
-
-        public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
 
         public bool SelectAll
         {
@@ -348,8 +277,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public bool UsePallets { get; set; }
-
         public string SearchQuery
         {
             get => _searchQuery;
@@ -369,7 +296,5 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get => _useCartons;
             set => SetProperty(ref _useCartons, value);
         }
-
-        public bool AutomaticallyRoundUpQty { get; set; }
     }
 }

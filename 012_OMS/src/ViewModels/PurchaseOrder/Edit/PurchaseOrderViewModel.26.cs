@@ -151,8 +151,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
                              || Model.Status == PurchaseOrderStatus.Invoiced
                              || Model.Status == PurchaseOrderStatus.Converted;
 
-    public bool IsOnHold => PurchaseOrderStatus == PurchaseOrderStatus.OnHold;
-
     public bool CanConvertToDraft => Model.CanConvertToDraft;
 
     public EntitySyncStatus SyncStatus
@@ -290,18 +288,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         set => SetProperty(() => Categories, ref _categories, value);
     }
 
-    public bool EnabledBrandsValidation
-    {
-        get => _enabledBrandsValidation;
-        set
-        {
-            // The field is assigned without SetProperty, so no change notification is raised.
-            // SelectedBrands is revalidated on every assignment, even when the value is the same.
-            _enabledBrandsValidation = value;
-            Validate(() => SelectedBrands);
-        }
-    }
-
     /// <summary>
     /// ValidateNullValue makes ValidateBrands run on a null brand list too. The rule applies only
     /// while EnabledBrandsValidation is true.
@@ -357,8 +343,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         set => SetProperty(() => ShowReturnQty, ref _showReturnQty, value);
     }
 
-    public bool ShowManufacturingDescription { get; set; }
-
     /// <summary>
     /// Order 0 runs this rule first within the Info Tab group.
     /// </summary>
@@ -373,10 +357,5 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
             _ = SetVendor(value);
         }
     }
-
-    /// <summary>
-    /// The ship-to warehouse is locked for drop-ship orders and whenever the ship-to cannot change.
-    /// </summary>
-    public bool IsSelectedWarehouseDisabled => IsDropShip || !CanChangeShipTo;
     #endregion
 }

@@ -204,11 +204,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         set => SetProperty(() => Notes, () => Model.Notes, Model, value);
     }
 
-    /// <summary>
-    /// Treats missing notes as zero so bindings never see null.
-    /// </summary>
-    public int NotesCount => Notes?.Count ?? 0;
-
     public IList<ProjectShortDto> Projects
     {
         get => _projects;
@@ -240,8 +235,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
             }
         }
     }
-
-    public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
 
     [ActionRule(Order = 0, Action = nameof(ValidateShippingAddress), RuleGroup = "Info Tab")]
     public OrderAddressDto OrderShippingAddress
@@ -282,11 +275,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         get => _useConsignment;
         set => SetProperty(() => UseConsignment, ref _useConsignment, value);
     }
-
-    /// <summary>
-    /// Email sending is offered only for Draft or Pending orders.
-    /// </summary>
-    public bool CanSendViaEmail => PurchaseOrderStatus is PurchaseOrderStatus.Draft or PurchaseOrderStatus.Pending;
 
     public bool IsDraft
     {

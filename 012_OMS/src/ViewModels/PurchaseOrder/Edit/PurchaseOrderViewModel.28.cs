@@ -72,13 +72,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get => Model.CompletedUserTasksCount;
             set => SetProperty(() => CompletedUserTasksCount, Model, value);
         }
-        
-        public PurchaseOrderListItemModel PurchaseOrderDraftListItemModel { get; private set; }
-        public long? PurchaseOrderId { get; private set; }
-        public IList<PurchaseOrderItemShortModel> ReorderedItems { get; set; }
-        public long? VendorId { get; private set; }
-        public long[] DraftPurchaseOrdersToMergeIds { get; set; }
-        public IList<PurchaseOrderItemViewModel> FilteredItems { get; set; }
 
         public bool ServicePo
         {
@@ -140,6 +133,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
+        /// <summary>
+        /// Read by the truck type and shipping date required rules: they are off while the order does not require them.
+        /// </summary>
+        public bool NotRequireTruckType => !Model.RequireTruckType;
+
+        public bool NotRequireShippingDate => !Model.RequireShippingDate;
+
         public bool CanChangeShipTo
         {
             get => Model.CanChangeShipTo;
@@ -151,49 +151,10 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get => Model.CanChangeTruckType;
         }
 
-        public override bool IsChanged
-        {
-            get => _isChanged;
-            set
-            {
-                // Until the view model is initialized, any write leaves the flag false, so values
-                // loaded into the form never count as user edits.
-                if (IsInitialized)
-                {
-                    _isChanged = value;
-                }
-                else
-                {
-                    _isChanged = false;
-                }
-
-                // HasUom is raised on every write, even when the flag keeps its value.
-                RaisePropertyChanged(() => HasUom);
-            }
-        }
-
         public bool IsChangedNotesAndDescriptions
         {
             get => _isChangedNotesAndDescriptions;
             set => SetProperty(() => IsChangedNotesAndDescriptions, ref _isChangedNotesAndDescriptions, value);
-        }
-
-        public PurchaseOrderExpenseViewModel AddNewEmptyExpense(bool needAdd = true)
-        {
-            // The expense gets its parent before Initialize runs. Initialize is not awaited, so
-            // the caller may get the expense before its setup has finished.
-            PurchaseOrderExpenseViewModel expense = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderExpenseViewModel>();
-            expense.ParentViewModel = this;
-            expense.IsEmptyItem = true;
-            expense.Initialize().Forget();
-
-            // With needAdd false, the expense is built and returned but kept out of Expenses.
-            if (needAdd)
-            {
-                Expenses.Add(expense);
-            }
-
-            return expense;
         }
 
         public bool CanReceiveWithCreateInvoice

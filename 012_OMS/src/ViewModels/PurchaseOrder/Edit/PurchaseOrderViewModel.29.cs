@@ -158,12 +158,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             
             return await SaveInternal(false, true,false);
         }
-
-        private async Task<bool> SaveAndRunAssembly(BaseChildControl window)
-        {
-            
-            return await SaveInternal(false, true,false,ActionsManagerNextAction.Save);
-        }
         
         private async Task<bool> QuickSaveOrder(BaseChildControl window)
         {
@@ -257,12 +251,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return true;
         }
 
-        private async Task<bool> SaveAndDropShipReceipt(BaseChildControl window)
-        {
-            await SaveAndReceiptInternal(window, true);
-            return true;
-        }
-
         private async Task<bool> CreateSaleOrder(BaseChildControl window)
         {
             // The order is saved first so the sale order is built from the stored purchase order.
@@ -275,25 +263,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             _navigationExplorer.ShowSaleOrder();
             Wait(false);
             return true;
-        }
-
-        private async Task SaveAndReceiptInternal(BaseChildControl window, bool isDropShipMode = false)
-        {
-            await SaveInternal(true);
-
-            // Inside a window, receiving is requested by message with the drop-ship flag.
-            // Otherwise the model goes through ViewParams and a receipt screen opens.
-            if (window != null)
-            {
-                Messenger.Send(EventMessageTypes.PurchaseOrderReceiveParams, new MessageWrapper<bool>(isDropShipMode));
-            }
-            else
-            {
-                ViewParams["InputModel"] = Model;
-
-                if (isDropShipMode) _navigationExplorer.ShowPurchaseOrderDropShipReceipt();
-                else _navigationExplorer.ShowPurchaseOrderReceipt();
-            }
         }
 
         private async Task<bool> SaveInternal(bool skipClt, bool closeWindow, bool needRefresh, ActionsManagerNextAction nextAction = ActionsManagerNextAction.Save, bool skipLoading = false)
@@ -467,21 +436,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-       
-
-        private void  ShowBillWindow(IList<KeyValuePair<long, IList<long>>> landedCostBillInfo)
-        {
-            foreach (var pair in landedCostBillInfo)
-            {
-                // ViewParams is overwritten on every pass, so each ShowBill call opens its bill
-                // before the next pair replaces the values. An empty list opens nothing.
-                ViewParams["Id"] = pair.Key;
-                ViewParams["LandedCostPurchaseOrderItemIds"] = pair.Value;
-
-                _navigationExplorer.ShowBill();
-            }
-        }
-
         /// <summary>
         /// Returns null when the dialog is cancelled, true when approved and false when rejected.
         /// Model.Id must be set.
@@ -604,14 +558,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             Wait(false);
 
             return true;
-        }
-        private async Task SetVendor(VendorListDto value)
-        {
-            Model.Vendor = value;
-            Model.VendorId = value.Id;
-            // VendorId is assigned first because the price level lookup reads it. The value must
-            // not be null.
-            Model.PriceLevelId = await _vendorService.GetPriceLevel(Model.VendorId.Value);
         }
     }
 }

@@ -131,16 +131,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             await _productionDoorStickerLabelService.PrintLabelWithoutPrice(itemIdsByQtyDictionary, GetMarkerLabelAprContext(items));
         }
 
-        private ProductionMarkerLabelAprContext GetMarkerLabelAprContext(IList<PurchaseOrderItemViewModel> items)
-        {
-            // Only lines already saved with an id are referenced, and each id once.
-            return new ProductionMarkerLabelAprContext
-            {
-                DocumentType = BusinessObjectType.PurchaseOrderItem,
-                Ids = items.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id.Value).Distinct().ToList()
-            };
-        }
-
         private async Task<bool> OpenTask(UserTaskStatus status)
         {
             // An unsaved order is looked up with id 0.
@@ -198,19 +188,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        private void OpenTaskInWeb(INameModel task)
-        {
-            // A task without an id is ignored and leaves the popup as it was.
-            if (task?.Id == null)
-            {
-                return;
-            }
-
-            // The popup is closed before navigating, so it does not stay open after a choice.
-            IsOpenTasksWebPopupOpen = false;
-            _webPortalNavigationHelper.OpenUserTaskInWeb(task.Id.Value);
-        }
-
         private void AddNewUserTask()
         {
             // The new task is linked to this order by its id and number. On an unsaved order the
@@ -255,66 +232,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // This uses the count held on the model, not a fresh lookup.
             return Model.CompletedUserTasksCount > 0;
-        }
-
-        public async Task SearchVendorContactCards(bool selectDefault = false)
-        {
-            // Without a vendor, both the available and the selected contacts are cleared.
-            if (SelectedVendor == null)
-            {
-                SelectedContactCard = new ObservableCollection<VendorContactCardShortModel>();
-                ContactCards = new ObservableCollection<VendorContactCardShortModel>();
-
-                return;
-            }
-
-            // Only contact cards of this vendor that are marked for purchase orders are requested.
-            var filterModel = new VendorContactCardFilterModel
-            {
-                VendorIds = new List<long> {SelectedVendor.Id.Value},
-                Name = string.Empty,
-                PurchaseOrder = true,
-            };
-
-            var filteredEmailsResult = await _vendorService.SearchShortContactCards(filterModel);
-            var result = new ObservableCollection<VendorContactCardShortModel>();
-
-            foreach (var vendorContactCardShortModel in filteredEmailsResult.Where(x => !string.IsNullOrEmpty(x.Email)).ToList())
-            {
-                if (!result.Any(x => x.Email.Equals(vendorContactCardShortModel.Email, StringComparison.OrdinalIgnoreCase)))
-                {
-                    result.Add(vendorContactCardShortModel);
-                }
-            }
-
-            // The vendor's own email is added under a "Default" group only when no card already
-            // carries it.
-            if (!string.IsNullOrWhiteSpace(SelectedVendor.Email) && !result.Any(x => x.Email.Equals(SelectedVendor.Email, StringComparison.OrdinalIgnoreCase)))
-            {
-                var vendorContactCard = new VendorContactCardShortModel
-                {
-                    Email = SelectedVendor.Email,
-                    Title = SelectedVendor.Email,
-                    ContactName = SelectedVendor.Email,
-                    Group = new NameModel {Name = "Default"}
-                };
-
-                result.Add(vendorContactCard);
-            }
-
-            // The selection is replaced only on request. Otherwise the current selection is kept
-            // even if the list changes.
-            if (selectDefault)
-            {
-                SelectedContactCard = new ObservableCollection<VendorContactCardShortModel>(result.Where(x => x.CheckedByDefault));
-            }
-
-            ContactCards = result;
-        }
-
-        private async Task SuggestPo()
-        {
-            await SuggestPoInternal();
         }
 
         private async Task SuggestPoInternal(bool forceOpenSuggest = false)
@@ -458,17 +375,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             await RefreshInternal();
 
             Wait(false);
-        }
-
-        private bool CanSuggestPoSafetyStock()
-        {
-            // The command is enabled only while the suggest option is shown.
-            return ShowSuggestPo;
-        }
-
-        private async Task PoRequests()
-        {
-            await PoRequests(false);
         }
     }
 }

@@ -183,120 +183,16 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             return true;
         }
-
-        private void OpenNotesDialog()
-        {
-            new EditNoteCommand().Execute(new EditNoteModel()
-            {
-                Notes = Notes,
-                Description = null,
-                BusinessObjectType = BusinessObjectType,
-                ShowTags = false,
-                ShowDescriptions = false,
-                Tags = new ObservableCollection<TagModel>()
-            });
-
-            // The dialog edits Notes, so the count is refreshed afterwards.
-            RaisePropertyChanged(nameof(NotesCount));
-        }
-
         #region Commands
-
-        public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand, () =>
-        {
-            SelectedTabMenu = PurchaseOrderEditTabMenu.Items;
-        });
-
-        public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
-
         #endregion
-
         #region Navigation
-
         #region Related Orders
-
-        private void OpenRelatedOrder(INameModel model)
-        {
-            // A null model or a model with no Id is ignored.
-            if (model?.Id is null)
-            {
-                return;
-            }
-
-            _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
-        }
-
         #endregion Related Orders
-
         #endregion Navigation
-
         #region Load Data
-        /// <summary>
-        /// Only users who can see item amounts get grand totals.
-        /// </summary>
-        private async Task InitGrandTotal()
-        {
-            if (!CanViewItemAmountColumn)
-            {
-                return;
-            }
-
-            // A fresh grand-total view model replaces any previous one on each call.
-            TransactionPanel.TransactionTransactionsInfo.GrandTotal = DependencyLocatorBase.DependencyContainer.Resolve<TransactionGrandTotalViewModel>();
-
-            // Only a saved order has P&L totals to load. A new order keeps default values before
-            // UpdateTotal runs.
-            if (Id != null)
-            {
-                var so = await _reportDataSourceService.LoadPurchaseOrderProfitAndLossTotalsAsync(new PurchaseOrderProfitAndLossFilter()
-                {
-                    PurchaseOrderId = Id.Value
-                });
-
-                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalSo = so.TotalSalePrice;
-                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalProfit = so.TotalGrossMargin;
-                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalProfitPercent = so.GrossMarginPercent;
-                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalCostForItemsOnSo = so.TotalCostForItemsOnSo;
-                // The expense total is taken from the landed cost.
-                TransactionPanel.TransactionTransactionsInfo.GrandTotal.TotalExpenseForItemsOnSo = so.TotalLandedCost;
-            }
-
-            UpdateTotal();
-        }
-
-        private async Task InitDeliveryTotals()
-        {
-            if (TransactionPanel?.DeliveryTotals == null)
-            {
-                return;
-            }
-
-            // The visibility flags are set before Initialize runs.
-            TransactionPanel.ShowDeliveryTotals = true;
-            TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
-            TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
-            TransactionPanel.DeliveryTotals.ShowTotalCBM = ShowTotalCBMInfo();
-
-            await TransactionPanel.DeliveryTotals.Initialize();
-
-            UpdateTotal();
-        }
         #endregion
-
         #region Validation
 
-        private bool ValidateBrands()
-        {
-            // Valid only when at least one brand is selected.
-            if (SelectedBrands == null || SelectedBrands.Count == 0) return false;
-            return true;
-        }
-
-        private bool HasExpensesErrors()
-        {
-            // Empty placeholder rows are not counted even if they have errors.
-            return Expenses.Any(x => !x.IsEmptyItem && x.HasErrors);
-        }
 
         #endregion
 
@@ -312,138 +208,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             Labels = new ObservableCollection<LabelDto>(await labels);
         }
-
-        private void AddNewLabel(string name)
-        {
-            // The typed text goes to the label dialog through ViewParams.
-            ViewParams["AddNewSearch"] = name;
-
-            var label = _navigationExplorer.ShowLabelEditDialog().GetOutputResult<LabelDto>();
-
-            // A cancelled dialog or an inactive label adds nothing.
-            if (label != null && !label.IsInactive)
-            {
-                var newLabel = new LabelDto
-                {
-                    Id = label.Id,
-                    Name = label.Name,
-                };
-
-                // Only Id and Name are copied, and the new label goes to the top of the list.
-                Labels.Insert(0, newLabel);
-            }
-        }
-
         #endregion
 
-        /// <summary>
-        /// Returns true when Esc was used up by hiding the attachments panel.
-        /// </summary>
-        public bool EscapeHandle()
-        {
-            if (AttachFilesList.IsVisiblePanel)
-            {
-                AttachFilesList.IsVisiblePanel = false;
-                return true;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Returns true when the caller may go on (close, print, email) and false when the window
-        /// must stay open. The default message depends on isPrintingOrEmailing.
-        /// </summary>
-        public async Task<bool> CheckChangedAndQuickSave(string message = null, bool isPrintingOrEmailing = false)
-        {
-            if (string.IsNullOrWhiteSpace(message))
-            {
-                message = isPrintingOrEmailing ? Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing : Dictionary.m_DoYouWantToSaveSaleOrderBeforeClosing;
-            }
-
-            // Users who cannot update a draft, or cannot create a non-draft, are never prompted.
-            // They proceed without saving, so nothing they can't save is attempted.
-            if (!_securityManager.CurrentUser.Roles.Contains(UserRoles.SC_PurchaseOrder_Update) && (PurchaseOrderStatus == PurchaseOrderStatus.Draft))
-            {
-                return true;
-            }
-
-            if (!_securityManager.CurrentUser.Roles.Contains(UserRoles.SC_PurchaseOrder_Create) && (PurchaseOrderStatus != PurchaseOrderStatus.Draft))
-            {
-                return true;
-            }
-
-            if (!IsChanged)
-            {
-                return true;
-            }
-
-            // Yes falls through the switch to the save path below.
-            var dialogResult = _messageDialog.Show(message, MessageType.Warning, MessageBoxButton.YesNoCancel);
-
-            switch (dialogResult)
-            {
-                case MessageBoxResult.Cancel:
-                    return false;
-                case MessageBoxResult.No:
-                    return true;
-            }
-
-            // Vendor and model checks run only after the user chooses Yes. A failure keeps the
-            // window open instead of discarding changes.
-            if (SelectedVendor == null)
-            {
-                _messageDialog.Show(Dictionary.VendorFieldIsRequired, MessageType.Error);
-                return false;
-            }
-
-            if (!CanSave())
-            {
-                _messageDialog.Show(Dictionary.m_InvalidModel, MessageType.Error);
-                return false;
-            }
-
-            if (PurchaseOrderStatus == PurchaseOrderStatus.Draft)
-            {
-                // Drafts go through DraftSaveAsync without saving first, then follow the normal
-                // save path below.
-                await DraftSaveAsync(save: false);
-            }
-
-            if (await SaveInternal(isClosing: true, navigateToEntity: false))
-            {
-                // Clearing IsChanged stops a second prompt on the same close.
-                IsChanged = false;
-                return true;
-            }
-
-            return false;
-        }
-
-        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
-        {
-            // A new, untouched order (only empty rows and no vendor) closes without asking to
-            // save.
-            if (OrderItems.All(x => x.IsEmptyItem) && SelectedVendor == null)
-            {
-                NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
-                return true;
-            }
-
-            // Esc first closes the attachments panel, and the window stays open.
-            if (handleEscape && EscapeHandle())
-            {
-                return false;
-            }
-
-            if (!await CheckChangedAndQuickSave())
-            {
-                return false;
-            }
-
-            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
-
-            return true;
-        }
 
         private async Task CheckNumberUnique(string value)
         {
@@ -458,19 +224,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 var dialog = new DialogControl<object>(typeof(OrderNumberIsNotUniqueDialog));
                 await dialog.ShowDialog<object>();
             }
-        }
-
-        private bool CheckAssignVendorItems(CompanySettingsDto settings)
-        {
-            // Returns false without asking when the company setting is off.
-            if (!settings.ShowMessageToLinkItemsToVendor)
-            {
-                return false;
-            }
-
-            var dialogResult = _messageDialog.Show(Dictionary.m_youWantToAssignItemsToVendor, MessageType.Warning, MessageBoxButton.YesNo);
-
-            return dialogResult == MessageBoxResult.Yes;
         }
 
         private void SortItems(SortModel model)

@@ -168,25 +168,17 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #region Public Properties
 
-        public bool InfoTabHasErrors => _infoTabHasErrors;
+        public bool InfoTabHasErrors { get => _infoTabHasErrors; set => SetProperty(ref _infoTabHasErrors, value); }
 
-        public bool ItemsTabHasErrors => _itemsTabHasErrors;
+        public bool ItemsTabHasErrors
+        {
+            get => _itemsTabHasErrors;
+            set => SetProperty(ref _itemsTabHasErrors, value);
+        }
 
-        public bool IsSorted => _isSorted;
-
-        public ObservableCollection<PurchaseOrderExpenseViewModel> Expenses => _expenses;
+        public bool IsSorted { get => _isSorted; set => SetProperty(ref _isSorted, value); }
 
         public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
-
-        public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
-
-        public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
-
-        public long ItemsCount => _itemsCount;
-
-        public long ExpensesCount => _expensesCount;
-
-        public ObservableCollection<LabelDto> Labels => _labels;
 
         public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
 
@@ -196,10 +188,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public bool ChangeDescription { get; set; }
 
         public bool EmptyItemQtyByDefaultOnPo { get; set; }
-
-        public bool AskAboutAutoSaveBeforeEmailAndPrintPurchaseOrder => _askAboutAutoSaveBeforeEmailAndPrintPurchaseOrder;
-
-        public bool CanViewItemAmountColumn => _canViewItemAmountColumn;
 
         public bool RequirePoTerm { get; set; }
 
@@ -231,71 +219,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public ModulesViewModel ModulesViewModel { get; }
 
         public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
-
         #endregion
 
-
-        public bool SelectAll => _selectAll;
-        public bool SelectAllExpenses => _selectAllExpenses;
-
-        /// <summary>
-        /// Counts the order-level reason as at most one entry, plus one for each item flagged for
-        /// attention. Example: the order has a reason and 3 of 10 items are flagged, so the count
-        /// is 4. A null OrderItems collection adds nothing.
-        /// </summary>
-        public int AttentionEntriesCount => (HasAttentionNeededReason ? 1 : 0) + (OrderItems?.Count(x => x.HasAttentionNeeded) ?? 0);
-
-        public ObservableRangeCollection<DocumentTagDto> TagSuggestions => _tagSuggestions;
-
-        public DocumentTagDto SelectedTag => _selectedTag;
-
-        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions => _attentionNeededReasonSuggestions;
-
-        public AttentionNeededReasonListItemDto SelectedAttentionNeededReason => _selectedAttentionNeededReason;
         public bool UsePallets { get; set; }
-        public string SearchQuery => _searchQuery;
-        public bool UseCartons => _useCartons;
         public bool AutomaticallyRoundUpQty { get; set; }
-        public ObservableCollection<VendorContactCardShortModel> ContactCards => _contactCards;
-        public ObservableCollection<VendorContactCardShortModel> SelectedContactCard => _selectedContactCard;
-        public ObservableCollection<PresetTimeSettingDto> PresetTimes => _resetTimes;
-
-        public ObservableCollection<PresetDaySettingDto> PresetDays => _presetDays;
-
-        public ObservableCollection<PresetTimeSettingDto> ConfirmedPresetTimes => _confirmedResetTimes;
-
-        public ObservableCollection<PresetDaySettingDto> ConfirmedPresetDays => _confirmedPresetDays;
-
-        public OrderDateSettingsModel OrderDateSettings => _orderDateSettings;
-
-        public bool CanShowReservedToStock => _canShowReservedToStock;
-
-        public PurchaseOrderExpenseViewModel SelectedExpense => _selectedExpense;
 
         public bool IsOnHold => PurchaseOrderStatus == PurchaseOrderStatus.OnHold;
-
-        public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
-
-        public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
-
-        public ObservableRangeCollection<OrderChecklistDto> Checklists => _checklists;
-
-        public ICollectionView OrderItemsView => _orderItemsView;
-        public ICollectionView ExpensesView => _expensesView;
-
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
-
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-
-        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
-
-        public bool IsVendorPoNumberRequired => _isVendorPoNumberRequired;
-
-        public bool IsVendorPoNumberUnique => _isVendorPoNumberUnique;
-
-        public List<BrandDto> Brands => _brands;
-
-        public List<NameDescriptionDto> Categories => _categories;
 
         /// <summary>
         /// Changing the flag re-runs validation on SelectedBrands right away, so the error state
@@ -311,23 +240,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public bool ShowReceiveQty => _showReceiveQty;
-        public bool ShowReturnQty => _showReturnQty;
-
         public bool ShowManufacturingDescription { get; set; }
-
         #region Required Mapping
 
-        /// <summary>
-        /// Validated first within the "Info Tab" rule group.
-        /// </summary>
-        [RequiredRule(Order = 0, RuleGroup = "Info Tab")]
-        public VendorListDto SelectedVendor
-        {
-            // Assigning a vendor starts an asynchronous load and returns at once. Code that reads
-            // vendor-dependent state straight after the assignment may still see the old values.
-            set => SetVendor(value).Forget();
-        }
 
         #endregion
 
@@ -341,23 +256,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// </summary>
         public int NotesCount => Notes?.Count ?? 0;
 
-        public IList<ProjectShortDto> Projects => _projects;
-
-        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
-
         public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
-
-        public bool IsView => _isView;
-
-        public bool UseConsignment => _useConsignment;
 
         /// <summary>
         /// Sending by email is offered only while the order is not started or is an open purchase
         /// order.
         /// </summary>
         public bool CanSendViaEmail => PurchaseOrderStatus is PurchaseOrderStatus.NotStarted or PurchaseOrderStatus.OpenPurchaseOrder;
-
-        public bool IsOpenTasksWebPopupOpen => _isOpenTasksWebPopupOpen;
 
         public PurchaseOrderListItemModel? PurchaseOrderDraftListItemModel { get; private set; }
 
@@ -369,17 +274,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public long[] DraftPurchaseOrdersToMergeIds { get; set; }
 
         public IList<PurchaseOrderItemViewModel> FilteredItems { get; set; }
-
-        /// <summary>
-        /// True only when at least one non-empty item exists and every non-empty item uses serial
-        /// units. An order holding only empty placeholder rows is not treated as a service order,
-        /// since Any fails first.
-        /// </summary>
-        public bool ServicePo => OrderItems?.Any(x => !x.IsEmptyItem) == true && OrderItems.Where(x => !x.IsEmptyItem).All(x => x.UnitsType == UnitsType.Serials);
-
-        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
-
-        public ObservableRangeCollection<NameDto> Zones => _zones;
 
         /// <summary>
         /// While the view model is still initializing, every assignment is forced to false. Loading
@@ -406,8 +300,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public bool IsChangedNotesAndDescriptions => _isChangedNotesAndDescriptions;
-
         /// <summary>
         /// Creates a placeholder expense row that is already bound to this order. When needAdd is
         /// false, the caller owns the returned instance and must add it to Expenses itself.
@@ -429,27 +321,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             return newExpenseViewModel;
         }
-
-
-        public bool CanReceiveWithCreateInvoice => _canReceiveWithCreateInvoice;
-
-        /// <summary>
-        /// Save-and-process is offered only before the order has started.
-        /// </summary>
-        public bool CanShowSaveAndProcess => PurchaseOrderStatus is PurchaseOrderStatus.NotStarted;
-        /// <summary>
-        /// Override save covers every status after the order has been opened, including on hold.
-        /// NotStarted is left out, so that status uses save-and-process instead.
-        /// </summary>
-        public bool CanShowSaveOverride => PurchaseOrderStatus is PurchaseOrderStatus.PartiallyReceived or PurchaseOrderStatus.FullyReceived or PurchaseOrderStatus.OpenReceiver or PurchaseOrderStatus.OpenInvoice or PurchaseOrderStatus.OnHold or PurchaseOrderStatus.OpenPurchaseOrder;
         public IList<long> RequestedItemIds { get; private set; }
 
         public LinkedItemVendorModel LinkedItemVendor { get; private set; }
 
         #region Custom data
 
-        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
-        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
+        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries { get => _customDictionaries; set => SetProperty(ref _customDictionaries, value); }
+        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields { get => _customFields; set => SetProperty(ref _customFields, value); }
 
         #endregion
 
@@ -469,9 +348,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public bool DoNotTrackRefNumber { get; set; }
         public bool UseLabels { get; set; }
 
-        public bool CanShowChannels => _canShowChannels;
+        public bool CanShowChannels { get => _canShowChannels; set => SetProperty(ref _canShowChannels, value); }
 
-        public bool InsertHeaderLineOnPurchaseOrder => _insertHeaderLineOnPurchaseOrder;
+        public bool InsertHeaderLineOnPurchaseOrder { get => _insertHeaderLineOnPurchaseOrder; set => SetProperty(ref _insertHeaderLineOnPurchaseOrder, value); }
 
         public BulkSendEmailViewModel BulkSendEmailPanel { get; set; }
         #endregion

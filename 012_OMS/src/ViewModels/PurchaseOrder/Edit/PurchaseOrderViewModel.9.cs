@@ -193,18 +193,6 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             var items = orderedItems.Select(x => new KeyValuePair<long, decimal>(x.Model.Item.Id.Value, x.Qty.Value)).ToList();
             await _productionDoorStickerLabelService.PrintLabelWithPrice(items, GetMarkerLabelAprContext(orderedItems));
         }
-        private async Task PrintProductionLabelWithoutPrice()
-        {
-            // Same selection rule as the priced label: selected lines first, then all production
-            // lines as a fallback.
-            var orderedItems = OrderItems.Where(x => x.Selected && x.Model.Item != null && x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.Production && x.Qty.HasValue).ToList();
-            if (orderedItems.Count == 0)
-            {
-                orderedItems = OrderItems.Where(x => x.Model.Item != null && x.Model.Item.Id.HasValue && x.Model.Item.Type == ItemType.Production && x.Qty.HasValue).ToList();
-            }
-            var items = orderedItems.Select(x => new KeyValuePair<long, decimal>(x.Model.Item.Id.Value, x.Qty.Value)).ToList();
-            await _productionDoorStickerLabelService.PrintLabelWithoutPrice(items, GetMarkerLabelAprContext(orderedItems));
-        }
         /// <summary>
         /// Builds the context that ties the printed labels back to this purchase order's lines.
         /// </summary>

@@ -377,7 +377,7 @@ public class APAgingSummaryReportViewModel : ListViewModel<APSummaryReportDto, A
 
 		// Both streams are disposed when the method ends; FileMode.Create overwrites an existing
 		// file at the chosen path.
-		await using var stream = await _reportService.ExportSummaryAPVendorToStream(Filter);
+		await using var stream = await _reportService.BuildAccountPayableAgingSummaryExcelReport(Filter);
 
 		await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
 		await stream.CopyToAsync(fileStream);

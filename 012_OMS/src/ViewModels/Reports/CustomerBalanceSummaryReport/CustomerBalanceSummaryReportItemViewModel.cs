@@ -44,9 +44,9 @@ public class CustomerBalanceSummaryReportItemViewModel : NotificationObject<Cust
             set => SetProperty(() => Id, () => Model.Id, Model, value);
         }
 
-        public CustomerBalanceRowType RowType => _rowType;
-        public bool IsGroupExpanded => _isGroupExpanded;
-        public bool IsVisible => _isVisible;
+        public CustomerBalanceRowType RowType { get => _rowType; set => SetProperty(() => RowType, ref _rowType, value); }
+        public bool IsGroupExpanded { get => _isGroupExpanded; set => SetProperty(() => IsGroupExpanded, ref _isGroupExpanded, value); }
+        public bool IsVisible { get => _isVisible; set => SetProperty(() => IsVisible, ref _isVisible, value); }
 
         public long? GroupCustomerId
         {
@@ -54,7 +54,7 @@ public class CustomerBalanceSummaryReportItemViewModel : NotificationObject<Cust
             set => _groupCustomerId = value;
         }
 
-        public int IndentLevel => _indentLevel;
+        public int IndentLevel { get => _indentLevel; set => SetProperty(() => IndentLevel, ref _indentLevel, value); }
 
         /// <summary>Child rows of this group.</summary>
         public List<CustomerBalanceSummaryReportItemViewModel> GroupChildren { get; set; }
@@ -132,9 +132,9 @@ public class CustomerBalanceSummaryReportItemViewModel : NotificationObject<Cust
             }
         }
 
-        public MismatchState MismatchState => _mismatchState;
-        public decimal SummaryBalance => _summaryBalance;
-        public decimal DetailBalance => _detailBalance;
+        public MismatchState MismatchState { get => _mismatchState; set => SetProperty(() => MismatchState, ref _mismatchState, value); }
+        public decimal SummaryBalance { get => _summaryBalance; set => SetProperty(() => SummaryBalance, ref _summaryBalance, value); }
+        public decimal DetailBalance { get => _detailBalance; set => SetProperty(() => DetailBalance, ref _detailBalance, value); }
         public bool Selected => _selected;
 
         /// <summary>

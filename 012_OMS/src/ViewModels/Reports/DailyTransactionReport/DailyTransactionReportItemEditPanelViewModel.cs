@@ -107,7 +107,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             {
                 Wait(true);
 
-                await _dailyTransactionService.Save(GetSaveModel());
+                await _dailyTransactionService.BulkSave(new[] { GetSaveModel() });
                 // The base save runs only after the service save succeeds. An exception skips it
                 // but still resets the wait state.
                 await base.Save();

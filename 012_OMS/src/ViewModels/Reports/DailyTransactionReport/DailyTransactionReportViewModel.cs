@@ -771,7 +771,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
             {
                 // The export uses the current Filter, so it holds whatever the last search applied
                 // and not unapplied edits.
-                var file = await _reportService.LoadSalesTransactionsReport(Filter);
+                var file = await _reportService.BuildDailyTransactionExcelReport(Filter);
 
                 // FileMode.Create overwrites an existing file with the chosen name.
                 await using (var fileStream = new System.IO.FileStream(options.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))

@@ -62,8 +62,8 @@ public class InventoryValuationSummaryReportItemViewModel : NotificationObject<I
 
     public decimal? LandedCost => Model.LandedCost;
 
-    public decimal QbAssetValue => _qbAssetValue;
-    public decimal QbDifference => _qbDifference;
+    public decimal QbAssetValue { get => _qbAssetValue; set { _qbAssetValue = value; RaisePropertyChanged(() => QbAssetValue); } }
+    public decimal QbDifference { get => _qbDifference; set { _qbDifference = value; RaisePropertyChanged(() => QbDifference); } }
     public bool Selected => _selected;
 
     /// <summary>

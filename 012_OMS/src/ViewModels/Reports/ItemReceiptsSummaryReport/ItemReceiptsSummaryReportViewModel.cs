@@ -1,5 +1,6 @@
 using OMS.Models.Shared.Reports.Vendor;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Columns.Reports;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Remote.Services;

@@ -367,7 +367,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
             categories.Add(new CategoryDto { Id = -1, Name = "NO Category" });
             Categories = new(categories);
 
-            var departments = (await _departmentService.Search(new())).ToList();
+            var departments = (await _departmentService.Search(new OMS.Models.Shared.Filter.DepartmentsFilter())).ToList();
             departments.Add(new DepartmentDto { Id = -1, Name = "NO Department" });
             Departments = new(departments);
 

@@ -284,7 +284,7 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
             // The export runs under the busy indicator. The file is created or overwritten only
             // after the server stream arrives, so a failed export leaves any existing file
             // untouched. Both streams are disposed before the open prompt appears.
-            using (var stream = await _dialogHelper.BusyIndicateOperation(async () => await _reportService.ExportPaymentsByPaymentTypeReportToXlsx(Filter)))
+            using (var stream = await _dialogHelper.BusyIndicateOperation(async () => await _reportService.BuildPaymentsByPaymentTypeExcelReport(Filter)))
             await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
             {
                 await stream.CopyToAsync(fileStream);

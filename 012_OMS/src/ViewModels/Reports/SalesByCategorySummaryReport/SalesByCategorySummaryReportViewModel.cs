@@ -495,7 +495,7 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
             {
                 var channels = Channels.Where(s => s.CustomerId.HasValue)
                     .Where(s => _initFilter.ChannelCustomerIds.Contains(s.CustomerId!.Value)).Select(s => s);
-                _selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(channels);
+                selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(channels);
             }
         }
         

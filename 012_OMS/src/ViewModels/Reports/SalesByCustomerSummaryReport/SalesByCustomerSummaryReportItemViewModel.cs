@@ -117,7 +117,18 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
         public bool Selected => _selected;
 
-        public decimal? Commission => _commission;
+        public decimal? Commission
+        {
+            get => _commission;
+            set
+            {
+                _commission = value;
+                RaisePropertyChanged(() => Commission);
+                RaisePropertyChanged(() => TotalCost);
+                RaisePropertyChanged(() => GrossMargin);
+                RaisePropertyChanged(() => GrossMarginPercent);
+            }
+        }
         public bool CommissionInitialized { get; set; }
 
         /// <summary>

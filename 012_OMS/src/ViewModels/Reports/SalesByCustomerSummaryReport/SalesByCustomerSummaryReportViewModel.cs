@@ -606,7 +606,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
 
                 // This writes the base field directly, so no property change notification is
                 // raised for SelectedChannels.
-                _selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(selectedChannels);
+                this.selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(selectedChannels);
             }
 
             var customerIdFilter = ViewParams.Get<long?>("CustomerId");

@@ -849,7 +849,7 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
 
                 // Both streams are disposed when the method leaves. FileMode.Create overwrites an
                 // existing file of the same name.
-                await using var stream = await _reportService.DownLoadSalesByDepartmentSummaryReportExcel(Filter);
+                await using var stream = await _reportService.BuildSalesByItemDictionariesSummaryExcelReport(Filter);
 
                 await using var fileStream = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 

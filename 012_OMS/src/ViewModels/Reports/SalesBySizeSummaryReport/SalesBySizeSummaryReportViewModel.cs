@@ -148,64 +148,64 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
 
         public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }
 
-        public ObservableRangeCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+        public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
 
-        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
-        public bool IncludeAllItemClasses => _includeAllItemClasses;
+        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }
+        public bool IncludeAllItemClasses { get => _includeAllItemClasses; set => SetProperty(() => IncludeAllItemClasses, ref _includeAllItemClasses, value); }
 
-        public ObservableRangeCollection<BrandDto> Brands => _brands;
+        public ObservableRangeCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
 
-        public ObservableRangeCollection<BrandDto> SelectedBrands => _selectedBrands;
-        public bool IncludeAllBrands => _includeAllBrands;
+        public ObservableRangeCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
+        public bool IncludeAllBrands { get => _includeAllBrands; set => SetProperty(() => IncludeAllBrands, ref _includeAllBrands, value); }
 
-        public ObservableRangeCollection<CategoryDto> Categories => _categories;
+        public ObservableRangeCollection<CategoryDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
 
-        public ObservableRangeCollection<CategoryDto> SelectedCategories => _selectedCategories;
-        public bool IncludeAllCategories => _includeAllCategories;
+        public ObservableRangeCollection<CategoryDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
+        public bool IncludeAllCategories { get => _includeAllCategories; set => SetProperty(() => IncludeAllCategories, ref _includeAllCategories, value); }
 
-        public ObservableRangeCollection<NameDto> Departments => _departments;
+        public ObservableRangeCollection<NameDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
 
-        public ObservableRangeCollection<NameDto> SelectedDepartments => _selectedDepartments;
+        public ObservableRangeCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set => SetProperty(() => SelectedDepartments, ref _selectedDepartments, value); }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value); }
 
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
 
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
         public IList<long> CustomerIds { get; set; }
 
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
 
-        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value); }
 
-        public bool ExcludeInReview => _excludeInReview;
-        public bool IncludeProforma => _includeProforma;
-        public bool HideExcludeItems => _hideExcludeItems;
+        public bool ExcludeInReview { get => _excludeInReview; set => SetProperty(() => ExcludeInReview, ref _excludeInReview, value); }
+        public bool IncludeProforma { get => _includeProforma; set => SetProperty(() => IncludeProforma, ref _includeProforma, value); }
+        public bool HideExcludeItems { get => _hideExcludeItems; set => SetProperty(() => HideExcludeItems, ref _hideExcludeItems, value); }
         public bool ShowCost { get; set; }
 
-        public decimal TotalSales => _totalSales;
+        public decimal TotalSales { get => _totalSales; set => SetProperty(() => TotalSales, ref _totalSales, value); }
 
-        public decimal TotalCredits => _totalCredits;
+        public decimal TotalCredits { get => _totalCredits; set => SetProperty(() => TotalCredits, ref _totalCredits, value); }
 
-        public decimal TotalDiscount => _totalDiscount;
+        public decimal TotalDiscount { get => _totalDiscount; set => SetProperty(() => TotalDiscount, ref _totalDiscount, value); }
 
-        public decimal Total => _total;
+        public decimal Total { get => _total; set => SetProperty(() => Total, ref _total, value); }
 
-        public decimal TotalCOGS => _totalCOGS;
+        public decimal TotalCOGS { get => _totalCOGS; set => SetProperty(() => TotalCOGS, ref _totalCOGS, value); }
 
-        public decimal TotalCost => _totalCost;
+        public decimal TotalCost { get => _totalCost; set => SetProperty(() => TotalCost, ref _totalCost, value); }
 
-        public decimal TotalLandedCost => _totalLandedCost;
+        public decimal TotalLandedCost { get => _totalLandedCost; set => SetProperty(() => TotalLandedCost, ref _totalLandedCost, value); }
 
-        public decimal TotalGrossMargin => _totalGrossMargin;
+        public decimal TotalGrossMargin { get => _totalGrossMargin; set => SetProperty(() => TotalGrossMargin, ref _totalGrossMargin, value); }
 
-        public decimal TotalGrossMarginPercent => _totalGrossMarginPercent;
+        public decimal TotalGrossMarginPercent { get => _totalGrossMarginPercent; set => SetProperty(() => TotalGrossMarginPercent, ref _totalGrossMarginPercent, value); }
 
-        public decimal TotalQtySold => _totalQtySold;
+        public decimal TotalQtySold { get => _totalQtySold; set => SetProperty(() => TotalQtySold, ref _totalQtySold, value); }
 
-        public decimal TotalQtyReturned => _totalQtyReturned;
+        public decimal TotalQtyReturned { get => _totalQtyReturned; set => SetProperty(() => TotalQtyReturned, ref _totalQtyReturned, value); }
 
         public bool SelectAll => _selectAll;
 

@@ -317,7 +317,7 @@ namespace OMS.ViewModels.Reports.SltDetailReport
         {
             var vendors = await _vendorService.SearchVendors(VendorBaseFilter
                 .FromNameFilter(filter.GetNameFilter(),
-                    active: ActiveState.Undefined));
+                    activeState: ActiveState.Undefined));
 
             // The first page (Skip 0) replaces the list and later pages append to it. The return
             // value reports whether this page held any rows.

@@ -171,7 +171,7 @@ namespace OMS.ViewModels.Reports.SoldByVendorReport
         {
             // Categories are loaded before the base initialization runs, so they are in place
             // before anything the base does during setup.
-            Categories = new ObservableRangeCollection<CategoryDto>(await _categoryService.GetCategoryListAsync());
+            Categories = new ObservableRangeCollection<CategoryDto>(await _categoryService.GetAll());
 
             return await base.InitializeInternal();
         }

@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Grid;
 using MireDex.Client.Commands;
+using OMS.Shared.Common.Columns.Reports;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.Models.Shared.Base.Filter;

@@ -101,7 +101,7 @@ namespace OMS.ViewModels.Settings.Device
         /// <value>
         ///     The index.
         /// </value>
-        public int Index => _index;
+        public int Index { get => _index; set { _index = value; RaisePropertyChanged(() => Index); } }
 
         /// <summary>
         ///     Gets the name of the device.
@@ -207,7 +207,7 @@ namespace OMS.ViewModels.Settings.Device
         /// Drives IsDisablePort: the PayByLink provider makes Port optional even for network
         /// terminals.
         /// </summary>
-        public PaymentProviderType ProviderType => Model.ProviderType;
+        public PaymentProviderType ProviderType { get => Model.ProviderType; set { Model.ProviderType = value; RaisePropertyChanged(() => ProviderType); } }
         #endregion
 
         #region Private Methods

@@ -39,7 +39,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using IDomainExceptionHandler = OMS.ViewModels.Core.Base.IDomainExceptionHandler;
 
 namespace OMS.ViewModels.Settings.EmailLogs
 {

@@ -44,7 +44,7 @@ public class CycleCountActiveWeekday : NotificationObject
     public void Refresh()
     {
         // Refresh has to be called whenever the shared mask changes outside this object.
-        RaisePropertyChanged(() => IsActive, rebroadcast: true);
+        RaisePropertyChanged(() => IsActive);
     }
 
     private InventoryCountWeekdays FlagOf(DayOfWeek dayOfWeek)

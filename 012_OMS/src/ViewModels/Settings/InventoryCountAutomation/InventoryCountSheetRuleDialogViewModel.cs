@@ -225,8 +225,8 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                                  .Cast<DayOfWeek>()
                                  .Select(day => new CycleCountActiveWeekday(
                                      day,
-                                     getMask: () => (int)(_model?.ActiveWeekdays).GetValueOrDefault(),
-                                     setMask: mask =>
+                                     read: () => (int)(_model?.ActiveWeekdays).GetValueOrDefault(),
+                                     write: mask =>
                                      {
                                          // Without a model a tick is dropped. Otherwise the mask
                                          // is written straight to the model, which raises nothing,

@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public bool Enabled => Model?.Enabled ?? false;
 
-		public NotificationSenderBlockModel Sender => _sender;
+		public NotificationSenderBlockModel Sender { get => _sender; set { _sender = value; RaisePropertyChanged(nameof(Sender)); } }
 
 		public bool IsReadOnly => _isReadOnly;
 

@@ -79,6 +79,7 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         public int Index
         {
             get { return _index; }
+            set => SetProperty(() => Index, ref _index, value);
         }
 
 

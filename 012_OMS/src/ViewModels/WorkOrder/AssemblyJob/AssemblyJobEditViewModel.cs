@@ -67,9 +67,9 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
 
     #region Properties
 
-    public long? Id => _id;
+    public long? Id { get => _id; set => SetProperty(() => Id, ref _id, value); }
 
-    public bool IsNameUnique => _isNameUnique;
+    public bool IsNameUnique { get => _isNameUnique; set => SetProperty(() => IsNameUnique, ref _isNameUnique, value); }
 
     [RequiredRule]
     [ServerUniqueRule(Order = 1, IsUniqueProperty = nameof(IsNameUnique), ErrorMessage = "Name is not unique.")]
@@ -79,9 +79,9 @@ public class AssemblyJobEditViewModel : EditViewModel<AssemblyJobDto>
 
     public ManualTaskDto ManualTask => _manualTask;
 
-    public ObservableRangeCollection<ManualTaskDto> ManualTasks => _manualTasks;
+    public ObservableRangeCollection<ManualTaskDto> ManualTasks { get => _manualTasks; set => SetProperty(() => ManualTasks, ref _manualTasks, value); }
 
-    public ObservableCollection<AssemblyJobTaskDto> Tasks => _tasks;        
+    public ObservableCollection<AssemblyJobTaskDto> Tasks { get => _tasks; set => SetProperty(() => Tasks, ref _tasks, value); }        
 
     #endregion
 

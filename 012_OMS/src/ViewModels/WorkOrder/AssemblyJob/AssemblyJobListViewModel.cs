@@ -65,11 +65,11 @@ public class AssemblyJobListViewModel : ListViewModel<AssemblyJobListDto, Assemb
 
     public bool SelectAll => _selectAll;
 
-    public string Name => _name;
+    public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
-    public ManualTaskDto ManualTask => _manualTask;
+    public ManualTaskDto ManualTask { get => _manualTask; set => SetProperty(() => ManualTask, ref _manualTask, value); }
 
-    public ObservableRangeCollection<ManualTaskDto> ManualTasks => _manualTasks;
+    public ObservableRangeCollection<ManualTaskDto> ManualTasks { get => _manualTasks; set => SetProperty(() => ManualTasks, ref _manualTasks, value); }
 
     #endregion
 

@@ -114,7 +114,7 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     private bool _isException;
 
     [ActionRule(Order = 0, Action = nameof(ValidateItem), ValidateNullValue = true, ErrorMessage = "Field is required.")]
-    public string SearchItemQuery => _searchItemQuery;
+    public string SearchItemQuery { get => _searchItemQuery; set => SetProperty(() => SearchItemQuery, ref _searchItemQuery, value); }
 
     public SellingItemModel SelectedItem
     {
@@ -122,8 +122,8 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
         set => Model.Item = value;
     }
 
-    public ObservableRangeCollection<SellingItemModel> Items => _items;
-    public ObservableRangeCollection<WorkOrderListItemDto> WorkOrders => _workOrders;
+    public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
+    public ObservableRangeCollection<WorkOrderListItemDto> WorkOrders { get => _workOrders; set => SetProperty(() => WorkOrders, ref _workOrders, value); }
 
     [RequiredRule(Order = 0)]
     public decimal? ScannedQty => Model.ScannedQty;
@@ -133,7 +133,7 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     [RequiredRule(Order = 0)]
     public WorkOrderListItemDto SelectedWorkOrder => Model.WorkOrder;
 
-    public string ItemErrorMessage => _itemErrorMessage;
+    public string ItemErrorMessage { get => _itemErrorMessage; set => SetProperty(() => ItemErrorMessage, ref _itemErrorMessage, value); }
 
     public async Task SetItemAsync(SellingItemModel item)
     {

@@ -83,7 +83,7 @@ public class SimpleWorkOrderJobViewModel : EditViewModel<SimpleWorkOrderJobDto>
 
     private IList<AssemblyJobListDto> _assemblyJobs;
 
-    public IList<AssemblyJobListDto> AssemblyJobs => _assemblyJobs;
+    public IList<AssemblyJobListDto> AssemblyJobs { get => _assemblyJobs; set => SetProperty(() => AssemblyJobs, ref _assemblyJobs, value); }
 
     private ObservableRangeCollection<SimpleWorkOrderItemViewModel> _items;
     

@@ -100,6 +100,11 @@ public class DynamicDictionaryService : ISearchService<DynamicDictionaryDto, Nam
 		return await _httpClient.Post<IdModel, bool>("DeleteById", new IdModel { Id = parentId });
 	}
 
+	public async Task<bool> AllowDelete(long id)
+	{
+		return await _httpClient.Get<object, bool>("AllowDelete", new { id });
+	}
+
 	public async Task<IList<DynamicDictionaryDto>> Search(NameFilter filter)
 	{
 		// The server expects a DynamicDictionaryFilter, so the name filter is deep-cloned into

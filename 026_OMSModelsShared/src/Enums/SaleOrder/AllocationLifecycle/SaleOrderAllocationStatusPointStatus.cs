@@ -15,5 +15,8 @@ public enum SaleOrderAllocationStatusPointStatus
     Active = 1,
 
     [StatusColor("#4CAF50")]
-    Completed = 2
+    Completed = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Complete = Completed
 }

@@ -36,5 +36,13 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Demo = 10,
 
         Usaepay = USAePay,
+        [Description("Pay By Link")]
+        PayByLink = 11,
+        [Description("Card Connect")]
+        CardConnect = 12,
+        [Description("Link")]
+        Link = 13,
+        [Description("Payeezy Payments")]
+        PayeezyPayments = 14,
     }
 }

@@ -27,7 +27,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
     /// One scheduled line on the production schedule; only the scheduled quantity can be edited,
     /// and everything else reads from the model.
     /// </summary>
-    public class ProductionLineScheduleListItemViewModel : EditViewModel<ProductionLineScheduleListItemModel>, IBaseSelectableScheduleListItemModel
+    public class ProductionLineScheduleListItemViewModel : EditViewModel<ProductionLineScheduleListItemModel>, IBaseSelectableScheduleListItemModel, IIdModel
     {
         #region Fields
 

@@ -75,7 +75,7 @@ public class LoadLinkedPalletOrdersDialogViewModel : BaseViewModel
         if (!await base.InitializeInternal())
             return false;
 
-        var orders = await _palletService.LoadShipOrders(_customerIds, _skippedPalletIds, _warehouseId);
+        var orders = await _palletService.LoadLinkedShipOrders(_customerIds, _skippedPalletIds, _warehouseId);
         var viewModels = orders.Select(x => new LoadLinkedPalletOrdersItemViewModel(x));
 
         // ShipOrders stays null until this runs; CanAddOrders uses a null check so it works before

@@ -23,6 +23,13 @@ public class LoadLinkedPalletOrdersItemViewModel : NotificationObject<ShipOrderP
 
 	#endregion
 
+	public LoadLinkedPalletOrdersItemViewModel(ShipOrderPalletDto model)
+	{
+		Model = model;
+		_shipOrder = new NameDto { Id = model.Id, Name = model.Number };
+		_sourceOrder = new NameDto { Id = model.SourceOrderId, Name = model.SourceOrderNumber };
+	}
+
 	#region Bindable Properties
 
 	public bool Selected => _selected;

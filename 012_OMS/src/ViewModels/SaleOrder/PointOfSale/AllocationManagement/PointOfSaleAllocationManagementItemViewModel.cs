@@ -182,7 +182,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.AllocationManagement
         public SaleOrderAllocationManagementAllocationType AllocationType => Model.AllocationType;
 
         /// <inheritdoc />
-        public PointOfSaleProcessingActionType ActionType => _actionType;
+        public PointOfSaleProcessingActionType ActionType { get => _actionType; set => SetProperty(() => ActionType, ref _actionType, value); }
 
         /// <inheritdoc />
         public bool CanChange

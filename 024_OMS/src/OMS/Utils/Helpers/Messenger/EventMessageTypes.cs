@@ -297,4 +297,6 @@ public enum EventMessageTypes
     RemoveMerge = 459,
     SetOrderLatestMessage = 460,
     UpdateTasksCount = 461,
+    BillAttentionNeededChanged = 462,
+    BillEdited = 463,
 }

@@ -6,5 +6,10 @@ namespace OMS.Utils.Settings.Terminal;
 public enum TerminalConnectionType
 {
     IP,
-    COM
+    COM,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Com = COM,
+    Ip = IP,
+    ComDevice = 2
 }

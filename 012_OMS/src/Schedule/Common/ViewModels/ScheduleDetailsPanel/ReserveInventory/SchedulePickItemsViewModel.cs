@@ -131,7 +131,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         {
             Wait();
 
-            var companySettings = await _companySettingsProvider.GetDataAsync();
+            var companySettings = await _companySettingsProvider.Get();
 
             // Categories are used only when the setting is on and a category label is configured.
             UseCategories = companySettings.UseCategories && companySettings.CategoryLabel != null;

@@ -129,7 +129,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         {
             _ids = ids;
 
-            var companySettings = await _companySettingsProvider.GetCompanySettings();
+            var companySettings = await _companySettingsProvider.Get();
             // Decided before Refresh so the category filter setup follows the settings read at
             // load time. An Item module checks only the item-category setting, a Service module
             // only the service one, and any other or null module type turns categories on if

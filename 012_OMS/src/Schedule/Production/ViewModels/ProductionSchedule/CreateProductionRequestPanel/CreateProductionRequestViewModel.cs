@@ -40,7 +40,7 @@ using OMS.Domain.Models.ProductionRequest;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionRequestPanel
 {
-	public partial class CreateProductionRequestViewModel : EditViewModel<ProductionRequestModel>, IBaseSelectableListItemModel
+	public partial class CreateProductionRequestViewModel : EditViewModel<ProductionRequestModel>, IBaseSelectableListItemModel, IIdModel
 	{
 		private bool _isEmptyItem = true;
 		private readonly INavigationExplorer _navigationExplorer;

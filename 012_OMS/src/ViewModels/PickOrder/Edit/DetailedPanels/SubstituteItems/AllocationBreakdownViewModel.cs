@@ -18,10 +18,10 @@ public class AllocationBreakdownViewModel(NavigationManager navigationManager, M
     private bool _isShipped;
     private bool _isCurrentPickOrder;
 
-    public decimal Qty => _qty;
-    public string? SONumber => _soNumber;
-    public bool IsShipped => _isShipped;
-    public bool IsCurrentPickOrder => _isCurrentPickOrder;
+    public decimal Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
+    public string? SONumber { get => _soNumber; set => SetProperty(() => SONumber, ref _soNumber, value); }
+    public bool IsShipped { get => _isShipped; set => SetProperty(() => IsShipped, ref _isShipped, value); }
+    public bool IsCurrentPickOrder { get => _isCurrentPickOrder; set => SetProperty(() => IsCurrentPickOrder, ref _isCurrentPickOrder, value); }
 
     /// <summary>
     /// The current pick order takes precedence over the shipped flag when choosing the wording.

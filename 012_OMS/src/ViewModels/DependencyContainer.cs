@@ -1,16 +1,16 @@
-using MireDex.Common.IoC;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels
 {
     /// <summary>
-    /// The application container as view models reach it when they build child view models
-    /// (the same container as DependencyLocatorBase.DependencyContainer).
+    /// The application container as view models reach it when they build child view models: the
+    /// same container as DependencyLocatorBase.DependencyContainer.
     /// </summary>
     public static class DependencyContainer
     {
         public static T Resolve<T>() where T : class
         {
-            return IocContainerProvider.Instance.Resolve<T>();
+            return DependencyLocatorBase.DependencyContainer.Resolve<T>();
         }
     }
 }

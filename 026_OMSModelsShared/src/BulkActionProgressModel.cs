@@ -19,6 +19,7 @@ namespace OMS.Models.Shared
         public long CompletedTransactionCount { get; set; }
         public long BrokenTransactionCount { get; set; }
         public bool IsCompleted { get; set; }
+        public bool IsActive { get; set; }
         public string AdditionalInfo { get; set; }
         public string ResultJson { get; set; }
         public DateTime? UpdateDate { get; set; }

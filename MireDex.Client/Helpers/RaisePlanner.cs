@@ -14,6 +14,11 @@ namespace MireDex.Client.Helpers.RaisePlanner
         private Action _pendingCanExecute;
         private bool _flushScheduled;
 
+        /// <summary>
+        /// The environment the client is signed in to; set at login from the company settings.
+        /// </summary>
+        public static string EnvironmentIdentifier { get; set; }
+
         public RaisePlanner(int interval)
         {
             _interval = interval;

@@ -834,6 +834,15 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildSalesByItemDictionariesSummaryExcelReport", filter);
     }
 
+    /// <summary>
+    /// Same export, limited to the given row keys, which travel in the filter's StringIds.
+    /// </summary>
+    public async Task<Stream> ExportExcelSalesByItemDictionariesSummaryReport(SalesByItemDictionariesSummaryFilter filter, IList<string> ids)
+    {
+        filter.StringIds = ids;
+        return await BuildSalesByItemDictionariesSummaryExcelReport(filter);
+    }
+
     public async Task<IList<PaymentDailySummaryListItemDto>> Search(
         PaymentDailySummaryFilter filter)
     {

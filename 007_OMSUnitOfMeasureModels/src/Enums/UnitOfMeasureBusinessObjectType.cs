@@ -70,5 +70,7 @@ namespace OMS.UnitOfMeasure.Models.Enums
         Warehouse = 54,
         [Description("Price Level")]
         PriceLevel = 55,
+        [Description("Pick Order")]
+        PickOrder = 56,
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using OMS.Utils.Helpers;
 
 namespace OMS.Helpers;

@@ -66,7 +66,7 @@ namespace OMS.Navigation
         /// model. It always passes canView as true, so only the role checks further down can refuse
         /// access.
         /// </summary>
-        public Task OpenTransaction(BusinessObjectType businessObjectType, long? businessObjectId, long? ownerId = null,
+        public Task OpenTransaction(BusinessObjectType businessObjectType, long? businessObjectId = null, long? ownerId = null,
                     long? parentId = null)
         {
             return OpenTransaction(new RecentTransactionItemModel

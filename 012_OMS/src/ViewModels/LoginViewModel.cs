@@ -37,6 +37,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using MireDex.Client.Helpers.RaisePlanner;
 using Microsoft.VisualStudio.Threading;
+using Microsoft.AspNetCore.Http;
 
 namespace OMS.ViewModels
 {
@@ -438,7 +439,7 @@ namespace OMS.ViewModels
                     ShowError = true;
                 }
             }
-            catch (RequestException ex) when (ex.Message.ContainsIgnoreCase("Quick login setting is off or Email quick login option is not enabled"))
+            catch (RequestException ex) when (ex.Message.Contains("Quick login setting is off or Email quick login option is not enabled", StringComparison.OrdinalIgnoreCase))
             {
                 var becauseQuickLogin = _messageDialog.Show(Resources.Dictionary._mSomethingWrongMessage, Resources.Dictionary._mEnterTheSystemAsAnotherUser, MessageBoxButton.YesNoCancel);
 
@@ -446,7 +447,7 @@ namespace OMS.ViewModels
                 if (becauseQuickLogin == MessageBoxResult.Yes)
                 {
                     _userSettings.PassCodeIsSet = false;
-                    _explorer.ShowLoginDialog();
+                    _explorer.ShowLoginWindowDialog();
                 }
             }
             finally

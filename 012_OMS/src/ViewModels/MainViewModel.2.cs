@@ -29,6 +29,7 @@ using OMS.Measurements;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Hubs;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Notification;
 using OMS.Models.Shared.Security;
 using OMS.Models.Shared.Settings;
@@ -94,7 +95,7 @@ namespace OMS.ViewModels
 					};
 				}
 
-				_notificationManager.ShowAsync(viewModel, duration: TimeSpan.FromSeconds(10), action: action).Forget();
+				_notificationManager.ShowAsync(viewModel, expirationTime: TimeSpan.FromSeconds(10), onClick: action).Forget();
 			}
 			else
 			{
@@ -121,7 +122,7 @@ namespace OMS.ViewModels
 			_callLog.Info($"[MainViewModel] Showing incoming-call toast: caller='{call.MatchedDisplayName ?? call.CallerNumber}', " +
 				$"openBalance={call.OpenBalance}, openTasks={call.OpenTasksCount}, orders90d={call.OrdersCount90d}");
 			var viewModel = new IncomingCallNotificationViewModel { Model = model };
-			_notificationManager.ShowAsync(viewModel, duration: TimeSpan.FromSeconds(15), action: LaunchCallPanel);
+			_notificationManager.ShowAsync(viewModel, expirationTime: TimeSpan.FromSeconds(15), onClick: LaunchCallPanel);
 		}
 
 		// IncomingCall toast tap → open the Call Panel: run CallPanelCommand and,

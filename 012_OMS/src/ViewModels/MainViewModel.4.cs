@@ -17,6 +17,7 @@ using System.Windows;
 using OMS.Models.Schedule;
 using OMS.Domain.Models;
 using OMS.Shared.Common;
+using NavigationParams = OMS.Utils.ViewParamsDefaultKeys;
 
 namespace OMS.ViewModels;
 

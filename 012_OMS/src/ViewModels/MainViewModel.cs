@@ -315,19 +315,47 @@ namespace OMS.ViewModels
 
 		public SyncerStatus SyncerStatus => _syncerStatus;
 
-		public int UserTasksCount => _userTasksCount;
+		public int UserTasksCount
+		{
+			get => _userTasksCount;
+			private set => _userTasksCount = value;
+		}
 
-		public bool UserTaskAlert => _userTaskAlert;
+		public bool UserTaskAlert
+		{
+			get => _userTaskAlert;
+			private set => _userTaskAlert = value;
+		}
 
-		public int UnReadSaleOrdersCount => _unReadSaleOrdersCount;
+		public int UnReadSaleOrdersCount
+		{
+			get => _unReadSaleOrdersCount;
+			private set => _unReadSaleOrdersCount = value;
+		}
 
-		public bool UnReadSaleOrderAlert => _unReadSaleOrderAlert;
+		public bool UnReadSaleOrderAlert
+		{
+			get => _unReadSaleOrderAlert;
+			private set => _unReadSaleOrderAlert = value;
+		}
 
-		public int UnreadNotificationsCount => _unreadNotificationsCount;
+		public int UnreadNotificationsCount
+		{
+			get => _unreadNotificationsCount;
+			private set => _unreadNotificationsCount = value;
+		}
 
-		public bool UnreadNotificationAlert => _unreadNotificationAlert;
+		public bool UnreadNotificationAlert
+		{
+			get => _unreadNotificationAlert;
+			private set => _unreadNotificationAlert = value;
+		}
 
-		public bool IsNotificationListOpen => _isNotificationListOpen;
+		public bool IsNotificationListOpen
+		{
+			get => _isNotificationListOpen;
+			private set => _isNotificationListOpen = value;
+		}
 
 		public ApplicationMode AppMode => _appConfig.AppMode;
 
@@ -371,9 +399,17 @@ namespace OMS.ViewModels
 			private set => _isOffline = value;
 		}
 
-		public string LastVersionUri => _lastVersionUri;
+		public string LastVersionUri
+		{
+			get => _lastVersionUri;
+			private set => _lastVersionUri = value;
+		}
 
-		public bool LockedScreen => _lockedScreen;
+		public bool LockedScreen
+		{
+			get => _lockedScreen;
+			private set => _lockedScreen = value;
+		}
 
 		public string SupportTicketLink
 		{
@@ -449,7 +485,11 @@ namespace OMS.ViewModels
 			private set => _serialNumberEnabled = value;
 		}
 
-		public InternetConnectionStatus InternetConnectionStatus => _internetConnectionStatus;
+		public InternetConnectionStatus InternetConnectionStatus
+		{
+			get => _internetConnectionStatus;
+			private set => _internetConnectionStatus = value;
+		}
 
 		/// <summary>
 		/// A null value means no auto logout interval has been set.
@@ -464,29 +504,77 @@ namespace OMS.ViewModels
 		/// </summary>
 		protected CompanySettingsDto CompanySettings { get; set; }
 
-		public bool CanViewTransfers => _canViewTransfers;
+		public bool CanViewTransfers
+		{
+			get => _canViewTransfers;
+			private set => _canViewTransfers = value;
+		}
 
-		public bool CanViewProductionManage => _canViewProductionManage;
+		public bool CanViewProductionManage
+		{
+			get => _canViewProductionManage;
+			private set => _canViewProductionManage = value;
+		}
 
-		public bool CanViewStores => _canViewStores;
+		public bool CanViewStores
+		{
+			get => _canViewStores;
+			private set => _canViewStores = value;
+		}
 
-		public bool CanViewItems => _canViewItems;
+		public bool CanViewItems
+		{
+			get => _canViewItems;
+			private set => _canViewItems = value;
+		}
 
-		public bool CanViewCustomers => _canViewCustomers;
+		public bool CanViewCustomers
+		{
+			get => _canViewCustomers;
+			private set => _canViewCustomers = value;
+		}
 
-		public bool CanViewCustomersLeftMenu => _canViewCustomersLeftMenu;
+		public bool CanViewCustomersLeftMenu
+		{
+			get => _canViewCustomersLeftMenu;
+			private set => _canViewCustomersLeftMenu = value;
+		}
 
-		public bool CanViewVendors => _canViewVendors;
+		public bool CanViewVendors
+		{
+			get => _canViewVendors;
+			private set => _canViewVendors = value;
+		}
 
-		public bool CanViewCashRegister => _canViewCashRegister;
+		public bool CanViewCashRegister
+		{
+			get => _canViewCashRegister;
+			private set => _canViewCashRegister = value;
+		}
 
-		public bool CanViewSettings => _canViewSettings;
+		public bool CanViewSettings
+		{
+			get => _canViewSettings;
+			private set => _canViewSettings = value;
+		}
 
-		public bool CanViewSettingsLeftMenu => _canViewSettingsLeftMenu;
+		public bool CanViewSettingsLeftMenu
+		{
+			get => _canViewSettingsLeftMenu;
+			private set => _canViewSettingsLeftMenu = value;
+		}
 
-		public bool CanViewCRM => _canViewCrm;
+		public bool CanViewCRM
+		{
+			get => _canViewCrm;
+			private set => _canViewCrm = value;
+		}
 
-		public bool CanViewDictionaries => _canViewDictionaries;
+		public bool CanViewDictionaries
+		{
+			get => _canViewDictionaries;
+			private set => _canViewDictionaries = value;
+		}
 
 		/// <summary>
 		/// This holds the name returned by GetLastReleaseNotesUri during initialization.

@@ -49,7 +49,7 @@ namespace OMS.ViewModels
         {
             var baseInit = await base.InitializeInternal();
 
-            var result = await _authService.CheckUserRole(new[] { _userRole });
+            var result = await _authService.CheckUserRole(_userRole);
             // True only when the check says admin and not allowed. A null result leaves the
             // warning off.
             _isAdminWarning = result?.IsAdmin == true && !result.IsAllowed;

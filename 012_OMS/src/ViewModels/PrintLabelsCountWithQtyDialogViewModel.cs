@@ -110,6 +110,17 @@ namespace OMS.ViewModels
             LabelsCount++;
         }
 
+        private void DecrementQtyToPrint()
+        {
+            if (QtyToPrint > 1)
+                QtyToPrint--;
+        }
+
+        private void IncrementQtyToPrint()
+        {
+            QtyToPrint = QtyToPrint.GetValueOrDefault() + 1;
+        }
+
         private void CancelDialog(OMS.View.Core.Controls.Dialog.BaseDialogContent dialog)
         {
             dialog?.DialogContainer.SetResult(null);

@@ -17,4 +17,8 @@ public enum AutoOpenItemType
 
 	// Read by the code, not declared in the first commit: values continue after the highest.
 	Approve = 9,
+	None = 10,
+	Representatives = 11,
+	CellPhone = 12,
+	AdaCode = 13,
 }

@@ -37,4 +37,7 @@ public enum ActiveState
     Yes = 18,
     [Description("Archived")]
     Archived = 19,
+    InActive = Inactive,
+    [Description("Active Only")]
+    ActiveOnly = 20,
 }

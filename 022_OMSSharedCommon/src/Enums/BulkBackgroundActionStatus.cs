@@ -73,4 +73,14 @@ public enum BulkBackgroundActionStatus
     RunningByAnother = 34,
     [Name("Skipped To Other Thread")]
     SkippedToOtherThread = 35,
+    [Name("Already Exists")]
+    AlreadyExists = 36,
+    [Name("Running Elsewhere")]
+    RunningElsewhere = 37,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Loading")]
+    Loading = 38,
+    [Name("Force Exit")]
+    ForceExit = 39,
 }

@@ -126,4 +126,9 @@ public enum BulkBackgroundActionType
     [Description("Bulk Delete Customer Credits")]
     [Name("Bulk Delete Customer Credits")]
     BulkDeleteCustomerCredits,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Archive Item Bulk Save")]
+    [Name("Archive Item Bulk Save")]
+    ArchiveItemBulkSave = 26,
 }

@@ -656,5 +656,232 @@ namespace OMS.Shared.Common.Enums
         ItemShippingOrderLineItem = 621,
         [Description("Proforma")]
         Proforma = 622,
+        [Description("Inventory Cost Adjustment")]
+        InventoryCostAdjustment = 623,
+        [Description("Bill Payment")]
+        BillPayment = 624,
+        [Description("Stock Transfer")]
+        StockTransfer = 625,
+        [Description("Email Template Translation")]
+        EmailTemplateTranslation = 626,
+        [Description("Organization")]
+        Organization = 627,
+        TItem = Item,
+        TInventoryCountOrder = InventoryCountOrder,
+        ShipmentContainer = 628,
+        [Description("CLT")]
+        CLT = 629,
+        [Description("Customer Deposit")]
+        CustomerDeposit = 630,
+        [Description("Invoice Return")]
+        InvoiceReturn = 631,
+        [Description("Account Register")]
+        AccountRegister = 632,
+        [Description("Address")]
+        Address = 633,
+        [Description("Assortment")]
+        Assortment = 634,
+        [Description("Bill Detail")]
+        BillDetail = 635,
+        [Description("Booking Order")]
+        BookingOrder = 636,
+        [Description("Booking Quote")]
+        BookingQuote = 637,
+        [Description("Business Transaction")]
+        BusinessTransaction = 638,
+        [Description("Business Transaction Internal")]
+        BusinessTransactionInternal = 639,
+        [Description("Cash")]
+        Cash = 640,
+        [Description("Change Shipping Place")]
+        ChangeShippingPlace = 641,
+        [Description("Claim Deductible")]
+        ClaimDeductible = 642,
+        [Description("Claim Labor")]
+        ClaimLabor = 643,
+        [Description("Claim Others")]
+        ClaimOthers = 644,
+        [Description("Claim Parts")]
+        ClaimParts = 645,
+        [Description("Claim Products")]
+        ClaimProducts = 646,
+        [Description("Consolidated Invoice")]
+        ConsolidatedInvoice = 647,
+        [Description("Coo Post")]
+        CooPost = 648,
+        [Description("Coo Post Cells Status")]
+        CooPostCellsStatus = 649,
+        [Description("Customer Claim")]
+        CustomerClaim = 650,
+        [Description("Customer Credit Detail")]
+        CustomerCreditDetail = 651,
+        [Description("Customer Reconciliation")]
+        CustomerReconciliation = 652,
+        [Description("Customer Reconciliation Payment")]
+        CustomerReconciliationPayment = 653,
+        [Description("Daily Safety Stock Digest")]
+        DailySafetyStockDigest = 654,
+        [Description("Delivery Notification")]
+        DeliveryNotification = 655,
+        [Description("Dropship")]
+        Dropship = 656,
+        [Description("ESD")]
+        ESD = 657,
+        [Description("Ecommerce User Buyback")]
+        EcommerceUserBuyback = 658,
+        [Description("Employee")]
+        Employee = 659,
+        [Description("Estimation")]
+        Estimation = 660,
+        [Description("Exchange Fulfillment Order")]
+        ExchangeFulfillmentOrder = 661,
+        [Description("Fee Repair")]
+        FeeRepair = 662,
+        [Description("General")]
+        General = 663,
+        [Description("General Transaction")]
+        GeneralTransaction = 664,
+        [Description("Hr Employee")]
+        HrEmployee = 665,
+        [Description("Incoming Goods")]
+        IncomingGoods = 666,
+        [Description("Invoice Position")]
+        InvoicePosition = 667,
+        [Description("Item Receipt Detail")]
+        ItemReceiptDetail = 668,
+        [Description("Job")]
+        Job = 669,
+        [Description("Lead Qoute")]
+        LeadQoute = 670,
+        [Description("Load Tracking")]
+        LoadTracking = 671,
+        [Description("Load Tracking Detail")]
+        LoadTrackingDetail = 672,
+        [Description("Mailbox Related Activity")]
+        MailboxRelatedActivity = 673,
+        [Description("Manufacturing Job")]
+        ManufacturingJob = 674,
+        [Description("Measurements")]
+        Measurements = 675,
+        [Description("Notifications")]
+        Notifications = 676,
+        [Description("Online Purchase Order")]
+        OnlinePurchaseOrder = 677,
+        [Description("Online Sale Return")]
+        OnlineSaleReturn = 678,
+        [Description("Open Box Sale")]
+        OpenBoxSale = 679,
+        [Description("Order Address")]
+        OrderAddress = 680,
+        [Description("Order Unit Of Measure")]
+        OrderUnitOfMeasure = 681,
+        [Description("Order User Task")]
+        OrderUserTask = 682,
+        [Description("Pallet Box")]
+        PalletBox = 683,
+        [Description("Particle")]
+        Particle = 684,
+        [Description("Payment By Link")]
+        PaymentByLink = 685,
+        [Description("Pick Order Detail")]
+        PickOrderDetail = 686,
+        [Description("Product")]
+        Product = 687,
+        [Description("Production Order")]
+        ProductionOrder = 688,
+        [Description("Prospect")]
+        Prospect = 689,
+        [Description("Quote Item")]
+        QuoteItem = 690,
+        [Description("Raw Material")]
+        RawMaterial = 691,
+        [Description("Receive Invoice")]
+        ReceiveInvoice = 692,
+        [Description("Recipe")]
+        Recipe = 693,
+        [Description("Recipe Product")]
+        RecipeProduct = 694,
+        [Description("Recipe Raw Material")]
+        RecipeRawMaterial = 695,
+        [Description("Recipe Source")]
+        RecipeSource = 696,
+        [Description("Reduction")]
+        Reduction = 697,
+        [Description("Repair")]
+        Repair = 698,
+        [Description("Returns")]
+        Returns = 699,
+        [Description("Sale Invoice")]
+        SaleInvoice = 700,
+        [Description("Sale Invoice Detail")]
+        SaleInvoiceDetail = 701,
+        [Description("Sale Order Detail")]
+        SaleOrderDetail = 702,
+        [Description("Sale Return")]
+        SaleReturn = 703,
+        [Description("Sales Quote")]
+        SalesQuote = 704,
+        [Description("Scheduled Task")]
+        ScheduledTask = 705,
+        [Description("Session")]
+        Session = 706,
+        [Description("Ship Order Detail")]
+        ShipOrderDetail = 707,
+        [Description("Shipping")]
+        Shipping = 708,
+        [Description("Sku")]
+        Sku = 709,
+        [Description("Stock Move")]
+        StockMove = 710,
+        [Description("Storage Entry")]
+        StorageEntry = 711,
+        [Description("Storage Move Job")]
+        StorageMoveJob = 712,
+        [Description("Store Unit")]
+        StoreUnit = 713,
+        [Description("Supplier")]
+        Supplier = 714,
+        [Description("Supplier Order")]
+        SupplierOrder = 715,
+        [Description("Supplier Quote")]
+        SupplierQuote = 716,
+        [Description("Task Type")]
+        TaskType = 717,
+        [Description("Unit Of Measure")]
+        UnitOfMeasure = 718,
+        [Description("User Task Action Notification")]
+        UserTaskActionNotification = 719,
+        [Description("User Task Production Order")]
+        UserTaskProductionOrder = 720,
+        [Description("Vendor Credit Detail")]
+        VendorCreditDetail = 721,
+        [Description("Vendor Other Cost")]
+        VendorOtherCost = 722,
+        [Description("Vendor Purchase Notification")]
+        VendorPurchaseNotification = 723,
+        [Description("Vendor Purchase Notification Invoice")]
+        VendorPurchaseNotificationInvoice = 724,
+        [Description("Vendor Purchase Notification Payment")]
+        VendorPurchaseNotificationPayment = 725,
+        [Description("Warehouse")]
+        Warehouse = 726,
+        [Description("Trip")]
+        Trip = 727,
+        [Description("Internal")]
+        Internal = 728,
+        [Description("Client")]
+        Client = 729,
+        [Description("Adjustment Journal Entry")]
+        AdjustmentJournalEntry = 730,
+        [Description("Ar Down Payment Invoice")]
+        ArDownPaymentInvoice = 731,
+        [Description("Bill Landed Cost Journal Entry")]
+        BillLandedCostJournalEntry = 732,
+        [Description("Customer Credit Journal Entry")]
+        CustomerCreditJournalEntry = 733,
+        [Description("Invoice Journal Entry")]
+        InvoiceJournalEntry = 734,
+        [Description("Vendor Credit Landed Cost Journal Entry")]
+        VendorCreditLandedCostJournalEntry = 735,
     }
 }

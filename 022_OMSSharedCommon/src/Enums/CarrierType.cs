@@ -39,5 +39,17 @@ namespace OMS.Shared.Common.Enums
         IntegratedWithUps = 13,
         [Description("Integrated With Usps")]
         IntegratedWithUsps = 14,
+        [Description("Stamps")]
+        Stamps = 15,
+        [Description("Account")]
+        Account = 16,
+        [Description("Electronic Commerce")]
+        ElectronicCommerce = 17,
+        [Description("LTL Carrier")]
+        LTLCarrier = 18,
+        [Description("Manual")]
+        Manual = 19,
+        [Description("Parcel Carrier")]
+        ParcelCarrier = 20,
     }
 }

@@ -16,6 +16,16 @@ namespace OMS.Shared.Common.Enums
         [Description("Use In Stock Qty & Not Reserve")]
         UseInStockAndNotReserve = 3,
         [Description("Use In Stock Qty & Backorder")]
-        UseInStockAndBackOrder = 4
+        UseInStockAndBackOrder = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Auto")]
+        Auto = 5,
+        [Description("Back Order")]
+        BackOrder = 6,
+        [Description("Manual")]
+        Manual = 7,
+        [Description("Not Reserved")]
+        NotReserved = 8,
     }
 }

@@ -15,4 +15,14 @@ public enum DefaultShipButtonAction
     BulkShip = 2,
     [Description("In Transit")]
     InTransit = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Leave Pack")]
+    LeavePack = 4,
+    [Description("None")]
+    None = 5,
+    [Description("Pack And Receive")]
+    PackAndReceive = 6,
+    [Description("Pack Complete")]
+    PackComplete = 7,
 }

@@ -15,4 +15,9 @@ public enum DocumentTagGroupMode
     [Description("Flag")]
     [Name("Flag")]
     Flag = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Permanent")]
+    [Name("Permanent")]
+    Permanent = 2,
 }

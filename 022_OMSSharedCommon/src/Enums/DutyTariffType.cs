@@ -14,5 +14,9 @@ public enum DutyTariffType
     Tariff = 1,
 
     [Description("Duty")]
-    Duty = 2
+    Duty = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Tax")]
+    Tax = 3,
 }

@@ -46,5 +46,10 @@ namespace OMS.Shared.Common.Enums
         ShipSaleOrderItem = 34,
         ItemBulkUpdatePrice = 35,
         ItemAsSaleOrder = 36,
+        OpenBalanceInvoices = 37,
+        Customers = 38,
+        AmazonBulkPayment = 39,
+        ItemSerialCatalog = 40,
+        Vendors = 41,
     }
 }

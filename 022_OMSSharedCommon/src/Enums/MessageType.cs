@@ -12,6 +12,7 @@ namespace OMS.Shared.Common.Enums
         Error = 3,
         Question = 4,
         Confirmation = Question,
+        INFORMATION = Info,
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         Exclamation = 12,
@@ -21,5 +22,6 @@ namespace OMS.Shared.Common.Enums
         Critical = 16,
         Danger = 17,
         Success = 18,
+        YesNo = 19,
     }
 }

@@ -19,4 +19,12 @@ public enum NextStepMode
     [Name("Required")]
     [Description("Required")]
     Required = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("Auto Advance")]
+    [Description("Auto Advance")]
+    AutoAdvance = 3,
+    [Name("Mandatory Fork")]
+    [Description("Mandatory Fork")]
+    MandatoryFork = 4,
 }

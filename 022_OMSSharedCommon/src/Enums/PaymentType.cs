@@ -37,5 +37,9 @@ namespace OMS.Shared.Common.Enums
         BankTransfer,
         CreditCards,
         Po,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Card")]
+        Card = 16,
     }
 }

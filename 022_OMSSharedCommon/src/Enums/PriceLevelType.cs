@@ -163,5 +163,7 @@ namespace OMS.Shared.Common.Enums
         Wholesale = 78,
         [Description("Cost")]
         Cost = 79,
+        [Description("Customer")]
+        Customer = 80,
     }
 }

@@ -38,5 +38,11 @@ namespace OMS.Shared.Common.Enums
         [Description("NA")]
         [Name("NA")]
         NA = 7,
+        [Description("Pickup")]
+        [Name("Pickup")]
+        Pickup = 8,
+        [Description("Drop Off")]
+        [Name("Drop Off")]
+        DropOff = 9,
     }
 }

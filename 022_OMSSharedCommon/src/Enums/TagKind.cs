@@ -18,5 +18,9 @@ namespace OMS.Shared.Common.Enums
         [Name("Route Pickup")]
         RoutePickup,
         Step,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Name("Route Pickup Stage")]
+        RoutePickupStage = 4,
     }
 }

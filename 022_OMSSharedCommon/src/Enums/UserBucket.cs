@@ -16,6 +16,10 @@ namespace OMS.Shared.Common.Enums
         Vendors = 2,
 
         // Read by the code under another name: the program's own (internal) users.
-        OMS = InternalUsers
+        OMS = InternalUsers,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("All")]
+        All = 3,
     }
 }

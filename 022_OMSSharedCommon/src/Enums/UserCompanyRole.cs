@@ -20,6 +20,18 @@ namespace OMS.Shared.Common.Enums
         [Description("Checker")]
         Checker = 1 << 1,
         [Description("Driver")]
-        Driver = 1 << 2
+        Driver = 1 << 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Active Picker")]
+        ActivePicker = 8,
+        [Description("Sales Representative")]
+        SalesRepresentative = 16,
+        [Description("Active Checker")]
+        ActiveChecker = 32,
+        [Description("Manager")]
+        Manager = 64,
+        [Description("Purchasing Agent")]
+        PurchasingAgent = 128,
     }
 }

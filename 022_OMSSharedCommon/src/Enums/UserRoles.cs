@@ -2539,4 +2539,311 @@ public enum UserRoles : long
     WarehouseCounter = 1000120143,
     [Description("Product Editor")]
     ProductEditor = 1000120144,
+    [Description("Can See Item Tab")]
+    CanSeeItemTab = 1000120145,
+    [Description("Ship Via Pallet")]
+    ShipViaPallet = 1000120146,
+    [Description("Add New Edit Deposit")]
+    AddNewEditDeposit = 1000120147,
+    [Description("Allow Create Edit Delete Restock Order Restock Line")]
+    AllowCreateEditDeleteRestockOrderRestockLine = 1000120148,
+    [Description("Allow Create Edit Delete Restock Order Task")]
+    AllowCreateEditDeleteRestockOrderTask = 1000120149,
+    [Description("Countries")]
+    Countries = 1000120150,
+    [Description("Create Export Templates")]
+    CreateExportTemplates = 1000120151,
+    [Description("Create ISASPA")]
+    CreateISASPA = 1000120152,
+    [Description("Create Import Templates")]
+    CreateImportTemplates = 1000120153,
+    [Description("Create New Print Queue")]
+    CreateNewPrintQueue = 1000120154,
+    [Description("Create New Settings")]
+    CreateNewSettings = 1000120155,
+    [Description("Create New Tax")]
+    CreateNewTax = 1000120156,
+    [Description("Currencies")]
+    Currencies = 1000120157,
+    [Description("Customer")]
+    Customer = 1000120158,
+    [Description("Customer Access")]
+    CustomerAccess = 1000120159,
+    [Description("Customer Balance")]
+    CustomerBalance = 1000120160,
+    [Description("Customer Extended View")]
+    CustomerExtendedView = 1000120161,
+    [Description("Customer Groups")]
+    CustomerGroups = 1000120162,
+    [Description("Customer View Only")]
+    CustomerViewOnly = 1000120163,
+    [Description("Data Migration")]
+    DataMigration = 1000120164,
+    [Description("Deposit Approval")]
+    DepositApproval = 1000120165,
+    [Description("Drop Ship Console")]
+    DropShipConsole = 1000120166,
+    [Description("Drop Ship Order Intake")]
+    DropShipOrderIntake = 1000120167,
+    [Description("Edit Print Queue")]
+    EditPrintQueue = 1000120168,
+    [Description("Edit Settings")]
+    EditSettings = 1000120169,
+    [Description("Edit Tax")]
+    EditTax = 1000120170,
+    [Description("Edit User Roles")]
+    EditUserRoles = 1000120171,
+    [Description("Editer Multile Locations")]
+    EditerMultileLocations = 1000120172,
+    [Description("Import Export")]
+    ImportExport = 1000120173,
+    [Description("Inventory Adjustment")]
+    InventoryAdjustment = 1000120174,
+    [Description("Inventory Counting")]
+    InventoryCounting = 1000120175,
+    [Description("Item")]
+    Item = 1000120176,
+    [Description("Item Receipt")]
+    ItemReceipt = 1000120177,
+    [Description("Item Variant")]
+    ItemVariant = 1000120178,
+    [Description("Offline Operations")]
+    OfflineOperations = 1000120179,
+    [Description("Order Intake")]
+    OrderIntake = 1000120180,
+    [Description("PHS Analyzer")]
+    PHSAnalyzer = 1000120181,
+    [Description("POS Offline Refund Order")]
+    POSOfflineRefundOrder = 1000120182,
+    [Description("POS Station")]
+    POSStation = 1000120183,
+    [Description("POS Station Mode")]
+    POSStationMode = 1000120184,
+    [Description("Payment Methods")]
+    PaymentMethods = 1000120185,
+    [Description("Pick Lists")]
+    PickLists = 1000120186,
+    [Description("Preview ISASFD")]
+    PreviewISASFD = 1000120187,
+    [Description("Print Payment Statements")]
+    PrintPaymentStatements = 1000120188,
+    [Description("Print Sales Statement")]
+    PrintSalesStatement = 1000120189,
+    [Description("Production Order")]
+    ProductionOrder = 1000120190,
+    [Description("Promotions")]
+    Promotions = 1000120191,
+    [Description("Record Deposit Slip")]
+    RecordDepositSlip = 1000120192,
+    [Description("Refund Approval")]
+    RefundApproval = 1000120193,
+    [Description("Retail Contract")]
+    RetailContract = 1000120194,
+    [Description("Retail Control Entry")]
+    RetailControlEntry = 1000120195,
+    [Description("Retail Loyalty")]
+    RetailLoyalty = 1000120196,
+    [Description("Retail Loyalty Programs")]
+    RetailLoyaltyPrograms = 1000120197,
+    [Description("Retail Promotions")]
+    RetailPromotions = 1000120198,
+    [Description("Retail Wishlist")]
+    RetailWishlist = 1000120199,
+    [Description("Sendcloud")]
+    Sendcloud = 1000120200,
+    [Description("Shipping Methods")]
+    ShippingMethods = 1000120201,
+    [Description("Show Account Payable")]
+    ShowAccountPayable = 1000120202,
+    [Description("Show Account Receivable")]
+    ShowAccountReceivable = 1000120203,
+    [Description("Show Approved Purchase Order")]
+    ShowApprovedPurchaseOrder = 1000120204,
+    [Description("Show BRS Credit Card Sale To Savings Inspection")]
+    ShowBRSCreditCardSaleToSavingsInspection = 1000120205,
+    [Description("Show BRS Items Not Netting")]
+    ShowBRSItemsNotNetting = 1000120206,
+    [Description("Show BRS Potential Canceled Order")]
+    ShowBRSPotentialCanceledOrder = 1000120207,
+    [Description("Show Billables Report")]
+    ShowBillablesReport = 1000120208,
+    [Description("Show Cash Flow Analysis")]
+    ShowCashFlowAnalysis = 1000120209,
+    [Description("Show Cash Register Variance")]
+    ShowCashRegisterVariance = 1000120210,
+    [Description("Show Commission")]
+    ShowCommission = 1000120211,
+    [Description("Show Commission Holding Items")]
+    ShowCommissionHoldingItems = 1000120212,
+    [Description("Show Commission Pay")]
+    ShowCommissionPay = 1000120213,
+    [Description("Show Commission Special Price")]
+    ShowCommissionSpecialPrice = 1000120214,
+    [Description("Show Commission Summary")]
+    ShowCommissionSummary = 1000120215,
+    [Description("Show Customer")]
+    ShowCustomer = 1000120216,
+    [Description("Show Daily EOM Transaction Report")]
+    ShowDailyEOMTransactionReport = 1000120217,
+    [Description("Show Deposits By Customers Report")]
+    ShowDepositsByCustomersReport = 1000120218,
+    [Description("Show Deposits From Customers")]
+    ShowDepositsFromCustomers = 1000120219,
+    [Description("Show Deposits To Vendors")]
+    ShowDepositsToVendors = 1000120220,
+    [Description("Show Detailed Past Due On Account")]
+    ShowDetailedPastDueOnAccount = 1000120221,
+    [Description("Show Discounts Given On Sale")]
+    ShowDiscountsGivenOnSale = 1000120222,
+    [Description("Show Escheat Aged Payable Ledger")]
+    ShowEscheatAgedPayableLedger = 1000120223,
+    [Description("Show Escheat Aging Report")]
+    ShowEscheatAgingReport = 1000120224,
+    [Description("Show Escheat Transaction History Report")]
+    ShowEscheatTransactionHistoryReport = 1000120225,
+    [Description("Show Gross Sales By Ship To State")]
+    ShowGrossSalesByShipToState = 1000120226,
+    [Description("Show Ground Used")]
+    ShowGroundUsed = 1000120227,
+    [Description("Show Historical Sales")]
+    ShowHistoricalSales = 1000120228,
+    [Description("Show Inventory Aging Report")]
+    ShowInventoryAgingReport = 1000120229,
+    [Description("Show Local Delivered Items")]
+    ShowLocalDeliveredItems = 1000120230,
+    [Description("Show Monarch Inventory Transaction Listing")]
+    ShowMonarchInventoryTransactionListing = 1000120231,
+    [Description("Show Monthly Invoice History")]
+    ShowMonthlyInvoiceHistory = 1000120232,
+    [Description("Show Monthly Summary Of Sales And Deposits")]
+    ShowMonthlySummaryOfSalesAndDeposits = 1000120233,
+    [Description("Show Monthly Summary Of Sales And Deposits Pos")]
+    ShowMonthlySummaryOfSalesAndDepositsPos = 1000120234,
+    [Description("Show No Prices Tickets On Pending")]
+    ShowNoPricesTicketsOnPending = 1000120235,
+    [Description("Show Open Purchase Order")]
+    ShowOpenPurchaseOrder = 1000120236,
+    [Description("Show Open Receipts")]
+    ShowOpenReceipts = 1000120237,
+    [Description("Show Open Sale Orders")]
+    ShowOpenSaleOrders = 1000120238,
+    [Description("Show Outgoing Payment")]
+    ShowOutgoingPayment = 1000120239,
+    [Description("Show Outgoing Payment Summary")]
+    ShowOutgoingPaymentSummary = 1000120240,
+    [Description("Show Past Due On Account")]
+    ShowPastDueOnAccount = 1000120241,
+    [Description("Show Past Due To Vendor")]
+    ShowPastDueToVendor = 1000120242,
+    [Description("Show Pending Receipts")]
+    ShowPendingReceipts = 1000120243,
+    [Description("Show Plant Nursery Output Report")]
+    ShowPlantNurseryOutputReport = 1000120244,
+    [Description("Show Pots Used")]
+    ShowPotsUsed = 1000120245,
+    [Description("Show Purchase Order Awaiting For Approval")]
+    ShowPurchaseOrderAwaitingForApproval = 1000120246,
+    [Description("Show Purchases Return")]
+    ShowPurchasesReturn = 1000120247,
+    [Description("Show Quick Books Bill Payment Sync Log Report")]
+    ShowQuickBooks_BillPayment_Sync_Log_Report = 1000120248,
+    [Description("Show Quick Books Error Log Report")]
+    ShowQuickBooks_Error_Log_Report = 1000120249,
+    [Description("Show Quick Books Item Sync Log Report")]
+    ShowQuickBooks_Item_Sync_Log_Report = 1000120250,
+    [Description("Show Quick Books Item Sync Report")]
+    ShowQuickBooks_Item_Sync_Report = 1000120251,
+    [Description("Show Quick Books Order Sync Log Report")]
+    ShowQuickBooks_Order_Sync_Log_Report = 1000120252,
+    [Description("Show Quick Books Report")]
+    ShowQuickBooks_Report = 1000120253,
+    [Description("Show Sales By Deposits Reps")]
+    ShowSalesByDepositsReps = 1000120254,
+    [Description("Show Sales By Deposits Reps Report")]
+    ShowSalesByDepositsRepsReport = 1000120255,
+    [Description("Show Sales By Payment Type Report")]
+    ShowSalesByPaymentTypeReport = 1000120256,
+    [Description("Show Sales By Reps")]
+    ShowSalesByReps = 1000120257,
+    [Description("Show Sales By Reps Report")]
+    ShowSalesByRepsReport = 1000120258,
+    [Description("Show Sales By Total And Category Reps Report")]
+    ShowSalesByTotalAndCategoryRepsReport = 1000120259,
+    [Description("Show Sales Output Report")]
+    ShowSalesOutputReport = 1000120260,
+    [Description("Show Sales Return")]
+    ShowSalesReturn = 1000120261,
+    [Description("Show Sales Summary Report")]
+    ShowSalesSummaryReport = 1000120262,
+    [Description("Show Scheduled Delivery List")]
+    ShowScheduledDeliveryList = 1000120263,
+    [Description("Show Shipment Load Tracking")]
+    ShowShipmentLoadTracking = 1000120264,
+    [Description("Show Tray Size")]
+    ShowTraySize = 1000120265,
+    [Description("Show Vendor")]
+    ShowVendor = 1000120266,
+    [Description("Show Volume Discount")]
+    ShowVolumeDiscount = 1000120267,
+    [Description("Show Zippy Taxable Ledger")]
+    ShowZippyTaxable_Ledger = 1000120268,
+    [Description("Software Setup Wizard")]
+    SoftwareSetupWizard = 1000120269,
+    [Description("Storage Location")]
+    StorageLocation = 1000120270,
+    [Description("Stores")]
+    Stores = 1000120271,
+    [Description("Tax Codes")]
+    TaxCodes = 1000120272,
+    [Description("Terms Codes")]
+    TermsCodes = 1000120273,
+    [Description("Transfer Orders")]
+    TransferOrders = 1000120274,
+    [Description("Units")]
+    Units = 1000120275,
+    [Description("Vendor")]
+    Vendor = 1000120276,
+    [Description("Vendor Access")]
+    VendorAccess = 1000120277,
+    [Description("Vendor Balance")]
+    VendorBalance = 1000120278,
+    [Description("Vendor View Only")]
+    VendorViewOnly = 1000120279,
+    [Description("View Deposit")]
+    ViewDeposit = 1000120280,
+    [Description("View ISAS Assistant")]
+    ViewISASAssistant = 1000120281,
+    [Description("View Material Requisition")]
+    ViewMaterialRequisition = 1000120282,
+    [Description("View Operation Permission Transfer")]
+    ViewOperationPermissionTransfer = 1000120283,
+    [Description("View Pool Bin Allocations")]
+    ViewPoolBinAllocations = 1000120284,
+    [Description("View Production History")]
+    ViewProductionHistory = 1000120285,
+    [Description("View Replenishment Orders")]
+    ViewReplenishmentOrders = 1000120286,
+    [Description("View Transfer Request")]
+    ViewTransferRequest = 1000120287,
+    [Description("View User Roles")]
+    ViewUserRoles = 1000120288,
+    [Description("View Vendors")]
+    ViewVendors = 1000120289,
+    [Description("Work Order")]
+    WorkOrder = 1000120290,
+    [Description("E Commerce Settings")]
+    eCommerceSettings = 1000120291,
+    ItemCreate = CanAddNewItem,
+    [Description("System Setting")]
+    SystemSetting = 1000120292,
+    [Description("Admin")]
+    Admin = 1000120293,
+    [Description("Automatic Suggestion")]
+    AutomaticSuggestion = 1000120294,
+    [Description("Set Default Location Id Movement")]
+    SetDefaultLocationIdMovement = 1000120295,
+    [Description("Tax Items Access")]
+    TaxItemsAccess = 1000120296,
+    [Description("Warehouse Movements Allow To Generate Pallet")]
+    WarehouseMovementsAllowToGeneratePallet = 1000120297,
 }

@@ -24,4 +24,8 @@ public enum UserType
     Client = 106,
     [Description("Bill Payment")]
     BillPayment = 107,
+    [Description("Administrator")]
+    Administrator = 108,
+    [Description("Super Admin")]
+    SuperAdmin = 109,
 }

@@ -16,6 +16,14 @@ namespace OMS.Shared.Common.Enums
         Above,
         [Name("Between")]
         [Description("Between")]
-        Between
+        Between,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("One")]
+        One = 3,
+        [Description("All")]
+        All = 4,
+        [Description("Interval")]
+        Interval = 5,
     }
 }

@@ -8,6 +8,8 @@ namespace OMS.Shared.Common.Enums
         DragNDrop,
         AttachedFile,
         QuickBookCredentials,
-        Thanks
+        Thanks,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        QuickBooksDesktopPreferences = 4,
     }
 }

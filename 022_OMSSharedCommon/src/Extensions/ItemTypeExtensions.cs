@@ -102,6 +102,14 @@ namespace OMS.Shared.Common.Extensions
             return type.IsServiceType() || type == ItemType.NonInventoryItem;
         }
 
+        /// <summary>
+        /// A non-inventory item (NonInventoryItem, or NonInventory as the code also names it).
+        /// </summary>
+        public static bool IsNonInventory(this ItemType type)
+        {
+            return type == ItemType.NonInventoryItem || type == ItemType.NonInventory;
+        }
+
         public static bool IsInventoryOrAssembly(this ItemType type)
         {
             if (type == ItemType.InventoryItem || type == ItemType.AssemblyItem)

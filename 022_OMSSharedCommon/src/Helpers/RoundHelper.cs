@@ -74,7 +74,7 @@ public static class RoundHelper
         return string.Format($"{{0:{RoundConstants.QtyStringFormat}}}", data);
     }
 
-    public static string FormatQtyShortString(Object data)
+    public static string FormatQtyShortString(this Object data)
     {
         return string.Format(RoundConstants.QtyShortStringFormat, data);
     }

@@ -83,4 +83,12 @@ public enum ModuleType
     Warehouse = 40,
     [Description("Marketplace Listing")]
     MarketplaceListing = 41,
+    [Description("Replenishment Orders And Inventory")]
+    ReplenishmentOrdersAndInventory = 42,
+    [Description("Production History")]
+    ProductionHistory = 43,
+    [Description("CRM")]
+    CRM = 44,
+    [Description("ISAS")]
+    ISAS = 45,
 }

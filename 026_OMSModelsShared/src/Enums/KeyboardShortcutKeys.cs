@@ -23,4 +23,10 @@ public enum KeyboardShortcutKeys
     [Name("6")] Key6, [Name("7")] Key7, [Name("8")] Key8, [Name("9")] Key9, [Name("+")] Plus, [Name("-")] Minus,
     F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
     [Name("ESC")] Escape,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Ctrl = 55,
+    Delete = 56,
+    Page_Down = 57,
+    Page_Up = 58,
 }

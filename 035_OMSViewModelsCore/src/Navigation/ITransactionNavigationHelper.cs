@@ -10,7 +10,7 @@ namespace OMS.ViewModels.Core.Navigation
     /// </summary>
     public interface ITransactionNavigationHelper
     {
-        Task OpenTransaction(BusinessObjectType businessObjectType, long? businessObjectId,
+        Task OpenTransaction(BusinessObjectType businessObjectType, long? businessObjectId = null,
             long? ownerId = null, long? parentId = null);
 
         Task OpenTransaction(RecentTransactionItemModel model, bool canView = true, long? ownerId = null);

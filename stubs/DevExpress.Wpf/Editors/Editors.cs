@@ -372,5 +372,23 @@ namespace DevExpress.Xpf.Editors
             get => GetValue(DeviceInfoProperty);
             set => SetValue(DeviceInfoProperty, value);
         }
+
+        // A device: no camera is opened here, so the feed never starts and a snapshot is a blank
+        // frame of the control's size.
+        public void Start()
+        {
+        }
+
+        public void Stop()
+        {
+        }
+
+        public System.Windows.Media.Imaging.BitmapSource TakeSnapshot()
+        {
+            var width = System.Math.Max(1, (int)ActualWidth);
+            var height = System.Math.Max(1, (int)ActualHeight);
+            return System.Windows.Media.Imaging.BitmapSource.Create(width, height, 96, 96,
+                System.Windows.Media.PixelFormats.Bgra32, null, new byte[width * height * 4], width * 4);
+        }
     }
 }

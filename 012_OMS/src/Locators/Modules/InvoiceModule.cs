@@ -1,5 +1,4 @@
 using MireDex.Common.IoC;
-using OMS.Managers.Invoice;
 using OMS.Remote.Services.Invoice;
 using OMS.ViewModels.Invoice.Edit.ActionsManager;
 using OMS.ViewModels.Invoice.Edit.Managers;

@@ -3,7 +3,6 @@ using MireDex.Common.IoC;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Settings;
 using OMS.Remote.Services;
-using OMS.Remote.Services.Notifications;
 using OMS.Shared.Common.Managers.SaleOrder;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
 using OMS.ViewModels.LtlSettings;

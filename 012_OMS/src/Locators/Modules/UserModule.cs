@@ -9,7 +9,6 @@ using OMS.ViewModels.UserTask;
 using OMS.ViewModels.UserTask.List;
 using OMS.ViewModels.User;
 using OMS.ViewModels.User.DetailedPanels;
-using OMS.Remote.Mappers.User;
 
 namespace OMS.Locators.Modules
 {

@@ -12,7 +12,6 @@ using OMS.Models.Schedule.Shipping;
 using OMS.View.Core.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.ShipOrders.ScheduleList;
-using OMS.ViewModels.ShipOrders.ScheduleList.Items;
 using ViewBase = DevExpress.Xpf.Scheduling.ViewBase;
 
 namespace OMS.UserControls.Ship

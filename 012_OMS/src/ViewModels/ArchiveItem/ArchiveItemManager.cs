@@ -76,11 +76,11 @@ public class ArchiveItemManager : IArchiveItemManager
 				},
 				new()
 				{
-					OptionDescription = AttributeHelper.GetName(AddItemOption.AddAsMisc), Option = AddItemOption.AddAsMisc
+					OptionDescription = AttributeHelper.GetName(AddItemOption.AddAsMiscItem), Option = AddItemOption.AddAsMiscItem
 				},
 				new()
 				{
-					OptionDescription = AttributeHelper.GetName(AddItemOption.SearchArchive), Option =  AddItemOption.SearchArchive
+					OptionDescription = AttributeHelper.GetName(AddItemOption.SearchInArchive), Option =  AddItemOption.SearchInArchive
 				}
 			}
 		};
@@ -90,7 +90,7 @@ public class ArchiveItemManager : IArchiveItemManager
 		// The misc item is fetched whatever the choice, but only the misc option fails when it is
 		// missing.
 		var miscItem = await _itemService.GetMiscSellingItem();
-		if (miscItem is null && addItemOptionResult == AddItemOption.AddAsMisc)
+		if (miscItem is null && addItemOptionResult == AddItemOption.AddAsMiscItem)
 		{
 			_messageDialog.Show(Dictionary.e_miscItemNotFound, MessageType.Error, MessageBoxButton.OK);
 			return false;
@@ -105,10 +105,10 @@ public class ArchiveItemManager : IArchiveItemManager
 			case AddItemOption.AddNewItem:
 				await AddNewItem(param);
 				break;
-			case AddItemOption.AddAsMisc:
+			case AddItemOption.AddAsMiscItem:
 				await AddAsMisc(param);
 				break;
-			case AddItemOption.SearchArchive:
+			case AddItemOption.SearchInArchive:
 				// SearchArchive clears the flag on its own paths, so it returns directly instead
 				// of falling through to the reset below.
 				return await SearchArchive(param);

@@ -146,9 +146,7 @@ namespace OMS.ViewModels.ContainerLoadTracking
             // default sub menu and screen indexes.
             _transactionNavigationHelper.OpenTransaction(
                 model.BusinessObjectType,
-                model.Id,
-                subMenuIndex: default,
-                screenIndex: default);
+                model.Id);
         }
     }
 }

@@ -38,7 +38,7 @@ public static class CatalogCreatedPopupHelper
         // The return value is the action chosen by the user; any value other than the two cases
         // below closes the popup with no navigation.
         var action = await new DialogControl<CatalogCreatedAction>(typeof(CatalogCreatedWindow))
-            .ShowDialog(null, null, null, false, false, null);
+            .ShowDialog<object>(null, null, null, false, false, null);
 
         switch (action)
         {

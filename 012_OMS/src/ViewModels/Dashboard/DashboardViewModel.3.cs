@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Customer;
 using DevExpress.XtraReports.UI;
 using MireDex.Client.Commands;
 using Flurl.Http;

@@ -1,8 +1,5 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
-using OMS.ApiClient.JavaScriptInterfaces;
-using OMS.Controls.ProgressControl;
-using OMS.Controls.ProgressControl.Communication;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Domain.Base;
@@ -18,19 +15,15 @@ using OMS.Navigation;
 using OMS.Remote.Services.ChartOfAccount;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common.Enums;
-using OMS.Shared.Common.Enums.CustomerAccount;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
-using OMS.ViewModels.Core.Extensions;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Deposit.QuickView;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
-using OMS.Utils.ObjectExtensions;
-using OMS.ViewModels.Core.Filters;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,16 +31,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.Utils;
-using OMS.Utils.CurrencyMath;
 using OMS.Models.Shared.Dictionaries.Shipment;
 using OMS.Shared.Common;
 using DateRange = OMS.Shared.Common.DateRange;
 using OMS.ViewModels.Core.Locators;
-using OMS.ViewModels.Core.Repositories;
-using OMS.ViewModels.Core.ViewModels;
 using Path = System.IO.Path;
-using OMS.Utils.RemoteFiles;
-using OMS.Models.Shared.Base.Contracts;
 
 namespace OMS.ViewModels.Deposit
 {

@@ -77,7 +77,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             set => _parentViewModel = new WeakReferenceEx<CreateLtlLabelViewModel>(value);
         }
 
-        public EcommerceShippingScheduleSendToPickItemDto Model { get; set; }
+        public ECommerceShippingScheduleSendToPickItemDto Model { get; set; }
 
         public IList<CreateLtlLabelItemViewModel> MergedItems { get; set; }
 
@@ -100,6 +100,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public OMS.Models.Shared.Warehouse.WarehouseDto SelectedFromAddress => Model?.FromAddress;
 
         private DateTime? _shipDate;
+
+        public bool DisableValidation { get; set; }
         
         [RequiredRule("Ship Date Missing", IsDisableValidationProperty = nameof(DisableValidation))]
         public DateTime? ShipDate => _shipDate;

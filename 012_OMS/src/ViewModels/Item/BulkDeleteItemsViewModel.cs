@@ -174,7 +174,7 @@ public class BulkDeleteItemsViewModel : EditViewModel
             Processing = true;
         }
 
-        Completed = state is { Completed: true };
+        Completed = state is { IsCompleted: true };
     }
 
     private async void StopAction()

@@ -612,6 +612,14 @@ namespace OMS.ViewModels.Item
         }
 
         /// <summary>
+        /// Only a saved item, one with an id, can be deleted.
+        /// </summary>
+        private bool CanDelete(BaseChildControl window)
+        {
+            return Id.HasValue;
+        }
+
+        /// <summary>
         /// A null or zero id means nothing has been saved to attach to, so queued files stay
         /// queued.
         /// </summary>

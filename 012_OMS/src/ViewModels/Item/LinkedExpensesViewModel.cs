@@ -129,5 +129,17 @@ namespace OMS.ViewModels.Item {
 		private void ClearSearch() {
 			_search = null;
 		}
+
+		/// <summary>
+		/// Loads the expense items matching Search: bill linking searches the linked expenses of the
+		/// reference, otherwise the vendor credit expenses (the credit item id only when linking an item).
+		/// </summary>
+		private async void SearchItemsByNameAsync() {
+			var items = _isBillLinking
+				? await _linkedExpensesService.SearchExpenseItemsByNameAsync(Search, _expenseReferenceId, _type)
+				: await _vendorLinkedExpensesService.SearchExpenseItemsByName(Search, _isItem ? _expenseReferenceId : null);
+			_items = new ObservableCollection<ExpenseItemModel>(items);
+			RaisePropertyChanged(() => Items);
+		}
 	}
 }

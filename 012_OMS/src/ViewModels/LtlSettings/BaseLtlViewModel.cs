@@ -42,7 +42,16 @@ public class BaseLtlViewModel<T> : ValidationViewModel where T : BaseLtlSettings
         set => _parentViewModel = new WeakReferenceEx<LtlSettingsViewModel>(value);
     }
 
-    public T Model => _model;
+    public T Model
+    {
+        get => _model;
+        set
+        {
+            _model = value;
+            OnModelLoaded();
+            RaisePropertiesChanged();
+        }
+    }
 
     /// <summary>
     /// Indicates whether or not the LTL settings in this property has been loaded from the server
@@ -52,7 +61,7 @@ public class BaseLtlViewModel<T> : ValidationViewModel where T : BaseLtlSettings
     /// <summary>
     /// Indicated whether the model was explicitly cleared of values by the user
     /// </summary>
-    public bool WasExplicitlyCleared => _wasExplicitlyCleared && WasLoadedFromServer && IsModelBlank();
+    public bool WasExplicitlyCleared { get => _wasExplicitlyCleared && WasLoadedFromServer && IsModelBlank(); set => _wasExplicitlyCleared = value; }
 
     #region FedEx
     public bool OverrideCompanyBillingSettings => Model.OverrideCompanyBillingSettings;

@@ -184,6 +184,8 @@ public partial class NotificationItemViewModel : NotificationObject<UserNotifica
     /// Whether this notification has a zone
     /// </summary>
     public bool HasZone => !string.IsNullOrEmpty(Model.WorkflowData?.ZoneName);
+
+    public bool HasPallets => Pallets > 0;
     
     /// <summary>
     /// Whether this notification has a popup color set

@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using OMS.Core.Base;
 using CoreBase = OMS.Core.Base;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
 using OMS.View;
 using OMS.Utils;
 using OMS.Remote.Services;

@@ -1,3 +1,4 @@
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Base.Security;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;

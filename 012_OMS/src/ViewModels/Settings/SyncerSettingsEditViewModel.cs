@@ -223,7 +223,7 @@ namespace OMS.ViewModels.Settings
 
         #region Banking
 
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value); }
 
         #endregion
         #endregion
@@ -260,7 +260,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
         {
-            var result = await _chartOfAccountService.SearchByName(filter: filter, allowInactive: false);
+            var result = await _chartOfAccountService.SearchByName(filter: filter);
             
             if (filter.Skip == 0)
                 ChartOfAccounts =

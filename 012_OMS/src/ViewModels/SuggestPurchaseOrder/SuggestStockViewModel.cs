@@ -499,7 +499,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
         {
             // The server computes suggested quantities from the given settings before they are
             // applied to the grid.
-            IList<SuggestPurchaseOrderDto> initialData = await this._purchaseOrderService.SuggestQty(model);
+            IList<SuggestPurchaseOrderDto> initialData = await this._purchaseOrderService.CalculateSuggestPurchaseOrderItemsAsync(model);
             await this.Apply(model, initialData, true);
         }
 

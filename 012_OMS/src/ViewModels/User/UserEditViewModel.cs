@@ -66,6 +66,7 @@ namespace OMS.ViewModels.User
         private ObservableRangeCollection<CustomerShortDto> _customers;
         private UserTabMenu _selectedTabMenu;       
         private bool _printBarcode;
+        private bool _isShortEdit;
         private IList<RoleGroupDto> _roleGroups;
         private IList<UserCompanyRole> _companyRoles;
 
@@ -292,6 +293,8 @@ namespace OMS.ViewModels.User
         {
             get { return Model.Type; }
         }
+
+        public bool IsShortEdit => _isShortEdit;
 
         /// <summary>
         /// Все доступные роли компании

@@ -87,6 +87,11 @@ namespace OMS.ViewModels.Vendor
                 // as a link.
                 return SelectedLinkedItemVendorModel?.Id;
             }
+            set
+            {
+                if (SelectedLinkedItemVendorModel != null)
+                    SelectedLinkedItemVendorModel.Id = value;
+            }
         }
 
         public bool IsEmptyItem
@@ -107,6 +112,11 @@ namespace OMS.ViewModels.Vendor
             get
             {
                 return _selected;
+            }
+            set
+            {
+                _selected = value;
+                RaisePropertyChanged(() => Selected);
             }
         }
 
@@ -283,7 +293,7 @@ namespace OMS.ViewModels.Vendor
         {
             Model = model;
             SelectedLinkedItemVendorModel = model;
-            RaisePropertyChanged(() => Notes, raiseWhenChanging: false);
+            RaisePropertyChanged(() => Notes, fireOnChanging: false);
 
             // The group is loaded only when the model names one; otherwise SelectedVendorItemGroup
             // keeps whatever value it had.

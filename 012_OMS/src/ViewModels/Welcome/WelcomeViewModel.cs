@@ -40,7 +40,7 @@ public class WelcomeViewModel : EditViewModel<WelcomeQbUserInfoDto>
     [RequiredRule]
     public string QbUserLogin => Model?.QbAdminUserName;
     
-    public WelcomeState WelcomeState => _welcomeState;
+    public WelcomeState WelcomeState { get => _welcomeState; set => SetProperty(() => WelcomeState, ref _welcomeState, value); }
 
     /// <summary>
     /// Both overloads return a fixed key so only one welcome view exists, whatever the view params.

@@ -43,8 +43,9 @@ namespace OMS.Controls.Helpers.HotKeys
         /// <param name="key">Клавиша</param>
         /// <param name="modifiers">Модификаторы клавиш Ctrl, Alt, Shift и т.д.</param>
         /// <param name="globalEvent">Глобальное событие</param>
+        /// <param name="throwIfRegistered">Throw when the key combination is already registered</param>
         public void Register(BaseViewModel viewModel, MireDex.Client.Commands.DelegateCommand command, Key key, ModifierKeys? modifiers = null,
-            bool globalEvent = false)
+            bool globalEvent = false, bool throwIfRegistered = false)
         {
             if (_viewModel == null)
             {
@@ -74,6 +75,11 @@ namespace OMS.Controls.Helpers.HotKeys
                 inputBinding = new InputBindingEx(command, new KeyGesture(key), globalEvent);
             }
             
+            if (throwIfRegistered && _bindings.Any(x => x.Gesture is KeyGesture gesture && gesture.Key == key && gesture.Modifiers == (modifiers ?? ModifierKeys.None)))
+            {
+                throw new InvalidOperationException($"The key combination {modifiers} {key} is already registered.");
+            }
+
             // Two bindings count as the same when they share the command and the global flag; the
             // key gesture is not compared, so a second key for the same command is silently
             // dropped.

@@ -14,6 +14,12 @@ namespace OMS.Shared.Common.Enums.ArchiveItem
 
         [Name("Has no Regular item")]
         [Description("Has no Regular item")]
-        HasNoRegularItem
+        HasNoRegularItem,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("With Linked")]
+        WithLinked = 2,
+        [Description("Without Linked")]
+        WithoutLinked = 3,
     }
 }

@@ -30,5 +30,9 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         RecalculateQty = 9,
         [Description("Use Case Uom")]
         UseCaseUom = 10,
+        [Description("Number Of Cases")]
+        NumberOfCases = 11,
+        [Description("Units Per Case")]
+        UnitsPerCase = 12,
     }
 }

@@ -72,5 +72,11 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Cash")]
         Cash = 30,
+        [Description("Receivable")]
+        Receivable = 31,
+        [Description("Asset")]
+        Asset = 32,
+        [Description("Payable")]
+        Payable = 33,
     }
 }

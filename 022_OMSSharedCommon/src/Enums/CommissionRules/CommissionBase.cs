@@ -12,5 +12,11 @@ public enum CommissionBase
     [Description("Gross Profit")]
     GrossProfit = 0,
     [Description("Sales")]
-    Sales = 1
+    Sales = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Gross Margin")]
+    GrossMargin = 2,
+    [Description("Value")]
+    Value = 3,
 }

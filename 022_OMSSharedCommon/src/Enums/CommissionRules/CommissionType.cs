@@ -11,6 +11,12 @@ namespace OMS.Shared.Common.Enums.CommissionRules
         Percent = 0,
 
         [Description("Value")]
-        Dollar = 1
+        Dollar = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Gross Margin Percent")]
+        GrossMarginPercent = 2,
+        [Description("Fixed")]
+        Fixed = 3,
     }
 }

@@ -106,4 +106,14 @@ public enum DynamicDictionaryType
     DynamicDictionaryClassInfo = 35,
     [Description("SCAC Number Info")]
     SCACNumberInfo = 36,
+    ColorDictionary = Color,
+    SizeDictionary = Size,
+    [Description("SCAC")]
+    SCAC = 37,
+    [Description("Sca Code")]
+    ScaCode = 38,
+    [Description("Dynamic Grid")]
+    DynamicGrid = 39,
+    [Description("Grid")]
+    Grid = 40,
 }

@@ -19,4 +19,6 @@ public enum TaxLevel
     OnTotal = 2,
     [Description("Level 1")]
     Level1 = 3,
+    [Description("Order Level")]
+    OrderLevel = 4,
 }

@@ -16,4 +16,6 @@ public enum TaxType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Fixed")]
     Fixed = 2,
+    [Description("Tax")]
+    Tax = 3,
 }

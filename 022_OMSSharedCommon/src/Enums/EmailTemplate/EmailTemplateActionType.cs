@@ -64,4 +64,16 @@ public enum EmailTemplateActionType
     DefaultEditModal = 59,
     [Description("Close Vendor Credit")]
     CloseVendorCredit = 60,
+    [Description("Acceptance")]
+    Acceptance = 61,
+    [Description("None")]
+    None = 62,
+    [Description("Printing")]
+    Printing = 63,
+    [Description("Proposal")]
+    Proposal = 64,
+    [Description("Quotes Management")]
+    QuotesManagement = 65,
+    [Description("Task")]
+    Task = 66,
 }

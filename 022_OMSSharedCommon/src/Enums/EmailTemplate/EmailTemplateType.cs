@@ -41,4 +41,14 @@ public enum EmailTemplateType
     [Name("Popup Notification")]
     PopupNotification = 9,
     SMS = Sms,
+    [Description("Standard")]
+    Standard = 10,
+    [Description("Custom")]
+    Custom = 11,
+    [Description("PO Order Notification")]
+    POOrderNotification = 12,
+    [Description("Reminder")]
+    Reminder = 13,
+    [Description("Sms Reminder")]
+    SmsReminder = 14,
 }

@@ -21,5 +21,9 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Undefined = 121,
         General = 122,
         ParcelArea = 123,
+        None = 124,
+        Ltl = 125,
+        CardboardFlat = 126,
+        CardboardFlatPallet = 127,
     }
 }

@@ -85,6 +85,8 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		PositiveStock = 27,
 		[Description("Zero Stock")]
 		ZeroStock = 30,
+		[Description("Items Expected")]
+		ItemsExpected = 31,
 	}
 
 	/// <summary>

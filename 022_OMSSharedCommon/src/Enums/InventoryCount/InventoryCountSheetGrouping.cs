@@ -14,6 +14,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Name("One combined sheet")]
         [Description("One combined sheet")]
-        Combined = 1
+        Combined = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("By Location")]
+        ByLocation = 2,
     }
 }

@@ -21,6 +21,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("Separate sheet")]
         [Description("Separate sheet")]
-        Separate = 2
+        Separate = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Ask Counter")]
+        AskCounter = 3,
     }
 }

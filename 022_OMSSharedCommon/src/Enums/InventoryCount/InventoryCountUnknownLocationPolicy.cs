@@ -28,5 +28,9 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         FlagForAttention = 4,
         [Description("Queue Find Item")]
         QueueFindItem = 7,
+        [Description("Create Search Row")]
+        CreateSearchRow = 8,
+        [Description("Search Warehouse Wide")]
+        SearchWarehouseWide = 9,
     }
 }

@@ -25,6 +25,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("Pick, then Receive")]
         [Description("The order used before Check Stock was offered. Kept so an existing rule counts where it always counted.")]
-        PickThenReceive = 1
+        PickThenReceive = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Default")]
+        Default = 2,
     }
 }

@@ -39,5 +39,11 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         Search = 11,
         [Name("Separate Find Item Task")]
         SeparateFindItemTask = 12,
+        [Description("Count At Location")]
+        CountAtLocation = 13,
+        [Description("Create Search Row")]
+        CreateSearchRow = 14,
+        [Description("Skip")]
+        Skip = 15,
     }
 }

@@ -48,5 +48,9 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         LocationAreaDefinedInAisleRackAddressingOnly = 11,
         [Description("Location Count Area Quantity Only")]
         LocationCountAreaQuantityOnly = 12,
+        [Description("Items Default Location")]
+        ItemsDefaultLocation = 13,
+        [Description("One Selected Location")]
+        OneSelectedLocation = 14,
     }
 }

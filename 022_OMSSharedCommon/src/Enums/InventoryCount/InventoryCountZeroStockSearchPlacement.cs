@@ -21,6 +21,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         /// </summary>
         [Name("On a separate search sheet")]
         [Description("Find Item tasks get their own count order, apart from the ordinary rows.")]
-        SeparateSearchSheet = 1
+        SeparateSearchSheet = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("After Stocked Rows")]
+        AfterStockedRows = 2,
     }
 }

@@ -21,6 +21,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 
         [Name("One count line for each selected location")]
         [Description("One row per item per location, each confirmed empty separately.")]
-        LinePerLocation = 1
+        LinePerLocation = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Product Per Location")]
+        ProductPerLocation = 2,
     }
 }

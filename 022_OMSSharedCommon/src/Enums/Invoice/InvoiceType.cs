@@ -31,5 +31,13 @@ public enum InvoiceType
 	Archived = 3,
 
 	[Description("Paid")]
-	Paid = 4
+	Paid = 4,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Closed")]
+	Closed = 5,
+	[Description("Voided")]
+	Voided = 6,
+	[Description("Estimate")]
+	Estimate = 7,
 }

@@ -11,5 +11,9 @@ public enum DimensionType
 	Number = 0,
 
 	[Description("Text")]
-	Text = 1
+	Text = 1,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Drop Down")]
+	DropDown = 2,
 }

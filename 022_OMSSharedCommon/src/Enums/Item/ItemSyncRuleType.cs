@@ -39,4 +39,12 @@ public enum ItemSyncRuleType
 	SyncAsInventoryAssembly = 11,
 	[Description("Sync As Service")]
 	SyncAsService = 12,
+	[Description("Higher Cost Price")]
+	HigherCostPrice = 13,
+	[Description("Higher List Cost")]
+	HigherListCost = 14,
+	[Description("Higher Vendors Cost Price")]
+	HigherVendorsCostPrice = 15,
+	[Description("Mirror Vendor Cost")]
+	MirrorVendorCost = 16,
 }

@@ -145,5 +145,18 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Header")]
         Header = 237,
         GroupedItem = Group,
+        [Description("Item Group Header")]
+        ItemGroupHeader = 238,
+        ServiceItem = Service,
+        [Description("Non Stockkit")]
+        NonStockkit = 239,
+        [Description("Dynamic Kit")]
+        DynamicKit = 240,
+        [Description("Deposit")]
+        Deposit = 241,
+        [Description("Sub Category")]
+        SubCategory = 242,
+        [Description("Non Inventory Part")]
+        NonInventoryPart = 243,
     }
 }

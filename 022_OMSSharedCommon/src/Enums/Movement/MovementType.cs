@@ -16,5 +16,9 @@ public enum MovementType
     Replenish,
     [Name("Movement")]
     [Description("Movement")]
-    Movement
+    Movement,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Replenishment")]
+    Replenishment = 3,
 }

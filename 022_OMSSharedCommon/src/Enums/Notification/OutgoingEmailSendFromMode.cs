@@ -26,4 +26,10 @@ public enum OutgoingEmailSendFromMode
     SpecificUserMailAccount = 10,
     Unset = 11,
     UseOutgoingEmailDefault = 12,
+    [Description("Using Specific User Mailbox")]
+    UsingSpecificUserMailbox = 13,
+    [Description("Inactive")]
+    Inactive = 14,
+    [Description("Using Company Fixed Mailbox")]
+    UsingCompanyFixedMailbox = 15,
 }

@@ -117,6 +117,28 @@ namespace OMS.Shared.Common.Enums.Notification
         TagAssigned = 220,
 
         [Description("Conversation Mentioned")]
-        ConversationMentioned = 240
+        ConversationMentioned = 240,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("User Note")]
+        UserNote = 241,
+
+        [Description("User Email")]
+        UserEmail = 242,
+
+        [Description("User Call")]
+        UserCall = 243,
+
+        [Description("User Sms")]
+        UserSms = 244,
+
+        [Description("User Voicemail")]
+        UserVoicemail = 245,
+
+        [Description("User Physical Mail")]
+        UserPhysicalMail = 246,
+
+        [Description("User Expected Call")]
+        UserExpectedCall = 247,
     }
 }

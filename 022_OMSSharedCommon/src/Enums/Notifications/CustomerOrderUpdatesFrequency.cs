@@ -12,5 +12,11 @@ public enum CustomerOrderUpdatesFrequency
     [Description("Daily")]
     Daily = 1,
     [Description("Instant")]
-    Instant = 2
+    Instant = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Disabled")]
+    Disabled = 3,
+    [Description("Never")]
+    Never = 4,
 }

@@ -9,5 +9,8 @@ public enum CustomerOrderUpdatesRecipientType
     SaleOrderCreatedBy = 2,
 
     InternalUser = 3,
-    ExternalEmail = 4
+    ExternalEmail = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    AssignedSalesRep = 5,
 }

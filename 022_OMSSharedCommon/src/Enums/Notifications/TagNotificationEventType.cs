@@ -14,5 +14,9 @@ public enum TagNotificationEventType
 
     [Name("Tag Assigned")]
     [Description("Tag Assigned")]
-    TagAssigned = 1
+    TagAssigned = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("On Tag Assigned")]
+    OnTagAssigned = 2,
 }

@@ -32,5 +32,17 @@ public enum TagNotificationRecipientRole
 
     [Name("Task Assigned To")]
     [Description("Task Assigned To")]
-    TaskAssignedTo = 1 << 4
+    TaskAssignedTo = 1 << 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Creator")]
+    Creator = 32,
+    [Description("Assignee")]
+    Assignee = 64,
+    [Description("Contact")]
+    Contact = 128,
+    [Description("Requester Client")]
+    RequesterClient = 256,
+    [Description("Requester Company")]
+    RequesterCompany = 512,
 }

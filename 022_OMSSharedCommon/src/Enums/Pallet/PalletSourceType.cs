@@ -26,5 +26,7 @@ namespace OMS.Shared.Common.Enums.Pallet
         MixedPallet = 5,
         SinglePallet = 7,
         PromisedPallet = 8,
+        [Description("Manual")]
+        Manual = 9,
     }
 }

@@ -15,5 +15,12 @@ namespace OMS.Shared.Common.Enums.Pallet
         Shipped,
         [Name("Received")]
         Received,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Active = 4,
+        [Name("Not Confirmed")]
+        NotConfirmed = 5,
+        [Name("Closed")]
+        Closed = 6,
     }
 }

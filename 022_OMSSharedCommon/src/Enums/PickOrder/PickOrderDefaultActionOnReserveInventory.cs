@@ -18,5 +18,19 @@ public enum PickOrderDefaultActionOnReserveInventory
     [Description("Use Stock & Reserve PO")]
     UseStockAndReservePurchaseOrder = 4,
     [Description("Adjustment")]
-    CreateAdjustment = 5
+    CreateAdjustment = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Print Labels")]
+    PrintLabels = 6,
+    [Description("Reserve All By Auto Assign")]
+    ReserveAllByAutoAssign = 7,
+    [Description("Reserve All By Fefo")]
+    ReserveAllByFefo = 8,
+    [Description("Reserve All By Fifo")]
+    ReserveAllByFifo = 9,
+    [Description("Reserve All Missing Negative Inventory")]
+    ReserveAllMissingNegativeInventory = 10,
+    [Description("Reserve All Missing Zero Inventory")]
+    ReserveAllMissingZeroInventory = 11,
 }

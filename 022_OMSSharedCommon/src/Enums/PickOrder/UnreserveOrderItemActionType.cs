@@ -32,6 +32,20 @@ namespace OMS.Shared.Common.Enums.PickOrder
         KeepOrderQty,
         [Description("Unreserve & Check Stock")]
         [StatusColor("#757575")]
-        UnreserveAndCheckStock
+        UnreserveAndCheckStock,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Back Order")]
+        BackOrder = 8,
+        [Description("Cancel Order Line")]
+        CancelOrderLine = 9,
+        [Description("Freeze Current Allocation")]
+        FreezeCurrentAllocation = 10,
+        [Description("Not Auto Reserve")]
+        NotAutoReserve = 11,
+        [Description("Not Reserved")]
+        NotReserved = 12,
+        [Description("Zero Allocation")]
+        ZeroAllocation = 13,
     }
 }

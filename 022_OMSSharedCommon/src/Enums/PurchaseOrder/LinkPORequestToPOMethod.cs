@@ -19,4 +19,8 @@ public enum LinkPORequestToPOMethod
     LinkRequestsAndUpdateQuantity = 3,
     [Description("Only Link Requests")]
     OnlyLinkRequests = 4,
+    [Description("Merge")]
+    Merge = 5,
+    [Description("Merge And Combine Qty Below SO Qty")]
+    MergeAndCombineQtyBelowSOQty = 6,
 }

@@ -46,4 +46,6 @@ public enum PurchaseOrderBucket
     Pending = 14,
     [Description("Hold")]
     Hold = 15,
+    [Description("Requests")]
+    Requests = 16,
 }

@@ -11,5 +11,8 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Open,
         DropShip,
         Closed,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        AllPurchaseOrders = 5,
     }
 }

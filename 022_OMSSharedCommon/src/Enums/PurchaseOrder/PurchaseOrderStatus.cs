@@ -115,5 +115,7 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Shipped = 92,
         [Description("Submitted")]
         Submitted = 93,
+        [Description("Converted")]
+        Converted = 94,
     }
 }

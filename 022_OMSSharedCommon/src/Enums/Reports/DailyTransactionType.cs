@@ -81,5 +81,9 @@ namespace OMS.Shared.Common.Enums.Reports
         LandedCostCOGS = 25,
         [Description("Landed Cost Asset"), Order(6)]
         LandedCostAsset = 26,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Total")]
+        Total = 27,
     }
 }

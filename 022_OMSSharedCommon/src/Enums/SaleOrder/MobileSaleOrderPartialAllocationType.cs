@@ -17,6 +17,18 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Use In Stock Qty & Backorder")]
         AutoAllocateAndBackOrder = 3,
         [Description("Use In Stock Qty & Create New PO Request")]
-        AllocateAvailableAndCreateNewPO = 4
+        AllocateAvailableAndCreateNewPO = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Auto")]
+        Auto = 5,
+        [Description("Back Order")]
+        BackOrder = 6,
+        [Description("Manual")]
+        Manual = 7,
+        [Description("Not Auto Reserve")]
+        NotAutoReserve = 8,
+        [Description("Not Reserved")]
+        NotReserved = 9,
     }
 }

@@ -31,5 +31,11 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Preview = 28,
         Regular = 30,
         SpecialOrder = 35,
+        [Description("Not Auto Reserve")]
+        NotAutoReserve = 36,
+        [Description("Not Reserved")]
+        NotReserved = 37,
+        [Description("Zero Allocation")]
+        ZeroAllocation = 38,
     }
 }

@@ -70,5 +70,119 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ReserveFromOthersStores = 28,
         [Description("Update Warehouse")]
         UpdateWarehouse = 29,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Add Info Existing PO No In Stock")]
+        AddInfoExistingPONoInStock = 30,
+        AddIntoExistingPo = AddIntoExistingPO,
+        [Description("Add Into Existing Po With Merge Qty")]
+        AddIntoExistingPoWithMergeQty = 31,
+        [Description("Alternate Warehouse Reserved")]
+        AlternateWarehouseReserved = 32,
+        [Description("Asap")]
+        Asap = 33,
+        [Description("Available")]
+        Available = 34,
+        Backorder = BackOrder,
+        [Description("Best Available Day")]
+        BestAvailableDay = 35,
+        [Description("Create Inventory Adjustment")]
+        CreateInventoryAdjustment = 36,
+        [Description("Create PO Request")]
+        CreatePORequest = 37,
+        [Description("Create Purchase Order Request")]
+        CreatePurchaseOrderRequest = 38,
+        [Description("Customer Pickup")]
+        CustomerPickup = 39,
+        [Description("Customer Service")]
+        CustomerService = 40,
+        [Description("Do Not Create Purchase Order Request")]
+        DoNotCreatePurchaseOrderRequest = 41,
+        [Description("Drop Ship")]
+        DropShip = 42,
+        [Description("Drop Ship From Other Store")]
+        DropShipFromOtherStore = 43,
+        [Description("Incoming PO")]
+        IncomingPO = 44,
+        [Description("Manual Inventory Reservation")]
+        ManualInventoryReservation = 45,
+        [Description("Mark Out Of Stock")]
+        MarkOutOfStock = 46,
+        [Description("No Allocation")]
+        NoAllocation = 47,
+        [Description("No Need Purchase Orders")]
+        NoNeedPurchaseOrders = 48,
+        [Description("Not Reserve")]
+        NotReserve = 49,
+        [Description("Other Warehouse")]
+        OtherWarehouse = 50,
+        [Description("Partial Allocate Partial In Stock Partial Back Order")]
+        PartialAllocatePartialInStockPartialBackOrder = 51,
+        [Description("Partial Allocate Partial In Stock Partial Check Stock")]
+        PartialAllocatePartialInStockPartialCheckStock = 52,
+        [Description("Partial Allocate Partial In Stock Partial Reserve Storage")]
+        PartialAllocatePartialInStockPartialReserveStorage = 53,
+        [Description("Pickup Available")]
+        PickupAvailable = 54,
+        [Description("Pickup Available Customer")]
+        PickupAvailableCustomer = 55,
+        [Description("Pickup Available Warehouse")]
+        PickupAvailableWarehouse = 56,
+        [Description("Pickup Production Line Request On Site")]
+        PickupProductionLineRequestOnSite = 57,
+        [Description("Pickup Reserved Customer")]
+        PickupReservedCustomer = 58,
+        [Description("Pickup Reserved Warehouse")]
+        PickupReservedWarehouse = 59,
+        [Description("Pickup Transfer Request On Site")]
+        PickupTransferRequestOnSite = 60,
+        [Description("Production Line Request")]
+        ProductionLineRequest = 61,
+        [Description("Promise Date")]
+        PromiseDate = 62,
+        [Description("Quote")]
+        Quote = 63,
+        [Description("Reserve")]
+        Reserve = 64,
+        [Description("Reserve And Reserve From Existing Production Line Request")]
+        ReserveAndReserveFromExistingProductionLineRequest = 65,
+        [Description("Reserve From Purchase Orders")]
+        ReserveFromPurchaseOrders = 66,
+        [Description("Reserve From Storage Locations Or Create Purchase Order")]
+        ReserveFromStorageLocationsOrCreatePurchaseOrder = 67,
+        [Description("Reserve From Transfer Request")]
+        ReserveFromTransferRequest = 68,
+        [Description("Reserved")]
+        Reserved = 69,
+        [Description("Reserved Available PO")]
+        ReservedAvailablePO = 70,
+        [Description("Reserved Only PO")]
+        ReservedOnlyPO = 71,
+        [Description("Store From Other Store")]
+        StoreFromOtherStore = 72,
+        [Description("Transfer")]
+        Transfer = 73,
+        [Description("Transfer Request")]
+        TransferRequest = 74,
+        [Description("Transfer To Other Store")]
+        TransferToOtherStore = 75,
+        [Description("Two Step Transfer To Other Store")]
+        TwoStepTransferToOtherStore = 76,
+        [Description("Use In Stock")]
+        UseInStock = 77,
+        [Description("Use In Stock And Add Info Existing PO")]
+        UseInStockAndAddInfoExistingPO = 78,
+        [Description("Use In Stock And Create New Purchase Order")]
+        UseInStockAndCreateNewPurchaseOrder = 79,
+        [Description("Use In Stock And Create New Work Order")]
+        UseInStockAndCreateNewWorkOrder = 80,
+        [Description("Use In Stock And Reserve From Purchase Orders")]
+        UseInStockAndReserveFromPurchaseOrders = 81,
+        [Description("Vendor Drop Ship")]
+        VendorDropShip = 82,
+        [Description("Vendor Service")]
+        VendorService = 83,
+        [Description("Waiting Transafer PO")]
+        WaitingTransaferPO = 84,
     }
 }

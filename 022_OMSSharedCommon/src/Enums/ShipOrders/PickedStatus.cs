@@ -43,5 +43,17 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         [StatusColor("#757575")]
         [Order(4)]
         InPicking = 6,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Not Picked")]
+        NotPicked = 7,
+        [Description("All")]
+        All = 8,
+        [Description("Full")]
+        Full = 9,
+        [Description("Start")]
+        Start = 10,
+        [Description("In Progress")]
+        InProgress = 11,
     }
 }

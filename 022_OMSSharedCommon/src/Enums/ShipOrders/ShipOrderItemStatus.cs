@@ -42,5 +42,7 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         Backordered = 9,
         Removed = 20,
         ToBePrepared = 22,
+        [Description("Cancel")]
+        Cancel = 23,
     }
 }

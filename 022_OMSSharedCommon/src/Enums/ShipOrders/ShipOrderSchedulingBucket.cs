@@ -48,4 +48,8 @@ public enum ShipOrderSchedulingBucket
     ThreeWeeks,
     Today,
     Tomorrow,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Next")]
+    Next = 14,
 }

@@ -55,4 +55,11 @@ public enum StorageSourceType
     Order = 57,
     Icon = 58,
     ShipOrders = 59,
+    SalesOrder = 60,
+    ShipOrderPackingSlip = 61,
+    CustomerPayment = 62,
+    ClientSettingImage = 63,
+    CompanyImageLogo = 64,
+    InternalSettingImage = 65,
+    Users = 66,
 }

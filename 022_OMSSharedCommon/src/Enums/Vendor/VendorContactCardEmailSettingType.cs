@@ -9,5 +9,10 @@ public enum VendorContactCardEmailSettingType
 
     RateQuote = 1,
 
-    Confirmation = 2
+    Confirmation = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    QuoteRate = 3,
+
+    AvailableOrder = 4
 }

@@ -15,5 +15,12 @@ public enum VendorSettingsInPdf
     UseVendorMainSettings = 1,
 
     [Description("Don't use Vendor Main Settings")]
-    DontUseVendorMainSettings = 2
+    DontUseVendorMainSettings = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Default Company Setting")]
+    DefaultCompanySetting = 3,
+
+    [Description("Vendor Main Setting")]
+    VendorMainSetting = 4
 }

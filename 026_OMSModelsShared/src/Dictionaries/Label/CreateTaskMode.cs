@@ -17,4 +17,6 @@ public enum CreateTaskMode
     Never = 5,
 
     AskDefaultChecked = 6,
+
+    NoTask = 7,
 }

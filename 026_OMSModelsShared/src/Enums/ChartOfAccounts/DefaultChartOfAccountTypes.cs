@@ -32,4 +32,6 @@ public enum DefaultChartOfAccountTypes
     Revenue = 13,
     [Description("Sales Income")]
     SalesIncome = 14,
+    [Description("Shareholders Loan Payable")]
+    ShareholdersLoanPayable = 15,
 }

@@ -13,4 +13,9 @@ public enum CustomerType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Point Of Sale")] PointOfSale = 3,
+    [Name("On Sale")] OnSale = 4,
+
+    // Read by the code under other names: Normal customers and e-commerce (ECP) ones.
+    Normal = Customer,
+    Ecommerce = Ecp,
 }

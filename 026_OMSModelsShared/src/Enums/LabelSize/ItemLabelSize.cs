@@ -81,4 +81,34 @@ public enum ItemLabelSize
     // Read by the code, not declared in the first commit: values continue after the highest.
     M = 23,
     _50By20MM = 37,
+    [Description("Custom")]
+    Custom = 38,
+    [Description("Large")]
+    Large = 39,
+    [Description("Medium")]
+    Medium = 40,
+    [Description("Small")]
+    Small = 41,
+    [Description("Xl1000")]
+    Xl1000 = 42,
+    [Description("Xl500")]
+    Xl500 = 43,
+    [Description("Zek100mm")]
+    Zek100mm = 44,
+    [Description("Zek150mm")]
+    Zek150mm = 45,
+    [Description("Zek200mm")]
+    Zek200mm = 46,
+    [Description("Zek250mm")]
+    Zek250mm = 47,
+    [Description("Zek300mm")]
+    Zek300mm = 48,
+    [Description("Zek Pbn100mm")]
+    ZekPbn100mm = 49,
+    [Description("Zek Pbn150mm")]
+    ZekPbn150mm = 50,
+    [Description("Zek Pbn200mm")]
+    ZekPbn200mm = 51,
+    [Description("Zek Pbn250mm")]
+    ZekPbn250mm = 52,
 }

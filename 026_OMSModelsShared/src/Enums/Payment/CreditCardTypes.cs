@@ -43,4 +43,10 @@ public enum CreditCardTypes
     Unk = 20,
     [Description("Unknown")]
     Unknown = 21,
+    [Description("NYHC Discover")]
+    NYHCDiscover = 22,
+    [Description("Armenian Card")]
+    ArmenianCard = 23,
+    [Description("Fassian")]
+    Fassian = 24,
 }

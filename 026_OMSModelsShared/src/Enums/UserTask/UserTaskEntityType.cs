@@ -49,8 +49,43 @@ public enum UserTaskEntityType
     ShipOrder = ShippingOrders,
     Bill = Bills,
     PurchaseOrder = PurchaseOrders,
+    PO = PurchaseOrders,
     [Description("All Open Tasks")]
     Open = 1000,
     [Description("All Completed Tasks")]
-    Completed = 1001
+    Completed = 1001,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Business Transaction")]
+    BusinessTransaction = 1002,
+    [Description("Business Transaction Internal")]
+    BusinessTransactionInternal = 1003,
+    [Description("Customer")]
+    Customer = 1004,
+    [Description("General")]
+    General = 1005,
+    [Description("Internal")]
+    Internal = 1006,
+    [Description("Invoice")]
+    Invoice = 1007,
+    [Description("Mfg Job")]
+    MfgJob = 1008,
+    [Description("Product")]
+    Product = 1009,
+    [Description("Production")]
+    Production = 1010,
+    [Description("Purchase Order Request")]
+    PurchaseOrderRequest = 1011,
+    [Description("Raw Material")]
+    RawMaterial = 1012,
+    [Description("Recipe")]
+    Recipe = 1013,
+    [Description("Recipe Product")]
+    RecipeProduct = 1014,
+    [Description("Recipe Raw Material")]
+    RecipeRawMaterial = 1015,
+    [Description("Sale Order")]
+    SaleOrder = 1016,
+    [Description("Vendor")]
+    Vendor = 1017,
 }

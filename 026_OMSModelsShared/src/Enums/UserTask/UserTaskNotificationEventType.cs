@@ -21,4 +21,10 @@ public enum UserTaskNotificationEventType
     Reminder = 9,
     StatusChanged = 10,
     UnresolvedDocumentReminder = 11,
+    [Description("User Task Is Assigned")]
+    UserTaskIsAssigned = 12,
+    [Description("User Task Reminder")]
+    UserTaskReminder = 13,
+    [Description("User Task Workflow Event Is Upcoming")]
+    UserTaskWorkflowEventIsUpcoming = 14,
 }

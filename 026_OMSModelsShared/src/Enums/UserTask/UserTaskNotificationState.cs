@@ -10,5 +10,8 @@ public enum UserTaskNotificationState
     [Description("Completed")]
     Completed = 0,
     [Description("Overdue")]
-    Overdue = 1
+    Overdue = 1,
+
+    // Read by the code under another name for the same state.
+    Postponed = Overdue
 }

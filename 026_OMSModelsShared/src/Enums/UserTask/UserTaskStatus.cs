@@ -27,4 +27,10 @@ public enum UserTaskStatus
     Null = 8,
     Open = 9,
     PastDue = 10,
+    [Description("Closed")]
+    Closed = 11,
+    [Description("All")]
+    All = 12,
+    [Description("New")]
+    New = 13,
 }

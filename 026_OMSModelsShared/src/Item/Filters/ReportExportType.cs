@@ -17,5 +17,7 @@ namespace OMS.Models.Shared.Item.Filters
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         Csv = 2,
+        Pdf = PDF,
+        Xls = 3,
     }
 }

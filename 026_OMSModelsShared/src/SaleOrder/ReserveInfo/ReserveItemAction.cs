@@ -50,4 +50,24 @@ public enum ReserveItemAction
     DecreaseItemQty = 17,
     [Description("Do Nothing")]
     DoNothing = 18,
+    [Description("Freeze Current Allocation")]
+    FreezeCurrentAllocation = 19,
+    [Description("Reserve All By Assigned Warehouse")]
+    ReserveAllByAssignedWarehouse = 20,
+    [Description("Reserve All By Auto Assign")]
+    ReserveAllByAutoAssign = 21,
+    [Description("Reserve All By Fefo")]
+    ReserveAllByFefo = 22,
+    [Description("Reserve All By Fifo")]
+    ReserveAllByFifo = 23,
+    [Description("Reserve All By Freshest Inventory")]
+    ReserveAllByFreshestInventory = 24,
+    [Description("Skip Reserver Allocation Not Auto Reserve")]
+    SkipReserverAllocationNotAutoReserve = 25,
+    [Description("Skip Reserver Allocation Not Reserved")]
+    SkipReserverAllocationNotReserved = 26,
+    [Description("Skip Reserver As Zero Allocation")]
+    SkipReserverAsZeroAllocation = 27,
+    [Description("Skip Reserver To Back Order")]
+    SkipReserverToBackOrder = 28,
 }

@@ -8,6 +8,8 @@ namespace OMS.Models.Schedule.Common.Enums
 		Unscheduled = 0,
 		Scheduled = 1,
 		InProcess = 2,
-		Completed = 3
+		Completed = 3,
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		Workcenters = 4,
 	}
 }

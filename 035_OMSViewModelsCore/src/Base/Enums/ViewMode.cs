@@ -18,5 +18,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         SelectMode = 9,
         Selection = 10,
         MultiSelect = 11,
+        Embedded = 12,
     }
 }

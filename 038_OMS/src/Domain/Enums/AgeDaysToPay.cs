@@ -16,4 +16,14 @@ public enum AgeDaysToPay
     [Description("61 - 80 Days")] From61To80 = 5,
     [Description("81 - 90 Days")] From81To90 = 6,
     [Description("90> Days")] MoreThan90 = 7,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Active")]
+    Active = 8,
+    LessThan = From1To30,
+    Between_31_50 = From31To50,
+    Between_51_60 = From51To60,
+    Between_61_80 = From61To80,
+    Between_81_90 = From81To90,
+    MoreThan = MoreThan90,
 }

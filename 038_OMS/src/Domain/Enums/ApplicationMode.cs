@@ -11,4 +11,6 @@ public enum ApplicationMode
     // Read by the code, not declared in the first commit: values continue after the highest.
     Quoting = 2,
     QuickBooks = 3,
+    Client = Default,
+    POS = PointOfSale,
 }

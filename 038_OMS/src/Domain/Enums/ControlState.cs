@@ -13,4 +13,5 @@ public enum ControlState
     Window = 15,
     Compact = 16,
     Open = 17,
+    Normal = 18,
 }

@@ -184,6 +184,21 @@ public abstract partial class ScheduleBaseListViewModel<TModel, TFilter, TListIt
         await RefreshAdditionalFilters();
     }
 
+    /// <summary>
+    /// Sets the field like SetProperty and, when the value changed, starts a new search without
+    /// awaiting it.
+    /// </summary>
+    protected bool SetPropertyWithSearch<T>(System.Linq.Expressions.Expression<Func<T>> property, ref T field, T value)
+    {
+        if (!SetProperty(property, ref field, value))
+        {
+            return false;
+        }
+
+        Search().Forget();
+        return true;
+    }
+
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
         var customers = await _customerService

@@ -30,5 +30,13 @@ namespace OMS.UserControls.CrmInventoryOverview.Dialogs
             // becomes 2560x1440.
             return new Rect(work.Left / scale, work.Top / scale, work.Width / scale, work.Height / scale);
         }
+
+        /// <summary>
+        /// Pixels per WPF unit of the window's monitor (1.0 when the window has no presentation source yet).
+        /// </summary>
+        private static double DeviceScale(Window window) {
+            var source = PresentationSource.FromVisual(window);
+            return source?.CompositionTarget != null ? source.CompositionTarget.TransformToDevice.M11 : 1.0;
+        }
 	}
 }

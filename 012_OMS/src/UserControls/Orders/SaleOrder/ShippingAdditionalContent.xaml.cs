@@ -77,7 +77,7 @@ public partial class ShippingAdditionalContent: IAdditionalOrderDateControl
     {
         // Only the truck type control's validation errors are checked; errors on the other fields
         // do not block applying.
-        return !Validation.GetHasError(FirstControl);
+        return !System.Windows.Controls.Validation.GetHasError(FirstControl);
     }
 
     /// <summary>

@@ -158,14 +158,46 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     [RequiredRule(IsEnableValidationProperty = nameof(CanUseUnitsOfMeasure))]
     public UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
 
-    public virtual decimal Amount => Model.Amount ?? 0m;
+    public virtual decimal Amount
+    {
+        get => Model.Amount ?? 0m;
+        set
+        {
+            Model.Amount = value;
+            RaisePropertyChanged(() => Amount);
+        }
+    }
 
-    public decimal? AvailableQty => Model.AvailableQty;
+    public decimal? AvailableQty
+    {
+        get => Model.AvailableQty;
+        set
+        {
+            Model.AvailableQty = value;
+            RaisePropertyChanged(() => AvailableQty);
+        }
+    }
 
     public decimal? NotAvailableQty => Model.NotAvailableQty;
 
-    public AssemblyOrderItemStatus Status => Model.Status;
-    public AllocationType AllocationType => Model.AllocationType;
+    public AssemblyOrderItemStatus Status
+    {
+        get => Model.Status;
+        set
+        {
+            Model.Status = value;
+            RaisePropertyChanged(() => Status);
+        }
+    }
+    public AllocationType AllocationType
+    {
+        get => Model.AllocationType;
+        set
+        {
+            Model.AllocationType = value;
+            RaisePropertyChanged(() => AllocationType);
+        }
+    }
 
     #endregion
 
@@ -240,6 +272,38 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
         }
 
         return !HasErrors;
+    }
+
+    /// <summary>
+    /// Puts the item on the line. A real change makes the line a non-empty row and resets its unit,
+    /// cost and real available quantity from the item; descriptions and notes are rebuilt and the
+    /// amount recalculated. With isSubstitution the id of the item being replaced is kept in
+    /// OriginalItemId.
+    /// </summary>
+    public void SetItem(SellingItemModel item, bool isSubstitution = false)
+    {
+        var previousItemId = Model.Item?.Id;
+        if (!SetProperty(() => SelectedItem, () => Model.Item, Model, item))
+        {
+            return;
+        }
+
+        if (isSubstitution)
+        {
+            OriginalItemId = previousItemId;
+        }
+
+        _isEmptyItem = item == null;
+        _canUseUnitsOfMeasure = item?.UnitOfMeasure != null;
+        Model.UnitOfMeasure = item?.UnitOfMeasure;
+        Model.ItemCost = item?.ItemCost;
+        _realAvailableQty = item?.InStock ?? 0m;
+
+        TryCreateDescriptions();
+        TryCreateNotes(new List<OrderNoteModel>());
+        CalculateAmount();
+
+        RaisePropertiesChanged();
     }
 
     /// <summary>

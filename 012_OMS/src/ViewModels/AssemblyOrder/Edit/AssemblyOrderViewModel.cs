@@ -35,6 +35,7 @@ using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.AssemblyOrder.Edit.ActionsManager;
+using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 using OMS.ViewModels.BoxLabel.Adapters;
 using OMS.ViewModels.BoxLabel.Models;
 using OMS.ViewModels.Core.AttachFiles;
@@ -776,5 +777,29 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
                 await _navigationExplorer.GetAssemblyOrderReceiveReportView(((IdModel)Model).Id.Value, selectedOrderIds);
             }
         }
+    }
+
+    /// <summary>
+    /// Opens the allocation manager with the given line preselected. With toActionsManager only that
+    /// line is sent; otherwise every real (non-empty, non-header) line of the order. The dialog
+    /// writes the chosen allocation types back onto the lines.
+    /// </summary>
+    public void CheckAllocationInfo(AssemblyOrderItemViewModel selectedItem, bool toActionsManager)
+    {
+        var items = toActionsManager
+            ? new List<AssemblyOrderItemViewModel> { selectedItem }
+            : OrderItems.Where(x => !x.IsEmptyItem && !x.IsHeader).ToList();
+
+        // The allocation manager reads its input from this view parameter key.
+        ViewParams["CheckAvailabilityInputModel"] = new AssemblyOrderAllocationManagerInputModel
+        {
+            Items = items,
+            SelectedItem = selectedItem,
+            WarehouseId = Warehouse?.Id,
+            AssemblyOrderStatus = Status,
+        };
+
+        _navigationExplorer.ShowAssemblyOrderAllocationManagmentDialog();
+        RaiseCanExecuteChanged();
     }
 }

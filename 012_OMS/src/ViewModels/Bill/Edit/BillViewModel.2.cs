@@ -271,6 +271,7 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // Selection goes through SelectVendor rather than a plain field store, so any side
             // effects of changing the vendor run on every assignment.
+            get => _selectedVendor;
             set => SelectVendor(value);
         }
 

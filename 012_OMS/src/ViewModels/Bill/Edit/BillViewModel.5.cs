@@ -499,7 +499,7 @@ namespace OMS.ViewModels.Bill.Edit
 
             if (SelectedVendor != value)
             {
-                SelectedVendor = value;
+                SetProperty(() => SelectedVendor, ref _selectedVendor, value);
             }
 
             // The vendor's payment term is applied after the reset above, and the due date is

@@ -221,6 +221,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     #region Info
 
     private VendorListDto _savedVendor;
+    private VendorListDto _selectedVendor;
 
     private ObservableRangeCollection<WarehouseDto> _warehouses;
     private ObservableRangeCollection<PaymentTermDto> _paymentTerms;

@@ -16,7 +16,7 @@ public class CommissionRulesMappingsItemViewModel : ValidationViewModel
     {
     }
 
-    public CommissionSettingsRulesMappingDto Model => _model;
+    public CommissionSettingsRulesMappingDto Model { get => _model; set => SetProperty(() => Model, ref _model, value); }
 
     /// <summary>
     /// These flags read as false while no mapping is attached, so the row renders without a model.

@@ -31,7 +31,7 @@ public class CommissionRulesMappingsViewModel : BaseViewModel
     public DelegateCommand SaveCommand =>
         GetCommand(() => SaveCommand, (BaseChildControl window) => Save(window), CanSave);
 
-    public ObservableRangeCollection<CommissionRulesMappingsItemViewModel> Items => _items;
+    public ObservableRangeCollection<CommissionRulesMappingsItemViewModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
     public CommissionRulesMappingsItemViewModel SelectedItem => _selectedItem;
     public bool ShowWithEmptyPriority => _showWithEmptyPriority;
 

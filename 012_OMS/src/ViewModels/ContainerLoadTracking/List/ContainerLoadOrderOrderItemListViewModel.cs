@@ -174,7 +174,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.List
         protected override Task NewModel()
         {
             var transactionType = BusinessObjectType.CLT;
-            _transactionNavigationHelper.OpenTransaction(transactionType);
+            _transactionNavigationHelper.OpenTransaction(transactionType, null);
             return Task.CompletedTask;
         }
 

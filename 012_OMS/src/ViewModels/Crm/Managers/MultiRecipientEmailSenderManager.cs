@@ -1,3 +1,4 @@
+using System.IO;
 using OMS.Remote.Services;
 using OMS.Remote.Services.BrandOpportunity;
 

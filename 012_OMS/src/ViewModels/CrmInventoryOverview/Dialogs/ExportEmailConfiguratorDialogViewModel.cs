@@ -165,7 +165,7 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
                     // The show and display-name values are passed as lambdas over the source
                     // column, so they are read when the selector asks for them, not copied at this
                     // point.
-                    columnModel.Map(sourceColumn.ColumnKey, visible: true, show: () => sourceColumn.Show,
+                    columnModel.Map(sourceColumn.ColumnKey, true, () => sourceColumn.Show,
                         () => sourceColumn.DisplayName);
 
                     columns.Add(columnModel);
@@ -182,7 +182,7 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
 
         // Setting the default template runs the RequiredRule check on SelectedEmailTemplate, so
         // Apply stays disabled until a template is present.
-        SelectedEmailTemplate = await _emailTemplateService.LoadDefaultTemplate(BusinessObjectType.CrmInventoryOverview);
+        SelectedEmailTemplate = await _emailTemplateService.LoadDefaultTemplate(BusinessObjectType.CrmInventoryOverview, EmailTemplateActionType.None);
 
         return true;
     }
@@ -200,7 +200,7 @@ public class ExportEmailConfiguratorDialogViewModel : ValidationViewModel, ISele
                 continue;
             }
 
-            var item = Resolve<ExportEmailConfiguratorItemViewModel>();
+            var item = DependencyContainer.Resolve<ExportEmailConfiguratorItemViewModel>();
 
             item.ColumnKey = column.ColumnKey;
             item.ColumnName = column.DisplayName;
@@ -322,9 +322,9 @@ public class ExportEmailConfiguratorItemViewModel : NotificationObject, ISelecta
 
     public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
-    public string ColumnName => _columnName;
+    public string ColumnName { get => _columnName; set => SetProperty(() => ColumnName, ref _columnName, value); }
 
-    public string ColumnKey => _columnKey;
+    public string ColumnKey { get => _columnKey; set => SetProperty(() => ColumnKey, ref _columnKey, value); }
     #endregion
 
     #region Methods

@@ -52,7 +52,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 			GetCommand(() => ConfirmCommand, Confirm);
 
 		public DelegateCommand CancelCommand =>
-			GetCommand(() => CancelCommand, Cancel);
+			GetCommand<DelegateCommand, BaseDialogContent>(() => CancelCommand, Cancel);
 
 		public AsyncDelegateCommand<long?> OpenPoCommand =>
 			GetAsyncCommand(() => OpenPoCommand, OpenPo);
@@ -420,8 +420,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 		{
 			// Events are hooked once per load; ReleaseQuickViewPanel unhooks them. Forget does
 			// not, so a forgotten panel stays subscribed.
-			panel.Saved += OnQuickViewPanelSaved;
-			panel.ClosePopup += OnQuickViewPanelClosed;
+			panel.Saved.Add(OnQuickViewPanelSaved);
+			panel.ClosePopup.Add(OnQuickViewPanelClosed);
 
 			_loadedQuickViews[poId] = panel;
 
@@ -490,8 +490,8 @@ namespace OMS.ViewModels.CrmInventoryOverview.Dialogs
 			if (panel == null)
 				return;
 
-			panel.Saved -= OnQuickViewPanelSaved;
-			panel.ClosePopup -= OnQuickViewPanelClosed;
+			panel.Saved.Remove(OnQuickViewPanelSaved);
+			panel.ClosePopup.Remove(OnQuickViewPanelClosed);
 
 			// The panel on screen is unbound before Destroy, so the pane never binds to a
 			// destroyed panel.

@@ -1,4 +1,18 @@
 using System.Collections.ObjectModel;
+using MireDex.Client.Commands;
+using OMS.Attributes;
+using OMS.Domain.Base.Interfaces;
+using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Dictionaries.SaleRep;
+using OMS.Utils;
+using OMS.ViewModels.Core.Address;
+using OMS.ViewModels.Core.Attributes;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
+using OMS.ViewModels.Customer.CustomerEditViewModel.Integrations;
+using OMS.ViewModels.Customer.Interfaces;
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel;
 

@@ -63,7 +63,6 @@ using OMS.ViewModels.Customer.Interfaces;
 using OMS.ViewModels.Customer.Managers;
 using OMS.ViewModels.Customer.PastDueOverrideDetailedPanel;
 using OMS.ViewModels.Dictionary.Zone;
-using WssErrorResponse = OMS.Shared.Common.Models.Payment.CreditCard.WssErrorResponse;
 #endregion
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel

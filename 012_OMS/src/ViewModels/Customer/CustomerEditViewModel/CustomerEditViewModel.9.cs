@@ -41,7 +41,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using LegacyAddress = OMS.Models.Shared.Customer.Address;
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel
 {

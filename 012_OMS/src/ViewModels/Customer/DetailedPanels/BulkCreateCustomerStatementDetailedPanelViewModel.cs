@@ -34,7 +34,6 @@ using OMS.Managers.Email;
 using OMS.Managers.Email.Models;
 using OMS.Models.Shared.User;
 using OMS.Remote.Services.User;
-using User = OMS.Models.Shared.User.User;
 using OMS.ViewModels.Customer.CustomerTransaction;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Helpers;

@@ -10,7 +10,6 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using System.Linq.Expressions;
 using OMS.Attributes;
-using OMS.Shared.Resources;
 using MireDex.Client.Utils;
 using OMS.ViewModels.Core.Helpers;
 using OMS.Models.Shared.Base;

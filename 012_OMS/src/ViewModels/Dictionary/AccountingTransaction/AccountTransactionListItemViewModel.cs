@@ -235,7 +235,7 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
 
             var result = await _customerService
                 .SearchCustomersByName(filter, true,
-                    showDisplayNameOnOrders: setting.ShowCustomerDisplayNameOnOrders);
+                    returnCustomerDisplayName: setting.ShowCustomerDisplayNameOnOrders);
 
             // Appending assumes a first page already created Customers; a non-zero Skip first
             // would meet a null collection.

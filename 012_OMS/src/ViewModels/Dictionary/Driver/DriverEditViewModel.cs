@@ -86,8 +86,8 @@ namespace OMS.ViewModels.Dictionary.Driver
         /// </summary>
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            Model.UserId = User?.ConvertToBaseDto().Id;
-            await this._driverService.Save(this.Id, this.Model);
+            Model.UserId = User?.Id;
+            await this._driverService.Save(this.Model);
             // Open driver lists reload when they receive this message.
             this.Messenger.Send(EventMessageTypes.AddedNewDriver, this.Model);
             return true;

@@ -132,6 +132,18 @@ public partial class ExpenseTemplateItemViewModel : EditViewModel<ExpenseTemplat
     #region Methods
 
     /// <summary>
+    /// Sets the chosen item on the model; Description and UnitOfMeasure are read from it.
+    /// </summary>
+    private void SetItem(SellingItemModel item)
+    {
+        if (SetProperty(() => SelectedItem, () => Model.Item, Model, item))
+        {
+            RaisePropertyChanged(() => Description);
+            RaisePropertyChanged(() => UnitOfMeasure);
+        }
+    }
+
+    /// <summary>
     /// Unhandled errors make the line invalid even when HasErrors is false.
     /// </summary>
     public bool IsValid()

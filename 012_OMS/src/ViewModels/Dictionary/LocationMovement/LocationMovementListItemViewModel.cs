@@ -121,7 +121,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         [ActionRule(Action = "ValidateLocation", ErrorMessage = "Can not be same as From Location")]
         public InventoryLocationDto Location => Model.LocationTo;
 
-        public PalletListDto Pallet => Model.PalletTo;
+        public PalletListDto Pallet { get => Model.PalletTo; set { Model.PalletTo = value; RaisePropertyChanged(() => Pallet); } }
 
         public ObservableRangeCollection<PalletListDto> Pallets => _pallets;
 

@@ -90,7 +90,7 @@ namespace OMS.ViewModels.Dictionary.ShipmentContainer
                 return false;
             }
 
-            RefreshData(createdEntity);
+            Model = createdEntity;
             return true;
         }
 

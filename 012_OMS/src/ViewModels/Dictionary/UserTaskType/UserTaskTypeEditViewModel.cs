@@ -93,6 +93,15 @@ namespace OMS.ViewModels.Dictionary.UserTaskType
             RaisePropertyChanged(() => IsNameUnique);
         }
 
+        private async void Delete(BaseChildControl window)
+        {
+            // CanDelete guarantees a saved Id; the window is closed only when the server reports success.
+            if (await _userTaskTypeService.Delete(Model.Id!.Value))
+            {
+                NavigationManager.CloseWindow(window);
+            }
+        }
+
         /// <summary>
         /// Delete is offered only for a category that is already saved and whose entity type is
         /// UserTask.

@@ -22,7 +22,6 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Email.Dialogs.Models;
-using DevExpress.Xpf.Scheduling.Native;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;

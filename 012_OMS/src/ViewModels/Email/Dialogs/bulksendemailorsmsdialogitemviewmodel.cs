@@ -83,7 +83,7 @@ namespace OMS.ViewModels.Email.Dialogs
         
         public string Email => Model.Email;
 
-        [ActionRule(Action = nameof(IsContactsValid), ErrorMessageCode = nameof(VMessageObjects.v_invalidEmails), ValidateNullValue = true)]
+        [ActionRule(Action = nameof(IsContactsValid), ErrorMessageCode = nameof(Resources.Dictionary.v_invalidEmails), ValidateNullValue = true)]
         public string EmailContactCardTo => _emailContactCardTo;
 
         public string PhoneContactCardTo => _phoneContactCardTo;

@@ -35,7 +35,8 @@ using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
 using OMS.ViewModels.Core.Validation;
-using CancellationTokenSource = OMS.Utils.Threading.CancellationTokenSource;
+using OMS.Shared.Common.Models;
+using OMS.Domain.Base.Interfaces;
 
 namespace OMS.ViewModels.Invoice.BulkPayments;
 

@@ -40,7 +40,6 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Invoice;
 using System.Linq.Expressions;
-using CreateContactTransactionModel = OMS.Domain.Models.Payment.CreateContactTransactionModel;
 using OMS.Remote;
 using INameModel = OMS.Shared.Common.Models.INameModel;
 

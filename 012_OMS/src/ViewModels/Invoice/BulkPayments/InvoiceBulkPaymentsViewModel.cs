@@ -58,7 +58,6 @@ using OMS.ViewModels.Managers;
 using OMS.ViewModels.Managers.CashRegister;
 using OMS.ViewModels.SaleOrder.QuickView;
 using OMS.ViewModels.TransactionPanel;
-using Payment = OMS.Models.Shared.Payment.Payment;
 
 namespace OMS.ViewModels.Invoice.BulkPayments
 {
@@ -548,8 +547,6 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		#endregion
 
 		#region IBulkPaymentBasedViewModel
-
-		public long? PaymentId { get; set; }
 
 		public bool SimulatePaymentEdit { get; set; }
 

@@ -7,6 +7,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Invoice.Edit;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Invoice.Cost
 {

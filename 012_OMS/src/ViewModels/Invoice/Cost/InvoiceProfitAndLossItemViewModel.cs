@@ -99,7 +99,7 @@ namespace OMS.ViewModels.Invoice.Cost
 
 		public decimal? Qty => Model.Qty;
 
-		public decimal? EstimateCost => Model.EstimateCost;
+		public decimal? EstimateCost { get => Model.EstimateCost; set => Model.EstimateCost = value; }
 
 		public decimal CostDiff => RoundHelper.RoundTotal(CustomerPriceHelper.CalculateMargin(ActualCost, EstimateCost, false), MidpointRounding.AwayFromZero);
 

@@ -33,6 +33,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
+using Microsoft.VisualStudio.Threading;
+using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.Invoice.Cost
 {

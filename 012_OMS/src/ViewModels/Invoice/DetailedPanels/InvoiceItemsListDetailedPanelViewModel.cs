@@ -9,6 +9,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Invoice.DetailedPanels.Models;
 using OMS.ViewModels.Invoice.List.InvoiceItem;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Invoice.DetailedPanels
 {

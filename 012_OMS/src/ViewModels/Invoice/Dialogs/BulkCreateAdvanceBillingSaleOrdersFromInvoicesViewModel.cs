@@ -307,7 +307,7 @@ namespace OMS.ViewModels.Invoice.Dialogs
                         // thread instead of the timer thread.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            SkippedInvoices.ResetRange(skippedInvoices);
+                            SkippedInvoices.ReplaceRange(skippedInvoices);
                         });
                     }
                 }

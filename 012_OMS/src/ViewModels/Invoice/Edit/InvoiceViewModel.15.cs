@@ -76,6 +76,7 @@ using OMS.UserControls.Dialogs;
 using System.Linq.Expressions;
 using System.Windows;
 using OMS.ViewModels.Invoice.List;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
 using Action = System.Action;
 
 namespace OMS.ViewModels.Invoice.Edit

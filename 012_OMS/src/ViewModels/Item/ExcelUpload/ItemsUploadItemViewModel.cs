@@ -91,7 +91,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
             _selected = value;
             // changedEventArgs false raises the notification without the usual change event, so
             // the parent is not told again when it sets selection.
-            RaisePropertyChanged(() => Selected, changedEventArgs: false);
+            RaisePropertyChanged(() => Selected, fireOnChanging: false);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Item.Item;
+using OMS.Models.Shared.Item.Item.Params;
 using OMS.Navigation;
 
 namespace OMS.ViewModels.Item.ItemOverview
@@ -58,6 +59,27 @@ namespace OMS.ViewModels.Item.ItemOverview
         protected override async Task<bool> Save(BaseChildControl window)
         {
             return await SaveInternal(window);
+        }
+
+        /// <summary>
+        /// Sends the chosen ids with the brands/categories flags in one bulk call and closes the
+        /// window when the server accepts it.
+        /// </summary>
+        private async Task<bool> SaveInternal(BaseChildControl window)
+        {
+            var result = await _itemService.BulkAssignBrandsCategoriesToOrdersItems(new BulkAssignBrandCategoriesContract
+            {
+                IsBrands = IsBrands,
+                IsCategories = IsCategories,
+                Ids = _ids
+            });
+
+            if (result)
+            {
+                NavigationManager.CloseWindow(window);
+            }
+
+            return result;
         }
 
         /// <summary>

@@ -90,6 +90,16 @@ namespace OMS.ViewModels.Item.LotSerial
             return SearchAsync();
         }
 
+        /// <summary>
+        /// Runs the current filter on both lists: in-stock serials by serial, receipt and ship
+        /// order number, archived serials by serial and receipt number.
+        /// </summary>
+        private async Task SearchAsync()
+        {
+            await SerializedInventories.Search(SerialNumber, ItemReceiptNumber, ShipOrderNumber);
+            await SearchArchivedSerialNumbers.Search(SerialNumber, ItemReceiptNumber);
+        }
+
         private void OpenDocument(INameModel model)
         {
             // Rows without an Id have no document to open and are ignored; a null row is ignored

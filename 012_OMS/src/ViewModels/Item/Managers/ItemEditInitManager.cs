@@ -4,6 +4,13 @@ using OMS.Core.Managers;
 using OMS.Core.Providers;
 using OMS.Domain.Base;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.CartonCBMRules;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.Dictionaries.Dimension;
+using OMS.Models.Shared.Item.ItemRelatedItem;
+using OMS.Models.Shared.Item.Packaging;
+using OMS.Models.Shared.Item.SubstitutedItem;
 using OMS.Models.Shared.ChartOfAccount;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Enums.ChartOfAccounts;
@@ -308,6 +315,62 @@ public partial class ItemEditInitManager : BaseViewModelManager<ItemEditViewMode
         vm.Wait(false);
 
         return modelId;
+    }
+
+    /// <summary>
+    /// A fresh item: the model starts from the requested type and whatever the caller passed in
+    /// ItemInputModel (name, descriptions, part number, cost, barcode), and gets the company's
+    /// default accounts instead of loaded ones.
+    /// </summary>
+    private async Task InitNew(ItemEditViewModel vm, WarehouseDto defaultWarehouse)
+    {
+        vm.Wait();
+        vm.IsNameUnique = true;
+
+        var input = vm.ItemInputModel;
+        vm.Model = new ItemDto
+        {
+            Type = input?.ItemType ?? vm.RequestedItemType,
+            Name = input?.Name,
+            Description = input?.Description,
+            SecondaryDescription = input?.SecondaryDescription,
+            ManufacturerPartNumber = input?.ManufacturerPartNumber,
+            ItemCost = input?.Cost,
+            ImageId = input?.ImageId,
+            ItemBarcodes = new List<ItemBarcodeDto>(),
+            Dimensions = new List<DimensionDto>(),
+            RelatedItems = new List<ItemRelatedItemDto>(),
+            SubstitutedItems = new List<ItemSubstitutedItemDto>(),
+            PackageItems = new List<ItemPackageItemDto>(),
+            CartonCBMRules = input?.CartonCBMRules ?? new List<CartonCBMRuleDto>(),
+            CustomDictionaries = new List<CustomDictionaryOrderValueModel>(),
+            CustomFields = new List<CustomFieldValueModel>(),
+        };
+
+        // A barcode passed by the caller (e.g. a scanned code that found no item) becomes the
+        // first barcode row of the new item.
+        if (!string.IsNullOrEmpty(input?.Barcode))
+        {
+            vm.Model.ItemBarcodes.Add(new ItemBarcodeDto { Barcode = input.Barcode, CreateInOtherSystems = true });
+        }
+
+        vm.LoadPriceLevels();
+        vm.Warehouse = defaultWarehouse ?? vm.PriceWarehouses.First();
+
+        vm.CheckItemType();
+        await vm.InitCanUseUnitOfMeasure(vm.SelectedItemType);
+
+        await InitBarcodes(vm);
+        await InitDefaultAccounts(vm);
+
+        await vm.DimensionsEdit.Map(null, vm.Model.Dimensions);
+        await vm.InitializeUomSettings(null, null);
+        await vm.RelatedItemsEdit.Map(vm.Model.Id, vm.Model.RelatedItems);
+        await vm.SubstitutedItemsEdit.Map(vm.Model.Id, vm.Model.SubstitutedItems);
+
+        await vm.ItemLinkedCustomersListViewModel.Initialize();
+        vm.CanShowUomSelector = vm.SelectedUnitOfMeasureSet != null;
+        vm.Wait(false);
     }
 
     private async Task InitBarcodes(ItemEditViewModel vm)

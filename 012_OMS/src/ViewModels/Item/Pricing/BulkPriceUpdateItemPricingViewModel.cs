@@ -1,7 +1,9 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
@@ -11,6 +13,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
@@ -39,7 +42,7 @@ public class BulkPriceUpdateItemPricingViewModel : ValidationViewModel
         _itemService = itemService;
     }
 
-    public DelegateCommand ApplyItemPricingCommand => GetCommand<BaseChildControl>(() => ApplyItemPricingCommand, window => ApplyItemPricingAsync(window).Forget(), CanApplyItemPricingAsync);
+    public DelegateCommand ApplyItemPricingCommand => GetCommand<DelegateCommand, BaseChildControl>(() => ApplyItemPricingCommand, window => ApplyItemPricingAsync(window).Forget(), CanApplyItemPricingAsync);
 
     #region properties
 

@@ -72,7 +72,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         /// </summary>
         private async Task<bool> SaveDialog(BaseDialogContent dialog)
         {
-            var result = await _scanLogService.ClearSerialNumber(SerialNumber);
+            var result = await _scanLogService.UnlinkSerialNumberAsync(SerialNumber);
             if (result == false)
             {
                 return false;

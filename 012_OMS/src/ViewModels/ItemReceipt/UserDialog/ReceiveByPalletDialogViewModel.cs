@@ -11,6 +11,7 @@ using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.ShipOrders.Edit.Dialogs;
 using System.Windows;
 using MireDex.Client.Utils;
+using OMS.Utils;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.Filter;

@@ -39,14 +39,14 @@ public class SourceOrderLandedCostLinkedDetailedPanelGroupViewModel : BaseViewMo
 
     public ObservableRangeCollection<SourceOrderLandedCostLinkedDetailedPanelGroupItemViewModel> Items => _items;
     public bool SelectAll => _selectAll;
-    public string Name => _name;
-    public string Description => _description;
+    public string Name { get => _name; set => SetProperty(ref _name, value); }
+    public string Description { get => _description; set => SetProperty(ref _description, value); }
     /// <summary>
     /// Recomputed on every read and not raised on item changes, so bindings refresh only when
     /// something else raises Amount.
     /// </summary>
     public decimal Amount => Items.Sum(x => x.Model.LandedCostAmount);
-    public BusinessObjectType GroupType => _groupType;
+    public BusinessObjectType GroupType { get => _groupType; set => SetProperty(ref _groupType, value); }
 
     public void CheckSelectAll()
     {

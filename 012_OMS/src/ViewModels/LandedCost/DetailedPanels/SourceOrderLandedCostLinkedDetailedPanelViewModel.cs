@@ -236,6 +236,21 @@ namespace OMS.ViewModels.LandedCost.DetailedPanels
         }
 
         /// <summary>
+        /// Takes the selected rows out of their groups, so Save hands back only the rows left.
+        /// </summary>
+        private void UnlinkLandedCost()
+        {
+            foreach (var group in Groups)
+            {
+                var selectedItems = group.Items.Where(x => x.Selected).ToList();
+                foreach (var item in selectedItems)
+                {
+                    group.Items.Remove(item);
+                }
+            }
+        }
+
+        /// <summary>
         /// Unlink needs at least one selected row in any group.
         /// </summary>
         private bool CanUnlink()

@@ -22,6 +22,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
+using NLog;
 
 namespace OMS.ViewModels.LandedCost.LandedCostItemInfo;
 
@@ -31,6 +32,7 @@ namespace OMS.ViewModels.LandedCost.LandedCostItemInfo;
 /// </summary>
 public class LandedCostItemInfoPanelViewModel : BaseViewModel
 {
+    private static readonly Logger Log = LogManager.GetCurrentClassLogger();
     private readonly InvoiceService _invoiceService;
     private readonly ItemService _itemService;
     private readonly ITransactionNavigationHelper _transactionNavigationHelper;
@@ -76,8 +78,8 @@ public class LandedCostItemInfoPanelViewModel : BaseViewModel
         try
         {
             // Each id becomes one input model; an empty list still makes the service call.
-            var inputModel = invoiceItemIds.Select(x => new LandedCostItemInfoInputModel() { Id = x }).ToArray();
-            var result = await _invoiceService.GetLandedCostItemInfo(inputModel);
+            var inputModel = invoiceItemIds.ToArray();
+            var result = await _invoiceService.LoadItemLandedCostInfo(inputModel);
             Items = new ObservableRangeCollection<CostGroupedInfoModel>(Map(result));
             // Stored after Items is replaced, so ViewCost always gets a non-null filter once a
             // load has succeeded.
@@ -100,7 +102,7 @@ public class LandedCostItemInfoPanelViewModel : BaseViewModel
         try
         {
             var inputModel = orderItemIds.Select(x => new IdInventoryTypeModel() { Id = x, InventoryItemType = inventoryItemType }).ToList();
-            var result = await _itemService.GetLandedCostItemInfo(inputModel);
+            var result = await _itemService.LoadItemLandedCostInfo(inputModel);
             Items = new ObservableRangeCollection<CostGroupedInfoModel>(Map(result));
             _filter = filter ?? new InventoryCostManagementReportInitModel();
             return true;

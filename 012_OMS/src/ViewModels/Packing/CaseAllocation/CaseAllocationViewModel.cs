@@ -1,7 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Navigation;
-using OMS.Shared.Common.Exceptions.WrongOperation;
 using OMS.Shared.Common.Managers.ContainerAllocation.Interfaces;
 using OMS.Shared.Common.Managers.ContainerAllocation.Models;
 using OMS.Utils.Helpers.Messenger;

@@ -16,7 +16,6 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Shared.Common.Enums.Pallet;
-using OMS.Shared.Common.Extansions;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
 using OMS.Utils;

@@ -78,6 +78,13 @@ public partial class PurchaseOrderViewModel: BaseOrderWithCustomDataViewModel<
     }
 
     /// <summary>
+    /// Entry point the callers use for the draft save: skipLoading and closeWindow go to
+    /// SaveDraftAsync; isShowWaitPanel false also skips the busy indicator.
+    /// </summary>
+    private Task DraftSaveAsync(IBaseChildControl window = null, bool skipLoading = false, bool closeWindow = false, bool isShowWaitPanel = true)
+        => SaveDraftAsync(skipLoading || !isShowWaitPanel, closeWindow, window);
+
+    /// <summary>
     /// Saves the order as a draft, then notifies other screens and optionally closes. skipLoading
     /// lets a caller that already shows its own busy indicator avoid toggling it here. If any step
     /// throws, nothing after it runs: no save messages are sent, IsView stays as it was and the

@@ -93,7 +93,15 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
 
         private bool _selected = false;
 
-        public bool IsSynced => _isSynced;
+        public bool IsSynced
+        {
+            get => _isSynced;
+            set
+            {
+                _isSynced = value;
+                RaisePropertyChanged(() => IsSynced);
+            }
+        }
 
         public bool Selected => _selected;
 

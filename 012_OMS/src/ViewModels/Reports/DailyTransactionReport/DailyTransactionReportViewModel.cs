@@ -847,7 +847,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport
 
                 // Rows are marked as synced only after the save call returns. If the save throws,
                 // no row is marked.
-                await _dailyTransactionService.SaveDateTransactions(model);
+                await _dailyTransactionService.BulkSave(model.ToList());
 
                 foreach (var item in checkedPairs)
                 {

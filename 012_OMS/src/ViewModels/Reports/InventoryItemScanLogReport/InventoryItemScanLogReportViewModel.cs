@@ -1,3 +1,4 @@
+using System.IO;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;

@@ -288,11 +288,11 @@ public class PaymentsByRepSummaryReportViewModel :
 
         try
         {
-            IsBusy = true;
+            IsDataLoading = true;
 
             // The export uses the Filter as last applied by a search, not filter controls changed
             // since then.
-            var resultStream = await _reportService.DownloadExcelPaymentsByCustomerSalesRepSummaryReport(Filter);
+            var resultStream = await _reportService.BuildPaymentsByRepSummaryExcelReport(Filter);
             if (resultStream == null)
             {
                 // The finally block still clears IsBusy on this early return.
@@ -308,7 +308,7 @@ public class PaymentsByRepSummaryReportViewModel :
         }
         finally
         {
-            IsBusy = false;
+            IsDataLoading = false;
         }
     }
 

@@ -306,7 +306,7 @@ public partial class PurchaseOrderItemsReportViewModel : ListViewModel<PurchaseO
             return;
         }
 
-        var fileStreamTask = await _reportService.ExportAll(Filter);
+        var fileStreamTask = await _reportService.BuildPurchaseOrderItemsExcelReport(Filter);
 
         // FileMode.Create truncates any existing file. The overwrite prompt above has already
         // asked the user to confirm replacing it.
@@ -327,6 +327,16 @@ public partial class PurchaseOrderItemsReportViewModel : ListViewModel<PurchaseO
         }
 
         _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedModel.Model.PurchaseOrderId);
+    }
+
+    private void ShowQuickView()
+    {
+        if (SelectedModel is null)
+        {
+            return;
+        }
+
+        PurchaseOrderQuickViewPanel.Show(SelectedModel.Model.PurchaseOrderId);
     }
 
     /// <summary>

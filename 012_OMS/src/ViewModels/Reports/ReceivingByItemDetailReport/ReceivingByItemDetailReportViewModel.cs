@@ -243,7 +243,7 @@ namespace OMS.ViewModels.Reports.ReceivingByItemDetailReport
             // DateFrom set and DateTo null.
             if(InitFilter?.DateFrom is not null || InitFilter?.DateTo is not null)
             {
-                InitDateRange = new DateRange.DateRange(InitFilter.DateFrom, InitFilter.DateTo);
+                InitDateRange = new OMS.Shared.Common.DateRange.DateRange(InitFilter.DateFrom, InitFilter.DateTo);
             }
 
             var tasks = new List<Task>();
@@ -382,6 +382,16 @@ namespace OMS.ViewModels.Reports.ReceivingByItemDetailReport
         }
 
         #region Load Lists
+
+        private async Task LoadVendors()
+        {
+            if (InitFilter?.VendorId is { } vendorId)
+            {
+                var vendor = await _vendorService.LoadById(vendorId);
+                Vendors = new ObservableRangeCollection<VendorListDto>(new[] { vendor });
+                SelectedVendor = vendor;
+            }
+        }
 
         private async Task LoadWarehouses()
         {
@@ -542,6 +552,18 @@ namespace OMS.ViewModels.Reports.ReceivingByItemDetailReport
             // The base teardown runs first, then the column selector this view model was given is
             // destroyed.
             ColumnSelector?.Destroy();
+        }
+
+        /// <summary>
+        /// Opens every selected row that has an Id as a transaction of its OrderType; the command
+        /// parameter is not used.
+        /// </summary>
+        private void OpenOrder(NameDto item)
+        {
+            foreach (var order in Items.Where(x => x.Selected && x.Id.HasValue))
+            {
+                _transactionNavigationHelper.OpenTransaction(order.OrderType, order.Id);
+            }
         }
 
         #region Search

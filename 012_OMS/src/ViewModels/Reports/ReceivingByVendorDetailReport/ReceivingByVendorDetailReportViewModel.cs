@@ -645,6 +645,16 @@ public partial class ReceivingByVendorDetailReportViewModel : BaseSalesRepReport
     /// Each loader replaces its lookup list, then selects the entries whose Id is among the ids in
     /// InitFilter. Ids with no match are skipped.
     /// </summary>
+    private async Task LoadVendors()
+    {
+        if (InitFilter?.VendorId is { } vendorId)
+        {
+            VendorListDto vendor = await _vendorService.LoadById(vendorId);
+            Vendors = new ObservableRangeCollection<VendorListDto>(new[] { vendor });
+            SelectedVendor = vendor;
+        }
+    }
+
     private async Task LoadWarehouses()
     {
         IList<WarehouseDto> warehouses = await _warehouseService.GetAll(true);

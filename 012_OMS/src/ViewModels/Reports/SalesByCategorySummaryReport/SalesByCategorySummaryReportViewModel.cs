@@ -1,3 +1,4 @@
+using System.IO;
 using OMS.Domain.Models.Filter;
 using OMS.Utils.Helpers;
 using System.Collections.ObjectModel;

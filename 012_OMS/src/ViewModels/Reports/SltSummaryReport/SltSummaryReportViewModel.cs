@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq.Expressions;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;

@@ -1,3 +1,4 @@
+using Microsoft.Win32;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;

@@ -86,7 +86,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public override async Task<SaleOrderItemViewModel> SetItemAsync(SellingItemModel value, bool skipPriceLevelInfoUpdate = false, bool skipDuplicates = default,
            IList<SaleOrderItemViewModel> orderItems = default, bool skipItemVariations = false, bool skipCheckRequiredAcknowledgement = false,
            bool skipCheckSubstituteAndRelatedItems = false, bool skipAddChildAssemblyItems = false, bool skipItemWizard = false,
-           decimal? overrideQty = null, decimal? overridePiecesPerUnit = null, DimensionGroupModel dimensionGroup = null, bool optimizedOnFileUpload = false)
+           decimal? overrideQty = null, decimal? overridePiecesPerUnit = null, DimensionGroupModel dimensionGroup = null, bool optimizedOnFileUpload = false,
+           decimal? qty = null, decimal? casePack = null, bool updateRate = true, IList<SaleOrderItemViewModel> viewModels = null)
         {
             // Only some flags are passed on. skipItemVariations, skipAddChildAssemblyItems,
             // overrideQty, overridePiecesPerUnit, orderItems and optimizedOnFileUpload are

@@ -23,7 +23,7 @@ public partial class SaleOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     /// Returns the converted measures only when the unit actually changed; returns null when the
     /// new unit equals the current one, and nothing downstream is refreshed.
     /// </summary>
-    private async Task<SaleOrderItemUomModel> CheckSelectedUnitOfMeasure(UnitOfMeasureDto value)
+    private async Task<SaleOrderItemUomModel> SetUnitOfMeasure(UnitOfMeasureDto value)
     {
 	    // Captured before SetProperty overwrites Model.UnitOfMeasure, since ConvertMeasures needs
 	    // the unit being left.

@@ -148,6 +148,18 @@ public partial class SplitSaleOrderComparisonCustomerItemViewModel : EditViewMod
         CasePack = _cartonCaseManager
             .CalculateCasesByQty(GetCartonCaseManagerModel(), Parent.DoNotRecalculateQtyAfterUnitPerCaseUpdated).CasePack;
 
+    private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+    {
+        return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+        {
+            QtyCasePack = QtyCasePack,
+            CasePack = CasePack,
+            Qty = Qty,
+            UnitOfMeasure = UnitOfMeasure,
+            CartonCbmRule = CartonCBMRule
+        };
+    }
+
     #endregion
 }
 #endregion

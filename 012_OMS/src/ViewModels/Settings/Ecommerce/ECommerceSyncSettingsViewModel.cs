@@ -79,6 +79,14 @@ public partial class ECommerceSyncSettingsViewModel : ListViewModel<ECommerceSyn
     }
 
     /// <summary>
+    /// Sends the selected rows (the ones whose dates were edited or ticked) to the server.
+    /// </summary>
+    private async Task Save()
+    {
+        await _service.UpdateSyncFromSettings(Items.Where(x => x.Selected).Select(x => x.Model).ToList());
+    }
+
+    /// <summary>
     /// Save stays disabled until at least one row is selected, which happens after any date edit or
     /// a manual tick.
     /// </summary>

@@ -84,7 +84,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
 			try
 			{
-				var result = await _automationService.PreviewScheduledRuleSheets(_request);
+				var result = await _automationService.PreviewSheetRuleSheets(_request.InventoryCountSheetRuleId);
 
 				// The list is cleared only after the request succeeds, so a failure keeps whatever
 				// was shown.

@@ -33,11 +33,11 @@ public class WorkflowEventUserChannelModel : NotificationObject
     public bool HasEmail => !string.IsNullOrWhiteSpace(UserEmail);
     public bool HasPhone => !string.IsNullOrWhiteSpace(UserPhone);
 
-    public bool Popup => _popup;
-    public bool Email => _email;
-    public bool Sms => _sms;
+    public bool Popup { get => _popup; set => SetProperty(ref _popup, value); }
+    public bool Email { get => _email; set => SetProperty(ref _email, value); }
+    public bool Sms { get => _sms; set => SetProperty(ref _sms, value); }
 
-    public bool OnlyIfShortPicked => _onlyIfShortPicked;
+    public bool OnlyIfShortPicked { get => _onlyIfShortPicked; set => SetProperty(ref _onlyIfShortPicked, value); }
 
     public ObservableCollection<ReminderIndexSelectionModel> ReminderIndexSelections { get => _reminderIndexSelections; set => SetProperty(ref _reminderIndexSelections, value); }
     public int SelectedReminderCount => _reminderIndexSelections?.Count(s => s.IsSelected) ?? 0;

@@ -91,15 +91,15 @@ namespace OMS.ViewModels.ShipOrders.CreateLtlPalletsDialog
         /// below zero.
         /// </summary>
         [NotNegativeRule]
-        public decimal? Weight => Model.Weight;
+        public decimal? Weight { get => Model.Weight; set => Model.Weight = value; }
         [NotNegativeRule]
-        public decimal? Width => Model.Width;
+        public decimal? Width { get => Model.Width; set => Model.Width = value; }
 
         [NotNegativeRule]
-        public decimal? Height => Model.Height;
+        public decimal? Height { get => Model.Height; set => Model.Height = value; }
 
         [NotNegativeRule]
-        public decimal? Length => Model.Length;
+        public decimal? Length { get => Model.Length; set => Model.Length = value; }
 
 
 

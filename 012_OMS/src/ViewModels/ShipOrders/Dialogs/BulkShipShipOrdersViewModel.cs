@@ -260,7 +260,7 @@ public class BulkShipShipOrdersViewModel : EditViewModel
             return;
         }
 
-        _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id, transactionGridUniqueIdentifier: null);
+        _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
     }
 
     private async void StopAction()

@@ -148,6 +148,11 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 	public bool ShippingZoneRequired { get; set; }
 
+	private bool ValidateShippingZone()
+	{
+		return !ShippingZoneRequired || ShippingZone != null;
+	}
+
 
 	public bool UseExpenses { get; set; }
 

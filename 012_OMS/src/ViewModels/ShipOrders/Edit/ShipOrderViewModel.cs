@@ -73,8 +73,6 @@ using OMS.ViewModels.LocationTags;
 using OMS.ViewModels.SaleOrder.Managers;
 using OMS.ViewModels.ShipOrders.Edit.Managers;
 using OMS.ViewModels.TransactionPanel;
-using Address = OMS.Models.Shared.Customer.Address;
-using ListUtils = OMS.Utils.Helpers.ListUtils;
 
 namespace OMS.ViewModels.ShipOrders.Edit
 {

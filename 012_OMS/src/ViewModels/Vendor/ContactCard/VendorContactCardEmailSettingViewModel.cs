@@ -38,7 +38,7 @@ public class VendorContactCardEmailSettingViewModel : EditViewModel<VendorContac
 		get { return GetCommand(() => RemoveCommand, Remove); }
 	}
 
-	public List<VendorContactCardItemViewModel> ContactCards => _contactCards;
+	public List<VendorContactCardItemViewModel> ContactCards { get => _contactCards; set => SetProperty(ref _contactCards, value); }
 
 	public VendorEditViewModel ParentViewModel
 	{
@@ -46,7 +46,7 @@ public class VendorContactCardEmailSettingViewModel : EditViewModel<VendorContac
 		set { _parentViewModel = new(value); }
 	}
 
-	public VendorContactCardItemViewModel SelectedCard => _selectedCard;
+	public VendorContactCardItemViewModel SelectedCard { get => _selectedCard; set => SetProperty(ref _selectedCard, value); }
 
 	/// <summary>
 	/// Both email and mobile must be present before the user may switch between email and text.
@@ -55,11 +55,11 @@ public class VendorContactCardEmailSettingViewModel : EditViewModel<VendorContac
 		!string.IsNullOrWhiteSpace(SelectedCard?.Email) &&
 		!string.IsNullOrWhiteSpace(SelectedCard?.Mobile);
 
-	public bool SendEmail => Model.SendEmail;
+	public bool SendEmail { get => Model.SendEmail; set { Model.SendEmail = value; RaisePropertyChanged(() => SendEmail); } }
 
-	public bool SendText => Model.SendText;
+	public bool SendText { get => Model.SendText; set { Model.SendText = value; RaisePropertyChanged(() => SendText); } }
 
-	public VendorContactCardEmailSettingType SettingType => Model.SettingType;
+	public VendorContactCardEmailSettingType SettingType { get => Model.SettingType; set { Model.SettingType = value; RaisePropertyChanged(() => SettingType); } }
 
 	#region Init
 

@@ -44,9 +44,9 @@ public class VendorContactCardGroupInfoViewModel : EditViewModel
 
 	public Guid IdForSave { get; set; }
 
-	public List<VendorContactCardItemViewModel> ContactCards => _contactCards;
+	public List<VendorContactCardItemViewModel> ContactCards { get => _contactCards; set => SetProperty(ref _contactCards, value); }
 
-	public bool IsAdministrator => _isAdministrator;
+	public bool IsAdministrator { get => _isAdministrator; set => SetProperty(ref _isAdministrator, value); }
 
 	public VendorContactCardItemViewModel SelectedContactCard => _selectedContactCard;
 

@@ -84,4 +84,9 @@ public class DutyTariffService : ISearchService<DutyListItemDto, DutyTariffFilte
 		// the same name.
 		return await _httpClient.Post<IdModel, bool>("DeleteById", new IdModel { Id = id });
 	}
+
+	public async Task<bool> IsInUse(long id)
+	{
+		return await _httpClient.Get<object, bool>("IsInUse", new { Id = id });
+	}
 }

@@ -342,6 +342,18 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		return res.Select(MapToModel).FirstOrDefault();
 	}
 
+	public async Task<IList<PalletListDto>> SearchByWarehouseId(long warehouseId, string barcode)
+	{
+		PalletFilter palletFilter = new PalletFilter
+		{
+			WarehouseId = warehouseId,
+			Name = barcode,
+			ScanMode = true,
+		};
+
+		return await Search(palletFilter);
+	}
+
 	public async Task<IList<PalletAddressInfoDto>> LoadPalletsAddressInfoAsync(IList<long> palletIds)
 	{
 		IdsModel palletModel = new IdsModel { Ids = palletIds };

@@ -30,6 +30,11 @@ public class OrderBulkActionStatusService
         return (await _httpClient.PostList<BulkActionStatusKeyModel, BulkActionProgressModel>("GetBulkActionStatusByModel", model, false)).List;
     }
 
+    public async Task<IList<BulkActionProgressModel>> GetBulkActionProgressModels(IList<Guid> identifiers)
+    {
+        return (await _httpClient.PostList<IList<Guid>, BulkActionProgressModel>("GetBulkActionProgressModels", identifiers, false)).List;
+    }
+
     /// <summary>
     /// Cancelling returns the action's progress entries, so callers can show the state right after
     /// the cancel.

@@ -307,6 +307,12 @@ namespace OMS.Schedule.Shipping.Services
             return await _httpClient.Post<ListContract<AssignDriverScheduleModel>, bool>("AssignDriver", dto);
         }
 
+        public async Task<bool> UpdateStampFields(int? truckTypeId, int? driverId, int? shippingZoneId, IList<long> ids)
+        {
+            return await _httpClient.Post<object, bool>("UpdateStampFields",
+                new { TruckTypeId = truckTypeId, DriverId = driverId, ShippingZoneId = shippingZoneId, Ids = ids });
+        }
+
         public async Task<bool> DeleteSchedulings(IList<long> orderIds)
         {
             return await _httpClient.Post<IdsModel, bool>(

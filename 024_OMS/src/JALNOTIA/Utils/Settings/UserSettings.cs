@@ -32,6 +32,7 @@ namespace OMS.Utils.Settings
             public List<int> PoRequestSourceTypes { get; set; }
             public List<int> PoRequestRequestTypes { get; set; }
             public string OfferSheetExportDirectory { get; set; }
+            public bool PassCodeIsSet { get; set; }
         }
 
         private UserSettingConfig _settings;
@@ -117,6 +118,18 @@ namespace OMS.Utils.Settings
             {
                 if (_settings.OfferSheetExportDirectory == value) return;
                 _settings.OfferSheetExportDirectory = value;
+                OnPropertyChanged();
+                Save();
+            }
+        }
+
+        public bool PassCodeIsSet
+        {
+            get => _settings.PassCodeIsSet;
+            set
+            {
+                if (_settings.PassCodeIsSet == value) return;
+                _settings.PassCodeIsSet = value;
                 OnPropertyChanged();
                 Save();
             }

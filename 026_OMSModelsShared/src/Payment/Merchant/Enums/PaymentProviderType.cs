@@ -44,5 +44,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Link = 13,
         [Description("Payeezy Payments")]
         PayeezyPayments = 14,
+        CardKnox = Cardknox,
     }
 }

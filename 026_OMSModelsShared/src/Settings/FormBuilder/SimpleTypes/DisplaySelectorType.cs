@@ -34,4 +34,6 @@ public enum DisplaySelectorType
     Pos = 23,
     Bill = 24,
     PurchaseOrder = 25,
+    DisplayInFilter = 26,
+    ListItem = 27,
 }

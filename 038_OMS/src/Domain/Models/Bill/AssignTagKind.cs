@@ -13,5 +13,7 @@ namespace OMS.Domain.Models.Bill
         // Read by the code, not declared in the first commit: values continue after the highest.
         AssignTag = 2,
         RemoveTag = 5,
+        DocumentTag = 6,
+        Label = 7,
     }
 }

@@ -37,6 +37,15 @@ public partial class PointOfSaleTab : UserControl
         set => CheckControlState(value);
     }
 
+    private void CheckControlState(ControlState value)
+    {
+        // Only a real transition writes the dependency property.
+        if (State == value)
+            return;
+
+        SetValue(StateProperty, value);
+    }
+
     private void OnLoaded(object sender, RoutedEventArgs e)
     {
         ItemsGrid.SelectedItemChanged += Grid_SelectedItemChanged;

@@ -126,9 +126,11 @@ public class BulkCreatePalletItemViewModel : EditViewModel<PalletDto>, ISelectab
         Validate(() => InventoryLocation);
     }
 
-    protected override async Task AfterInit(bool afterSave, bool setModelAsCopy)
+    protected override async Task<bool> InitializeInternal()
     {
+        var result = await base.InitializeInternal();
         await LoadDefaultLocationAsync();
+        return result;
     }
 
     #endregion

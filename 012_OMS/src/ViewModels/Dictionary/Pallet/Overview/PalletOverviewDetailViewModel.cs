@@ -126,7 +126,7 @@ namespace OMS.ViewModels.Dictionary.Pallet.Overview
 
         protected override async Task<bool> InitializeInternal()
         {
-            PalletOverviewResultDto result = await _palletService.GetPalletOverview(PalletNumber);
+            PalletOverviewResultDto result = await _palletService.LoadFullOverviewAsync(PalletNumber);
 
             // A null result returns false before Fill runs, so every block property stays null and
             // the view must tolerate null blocks.

@@ -112,7 +112,7 @@ public partial class InvoiceItemHistoryListViewModel
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
         var customers =
-            await _customerService.SearchCustomersByName(filter, displayName: _showCustomerDisplayName);
+            await _customerService.SearchCustomersByName(filter, returnCustomerDisplayName: _showCustomerDisplayName);
         // Skip of zero means a new search, so the list is replaced; any other value is a further
         // page and is appended to what was loaded.
         if (filter.Skip == 0)
@@ -276,5 +276,13 @@ public partial class InvoiceItemHistoryListViewModel
     {
         _selectedCustomer = null;
         Items.Clear();
+    }
+
+    /// <summary>
+    /// Opens the transaction a history row comes from, by its own business object type.
+    /// </summary>
+    private void OpenOrder(InvoiceItemListHistoryModel model)
+    {
+        _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id);
     }
 }

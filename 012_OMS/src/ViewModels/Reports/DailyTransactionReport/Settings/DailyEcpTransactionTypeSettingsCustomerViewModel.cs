@@ -60,6 +60,12 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
         get => _default;
         set => SetDefault(value);
     }
+
+    private void SetDefault(bool value)
+    {
+        _default = value;
+        RaisePropertyChanged(() => Default);
+    }
     public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings => _settings;
     public ObservableCollection<DailyTransactionTypeSettingChartOfAccountViewModel> ChartOfAccountsSettings => _chartOfAccountsSettings;
     

@@ -70,6 +70,12 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 			set { SetDefault(value); }
 		}
 
+		private void SetDefault(bool value)
+		{
+			_default = value;
+			RaisePropertyChanged(() => Default);
+		}
+
 		public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings
 		{
 			get { return _settings; }

@@ -1,3 +1,6 @@
+using OMS.ViewModels.Core.Locators;
+using Microsoft.Win32;
+using OMS.Models.Shared;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;

@@ -59,7 +59,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             PaymentPanel = paymentPanel;
             PaymentPanel.UserType = UserType.Customer;
             PaymentPanel.ParentViewModel = this;
-            PaymentPanel.PaymentViewModel.TotalChanged += PaymentViewModelTotalChanged;
+            PaymentPanel.PaymentViewModel.TotalChanged.Add(PaymentViewModelTotalChanged);
             PaymentPanel.PaymentViewModel.ChargePaymentApproved += OnChargePaymentApproved;
             _companySettingsProvider = companySettingsProvider;
         }

@@ -105,6 +105,28 @@ namespace OMS.ViewModels.Settings.FormBuilder.Types
         }
 
         /// <summary>
+        /// Keeps the custom-field anchor on one item: the passed item is flagged and the others are cleared.
+        /// </summary>
+        public void RaisePutCustomFieldAfter(IFormBuilderSettingsItemViewModel model)
+        {
+            foreach (var item in new[] { BillOfMaterials, InventoryItems, NonInventoryItems, ServiceItems, AssemblyItems })
+            {
+                if (item == null)
+                    continue;
+                if (item == model)
+                    item.Model.PutCustomFieldAfter = true;
+                else
+                    item.UpdatePutCustomFieldAfter(false);
+            }
+        }
+
+        public string GetPutCustomFieldAfterColumnName()
+        {
+            return new[] { BillOfMaterials, InventoryItems, NonInventoryItems, ServiceItems, AssemblyItems }
+                .FirstOrDefault(x => x != null && x.PutCustomFieldAfter)?.DisplayName;
+        }
+
+        /// <summary>
         /// The parent is set before Initialize so the item can already reach this view model while
         /// it initializes.
         /// </summary>

@@ -50,7 +50,6 @@ using System.Collections.ObjectModel;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Data;
-using OrderType = OMS.Shared.Common.Enums.OrderType;
 
 namespace OMS.ViewModels.ShipOrders.Edit.Managers;
 

@@ -28,9 +28,9 @@ namespace OMS.Remote.Services.Dictionaries
             _httpClient.SetRootSegments("Dictionaries", "Category");
         }
 
-        public async Task<IList<CategoryDto>> GetAll(bool checkPosItems = false, bool exceptHideFromCommission = false)
+        public async Task<IList<CategoryDto>> GetAll(bool checkPosItems = false, bool exceptHideFromCommission = false, bool? excludeInactive = null)
         {
-            return (await _httpClient.GetList<object, CategoryDto>(nameof(GetAll), new { checkPosItems, exceptHideFromCommission })).List;
+            return (await _httpClient.GetList<object, CategoryDto>(nameof(GetAll), new { checkPosItems, exceptHideFromCommission, excludeInactive })).List;
         }
 
         public async Task<IList<NameDescriptionDto>> GetAllShort(bool checkPosItems = false)

@@ -28,6 +28,22 @@ public class WorkOrderStationService : ISearchService<NameDescriptionDto, NameFi
 		return await _httpClient.Post<WorkOrderStationDto, long>("Save", model);
 	}
 
+	/// <summary>
+	/// Saves a new station and returns it as stored, read back by the id the save returns.
+	/// </summary>
+	public async Task<WorkOrderStationDto> Add(WorkOrderStationDto model)
+	{
+		return await Get(await Save(model));
+	}
+
+	/// <summary>
+	/// Saves an existing station and returns it as stored.
+	/// </summary>
+	public async Task<WorkOrderStationDto> Edit(WorkOrderStationDto model)
+	{
+		return await Get(await Save(model));
+	}
+
 	public async Task<WorkOrderStationDto> Get(long id)
 	{
 		return await _httpClient.Get<object, WorkOrderStationDto>("Get", new { id });

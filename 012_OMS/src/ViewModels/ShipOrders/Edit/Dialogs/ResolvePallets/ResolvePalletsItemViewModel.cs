@@ -52,6 +52,12 @@ public class ResolvePalletsItemViewModel : EditViewModel<ResolvePalletModel>
 
     #endregion
 
+    public void UnSelect()
+    {
+        _assignAll = false;
+        RaisePropertyChanged(() => AssignAll);
+    }
+
     /// <summary>
     /// Model.Id must be set, or Value throws; an unassigned ShipQty is returned as 0.
     /// </summary>

@@ -42,6 +42,25 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         }
 
         /// <summary>
+        /// Sets the flags on the ordered list: the first item of each item set, and the first item
+        /// of each group (same item set, dimension, dimension value and qty as the ordering keys).
+        /// </summary>
+        private void AssignFlags<T>(IList<T> items)
+            where T : IAssignMarkerGroupingItem
+        {
+            for (var i = 0; i < items.Count; i++)
+            {
+                var item = items[i];
+                var previous = i > 0 ? items[i - 1] : default;
+                item.FirstItemInItemSet = i == 0 || previous.ItemSetId != item.ItemSetId;
+                item.FirstItemInGroup = item.FirstItemInItemSet
+                    || previous.DimensionId != item.DimensionId
+                    || previous.DimensionValueId != item.DimensionValueId
+                    || previous.DimensionValueQty != item.DimensionValueQty;
+            }
+        }
+
+        /// <summary>
         /// Gets ordered by <see cref="IAssignMarkerGroupingItem.ItemSetId" />
         /// list of <see cref="IAssignMarkerGroupingItem" />.
         /// </summary>

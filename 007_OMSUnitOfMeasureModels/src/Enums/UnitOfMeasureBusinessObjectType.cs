@@ -72,5 +72,9 @@ namespace OMS.UnitOfMeasure.Models.Enums
         PriceLevel = 55,
         [Description("Pick Order")]
         PickOrder = 56,
+        [Description("Price Level A")]
+        PriceLevelA = 57,
+        [Description("Order Item")]
+        OrderItem = 58,
     }
 }

@@ -68,7 +68,6 @@ using OMS.ViewModels.Dictionary.OrderChecklist;
 using OMS.ViewModels.SaleOrder;
 using OMS.ViewModels.SaleOrder.Edit.ActionsManager;
 using OMS.ViewModels.ShipOrders;
-using OMS.ViewModels.ShipOrders.Total.Helpers;
 using OMS.ViewModels.User.ActivePickersCheckers;
 namespace OMS.Locators
 {

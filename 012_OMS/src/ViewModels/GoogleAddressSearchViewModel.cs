@@ -153,6 +153,10 @@ namespace OMS.ViewModels
             {
                 return _selectedPlace;
             }
+            set
+            {
+                SetProperty(() => SelectedPlace, ref _selectedPlace, value);
+            }
         }
 
         #endregion

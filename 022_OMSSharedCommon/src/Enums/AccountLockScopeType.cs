@@ -19,5 +19,15 @@ public enum AccountLockScopeType
 
     [Name("All related accounts")]
     [Description("All related accounts")]
-    AllRelated
+    AllRelated,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Name("All")]
+    [Description("All")]
+    All = 3,
+    [Name("Selected")]
+    [Description("Selected")]
+    Selected = 4,
+    [Name("Single")]
+    [Description("Single")]
+    Single = 5,
 }

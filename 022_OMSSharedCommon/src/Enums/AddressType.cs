@@ -21,4 +21,14 @@ public enum AddressType
     None = 6,
     [Description("Shipping")]
     Shipping = 7,
+    [Description("Ship To")]
+    ShipTo = 8,
+    [Description("Bill To")]
+    BillTo = 9,
+    [Description("Third Party Shipping")]
+    ThirdPartyShipping = 10,
+    [Description("System")]
+    System = 11,
+    [Description("Main Address")]
+    MainAddress = 12,
 }

@@ -103,4 +103,24 @@ public enum AllocationType
     ReservedTestFlight = 210,
     [Description("Stock PO")]
     StockPO = 215,
+    [Description("Store")]
+    Store = 216,
+    [Description("Request Po")]
+    RequestPo = 217,
+    [Description("Check Stock")]
+    CheckStock = 218,
+    [Description("Regular")]
+    Regular = 219,
+    [Description("Backorder")]
+    Backorder = 220,
+    [Description("Reserve")]
+    Reserve = 221,
+    [Description("Not Reserve")]
+    NotReserve = 222,
+    [Description("Invoicable")]
+    Invoicable = 223,
+    [Description("On Hold Allocation")]
+    OnHoldAllocation = 224,
+    [Description("Back")]
+    Back = 225,
 }

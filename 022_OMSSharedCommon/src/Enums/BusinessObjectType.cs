@@ -883,5 +883,13 @@ namespace OMS.Shared.Common.Enums
         InvoiceJournalEntry = 734,
         [Description("Vendor Credit Landed Cost Journal Entry")]
         VendorCreditLandedCostJournalEntry = 735,
+        [Description("Customer Invite")]
+        CustomerInvite = 736,
+        [Description("Drop Ship Purchase Order")]
+        DropShipPurchaseOrder = 737,
+        [Description("Back To Back Purchase Order")]
+        BackToBackPurchaseOrder = 738,
+        [Description("LSO Pick Order")]
+        LSOPickOrder = 739,
     }
 }

@@ -27,5 +27,11 @@ namespace OMS.Shared.Common.Enums
         Manual = 7,
         [Description("Not Reserved")]
         NotReserved = 8,
+        [Description("Po When Needed")]
+        PoWhenNeeded = 9,
+        [Description("Purchase Request")]
+        PurchaseRequest = 10,
+        [Description("Request Po")]
+        RequestPo = 11,
     }
 }

@@ -23,5 +23,6 @@ namespace OMS.Shared.Common.Enums
         Danger = 17,
         Success = 18,
         YesNo = 19,
+        Standard = 20,
     }
 }

@@ -56,4 +56,6 @@ public enum NoteReferenceType
 
     [Description("Order Note")]
     OrderNote = 39,
+    [Description("Inventory Order")]
+    InventoryOrder = 40,
 }

@@ -165,5 +165,13 @@ namespace OMS.Shared.Common.Enums
         Cost = 79,
         [Description("Customer")]
         Customer = 80,
+        [Description("Price A")]
+        PriceA = 81,
+        [Description("Price B")]
+        PriceB = 82,
+        [Description("Price C")]
+        PriceC = 83,
+        [Description("Pending")]
+        Pending = 84,
     }
 }

@@ -2846,4 +2846,18 @@ public enum UserRoles : long
     TaxItemsAccess = 1000120296,
     [Description("Warehouse Movements Allow To Generate Pallet")]
     WarehouseMovementsAllowToGeneratePallet = 1000120297,
+    [Description("Pos Allow Overpayment Check")]
+    PosAllowOverpaymentCheck = 1000120298,
+    [Description("Not Authorized Check Overpayment")]
+    NotAuthorizedCheckOverpayment = 1000120299,
+    [Description("Not Authorized Give Change")]
+    NotAuthorizedGiveChange = 1000120300,
+    [Description("Enable Everywhere")]
+    EnableEverywhere = 1000120301,
+    [Description("Allow Changing The Rate To Lower Than The Customer Quoted Price On Sale Orders")]
+    AllowChangingTheRateToLowerThanTheCustomerQuotedPriceOnSaleOrders = 1000120302,
+    [Description("Admin Ver Add Discount")]
+    AdminVerAddDiscount = 1000120303,
+    [Description("Manual Update Order Transactions Amount")]
+    ManualUpdateOrderTransactionsAmount = 1000120304,
 }

@@ -94,7 +94,7 @@ public static class RoundHelper
         return symbol + RoundConstants.RateWithoutCurrencySymbolStringFormat;
     }
 
-    public static string FormatRateString(Object data)
+    public static string FormatRateString(this Object data)
     {
         return string.Format(RoundConstants.RateStringFormat, data);
     }

@@ -33,5 +33,17 @@ public enum AddCustomerFieldType
     /// implicit values of earlier members but not these two.
     /// </summary>
     [Description("Lead")] Lead = 19,
-    [Description("Sales Rep")] SalesRep
+    [Description("Sales Rep")] SalesRep,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Work Email")] WorkEmail = 21,
+    [Description("Tags")] Tags = 22,
+    [Description("Sales Representative")] SalesRepresentative = 23,
+    [Description("Modem")] Modem = 24,
+    [Description("Mobile Phone")] MobilePhone = 25,
+    [Description("Initial Shipping Address")] InitialShippingAddress = 26,
+    [Description("Initial Billing Address")] InitialBillingAddress = 27,
+    [Description("Email")] Email = 28,
+    [Description("Credit Limit")] CreditLimit = 29,
+    [Description("Company Phone")] CompanyPhone = 30,
+    [Description("Company Fax")] CompanyFax = 31,
 }

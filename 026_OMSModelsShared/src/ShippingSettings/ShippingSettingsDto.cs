@@ -70,4 +70,6 @@ public class ShippingSettingsDto : BaseDto
     public long? ServiceTypeId { get; set; }
     
     public bool AssignMultiple { get; set; }
+
+    public long? ECommerceIntegrationId { get; set; }
 }

@@ -128,6 +128,14 @@ namespace OMS.ViewModels.Core.Base
         protected virtual string TitlePattern => "{0}";
         #endregion
 
+        /// <summary>
+        /// Shows the progress or result text of a running action in the loading message.
+        /// </summary>
+        protected void SetProgressMessage(string message)
+        {
+            LoadingMessage = message;
+        }
+
         #region Methods
 
         /// <summary>

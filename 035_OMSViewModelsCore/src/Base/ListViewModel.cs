@@ -384,6 +384,17 @@ namespace OMS.ViewModels.Core.Base
             await LoadInternal(false, true, forceLoader);
         }
 
+        /// <summary>
+        /// With forceClearItems the rows shown are dropped first, so old results do not stay
+        /// visible while the search runs.
+        /// </summary>
+        public async Task Search(bool forceLoader = false, bool forceClearItems = false)
+        {
+            if (forceClearItems)
+                Items.Clear();
+            await Search(forceLoader);
+        }
+
         protected async virtual Task LoadMore()
         {
             if (!CanLoad)

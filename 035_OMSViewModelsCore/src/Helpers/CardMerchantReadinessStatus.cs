@@ -9,4 +9,8 @@ public enum CardMerchantReadinessStatus
     // Read by the code, not declared in the first commit: values continue after the highest.
     HalfCovered = 3,
     NotCompatible = 4,
+    Partial = 5,
+    None = 6,
+    Valid = 7,
+    NotConfigured = 8,
 }

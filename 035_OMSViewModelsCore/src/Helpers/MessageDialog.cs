@@ -75,6 +75,43 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(message, MessageType.Warning, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
         
+        /// <summary>
+        /// Show for callers that await the answer.
+        /// </summary>
+        public System.Threading.Tasks.Task<MessageBoxResult> ShowAsync(string message, MessageType type = MessageType.None, MessageBoxButton button = MessageBoxButton.OK)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, type, button));
+        }
+
+        public MessageBoxResult ShowWarning(string message, MessageBoxButton button = MessageBoxButton.OK)
+        {
+            return Show(message, MessageType.Warning, button);
+        }
+
+        public MessageBoxResult ShowWarningDialog(string message) => ShowWarning(message);
+
+        /// <summary>
+        /// Asks the usual delete confirmation; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> DeleteConfirmation()
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(OMS.Resources.Dictionary.YouSureToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+
+        public System.Threading.Tasks.Task ShowErrorMessage(string message)
+        {
+            Show(message, MessageType.Error);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Asks a Yes/No question; true when the user answers Yes. Without a caption the fixed caption is used.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowYesNoQuestion(string message, string caption = "BradeRo")
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+        
         #endregion
         
         public RelatedOrderWarningChoice ShowRelatedOrderWarning(string header, string message)

@@ -14,8 +14,10 @@ using OMS.Domain.Models.Storage;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Storage;
+using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Files;
 using OMS.Shared.Common.Helpers;
@@ -75,6 +77,22 @@ public class RemoteServiceTests : IDisposable
         Assert.Equal(3, (int)body["Priority"]);
         Assert.Equal(12, saved.Id);
         Assert.Equal("Acme", saved.Name);
+    }
+
+    [Fact]
+    public async Task Adding_a_work_order_station_saves_it_and_reads_it_back_by_the_returned_id()
+    {
+        _http.RespondWith("{\"Model\":41}").RespondWith("{\"Model\":{\"Id\":41,\"Name\":\"Cutting\",\"Index\":2}}");
+
+        var station = await new WorkOrderStationService(Client()).Add(new WorkOrderStationDto { Name = "Cutting", Index = 2 });
+
+        Assert.Equal(2, _http.CallLog.Count);
+        Assert.Equal(HttpMethod.Post, _http.CallLog[0].HttpRequestMessage.Method);
+        Assert.Equal($"{BaseUrl}/WorkOrderStation/Save", _http.CallLog[0].Request.Url.ToString());
+        Assert.Equal("Cutting", (string)JObject.Parse(_http.CallLog[0].RequestBody)["Name"]);
+        Assert.Equal($"{BaseUrl}/WorkOrderStation/Get?id=41", _http.CallLog[1].Request.Url.ToString());
+        Assert.Equal(41, station.Id);
+        Assert.Equal(2, station.Index);
     }
 
     [Fact]

@@ -9,6 +9,7 @@ using OMS.ViewModels.ItemReceipt.Edit;
 using OMS.ViewModels.ItemReceipt.Edit.Actions;
 using OMS.ViewModels.ItemReceipt.Edit.Dialogs;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
+using OMS.ViewModels.ItemReceipt.Pdf;
 using SimpleInjector;
 
 namespace OMS.Locators.Modules;

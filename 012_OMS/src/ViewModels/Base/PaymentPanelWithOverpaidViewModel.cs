@@ -181,28 +181,28 @@ namespace OMS.ViewModels.Base
             OverpaymentDialogResult = dialogResult;
             // The result is stored under the base type's enum and cast back to the SaleOrder enum
             // for comparison.
-            PaymentViewModel.ShowGiveChange = (OverpaymentResult)OverpaymentDialogResult == OverpaymentResult.GiveBack;
+            PaymentViewModel.ShowGiveChange = (OverpaymentResult)OverpaymentDialogResult == OverpaymentResult.GiveChange;
             RaisePropertiesChanged();
 
             var finalResult = (OverpaymentResult)OverpaymentDialogResult;
-            return finalResult != OverpaymentResult.Cancel && finalResult != OverpaymentResult.New;
+            return finalResult != OverpaymentResult.Cancel && finalResult != OverpaymentResult.OpenPosPaymentDialog;
         }
 
         protected override void ApplyOverpayment()
         {
-            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.LeaveOverpaid);
+            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.ApplyToCustomer);
             ShowOverpaymentDialog = false;
         }
 
         protected override void OpenPaymentPosDialog()
         {
-            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.New);
+            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.OpenPosPaymentDialog);
             ShowOverpaymentDialog = false;
         }
 
         protected override void ApplyOverpaymentToInvoices()
         {
-            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.OverpaymentToInvoices);
+            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.ApplyToInvoices);
             ShowOverpaymentDialog = false;
         }
 
@@ -214,7 +214,7 @@ namespace OMS.ViewModels.Base
 
         private void GiveChange()
         {
-            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.GiveBack);
+            _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.GiveChange);
             ShowOverpaymentDialog = false;
         }
 
@@ -322,7 +322,7 @@ namespace OMS.ViewModels.Base
             {
                 var check = dialogResult.GetOutputResult<CheckModel>();
                 PaymentViewModel.CheckRefunds.Add(check);
-                _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.RefundByCheck);
+                _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.CheckRefund);
                 ShowOverpaymentDialog = false;
             }
         }
@@ -378,7 +378,7 @@ namespace OMS.ViewModels.Base
 
                     // Card refunds complete with RefundByCheck as well; both add an entry to
                     // CheckRefunds.
-                    _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.RefundByCheck);
+                    _overpaymentTaskCompletionSource.TrySetResult(OverpaymentResult.CheckRefund);
                     ShowOverpaymentDialog = false;
                 }
             }

@@ -706,216 +706,216 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         var column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map(
             nameof(CrmInventoryOverviewItemsTabItemViewModel.Name),
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Name?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Name?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.Name?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Name?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Description),
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Description?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Description?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.Description?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Description?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Case Pack",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.CasePack?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.CasePack?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.CasePack?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.CasePack?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Lot),
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Lot?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Lot?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.Lot?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Lot?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Expiration Date",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.ExpirationDate?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.ExpirationDate?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.ExpirationDate?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.ExpirationDate?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Unit Price", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.UnitPrice?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.UnitPrice?.DisplayName);
+        column.Map("Unit Price", show: true,
+            showAction: () => FormBuilderSettings?.UnitPrice?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.UnitPrice?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Case Price", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.CasePrice?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.CasePrice?.DisplayName);
+        column.Map("Case Price", show: true,
+            showAction: () => FormBuilderSettings?.CasePrice?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.CasePrice?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Margin), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Margin?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Margin?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Margin), show: true,
+            showAction: () => FormBuilderSettings?.Margin?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Margin?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Units Available", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.UnitsAvailable?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.UnitsAvailable?.DisplayName);
+        column.Map("Units Available", show: true,
+            showAction: () => FormBuilderSettings?.UnitsAvailable?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.UnitsAvailable?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Available), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Available?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Available?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Available), show: true,
+            showAction: () => FormBuilderSettings?.Available?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Available?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("In Stock", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.InStock?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.InStock?.DisplayName);
+        column.Map("In Stock", show: true,
+            showAction: () => FormBuilderSettings?.InStock?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.InStock?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Quantity on PO", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.QuantityOnPo?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.QuantityOnPo?.DisplayName);
+        column.Map("Quantity on PO", show: true,
+            showAction: () => FormBuilderSettings?.QuantityOnPo?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.QuantityOnPo?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Total Quantity", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.TotalQuantity?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.TotalQuantity?.DisplayName);
+        column.Map("Total Quantity", show: true,
+            showAction: () => FormBuilderSettings?.TotalQuantity?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.TotalQuantity?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Offered Quantity", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.QuantityMode == InventoryOverviewQuantityMode.OfferedQuantity,
-            getHeaderNameFunc: () => FormBuilderSettings?.OfferedQuantity?.DisplayName);
+        column.Map("Offered Quantity", show: true,
+            showAction: () => FormBuilderSettings?.QuantityMode == InventoryOverviewQuantityMode.OfferedQuantity,
+            getDisplayName: () => FormBuilderSettings?.OfferedQuantity?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("MP #", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.MPNumber?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.MPNumber?.DisplayName);
+        column.Map("MP #", show: true,
+            showAction: () => FormBuilderSettings?.MPNumber?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.MPNumber?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.UPC), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.UPC?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.UPC?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.UPC), show: true,
+            showAction: () => FormBuilderSettings?.UPC?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.UPC?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Cost), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Cost?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Cost?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Cost), show: true,
+            showAction: () => FormBuilderSettings?.Cost?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Cost?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         // Landed Cost, Total Cost and Net Color have no visibility function, so they are always
         // offered.
-        column.Map("Landed Cost", defaultValue: true,
-            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnLandedCost);
+        column.Map("Landed Cost", show: true,
+            getDisplayName: () => OMS.Resources.Dictionary.l_CrmColumnLandedCost);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Total Cost", defaultValue: true,
-            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnTotalCost);
+        column.Map("Total Cost", show: true,
+            getDisplayName: () => OMS.Resources.Dictionary.l_CrmColumnTotalCost);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.MSRP), defaultValue: true,
-            getDisplayValueFunc: () => showMsrp,
-            getHeaderNameFunc: () => "MSRP");
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.MSRP), show: true,
+            showAction: () => showMsrp,
+            getDisplayName: () => "MSRP");
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("MSRP Disc %", defaultValue: true,
-            getDisplayValueFunc: () => showMsrp,
-            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnMsrpDiscountPercent);
+        column.Map("MSRP Disc %", show: true,
+            showAction: () => showMsrp,
+            getDisplayName: () => OMS.Resources.Dictionary.l_CrmColumnMsrpDiscountPercent);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Date Created", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.DateCreated?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.DateCreated?.DisplayName);
+        column.Map("Date Created", show: true,
+            showAction: () => FormBuilderSettings?.DateCreated?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.DateCreated?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map("Last Received On", defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.LastReceivedOn?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.LastReceivedOn?.DisplayName);
+        column.Map("Last Received On", show: true,
+            showAction: () => FormBuilderSettings?.LastReceivedOn?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.LastReceivedOn?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Category), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Category?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Category?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Category), show: true,
+            showAction: () => FormBuilderSettings?.Category?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Category?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Brand), defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Brand?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Brand?.DisplayName);
+        column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Brand), show: true,
+            showAction: () => FormBuilderSettings?.Brand?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Brand?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Suggest qty",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.QuantityMode == InventoryOverviewQuantityMode.SuggestedQuantity,
-            getHeaderNameFunc: () => FormBuilderSettings?.SuggestQty?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.QuantityMode == InventoryOverviewQuantityMode.SuggestedQuantity,
+            getDisplayName: () => FormBuilderSettings?.SuggestQty?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Rate Per Piece",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.RatePerPiece?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.RatePerPiece?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.RatePerPiece?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.RatePerPiece?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map(nameof(CrmInventoryOverviewItemsTabItemViewModel.Rate),
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.Rate?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.Rate?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.Rate?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.Rate?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         // Last Customer Price is hidden in catalog mode, which a subclass turns on by overriding
         // IsCatalogMode.
         column.Map("Last Customer Price",
-            defaultValue: true,
-            getDisplayValueFunc: () => !IsCatalogMode,
-            getHeaderNameFunc: () => OMS.Resources.Dictionary.l_CrmColumnLastCustomerPrice);
+            show: true,
+            showAction: () => !IsCatalogMode,
+            getDisplayName: () => OMS.Resources.Dictionary.l_CrmColumnLastCustomerPrice);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Net Percent",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.NetPercent?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.NetPercent?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.NetPercent?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.NetPercent?.DisplayName);
         columns.Add(column);
 
         // Order per design: Net % → Net Color → Net Value → Total Net Value.
         // Net Color is a computed legend column without a form builder flag.
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Net Color",
-            defaultValue: true,
-            getHeaderNameFunc: () => "Ind");
+            show: true,
+            getDisplayName: () => "Ind");
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Net Value",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.NetValue?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.NetValue?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.NetValue?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.NetValue?.DisplayName);
         columns.Add(column);
 
         column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         column.Map("Total Net Value",
-            defaultValue: true,
-            getDisplayValueFunc: () => FormBuilderSettings?.TotalNetValue?.DisplayOnUi == true,
-            getHeaderNameFunc: () => FormBuilderSettings?.TotalNetValue?.DisplayName);
+            show: true,
+            showAction: () => FormBuilderSettings?.TotalNetValue?.DisplayOnUi == true,
+            getDisplayName: () => FormBuilderSettings?.TotalNetValue?.DisplayName);
         columns.Add(column);
 
         // Columns are reordered to CrmInventoryItemsColumns.DefaultOrder. A key missing from that

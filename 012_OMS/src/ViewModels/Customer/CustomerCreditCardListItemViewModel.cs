@@ -26,7 +26,7 @@ public class CustomerCreditCardListItemViewModel : EditViewModel<CustomerCreditC
 
     public long? Id => Model.Id;
 
-    public CardMerchantReadinessStatus? CoverageStatus => _coverageStatus;
+    public CardMerchantReadinessStatus? CoverageStatus { get => _coverageStatus; set => SetProperty(() => CoverageStatus, ref _coverageStatus, value); }
 
     public string DisplayName => Model.DisplayName;
 

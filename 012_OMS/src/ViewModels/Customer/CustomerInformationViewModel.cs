@@ -81,13 +81,13 @@ public class CustomerInformationViewModel : EditViewModel<CustomerInformationMod
     }
 
     [StringLengthRule(21, IsDisableValidationProperty = nameof(IsNotPhoneType))]
-    public string Value => Model.Value;
+    public string Value { get => Model.Value; set => Model.Value = value; }
 
     public bool IsPhoneNumberUnique => _isPhoneNumberUnique;
 
     public bool IsEmailUnique => _isEmailUnique;
 
-    public CustomerInfoType? Type => Model.Type;
+    public CustomerInfoType? Type { get => Model.Type; set => Model.Type = value; }
 
     public override void RaisePropertiesChanged()
     {

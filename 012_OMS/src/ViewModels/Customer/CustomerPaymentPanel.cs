@@ -70,14 +70,14 @@ namespace OMS.ViewModels.Customer
 
             // Recomputes command availability whenever the entered total changes, because CanSave
             // depends on that total.
-            PaymentPanel.PaymentViewModel.TotalChanged += (sender, e) =>
+            PaymentPanel.PaymentViewModel.TotalChanged.Add((sender, e) =>
             {
                 RaiseCanExecuteChanged();
-            };
+            });
 
             // After an approved charge the entry is reset and the balance is reloaded, so the
             // screen shows the amount after the charge.
-            PaymentPanel.PaymentViewModel.ChargePaymentApproved += OnChargePaymentApproved;
+            PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
         }
         
         public long? PaymentId { get; set; }
@@ -179,7 +179,7 @@ namespace OMS.ViewModels.Customer
         {
             var mResult = _messageDialog.Show(
                 "After the Payment is charged, it will be saved automatically. Do you want to charge a Payment?",
-                messageType: MessageType.YesNo);
+                MessageType.YesNo);
 
             // This assumes InitData has already set an owner. If OwnerId is null, reading its
             // value throws.

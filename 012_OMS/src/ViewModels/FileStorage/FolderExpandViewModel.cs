@@ -57,13 +57,13 @@ public class FolderExpandViewModel : BaseViewModel, ITreeFoldersViewModel
     public string Name
     {
         get => Model.Name;
-        set => SetProperty(() => Name, () => Model.Name, Model, value, validate: false);
+        set => SetProperty(() => Name, () => Model.Name, Model, value);
     }
 
     public int FilesCount
     {
         get => Model.FilesCount;
-        set => SetProperty(() => FilesCount, () => Model.FilesCount, Model, value, validate: false);
+        set => SetProperty(() => FilesCount, () => Model.FilesCount, Model, value);
     }
 
     public int SubFoldersCount
@@ -71,7 +71,7 @@ public class FolderExpandViewModel : BaseViewModel, ITreeFoldersViewModel
         // Falls back to zero while no model is assigned; the other properties read the model
         // directly.
         get => Model?.SubFoldersCount ?? 0;
-        set => SetProperty(() => SubFoldersCount, () => Model.SubFoldersCount, Model, value, validate: false);
+        set => SetProperty(() => SubFoldersCount, () => Model.SubFoldersCount, Model, value);
     }
 
     public FolderType Type => Model.Type;

@@ -240,6 +240,10 @@ public partial class InventoryAdjustmentItemViewModel :
 
   public DateTime? ExpirationDate { get => _expirationDate; set => SetProperty(() => ExpirationDate, ref _expirationDate, value); }
 
+  public bool CanSelectCartonCBMRule => SelectedItem?.Id != null && (SelectedItem?.AdditionalInfo?.HasSellingCartonCBMRules ?? false);
+
+  public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased ?? false;
+
   public CartonCBMRuleDto SelectedCartonCBMRule
   {
     get => _selectedCartonCBMRule;
@@ -566,6 +570,18 @@ public partial class InventoryAdjustmentItemViewModel :
     this.RaisePropertyChanged<decimal?>((Expression<Func<decimal?>>) (() => this.UnitPerCase));
   }
 
+  private CartonCaseManagerModel GetCartonCaseManagerModel()
+  {
+    return new CartonCaseManagerModel()
+    {
+      Qty = this.NewQty,
+      QtyCasePack = this.UnitPerCase,
+      CasePack = this.NumberOfCases,
+      UnitOfMeasure = this.SelectedUnitOfMeasure,
+      CartonCbmRule = this.SelectedCartonCBMRule
+    };
+  }
+
   public void SetUnitPerCase(decimal? value)
   {
     this._unitPerCase = value;
@@ -636,7 +652,7 @@ public partial class InventoryAdjustmentItemViewModel :
     InventoryAdjustmentItemModel value,
     bool showUomSelectorIfNeed = true)
   {
-    if (!((NotificationObject) this).SetProperty<InventoryAdjustmentItemModel>((Expression<Func<InventoryAdjustmentItemModel>>) (() => this.SelectedItem), ref this._selectedItem, value))
+    if (!this.SetProperty<InventoryAdjustmentItemModel>((Expression<Func<InventoryAdjustmentItemModel>>) (() => this.SelectedItem), ref this._selectedItem, value))
       return;
     this.IsEmptyItem = false;
     // The predicted item is requested with needUpdateItemCost set, so that the server supplies the

@@ -23,7 +23,7 @@ namespace OMS.ViewModels.LandedCost
 
         private async Task RefreshTargetPartInternal(bool clearData = false, bool externalReload = false)
         {
-            Wait(loading: true);
+            Wait(state: true);
 
             var settings = await _companySettingsProvider.Get();
 
@@ -151,7 +151,7 @@ namespace OMS.ViewModels.LandedCost
 
             ColumnSelectorForItems?.Refresh();
 
-            Wait(loading: false);
+            Wait(state: false);
         }
 
         /// <summary>

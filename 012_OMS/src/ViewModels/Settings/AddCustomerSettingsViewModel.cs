@@ -119,55 +119,55 @@ public class AddCustomerSettingsViewModel : EditViewModel<AddCustomerSettingsDto
     /// while zero is still accepted.
     /// </summary>
     [RequiredRule]
-    public decimal? CustomerCreditLimit => _customerCreditLimit;
-    public AcknowledgementType AcknowledgementType => _acknowledgementType;
-    public bool UseCustomerAddressOnPo => _useCustomerAddressOnPo;
-    public bool HideCustomerNameOnShipTo => _hideCustomerNameOnShipTo;
-    public bool UseAddressLine1AsAddressName => _useAddressLine1AsAddressName;
-    public bool AutomaticallySaveCustomPrice => _automaticallySaveCustomPrice;
-    public bool CustomerPaymentTermRequiredOnMobile => _customerPaymentTermRequiredOnMobile;
-    public bool CustomerSalesRepRequiredOnMobile => _customerSalesRepRequiredOnMobile;
-    public bool CustomerEmailRequiredOnMobile => _customerEmailRequiredOnMobile;
-    public bool CustomerPhoneRequiredOnMobile => _customerPhoneRequiredOnMobile;
-    public bool SubCustomerRequiredOnMobile => _subCustomerRequiredOnMobile;
+    public decimal? CustomerCreditLimit { get => _customerCreditLimit; set => SetProperty(ref _customerCreditLimit, value); }
+    public AcknowledgementType AcknowledgementType { get => _acknowledgementType; set => SetProperty(ref _acknowledgementType, value); }
+    public bool UseCustomerAddressOnPo { get => _useCustomerAddressOnPo; set => SetProperty(ref _useCustomerAddressOnPo, value); }
+    public bool HideCustomerNameOnShipTo { get => _hideCustomerNameOnShipTo; set => SetProperty(ref _hideCustomerNameOnShipTo, value); }
+    public bool UseAddressLine1AsAddressName { get => _useAddressLine1AsAddressName; set => SetProperty(ref _useAddressLine1AsAddressName, value); }
+    public bool AutomaticallySaveCustomPrice { get => _automaticallySaveCustomPrice; set => SetProperty(ref _automaticallySaveCustomPrice, value); }
+    public bool CustomerPaymentTermRequiredOnMobile { get => _customerPaymentTermRequiredOnMobile; set => SetProperty(ref _customerPaymentTermRequiredOnMobile, value); }
+    public bool CustomerSalesRepRequiredOnMobile { get => _customerSalesRepRequiredOnMobile; set => SetProperty(ref _customerSalesRepRequiredOnMobile, value); }
+    public bool CustomerEmailRequiredOnMobile { get => _customerEmailRequiredOnMobile; set => SetProperty(ref _customerEmailRequiredOnMobile, value); }
+    public bool CustomerPhoneRequiredOnMobile { get => _customerPhoneRequiredOnMobile; set => SetProperty(ref _customerPhoneRequiredOnMobile, value); }
+    public bool SubCustomerRequiredOnMobile { get => _subCustomerRequiredOnMobile; set => SetProperty(ref _subCustomerRequiredOnMobile, value); }
 
-    public bool ShowParentCustomerWithCustomerNameOnLists => _showParentCustomerWithCustomerNameOnLists;
-    public bool TakeCustomerNameFromShipTo => _takeCustomerNameFromShipTo;
-    public bool ShowCustomerDisplayNameOnCustomerList => _showCustomerDisplayNameOnCustomerList;
-    public bool ShowCustomerDisplayNameOnOrders => _showCustomerDisplayNameOnOrders;
-    public bool ShowCustomerDisplayNameOnReports => _showCustomerDisplayNameOnReports;
-    public bool ShowCustomerWithParentsOnReports => _showCustomerWithParentsOnReports;
-    public bool RequiredCustomerPhone => _requiredCustomerPhone;
+    public bool ShowParentCustomerWithCustomerNameOnLists { get => _showParentCustomerWithCustomerNameOnLists; set => SetProperty(ref _showParentCustomerWithCustomerNameOnLists, value); }
+    public bool TakeCustomerNameFromShipTo { get => _takeCustomerNameFromShipTo; set => SetProperty(ref _takeCustomerNameFromShipTo, value); }
+    public bool ShowCustomerDisplayNameOnCustomerList { get => _showCustomerDisplayNameOnCustomerList; set => SetProperty(ref _showCustomerDisplayNameOnCustomerList, value); }
+    public bool ShowCustomerDisplayNameOnOrders { get => _showCustomerDisplayNameOnOrders; set => SetProperty(ref _showCustomerDisplayNameOnOrders, value); }
+    public bool ShowCustomerDisplayNameOnReports { get => _showCustomerDisplayNameOnReports; set => SetProperty(ref _showCustomerDisplayNameOnReports, value); }
+    public bool ShowCustomerWithParentsOnReports { get => _showCustomerWithParentsOnReports; set => SetProperty(ref _showCustomerWithParentsOnReports, value); }
+    public bool RequiredCustomerPhone { get => _requiredCustomerPhone; set => SetProperty(ref _requiredCustomerPhone, value); }
 
-    public bool RequiredCustomerStop => _requiredCustomerStop;
-    public bool RequiredCustomerStopOnMobile => _requiredCustomerStopOnMobile;
+    public bool RequiredCustomerStop { get => _requiredCustomerStop; set => SetProperty(ref _requiredCustomerStop, value); }
+    public bool RequiredCustomerStopOnMobile { get => _requiredCustomerStopOnMobile; set => SetProperty(ref _requiredCustomerStopOnMobile, value); }
 
-    public bool RequireVendorAcknowledgment => _requireVendorAcknowledgment;
+    public bool RequireVendorAcknowledgment { get => _requireVendorAcknowledgment; set => SetProperty(ref _requireVendorAcknowledgment, value); }
 
-    public bool AssociateParentCustomerWithChildInformation => _associateParentCustomerWithChildInformation;
-    public bool AssociateChildCustomerWithParentInformation => _associateChildCustomerWithParentInformation;
+    public bool AssociateParentCustomerWithChildInformation { get => _associateParentCustomerWithChildInformation; set => SetProperty(ref _associateParentCustomerWithChildInformation, value); }
+    public bool AssociateChildCustomerWithParentInformation { get => _associateChildCustomerWithParentInformation; set => SetProperty(ref _associateChildCustomerWithParentInformation, value); }
 
-    public bool ShareParentCustomerCreditLimitToChild => _shareParentCustomerCreditLimitToChild;
-    public bool ShareParentCustomerCreditCardToChild => _shareParentCustomerCreditCardToChild;
-    public bool ShareParentCustomerAchAccountToChild => _shareParentCustomerAchAccountToChild;
+    public bool ShareParentCustomerCreditLimitToChild { get => _shareParentCustomerCreditLimitToChild; set => SetProperty(ref _shareParentCustomerCreditLimitToChild, value); }
+    public bool ShareParentCustomerCreditCardToChild { get => _shareParentCustomerCreditCardToChild; set => SetProperty(ref _shareParentCustomerCreditCardToChild, value); }
+    public bool ShareParentCustomerAchAccountToChild { get => _shareParentCustomerAchAccountToChild; set => SetProperty(ref _shareParentCustomerAchAccountToChild, value); }
 
-    public bool CreateOrderForParentCustomers => _createOrderForParentCustomers;
-    public bool ShareSellingPriceFromParentToChildCustomer => _shareSellingPriceFromParentToChildCustomer;
-    public bool ShareSellingPriceFromChildToParentCustomer => _shareSellingPriceFromChildToParentCustomer;
-    public bool CopyDisplayNameFromParentToChildCustomer => _copyDisplayNameFromParentToChildCustomer;
-    public bool CopyParentCreditControlSettingsToNewChildCustomers => _copyParentCreditControlSettingsToNewChildCustomers;
-    public bool ShareTaxBetweenParentAndChildCustomer => _shareTaxBetweenParentAndChildCustomer;
-    public bool LinkItemDescriptionToCustomer => _linkItemDescriptionToCustomer;
-    public bool AutomateLinkingItemDescriptionToCustomer => _automateLinkingItemDescriptionToCustomer;
-    public bool AutoSetWalkInCustomerOnMobile => _autoSetWalkInCustomerOnMobile;
+    public bool CreateOrderForParentCustomers { get => _createOrderForParentCustomers; set => SetProperty(ref _createOrderForParentCustomers, value); }
+    public bool ShareSellingPriceFromParentToChildCustomer { get => _shareSellingPriceFromParentToChildCustomer; set => SetProperty(ref _shareSellingPriceFromParentToChildCustomer, value); }
+    public bool ShareSellingPriceFromChildToParentCustomer { get => _shareSellingPriceFromChildToParentCustomer; set => SetProperty(ref _shareSellingPriceFromChildToParentCustomer, value); }
+    public bool CopyDisplayNameFromParentToChildCustomer { get => _copyDisplayNameFromParentToChildCustomer; set => SetProperty(ref _copyDisplayNameFromParentToChildCustomer, value); }
+    public bool CopyParentCreditControlSettingsToNewChildCustomers { get => _copyParentCreditControlSettingsToNewChildCustomers; set => SetProperty(ref _copyParentCreditControlSettingsToNewChildCustomers, value); }
+    public bool ShareTaxBetweenParentAndChildCustomer { get => _shareTaxBetweenParentAndChildCustomer; set => SetProperty(ref _shareTaxBetweenParentAndChildCustomer, value); }
+    public bool LinkItemDescriptionToCustomer { get => _linkItemDescriptionToCustomer; set => SetProperty(ref _linkItemDescriptionToCustomer, value); }
+    public bool AutomateLinkingItemDescriptionToCustomer { get => _automateLinkingItemDescriptionToCustomer; set => SetProperty(ref _automateLinkingItemDescriptionToCustomer, value); }
+    public bool AutoSetWalkInCustomerOnMobile { get => _autoSetWalkInCustomerOnMobile; set => SetProperty(ref _autoSetWalkInCustomerOnMobile, value); }
     /// <summary>
     /// The manual link option stays editable only while automatic linking is off. When automation
     /// is on the checkbox is disabled.
     /// </summary>
     public bool EnabledLinkItemDescriptionToCustomer => !AutomateLinkingItemDescriptionToCustomer;
 
-    public IList<RoleGroupDto> RoleGroups => _roleGroups;
-    public RoleGroupDto InviteCustomerToMarketplaceDefaultRole => _inviteCustomerToMarketplaceDefaultRole;
+    public IList<RoleGroupDto> RoleGroups { get => _roleGroups; set => SetProperty(ref _roleGroups, value); }
+    public RoleGroupDto InviteCustomerToMarketplaceDefaultRole { get => _inviteCustomerToMarketplaceDefaultRole; set => SetProperty(ref _inviteCustomerToMarketplaceDefaultRole, value); }
 
     #region Commands
     #endregion

@@ -244,7 +244,7 @@ namespace OMS.ViewModels.Settings {
         /// shipping.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerIfItemShippingWasSaved))]
-        public EmailTemplateDto NotifyCustomerIfItemShippingWasSavedEmailTemplate => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate;
+        public EmailTemplateDto NotifyCustomerIfItemShippingWasSavedEmailTemplate { get => Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate; set { Model.NotifyCustomerIfItemShippingWasSavedEmailTemplate = value; RaisePropertyChanged(() => NotifyCustomerIfItemShippingWasSavedEmailTemplate); } }
 
 
 

@@ -376,6 +376,7 @@ namespace OMS.ViewModels.Settings
         public ObservableCollection<CompanySettingsOrderPaymentTermRuleViewModel> OrderPaymentTermRules
         {
             get { return _orderPaymentTermRules; }
+            set { SetProperty(ref _orderPaymentTermRules, value); }
         }
 
         public DelegateCommand AddOrderPaymentTermRuleCommand
@@ -395,7 +396,7 @@ namespace OMS.ViewModels.Settings
         {
             // Each rule view model is resolved from the container so that its dependencies are
             // injected. The parent link is set before initialization runs.
-            var rule = Locators.DependencyLocatorBase.Resolve<CompanySettingsOrderPaymentTermRuleViewModel>();
+            var rule = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<CompanySettingsOrderPaymentTermRuleViewModel>();
             rule.Model = new OrderPaymentTermRuleDto
             {
                 RuleType = BusinessObjectType.SalesOrder

@@ -52,13 +52,13 @@ namespace OMS.ViewModels.Settings
         public bool PickOrderHidePanelOnReserveOrPartialPick => Model.PickOrderHidePanelOnReserveOrPartialPick;
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOderDefaultActionOnTheUnReserve))]
-        public UnreserveOrderItemActionType PickOderDefaultActionOnTheUnReserve => Model.PickOderDefaultActionOnTheUnReserve;
+        public UnreserveOrderItemActionType PickOderDefaultActionOnTheUnReserve { get => Model.PickOderDefaultActionOnTheUnReserve; set { Model.PickOderDefaultActionOnTheUnReserve = value; RaisePropertyChanged(() => PickOderDefaultActionOnTheUnReserve); } }
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOrderDefaultActionOnReserveInventory))]
-        public PickOrderDefaultActionOnReserveInventory PickOrderDefaultActionOnReserveInventory => Model.PickOrderDefaultActionOnReserveInventory;
+        public PickOrderDefaultActionOnReserveInventory PickOrderDefaultActionOnReserveInventory { get => Model.PickOrderDefaultActionOnReserveInventory; set { Model.PickOrderDefaultActionOnReserveInventory = value; RaisePropertyChanged(() => PickOrderDefaultActionOnReserveInventory); } }
 
         [ActionRule(ErrorMessageCode = "v_RequiredMessage", Action = nameof(ValidatePickOrderDefaultActionOnReserveInventoryForPartialPick))]
-        public ReserveItemAction PickOrderDefaultActionOnReserveInventoryForPartialPick => Model.PickOrderDefaultActionOnReserveInventoryForPartialPick;
+        public ReserveItemAction PickOrderDefaultActionOnReserveInventoryForPartialPick { get => Model.PickOrderDefaultActionOnReserveInventoryForPartialPick; set { Model.PickOrderDefaultActionOnReserveInventoryForPartialPick = value; RaisePropertyChanged(() => PickOrderDefaultActionOnReserveInventoryForPartialPick); } }
         public bool PickOrderAutomaticallyAllocateFromIncomingPOIfStockIsNotAvailable => Model.PickOrderAutomaticallyAllocateFromIncomingPOIfStockIsNotAvailable;
         public bool PickOrderUpdateShipQtyBasedOnAvailableStock => Model.PickOrderUpdateShipQtyBasedOnAvailableStock;
 
@@ -217,6 +217,28 @@ namespace OMS.ViewModels.Settings
             }
 
             _addNextPriceLevelCts = null;
+        }
+
+        public bool AddNextPriceLevelAllowed => CanAddNextPriceLevel();
+
+        /// <summary>
+        /// Cancels a pending add, asks the server to add the next price level and appends it to
+        /// PriceLevels.
+        /// </summary>
+        private async Task ExecuteAddNextPriceLevel()
+        {
+            await CancelAddNextPriceLevel();
+            _addNextPriceLevelCts = new CancellationTokenSource();
+
+            var priceLevel = await _priceLevelService.BulkAdd(_addNextPriceLevelCts.Token);
+            if (priceLevel != null)
+            {
+                PriceLevels.Add(new PriceLevelEditViewModel(priceLevel));
+                BuildSyncItemCostPriceLevelOptions();
+            }
+
+            AddNextPriceLevelCommand.RaiseCanExecuteChanged();
+            OnPropertyChanged(nameof(AddNextPriceLevelAllowed));
         }
 
         /// <summary>

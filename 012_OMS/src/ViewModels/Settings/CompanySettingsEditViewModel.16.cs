@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text.Json;
+using Microsoft.VisualStudio.Threading;
+using OMS.View.Core.Extensions;
 using System.Data;
 using OMS.Domain.Extensions;
 using Nest;
@@ -137,7 +139,7 @@ public partial class CompanySettingsEditViewModel
         SyncItemCostPriceLevelOptions = Enum.GetValues<SyncBetweenSystemsPriceLevelType>()
             .Select(syncType =>
             {
-                var priceLevelType = syncType.ConvertToDefaultPriceLevelType();
+                var priceLevelType = ((SyncBetweenSystemsPriceLevelType?)syncType).ConvertToDefaultPriceLevelType();
 
                 string displayName;
                 if (priceLevelType == null)
@@ -464,51 +466,61 @@ public partial class CompanySettingsEditViewModel
     public ObservableCollection<UserTaskWorkflowEventSettingModel>? UserTaskWorkflowEventSettings
     {
         get { return _userTaskWorkflowEventSettings; }
+        set { SetProperty(ref _userTaskWorkflowEventSettings, value); }
     }
 
     public UserTaskWorkflowEventSettingModel? SelectedUserTaskWorkflowEvent
     {
         get { return _selectedUserTaskWorkflowEvent; }
+        set { SetProperty(ref _selectedUserTaskWorkflowEvent, value); }
     }
 
     public ObservableCollection<ColorModel>? UserTaskPopupColors
     {
         get { return _userTaskPopupColors; }
+        set { SetProperty(ref _userTaskPopupColors, value); }
     }
 
     public ObservableRangeCollection<EmailTemplateDto>? UserTaskWorkflowPopupTemplates
     {
         get { return _userTaskWorkflowPopupTemplates; }
+        set { SetProperty(ref _userTaskWorkflowPopupTemplates, value); }
     }
 
     public ObservableRangeCollection<EmailTemplateDto>? UserTaskWorkflowEmailTemplates
     {
         get { return _userTaskWorkflowEmailTemplates; }
+        set { SetProperty(ref _userTaskWorkflowEmailTemplates, value); }
     }
 
     public ObservableRangeCollection<EmailTemplateDto>? UserTaskWorkflowSmsTemplates
     {
         get { return _userTaskWorkflowSmsTemplates; }
+        set { SetProperty(ref _userTaskWorkflowSmsTemplates, value); }
     }
 
     public string? NewUserTaskExternalEmail
     {
         get { return _newUserTaskExternalEmail; }
+        set { SetProperty(ref _newUserTaskExternalEmail, value); }
     }
 
     public string? NewUserTaskExternalPhone
     {
         get { return _newUserTaskExternalPhone; }
+        set { SetProperty(ref _newUserTaskExternalPhone, value); }
     }
 
     public bool IsAddingUserTaskExternalEmail
     {
         get { return _isAddingUserTaskExternalEmail; }
+        set { SetProperty(ref _isAddingUserTaskExternalEmail, value); }
     }
 
     public bool IsAddingUserTaskExternalPhone
     {
         get { return _isAddingUserTaskExternalPhone; }
+        set { SetProperty(ref _isAddingUserTaskExternalPhone, value); }
     }
 
     public IReadOnlyList<NameValueModel<string>> UserTaskIconOptions
@@ -532,20 +544,24 @@ public partial class CompanySettingsEditViewModel
     public bool IsAddingUserTaskReminderOffset
     {
         get { return _isAddingUserTaskReminderOffset; }
+        set { SetProperty(ref _isAddingUserTaskReminderOffset, value); }
     }
 
     public decimal NewReminderOffsetAmount
     {
         get { return _newReminderOffsetAmount; }
+        set { SetProperty(ref _newReminderOffsetAmount, value); }
     }
 
     public ReminderTimeUnit NewReminderOffsetUnit
     {
         get { return _newReminderOffsetUnit; }
+        set { SetProperty(ref _newReminderOffsetUnit, value); }
     }
 
     public bool NewReminderOffsetIsBefore
     {
         get { return _newReminderOffsetIsBefore; }
+        set { SetProperty(ref _newReminderOffsetIsBefore, value); }
     }
 }

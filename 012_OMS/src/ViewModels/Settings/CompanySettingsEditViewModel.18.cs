@@ -154,11 +154,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
         if (current?.Id != null)
             ViewParams[nameof(BaseDto.Id)] = current.Id;
         else
-            ViewParams[nameof(EditViewModel<EmailTemplateDto>.InputModel)] = BusinessObjectType.TaskType;
+            ViewParams["InputModel"] = BusinessObjectType.TaskType;
 
         // The channel is always passed so the editor knows whether it is handling a popup, email
         // or SMS template.
-        ViewParams[nameof(EditEmailTemplateViewModel.WorkflowChannelType)] = channel;
+        ViewParams["WorkflowChannelType"] = channel;
 
         var result = _navigationExplorer.ShowEmailTemplateEditDialog();
 

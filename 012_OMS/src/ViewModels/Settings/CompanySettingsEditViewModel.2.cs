@@ -173,19 +173,19 @@ namespace OMS.ViewModels.Settings
         public string ShippingAddressName => Model.ShippingAddressName;
 
         [StringLengthRule(256)]
-        public string ShippingAddress => Model.ShippingAddress;
+        public string ShippingAddress { get => Model.ShippingAddress; set { Model.ShippingAddress = value; RaisePropertyChanged(() => ShippingAddress); } }
 
         [StringLengthRule(256)]
-        public string ShippingAddressCity => Model.ShippingAddressCity;
+        public string ShippingAddressCity { get => Model.ShippingAddressCity; set { Model.ShippingAddressCity = value; RaisePropertyChanged(() => ShippingAddressCity); } }
 
         [StringLengthRule(256)]
-        public string ShippingAddressState => Model.ShippingAddressState;
+        public string ShippingAddressState { get => Model.ShippingAddressState; set { Model.ShippingAddressState = value; RaisePropertyChanged(() => ShippingAddressState); } }
 
         [StringLengthRule(256)]
-        public string ShippingAddressCountry => Model.ShippingAddressCountry;
+        public string ShippingAddressCountry { get => Model.ShippingAddressCountry; set { Model.ShippingAddressCountry = value; RaisePropertyChanged(() => ShippingAddressCountry); } }
 
         [StringLengthRule(256)]
-        public string ShippingAddressZipCode => Model.ShippingAddressZipCode;
+        public string ShippingAddressZipCode { get => Model.ShippingAddressZipCode; set { Model.ShippingAddressZipCode = value; RaisePropertyChanged(() => ShippingAddressZipCode); } }
 
         /// <summary>
         /// The Twilio values carry no length or format rule, so any string, including null or an

@@ -319,7 +319,7 @@ namespace OMS.ViewModels.Settings
         /// the flag property would break this link, since the rule refers to it through nameof.
         /// </summary>
         [RequiredRule(IsEnableValidationProperty = nameof(AutoApproveDropshipInvoices))]
-        public EmailTemplateDto AutoApproveDropshipInvoicesEmailTemplate => Model.AutoApproveDropshipInvoicesEmailTemplate;
+        public EmailTemplateDto AutoApproveDropshipInvoicesEmailTemplate { get => Model.AutoApproveDropshipInvoicesEmailTemplate; set { Model.AutoApproveDropshipInvoicesEmailTemplate = value; RaisePropertyChanged(() => AutoApproveDropshipInvoicesEmailTemplate); } }
 
         /// <summary>
         /// This list holds the choices for AutoApproveDropshipInvoicesEmailTemplate. The selected
@@ -504,7 +504,7 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// item
         /// </summary>
-        public bool UseUnitsOfMeasure => Model.UseUnitsOfMeasure;
+        public bool UseUnitsOfMeasure { get => Model.UseUnitsOfMeasure; set { Model.UseUnitsOfMeasure = value; RaisePropertyChanged(() => UseUnitsOfMeasure); } }
 
         /// <summary>
         /// Item List & Select Items Strategy
@@ -524,12 +524,12 @@ namespace OMS.ViewModels.Settings
         /// <summary>
         /// Has Preset time
         /// </summary>
-        public ObservableCollection<PresetTimeSettingViewModel> PresetTimes => _presetTimes;
+        public ObservableCollection<PresetTimeSettingViewModel> PresetTimes { get => _presetTimes; set => SetProperty(ref _presetTimes, value); }
 
         /// <summary>
         /// Has Preset date
         /// </summary>
-        public ObservableCollection<PresetDaySettingDto> PresetDays => _presetDays;
+        public ObservableCollection<PresetDaySettingDto> PresetDays { get => _presetDays; set => SetProperty(ref _presetDays, value); }
 
         /// <summary>
         /// Has Shipping method
@@ -671,7 +671,7 @@ namespace OMS.ViewModels.Settings
         /// The default allocation type is read from Model, but the choices come from the
         /// AllocationTypes field. The chosen value should be one of those entries.
         /// </summary>
-        public CompanySettingsAllocationType DefaultAllocationType => Model.DefaultAllocationType;
+        public CompanySettingsAllocationType DefaultAllocationType { get => Model.DefaultAllocationType; set { Model.DefaultAllocationType = value; RaisePropertyChanged(() => DefaultAllocationType); } }
 
         /// <summary>
         /// The discount limit must lie between 1 and 100 inclusive when it is set. With the value

@@ -168,7 +168,7 @@ namespace OMS.ViewModels.Settings
         /// read from Model and is expected to be one of these.
         /// </summary>
 
-        public DefaultShipButtonAction DefaultDefaultShipButtonHeaderAction => Model.DefaultDefaultShipButtonHeaderAction;
+        public DefaultShipButtonAction DefaultDefaultShipButtonHeaderAction { get => Model.DefaultDefaultShipButtonHeaderAction; set { Model.DefaultDefaultShipButtonHeaderAction = value; RaisePropertyChanged(() => DefaultDefaultShipButtonHeaderAction); } }
 
         public bool OpenPickOrderQuickViewByClickingOnPickOrderStatus => Model.OpenPickOrderQuickViewByClickingOnPickOrderStatus;
 

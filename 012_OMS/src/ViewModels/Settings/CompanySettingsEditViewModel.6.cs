@@ -504,6 +504,25 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     }
 
     /// <summary>
+    /// Copies the notification, user-task and outgoing-email rows into Model, saves the changed
+    /// price levels and then the settings themselves. False when a step is rejected.
+    /// </summary>
+    private async Task<bool> SaveInternal() {
+        try {
+            Wait(true);
+            MapSaveModelNotifications();
+            MapSaveModelUserTaskNotifications();
+            ApplyOutgoingEmailSettings();
+            if (!await SavePriceLevels()) {
+                return false;
+            }
+            return await _settingsService.Save(Model);
+        } finally {
+            Wait(false);
+        }
+    }
+
+    /// <summary>
     /// Settings are saved first. Images, theme and the reload notice follow only when that save
     /// succeeds. If a later step throws, the settings stay saved, the exception propagates and the
     /// window stays open.

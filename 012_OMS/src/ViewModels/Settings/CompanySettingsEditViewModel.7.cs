@@ -505,7 +505,7 @@ namespace OMS.ViewModels.Settings
         /// </summary>
         private void AddNewWarehouse(string name)
         {
-            ViewParams[DataContextViewParams.AddNewSearch] = name;
+            ViewParams["AddNewSearch"] = name;
             var window = _navigationExplorer.ShowWarehouseEdit();
             if (window.Result.HasValue)
             {
@@ -566,7 +566,7 @@ namespace OMS.ViewModels.Settings
             }
             catch (Exception e)
             {
-                _messageDialog.ShowWarning(e.Message);
+                _messageDialog.Show(e.Message, MessageType.Warning);
             }
             finally
             {
@@ -616,7 +616,7 @@ namespace OMS.ViewModels.Settings
             }
             catch (Exception e)
             {
-                _messageDialog.ShowWarning(e.Message);
+                _messageDialog.Show(e.Message, MessageType.Warning);
             }
             finally
             {
@@ -708,6 +708,7 @@ namespace OMS.ViewModels.Settings
             });
         }
 
+
         /// <summary>
         /// Only service items are offered as credit card fee items.
         /// </summary>
@@ -737,7 +738,7 @@ namespace OMS.ViewModels.Settings
         private async Task<bool> AddNewCreditFeeItemsByName(string value)
         {
             Wait(true);
-            ViewParams[DataContextViewParams.AddNewSearch] = new AddItemDialogModel()
+            ViewParams["AddNewSearch"] = new AddItemDialogModel()
             {
                 ItemType = ItemType.Service,
                 Name = value

@@ -160,7 +160,7 @@ namespace OMS.ViewModels.Settings
 
             // With partial allocation on mobile on, AllowUser is the one type rejected. Any other
             // value passes.
-            return SelectedMobileSaleOrderPartialAllocationType != PartialAllocationType.AllowUser;
+            return SelectedMobileSaleOrderPartialAllocationType != MobileSaleOrderPartialAllocationType.AllowUser;
         }
 
         #region Customer Order Updates Email

@@ -94,7 +94,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     public bool NotifyCustomerAfterPayingByLink => Model.NotifyCustomerAfterPayingByLink;
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyCustomerAfterPayingByLink))]
-    public EmailTemplateDto NotifyCustomerAfterPayingByLinkEmailTemplate => Model.NotifyCustomerAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto NotifyCustomerAfterPayingByLinkEmailTemplate { get => Model.NotifyCustomerAfterPayingByLinkEmailTemplate; set { Model.NotifyCustomerAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifyCustomerAfterPayingByLinkEmailTemplate); } }
 
 
     public bool NotifySalesRepAfterPayingByLink => Model.NotifySalesRepAfterPayingByLink;
@@ -114,7 +114,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifySalesRepAfterPayingByLink))]
-    public EmailTemplateDto NotifySalesRepAfterPayingByLinkEmailTemplate => Model.NotifySalesRepAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto NotifySalesRepAfterPayingByLinkEmailTemplate { get => Model.NotifySalesRepAfterPayingByLinkEmailTemplate; set { Model.NotifySalesRepAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifySalesRepAfterPayingByLinkEmailTemplate); } }
 
 
     public bool NotifyUserAfterPayingByLink => Model.NotifyUserAfterPayingByLink;
@@ -125,12 +125,12 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
     /// NotifyUserAfterPayingByLink is true.
     /// </summary>
     [ActionRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink), Action = nameof(ValidateNotifyUserAfterPayingByLinkUser), ErrorMessageCode = nameof(OMS.Resources.Dictionary.v_RequiredMessage))]
-    public List<UserDto> NotifyUserAfterPayingByLinkUser => Model.NotifyUserAfterPayingByLinkUser;
+    public List<UserDto> NotifyUserAfterPayingByLinkUser { get => Model.NotifyUserAfterPayingByLinkUser; set { Model.NotifyUserAfterPayingByLinkUser = value; RaisePropertyChanged(() => NotifyUserAfterPayingByLinkUser); } }
 
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(NotifyUserAfterPayingByLink))]
-    public EmailTemplateDto NotifyUserAfterPayingByLinkEmailTemplate => Model.NotifyUserAfterPayingByLinkEmailTemplate;
+    public EmailTemplateDto NotifyUserAfterPayingByLinkEmailTemplate { get => Model.NotifyUserAfterPayingByLinkEmailTemplate; set { Model.NotifyUserAfterPayingByLinkEmailTemplate = value; RaisePropertyChanged(() => NotifyUserAfterPayingByLinkEmailTemplate); } }
 
 
     public bool NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO => Model.NotifyIfExpectedDateIsEmptyTwoDaysInOpenPO;
@@ -152,7 +152,7 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
 
     [RequiredRule(IsEnableValidationProperty = nameof(AutoEmailUserWithPaymentReceipt))]
-    public EmailTemplateDto AutoEmailUserWithPaymentReceiptEmailTemplate => Model.AutoEmailUserWithPaymentReceiptEmailTemplate;
+    public EmailTemplateDto AutoEmailUserWithPaymentReceiptEmailTemplate { get => Model.AutoEmailUserWithPaymentReceiptEmailTemplate; set { Model.AutoEmailUserWithPaymentReceiptEmailTemplate = value; RaisePropertyChanged(() => AutoEmailUserWithPaymentReceiptEmailTemplate); } }
 
 
     public List<CustomDayOfWeek> ReminderWorkingDays => Model.ReminderWorkingDays;

@@ -1282,6 +1282,8 @@ namespace OMS.ViewModels.Settings
             }
         }
 
+        public bool IsClickSendEnabled => DeliveryBufferTimeHours > 0 || DeliveryBufferTimeMinutes > 0;
+
         #region Set Credit Card Fee Item
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(UseCreditCardFee))]

@@ -131,8 +131,8 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 		viewModel.InvoiceCutOffTime.SetValue(viewModel.Model.InvoiceCutOffTime, true);
 		await viewModel.InvoiceCutOffTime.Initialize();
 
-		viewModel.ReminderPeriod = new TimeIntervalViewModel(viewModel.Model.ReminderPeriod);
-		viewModel.TaskDuePeriod = new TimeIntervalViewModel(viewModel.Model.TaskDuePeriod);
+		viewModel.ReminderPeriod = new TimeIntervalViewModel(viewModel.Model.ReminderPeriod.HasValue ? TimeSpan.FromSeconds(viewModel.Model.ReminderPeriod.Value) : null);
+		viewModel.TaskDuePeriod = new TimeIntervalViewModel(viewModel.Model.TaskDuePeriod.HasValue ? TimeSpan.FromSeconds(viewModel.Model.TaskDuePeriod.Value) : null);
 
 		var shippingSettingsViewModels = new List<ShippingSettingItemViewModel>();
 		foreach (var settingModel in viewModel.Model.ShippingSettings)
@@ -265,7 +265,7 @@ public class CompanySettingsInitManager : BaseViewModelManager<CompanySettingsEd
 		viewModel.AddCustomerSettingsViewModel.SubCustomerRequiredOnMobile = viewModel.Model.SubCustomerRequiredOnMobile;
 
 		// Take set to int.MaxValue loads every role group in one page.
-		var roleGroups = await _roleGroupsService.Search(new() { Skip = 0, Take = int.MaxValue });
+		var roleGroups = await _roleGroupsService.Search(new OMS.Models.Shared.Filter.Security.RoleGroupFilter { Skip = 0, Take = int.MaxValue });
 		viewModel.AddCustomerSettingsViewModel.RoleGroups = roleGroups.ToList();
 		// The default role is null when the stored id matches no loaded group.
 		viewModel.AddCustomerSettingsViewModel.InviteCustomerToMarketplaceDefaultRole = roleGroups.FirstOrDefault(x => x.Id == viewModel.Model.InviteCustomerToMarketplaceDefaultRoleId);

@@ -37,7 +37,7 @@ public class PresetTimeSettingViewModel : EditViewModel<PresetTimeSettingDto>
 
     public bool NotUseRange => Model.NotUseRange;
 
-    public bool Deleted => Model.Deleted;
+    public bool Deleted { get => Model.Deleted; set { Model.Deleted = value; RaisePropertyChanged(() => Deleted); } }
 
     /// <summary>
     /// True only when name, From and To are all empty; each required check falls back to this.

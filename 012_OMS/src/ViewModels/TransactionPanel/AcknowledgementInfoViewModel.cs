@@ -45,6 +45,8 @@ namespace OMS.ViewModels.TransactionPanel
         private string? _confirmationNumber;
         private DateTime? _expectedDate;
         private bool _requireExpectedDate;
+        private AcknowledgementLogModel? _model;
+        private long _customerId;
 
         public AcknowledgementInfoViewModel(NavigationManager navigationManager, Messenger messenger, ViewParams viewParams, SaleOrderService saleOrderService, NavigationExplorer navigationExplorer, PurchaseOrderService purchaseOrderService, FileStorageService fileStorageService)
             : base(navigationManager, messenger, viewParams)
@@ -85,16 +87,56 @@ namespace OMS.ViewModels.TransactionPanel
         public string? ConfirmationNumber
         {
             get { return _confirmationNumber; }
+            set
+            {
+                _confirmationNumber = value;
+                RaisePropertyChanged("ConfirmationNumber");
+            }
         }
 
         public DateTime? ExpectedDate
         {
             get { return _expectedDate; }
+            set
+            {
+                _expectedDate = value;
+                RaisePropertyChanged("ExpectedDate");
+            }
         }
 
         public bool RequireExpectedDate
         {
             get { return _requireExpectedDate; }
+            set
+            {
+                _requireExpectedDate = value;
+                RaisePropertyChanged("RequireExpectedDate");
+            }
+        }
+
+        /// <summary>
+        /// The acknowledgement shown; setting one copies its log fields like a loaded log does.
+        /// </summary>
+        public AcknowledgementLogModel? Model
+        {
+            get { return _model; }
+            set
+            {
+                _model = value;
+
+                if (value != null)
+                {
+                    Map(value);
+                }
+
+                RaisePropertiesChanged();
+            }
+        }
+
+        public long CustomerId
+        {
+            get { return _customerId; }
+            set { _customerId = value; }
         }
 
 

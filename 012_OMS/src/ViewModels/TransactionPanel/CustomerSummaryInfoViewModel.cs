@@ -85,7 +85,15 @@ namespace OMS.ViewModels.TransactionPanel
         public IList<RecentTransactionItemModel>? ResentTransations => Model?.ResentTransations;
 
         public IList<NameModel> CreditCards => Model?.CreditCards;
-        public CustomerHoldOnInfoModel? CustomerHoldOnInfo => _customerHoldOnInfo;
+        public CustomerHoldOnInfoModel? CustomerHoldOnInfo
+        {
+            get => _customerHoldOnInfo;
+            set
+            {
+                _customerHoldOnInfo = value;
+                RaisePropertyChanged("CustomerHoldOnInfo");
+            }
+        }
         public bool IsHoldOverriddenForOrder => _isHoldOverriddenForOrder;
         /// <summary>
         /// A past due amount counts only when IgnorePastDue is set and the amount is above 0. For

@@ -53,13 +53,45 @@ namespace OMS.ViewModels.TransactionPanel
             set => _parentViewModel = new(value);
         }
 
-        public bool IsExpanded => _isExpanded;
+        public bool IsExpanded
+        {
+            get => _isExpanded;
+            set
+            {
+                _isExpanded = value;
+                RaisePropertyChanged("IsExpanded");
+            }
+        }
 
-        public decimal? TotalQty => _totalQty;
+        public decimal? TotalQty
+        {
+            get => _totalQty;
+            set
+            {
+                _totalQty = value;
+                RaisePropertyChanged("TotalQty");
+            }
+        }
 
-        public int TotalSku => _totalSku;
+        public int TotalSku
+        {
+            get => _totalSku;
+            set
+            {
+                _totalSku = value;
+                RaisePropertyChanged("TotalSku");
+            }
+        }
 
-        public decimal? TotalAmount => _totalAmount;
+        public decimal? TotalAmount
+        {
+            get => _totalAmount;
+            set
+            {
+                _totalAmount = value;
+                RaisePropertyChanged("TotalAmount");
+            }
+        }
 
         /// <summary>
         /// The Show and Hide flags are plain auto-properties with no change notification, so they
@@ -67,23 +99,63 @@ namespace OMS.ViewModels.TransactionPanel
         /// </summary>
         public bool HideTotalAmount { get; set; }
 
-        public decimal? TotalWeight => _totalWeight;
+        public decimal? TotalWeight
+        {
+            get => _totalWeight;
+            set
+            {
+                _totalWeight = value;
+                RaisePropertyChanged("TotalWeight");
+            }
+        }
 
         public UnitOfMeasureDto WeightUnitOfMeasure => _weightUnitOfMeasure;
 
-        public decimal? TotalCases => _totalCases;
+        public decimal? TotalCases
+        {
+            get => _totalCases;
+            set
+            {
+                _totalCases = value;
+                RaisePropertyChanged("TotalCases");
+            }
+        }
 
         public bool ShowTotalCases { get; set; }
 
-        public decimal? TotalPallets => _totalPallets;
+        public decimal? TotalPallets
+        {
+            get => _totalPallets;
+            set
+            {
+                _totalPallets = value;
+                RaisePropertyChanged("TotalPallets");
+            }
+        }
 
-        public OutboundHandlingUnitType? OutboundHandlingUnitType => _outboundHandlingUnitType;
+        public OutboundHandlingUnitType? OutboundHandlingUnitType
+        {
+            get => _outboundHandlingUnitType;
+            set
+            {
+                _outboundHandlingUnitType = value;
+                RaisePropertyChanged("OutboundHandlingUnitType");
+            }
+        }
 
         public bool ShowTotalPallets { get; set; }
         
         public bool ShowTotalCBM { get; set; }
         
-        public decimal? TotalCBM => _totalCBM;
+        public decimal? TotalCBM
+        {
+            get => _totalCBM;
+            set
+            {
+                _totalCBM = value;
+                RaisePropertyChanged("TotalCBM");
+            }
+        }
 
         protected override async Task<bool> InitializeInternal()
         {

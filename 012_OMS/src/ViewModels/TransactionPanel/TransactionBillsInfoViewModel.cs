@@ -65,7 +65,15 @@ public class TransactionBillsInfoViewModel : EditViewModel<RelatedTransactionInf
         set => _parentViewModel = new WeakReferenceEx<TransactionPanelViewModel>(value);
     }
 
-    public decimal Total => _total;
+    public decimal Total
+    {
+        get => _total;
+        set
+        {
+            _total = value;
+            RaisePropertyChanged("Total");
+        }
+    }
 
     public ObservableRangeCollection<RecentTransactionGroupModel> RelatedDocumentsGroups => _relatedDocumentsGroups;
 

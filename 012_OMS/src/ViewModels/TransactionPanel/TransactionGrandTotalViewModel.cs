@@ -1,4 +1,5 @@
 using MireDex.Client.Utils;
+using OMS.Domain.Models.RecentTransaction;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -7,8 +8,8 @@ using OMS.Utils.Helpers.Messenger;
 namespace OMS.ViewModels.TransactionPanel;
 
 /// <summary>
-/// Grand total figures for the panel, with cost and profit against sales orders; the properties are
-/// read-only, so values arrive through the fields.
+/// Grand total figures for the panel, with cost and profit against sales orders; values arrive
+/// through the property setters or a whole Model.
 /// </summary>
 public class TransactionGrandTotalViewModel : EditViewModel
 {
@@ -22,6 +23,7 @@ public class TransactionGrandTotalViewModel : EditViewModel
     private decimal _totalProfit;
     private decimal _totalProfitPercent;
     private bool _hasItemWithoutSO;
+    private TransactionGrandTotalModel? _model;
 
     #region .ctor
 
@@ -36,25 +38,126 @@ public class TransactionGrandTotalViewModel : EditViewModel
 
     #region Properties
 
-    public decimal TotalItems => _totalItems;
+    public decimal TotalItems
+    {
+        get => _totalItems;
+        set
+        {
+            _totalItems = value;
+            RaisePropertyChanged("TotalItems");
+        }
+    }
 
-    public decimal TotalExpense => _totalExpense;
+    public decimal TotalExpense
+    {
+        get => _totalExpense;
+        set
+        {
+            _totalExpense = value;
+            RaisePropertyChanged("TotalExpense");
+        }
+    }
 
-    public decimal TotalOtherExpense => _totalOtherExpense;
+    public decimal TotalOtherExpense
+    {
+        get => _totalOtherExpense;
+        set
+        {
+            _totalOtherExpense = value;
+            RaisePropertyChanged("TotalOtherExpense");
+        }
+    }
 
     public decimal Total => _total;
 
-    public decimal TotalCostForItemsOnSo => _totalCostForItemsOnSo;
+    public decimal TotalCostForItemsOnSo
+    {
+        get => _totalCostForItemsOnSo;
+        set
+        {
+            _totalCostForItemsOnSo = value;
+            RaisePropertyChanged("TotalCostForItemsOnSo");
+        }
+    }
 
-    public decimal TotalExpenseForItemsOnSo => _totalExpenseForItemsOnSo;
+    public decimal TotalExpenseForItemsOnSo
+    {
+        get => _totalExpenseForItemsOnSo;
+        set
+        {
+            _totalExpenseForItemsOnSo = value;
+            RaisePropertyChanged("TotalExpenseForItemsOnSo");
+        }
+    }
 
-    public decimal TotalSo => _totalSo;
+    public decimal TotalSo
+    {
+        get => _totalSo;
+        set
+        {
+            _totalSo = value;
+            RaisePropertyChanged("TotalSo");
+        }
+    }
 
-    public decimal TotalProfit => _totalProfit;
+    public decimal TotalProfit
+    {
+        get => _totalProfit;
+        set
+        {
+            _totalProfit = value;
+            RaisePropertyChanged("TotalProfit");
+        }
+    }
 
-    public decimal TotalProfitPercent => _totalProfitPercent;
+    public decimal TotalProfitPercent
+    {
+        get => _totalProfitPercent;
+        set
+        {
+            _totalProfitPercent = value;
+            RaisePropertyChanged("TotalProfitPercent");
+        }
+    }
 
-    public bool HasItemWithoutSO => _hasItemWithoutSO;
+    /// <summary>
+    /// Setting a model copies its figures into the fields and recomputes Total; null keeps the
+    /// current figures.
+    /// </summary>
+    public TransactionGrandTotalModel? Model
+    {
+        get => _model;
+        set
+        {
+            _model = value;
+
+            if (value != null)
+            {
+                _totalItems = value.TotalItems;
+                _totalExpense = value.TotalExpense;
+                _totalOtherExpense = value.TotalOtherExpense;
+                _totalCostForItemsOnSo = value.TotalCostForItemsOnSo;
+                _totalExpenseForItemsOnSo = value.TotalExpenseForItemsOnSo;
+                _totalSo = value.TotalSo;
+                _totalProfit = value.TotalProfit;
+                _totalProfitPercent = value.TotalProfitPercent;
+                _hasItemWithoutSO = value.HasItemWithoutSO;
+                UpdateTotal();
+            }
+
+            RaisePropertiesChanged();
+        }
+    }
+
+    public bool HasItemWithoutSO
+    {
+        get => _hasItemWithoutSO;
+        set
+        {
+            _hasItemWithoutSO = value;
+            RaisePropertyChanged("HasItemWithoutSO");
+        }
+    }
 
     #endregion
 

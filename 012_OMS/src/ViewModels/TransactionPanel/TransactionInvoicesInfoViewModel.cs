@@ -74,11 +74,35 @@ public class TransactionInvoicesInfoViewModel : EditViewModel<RelatedTransaction
         set => _parentViewModel = new WeakReferenceEx<TransactionPanelViewModel>(value);
     }
 
-    public decimal Credit => _credit;
+    public decimal Credit
+    {
+        get => _credit;
+        set
+        {
+            _credit = value;
+            RaisePropertyChanged("Credit");
+        }
+    }
 
-    public decimal Total => _total;
+    public decimal Total
+    {
+        get => _total;
+        set
+        {
+            _total = value;
+            RaisePropertyChanged("Total");
+        }
+    }
 
-    public decimal Due => _due;
+    public decimal Due
+    {
+        get => _due;
+        set
+        {
+            _due = value;
+            RaisePropertyChanged("Due");
+        }
+    }
 
     /// <summary>
     /// Derived on each read, e.g. total 500 with credit 120 gives 380; it is not the same value as

@@ -68,7 +68,15 @@ public class TransactionLogsViewModel : BaseViewModel
 
     public ICollectionView LogsView => _logsView;
 
-    public ObservableRangeCollection<ActionLogModel> Logs => _logs;
+    public ObservableRangeCollection<ActionLogModel> Logs
+    {
+        get => _logs;
+        set
+        {
+            _logs = value;
+            RaisePropertyChanged("Logs");
+        }
+    }
 
     public ObservableRangeCollection<ActionLogModel> PrintLogs => _printLogs;
 

@@ -132,11 +132,35 @@ namespace OMS.ViewModels.TransactionPanel
 
         public bool ExpandByDefault => _expandByDefault;
 
-        public decimal Total => _total;
+        public decimal Total
+        {
+            get => _total;
+            set
+            {
+                _total = value;
+                RaisePropertyChanged("Total");
+            }
+        }
 
-        public bool IsContractLocked => _isContractLocked;
+        public bool IsContractLocked
+        {
+            get => _isContractLocked;
+            set
+            {
+                _isContractLocked = value;
+                RaisePropertyChanged("IsContractLocked");
+            }
+        }
 
-        public bool CanViewContractLockDetails => _canViewContractLockDetails;
+        public bool CanViewContractLockDetails
+        {
+            get => _canViewContractLockDetails;
+            set
+            {
+                _canViewContractLockDetails = value;
+                RaisePropertyChanged("CanViewContractLockDetails");
+            }
+        }
 
         /// <summary>
         /// Exactly one of the generic and detailed contract-lock views shows when the order is
@@ -154,7 +178,15 @@ namespace OMS.ViewModels.TransactionPanel
         /// </summary>
         public bool IsContractLockOutOfBalance => ShowContractLockDetails && ContractLockDifference != 0;
 
-        public decimal ContractLockedTotal => _contractLockedTotal;
+        public decimal ContractLockedTotal
+        {
+            get => _contractLockedTotal;
+            set
+            {
+                _contractLockedTotal = value;
+                RaisePropertyChanged("ContractLockedTotal");
+            }
+        }
 
         public decimal ContractLockDifference
         {
@@ -223,31 +255,112 @@ namespace OMS.ViewModels.TransactionPanel
 
         public Action<ContractLockLineChange> GoToContractLockLineAction { get; set; }
 
-        public string ContractLockedByUserName => _contractLockedByUserName;
+        public Action RemoveContractLockAction { get; set; }
 
-        public bool IsContractLockFrozen => _isContractLockFrozen;
+        public Action OpenContractLockPermissionsAction { get; set; }
+
+        /// <summary>
+        /// The order's total as calculated from its lines, before rounding for display.
+        /// </summary>
+        public decimal CalculatedTotal { get; set; }
+
+        public string ContractLockedByUserName
+        {
+            get => _contractLockedByUserName;
+            set
+            {
+                _contractLockedByUserName = value;
+                RaisePropertyChanged("ContractLockedByUserName");
+            }
+        }
+
+        public bool IsContractLockFrozen
+        {
+            get => _isContractLockFrozen;
+            set
+            {
+                _isContractLockFrozen = value;
+                RaisePropertyChanged("IsContractLockFrozen");
+            }
+        }
 
         public string ContractLockSourceOrders => _contractLockSourceOrders;
 
-        public DateTime? ContractLockedOn => _contractLockedOn;
+        public DateTime? ContractLockedOn
+        {
+            get => _contractLockedOn;
+            set
+            {
+                _contractLockedOn = value;
+                RaisePropertyChanged("ContractLockedOn");
+            }
+        }
 
-        public string ContractLockReason => _contractLockReason;
+        public string ContractLockReason
+        {
+            get => _contractLockReason;
+            set
+            {
+                _contractLockReason = value;
+                RaisePropertyChanged("ContractLockReason");
+            }
+        }
 
         public bool HasContractLockReason => !string.IsNullOrWhiteSpace(ContractLockReason);
 
-        public decimal? Due => _due;
+        public decimal? Due
+        {
+            get => _due;
+            set
+            {
+                _due = value;
+                RaisePropertyChanged("Due");
+            }
+        }
         
         private bool _freightIsRequired;
-        public bool FreightIsRequired => _freightIsRequired;
+        public bool FreightIsRequired
+        {
+            get => _freightIsRequired;
+            set
+            {
+                _freightIsRequired = value;
+                RaisePropertyChanged("FreightIsRequired");
+            }
+        }
 
         private decimal? _freightAmount;
-        public decimal? FreightAmount => _freightAmount;
+        public decimal? FreightAmount
+        {
+            get => _freightAmount;
+            set
+            {
+                _freightAmount = value;
+                RaisePropertyChanged("FreightAmount");
+            }
+        }
 
         private bool _hasFreightItem;
-        public bool HasFreightItem => _hasFreightItem;
+        public bool HasFreightItem
+        {
+            get => _hasFreightItem;
+            set
+            {
+                _hasFreightItem = value;
+                RaisePropertyChanged("HasFreightItem");
+            }
+        }
 
         private decimal? _expenseAmount;
-        public decimal? ExpenseAmount => _expenseAmount;
+        public decimal? ExpenseAmount
+        {
+            get => _expenseAmount;
+            set
+            {
+                _expenseAmount = value;
+                RaisePropertyChanged("ExpenseAmount");
+            }
+        }
 
         private decimal? _totalQty;
         public decimal? TotalQty => _totalQty;
@@ -269,13 +382,29 @@ namespace OMS.ViewModels.TransactionPanel
             }
         }
 
-        public string ItemName => _itemName;
+        public string ItemName
+        {
+            get => _itemName;
+            set
+            {
+                _itemName = value;
+                RaisePropertyChanged("ItemName");
+            }
+        }
 
         public decimal? PlannedQTY => _plannedQTY;
 
         public decimal? BuildQTY => _buildQTY;
 
-        public SaleOrderQuotingStatus SaleOrderQuotingStatus => _saleOrderQuotingStatus;
+        public SaleOrderQuotingStatus SaleOrderQuotingStatus
+        {
+            get => _saleOrderQuotingStatus;
+            set
+            {
+                _saleOrderQuotingStatus = value;
+                RaisePropertyChanged("SaleOrderQuotingStatus");
+            }
+        }
 
         public TransactionOrderPaymentTermSettingsViewModel OrderPaymentTermSettings
         {
@@ -304,7 +433,15 @@ namespace OMS.ViewModels.TransactionPanel
 
         public DateTime? AdditionalOrderDate => Model?.AdditionalOrderDate;
 
-        public DateTime? DatePrinted => _datePrinted;
+        public DateTime? DatePrinted
+        {
+            get => _datePrinted;
+            set
+            {
+                _datePrinted = value;
+                RaisePropertyChanged("DatePrinted");
+            }
+        }
         
         public ObservableRangeCollection<RecentTransactionItemModel> RelatedDocuments
         {

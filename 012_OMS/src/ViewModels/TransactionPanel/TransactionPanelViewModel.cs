@@ -6,9 +6,11 @@ using OMS.Models.Shared.Customer;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Customer;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.TransactionPanel;
@@ -108,11 +110,51 @@ public class TransactionPanelViewModel : BaseViewModel
     public bool HideAmountOnTransactions { get; set; }
     public TransactionLogsViewModel TransactionLogs { get; set; }
 
-    public bool HideVendorInfo => _hideVendorInfo;
-    public bool CanUseUserTasks => _canUseUserTasks;
-    public bool NeedToShowOrderTotalValidation => _needToShowOrderTotalValidation;
-    public bool OrderTotalValid => _orderTotalValid;
-    public PageType PageType => _pageType;
+    public bool HideVendorInfo
+    {
+        get => _hideVendorInfo;
+        set
+        {
+            _hideVendorInfo = value;
+            RaisePropertyChanged("HideVendorInfo");
+        }
+    }
+    public bool CanUseUserTasks
+    {
+        get => _canUseUserTasks;
+        set
+        {
+            _canUseUserTasks = value;
+            RaisePropertyChanged("CanUseUserTasks");
+        }
+    }
+    public bool NeedToShowOrderTotalValidation
+    {
+        get => _needToShowOrderTotalValidation;
+        set
+        {
+            _needToShowOrderTotalValidation = value;
+            RaisePropertyChanged("NeedToShowOrderTotalValidation");
+        }
+    }
+    public bool OrderTotalValid
+    {
+        get => _orderTotalValid;
+        set
+        {
+            _orderTotalValid = value;
+            RaisePropertyChanged("OrderTotalValid");
+        }
+    }
+    public PageType PageType
+    {
+        get => _pageType;
+        set
+        {
+            _pageType = value;
+            RaisePropertyChanged("PageType");
+        }
+    }
     /// <summary>
     /// Short order-type label for the deposit text; every page type other than purchase or sales
     /// order gets an empty string.
@@ -164,22 +206,59 @@ public class TransactionPanelViewModel : BaseViewModel
 
     public TransactionInvoicesInfoViewModel InvoiceInfo => _invoiceInfo;
     public TransactionBillsInfoViewModel BillInfo => _billInfo;
-    public bool ShowBillProfitAndLoss => _showBillProfitAndLoss;
+    public bool ShowBillProfitAndLoss
+    {
+        get => _showBillProfitAndLoss;
+        set
+        {
+            _showBillProfitAndLoss = value;
+            RaisePropertyChanged("ShowBillProfitAndLoss");
+        }
+    }
     public BillProfitAndLossTotalsViewModel BillProfitAndLossTotals => _billProfitAndLossTotals;
-    public bool ShowDeliveryTotals => _showDeliveryTotals;
+    public bool ShowDeliveryTotals
+    {
+        get => _showDeliveryTotals;
+        set
+        {
+            _showDeliveryTotals = value;
+            RaisePropertyChanged("ShowDeliveryTotals");
+        }
+    }
     public DeliveryTotalsViewModel DeliveryTotals => _deliveryTotals;
-    public bool HideDeliveryTotalsOnTransactionPanel => _hideDeliveryTotalsOnTransactionPanel;
+    public bool HideDeliveryTotalsOnTransactionPanel
+    {
+        get => _hideDeliveryTotalsOnTransactionPanel;
+        set
+        {
+            _hideDeliveryTotalsOnTransactionPanel = value;
+            RaisePropertyChanged("HideDeliveryTotalsOnTransactionPanel");
+        }
+    }
     public CustomerShortDto Customer
     {
         get => _customer;
         set => _customer = value;
     }
     public long? VendorId { get; set; }
+    public long? BussinesObjectId { get; set; }
+    public IOrderViewModel? Order { get; set; }
+    public bool HasTax { get; set; }
+
+    /// <summary>
+    /// The order info's calculated total rounded for display, e.g. 14.745 gives 14.75.
+    /// </summary>
+    public decimal DisplayTotal => RoundHelper.RoundTotal(OrderInfo.CalculatedTotal);
+
+    /// <summary>
+    /// True while the order info holds payment term settings with at least one item.
+    /// </summary>
+    public bool ShowOrderPaymentTermsTotals => OrderInfo?.OrderPaymentTermSettings?.Items?.Count > 0;
 
     public TransactionTabs SelectedTab
     {
         get => _selectedTab;
-        private set
+        set
         {
             _selectedTab = value;
             RaisePropertyChanged("SelectedTab");
@@ -189,7 +268,7 @@ public class TransactionPanelViewModel : BaseViewModel
     public bool IsInitialized
     {
         get => _isInitialized;
-        private set
+        set
         {
             _isInitialized = value;
             RaisePropertyChanged("IsInitialized");
@@ -218,6 +297,14 @@ public class TransactionPanelViewModel : BaseViewModel
     public async Task RefreshData(bool initNew = false)
     {
         await LoadData(initNew);
+    }
+
+    /// <summary>
+    /// Reloads the panel as on first load when the owning order is reinitialised.
+    /// </summary>
+    public async Task ReInit()
+    {
+        await LoadData(true);
     }
 
     protected override async Task<bool> InitializeInternal()

@@ -39,8 +39,8 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     private readonly ITransactionNavigationHelper _transactionPanelNavigationHelper;
 
     private CustomerHoldOnInfoModel? _customerHoldOnInfo;
-    private ObservableRangeCollection<RecentTransactionItemModel> _relatedTransactions;
-    private ObservableRangeCollection<RecentTransactionGroupModel> _groups;
+    private ObservableRangeCollection<RecentTransactionItemModel> _relatedTransactions = new();
+    private ObservableRangeCollection<RecentTransactionGroupModel> _groups = new();
     private AcknowledgementInfoViewModel _acknowledgementInfoViewModel;
     private TransactionGrandTotalViewModel _grandTotal;
     private WeakReferenceEx<TransactionPanelViewModel> _parentViewModel;
@@ -84,12 +84,38 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     public string? LastModifiedBy => Model?.LastModifiedBy;
     public long? LastModifiedById => Model?.LastModifiedById;
     public DateTime? UpdateDate => Model?.UpdateDate;
-    public OrderPaymentTermSettingsDto? OrderPaymentTermSettings => Model?.OrderPaymentTermSettings;
-    public TransactionGrandTotalViewModel GrandTotal => _grandTotal;
+    public OrderPaymentTermSettingsDto? OrderPaymentTermSettings
+    {
+        get => Model?.OrderPaymentTermSettings;
+        set
+        {
+            Model!.OrderPaymentTermSettings = value;
+            RaisePropertyChanged("OrderPaymentTermSettings");
+        }
+    }
+    public TransactionGrandTotalViewModel GrandTotal
+    {
+        get => _grandTotal;
+        set
+        {
+            _grandTotal = value;
+            RaisePropertyChanged("GrandTotal");
+        }
+    }
     public ObservableRangeCollection<RecentTransactionItemModel> RelatedTransactions => _relatedTransactions;
     public bool HasInventorySourcedCustomers => Model?.InventorySourcedCustomerCount > 0;
     public ObservableRangeCollection<RecentTransactionGroupModel> Groups => _groups;
-    public CustomerHoldOnInfoModel? CustomerHoldOnInfo => _customerHoldOnInfo;
+    public CustomerHoldOnInfoModel? CustomerHoldOnInfo
+    {
+        get => _customerHoldOnInfo;
+        set
+        {
+            _customerHoldOnInfo = value;
+            RaisePropertyChanged("CustomerHoldOnInfo");
+            RaisePropertyChanged("HasIgnoredPastDue");
+            RaisePropertyChanged("ShowOnHoldHeader");
+        }
+    }
     /// <summary>
     /// The PastDue check is reached only when CustomerHoldOnInfo is not null, because the ?? makes
     /// the &amp;&amp; short-circuit otherwise.
@@ -108,7 +134,7 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     {
         var loadData = await Load(() => new MethodExecutionParameters
         {
-            MethodCall = () => _purchaseOrderService.LoadTransactionInfo(parentIds[0], pageType),
+            MethodCall = () => LoadTransactionInfo(parentIds[0], pageType),
             Wait = false
         });
 
@@ -214,6 +240,68 @@ public class TransactionTransactionsInfoViewModel : EditViewModel<RelatedTransac
     {
         get => _parentViewModel?.Target;
         set => _parentViewModel = new WeakReferenceEx<TransactionPanelViewModel>(value);
+    }
+
+    /// <summary>
+    /// What <see cref="Load"/> runs: the service call whose result becomes the Model, and whether
+    /// the wait indicator is shown meanwhile.
+    /// </summary>
+    private class MethodExecutionParameters
+    {
+        public Func<Task<RelatedTransactionInfoModel?>> MethodCall { get; set; }
+        public bool Wait { get; set; } = true;
+    }
+
+    /// <summary>
+    /// Runs the call and sets its result as Model; false when the call gives nothing, and then
+    /// Model keeps its previous value.
+    /// </summary>
+    private async Task<bool> Load(Func<MethodExecutionParameters> parameters)
+    {
+        var execution = parameters();
+
+        if (execution.Wait)
+        {
+            Wait(true);
+        }
+
+        try
+        {
+            var result = await execution.MethodCall();
+
+            if (result == null)
+            {
+                return false;
+            }
+
+            Model = result;
+            return true;
+        }
+        finally
+        {
+            if (execution.Wait)
+            {
+                Wait(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Loads the related-transaction info of one vendor-side document from the service of its
+    /// page type; other page types give null.
+    /// </summary>
+    private async Task<RelatedTransactionInfoModel?> LoadTransactionInfo(long id, PageType pageType)
+    {
+        return pageType switch
+        {
+            PageType.PurchaseOrder => await _purchaseOrderService.LoadRelatedTransactionInfo(id),
+            PageType.Bills => await _billService.LoadRelatedTransactionInfo(new List<long> { id }),
+            PageType.ItemReceipt => await _itemReceiptService.LoadRelatedTransactionInfo(id),
+            PageType.VendorCredit => await _vendorCreditService.LoadRelatedTransactionInfo(id),
+            PageType.ContainerLoadOrder => await _containerLoadOrderService.LoadRelatedTransactionInfo(id),
+            PageType.TransferOrder => await _transferRequestService.LoadRelatedTransactionInfo(id),
+            _ => null
+        };
     }
 
     protected override void DestroyInternal()

@@ -127,4 +127,22 @@ public enum ActionType
     ScheduleFor = 117,
     [Description("Transfer")]
     Transfer = 118,
+    [Description("Convert SO To Draft")]
+    ConvertSOToDraft = 119,
+    [Description("Remove Item")]
+    RemoveItem = 120,
+    [Description("Remove Item Seq")]
+    RemoveItemSeq = 121,
+    [Description("Delete Line")]
+    DeleteLine = 122,
+    [Description("Cancel Remaining Quantity")]
+    CancelRemainingQuantity = 123,
+    [Description("Remove Billing Line")]
+    RemoveBillingLine = 124,
+    [Description("Insert Line")]
+    InsertLine = 125,
+    [Description("Duplicate Line")]
+    DuplicateLine = 126,
+    [Description("Attach To PO")]
+    AttachToPO = 127,
 }

@@ -34,5 +34,9 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         NumberOfCases = 11,
         [Description("Units Per Case")]
         UnitsPerCase = 12,
+        [Description("Select")]
+        Select = 13,
+        [Description("Calculate")]
+        Calculate = 14,
     }
 }

@@ -38,5 +38,7 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Selling = 13,
         [Description("Transfer")]
         Transfer = 14,
+        [Description("Criterion")]
+        Criterion = 15,
     }
 }

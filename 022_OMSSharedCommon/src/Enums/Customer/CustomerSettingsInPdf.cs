@@ -22,4 +22,8 @@ public enum CustomerSettingsInPdf
     UseCompanyInfoInPdf = 3,
     [Description("Use Customer Info In Pdf")]
     UseCustomerInfoInPdf = 4,
+    [Description("Base Settings")]
+    BaseSettings = 5,
+    [Description("Customer Settings")]
+    CustomerSettings = 6,
 }

@@ -116,4 +116,7 @@ public enum DynamicDictionaryType
     DynamicGrid = 39,
     [Description("Grid")]
     Grid = 40,
+    LTLPaymentTerm = LtlPaymentTerm,
+    [Description("Areas List")]
+    AreasList = 41,
 }

@@ -19,4 +19,6 @@ public enum TaxCodeType
     DefaultTaxCode = 3,
     [Description("Product And Service")]
     ProductAndService = 4,
+    [Description("Sale")]
+    Sale = 5,
 }

@@ -18,4 +18,6 @@ public enum TaxType
     Fixed = 2,
     [Description("Tax")]
     Tax = 3,
+    [Description("Sales Tax")]
+    SalesTax = 4,
 }

@@ -76,4 +76,8 @@ public enum EmailTemplateActionType
     QuotesManagement = 65,
     [Description("Task")]
     Task = 66,
+    [Description("Send Email")]
+    SendEmail = 67,
+    [Description("Email With Print View")]
+    EmailWithPrintView = 68,
 }

@@ -51,4 +51,6 @@ public enum EmailTemplateType
     Reminder = 13,
     [Description("Sms Reminder")]
     SmsReminder = 14,
+    [Description("Default")]
+    Default = 15,
 }

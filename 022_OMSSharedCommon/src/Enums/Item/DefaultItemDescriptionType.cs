@@ -32,4 +32,6 @@ public enum DefaultItemDescriptionType
 	Description = 6,
 	[Description("Purchasing")]
 	Purchasing = 7,
+	[Description("Item")]
+	Item = 8,
 }

@@ -158,5 +158,7 @@ namespace OMS.Shared.Common.Enums.Item
         SubCategory = 242,
         [Description("Non Inventory Part")]
         NonInventoryPart = 243,
+        [Description("Description")]
+        Description = 244,
     }
 }

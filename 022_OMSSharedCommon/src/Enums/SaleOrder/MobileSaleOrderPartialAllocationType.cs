@@ -30,5 +30,7 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         NotAutoReserve = 8,
         [Description("Not Reserved")]
         NotReserved = 9,
+        [Description("Allow User")]
+        AllowUser = 10,
     }
 }

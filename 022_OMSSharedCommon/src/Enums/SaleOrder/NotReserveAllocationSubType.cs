@@ -37,5 +37,11 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         NotReserved = 37,
         [Description("Zero Allocation")]
         ZeroAllocation = 38,
+        [Description("Dont Allow Purchases")]
+        DontAllowPurchases = 39,
+        [Description("Purchase Request")]
+        PurchaseRequest = 40,
+        [Description("Request Po")]
+        RequestPo = 41,
     }
 }

@@ -54,5 +54,9 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("To Be Completed")]
         ToBeCompleted = 20,
+        [Description("Quoted")]
+        Quoted = 21,
+        [Description("Draft")]
+        Draft = 22,
     }
 }

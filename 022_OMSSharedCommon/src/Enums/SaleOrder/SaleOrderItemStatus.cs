@@ -272,4 +272,14 @@ public enum SaleOrderItemStatus
     PartiallyShipped = 1049,
     Completed = 1050,
     Ordered = 1051,
+    [Description("Soft Reserve")]
+    SoftReserve = 1052,
+    [Description("Back")]
+    Back = 1053,
+    [Description("Request To Custom Assemble")]
+    RequestToCustomAssemble = 1054,
+    [Description("Open")]
+    Open = 1055,
+    [Description("Closed")]
+    Closed = 1056,
 }

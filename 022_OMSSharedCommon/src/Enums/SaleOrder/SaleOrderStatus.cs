@@ -97,4 +97,12 @@ public enum SaleOrderStatus
     [Description("In Queue")]
     InQueue = 38,
     WaitingForAcknowledgment = AcknowledgementPending,
+    [Description("Template")]
+    Template = 39,
+    [Description("Order")]
+    Order = 40,
+    [Description("Quote")]
+    Quote = 41,
+    [Description("Estimate")]
+    Estimate = 42,
 }

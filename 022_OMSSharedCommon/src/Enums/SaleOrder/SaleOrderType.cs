@@ -36,4 +36,10 @@ public enum SaleOrderType
     [Name("Order Rate Quote")]
     [Description("Order Rate Quote")]
     OrderRateQuote = 20,
+    [Description("E Commerce")]
+    ECommerce = 21,
+    [Description("Transfer")]
+    Transfer = 22,
+    [Description("Backorder")]
+    Backorder = 23,
 }

@@ -8,4 +8,7 @@ namespace OMS.Models.Shared.Item.Filters;
 public class ItemSetItemFilter : NameFilter
 {
     public IList<long> Ids { get; set; }
+    public IList<long> ItemSetIds { get; set; }
+    public IList<OMS.Models.Shared.Filter.ShortDimensionFilterModel> Dimensions { get; set; }
+    public bool? IsShowInMarkeredRequests { get; set; }
 }

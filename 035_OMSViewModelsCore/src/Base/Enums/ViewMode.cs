@@ -19,5 +19,7 @@ namespace OMS.ViewModels.Core.Base.Enums
         Selection = 10,
         MultiSelect = 11,
         Embedded = 12,
+        View = 13,
+        Add = 14,
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using OMS.Shared.Common.Weak;
 
 namespace OMS.Domain.Base
 {
@@ -10,9 +11,12 @@ namespace OMS.Domain.Base
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public FastSmartWeakEvent<PropertyChangedEventHandler> WeakPropertyChanged { get; } = new();
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            WeakPropertyChanged.Raise(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -120,7 +120,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public decimal? Amount => Model.Amount;
         public string Memo => Model.Memo;
         public NameDto Bill => Model.Bill;
-        public AttentionNeededReasonDto AttentionNeededReason => Model.AttentionNeededReason;
+        public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
         public bool HasAttentionNeeded => AttentionNeededReason is not null;
         public string AttentionNeededUserName => Model.AttentionNeededUserName;
         public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;

@@ -91,14 +91,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public int? RowOrderNumber => _rowOrderNumber;
         public int? RowOrderNumberGroupEndNumber => _rowOrderNumberGroupEndNumber;
 
-        public bool IsEmptyItem => _isEmptyItem;
-        public bool IsHeader => _isHeader;
+        public bool IsEmptyItem { get => _isEmptyItem; set => SetProperty(ref _isEmptyItem, value); }
+        public bool IsHeader { get => _isHeader; set => SetProperty(ref _isHeader, value); }
         int? IOrderItemRowNumber.RowOrderNumber { get => _rowOrderNumber; set { _rowOrderNumber = value; RaisePropertyChanged(() => RowOrderNumber); } }
         int? IOrderItemRowNumber.RowOrderNumberGroupEndNumber { get => _rowOrderNumberGroupEndNumber; set { _rowOrderNumberGroupEndNumber = value; RaisePropertyChanged(() => RowOrderNumberGroupEndNumber); } }
         bool IOrderItemRowNumber.IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
         bool IOrderItemRowNumber.IsHeader { get => _isHeader; set { _isHeader = value; RaisePropertyChanged(() => IsHeader); } }
 
-        public SellingItemModel SelectedItem => Model.Item;
+        public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
         
         public decimal? PoQty => Model.PoQty;
         public decimal? RemainingQty => Model.RemainingQty;
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         /// </summary>
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem))]
         [NumericMinValueRule(Order = 1, MinValue = 0, ErrorMessage = "The quantity can't be negative")]
-        public decimal? CltQty => Model.CltQty;
+        public decimal? CltQty { get => Model.CltQty; set { Model.CltQty = value; RaisePropertyChanged(() => CltQty); } }
         
         /// <summary>
         /// Cost of goods for this line, unit cost times shipped quantity. It is 0 when either is
@@ -177,7 +177,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         }
         public ObservableCollection<TagModel> Tags => Model.Tags;
 
-        public AttentionNeededReasonDto AttentionNeededReason => Model.AttentionNeededReason;
+        public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
         public bool HasAttentionNeeded => AttentionNeededReason is not null;
         public string AttentionNeededUserName => Model.AttentionNeededUserName;
         public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;

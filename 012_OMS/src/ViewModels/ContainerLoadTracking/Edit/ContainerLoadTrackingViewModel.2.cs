@@ -106,36 +106,43 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public decimal? TotalShipmentQty
         {
             get { return _totalShipmentQty; }
+            set { SetProperty(ref _totalShipmentQty, value); }
         }
 
         public decimal? TotalCBM
         {
             get { return _totalCBM; }
+            set { SetProperty(ref _totalCBM, value); }
         }
 
         public decimal? TotalCartons
         {
             get { return _totalCartons; }
+            set { SetProperty(ref _totalCartons, value); }
         }
 
         public decimal? TotalLandedCost
         {
             get { return _totalLandedCost; }
+            set { SetProperty(ref _totalLandedCost, value); }
         }
 
         public decimal? TotalCOGS
         {
             get { return _totalCOGS; }
+            set { SetProperty(ref _totalCOGS, value); }
         }
 
         public decimal? TotalExpenses
         {
             get { return _totalExpenses; }
+            set { SetProperty(ref _totalExpenses, value); }
         }
 
         public bool UseCartons
         {
             get { return _useCartons; }
+            set { SetProperty(ref _useCartons, value); }
         }
 
         public bool AutomaticallyRoundUpQty { get; set; }
@@ -143,21 +150,25 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ICollectionView ItemsView
         {
             get { return _itemsView; }
+            set { SetProperty(ref _itemsView, value); }
         }
 
         public ICollectionView ExpensesView
         {
             get { return _expensesView; }
+            set { SetProperty(ref _expensesView, value); }
         }
 
         public ObservableRangeCollection<ContainerLoadTrackingItemViewModel> Items
         {
             get { return _items; }
+            set { SetProperty(ref _items, value); }
         }
 
         public ObservableRangeCollection<ContainerLoadTrackingExpenseViewModel> Expenses
         {
             get { return _expenses; }
+            set { SetProperty(ref _expenses, value); }
         }
 
         public int AttentionEntriesCount
@@ -191,11 +202,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public bool IsNumberUnique
         {
             get { return _isNumberUnique; }
+            set { SetProperty(ref _isNumberUnique, value); }
         }
 
         public ContainerLoadTrackingItemViewModel SelectedItem
         {
             get { return _selectedItem; }
+            set { SetProperty(ref _selectedItem, value); }
         }
 
         /// <summary>
@@ -234,6 +247,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ObservableRangeCollection<VendorListDto> Vendors
         {
             get { return _vendors; }
+            set { SetProperty(ref _vendors, value); }
         }
 
         public bool CanUpdateDates
@@ -254,6 +268,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ObservableRangeCollection<NameDescriptionDto> ShipmentContainers
         {
             get { return _shipmentContainers; }
+            set { SetProperty(ref _shipmentContainers, value); }
         }
 
         public NameDescriptionDto ShipmentContainer
@@ -264,6 +279,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Shipment.ShipmentPortDto> ShipmentImportPorts
         {
             get { return _shipmentImportPorts; }
+            set { SetProperty(ref _shipmentImportPorts, value); }
         }
 
         public OMS.Models.Shared.Dictionaries.Shipment.ShipmentPortDto ShipmentImportPort
@@ -274,6 +290,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Shipment.ShipmentPortDto> ShipmentExportPorts
         {
             get { return _shipmentExportPorts; }
+            set { SetProperty(ref _shipmentExportPorts, value); }
         }
 
         public OMS.Models.Shared.Dictionaries.Shipment.ShipmentPortDto ShipmentExportPort
@@ -299,6 +316,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public ObservableRangeCollection<Models.Shared.Warehouse.WarehouseDto> Warehouses
         {
             get { return _warehouses; }
+            set { SetProperty(ref _warehouses, value); }
         }
 
         /// <summary>
@@ -309,16 +327,19 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public Models.Shared.Warehouse.WarehouseDto Warehouse
         {
             get { return Model.Warehouse; }
+            set { Model.Warehouse = value; RaisePropertyChanged(() => Warehouse); }
         }
 
         public ObservableCollection<Domain.Models.Note.OrderNoteModel> Notes
         {
             get { return Model.Notes; }
+            set { Model.Notes = value; RaisePropertyChanged(() => Notes); }
         }
 
         public decimal? Total
         {
             get { return Model.Total; }
+            set { Model.Total = value; RaisePropertyChanged(() => Total); }
         }
 
         public ContainerLoadOrderStatus Status
@@ -334,6 +355,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public bool HasDepartedError
         {
             get { return _hasDepartedError; }
+            set { SetProperty(ref _hasDepartedError, value); }
         }
 
         public bool HasArrivedError
@@ -349,11 +371,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public OMS.ViewModels.TransactionPanel.TransactionPanelViewModel TransactionPanel
         {
             get { return _transactionPanel; }
+            set { SetProperty(ref _transactionPanel, value); }
         }
 
         public bool IsAllowUpdate
         {
             get { return _isAllowUpdate; }
+            set { SetProperty(ref _isAllowUpdate, value); }
         }
 
         public bool PreventSetTotalUnitQtyBulk
@@ -382,6 +406,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public VesselDataModel VesselData
         {
             get { return Model.VesselData; }
+            set { Model.VesselData = value; RaisePropertyChanged(() => VesselData); }
         }
 
         public long ItemsCount
@@ -399,11 +424,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         public bool ItemsRadioButtonIsChecked
         {
             get { return _itemsRadioButtonIsChecked; }
+            set { SetProperty(ref _itemsRadioButtonIsChecked, value); }
         }
 
         public bool ExpensesRadioButtonIsChecked
         {
             get { return _expensesRadioButtonIsChecked; }
+            set { SetProperty(ref _expensesRadioButtonIsChecked, value); }
         }
 
         public bool SltAutoFillShipQty { get; set; }

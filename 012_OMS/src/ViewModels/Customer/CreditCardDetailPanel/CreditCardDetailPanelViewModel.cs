@@ -61,11 +61,11 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
 
         #region Properties
 
-        public CreditCardTypes? CreditCardType => Model?.CreditCardType;
+        public CreditCardTypes? CreditCardType { get => Model?.CreditCardType; set => Model.CreditCardType = value.GetValueOrDefault(); }
 
-        public IList<string> Months => _months;
+        public IList<string> Months { get => _months; set => SetProperty(() => Months, ref _months, value); }
 
-        public IList<string> Years => _years;
+        public IList<string> Years { get => _years; set => SetProperty(() => Years, ref _years, value); }
 
         /// <summary>
         /// Gets or sets the card number.
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// <summary>
         /// Masked CVV shown in place of the real value, filled only when the card opened read-only.
         /// </summary>
-        public string CvvMask => _cvvMask;
+        public string CvvMask { get => _cvvMask; set => SetProperty(() => CvvMask, ref _cvvMask, value); }
 
         public bool NotShareToChild => Model.NotShareToChild;
 
@@ -128,9 +128,9 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         [StringLengthRule(100)]
         public string Country => Model.Country;
 
-        public bool CanDeleteCreditCard => _canDeleteCreditCard;
+        public bool CanDeleteCreditCard { get => _canDeleteCreditCard; set => SetProperty(() => CanDeleteCreditCard, ref _canDeleteCreditCard, value); }
 
-        public bool IsCardInfoReadonly => _isCardInfoReadonly;
+        public bool IsCardInfoReadonly { get => _isCardInfoReadonly; set => SetProperty(() => IsCardInfoReadonly, ref _isCardInfoReadonly, value); }
 
         #endregion
 

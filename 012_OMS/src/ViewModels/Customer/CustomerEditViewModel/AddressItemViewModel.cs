@@ -94,7 +94,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public SimpleAsyncDelegateCommand CheckIfPhoneNumber2IsUniqueCommand => GetAsyncCommand(() => CheckIfPhoneNumber2IsUniqueCommand, CheckIfPhoneNumber2IsUnique);
 
         public ObservableRangeCollection<NameDto> Zones { get => _zones; set => _zones = value; }
-        public bool IsDefault => Model?.IsDefault ?? false;
+        public bool IsDefault { get => Model?.IsDefault ?? false; set => Model.IsDefault = value; }
         public AddressType AddressType { get; set; }
         public bool EnableGoogleAddressSearch { get => _enableGoogleAddressSearch; set => _enableGoogleAddressSearch = value; }
         public bool AutoPrefillAddressByZipCode { get; set; }
@@ -120,14 +120,14 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         public string Address { get => Model?.Address; set => Model.Address = value; }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address2 => Model?.Address2;
+        public string Address2 { get => Model?.Address2; set => Model.Address2 = value; }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address3 => Model?.Address3;
+        public string Address3 { get => Model?.Address3; set => Model.Address3 = value; }
 
         [StringLengthRule(13, Order = 1)]
         [ZipCodeRule(Order = 0)]
-        public string Zip => Model?.Zip;
+        public string Zip { get => Model?.Zip; set => Model.Zip = value; }
 
         /// <summary>
         /// Geocode prefill runs only when Zip has no validation errors, but the zone is always
@@ -146,9 +146,9 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             ParentViewModel.RaiseCanExecuteChanged();
         }
 
-        public string Note => Model?.Note;
-        public string Phone => Model?.Phone;
-        public string Phone2 => Model?.Phone2;
+        public string Note { get => Model?.Note; set => Model.Note = value; }
+        public string Phone { get => Model?.Phone; set => Model.Phone = value; }
+        public string Phone2 { get => Model?.Phone2; set => Model.Phone2 = value; }
 
         /// <summary>
         /// For ship-to addresses an invalid contact card makes the whole address invalid before the
@@ -160,7 +160,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 : base.Validate();
 
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }
-        public ContactCardItemViewModel SelectedContactCard => _selectedContactCard;
+        public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set => SetProperty(() => SelectedContactCard, ref _selectedContactCard, value); }
         public IList<ContactCardItemViewModel> ContactCards { get => _contactCards; set => _contactCards = value; }
         public NameDto Zone { get => Model?.Zone; set => Model.Zone = value; }
 

@@ -19,6 +19,7 @@ using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
 using OMS.ViewModels.Customer.Interfaces;
@@ -411,7 +412,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// </summary>
         private async Task RemoveAccountLockAsync()
         {
-            if (DependencyLocatorBase.Resolve<IMessageDialog>().Show(
+            if (DependencyLocatorBase.Resolve<MessageDialog>().Show(
                 Resources.Dictionary.CustomerAccountLock_Remove_Confirmation,
                 MessageType.Warning,
                 MessageBoxButton.YesNo) != MessageBoxResult.Yes)
@@ -483,6 +484,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             {
                 return _customerTypes;
             }
+            set
+            {
+                SetProperty(() => CustomerTypes, ref _customerTypes, value);
+            }
         }
 
         public CustomerTypeDto SelectedCustomerType //bind
@@ -490,6 +495,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             get
             {
                 return Model.CustomerType;
+            }
+            set
+            {
+                Model.CustomerType = value;
             }
         }
 
@@ -502,6 +511,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             {
                 return _salesRepresentatives;
             }
+            set
+            {
+                SetProperty(() => SalesRepresentatives, ref _salesRepresentatives, value);
+            }
         }
 
         public List<SalesRepresentativeDto> AltSalesReps
@@ -509,6 +522,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             get
             {
                 return _altSalesReps;
+            }
+            set
+            {
+                SetProperty(() => AltSalesReps, ref _altSalesReps, value);
             }
         }
 
@@ -544,6 +561,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             {
                 return _customerGroups;
             }
+            set
+            {
+                SetProperty(() => CustomerGroups, ref _customerGroups, value);
+            }
         }
         public NameModel SelectedCustomerGroup //bind
         {
@@ -558,6 +579,10 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             get
             {
                 return _ecommerceChannels;
+            }
+            set
+            {
+                SetProperty(() => EcommerceChannels, ref _ecommerceChannels, value);
             }
         }
 

@@ -1,5 +1,16 @@
 using System.Collections.ObjectModel;
 using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
+using MoreLinq;
+using OMS.Domain.Base;
+using OMS.Helpers;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Customer;
+using OMS.Models.Shared.Enums.Customer;
+using OMS.Models.Shared.Filter.Dictionary;
+using OMS.Models.Shared.Settings;
+using OMS.Shared.Common.Enums;
+using OMS.Utils.Helpers.Messenger;
 using OMS.Attributes;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.Customer;
@@ -26,7 +37,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     public bool RequireCustomerPoForOpenOrders => Model.RequireCustomerPoForOpenOrders;
     public bool DisplayListingDescriptionOnBol => Model.DisplayListingDescriptionOnBol;
     public bool ExcludeFromReportsAndDashboard => Model.ExcludeFromReportsAndDashboard;
-    public bool ViewParentInTheBillToBlock => Model.ViewParentInTheBillToBlock;
+    public bool ViewParentInTheBillToBlock { get => Model.ViewParentInTheBillToBlock; set => Model.ViewParentInTheBillToBlock = value; }
     public bool DoNotSyncInvoicesToQb => Model.DoNotSyncInvoicesToQb;
     public CompanySize? CompanySize => Model.CompanySize;
     public CustomerSsccSettingViewModel SsccSetting { get; set; }
@@ -37,12 +48,12 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // The handler is registered only for the lifetime of this dialog, so reps added from other
         // screens do not land in this customer's lists.
-        Messenger.Register(Messenger.EventMessageTypes.SalesRepresentativeAdded, (Action<SalesRepresentativeDto>)AddedSaleRepresentative, this);
+        Messenger.Register(EventMessageTypes.SalesRepresentativeAdded, (Action<SalesRepresentativeDto>)AddedSaleRepresentative, this);
         _navigationExplorer.ShowSalesRepresentativeEditDialog();
         // Unregistering right after the dialog call relies on ShowSalesRepresentativeEditDialog
         // blocking until the dialog closes; if it ever returns early, the SalesRepresentativeAdded
         // message is missed.
-        Messenger.Unregister(Messenger.EventMessageTypes.SalesRepresentativeAdded, this);
+        Messenger.Unregister(EventMessageTypes.SalesRepresentativeAdded, this);
     }
 
     private void LoadAddtionalInfo() => CustomerGroups = new ObservableRangeCollection<NameModel>(Model.CustomerGroups);

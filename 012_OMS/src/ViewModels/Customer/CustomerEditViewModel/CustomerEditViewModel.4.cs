@@ -465,6 +465,49 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             CarrierOverrides.Add(saved);
         }
 
+        private async Task LoadCarrierOverrides()
+        {
+            // A customer that has not been saved yet has no overrides to load.
+            if (!Id.HasValue) return;
+
+            var overrides = await _customerCarrierOverrideService.LoadByCustomer(Id.Value) ?? new List<CustomerCarrierOverrideDto>();
+
+            // The override without a from-carrier is the Force All one; the rest are the mappings.
+            var forceAll = overrides.FirstOrDefault(x => x.IsForceAll);
+            _forceAllCarrier = forceAll == null ? null : new CarrierDto { Id = forceAll.ToCarrierId, Name = forceAll.ToCarrierName };
+            CarrierOverrides = new ObservableRangeCollection<CustomerCarrierOverrideDto>(overrides.Where(x => !x.IsForceAll));
+            RaisePropertyChanged(() => ForceAllCarrier);
+            RaisePropertyChanged(() => IsForceAllActive);
+            RaisePropertyChanged(() => AreMappingsEnabled);
+        }
+
+        private async Task<CustomerCarrierOverrideDto> SaveOverride(CustomerCarrierOverrideDto dto)
+        {
+            var result = await _customerCarrierOverrideService.Save(dto);
+            if (result == null || !result.Success)
+            {
+                if (!string.IsNullOrEmpty(result?.Message))
+                {
+                    _messageDialog.Show(result.Message, MessageType.Warning);
+                }
+
+                return null;
+            }
+
+            return result.Override;
+        }
+
+        private async Task RemoveCarrierOverride(CustomerCarrierOverrideDto dto)
+        {
+            // Only stored overrides (with an Id) are in the list and can be deleted.
+            if (dto?.Id == null) return;
+
+            if (await _customerCarrierOverrideService.Delete(dto.Id.Value))
+            {
+                CarrierOverrides.Remove(dto);
+            }
+        }
+
         private async Task<bool> SearchOverrideCarriersByName(SearchFilterModel filter)
         {
             var carriers = await _carrierService.Search(new CarrierFilter

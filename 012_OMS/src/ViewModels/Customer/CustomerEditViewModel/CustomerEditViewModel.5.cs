@@ -339,16 +339,16 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// <summary>
         /// Available credit property
         /// </summary>
-        public decimal AvailableCredit => _availableCredit;
+        public decimal AvailableCredit { get => _availableCredit; set => SetProperty(() => AvailableCredit, ref _availableCredit, value); }
 
         #endregion AvailableCredit
 
         #region MainSettings
-        public ObservableRangeCollection<CustomerCompanyInfoSettingItemModel> MainSettings => _mainSettings;
+        public ObservableRangeCollection<CustomerCompanyInfoSettingItemModel> MainSettings { get => _mainSettings; set => SetProperty(() => MainSettings, ref _mainSettings, value); }
         #endregion
 
         #region SelectedMainSetting
-        public CustomerCompanyInfoSettingItemModel SelectedMainSetting => _selectedMainSetting;
+        public CustomerCompanyInfoSettingItemModel SelectedMainSetting { get => _selectedMainSetting; set => SetProperty(() => SelectedMainSetting, ref _selectedMainSetting, value); }
         #endregion 
 
         #region UseCustomerMainSettingsInPdf
@@ -364,7 +364,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         #endregion
 
         #region UseCustomerMainSettingsInPdfLabel
-        public string UseCustomerMainSettingsInPdfLabel => _useCustomerMainSettingsInPdfLabel;
+        public string UseCustomerMainSettingsInPdfLabel { get => _useCustomerMainSettingsInPdfLabel; set => SetProperty(() => UseCustomerMainSettingsInPdfLabel, ref _useCustomerMainSettingsInPdfLabel, value); }
         #endregion UseCustomerMainSettingsInPdfLabel
         public bool EnableGoogleAddressSearch { get; set; }
 
@@ -378,7 +378,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// <summary>
         /// Opening balance property
         /// </summary>
-        public decimal OpeningBalance => Model.OpeningBalance;
+        public decimal OpeningBalance { get => Model.OpeningBalance; set => Model.OpeningBalance = value; }
 
         #endregion OpeningBalance
 
@@ -392,7 +392,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         #region IsInactive
 
-        public bool IsInactive => _isInactive;
+        public bool IsInactive { get => _isInactive; set => SetProperty(() => IsInactive, ref _isInactive, value); }
 
         #endregion IsInactive
 
@@ -405,7 +405,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// <summary>
         /// Contains data of parent customers.
         /// </summary>
-        public ObservableRangeCollection<ParentCustomerModel> ParentCustomers => _parentCustomers;
+        public ObservableRangeCollection<ParentCustomerModel> ParentCustomers { get => _parentCustomers; set => SetProperty(() => ParentCustomers, ref _parentCustomers, value); }
 
         #endregion ParentCustomers
 
@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         #region SelectedTab
 
-        public CustomerEditTabs SelectedTab => _selectedTab;
+        public CustomerEditTabs SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
 
         #endregion SelectedTab
 
@@ -502,13 +502,13 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         /// rule on.
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = "IsInternal", RuleGroup = "General Tab")]
-        public WarehouseDto SelectedWarehouse => Model.Warehouse;
+        public WarehouseDto SelectedWarehouse { get => Model.Warehouse; set => Model.Warehouse = value; }
 
         #endregion
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-        public ShippingScheduleSettingsViewModel ShippingScheduleSettings => _shippingScheduleSettings;
+        public ShippingScheduleSettingsViewModel ShippingScheduleSettings { get => _shippingScheduleSettings; set => SetProperty(() => ShippingScheduleSettings, ref _shippingScheduleSettings, value); }
 
         #region OldBillingAddress
         private string OldBillingAddress { get; set; }

@@ -310,7 +310,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Get payment terms rules.
     /// </summary>
-    public ObservableCollection<CustomerOrderPaymentTermRuleViewModel> OrderPaymentTermRules => _orderPaymentTermRules;
+    public ObservableCollection<CustomerOrderPaymentTermRuleViewModel> OrderPaymentTermRules { get => _orderPaymentTermRules; set => SetProperty(() => OrderPaymentTermRules, ref _orderPaymentTermRules, value); }
 
     /// <summary>
     /// Get add payment terms rule command.
@@ -406,7 +406,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Gets detailed panel title.
     /// </summary>
-    public string DetailedPanelTitle => _detailedPanelTitle;
+    public string DetailedPanelTitle { get => _detailedPanelTitle; set => SetProperty(() => DetailedPanelTitle, ref _detailedPanelTitle, value); }
 
     /// <summary>
     /// Gets a list of payment terms.
@@ -476,7 +476,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Gets a list of ltl payment terms.
     /// </summary>
-    public ObservableRangeCollection<DynamicDictionaryItemDto> LtlPaymentTerms => _ltlPaymentTerms;
+    public ObservableRangeCollection<DynamicDictionaryItemDto> LtlPaymentTerms { get => _ltlPaymentTerms; set => SetProperty(() => LtlPaymentTerms, ref _ltlPaymentTerms, value); }
 
     /// <summary>
     /// Gets selected payment term.
@@ -586,7 +586,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Should the third party shipping address be displayed.
     /// </summary>
-    public bool ShowThirdPartyShippingAddress => _showThirdPartyShippingAddress;
+    public bool ShowThirdPartyShippingAddress { get => _showThirdPartyShippingAddress; set => SetProperty(() => ShowThirdPartyShippingAddress, ref _showThirdPartyShippingAddress, value); }
 
     /// <summary>
     /// Gets CO name.
@@ -611,12 +611,12 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Gets tax id.
     /// </summary>
-    public string? TaxId => Model?.PaymentSettings?.TaxId;
+    public string? TaxId { get => Model?.PaymentSettings?.TaxId; set => Model.PaymentSettings.TaxId = value; }
 
     /// <summary>
     /// Is account number unique.
     /// </summary>
-    public bool IsAccountNumberUnique => _isAccountNumberUnique;
+    public bool IsAccountNumberUnique { get => _isAccountNumberUnique; set => SetProperty(() => IsAccountNumberUnique, ref _isAccountNumberUnique, value); }
 
     /// <summary>
     /// Gets credit limit.
@@ -655,12 +655,12 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     /// <summary>
     /// Gets discount price type.
     /// </summary>
-    public DiscountType DiscountPriceType => Model?.PaymentSettings?.DiscountPriceType ?? default;
+    public DiscountType DiscountPriceType { get => Model?.PaymentSettings?.DiscountPriceType ?? default; set => Model.PaymentSettings.DiscountPriceType = value; }
 
     /// <summary>
     /// Gets discount price.
     /// </summary>
-    public decimal? DiscountPrice => Model?.PaymentSettings?.DiscountPrice;
+    public decimal? DiscountPrice { get => Model?.PaymentSettings?.DiscountPrice; set => Model.PaymentSettings.DiscountPrice = value; }
 
     /// <summary>
     /// Get charge CC.

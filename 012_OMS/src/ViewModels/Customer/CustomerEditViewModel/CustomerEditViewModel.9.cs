@@ -136,7 +136,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
         {
             // With no view model, a blank ACH account is edited, which makes the panel act as an
             // add.
-            var achAccountModel = viewModel?.Model ?? new Models.Shared.Customer.CustomerAchAccountModel();
+            var achAccountModel = viewModel?.Model ?? new OMS.Models.Shared.Customer.CustomerAchAccountModel();
 
             var model = new CustomerAchAccountParamModel
             {
@@ -366,7 +366,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
         public TaxItemDto SelectedTaxItem { get => _selectedTaxItem; private set => _selectedTaxItem = value; }
 
-        public bool VariableTax => Model.VariableTax;
+        public bool VariableTax { get => Model.VariableTax; set => Model.VariableTax = value; }
 
         public bool SupportTax { get; set; }
 

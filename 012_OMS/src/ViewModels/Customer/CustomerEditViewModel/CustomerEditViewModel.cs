@@ -107,6 +107,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
   public Contacts.ContactCardItemViewModel SelectedModel
   {
     get => _selectedModel;
+    set => SetProperty(() => SelectedModel, ref _selectedModel, value);
   }
 
   public virtual ObservableRangeCollection<Contacts.ContactCardItemViewModel> ContactCardModels

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
             try
             {
                 ObjectType = param.ObjectType;
-                EmailTemplateActionType = EmailTemplateActionType.EmailWithPrintView;
+                EmailTemplateActionType = Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.EmailWithPrintView;
                 CanEditOwners = true;
 
                 // Defaults to now and to open transactions only, so a fresh panel already passes
@@ -331,7 +331,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
             return true;
         }
 
-        protected override async Task SendEmail()
+        protected async Task SendEmail()
         {
             
 

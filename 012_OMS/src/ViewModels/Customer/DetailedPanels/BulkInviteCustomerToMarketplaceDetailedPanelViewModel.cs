@@ -149,7 +149,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 				var settings = await _companySettingsProvider.Get();
 
 				ObjectType = BusinessObjectType.CustomerInvite;
-				EmailTemplateActionType = EmailTemplateActionType.SendEmail;
+				EmailTemplateActionType = Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.SendEmail;
 				CanEditOwners = true;
 
 				// Only the owner of each order is kept, because the invitation is per customer

@@ -101,6 +101,11 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         public ObservableRangeCollection<ImportCustomersItemViewModel> FilteredItems
         {
             get => _filteredItems;
+            set
+            {
+                _filteredItems = value;
+                RaisePropertyChanged(() => FilteredItems);
+            }
         }
 
         public bool SelectAll
@@ -343,9 +348,9 @@ namespace OMS.ViewModels.Customer.DetailedPanels
 
         private async Task UploadFileAsync()
         {
-            var fileResult = await _excelHelper.ParseFromDialog<CustomerExcelInfo>();
+            var fileResult = await _excelHelper.UploadFile<CustomerExcelInfo>(ExcelUploadObjectType.Customer);
 
-            await AddItems(fileResult.Objects);
+            await AddItems(fileResult.Result);
         }
 
         private void LoadMore()

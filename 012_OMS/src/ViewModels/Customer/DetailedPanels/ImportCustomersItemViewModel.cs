@@ -44,6 +44,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels
         public CustomerExcelInfo Model
         {
             get => _model;
+            set => _model = value;
         }
 
         public bool Selected

@@ -105,7 +105,7 @@ public class ExpenseTemplateListViewModel : ListViewModel<ExpenseTemplateListIte
     protected override async Task Delete()
     {
         // Nothing is deleted unless the user confirms.
-        var isConfirmed = await _messageDialog.ShowQuestionAsync(Common.l_delete + @"?", Common.l_delete + " " + OMS.Resources.Dictionary.l_expenseTemplateStatement);
+        var isConfirmed = await _messageDialog.ShowQuestionAsync(OMS.Resources.Dictionary.Delete + @"?", OMS.Resources.Dictionary.Delete + " " + OMS.Resources.Dictionary.l_expenseTemplateStatement);
         if (isConfirmed)
         {
             await base.Delete();

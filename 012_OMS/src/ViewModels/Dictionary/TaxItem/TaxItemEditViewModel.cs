@@ -131,7 +131,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 			
 			await ValidateNameUniqueAsync();
 			
-			ValidateAllProperties();
+			Validate();
 			return true;
 		}
 

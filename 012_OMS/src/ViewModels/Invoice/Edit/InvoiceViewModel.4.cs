@@ -346,13 +346,13 @@ namespace OMS.ViewModels.Invoice.Edit
         {
             // forceRaise is used because these values are computed from the lock state and have no
             // backing field whose change would trigger a notification.
-            RaisePropertyChanged(() => CanModify, forceRaise: true);
-            RaisePropertyChanged(() => IsBlockedByShipOrders, forceRaise: true);
-            RaisePropertyChanged(() => IsContractLocked, forceRaise: true);
-            RaisePropertyChanged(() => IsContractLockedWithoutEditRight, forceRaise: true);
-            RaisePropertyChanged(() => CanViewContractLockDetails, forceRaise: true);
-            RaisePropertyChanged(() => ContractLockRestrictionMessage, forceRaise: true);
-            RaisePropertyChanged(() => ContractLockBadgeTooltip, forceRaise: true);
+            RaisePropertyChanged(() => CanModify, force: true);
+            RaisePropertyChanged(() => IsBlockedByShipOrders, force: true);
+            RaisePropertyChanged(() => IsContractLocked, force: true);
+            RaisePropertyChanged(() => IsContractLockedWithoutEditRight, force: true);
+            RaisePropertyChanged(() => CanViewContractLockDetails, force: true);
+            RaisePropertyChanged(() => ContractLockRestrictionMessage, force: true);
+            RaisePropertyChanged(() => ContractLockBadgeTooltip, force: true);
 
             // Properties are raised before this guard so the header bindings update even when no
             // item view exists yet.

@@ -293,6 +293,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     /// </summary>
     public bool ShowMsrp => _settings?.ShowMSRPDiscountPercent ?? true;
 
+    public bool IsGroup => Model?.Type == ItemType.Group;
+
     public bool ShowMsrpSection => !IsGroup && ShowMsrp;
 
     public bool? Orderable => Model?.Orderable;
@@ -530,7 +532,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     {
         RaiseCanExecuteChanged();
         // The discount depends on level-1 selling prices, which child price rows can change.
-        RaisePropertyChanged(() => MSRPDiscountPercent, raisePropertyChanging: false, notifyCommands: true);
+        RaisePropertyChanged(() => MSRPDiscountPercent, fireOnChanging: false);
 	}
 
     protected override StorageSourceType AttachmentsSourceType => StorageSourceType.Item;
@@ -647,7 +649,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             // Detaching uses Model.Id after the save. For a new item that Id may still be null,
             // and 0 is passed instead.
             _itemGroupService.DetachItem(Model.Id.GetValueOrDefault());
-            DependencyLocator.DependencyContainer.Resolve<EventAggregator>().SendAsync(new RefreshItemGridMessage(item.Id));
+            DependencyLocatorBase.DependencyContainer.Resolve<EventAggregator>().SendAsync(new RefreshItemGridMessage(item.Id));
             ClosePanel();
         }
     }
@@ -699,8 +701,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     /// </summary>
     private async Task InitData()
     {
-        RaisePropertyChanged(nameof(TotalAvgCost), raisePropertyChanging:false, notifyCommands:true);
-        RaisePropertyChanged(nameof(TotalLastCost), raisePropertyChanging:false, notifyCommands:true);
+        RaisePropertyChanged(nameof(TotalAvgCost), fireOnChanging: false);
+        RaisePropertyChanged(nameof(TotalLastCost), fireOnChanging: false);
         var allItemClasses = await _itemClassService.GetAllShort();
         _itemClasses = new ObservableCollection<NameDescriptionDto>(allItemClasses);
         _selectedVendor = null;
@@ -806,7 +808,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         var barcodes = new List<ItemBarcodeEditViewModel>();
         foreach (var barcode in Model.ItemBarcodes)
         {
-            var viewModel = DependencyLocator.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
+            var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
             viewModel.ParentViewModel = this;
             viewModel.Initialize().Forget();
             viewModel.Model = barcode;
@@ -817,7 +819,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
         // more barcodes gets no blank rows.
         for (var i = 0; i < 5 - Model.ItemBarcodes.Count; i++)
         {
-            var barcode = DependencyLocator.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
+            var barcode = DependencyLocatorBase.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
             barcode.ParentViewModel = this;
             barcode.Model = new ItemBarcodeDto { ItemId = Model.Id, CreateInOtherSystems = true };
             barcode.Initialize().Forget();
@@ -1040,7 +1042,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
 
     private ItemBarcodeEditViewModel AddBarcode()
     {
-        var barcode = DependencyLocator.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
+        var barcode = DependencyLocatorBase.DependencyContainer.Resolve<ItemBarcodeEditViewModel>();
         barcode.ParentViewModel = this;
         barcode.Initialize().Forget();
         barcode.Model = new ItemBarcodeDto { ItemId = Model.Id, CreateInOtherSystems = true };
@@ -1104,7 +1106,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
                     break;
             }
 
-            var viewModel = DependencyLocator.DependencyContainer.Resolve<ItemPriceLevelViewModel>();
+            var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemPriceLevelViewModel>();
             viewModel.ParentViewModel = this;
             viewModel.Initialize();
             viewModel.Map(priceLevel, isPriceLevelRequired);

@@ -184,7 +184,7 @@ namespace OMS.ViewModels.Item.ItemVariation
             // The validation manager is set up after the data loads, so the loaded values raise no
             // errors. The parent then rechecks its own status against this question.
             await InitializeInternal();
-            this.InitValidationManager(isEnabled: false);
+            this.InitValidationManager(forceEnable: false);
             ValidationManager.Enabled = DefaultValidationMode;
             ParentViewModel?.CheckValidationStatus();
         }

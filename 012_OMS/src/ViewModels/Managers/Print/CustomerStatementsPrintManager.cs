@@ -66,7 +66,11 @@ namespace OMS.ViewModels.Managers.Print
 			}
 		}
 
-		public async Task<string> GetReportPathAfterSave(IList<CustomerStatementsDataSourceRow> dataSources, bool saveForOutlook = false)
+		/// <summary>
+		/// open shows the folder afterwards; bulk writes every statement into one PDF instead of one
+		/// file per customer.
+		/// </summary>
+		public async Task<string> GetReportPathAfterSave(IList<CustomerStatementsDataSourceRow> dataSources, bool saveForOutlook = false, bool open = false, bool bulk = false)
 		{
 			string folderPath = null;
 
@@ -90,6 +94,22 @@ namespace OMS.ViewModels.Managers.Print
 
 			folderPath = folderPath.TrimEnd('\\');
             var res = "";
+			if (bulk)
+			{
+				var bulkFilePath = folderPath + @$"\Customer_Statement_{DateTime.Now:yyyy-MM-dd-hh_mm_ss}.pdf";
+				var bulkReport = new CustomersStatementsReport()
+				{
+					DataSource = dataSources
+				};
+
+				var bulkStream = new MemoryStream();
+				await bulkReport.ExportToPdfAsync(bulkStream);
+				await using var bulkFileStream = File.Create(bulkFilePath);
+				bulkStream.Seek(0, SeekOrigin.Begin);
+				await bulkStream.CopyToAsync(bulkFileStream);
+				res = bulkFilePath;
+			}
+			else
 			foreach (var dataSource in dataSources)
 			{
 				string sanitizedCustomerName = PathSanitizer.SanitizeFilename(dataSource.CustomerName);
@@ -123,6 +143,11 @@ namespace OMS.ViewModels.Managers.Print
 
 			// Folder mode returns the folder for opening; temp mode returns only the last file
 			// written, or "" when the list is empty.
+			if (open)
+			{
+				_dialogHelper.OpenFolder(folderPath);
+			}
+
 			return !saveForOutlook ? folderPath : res;
 		}
 	}

@@ -36,6 +36,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public ChartOfAccountShortInfoDto VendorBankChartOfAccount
         {
             get { return Model.VendorBankChartOfAccount; }
+            set { Model.VendorBankChartOfAccount = value; }
         }
 
         /// <summary>
@@ -53,11 +54,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string AddedByUserName
         {
             get { return Model.AddedByUserName; }
+            set { Model.AddedByUserName = value; }
         }
 
         public bool SendEmail
         {
             get { return Model.SendEmail; }
+            set { Model.SendEmail = value; }
         }
 
         #endregion

@@ -128,6 +128,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string AddedByUserName
         {
             get { return Model.AddedByUserName; }
+            set { Model.AddedByUserName = value; }
         }
 
         public bool SendEmail

@@ -77,6 +77,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public DateTime? PaymentDate
         {
             get { return Model.PaymentDate; }
+            set { Model.PaymentDate = value; }
         }
 
         public bool UIIgnorable

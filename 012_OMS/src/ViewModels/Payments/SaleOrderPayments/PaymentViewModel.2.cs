@@ -104,7 +104,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// </summary>
     public bool ValidateWriteOffByAmountDueWithoutWriteOff => !ValidateWriteOffByAmountDue;
     public bool WriteOffPayment { get => _writeOffPayment; set => SetProperty(() => WriteOffPayment, ref _writeOffPayment, value); }
-    public bool IsWriteOffEditing => _isWriteOffEditing;
+    public bool IsWriteOffEditing { get => _isWriteOffEditing; set => SetProperty(() => IsWriteOffEditing, ref _isWriteOffEditing, value); }
     public bool WriteOffWasManuallyApplied { get; set; }
 
     /// <summary>
@@ -119,10 +119,10 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [NumericMaxValueRule(MaxValueProperty = nameof(AmountDueWithoutWriteOff),
         IsDisableValidationProperty = nameof(NotNeedWriteOffValidation),
         IsEnableValidationProperty = nameof(ValidateWriteOffByAmountDueWithoutWriteOff))]
-    public decimal? EditingWriteOffAmount => _editingWriteOffAmount;
+    public decimal? EditingWriteOffAmount { get => _editingWriteOffAmount; set => SetProperty(() => EditingWriteOffAmount, ref _editingWriteOffAmount, value); }
 
     public decimal WriteOffAmount { get => _writeOffAmount; set => SetProperty(() => WriteOffAmount, ref _writeOffAmount, value); }
-    public decimal AppliedWriteOffAmount => _appliedWriteOffAmount;
+    public decimal AppliedWriteOffAmount { get => _appliedWriteOffAmount; set => SetProperty(() => AppliedWriteOffAmount, ref _appliedWriteOffAmount, value); }
     public IList<AppliedWriteOffModel> AppliedWriteOffs { get => _appliedWriteOffs; set => SetProperty(() => AppliedWriteOffs, ref _appliedWriteOffs, value); }
     public bool NotWriteOffPayment => !WriteOffPayment;
 
@@ -147,7 +147,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [StringLengthRule(11, null,
         IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount),
         Order = 0)]
-    public string CashCheckNumber => _cashCheckNumber;
+    public string CashCheckNumber { get => _cashCheckNumber; set => SetProperty(() => CashCheckNumber, ref _cashCheckNumber, value); }
 
     /// <summary>
     /// The vendor bank and card accounts below are required only for vendor payments.
@@ -183,8 +183,8 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(IsDisableValidationProperty = nameof(WithoutVendorChartOfAccount))]
     public ChartOfAccountShortInfoDto SelectedVendorCashBankChartOfAccount { get => _selectedVendorCashBankChartOfAccount; set => SetProperty(() => SelectedVendorCashBankChartOfAccount, ref _selectedVendorCashBankChartOfAccount, value); }
 
-    public CustomerAchAccountModel SelectedCustomerAchCheck => _selectedCustomerAchCheck;
-    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorCreditCardChartOfAccounts => _vendorCreditCardChartOfAccounts;
+    public CustomerAchAccountModel SelectedCustomerAchCheck { get => _selectedCustomerAchCheck; set => SetProperty(() => SelectedCustomerAchCheck, ref _selectedCustomerAchCheck, value); }
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorCreditCardChartOfAccounts { get => _vendorCreditCardChartOfAccounts; set => SetProperty(() => VendorCreditCardChartOfAccounts, ref _vendorCreditCardChartOfAccounts, value); }
     public ChartOfAccountShortInfoDto SelectedCustomerDepositCashBankChartOfAccount { get => _selectedCustomerDepositCashBankChartOfAccount; set => SetProperty(() => SelectedCustomerDepositCashBankChartOfAccount, ref _selectedCustomerDepositCashBankChartOfAccount, value); }
 
     /// <summary>
@@ -226,10 +226,10 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [RequiredRule(IsEnableValidationProperty = nameof(IsVendorTransferCreditCardBankChartOfAccount))]
     public VendorListDto SelectedCustomerDepositCreditCardVendor { get => _selectedCustomerDepositCreditCardVendor; set => SetProperty(() => SelectedCustomerDepositCreditCardVendor, ref _selectedCustomerDepositCreditCardVendor, value); }
 
-    public ObservableRangeCollection<ChartOfAccountShortInfoDto> CustomerDepositChartOfAccounts => _customerDepositChartOfAccounts;
-    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorBankChartOfAccounts => _vendorBankChartOfAccounts;
-    public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
-    public ObservableRangeCollection<CustomerAchAccountModel> CustomerAchChecks => _customerAchChecks;
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> CustomerDepositChartOfAccounts { get => _customerDepositChartOfAccounts; set => SetProperty(() => CustomerDepositChartOfAccounts, ref _customerDepositChartOfAccounts, value); }
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> VendorBankChartOfAccounts { get => _vendorBankChartOfAccounts; set => SetProperty(() => VendorBankChartOfAccounts, ref _vendorBankChartOfAccounts, value); }
+    public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value); }
+    public ObservableRangeCollection<CustomerAchAccountModel> CustomerAchChecks { get => _customerAchChecks; set => SetProperty(() => CustomerAchChecks, ref _customerAchChecks, value); }
     public bool SendEmail { get => _sendEmail; set => SetProperty(() => SendEmail, ref _sendEmail, value); }
     public CashRegisterDto LoggedCashRegister { get => _loggedCashRegister; set => SetProperty(() => LoggedCashRegister, ref _loggedCashRegister, value); }
     public decimal RealApplied { get; set; }
@@ -319,7 +319,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public string CheckMemo => _checkMemo;
 
-    public DateTime? PaymentPartDate => _paymentPartDate;
+    public DateTime? PaymentPartDate { get => _paymentPartDate; set => SetProperty(() => PaymentPartDate, ref _paymentPartDate, value); }
 
     [RequiredRule]
     public WarehouseDto Warehouse { get => _warehouse; set => SetProperty(() => Warehouse, ref _warehouse, value); }
@@ -375,7 +375,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [ActionRule(Order = 2, Action = nameof(ValidateCashAmount), ErrorMessage = "Unable to refund more than Total")]
     public decimal? CashAmount { get => _cashAmount; set => SetProperty(() => CashAmount, ref _cashAmount, value); }
 
-    public string CashMemo => _cashMemo;
+    public string CashMemo { get => _cashMemo; set => SetProperty(() => CashMemo, ref _cashMemo, value); }
 
     #endregion
 
@@ -424,11 +424,11 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [ActionRule(Action = nameof(ValidateGiftCardAmount), ErrorMessage = "Unable to overpay by gift card")]
     public decimal? GiftCardAmount { get => _giftCardAmount; set => SetProperty(() => GiftCardAmount, ref _giftCardAmount, value); }
 
-    public decimal GiftCardBalance => _giftCardBalance;
+    public decimal GiftCardBalance { get => _giftCardBalance; set => SetProperty(() => GiftCardBalance, ref _giftCardBalance, value); }
 
-    public WarehouseDto GiftCardWarehouse => _giftCardWarehouse;
+    public WarehouseDto GiftCardWarehouse { get => _giftCardWarehouse; set => SetProperty(() => GiftCardWarehouse, ref _giftCardWarehouse, value); }
 
-    public bool GiftCardActive => _giftCardActive;
+    public bool GiftCardActive { get => _giftCardActive; set => SetProperty(() => GiftCardActive, ref _giftCardActive, value); }
 
     public string SearchGiftCardQuery { get => _searchGiftCardQuery; set => SetProperty(() => SearchGiftCardQuery, ref _searchGiftCardQuery, value); }
 
@@ -448,9 +448,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public DateTime? VoucherExpirationDate { get => _voucherExpirationDate; set => SetProperty(() => VoucherExpirationDate, ref _voucherExpirationDate, value); }
 
-    public decimal? VoucherBalance => _voucherBalance;
+    public decimal? VoucherBalance { get => _voucherBalance; set => SetProperty(() => VoucherBalance, ref _voucherBalance, value); }
 
-    public WarehouseDto VoucherWarehouse => _voucherWarehouse;
+    public WarehouseDto VoucherWarehouse { get => _voucherWarehouse; set => SetProperty(() => VoucherWarehouse, ref _voucherWarehouse, value); }
 
     public string SearchVoucherQuery => _searchVoucherQuery;
 

@@ -53,6 +53,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return -_refund;
             }
+            set
+            {
+                SetProperty(() => Refund, ref _refund, -value);
+            }
         }
 
         public ICollectionView CardsView { get; }
@@ -155,6 +159,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return _selectedCreditCard;
             }
+            set
+            {
+                SetProperty(() => SelectedCreditCard, ref _selectedCreditCard, value);
+            }
         }
 
         public ObservableRangeCollection<SalesRepresentativeDto> SalesReps
@@ -162,6 +170,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get
             {
                 return _salesReps;
+            }
+            set
+            {
+                SetProperty(() => SalesReps, ref _salesReps, value);
             }
         }
 
@@ -183,6 +195,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 return Model?.Deposit;
             }
+            set
+            {
+                Model.Deposit = value;
+            }
         }
 
         public ObservableRangeCollection<CustomerCreditCardDto> CustomerCreditCards
@@ -190,6 +206,10 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get
             {
                 return _customerCreditCards;
+            }
+            set
+            {
+                SetProperty(() => CustomerCreditCards, ref _customerCreditCards, value);
             }
         }
 

@@ -188,7 +188,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         RaisePropertiesChanged();
     }
 
-    public void UpdateTotal(bool changedByAppliedCredit)
+    public void UpdateTotal(bool changedByAppliedCredit = false)
     {
         RaisePropertiesChanged();
         // The flag tells listeners whether the total changed because a credit was applied or
@@ -256,5 +256,6 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     public ObservableRangeCollection<VendorListDto> CustomerDepositVendors
     {
         get => _customerDepositVendors;
+        set => SetProperty(() => CustomerDepositVendors, ref _customerDepositVendors, value);
     }
 }

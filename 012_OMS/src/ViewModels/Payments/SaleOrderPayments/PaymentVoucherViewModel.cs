@@ -30,5 +30,5 @@ public class PaymentVoucherViewModel : PaymentPartBaseViewModel<PaymentVoucherMo
     }
 
     public long VoucherId { get => Model.VoucherId; set { Model.VoucherId = value; RaisePropertyChanged(() => VoucherId); } }
-    public DateTime? VoucherExpirationDate => Model.VoucherExpirationDate;
+    public DateTime? VoucherExpirationDate { get => Model.VoucherExpirationDate; set => Model.VoucherExpirationDate = value; }
 }

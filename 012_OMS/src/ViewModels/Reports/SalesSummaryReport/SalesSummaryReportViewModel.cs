@@ -327,7 +327,7 @@ public class SalesSummaryReportViewModel : BaseSalesRepReportViewModel<SalesSumm
 
         // The two column names and the column source key identify the saved column layout.
         // Renaming either loses the stored user choice.
-        return await ColumnSelector.Init(columns, columnSource: "SalesSummaryReportColumns");
+        return await ColumnSelector.Init(columns, tableKey: "SalesSummaryReportColumns");
     }
 
     protected override async Task RefreshCounters()

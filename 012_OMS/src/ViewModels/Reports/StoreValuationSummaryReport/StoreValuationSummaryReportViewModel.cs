@@ -256,15 +256,15 @@ public class StoreValuationSummaryReportViewModel :
 
         vm = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         // Cost-related columns are shown only while ShowCost is true.
-        vm.Map("Stock Value", true, visibility: () => ShowCost);
+        vm.Map("Stock Value", true, showAction: () => ShowCost);
         items.Add(vm);
 
         vm = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        vm.Map("Landed Value", true, visibility: () => ShowCost);
+        vm.Map("Landed Value", true, showAction: () => ShowCost);
         items.Add(vm);
 
         vm = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        vm.Map("Total Value", true, visibility: () => ShowCost);
+        vm.Map("Total Value", true, showAction: () => ShowCost);
         items.Add(vm);
 
         return await ColumnSelector.Init(items, "StoreValuationSummaryReportColumns");

@@ -74,7 +74,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public decimal? SubtotalAmount { get => Model.SubtotalAmount; set => SetProperty(() => SubtotalAmount, () => Model.SubtotalAmount, Model, value); }
         public string SubtotalDescription => Model.SubtotalDescription;
-        public bool IsSubtotal => Model.IsSubtotal;
+        public bool IsSubtotal { get => Model.IsSubtotal; set => SetProperty(() => IsSubtotal, () => Model.IsSubtotal, Model, value); }
         
         public bool SkipSubTotal => Status == SaleOrderItemStatus.Void;
 
@@ -148,14 +148,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool HasLinkedQuotes => Model.HasLinkedQuotes;
         public bool IsProcessed => Model.IsProcessed;
 
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
 
-        public ObservableRangeCollection<SellingItemModel> Items => _items;
+        public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
         public bool IsItemVariationSuggested => Model.IsItemVariationSuggested;
 
-        public decimal? OriginalQty => Model.OriginalQty;
-        public ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
+        public decimal? OriginalQty { get => Model.OriginalQty; set => SetProperty(() => OriginalQty, () => Model.OriginalQty, Model, value); }
+        public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => SetProperty(() => TaxCodes, ref _taxCodes, value); }
 
         public bool CanChange => Model.CanChange && !ParentViewModel.IsContractLockedWithoutEditRight;
 
@@ -163,7 +163,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #region Area
 
-        public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas => _dynamicDictionaryAreas;
+        public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas { get => _dynamicDictionaryAreas; set => SetProperty(() => DynamicDictionaryAreas, ref _dynamicDictionaryAreas, value); }
 
         public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
 
@@ -185,7 +185,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #region QuotingItemModel
 
-        public bool HasUomExtendedSettings => _hasUomExtendedSettings;
+        public bool HasUomExtendedSettings { get => _hasUomExtendedSettings; set => SetProperty(() => HasUomExtendedSettings, ref _hasUomExtendedSettings, value); }
 
         public List<NameModel> LinkedDocuments => Model.LinkedDocuments;
 
@@ -219,14 +219,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool IsShowPriceLevelIcon => !IsEmptyItem;
 
-        public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
+        public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates { get => _priceLevelRates; set => SetProperty(() => PriceLevelRates, ref _priceLevelRates, value); }
 
         public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
 
-        public string RateInfoMessage => !CanViewItemCost ? null : _rateInfoMessage;
+        public string RateInfoMessage { get => !CanViewItemCost ? null : _rateInfoMessage; set => SetProperty(() => RateInfoMessage, ref _rateInfoMessage, value); }
 
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
-        public ObservableCollection<TagModel> Tags => Model.Tags;
+        public ObservableCollection<TagModel> Tags { get => Model.Tags; set => SetProperty(() => Tags, () => Model.Tags, Model, value); }
         public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
         public CreateItemAdjustmentShortModel Adjustment => Model.Adjustment;
 
@@ -355,7 +355,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // Only lines waiting to be quoted can be cancelled back; any other status leaves the
             // line untouched.
-            if (Status != SaleOrderItemStatus.ToBeQuotedItem) return;
+            if (Status != SaleOrderItemStatus.ToBeQuoted) return;
 
             Status = SaleOrderItemStatus.Open;
             // Estimates get an invoicable allocation; every other order type goes back to not
@@ -367,7 +367,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             // The order's quoting status reopens only after its last to-be-quoted line is
             // cancelled.
-            if (ParentViewModel.OrderItems.Count(x => x.Status == SaleOrderItemStatus.ToBeQuotedItem) <= 0)
+            if (ParentViewModel.OrderItems.Count(x => x.Status == SaleOrderItemStatus.ToBeQuoted) <= 0)
                 ParentViewModel.QuotingStatus = SaleOrderQuotingStatus.Open;
 
             UpdateStatus(false);

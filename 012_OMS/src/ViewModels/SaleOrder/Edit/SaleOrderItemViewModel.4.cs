@@ -156,11 +156,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
                         // both are on.
                         if (ParentViewModel.AutoAddItemToExistingPO)
                         {
-                            AllocationType = AllocationType.AddIntoExistPO;
+                            AllocationType = AllocationType.AddIntoExistingPO;
                         }
                         else
                         {
-                            AllocationType = AllocationType.AddIntoExistPOAndMerge;
+                            AllocationType = AllocationType.AddIntoExistingPOAndMergeQty;
                         }
 
                         // An existing PO choice is kept. Otherwise the PO that already lists this
@@ -407,11 +407,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                     {
                                         if (ParentViewModel.AutoAddItemToExistingPO)
                                         {
-                                            AllocationType = AllocationType.AddIntoExistPO;
+                                            AllocationType = AllocationType.AddIntoExistingPO;
                                         }
                                         else
                                         {
-                                            AllocationType = AllocationType.AddIntoExistPOAndMerge;
+                                            AllocationType = AllocationType.AddIntoExistingPOAndMergeQty;
                                         }
 
                                         if (Model.AddIntoExistingPurchaseOrder == null)
@@ -519,7 +519,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             UpdateCanEditSettings();
             // Status is refreshed without resetting it.
-            UpdateStatus(reSetStatus: false);
+            UpdateStatus(false);
         }
 
         protected override void SelectedInternal()

@@ -232,7 +232,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private void EditSettings()
         {
-            ParentViewModel.CheckAllocationInfo(viewModel: this);
+            ParentViewModel.CheckAllocationInfo(false, this);
         }
 
         private void TryCreateNotes(bool skipCreatingQuestions = true)
@@ -263,7 +263,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task<bool> SearchTaxCodesByName(SearchFilterModel filter)
         {
-            var items = await _taxCodeService.Search(filter, goto404WhenNotFoundResult: true);
+            var items = await _taxCodeService.Search(filter);
 
             // A zero Skip starts a new search and replaces the list; any other Skip is a following
             // page and is appended.

@@ -65,7 +65,7 @@ public partial class SaleOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
 	    {
 		    Data.ItemId = (long) SelectedItemShortModel.Id;
 		    Data.UnitOfMeasureSetId = (long) SelectedItemShortModel.AdditionalInfo.UnitOfMeasureSetId;
-            Data.BusinessObjectType = BusinessObjectType.SALE_ORDER;
+            Data.BusinessObjectType = BusinessObjectType.SaleOrder;
             Data.CustomerId = ParentViewModel.SelectedCustomer?.Id;
 
             // Falls back to the item's default unit when the line has none yet.

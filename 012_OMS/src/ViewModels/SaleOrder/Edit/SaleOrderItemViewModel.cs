@@ -225,9 +225,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public string ItemNameString => Model?.Item?.Name;
         public string ManufacturerPartNumber => Model.Item?.ManufacturerPartNumber;
-        public bool IsCostWarning => _isCostWarning;
-        public bool ShowDamagedIcon => _showDamagedIcon;
-        public string? CostWarningMessage => _costWarningMessage;
+        public bool IsCostWarning { get => _isCostWarning; set => SetProperty(() => IsCostWarning, ref _isCostWarning, value); }
+        public bool ShowDamagedIcon { get => _showDamagedIcon; set => SetProperty(() => ShowDamagedIcon, ref _showDamagedIcon, value); }
+        public string? CostWarningMessage { get => _costWarningMessage; set => SetProperty(() => CostWarningMessage, ref _costWarningMessage, value); }
         /// <summary>
         /// False when no item or no additional info is loaded.
         /// </summary>
@@ -239,11 +239,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// Null when no unit of measure is selected.
         /// </summary>
         public string UnitOfMeasureAbbreviation => SelectedUnitOfMeasure?.Abbreviation;
-        public decimal RealAvailableQty => Model.RealAvailableQty;
-        public bool NeedRate => _needRate;
-        public bool NeedAmount => _needAmount;
-        public bool NeedQty => _needQty;
-        public IList<NameDto>? Lots => _lots;
+        public decimal RealAvailableQty { get => Model.RealAvailableQty; set => SetProperty(() => RealAvailableQty, () => Model.RealAvailableQty, Model, value); }
+        public bool NeedRate { get => _needRate; set => SetProperty(() => NeedRate, ref _needRate, value); }
+        public bool NeedAmount { get => _needAmount; set => SetProperty(() => NeedAmount, ref _needAmount, value); }
+        public bool NeedQty { get => _needQty; set => SetProperty(() => NeedQty, ref _needQty, value); }
+        public IList<NameDto>? Lots { get => _lots; set => SetProperty(() => Lots, ref _lots, value); }
         /// <summary>
         /// Zero while the lot list has not been loaded.
         /// </summary>
@@ -333,6 +333,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public virtual decimal? Ordered
         {
             get => Model.Qty;
+            set => SetProperty(() => Ordered, () => Model.Qty, Model, value);
         }
 
         public decimal? OriginalDraftQty
@@ -353,7 +354,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool AllowEditSoIfDocumentsPrintOnTheShippingSchedule => ParentViewModel?.AllowEditSoIfDocumentsPrintOnTheShippingSchedule ?? true;
 
         [RequiredRule("“Tax” field is required", IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode), RuleGroup = "Items Tab")]
-        public virtual TaxCodeDto? SelectedTaxCode => Model.TaxCode;
+        public virtual TaxCodeDto? SelectedTaxCode { get => Model.TaxCode; set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value); }
 
         /// <summary>
         /// The tax code is not required without an item, for empty, other-charge and sales-tax
@@ -378,8 +379,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
         public decimal? TaxAmount => _taxAmount;
 
-        public bool HasPiecePerUnitRule => _hasPiecePerUnitRule;
-        public decimal? PiecesPerUnit => Model.PiecesPerUnit;
+        public bool HasPiecePerUnitRule { get => _hasPiecePerUnitRule; set => SetProperty(() => HasPiecePerUnitRule, ref _hasPiecePerUnitRule, value); }
+        public decimal? PiecesPerUnit { get => Model.PiecesPerUnit; set => SetProperty(() => PiecesPerUnit, () => Model.PiecesPerUnit, Model, value); }
         public decimal? RatePerPiece => Model.RatePerPiece;
         public PointOfSaleProcessingActionType PointOfSaleProcessingActionType => Model.PointOfSaleProcessingActionType;
         public decimal? PiecesQty => Model.PiecesQty;
@@ -419,7 +420,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         public bool CanViewItemCost { get; set; }
-        public decimal? OriginalRate => _originalRate;
+        public decimal? OriginalRate { get => _originalRate; set => SetProperty(() => OriginalRate, ref _originalRate, value); }
 
         public bool DontUpdatePriceAutomatically => SelectedItemShortModel?.AdditionalInfo?.DontUpdatePriceAutomatically ?? false;
 
@@ -433,15 +434,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #endregion Validation Support
 
-        public decimal AvailableQty => Model.AvailableQty;
-        public decimal NonAvailableQty => Model.NonAvailableQty;
+        public decimal AvailableQty { get => Model.AvailableQty; set => SetProperty(() => AvailableQty, () => Model.AvailableQty, Model, value); }
+        public decimal NonAvailableQty { get => Model.NonAvailableQty; set => SetProperty(() => NonAvailableQty, () => Model.NonAvailableQty, Model, value); }
         public long? GroupId { get => Model.GroupId; set => SetProperty(() => GroupId, () => Model.GroupId, Model, value); }
 
         public virtual bool CanVoidItem => Model.CanVoidItem;
         public virtual bool CanRejectItem => Model.CanRejectItem;
         public virtual bool CanDeleteItem => Model.CanDeleteItem;
 
-        public SaleOrderItemStatus Status => Model.Status;
+        public SaleOrderItemStatus Status { get => Model.Status; set => SetProperty(() => Status, () => Model.Status, Model, value); }
         public SaleOrderItemSubStatus SubStatus => Model.SubStatus;
         public DateTime? EstTimeOfArrival => Model.EstTimeOfArrival;
         public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
@@ -462,19 +463,19 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        public bool IsInventoryOrCustomAssemblyItem => _isInventoryOrCustomAssemblyItem;
+        public bool IsInventoryOrCustomAssemblyItem { get => _isInventoryOrCustomAssemblyItem; set => SetProperty(() => IsInventoryOrCustomAssemblyItem, ref _isInventoryOrCustomAssemblyItem, value); }
 
         /// <summary>
         /// Settings stay read-only on a contract locked for this user, even after _canEditSettings
         /// is set.
         /// </summary>
-        public bool CanEditSettings => _canEditSettings && !ParentViewModel.IsContractLockedWithoutEditRight;
+        public bool CanEditSettings { get => _canEditSettings && !ParentViewModel.IsContractLockedWithoutEditRight; set => SetProperty(() => CanEditSettings, ref _canEditSettings, value); }
 
-        public decimal Tax => Model.Tax;
+        public decimal Tax { get => Model.Tax; set => SetProperty(() => Tax, () => Model.Tax, Model, value); }
 
-        public string TaxMessage => _taxMessage;
+        public string TaxMessage { get => _taxMessage; set => SetProperty(() => TaxMessage, ref _taxMessage, value); }
 
-        public bool IsDropShip => Model.IsDropShip;
+        public bool IsDropShip { get => Model.IsDropShip; set => SetProperty(() => IsDropShip, () => Model.IsDropShip, Model, value); }
         public bool IsPickUpItem => Model.IsPickUpItem;
     }
 }

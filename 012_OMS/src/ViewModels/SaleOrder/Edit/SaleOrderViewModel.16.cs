@@ -119,7 +119,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             // saveSettings: true persists the user's choices under the key above. The bool
             // returned is whatever Init reports and is passed straight through.
-            return await ExpensesColumnSelector.Init(columnSelectors, columnSelectorSettingsKey: "Sale Order Edit Expences", saveSettings: true);
+            return await ExpensesColumnSelector.Init(columnSelectors, tableKey: "Sale Order Edit Expences", checkServerData: true);
         }
 
         /// <summary>

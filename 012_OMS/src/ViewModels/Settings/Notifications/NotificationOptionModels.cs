@@ -12,8 +12,8 @@ namespace OMS.ViewModels.Settings.Notifications
         private string _address;
         private bool _onlyIfShortPicked;
 
-        public string Address => _address;
-        public bool OnlyIfShortPicked => _onlyIfShortPicked;
+        public string Address { get => _address; set => SetProperty(ref _address, value); }
+        public bool OnlyIfShortPicked { get => _onlyIfShortPicked; set => SetProperty(ref _onlyIfShortPicked, value); }
     }
 
     public class CustomerOrderUpdatesExternalEmailRowModel : SimpleNotifyModel

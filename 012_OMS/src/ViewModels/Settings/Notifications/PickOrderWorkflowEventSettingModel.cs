@@ -63,34 +63,34 @@ public class PickOrderWorkflowEventSettingModel : NotificationObject
     /// </summary>
     public bool SupportsOnlyIfShortPicked { get; set; }
 
-    public bool EnableNotification { get => _enableNotification; }
-    public bool AssignedPopup { get => _assignedPopup; }
-    public bool AssignedEmail { get => _assignedEmail; }
-    public bool AssignedSms { get => _assignedSms; }
+    public bool EnableNotification { get => _enableNotification; set => SetProperty(ref _enableNotification, value); }
+    public bool AssignedPopup { get => _assignedPopup; set => SetProperty(ref _assignedPopup, value); }
+    public bool AssignedEmail { get => _assignedEmail; set => SetProperty(ref _assignedEmail, value); }
+    public bool AssignedSms { get => _assignedSms; set => SetProperty(ref _assignedSms, value); }
     /// <summary>
     /// Each recipient group has its own short-pick flag, so one group can be limited to short picks
     /// while another is not.
     /// </summary>
-    public bool AssignedOnlyIfShortPicked { get => _assignedOnlyIfShortPicked; }
-    public bool DocumentCreatorPopup { get => _documentCreatorPopup; }
-    public bool DocumentCreatorEmail { get => _documentCreatorEmail; }
-    public bool DocumentCreatorSms { get => _documentCreatorSms; }
-    public bool DocumentCreatorOnlyIfShortPicked { get => _documentCreatorOnlyIfShortPicked; }
+    public bool AssignedOnlyIfShortPicked { get => _assignedOnlyIfShortPicked; set => SetProperty(ref _assignedOnlyIfShortPicked, value); }
+    public bool DocumentCreatorPopup { get => _documentCreatorPopup; set => SetProperty(ref _documentCreatorPopup, value); }
+    public bool DocumentCreatorEmail { get => _documentCreatorEmail; set => SetProperty(ref _documentCreatorEmail, value); }
+    public bool DocumentCreatorSms { get => _documentCreatorSms; set => SetProperty(ref _documentCreatorSms, value); }
+    public bool DocumentCreatorOnlyIfShortPicked { get => _documentCreatorOnlyIfShortPicked; set => SetProperty(ref _documentCreatorOnlyIfShortPicked, value); }
 
-    public bool SalesRepPopup { get => _salesRepPopup; }
-    public bool SalesRepEmail { get => _salesRepEmail; }
-    public bool SalesRepSms { get => _salesRepSms; }
-    public bool SalesRepOnlyIfShortPicked { get => _salesRepOnlyIfShortPicked; }
+    public bool SalesRepPopup { get => _salesRepPopup; set => SetProperty(ref _salesRepPopup, value); }
+    public bool SalesRepEmail { get => _salesRepEmail; set => SetProperty(ref _salesRepEmail, value); }
+    public bool SalesRepSms { get => _salesRepSms; set => SetProperty(ref _salesRepSms, value); }
+    public bool SalesRepOnlyIfShortPicked { get => _salesRepOnlyIfShortPicked; set => SetProperty(ref _salesRepOnlyIfShortPicked, value); }
 
-    public ColorModel? SelectedPopupColor { get => _selectedPopupColor; }
-    public long? PopupTemplateId { get => _popupTemplateId; }
-    public long? EmailTemplateId { get => _emailTemplateId; }
-    public long? SmsTemplateId { get => _smsTemplateId; }
-    public EmailTemplateDto? PopupTemplate { get => _popupTemplate; }
-    public EmailTemplateDto? EmailTemplate { get => _emailTemplate; }
-    public EmailTemplateDto? SmsTemplate { get => _smsTemplate; }
-    public ObservableCollection<WorkflowEventUserChannelModel>? UserChannels { get => _userChannels; }
+    public ColorModel? SelectedPopupColor { get => _selectedPopupColor; set => SetProperty(ref _selectedPopupColor, value); }
+    public long? PopupTemplateId { get => _popupTemplateId; set => SetProperty(ref _popupTemplateId, value); }
+    public long? EmailTemplateId { get => _emailTemplateId; set => SetProperty(ref _emailTemplateId, value); }
+    public long? SmsTemplateId { get => _smsTemplateId; set => SetProperty(ref _smsTemplateId, value); }
+    public EmailTemplateDto? PopupTemplate { get => _popupTemplate; set => SetProperty(ref _popupTemplate, value); }
+    public EmailTemplateDto? EmailTemplate { get => _emailTemplate; set => SetProperty(ref _emailTemplate, value); }
+    public EmailTemplateDto? SmsTemplate { get => _smsTemplate; set => SetProperty(ref _smsTemplate, value); }
+    public ObservableCollection<WorkflowEventUserChannelModel>? UserChannels { get => _userChannels; set => SetProperty(ref _userChannels, value); }
 
-    public ObservableCollection<ExternalRecipientModel>? ExternalEmails { get => _externalEmails; }
-    public ObservableCollection<ExternalRecipientModel>? ExternalPhones { get => _externalPhones; }
+    public ObservableCollection<ExternalRecipientModel>? ExternalEmails { get => _externalEmails; set => SetProperty(ref _externalEmails, value); }
+    public ObservableCollection<ExternalRecipientModel>? ExternalPhones { get => _externalPhones; set => SetProperty(ref _externalPhones, value); }
 }

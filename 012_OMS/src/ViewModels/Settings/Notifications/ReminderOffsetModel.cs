@@ -14,9 +14,9 @@ public class ReminderOffsetModel : NotificationObject
     private ReminderTimeUnit _unit = ReminderTimeUnit.Minutes;
     private bool _isBefore = true;
 
-    public decimal Amount { get => _amount; }
-    public ReminderTimeUnit Unit { get => _unit; }
-    public bool IsBefore { get => _isBefore; }
+    public decimal Amount { get => _amount; set => SetProperty(ref _amount, value); }
+    public ReminderTimeUnit Unit { get => _unit; set => SetProperty(ref _unit, value); }
+    public bool IsBefore { get => _isBefore; set => SetProperty(ref _isBefore, value); }
 
     public string DisplayLabel {
         get {

@@ -17,5 +17,5 @@ public class SafetyStockDigestUserRecipientModel : NotificationObject
     /// </summary>
     public bool HasEmail => !string.IsNullOrWhiteSpace(UserEmail);
 
-    public bool Email { get => _email; }
+    public bool Email { get => _email; set => SetProperty(ref _email, value); }
 }

@@ -44,57 +44,57 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public string DisplayName { get; set; }
 
-		public bool Enabled => _enabled;
+		public bool Enabled { get => _enabled; set => SetProperty(ref _enabled, value); }
 
-		public bool InAppEnabled => _inAppEnabled;
+		public bool InAppEnabled { get => _inAppEnabled; set => SetProperty(ref _inAppEnabled, value); }
 
-		public bool EmailEnabled => _emailEnabled;
+		public bool EmailEnabled { get => _emailEnabled; set => SetProperty(ref _emailEnabled, value); }
 
-		public bool SmsEnabled => _smsEnabled;
+		public bool SmsEnabled { get => _smsEnabled; set => SetProperty(ref _smsEnabled, value); }
 
-		public long? PopupTemplateId => _popupTemplateId;
+		public long? PopupTemplateId { get => _popupTemplateId; set => SetProperty(ref _popupTemplateId, value); }
 
-		public long? EmailTemplateId => _emailTemplateId;
+		public long? EmailTemplateId { get => _emailTemplateId; set => SetProperty(ref _emailTemplateId, value); }
 
-		public long? SmsTemplateId => _smsTemplateId;
+		public long? SmsTemplateId { get => _smsTemplateId; set => SetProperty(ref _smsTemplateId, value); }
 
-		public EmailTemplateDto PopupTemplate => _popupTemplate;
+		public EmailTemplateDto PopupTemplate { get => _popupTemplate; set => SetProperty(ref _popupTemplate, value); }
 
-		public EmailTemplateDto EmailTemplate => _emailTemplate;
+		public EmailTemplateDto EmailTemplate { get => _emailTemplate; set => SetProperty(ref _emailTemplate, value); }
 
-		public EmailTemplateDto SmsTemplate => _smsTemplate;
+		public EmailTemplateDto SmsTemplate { get => _smsTemplate; set => SetProperty(ref _smsTemplate, value); }
 
-		public string PopupColor => _popupColor;
+		public string PopupColor { get => _popupColor; set => SetProperty(ref _popupColor, value); }
 
-		public string IconKey => _iconKey;
+		public string IconKey { get => _iconKey; set => SetProperty(ref _iconKey, value); }
 
-		public ColorModel SelectedPopupColor => _selectedPopupColor;
+		public ColorModel SelectedPopupColor { get => _selectedPopupColor; set => SetProperty(ref _selectedPopupColor, value); }
 
-		public bool TaskAssigneePopup => _taskAssigneePopup;
+		public bool TaskAssigneePopup { get => _taskAssigneePopup; set => SetProperty(ref _taskAssigneePopup, value); }
 
-		public bool TaskAssigneeEmail => _taskAssigneeEmail;
+		public bool TaskAssigneeEmail { get => _taskAssigneeEmail; set => SetProperty(ref _taskAssigneeEmail, value); }
 
-		public bool TaskAssigneeSms => _taskAssigneeSms;
+		public bool TaskAssigneeSms { get => _taskAssigneeSms; set => SetProperty(ref _taskAssigneeSms, value); }
 
-		public bool TaskCreatorPopup => _taskCreatorPopup;
+		public bool TaskCreatorPopup { get => _taskCreatorPopup; set => SetProperty(ref _taskCreatorPopup, value); }
 
-		public bool TaskCreatorEmail => _taskCreatorEmail;
+		public bool TaskCreatorEmail { get => _taskCreatorEmail; set => SetProperty(ref _taskCreatorEmail, value); }
 
-		public bool TaskCreatorSms => _taskCreatorSms;
+		public bool TaskCreatorSms { get => _taskCreatorSms; set => SetProperty(ref _taskCreatorSms, value); }
 
-		public bool DocumentSalesRepPopup => _documentSalesRepPopup;
+		public bool DocumentSalesRepPopup { get => _documentSalesRepPopup; set => SetProperty(ref _documentSalesRepPopup, value); }
 
-		public bool DocumentSalesRepEmail => _documentSalesRepEmail;
+		public bool DocumentSalesRepEmail { get => _documentSalesRepEmail; set => SetProperty(ref _documentSalesRepEmail, value); }
 
-		public bool DocumentSalesRepSms => _documentSalesRepSms;
+		public bool DocumentSalesRepSms { get => _documentSalesRepSms; set => SetProperty(ref _documentSalesRepSms, value); }
 
-		public ObservableCollection<WorkflowEventUserChannelModel> UserChannels => _userChannels;
+		public ObservableCollection<WorkflowEventUserChannelModel> UserChannels { get => _userChannels; set => SetProperty(ref _userChannels, value); }
 
-		public ObservableCollection<ExternalRecipientModel> ExternalEmails => _externalEmails;
+		public ObservableCollection<ExternalRecipientModel> ExternalEmails { get => _externalEmails; set => SetProperty(ref _externalEmails, value); }
 
-		public ObservableCollection<ExternalRecipientModel> ExternalPhones => _externalPhones;
+		public ObservableCollection<ExternalRecipientModel> ExternalPhones { get => _externalPhones; set => SetProperty(ref _externalPhones, value); }
 
-		public ObservableCollection<ReminderOffsetModel> ReminderSchedule => _reminderSchedule;
+		public ObservableCollection<ReminderOffsetModel> ReminderSchedule { get => _reminderSchedule; set => SetProperty(ref _reminderSchedule, value); }
 
 		/// <summary>
 		/// Only the due-date and unresolved-document reminders count as recurring. Every other

@@ -172,10 +172,10 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 			return true;
 		}
 		// Wait is not reset if the service call or refresh throws.
-		this.Wait(wait: true);
+		this.Wait(state: true);
 		await _shipOrderService.BackToScheduled(((IdModel)base.Model).Id);
 		await ((BaseViewModel)this).RefreshData();
-		this.Wait(wait: false);
+		this.Wait(state: false);
 		return true;
 	}
 
@@ -190,10 +190,10 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		{
 			return true;
 		}
-		this.Wait(wait: true);
+		this.Wait(state: true);
 		await _shipOrderService.BackToUnScheduled(((IdModel)base.Model).Id);
 		await ((BaseViewModel)this).RefreshData();
-		this.Wait(wait: false);
+		this.Wait(state: false);
 		return true;
 	}
 
@@ -281,7 +281,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		IEnumerable<OrderPrintDialogTypes> printResult = await dialog.ShowDialog(dialogModel);
 		// Wait is switched on before the null check, so a cancelled dialog returns with the busy
 		// state still on.
-		this.Wait(wait: true);
+		this.Wait(state: true);
 		if (printResult == null)
 		{
 			return true;
@@ -293,7 +293,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		{
 			if (!await CheckChangedAndQuickSave(null, true))
 			{
-				this.Wait(wait: false);
+				this.Wait(state: false);
 				return true;
 			}
 		}
@@ -329,7 +329,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 		{
 			await _shipOrderPrintManager.PrintInvoices(window, new List<long> { id }, true, null, false);
 		}
-		this.Wait(wait: false);
+		this.Wait(state: false);
 		return true;
 	}
 

@@ -578,11 +578,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Area", true, showColumnFunc: () => ShowArea, columnFromDictionaryNameFunc: () => AreaDictionaryName);
+            column.Map("Area", true, showAction: () => ShowArea, getDisplayName: () => AreaDictionaryName);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Item Quick View", true, showColumnFunc: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.CanQuickViewAllItemsAvailabilityInAllWarehouses));
+            column.Map("Item Quick View", true, showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.CanQuickViewAllItemsAvailabilityInAllWarehouses));
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -606,11 +606,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Shipped Qty", true, showColumnFunc: () => HasShippedQty);
+            column.Map("Shipped Qty", true, showAction: () => HasShippedQty);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Received Qty", true, showColumnFunc: () => HasReceivedQty);
+            column.Map("Received Qty", true, showAction: () => HasReceivedQty);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -618,19 +618,19 @@ namespace OMS.ViewModels.TransferOrder.Edit
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Qty Per Carton", true, showColumnFunc: ShowUnitPerCaseColumn, columnFromDictionaryNameFunc: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.UnitsPerCase.DisplayName);
+            column.Map("Qty Per Carton", true, showAction: ShowUnitPerCaseColumn, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.UnitsPerCase.DisplayName);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Num. of Cartons", true, showColumnFunc: ShowNumOfCasesColumn, columnFromDictionaryNameFunc: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.NumOfCases.DisplayName);
+            column.Map("Num. of Cartons", true, showAction: ShowNumOfCasesColumn, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.NumOfCases.DisplayName);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Carton Per Pallet", true, showColumnFunc: ShowCasePerPalletColumn, columnFromDictionaryNameFunc: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.CasePerPallet.DisplayName);
+            column.Map("Carton Per Pallet", true, showAction: ShowCasePerPalletColumn, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.CasePerPallet.DisplayName);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map("Num. of Pallets", true, showColumnFunc: ShowNumOfPalletsColumn, columnFromDictionaryNameFunc: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.NumOfPallets.DisplayName);
+            column.Map("Num. of Pallets", true, showAction: ShowNumOfPalletsColumn, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item.NumOfPallets.DisplayName);
             twoColumnSelectorItemViewModel.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();

@@ -25,5 +25,7 @@ namespace OMS.Shared.Common.Discount.Data.Enums
         Markup = 6,
         [Description("Extended Price")]
         ExtendedPrice = 7,
+        [Description("Percent")]
+        Percent = 8,
     }
 }

@@ -25,6 +25,7 @@ public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, 
         (await _httpClient.GetList<object, UnitOfMeasureTypeDto>("SearchTypesByName", new { Name = name })).List.ToList();
 
     public async Task<UnitOfMeasureDto> LoadById(long id) => await _httpClient.Get<object, UnitOfMeasureDto>(nameof(LoadById), new { id });
+    public async Task<UnitOfMeasureDto> GetDimensionUnitOfMeasureDefault() => await _httpClient.Get<UnitOfMeasureDto>(nameof(GetDimensionUnitOfMeasureDefault));
     public async Task<IList<UnitOfMeasureDto>> LoadCasedUnitOfMeasuresByItem(long? itemId) => 
         (await _httpClient.GetList<object, UnitOfMeasureDto>(nameof(LoadCasedUnitOfMeasuresByItem), new { itemId })).List.ToList();
 

@@ -68,7 +68,7 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
         return await Search(warehouseFilter);
     }
 
-    public async Task<IList<WarehouseDto>> Search(NameFilter filter, bool excludeWarehouseTypeStore, bool excludeSalesTypeStore, bool showInactive = false)
+    public async Task<IList<WarehouseDto>> Search(NameFilter filter, bool excludeWarehouseTypeStore, bool excludeSalesTypeStore = false, bool showInactive = false)
     {
         var warehouseFilter = new WarehouseFilter
         {

@@ -133,6 +133,9 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<GetAdditionalDataIntegrationResultModel> LoadAdditionalData(ECommerceShippingScheduleSendToPickItemRequestModel model) =>
             await _httpClient.Post<ECommerceShippingScheduleSendToPickItemRequestModel, GetAdditionalDataIntegrationResultModel>(nameof(LoadAdditionalData), model);
 
+        public async Task<GetAdditionalDataIntegrationResultModel> GetAdditionalDataIntegration(AdditionalEcommerceShippingRuleFilterDto filter) =>
+            await _httpClient.Post<AdditionalEcommerceShippingRuleFilterDto, GetAdditionalDataIntegrationResultModel>(nameof(GetAdditionalDataIntegration), filter);
+
         /// <summary>
         /// A null warehouse id is still posted, wrapped in the id model.
         /// </summary>

@@ -37,6 +37,7 @@ namespace OMS.Domain.Models.Customer
         public decimal CurrentBalance { get; set; }
         public decimal SaleOrderBalance { get; set; }
         public bool OnHold { get; set; }
+        public bool IgnorePastDue { get; set; }
         public bool IsInternal { get; set; }
         public long? CompanyInfoSettingId { get; set; }
         public WarehouseDto Warehouse { get; set; }

@@ -11,6 +11,24 @@ namespace OMS.Domain.Models.RecentTransaction
     /// </summary>
     public class RecentTransactionGroupModel
     {
+        public RecentTransactionGroupModel()
+        {
+        }
+
+        public RecentTransactionGroupModel(long? id, string name, BusinessObjectType type)
+        {
+            GroupId = id;
+            GroupName = name;
+            Type = type;
+        }
+
+        public long? Id => GroupId;
+
+        /// <summary>
+        /// Whether the group's transactions are shown in the filtered list.
+        /// </summary>
+        public bool Selected { get; set; }
+
         public long? GroupId { get; set; }
 
         public string GroupName { get; set; }

@@ -40,6 +40,11 @@ namespace OMS.Domain.Models.RecentTransaction
         /// </summary>
         public bool IsNameDefined => !string.IsNullOrEmpty(this.Name);
 
+        /// <summary>
+        /// The document type as text, e.g. "PurchaseOrder"; compared with a page type's name.
+        /// </summary>
+        public string OrderDocTypeText => this.TransactionDocumentType.ToString();
+
         public long? ParentId { get; set; }
 
         public IList<RecentTransactionQuoteModel> RelatedQuotes { get; set; }

@@ -35,5 +35,12 @@ namespace OMS.Domain.Models.RecentTransaction
         public bool CanViewProfitAndLoss { get; set; }
 
         public OrderPaymentTermSettingsDto OrderPaymentTermSettings { get; set; }
+
+        /// <summary>
+        /// Documents associated with the transaction, by customer id.
+        /// </summary>
+        public IDictionary<long?, IList<AssociatedDocumentModel>> CustomerIdToAssociatedDocument { get; set; }
+
+        public TransactionGrandTotalModel GrandTotalModel { get; set; }
     }
 }

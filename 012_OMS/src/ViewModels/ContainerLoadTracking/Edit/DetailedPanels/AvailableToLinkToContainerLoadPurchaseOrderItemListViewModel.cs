@@ -85,13 +85,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
 
         public WarehouseDto SelectedWarehouse => _selectedWarehouse;
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(ref _warehouses, value); }
 
-        public SearchItemViewModel SearchItemViewModel => _searchItemViewModel;
+        public SearchItemViewModel SearchItemViewModel { get => _searchItemViewModel; set => SetProperty(ref _searchItemViewModel, value); }
 
         public VendorListDto SelectedVendor => _selectedVendor;
 
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+        public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(ref _vendors, value); }
 
         public string PurchaseOrderNumber => _purchaseOrderNumber;
 

@@ -103,6 +103,15 @@ public partial class ContactCardSelectionViewModel : EditViewModel
         return true;
     }
 
+    /// <summary>
+    /// The typed name is handed to the parent editor, which adds the card; with no parent nothing
+    /// is added.
+    /// </summary>
+    private Task<bool> AddNewContactCard(string name)
+    {
+        return ParentViewModel?.AddNewContactCard(name) ?? Task.FromResult(false);
+    }
+
     private bool IsEmptyContactCard()
     {
         return string.IsNullOrEmpty(CurrentContactCard.Title) && string.IsNullOrEmpty(CurrentContactCard.Phone) && string.IsNullOrEmpty(CurrentContactCard.Mobile) && string.IsNullOrEmpty(CurrentContactCard.Email);

@@ -102,6 +102,7 @@ public class ChildPriceConflictItemGroup : NotificationObject
     public bool IsExpanded
     {
         get => _isExpanded;
+        set => SetProperty(() => IsExpanded, ref _isExpanded, value);
     }
 
     /// <summary>

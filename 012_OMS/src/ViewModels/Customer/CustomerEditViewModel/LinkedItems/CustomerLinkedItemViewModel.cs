@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
 
         private SellingItemModel _selectedItem;
         [ActionRule(Order = 0, Action = nameof(ValidateSelectedItemModel), ErrorMessageCode = "v_ItemAlreadyUsed", ValidateNullValue = true)]
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem { get => _selectedItem; set => SetProperty(() => SelectedItem, ref _selectedItem, value); }
 
         private ObservableRangeCollection<SellingItemModel> _items;
         public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => _items = value; }
@@ -106,7 +106,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
 
         public string ItemDescription { get => Model.ItemDescription; set => Model.ItemDescription = value; }
 
-        public string CustomDescription => Model.CustomDescription;
+        public string CustomDescription { get => Model.CustomDescription; set => Model.CustomDescription = value; }
 
         public bool Restricted => Model.Restricted;
 
@@ -290,8 +290,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             Model.ParentIds = new List<long>();
             // Cost and cost-in-unit start out equal; the unit conversion below may replace the
             // cost-in-unit values.
-            Model.AvgCost = Model.AvgCostInUom = SelectedItem?.AdditionalInfo?.AvgCost.GetValueOrDefault() ?? default;
-            Model.ItemCost = Model.ItemCostInUom = SelectedItem?.AdditionalInfo?.AvgCost.GetValueOrDefault() ?? default;
+            Model.AvgCost = Model.AvgCostInUom = SelectedItem?.AdditionalInfo?.AvgCost ?? default;
+            Model.ItemCost = Model.ItemCostInUom = SelectedItem?.AdditionalInfo?.AvgCost ?? default;
 
             // Never assigned in this method, so every case in the switch below sets the selling
             // price to null.

@@ -1132,11 +1132,11 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Item Quick View", true, func: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.UseSaleOrderCostItemQuickView));
+            item.Map("Item Quick View", true, showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.UseSaleOrderCostItemQuickView));
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("UPC", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.UPC?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.UPC?.DisplayName);
+            item.Map("UPC", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.UPC?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.UPC?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -1144,11 +1144,11 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Description", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Description?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Description?.DisplayName);
+            item.Map("Description", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Description?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Description?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("UOM", true, func: ShowUomColumn);
+            item.Map("UOM", true, showAction: ShowUomColumn);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -1160,27 +1160,27 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Status", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Status?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Status?.DisplayName);
+            item.Map("Status", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Status?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Status?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Est. Cost", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.EstCost?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.EstCost?.DisplayName);
+            item.Map("Est. Cost", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.EstCost?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.EstCost?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Cost Diff", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.CostDiff?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.CostDiff?.DisplayName);
+            item.Map("Cost Diff", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.CostDiff?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.CostDiff?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Actual Cost", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.ActualCost?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.ActualCost?.DisplayName);
+            item.Map("Actual Cost", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.ActualCost?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.ActualCost?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Commission", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Commission?.DisplayOnUi == true && ShowCommission, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Commission?.DisplayName);
+            item.Map("Commission", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Commission?.DisplayOnUi == true && ShowCommission, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.Commission?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Total Cost", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalCost?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalCost?.DisplayName);
+            item.Map("Total Cost", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalCost?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalCost?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -1188,15 +1188,15 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Discount %", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.DiscountPercent?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.DiscountPercent?.DisplayName);
+            item.Map("Discount %", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.DiscountPercent?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.DiscountPercent?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Total Sale Price", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalSalePrice?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalSalePrice?.DisplayName);
+            item.Map("Total Sale Price", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalSalePrice?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalSalePrice?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Net %", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetPercent?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetPercent?.DisplayName);
+            item.Map("Net %", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetPercent?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetPercent?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
@@ -1204,11 +1204,11 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Net $", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetDollar?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetDollar?.DisplayName);
+            item.Map("Net $", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetDollar?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.NetDollar?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            item.Map("Total Net $", true, func: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalNetDollar?.DisplayOnUi == true, displayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalNetDollar?.DisplayName);
+            item.Map("Total Net $", true, showAction: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalNetDollar?.DisplayOnUi == true, getDisplayName: () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrderCost?.TotalNetDollar?.DisplayName);
             items.Add(item);
 
             item = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();

@@ -26,10 +26,12 @@ public class SaleOrderMarkerWizardDimensionalItemValueViewModel : NotificationOb
     public bool IsDisabled
     {
         get => _isDisabled;
+        set => SetProperty(() => IsDisabled, ref _isDisabled, value);
     }
 
     public decimal? Qty
     {
         get => _qty;
+        set => SetProperty(() => Qty, ref _qty, value);
     }
 }

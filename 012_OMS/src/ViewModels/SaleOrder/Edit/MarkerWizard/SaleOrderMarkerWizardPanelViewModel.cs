@@ -126,17 +126,17 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
     /// <summary>
     /// ItemSetDimensions.
     /// </summary>
-    public IList<DimensionDto> ItemSetDimensions => _itemSetDimensions;
+    public IList<DimensionDto> ItemSetDimensions { get => _itemSetDimensions; set => SetProperty(() => ItemSetDimensions, ref _itemSetDimensions, value); }
 
     /// <summary>
     /// TwoDimensionalList.
     /// </summary>
-    public ObservableCollection<SaleOrderMarkerWizardDimensionalItemViewModel> TwoDimensionalList => _twoDimensionalList;
+    public ObservableCollection<SaleOrderMarkerWizardDimensionalItemViewModel> TwoDimensionalList { get => _twoDimensionalList; set => SetProperty(() => TwoDimensionalList, ref _twoDimensionalList, value); }
 
     /// <summary>
     /// TwoDimensionalListColumns.
     /// </summary>
-    public ObservableCollection<IdentityDataGridTemplateColumn> TwoDimensionalListColumns => _twoDimensionalListColumns;
+    public ObservableCollection<IdentityDataGridTemplateColumn> TwoDimensionalListColumns { get => _twoDimensionalListColumns; set => SetProperty(() => TwoDimensionalListColumns, ref _twoDimensionalListColumns, value); }
 
     /// <summary>
     /// Warehouse.
@@ -176,7 +176,7 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
             return;
         }
         // With no requested tab, the panel opens on the two-dimensional grid.
-        SelectedTab = CreateProductionMarkeredRequestTabs.TwoDimensionalGrid;
+        SelectedTab = CreateProductionMarkeredRequestTabs.TwoDimensionList;
     }
 
     /// <inheritdoc />
@@ -217,7 +217,7 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
     /// <inheritdoc/>
     protected override void GroupItems(bool force = true)
     {
-        if (SelectedTab == CreateProductionMarkeredRequestTabs.ItemGrid) return;
+        if (SelectedTab == CreateProductionMarkeredRequestTabs.ItemList) return;
         
         if (SelectedMainDimension != null && SelectedSecondaryDimension != null)
         {
@@ -461,7 +461,7 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
             });
         }
 
-        IList<SaleOrderMarkerWizardRequestViewModel>? addedItems = await AddItemsInternal(shortDimensionFilterModel, enableAutoColumnSizing: false, semiFill: false);
+        IList<SaleOrderMarkerWizardRequestViewModel>? addedItems = await AddItemsInternal(shortDimensionFilterModel, needAdd: false, needSorting: false);
         // Any existing non-empty line whose product is not among the products returned is removed,
         // so the order ends up matching the grid.
         foreach (var item in Items.Where(x=>!x.IsEmptyItem && x.SelectedItem != null).ToList())
@@ -513,7 +513,7 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
         
         // After adding, the view moves to the item grid and the grid data is dropped. GroupItems
         // does nothing while the item grid tab is shown.
-        SelectedTab = CreateProductionMarkeredRequestTabs.ItemGrid;
+        SelectedTab = CreateProductionMarkeredRequestTabs.ItemList;
         TwoDimensionalList = null;
         TwoDimensionalListColumns = null;
         
@@ -529,7 +529,7 @@ public class SaleOrderMarkerWizardPanelViewModel: CreateProductionMarkeredReques
         // warehouse. If no warehouse is chosen, the id passed is null.
         IList<QtyModel> wipInventoryItems = await ItemService.LoadItemAvailableQty(correctItems
                 .Select(x => new KeyValuePair<long, long?>(x.SelectedItem!.Id!.GetValueOrDefault(), x.SelectedItem.UnitOfMeasureId)).ToList(),
-            Warehouse?.Id, asynchronous: true);
+            Warehouse?.Id);
         foreach (var correctItem in correctItems)
         {
             // Results are matched to lines by product id. The code expects a result for every line

@@ -60,7 +60,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             PaymentPanel.UserType = UserType.Customer;
             PaymentPanel.ParentViewModel = this;
             PaymentPanel.PaymentViewModel.TotalChanged.Add(PaymentViewModelTotalChanged);
-            PaymentPanel.PaymentViewModel.ChargePaymentApproved += OnChargePaymentApproved;
+            PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
             _companySettingsProvider = companySettingsProvider;
         }
 

@@ -148,7 +148,7 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
     ///     Live list of Bcc recipient addresses. Add/Remove pass through to the model
     ///     via <see cref="OnBccEmailsChanged"/>.
     /// </summary>
-    public ObservableCollection<string> BccEmails => _bccEmails;
+    public ObservableCollection<string> BccEmails { get => _bccEmails; set => SetProperty(ref _bccEmails, value); }
 
     /// <summary>Whether the underlying setting is configured, as decided by OutgoingEmailSenderHelper.</summary>
     public bool IsConfigured => OutgoingEmailSenderHelper.IsConfigured(Model);
@@ -260,6 +260,27 @@ public partial class OutgoingEmailDocumentSettingRowModel : NotificationObject<O
             return AllowUserToChangeSender
                 ? string.Format(Dictionary.l_outgoingEmailFromPreviewUnlocked, address)
                 : string.Format(Dictionary.l_outgoingEmailFromPreviewLocked, address);
+        }
+    }
+
+    /// <summary>
+    ///     One-line Bcc summary beside FromPreview: the number of Bcc recipients, worded by whether
+    ///     the user may change the list.
+    /// </summary>
+    public string BccPreview
+    {
+        get
+        {
+            var count = BccEmails?.Count ?? 0;
+
+            if (count == 1)
+                return AllowUserToChangeBcc
+                    ? Dictionary.l_outgoingEmailBccPreviewEditableSingular
+                    : Dictionary.l_outgoingEmailBccPreviewLockedSingular;
+
+            return AllowUserToChangeBcc
+                ? string.Format(Dictionary.l_outgoingEmailBccPreviewEditable, count)
+                : string.Format(Dictionary.l_outgoingEmailBccPreviewLocked, count);
         }
     }
 

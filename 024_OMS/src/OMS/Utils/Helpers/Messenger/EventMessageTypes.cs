@@ -215,6 +215,7 @@ public enum EventMessageTypes
     AddedNewDriver = AddedDriver,
     TermsAndConditionsSettingUpdate = AddedTermsAndConditions,
     UpdateSalesRepresentatives = AddedSaleRepresentative,
+    SalesRepresentativeAdded = AddedSaleRepresentative,
     NewDamageTypeCreated = AddedDamageType,
     TruckTypeUpdate = AddedTruckType,
     UserGroupAdded = AddedUserGroup,
@@ -319,4 +320,5 @@ public enum EventMessageTypes
     ReloadTask = 470,
     UpdateUserTasksCount = 471,
     UserChanged = 472,
+    ItemsChanged_ContainerLoadTracking = 473,
 }

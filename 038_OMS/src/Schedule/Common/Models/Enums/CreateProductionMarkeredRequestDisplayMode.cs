@@ -13,5 +13,6 @@ namespace OMS.Schedule.Common.Models.Enums
         ByItemSingle = 2,
         SaleOrderWizards = 3,
         Default = 4,
+        PlanningStructureBoms = 5,
     }
 }

@@ -92,13 +92,13 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         [RequiredRule(IsDisableValidationProperty = nameof(SkipValidation))]
         public string SelectedMarkerName => _selectedMarkerName;
 
-        public ObservableRangeCollection<MarkerShortDto> Markers => _markers;
+        public ObservableRangeCollection<MarkerShortDto> Markers { get => _markers; set => SetProperty(() => Markers, ref _markers, value); }
 
-        public decimal? MinOrderQty => Model.MinOrderQty;
+        public decimal? MinOrderQty { get => Model.MinOrderQty; set => SetProperty(() => MinOrderQty, () => Model.MinOrderQty, Model, value); }
 
         public NameDto WorkOrderTemplate => Model.WorkOrderTemplate;
 
-        public ObservableRangeCollection<NameDto> WorkOrderTemplates => _workOrderTemplates;
+        public ObservableRangeCollection<NameDto> WorkOrderTemplates { get => _workOrderTemplates; set => SetProperty(() => WorkOrderTemplates, ref _workOrderTemplates, value); }
 
         /// <summary>
         /// True only when the entered quantity matches the shared group minimum.

@@ -749,7 +749,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             // The Ship column shows only for users with the ShipOrdersOnLoadOpenOrdersOnPos role.
-            column.Map("Ship", true, isVisible: () => CanShipOrdersOnLoadOpenOrdersOnPos);
+            column.Map("Ship", true, showAction: () => CanShipOrdersOnLoadOpenOrdersOnPos);
             columns.Add(column);
 
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();

@@ -417,7 +417,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         void AddColumn(string columnKey, Func<bool> visibilityFunc = null)
         {
             var column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map(columnKey, visibilityFunc: visibilityFunc);
+            column.Map(columnKey, showAction: visibilityFunc);
             columnsListSelectors.Add(column);
         }
 

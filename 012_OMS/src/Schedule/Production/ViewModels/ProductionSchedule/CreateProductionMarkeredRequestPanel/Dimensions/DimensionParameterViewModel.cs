@@ -35,6 +35,19 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         }
         
         /// <summary>
+        /// Stores the selection; only a change made through Selected tells the parent dimension.
+        /// </summary>
+        public void ChangeSelected(bool value, bool notifyParent)
+        {
+            _selected = value;
+            RaisePropertyChanged(() => Selected);
+            if (notifyParent)
+            {
+                OnDimensionSelectionChanged();
+            }
+        }
+
+        /// <summary>
         /// Does nothing if no parent was set; a collected parent makes Target null and the call
         /// throws.
         /// </summary>

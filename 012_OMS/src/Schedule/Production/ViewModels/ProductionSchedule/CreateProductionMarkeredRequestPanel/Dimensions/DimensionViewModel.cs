@@ -120,7 +120,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
                 availableDimensions = await _measurementService!.CheckAvailableMeasurements(
                     _parentViewModel!.Target.SelectedItemSet!.Id!.Value,
                     parentAllSelectedDimensions,
-                    allSelectedDimensions);
+                    allSelectedDimensions, false);
             }
 
             var stackWithAvailableDimensions = new List<DimensionParameterViewModel<TParent, TItem>>();

@@ -1,3 +1,4 @@
+using System.IO;
 using Microsoft.Win32;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ProductionRequest.Reports;

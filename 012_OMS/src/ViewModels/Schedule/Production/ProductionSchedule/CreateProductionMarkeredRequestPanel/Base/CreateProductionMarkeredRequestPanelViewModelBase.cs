@@ -214,7 +214,7 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
     /// <summary>
     /// Выбранная вкладка.
     /// </summary>
-    public CreateProductionMarkeredRequestTabs SelectedTab => _selectedTab;
+    public CreateProductionMarkeredRequestTabs SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
 
     #endregion
 

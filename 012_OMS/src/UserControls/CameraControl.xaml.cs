@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
+using OMS.View.Core.Models;
 using OMS.View.Core.Windows.Base;
 using Size = System.Drawing.Size;
 
@@ -62,7 +63,7 @@ public partial class CameraViewControl : BaseWindow
         var stream = new System.IO.MemoryStream();
         encoder.Save(stream);
 
-        Result = stream;
+        Result = new CloseParameter { Result = stream };
     }
 
     /// <summary>

@@ -68,6 +68,15 @@ public class EditViewModel : ValidationViewModel
     public override object? GetHashId(ViewParams viewParams) => viewParams.Get<long?>(@"Id");
     public override object? GetHashId() => Id;
 
+    /// <summary>
+    /// Sets the id of the record the view model loads, then refreshes its data.
+    /// </summary>
+    public Task RefreshData(long? id)
+    {
+        Id = id;
+        return RefreshData();
+    }
+
     public async Task ReInit() =>
         await ReInitInternal();
 

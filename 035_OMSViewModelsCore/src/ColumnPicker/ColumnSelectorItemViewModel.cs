@@ -38,6 +38,9 @@ namespace OMS.ViewModels.Core.ColumnPicker
 
         public bool DefaultShow { get; private set; }
 
+        /// <summary>False for a column mapped with canBeHidden: false or mandatory: true; such a column stays shown.</summary>
+        public bool CanBeHidden { get; private set; } = true;
+
         public int? DefaultIndex { get; private set; }
 
 		public bool Show  
@@ -45,7 +48,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
 			get => _show;
 			set
 			{
-				if (SetProperty(() => Show, ref _show, value))
+				if ((value || CanBeHidden) && SetProperty(() => Show, ref _show, value))
 				{
 					// Notifying the parent raises ColumnsChanged and starts a save, so every user
 					// toggle is sent to the server.
@@ -103,14 +106,15 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null)
+		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false)
 		{
+			CanBeHidden = canBeHidden && !mandatory;
 			ColumnKey = columnKey;
 			ShowAction = showAction;
 			GetDisplayNameAction = getDisplayName;
             // Writing the fields directly avoids the Show setter, so mapping neither notifies the
             // parent nor triggers a server save.
-            _show = show;
+            _show = show || !CanBeHidden;
             // A missing show action means the row is always offered in the chooser.
             _showRow = (showAction == null) || showAction();
             _showRowVisibility = ShowRow ? Visibility.Visible : Visibility.Collapsed;
@@ -127,7 +131,7 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		/// </summary>
 		public void SetShow(bool value)
 		{
-			_show = value;
+			_show = value || !CanBeHidden;
 			RaisePropertyChanged(() => Show);
 		}
 

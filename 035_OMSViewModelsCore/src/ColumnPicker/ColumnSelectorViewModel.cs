@@ -47,9 +47,15 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		/// <summary>
 		/// Setup columns in container. Collection order = default order.
 		/// </summary>
-		public async Task<bool> Init(IList<ColumnSelectorItemViewModel> columns, string tableKey, bool checkServerData = true)
+		/// <param name="initialApplyOverSourcePredicate">the Show values given here win over the saved ones.</param>
+		/// <param name="displayBooleanProperties">kept in DisplayBooleanProperties for the view.</param>
+		/// <param name="onlyMapped">columns without a key are left out.</param>
+		/// <param name="defaultLayout">the order given here wins over the saved order.</param>
+		public async Task<bool> Init(IList<ColumnSelectorItemViewModel> columns, string tableKey, bool checkServerData = true, bool initialApplyOverSourcePredicate = false, bool displayBooleanProperties = false, bool onlyMapped = false, bool defaultLayout = false)
 		{
 			TableKey = tableKey;
+			DisplayBooleanProperties = displayBooleanProperties;
+			columns = onlyMapped ? columns.Where(x => !string.IsNullOrEmpty(x.ColumnKey)).ToList() : columns;
 
 			foreach (var viewModel in columns)
 			{
@@ -104,9 +110,9 @@ namespace OMS.ViewModels.Core.ColumnPicker
 					var serverColumn = serverColumns.SingleOrDefault(x => x.ColumnKey == column.ColumnKey);
 					if (serverColumn != null)
 					{
-						column.SetShow(serverColumn.Show);
+						column.SetShow(initialApplyOverSourcePredicate ? column.Show : serverColumn.Show);
 						// A null server index keeps the local index.
-						column.Index = serverColumn.Index ?? column.Index;
+						column.Index = defaultLayout ? column.Index : serverColumn.Index ?? column.Index;
 					}
 					column.Refresh();
 				}
@@ -123,6 +129,8 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		}
 
 		public bool IsInitialized { get; private set; }
+
+		public bool DisplayBooleanProperties { get; private set; }
 
 		public event EventHandler Initialized;
 

@@ -361,6 +361,15 @@ namespace DevExpress.Xpf.Editors
     {
     }
 
+    /// <summary>A camera device: the resolutions it offers and the one in use.</summary>
+    public class CameraDevice
+    {
+        public System.Drawing.Size Resolution { get; set; }
+
+        // No camera is opened here, so none is offered.
+        public System.Collections.Generic.List<System.Drawing.Size> GetAvailableResolutions() => new();
+    }
+
     /// <summary>Shows a camera picture; here it only holds the chosen device.</summary>
     public class CameraControl : Control
     {
@@ -372,6 +381,9 @@ namespace DevExpress.Xpf.Editors
             get => GetValue(DeviceInfoProperty);
             set => SetValue(DeviceInfoProperty, value);
         }
+
+        /// <summary>The opened camera; null here, since no camera is opened.</summary>
+        public CameraDevice Device { get; private set; }
 
         // A device: no camera is opened here, so the feed never starts and a snapshot is a blank
         // frame of the control's size.

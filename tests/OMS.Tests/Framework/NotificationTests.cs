@@ -56,7 +56,10 @@ namespace OMS.Tests.Framework
             row.RaisePropertyChanged(nameof(Row.Selected), skipCanExecuteRaise: true, forceImmediateExecute: false, fireOnChanging: false);
             Assert.Empty(events);
 
-            await Task.Delay(300);
+            // The raise goes out on the thread pool after the interval; a busy machine can delay it.
+            for (var waited = 0; events.Count == 0 && waited < 5000; waited += 20)
+                await Task.Delay(20);
+            await Task.Delay(100);
             Assert.Equal(new[] { "changed Selected" }, events);
         }
 

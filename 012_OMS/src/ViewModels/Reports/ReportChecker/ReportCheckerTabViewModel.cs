@@ -53,7 +53,7 @@ public class ReportCheckerTabViewModel : EditViewModel
     public string ReferenceReportName => ReferenceReportType.GetEnumDescription();
     public ReportCheckerTypes ReferenceReportType { get; set; }
 
-    public ObservableCollection<ReportCheckerItemViewModel> Reports => _reports;
+    public ObservableCollection<ReportCheckerItemViewModel> Reports { get => _reports; set => _reports = value; }
 
     #endregion
 

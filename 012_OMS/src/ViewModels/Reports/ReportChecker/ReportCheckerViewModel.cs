@@ -172,6 +172,40 @@ public partial class ReportCheckerViewModel : EditViewModel
     }
 
     /// <summary>
+    /// One tab per tab name; each tab compares every other report type against its reference report type.
+    /// The first tab starts selected.
+    /// </summary>
+    private void PreInitTabViewModels()
+    {
+        _reportTabs = new List<ReportCheckerTabViewModel>
+        {
+            PreInitTabViewModel(ReportCheckerTabNames.SoSales, ReportCheckerTypes.DailySalesOrderSummaryReport),
+            PreInitTabViewModel(ReportCheckerTabNames.InvoiceSales, ReportCheckerTypes.SalesTransactions)
+        };
+
+        _reportTabs[0].IsTabSelected = true;
+        TabSelectionChanged(_reportTabs[0]);
+    }
+
+    private ReportCheckerTabViewModel PreInitTabViewModel(ReportCheckerTabNames tab, ReportCheckerTypes referenceReportType)
+    {
+        var tabViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ReportCheckerTabViewModel>();
+
+        tabViewModel.ParentViewModel = this;
+        tabViewModel.Initialize();
+
+        tabViewModel.Tab = tab;
+        tabViewModel.ReferenceReportType = referenceReportType;
+        tabViewModel.Reports = new System.Collections.ObjectModel.ObservableCollection<ReportCheckerItemViewModel>(
+            Enum.GetValues<ReportCheckerTypes>()
+                .Where(x => x != ReportCheckerTypes.Default && x != referenceReportType)
+                .Select(x => PreInitItemViewModels(x, tabViewModel)));
+        tabViewModel.SelectionChanged();
+
+        return tabViewModel;
+    }
+
+    /// <summary>
     /// New items start selected, so by default a tab compares every one of its report types.
     /// </summary>
     private ReportCheckerItemViewModel PreInitItemViewModels(ReportCheckerTypes src, ReportCheckerTabViewModel parentTab)
@@ -201,7 +235,7 @@ public partial class ReportCheckerViewModel : EditViewModel
             return;
 
         item.DetailsModel = new ReportCheckerItemDetailedPanelModel { ActualReportType = src.Actual.ReportType, ExpectedReportType = src.Expected.ReportType, Fields = src.Fields };
-        item.IsGood = src.Fields.All(s => s.Status != ComparisonResultStatus.Incompatible);
+        item.IsGood = src.Fields.All(s => s.Status != ComparisonResultStatus.NotEqual);
         item.IsCompared = true;
 
         RefreshData();

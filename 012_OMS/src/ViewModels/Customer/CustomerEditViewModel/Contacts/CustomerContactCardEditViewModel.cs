@@ -24,6 +24,7 @@ using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.Utils.Helpers.Messenger;
 using System;
+using ControlParamNames = OMS.Utils.ViewParamsDefaultKeys;
 
 namespace OMS.ViewModels.Customer.CustomerEditViewModel.Contacts
 {

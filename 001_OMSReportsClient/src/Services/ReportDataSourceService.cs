@@ -690,6 +690,11 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildSalesByItemSummaryGroupedExcelReport", filter);
     }
 
+    public async Task<Stream> BuildSalesByItemSummaryGroupedByCustomerExcelReport(SalesByItemSummaryFilter filter)
+    {
+        return await _httpClient.PostStream("BuildSalesByItemSummaryGroupedByCustomerExcelReport", filter);
+    }
+
     public async Task<Stream> BuildSalesByItemDetailExcelReport(CustomerSalesRepItemDetailFilter filter)
     {
         return await _httpClient.PostStream("BuildSalesByItemDetailExcelReport", filter);

@@ -76,5 +76,43 @@ namespace OMS.UnitOfMeasure.Models.Enums
         PriceLevelA = 57,
         [Description("Order Item")]
         OrderItem = 58,
+        [Description("Inventory Item")]
+        InventoryItem = 59,
+        [Description("Item Transfer")]
+        ItemTransfer = 60,
+        [Description("Point Of Sale")]
+        PointOfSale = 61,
+        [Description("Primary")]
+        Primary = 62,
+        [Description("Selling")]
+        Selling = 63,
+        [Description("Sku")]
+        Sku = 64,
+        [Description("Purchase")]
+        Purchase = 65,
+        [Description("Purchase Unit")]
+        PurchaseUnit = 66,
+        [Description("Common")]
+        Common = 67,
+        [Description("Item Lookup")]
+        ItemLookup = 68,
+        [Description("Ordering")]
+        Ordering = 69,
+        [Description("Sale")]
+        Sale = 70,
+        [Description("IR")]
+        IR = 71,
+        [Description("Receiving Requests Line")]
+        ReceivingRequestsLine = 72,
+        [Description("Work Order")]
+        WorkOrder = 73,
+        [Description("Buy")]
+        Buy = 74,
+        [Description("Transfer Order Line Item")]
+        TransferOrderLineItem = 75,
+        [Description("Transfer Order Item")]
+        TransferOrderItem = 76,
+        [Description("Transfer")]
+        Transfer = 77,
     }
 }

@@ -83,6 +83,19 @@ public class NoteFactory
         NoteList.Insert(0, createNote);
     }
 
+    /// <summary>
+    /// A saved note is deleted on the server; an unsaved one (no Id yet) only leaves the list.
+    /// </summary>
+    public async void DeleteNote(NoteShortModel note)
+    {
+        if (note.Id.HasValue)
+        {
+            await _noteService.Delete(note.Id.Value);
+        }
+
+        NoteList.Remove(note);
+    }
+
     public async Task<List<NoteShortModel>> Load()
     {
         if (!Id.HasValue)

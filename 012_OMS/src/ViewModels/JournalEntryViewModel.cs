@@ -87,9 +87,9 @@ namespace OMS.ViewModels
 
             // The window closes with a true result only when the service reports the delete
             // succeeded. Otherwise it stays open.
-            if (await _journalEntryService.Delete(Model.Id))
+            if (await _journalEntryService.Delete(Model.Id.Value))
             {
-                window.Close(true);
+                NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter() { Result = true });
             }
         }
 

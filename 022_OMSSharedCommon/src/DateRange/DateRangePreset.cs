@@ -39,6 +39,10 @@ namespace OMS.Shared.Common.DateRange
         /// Existing numbers must stay as they are.
         /// </summary>
         [Description("Tomorrow")]
-        Tomorrow = 12
+        Tomorrow = 12,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("All Time")]
+        AllTime = 13,
     }
 }

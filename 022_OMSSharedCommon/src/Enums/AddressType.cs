@@ -31,4 +31,8 @@ public enum AddressType
     System = 11,
     [Description("Main Address")]
     MainAddress = 12,
+    [Description("Billing Address")]
+    BillingAddress = 13,
+    [Description("Shipment")]
+    Shipment = 14,
 }

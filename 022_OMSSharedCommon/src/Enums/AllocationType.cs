@@ -123,4 +123,61 @@ public enum AllocationType
     OnHoldAllocation = 224,
     [Description("Back")]
     Back = 225,
+    [Description("Allocate On Hand")]
+    AllocateOnHand = 226,
+    [Description("Allocate On Hand And Make")]
+    AllocateOnHandAndMake = 227,
+    BackOrder = Backorder,
+    [Description("Best Possible")]
+    BestPossible = 228,
+    [Description("Customer Pickup")]
+    CustomerPickup = 229,
+    [Description("Customer Service")]
+    CustomerService = 230,
+    [Description("Manual Inventory Reservation")]
+    ManualInventoryReservation = 231,
+    [Description("Multiple Transfer Request")]
+    MultipleTransferRequest = 232,
+    [Description("None Reserved")]
+    NoneReserved = 233,
+    [Description("Other Warehouse")]
+    OtherWarehouse = 234,
+    [Description("Promise Date")]
+    PromiseDate = 235,
+    [Description("Re Allocate After Fall Down")]
+    ReAllocateAfterFallDown = 236,
+    [Description("Sub Order")]
+    SubOrder = 237,
+    [Description("Transfer")]
+    Transfer = 238,
+    [Description("Transfer Allocation")]
+    TransferAllocation = 239,
+    [Description("Transfer Request Reallocations After Fall Down")]
+    TransferRequestReallocationsAfterFallDown = 240,
+    [Description("Vendor Drop Ship")]
+    VendorDropShip = 241,
+    [Description("Vendor Service")]
+    VendorService = 242,
+    [Description("Bulk Allocation")]
+    BulkAllocation = 243,
+    [Description("Forced Tax")]
+    ForcedTax = 244,
+    [Description("From Inventory")]
+    FromInventory = 245,
+    [Description("No Alloc")]
+    NoAlloc = 246,
+    [Description("Production")]
+    Production = 247,
+    [Description("Purchase To Order")]
+    PurchaseToOrder = 248,
+    [Description("Reserved")]
+    Reserved = 249,
+    [Description("Reserved Item By Unit")]
+    ReservedItemByUnit = 250,
+    [Description("Specific Pick Order")]
+    SpecificPickOrder = 251,
+    [Description("Undefined")]
+    Undefined = 252,
+    [Description("Variable")]
+    Variable = 253,
 }

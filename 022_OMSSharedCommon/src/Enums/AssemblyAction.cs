@@ -53,4 +53,6 @@ public enum AssemblyAction
     [Description("Quick Sale")]
     [StatusColor("Black")]
     QuickSale = 15,
+    [Description("Org_Component")]
+    Org_Component = 16,
 }

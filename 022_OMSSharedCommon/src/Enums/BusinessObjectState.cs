@@ -12,4 +12,7 @@ public enum BusinessObjectState
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     New = 4,
+    Quote = 5,
+    SalesOrder = 6,
+    Edit = 7,
 }

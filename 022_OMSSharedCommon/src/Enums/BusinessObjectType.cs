@@ -891,5 +891,185 @@ namespace OMS.Shared.Common.Enums
         BackToBackPurchaseOrder = 738,
         [Description("LSO Pick Order")]
         LSOPickOrder = 739,
+        [Description("Invoice Footer")]
+        InvoiceFooter = 740,
+        [Description("Group Item")]
+        GroupItem = 741,
+        [Description("Transaction")]
+        Transaction = 742,
+        [Description("Existing Sale Order")]
+        ExistingSaleOrder = 743,
+        [Description("Material Request")]
+        MaterialRequest = 744,
+        [Description("Pallet Build Line")]
+        PalletBuildLine = 745,
+        [Description("Point Of Sale")]
+        PointOfSale = 746,
+        [Description("Point Of Sale Payment On Account")]
+        PointOfSalePaymentOnAccount = 747,
+        [Description("Sale Order Item Restocking Fees")]
+        SaleOrderItemRestockingFees = 748,
+        [Description("Sale Order Note")]
+        SaleOrderNote = 749,
+        [Description("Bill Payment Bulk")]
+        BillPaymentBulk = 750,
+        [Description("Asset")]
+        Asset = 751,
+        [Description("Bill Form")]
+        BillForm = 752,
+        [Description("Bill Of Lading Item")]
+        BillOfLadingItem = 753,
+        [Description("Bill Payment Credit Card")]
+        BillPaymentCreditCard = 754,
+        [Description("Bill Purchase Order")]
+        BillPurchaseOrder = 755,
+        [Description("Borrowed Items Order")]
+        BorrowedItemsOrder = 756,
+        [Description("Container Load Order Product Item On Load")]
+        ContainerLoadOrderProductItemOnLoad = 757,
+        [Description("Credit")]
+        Credit = 758,
+        [Description("Credit Vendor")]
+        CreditVendor = 759,
+        [Description("Customer Credit Note")]
+        CustomerCreditNote = 760,
+        [Description("Expense Item")]
+        ExpenseItem = 761,
+        [Description("Export RMA")]
+        ExportRMA = 762,
+        ITEM_RECEIPT = ItemReceipt,
+        [Description("Invoice Expense Item")]
+        InvoiceExpenseItem = 764,
+        [Description("Item Receipts")]
+        ItemReceipts = 765,
+        [Description("Journal Entry Bill Item")]
+        JournalEntryBillItem = 766,
+        [Description("Linked Bill")]
+        LinkedBill = 767,
+        [Description("Order Item")]
+        OrderItem = 768,
+        [Description("Payee")]
+        Payee = 769,
+        [Description("Purchase Order Item Note")]
+        PurchaseOrderItemNote = 770,
+        [Description("Purchase Order v2")]
+        PurchaseOrder_v2 = 771,
+        [Description("Purchase Orders")]
+        PurchaseOrders = 772,
+        [Description("Receive Payment")]
+        ReceivePayment = 773,
+        [Description("Sale Order Invoice")]
+        SaleOrderInvoice = 774,
+        [Description("Sales Invoice")]
+        SalesInvoice = 775,
+        [Description("Sales Quotation")]
+        SalesQuotation = 776,
+        [Description("Selling Item")]
+        SellingItem = 777,
+        [Description("Vendor Bill")]
+        VendorBill = 778,
+        [Description("Vendor Bill Credit")]
+        VendorBillCredit = 779,
+        [Description("Vendor Bill Item")]
+        VendorBillItem = 780,
+        [Description("Vendor Credit Expense Item")]
+        VendorCreditExpenseItem = 781,
+        [Description("Vendor Credit Journal Entry Item")]
+        VendorCreditJournalEntryItem = 782,
+        [Description("Vendor Quote Rate")]
+        VendorQuoteRate = 783,
+        [Description("Service Deposit")]
+        ServiceDeposit = 784,
+        [Description("Ecommerce Sale Order")]
+        EcommerceSaleOrder = 785,
+        [Description("Entry")]
+        Entry = 786,
+        [Description("Item Shipping")]
+        ItemShipping = 787,
+        [Description("Lumber Sale Order")]
+        LumberSaleOrder = 788,
+        [Description("Sale Order Project")]
+        SaleOrderProject = 789,
+        [Description("Sale Orders")]
+        SaleOrders = 790,
+        [Description("Ship")]
+        Ship = 791,
+        [Description("Shipping Charges")]
+        ShippingCharges = 792,
+        [Description("Vendor Return Authorization")]
+        VendorReturnAuthorization = 793,
+        [Description("Production")]
+        [Name("Production")]
+        Production = 794,
+        [Description("Warehouse Customer Order Updates")]
+        [Name("Warehouse Customer Order Updates")]
+        WarehouseCustomerOrderUpdates = 795,
+        [Description("Warehouse Item Receipt")]
+        [Name("Warehouse Item Receipt")]
+        WarehouseItemReceipt = 796,
+        [Description("PO Request")]
+        [Name("PO Request")]
+        PoRequest = 797,
+        [Description("Customer Order")]
+        [Name("Customer Order")]
+        CustomerOrder = 798,
+        [Description("Ship Order Transfer")]
+        [Name("Ship Order Transfer")]
+        ShipOrderTransfer = 799,
+        [Description("Sale Order Return Item")]
+        [Name("Sale Order Return Item")]
+        SaleOrderReturnItem = 800,
+        [Description("Customer Ledger")]
+        [Name("Customer Ledger")]
+        CustomerLedger = 801,
+        [Description("Vendor Ledger")]
+        [Name("Vendor Ledger")]
+        VendorLedger = 802,
+        [Description("Cl Tracking")]
+        [Name("Cl Tracking")]
+        ClTracking = 803,
+        [Description("Cl Tracking Line")]
+        [Name("Cl Tracking Line")]
+        ClTrackingLine = 804,
+        [Description("Container Load Order Line")]
+        [Name("Container Load Order Line")]
+        ContainerLoadOrderLine = 805,
+        [Description("Container Load Order Expense Line")]
+        [Name("Container Load Order Expense Line")]
+        ContainerLoadOrderExpenseLine = 806,
+        [Description("Stock Transfer Load Order")]
+        [Name("Stock Transfer Load Order")]
+        StockTransferLoadOrder = 807,
+        [Description("Sales")]
+        [Name("Sales")]
+        Sales = 808,
+        [Description("Sales Credit")]
+        [Name("Sales Credit")]
+        SalesCredit = 809,
+        [Description("Purchase Credit")]
+        [Name("Purchase Credit")]
+        PurchaseCredit = 810,
+        [Description("Transfer Package")]
+        [Name("Transfer Package")]
+        TransferPackage = 811,
+        [Description("Ship Order Schedule")]
+        [Name("Ship Order Schedule")]
+        ShipOrderSchedule = 812,
+        [Description("Service Invoice Item")]
+        [Name("Service Invoice Item")]
+        ServiceInvoiceItem = 813,
+        ShipOrder_Item = ShipOrderItem,
+        [Description("SO")]
+        [Name("SO")]
+        SO = 815,
+        [Description("Cross Dock")]
+        [Name("Cross Dock")]
+        CrossDock = 816,
+        [Description("Marker Assembly")]
+        [Name("Marker Assembly")]
+        MarkerAssembly = 817,
+        [Description("Production Markered Request")]
+        [Name("Production Markered Request")]
+        ProductionMarkeredRequest = 818,
     }
 }

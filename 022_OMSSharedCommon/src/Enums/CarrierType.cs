@@ -51,5 +51,32 @@ namespace OMS.Shared.Common.Enums
         Manual = 19,
         [Description("Parcel Carrier")]
         ParcelCarrier = 20,
+        [Description("Less Than Truck Load")]
+        LessThanTruckLoad = 21,
+        [Description("Quote")]
+        Quote = 22,
+        [Description("LTL")]
+        LTL = 23,
+        Ltl = LTL,
+        [Description("Sendle")]
+        Sendle = 24,
+        [Description("USPS Classic")]
+        USPSClassic = 25,
+        [Description("Dhl Global Mail")]
+        DhlGlobalMail = 26,
+        [Description("Estes")]
+        Estes = 27,
+        [Description("AAA Cooper")]
+        AAACooper = 28,
+        [Description("Global Tranz")]
+        GlobalTranz = 29,
+        [Description("Third Party")]
+        ThirdParty = 30,
+        [Description("Rate Shop")]
+        RateShop = 31,
+        [Description("Pickup")]
+        Pickup = 32,
+        [Description("Customer Provided")]
+        CustomerProvided = 33,
     }
 }

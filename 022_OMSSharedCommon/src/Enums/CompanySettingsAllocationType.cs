@@ -33,5 +33,11 @@ namespace OMS.Shared.Common.Enums
         PurchaseRequest = 10,
         [Description("Request Po")]
         RequestPo = 11,
+        [Description("Allow Po")]
+        AllowPo = 12,
+        [Description("Do Not Allow Po")]
+        DoNotAllowPo = 13,
+        [Description("Do Not Allow Po Show Warning")]
+        DoNotAllowPoShowWarning = 14,
     }
 }

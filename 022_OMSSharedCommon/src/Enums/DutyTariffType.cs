@@ -19,4 +19,8 @@ public enum DutyTariffType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Tax")]
     Tax = 3,
+    [Description("Orders")]
+    Orders = 4,
+    [Description("US")]
+    US = 5,
 }

@@ -22,4 +22,6 @@ public enum EntitySyncStatus
     BrokenSyncDueToError = 6,
     [Description("Unsynced")]
     Unsynced = 11,
+    [Description("Downloaded")]
+    Downloaded = 12,
 }

@@ -20,5 +20,11 @@ namespace OMS.Shared.Common.Enums
         Active = 4,
         [Description("Holded")]
         Holded = 5,
+        [Description("Override")]
+        Override = 6,
+        [Description("Hold Disabled")]
+        HoldDisabled = 7,
+        [Description("Hold Enabled")]
+        HoldEnabled = 8,
     }
 }

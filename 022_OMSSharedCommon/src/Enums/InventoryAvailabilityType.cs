@@ -20,5 +20,17 @@ namespace OMS.Shared.Common.Enums
         [OMS.Shared.Common.Attributes.StatusColor("#4CAF50")]
         [Description("In Stock")]
         InStock,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Total")]
+        Total = 4,
+        [Description("Available")]
+        Available = 5,
+        [Description("Full")]
+        Full = 6,
+        [Description("Backorder")]
+        Backorder = 7,
+        [Description("Purchase Order")]
+        PurchaseOrder = 8,
     }
 }

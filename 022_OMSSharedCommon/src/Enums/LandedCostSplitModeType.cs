@@ -20,4 +20,32 @@ public enum LandedCostSplitModeType
     Tariff,
     [Description("Duty")]
     Duty,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("By Cbm")]
+    ByCbm = 6,
+    [Description("By Duty")]
+    ByDuty = 7,
+    [Description("By Estimated Duty")]
+    ByEstimatedDuty = 8,
+    [Description("By Estimated Tariff")]
+    ByEstimatedTariff = 9,
+    [Description("By Quantity")]
+    ByQuantity = 10,
+    [Description("By Tariff")]
+    ByTariff = 11,
+    [Description("By Total Value")]
+    ByTotalValue = 12,
+    [Description("By Weight")]
+    ByWeight = 13,
+    Cbm = CBM,
+    [Description("Custom")]
+    Custom = 14,
+    [Description("Item Value")]
+    ItemValue = 15,
+    [Description("Order Item")]
+    OrderItem = 16,
+    [Description("Order Level")]
+    OrderLevel = 17,
+    [Description("Quantity")]
+    Quantity = 18,
 }

@@ -24,5 +24,9 @@ namespace OMS.Shared.Common.Enums
         Success = 18,
         YesNo = 19,
         Standard = 20,
+        Cancel = 21,
+        Attention = 22,
+        Inform = 23,
+        OkeyCancel = 24,
     }
 }

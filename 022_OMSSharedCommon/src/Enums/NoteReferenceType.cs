@@ -58,4 +58,36 @@ public enum NoteReferenceType
     OrderNote = 39,
     [Description("Inventory Order")]
     InventoryOrder = 40,
+    [Description("Customer Note")]
+    CustomerNote = 41,
+    [Description("Item Note")]
+    ItemNote = 42,
+    [Description("Memorandum")]
+    Memorandum = 43,
+    [Description("Notes")]
+    Notes = 44,
+    [Description("PO Cashier Order Note")]
+    POCashierOrderNote = 45,
+    [Description("Point Of Sale Item")]
+    PointOfSaleItem = 46,
+    [Description("Pos")]
+    Pos = 47,
+    [Description("Sale Order")]
+    SaleOrder = 48,
+    [Description("Shipping")]
+    Shipping = 49,
+    [Description("Shipping Information")]
+    ShippingInformation = 50,
+    [Description("Bill Memo Note")]
+    BillMemoNote = 51,
+    [Description("Bill Notes")]
+    BillNotes = 52,
+    [Description("Purchase Bill")]
+    PurchaseBill = 53,
+    [Description("Purchase Order")]
+    PurchaseOrder = 54,
+    [Description("Item")]
+    Item = 55,
+    [Description("Note Category Item")]
+    NoteCategoryItem = 56,
 }

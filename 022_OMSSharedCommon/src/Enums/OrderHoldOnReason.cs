@@ -46,5 +46,11 @@ namespace OMS.Shared.Common.Enums
         CREDIT_HOLD_CREDIT_CARD_TRANSACTION = 1024,
         [Description("Credit Hold Convey Pay Credit Check")]
         CREDIT_HOLD_CONVEY_PAY_CREDIT_CHECK = 2048,
+        [Description("Customer Po Number")]
+        CustomerPoNumber = 4096,
+        [Description("Duplicate Customer Number")]
+        DuplicateCustomerNumber = 8192,
+        [Description("Shipping")]
+        Shipping = 16384,
     }
 }

@@ -31,4 +31,18 @@ public enum OrderItemGroupMode
     HeaderOnly = 10,
     [Description("On Line Per Item Full Group")]
     OnLinePerItemFullGroup = 11,
+    [Description("Hide")]
+    Hide = 12,
+    [Description("No Footer")]
+    NoFooter = 13,
+    [Description("Not Exploded Into WO")]
+    NotExplodedIntoWO = 14,
+    [Description("Only As Group")]
+    OnlyAsGroup = 15,
+    [Description("Grouped")]
+    Grouped = 16,
+    [Description("Nesting Order Items")]
+    NestingOrderItems = 17,
+    [Description("Simple")]
+    Simple = 18,
 }

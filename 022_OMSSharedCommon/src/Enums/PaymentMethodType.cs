@@ -37,5 +37,11 @@ public enum PaymentMethodType
     Diners = 7,
 
     [Description("JCB")]
-    Jcb = 8
+    Jcb = 8,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Credit Card")]
+    CreditCard = 9,
+    [Description("Gift Card")]
+    GiftCard = 10,
 }

@@ -41,5 +41,19 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Card")]
         Card = 16,
+        [Description("ACC")]
+        ACC = 17,
+        [Description("Balance Transfer")]
+        BalanceTransfer = 18,
+        [Description("Credit")]
+        Credit = 19,
+        [Description("No Charge")]
+        NoCharge = 20,
+        [Description("On Account")]
+        OnAccount = 21,
+        [Description("Order Unpaid")]
+        OrderUnpaid = 22,
+        [Description("Pay Later")]
+        PayLater = 23,
     }
 }

@@ -173,5 +173,7 @@ namespace OMS.Shared.Common.Enums
         PriceC = 83,
         [Description("Pending")]
         Pending = 84,
+        [Description("Base")]
+        Base = 85,
     }
 }

@@ -19,6 +19,10 @@ namespace OMS.Shared.Common.Enums
         Rejected = 2,
         [Name("Credit Approved")]
         [Description("Credit Approved")]
-        Approved = 3
+        Approved = 3,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Requested")]
+        Requested = 4,
     }
 }

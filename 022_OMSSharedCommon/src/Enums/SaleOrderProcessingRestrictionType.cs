@@ -26,6 +26,10 @@ namespace OMS.Shared.Common.Enums
         ShippingPayment = 4,
         [Name("Customer PO missing")]
         [Description("Customer PO missing")]
-        CustomerPoMissing = 5
+        CustomerPoMissing = 5,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("On Print Order Money Result")]
+        OnPrintOrderMoneyResult = 6,
     }
 }

@@ -34,5 +34,7 @@ namespace OMS.Shared.Common.Enums
         [Name("Default")]
         [Description("Default")]
         Default = 13,
+        [Description("One Plus")]
+        OnePlus = 14,
     }
 }

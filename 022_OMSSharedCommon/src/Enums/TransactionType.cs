@@ -34,5 +34,7 @@ namespace OMS.Shared.Common.Enums
         Credit = 1006,
         [Description("Debit")]
         Debit = 1007,
+        [Description("Vendor Credit")]
+        VendorCredit = 1008,
     }
 }

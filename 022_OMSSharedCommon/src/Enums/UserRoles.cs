@@ -2860,4 +2860,225 @@ public enum UserRoles : long
     AdminVerAddDiscount = 1000120303,
     [Description("Manual Update Order Transactions Amount")]
     ManualUpdateOrderTransactionsAmount = 1000120304,
+    [Description("Item Quick View")]
+    ItemQuickView = 1000120305,
+    [Description("Show Cost Details")]
+    ShowCostDetails = 1000120306,
+    [Description("Tax Code Re Calculate Button")]
+    TaxCodeReCalculateButton = 1000120307,
+    [Description("Allow_To_Change_Orders_Labels_Manually")]
+    Allow_To_Change_Orders_Labels_Manually = 1000120308,
+    [Description("Allow_To_Edit_Or_Assign_Orders_Labels")]
+    Allow_To_Edit_Or_Assign_Orders_Labels = 1000120309,
+    [Description("Allow_user_to_see_all_locations")]
+    Allow_user_to_see_all_locations = 1000120310,
+    [Description("Apply Discount")]
+    ApplyDiscount = 1000120311,
+    [Description("Apply Tags")]
+    ApplyTags = 1000120312,
+    [Description("Assign Tags")]
+    AssignTags = 1000120313,
+    [Description("Create Po Request")]
+    CreatePoRequest = 1000120314,
+    [Description("INVENTORY_MANAGER")]
+    INVENTORY_MANAGER = 1000120315,
+    [Description("KIOSK_APP")]
+    KIOSK_APP = 1000120316,
+    [Description("Limited Pos Access")]
+    LimitedPosAccess = 1000120317,
+    [Description("Manager")]
+    Manager = 1000120318,
+    [Description("PO Processing")]
+    POProcessing = 1000120319,
+    [Description("PO_USER")]
+    PO_USER = 1000120320,
+    [Description("Pos Item Action")]
+    PosItemAction = 1000120321,
+    [Description("Preview Tax On Order")]
+    PreviewTaxOnOrder = 1000120322,
+    [Description("Receive Transfer Orders On Load Open Orders On Pos")]
+    ReceiveTransferOrdersOnLoadOpenOrdersOnPos = 1000120323,
+    [Description("Return Point Of Sale")]
+    ReturnPointOfSale = 1000120324,
+    [Description("Role Manage Data")]
+    RoleManageData = 1000120325,
+    [Description("Role Modify Data")]
+    RoleModifyData = 1000120326,
+    [Description("Role No Warehouse")]
+    RoleNoWarehouse = 1000120327,
+    [Description("Sale Order_Allow Zero Price Level")]
+    SaleOrder_AllowZeroPriceLevel = 1000120328,
+    [Description("Sale Order_Edit Only If I Am Assigned To")]
+    SaleOrder_EditOnlyIfIAmAssignedTo = 1000120329,
+    [Description("Sale Order_Item Discount")]
+    SaleOrder_ItemDiscount = 1000120330,
+    [Description("Server_Admin")]
+    Server_Admin = 1000120331,
+    [Description("Ship Orders On Load Open Orders On Pos")]
+    ShipOrdersOnLoadOpenOrdersOnPos = 1000120332,
+    [Description("Warehouse Web Ui Admin")]
+    WarehouseWebUiAdmin = 1000120333,
+    [Description("Access To All Bills")]
+    AccessToAllBills = 1000120334,
+    [Description("Accounts Payable Order Creator")]
+    AccountsPayableOrderCreator = 1000120335,
+    [Description("CAN UPDATE QUICK VIEW")]
+    CAN_UPDATE_QUICK_VIEW = 1000120336,
+    [Description("CAN VIEW FINANCIAL DATA")]
+    CAN_VIEW_FINANCIAL_DATA = 1000120337,
+    [Description("CAN VIEW SHARED PRICE")]
+    CAN_VIEW_SHARED_PRICE = 1000120338,
+    [Description("Container Edit")]
+    ContainerEdit = 1000120339,
+    [Description("Disable See All Warehouses")]
+    DisableSeeAllWarehouses = 1000120340,
+    [Description("General Module")]
+    GeneralModule = 1000120341,
+    [Description("IDU Over40 F")]
+    IDUOver40F = 1000120342,
+    [Description("Inventory Settings Manager")]
+    InventorySettingsManager = 1000120343,
+    [Description("MANAGE ASSIGNTAG FORM")]
+    MANAGE_ASSIGNTAG_FORM = 1000120344,
+    [Description("My Orders")]
+    MyOrders = 1000120345,
+    [Description("Order Creator")]
+    OrderCreator = 1000120346,
+    [Description("Paint Store")]
+    PaintStore = 1000120347,
+    [Description("Production Picker Ship Order Number IT")]
+    ProductionPickerShipOrderNumberIT = 1000120348,
+    [Description("Purchase Order Edit Access")]
+    PurchaseOrderEditAccess = 1000120349,
+    [Description("SLT")]
+    SLT = 1000120350,
+    [Description("Show Customer On Receiving Tab")]
+    ShowCustomerOnReceivingTab = 1000120351,
+    [Description("Show SO Number On Receiving Tab")]
+    ShowSONumberOnReceivingTab = 1000120352,
+    [Description("Slt View Access")]
+    SltViewAccess = 1000120353,
+    [Description("User")]
+    User = 1000120354,
+    [Description("Vendor Acknowledgment")]
+    VendorAcknowledgment = 1000120355,
+    [Description("View Prices")]
+    ViewPrices = 1000120356,
+    [Description("View Purchase Orders")]
+    ViewPurchaseOrders = 1000120357,
+    [Description("Company Account Administrator Role")]
+    CompanyAccountAdministratorRole = 1000120358,
+    [Description("Credit Card Sales Role")]
+    CreditCardSalesRole = 1000120359,
+    [Description("Discount Order Sale Order")]
+    DiscountOrderSaleOrder = 1000120360,
+    [Description("Discount Sale Order")]
+    DiscountSaleOrder = 1000120361,
+    [Description("Internal Employees Sale Users")]
+    InternalEmployees_SaleUsers = 1000120362,
+    [Description("Payment Create Only Role")]
+    PaymentCreateOnlyRole = 1000120363,
+    [Description("QC")]
+    QC = 1000120364,
+    [Description("Shipping Create Only Role")]
+    ShippingCreateOnlyRole = 1000120365,
+    [Description("Void Sale Order")]
+    VoidSaleOrder = 1000120366,
+    [Description("Warehouse Manager")]
+    WarehouseManager = 1000120367,
+    [Description("Customer Holder")]
+    CustomerHolder = 1000120368,
+    [Description("Evretec Admin")]
+    EvretecAdmin = 1000120369,
+    [Description("Logistics Management")]
+    LogisticsManagement = 1000120370,
+    [Description("Purchase Order Manager")]
+    PurchaseOrderManager = 1000120371,
+    [Description("Sales Order Settings Manager")]
+    SalesOrderSettingsManager = 1000120372,
+    [Description("Super Administrators")]
+    SuperAdministrators = 1000120373,
+    [Description("Module Routings")]
+    MODULE_ROUTINGS = 1000120374,
+    [Description("Sales Rep")]
+    SalesRep = 1000120375,
+    [Description("Sale Order View To Edit")]
+    SaleOrderViewToEdit = 1000120376,
+    [Description("Invoice View To Edit")]
+    InvoiceViewToEdit = 1000120377,
+    [Description("Purchase Order View To Edit")]
+    PurchaseOrderViewToEdit = 1000120378,
+    [Description("Bill View To Edit")]
+    BillViewToEdit = 1000120379,
+    [Description("Ship View To Edit")]
+    ShipViewToEdit = 1000120380,
+    [Description("Transfer Order View To Edit")]
+    TransferOrderViewToEdit = 1000120381,
+    [Description("Company Finance Staff")]
+    CompanyFinanceStaff = 1000120382,
+    [Description("Can Use Ecommerce")]
+    CanUseEcommerce = 1000120383,
+    [Description("User Warehouse")]
+    UserWarehouse = 1000120384,
+    [Description("Item Groups Assemble Without BOM")]
+    Item_Groups_Assemble_Without_BOM = 1000120385,
+    [Description("Purchasing Container Load Orders View")]
+    PurchasingContainerLoadOrdersView = 1000120386,
+    [Description("Case Y Units Container Load Orders View")]
+    CaseYUnitsContainerLoadOrdersView = 1000120387,
+    [Description("Container Load Orders View")]
+    ContainerLoadOrdersView = 1000120388,
+    [Description("CLT Update")]
+    CLTUpdate = 1000120389,
+    [Description("OMS Product Item Quick View")]
+    OMS_PRODUCT_ITEM_QUICK_VIEW = 1000120390,
+    [Description("OMS Container Tracking Show Financial Information")]
+    OMS_CONTAINER_TRACKING_SHOW_FINANCIAL_INFORMATION = 1000120391,
+    [Description("OMS Item Landed Cost Panel")]
+    OMS_ITEM_LANDED_COST_PANEL = 1000120392,
+    [Description("Picker")]
+    Picker = 1000120393,
+    [Description("Packing Pick Order Search Picker")]
+    PackingPickOrderSearchPicker = 1000120394,
+    [Description("Packing Pick Order Search Checker")]
+    PackingPickOrderSearchChecker = 1000120395,
+    [Description("Purchasing Write")]
+    PurchasingWrite = 1000120396,
+    [Description("Quoting Read")]
+    QuotingRead = 1000120397,
+    [Description("Report Item Quick View")]
+    ReportItemQuickView = 1000120398,
+    [Description("Lock Item Only On Default Store")]
+    LockItemOnlyOnDefaultStore = 1000120399,
+    [Description("Lock Filter User Only On Default User")]
+    LockFilterUserOnlyOnDefaultUser = 1000120400,
+    [Description("Search Drop Down Filter Same Site")]
+    SearchDropDownFilterSameSite = 1000120401,
+    [Description("Can Quick View All Items Availability In All Warehouses")]
+    CanQuickViewAllItemsAvailabilityInAllWarehouses = 1000120402,
+    [Description("Plant Manager")]
+    PlantManager = 1000120403,
+    [Description("Receiver")]
+    Receiver = 1000120404,
+    [Description("Shipping Supervisor")]
+    ShippingSupervisor = 1000120405,
+    [Description("SO Ship Orders Schedule Scheduling Bucket All")]
+    SO_SHIP_ORDERS_SCHEDULE_SCHEDULING_BUCKET_ALL = 1000120406,
+    [Description("General View Totals")]
+    GENERAL_VIEWTOTALS = 1000120407,
+    [Description("Val Hide Pallet Column On UI")]
+    VAL_HIDE_PALLET_COLUMN_ON_UI = 1000120408,
+    [Description("Enable Sales Order Project Distribution")]
+    ENABLE_SALES_ORDER_PROJECT_DISTRIBUTION = 1000120409,
+    [Description("Manager Csr")]
+    ManagerCsr = 1000120410,
+    [Description("E Commerce Admin")]
+    ECommerceAdmin = 1000120411,
+    Item_QuickView = ItemQuickView,
+    [Description("Can Edit Unit Per Case On Ship Orders")]
+    CanEditUnitPerCaseOnShipOrders = 1000120413,
+    [Description("Increase More Than Order Qty")]
+    IncreaseMoreThanOrderQty = 1000120414,
+    [Description("Ship And Receive Ship Order")]
+    ShipAndReceiveShipOrder = 1000120415,
 }

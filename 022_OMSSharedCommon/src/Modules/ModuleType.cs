@@ -91,4 +91,17 @@ public enum ModuleType
     CRM = 44,
     [Description("ISAS")]
     ISAS = 45,
+    [Description("E Commerce")]
+    ECommerce = 46,
+    [Description("Multi Store")]
+    MultiStore = 47,
+    [Description("Multiple Location")]
+    MultipleLocation = 48,
+    Ecommerce = ECommerce,
+    [Description("Manufacturing")]
+    Manufacturing = 49,
+    [Description("Requirements")]
+    Requirements = 50,
+    [Description("Sale Order")]
+    SaleOrder = 51,
 }

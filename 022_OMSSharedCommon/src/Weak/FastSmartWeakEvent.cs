@@ -22,4 +22,18 @@ public sealed class FastSmartWeakEvent<T> where T : class
     {
         _entries.Raise(sender, e);
     }
+
+    // Callers write `panel.Saved += handler`: the handler is added to this same instance, which is
+    // returned and stored back.
+    public static FastSmartWeakEvent<T> operator +(FastSmartWeakEvent<T> e, T eh)
+    {
+        e.Add(eh);
+        return e;
+    }
+
+    public static FastSmartWeakEvent<T> operator -(FastSmartWeakEvent<T> e, T eh)
+    {
+        e.Remove(eh);
+        return e;
+    }
 }

@@ -21,5 +21,17 @@ public enum CoinType
     [Description("Quarters")] Quarters,
     [Description("Dimes")] Dimes,
     [Description("Nickels")] Nickels,
-    [Description("Pennies")] Pennies
+    [Description("Pennies")] Pennies,
+
+    // Read by the code under other names: the same denominations.
+    CentsFive = Nickels,
+    CentsHalf = HalfDollars,
+    CentsOne = Pennies,
+    CentsTen = Dimes,
+    CentsTwentyFive = Quarters,
+    DollarsFifty = Dollar50,
+    DollarsFive = Dollar5,
+    DollarsOne = Dollar1,
+    DollarsTen = Dollar10,
+    DollarsTwenty = Dollar20,
 }

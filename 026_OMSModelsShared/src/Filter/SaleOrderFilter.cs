@@ -15,6 +15,7 @@ namespace OMS.Models.Shared.Filter
     /// </summary>
     public class SaleOrderFilter : BaseFilter
     {
+        public long? Id { get; set; }
         public long? ItemId { get; set; }
         public string OrderNumber { get; set; }
         public string Barcode { get; set; }

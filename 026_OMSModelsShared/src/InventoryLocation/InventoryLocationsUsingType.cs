@@ -15,5 +15,7 @@ namespace OMS.Models.Shared.InventoryLocation
         PurchasePrimary = 6,
         ScanLogHistory = 7,
         UseInOrders = 8,
+        ItemReceipt = 9,
+        SalesOrder = 10,
     }
 }

@@ -326,6 +326,8 @@ namespace OMS.Models.Shared.Item
 
         public long ItemId { get; set; }
 
+        public string ItemCode { get; set; }
+
         public decimal? ListCost { get; set; }
 
         public string User { get; set; }

@@ -19,4 +19,6 @@ public class LoadPaymentsModel
     public bool WithSplits { get; set; }
 
     public bool NotCalculateGiveChange { get; set; }
+
+    public bool WithRefund { get; set; }
 }

@@ -794,4 +794,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the item editor (default carrier and service of new items), not declared in the first commit.
     [Description("Preferred Carrier")]
     public PreferredCarrierSelectorDto PreferredCarrierSelector { get; set; }
+
+    // Read by the schedule pick items panel, not declared in the first commit.
+    [Description("Use Categories")]
+    public bool UseCategories { get; set; }
+
+    [Description("Category Label")]
+    public string CategoryLabel { get; set; }
 }

@@ -11,5 +11,15 @@ public enum SendToPickOrderCreationType
     GroupItems = 1,
 
     [Description("Create Pick order for each Ship Order")]
-    ForEachShipOrder
+    ForEachShipOrder,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Multi Order To Pick Order")]
+    MultiOrderToPickOrder = 3,
+    [Description("Customer")]
+    Customer = 4,
+    [Description("Create One Pick Order")]
+    CreateOnePickOrder = 5,
+    [Description("Create Pick Order For Each Ship Order")]
+    CreatePickOrderForEachShipOrder = 6,
 }

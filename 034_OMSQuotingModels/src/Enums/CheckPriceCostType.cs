@@ -13,5 +13,9 @@ namespace OMS.Quoting.Models.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         OrderAvailable = 4,
         RegularComparisonOrder = 5,
+        Create = 6,
+        GetPrice = 7,
+        GetPriceAndCost = 8,
+        RequestQuote = 9,
     }
 }

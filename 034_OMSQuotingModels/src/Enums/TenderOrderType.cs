@@ -23,5 +23,7 @@ namespace OMS.Quoting.Models.Enums
         OrderByItem = 3,
         [Description("Request Quote")]
         RequestQuote = 4,
+        [Description("Mill Price")]
+        MillPrice = 5,
     }
 }

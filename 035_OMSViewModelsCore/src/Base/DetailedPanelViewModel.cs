@@ -15,7 +15,7 @@ public partial class DetailedPanelViewModel : ValidationViewModel, IDetailedPane
 {
     public FastSmartWeakEvent<EventHandler<EventArgs>> ClosePopup { get; } = new();
 
-    public FastSmartWeakEvent<EventHandler<EventArgs>> Saved { get; } = new();
+    public FastSmartWeakEvent<EventHandler<EventArgs>> Saved { get; set; } = new();
 
     /// <summary>
     /// Completed with true when the panel closes, so code awaiting it resumes on close.

@@ -106,8 +106,12 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false)
+		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false, Func<bool> showFunc = null, Func<bool> showCondition = null, Func<string> nameFunc = null)
 		{
+            // showFunc and showCondition are the names other callers give the show action, nameFunc
+            // the name they give getDisplayName.
+            showAction ??= showFunc ?? showCondition;
+            getDisplayName ??= nameFunc;
 			CanBeHidden = canBeHidden && !mandatory;
 			ColumnKey = columnKey;
 			ShowAction = showAction;

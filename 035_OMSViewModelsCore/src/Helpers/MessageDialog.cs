@@ -111,6 +111,11 @@ namespace OMS.ViewModels.Core.Helpers
         {
             return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
+
+        /// <summary>
+        /// The same Yes/No question with the caption given first; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowQuestionAsync(string caption, string message) => ShowYesNoQuestion(message, caption);
         
         #endregion
         

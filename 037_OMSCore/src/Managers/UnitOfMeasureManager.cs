@@ -272,7 +272,7 @@ namespace OMS.Core.Managers
         /// <param name="warehouseId">Warehouse id to check on.</param>
         /// <param name="excludeDamaged">Exclude Damaged on Hand.</param>
         /// <returns>Qty of item in the currently selected warehouse.</returns>
-        public async Task<decimal> LoadAvailableQty(long itemId, long? unitOfMeasure, long? warehouseId, bool excludeDamaged)
+        public async Task<decimal> LoadAvailableQty(long itemId, long? unitOfMeasure, long? warehouseId, bool excludeDamaged = false)
         {
             // Asks for a single item and unit pair; an empty result or null quantity gives 0.
             return (await _itemService.LoadItemAvailableQty(new List<KeyValuePair<long, long?>>() { new KeyValuePair<long, long?>(itemId, unitOfMeasure) }, warehouseId, excludeDamaged, false)).FirstOrDefault()?.Qty ?? 0;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using System.Windows;
-using DevExpress.Printing.Core.Native;
 using DevExpress.Xpf.Printing;
 using MireDex.Client.Utils;
 using OMS.Core.Helpers;
@@ -59,5 +58,67 @@ public class InventoryAdjustmentPrintService(DialogHelper dialogHelper, LoggerFa
 
         PrintHelper.ShowPrintPreview(window, report);
         return true;
+    }
+
+    /// <summary>
+    /// Returns the saved path, or null when nothing was written: the dialog was cancelled or no
+    /// file name was given.
+    /// </summary>
+    protected override async Task<string> CreatePdfReport(string fileName, Func<InventoryAdjustmentDto, string[], bool> afterSaveAction, BaseOrderReportParam<InventoryAdjustmentDto, InventoryAdjustmentItemDto> param, bool ignoreShowDialog = false)
+    {
+        var path = fileName;
+        if (param.NeedShowDialog && !ignoreShowDialog)
+        {
+            var saveFileDialog = new SaveFileDialog
+            {
+                FileName = fileName,
+                Filter = "PDF|*.pdf"
+            };
+            path = saveFileDialog.ShowDialog() == true ? saveFileDialog.FileName : null;
+        }
+
+        if (string.IsNullOrWhiteSpace(path) || !param.Model.Id.HasValue)
+        {
+            return null;
+        }
+
+        var dataSource = await _inventoryAdjustmentReportService.CreateDataSource(new List<long> { param.Model.Id.Value });
+        await _reportStreamManager.FillStream(dataSource);
+        await _reportStreamManager.FillStream(dataSource.Items.Select(x => (IItemImage)x).ToList());
+        var report = new InventoryAdjustmentReport
+        {
+            DataSource = new[] { dataSource }
+        };
+        report.ExportToPdf(path);
+
+        // With quick save, the file is opened directly and afterSaveAction is not called.
+        if (param.QuickSave)
+        {
+            FileHelperEx.OpenFile(path);
+        }
+        else
+        {
+            afterSaveAction.Invoke(param.Model, new[] { path });
+        }
+
+        return path;
+    }
+
+    protected override string GetFileName(InventoryAdjustmentDto model) => $"InventoryAdjustment_{model.Number}.pdf";
+
+    /// <summary>
+    /// An adjustment has no vendor or customer, so the email opens with no recipient; only the
+    /// adjustment and the attached files are passed on.
+    /// </summary>
+    protected override SendEmailModel Map(InventoryAdjustmentDto model, string[] filePath, SendEmailExtModel ext = null, IList<KeyValuePair<long, StorageSourceType>> linkedSources = null)
+    {
+        return new SendEmailModel
+        {
+            OrderId = model.Id,
+            TemplateOrder = model,
+            EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+            FilePaths = filePath,
+            LinkedAttachmentSources = linkedSources?.Select(x => new OMS.Models.Shared.Files.LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+        };
     }
 }

@@ -146,10 +146,10 @@ namespace OMS.ViewModels.Customer
             // The merged id is the row whose id differs from the main id. If both rows share that
             // id, First throws.
             var mergedId = rows.Select(r => r.Id).First(id => id != mainId);
-            await _customerService.MergeCustomers(mainId, mergedId);
+            await _customerService.MergeCustomers(new OMS.Models.Shared.Customer.MergeCustomersModel { MainCustomerId = mainId, CustomerIds = [mergedId] });
             // The dialog closes with a true result only after the service call returns. A failed
             // call leaves the dialog open.
-            window.DialogResult = true;
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter() { Result = true });
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Dashboard
         }
 
         public long WarehouseId { get; set; }
-        public string WarehouseName => _warehouseName;
+        public string WarehouseName { get => _warehouseName; set => _warehouseName = value; }
 
         public ObservableCollection<DataPoint> Data { get; set; }
 
@@ -221,7 +221,7 @@ namespace OMS.ViewModels.Dashboard
                 };
                 filter.SetCounterCancellationToken(PaymentMethodsCancellationTokenSource);
                 PaymentMethodListSalesReport.Wait(true);
-                var reportModel = await _dashboardService.LoadPaymentMethodListSalesReport(filter);
+                var reportModel = await _dashboardService.LoadPaymentMethodRevenueReport(filter);
                 PaymentMethodListSalesReport.Map(reportModel);
             }
             finally

@@ -137,10 +137,10 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         private bool _codRequired;
 
         private ObservableCollection<ECommerceSendToPickPackageDto> _packagesWithLabel;
-        public ObservableCollection<ECommerceSendToPickPackageDto> PackagesWithLabel => _packagesWithLabel;
+        public ObservableCollection<ECommerceSendToPickPackageDto> PackagesWithLabel { get => _packagesWithLabel; set => SetProperty(() => PackagesWithLabel, ref _packagesWithLabel, value); }
 
         private ObservableCollection<ECommerceSendToPickPackageDto> _packages;
-        public ObservableCollection<ECommerceSendToPickPackageDto> Packages => _packages;
+        public ObservableCollection<ECommerceSendToPickPackageDto> Packages { get => _packages; set => SetProperty(() => Packages, ref _packages, value); }
 
         public IList<NameDto> PackageTypes { get; set; }
 

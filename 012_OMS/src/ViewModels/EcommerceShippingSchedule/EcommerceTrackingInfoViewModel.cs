@@ -95,6 +95,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public IList<ECommerceSendToPickPackageDto> Packages
         {
             get => _packages;
+            set => SetProperty(() => Packages, ref _packages, value);
         }
 
         public bool PrintWithoutPackingSlipByDefault

@@ -133,7 +133,7 @@ public partial class LtlPackageViewModel : ValidationViewModel
 
     public bool ShowCommodityInfo => _showCommodityInfo;
 
-    public bool IsExpanded => _isExpanded;
+    public bool IsExpanded { get => _isExpanded; set => SetProperty(() => IsExpanded, ref _isExpanded, value); }
 
     #endregion
 

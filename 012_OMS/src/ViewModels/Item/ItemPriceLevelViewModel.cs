@@ -124,7 +124,7 @@ public class ItemPriceLevelViewModel : ValidationViewModel, ISelectableItemViewM
     public decimal? SellingPrice => _sellingPrice;
 
     [CheckFillingRangeRequiredRule( Discount = nameof(Discount), ErrorMessage = "Field is required.", StartDate = nameof(DiscountPriceFrom), EndDate = nameof(DiscountPriceTo), Order = 0)]
-    public decimal? Discount => _discount;
+    public decimal? Discount { get => _discount; set => SetProperty(() => Discount, ref _discount, value); }
     [ActionRule(Order = 0, ValidateNullValue = true, Action = nameof(ValidateDiscountPriceFrom), ErrorMessage = "Should be filled with both dates")]
     public DateTime? DiscountPriceFrom => _discountPriceFrom;
     [ActionRule(Order = 0, ValidateNullValue = true, Action = nameof(ValidateDiscountPriceTo), ErrorMessage = "Should be filled with both dates")]

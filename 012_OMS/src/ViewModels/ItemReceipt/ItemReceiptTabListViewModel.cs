@@ -40,6 +40,7 @@ using OMS.Utils.Settings;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Navigation;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.ItemReceipt
 {
@@ -100,55 +101,55 @@ namespace OMS.ViewModels.ItemReceipt
 
         public AsyncDelegateCommand<SearchFilterModel> SearchForwardersByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchForwardersByNameCommand, SearchForwardersByName);
 
-        public ObservableRangeCollection<StatusViewModel> ShipmentLoadTrackingStatuses => _shipmentLoadTrackingStatuses;
+        public ObservableRangeCollection<StatusViewModel> ShipmentLoadTrackingStatuses { get => _shipmentLoadTrackingStatuses; set { _shipmentLoadTrackingStatuses = value; RaisePropertyChanged(() => ShipmentLoadTrackingStatuses); } }
 
-        public ObservableRangeCollection<VendorListDto> Shippers => _shippers;
+        public ObservableRangeCollection<VendorListDto> Shippers { get => _shippers; set { _shippers = value; RaisePropertyChanged(() => Shippers); } }
 
-        public ObservableRangeCollection<SellingItemModel> ItemFilterList => _itemFilterList;
+        public ObservableRangeCollection<SellingItemModel> ItemFilterList { get => _itemFilterList; set { _itemFilterList = value; RaisePropertyChanged(() => ItemFilterList); } }
 
-        public ObservableRangeCollection<ShipmentPortDto> ExportPorts => _exportPorts;
+        public ObservableRangeCollection<ShipmentPortDto> ExportPorts { get => _exportPorts; set { _exportPorts = value; RaisePropertyChanged(() => ExportPorts); } }
 
-        public ObservableRangeCollection<VendorListDto> Forwarders => _forwarders;
+        public ObservableRangeCollection<VendorListDto> Forwarders { get => _forwarders; set { _forwarders = value; RaisePropertyChanged(() => Forwarders); } }
 
-        public ObservableRangeCollection<ShipmentPortDto> ImportPorts => _importPorts;
+        public ObservableRangeCollection<ShipmentPortDto> ImportPorts { get => _importPorts; set { _importPorts = value; RaisePropertyChanged(() => ImportPorts); } }
 
         public bool CanUnselectAllShipmentLoadTrackingStatuses => ShipmentLoadTrackingStatuses.Any(x => x.Selected);
 
         public bool AllShipmentLoadTrackingStatusesSelected => _allShipmentLoadTrackingStatusesSelected;
 
-        public string CltNumber => _cltNumber;
+        public string CltNumber { get => _cltNumber; set { _cltNumber = value; RaisePropertyChanged(() => CltNumber); } }
 
-        public VendorListDto SelectedShipper => _selectedShipper;
+        public VendorListDto SelectedShipper { get => _selectedShipper; set { _selectedShipper = value; RaisePropertyChanged(() => SelectedShipper); } }
 
-        public string BookingNumber => _bookingNumber;
+        public string BookingNumber { get => _bookingNumber; set { _bookingNumber = value; RaisePropertyChanged(() => BookingNumber); } }
 
-        public string ContainerSize => _containerSize;
+        public string ContainerSize { get => _containerSize; set { _containerSize = value; RaisePropertyChanged(() => ContainerSize); } }
 
-        public string ContainerNumber => _containerNumber;
+        public string ContainerNumber { get => _containerNumber; set { _containerNumber = value; RaisePropertyChanged(() => ContainerNumber); } }
 
-        public string PONumber => _poNumber;
+        public string PONumber { get => _poNumber; set { _poNumber = value; RaisePropertyChanged(() => PONumber); } }
 
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
-        public DateRange PODateRange => _poDateRange;
+        public DateRange PODateRange { get => _poDateRange; set { _poDateRange = value; RaisePropertyChanged(() => PODateRange); } }
 
-        public DateRange ExpectedDateRange => _expectedDateRange;
+        public DateRange ExpectedDateRange { get => _expectedDateRange; set { _expectedDateRange = value; RaisePropertyChanged(() => ExpectedDateRange); } }
 
-        public string VendorPONumber => _vendorPoNumber;
-        public OMS.Domain.Models.User.UserModel SelectedUser => _selectedUser;
-        public ObservableRangeCollection<OMS.Domain.Models.User.UserModel> Users => _users;
+        public string VendorPONumber { get => _vendorPoNumber; set { _vendorPoNumber = value; RaisePropertyChanged(() => VendorPONumber); } }
+        public OMS.Domain.Models.User.UserModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
+        public ObservableRangeCollection<OMS.Domain.Models.User.UserModel> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
 
-        public VendorListDto SelectedForwarder => _selectedForwarder;
+        public VendorListDto SelectedForwarder { get => _selectedForwarder; set { _selectedForwarder = value; RaisePropertyChanged(() => SelectedForwarder); } }
 
-        public ShipmentPortDto SelectedExportPort => _selectedExportPort;
+        public ShipmentPortDto SelectedExportPort { get => _selectedExportPort; set { _selectedExportPort = value; RaisePropertyChanged(() => SelectedExportPort); } }
 
-        public ShipmentPortDto SelectedImportPort => _selectedImportPort;
+        public ShipmentPortDto SelectedImportPort { get => _selectedImportPort; set { _selectedImportPort = value; RaisePropertyChanged(() => SelectedImportPort); } }
 
-        public DateRange ScheduledDeliveryDate => _scheduledDeliveryDate;
+        public DateRange ScheduledDeliveryDate { get => _scheduledDeliveryDate; set { _scheduledDeliveryDate = value; RaisePropertyChanged(() => ScheduledDeliveryDate); } }
 
-        public DateRange EstimateDepartureDate => _estimateDepartureDate;
+        public DateRange EstimateDepartureDate { get => _estimateDepartureDate; set { _estimateDepartureDate = value; RaisePropertyChanged(() => EstimateDepartureDate); } }
 
-        public DateRange VesselArriveDate => _vesselArriveDate;
+        public DateRange VesselArriveDate { get => _vesselArriveDate; set { _vesselArriveDate = value; RaisePropertyChanged(() => VesselArriveDate); } }
 
         private async Task<bool> SearchShippersByName(SearchFilterModel filter)
         {
@@ -451,17 +452,17 @@ namespace OMS.ViewModels.ItemReceipt
 
         public AsyncDelegateCommand<SearchFilterModel> SearchUsersByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchUsersByNameCommand, SearchUsersByName);
 
-        public string Number => _number;
-        public string ShipOrderNumber => _shipOrderNumber;
-        public string ReferenceNumber => _referenceNumber;
-        public DateRange ReceiptReturnDateRange => _receiptReturnDateRange;
-        public DateRange DeliveryDateRange => _deliveryDateRange;
-        public decimal? Amount => _amount;
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public string Number { get => _number; set { _number = value; RaisePropertyChanged(() => Number); } }
+        public string ShipOrderNumber { get => _shipOrderNumber; set { _shipOrderNumber = value; RaisePropertyChanged(() => ShipOrderNumber); } }
+        public string ReferenceNumber { get => _referenceNumber; set { _referenceNumber = value; RaisePropertyChanged(() => ReferenceNumber); } }
+        public DateRange ReceiptReturnDateRange { get => _receiptReturnDateRange; set { _receiptReturnDateRange = value; RaisePropertyChanged(() => ReceiptReturnDateRange); } }
+        public DateRange DeliveryDateRange { get => _deliveryDateRange; set { _deliveryDateRange = value; RaisePropertyChanged(() => DeliveryDateRange); } }
+        public decimal? Amount { get => _amount; set { _amount = value; RaisePropertyChanged(() => Amount); } }
+        public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
+        public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
         public ItemReceiptTabType SelectedTab => _selectedTab;
 
-        public ItemReceiptCounters Counters => _counters;
+        public ItemReceiptCounters Counters { get => _counters; set { _counters = value; RaisePropertyChanged(() => Counters); } }
 
         public bool ViewAll
         {
@@ -476,45 +477,45 @@ namespace OMS.ViewModels.ItemReceipt
             }
         }
 
-        public bool ViewVendorAcknowledgement => _viewVendorAcknowledgement;
+        public bool ViewVendorAcknowledgement { get => _viewVendorAcknowledgement; set { _viewVendorAcknowledgement = value; RaisePropertyChanged(() => ViewVendorAcknowledgement); } }
 
-        public ObservableRangeCollection<NameDto> PoNumbers => _poNumbers;
-        public bool ShowOnlyOrdersWithNotChangedPrice => _showOnlyOrdersWithNotChangedPrice;
-        public NameDto SelectedPoNumber => _selectedPoNumber;
+        public ObservableRangeCollection<NameDto> PoNumbers { get => _poNumbers; set { _poNumbers = value; RaisePropertyChanged(() => PoNumbers); } }
+        public bool ShowOnlyOrdersWithNotChangedPrice { get => _showOnlyOrdersWithNotChangedPrice; set { _showOnlyOrdersWithNotChangedPrice = value; RaisePropertyChanged(() => ShowOnlyOrdersWithNotChangedPrice); } }
+        public NameDto SelectedPoNumber { get => _selectedPoNumber; set { _selectedPoNumber = value; RaisePropertyChanged(() => SelectedPoNumber); } }
 
-        public ObservableCollection<BrandDto> Brands => _brands;
+        public ObservableCollection<BrandDto> Brands { get => _brands; set { _brands = value; RaisePropertyChanged(() => Brands); } }
 
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set { _categories = value; RaisePropertyChanged(() => Categories); } }
 
-        public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+        public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
-        public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+        public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
-        public ObservableRangeCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+        public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set { _itemClasses = value; RaisePropertyChanged(() => ItemClasses); } }
 
-        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
+        public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set { _selectedItemClasses = value; RaisePropertyChanged(() => SelectedItemClasses); } }
 
-        public ObservableRangeCollection<NameDto> Departments => _departments;
+        public ObservableRangeCollection<NameDto> Departments { get => _departments; set { _departments = value; RaisePropertyChanged(() => Departments); } }
 
-        public ObservableRangeCollection<NameDto> SelectedDepartments => _selectedDepartments;
+        public ObservableRangeCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set { _selectedDepartments = value; RaisePropertyChanged(() => SelectedDepartments); } }
 
-        public ObservableCollection<NameDescriptionDto> Colors => _colors;
+        public ObservableCollection<NameDescriptionDto> Colors { get => _colors; set { _colors = value; RaisePropertyChanged(() => Colors); } }
 
-        public ObservableRangeCollection<NameDescriptionDto> SelectedColors => _selectedColors;
+        public ObservableRangeCollection<NameDescriptionDto> SelectedColors { get => _selectedColors; set { _selectedColors = value; RaisePropertyChanged(() => SelectedColors); } }
 
-        public ObservableCollection<NameDescriptionDto> Sizes => _sizes;
+        public ObservableCollection<NameDescriptionDto> Sizes { get => _sizes; set { _sizes = value; RaisePropertyChanged(() => Sizes); } }
 
-        public ObservableRangeCollection<NameDescriptionDto> SelectedSizes => _selectedSizes;
+        public ObservableRangeCollection<NameDescriptionDto> SelectedSizes { get => _selectedSizes; set { _selectedSizes = value; RaisePropertyChanged(() => SelectedSizes); } }
 
-        public ObservableRangeCollection<NameDto> Warehouses => _warehouses;
-        public NameDto Warehouse => _warehouse;
+        public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
+        public NameDto Warehouse { get => _warehouse; set { _warehouse = value; RaisePropertyChanged(() => Warehouse); } }
         public bool UseBrands { get; set; }
         public bool UseCategories { get; set; }
 
-        public ItemReceiptListViewModel ItemReceiptList => _itemReceiptList;
-        public OpenPOListViewModel OpenPOList => _openPoList;
-        public ContainerLoadListViewModel ContainerLoadList => _containerLoadList;
-        public TransferOrderListViewModel TransferOrderList => _transferOrderList;
+        public ItemReceiptListViewModel ItemReceiptList { get => _itemReceiptList; set { _itemReceiptList = value; RaisePropertyChanged(() => ItemReceiptList); } }
+        public OpenPOListViewModel OpenPOList { get => _openPoList; set { _openPoList = value; RaisePropertyChanged(() => OpenPOList); } }
+        public ContainerLoadListViewModel ContainerLoadList { get => _containerLoadList; set { _containerLoadList = value; RaisePropertyChanged(() => ContainerLoadList); } }
+        public TransferOrderListViewModel TransferOrderList { get => _transferOrderList; set { _transferOrderList = value; RaisePropertyChanged(() => TransferOrderList); } }
         public async Task Search()
         {
             // Counters are refreshed before the active tab's list, so the badges and the list are
@@ -953,7 +954,7 @@ namespace OMS.ViewModels.ItemReceipt
             return collection;
         }
 
-        public ObservableRangeCollection<StatusViewModel> ItemReceiptStatuses => _itemReceiptStatuses;
+        public ObservableRangeCollection<StatusViewModel> ItemReceiptStatuses { get => _itemReceiptStatuses; set { _itemReceiptStatuses = value; RaisePropertyChanged(() => ItemReceiptStatuses); } }
 
         public bool CanUnselectAllItemReceiptStatuses => ItemReceiptStatuses.Any(x => x.Selected);
 

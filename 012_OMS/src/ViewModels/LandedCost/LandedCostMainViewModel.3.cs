@@ -418,12 +418,12 @@ namespace OMS.ViewModels.LandedCost
 
         #region Properties
 
-        public ObservableRangeCollection<LandedCostAddFromOrderItemViewModel> AddLandedCostFromItems => _addLandedCostFromItems;
+        public ObservableRangeCollection<LandedCostAddFromOrderItemViewModel> AddLandedCostFromItems { get => _addLandedCostFromItems; set { _addLandedCostFromItems = value; RaisePropertyChanged(() => AddLandedCostFromItems); } }
 
         public LandedCostAddFromOrderItemViewModel SelectedAddLandedCostFromItem => _selectedAddLandedCostFromItem;
-        public LandedCostAddFromOrderItemViewModel CheckedFromOrderItem => _checkedFromOrderItem;
+        public LandedCostAddFromOrderItemViewModel CheckedFromOrderItem { get => _checkedFromOrderItem; set { _checkedFromOrderItem = value; RaisePropertyChanged(() => CheckedFromOrderItem); } }
 
-        public bool HasMemo => _hasMemo;
+        public bool HasMemo { get => _hasMemo; set { _hasMemo = value; RaisePropertyChanged(() => HasMemo); } }
 
         #endregion
 

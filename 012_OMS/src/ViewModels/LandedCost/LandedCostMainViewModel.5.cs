@@ -330,13 +330,13 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     public ColumnSelectorViewModel ColumnSelectorForItems => _columnSelectorForItems;
 
-    public ObservableRangeCollection<LandedCostAddToOrderItemBaseViewModel> LandedCostOrderItems => _landedCostOrderItems;
+    public ObservableRangeCollection<LandedCostAddToOrderItemBaseViewModel> LandedCostOrderItems { get => _landedCostOrderItems; set { _landedCostOrderItems = value; RaisePropertyChanged(() => LandedCostOrderItems); } }
 
     public LandedCostAddToOrderItemBaseViewModel SelectedLandedCostOrderItem => _selectedLandedCostOrderItem;
     
     public bool SelectAllLandedCostOrderItems => _selectAllLandedCostOrderItems;
     
-    public bool HasDiscountRate => _hasDiscountRate;
+    public bool HasDiscountRate { get => _hasDiscountRate; set { _hasDiscountRate = value; RaisePropertyChanged(() => HasDiscountRate); } }
 
     protected async Task<bool> InitColumnPickerForItems()
     {

@@ -179,7 +179,7 @@ namespace OMS.ViewModels.LandedCost
         /// <summary>
         /// Split Mode Types
         /// </summary>
-        public IList<LandedCostSplitModeType> SplitModeTypes => this._splitModeTypes;
+        public IList<LandedCostSplitModeType> SplitModeTypes { get => this._splitModeTypes; set { this._splitModeTypes = value; RaisePropertyChanged(() => SplitModeTypes); } }
 
         /// <summary>
         /// Landed Cost Allocated To All Added Items 
@@ -214,12 +214,12 @@ namespace OMS.ViewModels.LandedCost
         /// <summary>
         /// Can Apply Cbm
         /// </summary>
-        public bool CanApplyCbm => _canApplyCbm;
+        public bool CanApplyCbm { get => _canApplyCbm; set { _canApplyCbm = value; RaisePropertyChanged(() => CanApplyCbm); } }
 
         /// <summary>
         /// Can Apply ToNon Inventory And Service Items
         /// </summary>
-        public bool CanApplyToNonInventoryAndServiceItems => _canApplyToNonInventoryAndServiceItems;
+        public bool CanApplyToNonInventoryAndServiceItems { get => _canApplyToNonInventoryAndServiceItems; set { _canApplyToNonInventoryAndServiceItems = value; RaisePropertyChanged(() => CanApplyToNonInventoryAndServiceItems); } }
 
         #endregion Properties
 

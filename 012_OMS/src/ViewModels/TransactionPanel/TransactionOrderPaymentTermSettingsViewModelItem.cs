@@ -34,13 +34,13 @@ namespace OMS.ViewModels.TransactionPanel
 
         public decimal Percent => Model.PercentAmount;
 
-        public decimal Amount => _amount;
+        public decimal Amount { get => _amount; set => SetProperty(() => Amount, ref _amount, value); }
 
-        public decimal? DepositDue => _depositDue;
+        public decimal? DepositDue { get => _depositDue; set => SetProperty(() => DepositDue, ref _depositDue, value); }
 
-        public decimal? PaidAmount => _paidAmount;
+        public decimal? PaidAmount { get => _paidAmount; set => SetProperty(() => PaidAmount, ref _paidAmount, value); }
 
-        public DateTime? LastPaidDate => _lastPaidDate;
+        public DateTime? LastPaidDate { get => _lastPaidDate; set => SetProperty(() => LastPaidDate, ref _lastPaidDate, value); }
 
         /// <summary>
         /// An instalment with nothing paid is not fully paid, even when its Amount is 0. For

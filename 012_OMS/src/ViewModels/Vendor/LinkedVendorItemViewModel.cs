@@ -126,6 +126,11 @@ namespace OMS.ViewModels.Vendor
             {
                 return Model?.ItemDescription;
             }
+            set
+            {
+                Model.ItemDescription = value;
+                RaisePropertyChanged(() => Description);
+            }
         }
 
         public string CustomDescription
@@ -141,6 +146,11 @@ namespace OMS.ViewModels.Vendor
             get
             {
                 return Model.Notes;
+            }
+            set
+            {
+                Model.Notes = value;
+                RaisePropertyChanged(() => Notes);
             }
         }
 
@@ -161,6 +171,11 @@ namespace OMS.ViewModels.Vendor
             get
             {
                 return Model?.TaxCode;
+            }
+            set
+            {
+                Model.TaxCode = value;
+                RaisePropertyChanged(() => TaxCode);
             }
         }
 
@@ -271,6 +286,11 @@ namespace OMS.ViewModels.Vendor
             get
             {
                 return _newItemName;
+            }
+            set
+            {
+                _newItemName = value;
+                RaisePropertyChanged(() => NewItemName);
             }
         }
         

@@ -146,7 +146,7 @@ namespace OMS.ViewModels.Vendor
 
         public ObservableRangeCollection<LinkedVendorItemViewModel> FilteredItems => UpdateFilteredItems();
 
-        public string Name => _name;
+        public string Name { get => _name; set { _name = value; RaisePropertyChanged(() => Name); } }
 
         public bool SupportTax
         {
@@ -156,7 +156,7 @@ namespace OMS.ViewModels.Vendor
 
         public string Description => _description;
 
-        public decimal? Discount => _discount;
+        public decimal? Discount { get => _discount; set { _discount = value; RaisePropertyChanged(() => Discount); } }
 
         public ObservableRangeCollection<NameDto> Departments
         {

@@ -149,6 +149,6 @@ public class OrderNotificationSettingsViewModel : EditViewModel<OrderNotificatio
     
     private ObservableCollection<IContactCardShortModel> _contactCards;
 
-    public ObservableCollection<IContactCardShortModel> ContactCards => _contactCards;
+    public ObservableCollection<IContactCardShortModel> ContactCards { get => _contactCards; set => SetProperty(() => ContactCards, ref _contactCards, value); }
     #endregion
 }

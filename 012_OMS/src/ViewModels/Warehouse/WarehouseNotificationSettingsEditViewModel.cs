@@ -118,7 +118,7 @@ namespace OMS.ViewModels.Warehouse
         public bool NotifyTransferOrderCreated => Model.NotifyTransferOrderCreated;
         public bool NotifyEmailTransferOrderCreated => Model.NotifyEmailTransferOrderCreated;
 
-        public ObservableCollection<IContactCardShortModel> TransferOrderCreatedContactCards => _transferOrderCreatedContactCards;
+        public ObservableCollection<IContactCardShortModel> TransferOrderCreatedContactCards { get => _transferOrderCreatedContactCards; set => SetProperty(() => TransferOrderCreatedContactCards, ref _transferOrderCreatedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderCreatedContactCardTo => _selectedTransferOrderCreatedContactCardTo;
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace OMS.ViewModels.Warehouse
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderCreatedValidation))]
         public string TransferOrderCreatedContactCardTo => Model.TransferOrderCreatedContactCardTo;
 
-        public ObservableRangeCollection<EmailTemplateDto> TransferOrderCreatedEmailTemplates => _transferOrderCreatedEmailTemplates;
+        public ObservableRangeCollection<EmailTemplateDto> TransferOrderCreatedEmailTemplates { get => _transferOrderCreatedEmailTemplates; set => SetProperty(() => TransferOrderCreatedEmailTemplates, ref _transferOrderCreatedEmailTemplates, value); }
 
         /// <summary>
         /// A template must be chosen whenever e-mail for this event is enabled under overridden
@@ -151,7 +151,7 @@ namespace OMS.ViewModels.Warehouse
         public bool NotifyTransferOrderProcessed => Model.NotifyTransferOrderProcessed; 
         public bool NotifyEmailTransferOrderProcessed => Model.NotifyEmailTransferOrderProcessed;
 
-        public ObservableCollection<IContactCardShortModel> TransferOrderProcessedContactCards => _transferOrderProcessedContactCards;
+        public ObservableCollection<IContactCardShortModel> TransferOrderProcessedContactCards { get => _transferOrderProcessedContactCards; set => SetProperty(() => TransferOrderProcessedContactCards, ref _transferOrderProcessedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderProcessedContactCardTo => _selectedTransferOrderProcessedContactCardTo;
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Warehouse
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderProcessedValidation))]
         public string TransferOrderProcessedContactCardTo => Model.TransferOrderProcessedContactCardTo;
 
-        public ObservableRangeCollection<EmailTemplateDto> TransferOrderProcessedEmailTemplates => _transferOrderProcessedEmailTemplates;
+        public ObservableRangeCollection<EmailTemplateDto> TransferOrderProcessedEmailTemplates { get => _transferOrderProcessedEmailTemplates; set => SetProperty(() => TransferOrderProcessedEmailTemplates, ref _transferOrderProcessedEmailTemplates, value); }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderProcessedValidation))]
         public EmailTemplateDto SelectedTransferOrderProcessedEmailTemplate => Model.TransferOrderProcessedEmailTemplate;
@@ -174,7 +174,7 @@ namespace OMS.ViewModels.Warehouse
         public bool NotifyTransferOrderShipped => Model.NotifyTransferOrderShipped; 
         public bool NotifyEmailTransferOrderShipped => Model.NotifyEmailTransferOrderShipped;
 
-        public ObservableCollection<IContactCardShortModel> TransferOrderShippedContactCards => _transferOrderShippedContactCards;
+        public ObservableCollection<IContactCardShortModel> TransferOrderShippedContactCards { get => _transferOrderShippedContactCards; set => SetProperty(() => TransferOrderShippedContactCards, ref _transferOrderShippedContactCards, value); }
         public ObservableCollection<IContactCardShortModel> SelectedTransferOrderShippedContactCardTo => _selectedTransferOrderShippedContactCardTo;
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace OMS.ViewModels.Warehouse
         [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderShippedValidation))]
         public string TransferOrderShippedContactCardTo => Model.TransferOrderShippedContactCardTo;
 
-        public ObservableRangeCollection<EmailTemplateDto> TransferOrderShippedEmailTemplates => _transferOrderShippedEmailTemplates;
+        public ObservableRangeCollection<EmailTemplateDto> TransferOrderShippedEmailTemplates { get => _transferOrderShippedEmailTemplates; set => SetProperty(() => TransferOrderShippedEmailTemplates, ref _transferOrderShippedEmailTemplates, value); }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailTransferOrderShippedValidation))]
         public EmailTemplateDto SelectedTransferOrderShippedEmailTemplate => Model.TransferOrderShippedEmailTemplate;

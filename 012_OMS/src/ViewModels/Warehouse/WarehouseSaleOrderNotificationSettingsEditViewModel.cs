@@ -131,8 +131,8 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyEmailSaleOrderCreated => Model.NotifyEmailSaleOrderCreated;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderCreatedContactCards => _saleOrderCreatedContactCards;
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderCreatedContactCardTo => _selectedSaleOrderCreatedContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SaleOrderCreatedContactCards { get => _saleOrderCreatedContactCards; set => SetProperty(() => SaleOrderCreatedContactCards, ref _saleOrderCreatedContactCards, value); }
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderCreatedContactCardTo { get => _selectedSaleOrderCreatedContactCardTo; set => SetProperty(() => SelectedSaleOrderCreatedContactCardTo, ref _selectedSaleOrderCreatedContactCardTo, value); }
 
     /// <summary>
     /// Recipient and template rules apply only when the warehouse overrides customer settings and
@@ -149,7 +149,7 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderCreatedValidation))]
     public string SaleOrderCreatedContactCardTo => Model.SaleOrderCreatedContactCardTo;
 
-    public ObservableRangeCollection<EmailTemplateDto> SaleOrderCreatedEmailTemplates => _saleOrderCreatedEmailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> SaleOrderCreatedEmailTemplates { get => _saleOrderCreatedEmailTemplates; set => SetProperty(() => SaleOrderCreatedEmailTemplates, ref _saleOrderCreatedEmailTemplates, value); }
 
     /// <summary>
     /// A template is required under the same condition as the recipient list, but it gets no
@@ -162,9 +162,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyEmailSaleOrderProcessed => Model.NotifyEmailSaleOrderProcessed;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderProcessedContactCards => _saleOrderProcessedContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderProcessedContactCards { get => _saleOrderProcessedContactCards; set => SetProperty(() => SaleOrderProcessedContactCards, ref _saleOrderProcessedContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderProcessedContactCardTo => _selectedSaleOrderProcessedContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderProcessedContactCardTo { get => _selectedSaleOrderProcessedContactCardTo; set => SetProperty(() => SelectedSaleOrderProcessedContactCardTo, ref _selectedSaleOrderProcessedContactCardTo, value); }
 
     public bool NotifyEmailSaleOrderProcessedValidation => NotifyEmailSaleOrderProcessed && OverrideSaleOrderCustomerSettings;
 
@@ -172,9 +172,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderProcessedValidation))]
     public string SaleOrderProcessedContactCardTo => Model.SaleOrderProcessedContactCardTo;
 
-    public ObservableRangeCollection<EmailTemplateDto> SaleOrderProcessedEmailTemplates => _saleOrderProcessedEmailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> SaleOrderProcessedEmailTemplates { get => _saleOrderProcessedEmailTemplates; set => SetProperty(() => SaleOrderProcessedEmailTemplates, ref _saleOrderProcessedEmailTemplates, value); }
 
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(NotifyEmailSaleOrderProcessedValidation))]
     public EmailTemplateDto SelectedSaleOrderProcessedEmailTemplate => Model.SaleOrderProcessedEmailTemplate;
@@ -185,9 +185,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyEmailSaleOrderOnHold => Model.NotifyEmailSaleOrderOnHold;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderOnHoldContactCards => _saleOrderOnHoldContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderOnHoldContactCards { get => _saleOrderOnHoldContactCards; set => SetProperty(() => SaleOrderOnHoldContactCards, ref _saleOrderOnHoldContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderOnHoldContactCardTo => _selectedSaleOrderOnHoldContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderOnHoldContactCardTo { get => _selectedSaleOrderOnHoldContactCardTo; set => SetProperty(() => SelectedSaleOrderOnHoldContactCardTo, ref _selectedSaleOrderOnHoldContactCardTo, value); }
 
     public bool NotifyEmailSaleOrderOnHoldValidation => NotifyEmailSaleOrderOnHold && OverrideSaleOrderCustomerSettings;
 
@@ -199,9 +199,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyEmailSaleOrderApprovedToProcess => Model.NotifyEmailSaleOrderApprovedToProcess;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderApprovedToProcessContactCards => _saleOrderApprovedToProcessContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderApprovedToProcessContactCards { get => _saleOrderApprovedToProcessContactCards; set => SetProperty(() => SaleOrderApprovedToProcessContactCards, ref _saleOrderApprovedToProcessContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderApprovedToProcessContactCardTo => _selectedSaleOrderApprovedToProcessContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderApprovedToProcessContactCardTo { get => _selectedSaleOrderApprovedToProcessContactCardTo; set => SetProperty(() => SelectedSaleOrderApprovedToProcessContactCardTo, ref _selectedSaleOrderApprovedToProcessContactCardTo, value); }
 
     public bool NotifyEmailSaleOrderApprovedToProcessValidation => NotifyEmailSaleOrderApprovedToProcess && OverrideSaleOrderCustomerSettings;
 
@@ -215,13 +215,13 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public EmailTemplateDto SOReadyToShipTemplate => Model.SOReadyToShipTemplate;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderReadyToShipContactCards => _saleOrderReadyToShipContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderReadyToShipContactCards { get => _saleOrderReadyToShipContactCards; set => SetProperty(() => SaleOrderReadyToShipContactCards, ref _saleOrderReadyToShipContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderReadyToShipContactCardTo => _selectedSaleOrderReadyToShipContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderReadyToShipContactCardTo { get => _selectedSaleOrderReadyToShipContactCardTo; set => SetProperty(() => SelectedSaleOrderReadyToShipContactCardTo, ref _selectedSaleOrderReadyToShipContactCardTo, value); }
 
-    public ObservableCollection<IContactCardShortModel> SOPartiallyReadyToShipContactCards => _SOPartiallyReadyToShipContactCards;
+    public ObservableCollection<IContactCardShortModel> SOPartiallyReadyToShipContactCards { get => _SOPartiallyReadyToShipContactCards; set => SetProperty(() => SOPartiallyReadyToShipContactCards, ref _SOPartiallyReadyToShipContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSOPartiallyReadyToShipContactCards => _selectedSOPartiallyReadyToShipContactCards;
+    public ObservableCollection<IContactCardShortModel> SelectedSOPartiallyReadyToShipContactCards { get => _selectedSOPartiallyReadyToShipContactCards; set => SetProperty(() => SelectedSOPartiallyReadyToShipContactCards, ref _selectedSOPartiallyReadyToShipContactCards, value); }
 
     public bool NotifyEmailSaleOrderReadyToShipValidation => NotifyEmailSaleOrderReadyToShip && OverrideSaleOrderCustomerSettings;
 
@@ -248,9 +248,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public EmailTemplateDto CustomerSOPartiallyReadyToShipTemplate => Model.CustomerSOPartiallyReadyToShipTemplate;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderPartiallyReadyToShipContactCards => _saleOrderPartiallyReadyToShipContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderPartiallyReadyToShipContactCards { get => _saleOrderPartiallyReadyToShipContactCards; set => SetProperty(() => SaleOrderPartiallyReadyToShipContactCards, ref _saleOrderPartiallyReadyToShipContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderPartiallyReadyToShipContactCardTo => _selectedSaleOrderPartiallyReadyToShipContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderPartiallyReadyToShipContactCardTo { get => _selectedSaleOrderPartiallyReadyToShipContactCardTo; set => SetProperty(() => SelectedSaleOrderPartiallyReadyToShipContactCardTo, ref _selectedSaleOrderPartiallyReadyToShipContactCardTo, value); }
 
     /// <summary>
     /// This flag is driven by the customer partially-ready-to-ship email switch. The warehouse-user
@@ -274,13 +274,13 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
     [EmailListRule(Order = 1, IsEnableValidationProperty = nameof(NotifyEmailCustomerSOReadyToShipValidation))]
     public string CustomerSOReadyToShipEmail => Model.CustomerSOReadyToShipEmail;
 
-    public ObservableCollection<IContactCardShortModel> CustomerSaleOrderReadyToShipContactCards => _customerSaleOrderReadyToShipContactCards;
-    public ObservableCollection<IContactCardShortModel> SelectedCustomerSaleOrderReadyToShipContactCardTo => _selectedCustomerSaleOrderReadyToShipContactCardTo;
+    public ObservableCollection<IContactCardShortModel> CustomerSaleOrderReadyToShipContactCards { get => _customerSaleOrderReadyToShipContactCards; set => SetProperty(() => CustomerSaleOrderReadyToShipContactCards, ref _customerSaleOrderReadyToShipContactCards, value); }
+    public ObservableCollection<IContactCardShortModel> SelectedCustomerSaleOrderReadyToShipContactCardTo { get => _selectedCustomerSaleOrderReadyToShipContactCardTo; set => SetProperty(() => SelectedCustomerSaleOrderReadyToShipContactCardTo, ref _selectedCustomerSaleOrderReadyToShipContactCardTo, value); }
     public bool NotifyEmailSaleOrderShipped => Model.NotifyEmailSaleOrderShipped;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderShippedContactCards => _saleOrderShippedContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderShippedContactCards { get => _saleOrderShippedContactCards; set => SetProperty(() => SaleOrderShippedContactCards, ref _saleOrderShippedContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderShippedContactCardTo => _selectedSaleOrderShippedContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderShippedContactCardTo { get => _selectedSaleOrderShippedContactCardTo; set => SetProperty(() => SelectedSaleOrderShippedContactCardTo, ref _selectedSaleOrderShippedContactCardTo, value); }
 
     public bool NotifyEmailSaleOrderShippedValidation => NotifyEmailSaleOrderShipped && OverrideSaleOrderCustomerSettings;
 
@@ -292,9 +292,9 @@ public class WarehouseSaleOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool NotifyEmailSaleOrderPoQtyWasChanged => Model.NotifyEmailSaleOrderPoQtyWasChanged;
 
-    public ObservableCollection<IContactCardShortModel> SaleOrderPoQtyWasChangedContactCards => _saleOrderPoQtyWasChangedContactCards;
+    public ObservableCollection<IContactCardShortModel> SaleOrderPoQtyWasChangedContactCards { get => _saleOrderPoQtyWasChangedContactCards; set => SetProperty(() => SaleOrderPoQtyWasChangedContactCards, ref _saleOrderPoQtyWasChangedContactCards, value); }
 
-    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderPoQtyWasChangedContactCardTo => _selectedSaleOrderPoQtyWasChangedContactCardTo;
+    public ObservableCollection<IContactCardShortModel> SelectedSaleOrderPoQtyWasChangedContactCardTo { get => _selectedSaleOrderPoQtyWasChangedContactCardTo; set => SetProperty(() => SelectedSaleOrderPoQtyWasChangedContactCardTo, ref _selectedSaleOrderPoQtyWasChangedContactCardTo, value); }
 
     public bool NotifyEmailSaleOrderPoQtyWasChangedValidation => NotifyEmailSaleOrderPoQtyWasChanged && OverrideSaleOrderCustomerSettings;
 

@@ -122,7 +122,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
     public NotificationSenderBlockModel ShipOrderShippedSender => _shipOrderShippedSender;
 
-    public ObservableCollection<AvailableSenderMailboxDto> AvailableMailboxes => _availableMailboxes;
+    public ObservableCollection<AvailableSenderMailboxDto> AvailableMailboxes { get => _availableMailboxes; set => SetProperty(() => AvailableMailboxes, ref _availableMailboxes, value); }
 
     public bool SendEmailForShippedOrdersOnlyInActiveHours => Model.SendEmailForShippedOrdersOnlyInActiveHours;
 
@@ -132,7 +132,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
     public bool ShipOrderShippedIncludeBol => Model.ShipOrderShippedIncludeBol;
 
-    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates => _emailTemplates;
+    public ObservableRangeCollection<EmailTemplateDto> EmailTemplates { get => _emailTemplates; set => SetProperty(() => EmailTemplates, ref _emailTemplates, value); }
 
     /// <summary>
     /// Gates the required and e-mail list rules, so hidden fields never block saving.
@@ -144,7 +144,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
     public ObservableCollection<IContactCardShortModel> SelectedContactCardTo => _selectedContactCardTo;
 
-    public ObservableCollection<IContactCardShortModel> ContactCards => _contactCards;
+    public ObservableCollection<IContactCardShortModel> ContactCards { get => _contactCards; set => SetProperty(() => ContactCards, ref _contactCards, value); }
 
     public string? ShipOrderShippedSenderHelperText => _shipOrderShippedSenderHelperText;
     #endregion

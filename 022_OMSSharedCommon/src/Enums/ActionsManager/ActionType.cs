@@ -145,4 +145,50 @@ public enum ActionType
     DuplicateLine = 126,
     [Description("Attach To PO")]
     AttachToPO = 127,
+    [Description("Approve Invoice")]
+    ApproveInvoice = 128,
+    [Description("Update")]
+    Update = 129,
+    [Description("Convert Invoice To In Review Invoice")]
+    ConvertInvoiceToInReviewInvoice = 141,
+    [Description("Pack")]
+    Pack = 130,
+    [Description("Ship")]
+    Ship = 131,
+    [Description("Convert Order To Draft")]
+    ConvertOrderToDraft = 132,
+    [Description("Received")]
+    Received = 133,
+    [Description("Updated")]
+    Updated = 134,
+    [Description("Change Quantity")]
+    ChangeQuantity = 135,
+    [Description("Close Sale Order Action")]
+    CloseSaleOrderAction = 136,
+    [Description("Complete As Is")]
+    CompleteAsIs = 137,
+    [Description("Complete As Picked Up")]
+    CompleteAsPickedUp = 138,
+    [Description("Set Drop Ship")]
+    SetDropShip = 139,
+    [Description("Void Back Order")]
+    VoidBackOrder = 140,
+    [Description("Bulk Close Transfer Order")]
+    BulkCloseTransferOrder = 142,
+    [Description("Remove Request Transfer Order")]
+    RemoveRequestTransferOrder = 143,
+    [Description("Decrease Order Item Qty")]
+    DecreaseOrderItemQty = 144,
+    [Description("Increase Order Item Qty")]
+    IncreaseOrderItemQty = 145,
+    [Description("Down")]
+    Down = 146,
+    [Description("Up")]
+    Up = 147,
+    [Description("Edit Order Item")]
+    EditOrderItem = 148,
+    [Description("Delete Order Item Qty")]
+    DeleteOrderItemQty = 149,
+    [Description("Prepare For Closing")]
+    PrepareForClosing = 150,
 }

@@ -12,4 +12,7 @@ public enum ActionsManagerNextActionOutput
     // Read by the code, not declared in the first commit: values continue after the highest.
     EmailTo = 3,
     Nothing = 4,
+    ToEmail = 5,
+    ToNone = 6,
+    ToPrinder = 7,
 }

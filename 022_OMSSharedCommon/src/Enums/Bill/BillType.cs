@@ -51,5 +51,35 @@ namespace OMS.Shared.Common.Enums.Bill
         Return = 31,
         [Description("Unknown")]
         Unknown = 32,
+        [Description("Closed")]
+        Closed = 33,
+        [Description("Closed Bill")]
+        ClosedBill = 34,
+        [Description("Credit Memo")]
+        CreditMemo = 35,
+        [Description("Custom")]
+        Custom = 36,
+        [Description("Debit Memo")]
+        DebitMemo = 37,
+        [Description("Entered Bill")]
+        EnteredBill = 38,
+        [Description("Epo")]
+        Epo = 39,
+        [Description("Historical")]
+        Historical = 40,
+        [Description("Merchandise Receipt")]
+        MerchandiseReceipt = 41,
+        [Description("Order Bill")]
+        OrderBill = 42,
+        [Description("Partially Paid")]
+        PartiallyPaid = 43,
+        [Description("Pending")]
+        Pending = 44,
+        [Description("Pending Approve")]
+        PendingApprove = 45,
+        [Description("Purchase Order")]
+        PurchaseOrder = 46,
+        [Description("Received Bill")]
+        ReceivedBill = 47,
     }
 }

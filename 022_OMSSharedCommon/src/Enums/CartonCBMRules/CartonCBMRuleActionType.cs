@@ -38,5 +38,11 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Select = 13,
         [Description("Calculate")]
         Calculate = 14,
+        [Description("Use Rule Qty")]
+        UseRuleQty = 15,
+        [Description("Use Current Qty")]
+        UseCurrentQty = 16,
+        [Description("Select And Recalculate")]
+        SelectAndRecalculate = 17,
     }
 }

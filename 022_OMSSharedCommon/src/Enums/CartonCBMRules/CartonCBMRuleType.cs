@@ -40,5 +40,7 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Transfer = 14,
         [Description("Criterion")]
         Criterion = 15,
+        [Description("Selling Units")]
+        SellingUnits = 16,
     }
 }

@@ -45,4 +45,20 @@ public enum ContainerLoadOrderStatus
     Open = 7,
     [Description("New")]
     New = 8,
+    [Description("Deleted")]
+    Deleted = 9,
+    [Description("Follow Up")]
+    FollowUp = 10,
+    [Description("Open PO")]
+    [Name("Open PO")]
+    OpenPO = 11,
+    [Description("Arrived At Port")]
+    [Name("Arrived At Port")]
+    ArrivedAtPort = 12,
+    [Description("Follow Up Needed")]
+    [Name("Follow Up Needed")]
+    FollowUpNeeded = 13,
+    [Description("Priced Out")]
+    [Name("Priced Out")]
+    PricedOut = 14,
 }

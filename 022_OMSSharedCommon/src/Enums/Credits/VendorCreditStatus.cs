@@ -26,4 +26,6 @@ public enum VendorCreditStatus
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Unpaid")]
     Unpaid = 4,
+    [Description("In Progress")]
+    InProgress = 5,
 }

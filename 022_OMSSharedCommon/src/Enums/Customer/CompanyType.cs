@@ -23,4 +23,8 @@ public enum CompanyType
     Customer = 6,
     [Description("Vendor")]
     Vendor = 7,
+    [Description("Unknown")]
+    Unknown = 8,
+    [Description("Vendors")]
+    Vendors = 9,
 }

@@ -34,4 +34,5 @@ public enum CustomerHoldOnReason
     CreditLimitCrossed = 64,
     CreditLimitReached = 256,
     PaymentsOverdue = 32768,
+    MaxDailyPurchaseLimit = 65536,
 }

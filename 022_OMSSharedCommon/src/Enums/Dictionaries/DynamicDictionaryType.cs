@@ -119,4 +119,47 @@ public enum DynamicDictionaryType
     LTLPaymentTerm = LtlPaymentTerm,
     [Description("Areas List")]
     AreasList = 41,
+    [Description("Locations")]
+    Locations = 42,
+    [Description("Contact Status")]
+    ContactStatus = 43,
+    [Description("Currency")]
+    Currency = 44,
+    [Description("Destination List")]
+    DestinationList = 45,
+    [Description("Document Language")]
+    DocumentLanguage = 46,
+    [Description("Estimated Warehouse Location")]
+    EstimatedWarehouseLocation = 47,
+    [Description("Fulfilment Method")]
+    FulfilmentMethod = 48,
+    [Description("Item Receipt Item Area")]
+    ItemReceiptItemArea = 49,
+    [Description("Order Production Status Assignment Mode")]
+    OrderProductionStatusAssignmentMode = 50,
+    [Description("Payment Term")]
+    PaymentTerm = 51,
+    [Description("Purchase Order Category")]
+    PurchaseOrderCategory = 52,
+    [Description("Purchase Order Type")]
+    PurchaseOrderType = 53,
+    [Description("Receipt Location")]
+    ReceiptLocation = 54,
+    [Description("Item Shipping Order")]
+    ItemShippingOrder = 55,
+    [Description("Quote Request SCAC Number")]
+    QuoteRequestScacNumber = 56,
+    [Description("SCAC Code")]
+    ScacCode = 57,
+    MachineSubtype = MachineSubType,
+    [Description("Pick Order Area")]
+    PickOrderArea = 59,
+    [Description("Area Bin Locations")]
+    AreaBinLocations = 60,
+    [Description("Pick Order Pick Area")]
+    PickOrderPickArea = 61,
+    [Description("Default Ship Order Item Area")]
+    DefaultShipOrderItemArea = 62,
+    [Description("LTL Payment Terms")]
+    LtlPaymentTerms = 63,
 }

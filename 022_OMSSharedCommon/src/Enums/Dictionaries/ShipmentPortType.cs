@@ -15,4 +15,9 @@ public enum ShipmentPortType
     [Description("Import Port")]
     [Name("Import Port")]
     ImportPort = 1,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Export")]
+    Export = 2,
+    [Description("Import")]
+    Import = 3,
 }

@@ -21,4 +21,8 @@ public enum TaxCodeType
     ProductAndService = 4,
     [Description("Sale")]
     Sale = 5,
+    [Description("Full")]
+    Full = 6,
+    [Description("Not Taxable")]
+    NotTaxable = 7,
 }

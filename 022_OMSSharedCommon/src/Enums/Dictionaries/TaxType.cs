@@ -20,4 +20,6 @@ public enum TaxType
     Tax = 3,
     [Description("Sales Tax")]
     SalesTax = 4,
+    [Description("Inventory")]
+    Inventory = 5,
 }

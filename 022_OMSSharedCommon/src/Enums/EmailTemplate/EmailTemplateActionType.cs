@@ -80,4 +80,37 @@ public enum EmailTemplateActionType
     SendEmail = 67,
     [Description("Email With Print View")]
     EmailWithPrintView = 68,
+    [Description("Receipt Delivery")]
+    ReceiptDelivery = 69,
+    [Description("Receipt Pickup")]
+    ReceiptPickup = 70,
+    [Description("Sale Order")]
+    SaleOrder = 71,
+    [Description("Sale Order Delivery")]
+    SaleOrderDelivery = 72,
+    [Description("Sale Order Pickup")]
+    SaleOrderPickup = 73,
+    [Description("Sale Order Receipt")]
+    SaleOrderReceipt = 74,
+    [Description("PO Request")]
+    PORequest = 75,
+    [Description("PO Sent")]
+    POSent = 76,
+    [Description("Deposit")]
+    Deposit = 77,
+    [Description("Order Approved")]
+    [Name("Order Approved")]
+    OrderApproved = 78,
+    [Description("Edit")]
+    [Name("Edit")]
+    Edit = 79,
+    [Description("Regular")]
+    [Name("Regular")]
+    Regular = 80,
+    [Description("Notify External Recipient")]
+    [Name("Notify External Recipient")]
+    NotifyExternalRecipient = 81,
+    [Description("Email")]
+    [Name("Email")]
+    Email = 82,
 }

@@ -25,5 +25,15 @@ namespace OMS.Shared.Common.Enums.FreightPacking
         Ltl = 125,
         CardboardFlat = 126,
         CardboardFlatPallet = 127,
+        LTL = Ltl,
+        Carton = 128,
+        Freight = 129,
+        OrderLine = 130,
+        OrderItem = 131,
+        Tote = 132,
+        CarrierPalletTi = 133,
+        Pack = 134,
+        Empty = 135,
+        Void = 136,
     }
 }

@@ -128,5 +128,14 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Fit To Period")]
 		FitToPeriod = 3,
+		[Description("Not Configured")]
+		[Name("Not Configured")]
+		NotConfigured = 4,
+		[Description("Fixed Daily")]
+		[Name("Fixed Daily")]
+		FixedDaily = 5,
+		[Description("Target Period")]
+		[Name("Target Period")]
+		TargetPeriod = 6,
 	}
 }

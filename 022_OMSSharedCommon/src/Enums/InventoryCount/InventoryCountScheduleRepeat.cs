@@ -46,5 +46,11 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         EveryActiveDays = 6,
         [Description("On Demand")]
         OnDemand = 7,
+        [Description("Once Per Active Day")]
+        [Name("Once Per Active Day")]
+        OncePerActiveDay = 8,
+        [Description("Off")]
+        [Name("Off")]
+        Off = 9,
     }
 }

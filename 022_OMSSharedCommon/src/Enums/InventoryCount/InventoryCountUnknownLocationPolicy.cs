@@ -32,5 +32,11 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         CreateSearchRow = 8,
         [Description("Search Warehouse Wide")]
         SearchWarehouseWide = 9,
+        [Description("Manual")]
+        [Name("Manual")]
+        Manual = 10,
+        [Description("Include At Bottom")]
+        [Name("Include At Bottom")]
+        IncludeAtBottom = 11,
     }
 }

@@ -40,4 +40,25 @@ public enum InvoiceType
 	Voided = 6,
 	[Description("Estimate")]
 	Estimate = 7,
+	[Description("Invoice")]
+	Invoice = 8,
+	[Description("Work Order")]
+	WorkOrder = 9,
+	[Description("Return")]
+	Return = 10,
+	[Description("Proposal")]
+	Proposal = 11,
+	[Description("Completed")]
+	Completed = 12,
+	[Description("Credit")]
+	Credit = 13,
+	[Description("Commited")]
+	Commited = 14,
+	[Description("POS Sale")]
+	POSSale = 15,
+	[Description("Proforma Invoice")]
+	ProformaInvoice = 16,
+	[Description("Credit Memo")]
+	CreditMemo = 17,
+	ProFormaInvoice = ProformaInvoice,
 }

@@ -34,4 +34,14 @@ public enum DefaultItemDescriptionType
 	Purchasing = 7,
 	[Description("Item")]
 	Item = 8,
+	[Description("None")]
+	None = 9,
+	[Description("Secondary Description")]
+	SecondaryDescription = 10,
+	[Description("Main")]
+	Main = 11,
+	[Description("Manual")]
+	Manual = 12,
+	[Description("Standard")]
+	Standard = 13,
 }

@@ -160,5 +160,42 @@ namespace OMS.Shared.Common.Enums.Item
         NonInventoryPart = 243,
         [Description("Description")]
         Description = 244,
+        [Description("Subtotal")]
+        Subtotal = 245,
+        ALL = All,
+        GROUP = Group,
+        NON_INVENTORY = NonInventory,
+        [Description("Production")]
+        Production = 247,
+        [Description("Labor")]
+        Labor = 248,
+        [Description("Empty Row")]
+        EmptyRow = 249,
+        [Description("Gift Card")]
+        GiftCard = 250,
+        [Description("Parts Kit")]
+        PartsKit = 251,
+        [Description("UNPAIRED")]
+        UNPAIRED = 252,
+        [Description("Buy")]
+        Buy = 253,
+        [Description("Group Item")]
+        GroupItem = 254,
+        [Description("Material")]
+        Material = 255,
+        [Description("Matrix")]
+        Matrix = 256,
+        [Description("Extra")]
+        Extra = 257,
+        [Description("Labour Charge")]
+        LabourCharge = 258,
+        [Description("PKO")]
+        PKO = 259,
+        [Description("Threaded Assembly")]
+        ThreadedAssembly = 260,
+        [Description("Transformation Service")]
+        TransformationService = 261,
+        [Description("Undefined")]
+        Undefined = 262,
     }
 }

@@ -34,4 +34,6 @@ public enum ItemReceiptPartialReceiveActionType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     KeepPOOpen = KeepPoOpen,
+    [Description("Do Nothing")]
+    DoNothing = 7,
 }

@@ -19,6 +19,12 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		Labor = 2,
 		[Name("Link Expense")]
 		[Description("Link Expense")]
-		LinkExpense = 3
+		LinkExpense = 3,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		Cogs = COGS,
+		[Name("Landed Cost")]
+		[Description("Landed Cost")]
+		LandedCost = 4,
 	}
 }

@@ -14,6 +14,9 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Description("Vendor to Customer")]
 		VendorToCustomer = 3,
 		[Description("Vendor to Vendor")]
-		VendorToVendor = 4
+		VendorToVendor = 4,
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Regular")]
+		Regular = 5,
 	}
 }

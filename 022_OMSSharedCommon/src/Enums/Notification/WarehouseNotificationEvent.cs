@@ -18,4 +18,16 @@ public enum WarehouseNotificationEvent
     ItemReceiptApproved = 4,
     [Description("Item Receipt Damaged Goods")]
     ItemReceiptDamagedGoods = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Customer Payment Credit Card")]
+    CustomerPaymentCreditCard = 6,
+    [Description("Ship Order Was Shipped")]
+    ShipOrderWasShipped = 7,
+    [Description("Create Item Receipt")]
+    CreateItemReceipt = 8,
+    [Description("Approved Item Receipt")]
+    ApprovedItemReceipt = 9,
+    [Description("Late Record")]
+    LateRecord = 10,
 }

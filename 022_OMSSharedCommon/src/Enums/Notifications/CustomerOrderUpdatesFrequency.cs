@@ -19,4 +19,6 @@ public enum CustomerOrderUpdatesFrequency
     Disabled = 3,
     [Description("Never")]
     Never = 4,
+    [Description("None")]
+    None = 5,
 }

@@ -13,4 +13,5 @@ public enum CustomerOrderUpdatesRecipientType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     AssignedSalesRep = 5,
+    UserSelectList = 6,
 }

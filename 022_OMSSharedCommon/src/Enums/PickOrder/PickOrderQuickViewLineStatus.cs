@@ -16,5 +16,19 @@ public enum PickOrderQuickViewLineStatus
 	[Name("Not Found")]
 	NotFound,
 	[Name("Line Attn")]
-	LineAttention
+	LineAttention,
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Name("Attention Needed")]
+	AttentionNeeded = 5,
+	[Name("Not Available")]
+	NotAvailable = 6,
+	[Name("Pending")]
+	Pending = 7,
+	[Name("Incomplete Pick")]
+	IncompletePick = 8,
+	[Name("Pick Completed")]
+	PickCompleted = 9,
+	[Name("Done")]
+	Done = 10,
 }

@@ -23,4 +23,8 @@ public enum LinkPORequestToPOMethod
     Merge = 5,
     [Description("Merge And Combine Qty Below SO Qty")]
     MergeAndCombineQtyBelowSOQty = 6,
+    [Description("Add Row")]
+    AddRow = 7,
+    [Description("Update Cell")]
+    UpdateCell = 8,
 }

@@ -48,4 +48,29 @@ public enum PurchaseOrderBucket
     Hold = 15,
     [Description("Requests")]
     Requests = 16,
+    [Description("Not Received")]
+    NotReceived = 17,
+    [Description("Partially Received")]
+    PartiallyReceived = 18,
+    [Description("Quoting")]
+    Quoting = 19,
+    DropShip = Dropship,
+    [Description("Awaiting Confirmation")]
+    AwaitingConfirmation = 20,
+    [Description("Credit")]
+    Credit = 21,
+    [Description("Drafts")]
+    Drafts = 22,
+    [Description("Fully Received")]
+    FullyReceived = 23,
+    [Description("Invoiced")]
+    Invoiced = 24,
+    [Description("Open")]
+    Open = 25,
+    [Description("Processing")]
+    Processing = 26,
+    [Description("Ready")]
+    Ready = 27,
+    [Description("Schedule Submitted")]
+    ScheduleSubmitted = 28,
 }

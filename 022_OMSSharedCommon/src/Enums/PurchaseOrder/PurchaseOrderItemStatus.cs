@@ -70,5 +70,7 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         ReceivedWithDiscrepancy = 20,
         [Description("Voided")]
         Voided = 21,
+        [Description("Partiallyfilled Updated")]
+        PartiallyfilledUpdated = 22,
     }
 }

@@ -14,5 +14,7 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
 
         // Read by the code, not declared in the first commit: values continue after the highest.
         AllPurchaseOrders = 5,
+        Received = 6,
+        PartiallyReceived = 7,
     }
 }

@@ -21,6 +21,11 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         [Description("Backorder")]
         BackOrder = 6,
         [Description("Auto replenishment")]
-        AutoReplenishment = 7
+        AutoReplenishment = 7,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Production")]
+        Production = 8,
+        [Description("Replenishment")]
+        Replenishment = 9,
     }
 }

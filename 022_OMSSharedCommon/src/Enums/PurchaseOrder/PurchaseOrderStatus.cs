@@ -117,5 +117,45 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Submitted = 93,
         [Description("Converted")]
         Converted = 94,
+        [Description("Accepting Payments")]
+        AcceptingPayments = 95,
+        [Description("Active")]
+        Active = 96,
+        [Description("All")]
+        All = 97,
+        [Description("Awaiting Cost")]
+        AwaitingCost = 98,
+        [Description("Awaiting Dropship")]
+        AwaitingDropship = 99,
+        [Description("Closed Manually")]
+        ClosedManually = 100,
+        [Description("Complete")]
+        Complete = 101,
+        [Description("Drop Ship")]
+        DropShip = 102,
+        [Description("Drop Ship In Process")]
+        DropShipInProcess = 103,
+        DropShipOnHold = DropshipOnHold,
+        DropShipShipped = DropshipShipped,
+        [Description("Edit")]
+        Edit = 104,
+        [Description("Goods Received")]
+        GoodsReceived = 105,
+        [Description("In Progress")]
+        InProgress = 106,
+        [Description("Ordered")]
+        Ordered = 107,
+        [Description("Paid")]
+        Paid = 108,
+        [Description("Pending Billing")]
+        PendingBilling = 109,
+        [Description("Pending Receipt")]
+        PendingReceipt = 110,
+        [Description("Received In Store")]
+        ReceivedInStore = 111,
+        [Description("Shipped In Full")]
+        ShippedInFull = 112,
+        [Description("Waiting Confirm")]
+        WaitingConfirm = 113,
     }
 }

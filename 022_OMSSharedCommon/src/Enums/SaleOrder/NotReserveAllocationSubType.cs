@@ -43,5 +43,23 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         PurchaseRequest = 40,
         [Description("Request Po")]
         RequestPo = 41,
+        [Description("Allow")]
+        Allow = 42,
+        [Description("Asap")]
+        Asap = 43,
+        [Description("Drop Ship From Other Store")]
+        DropShipFromOtherStore = 44,
+        [Description("Po Request")]
+        PoRequest = 45,
+        [Description("Point Of Sale")]
+        PointOfSale = 46,
+        [Description("Show Warning")]
+        ShowWarning = 47,
+        [Description("Transfer To Other Store")]
+        TransferToOtherStore = 48,
+        [Description("Two Step Transfer To Other Store")]
+        TwoStepTransferToOtherStore = 49,
+        [Description("Partially Accepted")]
+        PartiallyAccepted = 50,
     }
 }

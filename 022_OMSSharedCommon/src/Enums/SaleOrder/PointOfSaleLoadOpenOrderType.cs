@@ -10,6 +10,11 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         PickupSaleOrders,
         DeliverySaleOrders,
         TransfersToShip,
-        IncomingTransfers
+        IncomingTransfers,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        All = 5,
+        Delivery = 6,
+        Pickup = 7,
     }
 }

@@ -28,5 +28,19 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Partially Ready To Ship")]
         [Attributes.StatusColor("#F57C00")]
         PartiallyReadyToShip = 5,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Invoice")]
+        Invoice = 6,
+        [Description("Order")]
+        Order = 7,
+        [Description("Pending")]
+        Pending = 8,
+        [Description("Ready")]
+        Ready = 9,
+        [Description("Return")]
+        Return = 10,
+        [Description("Ship")]
+        Ship = 11,
     }
 }

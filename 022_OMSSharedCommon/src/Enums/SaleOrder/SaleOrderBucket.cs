@@ -58,5 +58,53 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Quoted = 21,
         [Description("Draft")]
         Draft = 22,
+        [Description("Active")]
+        Active = 23,
+        [Description("Arrival Date")]
+        ArrivalDate = 24,
+        [Description("Backordered")]
+        Backordered = 25,
+        [Description("Committed")]
+        Committed = 26,
+        [Description("Created Date")]
+        CreatedDate = 27,
+        [Description("Estimate")]
+        Estimate = 28,
+        [Description("Invoiced")]
+        Invoiced = 29,
+        [Description("Modified Date")]
+        ModifiedDate = 30,
+        [Description("Order Date")]
+        OrderDate = 31,
+        [Description("Partially Committed")]
+        PartiallyCommitted = 32,
+        [Description("Processing")]
+        Processing = 33,
+        [Description("Promised Date")]
+        PromisedDate = 34,
+        [Description("Ship Date")]
+        ShipDate = 35,
+        [Description("Unknown")]
+        Unknown = 36,
+        [Description("Void")]
+        Void = 37,
+        [Description("Ful Filled")]
+        FulFilled = 38,
+        [Description("Cancelled")]
+        Cancelled = 39,
+        [Description("Expired Quote")]
+        ExpiredQuote = 40,
+        [Description("Informal Quote")]
+        InformalQuote = 41,
+        [Description("Quote")]
+        Quote = 42,
+        [Description("Ready To Ship Complete")]
+        ReadyToShipComplete = 43,
+        [Description("Ready To Ship Partial")]
+        ReadyToShipPartial = 44,
+        [Description("Shipping Cross Dock")]
+        ShippingCrossDock = 45,
+        [Description("Sold")]
+        Sold = 46,
     }
 }

@@ -282,4 +282,81 @@ public enum SaleOrderItemStatus
     Open = 1055,
     [Description("Closed")]
     Closed = 1056,
+    [Description("Awaiting Receipt")]
+    AwaitingReceipt = 1057,
+    [Description("Backordered")]
+    Backordered = 1058,
+    [Description("In Transit")]
+    InTransit = 1059,
+    [Description("Pack")]
+    Pack = 1060,
+    [Description("Partial Processing")]
+    PartialProcessing = 1061,
+    [Description("Partial Processing Void")]
+    PartialProcessingVoid = 1062,
+    [Description("Partially Packed")]
+    PartiallyPacked = 1063,
+    [Description("Partially Reserved")]
+    PartiallyReserved = 1064,
+    [Description("Partially Shipped And Closed")]
+    PartiallyShippedAndClosed = 1065,
+    [Description("Pick")]
+    Pick = 1066,
+    [Description("Process Later")]
+    ProcessLater = 1067,
+    [Description("Processing")]
+    Processing = 1068,
+    [Description("Processing Void")]
+    ProcessingVoid = 1069,
+    [Description("Waiting For Availability")]
+    WaitingForAvailability = 1070,
+    [Description("Waiting For PO")]
+    WaitingForPO = 1071,
+    [Description("Waiting For Quote To Confirm")]
+    WaitingForQuoteToConfirm = 1072,
+    [Description("Waiting Processing Void")]
+    WaitingProcessingVoid = 1073,
+    [Description("Waiting To Void")]
+    WaitingToVoid = 1074,
+    [Description("Waiting To Void Processing Void")]
+    WaitingToVoidProcessingVoid = 1075,
+    [Description("Complete")]
+    Complete = 1076,
+    [Description("Completed As Picked Up")]
+    CompletedAsPickedUp = 1077,
+    [Description("Credit Memo")]
+    CreditMemo = 1078,
+    [Description("Hold")]
+    Hold = 1079,
+    [Description("Hold To Wait Order")]
+    HoldToWaitOrder = 1080,
+    [Description("In Purchase")]
+    InPurchase = 1081,
+    [Description("Non Fulfilled")]
+    NonFulfilled = 1082,
+    [Description("Partially Allocated")]
+    PartiallyAllocated = 1083,
+    [Description("Picked Up")]
+    PickedUp = 1084,
+    [Description("Picking Up")]
+    PickingUp = 1085,
+    [Description("Substitute Drop Ship")]
+    SubstituteDropShip = 1086,
+    [Description("Substitute Invoicedvoid")]
+    SubstituteInvoicedvoid = 1087,
+    [Description("Substitute Sale Order")]
+    SubstituteSaleOrder = 1088,
+    [Description("Suspension")]
+    Suspension = 1089,
+    [Description("Suspension To Wait Order")]
+    SuspensionToWaitOrder = 1090,
+    BackOrdered = Backordered,
+    [Description("Non Related Purchase Order")]
+    NonRelatedPurchaseOrder = 1092,
+    [Description("Non Related PO Awaiting Arrival")]
+    NonRelatedPOAwaitingArrival = 1093,
+    [Description("Awaiting Arrival")]
+    AwaitingArrival = 1094,
+    [Description("Available")]
+    Available = 1095,
 }

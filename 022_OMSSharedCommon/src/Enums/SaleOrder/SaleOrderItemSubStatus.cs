@@ -30,5 +30,11 @@ public enum SaleOrderItemSubStatus
     
     [Description("Partial Ready to Ship")]
     [StatusColor("#F57C00")]
-    PartialReadyToShip = 5
+    PartialReadyToShip = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Shipped")]
+    Shipped = 6,
+    [Description("Undefined")]
+    Undefined = 7,
 }

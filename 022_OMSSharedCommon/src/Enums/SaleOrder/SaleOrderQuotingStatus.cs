@@ -50,4 +50,8 @@ public enum SaleOrderQuotingStatus
     [Description("Sending Quote")]
     [StatusColor("#757575")]
     SendingQuote = 9,
+    [Description("Quote Requested")]
+    QuoteRequested = 10,
+    [Description("Quoting")]
+    Quoting = 11,
 }

@@ -105,4 +105,77 @@ public enum SaleOrderStatus
     Quote = 41,
     [Description("Estimate")]
     Estimate = 42,
+    [Description("Archived")]
+    Archived = 43,
+    [Description("Back Order")]
+    BackOrder = 44,
+    Cancelled = Canceled,
+    [Description("Committed")]
+    Committed = 46,
+    [Description("Completed Shipped")]
+    CompletedShipped = 47,
+    [Description("Confirmed")]
+    Confirmed = 48,
+    [Description("Invoice")]
+    Invoice = 49,
+    [Description("Invoiced")]
+    Invoiced = 50,
+    [Description("New")]
+    New = 51,
+    [Description("On Hold")]
+    OnHold = 52,
+    [Description("Open")]
+    Open = 53,
+    [Description("Partially Committed")]
+    PartiallyCommitted = 54,
+    [Description("Partially Fulfilled")]
+    PartiallyFulfilled = 55,
+    [Description("Partially Shipped")]
+    PartiallyShipped = 56,
+    [Description("Pick Ticket")]
+    PickTicket = 57,
+    [Description("Preparation Complete")]
+    PreparationComplete = 58,
+    [Description("Preparation In Progress")]
+    PreparationInProgress = 59,
+    [Description("Processed")]
+    Processed = 60,
+    [Description("Ready For Pickup")]
+    ReadyForPickup = 61,
+    [Description("Show_all")]
+    Show_all = 62,
+    [Description("Submitted Pop")]
+    SubmittedPop = 63,
+    [Description("Added To POS")]
+    AddedToPOS = 64,
+    [Description("Customer On Hold")]
+    CustomerOnHold = 65,
+    [Description("Edit Order")]
+    EditOrder = 66,
+    [Description("Hold")]
+    Hold = 67,
+    [Description("In Production Processing")]
+    InProductionProcessing = 68,
+    [Description("In Progress")]
+    InProgress = 69,
+    [Description("LNL")]
+    LNL = 70,
+    [Description("LNR")]
+    LNR = 71,
+    [Description("Not Processed")]
+    NotProcessed = 72,
+    [Description("Quote To Order")]
+    QuoteToOrder = 73,
+    [Description("RC")]
+    RC = 74,
+    [Description("Stored")]
+    Stored = 75,
+    [Description("Voided")]
+    Voided = 76,
+    [Description("Canceled After Shipment Created")]
+    CanceledAfterShipmentCreated = 77,
+    [Description("Canceled Before Shipment Created")]
+    CanceledBeforeShipmentCreated = 78,
+    [Description("Canceled From Mobile")]
+    CanceledFromMobile = 79,
 }

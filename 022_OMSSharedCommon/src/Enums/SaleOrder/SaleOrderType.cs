@@ -42,4 +42,18 @@ public enum SaleOrderType
     Transfer = 22,
     [Description("Backorder")]
     Backorder = 23,
+    [Description("Appointment")]
+    Appointment = 24,
+    [Description("Default")]
+    Default = 25,
+    [Description("Multi Transaction")]
+    MultiTransaction = 26,
+    [Description("Estimated Quote")]
+    EstimatedQuote = 27,
+    [Description("Goods")]
+    Goods = 28,
+    [Description("Pickup Order")]
+    PickupOrder = 29,
+    [Description("Sale Order Project")]
+    SaleOrderProject = 30,
 }

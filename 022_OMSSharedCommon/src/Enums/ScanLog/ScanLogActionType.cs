@@ -23,4 +23,7 @@ public enum ScanLogActionType
     Item = 3,
     [Description("Scan Item")]
     ScanItem = 4,
+    [Name("All Set Selected Item")]
+    [Description("All Set Selected Item")]
+    AllSetSelectedItem = 5,
 }

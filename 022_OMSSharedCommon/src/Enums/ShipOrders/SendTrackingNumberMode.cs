@@ -7,5 +7,9 @@ public enum SendTrackingNumberMode
 {
     BeforeApprovePickOrder = 0,
 
-    AfterApprovePickOrder = 1
+    AfterApprovePickOrder = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    BeforePickOrder = 2,
+    AfterPickOrder = 3,
 }

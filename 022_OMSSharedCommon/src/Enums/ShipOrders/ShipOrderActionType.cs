@@ -13,4 +13,6 @@ public enum ShipOrderActionType
     // Read by the code, not declared in the first commit: values continue after the highest.
     ShipOnly = 4,
     ScheduleToTransit = 5,
+    ManyOrdersShipping = 6,
+    PayAndShip = 7,
 }

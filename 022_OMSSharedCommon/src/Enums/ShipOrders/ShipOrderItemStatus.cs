@@ -44,5 +44,29 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         ToBePrepared = 22,
         [Description("Cancel")]
         Cancel = 23,
+        [Description("New")]
+        New = 24,
+        [Description("Partial")]
+        Partial = 25,
+        [Description("Partial Shipped")]
+        PartialShipped = 26,
+        [Description("Partially Shipped")]
+        PartiallyShipped = 27,
+        [Description("Wait")]
+        Wait = 28,
+        [Description("Book")]
+        Book = 29,
+        [Description("Canceled")]
+        Canceled = 30,
+        [Description("Fulfilled")]
+        Fulfilled = 31,
+        [Description("Verified")]
+        Verified = 32,
+        [Description("Not In Stock")]
+        NotInStock = 33,
+        [Description("Cancelled Item")]
+        CancelledItem = 34,
+        [Description("Sold Out Item")]
+        SoldOutItem = 35,
     }
 }

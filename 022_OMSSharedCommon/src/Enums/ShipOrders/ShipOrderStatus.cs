@@ -53,4 +53,10 @@ public enum ShipOrderStatus
     Canceled = 9,
     [Description("Avl For Picking")]
     AvlForPicking = 10,
+    [Description("Cf")]
+    Cf = 11,
+    [Description("Delivery Charge")]
+    DeliveryCharge = 12,
+    [Description("R Truck")]
+    RTruck = 13,
 }

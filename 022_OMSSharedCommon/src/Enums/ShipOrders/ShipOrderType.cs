@@ -17,5 +17,11 @@ public enum ShipOrderType
     Pickup = 2,
 
     [Description("Delivery")]
-    Delivery = 3
+    Delivery = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Customer Pick Up")]
+    CustomerPickUp = 4,
+    [Description("Send")]
+    Send = 5,
 }

@@ -52,4 +52,6 @@ public enum AttachmentDocumentType
     Unknown = 21,
     [Description("Supplier")]
     Supplier = 22,
+    [Description("Action")]
+    Action = 23,
 }

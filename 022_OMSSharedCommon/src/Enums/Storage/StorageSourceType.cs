@@ -62,4 +62,10 @@ public enum StorageSourceType
     CompanyImageLogo = 64,
     InternalSettingImage = 65,
     Users = 66,
+    BillPaymentBulk = 67,
+    PaymentFile = 68,
+    XRequest = 69,
+    ContainerLoadOrder = 70,
+    Documents = 71,
+    TransferOrders = 72,
 }

@@ -48,5 +48,14 @@ public enum TransferOrderStatus
     /// </summary>
     [StatusColor("#9C27B0")]
     [Description("Partially Received")]
-    PartiallyInReceived = 6
+    PartiallyInReceived = 6,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Pending")]
+    Pending = 7,
+    [Description("Released")]
+    Released = 8,
+
+    // Read by the code under another name.
+    PartiallyReceived = PartiallyInReceived,
 }

@@ -30,5 +30,19 @@ public enum VendorTransactionType
     Checks,
 
     [Description("Journal Entries")]
-    JournalEntry
+    JournalEntry,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Bill")]
+    Bill = 8,
+    [Description("Credit")]
+    Credit = 9,
+    [Description("Bill Payment")]
+    BillPayment = 10,
+    [Description("Credit Card Credit")]
+    CreditCardCredit = 11,
+    [Description("Item Receipt")]
+    ItemReceipt = 12,
+    [Description("Purchase Order")]
+    PurchaseOrder = 13,
 }

@@ -34,4 +34,6 @@ public enum WorkOrderStatus
     InProgress = 5,
     [Description("Paused")]
     Paused = 6,
+    [Description("Received")]
+    Received = 7,
 }

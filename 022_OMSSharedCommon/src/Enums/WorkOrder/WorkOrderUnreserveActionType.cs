@@ -7,5 +7,9 @@ public enum WorkOrderUnreserveActionType
 {
     MoveToStockAllocation = 0,
 
-    ReduceProductionQuantity = 1
+    ReduceProductionQuantity = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ReduceAllocationBySaleOrder = 2,
+    None = 3,
 }

@@ -29,4 +29,26 @@ public enum ItemReceiptStatus
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Open = 11,
+    [Description("Closed")]
+    Closed = 12,
+    [Description("Processed")]
+    Processed = 13,
+    [Description("New")]
+    New = 14,
+    [Description("Completed")]
+    Completed = 15,
+    [Description("Deleted")]
+    Deleted = 16,
+    [Description("Pending")]
+    Pending = 17,
+    [Description("In Progress")]
+    InProgress = 18,
+    [Description("Editing")]
+    Editing = 19,
+    [Description("Complete")]
+    Complete = 20,
+    [Description("Opened")]
+    Opened = 21,
+    [Description("Processing")]
+    Processing = 22,
 }

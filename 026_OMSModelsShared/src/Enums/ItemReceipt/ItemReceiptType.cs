@@ -15,4 +15,15 @@ public enum ItemReceiptType
     [StatusColor("#2196F3")]
     Return,
     Regular,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Items")]
+    Items = 3,
+    [Description("Purchase Order")]
+    PurchaseOrder = 4,
+    [Description("Receipt")]
+    Receipt = 5,
+    [Description("Returned")]
+    Returned = 6,
+    [Description("Work Order")]
+    WorkOrder = 7,
 }

@@ -66,6 +66,10 @@ public class CustomerFilter : NameFilter, ISaleRepListFilter, IAltSalesRepListFi
 
     public bool ExcludeChannels { get; set; }
 
+    public bool WithPostCodes { get; set; }
+
+    public bool ECommerceOnly { get; set; }
+
     public bool ShowParentsColumn { get; set; }
 
     public bool ExcludeChildren { get; set; }

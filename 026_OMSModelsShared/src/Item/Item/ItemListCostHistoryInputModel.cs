@@ -13,5 +13,7 @@ namespace OMS.Models.Shared.Item.Item
         /// The name is used as it stands; renaming it changes the JSON key that callers send.
         /// </summary>
         public long? UniOfMeasureId { get; set; }
+
+        public long? CustomerId { get; set; }
     } 
 }

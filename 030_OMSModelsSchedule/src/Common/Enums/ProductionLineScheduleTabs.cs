@@ -5,6 +5,10 @@ namespace OMS.Models.Schedule.Common.Enums
         Request,
         Scheduled,
         Production,
-        Closed
+        Closed,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        History = 4,
+        Schedule = 5,
     }
 }

@@ -22,6 +22,10 @@ namespace OMS.Models.Schedule.Production.Enums
 
         [StatusColor("#4CAF50")]
         [Description("Received")]
-        Received
+        Received,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Closed")]
+        Closed = 4
     }
 }

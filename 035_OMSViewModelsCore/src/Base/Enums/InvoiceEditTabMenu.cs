@@ -5,6 +5,10 @@ namespace OMS.ViewModels.Core.Base.Enums
         Order,
         OrderItems,
         JournalEntry,
-        Cost
+        Cost,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Details = 4,
+        Items = 5,
     }
 }

@@ -18,6 +18,13 @@ namespace OMS.ViewModels.Core.Base.Enums
         LinkedTransferRequests,
         LinkedQuoteRequests,
         JournalEntry,
-        OrderPaymentTerms
+        OrderPaymentTerms,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Delivery = 14,
+        Info = 15,
+        Items = 16,
+        Split = 17,
+        Ticket = 18,
     }
 }

@@ -21,5 +21,11 @@ namespace OMS.ViewModels.Core.Base.Enums
         Embedded = 12,
         View = 13,
         Add = 14,
+        Minimal = 15,
+        ModalSelector = 16,
+        Order = 17,
+        Regular = 18,
+        ViewFromTransactions = 19,
+        List = 20,
     }
 }

@@ -22,4 +22,5 @@ public enum BuildReportOption
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Name("Regular")]
     Regular = 7,
+    Template = 8,
 }

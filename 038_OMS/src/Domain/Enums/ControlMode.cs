@@ -9,4 +9,5 @@ public enum ControlMode
     Touch,
     // Read by the code, not declared in the first commit: values continue after the highest.
     Edit = 2,
+    Add = 3,
 }

@@ -6,5 +6,8 @@ namespace OMS.Domain.Enums;
 public enum ShipOrderSchedulePanelMode
 {
     Full,
-    PickItem
+    PickItem,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Edit = 2,
 }

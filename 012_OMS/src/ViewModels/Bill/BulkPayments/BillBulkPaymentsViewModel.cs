@@ -231,7 +231,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         public long? PaymentId
         {
             get => _paymentId;
-            private set => SetProperty(() => PaymentId, ref _paymentId, value);
+            set => SetProperty(() => PaymentId, ref _paymentId, value);
         }
 
         public BusinessObjectType? PaymentType
@@ -297,7 +297,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         public bool CanAddPayment
         {
             get => _canAddPayment;
-            private set => SetProperty(() => CanAddPayment, ref _canAddPayment, value);
+            set => SetProperty(() => CanAddPayment, ref _canAddPayment, value);
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         public bool CanWriteOffPayment
         {
             get => _canWriteOffPayment;
-            private set => SetProperty(() => CanWriteOffPayment, ref _canWriteOffPayment, value);
+            set => SetProperty(() => CanWriteOffPayment, ref _canWriteOffPayment, value);
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         public bool ShowPaymentsPanel
         {
             get => _showPaymentsPanel;
-            private set => SetProperty(() => ShowPaymentsPanel, ref _showPaymentsPanel, value);
+            set => SetProperty(() => ShowPaymentsPanel, ref _showPaymentsPanel, value);
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         public decimal Total
         {
             get => _total;
-            private set => SetProperty(() => Total, ref _total, value);
+            set => SetProperty(() => Total, ref _total, value);
         }
 
         /// <summary>
@@ -617,6 +617,10 @@ namespace OMS.ViewModels.Bill.BulkPayments
 
 
         public void RecalculateWriteOffForItems()
+        {
+        }
+
+        public void WriteOffPaymentChanged()
         {
         }
 

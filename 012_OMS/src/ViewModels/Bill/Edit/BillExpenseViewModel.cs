@@ -85,19 +85,21 @@ public class BillExpenseViewModel : EditViewModel<BillExpenseModel>
     public ObservableRangeCollection<ChartOfAccountShortInfoDto>? Accounts
     {
         get => _accounts;
+        set { _accounts = value; RaisePropertyChanged(() => Accounts); }
     }
 
     public ObservableRangeCollection<CustomerShortDto>? Customers
     {
         get => _customers;
+        set { _customers = value; RaisePropertyChanged(() => Customers); }
     }
 
     [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
     public ChartOfAccountShortInfoDto? ChartOfAccount => Model.ChartOfAccount;
 
-    public CustomerShortDto? Customer => Model.Customer;
+    public CustomerShortDto? Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 
-    public bool IsEmptyItem => _isEmptyItem;
+    public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
     [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
     public decimal? Amount => Model.Amount;
@@ -106,15 +108,15 @@ public class BillExpenseViewModel : EditViewModel<BillExpenseModel>
 
     public IList<Models.Shared.Base.NameDto>? LinkedOrders => Model.LinkedOrders;
 
-    public bool IsBillableAccount => _isBillableAccount;
+    public bool IsBillableAccount { get => _isBillableAccount; set { _isBillableAccount = value; RaisePropertyChanged(() => IsBillableAccount); } }
 
     public bool Billable => Model.Billable;
 
     public bool AutoApplyLandedCost => Model.AutoApplyLandedCost;
 
-    public bool HasLinkedExpenses => _hasLinkedExpenses;
+    public bool HasLinkedExpenses { get => _hasLinkedExpenses; set { _hasLinkedExpenses = value; RaisePropertyChanged(() => HasLinkedExpenses); } }
 
-    public IList<string>? LinkedExpenses => _linkedExpenses;
+    public IList<string>? LinkedExpenses { get => _linkedExpenses; set { _linkedExpenses = value; RaisePropertyChanged(() => LinkedExpenses); } }
 
     public Models.Shared.Base.NameDescriptionDto? SelectedClass => Model.DynamicDictionaryClass;
 

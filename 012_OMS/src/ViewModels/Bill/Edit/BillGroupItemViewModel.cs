@@ -43,7 +43,7 @@ public class BillGroupItemViewModel : BillItemViewModel, IGroupHeaderItem
 
     public DelegateCommand CollapseItemsCommand => GetCommand<DelegateCommand>(() => CollapseItemsCommand, CollapseItems);
 
-    public bool IsItemsHidden => _isItemsHidden;
+    public bool IsItemsHidden { get => _isItemsHidden; set { _isItemsHidden = value; RaisePropertyChanged(() => IsItemsHidden); } }
     bool IGroupHeaderItem.IsItemsHidden { get => _isItemsHidden; set { _isItemsHidden = value; RaisePropertyChanged(() => IsItemsHidden); } }
 
     public IList<BillGroupSubItemViewModel> GroupItems { get; set; }

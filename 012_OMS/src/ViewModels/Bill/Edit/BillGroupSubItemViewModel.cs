@@ -43,7 +43,7 @@ public class BillGroupSubItemViewModel : BillItemViewModel, IGroupSubItem
     /// <summary>
     /// The per-group count is multiplied by the header quantity in UpdateGroupItemsQty.
     /// </summary>
-    public decimal? OrderedInGroup => Model.OrderedInGroup;
+    public decimal? OrderedInGroup { get => Model.OrderedInGroup; set { Model.OrderedInGroup = value; RaisePropertyChanged(() => OrderedInGroup); } }
     decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
     /// <summary>

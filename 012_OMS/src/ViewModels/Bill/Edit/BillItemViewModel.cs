@@ -193,9 +193,9 @@ namespace OMS.ViewModels.Bill.Edit
 
         public bool HasPurchaseOrders => PurchaseOrders != null && PurchaseOrders.Count > 0;
 
-        public bool HasLinkedExpenses => _hasLinkedExpenses;
+        public bool HasLinkedExpenses { get => _hasLinkedExpenses; set { _hasLinkedExpenses = value; RaisePropertyChanged(() => HasLinkedExpenses); } }
 
-        public IList<string> LinkedExpenses => _linkedExpenses;
+        public IList<string> LinkedExpenses { get => _linkedExpenses; set { _linkedExpenses = value; RaisePropertyChanged(() => LinkedExpenses); } }
 
         public bool IsInventoryOrAssemblyItem => SelectedItem != null && SelectedItem.Type.IsInventoryOrAssembly();
 
@@ -203,11 +203,11 @@ namespace OMS.ViewModels.Bill.Edit
             RuleGroup = "Items Tab")]
         [ActionRule(Order = 1, Action = nameof(ValidateSalesTaxItem), ValidateNullValue = true,
             ErrorMessage = "Sales tax item cannot be added to the order and synced to QB", RuleGroup = "Items Tab")]
-        public SellingItemModel SelectedItem => Model.Item;
+        public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedShowItemLocation),
             RuleGroup = "Items Tab")]
-        public InventoryLocationDto SelectedLocation => Model.InventoryLocation;
+        public InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set { Model.InventoryLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
 
         public string SelectedLocationName => IsHeader ? null : SelectedLocation?.Name;
 
@@ -217,13 +217,13 @@ namespace OMS.ViewModels.Bill.Edit
 
         public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(() => Customers); } }
 
-        public ObservableCollection<InventoryLocationDto> Locations => _locations;
+        public ObservableCollection<InventoryLocationDto> Locations { get => _locations; set { _locations = value; RaisePropertyChanged(() => Locations); } }
 
         public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
-        public ObservableRangeCollection<SellingItemModel> Items => _items;
+        public ObservableRangeCollection<SellingItemModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
         public decimal? AllocatedInventoriesQty => Model.AllocatedInventoriesQty;
 
@@ -241,12 +241,12 @@ namespace OMS.ViewModels.Bill.Edit
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-        public virtual decimal? Qty => Model.Qty;
+        public virtual decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
 
         public decimal ReturnedQty => Model.ReturnedQty;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public virtual decimal? ItemCost => Model.ActualCost;
+        public virtual decimal? ItemCost { get => Model.ActualCost; set { Model.ActualCost = value; RaisePropertyChanged(() => ItemCost); } }
 
         public decimal? InitialItemCost { get; set; }
 
@@ -254,16 +254,16 @@ namespace OMS.ViewModels.Bill.Edit
 
         public bool DontUpdateCostAutomatically => SelectedItem?.AdditionalInfo?.DontUpdateCostAutomatically == true;
 
-        public decimal? OriginalCost => Model.OriginalCost;
+        public decimal? OriginalCost { get => Model.OriginalCost; set { Model.OriginalCost = value; RaisePropertyChanged(() => OriginalCost); } }
 
         public bool CostIsNotChanged => OriginalCost == null || OriginalCost == ItemCost;
 
         [RequiredRule(Order = 0, RuleGroup = "Items Tab")]
-        public decimal? Amount => Model.Amount;
+        public decimal? Amount { get => Model.Amount; set { Model.Amount = value; RaisePropertyChanged(() => Amount); } }
 
         public long? ItemReceiptItemId => Model.ItemReceiptItemId;
 
-        public CustomerShortDto Customer => Model.Customer;
+        public CustomerShortDto Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 
         public bool Billable => Model.Billable;
 
@@ -303,17 +303,17 @@ namespace OMS.ViewModels.Bill.Edit
             }
         }
 
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set { _unitOfMeasures = value; RaisePropertyChanged(() => UnitOfMeasures); } }
 
         public int OpenUserTasksCount => Model.OpenUserTasksCount;
 
-        public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
+        public ObservableCollection<OrderNoteModel> Notes { get => Model.Notes; set { Model.Notes = value; RaisePropertyChanged(() => Notes); } }
 
-        public List<BrandDto> SelectedBrands => Model.Brands;
+        public List<BrandDto> SelectedBrands { get => Model.Brands; set { Model.Brands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
         public IList<NameDto> PurchaseOrders => Model.PurchaseOrders;
 
-        public List<NameDescriptionDto> SelectedCategories => Model.Categories;
+        public List<NameDescriptionDto> SelectedCategories { get => Model.Categories; set { Model.Categories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
         public bool IsDescriptionChanged
         {
@@ -341,13 +341,13 @@ namespace OMS.ViewModels.Bill.Edit
 
         public bool SupportNegativeInventory { get; set; }
 
-        public bool HasUomExtendedSettings => _hasUomExtendedSettings;
+        public bool HasUomExtendedSettings { get => _hasUomExtendedSettings; set { _hasUomExtendedSettings = value; RaisePropertyChanged(() => HasUomExtendedSettings); } }
 
         public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
 
         public NameDescriptionDto SelectedClass => Model.DynamicDictionaryClass;
 
-        public AttentionNeededReasonDto AttentionNeededReason => Model.AttentionNeededReason;
+        public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
 
         public bool HasAttentionNeeded => Model?.AttentionNeededReason != null;
 
@@ -1041,11 +1041,13 @@ namespace OMS.ViewModels.Bill.Edit
         
         public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
+        public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased ?? false;
+
         public bool WarningsCasePack => CasePack.HasValue ? Math.Round(CasePack.Value) != CasePack.Value : false;
         public bool WarningsPallet => NumberOfPallets.HasValue ? Math.Round(NumberOfPallets.Value) != NumberOfPallets.Value : false;
-        public Dto.CartonCBMRuleDto SelectedCartonCBMRule => Model.CartonCBMRule;
+        public Dto.CartonCBMRuleDto SelectedCartonCBMRule { get => Model.CartonCBMRule; set { Model.CartonCBMRule = value; RaisePropertyChanged(() => SelectedCartonCBMRule); } }
        
-        public decimal? CBM => Model.CBM;
+        public decimal? CBM { get => Model.CBM; set { Model.CBM = value; RaisePropertyChanged(() => CBM); } }
 
         public virtual decimal? QtyCasePack
         {
@@ -1083,7 +1085,7 @@ namespace OMS.ViewModels.Bill.Edit
             }
         }
 
-        public virtual decimal? CasePack => Model.CasePack;
+        public virtual decimal? CasePack { get => Model.CasePack; set { Model.CasePack = value; RaisePropertyChanged(() => CasePack); } }
         public decimal? CasePerPallet => Model.CasePerPallet;
         public decimal? NumberOfPallets => Model.NumberOfPallets;
 
@@ -1171,6 +1173,20 @@ namespace OMS.ViewModels.Bill.Edit
         {
             CBM = _cartonCaseManager.CalculateCbm(GetCartonCaseManagerModel());
         }
+        private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                Qty = Qty,
+                UnitOfMeasure = SelectedUnitOfMeasure,
+                CartonCbmRule = SelectedCartonCBMRule
+            };
+        }
+
         private void ApplyCartonCaseManagerResult(CartonCaseManagerResult result)
         {
             Model.Qty = result.OrderItemQty;

@@ -65,7 +65,7 @@ public class BillJournalEntryItemViewModel
     #region ISyncEntityViewModel
 
     /// <inheritdoc/>
-    public bool IsChartOfAccountReadOnly => _isChartOfAccountReadOnly;
+    public bool IsChartOfAccountReadOnly { get => _isChartOfAccountReadOnly; set { _isChartOfAccountReadOnly = value; RaisePropertyChanged(() => IsChartOfAccountReadOnly); } }
 
     /// <summary>
     /// Ссылка на экземпляр модели представления чека

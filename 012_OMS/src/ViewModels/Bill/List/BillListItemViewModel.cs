@@ -138,7 +138,7 @@ namespace OMS.ViewModels.Bill.List
 
         public bool Merged => Model.Merged;
 
-        public string Memo => Model.Memo;
+        public string Memo { get => Model.Memo; set { Model.Memo = value; RaisePropertyChanged(() => Memo); } }
 
         public string WarehouseName => Model.WarehouseName;
 

@@ -42,7 +42,7 @@ namespace OMS.ViewModels.Bill.List
 		/// Sets payment, credit and write-off together so the three stay consistent with one
 		/// another.
 		/// </summary>
-		void SetPayment(decimal? paymentAmount, decimal? creditAmount, decimal? writeOffAmount);
+		void SetPayment(decimal? paymentAmount, decimal? creditAmount, decimal? writeOffAmount = null);
 
 		void Select();
 

@@ -28,7 +28,7 @@ using OMS.Utils.Helpers.Messenger;
 
 namespace OMS.ViewModels.Bill.List
 {
-    public partial class OpenBillListItemViewModel : EditViewModel<UnpaidBillListItemModel>, IOpenBillListItemViewModel
+    public partial class OpenBillListItemViewModel : EditViewModel<UnpaidBillListItemModel>, IOpenBillListItemViewModel, ISelectableChildViewModel<IOpenBillListViewModel>
     {
         #region Fields
 
@@ -100,7 +100,7 @@ namespace OMS.ViewModels.Bill.List
         long? IOpenBillListItemViewModel.Id { get => Model.Id; set => Model.Id = value; }
         public string ReferenceNumber => Model.ReferenceNumber;
         public string WarehouseName => Model.WarehouseName;
-        public bool IsEnabled => _isEnabled;
+        public bool IsEnabled { get => _isEnabled; set { _isEnabled = value; RaisePropertyChanged(() => IsEnabled); } }
         public decimal PaidAmount => Model.PaidAmount;
         decimal IOpenBillListItemViewModel.PaidAmount { get => Model.PaidAmount; set => Model.PaidAmount = value; }
         public IList<NameModel> LinkedDocuments => Model.LinkedDocuments;
@@ -110,7 +110,7 @@ namespace OMS.ViewModels.Bill.List
         public bool RecurringOrder => Model.RecurringOrder;
         public bool IgnoreLandedCostNotFullyApplied => Model.IgnoreLandedCostNotFullyApplied;
         public decimal TotalAmount => Model.OriginalAmount;
-        public string Memo => Model.Memo;
+        public string Memo { get => Model.Memo; set { Model.Memo = value; RaisePropertyChanged(() => Memo); } }
         public bool HaveCurrency => Model.HaveCurrency;
         public decimal? SuggestPurchaseOrderDepositAmount => Model.SuggestPurchaseOrderDepositAmount;
 
@@ -167,7 +167,7 @@ namespace OMS.ViewModels.Bill.List
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedCreditAmount))]
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedCreditAmount))]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(OpenBalance), IsDisableValidationProperty = nameof(NotNeedPayment))]
-        public decimal? CreditAmount => _creditAmount;
+        public decimal? CreditAmount { get => _creditAmount; set { _creditAmount = value; RaisePropertyChanged(() => CreditAmount); } }
         decimal? IOpenBillListItemViewModel.CreditAmount { get => _creditAmount; set { _creditAmount = value; RaisePropertyChanged(() => CreditAmount); } }
 
         public string BillNumber => Model.BillNumber;
@@ -193,6 +193,7 @@ namespace OMS.ViewModels.Bill.List
 
         public bool Selected => _selected;
         bool IOpenBillListItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
+        bool ISelectableItemViewModel.Selected { get => _selected; set => SelectInternal(value); }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
         [NumericMinValueRule(Order = 1, MinValue = .001d, ErrorMessage = "Value should be more than 0.", IsDisableValidationProperty = nameof(NotNeedPaymentAmount))]
@@ -271,7 +272,7 @@ namespace OMS.ViewModels.Bill.List
             RaisePropertyChanged(() => Selected);
         }
 
-        public void SetPayment(decimal? paymentAmount, decimal? creditAmount, decimal? writeOffAmount)
+        public void SetPayment(decimal? paymentAmount, decimal? creditAmount, decimal? writeOffAmount = null)
         {
             // Zero is stored as null so that a cleared amount and a zero amount look the same to
             // the required and min-value rules.

@@ -24,6 +24,11 @@ namespace OMS.ViewModels.Dashboard.Quickbooks
         /// </summary>
         private readonly RefundType[] _excludedCheckTypes = new[] { RefundType.CreditCardCharge, RefundType.CreditCardCredit, RefundType.Check };
 
+        public QuickbooksDashboardBlockViewModel(OMS.ViewModels.Core.Navigation.NavigationManager navigationManager, OMS.Utils.Helpers.Messenger.Messenger messenger, MireDex.Client.Utils.ViewParams viewParams)
+            : base(navigationManager, messenger, viewParams)
+        {
+        }
+
         public IEnumerable<DashboadQuickbooksProcessModel> Items { get; set; }
 
         public string BlockTitle

@@ -90,10 +90,10 @@ public class CustomerTypeEditViewModel : EditViewModel<CustomerTypeDto>
         {
             // Only new records announce AddedNewModel; the list view listens for it and reloads,
             // so edits do not trigger a reload.
-            Messenger.Send<CustomerTypeDto>(Model, EventMessageTypes.AddedNewModel);
+            Messenger.Send<CustomerTypeDto>(EventMessageTypes.AddedNewModel, Model);
         }
         // CustomerTypeSaved is sent on both add and update, after any AddedNewModel message.
-        Messenger.Send<CustomerTypeDto>(Model, EventMessageTypes.CustomerTypeSaved);
+        Messenger.Send<CustomerTypeDto>(EventMessageTypes.CustomerTypeSaved, Model);
         return true;
     }
 

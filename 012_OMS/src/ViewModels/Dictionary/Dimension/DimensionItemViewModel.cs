@@ -196,5 +196,32 @@ namespace OMS.ViewModels.Dictionary.Dimension
             Departments = new ObservableRangeCollection<NameDto>(result);
             return true;
         }
+
+        /// <summary>
+        /// Offers the units of the unit of measure set chosen on the parent dimension. Skip 0 starts
+        /// a new list; later pages are appended, and an empty page ends the paging.
+        /// </summary>
+        private async Task<bool> SearchUnitOfMeasure(SearchFilterModel filter)
+        {
+            var model = await _unitOfMeasureService.SearchBySetId(new OMS.Models.Shared.Filter.UnitOfMeasureFilter
+            {
+                UnitOfMeasureSetId = ParentViewModel?.SelectedUnitOfMeasureSet?.Id,
+                Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take
+            });
+
+            if (filter.Skip == 0)
+            {
+                _unitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>(model);
+            }
+            else
+            {
+                _unitOfMeasures.AddRange(model);
+            }
+
+            RaisePropertyChanged(() => UnitOfMeasures);
+            return model.Any();
+        }
     }
 }

@@ -166,7 +166,7 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
                 // Id is copied onto the model after the base save so listeners of AddedNewModel
                 // receive the stored identity.
                 Model.Id = Id;
-                Messenger.Send(Model, EventMessageTypes.AddedNewModel);
+                Messenger.Send(EventMessageTypes.AddedNewModel, Model);
 
                 return true;
             }
@@ -178,6 +178,22 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         /// An empty name counts as unique so that only the required rule reports it; otherwise the
         /// server is asked for uniqueness within the selected warehouse.
         /// </summary>
+        /// <summary>
+        /// Asks the server for name uniqueness and reports true when the name is taken, so the save
+        /// stops; an empty name is left to the required rule.
+        /// </summary>
+        private async Task<bool> ExecuteServerValidation(BaseChildControl window)
+        {
+            if (string.IsNullOrEmpty(Name))
+            {
+                IsNameUnique = true;
+                return false;
+            }
+
+            IsNameUnique = await _inventoryLocationService.NameUnique(Id, Warehouse.Id.Value, Name);
+            return !IsNameUnique;
+        }
+
         private async void ValidateNameUnique()
         {
             if (string.IsNullOrEmpty(Name))

@@ -57,7 +57,8 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
         await base.InitializeInternal();
 
         Model = new ItemClassDto();
-        Model = await _itemClassService.GetById(Id, false);
+        if (Id.HasValue)
+            Model = await _itemClassService.Get(Id.Value);
 
         UploadImageViewModel.ImageId = Model.ImageId;
 
@@ -89,7 +90,7 @@ public partial class ItemClassEditViewModel : EditViewModel<ItemClassDto>
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        var itemClassDto = await _itemClassService.AddOrUpdate(Model);
+        var itemClassDto = await _itemClassService.Save(Model);
 
         return await base.Save(window);
     }

@@ -64,7 +64,8 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
 
         Model = new LabelDto();
         // The empty model is replaced as soon as GetById returns.
-        Model = await _labelService.GetById(Id, false);
+        if (Id.HasValue)
+            Model = await _labelService.Get(Id.Value);
 
         return true;
     }
@@ -75,11 +76,11 @@ public partial class LabelEditViewModel : EditViewModel<LabelDto>
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        var labelId = await _labelService.AddOrUpdate(Model);
+        var labelId = await _labelService.Save(Model);
 
         if (labelId > 0)
         {
-            var dto = await _labelService.GetById(labelId, false);
+            var dto = await _labelService.Get(labelId);
             Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.NewRecord, dto);
         }
 

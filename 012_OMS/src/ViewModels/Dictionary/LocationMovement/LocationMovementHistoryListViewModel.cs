@@ -182,7 +182,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             {
                 // Each row is resolved from the container so it gets its own dependencies; the
                 // parent link lets the row report selection changes back.
-                var vm = DependencyLocator.DependencyContainer.Resolve<LocationMovementHistoryListItemViewModel>();
+                var vm = DependencyLocatorBase.DependencyContainer.Resolve<LocationMovementHistoryListItemViewModel>();
 
                 vm.ParentViewModel = this;
                 vm.Model = x;

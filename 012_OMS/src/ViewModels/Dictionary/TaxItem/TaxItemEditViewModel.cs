@@ -137,7 +137,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 
 		protected override async Task<bool> Save(BaseChildControl window)
 		{
-			Model = await _taxItemService.SaveAndReturnAsync(Model);
+			Model = await _taxItemService.SaveAsync(Model);
 			return true;
 		}
 
@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 
 		private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
 		{
-			var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), searchClosed: false));
+			var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), ActiveState.Active));
 			// Skip 0 means a fresh search that replaces the list; a later page is appended.
 			if (filter.Skip == 0)
 			{

@@ -163,6 +163,20 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         DepositEditViewPanel.IsVisiblePanel = false;
     }
 
+    public long? PaymentId { get; set; }
+
+    public void ShowSaleOrderQuickViewQuickView(long saleOrderId)
+    {
+        SaleOrderQuickViewDetailedPanel.Show(saleOrderId);
+        InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+        DepositEditViewPanel.IsVisiblePanel = false;
+    }
+
+    public void ShowItemReceiptQuickViewQuickView(long itemReceiptId)
+    {
+        _ = _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ItemReceipt, itemReceiptId);
+    }
+
     private async Task<bool> SearchChartOfAccounts(SearchFilterModel filter)
     {
         var models = await _chartOfAccountService.SearchForWriteOff(new NameFilter { Name = filter.Search, Skip = filter.Skip, Take = filter.Take });

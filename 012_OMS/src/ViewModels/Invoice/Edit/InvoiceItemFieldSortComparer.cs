@@ -1,3 +1,4 @@
+using System.Linq;
 using OMS.Shared.Common.Enums.Invoice;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 
@@ -78,6 +79,20 @@ namespace OMS.ViewModels.Invoice.Edit
 
             // A missing Model counts as index or id 0.
             return indexComparison == 0 ? (itemX?.Model?.Id ?? 0).CompareTo(itemY?.Model?.Id ?? 0) : indexComparison;            
+        }
+
+        private string GetGroupKey(InvoiceItemViewModel item)
+        {
+            var model = item?.Model;
+
+            return _field switch
+            {
+                InvoiceItemSortField.Class => model?.Item?.AdditionalInfo?.ItemClasses?.FirstOrDefault(c => !string.IsNullOrEmpty(c.Name))?.Name,
+                InvoiceItemSortField.Department => model?.Item?.AdditionalInfo?.Department?.Name,
+                InvoiceItemSortField.Category => model?.Categories?.FirstOrDefault(c => !string.IsNullOrEmpty(c.Name))?.Name,
+                InvoiceItemSortField.Brand => model?.Brands?.FirstOrDefault(b => !string.IsNullOrEmpty(b.Name))?.Name,
+                _ => null
+            };
         }
     }
 }

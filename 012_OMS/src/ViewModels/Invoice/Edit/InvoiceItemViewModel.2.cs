@@ -415,7 +415,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public void InitValidationManager()
         {
-            InitValidationManager(addRules: true);
+            InitValidationManager(true);
         }
 
         public bool IsSalesTax(TaxItemDto taxItem)
@@ -448,7 +448,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public void SetTaxCode()
         {
-            SelectedTaxCode = TaxCodeHelper.GetTaxCode(ParentViewModel?.SelectedCustomer?.AdditionalInfo?.TaxCode, SelectedItem?.AdditionalInfo?.TaxCode);
+            SelectedTaxCode = (TaxCodeDto)TaxCodeHelper.GetTaxCode(ParentViewModel?.SelectedCustomer?.AdditionalInfo?.TaxCode, SelectedItem?.AdditionalInfo?.TaxCode);
         }
 
         public void CalculateTax()

@@ -21,7 +21,7 @@ public partial class InvoiceItemViewModel :
     IDiscountableItemModel,
     ITaxableItemViewModel
 {
-    private async Task<ObservableRangeCollection<PriceLevelRateViewModel>> GetPriceLevelRates(
+    protected async Task<ObservableRangeCollection<PriceLevelRateViewModel>> MapPriceLevels(
         SellingItemAdditionalInfoModel model)
     {
         // Price levels are fetched only when absent or empty, and are stored back on the model so
@@ -51,7 +51,7 @@ public partial class InvoiceItemViewModel :
         return list;
     }
 
-    public override async Task<bool> SearchItemAsync(ResolveExactMatchModel request)
+    public async Task<bool> SearchItemAsync(ResolveExactMatchModel request)
     {
         long? matchedId = null;
 
@@ -91,7 +91,7 @@ public partial class InvoiceItemViewModel :
         return false;
     }
 
-    protected override async Task<bool> LoadItems(SearchFilterModel filter)
+    protected async Task<bool> LoadItems(SearchFilterModel filter)
     {
         var items = await ItemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
         {
@@ -118,7 +118,7 @@ public partial class InvoiceItemViewModel :
         return items.Any();
     }
 
-    protected override async Task<SaleOrderItemUomModel> SetCartonCBMRule(CartonCBMRuleDto value)
+    protected async Task<SaleOrderItemUomModel> SetCartonCBMRule(CartonCBMRuleDto value)
     {
         // When SetProperty reports no change, nothing is recalculated and null is returned.
         if (!SetProperty(() => SelectedCartonCBMRule, () => Model.CartonCBMRule, Model, value, false, false))

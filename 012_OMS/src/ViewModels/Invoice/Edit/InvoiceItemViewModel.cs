@@ -137,23 +137,23 @@ namespace OMS.ViewModels.Invoice.Edit
 
         private bool _notNeedQty;
 
-        public bool NotNeedQty => _notNeedQty;
+        public bool NotNeedQty { get => _notNeedQty; set => SetProperty(() => NotNeedQty, ref _notNeedQty, value); }
 
         private bool _notNeedRate;
 
-        public bool NotNeedRate => _notNeedRate;
+        public bool NotNeedRate { get => _notNeedRate; set => SetProperty(() => NotNeedRate, ref _notNeedRate, value); }
 
         private bool _notNeedAmount;
 
-        public bool NotNeedAmount => _notNeedAmount;
+        public bool NotNeedAmount { get => _notNeedAmount; set => SetProperty(() => NotNeedAmount, ref _notNeedAmount, value); }
 
         public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
 
         private ObservableRangeCollection<SellingItemModel> _items;
-        public ObservableRangeCollection<SellingItemModel> Items => _items;
+        public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
         private ObservableRangeCollection<UnitOfMeasureDto> _unitOfMeasures;
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
         
         private bool _isEmptyItem;
         public override bool IsEmptyItem => _isEmptyItem;
@@ -174,10 +174,10 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public decimal? ReturnedQty => Model.ReturnedQty;
 
-        public decimal TaxAmount => Model.TaxAmount;
+        public decimal TaxAmount { get => Model.TaxAmount; set => SetProperty(() => TaxAmount, () => Model.TaxAmount, Model, value); }
 
         private string _taxMessage;
-        public string TaxMessage => _taxMessage;
+        public string TaxMessage { get => _taxMessage; set => SetProperty(() => TaxMessage, ref _taxMessage, value); }
 
         public bool DisableQtyCheck
         {
@@ -220,9 +220,9 @@ namespace OMS.ViewModels.Invoice.Edit
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(DisableValidation), RuleGroup = "Items Tab")]
         [Core.Attributes.NotNegativeRule(Order = 1, IsDisableValidationProperty = nameof(IsItemReturn), RuleGroup = "Items Tab")]
         [Core.Attributes.LessThanOrEqualsNumericRule(OppositeProperty = nameof(RealAvailableQty), IsDisableValidationProperty = nameof(DisableQtyCheck), ErrorMessage = "Only {0:0.#####} items available in stock", RuleGroup = "Items Tab")]
-        public virtual decimal? Qty => Model.Qty;
+        public virtual decimal? Qty { get => Model.Qty; set => SetProperty(() => Qty, () => Model.Qty, Model, value); }
 
-        public decimal RealAvailableQty => _realAvailableQty;
+        public decimal RealAvailableQty { get => _realAvailableQty; set => SetProperty(() => RealAvailableQty, ref _realAvailableQty, value); }
 
         public decimal? OrderedInGroup { get => Model.OrderedInGroup; set => SetProperty(() => OrderedInGroup, () => Model.OrderedInGroup, Model, value); }
 
@@ -231,7 +231,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(DisableValidation), Order = 0, RuleGroup = "Items Tab")]
         [Core.Attributes.NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled), ErrorMessage = "Negative Rate is not allowed", RuleGroup = "Items Tab")]
-        public virtual decimal? Rate => Model.Rate;
+        public virtual decimal? Rate { get => Model.Rate; set => SetProperty(() => Rate, () => Model.Rate, Model, value); }
 
         public bool DontOverrideRateOnCustomerChange => Model.Item?.DontOverrideRateOnCustomerChange ?? false;
 
@@ -271,12 +271,14 @@ namespace OMS.ViewModels.Invoice.Edit
 
         public bool CanUseTax => SelectedItem != null && SelectedItem.Type != ItemType.SalesTax;
 
+        public long? SalesTaxCodeId => Model.TaxCode?.Id;
+
         [Core.Attributes.RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode), RuleGroup = "Items Tab")]
-        public virtual TaxCodeDto SelectedTaxCode => Model.TaxCode;
+        public virtual TaxCodeDto SelectedTaxCode { get => Model.TaxCode; set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value); }
 
 
         private ObservableCollection<NameDescriptionDto> _dynamicDictionaryAreas;
-        public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas => _dynamicDictionaryAreas;
+        public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas { get => _dynamicDictionaryAreas; set => SetProperty(() => DynamicDictionaryAreas, ref _dynamicDictionaryAreas, value); }
 
         public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
 
@@ -682,6 +684,17 @@ namespace OMS.ViewModels.Invoice.Edit
             ParentViewModel?.ValidateTaxItem();
         }
 
+        public virtual void CalculateAmount()
+        {
+            Model.Amount = Shared.Common.Helpers.RoundHelper.RoundTotal((Qty ?? 0) * (Rate ?? 0));
+            RaisePropertyChanged(() => Amount);
+            Validate(() => Amount);
+
+            CalculateWeight();
+            RecalculateDiscount(false);
+            UpdateTotalAmount();
+        }
+
         public virtual void UpdateTotalAmount()
         {
             // When the discount belongs to the group, Amount is already the final line value, so
@@ -1003,6 +1016,18 @@ namespace OMS.ViewModels.Invoice.Edit
             return measures.Any();
         }
 
+        private async Task<SaleOrderItemUomModel> SetUnitOfMeasure(UnitOfMeasureDto value)
+        {
+            var oldMeasure = Model.UnitOfMeasure;
+
+            if (!SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+            {
+                return null;
+            }
+
+            return await UpdateItemCost(oldMeasure, value);
+        }
+
         /// <summary>
         /// The last known unit of measure is remembered because the old value can arrive as null;
         /// the rate and quantities are then converted from it.
@@ -1018,7 +1043,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 oldMeasure ??= _lastSelectedMeasure;
 
-                var uomModel = await _unitOfMeasureManager.RecalculateItemRate(Rate, oldMeasure, newMeasure, SelectedItem?.ItemCost, SelectedItem?.AdditionalInfo?.AvgCost, SelectedItem?.AdditionalInfo?.ListCost, PriceLevelRates.Select(x => x.Model).ToList(), orderedQty: OrderedQty, shippedQty: ShippedQty, originalQty: OriginalQty, newQty: Qty);
+                var uomModel = await _unitOfMeasureManager.RecalculateItemRate(Rate, oldMeasure, newMeasure, SelectedItem?.ItemCost, SelectedItem?.AdditionalInfo?.AvgCost, SelectedItem?.AdditionalInfo?.ListCost, PriceLevelRates.Select(x => x.Model).ToList(), ordered: OrderedQty, shipped: ShippedQty, originalQty: OriginalQty, invoiceQty: Qty);
                 Qty = uomModel.InvoiceQty;
                 OrderedQty = uomModel.Ordered;
                 ShippedQty = uomModel.Shipped;
@@ -1099,7 +1124,7 @@ namespace OMS.ViewModels.Invoice.Edit
         {
             // A group header that already has a temporary id is already built; returning here
             // prevents building the group twice.
-            if (this is InvoiceGroupItemViewModel groupItem && groupItem.TempGroupId != Guid.Empty)
+            if (this is InvoiceGroupItemViewModel groupHeader && groupHeader.TempGroupId != Guid.Empty)
             {
                 return;
             }
@@ -1343,10 +1368,11 @@ namespace OMS.ViewModels.Invoice.Edit
             }
         }
 
-        public OMS.Models.Shared.CartonCBMRules.CartonCBMRuleDto SelectedCartonCBMRule => Model.CartonCBMRule;
-        public virtual decimal? QtyCasePack => Model.QtyCasePack;
-        public virtual decimal? CasePack => Model.CasePack;
+        public OMS.Models.Shared.CartonCBMRules.CartonCBMRuleDto SelectedCartonCBMRule { get => Model.CartonCBMRule; set => SetProperty(() => SelectedCartonCBMRule, () => Model.CartonCBMRule, Model, value); }
+        public virtual decimal? QtyCasePack { get => Model.QtyCasePack; set => SetProperty(() => QtyCasePack, () => Model.QtyCasePack, Model, value); }
+        public virtual decimal? CasePack { get => Model.CasePack; set => SetProperty(() => CasePack, () => Model.CasePack, Model, value); }
         public decimal? CasePerPallet => Model.CasePerPallet;
+        public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased ?? false;
         public decimal? NumberOfPallets => Model.NumberOfPallets;
 
 

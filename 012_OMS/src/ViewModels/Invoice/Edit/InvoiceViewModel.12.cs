@@ -179,4 +179,15 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
 
         return result;
     }
+
+    private void UpdateTasksCount(UpdateUserTasksCountModel updateModel)
+    {
+        long? taskEntityId = updateModel.TaskEntity?.Id;
+        // Updates for other invoices or other entity kinds are ignored.
+        if (taskEntityId.HasValue && taskEntityId == Model.Id && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoice)
+        {
+            UserTasks.OpenUserTasksCount = updateModel.OpenUserTasksCount;
+            UserTasks.CompletedUserTasksCount = updateModel.CompletedUserTasksCount;
+        }
+    }
 }

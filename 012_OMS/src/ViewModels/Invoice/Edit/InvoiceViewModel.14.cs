@@ -82,7 +82,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
                 TransactionPanel.Customer = value;
 
                 await TransactionPanel.RefreshData(false);
-                await ((IEditViewModelWithPayment)PaymentPanel).PaymentViewModel.CreditPaymentsViewModel.ReloadData(value.Id);
+                await ((IEditViewModelWithPayment)PaymentPanel).PaymentViewModel.CreditPaymentsViewModel.ReloadData(value.Id, UserType.Customer);
 
                 // The dialog's true answer turns on re-rating below; false keeps the current line
                 // rates.
@@ -175,9 +175,9 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             }
 
             OrderShippingAddress = _addressMapper.Map(SelectedCustomer.AdditionalInfo.DefaultShippingAddressModel,
-                type: AddressType.Shipping, orderName: orderName);
+                addressType: AddressType.Shipping, name: orderName);
             OrderBillingAddress = _addressMapper.Map(SelectedCustomer.AdditionalInfo.BillingAddress, value?.Name,
-                type: AddressType.Billing);
+                addressType: AddressType.Billing);
 
             //#TFS 8249
             Email = SelectedCustomer?.AdditionalInfo?.Email;
@@ -220,8 +220,8 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
             if (orderItem.Model.Item.AdditionalInfo?.UnitOfMeasure?.Id != orderItem.SelectedUnitOfMeasure?.Id)
             {
                 var model = await _unitOfMeasureManager.RecalculateItemRate(orderItem.Rate,
-                    currentUom: orderItem.Model.Item.AdditionalInfo?.UnitOfMeasure,
-                    calculateUom: orderItem.SelectedUnitOfMeasure);
+                    oldMeasure: orderItem.Model.Item.AdditionalInfo?.UnitOfMeasure,
+                    newMeasure: orderItem.SelectedUnitOfMeasure);
 
                 orderItem.Rate = model.Rate;
             }

@@ -174,7 +174,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 {
                     Title = string.Format(Resources.Dictionary.t_approveOrderActionManagerTitle, Number),
                     InvoiceId = Model.Id!.Value,
-                    ActionType = ActionsManager.ActionType.ApproveInvoice,
+                    ActionType = ActionType.ApproveInvoice,
                     IsDropShip = IsDropShip,
                     DeletedItems = DeletedItemIds,
                     DecreasedItems = OrderItems
@@ -202,7 +202,7 @@ namespace OMS.ViewModels.Invoice.Edit
 
                 try
                 {
-                    Id = await _invoiceService.Approve(Model);
+                    Id = await _invoiceService.Approve(Model, null, false);
                 }
                 catch (RequestException e) when (e.HasError("CustomerPoRequired"))
                 {
@@ -279,7 +279,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 Title = string.Format(Resources.Dictionary.t_convertOrderToInReviewActionManagerTitle, Number),
                 InvoiceId = Model.Id!.Value,
-                ActionType = ActionsManager.ActionType.ConvertInvoiceToInReviewInvoice,
+                ActionType = ActionType.ConvertInvoiceToInReviewInvoice,
                 IsDropShip = IsDropShip,
                 NextAction = ActionsManagerNextAction.ConvertInvoiceToInReview
             };

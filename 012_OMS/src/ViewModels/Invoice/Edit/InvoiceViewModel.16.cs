@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Invoice.Edit
             {
                 // CurrencyTotal has no setter or notification of its own, so it must be raised
                 // here or bound views keep the old converted amount.
-                if (SetProperty(Model, value))
+                if (SetProperty(() => Total, Model, value))
                     RaisePropertyChanged(() => CurrencyTotal);
             }
         }

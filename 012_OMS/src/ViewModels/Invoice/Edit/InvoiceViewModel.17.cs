@@ -37,7 +37,6 @@ using OMS.ViewModels.DocumentTags;
 using OMS.ViewModels.TransactionPanel;
 using SimpleInjector;
 using Entry = OMS.ViewModels.Core.Attributes.ActionRuleAttribute;
-using OrderItemsManagementViewModel = OMS.ViewModels.Core.Base.Order.OrderItem.OrderItemsManagementViewModel<OMS.ViewModels.Invoice.Edit.InvoiceViewModel, OMS.Domain.Models.Invoice.InvoiceItemModel, OMS.ViewModels.Invoice.Edit.InvoiceItemViewModel>;
 
 namespace OMS.ViewModels.Invoice.Edit;
 
@@ -110,7 +109,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
                 // address is null.
                 ShippingAddress = value != null
                     ? AddressHelper.FormatOrderAddressEx(value,
-                        hideCustomerNameOnShipToAddress: HideCustomerNameOnShipToAddress)
+                        hideCustomerName: HideCustomerNameOnShipToAddress)
                     : null;
 
                 // Taxes are recalculated without awaiting, so totals can briefly show the old tax

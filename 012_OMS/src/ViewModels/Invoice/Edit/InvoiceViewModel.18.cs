@@ -51,7 +51,6 @@ using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.Orders.Currency;
 using OMS.ViewModels.SaleOrder.DetailedPanels;
 using OMS.ViewModels.SaleOrder.QuickView;
-using NotificationHelper = OMS.ViewModels.Core.Helpers.NotificationHelper;
 
 
 namespace OMS.ViewModels.Invoice.Edit

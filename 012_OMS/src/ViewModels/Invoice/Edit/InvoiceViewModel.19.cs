@@ -159,7 +159,7 @@ namespace OMS.ViewModels.Invoice.Edit
             try
             {
                 Model.Id = 
-                    await _invoiceService.Save(Model);
+                    await _invoiceService.Save(Model, null, false);
                 
                 // Copies the id returned by the server so a first save turns the screen into an
                 // edit of that invoice.
@@ -246,7 +246,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // Reloading replaces local edits with the server copy. Changed is cleared afterwards
             // so the reload itself does not count as an unsaved change. Answering No keeps the
             // edits, and the invoice stays unsaved.
-            await RefreshDataInternal(useCache: false);
+            await RefreshDataInternal(false);
             Changed = false;
         }
 
@@ -265,7 +265,7 @@ namespace OMS.ViewModels.Invoice.Edit
             
             if (actionManagerResult.NextAction == ActionsManagerNextAction.ItemsWithLS)
             {
-                await RefreshDataInternal(useCache: false);
+                await RefreshDataInternal(false);
             }
             
             if (actionManagerResult.NextAction == ActionsManagerNextAction.PaymentsRefund)

@@ -260,6 +260,42 @@ namespace OMS.ViewModels.Invoice.Edit
             }
         }
 
+        public void ClearSorting()
+        {
+            IsSorted = false;
+            CurrentSortField = InvoiceItemSortField.None;
+
+            if (OrderItemsView is ListCollectionView listView)
+                listView.CustomSort = null;
+
+            OrderItemsView.SortDescriptions.Clear();
+            RaiseItemSortChanged();
+        }
+
+        private void ApplyItemFieldSort(InvoiceItemSortField field)
+        {
+            if (field == InvoiceItemSortField.None)
+                return;
+
+            IsSorted = true;
+            CurrentSortField = field;
+            SelectedOrderItem = null;
+            OrderItemsView.SortDescriptions.Clear();
+
+            if (OrderItemsView is ListCollectionView listView)
+                listView.CustomSort = new InvoiceItemFieldSortComparer(field);
+
+            RaiseItemSortChanged();
+        }
+
+        private void RaiseItemSortChanged()
+        {
+            RaisePropertyChanged(() => IsSortedByField);
+            RaisePropertyChanged(() => SortedByFieldLabel);
+            RaisePropertyChanged(() => IsManuallySorted);
+            RaisePropertyChanged(() => ItemSortToggleTooltip);
+        }
+
         /// <summary>
         /// Whether the current user may see the contract-lock details of a frozen lock.
         /// </summary>
@@ -647,10 +683,12 @@ namespace OMS.ViewModels.Invoice.Edit
         public bool InfoTabHasErrors
         {
             get { return _infoTabHasErrors; }
+            set => SetProperty(() => InfoTabHasErrors, ref _infoTabHasErrors, value);
         }
         public bool ItemsTabHasErrors
         {
             get { return _itemsTabHasErrors; }
+            set => SetProperty(() => ItemsTabHasErrors, ref _itemsTabHasErrors, value);
         }
         public OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel ExpensesColumnSelector
         {
@@ -659,15 +697,30 @@ namespace OMS.ViewModels.Invoice.Edit
         public bool IsValidInfoPanel
         {
             get { return _isValidInfoPanel; }
+            set => SetProperty(() => IsValidInfoPanel, ref _isValidInfoPanel, value);
         }
         public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; } = false;
         public string SearchQuery
         {
             get { return _searchQuery; }
+            set
+            {
+                if (SetProperty(() => SearchQuery, ref _searchQuery, value))
+                {
+                    _ = RefreshView();
+                }
+            }
         }
         public string SearchExpenseQuery
         {
             get { return _searchExpenseQuery; }
+            set
+            {
+                if (SetProperty(() => SearchExpenseQuery, ref _searchExpenseQuery, value))
+                {
+                    _ = RefreshExpenseView();
+                }
+            }
         }
         public EntitySyncStatus SyncStatus
         {
@@ -686,20 +739,43 @@ namespace OMS.ViewModels.Invoice.Edit
         public bool HideCustomerNameOnShipToAddress
         {
             get { return _hideCustomerNameOnShipToAddress; }
+            set => SetProperty(() => HideCustomerNameOnShipToAddress, ref _hideCustomerNameOnShipToAddress, value);
         }
         public bool IsVisibleInfoPanel
         {
             get { return _isVisibleInfoPanel; }
+            set => SetProperty(() => IsVisibleInfoPanel, ref _isVisibleInfoPanel, value);
         }
         public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries
         {
             get { return _customDictionaries; }
+            set => SetProperty(() => CustomDictionaries, ref _customDictionaries, value);
         }
         public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomFieldOrderSelectorViewModel> CustomFields
         {
             get { return _customFields; }
+            set => SetProperty(() => CustomFields, ref _customFields, value);
         }
         public long? PaymentId { get; set; }
+        public bool IsNew => !Model.Id.HasValue;
+        public decimal? DepositPercent
+        {
+            get => Model.DepositPercent;
+            set => SetProperty(() => DepositPercent, () => Model.DepositPercent, Model, value);
+        }
+        public decimal? DepositAmount
+        {
+            get => Model.DepositAmount;
+            set => SetProperty(() => DepositAmount, () => Model.DepositAmount, Model, value);
+        }
+        public decimal DepositPaidAmount => Model.DepositPaidAmount;
+        public DateTime? LastDepositDate => Model.LastDepositDate;
+        public OMS.Models.Shared.OrderPaymentTerm.OrderPaymentTermSettingsDto InvoicePaymentTermSettings => Model.OrderPaymentTermSettings;
+        public bool ConsignmentOrder
+        {
+            get => Model.ConsignmentOrder;
+            set => SetProperty(() => ConsignmentOrder, () => Model.ConsignmentOrder, Model, value);
+        }
 
         /// <summary>
         /// Locked without the EditContractLockedOrder right; this holds whether or not the lock is

@@ -244,7 +244,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 return false;
             }
 
-            if (!CanSave())
+            if (!CanSave(null))
             {
                 _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Warning, MessageBoxButton.OK);
                 return false;

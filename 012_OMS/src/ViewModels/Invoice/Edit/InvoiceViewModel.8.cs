@@ -58,6 +58,8 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Cost;
 using Models.Shared.Settings.FormBuilder.SimpleTypes;
+using OMS.ViewModels.SaleOrder.Edit.DialogModels.ChangeCustomerWithRate;
+using OMS.UserControls.Orders.SaleOrder.Dialogs;
 
 public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<InvoiceModel, InvoiceItemModel, InvoiceItemViewModel>,
     ICustomerPaymentBasedViewModel, ISyncEntityViewModel, IInvoiceDetailedPanelParent

@@ -267,6 +267,43 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     /// fields. Otherwise it applies DefaultItemSortField, so this command can only turn a sort on
     /// with that one field.
     /// </summary>
+    private IList<InvoiceItemModel> GetReportOrderItems() => OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+
+    private IList<InvoiceItemModel> GetReportExpenses() => Expenses?.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList() ?? new List<InvoiceItemModel>();
+
+    private Task SaveReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.SaveReport(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task SaveReportWithSortedItems(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.SaveReportWithSortedItems(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task QuickSaveReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.QuickSaveReport(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task SaveCurrencyReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.SaveCurrencyReport(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task EmailReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.EmailReport(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task EmailCurrencyReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.EmailCurrencyReport(this, GetReportOrderItems(), GetReportExpenses());
+
+    private Task PrintReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.PrintReport(this, GetReportOrderItems(), GetReportExpenses(), window);
+
+    private Task PrintWithSortedItemsReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.PrintWithSortedItemsReport(this, GetReportOrderItems(), GetReportExpenses(), window);
+
+    private Task QuickPrintReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.QuickPrintReport(this, GetReportOrderItems(), GetReportExpenses(), window);
+
+    private Task PrintCurrencyReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.PrintCurrencyReport(this, GetReportOrderItems(), GetReportExpenses(), window);
+
+    private Task PrintPackingSlipReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _invoiceReportsManager.PrintPackingSlipReport(this);
+
     private void ToggleItemFieldSort()
     {
         if (IsSortedByField)

@@ -31,7 +31,7 @@ namespace OMS.ViewModels.Invoice.List
     /// <summary>
     /// View model for individual invoice item in list
     /// </summary>
-    public class InvoiceListItemViewModel : EditViewModel<InvoiceListItemModel>, IInvoiceListItemViewModel
+    public class InvoiceListItemViewModel : EditViewModel<InvoiceListItemModel>, IInvoiceListItemViewModel, ISelectableChildViewModel<IInvoiceListViewModel>
     {
         #region Fields
 

@@ -79,8 +79,8 @@ public class ItemPriceHistoryViewModel : DetailedPanelViewModel
 
         _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchasingVoucher,
             id,
-            contractGroupId: null,
-            supplierId: null);
+            ownerId: null,
+            parentId: null);
     }
 
     /// <summary>

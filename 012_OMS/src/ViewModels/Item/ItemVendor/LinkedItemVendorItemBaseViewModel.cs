@@ -98,6 +98,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         public bool Selected
         {
             get => _selected;
+            set => SetProperty(() => Selected, ref _selected, value);
         }
 
         /// <summary>

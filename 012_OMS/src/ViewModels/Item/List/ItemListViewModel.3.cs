@@ -472,7 +472,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Selected models (All selected)
         /// </summary>
-        public IList<long?> SelectedModels => _selectedModels;
+        public IList<long?> SelectedModels { get => _selectedModels; set => SetProperty(() => SelectedModels, ref _selectedModels, value); }
 
         /// <summary>
         /// Whether all items are selected
@@ -482,7 +482,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Brands
         /// </summary>
-        public ObservableCollection<BrandDto> Brands => _brands;
+        public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
 
         /// <summary>
         /// Selected brands
@@ -492,7 +492,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Categories
         /// </summary>
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+        public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
 
         public bool I { get; set; }
 
@@ -504,7 +504,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Item classes
         /// </summary>
-        public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+        public ObservableCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
 
         /// <summary>
         /// Selected item classes
@@ -514,32 +514,32 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Dynamic dictionary sizes
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionarySizes => _dynamicDictionarySizes;
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionarySizes { get => _dynamicDictionarySizes; set => SetProperty(() => DynamicDictionarySizes, ref _dynamicDictionarySizes, value); }
 
         /// <summary>
         /// Selected dynamic dictionary sizes
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionarySizes => _selectedDynamicDictionarySizes;
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionarySizes { get => _selectedDynamicDictionarySizes; set => SetProperty(() => SelectedDynamicDictionarySizes, ref _selectedDynamicDictionarySizes, value); }
 
         /// <summary>
         /// Dynamic dictionary colors
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaryColors => _dynamicDictionaryColors;
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaryColors { get => _dynamicDictionaryColors; set => SetProperty(() => DynamicDictionaryColors, ref _dynamicDictionaryColors, value); }
 
         /// <summary>
         /// Selected dynamic dictionary colors
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaryColors => _selectedDynamicDictionaryColors;
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaryColors { get => _selectedDynamicDictionaryColors; set => SetProperty(() => SelectedDynamicDictionaryColors, ref _selectedDynamicDictionaryColors, value); }
 
         /// <summary>
         /// Dynamic dictionaries
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaries => _dynamicDictionaries;
+        public ObservableCollection<DynamicDictionaryItemDto> DynamicDictionaries { get => _dynamicDictionaries; set => SetProperty(() => DynamicDictionaries, ref _dynamicDictionaries, value); }
 
         /// <summary>
         /// Selected dynamic dictionaries
         /// </summary>
-        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaries => _selectedDynamicDictionaries;
+        public ObservableCollection<DynamicDictionaryItemDto> SelectedDynamicDictionaries { get => _selectedDynamicDictionaries; set => SetProperty(() => SelectedDynamicDictionaries, ref _selectedDynamicDictionaries, value); }
 
         public string DynamicDictionaryNameFilterText { get; set; }
 
@@ -577,62 +577,62 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Item name
         /// </summary>
-        public string Name => _name;
+        public string Name { get => _name; set => SetProperty(() => Name, ref _name, value); }
 
         /// <summary>
         /// Item manufacturing number
         /// </summary>
-        public string ManufacturingNumber => _manufacturingNumber;
+        public string ManufacturingNumber { get => _manufacturingNumber; set => SetProperty(() => ManufacturingNumber, ref _manufacturingNumber, value); }
 
         /// <summary>
         /// Safety stock quantity
         /// </summary>
-        public decimal? SafetyStockQty => _safetyStockQty;
+        public decimal? SafetyStockQty { get => _safetyStockQty; set => SetProperty(() => SafetyStockQty, ref _safetyStockQty, value); }
 
         /// <summary>
         /// Under safety stock
         /// </summary>
-        public bool UnderSafetyStock => _underSafetyStock;
+        public bool UnderSafetyStock { get => _underSafetyStock; set => SetProperty(() => UnderSafetyStock, ref _underSafetyStock, value); }
 
         /// <summary>
         /// Item barcode
         /// </summary>
-        public string Barcode => _barcode;
+        public string Barcode { get => _barcode; set => SetProperty(() => Barcode, ref _barcode, value); }
 
         /// <summary>
         /// Item description
         /// </summary>
-        public string Description => _description;
+        public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
         /// <summary>
         /// Date created range
         /// </summary>
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set => SetProperty(() => DateRange, ref _dateRange, value); }
 
         /// <summary>
         ///Item date created
         /// </summary>
-        public DateRange DateCreatedRange => _dateCreatedRange;
+        public DateRange DateCreatedRange { get => _dateCreatedRange; set => SetProperty(() => DateCreatedRange, ref _dateCreatedRange, value); }
 
         /// <summary>
         /// Item last Received date
         /// </summary>
-        public DateRange LastReceivedOnDateRange => _lastReceivedOnDateRange;
+        public DateRange LastReceivedOnDateRange { get => _lastReceivedOnDateRange; set => SetProperty(() => LastReceivedOnDateRange, ref _lastReceivedOnDateRange, value); }
 
         /// <summary>
         /// Date range
         /// </summary>
-        public DateRange SaleOrderDateRange => _saleOrderDateRange;
+        public DateRange SaleOrderDateRange { get => _saleOrderDateRange; set => SetProperty(() => SaleOrderDateRange, ref _saleOrderDateRange, value); }
 
         /// <summary>
         /// Requested ship date range
         /// </summary>
-        public DateRange RequestedShipDateRange => _requestedShipDateRange;
+        public DateRange RequestedShipDateRange { get => _requestedShipDateRange; set => SetProperty(() => RequestedShipDateRange, ref _requestedShipDateRange, value); }
 
         /// <summary>
         /// Include orders with no requested ship date
         /// </summary>
-        public bool IncludeOrdersWithNoRequestedShipDate => _includeOrdersWithNoRequestedShipDate;
+        public bool IncludeOrdersWithNoRequestedShipDate { get => _includeOrdersWithNoRequestedShipDate; set => SetProperty(() => IncludeOrdersWithNoRequestedShipDate, ref _includeOrdersWithNoRequestedShipDate, value); }
 
         /// <summary>
         /// Selected item type filter
@@ -642,17 +642,17 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Show add button
         /// </summary>
-        public bool ShowAddButton => _showAddButton;
+        public bool ShowAddButton { get => _showAddButton; set => SetProperty(() => ShowAddButton, ref _showAddButton, value); }
 
         /// <summary>
         /// Show save to excel with images button
         /// </summary>
-        public bool ShowSaveToExcelWithImagesButton => _showSaveToExcelWithImagesButton;
+        public bool ShowSaveToExcelWithImagesButton { get => _showSaveToExcelWithImagesButton; set => SetProperty(() => ShowSaveToExcelWithImagesButton, ref _showSaveToExcelWithImagesButton, value); }
 
         /// <summary>
         /// Show push to other systems button
         /// </summary>
-        public bool ShowPushToOtherSystemsButton => _showPushToOtherSystemsButton;
+        public bool ShowPushToOtherSystemsButton { get => _showPushToOtherSystemsButton; set => SetProperty(() => ShowPushToOtherSystemsButton, ref _showPushToOtherSystemsButton, value); }
 
         /// <summary>
         /// Show web portal settings button
@@ -688,17 +688,17 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Can show selected items panel
         /// </summary>
-        public bool CanShowSelectedItemsPanel => _canShowSelectedItemsPanel;
+        public bool CanShowSelectedItemsPanel { get => _canShowSelectedItemsPanel; set => SetProperty(() => CanShowSelectedItemsPanel, ref _canShowSelectedItemsPanel, value); }
 
         /// <summary>
         /// Selected items
         /// </summary>
-        public ObservableCollection<ItemListModel> SelectedItems => _selectedItems;
+        public ObservableCollection<ItemListModel> SelectedItems { get => _selectedItems; set => SetProperty(() => SelectedItems, ref _selectedItems, value); }
 
         /// <summary>
         /// Departments for filter
         /// </summary>
-        public ObservableRangeCollection<NameDto> DepartmentsFilter => _departmentsFilter;
+        public ObservableRangeCollection<NameDto> DepartmentsFilter { get => _departmentsFilter; set => SetProperty(() => DepartmentsFilter, ref _departmentsFilter, value); }
 
         /// <summary>
         /// Department selected from filter
@@ -708,22 +708,22 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Customer types
         /// </summary>
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
 
         /// <summary>
         /// Selected customer type
         /// </summary>
-        public CustomerTypeDto CustomerType => _customerType;
+        public CustomerTypeDto CustomerType { get => _customerType; set => SetProperty(() => CustomerType, ref _customerType, value); }
 
         /// <summary>
         /// E-commerce channels
         /// </summary>
-        public ObservableRangeCollection<ECommerceChannelListItemDto> ECommerceChannels => _eCommerceChannels;
+        public ObservableRangeCollection<ECommerceChannelListItemDto> ECommerceChannels { get => _eCommerceChannels; set => SetProperty(() => ECommerceChannels, ref _eCommerceChannels, value); }
 
         /// <summary>
         /// Selected e-commerce channel
         /// </summary>
-        public ECommerceChannelListItemDto ECommerceChannel => _eCommerceChannel;
+        public ECommerceChannelListItemDto ECommerceChannel { get => _eCommerceChannel; set => SetProperty(() => ECommerceChannel, ref _eCommerceChannel, value); }
 
 
         /// <summary>
@@ -734,48 +734,48 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Selected active state
         /// </summary>
-        public KeyValuePair<string, object> SelectedActiveState => _selectedActiveState;
+        public KeyValuePair<string, object> SelectedActiveState { get => _selectedActiveState; set => SetProperty(() => SelectedActiveState, ref _selectedActiveState, value); }
 
 
         /// <summary>
         /// Sales price from
         /// </summary>
-        public decimal? SalePriceFrom => _salePriceFrom;
+        public decimal? SalePriceFrom { get => _salePriceFrom; set => SetProperty(() => SalePriceFrom, ref _salePriceFrom, value); }
 
         /// <summary>
         /// Sales price to
         /// </summary>
-        public decimal? SalePriceTo => _salePriceTo;
+        public decimal? SalePriceTo { get => _salePriceTo; set => SetProperty(() => SalePriceTo, ref _salePriceTo, value); }
 
         /// <summary>
         /// In-stock from
         /// </summary>
-        public decimal? InStockFrom => _inStockFrom;
+        public decimal? InStockFrom { get => _inStockFrom; set => SetProperty(() => InStockFrom, ref _inStockFrom, value); }
 
         /// <summary>
         /// In-Stock to
         /// </summary>
-        public decimal? InStockTo => _inStockTo;
+        public decimal? InStockTo { get => _inStockTo; set => SetProperty(() => InStockTo, ref _inStockTo, value); }
 
         /// <summary>
         /// Only in stock
         /// </summary>
-        public bool OnlyInStock => _onlyInStock;
+        public bool OnlyInStock { get => _onlyInStock; set => SetProperty(() => OnlyInStock, ref _onlyInStock, value); }
 
         /// <summary>
         /// Can filter by warehouses
         /// </summary>
-        public bool CanShowWarehouses => _canShowWarehouses;
+        public bool CanShowWarehouses { get => _canShowWarehouses; set => SetProperty(() => CanShowWarehouses, ref _canShowWarehouses, value); }
 
         /// <summary>
         ///  Can filter by channels
         /// </summary>
-        public bool CanShowChannels => _canShowChannels;
+        public bool CanShowChannels { get => _canShowChannels; set => SetProperty(() => CanShowChannels, ref _canShowChannels, value); }
 
         /// <summary>
         /// Include all brands
         /// </summary>
-        public bool IncludeAllBrands => _includeAllBrands;
+        public bool IncludeAllBrands { get => _includeAllBrands; set => SetProperty(() => IncludeAllBrands, ref _includeAllBrands, value); }
 
         /// <summary>
         /// Items with no brands
@@ -785,7 +785,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Include all categories
         /// </summary>
-        public bool IncludeAllCategories => _includeAllCategories;
+        public bool IncludeAllCategories { get => _includeAllCategories; set => SetProperty(() => IncludeAllCategories, ref _includeAllCategories, value); }
 
         /// <summary>
         /// Items with no categories
@@ -821,7 +821,7 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// If enabled, the barcode will be sku
         /// </summary>
-        public bool UseSKUForItems => _useSkuForItems;
+        public bool UseSKUForItems { get => _useSkuForItems; set => SetProperty(() => UseSKUForItems, ref _useSkuForItems, value); }
 
         /// <summary>
         /// A plain settable flag; nothing in this class sets it.
@@ -831,12 +831,12 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Total qty, total in stock, sold qty, total to allocate,  total available qty, total on order, total on back order for the list of inventory items
         /// </summary>
-        public ItemListTotalDto Totals => _totals;
+        public ItemListTotalDto Totals { get => _totals; set => SetProperty(() => Totals, ref _totals, value); }
 
         /// <summary>
         /// Hide action bar
         /// </summary>
-        public bool HideActionsBar => _hideActionsBar;
+        public bool HideActionsBar { get => _hideActionsBar; set => SetProperty(() => HideActionsBar, ref _hideActionsBar, value); }
 
         /// <summary>
         /// List of supported item types if this list is open from a panel that come from other views in the app
@@ -847,62 +847,62 @@ namespace OMS.ViewModels.Item.List
         /// <summary>
         /// Hides inventory items if true
         /// </summary>
-        public bool HideInventoryItems => _hideInventoryItems;
+        public bool HideInventoryItems { get => _hideInventoryItems; set => SetProperty(() => HideInventoryItems, ref _hideInventoryItems, value); }
 
         /// <summary>
         /// Hides non-inventory items if true
         /// </summary>
-        public bool HideNonInventoryItems => _hideNonInventoryItems;
+        public bool HideNonInventoryItems { get => _hideNonInventoryItems; set => SetProperty(() => HideNonInventoryItems, ref _hideNonInventoryItems, value); }
 
         /// <summary>
         /// Hides service items if true
         /// </summary>
-        public bool HideServiceItems => _hideServiceItems;
+        public bool HideServiceItems { get => _hideServiceItems; set => SetProperty(() => HideServiceItems, ref _hideServiceItems, value); }
 
         /// <summary>
         /// Hides group items if true
         /// </summary>
-        public bool HideGroupItems => _hideGroupItems;
+        public bool HideGroupItems { get => _hideGroupItems; set => SetProperty(() => HideGroupItems, ref _hideGroupItems, value); }
 
         /// <summary>
         /// Hides assembly items if true
         /// </summary>
-        public bool HideAssemblyItems => _hideAssemblyItems;
+        public bool HideAssemblyItems { get => _hideAssemblyItems; set => SetProperty(() => HideAssemblyItems, ref _hideAssemblyItems, value); }
 
         /// <summary>
         /// Hides other charge items if true
         /// </summary>
-        public bool HideOtherChargeItems => _hideOtherChargeItems;
+        public bool HideOtherChargeItems { get => _hideOtherChargeItems; set => SetProperty(() => HideOtherChargeItems, ref _hideOtherChargeItems, value); }
 
         /// <summary>
         /// Hides payment items if true
         /// </summary>
-        public bool HidePaymentItems => _hidePaymentItems;
+        public bool HidePaymentItems { get => _hidePaymentItems; set => SetProperty(() => HidePaymentItems, ref _hidePaymentItems, value); }
 
         /// <summary>
         /// Hides discount items if true
         /// </summary>
-        public bool HideDiscountItems => _hideDiscountItems;
+        public bool HideDiscountItems { get => _hideDiscountItems; set => SetProperty(() => HideDiscountItems, ref _hideDiscountItems, value); }
 
         /// <summary>
         /// Hides sales tax items if true
         /// </summary>
-        public bool HideSalesTaxItems => _hideSalesTaxItems;
+        public bool HideSalesTaxItems { get => _hideSalesTaxItems; set => SetProperty(() => HideSalesTaxItems, ref _hideSalesTaxItems, value); }
 
 
         /// <summary>
         /// Custom order data
         /// </summary>
-        public CustomOrderDataModel CustomOrderData => _customOrderData;
+        public CustomOrderDataModel CustomOrderData { get => _customOrderData; set => SetProperty(() => CustomOrderData, ref _customOrderData, value); }
 
         /// <summary>
         /// External modules
         /// </summary>
         public ModulesViewModel ModulesViewModel { get; }
 
-        public UnitOfMeasureDto CompanySettingsWeightUom => _companySettingsWeightUom;
+        public UnitOfMeasureDto CompanySettingsWeightUom { get => _companySettingsWeightUom; set => SetProperty(() => CompanySettingsWeightUom, ref _companySettingsWeightUom, value); }
 
-        public bool CompanySettingsUsePackaging => _companySettingsUsePackaging;
+        public bool CompanySettingsUsePackaging { get => _companySettingsUsePackaging; set => SetProperty(() => CompanySettingsUsePackaging, ref _companySettingsUsePackaging, value); }
 
         /// <summary>
         /// Overrides the base list's take count with 200.

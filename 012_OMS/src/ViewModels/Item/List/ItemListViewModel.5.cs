@@ -41,7 +41,6 @@ using System.Drawing.Printing;
 using OMS.Shared;
 using OMS.Utils;
 using OMS.ViewModels.Core;
-using OMS.ViewModels.Reports.CashRegister;
 using ZXing;
 using ZXing.Windows.Compatibility;
 using OMS.UnitOfMeasure;
@@ -52,6 +51,7 @@ using OMS.ViewModels.Orders;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.ViewModels.Dialogs;
 #if WINDOWS
 #endif

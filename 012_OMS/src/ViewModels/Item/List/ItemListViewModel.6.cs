@@ -262,19 +262,36 @@ namespace OMS.ViewModels.Item.List
       MoveQtyBetweenLocationsDetailedPanel.Show(SelectedModel);
     }
 
+    /// <summary>
+    /// Stock info is offered only for a selected, saved inventory or assembly item, since
+    /// ItemWarehouseStockInfo reads its Id.
+    /// </summary>
+    private bool CanOpenItemWarehouseStockInfo()
+    {
+      return SelectedModel?.Id != null && SelectedModel.Type.IsInventoryOrAssembly();
+    }
+
+    /// <summary>
+    /// Quantities can be moved only for a selected, saved inventory or assembly item.
+    /// </summary>
+    private bool CanMoveQtyBetweenLocations()
+    {
+      return SelectedModel?.Id != null && SelectedModel.Type.IsInventoryOrAssembly();
+    }
+
     protected override void AttachEvents()
     {
       base.AttachEvents();
 
-      DimensionsEditPanel.ClosePopup += OnPanelClose;
-      LinkedItemsVendorsPanel.ClosePopup += OnPanelClose;
-      LinkedItemsCustomersPanel.ClosePopup += OnPanelClose;
-      RelatedItemsPanel.ClosePopup += OnPanelClose;
-      SubstitutedItemsPanel.ClosePopup += OnPanelClose;
-      BulkAssignBrandAndCategoriesPanel.ClosePopup += OnPanelClose;
-      CreateListingsByItemsDetailedViewModel.ClosePopup += OnPanelClose;
+      DimensionsEditPanel.ClosePopup.Add(OnPanelClose);
+      LinkedItemsVendorsPanel.ClosePopup.Add(OnPanelClose);
+      LinkedItemsCustomersPanel.ClosePopup.Add(OnPanelClose);
+      RelatedItemsPanel.ClosePopup.Add(OnPanelClose);
+      SubstitutedItemsPanel.ClosePopup.Add(OnPanelClose);
+      BulkAssignBrandAndCategoriesPanel.ClosePopup.Add(OnPanelClose);
+      CreateListingsByItemsDetailedViewModel.ClosePopup.Add(OnPanelClose);
 
-      SelectedModelChanged += SelectedModel_Changed;
+      SelectedModelChanged.Add(SelectedModel_Changed);
 
       Messenger.Register<ItemDto>(EventMessageTypes.NEW, RefreshListAfterNewModel, this);
       Messenger.Register<long>(EventMessageTypes.DELETE, RefreshListAfterDelete, this);
@@ -319,7 +336,7 @@ namespace OMS.ViewModels.Item.List
       {
         // The handler is detached before Destroy, so closing during teardown cannot call back into
         // this view model.
-        DimensionsEditPanel.ClosePopup -= OnPanelClose;
+        DimensionsEditPanel.ClosePopup.Remove(OnPanelClose);
         DimensionsEditPanel?.Destroy();
         DimensionsEditPanel = null;
       }
@@ -338,49 +355,49 @@ namespace OMS.ViewModels.Item.List
 
       if (LinkedItemsVendorsPanel != null)
       {
-        LinkedItemsVendorsPanel.ClosePopup -= OnPanelClose;
+        LinkedItemsVendorsPanel.ClosePopup.Remove(OnPanelClose);
         LinkedItemsVendorsPanel.Destroy();
         LinkedItemsVendorsPanel = null;
       }
 
       if (LinkedItemsCustomersPanel != null)
       {
-        LinkedItemsCustomersPanel.ClosePopup -= OnPanelClose;
+        LinkedItemsCustomersPanel.ClosePopup.Remove(OnPanelClose);
         LinkedItemsCustomersPanel.Destroy();
         LinkedItemsCustomersPanel = null;
       }
 
       if (RelatedItemsPanel != null)
       {
-        RelatedItemsPanel.ClosePopup -= OnPanelClose;
+        RelatedItemsPanel.ClosePopup.Remove(OnPanelClose);
         RelatedItemsPanel?.Destroy();
         RelatedItemsPanel = null;
       }
 
       if (SubstitutedItemsPanel != null)
       {
-        SubstitutedItemsPanel.ClosePopup -= OnPanelClose;
+        SubstitutedItemsPanel.ClosePopup.Remove(OnPanelClose);
         SubstitutedItemsPanel?.Destroy();
         SubstitutedItemsPanel = null;
       }
 
       if (BulkAssignBrandAndCategoriesPanel != null)
       {
-        BulkAssignBrandAndCategoriesPanel.ClosePopup -= OnPanelClose;
+        BulkAssignBrandAndCategoriesPanel.ClosePopup.Remove(OnPanelClose);
         BulkAssignBrandAndCategoriesPanel?.Destroy();
         BulkAssignBrandAndCategoriesPanel = null;
       }
 
       if (CreateListingsByItemsDetailedViewModel != null)
       {
-        CreateListingsByItemsDetailedViewModel.ClosePopup -= OnPanelClose;
+        CreateListingsByItemsDetailedViewModel.ClosePopup.Remove(OnPanelClose);
         CreateListingsByItemsDetailedViewModel?.Destroy();
         CreateListingsByItemsDetailedViewModel = null;
       }
 
       if (ItemChannelInfoDetailedPanel != null)
       {
-        ItemChannelInfoDetailedPanel.ClosePopup -= OnPanelClose;
+        ItemChannelInfoDetailedPanel.ClosePopup.Remove(OnPanelClose);
         ItemChannelInfoDetailedPanel?.Destroy();
         ItemChannelInfoDetailedPanel = null;
       }
@@ -398,7 +415,7 @@ namespace OMS.ViewModels.Item.List
       }
 
       // This is unsubscribed last, after the panels are nulled, and before the base teardown.
-      SelectedModelChanged -= SelectedModel_Changed;
+      SelectedModelChanged.Remove(SelectedModel_Changed);
 
       base.DestroyInternal();
     }

@@ -16,6 +16,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Item.Packaging;
 using OMS.ViewModels.Item.Pricing;
 using OMS.ViewModels.Warehouse;
@@ -36,6 +37,8 @@ using OMS.Domain.Models.ProductionRequest;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Utils;
+using OMS.Shared.Common.Extensions;
+using System.Collections.ObjectModel;
 using Action = System.Action;
 
 namespace OMS.ViewModels.Item.List;
@@ -349,7 +352,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
 
     private async Task UpdateCanShowWarehouse()
     {
-        CanShowWarehouse = await _itemService.CanLoadItemsForMultipleWarehouses(SelectedWarehouse?.Id);
+        CanShowWarehouses = await _itemService.CanLoadItemsForMultipleWarehouses(SelectedWarehouse?.Id);
     }
 
     /// <summary>

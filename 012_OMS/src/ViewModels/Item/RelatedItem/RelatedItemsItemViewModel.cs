@@ -124,7 +124,7 @@ public class RelatedItemsItemViewModel : EditViewModel<ItemRelatedItemDto>
         }
         else if (value.Type == ItemType.Group)
         {
-            childs = await _itemService.LoadGroupSellingItems(itemId: value.Id!.Value);
+            childs = await _itemService.LoadGroupSellingItems(groupId: value.Id!.Value, customerId: null, warehouseId: null);
         }
 
         if (!childs.Any())

@@ -74,6 +74,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         public bool CanSelectItem
         {
             get { return _canSelectItem; }
+            set { SetProperty(() => CanSelectItem, ref _canSelectItem, value); }
         }
 
         public bool Selected

@@ -59,7 +59,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         #endregion
 
         #region properties
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set { Model.GroupId = value; RaisePropertyChanged(() => GroupId); } }
         long? IGroupSubItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         public decimal? OrderedInGroup => Model.OrderedInGroup;

@@ -597,7 +597,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public List<NameDescriptionDto> SelectedCategories => Model.Categories;
 
-		public ObservableCollection<TagModel> Tags => Model.Tags;
+		public ObservableCollection<TagModel> Tags { get => Model.Tags; set { Model.Tags = value; RaisePropertyChanged(() => Tags); } }
 
 		public bool HasChannels => _hasChannels;
 
@@ -638,7 +638,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		
 		public DimensionGroupModel DimensionsGroup => Model.DimensionsGroup;
 		
-		public bool IsDimensionGroupItem => Model.IsDimensionGroupItem;
+		public bool IsDimensionGroupItem { get => Model.IsDimensionGroupItem; set { Model.IsDimensionGroupItem = value; RaisePropertyChanged(() => IsDimensionGroupItem); } }
 
 		#endregion dimension group entry
 		
@@ -1620,6 +1620,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		}
 
 		public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased == true;
+
+		public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased == true;
 		
 		/// <summary>
 		/// Warns when the case count or the pallet count is fractional. Example: 12 units at 5 per
@@ -1876,6 +1878,20 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			Model.CasePerPallet = casePerPallet;
 			Model.NumberOfPallets = numberOfPallets;
 			RevalidateCases();
+		}
+
+		public OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+		{
+			return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+			{
+				QtyCasePack = Model.QtyCasePack,
+				CasePack = Model.CasePack,
+				CasePerPallet = Model.CasePerPallet,
+				NumberOfPallets = Model.NumberOfPallets,
+				Qty = ReceivedQty,
+				UnitOfMeasure = SelectedUnitOfMeasure,
+				CartonCbmRule = SelectedCartonCBMRule
+			};
 		}
 
 		private void ApplyCartonCaseManagerResult(CartonCaseManagerResult result)

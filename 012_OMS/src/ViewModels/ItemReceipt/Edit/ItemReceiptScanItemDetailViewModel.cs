@@ -91,7 +91,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public string ItemDescription => _itemDescription;
 
-        public string ItemBarcode => _itemBarcode;
+        public string ItemBarcode { get => _itemBarcode; set { _itemBarcode = value; RaisePropertyChanged(() => ItemBarcode); } }
 
         public string ItemMpNumber => _itemMpNumber;
 

@@ -38,11 +38,7 @@ using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Edit.MarkerWizard;
-using AvailabilityWindowHelpers = OMS.ViewModels.Core.Utils.AvailabilityWindowHelpers;
-using CloseActions = OMS.ViewModels.Core.Base.CloseActions;
-using PartialReceiveItemDto = OMS.ViewModels.ItemReceipt.Edit.PartialReceiveItemDto;
 using ApiResponse = OMS.Server.ApiResponse;
-using DependencyLocator = OMS.Views.Core.Locators.DependencyLocator;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.Quoting;
 using OMS.ViewModels.Item.ScanLogHistory.DetailedPanels;
@@ -56,22 +52,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// Emailing the report is enabled under the same condition as saving.
         /// </summary>
         public AsyncDelegateCommand<BaseChildControl> EmailReportCommand => GetAsyncCommand(() => EmailReportCommand, EmailReport, CanSave);
-        public DelegateCommand ShowItemMarkerWizardCommand => GetCommand(() => ShowItemMarkerWizardCommand, ShowItemMarkerWizard, CanShowItemMarkerWizard);
         /// <summary>
         /// Lot and serial numbers can be opened in edit, view and new modes alike.
         /// </summary>
         public DelegateCommand OpenLotSerialNumbersCommand => GetCommand(() => OpenLotSerialNumbersCommand, OpenLotSerialNumbers, () => EditMode || IsView || IsNew);
-        public SimpleAsyncDelegateCommand UploadLotSerialNumbersCommand => GetAsyncCommand(() => UploadLotSerialNumbersCommand, UploadSerialNumbers);
-        public DelegateCommand OpenItemWarehouseInfoCommand => GetCommand(() => OpenItemWarehouseInfoCommand, OpenItemWarehouseInfo, CanOpenItemWarehouseInfo);
 
-        private bool _serialNumberEnabled;
-        public bool SerialNumberEnabled
-        {
-            get => _serialNumberEnabled;
-            set => SetProperty(() => SerialNumberEnabled, ref _serialNumberEnabled, value);
-        }
 
-        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
 
         public OrderChecklistDto OrderChecklist
         {
@@ -85,20 +71,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private ObservableRangeCollection<OrderChecklistDto> _checklists;
 
-        public ObservableRangeCollection<OrderChecklistDto> Checklists
-        {
-            get => _checklists;
-            set => SetProperty(() => Checklists, ref _checklists, value);
-        }
 
-        public IList<ActionModel> Actions { get; set; }
 
-        public bool LinkItemDescriptionToVendor { get; set; }
-        public bool AutomateLinkingItemDescriptionToVendor { get; set; }
 
-        private bool _selectAll;
         public bool SelectAll
         {
             get => _selectAll;
@@ -111,14 +87,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private bool _usePallets;
-        public bool UsePallets
-        {
-            get => _usePallets;
-            set => SetProperty(() => UsePallets, ref _usePallets, value);
-        }
 
-        private string _searchQuery;
         public string SearchQuery
         {
             get => _searchQuery;
@@ -133,7 +102,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private bool _showOnlyAttentionItems;
 
         public bool ShowOnlyAttentionItems
         {
@@ -149,7 +117,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private bool _excludeZeroItems;
         public bool ExcludeZeroItems
         {
             get => _excludeZeroItems;
@@ -164,16 +131,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private bool _useCartons;
-        public bool UseCartons
-        {
-            get => _useCartons;
-            set => SetProperty(() => UseCartons, ref _useCartons, value);
-        }
 
-        public bool AutomaticallyRoundUpQty { get; set; }
 
-        private SellingItemModel _selectedSearchItem;
 
         public SellingItemModel SelectedSearchItem
         {
@@ -202,42 +161,25 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        public bool CanShowAllocation { get; set; }
 
         public bool HasLinkedSaleOrders => Model.HasLinkedSaleOrders;
         
-        public ItemReceiptParamModel ItemReceiptParamModel { get; private set; }
 
-        public ItemReceiptPartialReceivePanelViewModel PartialReceivePanel { get; private set; }
 
-        public OrderAllocationOrderPanelViewModel OrderAllocationPanelViewModel { get; private set; }
 
-        public DeleteItemReceiptPanelViewModel DeleteItemReceiptPanelViewModel { get; private set; }
 
-        public ItemReceiptConvertToDraftPanelViewModel ConvertToDraftPanelViewModel { get; private set; }
 
         public bool FromProduction => Model.FromProduction;
 
         public bool HasProductionSchedulingItems => Model.HasProductionSchedulingItems;
 
-        public ItemReceiptPriceDetailsPanelViewModel PriceDetailsPanelViewModel { get; private set; }
 
-        public ScanItemsDetailedPanelViewModel ScanItemsDetailedPanelViewModel { get; private set; }
 
-        public ItemChannelInfoDetailedPanelViewModel ItemChannelInfoDetailedPanel { get; private set; }
 
-        public ItemReceiptActionsManagerPanelViewModel ItemReceiptActionsManagerPanelViewModel { get; private set; }
         
-        public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
         
-        /// <summary>
-        /// This panel is resolved once, when the view model is created, and kept for its lifetime.
-        /// </summary>
-        public SaleOrderMarkerWizardPanelViewModel SaleOrderMarkerWizardPanelViewModel { get; } = DependencyLocator.Current.GetInstance<SaleOrderMarkerWizardPanelViewModel>();
 
-        public ItemReceiptItemWarehouseInfoDetailedPanelViewModel ItemReceiptItemWarehouseInfoDetailedPanelViewModel { get; private set; }
 
-        private ObservableCollection<InventoryLocationDto> _locations;
 
         public ObservableCollection<InventoryLocationDto> Locations
         {
@@ -245,7 +187,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             set => SetProperty(() => Locations, ref _locations, value);
         }
 
-        private InventoryLocationDto _selectedLocation;
 
         public InventoryLocationDto SelectedLocation
         {
@@ -264,36 +205,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        private ICollectionView _itemsView;
-        public ICollectionView ItemsView
-        {
-            get => _itemsView;
-            set => SetProperty(() => ItemsView, ref _itemsView, value);
-        }
 
-        /// <summary>
-        /// Items is another name for OrderItems, so assigning either replaces the same collection.
-        /// </summary>
-        public ObservableRangeCollection<ItemReceiptItemViewModel> Items
-        {
-            get => OrderItems;
-            set => OrderItems = value;
-        }
 
-        private ObservableRangeCollection<VendorListDto> _vendors;
-        public ObservableRangeCollection<VendorListDto> Vendors
-        {
-            get => _vendors;
-            set => SetProperty(() => Vendors, ref _vendors, value);
-        }
 
-        private ObservableRangeCollection<SellingItemModel> _searchItems;
 
-        public ObservableRangeCollection<SellingItemModel> SearchItems
-        {
-            get => _searchItems;
-            set => SetProperty(() => SearchItems, ref _searchItems, value);
-        }
 
         /// <summary>
         /// The required check is skipped while DisableVendorValidation is true.
@@ -313,23 +228,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
-        public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
 
-        private ObservableRangeCollection<WarehouseDto> _warehouses;
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses
-        {
-            get => _warehouses;
-            set => SetProperty(() => Warehouses, ref _warehouses, value);
-        }
 
-        private ObservableRangeCollection<WarehouseDto> _transferToWarehouses;
 
-        public ObservableRangeCollection<WarehouseDto> TransferToWarehouses
-        {
-            get => _transferToWarehouses;
-            set => SetProperty(() => TransferToWarehouses, ref _transferToWarehouses, value);
-        }
 
         public bool CanChangeShipTo => Model.CanChangeShipTo;
 
@@ -340,12 +242,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         public bool IsSelectedWarehouseDisabled => !(!Model.Id.HasValue && !CanChangeShipTo);
 
-        private bool _useConsignment;
-        public bool UseConsignment
-        {
-            get => _useConsignment;
-            set => SetProperty(() => UseConsignment, ref _useConsignment, value);
-        }
 
         [RequiredRule(0, IsDisableValidationProperty = nameof(IsSelectedWarehouseDisabled))]
         public WarehouseDto Warehouse
@@ -380,7 +276,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             set => SetProperty(() => TransferToWarehouse, () => Model.TransferToWarehouse, value);
         }
 
-        public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
 
         [ActionRule(0, nameof(ValidateShippingAddress))]
         public OrderAddressDto OrderShippingAddress

@@ -26,41 +26,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit;
 
 public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Domain.Models.ItemReceipt.ItemReceiptModel, Domain.Models.ItemReceipt.ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel
 {
-    public ObservableRangeCollection<PaymentTermDto> PaymentTerms
-    {
-        get => _paymentTerms;
-        set
-        {
-            SetProperty(() => PaymentTerms, ref _paymentTerms, value);
-        }
-    }
 
-    /// <summary>
-    /// Alias of SelectedOrderItem, so a change through either name runs SelectedItemChanged.
-    /// </summary>
-    public ItemReceiptItemViewModel SelectedItem
-    {
-        get => SelectedOrderItem;
-        set => SelectedOrderItem = value;
-    }
 
-    protected override void SelectedItemChanged()
-    {
-        // The price history query runs only while the panel is shown. Any id may be null when no
-        // row, item, vendor or unit is selected.
-        if (PriceHistoryDetailedPanelViewModel.IsVisiblePanel)
-        {
-            var inputParams = new VendorPriceHistoryPanelInputParams
-            {
-                ItemId = SelectedItem?.SelectedItem?.Id,
-                VendorId = SelectedVendor?.Id,
-                CustomerId = SelectedItem?.CustomerId,
-                UnitOfMeasureId = SelectedItem?.SelectedUnitOfMeasure?.Id
-            };
-
-            PriceHistoryDetailedPanelViewModel.Refresh(inputParams);
-        }
-    }
 
     [OrderNumberLengthRule(20)]
     public override string Number
@@ -108,7 +75,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
 
     public string UniqueId => Model.UniqueId;
     public string UniqueIdInt => Model.UniqueIdInt;
-    public bool ShowUniqueId { get; set; }
 
     [RequiredRule(Order = 0)]
     public DateTime? ReceiptReturnDate
@@ -123,41 +89,9 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    public ObservableCollection<PresetTimeSettingDto> PresetTimes
-    {
-        get => _presetTimes;
-        set
-        {
-            SetProperty(() => PresetTimes, ref _presetTimes, value);
-        }
-    }
 
-    public ObservableCollection<PresetDaySettingDto> PresetDays
-    {
-        get => _presetDays;
-        set
-        {
-            SetProperty(() => PresetDays, ref _presetDays, value);
-        }
-    }
 
-    public ObservableCollection<PresetTimeSettingDto> DeliveryDateTimes
-    {
-        get => _deliveryDateTimes;
-        set
-        {
-            SetProperty(() => DeliveryDateTimes, ref _deliveryDateTimes, value);
-        }
-    }
 
-    public ObservableCollection<PresetDaySettingDto> DeliveryDateDays
-    {
-        get => _deliveryDateDays;
-        set
-        {
-            SetProperty(() => DeliveryDateDays, ref _deliveryDateDays, value);
-        }
-    }
 
     public Shared.Common.Models.OrderDateModel DeliveryDate
     {
@@ -171,14 +105,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    public OrderDateSettingsModel OrderDateSettings
-    {
-        get => _orderDateSettings;
-        set
-        {
-            SetProperty(() => OrderDateSettings, ref _orderDateSettings, value);
-        }
-    }
 
     [StringLengthRule(5000, Order = 1)]
     public string TermsAndConditions
@@ -233,35 +159,9 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    public bool IsReceive
-    {
-        get => _isReceive;
-        set
-        {
-            SetProperty(() => IsReceive, ref _isReceive, value);
-        }
-    }
 
-    public bool ShowTotalReceived
-    {
-        get => _showTotalReceived;
-        set => SetProperty(() => ShowTotalReceived, ref _showTotalReceived, value);
-    }
 
-    public bool ShowOrdersColumn
-    {
-        get => _showOrdersColumn;
-        set => SetProperty(() => ShowOrdersColumn, ref _showOrdersColumn, value);
-    }
 
-    public bool IsView
-    {
-        get => _isView;
-        set
-        {
-            SetProperty(() => IsView, ref _isView, value);
-        }
-    }
 
     public bool IsUpdateAllowed
     {
@@ -276,11 +176,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    /// <summary>
-    /// View mode still permits editing when IsUpdateAllowed holds, so a pending transfer receipt
-    /// stays editable while viewed.
-    /// </summary>
-    public bool IsEditAllowed => IsUpdateAllowed || !IsView;
 
     public bool IsWorkOrder
     {
@@ -322,14 +217,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    public bool CanChangeItem
-    {
-        get => _canChangeItem;
-        set
-        {
-            SetProperty(() => CanChangeItem, ref _canChangeItem, value);
-        }
-    }
 
     public bool СanChangeVendor
     {
@@ -340,14 +227,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Dom
         }
     }
 
-    public TransactionPanelViewModel TransactionPanel
-    {
-        get => _transactionPanel;
-        set
-        {
-            SetProperty(() => TransactionPanel, ref _transactionPanel, value);
-        }
-    }
 
     public decimal? OriginalQtyTotal
     {

@@ -217,88 +217,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         }
 
 
-        /// <summary>
-        /// Saves any uploaded values still held by the manager; does nothing when there are none.
-        /// </summary>
-        private async Task SaveSerialNumbersAsync()
-        {
-            if (_uploadSerialNumbersManager.HasValues())
-            {
-                await _uploadSerialNumbersManager.SaveAsync();
-            }
-        }
         
-        /// <summary>
-        /// Returns true to go on and false only when the user cancels. The question is asked only
-        /// with a container load order where some line's ContainerLoadOrderQty exceeds its
-        /// ReceivedQty, e.g. 10 loaded against 8 received.
-        /// </summary>
-        private bool SkipNotSupportPartialReceivingOnSlt()
-        {
-            if (HasContainerLoadOrder && Items.Any(x => x.ContainerLoadOrderQty > x.ReceivedQty))
-            {
-                if (_messageDialog.Show(OMS.Resources.Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Question, MessageBoxButton.OKCancel) ==
-                    MessageBoxResult.Cancel)
-                {
-                    return false;
-                }
-            }
 
-            return true;
-        }
-
-        /// <summary>
-        /// Applies one scan log to the packing rows. A negative scan only lowers an existing row
-        /// and never creates one. A zero scan with no matching row changes nothing.
-        /// </summary>
-        private void TryUpdatePackingItems(ItemReceiptItemViewModel orderItem, ScanExceptionDto log, PalletListDto pallet)
-        {
-            var packingItem = PackingItems.FirstOrDefault(x => FindExistingPackingItem(x, log, orderItem.Model.UniqueIdentifier));
-
-            if (packingItem == null && log.ScannedQty < 0)
-            {
-                return;
-            }
-
-            if (packingItem == null)
-            {
-                if (log.ScannedQty > 0)
-                {
-                    packingItem = new ItemReceiptPackingItemDto
-                    {
-                        UniqueIdentifier = Guid.NewGuid(),
-                        Pallet = pallet,
-                        Qty = log.ScannedQty,
-                        QtyCasePack = log.QtyCasePack,
-                        CasePack = log.CasePack,
-                        OrderItemId = orderItem.Model.Id,
-                        OrderItemUniqueIdentifier = orderItem.Model.UniqueIdentifier,
-                        ExpirationDate = log.ExpirationDate,
-                        InventoryLocation = log.Location
-                    };
-
-                    PackingItems.Add(packingItem);
-                }
-            }
-            else
-            {
-                packingItem.Qty += log.ScannedQty;
-            }
-
-            if (packingItem != null)
-            {
-                // A row that reaches zero is removed rather than kept, so 5 plus a scan of -5
-                // deletes it. Any other row gets its case count recomputed.
-                if (packingItem.Qty != 0)
-                {
-                    RecalculatePackingItem(packingItem);
-                }
-                else
-                {
-                    PackingItems.Remove(packingItem);
-                }
-            }
-        }
 
         /// <summary>
         /// A row matches only when UniqueIdentifier, location, pallet, expiry and case-pack size
@@ -314,33 +234,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                    packingItem.QtyCasePack == scanLog.QtyCasePack;
         }
 
-        /// <summary>
-        /// CasePack is derived from Qty and overwrites the value copied from the scan. For example,
-        /// Qty 24 with QtyCasePack 6 gives CasePack 4. Without QtyCasePack the stored value is left
-        /// as it is.
-        /// </summary>
-        private void RecalculatePackingItem(ItemReceiptPackingItemDto packingItem)
-        {
-            if (packingItem.QtyCasePack.HasValue)
-            {
-                packingItem.CasePack = packingItem.Qty / packingItem.QtyCasePack.Value;
-            }
-        }
 
-        /// <summary>
-        /// Valid when there is no transfer target, or the target differs from the receipt's own
-        /// warehouse.
-        /// </summary>
-        private bool ValidateTransferToWarehouse()
-        {
-            return TransferToWarehouse is null || TransferToWarehouse.Id != Warehouse?.Id;
-        }
 
-        private void OpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
-        {
-            CheckItemLocationsInfo(itemViewModel);
-            ItemReceiptItemWarehouseInfoDetailedPanelViewModel.Show(itemViewModel);
-        }
 
         private bool CanOpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
         {
@@ -359,14 +254,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             return false;
         }
         
-        private bool ValidateShippingAddress()
-        {
-            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, true);
-        }
 
-        public AttachFilesListViewModel AttachFilesList { get; set; }
 
-        public override BusinessObjectType BusinessObjectType => BusinessObjectType.ItemReceipt;
 
         #region Commands
         public DelegateCommand ShowAllocationCommand => GetCommand(() => this.ShowAllocationCommand, ShowAllocation);
@@ -387,48 +276,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         public SimpleAsyncDelegateCommand SetLastPriceCommand =>
             GetAsyncCommand(() => SetLastPriceCommand, SetLastPrice, () => this.IsDropShipMode);
         
-        /// <summary>
-        /// These commands take the id of the document to open, which may be null.
-        /// </summary>
-        public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
-        public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
-        public DelegateCommand OpenVendorQuoteCommand => GetCommand<DelegateCommand, long?>(() => OpenVendorQuoteCommand, OpenVendorQuote);
         #endregion
 
-        public IList<ItemPriceHistoryDto> PriceHistory
-        {
-            get => _priceHistory;
-            set => SetProperty(() => PriceHistory, ref _priceHistory, value);
-        }
 
-        public bool IsPriceHistoryLoading
-        {
-            get => _isPriceHistoryLoading;
-            set => SetProperty(() => IsPriceHistoryLoading, ref _isPriceHistoryLoading, value);
-        }
 
-        public bool NoOtherPriceHistory
-        {
-            get => _noOtherPriceHistory;
-            set => SetProperty(() => NoOtherPriceHistory, ref _noOtherPriceHistory, value);
-        }
 
-        public bool NoCurrentPriceHistory
-        {
-            get => _noCurrentPriceHistory;
-            set => SetProperty(() => NoCurrentPriceHistory, ref _noCurrentPriceHistory, value);
-        }
 
-        public ObservableCollection<ItemPriceHistoryDto> OtherPriceHistory
-        {
-            get => _otherPriceHistory;
-            set => SetProperty(() => OtherPriceHistory, ref _otherPriceHistory, value);
-        }
 
-        public ObservableCollection<ItemPriceHistoryDto> CurrentPriceHistory
-        {
-            get => _currentPriceHistory;
-            set => SetProperty(() => CurrentPriceHistory, ref _currentPriceHistory, value);
-        }
     }
 }

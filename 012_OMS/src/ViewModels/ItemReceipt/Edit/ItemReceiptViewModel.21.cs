@@ -25,31 +25,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit;
 public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>,
     IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
 {
-    public void OpenCustomerPriceHistory(ItemReceiptItemViewModel selectedItem)
-    {
-        if (selectedItem == null)
-            return;
 
-        var inputParams = new VendorPriceHistoryPanelInputParams
-        {
-            ItemId = selectedItem.SelectedItem?.Id,
-            UnitOfMeasureId = selectedItem.SelectedUnitOfMeasure?.Id,
-            CustomerId = selectedItem.CustomerId,
-            VendorId = SelectedVendor?.Id,
-            IsCustomerFlow = true
-        };
-        // The vendor price history panel is reused here in customer mode.
-        PriceHistoryDetailedPanelViewModel.ShowTabMode(inputParams, true);
-    }
-
-    public async Task UploadAttachedQueue(long? id)
-    {
-        // Uploading needs the saved receipt id, so with no id nothing is uploaded.
-        if (!id.HasValue)
-            return;
-
-        await AttachFilesList.UploadAttachedQueue(id.Value);
-    }
 
     private void ShowPriceDetails()
     {
@@ -180,10 +156,6 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
         }
     }
 
-    private bool CanOpenScanItems()
-    {
-        return Status != ItemReceiptStatus.Closed;
-    }
 
     public SimpleAsyncDelegateCommand ShowAddLotCommand
     {
@@ -212,11 +184,8 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
         }
     }
 
-    public bool UseCases { get; set; }
 
-    public bool UseFreight { get; set; }
 
-    public bool DontAutoCalculateCases { get; set; }
 
     public IList<ItemReceiptPackingItemDto> PackingItems
     {
@@ -230,96 +199,5 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
         }
     }
 
-    private void CreatePackingItems(ItemReceiptItemViewModel item, FreightPackingDto itemFreightPacking, FreightPackingDto caseFreightPacking)
-    {
-        // Without a received quantity nothing is created and the view model is not marked as
-        // changed.
-        if (!item.ReceivedQty.HasValue)
-            return;
 
-        IsChanged = true;
-
-        // The item-level packing entry is added even when case data is missing. Cases point to it
-        // as their parent.
-        var itemPackingItem = new ItemReceiptPackingItemDto
-        {
-            UniqueIdentifier = Guid.NewGuid(),
-            FreightPacking = itemFreightPacking,
-            Qty = item.ReceivedQty,
-            OrderItemId = item.Model.Id,
-            OrderItemUniqueIdentifier = item.Model.UniqueIdentifier
-        };
-        PackingItems.Add(itemPackingItem);
-
-        if (!item.CasePack.HasValue || !item.QtyCasePack.HasValue)
-            return;
-
-        // For a cased unit of measure the total is the full case count times the case quantity,
-        // not ReceivedQty. Example: CasePack 3, QtyCasePack 10 gives 30.
-        var remainingQty = item.IsCasedUom
-            ? item.CasePack.Value * item.QtyCasePack.Value
-            : item.ReceivedQty.Value;
-
-        // Always makes exactly CasePack cases, each capped at QtyCasePack, with the last one
-        // taking the remainder. ReceivedQty 25, CasePack 3, QtyCasePack 10 gives 10, 10, 5.
-        // ReceivedQty 15 gives 10, 5, 0, so trailing cases can hold zero.
-        for (var caseIndex = 0; caseIndex < item.CasePack; caseIndex++)
-        {
-            var caseQty = remainingQty > item.QtyCasePack.Value ? item.QtyCasePack.Value : remainingQty;
-            var casePackingItem = new ItemReceiptPackingItemDto
-            {
-                FreightPacking = caseFreightPacking,
-                UniqueIdentifier = Guid.NewGuid(),
-                Qty = caseQty,
-                ParentPackingItem = itemPackingItem,
-                OrderItemId = item.Model.Id,
-                OrderItemUniqueIdentifier = item.Model.UniqueIdentifier,
-                CaseIndex = caseIndex + 1
-            };
-            remainingQty -= caseQty;
-            PackingItems.Add(casePackingItem);
-        }
-    }
-
-    public void ShowCaseAllocation(ItemReceiptItemViewModel itemViewModel)
-    {
-        // Saved rows are matched by OrderItemId. Unsaved rows have no id yet and fall back to the
-        // row's UniqueIdentifier.
-        var casePackingItems = PackingItems
-            .Where(x => x.IsCaseAllocation()
-                        && ((x.OrderItemId.HasValue && x.OrderItemId == itemViewModel.Model.Id)
-                            || (!x.OrderItemId.HasValue && x.OrderItemUniqueIdentifier == itemViewModel.Model.UniqueIdentifier))
-                        && x.FreightPacking.Type == FreightPackingType.Case)
-            .ToList();
-
-        var cases = casePackingItems
-            .Select(x => new CaseAllocationItemModel
-            {
-                UniqueIdentifier = x.UniqueIdentifier,
-                Qty = x.Qty,
-                CaseIndex = x.CaseIndex
-            })
-            .ToList();
-
-        // Requires ReceivedQty and QtyCasePack to have values, because Value throws on null.
-        var inputModel = new CaseAllocationInputModel
-        {
-            Cases = cases,
-            Qty = itemViewModel.ReceivedQty.Value,
-            MaxCaseQty = itemViewModel.QtyCasePack.Value,
-            IsView = IsView
-        };
-        ViewParams["InputModel"] = inputModel;
-
-        var dialogResult = _navigationExplorer.ShowCaseAllocation();
-        if (dialogResult.HasOutputResult<IList<CaseAllocationItemModel>>())
-        {
-            foreach (var item in dialogResult.GetOutputResult<IList<CaseAllocationItemModel>>())
-            {
-                // First throws unless every returned case carries an identifier that was passed
-                // into the dialog.
-                casePackingItems.First(x => x.UniqueIdentifier == item.UniqueIdentifier).Qty = item.Qty;
-            }
-        }
-    }
 }

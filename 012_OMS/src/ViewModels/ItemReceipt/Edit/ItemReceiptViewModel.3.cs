@@ -259,7 +259,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// the class. SelectAll, UsePallets, SearchQuery and the other computed properties below
         /// work the same way.
         /// </summary>
-        public bool SerialNumberEnabled => _serialNumberEnabled;
+        public bool SerialNumberEnabled { get => _serialNumberEnabled; set { _serialNumberEnabled = value; RaisePropertyChanged(() => SerialNumberEnabled); } }
 
         /// <summary>
         /// When this is true, changing units per case does not recalculate the line quantity.
@@ -270,7 +270,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// This is a range collection, so a full checklist reload can be applied as one batch
         /// instead of one change notification per item.
         /// </summary>
-        public ObservableRangeCollection<OrderChecklistDto> Checklists => _checklists;
+        public ObservableRangeCollection<OrderChecklistDto> Checklists { get => _checklists; set { _checklists = value; RaisePropertyChanged(() => Checklists); } }
 
         public IList<ActionModel> Actions { get; set; }
 
@@ -278,16 +278,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public bool AutomateLinkingItemDescriptionToVendor { get; set; }
 
-        public bool SelectAll => _selectAll;
 
-        public bool UsePallets => _usePallets;
+        public bool UsePallets { get => _usePallets; set { _usePallets = value; RaisePropertyChanged(() => UsePallets); } }
 
-        public string SearchQuery => _searchQuery;
 
-        public bool ShowOnlyAttentionItems => _showOnlyAttentionItems;
-        public bool ExcludeZeroItems => _excludeZeroItems;
 
-        public bool UseCartons => _useCartons;
+        public bool UseCartons { get => _useCartons; set { _useCartons = value; RaisePropertyChanged(() => UseCartons); } }
 
         /// <summary>
         /// When this is set, entered quantities are rounded up. How they are rounded is handled
@@ -295,7 +291,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         /// </summary>
         public bool AutomaticallyRoundUpQty { get; set; }
 
-        public SellingItemModel SelectedSearchItem => _selectedSearchItem;
 
         public bool CanShowAllocation { get; set; }
 
@@ -318,15 +313,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public ItemReceiptItemWarehouseInfoDetailedPanelViewModel ItemReceiptItemWarehouseInfoDetailedPanelViewModel { get; private set; }
 
-        /// <summary>
-        /// This is the list of locations the location picker binds to.
-        /// </summary>
-        public ObservableCollection<InventoryLocationDto> Locations => _locations;
-        /// <summary>
-        /// This is null when no location is selected, so code that reads it must check for null
-        /// first.
-        /// </summary>
-        public InventoryLocationDto? SelectedLocation => _selectedLocation;
 
         #endregion
     }

@@ -37,20 +37,20 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 {
     public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
     {
-        public ICollectionView ItemsView => _itemsView;
+        public ICollectionView ItemsView { get => _itemsView; set { _itemsView = value; RaisePropertyChanged(() => ItemsView); } }
         public ObservableRangeCollection<ItemReceiptItemViewModel> Items
         {
             get => OrderItems;
             set => OrderItems = value;
         }
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
-        public ObservableRangeCollection<SellingItemModel> SearchItems => _searchItems;
+        public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
+        public ObservableRangeCollection<SellingItemModel> SearchItems { get => _searchItems; set { _searchItems = value; RaisePropertyChanged(() => SearchItems); } }
         public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-        public ObservableRangeCollection<WarehouseDto> TransferToWarehouses => _transferToWarehouses;
-        public bool UseConsignment => _useConsignment;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
+        public ObservableRangeCollection<WarehouseDto> TransferToWarehouses { get => _transferToWarehouses; set { _transferToWarehouses = value; RaisePropertyChanged(() => TransferToWarehouses); } }
+        public bool UseConsignment { get => _useConsignment; set { _useConsignment = value; RaisePropertyChanged(() => UseConsignment); } }
         public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
-        public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
+        public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set { _paymentTerms = value; RaisePropertyChanged(() => PaymentTerms); } }
         #region single search item properties
         public ItemReceiptItemViewModel SelectedItem
         {
@@ -78,38 +78,25 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public bool ShowUniqueId { get; set; }
         #endregion
-        public ObservableCollection<PresetTimeSettingDto> PresetTimes => _resetTimes;
-        public ObservableCollection<PresetDaySettingDto> PresetDays => _presetDays;
-        public ObservableCollection<PresetTimeSettingDto> DeliveryDateTimes => _deliveryDateTimes;
-        public ObservableCollection<PresetDaySettingDto> DeliveryDateDays => _deliveryDateDays;
-        public OrderDateSettingsModel OrderDateSettings => _orderDateSettings;
-        public bool IsReceive => _isReceive;
-        public bool ShowTotalReceived => _showTotalReceived;
-        public bool ShowOrdersColumn => _showOrdersColumn;
-        public bool IsView => _isView;
+        public ObservableCollection<PresetTimeSettingDto> PresetTimes { get => _resetTimes; set { _resetTimes = value; RaisePropertyChanged(() => PresetTimes); } }
+        public ObservableCollection<PresetDaySettingDto> PresetDays { get => _presetDays; set { _presetDays = value; RaisePropertyChanged(() => PresetDays); } }
+        public ObservableCollection<PresetTimeSettingDto> DeliveryDateTimes { get => _deliveryDateTimes; set { _deliveryDateTimes = value; RaisePropertyChanged(() => DeliveryDateTimes); } }
+        public ObservableCollection<PresetDaySettingDto> DeliveryDateDays { get => _deliveryDateDays; set { _deliveryDateDays = value; RaisePropertyChanged(() => DeliveryDateDays); } }
+        public OrderDateSettingsModel OrderDateSettings { get => _orderDateSettings; set { _orderDateSettings = value; RaisePropertyChanged(() => OrderDateSettings); } }
+        public bool IsReceive { get => _isReceive; set { _isReceive = value; RaisePropertyChanged(() => IsReceive); } }
+        public bool ShowTotalReceived { get => _showTotalReceived; set { _showTotalReceived = value; RaisePropertyChanged(() => ShowTotalReceived); } }
+        public bool ShowOrdersColumn { get => _showOrdersColumn; set { _showOrdersColumn = value; RaisePropertyChanged(() => ShowOrdersColumn); } }
+        public bool IsView { get => _isView; set { _isView = value; RaisePropertyChanged(() => IsView); } }
         /// <summary>
         /// Editing is allowed outside view mode, or in view mode when updates are permitted.
         /// </summary>
         public bool IsEditAllowed => IsUpdateAllowed || !IsView;
-        public bool IsWorkOrder => _isWorkOrder ;
 
-        public bool DisableVendorValidation
-        {
-            get => _disableVendorValidation;
-        }
-        public bool СanDeleteItems => _canDeleteItems;
-        public bool CanChangeItem => _canChangeItem;
-        public bool СanChangeVendor => _canChangeVendor;
+        public bool CanChangeItem { get => _canChangeItem; set { _canChangeItem = value; RaisePropertyChanged(() => CanChangeItem); } }
 
-        public TransactionPanelViewModel TransactionPanel => _transactionPanel;
+        public TransactionPanelViewModel TransactionPanel { get => _transactionPanel; set { _transactionPanel = value; RaisePropertyChanged(() => TransactionPanel); } }
 
         #region Totals
-        /// <summary>
-        /// The line-quantity totals skip empty lines and items hidden on item receipts. Cost and
-        /// sales totals below sum every line.
-        /// </summary>
-        public decimal? OriginalQtyTotal => Items?.Where(x => x.SelectedItem != null && !x.SelectedItem.IsHideOnItemReceipt()).Sum(x => x.OriginalQty ?? 0);
-        public decimal? CartonTotal => Items?.Where(x => x.SelectedItem != null && !x.SelectedItem.IsHideOnItemReceipt()).Sum(x => x.CasePack ?? 0);
         public decimal? ReceivingQtyTotal => Items?.Where(x => x.SelectedItem != null && !x.SelectedItem.IsHideOnItemReceipt()).Sum(x => x.ReceivedQty ?? 0);
         public decimal? ReceivedQtyTotal => Items?.Where(x => x.SelectedItem != null && !x.SelectedItem.IsHideOnItemReceipt()).Sum(x => x.POReceivedQty ?? 0);
         public decimal? TotalCogs => Items?.Sum(x => x.Amount ?? 0);
@@ -135,13 +122,13 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         public decimal? OriginalTotal =>
                 Items?.Where(x => x.SelectedItem != null && !x.SelectedItem.IsHideOnItemReceipt()).Sum(x => (x.ItemCost ?? 0) * x.OriginalQty);
         #endregion
-        public ObservableCollection<BrandDto> Brands => _brands;
-        public List<NameDescriptionDto> Categories => _categories;
-        public bool UseBrands => _useBrands;
-        public bool UseCategories => _useCategories;
+        public ObservableCollection<BrandDto> Brands { get => _brands; set { _brands = value; RaisePropertyChanged(() => Brands); } }
+        public List<NameDescriptionDto> Categories { get => _categories; set { _categories = value; RaisePropertyChanged(() => Categories); } }
+        public bool UseBrands { get => _useBrands; set { _useBrands = value; RaisePropertyChanged(() => UseBrands); } }
+        public bool UseCategories { get => _useCategories; set { _useCategories = value; RaisePropertyChanged(() => UseCategories); } }
         public bool IsNonDropShip => !IsDropShipMode;
         public ModulesViewModel ModulesViewModel { get; }
-        public bool CanShowChannels => _canShowChannels;
+        public bool CanShowChannels { get => _canShowChannels; set { _canShowChannels = value; RaisePropertyChanged(() => CanShowChannels); } }
 
         /// <summary>
         /// True once any line comes from a container load order. False when Items is null.
@@ -149,8 +136,8 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         public bool HasContainerLoadOrder => Items?.Any(x => x.Model.ContainerLoadOrderItemId != null) ?? false;
         public bool PrintAfterSave { get; set; }
         public IList<NumberDto> RelatedShipOrders { get; set; }
-        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
-        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
+        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries { get => _customDictionaries; set { _customDictionaries = value; RaisePropertyChanged(() => CustomDictionaries); } }
+        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields { get => _customFields; set { _customFields = value; RaisePropertyChanged(() => CustomFields); } }
         public bool ShowArea { get; set; }
         public string AreaDictionaryName { get; set; }
         /// <summary>

@@ -84,29 +84,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         #region Save/Quick Save/Close
 
-        protected override bool CanSave(BaseChildControl window)
-        {
-            // With no item list there is nothing to save, so this is checked first.
-            if (Items == null) 
-                return false;
-
-            if (CustomDictionaries != null && CustomDictionaries.Any(x => x.HasErrors))
-                return false;
-
-            if (CustomFields != null && CustomFields.Any(x => x.HasErrors))
-                return false;
-
-            // Empty rows and group header and footer rows are not real items, so only the other
-            // rows are validated.
-            var itemsIsValid = Items
-                .Where(x => !x.IsEmptyItem && x is not ItemReceiptGroupFooterItemViewModel && x is not ItemReceiptGroupItemViewModel)
-                .ToList()
-                .Aggregate(true, (current, orderItem) => current && orderItem.IsValid());
-                
-            
-            // Both the base checks and every item have to pass.
-            return base.CanSave(window) && itemsIsValid;
-        }
 
         #endregion
 

@@ -60,6 +60,7 @@ using OMS.ViewModels.Core.Base.Order.OrderItem;
 using System.Security.Policy;
 using System.Runtime.InteropServices.ComTypes;
 using OMS.Models.Shared.ScanLogHistory;
+using OMS.Shared.Common.Enums.FreightPacking;
 
 namespace OMS.ViewModels.ItemReceipt.Edit
 {
@@ -298,20 +299,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             PackingItems.Remove(existingPackingItemDto);
         }
 
-        /// <summary>
-        /// A package matches a scan only when the identifier, location, pallet key, expiration date
-        /// and per-case quantity are all equal. A difference in any of them makes the scan go to a
-        /// separate package. Null location, expiration date and per-case values count as equal to
-        /// each other.
-        /// </summary>
-        private bool FindExistingPackingItem(ItemReceiptPackingItemDto packingItem, ScanExceptionDto scanLog, Guid? uniqueIdentifier)
-        {
-            return packingItem.UniqueIdentifier == uniqueIdentifier &&
-                packingItem.InventoryLocation?.Id == scanLog.Location?.Id &&
-                (packingItem.FreightPacking?.Id ?? packingItem.Pallet?.Id) == scanLog.PalletId &&
-                packingItem.ExpirationDate == scanLog.ExpirationDate &&
-                packingItem.QtyCasePack == scanLog.QtyCasePack;
-        }
 
         /// <summary>
         /// Case count is quantity divided by the per-case quantity, for example 24 / 12 gives 2.
@@ -448,50 +435,29 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             ItemReceiptItemWarehouseInfoDetailedPanelViewModel.Show(itemViewModel);
         }
 
-        private bool CanOpenItemWarehouseInfo(ItemReceiptItemViewModel itemViewModel)
-        {
-            if (itemViewModel == null)
-            {
-                return false;
-            }
-
-            // Requires unfilled sale-order quantity info and a positive received quantity. A null
-            // info list or a null quantity makes the comparison false.
-            return itemViewModel.Model.NotReceivedSaleOrderQtyInfo?.Count > 0 && itemViewModel.ReceivedQty > 0;
-        }
 
         private bool ValidateShippingAddress()
         {
             return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, true, false);
         }
 
-        public DelegateCommand ShowAllocationCommand => GetCommand(() => ShowAllocationCommand, ShowAllocation);
 
-        /// <summary>
-        /// Price details are enabled only when sale orders are linked.
-        /// </summary>
-        public DelegateCommand ShowPriceDetailsCommand => GetCommand(() => ShowPriceDetailsCommand, ShowPriceDetails, () => HasLinkedSaleOrders);
-        public DelegateCommand AttachFilesCommand => GetCommand(() => AttachFilesCommand, AttachFiles);
-        /// <summary>
-        /// Setting the last price is enabled only in drop-ship mode.
-        /// </summary>
-        public SimpleAsyncDelegateCommand SetLastPriceCommand => GetAsyncCommand(() => SetLastPriceCommand, SetLastPrice, () => IsDropShipMode);
 
         public DelegateCommand OpenBillCommand => GetCommand<DelegateCommand, long?>(() => OpenBillCommand, OpenBill);
         public DelegateCommand OpenPoCommand => GetCommand<DelegateCommand, long?>(() => OpenPoCommand, OpenPo);
         public DelegateCommand OpenVendorQuoteCommand => GetCommand<DelegateCommand, long?>(() => OpenVendorQuoteCommand, OpenVendorQuote);
 
-        public IList<ItemPriceHistoryDto> PriceHistory => _priceHistory;
+        public IList<ItemPriceHistoryDto> PriceHistory { get => _priceHistory; set { _priceHistory = value; RaisePropertyChanged(() => PriceHistory); } }
 
-        public bool IsPriceHistoryLoading => _isPriceHistoryLoading;
+        public bool IsPriceHistoryLoading { get => _isPriceHistoryLoading; set { _isPriceHistoryLoading = value; RaisePropertyChanged(() => IsPriceHistoryLoading); } }
 
-        public bool NoOtherPriceHistory => _noOtherPriceHistory;
+        public bool NoOtherPriceHistory { get => _noOtherPriceHistory; set { _noOtherPriceHistory = value; RaisePropertyChanged(() => NoOtherPriceHistory); } }
 
-        public bool NoCurrentPriceHistory => _noCurrentPriceHistory;
+        public bool NoCurrentPriceHistory { get => _noCurrentPriceHistory; set { _noCurrentPriceHistory = value; RaisePropertyChanged(() => NoCurrentPriceHistory); } }
 
-        public ObservableCollection<ItemPriceHistoryDto> OtherPriceHistory => _otherPriceHistory;
+        public ObservableCollection<ItemPriceHistoryDto> OtherPriceHistory { get => _otherPriceHistory; set { _otherPriceHistory = value; RaisePropertyChanged(() => OtherPriceHistory); } }
 
-        public ObservableCollection<ItemPriceHistoryDto> CurrentPriceHistory => _currentPriceHistory;
+        public ObservableCollection<ItemPriceHistoryDto> CurrentPriceHistory { get => _currentPriceHistory; set { _currentPriceHistory = value; RaisePropertyChanged(() => CurrentPriceHistory); } }
 
 
         /// <summary>
@@ -545,10 +511,6 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             await _orderReplenishmentService.GetAndPrintLastAllocation(orderId.Value, BusinessObjectType.ItemReceipt);
         }
 
-        private void AttachFiles()
-        {
-            AttachFilesList.Show();
-        }
 
 
         private async Task ViewItemPriceHistory()
@@ -588,42 +550,10 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
         }
 
-        /// <summary>
-        /// Open commands receive a nullable id from the view. A null id opens nothing.
-        /// </summary>
-        private void OpenBill(long? billId)
-        {
-            if (!billId.HasValue)
-            {
-                return;
-            }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Bill, billId.Value);
-        }
 
-        private void OpenPo(long? poId)
-        {
-            if (!poId.HasValue)
-            {
-                return;
-            }
 
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, poId.Value);
-        }
 
-        private void OpenVendorQuote(long? vendorQuoteId)
-        {
-            if (!vendorQuoteId.HasValue)
-            {
-                return;
-            }
-
-            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.VendorQuote, vendorQuoteId.Value);
-        }
-
-        public bool ShowLocationTagSections => _showLocationTagSections;
-
-        public SimpleAsyncDelegateCommand OpenScanItemsCommand => GetAsyncCommand(() => OpenScanItemsCommand, OpenScanItems, CanOpenScanItems);
 
         /// <summary>
         /// Scanning stays available in every status except Closed.
@@ -633,6 +563,5 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             return Status != ItemReceiptStatus.Closed;
         }
 
-        public SimpleAsyncDelegateCommand ShowAddLotCommand => GetAsyncCommand(() => ShowAddLotCommand, ShowAddLotInternalAsync, CanShowAddLot);
     }
 }

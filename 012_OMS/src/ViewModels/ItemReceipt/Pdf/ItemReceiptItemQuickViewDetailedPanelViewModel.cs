@@ -80,7 +80,7 @@ namespace OMS.ViewModels.ItemReceipt.Pdf
             set => _isItemsHidden = value;
         }
 
-        public ObservableRangeCollection<ItemReceiptItemQuickViewDetailedPanelViewModel> ChildItems => _childItems;
+        public ObservableRangeCollection<ItemReceiptItemQuickViewDetailedPanelViewModel> ChildItems { get => _childItems; set { _childItems = value; RaisePropertyChanged(() => ChildItems); } }
 
         #endregion
 

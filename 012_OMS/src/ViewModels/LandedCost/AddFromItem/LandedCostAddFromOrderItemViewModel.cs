@@ -50,7 +50,7 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
         set => _headerItem = new WeakReferenceEx<LandedCostAddFromHeaderItemViewModel>(value);
     }
 
-    public bool IsEmptyItem => _isEmptyItem;
+    public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
     public bool Selected => _selected;
     bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
@@ -83,9 +83,9 @@ public class LandedCostAddFromOrderItemViewModel : EditViewModel<LandedCostAddFr
     /// </summary>
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(Selected))]
     [LessThanOrEqualsNumericRule(Order = 1, IsEnableValidationProperty = nameof(Selected), OppositeProperty = nameof(UnallocatedAmount), ErrorMessage = "Amt. to Allocate shouldn’t be greater than ${0:N2}")]
-    public decimal? AmountToAllocate => Model.AmountToAllocate;
+    public decimal? AmountToAllocate { get => Model.AmountToAllocate; set { Model.AmountToAllocate = value; RaisePropertyChanged(() => AmountToAllocate); } }
 
-    public bool CanAllocateAmount => _canAllocateAmount;
+    public bool CanAllocateAmount { get => _canAllocateAmount; set { _canAllocateAmount = value; RaisePropertyChanged(() => CanAllocateAmount); } }
 
     public override string ToString() => ItemName ?? base.ToString();
 

@@ -44,7 +44,7 @@ public class LandedCostAddToOrderHeaderItemViewModel : LandedCostAddToOrderItemB
     public DelegateCommand CollapseItemsCommand =>
         GetCommand<DelegateCommand>(() => CollapseItemsCommand, CollapseItems);
             
-    public int RowNumber => _rowNumber;
+    public int RowNumber { get => _rowNumber; set { _rowNumber = value; RaisePropertyChanged(() => RowNumber); } }
 
     public bool IsItemsHidden
     {

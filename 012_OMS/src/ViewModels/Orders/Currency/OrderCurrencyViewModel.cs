@@ -133,7 +133,7 @@ public class OrderCurrencyViewModel<TModel> : DetailedPanelViewModel
     public decimal Total
     {
         get => _total;
-        private set
+        set
         {
             _total = value;
             RaisePropertyChanged(() => Total);

@@ -29,6 +29,7 @@ using OMS.Shared.Common.Models;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using ReserveAction = OMS.Models.Shared.SaleOrder.ReserveInfo.ReserveItemAction;
+using CoreResources = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.Orders.ViewItemsPanel
 {
@@ -530,6 +531,8 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         /// A location is only required when a non-zero adjustment quantity is entered.
         /// </summary>
         private bool ValidateLocation() => AdjustmentQty.GetValueOrDefault() == 0 || SelectedLocation != null;
+
+        private bool ValidateStorageLocation() => AdjustmentQty.GetValueOrDefault() == 0 || SelectedLocation == null || SelectedLocation.LocationType != InventoryLocationType.Storage;
 
         /// <summary>
         /// Requires an action only for an unprocessed, short line that has options. When some rows

@@ -103,7 +103,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
 
         public IList<NameQtyDto> Lots => Model.Lots;
 
-        public int LineNumber => _lineNumber;
+        public int LineNumber { get => _lineNumber; set => SetProperty(() => LineNumber, ref _lineNumber, value); }
 
         /// <summary>
         /// The selling item's description is used first. The manual description is the fallback.

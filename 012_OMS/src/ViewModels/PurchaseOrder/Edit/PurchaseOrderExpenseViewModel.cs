@@ -67,7 +67,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public PurchaseOrderViewModel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<PurchaseOrderViewModel>(value); }
 
         private bool _isEmptyItem;
-        public bool IsEmptyItem => _isEmptyItem;
+        public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
         private bool _selected;
         public bool Selected => _selected;
@@ -88,7 +88,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public decimal? Amount => Model.Amount;
 
         public bool CreateLandedCost => Model.CreateLandedCost;
-        public bool ShowOnPdf => Model.ShowOnPdf;
+        public bool ShowOnPdf { get => Model.ShowOnPdf; set { Model.ShowOnPdf = value; RaisePropertyChanged(() => ShowOnPdf); } }
         public string Memo => Model.Memo;
         public IList<NameDto> Bills => Model.Bills;
 

@@ -73,7 +73,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// <summary>
         /// This must match the header's GroupId for the footer to belong to that group.
         /// </summary>
-        public long? GroupId => Model.GroupId;
+        public long? GroupId { get => Model.GroupId; set { Model.GroupId = value; RaisePropertyChanged(() => GroupId); } }
         long? IGroupFooterItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
         /// <summary>

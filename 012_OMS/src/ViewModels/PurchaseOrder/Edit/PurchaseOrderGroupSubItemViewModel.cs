@@ -34,7 +34,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// <summary>
         /// Общий Qty всех позиций в группе с одинаковым артикулом. Care about performance => keep this value on the level of model
         /// </summary>
-        public decimal? OrderedInGroup => Model.OrderedInGroup;
+        public decimal? OrderedInGroup { get => Model.OrderedInGroup; set { Model.OrderedInGroup = value; RaisePropertyChanged(() => OrderedInGroup); } }
         decimal? IGroupSubItem.OrderedInGroup { get => Model.OrderedInGroup; set => Model.OrderedInGroup = value; }
 
         public override bool IsAssemblyItemChild => Model.IsAssemblyItemChild;

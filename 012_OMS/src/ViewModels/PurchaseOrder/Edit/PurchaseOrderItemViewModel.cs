@@ -427,6 +427,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public PurchaseOrderItemStatus PurchaseOrderItemStatus
         {
             get { return Model.Status; }
+            set { Model.Status = value; RaisePropertyChanged(() => PurchaseOrderItemStatus); }
         }
 
         [RequiredIfPropertyNotNull(Order = 0, RuleGroup = "Items Tab")]
@@ -644,6 +645,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 return Model.AvailableQty;
             }
+            set
+            {
+                Model.AvailableQty = value;
+                RaisePropertyChanged(() => AvailableQty);
+            }
         }
 
         public decimal? ShippedQty
@@ -693,13 +699,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public decimal? OriginalQty { get; set; }
         public decimal? NewPoRequestsQty { get; set; }
-        public bool CanChangeQty => _canChangeQty;
+        public bool CanChangeQty { get => _canChangeQty; set { _canChangeQty = value; RaisePropertyChanged(() => CanChangeQty); } }
 
-        public bool CanChange => _canChange;
+        public bool CanChange { get => _canChange; set { _canChange = value; RaisePropertyChanged(() => CanChange); } }
 
         public bool HasWarehouseInfosOnInit { get; set; }
 
-        public bool HasChannels => _hasChannels;
+        public bool HasChannels { get => _hasChannels; set { _hasChannels = value; RaisePropertyChanged(() => HasChannels); } }
 
         public bool ValidateGreaterThanReceivedQty
         {
@@ -802,7 +808,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             }
         }
 
-        public bool IsDimensionGroupItem => Model.IsDimensionGroupItem;
+        public bool IsDimensionGroupItem { get => Model.IsDimensionGroupItem; set { Model.IsDimensionGroupItem = value; RaisePropertyChanged(() => IsDimensionGroupItem); } }
 
         private ObservableCollection<NameDescriptionDto> _dynamicDictionaryAreas;
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas
@@ -1737,6 +1743,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
+        public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased ?? false;
+
         /// <summary>
         /// Flags a fractional case count, such as 2.5 cases.
         /// </summary>
@@ -2029,6 +2037,21 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// raised, and Amount is refreshed explicitly. QtyCasePack is cleared on the model first,
         /// so the setter sees a change and runs its case logic.
         /// </summary>
+        private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                Qty = Qty,
+                UnitOfMeasure = SelectedUnitOfMeasure,
+                CaseUnitOfMeasures = Model.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList(),
+                CartonCbmRule = SelectedCartonCBMRule
+            };
+        }
+
         private void ApplyCartonCaseManagerResult(CartonCaseManagerResult result)
         {
             Model.Qty = result.OrderItemQty;

@@ -38,7 +38,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			// Create bulk models
 			var bulkCreateItems = selectedItems.Select(x =>
 			{
-				return new Models.Shared.Item.Item.Params.BulkCreateItemsModel()
+				return new OMS.Models.Shared.Item.Item.Params.BulkCreateItemsModel()
 				{
 					ItemName = x.NewItemName,
 					Description = x.Descriptions?.FirstOrDefault()?.Text,
@@ -50,7 +50,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			var newItemIds = await _itemService.BulkCreate(bulkCreateItems);
 
 			// Load management items
-			var loadedItems = await _itemService.LoadSellingItemsByIds(new Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel()
+			var loadedItems = await _itemService.LoadSellingItemsByIds(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel()
 			{
 				Ids = newItemIds.Select(x => x).ToList(),
 				UomType = UnitOfMeasureBusinessObjectType.Item,
@@ -198,7 +198,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			}
 
 			// Load items
-			var items = await _itemService.LoadSellingItemsByIds(new Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel()
+			var items = await _itemService.LoadSellingItemsByIds(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel()
 			{
 				Ids = itemIds,
 				UomType = UnitOfMeasureBusinessObjectType.Item,

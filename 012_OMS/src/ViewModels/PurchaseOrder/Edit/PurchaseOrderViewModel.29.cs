@@ -64,6 +64,8 @@ using System.Windows.Input;
 using ZXing.QrCode.Internal;
 using OMS.Models.Shared.Vendor;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
+using Microsoft.VisualStudio.Threading;
+using OMS.Utils.Helpers.Messenger;
 using LogManager = NLog.LogManager;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit

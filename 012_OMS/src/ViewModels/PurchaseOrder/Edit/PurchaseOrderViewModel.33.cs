@@ -66,8 +66,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             var data = Model.Id.HasValue
                 ? (await _userTaskService.GetByItemId(
                     Model.Id.Value,
-                    Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
-                    Models.Shared.Enums.UserTask.UserTaskStatus.Active))?.ToList()
+                    OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+                    OMS.Models.Shared.Enums.UserTask.UserTaskStatus.Active))?.ToList()
                   ?? new List<Domain.Models.UserTask.UserTaskListItemModel>()
                 : new List<Domain.Models.UserTask.UserTaskListItemModel>();
 

@@ -317,7 +317,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
 			var req = new PurchaseOrderRequestDto
 			{
-				PurchaseOrder = new Models.Shared.PurchaseOrder.PurchaseOrderDto
+				PurchaseOrder = new OMS.Models.Shared.PurchaseOrder.PurchaseOrderDto
 				{
 					Id = Id,
 					Number = Number,

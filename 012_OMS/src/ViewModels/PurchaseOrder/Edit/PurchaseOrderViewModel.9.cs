@@ -33,6 +33,7 @@ using OMS.ViewModels.Vendor.DetailedPanels;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
+using OMS.Shared.Common.Enums.Item;
 
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {

@@ -38,7 +38,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         /// These values are kept in fields rather than in Model and have no public setters in this
         /// type.
         /// </summary>
-        public string RelatedOrderTooltip => _relatedOrderTooltip;
+        public string RelatedOrderTooltip { get => _relatedOrderTooltip; set { _relatedOrderTooltip = value; RaisePropertyChanged(() => RelatedOrderTooltip); } }
 
         public bool Selected => _selected;
         bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
@@ -92,7 +92,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         public IList<NameSltDto> ContainerLoadOrders => Model.ContainerLoadOrders;
         public EntitySyncStatus SyncStatus => _syncStatus;
         public DateTime? LastSyncDate => _lastSyncDate;
-        public int UserTasksCount => _userTasksCount;
+        public int UserTasksCount { get => _userTasksCount; set { _userTasksCount = value; RaisePropertyChanged(() => UserTasksCount); } }
         public string OrderNote { get => Model.OrderNote; set => SetProperty(() => OrderNote, () => Model.OrderNote, Model, value); }
         public decimal ReceiveQty => Model.ReceiveQty;
         public decimal ReceiveAmount => Model.ReceiveAmount;

@@ -85,15 +85,15 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public BulkSendEmailViewModel BulkSendEmailDialog { get; set; }
 
-		public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+		public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
 
-		public VendorListDto SelectedVendor => _selectedVendor;
+		public VendorListDto SelectedVendor { get => _selectedVendor; set { _selectedVendor = value; RaisePropertyChanged(() => SelectedVendor); } }
 
-		public ObservableRangeCollection<NameDto> PoNumbers => _poNumbers;
+		public ObservableRangeCollection<NameDto> PoNumbers { get => _poNumbers; set { _poNumbers = value; RaisePropertyChanged(() => PoNumbers); } }
 
-		public NameDto SelectedPoNumber => _selectedPoNumber;
+		public NameDto SelectedPoNumber { get => _selectedPoNumber; set { _selectedPoNumber = value; RaisePropertyChanged(() => SelectedPoNumber); } }
 
-		public string SoNumber => _soNumber;
+		public string SoNumber { get => _soNumber; set { _soNumber = value; RaisePropertyChanged(() => SoNumber); } }
 
 		/// <summary>
 		/// One property backed by two ranges: the Closed tab keeps its own PO date range, so
@@ -127,73 +127,73 @@ namespace OMS.ViewModels.PurchaseOrder.List
 			}
 		}
 
-		public DateRange OtherPoDateRange => _otherPoDateRange;
+		public DateRange OtherPoDateRange { get => _otherPoDateRange; set { _otherPoDateRange = value; RaisePropertyChanged(() => OtherPoDateRange); } }
 
-		public DateRange ClosedPoDateRange => _closedPoDateRange;
+		public DateRange ClosedPoDateRange { get => _closedPoDateRange; set { _closedPoDateRange = value; RaisePropertyChanged(() => ClosedPoDateRange); } }
 
-		public DateRange ExpectedDateRange => _expectedDateRange;
+		public DateRange ExpectedDateRange { get => _expectedDateRange; set { _expectedDateRange = value; RaisePropertyChanged(() => ExpectedDateRange); } }
 
-		public DateRange CancelDateRange => _cancelDateRange;
+		public DateRange CancelDateRange { get => _cancelDateRange; set { _cancelDateRange = value; RaisePropertyChanged(() => CancelDateRange); } }
 
-		public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+		public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(() => Customers); } }
 
-		public CustomerShortDto SelectedCustomer => _selectedCustomer;
+		public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(() => SelectedCustomer); } }
 
-		public string VendorPoNumber => _vendorPoNumber;
+		public string VendorPoNumber { get => _vendorPoNumber; set { _vendorPoNumber = value; RaisePropertyChanged(() => VendorPoNumber); } }
 
-		public ObservableCollection<BrandDto> Brands => _brands;
+		public ObservableCollection<BrandDto> Brands { get => _brands; set { _brands = value; RaisePropertyChanged(() => Brands); } }
 
-		public ObservableCollection<BrandDto> SelectedBrands => _selectedBrands;
+		public ObservableCollection<BrandDto> SelectedBrands { get => _selectedBrands; set { _selectedBrands = value; RaisePropertyChanged(() => SelectedBrands); } }
 
-		public ObservableCollection<NameDescriptionDto> Categories => _categories;
+		public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set { _categories = value; RaisePropertyChanged(() => Categories); } }
 
-		public ObservableCollection<NameDescriptionDto> SelectedCategories => _selectedCategories;
+		public ObservableCollection<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set { _selectedCategories = value; RaisePropertyChanged(() => SelectedCategories); } }
 
-		public ObservableRangeCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+		public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set { _itemClasses = value; RaisePropertyChanged(() => ItemClasses); } }
 
-		public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
+		public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set { _selectedItemClasses = value; RaisePropertyChanged(() => SelectedItemClasses); } }
 
-		public ObservableRangeCollection<NameDto> Departments => _departments;
+		public ObservableRangeCollection<NameDto> Departments { get => _departments; set { _departments = value; RaisePropertyChanged(() => Departments); } }
 
-		public ObservableRangeCollection<NameDto> SelectedDepartments => _selectedDepartments;
+		public ObservableRangeCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set { _selectedDepartments = value; RaisePropertyChanged(() => SelectedDepartments); } }
 
-		public ObservableCollection<NameDescriptionDto> Colors => _colors;
+		public ObservableCollection<NameDescriptionDto> Colors { get => _colors; set { _colors = value; RaisePropertyChanged(() => Colors); } }
 
-		public ObservableRangeCollection<NameDescriptionDto> SelectedColors => _selectedColors;
+		public ObservableRangeCollection<NameDescriptionDto> SelectedColors { get => _selectedColors; set { _selectedColors = value; RaisePropertyChanged(() => SelectedColors); } }
 
-		public ObservableCollection<NameDescriptionDto> Sizes => _sizes;
+		public ObservableCollection<NameDescriptionDto> Sizes { get => _sizes; set { _sizes = value; RaisePropertyChanged(() => Sizes); } }
 
-		public ObservableRangeCollection<NameDescriptionDto> SelectedSizes => _selectedSizes;
+		public ObservableRangeCollection<NameDescriptionDto> SelectedSizes { get => _selectedSizes; set { _selectedSizes = value; RaisePropertyChanged(() => SelectedSizes); } }
 
-		public ObservableRangeCollection<WarehouseShortDto> Warehouses => _warehouses;
+		public ObservableRangeCollection<WarehouseShortDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
 
-		public WarehouseShortDto SelectedWarehouse => _selectedWarehouse;
+		public WarehouseShortDto SelectedWarehouse { get => _selectedWarehouse; set { _selectedWarehouse = value; RaisePropertyChanged(() => SelectedWarehouse); } }
 
-		public ObservableRangeCollection<UserModel> Users => _users;
+		public ObservableRangeCollection<UserModel> Users { get => _users; set { _users = value; RaisePropertyChanged(() => Users); } }
 
-		public UserModel SelectedUser => _selectedUser;
+		public UserModel SelectedUser { get => _selectedUser; set { _selectedUser = value; RaisePropertyChanged(() => SelectedUser); } }
 
-		public DateRange DiscountDateRange => _discountDateRange;
+		public DateRange DiscountDateRange { get => _discountDateRange; set { _discountDateRange = value; RaisePropertyChanged(() => DiscountDateRange); } }
 
-		public bool ViewWithDiscount => _viewWithDiscount;
+		public bool ViewWithDiscount { get => _viewWithDiscount; set { _viewWithDiscount = value; RaisePropertyChanged(() => ViewWithDiscount); } }
 
-		public bool ShowOnlyOrdersWithNotChangedPrice => _showOnlyOrdersWithNotChangedPrice;
+		public bool ShowOnlyOrdersWithNotChangedPrice { get => _showOnlyOrdersWithNotChangedPrice; set { _showOnlyOrdersWithNotChangedPrice = value; RaisePropertyChanged(() => ShowOnlyOrdersWithNotChangedPrice); } }
 
-		public bool ExcludeVoid => _excludeVoid;
+		public bool ExcludeVoid { get => _excludeVoid; set { _excludeVoid = value; RaisePropertyChanged(() => ExcludeVoid); } }
 
 		public bool ShowEmailed => _showEmailed;
 
 		public bool ShowNotEmailed => _showNotEmailed;
 
-		public bool ShowWithClt => _showWithClt;
+		public bool ShowWithClt { get => _showWithClt; set { _showWithClt = value; RaisePropertyChanged(() => ShowWithClt); } }
 
-		public bool Paid => _paid;
+		public bool Paid { get => _paid; set { _paid = value; RaisePropertyChanged(() => Paid); } }
 
-		public bool Unpaid => _unpaid;
+		public bool Unpaid { get => _unpaid; set { _unpaid = value; RaisePropertyChanged(() => Unpaid); } }
 
-		public bool PartiallyPaid => _partiallyPaid;
+		public bool PartiallyPaid { get => _partiallyPaid; set { _partiallyPaid = value; RaisePropertyChanged(() => PartiallyPaid); } }
 
-		public bool OnlySuggestedDeposit => _onlySuggestedDeposit;
+		public bool OnlySuggestedDeposit { get => _onlySuggestedDeposit; set { _onlySuggestedDeposit = value; RaisePropertyChanged(() => OnlySuggestedDeposit); } }
 
 		/// <summary>
 		/// &amp;&amp; binds tighter than ||, so this is true for the DropShip bucket when buckets
@@ -201,7 +201,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 		/// </summary>
 		public bool IsDropShip => UseBuckets && SelectedBucket == PurchaseOrderBucket.DropShip || SelectedTab == PurchaseOrderListTab.DropShip;
 
-		public PurchaseOrderBucket? SelectedBucket => _selectedBucket;
+		public PurchaseOrderBucket? SelectedBucket { get => _selectedBucket; set { _selectedBucket = value; RaisePropertyChanged(() => SelectedBucket); } }
 
 		public PurchaseOrderStatus SelectedStatus => _selectedStatus;
 
@@ -209,15 +209,15 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public bool DropShip => _dropShip;
 
-		public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags => _tags;
+		public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags { get => _tags; set { _tags = value; RaisePropertyChanged(() => Tags); } }
 
-		public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons => _attentionNeededReasons;
+		public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons { get => _attentionNeededReasons; set { _attentionNeededReasons = value; RaisePropertyChanged(() => AttentionNeededReasons); } }
 
 		public bool AttentionNeededOnly => _attentionNeededOnly;
 
 		public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
 
-		public PurchaseOrderCounters Counters => _counters;
+		public PurchaseOrderCounters Counters { get => _counters; set { _counters = value; RaisePropertyChanged(() => Counters); } }
 
 		public SearchItemViewModel SearchItemViewModel { get; }
 
@@ -250,7 +250,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
 		public bool ShowCustomerDisplayName { get; set; }
 
-		public ObservableCollection<OrderNoteModel> NotesToSave => _notesToSave;
+		public ObservableCollection<OrderNoteModel> NotesToSave { get => _notesToSave; set { _notesToSave = value; RaisePropertyChanged(() => NotesToSave); } }
 
 		/// <summary>
 		/// True only when every listed filter is at its default. Item classes, departments, colors,

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
             OMS.Models.Shared.Filter.PurchaseOrder.PurchaseOrderFilter, PurchaseOrderListItemViewModel>,
         IListViewModelWithStatuses
     {
-        public PurchaseOrderListTab SelectedTab => _selectedTab;
+        public PurchaseOrderListTab SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(() => SelectedTab); } }
 
         public bool UseBuckets { get; set; }
 

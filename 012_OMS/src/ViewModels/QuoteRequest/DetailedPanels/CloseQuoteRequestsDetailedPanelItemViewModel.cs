@@ -97,7 +97,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
 
         public NameDto SourceOrder => Model.SourceOrder;
 
-        public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers => _scacNumbers;
+        public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers { get => _scacNumbers; set => SetProperty(() => SCACNumbers, ref _scacNumbers, value); }
 
         /// <summary>
         /// Each required rule below is turned on by a matching company setting. While
@@ -110,23 +110,23 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
         /// Validation is enforced only when QuoteRequestSCACNumberIsRequired is true.
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestSCACNumberIsRequired))]
-        public DynamicDictionaryItemDto SCACNumber => Model.SCACNumber;
+        public DynamicDictionaryItemDto SCACNumber { get => Model.SCACNumber; set => SetProperty(() => SCACNumber, () => Model.SCACNumber, Model, value); }
 
-        public DynamicDictionaryInfoDto SCACNumberInfo => _scacNumberInfo;
+        public DynamicDictionaryInfoDto SCACNumberInfo { get => _scacNumberInfo; set => SetProperty(() => SCACNumberInfo, ref _scacNumberInfo, value); }
 
-        public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+        public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(() => Vendors, ref _vendors, value); }
 
         public bool QuoteRequestCarrierIsRequired => CompanySettings?.QuoteRequestCarrierIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestCarrierIsRequired))]
-        public VendorListDto SelectedVendor => _selectedVendor;
+        public VendorListDto SelectedVendor { get => _selectedVendor; set => SetProperty(() => SelectedVendor, ref _selectedVendor, value); }
 
         public bool QuoteRequestShipOrderIsRequired => CompanySettings?.QuoteRequestShipOrderIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestShipOrderIsRequired))]
-        public NameDto ShipOrder => Model.ShipOrder;
+        public NameDto ShipOrder { get => Model.ShipOrder; set => SetProperty(() => ShipOrder, () => Model.ShipOrder, Model, value); }
 
-        public System.Collections.Generic.IList<NameDto> ShipOrders => _shipOrders;
+        public System.Collections.Generic.IList<NameDto> ShipOrders { get => _shipOrders; set => SetProperty(() => ShipOrders, ref _shipOrders, value); }
 
         public bool QuoteRequestTrackingNumberIsRequired =>
     CompanySettings?.QuoteRequestTrackingNumberIsRequired ??
@@ -134,29 +134,29 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
 
         [RequiredRule(Order = 0,
             IsEnableValidationProperty = nameof(QuoteRequestTrackingNumberIsRequired))]
-        public string TrackingNumber => Model.TrackingNumber;
+        public string TrackingNumber { get => Model.TrackingNumber; set => SetProperty(() => TrackingNumber, () => Model.TrackingNumber, Model, value); }
 
         public bool QuoteRequestPalletsIsRequired => CompanySettings?.QuoteRequestPalletsIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestPalletsIsRequired))]
-        public decimal? LtlNumOfPallets => _ltlNumOfPallets;
+        public decimal? LtlNumOfPallets { get => _ltlNumOfPallets; set => SetProperty(() => LtlNumOfPallets, ref _ltlNumOfPallets, value); }
 
         public bool QuoteRequestWeightIsRequired => CompanySettings?.QuoteRequestWeightIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestWeightIsRequired))]
-        public decimal? QuoteRequestWeight => _quoteRequestWeight;
+        public decimal? QuoteRequestWeight { get => _quoteRequestWeight; set => SetProperty(() => QuoteRequestWeight, ref _quoteRequestWeight, value); }
 
         public string WeightUnitOfMeasureAbbreviation => Model.WeightUnitOfMeasureAbbreviation;
 
         public bool QuoteRequestPickupNumberIsRequired => CompanySettings?.QuoteRequestPickupNumberIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestPickupNumberIsRequired))]
-        public string PickupNumber => Model.PickupNumber;
+        public string PickupNumber { get => Model.PickupNumber; set => SetProperty(() => PickupNumber, () => Model.PickupNumber, Model, value); }
 
         public bool QuoteRequestShipDateIsRequired => CompanySettings?.QuoteRequestShipDateIsRequired ?? false;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(QuoteRequestShipDateIsRequired))]
-        public DateTime? ShipDate => _shipDate;
+        public DateTime? ShipDate { get => _shipDate; set => SetProperty(() => ShipDate, ref _shipDate, value); }
 
         #endregion
 

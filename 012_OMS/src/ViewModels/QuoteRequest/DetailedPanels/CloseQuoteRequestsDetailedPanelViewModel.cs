@@ -61,6 +61,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
         private DynamicDictionaryItemDto _selectedSCACNumber;
         private bool _selectAll;
         private readonly CompanySettingsProvider _companySettingsProvider;
+        private readonly Messenger _messenger;
 
         public CloseQuoteRequestsDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams,
             Messenger messenger, NavigationManager navigationManager, ITransactionNavigationHelper transactionNavigationHelper,
@@ -71,6 +72,7 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
             FileStorageService fileStorageService) : base(validationManager, viewParams, navigationManager, messenger)
         {
             _transactionNavigationHelper = transactionNavigationHelper;
+            _messenger = messenger;
             _quoteRequestService = quoteRequestService;
             _dynamicDictionaryService = dynamicDictionaryService;
             _shipOrderService = shipOrderService;

@@ -339,7 +339,7 @@ namespace OMS.ViewModels.Reports.AvgDaysToPayReport
                 {
                     // Exports with the Filter as last applied by a search, not the current
                     // unapplied filter inputs, so the file matches the rows on screen.
-                    Stream stream = await _reportService.ExportAvgDaysToPayReport(Filter);
+                    Stream stream = await _reportService.BuildAvgDaysToPayExcelReport(Filter);
                     // FileMode.Create overwrites an existing file of the same name, which the save
                     // dialog has already let the user confirm.
                     using (FileStream fileStream = new FileStream(dialog.FileName, FileMode.Create))
@@ -363,6 +363,28 @@ namespace OMS.ViewModels.Reports.AvgDaysToPayReport
 
             _transactionNavigationHelper
                 .OpenTransaction(SelectedModel.OrderType, SelectedModel.Id, null, null);
+        }
+
+        /// <summary>
+        /// Invoices and customer credits each open their own quick-view panel and hide the other, so
+        /// only one panel shows at a time; other row types have no quick view.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel == null)
+                return;
+
+            if (SelectedModel.OrderType == OMS.Shared.Common.Enums.BusinessObjectType.Invoice)
+            {
+                InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+                CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+            }
+
+            if (SelectedModel.OrderType == OMS.Shared.Common.Enums.BusinessObjectType.CustomerCredit)
+            {
+                CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+                InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+            }
         }
     }
 }

@@ -390,7 +390,7 @@ public partial class BillsByVendorDetailReportViewModel : ListViewModel<BillsByV
         // The report is requested with the filter from the last applied search, not with any
         // filter values edited since then. FileMode.Create overwrites an existing file at the
         // chosen path.
-        using (var stream = await _reportService.LoadBillsByVendorDetailReportXLS(Filter))
+        using (var stream = await _reportService.BuildBillsByVendorDetailExcelReport(Filter))
         using (var fs = new FileStream(appPath, FileMode.Create, FileAccess.Write))
         {
             await stream.CopyToAsync(fs);
@@ -409,5 +409,29 @@ public partial class BillsByVendorDetailReportViewModel : ListViewModel<BillsByV
         }
 
         _transactionNavigationHelper.OpenTransaction(SelectedModel.OrderType.Value, SelectedModel.Id);
+    }
+
+    /// <summary>
+    /// Bills and vendor credits each open their own quick-view panel and hide the other, so only
+    /// one panel shows at a time; other row types have no quick view.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel == null)
+        {
+            return;
+        }
+
+        if (SelectedModel.OrderType == BusinessObjectType.Bill)
+        {
+            BillQuickViewDetailedPanel.Show(SelectedModel.Id);
+            VendorCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
+
+        if (SelectedModel.OrderType == BusinessObjectType.VendorCredit)
+        {
+            VendorCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+            BillQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
     }
 }

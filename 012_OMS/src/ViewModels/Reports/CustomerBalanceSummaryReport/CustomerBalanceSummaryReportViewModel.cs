@@ -385,6 +385,18 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
         private Task ExportExcelAsync() => ExportExcelInternalAsync(false);
         private Task ExportExcelWithParentsAsync() => ExportExcelInternalAsync(true);
 
+        private async Task ExportExcelInternalAsync(bool showParentsColumn)
+        {
+            var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "CustomerBalanceSummaryReport" };
+            if (saveFileDialog.ShowDialog() != true)
+                return;
+
+            Filter.ShowParentsColumn = showParentsColumn;
+            await using var spreadsheet = await _reportService.BuildCustomerBalanceSummaryExcelReport(Filter);
+            await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+            await spreadsheet.CopyToAsync(stream);
+        }
+
         /// <summary>
         /// Navigates to the AR Detail Report for the customer(s) represented by the selected list item.
         /// Builds a CustomerBalanceDetailFilter with the current date, customer ID, and sales rep IDs,
@@ -587,7 +599,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceSummaryReport
                 _mismatchCustomerIds = null;
             }
 
-            SearchCommand.Execute(null);
+            ListFilterDateRange.SearchCommand.Execute(null);
         }
 
         private void ApplyMismatchStatesToItems(IList<CustomerBalanceSummaryReportItemViewModel> items)

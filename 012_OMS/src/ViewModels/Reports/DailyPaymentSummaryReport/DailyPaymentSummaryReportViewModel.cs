@@ -278,7 +278,7 @@ public class DailyPaymentSummaryReportViewModel : BaseSalesRepReportViewModel<Pa
             return;
 
         // The export uses the current Filter, i.e. the parameters of the last applied search.
-        await using var spreadsheet = await ExportItemsToStreamSpreadsheet(Filter);
+        await using var spreadsheet = await _reportService.BuildDailyPaymentSummaryExcelReport(Filter);
         await using var stream = File.Create(saveFileDialog.FileName);
         await spreadsheet.CopyToAsync(stream);
 

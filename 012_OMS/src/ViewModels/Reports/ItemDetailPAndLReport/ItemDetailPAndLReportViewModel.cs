@@ -302,7 +302,7 @@ public class ItemDetailPAndLReportViewModel : ListViewModel<CustomerSalesRepItem
         // Cancelling the dialog aborts before anything is downloaded.
         if (saveFileDialog.ShowDialog() != true) return;
 
-        await using var reportTask = await _reportService.DownloadExcelFile(Filter);
+        await using var reportTask = await _reportService.BuildItemDetailByPAndLExcelReport(Filter);
         // The download is buffered fully in memory before the file is opened, so a failed download
         // never creates or truncates the target file.
         var memoryStream = new MemoryStream();
@@ -320,5 +320,26 @@ public class ItemDetailPAndLReportViewModel : ListViewModel<CustomerSalesRepItem
         // Navigation uses the row's transaction type to pick which kind of document opens for the
         // id.
         _transactionNavigationHelper.OpenTransaction(SelectedModel.OrderType, SelectedModel.Id);
+    }
+
+    /// <summary>
+    /// Invoices and customer credits each open their own quick-view panel and hide the other, so only
+    /// one panel shows at a time; other row types have no quick view.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel == null) return;
+
+        if (SelectedModel.OrderType == OMS.Shared.Common.Enums.BusinessObjectType.Invoice)
+        {
+            InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+            CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
+
+        if (SelectedModel.OrderType == OMS.Shared.Common.Enums.BusinessObjectType.CustomerCredit)
+        {
+            CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+            InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
     }
 }

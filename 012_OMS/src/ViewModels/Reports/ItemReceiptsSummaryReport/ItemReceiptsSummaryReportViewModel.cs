@@ -328,7 +328,7 @@ namespace OMS.ViewModels.Reports.ItemReceiptsSummaryReport
 			if (!dialog.ShowDialog().GetValueOrDefault())
 				return;
 
-			var doc = await _reportService.LoadItemReceiptsSummaryReportExcelStream(Filter);
+			var doc = await _reportService.BuildItemReceiptsSummaryExcelReport(Filter);
 
 			if (doc == null) return;
 			// Null means the user cancelled; true prints and false opens the file after it is

@@ -58,6 +58,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
         public DelegateCommand OpenDetailReportCommand => GetCommand(() => OpenDetailReportCommand, OpenDetailReport);
         public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 
+        public bool HasUnsavedChanges { get; private set; }
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get; private set; }
         public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get; private set; }
         public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get; set; }
@@ -380,7 +381,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerTypeReport
             if (fileStream == null)
                 return;
 
-            await _reportService.ExportSalesByItemDictionariesSummaryExcelReport(Filter, fileStream);
+            await (await _reportService.BuildSalesByItemDictionariesSummaryExcelReport(Filter)).CopyToAsync(fileStream);
 
             // The stream is disposed only after a successful export. If the export throws, this
             // line is skipped.

@@ -81,7 +81,18 @@ namespace OMS.ViewModels.Reports.SalesByItemSummaryReport
         public bool EcpReturn => Model.ReturnFromEcp;
         public string DepartmentName => Model.DepartmentName;
         public string UnitOfMeasure => Model.UnitOfMeasure?.Abbreviation;
-        public decimal? Commission => _commission;
+        public decimal? Commission
+        {
+            get => _commission;
+            set
+            {
+                _commission = value;
+                RaisePropertyChanged(() => Commission);
+                RaisePropertyChanged(() => TotalCost);
+                RaisePropertyChanged(() => GrossMargin);
+                RaisePropertyChanged(() => GrossMarginPercent);
+            }
+        }
         /// <summary>
         /// Plain flag with no change notification; setting it does not refresh bound values.
         /// </summary>

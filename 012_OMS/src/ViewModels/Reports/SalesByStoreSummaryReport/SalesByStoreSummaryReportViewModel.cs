@@ -298,6 +298,27 @@ namespace OMS.ViewModels.Reports.SalesByStoreSummaryReport
         }
 
         /// <summary>
+        /// Opens the sales transactions report for the selected store row over the dates of the
+        /// last applied search.
+        /// </summary>
+        private void OpenSalesTransactionsReport()
+        {
+            if (this.SelectedModel == null)
+            {
+                return;
+            }
+
+            ViewParams["InputFilterParams"] = new SalesTransactionsFilter()
+            {
+                DateFrom = Filter.DateFrom,
+                DateTo = Filter.DateTo,
+                WarehouseIds = this.SelectedModel.Model.WarehouseId.HasValue ? new List<long> { this.SelectedModel.Model.WarehouseId.Value } : null
+            };
+
+            _navigationExplorer.ShowSalesTransactionReport();
+        }
+
+        /// <summary>
         /// The export uses the current Filter, which may differ from what is on screen if the
         /// filter was changed after the last search.
         /// </summary>
@@ -314,7 +335,7 @@ namespace OMS.ViewModels.Reports.SalesByStoreSummaryReport
             // is chosen.
             if (saveFileDialog.ShowDialog().GetValueOrDefault(false))
             {
-                var stream = await _reportService.ExportSalesByStoreSummaryExcel(this.Filter);
+                var stream = await _reportService.BuildSalesByStoreSummaryExcelReport(this.Filter);
 
                 // FileMode.Create overwrites an existing file at the chosen path.
                 using (FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, System.IO.FileAccess.Write))
@@ -322,7 +343,7 @@ namespace OMS.ViewModels.Reports.SalesByStoreSummaryReport
                     await stream.CopyToAsync(fs);
                 }
 
-                OmsMessageBox.Show($"Excel export successful.", "Success", WindowCommands.OK);
+                _dialogHelper.ShowNotification("Success", $"Excel export successful.");
             }
         }
         #endregion

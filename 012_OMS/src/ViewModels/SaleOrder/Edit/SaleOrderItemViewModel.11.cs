@@ -178,7 +178,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             return false;
         }
 
-        private async Task<SaleOrderItemUomModel> SelectedCartonCBMRuleChanged(CartonCBMRuleDto cartonCbmRule)
+        private async Task<SaleOrderItemUomModel> SetCartonCBMRuleAsync(CartonCBMRuleDto cartonCbmRule)
         {
             // If the rule did not change, return null and skip the unit-of-measure change and the
             // case recalculation.

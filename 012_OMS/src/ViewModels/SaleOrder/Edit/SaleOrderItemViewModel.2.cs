@@ -157,7 +157,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public decimal? OriginalQty { get => Model.OriginalQty; set => SetProperty(() => OriginalQty, () => Model.OriginalQty, Model, value); }
         public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => SetProperty(() => TaxCodes, ref _taxCodes, value); }
 
-        public bool CanChange => Model.CanChange && !ParentViewModel.IsContractLockedWithoutEditRight;
+        public bool CanChange
+        {
+            get => Model.CanChange && !ParentViewModel.IsContractLockedWithoutEditRight;
+            set => SetProperty(() => CanChange, () => Model.CanChange, Model, value);
+        }
 
         public bool CanCreatePoRequest => Model.CanCreatePoRequest;
 
@@ -193,9 +197,17 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #region Sales Order Page
 
-        public bool CanChangeQty => Model.CanChangeQty && !ParentViewModel.IsContractLockedWithoutEditRight;
+        public bool CanChangeQty
+        {
+            get => Model.CanChangeQty && !ParentViewModel.IsContractLockedWithoutEditRight;
+            set => SetProperty(() => CanChangeQty, () => Model.CanChangeQty, Model, value);
+        }
 
-        public bool CanChangeRate => Model.CanChangeRate && !ParentViewModel.IsContractLockedWithoutEditRight;
+        public bool CanChangeRate
+        {
+            get => Model.CanChangeRate && !ParentViewModel.IsContractLockedWithoutEditRight;
+            set => SetProperty(() => CanChangeRate, () => Model.CanChangeRate, Model, value);
+        }
 
         protected bool IsApprovedRate { get; set; }
 
@@ -232,7 +244,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public string NewItemName => _newItemName;
 
-        public bool HasChannels => _hasChannels;
+        public bool HasChannels { get => _hasChannels; set => SetProperty(() => HasChannels, ref _hasChannels, value); }
 
         public bool DontOverrideRateOnCustomerChange => Model.Item?.DontOverrideRateOnCustomerChange ?? false;
 

@@ -42,6 +42,7 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.SaleOrder.Edit.DialogModels.ChangeItemUpdates;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.Resources;
+using OMS.Remote.Services;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

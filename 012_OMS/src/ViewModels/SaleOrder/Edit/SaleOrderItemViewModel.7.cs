@@ -240,6 +240,32 @@ namespace OMS.ViewModels.SaleOrder.Edit
 			}
 		}
 
+		private CartonCaseManagerModel GetCartonCaseManagerModel()
+		{
+			return new CartonCaseManagerModel
+			{
+				QtyCasePack = Model.QtyCasePack,
+				CasePack = Model.CasePack,
+				CasePerPallet = Model.CasePerPallet,
+				NumberOfPallets = Model.NumberOfPallets,
+				Qty = Ordered,
+				UnitOfMeasure = SelectedUnitOfMeasure,
+				CaseUnitOfMeasures = Model.CaseUnitOfMeasures?.Cast<IUnitOfMeasure>().ToList(),
+				CartonCbmRule = SelectedCartonCBMRule
+			};
+		}
+
+		/// <summary>
+		/// Both case flags follow the selected unit of measure, as in the other order item view models.
+		/// </summary>
+		private void UpdateIsCasedUom()
+		{
+			_isCasedUom = SelectedUnitOfMeasure?.IsCased ?? false;
+			_isUomBasedCase = SelectedUnitOfMeasure?.IsCased ?? false;
+			RaisePropertyChanged(() => IsCasedUom);
+			RaisePropertyChanged(() => IsUomBasedCase);
+		}
+
 		private void CalculateWeight()
 		{
 			var model = GetCartonCaseManagerModel();

@@ -438,9 +438,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public decimal NonAvailableQty { get => Model.NonAvailableQty; set => SetProperty(() => NonAvailableQty, () => Model.NonAvailableQty, Model, value); }
         public long? GroupId { get => Model.GroupId; set => SetProperty(() => GroupId, () => Model.GroupId, Model, value); }
 
-        public virtual bool CanVoidItem => Model.CanVoidItem;
-        public virtual bool CanRejectItem => Model.CanRejectItem;
-        public virtual bool CanDeleteItem => Model.CanDeleteItem;
+        public virtual bool CanVoidItem { get => Model.CanVoidItem; set => SetProperty(() => CanVoidItem, () => Model.CanVoidItem, Model, value); }
+        public virtual bool CanRejectItem { get => Model.CanRejectItem; set => SetProperty(() => CanRejectItem, () => Model.CanRejectItem, Model, value); }
+        public virtual bool CanDeleteItem { get => Model.CanDeleteItem; set => SetProperty(() => CanDeleteItem, () => Model.CanDeleteItem, Model, value); }
 
         public SaleOrderItemStatus Status { get => Model.Status; set => SetProperty(() => Status, () => Model.Status, Model, value); }
         public SaleOrderItemSubStatus SubStatus => Model.SubStatus;
@@ -476,6 +476,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public string TaxMessage { get => _taxMessage; set => SetProperty(() => TaxMessage, ref _taxMessage, value); }
 
         public bool IsDropShip { get => Model.IsDropShip; set => SetProperty(() => IsDropShip, () => Model.IsDropShip, Model, value); }
-        public bool IsPickUpItem => Model.IsPickUpItem;
+        public bool IsPickUpItem { get => Model.IsPickUpItem; set => SetProperty(() => IsPickUpItem, () => Model.IsPickUpItem, Model, value); }
     }
 }

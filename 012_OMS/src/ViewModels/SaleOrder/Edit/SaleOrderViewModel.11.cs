@@ -78,9 +78,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
     {
         #region Expense
 
-        public ObservableRangeCollection<SaleOrderExpensesModel> ExpensesTotals => _expensesTotals;
+        public ObservableRangeCollection<SaleOrderExpensesModel> ExpensesTotals { get => _expensesTotals; set => SetProperty(() => ExpensesTotals, ref _expensesTotals, value); }
 
-        public ICollectionView ExpensesView => _expensesView;
+        public ICollectionView ExpensesView { get => _expensesView; set => SetProperty(() => ExpensesView, ref _expensesView, value); }
 
         #endregion
 
@@ -140,7 +140,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// <summary>
         /// Does this SO have cases?
         /// </summary>
-        public bool UseCases => _useCases;
+        public bool UseCases { get => _useCases; set => SetProperty(() => UseCases, ref _useCases, value); }
 
         public bool AutomaticallyRoundUpQty { get; set; }
 
@@ -172,6 +172,55 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool AllowEditSoIfDocumentsPrintOnTheShippingSchedule { get; set; }
         public bool AllowEditSoIfDocumentsPrintOnRoutes { get; set; }
+
+        /// <summary>
+        /// As in the quick view: each printed condition is checked on its own; the result tells
+        /// whether any condition blocks editing, even when the messages are skipped.
+        /// </summary>
+        public bool CheckOnAllShipOrderPrinted(bool skipMessageBox = false, bool showPopup = true)
+        {
+            bool wasShowed = false;
+            if (!AllowEditSoIfDocumentsPrintOnTheShippingSchedule && Model.AllShipOrdersPrinted == true)
+            {
+                if (!skipMessageBox && showPopup)
+                {
+                    _messageDialog.Show(OMS.Resources.Dictionary.AllShoPrinted);
+                }
+
+                wasShowed = true;
+            }
+
+            if (!AllowEditSoIfDocumentsPrintOnRoutes && Model.PrintedRoute == true)
+            {
+                if (!skipMessageBox && showPopup)
+                {
+                    _messageDialog.Show(OMS.Resources.Dictionary.RoutePrinted);
+                }
+
+                wasShowed = true;
+            }
+
+            return wasShowed;
+        }
+
+        /// <summary>
+        /// Only the first matching condition asks the question; a "Yes" means printing may go
+        /// ahead without the unsaved changes.
+        /// </summary>
+        private bool CheckOnAllShipOrderPrintedOnPrinting()
+        {
+            var result = false;
+            if (!AllowEditSoIfDocumentsPrintOnTheShippingSchedule && Model.AllShipOrdersPrinted)
+            {
+                result = _messageDialog.Show(OMS.Resources.Dictionary.m_AllShoPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+            }
+            else if (!AllowEditSoIfDocumentsPrintOnRoutes && Model.PrintedRoute)
+            {
+                result = _messageDialog.Show(OMS.Resources.Dictionary.m_AllRoutesPrintedWwantPrintWithoutChanges, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+            }
+
+            return result;
+        }
 
         public void ResetInitModel()
         {

@@ -1,4 +1,5 @@
 using MireDex.Client.ViewModels;
+using Microsoft.VisualStudio.Threading;
 using Nest;
 using OMS.Core;
 using OMS.Core.Base;
@@ -56,6 +57,7 @@ using System.Drawing.Printing;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Models;
+using OMS.Helpers;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MoreLinq;
 using System.Threading.Tasks;
 using DevExpress.Mvvm;
 using OMS.Domain.Enums.SaleOrder;

@@ -43,6 +43,7 @@ using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Settings;
 using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.ViewModels.Managers;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.Edit.Commands;

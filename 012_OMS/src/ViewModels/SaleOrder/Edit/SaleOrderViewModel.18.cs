@@ -41,6 +41,8 @@ using OMS.Models.Shared.Dictionaries.ShippingType;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Domain.Models.OrderDescription;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.Models.Shared.Notes;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Warehouse;
@@ -532,6 +534,57 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             await Task.Delay(50);
             ExpensesView.Refresh();
+        }
+
+        /// <summary>
+        /// Row filter for the items view: the status filter (when set) and SearchQuery both apply.
+        /// Empty placeholder rows and rows with no item chosen stay visible; the query is matched,
+        /// ignoring case, in the item name, a description text or the manufacturer part number.
+        /// </summary>
+        public bool FilterItems(object obj)
+        {
+            if (obj is SaleOrderItemViewModel item)
+            {
+                if (item.IsEmptyItem)
+                    return true;
+
+                if (Status.HasValue && item.Status != Status.Value)
+                    return false;
+
+                return MatchesSearch(SearchQuery, item.Model?.Item, item.Descriptions);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Row filter for the expenses view, with the same rules as FilterItems and SearchExpenseQuery.
+        /// </summary>
+        public bool FilterExpenses(object obj)
+        {
+            if (obj is SaleOrderItemExpenseItemViewModel item)
+            {
+                if (item.IsEmptyItem)
+                    return true;
+
+                if (Status.HasValue && item.Status != Status.Value)
+                    return false;
+
+                return MatchesSearch(SearchExpenseQuery, item.SelectedItem, item.Descriptions);
+            }
+
+            return false;
+        }
+
+        private static bool MatchesSearch(string query, SellingItemModel selectedItem, List<OrderDescriptionModel> descriptions)
+        {
+            if (string.IsNullOrEmpty(query) || selectedItem == null)
+                return true;
+
+            var upperQuery = query.ToUpperInvariant();
+            return selectedItem.Name?.ToUpperInvariant().Contains(upperQuery) == true
+                   || descriptions?.Any(x => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(upperQuery)) == true
+                   || selectedItem.ManufacturerPartNumber?.ToUpperInvariant().Contains(upperQuery) == true;
         }
 
         private void OnChargePaymentApproved(object sender, ChargePaymentApprovedEventArgs e)

@@ -199,7 +199,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        public SaleOrderProcessingRestrictionsDto ProcessingRestrictionsState => _processingRestrictionsState;
+        public SaleOrderProcessingRestrictionsDto ProcessingRestrictionsState { get => _processingRestrictionsState; set => SetProperty(() => ProcessingRestrictionsState, ref _processingRestrictionsState, value); }
 
         public SaleOrderProcessingApprovalState ApprovalState => ProcessingRestrictionsState?.ApprovalState ?? SaleOrderProcessingApprovalState.None;
         /// <summary>

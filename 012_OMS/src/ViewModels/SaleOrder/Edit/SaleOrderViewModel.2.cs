@@ -40,6 +40,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using OMS.Models.Shared.Item.Item.Params;
+using OMS.Models.Shared.Item.SellingItem;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -146,12 +146,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public DelegateCommand OpenLandedCostWindowCommand => GetCommand(() => OpenLandedCostWindowCommand, OpenLandedCostWindow);
 		public DelegateCommand ShowLinkedLandedCostCommand => GetCommand(() => ShowLinkedLandedCostCommand, ShowLinkedLandedCost);
 		public DelegateCommand ReapplyLandedCostCommand => GetCommand(() => ReapplyLandedCostCommand, ReapplyLandedCost);
-		public ObservableRangeCollection<SellingItemModel> Items => _items;
+		public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
-		public ScheduleShipOrderDetailedPanelViewModel ScheduleOrderDetailedPanel => _scheduleOrderDetailedPanel;
-		public SourceOrderLandedCostLinkedDetailedPanelViewModel OrderLandedCostLinkedDetailedPanelViewModel => _orderLandedCostLinkedDetailedPanelViewModel;
+		public ScheduleShipOrderDetailedPanelViewModel ScheduleOrderDetailedPanel { get => _scheduleOrderDetailedPanel; set => SetProperty(() => ScheduleOrderDetailedPanel, ref _scheduleOrderDetailedPanel, value); }
+		public SourceOrderLandedCostLinkedDetailedPanelViewModel OrderLandedCostLinkedDetailedPanelViewModel { get => _orderLandedCostLinkedDetailedPanelViewModel; set => SetProperty(() => OrderLandedCostLinkedDetailedPanelViewModel, ref _orderLandedCostLinkedDetailedPanelViewModel, value); }
 
-		public AttachFilesListViewModel AttachFilesList => _attachFilesList;
+		public AttachFilesListViewModel AttachFilesList { get => _attachFilesList; set => SetProperty(() => AttachFilesList, ref _attachFilesList, value); }
 		public bool LinkItemDescriptionToCustomer { get; set; }
 		public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
 		public bool AutomateLinkingItemDescriptionToCustomer { get; set; }
@@ -160,8 +160,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		public SplitSaleOrderCopyModel SplitSaleOrderCopyModel { get; set; }
 		public bool IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
-		public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-		public ObservableRangeCollection<WarehouseDto> AllocationWarehouses => _allocationWarehouses;
+		public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
+		public ObservableRangeCollection<WarehouseDto> AllocationWarehouses { get => _allocationWarehouses; set => SetProperty(() => AllocationWarehouses, ref _allocationWarehouses, value); }
 		public bool SplittedSaleOrder { get; set; }
 		public IList<DoorMeasurementItemModel> SplittedRequirements { get; set; }
 		protected bool ExcludeWarehouseTypeStores { get; set; }
@@ -170,10 +170,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		public bool CanSplitItemsByAvailability { get => _canSplitItemsByAvailability; set { _canSplitItemsByAvailability = value; RaisePropertyChanged(() => CanSplitItemsByAvailability); } }
 		public string SplitOrderDraftJson { get; set; }
 		public bool UseItemSelector { get; set; }
-		public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel => _itemWarehouseInfoDetailedViewModel;
-		public SetFocusModel ItemFocusModel => _itemFocusModel;
+		public ItemWarehouseInfoDetailedViewModel ItemWarehouseInfoDetailedViewModel { get => _itemWarehouseInfoDetailedViewModel; set => SetProperty(() => ItemWarehouseInfoDetailedViewModel, ref _itemWarehouseInfoDetailedViewModel, value); }
+		public SetFocusModel ItemFocusModel { get => _itemFocusModel; set => SetProperty(() => ItemFocusModel, ref _itemFocusModel, value); }
 
-		public SellingItemModel SelectedSearchItem => _selectedSearchItem;
+		public SellingItemModel SelectedSearchItem { get => _selectedSearchItem; set => SetProperty(() => SelectedSearchItem, ref _selectedSearchItem, value); }
 
 		/// <summary>
 		/// If no split shipping display name is configured, the text is just "Save &amp; ".

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using MireDex.Client.Commands;
 using FluentValidation;
 using Microsoft.VisualStudio.Threading;
@@ -43,6 +44,7 @@ using OMS.ViewModels.SaleOrder.Managers.Core;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison.Events;
+using OMS.Shared.Common.Enums.SaleOrder;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

@@ -64,7 +64,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool AmountDueIsValid => AmountDue <= 0;
         public decimal AmountDue => PaymentPanel?.PaymentViewModel?.AmountDue ?? default(decimal);
 
-        public OrderPaymentTermInfoModel PaymentTermInfo => _paymentTermInfo;
+        public OrderPaymentTermInfoModel PaymentTermInfo { get => _paymentTermInfo; set => SetProperty(() => PaymentTermInfo, ref _paymentTermInfo, value); }
         public ObservableRangeCollection<SaleOrderPaymentTermOrderViewModel> RelatedPaymentTermOrders => _relatedPaymentTermOrders;
         public string OrderPaymentTermSettingsName => SaleOrderPaymentTermSettings?.Name;
         public long? CorrespondingPaymentTermId { get; set; }

@@ -55,6 +55,8 @@ using OMS.View.Core.UserControls.Base;
 using OMS.View.Core.Windows;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.SaleOrder.Base;
+using OMS.Models.Shared.Filter;
+using OMS.Reports.SaleOrder;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 

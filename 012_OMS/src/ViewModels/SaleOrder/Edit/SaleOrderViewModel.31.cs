@@ -50,6 +50,7 @@ using OMS.ViewModels.Core.Invoice;
 using OMS.ViewModels.Core.Modules;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.SaleOrder.Base;
+using OMS.Models.Shared.Base;
 
 #endregion
 

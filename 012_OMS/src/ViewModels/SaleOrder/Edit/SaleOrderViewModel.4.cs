@@ -65,6 +65,10 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.PaymentTerm;
 using OMS.Navigation;
 using OMS.Reports.Client;
+using OMS.Domain.Models.PurchaseOrders;
+using OMS.Models.Shared.Customer;
+using OMS.Remote.Services;
+using OMS.Shared.Common.Enums.Customer;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {

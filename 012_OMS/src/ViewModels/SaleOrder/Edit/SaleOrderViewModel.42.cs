@@ -40,6 +40,7 @@ using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration;
 using OMS.ViewModels.Core.Base;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 
@@ -117,6 +118,33 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool LandedCostWasAdded => Model.LandedCostWasAdded;
         public bool AppliedAsLandedCost => Model.AppliedAsLandedCost;
         public IList<LandedCostOrderLinkedDocumentModel> LandedOrderLinkedToDocuments => Model.LandedOrderLinkedToDocuments;
+        public bool SplitShipping => Model.SplitShipping;
+        public string OrderNumber => Model.Number;
+        public bool IsNotProcessed => SalesOrderStatus.IsNotProcessed();
+        public bool IsFromEcp => Model.IsFromEcp;
+        public long? TagId => Model.TagId;
+        public string TagName => Model.TagName;
+        public string TagColor => Model.TagColor;
+        public long? AttentionNeededReasonId => Model.AttentionNeededReasonId;
+        public string AttentionNeededReasonName => Model.AttentionNeededReasonName;
+        public string AttentionNeededReasonDescription => Model.AttentionNeededReasonDescription;
+        public bool HasAttentionNeededReason => AttentionNeededReasonId != null;
+        public bool HasTag => TagId != null;
+        public bool RequireCustomerAcknowledgment
+        {
+            get => Model.RequireCustomerAcknowledgment;
+            set => this.SetProperty(() => RequireCustomerAcknowledgment, () => Model.RequireCustomerAcknowledgment, Model, value);
+        }
+        public long? ECommerceChannelId
+        {
+            get => Model.ECommerceChannelId;
+            set => this.SetProperty(() => ECommerceChannelId, () => Model.ECommerceChannelId, Model, value);
+        }
+        public bool IsAvailableInStock
+        {
+            get => Model.IsAvailableInStock;
+            set => this.SetProperty(() => IsAvailableInStock, () => Model.IsAvailableInStock, Model, value);
+        }
         public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries
         {
             get
@@ -420,11 +448,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        /// <summary>
-        /// Customer price is hidden only for Shipped, Cancelled and CustomerOnHold orders. Every
-        /// other status shows it.
-        /// </summary>
-        public bool CanShowCustomerPrice => SalesOrderStatus is not (SaleOrderStatus.Shipped or SaleOrderStatus.Cancelled or SaleOrderStatus.CustomerOnHold);
         public decimal InitialTotal { get; set; }
 
         public CustomerShortDto InitCustomerModel { get; set; }

@@ -97,20 +97,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        /// <summary>
-        /// Only an estimate whose status is LNR, LNL or RC can be reopened, and a null status gives
-        /// false. These three statuses also make IsShipped true, so every order that can be
-        /// reopened here also reports itself as shipped.
-        /// </summary>
-        public bool CanReopenEstimate
-        {
-            get
-            {
-                return IsEstimate && SalesOrderStatus.HasValue
-                       && (SalesOrderStatus == SaleOrderStatus.LNR || SalesOrderStatus == SaleOrderStatus.LNL
-                                                                   || SalesOrderStatus == SaleOrderStatus.RC);
-            }
-        }
 
         public SaleOrderStatus? SalesOrderStatus
         {
@@ -202,14 +188,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             set => SetProperty(() => WaitingApprovalFromCustomer, () => Model.WaitingApprovalFromCustomer, Model, value);
         }
 
-        /// <summary>
-        /// Besides the statuses covered by IsShipped(), LNL, LNR and RC also count as shipped. A
-        /// null status is handled by the extension method, not here.
-        /// </summary>
-        public bool IsShipped
-        {
-            get => SalesOrderStatus.IsShipped() || SalesOrderStatus == SaleOrderStatus.LNL || SalesOrderStatus == SaleOrderStatus.LNR || SalesOrderStatus == SaleOrderStatus.RC;
-        }
 
         /// <summary>
         /// Changing the SO date revalidates ShipmentDate because the shipment-date rule compares

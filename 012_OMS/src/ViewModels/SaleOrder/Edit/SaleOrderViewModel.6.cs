@@ -485,7 +485,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
                                                                                         EditContractLockPermissions,
                                                                                         () => IsContractLocked && CanRemoveContractLock);
 
-    public bool IsContractLocked => _isContractLocked;
+    public bool IsContractLocked { get => _isContractLocked; set => SetProperty(() => IsContractLocked, ref _isContractLocked, value); }
 
     public bool IsContractLockOutOfBalance
     {

@@ -375,13 +375,13 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     public PointOfSaleLoadOpenOrdersListViewModel LoadOpenOrdersListViewModel { get; set; }
 
-    public bool CanOpenKiosk => _canOpenKiosk;
+    public bool CanOpenKiosk { get => _canOpenKiosk; set => SetProperty(() => CanOpenKiosk, ref _canOpenKiosk, value); }
 
     public bool IsVisibleLeftMenu => _isVisibleLeftMenu;
 
     public bool IsVisibleRightMenu => _isVisibleRightMenu;
 
-    public bool CanViewOfflineOrders => _canViewOfflineOrders;
+    public bool CanViewOfflineOrders { get => _canViewOfflineOrders; set => SetProperty(() => CanViewOfflineOrders, ref _canViewOfflineOrders, value); }
 
     public SaleOrderQuickViewPanelViewModel SaleOrderQuickViewDetailedPanel { get; set; }
 

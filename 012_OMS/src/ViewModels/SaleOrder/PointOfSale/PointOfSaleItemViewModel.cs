@@ -208,14 +208,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Тип действия ручного резервирования/сборки заказа для позиции
         /// </summary>
-        public PointOfSaleProcessingActionType ActionType => Model.PointOfSaleProcessingActionType;
+        public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
         /// <summary>
         /// Склад Сбора для элемента
         /// </summary>
-        public WarehouseDto SelectedWarehouse => Model.Warehouse;
+        public WarehouseDto SelectedWarehouse { get => Model.Warehouse; set => SetProperty(() => SelectedWarehouse, () => Model.Warehouse, Model, value); }
 
-        public bool AllQtyIsAvaliable => _allQtyIsAvailable;
+        public bool AllQtyIsAvaliable { get => _allQtyIsAvailable; set => SetProperty(() => AllQtyIsAvaliable, ref _allQtyIsAvailable, value); }
 
         [RequiredRule(Order = 0)]
         public SellingItemModel ShortModel
@@ -242,7 +242,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Коллекция Тегов элемента
         /// </summary>
-        public ObservableCollection<TagModel> Tags => Model.Tags;
+        public ObservableCollection<TagModel> Tags { get => Model.Tags; set => SetProperty(() => Tags, () => Model.Tags, Model, value); }
 
         public decimal? Amount { get => Model.Amount; set => SetProperty(() => Amount, () => Model.Amount, Model, value); }
 
@@ -253,7 +253,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         [RequiredRule(Order = 0)]
         [NotZeroQtyRule(Order = 1)]
-        public decimal? Ordered => Model.Qty;
+        public decimal? Ordered { get => Model.Qty; set => SetProperty(() => Ordered, () => Model.Qty, Model, value); }
 
         public bool RequiresNotNullRateValidation => _requiresNotNullRateValidation;
         
@@ -270,34 +270,34 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetRate(value);
         }
 
-        public virtual TaxCodeDto SelectedTaxCode => Model.TaxCode;
+        public virtual TaxCodeDto SelectedTaxCode { get => Model.TaxCode; set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value); }
 
-        public ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
+        public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => SetProperty(() => TaxCodes, ref _taxCodes, value); }
 
-        public decimal Tax => Model.Tax;
+        public decimal Tax { get => Model.Tax; set => SetProperty(() => Tax, () => Model.Tax, Model, value); }
 
         public bool IsItemReturn => Model.Qty < 0;
 
         [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-        public UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
+        public UnitOfMeasureDto SelectedUnitOfMeasure { get => Model.UnitOfMeasure; set => SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value); }
 
         public bool CanUseUnitsOfMeasure { get; set; }
 
         public bool NotNeedUnitOfMeasure => !CanUseUnitsOfMeasure;
 
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitsOfMeasure => _unitsOfMeasure;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitsOfMeasure { get => _unitsOfMeasure; set => SetProperty(() => UnitsOfMeasure, ref _unitsOfMeasure, value); }
 
         /// <summary>
         /// Признак привязки к баетчу
         /// </summary>
-        public bool Consignment => Model.Consignment;
+        public bool Consignment { get => Model.Consignment; set => SetProperty(() => Consignment, () => Model.Consignment, Model, value); }
 
         /// <summary>
         /// Признак того, что позиция будет отгружена напрямую от поставщика
         /// </summary>
-        public bool IsDropShip => Model.IsDropShip;
+        public bool IsDropShip { get => Model.IsDropShip; set => SetProperty(() => IsDropShip, () => Model.IsDropShip, Model, value); }
 
-        public bool RequestDelivery => Model.RequestDelivery;
+        public bool RequestDelivery { get => Model.RequestDelivery; set => SetProperty(() => RequestDelivery, () => Model.RequestDelivery, Model, value); }
 
         public bool IsDiscountApplied { get => _isDiscountApplied; set => SetProperty(() => IsDiscountApplied, ref _isDiscountApplied, value); }
         public bool IgnoreDiscount => ShortModel?.IgnoreDiscount ?? false;
@@ -320,7 +320,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// Shows the unit rate after the percent discount. Example: 50 at 10% gives ($45).
         /// </summary>
         public string DiscountInfo => "($" + RoundHelper.FormatTotalString(Rate - Rate * DiscountRate.GetValueOrDefault() / 100) + ")";
-        public bool ShowDamagedIcon => _showDamagedIcon;
+        public bool ShowDamagedIcon { get => _showDamagedIcon; set => SetProperty(() => ShowDamagedIcon, ref _showDamagedIcon, value); }
 
         public decimal? DiscountAmount { get => Model.DiscountAmount; set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value); }
 
@@ -337,7 +337,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => AllocationType = value ? AllocationType.PO : AllocationType.FromStock;
         }
 
-        public AllocationType AllocationType => Model.AllocationType;
+        public AllocationType AllocationType { get => Model.AllocationType; set => SetProperty(() => AllocationType, () => Model.AllocationType, Model, value); }
 
         public string SubStatusName
         {
@@ -391,21 +391,21 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        public string RateInfoMessage => _rateInfoMessage;
+        public string RateInfoMessage { get => _rateInfoMessage; set => SetProperty(() => RateInfoMessage, ref _rateInfoMessage, value); }
 
-        public PriceLevelType PriceLevelType => Model.PriceLevelType;
+        public PriceLevelType PriceLevelType { get => Model.PriceLevelType; set => SetProperty(() => PriceLevelType, () => Model.PriceLevelType, Model, value); }
 
-        public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
+        public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates { get => _priceLevelRates; set => SetProperty(() => PriceLevelRates, ref _priceLevelRates, value); }
 
         public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
 
-        public decimal? OriginalRate => _originalRate;
+        public decimal? OriginalRate { get => _originalRate; set => SetProperty(() => OriginalRate, ref _originalRate, value); }
 
-        public bool IsItemVariationSuggested => Model.IsItemVariationSuggested;
+        public bool IsItemVariationSuggested { get => Model.IsItemVariationSuggested; set => SetProperty(() => IsItemVariationSuggested, () => Model.IsItemVariationSuggested, Model, value); }
 
-        public bool IsRowSelected => _isRowSelected;
+        public bool IsRowSelected { get => _isRowSelected; set => SetProperty(() => IsRowSelected, ref _isRowSelected, value); }
 
-        public bool SaleGiftCardOrderItem => Model.SaleGiftCardOrderItem;
+        public bool SaleGiftCardOrderItem { get => Model.SaleGiftCardOrderItem; set => SetProperty(() => SaleGiftCardOrderItem, () => Model.SaleGiftCardOrderItem, Model, value); }
 
         protected IDiscountManager DiscountManager { get; }
 
@@ -2166,12 +2166,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Выбранное правило Carton CBM
         /// </summary>
-        public CartonCBMRuleDto SelectedCartonCBMRule => Model.CartonCBMRule;
+        public CartonCBMRuleDto SelectedCartonCBMRule { get => Model.CartonCBMRule; set => SetProperty(() => SelectedCartonCBMRule, () => Model.CartonCBMRule, Model, value); }
 
         /// <summary>
         /// Цена за кейс позиции в заказе продажи
         /// </summary>
-        public decimal? CaseRate => Model.CaseRate;
+        public decimal? CaseRate { get => Model.CaseRate; set => SetProperty(() => CaseRate, () => Model.CaseRate, Model, value); }
 
         /// <summary>
         /// Критерий Uom - Цена продажи для оценки целочислености CasePack и Pallet

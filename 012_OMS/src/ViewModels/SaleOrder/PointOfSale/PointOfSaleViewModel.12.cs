@@ -139,7 +139,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // new addresses.
             SaveCustomerAddreses(resultEx).Forget();
             OrderBillingAddress = resultEx.BillingAddress;
-            BillingAddress = AddressHelper.FormatOrderAddressEx(resultEx.BillingAddress);
+            BillingAddress = AddressHelper.FormatOrderAddressEx(resultEx.BillingAddress, false);
             // Collapses CRLF first, then lone CR and LF, so "1 Main St\r\nSpringfield" becomes "1
             // Main St Springfield" with one space, not two.
             OneRowBillingAddress = BillingAddress.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
@@ -148,7 +148,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // without this check, so the dialog must always return a billing address.
             ShippingAddress = resultEx.ShippingAddress is null
                 ? null
-                : AddressHelper.FormatOrderAddressEx(resultEx.ShippingAddress);
+                : AddressHelper.FormatOrderAddressEx(resultEx.ShippingAddress, HideCustomerNameOnShipToAddress);
             Model.AddressModel = resultEx.SelectedShippingAddress;
             // Only a non-null zone overwrites the order's shipping zone, so clearing the zone in
             // the dialog keeps the previous one.

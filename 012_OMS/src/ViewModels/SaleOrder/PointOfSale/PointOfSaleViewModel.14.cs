@@ -5,6 +5,7 @@ using OMS.Models.Shared.GiftCards;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.SaleOrder.PointOfSale.Printing;
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 using Dictionary = OMS.Resources.Dictionary;
 
@@ -294,6 +295,8 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     #endregion
     #region [ Helpers ]
+
+    public UserWorkstationModel? UserWorkstation { get; set; }
 
     public List<APrinterTemplate> GetPrinterTemplates(PrinterJobType jobType)
     {

@@ -136,7 +136,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     /// Reprices lines for the new customer. It ignores empty lines and lines marked to keep their
     /// rate on a customer change. A null customer changes nothing.
     /// </summary>
-    protected override async Task OnCustomerShortChanged(CustomerShortDto customer)
+    protected async Task OnCustomerShortChanged(CustomerShortDto customer)
     {
         if (customer is null)
         {
@@ -169,7 +169,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     /// Runs after the customer change is confirmed. It resets delivery, refreshes stock, then
     /// reapplies the store's tax, drop-ship and default-action settings.
     /// </summary>
-    protected override async Task OnCustomerShortChangedConfirmed(SaleOrderModel? order)
+    protected async Task OnCustomerShortChangedConfirmed(SaleOrderModel? order)
     {
         TrySetDeliveryLocation(null);
         // Stock is refreshed using the current AllocationWarehouse, which is reassigned only at

@@ -66,14 +66,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetProperty(() => ShowServiceItems, () => Model.ShowServiceItems, Model, value);
         }
 
-        public bool CanWriteOffPayment { get; set; }
-
-        public bool ShowPaymentsPanel { get; set; }
-
-        public IPaymentPanelViewModel PaymentPanel { get; set; }
-
-        public CustomerPaymentPanel CustomerPaymentPanel { get; }
-
         [StringLengthRule(5000, Order = 0)]
         public string? ShippingAddress
         {
@@ -83,8 +75,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     OneRowShippingAddress = ShippingAddress?.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
             }
         }
-
-        public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
 
         public ObservableRangeCollection<DriverListDto> Drivers
         {
@@ -138,18 +128,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetProperty(() => HideCustomerNameOnShipToAddress, ref _hideCustomerNameOnShipToAddress, value);
         }
 
-        /// <summary>
-        /// Only items marked ToSend with an ordered quantity above zero count, and a null quantity
-        /// counts as zero. A null or empty OrderItems gives false.
-        /// </summary>
-        public bool OrderItemsExistDelivery => OrderItems?.Any() == true && OrderItems.Any(x => x.ActionType is PointOfSaleProcessingActionType.ToSend && (x.Ordered ?? 0) > 0);
-        /// <summary>
-        /// True when the sale is not a delivery and no item is being sent. Otherwise the shipping
-        /// address must pass the rule set in AddressValidationSettingsRule, honouring the
-        /// hide-customer-name setting.
-        /// </summary>
-        public bool ValidShipToAddress => (IsDelivery || OrderItemsExistDelivery) == false || _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, HideCustomerNameOnShipToAddress, false);
-
         public SellingItemModel SelectedItem
         {
             get => _selectedItem;
@@ -160,32 +138,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        public bool SimulatePaymentEdit { get; set; }
-        /// <summary>
-        /// This always returns false, so the credit card overpayment check is never skipped.
-        /// </summary>
-        public bool SkipCreditCardOverpaymentValidation => false;
-
         public bool OnAccountMode
         {
             get => Model?.OnAccountMode ?? false;
             set => SetProperty(() => OnAccountMode, () => Model.OnAccountMode, Model, value);
         }
-
-        [RequiredRule(Order = 0)]
-        public CustomerShortDto? SelectedCustomer
-        {
-            get { return _selectedCustomer; }
-            set
-            {
-                // The value is not stored here; ChangeSelectedCustomer runs without being awaited,
-                // so the getter may still return the previous customer right after a set. A null
-                // customer is treated as not anonymous.
-                ChangeSelectedCustomer(value, value?.IsAnonymous ?? false).Forget();
-            }
-        }
-
-        public CustomerSpecialOrderCounters? OpenSpecialOrdersCount => SelectedCustomer?.AdditionalInfo?.OpenSpecialOrdersCount;
 
         public string CustomerTypeName
         {
@@ -203,11 +160,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        /// <summary>
-        /// True when either a credit limit or a payment term exists, even if the other is missing.
-        /// </summary>
-        public bool HasLimitInfo => CreditLimit.HasValue || !string.IsNullOrEmpty(PaymentTerm);
-
         public string CustomerPhoneNumberSearch
         {
             get => _customePhoneNumberSearch;
@@ -220,8 +172,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetProperty(() => IsAnonymous, ref _isAnonymous, value);
         }
 
-        public string NoCustomerMessage => Resources.Dictionary.m_NoCustomerMessage;
-
         public string ItemsSearch
         {
             get => _itemsSearch;
@@ -232,13 +182,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// With no model yet, the order is treated as new, which also makes IsOpenSaleOrder false.
         /// </summary>
         public bool IsNewSaleOrder => Model?.IsNewSaleOrder ?? true;
-        public bool IsOpenSaleOrder => !IsNewSaleOrder && SalesOrderStatus.IsOpen();
-
-        /// <summary>
-        /// True when the total is zero or the panel's amount due is zero. With no panel or payment
-        /// view, only a zero total counts.
-        /// </summary>
-        public bool IsNotNeedPaymentButton => Total == 0 || PaymentPanel?.PaymentViewModel?.AmountDue == 0;
 
         public bool ShowCustomerAddressInfo
         {

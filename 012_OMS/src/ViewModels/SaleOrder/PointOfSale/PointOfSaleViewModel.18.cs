@@ -139,14 +139,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        public bool IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
-
         public OrderAddressDto OrderShippingAddress
         {
             get => Model?.OrderShippingAddress;
             // ValidShipToAddress is raised after the new address is stored, so bindings re-read
             // it.
-            set => SetProperty(() => OrderShippingAddress, Model, value, onChanged: () => RaisePropertyChanged(() => ValidShipToAddress));
+            set { if (SetProperty(() => OrderShippingAddress, Model, value)) RaisePropertyChanged(() => ValidShipToAddress); }
         }
 
         public OrderAddressDto OrderBillingAddress
@@ -170,30 +168,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetProperty(() => NoteText, ref _noteText, value);
         }
 
-        public bool SupportTax { get; set; }
-
-        public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
-
-        public bool SupportConsignment { get; set; }
-
-        public bool SupportDropShip { get; set; }
-
-        public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
-
-        public bool LinkItemDescriptionToCustomer { get; set; }
-
-        public bool PointOfSaleSkipDefaultAction { get; set; }
-
-        public PointOfSaleProcessingActionType DefaultActionTypeOnPointOfSale { get; set; }
-
-        public bool CanSearchOnlyServiceItems { get; set; }
-
-        public bool CanSaveWithoutPayment { get; set; }
-
-        public bool NotNeedSalesRep { get; set; }
-
-        public bool CompanyRequiresCustomerPo { get; set; }
-
         /// <summary>
         /// With no customer selected, or an anonymous customer, a PO is never required by the
         /// company setting.
@@ -216,26 +190,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 return false;
             }
         }
-
-        /// <summary>
-        /// Lets the customer-level PO check be turned off for a time without changing the
-        /// requirement itself.
-        /// </summary>
-        public bool CustomerPoRequiredByCustomerValidationEnabled => !_isCustomerPoRequirementValidationSuppressed && CustomerPoRequiredByCustomer;
-
-        public bool ExcludeWarehouseTypeStores { get; set; }
-
-        public bool ExcludeSalesTypeInAllocationStores { get; set; }
-
-        public bool AllowAddDiscountWithAdminOverride { get; set; }
-
-        public CompanySettingsAllocationType CompanySettingsAllocationType { get; set; }
-
-        public bool ShippingZoneRequired { get; set; }
-
-        public bool ShowTaxItemOnlyFromStoreOnPos { get; set; }
-
-        public override BusinessObjectType BusinessObjectType => BusinessObjectType.POS;
 
         public NameDto TruckType
         {
@@ -303,16 +257,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        /// <summary>
-        /// When you open the form, the cursor will be placed on the customer name element
-        /// </summary>
-        public bool FocusCustomerByDefaultOnPOS { get; set; }
-
-        /// <summary>
-        /// When you open the form, the cursor will be placed on the item search element
-        /// </summary>
-        public bool FocusItemSearchByDefaultOnPOS { get; set; }
-
         public DateTime? CancelDate
         {
             get => Model?.CancelDate;
@@ -328,6 +272,28 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         }
 
         public string PaymentTerm => Model.PaymentTerm?.Name;
+
+        public bool CheckOtherStores
+        {
+            get => Model.CheckOtherStores;
+            set => SetProperty(() => CheckOtherStores, () => Model.CheckOtherStores, Model, value);
+        }
+
+        public bool RequestDelivery
+        {
+            get => Model.RequestDelivery;
+            set => SetProperty(() => RequestDelivery, () => Model.RequestDelivery, Model, value);
+        }
+
+        public void SetRequestDelivery(bool requestDelivery) => RequestDelivery = requestDelivery;
+
+        public bool IsNotProcessed => SalesOrderStatus.IsNotProcessed();
+
+        public SaleOrderStatus? SalesOrderStatus
+        {
+            get => Model.Status;
+            set => SetProperty(() => SalesOrderStatus, () => Model.Status, Model, value);
+        }
 
         public OrderHoldOnReason HoldOnReason
         {
@@ -346,13 +312,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 }
             }
         }
-
-        /// <summary>
-        /// The order is reported as on hold only while its status is OfferSent and the customer's
-        /// account is not past due; a missing CustomerHoldOnInfo counts as not past due.
-        /// HoldOnStatus itself is not read here.
-        /// </summary>
-        public bool IsOnHold => SalesOrderStatus == SaleOrderStatus.OfferSent ? !(CustomerHoldOnInfo?.AccountPastDue ?? false) : false;
 
         #endregion
     }

@@ -79,42 +79,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             }
         }
 
-        private async Task AddSellingItem(SellingItemModel item) {
-            // Loads the full item in the context of the customer and the sale and allocation
-            // stores. A missing id is sent as 0.
-            SelectedItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel {
-                Ids = new List<long> { item.Id ?? 0 },
-                UomType = UnitOfMeasureBusinessObjectType.Item,
-                CustomerId = SelectedCustomer?.Id,
-                WarehouseId = Warehouse?.Id,
-                AllocationWarehouseId = AllocationWarehouse?.Id,
-                ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
-            });
-        }
-
-        /// <summary>
-        /// Applies the level only to the other selected lines, never to currentItem, and only after
-        /// the user confirms. A line without that level receives null.
-        /// </summary>
-        public void SetPriceLevel(PriceLevelType priceLevelType, PointOfSaleItemViewModel currentItem) {
-            var items = OrderItems.Where(x => x.Selected && !x.Equals(currentItem)).ToList();
-
-            if (items.Count <= 0)
-                return;
-
-            if (_messageDialog.Show(Resources.Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, MessageType.Question, MessageBoxButton.YesNo) !=
-                MessageBoxResult.Yes) {
-                return;
-            }
-
-            foreach (var item in items) {
-                PriceLevelRateViewModel priceLevelRate = item.PriceLevelRates
-                    ?.FirstOrDefault(x => x.PriceLevelType == priceLevelType);
-
-                item.SetPriceLevelRate(priceLevelRate);
-            }
-        }
-
         public async Task UpdateCustomerBalance(bool loadFreePayments = false) {
             // Applies only to unsaved POS orders, and only when the company includes sale returns
             // in the total.
@@ -189,36 +153,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                     ShowShippingPayment = false;
                 }
             }
-        }
-
-        /// <summary>
-        /// The customer's tax item is taken only when tax is supported, but tax codes are refreshed
-        /// on every line regardless.
-        /// </summary>
-        public void UpdateTaxByCustomer() {
-            if (CurrentCustomer?.AdditionalInfo?.TaxItem != null && SupportTax) {
-                TaxItem = CurrentCustomer?.AdditionalInfo?.TaxItem;
-            }
-
-            var orderItems = OrderItems.ToList();
-            foreach (var orderItem in orderItems) {
-                orderItem.SetTaxCode();
-            }
-        }
-
-        public void RecalculateWriteOffForItems() {
-        }
-
-        public void WriteOffPaymentChanged() {
-        }
-
-        /// <summary>
-        /// Writes the fields directly, so the SelectedCustomer setter does not run, and the
-        /// customer counts as saved.
-        /// </summary>
-        public void SetSelectedCustomer(CustomerShortDto customer) {
-            _selectedCustomer = customer;
-            _savedCustomer = customer;
         }
 
         #endregion
@@ -417,32 +351,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
         }
 
         /// <summary>
-        /// The order is closed only after a successful save, and the busy state is cleared either
-        /// way.
-        /// </summary>
-        public async Task<bool> QuickSave() {
-            Wait(true);
-            var result = await Save();
-            if (result.Success) {
-                await QuickClose(result.Data.Model);
-            }
-            Wait(false);
-            return result.Success != false;
-        }
-
-        /// <summary>
-        /// Inside a POS container the busy state is shown by the parent.
-        /// </summary>
-        public override void Wait(bool state) {
-            if (PosParentViewModel != null) {
-                PosParentViewModel.Wait(state);
-            }
-            else {
-                base.Wait(state);
-            }
-        }
-
-        /// <summary>
         /// The void runs first, while Model still holds the order being replaced.
         /// </summary>
         public async Task Reset(bool skipNewModel, bool needVoid = false) {
@@ -581,65 +489,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             }
         }
 
-        public void SetSelectedItemByIndex(int index) {
-            // An out-of-range index leaves the selection unchanged.
-            if (index < 0 || OrderItems.Count <= index) {
-                return;
-            }
-
-            SelectedOrderItem = OrderItems[index];
-        }
-
-        /// <summary>
-        /// Both focus targets are cleared first so a new SetFocusModel triggers focus even on the
-        /// same field. The customer field is used only when not skipped; otherwise item search
-        /// always gets focus.
-        /// </summary>
-        public void ResetFocus(bool skipCustomer = false) {
-            IsSelectCustomerFieldFocused = null;
-            ScanItemFocusModel = null;
-
-            if (FocusCustomerByDefaultOnPOS && !skipCustomer) {
-                IsSelectCustomerFieldFocused = new SetFocusModel {
-                    Focus = true
-                };
-            }
-            else if (FocusItemSearchByDefaultOnPOS) {
-                ScanItemFocusModel = new SetFocusModel {
-                    Focus = true
-                };
-            }
-            else {
-                ScanItemFocusModel = new SetFocusModel {
-                    Focus = true
-                };
-            }
-        }
-
-        /// <summary>
-        /// Passes without a check outside return mode or while Total does not exceed payments.
-        /// Otherwise an admin must verify the ReturnMoreThanReceipt role, and only an explicit
-        /// false refusal blocks.
-        /// </summary>
-        public bool CanReturnMoreThanReceipt() {
-            if (!IsReturn || Total <= PaymentPanel.PaymentViewModel.TotalPayments) {
-                return true;
-            }
-
-            ViewParams["Permissions"] = new UserRoles[] {
-                UserRoles.ReturnMoreThanReceipt
-            };
-            var result = _navigationExplorer.ShowAdminVerificationDialog();
-            Wait(false);
-            if (result.Result != null) {
-                if (result.Result == false) {
-                    return false;
-                }
-            }
-
-            return true;
-        }
-
         public async Task<bool> CreatePickOrder(IList<OrderPrintDialogTypes> createTypes, IList<OrderPrintDialogTypes> printTypes) {
             // Pick lines are those allocated from stock that are not already build-to-pick items.
             var selectedItem = OrderItems.Where(x => x.BuildToPickItem is null && x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AllocateFromStock).ToList();
@@ -677,16 +526,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             }
 
             return result.Success;
-        }
-
-        public bool CanCreatePickOrder(IList<SaleOrderItemModel> orderItems) {
-            // True when any line is allocated from stock or shipped; an empty list gives false.
-            if (orderItems.Any(x => x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AllocateFromStock
-                 || x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.ShipOrder)) {
-                return true;
-            }
-
-            return false;
         }
 
         #endregion

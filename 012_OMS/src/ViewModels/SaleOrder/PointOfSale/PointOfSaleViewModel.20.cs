@@ -72,10 +72,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale;
 
 public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel, IPaymentBasedViewModel, IDiscountableOrderModel, IDiscountableOrder, IDiscountable, ISaleOrderViewModel, IBaseViewModel, IQuickSaveOrderViewModel, ICalculateOrderTotal
 {
-    private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
-    {
-        SaleOrderActionsManagerPanelSaved().Forget();
-    }
 
     private async Task SaleOrderActionsManagerPanelSaved()
     {
@@ -95,11 +91,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
                     }
             }
         }
-    }
-
-    private Task OpenBillingAddressDialog()
-    {
-        return OpenBillingAddressDialogInternal();
     }
 
     private async Task OpenNotesDialog()
@@ -168,22 +159,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
     }
 
-    private void ClearNotes()
-    {
-        Notes = new ObservableCollection<OrderNoteModel>();
-        NoteText = OMS.Resources.Dictionary.m_OrderNote;
-    }
-
-    private void IncreaseItemQty()
-    {
-        SelectedOrderItem?.IncreaseItemQty();
-    }
-
-    private void DecreaseItemQty()
-    {
-        SelectedOrderItem?.DecreaseItemQty();
-    }
-
     public bool IsShippingAddressValid()
     {
         // The first address line checked depends on HideCustomerNameOnShipToAddress: Address1 when
@@ -198,32 +173,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             return true;
         }
         return false;
-    }
-
-    private async Task ShowTaxWarningDialog()
-    {
-        // Only a customer that has an Id can be looked up, so customers without one are never
-        // prompted.
-        long? id = SelectedCustomer!.Id;
-        if (!id.HasValue)
-        {
-            return;
-        }
-        string taxId = await _customerService.LoadCustomerTaxId(SelectedCustomer!.Id.Value);
-        if (!string.IsNullOrEmpty(taxId))
-        {
-            return;
-        }
-        base.ViewParams["Id"] = SelectedCustomer.Id;
-        DialogControl<string> dialogControl = new DialogControl<string>(typeof(PosCustomerTaxIdWarningDialog));
-        string updatedValue = await dialogControl.ShowDialog<object>(null, "Attention", null, true, false);
-        // An empty answer or a customer without AdditionalInfo means the entered tax ID is not
-        // kept locally.
-        if (string.IsNullOrEmpty(updatedValue) || SelectedCustomer!.AdditionalInfo == null)
-        {
-            return;
-        }
-        SelectedCustomer!.AdditionalInfo!.CustomerTaxId = updatedValue;
     }
 
     public void LoadCustomerPoRequirement()
@@ -249,25 +198,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
     }
 
-    private void RaiseCustomerPoRequirementChanged()
-    {
-        RaisePropertyChanged(() => CustomerPoRequiredByCustomer, false);
-        RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled, false);
-    }
-
-    private bool IsCustomerPoEntered()
-    {
-        return !string.IsNullOrWhiteSpace(CustomerPO);
-    }
-
-    public void ValidateInfoPanel()
-    {
-        Type type = GetType();
-        // The info panel is valid only when Warehouse, SalesOrderDate and CustomerPO all return
-        // Success.
-        IsValidInfoPanel = ValidationManager.Validate(type.GetProperty("Warehouse"), this) == ValidationResult.Success && ValidationManager.Validate(type.GetProperty("SalesOrderDate"), this) == ValidationResult.Success && ValidationManager.Validate(type.GetProperty("CustomerPO"), this) == ValidationResult.Success;
-    }
-
     private bool ShowUomColumn()
     {
         return HasUom;
@@ -287,47 +217,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             return false;
         }
         return false;
-    }
-
-    private async Task<bool> SearchDriversByName(SearchFilterModel filter)
-    {
-        IList<DriverListDto> list = await _driverService.Search(new DriverFilter
-        {
-            Name = filter.Search,
-            Skip = filter.Skip,
-            Take = filter.Take
-        });
-        // A Skip of 0 starts a new search and replaces the list. Later pages are appended.
-        if (filter.Skip == 0L)
-        {
-            Drivers = new ObservableRangeCollection<DriverListDto>(list);
-        }
-        else
-        {
-            Drivers.AddRange(list);
-        }
-        // An empty page returns false, which tells the caller there is nothing more to load.
-        return list.Any();
-    }
-
-    private async Task AddFreightItem()
-    {
-        // Only the first freight item with the default unit-of-measure type is used.
-        SellingItemModel sellingItemModel = (await _itemService.Search(new SellingItemFilter
-        {
-            SearchFreightItem = true,
-            UomType = UnitOfMeasureBusinessObjectType.Default,
-            Skip = 0L,
-            Take = 1L
-        })).FirstOrDefault();
-        if (sellingItemModel == null)
-        {
-            _messageDialog.Show("Freight item not found.", MessageType.Warning);
-        }
-        else
-        {
-            await SelectItem(sellingItemModel);
-        }
     }
 
     public void TrySetDeliveryLocation(PointOfSaleItemViewModel orderItem = null)
@@ -361,11 +250,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
     }
 
-    private void SelectedCashRegister(CashRegisterDto dto)
-    {
-        SelectedCashRegisterChanged(dto).Forget();
-    }
-
     private async Task CustomerSelected(long? customerId)
     {
         if (customerId.HasValue)
@@ -375,11 +259,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // passes false.
             ChangeSelectedCustomer(selectedCustomer, selectedCustomer?.IsAnonymous ?? false).Forget();
         }
-    }
-
-    private void OfflineStatusChanged(bool isOffline)
-    {
-        IsOffline = isOffline;
     }
 
     private async Task SelectedCashRegisterChanged(CashRegisterDto dto)
@@ -516,23 +395,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             RaisePropertyChanged(() => HasLimitInfo, false);
             RaisePropertyChanged(() => OpenSpecialOrdersCount, false);
             base.ColumnSelector?.Refresh();
-        }
-    }
-
-    private async Task SetCustomerType()
-    {
-        long? customerTypeId = SelectedCustomer?.CustomerTypeId;
-        if (customerTypeId.HasValue)
-        {
-            IList<CustomerTypeDto> list = await _customerTypeService.Search(new CustomerTypeFilter
-            {
-                Id = customerTypeId
-            });
-            CustomerTypeName = (list.FirstOrDefault())?.DisplayName;
-        }
-        else
-        {
-            CustomerTypeName = null;
         }
     }
 

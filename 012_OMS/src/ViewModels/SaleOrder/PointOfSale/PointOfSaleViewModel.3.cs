@@ -351,19 +351,18 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     public ProcessedPointOfSalePaymentViewModel ProcessedPointOfSalePaymentViewModel { get; }
     public PosSpecialOrdersPanelViewModel PosSpecialOrdersPanelViewModel { get; set; }
-    public string DiscountLabel => _discountLabel;
+    public string DiscountLabel { get => _discountLabel; set => SetProperty(() => DiscountLabel, ref _discountLabel, value); }
     public bool SelectAll => _selectAll;
-    public bool IsOffline => _isOffline;
+    public bool IsOffline { get => _isOffline; set => SetProperty(() => IsOffline, ref _isOffline, value); }
     public long?[] RequestedItemIds { get; set; }
     public long? PaymentId { get; set; }
 
     private bool _isAllowUpdate = true;
-    public bool IsAllowUpdate => _isAllowUpdate;
+    public bool IsAllowUpdate { get => _isAllowUpdate; set => SetProperty(() => IsAllowUpdate, ref _isAllowUpdate, value); }
     public bool CanChangeSalesRepresentative => IsAllowUpdate;
     public bool CanAddPayment { get => _canAddPayment; set => SetProperty(() => CanAddPayment, ref _canAddPayment, value); }
-    public bool HasUom => _hasUom;
-    public bool HasOrderItemsDiscounts => _hasOrderItemsDiscounts;
-    public bool FreightIsRequired => _freightIsRequired;
+    public bool HasUom { get => _hasUom; set => SetProperty(() => HasUom, ref _hasUom, value); }
+    public bool HasOrderItemsDiscounts { get => _hasOrderItemsDiscounts; set => SetProperty(() => HasOrderItemsDiscounts, ref _hasOrderItemsDiscounts, value); }
 
     public bool CanWriteOffPayment { get; set; }
     public bool ShowPaymentsPanel { get; set; }
@@ -371,13 +370,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     public CustomerPaymentPanel CustomerPaymentPanel { get; }
     
     public AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
-    public ObservableRangeCollection<DriverListDto> Drivers => _drivers;
-
-    public string OneRowBillingAddress => _oneRowBillingAddress;
-    public string OneRowShippingAddress => _oneRowShippingAddress;
-
-    public bool ShowShipToInsteadOfBillToOnPos => _showShipToInsteadOfBillToOnPos;
-    public bool HideCustomerNameOnShipToAddress => _hideCustomerNameOnShipToAddress;
 
     /// <summary>
     /// Only ship-to lines with Ordered &gt; 0 count. A ship-to line whose quantity is zero or
@@ -397,9 +389,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         !IsDelivery &&
         !OrderItemsExistDelivery ||
         _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress,
-            HideCustomerNameOnShipToAddress);
-
-    public SellingItemModel SelectedItem => _selectedItem;
+            HideCustomerNameOnShipToAddress, false);
     public bool SimulatePaymentEdit { get; set; }
 
     /// <summary>

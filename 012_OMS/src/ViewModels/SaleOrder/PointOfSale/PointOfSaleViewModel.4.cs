@@ -44,30 +44,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
     public partial class PointOfSaleViewModel
     {
-        public string CustomerTypeName { get => _customerTypeName; }
-        public decimal? CreditLimit { get => _creditLimit; }
         public bool HasLimitInfo => CreditLimit != null || !string.IsNullOrEmpty(PaymentTerm);
-        public string CustomerPhoneNumberSearch => _customePhoneNumberSearch;
-        public bool IsAnonymous => _isAnonymous;
         public string NoCustomerMessage => Resources.Dictionary.m_NoCustomerMessage;
-        public string ItemsSearch => _itemsSearch;
         public bool IsOpenSaleOrder => !IsNewSaleOrder && SalesOrderStatus.IsOpen();
         /// <summary>
         /// The payment button is not needed when the total is zero or nothing remains due.
         /// </summary>
         public bool IsNotNeedPaymentButton => Total == decimal.Zero || (PaymentPanel as IEditViewModelWithPayment)?.PaymentViewModel?.AmountDue == decimal.Zero;
-        public bool ShowCustomerAddressInfo => _showCustomerAddressInfo;
-        public decimal? Balance => _balance;
-        public ObservableCollection<PresetTimeSettingDto> PresetTimes => _presetTimes;
-        public ObservableCollection<PresetDaySettingDto> PresetDays => _presetDays;
-        /// <summary>
-        /// The rate is shown with up to two decimals. For example, 12.5 displays as "Discount
-        /// (-12.5%)".
-        /// </summary>
-        public string DiscountInfo => DiscountRate.HasValue == false ? "Discount" : $"Discount (-{DiscountRate:#,0.##}%)";
-        public decimal ItemsDiscountAmount => _itemsDiscountAmount;
         public bool IgnoreCustomItemTaxCodes => Warehouse?.IgnoreCustomItemTaxCodes ?? false;
-        public string NoteText => _noteText;
 
         public bool SupportTax { get; set; }
         public bool DontAutomaticallyAllocateFromStorageLocation { get; set; }
@@ -84,10 +68,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public bool CanSaveWithoutPayment { get; set; }
         public bool NotNeedSalesRep { get; set; }
         public bool CompanyRequiresCustomerPo { get; set; }
-        /// <summary>
-        /// Anonymous customers never require a customer PO.
-        /// </summary>
-        public bool CustomerPoRequired => CompanyRequiresCustomerPo && SelectedCustomer?.IsAnonymous == false;
         public bool CustomerPoRequiredByCustomerValidationEnabled => !_isCustomerPoRequirementValidationSuppressed && CustomerPoRequiredByCustomer;
         public bool ExcludeWarehouseTypeStores { get; set; }
         public bool ExcludeSalesTypeInAllocationStores { get; set; }
@@ -99,10 +79,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public bool ShippingZoneRequired { get; set; }
         public bool ShowTaxItemOnlyFromStoreOnPos { get; set; }
-        public bool IsCustomerPoNumberUnique => _isCustomerPoNumberUnique;
         public bool FocusCustomerByDefaultOnPOS { get; set; }
         public bool FocusItemSearchByDefaultOnPOS { get; set; }
-        public CustomerHoldOnInfoModel CustomerHoldOnInfo => _customerHoldOnInfo;
 
         /// <summary>
         /// An order is treated as on hold only when the hold is not due to a past-due account.
@@ -112,27 +90,27 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public bool ShowCustomerDisplayName { get; set; }
         public bool POSIncreaseQTYForSameItemsAfterSearchOrScan { get; set; }
         public bool FreightIsRequiredOnPOS { get; set; }
-        public bool NextItemShouldIncrease => _nextItemShouldIncrease;
+        public bool NextItemShouldIncrease { get => _nextItemShouldIncrease; set => SetProperty(() => NextItemShouldIncrease, ref _nextItemShouldIncrease, value); }
         public bool HideConvertToSoButton => _hideConvertToSoButton;
         public bool HideCreditHoldButton => _hideCreditHoldButton;
         public bool HideSaveButton => _hideSaveButton;
-        public bool IsReturn => _isReturn;
+        public bool IsReturn { get => _isReturn; set => SetProperty(() => IsReturn, ref _isReturn, value); }
         public bool HasReceipt { get; set; }
         public bool ReturnOnlyOnAccount { get; set; }
         public WarehouseDto ReturnWarehouse { get; set; }
-        public decimal? ItemQtyMultiplicator => _itemQtyMultiplicator;
-        public decimal? ItemMultiplicatorRate => _itemMultiplicatorRate;
+        public decimal? ItemQtyMultiplicator { get => _itemQtyMultiplicator; set => SetProperty(() => ItemQtyMultiplicator, ref _itemQtyMultiplicator, value); }
+        public decimal? ItemMultiplicatorRate { get => _itemMultiplicatorRate; set => SetProperty(() => ItemMultiplicatorRate, ref _itemMultiplicatorRate, value); }
         public int TotalItemsCount => _totalItemsCount;
         public decimal TotalItemsQty => _totalItemsQty;
         public bool IsVisibleInfoPanel => _isVisibleInfoPanel;
-        public bool IsValidInfoPanel => _isValidInfoPanel;
+        public bool IsValidInfoPanel { get => _isValidInfoPanel; set => SetProperty(() => IsValidInfoPanel, ref _isValidInfoPanel, value); }
         public bool SuppressCalculateAmount { get; set; }
         public bool UseLabels { get; set; }
         public bool UseBrands { get; set; }
         public bool ShowBrandsInSearch { get; set; }
         public bool UseCases { get; set; }
         public bool AutomaticallyRoundUpQty { get; set; }
-        public bool ShowTax => _showTax;
+        public bool ShowTax { get => _showTax; set => SetProperty(() => ShowTax, ref _showTax, value); }
         public ObservableCollection<LabelDto> Labels => _labels;
         public ObservableCollection<BrandDto> Brands => _brands;
         
@@ -652,32 +630,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 }
 
                 break;
-            }
-        }
-
-        /// <summary>
-        /// Misc items get the rate entered in the dialog, or zero if none was entered. They also
-        /// get a description that records the barcode that was not found.
-        /// </summary>
-        private async Task AddItemDialog(AddItemDialogModel model)
-        {
-            if (model.IsMisc)
-            {
-                var hashItemDialog = new DialogControl<AddMiscItemDialogModel>(typeof(PosAddMiscItemDialog));
-
-                var miscItemResult = await hashItemDialog.ShowDialog<string>(model.Name, "Misc Item");
-
-                if (miscItemResult?.Item != null)
-                {
-                    var item = miscItemResult.Item;
-                    await SelectItem(item, null, true, true, null, false, false, true);
-                    SelectedOrderItem.Rate = miscItemResult.Rate ?? default(decimal);
-                    SelectedOrderItem.AddDescription(string.Format(Resources.Dictionary.m_NotFountByBarcode, miscItemResult.Barcode));
-                }
-            }
-            else
-            {
-                await QuickAddItem(model);
             }
         }
     }

@@ -111,23 +111,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        public async Task UpdateCustomerBalance(bool loadFreePayments = false)
-        {
-            CustomerBalanceInfoModel customerBalanceInfoModel = await _customerService.GetCustomerBalanceOrCreditById(
-                new CustomerModel
-                {
-                    Id = SelectedCustomer.Id
-                },
-                new CustomerBalanceOrCreditSearchModel
-                {
-                    BalanceCreditDatePeriodFilterCriteria = BalanceCreditDatePeriodFilterCriteria.Today,
-                    Date = CDate.Now,
-                    LoadFreePayments = loadFreePayments
-                }
-            );
-            CustomerBalance = customerBalanceInfoModel.CustomerBalance;
-        }
-
         public void UpdateTaxByCustomer()
         {
             if (CurrentCustomer?.AdditionalInfo?.TaxItem != null && SupportTax)
@@ -216,24 +199,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
         }
 
-        public void RecalculateDiscount()
-        {
-            // With no order-level rate set, DiscountAmount is left as it is rather than cleared.
-            // The rate is applied to the current SubTotal, so call this after SubTotal changes.
-            if (DiscountRate != null)
-            {
-                ApplyDiscountResult result = _discountManager.ApplyDiscount(
-                    new ApplyDiscountModel
-                    {
-                        Rate = DiscountRate ?? 0M,
-                        OriginalAmount = SubTotal
-                    }
-                );
-
-                DiscountAmount = result.DiscountAmount;
-            }
-        }
-
         public void SetSelectedItemByIndex(int index)
         {
             // Out-of-range indexes, including -1 and any index at or past Count, are ignored and
@@ -296,37 +261,6 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 return false;
             }
             return true;
-        }
-
-        public async Task<bool> CreatePickOrder(IList<OrderPrintDialogTypes> createTypes, IList<OrderPrintDialogTypes> printTypes)
-        {
-            // The order must be saved first, because the pick prints dialog below uses the saved
-            // Id.
-            bool result = await SaveInternal();
-
-            if (result)
-            {
-                OrderPrintOptions printOptions = GetPrintOptions(createTypes);
-
-                var value = await _pointOfSalePrintManager.ShowPrintDialog(printOptions, printTypes);
-
-                // A null result from the print dialog means it was cancelled; the order stays
-                // saved but false is returned.
-                if (value == null)
-                {
-                    return false;
-                }
-
-                PosActionType posActionType = CheckPickupType();
-
-                // The dialog result is not used; reaching this point returns true whatever the
-                // dialog returns.
-                _ = await _navigationExplorer.ShowSaleOrderPickPrintsDialog((long)BusinessObjectType.SaleOrder, Id ?? 0, posActionType);
-
-                return true;
-            }
-
-            return false;
         }
 
         public bool CanCreatePickOrder(IList<SaleOrderItemModel> orderItems)

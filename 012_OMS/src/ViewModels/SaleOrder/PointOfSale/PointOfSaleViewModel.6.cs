@@ -19,6 +19,7 @@ using OMS.Core.Security;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Discount;
 using OMS.Domain.Models.Filter;
+using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders;
@@ -202,6 +203,17 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     public long? GetWarehouseId() => Warehouse?.Id;
 
+    public Task InitMerchantPaymentModel(MerchantPaymentInitModel model)
+    {
+        model.OrderId = Model.Id;
+        model.OrderNumber = Model.Number;
+        model.BusinessObjectType = BusinessObjectType;
+        model.CustomerId = Model.Customer?.Id;
+        model.WarehouseId = Model.Warehouse?.Id;
+
+        return Task.CompletedTask;
+    }
+
     /// <summary>
     /// The payment part uses these values to adapt itself: anonymous customers and a negative total
     /// (a refund) change which options apply. An unknown customer counts as not anonymous.
@@ -236,29 +248,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     {
         SelectedOrderItem?.DecreaseItemQty();
     }
-
-    /// <summary>
-    /// Which address line must be filled depends on HideCustomerNameOnShipToAddress. When the name
-    /// is hidden, Address1 is required; otherwise Address2 is required. City, country, state and
-    /// zip are always required. A zone id is required only when ShippingZoneRequired is set.
-    /// </summary>
-    public bool IsShippingAddressValid()
-    {
-        var isAddress1Valid = HideCustomerNameOnShipToAddress
-            ? OrderShippingAddress != null && !string.IsNullOrEmpty(OrderShippingAddress.Address1)
-            : OrderShippingAddress != null && !string.IsNullOrEmpty(OrderShippingAddress.Address2);
-
-        if (isAddress1Valid
-            && !string.IsNullOrEmpty(OrderShippingAddress.City)
-            && !string.IsNullOrEmpty(OrderShippingAddress.Country)
-            && !string.IsNullOrEmpty(OrderShippingAddress.State)
-            && !string.IsNullOrEmpty(OrderShippingAddress.Zip))
-        {
-            return ShippingZoneRequired ? OrderShippingAddress.ZoneId.HasValue : true;
-        }
-
-        return false;
-    }
     private async Task ShowTaxWarningDialog()
     {
         
@@ -276,31 +265,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             {
                 SelectedCustomer.AdditionalInfo.CustomerTaxId = customerTaxId;
             }
-        }
-    }
-
-    /// <summary>
-    /// The cached requirement is cleared so it is looked up again. Requirement validation is
-    /// suppressed while CustomerPO and the info panel are re-validated. The finally block ensures
-    /// suppression is always lifted, even if validation throws. It then raises ValidationEnabled so
-    /// bindings re-read it with suppression off.
-    /// </summary>
-    public void LoadCustomerPoRequirement()
-    {
-        _customerRequiresCustomerPo = null;
-        _isCustomerPoRequirementValidationSuppressed = true;
-
-        try
-        {
-            RaiseCustomerPoRequirementChanged();
-
-            Validate(() => CustomerPO);
-            ValidateInfoPanel();
-        }
-        finally
-        {
-            _isCustomerPoRequirementValidationSuppressed = false;
-            RaisePropertyChanged(() => CustomerPoRequiredByCustomerValidationEnabled);
         }
     }
 
@@ -326,19 +290,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         IsValidInfoPanel = ValidationManager.Validate(type.GetProperty(nameof(Warehouse)), this) == ValidationResult.Success
             && ValidationManager.Validate(type.GetProperty(nameof(SalesOrderDate)), this) == ValidationResult.Success
             && ValidationManager.Validate(type.GetProperty(nameof(CustomerPO)), this) == ValidationResult.Success;
-    }
-
-    private bool ShowUomColumn() => HasUom;
-
-    /// <summary>
-    /// The column is shown only when the user has the CreatePoRequest role and a named,
-    /// non-anonymous customer is selected.
-    /// </summary>
-    private bool ShowCreatePoRequestColumn()
-    {
-        return _securityManager.CurrentUser.Roles.Contains(UserRoles.CreatePoRequest) &&
-               SelectedCustomer != null &&
-               !IsAnonymous;
     }
 
     private async Task<bool> SearchDriversByName(SearchFilterModel filter)
@@ -388,59 +339,9 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         await SelectItem(freightItem, isUserInput: false);
     }
 
-    /// <summary>
-    /// This does nothing when the warehouse has no default delivery warehouse. With an item passed,
-    /// only that item is updated. Without one, every pick-up line is updated. CheckOtherStores is
-    /// switched on only if at least one line changed.
-    /// </summary>
-    public void TrySetDeliveryLocation(PointOfSaleItemViewModel orderItem = null)
-    {
-        if (Warehouse?.DefaultDeliveryWarehouse == null)
-        {
-            return;
-        }
-
-        var itemsWithPickupLocation = new List<PointOfSaleItemViewModel>();
-
-        if (orderItem != null)
-        {
-            itemsWithPickupLocation.Add(orderItem);
-        }
-        else
-        {
-            itemsWithPickupLocation =
-                OrderItems.Where(x => x.ActionType == PointOfSaleProcessingActionType.PickUp).ToList();
-        }
-
-        foreach (var item in itemsWithPickupLocation)
-        {
-            item.SelectedWarehouse = Warehouse?.DefaultDeliveryWarehouse;
-        }
-
-        if (itemsWithPickupLocation.Count > 0)
-        {
-            CheckOtherStores = true;
-        }
-    }
-
     private void SelectedCashRegister(CashRegisterDto dto)
     {
         SelectedCashRegisterChanged(dto).Forget();
-    }
-
-    /// <summary>
-    /// A null id is ignored. A customer that fails to load is passed on as null with the anonymous
-    /// flag set to false.
-    /// </summary>
-    private async Task CustomerSelected(long? customerId)
-    {
-        if (!customerId.HasValue)
-        {
-            return; 
-        }
-        
-        var customer = await _customerService.LoadById(customerId.Value);
-        ChangeSelectedCustomer(customer, customer?.IsAnonymous ?? false).Forget();
     }
 
     private void OfflineStatusChanged(bool isOffline)
@@ -464,60 +365,6 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         {
             CustomerTypeName = null;
         }
-    }
-
-    /// <summary>
-    /// Each line computes its own share of the order discount, and per-line rounding can leave the
-    /// total off by a few cents. Any remainder is added to the last line, and that line's rate is
-    /// recomputed from its adjusted amount. For example, a 10.00 discount over three lines of
-    /// 33.33, 33.33 and 33.34 at a 10% rate gives line discounts of 3.33 + 3.33 + 3.33 = 9.99. The
-    /// remaining 0.01 goes to the last line, making it 3.34, with a rate of about 10.02%.
-    /// </summary>
-    private void SetDiscountOnOrder(List<PointOfSaleItemViewModel> itemsWithoutDiscount, DiscountPriceResult outputResult)
-    {
-        itemsWithoutDiscount
-            .ForEach(x => x.SetDiscount(outputResult));
-
-        if (itemsWithoutDiscount.Sum(x => x.DiscountAmount) == outputResult.DiscountAmount)
-        {
-            return;
-        }
-
-        var diff = outputResult.DiscountAmount - itemsWithoutDiscount.Sum(x => x.DiscountAmount);
-        var last = itemsWithoutDiscount.Last();
-
-        last.DiscountAmount += diff;
-
-        // The rate is recomputed only when both amounts are known, so null values never reach the
-        // division.
-        if (last.DiscountAmount is not null && last.Amount is not null)
-        {
-            last.DiscountRate = RoundHelper
-                .RoundRate((decimal)last.DiscountAmount / (decimal)last.Amount * 100);
-            last.CalculateAmount();
-        }
-    }
-
-    private CustomerAddressDto Map(OrderAddressDto model, long customerId)
-    {
-        return new CustomerAddressDto
-        {
-            Address = model.Address1,
-            Address2 = model.Address2,
-            Address3 = model.Address3,
-            Country = model.Country,
-            State = model.State,
-            City = model.City,
-            Zip = model.Zip,
-            Type = model.AddressType,
-            Phone = model.Phone,
-            Phone2 = model.Phone2,
-            Name = model.Name,
-            Zone = new NameDto { Id = model.ZoneId },
-            Note = model.Notes,
-            TruckType = new NameDto { Id = model.TruckTypeId },
-            CustomerId = customerId
-        };
     }
 
     private async Task<bool?> ShowChangeCustomerWithRateDialog(string oldCustomerName, string newCustomerName)

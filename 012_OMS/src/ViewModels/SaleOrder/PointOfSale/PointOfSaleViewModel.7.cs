@@ -168,7 +168,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public bool DiscountCampaignSkipped { get; set; }
         
-        public DiscountCampaignShortModel DiscountCampaign => _discountCampaign;
+        public DiscountCampaignShortModel DiscountCampaign { get => _discountCampaign; set => SetProperty(() => DiscountCampaign, ref _discountCampaign, value); }
 
         public bool OpenDiscountCampaignPopUpAutomatically { get; set; }
 

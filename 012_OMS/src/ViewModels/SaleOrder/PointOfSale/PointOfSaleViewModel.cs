@@ -287,25 +287,25 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// Every collection below is exposed without a setter. Views stay bound to the same
         /// instance and see changes only through its contents.
         /// </summary>
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
 
         public ObservableRangeCollection<SellingItemModel> Items => _items;
 
-        public ObservableRangeCollection<SalesRepresentativeDto> SalesRepresentatives => _salesRepresentatives;
+        public ObservableRangeCollection<SalesRepresentativeDto> SalesRepresentatives { get => _salesRepresentatives; set => SetProperty(() => SalesRepresentatives, ref _salesRepresentatives, value); }
 
-        public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses => _shippingAddresses;
+        public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses { get => _shippingAddresses; set => SetProperty(() => ShippingAddresses, ref _shippingAddresses, value); }
 
-        public ObservableRangeCollection<TaxItemDto> TaxItems => _taxItems;
+        public ObservableRangeCollection<TaxItemDto> TaxItems { get => _taxItems; set => SetProperty(() => TaxItems, ref _taxItems, value); }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-        public ObservableRangeCollection<WarehouseDto> AllocationWarehouses => _allocationWarehouses;
+        public ObservableRangeCollection<WarehouseDto> AllocationWarehouses { get => _allocationWarehouses; set => SetProperty(() => AllocationWarehouses, ref _allocationWarehouses, value); }
 
-        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
+        public ObservableRangeCollection<NameDto> TruckTypes { get => _truckTypes; set => SetProperty(() => TruckTypes, ref _truckTypes, value); }
 
-        public ObservableRangeCollection<CustomerContactCardShortModel> ContactCardModels => _contactCardModels;
+        public ObservableRangeCollection<CustomerContactCardShortModel> ContactCardModels { get => _contactCardModels; set => SetProperty(() => ContactCardModels, ref _contactCardModels, value); }
 
-        public ObservableRangeCollection<NameDto> ShippingMethods => _shippingMethods;
+        public ObservableRangeCollection<NameDto> ShippingMethods { get => _shippingMethods; set => SetProperty(() => ShippingMethods, ref _shippingMethods, value); }
 
         /// <summary>
         /// This is false when OrderItems is null or empty, and true as soon as any line is drop
@@ -315,9 +315,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public bool ShowRequestDelivery => OrderItems?.Any(x => x.IsDropShip) is true;
 
-        public bool IsDropShip => _isDropShip;
+        public bool IsDropShip { get => _isDropShip; set => SetProperty(() => IsDropShip, ref _isDropShip, value); }
 
-        public bool IsWalkIn => _isWalkIn;
+        public bool IsWalkIn { get => _isWalkIn; set => SetProperty(() => IsWalkIn, ref _isWalkIn, value); }
 
         /// <summary>
         /// Assigning IsDelivery from a binding goes through SetIsDelivery with true. SetDelivery
@@ -333,9 +333,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             set => SetIsDelivery(value, true).Forget();
         }
 
-        public bool IsPickup => _isPickup;
+        public bool IsPickup { get => _isPickup; set => SetProperty(() => IsPickup, ref _isPickup, value); }
 
-        public bool IsCreatePoRequest => _isCreatePoRequest;
+        public bool IsCreatePoRequest { get => _isCreatePoRequest; set => SetProperty(() => IsCreatePoRequest, ref _isCreatePoRequest, value); }
 
         /// <summary>
         /// The command can run only when CanRecalculateTaxItemLevel allows it.
@@ -412,6 +412,22 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             RaisePropertyChanged(() => IsPickup);
             // Re-raised because the ship-to check depends on the pickup flag.
             RaisePropertyChanged(() => ValidShipToAddress);
+        }
+
+        private Task PrintTinyLabel() => _pointOfSalePrintManager.PrintTinyLabel(Model);
+
+        private Task PrintGenericLabel(BaseChildControl? window) => _pointOfSalePrintManager.PrintGenericLabel(window, Model);
+
+        private void ConvertToDraft()
+        {
+            SaleOrderActionsManagerPanelViewModel.Show(new SaleOrderActionManagerInputModel
+            {
+                SaleOrderId = Model.Id,
+                SaleOrderStatus = SalesOrderStatus.Value,
+                Action = OMS.Shared.Common.Enums.ActionsManager.ActionType.ConvertToDraft,
+                ActionDisplayName = string.Format(Resources.Dictionary.t_convertOrderToDraftActionManagerTitle, Number),
+                NextAction = OMS.Shared.Common.Enums.ActionsManager.ActionsManagerNextAction.Save,
+            });
         }
 
         #endregion

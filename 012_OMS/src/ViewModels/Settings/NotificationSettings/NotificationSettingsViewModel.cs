@@ -86,7 +86,7 @@ public class NotificationSettingsViewModel : EditViewModel
 
     protected override async Task<bool> InitializeInternal()
     {
-        var settings = await _reportNotificationSettingService.Get();
+        var settings = await _reportNotificationSettingService.List();
 
         // The collection is rebuilt on every initialization, so rows added or removed without
         // saving are lost.

@@ -406,11 +406,13 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         public bool CanIncludePickups
         {
             get => _canIncludePickups;
+            set => SetProperty(() => CanIncludePickups, ref _canIncludePickups, value);
         }
 
         public bool CanIncludeDropOffs
         {
             get => _canIncludeDropOffs;
+            set => SetProperty(() => CanIncludeDropOffs, ref _canIncludeDropOffs, value);
         }
 
         public ObservableCollection<SelectableViewModel<DocumentTagCounterDto>> RoutingTags

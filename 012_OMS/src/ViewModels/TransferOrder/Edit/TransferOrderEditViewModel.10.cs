@@ -67,39 +67,9 @@ namespace OMS.ViewModels.TransferOrder.Edit
     {
         #region Commands
 
-        public DelegateCommand AttachFilesCommand
-        {
-            get { return GetCommand(() => AttachFilesCommand, AttachFiles); }
-        }
-
-        public DelegateCommand OpenTransferRequestsCommand
-        {
-            get { return GetCommand(() => OpenTransferRequestsCommand, OpenTransferRequests, CanOpenTransferRequests); }
-        }
-
-        public DelegateCommand OpenItemListCommand
-        {
-            get
-            {
-                // Bulk add and transfer suggestion use the same guard as opening transfer
-                // requests.
-                return GetCommand(() => OpenItemListCommand, OpenItemListDetailedPanel, CanOpenTransferRequests);
-            }
-        }
-
-        public DelegateCommand SuggestTransferCommand
-        {
-            get
-            {
-                return GetCommand(() => SuggestTransferCommand, SuggestTransfer, CanOpenTransferRequests);
-            }
-        }
-
         #endregion
 
         #region Order Details
-
-        public AttachFilesListViewModel AttachFilesList { get; set; }
 
         /// <summary>
         /// Returns true only after the order is saved and its window closed. A false result means
@@ -286,150 +256,9 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         #region Events
 
-        /// <summary>
-        /// Each Esc closes only the first visible panel, in this order. Returns false when no panel
-        /// is open, so the caller can treat Esc another way.
-        /// </summary>
-        private bool EscapeHandle()
-        {
-            if (ItemListDetailedPanelViewModel.IsVisiblePanel)
-            {
-                ItemListDetailedPanelViewModel.IsVisiblePanel = false;
-
-                return true;
-            }
-
-            if (TransferOrderActionsManagerPanelViewModel.IsVisiblePanel)
-            {
-                TransferOrderActionsManagerPanelViewModel.IsVisiblePanel = false;
-
-                return true;
-            }
-
-            if (TransferRequestsListDetailedPanelViewModel.IsVisiblePanel)
-            {
-                TransferRequestsListDetailedPanelViewModel.IsVisiblePanel = false;
-
-                return true;
-            }
-
-            if (SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel)
-            {
-                SaleOrderMarkerWizardPanelViewModel.IsVisiblePanel = false;
-                return true;
-            }
-
-            if (AttachFilesList.IsVisiblePanel)
-            {
-                AttachFilesList.IsVisiblePanel = false;
-                return true;
-            }
-
-            return false;
-        }
-
         #endregion
 
         #region Methods
-
-        /// <summary>
-        /// Does nothing without an id, so queued files are uploaded only once the order has one.
-        /// </summary>
-        public async Task UploadAttachedQueue(long? id)
-        {
-            if (id == null)
-            {
-                return;
-            }
-
-            await AttachFilesList.UploadAttachedQueue(id.Value);
-        }
-
-        private async Task ItemListDetailedPanelSaved()
-        {
-            // Runs only when the item list panel left an id list in OutputParameter. Duplicate ids
-            // are dropped, and an empty list changes nothing.
-            if (ViewParams.HasValue<IList<long>>("OutputParameter"))
-            {
-                var ids = ViewParams.Get<IList<long>>("OutputParameter");
-
-                ids = ids.Distinct().ToList();
-
-                if (ids.Count == 0)
-                {
-                    return;
-                }
-
-                Wait();
-
-                // Items are loaded for the source warehouse and with transfer-order units of
-                // measure.
-                var addList = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
-                {
-                    Ids = ids,
-                    UomType = UnitOfMeasureBusinessObjectType.TransferOrder,
-                    WarehouseId = WarehouseFrom.Id
-                });
-
-                var newItems = new List<TransferOrderItemViewModel>();
-
-                foreach (var item in addList)
-                {
-                    var vm = DependencyLocatorBase.Resolve<TransferOrderItemViewModel>();
-                    vm.ParentViewModel = this;
-                    // Each row is initialized before its item is set.
-                    await vm.Initialize();
-
-                
-                    await vm.SetItemInternal(item, false, true);
-                
-                    newItems.Add(vm);
-                }
-            
-                // New rows go in before the blank entry row so it stays at the end; with no blank
-                // row they are appended.
-                var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
-
-                if (emptyItem != null)
-                {
-                    var index = OrderItems.IndexOf(emptyItem);
-
-                    OrderItems.InsertRange(newItems, index);
-                }
-                else
-                {
-                    OrderItems.AddRange(newItems);
-                }
-
-                Wait(false);
-            }
-        }
-
-        private void ItemListDetailedPanelViewModel_Saved(object sender, EventArgs e)
-        {
-            // Event handlers cannot be awaited, so the work runs fire-and-forget.
-            ItemListDetailedPanelSaved().Forget();
-        }
-
-        /// <summary>
-        /// The destination's default source warehouse comes first, then the general transfer
-        /// default. With neither, WarehouseFrom keeps its value. The shipping zone always follows
-        /// the destination and becomes null when there is none.
-        /// </summary>
-        private async Task WarehouseToChanged()
-        {
-            if (WarehouseTo?.DefaultWarehouseTransferFrom != null)
-            {
-                WarehouseFrom = WarehouseTo.DefaultWarehouseTransferFrom;
-            }
-            else if (await _warehouseService.GetDefaultForTransfers() != null)
-            {
-                WarehouseDto defaultWarehouse = await _warehouseService.GetDefaultForTransfers();
-                WarehouseFrom = defaultWarehouse;
-            }
-
-            ShippingZone = WarehouseTo?.ShippingZone;
-        }
 
         private bool ValidateCanSave()
         {
@@ -443,71 +272,9 @@ namespace OMS.ViewModels.TransferOrder.Edit
             return true;
         }
 
-        /// <summary>
-        /// Toggles selection on every real row. SelectedAll is then recomputed, so with no rows it
-        /// stays false.
-        /// </summary>
-        private void SelectAll()
-        {
-            var lst = OrderItems.Where(x => !x.IsEmptyItem).ToList();
-            var selected = !SelectedAll;
-            lst.ForEach(x => x.Selected = selected);
-            SelectedAll = lst.Count > 0 && lst.All(x => x.Selected);
-
-            RaisePropertyChanged(() => SelectedAll, doValidate: false);
-        }
-
         private bool CanReceiveByPallets()
         {
             return Model.Id != null;
-        }
-
-        private async Task<bool> SearchZones(SearchFilterModel filter)
-        {
-            var res = await _zoneService.SearchByName(new ZoneFilter(filter.GetNameFilter(), ActiveState.Active));
-
-            var resRight = res as NameDto[] ?? res.ToArray();
-            // Skip 0 means a fresh search, so the list is replaced; later pages are appended. The
-            // result tells the caller whether this page had any zones.
-            if (filter.Skip == 0)
-            {
-                Zones = new ObservableRangeCollection<NameDto>(resRight);
-            }
-            else
-            {
-                Zones.AddRange(resRight);
-            }
-
-            return resRight.Any();
-        }
-
-        private void AddZone(string name)
-        {
-            // The typed name is handed to the zone dialog through ViewParams.
-            ViewParams["AddNewSearch"] = name;
-
-            var res = _navigationExplorer.ShowZoneEditDialog();
-
-            // A cancelled or unconfirmed dialog changes nothing, and an inactive new zone is not
-            // assigned.
-            if (res.Result != null)
-            {
-                if ((bool)res.Result)
-                {
-                    var zone = res.GetOutputResult<ZoneDto>();
-
-                    if (zone.Inactive)
-                    {
-                        return;
-                    }
-
-                    ShippingZone = new NameDto
-                    {
-                        Id = zone.Id,
-                        Name = zone.Name,
-                    };
-                }
-            }
         }
 
         private void ShowAllocation()
@@ -534,11 +301,6 @@ namespace OMS.ViewModels.TransferOrder.Edit
             OrderAllocationPanelViewModel.Show();
         }
 
-        private void PrintAllocationInfo(object sender, GenericEventArgs<IList<OrderAllocationInfoGroupDto>> groups)
-        {
-            PrintAllocationInfoInternal(groups.EventData).Forget();
-        }
-
         private void OpenItemListDetailedPanel()
         {
             // Bulk add offers only carpets and rugs, filtered by both warehouses.
@@ -552,27 +314,6 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 WarehouseFrom = WarehouseFrom,
                 WarehouseTo = WarehouseTo
             });
-        }
-
-        public void UpdateOrderItemStatuses()
-        {
-            // With no rows, ItemStatuses keeps its current value.
-            if (OrderItems == null || OrderItems.Count == 0)
-            {
-                return;
-            }
-
-            // The status filter list holds each status once and leaves out None and the blank
-            // entry row.
-            var llItems = OrderItems
-                .Where(x => !x.IsEmptyItem && x.Status != TransferOrderItemStatus.None)
-                .Select(x => x.Status).ToList();
-            ItemStatuses = new ObservableRangeCollection<TransferOrderItemStatus>(llItems.Distinct());
-        }
-
-        private void AttachFiles()
-        {
-            AttachFilesList.Show();
         }
 
         #endregion

@@ -56,8 +56,6 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         public TransferRequestsListDetailedPanelViewModel TransferRequestsListDetailedPanelViewModel { get; set; }
 
-        public SaleOrderMarkerWizardPanelViewModel SaleOrderMarkerWizardPanelViewModel { get; private set; }
-
         public TransferOrderActionsManagerPanelViewModel TransferOrderActionsManagerPanelViewModel { get; set; }
 
         public TransferBulkAddItemsDetailedPanelViewModel ItemListDetailedPanelViewModel { get; set; }
@@ -193,45 +191,6 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         public TransferOrderDto InputOrderModel { get; set; }
 
-        public string ItemSearch
-        {
-            get
-            {
-                return this._itemSearch;
-            }
-        }
-
-        public string SearchQuery
-        {
-            get
-            {
-                return this._searchQuery;
-            }
-        }
-
-        public bool CanSearchItems
-        {
-            get
-            {
-                return this._canSearchItems;
-            }
-        }
-
-        public bool CanEditUnitPerCaseOnTransferOrder
-        {
-            get
-            {
-                return this._canEditUnitPerCaseOnTransferOrder;
-            }
-        }
-
-        public ObservableRangeCollection<NameDto> Zones
-        {
-            get
-            {
-                return this._zones;
-            }
-        }
         public IList<long> LinkOrderItemIds { get; set; }
         public bool ShowArea { get; set; }
         public string AreaDictionaryName { get; set; }
@@ -701,6 +660,22 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
             // Changed is cleared only after a successful quick save.
             Changed = false;
+            return true;
+        }
+
+        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape = true)
+        {
+            if (handleEscape && EscapeHandle())
+            {
+                return false;
+            }
+
+            if (!await CheckChangedAndQuickSave())
+            {
+                return false;
+            }
+
+            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
             return true;
         }
 

@@ -43,7 +43,6 @@ using OMS.View.Core.UserControls.Base;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.ViewModels.Core.AttachFiles;
-using Parameters = OMS.Models.Shared.Common.Filters.Parameters;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
 using Dictionary = OMS.Resources.Dictionary;
@@ -71,11 +70,6 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         get => Model.Status;
         set => SetProperty(() => Status, () => Model.Status, Model, value);
     }
-
-    public InitNewTransferOrderModel InitNewTransferOrderInputModel { get; set; }
-    public List<InitTransferOrderDto> InitNewTransferOrderByMultipleItemsInputModel { get; set; }
-
-    public TransferOrderDto InputOrderModel { get; set; }
 
     public ObservableCollection<OMS.Domain.Models.Note.OrderNoteModel> Notes
     {
@@ -132,11 +126,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         set => SetProperty(() => Zones, ref _zones, value);
     }
 
-    public IList<long> LinkOrderItemIds { get; set; }
     public PickedStatus? PickedStatus => Model?.PickedStatus;
-    public bool ShowArea { get; set; }
-    public string AreaDictionaryName { get; set; }
-    protected bool ExcludeSalesTypeInAllocationStores { get; set; }
 
     /// <summary>
     /// Returns true to accept the item and false only when the user cancels the duplicate prompt. A
@@ -182,80 +172,6 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         return true;
     }
 
-    public void CheckHasUom()
-    {
-        HasUom = OrderItems.Any(x => x.SelectedItem?.UnitOfMeasure != null);
-    }
-
-    public void UpdateTotal()
-    {
-        // The trailing empty row is left out so it adds nothing to any total.
-        var items = OrderItems.Where(x => !x.IsEmptyItem).ToList();
-
-        // SKUs count distinct item ids and ignore rows without one. For example, rows with ids 5,
-        // 5 and 7 give 2 SKUs while their quantities are all summed.
-        var totalSku = items.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).Distinct().ToList().Count;
-        var totalCases = items.Sum(x => x.CasePack);
-        var totalPallets = items.Sum(x => x.NumberOfPallets);
-
-        // A null Qty counts as 0. Total is updated even when the panel has no delivery totals.
-        Total = items.Sum(x => x.Qty.GetValueOrDefault());
-
-        if (TransactionPanel?.DeliveryTotals != null)
-        {
-            TransactionPanel.DeliveryTotals.TotalQty    = Total;
-            TransactionPanel.DeliveryTotals.TotalSku    = totalSku;
-            TransactionPanel.DeliveryTotals.TotalCases  = totalCases;
-            TransactionPanel.DeliveryTotals.TotalPallets = totalPallets;
-        }
-    }
-
-    /// <summary>
-    /// Adds a blank entry row only when none exists, so repeated calls never stack blank rows.
-    /// </summary>
-    public void CheckAddEmptyItem()
-    {
-        if (OrderItems.Count(x => x.IsEmptyItem) == 0)
-        {
-            var model = CreateEmptyItem();
-            OrderItems.Add(model);
-        }
-    }
-
-    /// <summary>
-    /// Row filter for the item list. The empty row and rows with no item chosen always stay
-    /// visible, so new lines can still be entered while a filter is active. Any object that is not
-    /// a TransferOrderItemViewModel is hidden.
-    /// </summary>
-    public bool Filter(object obj)
-    {
-        if (obj is TransferOrderItemViewModel item)
-        {
-            // Allow empty item
-            if (item.IsEmptyItem)
-            {
-                return true;
-            }
-
-            if (item.SelectedItem == null)
-            {
-                return true;
-            }
-
-            // Name match is a case-insensitive substring test. The status filter applies only to
-            // rows that pass the name test.
-            if (string.IsNullOrEmpty(ItemSearch) || item.SelectedItem.Name.ToUpperInvariant().Contains(ItemSearch.ToUpperInvariant()))
-            {
-                if (!SelectedItemStatus.HasValue || item.Status == SelectedItemStatus)
-                {
-                    return true;
-                }
-            }
-        }
-
-        return false;
-    }
-
     public async Task<bool> QuickSave()
     {
         if (!ValidateCanSave())
@@ -283,65 +199,6 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         await RefreshDataInternal(false);
         Wait(false);
         return true;
-    }
-
-    /// <summary>
-    /// Does nothing when the panel has no delivery totals. Display flags are set before Initialize,
-    /// and totals are filled afterwards so they reflect the current rows.
-    /// </summary>
-    public async Task InitDeliveryTotals()
-    {
-        if (TransactionPanel?.DeliveryTotals == null)
-        {
-            return;
-        }
-
-        TransactionPanel.ShowDeliveryTotals = true;
-        TransactionPanel.DeliveryTotals.IsExpanded = true;
-        TransactionPanel.DeliveryTotals.HideTotalAmount = true;
-        TransactionPanel.DeliveryTotals.ShowTotalCases = ShowNumOfCasesColumn();
-        TransactionPanel.DeliveryTotals.ShowTotalPallets = ShowNumOfPalletsColumn();
-        await TransactionPanel.DeliveryTotals.Initialize();
-        UpdateTotal();
-    }
-
-    protected override void InitViewParamsInternal()
-    {
-        base.InitViewParamsInternal();
-
-        if (ViewParams.HasValue<long?>("Id"))
-        {
-            Id = ViewParams.Get<long?>("Id");
-        }
-
-        // InputParameter may hold either one init model or a list of them. The single model is
-        // checked first, and at most one of the two properties is set.
-        if (ViewParams.HasValue<InitNewTransferOrderModel>("InputParameter"))
-        {
-            InitNewTransferOrderInputModel = ViewParams.Get<InitNewTransferOrderModel>("InputParameter");
-        }
-        else if (ViewParams.HasValue<List<InitTransferOrderDto>>("InputParameter"))
-        {
-            InitNewTransferOrderByMultipleItemsInputModel = ViewParams.Get<List<InitTransferOrderDto>>("InputParameter");
-        }
-
-        if (ViewParams.HasValue<IList<long>>("LinkOrderItemIds"))
-        {
-            LinkOrderItemIds = ViewParams.Get<IList<long>>("LinkOrderItemIds");
-        }
-    }
-
-    /// <summary>
-    /// On refresh only LinkOrderItemIds is re-read. Id and the init input keep their first values.
-    /// </summary>
-    protected override Task RefreshViewParamsInternal()
-    {
-        if (ViewParams.HasValue<IList<long>>("LinkOrderItemIds"))
-        {
-            LinkOrderItemIds = ViewParams.Get<IList<long>>("LinkOrderItemIds");
-        }
-
-        return Task.CompletedTask;
     }
 
     protected override void AttachEvents()
@@ -414,28 +271,4 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         ColumnSelector?.Destroy();
     }
 
-    /// <summary>
-    /// Saving is blocked while the rows are not loaded. Validation errors on the blank entry row
-    /// are ignored.
-    /// </summary>
-    protected override bool CanSave(BaseChildControl window)
-    {
-        if (OrderItems == null)
-        {
-            return false;
-        }
-
-        var generalCanSave = base.CanSave(window);
-
-        var canSaveItems = OrderItems
-            .Where(x => !x.IsEmptyItem)
-            .All(x => !x.HasErrors);
-
-        return generalCanSave && canSaveItems;
-    }
-
-    protected override async Task<bool> Save(BaseChildControl window)
-    {
-        return await SaveInternal(window, false);
-    }
 }

@@ -150,9 +150,9 @@ namespace OMS.ViewModels.Vendor.ContactCard
 
             // The setting is read once per initialization, and SupportAvailableOrder does not pick
             // up later changes.
-            _supportAvailableOrder = (await _companySettingsProvider.GetCompanySettings()).SupportAvailableOrder;
+            _supportAvailableOrder = (await _companySettingsProvider.Get()).SupportAvailableOrder;
 
-            var cards = await _vendorService.LoadContactCards(ParentViewModel.VendorEdit.Id);
+            var cards = await _vendorService.GetContactCards(ParentViewModel.VendorEdit.Id.Value);
 
             foreach (var item in cards)
             {
@@ -168,7 +168,7 @@ namespace OMS.ViewModels.Vendor.ContactCard
 
             // Groups load after the cards, so group initialization can refer to cards already in
             // the list.
-            var groups = await _vendorService.LoadContactGroups(ParentViewModel.VendorEdit.Id);
+            var groups = await _vendorService.LoadContactGroups(ParentViewModel.VendorEdit.Id.Value);
 
             await InitContactGroups(groups);
 

@@ -117,7 +117,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => _customers = value; }
 
-        public bool IsEmptyItem => _isEmptyItem;
+        public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
         public bool HasLinkedExpenses { get => _hasLinkedExpenses; set => _hasLinkedExpenses = value; }
 

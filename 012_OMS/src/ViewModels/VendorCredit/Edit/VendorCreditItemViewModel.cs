@@ -158,9 +158,9 @@ namespace OMS.ViewModels.VendorCredit.Edit
     [ActionRule(Order = 1, Action = "ValidateLocation", ErrorMessage = "Not enough on selected location", ValidateNullValue = true)]
     public virtual InventoryLocationDto SelectedLocation { get => Model.InventoryLocation; set => Model.InventoryLocation = value; }
 
-    public bool HasLinkedExpenses => _hasLinkedExpenses;
+    public bool HasLinkedExpenses { get => _hasLinkedExpenses; set { _hasLinkedExpenses = value; RaisePropertyChanged(() => HasLinkedExpenses); } }
 
-    public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+    public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(() => Customers); } }
 
     /// <summary>
     /// Location is neither shown nor required for non-tracked orders, or when no item is chosen, or
@@ -170,30 +170,30 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
     public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
 
-    public bool ShowNegativeInventoryWarning => _showNegativeInventoryWarning;
+    public bool ShowNegativeInventoryWarning { get => _showNegativeInventoryWarning; set { _showNegativeInventoryWarning = value; RaisePropertyChanged(() => ShowNegativeInventoryWarning); } }
 
     /// <summary>
     /// Allocation applies only to the location the line was loaded with.
     /// </summary>
     public decimal AllocatedInOriginalLocation => OriginalInventoryLocationId == SelectedLocation?.Id ? Model.AllocatedInOriginalLocation : decimal.Zero;
 
-    public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
+    public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set { _locations = value; RaisePropertyChanged(() => Locations); } }
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableValidation))]
-    public SellingItemModel SelectedItem => Model.Item;
+    public SellingItemModel SelectedItem { get => Model.Item; set { Model.Item = value; RaisePropertyChanged(() => SelectedItem); } }
 
     [RequiredRule(Order = 0)]
     public virtual decimal? ItemCost { get => Model.ItemCost; set => Model.ItemCost = value; }
 
     public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
-    public IList<string> LinkedExpenses => _linkedExpenses;
+    public IList<string> LinkedExpenses { get => _linkedExpenses; set { _linkedExpenses = value; RaisePropertyChanged(() => LinkedExpenses); } }
 
     public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
 
     public ObservableCollection<OMS.Models.Shared.Notes.TagModel> Tags => Model.Tags;
 
-    public ObservableRangeCollection<SellingItemModel> Items => _items;
+    public ObservableRangeCollection<SellingItemModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
     public bool NeedQty => _needQty;
 
@@ -216,7 +216,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
        IsEnableValidationProperty = nameof(BillQtyValidationEnabled),
        ErrorMessage = "The Return QTY couldn`t be more than {0:#,0.##}")]
     [NotNegativeRule(Order = 2)]
-    public virtual decimal? Qty => Model.Qty;
+    public virtual decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
 
     public virtual decimal? QtyCasePack
     {
@@ -262,9 +262,9 @@ namespace OMS.ViewModels.VendorCredit.Edit
       }
     }
 
-    public CartonCBMRuleDto SelectedCartonCBMRule => Model.CartonCBMRule;
+    public CartonCBMRuleDto SelectedCartonCBMRule { get => Model.CartonCBMRule; set { Model.CartonCBMRule = value; RaisePropertyChanged(() => SelectedCartonCBMRule); } }
 
-    public decimal? CBM => Model.CBM;
+    public decimal? CBM { get => Model.CBM; set { Model.CBM = value; RaisePropertyChanged(() => CBM); } }
 
     public virtual decimal? CasePack => Model.CasePack;
 
@@ -291,16 +291,16 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
     public bool IsDamaged => Model.IsDamaged;
 
-    public bool CanChangeItemCost => _canChangeItemCost;
+    public bool CanChangeItemCost { get => _canChangeItemCost; set { _canChangeItemCost = value; RaisePropertyChanged(() => CanChangeItemCost); } }
 
     [RequiredRule(IsDisableValidationProperty = nameof(NotNeedUnitOfMeasure))]
-    public UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
+    public UnitOfMeasureDto SelectedUnitOfMeasure { get => Model.UnitOfMeasure; set { Model.UnitOfMeasure = value; RaisePropertyChanged(() => SelectedUnitOfMeasure); } }
 
-    public CustomerShortDto Customer => Model.Customer;
+    public CustomerShortDto Customer { get => Model.Customer; set { Model.Customer = value; RaisePropertyChanged(() => Customer); } }
 
     public bool Billable => Model.Billable;
 
-    public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+    public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set { _unitOfMeasures = value; RaisePropertyChanged(() => UnitOfMeasures); } }
 
     public bool IsDescriptionChanged
     {
@@ -620,6 +620,20 @@ namespace OMS.ViewModels.VendorCredit.Edit
     {
       _archiveItemManager?.AddSearchResultFromArchive.Remove(AddSearchResultFromArchiveEventHandler);
       base.DestroyInternal();
+    }
+
+    private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+    {
+        return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+        {
+            QtyCasePack = Model.QtyCasePack,
+            CasePack = Model.CasePack,
+            CasePerPallet = Model.CasePerPallet,
+            NumberOfPallets = Model.NumberOfPallets,
+            Qty = Qty,
+            UnitOfMeasure = SelectedUnitOfMeasure,
+            CartonCbmRule = SelectedCartonCBMRule
+        };
     }
 
     private void ApplyCartonCaseManagerResult(CartonCaseManagerResult result)

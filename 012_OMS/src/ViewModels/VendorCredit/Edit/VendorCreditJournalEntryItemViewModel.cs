@@ -53,7 +53,7 @@ public class VendorCreditJournalEntryItemViewModel : EditViewModel<VendorCreditJ
 
     #region Properties
 
-    public bool IsChartOfAccountReadOnly => _isChartOfAccountReadOnly;
+    public bool IsChartOfAccountReadOnly { get => _isChartOfAccountReadOnly; set { _isChartOfAccountReadOnly = value; RaisePropertyChanged(() => IsChartOfAccountReadOnly); } }
 
     public VendorCreditViewModel ParentViewModel
     {

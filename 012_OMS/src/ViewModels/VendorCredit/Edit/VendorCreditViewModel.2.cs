@@ -41,35 +41,9 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         set => SetProperty(() => Expences, ref _expences, value);
     }
 
-    public List<VendorCreditJournalEntryItemViewModel> VendorCreditJournalEntryItemViewModels
-    {
-        get => _vendorCreditJournalEntryItemViewModels;
-        set => SetProperty(() => VendorCreditJournalEntryItemViewModels, ref _vendorCreditJournalEntryItemViewModels, value);
-    }
 
-    public bool ShowJournalEntryTab
-    {
-        get => _showJournalEntryTab;
-        set => SetProperty(() => ShowJournalEntryTab, ref _showJournalEntryTab, value);
-    }
 
-    public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
-    {
-        get => _chartOfAccounts;
-        set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value);
-    }
 
-    /// <summary>
-    /// Vendor list
-    /// </summary>
-    public ObservableRangeCollection<VendorListDto> Vendors
-    {
-        get => _vendors;
-        set
-        {
-            SetProperty(() => Vendors, ref _vendors, value);
-        }
-    }
 
     /// <summary>
     /// Selected vendor
@@ -108,15 +82,6 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         get => SelectedVendor?.PaymentTerm?.Name;
     }
 
-    /// <summary>
-    /// Selected vendor credit item
-    /// </summary>
-    public VendorCreditItemViewModel SelectedItem
-    {
-        // Alias for SelectedOrderItem, so both names always refer to the same item.
-        get => SelectedOrderItem;
-        set => SelectedOrderItem = value;
-    }
 
     /// <summary>
     /// Gets linked landed cost orders Document Ids
@@ -211,23 +176,7 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         set => SetProperty(() => Notes, Model, value);
     }
 
-    /// <summary>
-    ///  Subtotal
-    /// </summary>
-    public decimal SubTotal
-    {
-        get => _subTotal;
-        set => SetProperty(() => SubTotal, ref _subTotal, value);
-    }
 
-    /// <summary>
-    ///  Expense Total
-    /// </summary>
-    public decimal ExpenseTotal
-    {
-        get => _expenseTotal;
-        set => SetProperty(() => ExpenseTotal, ref _expenseTotal, value);
-    }
 
     /// <summary>
     /// Total
@@ -320,32 +269,8 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         set => SetProperty(() => CanApprove, ref _canApprove, value);
     }
 
-    /// <summary>
-    /// Transaction panel
-    /// </summary>
-    public TransactionPanelViewModel TransactionPanel
-    {
-        get => _transactionPanel;
-        set => SetProperty(() => TransactionPanel, ref _transactionPanel, value);
-    }
 
-    /// <summary>
-    /// Warehouse list
-    /// </summary>
-    public ObservableRangeCollection<WarehouseDto> Warehouses
-    {
-        get => _warehouses;
-        set => SetProperty(() => Warehouses, ref _warehouses, value);
-    }
 
-    /// <summary>
-    /// Zone list
-    /// </summary>
-    public ObservableRangeCollection<NameDto> Zones
-    {
-        get => _zones;
-        set => SetProperty(() => Zones, ref _zones, value);
-    }
 
     /// <summary>
     /// shipping zone
@@ -373,7 +298,6 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         set => SetProperty(() => RequestedPickupDate, Model, value);
     }
 
-    public AsyncDelegateCommand<SearchFilterModel> SearchZonesCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchZonesCommand, SearchZones);
 
     #endregion
 

@@ -48,22 +48,8 @@ namespace OMS.ViewModels.VendorCredit.Edit;
 
 public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<VendorCreditModel, VendorCreditItemModel, VendorCreditItemViewModel>, ISyncEntityViewModel, IIdModel, IHandleEscOrder, IAskAndQuickSaveViewModel<VendorCreditModel>
 {
-    public async void AddNewVendor(string vendorName)
-    {
-        // The typed name pre-fills the vendor dialog, which is opened in input mode.
-        ViewParams["AddNewSearch"] = vendorName;
-        ViewParams["InputParameter"] = true;
-        VendorModel vendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorModel>();
-        // A cancelled dialog, or a vendor without an Id, leaves the list and the selection
-        // unchanged.
-        if (vendor != null && vendor.Id.HasValue)
-        {
-            VendorListDto lookupItem = await _vendorService.LoadById(vendor.Id.Value);
-            // Insert the vendor before selecting it, so the selection is an item of the list.
-            base.Vendors.Insert(0, lookupItem);
-            SelectedVendor = lookupItem;
-        }
-    }
+
+    public Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape = true) => EscapeHandleView(window, handleEscape);
 
     public async Task<bool> EscapeHandleView(IBaseChildControl window, bool handleEscape)
     {
@@ -140,7 +126,7 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         return true;
     }
 
-    protected override async Task<bool> AttentionNeeded(OMS.Shared.Common.Enums.BusinessObjectType itemType, long? entityId, AttentionNeededReasonDto existingReason)
+    protected async Task<bool> AttentionNeeded(OMS.Shared.Common.Enums.BusinessObjectType itemType, long? entityId, AttentionNeededReasonDto existingReason)
     {
         if (!entityId.HasValue)
             return false;

@@ -341,9 +341,8 @@ namespace OMS.ViewModels.VendorCredit.Edit
             set => OrderItems = value;
         }
 
-        public ObservableRangeCollection<VendorCreditExpenseViewModel> Expences => _expences;
-        public System.Collections.Generic.List<VendorCreditJournalEntryItemViewModel> VendorCreditJournalEntryItemViewModels => _vendorCreditJournalEntryItemViewModels;
-        public bool ShowJournalEntryTab => _showJournalEntryTab;
+        public System.Collections.Generic.List<VendorCreditJournalEntryItemViewModel> VendorCreditJournalEntryItemViewModels { get => _vendorCreditJournalEntryItemViewModels; set { _vendorCreditJournalEntryItemViewModels = value; RaisePropertyChanged(() => VendorCreditJournalEntryItemViewModels); } }
+        public bool ShowJournalEntryTab { get => _showJournalEntryTab; set { _showJournalEntryTab = value; RaisePropertyChanged(() => ShowJournalEntryTab); } }
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {
             get => _chartOfAccounts;
@@ -354,17 +353,12 @@ namespace OMS.ViewModels.VendorCredit.Edit
             get => _vendors;
             private set { _vendors = value; RaisePropertyChanged(() => Vendors); }
         }
-        public string PaymentTerms => SelectedVendor?.PaymentTerm?.Name;
         public VendorCreditItemViewModel SelectedItem
         {
             get => SelectedOrderItem;
             set => SelectedOrderItem = value;
         }
 
-        public bool HasUnlinkedLandedCost { get; set; }
-        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries => _customDictionaries;
-        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields => _customFields;
-        public VendorCreditExpenseViewModel SelectedExpence => _selectedExpence;
         public decimal SubTotal
         {
             get => _subTotal;
@@ -375,9 +369,6 @@ namespace OMS.ViewModels.VendorCredit.Edit
             get => _expenseTotal;
             private set { _expenseTotal = value; RaisePropertyChanged(() => ExpenseTotal); }
         }
-        public bool IsView => _isView;
-        public bool IsNew => _isNew;
-        public bool CanApprove => _canApprove;
         public TransactionPanelViewModel TransactionPanel
         {
             get => _transactionPanel;

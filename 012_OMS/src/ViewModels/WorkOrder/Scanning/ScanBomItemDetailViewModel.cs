@@ -170,7 +170,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     public string? ItemBarcode
     {
         get => _itemBarcode;
-        private set
+        set
         {
             _itemBarcode = value;
             RaisePropertyChanged(() => ItemBarcode);

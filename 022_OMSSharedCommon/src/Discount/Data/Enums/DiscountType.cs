@@ -27,5 +27,7 @@ namespace OMS.Shared.Common.Discount.Data.Enums
         ExtendedPrice = 7,
         [Description("Percent")]
         Percent = 8,
+        [Description("Fixed Price")]
+        FixedPrice = 9,
     }
 }

@@ -7,5 +7,8 @@ public enum SimpleWorkOrderType
 {
     Default = 0,
 
-    Template = 1
+    Template = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    WorkOrder = 2,
 }

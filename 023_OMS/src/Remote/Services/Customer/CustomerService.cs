@@ -344,7 +344,10 @@ namespace OMS.Remote.Services.Customer
                                                                          bool skipChannelCustomers = false,
                                                                          bool searchByPhoneNumberOnly = false,
                                                                          bool displayNameOnReports = false,
-                                                                         IList<long> skipIds = null)
+                                                                         IList<long> skipIds = null,
+                                                                         bool showDisplayName = false,
+                                                                         bool withPostCodes = false,
+                                                                         bool eCommerceOnly = false)
         {
             // Builds a paged name filter; with showWithInactive false, only active customers are
             // matched.
@@ -355,12 +358,14 @@ namespace OMS.Remote.Services.Customer
                                  Skip = filter.Skip,
                                  Take = filter.Take,
                                  ActiveState = showWithInactive ? ActiveState.All : ActiveState.Active,
-                                 ReturnCustomerDisplayName = returnCustomerDisplayName,
+                                 ReturnCustomerDisplayName = returnCustomerDisplayName || showDisplayName,
                                  SkipChannelCustomers = skipChannelCustomers,
                                  SalesRepresentativeId = salesRepId,
                                  SearchByPhoneNumberOnly = searchByPhoneNumberOnly,
                                  DisplayNameOnReports = displayNameOnReports,
-                                 SkipIds = skipIds
+                                 SkipIds = skipIds,
+                                 WithPostCodes = withPostCodes,
+                                 ECommerceOnly = eCommerceOnly
                              };
 
             IList<CustomerShortDto> result;

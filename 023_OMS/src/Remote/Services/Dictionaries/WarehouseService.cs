@@ -34,9 +34,9 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
         _httpClient.SetRootSegments("Dictionaries", "Warehouse");
     }
 
-    public async Task<IList<WarehouseDto>> GetAll(bool showInactive = true)
+    public async Task<IList<WarehouseDto>> GetAll(bool showInactive = true, bool eCommerceOnly = false)
     {
-        return (await _httpClient.GetList<object, WarehouseDto>("GetAll", new { showInactive })).List.ToList();
+        return (await _httpClient.GetList<object, WarehouseDto>("GetAll", new { showInactive, eCommerceOnly })).List.ToList();
     }
 
     public async Task<IList<WarehouseDto>> GetAllByAllocationType(Shared.Common.Enums.WarehouseAllocationType? warehouseAllocationType)

@@ -524,6 +524,12 @@ namespace OMS.Remote.Services.Item
             return list.List;
         }
 
+        public async Task<IList<ItemInvoiceDto>> GetTransactionHistory(CustomerItemInvoiceRequestModel model)
+        {
+            var list = await _httpClient.PostList<CustomerItemInvoiceRequestModel, ItemInvoiceDto>("GetTransactionHistory", model);
+            return list.List;
+        }
+
         public async Task<IList<ItemCostExtendedDto>> LoadItemCosts(IList<ItemUomParamDto> param, long? vendorId)
         {
             var model = new LoadItemCostParam
@@ -683,6 +689,16 @@ namespace OMS.Remote.Services.Item
                 {
                     name = name,
                     id = id
+                }).ConfigureAwait(false);
+        }
+
+        public async Task<bool> CanLoadItemsForMultipleWarehouses(long? warehouseId)
+        {
+            return await _httpClient.Get<object, bool>(
+                "CanLoadItemsForMultipleWarehouses",
+                new
+                {
+                    warehouseId = warehouseId
                 }).ConfigureAwait(false);
         }
 
@@ -1541,6 +1557,13 @@ namespace OMS.Remote.Services.Item
                     itemId = itemId,
                     unitOfMeasureId = unitOfMeasureId
                 }).ConfigureAwait(false);
+            return list.List.ToList();
+        }
+
+        public async Task<IList<CostHistoryListItemDto>> LoadCostHistoryForSellingItem(ItemListCostHistoryFilter filter)
+        {
+            var list = await _httpClient.PostList<ItemListCostHistoryFilter, CostHistoryListItemDto>(
+                "LoadCostHistoryForSellingItem", filter).ConfigureAwait(false);
             return list.List.ToList();
         }
 

@@ -134,6 +134,16 @@ namespace OMS.Remote.Services.Payment
             return _paymentMapper.Map(result);
         }
 
+        public async Task<ReceivePaymentModel> LoadPayments(IList<long> invoiceIds, bool withRefund)
+        {
+            var result = await _httpClient.Post<LoadPaymentsModel, PaymentDto>("LoadPayment", new LoadPaymentsModel
+            {
+                OrderIds = invoiceIds,
+                WithRefund = withRefund
+            });
+            return _paymentMapper.Map(result);
+        }
+
         public async Task<ReceivePaymentModel> LoadPaymentsBySaleOrder(long saleOrderId)
         {
             var result = await _httpClient.Get<object, PaymentDto>("LoadPaymentBySaleOrder", new {saleOrderId });

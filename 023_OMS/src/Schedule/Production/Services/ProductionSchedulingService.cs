@@ -259,6 +259,12 @@ namespace OMS.Schedule.Production.Services
             await _httpClient.Post<IdsModel, bool>("DeleteSchedulings", request);
         }
 
+        public async Task DeleteRequests(IList<long> ids)
+        {
+            var request = new IdsModel { Ids = ids };
+            await _httpClient.Post<IdsModel, bool>("DeleteRequests", request);
+        }
+
         /// <summary>
         /// Only the job item id and target status of each DTO are sent; all other fields are
         /// ignored.

@@ -16,4 +16,5 @@ public enum RequestExceptionType
     // Read by the code, not declared in the first commit: values continue after the highest.
     LockedByExternal = 7,
     Connection = ConnectionFailed,
+    ApplicationException = 8,
 }

@@ -12,4 +12,6 @@ public enum ECommerceShippingSortType
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Price = 3,
+    [Description("Min Cost")]
+    MinCost = 4,
 }

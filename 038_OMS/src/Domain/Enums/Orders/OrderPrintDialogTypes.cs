@@ -49,4 +49,76 @@ public enum OrderPrintDialogTypes
     PalletAddressLabels = 76,
     [Description("Pallet Destination Label")]
     PalletDestinationLabel = 77,
+    [Description("Customer Credit Pdf")]
+    CustomerCreditPdf = 78,
+    [Description("Gift Card Receipt")]
+    GiftCardReceipt = 79,
+    [Description("Gift Card Receipt Pdf")]
+    GiftCardReceiptPdf = 80,
+    [Description("Invoice Pdf")]
+    InvoicePdf = 81,
+    [Description("Order")]
+    Order = 82,
+    [Description("Order Pos Gift")]
+    OrderPosGift = 83,
+    [Description("Order Sheet")]
+    OrderSheet = 84,
+    [Description("Pack Slip")]
+    PackSlip = 85,
+    [Description("Packing Slip Pdf")]
+    PackingSlipPdf = 86,
+    [Description("Pdf Receipt")]
+    PdfReceipt = 87,
+    [Description("Pick And Hold")]
+    PickAndHold = 88,
+    [Description("Pick List Pdf")]
+    PickListPdf = 89,
+    [Description("Picking")]
+    Picking = 90,
+    [Description("Print Pick Ticket")]
+    PrintPickTicket = 91,
+    [Description("Receipt Gift Copy")]
+    ReceiptGiftCopy = 92,
+    [Description("Receipt Or Invoice Pdf")]
+    ReceiptOrInvoicePdf = 93,
+    [Description("Receipt Pdf")]
+    ReceiptPdf = 94,
+    [Description("Return")]
+    Return = 95,
+    [Description("Send To Pick")]
+    SendToPick = 96,
+    [Description("Labels")]
+    Labels = 97,
+    [Description("Bulk Print")]
+    BulkPrint = 98,
+    [Description("Status")]
+    Status = 99,
+    [Description("Pick Order Pick List")]
+    PickOrderPickList = 100,
+    [Description("Pick Order Packing Slip")]
+    PickOrderPackingSlip = 101,
+    [Description("Pick Order Print Bill Of Lading")]
+    PickOrderPrintBillOfLading = 102,
+    [Description("Pick Order Print External Packing Slip")]
+    PickOrderPrintExternalPackingSlip = 103,
+    [Description("Pick Order Print Invoice")]
+    PickOrderPrintInvoice = 104,
+    [Description("Pick Order Print Case")]
+    PickOrderPrintCase = 105,
+    [Description("Pick Order Print Grouped Case")]
+    PickOrderPrintGroupedCase = 106,
+    [Description("Pick Order Print Generic Pallet Label")]
+    PickOrderPrintGenericPalletLabel = 107,
+    [Description("Pick Order Print Address Pallet Label")]
+    PickOrderPrintAddressPalletLabel = 108,
+    [Description("Pick Ticket")]
+    PickTicket = 109,
+    [Description("Carton Label")]
+    CartonLabel = 110,
+    [Description("Packing List By Pallet")]
+    PackingListByPallet = 111,
+    [Description("Packing List By SKU")]
+    PackingListBySku = 112,
+    [Description("Packing List Validation")]
+    PackingListValidation = 113,
 }

@@ -11,4 +11,15 @@ public enum OverpaymentDialogResult
     CheckRefund = 3,
     ApplyToInvoices = 4,
     OpenPosPaymentDialog = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Account = 6,
+    Cash = 7,
+    CashBack = 8,
+    CashRefund = 9,
+    Cashback = CashBack,
+    Nothing = 10,
+    PayOpenInvoice = 11,
+    PayOtherInvoices = 12,
+    Return = 13,
 }

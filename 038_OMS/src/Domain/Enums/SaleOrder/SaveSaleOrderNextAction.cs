@@ -8,5 +8,11 @@ public enum SaveSaleOrderNextAction
     PrintAndClose,
     OpenPickList,
     Refresh,
-    RefreshAndOpenComparison
+    RefreshAndOpenComparison,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Close = 4,
+    KeepOpen = 5,
+    None = 6,
+    Ship = 7,
 }

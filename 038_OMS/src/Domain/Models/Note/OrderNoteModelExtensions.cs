@@ -20,7 +20,7 @@ namespace OMS.Domain.Models.Note
         public static ObservableCollection<OrderNoteModel> TryInitOrderNotes(
             this IOrderNoteSource orderNoteSource,
             BusinessObjectType objectType,
-            string itemInternalNote)
+            string itemInternalNote = null)
         {
             if (orderNoteSource.Notes is null)
             {

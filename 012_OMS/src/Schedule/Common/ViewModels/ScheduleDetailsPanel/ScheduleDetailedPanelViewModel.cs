@@ -147,6 +147,23 @@ public partial class ScheduleDetailedPanelViewModel : DetailedPanelViewModel
         ClearData();
     }
 
+    private async Task PrintProductionLabel()
+    {
+        await _productionDoorStickerLabelService.PrintStickerLabel(GetSelectedItems());
+    }
+
+    private async Task PrintLabelWithPrice()
+    {
+        var items = GetSelectedItems().Select(x => new KeyValuePair<long, decimal>(x.Id!.Value, x.Qty)).ToList();
+        await _productionDoorStickerLabelService.PrintLabelWithPrice(items, GetMarkerLabelAprContext());
+    }
+
+    private async Task PrintLabelWithoutPrice()
+    {
+        var items = GetSelectedItems().Select(x => new KeyValuePair<long, decimal>(x.Id!.Value, x.Qty)).ToList();
+        await _productionDoorStickerLabelService.PrintLabelWithoutPrice(items, GetMarkerLabelAprContext());
+    }
+
     private bool CanPrintLabel()
     {
         // Items can be null after ClearData or while loading, so the null check must stay ahead of

@@ -146,6 +146,14 @@ namespace OMS.Schedule.Production.ViewModels.Production
         }
         #endregion
 
+        public override void MarkSelectedAsRead()
+        {
+            foreach (var item in Items.Where(x => x.Selected && x.UnRead))
+            {
+                item.UnRead = false;
+            }
+        }
+
         public async Task MarkAsUnread(IList<long> ids)
         {
             await _service.MarkAsUnRead(ids);

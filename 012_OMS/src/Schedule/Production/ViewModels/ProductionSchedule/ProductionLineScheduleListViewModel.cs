@@ -374,7 +374,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             // This flag is read once during initialization and raises no change notification, so a
             // later change to the company setting is only picked up when the screen is built
             // again.
-            ShowSecondaryDescription = companySettings.WorkOrderTicketLabelDescriptionType == WorkOrderTicketLabelDescriptionType.Secondary;
+            ShowSecondaryDescription = companySettings.WorkOrderTicketLabelDescriptionType == WorkOrderTicketLabelDescriptionType.SecondaryDescription;
             return await base.InitializeInternal();
         }
 
@@ -645,7 +645,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             // they were.
             if (SelectedModel != null && Items.All(x => !x.Selected))
             {
-                SelectedModel.Selected = true;
+                SelectedModel.SetSelection(true);
             }
 
             var items = Items.Where(x => x.Selected).ToList();

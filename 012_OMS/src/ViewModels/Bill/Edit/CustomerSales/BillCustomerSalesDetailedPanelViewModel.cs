@@ -52,9 +52,9 @@ public class BillCustomerSalesDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     public BillCustomerSalesPanelTab SelectedTab { get => _selectedTab; set => SetProperty(() => SelectedTab, ref _selectedTab, value); }
 
-    public long CustomerCount => _customerCount;
+    public long CustomerCount { get => _customerCount; set { _customerCount = value; RaisePropertyChanged(() => CustomerCount); } }
 
-    public bool CanViewProfitAndLoss => _canViewProfitAndLoss;
+    public bool CanViewProfitAndLoss { get => _canViewProfitAndLoss; set { _canViewProfitAndLoss = value; RaisePropertyChanged(() => CanViewProfitAndLoss); } }
 
     public bool HasLoaded { get => _hasLoaded; set => SetProperty(() => HasLoaded, ref _hasLoaded, value); }
 

@@ -24,6 +24,7 @@ using OMS.ViewModels.Core.Validation;
 using System.Windows;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Enums;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Bill.List.Consignments
 {
@@ -68,7 +69,7 @@ namespace OMS.ViewModels.Bill.List.Consignments
             set { _parentViewModel = new WeakReferenceEx<BillsViewModel>(value); }
         }
 
-        public bool SelectAll => _selectAll;
+        public bool SelectAll { get => _selectAll; set { _selectAll = value; RaisePropertyChanged(() => SelectAll); } }
         public ColumnSelectorViewModel ColumnSelector => _columnSelector;
 
         /// <summary>

@@ -31,6 +31,7 @@ using OMS.ViewModels.Bill.Helpers;
 using OMS.Domain.Models.DocumentTags;
 using OMS.ViewModels.Bill.List.Consignments;
 using System.Linq.Expressions;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Bill.List.DetailedPanels;
 

@@ -38,7 +38,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
             set => _parentViewModel = new WeakReferenceEx<AvailableToLinkToContainerLoadPurchaseOrderItemListViewModel>(value);
         }
 
-        public AvailableToLinkToContainerLoadPurchaseOrderItemModel Model => _model;
+        public AvailableToLinkToContainerLoadPurchaseOrderItemModel Model { get => _model; set => SetProperty(() => Model, ref _model, value); }
 
         /// <summary>
         /// Most pass-through properties read Model directly and throw if the model is not set yet;
@@ -64,7 +64,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit.DetailedPanels
         /// </summary>
         [RequiredRule(Order = 0)]
         [NumericRangeRule(Order = 1, MinValue = 1, MaxValueOppositeProperty = nameof(Qty), ErrorMessage = "Apply qty can not be less than 1 and greater than Qty")]
-        public decimal? ApplyQty => Model?.ApplyQty;
+        public decimal? ApplyQty { get => Model?.ApplyQty; set => SetProperty(() => ApplyQty, () => Model.ApplyQty, Model, value); }
 
         public UnitOfMeasureDto UnitOfMeasure => Model.UnitOfMeasure;
 

@@ -58,17 +58,17 @@ public class ItemPricingViewModel : EditViewModel<ICustomerLinkedItem>, IItemPri
 
     public bool IsParentItem => Model.IsParentItem;
 
-    public decimal AvgCost => Model.AvgCost;
-    public decimal? AvgCostInUom => Model?.AvgCostInUom;
+    public decimal AvgCost { get => Model.AvgCost; set => Model.AvgCost = value; }
+    public decimal? AvgCostInUom { get => Model?.AvgCostInUom; set => Model.AvgCostInUom = value.GetValueOrDefault(); }
 
-    public decimal? ItemCost => Model?.ItemCost;
+    public decimal? ItemCost { get => Model?.ItemCost; set => Model.ItemCost = value.GetValueOrDefault(); }
 
-    public decimal? ItemCostInUom => Model?.ItemCostInUom;
+    public decimal? ItemCostInUom { get => Model?.ItemCostInUom; set => Model.ItemCostInUom = value.GetValueOrDefault(); }
 
     public decimal? ListCost { get; set; }
     public decimal? ListCostInUom { get; set; }
 
-    public UnitOfMeasure.Models.UnitOfMeasureDto SelectedPriceUom => Model?.UnitOfMeasure;
+    public UnitOfMeasure.Models.UnitOfMeasureDto SelectedPriceUom { get => Model?.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
 
     public ObservableRangeCollection<ItemPriceLevelViewModel> ItemPriceLevels
     {

@@ -120,7 +120,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
             return existingParent;
         
         var childIndex = Items.IndexOf(child);
-        var vm = DependencyLocator.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
+        var vm = DependencyLocatorBase.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
         vm.ParentViewModel = this;
         vm.Initialize();
         await vm.ApplyParent(parent);
@@ -253,7 +253,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
             var newItems = new List<CustomerLinkedItemViewModel>();
             for (int i = 0; i < EmptyLinesCount - Items.Count; i++)
             {
-                var vm = DependencyLocator.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
+                var vm = DependencyLocatorBase.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
                 vm.ParentViewModel = this;
                 await vm.Initialize();
                 newItems.Add(vm);
@@ -285,7 +285,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
 
             if (existedViewModel is null)
             {
-                existedViewModel = DependencyLocator.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
+                existedViewModel = DependencyLocatorBase.DependencyContainer.Resolve<CustomerLinkedItemViewModel>();
                 existedViewModel.Model = vendorItemViewModel;
                 existedViewModel.ParentViewModel = this;
                 existedViewModel.Initialize();
@@ -405,7 +405,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
         {
             //FB-11585 - item price level was applied to customer item price level settings dto
             //fetch item defined price levels
-           var itemPriceLevels = await _itemPriceLevelService.LoadByItemId(vmParam.Model.ItemId);
+           var itemPriceLevels = await _itemPriceLevelService.LoadByItemId(vmParam.Model.ItemId, false);
            // Only item price levels not tied to a warehouse are passed to the dialog.
            ViewParams["ItemDefinedPriceLevels"] = itemPriceLevels
                .Where(x => x.WarehouseId == null)

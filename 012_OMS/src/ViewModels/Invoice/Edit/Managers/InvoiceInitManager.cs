@@ -732,6 +732,21 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
             item.Weight = _cartonCaseManager.CalculateWeight(cartonCaseManagerModel);
         }
 
+        private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel(InvoiceItemModel item)
+        {
+            return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+            {
+                QtyCasePack = item.QtyCasePack,
+                CasePack = item.CasePack,
+                CasePerPallet = item.CasePerPallet,
+                NumberOfPallets = item.NumberOfPallets,
+                Qty = item.Qty,
+                UnitOfMeasure = item.UnitOfMeasure,
+                CaseUnitOfMeasures = item.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList(),
+                CartonCbmRule = item.CartonCBMRule
+            };
+        }
+
         /// <summary>
         /// async void handler: an exception thrown after the await is not caught by Init.
         /// </summary>

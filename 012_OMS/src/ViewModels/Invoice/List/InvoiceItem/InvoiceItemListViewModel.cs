@@ -153,7 +153,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
             get => _userSettings.ViewAll;
             // The value lives in the shared UserSettings, and no event is raised here; the change
             // comes back through UserSettings_PropertyChanged, which raises ViewAll.
-            set => this.SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value, raisePropertyChanged: false);
+            set => this.SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value, skipPropertyRaise: true);
         }
         protected bool  ExcludeWarehouseTypeStores { get; set; } 
         #endregion
@@ -316,7 +316,7 @@ namespace OMS.ViewModels.Invoice.List.InvoiceItem
         }
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var customers = await _customerService.SearchCustomersByName(filter, getTotal: true, showDisplayName: ShowCustomerDisplayName);
+            var customers = await _customerService.SearchCustomersByName(filter, true, showDisplayName: ShowCustomerDisplayName);
 
             // Skip of 0 means a new search, so the collection is replaced; a larger Skip adds the
             // next page to the current one.

@@ -74,7 +74,7 @@ namespace OMS.ViewModels.Item.ItemCustomer.AssignCustomer
             var usedCustomerId = ParentViewModel.Customers
                 .Where(x => x.Customer?.Id != null).Select(x => x.Customer.Id.Value).ToList();
             var customers = await _customerService.SearchCustomersByName(filter, 
-                excludeIds: usedCustomerId);
+                skipIds: usedCustomerId);
 
             // Skip of zero means a new search, which replaces the list; later pages are appended.
             if (filter.Skip == 0)

@@ -10,6 +10,7 @@ using OMS.Models.Shared.ScanLogHistory;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ScanLog;
 using OMS.Shared.Common.Weak;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Extensions;

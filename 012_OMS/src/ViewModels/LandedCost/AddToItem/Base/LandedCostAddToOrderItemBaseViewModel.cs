@@ -59,7 +59,7 @@ public class LandedCostAddToOrderItemBaseViewModel : EditViewModel<LandedCostAdd
 
     public virtual LandedCostAddToOrderItemType LandedCostAddToOrderItemType => LandedCostAddToOrderItemType.EmptyItem;
 
-    public bool IsEmptyItem => _isEmptyItem;
+    public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(() => IsEmptyItem); } }
 
     public decimal? AlreadyAppliedLandedCostAmount => Model.AlreadyAppliedLandedCostAmount;
 
@@ -67,17 +67,17 @@ public class LandedCostAddToOrderItemBaseViewModel : EditViewModel<LandedCostAdd
         
     public bool IsHidden => _isHidden;
 
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
     bool ISelectableItemViewModel.Selected { get => _selected; set => SetSelection(value); }
 
     public virtual bool CanSelect => !IsEmptyItem;
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
     [NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public decimal? Percent => Model.Percent;
+    public decimal? Percent { get => Model.Percent; set { Model.Percent = value; RaisePropertyChanged(() => Percent); } }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsEnabledValidation))]
-    public virtual decimal? LandedCost => Model.LandedCost;
+    public virtual decimal? LandedCost { get => Model.LandedCost; set { Model.LandedCost = value; RaisePropertyChanged(() => LandedCost); } }
 
     public decimal? DiscountRate => Model.DiscountRate;
 

@@ -46,15 +46,15 @@ public class PurchaseOrderPaymentTermOrderViewModel
     public DelegateCommand OpenSLTCommand =>
         GetCommand<DelegateCommand, NameDto>(() => OpenSLTCommand, x => OpenOrder(x.Id, x.BusinessObjectType));
 
-    public bool IsExpanded => _isExpanded;
+    public bool IsExpanded { get => _isExpanded; set { _isExpanded = value; RaisePropertyChanged(() => IsExpanded); } }
     public ObservableRangeCollection<PurchaseOrderPaymentTermOrderItemViewModel> OrderItems { get => _orderItems; set => _orderItems = value; }
     public long OrderId => Model.OrderId;
     public BusinessObjectType OrderType => Model.OrderType;
     public BillType? BillStatus => Model.BillStatus;
     public DateTime? OrderDate => Model.OrderDate;
     public string OrderNumber => Model.OrderNumber;
-    public decimal OrderTotal => Model.OrderTotal;
-    public decimal? DepositPaymentTermPercent => Model.DepositPaymentTermPercent;
+    public decimal OrderTotal { get => Model.OrderTotal; set { Model.OrderTotal = value; RaisePropertyChanged(() => OrderTotal); } }
+    public decimal? DepositPaymentTermPercent { get => Model.DepositPaymentTermPercent; set { Model.DepositPaymentTermPercent = value; RaisePropertyChanged(() => DepositPaymentTermPercent); } }
     /// <summary>
     /// A null deposit percent gives 0, not 100. For example, a 30% deposit gives 70, and a null
     /// deposit gives 0.

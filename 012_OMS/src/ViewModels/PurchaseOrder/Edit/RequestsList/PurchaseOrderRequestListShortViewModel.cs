@@ -168,7 +168,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
 
         public DateRange PoDateRange => _poDateRange;
 
-        public bool CanSkip => _canSkip;
+        public bool CanSkip { get => _canSkip; set { _canSkip = value; RaisePropertyChanged(() => CanSkip); } }
 
         public override string NoItemsMessage => Dictionary.l_purchaseOrderRequestsNotFound;
 
@@ -436,7 +436,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
         {
             var names = await _vendorService.SearchVendors(
-                Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(filter.GetNameFilter()));
+                OMS.Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(filter.GetNameFilter()));
 
             if (filter.Skip == 0)
             {

@@ -83,9 +83,9 @@ public class PurchaseOrderItemWarehousesInfoViewModel : EditViewModel<PurchaseOr
 	public bool IsDefault { get; set; }
 
 	[RequiredRule]
-	public decimal? Qty { get => Model.Qty; }
+	public decimal? Qty { get => Model.Qty; set { Model.Qty = value; RaisePropertyChanged(() => Qty); } }
 
-	public decimal? QtyPerCarton { get => _qtyPerCarton; }
+	public decimal? QtyPerCarton { get => _qtyPerCarton; set { _qtyPerCarton = value; RaisePropertyChanged(() => QtyPerCarton); } }
 
 	[NotNegativeRule]
 	public decimal? NumberOfCartons { get => _numberOfCartons; }

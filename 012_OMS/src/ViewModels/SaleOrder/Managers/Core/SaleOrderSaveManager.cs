@@ -371,7 +371,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             return true;
         }   
         
-        public async Task<bool> SaveQuoteAsync(BaseChildControl window)
+        public async Task<bool> SaveQuoteAsync(BaseChildControl window = null)
         {
             var viewModel = GetViewModel();
 
@@ -414,7 +414,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             return true;
         } 
         
-        public bool CanSaveQuote(BaseChildControl window)
+        public bool CanSaveQuote(BaseChildControl window = null)
         {
             return _saleOrderSaveDraftManager.CanSaveQuote(window);
         }
@@ -449,12 +449,12 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             return await _saleOrderAcknowledgeManager.SaveCustomerAcknowledge(window);
         }
 
-        public bool CanSaveAndClose(BaseChildControl window)
+        public bool CanSaveAndClose(BaseChildControl window = null)
         {
             return _saleOrderSaveAndCloseManager.CanSaveAndClose(window);
         }
         
-        public bool IsOrderValid(BaseChildControl window)
+        public bool IsOrderValid(BaseChildControl window = null)
         {
             return _saleOrderSaveAndCloseManager.IsOrderValid(window);
         }
@@ -614,7 +614,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         /// <summary>
         /// This sets no wait state and always broadcasts after the call, whatever the result.
         /// </summary>
-        public async Task<bool> SaveAndCloseAsync(BaseChildControl window)
+        public async Task<bool> SaveAndCloseAsync(BaseChildControl window = null)
         {
             var result = await _saleOrderSaveAndCloseManager.SaveAndClose(window);
             
@@ -773,7 +773,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
         }
 
-        public async Task<bool> CheckCustomerOnHold(BaseChildControl window, HoldedOrderAdminOverrideInfoDto adminOverrideInfoModel)
+        public async Task<bool> CheckCustomerOnHold(BaseChildControl window = null, HoldedOrderAdminOverrideInfoDto adminOverrideInfoModel = null)
         {
             return await _saleOrderSaveAndCloseManager.CheckCustomerOnHold(window, adminOverrideInfoModel);
         }

@@ -161,7 +161,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 
 		[RequiredRule(IsDisableValidationProperty = nameof(SkipQtyValidation))]
 		[ActionRule(Action = nameof(ValidateShipQty), ErrorMessageProperty = nameof(ShipQtyErrorMessage))]
-		public decimal? ShipQty => _shipQty;
+		public decimal? ShipQty { get => _shipQty; set => SetProperty(() => ShipQty, ref _shipQty, value); }
 
 		/// <summary>
 		/// Reallocation only applies to inventory or assembly items that are still open and have an

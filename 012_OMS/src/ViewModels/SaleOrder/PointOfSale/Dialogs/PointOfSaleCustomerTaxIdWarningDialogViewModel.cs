@@ -1,5 +1,6 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using OMS.Models.Shared.Base;
 using OMS.Remote.Services.Customer;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Attributes;
@@ -80,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             if (!CanSave(null))
                 return false;
             
-            await  _customerService.Save(CustomerId, TaxId, TaxIdSave.CustomerOnly);
+            await  _customerService.SaveCustomerTaxId(new NameDto { Id = CustomerId, Name = TaxId });
             // The dialog returns the saved tax ID string. Cancel returns null, so callers can tell
             // the two apart.
             dialog?.DialogContainer.SetResult(TaxId);

@@ -182,7 +182,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         #region Properties
 
-        public ItemHistoryTab SelectedTab => _selectedTab;
+        public ItemHistoryTab SelectedTab
+        {
+            get => _selectedTab;
+            set { _selectedTab = value; RaisePropertyChanged(() => SelectedTab); }
+        }
 
         /// <summary>
         /// toggle for comparing by current vendor

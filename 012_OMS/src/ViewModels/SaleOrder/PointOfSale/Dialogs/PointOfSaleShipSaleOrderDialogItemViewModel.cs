@@ -107,9 +107,9 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
             ? RoundHelper.RoundTotal(ShipQty.Value * Rate.Value, MidpointRounding.AwayFromZero)
             : 0;
 
-    public WarehouseDto Warehouse => Model.Warehouse;
+    public WarehouseDto Warehouse { get => Model.Warehouse; set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value); }
 
-    public PointOfSaleProcessingActionType ActionType => Model.PointOfSaleProcessingActionType;
+    public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
     /// <summary>
     /// An item can ship only while quantity remains and it is neither Completed nor Voided. A null
@@ -146,7 +146,7 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
 
     [RequiredRule(IsDisableValidationProperty = nameof(SkipQtyValidation))]
     [ActionRule(Action = nameof(ValidateShipQty), ErrorMessageProperty = nameof(ShipQtyErrorMessage))]
-    public decimal? ShipQty => _shipQty;
+    public decimal? ShipQty { get => _shipQty; set => SetProperty(() => ShipQty, ref _shipQty, value); }
 
     public decimal AvailableQty => _availableQty;
 

@@ -95,7 +95,7 @@ public class PointOfSaleShipTransferOrderDialogItemViewModel
 
     [RequiredRule(IsDisableValidationProperty = "SkipQtyValidation")]
     [ActionRule(Action = "ValidateShipQty", ErrorMessageProperty = "ShipQtyErrorMessage")]
-    public decimal? ShipQty => _shipQty;
+    public decimal? ShipQty { get => _shipQty; set => SetProperty(() => ShipQty, ref _shipQty, value); }
 
     public bool Selected { get => _selected; set => SelectInternal(value); }
 

@@ -70,10 +70,10 @@ public class PointOfSaleTransactionCompletedDialogViewModel : EditViewModel
     }
 
     [CommandPattern(CommandPattern.Default, ExecuteMethodName = nameof(Increment))]
-    public DelegateCommand IncrementCountCommand => GetCommand<DelegateCommand>(() => IncrementCountCommand);
+    public DelegateCommand IncrementCountCommand => GetCommand<DelegateCommand, object>(() => IncrementCountCommand);
 
     [CommandPattern(CommandPattern.Default, ExecuteMethodName = nameof(Decrement))]
-    public DelegateCommand DecrementCountCommand => GetCommand<DelegateCommand>(() => DecrementCountCommand);
+    public DelegateCommand DecrementCountCommand => GetCommand<DelegateCommand, object>(() => DecrementCountCommand);
 
     [CommandPattern(CommandPattern.Default, ExecuteMethodName = nameof(CancelDialog))]
     public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand);

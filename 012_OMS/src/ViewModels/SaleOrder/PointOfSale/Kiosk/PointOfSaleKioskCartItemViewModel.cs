@@ -56,13 +56,13 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
 
     public string Name => Model.Name;
     public string Description => Model.Description;
-    public decimal? Qty => _qty;
+    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
     public Guid? InternalUniqueId => base.Model.InternalUniqueId;
     [NotZeroQtyRule(Order = 0, IsEnableValidationProperty = nameof(RequiresNotNullRateValidation))]
     public decimal Rate => base.Model.Rate;
     public bool HasRateValidationError => _hasRateValidationError;
     public decimal Amount => _amount;
-    public TaxCodeDto SelectedTaxCode => _selectedTaxCode;
+    public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set => SetProperty(() => SelectedTaxCode, ref _selectedTaxCode, value); }
     public bool IsCanceled => _isCanceled;
     public bool SkipVariationSelection => _skipVariationSelection;
     public bool RequiresNotNullRateValidation => _requiresNotNullRateValidation;

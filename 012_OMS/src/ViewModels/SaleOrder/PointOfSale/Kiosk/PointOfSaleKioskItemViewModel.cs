@@ -46,15 +46,15 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
         set => _parentViewModel = new WeakReferenceEx<PointOfSaleKioskViewModel>(value);
     }
 
-    public bool Selected => _selected;
-    public decimal? Qty => _qty;
-    public Guid? InternalUniqueId => base.Model.InternalUniqueId;
-    public TaxCodeDto SelectedTaxCode => _selectedTaxCode;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
+    public decimal? Qty { get => _qty; set => SetProperty(() => Qty, ref _qty, value); }
+    public Guid? InternalUniqueId { get => base.Model.InternalUniqueId; set => SetProperty(() => InternalUniqueId, () => Model.InternalUniqueId, Model, value); }
+    public TaxCodeDto SelectedTaxCode { get => _selectedTaxCode; set => SetProperty(() => SelectedTaxCode, ref _selectedTaxCode, value); }
     public string Name => Model.Name;
     public string Description => Model.Description;
     public string ImageUrl => Model.ImageUrl;
     public string AppliedVariation => _appliedVariation;
-    public decimal Rate => base.Model.Rate;
+    public decimal Rate { get => base.Model.Rate; set => SetProperty(() => Rate, () => Model.Rate, Model, value); }
     public decimal Amount => _amount;
 
     /// <summary>

@@ -104,39 +104,39 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             set => _parentViewModel = new WeakReferenceEx<PointOfSaleGeneralViewModel>(value);
         }
 
-        public PointOfSaleKioskScreen SelectedKioskScreen => _selectedKioskScreen;
+        public PointOfSaleKioskScreen SelectedKioskScreen { get => _selectedKioskScreen; set => SetProperty(() => SelectedKioskScreen, ref _selectedKioskScreen, value); }
 
         public bool CanShowNavigation => _canShowNavigation;
 
-        public bool IsCartVisible => _isCartVisible;
+        public bool IsCartVisible { get => _isCartVisible; set => SetProperty(() => IsCartVisible, ref _isCartVisible, value); }
         
         public ObservableRangeCollection<ItemClassDto> ItemClasses => _itemClasses;
         
-        public ItemClassDto SelectedItemClass => _selectedItemClass;
+        public ItemClassDto SelectedItemClass { get => _selectedItemClass; set => SetProperty(() => SelectedItemClass, ref _selectedItemClass, value); }
         
         public bool IsEmptyItemClassesList => _isEmptyItemClassesList;
         
         public ObservableCollection<CategoryDto> CategoriesList => _categoriesList;
         
-        public CategoryDto SelectedCategory => _selectedCategory;
+        public CategoryDto SelectedCategory { get => _selectedCategory; set => SetProperty(() => SelectedCategory, ref _selectedCategory, value); }
 
-        public decimal SubTotalAmount => _subTotalAmount;
+        public decimal SubTotalAmount { get => _subTotalAmount; set => SetProperty(() => SubTotalAmount, ref _subTotalAmount, value); }
 
-        public decimal TaxAmount => _taxAmount;
+        public decimal TaxAmount { get => _taxAmount; set => SetProperty(() => TaxAmount, ref _taxAmount, value); }
 
-        public decimal TotalAmount => _totalAmount;
+        public decimal TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
 
-        public decimal? DiscountRate => _discountRate;
+        public decimal? DiscountRate { get => _discountRate; set => SetProperty(() => DiscountRate, ref _discountRate, value); }
 
-        public decimal? DiscountAmount => _discountAmount;
+        public decimal? DiscountAmount { get => _discountAmount; set => SetProperty(() => DiscountAmount, ref _discountAmount, value); }
 
-        public bool DiscountTaxable => _discountTaxable;
+        public bool DiscountTaxable { get => _discountTaxable; set => SetProperty(() => DiscountTaxable, ref _discountTaxable, value); }
 
         public string DiscountInfo => DiscountRate == null ? "Discount" : $"Discount (-{DiscountRate:#,0.##}%)";
 
-        public ObservableCollection<PointOfSaleKioskItemViewModel> CategoryItemsList => _categoryItemsList;
+        public ObservableCollection<PointOfSaleKioskItemViewModel> CategoryItemsList { get => _categoryItemsList; set => SetProperty(() => CategoryItemsList, ref _categoryItemsList, value); }
         
-        public ObservableCollection<PointOfSaleKioskCartItemViewModel> CartItemsList => _cartItemsList;
+        public ObservableCollection<PointOfSaleKioskCartItemViewModel> CartItemsList { get => _cartItemsList; set => SetProperty(() => CartItemsList, ref _cartItemsList, value); }
 
         public string SearchQuery => _searchQuery;
 

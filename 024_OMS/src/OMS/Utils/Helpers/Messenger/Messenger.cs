@@ -66,6 +66,11 @@ public class Messenger : IDisposable
         }
     }
 
+    /// <summary>
+    /// A message with no payload: handlers registered for object receive null.
+    /// </summary>
+    public void Send(EventMessageTypes type) => Send<object>(type, null);
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

@@ -13,4 +13,6 @@ public enum SuggestStockMode
     Vendor = 3,
     SingleProduct = 4,
     SuggestPurchaseOrder = 5,
+    InitialThenAll = 6,
+    SafetyStockToPurchaseOrder = 7,
 }

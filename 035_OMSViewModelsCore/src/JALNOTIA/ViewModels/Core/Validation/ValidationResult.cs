@@ -13,10 +13,16 @@ public enum ValidationResult
     WithErrors = Fail,
     Invalid = Fail,
     Error = Fail,
+    HasErrors = Fail,
 
     // Read by the code, not declared in the first commit: other names of Successful.
     NoError = Successful,
     NoErrors = Successful,
     Succeeded = Successful,
     None = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Failed = 4,
+    ManualValidationFail = 5,
+    HavingErrors = 6,
 }

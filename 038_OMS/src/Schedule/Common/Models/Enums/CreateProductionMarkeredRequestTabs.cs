@@ -10,5 +10,9 @@ namespace OMS.Schedule.Common.Models.Enums
         SizeChart,
         MarkerChart,
         TwoDimensionList,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        DimensionGroupPanel = 5,
+        ItemListPanel = 6,
     }
 }

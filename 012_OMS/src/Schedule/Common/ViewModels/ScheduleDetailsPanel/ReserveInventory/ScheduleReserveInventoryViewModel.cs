@@ -172,6 +172,16 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             }
         }
 
+        private void GenerateCategories()
+        {
+            _categories = new ObservableCollection<NameDescriptionDto>(_items
+                .Where(x => x.Categories != null)
+                .SelectMany(x => x.Categories)
+                .GroupBy(x => x.Id)
+                .Select(x => x.First()));
+            _selectedCategories = new ObservableCollection<NameDescriptionDto>();
+        }
+
         private async Task Refresh()
         {
             // Loads with the currently chosen warehouse; a null warehouse passes a null id to the

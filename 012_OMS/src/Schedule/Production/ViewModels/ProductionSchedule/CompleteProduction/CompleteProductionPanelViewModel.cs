@@ -168,6 +168,15 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CompleteProducti
             return List?.All(x => x.Items?.All(y => y.HasErrors) == false) == true;
         }
 
+        private async Task FinishProductionAsync()
+        {
+            var items = List.SelectMany(x => x.Items).Select(x => x.Model).ToList();
+            if (await _productionSchedulingService.FinishLineProductionAsync(items))
+            {
+                ClosePanel();
+            }
+        }
+
         private void OpenWorkorder(long id)
         {
             // The id is placed in ViewParams before ShowWorkOrder is called.

@@ -147,5 +147,15 @@ public partial class CompleteProductionWorkOrderFlowItemViewModel : EditViewMode
         // another request.
         Logs = logs;
     }
+
+    private async Task PrintTicketLabel()
+    {
+        await _workOrderLabelPrintProvider.PrintWorkOrderTicketLabelReport(Model.Id!.Value);
+    }
+
+    private async Task PrintBomLabel()
+    {
+        await _workOrderLabelPrintProvider.PrintWorkOrderBillOfMaterialsLabelReport(Model.Id);
+    }
     #endregion
 }

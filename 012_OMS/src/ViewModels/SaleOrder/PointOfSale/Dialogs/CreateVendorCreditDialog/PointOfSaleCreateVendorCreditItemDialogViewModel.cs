@@ -70,8 +70,7 @@ public class PointOfSaleCreateVendorCreditItemDialogViewModel : EditViewModel<OM
         var vendors = await _vendorService.SearchVendors(
             OMS.Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
                 filter.GetNameFilter(),
-                Shared.Common.Enums.ActiveState.Active,
-                salesType: (long?) null, includeSpecialVendors: false, forPrint: false
+                Shared.Common.Enums.ActiveState.Active
             )
         );
 

@@ -95,7 +95,7 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
     [StringLengthRule(25, null, Order = 2)]
     public string PostalCode => Model?.PostalCode;
 
-    public bool IsCardInfoReadonly => _isCardInfoReadonly;
+    public bool IsCardInfoReadonly { get => _isCardInfoReadonly; set => SetProperty(() => IsCardInfoReadonly, ref _isCardInfoReadonly, value); }
 
     public CardMerchantReadinessStatus? CoverageStatus => _coverageStatus;
 

@@ -77,7 +77,7 @@ public class PointOfSaleCustomerEditDialogPopularItemsItemViewModel : EditViewMo
     /// Null passes this rule; only a set value below 0.001 is rejected.
     /// </summary>
     [NumericMinValueRule(Order = 1, MinValue = 0.001, ErrorMessage = "The quantity should be greater than zero")]
-    public decimal? QtyToOrder => _qtyToOrder;
+    public decimal? QtyToOrder { get => _qtyToOrder; set => SetProperty(() => QtyToOrder, ref _qtyToOrder, value); }
 
     [RequiredRule(Order = 0)]
     [NotNegativeRule(Order = 1)]

@@ -59,7 +59,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
 
     public IList<SaleOrderBucket> Bucket { get; set; }
 
-    public long? CustomerId => _customerId;
+    public long? CustomerId { get => _customerId; set => SetProperty(() => CustomerId, ref _customerId, value); }
 
     public string Number => _number;
 

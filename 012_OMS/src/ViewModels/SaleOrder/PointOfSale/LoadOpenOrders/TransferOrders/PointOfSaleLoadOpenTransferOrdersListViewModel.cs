@@ -198,7 +198,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
             : AllTransferOrderStatuses.Where(x => x != TransferOrderStatus.All).ToList();
     #endregion
     
-    public SetFocusModel IsNumberFieldFocused => _isNumberFieldFocused;
+    public SetFocusModel IsNumberFieldFocused { get => _isNumberFieldFocused; set => SetProperty(() => IsNumberFieldFocused, ref _isNumberFieldFocused, value); }
 
     public ObservableRangeCollection<CustomerShortDto> Customers
     {

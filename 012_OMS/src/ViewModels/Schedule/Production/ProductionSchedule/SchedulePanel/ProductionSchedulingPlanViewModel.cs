@@ -62,7 +62,7 @@ public class ProductionSchedulingPlanViewModel : EditViewModel<ProductionPlanMod
     /// </summary>
     public bool CanEdit => Model.IsNew;
 
-    public ObservableRangeCollection<PerformerDto> Performers => _performers;
+    public ObservableRangeCollection<PerformerDto> Performers { get => _performers; set => SetProperty(() => Performers, ref _performers, value); }
 
     /// <summary>
     /// Shown only when there is exactly one order number; with zero or several it is null.
@@ -83,7 +83,7 @@ public class ProductionSchedulingPlanViewModel : EditViewModel<ProductionPlanMod
     public decimal? Qty => Model.Qty;
 
     [RequiredRule(Order = 0)]
-    public PerformerDto Performer => Model.Performer;
+    public PerformerDto Performer { get => Model.Performer; set => SetProperty(() => Performer, () => Model.Performer, Model, value); }
 
     public string ZoneName => Model.ZoneName;
 

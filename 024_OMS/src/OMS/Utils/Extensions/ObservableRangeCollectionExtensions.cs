@@ -1,0 +1,12 @@
+namespace OMS.Utils;
+
+public static class ObservableRangeCollectionExtensions
+{
+    /// <summary>
+    /// Copies the items, in order, into a new range collection.
+    /// </summary>
+    public static ObservableRangeCollection<T> ToObservableRangeCollection<T>(this IEnumerable<T> source)
+    {
+        return new ObservableRangeCollection<T>(source);
+    }
+}

@@ -15,6 +15,8 @@ namespace OMS.UnitOfMeasure.Models
 
         public long UnitOfMeasureSetMeasureId { get; set; }
 
+        public long UnitOfMeasureSetId { get; set; }
+
         public string? UnitOfMeasureAbbreviation { get; set; }
 
         public long ItemId { get; set; }

@@ -1,3 +1,4 @@
+using OMS.Core.Base.Security;
 using OMS.Domain.Models.Note;
 using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
@@ -19,6 +20,19 @@ public class NoteFactory
     public ObservableRangeCollection<NoteShortModel> NoteList;
 
     public long? Id { get; private set; }
+
+    /// <summary>
+    /// Notes are written under the signed-in user, who is read once, when the view model that
+    /// shows the notes is created.
+    /// </summary>
+    public NoteFactory(NoteService noteService, TimeZoneHelper timeZoneHelper, SecurityManager securityManager)
+    {
+        _noteService = noteService;
+        _timeZoneHelper = timeZoneHelper;
+        _userId = securityManager.CurrentUser.Id.Value;
+        _userName = securityManager.CurrentUser.FullName;
+        NoteList = new ObservableRangeCollection<NoteShortModel>();
+    }
 
     public void SetId(long? id)
     {

@@ -1071,5 +1071,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Production Markered Request")]
         [Name("Production Markered Request")]
         ProductionMarkeredRequest = 818,
+        CustomerCreditOrder = CustomerCredit,
     }
 }

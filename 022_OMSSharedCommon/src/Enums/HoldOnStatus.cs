@@ -26,5 +26,8 @@ namespace OMS.Shared.Common.Enums
         HoldDisabled = 7,
         [Description("Hold Enabled")]
         HoldEnabled = 8,
+        [Description("Override Payment Verification")]
+        OverridePaymentVerification = 9,
+        Hold = OnHold,
     }
 }

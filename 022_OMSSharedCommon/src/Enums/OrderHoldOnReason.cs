@@ -52,5 +52,6 @@ namespace OMS.Shared.Common.Enums
         DuplicateCustomerNumber = 8192,
         [Description("Shipping")]
         Shipping = 16384,
+        ManuallyRequested = ManualHold,
     }
 }

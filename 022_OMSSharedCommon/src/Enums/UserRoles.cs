@@ -3081,4 +3081,12 @@ public enum UserRoles : long
     IncreaseMoreThanOrderQty = 1000120414,
     [Description("Ship And Receive Ship Order")]
     ShipAndReceiveShipOrder = 1000120415,
+    [Description("Sale Order Requirements Update")]
+    SaleOrderRequirementsUpdate = 1000120416,
+    [Description("Sale Order Multi Payment Terms Management")]
+    SaleOrderMultiPaymentTermsManagement = 1000120417,
+    [Description("Sale Order Cost Edit")]
+    SaleOrderCostEdit = 1000120418,
+    [Description("Public Barcode Lookup")]
+    PublicBarcodeLookup = 1000120419,
 }

@@ -31,7 +31,7 @@ namespace OMS.Shared.Common.Extensions
         /// One asterisk per character, e.g. "123" gives "***". Null stays null and empty stays
         /// empty.
         /// </summary>
-        public static string CreateCvvMasc(string cvv)
+        public static string CreateCvvMasc(this string cvv)
         {
             if (cvv == null)
             {

@@ -104,4 +104,6 @@ public enum ModuleType
     Requirements = 50,
     [Description("Sale Order")]
     SaleOrder = 51,
+    [Description("Measurements")]
+    Measurements = 52,
 }

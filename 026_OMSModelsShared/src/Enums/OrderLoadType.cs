@@ -19,4 +19,5 @@ public enum OrderLoadType
     // Read by the code, not declared in the first commit: values continue after the highest.
     ForEdit = 11,
     AllReturn = 12,
+    Print = 13,
 }

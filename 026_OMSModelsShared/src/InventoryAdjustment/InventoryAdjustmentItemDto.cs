@@ -23,6 +23,8 @@ public class InventoryAdjustmentItemDto : NameDto, IContainsDefaultLocation, IUo
 
     public decimal? RuleQty { get; set; }
 
+    public SyncAdjustmentQBType SyncAdjustmentQBType { get; set; }
+
     public decimal Allocated { get; set; }
 
     public ItemType Type { get; set; }

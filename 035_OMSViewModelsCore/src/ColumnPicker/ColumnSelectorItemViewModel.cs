@@ -106,11 +106,11 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false, Func<bool> showFunc = null, Func<bool> showCondition = null, Func<string> nameFunc = null)
+		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false, Func<bool> showFunc = null, Func<bool> showCondition = null, Func<string> nameFunc = null, Func<bool> canShow = null)
 		{
-            // showFunc and showCondition are the names other callers give the show action, nameFunc
-            // the name they give getDisplayName.
-            showAction ??= showFunc ?? showCondition;
+            // showFunc, showCondition and canShow are the names other callers give the show action,
+            // nameFunc the name they give getDisplayName.
+            showAction ??= showFunc ?? showCondition ?? canShow;
             getDisplayName ??= nameFunc;
 			CanBeHidden = canBeHidden && !mandatory;
 			ColumnKey = columnKey;

@@ -98,6 +98,15 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(OMS.Resources.Dictionary.YouSureToDelete, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
 
+        /// <summary>
+        /// Asks the delete confirmation naming what is deleted (and how many); true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowDeleteDialog(string name, int count = 1)
+        {
+            var message = $"{OMS.Resources.Dictionary.YouSureToDelete}{System.Environment.NewLine}{name}{(count > 1 ? $" ({count})" : string.Empty)}";
+            return System.Threading.Tasks.Task.FromResult(Show(message, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+
         public System.Threading.Tasks.Task ShowErrorMessage(string message)
         {
             Show(message, MessageType.Error);

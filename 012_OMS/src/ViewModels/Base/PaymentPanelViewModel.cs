@@ -110,6 +110,13 @@ namespace OMS.ViewModels.Base
         public DelegateCommand PosAddOwnerBalanceCheckCommand => GetCommand(() => PosAddOwnerBalanceCheckCommand, () => { PaymentViewModel.CheckAmount = PaymentViewModel.CheckAmount + OwnerBalance; });
         public DelegateCommand PosAddOwnerBalanceCreditCardCommand => GetCommand(() => PosAddOwnerBalanceCreditCardCommand, () => { PaymentViewModel.CreditCardAmount = PaymentViewModel.CreditCardAmount + OwnerBalance; });
         public IPaymentViewModel PaymentViewModel { get { return _paymentViewModel; } set { _paymentViewModel = value; } }
+        public IEnumerable<OMS.ViewModels.Core.Payments.Interfaces.PaymentParts.IBasePaymentElementViewModel> PaymentElements =>
+            PaymentViewModel.Cards.Cast<OMS.ViewModels.Core.Payments.Interfaces.PaymentParts.IBasePaymentElementViewModel>()
+                .Concat(PaymentViewModel.Cash)
+                .Concat(PaymentViewModel.Checks)
+                .Concat(PaymentViewModel.GiftCards)
+                .Concat(PaymentViewModel.Vouchers)
+                .Concat(PaymentViewModel.OnAccounts);
         /// <summary>
         /// A weak reference avoids a cycle between the parent and this panel. The getter returns
         /// null once the parent is collected or destroyed.

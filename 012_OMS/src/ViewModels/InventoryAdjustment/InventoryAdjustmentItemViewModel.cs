@@ -607,6 +607,17 @@ public partial class InventoryAdjustmentItemViewModel :
   }
 
   /// <summary>
+  /// Sets a stored item without the prediction, stock and unit lookups SetItem runs, so the saved
+  /// values of the line are kept.
+  /// </summary>
+  public void SetItemWithoutCalculation(InventoryAdjustmentItemModel value)
+  {
+    this._selectedItem = value;
+    this.IsEmptyItem = false;
+    this.RaisePropertyChanged<InventoryAdjustmentItemModel>((Expression<Func<InventoryAdjustmentItemModel>>) (() => this.SelectedItem));
+  }
+
+  /// <summary>
   /// QtyDifference is the new quantity minus the whole quantity in stock (available plus
   /// allocated), so NewQty 8 with 10 available and 2 allocated gives -4. It is null whenever NewQty
   /// or AvailableInStock is null, and a missing Allocated counts as 0.
@@ -870,10 +881,8 @@ public partial class InventoryAdjustmentItemViewModel :
     queryModel.AvailableInStock = this.AvailableInStock;
     // The server result does not carry the item's extra info, so the already loaded AdditionalInfo
     // is copied onto the predicted copy.
-    InventoryAdjustmentItemModel adjustmentItemModel = await this._adjustmentService.GetPredictedItem(queryModel) with
-    {
-      AdditionalInfo = this.SelectedItem?.AdditionalInfo
-    };
+    InventoryAdjustmentItemModel adjustmentItemModel = await this._adjustmentService.GetPredictedItem(queryModel);
+    adjustmentItemModel.AdditionalInfo = this.SelectedItem?.AdditionalInfo;
     this.PredictedItem = adjustmentItemModel;
     // The server may change the sync type, so the line follows whatever the prediction returns.
     this.SelectedSyncAdjustmentQBType = adjustmentItemModel.SyncAdjustmentQBType;

@@ -542,7 +542,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 
             // The location search is keyed by location id and item id for each non-placeholder row
             // that has both.
-            var locations = await _inventoryLocationService.Search(itemLocations);
+            var locations = await _inventoryLocationService.LoadLocationForItemByIds(itemLocations);
 
             InventoryLocationSearch.Clear();
             InventoryLocationSearch.AddRange(locations);
@@ -598,7 +598,7 @@ namespace OMS.ViewModels.InventoryAdjustment
                 .Select(x => x.Value).ToList();
 
             var logs = await _inventoryAdjustmentService.GetActionLogs(inventoryAdjustmentIds);
-            LogPanel.InitLogs(logs);
+            LogPanel.Logs.ReplaceRange(logs);
         }
 
         protected async override Task<bool> InitializeInternal()
@@ -1345,7 +1345,7 @@ namespace OMS.ViewModels.InventoryAdjustment
             // Pairs the target row's location with each other selected item. The row that started
             // the change is left out because it already has that location.
             var itemIds = InventoryAdjustments.Where(x => x.Selected && x != vm && !x.IsEmptyItem).Select(x => new KeyValuePair<long, long>(vm.SelectedLocation.Id.Value, x.SelectedItem.Id.Value)).ToList();
-            var locations = await _inventoryLocationService.Search(itemIds);
+            var locations = await _inventoryLocationService.LoadLocationForItemByIds(itemIds);
             // An item counts as stocked there if it has available or unallocatable quantity. The
             // change is all or nothing, so one item without stock blocks every row.
             var itemsWithStock = locations.Where(x => x.AvailableInStock > 0 || x.AvailableToUnallocate > 0).ToList();

@@ -363,10 +363,7 @@ namespace OMS.ViewModels.Item
             
             // The lookup dialog opens only with the PublicBarcodeLookup permission. Without it the
             // user gets an access-denied message.
-            await _securityManager
-                .If(BarcodePermission.PublicBarcodeLookup)
-                .EndIf()
-                .ExecuteAsync(async () =>
+            if (_securityManager?.CurrentUser?.Roles?.Contains(UserRoles.PublicBarcodeLookup) == true)
                 {
                     var result = await _navigationExplorer.ShowDialogAsync<CoreScanner_ViewModel, ProductItemResult>(new ViewParams
                     {
@@ -502,11 +499,11 @@ namespace OMS.ViewModels.Item
                         
                         ParentViewModel.ItemImage = storageFile;
                     }
-                })
-                .ElseAsync(async () =>
+                }
+                else
                 {
                     await _messageDialog.ShowAsync(Exceptions.AccessDeniedException);
-                });
+                }
         }
         
         /// <summary>

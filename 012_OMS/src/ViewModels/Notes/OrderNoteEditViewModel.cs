@@ -61,6 +61,7 @@ namespace OMS.ViewModels.Notes
         public string Text
         {
             get => Model.Text;
+            set => Model.Text = value;
         }
         public bool ToAll
         {
@@ -77,6 +78,7 @@ namespace OMS.ViewModels.Notes
         public bool Internal
         {
             get => Model.Internal;
+            set => Model.Internal = value;
         }
         public bool NeedAddToVendor
         {
@@ -107,6 +109,7 @@ namespace OMS.ViewModels.Notes
         public BusinessObjectType BusinessObjectType
         {
             get => Model.EntityType;
+            set => Model.EntityType = value;
         }
         public NoteReferenceType NoteReferenceType
         {

@@ -705,5 +705,16 @@ namespace OMS.ViewModels.SaleOrder
         {
             SaleOrder?.SaveQuoteRequest(e.EventData).Forget();
         }
+
+        private void ComparePricing_ApproveQuoteRequest(object sender, GenericEventArgs<bool> e)
+        {
+            SaleOrder?.ApproveQuoteRequest(e.EventData);
+        }
+
+        private void SplitSaleOrderComparison_Saved(object sender, EventArgs e)
+        {
+            // The split panel has saved: the order is reloaded so it shows what the split left on it.
+            SaleOrder?.RefreshData().Forget();
+        }
     }
 }

@@ -36,6 +36,18 @@ namespace OMS.View.Core.UserControls.Base
         public bool CanClose { get; set; } = true;
         public bool ShowWindowHeader { get; set; } = true;
 
+        /// <summary>The result of the dialog window hosting this view; setting it closes that modal window.</summary>
+        public bool? DialogResult
+        {
+            get => Window.GetWindow(this)?.DialogResult;
+            set
+            {
+                var window = Window.GetWindow(this);
+                if (window != null)
+                    window.DialogResult = value;
+            }
+        }
+
         public ICommand CloseWindowCommand
         {
             get => (ICommand)GetValue(CloseWindowCommandProperty);

@@ -23,4 +23,8 @@ public enum CustomerCreditStatus
     [StatusColor("#4CAF50")]
     [Description("Approved")]
     Approved = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Deleting")]
+    Deleting = 2,
 }

@@ -35,4 +35,5 @@ public enum CustomerHoldOnReason
     CreditLimitReached = 256,
     PaymentsOverdue = 32768,
     MaxDailyPurchaseLimit = 65536,
+    ManuallyRequested = ManualHold,
 }

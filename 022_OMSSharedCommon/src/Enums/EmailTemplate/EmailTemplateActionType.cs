@@ -113,4 +113,7 @@ public enum EmailTemplateActionType
     [Description("Email")]
     [Name("Email")]
     Email = 82,
+    [Description("Attach Pdf Report")]
+    [Name("Attach Pdf Report")]
+    AttachPdfReport = 83,
 }

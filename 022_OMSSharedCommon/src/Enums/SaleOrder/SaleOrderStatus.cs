@@ -178,4 +178,5 @@ public enum SaleOrderStatus
     CanceledBeforeShipmentCreated = 78,
     [Description("Canceled From Mobile")]
     CanceledFromMobile = 79,
+    Requested = Request,
 }

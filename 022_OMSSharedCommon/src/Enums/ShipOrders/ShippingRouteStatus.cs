@@ -23,5 +23,9 @@ public enum ShippingRouteStatus
 
     [Description("Closed")]
     [StatusColor("#4CAF50")]
-    Closed = 3
+    Closed = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Started")]
+    Started = 4,
 }

@@ -55,6 +55,10 @@ public enum TransferOrderStatus
     Pending = 7,
     [Description("Released")]
     Released = 8,
+    [Description("None")]
+    None = 9,
+    [Description("Approved")]
+    Approved = 10,
 
     // Read by the code under another name.
     PartiallyReceived = PartiallyInReceived,

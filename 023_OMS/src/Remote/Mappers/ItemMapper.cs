@@ -165,7 +165,8 @@ public class ItemMapper
             DisplayName = contract.DisplayName,
             IsParent = contract.IsParent,
             Channels = contract.Channels,
-            SKUNumber = contract.SKUNumber
+            SKUNumber = contract.SKUNumber,
+            SyncAdjustmentQBType = contract.SyncAdjustmentQBType
         };
         // Assigned only when present, so a null location leaves whatever default the model
         // constructor sets.

@@ -26,5 +26,8 @@ namespace OMS.ViewModels.Core.Base.Enums
         Items = 16,
         Split = 17,
         Ticket = 18,
+        Detail = 19,
+        PaymentsTab = 20,
+        SchedulersTab = 21,
     }
 }

@@ -27,5 +27,8 @@ namespace OMS.ViewModels.Core.Base.Enums
         Regular = 18,
         ViewFromTransactions = 19,
         List = 20,
+        ShowOnly = 21,
+        NewNote = 22,
+        Readonly = 23,
     }
 }

@@ -107,4 +107,8 @@ public interface IPaymentPanelViewModel : IEditViewModelWithPayment
     /// </summary>
     Task<bool> ShowGiftCardPayment(long? orderWarehouseId);
     Task<bool> ShowVoucherPayment(long? orderWarehouseId);
+    /// <summary>
+    /// Every payment part the panel holds (cards, cash, checks, gift cards, vouchers, on account).
+    /// </summary>
+    IEnumerable<OMS.ViewModels.Core.Payments.Interfaces.PaymentParts.IBasePaymentElementViewModel> PaymentElements { get; }
 }

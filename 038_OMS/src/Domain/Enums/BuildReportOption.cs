@@ -23,4 +23,6 @@ public enum BuildReportOption
     [Name("Regular")]
     Regular = 7,
     Template = 8,
+    [Name("Preview Selected With Items")]
+    PreviewSelectedWithItems = 9,
 }

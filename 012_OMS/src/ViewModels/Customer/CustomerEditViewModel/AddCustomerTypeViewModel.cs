@@ -74,6 +74,28 @@ public partial class AddCustomerTypeViewModel : BaseViewModel
     }
 
     /// <summary>
+    /// Sets the chosen customer type on the selected customers and closes the dialog once saved.
+    /// </summary>
+    private async Task Apply(BaseChildControl window)
+    {
+        if (await _service.SaveCustomersType(new CustomerChangeTypeDto { Ids = selectedIds, CustomerTypeId = _customerType?.Id }))
+        {
+            NavigationManager.CloseWindow(window);
+        }
+    }
+
+    /// <summary>
+    /// Clears the customer type of the selected customers and closes the dialog once saved.
+    /// </summary>
+    private async Task Delete(BaseChildControl window)
+    {
+        if (await _service.SaveCustomersType(new CustomerChangeTypeDto { Ids = selectedIds, CustomerTypeId = null }))
+        {
+            NavigationManager.CloseWindow(window);
+        }
+    }
+
+    /// <summary>
     /// Apply and Delete both need a chosen customer type.
     /// </summary>
     private bool CanApply(BaseChildControl window)

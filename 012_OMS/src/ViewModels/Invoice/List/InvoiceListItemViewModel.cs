@@ -161,7 +161,7 @@ namespace OMS.ViewModels.Invoice.List
 
         public string InvoiceNumber => Model.InvoiceNumber;
 
-        public DateTime InvoiceDate => Model.InvoiceDate;
+        public DateTime InvoiceDate { get => Model.InvoiceDate; set => SetProperty(() => InvoiceDate, () => Model.InvoiceDate, Model, value); }
 
         public int Aging => Model.Aging;
 
@@ -354,7 +354,7 @@ namespace OMS.ViewModels.Invoice.List
         /// <summary>
         /// Profit and loss calculation model
         /// </summary>
-        public InvoiceProfitAndLossSummary ProfitAndLossSummary => _profitAndLossSummary;
+        public InvoiceProfitAndLossSummary ProfitAndLossSummary { get => _profitAndLossSummary; set => SetProperty(() => ProfitAndLossSummary, ref _profitAndLossSummary, value); }
 
         #endregion
 

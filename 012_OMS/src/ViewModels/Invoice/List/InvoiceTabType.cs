@@ -32,6 +32,10 @@ namespace OMS.ViewModels.Invoice.List
 
 		[Description("Consignments")]
 		[StatusColor("#9C27B0")]
-		Consignments = 4
+		Consignments = 4,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[Description("Overdue")]
+		Overdue = 5,
 	}
 }

@@ -53,7 +53,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Invoice = OMS.Navigation.Invoice;
 
 namespace OMS.ViewModels.Invoice.QuickView
 {
@@ -379,6 +378,53 @@ namespace OMS.ViewModels.Invoice.QuickView
 
         #endregion
 
+        public InvoiceQuickViewPanelViewModel(
+            OMS.ViewModels.Core.Validation.IValidationManager validationManager,
+            MireDex.Client.Utils.ViewParams viewParams,
+            NavigationManager navigationManager,
+            Messenger messenger,
+            ITransactionNavigationHelper transactionNavigationHelper,
+            IInvoiceReportsManager invoiceReportsManager,
+            IFormBuilderSettingsManager formBuilderSettingsManager,
+            ICalculateSubtotalAmountHelper calculateSubtotalAmountHelper,
+            InvoiceService invoiceService,
+            ICartonCaseManager cartonCaseManager,
+            ISendNotificationManager sendNotificationManager,
+            MessageDialog messageDialog,
+            InvoiceItemService invoiceItemService,
+            DynamicDictionaryService dynamicDictionaryService,
+            CompanySettingsProvider companySettingsProvider,
+            AddressManager addressManager,
+            PaymentService paymentService,
+            NavigationExplorer navigationExplorer,
+            DocumentTagService documentTagService,
+            AttentionNeededReasonService attentionNeededReasonService,
+            DocumentTagAttentionController tagAttentionController,
+            OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel)
+            : base(validationManager, viewParams, navigationManager, messenger, attachFilesListViewModel)
+        {
+            _transactionNavigationHelper = transactionNavigationHelper;
+            _invoiceReportsManager = invoiceReportsManager;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _calculateSubtotalAmountHelper = calculateSubtotalAmountHelper;
+            _invoiceService = invoiceService;
+            _cartonCaseManager = cartonCaseManager;
+            _sendNotificationManager = sendNotificationManager;
+            _messageDialog = messageDialog;
+            _invoiceItemService = invoiceItemService;
+            _dynamicDictionaryService = dynamicDictionaryService;
+            _companySettingsProvider = companySettingsProvider;
+            _addressManager = addressManager;
+            _paymentService = paymentService;
+            _navigationExplorer = navigationExplorer;
+            _documentTagService = documentTagService;
+            _attentionNeededReasonService = attentionNeededReasonService;
+            _tagAttentionController = tagAttentionController;
+            // Serial numbers are loaded through SerialNumbersSource, which reads OrderItems when
+            // it runs.
+            _serialNumbers = new(SerialNumbersSource);
+        }
+
         public override void CopyTitle(string text)
         {
             base.CopyTitle(text);
@@ -398,10 +444,10 @@ namespace OMS.ViewModels.Invoice.QuickView
             // Model is replaced inside the continuation. Everything after the await reads the
             // reloaded invoice, not the one passed in.
             await Task.WhenAll(
-                _invoiceService.LoadByIdEx(Model.Id.Value, EntityPropertiesFilter.Default(), EntityPropertiesFilter.Default()).ContinueWith(t =>
+                _invoiceService.Get(Model.Id.Value).ContinueWith(t =>
                 {
                     Model = t.Result;
-                    var companyTask = _companySettingsProvider.Load(MenuType.Sale, CancellationTokenSource.Token);
+                    var companyTask = _companySettingsProvider.Get();
 
                     // Company settings are needed before building rows, because the tax and
                     // discount flags are set from them here.
@@ -412,8 +458,8 @@ namespace OMS.ViewModels.Invoice.QuickView
                     OrderItems = new ObservableRangeCollection<InvoiceQuickViewPanelItemViewModel>();
                     // Rows are built in MergeGroup order. Nullable keys with no value come first
                     // under the default ordering.
-                    if(Model.Items is not null)
-                        foreach(var item in Model.Items.OrderBy(x=>x.MergeGroup))
+                    if(Model.OrderItems is not null)
+                        foreach(var item in Model.OrderItems.OrderBy(x=>x.MergeGroup))
                         {
                             // A zero or negative GroupId becomes null, so such a line never
                             // matches a header's Id when children are gathered.
@@ -457,7 +503,7 @@ namespace OMS.ViewModels.Invoice.QuickView
 
             // Header rows are left out of quantity and pallet totals. A null quantity sum becomes
             // 0, while pallets may stay null.
-            _totalQty = OrderItems.Where(x => !x.IsHeader).Sum(x => x.QtyShipped) ?? 0;
+            _totalQty = OrderItems.Where(x => !x.IsHeader).Sum(x => x.Shipped) ?? 0;
             _totalPallets = OrderItems.Where(x => !x.IsHeader).Sum(x => x.NumberOfPallets);
             UpdateCounts();
             // Marking the panel as changed after loading means CheckChangedAndQuickSave will ask
@@ -545,11 +591,12 @@ namespace OMS.ViewModels.Invoice.QuickView
         {
             // The invoice is reloaded only when the tracking dialog answers Yes, and then the
             // totals bindings are refreshed.
-            await _navigationExplorer.Open(OMS.Navigation.Invoice.TrackingInfo(Model.Id)).SetHandler(new CallbackMessageHandler(action =>
+            ViewParams["Ids"] = Model.ShipOrderIds?.ToList();
+            var action = await new OMS.View.Core.Controls.Dialog.DialogControl<object>(typeof(OMS.UserControls.EcommerceShippingSchedule.Dialogs.ECommerceTransactionInfoDialog)).ShowDialog<object>(null, Dictionary.t_TrackingInfo);
             {
-                if(action == CallbackMessageHandler.ActionYes)
+                if(action is MessageBoxResult.Yes)
                 {
-                    Model = _invoiceService.LoadById(Model.Id.Value).EnsureCompleted();
+                    Model = await _invoiceService.Get(Model.Id.Value);
                     RaisePropertyChanged(() => SubTotal);
                     RaisePropertyChanged(() => DiscountAmount);
                     RaisePropertyChanged(() => TaxAmount);
@@ -557,13 +604,28 @@ namespace OMS.ViewModels.Invoice.QuickView
                     RaisePropertyChanged(() => Total);
                     RaisePropertyChanged(() => CurrencyTotal);
                 }
-            })).ShowUserControlInDialog();
+            }
         }
 
         private void CalculateWeight(InvoiceItemModel item)
         {
             var cartonCaseManagerModel = GetCartonCaseManagerModel(item);
             item.Weight = _cartonCaseManager.CalculateWeight(cartonCaseManagerModel);
+        }
+
+        private CartonCaseManagerModel GetCartonCaseManagerModel(InvoiceItemModel item)
+        {
+            return new CartonCaseManagerModel
+            {
+                QtyCasePack = item.QtyCasePack,
+                CasePack = item.CasePack,
+                CasePerPallet = item.CasePerPallet,
+                NumberOfPallets = item.NumberOfPallets,
+                Qty = item.Qty,
+                UnitOfMeasure = item.UnitOfMeasure,
+                CaseUnitOfMeasures = item.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList(),
+                CartonCbmRule = item.CartonCBMRule
+            };
         }
 
         private IEnumerable<InvoiceItemModel> SortInvoiceItemModels(IEnumerable<InvoiceItemModel> items, InvoiceItemSortField field)
@@ -607,64 +669,47 @@ namespace OMS.ViewModels.Invoice.QuickView
 
         private async Task PrintReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.Print(Model);
+            await _invoiceReportsManager.PrintReport(this, GetItems(), GetExpenses());
         }
 
         private async Task PrintWithSortedItemsReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.Print(Model, InvoiceItemSortField.Department);
+            await _invoiceReportsManager.PrintWithSortedItemsReport(this, GetItems(), GetExpenses());
         }
 
         private async Task QuickPrintReport()
         {
-            await EnsureSavedModel();
-
-            await _invoiceReportsManager.PrintSilent(Model);
+            await _invoiceReportsManager.QuickPrintReport(this, GetItems(), GetExpenses());
         }
 
         private async Task PrintCurrencyReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.PrintCurrency(Model);
+            await _invoiceReportsManager.PrintCurrencyReport(this, GetItems(), GetExpenses());
         }
 
         private async Task PrintPackingSlipReport()
         {
-            await EnsureSavedModel();
-            _invoiceReportsManager.PrintPackingSlip(Model);
+            await _invoiceReportsManager.PrintPackingSlipReport(this);
         }
 
         private async Task SaveReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.Save(Model);
+            await _invoiceReportsManager.SaveReport(this, GetItems(), GetExpenses());
         }
 
         private async Task SaveReportWithSortedItems()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.Save(Model, InvoiceItemSortField.Department);
+            await _invoiceReportsManager.SaveReportWithSortedItems(this, GetItems(), GetExpenses());
         }
 
         private async Task QuickSaveReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.QuickSave(Model);
+            await _invoiceReportsManager.QuickSaveReport(this, GetItems(), GetExpenses());
         }
 
         private async Task SaveCurrencyReport()
         {
-            await EnsureSavedModel();
-
-            _invoiceReportsManager.SaveCurrency(Model);
+            await _invoiceReportsManager.SaveCurrencyReport(this, GetItems(), GetExpenses());
         }
 
         /// <summary>
@@ -672,16 +717,12 @@ namespace OMS.ViewModels.Invoice.QuickView
         /// </summary>
         private async Task EmailReport()
         {
-            await _invoiceReportsManager.Prepare(Model.Id.Value);
-
-            _invoiceReportsManager.ShowReportEmailingForm(Model);
+            await _invoiceReportsManager.EmailReport(Model, GetItems(), GetExpenses());
         }
 
         private async Task EmailCurrencyReport()
         {
-            await _invoiceReportsManager.Prepare(Model.Id.Value);
-
-            _invoiceReportsManager.ShowCurrencyReportEmailingForm(Model);
+            await _invoiceReportsManager.EmailCurrencyReport(this, GetItems(), GetExpenses());
         }
 
         /// <summary>
@@ -717,6 +758,8 @@ namespace OMS.ViewModels.Invoice.QuickView
 
             return items;
         }
+
+        IList<InvoiceItemModel> GetExpenses() => Expenses?.Select(x => x.Model).ToList();
 
         public void CalculateSubtotalAmount()
         {
@@ -792,11 +835,14 @@ namespace OMS.ViewModels.Invoice.QuickView
         private async void SaveInvoiceNote()
         {
             // When the note dialog returns false, the model is not notified of changes.
-            var result = await _navigationExplorer.Open(Order.NoteBundle($"{TitleNumber}", Model.Notes)).ShowUserControlInDialog<bool>();
+            ViewParams["InputParameter"] = new OMS.Domain.Models.NoteOrderEditNavigationModel { NoteModel = Model.Notes?.ToArray(), BusinessObjectType = BusinessObjectType.Invoice, TagModel = new TagModel[0] };
+            var dialogResult = _navigationExplorer.ShowNoteOrderEditDialog();
+            var result = dialogResult.Result == true && dialogResult.HasOutputResult<OMS.Domain.Models.EditNoteModel>();
             if (!result)
             {
                 return;
             }
+            Model.Notes = dialogResult.GetOutputResult<OMS.Domain.Models.EditNoteModel>().Notes;
             base.NotifyModelChanged(dictAttentionTags: null);
         }
 

@@ -284,6 +284,31 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
             await _navigationExplorer.ShowDialogControl<object, object, PosSalesItemDetailDialog>(null, Resources.Dictionary.t_SalesByOrderDetails, null, null, true, false);
         }
 
+        /// <summary>
+        /// Saves the server's Excel export of the item summary for the current Filter to a file the
+        /// user picks. Nothing is requested when the dialog is cancelled.
+        /// </summary>
+        private async Task ExcelReport()
+        {
+            var saveDialog = new Microsoft.Win32.SaveFileDialog()
+            {
+                FileName = "Sales By Item Summary Report",
+                DefaultExt = ".xlsx",
+                Filter = "Excel files|*.xlsx"
+            };
+
+            if (saveDialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            await using (var stream = await _reportDataSourceService.BuildSalesByItemSummaryExcelReport(Filter))
+            await using (var fs = new System.IO.FileStream(saveDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            {
+                await stream.CopyToAsync(fs);
+            }
+        }
+
         private void OpenDetailReport()
         {
             if (SelectedModel == null)

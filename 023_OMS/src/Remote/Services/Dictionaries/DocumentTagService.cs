@@ -46,6 +46,9 @@ namespace OMS.Remote.Services.Dictionaries
         public async Task<IList<DocumentTagDto>> Search(DocumentTagFilter filter)
             => (await _httpClient.PostList<DocumentTagFilter, DocumentTagDto>("Search", filter)).List;
 
+        public async Task<IList<DocumentTagDto>> FindSettingsTags(DocumentTagSettings settings)
+            => (await _httpClient.PostList<DocumentTagSettings, DocumentTagDto>("FindSettingsTags", settings)).List;
+
         public async Task<IList<DocumentTagDto>> LoadByIds(IList<long> ids)
             => (await _httpClient.PostList<IdsModel, DocumentTagDto>("LoadByIds", new(ids))).List;
 

@@ -692,6 +692,20 @@ namespace OMS.Remote.Services.Item
                 }).ConfigureAwait(false);
         }
 
+        public async Task<ItemDto> AddItem(ItemDto model)
+        {
+            return await _httpClient.Post<ItemDto, ItemDto>(
+                "AddItem",
+                model).ConfigureAwait(false);
+        }
+
+        public async Task<ItemValidateResult> ValidateItemName(ItemValidateModel model)
+        {
+            return await _httpClient.Post<ItemValidateModel, ItemValidateResult>(
+                "ValidateItemName",
+                model).ConfigureAwait(false);
+        }
+
         public async Task<bool> CanLoadItemsForMultipleWarehouses(long? warehouseId)
         {
             return await _httpClient.Get<object, bool>(

@@ -121,4 +121,6 @@ public enum OrderPrintDialogTypes
     PackingListBySku = 112,
     [Description("Packing List Validation")]
     PackingListValidation = 113,
+    Invoices = Invoice,
+    SendEmails = SendEmail,
 }

@@ -175,5 +175,15 @@ namespace OMS.Domain.Models.Filter
         /// show only excluded
         /// </value>
         public bool ShowOnlyExcluded { get; set; }
+
+        /// <summary>
+        /// Gets or sets the customer id the search is made for
+        /// </summary>
+        public long? CustomerId { get; set; }
+
+        /// <summary>
+        /// Gets or sets the warehouse id the search is made in
+        /// </summary>
+        public long? WarehouseId { get; set; }
     }
 }

@@ -191,6 +191,31 @@ public partial class CustomerLastSoldListItemViewModel : EditViewModel<CustomerL
         RaisePropertyChanged(() => PriceLevelRates);
     }
 
+    /// <summary>
+    /// Chooses the item's preferred price level, or level A when none is set, selects its rate from
+    /// the mapped price levels and takes that rate. A level with no mapped rate leaves Rate unchanged.
+    /// </summary>
+    private void UpdatePriceLevelInfo()
+    {
+        var priceLevelType = PriceLevelType.A;
+
+        if (Model.Item.AdditionalInfo.PreferredPriceLevelType != null)
+        {
+            priceLevelType = (PriceLevelType)Model.Item.AdditionalInfo.PreferredPriceLevelType;
+        }
+
+        _priceLevelType = priceLevelType;
+        _selectedPriceLevelRate = PriceLevelRates?.FirstOrDefault(x => x.PriceLevelType == priceLevelType);
+        if (_selectedPriceLevelRate != null)
+        {
+            _rate = _selectedPriceLevelRate.Rate;
+        }
+
+        RaisePropertyChanged(() => PriceLevelType);
+        RaisePropertyChanged(() => SelectedPriceLevelRate);
+        RaisePropertyChanged(() => Rate);
+    }
+
     private PriceLevelRateViewModel MapPriceLevelViewModel(SellingItemPriceLevelModel model)
     {
         var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<PriceLevelRateViewModel>();

@@ -76,7 +76,7 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
     public CustomerShortDto Customer { get; set; }
     public bool IsNotGrouped { get; set; }
 
-    public bool SelectedAll => _selectedAll;
+    public bool SelectedAll { get => _selectedAll; set { _selectedAll = value; RaisePropertyChanged(() => SelectedAll); } }
     public string Name => _name;
     public DateRange DateRange => _dateRange;
     public SoldCount SoldCount => _soldCount;
@@ -128,7 +128,7 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
 
     private void OpenTransaction(NameDto item)
     {
-        _transactionNavigationHelper.OpenTransaction(item.BusinessObjectType, item.Id, customerId: null, locationId: null);
+        _transactionNavigationHelper.OpenTransaction(item.BusinessObjectType, item.Id, null, null);
     }
 
     /// <summary>
@@ -184,8 +184,8 @@ public class CustomerLastSoldListViewModel : ListViewModel<CustomerLastSoldModel
         var models = Items.Where(x => x.Selected).ToList();
         if (models.Count == 0)
         {
-            _dialogHelper.ShowGrowlDialogAsync(LocalizationDictionary.Get(() => ResourceStrings.Error),
-                LocalizationDictionary.Get(() => ResourceStrings.NoneOfTheElementsAreSelected));
+            _dialogHelper.ShowGrowlDialogAsync(Resources.Dictionary.t_Error,
+                Resources.Dictionary.e_NoItemsSelected);
             return;
         }
 

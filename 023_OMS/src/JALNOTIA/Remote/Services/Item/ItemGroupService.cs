@@ -30,6 +30,12 @@ namespace OMS.Remote.Services.Item
                 Id = itemId
             });
 
+		public async Task<bool> DetachItem(long id) =>
+			await _httpClient.Post<dynamic, bool>("DetachItem", new
+			{
+				id
+			});
+
 		public async Task<IList<ItemGroupItemDto>> LoadGroups(long id)
 		{
             var data = await _httpClient.GetList<dynamic, ItemGroupItemDto>("LoadByItemId", new

@@ -128,6 +128,44 @@ public class InventoryAdjustmentService : ISearchService<InventoryAdjustmentItem
         return result;
     }
 
+    /// <summary>
+    /// Search items for an adjustment line by name, for the customer and warehouse in the filter
+    /// </summary>
+    public async Task<IList<InventoryAdjustmentItemModel>> SearchItemsByName(ItemFilterModel filter)
+    {
+        var result = (await _httpClient.PostList<ItemFilterModel, InventoryAdjustmentItemDto>("SearchItemsByName", filter))
+            .List.Select(_itemMapper.Map).ToList();
+
+        return result;
+    }
+
+    /// <summary>
+    /// Items matching an id for the customer and warehouse in the filter; the caller picks the match.
+    /// </summary>
+    public async Task<IList<InventoryAdjustmentItemModel>> GetItemList(long? id, CustomerFilterModel filter)
+    {
+        var param = new
+        {
+            id,
+            filter.CustomerId,
+            filter.WarehouseId
+        };
+
+        var result = await _httpClient.Get<object, IList<InventoryAdjustmentItemDto>>("GetItemList", param);
+
+        return result.Select(_itemMapper.Map).ToList();
+    }
+
+    /// <summary>
+    /// Values the line would have with the new quantity, computed by the server without saving.
+    /// </summary>
+    public async Task<InventoryAdjustmentItemModel> GetPredictedItem(PredictedItemQueryModel query)
+    {
+        var dto = await _httpClient.Post<PredictedItemQueryModel, InventoryAdjustmentItemDto>("GetPredictedItem", query);
+
+        return _itemMapper.Map(dto);
+    }
+
     public async Task<InventoryAdjustmentItemModel> LoadByIdAsync(long id)
     {
         var dto = await _httpClient.Get<object, InventoryAdjustmentItemDto>("LoadById", new { id });
@@ -142,6 +180,16 @@ public class InventoryAdjustmentService : ISearchService<InventoryAdjustmentItem
         var result = await _httpClient.Get<object, IList<ActionLogDto>>("LoadLogsById", new { id });
 
         // Each log entry is mapped individually; the result keeps the server's order.
+        return result.Select(x => _recentTransactionMapper.MapLog(x)).ToList();
+    }
+
+    /// <summary>
+    /// Logs of several adjustment lines at once, in the server's order.
+    /// </summary>
+    public async Task<IList<ActionLogModel>> GetActionLogs(IList<long> ids)
+    {
+        var result = await _httpClient.Post<IList<long>, IList<ActionLogDto>>("GetActionLogs", ids);
+
         return result.Select(x => _recentTransactionMapper.MapLog(x)).ToList();
     }
 

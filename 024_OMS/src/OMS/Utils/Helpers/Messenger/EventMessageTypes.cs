@@ -397,4 +397,9 @@ public enum EventMessageTypes
     ShipOrderAccountLockRefreshRequested = 546,
     ProductionScheduleListRefreshData = 547,
     WorkorderSaved = 548,
+    NEW_SALE_ORDER_SAVED = 549,
+    UpdateInvoice = 550,
+    UpdateInvoiceDeleted = 551,
+    Payment = 552,
+    OrderAttentionNeeded = 553,
 }

@@ -81,5 +81,10 @@ namespace OMS.Domain.Models.Item.InventoryAdjustment
         /// Marks lines that came from an import rather than manual entry.
         /// </summary>
         public bool IsImport { get; set; }
+
+        /// <summary>
+        /// How the line is synced to QuickBooks, as the prediction returns it.
+        /// </summary>
+        public SyncAdjustmentQBType SyncAdjustmentQBType { get; set; }
     }
 }

@@ -103,7 +103,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
         cp.Add(newItem);
 
         // The true flag passed to Init is shown without its meaning here.
-        return await ColumnSelector.Init(cp, nameof(OMS.ECommerce.Models.Models.Repo.Sync.SaleOrders), true);
+        return await ColumnSelector.Init(cp, "SaleOrders", true);
     }
     protected override void ApplySearchParams()
     {
@@ -156,7 +156,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
     private async Task OpenPrintReportDialog()
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Resources.Dictionary.t_PrintReport);
+        await dialog.ShowDialog<object>(null, Resources.Dictionary.t_PrintReport);
     }
 
     private async Task ExportToExcel()
@@ -171,13 +171,13 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
     private async Task OpenExportPdfDialog()
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Resources.Dictionary.t_ExportPdf);
+        await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ExportPdf);
     }
 
     private async Task<bool> PrintReceipt(BaseChildControl window)
     {
         var dialog = new DialogControl<object>(typeof(UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosWillBeImplementedSoonDialog));
-        await dialog.ShowDialog(null, Resources.Dictionary.t_PrintReceipt);
+        await dialog.ShowDialog<object>(null, Resources.Dictionary.t_PrintReceipt);
 
         return false;
     }
@@ -203,7 +203,7 @@ public class PointOfSaleCustomerEditDialogSalesHistoryViewModel : ListViewModel<
             // Printing needs the full order with its lines, which the list model lacks, so the
             // order is fetched again.
             Domain.Models.SaleOrders.SaleOrderModel se = await _saleOrderService.Get((long)orderId);
-            await _saleOrderPrintService.PrintReport(window, se, se.OrderItems);
+            await _saleOrderPrintService.PrintReport(window, se, se.OrderItems, false);
 
             return true;
         }

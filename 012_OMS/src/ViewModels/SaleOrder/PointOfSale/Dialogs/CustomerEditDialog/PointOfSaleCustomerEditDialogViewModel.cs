@@ -246,15 +246,14 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     {
         if (ShippingAddresses.Count > 1)
         {
-            var result =  await MessageDialog.ShowDeleteDialog($"{model.Name}");
-            if (result == MessageDialogCommand.Cancel)
+            if (!await _messageDialog.ShowDeleteDialog($"{model.Name}"))
             {
                 return false;
             }
 
             // Only addresses already stored on the server are recorded for deletion. New ones are
             // simply dropped from the list.
-            if (!model.DialogModel.IsNew)
+            if (model.Model.Id.HasValue)
             {
                 DeletedAddressIds.Add(model.Model.Id.Value);
             }
@@ -708,7 +707,7 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
     /// </summary>
     private async Task<bool> RefreshData(long? id)
     {
-        var model = await _customerService.GetFull(id.Value);
+        var model = await _customerService.GetCustomerFullInfo(id.Value);
 
         Model = model;
 

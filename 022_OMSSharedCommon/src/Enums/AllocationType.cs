@@ -180,4 +180,12 @@ public enum AllocationType
     Undefined = 252,
     [Description("Variable")]
     Variable = 253,
+    [Description("Issue")]
+    Issue = 254,
+    [Description("Purchase Request")]
+    PurchaseRequest = 255,
+    [Description("Allocate From Stock")]
+    AllocateFromStock = 256,
+    [Description("Combo")]
+    Combo = 257,
 }

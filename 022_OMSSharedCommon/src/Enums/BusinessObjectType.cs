@@ -1072,5 +1072,14 @@ namespace OMS.Shared.Common.Enums
         [Name("Production Markered Request")]
         ProductionMarkeredRequest = 818,
         CustomerCreditOrder = CustomerCredit,
+        [Description("None")]
+        [Name("None")]
+        NONE = None,
+        [Description("SHO")]
+        [Name("Ship Order")]
+        SHIP_ORDER = ShipOrder,
+        [Description("I")]
+        [Name("Invoice")]
+        INVOICE = Invoice,
     }
 }

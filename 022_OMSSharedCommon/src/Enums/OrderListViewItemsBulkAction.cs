@@ -15,5 +15,10 @@ public enum OrderListViewItemsBulkAction
     [Description("Use In Stock & Reserve from incoming PO")]
     AutoAllocateReservePO,
     [Description("Decrease")]
-    Decrease
+    Decrease,
+
+    // Read by the code, not declared in the first commit: other names of the actions above.
+    UseInStock = AutoAllocate,
+    PurchaseOrderRequest = CreateNewPO,
+    UseStockAndReservePo = AutoAllocateReservePO,
 }

@@ -27,4 +27,13 @@ public enum OrderListViewItemsPageType
     ShippingScheduledUnscheduledBucket,
     [Description("Transfer Order Edit")]
     TransferOrderEdit,
+
+    // Read by the code, not declared in the first commit: other names of the pages above.
+    SaleOrderEditForm = SaleOrder,
+    PickOrderEditForm = PickOrder,
+    InventoryCountOrderEditForm = InventoryCountOrder,
+    ItemListMap = ItemList,
+    ShipOrderEcommerceList = ShipOrderEcommerce,
+    ShipOrderShippingScheduledList = ShipOrderScheduled,
+    ProductionScheduledList = ProductionScheduled,
 }

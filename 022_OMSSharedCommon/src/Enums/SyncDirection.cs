@@ -12,7 +12,11 @@ namespace OMS.Shared.Common.Enums
 
         FromQBToSquid,
 
-        FromSquidToQB
+        FromSquidToQB,
+
+        QbToOms = FromQBToSquid,
+
+        OmsToQb = FromSquidToQB
     }
 
     /// <summary>

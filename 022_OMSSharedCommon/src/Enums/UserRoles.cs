@@ -3089,4 +3089,36 @@ public enum UserRoles : long
     SaleOrderCostEdit = 1000120418,
     [Description("Public Barcode Lookup")]
     PublicBarcodeLookup = 1000120419,
+    [Description("Can View Other Stores On Pos Sales")]
+    ViewOtherStoresOnPosSales = CanViewOtherStoresOnPosSales,
+    [Description("Can View Other Sales Reps Dashboard")]
+    CanViewOtherSalesRepDashboard = CanViewOtherSalesRepsDashboard,
+    [Description("Can View Shipping Dashboard")]
+    ShippingDashboard = CanViewShippingDashboard,
+    [Description("View Sales Dashboard")]
+    SalesDashboard = ViewSalesDashboard,
+    [Description("Pos Sales Prefill Only Based On Login")]
+    PosSalesPrefillOnlyBasedOnLogin = 1000120420,
+    [Description("Pos Sales Prefill Name")]
+    PosSalesPrefillName = 1000120421,
+    [Description("Can View Other Store In Dashboard")]
+    CanViewOtherStoreInDashboard = 1000120422,
+    [Description("View Dashboard Only By Sales Rep")]
+    ViewDashboardOnlyBySalesRep = 1000120423,
+    [Description("Sales")]
+    Sales = 1000120424,
+    [Description("Shipping Orders View")]
+    ShippingOrdersView = 1000120425,
+    [Description("Pos Dashboard")]
+    PosDashboard = 1000120426,
+    [Description("Pos Sales")]
+    PosSales = 1000120427,
+    [Description("Sale Rep Dashboard View")]
+    SaleRepDashboardView = 1000120428,
+    [Description("Sales Reps Dashboard")]
+    SalesRepsDashboard = 1000120429,
+    [Description("Warehouse Sales Rep Segment Review")]
+    WarehouseSalesRepSegmentReview = 1000120430,
+    [Description("Sale Rep Dashboard View Other Warehouses")]
+    SaleRepDashboardViewOtherWarehouses = 1000120431,
 }

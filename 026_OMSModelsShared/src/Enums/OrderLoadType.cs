@@ -20,4 +20,5 @@ public enum OrderLoadType
     ForEdit = 11,
     AllReturn = 12,
     Print = 13,
+    UpdatePickInfo = 14,
 }

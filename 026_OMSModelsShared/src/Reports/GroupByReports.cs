@@ -23,5 +23,13 @@ namespace OMS.Models.Shared.Reports
         // Read by the code, not declared in the first commit: values continue after the highest.
         BrandDictionary = 14,
         DepartmentOnly = 15,
+        HeaderItemClass = 16,
+        HeaderDepartment = 17,
+        HeaderBrand = 18,
+        HeaderCategory = 19,
+        ItemColor = 20,
+        ItemSize = 21,
+        SizeRange = 22,
+        Receipt = 23,
     }
 }

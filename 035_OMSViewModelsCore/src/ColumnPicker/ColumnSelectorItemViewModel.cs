@@ -106,12 +106,14 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => ShowRowVisibility, ref _showRowVisibility, value);
         }
 
-		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false, Func<bool> showFunc = null, Func<bool> showCondition = null, Func<string> nameFunc = null, Func<bool> canShow = null)
+		public ColumnSelectorItemViewModel Map(string columnKey, bool show = true, Func<bool> showAction = null, Func<string> getDisplayName = null, bool canBeHidden = true, bool mandatory = false, Func<bool> showFunc = null, Func<bool> showCondition = null, Func<string> nameFunc = null, Func<bool> canShow = null, bool? alwaysShown = null, Func<bool> shown = null, Func<string> displayText = null)
 		{
             // showFunc, showCondition and canShow are the names other callers give the show action,
             // nameFunc the name they give getDisplayName.
-            showAction ??= showFunc ?? showCondition ?? canShow;
-            getDisplayName ??= nameFunc;
+            showAction ??= showFunc ?? showCondition ?? canShow ?? shown;
+            getDisplayName ??= nameFunc ?? displayText;
+            // alwaysShown is the name other callers give show (the column is shown by default).
+            show = alwaysShown ?? show;
 			CanBeHidden = canBeHidden && !mandatory;
 			ColumnKey = columnKey;
 			ShowAction = showAction;

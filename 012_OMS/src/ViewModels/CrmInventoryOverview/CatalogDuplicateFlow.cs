@@ -29,11 +29,11 @@ public static class CatalogDuplicateFlow
     {
         var durationInput = new DuplicateOfferCatalogInput
         {
-            SourceId = sourceId,
-            SourceName = sourceName,
+            SourceCatalogId = sourceId,
+            OriginalName = sourceName,
             ItemCount = itemCount,
             BrandDisplay = brandDisplay,
-            SourceNotes = sourceNotes
+            OriginalNotes = sourceNotes
         };
 
         // A cancelled dialog can return null, and the null check below covers that.

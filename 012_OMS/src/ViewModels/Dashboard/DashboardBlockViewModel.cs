@@ -46,7 +46,7 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
         DashboardService = dashboardService;
     }
 
-    public bool ShowCost => _showCost;
+    public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
 
     public DashboardBlockParamsModel Model { get; set; }
 
@@ -378,7 +378,7 @@ public class RevenueBlockViewModel : DashboardBlockViewModel
     /// Hides the base property. Bindings to this type read the value set during loading, while
     /// access through a base reference reads the base field.
     /// </summary>
-    public new bool ShowCost => _showCost;
+    public new bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
 
     public bool CanViewRevenueDetailedPanel
     {

@@ -273,7 +273,7 @@ namespace OMS.ViewModels.Dashboard
 
         #region Properties
 
-        public DateRange DateRange => _dateRange;
+        public DateRange DateRange { get => _dateRange; set { _dateRange = value; RaisePropertyChanged(nameof(DateRange)); } }
 
         public DateRange SalesRepDateRange => _salesRepDateRange;
 
@@ -289,19 +289,19 @@ namespace OMS.ViewModels.Dashboard
 
         public bool AdvancedSearch => _advancedSearch;
 
-        public bool CanCheckWarehouseSelection => _canCheckWarehouseSelection;
+        public bool CanCheckWarehouseSelection { get => _canCheckWarehouseSelection; set { _canCheckWarehouseSelection = value; RaisePropertyChanged(nameof(CanCheckWarehouseSelection)); } }
 
-        public ObservableCollection<WarehouseDto> FilterWarehouses => _filterWarehouses;
+        public ObservableCollection<WarehouseDto> FilterWarehouses { get => _filterWarehouses; set { _filterWarehouses = value; RaisePropertyChanged(nameof(FilterWarehouses)); } }
 
         public WarehouseDto SelectedFilterWarehouse => _selectedFilterWarehouse;
 
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(nameof(Customers)); } }
 
         public CustomerShortDto SelectedCustomer => _selectedCustomer;
 
         public IList<long> CustomerIds { get; set; }
 
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set { _customerTypes = value; RaisePropertyChanged(nameof(CustomerTypes)); } }
 
         public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
 
@@ -314,7 +314,7 @@ namespace OMS.ViewModels.Dashboard
         /// </summary>
         public bool ShowSalesReps => SelectedTab == DashboardTabMenu.Sales || SelectedTab == DashboardTabMenu.SalesRepsRevenue;
 
-        public DashboardTabMenu SelectedTab => _selectedTab;
+        public DashboardTabMenu SelectedTab { get => _selectedTab; set { _selectedTab = value; RaisePropertyChanged(nameof(SelectedTab)); } }
 
         public bool CanViewOtherSalesRepsDashboard { get; set; }
 
@@ -325,7 +325,7 @@ namespace OMS.ViewModels.Dashboard
 
         public bool CanViewOtherStoresOnPosSales { get; set; }
 
-        public bool CanViewOtherStoresOnSalesReps => _canViewOtherStoresOnSalesReps;
+        public bool CanViewOtherStoresOnSalesReps { get => _canViewOtherStoresOnSalesReps; set { _canViewOtherStoresOnSalesReps = value; RaisePropertyChanged(nameof(CanViewOtherStoresOnSalesReps)); } }
         public bool IsPosMode { get; set; }
 
         /// <summary>

@@ -565,7 +565,7 @@ namespace OMS.ViewModels.Dashboard
 
         public DashboardOnboardingDetailPanelViewModel DashboardOnboardingDetailPanel { get; set; }
 
-        public ObservableCollection<OnboardingBlockViewModel> OnboardingBlocks => _onboardingBlocks;
+        public ObservableCollection<OnboardingBlockViewModel> OnboardingBlocks { get => _onboardingBlocks; set { _onboardingBlocks = value; RaisePropertyChanged(nameof(OnboardingBlocks)); } }
 
         #endregion
         #region Methods

@@ -289,6 +289,20 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         await QuickbooksBlockViewModel.Initialize();
     }
 
+    private async Task ReloadQuickbooksData()
+    {
+        // Like the other tab loaders, the QuickBooks tab is marked as initialized first; its block
+        // is created on first use and reloaded afterwards.
+        _initializeTabState[DashboardTabMenu.Quickbooks] = true;
+        if (QuickbooksBlockViewModel == null)
+        {
+            await InitQuickbooksBlocks();
+            return;
+        }
+
+        await QuickbooksBlockViewModel.Refresh();
+    }
+
     public DelegateCommand OpenExceptionDetailsCommand
     {
         get { return GetCommand<DelegateCommand, DashboadQuickbooksProcessModel>(() => OpenExceptionDetailsCommand, ShowExceptionDetailedPanel); }
@@ -456,38 +470,38 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
 
     public DashboardRevenueDetailedPanelViewModel DashboardRevenueDetailedPanel { get; set; }
 
-    public bool HideBrands => _hideBrands;
+    public bool HideBrands { get => _hideBrands; set { _hideBrands = value; RaisePropertyChanged(nameof(HideBrands)); } }
 
-    public bool HideCategories => _hideCategories;
+    public bool HideCategories { get => _hideCategories; set { _hideCategories = value; RaisePropertyChanged(nameof(HideCategories)); } }
 
-    public bool HideColors => _hideColors;
+    public bool HideColors { get => _hideColors; set { _hideColors = value; RaisePropertyChanged(nameof(HideColors)); } }
 
-    public string ColorDictionaryName => _colorDictionaryName;
+    public string ColorDictionaryName { get => _colorDictionaryName; set { _colorDictionaryName = value; RaisePropertyChanged(nameof(ColorDictionaryName)); } }
 
-    public bool HideSizes => _hideSizes;
+    public bool HideSizes { get => _hideSizes; set { _hideSizes = value; RaisePropertyChanged(nameof(HideSizes)); } }
 
-    public string SizeDictionaryName => _sizeDictionaryName;
+    public string SizeDictionaryName { get => _sizeDictionaryName; set { _sizeDictionaryName = value; RaisePropertyChanged(nameof(SizeDictionaryName)); } }
 
-    public bool HideItemClasses => _hideItemClasses;
+    public bool HideItemClasses { get => _hideItemClasses; set { _hideItemClasses = value; RaisePropertyChanged(nameof(HideItemClasses)); } }
 
     public bool HideDepartments => _hideDepartments;
 
-    public bool HideAllDictionaries => _hideAllDictionaries;
+    public bool HideAllDictionaries { get => _hideAllDictionaries; set { _hideAllDictionaries = value; RaisePropertyChanged(nameof(HideAllDictionaries)); } }
 
-    public DashboardSalesByItemDictionariesViewModel SalesByItemClassBlock => _salesByItemClassBlock;
-    public DashboardSalesByItemDictionariesViewModel SalesByDepartmentsBlock => _salesByDepartmentsBlock;
-    public DashboardSalesByItemDictionariesViewModel SalesByBrandsBlock => _salesByBrandsBlock;
-    public DashboardSalesByItemDictionariesViewModel SalesByCategoriesBlock => _salesByCategoriesBlock;
-    public DashboardSalesByItemDictionariesViewModel SalesByColorBlock => _salesByColorBlock;
-    public DashboardSalesByItemDictionariesViewModel SalesBySizeBlock => _salesBySizeBlock;
-    public DashboardDailySalesOrdersViewModel DailyDraftSalesOrdersLast30Days => _dailyDraftSalesOrdersLast30Days;
-    public DashboardDailySalesOrdersViewModel DailyProcessedSalesOrdersLast30Days => _dailyProcessedSalesOrdersLast30Days;
-    public DashboardDailySalesViewModel DailySalesLast30Days => _dailySalesLast30Days;
-    public DashboardDailyPaymentsViewModel DailyPaymentsLast30Days => _dailyPaymentsLast30Days;
+    public DashboardSalesByItemDictionariesViewModel SalesByItemClassBlock { get => _salesByItemClassBlock; set { _salesByItemClassBlock = value; RaisePropertyChanged(nameof(SalesByItemClassBlock)); } }
+    public DashboardSalesByItemDictionariesViewModel SalesByDepartmentsBlock { get => _salesByDepartmentsBlock; set { _salesByDepartmentsBlock = value; RaisePropertyChanged(nameof(SalesByDepartmentsBlock)); } }
+    public DashboardSalesByItemDictionariesViewModel SalesByBrandsBlock { get => _salesByBrandsBlock; set { _salesByBrandsBlock = value; RaisePropertyChanged(nameof(SalesByBrandsBlock)); } }
+    public DashboardSalesByItemDictionariesViewModel SalesByCategoriesBlock { get => _salesByCategoriesBlock; set { _salesByCategoriesBlock = value; RaisePropertyChanged(nameof(SalesByCategoriesBlock)); } }
+    public DashboardSalesByItemDictionariesViewModel SalesByColorBlock { get => _salesByColorBlock; set { _salesByColorBlock = value; RaisePropertyChanged(nameof(SalesByColorBlock)); } }
+    public DashboardSalesByItemDictionariesViewModel SalesBySizeBlock { get => _salesBySizeBlock; set { _salesBySizeBlock = value; RaisePropertyChanged(nameof(SalesBySizeBlock)); } }
+    public DashboardDailySalesOrdersViewModel DailyDraftSalesOrdersLast30Days { get => _dailyDraftSalesOrdersLast30Days; set { _dailyDraftSalesOrdersLast30Days = value; RaisePropertyChanged(nameof(DailyDraftSalesOrdersLast30Days)); } }
+    public DashboardDailySalesOrdersViewModel DailyProcessedSalesOrdersLast30Days { get => _dailyProcessedSalesOrdersLast30Days; set { _dailyProcessedSalesOrdersLast30Days = value; RaisePropertyChanged(nameof(DailyProcessedSalesOrdersLast30Days)); } }
+    public DashboardDailySalesViewModel DailySalesLast30Days { get => _dailySalesLast30Days; set { _dailySalesLast30Days = value; RaisePropertyChanged(nameof(DailySalesLast30Days)); } }
+    public DashboardDailyPaymentsViewModel DailyPaymentsLast30Days { get => _dailyPaymentsLast30Days; set { _dailyPaymentsLast30Days = value; RaisePropertyChanged(nameof(DailyPaymentsLast30Days)); } }
 
-    public IList<RevenueBlockViewModel> RevenueBlocks => _revenueBlocks;
+    public IList<RevenueBlockViewModel> RevenueBlocks { get => _revenueBlocks; set { _revenueBlocks = value; RaisePropertyChanged(nameof(RevenueBlocks)); } }
 
-    public DashboardBlockViewModel SelectedBlock => _selectedBlock;
+    public DashboardBlockViewModel SelectedBlock { get => _selectedBlock; set { _selectedBlock = value; RaisePropertyChanged(nameof(SelectedBlock)); } }
 
     public DashboardBlockViewModel SelectedSecondaryBlock
     {
@@ -499,11 +513,11 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         }
     }
 
-    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenDraftSaleOrdersBlockViewModel => _openDraftSaleOrdersBlockViewModel;
-    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenSaleOrdersBlockViewModel => _openSaleOrdersBlockViewModel;
-    public DashboardBlockViewModel<SaleOrderStatsModel> SaleOrderStatsBlockViewModel => _saleOrderStatsBlockViewModel;
+    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenDraftSaleOrdersBlockViewModel { get => _openDraftSaleOrdersBlockViewModel; set { _openDraftSaleOrdersBlockViewModel = value; RaisePropertyChanged(nameof(OpenDraftSaleOrdersBlockViewModel)); } }
+    public DashboardBlockViewModel<IList<DashboardOrderStatsItemDto>> OpenSaleOrdersBlockViewModel { get => _openSaleOrdersBlockViewModel; set { _openSaleOrdersBlockViewModel = value; RaisePropertyChanged(nameof(OpenSaleOrdersBlockViewModel)); } }
+    public DashboardBlockViewModel<SaleOrderStatsModel> SaleOrderStatsBlockViewModel { get => _saleOrderStatsBlockViewModel; set { _saleOrderStatsBlockViewModel = value; RaisePropertyChanged(nameof(SaleOrderStatsBlockViewModel)); } }
 
-    public DashboardBlockViewModel<ARSummaryInfoDtoTotals> ArAgingSummaryBlockViewModel => _arAgingSummaryBlockViewModel;
+    public DashboardBlockViewModel<ARSummaryInfoDtoTotals> ArAgingSummaryBlockViewModel { get => _arAgingSummaryBlockViewModel; set { _arAgingSummaryBlockViewModel = value; RaisePropertyChanged(nameof(ArAgingSummaryBlockViewModel)); } }
 
     /// <summary>
     /// A source is cancelled only if it exists and has not already been cancelled. The field is

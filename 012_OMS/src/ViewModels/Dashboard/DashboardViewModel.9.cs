@@ -317,7 +317,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
 
     public DelegateCommand OpenStatusInfoCommand =>
         GetCommand<DelegateCommand, DeliveryStatusDashboardModel>(() => OpenStatusInfoCommand, OpenStatusInfo, null);
-    public DateRange StatusInfoDateRange => _statusInfoDateRange;
+    public DateRange StatusInfoDateRange { get => _statusInfoDateRange; set { _statusInfoDateRange = value; RaisePropertyChanged(nameof(StatusInfoDateRange)); } }
 
     public ObservableRangeCollection<DeliveryStatusDashboardModel> ShippingStatusesInfo
     {

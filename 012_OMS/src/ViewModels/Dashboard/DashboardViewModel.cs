@@ -60,9 +60,9 @@ namespace OMS.ViewModels.Dashboard
         #region Public Properties
 
 
-        public DateTime? DateFrom { get => _dateFrom; }
+        public DateTime? DateFrom { get => _dateFrom; set { _dateFrom = value; RaisePropertyChanged(nameof(DateFrom)); } }
 
-        public DateTime? DateTo { get => _dateTo; }
+        public DateTime? DateTo { get => _dateTo; set { _dateTo = value; RaisePropertyChanged(nameof(DateTo)); } }
 
         public decimal Total { get => _total; private set => _total = value; }
 
@@ -79,7 +79,7 @@ namespace OMS.ViewModels.Dashboard
 
         public IList<long> SelectedCustomerTypesIds { get; set; }
 
-        public string Title => _title;
+        public string Title { get => _title; set { _title = value; RaisePropertyChanged(nameof(Title)); } }
 
         #endregion
         
@@ -175,9 +175,9 @@ namespace OMS.ViewModels.Dashboard
 
         #region Public Properties
 
-        public DateTime? DateFrom { get => _dateFrom; }
+        public DateTime? DateFrom { get => _dateFrom; set { _dateFrom = value; RaisePropertyChanged(nameof(DateFrom)); } }
 
-        public DateTime? DateTo { get => _dateTo; }
+        public DateTime? DateTo { get => _dateTo; set { _dateTo = value; RaisePropertyChanged(nameof(DateTo)); } }
 
         public decimal Total { get => _total; private set => _total = value; }
 
@@ -187,7 +187,7 @@ namespace OMS.ViewModels.Dashboard
 
         public decimal LandedCost { get => _landedCost; private set => _landedCost = value; }
 
-        public string Title => _title;
+        public string Title { get => _title; set { _title = value; RaisePropertyChanged(nameof(Title)); } }
 
         public DateRange DateRange { get; set; }
 
@@ -213,11 +213,11 @@ namespace OMS.ViewModels.Dashboard
 
         public bool Open { get; set; }
 
-        public bool ShowCost => _showCost;
+        public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
 
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
+        public bool IncludeProformaInvoices { get => _includeProformaInvoices; set { _includeProformaInvoices = value; RaisePropertyChanged(nameof(IncludeProformaInvoices)); } }
 
-        public bool ExcludeInReviewInvoices => _excludeInReviewInvoices;
+        public bool ExcludeInReviewInvoices { get => _excludeInReviewInvoices; set { _excludeInReviewInvoices = value; RaisePropertyChanged(nameof(ExcludeInReviewInvoices)); } }
 
         #endregion
 
@@ -324,9 +324,9 @@ namespace OMS.ViewModels.Dashboard
 
         #region Public Properties
 
-        public DateTime? DateFrom { get => _dateFrom; }
+        public DateTime? DateFrom { get => _dateFrom; set { _dateFrom = value; RaisePropertyChanged(nameof(DateFrom)); } }
 
-        public DateTime? DateTo { get => _dateTo; }
+        public DateTime? DateTo { get => _dateTo; set { _dateTo = value; RaisePropertyChanged(nameof(DateTo)); } }
 
         public decimal Total { get => _total; private set => _total = value; }
 
@@ -352,13 +352,13 @@ namespace OMS.ViewModels.Dashboard
         public IList<long> AltSalesRepIds { get; set; }
 
         public IList<long> SelectedCustomerTypesIds { get; set; }
-        public string Title => _title;
+        public string Title { get => _title; set { _title = value; RaisePropertyChanged(nameof(Title)); } }
 
-        public bool ShowCost => _showCost;
+        public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
 
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
+        public bool IncludeProformaInvoices { get => _includeProformaInvoices; set { _includeProformaInvoices = value; RaisePropertyChanged(nameof(IncludeProformaInvoices)); } }
 
-        public bool ExcludeInReviewInvoices => _excludeInReviewInvoices;
+        public bool ExcludeInReviewInvoices { get => _excludeInReviewInvoices; set { _excludeInReviewInvoices = value; RaisePropertyChanged(nameof(ExcludeInReviewInvoices)); } }
 
         #endregion
 

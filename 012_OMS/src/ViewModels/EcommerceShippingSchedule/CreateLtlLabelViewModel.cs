@@ -433,7 +433,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private async Task Merge()
         {
-            await _createLtlLabelManager.MergeLtlData(this);
+            await _createLtlLabelManager.MergeLtlData(this, _items.Where(x => x.Selected).ToList());
         }
 
         private bool CanUnmerge()

@@ -14,6 +14,7 @@ using OMS.Remote.Services.Customer;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.JournalEntry;
 using OMS.Utils;
+using ViewParamName = OMS.Utils.ViewParamsDefaultKeys;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;

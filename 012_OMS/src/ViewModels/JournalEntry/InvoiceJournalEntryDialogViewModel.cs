@@ -9,6 +9,7 @@ using OMS.Remote.Services.Invoice;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.JournalEntry;
 using OMS.Utils;
+using ViewParamName = OMS.Utils.ViewParamsDefaultKeys;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;

@@ -66,14 +66,17 @@ namespace OMS.ViewModels.Notes
         public bool ToAll
         {
             get => Model.ToAll;
+            set => Model.ToAll = value;
         }
         public bool ToVendor
         {
             get => Model.ToVendor;
+            set => Model.ToVendor = value;
         }
         public bool ToCustomer
         {
             get => Model.ToCustomer;
+            set => Model.ToCustomer = value;
         }
         public bool Internal
         {
@@ -83,6 +86,7 @@ namespace OMS.ViewModels.Notes
         public bool NeedAddToVendor
         {
             get => Model.NeedAddToVendor;
+            set => Model.NeedAddToVendor = value;
         }
         /// <summary>
         /// Item-level entity types on which a note can be marked for adding to the vendor.

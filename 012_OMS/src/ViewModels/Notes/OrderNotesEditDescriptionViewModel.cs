@@ -42,12 +42,14 @@ namespace OMS.ViewModels.Notes
         public bool Bold
         {
             get => Model.Bold;
+            set => Model.Bold = value;
         }
 
         public bool IsHeader
         {
             // Never set here, so it stays false.
             get => _isHeader; 
+            set => _isHeader = value;
         }
          
         public bool Italic

@@ -62,7 +62,7 @@ namespace OMS.ViewModels.UserTask
 
         public GroupSubItemNameModel LineItem => _lineItem;
 
-        public List<GroupSubItemNameModel> AvailableItems => _availableItems;
+        public List<GroupSubItemNameModel> AvailableItems { get => _availableItems; set { _availableItems = value; RaisePropertyChanged(nameof(AvailableItems)); } }
 
         private void RemoveItem()
         {

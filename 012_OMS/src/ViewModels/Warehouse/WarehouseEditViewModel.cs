@@ -199,7 +199,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 		// the screen costs one round trip per group. An exception from any fetch stops
 		// initialization before the later groups are built.
 		var dto = await _warehouseService.GetNotificationSettingsAsync(Model.Id);
-		var users = await _userService.GetAvailableSendersMailBoxes();
+		var users = await _userService.LoadAvailableSenderMailboxes();
 		// When no sender mailbox is stored, the first available mailbox whose address equals the
 		// store e-mail is chosen. If none match, it stays null. A duplicate address still gives
 		// only one pick.

@@ -290,7 +290,7 @@ namespace OMS.ViewModels.Warehouse
             _itemReceiptDamagedGoodsContactCards = new ObservableCollection<IContactCardShortModel>(_itemReceiptCreatedContactCards);
             _itemReceiptApprovedContactCards = new ObservableCollection<IContactCardShortModel>(_itemReceiptCreatedContactCards);
 
-            _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.GetAvailableSenderAccounts());
+            _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
             // Each event keeps its own sender block built from the saved rows for that event type.
             // If the model has no sender settings, the filtered sequence is null and the result
             // depends on CreateFromNotificationSendersList.

@@ -164,7 +164,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
         // the collections stay unset.
         if (await base.InitializeInternal())
         {
-            AvailableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.GetAvailableMailboxes());
+            AvailableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
             // The sender block shares the same mailbox collection instance as AvailableMailboxes,
             // so both see the same list.
             PayByLinkSender = new NotificationSenderBlockModel { AvailableMailboxes = AvailableMailboxes };

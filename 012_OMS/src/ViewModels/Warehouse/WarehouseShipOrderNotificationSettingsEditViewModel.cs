@@ -223,7 +223,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
         // The mailbox list must be loaded before the helper text is built, since the builder reads
         // AvailableMailboxes.
-        _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.GetAvailableSenderMailboxesAsync());
+        _availableMailboxes = new ObservableCollection<AvailableSenderMailboxDto>(await _userService.LoadAvailableSenderMailboxes());
         // Fire-and-forget, so opening the screen does not wait for company settings.
         Microsoft.VisualStudio.Threading.TplExtensions.Forget(RefreshShipOrderShippedSenderHelperText());
 

@@ -1,5 +1,6 @@
 using MireDex.Client.Utils;
 using OMS.Domain.Models.User;
+using OMS.Locators;
 using OMS.Models.Shared.Notification;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;

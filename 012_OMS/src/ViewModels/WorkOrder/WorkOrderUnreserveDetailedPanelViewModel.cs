@@ -106,7 +106,7 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
         }
         _workOrderId = workOrderId;
         
-        var response = await _workOrderService.GetUnReserveInfoAsync(_workOrderId.Value);
+        var response = await _workOrderService.LoadWorkOrderUnReserveInfo(_workOrderId.Value);
 
         _orderedQty = response.OrderedQty;
         _notAllocatedQty = response.NotAllocatedQty;
@@ -114,7 +114,7 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
         _inProductionQty = response.InProductionQty;
         _producedQty = response.ProducedQty;
         _receivedQty = response.ReceivedQty;
-        _unitOfMeasure = response.Unit;
+        _unitOfMeasure = response.UnitOfMeasure;
         _saleOrders = response.SaleOrders
             .Select(x =>
             {
@@ -143,7 +143,7 @@ public class WorkOrderUnreserveDetailedPanelViewModel : DetailedPanelViewModel<l
         var items = SaleOrders != null ? SaleOrders.Where(x => x.UnreserveQty > 0)
             .Select(x => new IdQtyDto() {Id = x.Model.SaleOrderItemId, Qty = x.UnreserveQty!.Value}).ToList() : null;
 
-        await _workOrderService.UnReserveMaterialAsync(_workOrderId!.Value, SelectedAction, Reason, items);
+        await _workOrderService.UnReserveWorkOrder(new WorkOrderUnReserveModel { Id = _workOrderId!.Value, ActionType = SelectedAction, Reason = Reason, SaleOrderItems = items });
 
         // The base save runs only after the service call completed without throwing.
         await base.Save();

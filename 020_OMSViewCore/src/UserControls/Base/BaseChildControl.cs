@@ -54,6 +54,22 @@ namespace OMS.View.Core.UserControls.Base
             set => SetValue(CloseWindowCommandProperty, value);
         }
 
+        /// <summary>
+        /// Asks the view to close, as its host's close button does: its CloseWindowCommand runs (with the view as
+        /// parameter) when it has one; with none it closes at once, which closes the dialog window hosting it.
+        /// </summary>
+        public void Close()
+        {
+            if (CloseWindowCommand != null)
+            {
+                CloseWindowCommand.Execute(this);
+                return;
+            }
+
+            if (Window.GetWindow(this) is OMS.View.Core.Windows.ContainerDialog dialog && Equals(dialog.GetTemplate(), this))
+                dialog.Close();
+        }
+
         /// <summary>Runs once, the first time the view is loaded.</summary>
         protected virtual void ContentLoaded()
         {

@@ -31,4 +31,13 @@ public enum DashboardBlockType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Total Revenue Cost")]
     TotalRevenueCost = 11,
+
+    [Description("Open Sales Orders")]
+    OpenSaleOrders = OpenSO,
+    [Description("Sales Orders Stats")]
+    Stats = SOStats,
+    [Description("Open Draft Sales orders")]
+    OpenDraftSaleOrders = OpenDraftSO,
+    [Description("A/R Aging Summary")]
+    ArAging = ArAgingSummary,
 }

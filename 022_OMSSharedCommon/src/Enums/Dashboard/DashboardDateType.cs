@@ -26,4 +26,28 @@ public enum DashboardDateType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Yearly")]
     Yearly = 5,
+
+    [Description("Today")]
+    Today = 6,
+
+    [Description("Current Month")]
+    CurrentMonth = 7,
+
+    [Description("Fiscal Year To Date")]
+    FiscalYearToDate = 8,
+
+    [Description("Global Business Date")]
+    GlobalBusinessDate = 9,
+
+    [Description("Last Year")]
+    LastYear = 10,
+
+    [Description("Periods In Week From Beginning Month")]
+    PeriodsInWeekFromBeginningMonth = 11,
+
+    [Description("Previous Fiscal Year")]
+    PreviousFiscalYear = 12,
+
+    [Description("Quarter By Date")]
+    QuarterByDate = 13,
 }

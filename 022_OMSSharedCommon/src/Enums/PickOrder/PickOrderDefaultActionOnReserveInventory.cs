@@ -33,4 +33,16 @@ public enum PickOrderDefaultActionOnReserveInventory
     ReserveAllMissingNegativeInventory = 10,
     [Description("Reserve All Missing Zero Inventory")]
     ReserveAllMissingZeroInventory = 11,
+    [Description("Fill Zero Set Adjustment Request")]
+    FillZeroSetAdjustmentRequest = 12,
+    [Description("Fill Zero Set Adjustment Request Item Consider As Service")]
+    FillZeroSetAdjustmentRequestItemConsiderAsService = 13,
+    [Description("Fill Allocate And Set Adjustment Request")]
+    FillAllocateAndSetAdjustmentRequest = 14,
+    [Description("Fill Allocate And Set Adjustment Request Item Consider As Non Inventory")]
+    FillAllocateAndSetAdjustmentRequestItemConsiderAsNonInventory = 15,
+    [Description("Fill Allocate And Set Adjustment Request For All Not Reserved Items")]
+    FillAllocateAndSetAdjustmentRequestForAllNotReservedItems = 16,
+    [Description("Fill Allocate Remaining Missing Items In POAnd Wait For Receivel Forece Flag")]
+    FillAllocateRemainingMissingItemsInPOAndWaitForReceivelForeceFlag = 17,
 }

@@ -15,6 +15,9 @@ namespace OMS.Shared.Common.Enums.PickOrder
         [Description("Substitute")]
         Substitute = 1 << 1,
         [Description("Other")]
-        Other = 1 << 2
+        Other = 1 << 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        SubstitutionNeeded = Substitute,
     }
 }

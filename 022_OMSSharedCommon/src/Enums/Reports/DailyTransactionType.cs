@@ -85,5 +85,86 @@ namespace OMS.Shared.Common.Enums.Reports
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Total")]
         Total = 27,
+        [Description("Order")]
+        Order = 28,
+        [Description("Pre Order")]
+        PreOrder = 29,
+        [Description("Invoice")]
+        Invoice = 30,
+        [Description("Delivery")]
+        Delivery = 31,
+        [Description("Sales Credit Transaction")]
+        SalesCreditTransaction = 32,
+        [Description("Warehouse Adjustment")]
+        WarehouseAdjustment = 33,
+        [Description("Transfer To Warehouse")]
+        TransferToWarehouse = 34,
+        [Description("Buyback")]
+        Buyback = 35,
+        [Description("Omni Payment")]
+        OmniPayment = 36,
+        [Description("Omni Buyback")]
+        OmniBuyback = 37,
+        [Description("Omni Payout")]
+        OmniPayout = 38,
+        [Description("Omni Repay")]
+        OmniRepay = 39,
+        [Description("Voucher Payment")]
+        VoucherPayment = 40,
+        [Description("Voucher Remove Credit")]
+        VoucherRemoveCredit = 41,
+        [Description("Multi Voucher Issue")]
+        MultiVoucherIssue = 42,
+        [Description("Multi Voucher Payment")]
+        MultiVoucherPayment = 43,
+        [Description("Purchase Order")]
+        PurchaseOrder = 44,
+        [Description("Purchase Invoice")]
+        PurchaseInvoice = 45,
+        [Description("Omni Income Transaction")]
+        OmniIncomeTransaction = 46,
+        [Description("Omni Expense Transaction")]
+        OmniExpenseTransaction = 47,
+        [Description("Adjustment Difference Increased")]
+        AdjustmentDifferenceIncreased = 48,
+        [Description("Adjustment Difference Decreased")]
+        AdjustmentDifferenceDecreased = 49,
+        [Description("Adjustment Automatic")]
+        AdjustmentAutomatic = 50,
+        [Description("Transfer To Warehouse Adjustment")]
+        TransferToWarehouseAdjustment = 51,
+        [Description("Customer Payment")]
+        CustomerPayment = 52,
+        [Description("Sales Tax Adjustment")]
+        SalesTaxAdjustment = 53,
+        [Description("Sales Discount Adjustment")]
+        SalesDiscountAdjustment = 54,
+        [Description("Bin Adjustment Increase")]
+        BinAdjustmentIncrease = 55,
+        [Description("Bin Adjustment Decrease")]
+        BinAdjustmentDecrease = 56,
+        [Description("Price Adjustment Increase")]
+        PriceAdjustmentIncrease = 57,
+        [Description("Price Adjustment Decrease")]
+        PriceAdjustmentDecrease = 58,
+        [Description("Pay Out")]
+        PayOut = 59,
+        [Description("Pay In")]
+        PayIn = 60,
+        [Description("Vendor Payment")]
+        VendorPayment = 61,
+        [Description("Vendor Prepay")]
+        VendorPrepay = 62,
+        [Description("Member Sales Override")]
+        MemberSalesOverride = 63,
+        [Description("Cash Back")]
+        CashBack = 64,
+        [Description("Debit Card")]
+        DebitCard = 65,
+        [Description("Other Income")]
+        OtherIncome = 66,
+        [Description("Other Expense")]
+        OtherExpense = 67,
+
     }
 }

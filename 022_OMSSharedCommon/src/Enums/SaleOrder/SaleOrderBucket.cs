@@ -106,5 +106,7 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         ShippingCrossDock = 45,
         [Description("Sold")]
         Sold = 46,
+        [Description("Transaction")]
+        Transaction = 47,
     }
 }

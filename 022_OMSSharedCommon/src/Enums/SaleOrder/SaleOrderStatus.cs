@@ -179,4 +179,18 @@ public enum SaleOrderStatus
     [Description("Canceled From Mobile")]
     CanceledFromMobile = 79,
     Requested = Request,
+    [Description("Back Order")]
+    Backordered = BackOrder,
+    [Description("Back Order")]
+    Back = BackOrder,
+    [Description("Special")]
+    Special = 80,
+    [Description("Layaway")]
+    Layaway = 81,
+    [Description("Posted")]
+    Posted = 82,
+    [Description("Future Sales")]
+    FutureSales = 83,
+    [Description("Ecommerce")]
+    Ecommerce = 84,
 }

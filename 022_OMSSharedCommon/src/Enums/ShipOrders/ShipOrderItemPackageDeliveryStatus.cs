@@ -31,4 +31,13 @@ public enum ShipOrderItemPackageDeliveryStatus
     [Description("Returned To Sender")]
     [StatusColor("#F44336")]
     ReturnedToSender = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Pre Transit")]
+    [StatusColor("#2196F3")]
+    PreTransit = 6,
+
+    [Description("Transit")]
+    [StatusColor("#F57C00")]
+    Transit = 7,
 }

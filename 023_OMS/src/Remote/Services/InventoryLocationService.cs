@@ -53,7 +53,7 @@ public class InventoryLocationService : ISearchService<InventoryLocationListDto,
     /// <summary>
     /// Wraps LoadByIds with a single id and yields null when the server returns no match.
     /// </summary>
-    public async Task<InventoryLocationDto> LoadById(long id, long? itemId, long? uomId = null)
+    public async Task<InventoryLocationDto> LoadById(long id, long? itemId = null, long? uomId = null)
     {
         var result = await LoadByIds(new List<long>() { id}, itemId, uomId);
         // The null-conditional only covers a null list from LoadByIds; an empty list also yields

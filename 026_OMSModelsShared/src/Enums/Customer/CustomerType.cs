@@ -18,4 +18,5 @@ public enum CustomerType
     // Read by the code under other names: Normal customers and e-commerce (ECP) ones.
     Normal = Customer,
     Ecommerce = Ecp,
+    EcpCustomer = Ecp,
 }

@@ -22,4 +22,7 @@ public enum GenericLabelSize
     // Read by the code, not declared in the first commit: values continue after the highest.
     General = 4,
     LP3 = 5,
+    [Description("3.00\" x 2.00\"")]
+    GenericLabelSize30x20 = 6,
+    GenericLabelSize40x30 = Size40X30,
 }

@@ -14,5 +14,15 @@ public enum OnboardingCategory
     [Description("Items")]
     Items = 3,
     [Description("Customers")]
-    Customers = 4
+    Customers = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Case")]
+    Case = 5,
+    [Description("Order Import")]
+    OrderImport = 6,
+    [Description("Schedule Shipping")]
+    ScheduleShipping = 7,
+    [Description("Task")]
+    Task = 8
 }

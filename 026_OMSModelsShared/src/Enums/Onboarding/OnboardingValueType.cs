@@ -27,4 +27,5 @@ public enum OnboardingValueType
     Amount = 5,
     Bool = 6,
     Progress = 8,
+    InProgress = Progress,
 }

@@ -70,6 +70,8 @@ public class CustomerFilter : NameFilter, ISaleRepListFilter, IAltSalesRepListFi
 
     public bool ECommerceOnly { get; set; }
 
+    public bool ExcludeReferrer { get; set; }
+
     public bool ShowParentsColumn { get; set; }
 
     public bool ExcludeChildren { get; set; }

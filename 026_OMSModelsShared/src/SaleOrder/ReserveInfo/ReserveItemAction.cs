@@ -70,4 +70,28 @@ public enum ReserveItemAction
     SkipReserverAsZeroAllocation = 27,
     [Description("Skip Reserver To Back Order")]
     SkipReserverToBackOrder = 28,
+    [Description("Default")]
+    Default = 29,
+    [Description("Adjustment Into Default Location")]
+    AdjustmentIntoDefaultLocation = 30,
+    [Description("Adjustment Into Ordered Locations")]
+    AdjustmentIntoOrderedLocations = 31,
+    [Description("Adjustment Into Selected Location")]
+    AdjustmentIntoSelectedLocation = 32,
+    [Description("Allocate Available From All Locations")]
+    AllocateAvailableFromAllLocations = 33,
+    [Description("Allocate Available From Selected Location")]
+    AllocateAvailableFromSelectedLocation = 34,
+    [Description("Create And Back Order")]
+    CreateAndBackOrder = 35,
+    [Description("Create Incoming")]
+    CreateIncoming = 36,
+    [Description("Use Alternative From Preferred Locations")]
+    UseAlternativeFromPreferredLocations = 37,
+    [Description("Use Available With Alternatives")]
+    UseAvailableWithAlternatives = 38,
+    [Description("Skip")]
+    Skip = 39,
+    [Description("Decrease")]
+    Decrease = 40,
 }

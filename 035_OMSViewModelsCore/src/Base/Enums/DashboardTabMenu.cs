@@ -10,6 +10,16 @@ namespace OMS.ViewModels.Core.Base.Enums
         SalesByRep,
         Onboarding,
         Quickbooks,
-        ECommerce
+        ECommerce,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Ecommerce = ECommerce,
+        None = 9,
+        Pos = 10,
+        PosDashboard = 11,
+        SalesReps = 12,
+        SalesRepsRevenue = 13,
+        SalesRepTab = 14,
+        Accounting = 15
     }
 }

@@ -13,4 +13,5 @@ public enum ApplicationMode
     QuickBooks = 3,
     Client = Default,
     POS = PointOfSale,
+    PosSystem = PointOfSale,
 }

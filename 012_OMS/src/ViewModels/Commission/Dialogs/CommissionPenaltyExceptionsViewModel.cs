@@ -56,11 +56,11 @@ public class CommissionPenaltyExceptionsViewModel : BaseViewModel
 	public DelegateCommand DeleteCustomerCommand =>
 		GetCommand(() => DeleteCustomerCommand, (Models.Shared.Customer.CustomerShortDto customer) => DeleteCustomer(customer));
 
-	public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> Customers => _customers;
+	public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> Customers { get => _customers; set => SetProperty(ref _customers, value); }
 
-	public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> SelectedCustomers => _selectedCustomers;
+	public ObservableRangeCollection<Models.Shared.Customer.CustomerShortDto> SelectedCustomers { get => _selectedCustomers; set => SetProperty(ref _selectedCustomers, value); }
 
-	public string SelectedCustomerText => _selectedCustomerText;
+	public string SelectedCustomerText { get => _selectedCustomerText; set => SetProperty(ref _selectedCustomerText, value); }
 
 	public Models.Shared.Customer.CustomerShortDto SelectedCustomer
 	{
@@ -80,8 +80,8 @@ public class CommissionPenaltyExceptionsViewModel : BaseViewModel
 		}
 	}
 
-	public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
-	public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+	public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(ref _customerTypes, value); }
+	public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(ref _selectedCustomerTypes, value); }
 
 	public bool Include => _include;
 	public bool Exclude => _exclude;
@@ -142,6 +142,17 @@ public class CommissionPenaltyExceptionsViewModel : BaseViewModel
 		}
 
 		return await base.InitializeInternal();
+	}
+
+	private void Save(BaseDialogContent dialog)
+	{
+		// The reverse of InitializeInternal: the selections are written back into the model, which
+		// is returned as the dialog result.
+		Model ??= new CommissionPenaltyAdditionalRulesDto();
+		Model.ExcludeCustomers = SelectedCustomers.Select(x => new NameDto(x.Id, x.Name)).ToList();
+		Model.ExcludeCustomerTypes = SelectedCustomerTypes.ToList();
+		Model.Include = Include;
+		dialog?.DialogContainer.SetResult(Model);
 	}
 
 	private void CloseDialog(BaseDialogContent dialog)

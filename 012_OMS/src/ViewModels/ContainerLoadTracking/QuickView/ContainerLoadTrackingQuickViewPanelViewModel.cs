@@ -281,7 +281,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
 
             var companySettings = await _companySettingsProvider.Get();
             // A missing company setting counts as tags turned off.
-            _enableSltTags = companySettings.EnableSltTags ?? false;
+            _enableSltTags = companySettings?.EnableSltTags ?? false;
 
             var model = await _containerLoadOrderService.Get(id);
             // Model is set before the totals are recalculated, since the totals come from the

@@ -40,7 +40,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         /// <summary>
         /// The <see cref="CRMInventoryCreateOfferInventoryItemDto"/> model.
         /// </summary>
-        public CRMInventoryCreateOfferInventoryItemDto Model { get; }
+        public CRMInventoryCreateOfferInventoryItemDto Model { get; set; }
 
         private bool _selected;
 

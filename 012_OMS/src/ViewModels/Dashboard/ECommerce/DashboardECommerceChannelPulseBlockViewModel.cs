@@ -67,6 +67,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> OrdersRequiredMappingList
         {
             get { return _ordersRequiredMappingList; }
+            set { _ordersRequiredMappingList = value; }
         }
 
         public string ListingRequiresMappingTime
@@ -77,6 +78,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> ListingRequiresMappingOrders
         {
             get { return _listingRequiresMappingOrders; }
+            set { _listingRequiresMappingOrders = value; }
         }
 
         public string InventoryFeedFailedSentTime
@@ -87,6 +89,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> InventoryFeedFailed
         {
             get { return _InventoryFeedFailed; }
+            set { _InventoryFeedFailed = value; }
         }
 
         public string LastShipmentNotificationTime
@@ -97,6 +100,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> LastShipmentNotificationOrders
         {
             get { return _lastShipmentNotificationOrders; }
+            set { _lastShipmentNotificationOrders = value; }
         }
 
         public string ListingInventoryNotSentToChannelTime
@@ -107,6 +111,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> ListingInventoryNotSentToChannel
         {
             get { return _listingInventoryNotSentToChannel; }
+            set { _listingInventoryNotSentToChannel = value; }
         }
 
         public string LastSingleInventoryFeedSentToChannelTime
@@ -117,6 +122,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> LastSingleInventoryFeedSentToChannel
         {
             get { return _lastSingleInventoryFeedSentToChannel; }
+            set { _lastSingleInventoryFeedSentToChannel = value; }
         }
 
         public string LastBulkInventoryFeedSentToChannelTime
@@ -127,6 +133,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> LastBulkInventoryFeedSentToChannel
         {
             get { return _lastBulkInventoryFeedSentToChannel; }
+            set { _lastBulkInventoryFeedSentToChannel = value; }
         }
 
         public string ListingsUpdatesReceivedFromChannelTime
@@ -137,6 +144,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> ListingsUpdatesReceivedFromChannel
         {
             get { return _listingsUpdatesReceivedFromChannel; }
+            set { _listingsUpdatesReceivedFromChannel = value; }
         }
         /// <summary>
         /// This is the total ExceptionCount across the orders-to-map entries, not the number of
@@ -154,6 +162,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> ShipmentPendingToSentToChannel
         {
             get { return _shipmentPendingToSentToChannel; }
+            set { _shipmentPendingToSentToChannel = value; }
         }
 
         public string NeedInvoicingOrdersTime
@@ -164,6 +173,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public IList<DashboardECommerceChannelPulseInfoItem> NeedInvoicingOrders
         {
             get { return _needInvoicingOrders; }
+            set { _needInvoicingOrders = value; }
         }
 
 

@@ -64,6 +64,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public string ChannelName
         {
             get { return _channelName; }
+            set { _channelName = value; }
         }
 
         private ECommerceChannelStoreType _channelStoreType;
@@ -71,6 +72,7 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         public ECommerceChannelStoreType ChannelStoreType
         {
             get { return _channelStoreType; }
+            set { _channelStoreType = value; }
         }
         #endregion
 

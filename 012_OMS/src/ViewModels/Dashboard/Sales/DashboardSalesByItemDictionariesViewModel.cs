@@ -80,9 +80,9 @@ namespace OMS.ViewModels.Dashboard.Sales
 
         #region Properties
 
-        public DateTime? DateFrom => _dateFrom;
-        public DateTime? DateTo => _dateTo;
-        public GroupByReports GroupBy => _groupBy;
+        public DateTime? DateFrom { get => _dateFrom; set { _dateFrom = value; RaisePropertyChanged(nameof(DateFrom)); } }
+        public DateTime? DateTo { get => _dateTo; set { _dateTo = value; RaisePropertyChanged(nameof(DateTo)); } }
+        public GroupByReports GroupBy { get => _groupBy; set { _groupBy = value; RaisePropertyChanged(nameof(GroupBy)); } }
         public DateRange DateRange { get; set; }
         public decimal Total => _total;
         public decimal TotalPieces => _totalPieces;
@@ -98,9 +98,9 @@ namespace OMS.ViewModels.Dashboard.Sales
         public IList<long> SalesRepIds { get; set; }
         public IList<long> AltSalesRepIds { get; set; }
         public IList<long> SelectedCustomerTypesIds { get; set; }
-        public bool ShowCost => _showCost;
-        public bool IncludeProformaInvoices => _includeProformaInvoices;
-        public bool ExcludeInReviewInvoices => _excludeInReviewInvoices;
+        public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
+        public bool IncludeProformaInvoices { get => _includeProformaInvoices; set { _includeProformaInvoices = value; RaisePropertyChanged(nameof(IncludeProformaInvoices)); } }
+        public bool ExcludeInReviewInvoices { get => _excludeInReviewInvoices; set { _excludeInReviewInvoices = value; RaisePropertyChanged(nameof(ExcludeInReviewInvoices)); } }
         public string DictionaryName { get; set; }
 
         #endregion

@@ -87,7 +87,7 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         public ObservableRangeCollection<SalesYearOverYearModel> SalesYearOverYearModels =>
             _salesYearOverYearModels;
 
-        public DraftOpenSOReportTotalsDto DraftAndOpenSaleOrdersInfo => _draftAndOpenSaleOrdersInfo;
+        public DraftOpenSOReportTotalsDto DraftAndOpenSaleOrdersInfo { get => _draftAndOpenSaleOrdersInfo; set { _draftAndOpenSaleOrdersInfo = value; RaisePropertyChanged(nameof(DraftAndOpenSaleOrdersInfo)); } }
 
         public decimal TotalAmount => _totalAmount;
 
@@ -103,12 +103,12 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         /// </summary>
         public string CustomerName { get; set; }
 
-        public bool ManagePiecePerUnitOnSaleOrder => _managePiecePerUnitOnSaleOrder;
+        public bool ManagePiecePerUnitOnSaleOrder { get => _managePiecePerUnitOnSaleOrder; set { _managePiecePerUnitOnSaleOrder = value; RaisePropertyChanged(nameof(ManagePiecePerUnitOnSaleOrder)); } }
 
         public DateTime CurrentDate => DateTime.Today;
 
         public ARSummaryInfoDtoTotals ArAgingSummaryModel => _arAgingSummaryModel;
-        public DashboardCommissionInfoModel CommissionInfo => _commissionInfo;
+        public DashboardCommissionInfoModel CommissionInfo { get => _commissionInfo; set { _commissionInfo = value; RaisePropertyChanged(nameof(CommissionInfo)); } }
 
         public ObservableRangeCollection<DiagramItemModel> CircleDiagramItems => _circleDiagramItems;
 

@@ -85,7 +85,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 return GetAsyncCommand<AsyncDelegateCommand<ReportExportType>, ReportExportType>
                 (
                     () => PrintReportCommand,
-                    executeMethod: PrintReportAsync
+                    execute: PrintReportAsync
                 );
             }
         }
@@ -97,7 +97,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 return GetAsyncCommand<AsyncDelegateCommand<ReportExportType>, ReportExportType>
                 (
                     () => ExportReportCommand,
-                    executeMethod: ExportReportAsync
+                    execute: ExportReportAsync
                 );
             }
         }
@@ -109,7 +109,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
                 return GetCommand<DelegateCommand>
                 (
                     () => OpenItemCommand,
-                    executeMethod: () =>
+                    execute: () =>
                     {
                         // Navigation runs only when a row is selected and that row has an item id;
                         // otherwise the command does nothing.

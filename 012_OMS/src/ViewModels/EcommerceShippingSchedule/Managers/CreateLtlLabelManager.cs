@@ -124,13 +124,13 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
                                 // The packing-slip flag is passed on from the "do not print
                                 // packing slip" setting as it stands, separately from the
                                 // PrintPackingSlip choice below.
-                                await _shipOrderPrintManager.PrintStampsLabels(window, shipOrderIdsPrintLabel, printPackingSlip: companySettings.PickAndGenerateLabelDoNotPrintPackingSlip);
+                                await _shipOrderPrintManager.PrintStampsLabels(window, shipOrderIdsPrintLabel, null, doNotPrintPackingSlip: companySettings.PickAndGenerateLabelDoNotPrintPackingSlip);
                             }
                         }
 
                         if (resultModel.PrintPackingSlip)
                         {
-                            await _shipOrderPrintManager.PrintReport(window, resultModel.ShipOrders, shipOrderPrinter: shipOrderPrinter, collate: printerSettings.PackingSlipPdfPrinterCollate);
+                            await _shipOrderPrintManager.PrintReport(window, resultModel.ShipOrders, printerName: shipOrderPrinter, collate: printerSettings.PackingSlipPdfPrinterCollate);
                         }
 
                         if (resultModel.PrintPickList)

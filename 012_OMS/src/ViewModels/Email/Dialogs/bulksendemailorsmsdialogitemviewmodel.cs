@@ -94,7 +94,7 @@ namespace OMS.ViewModels.Email.Dialogs
         /// </summary>
         public bool IsSms => ParentViewModel.IsSms;
 
-        public EmailTemplateDto SelectedTemplate => Model.Template;
+        public EmailTemplateDto SelectedTemplate { get => Model.Template; set => Model.Template = value; }
 
         public ObservableCollection<IContactCardShortModel> EmailContacts
         {

@@ -156,7 +156,7 @@ public class LocationTagPrintCopiesDialogViewModel : EditViewModel
         // these explicit notifications.
         RaisePropertyChanged(() => TotalPages, false, true);
         RaisePropertyChanged(() => HasLabelTypeSelected, false, true);
-        ((RaiseCommand)SaveDialogCommand).RaiseCanExecuteChanged();
+        ((DelegateCommand)SaveDialogCommand).RaiseCanExecuteChanged();
     }
 
     #endregion

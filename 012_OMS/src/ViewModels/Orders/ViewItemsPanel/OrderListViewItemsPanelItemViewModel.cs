@@ -204,47 +204,47 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         /// </summary>
         public bool CanSetRemainingQtyAction => (!IsProcessed || NotProcessedQty > 0) && (AllocateQty.HasValue || AdjustmentQty.HasValue || ReservePoQty.HasValue);
 
-        public AllocationType AllocationType => Model.AllocationType;
+        public AllocationType AllocationType { get => Model.AllocationType; set { Model.AllocationType = value; RaisePropertyChanged(() => AllocationType); } }
 
-        public decimal? PickedQty => _pickedQty;
+        public decimal? PickedQty { get => _pickedQty; set { _pickedQty = value; RaisePropertyChanged(() => PickedQty); } }
 
         /// <summary>
         /// Only for ReservePoQty
         /// </summary>
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0)]
         [NotNegativeRule(Order = 1)]
-        public decimal? ReservePoQty => _reservePoQty;
+        public decimal? ReservePoQty { get => _reservePoQty; set { _reservePoQty = value; RaisePropertyChanged(() => ReservePoQty); } }
 
         /// <summary>
         /// Only for Allocate
         /// </summary>
         [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Ordered), Order = 0, IsDisableValidationProperty = nameof(CanCreateNegativeInventory))]
         [NotNegativeRule(Order = 1)]
-        public decimal? AllocateQty => _allocateQty;
+        public decimal? AllocateQty { get => _allocateQty; set { _allocateQty = value; RaisePropertyChanged(() => AllocateQty); } }
 
         /// <summary>
         /// Only for Adjustment
         /// </summary>
         [NotNegativeRule(Order = 0)]
-        public decimal? AdjustmentQty => _adjustmentQty;
+        public decimal? AdjustmentQty { get => _adjustmentQty; set { _adjustmentQty = value; RaisePropertyChanged(() => AdjustmentQty); } }
 
-        public decimal? AdjustmentCost => _adjustmentCost;
+        public decimal? AdjustmentCost { get => _adjustmentCost; set { _adjustmentCost = value; RaisePropertyChanged(() => AdjustmentCost); } }
 
         public bool IsAdjustmentAvgCost => _isAdjustmentAvgCost;
 
-        public decimal OrderedSum => _orderedSum;
+        public decimal OrderedSum { get => _orderedSum; set { _orderedSum = value; RaisePropertyChanged(() => OrderedSum); } }
 
-        public decimal AllocatedSum => _allocatedSum;
+        public decimal AllocatedSum { get => _allocatedSum; set { _allocatedSum = value; RaisePropertyChanged(() => AllocatedSum); } }
 
-        public decimal ReservedSum => _reservedSum;
+        public decimal ReservedSum { get => _reservedSum; set { _reservedSum = value; RaisePropertyChanged(() => ReservedSum); } }
         
-        public bool AllocatedWarning => _allocatedWarning;
+        public bool AllocatedWarning { get => _allocatedWarning; set { _allocatedWarning = value; RaisePropertyChanged(() => AllocatedWarning); } }
 
-        public bool ReservedWarning => _reservedWarning;
+        public bool ReservedWarning { get => _reservedWarning; set { _reservedWarning = value; RaisePropertyChanged(() => ReservedWarning); } }
 
-        public bool CanCreateNegativeInventory => _canCreateNegativeInventory;
+        public bool CanCreateNegativeInventory { get => _canCreateNegativeInventory; set { _canCreateNegativeInventory = value; RaisePropertyChanged(() => CanCreateNegativeInventory); } }
 
-        public bool ShowNegativeInventoryWarning => _showNegativeInventoryWarning;
+        public bool ShowNegativeInventoryWarning { get => _showNegativeInventoryWarning; set { _showNegativeInventoryWarning = value; RaisePropertyChanged(() => ShowNegativeInventoryWarning); } }
 
         public ReserveItemAction? DefaultCompanySettingsAction { get; set; }
 
@@ -258,7 +258,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
             }
         }
 
-        public QuickSearchSaleOrderListItemDto SelectedSaleOrder => _selectedSaleOrder;
+        public QuickSearchSaleOrderListItemDto SelectedSaleOrder { get => _selectedSaleOrder; set { _selectedSaleOrder = value; RaisePropertyChanged(() => SelectedSaleOrder); } }
 
         public ObservableRangeCollection<InventoryLocationDto> Locations
         {
@@ -273,7 +273,7 @@ namespace OMS.ViewModels.Orders.ViewItemsPanel
         [ActionRule(Action = nameof(ValidateLocation), ValidateNullValue = true, ErrorMessageCode = nameof(CoreResources.v_RequiredMessage))]
         [ActionRule(Action = nameof(ValidateStorageLocation), Order = 1, ValidateNullValue = true,
             ErrorMessage = "You cannot create adjustment for a storage location.")]
-        public InventoryLocationDto SelectedLocation => _selectedLocation;
+        public InventoryLocationDto SelectedLocation { get => _selectedLocation; set { _selectedLocation = value; RaisePropertyChanged(() => SelectedLocation); } }
 
         public string GroupDescription => Model.GroupDescription;
 

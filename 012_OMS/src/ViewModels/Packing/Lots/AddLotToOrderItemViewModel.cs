@@ -406,10 +406,10 @@ public class AddLotToOrderItemViewModel :
         // The prompt wording depends on whether the order is a customer credit.
         if (ParentViewModel.IsCustomerCredit)
         {
-            return Dictionary.m_ManagePallets_IncreaseQtyOnCustomerCredit;
+            return Resources.Dictionary.m_ManagePallets_IncreaseQtyOnCustomerCredit;
         }
 
-        return Dictionary.m_ManagePallets_IncreaseQtyOnIRC;
+        return Resources.Dictionary.m_ManagePallets_IncreaseQtyOnIRC;
     }
 
     private CartonCaseManagerModel GetCartonCaseManagerModel()

@@ -27,7 +27,12 @@ public enum ARAgingRowType
     /// <summary>
     /// Group total row at the bottom of a group.
     /// </summary>
-    GroupTotal = 4
+    GroupTotal = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Parent = 5,
+    ParentTotal = 6,
+    ChildOnly = 7,
 }
 
 /// <summary>

@@ -411,7 +411,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             List<ColumnSelectorItemViewModel> defaultColumns = new()
             {
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Description"),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Brand", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Brand", show: true,
                                                                                                      () =>
                                                                                                      {
                                                                                                          // Brands must be enabled and the form builder must
@@ -429,28 +429,28 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                                                                                                      },
                                                                                                      () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.SaleOrder
                                                                                                                                       ?.Brand?.DisplayName),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Unit Per Case", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Unit Per Case", show: true,
                                                                                                      ShowUnitPerCaseColumn,
                                                                                                      () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.UnitsPerCase?.DisplayName),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Num. of Cases", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Num. of Cases", show: true,
                                                                                                   ShowNumOfCasesColumn,
                                                                                                   () => _formBuilderSettingsManager.FormBuilderSettingsViewModel.Item?.NumOfCases?.DisplayName),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("UoM", isDefault: true, ShowUomColumn),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Rate", isDefault: true),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Discount", isDefault: true),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Tax", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("UoM", show: true, ShowUomColumn),
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Rate", show: true),
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Discount", show: true),
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Tax", show: true,
                                                                                                     () => ShowTax),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Settings", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Settings", show: true,
                                                                                                      () =>
                                                                                                    _securityManager.CurrentUser.Roles.Contains(
                                                                                                                                          UserRoles.PosItemSettings)),
 
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Consignment", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Consignment", show: true,
                                                                                                      () => SupportConsignment),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Dropship", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Dropship", show: true,
                                                                                                      () => SupportDropShip),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Avail", isDefault: true),
-                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Create PO Request", isDefault: true,
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Avail", show: true),
+                DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Create PO Request", show: true,
                                                                                                      ShowCreatePoRequestColumn),
                 DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>().Map("Action", true,
                                                                                                      () =>

@@ -9,6 +9,7 @@ using OMS.Domain.Enums.Orders;
 using OMS.Domain.Models.ShipOrders;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums;
+using LabelSize = OMS.Models.Shared.Enums.LabelSize;
 using OMS.Models.Shared.PickOrder;
 using OMS.Models.Shared.PickOrder.Filters;
 using OMS.Models.Shared.ShipOrder;

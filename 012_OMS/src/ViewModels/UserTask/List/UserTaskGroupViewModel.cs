@@ -66,7 +66,7 @@ public class UserTaskGroupViewModel(
 
     public List<UserTaskStatus> SelectedStatuses => _selectedStatuses;
 
-    public bool IsHidden => _isHidden;
+    public bool IsHidden { get => _isHidden; set { _isHidden = value; RaisePropertyChanged(nameof(IsHidden)); } }
 
     public long Count => _count;
     
@@ -80,7 +80,7 @@ public class UserTaskGroupViewModel(
     
     public long? TypeId { get; set; }
     
-    public string Name => _name;
+    public string Name { get => _name; set { _name = value; RaisePropertyChanged(nameof(Name)); } }
     
     /// <summary>
     /// Called by the parent to push its shared filter onto this group. Statuses are copied into a

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.UserTask.List
     /// list pipeline, while Groups builds one UserTaskGroupViewModel per task type, and each group
     /// loads its own data.
     /// </summary>
-    public class UserTaskListViewModel : ListViewModel<UserTaskListItemModel, UserTaskFilter, UserTaskListItemViewModel>, IListViewModelWithStatuses
+    public class UserTaskListViewModel : ListViewModel<UserTaskListItemModel, UserTaskFilter, UserTaskListItemViewModel>, IListViewModelWithStatuses, ISelectableBaseViewModel
     {
         private readonly UserTaskService _userTaskService;
         private readonly UserTaskAlertProvider _userTaskAlertProvider;

@@ -126,12 +126,12 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     public ObservableRangeCollection<WorkOrderListItemDto> WorkOrders { get => _workOrders; set => SetProperty(() => WorkOrders, ref _workOrders, value); }
 
     [RequiredRule(Order = 0)]
-    public decimal? ScannedQty => Model.ScannedQty;
+    public decimal? ScannedQty { get => Model.ScannedQty; set => SetProperty(() => ScannedQty, () => Model.ScannedQty, Model, value); }
 
-    public string LotNumber => Model.LotNumber;
+    public string LotNumber { get => Model.LotNumber; set => SetProperty(() => LotNumber, () => Model.LotNumber, Model, value); }
 
     [RequiredRule(Order = 0)]
-    public WorkOrderListItemDto SelectedWorkOrder => Model.WorkOrder;
+    public WorkOrderListItemDto SelectedWorkOrder { get => Model.WorkOrder; set => SetProperty(() => SelectedWorkOrder, () => Model.WorkOrder, Model, value); }
 
     public string ItemErrorMessage { get => _itemErrorMessage; set => SetProperty(() => ItemErrorMessage, ref _itemErrorMessage, value); }
 
@@ -396,7 +396,7 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
 
         // Moving past the last field ends the entry. When validation allows it, the scan is saved
         // automatically and the form resets without a separate save action.
-        if (this.CanSave())
+        if (this.CanSave(null))
         {
             await SaveAndContinueAsync(null);
         }

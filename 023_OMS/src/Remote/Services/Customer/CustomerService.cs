@@ -347,7 +347,8 @@ namespace OMS.Remote.Services.Customer
                                                                          IList<long> skipIds = null,
                                                                          bool showDisplayName = false,
                                                                          bool withPostCodes = false,
-                                                                         bool eCommerceOnly = false)
+                                                                         bool eCommerceOnly = false,
+                                                                         bool excludeReferrer = false)
         {
             // Builds a paged name filter; with showWithInactive false, only active customers are
             // matched.
@@ -365,7 +366,8 @@ namespace OMS.Remote.Services.Customer
                                  DisplayNameOnReports = displayNameOnReports,
                                  SkipIds = skipIds,
                                  WithPostCodes = withPostCodes,
-                                 ECommerceOnly = eCommerceOnly
+                                 ECommerceOnly = eCommerceOnly,
+                                 ExcludeReferrer = excludeReferrer
                              };
 
             IList<CustomerShortDto> result;

@@ -252,4 +252,96 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
     {
         return _httpClient.Get<object, bool>("WarehouseUidUnique", new { id, warehouseUid });
     }
+
+    // Each notification settings group of a warehouse is read and saved by its own call.
+
+    public async Task<WarehouseNotificationSettingsDto> GetNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetSafetyStockDigestNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetSafetyStockDigestNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveSafetyStockDigestNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveSafetyStockDigestNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetCustomerOrderUpdatesNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetCustomerOrderUpdatesNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveCustomerOrderUpdatesNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveCustomerOrderUpdatesNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetSaleOrderNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetSaleOrderNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveSaleOrderNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveSaleOrderNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetItemReceiptNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetItemReceiptNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveItemReceiptNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveItemReceiptNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetPickOrderNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetPickOrderNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SavePickOrderNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SavePickOrderNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetShipOrderNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetShipOrderNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveShipOrderNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveShipOrderNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetPaymentNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetPaymentNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SavePaymentNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SavePaymentNotificationSettings", model);
+    }
+
+    public async Task<WarehouseNotificationSettingsDto> GetTagNotificationSettingsAsync(long? warehouseId)
+    {
+        return await _httpClient.Get<object, WarehouseNotificationSettingsDto>("GetTagNotificationSettings", new { warehouseId });
+    }
+
+    public async Task<long> SaveTagNotificationSettingsAsync(WarehouseNotificationSettingsDto model)
+    {
+        return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveTagNotificationSettings", model);
+    }
 }

@@ -20,6 +20,8 @@ public class PickOrderFlipLotsPanelViewModel(IValidationManager validationManage
 {
     public string? ItemName => Model?.PickOrderItem?.SellingItem?.Name;
 
+    public long? ItemId => Model?.PickOrderItem?.ItemId;
+
     public bool IsNotReservedItem => Model?.PickOrderItem?.IsNotReservedItem ?? false;
 
     public int RowNumber => Model?.RowNumber ?? 0;

@@ -52,7 +52,16 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
 
     public string CustomerName => Customer?.Name;
 
-    public CustomerShortDto Customer => _customer;
+    public CustomerShortDto Customer
+    {
+        get => _customer;
+        set
+        {
+            _customer = value;
+            RaisePropertyChanged(() => Customer);
+            RaisePropertyChanged(() => CustomerName);
+        }
+    }
 
     public ItemClassDto ItemClass { get; set; } = null;
     public bool Default
@@ -66,8 +75,25 @@ public partial class DailyEcpTransactionTypeSettingsCustomerViewModel : EditView
         _default = value;
         RaisePropertyChanged(() => Default);
     }
-    public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings => _settings;
-    public ObservableCollection<DailyTransactionTypeSettingChartOfAccountViewModel> ChartOfAccountsSettings => _chartOfAccountsSettings;
+    public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings
+    {
+        get => _settings;
+        set
+        {
+            _settings = value;
+            RaisePropertyChanged(() => Settings);
+        }
+    }
+
+    public ObservableCollection<DailyTransactionTypeSettingChartOfAccountViewModel> ChartOfAccountsSettings
+    {
+        get => _chartOfAccountsSettings;
+        set
+        {
+            _chartOfAccountsSettings = value;
+            RaisePropertyChanged(() => ChartOfAccountsSettings);
+        }
+    }
     
 
     /// <summary>

@@ -246,7 +246,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             // The tab is looked up by the previously selected customer, before the new value is
             // stored. That tab then receives the new customer. Swapping these two steps would make
             // the lookup match on the new value, so no tab would be updated.
-            var tab = TabCustomers.FirstOrDefault(x => x.Customer == GetValue<CustomerShortDto>(() => SelectedCustomer));
+            var tab = TabCustomers.FirstOrDefault(x => x.Customer == SelectedCustomer);
             SetProperty(() => SelectedCustomer, ref _selectedCustomer, dto);
             if (tab != null)
             {
@@ -289,6 +289,11 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             TabCustomers.Add(customerTab);
 
             return SetCustomerTab(customerTab);
+        }
+
+        private async Task<bool> SetCustomerTab(DailyEcpTransactionTypeSettingsCustomerViewModel customerTab)
+        {
+            return await SetCustomerTabInternal(customerTab);
         }
 
         private async Task<bool> SetCustomerTabInternal(DailyEcpTransactionTypeSettingsCustomerViewModel customerTab)
@@ -478,7 +483,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             {
                 if (id != null)
                 {
-                    await _transactionTypeSettingService.DeleteByCustomer(id.Value, CustomerType.EcpCustomer);
+                    await _transactionTypeSettingService.DeleteByCustomers(id.Value, CustomerType.EcpCustomer);
                 }
                 var customerTab = TabCustomers.Where(x => x.Id != id).FirstOrDefault();
                 TabSelectedCustomer = customerTab;
@@ -498,7 +503,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
             if (ConfirmDelete(true))
             {
                 // A null customer id deletes the settings of the default entry.
-                await _transactionTypeSettingService.DeleteByCustomer(null, CustomerType.EcpCustomer);
+                await _transactionTypeSettingService.DeleteByCustomers(null, CustomerType.EcpCustomer);
                 // The default tab is identified as the first tab without an Id.
                 var customerTab = TabCustomers.Where(x => !x.Id.HasValue).FirstOrDefault();
                 TabSelectedCustomer = customerTab;

@@ -562,7 +562,7 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
                 // deleted remains. The screen then reloads from the server.
                 if(TabWarehouses.Where(x=> x.Id != id).Any(x=>x.Default))
                 {
-                    if (await _transactionTypeSettingService.DeleteByWarehouse(id))
+                    if (await _transactionTypeSettingService.DeleteByWarehouse(id, CustomerType))
                     {
                         await Initialize();
                         return true;

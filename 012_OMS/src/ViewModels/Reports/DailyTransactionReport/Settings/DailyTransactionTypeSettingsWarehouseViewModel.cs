@@ -59,6 +59,12 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 		public WarehouseDto Warehouse
 		{
 			get { return _warehouse; }
+			set
+			{
+				_warehouse = value;
+				RaisePropertyChanged(() => Warehouse);
+				RaisePropertyChanged(() => WarehouseName);
+			}
 		}
 
 		public CustomerShortDto Customer { get; set; }
@@ -79,11 +85,21 @@ namespace OMS.ViewModels.Reports.DailyTransactionReport.Settings
 		public ObservableCollection<DailyTransactionTypeSettingItemViewModel> Settings
 		{
 			get { return _settings; }
+			set
+			{
+				_settings = value;
+				RaisePropertyChanged(() => Settings);
+			}
 		}
 
 		public ObservableCollection<DailyTransactionTypeSettingChartOfAccountViewModel> ChartOfAccountsSettings
 		{
 			get { return _chartOfAccountsSettings; }
+			set
+			{
+				_chartOfAccountsSettings = value;
+				RaisePropertyChanged(() => ChartOfAccountsSettings);
+			}
 		}
 
 		/// <summary>

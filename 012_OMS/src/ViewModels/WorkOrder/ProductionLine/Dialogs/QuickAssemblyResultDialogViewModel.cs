@@ -1,6 +1,7 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
@@ -96,6 +97,26 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Dialogs
             // one.
             Result = result;
             AdditionalMessage = additionalMessage;
+        }
+
+        private void OpenItemReceipt()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ItemReceipt, Result?.ItemReceiptId);
+        }
+
+        private void OpenTransferOrder()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TransferOrder, Result?.TransferOrderId);
+        }
+
+        private void OpenShipOrder()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ShipOrder, Result?.ShipOrderId);
+        }
+
+        private void OpenDestinationItemReceipt()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ItemReceipt, Result?.DestinationItemReceiptId);
         }
 
         private void CloseDialog(BaseDialogContent dialog)

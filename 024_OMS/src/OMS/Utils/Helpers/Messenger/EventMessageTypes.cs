@@ -402,4 +402,6 @@ public enum EventMessageTypes
     UpdateInvoiceDeleted = 551,
     Payment = 552,
     OrderAttentionNeeded = 553,
+    CRMOpportunitySaleOrderEdited = 554,
+    CRMOpportunitySaleOrderAdded = 555,
 }

@@ -19,6 +19,7 @@ public enum ValidationResult
     NoError = Successful,
     NoErrors = Successful,
     Succeeded = Successful,
+    Ok = Successful,
     None = 3,
 
     // Read by the code, not declared in the first commit: values continue after the highest.

@@ -363,7 +363,7 @@ namespace OMS.ViewModels.Item
             
             // The lookup dialog opens only with the PublicBarcodeLookup permission. Without it the
             // user gets an access-denied message.
-            if (_securityManager?.CurrentUser?.Roles?.Contains(UserRoles.PublicBarcodeLookup) == true)
+            if (_securityManager.CurrentUser.Roles.Contains(UserRoles.PublicBarcodeLookup))
                 {
                     var result = await _navigationExplorer.ShowDialogAsync<CoreScanner_ViewModel, ProductItemResult>(new ViewParams
                     {

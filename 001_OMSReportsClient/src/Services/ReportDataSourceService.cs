@@ -1524,6 +1524,11 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildSalesByStoreSummaryExcelReport", filter);
     }
 
+    public async Task<Stream> GetDailyStoreSalesOverviewExcelFile(DailySoldByStoreOverviewExportRequest request)
+    {
+        return await _httpClient.PostStream("GetDailyStoreSalesOverviewExcelFile", request);
+    }
+
     public async Task<SalesByStoreSummaryTotals> LoadSalesByStoreSummaryTotals(DailyTransactionFilter filter)
     {
         return await _httpClient.Post<DailyTransactionFilter, SalesByStoreSummaryTotals>

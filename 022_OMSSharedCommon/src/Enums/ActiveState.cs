@@ -40,4 +40,7 @@ public enum ActiveState
     InActive = Inactive,
     [Description("Active Only")]
     ActiveOnly = 20,
+    AllStates = All,
+    [Description("Empty")]
+    Empty = 21,
 }

@@ -188,4 +188,81 @@ public enum AllocationType
     AllocateFromStock = 256,
     [Description("Combo")]
     Combo = 257,
+    AddIntoExistingPo = AddIntoExistingPO,
+    AddIntoExistingPoWithMergeQty = AddIntoExistingPOAndMergeQty,
+    NoReserve = NotReserve,
+    [Description("Create Purchase Order")]
+    CreatePurchaseOrder = 258,
+    [Description("Not Reserve Allocation")]
+    NotReserveAllocation = 259,
+    [Description("No Allocation")]
+    NoAllocation = 260,
+    [Description("Skip Allocation")]
+    SkipAllocation = 261,
+    [Description("Purchase")]
+    Purchase = 262,
+    [Description("Purchase Only")]
+    PurchaseOnly = 263,
+    [Description("Full Allocation")]
+    FullAllocation = 264,
+    [Description("Assembling")]
+    Assembling = 265,
+    [Description("Expense")]
+    Expense = 266,
+    [Description("Do Not Reserve")]
+    DoNotReserve = 267,
+    [Description("Tender Order")]
+    TenderOrder = 268,
+    [Description("Tender Accepted")]
+    TenderAccepted = 269,
+    [Description("Available")]
+    Available = 270,
+    [Description("Transfer Request Reservation")]
+    TransferRequestReservation = 271,
+    [Description("Transfer Request")]
+    TransferRequest = 272,
+    [Description("To Receive")]
+    ToReceive = 273,
+    [Description("Shipped")]
+    Shipped = 274,
+    [Description("Service")]
+    Service = 275,
+    [Description("Reserved Only PO")]
+    ReservedOnlyPO = 276,
+    [Description("Reserved Available PO")]
+    ReservedAvailablePO = 277,
+    [Description("Reserve From Purchase Order")]
+    ReserveFromPurchaseOrder = 278,
+    [Description("Quote")]
+    Quote = 279,
+    [Description("Production Line Request")]
+    ProductionLineRequest = 280,
+    [Description("Po Request New")]
+    PoRequestNew = 281,
+    [Description("Pickup Transfer Request")]
+    PickupTransferRequest = 282,
+    [Description("Pickup Production Line Request")]
+    PickupProductionLineRequest = 283,
+    [Description("Partial Allocation And Backorder")]
+    PartialAllocationAndBackorder = 284,
+    [Description("Not Applicable")]
+    NotApplicable = 285,
+    [Description("Manufactured Item")]
+    ManufacturedItem = 286,
+    [Description("Incoming PO")]
+    IncomingPO = 287,
+    [Description("Excluded")]
+    Excluded = 288,
+    [Description("Create Po Request")]
+    CreatePoRequest = 289,
+    [Description("Create Inventory Adjustment")]
+    CreateInventoryAdjustment = 290,
+    [Description("Complete")]
+    Complete = 291,
+    [Description("Change Stock")]
+    ChangeStock = 292,
+    [Description("Add Into Existing PO with Automatic Create PO")]
+    AddIntoExistingPOwithAutomaticCreatePO = 293,
+    [Description("Add Into Existing PO And Merge Qty With Automatic Create PO")]
+    AddIntoExistingPOAndMergeQtyWithAutomaticCreatePO = 294,
 }

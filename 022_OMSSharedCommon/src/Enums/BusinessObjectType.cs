@@ -1081,5 +1081,35 @@ namespace OMS.Shared.Common.Enums
         [Description("I")]
         [Name("Invoice")]
         INVOICE = Invoice,
+        SALE_ORDER = SaleOrder,
+        PURCHASE_ORDER = PurchaseOrder,
+        RECEIVE_PAYMENT = ReceivePayment,
+        [Description("Invoice Bulk Payment")]
+        [Name("Invoice Bulk Payment")]
+        InvoiceBulkPayment = 819,
+        [Description("Subscription")]
+        [Name("Subscription")]
+        Subscription = 820,
+        [Description("Cash Disbursement")]
+        [Name("Cash Disbursement")]
+        CashDisbursement = 821,
+        [Description("Time Payment")]
+        [Name("Time Payment")]
+        TimePayment = 822,
+        [Description("Customer Online Order")]
+        [Name("Customer Online Order")]
+        CustomerOnlineOrder = 823,
+        [Description("Credit Manager")]
+        [Name("Credit Manager")]
+        CreditManager = 824,
+        [Description("Customer Credit Payment")]
+        [Name("Customer Credit Payment")]
+        CustomerCreditPayment = 825,
+        [Description("Vendor Credit Refund")]
+        [Name("Vendor Credit Refund")]
+        VendorCreditRefund = 826,
+        SaleOrderLineItem = SaleOrderItem,
+        [Description("Item Detail")]
+        ItemDetail = 827,
     }
 }

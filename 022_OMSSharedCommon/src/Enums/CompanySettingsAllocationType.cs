@@ -39,5 +39,21 @@ namespace OMS.Shared.Common.Enums
         DoNotAllowPo = 13,
         [Description("Do Not Allow Po Show Warning")]
         DoNotAllowPoShowWarning = 14,
+        [Description("Allocate All")]
+        AllocateAll = 15,
+        [Description("Allocate Pick Ship")]
+        AllocatePickShip = 16,
+        [Description("Allocate To Branch")]
+        AllocateToBranch = 17,
+        [Description("Allow Back Orders")]
+        AllowBackOrders = 18,
+        [Description("Override Last Price")]
+        OverrideLastPrice = 19,
+        [Description("Purchase Stock")]
+        PurchaseStock = 20,
+        [Description("Purchase Stock If No Stock")]
+        PurchaseStockIfNoStock = 21,
+        [Description("Skip")]
+        Skip = 22,
     }
 }

@@ -51,5 +51,6 @@ namespace OMS.Shared.Common.Enums
         AmazonBulkPayment = 39,
         ItemSerialCatalog = 40,
         Vendors = 41,
+        OrderForPayment = 42,
     }
 }

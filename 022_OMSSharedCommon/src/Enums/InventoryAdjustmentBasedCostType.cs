@@ -11,5 +11,9 @@ namespace OMS.Shared.Common.Enums
         LastCost,
         [Description("Avg Cost")]
         AvgCost,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Item Cost")]
+        ItemCost = 2,
     }
 }

@@ -28,5 +28,6 @@ namespace OMS.Shared.Common.Enums
         Attention = 22,
         Inform = 23,
         OkeyCancel = 24,
+        Important = 25,
     }
 }

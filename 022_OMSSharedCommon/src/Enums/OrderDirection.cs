@@ -11,5 +11,6 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         Asc = 2,
         Desc = 3,
+        DESC = Desc,
     }
 }

@@ -55,5 +55,11 @@ namespace OMS.Shared.Common.Enums
         OrderUnpaid = 22,
         [Description("Pay Later")]
         PayLater = 23,
+        CASH = Cash,
+        CREDIT_CARD = CreditCard,
+        GIFT_CARD = GiftCard,
+        VOUCHER = Voucher,
+        [Description("Debit Card")]
+        DEBIT_CARD = 24,
     }
 }

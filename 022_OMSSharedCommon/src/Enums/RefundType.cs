@@ -33,5 +33,27 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Customer Credit")]
         CustomerCredit = 12,
+        [Description("COD")]
+        COD = 13,
+        [Description("Credit Card")]
+        CreditCard = 14,
+        [Description("Credit Card From Milara")]
+        CreditCardFromMilara = 15,
+        [Description("Deposit")]
+        Deposit = 16,
+        [Description("Future Deposit")]
+        FutureDeposit = 17,
+        [Description("Gift Card")]
+        GiftCard = 18,
+        [Description("Net Bank")]
+        NetBank = 19,
+        [Description("Other Payment")]
+        OtherPayment = 20,
+        [Description("PayPal")]
+        PayPal = 21,
+        [Description("Refund Sales Order Adjustment")]
+        RefundSalesOrderAdjustment = 22,
+        [Description("Vendor Credit")]
+        VendorCredit = 23,
     }
 }

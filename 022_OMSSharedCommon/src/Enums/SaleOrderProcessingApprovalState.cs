@@ -24,5 +24,10 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Requested")]
         Requested = 4,
+        NONE = None,
+        WAITING_FOR_ADMIN_APPROVAL = Waiting,
+        ADMIN_REJECTED = Rejected,
+        [Description("Admin Approved")]
+        ADMIN_APPROVED = 5,
     }
 }

@@ -31,5 +31,6 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("On Print Order Money Result")]
         OnPrintOrderMoneyResult = 6,
+        DEPOSIT = Deposit,
     }
 }

@@ -3121,4 +3121,14 @@ public enum UserRoles : long
     WarehouseSalesRepSegmentReview = 1000120430,
     [Description("Sale Rep Dashboard View Other Warehouses")]
     SaleRepDashboardViewOtherWarehouses = 1000120431,
+    [Description("Accountant")]
+    Accountant = 1000120432,
+    [Description("Insiders Club")]
+    InsidersClub = 1000120433,
+    [Description("Salesperson")]
+    Salesperson = 1000120434,
+    [Description("Override Cash Payments")]
+    OverrideCashPayments = 1000120435,
+    [Description("UC100007213")]
+    UC100007213 = 1000120436,
 }

@@ -28,4 +28,6 @@ public enum UserType
     Administrator = 108,
     [Description("Super Admin")]
     SuperAdmin = 109,
+    [Description("Store")]
+    Store = 110,
 }

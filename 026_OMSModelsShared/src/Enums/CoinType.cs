@@ -34,4 +34,11 @@ public enum CoinType
     DollarsOne = Dollar1,
     DollarsTen = Dollar10,
     DollarsTwenty = Dollar20,
+    Dollar1Bill = Dollar1,
+    Dollar1Coin = SusanBDoll,
+    Coin50Cents = HalfDollars,
+    Coin25Cents = Quarters,
+    Coin10Cents = Dimes,
+    Coin5Cents = Nickels,
+    Coin1Cents = Pennies,
 }

@@ -45,4 +45,5 @@ public enum CustomerCreditCostSourceType
     PurchaseOrderCustomerRequest = 13,
     [Description("Purchase Order Item Request")]
     PurchaseOrderItemRequest = 14,
+    ManuallyEntered = ManualEntry,
 }

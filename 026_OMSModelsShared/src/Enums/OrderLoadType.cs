@@ -21,4 +21,5 @@ public enum OrderLoadType
     AllReturn = 12,
     Print = 13,
     UpdatePickInfo = 14,
+    SALE_ORDER_ALL = All,
 }

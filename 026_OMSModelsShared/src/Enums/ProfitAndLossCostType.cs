@@ -11,4 +11,5 @@ public enum ProfitAndLossCostType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Estimated = 3,
     Processed = 4,
+    Actual = ActualCost,
 }

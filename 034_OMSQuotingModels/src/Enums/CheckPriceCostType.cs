@@ -17,5 +17,11 @@ namespace OMS.Quoting.Models.Enums
         GetPrice = 7,
         GetPriceAndCost = 8,
         RequestQuote = 9,
+        QuoteRequest = RequestQuote,
+        EnoughInventory = 10,
+        Override = 11,
+        Preorder = 12,
+        RequestVendorQuotes = 13,
+        VendorQuote = 14,
     }
 }

@@ -35,6 +35,15 @@ namespace OMS.ViewModels.Core.Base
 
         private bool _isInitialized;
 
+        /// <summary>Key under which a panel leaves its result in ViewParams.</summary>
+        public const string OutputParameter = "OutputParameter";
+
+        /// <summary>
+        /// Resolves a child view model from the container and starts its initialization, as
+        /// DependencyLocatorBase.Initialize does.
+        /// </summary>
+        protected static T Initialize<T>() where T : BaseViewModel => Locators.DependencyLocatorBase.Initialize<T>();
+
         public BaseViewModel(NavigationManager navigationManager, Messenger messenger, ViewParams viewParams)
         {
             NavigationManager = navigationManager;

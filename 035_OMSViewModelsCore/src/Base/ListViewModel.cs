@@ -27,7 +27,7 @@ namespace OMS.ViewModels.Core.Base
     {
         #region Events
 
-        public FastSmartWeakEvent<EventHandler<EventArgs>> SelectedModelChanged { get; } = new();
+        public FastSmartWeakEvent<EventHandler<EventArgs>> SelectedModelChanged { get; protected set; } = new();
 
         #endregion
 

@@ -383,6 +383,7 @@ namespace DevExpress.XtraReports.UI
         public void ExportToXlsx(string path, XlsxExportOptions options) => EnsureDocument();
         public void ExportToXls(Stream stream) => EnsureDocument();
         public void ExportToXls(string path) => EnsureDocument();
+        public Task ExportToXlsAsync(Stream stream, CancellationToken token = default) { EnsureDocument(); return Task.CompletedTask; }
         public void ExportToCsv(Stream stream) => EnsureDocument();
         public void ExportToCsv(string path) => EnsureDocument();
         public void ExportToHtml(Stream stream) => EnsureDocument();

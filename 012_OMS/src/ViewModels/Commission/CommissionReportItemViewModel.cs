@@ -53,7 +53,7 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
         set => _parentViewModel = new WeakReferenceEx<CommissionReportListViewModel>(value);
     }
 
-    public CommissionReportItemDto Model => _model;
+    public CommissionReportItemDto Model { get => _model; set { _model = value; RaisePropertyChanged(() => Model); } }
 
     public long? Id => Model.Id;
     long? IIdModel.Id { get => Model.Id; set => Model.Id = value; }
@@ -110,13 +110,13 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
     public bool HasComplexCommission => Model.ComplexCommission.IsNotEmpty();
 
     [RequiredRule]
-    public decimal? Commission => Model.OverrideCommission;
+    public decimal? Commission { get => Model.OverrideCommission; set { Model.OverrideCommission = value; RaisePropertyChanged(() => Commission); } }
 
-    public decimal? Cogs => _cogs;
+    public decimal? Cogs { get => _cogs; set { _cogs = value; RaisePropertyChanged(() => Cogs); } }
 
-    public decimal? GrossMargin => _grossMargin;
+    public decimal? GrossMargin { get => _grossMargin; set { _grossMargin = value; RaisePropertyChanged(() => GrossMargin); } }
 
-    public decimal? MarginPercent => _marginPercent;
+    public decimal? MarginPercent { get => _marginPercent; set { _marginPercent = value; RaisePropertyChanged(() => MarginPercent); } }
 
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(CommissionPercentRequired))]
     [NotNegativeRule(Order = 1, IsEnableValidationProperty = nameof(CommissionPercentRequired))]

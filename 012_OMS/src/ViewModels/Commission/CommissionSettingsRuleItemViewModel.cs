@@ -53,7 +53,7 @@ namespace OMS.ViewModels.Commission
             set => _parentViewModel = new WeakReferenceEx<CommissionSettingsRuleEditViewModel>(value!);
         }
 
-        public CommissionSettingsRuleDto Model => _model;
+        public CommissionSettingsRuleDto Model { get => _model; set { _model = value; RaisePropertyChanged(() => Model); } }
 
         public bool Selected => _selected;
 
@@ -68,13 +68,13 @@ namespace OMS.ViewModels.Commission
 
         public NameDto? Item => Model.Item;
 
-        public IList<CommissionPenaltyRuleDto> PenaltyRules => Model.PenaltyRules;
+        public IList<CommissionPenaltyRuleDto> PenaltyRules { get => Model.PenaltyRules; set { Model.PenaltyRules = value; RaisePropertyChanged(() => PenaltyRules); } }
 
         [RequiredRule]
-        public CommissionType? CommissionType => _commissionType;
+        public CommissionType? CommissionType { get => _commissionType; set { _commissionType = value; RaisePropertyChanged(() => CommissionType); } }
 
         [RequiredRule]
-        public decimal? Value => _value;
+        public decimal? Value { get => _value; set { _value = value; RaisePropertyChanged(() => Value); } }
 
         /// <summary>
         /// Base is only required when the type is not Percent; with no type chosen the rule stays
@@ -82,7 +82,7 @@ namespace OMS.ViewModels.Commission
         /// </summary>
         public bool DisableCommissionBaseValidation => CommissionType == Shared.Common.Enums.CommissionRules.CommissionType.Percent;
         [RequiredRule(IsDisableValidationProperty = nameof(DisableCommissionBaseValidation))]
-        public CommissionBase? CommissionBase => _commissionBase;
+        public CommissionBase? CommissionBase { get => _commissionBase; set { _commissionBase = value; RaisePropertyChanged(() => CommissionBase); } }
 
         /// <summary>
         /// The range is optional, but once either bound is set both become required.
@@ -92,15 +92,15 @@ namespace OMS.ViewModels.Commission
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(StartProfitPercentValidationEnabled))]
         [NumericMinValueRule(Order = 1, MinValue = 0)]
         [LessThanOrEqualsNumericRule(Order = 2, OppositeProperty = nameof(UpToProfitPercent))]
-        public decimal? StartProfitPercent => _startProfitPercent;
+        public decimal? StartProfitPercent { get => _startProfitPercent; set { _startProfitPercent = value; RaisePropertyChanged(() => StartProfitPercent); } }
 
         public bool UpToProfitPercentValidationEnabled => StartProfitPercent != null;
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(UpToProfitPercentValidationEnabled))]
         [NumericMaxValueRule(Order = 1, MaxValue = 100)]
-        public decimal? UpToProfitPercent => _upToProfitPercent;
+        public decimal? UpToProfitPercent { get => _upToProfitPercent; set { _upToProfitPercent = value; RaisePropertyChanged(() => UpToProfitPercent); } }
 
-        public bool ExcludeMainSalesRepWithAltSalesRep => _excludeMainSalesRepWithAltSalesRep;
+        public bool ExcludeMainSalesRepWithAltSalesRep { get => _excludeMainSalesRepWithAltSalesRep; set { _excludeMainSalesRepWithAltSalesRep = value; RaisePropertyChanged(() => ExcludeMainSalesRepWithAltSalesRep); } }
 
         /// <summary>
         /// Sets selection without any other side effect, then notifies the view.

@@ -15,7 +15,7 @@ namespace OMS.ViewModels.Crm;
 /// list's multi-select.
 /// </summary>
 [OMSAuthorize(OMSPermissions.CrmView, false)]
-public class CrmBrandItemViewModel : EditViewModel<CrmBrandDto>, ISelectableListItem
+public class CrmBrandItemViewModel : EditViewModel<CrmBrandDto>, ISelectableListItem, IIdModel
 {
   private WeakReferenceEx<CrmBrandsListViewModel> _parentViewModel;
   private bool _selected;

@@ -30,6 +30,7 @@ public class CRMInventoryOverviewOpportunityCustomerItemViewModel : Notification
     public CRMInventoryOpportunityCustomerDto Model
     {
         get { return _model; }
+        set { SetProperty(ref _model, value); }
     }
 
     public long? Id

@@ -117,18 +117,22 @@ public class CrmInventoryOverviewOpportunitiesTabViewModel : ListViewModel<CRMIn
     public ObservableCollection<BrandDto> Brands
     {
         get { return _brands; }
+        set { SetProperty(ref _brands, value); }
     }
     public ObservableCollection<NameDescriptionDto> Categories
     {
         get { return _categories; }
+        set { SetProperty(ref _categories, value); }
     }
     public ObservableCollection<NameDto> Departments
     {
         get { return _departments; }
+        set { SetProperty(ref _departments, value); }
     }
     public ObservableCollection<NameDto> SalesReps
     {
         get { return _salesReps; }
+        set { SetProperty(ref _salesReps, value); }
     }
     
     public ObservableCollection<BrandDto> SelectedBrands
@@ -154,7 +158,7 @@ public class CrmInventoryOverviewOpportunitiesTabViewModel : ListViewModel<CRMIn
     public bool OfferStatusOrdered {get{return _offerStatusOrdered;}}
     public bool OfferStatusClosed {get{return _offerStatusClosed;}}
     
-    public ObservableRangeCollection<CustomerShortDto> Customers { get{return _customers;} }
+    public ObservableRangeCollection<CustomerShortDto> Customers { get{return _customers;} set { SetProperty(ref _customers, value); } }
     public CustomerShortDto SelectedCustomer { get{return _selectedCustomer;} }
 
     #endregion

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using MireDex.Common.Extensions;
 using Microsoft.VisualStudio.Threading;
 using OMS.Client.Data.Core;
 using OMS.Core.Managers;
@@ -215,6 +216,8 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         get => Model.Type;
         set { Model.Type = value; RaisePropertyChanged(() => Type); }
     }
+
+    public bool IsGroup => Type == ItemType.Group;
 
     /// <summary>
     /// A tax code is required unless the item is not a group and tax is turned off for the company.
@@ -597,7 +600,7 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
             ItemCost = Model.ItemCost ?? 0;
             if (SupportTax)
             {
-                SelectedTaxCode = (await _taxCodeService.Search(new SearchFilterModel(), withMapping: true)).FirstOrDefault(c => c.Type == TaxCodeType.ProductAndService);
+                SelectedTaxCode = (await _taxCodeService.Search(new SearchFilterModel())).FirstOrDefault(c => c.Type == TaxCodeType.ProductAndService);
             }
 
             // Custom values are deep-cloned and detached from their source entity (id reset, type
@@ -990,6 +993,29 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
         }
 
         return items.Any();
+    }
+
+    /// <summary>
+    /// Opens the vendor editor with the typed name; a cancelled dialog leaves the list and the
+    /// selection unchanged. A new vendor is put first and selected.
+    /// </summary>
+    private void AddNewVendor(string vendorName)
+    {
+        ViewParams["AddNewSearch"] = vendorName;
+
+        if (_navigationExplorer.ShowVendorEditDialog().GetOutputResult<OMS.Domain.Models.Vendor.VendorModel>() is not { } vendor)
+        {
+            return;
+        }
+
+        var itemToAdd = new VendorListDto
+        {
+            Id = vendor.Id,
+            Name = vendor.DisplayName
+        };
+
+        Vendors.Insert(0, itemToAdd);
+        SelectedVendor = itemToAdd;
     }
 
     /// <summary>

@@ -343,6 +343,16 @@ namespace OMS.ViewModels.ItemShippingOrder
             return vendors.Any();
         }
 
+        private void ShowCustomerQuickView()
+        {
+            if (SelectedModel?.CustomerId == null)
+            {
+                return;
+            }
+
+            CustomerQuickViewDetailedPanel.Show(SelectedModel.CustomerId.Value);
+        }
+
         /// <summary>
         /// Items with no Id are ignored because there is no document to open.
         /// </summary>

@@ -285,7 +285,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
         {
             if (applyingOrderItems.Count(x => x.CBM == null || x.CBM == decimal.Zero) > 0)
             {
-                _messageDialog.Show(Dictionary.m_LandedCostMissingCbmWarning, messageType: MessageType.Information);
+                _messageDialog.Show(Dictionary.m_LandedCostMissingCbmWarning, MessageType.Information);
             }
             SplitAmountByWeight(applyingOrderItems, x => x.CBM);
         }

@@ -300,5 +300,14 @@ namespace OMS.ViewModels.LandedCost {
             
             _transactionNavigationHelper.OpenTransaction(AppliedFromOrderItem.Order.BusinessObjectType, AppliedFromOrderItem.Order.Id);
         }
+
+        private void OpenItem() {
+            // Opens the item of the selected target row; does nothing when the row has no item.
+            if (SelectedLandedCostOrderItem?.Model?.ItemId == null) {
+                return;
+            }
+
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Item, SelectedLandedCostOrderItem.Model.ItemId);
+        }
     }
 }

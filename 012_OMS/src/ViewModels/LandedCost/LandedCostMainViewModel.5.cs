@@ -227,9 +227,9 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     private async void ShipOrderItemsListDetailedPanelViewModelOnSaved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.ShipOrder.ShipOrderItemListItemModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.ShipOrder.ShipOrderItemListDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.ShipOrder.ShipOrderItemListItemModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.ShipOrder.ShipOrderItemListDto>>(BaseViewModel.OutputParameter);
             var companySettings = await _companySettingsProvider.Get();
             await InitShipOrderItems(addedItems, companySettings);
         }
@@ -237,30 +237,30 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     private async void ProductionRequestsListDetailedPanelViewModelOnSaved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.ProductionRequest.ProductionRequestMasterModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.ProductionRequest.ProductionRequestListDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.ProductionRequest.ProductionRequestMasterModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.ProductionRequest.ProductionRequestListDto>>(BaseViewModel.OutputParameter);
             // Production requests and work orders are passed as a List copy and without company
             // settings, unlike the item-based sources.
-            await InitProductionRequest(addedItems.ToList());
+            await InitProductionRequests(addedItems.ToList(), await _companySettingsProvider.Get());
         }
     }
 
     private async void PurchaseOrderItemsListDetailedPanelViewModel_Saved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemListItemModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemListItemDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemListItemModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.PurchaseOrder.PurchaseOrderItemListItemDto>>(BaseViewModel.OutputParameter);
             var companySettings = await _companySettingsProvider.Get();
-            await InitPurchaseOrderItems(addedItems, companySettings);
+            await InitPurchaseItems(addedItems, companySettings);
         }
     }
 
     private async void SaleOrderItemsListDetailedPanelViewModel_Saved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.SaleOrders.SaleOrderItemListItemModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.SaleOrder.SaleOrderItemListDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.SaleOrders.SaleOrderItemListItemModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.SaleOrder.SaleOrderItemListDto>>(BaseViewModel.OutputParameter);
             var companySettings = await _companySettingsProvider.Get();
             await InitSaleOrderItems(addedItems, companySettings);
         }
@@ -268,9 +268,9 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     private async void InvoiceItemsListDetailedPanelViewModel_Saved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.Invoice.InvoiceItemListItemModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.Invoice.InvoiceItemListDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.Invoice.InvoiceItemListItemModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.Invoice.InvoiceItemListDto>>(BaseViewModel.OutputParameter);
             var companySettings = await _companySettingsProvider.Get();
             await InitInvoiceItems(addedItems, companySettings);
         }
@@ -278,18 +278,18 @@ public partial class LandedCostMainViewModel : BaseViewModel
 
     private async void WorkOrdersListDetailedPanelViewModel_Saved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.WorkOrder.WorkOrderListItemModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.WorkOrder.WorkOrderListItemDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.WorkOrder.WorkOrderListItemModel>>(BaseViewModel.OutputParameter);
-            await InitWorkOrders(addedItems.ToList());
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.WorkOrder.WorkOrderListItemDto>>(BaseViewModel.OutputParameter);
+            await InitWorkOrders(addedItems.ToList(), await _companySettingsProvider.Get());
         }
     }
 
     private async void BillItemsListDetailedPanelViewModel_Saved(object sender, EventArgs e)
     {
-        if (ViewParams.HasValue<IList<OMS.Models.Shared.Bill.BillItemManageModel>>(BaseViewModel.OutputParameter))
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.Bill.BillItemListItemDto>>(BaseViewModel.OutputParameter))
         {
-            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.Bill.BillItemManageModel>>(BaseViewModel.OutputParameter);
+            var addedItems = ViewParams.Get<IList<OMS.Models.Shared.Bill.BillItemListItemDto>>(BaseViewModel.OutputParameter);
             var companySettings = await _companySettingsProvider.Get();
             await InitBillItems(addedItems, companySettings);
         }
@@ -373,7 +373,7 @@ public partial class LandedCostMainViewModel : BaseViewModel
         
         // Column choices are stored under the "LandedCostAddItemList" component name. Renaming it
         // separates this grid from the choices saved under the old name.
-        return await ColumnSelectorForItems.Init(columns, componentName: "LandedCostAddItemList", checkWidth:true);
+        return await ColumnSelectorForItems.Init(columns, "LandedCostAddItemList");
     }
     
     private bool ShowDiscountRate()

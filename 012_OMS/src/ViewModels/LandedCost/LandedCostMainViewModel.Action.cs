@@ -16,7 +16,7 @@ namespace OMS.ViewModels.LandedCost
         /// Adds container-load items to the landed-cost entry by looking up their selling items and
         /// bill lines. The result is always true, because no step here returns false.
         /// </summary>
-        private async Task<bool> AddFromItemAsync(IList<ContainerLoadOrderItemListItemModel> addedItems, CompanySettingsDto settings)
+        private async Task<bool> InitContainerLoadOrderItems(IList<ContainerLoadOrderItemListItemModel> addedItems, CompanySettingsDto settings)
         {
             // Items without an ItemId are skipped, and repeated ids are collected once, so each
             // selling item is requested one time.

@@ -90,7 +90,7 @@ namespace OMS.ViewModels.SaleOrder
         public OrderEditTabMenu SelectedTabMenu
         {
             get => _selectedTabMenu;
-            private set => _selectedTabMenu = value;
+            set => _selectedTabMenu = value;
         }
 
         public bool SaleOrderLoaded

@@ -45,7 +45,7 @@ namespace OMS.View.Core.Controls.Dialog
             _mouseHook = new MouseHook();
         }
 
-        public async Task<TResult> ShowDialog<TParam>(TParam param, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
+        public async Task<TResult> ShowDialog<TParam>(TParam param = default, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
         {
             // The cast throws if the type is not a BaseDialogContent<TParam>.
             var content = (BaseDialogContent<TParam>)Activator.CreateInstance(_contentType);

@@ -191,4 +191,24 @@ public enum ActionType
     DeleteOrderItemQty = 149,
     [Description("Prepare For Closing")]
     PrepareForClosing = 150,
+    DecreaseQuantity = DecreaseQty,
+    IncreaseQuantity = IncreaseQty,
+    [Description("Close Purchase Order")]
+    ClosePurchaseOrder = 151,
+    [Description("Close Sub Purchase Order")]
+    CloseSubPurchaseOrder = 152,
+    [Description("Delete Position")]
+    DeletePosition = 153,
+    [Description("Delete Resource")]
+    DeleteResource = 154,
+    [Description("Edit Item")]
+    EditItem = 155,
+    [Description("Receive Material")]
+    ReceiveMaterial = 156,
+    [Description("Sale Order Line")]
+    SaleOrderLine = 157,
+    [Description("Save Lines")]
+    SaveLines = 158,
+    [Description("Ship Item")]
+    ShipItem = 159,
 }

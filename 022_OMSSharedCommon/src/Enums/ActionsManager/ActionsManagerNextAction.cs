@@ -62,4 +62,8 @@ public enum ActionsManagerNextAction
     RequestToSaveSaleOrder = 51,
     SaveSaleOrderToRefreshModel = 52,
     Void = 53,
+    SaveSaleOrderAfterEdit = 54,
+    SaveAndRefreshSaleOrderAfterEdit = 55,
+    CreateDraftPO = 56,
+    RefreshSaleOrderAfterEdit = 57,
 }

@@ -78,5 +78,7 @@ namespace OMS.Shared.Common.Enums.ChartOfAccounts
         Asset = 32,
         [Description("Payable")]
         Payable = 33,
+        CreditCards = CreditCard,
+        OtherCurrentAssets = OtherCurrentAsset,
     }
 }

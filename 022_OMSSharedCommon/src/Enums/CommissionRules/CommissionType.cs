@@ -18,5 +18,6 @@ namespace OMS.Shared.Common.Enums.CommissionRules
         GrossMarginPercent = 2,
         [Description("Fixed")]
         Fixed = 3,
+        FixedValue = Fixed,
     }
 }

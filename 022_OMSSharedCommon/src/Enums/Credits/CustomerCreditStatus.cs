@@ -27,4 +27,6 @@ public enum CustomerCreditStatus
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Deleting")]
     Deleting = 2,
+    [Description("Posted")]
+    Posted = 3,
 }

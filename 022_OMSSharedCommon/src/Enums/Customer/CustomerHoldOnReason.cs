@@ -36,4 +36,7 @@ public enum CustomerHoldOnReason
     PaymentsOverdue = 32768,
     MaxDailyPurchaseLimit = 65536,
     ManuallyRequested = ManualHold,
+    NOT_ON_HOLD = None,
+    MANUAL_ON_HOLD_ON = ManualHold,
+    CREDIT_HOLD_ON_CUSTOMER_AMOUNT = HoldByAvailableCredit,
 }

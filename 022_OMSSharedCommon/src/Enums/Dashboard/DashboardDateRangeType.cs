@@ -96,4 +96,33 @@ public enum DashboardDateRangeType
     [Description("This Year VS Last Year")]
     [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year)]
     ThisYearLastYear = 18,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("MTD VS Previous Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year, true)]
+    MtdVsPrevYear = 19,
+
+    [Description("Daily MTD VS Previous Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Year, true)]
+    DailyMtdVsPrevYear = 20,
+
+    [Description("Weekly MTD VS Previous Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Year, true)]
+    WeeklyMtdVsPrevYear = 21,
+
+    [Description("Monthly YTD VS Previous Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year, true)]
+    MonthlyYtdVsPrevYear = 22,
+
+    [Description("YTD VS Previous Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
+    YtdVsPrevYear = 23,
+
+    [Description("TTM")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month)]
+    Ttm = 24,
+
+    [Description("TTM VS Last Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year)]
+    TtmLy = 25,
 }

@@ -20,4 +20,6 @@ public enum ShipmentPortType
     Export = 2,
     [Description("Import")]
     Import = 3,
+    [Description("ASEA Port")]
+    ASEAPort = 4,
 }

@@ -44,4 +44,9 @@ public enum DefaultItemDescriptionType
 	Manual = 12,
 	[Description("Standard")]
 	Standard = 13,
+	PrimaryDescription = Primary,
+	[Description("Item No")]
+	ItemNo = 14,
+	[Description("Sale Item")]
+	SaleItem = 15,
 }

@@ -58,6 +58,7 @@ namespace OMS.Shared.Common.Enums.Item
         SellingStockItem = 188,
         SingleItem = 192,
         Assembly = AssemblyItem,
+        Grouping = Group,
         Cost = 193,
         Item = 194,
         Master = 195,
@@ -197,5 +198,26 @@ namespace OMS.Shared.Common.Enums.Item
         TransformationService = 261,
         [Description("Undefined")]
         Undefined = 262,
+        Manufactured = Manufacture,
+        [Description("Default")]
+        Default = 263,
+        [Description("Document")]
+        Document = 264,
+        [Description("Expense")]
+        Expense = 265,
+        [Description("Form")]
+        Form = 266,
+        [Description("Group Header Description")]
+        GroupHeaderDescription = 267,
+        [Description("Insurance")]
+        Insurance = 268,
+        [Description("Order Item Group")]
+        OrderItemGroup = 269,
+        [Description("Price Group")]
+        PriceGroup = 270,
+        [Description("Sales Group")]
+        SalesGroup = 271,
+        [Description("Wall Tile")]
+        WallTile = 272,
     }
 }

@@ -26,5 +26,11 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		[Name("Landed Cost")]
 		[Description("Landed Cost")]
 		LandedCost = 4,
+		[Name("Customer Credit COGS")]
+		[Description("Customer Credit COGS")]
+		CustomerCreditCOGS = 5,
+		[Name("Customer Credit Landed Cost")]
+		[Description("Customer Credit Landed Cost")]
+		CustomerCreditLandedCost = 6,
 	}
 }

@@ -18,5 +18,7 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Regular")]
 		Regular = 5,
+		[Description("Checking")]
+		Checking = 6,
 	}
 }

@@ -13,6 +13,8 @@ namespace OMS.Shared.Common.Enums.Payment
         /// <summary>
         /// The journal entry option
         /// </summary>
-        JournalEntry = 1
+        JournalEntry = 1,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        BillBulkPayment = 2,
     }
 }

@@ -16,5 +16,7 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         AllPurchaseOrders = 5,
         Received = 6,
         PartiallyReceived = 7,
+        Draft = Drafts,
+        Completed = 8,
     }
 }

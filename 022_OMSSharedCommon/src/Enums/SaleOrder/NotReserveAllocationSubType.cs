@@ -61,5 +61,29 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TwoStepTransferToOtherStore = 49,
         [Description("Partially Accepted")]
         PartiallyAccepted = 50,
+        [Description("No Allocation")]
+        NoAllocation = 51,
+        [Description("Pickup Available Warehouse")]
+        PickupAvailableWarehouse = 52,
+        [Description("Pickup Reserved Warehouse")]
+        PickupReservedWarehouse = 53,
+        [Description("Pickup Available Customer")]
+        PickupAvailableCustomer = 54,
+        [Description("Pickup Reserved Customer")]
+        PickupReservedCustomer = 55,
+        [Description("Not Orderable")]
+        NotOrderable = 56,
+        [Description("Future Dated Order")]
+        FutureDatedOrder = 57,
+        [Description("Skip Reserved Qty")]
+        SkipReservedQty = 58,
+        [Description("Skip Availble Qty")]
+        SkipAvailbleQty = 59,
+        [Description("Not Order Date")]
+        NotOrderDate = 60,
+        [Description("Manual")]
+        Manual = 61,
+        [Description("Auto")]
+        Auto = 62,
     }
 }

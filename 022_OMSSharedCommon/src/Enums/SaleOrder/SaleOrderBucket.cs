@@ -108,5 +108,13 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Sold = 46,
         [Description("Transaction")]
         Transaction = 47,
+        [Description("Approved")]
+        Approved = 48,
+        [Description("Credit Hold")]
+        CreditHold = 49,
+        [Description("Waiting Approval")]
+        WaitingApproval = 50,
+        [Description("Waiting Quote")]
+        WaitingQuote = 51,
     }
 }

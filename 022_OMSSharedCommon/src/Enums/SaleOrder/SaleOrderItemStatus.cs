@@ -359,4 +359,58 @@ public enum SaleOrderItemStatus
     AwaitingArrival = 1094,
     [Description("Available")]
     Available = 1095,
+    [Description("Pending")]
+    Pending = 1096,
+    Backorder = BackOrder,
+    NotReserve = NotReserved,
+    [Description("Allqty Allocated")]
+    AllqtyAllocated = 1097,
+    [Description("Bulk Pick Added")]
+    BulkPickAdded = 1098,
+    [Description("Check In")]
+    CheckIn = 1099,
+    [Description("Check Out")]
+    CheckOut = 1100,
+    [Description("Closed Sub")]
+    ClosedSub = 1101,
+    [Description("Completed By Quantity")]
+    CompletedByQuantity = 1102,
+    [Description("In Order")]
+    InOrder = 1103,
+    [Description("Inventory Impact")]
+    InventoryImpact = 1104,
+    [Description("Invoiced")]
+    Invoiced = 1105,
+    [Description("Low In Stock")]
+    LowInStock = 1106,
+    [Description("OS")]
+    OS = 1107,
+    [Description("Open PO")]
+    OpenPO = 1108,
+    [Description("P Ocreated")]
+    POcreated = 1109,
+    [Description("P Orequested")]
+    POrequested = 1110,
+    [Description("Part Cancelled Part Closed")]
+    PartCancelledPartClosed = 1111,
+    [Description("Partial Qty Allocated")]
+    PartialQtyAllocated = 1112,
+    [Description("Partially Processed")]
+    PartiallyProcessed = 1113,
+    [Description("Partially Used")]
+    PartiallyUsed = 1114,
+    [Description("Quoted")]
+    Quoted = 1115,
+    [Description("Split")]
+    Split = 1116,
+    [Description("System")]
+    System = 1117,
+    [Description("Tender Accepted")]
+    TenderAccepted = 1118,
+    [Description("Tender Order")]
+    TenderOrder = 1119,
+    [Description("Used")]
+    Used = 1120,
+    [Description("Waiting For Processing")]
+    WaitingForProcessing = 1121,
 }

@@ -14,4 +14,6 @@ public enum SaleOrderListTab
     Quotes = 5,
     DraftSO = 6,
     Estimate = 7,
+    Drafts = DraftOrders,
+    ClosedOrder = Closed,
 }

@@ -193,4 +193,39 @@ public enum SaleOrderStatus
     FutureSales = 83,
     [Description("Ecommerce")]
     Ecommerce = 84,
+    Archive = Archived,
+    [Description("Approved Sale")]
+    ApprovedSale = 85,
+    [Description("Balance Out")]
+    BalanceOut = 86,
+    [Description("Cancelled Order")]
+    CancelledOrder = 87,
+    [Description("Cancelled Sale")]
+    CancelledSale = 88,
+    [Description("Completed Sale")]
+    CompletedSale = 89,
+    [Description("Not Approved Sale")]
+    NotApprovedSale = 90,
+    [Description("Open Order")]
+    OpenOrder = 91,
+    [Description("Past Due Estimate")]
+    PastDueEstimate = 92,
+    [Description("Refunded Sale")]
+    RefundedSale = 93,
+    [Description("Active Order")]
+    ActiveOrder = 94,
+    [Description("Approved")]
+    Approved = 95,
+    [Description("Approved And Closed")]
+    ApprovedAndClosed = 96,
+    [Description("Approved And In Progress")]
+    ApprovedAndInProgress = 97,
+    [Description("Order Placed")]
+    OrderPlaced = 98,
+    [Description("Processed Invoice")]
+    ProcessedInvoice = 99,
+    [Description("Sales Order")]
+    SalesOrder = 100,
+    [Description("Waiting For Approval")]
+    WaitingForApproval = 101,
 }

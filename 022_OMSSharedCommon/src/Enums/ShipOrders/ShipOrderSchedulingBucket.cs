@@ -52,4 +52,5 @@ public enum ShipOrderSchedulingBucket
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Next")]
     Next = 14,
+    Unscheduled = UnScheduled,
 }

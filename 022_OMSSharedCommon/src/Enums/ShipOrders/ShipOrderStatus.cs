@@ -59,4 +59,7 @@ public enum ShipOrderStatus
     DeliveryCharge = 12,
     [Description("R Truck")]
     RTruck = 13,
+    Cancelled = Canceled,
+    [Description("Hold")]
+    Hold = 14,
 }

@@ -68,4 +68,6 @@ public enum StorageSourceType
     ContainerLoadOrder = 70,
     Documents = 71,
     TransferOrders = 72,
+    CustomerInfo = 73,
+    CustomerPanel = 74,
 }

@@ -119,6 +119,22 @@ namespace OMS.Remote.Services
         }
 
         /// <summary>
+        /// Saves one card from its full form; reopen marks the save as a reopen of an existing card.
+        /// </summary>
+        public Task<IList<ErrorResultModel<SaveGiftCardResultModel>>> Save(GiftCardDto model, bool reopen)
+        {
+            return Save(new SaveGiftCardDto
+            {
+                Id = model.Id,
+                Number = model.Number,
+                Amount = model.Amount,
+                WarehouseId = model.Warehouse?.Id ?? model.WarehouseId,
+                IsReopen = reopen,
+                OfflineId = model.OfflineId
+            });
+        }
+
+        /// <summary>
         /// Online, the whole batch goes to the server in one call. Offline, each item is handled on
         /// its own against the local store.
         /// </summary>

@@ -1,4 +1,5 @@
 using OMS.Core.Base;
+using OMS.Domain.Models.Filter;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Filter.InventoryLocation;
@@ -33,6 +34,12 @@ public class InventoryLocationService : ISearchService<InventoryLocationListDto,
         return result.List.ToList();
     } 
     
+    public async Task<IList<InventoryLocationDto>> LoadAll(SearchFilterModel filter)
+    {
+        var result = await _httpClient.PostList<SearchFilterModel, InventoryLocationDto>("LoadAll", filter);
+        return result.List.ToList();
+    }
+
     public async Task<IList<InventoryLocationDto>> SearchForReturn(InventoryReturnLocationFilter filter)
     {
         var result = await _httpClient.PostList<InventoryReturnLocationFilter, InventoryLocationDto>("SearchForReturn", filter);

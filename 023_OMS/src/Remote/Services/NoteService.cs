@@ -46,6 +46,16 @@ namespace OMS.Remote.Services
             return (await _httpClient.GetList<object, OrderNoteDto>("LoadByNoteReferenceType", new { entityId, entityType, noteReferenceType })).List.ToList();
         }
 
+        public async Task<CommissionNotesDto> GetCommissionNotes(long entityId, BusinessObjectType entityType)
+        {
+            return await _httpClient.Get<object, CommissionNotesDto>(nameof(GetCommissionNotes), new { entityId, entityType });
+        }
+
+        public async Task<bool> AddCommissionNoteToEntity(long entityId, BusinessObjectType entityType, string text)
+        {
+            return await _httpClient.Post<object, bool>(nameof(AddCommissionNoteToEntity), new { entityId, entityType, text });
+        }
+
         public async Task<NoteShortModel> LoadDefault(long entityId, BusinessObjectType type)
         {
             var note = await _httpClient.Get<object, NoteDto>("LoadDefault", new { entityId, type });

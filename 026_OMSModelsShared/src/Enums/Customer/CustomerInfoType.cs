@@ -55,4 +55,6 @@ public enum CustomerInfoType
     [Description("GENERAL")] General = 41,
     [Description("ENGINEER")] Engineer = 42,
     [Description("EMAIL PRIVATE USE")] EmailPrivateUse = 43,
+    [Description("PHONE ALT 1")] PhoneAlt1 = 44,
+    [Description("PHONE ALT 2")] PhoneAlt2 = 45,
 }

@@ -13,5 +13,9 @@ public enum CustomerTransactionTabs
     [Description("Invoices")] Invoices,
     [Description("Payments")] Payments,
     [Description("Credits")] Credits,
-    [Description("Open")] Open
+    [Description("Open")] Open,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    CustomerCredits = Credits,
+    Payment = Payments,
+    [Description("Transactions")] Transactions = 7,
 }

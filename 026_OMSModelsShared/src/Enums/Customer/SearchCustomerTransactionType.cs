@@ -19,5 +19,21 @@ public enum SearchCustomerTransactionType
     [Description("Write Off")] Discount,
     [Description("Journal Entries")] JournalEntry,
     [Description("Deposit")] Deposit,
-    [Description("Credit Card Credit")] CreditCardCredit
+    [Description("Credit Card Credit")] CreditCardCredit,
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Invoice = Invoices,
+    CustomerCredit = Credits,
+    [Description("Cash Payment")] CashPayment = 10,
+    [Description("Cash Sale")] CashSale = 11,
+    [Description("Credit Card Capture")] CreditCardCapture = 12,
+    [Description("Customer Refund Payment")] CustomerRefundPayment = 13,
+    [Description("Estimate")] Estimate = 14,
+    [Description("Invoice Bulk Payment")] InvoiceBulkPayment = 15,
+    [Description("Invoice Credit Memo")] InvoiceCreditMemo = 16,
+    [Description("Purchase Order")] PurchaseOrder = 17,
+    [Description("Quote")] Quote = 18,
+    [Description("Sale Order")] SaleOrder = 19,
+    SalesOrder = SaleOrder,
+    [Description("Sales Order Invoice")] SalesOrderInvoice = 20,
+    [Description("Subscription Invoice")] SubscriptionInvoice = 21,
 }

@@ -49,4 +49,8 @@ public enum CreditCardTypes
     ArmenianCard = 23,
     [Description("Fassian")]
     Fassian = 24,
+    [Description("New")]
+    New = 25,
+    [Description("Not Set")]
+    NotSet = 26,
 }

@@ -19,4 +19,7 @@ public enum AccountLockOverrideState
     [Name("Fully Overridden"),
      Description("Fully Overridden")]
     FullyOverridden,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    None = 3,
 }

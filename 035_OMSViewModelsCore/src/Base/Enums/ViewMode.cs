@@ -30,5 +30,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         ShowOnly = 21,
         NewNote = 22,
         Readonly = 23,
+        Search = 24,
     }
 }

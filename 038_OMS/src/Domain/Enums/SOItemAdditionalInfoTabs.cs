@@ -10,4 +10,10 @@ public enum SOItemAdditionalInfoTabs
     InvoiceItems,
     BillOfMaterial,
     Expenses,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Substitute = SubstitutedItems,
+    Related = RelatedItems,
+    Invoices = InvoiceItems,
+    BillOfMaterials = BillOfMaterial,
 }

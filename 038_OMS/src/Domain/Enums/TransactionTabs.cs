@@ -34,4 +34,6 @@ public enum TransactionTabs
     QuoteInfo = 1 << 9,
     [Description("ORDER INFO")]
     OrderInfo = 1 << 10,
+    [Description("BALANCE")]
+    Balance = 1 << 11,
 }

@@ -111,7 +111,7 @@ namespace OMS.ViewModels.Bill.Edit
 
                     // The uniqueness check runs unawaited, so Validate below runs before that
                     // check has finished.
-                    CheckNumberUnique(value).Forget();
+                    CheckBillNumber(value).Forget();
 
                     Validate();
                 }

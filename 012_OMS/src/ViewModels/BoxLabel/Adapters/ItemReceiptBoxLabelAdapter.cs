@@ -61,8 +61,9 @@ namespace OMS.ViewModels.BoxLabel.Adapters
                 // The origin lookup is keyed by the receipt line's own model id, not the item id,
                 // so a line without a saved model id never counts as coming from an assembly
                 // order.
+                long assemblyOrderItemId = 0;
                 var hasAssemblyOrigin = row.Model?.Id.HasValue == true
-                    && assemblyOrderOriginByItemId.TryGetValue(row.Model.Id!.Value, out var assemblyOrderItemId);
+                    && assemblyOrderOriginByItemId.TryGetValue(row.Model.Id!.Value, out assemblyOrderItemId);
                 var sourceApr = hasAssemblyOrigin
                     ? ResolveAprNumber(assemblyOrderItemId, aprNumbersByAssemblyOrderItem)
                     : string.Empty;

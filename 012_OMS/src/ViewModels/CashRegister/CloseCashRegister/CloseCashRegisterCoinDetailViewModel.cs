@@ -66,7 +66,7 @@ public class CloseCashRegisterCoinDetailViewModel : EditViewModel<CloseCashRegis
         decimal coefficent = 0;
         switch (CoinType)
         {
-            case CoinType.Dollar1:
+            case CoinType.Dollar100:
                 coefficent = 100;
                 break;
             case CoinType.Dollar50:

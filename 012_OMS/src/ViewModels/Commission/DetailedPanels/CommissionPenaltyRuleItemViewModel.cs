@@ -62,24 +62,24 @@ namespace OMS.ViewModels.Commission.DetailedPanels
         /// </summary>
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days From must be less or equal then Overdue Days To")]
-        public int? OverdueDaysFrom => _overdueDaysFrom;
+        public int? OverdueDaysFrom { get => _overdueDaysFrom; set { _overdueDaysFrom = value; RaisePropertyChanged(() => OverdueDaysFrom); } }
 
         [NotNegativeRule(Order = 2)]
         [ActionRule(Action = nameof(CheckOverdueDays), ErrorMessage = "Overdue Days To must be great or equal then Overdue Days From")]
-        public int? OverdueDaysTo => _overdueDaysTo;
+        public int? OverdueDaysTo { get => _overdueDaysTo; set { _overdueDaysTo = value; RaisePropertyChanged(() => OverdueDaysTo); } }
 
         /// <summary>
         /// Value is required only on non-empty rows, so blank filler rows raise no error.
         /// </summary>
         [RequiredRule(Order = 1, IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Value => _value;
+        public decimal? Value { get => _value; set { _value = value; RaisePropertyChanged(() => Value); } }
 
-        public long? Id => _id;
+        public long? Id { get => _id; set { _id = value; RaisePropertyChanged(() => Id); } }
         long? IIdModel.Id { get => _id; set => _id = value; }
 
-        public CommissionPenaltyAdditionalRulesDto AdditionalRules => _additionalRules;
+        public CommissionPenaltyAdditionalRulesDto AdditionalRules { get => _additionalRules; set { _additionalRules = value; RaisePropertyChanged(() => AdditionalRules); } }
 
-        public CommissionType? CommissionType => _commissionType;
+        public CommissionType? CommissionType { get => _commissionType; set { _commissionType = value; RaisePropertyChanged(() => CommissionType); } }
 
         /// <summary>
         /// A row is empty when all three editable fields are null; Id and AdditionalRules are not

@@ -71,17 +71,17 @@ namespace OMS.ViewModels.Commission.DetailedPanels
             set => _parentViewModel = new WeakReferenceEx<SaleOrderCommissionsDetailedPanelViewModel>(value);
         }
 
-        public OrderCommissionItemDto Model => _model;
+        public OrderCommissionItemDto Model { get => _model; set { _model = value; RaisePropertyChanged(() => Model); } }
 
-        public OrderCommissionsItemPanelModel OrderItem => _orderItem;
+        public OrderCommissionsItemPanelModel OrderItem { get => _orderItem; set { _orderItem = value; RaisePropertyChanged(() => OrderItem); } }
 
         public decimal? Commission => this._commission;
 
         public decimal? Percent => this._percent;
 
-        public CommissionType? CommissionType => this._commissionType;
+        public CommissionType? CommissionType { get => this._commissionType; set { this._commissionType = value; RaisePropertyChanged(() => CommissionType); } }
 
-        public CommissionBase? CommissionBase => this._commissionBase;
+        public CommissionBase? CommissionBase { get => this._commissionBase; set { this._commissionBase = value; RaisePropertyChanged(() => CommissionBase); } }
 
         public void SetPercentInternal(decimal? percent)
         {

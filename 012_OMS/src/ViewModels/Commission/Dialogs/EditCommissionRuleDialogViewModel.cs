@@ -17,6 +17,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.CommissionRules;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;

@@ -403,6 +403,23 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 ApplyCartonCaseManagerResult(result);
             }
             
+            /// <summary>
+            /// The line's shipped quantity (CltQty) and case figures as the carton manager reads them.
+            /// </summary>
+            private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+            {
+                return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+                {
+                    QtyCasePack = Model.QtyCasePack,
+                    CasePack = Model.CasePack,
+                    CasePerPallet = Model.CasePerPallet,
+                    NumberOfPallets = Model.NumberOfPallets,
+                    Qty = CltQty,
+                    UnitOfMeasure = UnitOfMeasure,
+                    CartonCbmRule = SelectedCartonCBMRule
+                };
+            }
+
             private void RevalidateCases()
             {
                 this.Validate(() => QtyCasePack);

@@ -12,6 +12,7 @@ using OMS.Attributes;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.ContainerLoadOrder.Params;
+using OMS.Shared.Common.Models.Order;
 using OMS.Models.Shared.Vendor;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ContainerLoadOrder;

@@ -758,6 +758,36 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         }
 
         /// <summary>
+        /// One line per item and ticked field, with the values PushToItemMaster writes: list cost and
+        /// MSRP from the row, Price A from the computed rate. Rows without an id are not written and
+        /// get no line; an item the stored-value searches did not return has an unknown current value.
+        /// </summary>
+        private List<ItemRecordChangeRowModel> BuildItemRecordRows(
+            IList<CrmInventoryOverviewItemsTabItemViewModel> rows, Dictionary<long, StoredItemValues> storedItemValues,
+            Dictionary<CrmInventoryOverviewItemsTabItemViewModel, PricingComputation> computedRates,
+            bool updateCost, bool updateMsrp, bool updatePriceRate, HashSet<long> hadStoredValues)
+        {
+            var result = new List<ItemRecordChangeRowModel>();
+
+            // Several rows with the same id collapse to the first one, as in PushToItemMaster.
+            foreach (var row in rows.Where(x => x.Id.HasValue).GroupBy(x => x.Id.Value).Select(g => g.First()))
+            {
+                var id = row.Id.Value;
+                storedItemValues.TryGetValue(id, out var stored);
+                var unknown = !hadStoredValues.Contains(id);
+
+                if (updateCost)
+                    result.Add(Line(row, OMS.Resources.Dictionary.l_CrmBulkFieldListCost, stored?.ListCost, row.Cost, unknown));
+                if (updateMsrp)
+                    result.Add(Line(row, OMS.Resources.Dictionary.l_CrmBulkFieldMsrp, stored?.Msrp, row.MSRP, unknown));
+                if (updatePriceRate)
+                    result.Add(Line(row, OMS.Resources.Dictionary.l_CrmBulkFieldRegularPriceA, stored?.PriceA, computedRates[row].NewRate, unknown));
+            }
+
+            return result;
+        }
+
+        /// <summary>
         /// A current value that is unknown is shown blank and always counts as a change.
         /// </summary>
         private ItemRecordChangeRowModel Line(

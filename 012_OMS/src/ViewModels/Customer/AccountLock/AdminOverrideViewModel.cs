@@ -33,7 +33,7 @@ namespace OMS.ViewModels.Customer.AccountLock
     {
         private readonly AuthService _authService;
         private readonly MessageDialog _messageDialog;
-        private readonly Core.Base.Security.SecurityManager _securityManager;
+        private readonly OMS.Core.Base.Security.SecurityManager _securityManager;
         private readonly CommandExecutionManager _commandExecutionManager;
         private readonly HoldOverridePermissionHelper _holdOverridePermissionHelper;
 
@@ -54,7 +54,7 @@ namespace OMS.ViewModels.Customer.AccountLock
 
         public AdminOverrideViewModel(AuthService authService, IValidationManager validationManager,
             ViewParams viewParams, NavigationManager navigationManager, Messenger messenger,
-            MessageDialog messageDialog, Core.Base.Security.SecurityManager securityManager,
+            MessageDialog messageDialog, OMS.Core.Base.Security.SecurityManager securityManager,
             CommandExecutionManager commandExecutionManager, HoldOverridePermissionHelper holdOverridePermissionHelper) :
             base(validationManager, viewParams, navigationManager,
                 messenger)

@@ -45,7 +45,7 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
 
     public EntitySyncStatus SyncStatus { get => _syncStatus; set => SetProperty(() => SyncStatus, ref _syncStatus, value); }
     public DateTime? LastSyncDate { get => _lastSyncDate; set => SetProperty(() => LastSyncDate, ref _lastSyncDate, value); }
-    public bool? IsVoucherOrder => _isVoucherOrder;
+    public bool? IsVoucherOrder { get => _isVoucherOrder; set => _isVoucherOrder = value; }
 
     #region Properties
 

@@ -195,7 +195,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     public InvoiceBulkPaymentQuickViewDetailedPanelViewModel InvoiceBulkPaymentQuickViewDetailedPanel { get; set; }
     #endregion
 
-    public CustomerTransactionTabs SelectedTab { get => _selectedTab; private set => _selectedTab = value; }
+    public CustomerTransactionTabs SelectedTab { get => _selectedTab; set => _selectedTab = value; }
     public ObservableRangeCollection<SearchCustomerTransactionType> Types { get => _types; private set => _types = value; }
     public List<SearchCustomerTransactionType> SelectedTypes { get => _selectedTypes; private set => _selectedTypes = value; }
 
@@ -227,7 +227,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
     public DateRange DateRange { get => _dateRange; private set => _dateRange = value; }
     public decimal? AmountFrom { get => _amountFrom; private set => _amountFrom = value; }
     public decimal? AmountTo { get => _amountTo; private set => _amountTo = value; }
-    public long? CustomerId { get => _customerId; private set => _customerId = value; }
+    public long? CustomerId { get => _customerId; set => _customerId = value; }
     public bool IsPos { get; set; }
     public bool IncludeOpenSo { get => _includeOpenSo; private set => _includeOpenSo = value; }
     public bool IncludeInReviewInvoices { get => _includeInReviewInvoices; private set => _includeInReviewInvoices = value; }
@@ -423,7 +423,7 @@ public class CustomerTransactionListViewModel : ListViewModel<CustomerTransactio
         // Items use the source document id, not the transaction row id. The quick-view, voucher
         // and sync lookups below rely on it.
         Items.ForEach(x => x.Id = x.Model.SourceId);
-        var itemsToLoadStatuses = Items.Skip(Filter.Skip).Take(Filter.Take).OfType<ISyncEntityViewModel>().ToList();
+        var itemsToLoadStatuses = Items.Skip((int)Filter.Skip).Take((int)Filter.Take).OfType<ISyncEntityViewModel>().ToList();
         await _syncEntityManager.LoadStatuses(itemsToLoadStatuses);
         await InitVoucherOrders();
     }

@@ -135,6 +135,6 @@ public class CustomerTransactionTabItemViewModel : EditViewModel<CustomerDto>, I
     public void SelectInternal(bool value)
     {
         _selected = value;
-        RaisePropertyChanged(() => Selected, isDirty: false);
+        RaisePropertyChanged(() => Selected);
     }
 }

@@ -23,6 +23,13 @@ public class CustomerHoldHistoryDetailedPanelViewModel : DetailedPanelViewModel<
 	private string _reason;
 	private long _customerId;
 
+	public CustomerHoldHistoryDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams,
+		NavigationManager navigationManager, Messenger messenger, CustomerService customerService)
+		: base(validationManager, viewParams, navigationManager, messenger)
+	{
+		_customerService = customerService;
+	}
+
 	public string Title { get => _title; set => SetProperty(() => Title, ref _title, value); }
 
 	public bool IsView { get => _isView; set => SetProperty(() => IsView, ref _isView, value); }

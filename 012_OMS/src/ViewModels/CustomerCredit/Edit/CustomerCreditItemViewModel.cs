@@ -187,7 +187,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public decimal? NotTrackableTotalCost => Model.NotTrackableTotalCost;
 
-        public CustomerCreditCostSourceDto CustomerCreditCostSourceDto => Model.CustomerCreditCostSourceDto;
+        public CustomerCreditCostSourceDto CustomerCreditCostSourceDto { get => Model.CustomerCreditCostSourceDto; set { Model.CustomerCreditCostSourceDto = value; RaisePropertyChanged(() => CustomerCreditCostSourceDto); } }
 
         public decimal? CalculatedCost
         {
@@ -354,9 +354,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab",
             ErrorMessage = "Negative Rate is not allowed",
             IsEnableValidationProperty = nameof(NotNegativeRateValidationEnabled))]
-        public virtual decimal? ItemCost => Model.ItemCost;
+        public virtual decimal? ItemCost { get => Model.ItemCost; set { Model.ItemCost = value; RaisePropertyChanged(() => ItemCost); } }
 
-        public PriceLevelType PriceLevelType => Model.PriceLevelType;
+        public PriceLevelType PriceLevelType { get => Model.PriceLevelType; set { Model.PriceLevelType = value; RaisePropertyChanged(() => PriceLevelType); } }
 
         public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
 
@@ -500,15 +500,15 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public bool DiscountTaxable { get => Model.DiscountTaxable; set => SetProperty(() => DiscountTaxable, () => Model.DiscountTaxable, Model, value); }
 
-        public decimal? RestockingFeeRate => Model.RestockingFeeRate;
+        public decimal? RestockingFeeRate { get => Model.RestockingFeeRate; set { Model.RestockingFeeRate = value; RaisePropertyChanged(() => RestockingFeeRate); } }
 
-        public RestockingFeeType RestockingFeeType => Model.RestockingFeeType;
+        public RestockingFeeType RestockingFeeType { get => Model.RestockingFeeType; set { Model.RestockingFeeType = value; RaisePropertyChanged(() => RestockingFeeType); } }
 
-        public decimal? RestockingFeeValue => Model.RestockingFeeValue;
+        public decimal? RestockingFeeValue { get => Model.RestockingFeeValue; set { Model.RestockingFeeValue = value; RaisePropertyChanged(() => RestockingFeeValue); } }
 
         public bool FeeAppliedToGroup => Model.FeeAppliedToGroup;
 
-        public bool RestockingFeeTaxable => Model.RestockingFeeTaxable;
+        public bool RestockingFeeTaxable { get => Model.RestockingFeeTaxable; set { Model.RestockingFeeTaxable = value; RaisePropertyChanged(() => RestockingFeeTaxable); } }
 
         public bool HasRestockingFee => IsRestockingFeeApplied || RestockingFeeValue.HasValue;
 

@@ -121,7 +121,7 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
     #region Methods
     private async Task Search()
     {
-        var res = await _dashboardService.GetRevenueByCustomersAndDateRange(Model, SelectedPeriod);
+        var res = await _dashboardService.LoadRevenueBlockInfoDetail(Model, SelectedPeriod);
 
         // A new collection replaces the old one and Items has no setter, so the change must be
         // raised by hand.
@@ -138,7 +138,7 @@ public class DashboardRevenueDetailedPanelViewModel : DetailedPanelViewModel
             return;
         }
 
-        var stream = await _reportDataSourceService.CreateDashboardRevenueExcelDataSource(Items, Model, SelectedPeriod);
+        var stream = await _reportDataSourceService.BuildRevenueBlockInfoDetailExcelReport(Model, SelectedPeriod);
         // A null stream means nothing is written and no file is created.
         if (stream is null)
         {

@@ -163,11 +163,11 @@ namespace OMS.ViewModels.Dashboard.Sales
             _totalCost = totals.TotalCost;
             _cogs = totals.TotalCOGS;
             _landedCost = totals.TotalLandedCost;
-            Raise(() => Total);
-            Raise(() => TotalPieces);
-            Raise(() => TotalCost);
-            Raise(() => Cogs);
-            Raise(() => LandedCost);
+            RaisePropertyChanged(() => Total);
+            RaisePropertyChanged(() => TotalPieces);
+            RaisePropertyChanged(() => TotalCost);
+            RaisePropertyChanged(() => Cogs);
+            RaisePropertyChanged(() => LandedCost);
         }
 
         private void OpenSummaryReport(SalesByItemDictionariesSummaryListItemDto dto)

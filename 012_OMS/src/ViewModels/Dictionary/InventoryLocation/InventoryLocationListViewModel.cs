@@ -1,4 +1,4 @@
-using System.Windows;
+﻿using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
@@ -227,6 +227,11 @@ namespace OMS.ViewModels.Dictionary.InventoryLocation
         /// Store name is taken from the warehouse filter, not from each row, so it is null when no
         /// warehouse is selected.
         /// </summary>
+        private void MoveItem()
+        {
+            _navigationExplorer.ShowLocationMovements();
+        }
+
         private async Task Print()
         {
             var selectedItems = Items.Where(x => x.Selected);

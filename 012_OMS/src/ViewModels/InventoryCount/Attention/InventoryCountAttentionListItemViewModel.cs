@@ -44,6 +44,11 @@ namespace OMS.ViewModels.InventoryCount.Attention {
         /// Guid.Empty stands for a row that has no model yet.
         /// </summary>
         public Guid Id { get => Model?.Id ?? Guid.Empty; }
+        /// <summary>
+        /// Still in the queue: needing attention or resolved, not yet counted or dismissed.
+        /// </summary>
+        public bool IsOutstanding => Model?.State is OMS.Shared.Common.Enums.InventoryCount.InventoryCountAttentionState.NeedsAttention
+            or OMS.Shared.Common.Enums.InventoryCount.InventoryCountAttentionState.Resolved;
         public string ItemNumber { get => Model?.ItemNumber; }
         public string ItemName { get => Model?.ItemName; }
         public string ResolvedLocationName { get => Model?.ResolvedLocationName; }

@@ -108,6 +108,51 @@ namespace OMS.ViewModels.InventoryCount.Attention
 			RaisePropertyChanged(() => SelectedCount);
 		}
 
+		/// <summary>
+		/// Searches the chosen warehouse; its locations and summary are reloaded first, so the
+		/// pickers and totals match the rows. No warehouse searches with id 0.
+		/// </summary>
+		private async Task SearchAsync()
+		{
+			Filter.WarehouseId = SelectedWarehouse?.Id ?? 0;
+			await LoadLocations();
+			await LoadSummary();
+			await Search();
+		}
+
+		/// <summary>
+		/// Gives the chosen location to the selected outstanding rows, then searches again.
+		/// </summary>
+		private async Task AssignLocationAsync()
+		{
+			await _attentionService.AssignLocation(SelectedOutstandingIds(), LocationToAssign.Id.Value);
+			await SearchAsync();
+		}
+
+		/// <summary>
+		/// Dismisses the selected outstanding rows with the reason typed, then searches again.
+		/// </summary>
+		private async Task DismissAsync()
+		{
+			await _attentionService.Dismiss(SelectedOutstandingIds(), DismissReason);
+			await SearchAsync();
+		}
+
+		/// <summary>
+		/// Puts the resolved rows of the warehouse on count sheets; failures the server reports
+		/// are shown to the user. The list is searched again afterwards.
+		/// </summary>
+		private async Task GenerateCountOrdersAsync()
+		{
+			var result = await _attentionService.GenerateCountOrders(Filter.WarehouseId);
+			if (result?.Failures?.Count > 0)
+			{
+				await _messageDialog.ShowAsync(string.Join(Environment.NewLine, result.Failures));
+			}
+
+			await SearchAsync();
+		}
+
 		private async Task LoadWarehouses()
 		{
 			var warehouses = await _warehouseService.GetAll(false);

@@ -960,7 +960,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		{
 			var items = await _itemService.SearchItemsOrderReceipt(
 				filter,
-				ParentViewModel.Vendor?.Id,
+				ParentViewModel.SelectedVendor?.Id,
 				ParentViewModel.Warehouse?.Id
 			);
 
@@ -1128,7 +1128,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 							SelectedItem = matchedItem;
 					}
 					
-					var additionalInfo = await _itemService.GetAdditionalInfoByItemId(SelectedItem!.Id, ParentViewModel!.Vendor!.Id, ParentViewModel.Warehouse?.Id);
+					var additionalInfo = await _itemService.GetAdditionalInfoByItemId(SelectedItem!.Id, ParentViewModel!.SelectedVendor!.Id, ParentViewModel.Warehouse?.Id);
 					if (additionalInfo != null)
 					{
 						SelectedItem.AdditionalInfo = additionalInfo;

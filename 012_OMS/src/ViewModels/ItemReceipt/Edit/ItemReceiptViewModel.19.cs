@@ -195,7 +195,7 @@ public partial class ItemReceiptViewModel :
 
         var result =
             await _orderChecklistManager.OpenForType(
-                new NameDto(id: Model.Id, title: Model.Number, type: BusinessObjectType.ItemReceipt), SelectedBrands,
+                new NameDto(id: Model.Id, name: Model.Number, businessObjectType: BusinessObjectType.ItemReceipt), SelectedBrands,
                 new List<NameDescriptionDto>(), Model.OrderChecklist);
 
         Wait(false);
@@ -246,7 +246,7 @@ public partial class ItemReceiptViewModel :
 
         var result =
             await _orderChecklistManager.OpenForType(
-                new NameDto(id: Model.Id, title: Model.Number, type: BusinessObjectType.ItemReceipt), SelectedBrands,
+                new NameDto(id: Model.Id, name: Model.Number, businessObjectType: BusinessObjectType.ItemReceipt), SelectedBrands,
                 new List<NameDescriptionDto>(), Model.OrderChecklist);
 
         Wait(false);
@@ -295,7 +295,7 @@ public partial class ItemReceiptViewModel :
 
         var result =
             await _orderChecklistManager.OpenForType(
-                new NameDto(id: Model.Id, title: Model.Number, type: BusinessObjectType.ItemReceipt), SelectedBrands,
+                new NameDto(id: Model.Id, name: Model.Number, businessObjectType: BusinessObjectType.ItemReceipt), SelectedBrands,
                 new List<NameDescriptionDto>(), Model.OrderChecklist);
 
         Wait(false);

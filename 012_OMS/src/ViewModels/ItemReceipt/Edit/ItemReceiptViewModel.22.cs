@@ -45,12 +45,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             {
                 long? vendorId = SelectedVendor?.Id;
                 IsPriceHistoryLoading = true;
-                PriceHistory = await _itemService.LoadItemPriceHistory(itemId.Value);
+                PriceHistory = await _itemService.LoadItemPriceHistory(itemId.Value, null, null);
                 // With no vendor selected, vendorId is null, so entries with a null Vendor_Id
                 // count as current and all others count as other.
-                OtherPriceHistory = new ObservableCollection<ItemPriceHistoryDto>(PriceHistory.Where(h => h.Vendor_Id != vendorId));
+                OtherPriceHistory = new ObservableCollection<ItemPriceHistoryDto>(PriceHistory.Where(h => h.VendorId != vendorId));
 
-                CurrentPriceHistory = new ObservableCollection<ItemPriceHistoryDto>(PriceHistory.Where(h => h.Vendor_Id == vendorId));
+                CurrentPriceHistory = new ObservableCollection<ItemPriceHistoryDto>(PriceHistory.Where(h => h.VendorId == vendorId));
 
                 if (OtherPriceHistory.Count == 0) NoOtherPriceHistory = true;
                 else NoOtherPriceHistory = false;

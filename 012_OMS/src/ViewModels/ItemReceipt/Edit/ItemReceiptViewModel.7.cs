@@ -133,7 +133,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 return;
             }
 
-            if (_messageDialog.Show(OMS.Resources.Dictionary.YouWantToSaveOrder, MessageType.Question, buttons: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            if (_messageDialog.Show(OMS.Resources.Dictionary.YouWantToSaveOrder, MessageType.Question, button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }
@@ -235,7 +235,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             // whole receipt.
             if (HasContainerLoadOrder && Items.Any(x => x.ContainerLoadOrderQty > x.ReceivedQty))
             {
-                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Warning, buttons: MessageBoxButton.OKCancel);
+                var result = _messageDialog.Show(OMS.Resources.Dictionary.m_CurrentlyNotSupportPartialReceivingOnSlt, MessageType.Warning, button: MessageBoxButton.OKCancel);
 
                 if (result == MessageBoxResult.Cancel)
                 {

@@ -35,7 +35,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
         public long? GroupId { get => Model.GroupId; set => Model.GroupId = value; }
         long? IGroupFooterItem.GroupId { get => Model.GroupId; set => Model.GroupId = value; }
 
-        public bool IsHidden => _isHidden;
+        public bool IsHidden { get => _isHidden; set { _isHidden = value; OnPropertyChanged(() => IsHidden); } }
         bool IGroupFooterItem.IsHidden { get => _isHidden; set { _isHidden = value; OnPropertyChanged(() => IsHidden); } }
 
         /// <summary>

@@ -341,9 +341,9 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             {
                 Id = ViewParams.Get<long?>(nameof(Id));
             }
-            if (ViewParams.HasValue<long?>(nameof(InputParameter)))
+            if (ViewParams.HasValue<long?>("InputParameter"))
             {
-                PurchaseOrderId = ViewParams.Get<long?>(nameof(InputParameter));
+                PurchaseOrderId = ViewParams.Get<long?>("InputParameter");
             }
         }
 

@@ -378,7 +378,15 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		ErrorMessage = "You cannot increase more the Allocated Qty because item was Shipped")]
 	[ActionRule(Action = nameof(ValidatePickedQtyMoreThanOrderQtyByCompanySetting),
 		ErrorMessage = "Qty cannot be more than Order qty")]
-	public decimal? PickedQty => Model?.PickedQty;
+	public decimal? PickedQty
+	{
+		get => Model?.PickedQty;
+		set
+		{
+			Model.PickedQty = value;
+			RaisePropertyChanged(() => PickedQty);
+		}
+	}
 
 	public ItemPickStatus PickStatus
 	{
@@ -1022,7 +1030,15 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	/// <summary>
 	/// Null scanned quantity reads as 0, so a line with PickedQty 0 counts as scanned.
 	/// </summary>
-	public decimal? ScannedQty => Model.ScannedQty ?? 0;
+	public decimal? ScannedQty
+	{
+		get => Model.ScannedQty ?? 0;
+		set
+		{
+			Model.ScannedQty = value;
+			RaisePropertyChanged(() => ScannedQty);
+		}
+	}
 
 	public bool SerializedItemScanned => Serialized ? ScannedQty == PickedQty : true;
 

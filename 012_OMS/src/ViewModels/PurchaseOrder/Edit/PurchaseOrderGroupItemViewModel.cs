@@ -50,7 +50,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                                                DynamicDictionaryService dynamicDictionaryService,
                                                CompanySettingsProvider companySettingsProvider
             ) : base(validationManager: validationManager,
-                     explorer: explorer,
+                     navigationExplorer: explorer,
                      itemService: itemService,
                      viewParams: viewParams,
                      messenger: messenger,

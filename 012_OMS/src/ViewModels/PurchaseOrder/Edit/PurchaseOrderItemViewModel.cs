@@ -393,6 +393,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public string TotalPerItemTooltip => $"Total per Item: {ItemCost + LandedCostAmountPerQty:N2}";
 
         /// <summary>
+        /// Total of the landed-cost documents linked to the line; null when none are loaded.
+        /// </summary>
+        public decimal? LandedCostAmount => Model.LandedCostDocuments?.Sum(x => x.Amount);
+
+        /// <summary>
         /// Landed cost for one unit. With no landed-cost documents (null or 0), only the bill's
         /// per-item landed cost is used. With a quantity of 1 or less, or no quantity, the document
         /// total is added to the bill per-item amount as one unit. Otherwise the document total is

@@ -27,8 +27,8 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
         public long GroupCustomerId { get; set; } = 0;
         public List<ARAgingSummaryReportItemViewModel> GroupChildren { get; set; }
         private bool _isGroupExpanded = true;
-        public bool IsGroupExpanded => _isGroupExpanded;
-        public bool IsVisible => _isVisible;
+        public bool IsGroupExpanded { get => _isGroupExpanded; set => SetProperty(() => IsGroupExpanded, ref _isGroupExpanded, value); }
+        public bool IsVisible { get => _isVisible; set => SetProperty(() => IsVisible, ref _isVisible, value); }
         private bool _isVisible = true;
         /// <summary>
         /// Balance is hidden on an expanded group header so the group is not counted twice next to

@@ -47,10 +47,10 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
             set => SetProperty(() => Id, () => Model.Id, Model, value);
         }
 
-        public CustomerBalanceDetailRowType RowType => _rowType;
-        public bool IsGroupExpanded => _isGroupExpanded;
-        public bool IsVisible => _isVisible;
-        public int IndentLevel => _indentLevel;
+        public CustomerBalanceDetailRowType RowType { get => _rowType; set => SetProperty(() => RowType, ref _rowType, value); }
+        public bool IsGroupExpanded { get => _isGroupExpanded; set => SetProperty(() => IsGroupExpanded, ref _isGroupExpanded, value); }
+        public bool IsVisible { get => _isVisible; set => SetProperty(() => IsVisible, ref _isVisible, value); }
+        public int IndentLevel { get => _indentLevel; set => SetProperty(() => IndentLevel, ref _indentLevel, value); }
         public long? GroupCustomerId { get => _groupCustomerId; set => _groupCustomerId = value; }
 
         public List<CustomerBalanceDetailReportItemViewModel> GroupChildren { get; set; }
@@ -136,9 +136,9 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
         public IList<Models.Shared.Base.NameDto> AltSalesReps => Model?.AltSalesReps;
         public string PhoneNumber => Model?.CustomerPhone;
 
-        public MismatchState MismatchState => _mismatchState;
-        public decimal SummaryBalance => _summaryBalance;
-        public decimal DetailBalance => _detailBalance;
+        public MismatchState MismatchState { get => _mismatchState; set => SetProperty(() => MismatchState, ref _mismatchState, value); }
+        public decimal SummaryBalance { get => _summaryBalance; set => SetProperty(() => SummaryBalance, ref _summaryBalance, value); }
+        public decimal DetailBalance { get => _detailBalance; set => SetProperty(() => DetailBalance, ref _detailBalance, value); }
         public IList<CustomerBalanceDocumentMismatchDto> DocumentMismatches
         {
             get => _documentMismatches;
@@ -154,9 +154,9 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
                 RaisePropertyChanged(nameof(MissingTransactionNumbers), force: true);
             }
         }
-        public decimal? MismatchStoredBalance => _mismatchStoredBalance;
-        public decimal? MismatchLiveBalance => _mismatchLiveBalance;
-        public decimal? MismatchDifference => _mismatchDifference;
+        public decimal? MismatchStoredBalance { get => _mismatchStoredBalance; set => SetProperty(() => MismatchStoredBalance, ref _mismatchStoredBalance, value); }
+        public decimal? MismatchLiveBalance { get => _mismatchLiveBalance; set => SetProperty(() => MismatchLiveBalance, ref _mismatchLiveBalance, value); }
+        public decimal? MismatchDifference { get => _mismatchDifference; set => SetProperty(() => MismatchDifference, ref _mismatchDifference, value); }
         public string MismatchTooltip => _mismatchTooltip;
         public string MissingTransactionTooltip => _missingTransactionTooltip;
         public string MissingTransactionNumbers => _missingTransactionNumbers;

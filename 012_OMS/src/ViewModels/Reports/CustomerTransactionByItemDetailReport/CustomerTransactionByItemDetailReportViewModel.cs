@@ -152,62 +152,61 @@ namespace OMS.ViewModels.Reports.CustomerTransactionByItemDetailReport
 
         public SearchItemViewModel SearchItemViewModel { get; }
 
-        public string OrderNumber => _orderNumber;
+        public string OrderNumber { get => _orderNumber; set => SetProperty(() => OrderNumber, ref _orderNumber, value); }
 
-        public string PaymentNumber => _paymentNumber;
-        public string Description => _description;
+        public string PaymentNumber { get => _paymentNumber; set => SetProperty(() => PaymentNumber, ref _paymentNumber, value); }
+        public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
-        public ObservableRangeCollection<UserListItemModel> Users => _users;
-        public UserListItemModel SelectedUser => _selectedUser;
-        public PaymentType? SelectedPaymentType => _selectedPaymentType;
-        public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus => _selectedSaleOrderShippingStatus;
-        public IList<NameDto> SelectedDiscountCampaigns => _selectedDiscountCampaigns;
-        public IList<NameDto> DiscountCampaigns => _discountCampaigns;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
+        public ObservableRangeCollection<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value); }
+        public ObservableRangeCollection<UserListItemModel> Users { get => _users; set => SetProperty(() => Users, ref _users, value); }
+        public UserListItemModel SelectedUser { get => _selectedUser; set => SetProperty(() => SelectedUser, ref _selectedUser, value); }
+        public PaymentType? SelectedPaymentType { get => _selectedPaymentType; set => SetProperty(() => SelectedPaymentType, ref _selectedPaymentType, value); }
+        public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus { get => _selectedSaleOrderShippingStatus; set => SetProperty(() => SelectedSaleOrderShippingStatus, ref _selectedSaleOrderShippingStatus, value); }
+        public IList<NameDto> SelectedDiscountCampaigns { get => _selectedDiscountCampaigns; set => SetProperty(() => SelectedDiscountCampaigns, ref _selectedDiscountCampaigns, value); }
+        public IList<NameDto> DiscountCampaigns { get => _discountCampaigns; set => SetProperty(() => DiscountCampaigns, ref _discountCampaigns, value); }
         public bool ShowCost { get; set; }
-        public bool ShowOnlyReturns => _showOnlyReturns;
-        public bool HideZeroQty => _hideZeroQty;
-        public List<ItemClassDto> ItemClasses => _itemClasses;
-        public List<ItemClassDto> SelectedItemClasses =>
-            _selectedItemClasses;
+        public bool ShowOnlyReturns { get => _showOnlyReturns; set => SetProperty(() => ShowOnlyReturns, ref _showOnlyReturns, value); }
+        public bool HideZeroQty { get => _hideZeroQty; set => SetProperty(() => HideZeroQty, ref _hideZeroQty, value); }
+        public List<ItemClassDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
+        public List<ItemClassDto> SelectedItemClasses { get => _selectedItemClasses; set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }
 
-        public List<BrandDto> Brands => _brands;
-        public List<BrandDto> SelectedBrands => _selectedBrands;
+        public List<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
+        public List<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
 
-        public List<CategoryDto> Categories => _categories;
-        public List<CategoryDto> SelectedCategories => _selectedCategories;
+        public List<CategoryDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
+        public List<CategoryDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
 
-        public List<DepartmentDto> Departments => _departments;
+        public List<DepartmentDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
 
-        public List<DepartmentDto> SelectedDepartments => _selectedDepartments;
-        public decimal SoldQty => _soldQty;
+        public List<DepartmentDto> SelectedDepartments { get => _selectedDepartments; set => SetProperty(() => SelectedDepartments, ref _selectedDepartments, value); }
+        public decimal SoldQty { get => _soldQty; set => SetProperty(() => SoldQty, ref _soldQty, value); }
 
-        public decimal ReturnQty => _returnQty;
+        public decimal ReturnQty { get => _returnQty; set => SetProperty(() => ReturnQty, ref _returnQty, value); }
 
-        public decimal TotalSoldQty => _totalSoldQty;
-        public decimal TotalSales => _totalSales;
+        public decimal TotalSoldQty { get => _totalSoldQty; set => SetProperty(() => TotalSoldQty, ref _totalSoldQty, value); }
+        public decimal TotalSales { get => _totalSales; set => SetProperty(() => TotalSales, ref _totalSales, value); }
 
-        public decimal TotalReturn => _totalReturn;
+        public decimal TotalReturn { get => _totalReturn; set => SetProperty(() => TotalReturn, ref _totalReturn, value); }
 
-        public decimal TotalDiscount => _totalDiscount;
+        public decimal TotalDiscount { get => _totalDiscount; set => SetProperty(() => TotalDiscount, ref _totalDiscount, value); }
 
-        public decimal TotalTax => _totalTax;
-        public decimal TotalAmount => _totalAmount;
+        public decimal TotalTax { get => _totalTax; set => SetProperty(() => TotalTax, ref _totalTax, value); }
+        public decimal TotalAmount { get => _totalAmount; set => SetProperty(() => TotalAmount, ref _totalAmount, value); }
 
-        public decimal TotalNetAmount => _totalNetAmount;
+        public decimal TotalNetAmount { get => _totalNetAmount; set => SetProperty(() => TotalNetAmount, ref _totalNetAmount, value); }
 
-        public decimal TotalCost => _totalCost;
-        public decimal TotalCogs => _totalCogs;
+        public decimal TotalCost { get => _totalCost; set => SetProperty(() => TotalCost, ref _totalCost, value); }
+        public decimal TotalCogs { get => _totalCogs; set => SetProperty(() => TotalCogs, ref _totalCogs, value); }
 
-        public decimal TotalLandedCost => _totalLandedCost;
-        public decimal TotalGrossMargin => _totalGrossMargin;
+        public decimal TotalLandedCost { get => _totalLandedCost; set => SetProperty(() => TotalLandedCost, ref _totalLandedCost, value); }
+        public decimal TotalGrossMargin { get => _totalGrossMargin; set => SetProperty(() => TotalGrossMargin, ref _totalGrossMargin, value); }
 
-        public decimal GrossMarginPercent => _grossMarginPercent;
+        public decimal GrossMarginPercent { get => _grossMarginPercent; set => SetProperty(() => GrossMarginPercent, ref _grossMarginPercent, value); }
 
-        public bool SupportTax => _supportTax;
+        public bool SupportTax { get => _supportTax; set => SetProperty(() => SupportTax, ref _supportTax, value); }
 
 
         #endregion

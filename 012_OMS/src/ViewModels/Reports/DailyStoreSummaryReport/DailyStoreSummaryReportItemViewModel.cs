@@ -35,12 +35,12 @@ namespace OMS.ViewModels.Reports.DailyStoreSummaryReport
 
 		public bool IsHeader
 		{
-			get { return _isHeader; }
+			get { return _isHeader; } set { SetProperty(() => IsHeader, ref _isHeader, value); }
 		}
 
 		public bool IsFooter
 		{
-			get { return _isFooter; }
+			get { return _isFooter; } set { SetProperty(() => IsFooter, ref _isFooter, value); }
 		}
 
 		public DateTime? Date

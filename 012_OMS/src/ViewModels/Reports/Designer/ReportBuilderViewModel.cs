@@ -102,13 +102,13 @@ namespace OMS.ViewModels.Reports.Designer
         public bool HasSelectedSubType => SelectedReportSubType is not null;
 
         /// <summary> Report that should be uploaded to designer. </summary>
-        public XtraReport SelectedReport => _selectedReport;
+        public XtraReport SelectedReport { get => _selectedReport; set => SetProperty(ref _selectedReport, value); }
 
         /// <summary> Id of custom report from db. </summary>
         public long? ReportId => _reportId;
 
         /// <summary> Whether report was changed or not. </summary>
-        public bool IsChanged => _isChanged;
+        public bool IsChanged { get => _isChanged; set => SetProperty(ref _isChanged, value); }
 
         #endregion
 

@@ -119,19 +119,19 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
 
         private bool _displayAllocatedOnSo;
 
-        public ItemStockInfoType? SelectedStatus => _selectedStatus;
+        public ItemStockInfoType? SelectedStatus { get => _selectedStatus; set => SetProperty(() => SelectedStatus, ref _selectedStatus, value); }
 
-        public string TransferNumber => _transferNumber;
+        public string TransferNumber { get => _transferNumber; set => SetProperty(() => TransferNumber, ref _transferNumber, value); }
 
-        public TransferOrderStatus? TransferStatus => _transferStatus;
+        public TransferOrderStatus? TransferStatus { get => _transferStatus; set => SetProperty(() => TransferStatus, ref _transferStatus, value); }
 
-        public bool DisplayAllocatedOnSo => _displayAllocatedOnSo;
+        public bool DisplayAllocatedOnSo { get => _displayAllocatedOnSo; set => SetProperty(() => DisplayAllocatedOnSo, ref _displayAllocatedOnSo, value); }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-        public ObservableRangeCollection<WarehouseDto> SelectedOriginWarehouses => _selectedOriginWarehouses;
+        public ObservableRangeCollection<WarehouseDto> SelectedOriginWarehouses { get => _selectedOriginWarehouses; set => SetProperty(() => SelectedOriginWarehouses, ref _selectedOriginWarehouses, value); }
 
-        public ObservableRangeCollection<WarehouseDto> SelectedDestinationWarehouses => _selectedDestinationWarehouses;
+        public ObservableRangeCollection<WarehouseDto> SelectedDestinationWarehouses { get => _selectedDestinationWarehouses; set => SetProperty(() => SelectedDestinationWarehouses, ref _selectedDestinationWarehouses, value); }
 
         public bool SelectAll => _selectAll;
 

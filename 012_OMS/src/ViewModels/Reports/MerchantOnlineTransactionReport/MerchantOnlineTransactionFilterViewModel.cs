@@ -53,7 +53,7 @@ public class MerchantOnlineTransactionFilterViewModel : ValidationViewModel
         }
     }
 
-    public IList<MerchantAccessSettingShortModel> AccessSettings => _accessSettings;
+    public IList<MerchantAccessSettingShortModel> AccessSettings { get => _accessSettings; set => SetProperty(() => AccessSettings, ref _accessSettings, value); }
     #endregion
 
     public MerchantOnlineTransactionFilterViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, ViewParams viewParams) : base(validationManager, navigationManager, messenger, viewParams)

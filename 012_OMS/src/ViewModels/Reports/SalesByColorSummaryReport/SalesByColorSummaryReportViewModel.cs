@@ -295,7 +295,7 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
         if (_initFilter != null)
         {
             _hideExcludeItems = _initFilter.HideExcludeItems;
-            _excludeChannels = _initFilter.ExcludeChannels;
+            excludeChannels = _initFilter.ExcludeChannels;
             // The filter stores the inverse flag, so IncludeProforma is its negation;
             // ApplySearchParams negates it back.
             _includeProforma = !_initFilter.ExcludeProforma;
@@ -306,7 +306,7 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
                 // channels by customer id.
                 var lst = Channels.Where(s => s.CustomerId.HasValue)
                     .Where(s => _initFilter.ChannelCustomerIds.Contains(s.CustomerId.Value)).Select(s => s);
-                _selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(lst);
+                selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(lst);
             }
 
             if (_initFilter.Ids?.Count > 0)
@@ -551,7 +551,7 @@ public class SalesByColorSummaryReportViewModel : BaseSalesRepReportViewModel<
         {
             // The export uses the current Filter as last applied by a search, not any edits made
             // since.
-            var result = await _reportService.GetReport(ReportTypes.SalesByItemDictionariesSummary, Filter);
+            var result = await _reportService.BuildSalesByItemDictionariesSummaryExcelReport(Filter);
             
             // FileMode.Create overwrites an existing file of the same name.
             var fileStream = new FileStream(saveDialog.FileName, FileMode.Create);

@@ -114,7 +114,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport
         public bool Selected { get { return _selected; } }
 
         decimal? _commission;
-        public decimal? Commission { get { return _commission; } }
+        public decimal? Commission { get { return _commission; } set { SetProperty(() => Commission, ref _commission, value); } }
 
         public bool CommissionInitialized { get; set; }
 

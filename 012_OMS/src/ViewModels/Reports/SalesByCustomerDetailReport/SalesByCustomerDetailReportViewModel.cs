@@ -236,156 +236,193 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
 
         public bool ShowLandedCostPanel {
             get => _showLandedCostPanel;
+            set => SetProperty(() => ShowLandedCostPanel, ref _showLandedCostPanel, value);
         }
 
         public SearchItemViewModel SearchItemViewModel { get; set; }
 
         public ObservableRangeCollection<CustomerShortDto> Customers {
             get => _customers;
+            set => SetProperty(() => Customers, ref _customers, value);
         }
 
         public CustomerShortDto SelectedCustomer {
             get => _selectedCustomer;
+            set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value);
         }
 
         public IList<long> CustomerIds { get; set; }
 
         public ObservableRangeCollection<NameDescriptionDto> ItemClasses {
             get => _itemClasses;
+            set => SetProperty(() => ItemClasses, ref _itemClasses, value);
         }
 
         public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses {
             get => _selectedItemClasses;
+            set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value);
         }
 
         public bool IncludeItemClasses {
             get => _includeItemClasses;
+            set => SetProperty(() => IncludeItemClasses, ref _includeItemClasses, value);
         }
 
         public ObservableRangeCollection<BrandDto> Brands {
             get => _brands;
+            set => SetProperty(() => Brands, ref _brands, value);
         }
 
         public ObservableRangeCollection<BrandDto> SelectedBrands {
             get => _selectedBrands;
+            set => SetProperty(() => SelectedBrands, ref _selectedBrands, value);
         }
 
         public bool IncludeAllBrands {
             get => _includeAllBrands;
+            set => SetProperty(() => IncludeAllBrands, ref _includeAllBrands, value);
         }
 
         public ObservableRangeCollection<CategoryDto> Categories {
             get => _categories;
+            set => SetProperty(() => Categories, ref _categories, value);
         }
 
         public ObservableRangeCollection<CategoryDto> SelectedCategories {
             get => _selectedCategories;
+            set => SetProperty(() => SelectedCategories, ref _selectedCategories, value);
         }
 
         public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus {
             get => _selectedSaleOrderShippingStatus;
+            set => SetProperty(() => SelectedSaleOrderShippingStatus, ref _selectedSaleOrderShippingStatus, value);
         }
 
         public bool IncludeAllCategories {
             get => _includeAllCategories;
+            set => SetProperty(() => IncludeAllCategories, ref _includeAllCategories, value);
         }
 
         public ObservableRangeCollection<NameDto> Departments {
             get => _departments;
+            set => SetProperty(() => Departments, ref _departments, value);
         }
 
         public ObservableRangeCollection<NameDto> SelectedDepartments {
             get => _selectedDepartments;
+            set => SetProperty(() => SelectedDepartments, ref _selectedDepartments, value);
         }
 
         public ObservableRangeCollection<CustomerTypeDto> CustomerTypes {
             get => _customerTypes;
+            set => SetProperty(() => CustomerTypes, ref _customerTypes, value);
         }
 
         public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes {
             get => _selectedCustomerTypes;
+            set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value);
         }
 
         public string OrderNumber {
             get => _orderNumber;
+            set => SetProperty(() => OrderNumber, ref _orderNumber, value);
         }
 
         public string CustomerPO {
             get => _customerPo;
+            set => SetProperty(() => CustomerPO, ref _customerPo, value);
         }
 
         public BusinessObjectType? SelectedOrderType {
             get => _selectedOrderType;
+            set => SetProperty(() => SelectedOrderType, ref _selectedOrderType, value);
         }
 
         public ObservableRangeCollection<WarehouseDto> Warehouses {
             get => _warehouses;
+            set => SetProperty(() => Warehouses, ref _warehouses, value);
         }
 
         public ObservableRangeCollection<WarehouseDto> SelectedWarehouses {
             get => _selectedWarehouses;
+            set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value);
         }
 
         public bool ExcludeInReview {
             get => _excludeInReview;
+            set => SetProperty(() => ExcludeInReview, ref _excludeInReview, value);
         }
 
         public bool IncludeProforma {
             get => _includeProforma;
+            set => SetProperty(() => IncludeProforma, ref _includeProforma, value);
         }
 
         public decimal TotalOrderAmount {
             get => _totalOrderAmount;
+            set => SetProperty(() => TotalOrderAmount, ref _totalOrderAmount, value);
         }
 
         public decimal TotalCredit {
             get => _totalCredit;
+            set => SetProperty(() => TotalCredit, ref _totalCredit, value);
         }
 
         public decimal TotalDiscount {
             get => _totalDiscount;
+            set => SetProperty(() => TotalDiscount, ref _totalDiscount, value);
         }
 
         public decimal OrderTotal {
             get => _orderTotal;
+            set => SetProperty(() => OrderTotal, ref _orderTotal, value);
         }
 
         public decimal TotalOpenBalance {
             get => _totalOpenBalance;
+            set => SetProperty(() => TotalOpenBalance, ref _totalOpenBalance, value);
         }
 
         public decimal TotalQtySold {
             get => _totalQtySold;
+            set => SetProperty(() => TotalQtySold, ref _totalQtySold, value);
         }
 
         public decimal TotalQtyReturned {
             get => _totalQtyReturned;
+            set => SetProperty(() => TotalQtyReturned, ref _totalQtyReturned, value);
         }
 
         public bool ShowCost { get; set; }
 
         public decimal TotalGrossMargin {
             get => _totalGrossMargin;
+            set => SetProperty(() => TotalGrossMargin, ref _totalGrossMargin, value);
         }
 
         public decimal? TotalCommission {
             get => _totalCommission;
+            set => SetProperty(() => TotalCommission, ref _totalCommission, value);
         }
 
         public decimal TotalCOGS {
             get => _totalCOGS;
+            set => SetProperty(() => TotalCOGS, ref _totalCOGS, value);
         }
 
         public decimal TotalCost {
             get => _totalCost;
+            set => SetProperty(() => TotalCost, ref _totalCost, value);
         }
 
         public decimal TotalLandedCost {
             get => _totalLandedCost;
+            set => SetProperty(() => TotalLandedCost, ref _totalLandedCost, value);
         }
 
         public decimal TotalGrossMarginPercent {
             get => _totalGrossMarginPercent;
+            set => SetProperty(() => TotalGrossMarginPercent, ref _totalGrossMarginPercent, value);
         }
 
         public bool SelectAll {
@@ -396,6 +433,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
 
         public bool HideExcludeItems {
             get => _hideExcludeItems;
+            set => SetProperty(() => HideExcludeItems, ref _hideExcludeItems, value);
         }
 
         public SalesByItemSummaryReportCommissionDetailedViewModel CommissionDetailedViewModel { get; }

@@ -118,17 +118,17 @@ public class SalesByItemDetailReportItemViewModel : NotificationObject<CustomerS
 
     public string CustomerType => Model.CustomerTypeName;
 
-    public decimal? Commission => _commission;
+    public decimal? Commission { get => _commission; set => SetProperty(() => Commission, ref _commission, value); }
 
-    public decimal? CommissionPercent => _commissionPercent;
+    public decimal? CommissionPercent { get => _commissionPercent; set => SetProperty(() => CommissionPercent, ref _commissionPercent, value); }
 
-    public CommissionBase? CommissionBase => _commissionBase;
+    public CommissionBase? CommissionBase { get => _commissionBase; set => SetProperty(() => CommissionBase, ref _commissionBase, value); }
 
-    public CommissionType? CommissionType => _commissionType;
+    public CommissionType? CommissionType { get => _commissionType; set => SetProperty(() => CommissionType, ref _commissionType, value); }
 
     public long? BillId { get; set; }
 
-    public string BillNumber => _billNumber;
+    public string BillNumber { get => _billNumber; set => SetProperty(() => BillNumber, ref _billNumber, value); }
 
     public bool CommissionInitialized { get; set; }
 

@@ -265,124 +265,124 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
         }
     }
 
-    public ObservableRangeCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+    public ObservableRangeCollection<NameDescriptionDto> ItemClasses { get => _itemClasses; set => SetProperty(() => ItemClasses, ref _itemClasses, value); }
 
-    public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses => _selectedItemClasses;
+    public ObservableRangeCollection<NameDescriptionDto> SelectedItemClasses { get => _selectedItemClasses; set => SetProperty(() => SelectedItemClasses, ref _selectedItemClasses, value); }
 
-    public bool IncludeItemClasses => _includeItemClasses;
+    public bool IncludeItemClasses { get => _includeItemClasses; set => SetProperty(() => IncludeItemClasses, ref _includeItemClasses, value); }
 
-    public ObservableRangeCollection<BrandDto> Brands => _brands;
+    public ObservableRangeCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
 
-    public ObservableRangeCollection<BrandDto> SelectedBrands => _selectedBrands;
+    public ObservableRangeCollection<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
 
-    public bool IncludeAllBrands => _includeAllBrands;
+    public bool IncludeAllBrands { get => _includeAllBrands; set => SetProperty(() => IncludeAllBrands, ref _includeAllBrands, value); }
 
-    public ObservableRangeCollection<CategoryDto> Categories => _categories;
+    public ObservableRangeCollection<CategoryDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
 
-    public ObservableRangeCollection<CategoryDto> SelectedCategories => _selectedCategories;
+    public ObservableRangeCollection<CategoryDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
 
-    public bool IncludeAllCategories => _includeAllCategories;
+    public bool IncludeAllCategories { get => _includeAllCategories; set => SetProperty(() => IncludeAllCategories, ref _includeAllCategories, value); }
 
-    public ObservableRangeCollection<NameDto> Departments => _departments;
+    public ObservableRangeCollection<NameDto> Departments { get => _departments; set => SetProperty(() => Departments, ref _departments, value); }
 
-    public ObservableRangeCollection<NameDto> SelectedDepartments => _selectedDepartments;
+    public ObservableRangeCollection<NameDto> SelectedDepartments { get => _selectedDepartments; set => SetProperty(() => SelectedDepartments, ref _selectedDepartments, value); }
 
-    public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+    public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
 
-    public CustomerShortDto SelectedCustomer => _selectedCustomer;
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
 
     public IList<long> CustomerIds { get; set; }
-    public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+    public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
-    public List<WarehouseDto> SelectedWarehouses => _selectedWarehouses;
+    public List<WarehouseDto> SelectedWarehouses { get => _selectedWarehouses; set => SetProperty(() => SelectedWarehouses, ref _selectedWarehouses, value); }
 
-    public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+    public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
 
-    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value); }
 
-    public VendorListDto SelectedVendor => _selectedVendor;
+    public VendorListDto SelectedVendor { get => _selectedVendor; set => SetProperty(() => SelectedVendor, ref _selectedVendor, value); }
 
-    public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+    public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(() => Vendors, ref _vendors, value); }
 
-    public string OrderNumber => _orderNumber;
+    public string OrderNumber { get => _orderNumber; set => SetProperty(() => OrderNumber, ref _orderNumber, value); }
 
-    public string BillNumber => _billNumber;
+    public string BillNumber { get => _billNumber; set => SetProperty(() => BillNumber, ref _billNumber, value); }
 
-    public string CustomerPO => _customerPo;
-    public string Description => _description;
+    public string CustomerPO { get => _customerPo; set => SetProperty(() => CustomerPO, ref _customerPo, value); }
+    public string Description { get => _description; set => SetProperty(() => Description, ref _description, value); }
 
-    public decimal? ItemPriceFrom => _itemPriceFrom;
+    public decimal? ItemPriceFrom { get => _itemPriceFrom; set => SetProperty(() => ItemPriceFrom, ref _itemPriceFrom, value); }
 
-    public decimal? ItemPriceTo => _itemPriceTo;
+    public decimal? ItemPriceTo { get => _itemPriceTo; set => SetProperty(() => ItemPriceTo, ref _itemPriceTo, value); }
 
-    public bool ExcludeInReview => _excludeInReview;
+    public bool ExcludeInReview { get => _excludeInReview; set => SetProperty(() => ExcludeInReview, ref _excludeInReview, value); }
 
-    public bool IncludeProforma => _includeProforma;
+    public bool IncludeProforma { get => _includeProforma; set => SetProperty(() => IncludeProforma, ref _includeProforma, value); }
 
-    public bool HideExcludeItems => _hideExcludeItems;
+    public bool HideExcludeItems { get => _hideExcludeItems; set => SetProperty(() => HideExcludeItems, ref _hideExcludeItems, value); }
 
     public bool ShowCost { get; set; }
 
-    public bool OnlyItemsWithNotZeroQty => _onlyItemsWithNotZeroQty;
+    public bool OnlyItemsWithNotZeroQty { get => _onlyItemsWithNotZeroQty; set => SetProperty(() => OnlyItemsWithNotZeroQty, ref _onlyItemsWithNotZeroQty, value); }
 
     public bool IsLoadingItemsProfitAndLoss => _isLoadingItemsProfitAndLoss;
 
     public bool IsLoadingProfitAndLossTotal => _isLoadingProfitAndLossTotal;
 
-    public decimal TotalSales => _totalSales;
+    public decimal TotalSales { get => _totalSales; set => SetProperty(() => TotalSales, ref _totalSales, value); }
 
-    public decimal TotalCredit => _totalCredit;
+    public decimal TotalCredit { get => _totalCredit; set => SetProperty(() => TotalCredit, ref _totalCredit, value); }
 
-    public decimal TotalDiscount => _totalDiscount;
+    public decimal TotalDiscount { get => _totalDiscount; set => SetProperty(() => TotalDiscount, ref _totalDiscount, value); }
 
-    public decimal TotalSoldAmount => _totalSoldAmount;
+    public decimal TotalSoldAmount { get => _totalSoldAmount; set => SetProperty(() => TotalSoldAmount, ref _totalSoldAmount, value); }
 
-    public decimal TotalGrossMargin => _totalGrossMargin;
+    public decimal TotalGrossMargin { get => _totalGrossMargin; set => SetProperty(() => TotalGrossMargin, ref _totalGrossMargin, value); }
 
-    public decimal TotalCost => _totalCost;
+    public decimal TotalCost { get => _totalCost; set => SetProperty(() => TotalCost, ref _totalCost, value); }
 
     public decimal? Markup => _markup;
 
-    public decimal Cost => _cost;
+    public decimal Cost { get => _cost; set => SetProperty(() => Cost, ref _cost, value); }
 
-    public decimal TotalCOGS => _totalCogs;
+    public decimal TotalCOGS { get => _totalCogs; set => SetProperty(() => TotalCOGS, ref _totalCogs, value); }
 
-    public decimal TotalLandedCost => _totalLandedCost;
+    public decimal TotalLandedCost { get => _totalLandedCost; set => SetProperty(() => TotalLandedCost, ref _totalLandedCost, value); }
 
-    public decimal TotalQtySold => _totalQtySold;
+    public decimal TotalQtySold { get => _totalQtySold; set => SetProperty(() => TotalQtySold, ref _totalQtySold, value); }
 
-    public decimal TotalQtyReturned => _totalQtyReturned;
+    public decimal TotalQtyReturned { get => _totalQtyReturned; set => SetProperty(() => TotalQtyReturned, ref _totalQtyReturned, value); }
 
-    public decimal TotalGrossMarginPercent => _totalGrossMarginPercent;
+    public decimal TotalGrossMarginPercent { get => _totalGrossMarginPercent; set => SetProperty(() => TotalGrossMarginPercent, ref _totalGrossMarginPercent, value); }
 
-    public decimal TotalPieces => _totalPieces;
+    public decimal TotalPieces { get => _totalPieces; set => SetProperty(() => TotalPieces, ref _totalPieces, value); }
 
-    public decimal? TotalCommission => _totalCommission;
+    public decimal? TotalCommission { get => _totalCommission; set => SetProperty(() => TotalCommission, ref _totalCommission, value); }
 
-    public decimal? TotalCommissionSales => _totalCommissionSales;
+    public decimal? TotalCommissionSales { get => _totalCommissionSales; set => SetProperty(() => TotalCommissionSales, ref _totalCommissionSales, value); }
 
-    public bool ShowPaidOnly => _showPaidOnly;
+    public bool ShowPaidOnly { get => _showPaidOnly; set => SetProperty(() => ShowPaidOnly, ref _showPaidOnly, value); }
 
-    public bool ShowUnpaidOnly => _showUnpaidOnly;
+    public bool ShowUnpaidOnly { get => _showUnpaidOnly; set => SetProperty(() => ShowUnpaidOnly, ref _showUnpaidOnly, value); }
 
-    public bool ShowUnbilledCommissionOnly => _showUnbilledCommissionOnly;
-    public bool ShowBilledCommissionOnly => _showBilledCommissionOnly;
+    public bool ShowUnbilledCommissionOnly { get => _showUnbilledCommissionOnly; set => SetProperty(() => ShowUnbilledCommissionOnly, ref _showUnbilledCommissionOnly, value); }
+    public bool ShowBilledCommissionOnly { get => _showBilledCommissionOnly; set => SetProperty(() => ShowBilledCommissionOnly, ref _showBilledCommissionOnly, value); }
 
     public bool SelectAll => _selectAll;
     public bool NeedCommissionInfo { get; set; }
-    public string TotalPiecesHeaderName => _totalPiecesHeaderName;
+    public string TotalPiecesHeaderName { get => _totalPiecesHeaderName; set => SetProperty(() => TotalPiecesHeaderName, ref _totalPiecesHeaderName, value); }
     /// <summary>
     /// Both depend on the column whose header is built in InitColumnPicker; before that the name is
     /// null and they fall back to hidden and false.
     /// </summary>
     public Visibility TotalPiecesVisibility => ColumnSelector?[TotalPiecesHeaderName]?.ShowVisibility ?? Visibility.Hidden;
     public bool ShowTotalPieces => ColumnSelector?[TotalPiecesHeaderName]?.IsVisible ?? false;
-    public bool ManagePiecePerUnitOnSaleOrder => _managePiecePerUnitOnSaleOrder;
-    public bool ShowOnlyReturns => _showOnlyReturns;
+    public bool ManagePiecePerUnitOnSaleOrder { get => _managePiecePerUnitOnSaleOrder; set => SetProperty(() => ManagePiecePerUnitOnSaleOrder, ref _managePiecePerUnitOnSaleOrder, value); }
+    public bool ShowOnlyReturns { get => _showOnlyReturns; set => SetProperty(() => ShowOnlyReturns, ref _showOnlyReturns, value); }
     public bool ShowOnlyMisc => _showOnlyMisc;
     public bool ShowCommission { get; set; }
-    public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus => _selectedSaleOrderShippingStatus;
-    public bool ExcludeNotTrackable => _excludeNotTrackable;
+    public SaleOrderShippingStatus? SelectedSaleOrderShippingStatus { get => _selectedSaleOrderShippingStatus; set => SetProperty(() => SelectedSaleOrderShippingStatus, ref _selectedSaleOrderShippingStatus, value); }
+    public bool ExcludeNotTrackable { get => _excludeNotTrackable; set => SetProperty(() => ExcludeNotTrackable, ref _excludeNotTrackable, value); }
     #endregion
 
     #region Public methods

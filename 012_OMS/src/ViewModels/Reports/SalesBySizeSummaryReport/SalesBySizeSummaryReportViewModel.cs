@@ -304,7 +304,7 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             if (_initFilter != null)
             {
                 _hideExcludeItems = _initFilter.HideExcludeItems;
-                _excludeChannels = _initFilter.ExcludeChannels;
+                excludeChannels = _initFilter.ExcludeChannels;
                 // The filter stores ExcludeProforma while the screen shows IncludeProforma, so the
                 // value is inverted here and again in ApplySearchParams.
                 _includeProforma = !_initFilter.ExcludeProforma;
@@ -315,7 +315,7 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
                     // identifies channels by customer id, not channel id.
                     var channels = Channels.Where(s => s.CustomerId.HasValue)
                         .Where(s => _initFilter.ChannelCustomerIds.Contains(s.CustomerId.Value)).Select(s => s);
-                    _selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(channels);
+                    selectedChannels = new ObservableCollection<ECommerceChannelListItemDto>(channels);
                 }
 
                 if (_initFilter.Ids?.Count > 0)

@@ -220,7 +220,7 @@ namespace OMS.ViewModels.Reports.VoucherHistoryReport
             {
                 return;
             }
-            using (var stream = await _dialogHelper.ShowLoading(() => _reportService.VoucherHistoryExportExcel(Filter)))
+            using (var stream = await _dialogHelper.ShowLoading(() => _reportService.BuildVoucherHistoryExcelReport(Filter)))
             using (var fileStream = new System.IO.FileStream(def.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 stream.CopyTo(fileStream);

@@ -99,6 +99,12 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
             }
         }
 
+        public void ClearReservation()
+        {
+            // The setter raises the change notification, so the view sees the cleared value.
+            this.ReservedQty = null;
+        }
+
         private bool ValidateStorageLocation()
         {
             // An empty or zero reservation allocates nothing, so it passes regardless of location

@@ -252,7 +252,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         public ItemType ItemType => Model.ItemType;
 
-        public string WarningMessage => _warningMessage;
+        public string WarningMessage { get => _warningMessage; set { _warningMessage = value; RaisePropertyChanged(() => WarningMessage); } }
 
         private bool _requestDelivery;
 
@@ -280,15 +280,15 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         public ObservableRangeCollection<AllocationManagerPONumberModel> AvailIncomingPOList { get => _availIncomingPOList; set { _availIncomingPOList = value; RaisePropertyChanged(() => AvailIncomingPOList); } }
 
-        public bool Consignment => _consignment;
+        public bool Consignment { get => _consignment; set { _consignment = value; RaisePropertyChanged(() => Consignment); } }
 
-        public bool CreatePoRequest => _createPoRequest;
+        public bool CreatePoRequest { get => _createPoRequest; set { _createPoRequest = value; RaisePropertyChanged(() => CreatePoRequest); } }
         public bool CanSetCreatePoRequest { get => _canSetCreatePoRequest; set { _canSetCreatePoRequest = value; RaisePropertyChanged(() => CanSetCreatePoRequest); } }
 
         public bool IsDropShip { get => _isDropShip; set { _isDropShip = value; RaisePropertyChanged(() => IsDropShip); } }
-        public bool RequestDelivery => _requestDelivery;
+        public bool RequestDelivery { get => _requestDelivery; set { _requestDelivery = value; RaisePropertyChanged(() => RequestDelivery); } }
 
-        public bool IsPickUpItem => _isPickUpItem;
+        public bool IsPickUpItem { get => _isPickUpItem; set { _isPickUpItem = value; RaisePropertyChanged(() => IsPickUpItem); } }
 
         public bool SupportPickUpFlow { get; set; }
 
@@ -395,15 +395,15 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         public decimal? ItemAvgCost;
 
-        public decimal QuantityOnHand => Model.QuantityOnHand;
+        public decimal QuantityOnHand { get => Model.QuantityOnHand; set => Model.QuantityOnHand = value; }
 
-        public decimal QuantityOnHandWithoutNegative => Model.QuantityOnHandWithoutNegative;
+        public decimal QuantityOnHandWithoutNegative { get => Model.QuantityOnHandWithoutNegative; set => Model.QuantityOnHandWithoutNegative = value; }
 
         public decimal DamagedQty => Model.DamagedQty;
 
         public decimal QuantityOnSaleOrder => Model.QuantityOnSaleOrder;
 
-        public decimal QuantityAvailable => Model.QuantityAvailable;
+        public decimal QuantityAvailable { get => Model.QuantityAvailable; set => Model.QuantityAvailable = value; }
 
         public decimal QuantityOnPurchaseOrders => Model.QuantityOnPurchaseOrders;
 
@@ -459,7 +459,7 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         public ObservableCollection<OMS.Models.Shared.Warehouse.WarehouseDto> Warehouses { get => _warehouses; set { _warehouses = value; RaisePropertyChanged(() => Warehouses); } }
 
-        public ObservableCollection<NameDto> Vendors => _vendors;
+        public ObservableCollection<NameDto> Vendors { get => _vendors; set { _vendors = value; RaisePropertyChanged(() => Vendors); } }
 
         public NameDto SelectedVendor => _selectedVendor;
 
@@ -477,10 +477,10 @@ namespace OMS.ViewModels.SaleOrder.AllocationManagement
 
         private bool _preventPurchaseOrderRequests;
 
-        public bool PreventPurchaseOrderRequests => _preventPurchaseOrderRequests;
+        public bool PreventPurchaseOrderRequests { get => _preventPurchaseOrderRequests; set { _preventPurchaseOrderRequests = value; RaisePropertyChanged(() => PreventPurchaseOrderRequests); } }
 
         private SaleOrderAllocationLifecycleDto _allocationLifecycle;
-        public SaleOrderAllocationLifecycleDto AllocationLifecycle => _allocationLifecycle;
+        public SaleOrderAllocationLifecycleDto AllocationLifecycle { get => _allocationLifecycle; set { _allocationLifecycle = value; RaisePropertyChanged(() => AllocationLifecycle); } }
 
 
 

@@ -61,6 +61,14 @@ public class SaleOrderAllocationManagementProductionLineRequestItemViewModel : E
         set => Model.ReservedQty = value;
     }
 
+    public void ClearReservation()
+    {
+        ReservedQty = null;
+        // The setter raises no change notification, so the view is told here that the value was
+        // cleared.
+        RaisePropertyChanged(() => ReservedQty);
+    }
+
     /// <summary>
     /// Takes the smaller of the available quantity and the order's remaining quantity, e.g.
     /// available 12, remaining 20 gives 12.

@@ -74,7 +74,7 @@ public partial class SaleOrderAllocationManagementViewModel : EditViewModel
   }
 
   public SimpleAsyncDelegateCommand RefreshAllocationInfoCommand => GetAsyncCommand(
-    () => RefreshAllocationInfoCommand, RefreshAllocationInfo);
+    () => RefreshAllocationInfoCommand, RefreshAllocationInfoInternal);
 
   public bool CanSetConsignment { get; private set; }
   public bool CanSetDropShip { get; private set; }

@@ -49,7 +49,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool VoidedByPurchaseOrderItem => Model.VoidedByPurchaseOrderItem;
 
-        public bool Consignment => Model.Consignment;
+        public bool Consignment { get => Model.Consignment; set => Model.Consignment = value; }
 
         public decimal? Amount
         {
@@ -106,7 +106,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AllocationType AllocationType
         {
             get => Model.AllocationType;
-            private set
+            set
             {
                 Model.AllocationType = value;
             }
@@ -115,7 +115,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public NotReserveAllocationSubType NotReserveAllocationSubType
         {
             get => Model.NotReserveAllocationSubType;
-            private set => Model.NotReserveAllocationSubType = value;
+            set => Model.NotReserveAllocationSubType = value;
         }
 
         public IList<InStockReservationModel> InStockReservationInfo
@@ -163,13 +163,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
             set => SetProperty(() => CanChange, () => Model.CanChange, Model, value);
         }
 
-        public bool CanCreatePoRequest => Model.CanCreatePoRequest;
+        public bool CanCreatePoRequest { get => Model.CanCreatePoRequest; set => Model.CanCreatePoRequest = value; }
 
         #region Area
 
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas { get => _dynamicDictionaryAreas; set => SetProperty(() => DynamicDictionaryAreas, ref _dynamicDictionaryAreas, value); }
 
-        public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
+        public NameDescriptionDto SelectedArea { get => Model.DynamicDictionaryArea; set => Model.DynamicDictionaryArea = value; }
 
         #endregion Area
 
@@ -211,9 +211,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         protected bool IsApprovedRate { get; set; }
 
-        public bool HasExpenses => Model.HasExpenses;
+        public bool HasExpenses { get => Model.HasExpenses; set => Model.HasExpenses = value; }
 
-        public SaleOrderItemStatus ExpenseStatus => Model.ExpenseStatus;
+        public SaleOrderItemStatus ExpenseStatus { get => Model.ExpenseStatus; set => Model.ExpenseStatus = value; }
 
         public bool IsNeedToDisplayNotification =>
             (IsInventoryOrCustomAssemblyItem || Status == SaleOrderItemStatus.Back || Status == SaleOrderItemStatus.SoftReserve) &&
@@ -226,7 +226,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public PriceLevelType PriceLevelType
         {
             get => Model.PriceLevelType;
-            private set => Model.PriceLevelType = value;
+            set => Model.PriceLevelType = value;
         }
 
         public bool IsShowPriceLevelIcon => !IsEmptyItem;
@@ -256,7 +256,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public DimensionGroupModel DimensionsGroup => Model.DimensionsGroup;
 
-        public bool IsDimensionGroupItem => Model.IsDimensionGroupItem;
+        public bool IsDimensionGroupItem { get => Model.IsDimensionGroupItem; set => Model.IsDimensionGroupItem = value; }
         
         public AttentionNeededReasonDto AttentionNeededReason => Model.AttentionNeededReason;
 

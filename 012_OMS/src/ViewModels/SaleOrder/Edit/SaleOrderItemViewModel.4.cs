@@ -32,7 +32,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 {
     public partial class SaleOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<SaleOrderItemModel, SaleOrderViewModel>, IDiscountableItemModel
     {
-        public void UpdateAvailableQty(bool raiseAllocationType, bool forceRecalculateAllocationType = false)
+        public void UpdateAvailableQty(bool raiseAllocationType = true, bool forceRecalculateAllocationType = false)
         {
             if (SelectedItemShortModel == null || ParentViewModel == null)
             {

@@ -381,11 +381,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool HasPiecePerUnitRule { get => _hasPiecePerUnitRule; set => SetProperty(() => HasPiecePerUnitRule, ref _hasPiecePerUnitRule, value); }
         public decimal? PiecesPerUnit { get => Model.PiecesPerUnit; set => SetProperty(() => PiecesPerUnit, () => Model.PiecesPerUnit, Model, value); }
-        public decimal? RatePerPiece => Model.RatePerPiece;
+        public decimal? RatePerPiece { get => Model.RatePerPiece; set => Model.RatePerPiece = value; }
         public PointOfSaleProcessingActionType PointOfSaleProcessingActionType => Model.PointOfSaleProcessingActionType;
         public decimal? PiecesQty => Model.PiecesQty;
         public bool UseEstimatedCostOnPo => Model.UseEstimatedCostOnPo;
-        public decimal? EstimatedCost => Model.EstimatedCost;
+        public decimal? EstimatedCost { get => Model.EstimatedCost; set => Model.EstimatedCost = value; }
 
         /// <summary>
         /// Also false when no item is selected, so a line without an item gets no negative-rate
@@ -443,7 +443,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public virtual bool CanDeleteItem { get => Model.CanDeleteItem; set => SetProperty(() => CanDeleteItem, () => Model.CanDeleteItem, Model, value); }
 
         public SaleOrderItemStatus Status { get => Model.Status; set => SetProperty(() => Status, () => Model.Status, Model, value); }
-        public SaleOrderItemSubStatus SubStatus => Model.SubStatus;
+        public SaleOrderItemSubStatus SubStatus { get => Model.SubStatus; set => Model.SubStatus = value; }
         public DateTime? EstTimeOfArrival => Model.EstTimeOfArrival;
         public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
         /// <summary>

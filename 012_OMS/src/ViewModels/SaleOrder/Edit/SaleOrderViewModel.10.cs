@@ -4,6 +4,7 @@ using System.Linq.Expressions;
 using System.Resources;
 using Microsoft.VisualStudio.Threading;
 using OMS.Reports.Client;
+using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Modules;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems;

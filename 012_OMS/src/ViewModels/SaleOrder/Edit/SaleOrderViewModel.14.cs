@@ -546,24 +546,5 @@ namespace OMS.ViewModels.SaleOrder.Edit
         #endregion
 
 
-        protected async Task<bool> SaveAndRefresh(BaseChildControl window)
-        {
-            // The same save path is used, but with a request to refresh the order after saving.
-            return await Save(window, SaveSaleOrderNextAction.Refresh);
-        }
-
-        protected async Task<bool> Save(BaseChildControl window, SaveSaleOrderNextAction nextAction)
-        {
-
-            // Saving stops and returns false when the all-ship-orders-printed check returns true.
-            // The save manager is not called in that case.
-            if (CheckOnAllShipOrderPrinted(false))
-            {
-                return false;
-            }
-
-            // When the check passes, the result of the save manager is returned as is.
-            return await _saleOrderSaveManager.Save(window, nextAction, true);
-        }
     }
 }

@@ -330,40 +330,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             return GetUnsavedPaymentAmount() + GetAppliedCreditAmount();
         }
 
-        public async Task LoadProcessingRestrictionsStateAsync()
-        {
-            // A new order has no id and so no restrictions. The state is cleared, and no change
-            // notifications are raised for it.
-            if (Model.Id == null)
-            {
-                _processingRestrictionsState = null;
-                return;
-            }
-
-            try
-            {
-                _processingRestrictionsState = await _saleOrderService.LoadProcessingRestrictionsState((long)Model.Id);
-            }
-            catch (RequestException)
-            {
-                // The banner is informational during the request flow: a failed load must not
-                // block editing or saving on its own.
-                _processingRestrictionsState = null;
-            }
-
-            // All of these are computed from the loaded state, so each must be re-raised for
-            // bindings to refresh.
-            RaisePropertyChanged(nameof(ProcessingRestrictionsState));
-            RaisePropertyChanged(nameof(ShowLegacyCreditHoldStatus));
-            RaisePropertyChanged(nameof(DecisionState));
-            RaisePropertyChanged(nameof(ApprovalState));
-            RaisePropertyChanged(nameof(IsAwaitingAdminDecision));
-            RaisePropertyChanged(nameof(ShowApprovalStatus));
-            RaisePropertyChanged(nameof(ApprovalStatusText));
-            RaisePropertyChanged(nameof(ProcessingBlockersText));
-            RaisePropertyChanged(nameof(ShowProcessingBlockers));
-        }
-
         private async Task CheckSavedValidationErrorsAsync(int generation)
         {
             if (Model.Id == null)

@@ -48,53 +48,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
     {
         #region Visual items handlers
 
-        private bool CanDeleteItem()
-        {
-            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
-                return false;
-
-            // When nothing is ticked, the focused row alone is checked. Every chosen row must
-            // allow deletion, and rows that are not group sub rows must also allow quantity edits.
-            var items = OrderItemsView.Cast<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
-            if (items.Count == 0 && SelectedOrderItem != null)
-                items.Add(SelectedOrderItem);
-
-            if (items.Count > 0)
-                return items.All(x => x.CanDeleteItem && (x is SaleOrderGroupSubItemViewModel || x.CanEditQty));
-
-            return false;
-        }
-
-        private bool CanVoidItem()
-        {
-            if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)
-                return false;
-
-            var items = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
-            if (items.Count == 0 && SelectedOrderItem != null)
-                items.Add(SelectedOrderItem);
-
-            // An assembly child whose header is also selected is left out of the check, since the
-            // header's own rules decide for the whole assembly.
-            var dependentItems = new List<SaleOrderItemViewModel>();
-            foreach (var item in items.Where(x => x.IsAssemblyItemChild && x is SaleOrderGroupSubItemViewModel))
-            {
-                var subItem = item as SaleOrderGroupSubItemViewModel;
-                if (items.Contains(subItem.HeaderItem))
-                    dependentItems.Add(item);
-            }
-
-            if (dependentItems.Any())
-                items = items.Except(dependentItems).ToList();
-
-            // Voiding is enabled if at least one remaining row can be voided and edited, while
-            // rejecting below requires every remaining row to qualify.
-            if (items.Count > 0)
-                return items.Any(x => x.CanVoidItem && x.CanEditQty);
-
-            return false;
-        }
-
         private bool CanUnVoidItem()
         {
             if (OrderItems == null || OrderItems.Count == 0 || OrderItemsView == null)

@@ -217,6 +217,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
 
+        private bool checkCustomerCredit;
+
         /// <summary>
         /// Уставка клиента
         /// </summary>

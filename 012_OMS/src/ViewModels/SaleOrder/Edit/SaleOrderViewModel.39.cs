@@ -88,7 +88,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         new ActionModel
         {
           ObjectId = Model.Id!.Value,
-          ActionType = ActionType.Void
+          ActionType = (int)ActionType.Void
         }
       );
       

@@ -42,40 +42,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 {
     #region Helper methods
 
-    private void BulkSetAllocationType(AllocationType allocationType)
-    {
-	    // Only checked, non-empty rows whose settings are editable are changed; the set is copied
-	    // to a list before any item is modified.
-	    foreach (var orderItemViewModel in OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => !x.IsEmptyItem && x.Selected && x.CanEditSettings).ToList())
-	    {
-		    if(!AllowBulkAllocationForFreightItem && orderItemViewModel.IsFreightItem)
-              continue;
-
-		    if (!SOAllowBulkAllocationForHeaderItem && orderItemViewModel.IsHeader)
-			    continue;
-		    
-		    // CanCreatePoRequest is only ever turned on here; other allocation types leave its
-		    // current value as it is.
-		    if (allocationType == AllocationType.ProductionOrder || allocationType == AllocationType.PurchaseOrder)
-            orderItemViewModel.CanCreatePoRequest = true;
-
-         orderItemViewModel.AllocationType = allocationType;
-
-
-         // An item left in plain NotReserve without full quantity is switched to the hidden
-         // NotReserveNotVisible type, marked as not coming from stock and has its status
-         // recomputed. This happens only when allocation may be skipped. Both fields are written
-         // straight to the Model, after the view-model setter above has run.
-         if (!orderItemViewModel.AllQtyIsAvailable && orderItemViewModel.AllocationType == AllocationType.NotReserve
-                                                   && CanSkipAllocation)
-         {
-            orderItemViewModel.Model.NotReserveAllocationSubType = NotReserveAllocationSubType.DoesNotComeFromStock; 
-            orderItemViewModel.Model.AllocationType = AllocationType.NotReserveNotVisible;
-            orderItemViewModel.UpdateStatus(false);
-         }
-      }
-    }
-
     /// <summary>
     /// True only when at least one checked, non-empty, editable row exists; null or empty
     /// collections give false.
@@ -162,7 +128,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
           if (!await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Void))
 	          return;
 
-          await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.VoidOrder });
+          await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = (int)ActionType.VoidOrder });
           // Both grids are notified before the order data is reloaded.
           Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
           Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
@@ -192,7 +158,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 			        !await ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction.Close))
 			    return;
 
-          await _saleOrderService.CloseOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.CloseOrder });
+          await _saleOrderService.CloseOrder(new ActionModel { ObjectId = Model.Id.Value, ActionType = (int)ActionType.CloseOrder });
 	       Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
 	       Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
 	       await RefreshData();
@@ -212,28 +178,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        }
     }
 
-    private async Task RejectEstimate()
-    {
-	    try
-	    {
-		    // If the user answers No, it returns before the busy indicator is raised; the finally
-		    // block still calls Wait(false).
-		    if (_messageDialog.Show("Are you sure you want to Reject order?", MessageType.Question,
-			        MessageBoxButton.YesNo) == MessageBoxResult.No)
-			    return;
-
-		    Wait(true);
-		    await _saleOrderService.RejectEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.RejectEstimate });
-		    Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
-		    Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
-		    await RefreshData();
-	    }
-	    finally
-	    {
-		    Wait(false);
-	    }
-    }
-
     private async Task CompleteEstimate()
     {
 	    try
@@ -243,7 +187,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 			    return;
 
 		    Wait(true);
-		    await _saleOrderService.CompleteEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = ActionType.CompleteEstimate });
+		    await _saleOrderService.CompleteEstimate(new ActionModel { ObjectId = Model.Id.Value, ActionType = (int)ActionType.CompleteEstimate });
 		    Messenger.Send<long?>(EventMessageTypes.RefreshOrderItemGridAfterSOUpdate, Model.Id);
 		    Messenger.Send<long?>(EventMessageTypes.RefreshAllocationGridAfterSaleOrderUpdate, Model.Id);
 		    await RefreshData();
@@ -354,39 +298,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        }
     }
 
-    private async Task RecalculateTaxItemLevel()
-    {
-       // A warehouse that ignores custom item tax codes skips item-level recalculation; a null
-       // warehouse does not.
-       if (Warehouse?.IgnoreCustomItemTaxCodes is true)
-          return;
-       
-       await _taxSelector.RecalculateItemLevel(TaxableItems());
-    }
-
-    private async Task RecalculateTaxOrderLevel()
-    {
-      await _taxSelector.RecalculateOrderLevel();
-    }
-
-    private bool CanRecalculateTaxItemLevel()
-    {
-       // A null OrderItems yields null > 0, which is false.
-       return OrderItems?.Count(x => !x.IsEmptyItem) > 0;
-    }
-    private IList<ITaxableOrderItem> TaxableItems()
-    {
-       // Union drops duplicates by equality between order-item and expense taxables.
-       return OrderItems.Where(item => !item.IsEmptyItem).Select(item => item.Taxable())
-          .Union(Expenses.Where(item => !item.IsEmptyItem).Select(item => item.Taxable())).ToList();
-    }
-
-    private async Task DeleteSelectedItem()
-    {
-       // Passing null when no row is focused makes DeleteItem use the checked rows instead.
-       await DeleteItem(SelectedOrderItem != null ? new List<SaleOrderItemViewModel>() { SelectedOrderItem } : null);
-    }
-
     private async Task DeleteItem()
     {
        await DeleteItem(null);
@@ -424,16 +335,6 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        }
        // Validation receives the list even when no item qualified.
        await ValidateDeletion(viewParamsList);
-    }
-
-    private void SaleOrderActionsManagerPanelViewModel_Saved(object sender, EventArgs e)
-    {
-       // The items view takes priority. Its save handler runs asynchronously without being
-       // awaited, while the expenses handler runs synchronously.
-       if (ItemsRadioButtonIsChecked)
-           SaleOrderActionsManagerPanelSaved().Forget();
-       else if (ExpensesRadioButtonIsChecked)
-           SaleOrderActionsManagerPanelSavedExpenses();
     }
 
     #endregion

@@ -307,65 +307,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        /// <summary>
-        /// This filter must match the one in BulkCreate: selected, no ItemId yet, a non-empty
-        /// NewItemName, and not the empty placeholder row.
-        /// </summary>
-        private bool CanBulkCreate()
-        {
-            if (OrderItems == null) { return false; }
-            return OrderItems.Any(x => x.Selected && !x.Model.ItemId.HasValue && !string.IsNullOrEmpty(x.NewItemName) && !x.IsEmptyItem);
-        }
-        private async Task BulkCreate()
-        {
-            var selectedItems = OrderItems.Where(x => x.Selected && !x.Model.ItemId.HasValue && !string.IsNullOrEmpty(x.NewItemName) && !x.IsEmptyItem).ToList();
-            var bulkCreateModel = selectedItems.Select(x => new BulkCreateItemsModel
-            {
-                ItemName = x.NewItemName,
-                Description = x.Descriptions?.FirstOrDefault()?.Text,
-                Rate = x.Rate,
-            }).ToList();
-
-            // Wait is inside the try so the finally clears the busy state even if creating or
-            // loading the items throws.
-            try
-            {
-                Wait();
-                var ids = await _itemService.BulkCreate(bulkCreateModel);
-
-                var itemInn = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
-                {
-                    Ids = ids,
-                    UomType = UnitOfMeasureBusinessObjectType.Item,
-                    CustomerId = SelectedCustomer?.Id,
-                    WarehouseId = Warehouse?.Id,
-                    AllocationWarehouseId = AllocationWarehouse?.Id,
-                    CheckOtherStock = CheckOtherStores,
-                    ExcludeStorageLocations = DontAutomaticallyAllocateFromStorageLocation,
-                    LoadAllPriceLevels = true
-                });
-                var vmItems = new List<SaleOrderItemViewModel>();
-                foreach (var item in itemInn)
-                {
-                    // Created items are matched back to lines by name. If two selected lines share
-                    // a name, FirstOrDefault returns the same first line for each match.
-                    var vm = selectedItems.FirstOrDefault(x => x.NewItemName == item.Name);
-                    if (vm != null)
-                    {
-                        await vm.SetItemAsync(item);
-                        vmItems.Add(vm);
-                    }
-                }
-                // Only lines that received an item are checked for acknowledgement.
-                CheckIsRequiredAcknowledgementItems(vmItems);
-                CalculateTotalAmount();
-            }
-            finally
-            {
-                Wait(isLoading: false);
-            }
-        }
-
         #region Delete
         private bool CanDeleteItem()
         {

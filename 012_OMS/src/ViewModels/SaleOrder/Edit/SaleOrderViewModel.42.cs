@@ -117,7 +117,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public bool LandedCostWasAdded => Model.LandedCostWasAdded;
         public bool AppliedAsLandedCost => Model.AppliedAsLandedCost;
-        public IList<LandedCostOrderLinkedDocumentModel> LandedOrderLinkedToDocuments => Model.LandedOrderLinkedToDocuments;
+        public IList<LandedCostOrderLinkedDocumentModel> LandedOrderLinkedToDocuments { get => Model.LandedOrderLinkedToDocuments; set => Model.LandedOrderLinkedToDocuments = value; }
         public bool SplitShipping => Model.SplitShipping;
         public string OrderNumber => Model.Number;
         public bool IsNotProcessed => SalesOrderStatus.IsNotProcessed();

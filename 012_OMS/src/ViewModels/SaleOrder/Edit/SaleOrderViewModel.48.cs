@@ -20,7 +20,6 @@ using OMS.ViewModels.Project;
 using OMS.Shared.Common.Helpers;
 using OMS.Utils.Helpers;
 using Microsoft.VisualStudio.Threading;
-using Warehouse = OMS.Domain.Models.Warehouse.Warehouse;
 using System.Text.Json;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.SaleOrder.Base;

@@ -310,13 +310,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        private ProductionMarkerLabelAprContext GetMarkerLabelAprContext(IList<SaleOrderItemViewModel> items)
-        {
-            // Service lines get no marker label, and an item model that appears twice is sent
-            // once.
-            return new ProductionMarkerLabelAprContext { DocumentType = BusinessObjectType.SalesOrder, Ids = items.Where(x => !x.IsService).Select(x => x.Model.Id.Value).Distinct().ToList() };
-        }
-
         #region Properties
         public DelegateCommand ComparePricesCommand => GetCommand<DelegateCommand, BaseChildControl>(() => ComparePricesCommand, _saleOrderComparePriceManager.ComparePrices, CanComparePrices);
 
@@ -601,12 +594,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // Ship orders with no Id, already shipped ones and those on Hold are left out, so a
             // restriction is reported only for a shipment that could still go out.
             return linked.Where(x => x.Id.HasValue && !x.Status.IsShipped() && x.Status != ShipOrderStatus.Hold).ToList();
-        }
-
-        private bool IsShippingRestricted(CanShipShipOrderResult canShip)
-        {
-            // A null result counts as not restricted.
-            return canShip != null && (canShip.CanNotShipShippingLocked || canShip.ShippingPaymentRequired);
         }
 
         private string DescribeRefusal(CanShipShipOrderResult canShip)

@@ -162,6 +162,15 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             }
         }
 
+        /// <summary>
+        /// Asks about orders linked system-to-system before this order is closed, voided or
+        /// deleted. An unsaved order has no links, so the prompt answers true for it.
+        /// </summary>
+        private Task<bool> ConfirmSystemToSystemLifecycleAction(SaleOrderLifecycleUserAction action)
+        {
+            return _relatedOrderPrompt.ConfirmLifecycleAction(Model.Id, action);
+        }
+
         public async Task OnClickClose(bool explainedByRelatedOrderWarning)
         {
             // Estimates are closed directly by the service. Every other order goes through the

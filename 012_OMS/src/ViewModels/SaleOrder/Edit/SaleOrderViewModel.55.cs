@@ -27,6 +27,7 @@ using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils.Exceptions;
@@ -82,7 +83,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
             var actionModel = new ActionModel
             {
                 ObjectId = Model.Id.Value,
-                ActionType = ActionType.RejectEstimate
+                ActionType = (int)ActionType.RejectEstimate
             };
             await _saleOrderService.RejectEstimate(actionModel);
             // These messages go out only after the service call returns. If RejectEstimate throws,
@@ -97,7 +98,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         }
     }
 
-    private async Task GetLabels()
+    private async Task RefreshLabels()
     {
         // Take = int.MaxValue fetches every matching label in one page. Only labels with an Id are
         // sent as filters.
@@ -112,7 +113,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         Labels = new ObservableCollection<LabelDto>(labels);
     }
 
-    public override async Task RefreshData()
+    public async Task RefreshAsync()
     {
         try
         {

@@ -386,8 +386,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// This is read-only, with no change notification here. The backing fields are expected to
         /// be set elsewhere along with a raised property change.
         /// </summary>
-        public bool IsRefreshedPastDue => _isRefreshedPastDue;
-        public string RefreshedPastDueTooltip => _refreshedPastDueTooltip;
+        public bool IsRefreshedPastDue { get => _isRefreshedPastDue; set { _isRefreshedPastDue = value; RaisePropertyChanged(() => IsRefreshedPastDue); } }
+        public string RefreshedPastDueTooltip { get => _refreshedPastDueTooltip; set { _refreshedPastDueTooltip = value; RaisePropertyChanged(() => RefreshedPastDueTooltip); } }
 
         private async Task ShowPastDueDetails()
         {
@@ -419,18 +419,6 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // cannot overwrite B's banner.
             int generation = ++_accountLockBarGeneration;
             await LoadAccountLockBarFromCustomerAsync(CustomerId.Value, generation);
-        }
-
-        private async Task LoadAccountLockBarFromCustomerAsync(long customerId, int generation)
-        {
-            // The account lock service takes an int, so the long customer id is narrowed with an
-            // unchecked cast. An id above int.MaxValue would wrap to a different number.
-            var al = await _accountLockService.GetByCustomerIdAsync((int)customerId);
-            // The generation is checked after the await because another load may have started
-            // while the lookup was in flight. Without this check, replies that arrive out of order
-            // would let a stale customer's lock state win.
-            if (generation != _accountLockBarGeneration) return;
-            MapAccountLockBar(al);
         }
 
         private void MapAccountLockBar(OMS.Models.Shared.SaleOrder.Restriction.AccountLockDetailDto al)

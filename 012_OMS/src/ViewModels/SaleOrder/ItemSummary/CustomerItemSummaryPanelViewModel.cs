@@ -68,7 +68,7 @@ namespace OMS.ViewModels.SaleOrder.ItemSummary
             }
         }
 
-        public string CustomerName => _customerName;
+        public string CustomerName { get => _customerName; set { _customerName = value; RaisePropertyChanged(() => CustomerName); } }
 
         public bool SelectedAll => _selectedAll;
 

@@ -234,7 +234,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             return viewModel.SelectedCustomer != null && selectedItems.Any();
         }
 
-        public async void ComparePrices(BaseChildControl window)
+        public async void ComparePrices(BaseChildControl window = null)
         {
             var viewModel = GetViewModel();
             

@@ -9,6 +9,7 @@ using OMS.View.Core;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 using OMS.ViewModels.Customer;
+using CustomerEditViewModel = OMS.ViewModels.Customer.CustomerEditViewModel;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Enums;

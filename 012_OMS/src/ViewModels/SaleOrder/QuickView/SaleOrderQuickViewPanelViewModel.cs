@@ -83,10 +83,10 @@ namespace OMS.ViewModels.SaleOrder.QuickView
     public partial class SaleOrderQuickViewPanelViewModel : QuickViewAttachmentsPanelViewModel<SaleOrderModel>, ICustomerPaymentBasedViewModel, ISyncEntityViewModel
     {
         private bool _isRefreshedPastDue;
-        public bool IsRefreshedPastDue => _isRefreshedPastDue;
+        public bool IsRefreshedPastDue { get => _isRefreshedPastDue; set { _isRefreshedPastDue = value; RaisePropertyChanged(() => IsRefreshedPastDue); } }
 
         private string? _refreshedPastDueTooltip;
-        public string? RefreshedPastDueTooltip => _refreshedPastDueTooltip;
+        public string? RefreshedPastDueTooltip { get => _refreshedPastDueTooltip; set { _refreshedPastDueTooltip = value; RaisePropertyChanged(() => RefreshedPastDueTooltip); } }
 
         public AccountLockBannerViewModel AccountLockBanner { get; } = new AccountLockBannerViewModel();
 
@@ -98,7 +98,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
 
         public SimpleAsyncDelegateCommand ShowPastDueDetailsCommand => GetAsyncCommand(() => ShowPastDueDetailsCommand, ShowPastDueDetails);
 
-        public Task RefreshAccountLockBanner() => LoadAccountLockBannerAsync();
+        public Task RefreshAccountLockBanner() => LoadHoldDetail();
 
         protected override StorageSourceType AttachmentsSourceType => StorageSourceType.SaleOrder;
         protected override long? AttachmentsSourceId => Model?.Id;
@@ -240,6 +240,8 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public string? AttentionNeededReasonName => Model?.AttentionNeededReasonName;
 
         public string? AttentionNeededReasonDescription => Model?.AttentionNeededReasonDescription;
+
+        public bool HasAttentionNeededReason => AttentionNeededReasonId != null;
 
         /// <summary>
         /// The whole-bill reason counts as one entry, and each line with attention adds one.
@@ -535,7 +537,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         /// <summary>
         /// A new truck type is put first in the list and selected at once.
         /// </summary>
-        public DelegateCommand AddNewTruckTypeCommand => GetCommand(() => AddNewTruckTypeCommand, name =>
+        public DelegateCommand AddNewTruckTypeCommand => GetCommand<DelegateCommand, string>(() => AddNewTruckTypeCommand, name =>
         {
             _truckTypeProvider.Add(
                 name,
@@ -965,7 +967,7 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             ViewParams["Ids"] = shippingIds;
 
             var dialogControl = new DialogControl<object>(typeof(ECommerceTransactionInfoDialog));
-            await dialogControl.ShowDialog(title: Resources.Dictionary.t_TrackingInfo);
+            await dialogControl.ShowDialog<object>(null, title: Resources.Dictionary.t_TrackingInfo);
         }
 
         private void CalculateWeight(SaleOrderItemModel item)
@@ -973,6 +975,82 @@ namespace OMS.ViewModels.SaleOrder.QuickView
             var cartonCaseManagerModel = GetCartonCaseManagerModel(item);
 
             item.Weight = _cartonCaseManager.CalculateWeight(cartonCaseManagerModel);
+        }
+
+        private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel(SaleOrderItemModel item)
+        {
+            return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+            {
+                QtyCasePack = item.QtyCasePack,
+                CasePack = item.CasePack,
+                CasePerPallet = item.CasePerPallet,
+                NumberOfPallets = item.NumberOfPallets,
+                Qty = item.Qty,
+                UnitOfMeasure = item.UnitOfMeasure,
+                CaseUnitOfMeasures = item.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList(),
+                CartonCbmRule = item.CartonCBMRule
+            };
+        }
+
+        /// <summary>
+        /// The override opens the full sale order editor, as OpenItem does, and closes the panel.
+        /// </summary>
+        private void OpenSaleOrderEditorForOverride()
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, Model.Id).Forget();
+            ClosePanel();
+        }
+
+        /// <summary>
+        /// Opens the past-due card and fills it with the order's hold detail. A failed load leaves
+        /// the card empty instead of spinning.
+        /// </summary>
+        private async Task ShowPastDueDetails()
+        {
+            if (Model?.Id is null)
+            {
+                return;
+            }
+
+            PastDueDetailsCard.BeginLoading();
+            try
+            {
+                var holdDetail = await _saleOrderService.LoadHoldDetail(Model.Id.Value);
+                PastDueDetailsCard.ShowDetail(holdDetail);
+            }
+            finally
+            {
+                if (PastDueDetailsCard.IsLoading)
+                {
+                    PastDueDetailsCard.ShowDetail(null);
+                }
+            }
+        }
+
+        // The date-save commands send one date of a shipped order; their Can* methods require the
+        // date to pass validation first.
+        private async Task SaveSalesOrderDate()
+        {
+            await _saleOrderService.SaveSalesOrderDate(Model.Id, SaleOrderDate!.Value);
+            _sendNotificationManager.Success(Dictionary.m_Save);
+        }
+
+        private async Task SaveRequestedShipDate()
+        {
+            await _saleOrderService.SaveRequestedShipDate(Model.Id, ShipmentDate!.Date!.Value);
+            _sendNotificationManager.Success(Dictionary.m_Save);
+        }
+
+        private async Task SaveInvoiceDate()
+        {
+            await _saleOrderService.SaveInvoiceDate(Model.Id, POSInvoiceDate!.Value);
+            _sendNotificationManager.Success(Dictionary.m_Save);
+        }
+
+        private async Task SaveDateOfShipping()
+        {
+            await _saleOrderService.SaveDateOfShipping(Model.Id, ShipOrderDate!.Value);
+            _sendNotificationManager.Success(Dictionary.m_Save);
         }
 
         /// <summary>
@@ -1155,15 +1233,15 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         private List<AttentionNeededEntryModel> BuildAttentionEntries()
         {
             return AttentionNeededEntryBuilder.Build(
-                wholeBillPresent: HasAttentionNeededReason,
-                wholeBillEntityId: Model.Id,
-                wholeBillReasonName: Model.AttentionNeededReasonName,
-                wholeBillReasonDescription: Model.AttentionNeededReasonDescription,
-                wholeBillCreatedDate: Model.AttentionNeededCreatedDate,
-                wholeBillCreatedBy: Model.AttentionNeededUserName,
+                hasWholeDocumentAttention: HasAttentionNeededReason,
+                documentId: Model.Id,
+                reasonName: Model.AttentionNeededReasonName,
+                reasonDescription: Model.AttentionNeededReasonDescription,
+                createdDate: Model.AttentionNeededCreatedDate,
+                userName: Model.AttentionNeededUserName,
                 lineItems: OrderItems,
-                wholeBillEntityType: BusinessObjectType.SaleOrder,
-                lineItemEntityType: BusinessObjectType.SaleOrderItem);
+                documentType: BusinessObjectType.SaleOrder,
+                lineType: BusinessObjectType.SaleOrderItem);
         }
 
         private Task InitLocationTags() => _locationTagsController.Load(LocationTags, Model?.Id, BusinessObjectType.SaleOrder);
@@ -1203,6 +1281,34 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         {
             await PrintReportAsync();
         }
+
+        // The print, save and email commands hand the order and GetReportInfo's lines to the sale
+        // order print manager. The panel has no window of its own, so none is passed.
+        private Task PrintReportAsync() => _saleOrderPrintManager.PrintReport(Model, GetReportInfo(), null);
+
+        private Task PrintCurrencyReportInternal() => _saleOrderPrintManager.PrintCurrencyReport(Model, GetReportInfo(), null);
+
+        private Task PrintSalesReceiptInternal() => _saleOrderPrintManager.PrintSalesReceipt(Model, GetReportInfo(), null);
+
+        private Task PrintCombineInvoiceReport() => _saleOrderPrintManager.PrintCombineInvoiceReport(Model, GetReportInfo(), null);
+
+        private Task QuickPrintReport() => _saleOrderPrintManager.QuickPrintReport(Model, GetReportInfo(), null);
+
+        private Task SaveReport() => _saleOrderPrintManager.SaveReport(Model, GetReportInfo(), null);
+
+        private Task SaveCombineInvoiceReport() => _saleOrderPrintManager.SaveCombineInvoiceReport(Model, GetReportInfo(), null);
+
+        private Task QuickSaveReport() => _saleOrderPrintManager.QuickSaveReport(Model, GetReportInfo(), null);
+
+        private Task SaveCurrencyReport() => _saleOrderPrintManager.SaveCurrencyReport(Model, GetReportInfo(), null);
+
+        private Task SaveSalesReport() => _saleOrderPrintManager.SaveSalesReport(Model, GetReportInfo(), null);
+
+        private Task EmailReport() => _saleOrderPrintManager.EmailReport(Model, GetReportInfo());
+
+        private Task EmailCurrencyReport() => _saleOrderPrintManager.EmailReport(Model, GetReportInfo(), printCurrency: true);
+
+        private Task EmailTo3Pl() => _saleOrderPrintManager.EmailTo3Pl(Model, GetReportInfo(), GetWarehouseId());
 
         public async Task PrintCurrencyReport()
         {

@@ -234,6 +234,25 @@ public partial class SimpleWorkOrderJobEditViewModel : EditViewModel<SimpleWorkO
     }
 
     /// <summary>
+    /// Rows removed on screen are only taken out of the row collections, so the model's item and
+    /// task lists are rebuilt from the rows left before the job is sent. The dialog closes with
+    /// true only when the save succeeds.
+    /// </summary>
+    private async Task<bool> SaveDialog(BaseDialogContent dialog)
+    {
+        Model.Items = Items.Select(x => x.Model).ToList();
+        Model.Tasks = Tasks.Select(x => x.Model).ToList();
+
+        var saved = await _simpleWorkOrderService.SaveJob(Model);
+        if (saved)
+        {
+            dialog?.DialogContainer?.SetResult(true);
+        }
+
+        return saved;
+    }
+
+    /// <summary>
     /// Deletes the job only after the user answers Yes; any other answer returns false and leaves
     /// the dialog open. After deletion the dialog closes with true.
     /// </summary>

@@ -30,7 +30,7 @@ public class ShipOrderSplitNegativeItemsDialogViewModel : EditViewModel<ShipOrde
 
         set
         {
-            if (Set(() => Model.AllocateTheWholeItemQty, item => Model.AllocateTheWholeItemQty = item, value))
+            if (SetProperty(() => AllocateTheWholeItemQty, Model, value))
                 RaisePropertyChanged(nameof(AllocateTheWholeItemQty));
         }
     }
@@ -41,7 +41,7 @@ public class ShipOrderSplitNegativeItemsDialogViewModel : EditViewModel<ShipOrde
 
         set
         {
-            if (Set(() => Model.SplitLinesForPartialNegative, item => Model.SplitLinesForPartialNegative = item, value))
+            if (SetProperty(() => SplitLinesForPartialNegative, Model, value))
                 RaisePropertyChanged(nameof(SplitLinesForPartialNegative));
         }
     }

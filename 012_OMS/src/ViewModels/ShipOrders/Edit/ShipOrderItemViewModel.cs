@@ -157,8 +157,24 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
                                 ItemType.IsServiceType() || ItemType == ItemType.ItemWithoutSku ||
                                 Status == ShipOrderItemStatus.New || ParentViewModel.IsOnHold;
 
-    public bool NotNeedTrackAvailability => _notNeedTrackAvailability;
-    public decimal ShippingAvailable => _shippingAvailable;
+    public bool NotNeedTrackAvailability
+    {
+        get => _notNeedTrackAvailability;
+        set
+        {
+            _notNeedTrackAvailability = value;
+            RaisePropertyChanged(() => NotNeedTrackAvailability);
+        }
+    }
+    public decimal ShippingAvailable
+    {
+        get => _shippingAvailable;
+        set
+        {
+            _shippingAvailable = value;
+            RaisePropertyChanged(() => ShippingAvailable);
+        }
+    }
     public bool ShowNegativeInventoryWarning 
     {
         get

@@ -218,6 +218,155 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private string _shippingPaymentMessage;
         private string _refreshedPastDueMessage;
 
+        public ColumnSelectorViewModel ColumnSelector
+        {
+            get => _columnSelector;
+            set { _columnSelector = value; OnPropertyChanged(nameof(ColumnSelector)); }
+        }
+
+        public ShipOrderItemViewModel SelectedShipOrderItem
+        {
+            get => _selectedShipOrderItem;
+            set { _selectedShipOrderItem = value; OnPropertyChanged(nameof(SelectedShipOrderItem)); }
+        }
+
+        public ObservableRangeCollection<ShipOrderItemViewModel> ShipOrderItems
+        {
+            get => _shipOrderItems;
+            set { _shipOrderItems = value; OnPropertyChanged(nameof(ShipOrderItems)); }
+        }
+
+        public ObservableRangeCollection<ShipOrderExpenseItemViewModel> Expenses
+        {
+            get => _expenses;
+            set { _expenses = value; OnPropertyChanged(nameof(Expenses)); }
+        }
+
+        public ObservableRangeCollection<NameDto> TruckTypes
+        {
+            get => _truckTypes;
+            set { _truckTypes = value; OnPropertyChanged(nameof(TruckTypes)); }
+        }
+
+        public TransactionPanelViewModel TransactionPanel
+        {
+            get => _transactionPanel;
+            set { _transactionPanel = value; OnPropertyChanged(nameof(TransactionPanel)); }
+        }
+
+        public bool IsView
+        {
+            get => _isView;
+            set { _isView = value; OnPropertyChanged(nameof(IsView)); }
+        }
+
+        public bool HasUom
+        {
+            get => _hasUom;
+            set { _hasUom = value; OnPropertyChanged(nameof(HasUom)); }
+        }
+
+        public ColumnSelectorViewModel ExpensesColumnSelector
+        {
+            get => _expensesColumnSelector;
+            set { _expensesColumnSelector = value; OnPropertyChanged(nameof(ExpensesColumnSelector)); }
+        }
+
+        public ObservableRangeCollection<CustomerContactCardShortModel> ContactCardModels
+        {
+            get => _contactCardModels;
+            set { _contactCardModels = value; OnPropertyChanged(nameof(ContactCardModels)); }
+        }
+
+        public ObservableRangeCollection<CarrierDto> Carriers
+        {
+            get => _carriers;
+            set { _carriers = value; OnPropertyChanged(nameof(Carriers)); }
+        }
+
+        public ObservableCollection<ICustomDictionaryOrderSelectorViewModel> CustomDictionaries
+        {
+            get => _customDictionaries;
+            set { _customDictionaries = value; OnPropertyChanged(nameof(CustomDictionaries)); }
+        }
+
+        public ObservableCollection<ICustomFieldOrderSelectorViewModel> CustomFields
+        {
+            get => _customFields;
+            set { _customFields = value; OnPropertyChanged(nameof(CustomFields)); }
+        }
+
+        public ICollectionView OrderItemsView
+        {
+            get => _orderItemsView;
+            set { _orderItemsView = value; OnPropertyChanged(nameof(OrderItemsView)); }
+        }
+
+        public ICollectionView ExpensesView
+        {
+            get => _expensesView;
+            set { _expensesView = value; OnPropertyChanged(nameof(ExpensesView)); }
+        }
+
+        public bool InfoTabHasErrors
+        {
+            get => _infoTabHasErrors;
+            set { _infoTabHasErrors = value; OnPropertyChanged(nameof(InfoTabHasErrors)); }
+        }
+
+        public bool ItemsTabHasErrors
+        {
+            get => _itemsTabHasErrors;
+            set { _itemsTabHasErrors = value; OnPropertyChanged(nameof(ItemsTabHasErrors)); }
+        }
+
+        public ObservableRangeCollection<DocumentTagDto> TagSuggestions
+        {
+            get => _tagSuggestions;
+            set { _tagSuggestions = value; OnPropertyChanged(nameof(TagSuggestions)); }
+        }
+
+        public ObservableRangeCollection<AttentionNeededReasonListItemDto> AttentionNeededReasonSuggestions
+        {
+            get => _attentionNeededReasonSuggestions;
+            set { _attentionNeededReasonSuggestions = value; OnPropertyChanged(nameof(AttentionNeededReasonSuggestions)); }
+        }
+
+        public ObservableRangeCollection<DriverListDto> Drivers
+        {
+            get => _drivers;
+            set { _drivers = value; OnPropertyChanged(nameof(Drivers)); }
+        }
+
+        public ObservableCollection<ShippingTypeDto> ShippingTypes
+        {
+            get => _shippingTypes;
+            set { _shippingTypes = value; OnPropertyChanged(nameof(ShippingTypes)); }
+        }
+
+        public bool HideCustomerNameOnShipToAddress
+        {
+            get => _hideCustomerNameOnShipToAddress;
+            set { _hideCustomerNameOnShipToAddress = value; OnPropertyChanged(nameof(HideCustomerNameOnShipToAddress)); }
+        }
+
+        public bool IsOpenTasksWebPopupOpen
+        {
+            get => _isOpenTasksWebPopupOpen;
+            set { _isOpenTasksWebPopupOpen = value; OnPropertyChanged(nameof(IsOpenTasksWebPopupOpen)); }
+        }
+
+        public ObservableRangeCollection<DynamicDictionaryItemDto> LtlPaymentTerms
+        {
+            get => _ltlPaymentTerms;
+            set { _ltlPaymentTerms = value; OnPropertyChanged(nameof(LtlPaymentTerms)); }
+        }
+
+        public ObservableCollection<PalletListDto> Pallets
+        {
+            get => _pallets;
+            set { _pallets = value; OnPropertyChanged(nameof(Pallets)); }
+        }
         public DelegateCommand BulkRoundUpCommand => GetCommand(() => BulkRoundUpCommand, BulkRoundUp, () => UseCases);
 
         public AsyncDelegateCommand<ShipOrderItemViewModel> RoundUpItemCommand => GetAsyncCommand(() => RoundUpItemCommand, RoundUpItem);

@@ -18,6 +18,7 @@ using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Helpers;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
 

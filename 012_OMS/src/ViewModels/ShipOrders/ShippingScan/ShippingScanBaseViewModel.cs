@@ -85,7 +85,15 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             }
         }
 
-        public bool HasUom => _hasUom;
+        public bool HasUom
+        {
+            get => _hasUom;
+            protected set
+            {
+                _hasUom = value;
+                RaisePropertyChanged(() => HasUom);
+            }
+        }
 
         public bool SearchQueryFocused { get => _searchQueryFocused; set { _searchQueryFocused = value; RaisePropertyChanged(() => SearchQueryFocused); } }
 

@@ -57,6 +57,7 @@ using ZXing.Datamatrix;
 using ZXing.PDF417.Internal;
 using ZXing.QrCode.Internal;
 using ZXing;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.TransferOrder.Edit
 {

@@ -65,6 +65,12 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         }
     }
 
+    public WarehouseDto WarehouseFrom
+    {
+        get => Model.WarehouseFrom;
+        set => SetProperty(() => WarehouseFrom, () => Model.WarehouseFrom, Model, value);
+    }
+
     public TransferOrderStatus Status
     {
         get => Model.Status;

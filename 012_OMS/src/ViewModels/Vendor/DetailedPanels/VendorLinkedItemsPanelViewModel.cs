@@ -11,6 +11,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Vendor.DetailedPanels.Interfaces;
 using Microsoft.Win32;
+using System.IO;
 using Microsoft.VisualStudio.Threading;
 using MireDex.Client.Commands;
 using OMS.ViewModels.Core.Validation;

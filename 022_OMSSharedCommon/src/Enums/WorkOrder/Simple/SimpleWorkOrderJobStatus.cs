@@ -18,5 +18,12 @@ public enum SimpleWorkOrderJobStatus
 
     [StatusColor("#4CAF50")]
     [Description("Completed")]
-    Completed = 2
+    Completed = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    InProgress = InProcess,
+    [Description("Closed")]
+    Closed = 3,
+    [Description("Planned")]
+    Planned = 4,
 }

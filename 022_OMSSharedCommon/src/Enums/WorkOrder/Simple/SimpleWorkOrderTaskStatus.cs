@@ -25,4 +25,9 @@ public enum SimpleWorkOrderTaskStatus
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("None")]
     None = 3,
+    InProgress = InProcess,
+    [Description("Closed")]
+    Closed = 4,
+    [Description("Open")]
+    Open = 5,
 }

@@ -747,6 +747,14 @@ namespace OMS.Remote.Services.Customer
         }
 
         /// <summary>
+        /// Puts the customer on hold or takes it off hold, with the reason kept in the hold history.
+        /// </summary>
+        public async Task SaveCustomerHoldOnReason(long customerId, bool isOnHold, string reason)
+        {
+            await _httpClient.Post<object, bool>("SaveCustomerHoldOnReason", new { customerId, isOnHold, reason });
+        }
+
+        /// <summary>
         /// saleOrderId is left out of the query when it has no value, rather than sent empty, so
         /// the server can tell a new order from an existing one.
         /// </summary>

@@ -9,4 +9,15 @@ public static class ObservableRangeCollectionExtensions
     {
         return new ObservableRangeCollection<T>(source);
     }
+
+    /// <summary>
+    /// Runs the action on each item, in order.
+    /// </summary>
+    public static void ForEach<T>(this ObservableRangeCollection<T> source, Action<T> action)
+    {
+        foreach (var item in source)
+        {
+            action(item);
+        }
+    }
 }

@@ -53,5 +53,9 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("By Customer")]
         ByCustomer = 12,
+        [Description("Check")]
+        Check = 13,
+        [Description("Credit")]
+        Credit = 14,
     }
 }

@@ -56,4 +56,5 @@ public enum DisplaySelectorType
     Grid = 45,
     BaseItems = 46,
     Pieces = 47,
+    Both = 48,
 }

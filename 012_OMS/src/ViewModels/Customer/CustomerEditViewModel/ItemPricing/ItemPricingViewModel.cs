@@ -68,7 +68,7 @@ public class ItemPricingViewModel : EditViewModel<ICustomerLinkedItem>, IItemPri
     public decimal? ListCost { get; set; }
     public decimal? ListCostInUom { get; set; }
 
-    public UnitOfMeasure.Models.UnitOfMeasureDto SelectedPriceUom { get => Model?.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto SelectedPriceUom { get => Model?.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
 
     public ObservableRangeCollection<ItemPriceLevelViewModel> ItemPriceLevels
     {

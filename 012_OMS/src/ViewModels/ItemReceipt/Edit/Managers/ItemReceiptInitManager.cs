@@ -566,9 +566,9 @@ public class ItemReceiptInitManager(
     protected async Task LoadCustomDataAsync(ItemReceiptViewModel viewModel)
     {
         // All three loads start before any of them is awaited, so they run at the same time.
-        var allCustomFields = _customFieldService.LoadOrderCustomFields(objectType: BusinessObjectType.ItemReceipt);
-        var customDictionaryTask = _customDictionaryService.LoadOrderCustomDictionaries(objectType: BusinessObjectType.ItemReceipt);
-        var customDataTask = _customFieldService.LoadParentOrderItemCustomData(objectType: BusinessObjectType.ItemReceiptItem);
+        var allCustomFields = _customFieldService.LoadOrderCustomFields(null, BusinessObjectType.ItemReceipt);
+        var customDictionaryTask = _customDictionaryService.LoadOrderCustomDictionaries(null, BusinessObjectType.ItemReceipt);
+        var customDataTask = _customFieldService.LoadParentOrderItemCustomData(BusinessObjectType.ItemReceiptItem);
 
         var customFields = await allCustomFields;
 

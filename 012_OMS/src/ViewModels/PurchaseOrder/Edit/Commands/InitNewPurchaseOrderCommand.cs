@@ -72,7 +72,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
             // The handler is attached before Initialize starts, so the Initialized event is not
             // missed. Initialize is not awaited, so the rest of the method may run before the
             // panel is ready.
-            viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+            viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
             viewModel.TransactionPanel.Initialize().Forget();
             viewModel.TransactionPanel.CanUseUserTasks = true;
 

@@ -53,7 +53,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
             viewModel.TransactionPanel.ParentViewModel = viewModel;
             viewModel.TransactionPanel.VendorId = viewModel.Model.Vendor?.Id;
             viewModel.TransactionPanel.ParentId = viewModel.Model.Id;
-            viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+            viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
             viewModel.TransactionPanel.Initialize().Forget(); ;
             viewModel.TransactionPanel.CanUseUserTasks = true;
 

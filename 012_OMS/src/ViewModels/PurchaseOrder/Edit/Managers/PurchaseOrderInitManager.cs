@@ -153,7 +153,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
             vm.ExpensesView.Filter = vm.FilterExpenses;
 
             vm.Vendors = new();
-            vm.FilteredItems = new();
+            vm.FilteredItems = new List<PurchaseOrderItemViewModel>();
 
             vm.TransactionPanel = _transactionPanelViewModel;
             // The shared transaction panel is pointed at this view model before the order loads.
@@ -264,7 +264,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
             vm.CanReceiveWithCreateInvoice = settings.CanReceiveWithInvoiceFromPurchaseOrder &&
                                              vm.Model.HasLinkedSaleOrders;
 
-            vm.Notes = vm.Model.TryInitOrderNotes(BusinessObjectType.PurchaseOrder, userIdFieldPath: string.Empty);
+            vm.Notes = vm.Model.TryInitOrderNotes(BusinessObjectType.PurchaseOrder, string.Empty);
 
             // These lookups run without being awaited, so their results can arrive after InitPo
             // returns true.

@@ -50,7 +50,7 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
         /// <summary>
         /// True for check and account payments only; every other payment type yields false.
         /// </summary>
-        public bool IsCheckOrUsedFromAccount => Model.PaymentType is SalesReportPaymentType.Check or SalesReportPaymentType.Account;
+        public bool IsCheckOrUsedFromAccount => Model.PaymentType is SalesReportPaymentType.Check or SalesReportPaymentType.CreditFromAccount;
         #endregion
         #region Публичные методы
         /// <summary>

@@ -155,7 +155,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
         set => SetItem(value);
     }
 
-    public ObservableRangeCollection<SellingItemModel> Items => _items;
+    public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
 
     public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
@@ -165,7 +165,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
 
-    public UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
+    public UnitOfMeasureDto SelectedUnitOfMeasure { get => Model.UnitOfMeasure; set => Model.UnitOfMeasure = value; }
 
     public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
 
@@ -230,7 +230,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
         }
     }
 
-    public bool UseEstimatedCostOnPo => Model.UseEstimatedCostOnPo;
+    public bool UseEstimatedCostOnPo { get => Model.UseEstimatedCostOnPo; set => Model.UseEstimatedCostOnPo = value; }
 
     public decimal? EstimateCost
     {
@@ -308,7 +308,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     #region Commissions and Totals
 
-    public decimal? Commission => Model.Commission;
+    public decimal? Commission { get => Model.Commission; set => Model.Commission = value; }
 
     /// <summary>
     /// Commission is stored for the whole line and spread across pieces. A commission of 30 on a
@@ -352,11 +352,11 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
     public decimal ActualTotalCost => ActualCost.GetValueOrDefault() + LinkExpense + CommissionPerPiece;
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsView))] 
-    public decimal? SalePrice => Model.SalePrice;
+    public decimal? SalePrice { get => Model.SalePrice; set => Model.SalePrice = value; }
 
-    public decimal? DiscountAmount => Model.DiscountAmount;
+    public decimal? DiscountAmount { get => Model.DiscountAmount; set => Model.DiscountAmount = value; }
 
-    public decimal? DiscountRate => Model.DiscountRate;
+    public decimal? DiscountRate { get => Model.DiscountRate; set => Model.DiscountRate = value; }
 
     public IList<ActualCostDocumentModel> ActualCostDocuments => Model.ActualCostDocuments;
 
@@ -392,7 +392,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public string OriginalSKU => SelectedItem?.AdditionalInfo?.SKUNumber;
 
-    public SaleOrderItemStatus Status => Model.SaleOrderItemStatus;
+    public SaleOrderItemStatus Status { get => Model.SaleOrderItemStatus; set => Model.SaleOrderItemStatus = value; }
 
     public ItemType? SelectedItemType => SelectedItem?.Type;
 
@@ -402,7 +402,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public bool IsProcessed => Model.IsProcessed;
 
-    public decimal? PiecesQty => Model.PiecesQty;
+    public decimal? PiecesQty { get => Model.PiecesQty; set => Model.PiecesQty = value; }
 
     public decimal? RatePerPiece => Model.RatePerPiece;
 
@@ -790,7 +790,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public DelegateCommand CollapseItemsCommand => GetCommand(() => CollapseItemsCommand, CollapseItems);
 
-    public bool IsItemsHidden => _isItemsHidden;
+    public bool IsItemsHidden { get => _isItemsHidden; set => SetProperty(() => IsItemsHidden, ref _isItemsHidden, value); }
 
     public IList<SaleOrderProfitAndLossItemViewModel> GroupItems { get; set; }
 
@@ -810,7 +810,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public decimal? OrderedInGroup => Model.OrderedInGroup;
 
-    public bool IsHidden => _isHidden;
+    public bool IsHidden { get => _isHidden; set => SetProperty(() => IsHidden, ref _isHidden, value); }
 
     /// <summary>
     ///     Update estimate cost of parent item when child item model changed.

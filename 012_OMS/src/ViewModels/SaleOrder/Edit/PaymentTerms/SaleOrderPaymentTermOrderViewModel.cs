@@ -54,6 +54,7 @@ public class SaleOrderPaymentTermOrderViewModel : EditViewModel<SaleOrderPayment
     public bool IsExpanded
     {
         get => _isExpanded;
+        set => SetProperty(() => IsExpanded, ref _isExpanded, value);
     }
 
     public ObservableRangeCollection<SaleOrderPaymentTermOrderItemViewModel> OrderItems
@@ -99,11 +100,13 @@ public class SaleOrderPaymentTermOrderViewModel : EditViewModel<SaleOrderPayment
     public decimal OrderTotal
     {
         get => Model.OrderTotal;
+        set => Model.OrderTotal = value;
     }
 
     public decimal? DepositPaymentTermPercent
     {
         get => Model.DepositPaymentTermPercent;
+        set => Model.DepositPaymentTermPercent = value;
     }
 
     public decimal ShippingPaymentTermPercent
@@ -121,6 +124,7 @@ public class SaleOrderPaymentTermOrderViewModel : EditViewModel<SaleOrderPayment
     public decimal DepositPaidAmount
     {
         get => Model.DepositPaidAmount;
+        set => Model.DepositPaidAmount = value;
     }
 
     public decimal ActualDepositPaidAmount
@@ -159,6 +163,7 @@ public class SaleOrderPaymentTermOrderViewModel : EditViewModel<SaleOrderPayment
     public decimal ShippingPaidAmount
     {
         get => Model.ShippingPaidAmount;
+        set => Model.ShippingPaidAmount = value;
     }
 
     public decimal ActualShippingPaidAmount

@@ -267,7 +267,7 @@ public class SaleOrderItemListViewModel : ListViewModel<SaleOrderItemListDto, Sa
 
     private async Task<bool> SearchWarehouses(SearchFilterModel filter)
     {
-        var warehouses = await _warehouseService.Search(filter.GetNameFilter(), excludeWarehouseTypeStore: ExcludeWarehouseTypeStores, onlyRetail: false, isParent: true);
+        var warehouses = await _warehouseService.Search(filter.GetNameFilter(), excludeWarehouseTypeStore: ExcludeWarehouseTypeStores);
         if (filter.Skip == 0)
         {
             Warehouses = new(warehouses);

@@ -196,7 +196,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
 
     public async Task SaveQuote(
         BaseChildControl window,
-        bool readyToProcess,
+        bool readyToProcess = false,
         SaleOrderRequestedSubStatus saleOrderRequestedSubStatus = SaleOrderRequestedSubStatus.None)
     {
         _commandExecutionManager.SetCommandRunning(_saveCommandTag);

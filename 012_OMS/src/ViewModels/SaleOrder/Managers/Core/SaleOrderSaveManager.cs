@@ -713,7 +713,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
         }
         
-        public async Task<bool> SaveAndCreatePickOrder(BaseChildControl window, SaveSaleOrderNextAction nextAction)
+        public async Task<bool> SaveAndCreatePickOrder(BaseChildControl window, SaveSaleOrderNextAction nextAction = SaveSaleOrderNextAction.None)
         {
             var viewModel = GetViewModel();
 
@@ -733,7 +733,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
         }
         
-        public async Task<bool> SaveAndNotReserved(BaseChildControl window, SaveSaleOrderNextAction nextAction)
+        public async Task<bool> SaveAndNotReserved(BaseChildControl window, SaveSaleOrderNextAction nextAction = SaveSaleOrderNextAction.None)
         {
             var viewModel = GetViewModel();
 
@@ -754,7 +754,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
         }
         
-        public async Task<bool> SaveAndBackOrder(BaseChildControl window, SaveSaleOrderNextAction nextAction)
+        public async Task<bool> SaveAndBackOrder(BaseChildControl window, SaveSaleOrderNextAction nextAction = SaveSaleOrderNextAction.None)
         {
             var viewModel = GetViewModel();
 

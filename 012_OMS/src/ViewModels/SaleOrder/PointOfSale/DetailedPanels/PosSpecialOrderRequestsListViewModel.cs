@@ -27,6 +27,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Item;
 using OMS.ViewModels.PurchaseOrder.RequestsList;
+using Locator = OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels;
 

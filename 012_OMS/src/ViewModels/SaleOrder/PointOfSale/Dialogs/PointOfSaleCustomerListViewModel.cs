@@ -57,8 +57,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         {
             // The search text arrives from the lookup entry control under its InputParameter key.
             // When the key is absent, the query stays null.
-            if (ViewParams.HasValue<string>(nameof(LookupSearchEntryUserControl.InputParameter)))
-                _searchQuery = ViewParams.Get<string>(nameof(LookupSearchEntryUserControl.InputParameter));
+            if (ViewParams.HasValue<string>(ViewParams.InputParameter))
+                _searchQuery = ViewParams.Get<string>(ViewParams.InputParameter);
         }
 
         protected override void ApplySearchParams()
@@ -120,7 +120,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             // The quick-add window is prefilled from the search text. The same InputParameter key
             // now holds true instead of a string.
             ViewParams["AddNewSearch"] = SearchQuery;
-            ViewParams[nameof(LookupSearchEntryUserControl.InputParameter)] = true;
+            ViewParams[ViewParams.InputParameter] = true;
             ViewParams["OrderType"] = CompanyType.Customer;
             
             var result = NavigationExplorer.ShowQuickAddCustomerWindow();

@@ -202,6 +202,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             return SelectedTransaction?.SaleOrder != null;
         }
 
+        private bool CanPrintSalesReceipt()
+        {
+            // The receipt is for the sale order linked to the selected transaction.
+            return SelectedTransaction?.SaleOrder != null;
+        }
+
         private async Task<ErrorResultModel<SaveGiftCardResultModel>> SaveInternal(bool reopen)
         {
             // A null Amount is sent as 0, so a card saved without an amount keeps its balance
@@ -226,7 +232,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             Wait(true);
             // SaleOrder.Id.Value throws if the linked order has no Id; the command's guard only
             // checks that SaleOrder is not null.
-            var order = await _saleOrderService.Get(SelectedTransaction.SaleOrder.Id.Value, Models.Shared.Enums.OrderLoadType.Default);
+            var order = await _saleOrderService.Get(SelectedTransaction.SaleOrder.Id.Value, OMS.Models.Shared.Enums.OrderLoadType.Default);
             await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, order, order.OrderItems, null, false, 1, false, false);
             // Wait(false) is skipped if loading or printing throws, so the busy state stays on.
             Wait(false);
@@ -285,7 +291,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.GiftCards
             // so these must be set before it opens.
             ViewParams["Amount"] = Amount;
             ViewParams["Warehouse"] = SelectedWarehouse;
-            var result = await new DialogControl<IList<ErrorResultModel<SaveGiftCardResultModel>>>(typeof(GiftCardBulkCreateDialog)).ShowDialog(null, "Multiple Gift Cards");
+            var result = await new DialogControl<IList<ErrorResultModel<SaveGiftCardResultModel>>>(typeof(GiftCardBulkCreateDialog)).ShowDialog<object>(null, "Multiple Gift Cards");
             // A cancelled bulk dialog leaves this dialog open and returns false.
             if (result == null)
             {

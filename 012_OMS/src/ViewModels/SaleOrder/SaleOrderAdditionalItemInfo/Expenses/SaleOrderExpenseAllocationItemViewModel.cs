@@ -41,11 +41,11 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
-        public SaleOrderItemViewModel SelectedItem => _selectedItem;
+        public SaleOrderItemViewModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
         [ActionRule(Order = 1, Action = nameof(ValidateQtySum), ErrorMessage = "Sum of QTY should be equal to Expense Qty", IsDisableValidationProperty = nameof(IsEmpty))]
-        public decimal? Qty => _qty;
+        public decimal? Qty { get => _qty; set { _qty = value; RaisePropertyChanged(() => Qty); } }
 
         /// <summary>
         /// A row with neither a line nor a quantity counts as blank, and its validation is switched

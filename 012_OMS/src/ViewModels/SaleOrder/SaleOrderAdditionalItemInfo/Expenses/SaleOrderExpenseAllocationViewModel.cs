@@ -47,7 +47,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         public DelegateCommand SplitCommand => GetCommand(() => SplitCommand, Split);
 
-        public ObservableRangeCollection<SaleOrderExpenseAllocationItemViewModel> Items => _items;
+        public ObservableRangeCollection<SaleOrderExpenseAllocationItemViewModel> Items { get => _items; set { _items = value; RaisePropertyChanged(() => Items); } }
 
         public decimal Qty => Model?.Qty ?? 0;
 
@@ -78,7 +78,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         public IList<SaleOrderItemViewModel> AllSaleOrderItems { get; set; }
 
-        public ObservableCollection<SaleOrderItemViewModel> SaleOrderItems => _saleOrderItems;
+        public ObservableCollection<SaleOrderItemViewModel> SaleOrderItems { get => _saleOrderItems; set { _saleOrderItems = value; RaisePropertyChanged(() => SaleOrderItems); } }
 
         /// <summary>
         /// Pads the grid to EmptyItemsCount rows; once it is full, adds one blank row only if no

@@ -119,7 +119,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         public bool OrderedChangedByMainItem { get; set; }
 
-        public decimal? OriginalQty => Model.OriginalQty;
+        public decimal? OriginalQty { get => Model.OriginalQty; set => Model.OriginalQty = value; }
 
         public UnitOfMeasureDto UnitOfMeasure => Model.UnitOfMeasure;
 
@@ -127,7 +127,7 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem), RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-        public decimal? ActualCost => Model.ActualCost;
+        public decimal? ActualCost { get => Model.ActualCost; set => Model.ActualCost = value; }
 
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem), RuleGroup = "Items Tab")]
         [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
@@ -1023,11 +1023,11 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
 
         public List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
 
-        public bool CanVoidItem => Model.CanVoidItem;
+        public bool CanVoidItem { get => Model.CanVoidItem; set => Model.CanVoidItem = value; }
 
         public bool CanRejectItem => Model.CanRejectItem;
 
-        public bool CanDeleteItem => Model.CanDeleteItem;
+        public bool CanDeleteItem { get => Model.CanDeleteItem; set => Model.CanDeleteItem = value; }
 
         public bool IsEmptyItem
         {

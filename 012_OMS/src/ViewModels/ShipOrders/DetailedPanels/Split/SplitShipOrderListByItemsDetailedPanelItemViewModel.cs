@@ -233,8 +233,7 @@ public class SplitShipOrderListByItemsDetailedPanelItemViewModel : EditViewModel
     private async Task<bool> SearchWarehouses(SearchFilterModel filter)
     {
         var data = await _warehouseService.Search(filter.GetNameFilter(),
-            excludeWarehouseTypeStores: ExcludeWarehouseTypeStores,
-            filterAssignedToPickUser: false
+            excludeWarehouseTypeStore: ExcludeWarehouseTypeStores
         );
 
         // Replacing the collection on the first page drops results from an earlier search term.

@@ -324,7 +324,7 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
         if (CurrentActionModel.TransferOrderItemId.HasValue)
         {
             connectedObjects = await _transferOrderItemService.LoadConnectedObjects(new List<long> {CurrentActionModel.TransferOrderItemId!.Value}, CurrentActionModel.Action);
-            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrderItems(CurrentActionModel.TransferOrderItemId.Value, CurrentActionModel.Action, connectedObjects);
+            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrderItems(CurrentActionModel.TransferOrderItemId.Value, CurrentActionModel.Action, connectedObjects, default, default);
             Actions = resultActions;
         } 
         else if (CurrentActionModel.RequestIds?.Count > 0)
@@ -349,7 +349,7 @@ public class TransferOrderActionsManagerPanelViewModel : DetailedPanelViewModel<
             // The fallback assumes an order id; an input with no item, request, bulk list or order
             // id throws here.
             connectedObjects = await _transferOrderService.LoadConnectedObjects(new [] {CurrentActionModel.TransferOrderId!.Value}, CurrentActionModel.Action);
-            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrder(CurrentActionModel.TransferOrderId.Value, CurrentActionModel.Action, connectedObjects);
+            var resultActions = await _transferOrderActionManagerInitializer.InitializeOrder(CurrentActionModel.TransferOrderId.Value, CurrentActionModel.Action, connectedObjects, default);
             Actions = resultActions;
         }
         

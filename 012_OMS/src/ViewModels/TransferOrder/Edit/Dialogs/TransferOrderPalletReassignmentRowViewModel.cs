@@ -24,6 +24,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.View.Core.Extensions;
 
 namespace OMS.ViewModels.TransferOrder.Edit.Dialogs;
 
@@ -192,6 +193,34 @@ public partial class TransferOrderPalletReassignmentRowViewModel : ValidationVie
             // selection becomes null.
             SelectedPallet = Pallets.FirstOrDefault(x => x.Id == pallet.Id);
         }
+    }
+
+    /// <summary>
+    /// Prints the barcode label of the selected pallet on the pallet barcode label printer, with the
+    /// custom report of the label size when one exists.
+    /// </summary>
+    private async Task PrintPallet()
+    {
+        var printerSettings = _printerSettingManager.Settings;
+        var labelSize = printerSettings.PalletBarcodeLabelSize;
+
+        var customRepId = (await _customReportService.Load(new OMS.Models.Shared.Reports.CustomReportFilter
+        {
+            Type = OMS.Models.Shared.Enums.ReportTypes.PalletBarcodeLabel,
+            ReportSubType = (int?)labelSize ?? 0
+        })).FirstOrDefault()?.Id;
+        var report = await _reportSettingsCacheManager.GetById(customRepId)
+                     ?? _reportTypeInitializer.GetPalletBarcodeLabel((int?)labelSize);
+        report.DataSource = new[]
+        {
+            new OMS.Reports.DataSources.BarcodeReportRow
+            {
+                Barcode = SelectedPallet.Barcode,
+                Description = SelectedPallet.Name
+            }
+        };
+
+        await OMS.Core.Helpers.PrintHelperEx.PrintReportAsync(report, null, printerSettings.PalletBarcodeLabelPrinter, 1);
     }
 
     private async Task LoadPalletQtyInfo(long? palletId)

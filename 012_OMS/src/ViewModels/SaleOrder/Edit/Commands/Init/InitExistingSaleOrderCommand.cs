@@ -100,12 +100,12 @@ public class InitExistingSaleOrderCommand(
         // Pads the grid to 35 rows; with 3 real expenses this adds 32 empty rows.
         for (var i = expenses.Count; i < 35; i++)
         {
-            expenses.Add(saleOrder.AddNewEmptyItem(addNewEmpty: false));
+            expenses.Add(saleOrder.AddNewEmptyItem(false));
         }
 
         // One more empty row is always added, so the result has at least 36 rows, or count + 1
         // when there are more than 35 expenses.
-        expenses.Add(saleOrder.AddNewEmptyItem(addNewEmpty: false));
+        expenses.Add(saleOrder.AddNewEmptyItem(false));
         return expenses;
     }
 

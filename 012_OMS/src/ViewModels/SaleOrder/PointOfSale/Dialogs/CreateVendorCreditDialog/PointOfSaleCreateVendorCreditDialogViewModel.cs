@@ -19,6 +19,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using Locator = OMS.ViewModels.Core.Locators.DependencyLocatorBase;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CreateVendorCreditDialog;
 

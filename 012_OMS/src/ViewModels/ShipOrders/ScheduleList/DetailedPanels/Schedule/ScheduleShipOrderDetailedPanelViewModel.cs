@@ -304,7 +304,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule
             // Declining leaves the panel unchanged.
             if (_autoCreateRouteOnShippingSchedule)
             {
-                var confirmation = await _messageDialog.ShowDialog("Would you like to save the changes and create routes based on these shipping schedule entries?");
+                var confirmation = await _messageDialog.ShowYesNoQuestion("Would you like to save the changes and create routes based on these shipping schedule entries?");
 
                 if (confirmation)
                 {

@@ -606,7 +606,7 @@ public abstract class CreateProductionMarkeredRequestPanelViewModelBase<TItem> :
             {
                 // With needAdd set, items whose ItemId is already shown in the grid are skipped,
                 // so they are not added twice.
-                if (Items.Any(x => x.Item?.ItemId == item.ItemId))
+                if (Items.Any(x => x.SelectedItem?.Id == item.Id))
                 {
                     continue;
                 }

@@ -150,7 +150,7 @@ namespace OMS.ViewModels.Settings
 
         #region Properties
 
-        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts => _chartOfAccounts;
+        public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts { get => _chartOfAccounts; set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value); }
 
         /// <summary>
         /// Master switch for the compliance driver. Many editability and required-account rules
@@ -202,13 +202,13 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseJournalBasedInventorySync",
                     ErrorMessage = "Sales COGS Debit account must be configured.")]
-        public ChartOfAccountShortInfoDto DebitJournalChartOfAccount => _debitJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitJournalChartOfAccount { get => _debitJournalChartOfAccount; set => SetProperty(() => DebitJournalChartOfAccount, ref _debitJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateSalesCogsPair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - COGS: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto CreditJournalChartOfAccount => _creditJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditJournalChartOfAccount { get => _creditJournalChartOfAccount; set => SetProperty(() => CreditJournalChartOfAccount, ref _creditJournalChartOfAccount, value); }
 
         public DateTime? InvoiceJournalStartDate => Model.InvoiceJournalStartDate;
 
@@ -220,37 +220,37 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseJournalBasedInventorySync",
                     ErrorMessage = "Sales Landed Cost Debit account must be configured.")]
-        public ChartOfAccountShortInfoDto DebitInvoiceLandedCostJournalChartOfAccount => _debitInvoiceLandedCostJournalChartOfAccountId;
+        public ChartOfAccountShortInfoDto DebitInvoiceLandedCostJournalChartOfAccount { get => _debitInvoiceLandedCostJournalChartOfAccountId; set => SetProperty(() => DebitInvoiceLandedCostJournalChartOfAccount, ref _debitInvoiceLandedCostJournalChartOfAccountId, value); }
 
         [ActionRule(Action = "ValidateSalesLandedCostPair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - Landed Cost: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto CreditInvoiceLandedCostJournalChartOfAccount => _creditInvoiceLandedCostJournalChartOfAccountId;
+        public ChartOfAccountShortInfoDto CreditInvoiceLandedCostJournalChartOfAccount { get => _creditInvoiceLandedCostJournalChartOfAccountId; set => SetProperty(() => CreditInvoiceLandedCostJournalChartOfAccount, ref _creditInvoiceLandedCostJournalChartOfAccountId, value); }
 
         [ActionRule(Action = "ValidateSalesLaborPair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - Labor: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto DebitInvoiceLaborJournalChartOfAccount => _debitInvoiceLaborJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitInvoiceLaborJournalChartOfAccount { get => _debitInvoiceLaborJournalChartOfAccount; set => SetProperty(() => DebitInvoiceLaborJournalChartOfAccount, ref _debitInvoiceLaborJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateSalesLaborPair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - Labor: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto CreditInvoiceLaborJournalChartOfAccount => _creditInvoiceLaborJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditInvoiceLaborJournalChartOfAccount { get => _creditInvoiceLaborJournalChartOfAccount; set => SetProperty(() => CreditInvoiceLaborJournalChartOfAccount, ref _creditInvoiceLaborJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateSalesLinkExpensePair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - Link Expense: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto DebitInvoiceLinkExpenseJournalChartOfAccount => _debitInvoiceLinkExpenseJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitInvoiceLinkExpenseJournalChartOfAccount { get => _debitInvoiceLinkExpenseJournalChartOfAccount; set => SetProperty(() => DebitInvoiceLinkExpenseJournalChartOfAccount, ref _debitInvoiceLinkExpenseJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateSalesLinkExpensePair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseInvoiceJournalEntry",
                     ErrorMessage = "Sales Journals - Link Expense: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto CreditInvoiceLinkExpenseJournalChartOfAccount => _creditInvoiceLinkExpenseJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditInvoiceLinkExpenseJournalChartOfAccount { get => _creditInvoiceLinkExpenseJournalChartOfAccount; set => SetProperty(() => CreditInvoiceLinkExpenseJournalChartOfAccount, ref _creditInvoiceLinkExpenseJournalChartOfAccount, value); }
 
         // Bill Journal Properties
         public bool UseBillLandedCostJournalEntry => Model.UseBillLandedCostJournalEntry;
@@ -260,9 +260,9 @@ namespace OMS.ViewModels.Settings
         // When Landed Cost Asset is enabled, bill journals use that account instead of self-balancing accounts
         public bool CanEditBillSelfBalancingAccounts => UseBillLandedCostJournalEntry && !UseLandedCostAssetJournal;
 
-        public ChartOfAccountShortInfoDto DebitBillLandedCostJournalChartOfAccount => _debitBillLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitBillLandedCostJournalChartOfAccount { get => _debitBillLandedCostJournalChartOfAccount; set => SetProperty(() => DebitBillLandedCostJournalChartOfAccount, ref _debitBillLandedCostJournalChartOfAccount, value); }
 
-        public ChartOfAccountShortInfoDto CreditBillLandedCostJournalChartOfAccount => _creditBillLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditBillLandedCostJournalChartOfAccount { get => _creditBillLandedCostJournalChartOfAccount; set => SetProperty(() => CreditBillLandedCostJournalChartOfAccount, ref _creditBillLandedCostJournalChartOfAccount, value); }
 
         // Landed Cost Asset Journal Properties
         public bool UseLandedCostAssetJournal => Model.UseLandedCostAssetJournal;
@@ -277,9 +277,9 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseJournalBasedInventorySync",
                     ErrorMessage = "Inventory Asset COA must be configured.")]
-        public ChartOfAccountShortInfoDto LandedCostAssetChartOfAccount => _landedCostAssetChartOfAccount;
+        public ChartOfAccountShortInfoDto LandedCostAssetChartOfAccount { get => _landedCostAssetChartOfAccount; set => SetProperty(() => LandedCostAssetChartOfAccount, ref _landedCostAssetChartOfAccount, value); }
 
-        public ChartOfAccountShortInfoDto LandedCostNonTrackableAssetChartOfAccount => _landedCostNonTrackableAssetChartOfAccount;
+        public ChartOfAccountShortInfoDto LandedCostNonTrackableAssetChartOfAccount { get => _landedCostNonTrackableAssetChartOfAccount; set => SetProperty(() => LandedCostNonTrackableAssetChartOfAccount, ref _landedCostNonTrackableAssetChartOfAccount, value); }
 
         // Vendor Credit Journal Properties
         public bool UseVendorCreditLandedCostJournalEntry => Model.UseVendorCreditLandedCostJournalEntry;
@@ -289,9 +289,9 @@ namespace OMS.ViewModels.Settings
         // When Landed Cost Asset is enabled, vendor credit journals use that account instead of self-balancing accounts
         public bool CanEditVendorCreditSelfBalancingAccounts => UseVendorCreditLandedCostJournalEntry && !UseLandedCostAssetJournal;
 
-        public ChartOfAccountShortInfoDto DebitVendorCreditLandedCostJournalChartOfAccount => _debitVendorCreditLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitVendorCreditLandedCostJournalChartOfAccount { get => _debitVendorCreditLandedCostJournalChartOfAccount; set => SetProperty(() => DebitVendorCreditLandedCostJournalChartOfAccount, ref _debitVendorCreditLandedCostJournalChartOfAccount, value); }
 
-        public ChartOfAccountShortInfoDto CreditVendorCreditLandedCostJournalChartOfAccount => _creditVendorCreditLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditVendorCreditLandedCostJournalChartOfAccount { get => _creditVendorCreditLandedCostJournalChartOfAccount; set => SetProperty(() => CreditVendorCreditLandedCostJournalChartOfAccount, ref _creditVendorCreditLandedCostJournalChartOfAccount, value); }
 
         // Replace on Sync Properties
         public bool RestrictInventoryItemsSync => Model.RestrictInventoryItemsSync;
@@ -313,7 +313,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - COGS: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto DebitCustomerCreditCOGSJournalChartOfAccount => _debitCustomerCreditCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitCustomerCreditCOGSJournalChartOfAccount { get => _debitCustomerCreditCOGSJournalChartOfAccount; set => SetProperty(() => DebitCustomerCreditCOGSJournalChartOfAccount, ref _debitCustomerCreditCOGSJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnCogsPair",
                     ValidateNullValue = true,
@@ -323,7 +323,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - COGS: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto CreditCustomerCreditCOGSJournalChartOfAccount => _creditCustomerCreditCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditCustomerCreditCOGSJournalChartOfAccount { get => _creditCustomerCreditCOGSJournalChartOfAccount; set => SetProperty(() => CreditCustomerCreditCOGSJournalChartOfAccount, ref _creditCustomerCreditCOGSJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLandedCostPair",
                     ValidateNullValue = true,
@@ -337,7 +337,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Landed Cost: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto DebitCustomerCreditLandedCostJournalChartOfAccount => _debitCustomerCreditLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitCustomerCreditLandedCostJournalChartOfAccount { get => _debitCustomerCreditLandedCostJournalChartOfAccount; set => SetProperty(() => DebitCustomerCreditLandedCostJournalChartOfAccount, ref _debitCustomerCreditLandedCostJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLandedCostPair",
                     ValidateNullValue = true,
@@ -347,7 +347,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Landed Cost: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto CreditCustomerCreditLandedCostJournalChartOfAccount => _creditCustomerCreditLandedCostJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditCustomerCreditLandedCostJournalChartOfAccount { get => _creditCustomerCreditLandedCostJournalChartOfAccount; set => SetProperty(() => CreditCustomerCreditLandedCostJournalChartOfAccount, ref _creditCustomerCreditLandedCostJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLaborPair",
                     ValidateNullValue = true,
@@ -357,7 +357,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Labor: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto DebitCustomerCreditLaborJournalChartOfAccount => _debitCustomerCreditLaborJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitCustomerCreditLaborJournalChartOfAccount { get => _debitCustomerCreditLaborJournalChartOfAccount; set => SetProperty(() => DebitCustomerCreditLaborJournalChartOfAccount, ref _debitCustomerCreditLaborJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLaborPair",
                     ValidateNullValue = true,
@@ -367,7 +367,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Labor: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto CreditCustomerCreditLaborJournalChartOfAccount => _creditCustomerCreditLaborJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditCustomerCreditLaborJournalChartOfAccount { get => _creditCustomerCreditLaborJournalChartOfAccount; set => SetProperty(() => CreditCustomerCreditLaborJournalChartOfAccount, ref _creditCustomerCreditLaborJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLinkExpensePair",
                     ValidateNullValue = true,
@@ -377,7 +377,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Link Expense: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto DebitCustomerCreditLinkExpenseJournalChartOfAccount => _debitCustomerCreditLinkExpenseJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitCustomerCreditLinkExpenseJournalChartOfAccount { get => _debitCustomerCreditLinkExpenseJournalChartOfAccount; set => SetProperty(() => DebitCustomerCreditLinkExpenseJournalChartOfAccount, ref _debitCustomerCreditLinkExpenseJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateReturnLinkExpensePair",
                     ValidateNullValue = true,
@@ -387,7 +387,7 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "CanEditReturnAccounts",
                     ErrorMessage = "Return Journals - Link Expense: a return must reverse the sale. These are the Sales Journals accounts the same way round, so every return would post as another sale.")]
-        public ChartOfAccountShortInfoDto CreditCustomerCreditLinkExpenseJournalChartOfAccount => _creditCustomerCreditLinkExpenseJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditCustomerCreditLinkExpenseJournalChartOfAccount { get => _creditCustomerCreditLinkExpenseJournalChartOfAccount; set => SetProperty(() => CreditCustomerCreditLinkExpenseJournalChartOfAccount, ref _creditCustomerCreditLinkExpenseJournalChartOfAccount, value); }
 
         // Adjustment Journal Properties
         public bool UseAdjustmentJournalEntry => Model.UseAdjustmentJournalEntry;
@@ -402,41 +402,41 @@ namespace OMS.ViewModels.Settings
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseJournalBasedInventorySync",
                     ErrorMessage = "Adjustment COGS Debit account must be configured.")]
-        public ChartOfAccountShortInfoDto DebitAdjustmentCOGSJournalChartOfAccount => _debitAdjustmentCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitAdjustmentCOGSJournalChartOfAccount { get => _debitAdjustmentCOGSJournalChartOfAccount; set => SetProperty(() => DebitAdjustmentCOGSJournalChartOfAccount, ref _debitAdjustmentCOGSJournalChartOfAccount, value); }
 
         [ActionRule(Action = "ValidateAdjustmentCogsPair",
                     ValidateNullValue = true,
                     IsEnableValidationProperty = "UseAdjustmentJournalEntry",
                     ErrorMessage = "Adjustment Journals - COGS: Both Debit and Credit accounts must be configured, and cannot be the same.")]
-        public ChartOfAccountShortInfoDto CreditAdjustmentCOGSJournalChartOfAccount => _creditAdjustmentCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditAdjustmentCOGSJournalChartOfAccount { get => _creditAdjustmentCOGSJournalChartOfAccount; set => SetProperty(() => CreditAdjustmentCOGSJournalChartOfAccount, ref _creditAdjustmentCOGSJournalChartOfAccount, value); }
 
         // Journal Clearing Property
-        public ChartOfAccountShortInfoDto JournalClearingChartOfAccount => _journalClearingChartOfAccount;
+        public ChartOfAccountShortInfoDto JournalClearingChartOfAccount { get => _journalClearingChartOfAccount; set => SetProperty(() => JournalClearingChartOfAccount, ref _journalClearingChartOfAccount, value); }
 
         // Liabilities Properties
         public bool UseLiabilityJournalEntry => Model.UseLiabilityJournalEntry;
 
-        public ChartOfAccountShortInfoDto DebitLiabilityCOGSJournalChartOfAccount => _debitLiabilityCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto DebitLiabilityCOGSJournalChartOfAccount { get => _debitLiabilityCOGSJournalChartOfAccount; set => SetProperty(() => DebitLiabilityCOGSJournalChartOfAccount, ref _debitLiabilityCOGSJournalChartOfAccount, value); }
 
-        public ChartOfAccountShortInfoDto CreditLiabilityCOGSJournalChartOfAccount => _creditLiabilityCOGSJournalChartOfAccount;
+        public ChartOfAccountShortInfoDto CreditLiabilityCOGSJournalChartOfAccount { get => _creditLiabilityCOGSJournalChartOfAccount; set => SetProperty(() => CreditLiabilityCOGSJournalChartOfAccount, ref _creditLiabilityCOGSJournalChartOfAccount, value); }
 
         // Replace on Sync Properties
         public bool RestrictCustomerInventoryItemsSync => Model.RestrictCustomerInventoryItemsSync;
         public DateTime? RestrictCustomerInventoryItemsSyncStartDate => Model.RestrictCustomerInventoryItemsSyncStartDate;
 
-        public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems => _replaceOnSyncItems;
-        public SellingItemModel SelectedCustomerReplaceOnSyncItem => _selectedCustomerReplaceOnSyncItem;
+        public ObservableRangeCollection<SellingItemModel> ReplaceOnSyncItems { get => _replaceOnSyncItems; set => SetProperty(() => ReplaceOnSyncItems, ref _replaceOnSyncItems, value); }
+        public SellingItemModel SelectedCustomerReplaceOnSyncItem { get => _selectedCustomerReplaceOnSyncItem; set => SetProperty(() => SelectedCustomerReplaceOnSyncItem, ref _selectedCustomerReplaceOnSyncItem, value); }
 
         [ActionRule(Action = "ValidateVendorInventorySync",
                     ErrorMessage = "Cannot enable vendor inventory sync when Bill Total transaction type has an item configured")]
         public bool RestrictVendorInventoryItemsSync => Model.RestrictVendorInventoryItemsSync;
         public DateTime? RestrictVendorInventoryItemsSyncStartDate => Model.RestrictVendorInventoryItemsSyncStartDate;
-        public SellingItemModel SelectedVendorReplaceOnSyncItem => _selectedVendorReplaceOnSyncItem;
-        public SellingItemModel SelectedVendorNonTrackableReplaceOnSyncItem => _selectedVendorNonTrackableReplaceOnSyncItem;
+        public SellingItemModel SelectedVendorReplaceOnSyncItem { get => _selectedVendorReplaceOnSyncItem; set => SetProperty(() => SelectedVendorReplaceOnSyncItem, ref _selectedVendorReplaceOnSyncItem, value); }
+        public SellingItemModel SelectedVendorNonTrackableReplaceOnSyncItem { get => _selectedVendorNonTrackableReplaceOnSyncItem; set => SetProperty(() => SelectedVendorNonTrackableReplaceOnSyncItem, ref _selectedVendorNonTrackableReplaceOnSyncItem, value); }
 
-        public ObservableRangeCollection<ReplaceOnSyncItemTypeRowViewModel> CustomerReplaceOnSyncGrid => _customerReplaceOnSyncGrid;
+        public ObservableRangeCollection<ReplaceOnSyncItemTypeRowViewModel> CustomerReplaceOnSyncGrid { get => _customerReplaceOnSyncGrid; set => SetProperty(() => CustomerReplaceOnSyncGrid, ref _customerReplaceOnSyncGrid, value); }
 
-        public ObservableRangeCollection<ReplaceOnSyncItemTypeRowViewModel> VendorReplaceOnSyncGrid => _vendorReplaceOnSyncGrid;
+        public ObservableRangeCollection<ReplaceOnSyncItemTypeRowViewModel> VendorReplaceOnSyncGrid { get => _vendorReplaceOnSyncGrid; set => SetProperty(() => VendorReplaceOnSyncGrid, ref _vendorReplaceOnSyncGrid, value); }
 
         #endregion
 
@@ -650,7 +650,7 @@ namespace OMS.ViewModels.Settings
             // The attribute-based rules run first. When they fail, the invoice and return account
             // properties are validated again so their field errors show on screen before the save
             // is abandoned.
-            if (!IsValid())
+            if (Validate() != ValidationResult.Success)
             {
                 RevalidateInvoiceJournalProperties();
                 RevalidateCustomerCreditJournalProperties();
@@ -684,9 +684,9 @@ namespace OMS.ViewModels.Settings
 
             // The save is sent only after all three gates pass. A null result, or one without
             // Success, counts as a failed save and keeps the window open.
-            var result = await _settingsService.ApplyJournalEntrySettings(model, OMS.Utils.Helpers.ApplyProcess.ApplyArgs.UserAction);
+            var result = await _settingsService.SetJournalEntrySettings(model);
 
-            return result?.Success == true;
+            return result;
         }
 
         private JournalEntrySettingsDto BuildJournalEntrySettingsDto()

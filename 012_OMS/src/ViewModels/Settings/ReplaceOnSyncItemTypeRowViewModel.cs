@@ -20,9 +20,9 @@ public class ReplaceOnSyncItemTypeRowViewModel : NotificationObject
 
     private bool _enabled;
 
-    public bool Enabled => _enabled;
+    public bool Enabled { get => _enabled; set => SetProperty(() => Enabled, ref _enabled, value); }
 
     private SellingItemModel _selectedReplacementItem;
 
-    public SellingItemModel SelectedReplacementItem => _selectedReplacementItem;
+    public SellingItemModel SelectedReplacementItem { get => _selectedReplacementItem; set => SetProperty(() => SelectedReplacementItem, ref _selectedReplacementItem, value); }
 }

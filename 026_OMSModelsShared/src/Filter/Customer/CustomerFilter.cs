@@ -101,4 +101,10 @@ public class CustomerFilter : NameFilter, ISaleRepListFilter, IAltSalesRepListFi
     public bool DisplayNameOnReports { get; set; }
 
     public IList<long> SkipIds { get; set; }
+
+    /// <summary>
+    /// Asks the server to match only customers assigned to the current user (sent by the report
+    /// notification customer picker).
+    /// </summary>
+    public bool ByAssign { get; set; }
 }

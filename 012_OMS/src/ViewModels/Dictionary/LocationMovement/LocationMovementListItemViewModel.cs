@@ -115,7 +115,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public bool Selected => _selected;
 
-        public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
+        public ObservableRangeCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
 
         [RequiredRule(IsEnableValidationProperty = "Selected")]
         [ActionRule(Action = "ValidateLocation", ErrorMessage = "Can not be same as From Location")]
@@ -123,7 +123,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public PalletListDto Pallet { get => Model.PalletTo; set { Model.PalletTo = value; RaisePropertyChanged(() => Pallet); } }
 
-        public ObservableRangeCollection<PalletListDto> Pallets => _pallets;
+        public ObservableRangeCollection<PalletListDto> Pallets { get => _pallets; set => SetProperty(() => Pallets, ref _pallets, value); }
 
         public List<NameDto> Sources => Model.Sources.ToList();
 
@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         public decimal? NewQtyPerCarton => Model.NewQtyPerCarton;
 
         [NotNegativeRule]
-        public decimal? NewNumberOfCartons => Model.NewNumberOfCartons;
+        public decimal? NewNumberOfCartons { get => Model.NewNumberOfCartons; set => SetProperty(() => NewNumberOfCartons, () => Model.NewNumberOfCartons, Model, value); }
 
         public string LocationFrom => Model.LocationFrom;
 
@@ -187,6 +187,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         public bool CanAddPallet
         {
             get => _canAddPallet;
+            set => SetProperty(() => CanAddPallet, ref _canAddPallet, value);
         }
 
         public MovementType Type => Model.Type;
@@ -195,7 +196,9 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         public bool HasUom => Model.UnitOfMeasureSetId != null;
 
-        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures => _unitOfMeasures;
+        public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value); }
+
+        public bool IsUomBasedCase => UnitOfMeasure?.IsCased ?? false;
 
         public bool EnableUnitOfMeasureValidation => Model.UnitOfMeasureSetId != null;
 
@@ -208,12 +211,12 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             set => SetUnitOfMeasure(value).Forget();
         }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
         [RequiredRule(Order = 0)]
-        public WarehouseDto WarehouseTo => Model.WarehouseTo;
+        public WarehouseDto WarehouseTo { get => Model.WarehouseTo; set => SetWarehouseTo(value); }
 
-        public bool IsNotEnoughQtyFromLocation => _isNotEnoughQtyFromLocation;
+        public bool IsNotEnoughQtyFromLocation { get => _isNotEnoughQtyFromLocation; set => SetProperty(() => IsNotEnoughQtyFromLocation, ref _isNotEnoughQtyFromLocation, value); }
 
         public CartonCBMRuleDto SelectedCartonCBMRule
         {
@@ -396,8 +399,62 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
 
         private async Task LoadInventoryLocationAsync(long id)
         {
-            var location = await _inventoryLocationService.LoadById(id, itemId: Model.ItemId, unitOfMeasureId: UnitOfMeasure?.Id);
+            var location = await _inventoryLocationService.LoadById(id, itemId: Model.ItemId, uomId: UnitOfMeasure?.Id);
             SetLocationTo(location);
+        }
+
+        /// <summary>
+        /// The unit is stored first; the stock and move quantities are then converted from the
+        /// previous unit into the new one.
+        /// </summary>
+        private async Task<UomMovementLineItem> SetUnitOfMeasure(UnitOfMeasureDto value)
+        {
+            var oldMeasure = Model.UnitOfMeasure;
+            Model.UnitOfMeasure = value;
+            Model.UnitOfMeasureId = value?.Id;
+            RaisePropertyChanged(() => UnitOfMeasure);
+            RaisePropertyChanged(() => IsUomBasedCase);
+            Validate(() => UnitOfMeasure);
+
+            var result = await ConvertUomAsync(oldMeasure, value);
+            await SetQtyToLocation();
+            return result;
+        }
+
+        /// <summary>
+        /// Stores the rule; when it carries a case unit other than the current one, the row is
+        /// switched to that unit and the conversion result is returned, else null.
+        /// </summary>
+        private async Task<UomMovementLineItem> SetCartonCBMRule(CartonCBMRuleDto value)
+        {
+            Model.CartonCBMRule = value;
+            RaisePropertyChanged(() => SelectedCartonCBMRule);
+
+            if (value?.CaseUnitOfMeasure == null || value.CaseUnitOfMeasure.Id == UnitOfMeasure?.Id)
+            {
+                return null;
+            }
+
+            return await SetUnitOfMeasure(value.CaseUnitOfMeasure);
+        }
+
+        /// <summary>
+        /// Reads the item's quantity on the chosen target location in the row's unit; with no
+        /// location it is 0.
+        /// </summary>
+        private async Task SetQtyToLocation()
+        {
+            if (Location?.Id == null)
+            {
+                Model.QtyOnToLocation = 0;
+            }
+            else
+            {
+                var location = await _inventoryLocationService.LoadById(Location.Id.Value, itemId: Model.ItemId, uomId: UnitOfMeasure?.Id);
+                Model.QtyOnToLocation = location?.QtyOnHand ?? 0;
+            }
+
+            RaisePropertyChanged(() => QtyOnToLocation);
         }
 
         private void OpenLinkedDocument(INameModel model)
@@ -627,7 +684,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
         private async Task<bool> SearchWarehousesByName(SearchFilterModel filter)
         {
             // Searches all warehouses with no sales, purchase or movement restriction.
-            var result = await _warehouseService.Search(filter.GetNameFilter(), onlySales: false, onlyPurchase: false, onlyWarehouseMovement: false);
+            var result = await _warehouseService.Search(filter.GetNameFilter());
 
             if (filter.Skip == 0)
             {

@@ -828,6 +828,30 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             await PrintReplenishmentReportInternal();
         }
 
+        /// <summary>
+        /// Prints the movement history report for the movements just made.
+        /// </summary>
+        private async Task ExportHistoryReport(IList<long> ids)
+        {
+            var reportFilter = new ReportFilter<LocationMovementHistoryFilter>
+            {
+                ObjectFilter = new LocationMovementHistoryFilter { Ids = ids },
+                ReportType = ReportExportType.Pdf
+            };
+
+            var dataSource = await _movementService.BuildMovementHistoryReportDataSource(reportFilter)
+                .ShowLoading(Wait);
+
+            await _reportStreamManager.FillStream(dataSource);
+
+            var report = new MovementsHistoryReport()
+            {
+                DataSource = new MovementsHistoryDataSourceRow[] { dataSource }
+            };
+
+            await PrintHelperEx.PrintReportAsync(report);
+        }
+
         private async Task PrintGroupedReplenishmentReport()
         {
             await PrintReplenishmentReportInternal(true);

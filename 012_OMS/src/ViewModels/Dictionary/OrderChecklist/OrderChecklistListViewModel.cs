@@ -247,14 +247,14 @@ namespace OMS.ViewModels.Dictionary.OrderChecklist
         {
             if(SelectAll)
             {
-                var dialogResult = _messageDialog.ShowQuestionYesNo("Warning", "Do you want to delete all checklists");
-                if (!dialogResult.GetResult())
+                var dialogResult = await _messageDialog.ShowQuestionAsync("Warning", "Do you want to delete all checklists");
+                if (!dialogResult)
                     return;
 
                 var deleteResult = await _orderChecklistService.DeleteAll();
                 if(!deleteResult) return;
 
-                Close(true);
+                NavigationManager.CloseOwnerByViewModel(this, new OMS.View.Core.Models.CloseParameter { Result = true });
                 return;
             }
 

@@ -230,6 +230,36 @@ public partial class PalletEditViewModel: EditViewModel<PalletDto>
         _isNameUnique = await _palletService.NameUniqueAsync(Id, null, Name, Type.Value);
     }
 
+    /// <summary>
+    /// Stores the chosen type, then re-checks the name, since uniqueness is per type.
+    /// </summary>
+    private async Task SetType(FreightPackingType? type)
+    {
+        base.Model.Type = type;
+        RaisePropertyChanged(() => Type);
+        await ValidateNameUniqueAsync();
+        Validate(() => Name);
+        RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// Asks the server for a number built from the linked ship orders, the unit kind's subtype and
+    /// the warehouse, and uses it as the name.
+    /// </summary>
+    private async Task GenerateNumberAsync()
+    {
+        var shipOrderIds = _shipOrders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+        base.Model.Name = await _palletService.GenerateNumberAsync(shipOrderIds, _terms.NumberSubType, Warehouse?.Id);
+        RaisePropertyChanged(() => Name);
+        await ValidateNameUniqueAsync();
+        Validate(() => Name);
+    }
+
+    private async Task PrintLabelAsync()
+    {
+        await _labelPrintProvider.PrintPalletBarcodeLabel(base.Model, Copies > 0 ? Copies : 1);
+    }
+
     private async Task<bool> SearchWarehousesAsync(SearchFilterModel filter)
     {
         WarehouseDto[] array = (await _warehouseService.Search(filter.GetNameFilter())).ToArray();

@@ -76,7 +76,7 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
         protected override async Task<bool> InitializeInternal()
         {
             if (Id.HasValue)
-                Model = await _termsAndConditionsSettingService.GetById(Id.Value);
+                Model = await _termsAndConditionsSettingService.Get(Id.Value);
 
             return await base.InitializeInternal();
         }
@@ -90,12 +90,10 @@ namespace OMS.ViewModels.Dictionary.TermsAndConditionsSettings
             ValidateUnique();
             AsyncHelper.RunSync(async () => await Task.Delay(100));
 
-            if (!await ValidationManager.Validate())
+            if (Validate() != ValidationResult.Success)
                 return false;
 
-            Model.Id = Id == null
-                ? await _termsAndConditionsSettingService.Create(Model)
-                : await _termsAndConditionsSettingService.Update(Model);
+            Model.Id = (await _termsAndConditionsSettingService.Save(Model)).Id;
 
             // Notifies the list screen so it reloads after the save.
             Messenger.Send(EventMessageTypes.TermsAndConditionsSettingUpdate, Model);

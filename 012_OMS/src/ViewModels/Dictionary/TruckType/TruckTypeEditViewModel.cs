@@ -55,7 +55,7 @@ namespace OMS.ViewModels.Dictionary.TruckType
 		protected override async Task<bool> InitializeInternal()
 		{
 			if (Id.HasValue)
-				Model = await _truckTypeService.GetById(Id.Value);
+				Model = await _truckTypeService.Get(Id.Value);
 
 			return await base.InitializeInternal();
 		}
@@ -66,12 +66,12 @@ namespace OMS.ViewModels.Dictionary.TruckType
 			ValidateNameUnique();
 			AsyncHelper.RunSync(async () => await Task.Delay(100));
 
-			if (!await ValidationManager.Validate())
+			if (Validate() != ValidationResult.Success)
 				return false;
 
-            // A null Id means the model is new, so Create is used; either call's returned value is
+            // Save creates a model with a null Id and updates one with an Id; the returned Id is
             // written back to Model.Id.
-            Model.Id = Id == null ? await _truckTypeService.Create(Model) : await _truckTypeService.Update(Model);
+            Model.Id = (await _truckTypeService.Save(Model)).Id;
 
 			return await base.Save(window);
 		}

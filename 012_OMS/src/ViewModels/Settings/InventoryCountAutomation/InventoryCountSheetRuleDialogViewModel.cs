@@ -38,6 +38,7 @@ using Dictionary = OMS.Resources.Dictionary;
 
 namespace OMS.ViewModels.Settings.InventoryCountAutomation
 {
+    using Dictionary = OMS.Resources.Dictionary;
     public partial class InventoryCountSheetRuleDialogViewModel : EditViewModel
     {
         // how many products the value picker loads for an item rule
@@ -310,7 +311,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         public bool HasSelectedValues => SelectedValues?.Count > 0;
 
-        public bool HasUnsavedChanges => _hasUnsavedChanges;
+        public bool HasUnsavedChanges { get => _hasUnsavedChanges; set { if (SetProperty(() => HasUnsavedChanges, ref _hasUnsavedChanges, value)) { RaisePropertyChanged(() => GenerateNowBlockedHint); } } }
 
         public string GenerateNowBlockedHint => HasUnsavedChanges
                                                     ? Dictionary.m_inventoryCountAutomationSaveBeforeGenerating
@@ -377,11 +378,11 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             }
         }
 
-        public ObservableRangeCollection<UserListItemDto> Users => _users;
+        public ObservableRangeCollection<UserListItemDto> Users { get => _users; set => SetProperty(() => Users, ref _users, value); }
 
         public ObservableRangeCollection<SheetRuleValueSelectionViewModel> AvailableValues => _availableValues;
 
-        public ObservableRangeCollection<NameDto> Warehouses => _warehouses;
+        public ObservableRangeCollection<NameDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
         [RequiredRule(Order = 0)]
         public NameDto Warehouse
@@ -593,7 +594,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             }
         }
 
-        public ScheduledRuleCountPreviewDto Preview => _preview;
+        public ScheduledRuleCountPreviewDto Preview { get => _preview; set { if (SetProperty(() => Preview, ref _preview, value)) { RaisePropertyChanged(() => HasPreview); RaisePropertyChanged(() => PreviewFigures); RaisePropertyChanged(() => PreviewStages); RaisePropertyChanged(() => PreviewExplanation); } } }
 
         public bool HasPreview => Preview != null;
 
@@ -692,11 +693,11 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         // the seven tickable days of the rule's active-weekday mask
         public IList<CycleCountActiveWeekday> ActiveWeekdays { get; private set; }
 
-        public ObservableRangeCollection<InventoryCountSheetRuleSkippedDateViewModel> SkippedDates => _skippedDates;
+        public ObservableRangeCollection<InventoryCountSheetRuleSkippedDateViewModel> SkippedDates { get => _skippedDates; set => SetProperty(() => SkippedDates, ref _skippedDates, value); }
 
-        public DateTime? NewSkippedDate => _newSkippedDate;
+        public DateTime? NewSkippedDate { get => _newSkippedDate; set => SetProperty(() => NewSkippedDate, ref _newSkippedDate, value); }
 
-        public string NewSkippedDateReason => _newSkippedDateReason;
+        public string NewSkippedDateReason { get => _newSkippedDateReason; set => SetProperty(() => NewSkippedDateReason, ref _newSkippedDateReason, value); }
 
         public DelegateCommand AddSkippedDateCommand => GetCommand<DelegateCommand>(() => AddSkippedDateCommand, AddSkippedDate, CanAddSkippedDate);
 
@@ -824,6 +825,13 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
         public NameDto TheOneZeroStockLocation
         {
+            // The first stored location is the single one; it shows only when it is among the loaded
+            // LocationOptions.
+            get
+            {
+                var id = _model?.ZeroStockLocations?.OrderBy(x => x.Index).FirstOrDefault()?.InventoryLocationId;
+                return LocationOptions?.FirstOrDefault(x => x.Id == id);
+            }
             set
             {
                 if (_model == null) return;
@@ -864,6 +872,12 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             }
         }
 
+        // the reason the zero-stock choices cannot be saved yet, or null when they are complete
+        public string ZeroStockValidationMessage => _zeroStockValidator.Validate(ZeroStockHandling,
+            ZeroStockLocationScope,
+            _model?.ZeroStockLocations?.Count(x => x.InventoryLocationId != null) ?? 0,
+            _model?.ZeroStockLocations?.Count(x => x.LocationType != null) ?? 0);
+
         public bool HasZeroStockValidationMessage => ZeroStockValidationMessage != null;
 
         // plain-language description of how the generated sheets will be laid out
@@ -873,7 +887,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             canProduceSearchRows: CanProduceSearchRows,
             ZeroStockSearchPlacement,
             NegativeStockPolicy,
-            subjectTense: "this rule selects");
+            whatItHolds: "this rule selects");
 
         /// <summary>
         /// Only CountAtLocation counts zero stock at a location. Every other handling leaves the
@@ -906,13 +920,13 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                                             || CanChooseZeroStockTaskShape
                                             || (UsesItemDefaultLocation && UnknownLocationPolicy == InventoryCountUnknownLocationPolicy.SearchWarehouseWide);
 
-        public ObservableRangeCollection<InventoryCountSheetRuleZeroStockLocationViewModel> ZeroStockLocations => _zeroStockLocations;
+        public ObservableRangeCollection<InventoryCountSheetRuleZeroStockLocationViewModel> ZeroStockLocations { get => _zeroStockLocations; set => SetProperty(() => ZeroStockLocations, ref _zeroStockLocations, value); }
 
-        public ObservableRangeCollection<NameDto> LocationOptions => _locationOptions;
+        public ObservableRangeCollection<NameDto> LocationOptions { get => _locationOptions; set => SetProperty(() => LocationOptions, ref _locationOptions, value); }
 
-        public NameDto NewZeroStockLocation => _newZeroStockLocation;
+        public NameDto NewZeroStockLocation { get => _newZeroStockLocation; set => SetProperty(() => NewZeroStockLocation, ref _newZeroStockLocation, value); }
 
-        public InventoryLocationType? NewZeroStockLocationType => _newZeroStockLocationType;
+        public InventoryLocationType? NewZeroStockLocationType { get => _newZeroStockLocationType; set => SetProperty(() => NewZeroStockLocationType, ref _newZeroStockLocationType, value); }
 
         public DelegateCommand AddZeroStockLocationCommand => GetCommand<DelegateCommand>(() => AddZeroStockLocationCommand, AddZeroStockLocation, CanAddZeroStockLocation);
 
@@ -1041,7 +1055,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 
             // An empty name searches all users. Blocked users are included, so a rule assigned to
             // a blocked user still shows its assignee.
-            var users = await _userService.SearchDtoByName(string.Empty, withBlocked: true, showOnlyEmployeesOrCommissionAgents: true);
+            var users = await _userService.SearchDtoByName(string.Empty, loadInternal: true, onlyActive: false);
             Users = new ObservableRangeCollection<UserListItemDto>(users);
             // AssignedUser is looked up in Users, so it reads null until this list exists.
             RaisePropertyChanged(() => AssignedUser); // the rule's user was already chosen before the users had loaded
@@ -1098,9 +1112,9 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             if (_model == null) return;
 
             _model.WarehouseId = _warehouseDefault.Choose(
-                currentWarehouseId: _model.WarehouseId,
-                securityWarehouseId: _securityManager?.CurrentUser?.WarehouseId,
-                knownWarehouseIds: Warehouses?.Select(x => x.Id));
+                savedWarehouseId: _model.WarehouseId,
+                usersWarehouseId: _securityManager?.CurrentUser?.WarehouseId,
+                availableWarehouseIds: Warehouses?.Select(x => x.Id));
         }
 
         /// <summary>
@@ -1156,7 +1170,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         /// Preview needs a saved rule, the current state of unsaved changes as judged by the gate,
         /// and a complete configuration.
         /// </summary>
-        private bool CanPreview() => _actionGate.CanPreview(saved: _model?.Id != null, _hasUnsavedChanges) && IsConfigurationComplete;
+        private bool CanPreview() => _actionGate.CanPreview(isSaved: _model?.Id != null, _hasUnsavedChanges) && IsConfigurationComplete;
 
         // shared by preview and generate, so the two agree on whether the rule is complete enough to run
         public bool IsConfigurationComplete => ZeroStockValidationMessage == null && ScheduleValidationMessage == null;
@@ -1182,6 +1196,65 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             // Reached when nothing is unsaved or the user chose to discard. The dialog closes with
             // a null result.
             dialog?.DialogContainer.SetResult(null);
+            return true;
+        }
+
+        /// <summary>
+        /// Loads the candidate values of the chosen dimension and keeps the stored picks visible and
+        /// selected. Only the newest load publishes, so a slow load for an earlier dimension or
+        /// warehouse cannot overwrite a later one.
+        /// </summary>
+        private async Task LoadAvailableValuesAsync()
+        {
+            var token = _valueLoadGate.Begin();
+            var loaded = await LoadValuesForDimensionAsync(Dimension);
+            if (!_valueLoadGate.MayPublish(token)) return;
+
+            var stored = _model?.Values ?? new List<NameDto>();
+            var options = _valueOptionsMerge.Merge(loaded, stored);
+            var storedIds = new HashSet<long?>(stored.Select(x => x.Id));
+
+            _valueOptions = new ObservableRangeCollection<NameDto>(options);
+            _availableValues = new ObservableRangeCollection<SheetRuleValueSelectionViewModel>(options.Select(x => new SheetRuleValueSelectionViewModel(x, storedIds.Contains(x.Id))));
+            _selectedValues = new ObservableRangeCollection<NameDto>(options.Where(x => storedIds.Contains(x.Id)));
+            RaisePropertyChanged(() => ValueOptions);
+            RaisePropertyChanged(() => AvailableValues);
+            RaisePropertyChanged(() => SelectedValues);
+            RaiseChipsChanged();
+        }
+
+        // counts what the saved rule would select; only a saved rule has an id to preview
+        private async Task PreviewAsync()
+        {
+            if (_model?.Id == null) return;
+
+            Preview = await _automationService.PreviewSheetRule(_model.Id.Value).ShowLoading(Wait);
+        }
+
+        // runs the saved rule now and reports the outcome of the run
+        private async Task GenerateNowAsync()
+        {
+            if (_model?.Id == null) return;
+
+            var result = await _automationService.GenerateNowSheetRule(_model.Id.Value).ShowLoading(Wait);
+            var failed = result == null || result.Status == InventoryCountRunStatus.Failed;
+            _messageDialog.Show(new InventoryCountAutomationRunDescriber().Describe(result),
+                failed ? MessageType.Error : result.Status != InventoryCountRunStatus.Completed ? MessageType.Warning : MessageType.Success);
+        }
+
+        /// <summary>
+        /// Every missing field is marked first, then the ordered checks run. The chosen values are
+        /// written to the rule, the rule is saved and the dialog closes with it.
+        /// </summary>
+        private async Task<bool> SaveDialogAsync(BaseDialogContent dialog)
+        {
+            if (!MarkEveryMissingField() || !Validate()) return false;
+
+            _model.Values = SelectedValues?.ToList() ?? new List<NameDto>();
+            _model.Id = await _sheetRuleService.SaveSheetRule(_model).ShowLoading(Wait);
+            TakeCleanBaseline();
+
+            dialog?.DialogContainer.SetResult(_model);
             return true;
         }
 
@@ -1248,7 +1321,7 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
         /// Generating needs a saved rule, the current unsaved-changes state as judged by the gate,
         /// and a rule that is not paused.
         /// </summary>
-        private bool CanGenerateNow() => _actionGate.CanGenerate(saved: _model?.Id != null, _hasUnsavedChanges, paused: IsPaused);
+        private bool CanGenerateNow() => _actionGate.CanGenerate(isSaved: _model?.Id != null, _hasUnsavedChanges, isPaused: IsPaused);
 
         private async Task<bool> OpenPreviewListAsync(CycleCountPreviewFigure figure)
         {

@@ -84,6 +84,28 @@ public class NotificationSettingsViewModel : EditViewModel
         return await SaveInternal(() => _reportNotificationSettingService.Save(ReportSettings.Select(x => x.GetModel()).ToList()));
     }
 
+    /// <summary>
+    /// Runs the given save call under the wait indicator and closes the window only when the
+    /// server accepted the save, so a rejected save leaves the user's edits in place.
+    /// </summary>
+    private async Task<bool> SaveInternal(Func<Task<bool>> save)
+    {
+        try
+        {
+            Wait(true);
+
+            if (!await save())
+                return false;
+
+            await NavigationManager.CloseActiveWindow();
+            return true;
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
+
     protected override async Task<bool> InitializeInternal()
     {
         var settings = await _reportNotificationSettingService.List();

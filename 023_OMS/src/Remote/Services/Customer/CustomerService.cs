@@ -348,7 +348,8 @@ namespace OMS.Remote.Services.Customer
                                                                          bool showDisplayName = false,
                                                                          bool withPostCodes = false,
                                                                          bool eCommerceOnly = false,
-                                                                         bool excludeReferrer = false)
+                                                                         bool excludeReferrer = false,
+                                                                         bool byAssign = false)
         {
             // Builds a paged name filter; with showWithInactive false, only active customers are
             // matched.
@@ -367,7 +368,8 @@ namespace OMS.Remote.Services.Customer
                                  SkipIds = skipIds,
                                  WithPostCodes = withPostCodes,
                                  ECommerceOnly = eCommerceOnly,
-                                 ExcludeReferrer = excludeReferrer
+                                 ExcludeReferrer = excludeReferrer,
+                                 ByAssign = byAssign
                              };
 
             IList<CustomerShortDto> result;

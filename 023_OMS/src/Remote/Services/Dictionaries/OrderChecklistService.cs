@@ -84,6 +84,11 @@ namespace OMS.Remote.Services.Dictionaries
 
         public async Task<bool> DeleteById(long parentId) => await _httpClient.Post<IdModel, bool>("DeleteById", new IdModel { Id = parentId });
 
+        /// <summary>
+        /// Deletes every checklist in one request.
+        /// </summary>
+        public async Task<bool> DeleteAll() => await _httpClient.Post<object, bool>("DeleteAll", new { });
+
         public async Task<bool> IsInUse(long id) => await _httpClient.Get<object, bool>("IsInUse", new { id });
     } 
 }

@@ -257,6 +257,16 @@ public partial class PalletOverviewViewModel : BaseViewModel
         return true;
     }
 
+    private async Task ReprintPalletLabelAsync()
+    {
+        await _labelPrintProvider.PrintPalletLabelAsync(_palletId);
+    }
+
+    private async Task ReprintItemLabelAsync()
+    {
+        await _labelPrintProvider.PrintPalletItemLabelAsync(_items);
+    }
+
     #endregion
 
     protected override Task<bool> InitializeInternal()
@@ -268,7 +278,7 @@ public partial class PalletOverviewViewModel : BaseViewModel
 
     private async Task SearchAsync()
     {
-        var result = await _palletService.GetOverview(ScanNumber);
+        var result = await _palletService.LoadOverviewAsync(ScanNumber);
 
         // Clearing happens only after the service call returns, so the previous pallet stays on
         // screen while the lookup runs.

@@ -11,6 +11,14 @@ namespace OMS.ViewModels.Dictionary.SalesRepresentative.Models
     {
         private CarrierDto _carrier;
 
-        public CarrierDto Carrier => _carrier;
+        public CarrierDto Carrier
+        {
+            get => _carrier;
+            set
+            {
+                _carrier = value;
+                RaisePropertyChanged(() => Carrier);
+            }
+        }
     }
 }

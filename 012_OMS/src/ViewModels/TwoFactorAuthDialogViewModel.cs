@@ -16,6 +16,7 @@ namespace OMS.ViewModels
     using OMS.View.Core.UserControls.Base;
     using OMS.ViewModels.Core.Attributes;
     using OMS.ViewModels.Core.Base;
+    using OMS.ViewModels.Core.Helpers;
     using OMS.ViewModels.Core.Navigation;
     using OMS.ViewModels.Core.Validation;
     using OMS.Utils.Helpers.Messenger;
@@ -27,6 +28,7 @@ namespace OMS.ViewModels
         #region Fields
 
         private readonly AuthService _authService;
+        private readonly MessageDialog _messageDialog;
         /// <summary>
         /// The timer is created with a one-second interval to match _timerTickInterval. Each
         /// elapsed event counts the resend waits down by one tick.
@@ -54,10 +56,12 @@ namespace OMS.ViewModels
             NavigationManager navigationManager,
             Messenger messenger,
             ViewParams viewParams,
-            AuthService authService) 
+            AuthService authService,
+            MessageDialog messageDialog) 
             : base(validationManager, viewParams, navigationManager, messenger)
         {
             _authService = authService;
+            _messageDialog = messageDialog;
 
             _timerTickInterval = TimeSpan.FromSeconds(1);
             // After a code is sent, the resend and code entry stay locked for five minutes for
@@ -157,7 +161,7 @@ namespace OMS.ViewModels
         /// </summary>
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            var verifiedUser = await _authService.VerifyNewDevice(_authCode);
+            var verifiedUser = await _authService.CheckCode(_user.Id.Value, _authCode);
 
             if (verifiedUser == null)
             {
@@ -183,7 +187,7 @@ namespace OMS.ViewModels
         {
             if (SelectedMethod == TwoFactorSecurityMethod.Phone)
             {
-                PhoneSent = await _authService.ResendVerificationSms();
+                PhoneSent = await _authService.SendCode(_user.Id.Value, TwoFactorSecurityMethod.Phone);
 
                 if (PhoneSent)
                 {
@@ -194,7 +198,7 @@ namespace OMS.ViewModels
             }
             else
             {
-                EmailSent = await _authService.ResendVerificationEmail();
+                EmailSent = await _authService.SendCode(_user.Id.Value, TwoFactorSecurityMethod.Email);
 
                 if (EmailSent)
                 {
@@ -247,6 +251,11 @@ namespace OMS.ViewModels
             RaisePropertyChanged(() => CanReSendCode);
 
             CheckCanInputCode();
+        }
+
+        private void ShowErrorMessage(string message)
+        {
+            _ = _messageDialog.ShowErrorMessage(message);
         }
 
         private async Task ReSendCode()

@@ -1,5 +1,7 @@
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Threading.Tasks;
+using OMS.Models.Shared.Filter;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
@@ -118,6 +120,34 @@ namespace OMS.ViewModels.Dialogs
         }
 
         private void CancelDialog(BaseDialogContent dialog) => dialog?.DialogContainer.SetResult(null);
+
+        /// <summary>
+        /// Pages reasons of the flagged item's type into the list: the first page replaces it, later
+        /// pages append. Returns whether this page had any rows.
+        /// </summary>
+        private async Task<bool> SearchAttentionNeededReasonsByName(SearchFilterModel filter)
+        {
+            var result = await _attentionNeededReasonService.Search(new AttentionNeededReasonFilter
+            {
+                Name = filter.Search,
+                BusinessObjectType = IdType?.BusinessObjectType,
+                Skip = filter.Skip,
+                Take = filter.Take
+            });
+
+            if (filter.Skip == 0 || AttentionNeededReasons == null)
+            {
+                AttentionNeededReasons = new ObservableRangeCollection<AttentionNeededReasonListItemDto>(result);
+            }
+            else
+            {
+                AttentionNeededReasons.AddRange(result);
+            }
+
+            return result.Any();
+        }
+
+        private bool CanSaveDialog(BaseDialogContent dialog) => SelectedReason?.Id != null;
 
         /// <summary>
         /// async void because the command runs it synchronously; the dialog closes only after the

@@ -81,7 +81,7 @@ public class InvoiceJournalEntryDialogViewModel : EditViewModel
 
     private async Task LoadJournalEntryData()
     {
-        var invoice = await _invoiceService.GetById(_invoiceId.Value);
+        var invoice = await _invoiceService.Get(_invoiceId.Value);
 
         if (invoice == null)
         {
@@ -89,7 +89,7 @@ public class InvoiceJournalEntryDialogViewModel : EditViewModel
         }
 
         _journalEntryGridViewModel = await CreateGridViewModel(
-            invoice.JournalEntryItems.Where(x => x.Type == _journalEntryType),
+            invoice.InvoiceJournalEntryItems.Where(x => x.Type == _journalEntryType),
             "Journal Entry",
             invoice.BillToName);
     }

@@ -99,7 +99,7 @@ namespace OMS.ViewModels.Settings.Notifications
 
 		public NotificationSenderBlockModel Sender { get => _sender; set { _sender = value; RaisePropertyChanged(nameof(Sender)); } }
 
-		public bool IsReadOnly => _isReadOnly;
+		public bool IsReadOnly { get => _isReadOnly; set { _isReadOnly = value; RaisePropertyChanged(nameof(IsReadOnly)); RaisePropertyChanged(nameof(IsEditable)); } }
 
 		public bool IsEditable => !_isReadOnly;
 

@@ -152,6 +152,7 @@ namespace OMS.Domain.Models.Invoice
         public IList<CustomDictionaryOrderValueModel> CustomDictionaries { get; set; }
         public IList<CustomFieldValueModel> CustomFields { get; set; }
         public IList<JournalEntryItemDto> InvoiceJournalEntryItems { get; set; }
+        public string BillToName { get; set; }
         public decimal? ExchangeRate { get; set; }
         public long? ImageId { get; set; }
         public ReceivePaymentModel Payment { get; set; }

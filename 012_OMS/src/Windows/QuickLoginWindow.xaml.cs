@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
+using OMS.Controls;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels;
 using ZXing;
@@ -18,6 +19,9 @@ public partial class QuickLoginWindow
         InitializeComponent();
         Loaded += QuickLoginWindow_Loaded;
         Unloaded += QuickLoginWindow_Unloaded;
+        // A scanner that types the key into the password box starts sign-in through the command.
+        System.ComponentModel.DependencyPropertyDescriptor.FromProperty(BindablePasswordBox.PasswordProperty, typeof(BindablePasswordBox))
+            .AddValueChanged(TbxPasswordbox, (_, _) => InitializationExecutedCommand.Execute(TbxPasswordbox.Password));
     }
 
     private void QuickLoginWindow_Loaded(object sender, RoutedEventArgs e)

@@ -22,6 +22,11 @@ namespace OMS.View.Core.Controls.Dialog
 
         public BaseDialogControl DialogContainer { get; set; }
 
+        /// <summary>
+        /// Raised by the dialog with the text its content took in; view models attach their handlers.
+        /// </summary>
+        public DialogEventCommand InitializationExecutedCommand { get; } = new DialogEventCommand();
+
         public virtual void HandleKeys(object sender, KeyEventArgs e)
         {
         }

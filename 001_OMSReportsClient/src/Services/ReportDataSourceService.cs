@@ -1030,6 +1030,19 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildItemReceiptsDetailExcelReport", filter);
     }
 
+    /// <summary>
+    /// Item receipt detail export; the column visibility flags travel in the order of the grid
+    /// columns so the server can line them up.
+    /// </summary>
+    public async Task<Stream> ExportItemReceiptsDetailReport(ItemReceiptDetailFilter filter, System.Collections.Generic.IEnumerable<bool> columns)
+    {
+        return await _httpClient.PostStream("ExportItemReceiptsDetailReport", new
+        {
+            Filter = filter,
+            Columns = System.Linq.Enumerable.ToList(columns ?? System.Linq.Enumerable.Empty<bool>())
+        });
+    }
+
     public async Task<IList<SltSummaryListItemDto>> Search(SltSummaryReportFilter filter)
     {
         return (await _httpClient.PostList<SltSummaryReportFilter, SltSummaryListItemDto>(
@@ -1153,6 +1166,15 @@ public class ReportDataSourceService :
     public async Task<Stream> BuildQbCustomerExcelReport(QbCustomerReportFilter filter)
     {
         return await _httpClient.PostStream("BuildQbCustomerExcelReport", filter);
+    }
+
+    /// <summary>
+    /// Excel export of the QB customer report for the given rows; the current filter is sent with
+    /// the ids, so an empty id list exports what the filter finds.
+    /// </summary>
+    public async Task<Stream> GetQbCustomerReportExcel(IList<long> ids, QbCustomerReportFilter filter)
+    {
+        return await _httpClient.PostStream("GetQbCustomerReportExcel", new { Ids = ids, Filter = filter });
     }
 
     public Task<Stream> BuildDailyTransactionExcelReport(DailyTransactionFilter filter)
@@ -1952,6 +1974,29 @@ public class ReportDataSourceService :
     public async Task<bool> FixJournalCostCheck(JournalCostCheckFixModel model)
     {
         return await _httpClient.Post<JournalCostCheckFixModel, bool>("FixJournalCostCheck", model);
+    }
+
+    /// <summary>
+    /// The journal cost check fix for customer credits; the server's flag comes back with the ids
+    /// that were sent.
+    /// </summary>
+    public async Task<(bool Success, IList<long> DocumentIds)> FixAccountsForCustomerCredits(IEnumerable<long> ids)
+    {
+        var model = new JournalCostCheckFixModel
+        {
+            DocumentIds = ids.ToList(),
+            EntityType = OMS.Shared.Common.Enums.BusinessObjectType.CustomerCredit
+        };
+
+        return (await FixJournalCostCheck(model), model.DocumentIds);
+    }
+
+    /// <summary>
+    /// The journal orphan clean-up for the given documents.
+    /// </summary>
+    public Task<bool> RemoveOrphanedJournalEntryPosts(IEnumerable<long> ids)
+    {
+        return CleanJournalOrphans(new JournalCostCheckFixModel { DocumentIds = ids.ToList() });
     }
 
     // Orphan cleanup shares the fix model with FixJournalCostCheck. Its result is a plain bool,

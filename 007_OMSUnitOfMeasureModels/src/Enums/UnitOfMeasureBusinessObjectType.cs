@@ -114,6 +114,8 @@ namespace OMS.UnitOfMeasure.Models.Enums
         TransferOrderItem = 76,
         [Description("Transfer")]
         Transfer = 77,
+        [Description("Item Receipt Item")]
+        ItemReceiptItem = 78,
 
         // Read by the code under another name: Pos is the point of sale.
         Pos = PointOfSale,

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using OMS.Schedule.Shipping.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
+using OMS.Models.Shared.Base;
 
 
 namespace OMS.Helpers
@@ -55,6 +56,23 @@ namespace OMS.Helpers
                 state.RoutePickupStage);
 
             return new QuickViewRoutingState(state.RoutePickupTagName, state.RoutePickupTagColor, isInTransit);
+        }
+
+        /// <summary>
+        /// Saves the planned pickup date and shipping zone of the document; false when the plan was
+        /// not saved. A request without a document id saves nothing.
+        /// </summary>
+        public async Task<bool> SaveRoutingPlanningAsync(QuickViewRoutingPlanningRequest request)
+        {
+            if (request?.EntityId == null)
+            {
+                return false;
+            }
+
+            return await _shippingScheduleService.SaveDocumentRoutingPlanning(
+                new IdTypeModel(request.EntityId.Value, request.EntityType),
+                request.PlannedShippingZoneId,
+                request.PlannedShippingDate);
         }
     }
 }

@@ -1710,6 +1710,18 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<CompanySettingsWindow>("Company Settings");
         }
 
+        /// <summary>
+        /// Opens company settings as a dialog on the outgoing e-mail tab, with the row of the given
+        /// document type selected; true when the settings were saved.
+        /// </summary>
+        public bool ShowCompanySettings(BusinessObjectType outgoingEmailDocumentType)
+        {
+            _viewParams["OutgoingEmailDocumentType"] = outgoingEmailDocumentType;
+            var result = NavigationManager.ShowDialogContainer<CompanySettingsWindow>(new View.Core.Models.OpenDialogSettings { Title = "Company Settings" });
+            _viewParams.RemoveParams("OutgoingEmailDocumentType");
+            return result?.Result == true;
+        }
+
         public void ShowCommissionSettings()
         {
             NavigationManager.ShowMdi<CommissionSettingsRulesWindow>("Commission Settings");
@@ -2355,6 +2367,22 @@ namespace OMS.Navigation
                 Title = Resources.Dictionary.t_printPreview
             };
             NavigationManager.ShowDialogContainer<ItemReceiptPrintPreviewControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Print options of a customer credit; the output result is a CustomerCreditPrintTemplateModel.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowCustomerCreditPrintDialog(bool canBePrinted)
+        {
+            var viewModel = DependencyLocatorBase.Initialize<OMS.ViewModels.CustomerCredit.Dialogs.CustomerCreditPrintDialogViewModel>();
+            viewModel.CanBePrinted = canBePrinted;
+
+            return NavigationManager.ShowDialogContainer<CustomerCreditPrintDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Print Customer Credit",
+                    DataContext = viewModel
+                });
         }
 
         public View.Core.Models.DialogResult ShowZoneEditDialog()

@@ -326,6 +326,8 @@ namespace OMS.Validation
             return false;
         }
 
+        public void RemoveErrors(string property) => _state.Remove(property);
+
         public bool CheckErrors(params string[] properties)
         {
             if (!Enabled)

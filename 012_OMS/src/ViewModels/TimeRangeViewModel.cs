@@ -46,6 +46,10 @@ namespace OMS.ViewModels
             // Held weakly so the range does not keep its parent view model alive.
             set => _parentViewModel = new WeakReferenceEx<IBaseViewModel>(value);
         }
+        /// <summary>
+        /// Position of the range in the stored list; 0 is the fixed first line.
+        /// </summary>
+        public int Index { get; set; }
         public bool ValidationEnabled
         {
             get => _validationEnabled;

@@ -265,4 +265,8 @@ public enum AllocationType
     AddIntoExistingPOwithAutomaticCreatePO = 293,
     [Description("Add Into Existing PO And Merge Qty With Automatic Create PO")]
     AddIntoExistingPOAndMergeQtyWithAutomaticCreatePO = 294,
+    OnlyNewPO = CreateNewPO,
+    OnlyReservePO = ReservePO,
+    AvailableAndReserve = AllocateAvailableAndReservePO,
+    AvailableAndCrtNew = AllocateAvailableAndCreateNewPO,
 }

@@ -1084,6 +1084,7 @@ namespace OMS.Shared.Common.Enums
         SALE_ORDER = SaleOrder,
         PURCHASE_ORDER = PurchaseOrder,
         RECEIVE_PAYMENT = ReceivePayment,
+        RecievePayment = ReceivePayment,
         [Description("Invoice Bulk Payment")]
         [Name("Invoice Bulk Payment")]
         InvoiceBulkPayment = 819,
@@ -1111,5 +1112,9 @@ namespace OMS.Shared.Common.Enums
         SaleOrderLineItem = SaleOrderItem,
         [Description("Item Detail")]
         ItemDetail = 827,
+        [Description("Bill Return")]
+        BillReturn = 828,
+        [Description("Crm Brand")]
+        CrmBrand = 829,
     }
 }

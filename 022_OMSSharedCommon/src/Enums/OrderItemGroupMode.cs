@@ -45,4 +45,6 @@ public enum OrderItemGroupMode
     NestingOrderItems = 17,
     [Description("Simple")]
     Simple = 18,
+    [Description("Separated")]
+    Separated = 19,
 }

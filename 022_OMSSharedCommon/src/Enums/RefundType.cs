@@ -55,5 +55,6 @@ namespace OMS.Shared.Common.Enums
         RefundSalesOrderAdjustment = 22,
         [Description("Vendor Credit")]
         VendorCredit = 23,
+        Amex = AmericanExpress,
     }
 }

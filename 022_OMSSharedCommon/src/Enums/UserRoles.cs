@@ -3131,4 +3131,8 @@ public enum UserRoles : long
     OverrideCashPayments = 1000120435,
     [Description("UC100007213")]
     UC100007213 = 1000120436,
+    [Description("Crm View")]
+    CrmView = 1000120437,
+    [Description("Payment Form")]
+    PaymentForm = 1000120438,
 }

@@ -2,6 +2,11 @@ namespace OMS.Shared.Common.Helpers
 {
     public static class NumberHelper
     {
+        /// <summary>
+        /// The suffix NumberGeneratorHelper appends to drop-ship numbers.
+        /// </summary>
+        public const string DropShipPostfix = "-DS";
+
         public static decimal? CheckIfZero(this decimal? value)
         {
             // Zero becomes one so the result can be used as a divisor. Null stays null.

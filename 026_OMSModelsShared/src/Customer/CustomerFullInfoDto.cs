@@ -184,6 +184,21 @@ namespace OMS.Models.Shared.Customer
         /// </summary>
         public string UseCustomerMainSettingsInPdfLabel { get; set; }
         public ShippingScheduleZoneSettingsDto ShippingScheduleSettings { get; set; }
+
+        /// <summary>
+        /// The customer's own ID shown to users.
+        /// </summary>
+        public string CustomerNumber { get; set; }
+
+        /// <summary>
+        /// Ship-to zone chosen for the customer, null when none.
+        /// </summary>
+        public NameDto ShipToZone { get; set; }
+
+        /// <summary>
+        /// True when the customer uses its parent's payment settings.
+        /// </summary>
+        public bool ShareParentCustomerPaymentSettings { get; set; }
         
     }
 }

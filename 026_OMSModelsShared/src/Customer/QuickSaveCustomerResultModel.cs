@@ -7,5 +7,6 @@ namespace OMS.Models.Shared.Customer
     {
         public CustomerShortDto Customer { get; set; }
         public bool NameIsNotUnique { get; set; }
+        public CheckResult Status { get; set; }
     }
 }

@@ -32,6 +32,10 @@ public class CustomerCreditDto : BaseDto, IDiscountableOrder, ITargetNotes, IBra
     IParentOrderItemCustomData, IAltSalesRepRelation, IDocumentTagHeaderDto, IAttentionNeededHeaderDto, IOpenUserTasksDto
 {
     public long? TagId { get; set; }
+    /// <summary>
+    /// Version of the stored credit, sent back with an update.
+    /// </summary>
+    public long Version { get; set; }
     public string? TagName { get; set; }
     public string? TagColor { get; set; }
     public string? TagHighlightColor { get; set; }

@@ -55,6 +55,10 @@ public class CustomerCreditItemDto : BaseDto, IUomObject, IDiscountableItem, ITa
     /// </summary>
     [JsonIgnore]
     public long? ItemId { get; set; }
+    /// <summary>
+    /// Version of the stored line, sent back with an update.
+    /// </summary>
+    public long Version { get; set; }
 
     /// <summary>
     ///     Gets or sets the details of the item.

@@ -11,6 +11,10 @@ namespace OMS.Models.Shared.Filter
     public class PalletFilter : NameFilter
     {
         public long? InventoryLocationId { get; set; }
+        /// <summary>
+        /// Matches the pallet name or its barcode.
+        /// </summary>
+        public string NameOrBarcode { get; set; }
         public long? ItemId { get; set; }
         public long? WarehouseId { get; set; }
         public IList<long> PalletIds { get; set; }

@@ -801,4 +801,44 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Category Label")]
     public string CategoryLabel { get; set; }
+
+    // Read by the invoice quick view (tax and discount columns, group rows), not declared in the first commit.
+    [Description("Show Tax On Transactions")]
+    public bool ShowTaxOnTransactions { get; set; }
+
+    [Description("Show Discount On Transactions")]
+    public bool ShowDiscountOnTransactions { get; set; }
+
+    /// <summary>
+    /// Name of a <see cref="OMS.Shared.Common.Enums.GroupExpandType"/> member: how grouped items are
+    /// shown on orders.
+    /// </summary>
+    [Description("Group Item On Order")]
+    public string GroupItemOnOrder { get; set; }
+
+    // Read by the item receipt quick view, not declared in the first commit.
+    [Description("Show Area")]
+    public bool ShowArea { get; set; }
+
+    // Read by the company settings screen (loading of its lookups), not declared in the first commit.
+    [Description("Default Bank Account Alias Name")]
+    public string DefaultBankAccountAliasName { get; set; }
+
+    [Description("Vendor Type")]
+    public long? VendorTypeId { get; set; }
+
+    [Description("Provisional Folio")]
+    public string ProvisionalFolio { get; set; }
+
+    [Description("Market")]
+    public long? MarketId { get; set; }
+
+    [Description("Notification Main Contact")]
+    public long? NotificationMainContactId { get; set; }
+
+    [Description("Purchase Module Order Email Sender User")]
+    public long? PurchaseModuleOrderEmailSenderUserId { get; set; }
+
+    [Description("Sale Module Order Email Sender User")]
+    public long? SaleModuleOrderEmailSenderUserId { get; set; }
 }

@@ -4,6 +4,8 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.Notification;
 using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.User;
+using OMS.Shared.Common.Enums.Notification;
 using OMS.Shared.Common.DateRange;
 
 namespace OMS.Models.Shared.Warehouse;
@@ -29,6 +31,11 @@ public class WarehouseNotificationSettingsDto : BaseDto
     /// that maps this object.
     /// </summary>
     public IList<WarehouseNotificationSenderSettingDto> NotificationSenderSettings { get; set; }
+
+    /// <summary>
+    /// Mailbox the warehouse notifications are sent from.
+    /// </summary>
+    public AvailableSenderMailboxDto SenderMailbox { get; set; }
 
 
     #region Transfer
@@ -270,6 +277,14 @@ public class WarehouseNotificationSettingsDto : BaseDto
     public bool ShipOrderShippedSendCopyToCustomer { get; set; }
     public bool ShipOrderShippedSignatureProofOfDelivery { get; set; }
     public bool ShipOrderShippedIncludeBol { get; set; }
+
+    /// <summary>
+    /// Sender of shipped order e-mails as stored before the per-event NotificationSenderSettings;
+    /// read when no per-event entry exists.
+    /// </summary>
+    public OutgoingEmailSendFromMode? ShipOrderEmailSendFromMode { get; set; }
+    public long? ShipOrderEmailSendFromUserId { get; set; }
+    public List<string> ShipOrderEmailSendBccEmails { get; set; }
     /// <summary>
     /// Restricts shipped order e-mails to the ranges in ShippedOrdersSendActiveHours.
     /// </summary>
@@ -300,6 +315,11 @@ public class WarehouseNotificationSettingsDto : BaseDto
     public bool NotifySalesRepAfterPayingByLink { get; set; }
     public string NotifySalesRepAfterPayingByLinkContactCardTo { get; set; }
 
+    /// <summary>
+    /// Ids of the users chosen as sales rep recipients.
+    /// </summary>
+    public IList<long?> NotifySalesRepAfterPayingByLinkContactCardToIds { get; set; } = new List<long?>();
+
     [JsonIgnore]
     public long? NotifySalesRepAfterPayingByLinkEmailTemplateId { get; set; }
 
@@ -307,6 +327,11 @@ public class WarehouseNotificationSettingsDto : BaseDto
 
     public bool NotifyUserAfterPayingByLink { get; set; }
     public string NotifyUserAfterPayingByLinkContactCardTo { get; set; }
+
+    /// <summary>
+    /// Ids of the users chosen as user recipients.
+    /// </summary>
+    public IList<long?> NotifyUserAfterPayingByLinkContactCardToIds { get; set; } = new List<long?>();
 
     [JsonIgnore]
     public long? NotifyUserAfterPayingByLinkEmailTemplateId { get; set; }

@@ -126,6 +126,17 @@ public class EditViewModel<T>(IValidationManager validationManager,
         ModelLoaded.Raise(this, EventArgs.Empty);
     }
 
+    /// <summary>
+    /// Screens save their model first and then call this: it closes the window with the model as
+    /// its result.
+    /// </summary>
+    protected override Task<bool> Save(BaseChildControl? window)
+    {
+        NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
+
+        return Task.FromResult(true);
+    }
+
     #region Infrastructure
 
     /// <summary>

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Resources;
+using OMS.Models.Shared.Hubs;
 
 namespace OMS.ViewModels.Core.Base
 {
@@ -46,6 +47,33 @@ namespace OMS.ViewModels.Core.Base
         ) : base(validationManager, viewParams, navigationManager, messenger, attachFilesListViewModel)
         {
             _printService = printService;
+            NotificationService = new QuickViewNotificationService(messenger);
+        }
+
+        /// <summary>
+        /// Follows the shown document's state changes; subscribe with OnEntityProgressChanged as the
+        /// handler.
+        /// </summary>
+        protected QuickViewNotificationService NotificationService { get; }
+
+        /// <summary>
+        /// Handler for NotificationService subscriptions: passes the change on to
+        /// EntityProgressChanged; a deletion counts as a status change.
+        /// </summary>
+        protected Task OnEntityProgressChanged(OrderStateChangedEvent entityDto)
+            => EntityProgressChanged(entityDto, entityDto.Action == OrderUpdateAction.Deleted);
+
+        /// <summary>
+        /// Called when the followed document changed on the server; panels override it to refresh
+        /// what they show.
+        /// </summary>
+        protected virtual Task EntityProgressChanged(OrderStateChangedEvent entityDto, bool statusChanged) => Task.CompletedTask;
+
+        protected override void DestroyInternal()
+        {
+            // The subscription ends with the panel, so no push reaches a destroyed panel.
+            NotificationService.Unsubscribe();
+            base.DestroyInternal();
         }
 
         /// <summary>

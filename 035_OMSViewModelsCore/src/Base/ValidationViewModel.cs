@@ -343,6 +343,15 @@ namespace OMS.ViewModels.Core.Base
         }
 
         /// <summary>
+        /// Removes the validation message shown for the property.
+        /// </summary>
+        protected void RemoveMessage(string propertyName)
+        {
+            ValidationManager.RemoveErrors(propertyName);
+            OnErrorChanged(propertyName);
+        }
+
+        /// <summary>
         /// Мгновенный вызов переключения событий для обновления регулярных выражений
         /// </summary>
         public void RaiseErrorsChanged()

@@ -125,6 +125,28 @@ namespace OMS.ViewModels.Core.Helpers
         /// The same Yes/No question with the caption given first; true when the user answers Yes.
         /// </summary>
         public System.Threading.Tasks.Task<bool> ShowQuestionAsync(string caption, string message) => ShowYesNoQuestion(message, caption);
+
+        /// <summary>
+        /// Asks whether to go on and leave the current form as it is; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ConfirmationOfLeaving()
+        {
+            return System.Threading.Tasks.Task.FromResult(Show("Are you sure you want to leave?", MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+
+        /// <summary>
+        /// Shows a message with the icon of the notification kind: errors and warnings as such,
+        /// success and info as information.
+        /// </summary>
+        public MessageBoxResult Show(string message, OMS.View.Core.Controls.Notification.NotificationType notificationType)
+        {
+            return Show(message, notificationType switch
+            {
+                OMS.View.Core.Controls.Notification.NotificationType.Error => MessageType.Error,
+                OMS.View.Core.Controls.Notification.NotificationType.Warning => MessageType.Warning,
+                _ => MessageType.Info
+            });
+        }
         
         #endregion
         

@@ -69,6 +69,25 @@ public class CompanySettingsProvider
         }
     }
 
+    /// <summary>
+    /// The same cached company settings as Get, under the name several callers use.
+    /// </summary>
+    public Task<CompanySettingsDto> GetCompanySettings() => Get();
+
+    /// <summary>
+    /// The same cached company settings as Get, under the async name some callers use.
+    /// </summary>
+    public Task<CompanySettingsDto> GetCompanySettingsAsync() => Get();
+
+    /// <summary>
+    /// Drops the caches and reads the company settings from the server again.
+    /// </summary>
+    public async Task<CompanySettingsDto> RefreshAsync()
+    {
+        Clean();
+        return await Get();
+    }
+
     public async Task<CompanyInfoSettingDto> LoadCompanyDataByVendor(long? vendorId, BusinessObjectType entityType)
     {
         return await _service.LoadCompanyDataByVendor(vendorId, entityType);

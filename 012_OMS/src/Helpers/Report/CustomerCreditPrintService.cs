@@ -306,6 +306,51 @@ namespace OMS.Helpers.Report
             return await base.SaveReportInternal(afterSaveAction, param, ignoreShowDialog);
         }
 
+        /// <summary>
+        /// Prints one stored credit with the given custom layout, or with the first custom layout of
+        /// the report type when none is given; the built-in report is used when there is no layout.
+        /// Returns true when the given layout could not be loaded, so the caller can warn that the
+        /// template is not valid. Quick print skips the preview. The template parameters have no
+        /// field in the credit report data source, so they do not change the printout.
+        /// </summary>
+        public async Task<bool> PrintCustomerSalesOrder(long? id, long? templateId, ReportTypes reportType,
+            bool printCurrency, PrintTemplateParameters parameters, bool quickPrint)
+        {
+            if (id == null)
+            {
+                return false;
+            }
+
+            var printerSettings = _printerSettingManager.Settings;
+            var selectedPrinter = printerSettings.CustomerCreditPdfPrinter;
+            var dataSources = await _customerCreditReportService.CreateDataSources(new List<long> { id.Value }, printCurrency);
+            await _reportStreamManager.FillStream(dataSources.Select(x => (ICompanyLogo)x).ToList());
+
+            if (dataSources.FirstOrDefault()?.FormBuilderFields?.ShowImageColumn == true)
+            {
+                await _reportStreamManager.FillStream(dataSources.SelectMany(x => x.Items).Select(x => (IItemImage)x).ToList());
+            }
+
+            var layoutId = templateId;
+            if (layoutId == null)
+            {
+                var customReports = await _customReportService.Load(new CustomReportFilter { Type = reportType });
+                layoutId = customReports.FirstOrDefault()?.Id;
+            }
+
+            var layout = layoutId != null ? await _reportSettingsCacheManager.GetById(layoutId, true) : null;
+            var templateNotValid = templateId != null && layout == null;
+
+            var report = layout != null
+                ? ReportCopyHelper.Clone(layout)
+                : new CustomerCreditReport();
+            report.DataSource = dataSources.ToArray();
+            await report.CreateDocumentAsync();
+            PrintHelperEx.QuickPrintReport(report, null, quickPrint, selectedPrinter);
+
+            return templateNotValid;
+        }
+
         public async Task<Stream> CreateCustomerCreditListExcelReport(CustomerCreditReportFilter filter)
         {
             return await _customerCreditReportService.CreateCustomerCreditListExcelReport(filter);

@@ -48,5 +48,29 @@ namespace OMS.ViewModels.AdminVerification
 
             return false;
         }
+
+        /// <summary>
+        /// The administrator check: true at once for an admin user, otherwise the admin
+        /// verification dialog decides.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> RequestVerificationForAdmin() => IsAdmin(null);
+
+        /// <summary>
+        /// True at once when the current user holds the role (Admin when none is given); otherwise
+        /// asks for admin verification.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> IsAdmin(UserRoles? userRoles)
+        {
+            var role = userRoles ?? UserRoles.Admin;
+            if (_securityManager.CurrentUser.Roles?.Contains(role) ?? false)
+            {
+                return System.Threading.Tasks.Task.FromResult(true);
+            }
+
+            _viewParams["Permissions"] = new[] {role};
+
+            var result = _navigationExplorer.ShowAdminVerificationDialog();
+            return System.Threading.Tasks.Task.FromResult(result.Result == true);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using OMS.Shared.Common.Enums;
+using System.Threading.Tasks;
 
 namespace OMS.ViewModels.AdminVerification
 {
@@ -8,5 +9,9 @@ namespace OMS.ViewModels.AdminVerification
     public interface ICheckAdminVerificationManager
     {
         bool CanExport(UserRoles userRoles);
+
+        Task<bool> IsAdmin(UserRoles? userRoles);
+
+        System.Threading.Tasks.Task<bool> RequestVerificationForAdmin();
     }
 }

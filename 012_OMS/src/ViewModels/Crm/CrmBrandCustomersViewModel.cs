@@ -119,18 +119,18 @@ namespace OMS.ViewModels.Crm
         public BrandCustomerPoHistoryListDetailedPanelViewModel BrandCustomerPoHistoryViewModel { get; private set; }
         public bool SelectAll => _selectAll;
         public ObservableCollection<NameDto> SelectedSalesReps => _selectedSalesReps;
-        public IList<long> BrandIds => _brandIds;
+        public IList<long> BrandIds { get => _brandIds; set => SetProperty(() => BrandIds, ref _brandIds, value); }
         
         /// <summary>
         /// Uses the same one-brand rule as CanGetInfo, so the extra panel appears exactly when
         /// those commands are enabled.
         /// </summary>
         public bool ShowAdditionalInfo => BrandIds?.Count == 1;
-        public string BrandName => _brandName;
-        public CrmBrandOverviewInfoDto OverviewInfo => _overviewInfo;
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+        public string BrandName { get => _brandName; set => SetProperty(() => BrandName, ref _brandName, value); }
+        public CrmBrandOverviewInfoDto OverviewInfo { get => _overviewInfo; set => SetProperty(() => OverviewInfo, ref _overviewInfo, value); }
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
         public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
-        public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
+        public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
         public CustomerShortDto SelectedCustomer => _selectedCustomer;
         public DateRange PurchaseDate => _purchaseDate;
         public bool HavePurchased => _havePurchased;
@@ -436,7 +436,7 @@ namespace OMS.ViewModels.Crm
             ParentViewModel.OperationInProgress = true;
             try
             {
-                await _crmBrandService.CrmCustomerRequest(ComposeCustomerToBrands());
+                await _crmBrandService.CreateBrandCustomerRequests(ComposeCustomerToBrands());
             }
             finally
             {
@@ -455,7 +455,7 @@ namespace OMS.ViewModels.Crm
             ParentViewModel.OperationInProgress = true;
             try
             {
-                await _crmBrandService.CrmDeleteCustomerRequest(ComposeCustomerToBrands());
+                await _crmBrandService.DeleteBrandCustomerRequests(ComposeCustomerToBrands());
             }
             finally
             {

@@ -14,7 +14,7 @@ namespace OMS.ViewModels.Crm;
 /// A single brand row. It exposes the DTO counts read-only and records its checked state for the
 /// list's multi-select.
 /// </summary>
-[OMSAuthorize(OMSPermissions.CrmView, false)]
+[OMS.Shared.Common.Attributes.RoleAccess(OMS.Shared.Common.Enums.UserRoles.CrmView)]
 public class CrmBrandItemViewModel : EditViewModel<CrmBrandDto>, ISelectableListItem, IIdModel
 {
   private WeakReferenceEx<CrmBrandsListViewModel> _parentViewModel;

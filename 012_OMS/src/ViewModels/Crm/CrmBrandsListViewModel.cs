@@ -16,7 +16,7 @@ using OMS.ViewModels.Core.Navigation;
 
 namespace OMS.ViewModels.Crm;
 
-[OMSAuthorize(OMSPermissions.CrmView, false)]
+[OMS.Shared.Common.Attributes.RoleAccess(OMS.Shared.Common.Enums.UserRoles.CrmView)]
 public class CrmBrandsListViewModel : ListViewModel<CrmBrandDto, CrmFilter, CrmBrandItemViewModel>
 {
   private readonly NavigationExplorer _explorer;

@@ -25,7 +25,7 @@ namespace OMS.ViewModels.Crm;
 /// The CRM screen host. It owns the filter state, the brands list, the customers panel, the price
 /// sheets and the multi-recipient e-mail panel.
 /// </summary>
-[OMSAuthorize(OMSPermissions.CrmView, false)]
+[OMS.Shared.Common.Attributes.RoleAccess(OMS.Shared.Common.Enums.UserRoles.CrmView)]
 public class CrmViewModel : BaseViewModel
 {
   private CrmTabMenu _selectedTabMenu;
@@ -151,6 +151,16 @@ public class CrmViewModel : BaseViewModel
 
   public CrmBrandsListViewModel BrandsList => _crmBrandsListViewModel;
   public CrmBrandCustomersViewModel BrandCustomers { get; set; }
+
+  private bool _operationInProgress;
+  /// <summary>
+  /// Busy flag set by the child panels while a request to the server runs.
+  /// </summary>
+  public bool OperationInProgress
+  {
+    get => _operationInProgress;
+    set => SetProperty(() => OperationInProgress, ref _operationInProgress, value);
+  }
 
 
   /// <summary>

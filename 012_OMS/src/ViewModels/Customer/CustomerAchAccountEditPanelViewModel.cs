@@ -8,6 +8,8 @@ using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -93,7 +95,7 @@ public class CustomerAchAccountEditPanelViewModel : DetailedPanelViewModel<Custo
 
         // The service call persists the account before the result goes back, and the returned id
         // is written onto the model so the parent receives a saved record.
-        long accountId = await _customerAchAccountService.SaveCustomerAchAccount(model);
+        long accountId = await _customerAchAccountService.Save(model);
         model.Id = accountId;
 
         CustomerAchAccountParamModel result = new()
@@ -101,7 +103,7 @@ public class CustomerAchAccountEditPanelViewModel : DetailedPanelViewModel<Custo
             Model = model
         };
 
-        _viewParams.SetResult(result);
+        ParentViewModel?.UpdateAchAccount(result.Model);
         base.ClosePanel();
     }
 
@@ -110,8 +112,8 @@ public class CustomerAchAccountEditPanelViewModel : DetailedPanelViewModel<Custo
     /// </summary>
     private async void Delete()
     {
-        string addresseDeletingAlert = string.Format(_localizationManager.GetLocalization("v_doYouWantToDeleteAddresse"), _localizationManager.GetLocalization("v_achAccount"));
-        var result = await ViewManager.GetConfirmationAsync(addresseDeletingAlert);
+        string addresseDeletingAlert = string.Format(Resources.Dictionary.v_doYouWantToDeleteAddresse, Resources.Dictionary.v_achAccount);
+        var result = await DependencyLocatorBase.Resolve<MessageDialog>().ShowYesNoQuestion(addresseDeletingAlert);
         if (!result)
         {
             return;
@@ -125,7 +127,7 @@ public class CustomerAchAccountEditPanelViewModel : DetailedPanelViewModel<Custo
             Model = Model
         };
 
-        _viewParams.SetResult(paramModel);
+        ParentViewModel?.DeleteAchAccount(paramModel.Model);
         base.ClosePanel();
     }
 }

@@ -13,6 +13,7 @@ using OMS.Domain.Models.Payment;
 using OMS.Helpers.Security;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Customer;
+using OMS.Domain.Models.Customer;
 using OMS.Models.Shared.Customer.Hold.AccountLock;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Dictionaries.SaleRep;
@@ -557,7 +558,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         InitFilterParams();
         InitCounters();
 
-        await LoadInternalAsync(reconnect: false, showMessage: false);
+        await LoadInternalAsync();
 
         AfterInitAction();
 
@@ -1178,6 +1179,48 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     private bool CanRefund(RefundType type) => SelectedModel != null;
 
     /// <summary>
+    /// Opens the refund (check) dialog for the selected customer with the chosen refund type.
+    /// </summary>
+    private void Refund(RefundType type)
+    {
+        ViewParams["InputParameter"] = new CheckModel
+        {
+            CustomerId = SelectedModel.Id,
+            OwnerName = SelectedModel.CustomerName,
+            Type = type
+        };
+
+        _navigationExplorer.ShowAddCheckDialog();
+    }
+
+    /// <summary>
+    /// Shows what was last sold to the selected customer.
+    /// </summary>
+    private void ShowLastCustomerSold()
+    {
+        var inputQueryParams = new CustomerLastSoldDetailedPanelInputModel
+        {
+            Customer = new CustomerShortDto
+            {
+                Id = SelectedModel.Id,
+                Name = SelectedModel.CustomerName,
+            },
+        };
+        CustomerLastSoldDetailedPanelViewModel.Show(inputQueryParams);
+    }
+
+    private void ShowCustomerQuickView()
+    {
+        // This does nothing when no row has focus.
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        CustomerQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+    }
+
+    /// <summary>
     /// Only selected rows that have an id are included. The invoice inclusion options are passed on
     /// so the statements match the balances shown on this screen.
     /// </summary>
@@ -1494,7 +1537,7 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             };
         }
 
-        _explorer.ShowSaleOrderEdit();
+        _explorer.ShowSaleOrder();
     }
 
     private void PayForInvoice()

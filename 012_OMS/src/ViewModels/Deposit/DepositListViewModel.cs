@@ -36,6 +36,8 @@ using OMS.Shared.Common;
 using DateRange = OMS.Shared.Common.DateRange;
 using OMS.ViewModels.Core.Locators;
 using Path = System.IO.Path;
+using OMS.Models.Shared.Filter.Deposit;
+using OMS.Models.Shared.Item.Filters;
 
 namespace OMS.ViewModels.Deposit
 {
@@ -372,7 +374,7 @@ namespace OMS.ViewModels.Deposit
                     var result = await _service.ReSyncBatch(selectedItems);
                     // An empty FailedSyncErrors is treated as full success; otherwise the returned
                     // error text is shown instead of the success message.
-                    _messageDialog.ShowMessage(string.IsNullOrEmpty(result.FailedSyncErrors)
+                    _messageDialog.ShowMessageWindow(string.IsNullOrEmpty(result.FailedSyncErrors)
                         ? string.Format(Labels.ReSyncSuccessMessage,
                             selectedItems.Count > 1 ? Labels.Deposits : Labels.Deposit.ToLower())
                         : result.FailedSyncErrors);
@@ -395,7 +397,7 @@ namespace OMS.ViewModels.Deposit
             Stream excelStream;
             // The export is built from the current Filter and column options, not from the rows
             // loaded on screen. Both streams are disposed when the block ends.
-            await using (excelStream = await DependencyLocatorBase.DependencyContainer.Resolve<IJavaScriptService>().ExportExcel(Filter, GetColumnOptions(), ListTypeName))
+            await using (excelStream = await _service.CreateDepositsListExcelReport(new DepositReportFilter { ObjectFilter = Filter, ReportType = ReportExportType.Excel, VisibleColumns = GetColumnOptions(), TableKey = ListTypeName }))
             await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
             {
                 await excelStream.CopyToAsync(fileStream, ExportConstants.BufferSize);
@@ -420,6 +422,21 @@ namespace OMS.ViewModels.Deposit
                 }
             }
         }
+
+        /// <summary>
+        /// Opens the selected deposit for editing.
+        /// </summary>
+        private void ShowEditDeposit() => EditModel();
+
+        /// <summary>
+        /// Key of the list's column layout, as registered in InitColumnPicker.
+        /// </summary>
+        private string ListTypeName => "Deposit List";
+
+        /// <summary>
+        /// Keys of the columns currently shown in the list.
+        /// </summary>
+        private List<string> GetColumnOptions() => ColumnSelector.Columns.Where(x => x.Show).Select(x => x.ColumnKey).ToList();
 
         /// <summary>
         /// Search the chart of account by name

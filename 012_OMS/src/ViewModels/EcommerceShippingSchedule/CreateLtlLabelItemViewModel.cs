@@ -126,9 +126,9 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public IList<CarrierDto> Carriers => _carriers;
 
         private string _paymentAccount;
-        public string PaymentAccount => _paymentAccount;
+        public string PaymentAccount { get => _paymentAccount; set => SetProperty(() => PaymentAccount, ref _paymentAccount, value); }
 
-        public bool ConfirmationRequired => _confirmationRequired;
+        public bool ConfirmationRequired { get => _confirmationRequired; set => SetProperty(() => ConfirmationRequired, ref _confirmationRequired, value); }
 
         private bool _confirmationRequired;
 

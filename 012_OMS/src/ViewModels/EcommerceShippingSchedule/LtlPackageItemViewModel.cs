@@ -71,12 +71,14 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public IList<ECommerceShipOrderItemDto> ShipOrderItems
         {
             get => _shipOrderItems;
+            set => SetProperty(() => ShipOrderItems, ref _shipOrderItems, value);
         }
 
         [RequiredRule(ErrorMessage = "Item Missing")]
         public ECommerceShipOrderItemDto SelectedItem
         {
             get => _selectedItem;
+            set => SetProperty(() => SelectedItem, ref _selectedItem, value);
         }
 
         public string QtyWarningMessage
@@ -107,6 +109,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         public decimal? ItemQty
         {
             get => _itemQty;
+            set => SetProperty(() => ItemQty, ref _itemQty, value);
         }
 
         public decimal? TotalItemQty

@@ -84,36 +84,36 @@ public partial class LtlPackageViewModel : ValidationViewModel
     /// returns null once the parent is gone.
     /// </summary>
     public LtlPackageDetailsDetailedPanel ParentViewModel { get => _parentViewModel?.Target; set => _parentViewModel = new WeakReferenceEx<LtlPackageDetailsDetailedPanel>(value); }
-    public ObservableCollection<LtlPackageItemViewModel> ShipOrderItemPackageItems => _shipOrderItemPackageItems;
+    public ObservableCollection<LtlPackageItemViewModel> ShipOrderItemPackageItems { get => _shipOrderItemPackageItems; set => SetProperty(() => ShipOrderItemPackageItems, ref _shipOrderItemPackageItems, value); }
 
-    public ObservableRangeCollection<PackageItemDto> Packages => _packages;
+    public ObservableRangeCollection<PackageItemDto> Packages { get => _packages; set => SetProperty(() => Packages, ref _packages, value); }
 
     #region Package Information
 
-    public NameDto SelectedPackageType => _selectedPackageType;
-    public IList<NameDto> PackageTypes => _packageTypes;
+    public NameDto SelectedPackageType { get => _selectedPackageType; set => SetProperty(() => SelectedPackageType, ref _selectedPackageType, value); }
+    public IList<NameDto> PackageTypes { get => _packageTypes; set => SetProperty(() => PackageTypes, ref _packageTypes, value); }
 
-    public PackageItemDto Package => _package;
+    public PackageItemDto Package { get => _package; set => SetProperty(() => Package, ref _package, value); }
     [RequiredRule(ErrorMessage = "Package Qty Missing")]
-    public int? PackageQty => _packageQty;
-    public decimal? Length => _length;
-    public decimal? Width => _width;
-    public decimal? Height => _height;
+    public int? PackageQty { get => _packageQty; set => SetProperty(() => PackageQty, ref _packageQty, value); }
+    public decimal? Length { get => _length; set => SetProperty(() => Length, ref _length, value); }
+    public decimal? Width { get => _width; set => SetProperty(() => Width, ref _width, value); }
+    public decimal? Height { get => _height; set => SetProperty(() => Height, ref _height, value); }
 
     [ActionRule(Action = nameof(ValidateWeight), ErrorMessage = "Weight Missing", ValidateNullValue = true)]
-    public decimal? WeightLb => _weightLb;
+    public decimal? WeightLb { get => _weightLb; set => SetProperty(() => WeightLb, ref _weightLb, value); }
 
     [ActionRule(Action = nameof(ValidateWeight), ErrorMessage = "Weight Missing", ValidateNullValue = true)]
-    public decimal? WeightOz => _weightOz;
-    public UnitOfMeasureDto PackageWeightUnitOfMeasure => _packageWeightUnitOfMeasure;
-    public UnitOfMeasureDto PackageSizeUnitOfMeasure => _packageSizeUnitOfMeasure;
+    public decimal? WeightOz { get => _weightOz; set => SetProperty(() => WeightOz, ref _weightOz, value); }
+    public UnitOfMeasureDto PackageWeightUnitOfMeasure { get => _packageWeightUnitOfMeasure; set => SetProperty(() => PackageWeightUnitOfMeasure, ref _packageWeightUnitOfMeasure, value); }
+    public UnitOfMeasureDto PackageSizeUnitOfMeasure { get => _packageSizeUnitOfMeasure; set => SetProperty(() => PackageSizeUnitOfMeasure, ref _packageSizeUnitOfMeasure, value); }
 
-    public string CommodityDescription => _commodityDescription;
+    public string CommodityDescription { get => _commodityDescription; set => SetProperty(() => CommodityDescription, ref _commodityDescription, value); }
     /// <summary>
     /// Country of manufacture is limited to 4 characters.
     /// </summary>
     [StringLengthRule(4)]
-    public string CountryOfManufacture => _countryOfManufacture;
+    public string CountryOfManufacture { get => _countryOfManufacture; set => SetProperty(() => CountryOfManufacture, ref _countryOfManufacture, value); }
 
     #endregion
 
@@ -131,7 +131,7 @@ public partial class LtlPackageViewModel : ValidationViewModel
     /// </summary>
     public bool EnablePackageTypes => PackageTypes?.Count > 1;
 
-    public bool ShowCommodityInfo => _showCommodityInfo;
+    public bool ShowCommodityInfo { get => _showCommodityInfo; set => SetProperty(() => ShowCommodityInfo, ref _showCommodityInfo, value); }
 
     public bool IsExpanded { get => _isExpanded; set => SetProperty(() => IsExpanded, ref _isExpanded, value); }
 

@@ -35,6 +35,8 @@ using OMS.Shared.Common.Managers.Barcode;
 using OMS.Remote;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Item.Interfaces;
+using OMS.Remote.Services.Dictionaries;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.Item
 {
@@ -369,7 +371,7 @@ namespace OMS.ViewModels.Item
                     {
                         {"filter", searchFilter},
                         {"search", searchString},
-                        {"skuPrefix", IsSku ? App.Container.GetInstance<ServerConfiguration>().SkuPrefix : ""},
+                        {"skuPrefix", IsSku ? DependencyLocatorBase.DependencyContainer.Resolve<ServerConfiguration>().SkuPrefix : ""},
                         {"Sku", IsSku},
                         {"LookupType", BarcodeLookupType.Item}, 
                         {"ManufacturerPartNumber", ParentViewModel?.ManufacturerPartNumber}
@@ -397,7 +399,7 @@ namespace OMS.ViewModels.Item
                             // occurrence. The cuts apply in sequence to the already shortened
                             // string. For example, "Acme Tools Inc" with cut "Tools" becomes
                             // "Acme".
-                            App.Container.GetInstance<Settings>().AppFlags.FirstOrDefault(x => x.Key == AppFlagKey.OmsItemBrandCoefGenerator)?.Settings.ForEach(x =>
+                            DependencyLocatorBase.DependencyContainer.Resolve<Settings>().AppFlags.FirstOrDefault(x => x.Key == AppFlagKey.OmsItemBrandCoefGenerator)?.Settings.ForEach(x =>
                             {
                                 var indexCut = description.IndexOf(x.Settings.Text, StringComparison.Ordinal);
 
@@ -476,7 +478,7 @@ namespace OMS.ViewModels.Item
                         
                         if (!string.IsNullOrEmpty(result.Image))
                         {
-                            var imageData = await App.Container.GetInstance<HttpClientFactory>().GetClient<OmsRemoteClient>().GetByteArrayAsync(result.Image);
+                            var imageData = await DependencyLocatorBase.DependencyContainer.Resolve<HttpClientFactory>().GetClient<OmsRemoteClient>().GetByteArrayAsync(result.Image);
                             
                             // The stream is disposed when the callback ends, after FromStream has
                             // run.

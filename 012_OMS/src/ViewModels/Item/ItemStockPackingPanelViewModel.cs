@@ -619,7 +619,7 @@ namespace OMS.ViewModels.Item
                                                 BusinessObjectType requestedBusinessObjectType)
         {
             var sltInfos = await GetSlnInfosAsync(newOrders, requestedBusinessObjectType);
-            var sltPairs = sltInfos.MakePairs(x => x.RequestOrderId, x => x);
+            var sltPairs = sltInfos.MakePairs(x => x.RequestOrderId, x => (NameDto)x);
             var vmOrders = baseCollection.ToList();
 
             foreach (var (orderId, slts) in sltPairs)
@@ -1112,9 +1112,9 @@ namespace OMS.ViewModels.Item
             // Expects a loaded item; a null Model or Id throws here.
             var itemId = Model.Item.Id.Value;
 
-            var infoResult = await _itemConsignmentReportService.GetItemSoldQty(new ConsignmentReportFilterModel
+            var infoResult = await _itemConsignmentReportService.GetItemSoldQty(new OMS.Models.Shared.Filter.ConsignmentReport.ConsignmentReportFilterModel
             {
-                ItemIds = new[] { itemId }.ToList()
+                Ids = new[] { itemId }.ToList()
             });
 
             SoldQtys = infoResult != null

@@ -19,5 +19,13 @@ namespace OMS.ViewModels.Item
         public bool IsCustomerFlow { get; set; }
 
         public BusinessObjectType? BusinessObjectType { get; set; }
+
+        public long? OrderItemId { get; set; }
+
+        public System.DateTime? EffectiveDate { get; set; }
+
+        public long? PurchaseOrderId { get; set; }
+
+        public System.DateTime? PurchaseOrderDate { get; set; }
     }
 }

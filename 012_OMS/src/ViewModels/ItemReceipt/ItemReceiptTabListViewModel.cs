@@ -41,6 +41,11 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Navigation;
 using Microsoft.VisualStudio.Threading;
+using OMS.Models.Shared.Filter.Vendor;
+using OMS.Models.Shared.Filter.DynamicDictionary;
+using OMS.Shared.Common.Enums.TransferOrder;
+using OMS.ViewModels.Core.Locators;
+using OMS.Models.Shared;
 
 namespace OMS.ViewModels.ItemReceipt
 {

@@ -92,7 +92,7 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" />'s children need to be shown.
     /// </summary>
-    public bool ShowChildren => _showChildren;
+    public bool ShowChildren { get => _showChildren; set => SetProperty(() => ShowChildren, ref _showChildren, value); }
     
     /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" /> is visible.
@@ -136,12 +136,12 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     /// <summary>
     /// Gets a parent <see cref="PackingItemViewModel" />.
     /// </summary>
-    public Models.Shared.Packing.PackingItemBase ParentPackingItem => Model.ParentPackingItem;
+    public Models.Shared.Packing.PackingItemBase ParentPackingItem { get => Model.ParentPackingItem; set { Model.ParentPackingItem = value; RaisePropertyChanged(() => ParentPackingItem); } }
     /// <summary>
     /// Gets a split quantity.
     /// </summary>
     [LessThanOrEqualsNumericRule(OppositeProperty = nameof(Qty), ErrorMessage = "Lot Qty could not be more than {0:0.#####}")]
-    public decimal? SplitQty => _splitQty;
+    public decimal? SplitQty { get => _splitQty; set => SetProperty(() => SplitQty, ref _splitQty, value); }
 
     /// <summary>
     /// Gets a quantity.
@@ -296,7 +296,7 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" /> must be excluded from freight or not.
     /// </summary>
-    public bool ExcludedFromFreight => _excludedFromFreight;
+    public bool ExcludedFromFreight { get => _excludedFromFreight; set => SetProperty(() => ExcludedFromFreight, ref _excludedFromFreight, value); }
 
     /// <summary>
     /// Sets <see cref="Selected" /> state.

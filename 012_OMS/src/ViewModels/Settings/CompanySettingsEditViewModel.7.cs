@@ -663,7 +663,7 @@ namespace OMS.ViewModels.Settings
 
             await SearchWarehouses(new SearchFilterModel()
             {
-                SearchId = Model.WarehouseId
+                SearchId = Model.DefaultWarehouseId
             });
             await SearchVendorTypeName(new SearchFilterModel()
             {
@@ -671,7 +671,7 @@ namespace OMS.ViewModels.Settings
             });
             await SearchCustomerTypeName(new SearchFilterModel()
             {
-                SearchId = Model.CustomerTypeId
+                SearchId = Model.DefaultCustomerTypeId
             });
             // The chart of accounts is searched by the ProvisionalFolio text.
             await SearchChartOfAccounts(new SearchFilterModel()
@@ -680,7 +680,7 @@ namespace OMS.ViewModels.Settings
             });
             await SearchPaymentTermbyName(new SearchFilterModel()
             {
-                SearchId = Model.PaymentTermId
+                SearchId = Model.DefaultPaymentTermId
             });
             await SearchTaxByName(new SearchFilterModel()
             {
@@ -694,15 +694,15 @@ namespace OMS.ViewModels.Settings
             {
                 SearchId = Model.MarketId
             });
-            await SearchSystemUserAsync(new SearchFilterModel()
+            await SearchUsers(new SearchFilterModel()
             {
                 SearchId = Model.NotificationMainContactId
             });
-            await SearchSystemUserAsync(new SearchFilterModel()
+            await SearchUsers(new SearchFilterModel()
             {
                 SearchId = Model.PurchaseModuleOrderEmailSenderUserId
             });
-            await SearchSystemUserAsync(new SearchFilterModel()
+            await SearchUsers(new SearchFilterModel()
             {
                 SearchId = Model.SaleModuleOrderEmailSenderUserId
             });

@@ -705,7 +705,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
 
             // The landed-cost screen reads its input from ViewParams, so it has to be set before
             // navigating.
-            ViewParams[nameof(LandedCostPanelViewModel.InputParameter)] = new LandedCostInputParameter
+            ViewParams["InputParameter"] = new LandedCostInputParameter
             {
                 SourceOrders = GetSourceOrders(),
                 ShipOrderItems = result.ToList()
@@ -721,7 +721,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         {
             var result = ViewParams.Get<IList<PurchaseOrderItemListItemDto>>("OutputParameter");
 
-            ViewParams[nameof(LandedCostPanelViewModel.InputParameter)] = new LandedCostInputParameter
+            ViewParams["InputParameter"] = new LandedCostInputParameter
             {
                 SourceOrders = GetSourceOrders(),
                 PurchaseItems = result.ToList()
@@ -737,7 +737,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         {
             var result = ViewParams.Get<IList<BillItemListItemDto>>("OutputParameter");
 
-            ViewParams[nameof(LandedCostPanelViewModel.InputParameter)] = new LandedCostInputParameter
+            ViewParams["InputParameter"] = new LandedCostInputParameter
             {
                 SourceOrders = GetSourceOrders(),
                 BillItems = result.ToList()
@@ -752,7 +752,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
         {
             var result = ViewParams.Get<IList<ContainerLoadOrderItemListItemModel>>("OutputParameter");
 
-            ViewParams[nameof(LandedCostPanelViewModel.InputParameter)] = new LandedCostInputParameter
+            ViewParams["InputParameter"] = new LandedCostInputParameter
             {
                 SourceOrders = GetSourceOrders(),
                 ContainerLoadOrderItems = result.ToList()
@@ -767,7 +767,7 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     /// </summary>
     private void AddLandedCost()
     {
-        ViewParams[nameof(LandedCostPanelViewModel.InputParameter)] = new LandedCostInputParameter
+        ViewParams["InputParameter"] = new LandedCostInputParameter
         {
             SourceOrders = GetSourceOrders(),
         };

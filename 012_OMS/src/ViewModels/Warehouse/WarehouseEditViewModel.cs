@@ -32,6 +32,8 @@ using OMS.ViewModels.Core.Attributes;
 using OMS.Attributes;
 using OMS.Shared.Common.Discount.Data.Enums;
 using OMS.Remote.Services;
+using OMS.View.Core.Models;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.Warehouse;
 
@@ -110,7 +112,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	[StringLengthRule(100)]
 	public string Website => Model.Website;
 	public int? Order => Model.Order;	
-	public ObservableRangeCollection<TaxItemDto> TaxItems => _taxItems;
+	public ObservableRangeCollection<TaxItemDto> TaxItems { get => _taxItems; set => SetProperty(() => TaxItems, ref _taxItems, value); }
 	public string MirrorScreenCompanyName => Model.MirrorScreenCompanyName;
 	public TaxItemDto SelectedTaxItem => Model.TaxItem;	
 	public string ReceiptSpecialInstructions => Model.ReceiptSpecialInstructions;
@@ -121,7 +123,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public DiscountType DiscountType => Model.DiscountPriceType;
 	public DateTime? DiscountPriceFrom => Model.DiscountPriceFrom;
 	public DateTime? DiscountPriceTo => Model.DiscountPriceTo;
-	public ObservableRangeCollection<UserListItemDto> Users => _users;
+	public ObservableRangeCollection<UserListItemDto> Users { get => _users; set => SetProperty(() => Users, ref _users, value); }
 	public bool NotifyReadyToShip => Model.NotifyReadyToShip;
 	public bool SupportMessaging => Model.SupportMessaging;
 	public bool CompanySettingsNotifyReadyToShip { get; set; }
@@ -138,11 +140,11 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public bool AutoOpenCashDrawerForCredits => Model.AutoOpenCashDrawerForCredits;
 	public bool AutoOpenCashDrawerForEndOfTheDays => Model.AutoOpenCashDrawerForEndOfTheDays;
 	public bool AutoOpenCashDrawerForPayouts => Model.AutoOpenCashDrawerForPayouts;
-	public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
+	public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 	public WarehouseDto DefaultWarehouseFrom => Model.DefaultWarehouseTransferFrom;
-	public ObservableRangeCollection<WarehouseDto> AllocationWarehouses => _allocationWarehouses;
+	public ObservableRangeCollection<WarehouseDto> AllocationWarehouses { get => _allocationWarehouses; set => SetProperty(() => AllocationWarehouses, ref _allocationWarehouses, value); }
 	public WarehouseDto AllocationWarehouse => Model.AllocationWarehouse;
-	public ObservableRangeCollection<WarehouseDto> DefaultDeliveryWarehouses => _defaultDeliveryWarehouses;
+	public ObservableRangeCollection<WarehouseDto> DefaultDeliveryWarehouses { get => _defaultDeliveryWarehouses; set => SetProperty(() => DefaultDeliveryWarehouses, ref _defaultDeliveryWarehouses, value); }
 	public WarehouseDto DefaultDeliveryWarehouse => Model.DefaultDeliveryWarehouse;
 	public decimal? CashRegisterOpenBalance => Model.CashRegisterOpenBalance;
 	public bool IsWarehouseUidUnique => _isWarehouseUidUnique;
@@ -170,12 +172,12 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 	public bool IsDefaultForAllocation => Model.IsDefaultForAllocation;
 	public bool IgnoreCustomItemTaxCodes => Model.IgnoreCustomItemTaxCodes;
 	public bool VariableTax => Model.VariableTax;
-	public ObservableRangeCollection<VendorListDto> Vendors => _vendors;
+	public ObservableRangeCollection<VendorListDto> Vendors { get => _vendors; set => SetProperty(() => Vendors, ref _vendors, value); }
 	public VendorListDto DropShipVendor => Model.DropShipVendor;
-	public ObservableRangeCollection<NameDto> Zones => _zones;
-	public NameDto ShippingZone => Model.ShippingZone;
+	public ObservableRangeCollection<NameDto> Zones { get => _zones; set => SetProperty(() => Zones, ref _zones, value); }
+	public NameDto ShippingZone { get => Model.ShippingZone; set { Model.ShippingZone = value; RaisePropertyChanged(() => ShippingZone); } }
 	public WarehouseDto DefaultWorkorderTransferToWarehouse => Model.DefaultWorkorderTransferToWarehouse;
-	public ObservableRangeCollection<WarehouseDto> DefaultWorkorderTransferToWarehouses => _defaultWorkorderTransferToWarehouses;
+	public ObservableRangeCollection<WarehouseDto> DefaultWorkorderTransferToWarehouses { get => _defaultWorkorderTransferToWarehouses; set => SetProperty(() => DefaultWorkorderTransferToWarehouses, ref _defaultWorkorderTransferToWarehouses, value); }
 	public bool SplitTransferRequestPerPallet => Model.SplitTransferRequestPerPallet;
 	public WarehouseNotificationSettingsEditViewModel NotificationSettings => _notificationSettings;
 	public WarehouseSafetyStockDigestNotificationSettingsEditViewModel SafetyStockDigestNotificationSettings => _safetyStockDigestNotificationSettings;
@@ -203,42 +205,55 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 		// When no sender mailbox is stored, the first available mailbox whose address equals the
 		// store e-mail is chosen. If none match, it stays null. A duplicate address still gives
 		// only one pick.
-		dto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		_notificationSettings = new WarehouseNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, dto, users);
+		dto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		_notificationSettings = await CreateNotificationSettings<WarehouseNotificationSettingsEditViewModel>(dto, x => x.ParentViewModel = this);
 
 		var warehouseSafetyStockDigestNotificationSettingsDto = await _warehouseService.GetSafetyStockDigestNotificationSettingsAsync(Model.Id);
-		warehouseSafetyStockDigestNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		_safetyStockDigestNotificationSettings = new WarehouseSafetyStockDigestNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, warehouseSafetyStockDigestNotificationSettingsDto, users);
+		warehouseSafetyStockDigestNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		_safetyStockDigestNotificationSettings = await CreateNotificationSettings<WarehouseSafetyStockDigestNotificationSettingsEditViewModel>(warehouseSafetyStockDigestNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var warehouseCustomerOrderUpdatesNotificationSettingsDto = await this._warehouseService.GetCustomerOrderUpdatesNotificationSettingsAsync(Model.Id);
-		warehouseCustomerOrderUpdatesNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		_customerOrderUpdatesNotificationSettings = new WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, warehouseCustomerOrderUpdatesNotificationSettingsDto, users);
+		warehouseCustomerOrderUpdatesNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		_customerOrderUpdatesNotificationSettings = await CreateNotificationSettings<WarehouseCustomerOrderUpdatesNotificationSettingsEditViewModel>(warehouseCustomerOrderUpdatesNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var saleOrderNotificationSettingsDto = await this._warehouseService.GetSaleOrderNotificationSettingsAsync(Model.Id);
-		saleOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		SaleOrderNotificationSettings = new WarehouseSaleOrderNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, saleOrderNotificationSettingsDto, users);
+		saleOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		SaleOrderNotificationSettings = await CreateNotificationSettings<WarehouseSaleOrderNotificationSettingsEditViewModel>(saleOrderNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var itemReceiptNotificationSettingsDto = await this._warehouseService.GetItemReceiptNotificationSettingsAsync(Model.Id);
-		itemReceiptNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		ItemReceiptNotificationSettings = new WarehouseItemReceiptNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, itemReceiptNotificationSettingsDto, users);
+		itemReceiptNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		ItemReceiptNotificationSettings = await CreateNotificationSettings<WarehouseItemReceiptNotificationSettingsEditViewModel>(itemReceiptNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var pickOrderNotificationSettingsDto = await this._warehouseService.GetPickOrderNotificationSettingsAsync(Model.Id);
-		pickOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		PickOrderNotificationSettings = new WarehousePickOrderNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, pickOrderNotificationSettingsDto, users);
+		pickOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		PickOrderNotificationSettings = await CreateNotificationSettings<WarehousePickOrderNotificationSettingsEditViewModel>(pickOrderNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var shipOrderNotificationSettingsDto = await this._warehouseService.GetShipOrderNotificationSettingsAsync(Model.Id);
-		shipOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		ShipOrderNotificationSettings = new WarehouseShipOrderNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, shipOrderNotificationSettingsDto, users);
+		shipOrderNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		ShipOrderNotificationSettings = await CreateNotificationSettings<WarehouseShipOrderNotificationSettingsEditViewModel>(shipOrderNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		var paymentNotificationSettingsDto = await this._warehouseService.GetPaymentNotificationSettingsAsync(Model.Id);
-		paymentNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.Email == Model.Email).FirstOrDefault();
-		PaymentNotificationSettings = new WarehousePaymentNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, paymentNotificationSettingsDto, users);
+		paymentNotificationSettingsDto.SenderMailbox ??= users.Where(x => x.OutboundEmail == Model.Email).FirstOrDefault();
+		PaymentNotificationSettings = await CreateNotificationSettings<WarehousePaymentNotificationSettingsEditViewModel>(paymentNotificationSettingsDto, x => x.ParentViewModel = this);
 
 		// Unlike the groups above, tag settings get no sender mailbox fallback; the fetched dto
 		// goes straight into the child view model.
-		_tagNotificationSettings = new WarehouseTagNotificationSettingsEditViewModel(ValidationManager, ViewParams, NavigationManager, Messenger, await _warehouseService.GetTagNotificationSettingsAsync(Model.Id), users);
+		_tagNotificationSettings = await CreateNotificationSettings<WarehouseTagNotificationSettingsEditViewModel>(await _warehouseService.GetTagNotificationSettingsAsync(Model.Id), x => x.ParentViewModel = this);
 
 		return true;
+	}
+	/// <summary>
+	/// Resolves one notification-settings editor from the container, hands it this parent (the
+	/// editors re-evaluate the parent's commands, also when the model is set) and the fetched
+	/// settings, and initializes it.
+	/// </summary>
+	private async Task<T> CreateNotificationSettings<T>(WarehouseNotificationSettingsDto dto, Action<T> setParent) where T : EditViewModel<WarehouseNotificationSettingsDto>
+	{
+		var viewModel = DependencyLocatorBase.Resolve<T>();
+		setParent(viewModel);
+		viewModel.Model = dto;
+		await viewModel.Initialize();
+		return viewModel;
 	}
 	/// <summary>
 	/// Saving needs the warehouse and every settings group to be valid. A group that was never
@@ -270,7 +285,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 		var id = await _warehouseService.Save(Model);
 		// Navigation back happens right after the warehouse save, while the settings saves below
 		// are still running. The caller gets the id even if a later settings save throws.
-		NavigationManager.NavigateBack(id);
+		NavigationManager.CloseOwnerByViewModel(this, new CloseParameter { Result = id });
 		// Only the general and tag settings are null-checked. The other groups are dereferenced
 		// directly and depend on CanSave having blocked a save until they exist.
 		if (NotificationSettings != null)
@@ -337,7 +352,7 @@ public class WarehouseEditViewModel : EditViewModel<WarehouseDto>
 		if (filter.Skip != 0)
 			return true;
 
-		var dto = await _userService.SearchDtoByName(filter.Search);
+		var dto = await _userService.SearchDtoByName(filter.Search, true);
 		Users = new ObservableRangeCollection<UserListItemDto>(dto);
 		return Users.Any();
 	}

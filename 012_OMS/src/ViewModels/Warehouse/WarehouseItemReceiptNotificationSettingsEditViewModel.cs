@@ -7,6 +7,8 @@ using OMS.Domain.Base;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Contact;
 using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Filter;
+using System.Linq.Expressions;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
@@ -273,7 +275,7 @@ namespace OMS.ViewModels.Warehouse
         {
             // Every user matching an empty filter is loaded, with the Group and Person relations
             // included; each becomes a contact card in a fixed "Default" group.
-            IList<UserModel> list = await CrmService.SearchAsync<UserModel>(new BaseFilter(), new string[2] { "Group", "Person" });
+            IList<UserModel> list = await _userService.Search(new UserFilter { Skip = 0, Take = int.MaxValue });
             _itemReceiptCreatedContactCards = new ObservableCollection<IContactCardShortModel>(list.Select((UserModel x) => new ContactCardShortModel
             {
                 ContactName = x.UserName,
@@ -325,7 +327,7 @@ namespace OMS.ViewModels.Warehouse
             CompanySettingsDto companySettings = await _companySettingsProvider.Get();
             // The Bcc list comes from the company's outgoing-mail row for warehouse item receipts;
             // if no such row exists, every block gets a null Bcc list.
-            OutgoingEmailDocumentSettingDto? docSetting = OutgoingEmailSenderHelper.FindRow<OutgoingEmailDocumentSettingDto>(companySettings.OutgoingEmailDocumentSettings, BusinessObjectType.WarehouseItemReceipt);
+            OutgoingEmailDocumentSettingDto? docSetting = OutgoingEmailSenderHelper.FindRow(companySettings.OutgoingEmailDocumentSettings, BusinessObjectType.WarehouseItemReceipt);
             foreach ((NotificationSenderBlockModel? item, Action<string?> setText) in new[]
             {
                 (ItemReceiptCreatedSender, (Action<string?>)(t => ItemReceiptCreatedSenderHelperText = t)),
@@ -352,6 +354,19 @@ namespace OMS.ViewModels.Warehouse
             {
                 await RefreshSenderHelperTexts();
             }
+        }
+
+        /// <summary>
+        /// Sets a sender block property: the old block's change handler is removed and the new
+        /// block's is added, so validity and helper texts follow the block on screen.
+        /// </summary>
+        private void SetSenderBlock(Expression<Func<NotificationSenderBlockModel?>> property, ref NotificationSenderBlockModel? field, NotificationSenderBlockModel? value)
+        {
+            if (field != null)
+                field.PropertyChanged -= OnSenderBlockChanged;
+            SetProperty(property, ref field, value);
+            if (field != null)
+                field.PropertyChanged += OnSenderBlockChanged;
         }
 
         private void OnSenderBlockChanged(object? sender, PropertyChangedEventArgs e)

@@ -36,6 +36,7 @@ using OMS.Utils;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.Helpers;
+using OMS.View.Core.Extensions;
 
 namespace OMS.ViewModels.Warehouse;
 
@@ -174,7 +175,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
             // The sales rep and user pickers each get their own list of cards built from a
             // separate service call, so selecting in one picker never touches the other's items.
             NotifySalesRepAfterPayingByLinkContactCards = new System.Collections.ObjectModel.ObservableCollection<IContactCardShortModel>(
-                (await _userService.GetUsersByCompany()).Select(x => new ContactCardShortModel
+                (await _userService.Search(new UserFilter { Skip = 0, Take = int.MaxValue })).Select(x => new ContactCardShortModel
                 {
                     ContactName = x.UserName,
                     Email = x.Email,
@@ -184,7 +185,7 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
                 }));
             NotifySalesRepAfterPayingByLinkEmailTemplates = new OMS.Utils.ObservableRangeCollection<EmailTemplateDto>();
             NotifyUserAfterPayingByLinkContactCards = new System.Collections.ObjectModel.ObservableCollection<IContactCardShortModel>(
-                (await _userService.GetUsersByCompany()).Select(x => new ContactCardShortModel
+                (await _userService.Search(new UserFilter { Skip = 0, Take = int.MaxValue })).Select(x => new ContactCardShortModel
                 {
                     ContactName = x.UserName,
                     Email = x.Email,
@@ -234,6 +235,22 @@ public partial class WarehousePaymentNotificationSettingsEditViewModel : EditVie
     {
         Model.NotificationSenderSettings ??= new List<WarehouseNotificationSenderSettingDto>();
         PayByLinkSender?.UpsertInto(Model.NotificationSenderSettings);
+    }
+
+    /// <summary>
+    /// True once this editor or its sender block reported a change after EnablePendingChanges.
+    /// </summary>
+    public bool HasPendingChanges { get; private set; }
+
+    /// <summary>
+    /// Starts pending-change tracking. Called at the end of initialization, so the values loaded
+    /// there do not count as edits.
+    /// </summary>
+    private void EnablePendingChanges()
+    {
+        PropertyChanged += (_, _) => HasPendingChanges = true;
+        if (PayByLinkSender != null)
+            PayByLinkSender.PropertyChanged += (_, _) => HasPendingChanges = true;
     }
 
     private void OnPayByLinkSenderChanged(object? sender, PropertyChangedEventArgs e)

@@ -5,6 +5,7 @@ using OMS.Core.Providers;
 using OMS.Domain.Base;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Filter;
 using OMS.Domain.Models.Contact;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base.Filter;
@@ -218,7 +219,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
                                    BccEmails = Model.ShipOrderEmailSendBccEmails
                                };
 
-        _shipOrderShippedSender = new NotificationSenderBlockModel(shippedSenderSource);
+        _shipOrderShippedSender = new NotificationSenderBlockModel(WarehouseNotificationEvent.ShipOrderWasShipped, shippedSenderSource);
         _shipOrderShippedSender.WeakPropertyChanged.Add(OnShipOrderShippedSenderChanged);
 
         // The mailbox list must be loaded before the helper text is built, since the builder reads
@@ -229,7 +230,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
         _emailTemplates = new ObservableRangeCollection<EmailTemplateDto>();
         _contactCards = new ObservableCollection<IContactCardShortModel>(
-            (await _userService.GetAllActiveUserModels()).Select(x => new ContactCardShortModel
+            (await _userService.Search(new UserFilter { Skip = 0, Take = int.MaxValue })).Select(x => new ContactCardShortModel
             {
                 ContactName = x.UserName,
                 Email = x.Email,
@@ -247,14 +248,15 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
         // Ranges validate only when sending is limited to active hours. The flag is read once
         // here, so later toggles do not update ranges that already exist.
         var validationEnabled = SendEmailForShippedOrdersOnlyInActiveHours;
-        var timeRanges = Model.ShipOrderEmailActiveHours;
+        var timeRanges = Model.ShippedOrdersSendActiveHours;
 
         if (timeRanges is { Count: > 0 })
             foreach (var item in timeRanges)
             {
-                var viewModel = DependencyLocator.Resolve<TimeRangeViewModel>();
+                var viewModel = DependencyLocatorBase.Resolve<TimeRangeViewModel>();
                 viewModel.ParentViewModel = this;
-                viewModel.Model = item; // Purpose: initialize the view model with incoming values
+                viewModel.SetValue(item); // Purpose: initialize the view model with incoming values
+                viewModel.Index = timeRanges.IndexOf(item);
                 await viewModel.Initialize();
 
                 viewModel.ValidationEnabled = validationEnabled;
@@ -272,7 +274,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
         else
         {
             // With no stored ranges, one default range is created so the first line always exists.
-            _shipOrderEmailActiveHoursFirstLine = DependencyLocator.Resolve<TimeRangeViewModel>();
+            _shipOrderEmailActiveHoursFirstLine = DependencyLocatorBase.Resolve<TimeRangeViewModel>();
             _shipOrderEmailActiveHoursFirstLine.ParentViewModel = this;
             _shipOrderEmailActiveHoursFirstLine.InitDefaultValue();
             await _shipOrderEmailActiveHoursFirstLine.Initialize();
@@ -310,7 +312,7 @@ public class WarehouseShipOrderNotificationSettingsEditViewModel : EditViewModel
 
     private async Task AddNewShipOrderEmailInterval()
     {
-        var vm = DependencyLocator.Resolve<TimeRangeViewModel>();
+        var vm = DependencyLocatorBase.Resolve<TimeRangeViewModel>();
         vm.ParentViewModel = this;
         vm.InitDefaultValue();
         await vm.Initialize();

@@ -78,7 +78,7 @@ public class WarehouseTagNotificationSettingsEditViewModel : EditViewModel<Wareh
         if (block.Rules == null)
             block.Rules = new List<TagNotificationRuleDto>();
 
-        var editor = DependencyLocator.Resolve<TagNotificationSettingsEditViewModel>();
+        var editor = DependencyLocatorBase.Resolve<TagNotificationSettingsEditViewModel>();
         editor.Model = block;
         await editor.Load();
         _tagNotificationSettings = editor;

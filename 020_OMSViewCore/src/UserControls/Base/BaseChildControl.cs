@@ -48,6 +48,9 @@ namespace OMS.View.Core.UserControls.Base
             }
         }
 
+        /// <summary>Whether the window hosting this view is the active one.</summary>
+        public bool IsActive => Window.GetWindow(this)?.IsActive == true;
+
         public ICommand CloseWindowCommand
         {
             get => (ICommand)GetValue(CloseWindowCommandProperty);

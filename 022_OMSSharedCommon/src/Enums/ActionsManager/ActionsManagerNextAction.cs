@@ -66,4 +66,18 @@ public enum ActionsManagerNextAction
     SaveAndRefreshSaleOrderAfterEdit = 55,
     CreateDraftPO = 56,
     RefreshSaleOrderAfterEdit = 57,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Pick = 58,
+    MarkPickOrderItemsNotReserved = 59,
+    RePickShipOrderItems = 60,
+    ClosePickOrder = 61,
+    ReprocessPickOrder = 62,
+    RepickPickOrder = 63,
+    Ship = 64,
+    Receive = 65,
+    SaveChanges = 66,
+    ShipOrder = Ship,
+    ReceiveOrder = Receive,
+    SaveAsDraft = SaveDraftOrder,
 }

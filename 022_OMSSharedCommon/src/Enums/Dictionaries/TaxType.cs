@@ -22,4 +22,6 @@ public enum TaxType
     SalesTax = 4,
     [Description("Inventory")]
     Inventory = 5,
+    [Description("Item Tax Code")]
+    ItemTaxCode = 6,
 }

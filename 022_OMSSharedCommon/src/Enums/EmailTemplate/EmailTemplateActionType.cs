@@ -116,4 +116,7 @@ public enum EmailTemplateActionType
     [Description("Attach Pdf Report")]
     [Name("Attach Pdf Report")]
     AttachPdfReport = 83,
+    [Description("On Sales Rep Email")]
+    [Name("On Sales Rep Email")]
+    OnSalesRepEmail = 84,
 }

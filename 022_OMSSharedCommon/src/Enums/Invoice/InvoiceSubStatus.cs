@@ -23,4 +23,6 @@ public enum InvoiceSubStatus
 	// Read by the code, not declared in the first commit: values continue after the highest.
 	[Description("Bill Order")]
 	BillOrder = 3,
+	[Description("Invoice")]
+	Invoice = 4,
 }

@@ -219,5 +219,9 @@ namespace OMS.Shared.Common.Enums.Item
         SalesGroup = 271,
         [Description("Wall Tile")]
         WallTile = 272,
+        [Description("Free Good")]
+        FreeGood = 273,
+        [Description("Item Without Sku")]
+        ItemWithoutSku = 274,
     }
 }

@@ -17,6 +17,25 @@ namespace OMS.Shared.Common.Enums.PickOrder
         [Description("Closed")]
         [StatusColor("#4CAF50")]
         Closed,
-        None
+        None,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Dispatched")]
+        Dispatched = 4,
+        [Description("Draft")]
+        Draft = 5,
+        [Description("In Progress")]
+        InProgress = 6,
+        [Description("Not Started")]
+        NotStarted = 7,
+        [Description("Not Touched")]
+        NotTouched = 8,
+        [Description("Open")]
+        Open = 9,
+        [Description("Pending")]
+        Pending = 10,
+        [Description("Verified")]
+        Verified = 11,
+        InProcess = InProgress,
     }
 }

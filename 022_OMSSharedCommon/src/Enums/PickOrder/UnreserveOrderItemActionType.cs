@@ -47,5 +47,8 @@ namespace OMS.Shared.Common.Enums.PickOrder
         NotReserved = 12,
         [Description("Zero Allocation")]
         ZeroAllocation = 13,
+        [Description("Cancelling")]
+        Cancelling = 14,
+        Unreserving = Unreserve,
     }
 }

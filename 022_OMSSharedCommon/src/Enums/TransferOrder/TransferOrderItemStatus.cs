@@ -31,5 +31,15 @@ public enum TransferOrderItemStatus
 
     [StatusColor("#4CAF50")]
     [Description("Received")]
-    Received = 5
+    Received = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("New")]
+    New = 6,
+    [Description("Item In Advance")]
+    ItemInAdvance = 7,
+    [Description("Order Placed")]
+    OrderPlaced = 8,
+    [Description("Partially Allocated")]
+    PartiallyAllocated = 9,
 }

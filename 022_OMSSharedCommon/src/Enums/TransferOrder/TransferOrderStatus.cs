@@ -59,6 +59,16 @@ public enum TransferOrderStatus
     None = 9,
     [Description("Approved")]
     Approved = 10,
+    [Description("Rejected")]
+    Rejected = 11,
+    [Description("Completed")]
+    Completed = 12,
+    [Description("Open")]
+    Open = 13,
+    [Description("Shipped")]
+    Shipped = 14,
+    [Description("Shipped Partially")]
+    ShippedPartially = 15,
 
     // Read by the code under another name.
     PartiallyReceived = PartiallyInReceived,

@@ -14,5 +14,9 @@ public enum TransferOrderSubStatus
 
     [StatusColor("#F44336")]
     [Description("Check Stock")]
-    CheckStock = 1
+    CheckStock = 1,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Partially Allocated")]
+    PartiallyAllocated = 2,
 }

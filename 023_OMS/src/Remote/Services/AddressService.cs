@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using OMS.Core.Base;
 using OMS.Shared.Common.Models.Address;
@@ -47,5 +49,15 @@ namespace OMS.Remote.Services
                     CustomerAddressId = customerAddressId,
                     ZoneId = zoneId
                 });
+
+        /// <summary>
+        /// All stored addresses of a customer with their location data.
+        /// </summary>
+        public async Task<IList<CustomerAddressLocationDto>> GetCustomerAddresses(long customerId)
+        {
+            var result = await _httpClient.GetList<object, CustomerAddressLocationDto>("GetCustomerAddresses", new { customerId });
+
+            return result.List.ToList();
+        }
     }
 }

@@ -54,5 +54,17 @@ namespace OMS.Remote.Services
                 Ids = itemIds
             });
         }
+
+        /// <summary>
+        /// The default marker style of each given set item, keyed by the set item's id; items
+        /// without one are left out of the reply.
+        /// </summary>
+        public async Task<IList<OMS.Models.Shared.Item.ItemSetItem.ItemSetItemMarkerStyle>> LoadDefaultForSetsMarkerStyle(IList<long> itemIds)
+        {
+            return (await _httpClient.PostList<IdsModel, OMS.Models.Shared.Item.ItemSetItem.ItemSetItemMarkerStyle>(nameof(LoadDefaultForSetsMarkerStyle), new IdsModel()
+            {
+                Ids = itemIds
+            })).List.ToList();
+        }
     }
 }

@@ -80,6 +80,19 @@ namespace OMS.Remote.Services
         /// A null note list is sent as an empty list. With removeOther left true, the server is
         /// told to drop notes on the target that are not in this list.
         /// </summary>
+        /// <summary>
+        /// Saves one order note on the order of the given type and id; the other notes of the order
+        /// are kept.
+        /// </summary>
+        public Task<bool> Save(OrderNoteModel note, long businessObjectType, long entityId)
+        {
+            return SaveForOrder(new TargetNoteModel
+            {
+                Id = entityId,
+                Notes = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel> { note }
+            }, (BusinessObjectType)businessObjectType, removeOther: false);
+        }
+
         public async Task<bool> SaveForOrder(TargetNoteModel model, BusinessObjectType businessObjectType, bool removeOther = true)
         {
             var targetNote = new TargetNotesDto

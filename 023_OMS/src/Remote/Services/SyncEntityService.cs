@@ -33,5 +33,23 @@ namespace OMS.Remote.Services
         {
             return await _httpClient.Post<IList<IdEntityTypeDto>, bool>("ReSync", entities);
         }
+
+        /// <summary>
+        /// Queues the entities for a new sync; the reply tells whether the server accepted them
+        /// and, if not, why.
+        /// </summary>
+        public async Task<OMS.Models.Shared.Base.ErrorResultModel<bool>> ResyncEntities(IList<IdEntityTypeDto> entities)
+        {
+            return await _httpClient.Post<IList<IdEntityTypeDto>, OMS.Models.Shared.Base.ErrorResultModel<bool>>("ResyncEntities", entities);
+        }
+
+        /// <summary>
+        /// Takes the given journals out of the sync queue; the reply tells whether the server
+        /// removed them and, if not, why.
+        /// </summary>
+        public async Task<OMS.Models.Shared.Base.ErrorResultModel<bool>> RemoveJournalsFromQueue(IList<long> ids)
+        {
+            return await _httpClient.Post<OMS.Models.Shared.Base.IdsModel, OMS.Models.Shared.Base.ErrorResultModel<bool>>("RemoveJournalsFromQueue", new OMS.Models.Shared.Base.IdsModel { Ids = ids });
+        }
     }
 }

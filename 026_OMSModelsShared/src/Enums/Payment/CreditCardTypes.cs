@@ -53,4 +53,6 @@ public enum CreditCardTypes
     New = 25,
     [Description("Not Set")]
     NotSet = 26,
+    Amex = AmericanExpress,
+    DiscoverCard = Discover,
 }

@@ -10,4 +10,6 @@ public class ParentCustomerFilter : NameFilter
     public long? ChildCustomerId { get; set; }
 
     public bool SkipInactive { get; set; }
+
+    public bool ChainAvailableOnly { get; set; }
 }

@@ -19,6 +19,11 @@ namespace OMS.Models.Shared.Item.ItemSetItem
 
         public List<NameDescriptionDto>? Categories { get; set; }
 
+        /// <summary>
+        /// The marker style the item falls back to when it carries no dimension of its own.
+        /// </summary>
+        public ItemSetItemMarkerStyle? MarkerStyle { get; set; }
+
         public string? DimensionIdsString { get; set; }
         public string? DimensionNamesString { get; set; }
 

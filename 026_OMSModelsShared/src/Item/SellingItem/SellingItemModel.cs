@@ -37,6 +37,11 @@ namespace OMS.Models.Shared.Item.SellingItem
         public string InternalNote { get; set; }
 
         public decimal InStock { get; set; }
+
+        /// <summary>
+        /// Set on an item picked into an order when its new cost is to be linked to the order's vendor.
+        /// </summary>
+        public bool LinkNewCost { get; set; }
         public decimal AvailableQty { get; set; }
         public decimal PhysicallyInStock { get; set; }
         public decimal BlockedForSaleQty { get; set; }

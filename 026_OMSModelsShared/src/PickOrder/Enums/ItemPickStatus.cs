@@ -41,5 +41,22 @@ public enum ItemPickStatus
     /// Picked (Not in Full)
     /// </summary>
     [Description("Picked (Not in Full)")]
-    PickedNotInFull = 5
+    PickedNotInFull = 5,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    NotPicked = NotReadyToPick,
+    [Description("Not Started")]
+    NotStarted = 6,
+    [Description("Open")]
+    Open = 7,
+    [Description("Paused")]
+    Paused = 8,
+    [Description("Short")]
+    Short = 9,
+    [Description("Green")]
+    Green = 10,
+    FullyPicked = Picked,
+    Partial = PartiallyPicked,
+    Over = OverPicked,
+    Shorted = Short,
 }

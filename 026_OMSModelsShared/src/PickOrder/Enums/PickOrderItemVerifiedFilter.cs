@@ -14,6 +14,9 @@ namespace OMS.Models.Shared.PickOrder.Enums
         Verified = 1,
 
         [Description("Not Verified")]
-        NotVerified = 2
+        NotVerified = 2,
+
+        // Read by the code under another name.
+        Unverified = NotVerified,
     }
 }

@@ -29,5 +29,14 @@ public enum PickOrderSubStatus
     /// After pick and verify, someone assigned for checking 
     /// </summary>
     [Description("In Checking")]
-    InChecking = 4
+    InChecking = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Verified")]
+    Verified = 5,
+    [Description("Delivered")]
+    Delivered = 6,
+    [Description("Pending")]
+    Pending = 7,
+    InProgress = InProcess,
 }

@@ -11,5 +11,8 @@ namespace OMS.Models.Schedule.Common.Enums
 		Completed = 3,
 		// Read by the code, not declared in the first commit: values continue after the highest.
 		Workcenters = 4,
+		Tab1 = Unscheduled,
+		Tab2 = Scheduled,
+		Tab4 = Completed,
 	}
 }

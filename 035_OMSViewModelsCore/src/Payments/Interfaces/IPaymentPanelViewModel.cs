@@ -88,6 +88,11 @@ public interface IPaymentPanelViewModel : IEditViewModelWithPayment
     bool ShowClose { get; set; }
 
     /// <summary>
+    /// Whether the panel offers paying a deposit (set by the invoice quick view for invoices).
+    /// </summary>
+    bool ShowDepositOption { get; set; }
+
+    /// <summary>
     /// When set, this amount is used as the amount due in place of the computed one.
     /// </summary>
     decimal? OverrideDueAmount { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using OMS.Domain.Base;
 using OMS.Models.Shared.Settings.Helpers;
+using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums.Notification;
 
@@ -60,6 +61,32 @@ namespace OMS.ViewModels.Core.Warehouse.Models
                 ? sendFromUserId
                 : null;
         }
+
+        /// <summary>
+        /// Builds the block from the first stored entry of the given rows (taking its event type);
+        /// null when there is no entry.
+        /// </summary>
+        public static NotificationSenderBlockModel? CreateFromNotificationSendersList(IEnumerable<WarehouseNotificationSenderSettingDto>? entries)
+        {
+            var entry = entries?.FirstOrDefault();
+            return entry == null ? null : new NotificationSenderBlockModel(entry.EventType, entry);
+        }
+
+        /// <summary>
+        /// Loads a stored entry into this block, normalized as in the constructor taking an entry.
+        /// </summary>
+        public void FromNotificationSenderSetting(WarehouseNotificationSenderSettingDto entry)
+        {
+            EventType = entry.EventType;
+            SendFromMode = OutgoingEmailSenderHelper.NormalizeSendFromMode(entry.SendFromMode, entry.SendFromUserId);
+            SendFromUserId = SendFromMode == OutgoingEmailSendFromMode.SpecificUserMailAccount
+                ? entry.SendFromUserId
+                : null;
+            BccEmails = new System.Collections.ObjectModel.ObservableCollection<string>(entry.BccEmails ?? new List<string>());
+        }
+
+        /// <summary>Mailboxes the sender can be picked from.</summary>
+        public IEnumerable<AvailableSenderMailboxDto> AvailableMailboxes { get; set; }
 
         /// <summary>Event this block represents.</summary>
         public WarehouseNotificationEvent? EventType { get; set; }

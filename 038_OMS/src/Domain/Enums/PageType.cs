@@ -78,4 +78,5 @@ public enum PageType
     CltAdd = 110,
     TransferOrders = 111,
     ProductionPurchaseNewPO_LC_PI = 112,
+    ReceivableInvoicePaymentTransaction = 113,
 }

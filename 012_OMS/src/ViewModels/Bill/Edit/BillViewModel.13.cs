@@ -539,12 +539,12 @@ namespace OMS.ViewModels.Bill.Edit
 
             if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToPrinder)
             {
-                await PrintReport();
+                await PrintReport(null);
             }
 
             if (actionManagerResult.OutputAction == ActionsManagerNextActionOutput.ToEmail)
             {
-                await EmailReport();
+                await EmailReport(null);
             }
 
             // Sent whenever the save did not fail, including when no save ran.

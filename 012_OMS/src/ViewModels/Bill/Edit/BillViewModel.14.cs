@@ -33,7 +33,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// <param name="listCost">Costs obtained via LINQ service</param>
         protected void UpdateCosts(ItemCostDto listCost)
         {
-            foreach (var x in Items
+            foreach (var x in OrderItems
                 .Where(x =>
                     x.SelectedItem?.Id == listCost.Id
                     && x.Selected))

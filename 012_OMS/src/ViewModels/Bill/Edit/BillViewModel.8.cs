@@ -129,12 +129,12 @@ namespace OMS.ViewModels.Bill.Edit
 
                 if (result.OutputAction == ActionsManagerNextActionOutput.Print)
                 {
-                    await PrintReport();
+                    await PrintReport(null);
                 }
 
                 if (result.OutputAction == ActionsManagerNextActionOutput.Email)
                 {
-                    await EmailReport();
+                    await EmailReport(null);
                 }
 
                 // Sent after the save and output steps, so listeners receive the saved model.

@@ -217,11 +217,24 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
 
     #region Private Methods
 
+    /// <summary>
+    /// The incoming filter takes over the current sort order and direction, as in the other bill
+    /// lists, so a new search from the filter panel keeps the column sort the user chose.
+    /// </summary>
+    public async Task Search(BillFilter filter)
+    {
+        filter.OrderBy = Filter.OrderBy;
+        filter.OrderDirection = Filter.OrderDirection;
+        Filter = filter;
+        RaisePropertiesChanged();
+        await Search(true);
+    }
+
     protected override async Task ActionAfterLoad(bool concat)
     {
         // Only the page just loaded (Skip then Take of the filter) has its sync statuses fetched;
         // with Skip 40 and Take 20, items 40 to 59 are queried.
-        var models = Items.Skip(Filter.Skip).Take(Filter.Take).OfType<ISyncEntityViewModel>().ToList();
+        var models = Items.Skip((int)Filter.Skip).Take((int)Filter.Take).OfType<ISyncEntityViewModel>().ToList();
         await _syncEntityManager.LoadStatuses(models);
     }
 

@@ -488,7 +488,7 @@ namespace OMS.ViewModels.Bill.List
                                         ReferenceNumber = ReferenceNumber,
                                         BookingNumber = BookingNumber,
                                         ContainerNumber = ContainerNumber,
-                                        SubType = SelectedSubType,
+                                        SubType = (BillType)SelectedSubType,
                                         VendorId = SelectedVendor?.Id,
                                         BrandIds = SelectedBrands?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                                         CategoryIds = SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
@@ -516,7 +516,7 @@ namespace OMS.ViewModels.Bill.List
             if (SelectedType != BillTabType.All
                 && SelectedType != BillTabType.Consignment)
             {
-                filter.Statuses = new List<BillType> { SelectedType };
+                filter.Statuses = new List<BillType> { (BillType)SelectedType };
             }
             else
             {

@@ -186,7 +186,7 @@ namespace OMS.ViewModels.Bill.List
         {
             // Only the page just loaded (Skip/Take of the current filter) gets its sync statuses
             // fetched. Rows from earlier pages kept by concatenation are not reloaded.
-            var viewModels = Items.Skip(Filter.Skip).Take(Filter.Take).OfType<ISyncEntityViewModel>().ToList();
+            var viewModels = Items.Skip((int)Filter.Skip).Take((int)Filter.Take).OfType<ISyncEntityViewModel>().ToList();
 
             await _syncEntityManager.LoadStatuses(viewModels);
         }

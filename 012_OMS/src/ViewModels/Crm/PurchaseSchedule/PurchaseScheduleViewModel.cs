@@ -98,6 +98,14 @@ public partial class PurchaseScheduleViewModel : ListViewModel<PurchaseScheduleI
 	/// Called by the settings panel after a save, so the grid shows the new date without running
 	/// the search again. Every row whose Id equals the brand id is updated.
 	/// </summary>
+	/// <summary>
+	/// Opens the cut-off settings panel for the brand of the row (a row's Id is its brand id).
+	/// </summary>
+	private void OpenBrandSettings(PurchaseScheduleItemViewModel item)
+	{
+		BrandSettingsPanelViewModel.Show(item.Id);
+	}
+
 	public void ApplyNextCutOfDate(long brandId, DateTime? nextCutOfDate)
 	{
 		Items.Where(x => x.Id == brandId).ForEach(x => x.NextCutOfDate = nextCutOfDate);
@@ -164,7 +172,7 @@ public partial class PurchaseScheduleViewModel : ListViewModel<PurchaseScheduleI
 		RaisePropertyChanged(nameof(SelectedBrands));
 
 		// Validation is skipped so that clearing always runs a search.
-		await Search(ignoreValidation: true);
+		await Search();
 	}
 
 	protected override IEnumerable<PurchaseScheduleItemViewModel> MapSearchResultToItems(IEnumerable<PurchaseScheduleItemDto> items)

@@ -12,6 +12,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -230,7 +231,7 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
         CustomerAccountLockDto state;
         try
         {
-            state = await _accountLockService.GetState(_customerId);
+            state = await _accountLockService.GetCustomerAccountLock(_customerId);
         }
         catch (Exception ex)
         {
@@ -323,7 +324,7 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
         IList<RelatedAccountDto> relatedAccounts;
         try
         {
-            relatedAccounts = await _accountLockService.GetRelatedCustomerAccounts(_customerId);
+            relatedAccounts = await _accountLockService.GetRelatedAccounts(_customerId);
         }
         catch (Exception ex)
         {
@@ -421,13 +422,13 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
 
         // The reason is trimmed before sending. Selected row ids are sent for every scope,
         // including the origin row under the customer-only scope.
-        var payload = new ApplyAccountLockPayload
+        var payload = new ApplyAccountLockRequest
         {
-            CustomerId = _customerId,
+            OriginCustomerId = _customerId,
             ScopeType = BuildScopeType(),
             LockType = lockType,
             Reason = Reason.Trim(),
-            RelatedAccountIds = RelatedAccounts
+            SelectedCustomerIds = RelatedAccounts
                 .Where(r => r.Selected)
                 .Select(r => r.CustomerId)
                 .ToList()
@@ -446,6 +447,20 @@ public class AccountLockManagementDialogViewModel : DetailedPanelViewModel<Custo
             ValidationMessage = ex.Message;
             ShowError(ex.Message);
         }
+    }
+
+    private void ShowError(string message)
+    {
+        DependencyLocatorBase.Resolve<MessageDialog>().Show(message, MessageType.Error);
+    }
+
+    /// <summary>
+    /// The dialog is shown as a detailed panel, so closing it closes the panel (which raises
+    /// ClosePopup for the owner).
+    /// </summary>
+    private void Close(object sender, DialogResult result)
+    {
+        ClosePanel();
     }
 
     private void ClearValidation()

@@ -184,7 +184,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
 
                 RaisePropertyChanged(() => ContactGroups);
                 // ContactCards is raised too, because it depends on the group collection.
-                RaisePropertyChanged(() => ContactCards);
+                RaisePropertyChanged(() => ContactCardModels);
             }
         }
 
@@ -365,7 +365,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             // defaults.
             if (!Model.Id.HasValue) return; //new customer
 
-            var activeLocks = await _dataProvider.ServiceProvider.AccountLock_GetCustomerActiveLocksAsync(Model.Id.Value);
+            var activeLocks = (await _accountLockService.GetCustomerAccountLock(Model.Id.Value))?.ActiveLocks;
 
             // A null result from the service is treated the same as no active locks.
             _isAccountLocked = activeLocks != null && activeLocks.Count > 0;
@@ -420,8 +420,8 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
                 return;
             }
 
-            var response = await _dataProvider.ServiceProvider.AccountLock_RemoveAsync(Model.Id.Value);
-            if (!response.IsSuccessful)
+            var response = await _accountLockService.RemoveLock(new RemoveAccountLockRequest { AccountLockId = AccountLockPrimary.AccountLockId, CustomerId = Model.Id.Value });
+            if (response == null)
                 return;
 
             await LoadAccountLockSummary();

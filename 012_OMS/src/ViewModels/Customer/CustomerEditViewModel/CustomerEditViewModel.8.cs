@@ -15,6 +15,8 @@ using OMS.Managers.Dictionaries;
 using OMS.Managers.Dictionaries.Base;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Customer.IgnoreDepositTerms;
+using OMS.Models.Shared.Customer.IgnorePastDue;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Dictionaries.EmailTemplate;
 using OMS.Models.Shared.OrderPaymentTerm;
@@ -160,7 +162,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         // _ignorePastDue. The permission check is also the past-due one, so both flags start out
         // equal.
         _ignoreCompanyDepositTerms = Model.IgnorePastDue;
-        _canManageIgnoreCompanyDepositTerms = await _customerActionManageProducer.CanManageCustomerIgnorePastDueAsync();
+        _canManageIgnoreCompanyDepositTerms = (await _customerIgnorePastDueService.GetIgnorePastDueInfo(Id.Value))?.CanManage == true;
     }
 
     /// <summary>
@@ -170,7 +172,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // The current value is passed to the service, and the local flag is inverted only when the
         // call reports success. On failure the displayed state stays as it was.
-        if (await _customerNotifierService.ChangeIgnoreCompanyDepositStateAsync(Id!.Value, _ignoreCompanyDepositTerms))
+        if ((await _customerIgnoreDepositTermsService.SetIgnoreDepositTerms(new SetCustomerIgnoreDepositTermsModel { CustomerId = Id!.Value, IgnoreCompanyDepositTerms = !_ignoreCompanyDepositTerms }))?.Success == true)
         {
             _ignoreCompanyDepositTerms = !_ignoreCompanyDepositTerms;
             RaisePropertyChanged(nameof(IgnoreCompanyDepositTerms));
@@ -208,7 +210,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         }
 
         _ignorePastDue = Model.IgnorePastDue;
-        _canManageIgnorePastDue = await _customerActionManageProducer.CanManageCustomerIgnorePastDueAsync();
+        _canManageIgnorePastDue = (await _customerIgnorePastDueService.GetIgnorePastDueInfo(Id.Value))?.CanManage == true;
     }
 
     /// <summary>
@@ -218,7 +220,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
     {
         // The local flag is flipped only after the service call returns true. A failed call leaves
         // IgnorePastDue and its binding unchanged.
-        if (await _customerNotifierService.ChangeIgnorePastDueStateAsync(Id!.Value, _ignorePastDue))
+        if ((await _customerIgnorePastDueService.SetIgnorePastDue(new SetCustomerIgnorePastDueModel { CustomerId = Id!.Value, IgnorePastDue = !_ignorePastDue }))?.Success == true)
         {
             _ignorePastDue = !_ignorePastDue;
             RaisePropertyChanged(nameof(IgnorePastDue));

@@ -8,6 +8,7 @@ using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Customer.ContactCards;
 using OMS.Domain.Models.Filter;
 using OMS.Managers.Dictionaries;
+using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Customer.Hold.AccountLock;
 using OMS.Models.Shared.Dictionaries.Customer;
@@ -30,6 +31,7 @@ using OMS.UserControls.Customer.Dialogs;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
+using OMS.View.Core.Controls.Notification;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
@@ -305,12 +307,12 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             
             // Everything below reads Model, so the customer has to be loaded before any other step
             // runs.
-            Model = await _customerService.GetQuickViewEntity(((ViewIdParams)param).Id);
+            Model = await _customerService.GetCustomerShortInfo((long)param);
             
             // These two calls start here and are awaited further down, so they run while the tax
             // lookups complete.
             var getSettings = _companySettingsProvider.GetCompanySettings();
-            var getSalesReps = _salesRepresentativeService.Search(new PaginationFilter(), true);
+            var getSalesReps = _salesRepresentativeService.Search(new NameFilter(), true);
             
             #region Payment term
             
@@ -328,7 +330,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             }
             
             async Task GetParentPaymentTerm() {
-                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>((await _paymentTermService.Search(new PaginationFilter())));
+                PaymentTerms = new ObservableRangeCollection<PaymentTermDto>((await _paymentTermService.Search(new SearchFilterModel())));
             }
             #endregion
 
@@ -359,7 +361,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             var settings = await getSettings;
             // GlobalCreditLimit is read with .Value, so this step throws if the company settings
             // carry no global credit limit.
-            _companyCreditLimit = settings.CustomerSettings.GlobalCreditLimit.Value;
+            _companyCreditLimit = settings.CustomerCreditLimit;
             _settings = settings;
             #endregion
             
@@ -375,11 +377,12 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             
             //if there is no phone number => open panel for creating new phone number
             if (Model.InfoList.Count == 0) {
-                CustomerInfoList.Add(new CustomerInformationViewModel(this) {
-                    Model = new CustomerInformationModel {
-                        Type = CustomerInfoType.Phone
-                    }
-                });
+                var phoneInfo = DependencyLocatorBase.DependencyContainer.Resolve<CustomerInformationViewModel>();
+                phoneInfo.ParentViewModel = this;
+                phoneInfo.Model = new CustomerInformationModel {
+                    Type = CustomerInfoType.Phone
+                };
+                CustomerInfoList.Add(phoneInfo);
             }
 
             #endregion
@@ -425,7 +428,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             // even when the save below stops on a validation error or on a declined confirmation.
             await TryApplyShipToZoneToOpenShipOrders();
 
-            var validation = _customerService.ValidateForm(Model);
+            var validation = await _customerService.ValidateForm(Model);
             
             var error = validation.GetErrors<UpdateCustomerErrorCode>().FirstOrDefault();
 
@@ -438,11 +441,7 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
                     // nothing is saved.
                     case UpdateCustomerErrorCode.DuplicateCustomerName:
                         /* Open Panel Search */
-                        this.OpenPanelViewIntoTab(value: new SearchEditPanelViewParams()
-                        {
-                            SearchType = SearchTypeEnum.CustomerSearch,
-                            SearchBy = Model.CompanyName
-                        });
+                        _customerManager.OpenCustomerListByName(Model.CompanyName);
                     break;
                     case UpdateCustomerErrorCode.InvalidCreditLimit:
                     case UpdateCustomerErrorCode.InvalidDueDate:
@@ -582,6 +581,17 @@ namespace OMS.ViewModels.Customer.DetailedPanels {
             RaiseCanExecuteChanged();
         }
         
+        /// <summary>
+        /// The field is set before validating, because both parent checks read
+        /// SelectedParentCustomer; name uniqueness is scoped by the parent, so it is checked again.
+        /// </summary>
+        private async Task SetParentCustomer(ParentCustomerModel value) {
+            _selectedParentCustomer = value;
+            Validate(() => SelectedParentCustomer);
+            RaisePropertyChanged(() => SelectedParentCustomer);
+            await ValidateCustomerNameUnique();
+        }
+
         private async Task LoadCanUpdateParentCustomer() {
             CanUpdateParentCustomer = await _customerService.UserHasPermissionForUpdateParentCustomer();
         }

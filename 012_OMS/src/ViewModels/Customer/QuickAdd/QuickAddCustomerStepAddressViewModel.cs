@@ -121,6 +121,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _enableGoogleAddressSearch;
             }
+            set => SetProperty(() => EnableGoogleAddressSearch, ref _enableGoogleAddressSearch, value);
         }
 
         public bool HideCustomerName
@@ -129,6 +130,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _hideCustomerName;
             }
+            set => SetProperty(() => HideCustomerName, ref _hideCustomerName, value);
         }
 
         public bool CopyAddress
@@ -144,37 +146,38 @@ namespace OMS.ViewModels.Customer.QuickAdd
         /// before the Order 2 rules on city, state, zip and country.
         /// </summary>
         [StringLengthRule(41, Order = 1)]
-        public string Address { get => Model.Address; }
+        public string Address { get => Model.Address; set => SetProperty(() => Address, () => Model.Address, Model, value); }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address2 { get => Model.Address2; }
+        public string Address2 { get => Model.Address2; set => SetProperty(() => Address2, () => Model.Address2, Model, value); }
 
         [StringLengthRule(41, Order = 1)]
-        public string Address3 { get => Model.Address3; }
+        public string Address3 { get => Model.Address3; set => SetProperty(() => Address3, () => Model.Address3, Model, value); }
 
         [StringLengthRule(31, Order = 2)]
-        public string City { get => Model.City; }
+        public string City { get => Model.City; set => SetProperty(() => City, () => Model.City, Model, value); }
 
         [StringLengthRule(21, Order = 2)]
-        public string State { get => Model.State; }
+        public string State { get => Model.State; set => SetProperty(() => State, () => Model.State, Model, value); }
 
         [StringLengthRule(100, Order = 1)]
-        public string Phone { get => Model.Phone; }
+        public string Phone { get => Model.Phone; set => SetProperty(() => Phone, () => Model.Phone, Model, value); }
 
         [StringLengthRule(100, Order = 1)]
         public string Phone2 { get => Model.Phone2; }
 
         [StringLengthRule(13, Order = 2)]
-        public string Zip { get => Model.Zip; }
+        public string Zip { get => Model.Zip; set => SetProperty(() => Zip, () => Model.Zip, Model, value); }
 
         [StringLengthRule(31, Order = 2)]
-        public string Country { get => Model.Country; }
+        public string Country { get => Model.Country; set => SetProperty(() => Country, () => Model.Country, Model, value); }
         public ObservableRangeCollection<NameDto> TruckTypes
         {
             get
             {
                 return _truckTypes;
             }
+            set => SetProperty(() => TruckTypes, ref _truckTypes, value);
         }
 
         public NameDto SelectedTruckType
@@ -183,6 +186,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _selectedTruckType;
             }
+            set => SetProperty(() => SelectedTruckType, ref _selectedTruckType, value);
         }
 
         public ObservableRangeCollection<NameDto> Zones
@@ -191,6 +195,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _zones;
             }
+            set => SetProperty(() => Zones, ref _zones, value);
         }
 
         public NameDto SelectedZone
@@ -199,6 +204,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _selectedZone;
             }
+            set => SetProperty(() => SelectedZone, ref _selectedZone, value);
         }
 
         public string GetAddressLine1()

@@ -124,6 +124,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _isCustomerNameUnique;
             }
+            set => SetProperty(() => IsCustomerNameUnique, ref _isCustomerNameUnique, value);
         }
 
         [RequiredRule(Order = 0)]
@@ -133,6 +134,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return Model.Value;
             }
+            set => SetProperty(() => Value, () => Model.Value, Model, value);
         }
 
         /// <summary>
@@ -141,13 +143,13 @@ namespace OMS.ViewModels.Customer.QuickAdd
         /// </summary>
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(IsCustomerNameRequired))]
         [ServerUniqueRule(Order = 2, IsUniqueProperty = nameof(IsCustomerNameUnique), ErrorMessage = "Name is not unique.")]
-        public string DisplayName { get => Model.DisplayName; }
+        public string DisplayName { get => Model.DisplayName; set => SetProperty(() => DisplayName, () => Model.DisplayName, Model, value); }
 
-        public string MainPhone { get => Model.MainPhone; }
+        public string MainPhone { get => Model.MainPhone; set => SetProperty(() => MainPhone, () => Model.MainPhone, Model, value); }
 
-        public string MobilePhone { get => Model.MobilePhone; }
+        public string MobilePhone { get => Model.MobilePhone; set => SetProperty(() => MobilePhone, () => Model.MobilePhone, Model, value); }
 
-        public string MainEmail { get => Model.MainEmail; }
+        public string MainEmail { get => Model.MainEmail; set => SetProperty(() => MainEmail, () => Model.MainEmail, Model, value); }
 
         public bool IsMainPhoneNumberUnique
         {
@@ -155,6 +157,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _isMainPhoneNumberUnique;
             }
+            set => SetProperty(() => IsMainPhoneNumberUnique, ref _isMainPhoneNumberUnique, value);
         }
 
         public bool IsMobilePhoneNumberUnique
@@ -163,6 +166,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _isMobilePhoneNumberUnique;
             }
+            set => SetProperty(() => IsMobilePhoneNumberUnique, ref _isMobilePhoneNumberUnique, value);
         }
 
         public bool IsEmailUnique
@@ -171,6 +175,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
             {
                 return _isEmailUnique;
             }
+            set => SetProperty(() => IsEmailUnique, ref _isEmailUnique, value);
         }
 
         public async Task ValidateCustomerNameUnique()
@@ -189,7 +194,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 {
                     // Uniqueness is checked within the selected parent customer, or with no parent
                     // when none is selected.
-                    bool isUnique = await _customerService.CustomerNameUnique(displayName: DisplayName, parentId: ParentViewModel.SelectedParentCustomer?.Id);
+                    bool isUnique = await _customerService.CustomerNameUnique(id: null, displayName: DisplayName, parentId: ParentViewModel.SelectedParentCustomer?.Id, isInternalCustomer: false);
                     IsCustomerNameUnique = isUnique;
                 }
             }

@@ -44,6 +44,7 @@ using OMS.Domain.Models.Filter;
 using OMS.Resources;
 using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
+using OMS.Models.Shared.Enums.Customer;
 
 namespace OMS.ViewModels.Customer.QuickAdd
 {
@@ -138,11 +139,11 @@ namespace OMS.ViewModels.Customer.QuickAdd
         public bool CopyDisplayNameFromParentToChildCustomer { get; set; }
         public bool AssociateParentCustomerWithChildInformation { get; set; }
         public bool AssociateChildCustomerWithParentInformation { get; set; }
-        public bool EnableGoogleAddressSearch => _enableGoogleAddressSearch;
+        public bool EnableGoogleAddressSearch { get => _enableGoogleAddressSearch; set => SetProperty(() => EnableGoogleAddressSearch, ref _enableGoogleAddressSearch, value); }
 
         public bool IsFirstStep => _isFirstStep;
         public bool IsLastStep => _isLastStep;
-        public CompanyType CompanyType => _companyType;
+        public CompanyType CompanyType { get => _companyType; set => SetProperty(() => CompanyType, ref _companyType, value); }
 
         public decimal? DiscountPrice { get; set; }
 
@@ -150,11 +151,23 @@ namespace OMS.ViewModels.Customer.QuickAdd
         public bool IsEnabledIfRestricted { get; set; }
         public bool DisableIfRestricted { get; set; }
 
-        public QuickAddCustomerStepViewModel CurrentStep => _currentStep;
+        public QuickAddCustomerStepViewModel CurrentStep
+        {
+            get => _currentStep;
+            set
+            {
+                // The first/last flags follow the step's place in Steps.
+                _isFirstStep = Steps.IndexOf(value) == 0;
+                _isLastStep = Steps.IndexOf(value) == Steps.Count - 1;
+                SetProperty(() => CurrentStep, ref _currentStep, value);
+                RaisePropertyChanged(() => IsFirstStep);
+                RaisePropertyChanged(() => IsLastStep);
+            }
+        }
 
-        public bool CustomerInfoAsCaps => _customerInfoAsCaps;
+        public bool CustomerInfoAsCaps { get => _customerInfoAsCaps; set => SetProperty(() => CustomerInfoAsCaps, ref _customerInfoAsCaps, value); }
 
-        public ObservableRangeCollection<ParentCustomerModel> ParentCustomers => _parentCustomers;
+        public ObservableRangeCollection<ParentCustomerModel> ParentCustomers { get => _parentCustomers; set => SetProperty(() => ParentCustomers, ref _parentCustomers, value); }
 
         [ActionRule(Order = 0, Action = nameof(ValidateMaxLevel), ValidateNullValue = false, ErrorMessageCode = "v_maxInheritanceLevel")]
         public ParentCustomerModel SelectedParentCustomer
@@ -166,10 +179,10 @@ namespace OMS.ViewModels.Customer.QuickAdd
             set => SetParentCustomer(value).Forget();
         }
 
-        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
+        public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
         public CustomerTypeDto SelectedCustomerType => _selectedCustomerType;
 
-        public ObservableRangeCollection<SalesRepresentativeDto> SalesReps => _salesReps;
+        public ObservableRangeCollection<SalesRepresentativeDto> SalesReps { get => _salesReps; set => SetProperty(() => SalesReps, ref _salesReps, value); }
         public SalesRepresentativeDto SelectedSalesRep => _selectedSalesRep;
         public bool AutoPrefillAddressByZipCode { get; set; }
 
@@ -335,12 +348,12 @@ namespace OMS.ViewModels.Customer.QuickAdd
             // Guards against a save being triggered while the window is not the active one.
             if (window.IsActive)
             {
-                var result = await _customerService.QuickCustomerSaveAsync(Steps.Select(x => x.Model).ToList());
+                var result = await _customerService.QuickSaveAsync(Steps.Select(x => x.Model).ToList(), SelectedParentCustomer?.Id, CompanyType, DiscountPrice, DiscountPriceType, SelectedCustomerType?.Id, SelectedSalesRep?.Id);
 
                 // A null result is treated the same as an explicit error.
                 if (result == null || result.Status == CheckResult.Error)
                 {
-                    _messageDialog.Show("s_Error".GetTranslatedString(), "v_SomethingWentWrong".GetTranslatedString(), MessageDialogType.OK);
+                    _messageDialog.Show(OMS.Resources.Dictionary.m_SomethingWentWrong, OMS.Resources.Dictionary.t_Error, MessageBoxButton.OK);
                 }
                 else
                 {
@@ -352,7 +365,8 @@ namespace OMS.ViewModels.Customer.QuickAdd
                     {
                         // A status that is neither Error nor Success hands the returned customer
                         // to the full editor and leaves the quick-add window open.
-                        _navigationExplorer.ShowManageCustomerEditDialog(getCustomerFullInfo: false, dialogParams: new QuickSaveCustomerResultModel { Customer = result.Customer });
+                        ViewParams["Id"] = result.Customer?.Id;
+                        _navigationExplorer.ShowManageCustomerEditDialog();
                     }
                 }
             }
@@ -500,7 +514,7 @@ namespace OMS.ViewModels.Customer.QuickAdd
                 RemoveMessage(nameof(SelectedParentCustomer));
             }
 
-            SetPropertyWithValidation(ref _selectedParentCustomer, value, nameof(SelectedParentCustomer));
+            SetProperty(() => SelectedParentCustomer, ref _selectedParentCustomer, value);
         }
 
         private async Task<bool> SearchParentCustomersByName(SearchFilterModel filter)

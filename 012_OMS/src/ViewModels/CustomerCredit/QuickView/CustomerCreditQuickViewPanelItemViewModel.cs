@@ -77,6 +77,26 @@ public class CustomerCreditQuickViewPanelItemViewModel : EditViewModel<CustomerC
 
     public bool HasAttention => Model.AttentionNeededReason != null;
 
+    /// <summary>
+    /// The line's attention reason with when and by whom it was set; null when the line needs no
+    /// attention.
+    /// </summary>
+    public CustomerCreditQuickViewLineAttentionReason AttentionReason => Model.AttentionNeededReason == null
+        ? null
+        : new CustomerCreditQuickViewLineAttentionReason
+        {
+            Id = Model.AttentionNeededReason.Id,
+            Name = Model.AttentionNeededReason.Name,
+            Description = Model.AttentionNeededReason.Description,
+            AttentionNeededCreatedDate = Model.AttentionNeededCreatedDate,
+            UserName = Model.AttentionNeededUserName,
+        };
+
+    /// <summary>
+    /// Set when the line's data was edited in the panel, so the credit is saved with it.
+    /// </summary>
+    public bool DataChanged { get; set; }
+
     public decimal? DiscountRate => Model.DiscountRate;
 
     public decimal? RestockingFeeRate => Model.RestockingFeeRate;

@@ -47,6 +47,14 @@ using OMS.ViewModels.Core.Navigation;
 using DocumentTagSettings = OMS.Models.Shared.Dictionaries.DocumentTag.DocumentTagSettings;
 using ShippingRouteStatus = OMS.Shared.Common.Enums.ShipOrders.ShippingRouteStatus;
 using OMS.ViewModels.DocumentTags;
+using MireDex.Client.Utils;
+using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Reports;
+using ReportTypes = OMS.Models.Shared.Enums.ReportTypes;
+using OMS.Remote.Services.Reports;
+using OMS.ViewModels.Core.AttachFiles;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Validation;
 
 namespace OMS.ViewModels.CustomerCredit.QuickView
 {
@@ -89,6 +97,60 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
         private string _routePickupStageName;
         private bool _isRouteInTransit;
         private string _routePickupTagColor;
+        private readonly CustomReportService _customReportService;
+
+        #endregion
+
+        #region Constructor
+
+        public CustomerCreditQuickViewPanelViewModel(
+            IValidationManager validationManager,
+            ViewParams viewParams,
+            NavigationManager navigationManager,
+            Messenger messenger,
+            AttachFilesListViewModel attachFilesListViewModel,
+            CustomerCreditPrintService customerCreditPrintService,
+            CustomerCreditService customerCreditService,
+            ZoneService zoneService,
+            CarrierService carrierService,
+            ShippingScheduleService shippingScheduleService,
+            QuickViewRoutingStateLoader quickViewRoutingStateLoader,
+            MessageDialog messageDialog,
+            ITransactionNavigationHelper transactionNavigationHelper,
+            ISendNotificationManager sendNotificationManager,
+            IFormBuilderSettingsManager formBuilderSettingsManager,
+            CompanySettingsProvider companySettingsProvider,
+            DynamicDictionaryService dynamicDictionaryService,
+            CustomReportService customReportService,
+            NavigationExplorer navigationExplorer,
+            DocumentTagService documentTagService,
+            AttentionNeededReasonService attentionNeededReasonService,
+            DocumentTagAttentionController tagAttentionController,
+            DocumentTagAttentionViewModel tagAttention)
+            : base(validationManager, viewParams, navigationManager, messenger, attachFilesListViewModel, customerCreditPrintService)
+        {
+            _customerCreditService = customerCreditService;
+            _zoneService = zoneService;
+            _carrierService = carrierService;
+            _shippingScheduleService = shippingScheduleService;
+            _quickViewRoutingStateLoader = quickViewRoutingStateLoader;
+            _messageDialog = messageDialog;
+            _transactionNavigationHelper = transactionNavigationHelper;
+            _sendNotificationManager = sendNotificationManager;
+            _formBuilderSettingsManager = formBuilderSettingsManager;
+            _companySettingsProvider = companySettingsProvider;
+            _dynamicDictionaryService = dynamicDictionaryService;
+            _customerCreditPrintService = customerCreditPrintService;
+            _customReportService = customReportService;
+            _navigationExplorer = navigationExplorer;
+            _documentTagService = documentTagService;
+            _attentionNeededReasonService = attentionNeededReasonService;
+            _tagAttentionController = tagAttentionController;
+            TagAttention = tagAttention;
+            // The tag and attention block works on the shown credit; a change there refreshes the
+            // attention summary of the panel.
+            TagAttention.Initialize(() => Model, BusinessObjectType.CustomerCredit, () => RaisePropertyChanged(() => HasAnyAttention), Wait);
+        }
 
         #endregion
 
@@ -360,14 +422,14 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
 
         private async Task LoadRoutingState(long entityId)
         {
-            var state = await _quickViewRoutingStateLoader.LoadAsync(
+            var state = await _quickViewRoutingStateLoader.Load(
                 BusinessObjectType.CustomerCreditOrder,
                 entityId);
 
             // Backing fields are set directly and the notifications are raised afterwards, so
             // RouteStatusForDisplay, which derives from IsRouteInTransit, is refreshed as well.
-            _routePickupStageName = state.StageName;
-            _routePickupTagColor = state.Color;
+            _routePickupStageName = state.TagName;
+            _routePickupTagColor = state.TagColor;
             _isRouteInTransit = state.IsRouteInTransit;
             RaisePropertyChanged(() => RoutePickupStageName);
             RaisePropertyChanged(() => RoutePickupTagColor);
@@ -385,7 +447,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
 
             ReadQuickViewSetting("CustomerCredit");
 
-            var companySettingsDto = await _companySettingsProvider.GetSettings();
+            var companySettingsDto = await _companySettingsProvider.Get();
 
             var formBuilderSettingsTask =
                 _formBuilderSettingsManager.GetSettings(FormBuilderType.RetailOrder, entityId);
@@ -396,7 +458,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
 
             // Settings and credit loads are started together and then awaited, so they run in
             // parallel. ShowTax is read as soon as the component settings arrive.
-            var loadTask = _customerCreditService.Load(entityId);
+            var loadTask = _customerCreditService.Get(entityId);
             var customerCreditLoadTask = LoadCustomerCredit(loadTask);
             var creditOrderLoadTask = LoadCreditOrder();
 
@@ -407,7 +469,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
             await Task.WhenAll(loadTask, customerCreditLoadTask, creditOrderLoadTask);
 
             // A missing company, core or general settings object turns tags off.
-            _enableCustomerCreditTags = companySettingsDto?.GetCore()?.General?.EnableCustomerCreditTags ?? false;
+            _enableCustomerCreditTags = companySettingsDto?.EnableCustomerCreditTags ?? false;
             var formBuilderSettings = await formBuilderSettingsTask;
 
             var (unitPerCaseFieldSetting, numberOfCasesFieldSetting, discountFieldSetting, restockingFeeFieldSetting) =
@@ -431,12 +493,12 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
             {
                 // Tags already on the credit are sent to the lookup, and only non-terminal tags
                 // are suggested.
-                var tagIds = Model?.Tags?.Select(x => x.Id).ToList() ?? new List<long>();
+                var tagIds = Model?.TagId is long tagId ? new List<long> { tagId } : new List<long>();
                 var tagSuggestions = await _documentTagService.FindSettingsTags(DocumentTagSettings.NotTerminal(BusinessObjectType.CustomerCredit, tagIds));
                 _tagSuggestions = new ObservableRangeCollection<DocumentTagDto>(tagSuggestions);
-                var reasonSuggestions = await _attentionNeededReasonService.Search(new ActiveInfoFilter());
+                var reasonSuggestions = await _attentionNeededReasonService.Search(new AttentionNeededReasonFilter());
                 _attentionNeededReasonSuggestions = new ObservableRangeCollection<AttentionNeededReasonListItemDto>(reasonSuggestions);
-                TagAttention.Reset();
+                TagAttention.PopulateInlineAssignmentSelections();
             }
 
             // The subscription and routing state come last so progress events find the model
@@ -573,6 +635,126 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
 
         protected override IList<CustomerCreditItemModel> ReportItems => Model?.OrderItems;
 
+        #region Load
+
+        /// <summary>
+        /// Shows the loaded credit: its lines become the panel's line view models, numbered from 1,
+        /// the editable values are kept as the saved snapshot and the attachments point at it.
+        /// </summary>
+        private async Task LoadCustomerCredit(Task<CustomerCreditModel> loadTask)
+        {
+            var customerCredit = await loadTask;
+            Model = customerCredit;
+
+            var items = new ObservableRangeCollection<CustomerCreditQuickViewPanelItemViewModel>();
+            var lineNumber = 0;
+            foreach (var itemModel in customerCredit?.OrderItems ?? new List<CustomerCreditItemModel>())
+            {
+                var itemViewModel = DependencyLocatorBase.DependencyContainer.Resolve<CustomerCreditQuickViewPanelItemViewModel>();
+                await itemViewModel.Initialize();
+                itemViewModel.Model = itemModel;
+                itemViewModel.LineNumber = ++lineNumber;
+                items.Add(itemViewModel);
+            }
+
+            OrderItems = items;
+            HasChanges = false;
+            RaisePropertiesChanged();
+            await SyncAttachments();
+        }
+
+        /// <summary>
+        /// Fills the carrier and shipping zone pickers of the credit order, so the panel can show
+        /// and change them as soon as the credit is there.
+        /// </summary>
+        private async Task LoadCreditOrder()
+        {
+            await SearchCarriersByName(new SearchFilterModel());
+            await SearchShippingZones(new SearchFilterModel());
+        }
+
+        /// <summary>
+        /// Whether the routing or credit values differ from the saved snapshot. Setting it to false
+        /// takes the current values as the new snapshot, as after a load or a save; true cannot be
+        /// set, changes come from the values themselves.
+        /// </summary>
+        public bool HasChanges
+        {
+            get => HasUnsavedQuickViewChanges;
+            set
+            {
+                if (value)
+                {
+                    return;
+                }
+
+                _savedShippingZoneId = Model?.ShippingZone?.Id;
+                _savedRequestedPickupDate = Model?.RequestedPickupDate;
+                _savedReturnDate = Model?.ReturnDate;
+                _savedCustomerPO = Model?.CustomerPO;
+                _savedCarrierId = Model?.Carrier?.Id;
+                RaisePropertyChanged(() => HasUnsavedChanges);
+            }
+        }
+
+        #endregion
+
+        #region Print Template
+
+        /// <summary>
+        /// Print options of the panel, filled from the print dialog.
+        /// </summary>
+        private PrintTemplateHelper PrintTemplateHelper { get; } = new PrintTemplateHelper();
+
+        /// <summary>
+        /// Custom report layout the credit is printed with; null prints with the first layout of
+        /// the report type or the built-in report.
+        /// </summary>
+        private long? CurrentTemplateId { get; set; }
+
+        /// <summary>
+        /// Report type whose layouts the panel prints with.
+        /// </summary>
+        private ReportTypes ReportTabSelected { get; set; } = ReportTypes.CustomerCreditReport;
+
+        /// <summary>
+        /// A loaded credit that is not deleted can be printed.
+        /// </summary>
+        private bool CanBePrinted => Model != null && !IsDeleted;
+
+        /// <summary>
+        /// Picks the report the quick view prints: the report type named after the quick view
+        /// ("CustomerCredit" gives CustomerCreditReport). An unknown name keeps the current one.
+        /// </summary>
+        private void ReadQuickViewSetting(string quickViewName)
+        {
+            if (Enum.TryParse<ReportTypes>(quickViewName + "Report", out var reportType))
+            {
+                ReportTabSelected = reportType;
+                CurrentTemplateId = null;
+            }
+        }
+
+        /// <summary>
+        /// Picks the layout to print with: the first custom layout of the selected report type, as
+        /// the credit print service does. The layouts are read again when reload is set or no
+        /// layout was picked yet.
+        /// </summary>
+        private async Task ReadPrintPreviewSettings(bool reload)
+        {
+            if (CurrentTemplateId.HasValue && !reload)
+            {
+                return;
+            }
+
+            var layouts = await _customReportService.Load(new CustomReportFilter { Type = ReportTabSelected });
+            CurrentTemplateId = layouts.FirstOrDefault()?.Id;
+        }
+
+        private Task PrintReport(bool printCurrency, bool quickPrint) => PrintReportInternal(printCurrency, quickPrint);
+
+        #endregion
+
         protected override async Task PrintReportInternal(bool printCurrency, bool quickPrint = false)
         {
             if (Model == null)
@@ -636,7 +818,8 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
                 Model.AttentionNeededCreatedDate,
                 Model.AttentionNeededUserName,
                 lineInputs,
-                BusinessObjectType.CustomerCredit);
+                BusinessObjectType.CustomerCredit,
+                BusinessObjectType.CustomerCreditItem);
         }
 
         private async Task OpenAttentionNeededDialog()
@@ -674,7 +857,7 @@ namespace OMS.ViewModels.CustomerCredit.QuickView
         /// </summary>
         protected override async Task EntityProgressChanged(OrderStateChangedEvent entityDto, bool statusChanged)
         {
-            await _quickViewRoutingStateLoader.RefreshStageForBusinessObjectAsync(BusinessObjectType.CustomerCreditOrder, entityDto.Id);
+            await LoadRoutingState(entityDto.Id);
         }
     }
 

@@ -147,7 +147,7 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
         // never matches.
         if (Items.Any(x => x.Model.VendorId.HasValue && x.Amount is < 0m))
         {
-            var result = await _messageDialog.ShowDialogWindow(Strings.Alert, Strings.SaveNegativeAmountWarning, Strings.Yes, Strings.No);
+            var result = await _messageDialog.ShowYesNoQuestion(Strings.SaveNegativeAmountWarning, Strings.Alert);
             // Declining the warning cancels the whole save.
             if (!result)
                 return;
@@ -164,10 +164,10 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
 
     protected async Task Delete()
     {
-        if (await Confirm.AskCancelNewSave(Strings.DeleteVendorPayment))
+        if (await _messageDialog.ShowYesNoQuestion(Strings.DeleteVendorPayment))
         {
             // A deposit without an id is sent for deletion as id 0.
-            await _depositService.DeleteAsync(Model.Id.GetValueOrDefault());
+            await _depositService.Delete(Model.Id.GetValueOrDefault());
             return;
         }
     }
@@ -196,6 +196,13 @@ public partial class DepositEditViewPanelViewModel : DetailedPanelViewModel<Depo
         // may exist.
         return items.Any();
     }
+
+    /// <summary>
+    /// Opens the deposit in its editor, where its linked transactions are changed.
+    /// </summary>
+    private void EditLinkedTransactions() => _transactionNavigationHelper.OpenTransaction(OMS.Shared.Common.Enums.BusinessObjectType.Deposit, Model?.Id);
+
+    private bool CanEditLinkedTransactions() => Model?.Id != null && !IsDeleted;
 
     private void DeleteDepositItem()
     {

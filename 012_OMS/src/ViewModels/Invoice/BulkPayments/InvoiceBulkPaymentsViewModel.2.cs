@@ -47,6 +47,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public bool ExcludeDraftSaleOrders
         {
             get => _excludeDraftSaleOrders;
+            set => SetProperty(() => ExcludeDraftSaleOrders, ref _excludeDraftSaleOrders, value);
         }
 
         public bool OnlyWithSuggested
@@ -57,6 +58,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public bool IsEdit
         {
             get => _isEdit;
+            set => SetProperty(() => IsEdit, ref _isEdit, value);
         }
 
         /// <inheritdoc/>
@@ -161,7 +163,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             get => _selectedCustomer;
             // The customer load runs without being awaited, so the getter can still return the
             // previous customer until SetCustomer assigns the new one.
-            set => SetCustomer(value).Forget();
+            set => OnSavedCustomerChanged(value).Forget();
         }
 
         public bool ShowCustomerDisplayName { get; set; }
@@ -169,39 +171,46 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         public ObservableRangeCollection<CustomerShortDto> Customers
         {
             get => _customers;
+            set => SetProperty(() => Customers, ref _customers, value);
         }
 
         public NameDto SaleOrder
         {
             get => _saleOrder;
+            set => SetProperty(() => SaleOrder, ref _saleOrder, value);
         }
 
         public ObservableRangeCollection<NameDto> SaleOrders
         {
             get => _saleOrders;
+            set => SetProperty(() => SaleOrders, ref _saleOrders, value);
         }
 
         public TransactionPanelViewModel TransactionPanel
         {
             get => _transactionPanel;
+            set => SetProperty(() => TransactionPanel, ref _transactionPanel, value);
         }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> ChartOfAccounts
         {
             get => _chartOfAccounts;
+            set => SetProperty(() => ChartOfAccounts, ref _chartOfAccounts, value);
         }
 
         public ObservableRangeCollection<ChartOfAccountShortInfoDto> Accounts
         {
             get => _accounts;
+            set => SetProperty(() => Accounts, ref _accounts, value);
         }
 
         public ChartOfAccountShortInfoDto ChartOfAccount
         {
             get => _chartOfAccount;
+            set => SetProperty(() => ChartOfAccount, ref _chartOfAccount, value);
         }
 
-        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; }
+        public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
 
         #endregion
 

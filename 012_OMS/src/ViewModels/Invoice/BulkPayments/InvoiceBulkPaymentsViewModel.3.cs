@@ -50,7 +50,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
        	if(filter.Skip != 0)
 			return false;
 
-        var list = await _chartOfAccountService.SearchByNameAndDefaultType(filter.Search, (DefaultAccountTypes)((ushort)DefaultAccountTypes.Bank));
+        var list = await _chartOfAccountService.SearchByNameAndDefaultType(filter.Search, (DefaultAccountTypes)((ushort)DefaultAccountTypes.Bank), false);
         Accounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(list);
         return true;
     }
@@ -293,12 +293,12 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         // The check shares the "Save" key with UpdatePayment, so a save and an update can never
         // run at the same time or twice in a row. The finally block frees the key even when saving
         // throws.
-        if (!_commandExecutionManager.CheckCommandCanExecute(nameof(Save)))
+        if (!_commandExecutionManager.CheckCommandCanExecute("Save"))
         {
             return;
         }
 
-        _commandExecutionManager.SetCommandRunning(nameof(Save));
+        _commandExecutionManager.SetCommandRunning("Save");
         try
         {
             // A payment id means an existing payment is being saved. The simulate flag goes
@@ -307,18 +307,18 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         }
         finally
         {
-            _commandExecutionManager.SetCommandFinished(nameof(Save));
+            _commandExecutionManager.SetCommandFinished("Save");
         }
     }
 
     private async Task UpdatePayment()
     {
-        if (!_commandExecutionManager.CheckCommandCanExecute(nameof(Save)))
+        if (!_commandExecutionManager.CheckCommandCanExecute("Save"))
         {
             return;
         }
 
-        _commandExecutionManager.SetCommandRunning(nameof(Save));
+        _commandExecutionManager.SetCommandRunning("Save");
 
         try
         {
@@ -326,7 +326,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         }
         finally
         {
-            _commandExecutionManager.SetCommandFinished(nameof(Save));
+            _commandExecutionManager.SetCommandFinished("Save");
         }
     }
 
@@ -364,7 +364,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
 
         if (invoiceIds.Count > 50)
         {
-            _messageDialog.Show(m_bulkEmailInvoicesError, MessageType.Error);
+            _messageDialog.Show(Resources.Dictionary.m_bulkEmailInvoicesError, MessageType.Error);
             Wait(false);
         }
         else

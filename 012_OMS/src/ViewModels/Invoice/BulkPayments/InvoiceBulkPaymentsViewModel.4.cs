@@ -31,7 +31,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
     {
         #region Private
 
-        private void RecalculatePayments(bool skipItemCredits)
+        private void RecalculatePayments(bool skipItemCredits = false)
         {
             // No items to spread over: the missing credit is cleared so the save tooltip does not
             // show a stale value.
@@ -88,7 +88,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
                             // by that amount, so later items are trimmed only while surplus
                             // remains.
                             var itemCredit = (decimal)item.CreditAmount;
-                            item.SetPayment(item.Payment);
+                            item.SetPayment(item.Payment, null);
                             itemsTotalCredits -= itemCredit;
                         }
                     }
@@ -401,7 +401,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
         private void OnChargePaymentApproved(object sender, ChargePaymentApprovedEventArgs e)
         {
             // The last card wins, and the last check is used only when there are no cards.
-            var paymentCardsAndChecksModel = (PaymentPanel.PaymentViewModel.Cards.LastOrDefault()?.Model ?? PaymentPanel.PaymentViewModel.Checks.LastOrDefault()?.Model) as MerchantPaymentBaseModel;
+            var paymentCardsAndChecksModel = (PaymentPanel.PaymentViewModel.Cards.LastOrDefault()?.Model as MerchantPaymentBaseModel ?? PaymentPanel.PaymentViewModel.Checks.LastOrDefault()?.Model) as MerchantPaymentBaseModel;
             if (paymentCardsAndChecksModel?.MerchantInfo?.MerchantPaymentInfo != null)
             {
                 // The approved charge created a payment, so the screen switches to act as if that

@@ -308,7 +308,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
     private async Task GeneratePaymentLink()
     {
         // Assumes a customer with an Id is selected. The link is created with no email.
-        var link = await _customerService.CreatePaymentLink(SelectedCustomer.Id!.Value, email: null);
+        var link = await _customerService.CreatePaymentLink(SelectedCustomer.Id!.Value, confirmationEmails: null);
         var dialog = new DialogControl<object>(typeof(UserControls.Dialogs.PaymentLinkDialog));
         await dialog.ShowDialog<string>(link); //Show Link Dialog
     }

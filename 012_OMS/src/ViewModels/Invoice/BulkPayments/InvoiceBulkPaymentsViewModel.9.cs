@@ -126,7 +126,7 @@ public partial class InvoiceBulkPaymentsViewModel : SelectableListViewModel<Orde
             Wait(true);
             //upload payments
             var result = await _excelHelper.UploadFile<AmazonPaymentInfoModel>(ExcelUploadObjectType.OrderForPayment,
-                warningText: Dictionary.UploadPaymentWarningMassage);
+                warningMassage: Resources.Dictionary.UploadPaymentWarningMassage);
 
             if (result is { Result.Count: > 0 })
             {

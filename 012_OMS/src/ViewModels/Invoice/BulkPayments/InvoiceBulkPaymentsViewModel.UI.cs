@@ -22,7 +22,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
     partial class InvoiceBulkPaymentsViewModel
     {
         #region events
-        protected override async Task OnPaymentCanceled()
+        private async Task Reset()
         {
             // Clears every trace of the cancelled payment and unticks the rows so the list can
             // start a new one.

@@ -447,7 +447,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		{
 			get
 			{
-				return GetAsyncCommand(() => UploadPaymentCommand, UploadPayment, () => SelectedCustomer != null);
+				return GetAsyncCommand(() => UploadPaymentCommand, UploadPayments, () => SelectedCustomer != null);
 			}
 		}
 
@@ -557,11 +557,13 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 		public string PaymentNumber
 		{
 			get { return _paymentNumber; }
+			set => SetProperty(() => PaymentNumber, ref _paymentNumber, value);
 		}
 
 		public bool Received
 		{
 			get { return _received; }
+			set => SetProperty(() => Received, ref _received, value);
 		}
 
 		#endregion

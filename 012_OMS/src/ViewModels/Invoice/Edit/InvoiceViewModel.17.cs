@@ -128,7 +128,7 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
         get => Model.Customer;
         // The customer change is handed to SetCustomer without awaiting, so SelectedCustomer and
         // CustomerId may still return the previous customer right after this setter returns.
-        set => SetCustomer(value).Forget();
+        set => OnSelectedCustomerChanged(value).Forget();
     }
 
     /// <summary>

@@ -189,7 +189,7 @@ namespace OMS.ViewModels.Invoice.Edit
                         {
                             await _paymentsPrintService.EmailReport(
                                 PaymentPanel.PaymentViewModel.GetModel(),
-                                ownerId: PaymentPanel.OwnerId != null
+                                customerId: PaymentPanel.OwnerId != null
                                     ? PaymentPanel.OwnerId
                                     : SelectedCustomer.Id,
                                 new List<string> {path}, new List<NameDto>

@@ -140,7 +140,7 @@ namespace OMS.ViewModels.Invoice.Edit
         {
             var result = await _warehouseService.Search(
                 filter: filter.GetNameFilter(),
-                excludetStoreType: ExcludeWarehouseTypeStores)
+                excludeWarehouseTypeStore: ExcludeWarehouseTypeStores)
                 .ConfigureAwait(true);
 
             // Skip of zero marks a new search, so the list is replaced; any later page is
@@ -163,7 +163,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // than by store type.
             var result = await _warehouseService.Search(
                      filter: filter.GetNameFilter(),
-                    excludeSalesType: ExcludeSalesTypeInAllocationStores)
+                    excludeWarehouseTypeStore: false, excludeSalesTypeStore: ExcludeSalesTypeInAllocationStores)
                 .ConfigureAwait(true);
 
             if (filter.Skip == 0)
@@ -769,6 +769,11 @@ namespace OMS.ViewModels.Invoice.Edit
             set => SetProperty(() => DepositAmount, () => Model.DepositAmount, Model, value);
         }
         public decimal DepositPaidAmount => Model.DepositPaidAmount;
+
+        /// <summary>
+        /// The part of the deposit still to be paid: the deposit amount less what is already paid.
+        /// </summary>
+        public decimal DepositDue => (DepositAmount ?? 0) - DepositPaidAmount;
         public DateTime? LastDepositDate => Model.LastDepositDate;
         public OMS.Models.Shared.OrderPaymentTerm.OrderPaymentTermSettingsDto InvoicePaymentTermSettings => Model.OrderPaymentTermSettings;
         public bool ConsignmentOrder

@@ -8,6 +8,8 @@ using OMS.ViewModels.Core.Validation;
 using OMS.Domain.Models.Invoice;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.Domain.Models.OrderTimeline;
+using System.Collections.ObjectModel;
 
 namespace OMS.ViewModels.Invoice.QuickView
 {
@@ -58,6 +60,10 @@ namespace OMS.ViewModels.Invoice.QuickView
         public decimal? CasePack => Model.CasePack;
         public decimal? CasePerPallet => Model.CasePerPallet;
         public decimal? NumberOfPallets => Model.NumberOfPallets;
+        /// <summary>
+        /// Weight of the whole line (the model's Weight is calculated for the line quantity).
+        /// </summary>
+        public decimal? TotalWeight => Model.Weight;
         public NegativeInventorySubStatus NegativeInventorySubStatus => Model.NegativeInventorySubStatus;
         public bool IsSubtotal => Model.IsSubtotal;
         public bool SkipSubTotal => false;
@@ -76,6 +82,35 @@ namespace OMS.ViewModels.Invoice.QuickView
         public bool IsHidden { get => _isHidden; set => _isHidden = value; }
         public bool IsItemsHidden { get => _isItemsHidden; set => _isItemsHidden = value; }
         public ObservableRangeCollection<InvoiceQuickViewPanelItemViewModel> ChildItems => _childItems;
+
+        // Set by the quick view panel when it builds the rows (read by the row templates).
+        /// <summary>
+        /// All rows of the panel this row belongs to.
+        /// </summary>
+        public ObservableRangeCollection<InvoiceQuickViewPanelItemViewModel> ItemsGroup { get; set; }
+        public bool ShowUnitPerCaseColumn { get; set; }
+        public bool ShowNumOfCasesColumn { get; set; }
+        public bool ShowCasePerPallet { get; set; }
+        public bool ShowNumberOfPallets { get; set; }
+        public bool ShowConsignmentColumn { get; set; }
+        /// <summary>
+        /// True when the company shows grouped items expanded on orders.
+        /// </summary>
+        public bool ExpandedChildGroup { get; set; }
+        public string AreaDictionaryName { get; set; }
+        /// <summary>
+        /// The line's order timeline results.
+        /// </summary>
+        public ObservableCollection<OrderTimelineResult> IssueInformation { get; } = new();
+
+        /// <summary>
+        /// Re-reads the tag and attention display of the row from its model.
+        /// </summary>
+        public void RefreshTags()
+        {
+            RaisePropertyChanged(() => Tags);
+            RaisePropertyChanged(() => HasAttention);
+        }
 
         /// <summary>
         /// Throws if ChildItems is null, so call it only on group headers.

@@ -5,6 +5,7 @@ using OMS.Core.Providers;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Invoice;
 using OMS.Domain.Models.Note;
+using OMS.Domain.Models.OrderTimeline;
 using OMS.Domain.Models.Payment;
 using OMS.Helpers.AttachFiles;
 using OMS.Models.Shared.Base;
@@ -420,6 +421,8 @@ namespace OMS.ViewModels.Invoice.QuickView
             _documentTagService = documentTagService;
             _attentionNeededReasonService = attentionNeededReasonService;
             _tagAttentionController = tagAttentionController;
+            TagAttention = new DocumentTagAttentionViewModel(documentTagService, attentionNeededReasonService, tagAttentionController, navigationExplorer, viewParams);
+            TagAttention.Initialize(GetTagAttentionModel, BusinessObjectType.Invoice, NotifyTagAttentionModelChanged, Wait, RaiseHasAnyAttentionChanged);
             // Serial numbers are loaded through SerialNumbersSource, which reads OrderItems when
             // it runs.
             _serialNumbers = new(SerialNumbersSource);
@@ -444,7 +447,7 @@ namespace OMS.ViewModels.Invoice.QuickView
             // Model is replaced inside the continuation. Everything after the await reads the
             // reloaded invoice, not the one passed in.
             await Task.WhenAll(
-                _invoiceService.Get(Model.Id.Value).ContinueWith(t =>
+                _invoiceService.Get(param as long? ?? Model.Id.Value).ContinueWith(t =>
                 {
                     Model = t.Result;
                     var companyTask = _companySettingsProvider.Get();
@@ -465,7 +468,7 @@ namespace OMS.ViewModels.Invoice.QuickView
                             // matches a header's Id when children are gathered.
                             if(item.GroupId <= 0) item.GroupId = null;
 
-                            var orderItem = new InvoiceQuickViewPanelItemViewModel
+                            var orderItem = new InvoiceQuickViewPanelItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger)
                             {
                                 Model = item,
                                 ItemsGroup = OrderItems,
@@ -473,7 +476,7 @@ namespace OMS.ViewModels.Invoice.QuickView
                                 ShowNumOfCasesColumn = ShowNumOfCasesColumn,
                                 ShowCasePerPallet = ShowCasePerPallet,
                                 ShowNumberOfPallets = ShowNumberOfPallets,
-                                ExpandedChildGroup = string.Equals(CompanySettingsManager.GroupItemOnOrder, GroupExpandType.ExpandedAll.ToString())
+                                ExpandedChildGroup = string.Equals(companyTask.Result.GroupItemOnOrder, GroupExpandType.ExpandedAll.ToString())
                             };
                             foreach (OrderTimelineResult tm in item.OrderTimeLine.GetOrderTimelineResult())
                             {
@@ -481,7 +484,7 @@ namespace OMS.ViewModels.Invoice.QuickView
                                 orderItem.IssueInformation.Add(tm);
                             }
                             orderItem.ShowConsignmentColumn = ShowConsignmentColumn;
-                            orderItem.RefreshTags(dictAttentionTags: Model.DocumentTags);
+                            orderItem.RefreshTags();
                             // Each row overwrites this, so the value shown is the last row's.
                             AreaDictionaryName = orderItem.AreaDictionaryName;
 
@@ -492,7 +495,7 @@ namespace OMS.ViewModels.Invoice.QuickView
             // The payment panel is optional; without it the deposit option is never set.
             if(PaymentPanel != null)
             {
-                PaymentPanel.Init(Model, Changed);
+                await PaymentPanel.Initialize();
                 PaymentPanel.ShowDepositOption = SubStatus == InvoiceSubStatus.Invoice;
             }
             CalculateSubtotalAmount();
@@ -520,9 +523,7 @@ namespace OMS.ViewModels.Invoice.QuickView
             _suppressTagAssign = true;
             try
             {
-                TagAttention.Load(Model.DocumentTags, SaveTagsCancellationTokenSource.Token);
-                TagAttention.LoadAttentionNeededReason(Model.AttentionNeededReasonId,
-                    Model.AttentionNeededReasonName, Model.AttentionNeededReasonDescription);
+                TagAttention.PopulateInlineAssignmentSelections();
             }
             finally
             {
@@ -634,9 +635,9 @@ namespace OMS.ViewModels.Invoice.QuickView
             // name decide the order.
             Func<InvoiceItemModel, string> key = field switch
             {
-                InvoiceItemSortField.ItemClass => (InvoiceItemModel x) => x.Item?.AdditionalInfo?.ItemClass?.Name,
+                InvoiceItemSortField.Class => (InvoiceItemModel x) => x.Item?.AdditionalInfo?.ItemClasses?.FirstOrDefault(c => !string.IsNullOrEmpty(c.Name))?.Name,
                 InvoiceItemSortField.Department => (InvoiceItemModel x) => x.Item?.AdditionalInfo?.Department?.Name,
-                InvoiceItemSortField.ItemType => (InvoiceItemModel x) => x.Categories?.FirstOrDefault(c => !string.IsNullOrEmpty(c.Name))?.Name,
+                InvoiceItemSortField.Category => (InvoiceItemModel x) => x.Categories?.FirstOrDefault(c => !string.IsNullOrEmpty(c.Name))?.Name,
                 InvoiceItemSortField.Brand => (InvoiceItemModel x) => x.Brands?.FirstOrDefault(b => !string.IsNullOrEmpty(b.Name))?.Name,
                 _ => (InvoiceItemModel _) => null
             };
@@ -843,7 +844,7 @@ namespace OMS.ViewModels.Invoice.QuickView
                 return;
             }
             Model.Notes = dialogResult.GetOutputResult<OMS.Domain.Models.EditNoteModel>().Notes;
-            base.NotifyModelChanged(dictAttentionTags: null);
+            NotifyTagAttentionModelChanged();
         }
 
         #endregion
@@ -873,27 +874,23 @@ namespace OMS.ViewModels.Invoice.QuickView
         /// </summary>
         private List<AttentionNeededEntryModel> BuildAttentionEntries() =>
             AttentionNeededEntryBuilder.Build(
-                headerAttentionActive: TagAttention.HasAttentionNeededReason,
-                headerEntityId: Model.Id,
-                headerReasonName: Model.AttentionNeededReasonName,
-                headerReasonDescription: Model.AttentionNeededReasonDescription,
-                headerCreatedAtUtc: Model.AttentionNeededCreatedDate,
-                headerUserName: Model.AttentionNeededUserName,
-                lines: OrderItems
+                hasWholeDocumentAttention: TagAttention.HasAttentionNeededReason,
+                documentId: Model.Id,
+                reasonName: Model.AttentionNeededReasonName,
+                reasonDescription: Model.AttentionNeededReasonDescription,
+                createdDate: Model.AttentionNeededCreatedDate,
+                userName: Model.AttentionNeededUserName,
+                lineInputs: OrderItems
                     .Where(x => x.HasAttention && x.Model.Id.HasValue)
-                    .Select(x => new AttentionNeededLineInput(
-                        x.Model.Id!.Value,
-                        x.Model.ItemName,
-                        x.Model.Description,
-                        x.Model.LineAttentionNeededReasonName,
-                        x.Model.LineAttentionNeededReasonDescription,
-                        x.Model.LineAttentionNeededCreatedDate,
-                        x.Model.LineAttentionNeededUserName)),
-                entityType: BusinessObjectType.Invoice,
-                metaEntityType: BusinessObjectType.ItemDetail,
-                titleOverride: null,
-                subtitleOverride: null,
-                entityNumber: null);
+                    .Select(x => new AttentionNeededLineInput
+                    {
+                        BillItemId = x.Model.Id!.Value,
+                        ItemName = x.ItemName,
+                        ReasonName = x.Model.AttentionNeededReason?.Name,
+                        ReasonDescription = x.Model.AttentionNeededReason?.Description,
+                    }),
+                documentType: BusinessObjectType.Invoice,
+                lineType: BusinessObjectType.ItemDetail);
 
         private async Task OpenAttentionNeededDialog()
         {

@@ -147,6 +147,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedItems;
             }
+            set { SetProperty(() => SelectedItems, ref _selectedItems, value); }
         }
 
         public ItemEditViewModel ParentViewModel
@@ -167,6 +168,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _brands;
             }
+            set { SetProperty(() => Brands, ref _brands, value); }
         }
 
         public ObservableCollection<NameDescriptionDto> Categories
@@ -175,6 +177,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _categories;
             }
+            set { SetProperty(() => Categories, ref _categories, value); }
         }
 
         public ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto> SelectedBrands
@@ -199,6 +202,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _selectedDepartment;
             }
+            set { SetProperty(() => SelectedDepartment, ref _selectedDepartment, value); }
         }
 
         public ObservableRangeCollection<NameDto> Departments
@@ -207,6 +211,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _departments;
             }
+            set { SetProperty(() => Departments, ref _departments, value); }
         }
 
         public CarrierDto SelectedSplitCarrier
@@ -223,6 +228,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _splitCarriers;
             }
+            set { SetProperty(() => SplitCarriers, ref _splitCarriers, value); }
         }
 
         public ObservableCollection<NameDescriptionDto> ItemClasses
@@ -231,6 +237,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             {
                 return _itemClasses;
             }
+            set { SetProperty(() => ItemClasses, ref _itemClasses, value); }
         }
 
         public ObservableCollection<NameDescriptionDto> SelectedItemClasses
@@ -255,12 +262,20 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         }
 
         /// <summary>
+        /// Text of the resource entry with this key; the key itself when no entry has that name.
+        /// </summary>
+        private static string Translate(string key)
+        {
+            return OMS.Resources.Dictionary.ResourceManager.GetString(key) ?? key;
+        }
+
+        /// <summary>
         /// Assigns the chosen values to every selected item after the user confirms; answering
         /// anything other than Yes sends nothing.
         /// </summary>
         protected override async Task Save()
         {
-            if (_navigationExplorer.ShowQuestionDialog(Translate("ItemBulkAssignBrandAndCategoriesEditUnsavedMessageQuestion"), Translate("ItemActionQuestionTitle")) != QuestionResult.Yes)
+            if (!await new OMS.ViewModels.Core.Helpers.MessageDialog().ShowYesNoQuestion(Translate("ItemBulkAssignBrandAndCategoriesEditUnsavedMessageQuestion"), Translate("ItemActionQuestionTitle")))
             {
                 return;
             }
@@ -268,7 +283,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
             // Entries without an Id are silently dropped from every list, so an item or dictionary
             // entry not yet saved is never sent. An empty selection yields an empty list rather
             // than null.
-            var filter = new ItemBulkAssignBrandAndCategoryFilter
+            var filter = new OMS.Models.Shared.Item.AssignBrandAndCategoriesModel
             {
                 ItemIds = SelectedItems.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 BrandIds = SelectedBrands.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
@@ -278,7 +293,7 @@ namespace OMS.ViewModels.Item.BrandAndCategories
                 ItemClassIds = SelectedItemClasses.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList()
             };
 
-            await _itemService.BulkAssignBrandAndCategory(filter);
+            await _itemService.AssignBrandAndCategories(filter);
         }
 
         /// <summary>
@@ -287,25 +302,24 @@ namespace OMS.ViewModels.Item.BrandAndCategories
         /// </summary>
         private async Task UnAssign()
         {
-            if (_navigationExplorer.ShowQuestionDialog(Translate("ItemBulkAssignBrandAndCategoriesEditUnAssignMessageQuestion"), Translate("ItemActionQuestionTitle")) != QuestionResult.Yes)
+            if (!await new OMS.ViewModels.Core.Helpers.MessageDialog().ShowYesNoQuestion(Translate("ItemBulkAssignBrandAndCategoriesEditUnAssignMessageQuestion"), Translate("ItemActionQuestionTitle")))
             {
                 return;
             }
 
             // Built from the same fields as in Save; a field added there must be added here too,
             // or removal will ignore it.
-            var filter = new ItemBulkAssignBrandAndCategoryFilter
+            var filter = new OMS.Models.Shared.Item.AssignBrandAndCategoriesModel
             {
                 ItemIds = SelectedItems.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 BrandIds = SelectedBrands.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 CategoryIds = SelectedCategories.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 DepartmentId = SelectedDepartment?.Id,
                 SplitCarrierId = SelectedSplitCarrier?.Id,
-                ItemClassIds = SelectedItemClasses.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
-                Value = BulkSetValue.False
+                ItemClassIds = SelectedItemClasses.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList()
             };
 
-            await _itemService.BulkAssignBrandAndCategory(filter);
+            await _itemService.UnAssignBrandAndCategories(filter);
         }
 
         /// <summary>

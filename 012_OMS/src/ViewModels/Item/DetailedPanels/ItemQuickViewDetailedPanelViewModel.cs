@@ -258,7 +258,7 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     [StringLengthRule(31, Order = 1)]
     [ServerUniqueRule(IsUniqueProperty = nameof(IsNameUnique), Order = 2, ErrorMessage = "Name is not unique.")]
     [QbSpecialSymbolsRule(Order = 3)]
-    public string Name => Model?.Name;
+    public string Name { get => Model?.Name; set => SetProperty(() => Name, () => Model.Name, Model, value); }
 
     [FormBuilderRequiredRule("ItemEdit.ManufacturerPartNumber.IsRequired", Order = 0)]
     public string ManufacturerPartNumber { get => Model?.ManufacturerPartNumber; set => SetProperty(() => ManufacturerPartNumber, () => Model.ManufacturerPartNumber, Model, value); }
@@ -623,14 +623,14 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             await _itemService.ValidateItemName(new ItemValidateModel { Id = Model.Id, Name = Model.Name });
         if (itemNameResult?.Success == false)
         {
-            await Messenger.Default.SendDialogAsync(DialogMessageToken.DialogForm, new OkInfoMessageDialogViewModel(itemNameResult.ValidateError, ""));
+            new OMS.ViewModels.Core.Helpers.MessageDialog().Show(itemNameResult.ValidateError, MessageType.Information);
             return;
         }
 
         var save = itemNameResult?.IsWarningFound == false;
         if (itemNameResult?.IsWarningFound == true)
         {
-            var isConfirmed = await Messenger.Default.SendDialogAsync(DialogMessageToken.DialogForm, new OkCancelWarningMessageDialogViewModel("Warning", itemNameResult.ValidateError));
+            var isConfirmed = new OMS.ViewModels.Core.Helpers.MessageDialog().Show(itemNameResult.ValidateError, "Warning", MessageType.Warning, System.Windows.MessageBoxButton.OKCancel) == System.Windows.MessageBoxResult.OK;
             save = isConfirmed == true;
         }
 
@@ -643,13 +643,13 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
             var barcodes = GetBarcodesToSave();
             Model.ItemBarcodes = barcodes;
             // Barcode Ids are cleared, so every barcode is sent as new along with the item.
-            Model.ItemBarcodes.ForEach(x => x.Id = null);
+            Model.ItemBarcodes.ToList().ForEach(x => x.Id = null);
 
             var item = await _itemService.AddItem(Model);
             // Detaching uses Model.Id after the save. For a new item that Id may still be null,
             // and 0 is passed instead.
             _itemGroupService.DetachItem(Model.Id.GetValueOrDefault());
-            DependencyLocatorBase.DependencyContainer.Resolve<EventAggregator>().SendAsync(new RefreshItemGridMessage(item.Id));
+            Messenger.Send(EventMessageTypes.NEW, item);
             ClosePanel();
         }
     }

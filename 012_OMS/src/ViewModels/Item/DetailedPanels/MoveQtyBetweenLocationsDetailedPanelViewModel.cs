@@ -242,5 +242,35 @@ namespace OMS.ViewModels.Item.DetailedPanels
             await this.SaveMethod(() => _itemService.MoveQtyBetweenLocations(Model.Id.Value, SelectedLocationTo.Id.Value, saveData),
                 vm => vm.CloseViewAction?.Invoke(vm.SavedData));
         }
+
+        /// <summary>
+        /// Result of the last save call; handed to CloseViewAction.
+        /// </summary>
+        public object SavedData { get; private set; }
+
+        /// <summary>
+        /// Set by the host to be told, with the saved data, that the view should close.
+        /// </summary>
+        public Action<object> CloseViewAction { get; set; }
+
+        /// <summary>
+        /// Runs a save call with the wait indicator on and keeps its result in SavedData, then
+        /// closes the panel and raises Saved as the base Save does, and runs the after-save step.
+        /// </summary>
+        private async Task SaveMethod<TResult>(Func<Task<TResult>> save, Action<MoveQtyBetweenLocationsDetailedPanelViewModel> afterSave)
+        {
+            Wait(true);
+            try
+            {
+                SavedData = await save();
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            await base.Save();
+            afterSave(this);
+        }
     }
 }

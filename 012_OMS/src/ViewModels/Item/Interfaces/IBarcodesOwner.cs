@@ -22,7 +22,7 @@ public interface IBarcodesOwner
 
     long? Id { get; set; }
 
-    string Name { get; }
+    string Name { get; set; }
 
     string Description { get; set; }
 

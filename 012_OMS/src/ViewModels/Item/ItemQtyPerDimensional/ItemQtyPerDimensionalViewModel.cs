@@ -265,6 +265,22 @@ namespace OMS.ViewModels.Item.ItemQtyPerDimensional
             GenerateTwoDimensionalGrid(qtyByDimensionsValues, force);
         }
 
+        /// <summary>
+        /// In-stock quantities for the pairs of main and secondary dimension values of the selected
+        /// item set, limited to the chosen warehouses and the selected dimension values.
+        /// </summary>
+        private async Task<IList<TwoDimensionQtyDto>> LoadQtyByDimensionsValues()
+        {
+            return await DimensionService.LoadInStockQtyForTwoDimensions(new OMS.Models.Shared.Filter.TwoDimensionFilter
+            {
+                ParentId = SelectedItemSet?.Id ?? 0,
+                DimensionFirstId = SelectedMainDimension?.Id ?? 0,
+                DimensionSecondId = SelectedSecondaryDimension?.Id ?? 0,
+                WarehouseIds = SelectedWarehouses?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList() ?? new List<long>(),
+                DimensionValueIds = SelectedFilterParameters?.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id!.Value).ToList() ?? new List<long>()
+            });
+        }
+
         private ObservableCollection<IdentityDataGridTemplateColumn> CreateTwoDimensionValueColumns(
             IList<DimensionValueDto> dimensionValues)
         {

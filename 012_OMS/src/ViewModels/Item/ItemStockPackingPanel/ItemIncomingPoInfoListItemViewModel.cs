@@ -39,6 +39,7 @@ namespace OMS.ViewModels.Item.ItemStockPackingPanel
         public ItemIncomingPoInfoDto Model
         {
             get { return _model; }
+            set { _model = value; }
         }
 
         /// <summary>

@@ -39,6 +39,7 @@ namespace OMS.ViewModels.Item.ItemStockPackingPanel
         public ItemStockPackingDto Model
         {
             get { return _model; }
+            set { _model = value; }
         }
 
         public long? Id => Model.Id;

@@ -67,7 +67,7 @@ namespace OMS.ViewModels.Item.ItemVendor
 
         public AsyncDelegateCommand<SearchFilterModel> SearchVendorsByNameCommand
         {
-            get => GetAsyncCommand((SearchFilterModel param) => SearchVendorsByNameCommand, SearchVendorsByName);
+            get => GetAsyncCommand(() => SearchVendorsByNameCommand, SearchVendorsByName);
         }
 
         public DelegateCommand AddNewVendorItemGroupCommand
@@ -77,7 +77,7 @@ namespace OMS.ViewModels.Item.ItemVendor
 
         public AsyncDelegateCommand<SearchFilterModel> SearchVendorItemGroupsByNameCommand
         {
-            get => GetAsyncCommand((SearchFilterModel param) => SearchVendorItemGroupsByNameCommand, SearchVendorItemGroupsByName);
+            get => GetAsyncCommand(() => SearchVendorItemGroupsByNameCommand, SearchVendorItemGroupsByName);
         }
 
         #endregion
@@ -226,7 +226,7 @@ namespace OMS.ViewModels.Item.ItemVendor
         /// </summary>
         private async void AddNewVendor(string vendorName)
         {
-            var outputVendor = (await _navigationExplorer.ResolveDialog<VendorDetailDialogProvider>().SetParam(vendorName).ShowDialog()).GetOutputResult<VendorDetailDto>();
+            var outputVendor = await OMS.ViewModels.Dictionary.SalesRepresentative.VendorHelper.CreateNewVendor(vendorName);
             if (outputVendor != null)
             {
                 var vendorNameModel = new VendorListDto() { Id = outputVendor.Id, Name = outputVendor.Name };

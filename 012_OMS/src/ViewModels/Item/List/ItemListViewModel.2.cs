@@ -38,7 +38,7 @@ namespace OMS.ViewModels.Item.List
             // The same filter feeds the sale, point-of-sale, purchase order, suggest and request
             // flows below.
             ViewParams["Ids"] = SelectedItems.Where(c => (SellItemParent || !c.IsParent) && !c.IsInactive).Select(c => c.Id).ToList();
-            await _navigationExplorer.ShowInventoryAdjustmentAsync();
+            _navigationExplorer.ShowInventoryAdjustment();
         }
 
         private async void UploadQbFile()
@@ -49,7 +49,7 @@ namespace OMS.ViewModels.Item.List
             await importer.UploadFile(true);
             if (importer.ExecutionResult.IsSucceed)
             {
-                _messageDialog.ShowInfo(OMS.Resources.Dictionary.m_itemsUploaded);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Information);
                 base.RefreshData();
             }
         }
@@ -59,7 +59,7 @@ namespace OMS.ViewModels.Item.List
             await importer.UploadFile(true);
             if (importer.ExecutionResult.IsSucceed)
             {
-                _messageDialog.ShowInfo(OMS.Resources.Dictionary.m_itemsUploaded);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemsUploaded, OMS.Shared.Common.Enums.MessageType.Information);
                 base.RefreshData();
             }
         }
@@ -232,7 +232,7 @@ namespace OMS.ViewModels.Item.List
             var sortingParameters = GetSortingParams();
             // The export runs only when the user answers yes to ignoring items without a barcode.
             // Answering no cancels the export.
-            if(await MessageDialog.Instance.ShowQuestion(OMS.Resources.Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
+            if(await _messageDialog.ShowYesNoQuestion(OMS.Resources.Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
             {
                 var filter = GetFilter() as ItemFilter;
                 await _itemService.SaveExportBarcodeFile(sortingParameters, filter, ApplicationParameterStore.LocationHandlingFeatureBarcodeProvider());
@@ -360,6 +360,37 @@ namespace OMS.ViewModels.Item.List
         {
             RaisePropertyChanged(() => SelectedItems);
             CreateListingsByItemsDetailedViewModel.Show(SelectedItems);
+        }
+
+        private void ShowRelatedDetailPanel()
+        {
+            RaisePropertyChanged(() => SelectedItems);
+            RelatedItemsPanel.Show(SelectedItems);
+        }
+
+        private void ShowSubstitutedDetailPanel()
+        {
+            RaisePropertyChanged(() => SelectedItems);
+            SubstitutedItemsPanel.Show(SelectedItems);
+        }
+
+        private void GoToWebPortal()
+        {
+            _webPortalNavigationHelper.NavigateToWebPortal();
+        }
+
+        /// <summary>
+        /// Opens the production line schedule on the given tab, for the focused item and the chosen warehouse.
+        /// </summary>
+        private void ShowProductionList(OMS.Models.Schedule.Common.Enums.ProductionLineScheduleTabs tab)
+        {
+            ViewParams["InputModel"] = new OMS.Models.Schedule.Common.Filters.ProductionLineScheduleFilter
+            {
+                Tab = tab,
+                ItemId = SelectedModel?.Id,
+                WarehouseId = SelectedWarehouse?.Id
+            };
+            _scheduleNavigationExplorer.ShowProductionLineSchedule();
         }
 
         private void CheckQuotePrices()
@@ -571,7 +602,7 @@ namespace OMS.ViewModels.Item.List
                 return;
             }
 
-            await PushToRelatedSystemsInternal(collectionDeterminant);
+            await _itemService.PushToRelatedSystems(collectionDeterminant.Ids, Filter);
             // The list is reloaded only after the push has finished, so it shows the state after
             // the sync.
             base.RefreshData();
@@ -591,7 +622,7 @@ namespace OMS.ViewModels.Item.List
             // list is refreshed after it finishes.
             var source = new System.Threading.CancellationTokenSource();
             var token = source.Token;
-            await _itemService.SendStockRelatedChannelItemsAsync(collectionDeterminant, token);
+            await _itemService.SendStockToOtherSystems(collectionDeterminant.Ids, Filter);
             base.RefreshData();
         }
     }

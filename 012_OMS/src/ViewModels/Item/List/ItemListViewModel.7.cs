@@ -4,6 +4,7 @@ using OMS.Core;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Dictionary;
 using OMS.Domain.Models.Filter;
+using OMS.Domain.Models;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.Models.Shared.Base;
@@ -369,7 +370,7 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
         {
             var itemIds = Items?.Where(e => e.Type != ItemType.Note).Select(e => e.Id.GetValueOrDefault()).ToHashSet();
 
-            CanShowChannels = await _eCommerceItemService.HasItemChannels(itemIds);
+            CanShowChannels = (await _eCommerceChannelService.GetChannelsCountByItem(new IdsModel { Ids = itemIds.ToList() })).Any(x => x.Count > 0);
         }
     }
 

@@ -42,6 +42,13 @@ namespace OMS.ViewModels.Item.List
         IContainsMarkerDetailedPanel,
         IInvoiceDetailedPanelParent
     {
+        private bool _showSelectedOnly;
+
+        /// <summary>
+        /// The selected-only view: when true the grid shows only the checked rows.
+        /// </summary>
+        public bool ShowSelectedOnly { get => _showSelectedOnly; set => SetProperty(() => ShowSelectedOnly, ref _showSelectedOnly, value); }
+
         #region Selection Methods
 
         /// <summary>
@@ -50,7 +57,7 @@ namespace OMS.ViewModels.Item.List
         /// </summary>
         public void SelectOnlyCurrentRecord()
         {
-            if (Models.SelectedItem is { } selectedItem)
+            if (SelectedModel is { } selectedItem)
             {
                 // Clearing must come first, or the current row would be reset along with the rest
                 // by the loop.
@@ -73,7 +80,7 @@ namespace OMS.ViewModels.Item.List
 
             // Only a definite true counts; a null (indeterminate) header checkbox keeps the
             // selected-only view as it is.
-            if (IsAllCheckboxChecked == true)
+            if (SelectAll == true)
                 ShowSelectedOnly = false;
         }
 
@@ -86,10 +93,21 @@ namespace OMS.ViewModels.Item.List
 
             // Mirrors SelectAllPageRecords: the view is reset only when the header checkbox is
             // definitely false, since the selected-only view would otherwise show an empty list.
-            if (IsAllCheckboxChecked == false)
+            if (SelectAll == false)
                 ShowSelectedOnly = false;
         }
 
+        /// <summary>
+        /// Sets the check mark of every row loaded in Items; the rows raise Selected, which keeps
+        /// SelectedItems and SelectAll in step.
+        /// </summary>
+        private void SetSelectionForAll(bool value)
+        {
+            foreach (var item in Items)
+            {
+                item.Selected = value;
+            }
+        }
 
         #endregion
 
@@ -162,7 +180,7 @@ namespace OMS.ViewModels.Item.List
             // Selected rows without an Id are left out, so the count passed to the permission
             // check can be lower than the number of ticked rows. With 5 ticked rows and 1 unsaved,
             // the count is 4.
-            List<long> selectedItemIds = Models
+            List<long> selectedItemIds = Items
                 .Where(x => x.Selected)
                 .Where(x => x.Id.HasValue)
                 .Select(x => x.Id!.Value)

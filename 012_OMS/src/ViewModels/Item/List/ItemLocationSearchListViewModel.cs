@@ -261,7 +261,7 @@ public class ItemLocationSearchListViewModel : ListViewModel<ItemLocationSearchD
         // Filter holds the values from the last search, not selections made since then that were
         // not yet searched.
         ItemLocationSearchFilter filter = Filter;
-        var visibleColumnsKeys = ColumnSelector.ReceivedColumns
+        var visibleColumnsKeys = ColumnSelector.Columns
             .Where(x => x.ShowVisibility == Visibility.Visible)
             .Select(x => x.ColumnKey);
         var stream = await _itemService.ExportExcel(filter, visibleColumnsKeys);
@@ -269,7 +269,7 @@ public class ItemLocationSearchListViewModel : ListViewModel<ItemLocationSearchD
         ExcelHelper excelHelper = new ExcelHelper();
         excelHelper.SetStream(stream);
         await excelHelper.FormatColumnWidthAndSaveToFileStreamAsync(fs);
-        Messenger.Send(new OpenFileMessage(dialog.FileName));
+        FileHelperEx.OpenFile(dialog.FileName);
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ namespace OMS.ViewModels.Item.List
 
 		#region Properties
 
-		public WarehouseDto SelectedToWarehouse => _selectedToWarehouse;
+		public WarehouseDto SelectedToWarehouse { get => _selectedToWarehouse; set => SetProperty(() => SelectedToWarehouse, ref _selectedToWarehouse, value); }
 
 		#endregion
 

@@ -60,6 +60,11 @@ public class RelatedItemsEditViewModel : DetailedPanelViewModel
 
     public long?[] ItemIds { get; private set; }
 
+    /// <summary>
+    /// When set by the owner, Save hands it the rows instead of saving them through the service.
+    /// </summary>
+    public System.Func<ObservableCollection<RelatedItemsItemViewModel>, Task> SaveAction { get; set; }
+
     public ObservableCollection<ItemListModel> SelectedItems
     {
         get => _selectedItems;

@@ -557,6 +557,12 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         return true;
     }
 
+    // Declared nowhere; called only by SaveDraftBase: stores the list's logs as a draft of the order's entities.
+    private Task<bool> FixOrderNavigationHistory()
+    {
+        return _scanLogService.SaveDraft(Items.SelectMany(x => x.Model.Logs).ToList(), OrderId, OrderType, EntityIds ?? [], EntityType);
+    }
+
     #endregion Protected methods
 
     #region Public methods
@@ -668,8 +674,8 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     private async Task ResetLogsAsync()
     {
-        if (!await _messageDialog.Confirm(OMS.Resources.Dictionary.scan_Items_ResetConfirmationText,
-                OMS.Resources.Dictionary.scan_Items_ResetConfirmation, MessageDialog.Yes, MessageDialog.No))
+        if (!await _messageDialog.ShowYesNoQuestion(OMS.Resources.Dictionary.scan_Items_ResetConfirmationText,
+                OMS.Resources.Dictionary.scan_Items_ResetConfirmation))
         {
             return;
         }
@@ -678,7 +684,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         // on.
         Wait(true);
 
-        await _scanLogService.ResetAsync(OrderId, OrderType);
+        await _scanLogService.ResetLogs(OrderId, OrderType);
 
         await Search();
 
@@ -775,8 +781,8 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
 
     private async Task DeleteLog()
     {
-        if (!await _messageDialog.Confirm(OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmationText,
-                OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmation, MessageDialog.Yes, MessageDialog.No))
+        if (!await _messageDialog.ShowYesNoQuestion(OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmationText,
+                OMS.Resources.Dictionary.scan_Items_DeleteLogConfirmation))
         {
             return;
         }
@@ -785,7 +791,7 @@ public class ScanExceptionListViewModel : ListViewModel<ScanExceptionModel, Scan
         List<ScanExceptionItemViewModel> itemsToDelete = new List<ScanExceptionItemViewModel>(Items.Where(x => x.Selected && x.Status != ScanLogExceptionStatus.Closed));
         this.Wait(true);
 
-        await _scanLogService.DeleteAsync(OrderId, OrderType, itemsToDelete.SelectMany(x => x.Model.Ids).ToList());
+        await _scanLogService.DeleteByIds(itemsToDelete.SelectMany(x => x.Model.Ids).ToArray());
         this.Wait(false);
 
         // Rows are removed locally rather than reloaded, so the totals are recomputed by hand

@@ -630,6 +630,25 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public bool LotNumberedItem => SelectedItem?.AdditionalInfo?.LotNumberedItem ?? false;
 
+		/// <summary>
+		/// The lot label of the line, built from the receipt packing items of this line
+		/// (same rule as ItemReceiptItemDto.CreateLotNumber).
+		/// </summary>
+		public string LotNumber
+		{
+			get
+			{
+				var line = new OMS.Models.Shared.ItemReceipt.ItemReceiptItemDto { Id = Model?.Id, UniqueIdentifier = Model?.UniqueIdentifier ?? Guid.Empty };
+				line.CreateLotNumber(ParentViewModel?.PackingItems);
+				return line.LotNumber;
+			}
+		}
+
+		/// <summary>
+		/// The scan log this line was created from; a scan log already on the line takes priority.
+		/// </summary>
+		public OMS.Models.Shared.ScanLogHistory.ScanExceptionDto ScanLog { get; set; }
+
 		public decimal? TotalAmount => Amount;
 
 		#region dimension group entry
@@ -985,7 +1004,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				Search = value,
 				CustomerId = ParentViewModel.SelectedVendor?.Id,
 				WarehouseId = ParentViewModel.Warehouse?.Id,
-				UnitOfMeasureBusinessObjectType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
+				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
 			});
 			ParentViewModel.Wait(false);
 
@@ -1000,7 +1019,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 				Search = search,
 				CustomerId = ParentViewModel.SelectedVendor?.Id,
 				WarehouseId = ParentViewModel.Warehouse?.Id,
-				UnitOfMeasureBusinessObjectType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
+				UnitOfMeasureBusinessObjectType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem
 			});
 		}
 
@@ -1925,6 +1944,78 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			RaisePropertyChanged(() => CasePerPallet);
 			RaisePropertyChanged(() => NumberOfPallets);
 			RaisePropertyChanged(() => IsUomBasedCase);
+		}
+
+		/// <summary>
+		/// Sets the line's unit; quantities are converted from the previous unit unless
+		/// doNotUpdateQty is set (cost and PO quantities are still converted).
+		/// </summary>
+		public async Task<UomItemReceiptLineItem> SetUnitOfMeasure(UnitOfMeasureDto value, bool doNotUpdateQty)
+		{
+			var oldUnitOfMeasure = Model.UnitOfMeasure;
+			if (!SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+			{
+				return null;
+			}
+
+			return await PostUpdateSelectedUom(oldUnitOfMeasure, doNotUpdateQty);
+		}
+
+		/// <summary>
+		/// Sets the carton CBM rule; a rule with a case unit switches the line to that unit first,
+		/// then the case figures are recalculated by the rule.
+		/// </summary>
+		public async Task<UomItemReceiptLineItem> SetCartonCBMRule(CartonCBMRuleDto value)
+		{
+			if (!SetProperty(() => SelectedCartonCBMRule, () => Model.CartonCBMRule, Model, value))
+			{
+				return null;
+			}
+
+			RaisePropertyChanged(() => IsUomBasedCase);
+
+			UomItemReceiptLineItem result = null;
+			if (value?.CaseUnitOfMeasure != null)
+			{
+				result = await SetUnitOfMeasure(value.CaseUnitOfMeasure, false);
+			}
+
+			var calculated = _cartonCaseManager.CalculateByCartonCbmRule(GetCartonCaseManagerModel(), ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
+			ApplyCartonCaseManagerResult(calculated);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Resolves a typed barcode to one item of the vendor; zero or several matches leave the
+		/// choice to the user.
+		/// </summary>
+		public async Task<bool> ResolveItemExactMatch(ResolveExactMatchModel request)
+		{
+			if (request is null || string.IsNullOrWhiteSpace(request.Search))
+			{
+				return false;
+			}
+
+			var filter = new SellingItemFilter(request.Search, 0, 5)
+			{
+				SearchOnlyByBarcode = true,
+				UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceiptItem,
+				WarehouseId = ParentViewModel.Warehouse?.Id,
+				IncludeAssemblyItems = true
+			};
+
+			var filterData = await _itemService.Search(filter);
+			var matchedData = filterData?.Where(x => x.Id.HasValue).ToList() ?? new List<SellingItemModel>();
+			if (matchedData.Count != 1)
+			{
+				return false;
+			}
+
+			var matchedId = matchedData[0].Id;
+			var selectedCandidate = request.Items?.OfType<SellingItemModel>().FirstOrDefault(x => x.Id == matchedId);
+			request.MatchedItem = (object)selectedCandidate ?? matchedData[0];
+			return true;
 		}
 	}
 }

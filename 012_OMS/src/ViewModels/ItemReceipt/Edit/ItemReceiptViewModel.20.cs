@@ -195,7 +195,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         {
             // The drop-ship postfix is removed so the search uses the base receipt number. The
             // parameter has to be set before the dialog is shown.
-            ViewParams[ViewParamKeys.ItemReceiptNumber] = Model.Number.Replace(NumberHelper.DropShipPostfix, string.Empty);
+            ViewParams["ItemReceiptNumber"] = Model.Number.Replace(OMS.Shared.Common.Helpers.NumberHelper.DropShipPostfix, string.Empty);
             _navigationExplorer.ShowSearchSerialNumbersDialog();
         }
         private async Task UploadSerialNumbers()

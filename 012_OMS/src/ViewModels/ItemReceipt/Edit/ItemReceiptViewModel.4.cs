@@ -88,6 +88,14 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         public bool ShowOrdersColumn { get => _showOrdersColumn; set { _showOrdersColumn = value; RaisePropertyChanged(() => ShowOrdersColumn); } }
         public bool IsView { get => _isView; set { _isView = value; RaisePropertyChanged(() => IsView); } }
         /// <summary>
+        /// A receipt not saved yet (no id).
+        /// </summary>
+        public bool IsNew => Model?.Id == null;
+        /// <summary>
+        /// A saved receipt opened for editing (not in view mode).
+        /// </summary>
+        public bool EditMode => !IsNew && !IsView;
+        /// <summary>
         /// Editing is allowed outside view mode, or in view mode when updates are permitted.
         /// </summary>
         public bool IsEditAllowed => IsUpdateAllowed || !IsView;

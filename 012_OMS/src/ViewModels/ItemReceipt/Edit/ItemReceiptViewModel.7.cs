@@ -532,7 +532,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
                 UnitOfMeasureId = selectedItem.SelectedUnitOfMeasure?.Id,
                 OrderItemId = selectedItem.SelectedItem?.Id != _previousItemLastVendor?.Id ? selectedItem.Model.Id : null,
                 VendorId = SelectedVendor?.Id,
-                EffectiveDate = ReceiptDate
+                EffectiveDate = ReceiptReturnDate
             };
 
             // When a last purchase order exists, its id and date are added so history can be

@@ -288,7 +288,7 @@ public class QuickAddItemReceiptViewModel : EditViewModel<ItemReceiptModel>
 
         // Replace Model with the full receipt before closing, so whoever opened this dialog reads
         // the chosen receipt from Model once DialogResult is true.
-        Model = await _itemReceiptService.GetById(itemReceipt.Id.GetValueOrDefault());
+        Model = await _itemReceiptService.Get(itemReceipt.Id.GetValueOrDefault());
         window.Window.DialogResult = true;
         window.Window.Close();
 

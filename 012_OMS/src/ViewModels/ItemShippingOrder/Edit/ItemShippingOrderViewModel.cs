@@ -792,8 +792,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             await Save(window);
             var reportParam = GetReportParamModel();
 
-            ReportPreviewViewModel reportPreviewViewModel = DependencyContainer.Resolve<ReportPreviewViewModel>();
-            await _itemShippingPrintService.ShowReport(reportParam, reportPreviewViewModel, Model.DocumentBaseSetting, true);
+            await _itemShippingPrintService.PrintReport(window, reportParam.Model, reportParam.Items);
             // After print preview the edit window is closed. The e-mail and save paths leave it
             // open.
             _navigationExplorer.CloseWindow(window);
@@ -810,8 +809,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             await Save(window);
             var reportParam = GetReportParamModel();
 
-            var emailSubject = await _itemShippingPrintService.GetEmailSubject(reportParam);
-            _itemShippingPrintService.EmailReport(reportParam, emailSubject);
+            await _itemShippingPrintService.EmailReport(reportParam);
             return true;
         }
 
@@ -825,8 +823,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             await Save(window);
             var reportParam = GetReportParamModel();
 
-            var emailSubject = await _itemShippingPrintService.GetEmailSubject(reportParam);
-            await _itemShippingPrintService.SaveReport(reportParam, emailSubject);
+            await _itemShippingPrintService.SaveReport(reportParam);
             return true;
         }
 
@@ -841,7 +838,7 @@ namespace OMS.ViewModels.ItemShippingOrder.Edit
             // Only QuickSaveReport builds the parameters with QuickSave set.
             var reportParam = GetReportParamModel(true);
 
-            await _itemShippingPrintService.QuickSaveReport(reportParam);
+            await _itemShippingPrintService.SaveReport(reportParam);
             return true;
         }
 

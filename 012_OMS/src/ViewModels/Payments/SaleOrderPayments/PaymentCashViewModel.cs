@@ -63,6 +63,12 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             set { Model.SendEmail = value; }
         }
 
+        public long? DepositId
+        {
+            get { return Model.DepositId; }
+            set { Model.DepositId = value; }
+        }
+
         #endregion
 
         /// <summary>

@@ -64,6 +64,24 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get { return Model.SendEmail; }
         }
 
+        public string Description
+        {
+            get { return Model.Description; }
+            set { Model.Description = value; }
+        }
+
+        public string ContactName
+        {
+            get { return Model.ContactName; }
+            set { Model.ContactName = value; }
+        }
+
+        public string ImagePath
+        {
+            get { return Model.Image?.Path; }
+            set { Model.Image = value == null ? null : new OMS.Domain.Models.Media.MediaDataModel { Path = value }; }
+        }
+
         #endregion
 
         /// <summary>

@@ -143,6 +143,35 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
         #endregion
 
+        #region Merchant charge details
+
+        public string CardNumber
+        {
+            get { return Model.ReferenceNumber; }
+            set { Model.ReferenceNumber = value; }
+        }
+
+        public System.Guid? InstanceId
+        {
+            get { return Model.InstanceId; }
+            set { Model.InstanceId = value; }
+        }
+
+        public string ApprovalCode { get; set; }
+        public long? ServiceTypeId { get; set; }
+        public bool IsPayFromEcom { get; set; }
+        public string TextReceiptUrl { get; set; }
+        public string SendReceiptType { get; set; }
+        public decimal? TipConfigValuePercentage { get; set; }
+        public OMS.Shared.Common.Discount.Data.Enums.DiscountType TipConfigValueType { get; set; }
+        public decimal? TipTransactionAmount { get; set; }
+        public string RequestOrigin { get; set; }
+        public string Signature { get; set; }
+        public string EmvApplicationId { get; set; }
+        public string TerminalName { get; set; }
+
+        #endregion
+
         protected override void RemoveItem()
         {
             ParentViewModel.RemoveCreditCard(this);

@@ -49,6 +49,36 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             get { return Model.GiftCardId; }
             set { Model.GiftCardId = value; RaisePropertyChanged(() => GiftCardId); }
         }
+
+        public decimal? PercentageAmount
+        {
+            get { return Model.PercentageAmount; }
+            set { Model.PercentageAmount = value; }
+        }
+
+        public OMS.Shared.Common.Discount.Data.Enums.DiscountType PercentageType
+        {
+            get { return Model.PercentageType; }
+            set { Model.PercentageType = value; }
+        }
+
+        public decimal? BonusAmount
+        {
+            get { return Model.BonusAmount; }
+            set { Model.BonusAmount = value; }
+        }
+
+        public decimal? BonusPercentageAmount
+        {
+            get { return Model.BonusPercentageAmount; }
+            set { Model.BonusPercentageAmount = value; }
+        }
+
+        public OMS.Shared.Common.Discount.Data.Enums.DiscountType BonusPercentageType
+        {
+            get { return Model.BonusPercentageType; }
+            set { Model.BonusPercentageType = value; }
+        }
         #endregion
 
         /// <summary>

@@ -117,6 +117,37 @@ namespace OMS.ViewModels.ProductionRequest.DetailedPanel
             await base.Save();
         }
 
+        /// <summary>
+        /// Saves the server's barcode export of the selected requests to a file the user picks.
+        /// Nothing is requested when no request is selected or the dialog is cancelled.
+        /// </summary>
+        private async Task ExportItemBarcodes()
+        {
+            var ids = GetSelectedRequestIds();
+            if (ids.Count == 0)
+            {
+                return;
+            }
+
+            var saveDialog = new Microsoft.Win32.SaveFileDialog()
+            {
+                FileName = "Production Request Barcodes",
+                DefaultExt = ".xlsx",
+                Filter = "Excel files|*.xlsx"
+            };
+
+            if (saveDialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            await using (var stream = await _reportService.BuildProductionRequestBarcodesExcelReport(ids))
+            await using (var fs = new System.IO.FileStream(saveDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            {
+                await stream.CopyToAsync(fs);
+            }
+        }
+
         private IList<long> GetSelectedRequestIds()
         {
             var items = ProductionRequestList?.Items;

@@ -26,6 +26,7 @@ using OMS.Utils.Helpers;
 using OMS.ViewModels.AdminVerification;
 using OMS.ViewModels.Core.Base;
 using static OMS.ViewModels.Core.Locators.DependencyLocatorBase;
+using OMS.Models.Shared.Filter.Vendor;
 
 namespace OMS.ViewModels.Reports.ItemReceiptsDetailReport 
 {
@@ -394,7 +395,7 @@ namespace OMS.ViewModels.Reports.ItemReceiptsDetailReport
 
             // Visibility flags are sent in the order of ColumnSelector.Items. The server needs
             // that order to line up with the columns built in InitColumnPicker.
-            var columns = ColumnSelector.Items.Select(x => x.IsColumnVisible);
+            var columns = ColumnSelector.Columns.Select(x => x.IsVisible);
             var stream = await _reportService.ExportItemReceiptsDetailReport(Filter, columns);
             
             // File.Create overwrites an existing file of that name. The save dialog has already
@@ -415,6 +416,31 @@ namespace OMS.ViewModels.Reports.ItemReceiptsDetailReport
             // closed.
             if (ItemReceiptQuickViewDetailedPanel.IsVisiblePanel || VendorCreditQuickViewDetailedPanel.IsVisiblePanel)
                 ShowQuickView();
+        }
+
+        /// <summary>
+        /// Opens the quick view of the selected row's document (item receipt or vendor credit) and
+        /// hides the other panel; rows without a document id or of another type open nothing.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Id == null)
+            {
+                return;
+            }
+
+            switch (SelectedModel.OrderType)
+            {
+                case BusinessObjectType.ItemReceipt:
+                    ItemReceiptQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    VendorCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+
+                case BusinessObjectType.VendorCredit:
+                    VendorCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    ItemReceiptQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+            }
         }
         #endregion
         

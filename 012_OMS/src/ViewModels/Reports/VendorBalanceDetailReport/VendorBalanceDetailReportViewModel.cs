@@ -23,6 +23,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Models;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
+using OMS.Utils.Exceptions;
 using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
@@ -83,6 +84,13 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
         public DelegateCommand ShowQuickViewCommand => GetCommand(() => ShowQuickViewCommand, ShowQuickView);
 
         public DelegateCommand OpenCommand => GetCommand(() => OpenCommand, OpenSelectedItem);
+
+        // Quick-view requests in flight, by row Id (the list base compiled here has no such members).
+        private readonly object AwaiterLockShowQuickView = new();
+        private readonly Dictionary<long, TaskCompletionSource<bool>> ShowQuickViewAwaiters = new();
+        private static bool CheckCanShowQuickView(VendorBalanceDetailReportItemViewModel item) => item.CanShowQuickView;
+        private void ShowQuickView() => _ = ShowQuickViewInternal(SelectedModel);
+        private void OpenSelectedItem() => OpenItemInternal(SelectedModel);
 
         public SimpleAsyncDelegateCommand ExportExcelCommand => GetAsyncCommand(() => ExportExcelCommand, ExportExcel);
 
@@ -365,15 +373,15 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
             });
         }
 
-        protected override void OpenItemInternal(VendorBalanceDetailReportItemViewModel? item)
+        protected void OpenItemInternal(VendorBalanceDetailReportItemViewModel? item)
         {
             // Rows without an Id cannot be opened and are ignored.
             if (item?.Id == null) return;
             
-            _transactionNavigationHelper.NavigateToDetail(new KeyValuePair<long, BusinessObjectType>(item.Id.Value, item.OrderType));
+            _transactionNavigationHelper.OpenTransaction(item.OrderType, item.Id.Value);
         }
 
-        protected override async Task ShowQuickViewInternal(VendorBalanceDetailReportItemViewModel? item)
+        protected async Task ShowQuickViewInternal(VendorBalanceDetailReportItemViewModel? item)
         {
             if (item?.Model is null)
                 return;
@@ -444,7 +452,7 @@ namespace OMS.ViewModels.Reports.VendorBalanceDetailReport
 
             try
             {
-                using var resultStream = await _reportService.ExportToExcel(Filter);
+                using var resultStream = await _reportService.BuildVendorBalanceDetailExcelReport(Filter);
                 
                 await resultStream.CopyToAsync(streamDestination);
             }

@@ -9,6 +9,7 @@ using OMS.Models.Shared.Reports.VendorBalanceDetail;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Columns.Reports;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.Utils.Helpers;
@@ -262,7 +263,7 @@ namespace OMS.ViewModels.Reports.VendorBalanceSummaryReport
             {
                 return;
             }
-            using (var stream = await _dialogHelper.ShowLoading(() => _reportService.VendorBalanceSummaryReportExportExcel(Filter)))
+            using (var stream = await _dialogHelper.ShowLoading(() => _reportService.BuildVendorBalanceSummaryExcelReport(Filter)))
             using (var fileStream = new System.IO.FileStream(def.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 stream.CopyTo(fileStream);

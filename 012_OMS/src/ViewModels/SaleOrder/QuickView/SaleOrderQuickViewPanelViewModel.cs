@@ -443,6 +443,12 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         public bool CustomerPoRequired { get; set; }
 
         /// <summary>
+        /// The quick view edits a loaded order that is neither deleted nor shipped; shipped orders
+        /// only take the date-save commands.
+        /// </summary>
+        public bool CanEdit => Model is not null && !IsDeleted && !IsShipped;
+
+        /// <summary>
         /// The customer's PO rule applies only to editable orders that are not exempt.
         /// </summary>
         public bool CustomerPoRequiredByCustomer => CanEdit && Model is not null
@@ -711,6 +717,52 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         }
 
         /// <summary>
+        /// Sends the ship and actual ship dates edited on one ship-order row of the panel.
+        /// </summary>
+        private async Task SaveShipOrder(long? id)
+        {
+            var shipOrder = ShipOrders?.FirstOrDefault(x => x.Id == id);
+            if (shipOrder == null || id == null || Model?.Id == null)
+            {
+                return;
+            }
+
+            await _shipOrderService.UpdateShipOrderBySaleOrder(new OMS.Models.Shared.ShipOrder.Save.UpdateShipOrderBySaleOrderModel
+            {
+                Id = id.Value,
+                SaleOrderId = Model.Id.Value,
+                DriverId = shipOrder.Model.DriverId,
+                ActualShipDate = shipOrder.ActualShipDate,
+                ShipmentDate = shipOrder.ShipmentDate
+            });
+            _sendNotificationManager.Success(Dictionary.m_Save);
+        }
+
+        /// <summary>
+        /// Saves only the order's notes.
+        /// </summary>
+        private async Task SaveOrderNotes()
+        {
+            if (Model?.Id == null)
+            {
+                return;
+            }
+
+            await _saleOrderService.SaveSaleOrderNote(new OMS.Domain.Models.Orders.TargetNoteModel { Id = Model.Id, Notes = Model.Notes });
+            _sendNotificationManager.Success(Dictionary.m_Save);
+        }
+
+        /// <summary>
+        /// Puts the order on hold (true) or takes it off hold (false) and saves the panel.
+        /// </summary>
+        private async Task PutOnHold(bool hold)
+        {
+            Model.HoldOrder = hold;
+            RaisePropertyChanged(() => HoldOrder);
+            await Save();
+        }
+
+        /// <summary>
         /// Skip 0 starts a new result list and later pages are appended. The default rep is put
         /// first if it is missing, so it always stays selectable.
         /// </summary>
@@ -891,6 +943,17 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         }
 
         #region AcceptPayment
+
+        /// <summary>
+        /// Opens the accept-payment dialog over the panel's payment panel; the payment taken there
+        /// is sent with the next save.
+        /// </summary>
+        private async Task OpenAcceptPaymentDialog()
+        {
+            await new DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosAcceptPaymentDialog))
+                .ShowDialog(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
+            RaiseCanExecuteChanged();
+        }
 
         /// <summary>
         /// The payment dialog is blocked while this panel's command tag is running, for example
@@ -1447,6 +1510,111 @@ namespace OMS.ViewModels.SaleOrder.QuickView
         protected override async Task InitData(object param)
         {
             await InitDataAsync(param);
+        }
+
+        /// <summary>
+        /// Loads the order given by its id (or the order passed in) and everything the panel shows
+        /// for it. Changes made while loading do not mark the panel as changed.
+        /// </summary>
+        private async Task InitDataAsync(object param)
+        {
+            var id = param is SaleOrderModel order ? order.Id : param as long?;
+            if (id == null)
+            {
+                return;
+            }
+
+            IsDataInitialized = false;
+            Wait(true);
+            try
+            {
+                Model = await _saleOrderService.Get(id.Value);
+                _customerName = Model.Customer?.DisplayName;
+
+                // Reads the company settings too.
+                await LoadAreaDictionary();
+
+                var orderItems = new ObservableRangeCollection<SaleOrderQuickItemViewPanelViewModel>();
+                foreach (var item in Model.OrderItems ?? new List<SaleOrderItemModel>())
+                {
+                    var itemViewModel = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderQuickItemViewPanelViewModel>();
+                    await itemViewModel.Initialize();
+                    itemViewModel.ParentViewModel = this;
+                    itemViewModel.Model = item;
+                    orderItems.Add(itemViewModel);
+                }
+                OrderItems = orderItems;
+                _expenses = new ObservableRangeCollection<SaleOrderQuickViewExpenseItemViewModel>(await GetExpenses(Model));
+
+                var shipOrders = new ObservableCollection<SaleOrderQuickViewShipOrderViewModel>();
+                foreach (var shipOrder in Model.RelatedShipOrders ?? new List<OMS.Models.Shared.ShipOrder.ShipOrderDto>())
+                {
+                    var shipOrderViewModel = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderQuickViewShipOrderViewModel>();
+                    shipOrderViewModel.ParentViewModel = this;
+                    shipOrderViewModel.Model = shipOrder;
+                    shipOrders.Add(shipOrderViewModel);
+                }
+                ShipOrders = shipOrders;
+
+                // Empty rows are left out of the weight; header rows out of quantity and pallets.
+                _totalWeight = OrderItems.Where(x => !x.IsEmptyItem).Sum(x => x.Model.Weight) ?? 0;
+                _totalQty = OrderItems.Where(x => !x.IsHeader).Sum(x => x.Qty) ?? 0;
+                _totalPallets = OrderItems.Where(x => !x.IsHeader).Sum(x => x.NumberOfPallets);
+
+                OriginalShipmentDate = ShipmentDate;
+                // As on the order screen: an open order whose documents are all printed cannot be
+                // edited unless the settings allow it.
+                _canNotEditOpenPrintedOrder = Model.Status == SaleOrderStatus.Open && CheckOnAllShipOrderPrinted(true);
+
+                if (UseLabels)
+                {
+                    await RefreshLabels();
+                }
+
+                CalculateSubtotalAmount();
+                UpdateCounts();
+                PopulateInlineAssignmentSelections();
+
+                await Task.WhenAll(LoadHoldDetail(), InitLocationTags(), InitPaymentTermTransactionInfo(), SyncAttachments());
+                await PaymentPanel.Initialize();
+                CanAddPayment = CanEdit;
+
+                // Serial numbers arrive in the background, after the panel shows.
+                InitSerialNumbers().Forget();
+                RaisePropertiesChanged();
+            }
+            finally
+            {
+                IsChanged = false;
+                IsDataInitialized = true;
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Reads the company and edit-ability settings the panel's fields and rules use.
+        /// </summary>
+        private async Task LoadSettings()
+        {
+            await _saleOrderEditAbilityManager.InitializeAsync();
+            var settings = await _companySettingsProvider.Get();
+
+            AllowEditSoIfDocumentsPrintOnTheShippingSchedule = _saleOrderEditAbilityManager.AllowEditSoIfDocumentsPrintOnTheShippingSchedule;
+            AllowEditSoIfDocumentsPrintOnRoutes = _saleOrderEditAbilityManager.AllowEditSoIfDocumentsPrintOnRoutes;
+            ShowTax = settings.SupportTax;
+            _showDiscountColumn = settings.ShowDiscountOnTransactions;
+            UseLabels = settings.ShowLabelsForOrder;
+            UseBrands = settings.CustomerUseBrands;
+            UseExpenses = settings.UseExpensesForCustomerFlowOrders;
+            SalesRepMandatory = settings.SalesRepOnSalesOrderMandatory;
+            HoldName = settings.HoldName;
+            CarrierIsRequired = settings.CarrierIsRequiredOnSo;
+            ShippingZoneRequired = settings.ShippingZoneRequired;
+            DontChangeShippingZoneAfterShippingAddressChangingOnSoSho = settings.DontChangeShippingZoneAfterShippingAddressChangingOnSoSho;
+            ScheduleShoAfterFillingEstimateShippingDateAndTimeOnSo = settings.ScheduleShoAfterFillingEstimateShippingDateAndTimeOnSo;
+            AddressValidationSettingsRule = settings.SaleOrderShipToSettings;
+            ContactCardRequiredOnAddressPopup = settings.ContactCardRequiredOnSaleOrderAddressPopup;
+            _hideCustomerNameOnShipToAddress = settings.HideCustomerNameOnShipTo;
         }
 
         protected override void ClearDataInternal()

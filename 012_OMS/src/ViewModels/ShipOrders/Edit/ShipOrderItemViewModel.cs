@@ -113,7 +113,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public string ManufacturerPartNumber => Model.Item?.ManufacturerPartNumber;
     public SellingItemModel Item => Model.Item;
     public string DisplayName => Model.DisplayName;
-    public AttentionNeededReasonDto AttentionNeededReason => Model.AttentionNeededReason;
+    public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
     public bool HasAttentionNeeded => AttentionNeededReason != null;
     public string AttentionNeededUserName => Model.AttentionNeededUserName;
     public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;
@@ -134,7 +134,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     
     public override bool IsEmptyItem => _isEmptyItem;
 
-    public decimal? ScannedQty => Model.ScannedQty ?? 0;
+    public decimal? ScannedQty { get => Model.ScannedQty ?? 0; set { Model.ScannedQty = value; RaisePropertyChanged(() => ScannedQty); } }
     public override bool IsHeader => Model.IsHeader;
     public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas => _dynamicDictionaryAreas;
     public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
@@ -202,11 +202,13 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     [NumericMaxValueRule(Order = 1, MaxValueProperty = nameof(QtyDisplay), 
         IsDisableValidationProperty = nameof(CanIncreaseMoreThanOrderQty), RuleGroup = "Items Tab")]
     [NotNegativeRule(Order = 2, IsDisableValidationProperty = nameof(IsItemReturn), RuleGroup = "Items Tab")]
-    public decimal? Qty => Model.ShippedQty;
+    public decimal? Qty { get => Model.ShippedQty; set { Model.ShippedQty = value ?? 0; RaisePropertyChanged(() => Qty); } }
 
     public bool IsItemReturn => Model.Qty < 0;
 
     public bool LandedCostWasAdded => Model != null && Model.LandedCostDocuments?.Count > 0;
+
+    public decimal? LandedCostAmount => Model.LandedCostDocuments?.Sum(x => x.Amount);
 
     public decimal? LandedCostAmountPerQty
     {
@@ -260,9 +262,9 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => Model.Descriptions = value; }
     public List<BrandDto> SelectedBrands => Model.Brands;
     public List<NameDescriptionDto> SelectedCategories => Model.Categories;
-    public ObservableCollection<TagModel> Tags => Model.Tags;
+    public ObservableCollection<TagModel> Tags { get => Model.Tags; set { Model.Tags = value; RaisePropertyChanged(() => Tags); } }
     public IList<NameQtyDto> Lots => Model.Lots;
-    public IList<NameQtyDto> Pallets => Model.Pallets;
+    public IList<NameQtyDto> Pallets { get => Model.Pallets; set { Model.Pallets = value; RaisePropertyChanged(() => Pallets); } }
     public decimal InvoiceQty => Model.InvoiceQty;
     #endregion
     
@@ -287,7 +289,7 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
         // A null shipped quantity fails this check, so a line with no shipped value is never valid
         // unless it is already partially or fully shipped.
         var qtyWentToZero = Qty is >= 0;
-        return this.CanSave() && qtyWentToZero;
+        return this.CanSave(null) && qtyWentToZero;
     }
 
     public void CheckScannedQty()

@@ -189,13 +189,15 @@ public partial class ShipOrderViewModel
 
     public bool IsOrderShippingLocked { get; private set; }
 
-    public bool IsRefreshedPastDue => _isRefreshedPastDue;
+    public bool IsOnHold => Model?.HoldOnStatus == HoldOnStatus.OnHold;
 
-    public bool IsShippingPaymentRequired => _isShippingPaymentRequired;
+    public bool IsRefreshedPastDue { get => _isRefreshedPastDue; set => SetProperty(() => IsRefreshedPastDue, ref _isRefreshedPastDue, value); }
 
-    public string ShippingPaymentMessage => _shippingPaymentMessage;
+    public bool IsShippingPaymentRequired { get => _isShippingPaymentRequired; set => SetProperty(() => IsShippingPaymentRequired, ref _isShippingPaymentRequired, value); }
 
-    public string RefreshedPastDueMessage => _refreshedPastDueMessage;
+    public string ShippingPaymentMessage { get => _shippingPaymentMessage; set => SetProperty(() => ShippingPaymentMessage, ref _shippingPaymentMessage, value); }
+
+    public string RefreshedPastDueMessage { get => _refreshedPastDueMessage; set => SetProperty(() => RefreshedPastDueMessage, ref _refreshedPastDueMessage, value); }
 
     private async Task ShowPastDueDetails()
     {
@@ -221,13 +223,13 @@ public partial class ShipOrderViewModel
         }
     }
 
-    public bool IsShippingLocked => _isShippingLocked;
-    public string ShippingLockTypeLabel => _shippingLockTypeLabel;
-    public string ShippingLockReason => _shippingLockReason;
-    public string ShippingLockedBy => _shippingLockedBy;
-    public DateTime? ShippingLockedAt => _shippingLockedAt;
-    public string ShippingLockOrigin => _shippingLockOrigin;
-    public bool ShippingLockInherited => _shippingLockInherited;
+    public bool IsShippingLocked { get => _isShippingLocked; set => SetProperty(() => IsShippingLocked, ref _isShippingLocked, value); }
+    public string ShippingLockTypeLabel { get => _shippingLockTypeLabel; set => SetProperty(() => ShippingLockTypeLabel, ref _shippingLockTypeLabel, value); }
+    public string ShippingLockReason { get => _shippingLockReason; set => SetProperty(() => ShippingLockReason, ref _shippingLockReason, value); }
+    public string ShippingLockedBy { get => _shippingLockedBy; set => SetProperty(() => ShippingLockedBy, ref _shippingLockedBy, value); }
+    public DateTime? ShippingLockedAt { get => _shippingLockedAt; set => SetProperty(() => ShippingLockedAt, ref _shippingLockedAt, value); }
+    public string ShippingLockOrigin { get => _shippingLockOrigin; set => SetProperty(() => ShippingLockOrigin, ref _shippingLockOrigin, value); }
+    public bool ShippingLockInherited { get => _shippingLockInherited; set => SetProperty(() => ShippingLockInherited, ref _shippingLockInherited, value); }
 
     public bool IsLockDetailsExpanded
     {

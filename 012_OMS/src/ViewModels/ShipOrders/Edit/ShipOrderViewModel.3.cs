@@ -28,25 +28,22 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 {
 	#region [Prop]
 
-	public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses => _shippingAddresses;
+	public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses { get => _shippingAddresses; set => SetProperty(() => ShippingAddresses, ref _shippingAddresses, value); }
 
 	public bool TakeCustomerNameFromShipTo { get; set; }
 
-	public string TrackingNumber =>
-		Model.TrackingNumber;
+	public string TrackingNumber { get => Model.TrackingNumber; set { Model.TrackingNumber = value; RaisePropertyChanged(() => TrackingNumber); } }
 
-	public string PickupNumber =>
-		Model.PickupNumber;
+	public string PickupNumber { get => Model.PickupNumber; set { Model.PickupNumber = value; RaisePropertyChanged(() => PickupNumber); } }
 
-	public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers => _scacNumbers;
+	public ObservableRangeCollection<DynamicDictionaryItemDto> SCACNumbers { get => _scacNumbers; set => SetProperty(() => SCACNumbers, ref _scacNumbers, value); }
 
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsDisableScacCodeValidation), RuleGroup = "Info Tab")]
-	public DynamicDictionaryItemDto ScacCode =>
-		Model.ScacCode;
+	public DynamicDictionaryItemDto ScacCode { get => Model.ScacCode; set { Model.ScacCode = value; RaisePropertyChanged(() => ScacCode); } }
 
 	public bool IsDisableScacCodeValidation => _isDisableScacCodeValidation;
 	public bool ScacCodeIsRequired => _scacCodeIsRequired;
-	public decimal? LtlNumOfPallets => Model.LtlNumOfPallets;
+	public decimal? LtlNumOfPallets { get => Model.LtlNumOfPallets; set { Model.LtlNumOfPallets = value; RaisePropertyChanged(() => LtlNumOfPallets); } }
 	public bool AddOn => Model.AddOn;
 
 	/// <summary>
@@ -55,9 +52,37 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 	public bool IsPalletsDisabled =>
 		!Model.CanEditLtlNumOfPallets || AddOn;
 
-	public bool CanEditUnitPerCaseOnShipOrder => _canEditUnitPerCaseOnShipOrder;
+	public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
 
-	public bool CanIncreaseMoreThanOrderQty => _canIncreaseMoreThanOrderQty;
+	public OMS.Models.Shared.Settings.AddressValidationSettingsRuleDto AddressValidationSettingsRule { get; set; }
+
+	public bool ContactCardRequiredOnAddressPopup { get; set; }
+
+	public IList<OMS.Models.Shared.Workspace.Project.ProjectShortDto> Projects
+	{
+		get { return _projects; }
+		set { SetProperty(() => Projects, ref _projects, value); }
+	}
+
+	public ObservableCollection<OMS.Domain.Models.Note.OrderNoteModel> Notes { get => Model.Notes; set => Model.Notes = value; }
+
+	public OMS.Shared.Common.Models.Address.OrderAddressDto OrderShippingAddress => Model.OrderShippingAddress;
+
+	public string ShippingAddress
+	{
+		get => Model.ShippingAddress;
+		set { Model.ShippingAddress = value; RaisePropertyChanged(() => ShippingAddress); }
+	}
+
+	public ShipOrderExpenseItemViewModel SelectedExpense
+	{
+		get => _selectedExpense;
+		set => SetProperty(() => SelectedExpense, ref _selectedExpense, value);
+	}
+
+	public bool CanEditUnitPerCaseOnShipOrder { get => _canEditUnitPerCaseOnShipOrder; set => SetProperty(() => CanEditUnitPerCaseOnShipOrder, ref _canEditUnitPerCaseOnShipOrder, value); }
+
+	public bool CanIncreaseMoreThanOrderQty { get => _canIncreaseMoreThanOrderQty; set => SetProperty(() => CanIncreaseMoreThanOrderQty, ref _canIncreaseMoreThanOrderQty, value); }
 
 	/// <summary>
 	/// The setter starts an async update and does not wait for it, so the getter can return the old
@@ -80,17 +105,17 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 	public OrderChecklistDto OrderChecklist => Model.OrderChecklist;
 
-	public ObservableRangeCollection<OrderChecklistDto> Checklists => _checklists;
+	public ObservableRangeCollection<OrderChecklistDto> Checklists { get => _checklists; set => SetProperty(() => Checklists, ref _checklists, value); }
 
 	public List<NameDescriptionDto> SelectedCategories => Model.Categories;
 
-	public string FormattedBillingAddress => _formattedBillingAddress;
+	public string FormattedBillingAddress { get => _formattedBillingAddress; set => SetProperty(() => FormattedBillingAddress, ref _formattedBillingAddress, value); }
 
-	public ObservableRangeCollection<NameDto> Zones => _zones;
+	public ObservableRangeCollection<NameDto> Zones { get => _zones; set => SetProperty(() => Zones, ref _zones, value); }
 
 	[ActionRule(Action = nameof(ValidateShippingZone), ErrorMessage = "“Shipping Zone” field is required",
 		RuleGroup = "Info Tab", ValidateNullValue = true)]
-	public NameDto ShippingZone => Model.ShippingZone;
+	public NameDto ShippingZone { get => Model.ShippingZone; set { Model.ShippingZone = value; RaisePropertyChanged(() => ShippingZone); } }
 
 	public bool HoldOrder => Model.HoldOrder;
 
@@ -163,7 +188,7 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
 
 	public UnitOfMeasureDto WeightUnitOfMeasure => _weightUnitOfMeasure;
 
-	public bool ItemsRadioButtonIsChecked => _itemsRadioButtonIsChecked;
+	public bool ItemsRadioButtonIsChecked { get => _itemsRadioButtonIsChecked; set => SetProperty(() => ItemsRadioButtonIsChecked, ref _itemsRadioButtonIsChecked, value); }
 
 	public bool ExpensesRadioButtonIsChecked => _expensesRadioButtonIsChecked;
 

@@ -601,7 +601,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         public decimal? TotalWeight => base.Model.TotalWeight;
 
-        public decimal? TotalWeightOverriden => base.Model.TotalWeightOverriden;
+        public decimal? TotalWeightOverriden { get => base.Model.TotalWeightOverriden; set { base.Model.TotalWeightOverriden = value; RaisePropertyChanged(() => TotalWeightOverriden); } }
 
         /// <summary>
         /// Only rows with a pallet count are summed; with no item collection the total is 0 rather
@@ -630,7 +630,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             }
         }
 
-        public decimal? CasesTotal => base.Model.CasesTotal;
+        public decimal? CasesTotal { get => base.Model.CasesTotal; set { base.Model.CasesTotal = value; RaisePropertyChanged(() => CasesTotal); } }
 
         public IList<ShipOrderPackingItemDto> PackingItems
         {

@@ -38,6 +38,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
             IOrderViewModel,
             IAskAndQuickSaveViewModel<ShipOrderModel>
     {
+        public PalletShipmentModel PalletShipmentModel { get; set; }
+
         public async Task CheckPackaging()
         {
             // With no packing at all, every eligible item is recalculated from scratch.

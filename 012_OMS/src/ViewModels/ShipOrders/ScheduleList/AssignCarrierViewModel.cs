@@ -104,7 +104,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         /// </summary>
         private async Task<bool> SearchCarriers(SearchFilterModel filter)
         {
-            var carriers = await _carrierService.Search(filter.GetNameFilter());
+            var carriers = await _carrierService.Search(filter.GetNameFilter(), null);
 
             if (filter.Skip == 0)
             {

@@ -210,6 +210,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         public bool Selected
         {
             get { return _selected; }
+            set { SetProperty(() => Selected, ref _selected, value); }
         }
 
         public bool IsAvailableOrder
@@ -294,6 +295,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             {
                 return _holdOnReasonStr;
             }
+            set { SetProperty(() => HoldOnReasonStr, ref _holdOnReasonStr, value); }
         }
 
         /// <summary>
@@ -306,7 +308,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                                         | OrderHoldOnReason.CREDIT_HOLD_CREDIT_CARD_TRANSACTION
                                         | OrderHoldOnReason.CREDIT_HOLD_CONVEY_PAY_CREDIT_CHECK)) != OrderHoldOnReason.None;
 
-        public OrderRestrictionInfoDto RestrictionInfo => Model.RestrictionInfo;
+        public OrderRestrictionInfoDto RestrictionInfo { get => Model.RestrictionInfo; set { Model.RestrictionInfo = value; RaisePropertyChanged(() => RestrictionInfo); } }
 
         /// <summary>
         /// A missing restriction info is treated as None, so every approval flag below is false and

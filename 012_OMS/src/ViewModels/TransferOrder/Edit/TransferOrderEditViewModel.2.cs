@@ -90,6 +90,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._canChangeWarehouse;
             }
+            set
+            {
+                this._canChangeWarehouse = value;
+                RaisePropertyChanged(() => CanChangeWarehouse);
+            }
         }
 
         public bool HasUom

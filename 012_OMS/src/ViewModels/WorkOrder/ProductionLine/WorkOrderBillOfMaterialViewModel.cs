@@ -178,7 +178,11 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
 
         public WorkOrderProductionFlowModel? ProductionFlow => Model.ProductionFlow;
         
-        public AllocationType AllocationType => Model.AllocationType;
+        public AllocationType AllocationType
+        {
+            get => Model.AllocationType;
+            set => SetProperty(() => AllocationType, () => Model.AllocationType, Model, value);
+        }
         public WorkOrderBillOfMaterialStatus Status => Model.Status;
         
         public bool ShowOnPickOrder => Model.ShowOnPickOrder;
@@ -427,6 +431,56 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             ParentViewModel.CheckAllocationInfo(this, false);
         }
         
+        /// <summary>
+        /// Stores the unit on the model and, when it really changed, converts the line's
+        /// quantities from the old unit; doNotUpdateQty keeps Qty as entered.
+        /// </summary>
+        private async Task SetUnitOfMeasure(UnitOfMeasureDto? value, bool doNotUpdateQty)
+        {
+            var oldValue = Model.UnitOfMeasure;
+            if (!SetProperty(() => UnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+            {
+                return;
+            }
+
+            await UpdateByUnitOfMeasure(oldValue, value, doNotUpdateQty);
+        }
+
+        /// <summary>
+        /// Opens the unit-of-measure selector for the selected item and applies the chosen unit;
+        /// the quantity is converted only when the user asked for it, then rounded up on request.
+        /// </summary>
+        private async Task ShowUomSelectorEditDialog()
+        {
+            if (SelectedItem?.Id == null || SelectedItem.AdditionalInfo?.UnitOfMeasureSetId == null)
+            {
+                return;
+            }
+
+            ViewParams["InputParameter"] = new OMS.Domain.Models.UnitOfMeasure.UnitOfMeasureSelectorNavigationModel
+            {
+                ItemId = SelectedItem.Id.Value,
+                UnitOfMeasureSetId = SelectedItem.AdditionalInfo.UnitOfMeasureSetId.Value,
+                BusinessObjectType = BusinessObjectType.WorkOrder,
+                SelectedUnitOfMeasure = UnitOfMeasure ?? SelectedItem.AdditionalInfo.UnitOfMeasure
+            };
+
+            var response = _navigationExplorer.ShowUnitOfMeasureSelectorEditDialog();
+            if (response.Result == true)
+            {
+                var result = response.GetOutputResult<UnitOfMeasureSelectorResult>();
+                if (result.UnitOfMeasure != null)
+                {
+                    await SetUnitOfMeasure(result.UnitOfMeasure, !result.ConvertQty);
+
+                    if (result.ConvertQty && result.RoundUpQty && Qty.HasValue)
+                    {
+                        Qty = Math.Ceiling(Qty.Value);
+                    }
+                }
+            }
+        }
+
         private async Task UpdateByUnitOfMeasure(UnitOfMeasureDto? oldMeasure, UnitOfMeasureDto? newMeasure, bool doNotUpdateQty = false)
         {
             if (oldMeasure != null)

@@ -294,7 +294,7 @@ public class SimpleWorkOrderEditViewModel : EditViewModel<SimpleWorkOrderDto>
 
         // Reached only when the model has an id; the command's can-execute check otherwise
         // requires an input work order, which is handled above.
-        var deleteResult = await _simpleWorkOrderService.Delete(Model.Id!.Value);
+        var deleteResult = new SimpleWorkOrderDeleteResult { Deleted = await _simpleWorkOrderService.Delete(Model.Id!.Value) };
         NavigationManager.CloseWindow(window, new()
         {
             Result = deleteResult

@@ -3,6 +3,8 @@ using OMS.Models.Shared.ManualTask;
 using OMS.Models.Shared.WorkOrder.Simple;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.WorkOrder.Simple;
+using OMS.ViewModels.WorkOrder.Simple.Dialogs;
 using OMS.Shared.Common.Models;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -102,7 +104,7 @@ public class SimpleWorkOrderTaskViewModel : EditViewModel<SimpleWorkOrderTaskDto
         if (result != null)
         {
             Model.CompleteQty = result.Qty;
-            Model.Status = WorkOrderObjectStatus.Completed;
+            Model.Status = SimpleWorkOrderTaskStatus.Completed;
 
             // Only setup tasks narrow their items to those the dialog returned.
             if (Model.WorkOrderStation?.IsSetupTask == true)

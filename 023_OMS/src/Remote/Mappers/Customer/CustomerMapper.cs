@@ -676,6 +676,9 @@ public class CustomerMapper
 			TaxCodeId = contract.TaxCodeId,
 			TaxItemId = contract.TaxItemId,
 			CustomerType = contract.CustomerType,
+			CustomerNumber = contract.CustomerNumber,
+			ShipToZone = contract.ShipToZone,
+			ShareParentCustomerPaymentSettings = contract.ShareParentCustomerPaymentSettings,
 			PreferredDeliveryMethods = contract.PreferredDeliveryMethods?.Select(x => new NameModel
 			{
 				Id = x.Id,
@@ -710,6 +713,50 @@ public class CustomerMapper
 		model.PaymentSettings = MapPaymentSettings(contract.PaymentSettings, model);
 
 		return model;
+	}
+
+	/// <summary>
+	/// The quick-view edit of a customer as the short save takes it: the parent goes by id, the
+	/// contact entries and payment settings in their short edit forms.
+	/// </summary>
+	public CustomerShortEditDto MapShortEdit(CustomerShortInfo model)
+	{
+		return new CustomerShortEditDto
+		{
+			Id = model.Id,
+			ParentCustomerId = model.ParentCustomer?.Id,
+			CustomerName = model.CustomerName,
+			CompanyName = model.CompanyName,
+			JobTitle = model.JobTitle,
+			FirstName = model.FirstName,
+			MiddleName = model.MiddleName,
+			LastName = model.LastName,
+			CustomerNotes = model.CustomerNotes,
+			CustomerType = model.CustomerType,
+			CompanyType = model.CompanyType,
+			SalesRepresentative = model.SalesRepresentative,
+			AltSalesReps = model.AltSalesReps,
+			TaxItemId = model.TaxItemId,
+			TaxCodeId = model.TaxCodeId,
+			InfoList = model.InfoList?.Select(x => new CustomerInfoDto
+			{
+				Id = x.Id,
+				CustomerId = model.Id,
+				Type = x.Type,
+				Value = x.Value
+			}).ToList(),
+			PaymentModel = model.PaymentSettings == null ? null : new CustomerPaymentSettingShortEditDto
+			{
+				Id = model.PaymentSettings.Id,
+				PriceLevelId = model.PaymentSettings.PriceLevel?.Id,
+				PaymentTermId = model.PaymentSettings.PaymentTerm?.Id,
+				CreditLimit = model.PaymentSettings.CreditLimit,
+				TaxId = model.PaymentSettings.TaxId,
+				UpdateCustomerPriceType = model.PaymentSettings.UpdateCustomerPriceType
+			},
+			BillingAddress = model.BillingAddress,
+			ShippingAddress = model.ShippingAddress
+		};
 	}
 
 	public QuickAddCustomerStepDto Map(QuickAddCustomerStepModel model)

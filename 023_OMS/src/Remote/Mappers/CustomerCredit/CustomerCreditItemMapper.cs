@@ -32,6 +32,7 @@ public class CustomerCreditItemMapper
         var model = new CustomerCreditItemModel
         {
             Id = contract.Id,
+            Version = contract.Version,
             Item = contract.Item,
             Qty = contract.Qty,
             ReturnedQty = contract.ReturnedQty,

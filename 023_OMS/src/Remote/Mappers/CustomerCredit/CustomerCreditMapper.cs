@@ -115,6 +115,7 @@ namespace OMS.Remote.Mappers.CustomerCredit
             return new CustomerCreditModel
             {
                 Id = contract.Id,
+                Version = contract.Version,
                 Number = contract.Number,
                 Customer = contract.Customer,
                 ReturnDate = contract.ReturnDate,

@@ -110,6 +110,24 @@ public class DepositService : ISearchService<DepositListItemModel, DepositFilter
         return await _depositHttpClient.Post<List<IdModel>, bool>("DeleteMany", model);
     }
 
+    /// <summary>
+    /// Deletes the deposits in one batch; ErrorMessage is set when the server did not delete them.
+    /// </summary>
+    public async Task<ActionResult> Delete(List<long> ids)
+    {
+        var deleted = await DeleteMany(ids);
+        return new ActionResult { IsSuccess = deleted, ErrorMessage = deleted ? null : "The selected deposits were not deleted." };
+    }
+
+    /// <summary>
+    /// Sends the deposits to sync again; the answer lists the errors of those that failed.
+    /// </summary>
+    public async Task<ReSyncBatchResultDto> ReSyncBatch(List<long> ids)
+    {
+        var model = ids.Select(i => new IdModel { Id = i }).ToList();
+        return await _depositHttpClient.Post<List<IdModel>, ReSyncBatchResultDto>("ReSyncBatch", model);
+    }
+
     public async Task<Stream> CreateDepositsListExcelReport(DepositReportFilter filter)
     {
         return await _depositHttpClient.PostStream("CreateDepositsListExcelReport", filter);

@@ -516,7 +516,7 @@ namespace OMS.Remote.Services.Customer
             return additionalInfo ?? new CustomerListAdditionalInfoDto();
         }
         
-        public async Task<List<ParentCustomerModel>> SearchParentCustomersByName(SearchFilterModel filter, long? childId, bool skipInactive = true)
+        public async Task<List<ParentCustomerModel>> SearchParentCustomersByName(SearchFilterModel filter, long? childId = null, bool skipInactive = true, bool chainAvailableOnly = false)
         {
             var nameFilter = new ParentCustomerFilter
             {
@@ -526,7 +526,8 @@ namespace OMS.Remote.Services.Customer
                 Skip = filter.Skip,
                 Take = filter.Take,
                 ChildCustomerId = childId,
-                SkipInactive = skipInactive
+                SkipInactive = skipInactive,
+                ChainAvailableOnly = chainAvailableOnly
             };
 
             var result = await _httpClient.PostList<ParentCustomerFilter, ParentCustomerDto>("SearchParentCustomersByName", nameFilter);
@@ -1101,6 +1102,40 @@ namespace OMS.Remote.Services.Customer
                                    SalesRepId = salesRepId
                                };
             return _httpClient.Post<AssignVendorToCustomerContract, bool>("AssignSalesRep", contractDto);
+        }
+
+        /// <summary>
+        /// Asks the server to check a customer's quick-view edit before it is saved; the result
+        /// lists every problem found, with codes of UpdateCustomerErrorCode.
+        /// </summary>
+        public Task<FormValidationResultDto> ValidateForm(CustomerShortInfo model)
+        {
+            return _httpClient.Post<CustomerShortEditDto, FormValidationResultDto>("ValidateForm", _customerMapper.MapShortEdit(model));
+        }
+
+        /// <summary>
+        /// Saves a customer's quick-view edit through ShortSave.
+        /// </summary>
+        public Task<bool> Update(CustomerShortInfo model)
+        {
+            return ShortSave(_customerMapper.MapShortEdit(model));
+        }
+
+        /// <summary>
+        /// Sets the ship-to zone on the customer's open ship orders that ship to the given name (or
+        /// stored address); returns how many orders were updated.
+        /// </summary>
+        public Task<int> UpdateOpenShipOrdersShipToZone(long customerId, string shipToName, long? customerAddressId, long zoneId)
+        {
+            return _httpClient.Post<object, int>("UpdateOpenShipOrdersShipToZone", new { customerId, shipToName, customerAddressId, zoneId });
+        }
+
+        /// <summary>
+        /// True when the current user may change a customer's parent.
+        /// </summary>
+        public Task<bool> UserHasPermissionForUpdateParentCustomer()
+        {
+            return _httpClient.Get<bool>("UserHasPermissionForUpdateParentCustomer");
         }
     }
 }

@@ -32,6 +32,12 @@ public class ECommerceChannelService : ISearchService<ECommerceChannelListItemDt
         return models.List.ToList();
     }
 
+    public async Task<IList<ECommerceChannelListItemDto>> GetList(ECommerceChannelListRequestModel request)
+    {
+        var models = await _httpClient.PostList<ECommerceChannelListRequestModel, ECommerceChannelListItemDto>("GetList", request);
+        return models.List.ToList();
+    }
+
     /// <summary>
     /// Both overloads post to the same "UpdateSyncFromSettings" endpoint, one with a single date
     /// and one with a settings list.

@@ -193,6 +193,16 @@ namespace OMS.Remote.Services.Item
 
         #endregion ISearchService<ItemLocationSearchDto, ItemLocationSearchFilter> members
 
+        public async Task<Stream> GetCsvTransactionHistory(FileModelInfo model)
+        {
+            return await _httpClient.PostStream<FileModelInfo>("GetCsvTransactionHistory", model);
+        }
+
+        public async Task<Stream> GetItemSoldListExcelReport(ItemSoldListViewByOrderLineRequestModel model)
+        {
+            return await _httpClient.PostStream<ItemSoldListViewByOrderLineRequestModel>("GetItemSoldListExcelReport", model);
+        }
+
         public async Task<Stream> CreateItemLocationSearchListExcelReport(ItemLocationSearchListExcelReportDto dto)
         {
             var result = await _httpClient.PostStream<ItemLocationSearchListExcelReportDto>(
@@ -200,6 +210,23 @@ namespace OMS.Remote.Services.Item
                     dto);
 
             return result;
+        }
+
+        /// <summary>
+        /// Excel export of the location search list: the filter and the keys of the visible
+        /// columns go out as the list's Excel report request.
+        /// </summary>
+        public Task<Stream> ExportExcel(ItemLocationSearchFilter filter, IEnumerable<string> visibleColumns)
+        {
+            return CreateItemLocationSearchListExcelReport(new ItemLocationSearchListExcelReportDto
+            {
+                Filter = new ReportFilter<ItemLocationSearchFilter>
+                {
+                    ObjectFilter = filter,
+                    ReportType = ReportExportType.Excel,
+                    VisibleColumns = visibleColumns?.ToList()
+                }
+            });
         }
 
         public async Task<ItemCounters> LoadCounters(ItemFilter filterModel)
@@ -569,6 +596,32 @@ namespace OMS.Remote.Services.Item
             return list.List.ToList();
         }
 
+        /// <summary>
+        /// Item search for item receipt lines: items of the vendor, with stock of the warehouse.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> SearchItemsOrderReceipt(
+            OMS.Domain.Models.Filter.SearchFilterModel filter,
+            long? vendorId,
+            long? warehouseId)
+        {
+            var model = new SearchItemByNameParam
+            {
+                Name = filter.Search,
+                Skip = filter.Skip,
+                Take = filter.Take,
+                IncludeGroups = false,
+                IncludeAssemblyItems = true,
+                ItemType = null,
+                UnitOfMeasureBusinessObjectType = UnitOfMeasureBusinessObjectType.ItemReceipt,
+                VendorId = vendorId,
+                WarehouseId = warehouseId
+            };
+            var list = await _httpClient.PostList<SearchItemByNameParam, SellingItemModel>(
+                "SearchItemsOrderReceipt",
+                model);
+            return list.List.ToList();
+        }
+
         public async Task<IList<ParentItemDto>> SearchParentItemsByName(NameFilter filter, long? childId, ItemType? itemType)
         {
             var model = new ParentItemFilter
@@ -767,7 +820,7 @@ namespace OMS.Remote.Services.Item
         public async Task<IList<ItemIncomingPoInfoDto>> LoadItemIncomingPurchaseOrdersInfo(long itemId,
             long? unitOfMeasureId,
             long? warehouseId,
-            bool onlyFreeToReserve,
+            bool onlyFreeToReserve = false,
             long? saleOrderItemId = null,
             long? saleOrderId = null)
         {
@@ -915,6 +968,17 @@ namespace OMS.Remote.Services.Item
                 "SaveItemDimensions",
                 dimensionModels);
             return result;
+        }
+
+        /// <summary>
+        /// Moves stock of one item from source locations (each QtyModel: location id and quantity)
+        /// into one target location.
+        /// </summary>
+        public async Task<bool> MoveQtyBetweenLocations(long itemId, long locationToId, IEnumerable<QtyModel> locationsFrom)
+        {
+            return await _httpClient.Post<object, bool>(
+                "MoveQtyBetweenLocations",
+                new { itemId, locationToId, locationsFrom = locationsFrom.ToList() });
         }
 
         /// <summary>
@@ -1373,7 +1437,7 @@ namespace OMS.Remote.Services.Item
         }
         #endregion Customers
 
-        public async Task<IList<ItemStockPackingDto>> LoadStockPackingInfo(long[] itemIds, long? warehouseId, ItemStockInfoType type, long? unitOfMeasureId, bool excludeDamaged, bool groupByExpirationDate = false,
+        public async Task<IList<ItemStockPackingDto>> LoadStockPackingInfo(long[] itemIds, long? warehouseId, ItemStockInfoType type, long? unitOfMeasureId, bool excludeDamaged = false, bool groupByExpirationDate = false,
             bool groupByPallet = false)
         {
             // itemIds must not be null; it is copied to a list for the request.

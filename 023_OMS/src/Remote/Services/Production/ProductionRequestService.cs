@@ -72,6 +72,15 @@ public class ProductionRequestService : ISearchService<ProductionRequestListDto,
         return (await _httpClient.PostList<IdsModel, AssemblyOrderItemProductionRequestDto>("LoadNumbersByAssemblyOrderItems", new IdsModel(assemblyOrderItemIds.Distinct().ToList()))).List.ToList();
     }
     
+    /// <summary>
+    /// Loads the schedule rows of the given production requests; each row carries in Ids every
+    /// request merged into it.
+    /// </summary>
+    public async Task<IList<OMS.Schedule.Production.Models.ProductionScheduleListModel>> GetListDto(IList<long> ids)
+    {
+        return (await _httpClient.PostList<IdsModel, OMS.Schedule.Production.Models.ProductionScheduleListModel>("GetListDto", new IdsModel(ids))).List;
+    }
+
     public async Task<IList<ProductionRequestListDto>> LoadByIds(IList<long> ids)
     {
         // No call for an empty list; unlike the method above, a null list is not handled here.

@@ -207,4 +207,8 @@ public class UserService : ISearchService<UserModel, UserFilter> {
 			IsAbsent = isAbsent
 		});
 	}
+
+	public async Task<IList<UserListItemDto>> SearchInCurrentCompany(EmployeeFilter filter) {
+		return (await _httpClient.PostList<EmployeeFilter, UserListItemDto>("SearchInCurrentCompany", filter)).List;
+	}
 }

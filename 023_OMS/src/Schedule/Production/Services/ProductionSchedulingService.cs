@@ -179,6 +179,28 @@ namespace OMS.Schedule.Production.Services
             await _httpClient.Post<StartProductionParam, bool>("StartProduction", dto);
         }
 
+        /// <summary>
+        /// The start production panel's form: no date is sent, and the server's boolean reply is
+        /// returned to the caller.
+        /// </summary>
+        public async Task<bool> StartProduction(IList<StartProductionItemModel> models, string batchNumber, bool trackable)
+        {
+            var dto = new StartProductionParam
+            {
+                BatchNumber = batchNumber,
+                Contracts = models.Select(x =>
+                    new StartProductionItemContract
+                    {
+                        ProductionRequestIds = x.ProductionRequestIds.ToArray(),
+                        ProductionPlanIds = x.ProductionPlanIds.ToArray(),
+                        Qty = x.RunningQty!.Value,
+                        PerformerId = x.Performer?.Id
+                    }).ToList(),
+                Trackable = trackable,
+            };
+            return await _httpClient.Post<StartProductionParam, bool>("StartProduction", dto);
+        }
+
         public async Task<IList<ProductionPlanSchedulingModel>> CalculateProduction(
             IList<SchedulingInfoDto> models, DateTime? dateFrom,
             DateTime? dateTo)

@@ -370,5 +370,21 @@ namespace OMS.Schedule.Shipping.Services
                 "LoadBySaleOrder",
                 new { saleOrderId = saleOrderId })).List.ToList();
         }
+
+        /// <summary>
+        /// Sets one carrier on the listed entries; same request as AssignCarrier.
+        /// </summary>
+        public async Task<bool> UpdateCarrier(ShippingSchedulesUpdateCarrierDto dto)
+        {
+            return await AssignCarrier(dto.ShippingScheduleIds, dto.CarrierId);
+        }
+
+        /// <summary>
+        /// Sets one picker on the listed entries; same request as AssignPickers.
+        /// </summary>
+        public async Task<bool> UpdatePicker(ShippingSchedulesUpdatePickerDto dto)
+        {
+            return await AssignPickers(dto.ShippingScheduleIds, new List<long> { dto.PickerId });
+        }
     }
 }

@@ -157,6 +157,21 @@ namespace OMS.Utils.Helpers
 
         public void ShowException(Exception exception) => Error(exception.Message);
 
+        /// <summary>
+        /// Tells the user how a server action ended: an information message on success, the
+        /// server's error message otherwise.
+        /// </summary>
+        public Task ShowResponseDialog<T>(OMS.Models.Shared.Base.ErrorResultModel<T> response)
+        {
+            if (response?.Success == true)
+            {
+                ShowInformation("The operation completed successfully.");
+                return Task.CompletedTask;
+            }
+
+            return ShowErrorMessage(response?.ErrorMessage ?? "The operation failed.");
+        }
+
         // Questions: true (or Yes) only when the user answers Yes.
         public bool Question(string message)
         {

@@ -69,5 +69,10 @@ namespace OMS.Models.Shared.Customer.Hold.AccountLock
         /// Accounts taken out of the lock one at a time, keeping the lock on the others.
         /// </summary>
         public IList<AffectedAccountDto> ExcludedAccounts { get; set; } = new List<AffectedAccountDto>();
+
+        /// <summary>
+        /// Whether this lock covers the given lock type.
+        /// </summary>
+        public bool IsLocked(AccountLockFlags flag) => LockType.HasFlag(flag);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace OMS.Models.Shared.Customer.Hold.AccountLock
 {
@@ -19,5 +20,15 @@ namespace OMS.Models.Shared.Customer.Hold.AccountLock
         public IList<AccountLockRecordDto> ActiveLocks { get; set; } = new List<AccountLockRecordDto>();
 
         public IList<AccountLockRecordDto> History { get; set; } = new List<AccountLockRecordDto>();
+
+        // Display label and ancestral chain of the customer (as on AccountLockRecordDto for the origin).
+        public string CustomerDisplayLeafName { get; set; }
+
+        public string CustomerHierarchyPath { get; set; }
+
+        /// <summary>
+        /// The lock in force shown for the customer: the first active one, or null when none.
+        /// </summary>
+        public AccountLockRecordDto Lock => ActiveLocks?.FirstOrDefault();
     }
 }

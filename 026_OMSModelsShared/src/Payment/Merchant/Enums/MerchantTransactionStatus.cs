@@ -67,7 +67,24 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
 
         [Description("Failed")]
         [StatusColor("#F44336")]
-        Failed = 100
+        Failed = 100,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Refunded = Refund,
+        Voided = Void,
+        Nothing = None,
+        [Description("Manually Approved")]
+        ManuallyApproved = 101,
+        [Description("Paid")]
+        Paid = 102,
+        [Description("Success")]
+        Success = 103,
+        [Description("Partially Captured")]
+        PartiallyCaptured = 104,
+        [Description("In Progress")]
+        InProgress = 105,
+        [Description("Partially Approved")]
+        PartiallyApproved = 106,
 
     }
 }

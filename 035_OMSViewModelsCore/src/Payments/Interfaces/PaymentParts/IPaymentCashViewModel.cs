@@ -10,4 +10,6 @@ public interface IPaymentCashViewModel : IBasePaymentElementViewModel
     PaymentCashModel Model { get; set; }
 
     string CheckNumber { get; set; }
+
+    long? DepositId { get; set; }
 }

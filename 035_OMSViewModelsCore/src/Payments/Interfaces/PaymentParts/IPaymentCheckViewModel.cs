@@ -10,4 +10,12 @@ public interface IPaymentCheckViewModel : IBasePaymentElementViewModel
     PaymentCheckModel Model { get; set; }
 
     string CheckNumber { get; set; }
+
+    DateTime? PaymentDate { get; set; }
+
+    string Description { get; set; }
+
+    string ContactName { get; set; }
+
+    string ImagePath { get; set; }
 }

@@ -14,4 +14,14 @@ public interface IPaymentGiftCardViewModel : IBasePaymentElementViewModel
     string GiftCardNumber { get; set; }
 
     decimal Balance { get; set; }
+
+    decimal? PercentageAmount { get; set; }
+
+    OMS.Shared.Common.Discount.Data.Enums.DiscountType PercentageType { get; set; }
+
+    decimal? BonusAmount { get; set; }
+
+    decimal? BonusPercentageAmount { get; set; }
+
+    OMS.Shared.Common.Discount.Data.Enums.DiscountType BonusPercentageType { get; set; }
 }

@@ -21,5 +21,10 @@ namespace OMS.Domain.Models.Customer
         /// </summary>
         public Action<CustomerAchAccountModel> UpdateAction { get; set; }
         public Action<CustomerAchAccountModel> DeleteAction { get; set; }
+
+        /// <summary>
+        /// What the edit panel did with the account (Delete when the user removed it).
+        /// </summary>
+        public EditPanelState State { get; set; }
     }
 }

@@ -48,5 +48,8 @@ namespace OMS.Domain.Models.Customer
         public int MaxChildLevel { get; set; }
         public int NestedLevel { get; set; }
         public CustomerTypeDto CustomerType { get; set; }
+        public string CustomerNumber { get; set; }
+        public NameDto ShipToZone { get; set; }
+        public bool ShareParentCustomerPaymentSettings { get; set; }
     }
 }

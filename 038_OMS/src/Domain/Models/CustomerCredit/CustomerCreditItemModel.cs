@@ -50,6 +50,14 @@ namespace OMS.Domain.Models.CustomerCredit
 
         public Guid InternalUniqueId { get; set; }
         public SellingItemModel Item { get; set; }
+        /// <summary>
+        /// Id of the line's item, 0 while no item is chosen.
+        /// </summary>
+        public long ItemId => Item?.Id ?? 0;
+        /// <summary>
+        /// Version of the stored line; replaced by the version an update of the credit returns.
+        /// </summary>
+        public long Version { get; set; }
 
         public AttentionNeededReasonDto? AttentionNeededReason { get; set; }
         public DateTime? AttentionNeededCreatedDate { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Note;
@@ -202,6 +203,17 @@ namespace OMS.Domain.Models.CustomerCredit
         /// Number of completed user tasks for this record
         /// </summary>
         public int CompletedUserTasksCount { get; set; }
+
+        /// <summary>
+        /// Version of the stored credit; sent back with an update and replaced by the version the
+        /// update returns.
+        /// </summary>
+        public long Version { get; set; }
+
+        /// <summary>
+        /// Sum of the line quantities; a line without a quantity counts as zero.
+        /// </summary>
+        public decimal TotalQuantity => OrderItems?.Sum(x => x.Qty ?? 0m) ?? 0m;
 
         /// <summary>
         /// Returns Number, which may be null, so code showing this model as text shows nothing for

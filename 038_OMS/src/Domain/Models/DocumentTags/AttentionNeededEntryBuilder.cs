@@ -203,5 +203,18 @@ namespace OMS.Domain.Models.DocumentTags
         /// </summary>
         public int? LineNumber { get; init; }
         public string ItemName { get; init; }
+
+        // Read by the quick views under the names below, not declared in the first commit: the
+        // first three are other names of the members above.
+        public long? ItemLineId { get => BillItemId; init => BillItemId = value ?? 0; }
+        public string AttentionNeededReasonName { get => ReasonName; init => ReasonName = value; }
+        public string AttentionNeededReasonDescription { get => ReasonDescription; init => ReasonDescription = value; }
+        /// <summary>
+        /// Ids of the items on the line.
+        /// </summary>
+        public List<long> Items { get; init; }
+        public long? AttentionNeededReasonId { get; init; }
+        public DateTime? AttentionNeededCreatedDate { get; init; }
+        public string AttentionNeededUserName { get; init; }
     }
 }

@@ -14,6 +14,12 @@ namespace OMS.Domain.Models.Filter
         public string Search { get; set; }
 
         /// <summary>
+        /// Gets or sets the id of a stored selection the search is made for (read by the code,
+        /// not declared in the first commit)
+        /// </summary>
+        public long? SearchId { get; set; }
+
+        /// <summary>
         /// Carries Search over as Name plus paging, sorting and updated-date range; other subclass
         /// fields are dropped.
         /// </summary>

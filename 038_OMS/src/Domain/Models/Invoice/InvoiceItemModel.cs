@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
+using OMS.Domain.Models.OrderTimeline;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CartonCBMRules;
 using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
@@ -170,4 +171,8 @@ public class InvoiceItemModel : IdModel, IDiscountableItem, IOrderNoteSource, IO
 	public AttentionNeededReasonDto AttentionNeededReason { get; set; }
 	public DateTime? AttentionNeededCreatedDate { get; set; }
 	public string AttentionNeededUserName { get; set; }
+
+	// Read by the invoice quick view (line issue information), not declared in the first commit.
+	// A line sent without a timeline has an empty one.
+	public OrderTimeLineModel OrderTimeLine { get; set; } = new();
 }

@@ -280,6 +280,16 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
     [JsonIgnore]
     public IList<long> LinkedScanLogIds { get; set; }
 
+    // Read by the code, not declared in the first commit.
+    public long? PalletId { get; set; }
+
+    public long? InventoryLocationId { get; set; }
+
+    /// <summary>
+    /// The scan log the line was created from, if any.
+    /// </summary>
+    public OMS.Models.Shared.ScanLogHistory.ScanExceptionDto ScanLog { get; set; }
+
     /// <summary>
     /// Sums Amount over the child lines, skipping null amounts. It returns null when ChildItems is
     /// null and 0 when the list is empty.

@@ -83,6 +83,11 @@ public class ItemReceiptModel : IdModel, IOrderNoteSource, IBrandRelation, ICate
     public string ShippingAddress { get; set; }
     
     public WarehouseDto Warehouse { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    public long? AreaId { get; set; }
+
+    public OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryDto Area { get; set; }
     
     public PaymentTermDto PaymentTerm { get; set; }
     

@@ -16,6 +16,7 @@ public class ItemReceiptParamModel
 	public long? ProductionSchedulingId { get; set; }
 	public long? WorkOrderTicketId { get; set; }
 	public long? VendorId { get; set; }
+	public long? PoId { get; set; }
 
 	public bool IsDropShipMode { get; set; }
 

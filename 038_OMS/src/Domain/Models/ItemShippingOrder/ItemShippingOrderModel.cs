@@ -42,6 +42,11 @@ public class ItemShippingOrderModel : IdModel, IOrderNoteSource, IBrandRelation,
     public decimal TotalCost { get; set; }
 
     /// <summary>
+    /// Row version of the saved order; a new order is saved with an empty array.
+    /// </summary>
+    public byte[] Version { get; set; }
+
+    /// <summary>
     /// A single property feeds three placeholders. FirstName and LastName are read from inside
     /// Customer, so a null Customer leaves all three without a value.
     /// </summary>

@@ -39,5 +39,10 @@ namespace OMS.Domain.Models.MerchantPayments
         public long? DepositVendorId { get; set; }
         public string CheckNumber { get; set; }
         public string Memo { get; set; }
+        public MerchantPaymentCanceledInformationModel CanceledInformation { get; set; }
+        public bool IsEmployeeSavingCustomerConfiguration { get; set; }
+        public System.Guid? InstanceId { get; set; }
+        public PaymentType PaymentMethod { get; set; }
+        public string StatusDescription { get; set; }
     }
 }

@@ -16,6 +16,7 @@ namespace OMS.Domain.Models.Payment
         public string Memo { get; set; }
         public long? DepositToChartOfAccountId { get; set; }
         public long? DepositVendorId { get; set; }
+        public long? DepositId { get; set; }
         #endregion
     }
 }

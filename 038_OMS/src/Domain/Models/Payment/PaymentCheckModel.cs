@@ -18,6 +18,9 @@ namespace OMS.Domain.Models.Payment
         public string Memo { get; set; }
         public long? DepositToChartOfAccountId { get; set; }
         public long? DepositVendorId { get; set; }
+        public string Description { get; set; }
+        public string ContactName { get; set; }
+        public OMS.Domain.Models.Media.MediaDataModel Image { get; set; }
         #endregion
 
         #region Methods

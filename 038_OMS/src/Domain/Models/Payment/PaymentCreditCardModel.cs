@@ -23,5 +23,13 @@ namespace OMS.Domain.Models.Payment
         public long? DepositToChartOfAccountId { get; set; }
         public long? DepositVendorId { get; set; }
         #endregion
+
+        #region Merchant charge details
+        public string ReferenceNumber { get; set; }
+        public System.Guid? InstanceId { get; set; }
+        public OMS.Domain.Models.MerchantPayments.CreditCardPaymentInformationModel CreditCardPaymentInformation { get; set; }
+        public OMS.Domain.Models.MerchantPayments.CreditCardPaymentInformationModel OriginalCreditCardPaymentInformation { get; set; }
+        public OMS.Domain.Models.MerchantPayments.CreditCardPaymentStatusModel CreditCardPaymentStatus { get; set; }
+        #endregion
     }
 }

@@ -10,6 +10,11 @@ namespace OMS.Domain.Models.Payment
         #region Properties
         public long GiftCardId { get; set; }
         public string GiftCardNumber { get; set; }
+        public decimal? PercentageAmount { get; set; }
+        public OMS.Shared.Common.Discount.Data.Enums.DiscountType PercentageType { get; set; }
+        public decimal? BonusAmount { get; set; }
+        public decimal? BonusPercentageAmount { get; set; }
+        public OMS.Shared.Common.Discount.Data.Enums.DiscountType BonusPercentageType { get; set; }
 
         #endregion
         #region bug 4596

@@ -196,6 +196,22 @@ namespace OMS.Domain.Models.Payment
         public bool IsDeposited { get; set; }
         public NameDto Deposit { get; set; }
 
+        #region Payment on account
+
+        public bool SimulatePaymentEdit { get; set; }
+        public bool CanCheckoutBusinessObject { get; set; }
+        public BusinessObjectType BusinessObjectType { get; set; }
+        public long Customer { get; set; }
+        public decimal PaymentCalculatedTotalCurrency { get; set; }
+        public decimal AppliedForToPayment { get; set; }
+        public bool AutomaticallyApplyPaymentFromAccountToOpenInvoices { get; set; }
+        public OMS.Domain.Models.MerchantPayments.MerchantPaymentInitModel MerchantPaymentInitModel { get; set; }
+        public IEnumerable<PaymentTransactionAppliedModel> PaymentTransactionAppliedModels { get; set; }
+        public IList<PaymentTransactionAppliedModel> PaymentTransactionAppliedModel { get; set; }
+        public WarehouseModel Warehouse { get; set; }
+
+        #endregion
+
         /// <summary>
         /// Stamps one date on every cash, gift card, voucher and check part. A null date leaves all
         /// parts unchanged. Card parts are never stamped.

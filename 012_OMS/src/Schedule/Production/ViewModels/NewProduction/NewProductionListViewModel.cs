@@ -355,14 +355,14 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
         /// </summary>
         protected override void InitFilterParams()
         {
-            var inputFilter = ViewParams.Get<NewProductionFilter>(nameof(InputFilterParams));
+            var inputFilter = ViewParams.Get<NewProductionFilter>("InputFilterParams");
             if (inputFilter != null)
             {
                 _batchNumber = inputFilter.BatchNumber;
                 RaisePropertyChanged(() => BatchNumber);
             }
 
-            var parameter = ViewParams.Get<string>(nameof(InputParameter));
+            var parameter = ViewParams.Get<string>("InputParameter");
             if (!string.IsNullOrEmpty(parameter))
             {
                 _orderNumber = parameter;
@@ -537,6 +537,63 @@ namespace OMS.Schedule.Production.ViewModels.NewProduction
 
                 return false;
             }) > 0;
+        }
+
+        /// <summary>
+        /// Sends the production plans of the selected rows that are not completed to auto-receive,
+        /// then reloads the list.
+        /// </summary>
+        private async Task AutoReceive()
+        {
+            var planIds = Items
+                .Where(x => x.Selected && x.Model.ProductionStatus != NewProductionStatus.Completed)
+                .SelectMany(x => x.Model.ProductionPlanIds ?? new List<long>())
+                .Distinct()
+                .ToList();
+
+            try
+            {
+                Wait(true);
+                await _service.AutoReceiveByProductionScheduling(planIds);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            await RefreshData();
+        }
+
+        /// <summary>
+        /// Saves the barcodes of the selected rows' production requests to an Excel file chosen by
+        /// the user.
+        /// </summary>
+        private async Task ExportItemBarcodes()
+        {
+            var requestIds = Items
+                .Where(x => x.Selected)
+                .SelectMany(x => x.Model.ProductionRequestIds ?? new List<long>())
+                .Distinct()
+                .ToList();
+
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                Filter = "Excel files (*.xlsx)|*.xlsx",
+                DefaultExt = ".xlsx",
+                FileName = "Production barcodes.xlsx",
+                RestoreDirectory = true
+            };
+
+            if ((dialog.ShowDialog() ?? false) == false)
+            {
+                return;
+            }
+
+            using (var resultStream = await _reportService.BuildProductionRequestBarcodesExcelReport(requestIds))
+            {
+                await using var fs = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                await resultStream.CopyToAsync(fs);
+            }
         }
 
         /// <summary>

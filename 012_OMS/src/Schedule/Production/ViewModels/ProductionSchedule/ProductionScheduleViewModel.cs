@@ -226,7 +226,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         // The marked ids come through ViewParams under MarkedItemIds. Only the first id of each
         // returned request is passed to the landed cost panel, so with two requests carrying ids
         // [5, 6] and [9], the panel receives [5, 9].
-        var ids = ViewParams.Get<IList<long>>(InputParameterNames.MarkedItemIds);
+        var ids = ViewParams.Get<IList<long>>("MarkedItemIds");
         var list = await _productionRequestService.GetListDto(ids);
         var model = new LandedCostProductionInfoDetailedModel
         {
@@ -525,12 +525,12 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         // The service result is applied to the loaded rows as their UnRead value. When the list is
         // filtered to unread rows, a fresh search runs instead, because the changed rows may no
         // longer match the filter.
-        var read = await _productionRequestService.MarkAsRead(ids);
+        var read = await _scheduleService.MarkAsRead(ids);
 
         if (Filter.Unread == false)
         {
             Items.Where(x => ids.Contains(x.Id)).ToList().ForEach(x => x.UnRead = read);
-            RaisePropertyChanged(nameof(Report));
+            RaisePropertyChanged("Report");
         }
         else
         {
@@ -559,7 +559,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
         // Reloading replaces the item view models, so the selected ids are captured before the
         // reload and used afterwards to mark every new row that shares any of those ids, then
         // selection-dependent state and command availability are refreshed.
-        await LoadInternalAsync(false, ashyncSortingProces: true, isParentRefreshOperation: true);
+        await LoadInternalAsync(false);
         
         if (ids.Count == 0)
         {
@@ -660,7 +660,7 @@ public class ProductionScheduleViewModel : ScheduleListViewModel<ProductionSched
             return;
 
         Wait(true);
-        await _productionRequestService.Delete(selectedIds);
+        await _scheduleService.DeleteProductionRequests(selectedIds);
         await Search();
         Wait(false);
     }

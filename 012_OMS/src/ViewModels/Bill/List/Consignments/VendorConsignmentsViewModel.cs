@@ -216,6 +216,19 @@ namespace OMS.ViewModels.Bill.List.Consignments
         /// Creating a bill needs every row valid and at least one row with a positive Selling Qty;
         /// one invalid row blocks it.
         /// </summary>
+        /// <summary>
+        /// Sends the rows with a positive Selling Qty to the server to be turned into bills, then
+        /// searches again so the list shows what remains.
+        /// </summary>
+        private async Task CreateBill()
+        {
+            var items = this.Items.Where(x => x.SellingQty.HasValue && x.SellingQty > 0).Select(x => x.Model).ToList();
+
+            await this._service.CreateBills(items);
+
+            await this.Search();
+        }
+
         private bool CanCreateBill()
         {
             if (this.Items.All(x => x.Validate() == ValidationResult.Success))
@@ -239,7 +252,7 @@ namespace OMS.ViewModels.Bill.List.Consignments
         {
             var poIdList = this.Items.Where(x => x.Selected).Select(x => x.Model.ConsignmentId).ToList();
             string message = $"{(poIdList.Count > 1 ? "Are you sure you want to close the Vendor Consignments?" : "Are you sure you want to close the Vendor Consignment?")}";
-            var dialogResult = this._messageDialog.ShowMessageDialog(message, "Confirmation", DevExpress.Xpf.Core.MessageBoxButton.YesNo, DevExpress.Xpf.Core.MessageBoxImage.Question);
+            var dialogResult = this._messageDialog.Show(message, "Confirmation", MessageType.Question, MessageBoxButton.YesNo);
 
             if (dialogResult != MessageBoxResult.Yes)
             {
@@ -250,7 +263,7 @@ namespace OMS.ViewModels.Bill.List.Consignments
             // searched again to show current state.
             if (!await this._service.CloseVendorOrders(poIdList))
             {
-                this._messageDialog.ShowMessageDialog(string.Format($"{(this.Items.Where(x => x.Selected).ToList().Count > 1 ? ApplicationStrings.Several_VendorConsignments_Cannot_Closed_ErrorMessage : ApplicationStrings.VendorConsignment_Not_Closed_ErrorMessage)}"), "Error");
+                this._messageDialog.Show(string.Format($"{(this.Items.Where(x => x.Selected).ToList().Count > 1 ? ApplicationStrings.Several_VendorConsignments_Cannot_Closed_ErrorMessage : ApplicationStrings.VendorConsignment_Not_Closed_ErrorMessage)}"), "Error");
                 return;
             }
 

@@ -72,7 +72,7 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	{
 		// The data passed in is taken as a string key for the brand lookup. Anything else becomes
 		// null.
-		Model = await _brandService.Get(data as string);
+		Model = await _brandService.LoadSettings(Convert.ToInt64(data));
 	}
 
 	protected override void ClearDataInternal()
@@ -84,7 +84,7 @@ public class BrandSettingsPanelViewModel : DetailedPanelViewModel<BrandSettingsD
 	{
 		// If the server rejects the update, the method stops before anything changes in the parent
 		// or the base save runs.
-		var isValid = await _brandService.UpdateCutOffSettings(Model);
+		var isValid = await _brandService.SaveSettings(Model);
 		if (!isValid)
 			return;
 

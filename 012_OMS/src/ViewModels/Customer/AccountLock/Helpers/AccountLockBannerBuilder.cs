@@ -93,6 +93,44 @@ public static class AccountLockBannerBuilder
     }
 
     /// <summary>
+    /// Populates a banner from a customer's account lock. Only the first active lock is shown; a
+    /// lock applied at another customer is shown as inherited from it. There is no override here.
+    /// </summary>
+    public static void PopulateCustomerLevel(
+        AccountLockBannerViewModel banner,
+        OMS.Models.Shared.Customer.Hold.AccountLock.CustomerAccountLockDto? dto,
+        long customerId)
+    {
+        banner.Reset();
+
+        var activeLock = dto?.ActiveLocks != null && dto.ActiveLocks.Count > 0 ? dto.ActiveLocks[0] : null;
+        // A missing, unlocked or empty result leaves the banner reset and hidden.
+        if (dto == null || !dto.IsLocked || activeLock == null)
+            return;
+
+        bool isInherited = activeLock.OriginCustomerId != customerId;
+        var originName = string.IsNullOrWhiteSpace(activeLock.OriginDisplayLeafName)
+            ? activeLock.OriginCustomerName
+            : activeLock.OriginDisplayLeafName;
+
+        banner.Title = Resources.Dictionary.t_accountLocked;
+        banner.ScopeLabel = string.IsNullOrWhiteSpace(activeLock.LockTypeLabel)
+            ? activeLock.LockType.GetEnumFlagDescription()
+            : activeLock.LockTypeLabel;
+        banner.InlineReasonLabel = Resources.Dictionary.l_reasonWithColon;
+        banner.InlineReasonValue = activeLock.Reason;
+
+        banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_lockedByLabel, activeLock.AppliedByUserName));
+        banner.Fields.Add(new AccountLockBannerField(Resources.Dictionary.l_dateAndTime, FormatDate(activeLock.AppliedAt)));
+        banner.Fields.Add(isInherited
+            ? new AccountLockBannerField(Resources.Dictionary.l_inheritedFrom, originName)
+            : new AccountLockBannerField(Resources.Dictionary.l_originatedAt, originName));
+
+        banner.ShowOverrideButton = false;
+        banner.IsVisible = true;
+    }
+
+    /// <summary>
     /// Populates a banner from a <see cref="OMS.Models.Shared.Customer.Hold.AccountLock.ShipOrderShippingLockDto"/>.
     /// </summary>
     public static void PopulateShippingLevel(

@@ -232,6 +232,15 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems
             return items.Any();
         }
 
+        /// <summary>
+        /// The code of the price level of the given type in the item's price settings, or null when
+        /// the settings hold no level of that type.
+        /// </summary>
+        private string FindPriceLevelCode(PriceLevelType priceLevelType)
+        {
+            return Model.PriceSettings?.FirstOrDefault(x => x.PriceLevelType == priceLevelType)?.PriceLevelCode;
+        }
+
         private void ViewItemPriceHistory()
         {
             ParentViewModel.ViewItemPriceHistory(Model.ItemId);

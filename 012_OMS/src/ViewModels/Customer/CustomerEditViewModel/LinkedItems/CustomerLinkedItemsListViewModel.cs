@@ -235,7 +235,7 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
         // selection was tied to the old criteria.
         _selectAllAcrossPages = false;
 
-        await Search(concat: true);
+        await LoadInternal(concat: true, isSearch: true);
     }
 
     protected override int GetItemsCount()
@@ -425,6 +425,18 @@ public class CustomerLinkedItemsListViewModel : ListViewModel<CustomerLinkedItem
                 vmParam.UpdateChildPriceLevels();
             }
         }
+    }
+
+    /// <summary>
+    /// Shows the invoice price history of the item for this customer (called by a linked item row).
+    /// </summary>
+    public void ViewItemPriceHistory(long itemId)
+    {
+        ItemPriceHistoryViewModel.Show(new CustomerItemInvoiceRequestModel
+        {
+            CustomerId = CustomerId,
+            ItemId = itemId
+        });
     }
 
     private void OpenItemHistory(CustomerLinkedItemViewModel vmParam)

@@ -175,7 +175,7 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         _customer = await customerTask;
         CustomerName = _customer?.DisplayName;
 
-        var paymentTask = _paymentService.LoadPayments(null, id);
+        var paymentTask = _paymentService.LoadPayments(null, id, false);
 
         Model = await paymentTask;
         // Attachment sync is not awaited, so it runs after Model is set and its failures do not

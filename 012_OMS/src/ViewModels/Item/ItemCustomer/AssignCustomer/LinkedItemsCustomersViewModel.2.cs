@@ -131,24 +131,24 @@ public class LinkedItemsCustomersViewModel : DetailedPanelViewModel
     protected override async Task Save()
     {
         // If the user declines, nothing is sent and the panel stays open.
-        bool result = await Confirm("Are you sure?");
+        bool result = await new OMS.ViewModels.Core.Helpers.MessageDialog().ShowYesNoQuestion("Are you sure?");
 
         if (!result)
             return;
 
         // Every customer row must have a Customer with an Id, or Value throws here. Items without
         // an Id are silently dropped.
-        var param = new Models.Item.ItemCustomer.LinkedItemsCustomers()
+        var param = new OMS.Models.Shared.Item.BulkAssignCustomersToItemsModel()
         {
             CustomerIds = Customers.Select(x => x.Customer.Id.Value).ToList(),
             ItemIds = Items.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
         };
 
-        var response = await _itemService.LinkItemsCustomers(param);
+        var response = await _itemService.BulkAssignCustomers(param);
 
-        OnSuccess();
+        InvokeSaved();
 
-        NavigateBack();
+        ClosePanel();
     }
 
 	#endregion Methods

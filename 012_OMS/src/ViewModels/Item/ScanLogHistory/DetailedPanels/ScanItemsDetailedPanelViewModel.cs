@@ -62,7 +62,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory.DetailedPanels
 
         public long? WarehouseId { get; set; }
 
-        public BusinessObjectType OrderType => _orderType;
+        public BusinessObjectType OrderType { get => _orderType; set => _orderType = value; }
 
         public void RefreshOrder()
         {

@@ -157,7 +157,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 				Wait(true);
 				// Close runs only after the delete succeeds; if it throws, Wait(false) is not
 				// reached.
-				await _itemReceiptService.Delete(_itemReceiptDeleteInfo.Id, Reason);
+				await _itemReceiptService.Delete(_itemReceiptDeleteInfo.Id.Value, Reason);
 				ParentViewModel.Close();
 				Wait(false);
 			}

@@ -240,7 +240,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 
         private async Task InitInternal(long param)
         {
-            _model = await _itemReceiptService.LoadDetailedAsync(param);
+            _model = await _itemReceiptService.Get(param);
 
             // Settings are refreshed on every load, so ShowArea follows the current company
             // settings.
@@ -249,7 +249,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 
             if (ShowArea)
             {
-                var dictionary = await _dynamicDictionaryService.GetApiDictionaryAsync(DynamicDictionaryConst.Types.AreaTypeId);
+                var dictionary = await _dynamicDictionaryService.Get(OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType.Area);
                 if (dictionary != null)
                 {
                     AreaDictionaryName = dictionary.Name;
@@ -488,7 +488,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             }
             catch (Exception)
             {
-                _sendNotificationManager.Fail(OMS.Resources.Dictionary.FailedToSaveNotes);
+                _sendNotificationManager.Error(OMS.Resources.Dictionary.FailedToSaveNotes);
             }
 
             Wait(false);
@@ -527,8 +527,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             // The user may save pending changes before the email is built from Model.
             await AskToSaveOrder();
 
-            await _itemReceiptPrintService.EmailReport(Model.Id, Model.Gl?.CompanyId, Model.Vendor?.Id,
-                GetReportParamModel(false, false));
+            await _itemReceiptPrintService.EmailReport(GetReportParamModel(false, false));
         }
 
         private async Task AskToSaveOrder()
@@ -579,15 +578,13 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
 
         private async Task PrintReport()
         {
-            await _itemReceiptPrintService.PrintReport(Model.Id, Model.Gl?.CompanyId, Model.Vendor?.Id,
-                GetReportParamModel(false, false));
+            await _itemReceiptPrintService.PrintReport(null, Model, Model.Items);
         }
 
         private async Task QuickPrintReport()
         {
             // Same report as PrintReport, but with the quick-save flag set.
-            await _itemReceiptPrintService.PrintReport(Model.Id, Model.Gl?.CompanyId, Model.Vendor?.Id,
-                GetReportParamModel(false, true));
+            await _itemReceiptPrintService.PrintReport(null, Model, Model.Items, quickPrint: true);
         }
 
         private bool CanPrintCaseLabels()
@@ -619,7 +616,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
         
         private async Task PrintReceiptLabel()
         {
-            await _itemReceiptPrintService.PrintReceiptLabel(Model.Id);
+            await _itemReceiptLabelPrintHelper.PrintReceiptLabel(Model, Model.Items);
         }
         
         private async Task PrintProductionLabel()
@@ -628,7 +625,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
             var result = _messageDialog.Show("Do you want to print prices on labels?", MessageType.Question,
                 MessageBoxButton.YesNo);
             // The receipt must have an id here, because Value is read directly.
-            await _itemReceiptPrintService.PrintMarkerLabelByItemReceiptIds(
+            await _productionDoorStickerLabelService.PrintMarkerLabelByItemReceiptIds(
                 new List<long> {Model.Id.Value}, result == MessageBoxResult.Yes);
         }
 

@@ -290,7 +290,7 @@ public class ItemReceiptInitManager(
 
     private async Task InitSingle(ItemReceiptViewModel vm, long id)
     {
-        var itemReceiptModel = await _itemReceiptService.Load(id);
+        var itemReceiptModel = await _itemReceiptService.Get(id);
         vm.Model = itemReceiptModel;
 
         await InitParams(vm);
@@ -339,7 +339,7 @@ public class ItemReceiptInitManager(
         CustomOrderDataManager.MapCustomOrderDataToViewModel(vm, vm.Items, customViewOptionPutAfterColumnName);
 
         // The date is preset only when the screen was not opened with an id.
-        if ((_viewParams.Id is null || _viewParams.Id == 0) && companySettings.PresetDateOnItemReceipt)
+        if ((_viewParams.Get<long?>("Id") is null || _viewParams.Get<long?>("Id") == 0) && companySettings.PresetDateOnItemReceipt)
         {
             vm.ReceiptReturnDate = DateTime.Now;
         }

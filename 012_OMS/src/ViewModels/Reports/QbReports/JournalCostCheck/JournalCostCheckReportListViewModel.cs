@@ -133,7 +133,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
                 return;
             if (Items.Count >= TotalCount)
                 return;
-            await LoadInternal(concat: true, clear: false, notifyIfNoResults: true);
+            await LoadInternal(concat: true);
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
             return MessageActionHelper.PerformActionWithProgress(async () => {
                 await _reportService.RemoveOrphanedJournalEntryPosts(Items.Where(x => x.Selected && x.Status == JournalCostCheckStatus.NoJournalEntry).Select(x => x.Model.Id ));
                 return true;
-            }, MessageActionHelper.Action.Remove, () => LoadInternal(concat: false, clear: false, notifyIfNoResults: false), Messenger);
+            }, MessageActionHelper.Action.Remove, () => LoadInternal(concat: false), Messenger);
         }
 
         private bool CanCleanOrphans()
@@ -432,7 +432,7 @@ namespace OMS.ViewModels.Reports.QbReports.JournalCostCheck
             };
             if (saveFileDialog.ShowDialog() == true)
             {
-                var stream = await _reportService.GenerateCostCheckReportExcel(Filter);
+                var stream = await _reportService.BuildJournalCostCheckExcelReport(Filter);
                 // File.Create overwrites an existing file; the dialog has already asked the user
                 // to confirm.
                 await using (var fileStream = File.Create(saveFileDialog.FileName))

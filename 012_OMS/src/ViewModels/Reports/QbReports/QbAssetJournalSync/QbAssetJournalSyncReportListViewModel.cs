@@ -16,6 +16,7 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Navigation;
+using System.IO;
 #nullable disable
 namespace OMS.ViewModels.Reports.QbReports.QbAssetJournalSync;
 
@@ -217,7 +218,7 @@ public class QbAssetJournalSyncReportListViewModel : ListViewModel<QbAssetJourna
             return;
 
         // The total comes from the first load, so an appended page does not update it.
-        await LoadInternal(concat: true, updateTotalCount: false);
+        await LoadInternal(concat: true);
     }
 
     protected override IEnumerable<QbAssetJournalSyncReportItemViewModel> MapSearchResultToItems(IEnumerable<QbAssetJournalSyncItemDto> items)
@@ -366,7 +367,7 @@ public class QbAssetJournalSyncReportListViewModel : ListViewModel<QbAssetJourna
         {
             // The export uses the Filter from the last ApplySearchParams, so filter edits made
             // since the last search are not reflected.
-            var memoryStream = await _reportService.GetExcelReport(Filter);
+            var memoryStream = await _reportService.BuildQbAssetJournalSyncExcelReport(Filter);
             var fileStream = File.Create(saveFileDialog.FileName);
             // The stream is rewound because GetExcelReport may return it positioned at its end
             // after writing.

@@ -352,6 +352,31 @@ public partial class QbCustomerReportListViewModel :
     }
 
     /// <summary>
+    /// Reloads the list and selects again the rows that were selected before the reload.
+    /// </summary>
+    private async Task ReloadWithSelection()
+    {
+        var selectedIds = Items.Where(x => x.Selected).Select(x => x.Id).ToList();
+
+        await LoadInternal();
+
+        foreach (var item in Items.Where(x => selectedIds.Contains(x.Id)))
+        {
+            item.SetSelection(true);
+        }
+
+        SelectionChanged();
+    }
+
+    /// <summary>
+    /// Shows the sync exceptions logged for the focused row.
+    /// </summary>
+    private void ShowLogExceptionDetailedPanel()
+    {
+        QbLogExceptionDetailedPanel.Show(SelectedModel.Model.Id);
+    }
+
+    /// <summary>
     /// Closing the save dialog aborts the export before any request is sent.
     /// </summary>
     private async Task ExportExcel()

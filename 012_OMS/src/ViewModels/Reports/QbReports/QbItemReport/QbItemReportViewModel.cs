@@ -211,7 +211,7 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
         
         // The export uses the current Filter, so it matches the last applied search rather than a
         // page of rows.
-        var stream = await _reportService.ExportExcelAsync(OmsReportType.QbItemReport, Filter);
+        var stream = await _reportService.BuildQbItemReport(Filter);
 
         // A null stream ends the export with no message and no file written.
         if (stream == null)
@@ -240,7 +240,7 @@ public partial class QbItemReportViewModel : ListViewModel<QbItemReportListDto, 
         
         // Selected rows without an Id are skipped, so the list can be empty even when CanReSync
         // was true.
-        await _syncEntityManager.ReSync(Items.Where(x => x.Selected).Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(), Models.Sync.Enums.SyncEntityType.Item, null, true);
+        await _syncEntityManager.ReSync(Items.Where(x => x.Selected).Where(x => x.Id.HasValue).Select(x => (OMS.Shared.Common.Models.QuickBooks.ISyncEntityModel)x.Model).ToList());
     }
 
     private bool CanReSync()

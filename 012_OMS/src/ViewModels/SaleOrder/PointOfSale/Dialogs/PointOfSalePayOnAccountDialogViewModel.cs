@@ -1,7 +1,9 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Core.Providers;
+using OMS.Core.Base.Security;
 using OMS.Domain.Helpers;
+using OMS.Domain.Models.Deposit;
 using OMS.Domain.Models.MerchantPayments;
 using OMS.Domain.Models.Payment;
 using OMS.Domain.Models.SaleOrders.PointOfSale;
@@ -27,6 +29,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using EventArgs = System.EventArgs;
 using PaymentType = OMS.Shared.Common.Enums.PaymentType;
+using MerchantPaymentMethod = OMS.Shared.Common.Enums.PaymentType;
+using MerchantPaymentStatus = OMS.Models.Shared.Payment.Merchant.Enums.MerchantTransactionStatus;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {
@@ -37,6 +41,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         private readonly MessageDialog _messageDialog;
         private readonly PaymentsPrintService _paymentsPrintService;
         private readonly CompanySettingsProvider _companySettingsProvider;
+        private readonly SecurityManager _securityManager;
 
         #region Fields & Properties
 
@@ -49,7 +54,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         public PointOfSalePayOnAccountDialogViewModel(IValidationManager validationManager, ViewParams viewParams, CustomerService customerService,
             CashRegisterManager cashRegisterManager, IPaymentPanelViewModel paymentPanel, MessageDialog messageDialog, 
             NavigationManager navigationManager, OMS.Utils.Helpers.Messenger.Messenger messenger, PaymentsPrintService paymentsPrintService,
-            CompanySettingsProvider companySettingsProvider)
+            CompanySettingsProvider companySettingsProvider, SecurityManager securityManager)
             : base(validationManager, viewParams, navigationManager, messenger)
         {
             _customerService = customerService;
@@ -62,6 +67,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             PaymentPanel.PaymentViewModel.TotalChanged.Add(PaymentViewModelTotalChanged);
             PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
             _companySettingsProvider = companySettingsProvider;
+            _securityManager = securityManager;
         }
 
         /// <summary>
@@ -88,7 +94,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
 
-        public DelegateCommand SaveDialogCommand => GetCommand(() => SaveDialogCommand, SaveDialog, CanSave);
+        public DelegateCommand SaveDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => SaveDialogCommand, SaveDialog, CanSave);
 
         public DelegateCommand ShowPaymentPartDialogCommand => GetCommand(() => ShowPaymentPartDialogCommand, ShowPaymentPartDialog);
 
@@ -124,13 +130,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
                 Customer = PaymentPanel.OwnerId.Value,
 
-                PaymentTitle = Number,
+                Number = Number,
                 PaymentDate = PaymentDate.Value,
 
-                PaymentTotalCurrency = TotalToAccept,
+                RealAmount = TotalToAccept,
                 PaymentCalculatedTotalCurrency = TotalToAccept,
-                AppliedForToPayment = PaymentPanel.PaymentViewModel.AppliedIntoInvoices,
-                BalanceToPaymentLeft = PaymentPanel.PaymentViewModel.BalanceLeft,
+                AppliedForToPayment = PaymentPanel.PaymentViewModel.TotalApplied,
+                PutOnBalance = PaymentPanel.PaymentViewModel.PutOnBalance,
 
                 AutomaticallyApplyPaymentFromAccountToOpenInvoices = _automaticallyApplyPaymentFromAccountToOpenInvoices,
                 MerchantPaymentInitModel = new MerchantPaymentInitModel
@@ -138,7 +144,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                     CustomerId = PaymentPanel.OwnerId.Value,
                     CanceledInformation = new MerchantPaymentCanceledInformationModel(),
                     BusinessObjectType = BusinessObjectType.PointOfSalePaymentOnAccount,
-                    IsEmployeeSavingCustomerConfiguration = Messenger.Auth.IsEmployee,
+                    IsEmployeeSavingCustomerConfiguration = _securityManager.CurrentUser?.UserType == UserType.Internal,
                     InstanceId = Guid.NewGuid(),
                     PaymentMethod = MerchantPaymentMethod.CreditCard,
                     StatusDescription = string.Empty,
@@ -187,8 +193,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             Check = new PaymentCheckModel
                             {
-                                CheckTitle = x.CheckNumber,
-                                CheckDate = (DateTime)x.Date,
+                                CheckNumber = x.CheckNumber,
+                                PaymentDate = (DateTime)x.PaymentDate,
                                 Description = x.Description,
                                 ContactName = x.ContactName,
                                 Image = !string.IsNullOrEmpty(x.ImagePath) ? new OMS.Domain.Models.Media.MediaDataModel() { Path = x.ImagePath } : null
@@ -203,7 +209,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             GiftCard = new PaymentGiftCardModel()
                             {
-                                GiftCardNumber = x.Number,
+                                GiftCardNumber = x.GiftCardNumber,
                                 PercentageAmount = x.PercentageAmount,
                                 PercentageType = x.PercentageType,
                                 BonusAmount = x.BonusAmount,
@@ -220,7 +226,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             Voucher = new PaymentVoucherModel
                             {
-                                VoucherCode = x.VoucherCode
+                                VoucherNumber = x.VoucherNumber
                             }
                         };
                     })),
@@ -265,8 +271,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                                     CardNumberMask = x.CardNumber,
                                     IsPayFromEcom = x.IsPayFromEcom,
                                     ExchangeRate = 1M,
-                                    PartnerFeePercentage = x.CardSwipeFee,
-                                    PartnerFeeAmount = x.FeeValue,
+                                    PartnerFeePercentage = x.CreditCardChargePercent,
+                                    PartnerFeeAmount = x.CreditCardFeeAmount,
                                     PartnerFeeCurrencyCode = null,
                                     TextReceiptUrl = x.TextReceiptUrl,
                                     SendEmailAddress = x.SendEmail,
@@ -277,7 +283,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                                     RequestOrigin = x.RequestOrigin,
                                     Signature = x.Signature,
                                     EmvApplicationId = x.EmvApplicationId,
-                                    TerminalName = string.IsNullOrEmpty(x.TerminalName) ? _companySettingsProvider.MerchantAccount?.DefaultTerminalName : x.TerminalName,
+                                    TerminalName = string.IsNullOrEmpty(x.TerminalName) ? PaymentPanel.PaymentViewModel.Terminal?.DeviceName : x.TerminalName,
                                 },
                                 CreditCardPaymentStatus = new CreditCardPaymentStatusModel
                                 {
@@ -303,8 +309,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             Check = new PaymentCheckModel
                             {
-                                CheckTitle = x.CheckNumber,
-                                CheckDate = (DateTime)x.Date,
+                                CheckNumber = x.CheckNumber,
+                                PaymentDate = (DateTime)x.PaymentDate,
                                 Description = x.Description,
                                 ContactName = x.ContactName,
                                 Image = !string.IsNullOrEmpty(x.ImagePath) ? new OMS.Domain.Models.Media.MediaDataModel() { Path = x.ImagePath } : null
@@ -319,7 +325,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             GiftCard = new PaymentGiftCardModel()
                             {
-                                GiftCardNumber = x.Number,
+                                GiftCardNumber = x.GiftCardNumber,
                                 PercentageAmount = x.PercentageAmount,
                                 PercentageType = x.PercentageType,
                                 BonusAmount = x.BonusAmount,
@@ -336,7 +342,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                             Value = x.Amount,
                             Voucher = new PaymentVoucherModel
                             {
-                                VoucherCode = x.VoucherCode
+                                VoucherNumber = x.VoucherNumber
                             }
                         };
                     }))
@@ -345,11 +351,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
             // The warehouse comes from the signed-in employee, not from the warehouse passed in
             // the view params; without an employee, no warehouse is set on the model.
-            if (Messenger?.Auth?.Employee != null)
+            if (_securityManager.CurrentUser != null)
             {
                 model.Warehouse = new WarehouseModel
                 {
-                    Id = Messenger.Auth.Employee.Warehouse
+                    Id = _securityManager.CurrentUser.WarehouseId
                 };
             }
 
@@ -363,8 +369,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                     new()
                     {
                         Id = (long)model.Id,
-                        Name = model.PaymentTitle,
-                        Total = model.PaymentTotalCurrency
+                        Name = model.Number,
+                        Total = model.RealAmount
                     }
                 } : null;
                 dialog?.DialogContainer.SetResult(paymentResult);
@@ -377,6 +383,23 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             // The customer input is dropped once the save finishes, so reopening the dialog needs
             // new view params.
             _param = null;
+        }
+
+        /// <summary>
+        /// Sends the payment on account for the customer through the customer service. The parts go
+        /// in the lists the payment mapper reads, taken from the panel's part models, and the
+        /// warehouse set above goes in WarehouseId.
+        /// </summary>
+        private async Task<bool> Save(ReceivePaymentModel model)
+        {
+            model.InCash = PaymentPanel.PaymentViewModel.Cash.Select(x => x.Model).ToList();
+            model.ByCards = PaymentPanel.PaymentViewModel.Cards.Select(x => x.Model).ToList();
+            model.WithChecks = PaymentPanel.PaymentViewModel.Checks.Select(x => x.Model).ToList();
+            model.ByGiftCards = PaymentPanel.PaymentViewModel.GiftCards.Select(x => x.Model).ToList();
+            model.ByVouchers = PaymentPanel.PaymentViewModel.Vouchers.Select(x => x.Model).ToList();
+            model.WarehouseId = model.Warehouse?.Id;
+
+            return await _customerService.AcceptPayment(model, model.Customer, model.AutomaticallyApplyPaymentFromAccountToOpenInvoices);
         }
 
         #region OnlypPaymentDialogMethods

@@ -528,6 +528,50 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.AllocationManagement
             set => SetProperty(() => Locations, ref _locations, value);
         }
 
+        /// <summary>
+        /// Creates an inventory adjustment for this bill-of-material line's item from the entered
+        /// quantity, cost, location and QB type, then clears the inputs and refreshes the
+        /// allocation info of the dialog.
+        /// </summary>
+        private async Task CreateAdjustment()
+        {
+            if (ParentViewModel?.InputModel == null)
+            {
+                return;
+            }
+
+            try
+            {
+                ParentViewModel.Wait(true);
+                var model = new OMS.Domain.Models.Item.InventoryAdjustment.CreateItemAdjustmentShortModel
+                {
+                    ItemId = ItemViewModel.Model.Item.Id.Value,
+                    Qty = AdjustmentQty.Value,
+                    Cost = AdjustmentCost,
+                    Location = SelectedAdjustmentLocation,
+                    UnitOfMeasureId = ItemViewModel.UnitOfMeasure?.Id,
+                    WarehouseId = ParentViewModel.InputModel.WarehouseId,
+                    SyncAdjustmentQBType = SelectedSyncAdjustmentQBType.Value,
+                    AddedById = ItemViewModel.ParentViewModel?.Model?.Id,
+                    AddedByType = BusinessObjectType.WorkOrder,
+                    AddedByPanel = "Work Order Allocation Management"
+                };
+
+                if (await _inventoryAdjustmentService.CreateFromOrder(model))
+                {
+                    AdjustmentQty = null;
+                    SelectedAdjustmentLocation = null;
+                    SelectedSyncAdjustmentQBType = null;
+
+                    await ParentViewModel.RefreshAllocationInfo();
+                }
+            }
+            finally
+            {
+                ParentViewModel.Wait(false);
+            }
+        }
+
         private bool CanCreateOrderAdjustment()
         {
             // Only quantity and location gate the command; cost and QB type are not checked here.

@@ -37,6 +37,15 @@ namespace OMS.Remote.Services.Item
             _httpClient.SetRootSegments("ItemConsignmentReport");
         }
 
+		/// <summary>
+		/// Sold quantities of the given items by period, one row per name.
+		/// </summary>
+		public async Task<IList<OMS.Models.Shared.Item.Item.ItemSoldQtyInfoDto>> GetItemSoldQty(ConsignmentReportFilterModel filter)
+		{
+			var data = await _httpClient.PostList<ConsignmentReportFilterModel, OMS.Models.Shared.Item.Item.ItemSoldQtyInfoDto>("GetItemSoldQty", filter);
+			return data.List.ToList();
+		}
+
 		public async Task<IList<ConsignmentReportDto>> Search(ConsignmentReportBillsFilter filter)
 		{
 			var data = await _httpClient.PostList<ConsignmentReportBillsFilter, ConsignmentReportDto>("GetReportBills", filter);

@@ -46,5 +46,11 @@ namespace OMS.Remote.Services.Item
 
             return data.List.ToList();
 		}
+
+        /// <summary>
+        /// Saves the same related rows for every given item: one entry per item id, sent through Save.
+        /// </summary>
+        public Task<bool> SaveRelatedItems(IList<long?> itemIds, RelatedItemModel data) =>
+            Save(itemIds.Select(id => new RelatedItemModel { ItemId = id, RelatedItems = data.RelatedItems }).ToList());
 	}
 }

@@ -295,7 +295,7 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
     /// </summary>
     public async Task<bool> Update(
         IList<ScanExceptionDto> logs, 
-        bool overrideItemDescription,
+        bool overrideItemDescription = false,
         bool skipUnitOfMeasure = false
         )
     {

@@ -45,6 +45,15 @@ public class VendorConsignmentService : ISearchService<VendorConsignmentDto, Ven
         });
     }
 
+    /// <summary>
+    /// Closes the given consignments and returns the server's reply, which tells whether they were
+    /// closed.
+    /// </summary>
+    public async Task<bool> CloseVendorOrders(IList<long> ids)
+    {
+        return await _httpClient.Post<IdsModel, bool>("Close", new IdsModel { Ids = ids });
+    }
+
     public async Task<bool> HasRelatedInvoices(IList<long> ids)
     {
         return await _httpClient.Post<IdsModel, bool>("HasRelatedInvoices", new IdsModel { Ids = ids });

@@ -315,6 +315,33 @@ public class CustomerCreditService : ISearchService<CustomerCreditListItemModel,
   }
 
   /// <summary>
+  /// Saves the credit and its lines with the versions they were loaded with. A failed call is
+  /// returned as an unsuccessful response carrying the error instead of being thrown.
+  /// </summary>
+  public async Task<CustomerCreditUpdateResponse> Update(CustomerCreditModel customerCredit)
+  {
+    try
+    {
+      var items = customerCredit.OrderItems ?? new List<CustomerCreditItemModel>();
+      var customerCreditSaveModel = _customerCreditMapper.Map(customerCredit);
+      var updateModel = new CustomerCreditUpdateParameter
+      {
+        CustomerCredit = customerCreditSaveModel,
+        CreditItems = _customerCreditItemMapper.Map(items, customerCreditSaveModel.CustomerId),
+        Version = customerCredit.Version,
+        ItemVersions = items.Select(x => new CustomerCreditItemVersionDto { Id = x.Id, Version = x.Version }).ToList()
+      };
+
+      var data = await _httpClient.Post<CustomerCreditUpdateParameter, CustomerCreditUpdateResultDto>("Update", updateModel);
+      return new CustomerCreditUpdateResponse { IsSuccessful = true, Data = data };
+    }
+    catch (Exception e)
+    {
+      return new CustomerCreditUpdateResponse { IsSuccessful = false, Exception = e };
+    }
+  }
+
+  /// <summary>
   /// The sales-history overload of Search; it posts to "LoadSalesHistory" rather than "Search".
   /// </summary>
   public async Task<IList<CustomerCreditSalesHistoryItemDto>> Search(CustomerCreditSalesHistoryFilter filter)

@@ -66,5 +66,10 @@ public interface IValidationManager
 
     void RaiseErrorsChanged(object obj);
 
+    /// <summary>
+    /// Drops the stored validation state (and so the error) of the property.
+    /// </summary>
+    void RemoveErrors(string property);
+
     void Dispose();
 }

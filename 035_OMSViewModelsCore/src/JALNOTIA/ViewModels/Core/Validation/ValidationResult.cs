@@ -14,6 +14,7 @@ public enum ValidationResult
     Invalid = Fail,
     Error = Fail,
     HasErrors = Fail,
+    HasError = Fail,
 
     // Read by the code, not declared in the first commit: other names of Successful.
     NoError = Successful,

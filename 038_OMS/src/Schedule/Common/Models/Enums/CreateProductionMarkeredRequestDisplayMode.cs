@@ -14,5 +14,7 @@ namespace OMS.Schedule.Common.Models.Enums
         SaleOrderWizards = 3,
         Default = 4,
         PlanningStructureBoms = 5,
+        Input = 6,
+        ByItem = 7,
     }
 }

@@ -14,5 +14,10 @@ namespace OMS.Schedule.Common.Models.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         DimensionGroupPanel = 5,
         ItemListPanel = 6,
+        Items = ItemList,
+        Markers = AssignMarker,
+        Sizes = SizeChart,
+        ByItem = 7,
+        Default = 8,
     }
 }

@@ -42,6 +42,27 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         }
         #endregion
         #region Methods
+        /// <summary>
+        /// Builds one dictionary selector per dictionary of the panel, each starting with no
+        /// value; a selected value is passed on through CustomDictionarySelected. A null list gives
+        /// an empty collection.
+        /// </summary>
+        public void InitCustomDictionaries(IList<AvailableCustomDictionaryDto> dictionaries)
+        {
+            var selectors = new List<ICustomDictionaryOrderSelectorViewModel>();
+            foreach (var dictionary in dictionaries ?? new List<AvailableCustomDictionaryDto>())
+            {
+                var selector = OMS.ViewModels.Core.Locators.DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Dictionary.CustomDictionary.CustomDictionaryOrderSelectorViewModelViewModel>();
+                selector.Model = new CustomDictionaryOrderValueModel { Dictionary = dictionary };
+                selector.ParentViewModel = this;
+                selector.Selected += OnCustomDictionaryValueSelected;
+                Microsoft.VisualStudio.Threading.TplExtensions.Forget(selector.Initialize());
+                selectors.Add(selector);
+            }
+
+            _customDictionaries = new ObservableCollection<ICustomDictionaryOrderSelectorViewModel>(selectors);
+            RaisePropertyChanged(() => CustomDictionaries);
+        }
         #endregion
         #region Properties
         public ICreateProductionMarkeredRequestPanelViewModelBase ParentViewModel

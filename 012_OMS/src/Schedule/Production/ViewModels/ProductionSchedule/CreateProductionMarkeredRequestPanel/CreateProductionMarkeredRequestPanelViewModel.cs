@@ -127,7 +127,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         },
         CanPrintLabel);
 
-    public AsyncDelegateCommand<SearchFilterModel> SearchMarkersCommand => GetAsyncCommand(
+    public AsyncDelegateCommand<SearchFilterModel> SearchMarkersCommand => GetAsyncCommand<SearchFilterModel>(
         SearchMarkers);
 
     public DelegateCommand ApplyMarkerCommand => GetCommand(
@@ -138,7 +138,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
         ApplyMinOrderQtys,
         CanApplyMinOrderQtys);
 
-    public AsyncDelegateCommand<SearchFilterModel> SearchWorkOrderTemplatesCommand => GetAsyncCommand(
+    public AsyncDelegateCommand<SearchFilterModel> SearchWorkOrderTemplatesCommand => GetAsyncCommand<SearchFilterModel>(
         SearchWorkOrderTemplates);
 
     public override CreateProductionMarkeredRequestDisplayMode DisplayMode => CreateProductionMarkeredRequestDisplayMode.Input;
@@ -282,7 +282,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
             .ToList();
 
         // A true result ends the save here without regrouping.
-        if (await SaveItemsToProduction(x => x.SuccessIdentifiers.Contains(x.Model.Identifier)))
+        if (await SaveItemsToProduction(models))
             return;
 
         if (SelectedTab != CreateProductionMarkeredRequestTabs.Items)
@@ -291,7 +291,39 @@ public class CreateProductionMarkeredRequestPanelViewModel :
 
     protected override bool CanSave()
     {
-        return GetSelectedItems(false, true, out _).All(x => x.Validate() == ValidationResult.Success);
+        return GetSelectedItems(false, true, out _).All(x => x.Validate() == OMS.ViewModels.Core.Validation.ValidationResult.Success);
+    }
+
+    /// <summary>
+    /// Creates the production requests. When the server created them, the panel closes, the parent
+    /// is told to refresh and true is returned; otherwise the panel stays open with its rows.
+    /// </summary>
+    private async Task<bool> SaveItemsToProduction(IList<CreateProductionRequestModel> models)
+    {
+        if (models.Count == 0)
+        {
+            return false;
+        }
+
+        IList<NameDto> created;
+        try
+        {
+            Wait(true);
+            created = await ProductionRequestService.CreateRequests(models);
+        }
+        finally
+        {
+            Wait(false);
+        }
+
+        if (created == null || created.Count == 0)
+        {
+            return false;
+        }
+
+        await base.Save();
+        ParentViewModel?.MarkerDetailedPanelSave(new ItemMarkerWizardResultModel { ItemUniqueIdentifier = OrderItemUniqueIdentifier });
+        return true;
     }
 
     protected override async void GroupItems(bool force = true)
@@ -498,7 +530,7 @@ public class CreateProductionMarkeredRequestPanelViewModel :
             {
                 // A new row is created when no existing row matches the item. It keeps the ids of
                 // its source items so that edits can flow back to them.
-                markerChartItem = Locators.DependencyLocatorBase.Resolve<CreateProductionMarkeredRequestDimensionGroupItemModel>();
+                markerChartItem = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<CreateProductionMarkeredRequestDimensionGroupItemModel>();
                 markerChartItem.ParentViewModel = this;
                 markerChartItem.MarkerCount = item.MarkerCount.GetValueOrDefault();
                 markerChartItem.DimensionsName = dimensionsName;

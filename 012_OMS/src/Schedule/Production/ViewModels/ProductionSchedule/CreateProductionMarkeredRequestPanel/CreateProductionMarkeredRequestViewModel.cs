@@ -87,7 +87,16 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         public override decimal? Qty => Model.Qty;
 
         [RequiredRule(IsDisableValidationProperty = nameof(SkipValidation))]
-        public MarkerShortDto SelectedMarker => Model.SelectedMarker;
+        public MarkerShortDto SelectedMarker
+        {
+            get => Model.SelectedMarker;
+            set
+            {
+                // A new marker changes how many markers the quantity needs.
+                if (SetProperty(() => SelectedMarker, () => Model.SelectedMarker, Model, value))
+                    CalculateMarkerCount();
+            }
+        }
 
         [RequiredRule(IsDisableValidationProperty = nameof(SkipValidation))]
         public string SelectedMarkerName => _selectedMarkerName;

@@ -217,7 +217,7 @@ public class StartProductionPanelViewModel : DetailedPanelViewModel
         switch (await _productionSchedulingService.StartProduction(models, BatchNumber, Trackable))
         {
             case true:
-                ParentViewModel.Update();
+                await ParentViewModel.RefreshWithSavingSelection();
                 ClosePanel();
                 break;
             default:

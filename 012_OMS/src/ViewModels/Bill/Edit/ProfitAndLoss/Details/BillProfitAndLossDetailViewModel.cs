@@ -3,6 +3,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Bill.ProfitAndLoss;
 using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -78,10 +79,11 @@ public class BillProfitAndLossDetailViewModel : ListViewModel<BillProfitAndLossD
                 return;
             }
 
-            await ExportWorkbookAsync(
-                () => _reportDataSourceService.GetBillProfitAndLossDetailDataAsync(BillId, ItemCode, BillCost: true),
-                BillId,
-                BillNumber);
+            await using (var stream = await _reportDataSourceService.BuildBillProfitAndLossDetailExcelReportAsync(Filter))
+            await using (var fs = new System.IO.FileStream(dlg.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            {
+                await stream.CopyToAsync(fs);
+            }
         }
         catch (Exception ex)
         {
@@ -159,7 +161,7 @@ public class BillProfitAndLossDetailViewModel : ListViewModel<BillProfitAndLossD
             return false;
         }
 
-        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoices, selected.InvoiceId);
+        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Invoice, selected.InvoiceId);
         return true;
     }
 }

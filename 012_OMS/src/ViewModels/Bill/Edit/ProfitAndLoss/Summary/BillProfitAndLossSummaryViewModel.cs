@@ -65,14 +65,18 @@ public class BillProfitAndLossSummaryViewModel : ListViewModel<BillProfitAndLoss
                 Filter = "Excel (*.xlsx)|*.xlsx",
                 FileName = $"BillProfitAndLossSummary_{DateTime.Now:yyyyMMdd}.xlsx"
             };
-            // A cancelled dialog exits quietly. The chosen path is never passed to the export,
-            // which receives only the data source and the bill.
+            // A cancelled dialog exits quietly; otherwise the server's export for the current
+            // filter is written to the chosen path.
             if (dlg.ShowDialog() != true)
             {
                 return;
             }
 
-            await ExportWorkbookAsync(_reportDataSourceService.GetBillProfitAndLossSummaryDataAsync, BillId, BillNumber);
+            await using (var stream = await _reportDataSourceService.BuildBillProfitAndLossSummaryExcelReportAsync(Filter))
+            await using (var fs = new System.IO.FileStream(dlg.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+            {
+                await stream.CopyToAsync(fs);
+            }
         }
         catch (Exception ex)
         {
@@ -136,6 +140,6 @@ public class BillProfitAndLossSummaryViewModel : ListViewModel<BillProfitAndLoss
             return;
         }
 
-        _totals = await _totalsService.GetBillProfitAndLossTotal(Filter);
+        _totals = await _totalsService.LoadBillProfitAndLossTotalsAsync(Filter);
     }
 }

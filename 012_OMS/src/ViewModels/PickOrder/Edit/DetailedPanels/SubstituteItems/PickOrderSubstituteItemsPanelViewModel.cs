@@ -261,10 +261,10 @@ public class PickOrderSubstituteItemsPanelViewModel : DetailedPanelViewModel<Pic
                 SubstitutePrice = selectedItem.Price ?? 0
             };
 
-            var response = await MessengerInstance.Send<PriceConfirmationInputParam, PriceConfirmationResultParam>(
+            var response = await new OMS.View.Core.Controls.Dialog.DialogControl<PriceConfirmationResultParam>(
+                typeof(OMS.UserControls.Orders.PickOrder.Dialogs.PriceConfirmationDialogControl)).ShowDialog(
                 confirmationInput,
-                nameof(PriceConfirmationInputParam),
-                nameof(PriceConfirmationResultParam));
+                Dictionary.t_PriceConfirmation);
 
             // A null reply from the dialog aborts the save before anything is sent.
             if (response == null)
@@ -288,7 +288,7 @@ public class PickOrderSubstituteItemsPanelViewModel : DetailedPanelViewModel<Pic
         }).ToList();
 
         // Base save runs only after the substitution call returns without throwing.
-        await _pickOrderItemService.Substitute(substitutionList);
+        await _pickOrderItemService.SubstituteItems(substitutionList);
 
         await base.Save();
     }

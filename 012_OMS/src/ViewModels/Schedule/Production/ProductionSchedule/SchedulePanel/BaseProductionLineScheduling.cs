@@ -226,5 +226,20 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         }
 
         #endregion
+
+        /// <summary>
+        /// Stores the checked state and raises its change; the parent is told about the change only
+        /// when notifyParent is true.
+        /// </summary>
+        public void SetIsChecked(bool value, bool notifyParent)
+        {
+            _isChecked = value;
+            RaisePropertyChanged(() => IsChecked);
+
+            if (notifyParent)
+            {
+                ParentViewModel?.ChangeChecked(this);
+            }
+        }
     }
 }

@@ -3135,4 +3135,8 @@ public enum UserRoles : long
     CrmView = 1000120437,
     [Description("Payment Form")]
     PaymentForm = 1000120438,
+    [Description("Sales Customer Delete")]
+    SalesCustomerDelete = 1000120439,
+    [Description("Purchasing Card File Delete")]
+    PurchasingCardFileDelete = 1000120440,
 }

@@ -27,6 +27,8 @@ namespace OMS.Locators.Modules
             // instance.
             container.Register<CompanySettingsProvider>();
             container.Register<JournalBasedInventorySettingsDriver>();
+            container.Register<OMS.Remote.IGoogleAuthorizationService, OMS.Remote.GoogleAuthorizationService>();
+            container.Register<OMS.Remote.IMicrosoftAuthorizationService, OMS.Remote.MicrosoftAuthorizationService>();
 
             container.Register<LtlUPSCredentialsViewModel>();
             container.Register<LtlStampsCredentialsViewModel>();

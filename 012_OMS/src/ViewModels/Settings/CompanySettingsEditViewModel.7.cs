@@ -546,7 +546,7 @@ namespace OMS.ViewModels.Settings
             {
                 Wait(true);
 
-                var googleAuthorizationService = _remoteServiceFactory.CreateAuthenticatedService<IGoogleAuthorizationService>();
+                var googleAuthorizationService = DependencyLocatorBase.Resolve<IGoogleAuthorizationService>();
                 var googleAuthorizationResponse = await googleAuthorizationService.CheckGoogleAuthorizationInformationAsync();
 
                 if (!googleAuthorizationResponse)
@@ -554,7 +554,7 @@ namespace OMS.ViewModels.Settings
                     var googleAuthorizationResult = await googleAuthorizationService.GoogleAuthorizationAsync();
 
                     ViewParams[DataContextViewParams.ExternalUrl] = googleAuthorizationResult;
-                    await _navigationExplorer.ShowControl<GoogleAuthorizeDialog>();
+                    await _navigationExplorer.ShowDialogControl<string, object, GoogleAuthorizeDialog>((string)ViewParams[DataContextViewParams.ExternalUrl]);
                 }
                 else
                 {
@@ -597,7 +597,7 @@ namespace OMS.ViewModels.Settings
             {
                 Wait(true);
 
-                var microsoftAuthorizationService = _remoteServiceFactory.CreateAuthenticatedService<IMicrosoftAuthorizationService>();
+                var microsoftAuthorizationService = DependencyLocatorBase.Resolve<IMicrosoftAuthorizationService>();
                 var microsoftAuthorizationResponse = await microsoftAuthorizationService.CheckMicrosoftAuthorizationInformationAsync();
 
                 if (!microsoftAuthorizationResponse)
@@ -605,7 +605,7 @@ namespace OMS.ViewModels.Settings
                     var microsoftAuthorizationResult = await microsoftAuthorizationService.MicrosoftAuthorizationAsync();
 
                     ViewParams[DataContextViewParams.ExternalUrl] = microsoftAuthorizationResult;
-                    await _navigationExplorer.ShowControl<GoogleAuthorizeDialog>();
+                    await _navigationExplorer.ShowDialogControl<string, object, GoogleAuthorizeDialog>((string)ViewParams[DataContextViewParams.ExternalUrl]);
                 }
                 else
                 {

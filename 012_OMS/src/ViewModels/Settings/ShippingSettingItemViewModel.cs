@@ -305,7 +305,7 @@ public class ShippingSettingItemViewModel : EditViewModel<ShippingSettingsDto>
                 // A fresh NameDto is written straight to Model, which skips SetProperty, so the
                 // update message below is what tells listeners of the change.
                 Model.PackageType = new NameDto { Id = packageType.Id!.Value, Name = packageType.Name! };
-                Messenger.Send(new UpdateMessage(nameof(SelectedPackageType), SelectedPackageType));
+                RaisePropertyChanged(() => SelectedPackageType); (ParentViewModel as NotificationObject)?.RaiseCanExecuteChanged();
             }
         }
     }

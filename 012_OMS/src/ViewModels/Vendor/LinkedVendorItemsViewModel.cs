@@ -473,6 +473,14 @@ namespace OMS.ViewModels.Vendor
             }
         }
 
+        /// <summary>
+        /// Asks the Yes/No question of the Dictionary message named by the key; true when the user answers Yes.
+        /// </summary>
+        private Task<bool> ReplaceAppliedDiscountValues(string messageKey)
+        {
+            return _messageDialog.ShowYesNoQuestion(Dictionary.ResourceManager.GetString(messageKey));
+        }
+
         private bool CanApplyDiscount()
         {
             // A discount of zero is allowed; negative or empty values are not.
@@ -498,7 +506,7 @@ namespace OMS.ViewModels.Vendor
 
             // Items are fetched before the confirmation prompt, so a No answer still costs one
             // server call.
-            var items = await _itemService.GetItemsForPo(itemIds);
+            var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = itemIds, VendorId = ParentViewModel.Id });
             var result = _messageDialog.Show(Dictionary.m_CreateRFQWithSelectedItems, MessageType.Question, System.Windows.MessageBoxButton.YesNo);
             if (result == System.Windows.MessageBoxResult.No)
             {
@@ -506,7 +514,8 @@ namespace OMS.ViewModels.Vendor
             }
 
             var navModel = GetNavigationModel(items);
-            await _navigationExplorer.ShowOrUpdate(navModel);
+            ViewParams["InputParameter"] = navModel;
+            _quotingNavigationExplorer.ShowRequestForQuoteEditDialogWindow();
         }
 
         private RequestForQuoteNavigationModel GetNavigationModel(IList<SellingItemModel> items)

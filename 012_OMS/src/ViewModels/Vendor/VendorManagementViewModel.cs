@@ -7,6 +7,7 @@ using OMS.Domain.Navigation;
 using OMS.Domain.Navigation.Vendor;
 using OMS.Navigation;
 using OMS.Remote.Services;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
@@ -19,6 +20,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Vendor.ContactCard;
 using OMS.ViewModels.Vendor.ContactCard.AssignGroup;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Vendor
@@ -110,6 +112,30 @@ namespace OMS.ViewModels.Vendor
         public void GroupValidationStateChanged(object sender, GenericEventArgs<KeyValuePair<string, bool>> e)
         {
             VendorEdit?.GroupValidationStateChanged(sender, e);
+        }
+
+        /// <summary>
+        /// Called by the child view models when their validation changed: the save command re-reads CanSave.
+        /// </summary>
+        public void CheckValidationStatus()
+        {
+            RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// The one save request: the vendor with its contact cards, contact groups, e-mail settings and
+        /// edited item links.
+        /// </summary>
+        private VendorSaveModel Register()
+        {
+            return new VendorSaveModel
+            {
+                Vendor = VendorEdit.Model,
+                ContactCards = ContactCards.ContactCardModels.Select(x => x.Model).ToList(),
+                ContactGroups = ContactCards.ContactGroups.Select(x => x.Model).ToList(),
+                VendorContactCardEmailSettings = ContactCards.ContactCardEmailSettings.Select(x => x.Model).ToList(),
+                VendorItemsSaveModel = LinkedVendorItems?.GetModel()
+            };
         }
 
         /// <summary>
@@ -235,13 +261,13 @@ namespace OMS.ViewModels.Vendor
             if (ViewParams["ViewControl"].GetType().Name.Equals("CustomerListView") &&
                 Authority.IsOperationAllowed(AuthorityOperations.SalesCustomerDelete) is false)
             {
-                _messageDialog.Show("You don't have permission to delete a customer.", "Warning", DialogResult.Warning);
+                _messageDialog.Show("You don't have permission to delete a customer.", "Warning", MessageType.Warning);
                 return;
             }
             else if (ViewParams["ViewControl"].GetType().Name.Equals("VendorListView") && 
                 Authority.IsOperationAllowed(AuthorityOperations.PurchasingCardFileDelete) is false)
             {
-                _messageDialog.Show("You don't have permission to delete a vendor.", "Warning", DialogResult.Warning);
+                _messageDialog.Show("You don't have permission to delete a vendor.", "Warning", MessageType.Warning);
                 return;
             }
 
@@ -253,28 +279,27 @@ namespace OMS.ViewModels.Vendor
                 return;
             }
 
-            if (_messageDialog.Show($"Do you want to delete vendor '{VendorEdit.Name}'?", "Confirmation",
-                    DialogResult.YesNo) == MireDex.Core.Base.Commands.Events.CommandDialogResult.No)
+            if (_messageDialog.Show($"Do you want to delete vendor '{VendorEdit.DisplayName}'?", "Confirmation",
+                    MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.No)
                 return;
             // Vendors with imported accounting data cannot be deleted. Only a Yes answer marks
             // them inactive and saves them, and the window stays open.
             if (await _vendorService.HasReplicatedData(Id))
             {
-                _messageDialog.HideProgress();
                 if (_messageDialog.Show(
-                        $"The vendor \"{VendorEdit.Name}\" has QuickBooks data imported." +
+                        $"The vendor \"{VendorEdit.DisplayName}\" has QuickBooks data imported." +
                         "<LineBreak/>You can only deactivate the vendor and import it again from QuickBooks using \"Import all vendors\" option.",
-                        "Warning", DialogResult.Warning) == MireDex.Core.Base.Commands.Events.CommandDialogResult.Yes)
+                        "Warning", MessageType.Warning, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
                 {
 
-                    VendorEdit.Model.IsInActive = true;
+                    VendorEdit.Model.IsInactive = true;
                     await QuickSave(window);
                 }
                 return;
             }
             // The window closes and IsDeleted is set only when the service reports success;
             // otherwise the card stays as it is.
-            var isDeleted = await _vendorService.Delete(Id);
+            var isDeleted = await _vendorService.Delete(Id.Value);
             if (isDeleted)
             {
                 ViewParams["IsDeleted"] = true;

@@ -175,6 +175,9 @@ public class VendorService :
 
     public async Task<bool> Delete(long vendorId) =>
         await _httpClient.Post<IdModel, bool>("Delete", new IdModel { Id = vendorId });
+
+    public async Task<bool> HasReplicatedData(long? vendorId) =>
+        await _httpClient.Get<object, bool>("HasReplicatedData", new { vendorId });
     
     public async Task<string[]> GetVendorEmailAddresses(long vendorId)
     {

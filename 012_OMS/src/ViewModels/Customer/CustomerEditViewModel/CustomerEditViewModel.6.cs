@@ -32,6 +32,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Contacts;
 using OMS.ViewModels.Customer.CustomerEditViewModel.Integrations;
+using OMS.ViewModels.Customer.CustomerEditViewModel.LinkedItems;
 using OMS.ViewModels.Customer.Interfaces;
 using OMS.ViewModels.Settings;
 using OMS.Core.Base;
@@ -366,7 +367,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             NumberGenerationSettings = numberGenerationSettings
                 .Select(x =>
                 {
-                    var res = DependencyLocator.Resolve<NumberGenerationSettingViewModel>();
+                    var res = DependencyLocatorBase.Resolve<NumberGenerationSettingViewModel>();
                     res.Model = x;
                     res.ParentViewModel = this;
                     res.Initialize().Forget();
@@ -650,7 +651,7 @@ namespace OMS.ViewModels.Customer.CustomerEditViewModel
             await LoadSalesTaxSettings();
 
             ViewParams["InputParameter"] = Model.Id;
-            LinkedItems = DependencyLocator.LinkedCustomerItems;
+            LinkedItems = DependencyLocatorBase.Resolve<CustomerLinkedItemsListViewModel>();
             LinkedItems.ParentViewModel = this;
             RaisePropertiesChanged();
         }

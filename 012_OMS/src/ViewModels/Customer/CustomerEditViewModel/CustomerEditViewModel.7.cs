@@ -560,7 +560,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         {
             if (Model.Id.HasValue)
             {
-                var isValid = await Model.Validator.ValidateAsync();
+                var isValid = IsValid();
 
                 if (isValid)
                 {
@@ -584,9 +584,7 @@ public partial class CustomerEditViewModel : EditViewModel<CustomerFullInfo>, IC
         // The panel unlocks and closes only after a confirmed delete.
         if (result)
         {
-            SwitchViewLock(window);
-            var args = CoreEvents.EditPanelClosing(this);
-            OnActionCompleted(args);
+            NavigationManager.CloseWindow(window, new CloseParameter { Result = true });
         }
 
         return result;

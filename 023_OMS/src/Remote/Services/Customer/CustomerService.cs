@@ -1137,5 +1137,21 @@ namespace OMS.Remote.Services.Customer
         {
             return _httpClient.Get<bool>("UserHasPermissionForUpdateParentCustomer");
         }
+
+        /// <summary>
+        /// The discounts and custom property values a child customer takes over from the given parent.
+        /// </summary>
+        public Task<ParentCustomerInfoModel> GetParentCustomerInfo(long? parentId)
+        {
+            return _httpClient.Get<object, ParentCustomerInfoModel>("GetParentCustomerInfo", new { parentId });
+        }
+
+        /// <summary>
+        /// Deletes the customer, with its orders and contacts when asked. True when the server deleted it.
+        /// </summary>
+        public Task<bool> Delete(ModelDeleteInfo<long> info)
+        {
+            return _httpClient.Post<ModelDeleteInfo<long>, bool>("Delete", info);
+        }
     }
 }

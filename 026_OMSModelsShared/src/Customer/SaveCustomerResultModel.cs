@@ -9,6 +9,7 @@ namespace OMS.Models.Shared.Customer
     {
         public CustomerDto Customer { get; set; }
         public bool NameIsNotUnique { get; set; }
+        public long ConcurrencyVersion { get; set; }
         /// <summary>
         /// Empty rather than null when there are no conflicts.
         /// </summary>

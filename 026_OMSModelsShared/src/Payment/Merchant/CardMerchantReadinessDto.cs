@@ -16,5 +16,7 @@ namespace OMS.Models.Shared.Payment.Merchant
         public string MerchantName { get; set; }
 
         public bool IsReady { get; set; }
+
+        public string Message { get; set; }
     }
 }

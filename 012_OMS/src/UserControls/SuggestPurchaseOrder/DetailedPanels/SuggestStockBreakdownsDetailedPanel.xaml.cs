@@ -1,4 +1,3 @@
-using OMS.ViewModels.Base;
 using OMS.ViewModels.SuggestPurchaseOrder;
 using System.Windows.Controls;
 

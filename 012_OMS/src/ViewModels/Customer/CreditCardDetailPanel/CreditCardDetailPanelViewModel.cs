@@ -21,6 +21,8 @@ using MireDex.Client.Utils;
 using NLog;
 using OMS.Remote.Services.Customer;
 using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Helpers;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.Customer.CreditCardDetailPanel
 {
@@ -221,24 +223,26 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         {
             var generatedDisplayName = GenerateDisplayName();
             
-            var model = Model.ToModel(generatedDisplayName);
-            var result = await _customerCreditCardService.SaveCreditCard(model);
+            Model.DisplayName = generatedDisplayName;
+            var model = Model;
+            var result = await _customerCreditCardService.Save(model);
 
             // A null result means the call failed outright; a non-null result without success
             // carries a server description.
-            if (result != null && result.Success)
+            if (result != null && result.IsSuccess)
             {
-                OMS.Logger.Logger.Instance.Write($"OMS.ViewModels.CustomerCreditCard.Save: {LogMessage.SaveDone}", LogLevel.Info);
+                LogManager.GetCurrentClassLogger().Info("OMS.ViewModels.CustomerCreditCard.Save: save done");
                 _sendNotificationManager.Info(Resources.Dictionary.m_SaveCreditCardDone);
+                _customerCreditCardParamModel?.UpdateAction?.Invoke(Model);
                 ClosePanel();
             }
             else if (result != null)
             {
                 // The description is treated as a resource key first, and the raw text is shown
                 // when no translation exists.
-                var errorMessage = Dictionary.ResourceManager.GetString(result.SaveResult.Description,
-                    Dictionary.Culture)
-                    ?? result.SaveResult.Description;
+                var errorMessage = Resources.Dictionary.ResourceManager.GetString(result.ErrorMessage,
+                    Resources.Dictionary.Culture)
+                    ?? result.ErrorMessage;
                 _sendNotificationManager.Error(errorMessage);
             }
             else
@@ -275,9 +279,9 @@ namespace OMS.ViewModels.Customer.CreditCardDetailPanel
         /// </summary>
         private async void DeleteCreditCard()
         {
-            if (await ShowConfirmationPopup(Resources.Dictionary.q_DeleteCreditCardQuestion))
+            if (await DependencyLocatorBase.Resolve<MessageDialog>().ShowYesNoQuestion(Resources.Dictionary.q_DeleteCreditCardQuestion))
             {
-                OnClosedAction += (s, e) => SendMessage(e, LogMessage.DeleteDone, Messengers.Keys.CustomerCreditCardDeleted);
+                _customerCreditCardParamModel?.DeleteAction?.Invoke(Model);
                 ClosePanel();
             }
         }

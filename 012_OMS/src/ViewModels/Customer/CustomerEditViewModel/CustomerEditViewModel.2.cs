@@ -15,7 +15,6 @@ using OMS.Server.ApiResponse.Shared;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
-using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Address;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;

@@ -38,7 +38,6 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
-using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;

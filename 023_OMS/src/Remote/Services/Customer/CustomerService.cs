@@ -272,6 +272,15 @@ namespace OMS.Remote.Services.Customer
             return result;
         }
 
+        public async Task<SaveCustomerResultModel> Save(CustomerEditModel model)
+        {
+            CustomerEditDto custDto = _customerMapper.MapCustomerEditDto(model);
+
+            var result = await _httpClient.Post<CustomerEditDto, SaveCustomerResultModel>("Save", custDto);
+
+            return result;
+        }
+
         public async Task<bool> ShortSave(CustomerShortEditDto model)
         {
             var result = await _httpClient.Post<CustomerShortEditDto, bool>("ShortSave", model);

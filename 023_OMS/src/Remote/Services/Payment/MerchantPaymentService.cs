@@ -141,6 +141,15 @@ namespace OMS.Remote.Services.Payment
             return await _httpClient.Post<IList<long>, IList<CardMerchantReadinessDto>>("GetCardReadiness", creditCardIds);
         }
 
+        public async Task<IList<CardMerchantReadinessDto>> GetCardMerchantReadinessAsync(SupportedMerchantPaymentProvider provider, IEnumerable<long> creditCardIds)
+        {
+            return await _httpClient.Post<object, IList<CardMerchantReadinessDto>>("GetCardMerchantReadiness", new
+            {
+                provider,
+                creditCardIds
+            });
+        }
+
         public async Task<bool> IsCardReadyForAccessSetting(long creditCardId, PaymentProviderType providerType, string accessSettingId)
         {
             return await _httpClient.Get<object, bool>("IsCardReadyForAccessSetting", new

@@ -190,6 +190,9 @@ namespace OMS.Domain.Models.Customer
         #endregion
 
         public bool IsAnonymous { get; set; }
+        public bool? Taxable { get; set; }
+        public string Email { get; set; }
+        public bool IsPayInAdvanceAsRoot { get; set; }
         public IList<OrderNoteDto> Notes { get; set; }
 
         #region Order PO Settings

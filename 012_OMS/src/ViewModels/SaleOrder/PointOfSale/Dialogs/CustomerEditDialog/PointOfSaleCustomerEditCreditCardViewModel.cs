@@ -38,6 +38,8 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
 
     private CardMerchantReadinessStatus? _coverageStatus;
 
+    private string _coverageMessage;
+
     public PointOfSaleCustomerEditCreditCardViewModel(IValidationManager validationManager, ViewParams viewParams,
         NavigationManager navigationManager, Messenger messenger, ParseCreditCardManager parseCreditCardManager)
         : base(validationManager, viewParams, navigationManager, messenger)
@@ -98,6 +100,19 @@ public class PointOfSaleCustomerEditCreditCardViewModel : EditViewModel<Customer
     public bool IsCardInfoReadonly { get => _isCardInfoReadonly; set => SetProperty(() => IsCardInfoReadonly, ref _isCardInfoReadonly, value); }
 
     public CardMerchantReadinessStatus? CoverageStatus => _coverageStatus;
+
+    public string CoverageMessage => _coverageMessage;
+
+    /// <summary>
+    /// Sets the card's readiness badge and its message from the merchant readiness query.
+    /// </summary>
+    public void SetCardMerchantReadiness(bool isReady, string message)
+    {
+        _coverageStatus = isReady ? CardMerchantReadinessStatus.Ready : CardMerchantReadinessStatus.NotSetUpHere;
+        _coverageMessage = message;
+        RaisePropertyChanged(() => CoverageStatus);
+        RaisePropertyChanged(() => CoverageMessage);
+    }
 
     /// <summary>
     /// Requires a known CreditCardType and a number of at least four characters; otherwise Value or

@@ -497,6 +497,11 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
 
     private bool _isAccountNumberUnique = true;
     public bool IsAccountNumberUnique { get => _isAccountNumberUnique; set => _isAccountNumberUnique = value; }
+
+    /// <summary>
+    /// Version returned by the last save.
+    /// </summary>
+    public long ConcurrencyVersion { get; set; }
     #endregion
 
     #region General
@@ -714,8 +719,8 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         if (Model.Taxable ?? false)
         {
             _selectedTaxCode =
-                await _taxCodeService.GetById(
-                    Model.PaymentSettings.TaxId);
+                await _taxCodeService.GetByIdAsync(
+                    Model.TaxCodeId);
         }
 
         await ProcessData();
@@ -724,6 +729,50 @@ public partial class PointOfSaleCustomerEditDialogViewModel : EditViewModel<Cust
         base.Model.IsPayInAdvanceAsRoot = false;
 
         return true;
+    }
+
+    /// <summary>
+    /// Copies the loaded customer into the dialog's fields and builds the address, card, note and
+    /// payment view models from it. A contact value with no matching InfoList entry is flagged
+    /// empty, so GetBaseInfo does not look for it on save.
+    /// </summary>
+    private async Task ProcessData()
+    {
+        _customerName = Model.CustomerName;
+        _firstName = Model.FirstName;
+        _middleName = Model.MiddleName;
+        _lastName = Model.LastName;
+        _companyName = Model.CompanyName;
+        _requiredCustomerNote = Model.RequiredCustomerNote;
+        _businessObjectType = BusinessObjectType.Customer;
+        _selectedParentCustomer = Model.ParentCustomer;
+
+        var phone = Model.InfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.Phone);
+        _isEmptyMainPhone = phone == null;
+        _mainPhone = phone?.Value;
+
+        var email = Model.InfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.Email);
+        _isEmptyMainEmail = email == null;
+        _mainEmail = email?.Value;
+
+        var mobile = Model.InfoList?.FirstOrDefault(x => x.Type == CustomerInfoType.MobilePhone);
+        _isEmptyMobilePhone = mobile == null;
+        _mobilePhone = mobile?.Value;
+
+        _billingAddress = DependencyLocatorBase.DependencyContainer.Resolve<AddressItemViewModel>();
+        _billingAddress.EnableGoogleAddressSearch = EnableGoogleAddressSearch;
+        _billingAddress.ParentViewModel = this;
+        _billingAddress.Map(Model.BillingAddress);
+        await _billingAddress.Initialize();
+
+        await LoadAddressDetails();
+        await LoadCreditCards();
+        await LoadNotes();
+        LoadPayments();
+
+        await ValidateCustomerNameUnique();
+
+        this.RaisePropertiesChanged();
     }
 
     /// <summary>

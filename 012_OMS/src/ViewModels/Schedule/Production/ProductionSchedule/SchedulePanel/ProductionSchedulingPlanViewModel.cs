@@ -9,7 +9,6 @@ using OMS.Schedule.Production.ViewModels.ProductionSchedule.StartProductionPanel
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
-using OMS.ViewModels.Base;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;

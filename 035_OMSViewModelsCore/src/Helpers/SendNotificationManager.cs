@@ -1,6 +1,9 @@
 using OMS.View.Core.Controls.Notification;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using System;
+using System.Collections.Generic;
+using System.Windows;
+using OMS.Shared.Common.Enums;
 using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Core.Helpers
@@ -8,10 +11,27 @@ namespace OMS.ViewModels.Core.Helpers
     public class SendNotificationManager : ISendNotificationManager
     {
         private readonly INotificationManager _notificationManager;
+        private readonly MessageDialog _messageDialog;
+        private SendNotificationType _notificationType;
 
-        public SendNotificationManager(INotificationManager notificationManager)
+        public SendNotificationManager(INotificationManager notificationManager, MessageDialog messageDialog)
         {
             _notificationManager = notificationManager;
+            _messageDialog = messageDialog;
+        }
+
+        SendNotificationType ISendNotificationManager.NotificationType => _notificationType;
+
+        /// <summary>
+        /// Asks whether the statement of the period, for the customer at the given addresses, is
+        /// printed; a No leaves NotificationType at None. True when the user chose to print.
+        /// </summary>
+        public Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId)
+        {
+            var message = $"Print the statement from {startDate:d} to {endDate:d} for {string.Join(", ", emails)}?";
+            var answer = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNo);
+            _notificationType = answer == MessageBoxResult.Yes ? SendNotificationType.Print : SendNotificationType.None;
+            return Task.FromResult(_notificationType != SendNotificationType.None);
         }
 
         /// <summary>

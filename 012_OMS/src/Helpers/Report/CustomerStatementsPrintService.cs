@@ -63,5 +63,49 @@ namespace OMS.Helpers.Report
             PrintHelperEx.PrintReport(report, null, selectedPrinter);
             return true;
         }
+
+        /// <summary>
+        /// Prints the statement receipt of one customer for the period from start to end on the
+        /// payment receipt printer; a failed print comes back with its message.
+        /// </summary>
+        public async Task<CustomerStatementPrintResult> PrintSingleStatementAsync(long id, DateTime start, DateTime end)
+        {
+            var selectedPrinter = _printerSettingManager.Settings.PaymentReceiptPrinter;
+
+            var dataSources = await _reportDataSourceService.BuildCustomerStatementsDataSources(
+                new CreateCustomerStatementModel
+                {
+                    CustomerIds = new[] { id },
+                    OnlyOpen = false,
+                    StatementDate = end,
+                    StatementPeriodFrom = start,
+                    StatementPeriodTo = end,
+                    IncludeProformaInvoices = true
+                });
+
+            await _reportStreamManager.FillStream(dataSources.ToList().Select(x => (ICompanyLogo)x).ToList());
+            var report = new CustomersStatementsReceiptReport { DataSource = dataSources };
+
+            try
+            {
+                await report.PrintReportAsync(null, selectedPrinter);
+                return new CustomerStatementPrintResult { IsValid = true };
+            }
+            catch (Exception e)
+            {
+                return new CustomerStatementPrintResult { IsValid = false, Errors = e.Message };
+            }
+        }
+    }
+
+    /// <summary>
+    /// The outcome of a statement print: IsValid is false when the print failed, with Errors
+    /// holding the message shown to the user.
+    /// </summary>
+    public class CustomerStatementPrintResult
+    {
+        public bool IsValid { get; set; }
+
+        public string Errors { get; set; }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace OMS.ViewModels.Core.Helpers.Interfaces;
 
@@ -11,4 +13,17 @@ public interface ISendNotificationManager
     void Warning(string message);
 
     void Error(string message);
+
+    /// <summary>
+    /// What the user chose in the last dialog; None when it was dismissed.
+    /// </summary>
+    SendNotificationType NotificationType { get; }
+
+    Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId);
+}
+
+public enum SendNotificationType
+{
+    None,
+    Print
 }

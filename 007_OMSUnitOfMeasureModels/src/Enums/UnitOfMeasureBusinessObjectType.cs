@@ -119,5 +119,6 @@ namespace OMS.UnitOfMeasure.Models.Enums
 
         // Read by the code under another name: Pos is the point of sale.
         Pos = PointOfSale,
+        CustomerReturn = CustomerCredit,
     }
 }

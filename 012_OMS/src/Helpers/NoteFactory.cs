@@ -121,6 +121,16 @@ public class NoteFactory
     }
 
     /// <summary>
+    /// Points the factory at the given object and loads its notes; none without an id.
+    /// </summary>
+    public async Task<List<NoteShortModel>> LoadNotes(BusinessObjectType type, long? id)
+    {
+        SetReferenceType(type);
+        SetId(id);
+        return await Load();
+    }
+
+    /// <summary>
     /// Sets Id before saving, so later calls use this entity. The model is marked Default both
     /// locally and in what is saved.
     /// </summary>

@@ -211,6 +211,28 @@ namespace OMS.Navigation
                 (param, title, message, subMessage, usePosStyle, usePosNoteStyle);
         }
 
+        /// <summary>
+        /// Opens a modal dialog for the view model TViewModel: the given view params are put in the
+        /// shared ones, the view model is taken from the container, and the value the dialog closes
+        /// with is returned (default when it is closed without one of type TResult).
+        /// </summary>
+        public Task<TResult> ShowDialogAsync<TViewModel, TResult>(ViewParams viewParams) where TViewModel : class
+        {
+            foreach (var pair in viewParams)
+            {
+                _viewParams[pair.Key] = pair.Value;
+            }
+
+            var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<TViewModel>();
+
+            var result = NavigationManager.ShowDialogContainer<ViewModelDialogControl>(new View.Core.Models.OpenDialogSettings
+            {
+                DataContext = viewModel
+            });
+
+            return Task.FromResult(result.OutputResult is TResult value ? value : default);
+        }
+
         public void ShowDimensionList()
         {
             var title = "Dimensions";
@@ -1068,6 +1090,17 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<VendorBalanceDetailReportWindow>("Vendor Balance Detail");
         }
 
+        /// <summary>
+        /// Opens the vendor balance detail report for the given vendor; the report reads it from the
+        /// shared view parameters under "InputModel".
+        /// </summary>
+        public Task GotoVendorDetailReport(OMS.Models.Shared.Vendor.VendorListDto vendor)
+        {
+            _viewParams["InputModel"] = vendor;
+            ShowVendorBalanceDetail();
+            return Task.CompletedTask;
+        }
+
         public void ShowSalesByItemClassSummary()
         {
             NavigationManager.ShowMdi<SalesByItemClassSummaryReportWindow>("Sales by Item Class Summary");
@@ -1883,6 +1916,50 @@ namespace OMS.Navigation
         public void ShowAssemblyOrderEdit()
         {
             NavigationManager.ShowMdi<AssemblyOrderEditWindow>("Assembly Order");
+        }
+
+        /// <summary>
+        /// Opens the assembly order editor for the given order.
+        /// </summary>
+        public Task GetAssemblyOrderEditView(long id)
+        {
+            _viewParams["Id"] = id;
+            ShowAssemblyOrderEdit();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Opens the substitute items dialog for an assembly order component and returns the chosen
+        /// substitute, or null when the dialog is closed.
+        /// </summary>
+        public async Task<OMS.Models.Schedule.Common.ItemSubstitutedBillOfMaterialDto> GetAssemblySubstituteView(OMS.ViewModels.AssemblyOrder.Edit.AssemblySubstituteInputModel model)
+        {
+            // The dialog reads its input from the shared view parameters under this key.
+            _viewParams["InputModel"] = new OMS.Models.Schedule.Production.Contracts.LoadSubstitutedBillOfMaterialsModel
+            {
+                ItemId = model.ItemId,
+                WarehouseId = model.WarehouseId
+            };
+
+            var dialog = new OMS.View.Core.Controls.Dialog.DialogControl<OMS.Models.Schedule.Common.ItemSubstitutedBillOfMaterialDto>(typeof(OMS.Schedule.Common.UserControls.SelectSubstituteItemDialog));
+            return await dialog.ShowDialog<object>(null, "Substitute Items");
+        }
+
+        /// <summary>
+        /// Receives the assembly order through the server and returns the ids of the orders it
+        /// received.
+        /// </summary>
+        public async Task<IList<long>> ShowReceiveAssemblyOrDisassemblyOrdersGrid(BusinessObjectType businessObjectType, long id)
+        {
+            return await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.AssemblyOrderService>().Receive(id);
+        }
+
+        /// <summary>
+        /// Shows the received assembly order: reopens its editor, which loads the received state.
+        /// </summary>
+        public Task GetAssemblyOrderReceiveReportView(long id, IList<long> receivedOrderIds)
+        {
+            return GetAssemblyOrderEditView(id);
         }
 
         public View.Core.Models.DialogResult ShowUnitOfMeasureSetEditDialog()

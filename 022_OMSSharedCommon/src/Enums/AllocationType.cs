@@ -269,4 +269,9 @@ public enum AllocationType
     OnlyReservePO = ReservePO,
     AvailableAndReserve = AllocateAvailableAndReservePO,
     AvailableAndCrtNew = AllocateAvailableAndCreateNewPO,
+    [Description("Manual")]
+    Manual = 295,
+    AllocateAvailable = AutoAllocate,
+    AllocatePoQuantity = AllocateAvailableAndReservePO,
+    ReservePurchaseOrder = ReservePO,
 }

@@ -55,4 +55,12 @@ public enum AssemblyAction
     QuickSale = 15,
     [Description("Org_Component")]
     Org_Component = 16,
+    [Description("Order Entry")]
+    [StatusColor("Black")]
+    OrderEntry = 17,
+
+    // Read by the code under other names: the production request panel's actions.
+    FastProduction = Fast,
+    AssemblyTransfer = CreateTORequest,
+    AddToProductionsLine = CreateProductionLineRequest,
 }

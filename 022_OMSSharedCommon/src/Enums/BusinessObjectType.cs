@@ -1116,5 +1116,25 @@ namespace OMS.Shared.Common.Enums
         BillReturn = 828,
         [Description("Crm Brand")]
         CrmBrand = 829,
+        [Description("Customer Credit Restocking Fee")]
+        CustomerCreditRestockingFee = 830,
+        [Description("Item Warehouse")]
+        ItemWarehouse = 831,
+        [Description("Customer Item")]
+        CustomerItem = 832,
+        [Description("Sales Credit Memo Item")]
+        SalesCreditMemoItem = 833,
+        [Description("Sales Debit Memo")]
+        SalesDebitMemo = 834,
+        [Description("Receive Inventory Item")]
+        ReceiveInventoryItem = 835,
+        [Description("Order Item Shipping")]
+        OrderItemShipping = 836,
+        [Description("Credit Card Transaction")]
+        CreditCardTransaction = 837,
+        [Description("Update Shipping Address")]
+        UpdateShippingAddress = 838,
+        SHIP_ORDER_LINE = ShipOrderItem,
+        AdjustmentJournal = InventoryAdjustmentJournal,
     }
 }

@@ -90,4 +90,10 @@ public enum NoteReferenceType
     Item = 55,
     [Description("Note Category Item")]
     NoteCategoryItem = 56,
+    [Description("Order Memo")]
+    OrderMemo = 57,
+    [Description("Internal Order")]
+    InternalOrder = 58,
+    [Description("Order Line")]
+    OrderLine = 59,
 }

@@ -36,4 +36,8 @@ public enum OrderListViewItemsPageType
     ShipOrderEcommerceList = ShipOrderEcommerce,
     ShipOrderShippingScheduledList = ShipOrderScheduled,
     ProductionScheduledList = ProductionScheduled,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Transfer")]
+    Transfer = 11,
 }

@@ -56,5 +56,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Vendor Credit")]
         VendorCredit = 23,
         Amex = AmericanExpress,
+        CreditCardVisa = Visa,
+        CreditCardMasterCard = MasterCard,
+        CreditCardAmericanExpress = AmericanExpress,
+        CreditCardDiscover = Discover,
     }
 }

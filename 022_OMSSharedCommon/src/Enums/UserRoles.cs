@@ -3139,4 +3139,8 @@ public enum UserRoles : long
     SalesCustomerDelete = 1000120439,
     [Description("Purchasing Card File Delete")]
     PurchasingCardFileDelete = 1000120440,
+    [Description("Pay Customer Credit")]
+    PayCustomerCredit = 1000120441,
+    [Description("DP User Can Lookup Item Details")]
+    DPUserCanLookupItemDetails = 1000120442,
 }

@@ -1,4 +1,5 @@
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Crm;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.RecentTransaction;
@@ -23,7 +24,7 @@ public class BrandOpportunityDto : BaseDto
     
     public long? CustomerId { get; set; }
     
-    public CustomerShortDto? Customer { get; set; }
+    public BrandCustomerShortDto? Customer { get; set; }
     
     public IList<FileModel> Files { get; set; }
     
@@ -34,4 +35,9 @@ public class BrandOpportunityDto : BaseDto
     public string? RequestMessage { get; set; }
     
     public string? ResponseMessage { get; set; }
+
+    /// <summary>
+    /// Order terms for the sale order made from this opportunity.
+    /// </summary>
+    public BrandOpportunitySaleOrderDto? SaleOrder { get; set; }
 }

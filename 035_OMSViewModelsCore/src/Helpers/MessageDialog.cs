@@ -19,6 +19,14 @@ namespace OMS.ViewModels.Core.Helpers
             return Show(message, "BradeRo", button);
         }
         
+        /// <summary>
+        /// Shows the exception's message as an error.
+        /// </summary>
+        public MessageBoxResult Show(System.Exception exception)
+        {
+            return Show(exception.Message, MessageType.Error);
+        }
+
         public MessageBoxResult Show(string message, MessageType type)
         {
             return Show(message, "BradeRo", type);
@@ -44,26 +52,41 @@ namespace OMS.ViewModels.Core.Helpers
             return Show(message, caption, type, MessageBoxButton.OK);
         }
         
+        // Held as a number, so loading this class does not load the WPF assembly (the tests run
+        // the services that take it without WPF).
+        private int _lastResult;
+
+        /// <summary>
+        /// The result of the last message box shown through this dialog (None before any).
+        /// </summary>
+        public MessageBoxResult GetDialogResult() => (MessageBoxResult)_lastResult;
+
+        private MessageBoxResult Remember(MessageBoxResult result)
+        {
+            _lastResult = (int)result;
+            return result;
+        }
+
         public MessageBoxResult Show(string message, string caption, MessageType type, MessageBoxButton button, MessageBoxResult? defaultFocus = null)
         {
             switch (type)
             {
                 case MessageType.Question:
                     // A null default focus becomes MessageBoxResult.None, the first enum value.
-                    return MessageBox.Show(message, caption, button, MessageBoxImage.Question, defaultFocus.GetValueOrDefault());
+                    return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Question, defaultFocus.GetValueOrDefault()));
                 case MessageType.Information:
-                    return MessageBox.Show(message, caption, button, MessageBoxImage.Information, defaultFocus.GetValueOrDefault());
+                    return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Information, defaultFocus.GetValueOrDefault()));
                 case MessageType.Warning:
-                    return MessageBox.Show(message, caption, button, MessageBoxImage.Warning, defaultFocus.GetValueOrDefault());
+                    return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Warning, defaultFocus.GetValueOrDefault()));
                 case MessageType.Error:
-                    return MessageBox.Show(message, caption, button, MessageBoxImage.Error, defaultFocus.GetValueOrDefault());
+                    return Remember(MessageBox.Show(message, caption, button, MessageBoxImage.Error, defaultFocus.GetValueOrDefault()));
                 case MessageType.None:
                     // No icon, and the default focus argument is ignored for this type.
-                    return MessageBox.Show(message, caption, button);
+                    return Remember(MessageBox.Show(message, caption, button));
                 default:
                     // Unknown types show nothing and return None, so callers cannot tell this
                     // apart from a dialog that was dismissed.
-                    return MessageBoxResult.None;
+                    return Remember(MessageBoxResult.None);
             }
         }
         

@@ -11,13 +11,11 @@ namespace OMS.ViewModels.Core.Helpers
     public class SendNotificationManager : ISendNotificationManager
     {
         private readonly INotificationManager _notificationManager;
-        private readonly MessageDialog _messageDialog;
         private SendNotificationType _notificationType;
 
-        public SendNotificationManager(INotificationManager notificationManager, MessageDialog messageDialog)
+        public SendNotificationManager(INotificationManager notificationManager)
         {
             _notificationManager = notificationManager;
-            _messageDialog = messageDialog;
         }
 
         SendNotificationType ISendNotificationManager.NotificationType => _notificationType;
@@ -29,7 +27,7 @@ namespace OMS.ViewModels.Core.Helpers
         public Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId)
         {
             var message = $"Print the statement from {startDate:d} to {endDate:d} for {string.Join(", ", emails)}?";
-            var answer = _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNo);
+            var answer = new MessageDialog().Show(message, MessageType.Question, MessageBoxButton.YesNo);
             _notificationType = answer == MessageBoxResult.Yes ? SendNotificationType.Print : SendNotificationType.None;
             return Task.FromResult(_notificationType != SendNotificationType.None);
         }

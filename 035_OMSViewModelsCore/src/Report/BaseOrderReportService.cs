@@ -36,6 +36,11 @@ public class BaseOrderReportParam<TModel, TOrderItemModel>
     public string[] AdditionalFiles { get; set; }
     public bool SortItems { get; set; }
     public SendEmailExtModel Ext { get; set; }
+    /// <summary>
+    /// Set by the bill quick view, not declared in the first commit: the report is made for the
+    /// e-mail view rather than for printing.
+    /// </summary>
+    public bool ForEmailView { get; set; }
 
     /// <summary>
     /// For linking emailed files to the Linked Sources. KeyValuePairs are Voucher ID and the Voucher Type

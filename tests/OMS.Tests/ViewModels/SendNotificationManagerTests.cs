@@ -60,7 +60,7 @@ public class SendNotificationManagerTests
     public void EachKindIsShownWithItsTypeAndOnlySuccessStaysUntilClosed()
     {
         var manager = new RecordingNotificationManager();
-        var notices = new SendNotificationManager(manager, new MessageDialog());
+        var notices = new SendNotificationManager(manager);
 
         notices.Error("Save failed");
         notices.Warning("Low stock");
@@ -81,7 +81,7 @@ public class SendNotificationManagerTests
         var manager = new RecordingNotificationManager();
         var id = Guid.NewGuid();
 
-        new SendNotificationManager(manager, new MessageDialog()).Info("Syncing 3 of 10", id);
+        new SendNotificationManager(manager).Info("Syncing 3 of 10", id);
 
         Assert.Equal(new[] { "close " + id, "show " + id }, manager.Calls);
         Assert.Equal(TimeSpan.FromSeconds(10), manager.Shown[0].Expiration);

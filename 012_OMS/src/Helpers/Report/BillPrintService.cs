@@ -125,6 +125,29 @@ public class BillPrintService : BaseOrderReportService<BillModel, BillItemModel,
         return true;
     }
 
+    // Called by the bill quick view under the names below, not declared in the first commit.
+
+    /// <summary>
+    /// Prints the bill of the parameter with no owner window; false when the parameter holds no
+    /// bill.
+    /// </summary>
+    public async Task<bool> TryPrintReport(BaseOrderReportParam<BillModel, BillItemModel> param)
+    {
+        if (param?.Model == null)
+            return false;
+        return await PrintReport(null, param.Model, param.Items, param.PrintCurrency, param.QuickSave);
+    }
+
+    /// <summary>
+    /// A bill can be e-mailed only once it is saved, since the e-mail is linked to its id.
+    /// </summary>
+    public Task<bool> CheckValidationEmail(BillModel model) => Task.FromResult(model?.Id != null);
+
+    /// <summary>
+    /// Saves the report and opens the e-mail with it, as EmailReport does.
+    /// </summary>
+    public Task<bool> SendByEmail(BaseOrderReportParam<BillModel, BillItemModel> param) => EmailReport(param);
+
     public async Task<bool> PrintReport(BaseChildControl window, BillModel model, IList<BillItemModel> items, bool printCurrency, bool quickPrint = false)
     {
         var dto = _billMapper.MapToDto(model);

@@ -194,6 +194,99 @@ public class PaymentsPrintService :
         return await CreatePdfReport(fileName, prepareAndSendFunc, model, customerId);
     }
 
+    /// <summary>
+    /// Prints a customer's payment receipt from the payment model, with the stored receipt report
+    /// settings as PrintReport uses them.
+    /// </summary>
+    public async Task<bool> PrintReport(
+        BaseChildControl window,
+        ReceivePaymentModel model,
+        long? customerId,
+        bool quickPrint = false)
+    {
+        var dataSources = await this._paymentReportService.CreatePaymentReceiptDataSource(
+            model,
+            customerId,
+            UserType.Customer);
+
+        await this._reportStreamManager.FillStream(dataSources.FirstOrDefault());
+
+        var reportSettingsId = (await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.PaymentReceipt }))
+            .FirstOrDefault()?.Id;
+
+        var report = await _reportSettingsCacheManager.GetById(reportSettingsId, true) ??
+                     new PaymentReceiptReport();
+
+        report.DataSource = dataSources.ToArray();
+
+        if (quickPrint)
+        {
+            PrintHelper.Print(report);
+        }
+        else
+        {
+            PrintHelper.ShowPrintPreview(window, report);
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Saves a customer's payment receipt as PDF, as VendorSaveReport does for vendors.
+    /// </summary>
+    public async Task<bool> SaveReport(
+        BaseChildControl window,
+        ReceivePaymentModel model,
+        long? customerId,
+        bool quickSave = false)
+    {
+        var fileName = "payment-receipt.pdf";
+        var path = string.Empty;
+
+        if (!quickSave)
+        {
+            var saveFileDialog = new SaveFileDialog { FileName = fileName, Filter = "PDF|*.pdf" };
+
+            if (saveFileDialog.ShowDialog() is true)
+            {
+                path = saveFileDialog.FileName;
+            }
+            else
+            {
+                return false;
+            }
+        }
+        else
+        {
+            try
+            {
+                path = _uniqueFileNameChecker.CheckFile(fileName);
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.Logger.Error(ex);
+            }
+        }
+
+        var stream = await _paymentReportService.CreatePaymentReceiptReport(model, customerId);
+
+        await using (var fileStream = File.Create(path))
+        {
+            StreamHelper.CopyStream(stream, fileStream);
+        }
+
+        if (quickSave)
+        {
+            FileHelperEx.OpenFile(path);
+        }
+        else
+        {
+            DialogHelper.OpenFolder(path, true);
+        }
+
+        return true;
+    }
+
     public async Task<bool> VendorPrintReport(
         BaseChildControl window,
         ReceivePaymentModel model,

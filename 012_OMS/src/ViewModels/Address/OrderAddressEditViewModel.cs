@@ -180,7 +180,7 @@ namespace OMS.ViewModels.Address
         /// A truck type added from the dropdown is placed first in the list and selected at once.
         /// </summary>
         public DelegateCommand AddNewTruckTypeCommand => GetCommand(() => AddNewTruckTypeCommand,
-        (name) => _truckTypeProvider.Add(name, (model) =>
+        (string name) => _truckTypeProvider.Add(name, (model) =>
         {
             TruckTypes.Insert(0, model);
             SelectedTruckType = model;
@@ -200,10 +200,10 @@ namespace OMS.ViewModels.Address
 
         public AddressValidationSettingsRuleDto AddressRules { get; set; }
 
-        public ObservableRangeCollection<ContactCardItemViewModel> ContactCards => _contactCards;
+        public ObservableRangeCollection<ContactCardItemViewModel> ContactCards { get => _contactCards; set { _contactCards = value; RaisePropertyChanged(() => ContactCards); } }
 
         [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(RequiredContactCard))]
-        public ContactCardItemViewModel SelectedContactCard => _selectedContactCard;
+        public ContactCardItemViewModel SelectedContactCard { get => _selectedContactCard; set { _selectedContactCard = value; RaisePropertyChanged(() => SelectedContactCard); } }
         public ContactCardSelectionViewModel ContactCardSelection { get; private set; }
 
 
@@ -215,7 +215,7 @@ namespace OMS.ViewModels.Address
         public OrderAddressEditModel InputParameter { get; set; }
         public bool DisableRequiredValidation { get; set; }
         public GoogleAddressSearchViewModel GoogleAddressSearch { get; set; }
-        public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses { get => _shippingAddresses; }
+        public ObservableRangeCollection<CustomerAddressDto> ShippingAddresses { get => _shippingAddresses; set { _shippingAddresses = value; RaisePropertyChanged(() => ShippingAddresses); } }
 
         public BaseViewModel ParentViewModel
         {
@@ -290,12 +290,12 @@ namespace OMS.ViewModels.Address
 
         public bool MakeAddressCAPSed { get; set; }
 
-        public ObservableRangeCollection<NameDto> TruckTypes => _truckTypes;
-        public NameDto SelectedTruckType => _selectedTruckType;
-        public ObservableRangeCollection<NameDto> Zones => _zones;
+        public ObservableRangeCollection<NameDto> TruckTypes { get => _truckTypes; set { _truckTypes = value; RaisePropertyChanged(() => TruckTypes); } }
+        public NameDto SelectedTruckType { get => _selectedTruckType; set { _selectedTruckType = value; RaisePropertyChanged(() => SelectedTruckType); } }
+        public ObservableRangeCollection<NameDto> Zones { get => _zones; set { _zones = value; RaisePropertyChanged(() => Zones); } }
         public bool SaveAsDefault => Model.SaveAsDefault;
         [RequiredRule(Order = 0, IsEnableValidationProperty = "AddressRules.RequiredShipToZone")]
-        public NameDto SelectedZone => _selectedZone;
+        public NameDto SelectedZone { get => _selectedZone; set { _selectedZone = value; RaisePropertyChanged(() => SelectedZone); } }
         public bool DisplayContactDetails => _displayContactDetails;
         public bool RequiredContactCard => _requiredContactCard;
         public bool ShareContactCardsBetweenCustomers { get; private set; }
@@ -407,7 +407,7 @@ namespace OMS.ViewModels.Address
         protected override async Task<bool> InitializeInternal()
         {
             // Загружаем настройки компании
-            var settings = await _companySettingsProvider.LoadSettings();
+            var settings = await _companySettingsProvider.Get();
 
             // Settings are loaded before base initialization, and the fields below are set after
             // it, before anything reads them.
@@ -712,7 +712,7 @@ namespace OMS.ViewModels.Address
                 return false;
             }
 
-            var customer = await _customerService.GetShortByIdAsync(_customerId.Value);
+            var customer = await _customerService.LoadById(_customerId.Value);
 
             ViewParams["InputParameter"] = new ShippingAddressCreateModel
             {

@@ -321,4 +321,13 @@ public class DocumentTagAttentionController
         // The event type decides which subscribers receive the model.
         _messenger.Send(eventType, model);
     }
+
+    /// <summary>
+    /// Read by the bill quick view, not declared in the first commit: the ids of the documents the
+    /// assign-tag dialog input in the shared view parameters names, or null when there is none.
+    /// </summary>
+    public IList<long> TryGetEffectiveExpandedLineKeys()
+    {
+        return _viewParams.Get<AssignDocumentTagDialogInputModel>(ViewParams.InputModel)?.EntityIds;
+    }
 }

@@ -116,11 +116,11 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         protected override async Task<bool> InitializeInternal()
         {
             var res = await base.InitializeInternal();
-            var result = await _ecommerceShippingScheduleService.GetTrackingInfo(ShipOrderIds);
+            var result = await _ecommerceShippingScheduleService.LoadShipOrderTrackingInfo(ShipOrderIds);
             
             _packages = result.SelectMany(x => x.Packages).ToList();
 
-            var settings = await _companySettingsProvider.LoadAsync();
+            var settings = await _companySettingsProvider.Get();
             // Only an explicit false turns the default on; a null settings object or a null flag
             // leaves it off.
             this._printWithoutPackingSlipByDefault = settings?.PrintPackingSlipWithLabelByDefault == false;
@@ -152,7 +152,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // With success false, a null result reaches the Any() call below.
             if (success || result.CarrierTrackingNumbers.Any(x => !string.IsNullOrWhiteSpace(x.Message)))
             {
-                var result2 = await _ecommerceShippingScheduleService.GetTrackingInfo(ShipOrderIds);
+                var result2 = await _ecommerceShippingScheduleService.LoadShipOrderTrackingInfo(ShipOrderIds);
                 _packages = result2.SelectMany(x => x.Packages).ToList();
                 // The outcome is reported as success even when only some entries carried a
                 // message.

@@ -37,6 +37,8 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Item.Interfaces;
 using OMS.Remote.Services.Dictionaries;
 using OMS.ViewModels.Core.Locators;
+using OMS.Models.Shared.Storage;
+using CoreScanner;
 
 namespace OMS.ViewModels.Item
 {
@@ -399,7 +401,7 @@ namespace OMS.ViewModels.Item
                             // occurrence. The cuts apply in sequence to the already shortened
                             // string. For example, "Acme Tools Inc" with cut "Tools" becomes
                             // "Acme".
-                            DependencyLocatorBase.DependencyContainer.Resolve<Settings>().AppFlags.FirstOrDefault(x => x.Key == AppFlagKey.OmsItemBrandCoefGenerator)?.Settings.ForEach(x =>
+                            DependencyLocatorBase.DependencyContainer.Resolve<global::OMS.Models.Shared.Settings.Settings>().AppFlags.FirstOrDefault(x => x.Key == AppFlagKey.OmsItemBrandCoefGenerator)?.Settings.ForEach(x =>
                             {
                                 var indexCut = description.IndexOf(x.Settings.Text, StringComparison.Ordinal);
 
@@ -447,16 +449,16 @@ namespace OMS.ViewModels.Item
                                 {
                                     // A null Categories list on the selected group is reported to
                                     // the user as a fetch failure. Nothing is added in that case.
-                                    if (ParentViewModel.ParentViewModel.SelectedGroup.Categories != null)
+                                    if (ParentViewModel.GroupCategories != null)
                                     {
-                                        if (ParentViewModel.ParentViewModel.SelectedGroup.Categories.Any(x => x.Category.DescriptionEquals(categories[0].Description)) == false)
+                                        if (ParentViewModel.GroupCategories.Any(x => x.SelectedCategory.DescriptionEquals(categories[0].Description)) == false)
                                         {
                                             // Built with null services, so this row can display
                                             // its category but cannot run its own search.
-                                            ParentViewModel.ParentViewModel.SelectedGroup.Categories.Add(new ItemGroupCategoryViewModel(null, null, null, null, null)
+                                            ParentViewModel.GroupCategories.Add(new ItemGroupCategoryViewModel(null, null, null, null, null)
                                             {
-                                                ParentViewModel = ParentViewModel.ParentViewModel,
-                                                Model = new Models.Shared.Item.ItemGroup.ItemGroupCategoryDto()
+                                                ParentViewModel = ParentViewModel as ItemEditViewModel,
+                                                Model = new global::OMS.Models.Shared.Item.ItemGroup.ItemGroupCategoryDto()
                                                 {
                                                     Category = categories[0]
                                                 }
@@ -474,7 +476,7 @@ namespace OMS.ViewModels.Item
                         }
 
                         System.Drawing.Image image = null;
-                        StorageFileDto storageFile = null;
+                        FileModel storageFile = null;
                         
                         if (!string.IsNullOrEmpty(result.Image))
                         {
@@ -499,7 +501,7 @@ namespace OMS.ViewModels.Item
 
                         ParentViewModel.Image = image;
                         
-                        ParentViewModel.ItemImage = storageFile;
+                        ParentViewModel.DefaultImage = storageFile;
                     }
                 }
                 else

@@ -796,6 +796,15 @@ namespace OMS.ViewModels.Item
             RequestedItemType = GetRequestedItemType();
         }
 
+        /// <summary>
+        /// The new-item commands put the kind of item to create under "ItemType"; without it no
+        /// particular type is requested.
+        /// </summary>
+        private ItemType GetRequestedItemType()
+        {
+            return ViewParams.HasValue<ItemType>("ItemType") ? ViewParams.Get<ItemType>("ItemType") : ItemType.None;
+        }
+
         protected override Task RefreshViewParamsInternal()
         {
             InitViewParams();

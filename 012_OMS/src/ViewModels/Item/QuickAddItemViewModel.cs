@@ -187,6 +187,15 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
 
     public OMS.Models.Shared.Storage.FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
 
+    public string Barcode { get => _barcode; set => SetProperty(() => Barcode, ref _barcode, value); }
+
+    public System.Drawing.Image Image { get => _image; set => SetProperty(() => Image, ref _image, value); }
+
+    /// <summary>
+    /// A quickly added item has no item group, so it has no group category slots.
+    /// </summary>
+    public ObservableRangeCollection<ItemGroupCategoryViewModel> GroupCategories => null;
+
     public long? ImageId => Model.ImageId;
 
     public AttachFilesListViewModel AttachFilesList { get; }
@@ -393,6 +402,8 @@ public partial class QuickAddItemViewModel : EditViewModel<ItemDto>, IItemPrices
     private ObservableRangeCollection<ItemPriceLevelViewModel> _itemPriceLevels;
     private ObservableRangeCollection<ItemBarcodeEditViewModel> _barcodes;
     private OMS.Models.Shared.Storage.FileModel _defaultImage;
+    private string _barcode;
+    private System.Drawing.Image _image;
     private ICollectionView _itemPriceLevelsView;
 
     private NameDto _warehouse;

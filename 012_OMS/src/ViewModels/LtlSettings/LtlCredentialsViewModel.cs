@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Base;
 using OMS.Models.Shared.LtlSettings;
 using OMS.Remote.Services;
 using OMS.Shared.Common.Enums;
@@ -78,5 +79,30 @@ public abstract partial class LtlCredentialsViewModel<T> : BaseLtlViewModel<T> w
     {
         // Captures the id as loaded; ClientSecretIsSet compares against it.
         _loadedClientId = Model.ClientId;
+    }
+
+    /// <summary>
+    /// Gets the carrier's authorization page for this row's warehouse from the server and opens
+    /// it in the browser; a server error is shown instead.
+    /// </summary>
+    private async Task Authorize()
+    {
+        ErrorModel<string> result = await _authCodeCallbackService.Get(Model.WarehouseId, Carrier);
+
+        if (result == null || !result.IsSuccess || string.IsNullOrWhiteSpace(result.Model))
+        {
+            _messageDialog.Show(result?.ErrorMessage);
+            return;
+        }
+
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(result.Model) { UseShellExecute = true });
+    }
+
+    /// <summary>
+    /// Clears the carrier's stored token for this row's warehouse on the server.
+    /// </summary>
+    private async Task CleanToken()
+    {
+        await _authCodeCallbackService.CleanToken(Model.WarehouseId, Carrier);
     }
 }

@@ -471,13 +471,11 @@ namespace OMS.ViewModels.LtlSettings
                 switch (SelectedCarrier.Type)
                 {
                     case CarrierType.Stamps:
-                        var stampsShipmentService = IoC.Get<IStampsShipmentService>();
-                        var stampsResult = await stampsShipmentService.TestLabel().ShowLoading(Wait);
+                        var stampsResult = await _ecommerceShippingScheduleService.TestLabel(CarrierType.Stamps).ShowLoading(Wait);
                         _dialogHelper.OpenFile(stampsResult);
                         break;
                     case CarrierType.FedEx:
-                        var fedExShipmentService = IoC.Get<IFedExShipmentService>();
-                        var fedExResult = await fedExShipmentService.TestLabel().ShowLoading(Wait);
+                        var fedExResult = await _ecommerceShippingScheduleService.TestLabel(CarrierType.FedEx).ShowLoading(Wait);
                         _dialogHelper.OpenFile(fedExResult);
                         break;
                 }

@@ -6,4 +6,21 @@ namespace OMS.ViewModels.Reports;
 public static class Messages
 {
     public const string GiveNameForFile = "Give a name for the file";
+
+    // Read by the production line schedule list's schedule questions and file exports.
+    public const string scheduleQuestion = "Schedule the selected requests?";
+    public const string reScheduleQuestion = "Reschedule the selected requests?";
+    public const string wasSavedSuccessfully = "The file was saved successfully.";
+    public const string unableToSave_sBecause_s = "Unable to save {0} because {1}";
+    public const string excel_file = "Excel file";
+    public const string pdf_file = "PDF file";
+    public const string error = "Error";
+}
+
+/// <summary>
+/// Fills a message's {0}, {1}... places with the given values.
+/// </summary>
+public static class MessagesFormatExtensions
+{
+    public static string Format(this string message, params object[] args) => string.Format(message, args);
 }

@@ -284,7 +284,16 @@ namespace OMS.ViewModels.TransactionPanel
             }
         }
 
-        public string ContractLockSourceOrders => _contractLockSourceOrders;
+        public string ContractLockSourceOrders
+        {
+            get => _contractLockSourceOrders;
+            set
+            {
+                _contractLockSourceOrders = value;
+                RaisePropertyChanged("ContractLockSourceOrders");
+                RaisePropertyChanged(() => ShowContractLockSourceOrders);
+            }
+        }
 
         public DateTime? ContractLockedOn
         {

@@ -55,5 +55,6 @@ namespace OMS.Shared.Common.Enums.AssemblyOrder
         New = 11,
         [Description("Open")]
         Open = 12,
+        Voided = Void,
     }
 }

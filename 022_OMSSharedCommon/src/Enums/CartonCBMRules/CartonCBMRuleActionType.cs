@@ -44,5 +44,9 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         UseCurrentQty = 16,
         [Description("Select And Recalculate")]
         SelectAndRecalculate = 17,
+        [Description("Uom")]
+        Uom = 18,
+        [Description("Pack")]
+        Pack = 19,
     }
 }

@@ -29,4 +29,18 @@ public enum CustomerCreditStatus
     Deleting = 2,
     [Description("Posted")]
     Posted = 3,
+    [Description("Open")]
+    Open = 4,
+    [Description("Closed")]
+    Closed = 5,
+    [Description("Pending")]
+    Pending = 6,
+    [Description("Saved")]
+    Saved = 7,
+    [Description("Posted And Printed")]
+    PostedAndPrinted = 8,
+    [Description("Completed")]
+    Completed = 9,
+    [Description("In Progress")]
+    InProgress = 10,
 }

@@ -24,4 +24,6 @@ public enum TaxType
     Inventory = 5,
     [Description("Item Tax Code")]
     ItemTaxCode = 6,
+    [Description("Purchase Tax")]
+    PurchaseTax = 7,
 }

@@ -87,6 +87,8 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		ZeroStock = 30,
 		[Description("Items Expected")]
 		ItemsExpected = 31,
+		Unit = Units,
+		UnitNeverCounted = NeverCounted,
 	}
 
 	/// <summary>

@@ -49,4 +49,6 @@ public enum DefaultItemDescriptionType
 	ItemNo = 14,
 	[Description("Sale Item")]
 	SaleItem = 15,
+	[Description("Order Line")]
+	OrderLine = 16,
 }

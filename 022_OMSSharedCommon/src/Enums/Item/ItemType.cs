@@ -223,5 +223,8 @@ namespace OMS.Shared.Common.Enums.Item
         FreeGood = 273,
         [Description("Item Without Sku")]
         ItemWithoutSku = 274,
+        AssemblyInventory = InventoryAssembly,
+        [Description("Other")]
+        Other = 275,
     }
 }

@@ -228,4 +228,10 @@ public enum SaleOrderStatus
     SalesOrder = 100,
     [Description("Waiting For Approval")]
     WaitingForApproval = 101,
+    [Description("Ready For Filling")]
+    ReadyForFilling = 102,
+    [Description("Partially Filled")]
+    PartiallyFilled = 103,
+    [Description("Filled")]
+    Filled = 104,
 }

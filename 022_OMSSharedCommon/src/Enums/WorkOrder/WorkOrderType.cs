@@ -16,4 +16,6 @@ public enum WorkOrderType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Work Order")]
     WorkOrder = 3,
+    [Description("Production")]
+    Production = 4,
 }

@@ -147,6 +147,10 @@ namespace OMS.Remote.Mappers
             // Stays null when the server sends no items, unlike Notes. Callers must handle a null
             // OrderItems.
             model.OrderItems = contract.AssemblyOrderItems?.Select(Map).ToList();
+            foreach (var item in model.OrderItems ?? new List<AssemblyOrderItemModel>())
+            {
+                item.WarehouseId = contract.WarehouseId ?? contract.Warehouse?.Id;
+            }
 
             return model;
         }

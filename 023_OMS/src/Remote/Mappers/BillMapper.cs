@@ -461,6 +461,8 @@ public class BillMapper
 			billItemModel.DynamicDictionaryArea = contract.DynamicDictionaryArea;
 			billItemModel.DynamicDictionaryClass = contract.DynamicDictionaryClass;
 			billItemModel.AttentionNeededReason = contract.AttentionNeededReason;
+			billItemModel.AttentionNeededCreatedDate = contract.AttentionNeededCreatedDate;
+			billItemModel.AttentionNeededUserName = contract.AttentionNeededUserName;
 			BillItemModel billItemModel2 = billItemModel;
 			if (contract.MergedItems?.Count > 0)
 			{

@@ -185,4 +185,12 @@ public class FileStorageService
     {
         return await _httpClient.Post<IDictionary<long, bool>, bool>("SavePublic", map);
     }
+
+    /// <summary>
+    /// The first stored file taken from the given source (e.g. a URL), or null when none is.
+    /// </summary>
+    public async Task<FileModel> FirstOrDefault(StorageFileFilter filter)
+    {
+        return await _httpClient.Post<StorageFileFilter, FileModel>(nameof(FirstOrDefault), filter);
+    }
 }

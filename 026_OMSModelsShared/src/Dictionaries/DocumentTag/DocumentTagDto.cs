@@ -64,5 +64,13 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
         public IList<DocumentTagCarryForwardLinkDto> CarryForwardLinks { get; set; } = new List<DocumentTagCarryForwardLinkDto>();
         
         public RoutePickupStage? RoutePickupStage { get; set; }
+
+        /// <summary>
+        /// Read by the bill quick view, not declared in the first commit: the colour a document with
+        /// this tag is highlighted with in lists, which is the tag colour when HighlightInList is set
+        /// and none otherwise.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string HighlightColor => HighlightInList ? Color : null;
     }
 }

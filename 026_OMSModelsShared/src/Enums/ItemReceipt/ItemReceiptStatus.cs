@@ -51,4 +51,12 @@ public enum ItemReceiptStatus
     Opened = 21,
     [Description("Processing")]
     Processing = 22,
+    [Description("Unconfirmed Transfers")]
+    UnConfirmedTransfers = 23,
+    [Description("Unconfirmed Purchase Orders")]
+    UnConfirmedPurchaseOrders = 24,
+    [Description("Unconfirmed Work Orders")]
+    UnConfirmedWorkOrders = 25,
+    [Description("Confirmed")]
+    Confirmed = 26,
 }

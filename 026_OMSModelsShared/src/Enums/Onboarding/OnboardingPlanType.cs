@@ -160,5 +160,84 @@ public enum OnboardingPlanType
 
     [Description("Sales Representative")]
     [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
-    CustomersSalesRepresentative
+    CustomersSalesRepresentative,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Connected Channels")]
+    [OnboardingPlanValueType(OnboardingValueType.Count)]
+    CheckConnectedChannels = 33,
+    [Description("Departments")]
+    [OnboardingPlanValueType(OnboardingValueType.Count)]
+    CheckDepartments = 34,
+    [Description("Customer Billing Address")]
+    [OnboardingPlanValueType(OnboardingValueType.Count)]
+    CheckCustomerBillingAddress = 35,
+
+    // Read by the code under other names (the detail panel filter and columns each one sets name the member).
+    [Description("User Roles")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckAssignedUserRoles = UsersRoles,
+    [Description("Email Setup")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckConfiguredEmailAccount = UsersEmailSetup,
+    [Description("Description")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckDescription = ItemsDescription,
+    [Description("Class")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckClass = ItemsClass,
+    [Description("Department")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckDepartment = ItemsDepartment,
+    [Description("Brand")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckBrand = ItemsBrand,
+    [Description("Category")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckCategory = ItemsCategory,
+    [Description("Images")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckImage = ItemsImages,
+    [Description("Barcode")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckBarCode = ItemsBarcode,
+    [Description("Duplicate Bar Codes")]
+    [OnboardingPlanValueType(OnboardingValueType.IncorrectCount)]
+    CheckDuplicateBarCode = ItemsDuplicateBarCodes,
+    [Description("Questionable Bar Codes")]
+    [OnboardingPlanValueType(OnboardingValueType.IncorrectCount)]
+    CheckQuestionableBarCode = ItemsQuestionableBarCodes,
+    [Description("List Cost")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckPricesForDefaultWarehouse = ItemsListCost,
+    [Description("Last Cost")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckPricesForOtherWarehousesWithLastCost = ItemsLastCost,
+    [Description("Custom Prices")]
+    [OnboardingPlanValueType(OnboardingValueType.Count)]
+    CheckPricesForOtherWarehouses = ItemsCustomPrices,
+    [Description("Packaging Rules")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckPackagingRules = ItemsPackagingRules,
+    [Description("Address - Bill To")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    VerifyBillingAddress = CustomersAddressBillTo,
+    [Description("Address - Ship To")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    VerifyShippingAddress = CustomersAddressShipTo,
+    [Description("Email Address")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    VerifyEmail = CustomersEmailAddress,
+    [Description("Credit Limit")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    VerifyCreditLimits = CustomersCreditLimit,
+    [Description("Tax Code Settings")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    VerifyCustomerTaxSettings = CustomersTaxCodeSettings,
+    [Description("Payment Terms")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckPaymentTerms = CustomersTerms,
+    [Description("Sales Representative")]
+    [OnboardingPlanValueType(OnboardingValueType.CorrectIncorrectCount)]
+    CheckSalesRepresentative = CustomersSalesRepresentative,
 }

@@ -28,4 +28,5 @@ public enum OnboardingValueType
     Bool = 6,
     Progress = 8,
     InProgress = Progress,
+    Valid = 9,
 }

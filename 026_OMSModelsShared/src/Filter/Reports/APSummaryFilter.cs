@@ -7,6 +7,7 @@ namespace OMS.Models.Shared.Filter.Reports;
 /// </summary>
 public class APSummaryFilter : BaseReportFilter
 {
+    public long? VendorId { get; set; }
     public string VendorName { get; set; }
     public bool OnlyOpenBalance { get; set; }
     public bool ExcludeInReview { get; set; }

@@ -31,5 +31,9 @@ namespace OMS.ViewModels.Core.Base.Enums
         NewNote = 22,
         Readonly = 23,
         Search = 24,
+        AddNew = Add,
+        FromTab = 25,
+        EditDrawer = 26,
+        Active = 27,
     }
 }

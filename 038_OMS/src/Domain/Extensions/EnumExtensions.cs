@@ -108,6 +108,12 @@ public static class EnumExtensions
             AssemblyAction.IncreasePrimaryQty => UnitOfMeasureBusinessObjectType.AssemblyOrder,
             AssemblyAction.Create or AssemblyAction.Process or AssemblyAction.Close or AssemblyAction.Void => UnitOfMeasureBusinessObjectType.AssemblyProductionRequest,
             AssemblyAction.ChangeQty => UnitOfMeasureBusinessObjectType.AssemblyOrder,
+            // The production request panel's actions; Out is NameQtyDescriptionDto's default
+            // action, the one the item lists pass into that panel.
+            AssemblyAction.Manual or AssemblyAction.SemiFast or AssemblyAction.Fast or AssemblyAction.OrderEntry
+                or AssemblyAction.CreateProductionLineRequest or AssemblyAction.QuickSale or AssemblyAction.Out => UnitOfMeasureBusinessObjectType.ProductionRequest,
+            AssemblyAction.FinishAssembly or AssemblyAction.BillOfMaterials => UnitOfMeasureBusinessObjectType.PurchaseOrder,
+            AssemblyAction.CreateTORequest or AssemblyAction.Org_Component => UnitOfMeasureBusinessObjectType.TransferOrder,
             _ => throw new ArgumentOutOfRangeException(nameof(action), action, null)
         };
 

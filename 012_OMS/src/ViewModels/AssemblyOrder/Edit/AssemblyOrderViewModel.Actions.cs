@@ -1,6 +1,14 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
+using OMS.Domain.Enums;
 using OMS.Domain.Models.ActionsManager.AssemblyOrder;
+using OMS.Domain.Models.Note;
+using OMS.Schedule.Helpers.Report;
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.TransactionPanel;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.AssemblyOrder;
@@ -28,6 +36,63 @@ public partial class AssemblyOrderViewModel
     {
         get => Model?.Warehouse;
         set => SetProperty(() => Warehouse, () => Model.Warehouse, Model, value);
+    }
+
+    /// <summary>
+    /// The order's notes (Model.Notes), edited in the notes dialog.
+    /// </summary>
+    public ObservableCollection<OrderNoteModel> Notes
+    {
+        get => Model?.Notes;
+        set => SetProperty(() => Notes, () => Model.Notes, Model, value);
+    }
+
+    /// <summary>
+    /// Reloads the order from the server by Id; a new order (no Id) keeps its model.
+    /// </summary>
+    private async Task RefreshInternal()
+    {
+        if (Id == null)
+        {
+            return;
+        }
+
+        Model = await _assemblyOrderService.Get(Id.Value);
+        OnModelLoaded();
+    }
+
+    /// <summary>
+    /// Creates the totals panel of this order, as the other order editors do.
+    /// </summary>
+    private async Task InitializeTransactionPanel()
+    {
+        TransactionPanel = DependencyLocatorBase.DependencyContainer.Resolve<TransactionPanelViewModel>();
+        TransactionPanel.ParentViewModel = this;
+        TransactionPanel.PageType = PageType.Assembly;
+        await TransactionPanel.Initialize();
+    }
+
+    /// <summary>
+    /// The print request for this order: its id and the ids of its saved, non-empty lines.
+    /// </summary>
+    private OrderReportPrintModel GetPrintModel(BusinessObjectType businessObjectType, BaseChildControl window, OrderPrintModeType printMode)
+    {
+        return new OrderReportPrintModel
+        {
+            BusinessObjectType = businessObjectType,
+            OrderId = Id,
+            ItemIds = OrderItems.Where(x => !x.IsEmptyItem && x.Id.HasValue).Select(x => x.Id.Value).ToList(),
+            Window = window,
+            PrintMode = printMode
+        };
+    }
+
+    /// <summary>
+    /// There is something to export once a row holds an item.
+    /// </summary>
+    private bool CanExportItemBarcodes()
+    {
+        return OrderItems?.Any(x => !x.IsEmptyItem) == true;
     }
 
     private void CloseOrder(BaseChildControl window)

@@ -754,7 +754,7 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
             ItemSubstitutedBillOfMaterialDto selectedBillOfMaterialItem = await _navigationExplorer.GetAssemblySubstituteView(model);
             if (selectedBillOfMaterialItem != null)
             {
-                await NavigationManager.CloseOwnerByViewModel(this);
+                NavigationManager.CloseOwnerByViewModel(this);
 
                 await _navigationExplorer.GetAssemblyOrderEditView((long)Id);
             }
@@ -773,7 +773,7 @@ public partial class AssemblyOrderViewModel : BaseOrderViewModel<AssemblyOrderMo
 
             if (selectedOrderIds.Any())
             {
-                await NavigationManager.CloseOwnerByViewModel(this);
+                NavigationManager.CloseOwnerByViewModel(this);
                 await _navigationExplorer.GetAssemblyOrderReceiveReportView(((IdModel)Model).Id.Value, selectedOrderIds);
             }
         }

@@ -232,6 +232,28 @@ namespace OMS.ViewModels.AssemblyOrder.List
 
         #region ========= COMMAND METHODS =========
 
+        /// <summary>
+        /// Saves the item barcodes of the orders matching the current filter as an Excel file the
+        /// user picks; cancelling the dialog exports nothing.
+        /// </summary>
+        private async Task ExportItemBarcodes()
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                Filter = "Excel files (*.xlsx)|*.xlsx",
+                RestoreDirectory = true
+            };
+
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            await using var report = await _reportService.BuildAssemblyOrderBarcodesExcelReport(Filter);
+            await using var fs = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+            await report.CopyToAsync(fs);
+        }
+
         protected override void ShowEditDialog()
         {
             _navigationExplorer.ShowAssemblyOrderEdit();

@@ -9,6 +9,8 @@ using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.Models.Shared.Dictionaries.Currency;
+using System;
 
 namespace OMS.ViewModels.Bill.QuickView
 {
@@ -107,7 +109,38 @@ namespace OMS.ViewModels.Bill.QuickView
             get => _isItemsHidden;
             set => _isItemsHidden = value;
         }
-        public ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel> ChildItems => _childItems;
+        public ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel> ChildItems
+        {
+            get => _childItems;
+            set => _childItems = value;
+        }
+
+        // Read and set by the quick view panel, not declared in the first commit.
+
+        /// <summary>
+        /// Currency of the bill, for the amounts of this row.
+        /// </summary>
+        public CurrencyDto Currency { get; set; }
+
+        /// <summary>
+        /// Lines kept only as part of this row's group (OnlyAsGroup mode).
+        /// </summary>
+        public ObservableRangeCollection<BillItemModel> Expenses { get; set; }
+
+        /// <summary>
+        /// A header row of a group, not a real item line.
+        /// </summary>
+        public bool IsFake => Model.IsHeader;
+
+        public string Name => ItemName;
+
+        public string AttentionNeededReasonName => Model.AttentionNeededReason?.Name;
+
+        public string AttentionNeededReasonDescription => Model.AttentionNeededReason?.Description;
+
+        public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;
+
+        public string AttentionNeededUserName => Model.AttentionNeededUserName;
         /// <summary>
         /// Throws when ChildItems is null; only call on a group header. Sets each child's IsHidden
         /// and this item's IsItemsHidden to the opposite of isVisible.

@@ -162,6 +162,8 @@ namespace OMS.ViewModels.Bill.QuickView
 
         public string AttentionNeededReasonDescription => Model?.AttentionNeededReasonDescription;
 
+        public bool HasAttentionNeededReason => AttentionNeededReasonId.HasValue;
+
         /// <summary>
         /// The whole-bill reason counts as one entry, plus one per line that has attention; for
         /// example a bill reason and three flagged lines give 4.
@@ -333,22 +335,23 @@ namespace OMS.ViewModels.Bill.QuickView
         protected override LinkedAttachmentSourceModel[] AttachmentsLinkedSources => AttachmentLinkedSourceHelper.ForBill(Model);
 
         /// <summary>
-        /// The quick view is fetched by the key passed in an OpenViewRemoteParameter; any other
-        /// parameter type sends a null key to the service.
+        /// The quick view is fetched by the bill id the callers pass to Show; any other parameter
+        /// type sends a null key to the service.
         /// </summary>
         protected override async Task InitData(object param)
         {
-            var order = await _billService.GetQuickView((param as OpenViewRemoteParameter)?.Param);
+            var order = await _billService.GetQuickView(param as long?);
 
             // A missing bill leaves the panel's collections as they were.
             if (order == null)
                 return;
+            Model = order;
 
             // Rows are built before the loop below so each group header can pick its child rows
             // out of the same OrderItems collection; with null OrderItems the collection is built
             // from a null sequence.
             OrderItems = new ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel>(order.OrderItems?.Select(x =>
-                    new BillQuickViewDetailedPanelItemViewModel(x) {Currency = Currency}));
+                    new BillQuickViewDetailedPanelItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) {Model = x, Currency = Currency}));
             if (order.OrderItems != null)
             {
                 foreach (var orderItem in OrderItems)
@@ -363,7 +366,7 @@ namespace OMS.ViewModels.Bill.QuickView
                     // children; the children also remain in the flat OrderItems list.
                     if (orderItem.IsFake)
                     {
-                        orderItem.Items = new ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel>(OrderItems
+                        orderItem.ChildItems = new ObservableRangeCollection<BillQuickViewDetailedPanelItemViewModel>(OrderItems
                             .Where(x => x.Model.GroupId == orderItem.Id && !(x.Model.OrderItemGroupMode == OrderItemGroupMode.OnlyAsGroup)));
                     }
                 }
@@ -378,9 +381,9 @@ namespace OMS.ViewModels.Bill.QuickView
 
             // Expenses are replaced only when the quick view carries them; otherwise the previous
             // collection stays bound.
-            if (order.OrderExpences != null)
+            if (order.Expences != null)
             {
-                Expenses = new ObservableRangeCollection<BillExpenseModel>(order.OrderExpences);
+                Expenses = new ObservableRangeCollection<BillExpenseModel>(order.Expences);
             }
 
             // This runs last so the inline tag and reason selectors reflect the freshly loaded
@@ -409,7 +412,7 @@ namespace OMS.ViewModels.Bill.QuickView
             Wait();
             var id = await _billService.CreateOrUpdate(Model);
             Model.Id = id;
-            _ = _sendNotificationManager.Success(Dictionary.m_Save);
+            _sendNotificationManager.Success(Dictionary.m_Save);
             ClosePanel();
             Wait(false);
         }
@@ -462,8 +465,8 @@ namespace OMS.ViewModels.Bill.QuickView
         /// </summary>
         private void AddNewTag(string name)
         {
-            ViewParams[QueryParameter.AddNewSearch.ToString()] = name;
-            ViewParams[QueryParameter.InputParameter.ToString()] = BusinessObjectType.Bill;
+            ViewParams["AddNewSearch"] = name;
+            ViewParams["InputParameter"] = BusinessObjectType.Bill;
             var created = _navigationExplorer.ShowDocumentTagEditDialog().GetOutputResult<DocumentTagDto>();
             // A cancelled dialog returns null and leaves the suggestions and selection unchanged.
             if (created == null) return;
@@ -500,8 +503,8 @@ namespace OMS.ViewModels.Bill.QuickView
 
         private void AddNewAttentionNeededReason(string name)
         {
-            ViewParams[QueryParameter.AddNewSearch.ToString()] = name;
-            ViewParams[QueryParameter.InputParameter.ToString()] = BusinessObjectType.Bill;
+            ViewParams["AddNewSearch"] = name;
+            ViewParams["InputParameter"] = BusinessObjectType.Bill;
             var createdResult = _navigationExplorer.ShowAttentionNeededReasonEditDialog().GetOutputResult<AttentionNeededReasonDto>();
             // A result without an Id is handled like a cancelled dialog, since the list item needs
             // an Id.
@@ -612,13 +615,13 @@ namespace OMS.ViewModels.Bill.QuickView
         private List<AttentionNeededEntryModel> BuildAttentionEntries()
         {
             return AttentionNeededEntryBuilder.Build(
-                hasWholeBill: HasAttentionNeededReason,
-                parentId: Model.Id,
+                hasWholeDocumentAttention: HasAttentionNeededReason,
+                documentId: Model.Id,
                 reasonName: Model.AttentionNeededReasonName,
                 reasonDescription: Model.AttentionNeededReasonDescription,
                 createdDate: Model.AttentionNeededCreatedDate,
                 userName: Model.AttentionNeededUserName,
-                lines: (OrderItems ?? Enumerable.Empty<BillQuickViewDetailedPanelItemViewModel>())
+                lineInputs: (OrderItems ?? Enumerable.Empty<BillQuickViewDetailedPanelItemViewModel>())
                     .Where(x => x.HasAttention)
                     .Select(x => new AttentionNeededLineInput
                     {
@@ -629,7 +632,7 @@ namespace OMS.ViewModels.Bill.QuickView
                         CreatedDate = x.AttentionNeededCreatedDate,
                         UserName = x.AttentionNeededUserName
                     }),
-                parentType: BusinessObjectType.Bill,
+                documentType: BusinessObjectType.Bill,
                 lineType: BusinessObjectType.BillItem);
         }
 
@@ -637,7 +640,7 @@ namespace OMS.ViewModels.Bill.QuickView
         {
             var entries = await _tagAttentionController.OpenAttentionNeededDialog(
                 BuildAttentionEntries(),
-                parentType: BusinessObjectType.Bill);
+                documentType: BusinessObjectType.Bill);
 
             if (entries != null)
             {
@@ -756,7 +759,7 @@ namespace OMS.ViewModels.Bill.QuickView
             Wait();
             // Only the notes are sent, not the rest of the model; the returned id is not used.
             var id = await _billService.UpdateNotes(Model.Id, Model.Notes);
-            _ = _sendNotificationManager.Success(Dictionary.m_Save);
+            _sendNotificationManager.Success(Dictionary.m_Save);
             ClosePanel();
             Wait(false);
         }

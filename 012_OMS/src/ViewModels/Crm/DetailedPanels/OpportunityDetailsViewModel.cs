@@ -73,6 +73,11 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     /// </summary>
     protected long? LastSaleOrderId { get; set; }
 
+    /// <summary>
+    /// Id of the opportunity the panel was shown for.
+    /// </summary>
+    protected long? MainId { get; set; }
+
 
     #region Properties
 
@@ -110,7 +115,11 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
 
     public IList<BrandOpportunityStatus> Statuses => _statuses;
 
-    public ObservableRangeCollection<NoteShortModel> NoteList => _notesFactory.NoteList;
+    public ObservableRangeCollection<NoteShortModel> NoteList
+    {
+        get => _notesFactory.NoteList;
+        set => _notesFactory.NoteList = value;
+    }
 
 
     public BrandOpportunityStatus SelectedStatus => Model.Status;
@@ -145,9 +154,10 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     {
         // The zero value is left out so it never shows as a status the user can choose.
         _statuses = Enum.GetValues<BrandOpportunityStatus>().Where(x => x != 0).ToList();
+        MainId = param as long?;
 
         // MainId must be set before init; reading Value throws if it is null.
-        Model = await _brandOpportunityService.Get(MainId.Value);
+        Model = await _brandOpportunityService.GetById(MainId.Value);
 
         // Runs after the model loads because the notes are keyed by the opportunity id, which is
         // null if the load returned no model.
@@ -170,7 +180,7 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     protected override async Task Save()
     {
         // Saves only if the user answers Yes; answering No leaves the unsaved status on the model.
-        if (await DXMessageBoxHelper.ShowYesNoDialog("Save", $"Are you sure you want to change the status to {SelectedStatus.GetCaption()}?"))
+        if (await DXMessageBoxHelper.ShowYesNoDialog("Save", $"Are you sure you want to change the status to {SelectedStatus.GetEnumDescription()}?"))
         {
             await base.Save();
         }
@@ -226,6 +236,15 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
        await dialog.Show(false, customerType, orderBrandInfoEditModel);
     }
 
+    /// <summary>
+    /// Has the server make the sale order of this opportunity and opens it.
+    /// </summary>
+    private async Task CreateEmptySaleOrder(string customerName, OrderBrandInfoBase orderBrandInfo)
+    {
+        var saleOrderId = await _brandOpportunityService.CreateSaleOrder(Model!.Id!.Value);
+        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, saleOrderId);
+    }
+
     private void OpenRelatedOrder(RecentTransactionItemDto dto)
     {
         _transactionNavigationHelper.OpenTransaction(dto.BusinessObjectType, dto.Id);
@@ -237,7 +256,7 @@ public class OpportunityDetailsViewModel : DetailedPanelViewModel<BrandOpportuni
     /// </summary>
     private async void UpdateSaleOrder(long? saleOrderId)
     {
-        Model = await _brandOpportunityService.Get(MainId!.Value, true);
+        Model = await _brandOpportunityService.GetById(MainId!.Value);
     }
 
     private AttachFileViewModel CreateFileViewModel(FileModel file)

@@ -292,16 +292,19 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool NotNeedQty
         {
             get => _notNeedQty;
+            set => SetProperty(() => NotNeedQty, ref _notNeedQty, value);
         }
 
         public bool NotNeedRate
         {
             get => _notNeedRate;
+            set => SetProperty(() => NotNeedRate, ref _notNeedRate, value);
         }
 
         public bool NotNeedAmount
         {
             get => _notNeedAmount;
+            set => SetProperty(() => NotNeedAmount, ref _notNeedAmount, value);
         }
 
         public bool NotNeedLocation => ParentViewModel.Model.NotTrackableInventoryOrder || SelectedItem == null || !SelectedItem.Type.IsInventoryOrAssembly();
@@ -315,6 +318,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public InventoryLocationDto SelectedLocation
         {
             get => Model.InventoryLocation;
+            set => SetProperty(() => SelectedLocation, () => Model.InventoryLocation, Model, value);
         }
 
         protected IDiscountManager DiscountManager { get; }
@@ -368,30 +372,35 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public string RateInfoMessage
         {
             get => _rateInfoMessage;
+            set => SetProperty(() => RateInfoMessage, ref _rateInfoMessage, value);
         }
 
         public ObservableRangeCollection<SellingItemModel> Items
         {
             get => _items;
+            set => SetProperty(() => Items, ref _items, value);
         }
 
-        public ObservableRangeCollection<TaxCodeDto> TaxCodes => _taxCodes;
+        public ObservableRangeCollection<TaxCodeDto> TaxCodes { get => _taxCodes; set => SetProperty(() => TaxCodes, ref _taxCodes, value); }
 
         [RequiredRule(RuleGroup = "Items Tab",
             IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
         public virtual TaxCodeDto? SelectedTaxCode
         {
             get => Model.TaxCode;
+            set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value);
         }
 
         public decimal TaxAmount
         {
             get => Model.TaxAmount;
+            set => SetProperty(() => TaxAmount, () => Model.TaxAmount, Model, value);
         }
 
         public string TaxMessage
         {
             get => _taxMessage;
+            set => SetProperty(() => TaxMessage, ref _taxMessage, value);
         }
 
         /// <summary>
@@ -442,9 +451,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         public decimal? ReturnedQty => Model.ReturnedQty;
 
-        public virtual decimal? InvoiceItemQty => Model.InvoiceItemQty;
+        public virtual decimal? InvoiceItemQty { get => Model.InvoiceItemQty; set => SetProperty(() => InvoiceItemQty, () => Model.InvoiceItemQty, Model, value); }
 
-        public decimal? InvoiceShippedQty => Model.InvoiceShippedQty;
+        public decimal? InvoiceShippedQty { get => Model.InvoiceShippedQty; set => SetProperty(() => InvoiceShippedQty, () => Model.InvoiceShippedQty, Model, value); }
 
         public string? SourceInvoiceNumber => Model?.SourceInvoiceNumber;
 
@@ -463,11 +472,13 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public ObservableCollection<InventoryLocationDto> Locations
         {
             get => _locations;
+            set => SetProperty(() => Locations, ref _locations, value);
         }
 
         public ObservableRangeCollection<UnitOfMeasureDto> UnitOfMeasures
         {
             get => _unitOfMeasures;
+            set => SetProperty(() => UnitOfMeasures, ref _unitOfMeasures, value);
         }
 
         public bool CanUseUnitsOfMeasure { get; set; }
@@ -477,6 +488,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool IsRestockingFeeApplied
         {
             get => _isRestockingFeeApplied;
+            set => SetProperty(() => IsRestockingFeeApplied, ref _isRestockingFeeApplied, value);
         }
 
         public bool DiscountAppliedToGroup { get => Model.DiscountAppliedToGroup; set => SetProperty(() => DiscountAppliedToGroup, () => Model.DiscountAppliedToGroup, Model, value); }
@@ -527,6 +539,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public ObservableCollection<OrderNoteModel> Notes
         {
             get => Model.Notes;
+            set => SetProperty(() => Notes, () => Model.Notes, Model, value);
         }
 
         public override List<OrderDescriptionModel> Descriptions
@@ -549,6 +562,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public ObservableCollection<NameDescriptionDto> DynamicDictionaryAreas
         {
             get => _dynamicDictionaryAreas;
+            set => SetProperty(() => DynamicDictionaryAreas, ref _dynamicDictionaryAreas, value);
         }
 
         public NameDescriptionDto SelectedArea => Model.DynamicDictionaryArea;
@@ -1440,13 +1454,13 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             }
         }
 
-        public virtual decimal? CasePack => Model.CasePack;
+        public virtual decimal? CasePack { get => Model.CasePack; set => SetProperty(() => CasePack, () => Model.CasePack, Model, value); }
 
         public decimal? CasePerPallet => Model.CasePerPallet;
 
         public decimal? NumberOfPallets => Model.NumberOfPallets;
 
-        public decimal? Weight => Model.Weight;
+        public decimal? Weight { get => Model.Weight; set => SetProperty(() => Weight, () => Model.Weight, Model, value); }
 
         public bool CanShowLots
         {

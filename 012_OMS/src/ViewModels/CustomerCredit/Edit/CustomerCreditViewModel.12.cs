@@ -139,7 +139,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public override string Number
         {
             get => base.Model.Number;
-            set => this.SetProperty(() => Number, () => base.Model.Number, base.Model, value);
+            set => this.SetProperty(() => Number, () => Model.Number, base.Model, value);
         }
 
         #region Other related ViewModels
@@ -216,7 +216,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public OrderAddressDto OrderBillingAddress
         {
             get => base.Model.OrderBillingAddress;
-            set => this.SetProperty(() => OrderBillingAddress, () => base.Model.OrderBillingAddress, base.Model, value);
+            set => this.SetProperty(() => OrderBillingAddress, () => Model.OrderBillingAddress, base.Model, value);
         }
         
         public bool HideCustomerNameOnShipToAddress { get; set; }
@@ -234,7 +234,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             {
                 // The zone is derived only when the shipping address is replaced by a different
                 // value. The lookup runs without being awaited.
-                if (this.SetProperty(() => OrderShippingAddress, () => base.Model.OrderShippingAddress, base.Model, value))
+                if (this.SetProperty(() => OrderShippingAddress, () => Model.OrderShippingAddress, base.Model, value))
                 {
                     TrySetZoneFromShippingAddress().Forget();
                 }
@@ -246,7 +246,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public bool AutomaticEmailConfirmation
         {
             get => base.Model.AutomaticEmailConfirmation;
-            set => this.SetProperty(() => AutomaticEmailConfirmation, () => base.Model.AutomaticEmailConfirmation, base.Model, value);
+            set => this.SetProperty(() => AutomaticEmailConfirmation, () => Model.AutomaticEmailConfirmation, base.Model, value);
         }
 
         #region BaseOrder Properties
@@ -258,7 +258,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public DateTime? ReturnDate
         {
             get => base.Model.ReturnDate;
-            set => this.SetProperty(() => ReturnDate, () => base.Model.ReturnDate, base.Model, value);
+            set => this.SetProperty(() => ReturnDate, () => Model.ReturnDate, base.Model, value);
         }
 
         /// <summary>
@@ -268,19 +268,19 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public string TermsAndConditions
         {
             get => base.Model.TermsAndConditions;
-            set => this.SetProperty(() => TermsAndConditions, () => base.Model.TermsAndConditions, base.Model, value);
+            set => this.SetProperty(() => TermsAndConditions, () => Model.TermsAndConditions, base.Model, value);
         }
 
         public ObservableCollection<OrderNoteModel> Notes
         {
             get => base.Model.Notes;
-            set => this.SetProperty(() => this.Notes, () => base.Model.Notes, base.Model, value);
+            set => this.SetProperty(() => this.Notes, () => Model.Notes, base.Model, value);
         }
 
         public decimal SubTotal
         {
             get => base.Model.SubTotal;
-            set => this.SetProperty(() => SubTotal, () => base.Model.SubTotal, base.Model, value);
+            set => this.SetProperty(() => SubTotal, () => Model.SubTotal, base.Model, value);
         }
         
         /// <summary>
@@ -291,19 +291,19 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public CurrencyDto Currency
         {
             get => base.Model.Currency;
-            set => this.SetProperty(() => Currency, () => base.Model.Currency, base.Model, value);
+            set => this.SetProperty(() => Currency, () => Model.Currency, base.Model, value);
         }
 
         public decimal OriginalTotal
         {
             get => base.Model.OriginalTotal;
-            set => this.SetProperty(() => OriginalTotal, () => base.Model.OriginalTotal, base.Model, value);
+            set => this.SetProperty(() => OriginalTotal, () => Model.OriginalTotal, base.Model, value);
         }
 
         public decimal TaxAmount
         {
             get => base.Model.TaxAmount;
-            set => this.SetProperty(() => TaxAmount, () => base.Model.TaxAmount, base.Model, value);
+            set => this.SetProperty(() => TaxAmount, () => Model.TaxAmount, base.Model, value);
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             get => base.Model.TaxItem;
             set
             {
-                if (this.SetProperty(() => TaxItem, () => base.Model.TaxItem, base.Model, value))
+                if (this.SetProperty(() => TaxItem, () => Model.TaxItem, base.Model, value))
                 {
                     // TaxRate has to be updated before UpdateTotal runs so the totals use the new
                     // item's rate. Clearing the tax item sets the rate to zero.
@@ -335,7 +335,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         public CustomerCreditType Type
         {
             get => base.Model.Type;
-            set => this.SetProperty(() => Type, () => base.Model.Type, base.Model, value);
+            set => this.SetProperty(() => Type, () => Model.Type, base.Model, value);
         }
 
         #endregion

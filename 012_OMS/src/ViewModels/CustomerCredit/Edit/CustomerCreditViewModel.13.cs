@@ -25,7 +25,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     public CustomerCreditStatus Status
     {
         get => Model.Status;
-        set => SetProperty(() => Model.Status, value);
+        set => SetProperty(() => Status, () => Model.Status, Model, value);
     }
 
     public bool IsView
@@ -37,7 +37,26 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     public decimal TotalWeight
     {
         get => Model.TotalWeight;
-        set => SetProperty(() => Model.TotalWeight, value);
+        set => SetProperty(() => TotalWeight, () => Model.TotalWeight, Model, value);
+    }
+
+    public bool NotTrackableInventoryOrder => Model.NotTrackableInventoryOrder;
+
+    public NameDto ShippingZone
+    {
+        get => Model.ShippingZone;
+        set => SetProperty(() => ShippingZone, () => Model.ShippingZone, Model, value);
+    }
+
+    /// <summary>
+    /// The lots of the credit's lines, kept on the model. Lines are matched by OrderItemId, or by
+    /// the line's InternalUniqueId while it is unsaved.
+    /// </summary>
+    public List<OMS.Models.Shared.CustomerCredit.CustomerCreditPackingItemDto> PackingItems
+    {
+        get => Model.PackingItems as List<OMS.Models.Shared.CustomerCredit.CustomerCreditPackingItemDto>
+               ?? (Model.PackingItems = Model.PackingItems?.ToList()) as List<OMS.Models.Shared.CustomerCredit.CustomerCreditPackingItemDto>;
+        set => SetProperty(() => PackingItems, () => Model.PackingItems, Model, value);
     }
     
     public UnitOfMeasureDto WeightUnitOfMeasure
@@ -64,7 +83,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         set
         {
             // Lines are recalculated only when the rate actually changed.
-            if (SetProperty(() => Model.TaxRate, value))
+            if (SetProperty(() => TaxRate, () => Model.TaxRate, Model, value))
             {
                 // Only real lines carry tax. Empty placeholder rows and group header/footer rows
                 // are skipped. The filtered list is copied first, so changes CalculateTax makes to
@@ -102,31 +121,31 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     public decimal? DiscountRate
     {
         get => Model.DiscountRate;
-        set => SetProperty(() => Model.DiscountRate, value);
+        set => SetProperty(() => DiscountRate, () => Model.DiscountRate, Model, value);
     }
 
     public decimal? DiscountAmount
     {
         get => Model.DiscountAmount;
-        set => SetProperty(() => Model.DiscountAmount, value);
+        set => SetProperty(() => DiscountAmount, () => Model.DiscountAmount, Model, value);
     }
 
     public bool DiscountTaxable
     {
         get => Model.DiscountTaxable;
-        set => SetProperty(() => Model.DiscountTaxable, value);
+        set => SetProperty(() => DiscountTaxable, () => Model.DiscountTaxable, Model, value);
     }
 
     public bool SkipSync
     {
         get => Model.SkipSync;
-        set => SetProperty(() => Model.SkipSync, value);
+        set => SetProperty(() => SkipSync, () => Model.SkipSync, Model, value);
     }
 
     public string CustomerPO
     {
         get => Model.CustomerPO;
-        set => SetProperty(() => Model.CustomerPO, value);
+        set => SetProperty(() => CustomerPO, () => Model.CustomerPO, Model, value);
     }
 
     [RequiredRule(RuleGroup = "Info Tab")]
@@ -135,7 +154,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         get => Model.Warehouse;
         set
         {
-            if (SetProperty(() => Warehouse, value))
+            if (SetProperty(() => Warehouse, () => Model.Warehouse, Model, value))
             {
                 // A new warehouse always resets the allocation warehouse to that warehouse's own
                 // default, or to null when the warehouse is cleared. If that changes the value,
@@ -168,7 +187,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         get => Model.AllocationWarehouse;
         set
         {
-            if (SetProperty(() => AllocationWarehouse, value))
+            if (SetProperty(() => AllocationWarehouse, () => Model.AllocationWarehouse, Model, value))
             {
                 UpdateInventoryLocations().Forget();
                 ValidateInfoPanel();
@@ -197,13 +216,13 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     public List<BrandDto> SelectedBrands
     {
         get => Model.Brands;
-        set => SetProperty(() => SelectedBrands, value);
+        set => SetProperty(() => SelectedBrands, () => Model.Brands, Model, value);
     }
 
     public List<NameDescriptionDto> SelectedCategories
     {
         get => Model.Categories;
-        set => SetProperty(() => SelectedCategories, value);
+        set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value);
     }
 
     public List<SalesRepresentativeDto> AltSalesReps
@@ -218,7 +237,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         get => Model.AltSalesReps;
         set
         {
-            if (SetProperty(() => SelectedAltSalesReps, value))
+            if (SetProperty(() => SelectedAltSalesReps, () => Model.AltSalesReps, Model, value))
             {
                 // The info panel state depends on this selection, so it is re-validated on every
                 // real change.
@@ -242,7 +261,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         get => Model.SalesRepresentative;
         set
         {
-            if(SetProperty(() => SalesRepresentative, value))
+            if(SetProperty(() => SalesRepresentative, () => Model.SalesRepresentative, Model, value))
             {
                 // The alt-rep rule compares against the main rep, so a new main rep can make the
                 // current alt reps valid or invalid.

@@ -98,7 +98,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         #region InformationPanel
         public bool IsVisibleInfoPanel => _isVisibleInfoPanel;
-        public bool IsValidInfoPanel => _isValidInfoPanel;
+        public bool IsValidInfoPanel { get => _isValidInfoPanel; set => SetProperty(() => IsValidInfoPanel, ref _isValidInfoPanel, value); }
         #endregion InformationPanel
 
         public CostSourceSelectionViewModel? CostSourceSelectionPanel { get; private set; }

@@ -489,7 +489,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             return false;
         }
 
-        if (!CanSave())
+        if (!CanSave(null))
         {
             _messageDialog.Show(Resources.Dictionary.m_InvalidModel);
             return false;

@@ -53,7 +53,11 @@ public class InvoiceExpenseItemViewModel : InvoiceItemViewModel
 
     [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmptyItem), RuleGroup = "Items Tab")]
     [NotNegativeRule(Order = 1, RuleGroup = "Items Tab")]
-    public decimal? ActualCost => Model.ActualCost;
+    public decimal? ActualCost
+    {
+        get => Model.ActualCost;
+        set => SetProperty(() => ActualCost, () => Model.ActualCost, Model, value);
+    }
 
     public bool ActualCostManuallyEntered => Model.ActualCostManuallyEntered;
 

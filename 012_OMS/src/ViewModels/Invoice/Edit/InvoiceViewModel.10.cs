@@ -2,6 +2,7 @@ using MireDex.Client.Commands;
 using OMS.Domain.Models;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Invoice;
+using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
@@ -324,17 +325,58 @@ namespace OMS.ViewModels.Invoice.Edit
 
         private async Task<bool> MarkExpenseAttentionNeeded(InvoiceExpenseItemViewModel row)
         {
-            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItemFee, row?.AttentionNeededReason);
+            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.InvoiceExpense, row?.AttentionNeededReason);
         }
 
         private async Task<bool> RemoveExpenseAttentionNeeded(InvoiceExpenseItemViewModel row)
         {
-            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.BillItemFee);
+            return await RemoveLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.InvoiceExpense);
         }
 
         private async Task<bool> RemoveLineAttentionNeeded(long? entityId, BusinessObjectType itemType)
         {
-            return await _tagAttentionController.RemoveLineAttentionNeeded(entityId, itemType);
+            return entityId.HasValue && await _tagAttentionController.RemoveItemAttentionNeeded(itemType, entityId.Value, Wait);
+        }
+
+        private async Task<bool> MarkLineAttentionNeeded(long? entityId, BusinessObjectType itemType, OMS.Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonDto existingReason)
+        {
+            // A line without a stored id has nothing to tag on the server.
+            if (!entityId.HasValue) return false;
+            var selected = await _tagAttentionController.MarkItemAttentionNeeded(itemType, BusinessObjectType.Invoice, entityId.Value, existingReason);
+            // A null result is a cancelled choice: nothing is refreshed or broadcast.
+            if (selected == null) return true;
+            _tagAttentionController.NotifyModelChanged(OMS.Utils.Helpers.Messenger.EventMessageTypes.InvoiceChanged, Model);
+            await RefreshData();
+            return true;
+        }
+
+        private void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+        {
+            foreach (var entry in removed)
+            {
+                // A whole-document entry clears the header reason rather than a single line.
+                if (entry.IsWholeBill)
+                {
+                    TagAttention.AttentionNeededReasonId = null;
+                    TagAttention.AttentionNeededReasonName = null;
+                    TagAttention.AttentionNeededReasonDescription = null;
+                    TagAttention.ClearHeaderAttention();
+                    continue;
+                }
+
+                InvoiceItemViewModel line = entry.EntityType == BusinessObjectType.InvoiceExpense
+                    ? Expenses?.FirstOrDefault(x => x.Model?.Id == entry.EntityId)
+                    : OrderItems?.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
+                if (line != null)
+                {
+                    line.Model.AttentionNeededReason = null;
+                    line.RaisePropertiesChanged();
+                }
+            }
+
+            // The count and the broadcast follow the loop, once for the whole batch.
+            RaisePropertyChanged(() => AttentionEntriesCount);
+            _tagAttentionController.NotifyModelChanged(OMS.Utils.Helpers.Messenger.EventMessageTypes.InvoiceChanged, Model);
         }
 
         private async Task OpenAttentionNeededDialog()
@@ -410,7 +452,7 @@ namespace OMS.ViewModels.Invoice.Edit
                 false,
                 null, null, null, null, null, expenseLines,
                 BusinessObjectType.Invoice,
-                BusinessObjectType.BillItemFee,
+                BusinessObjectType.InvoiceExpense,
                 null, null, null));
 
             return entries;

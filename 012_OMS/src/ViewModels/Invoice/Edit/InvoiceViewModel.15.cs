@@ -235,7 +235,7 @@ namespace OMS.ViewModels.Invoice.Edit
                     }
                 }
                 // Sent only after approval and any email have finished.
-                Messenger.Send(InvoiceCoreMessages.OrderApproved, Model);
+                Messenger.Send(EventMessageTypes.InvoiceApproved, Model);
 
                 // A failed return leaves the window open on refreshed data, while the invoice
                 // stays approved.

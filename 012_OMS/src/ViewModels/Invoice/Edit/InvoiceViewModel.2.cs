@@ -186,6 +186,39 @@ namespace OMS.ViewModels.Invoice.Edit
             return Type == InvoiceType.Proposal ? null : PaymentPanel.PaymentViewModel.GetModel();
         }
 
+        /// <summary>
+        /// The payment that goes with a save. Break stops the save when an invoice that carries
+        /// a payment has no payment view model to take it from.
+        /// </summary>
+        private ReceivePaymentModelResponse GetPaymentModel()
+        {
+            if (Type != InvoiceType.Proposal && PaymentPanel?.PaymentViewModel == null)
+                return new ReceivePaymentModelResponse { Break = true };
+
+            return new ReceivePaymentModelResponse { Payment = GetReceivePaymentModel() };
+        }
+
+        /// <summary>
+        /// Copies the parts of the current payment onto the Model, so a report rendered from the
+        /// Model lists them.
+        /// </summary>
+        private void SetPaymentPartsToModel()
+        {
+            var payment = GetReceivePaymentModel();
+            if (payment != null)
+                Model.PaymentParts = _invoiceReportsManager.GetPaymentParts(payment);
+        }
+
+        /// <summary>
+        /// The actions manager opens on save or approval only when the company setting
+        /// (InvoiceShowActionsManagerOnSave) asks for it, and only for a saved invoice, whose Id
+        /// the panel needs.
+        /// </summary>
+        private bool CanShowActionsManager()
+        {
+            return ShowActionManagerSettings && Model.Id.HasValue;
+        }
+
         private async Task<bool> SearchTaxItemsByName(SearchFilterModel filter)
         {
             var tmpTaxItems = await _taxItemService.Search(new TaxItemFilter()

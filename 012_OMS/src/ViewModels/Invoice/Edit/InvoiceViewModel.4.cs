@@ -365,7 +365,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // rather than cleared.
             if (CustomerId == null || Warehouse?.Id == null) return;
 
-            _invoiceContractLockState = await _invoiceContractLockService.Get(Warehouse.Id, CustomerId.Value).ConfigureAwait(true);
+            _invoiceContractLockState = await _contractLockService.GetInvoiceState(Warehouse.Id, CustomerId.Value).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -615,6 +615,27 @@ namespace OMS.ViewModels.Invoice.Edit
             if (candidate is not null) SelectedOrderItem = candidate;
         }
 
+        /// <summary>
+        /// Distinct names of the users who applied the source locks; <c>null</c> when no source
+        /// names one.
+        /// </summary>
+        private string BuildSourceAppliedBy()
+        {
+            var sources = _invoiceContractLockState?.Sources;
+            if (sources is null || sources.Count == 0) return null;
+
+            var names = sources.Select(x => x.AppliedByUserName).Where(x => !string.IsNullOrWhiteSpace(x)).Distinct().ToList();
+            return names.Count == 0 ? null : string.Join(", ", names);
+        }
+
+        /// <summary>
+        /// The latest lock date of the sources; <c>null</c> when none carries one.
+        /// </summary>
+        private DateTime? BuildSourceLockedOn()
+        {
+            return _invoiceContractLockState?.Sources?.Max(x => x.LockedOn);
+        }
+
         private string BuildSourceOrderList()
         {
             var sources = _invoiceContractLockState?.Sources;
@@ -769,11 +790,6 @@ namespace OMS.ViewModels.Invoice.Edit
             set => SetProperty(() => DepositAmount, () => Model.DepositAmount, Model, value);
         }
         public decimal DepositPaidAmount => Model.DepositPaidAmount;
-
-        /// <summary>
-        /// The part of the deposit still to be paid: the deposit amount less what is already paid.
-        /// </summary>
-        public decimal DepositDue => (DepositAmount ?? 0) - DepositPaidAmount;
         public DateTime? LastDepositDate => Model.LastDepositDate;
         public OMS.Models.Shared.OrderPaymentTerm.OrderPaymentTermSettingsDto InvoicePaymentTermSettings => Model.OrderPaymentTermSettings;
         public bool ConsignmentOrder

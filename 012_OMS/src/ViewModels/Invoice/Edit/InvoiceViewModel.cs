@@ -226,6 +226,197 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     private readonly IExcelHelper _excelHelper;
 
     #endregion
+
+    #region Constructor
+
+    /// <summary>
+    /// The constructor only wires collaborators and panels; the invoice itself is loaded by
+    /// Initialize through the invoice init manager.
+    /// </summary>
+    public InvoiceViewModel(OMS.ViewModels.Core.Validation.IValidationManager validationManager,
+        MireDex.Client.Utils.ViewParams viewParams,
+        NavigationManager navigationManager,
+        OMS.Utils.Helpers.Messenger.Messenger messenger,
+        OMS.Remote.Services.User.UserOrderActivityService userOrderActivityService,
+        ITransactionNavigationHelper transactionNavigationHelper,
+        IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
+        NavigationExplorer navigationExplorer,
+        InvoiceService invoiceService,
+        ContractLockService contractLockService,
+        IContractLockBalanceHelper contractLockBalanceHelper,
+        IContractLockChangesHelper contractLockChangesHelper,
+        MessageDialog messageDialog,
+        TaxItemService taxItemService,
+        PaymentService paymentService,
+        CustomerService customerService,
+        InvoicePrintService invoicePrintService,
+        PaymentTermService paymentTermService,
+        OrderCurrencyItemMapper orderCurrencyItemMapper,
+        InvoiceInitManager invoiceInitManager,
+        TaxCodeService taxCodeService,
+        AddressManager addressManager,
+        SalesRepresentativeService salesRepresentativeService,
+        SaleOrderService saleOrderService,
+        PaymentsPrintService paymentsPrintService,
+        CompanySettingsProvider companySettingsProvider,
+        ItemService itemService,
+        AddressMapper addressMapper,
+        WarehouseService warehouseService,
+        IInvoiceReportsManager invoiceReportsManager,
+        ChartOfAccountService chartOfAccountService,
+        UnitOfMeasureManager unitOfMeasureManager,
+        IFormBuilderSettingsManager formBuilderSettingsManager,
+        SecurityManager securityManager,
+        ICalculateSubtotalAmountHelper calculateSubtotalAmountHelper,
+        InvoiceItemService invoiceItemService,
+        ISuppressViewModelManager suppressViewModelManager,
+        SpecSheetPrintService specSheetPrintService,
+        DynamicDictionaryService dynamicDictionaryService,
+        ISendNotificationManager sendNotificationManager,
+        TaxCodeSettingService taxCodeSettingService,
+        DocumentTagAttentionController tagAttentionController,
+        IDiscountManager discountManager,
+        IExcelHelper excelHelper,
+        OMS.Remote.Services.User.UserTaskService userTaskService,
+        OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
+        DocumentTagService documentTagService,
+        AttentionNeededReasonService attentionNeededReasonService,
+        IPaymentPanelViewModel paymentPanel,
+        OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel,
+        OMS.ViewModels.Orders.Currency.OrderCurrencyViewModel<InvoiceModel> orderCurrencyViewModel,
+        OMS.ViewModels.Invoice.Edit.ActionsManager.InvoiceActionsManagerPanelViewModel invoiceActionsManagerPanelViewModel,
+        OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels.ECommerceTrackingInfoDetailedPanelViewModel trackingInfoPanel,
+        OMS.ViewModels.Item.DetailedPanels.ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
+        OMS.ViewModels.Customer.DetailedPanels.CustomerQuickViewDetailedPanelViewModel customerQuickViewDetailedPanel,
+        OMS.ViewModels.Invoice.QuickView.InvoiceQuickViewPanelViewModel invoiceQuickViewPanel,
+        OMS.ViewModels.Invoice.Freight.InvoiceFreightPanelViewModel freightPanel,
+        OMS.ViewModels.Item.DetailedPanels.ItemVendorPriceHistoryDetailedViewModel itemVendorPriceHistoryDetailedViewModel,
+        OMS.ViewModels.LandedCost.DetailedPanels.SourceOrderLandedCostLinkedDetailedPanelViewModel sourceOrderLandedCostLinkedDetailedPanelViewModel,
+        ColumnSelectorViewModel columnSelector,
+        ColumnSelectorViewModel expensesColumnSelector
+    ) : base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService,
+        transactionNavigationHelper, updateOrderItemRowNumberHelper)
+    {
+        _navigationExplorer = navigationExplorer;
+        _invoiceService = invoiceService;
+        _contractLockService = contractLockService;
+        _contractLockBalanceHelper = contractLockBalanceHelper;
+        _contractLockChangesHelper = contractLockChangesHelper;
+        _messageDialog = messageDialog;
+        _taxItemService = taxItemService;
+        _paymentService = paymentService;
+        _customerService = customerService;
+        _invoicePrintService = invoicePrintService;
+        _paymentTermService = paymentTermService;
+        _transactionNavigationHelper = transactionNavigationHelper;
+        _orderCurrencyItemMapper = orderCurrencyItemMapper;
+        _invoiceInitManager = invoiceInitManager;
+        _taxCodeService = taxCodeService;
+        _addressManager = addressManager;
+        _salesRepresentativeService = salesRepresentativeService;
+        _saleOrderService = saleOrderService;
+        _paymentsPrintService = paymentsPrintService;
+        _companySettingsProvider = companySettingsProvider;
+        _itemService = itemService;
+        _addressMapper = addressMapper;
+        _warehouseService = warehouseService;
+        _invoiceReportsManager = invoiceReportsManager;
+        _chartOfAccountService = chartOfAccountService;
+        _unitOfMeasureManager = unitOfMeasureManager;
+        _formBuilderSettingsManager = formBuilderSettingsManager;
+        _securityManager = securityManager;
+        _calculateSubtotalAmountHelper = calculateSubtotalAmountHelper;
+        _invoiceItemService = invoiceItemService;
+        _suppressViewModelManager = suppressViewModelManager;
+        _specSheetPrintService = specSheetPrintService;
+        _dynamicDictionaryService = dynamicDictionaryService;
+        _sendNotificationManager = sendNotificationManager;
+        _taxCodeSettingService = taxCodeSettingService;
+        _tagAttentionController = tagAttentionController;
+        _discountManager = discountManager;
+        _excelHelper = excelHelper;
+
+        // The payment panel serves a customer, with this screen as its parent, before the
+        // approval handler is attached.
+        PaymentPanel = paymentPanel;
+        PaymentPanel.UserType = UserType.Customer;
+        PaymentPanel.ParentViewModel = this;
+        PaymentPanel.PaymentViewModel.ChargePaymentApproved.Add(OnChargePaymentApproved);
+
+        _suppressViewModelManager.AddSuppressedViewModel(attachFilesListViewModel);
+        AttachFilesList = attachFilesListViewModel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(orderCurrencyViewModel);
+        OrderCurrencyViewModel = orderCurrencyViewModel;
+        OrderCurrencyViewModel.ParentViewModel = this;
+        OrderCurrencyViewModel.ApplyAmount = new(ApplyAmount, false);
+
+        _suppressViewModelManager.AddSuppressedViewModel(invoiceActionsManagerPanelViewModel);
+        InvoiceActionsManagerPanelViewModel = invoiceActionsManagerPanelViewModel;
+        // Removed again in DestroyInternal.
+        InvoiceActionsManagerPanelViewModel.Saved.Add(InvoiceActionsManagerPanelViewModel_Saved);
+
+        _suppressViewModelManager.AddSuppressedViewModel(trackingInfoPanel);
+        TrackingInfoPanel = trackingInfoPanel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(itemQuickViewDetailedPanelViewModel);
+        ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(customerQuickViewDetailedPanel);
+        CustomerQuickViewDetailedPanel = customerQuickViewDetailedPanel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(invoiceQuickViewPanel);
+        InvoiceQuickViewPanel = invoiceQuickViewPanel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(freightPanel);
+        FreightPanel = freightPanel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(itemVendorPriceHistoryDetailedViewModel);
+        PriceHistoryDetailedPanelViewModel = itemVendorPriceHistoryDetailedViewModel;
+        PriceHistoryDetailedPanelViewModel.ParentViewModel = this;
+
+        // Its Saved handler is attached in AttachEvents.
+        OrderLandedCostLinkedDetailedPanelViewModel = sourceOrderLandedCostLinkedDetailedPanelViewModel;
+
+        ColumnSelector = columnSelector;
+        _expensesColumnSelector = expensesColumnSelector;
+
+        UserTasks = new DocumentUserTasksViewModel(userTaskService, webPortalNavigationHelper, navigationExplorer, viewParams);
+        UserTasks.Initialize(() => Model, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Invoice);
+        // Removed again in DestroyInternal.
+        UserTasks.PropertyChanged += OnUserTasksPropertyChanged;
+
+        TagAttention = new DocumentTagAttentionViewModel(documentTagService, attentionNeededReasonService, tagAttentionController, navigationExplorer, viewParams);
+        TagAttention.Initialize(() => Model, BusinessObjectType.Invoice,
+            () => _tagAttentionController.NotifyModelChanged(OMS.Utils.Helpers.Messenger.EventMessageTypes.InvoiceChanged, Model), Wait);
+
+        // TaxSelector receives this instance while construction is still running.
+        _taxSelector = new OMS.Managers.Settings.Tax.TaxSelector(this, taxCodeSettingService);
+        SerialNumbers = new OMS.Shared.Common.Primitives.Scalar.SerialNumbers.AsyncSerialNumbers(SerialNumbersSource);
+    }
+
+    /// <summary>
+    /// An approved card charge changes what is paid on the invoice, so the totals are recalculated.
+    /// </summary>
+    private void OnChargePaymentApproved(object sender, OMS.Domain.Models.MerchantPayments.ChargePaymentApprovedEventArgs e)
+    {
+        UpdateTotal();
+    }
+
+    /// <summary>
+    /// The landed-cost panel hands back the linked documents through ViewParams; the list is
+    /// replaced, so the change is raised for bound views.
+    /// </summary>
+    private void OrderLandedCostLinkedDetailedPanelViewModel_Saved(object sender, EventArgs e)
+    {
+        if (ViewParams.HasValue<IList<OMS.Models.Shared.LandedCost.LandedCostOrderLinkedDocumentModel>>("OutputParameter"))
+        {
+            Model.LandedOrderLinkedToDocuments = ViewParams.Get<IList<OMS.Models.Shared.LandedCost.LandedCostOrderLinkedDocumentModel>>("OutputParameter");
+            RaisePropertyChanged(() => LandedOrderLinkedToDocuments);
+        }
+    }
+
+    #endregion
     
     #region Properties
 
@@ -303,6 +494,21 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
 
     private Task PrintPackingSlipReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
         _invoiceReportsManager.PrintPackingSlipReport(this);
+
+    private Task SaveSpecSheetReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _specSheetPrintService.SaveMergedReport(window,
+            new OMS.Models.Shared.Reports.SpecSheetReportModel { OrderId = Id, OrderType = BusinessObjectType.Invoice }, Number);
+
+    private Task PrintSpecSheetReport(OMS.View.Core.UserControls.Base.BaseChildControl window) =>
+        _specSheetPrintService.PrintMergedReport(window,
+            new OMS.Models.Shared.Reports.SpecSheetReportModel { OrderId = Id, OrderType = BusinessObjectType.Invoice });
+
+    /// <summary>
+    /// The freight panel is offered only when the company settings enable it for invoices.
+    /// </summary>
+    private bool CanOpenFreightPanel() => _companySettings?.EnableInvoiceFreightPanel == true;
+
+    private Task OpenFreightPanel() => FreightPanel.ShowAsync();
 
     private void ToggleItemFieldSort()
     {

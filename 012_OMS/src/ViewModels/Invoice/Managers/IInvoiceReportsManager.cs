@@ -71,5 +71,10 @@ namespace OMS.ViewModels.Invoice.Managers
         /// Email отчет по счету в иностранной валюте.
         /// </summary>
         Task EmailCurrencyReport(IAskAndQuickSaveViewModel<InvoiceModel> model, IList<InvoiceItemModel> orderItems, IList<InvoiceItemModel> expenses);
+
+        /// <summary>
+        /// One report line per payment part of the payment.
+        /// </summary>
+        IList<OMS.Models.Shared.Payment.CommonPaymentPartDto> GetPaymentParts(ReceivePaymentModel payment);
     }
 }

@@ -106,6 +106,8 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     private bool _isPreferredVendor;
     private ObservableRangeCollection<ItemBarcodeEditViewModel> _barcodes;
     private FileModel _defaultImage;
+    private string _barcode;
+    private System.Drawing.Image _image;
     private bool _isImagePopupVisible;
     private EntitySyncStatus _syncStatus;
     private DateTime? _lastSyncDate;
@@ -415,6 +417,15 @@ public class ItemQuickViewDetailedPanelViewModel : QuickViewAttachmentsPanelView
     public ObservableRangeCollection<ItemBarcodeEditViewModel> Barcodes => _barcodes;
 
     public FileModel DefaultImage { get => _defaultImage; set => SetProperty(() => DefaultImage, ref _defaultImage, value); }
+
+    public string Barcode { get => _barcode; set => SetProperty(() => Barcode, ref _barcode, value); }
+
+    public System.Drawing.Image Image { get => _image; set => SetProperty(() => Image, ref _image, value); }
+
+    /// <summary>
+    /// A quick view panel has no item group, so it has no group category slots.
+    /// </summary>
+    public ObservableRangeCollection<ItemGroupCategoryViewModel> GroupCategories => null;
 
     public long? ImageId => Model.ImageId;
 

@@ -145,6 +145,26 @@ namespace OMS.ViewModels.Item.Dialogs
             return _commandExecutionManager.CheckCommandCanExecute("AddBarcodeCommand");
         }
 
+        /// <summary>
+        /// Links the searched barcode (the one no item was found for) to the picked item. The
+        /// command stays blocked through CanAddBarcode until the save has finished.
+        /// </summary>
+        private async Task AddBarcode(SellingItemModel item)
+        {
+            _commandExecutionManager.SetCommandRunning("AddBarcodeCommand");
+            try
+            {
+                await _itemBarcodeService.Save(new List<ItemBarcodeDto>
+                {
+                    new ItemBarcodeDto { ItemId = item.Id, Barcode = SearchQuery }
+                });
+            }
+            finally
+            {
+                await SetAddBarcodeCommandFinished();
+            }
+        }
+
         private async Task SetAddBarcodeCommandFinished()
         {
             _commandExecutionManager.SetCommandFinished("AddBarcodeCommand");

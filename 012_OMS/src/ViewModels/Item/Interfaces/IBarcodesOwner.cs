@@ -6,6 +6,7 @@ using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.AttachFiles;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using OMS.Models.Shared.Item.Barcode;
 
 namespace OMS.ViewModels.Item.Interfaces;
@@ -48,6 +49,21 @@ public interface IBarcodesOwner
 
     FileModel DefaultImage { get; set; }
 
+    ObservableCollection<BrandDto> Brands { get; }
+
+    /// <summary>
+    /// Filled by the barcode lookup: Barcode is the looked-up code text (cleared after a result)
+    /// and Image the product picture the lookup returned.
+    /// </summary>
+    string Barcode { get; set; }
+
+    System.Drawing.Image Image { get; set; }
+
+    /// <summary>
+    /// The category slots of the item's group; null when the owner has no item group.
+    /// </summary>
+    ObservableRangeCollection<ItemGroupCategoryViewModel> GroupCategories { get; }
+
     #endregion
 
     #endregion
@@ -65,6 +81,23 @@ public interface IBarcodesOwner
     /// rows.
     /// </summary>
     void CheckDefaultForPrint(ItemBarcodeEditViewModel currentItem);
+
+    /// <summary>
+    /// Every brand is selected except the placeholder empty entries.
+    /// </summary>
+    void SelectAllBrands() => SelectedBrands = [.. Brands.Where(x => !x.IsEmptyItem)];
+
+    /// <summary>
+    /// A brand was created for the item (by the barcode lookup): it ends up among the selected
+    /// brands.
+    /// </summary>
+    void OnBrandCreated(BrandDto brand, EventArgs e)
+    {
+        if (SelectedBrands == null || !SelectedBrands.Contains(brand))
+        {
+            SelectedBrands = [.. SelectedBrands ?? [], brand];
+        }
+    }
 
     #endregion
 

@@ -350,6 +350,15 @@ namespace OMS.ViewModels.Item.ItemCustomer
         }
 
         /// <summary>
+        /// The code of the price level of the given type in the row's price settings, or null when
+        /// the settings hold no level of that type.
+        /// </summary>
+        private string FindPriceLevelCode(PriceLevelType priceLevelType)
+        {
+            return Model.PriceSettings?.FirstOrDefault(x => x.PriceLevelType == priceLevelType)?.PriceLevelCode;
+        }
+
+        /// <summary>
         /// Needs the owning item's id, so history is unavailable until the item is reached through
         /// both parents.
         /// </summary>

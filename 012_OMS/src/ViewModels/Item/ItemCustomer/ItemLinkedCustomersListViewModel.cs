@@ -330,6 +330,47 @@ public partial class ItemLinkedCustomersListViewModel : ListViewModel<ItemLinked
     {
     }
 
+    /// <summary>
+    /// The dialog inputs go through the shared ViewParams, so they must be set before the dialog is
+    /// shown. The item's own price levels not tied to a warehouse are offered to the dialog.
+    /// </summary>
+    private void OpenItemPriceSettings(ItemLinkedCustomerViewModel vmParam)
+    {
+        ViewParams["InputParameter"] = vmParam.Model;
+        ViewParams["ItemDefinedPriceLevels"] = ParentViewModel.ItemPriceLevels
+            .Where(x => x.WarehouseId == null)
+            .Select(x => x.GetModel())
+            .ToList();
+
+        var model = _navigationExplorer.ShowCustomerItemPricingDialog().GetOutputResult<ItemLinkedCustomerDto>();
+
+        // Price settings change only when the dialog returns a model. A parent row then passes its
+        // levels on to its children.
+        if (model != null)
+        {
+            vmParam.UpdatePriceSettings(model);
+            if (vmParam.IsParentItem)
+            {
+                vmParam.UpdateChildPriceLevels();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Shows the invoice price history of this item for the customer of the given linked row
+    /// (called by a linked customer row with its own id).
+    /// </summary>
+    public void ViewItemPriceHistory(long? linkedCustomerId)
+    {
+        var row = Items.FirstOrDefault(x => x.Model.Id == linkedCustomerId);
+
+        ItemPriceHistoryViewModel.Show(new OMS.Models.Shared.Item.Item.CustomerItemInvoiceRequestModel
+        {
+            CustomerId = row?.Model.CustomerId,
+            ItemId = ParentViewModel.Id
+        });
+    }
+
     private bool CanUnasignItem()
     {
         return Items?.Any(c => c.Selected) == true;

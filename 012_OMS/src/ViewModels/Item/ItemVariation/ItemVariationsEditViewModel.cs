@@ -195,7 +195,7 @@ namespace OMS.ViewModels.Item.ItemVariation
         /// </summary>
         protected override async Task<bool> InitializeInternal()
         {
-            Model = await _itemService.GetOptions(Model.Id.GetValueOrDefault());
+            Model = await _itemService.GetVariationByItemId(Model.Id.GetValueOrDefault());
 
             _options = Model.Options.Select(MapOption).ToObservableRangeCollection();
 

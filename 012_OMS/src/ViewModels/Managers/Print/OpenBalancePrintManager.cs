@@ -7,6 +7,9 @@ using OMS.Reports.Customer.OpenBalance;
 using OMS.Reports.DataSources.Customer.OpenBalance;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraReports.UI;
+using OMS.Domain.Models.Filter;
+using OMS.Models.Shared.Enums.Customer;
+using OMS.View.Core.UserControls.Base;
 
 namespace OMS.ViewModels.Managers.Print
 {
@@ -28,6 +31,26 @@ namespace OMS.ViewModels.Managers.Print
             };
 
             PrintHelper.ShowPrintPreview(null, report);
+        }
+
+        /// <summary>
+        /// Previews the open balance of the filter's customer, with the filter's open-order and
+        /// in-review options, over the given window; without a customer in the filter nothing is printed.
+        /// </summary>
+        public async Task PrintHandle(CustomerTransactionTabs tab, BaseChildControl window, CustomerTransactionFilterModel filter)
+        {
+            if (filter?.CustomerId is null)
+            {
+                return;
+            }
+
+            var dataSource = await _reportDataSourceService.BuildCustomerOpenBalanceDataSource(filter.CustomerId.Value, filter.IncludeOpenSo, filter.IncludeInReviewInvoices);
+            var report = new CustomerOpenBalanceReport()
+            {
+                DataSource = new[] { dataSource }
+            };
+
+            PrintHelper.ShowPrintPreview(window, report);
         }
 
         public async Task<bool> PrintOpenBalanceReportByIds(IList<long> customerIds, bool includeOpenSo, bool includeInReviewInvoices)

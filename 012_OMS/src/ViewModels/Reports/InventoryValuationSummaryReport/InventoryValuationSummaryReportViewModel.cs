@@ -784,14 +784,14 @@ namespace OMS.ViewModels.Reports.InventoryValuationSummaryReport
             {
                 Title = ViewParams.Title,
                 FileName = $"{ViewParams.Title} {DateTime.Now:MM-dd-yyyy}",
-                Filter = GridFileDialogFilter.Excel
+                Filter = "Excel Files|*.xlsx"
             };
 
             if (saveFileDialog.ShowDialog() == true)
             {
                 // The grid export is generated for the chosen path and then copied into a file
                 // that is created or overwritten there.
-                using (var stream = await GetGridExport(saveFileDialog.FileName))
+                using (var stream = await _reportService.BuildInventoryValuationSummaryExcelReport(Filter))
                 {
                     await using FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
                     stream.CopyTo(fs);

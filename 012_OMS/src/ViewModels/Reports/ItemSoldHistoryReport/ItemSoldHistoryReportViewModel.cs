@@ -679,7 +679,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
         private async Task ExportExcel()
         {
             // If admin verification fails, the export stops with no message.
-            if (!_checkAdminVerificationManager.TryCheckVerification(AdminVerificationType.ExportItemReports))
+            if (!_checkAdminVerificationManager.CanExport(OMS.Shared.Common.Enums.UserRoles.CanExportReports))
             {
                 return;
             }
@@ -700,7 +700,7 @@ namespace OMS.ViewModels.Reports.ItemSoldHistoryReport
                 await using var destination = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                 // The export call runs through _actionHandler.RunLocalTask, and the returned
                 // stream is disposed when the method exits.
-                await using var stream = await _actionHandler.RunLocalTask(() => _reportService.ExportItemSoldHistoryListToExcel(Filter));
+                await using var stream = await _reportService.BuildItemSoldHistoryExcelReport(Filter);
                 await stream.CopyToAsync(destination);
                 _dialogHelper.ShowNotification($"The report has been successfully exported to the file {dialog.FileName}");
             }

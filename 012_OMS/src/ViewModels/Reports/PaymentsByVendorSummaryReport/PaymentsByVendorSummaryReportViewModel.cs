@@ -305,15 +305,15 @@ public class PaymentsByVendorSummaryReportViewModel :
     {
         var saveDialog = new Microsoft.Win32.SaveFileDialog()
         {
-            FileName = $"Payments By Vendor Summary {UtilDateTime.Today:yyyy-MM-dd}",
-            Filter = "_EXCEL_FILE_FILTER".Translate()
+            FileName = $"Payments By Vendor Summary {DateTime.Today:yyyy-MM-dd}",
+            Filter = "Excel Files|*.xlsx"
         };
 
         if (saveDialog.ShowDialog() == true)
         {
             // The export uses the Filter as last applied by a search, not any unsaved edits on
             // screen.
-            await using (var stream = await _reportService.ExportCsvPaymentByVendorSummary(Filter, "SelectedFilters".Translate()))
+            await using (var stream = await _reportService.BuildPaymentsByVendorSummaryExcelReport(Filter))
             {
                 // FileMode.Create overwrites an existing file at the chosen path.
                 await using (var fileStream = new FileStream(saveDialog.FileName, FileMode.Create, FileAccess.Write))

@@ -861,12 +861,12 @@ namespace OMS.ViewModels.Reports.SalesByDepartmentSummaryReport
 
                 if (System.Windows.MessageBox.Show("Excel document was successfully downloaded. Do you want to open a document?", "Download document", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    FileHelper.OpenFileWithAssociatedProgram(dialog.FileName);
+                    FileHelperEx.OpenFile(dialog.FileName);
                 }
             }
             catch (Exception exception)
             {
-                _messenger.Send(new ApplicationExceptionMessage(exception));
+                _dialogHelper.ShowException(exception);
             }
         }
 

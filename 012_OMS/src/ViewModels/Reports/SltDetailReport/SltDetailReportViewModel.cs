@@ -374,7 +374,7 @@ namespace OMS.ViewModels.Reports.SltDetailReport
             await using (var fileStream = new FileStream(dialog.FileName, FileMode.OpenOrCreate, FileAccess.Write))
             {
                 await using var reportStream =
-                    await _reportService.DownloadSltReportExcel(Filter, ColumnSelector.GetVisibleStateOfColumns());
+                    await _reportService.BuildSltDetailExcelReport(Filter);
                 await reportStream.CopyToAsync(fileStream);
             }
 

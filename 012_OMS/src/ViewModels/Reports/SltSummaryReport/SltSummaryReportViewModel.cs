@@ -13,6 +13,7 @@ using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.ViewModels.AdminVerification;
+using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Locators;
@@ -280,7 +281,7 @@ public class SltSummaryReportViewModel :
             {
                 // Uses the current Filter as last applied, which may differ from unapplied edits
                 // in the UI.
-                var stream = await _reportService.ExportExcel(Filter);
+                var stream = await _reportService.BuildSltSummaryExcelReport(Filter);
                 // Save the stream to a file
                 var filePath = dialog.FileName;
 
@@ -288,7 +289,7 @@ public class SltSummaryReportViewModel :
                 await using var fileStream = new FileStream(filePath, FileMode.Create);
                 await stream.CopyToAsync(fileStream);
 
-                _dialogHelper.ShowSuccess(L10n.Key.ExportSuccessful);
+                _dialogHelper.ShowDialogExport();
             }
             catch(Exception e)
             {

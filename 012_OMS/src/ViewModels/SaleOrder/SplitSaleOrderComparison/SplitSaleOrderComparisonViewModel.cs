@@ -537,6 +537,47 @@ namespace OMS.ViewModels.SaleOrder.SplitSaleOrderComparison
         }
 
         /// <summary>
+        /// Loads the order lines chosen for the split (all lines when none are chosen) and keeps
+        /// them in InitialSaleOrderItems; each becomes one comparison row.
+        /// </summary>
+        private async Task<IList<SplitSaleOrderComparisonItemModel>> InitItems()
+        {
+            InitialSaleOrderItems = await _saleOrderItemService.LoadItems(_initModel.Id.GetValueOrDefault(), _initModel.SelectedItems);
+
+            return InitialSaleOrderItems.Select(x => new SplitSaleOrderComparisonItemModel
+            {
+                Id = x.ItemId,
+                Name = x.Item?.Name,
+                Description = x.Item?.Description,
+                Rate = x.Rate ?? 0,
+                Cost = x.ItemCost ?? 0,
+                Qty = x.Qty,
+                UnitOfMeasureId = x.UnitOfMeasure?.Id,
+                UnitOfMeasure = x.UnitOfMeasure?.Name,
+                SaleOrderItemId = x.Id,
+                DynamicDictionaryArea = x.DynamicDictionaryArea?.Name
+            }).ToList();
+        }
+
+        /// <summary>
+        /// A saved draft (SaveDraft's JSON) rebuilds its customers; otherwise the split starts with
+        /// one blank customer row.
+        /// </summary>
+        private Task InitCustomers(IList<SplitSaleOrderComparisonItemModel> items)
+        {
+            if (!string.IsNullOrEmpty(_initModel.SplitOrderDraftJson))
+            {
+                RestoreCustomers(JsonConvert.DeserializeObject<List<SplitSoComparisonDetailedPanelCustomerModel>>(_initModel.SplitOrderDraftJson), items);
+            }
+            else
+            {
+                MapCustomers(new[] { new SplitSaleOrderComparisonCustomerModel() }, items);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// Item rows wrap clones, so edits on screen leave _initialItems untouched for later
         /// customer rows. Every list is built from _initialItems in the same order. SetQty depends
         /// on this when it uses an item's position in Items to index each customer's Items.

@@ -73,6 +73,10 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
             this.CloseDialog);
 
         public ObservableRangeCollection<CycleCountPreviewRowDto> Rows { get; }
+        /// <summary>
+        /// The list the rows come from, as the passed request (bucket or sheet rule) names it.
+        /// </summary>
+        public CycleCountPreviewList List => this._request != null ? this._request.List : this._ruleRequest?.List ?? CycleCountPreviewList.None;
         public bool IsUnitList => this.List == CycleCountPreviewList.Unit
             || this.List == CycleCountPreviewList.UnitNeverCounted;
         public bool ShowRowCountColumn => this.IsUnitList;
@@ -174,6 +178,12 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                 this.LoadMoreCommand.RaiseCanExecuteChanged();
             }
         }
+
+        /// <summary>
+        /// Shows the row's item in the item quick view panel.
+        /// </summary>
+        private void OpenItem(CycleCountPreviewRowDto row)
+            => this.ItemQuickViewDetailedPanel.Show(row.ItemId);
 
         private void CloseDialog(BaseDialogContent dialog)
             => dialog?.DialogContainer.SetResult(null);

@@ -75,9 +75,17 @@ public class TransferOrderListItemViewModel : NotificationObject, IBaseListItemM
 
     public string? WarehouseTo => Model.WarehouseTo;
 
-    public decimal? FromStock => _fromStock;
+    public decimal? FromStock
+    {
+        get => _fromStock;
+        set => SetProperty(() => FromStock, ref _fromStock, value);
+    }
 
-    public decimal? ToStock => _toStock;
+    public decimal? ToStock
+    {
+        get => _toStock;
+        set => SetProperty(() => ToStock, ref _toStock, value);
+    }
     public IList<NameDto> SourceOrders => Model.SourceOrders;
     public string? ItemName => Model.ItemName;
     public long? ItemId => Model.ItemId;

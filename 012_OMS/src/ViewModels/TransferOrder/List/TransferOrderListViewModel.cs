@@ -1107,6 +1107,19 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
             }
         }
 
+        /// <summary>
+        /// Opens the quick view of the given row's transfer order; a row without an order id shows nothing.
+        /// </summary>
+        private void ShowQuickView(TransferOrderListItemViewModel item)
+        {
+            if (item?.Model?.Id is null)
+            {
+                return;
+            }
+
+            TransferOrderQuickViewPanel.Show(item.Model.Id);
+        }
+
         #endregion
 
         #region Internal Methods

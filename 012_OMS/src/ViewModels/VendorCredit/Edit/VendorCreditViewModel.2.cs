@@ -41,6 +41,30 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
         set => SetProperty(() => Expences, ref _expences, value);
     }
 
+    public WarehouseDto Warehouse
+    {
+        get => Model.Warehouse;
+        set => SetProperty(() => Warehouse, Model, value);
+    }
+
+    public OrderAddressDto OrderShippingAddress
+    {
+        get => Model.OrderShippingAddress;
+        set => SetProperty(() => OrderShippingAddress, Model, value);
+    }
+
+    public OrderAddressDto OrderBillingAddress
+    {
+        get => Model.OrderBillingAddress;
+        set => SetProperty(() => OrderBillingAddress, Model, value);
+    }
+
+    public List<OMS.Models.Shared.Dictionaries.Label.LabelDto> SelectedLabels
+    {
+        get => Model.Labels;
+        set => SetProperty(() => SelectedLabels, () => Model.Labels, Model, value);
+    }
+
 
 
 

@@ -1162,5 +1162,13 @@ namespace OMS.Remote.Services.Customer
         {
             return _httpClient.Post<ModelDeleteInfo<long>, bool>("Delete", info);
         }
+
+        /// <summary>
+        /// Loads the customer with its type and invoice address.
+        /// </summary>
+        public Task<CustomerDetailsDto> Get(long id)
+        {
+            return _httpClient.Get<object, CustomerDetailsDto>("Get", new { id });
+        }
     }
 }

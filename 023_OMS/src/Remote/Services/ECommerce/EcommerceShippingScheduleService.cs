@@ -74,6 +74,19 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<Stream> GenerateTestLabel(CarrierType carrierType) =>
             await _httpClient.GetStream(nameof(GenerateTestLabel), new { carrierType });
 
+        /// <summary>
+        /// UPS test label; with labelOnly the filter names the account and warehouse to print for,
+        /// otherwise it is null and the server chooses. The answer is the label file to open.
+        /// </summary>
+        public async Task<string> TestUPSLabel(bool labelOnly, OMS.Models.Shared.LtlSettings.UPS.EcommTrackingFilterModel filter) =>
+            await _httpClient.Post<object, string>(nameof(TestUPSLabel), new { labelOnly, filter });
+
+        /// <summary>
+        /// Test label of the carrier's shipment service; the answer is the label file to open.
+        /// </summary>
+        public async Task<string> TestLabel(CarrierType carrierType) =>
+            await _httpClient.Get<object, string>(nameof(TestLabel), new { carrierType });
+
         public async Task<bool> SaveSendToPickData(ECommerceShippingScheduleSendToPickRequestModel model) => await _httpClient.Post<ECommerceShippingScheduleSendToPickRequestModel, bool>(nameof(SaveSendToPickData), model);
 
         /// <summary>

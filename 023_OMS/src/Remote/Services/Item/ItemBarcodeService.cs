@@ -54,4 +54,15 @@ public class ItemBarcodeService
         // server can leave that record out of the uniqueness check.
         return await _httpClient.Get<object, bool>("BarcodeUnique", new { id, barcode });
     }
+
+    /// <summary>
+    /// Runs the action on the application's service of type T (e.g. BrandService or
+    /// CategoryService, which the barcode lookup also needs), taken from the container.
+    /// </summary>
+    public async Task ExecuteForSupportedServiceAsync<T>(Func<T, Task> action) where T : class
+    {
+        var service = MireDex.Common.IoC.IocContainerProvider.Instance.CurrentContainer.GetInstance<T>();
+
+        await action(service);
+    }
 }

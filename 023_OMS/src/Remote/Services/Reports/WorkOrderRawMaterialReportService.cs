@@ -38,4 +38,13 @@ public class WorkOrderRawMaterialReportService
     {
         return await _httpClient.PostStream<WorkOrderRawMaterialInventoryReportFilter>("BuildInProductionRawMaterialExcelReport", filter);
     }
+
+    /// <summary>
+    /// The PDF report of the raw materials the work orders of the filtered production line
+    /// schedule require; the caller owns the stream.
+    /// </summary>
+    public async Task<Stream> GetWorkOrderRawMaterialRequirementsPdfReport(WorkOrderRawMaterialsRequestDto request)
+    {
+        return await _httpClient.PostStream<WorkOrderRawMaterialsRequestDto>("GetWorkOrderRawMaterialRequirementsPdfReport", request);
+    }
 }

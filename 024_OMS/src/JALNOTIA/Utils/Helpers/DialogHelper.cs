@@ -77,6 +77,15 @@ namespace OMS.Utils.Helpers
             return System.Windows.MessageBox.Show(message, caption ?? string.Empty, button, image);
         }
 
+        /// <summary>
+        /// Shows the request's message with an OK button and the icon of its kind.
+        /// </summary>
+        public System.Windows.MessageBoxResult ShowMessageWindow(MessageRequest request)
+        {
+            var image = request.Type == DialogType.Information ? System.Windows.MessageBoxImage.Information : System.Windows.MessageBoxImage.None;
+            return Message(request.Message, null, System.Windows.MessageBoxButton.OK, image);
+        }
+
         public System.Windows.MessageBoxResult ShowMessage(string message)
         {
             return Message(message, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);

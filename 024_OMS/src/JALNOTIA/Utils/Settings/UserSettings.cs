@@ -33,6 +33,7 @@ namespace OMS.Utils.Settings
             public List<int> PoRequestRequestTypes { get; set; }
             public string OfferSheetExportDirectory { get; set; }
             public bool PassCodeIsSet { get; set; }
+            public Dictionary<string, string> UserDefaults { get; set; }
         }
 
         private UserSettingConfig _settings;
@@ -133,6 +134,14 @@ namespace OMS.Utils.Settings
                 OnPropertyChanged();
                 Save();
             }
+        }
+
+        /// <summary>
+        /// The user's default value stored under the key, or null when none is stored.
+        /// </summary>
+        public string GetUserDefault(string key)
+        {
+            return _settings.UserDefaults != null && _settings.UserDefaults.TryGetValue(key, out var value) ? value : null;
         }
 
         #endregion Properties

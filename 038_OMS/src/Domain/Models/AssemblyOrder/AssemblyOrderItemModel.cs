@@ -26,6 +26,11 @@ namespace OMS.Domain.Models.AssemblyOrder
 
         public long? GroupId { get; set; }
         public SellingItemModel Item { get; set; }
+        public long? ItemId => Item?.Id;
+        /// <summary>
+        /// The order's warehouse, set by the mapper when the order is loaded.
+        /// </summary>
+        public long? WarehouseId { get; set; }
         public string Description { get; set; }
 
         /// <summary>

@@ -56,6 +56,21 @@ public class AssemblyOrderModel : IdModel, IBaseOrderModel<AssemblyOrderItemMode
 
 	public NameDto Warehouse { get; set; }
 
+	/// <summary>
+	/// Actions gathered by the actions manager panel, sent with the order on save.
+	/// </summary>
+	public List<OMS.Models.Shared.ActionModel> Actions { get; set; }
+
+	/// <summary>
+	/// Count of files attached to the order, shown on the attach files button before the list loads.
+	/// </summary>
+	public int? NumberOfAttachedFiles { get; set; }
+
+	/// <summary>
+	/// True when the order lies outside the production schedule horizon.
+	/// </summary>
+	public bool OutsideScheduleHorizon { get; set; }
+
 	#region IOrderNoteSource
 
 	/// <summary>

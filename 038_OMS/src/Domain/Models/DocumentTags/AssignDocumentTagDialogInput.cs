@@ -120,5 +120,11 @@ namespace OMS.Domain.Models.DocumentTags
         /// cleared — also distinct from "not changed" together with <see cref="RequestedPickupDateChanged"/>.
         /// </summary>
         public System.DateTime? RequestedPickupDate { get; set; }
+
+        /// <summary>
+        /// Read by the bill quick view, not declared in the first commit: the colour of what was
+        /// applied, the chosen tag's colour, or the label's when the dialog chose a label only.
+        /// </summary>
+        public string TagColor => Tag?.Color ?? LabelColor;
     }
 }

@@ -216,5 +216,12 @@ namespace OMS.Domain.Models.DocumentTags
         public long? AttentionNeededReasonId { get; init; }
         public DateTime? AttentionNeededCreatedDate { get; init; }
         public string AttentionNeededUserName { get; init; }
+
+        // Read by the bill quick view under the names below, not declared in the first commit: other
+        // names of the members above.
+        public long? Id { get => BillItemId; init => BillItemId = value ?? 0; }
+        public string Name { get => ItemName; init => ItemName = value; }
+        public DateTime? CreatedDate { get => AttentionNeededCreatedDate; init => AttentionNeededCreatedDate = value; }
+        public string UserName { get => AttentionNeededUserName; init => AttentionNeededUserName = value; }
     }
 }

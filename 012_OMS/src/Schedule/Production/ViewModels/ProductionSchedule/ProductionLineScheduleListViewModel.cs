@@ -44,6 +44,8 @@ using OMS.Reports.Client.Services;
 using OMS.Reports.DataSources;
 using OMS.Server.ApiResponse.Shared;
 using DevExpress.XtraReports.UI;
+using System.IO;
+using OMS.ViewModels.Reports;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
 {
@@ -870,7 +872,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             }
             catch (Exception ex)
             {
-                await _messageDialog.ShowDialog(Messages.unableToSave_sBecause_s.Format(Messages.excel_file, ex.Message), Messages.error, false, MessageDialog.GenericButtons.Ok);
+                _messageDialog.Show(Messages.unableToSave_sBecause_s.Format(Messages.excel_file, ex.Message), Messages.error, MessageType.Error, System.Windows.MessageBoxButton.OK);
             }
             finally
             {
@@ -915,6 +917,25 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
                     HideLoading();
                 }
             }
+        }
+
+        private void ShowLoading() => Wait(true);
+
+        private void HideLoading() => Wait(false);
+
+        private void ShowSuccessInfo(string message) => _messageDialog.Show(message, MessageType.Success);
+
+        /// <summary>
+        /// File dialog filters by resource key.
+        /// </summary>
+        private static class ResourceManager
+        {
+            public static string GetString(string name) => name switch
+            {
+                "excel_file_type" => "Excel Files (*.xlsx)|*.xlsx",
+                "pdf_file_type" => "PDF Files (*.pdf)|*.pdf",
+                _ => null
+            };
         }
 
         #region Warehouses

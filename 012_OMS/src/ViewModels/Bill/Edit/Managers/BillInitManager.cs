@@ -30,6 +30,15 @@ using OMS.ViewModels.Dictionary.CustomField;
 using OMS.ViewModels.TransactionPanel;
 using Remote.Mappers;
 using Remote.Services.Orders.Bill;
+using OMS.Models.Shared.Enums.UserTask;
+using OMS.ViewModels.Core.Managers.CustomOrderData;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Models.Shared.Bill;
+using OMS.Helpers.AttachFiles;
+using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.Models.Shared.Files;
+using OMS.Domain.Enums;
 
 public class BillInitManager : BaseViewModelManager<BillViewModel>
 {

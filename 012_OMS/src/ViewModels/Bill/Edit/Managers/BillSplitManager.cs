@@ -1,5 +1,6 @@
 using MireDex.Client.Utils;
 using OMS.ViewModels.Bill.Dialogs;
+using OMS.UserControls.Bill.Dialogs;
 using OMS.ViewModels.Core.Helpers;
 
 namespace OMS.ViewModels.Bill.Edit.Managers;

@@ -51,7 +51,7 @@ public class CustomerCreditInitManager(
             // Parent and customer must be set before the first refresh, which reads them.
             transactionViewModel.ParentId = viewModel.Model.Id;
             transactionViewModel.Customer = viewModel.SelectedCustomer;
-            await viewModel.TransactionPanel.RefreshDataAsync(isFirstLoad: true);
+            await viewModel.TransactionPanel.RefreshDataAsync(initNew: true);
             // Set only after the refresh completes.
             transactionViewModel.OrderInfo.ItemName = viewModel.Model.Number;
         }

@@ -142,7 +142,7 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
 
     public DelegateCommand QuickSaveReportCommand => GetCommand<DelegateCommand>(() => QuickSaveReportCommand, QuickSaveReport);
 
-    public async Task OpenTransaction(long? id, BusinessObjectType type) => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(id, type));
+    public async Task OpenTransaction(long? id, BusinessObjectType type) => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(type, id));
 
     public override void CopyTitle(string text)
     {
@@ -261,7 +261,7 @@ public partial class InvoiceBulkPaymentQuickViewDetailedPanelViewModel : QuickVi
         RaisePropertyChanged(() => HideAttachments, false, true);
     }
 
-    private async Task OpenPayment() => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(PaymentId, BusinessObjectType.CustomerPayment));
+    private async Task OpenPayment() => await HandleOpenTransaction(() => _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerPayment, PaymentId));
 
     private void PrintReport() => PrintReportInternal(false).Forget();
 

@@ -123,7 +123,7 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                 viewModel.TransactionPanel.PageType = PageType.InvoiceEdit;
                 // The handler is attached before Initialize so the Initialized event raised during
                 // initialization is not missed.
-                viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+                viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
                 await viewModel.TransactionPanel.Initialize();
                 viewModel.TransactionPanel.CanUseUserTasks = true;
                 viewModel.OrderItems = new ObservableRangeCollection<InvoiceItemViewModel>();
@@ -280,7 +280,10 @@ namespace OMS.ViewModels.Invoice.Edit.Managers
                         Index = x.Dictionary.Index
                     }).ToList();
 
-                    viewModel.InitCustomOrderData(fields, dictionaries);
+                    // The columns go after the column the form builder settings name, as for the
+                    // invoice lines below.
+                    viewModel.InitCustomOrderData(fields, dictionaries,
+                        (_formBuilderSettingsManager.FormBuilderSettingsViewModel?.Invoice as IFormBuilderGroupParentViewModel)?.GetPutCustomFieldAfterColumnName());
 
                     model.CustomDataInfoModel = new OrderCustomDataInfoModel
                     {

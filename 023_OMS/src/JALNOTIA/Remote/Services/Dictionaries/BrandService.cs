@@ -91,5 +91,10 @@ namespace OMS.Remote.Services.Dictionaries
             // Search action and result type with the BrandsFilter overload.
             return (await _httpClient.PostList<NameFilter, BrandDto>(nameof(Search), filter.GetNameFilter())).List;
         }
+
+        public async Task<BrandDto> ByDescription(string description)
+        {
+            return await _httpClient.Get<object, BrandDto>(nameof(ByDescription), new { description });
+        }
     }
 }

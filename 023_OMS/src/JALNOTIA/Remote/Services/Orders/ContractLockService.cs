@@ -36,6 +36,13 @@ public class ContractLockService
         return await _httpClient.Get<object, InvoiceContractLockStateDto>("GetInvoiceContractLockState", new { id = invoiceId });
     }
 
+    public async Task<InvoiceContractLockStateDto> GetInvoiceState(long? warehouseId, long customerId)
+    {
+        // The invoice lock follows the customer and warehouse of the invoice, so an unsaved
+        // invoice can be checked too.
+        return await _httpClient.Get<object, InvoiceContractLockStateDto>("GetInvoiceContractLockState", new { warehouseId, customerId });
+    }
+
     public async Task<ContractLockResult> ApplyContractLock(ApplyContractLockRequest request)
     {
         return await _httpClient.Post<ApplyContractLockRequest, ContractLockResult>(nameof(ApplyContractLock), request);

@@ -431,6 +431,30 @@ namespace OMS.Remote.Services.Orders.Bill
             return result;
         }
 
+        // Called by the bill quick view under the names below, not declared in the first commit:
+        // other forms of Get, QuickSave and SaveBillNotes.
+
+        /// <summary>
+        /// Loads the bill the quick view shows; without an id there is no bill to load.
+        /// </summary>
+        public async Task<BillModel> GetQuickView(long? id)
+        {
+            return id.HasValue ? await Get(id.Value) : null;
+        }
+
+        /// <summary>
+        /// Saves the header fields the quick view edits and returns the bill id.
+        /// </summary>
+        public Task<long> CreateOrUpdate(BillModel bill) => QuickSave(bill);
+
+        /// <summary>
+        /// Saves only the notes of the bill with the given id.
+        /// </summary>
+        public Task<bool> UpdateNotes(long? id, ObservableCollection<OrderNoteModel> notes)
+        {
+            return SaveBillNotes(new TargetNoteModel { Id = id, Notes = notes });
+        }
+
         /// <summary>
         /// This is an explicit interface implementation, since several Search overloads share one
         /// filter type. The filter's search cancellation source is used when one exists, and

@@ -152,6 +152,15 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
     }
 
     /// <summary>
+    /// The attached files count as the owner record reports it (null counts as none).
+    /// </summary>
+    public int? RecordsCount
+    {
+        get => FilesCount;
+        set => FilesCount = value ?? 0;
+    }
+
+    /// <summary>
     ///     Lista de archivos asociados a los emails de la recepción
     /// </summary>
     public ObservableCollection<AttachEmailFileViewModel> EmailFiles

@@ -21,6 +21,7 @@ public enum ValidationResult
     NoErrors = Successful,
     Succeeded = Successful,
     Ok = Successful,
+    OK = Successful,
     None = 3,
 
     // Read by the code, not declared in the first commit: values continue after the highest.

@@ -61,6 +61,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
             _itemService = itemService;
             _transactionNavigationHelper = transactionNavigationHelper;
             _companySettingsProvider = companySettingsProvider;
+            Actions = CreateProductionRequestViewModel.RequestActions.Select(x => (AssemblyAction?)x).ToList();
         }
 
         #region Commands
@@ -69,6 +70,48 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
         public DelegateCommand CreateProdRequestsCommand =>
             GetCommand(() => CreateProdRequestsCommand, CreateProdRequests, CanCreateProdRequests);
+
+        /// <summary>
+        /// Creates one production request per filled row; a row without its own work order
+        /// template takes the panel's. When the server created them, the panel closes (Save), and
+        /// the parent list is refreshed.
+        /// </summary>
+        private async void CreateProdRequests()
+        {
+            var models = Items.Where(x => !x.IsEmptyItem)
+                .Select(x => new ProductionRequestModel
+                {
+                    Item = x.Model.Item,
+                    Description = x.Model.Description,
+                    Qty = x.Model.Qty,
+                    UnitOfMeasure = x.Model.UnitOfMeasure,
+                    WorkOrderTemplate = x.Model.WorkOrderTemplate ?? WorkOrderTemplate,
+                    Warehouse = x.Model.Warehouse,
+                    WarehouseFrom = x.Model.WarehouseFrom,
+                    Pallet = x.Model.Pallet,
+                    Action = x.Model.Action
+                })
+                .ToList();
+
+            IList<NameDto> created;
+            try
+            {
+                Wait(true);
+                created = await _productionRequestService.CreateRequests(models);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            if (created == null || created.Count == 0)
+            {
+                return;
+            }
+
+            await Save();
+            ParentViewModel?.RefreshData().Forget();
+        }
 
         #endregion CreateProdRequestsCommand
 
@@ -97,6 +140,23 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
         /// </summary>
         public SimpleAsyncDelegateCommand ApplyCommand => GetAsyncCommand(() => ApplyCommand, ApplyAsync,
             () => Items?.Count(x => !x.IsEmptyItem && x.Selected) > 0);
+
+        /// <summary>
+        /// Applies the panel's chosen warehouse and action to the selected rows; a choice left
+        /// empty changes nothing.
+        /// </summary>
+        private async Task ApplyAsync()
+        {
+            if (Warehouse != null)
+            {
+                TryBulkSetWarehouseTo(Warehouse);
+            }
+
+            if (Action.HasValue)
+            {
+                await TryBulkSetAction(Action.Value);
+            }
+        }
 
         #endregion ApplyCommand
 

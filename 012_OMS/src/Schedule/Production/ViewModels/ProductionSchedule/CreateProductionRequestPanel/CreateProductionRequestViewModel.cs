@@ -37,6 +37,9 @@ using OMS.Remote.Services.Schedule;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.ViewModels.Core;
 using OMS.Domain.Models.ProductionRequest;
+using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Item.Item;
+using OMS.UnitOfMeasure.Models.Enums;
 
 namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProductionRequestPanel
 {
@@ -177,7 +180,18 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 
 		public ObservableRangeCollection<OMS.UnitOfMeasure.Models.UnitOfMeasureDto> UnitOfMeasures { get => _unitOfMeasures; set { _unitOfMeasures = value; RaisePropertyChanged(() => UnitOfMeasures); } }
 
-		public OMS.UnitOfMeasure.Models.UnitOfMeasureDto SelectedUnitOfMeasure => Model.UnitOfMeasure;
+		public OMS.UnitOfMeasure.Models.UnitOfMeasureDto SelectedUnitOfMeasure
+		{
+			get => Model.UnitOfMeasure;
+			set
+			{
+				// The quantity is converted from the old unit to the new one (ConvertQtyAsync).
+				_oldUnitOfMeasure = Model.UnitOfMeasure;
+				Model.UnitOfMeasure = value;
+				RaisePropertyChanged(() => SelectedUnitOfMeasure);
+				ConvertQtyAsync(_oldUnitOfMeasure, value).Forget();
+			}
+		}
 
 		public override async Task Initialize()
 		{
@@ -415,6 +429,129 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule.CreateProduction
 				return WarehouseFrom.Id != Warehouse.Id;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Puts the item on the row: the actions it allows are offered, and the row leaves its
+		/// empty state. With setDefaultValue (a pick by the user) the default action and the item's
+		/// unit are taken and the quantity is suggested from the safety stock; rows filled by the
+		/// panel get their quantity and action from the panel instead.
+		/// </summary>
+		public async Task SetItemAsync(SellingItemModel item, bool setDefaultValue)
+		{
+			Model.Item = item;
+			Model.Description = item?.Description;
+			RaisePropertyChanged(() => SelectedItem);
+			RaisePropertyChanged(() => Description);
+
+			InitActions();
+			TrySetNotEmpty();
+
+			if (item == null)
+			{
+				return;
+			}
+
+			if (setDefaultValue)
+			{
+				InitDefaultAction();
+				Model.UnitOfMeasure = item.UnitOfMeasure;
+				RaisePropertyChanged(() => SelectedUnitOfMeasure);
+				await LoadItemSafetyStockInfo();
+			}
+		}
+
+		public void SetAction(AssemblyAction action)
+		{
+			Action = action;
+			RaisePropertyChanged(() => IsTransferOrderRequest);
+		}
+
+		/// <summary>
+		/// A row leaves its empty state once it holds an item or a quantity; the panel then adds a
+		/// new blank row and re-reads the selection.
+		/// </summary>
+		private void TrySetNotEmpty()
+		{
+			if (!_isEmptyItem || (Model.Item == null && !Model.Qty.HasValue))
+			{
+				return;
+			}
+
+			InitValidationManager();
+			ValidationManager.Enabled = DefaultValidationMode;
+			_isEmptyItem = false;
+			RaisePropertyChanged(() => IsEmptyItem);
+
+			// A row the panel is still filling is not in its list yet; the panel adds its blank
+			// rows itself then.
+			if (ParentViewModel?.Items?.Contains(this) == true)
+			{
+				ParentViewModel.CheckAddNewItem();
+				ParentViewModel.SelectionChanged();
+			}
+		}
+
+		/// <summary>
+		/// Every request action a row can take, in the order they are offered.
+		/// </summary>
+		public static IReadOnlyList<AssemblyAction> RequestActions { get; } = new[]
+		{
+			AssemblyAction.Manual,
+			AssemblyAction.SemiFast,
+			AssemblyAction.FastProduction,
+			AssemblyAction.OrderEntry,
+			AssemblyAction.FinishAssembly,
+			AssemblyAction.BillOfMaterials,
+			AssemblyAction.AssemblyTransfer,
+			AssemblyAction.AddToProductionsLine
+		};
+
+		/// <summary>
+		/// The request actions offered for the row's item: the production-line action only for the
+		/// item types the company settings name, and no purchase order requests for those types
+		/// when the settings prevent them.
+		/// </summary>
+		private void InitActions()
+		{
+			var isProductionLineItem = SelectedItem != null && ParentViewModel?.ProductionLineItemTypes?.Contains(SelectedItem.Type) == true;
+
+			var actions = RequestActions.ToList();
+
+			if (!isProductionLineItem)
+			{
+				actions.Remove(AssemblyAction.AddToProductionsLine);
+			}
+			else if (ParentViewModel?.PreventPurchaseOrderRequestForProductionLineItems == true)
+			{
+				actions.Remove(AssemblyAction.FinishAssembly);
+				actions.Remove(AssemblyAction.BillOfMaterials);
+			}
+
+			_actions = actions;
+			RaisePropertyChanged(() => Actions);
+		}
+
+		/// <summary>
+		/// Opens the item editor with the typed text; a created item is loaded as a selling item
+		/// in the unit type of the row's action and put on the row.
+		/// </summary>
+		private async void AddNewItem(string value)
+		{
+			ParentViewModel?.Wait(true);
+			ViewParams["AddNewSearch"] = value;
+			var item = _navigationExplorer.ShowItemEditDialog().GetOutputResult<ItemDto>();
+			if (item != null)
+			{
+				var sellingItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+				{
+					Ids = new List<long> { item.Id.Value },
+					UomType = Action.ConvertRequestActionToUomType()
+				});
+				await SetItemAsync(sellingItem, true);
+			}
+
+			ParentViewModel?.Wait(false);
 		}
 
         System.Int64? IIdModel.Id { get => base.Id; set => base.Id = value; }

@@ -7,5 +7,8 @@ public enum DistributeQtyType
 {
     BasedOnPercent,
     BasedOnValue,
-    Equal
+    Equal,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Percent = BasedOnPercent,
 }

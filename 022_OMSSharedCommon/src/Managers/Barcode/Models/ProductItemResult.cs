@@ -1,0 +1,19 @@
+namespace OMS.Shared.Common.Managers.Barcode.Models;
+
+/// <summary>
+/// The product the barcode lookup dialog returns for an item. Written from its caller, the item
+/// barcode editor, which copies the non-empty fields into the item; Image is the URL of the
+/// product picture.
+/// </summary>
+public class ProductItemResult
+{
+    public string Name { get; set; }
+
+    public string Description { get; set; }
+
+    public string Brand { get; set; }
+
+    public string Category { get; set; }
+
+    public string Image { get; set; }
+}

@@ -484,6 +484,22 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildSoldByVendorExcelReport", filter);
     }
 
+    /// <summary>
+    /// Writes the Excel export of the sold-by-vendor report, limited to the given columns, into target.
+    /// </summary>
+    public async Task LoadSoldByVendorAsExcel(SoldByVendorFilter filter, Stream target, params string[] columns)
+    {
+        await using (var source = await _httpClient.PostStream("LoadSoldByVendorAsExcel", new ReportFilter<SoldByVendorFilter>
+        {
+            ObjectFilter = filter,
+            ReportType = ReportExportType.Excel,
+            VisibleColumns = columns?.ToList()
+        }))
+        {
+            await source.CopyToAsync(target);
+        }
+    }
+
     // ─── TAX ──────────────────────────────────────────────────────────────────
 
     public async Task<IList<TaxReportListItemDto>> Search(TaxReportFilter filter)
@@ -1240,6 +1256,17 @@ public class ReportDataSourceService :
     public Task<Stream> BuildStoreValuationSummaryExcelReport(StoreValuationReportFilter filter)
     {
         return _httpClient.PostStream("BuildStoreValuationSummaryExcelReport", filter);
+    }
+
+    /// <summary>
+    /// The store valuation summary Excel export as bytes (the file of BuildStoreValuationSummaryExcelReport).
+    /// </summary>
+    public async Task<byte[]> ExportStoreValuationStoreSummaryReport(StoreValuationReportFilter filter)
+    {
+        await using var source = await BuildStoreValuationSummaryExcelReport(filter);
+        using var buffer = new MemoryStream();
+        await source.CopyToAsync(buffer);
+        return buffer.ToArray();
     }
 
     public async Task<IList<InventoryValuationDetailListItemDto>> Search(

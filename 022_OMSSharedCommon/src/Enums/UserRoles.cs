@@ -3143,4 +3143,12 @@ public enum UserRoles : long
     PayCustomerCredit = 1000120441,
     [Description("DP User Can Lookup Item Details")]
     DPUserCanLookupItemDetails = 1000120442,
+    [Description("User Code 9")]
+    UserCode9 = 1000120443,
+    [Description("User Code 10")]
+    UserCode10 = 1000120444,
+    [Description("User Code 10 5")]
+    UserCode10_5 = 1000120445,
+    [Description("User Code 16")]
+    UserCode16 = 1000120446,
 }

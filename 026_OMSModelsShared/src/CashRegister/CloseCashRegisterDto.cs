@@ -22,32 +22,32 @@ public class CloseCashRegisterDto : BaseDto
 
     public long CashRegisterId { get; set; }
 
-    public decimal OpeningBalance { get; set; }
+    public decimal? OpeningBalance { get; set; }
 
     /// <summary>
     /// Decimal rather than int, like the other count fields here.
     /// </summary>
-    public decimal CheckCount { get; set; }
+    public decimal? CheckCount { get; set; }
 
-    public decimal CheckAmount { get; set; }
+    public decimal? CheckAmount { get; set; }
 
-    public decimal CashAmount { get; set; }
+    public decimal? CashAmount { get; set; }
 
     public decimal TotalAmount { get; set; }
 
-    public decimal BillCount { get; set; }
+    public decimal? BillCount { get; set; }
 
-    public decimal CoinsCount { get; set; }
+    public decimal? CoinsCount { get; set; }
 
-    public decimal LeaveBills { get; set; }
+    public decimal? LeaveBills { get; set; }
 
-    public decimal LeaveCoins { get; set; }
+    public decimal? LeaveCoins { get; set; }
 
     /// <summary>
     /// Computed from LeaveCoins and LeaveBills and never stored; for example 12.50 + 200 gives
     /// 212.50.
     /// </summary>
-    public decimal TotalLeave => LeaveCoins + LeaveBills;
+    public decimal? TotalLeave => LeaveCoins + LeaveBills;
 
     public decimal Payouts { get; set; }
 
@@ -63,7 +63,7 @@ public class CloseCashRegisterDto : BaseDto
 
     public decimal OpenBalance { get; set; }
 
-    public decimal Deposit { get; set; }
+    public decimal? Deposit { get; set; }
 
     public long? ChartOfAccountId { get; set; }
 
@@ -111,4 +111,8 @@ public class CloseCashRegisterDto : BaseDto
     /// Summary flag alongside the per-check IsNotFound values.
     /// </summary>
     public bool IsCheckNotFound { get; set; }
+
+    public string BatchNumber { get; set; }
+
+    public long RegisterDayId { get; set; }
 }

@@ -1175,6 +1175,18 @@ public class NavigationManager
         control.Dispose();
     }
 
+    /// <summary>
+    /// Opens each given transaction in its own screen, by its business object type and id, in list order.
+    /// </summary>
+    public async Task EditTransaction(IList<OMS.Models.Shared.IdEntityTypeDto> transactions)
+    {
+        var transactionNavigationHelper = OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<ITransactionNavigationHelper>();
+        foreach (var transaction in transactions)
+        {
+            await transactionNavigationHelper.OpenTransaction(transaction.BusinessObjectType, transaction.Id);
+        }
+    }
+
     private void AddClosingPanel(DocumentPanel panel)
     {
         if (!_closingPanels.Contains(panel))

@@ -279,5 +279,53 @@ namespace OMS.CashRegister.Services
         {
             return (await _httpClient.PostList<NameDto, PayoutDetailsRegisterCheckDto>("LoadRefundChecksByRegisterBatchNumber", new NameDto { Id = cashRegisterId, Name = batchNumber })).List.ToList();
         }
+        public async Task<bool> IsUniqueBatchNumber(long id)
+        {
+            return await _httpClient.Get<object, bool>("IsUniqueBatchNumber", new { id });
+        }
+
+        public async Task<SequenceWithEnableDisableAndFilialPrefix> GetSequenceInfoForCloseCashRegister()
+        {
+            return await _httpClient.Get<SequenceWithEnableDisableAndFilialPrefix>("GetSequenceInfoForCloseCashRegister");
+        }
+
+        /// <summary>
+        /// Stores the batch number in the sequence and confirms it; returns the confirmed sequence
+        /// value, zero when nothing was confirmed.
+        /// </summary>
+        public async Task<long> ModifyAndConfirmBatchNumberSequence(long sequenceId, string batchNumber)
+        {
+            return await _httpClient.Post<NameDto, long>("ModifyAndConfirmBatchNumberSequence", new NameDto { Id = sequenceId, Name = batchNumber });
+        }
+
+        public async Task<bool> CancelSequenceByBatchNumber(string batchNumber)
+        {
+            return await _httpClient.Post<NameDto, bool>("CancelSequenceByBatchNumber", new NameDto { Name = batchNumber });
+        }
+
+        public async Task<long?> Add(CloseCashRegisterDto model, bool isSequenceConfirmed)
+        {
+            return await _httpClient.Post<object, long?>("Add", new { Model = model, IsSequenceConfirmed = isSequenceConfirmed });
+        }
+
+        public async Task<bool> Modify(CloseCashRegisterDto model)
+        {
+            return await _httpClient.Post<CloseCashRegisterDto, bool>("Modify", model);
+        }
+
+        public async Task<bool> UpdateStatus(long id, OMS.Models.Shared.CashRegister.Report.CloseCashRegisterStatus status)
+        {
+            return await _httpClient.Post<object, bool>("UpdateStatus", new { id, status });
+        }
+
+        public async Task<IAsyncEnumerable<CashRegisterTransactionDto>> GetCashRegisterTransactionsData(CashRegisterTransactionFilterModel filter)
+        {
+            return (await _httpClient.PostList<CashRegisterTransactionFilterModel, CashRegisterTransactionDto>("GetCashRegisterTransactionsData", filter)).List.ToAsyncEnumerable();
+        }
+
+        public async Task<bool> ArchiveCloseCashRegister(IList<long> ids, bool archive)
+        {
+            return await _httpClient.Post<object, bool>("ArchiveCloseCashRegister", new { ids, archive });
+        }
     }
 }

@@ -283,5 +283,20 @@ namespace OMS.Helpers.Excel
 
             return false;
         }
+
+        public Task<Stream> OpenFromFile(string fileName)
+        {
+            return Task.FromResult<Stream>(File.OpenRead(fileName));
+        }
+
+        public async Task SaveToFileAndOpen(Stream stream, string fileName)
+        {
+            await using (var fileStream = new FileStream(fileName, FileMode.Create))
+            {
+                await stream.CopyToAsync(fileStream);
+            }
+
+            OMS.Utils.Helpers.FileHelperEx.OpenFile(fileName);
+        }
     }
 }

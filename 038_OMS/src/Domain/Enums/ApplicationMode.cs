@@ -14,4 +14,5 @@ public enum ApplicationMode
     Client = Default,
     POS = PointOfSale,
     PosSystem = PointOfSale,
+    Retail = PointOfSale,
 }

@@ -6,5 +6,9 @@ namespace OMS.Domain.Enums;
 public enum CloseCashRegisterCoinDetailType
 {
     BillDetails,
-    CoinDetails
+    CoinDetails,
+
+    // Read by the code under other names: the same breakdowns.
+    Bill = BillDetails,
+    Coin = CoinDetails,
 }

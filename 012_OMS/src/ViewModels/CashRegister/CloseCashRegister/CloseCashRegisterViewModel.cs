@@ -21,6 +21,7 @@ using OMS.Navigation;
 using OMS.Remote.Services.ChartOfAccount;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
+using OMS.Utils.Exceptions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Attributes;
@@ -251,13 +252,13 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
 
         // A batch number string takes precedence. The register day model is read only when no
         // string is supplied.
-        if (ViewParams.HasValue<string>(nameof(InputParameter)))
+        if (ViewParams.HasValue<string>("InputParameter"))
         {
-            _initBatchNumber = ViewParams.Get<string>(nameof(InputParameter));
+            _initBatchNumber = ViewParams.Get<string>("InputParameter");
         }
-        else if (ViewParams.HasValue<EndOfRegisterDayModel>(nameof(InputParameter)))
+        else if (ViewParams.HasValue<EndOfRegisterDayModel>("InputParameter"))
         {
-            EndOfRegisterDayModel = ViewParams.Get<EndOfRegisterDayModel>(nameof(InputParameter));
+            EndOfRegisterDayModel = ViewParams.Get<EndOfRegisterDayModel>("InputParameter");
         }
     }
     
@@ -374,7 +375,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
             // so it shows the current state, and then throws.
             if (!await _cashRegisterService.IsUniqueBatchNumber((long)base.Id))
             {
-                Messenger.Send(CashRegisterMessages.ClosedCashRegisterListReload, this);
+                Messenger.Send(EventMessageTypes.ClosedCashRegisterListReload, this);
                 throw new DuplicateBatchNumberException("CloseCashRegisterBatchNumberExist");
             }
         }
@@ -398,11 +399,11 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
             base.Id = await _cashRegisterService.Add(base.Model, num != 0);
             Model.Id = base.Id;
         }
-        Messenger.Send(CashRegisterMessages.ClosedCashRegisterListReload, this);
+        Messenger.Send(EventMessageTypes.ClosedCashRegisterListReload, this);
         // Printing happens only when completing, never for a counted-only save.
         if (PrintReport && status == CloseCashRegisterStatus.Completed)
         {
-            _reportsPrintService.PrintCloseCashRegisterReport((long)base.Id);
+            _reportsPrintService.PrintCloseCashRegisterReceiptReport(window, Model);
         }
         await _cashRegisterService.UpdateStatus((long)base.Id, status);
         // Only users with this role archive automatically. A closing is archived only when the
@@ -435,7 +436,7 @@ public class CloseCashRegisterViewModel : EditViewModel<CloseCashRegisterDto>
         // Anything other than an explicit true, including null, counts as not confirmed. The
         // reserved batch number is then cancelled, even though the record itself was already
         // saved.
-        if (window.WindowResult != true)
+        if (window.DialogResult != true)
         {
             await _cashRegisterService.CancelSequenceByBatchNumber(base.Model.BatchNumber);
             result = false;

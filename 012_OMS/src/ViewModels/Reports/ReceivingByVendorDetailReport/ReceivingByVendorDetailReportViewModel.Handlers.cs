@@ -15,7 +15,7 @@ namespace OMS.ViewModels.Reports.ReceivingByVendorDetailReport
         {
             IEnumerable<ReceivingByVendorDetailReportItemViewModel> selectedOrders = Items.Where(x => x.Selected && x.Id.HasValue);
 
-            _navigationManager.EditTransaction(selectedOrders.Select(x => new IdEntityTypeDto{Id = x.Id.Value, BusinessObjectType = x.OrderType}).ToList());
+            NavigationManager.EditTransaction(selectedOrders.Select(x => new IdEntityTypeDto{Id = x.Id.Value, BusinessObjectType = x.OrderType}).ToList());
         }
     }
 }

@@ -4,6 +4,7 @@ using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Reports.Inventory;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
@@ -294,7 +295,7 @@ public class StoreValuationSummaryReportViewModel :
         };
 
         // Null means the user cancelled, so nothing is fetched from the server.
-        var stream = await _dialogHelper.ShowWindowsSaveFileDialog(saveFile, OMS.Resources.Translations.Platform.FileTypeExcel);
+        var stream = await _dialogHelper.ShowWindowsSaveFileDialog(saveFile, OMS.Resources.Dictionary.ExcelFiles);
 
         if (stream == null)
         {

@@ -1450,11 +1450,11 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     {
                         // Unconfirmed statuses go to a confirmation dialog; any status other than
                         // these and Confirmed raises no message.
-                        Messenger?.TriggerAsync(EventMessageTypes.UnConfirmedMessageDialog, 0, receiptModel);
+                        Messenger?.Send(EventMessageTypes.UnConfirmedMessageDialog, receiptModel);
                     }
                     else if (receiptModel.Status == ItemReceiptStatus.Confirmed)
                     {
-                        Messenger?.TriggerAsync(EventMessageTypes.ItemReceiptCreated, 0, receiptModel);
+                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, receiptModel);
                     }
 
                     return;
@@ -1483,12 +1483,12 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                         || receiptModelMultipleStores.Status == ItemReceiptStatus.UnConfirmedPurchaseOrders
                         || receiptModelMultipleStores.Status == ItemReceiptStatus.UnConfirmedWorkOrders)
                     {
-                        Messenger?.TriggerAsync(EventMessageTypes.UnConfirmedMessageDialog, 0,
+                        Messenger?.Send(EventMessageTypes.UnConfirmedMessageDialog,
                             receiptModelMultipleStores);
                     }
                     else if (receiptModelMultipleStores.Status == ItemReceiptStatus.Confirmed)
                     {
-                        Messenger?.TriggerAsync(EventMessageTypes.ItemReceiptCreated, 0, receiptModelMultipleStores);
+                        Messenger?.Send(EventMessageTypes.ItemReceiptCreated, receiptModelMultipleStores);
                     }
 
                     return;
@@ -1536,7 +1536,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                     _messageDialog.Show(Dictionary.m_CanNotCreateReceiptSelectedTransf);
                     return;
                 }
-                Messenger?.TriggerAsync(EventMessageTypes.ItemReceiptCreated, 0, model);
+                Messenger?.Send(EventMessageTypes.ItemReceiptCreated, model);
             }
             else
             {
@@ -1566,7 +1566,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
 
                 // This path triggers synchronously, while the other receipt paths trigger
                 // asynchronously.
-                Messenger.Trigger(EventMessageTypes.ItemReceiptCreated, 0, result);
+                Messenger.Send(EventMessageTypes.ItemReceiptCreated, result);
             }
         }
 

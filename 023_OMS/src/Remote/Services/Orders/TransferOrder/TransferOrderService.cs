@@ -411,6 +411,38 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     public async Task<long?> CopyTransferOrder(long id)
         => await _httpClient.Post<IdModel, long?>(nameof(CopyTransferOrder), new IdModel(id));
 
+    /// <summary>
+    /// Generate the transfer order list Excel file
+    /// </summary>
+    /// <param name="filter">Transfer filter</param>
+    /// <returns>Excel file stream</returns>
+    public async Task<Stream> GenerateExcel(TransferFilter filter)
+        => await _httpClient.PostStream(nameof(GenerateExcel), filter);
+
+    /// <summary>
+    /// Parse a transfer order Excel file
+    /// </summary>
+    /// <param name="stream">Excel file stream</param>
+    /// <returns>Rows read and parse errors</returns>
+    public async Task<TransferOrderExcelResult> ParseExcelFile(Stream stream)
+        => await _httpClient.PostMultipartAsync<object, TransferOrderExcelResult>(nameof(ParseExcelFile), null, "model", stream);
+
+    /// <summary>
+    /// Second stage of the Excel import: create the new objects the parsed rows need
+    /// </summary>
+    /// <param name="items">Parsed rows</param>
+    /// <returns>Rows and errors</returns>
+    public async Task<TransferOrderExcelResult> CreateNewObjects(IList<TransferOrderItemInfo> items)
+        => await _httpClient.Post<IList<TransferOrderItemInfo>, TransferOrderExcelResult>(nameof(CreateNewObjects), items);
+
+    /// <summary>
+    /// Create transfer order from Excel file rows
+    /// </summary>
+    /// <param name="items">Rows</param>
+    /// <returns>Transfer order Id</returns>
+    public async Task<long> CreateByExcelFile(IList<TransferOrderItemInfo> items)
+        => await _httpClient.Post<IList<TransferOrderItemInfo>, long>(nameof(CreateByExcelFile), items);
+
 
     /// <summary>
     /// Open transfer counter

@@ -70,5 +70,13 @@ public class TransferRequestService
         return result.List.ToList();
     }
 
+    /// <summary>
+    /// Create purchase order requests from transfer requests
+    /// </summary>
+    /// <param name="models">Purchase order requests to create</param>
+    /// <returns>Created purchase order request Ids</returns>
+    public async Task<IList<long>> CreatePoRequestFromTransferOrder(IList<OMS.Models.Shared.PurchaseOrder.CreatePurchaseOrderRequestDto> models)
+        => await _httpClient.Post<IList<OMS.Models.Shared.PurchaseOrder.CreatePurchaseOrderRequestDto>, IList<long>>(nameof(CreatePoRequestFromTransferOrder), models);
+
     #endregion
 }

@@ -54,4 +54,14 @@ public interface IExcelHelper : IExcelBaseHelper
         IList<DynamicDictionaryInfoDto> dynamicDictionaries = null,
         string warningMassage = null
     ) where TResult : class, new();
+
+    /// <summary>
+    /// Opens the file at the given path for reading; the caller disposes the stream.
+    /// </summary>
+    Task<Stream> OpenFromFile(string fileName);
+
+    /// <summary>
+    /// Writes the stream to the given file, replacing it, and opens the saved file.
+    /// </summary>
+    Task SaveToFileAndOpen(Stream stream, string fileName);
 }

@@ -425,4 +425,6 @@ public enum EventMessageTypes
     OrderApprovedByCustomer = 569,
     FilterPo = 570,
     EstimateRejected = 571,
+    AppModeChange = 572,
+    ClosedCashRegisterListReload = 573,
 }

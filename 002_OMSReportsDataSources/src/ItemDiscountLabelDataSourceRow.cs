@@ -27,5 +27,32 @@ namespace OMS.Reports.DataSources
 
         [HighlightedMember]
         public bool HasDiscount { get; set; }
+
+        [HighlightedMember]
+        public int Count { get; set; }
+
+        [HighlightedMember]
+        public decimal Amount { get; set; }
+
+        [HighlightedMember]
+        public string Note { get; set; }
+
+        /// <summary>
+        /// Set when the same item was listed twice; the Propose* fields then carry the item as found in the search.
+        /// </summary>
+        [HighlightedMember]
+        public bool ProposeItem { get; set; }
+
+        [HighlightedMember]
+        public string ProposeItemBarcode { get; set; }
+
+        [HighlightedMember]
+        public string ProposeItemName { get; set; }
+
+        [HighlightedMember]
+        public string ProposeItemDescription { get; set; }
+
+        [HighlightedMember]
+        public decimal ProposeItemAmount { get; set; }
     }
 }

@@ -1519,5 +1519,22 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("v_selectAtLeastOneLockTypeForTheLock", resourceCulture);
             }
         }
+
+        public static string DocumentAmountExceedsChecksErrorMessage {
+            get {
+                return ResourceManager.GetString("DocumentAmountExceedsChecksErrorMessage", resourceCulture);
+            }
+        }
+
+        public static string DocumentAmountExceedsChargeTotalAmount {
+            get {
+                return ResourceManager.GetString("DocumentAmountExceedsChargeTotalAmount", resourceCulture);
+            }
+        }
+        public static string T_Product {
+            get {
+                return ResourceManager.GetString("T_Product", resourceCulture);
+            }
+        }
     }
 }

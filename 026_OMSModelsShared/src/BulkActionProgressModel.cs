@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using OMS.Shared.Common.Enums;
 
 namespace OMS.Models.Shared
@@ -24,5 +25,13 @@ namespace OMS.Models.Shared
         public string ResultJson { get; set; }
         public DateTime? UpdateDate { get; set; }
         public DateTime? CreateDate { get; set; }
+
+        /// <summary>Ids of the orders the action skipped.</summary>
+        public IList<long> SkippedOrders { get; set; }
+
+        public bool Canceled => Status == BulkBackgroundActionStatus.Cancelled;
+
+        /// <summary>The action has finished, either completed or cancelled.</summary>
+        public bool Ended => IsCompleted || Canceled;
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Shared.Common.Enums.SaleOrder;
 
 namespace OMS.Models.Shared
 
@@ -27,5 +29,11 @@ namespace OMS.Models.Shared
         public IList<long> TransferOrderIds { get; set; }
         public IList<long> TransferOrderItemIds { get; set; }
         public long? PickOrderId { get; set; }
+
+        /// <summary>When set, only lines in these statuses are loaded.</summary>
+        public IList<SaleOrderItemStatus> Statuses { get; set; }
+
+        /// <summary>Line statuses to store, read by the bulk status update.</summary>
+        public IList<UpdateSaleOrderItemStatusModel> ItemInfos { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace MireDex.Client.Utils
     {
         public const string InputParameter = "InputParameter";
         public const string InputModel = "InputModel";
+        public const string Permissions = "Permissions";
 
         public ViewParams()
         {

@@ -242,6 +242,11 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildExcelResultAfterImportReport", model);
     }
 
+    public async Task<System.Data.DataTable> ExportCustomerTransactionsToDataTable(OMS.Domain.Models.Filter.CustomerTransactionFilterModel filter)
+    {
+        return await _httpClient.Post<OMS.Domain.Models.Filter.CustomerTransactionFilterModel, System.Data.DataTable>("ExportCustomerTransactionsToDataTable", filter);
+    }
+
     // The caller's filter is changed in place. The UTC offsets are written back onto it before it
     // is posted, and they stay on it afterwards.
     public async Task<IList<CustomerStatementsDataSourceRow>> BuildCustomerStatementsDataSources(CreateCustomerStatementModel filter)

@@ -120,5 +120,7 @@ namespace OMS.UnitOfMeasure.Models.Enums
         // Read by the code under another name: Pos is the point of sale.
         Pos = PointOfSale,
         CustomerReturn = CustomerCredit,
+        [Description("Catalog Item")]
+        CatalogItem = 79,
     }
 }

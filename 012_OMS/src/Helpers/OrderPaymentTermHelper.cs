@@ -29,7 +29,7 @@ namespace OMS.Helpers
             return Complete(model, orderPaymentTermSettings);
         }
 
-        public static OrderPaymentTermInfoModel CalculateInfo(IList<IOrderPaymentTermViewModel> orders, decimal total, decimal totalApplied, IPaymentPanelViewModel paymentPanel, TransactionOrderPaymentTermSettingsViewModel orderPaymentTermSettings = null)
+        public static OrderPaymentTermInfoModel CalculateInfo(IList<IOrderPaymentTermViewModel> orders, decimal total, decimal totalApplied, IPaymentPanelViewModel paymentPanel = null, TransactionOrderPaymentTermSettingsViewModel orderPaymentTermSettings = null)
         {
             OrderPaymentTermInfoModel model;
             // Without orders the split is derived from the total; with orders the per-order
@@ -61,6 +61,17 @@ namespace OMS.Helpers
                 }
             }
             return Complete(model, orderPaymentTermSettings);
+        }
+
+        /// <summary>
+        /// Fills the totals of the deposit and shipping parts: the order total and what is still
+        /// due on it.
+        /// </summary>
+        private static OrderPaymentTermInfoModel Complete(OrderPaymentTermInfoModel model, TransactionOrderPaymentTermSettingsViewModel orderPaymentTermSettings)
+        {
+            model.Total = model.DepositAmount.GetValueOrDefault() + model.ShippingAmount;
+            model.AmountDue = model.DepositDue.GetValueOrDefault() + model.ShippingAmountDue;
+            return model;
         }
 
         /// <summary>

@@ -3306,6 +3306,14 @@ namespace OMS.Navigation
             });
         }
 
+        public View.Core.Models.DialogResult BulkSplitPickOrderDialog()
+        {
+            return NavigationManager.ShowDialogContainer<BulkSplitPickOrderDialogControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Bulk Split"
+            });
+        }
+
         public void BulkPickAndShipPickOrdersDialog(string title)
         {
             NavigationManager.ShowDialogContainer<BulkPickAndShipPickOrdersDialogControl>(new View.Core.Models.OpenDialogSettings

@@ -187,6 +187,21 @@ namespace OMS.ViewModels
             dialog?.DialogContainer.SetResult(result);
         }
 
+        /// <summary>
+        /// Takes the orders held back only by their hold off hold, then closes with the selected
+        /// print types like Save, so the caller ships and prints them.
+        /// </summary>
+        private async Task ShipAnyway(BaseDialogContent dialog)
+        {
+            var onHoldIds = NotShippedOnHoldOrders?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList() ?? new List<long>();
+            if (onHoldIds.Count > 0)
+            {
+                await _shipOrderService.ToggleHoldOrder(onHoldIds);
+            }
+
+            SaveDialog(dialog);
+        }
+
         private void OpenOrder(INameModel model)
         {
             // Rows without an Id cannot be opened, so the click is ignored.

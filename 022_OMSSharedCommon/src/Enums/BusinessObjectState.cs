@@ -15,4 +15,6 @@ public enum BusinessObjectState
     Quote = 5,
     SalesOrder = 6,
     Edit = 7,
+    Closed = 8,
+    Planning = 9,
 }

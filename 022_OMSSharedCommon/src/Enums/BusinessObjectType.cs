@@ -1135,6 +1135,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Update Shipping Address")]
         UpdateShippingAddress = 838,
         SHIP_ORDER_LINE = ShipOrderItem,
+        LISTING = ChannelListing,
         AdjustmentJournal = InventoryAdjustmentJournal,
+        [Description("Quoting")]
+        Quoting = 839,
     }
 }

@@ -29,5 +29,9 @@ namespace OMS.Shared.Common.Enums
         [Description("Override Payment Verification")]
         OverridePaymentVerification = 9,
         Hold = OnHold,
+        [Description("Approved")]
+        Approved = 10,
+        [Description("Requested")]
+        Requested = 11,
     }
 }

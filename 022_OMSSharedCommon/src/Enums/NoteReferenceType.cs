@@ -96,4 +96,6 @@ public enum NoteReferenceType
     InternalOrder = 58,
     [Description("Order Line")]
     OrderLine = 59,
+    [Description("External")]
+    External = 60,
 }

@@ -53,5 +53,11 @@ namespace OMS.Shared.Common.Enums
         [Description("Shipping")]
         Shipping = 16384,
         ManuallyRequested = ManualHold,
+        [Description("Manual")]
+        Manual = 32768,
+        [Description("Other")]
+        Other = 65536,
+        [Description("Staging")]
+        Staging = 131072,
     }
 }

@@ -47,4 +47,8 @@ public enum OrderItemGroupMode
     Simple = 18,
     [Description("Separated")]
     Separated = 19,
+    [Description("Assembly")]
+    Assembly = 20,
+    [Description("Mandatory")]
+    Mandatory = 21,
 }

@@ -40,4 +40,6 @@ public enum OrderListViewItemsPageType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Transfer")]
     Transfer = 11,
+    [Description("Sale Order List")]
+    SaleOrderList = 12,
 }

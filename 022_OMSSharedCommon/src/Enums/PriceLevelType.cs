@@ -175,5 +175,14 @@ namespace OMS.Shared.Common.Enums
         Pending = 84,
         [Description("Base")]
         Base = 85,
+        LevelA = PriceLevelA,
+        LevelB = PriceLevelB,
+        LevelC = PriceLevelC,
+        [Description("List")]
+        List = 86,
+        [Description("Price 1")]
+        Price1 = 87,
+        [Description("Price 2")]
+        Price2 = 88,
     }
 }

@@ -60,5 +60,8 @@ namespace OMS.Shared.Common.Enums
         CreditCardMasterCard = MasterCard,
         CreditCardAmericanExpress = AmericanExpress,
         CreditCardDiscover = Discover,
+        [Description("Check Or Cash")]
+        CheckOrCash = 24,
+        Other = OtherPayment,
     }
 }

@@ -32,5 +32,11 @@ namespace OMS.Shared.Common.Enums
         [Description("On Print Order Money Result")]
         OnPrintOrderMoneyResult = 6,
         DEPOSIT = Deposit,
+        [Description("Account Due")]
+        AccountDue = 7,
+        [Description("Credit Hold")]
+        CreditHold = 8,
+        [Description("Excess Deposit")]
+        ExcessDeposit = 9,
     }
 }

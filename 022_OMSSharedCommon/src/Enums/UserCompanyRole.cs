@@ -33,5 +33,11 @@ namespace OMS.Shared.Common.Enums
         Manager = 64,
         [Description("Purchasing Agent")]
         PurchasingAgent = 128,
+        PickOrderPicker = Picker,
+        PickOrderChecker = Checker,
+        [Description("Quality Control")]
+        QualityControl = 256,
+        [Description("Warehouse")]
+        Warehouse = 512,
     }
 }

@@ -3151,4 +3151,54 @@ public enum UserRoles : long
     UserCode10_5 = 1000120445,
     [Description("User Code 16")]
     UserCode16 = 1000120446,
+    [Description("Can Close All Registers")]
+    CanCloseAllRegisters = 1000120447,
+    [Description("Warehouse Assistant")]
+    WarehouseAssistant = 1000120448,
+    [Description("Do Not Verify On Account Payments")]
+    DoNotVerifyOnAccountPayments = 1000120449,
+    [Description("Allow On Account Payments")]
+    AllowOnAccountPayments = 1000120450,
+    [Description("Customer Deposit Allow Choosing Deposit Receiver")]
+    CustomerDepositAllowChoosingDepositReceiver = 1000120451,
+    [Description("Admin Override")]
+    AdminOverride = 1000120452,
+    [Description("Can Check Inventory")]
+    CanCheckInventory = 1000120453,
+    [Description("Can View All Employees SO")]
+    CanViewAllEmployeesSO = 1000120454,
+    [Description("Can View Department SO")]
+    CanViewDepartmentSO = 1000120455,
+    [Description("Can View Draft SO Tab")]
+    CanViewDraftSOTab = 1000120456,
+    [Description("Can View Sale Order SOIP Tab")]
+    CanViewSaleOrderSOIPTab = 1000120457,
+    [Description("Cashier Payment Control")]
+    CashierPaymentControl = 1000120458,
+    [Description("Exclude Ecommerce Channel")]
+    ExcludeEcommerceChannel = 1000120459,
+    [Description("Sale Order Owner Manager Collaborator")]
+    SaleOrderOwnerManagerCollaborator = 1000120460,
+    [Description("Security Sale Order Hold New And Recalled Orders")]
+    SecuritySaleOrderHoldNewAndRecalledOrders = 1000120461,
+    [Description("Use Sale Order Cost Item Quick View")]
+    UseSaleOrderCostItemQuickView = 1000120462,
+    [Description("User Has Discount Permission")]
+    UserHasDiscountPermission = 1000120463,
+    [Description("Warehouse")]
+    Warehouse = 1000120464,
+    [Description("Warehouse Member")]
+    WarehouseMember = 1000120465,
+    [Description("Invoices All")]
+    InvoicesAll = 1000120466,
+    [Description("Misc User")]
+    MiscUser = 1000120467,
+    [Description("Regular User")]
+    RegularUser = 1000120468,
+    [Description("General Edit")]
+    GeneralEdit = 1000120469,
+    [Description("Central Salesman")]
+    CentralSalesman = 1000120470,
+    [Description("Hold Order User")]
+    HoldOrderUser = 1000120471,
 }

@@ -30,4 +30,6 @@ public enum UserType
     SuperAdmin = 109,
     [Description("Store")]
     Store = 110,
+    [Description("User")]
+    User = 111,
 }

@@ -106,4 +106,10 @@ public enum ModuleType
     SaleOrder = 51,
     [Description("Measurements")]
     Measurements = 52,
+    [Description("Slt")]
+    Slt = 53,
+    [Description("Channel")]
+    Channel = 54,
+    [Description("Deposit Due")]
+    DepositDue = 55,
 }

@@ -15,4 +15,7 @@ public enum ApplyCustomerPriceType
     // Read by the code, not declared in the first commit: values continue after the highest.
     ByMargin = 4,
     ByMarkup = 5,
+    LastPurchasePrice = 6,
+    Margin = 7,
+    Markup = 8,
 }

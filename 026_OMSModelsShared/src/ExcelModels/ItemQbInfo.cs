@@ -154,4 +154,11 @@ public class ItemQbInfo : IUnitOfMeasured, ICustomColumnsInfoModel
     public IList<CustomFieldValueModel> CustomFields { get; set; } = [];
 
     public IList<CustomDictionaryItemDto> CustomDictionaries { get; set; } = [];
+
+    // Read by the QB upload panel under the names of its spreadsheet columns ("Name", "Brand",
+    // "Category", "Item Class"); the parser stores them in the properties above.
+    public string Name => ItemName;
+    public string Brand => BrandNames;
+    public string Category => CategoryNames;
+    public string ItemClass => ItemClassNames;
 }

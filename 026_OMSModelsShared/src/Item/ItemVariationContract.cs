@@ -27,5 +27,8 @@ namespace OMS.Models.Shared.Item
         /// CustomDictionaries lists.
         /// </summary>
         public string CustomsJson { get; set; }
+
+        /// <summary>Stored file id of the variation's image; null when it has none.</summary>
+        public long? ImageId { get; set; }
 	}
 }

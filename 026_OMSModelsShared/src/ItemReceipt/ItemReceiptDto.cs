@@ -194,6 +194,12 @@ namespace OMS.Models.Shared.ItemReceipt
         public bool IsDeleted { get; set; }
 
         public bool HasSignature { get; set; }
+
+        /// <summary>
+        /// The container load orders this receipt was created from; a null entry marks a load the
+        /// receipt could not be created for.
+        /// </summary>
+        public IList<long?> ContainerLoadOrderIds { get; set; }
         public override string ToString()
         {
             return Number;

@@ -18,6 +18,8 @@ public class PaymentPartDto
 
     public CreditCardTypes CardType { get; set; }
 
+    public long? CreditCardId { get; set; }
+
     public decimal? Amount { get; set; }
 
     public decimal? RefundedAmount { get; set; }

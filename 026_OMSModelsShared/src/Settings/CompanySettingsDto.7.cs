@@ -355,5 +355,45 @@ namespace OMS.Models.Shared.Settings
         /// </summary>
         [Description("Maximum items generated from one Item Master Setting at once")]
         public int ItemGenerationMaxItems { get; set; }
+
+        // Read by the point of sale, not declared in the first commit.
+        [Description("Auto Setup Show Choose Register")]
+        public bool? AutoSetupShowChooseRegister { get; set; }
+
+        [Description("Check Count Open Orders On Entry To Pos")]
+        public bool? CheckCountOpenOrdersOnEntryToPos { get; set; }
+
+        [Description("Co Number Title")]
+        public string CoNumberTitle { get; set; }
+
+        [Description("Default Tax Rate Id")]
+        public long? DefaultTaxRateId { get; set; }
+
+        [Description("Enable Kiosk")]
+        public bool? EnableKiosk { get; set; }
+
+        [Description("Hide Information Page On Point Of Sale")]
+        public bool? HideInformationPageOnPointOfSale { get; set; }
+
+        [Description("Hide Menu On Point Of Sale")]
+        public bool? HideMenuOnPointOfSale { get; set; }
+
+        [Description("Is Use Customer")]
+        public bool IsUseCustomer { get; set; }
+
+        [Description("Is Use Warehouse")]
+        public bool IsUseWarehouse { get; set; }
+
+        [Description("Number Of Labels To Print For Order")]
+        public int? NumberOfLabelsToPrintForOrder { get; set; }
+
+        [Description("POS Include Sale Return To Total")]
+        public bool POSIncludeSaleReturnToTotal { get; set; }
+
+        [Description("POS Price Category Id")]
+        public long? POSPriceCategoryId { get; set; }
+
+        [Description("User For Register Ware House")]
+        public int? UserForRegisterWareHouse { get; set; }
     }
 }

@@ -841,4 +841,8 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Sale Module Order Email Sender User")]
     public long? SaleModuleOrderEmailSenderUserId { get; set; }
+
+    // Read by the container load quick view (default of the print-currency choice), not declared in the first commit.
+    [Description("Print Currency")]
+    public bool PrintCurrency { get; set; }
 }

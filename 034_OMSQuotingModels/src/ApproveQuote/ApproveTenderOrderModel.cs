@@ -38,6 +38,8 @@ namespace OMS.Quoting.Models.ApproveQuote
         ApproveAndCreateQuote = 9,
         [Description("Quote Selected For Order")]
         QuoteSelectedForOrder = 10,
+        [Description("New Sales Order")]
+        NewSalesOrder = 11,
     }
 
     /// <summary>

@@ -25,5 +25,9 @@ namespace OMS.Quoting.Models.Enums
         RequestQuote = 4,
         [Description("Mill Price")]
         MillPrice = 5,
+        [Description("Preorder")]
+        Preorder = 6,
+        [Description("Quote Request")]
+        QuoteRequest = 7,
     }
 }

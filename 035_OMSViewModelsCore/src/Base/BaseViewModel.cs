@@ -105,6 +105,16 @@ namespace OMS.ViewModels.Core.Base
             set => this.SetProperty(() => IsDataLoading, ref _isDataLoading, value);
         }
 
+        /// <summary>
+        /// Another name of the loading state read and set by screens: the same flag as
+        /// IsDataLoading, set through Wait.
+        /// </summary>
+        public bool IsBusy
+        {
+            get => _isDataLoading;
+            set => Wait(value);
+        }
+
         public string LoadingMessage
         {
             get => _loadingMessage;

@@ -77,6 +77,18 @@ public class EditViewModel : ValidationViewModel
         return RefreshData();
     }
 
+    /// <summary>
+    /// Puts the given values into the view parameters and reloads the screen from them, e.g. the
+    /// new Id after a create, so the screen goes on in edit mode for the stored record.
+    /// </summary>
+    protected Task DrillDown(params KeyValuePair<string, object>[] items)
+    {
+        foreach (var item in items)
+            ViewParams.AddOrReplace(item.Key, item.Value);
+        InitViewParams();
+        return RefreshData();
+    }
+
     public async Task ReInit() =>
         await ReInitInternal();
 
@@ -103,6 +115,11 @@ public class EditViewModel<T>(IValidationManager validationManager,
     private T? _model;
 
     public readonly FastSmartWeakEvent<EventHandler<EventArgs>> ModelLoaded = new();
+
+    /// <summary>
+    /// What the opener handed in under the "NavigationData" view parameter; null when nothing was.
+    /// </summary>
+    public NavigationData? NavigationData => ViewParams?.Get<NavigationData>(nameof(NavigationData));
 
     public T? Model
     {

@@ -130,6 +130,18 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(message, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
 
+        /// <summary>
+        /// Asks the delete confirmation for one item, or (viewMany) for the selected records with their count;
+        /// true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowQuestionConfirmDialog(bool viewMany = false, int count = 1)
+        {
+            var message = viewMany
+                ? $"{OMS.Resources.Dictionary.m_AreYouSureToDeleteSelectedRecords} ({count})"
+                : OMS.Resources.Dictionary.YouSureToDelete;
+            return System.Threading.Tasks.Task.FromResult(Show(message, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
+        }
+
         public System.Threading.Tasks.Task ShowErrorMessage(string message)
         {
             Show(message, MessageType.Error);

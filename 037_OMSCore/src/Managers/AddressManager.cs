@@ -163,7 +163,7 @@ namespace OMS.Core.Managers
         /// Stops at the first rule that fails. GetValidationErrorsAddress checks the same rules in
         /// the same order. With no rules, every address passes.
         /// </summary>
-        public bool ValidateAddress(AddressValidationSettingsRuleDto rules, OrderAddressDto address, bool hideCustomerNameSetting, bool contactCardRequired)
+        public bool ValidateAddress(AddressValidationSettingsRuleDto rules, OrderAddressDto address, bool hideCustomerNameSetting = false, bool contactCardRequired = false)
         {
             if (rules == null)
             {

@@ -671,6 +671,17 @@ public class LabelPrintProvider
         return true;
     }
 
+    /// <summary>
+    /// Prints the pallet label of each pallet in turn (see PrintPalletLabelAsync).
+    /// </summary>
+    public async Task PrintLabelPallet(IEnumerable<long?> palletIds)
+    {
+        foreach (var palletId in palletIds)
+        {
+            await PrintPalletLabelAsync(palletId);
+        }
+    }
+
     public async Task<bool> PrintPalletLabelAsync(long? palletId, int? copies = null)
     {
         if (!palletId.HasValue)

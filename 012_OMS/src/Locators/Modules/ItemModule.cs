@@ -49,5 +49,9 @@ public class ItemModule : IIocModule
         container.Register<ItemSubstitutedItemMapper>();
         container.Register<ArchiveItemToNewItemMapper>();
         container.Register<IArchiveItemManager, ArchiveItemManager>();
+        // Item editor: company master settings for non-inventory items and the broker its
+        // settings-edited messages are registered with (one broker for the whole program).
+        container.Register<OMS.Remote.Services.CompanyMasterSettingsService>();
+        container.RegisterSingleton<OMS.Utils.MessageBroker>();
     }
 }

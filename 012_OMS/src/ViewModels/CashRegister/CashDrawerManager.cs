@@ -17,6 +17,11 @@ namespace OMS.ViewModels.CashRegister
         private readonly MessageDialog _messageDialog;
         private readonly ViewParams _viewParams;
 
+        /// <summary>
+        /// Reported when the state of the register changes; the value tells whether it is open.
+        /// </summary>
+        public event EventHandler<bool>? RegisterStateChanged;
+
         public CashDrawerManager(NavigationExplorer navigationExplorer,
             PrinterSettingManager printerSettingManager,
             MessageDialog messageDialog,

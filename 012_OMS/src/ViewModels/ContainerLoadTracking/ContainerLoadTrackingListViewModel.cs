@@ -852,13 +852,13 @@ namespace OMS.ViewModels.ContainerLoadTracking
       // receipts. Each selected row is expected to carry an Id.
       var selectedOrders = Items.Where(x => x.Selected && x.Status != ContainerLoadOrderStatus.Received).ToArray();
 
-      var itemReceipts = await _service.CreateReceipt(selectedOrders.Select(x => x.Id.Value).ToArray());
+      var itemReceipts = await _service.Receive(selectedOrders.Select(x => x.Id.Value).ToArray());
       // The list refresh is started without waiting. The receipts are then opened one by one, each
       // in edit mode.
       Search().Forget();
 
       foreach(var item in itemReceipts) 
-        _explorer.OpenWithEdit(BusinessObjectType.ItemReceipt, item.ItemReceiptId);
+        _explorer.OpenWithEdit(BusinessObjectType.ItemReceipt, item.Id);
     }
 
     private async Task SaveExcelReportWithoutItems()

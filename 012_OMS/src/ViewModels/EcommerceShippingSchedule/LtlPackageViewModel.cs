@@ -177,6 +177,42 @@ public partial class LtlPackageViewModel : ValidationViewModel
     #endregion
 
     /// <summary>
+    /// A weight typed by the user is kept: the package is no longer recalculated from its rows.
+    /// Pounds and ounces are normalised; an ounce entry is added to the pound remainder, a pound
+    /// entry replaces the ounces with its fractional part.
+    /// </summary>
+    private void UserEnteredWeight(bool includeOzInCalculation)
+    {
+        DisableAutoCalculateWeight = true;
+
+        decimal? weightLb = WeightLb;
+        decimal? weightOz = WeightOz;
+        _weightManager.RecalculateWeight(ref weightLb, ref weightOz, includeOzInCalculation);
+        WeightLb = weightLb;
+        WeightOz = weightOz;
+    }
+
+    /// <summary>
+    /// Sets the package weight from its rows: each row weighs its share of the order line's total
+    /// weight (line weight / line qty * row qty). Skipped once the user typed a weight.
+    /// </summary>
+    public void RecalculateWeight()
+    {
+        if (DisableAutoCalculateWeight)
+        {
+            return;
+        }
+
+        decimal? totalWeight = ShipOrderItemPackageItems?
+            .Where(x => x.SelectedItem?.TotalWeight != null && x.SelectedItem.Qty > 0 && x.ItemQty != null)
+            .Sum(x => x.SelectedItem.TotalWeight.Value / x.SelectedItem.Qty.Value * x.ItemQty.Value);
+
+        _weightManager.WeightToPoundsOunces(totalWeight, out var weightLb, out var weightOz);
+        WeightLb = weightLb;
+        WeightOz = weightOz;
+    }
+
+    /// <summary>
     /// Validates this package and then each of its rows, so errors shown at both levels are
     /// refreshed together.
     /// </summary>

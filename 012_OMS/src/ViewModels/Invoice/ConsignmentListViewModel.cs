@@ -58,7 +58,16 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
     public SimpleAsyncDelegateCommand ExportToExcelCommand => GetAsyncCommand(() => ExportToExcelCommand, ExportToExcel);
     public DelegateCommand OpenOrderCommand => GetCommand<long?>(() => OpenOrderCommand, OpenOrder);
     public DelegateCommand ShowCustomerQuickViewCommand => GetCommand<long?>(() => ShowCustomerQuickViewCommand, ShowCustomerQuickView);
-    public bool SelectAll => _selectAll;
+    public bool SelectAll
+    {
+        get => _selectAll;
+        set
+        {
+            _selectAll = value;
+            Items?.ForEach(x => x.SelectInternal(value));
+            RaisePropertyChanged(() => SelectAll);
+        }
+    }
 
     /// <summary>
     /// After a reload or page append the new rows start unselected, so a set select-all flag is

@@ -380,6 +380,8 @@ namespace OMS.ViewModels.Item
             , ItemMasterSettingsService itemMasterSettingsService
             , CustomFieldService customFieldService
             , ItemEditInitManager itemEditInitManager
+            , CompanyMasterSettingsService companyMasterSettingsService
+            , MessageBroker messageBroker
             ) : base(validationManager, viewParams, navigationManager, messenger)
         {
             _departmentService = departmentService;
@@ -407,6 +409,8 @@ namespace OMS.ViewModels.Item
             _itemMasterSettingsService = itemMasterSettingsService;
             _customFieldService = customFieldService;
             _itemEditInitManager = itemEditInitManager;
+            _companyMasterSettingsService = companyMasterSettingsService;
+            _messageBroker = messageBroker;
 
             _linkedItemsVendorsPanel = linkedItemsVendorsViewModel;
             _assignPriceDetailedPanel = assignPriceDetailedPanelViewModel;

@@ -320,6 +320,18 @@ namespace OMS.ViewModels.Item
 
         #region Item type settings
         /// <summary>
+        /// The company's non-inventory settings, loaded while the item is of a non-inventory type.
+        /// </summary>
+        public NonInventoryMasterSettingsDto NonInventorySettings { get; set; }
+
+        /// <summary>
+        /// Copy of the settings as loaded, to compare later edits against.
+        /// </summary>
+        public NonInventoryMasterSettingsDto OldNonInventorySettings { get; set; }
+
+        public CompanyMasterSettingsDto CompanyMasterSettings { get; set; }
+
+        /// <summary>
         /// Async void. The settings fetch can finish after the user has already picked another
         /// type, so the type is checked again once the await returns.
         /// </summary>

@@ -123,6 +123,8 @@ namespace OMS.ViewModels.Item
 
         private readonly ItemMasterSettingsService _itemMasterSettingsService;
         private readonly CustomFieldService _customFieldService;
+        private readonly CompanyMasterSettingsService _companyMasterSettingsService;
+        private readonly MessageBroker _messageBroker;
         private ObservableRangeCollection<ItemPriceLevelViewModel> _itemPriceLevels;
         private ObservableRangeCollection<NameDto> _departments;
         private ObservableRangeCollection<ItemBarcodeEditViewModel> _barcodes;

@@ -78,7 +78,7 @@ namespace OMS.ViewModels.ItemReceipt
 			SetTotalProcessCount(selectedIds.Count);
 			using (new WaitDialogManager(this))
 			{
-				newItemReceipts = await _service.NewItemReceiptsFromContainers( selectedIds);
+				newItemReceipts = await _service.Receive( selectedIds);
 				foreach (var item in selectedIds)
 				{
 					IncrementProcessedCount();
@@ -101,12 +101,12 @@ namespace OMS.ViewModels.ItemReceipt
 					// For example, two failed receipts give "2 items:" followed by their reference
 					// numbers, each wrapped in parentheses and separated by commas.
 					var message = string.Format(OMS.Resources.Dictionary.m_DoneButWarning, "create receipts", $"{creationErrors.Count()} items:\n({string.Join("), (", creationErrors.Select(x => x.ReferenceNumber))})");
-					_sendNotificationManager.Message(message);
+					_sendNotificationManager.Info(message);
 				}
 				else
 				{
 					if (newItemReceipts.Any())
-						_sendNotificationManager.Done(OMS.Resources.Dictionary.m_ReceiptCreated);
+						_sendNotificationManager.Success(OMS.Resources.Dictionary.m_ReceiptCreated);
 				}
 			}
 			else

@@ -166,7 +166,7 @@ namespace OMS.ViewModels.ItemReceipt
             }
 
             var shippers = await _vendorService.SearchVendors(
-                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), state: ActiveState.Active));
+                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), activeState: ActiveState.Active));
 
             Shippers = new ObservableRangeCollection<VendorListDto>(shippers);
 
@@ -247,7 +247,7 @@ namespace OMS.ViewModels.ItemReceipt
             }
 
             var forwarders = await _vendorService.SearchVendors(
-                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), state: ActiveState.Active));
+                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), activeState: ActiveState.Active));
 
             Forwarders = new ObservableRangeCollection<VendorListDto>(forwarders);
 
@@ -757,7 +757,7 @@ namespace OMS.ViewModels.ItemReceipt
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
         {
             var vendors = await _vendorService.SearchVendors(
-                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), state: ActiveState.Active));
+                VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), activeState: ActiveState.Active));
 
             if (filter.Skip == 0)
             {

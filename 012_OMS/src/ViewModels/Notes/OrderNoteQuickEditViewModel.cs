@@ -106,7 +106,7 @@ public class OrderNoteQuickEditViewModel : EditViewModel
     /// </summary>
     private async void SaveDialog(BaseDialogContent dialog)
     {
-        if (await _saleOrderService.EditTargetNote(_noteModel))
+        if (await _saleOrderService.SaveSaleOrderNote(_noteModel))
         {
             dialog?.DialogContainer.SetResult(OrderNote);
         }

@@ -198,6 +198,16 @@ namespace OMS.ViewModels.PurchaseOrder
             await base.RefreshData();
         }
 
+        /// <summary>
+        /// Enter runs a refresh of the current bucket or tab.
+        /// </summary>
+        public SimpleAsyncDelegateCommand SearchCommand => GetAsyncCommand(() => SearchCommand, Search);
+
+        private async Task Search()
+        {
+            await base.RefreshData();
+        }
+
         private async Task SaveAndSentPurchaseOrder(PurchaseOrderModel model)
         {
             await base.RefreshData();

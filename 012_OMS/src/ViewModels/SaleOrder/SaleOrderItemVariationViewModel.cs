@@ -258,7 +258,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
         {
             // A missing ItemId is sent as 0.
             var item = SkipCustomSelectors
-                ? await _itemService.GetById(ItemId.GetValueOrDefault())
+                ? await _itemService.GetVariationByItemId(ItemId.GetValueOrDefault())
                 : await _itemService.GetLatestItemVariation(ItemId.GetValueOrDefault());
 
             Model = MapItemVariation(item);
@@ -283,7 +283,7 @@ public class SaleOrderItemVariationViewModel : EditViewModel<SaleOrderItemVariat
 
             if (item.ImageId != null)
             {
-                _imageSource = await _fileStorageService.GetDocumentStream(item.ImageId.GetValueOrDefault());
+                _imageSource = await _fileStorageService.Load(item.ImageId.GetValueOrDefault());
             }
 
             // Options mapped here start unchecked and point back to this view model.

@@ -195,23 +195,71 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
 
     #region ViewModel Properties
     
-    public NameDto Warehouse => _warehouse;
+    public NameDto Warehouse
+    {
+        get => _warehouse;
+        set
+        {
+            _warehouse = value;
+            RaisePropertyChanged(nameof(Warehouse), false, true);
+        }
+    }
 
     public List<SuggestStockDateRequestItemModel> RequestDates { get; set; }
 
     #region Breakdowns columns
 
-    public decimal? AvailableQty => _availableQty;
+    public decimal? AvailableQty
+    {
+        get => _availableQty;
+        set
+        {
+            _availableQty = value;
+            RaisePropertyChanged(nameof(AvailableQty), false, true);
+        }
+    }
 
     public decimal? SuggestQty => _suggestQty;
 
-    public decimal? ActualSold => _actualSold;
+    public decimal? ActualSold
+    {
+        get => _actualSold;
+        set
+        {
+            _actualSold = value;
+            RaisePropertyChanged(nameof(ActualSold), false, true);
+        }
+    }
 
-    public decimal? Income => _income;
+    public decimal? Income
+    {
+        get => _income;
+        set
+        {
+            _income = value;
+            RaisePropertyChanged(nameof(Income), false, true);
+        }
+    }
 
-    public decimal? Requested => _requested;
+    public decimal? Requested
+    {
+        get => _requested;
+        set
+        {
+            _requested = value;
+            RaisePropertyChanged(nameof(Requested), false, true);
+        }
+    }
 
-    public decimal? SltQty => _sltQty;
+    public decimal? SltQty
+    {
+        get => _sltQty;
+        set
+        {
+            _sltQty = value;
+            RaisePropertyChanged(nameof(SltQty), false, true);
+        }
+    }
 
     public decimal? Forecast => _forecast;
 
@@ -252,17 +300,57 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
 
     #region FromStoreBreakdowns columns
 
-    public decimal? FromStoreAvailableQty => _fromStoreAvailableQty;
+    public decimal? FromStoreAvailableQty
+    {
+        get => _fromStoreAvailableQty;
+        set
+        {
+            _fromStoreAvailableQty = value;
+            RaisePropertyChanged(nameof(FromStoreAvailableQty), false, true);
+        }
+    }
 
     public decimal? FromStoreSafetyStock => _fromStoreSafetyStock;
 
-    public decimal? FromStoreActualSold => _fromStoreActualSold;
+    public decimal? FromStoreActualSold
+    {
+        get => _fromStoreActualSold;
+        set
+        {
+            _fromStoreActualSold = value;
+            RaisePropertyChanged(nameof(FromStoreActualSold), false, true);
+        }
+    }
 
-    public decimal? FromStoreIncome => _fromStoreIncome;
+    public decimal? FromStoreIncome
+    {
+        get => _fromStoreIncome;
+        set
+        {
+            _fromStoreIncome = value;
+            RaisePropertyChanged(nameof(FromStoreIncome), false, true);
+        }
+    }
 
-    public decimal? FromStoreRequested => _fromStoreRequested;
+    public decimal? FromStoreRequested
+    {
+        get => _fromStoreRequested;
+        set
+        {
+            _fromStoreRequested = value;
+            RaisePropertyChanged(nameof(FromStoreRequested), false, true);
+        }
+    }
 
-    public decimal? FromStoreSltQty => _fromStoreSltQty;
+    public decimal? FromStoreSltQty
+    {
+        get => _fromStoreSltQty;
+        set
+        {
+            _fromStoreSltQty = value;
+            RaisePropertyChanged(nameof(FromStoreSltQty), false, true);
+        }
+    }
 
     /// <summary>
     /// Lifted comparison: this is false when either value is null. Example: ordering 10 with 7
@@ -300,8 +388,27 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
     }
     public PriceLevelType PriceLevelType => _priceLevelType;
     public ObservableRangeCollection<PriceLevelRateViewModel> PriceLevelRates => _priceLevelRates;
-    public PriceLevelRateViewModel SelectedPriceLevelRate => _selectedPriceLevelRate;
-    public SellingItemAdditionalInfoModel AdditionalInfoModel => _additionalInfoModel;
+    public PriceLevelRateViewModel SelectedPriceLevelRate
+    {
+        get => _selectedPriceLevelRate;
+        set
+        {
+            _selectedPriceLevelRate = value;
+            RaisePropertyChanged(nameof(SelectedPriceLevelRate), false, true);
+        }
+    }
+    public SellingItemAdditionalInfoModel AdditionalInfoModel
+    {
+        get => _additionalInfoModel;
+        set
+        {
+            _additionalInfoModel = value;
+            // The price level list is built from the item's additional info.
+            _priceLevelRates = MapPriceLevels(value);
+            RaisePropertyChanged(nameof(AdditionalInfoModel), false, true);
+            RaisePropertyChanged(nameof(PriceLevelRates), false, true);
+        }
+    }
     public string RateInfoMessage => _rateInfoMessage;
     #endregion
 

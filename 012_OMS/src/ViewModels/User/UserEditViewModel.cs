@@ -523,7 +523,7 @@ namespace OMS.ViewModels.User
             else
             {
                 // A new account is prefilled with the search text that opened this screen.
-                Name = ViewParams.Get<string>(nameof(IView.AddNewSearch));
+                Name = ViewParams.Get<string>(ViewParamsDefaultKeys.AddNewSearch);
                 Model.Active = true;
             }
 
@@ -815,7 +815,7 @@ namespace OMS.ViewModels.User
         /// </summary>
         private void AddNewWarehouse(string name)
         {
-            ViewParams[nameof(IView.AddNewSearch)] = name;
+            ViewParams[ViewParamsDefaultKeys.AddNewSearch] = name;
             var dialogResult = _navigationExplorer.ShowWarehouseEdit();
 
             if (dialogResult.Result.HasValue)

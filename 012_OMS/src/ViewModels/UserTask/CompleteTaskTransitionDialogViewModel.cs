@@ -167,10 +167,10 @@ namespace OMS.ViewModels.UserTask
         /// </summary>
         private async Task SeedAssigneeFromTag(DocumentTagDto tag)
         {
-            var assigneeId = tag.DocumentTypeGroupId ?? tag.DefaultAssigneeId;
+            var assigneeId = tag.DocumentTypeGroupId ?? tag.TaskAssignToUserId;
             if (assigneeId == null) { return; }
 
-            var user = await _userService.GetById(assigneeId.Value);
+            var user = await _userService.Get(assigneeId.Value);
             if (user == null) { return; }
 
             // Matches by Id so the seeded user is added to the choices only once.

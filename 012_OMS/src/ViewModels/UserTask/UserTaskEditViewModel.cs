@@ -489,7 +489,7 @@ namespace OMS.ViewModels.UserTask
 
         protected override void InitViewParamsInternal()
         {
-            Id = ViewParams.Get<long?>(ViewParamKeys.Id);
+            Id = ViewParams.Get<long?>(ViewParamsDefaultKeys.Id);
         }
 
         /// <summary>
@@ -539,11 +539,11 @@ namespace OMS.ViewModels.UserTask
                 // read on every initialization.
                 EnableCustomerValidation = companySettings.RequiredCustomerOnUserTask;
 
-                if (ViewParams.HasValue(ViewParamKeys.InputModel))
+                if (ViewParams.HasValue(ViewParamsDefaultKeys.InputModel))
                 {
                     // A passed-in model is applied first. When an Id is also present, the model
                     // loaded from the service below replaces it.
-                    Model = ViewParams.Get<UserTaskModel>(ViewParamKeys.InputModel);
+                    Model = ViewParams.Get<UserTaskModel>(ViewParamsDefaultKeys.InputModel);
                 }
                 
                 if (Id.HasValue)
@@ -594,9 +594,9 @@ namespace OMS.ViewModels.UserTask
                 }
                 else
                 {
-                    if (ViewParams.HasValue(ViewParamKeys.InputModel))
+                    if (ViewParams.HasValue(ViewParamsDefaultKeys.InputModel))
                     {
-                        Model = ViewParams.Get<UserTaskModel>(ViewParamKeys.InputModel);
+                        Model = ViewParams.Get<UserTaskModel>(ViewParamsDefaultKeys.InputModel);
                     }
                     else
                     {
@@ -943,7 +943,7 @@ namespace OMS.ViewModels.UserTask
             {
                 // The sales order screen reads its Id from the shared view parameters, so the Id
                 // must be set before that screen is shown.
-                ViewParams[ViewParamKeys.Id] = result.SaleOrderId;
+                ViewParams[ViewParamsDefaultKeys.Id] = result.SaleOrderId;
 
                 _navigationExplorer.ShowSaleOrder();
             }
@@ -1140,8 +1140,8 @@ namespace OMS.ViewModels.UserTask
         /// </summary>
         private void AddNewCustomer(string customerName)
         {
-            ViewParams[ViewParamKeys.AddNewSearch] = customerName;
-            ViewParams[ViewParamKeys.OrderType] = CompanyType.Customer;
+            ViewParams[ViewParamsDefaultKeys.AddNewSearch] = customerName;
+            ViewParams[ViewParamsDefaultKeys.OrderType] = CompanyType.Customer;
 
             var quickForm = _navigationExplorer.ShowQuickAddCustomerWindow();
 

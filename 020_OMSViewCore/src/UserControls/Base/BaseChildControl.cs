@@ -18,6 +18,7 @@ namespace OMS.View.Core.UserControls.Base
 
         private bool _contentLoaded;
         private bool _destroyed;
+        private readonly Dictionary<string, object> _guiParameters = new();
 
         public BaseChildControl()
         {
@@ -72,6 +73,15 @@ namespace OMS.View.Core.UserControls.Base
             if (Window.GetWindow(this) is OMS.View.Core.Windows.ContainerDialog dialog && Equals(dialog.GetTemplate(), this))
                 dialog.Close();
         }
+
+        /// <summary>
+        /// Stores a value the view and its opener hand each other under a key (e.g. the id a view
+        /// model leaves after a save).
+        /// </summary>
+        public void SetGuiParameters(string key, object value) => _guiParameters[key] = value;
+
+        /// <summary>Whether the flag stored under the key is set; false when nothing was stored.</summary>
+        public bool GetGuiParameters(string key) => _guiParameters.TryGetValue(key, out var value) && value is true;
 
         /// <summary>Runs once, the first time the view is loaded.</summary>
         protected virtual void ContentLoaded()

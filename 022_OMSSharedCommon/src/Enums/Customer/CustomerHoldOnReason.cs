@@ -39,4 +39,7 @@ public enum CustomerHoldOnReason
     NOT_ON_HOLD = None,
     MANUAL_ON_HOLD_ON = ManualHold,
     CREDIT_HOLD_ON_CUSTOMER_AMOUNT = HoldByAvailableCredit,
+    AccountOverdue = 131072,
+    CreditLimitExceeded = 262144,
+    DoNotHold = 524288,
 }

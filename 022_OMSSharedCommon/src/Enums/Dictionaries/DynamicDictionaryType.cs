@@ -162,4 +162,10 @@ public enum DynamicDictionaryType
     DefaultShipOrderItemArea = 62,
     [Description("LTL Payment Terms")]
     LtlPaymentTerms = 63,
+    [Description("Kit")]
+    Kit = 64,
+    [Description("Ingredient")]
+    Ingredient = 65,
+    [Description("Dynamic Item Table")]
+    DynamicItemTable = 66,
 }

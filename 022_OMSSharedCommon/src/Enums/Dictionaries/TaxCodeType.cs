@@ -25,4 +25,6 @@ public enum TaxCodeType
     Full = 6,
     [Description("Not Taxable")]
     NotTaxable = 7,
+    [Description("No Tax")]
+    NoTax = 8,
 }

@@ -12,5 +12,6 @@ public enum PickOrderCaseLooseType
 	[Name("Cases")]
 	Case,
 	[Name("Loose")]
-	Loose
+	Loose,
+	Cases = Case
 }

@@ -157,5 +157,9 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         ShippedInFull = 112,
         [Description("Waiting Confirm")]
         WaitingConfirm = 113,
+        [Description("Not Closed")]
+        NotClosed = 114,
+        [Description("Returned")]
+        Returned = 115,
     }
 }

@@ -116,5 +116,49 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         WaitingApproval = 50,
         [Description("Waiting Quote")]
         WaitingQuote = 51,
+        [Description("Account Estimate")]
+        AccountEstimate = 52,
+        [Description("Drafts")]
+        Drafts = 53,
+        [Description("Editing")]
+        Editing = 54,
+        [Description("Holding")]
+        Holding = 55,
+        [Description("New")]
+        New = 56,
+        [Description("Orders")]
+        Orders = 57,
+        [Description("Outside Fulfillment")]
+        OutsideFulfillment = 58,
+        [Description("Pending")]
+        Pending = 59,
+        [Description("Production")]
+        Production = 60,
+        [Description("Quote Changed")]
+        QuoteChanged = 61,
+        [Description("Ready For Shipping")]
+        ReadyForShipping = 62,
+        [Description("Ready To Out Fulfillment")]
+        ReadyToOutFulfillment = 63,
+        [Description("Ready To Pickup")]
+        ReadyToPickup = 64,
+        [Description("Ready To Ship For Delivery")]
+        ReadyToShipForDelivery = 65,
+        [Description("Sale Orders Preview")]
+        SaleOrdersPreview = 66,
+        [Description("Sales Orders")]
+        SalesOrders = 67,
+        [Description("Scheduled")]
+        Scheduled = 68,
+        [Description("Shipping Exception")]
+        ShippingException = 69,
+        [Description("Unprocessed")]
+        Unprocessed = 70,
+        [Description("Unshipped")]
+        Unshipped = 71,
+        [Description("Waiting For Action")]
+        WaitingForAction = 72,
+        [Description("Waiting For Pickup Or Fulfilled")]
+        WaitingForPickupOrFulfilled = 73,
     }
 }

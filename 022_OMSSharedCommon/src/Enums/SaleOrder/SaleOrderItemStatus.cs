@@ -413,4 +413,16 @@ public enum SaleOrderItemStatus
     Used = 1120,
     [Description("Waiting For Processing")]
     WaitingForProcessing = 1121,
+    [Description("Purchase")]
+    Purchase = 1122,
+    [Description("Ready")]
+    Ready = 1123,
+    [Description("Reserved")]
+    Reserved = 1124,
+    [Description("Stock Check")]
+    StockCheck = 1125,
+    [Description("Transfer")]
+    Transfer = 1126,
+    [Description("Variation Backorder")]
+    VariationBackorder = 1127,
 }

@@ -54,4 +54,14 @@ public enum SaleOrderQuotingStatus
     QuoteRequested = 10,
     [Description("Quoting")]
     Quoting = 11,
+    [Description("Awaiting Customer Approval")]
+    AwaitingCustomerApproval = 12,
+    [Description("Quote Approved")]
+    QuoteApproved = 13,
+    [Description("Quote With Restrictions")]
+    QuoteWithRestrictions = 14,
+    [Description("Revised By Calculations")]
+    RevisedByCalculations = 15,
+    [Description("Revised By User")]
+    RevisedByUser = 16,
 }

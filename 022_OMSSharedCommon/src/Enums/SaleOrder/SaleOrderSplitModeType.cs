@@ -9,4 +9,7 @@ public enum SaleOrderSplitModeType
     SplitByCustomer = 1,
     SplitByAvailability = 2,
     SplitByCarrier = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    LinkedNonSplit = 4,
 }

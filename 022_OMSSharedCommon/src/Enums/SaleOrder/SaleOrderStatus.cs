@@ -234,4 +234,40 @@ public enum SaleOrderStatus
     PartiallyFilled = 103,
     [Description("Filled")]
     Filled = 104,
+    [Description("Account Estimate")]
+    AccountEstimate = 105,
+    [Description("Closed Sales Order")]
+    ClosedSalesOrder = 106,
+    [Description("Credit On Hold")]
+    CreditOnHold = 107,
+    [Description("Finalized")]
+    Finalized = 108,
+    [Description("Fulfilled")]
+    Fulfilled = 109,
+    [Description("None")]
+    None = 110,
+    [Description("Packed")]
+    Packed = 111,
+    [Description("Pending Acknowledgment")]
+    PendingAcknowledgment = 112,
+    [Description("Picking")]
+    Picking = 113,
+    [Description("Printed")]
+    Printed = 114,
+    [Description("Proceed")]
+    Proceed = 115,
+    [Description("Rejected Estimate")]
+    RejectedEstimate = 116,
+    [Description("Waiting For Pickup")]
+    WaitingForPickup = 117,
+    [Description("Waiting For Shipment")]
+    WaitingForShipment = 118,
+    [Description("Submitted")]
+    Submitted = 119,
+    [Description("Override")]
+    Override = 120,
+    [Description("Order Saved")]
+    OrderSaved = 121,
+    [Description("Warehouse Override")]
+    WarehouseOverride = 122,
 }

@@ -64,4 +64,6 @@ public enum SaleOrderType
     [Description("Sale Quote")]
     SaleQuote = 33,
     SalesQuote = SaleQuote,
+    [Description("Draft")]
+    Draft = 34,
 }

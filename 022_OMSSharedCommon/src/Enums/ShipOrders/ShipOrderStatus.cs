@@ -62,4 +62,8 @@ public enum ShipOrderStatus
     Cancelled = Canceled,
     [Description("Hold")]
     Hold = 14,
+    [Description("Fulfilled")]
+    Fulfilled = 15,
+    [Description("Fulfilled Partially")]
+    FulfilledPartially = 16,
 }

@@ -54,4 +54,5 @@ public enum AttachmentDocumentType
     Supplier = 22,
     [Description("Action")]
     Action = 23,
+    POD = ProofOfDelivery,
 }

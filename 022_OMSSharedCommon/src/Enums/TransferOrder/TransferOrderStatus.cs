@@ -72,4 +72,5 @@ public enum TransferOrderStatus
 
     // Read by the code under another name.
     PartiallyReceived = PartiallyInReceived,
+    PartialReceived = PartiallyInReceived,
 }

@@ -7,9 +7,9 @@ namespace OMS.Shared.Common.Models.ExcelModels
 	{
 		public ExcelPropertyType(
 			string headerName,
-			string? propertyName,
-			Type propertyType,
-			bool isRequired,
+			string? propertyName = null,
+			Type propertyType = null,
+			bool isRequired = false,
 			bool skipIfNull = false,
 			object defaultValue = null,
 			bool isWarning = false,
@@ -17,7 +17,8 @@ namespace OMS.Shared.Common.Models.ExcelModels
 			IReadOnlyList<string> acceptableHeaderNames = null)
 		{
 			this.HeaderName = headerName;
-			this.PropertyType = propertyType;
+			// A column given without a type is read as text.
+			this.PropertyType = propertyType ?? typeof(string);
 			this.IsRequired = isRequired;
 			this.DefaultValue = defaultValue;
 			// An empty property name falls back to the header name, so PropertyName is null only
@@ -35,7 +36,7 @@ namespace OMS.Shared.Common.Models.ExcelModels
 		public ExcelPropertyType(
 			string headerName,
 			Type propertyType,
-			bool isRequired,
+			bool isRequired = false,
 			bool skipIfNull = false,
 			object defaultValue = null)
 			: this(headerName, (string?)null, propertyType, isRequired, skipIfNull, defaultValue, false, false, (IReadOnlyList<string>?)null)

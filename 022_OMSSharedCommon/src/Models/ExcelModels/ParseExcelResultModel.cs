@@ -28,6 +28,11 @@ namespace OMS.Shared.Common.Models.ExcelModels
 
 		public List<T> Result { get; set; }
 
+		/// <summary>
+		/// The parsed rows under the name the upload panels read; the same list as Result.
+		/// </summary>
+		public List<T> ParsedModels => Result;
+
 		public string FileName { get; set; }
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using OMS.Models.Shared.AdditionalCharge;
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums.CustomField;
 
@@ -17,5 +19,26 @@ namespace OMS.Models.Shared.Dictionaries.CustomField
         public string Value { get; set; }
         public int Index { get; set; }
         public CustomFieldType Type { get; set; }
+
+        private CustomFieldListItemDto _customField;
+
+        /// <summary>
+        /// The custom field an item variation selector is built from; setting it takes over its id and name.
+        /// </summary>
+        public CustomFieldListItemDto CustomField
+        {
+            get => _customField;
+            set
+            {
+                _customField = value;
+                if (value != null)
+                {
+                    Id = value.Id;
+                    Name = value.Name;
+                }
+            }
+        }
+
+        public IList<AdditionalChargeDto> AdditionalCharges { get; set; }
     }
 }

@@ -26,6 +26,8 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
 
         public string TaskAssignToUserName { get; set; }
 
+        public long? DocumentTypeGroupId { get; set; }
+
         /// <summary>
         /// Number of days until the created task is due.
         /// </summary>

@@ -88,4 +88,6 @@ public enum UserTaskEntityType
     SaleOrder = 1016,
     [Description("Vendor")]
     Vendor = 1017,
+    [Description("Bill Transaction Panel")]
+    BillTransactionPanel = 1018,
 }

@@ -108,5 +108,9 @@ namespace OMS.Models.Shared.Payment.Merchant
         public int? PaymentDateUtcHourOffset { get; set; }
 
         public bool TrySendEmail { get; set; }
+
+        public OMS.Models.Shared.Customer.CustomerFullInfoDto Customer { get; set; }
+
+        public MerchantPaymentType MerchantPaymentType { get; set; }
     }
 }

@@ -44,4 +44,12 @@ public enum PickOrderTabType
     [StatusColor("Yellow")]                // Override default color (is set ModalAction - use ActionButton style Small)
     AwaitingVerification = 5,
     Draft,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Completed")]
+    Completed = 7,
+    [Description("New With PO Assigned")]
+    NewWithPOAssigned = 8,
+    [Description("Checking")]
+    Checking = 9,
 }

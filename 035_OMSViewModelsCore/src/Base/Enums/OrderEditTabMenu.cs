@@ -29,5 +29,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Detail = 19,
         PaymentsTab = 20,
         SchedulersTab = 21,
+        ActiveItems = 22,
     }
 }

@@ -182,7 +182,7 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
         }
     }
 
-    public TChildViewModel AddNewEmptyOrderItem(bool needAdd)
+    public TChildViewModel AddNewEmptyOrderItem(bool needAdd = true)
     {
         return AddNewEmptyOrderItemInternal(needAdd);
     }

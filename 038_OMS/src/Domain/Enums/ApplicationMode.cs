@@ -11,6 +11,7 @@ public enum ApplicationMode
     // Read by the code, not declared in the first commit: values continue after the highest.
     Quoting = 2,
     QuickBooks = 3,
+    Single = 4,
     Client = Default,
     POS = PointOfSale,
     PosSystem = PointOfSale,

@@ -10,4 +10,5 @@ public enum ControlMode
     // Read by the code, not declared in the first commit: values continue after the highest.
     Edit = 2,
     Add = 3,
+    View = 4,
 }

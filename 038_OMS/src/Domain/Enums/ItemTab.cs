@@ -26,4 +26,5 @@ public enum ItemTab
     Pricing = 17,
     RelatedItems = 18,
     SubstitutedItems = 19,
+    Substitution = 20,
 }

@@ -150,7 +150,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
             PaymentPanel.UserType = UserType.Vendor;
             PaymentPanel.ParentViewModel = this;
             PaymentPanel.PaymentViewModel.PaymentType = BusinessObjectType.BillPaymentBulk;
-            PaymentPanel.PaymentViewModel.TotalChanged += OnPaymentTotalChanged;
+            PaymentPanel.PaymentViewModel.TotalChanged.Add(OnPaymentTotalChanged);
 
             AttachFilesPanelViewModel = attachFilesPanelViewModel;
             _syncEntityManager = syncEntityManager;
@@ -182,7 +182,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
 
         public DelegateCommand ShowQuickViewCommand => GetCommand(() => ShowQuickViewCommand, ShowQuickView);
 
-        public DelegateCommand ShowPurchaseOrderQuickViewCommand => GetCommand(() => ShowPurchaseOrderQuickViewCommand, ShowPurchaseOrderQuickView);
+        public DelegateCommand ShowPurchaseOrderQuickViewCommand => GetCommand<DelegateCommand, INameModel>(() => ShowPurchaseOrderQuickViewCommand, ShowPurchaseOrderQuickView);
 
         public DelegateCommand ShowSltQuickViewCommand => GetCommand(() => ShowSltQuickViewCommand, ShowSltQuickView);
 
@@ -1641,10 +1641,10 @@ namespace OMS.ViewModels.Bill.BulkPayments
                     paymentModel.PutOnBalance = decimal.Zero;
                     // The event is detached while the model is loaded, so loading does not start a
                     // redistribution of amounts.
-                    PaymentPanel.PaymentViewModel.TotalChanged -= OnPaymentTotalChanged;
+                    PaymentPanel.PaymentViewModel.TotalChanged.Remove(OnPaymentTotalChanged);
                     PaymentPanel.PaymentViewModel.Reset();
                     PaymentPanel.PaymentViewModel.SetModel(paymentModel, true);
-                    PaymentPanel.PaymentViewModel.TotalChanged += OnPaymentTotalChanged;
+                    PaymentPanel.PaymentViewModel.TotalChanged.Add(OnPaymentTotalChanged);
                     UpdateTotal();
 
                     if (paymentModel.WriteOffAmount > 0)

@@ -175,6 +175,8 @@ namespace OMS.ViewModels.Bill.List
         public DateTime BillDate => Model.BillDate;
 
         public DateTime? DueDate => Model.DueDate;
+
+        public DateTime? PaymentTermsDiscountDate => Model.PaymentTermsDiscountDate;
         
         public long? VendorId => Model.VendorId;
 

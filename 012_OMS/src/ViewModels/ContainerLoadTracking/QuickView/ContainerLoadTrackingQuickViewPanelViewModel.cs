@@ -283,7 +283,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             // A missing company setting counts as tags turned off.
             _enableSltTags = companySettings?.EnableSltTags ?? false;
 
-            var model = await _containerLoadOrderService.Get(id);
+            var model = await _containerLoadOrderService.Load(id);
             // Model is set before the totals are recalculated, since the totals come from the
             // loaded model.
             Model = model;
@@ -374,8 +374,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         {
             var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(
                   filter.GetNameFilter(),
-                  isActive: ActiveState.Active,
-                  forwarderType: ForwarderTypeId));
+                  activeState: ActiveState.Active,
+                  vendorTypeId: ForwarderTypeId));
 
             // A skip of 0 starts a new search and replaces the list. Any later page is appended to
             // what is already there.

@@ -194,7 +194,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 
 			DictionaryItems = new ObservableRangeCollection< CustomDictionaryItemViewModel >();
 
-			foreach( var customDictionaryItem in Model.DictionaryItems )
+			foreach( var customDictionaryItem in Model.Items )
 			{
 				DictionaryItems.Add( CreateRowViewModel( customDictionaryItem ) );
 			}
@@ -459,7 +459,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 
 			// Placeholder rows (IsEmptyItem) are dropped here, so only rows that hold a real value
 			// are sent to the server; the grid itself keeps its placeholder rows.
-			Model.DictionaryItems = DictionaryItems.Where( x => !x.IsEmptyItem ).Select( x => x.Model ).ToList();
+			Model.Items = DictionaryItems.Where( x => !x.IsEmptyItem ).Select( x => x.Model ).ToList();
 
 			// Only selected settings are saved; an unselected setting is left out of the list and
 			// so is not attached to that document type.

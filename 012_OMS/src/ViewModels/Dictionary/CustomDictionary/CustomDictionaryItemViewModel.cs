@@ -51,7 +51,7 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
 
         public bool IsNameUnique { get => _isNameUnique; set => _isNameUnique = value; }
 
-        public bool IsEmptyItem => _isEmptyItem;
+        public bool IsEmptyItem { get => _isEmptyItem; set => _isEmptyItem = value; }
 
         public bool Selected => _selected;
 

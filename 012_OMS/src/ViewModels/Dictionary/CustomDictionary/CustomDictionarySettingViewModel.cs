@@ -43,20 +43,20 @@ namespace OMS.ViewModels.Dictionary.CustomDictionary
        
         public bool Edited { get; set; }
         
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
 
         #region DTO Properties
 
         public bool DisplayOnPdf => Model.DisplayOnPdf;
 
-        public bool CanDisplayOnPdf => _canDisplayOnPdf;
+        public bool CanDisplayOnPdf { get => _canDisplayOnPdf; set => _canDisplayOnPdf = value; }
 
         public bool IsRequired => Model.IsRequired;
 
-        public bool CanNotBeRequired => _canNotBeRequired;
+        public bool CanNotBeRequired { get => _canNotBeRequired; set => _canNotBeRequired = value; }
 
-        public string OverrideName => _overrideName;
+        public string OverrideName { get => _overrideName; set => _overrideName = value; }
 
         public BusinessObjectType EntityType => Model.EntityType;
 

@@ -56,6 +56,9 @@ public class DynamicDictionaryEditViewModel(
     private readonly DynamicDictionaryService _dynamicDictionaryService = dynamicDictionaryService;
     private readonly MessageDialog _messageDialog = messageDialog;
     private readonly DimensionService _dimensionService = dimensionService;
+
+    // The window of the save in progress.
+    private BaseChildControl? EditWindow { get; set; }
     #endregion
     #region Commands
 
@@ -202,7 +205,7 @@ public class DynamicDictionaryEditViewModel(
     {
         await base.InitializeInternal();
 
-        var dimensions = await _dimensionService.List(new SearchParams());
+        var dimensions = await _dimensionService.Search(new OMS.Models.Shared.Filter.Dictionary.Dimension.DimensionFilter());
         // Dimensions are loaded once per initialisation and reduced to Id and Name for the
         // selection list.
         _dimensions = [.. dimensions.Select(x => new NameDto { Id = x.Id, Name = x.Name })];
@@ -235,11 +238,11 @@ public class DynamicDictionaryEditViewModel(
     {
         // CanDelete guarantees an Id here; the list is notified and the window closed only when
         // the server reports success.
-        if (await _dynamicDictionaryService.Delete(Model.Id!.Value))
+        if (await _dynamicDictionaryService.DeleteById(Model.Id!.Value))
         {
             Messenger.Send(EventMessageTypes.AddOrDeleteDictionary, true);
 
-            NavigationManager.CloseChildWindow(window);
+            NavigationManager.CloseWindow(window);
         }
     }
 

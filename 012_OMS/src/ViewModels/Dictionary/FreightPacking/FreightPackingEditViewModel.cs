@@ -10,6 +10,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.Utils.Extensions;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
+using OMS.Domain.Models.TransferOrder;
 
 namespace OMS.ViewModels.Dictionary.FreightPacking;
 
@@ -69,7 +70,7 @@ public class FreightPackingEditViewModel:EditViewModel<FreightPackingDto>
           if (Id is null) {
                
                if (_inputModel != null) {
-                    DtoMapper.Map(_inputModel, Model);
+                    ModelMapper.Map(_inputModel, Model);
                }
           }
          

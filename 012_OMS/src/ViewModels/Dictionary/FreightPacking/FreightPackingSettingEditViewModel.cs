@@ -52,6 +52,21 @@ public partial class FreightPackingSettingEditViewModel:EditViewModel<FreightPac
 
      public string Dimensions => Model.Dimensions;
 
+     public List<FreightPackingType?> Types { get; set; }
+
+     public List<FreightPackingLabelPrintType?> PrintPdfLayouts { get; set; }
+
+     /// <summary>
+     /// Fills the value lists of the enum fields (type and PDF layout) the screen picks from.
+     /// </summary>
+     private Task LoadEnumValues()
+     {
+          Types = Enum.GetValues(typeof(FreightPackingType)).Cast<FreightPackingType?>().ToList();
+          PrintPdfLayouts = Enum.GetValues(typeof(FreightPackingLabelPrintType)).Cast<FreightPackingLabelPrintType?>().ToList();
+
+          return Task.CompletedTask;
+     }
+
      /// <summary>
      /// Settings are keyed by a Guid taken from the "Id" view parameter.
      /// </summary>

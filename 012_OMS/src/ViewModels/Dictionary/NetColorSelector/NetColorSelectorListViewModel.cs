@@ -10,6 +10,7 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.Domain.Models.Filter;
 using MireDex.Client.Utils;
 using OMS.Utils.Helpers.Messenger;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.Dictionary.NetColorSelector;
 /// <summary>
@@ -102,7 +103,7 @@ public class NetColorSelectorListViewModel : ListViewModel<ColorSelectorDto, Col
             return;
         }
 
-        await _colorSelectorService.Delete(this.GetIds());
+        await _colorSelectorService.DeleteByIds(this.GetIds());
 
         // Rows are removed locally only after the service call returns, so a failed delete that
         // throws leaves the list unchanged.
@@ -134,5 +135,24 @@ public class NetColorSelectorListViewModel : ListViewModel<ColorSelectorDto, Col
     private void AddedOrUpdatedColorSelector(OMS.Models.Shared.Dictionaries.ColorSelectorDto model)
     {
         RefreshData().Forget();
+    }
+
+    /// <summary>
+    /// Ids of the checked rows; when none is checked, the id of the focused row (as CanDelete allows).
+    /// </summary>
+    private IList<long> GetIds()
+    {
+        var rows = Items.Where(x => x.Selected).ToList();
+        if (rows.Count == 0 && SelectedModel != null)
+        {
+            rows.Add(SelectedModel);
+        }
+
+        return rows.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+    }
+
+    private void RemoveItems(IList<NetColorSelectorListItemViewModel> items)
+    {
+        Items.RemoveRange(items);
     }
 }

@@ -74,7 +74,7 @@ namespace OMS.ViewModels.Dictionary.PackageUnit
             // The server-assigned id is written back so the message sent next carries the saved
             // identity.
             Model.Id = id;
-            Messenger.Send(window.ParentUserControl, MessageStatus.Succeed, Model);
+            Messenger.Send(EventMessageTypes.RefreshPackageUnit, Model);
 
             return true;
         }

@@ -290,7 +290,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
         {
             // Inactive warehouses are included so pallets still stored in them can be filtered.
             var warehouseses =
-                await _warehouseService.Search(filter.GetNameFilter(), includeAbscent: false, loadDefault: false, loadInActive: true);
+                await _warehouseService.Search(filter.GetNameFilter(), excludeWarehouseTypeStore: false, showInactive: true);
 
             // Skip of zero means a new search, so the collection is replaced and earlier results
             // are dropped. Any other Skip is a further page and is appended to the existing
@@ -353,6 +353,14 @@ namespace OMS.ViewModels.Dictionary.Pallet
         private bool CanPrint()
         {
             return SelectedPallets().Any();
+        }
+
+        /// <summary>
+        /// The rows whose check box is ticked.
+        /// </summary>
+        private IEnumerable<PalletListItemViewModel> SelectedPallets()
+        {
+            return Items?.Where(x => x.Selected) ?? Enumerable.Empty<PalletListItemViewModel>();
         }
     }
 }

@@ -2,6 +2,7 @@ using OMS.Remote.Services.ECommerce;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using MireDex.Client.Utils;
@@ -41,8 +42,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         protected override async Task InitData(object param)
         {
             // Get packages for current order
-            var calculatedPackages = await _eCommerceShippingScheduleService.GetPackageCalculationInfoByOrderNumber(
-                    CurrentOrderNumber);
+            var calculatedPackages = await _eCommerceShippingScheduleService.LoadOrderPackagesCalculationInfo(
+                    param as IList<long>);
 
             // Packages are collected in a plain list first and wrapped in a new collection once,
             // so the bound collection is replaced in a single assignment rather than filled item
@@ -52,9 +53,11 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
             {
                 // Each package view model gets the same managers, messenger and service as this
                 // panel.
-                packages.Add(new ECommerceCalculatePackagesDetailedPanelPackageViewModel(calculatedPackage,
-                        ValidationManager, ViewParams, NavigationManager, Messenger,
-                        _eCommerceShippingScheduleService));
+                var package = DependencyLocatorBase.DependencyContainer.Resolve<ECommerceCalculatePackagesDetailedPanelPackageViewModel>();
+                package.ParentViewModel = this;
+                package.Model = calculatedPackage;
+                await package.Initialize();
+                packages.Add(package);
             }
 
             Packages = new ObservableRangeCollection<ECommerceCalculatePackagesDetailedPanelPackageViewModel>(packages);

@@ -279,13 +279,13 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         private async Task PrintReportInternal(BaseChildControl window, bool quickPrint)
         {
-            await NavigationManager.ShowReportByName(OMS.Shared.Common.Enums.BusinessObjectType.Payment, 0, false, quickPrint, GetPaymentModel());
+            await _paymentsPrintService.PrintReport(window, GetPaymentModel(), PaymentPanel.OwnerId, quickPrint);
 
             // After a full print preview the window is allowed to close. Quick print leaves it as
             // is.
             if (!quickPrint)
             {
-                window.AllowClose(window);
+                window.CanClose = true;
             }
         }
 
@@ -301,7 +301,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         private async Task SaveReportInternal(BaseChildControl window, bool quickSave)
         {
-            await NavigationManager.SaveReportByName(OMS.Shared.Common.Enums.BusinessObjectType.Payment, 0, false, quickSave, GetPaymentModel());
+            await _paymentsPrintService.SaveReport(window, GetPaymentModel(), PaymentPanel.OwnerId, quickSave);
         }
 
         private ReceivePaymentModel GetPaymentModel()
@@ -344,7 +344,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
 
         private async Task<bool> EmailReport(BaseChildControl window)
         {
-            await NavigationManager.EmailReportByBusinessObject(OMS.Shared.Common.Enums.BusinessObjectType.Payment, PaymentId.GetValueOrDefault(), GetPaymentModel(), null, MapReport(), null, true, true);
+            await _paymentsPrintService.EmailReport(new OMS.ViewModels.Core.Report.BaseOrderReportParam<OMS.Models.Shared.Reports.Payment.PaymentReportModel, OrderForPaymentDto> { Model = MapReport() });
 
             return true;
         }

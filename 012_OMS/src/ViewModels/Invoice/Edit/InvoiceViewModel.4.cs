@@ -73,7 +73,7 @@ namespace OMS.ViewModels.Invoice.Edit
             // created from stale data in that case.
             if (!results.HasValue)
             {
-                await MessageDialog
+                await _messageDialog
                     .ShowAsync(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId.Format(Model.Id), MessageType.Cancel).ConfigureAwait(true);
 
                 return;

@@ -832,7 +832,7 @@ namespace OMS.ViewModels.Invoice.List
         public bool ShowCOGAndNet => _showCOGAndNet;
 
         private InvoiceTabType _selectedTab;
-        public InvoiceTabType SelectedTab => _selectedTab;
+        public InvoiceTabType SelectedTab { get => _selectedTab; set => _selectedTab = value; }
 
         public bool SupportTax => _settings.SupportTax;
 

@@ -1018,7 +1018,7 @@ namespace OMS.ViewModels.Invoice.List
 
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var result = await _customerService.SearchCustomersByName(filter, true,showShortName: ShowCustomerDisplayName);
+            var result = await _customerService.SearchCustomersByName(filter, true,showDisplayName: ShowCustomerDisplayName);
             // Skip 0 marks a new search and replaces the list. A larger Skip is a next page
             // appended to the existing list. The returned flag tells the caller whether this page
             // had any results. The same paging rule applies to the other search handlers.
@@ -1061,7 +1061,8 @@ namespace OMS.ViewModels.Invoice.List
                     Invoices.ParentModel = this;
                 }
                 Invoices.SelectedTab = SelectedTab;
-                await Invoices.Search(BuildInvoiceFilter(), forceLoader);
+                Invoices.Filter = BuildInvoiceFilter();
+                await Invoices.Search(forceLoader);
             }
             else if (SelectedTab == InvoiceTabType.Consignments)
             {

@@ -767,7 +767,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
             {
                 var itemQbInfoModels = _excelResult.ParsedModels
                     .Where(x => x.ProcessingResult != ProcessingResult.Error)
-                    .Select(x => _itemMapper.MapToItemQbInfoModel(x)).ToList();
+                    .Select(x => _itemMapper.Map(x)).ToList();
 
                 var companySettings = await _companySettingsProvider.Get();
 

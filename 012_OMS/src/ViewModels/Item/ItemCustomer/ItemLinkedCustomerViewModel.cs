@@ -110,6 +110,11 @@ namespace OMS.ViewModels.Item.ItemCustomer
 
         public decimal? FinalCost => Model.FinalCost;
 
+        /// <summary>
+        /// The effective price is shown once a final cost has been worked out for the line.
+        /// </summary>
+        public bool ShowEffectivePrice => FinalCost.HasValue;
+
         public decimal? SelectedPriceLevelDiscount
         {
             get => Model.SelectedPriceLevelDiscount;

@@ -66,6 +66,14 @@ namespace OMS.ViewModels.Item.Labels
 		#endregion
 
 		/// <summary>
+		/// A row is printed only while it has no validation errors (e.g. a note over 25 characters).
+		/// </summary>
+		public bool IsValid()
+		{
+			return !HasErrors && !HasUnhandledErrors;
+		}
+
+		/// <summary>
 		/// Changes selection without a setter so the parent list controls selection; it always
 		/// raises the change notification, even when the value is unchanged.
 		/// </summary>

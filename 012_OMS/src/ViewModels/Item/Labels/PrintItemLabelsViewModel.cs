@@ -262,7 +262,7 @@ namespace OMS.ViewModels.Item.Labels
             // selected warehouse when there is one.
             var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
             {
-                UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
                 IncludeAssemblyItems = true,
                 WarehouseId = SelectedWarehouse?.Id
             });
@@ -305,7 +305,7 @@ namespace OMS.ViewModels.Item.Labels
                 Take = 2147483647
             };
 
-            var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take) {UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main, IncludeAssemblyItems = true, WarehouseId = SelectedWarehouse?.Id});
+            var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take) {UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main, IncludeAssemblyItems = true, WarehouseId = SelectedWarehouse?.Id});
             if (items.Count == 1)
             {
                 await SetItem(items.First());
@@ -332,7 +332,7 @@ namespace OMS.ViewModels.Item.Labels
             item.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
             {
                 Ids = new List<long>{item.Id ?? 0},
-                UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
                 WarehouseId = SelectedWarehouse?.Id
             });
 
@@ -465,7 +465,7 @@ namespace OMS.ViewModels.Item.Labels
 
             var printerSettings = _printerSettingManager.Settings;
             var printer = printerSettings.ItemDiscountLabelPrinter;
-            await _labelPrintProvider.PrintItemDiscountLabel(itemsList, printer, 1);
+            await _labelPrintProvider.PrintItemDiscountLabel(itemsList);
         }
 
         /// <summary>
@@ -529,7 +529,7 @@ namespace OMS.ViewModels.Item.Labels
             var loadedItems = await _itemService.LoadSellingItemsWithBarcodesInfo(new LoadSellingItemsAdditionalInfoModel
             {
                 Ids = Items.Select(i => i.Id.Value).ToList(),
-                UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Main,
                 WarehouseId = SelectedWarehouse?.Id
             });
 

@@ -199,7 +199,7 @@ namespace OMS.ViewModels.Item.List
             List<long?> ids = new List<long?>();
             if (reportFormat == UI.Core.ListCommon.Filter.ReportFormat.Detailed)
             {
-                if (IsSelectedAll.HasValue && IsSelectedAll.Value)
+                if (SelectAll)
                 {
                     ids = Items.Select(x => x.Id).Where(x => x != null).ToList();
                 }
@@ -211,7 +211,7 @@ namespace OMS.ViewModels.Item.List
                 detailedReport = true;
             }
 
-            var filter = GetFilter() as ItemFilter;
+            var filter = Filter;
             switch (reportType)
             {
                 case ReportExportType.Csv:
@@ -234,7 +234,7 @@ namespace OMS.ViewModels.Item.List
             // Answering no cancels the export.
             if(await _messageDialog.ShowYesNoQuestion(OMS.Resources.Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
             {
-                var filter = GetFilter() as ItemFilter;
+                var filter = Filter;
                 await _itemService.SaveExportBarcodeFile(sortingParameters, filter, ApplicationParameterStore.LocationHandlingFeatureBarcodeProvider());
             }
         }
@@ -242,7 +242,7 @@ namespace OMS.ViewModels.Item.List
         private async void ExportExcelQtyByLocations()
         {
             var sortingParameters = GetSortingParams();
-            var filter = GetFilter() as ItemFilter;
+            var filter = Filter;
             
             await _itemService.SaveExportExcelFileQtyByLocations(sortingParameters, filter);
         }

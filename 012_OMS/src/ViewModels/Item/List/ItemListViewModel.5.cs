@@ -242,19 +242,19 @@ namespace OMS.ViewModels.Item.List
             var priceA = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceA.Map("Price Level A", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelA?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocator.PriceLevels.NameA);
+                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameA);
             columns.Add(priceA);
             
             var priceB = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceB.Map("Price Level B", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelB?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocator.PriceLevels.NameB);
+                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameB);
             columns.Add(priceB);
             
             var priceC = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             priceC.Map("Price Level C", true,
                 () => (_formBuilderSettingsManager.FormBuilderSettingsViewModel.ItemList?.PriceLevelC?.DisplayOnUi ?? false) && ShowPriceColumns(),
-                () => DependencyLocator.PriceLevels.NameC);
+                () => DependencyLocatorBase.Resolve<OMS.ViewModels.Core.PriceLevels.PriceLevelsBindableViewModel>().NameC);
             columns.Add(priceC);
             
             var piecesPerUnit = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();

@@ -16,6 +16,7 @@ using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.Shared.Common.Enums.Item;
+using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Modules;
 using OMS.Utils.Helpers.Messenger;

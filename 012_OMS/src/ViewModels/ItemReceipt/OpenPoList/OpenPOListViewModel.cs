@@ -314,7 +314,7 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
         // ones with a vendor.
         if (selectedOrders.Select(x => x.VendorId).Any(x => x != firstVendorId))
         {
-            _sendNotificationManager.Warn(OMS.Resources.Dictionary.m_purchaseOrdersWithDifferentVendors);
+            _sendNotificationManager.Warning(OMS.Resources.Dictionary.m_purchaseOrdersWithDifferentVendors);
             return;
         }
 

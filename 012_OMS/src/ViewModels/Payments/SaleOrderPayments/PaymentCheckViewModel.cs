@@ -41,6 +41,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public ChartOfAccountShortInfoDto VendorBankChartOfAccount
         {
             get { return Model.VendorBankChartOfAccount; }
+            set { Model.VendorBankChartOfAccount = value; RaisePropertyChanged(() => VendorBankChartOfAccount); }
         }
 
         /// <summary>
@@ -57,11 +58,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public string AddedByUserName
         {
             get { return Model.AddedByUserName; }
+            set { Model.AddedByUserName = value; RaisePropertyChanged(() => AddedByUserName); }
         }
 
         public bool SendEmail
         {
             get { return Model.SendEmail; }
+            set { Model.SendEmail = value; RaisePropertyChanged(() => SendEmail); }
         }
 
         public string Description

@@ -44,6 +44,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public decimal? CreditCardChargePercent
         {
             get { return Model.CreditCardChargePercent; }
+            set { Model.CreditCardChargePercent = value; RaisePropertyChanged(() => CreditCardChargePercent); }
         }
 
         public decimal? CreditCardChargeAmount
@@ -111,6 +112,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public ChartOfAccountShortInfoDto VendorCreditCardChartOfAccount
         {
             get { return Model.VendorCreditCardChartOfAccount; }
+            set { Model.VendorCreditCardChartOfAccount = value; RaisePropertyChanged(() => VendorCreditCardChartOfAccount); }
         }
 
         public string DisplayName
@@ -134,6 +136,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public bool SendEmail
         {
             get { return Model.SendEmail; }
+            set { Model.SendEmail = value; RaisePropertyChanged(() => SendEmail); }
         }
 
         /// <summary>

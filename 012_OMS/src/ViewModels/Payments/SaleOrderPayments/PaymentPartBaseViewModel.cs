@@ -68,6 +68,11 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             set { Model.Amount = value; RaisePropertyChanged(() => Amount); }
         }
 
+        /// <summary>
+        /// Part of the amount already applied to documents; null when nothing is applied.
+        /// </summary>
+        public decimal? AppliedAmount => Model.AppliedAmount;
+
         public DateTime CreateDate
         {
             get { return Model.CreateDate; }

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     // The processor returns a positive amount, so it is negated to store the
                     // refund as money going out.
                     CheckRefunds.Add(await CreateRefundModel(refundType!.Value, -merchantOperationResult.Amount,
-                        authCode: merchantOperationResult.TransactionId));
+                        number: merchantOperationResult.TransactionId));
 
 
                     // A fresh view model is resolved for each refund so each becomes its own card

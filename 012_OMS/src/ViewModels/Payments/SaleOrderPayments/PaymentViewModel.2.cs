@@ -17,6 +17,7 @@ using OMS.Models.Shared.Payment;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Warehouse;
 using OMS.Resources;
+using RRes = OMS.Resources.Dictionary;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Helpers;
@@ -317,7 +318,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     [ActionRule(Order = 2, Action = nameof(ValidateCheckAmount), ErrorMessageProperty = nameof(CheckErrorMessage))]
     public decimal? CheckAmount { get => _checkAmount; set => SetProperty(() => CheckAmount, ref _checkAmount, value); }
 
-    public string CheckMemo => _checkMemo;
+    public string CheckMemo { get => _checkMemo; set => SetProperty(() => CheckMemo, ref _checkMemo, value); }
 
     public DateTime? PaymentPartDate { get => _paymentPartDate; set => SetProperty(() => PaymentPartDate, ref _paymentPartDate, value); }
 
@@ -364,7 +365,7 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     /// </summary>
     public decimal? CreditCardAmountWithChargeFeeAmount => CreditCardAmount == null || CreditCardAmount == 0 ? 0 : RoundHelper.RoundTotal(CreditCardAmount!.Value * ((CreditCardChargePercent ?? 0) / 100), MidpointRounding.AwayFromZero) + CreditCardAmount;
 
-    public string CreditCardMemo => _creditCardMemo;
+    public string CreditCardMemo { get => _creditCardMemo; set => SetProperty(() => CreditCardMemo, ref _creditCardMemo, value); }
 
     #endregion
 
@@ -408,9 +409,9 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
     #region Gift Card
 
     public string GiftCardNumber { get => _giftCardNumber; set => SetProperty(() => GiftCardNumber, ref _giftCardNumber, value); }
-    public string CreditCardFeeItemName => _creditCardFeeItemName;
+    public string CreditCardFeeItemName { get => _creditCardFeeItemName; set => SetProperty(() => CreditCardFeeItemName, ref _creditCardFeeItemName, value); }
 
-    public bool CanViewDepositTo => _canViewDepositTo;
+    public bool CanViewDepositTo { get => _canViewDepositTo; set => SetProperty(() => CanViewDepositTo, ref _canViewDepositTo, value); }
 
     public long? GiftCardId { get; set; }
 

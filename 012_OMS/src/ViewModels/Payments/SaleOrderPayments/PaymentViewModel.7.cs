@@ -265,7 +265,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             switch (checkModel.Type)
             {
                 case RefundType.Check:
-                    checkViewModel = Resolve<PaymentCheckViewModel>();
+                    checkViewModel = DependencyContainer.Resolve<PaymentCheckViewModel>();
                     checkViewModel.ParentViewModel = this;
                     // Unary minus binds before ??, so an Amount of 25 becomes -25 and a null
                     // Amount becomes 0.
@@ -279,7 +279,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     break;
 
                 case RefundType.Cash:
-                    cashViewModel = Resolve<PaymentCashViewModel>();
+                    cashViewModel = DependencyContainer.Resolve<PaymentCashViewModel>();
                     cashViewModel.ParentViewModel = this;
                     cashViewModel.Amount = -checkModel.Amount ?? 0;
                     cashViewModel.PaymentDate = checkModel.CheckDate;

@@ -405,6 +405,18 @@ public partial class PaymentViewModel :  EditViewModel<ReceivePaymentModel> , IP
     }
 
     /// <summary>
+    /// Add credit card with the merchant result of a charge already made (null when none) and the
+    /// card type to record (null keeps the selected type)
+    /// </summary>
+    /// <param name="dialog">Base dialog content</param>
+    /// <param name="merchantTransactionInfo">Merchant operation result</param>
+    /// <param name="cardType">Card type</param>
+    private Task<bool> AddCreditCard(BaseDialogContent dialog, MerchantOperationResult merchantTransactionInfo, CreditCardTypes? cardType)
+    {
+        return CommonCreditCardWork(merchantTransactionInfo, cardType, dialog);
+    }
+
+    /// <summary>
     /// Check can add credit card
     /// </summary>
     /// <param name="dialog">Base dialog content</param>

@@ -221,6 +221,8 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         private readonly LoggerFactory _loggerFactory;
         private readonly VendorService _vendorService;
         private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+        private readonly WarehouseReceiveCreditPaymentService _warehouseReceiveCreditPaymentService;
+        private readonly InfoDialogManager _infoDialogManager;
         private VendorListDto _selectedCustomerDepositCashVendor;
         private VendorListDto _selectedCustomerDepositCheckVendor;
         private VendorListDto _selectedCustomerDepositCreditCardVendor;
@@ -247,7 +249,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public AsyncDelegateCommand<BaseDialogContent> AddCreditCardWithMerchantPaymentCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => AddCreditCardWithMerchantPaymentCommand, AddCreditCardWithMerchantPayment, x => CanAddCreditCardWithMerchant(x, nameof(AddCreditCardWithMerchantPaymentCommand)));
         public AsyncDelegateCommand<BaseDialogContent> AddCreditCardWithMerchantPaymentDialogCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => AddCreditCardWithMerchantPaymentDialogCommand, AddCreditCardWithMerchantPaymentDialog, x => CanAddCreditCardWithMerchant(x, nameof(AddCreditCardWithMerchantPaymentDialogCommand)));
 
-        public AsyncDelegateCommand<BaseDialogContent> RefundToCardCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => RefundToCardCommand, RefundToCard, x => CanRefundToCard(x, nameof(RefundToCardCommand)));
+        public AsyncDelegateCommand<BaseDialogContent> RefundToCardCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => RefundToCardCommand, HandleRefundToCardDialogCommand, x => CanRefundToCard(x, nameof(RefundToCardCommand)));
 
         public AsyncDelegateCommand<BaseDialogContent> AddCheckCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => AddCheckCommand, AddCheck, x => CanAddCheck(x, nameof(AddCheckCommand)));
 
@@ -317,8 +319,12 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             LoggerFactory loggerFactory,
             VendorService vendorService,
             ITransactionNavigationHelper transactionNavigationHelper,
-            CreditCardMapper creditCardMapper) : base(validationManager, viewParams, navigationManager, messenger)
+            CreditCardMapper creditCardMapper,
+            WarehouseReceiveCreditPaymentService warehouseReceiveCreditPaymentService,
+            InfoDialogManager infoDialogManager) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _warehouseReceiveCreditPaymentService = warehouseReceiveCreditPaymentService;
+            _infoDialogManager = infoDialogManager;
             _navigationExplorer = navigationExplorer;
             _customerCreditCardService = customerCreditCardService;
             _creditCardMapper = creditCardMapper;

@@ -824,7 +824,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 // Any failure in this method, not only a file load, is reported as a file-load
                 // error.
-                _sendNotificationManager.Failed($"{ResourceMessages.m_ErrorFileLoadFailed}!");
+                _sendNotificationManager.Error($"{ResourceMessages.m_ErrorFileLoadFailed}!");
             }
         }
 

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.ViewModels;
@@ -499,6 +500,55 @@ namespace OMS.ViewModels.PickOrder.List
             RaisePropertyChanged(() => ShoPickProgressPercent);
             RaisePropertyChanged(() => ShoQtyPickStatusQty);
             RaisePropertyChanged(() => ShoQtyPickStatusTotal);
+        }
+
+        public IList<OMS.Models.Shared.ShipOrder.ShipOrderCarrierDto> ShipOrders => Model?.ShipOrders;
+
+        /// <summary>
+        /// Builds the row's joined ship order types and statuses, the backorder flag and the checker
+        /// status (ids 0 Not Verified, 1 Awaiting Verification, 2 In Checking, 3 Verified, as the
+        /// list's checker filter uses them; captions from the form builder settings).
+        /// </summary>
+        private void InitComputedProperties()
+        {
+            _shipOrderTypes = Model?.ShipOrderTypes == null
+                ? null
+                : string.Join(", ", Model.ShipOrderTypes.Distinct().Select(x => x.GetEnumDescription()));
+            _shipOrderStatuses = Model?.ShipOrderStatuses == null
+                ? null
+                : string.Join(", ", Model.ShipOrderStatuses.Distinct().Select(x => x.GetEnumDescription()));
+            _hasBackorderedShipOrder = Model?.ShipOrders?.Any(x => x.AdditionalShip) == true;
+
+            switch (Model?.VerificationStatus)
+            {
+                case PickOrderVerificationStatus.Pending:
+                    _checkerDisplayStatusType = 1;
+                    _checkerDisplayStatusText = _pickOrderFormBuilderSettings?.AwaitingVerificationCheckerStatusName?.DisplayName ?? "Awaiting Verification";
+                    break;
+                case PickOrderVerificationStatus.Partial:
+                    _checkerDisplayStatusType = 2;
+                    _checkerDisplayStatusText = _pickOrderFormBuilderSettings?.InCheckingStatusName?.DisplayName ?? "In Checking";
+                    break;
+                case PickOrderVerificationStatus.Verified:
+                    _checkerDisplayStatusType = 3;
+                    _checkerDisplayStatusText = _pickOrderFormBuilderSettings?.VerifiedStatusName?.DisplayName ?? "Verified";
+                    break;
+                default:
+                    _checkerDisplayStatusType = 0;
+                    _checkerDisplayStatusText = "Not Verified";
+                    break;
+            }
+
+            if (!string.IsNullOrEmpty(Model?.CheckerDisplayStatusText))
+            {
+                _checkerDisplayStatusText = Model.CheckerDisplayStatusText;
+            }
+
+            RaisePropertyChanged(() => ShipOrderTypes);
+            RaisePropertyChanged(() => ShipOrderStatuses);
+            RaisePropertyChanged(() => HasBackorderedShipOrder);
+            RaisePropertyChanged(() => CheckerDisplayStatusType);
+            RaisePropertyChanged(() => CheckerDisplayStatusText);
         }
     }
 }

@@ -1288,7 +1288,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
 
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
-        var customers = await _customerService.SearchCustomersByName(filter, displayName: ShowCustomerDisplayName);
+        var customers = await _customerService.SearchCustomersByName(filter, returnCustomerDisplayName: ShowCustomerDisplayName);
 
         if (filter.Skip == 0)
         {
@@ -1409,7 +1409,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
         if (selectedOrderIds.Count > 0)
         {
             ReselectItems(selectedOrderIds);
-            RaiseSelectedChanged();
+            CheckSelectAll();
         }
 
         return true;
@@ -1424,7 +1424,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
     {
         foreach (var item in Items.Where(x => x.Id.HasValue && pickOrderIds.Contains(x.Id.Value)))
         {
-            item.Selected = true;
+            item.SelectInternal(true);
         }
     }
 
@@ -1462,7 +1462,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
             return false;
         }
 
-        await _pickOrderPrintService.PrintPickReportsByPickOrderIds(window, selectedOrderIds);
+        await _pickOrderPrintService.PrintReportByIds(window, selectedOrderIds, false);
 
         await MarkPrintedAfterPrint(selectedOrderIds);
 
@@ -1563,7 +1563,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
 
     private async Task<bool> SearchCarriersByName(SearchFilterModel filter)
     {
-        var objs = (await _carrierService.Search(filter.GetNameFilter())).ToList();
+        var objs = (await _carrierService.Search(filter.GetNameFilter(), null)).ToList();
 
         if (filter.Skip == 0)
         {
@@ -1703,7 +1703,7 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
         var ids = selectedItems.Select(x => x.Id!.Value).ToList();
 
         ViewParams["Id"] = ids;
-        ViewParams[ViewParamKeys.Tab] = PickOrderTabType.NewWithPOAssigned;
+        ViewParams[ViewParamsDefaultKeys.Tab] = PickOrderTabType.NewWithPOAssigned;
         var splitResult = _navigationExplorer.BulkSplitPickOrderDialog().GetOutputResult<bool>();
 
         if (splitResult)
@@ -1851,5 +1851,70 @@ public partial class PickOrderListViewModel : ListViewModel<PickOrderListModel, 
 
         var firstValue = selectedItems.First().IsQcRequired;
         return selectedItems.All(x => x.IsQcRequired == firstValue);
+    }
+
+    /// <summary>
+    /// Flips QcRequired on every selected row (they share one value, see CanToggleQcRequired) and
+    /// reloads the list when the server accepts it.
+    /// </summary>
+    private async Task ToggleQcRequired()
+    {
+        var selectedItems = Items?.Where(x => x.Selected && x.Id.HasValue).ToList();
+        if (selectedItems == null || selectedItems.Count == 0)
+        {
+            return;
+        }
+
+        var model = new UpdateQcRequiredModel
+        {
+            PickOrderIds = selectedItems.Select(x => x.Id!.Value).ToList(),
+            IsQcRequired = !selectedItems.First().IsQcRequired
+        };
+
+        if (await _service.UpdateQcRequired(model))
+        {
+            await RefreshData();
+        }
+    }
+
+    /// <summary>
+    /// Only one quick-view panel is shown at a time, so the other two are hidden first.
+    /// </summary>
+    private void ShowPickOrderQuickView(PickOrderListItemViewModel item)
+    {
+        if (item?.Id == null)
+        {
+            return;
+        }
+
+        CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+        ShipOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+        PickOrderQuickViewDetailedPanel.Show(item.Id.Value);
+    }
+
+    public async Task MarkAttentionNeededForItem(PickOrderListItemViewModel item)
+    {
+        if (item?.Id == null)
+        {
+            return;
+        }
+
+        if (await _service.MarkAttentionNeeded(item.Id.Value, null))
+        {
+            await RefreshData();
+        }
+    }
+
+    public async Task RemoveAttentionNeededForItem(PickOrderListItemViewModel item)
+    {
+        if (item?.Id == null)
+        {
+            return;
+        }
+
+        if (await _service.RemoveAttentionNeeded(item.Id.Value))
+        {
+            await RefreshData();
+        }
     }
 }

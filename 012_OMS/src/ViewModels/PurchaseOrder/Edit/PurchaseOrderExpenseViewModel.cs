@@ -100,7 +100,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // blank placeholder row does not show errors.
             if (Model.Id.HasValue || Model.ChartOfAccount != null)
             {
-                InitValidationManager(editMode: false);
+                InitValidationManager(false);
                 ValidationManager.Enabled = DefaultValidationMode;
             }
         }
@@ -139,7 +139,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // and refresh its counts.
             if (IsEmptyItem)
             {
-                InitValidationManager(editMode: false);
+                InitValidationManager(false);
                 ValidationManager.Enabled = DefaultValidationMode;
 
                 // The flag is cleared before the parent is called, so the parent no longer treats

@@ -8,6 +8,7 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UnitOfMeasure.Models.PurchaseOrder;
 using OMS.Utils;
+using OMS.View.Core.Controls.AutoComplete;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 
@@ -42,6 +43,41 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             // False once a page comes back empty, which signals there is nothing more to load.
             return items.Any();
+        }
+
+        /// <summary>
+        /// Resolves a scanned barcode to one item. Only a single match resolves; zero or several
+        /// leave the choice to the user.
+        /// </summary>
+        public async Task<bool> ResolveItemExactMatch(ResolveExactMatchModel request)
+        {
+            if (request is null || string.IsNullOrWhiteSpace(request.Search))
+            {
+                return false;
+            }
+
+            var items = await this._itemService.Search(new SellingItemFilter(request.Search, skip: 0, take: 5)
+            {
+                UomType = UnitOfMeasureBusinessObjectType.PurchaseOrder,
+                IncludeGroups = SearchItemsWithGroup,
+                IncludeAssemblyItems = true,
+                SearchOnlyByBarcode = true,
+                WarehouseId = this.ParentViewModel.SelectedWarehouse?.Id,
+                VendorId = this.ParentViewModel.SelectedVendor?.Id,
+                ForceLoadRawMaterials = true,
+                ExcludeDiscountItems = true
+            });
+
+            var allItems = items?.Where(x => x.Id.HasValue).ToList() ?? [];
+            if (allItems.Count != 1)
+            {
+                return false;
+            }
+
+            var matchedId = allItems[0].Id;
+            // The instance already in the caller's list is preferred.
+            request.MatchedItem = request.Items?.OfType<SellingItemModel>().FirstOrDefault(x => x.Id == matchedId) ?? allItems[0];
+            return true;
         }
 
         public async Task<UomPurchaseOrderLineItemEx> SetCartonCbmRule(CartonCBMRuleDto value)

@@ -117,7 +117,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand
         {
-            get { return GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByNameAsync); }
+            get { return GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchItemsByNameCommand, Search); }
         }
 
         public AsyncDelegateCommand<string> AddNewItemOrderCommand
@@ -295,6 +295,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         public bool CostIsChangedWithCompanySettings => !CostIsNotChanged && !DontUpdateCostAutomatically;
 
         public bool DontUpdateCostAutomatically => SelectedItem?.AdditionalInfo?.DontUpdateCostAutomatically ?? false;
+
+        /// <summary>
+        /// True when the line's item is a service item.
+        /// </summary>
+        public bool ServiceItem => SelectedItem?.Type == ItemType.Service;
 
         /// <summary>
         /// Notes are read-only without a parent order. Draft, Pending, POCheck, Shipped and
@@ -1604,7 +1609,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             ViewParams["SelectedTab"] = selectedTab;
             ViewParams["ItemId"] = SelectedItem?.Id;
             ViewParams["WarehouseId"] = ParentViewModel?.SelectedWarehouse?.Id;
-            ViewParams["ViewMode"] = ViewMode.ViewMode;
+            ViewParams["ViewMode"] = ViewMode.View;
             _navigationExplorer.ShowItemTransactionInfoDialog();
         }
 
@@ -1841,7 +1846,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         {
                             CasePack = 1;
                         }
-                        SelectedCartonCBMRule = value == null ? null : SelectedItem?.AdditionalInfo?.CartonCBMRules?.FirstOrDefault(x => x.UnitsPerCase == value);
+                        SelectedCartonCBMRule = value == null ? null : SelectedItem?.AdditionalInfo?.PurchaseCartonCBMRules?.FirstOrDefault(x => x.UnitsPerCase == value);
                     }
                     RevalidateCases();
                 }
@@ -1991,7 +1996,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 if (result.ActionType == CartonCBMRuleActionType.RecalculateQty)
                 {
                     var casePack = CasePack;
-                    var convert = await SetCartonCBMRule(result.Rule);
+                    var convert = await SetCartonCbmRule(result.Rule);
                     if (convert == null)
                     {
                         Model.CasePack = null;
@@ -2006,7 +2011,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 else if (result.ActionType == CartonCBMRuleActionType.RecalculateCase)
                 {
                     var quantity = Qty;
-                    await SetCartonCBMRule(result.Rule);
+                    await SetCartonCbmRule(result.Rule);
                     Model.Qty = null;
                     Qty = quantity;
                 }

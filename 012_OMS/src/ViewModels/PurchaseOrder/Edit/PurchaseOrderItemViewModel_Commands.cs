@@ -15,7 +15,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     public partial class PurchaseOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<PurchaseOrderItemShortModel, PurchaseOrderViewModel>, ICalculateSubtotalWithDimensionHeader
     {
-        public async Task<UomPurchaseOrderLineItemEx> SetUnitOfMeasure(UnitOfMeasureDto value, bool doNotUpdateQty)
+        public async Task<UomPurchaseOrderLineItemEx> SetUnitOfMeasure(UnitOfMeasureDto value, bool doNotUpdateQty = false)
         {
 
             // Captured before SetProperty overwrites Model.UnitOfMeasure, so the cost update can

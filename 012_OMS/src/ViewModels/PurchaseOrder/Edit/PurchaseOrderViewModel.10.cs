@@ -12,6 +12,7 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Warehouse;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Utils;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -83,7 +84,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (this.OrderAllocationPanelViewModel!=null)
             {
                 this.OrderAllocationPanelViewModel.Destroy();
-                this.OrderAllocationPanelViewModel.PrintAllocationInfo -= PrintAllocationInfo;
+                this.OrderAllocationPanelViewModel.PrintAllocationInfo.Remove(PrintAllocationInfo);
                 this.OrderAllocationPanelViewModel = null;
             }
 
@@ -143,15 +144,24 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 // The column selector's handler is removed from the settings form, which this
                 // screen does not destroy here. Without this step the settings form would keep a
                 // reference to the selector after the screen is gone.
-                _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent -= ColumnSelector.RaiseDisplayNameEventHandler;
+                _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Remove(ColumnSelector.RaiseDisplayNameEventHandler);
             }
 
-            ValidationManager.GroupHasErrorsStateChanged -= GroupValidationStateChanged;
+            ValidationManager.GroupHasErrorsStateChanged.Remove(GroupValidationStateChanged);
             _hotKeysService.Dispose();
         }
         private bool CanDraftSave(BaseChildControl arg)
         {
             return this.SelectedVendor != null && !HasExpensesErrors();
+        }
+
+        /// <summary>
+        /// A draft is quick-saved as a draft and any other order through the full save, so each
+        /// uses the check of the save it runs.
+        /// </summary>
+        private bool CanQuickSave(BaseChildControl window)
+        {
+            return PurchaseOrderStatus == PurchaseOrderStatus.Draft ? CanDraftSave(window) : CanSave(window);
         }
 
         private void CheckIsChangedByNotesAndDescriptions()

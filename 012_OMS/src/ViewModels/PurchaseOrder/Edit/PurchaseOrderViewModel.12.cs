@@ -491,7 +491,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 return false;
             }
 
-            if (!CanSave())
+            if (!CanSave(null))
             {
                 _messageDialog.Show(Dictionary.m_InvalidModel, MessageType.Warning);
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OMS.Helpers;
+using OMS.ViewModels.Core.Locators;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Grid;
@@ -17,6 +19,7 @@ using OMS.Domain.Models.Schedule.Common.Interfaces;
 using OMS.Remote.Services.Orders;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.AttachFiles;
@@ -40,6 +43,7 @@ using OMS.Domain.Models.OrderDescription;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.PaymentTerm;
+using OMS.Models.Shared.OrderPaymentTerm;
 using OMS.Models.Shared.PurchaseOrderItem;
 using OMS.Models.Shared.Vendor;
 using OMS.Shared.Common.Models.Order;
@@ -121,6 +125,46 @@ public partial class PurchaseOrderViewModel :
         // The term info is loaded after the totals so that any failure here does not stop the
         // totals from refreshing.
         await LoadPaymentTermInfoModel();
+    }
+
+    /// <summary>
+    /// Loads the payment term orders related to this order, oldest first. A new order has none.
+    /// </summary>
+    private async Task LoadRelatedPaymentTermOrders()
+    {
+        RelatedPaymentTermOrders ??= new ObservableRangeCollection<PurchaseOrderPaymentTermOrderViewModel>();
+
+        if (Model.Id == null)
+        {
+            RelatedPaymentTermOrders.Clear();
+            return;
+        }
+
+        var paymentTermOrders = await _purchaseOrderService.LoadPaymentTermOrders(Model.Id.Value);
+        var depositPercent = OrderPaymentTermSettings?.Items?.FirstOrDefault(x => x.IsDeposit)?.PercentAmount;
+
+        RelatedPaymentTermOrders.ReplaceRange((paymentTermOrders ?? []).OrderBy(x => x.OrderDate).Select(x =>
+        {
+            var result = DependencyLocatorBase.Resolve<PurchaseOrderPaymentTermOrderViewModel>();
+            result.Model = x;
+            result.OrderTotal = Total;
+            result.DepositPaymentTermPercent = depositPercent;
+            return result;
+        }).ToList());
+    }
+
+    /// <summary>
+    /// Recalculates the deposit and shipping split of the related payment term orders.
+    /// </summary>
+    private Task LoadPaymentTermInfoModel()
+    {
+        PaymentTermInfo = OrderPaymentTermHelper.CalculateInfo(
+            (RelatedPaymentTermOrders ?? []).OfType<IOrderPaymentTermViewModel>().ToList(),
+            Total,
+            TotalApplied,
+            orderPaymentTermSettings: TransactionPanel?.OrderInfo?.OrderPaymentTermSettings);
+        TransactionPanel?.RaisePropertyChanged(() => TransactionPanel.ShowOrderPaymentTermsTotals);
+        return Task.CompletedTask;
     }
 
     protected override async Task<bool> CloseMdi(IBaseChildControl window)
@@ -332,6 +376,28 @@ public partial class PurchaseOrderViewModel :
     public AsyncDelegateCommand<PurchaseOrderPaymentTermOrderViewModel> SavePaymentTermsOrderReportCommand =>
         GetAsyncCommand<AsyncDelegateCommand<PurchaseOrderPaymentTermOrderViewModel>, PurchaseOrderPaymentTermOrderViewModel>(
             () => SavePaymentTermsOrderReportCommand, SavePaymentTermsOrderReport);
+
+    /// <summary>
+    /// What is still owed on the order; recalculated with the totals.
+    /// </summary>
+    public decimal AmountDue { get => _amountDue; set => SetProperty(ref _amountDue, value); }
+
+    /// <summary>
+    /// The amount paid on the order.
+    /// </summary>
+    public decimal TotalApplied => Model.PaidAmount;
+
+    public decimal DepositAmount => Model.DepositAmount;
+
+    public decimal? DepositPercent
+    {
+        get => Model.DepositPercent;
+        set => SetProperty(() => DepositPercent, () => Model.DepositPercent, Model, value);
+    }
+
+    public decimal? WriteOffAmount => Model.WriteOffAmount;
+
+    public OrderPaymentTermSettingsDto OrderPaymentTermSettings => Model.OrderPaymentTermSettings;
 
     /// <summary>
     /// The amount due is valid at zero or below, so an overpayment also counts as valid.

@@ -145,7 +145,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			{
 				// Passing true saves without closing this panel, so the split can run on the same
 				// view model afterwards.
-				saved = await SaveInternal(true, dontClosePanelAfter: true);
+				saved = await SaveInternal(true, closeWindow: false, needRefresh: false);
 			}
 
 			// Is not saved error saving, when we can not split not saved order

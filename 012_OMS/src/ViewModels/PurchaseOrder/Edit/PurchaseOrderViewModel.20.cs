@@ -41,7 +41,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             _suppressViewModelManager.AddSuppressedViewModel(this);
             await InitEscCommands();
 
-            OrderAllocationPanelViewModel.PrintAllocationInfo += PrintAllocationInfo;
+            OrderAllocationPanelViewModel.PrintAllocationInfo.Add(PrintAllocationInfo);
             // These panels start loading in the background and Init does not wait for them;
             // failures surface on their own tasks, not through Init's result.
             PriceHistoryDetailedPanelViewModel.Initialize().Forget();

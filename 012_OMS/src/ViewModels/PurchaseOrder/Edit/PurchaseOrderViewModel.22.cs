@@ -1,5 +1,6 @@
 using System.Windows;
 using DevExpress.Mvvm;
+using DevExpress.Xpf.WindowsUI;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;

@@ -1,6 +1,8 @@
 #nullable disable
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
+using OMS.Shared.Common.Enums.Storage;
+using OMS.Domain.Models;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Email;
 using OMS.Domain.Models.PurchaseOrders;

@@ -318,7 +318,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         #region CopyCommand
 
-        public DelegateCommand CopyCommand => GetCommand(() => CopyCommand, Copy, CanCopy);
+        public DelegateCommand CopyCommand => GetCommand(() => CopyCommand, CopyPurchaseOrderDto, CanCopy);
+
+        /// <summary>
+        /// The server copies a saved order by its id, so an unsaved order cannot be copied.
+        /// </summary>
+        private bool CanCopy() => Model?.Id != null;
 
         #endregion CopyCommand
 
@@ -446,6 +451,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         private PurchaseOrderEditTabMenu _selectedTabMenu;
         private ObservableRangeCollection<PurchaseOrderPaymentTermOrderViewModel> _relatedPaymentTermOrders;
         private OrderPaymentTermInfoModel _paymentTermInfo;
+        private decimal _amountDue;
 
         #region Commands
 

@@ -276,6 +276,21 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         }
     }
 
+    /// <summary>
+    /// Asks the server whether the vendor P.O. number is unused for the selected vendor. Without a
+    /// vendor or a number there is nothing to compare, so the number counts as unique.
+    /// </summary>
+    private async Task ValidateVendorPoNumberUnique()
+    {
+        if (SelectedVendor?.Id == null || string.IsNullOrEmpty(VendorPONumber))
+        {
+            IsVendorPoNumberUnique = true;
+            return;
+        }
+
+        IsVendorPoNumberUnique = await _purchaseOrderService.VendorPoNumberUnique(Model.Id, SelectedVendor.Id.Value, VendorPONumber);
+    }
+
     public List<BrandDto> Brands
     {
         get => _brands;

@@ -281,4 +281,9 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         get => Model.IsDraft;
         set => SetProperty(() => IsDraft, () => Model.IsDraft, Model, value);
     }
+
+    /// <summary>
+    /// A drop-ship order that is still a draft.
+    /// </summary>
+    public bool IsDraftDropship => IsDraft && IsDropShip;
 }

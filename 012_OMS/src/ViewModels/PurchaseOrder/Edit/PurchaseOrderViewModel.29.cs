@@ -4,6 +4,7 @@ using Nest;
 using NLog;
 using OMS.Core.Base;
 using OMS.Core.Base.Security;
+using OMS.Domain.Models;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.Customer;
 using OMS.Domain.Models.Item;

@@ -388,6 +388,15 @@ public partial class PurchaseOrderViewModel :
 
     #endregion
 
+    /// <summary>
+    /// A header line is inserted above the selected line, so a line must be selected; as with
+    /// subtotals, not while the grid is sorted.
+    /// </summary>
+    private bool CanInsertHeaderLine()
+    {
+        return !IsSorted && SelectedOrderItem != null;
+    }
+
     #region SubTotal Command
     public DelegateCommand AddSubtotalLineCommand => GetCommand<DelegateCommand>(() => AddSubtotalLineCommand, () => AddSubtotalLine(), CanAddSubtotalLine);
 

@@ -254,27 +254,27 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             // An unrecognised OrderBy leaves only the empty-row key, so the filled lines keep no
             // explicit order.
-            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.LineNumberSort)))
+            if (model.OrderBy.Equals("LineNumberSort"))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(Model.RowOrderNumber), direction));
+                OrderItemsView.SortDescriptions.Add(new SortDescription("RowOrderNumber", direction));
             }
 
-            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.ItemNameSort)))
+            if (model.OrderBy.Equals("ItemNameSort"))
             {
                 OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemNameString), direction));
             }
 
-            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.DescriptionSort)))
+            if (model.OrderBy.Equals("DescriptionSort"))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Description), direction));
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Description", direction));
             }
 
-            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.QtySort)))
+            if (model.OrderBy.Equals("QtySort"))
             {
                 OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.Qty), direction));
             }
 
-            if (model.OrderBy.Equals(nameof(PurchaseOrderItemViewModel.RateSort)))
+            if (model.OrderBy.Equals("RateSort"))
             {
                 OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(PurchaseOrderItemViewModel.ItemCost), direction));
             }

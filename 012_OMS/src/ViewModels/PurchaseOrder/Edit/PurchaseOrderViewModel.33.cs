@@ -73,7 +73,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
             Model.OpenUserTasks = data;
 
-            RaisePropertyChanged(nameof(IContainsOpenUserTasks.OpenUserTasks));
+            RaisePropertyChanged(nameof(OpenUserTasks));
 
             // One task opens directly, several open the chooser popup, and none does nothing.
             if (data.Count == 1)

@@ -157,6 +157,28 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             return await EmailReport(false);
         }
 
+        /// <summary>
+        /// Emails the purchase order report; printCurrency selects the currency version.
+        /// </summary>
+        private async Task<bool> EmailReport(bool printCurrency)
+        {
+            return await _purchaseOrderPrintService.EmailReport(GetReportParamModel(printCurrency));
+        }
+
+        /// <summary>
+        /// The report parameters of the current order: its lines and expenses.
+        /// </summary>
+        private PurchaseOrderReportParam GetReportParamModel(bool printCurrency)
+        {
+            return new PurchaseOrderReportParam
+            {
+                Model = Model,
+                Items = GerOrderItems(),
+                Expenses = GetExpenses(),
+                PrintCurrency = printCurrency
+            };
+        }
+
         private async Task<bool> EmailTo3Pl()
         {
             if (!await AskToSaveOrder())

@@ -30,7 +30,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         /// Clears the attention flag only when the service reports success. On failure the row, the
         /// reasons and the list stay as they are.
         /// </summary>
-        async Task Mark()
+        async Task MarkNoAttentionNeeded()
         {
             if (SelectedModel?.Id.HasValue == true && await _attentionNeededReasonService.MarkNoAttentionNeeded(new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.PurchaseOrder)))
             {

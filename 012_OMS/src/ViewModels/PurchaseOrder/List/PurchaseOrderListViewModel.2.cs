@@ -466,8 +466,8 @@ namespace OMS.ViewModels.PurchaseOrder.List
 			// statuses for rows outside the window stay unloaded until paging brings them into
 			// view.
 			var visibleItemsWithStatuses = Items
-				.Skip(Filter.Skip)
-				.Take(Filter.Take)
+				.Skip((int)Filter.Skip)
+				.Take((int)Filter.Take)
 				.OfType<ISyncEntityViewModel>()
 				.ToList();
 

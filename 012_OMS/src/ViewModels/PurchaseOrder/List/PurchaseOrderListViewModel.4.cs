@@ -125,7 +125,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
       long orderId = id.Value;
       return new BulkSendEmailOrderModel()
       {
-        OwnerId = vendorId,
+        OwnerId = vendorId.Value,
         OwnerName = vendorName,
         OrderId = new long?(orderId),
         OrderNumber = x.PONumber,
@@ -144,7 +144,7 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
         nullable1 = this.SelectedModel.Id;
         long orderId = nullable1.Value;
         BulkSendEmailOrderModel sendEmailOrderModel1 = new BulkSendEmailOrderModel();
-        sendEmailOrderModel1.OwnerId = vendorId;
+        sendEmailOrderModel1.OwnerId = vendorId.Value;
         sendEmailOrderModel1.OwnerName = vendorName;
         sendEmailOrderModel1.OrderId = new long?(orderId);
         sendEmailOrderModel1.OrderNumber = this.SelectedModel.PONumber;

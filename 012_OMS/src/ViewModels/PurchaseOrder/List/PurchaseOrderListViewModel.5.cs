@@ -343,6 +343,17 @@ namespace OMS.ViewModels.PurchaseOrder.List
             OverrideInternal(purchaseOrderNotDraftListItemViewModel).Forget();
         }
 
+        private void ShowQuickView()
+        {
+            // The purchase order quick view is shown for the focused row and the customer quick
+            // view is hidden, so that only one detail panel is visible at a time.
+            if (SelectedModel?.Id == null) return;
+
+            PurchaseOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+            if (ParentViewModel?.CustomerQuickViewDetailedPanel != null)
+                ParentViewModel.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
+
         private void ShowCustomerQuickView(INameModel model)
         {
             // The customer quick view is shown and the purchase order quick view is hidden, so

@@ -27,7 +27,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
             return true;
         }
 
-        private async Task AssignTag()
+        private async Task BulkAssignTag()
         {
             // Ticked rows without an Id are skipped.
             var selectedOrders = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Model).ToList();

@@ -153,6 +153,14 @@ namespace OMS.ViewModels.PurchaseOrder.Panels
         }
 
         /// <summary>
+        /// The quick view belongs to the embedded purchase order list and shows its focused order.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            POList.ShowQuickViewCommand.Execute(null);
+        }
+
+        /// <summary>
         /// Resets every filter set by InitData, including the drop-ship method and forced sales
         /// order, so a reused panel does not keep the previous batch's restrictions.
         /// </summary>

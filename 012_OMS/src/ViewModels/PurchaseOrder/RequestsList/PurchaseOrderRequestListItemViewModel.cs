@@ -246,6 +246,26 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
     }
 
     /// <summary>
+    /// Opens the vendor editor with the typed name. A cancelled dialog changes nothing; a new vendor
+    /// is put first in the list, selected and applied to the requests of this row.
+    /// </summary>
+    private void AddNewVendor(string vendorName)
+    {
+        _viewParams["AddNewSearch"] = vendorName;
+        var newVendor = _explorer.ShowVendorEditDialog().GetOutputResult<VendorListDto>();
+        if (newVendor == null)
+        {
+            return;
+        }
+
+        Vendors ??= new ObservableRangeCollection<VendorListDto>();
+        Vendors.Insert(0, newVendor);
+        _selectedVendor = newVendor;
+        RaisePropertyChanged(() => SelectedVendor);
+        UpdateRequestVendor();
+    }
+
+    /// <summary>
     /// Applies the selected vendor, or clears it with a null id, to every request grouped into this
     /// row. Async void, so failures are not reported to a caller.
     /// </summary>

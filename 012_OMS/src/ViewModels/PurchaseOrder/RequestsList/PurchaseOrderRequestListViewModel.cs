@@ -69,7 +69,7 @@ using Models = global::OMS.Models;
 /// Purchase order request list view model.
 /// </summary>
 public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseOrderRequestListItemModel, PurchaseOrderRequestFilter, PurchaseOrderRequestListItemViewModel>,
-    IListViewModelWithStatuses
+    IListViewModelWithStatuses, ISelectableBaseViewModel
 {
     #region Services
 
@@ -1163,16 +1163,16 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         // Cost and amount columns are shown only to users with the matching roles. Brand and
         // category columns follow the company flags.
-        columnModel.Map("Cost", () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderCostEditAccess));
+        columnModel.Map("Cost", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderCostEditAccess));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Total Amount", () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
+        columnModel.Map("Total Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         columnModel.Map("Incoming PO");
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Order Amount", () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
+        columnModel.Map("Order Amount", showAction: () => _securityManager.CurrentUser.Roles.Contains(UserRoles.PurchaseOrderAccess));
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
         columnModel.Map("Customer");
@@ -1187,10 +1187,10 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         columnModel.Map("Store");
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Brand", ShowBrandColumn);
+        columnModel.Map("Brand", showAction: ShowBrandColumn);
         columns.Add(columnModel);
         columnModel = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-        columnModel.Map("Category", ShowCategoryColumn);
+        columnModel.Map("Category", showAction: ShowCategoryColumn);
         columns.Add(columnModel);
 
         // The key identifies this screen's saved column layout. Changing it loses users' stored
@@ -1436,7 +1436,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
             return;
         }
 
-        Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
+        Messenger.Send(EventMessageTypes.CreatedPOList, createdEntities);
         // The panel can close this view while creating. Counters and messages are only updated if
         // it is still alive.
         if (!IsDisposed)
@@ -1511,7 +1511,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
             return;
         }
 
-        Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
+        Messenger.Send(EventMessageTypes.CreatedPOList, createdEntities);
         totalCount -= createdEntities.Select(x => x.RequestIds).Distinct().Count();
         RefreshCounters().Forget();
         Messenger.Send(EventMessageTypes.CreatePoFromRequests);
@@ -1787,7 +1787,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
 
         // The removed rows are taken out locally and the count is updated without reloading the
         // list.
-        Items.RemoveAll(selectedItems);
+        Items.RemoveRange(selectedItems);
         _selectAll = false;
         RaisePropertyChanged(nameof(SelectAll), notifyDependencies: true);
         ReorderItems();

@@ -10,6 +10,7 @@ using OMS.Core.Providers;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
+using OMS.Shared.Common.Enums.QuoteRequest;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.DynamicDictionary;
 using OMS.Models.Shared.Filter.Vendor;
@@ -202,7 +203,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
     /// </summary>
     protected override async void InitData(long param)
     {
-        var data = await _quoteRequestService.GetItem(param);
+        var data = await _quoteRequestService.Get(param);
 
         // A view-only request that is not yet closed is moved to complete status on open, so the
         // model shown is the one the service returns after that call, not the first load.
@@ -218,7 +219,7 @@ public class EditQuoteRequestDetailedPanelViewModel : DetailedPanelViewModel<lon
         // Model is set only after all awaits finish, so bindings see the final data once rather
         // than the pre-status version.
         Model = data;
-        WeightUnitOfMeasureAbbreviation = companySettings?.WeightUnitOfMeasure?.GetAbbreviation();
+        WeightUnitOfMeasureAbbreviation = companySettings?.PackageWeightUnitOfMeasure?.Abbreviation;
     }
 
     /// <summary>

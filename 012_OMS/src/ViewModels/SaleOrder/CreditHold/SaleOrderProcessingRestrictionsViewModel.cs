@@ -7,6 +7,7 @@ using OMS.Remote.Services.Orders.SaleOrder;
 using MireDex.Client.Commands;
 using System.Linq.Expressions;
 using OMS.Resources;
+using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core;
 using OMS.View.Core.Models;
@@ -63,11 +64,17 @@ public partial class SaleOrderProcessingRestrictionsViewModel : EditViewModel<Sa
 
     public bool HasApprovals => ApprovalRows.Count > 0;
 
+    /// <summary>
+    /// The restrictions of the loaded order that block processing; empty before loading.
+    /// </summary>
+    public IList<SaleOrderProcessingRestrictionDto> BlockingRestrictions =>
+        _restrictions?.Restrictions?.Where(x => x.IsBlocking).ToList() ?? new List<SaleOrderProcessingRestrictionDto>();
+
     public bool HasBlockingRestrictions => BlockingRestrictions.Count > 0;
 
     protected override void InitViewParamsInternal()
     {
-        _saleOrderId = ViewParams.Get<long?>(ViewParameterKeys.Id);
+        _saleOrderId = ViewParams.Get<long?>(ViewParamsDefaultKeys.Id);
 
         // The ship order id is optional; without the key the restrictions are asked for the whole
         // sale order.

@@ -230,7 +230,7 @@ public partial class SaleOrderViewModel
         {
             // An existing empty line is reused before a new one is added.
             var orderItemVM = OrderItems.FirstOrDefault(x => x.IsEmptyItem)
-                              ?? AddNewEmptyOrderItemInternal();
+                              ?? AddNewEmptyOrderItemInternal(true);
             await orderItemVM.SetItemAsync(freightItemModel);
         }
     }

@@ -43,7 +43,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     /// Text is held in the backing field and nothing in this file assigns it, so it is null unless
     /// set elsewhere in the partial class.
     /// </summary>
-    public string RelatedOrderTooltip => _relatedOrderTooltip;
+    public string RelatedOrderTooltip { get => _relatedOrderTooltip; set => SetProperty(() => RelatedOrderTooltip, ref _relatedOrderTooltip, value); }
 
     public SaleOrderListItemViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger)
         : base(validationManager, viewParams, navigationManager, messenger)
@@ -118,7 +118,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     public string ManualHoldOnReasonText => this.Model.ManualHoldOnReasonText;
     public NegativeInventorySubStatus NegativeInventorySubStatus => this.Model.NegativeInventorySubStatus;
     public decimal? NotShippedInvoicedAmount => this.Model.NotShippedInvoicedAmount;
-    public IList<OMS.Models.Shared.Notes.OrderNoteDto> Notes => this.Model.Notes;
+    public IList<OMS.Models.Shared.Notes.OrderNoteDto> Notes { get => this.Model.Notes; set => SetProperty(() => Notes, () => Model.Notes, Model, value); }
     public decimal? OpenBalance => this.Model.OpenBalance;
     public IList<OMS.Domain.Base.NameModel> OpenUserTasks => this.Model.OpenUserTasks;
     public int OpenUserTasksCount => this.Model.OpenUserTasksCount;
@@ -136,7 +136,7 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     public decimal? QtyToShip => this.Model.QtyToShip;
     public SaleOrderQuotingStatus QuotingStatus => this.Model.QuotingStatus;
     public bool RecurringOrder => this.Model.RecurringOrder;
-    public OrderRestrictionInfoDto RestrictionInfo => this.Model.RestrictionInfo;
+    public OrderRestrictionInfoDto RestrictionInfo { get => this.Model.RestrictionInfo; set => SetProperty(() => RestrictionInfo, () => Model.RestrictionInfo, Model, value); }
     /// <summary>
     /// Every property below derives from RestrictionInfo, which is read from the model, so none
     /// raises its own change notification. Call this after RestrictionInfo is replaced or the
@@ -188,15 +188,15 @@ public partial class SaleOrderListItemViewModel : EditViewModel<SaleOrderListIte
     public bool IsAvailableOrder => this.Model.IsAvailableOrder;
     public DateTime? LastSyncDate { get => this.Model.LastSyncDate; set => SetProperty(() => LastSyncDate, () => Model.LastSyncDate, Model, value); }
     public IList<OMS.Models.Shared.DocumentTag.DocumentItemAttentionLineModel> LineAttentionDetails => this.Model.LineAttentionDetails;
-    public string OrderNote => this.Model.OrderNote;
-    public SaleOrderProfitAndLossSummary ProfitAndLossSummary => this.Model.ProfitAndLossSummary;
+    public string OrderNote { get => this.Model.OrderNote; set => SetProperty(() => OrderNote, () => Model.OrderNote, Model, value); }
+    public SaleOrderProfitAndLossSummary ProfitAndLossSummary { get => this.Model.ProfitAndLossSummary; set => SetProperty(() => ProfitAndLossSummary, () => Model.ProfitAndLossSummary, Model, value); }
     public EntitySyncStatus SyncStatus { get => this.Model.SyncStatus; set => SetProperty(() => SyncStatus, () => Model.SyncStatus, Model, value); }
     public string TagColor => this.Model.TagColor;
     public string TagHighlightColor => this.Model.TagHighlightColor;
     public long? TagId => this.Model.TagId;
     public string TagName => this.Model.TagName;
     public bool UnRead => this.Model.UnRead;
-    public int UserTasksCount => this.Model.UserTasksCount;
+    public int UserTasksCount { get => this.Model.UserTasksCount; set => SetProperty(() => UserTasksCount, () => Model.UserTasksCount, Model, value); }
     #endregion
 
     /// <summary>

@@ -26,7 +26,7 @@ public class SaleOrderShipOrderBucketFilterItem : NotificationObject
     /// Both Selected and Count are read-only in this file, and nothing shown raises change
     /// notifications for them.
     /// </summary>
-    public bool Selected => _selected;
+    public bool Selected { get => _selected; set => SetProperty(() => Selected, ref _selected, value); }
 
-    public int Count => _count;
+    public int Count { get => _count; set => SetProperty(() => Count, ref _count, value); }
 }

@@ -127,15 +127,18 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// </summary>
     public bool OnlyHolded => SelectedBucket == SaleOrderBucket.Holding && SelectedStatus == SaleOrderStatus.OnHold;
 
-    public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags => _tags;
+    public ObservableCollection<SelectableViewModel<DocumentTagDto>> Tags { get => _tags; set => SetProperty(() => Tags, ref _tags, value); }
 
     public ObservableCollection<SelectableViewModel<AttentionNeededReasonListItemDto>> AttentionNeededReasons
-        => _attentionNeededReasons;
+    {
+        get => _attentionNeededReasons;
+        set => SetProperty(() => AttentionNeededReasons, ref _attentionNeededReasons, value);
+    }
 
     public bool AttentionNeededOnly => _attentionNeededOnly;
     public bool NoAttentionNeededOnly => _noAttentionNeededOnly;
 
-    public SaleOrderCounters Counters => _counters;
+    public SaleOrderCounters Counters { get => _counters; set => SetProperty(() => Counters, ref _counters, value); }
     public SaleOrderCounters LeftStatusMenuCounters => _leftStatusMenuCounters;
     public SaleOrderCounters InventoryStatusMenuCounters => _inventoryStatusMenuCounters;
     public bool IsExtendedSearch => _isExtendedSearch;
@@ -159,58 +162,58 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         }
     }
 
-    public DateRange OtherOrderDateRange => _otherOrderDateRange;
+    public DateRange OtherOrderDateRange { get => _otherOrderDateRange; set => SetProperty(() => OtherOrderDateRange, ref _otherOrderDateRange, value); }
 
-    public DateRange ClosedOrderDateRange => _closedOrderDateRange;
+    public DateRange ClosedOrderDateRange { get => _closedOrderDateRange; set => SetProperty(() => ClosedOrderDateRange, ref _closedOrderDateRange, value); }
 
-    public DateRange CreateDateRange => _createDateRange;
-    public int? AgeFrom => _ageFrom;
-    public int? AgeTo => _ageTo;
-    public DateRange ShipDateRange => _shipDateRange;
-    public DateRange CancelDateRange => _cancelDateRange;
-    public string OrderNumber => _orderNumber;
+    public DateRange CreateDateRange { get => _createDateRange; set => SetProperty(() => CreateDateRange, ref _createDateRange, value); }
+    public int? AgeFrom { get => _ageFrom; set => SetProperty(() => AgeFrom, ref _ageFrom, value); }
+    public int? AgeTo { get => _ageTo; set => SetProperty(() => AgeTo, ref _ageTo, value); }
+    public DateRange ShipDateRange { get => _shipDateRange; set => SetProperty(() => ShipDateRange, ref _shipDateRange, value); }
+    public DateRange CancelDateRange { get => _cancelDateRange; set => SetProperty(() => CancelDateRange, ref _cancelDateRange, value); }
+    public string OrderNumber { get => _orderNumber; set => SetProperty(() => OrderNumber, ref _orderNumber, value); }
 
-    public ObservableRangeCollection<CustomerShortDto> Customers => _customers;
-    public CustomerShortDto SelectedCustomer => _selectedCustomer;
+    public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
+    public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value); }
 
-    public ObservableRangeCollection<WarehouseDto> Warehouses => _warehouses;
-    public WarehouseDto SelectedWarehouse => _selectedWarehouse;
+    public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
 
-    public string ShipTo => _shipTo;
-    public string TrackingNumber => _trackingNumber;
+    public string ShipTo { get => _shipTo; set => SetProperty(() => ShipTo, ref _shipTo, value); }
+    public string TrackingNumber { get => _trackingNumber; set => SetProperty(() => TrackingNumber, ref _trackingNumber, value); }
 
-    public decimal? OrderAmountFrom => _orderAmountFrom;
-    public decimal? OrderAmountTo => _orderAmountTo;
+    public decimal? OrderAmountFrom { get => _orderAmountFrom; set => SetProperty(() => OrderAmountFrom, ref _orderAmountFrom, value); }
+    public decimal? OrderAmountTo { get => _orderAmountTo; set => SetProperty(() => OrderAmountTo, ref _orderAmountTo, value); }
 
-    public ObservableCollection<BrandDto> Brands => _brands;
-    public List<BrandDto> SelectedBrands => _selectedBrands;
+    public ObservableCollection<BrandDto> Brands { get => _brands; set => SetProperty(() => Brands, ref _brands, value); }
+    public List<BrandDto> SelectedBrands { get => _selectedBrands; set => SetProperty(() => SelectedBrands, ref _selectedBrands, value); }
 
-    public ObservableCollection<NameDescriptionDto> Categories => _categories;
-    public List<NameDescriptionDto> SelectedCategories => _selectedCategories;
+    public ObservableCollection<NameDescriptionDto> Categories { get => _categories; set => SetProperty(() => Categories, ref _categories, value); }
+    public List<NameDescriptionDto> SelectedCategories { get => _selectedCategories; set => SetProperty(() => SelectedCategories, ref _selectedCategories, value); }
 
 
-    public List<SaleOrderItemStatus> SelectedItemStatuses => _selectedItemStatuses;
+    public List<SaleOrderItemStatus> SelectedItemStatuses { get => _selectedItemStatuses; set => SetProperty(() => SelectedItemStatuses, ref _selectedItemStatuses, value); }
 
-    public ObservableRangeCollection<PaymentTermDto> PaymentTerms => _paymentTerms;
-    public List<PaymentTermDto> SelectedPaymentTerms => _selectedPaymentTerms;
+    public ObservableRangeCollection<PaymentTermDto> PaymentTerms { get => _paymentTerms; set => SetProperty(() => PaymentTerms, ref _paymentTerms, value); }
+    public List<PaymentTermDto> SelectedPaymentTerms { get => _selectedPaymentTerms; set => SetProperty(() => SelectedPaymentTerms, ref _selectedPaymentTerms, value); }
 
-    public ObservableCollection<ECommerceChannelListItemDto> Channels => _channels;
-    public List<ECommerceChannelListItemDto> SelectedChannels => _selectedChannels;
+    public ObservableCollection<ECommerceChannelListItemDto> Channels { get => _channels; set => SetProperty(() => Channels, ref _channels, value); }
+    public List<ECommerceChannelListItemDto> SelectedChannels { get => _selectedChannels; set => SetProperty(() => SelectedChannels, ref _selectedChannels, value); }
 
-    public string CustomerPO => _customerPo;
+    public string CustomerPO { get => _customerPo; set => SetProperty(() => CustomerPO, ref _customerPo, value); }
 
-    public ObservableRangeCollection<SalesRepresentativeDto> SalesReps => _salesReps;
-    public ObservableRangeCollection<SalesRepresentativeDto> SelectedSalesReps => _selectedSalesRepsField;
+    public ObservableRangeCollection<SalesRepresentativeDto> SalesReps { get => _salesReps; set => SetProperty(() => SalesReps, ref _salesReps, value); }
+    public ObservableRangeCollection<SalesRepresentativeDto> SelectedSalesReps { get => _selectedSalesRepsField; set => SetProperty(() => SelectedSalesReps, ref _selectedSalesRepsField, value); }
 
-    public ObservableRangeCollection<SalesRepresentativeDto> AltSalesReps => _altSalesReps;
-    public ObservableRangeCollection<SalesRepresentativeDto> SelectedAltSalesReps => _selectedAltSalesReps;
+    public ObservableRangeCollection<SalesRepresentativeDto> AltSalesReps { get => _altSalesReps; set => SetProperty(() => AltSalesReps, ref _altSalesReps, value); }
+    public ObservableRangeCollection<SalesRepresentativeDto> SelectedAltSalesReps { get => _selectedAltSalesReps; set => SetProperty(() => SelectedAltSalesReps, ref _selectedAltSalesReps, value); }
 
-    public bool CanChangeAltSalesRepFilter => _canChangeAltSalesRepFilter;
+    public bool CanChangeAltSalesRepFilter { get => _canChangeAltSalesRepFilter; set => SetProperty(() => CanChangeAltSalesRepFilter, ref _canChangeAltSalesRepFilter, value); }
 
-    public ObservableCollection<LabelDto> Labels => _labels;
-    public List<LabelDto> SelectedLabels => _selectedLabels;
+    public ObservableCollection<LabelDto> Labels { get => _labels; set => SetProperty(() => Labels, ref _labels, value); }
+    public List<LabelDto> SelectedLabels { get => _selectedLabels; set => SetProperty(() => SelectedLabels, ref _selectedLabels, value); }
     public bool ShowOnlyEstimates => _showOnlyEstimates;
-    public bool OnlyNoLabels => _onlyNoLabels;
+    public bool OnlyNoLabels { get => _onlyNoLabels; set => SetProperty(() => OnlyNoLabels, ref _onlyNoLabels, value); }
 
     /// <summary>
     /// Starts true so the first load computes the profit and loss totals. Only this class can reset
@@ -218,19 +221,19 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// </summary>
     protected bool NeedUpdateProfitAndLossTotal { get; private set; } = true;
 
-    public bool IsLoadingItemsProfitAndLoss => _isLoadingItemsProfitAndLoss;
+    public bool IsLoadingItemsProfitAndLoss { get => _isLoadingItemsProfitAndLoss; set => SetProperty(() => IsLoadingItemsProfitAndLoss, ref _isLoadingItemsProfitAndLoss, value); }
 
-    public bool IsLoadingProfitAndLossTotal => _isIsLoadingProfitAndLossTotal;
+    public bool IsLoadingProfitAndLossTotal { get => _isIsLoadingProfitAndLossTotal; set => SetProperty(() => IsLoadingProfitAndLossTotal, ref _isIsLoadingProfitAndLossTotal, value); }
 
-    public decimal TotalCOGS => _totalCOGS;
+    public decimal TotalCOGS { get => _totalCOGS; set => SetProperty(() => TotalCOGS, ref _totalCOGS, value); }
 
-    public decimal TotalNetValue => _totalNetValue;
+    public decimal TotalNetValue { get => _totalNetValue; set => SetProperty(() => TotalNetValue, ref _totalNetValue, value); }
 
     /// <summary>
     /// Net value as a percentage of the total. It is kept with TotalCOGS and TotalNetValue, so all
     /// three describe the same load.
     /// </summary>
-    public decimal TotalNetPercent => _totalNetPercent;
+    public decimal TotalNetPercent { get => _totalNetPercent; set => SetProperty(() => TotalNetPercent, ref _totalNetPercent, value); }
 
     public bool UseBrands { get; set; }
 
@@ -240,24 +243,24 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
     public bool UseLabels { get; set; }
 
-    public bool SupportTax => _supportTax;
+    public bool SupportTax { get => _supportTax; set => SetProperty(() => SupportTax, ref _supportTax, value); }
 
-    public ObservableRangeCollection<UserModel> Users => _users;
-    public UserModel SelectedUser => _selectedUser;
-    public UserModel AssignedUser => _assignedUser;
+    public ObservableRangeCollection<UserModel> Users { get => _users; set => SetProperty(() => Users, ref _users, value); }
+    public UserModel SelectedUser { get => _selectedUser; set => SetProperty(() => SelectedUser, ref _selectedUser, value); }
+    public UserModel AssignedUser { get => _assignedUser; set => SetProperty(() => AssignedUser, ref _assignedUser, value); }
 
     public ObservableRangeCollection<CompanySize> SelectedCompanySizes => _selectedCompanySizes;
     public bool WithoutCompanySize => _withoutCompanySize;
-    public bool ExcludeChannels => _excludeChannels;
-    public bool ExcludeWholesale => _excludeWholesale;
+    public bool ExcludeChannels { get => _excludeChannels; set => SetProperty(() => ExcludeChannels, ref _excludeChannels, value); }
+    public bool ExcludeWholesale { get => _excludeWholesale; set => SetProperty(() => ExcludeWholesale, ref _excludeWholesale, value); }
 
     public override string NoItemsMessage => Resources.Dictionary.l_ordersNotFound;
 
     public OrderListViewItemsPanelViewModel SaleOrderListViewItemsPanelViewModel { get; private set; }
     public UpdateSaleOrderItemsStatusPanelViewModel UpdateSaleOrderItemsStatusPanelViewModel { get; private set; }
 
-    public ObservableRangeCollection<NameDto> Zones => _zones;
-    public List<NameDto> SelectedZones => _selectedZones;
+    public ObservableRangeCollection<NameDto> Zones { get => _zones; set => SetProperty(() => Zones, ref _zones, value); }
+    public List<NameDto> SelectedZones { get => _selectedZones; set => SetProperty(() => SelectedZones, ref _selectedZones, value); }
 
     public ObservableRangeCollection<SaleOrderShipOrderBucketFilterItem> ShipOrderSchedulingBucketFilters =>
         _shipOrderSchedulingBucketFilters;
@@ -285,10 +288,10 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     public PurchaseOrderQuickViewPanelViewModel PurchaseOrderQuickViewDetailedPanel { get; set; }
     public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
 
-    public ObservableRangeCollection<CustomerTypeDto> CustomerTypes => _customerTypes;
-    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes => _selectedCustomerTypes;
+    public ObservableRangeCollection<CustomerTypeDto> CustomerTypes { get => _customerTypes; set => SetProperty(() => CustomerTypes, ref _customerTypes, value); }
+    public ObservableRangeCollection<CustomerTypeDto> SelectedCustomerTypes { get => _selectedCustomerTypes; set => SetProperty(() => SelectedCustomerTypes, ref _selectedCustomerTypes, value); }
     public bool ExcludeVoid => _excludeVoid;
-    public bool PendingQuote => _pendingQuote;
+    public bool PendingQuote { get => _pendingQuote; set => SetProperty(() => PendingQuote, ref _pendingQuote, value); }
 
     public long? LinkedSaleOrderId { get; set; }
 
@@ -314,15 +317,15 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
     }
 
-    public bool CanViewAll => _canViewAll;
+    public bool CanViewAll { get => _canViewAll; set => SetProperty(() => CanViewAll, ref _canViewAll, value); }
 
     public SalesRepresentativeDto DefaultSalesRep { get; set; }
 
-    public ObservableCollection<OrderNoteModel> NotesToSave => _notesToSave;
+    public ObservableCollection<OrderNoteModel> NotesToSave { get => _notesToSave; set => SetProperty(() => NotesToSave, ref _notesToSave, value); }
 
-    public bool HoldOrder => _holdOrder;
+    public bool HoldOrder { get => _holdOrder; set => SetProperty(() => HoldOrder, ref _holdOrder, value); }
     public bool ShowCOGAndNet => _showCOGAndNet;
-    public bool ShowOnlyHold => _showOnlyHold;
+    public bool ShowOnlyHold { get => _showOnlyHold; set => SetProperty(() => ShowOnlyHold, ref _showOnlyHold, value); }
     public bool IsEmptyList => _isEmptyList;
 
     public UserModel DefaultUser { get; set; }
@@ -502,7 +505,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     protected Guid ActionIdentifier { get; set; }
     protected bool ExcludeWarehouseTypeStores { get; set; }
 
-    public OrderHoldDetailDto HoldDetail => _holdDetail;
+    public OrderHoldDetailDto HoldDetail { get => _holdDetail; set => SetProperty(() => HoldDetail, ref _holdDetail, value); }
     /// <summary>
     /// The override is offered when either order entry or shipping is locked by the hold.
     /// </summary>
@@ -518,7 +521,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             ? Resources.Dictionary.l_override
             : Resources.Dictionary.l_overrideOrder;
 
-    public bool HoldDetailLoading => _holdDetailLoading;
-    public bool HoldDetailError => _holdDetailError;
-    public bool IsHoldCardOpen => _isHoldCardOpen;
+    public bool HoldDetailLoading { get => _holdDetailLoading; set => SetProperty(() => HoldDetailLoading, ref _holdDetailLoading, value); }
+    public bool HoldDetailError { get => _holdDetailError; set => SetProperty(() => HoldDetailError, ref _holdDetailError, value); }
+    public bool IsHoldCardOpen { get => _isHoldCardOpen; set => SetProperty(() => IsHoldCardOpen, ref _isHoldCardOpen, value); }
 }

@@ -650,15 +650,18 @@ namespace OMS.ViewModels.SaleOrder.List
             public ObservableRangeCollection<StatusViewModel> InventoryStatuses
             {
                 get { return _inventoryStatuses; }
+                set => SetProperty(() => InventoryStatuses, ref _inventoryStatuses, value);
             }
             public ObservableRangeCollection<StatusViewModel> AccountStatuses
             {
                 get { return _accountStatuses; }
+                set => SetProperty(() => AccountStatuses, ref _accountStatuses, value);
             }
 
             public ObservableRangeCollection<SelectableViewModel<OMS.Models.Shared.Dictionaries.Label.LabelDto>> RequestLabels
             {
                 get { return _requestLabels; }
+                set => SetProperty(() => RequestLabels, ref _requestLabels, value);
             }
             public bool AllLabelsSelected
             {
@@ -667,17 +670,19 @@ namespace OMS.ViewModels.SaleOrder.List
             public bool CanLoadRequestLabels
             {
                 get { return _canLoadRequestLabels; }
+                set => SetProperty(() => CanLoadRequestLabels, ref _canLoadRequestLabels, value);
             }
             public bool CanHideRequestLabels
             {
                 get { return _canHideRequestLabels; }
+                set => SetProperty(() => CanHideRequestLabels, ref _canHideRequestLabels, value);
             }
             #endregion
 
             #region IListViewModelWithStatuses Members
 
             public ObservableRangeCollection<StatusViewModel> AvailableStatuses { get; set; }
-            public bool IsDraftTab => _isDraftTab;
+            public bool IsDraftTab { get => _isDraftTab; set => SetProperty(() => IsDraftTab, ref _isDraftTab, value); }
             /// <summary>
             /// True only when at least one status is selected; a null status list counts as false.
             /// </summary>

@@ -259,8 +259,8 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
                 _ = InitProject(viewModel, id);
                 // The handler is detached before it is attached, so repeated Init calls on the
                 // same panel never subscribe it twice.
-                viewModel.TransactionPanel.Initialized -= TransactionPanel_Initialized;
-                viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+                viewModel.TransactionPanel.Initialized.Remove(TransactionPanel_Initialized);
+                viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
                 _ = viewModel.TransactionPanel.Initialize();
                 UpdateGroupAmounts(viewModel);
                 // The snapshot is taken only for existing orders, after the load command has
@@ -281,8 +281,8 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
                     InitPaymentPanel(viewModel);
                 }
 
-                viewModel.TransactionPanel.Initialized -= TransactionPanel_Initialized;
-                viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+                viewModel.TransactionPanel.Initialized.Remove(TransactionPanel_Initialized);
+                viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
                 _ = viewModel.TransactionPanel.Initialize();
                 InitCustomColumns(viewModel);
                 // Null ids in initItemIds are dropped. An array that holds only nulls still

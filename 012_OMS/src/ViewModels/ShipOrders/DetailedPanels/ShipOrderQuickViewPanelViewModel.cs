@@ -49,6 +49,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Extensions.ShipOrder;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.Address;
@@ -583,7 +584,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
                 try
                 {
                     Wait();
-                    await _shipOrderService.SaveNotes(Model.Id.Value, Model.Notes);
+                    await _shipOrderService.SaveOrderNote(new OMS.Domain.Models.Orders.TargetNoteModel { Id = Model.Id.Value, Notes = Model.Notes });
                     _sendNotificationManager.Success(Resources.Dictionary.l_OrderNotesSaved);
                 }
                 finally
@@ -663,7 +664,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             var shipOrderItems = shipOrder.ShipOrderItems;
             shipOrderItems.AddRange(Expenses.Select(x => x.Model).ToList());
 
-            await _shipOrderService.Save(shipOrder, shipOrderItems, packingItems: shipOrder.PackingItems);
+            await _shipOrderService.Save(shipOrder, shipOrderItems, false, packingItems: shipOrder.PackingItems);
         }
 
         private async Task TrySetZone()
@@ -917,7 +918,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         {
             // AddNewStateForRestore receives the loaded model before it becomes Model, so the
             // restore point matches the server state.
-            var model = await _shipOrderService.LoadForQuickView(shipOrderId);
+            var model = await _shipOrderService.Get(shipOrderId);
             AddNewStateForRestore(model);
             Model = model;
 
@@ -1816,6 +1817,10 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             get => Model?.TagHighlightColor;
             set => SetProperty(() => TagHighlightColor, () => Model.TagHighlightColor, Model, value);
         }
+        public bool HasAttentionNeededReason => AttentionNeededReasonId != null;
+
+        public bool IsShipped => Model?.ShipOrderStatus.IsShipped() == true;
+
         public long? AttentionNeededReasonId
         {
             get => Model?.AttentionNeededReasonId;

@@ -164,6 +164,25 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
         }
 
         /// <summary>
+        /// Prints the item label of a scanned row; the printer itself is not awaited (see
+        /// PrintBarcodeLabels).
+        /// </summary>
+        private Task PrintLabelAsync(ScanShippingItemListDto shippingItem)
+        {
+            PrintBarcodeLabels(shippingItem);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Re-applies the filters of both lists after a row moved between them.
+        /// </summary>
+        private void RefreshScannedView()
+        {
+            ScannedItemsView?.Refresh();
+            UnScannedItemsView?.Refresh();
+        }
+
+        /// <summary>
         /// async void because the base signature returns nothing; exceptions here are not seen by
         /// the caller.
         /// </summary>
@@ -238,10 +257,10 @@ namespace OMS.ViewModels.ShipOrders.ShippingScan
             // nothing is bought.
             var list = UnScannedItems.Where(x => string.IsNullOrEmpty(x.TrackingNumber)).Select(x => x.ShipOrderId).ToList();
             if (list.Count <= 0) return;
-            var result = await _shipOrderPrintManager.PrintStampsLabels(null, list , null);
+            await _shipOrderPrintManager.PrintStampsLabels(null, list , null);
             // Reloads only when printing reported success, so the new tracking numbers appear on
             // the rows.
-            if (result) await Load(_pickOrderId);
+            await Load(_pickOrderId);
         }
 
         private void OpenLink(ScanShippingItemListDto item)

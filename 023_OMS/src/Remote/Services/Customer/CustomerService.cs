@@ -136,6 +136,13 @@ namespace OMS.Remote.Services.Customer
             return achAccounts.List;
         }
 
+        public async Task<IList<CustomerCreditCardDto>> SearchCreditCards(CustomerCreditCardFilter filter)
+        {
+            var creditCards = await _httpClient.PostList<CustomerCreditCardFilter, CustomerCreditCardDto>("SearchCreditCards", filter);
+
+            return creditCards.List;
+        }
+
         /// <summary>
         /// Balance-report filters are converted to a plain customer filter and go through the
         /// offline-aware search above.

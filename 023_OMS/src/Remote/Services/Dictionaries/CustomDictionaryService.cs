@@ -63,6 +63,25 @@ namespace OMS.Remote.Services.Dictionaries
            return await _httpClient.Get<object, CustomDictionaryParentDto>("Get", new { id });
         }
 
+        /// <summary>
+        /// The stored dictionary for an id; without an id, a new one named by the given text.
+        /// </summary>
+        public async Task<CustomDictionaryParentDto> LoadParent(long? id, string newName)
+        {
+            if (id.HasValue)
+                return await Get(id.Value);
+
+            return new CustomDictionaryParentDto { Name = newName };
+        }
+
+        /// <summary>
+        /// A dictionary can be deleted only while no document uses it.
+        /// </summary>
+        public async Task<bool> CanDelete(long id)
+        {
+            return !await IsInUse(id);
+        }
+
         public async Task<bool> DeleteById(long parentId)
         {
            return await _httpClient.Post<IdModel, bool>("DeleteById", new IdModel

@@ -48,6 +48,22 @@ namespace OMS.Remote.Services.Dictionaries
             return await _httpClient.Post<FreightPackingDto, long>("Save", model);
         }
 
+        /// <summary>
+        /// Stores a new freight packing through Save and gives its new id.
+        /// </summary>
+        public Task<long> CreateAsync(FreightPackingDto model)
+        {
+            return Save(model);
+        }
+
+        /// <summary>
+        /// Stores the given freight packing as a new copy and gives the copy's id.
+        /// </summary>
+        public async Task<long> CopyFreightPacking(FreightPackingDto model)
+        {
+            return await _httpClient.Post<FreightPackingDto, long>("CopyFreightPacking", model);
+        }
+
         public async Task<IList<FreightPackingDto>> SaveBulk(IList<FreightPackingDto> models)
         {
             var response = await _httpClient.PostList<IList<FreightPackingDto>, FreightPackingDto>("SaveBulk", models);
@@ -92,6 +108,22 @@ namespace OMS.Remote.Services.Dictionaries
         public async Task<Guid?> SaveFreightPackingSetting(FreightPackingSettingDto model)
         {
             return await _httpClient.Post<FreightPackingSettingDto, Guid?>("SaveFreightPackingSetting", model);
+        }
+
+        /// <summary>
+        /// Stores a new setting or the changes of an existing one through SaveFreightPackingSetting.
+        /// </summary>
+        public Task<Guid?> CreateOrUpdateFreightPackingSetting(FreightPackingSettingDto model)
+        {
+            return SaveFreightPackingSetting(model);
+        }
+
+        /// <summary>
+        /// Stores the given setting as a new copy and gives the copy's id.
+        /// </summary>
+        public async Task<Guid?> CopyFreightPackingSetting(FreightPackingSettingDto model)
+        {
+            return await _httpClient.Post<FreightPackingSettingDto, Guid?>("CopyFreightPackingSetting", model);
         }
         public async Task<FreightPackingSettingDto> LoadFreightPackingSetting(Guid? id)
         {

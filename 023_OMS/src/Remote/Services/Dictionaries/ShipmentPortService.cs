@@ -43,6 +43,22 @@ public class ShipmentPortService : ISearchService<ShipmentPortDto, ShipmentPortF
         return await _httpClient.Get<object, ShipmentPortDto>("Get", new { id });
     }
 
+    /// <summary>
+    /// Creates a port linked to the given warehouses; null when the server saved nothing.
+    /// </summary>
+    public async Task<ShipmentPortDto> Create(ShipmentPortDto model, List<long?> warehouseIds)
+    {
+        return await _httpClient.Post<object, ShipmentPortDto>("Create", new { model, warehouseIds });
+    }
+
+    /// <summary>
+    /// Updates the port with this id and replaces its warehouse links.
+    /// </summary>
+    public async Task<ShipmentPortDto> UpdateById(long? id, ShipmentPortDto model, List<long?> warehouseIds)
+    {
+        return await _httpClient.Post<object, ShipmentPortDto>("UpdateById", new { id, model, warehouseIds });
+    }
+
     public async Task<bool> IsInUse(long id)
     {
         return await _httpClient.Get<object, bool>("IsInUse", new { id });

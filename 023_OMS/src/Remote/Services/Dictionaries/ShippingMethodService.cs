@@ -42,6 +42,16 @@ public class ShippingMethodService : ISearchService<NameDto, SearchFilterModel>
         return await _httpClient.Get<object, bool>("NameUnique", new { id, name });
     }
 
+    public async Task<ShippingTypeDto> Create(ShippingTypeDto model)
+    {
+        return await _httpClient.Post<ShippingTypeDto, ShippingTypeDto>("Create", model);
+    }
+
+    public async Task<ShippingTypeDto> UpdateById(long? id, ShippingTypeDto model)
+    {
+        return await _httpClient.Post<object, ShippingTypeDto>("UpdateById", new { id, model });
+    }
+
     public async Task<ShippingTypeDto> Get(long id)
     {
         return await _httpClient.Get<object, ShippingTypeDto>("Get", new { id });

@@ -30,6 +30,16 @@ public class TagService : ISearchService<NameDto, NameFilter>
         return await _httpClient.Post<NameDto, NameDto>("Save", model);
     }
 
+    public async Task<NameDto> Create(NameDto model)
+    {
+        return await _httpClient.Post<NameDto, NameDto>("Create", model);
+    }
+
+    public async Task<NameDto> UpdateById(long? id, NameDto model)
+    {
+        return await _httpClient.Post<object, NameDto>("UpdateById", new { id, model });
+    }
+
     public async Task<NameDto> Get(long id)
     {
         return await _httpClient.Get<object, NameDto>("Get", new { id });

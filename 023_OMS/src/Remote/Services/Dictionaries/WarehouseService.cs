@@ -163,6 +163,14 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
         return await _httpClient.Post<WarehouseDto, long>("Save", model);
     }
 
+    /// <summary>
+    /// The warehouses offered for choosing in edit screens.
+    /// </summary>
+    public async Task<IList<WarehouseDto>> GetForView()
+    {
+        return (await _httpClient.GetList<WarehouseDto>("GetForView")).List.ToList();
+    }
+
     public async Task<bool> IsInUse(long id)
     {
         return await _httpClient.Get<object, bool>("IsInUse", new { id });

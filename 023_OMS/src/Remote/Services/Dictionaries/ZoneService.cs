@@ -52,6 +52,11 @@ public class ZoneService : ISearchService<ZoneDto, ZoneFilter>
         return (await _httpClient.PostList<IdsModel, ZoneDto>("LoadByIds", new IdsModel(ids))).List;
     }
 
+    public async Task<IList<NameDto>> GetAll()
+    {
+        return (await _httpClient.GetList<NameDto>("GetAll")).List.ToList();
+    }
+
     public async Task<IList<NameDto>> LoadUsedBySaleOrders()
     {
         return (await _httpClient.GetList<NameDto>("LoadUsedBySaleOrders")).List.ToList();

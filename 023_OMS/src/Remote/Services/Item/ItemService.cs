@@ -529,6 +529,17 @@ namespace OMS.Remote.Services.Item
                 new { id = id, includeChild = includeChild, from = from, to = to });
         }
 
+        /// <summary>
+        /// Ids of the vendors linked to the item.
+        /// </summary>
+        public async Task<IList<long>> GetVendorIds(long id)
+        {
+            var list = await _httpClient.GetList<object, long>(
+                "GetVendorIds",
+                new { id = id });
+            return list.List;
+        }
+
         public async Task<IList<ItemBillDto>> GetBillWithExpensesItems(long id, int skip, int take)
         {
             var list = await _httpClient.GetList<object, ItemBillDto>(
@@ -663,7 +674,45 @@ namespace OMS.Remote.Services.Item
             return result;
         }
 
+        public async Task<ItemVariationContract> GetLatestItemVariation(long itemId)
+        {
+            return await _httpClient.Get<object, ItemVariationContract>(
+                "GetLatestItemVariation",
+                new
+                {
+                    itemId = itemId
+                });
+        }
+
         #region ISearchService members
+
+        /// <summary>
+        /// Additional charges of a custom field, read when the field is added to an item variation.
+        /// </summary>
+        public async Task<IList<AdditionalChargeDto>> SearchCustomFields(long customFieldId)
+        {
+            var list = await _httpClient.GetList<object, AdditionalChargeDto>(
+                "SearchCustomFields",
+                new
+                {
+                    customFieldId = customFieldId
+                }).ConfigureAwait(false);
+            return list.List.ToList();
+        }
+
+        /// <summary>
+        /// Additional charges of a custom dictionary, read when the dictionary is added to an item variation.
+        /// </summary>
+        public async Task<IList<AdditionalChargeDto>> SearchCustomDictionaries(long dictionaryId)
+        {
+            var list = await _httpClient.GetList<object, AdditionalChargeDto>(
+                "SearchCustomDictionaries",
+                new
+                {
+                    dictionaryId = dictionaryId
+                }).ConfigureAwait(false);
+            return list.List.ToList();
+        }
 
         public async Task<IList<AdditionalChargeDto>> LoadAdditionalCharges(long dictionaryId, long itemId)
         {
@@ -1272,6 +1321,25 @@ namespace OMS.Remote.Services.Item
 
             var list = (await _httpClient.PostList<LoadSellingItemsByIdsModel, SellingItemModel>(
                 "LoadSellingItemsByIds", requestModel)
+                .ConfigureAwait(false)).List.ToList();
+            return list;
+        }
+
+        /// <summary>
+        /// Selling items of the given ids with their additional (price) info and barcodes, for the warehouse asked.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> LoadSellingItemsWithBarcodesInfo(LoadSellingItemsAdditionalInfoModel requestModel)
+        {
+            var list = (await _httpClient.PostList<LoadSellingItemsAdditionalInfoModel, SellingItemModel>(
+                "LoadSellingItemsWithBarcodesInfo", requestModel)
+                .ConfigureAwait(false)).List.ToList();
+            return list;
+        }
+
+        public async Task<IList<SellingItemModel>> LoadSellingItems(LoadSellingItemsModel requestModel)
+        {
+            var list = (await _httpClient.PostList<LoadSellingItemsModel, SellingItemModel>(
+                "LoadSellingItems", requestModel)
                 .ConfigureAwait(false)).List.ToList();
             return list;
         }

@@ -131,6 +131,25 @@ namespace OMS.Remote.Services.Payment
             return await _httpClient.Post<MerchantPaymentSaveModel, MerchantOperationResult>("SaleAch", model);
         }
 
+        public async Task<OMS.Models.Shared.Payment.Merchant.Settings.MerchantLastUsedSettingsModel> GetLastUsedSettings(long? customerId, string workstationId, string source)
+        {
+            return await _httpClient.Get<object, OMS.Models.Shared.Payment.Merchant.Settings.MerchantLastUsedSettingsModel>("GetLastUsedSettings", new
+            {
+                customerId,
+                workstationId,
+                source
+            });
+        }
+
+        public async Task<MerchantOperationResult> AutoCharge(OMS.Domain.Models.MerchantPayments.MerchantPaymentInitModel model, string settingType)
+        {
+            return await _httpClient.Post<object, MerchantOperationResult>("AutoCharge", new
+            {
+                model,
+                settingType
+            });
+        }
+
         public async Task<bool> CheckCardValidation(ValidateCreditCardModel model)
         {
             return await _httpClient.Post<ValidateCreditCardModel, bool>("CheckCardValidation", model);

@@ -291,6 +291,18 @@ namespace OMS.Remote.Services.Payment
             });
         }
 
+        /// <summary>
+        /// The journal entries of the payments named in the query, from the same endpoint as
+        /// LoadPaymentsJournals, which takes a collection of payment ids.
+        /// </summary>
+        public async Task<IList<JournalEntryModel>> Journals(QueryParameters<PaymentPromptParameters> query)
+        {
+            return await _httpClient.Post<IdsModel, IList<JournalEntryModel>>("LoadPaymentsJournals", new IdsModel
+            {
+                Ids = query.Parameters?.Ids
+            });
+        }
+
         public async Task<ChartOfAccountShortInfoDto> GetDefaultRefundChartOfAccount(RefundType type)
         {
             return await _httpClient.Get<object, ChartOfAccountShortInfoDto>("GetDefaultRefundChartOfAccount", new { type });

@@ -91,4 +91,13 @@ public class QuoteRequestService : ISearchService<QuoteRequestListItemDto, Quote
     {
         return await _httpClient.Post<IList<CloseQuoteRequestModel>, bool>("SaveDraftCloseRequests", models);
     }
+
+    /// <summary>
+    /// Moves the request to complete status with the given total and returns the request as it
+    /// stands after that.
+    /// </summary>
+    public async Task<QuoteRequestDto> SetCompleteStatus(long id, decimal? total)
+    {
+        return await _httpClient.Post<object, QuoteRequestDto>("SetCompleteStatus", new { id, total });
+    }
 }

@@ -12,7 +12,7 @@ public class WeakAction<T> : IWeakAction
     private readonly WeakReference _target;
     private readonly MethodInfo _method;
 
-    public WeakAction(Action<T> action, bool keepTargetAlive)
+    public WeakAction(Action<T> action, bool keepTargetAlive = false)
     {
         if (keepTargetAlive || action.Target == null)
         {

@@ -57,5 +57,6 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         Check = 13,
         [Description("Credit")]
         Credit = 14,
+        CheckPayment = Check,
     }
 }

@@ -17,5 +17,16 @@ namespace OMS.Models.Shared.Payment.Merchant.Settings
         public IList<MerchantAccessSettingShortModel> AvailableAccessSetting { get; set; }
 
         public bool SupportAch { get; set; }
+
+        /// <summary>
+        /// Warehouses the setting applies to; empty means all of them.
+        /// </summary>
+        public IList<long> WarehouseIds { get; set; } = new List<long>();
+
+        public bool UseLastUsedMerchant { get; set; }
+
+        public bool UseAutoCharge { get; set; }
+
+        public string SettingType { get; set; }
     }
 }

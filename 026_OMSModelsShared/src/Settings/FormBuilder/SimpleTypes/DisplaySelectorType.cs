@@ -57,4 +57,6 @@ public enum DisplaySelectorType
     BaseItems = 46,
     Pieces = 47,
     Both = 48,
+    OrderSettings = 49,
+    Required = 50,
 }

@@ -9,6 +9,8 @@ public interface IPaymentCashViewModel : IBasePaymentElementViewModel
 {
     PaymentCashModel Model { get; set; }
 
+    decimal? AppliedAmount { get; }
+
     string CheckNumber { get; set; }
 
     long? DepositId { get; set; }

@@ -9,6 +9,8 @@ public interface IPaymentCheckViewModel : IBasePaymentElementViewModel
 {
     PaymentCheckModel Model { get; set; }
 
+    decimal? AppliedAmount { get; }
+
     string CheckNumber { get; set; }
 
     DateTime? PaymentDate { get; set; }

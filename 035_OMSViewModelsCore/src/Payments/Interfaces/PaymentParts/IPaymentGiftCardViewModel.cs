@@ -9,6 +9,8 @@ public interface IPaymentGiftCardViewModel : IBasePaymentElementViewModel
 {
     PaymentGiftCardModel Model { get; set; }
 
+    decimal? AppliedAmount { get; }
+
     long GiftCardId { get; set; }
 
     string GiftCardNumber { get; set; }

@@ -9,6 +9,8 @@ public interface IPaymentVoucherViewModel : IBasePaymentElementViewModel
 {
     PaymentVoucherModel Model { get; set; }
 
+    decimal? AppliedAmount { get; }
+
     long VoucherId { get; set; }
 
     string VoucherNumber { get; set; }

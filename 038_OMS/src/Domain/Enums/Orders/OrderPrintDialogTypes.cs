@@ -123,4 +123,16 @@ public enum OrderPrintDialogTypes
     PackingListValidation = 113,
     Invoices = Invoice,
     SendEmails = SendEmail,
+    [Description("Advanced Printing")]
+    AdvancedPrinting = 114,
+    [Description("Cheque")]
+    Cheque = 115,
+    [Description("Sale Receipt")]
+    SaleReceipt = 116,
+    [Description("Shipping Orders")]
+    ShippingOrders = 117,
+    OrderPackingSlip = PackingSlip,
+    OrderInvoice = Invoice,
+    OrderPallets = Pallets,
+    Email = SendEmail,
 }

@@ -15,4 +15,5 @@ public enum SaveSaleOrderNextAction
     KeepOpen = 5,
     None = 6,
     Ship = 7,
+    CreatePickOrder = 8,
 }

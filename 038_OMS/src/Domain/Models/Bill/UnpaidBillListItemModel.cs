@@ -33,6 +33,10 @@ namespace OMS.Domain.Models.Bill
         /// Gets or sets bill or bill credit due date
         /// </summary>
         public DateTime? DueDate { get; set; }
+        /// <summary>
+        /// Last day the payment term's early-payment discount applies (null when the term has none)
+        /// </summary>
+        public DateTime? PaymentTermsDiscountDate { get; set; }
 
         /// <summary>
         /// Gets or sets bill or bill credit payment terms type (Net 10 etc)

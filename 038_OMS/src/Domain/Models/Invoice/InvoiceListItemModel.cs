@@ -114,6 +114,9 @@ public class InvoiceListItemModel : IdModel, IBaseListItemModel
 
 	public int OpenUserTasksCount { get; set; }
 	public IList<NameDto> OpenUserTasks { get; set; }
+	public long? CustomerQuickbooksId { get; set; }
+	public long? InvoiceQuickbooksId { get; set; }
+	public long? CreditMemoQuickbooksId { get; set; }
 
     public override string ToString()
     {

@@ -291,6 +291,16 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
     public OMS.Models.Shared.ScanLogHistory.ScanExceptionDto ScanLog { get; set; }
 
     /// <summary>
+    /// The header line of a merged group; its sub lines carry the group's GroupId.
+    /// </summary>
+    public bool IsGroupHeader { get; set; }
+
+    /// <summary>
+    /// The footer line closing a merged group.
+    /// </summary>
+    public bool IsGroupFooter { get; set; }
+
+    /// <summary>
     /// Sums Amount over the child lines, skipping null amounts. It returns null when ChildItems is
     /// null and 0 when the list is empty.
     /// </summary>

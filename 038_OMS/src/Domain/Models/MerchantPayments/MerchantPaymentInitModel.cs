@@ -44,5 +44,8 @@ namespace OMS.Domain.Models.MerchantPayments
         public System.Guid? InstanceId { get; set; }
         public PaymentType PaymentMethod { get; set; }
         public string StatusDescription { get; set; }
+        public OMS.Models.Shared.Customer.CustomerFullInfoDto Customer { get; set; }
+        public string WorkstationId { get; set; }
+        public string Source { get; set; }
     }
 }

@@ -77,6 +77,11 @@ namespace OMS.Domain.Models.Note
 
         public NoteReferenceType NoteReferenceType { get; set; }
 
+        // Read by the order note quick edit dialog, not declared in the first commit.
+        public DescriptionType DescriptionType { get; set; }
+
+        public NoteType NoteType { get; set; }
+
         /// <summary>
         /// Only order item warnings and customer warnings count. A ship via warning does not.
         /// </summary>

@@ -23,6 +23,7 @@ namespace OMS.Domain.Models.Payment
         public long ReceivePaymentId { get; set; }
         public decimal Amount { get; set; }
         public decimal? OriginalAmount { get; set; }
+        public decimal? AppliedAmount { get; set; }
         public DateTime? PaymentDate { get; set; }
         public DateTime CreateDate { get; set; }
         public Guid UniqueIdentifier { get; set; }

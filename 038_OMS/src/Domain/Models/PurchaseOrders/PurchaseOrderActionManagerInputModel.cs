@@ -1,6 +1,7 @@
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Shared.Common.Enums.PurchaseOrder;
 using OMS.UnitOfMeasure.Models;
 
 namespace OMS.Domain.Models.PurchaseOrders;
@@ -24,4 +25,16 @@ public class PurchaseOrderActionManagerInputModel : POOrderAndItemStatusInfoMode
     public bool DropShip { get; set; }
     public WarehouseDto Warehouse { get; set; }
     public UnitOfMeasureDto UnitOfMeasure { get; set; }
+    /// <summary>
+    /// Settings of the purchase order the action creates from requests (read by the request list).
+    /// </summary>
+    public PurchaseOrderType PoType { get; set; }
+    public PurchaseOrderMethod PoMethod { get; set; }
+    public IList<long> PoRequestIds { get; set; }
+    public bool ReplacementPoSplitByWarehouse { get; set; }
+    public long? SellingItemId { get; set; }
+    public long CustomerId { get; set; }
+    public PurchaseOrderPriceType PurchaseType { get; set; }
+    public long? TruckTypeId { get; set; }
+    public DateTime? DeliveryDate { get; set; }
 }

@@ -174,6 +174,10 @@ public class PurchaseOrderListItemModel : SimpleNotifyModel, IBaseListItemModel,
     public long? RouteId { get; set; }
     public string RouteNumber { get; set; }
     public bool HasLineAttentionNeeded { get; set; }
+    /// <summary>
+    /// Ids of the purchase order requests the order was created from.
+    /// </summary>
+    public IList<long> RequestIds { get; set; }
 
     /// <summary>
     /// Shows the PO number in lists and debug output; returns null when PONumber is unset.

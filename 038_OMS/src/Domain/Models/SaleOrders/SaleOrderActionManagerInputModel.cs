@@ -49,6 +49,9 @@ namespace OMS.Domain.Models.SaleOrders
         public string SaleOrderNumber { get; set; }
 
         public bool ExplainedByRelatedOrderWarning { get; set; }
+
+        /// <summary>Ids of the sale order lines the action applies to.</summary>
+        public IList<long> SaleOrderItemIds { get; set; }
     }
     /// <summary>
     /// Actions pairs a numeric action key with its display text; SelectedAction uses the same pair

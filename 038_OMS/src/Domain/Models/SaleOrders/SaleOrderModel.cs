@@ -553,6 +553,18 @@ namespace OMS.Domain.Models.SaleOrders
         
         public long? SplittedFromId { get; set; }
 
+        // Read by the sale order editor.
+        public long? ReplacementPoId { get; set; }
+        public string ShortReferenceNo { get; set; }
+        public string AdditionalOrderNo { get; set; }
+        public string InvoiceNumber { get; set; }
+        public bool IsDefaultPayments { get; set; }
+        public bool? IsByInvoice { get; set; }
+        public decimal? FreightWithoutTax { get; set; }
+        public decimal? FreightTax { get; set; }
+        public string CustomerAdditionalEmail { get; set; }
+        public string City { get; set; }
+
         /// <summary>
         /// Returns a deep copy through DeepClone, so changes to the clone's lists and nested
         /// objects do not reach this instance.

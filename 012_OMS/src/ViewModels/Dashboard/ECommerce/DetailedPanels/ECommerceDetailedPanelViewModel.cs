@@ -411,6 +411,38 @@ namespace OMS.ViewModels.Dashboard.ECommerce.DetailedPanels
         /// Command RePushInvoiceInfoCommand.
         /// </summary>
         public AsyncDelegateCommand<BaseDto> RePushInvoiceInfoCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDto>, BaseDto>(() => RePushInvoiceInfoCommand, RePushInvoiceInfo, null);
+
+        /// <summary>
+        /// Sends the tracking info of the shipment in the row to its channel again.
+        /// </summary>
+        private async Task<bool> RePushTrackingInfo(BaseDto param)
+        {
+            try
+            {
+                Wait();
+                return await _shipOrderService.PushToEcommerce(param.Id.Value);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Sends the invoice in the row to its channel again.
+        /// </summary>
+        private async Task<bool> RePushInvoiceInfo(BaseDto param)
+        {
+            try
+            {
+                Wait();
+                return await _invoiceService.PushToEcommerce(param.Id.Value);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
         #endregion
     }
 }

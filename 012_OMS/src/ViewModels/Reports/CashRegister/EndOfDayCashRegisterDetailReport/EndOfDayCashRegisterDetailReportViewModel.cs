@@ -525,7 +525,7 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
             if (dialog.ShowDialog() == true)
             {
                 await OpenLoadProgress();
-                using var stream = await _reportService.LoadEndOfDayCashRegisterDetailReportExcelFile(Filter);
+                using var stream = await _reportService.BuildSalesTransactionsExcelReport(Filter);
                 var fileName = dialog.FileName;
                 // FileMode.Create overwrites an existing file at the chosen path.
                 using (FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
@@ -539,6 +539,34 @@ namespace OMS.ViewModels.Reports.CashRegister.EndOfDayCashRegisterDetailReport
                 await CloseLoadProgress();
             }
         }
+        /// <summary>
+        /// Opens the quick view of the selected row; only rows that have one (HasQuickView) open it.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.HasQuickView != true)
+            {
+                return;
+            }
+
+            SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+        }
+
+        /// <summary>
+        /// Shows the busy indicator while the Excel file is downloaded and written.
+        /// </summary>
+        private Task OpenLoadProgress()
+        {
+            Wait();
+            return Task.CompletedTask;
+        }
+
+        private Task CloseLoadProgress()
+        {
+            Wait(false);
+            return Task.CompletedTask;
+        }
+
         #region Open File
 
         protected void OpenSelectedItem()

@@ -347,6 +347,13 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
     public decimal TotalCostMultipliedByQty => TotalCost * Qty.GetValueOrDefault();
 
+    /// <summary>
+    /// TotalCost is already per piece (item cost, commission and expense of one piece).
+    /// </summary>
+    public decimal TotalCostPerPieceQty => TotalCost;
+
+    public long? ItemId => Model.Item?.Id;
+
     public decimal EstimatedTotalCost => EstimateCost.GetValueOrDefault(decimal.Zero) + EstimatedExpenseAmount.GetValueOrDefault(decimal.Zero) + CommissionPerPiece;
 
     public decimal ActualTotalCost => ActualCost.GetValueOrDefault() + LinkExpense + CommissionPerPiece;
@@ -537,7 +544,7 @@ public partial class SaleOrderProfitAndLossItemViewModel : EditItemWithCustomDat
 
         // The typed search text is passed to the quick item editor through the shared view
         // parameters.
-        _viewParams[nameof(OMS.ViewModels.Resources.Localization.AddNewSearch)] = value;
+        _viewParams[ViewParamsDefaultKeys.AddNewSearch] = value;
 
         var item = _navigationExplorer.ShowQuickItemEdit().GetOutputResult<ItemDto>();
 

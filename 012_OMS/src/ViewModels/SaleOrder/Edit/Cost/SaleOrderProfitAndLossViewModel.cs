@@ -413,6 +413,21 @@ namespace OMS.ViewModels.SaleOrder.Edit.Cost
             get { return Model.IsProcessedSo; }
         }
 
+        /// <summary>
+        /// The cost lines can be edited only while the sale order screen allows updates.
+        /// </summary>
+        public bool CanChange => SaleOrderView?.IsAllowUpdate == true;
+
+        /// <summary>
+        /// Rates of the lines (processed or not) follow the same rule as the rest of the order.
+        /// </summary>
+        public bool CanChangeProcessedFields => CanChange;
+
+        /// <summary>
+        /// Recalculating the customer rate changes line rates, so it needs CanChangeProcessedFields.
+        /// </summary>
+        public bool CanRecalculateCustomerRate => CanChangeProcessedFields;
+
         public decimal TotalSalePrice
         {
             get { return Model.Summary.TotalSalePrice; }

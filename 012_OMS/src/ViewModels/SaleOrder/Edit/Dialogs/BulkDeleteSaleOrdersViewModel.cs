@@ -268,10 +268,10 @@ public class BulkDeleteSaleOrdersViewModel : EditViewModel
     /// </summary>
     private async void CheckState()
     {
-        var actions = await _orderBulkActionStatusService.GetProgress();
+        var actions = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);
         // No match (action not yet registered, or already gone) leaves the model null and polling
         // continues.
-        ActionProgressModel = actions.FirstOrDefault(a => a.SessionId == ActionIdentifier);
+        ActionProgressModel = actions.FirstOrDefault(a => a.ActionIdentifier == ActionIdentifier);
 
         if (ActionProgressModel?.Ended == true)
         {

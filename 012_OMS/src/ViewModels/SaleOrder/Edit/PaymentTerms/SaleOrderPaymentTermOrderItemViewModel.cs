@@ -97,6 +97,24 @@ public class SaleOrderPaymentTermOrderItemViewModel : NotificationObject<Custome
   }
 
   /// <summary>
+  /// The line amount is Qty × Rate, rounded, less the DiscountRate percentage when one is set;
+  /// DiscountAmount then holds the amount taken off.
+  /// </summary>
+  public void CalculateAmount()
+  {
+    var itemTotal = RoundHelper.RoundTotal(Qty * Rate);
+    if (DiscountRate != null)
+    {
+      DiscountAmount = RoundHelper.RoundTotal(itemTotal * (DiscountRate.Value / 100));
+      Amount = itemTotal - DiscountAmount.Value;
+    }
+    else
+    {
+      Amount = itemTotal;
+    }
+  }
+
+  /// <summary>
   /// Without a TaxRate the tax is cleared to null rather than set to zero. The line total is
   /// rounded before tax and the tax is rounded again.
   /// </summary>

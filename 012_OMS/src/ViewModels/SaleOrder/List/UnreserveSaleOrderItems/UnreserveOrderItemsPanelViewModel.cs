@@ -301,6 +301,28 @@ namespace OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems
         }
 
         /// <summary>
+        /// The actions offered for the loaded lines: Unreserve and Cancelling always; back order and
+        /// unreserve-and-out-of-stock only when a sale order line is present and they are supported.
+        /// </summary>
+        private void DefineAllowedItemActionTypes(IList<OrderItemInfoForReserveDto> items, bool supportBackOrder)
+        {
+            var hasSaleOrderLines = items.Any(x => x.BusinessObjectType != BusinessObjectType.TransferOrderItem);
+            var types = new List<UnreserveOrderItemActionType> { UnreserveOrderItemActionType.Unreserve };
+            if (supportBackOrder && hasSaleOrderLines)
+            {
+                types.Add(UnreserveOrderItemActionType.UnreserveAndBackOrder);
+            }
+            if (SupportUnreserveAndOutOfStock && hasSaleOrderLines)
+            {
+                types.Add(UnreserveOrderItemActionType.UnreserveAndOutOfStock);
+            }
+            types.Add(UnreserveOrderItemActionType.Cancelling);
+
+            _allowedUnreserveOrderItemActionTypes = types;
+            RaisePropertyChanged(() => AllowedUnreserveOrderItemActionTypes);
+        }
+
+        /// <summary>
         /// Cancelling as the company default applies to every line. Any other default is applied to
         /// sale order lines only, while transfer lines always get Unreserving.
         /// </summary>

@@ -112,7 +112,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public ObservableRangeCollection<SaleOrderItemStatus> Statuses => _statuses;
 
-        public SaleOrderItemStatus? SelectedStatus => _selectedStatus;
+        public SaleOrderItemStatus? SelectedStatus { get => _selectedStatus; set => SetProperty(() => SelectedStatus, ref _selectedStatus, value); }
 
         public bool FirstItemInGroup { get => _firstItemInGroup; set => SetProperty(() => FirstItemInGroup, ref _firstItemInGroup, value); }
 

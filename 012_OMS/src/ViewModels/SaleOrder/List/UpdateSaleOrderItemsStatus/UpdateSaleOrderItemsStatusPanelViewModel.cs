@@ -22,6 +22,7 @@ using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus.Models;
@@ -90,7 +91,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
 
         public ObservableRangeCollection<SaleOrderItemStatus> SelectedStatuses => _selectedStatuses;
 
-        public ObservableRangeCollection<SellingItemModel> FilterItems => _filterItems;
+        public ObservableRangeCollection<SellingItemModel> FilterItems { get => _filterItems; set => SetProperty(() => FilterItems, ref _filterItems, value); }
 
         #endregion
 
@@ -146,7 +147,7 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
                 }).ToList()
             };
 
-            await _saleOrderItemService.UpdateStatus(model);
+            await _saleOrderItemService.BulkUpdateStatus(model.ItemInfos);
 
             await base.Save();
         }
@@ -285,14 +286,14 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
         private async Task<bool> LoadData()
         {
             var companySettings = await _companySettingsProvider.Get();
-            _supportBackOrder = companySettings?.SaleOrderSettings?.SupportBackorder ?? false;
-            _canSkipAllocation = companySettings?.SaleOrderSettings?.CanSkipSaleOrderItemAllocation ?? false;
+            _supportBackOrder = companySettings?.SaleOrderSupportBackOrder ?? false;
+            _canSkipAllocation = companySettings?.SaleOrderSkipAllocation ?? false;
 
             // Only lines in these statuses are loaded, and lines in any other status never appear
             // in the panel.
             var searchFilter = new LoadOrderItemsInfoForReserveModel
             {
-                OrderIds = Model.SaleOrderIds,
+                SaleOrderIds = Model.SaleOrderIds,
                 Statuses = new List<SaleOrderItemStatus>
                 {
                     SaleOrderItemStatus.New,
@@ -307,14 +308,14 @@ namespace OMS.ViewModels.SaleOrder.List.UpdateSaleOrderItemsStatus
                 }
             };
 
-            var orderItems = await _saleOrderItemService.GetOrderItemsInfoForReserve(searchFilter);
+            var orderItems = await _saleOrderItemService.LoadSaleOrderItemsInfoForReserve(searchFilter);
             var items = new List<UpdateSaleOrderItemsStatusPanelItemViewModel>();
             foreach (var orderItem in orderItems)
             {
                 // Each row is given this panel as its parent so that selection changes can refresh
                 // the panel's commands.
-                var item = new UpdateSaleOrderItemsStatusPanelItemViewModel(ValidationManager, _navigationManager, _messenger, GetViewParams(),
-                    TransactionNavigationHelper)
+                var item = new UpdateSaleOrderItemsStatusPanelItemViewModel(ValidationManager, NavigationManager, Messenger, ViewParams,
+                    DependencyLocatorBase.Resolve<ITransactionNavigationHelper>())
                 {
                     Model = orderItem,
                     ParentViewModel = this,

@@ -70,7 +70,7 @@ public class PointOfSaleInitManager : BaseViewModelManager<PointOfSaleViewModel>
                 ? companySettings.IsUseWarehouse
                     ? _securityManager.CurrentWarehouseId
                     : null
-                : companySettings.DefaultWareHouseId;
+                : companySettings.DefaultWarehouseId;
 
             if (defaultWarehouseId is null)
             {

@@ -14,6 +14,7 @@ using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.SaleOrders;
+using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.SaleOrder.Expense;
 using OMS.Models.Shared.Taxes;
@@ -704,6 +705,28 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
             SelectedItem = await GetNewItemModel();
         }
 
+        /// <summary>
+        /// Opens the quick item editor and returns the created item as a selling item, placed at the
+        /// top of Items so it can be selected; null when the editor closes without an item.
+        /// </summary>
+        private async Task<SellingItemModel> GetNewItemModel()
+        {
+            var item = _navigationExplorer.ShowQuickItemEdit().GetOutputResult<ItemDto>();
+            if (item == null)
+            {
+                return null;
+            }
+
+            var newItem = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long> { item.Id.GetValueOrDefault() },
+                UomType = UnitOfMeasureBusinessObjectType.SaleOrder
+            });
+
+            Items?.Insert(0, newItem);
+            return newItem;
+        }
+
         private void QtyLostTextBoxFocus()
         {
             if (Ordered == null || SelectedItem == null)
@@ -767,6 +790,16 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
                 UpdateLandedCostIsFullyApplied();
                 UpdateDescriptionByExpenseAllocations();
             }
+        }
+
+        /// <summary>
+        /// The expense counts as fully applied when its allocations cover the whole ordered quantity.
+        /// </summary>
+        public void UpdateLandedCostIsFullyApplied()
+        {
+            _landedCostIsFullyApplied = ExpenseAllocations != null && ExpenseAllocations.Count > 0
+                && ExpenseAllocations.Sum(x => x.Qty.GetValueOrDefault(0)) >= Ordered.GetValueOrDefault(0);
+            RaisePropertyChanged(() => LandedCostIsFullyApplied);
         }
 
         /// <summary>

@@ -62,6 +62,23 @@ namespace OMS.Remote.Services.Dictionaries
             return await _httpClient.Post<IdModel, bool>(nameof(DeleteById), new IdModel {Id = id});
         }
 
+        /// <summary>
+        /// Stores a new country through Save and gives the id the server assigned.
+        /// </summary>
+        public async Task<long> Add(CountryDto model)
+        {
+            return (await Save(model)).Id ?? 0;
+        }
+
+        /// <summary>
+        /// Stores the changes of the country with the given id through Save.
+        /// </summary>
+        public async Task<CountryDto> Update(long id, CountryDto model)
+        {
+            model.Id = id;
+            return await Save(model);
+        }
+
         public async Task<CountryDto> GetMyCountry()
         {
             // Sends no parameters, so which country comes back is decided entirely by the server.

@@ -37,5 +37,23 @@ namespace OMS.Remote.Services.Dictionaries
             // service, there is no null result to signal that nothing was saved.
             return await _httpClient.Post<CurrencyDto, long>(nameof(Save), model);
         }
+
+        /// <summary>
+        /// Stores a new currency through Save and gives its new id.
+        /// </summary>
+        public Task<long> Add(CurrencyDto model)
+        {
+            return Save(model);
+        }
+
+        /// <summary>
+        /// Stores the changes of the currency with the given id through Save and gives the stored record.
+        /// </summary>
+        public async Task<CurrencyDto> Update(long id, CurrencyDto model)
+        {
+            model.Id = id;
+            await Save(model);
+            return await Get(id);
+        }
     }
 }

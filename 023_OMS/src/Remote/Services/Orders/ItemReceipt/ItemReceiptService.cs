@@ -422,5 +422,33 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
             var response = await _httpClient.PostList<IdModel, NameDto>("GetLinkedSaleOrderExpensesWithDifferentCost", param);
             return response.List.ToList();
         }
+
+        /// <summary>
+        /// Counters of the given purchase orders' lines; sign is -1 when counting for a return and
+        /// 1 otherwise.
+        /// </summary>
+        public async Task<IList<ItemReceiptItemCountersDto>> GetItemReceiptItemCounters(IEnumerable<long> purchaseOrderIds, int sign)
+        {
+            var response = await _httpClient.PostList<object, ItemReceiptItemCountersDto>("GetItemReceiptItemCounters", new { PurchaseOrderIds = purchaseOrderIds.ToList(), Sign = sign });
+            return response.List.ToList();
+        }
+
+        /// <summary>
+        /// The draft receipts, each with the purchase order it was started from.
+        /// </summary>
+        public async Task<IList<DraftItemReceiptShortInfo>> GetDrafts()
+        {
+            var response = await _httpClient.GetList<DraftItemReceiptShortInfo>("GetDrafts");
+            return response.List.ToList();
+        }
+
+        /// <summary>
+        /// True when documents related to the receipt exist, so the user is asked before it is
+        /// deleted or converted.
+        /// </summary>
+        public async Task<bool> CheckAllowedDelete(long id)
+        {
+            return await _httpClient.Get<object, bool>("CheckAllowedDelete", new { id = id });
+        }
     }
 }

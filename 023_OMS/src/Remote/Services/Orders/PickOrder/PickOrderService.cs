@@ -204,6 +204,32 @@ namespace OMS.Remote.Services.Orders.PickOrder
             });
         }
 
+        /// <summary>
+        /// Assigns the pickers and the checkers in one step; a null list leaves that side unassigned.
+        /// </summary>
+        public async Task AssignPickersAndCheckers(IList<long> pickOrderIds, IList<long> pickerIds, IList<long> checkerIds)
+        {
+            if (pickerIds != null)
+            {
+                await AssignPickers(pickOrderIds, pickerIds);
+            }
+
+            if (checkerIds != null)
+            {
+                await AssignCheckers(pickOrderIds, checkerIds);
+            }
+        }
+
+        public async Task<bool> UrgentMoveToReadyToPick(long pickOrderId)
+        {
+            return await _httpClient.Post<IdModel, bool>("UrgentMoveToReadyToPick", new IdModel { Id = pickOrderId });
+        }
+
+        public async Task<bool> MoveToInProcess(BulkUpdatePickOrderStatusRequest request)
+        {
+            return await _httpClient.Post<BulkUpdatePickOrderStatusRequest, bool>("MoveToInProcess", request);
+        }
+
         public async Task<bool> FullyScanned(long id)
         {
             return await _httpClient.Get<object, bool>("FullyScanned", new { id });

@@ -54,6 +54,19 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             _httpClient.SetRootSegments(Url.Combine(nameof(ShipOrder)));
         }
 
+        /// <summary>
+        /// Sends the shipments' tracking info to their e-commerce channels again; same request shape
+        /// as InvoiceService.PushToEcommerce.
+        /// </summary>
+        public async Task<bool> PushToEcommerce(params long[] ids)
+        {
+            var response = await _httpClient.Post<IdsModel, bool>(
+                nameof(PushToEcommerce),
+                new IdsModel { Ids = ids.ToList() });
+
+            return response;
+        }
+
         public async Task<bool> DeleteSplitOrder(IList<long> ids)
         {
             // Route names come from nameof of the calling method. Renaming a method therefore

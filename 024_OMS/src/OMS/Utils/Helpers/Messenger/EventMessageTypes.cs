@@ -427,4 +427,9 @@ public enum EventMessageTypes
     EstimateRejected = 571,
     AppModeChange = 572,
     ClosedCashRegisterListReload = 573,
+    ReceivedNotificationMessage = UserNotificationReceived,
+    AddOrUpdateTransferOrder = AddedOrUpdatedTransferOrder,
+    PurchaseOrderSuggestedItemsCreated = 574,
+    TransferOrderRequestCreated = 575,
+    GiftCardCompleted = 576,
 }

@@ -71,6 +71,11 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send(EventMessageTypes type) => Send<object>(type, null);
 
+    /// <summary>
+    /// The same send with the payload first.
+    /// </summary>
+    public void Send<T>(T message, EventMessageTypes type) => Send(type, message);
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

@@ -9,5 +9,7 @@ namespace OMS.Server.Core.DataContracts
         public string Text { get; set; }
         public bool IsChecked { get; set; }
         public decimal? Amount { get; set; }
+        /// <summary>When true the user may type the option's amount.</summary>
+        public bool IsAllowManualAmount { get; set; }
     }
 }

@@ -97,6 +97,12 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
         GetAsyncCommand(() => ReloadScannerListCommand, ReloadScannerList, CanEditFiles);
 
     /// <summary>
+    /// Runs the list's data load (InitData) again.
+    /// </summary>
+    public SimpleAsyncDelegateCommand GetDataCommand =>
+        GetAsyncCommand(() => GetDataCommand, () => InitData(null));
+
+    /// <summary>
     /// </summary>
     public AsyncDelegateCommand<KeyValuePair<string, string>> ScanCommand =>
         GetAsyncCommand(() => ScanCommand, Scan, CanScan);
@@ -347,6 +353,15 @@ public class AttachFilesListViewModel : DetailedPanelViewModel, IAttachFile
             Messenger.Send(EventMessageTypes.FileUploadedToMedicalRecord, fileModel.FileInfo);
         FilesCount++;
         RaiseTabCounts();
+    }
+
+    /// <summary>
+    /// True when files were attached before the record had an id and still wait in the queue
+    /// (no Id yet) for UploadAttachedQueue.
+    /// </summary>
+    public bool IsQueuedAttachedFiles()
+    {
+        return AttachFiles?.Any(x => x.Model?.Id is null) == true;
     }
 
     /// <summary>

@@ -15,4 +15,5 @@ public enum SuggestStockMode
     SuggestPurchaseOrder = 5,
     InitialThenAll = 6,
     SafetyStockToPurchaseOrder = 7,
+    PurchaseOrderRequest = 8,
 }

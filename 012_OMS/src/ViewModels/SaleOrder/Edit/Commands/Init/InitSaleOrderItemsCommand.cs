@@ -47,7 +47,7 @@ public class InitSaleOrderItemsCommand : AsyncCommandBase<InitSaleOrderItemsComm
         foreach (SaleOrderGroupItemViewModel item in model.SaleOrder.OrderItems
                                                            .Where(x => x is SaleOrderGroupItemViewModel).ToList())
         {
-            item.ChangeItemsVisibility(expandCollapse: false);
+            item.ChangeItemsVisibility(isVisible: false);
             item.UpdateFooterAndHeaderAmount();
         }
 

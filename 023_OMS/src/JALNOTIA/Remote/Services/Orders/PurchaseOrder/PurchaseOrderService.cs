@@ -397,7 +397,7 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	/// The template item is optional. When it is null, PurchaseOrderItem is sent as null and the
 	/// mapper is not called.
 	/// </summary>
-	public async Task<IList<PurchaseOrderItemShortModel>> CreatePurchaseOrderItemsFromRequestAsync(long purchaseOrderId, long[] requestIds, PurchaseOrderItemShortModel? purchaseOrderItem, LinkPORequestToPOMethod method = default)
+	public async Task<IList<PurchaseOrderItemShortModel>> CreatePurchaseOrderItemsFromRequestAsync(long purchaseOrderId, long[] requestIds, PurchaseOrderItemShortModel? purchaseOrderItem = null, LinkPORequestToPOMethod method = default)
 	{
 		PurchaseOrderItemShortContract? contract = null;
 		if (purchaseOrderItem != null)

@@ -126,6 +126,19 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return QuickSearch(filter);
     }
 
+    /// <summary>
+    /// The quick-search rows of the given orders.
+    /// </summary>
+    public Task<IList<QuickSearchSaleOrderListItemDto>> GetQuickSearchSaleOrderListItemsWithIds(IList<long> ids)
+    {
+        return QuickSearch(new QuickSearchSaleOrderFilter
+        {
+            Ids = ids,
+            Skip = 0,
+            Take = int.MaxValue
+        });
+    }
+
     public async Task<IList<QuickSearchSaleOrderListItemDto>> QuickSearch(QuickSearchSaleOrderFilter filter)
     {
         var response = await _httpClient.PostList<QuickSearchSaleOrderFilter, QuickSearchSaleOrderListItemDto>(nameof(QuickSearch), filter);
@@ -788,6 +801,22 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
             Id = result.Id,
             Notes = new ObservableCollection<OrderNoteModel>(
                 result.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.SaleOrder)).ToList() ?? [])
+        };
+    }
+
+    /// <summary>
+    /// Loads the target notes the order note quick edit dialog works on, mapped like
+    /// LoadSaleOrderNote.
+    /// </summary>
+    public async Task<TargetNoteModel> GetTargetNotes()
+    {
+        var result = await _httpClient.Get<TargetNotesDto>(nameof(GetTargetNotes));
+
+        return new TargetNoteModel
+        {
+            Id = result?.Id,
+            Notes = new ObservableCollection<OrderNoteModel>(
+                result?.Notes?.Select(x => _orderNoteMapper.Map(x, BusinessObjectType.SaleOrder)).ToList() ?? [])
         };
     }
 

@@ -1,0 +1,108 @@
+using System.Threading.Tasks;
+using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Domain.Models.MerchantPayments;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer.CreditCard;
+using OMS.Models.Shared.Payment.Merchant;
+using OMS.Models.Shared.Payment.Merchant.Enums;
+using OMS.Models.Shared.Payment.Merchant.Results;
+using OMS.Remote.Services.Payment;
+using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Navigation;
+using OMS.ViewModels.Core.Validation;
+
+namespace OMS.ViewModels.Payments.SaleOrderPayments
+{
+    /// <summary>
+    /// Charge dialog of a merchant payment: reads the prepared MerchantPaymentInitModel from the
+    /// view params (InputParameter), charges it through the merchant and closes with a
+    /// ChargePaymentResultModel holding the merchant's answer; cancel closes with null.
+    /// </summary>
+    public class PosChargePaymentDialogViewModel : ValidationViewModel
+    {
+        private readonly MerchantPaymentService _merchantPaymentService;
+        private MerchantPaymentInitModel _initModel;
+
+        public PosChargePaymentDialogViewModel(IValidationManager validationManager, NavigationManager navigationManager, Messenger messenger, ViewParams viewParams,
+            MerchantPaymentService merchantPaymentService)
+            : base(validationManager, navigationManager, messenger, viewParams)
+        {
+            _merchantPaymentService = merchantPaymentService;
+        }
+
+        public AsyncDelegateCommand<BaseDialogContent> ChargeCommand => GetAsyncCommand<AsyncDelegateCommand<BaseDialogContent>, BaseDialogContent>(() => ChargeCommand, Charge);
+        public DelegateCommand CancelDialogCommand => GetCommand<DelegateCommand, BaseDialogContent>(() => CancelDialogCommand, CancelDialog);
+
+        public decimal Amount => _initModel?.Amount ?? 0;
+
+        public string OrderNumber => _initModel?.OrderNumber;
+
+        public void Init()
+        {
+            _initModel = ViewParams[ViewParams.InputParameter] as MerchantPaymentInitModel;
+            RaisePropertiesChanged();
+        }
+
+        private async Task<bool> Charge(BaseDialogContent dialog)
+        {
+            if (_initModel == null)
+            {
+                return false;
+            }
+
+            var saveModel = new MerchantPaymentSaveModel
+            {
+                CustomerId = _initModel.CustomerId,
+                Customer = _initModel.Customer,
+                WarehouseId = _initModel.WarehouseId,
+                Amount = _initModel.Amount ?? 0,
+                Memo = _initModel.Memo,
+                Email = _initModel.Email,
+                CreditCard = _initModel.CreditCardId != null ? new CustomerCreditCardDto { Id = _initModel.CreditCardId } : null,
+                OrderInfo = _initModel.OrderId != null ? new NameDto(_initModel.OrderId, _initModel.OrderNumber, _initModel.BusinessObjectType) : null,
+                OrderInfos = _initModel.OrdersInfos,
+                SaleOrderInternalUniqueId = _initModel.SaleOrderInternalUniqueId,
+                AutomaticallyApplyPaymentFromAccountToOpenInvoices = _initModel.AutomaticallyApplyPaymentFromAccountToOpenInvoices,
+                CreditCardFeePercent = _initModel.CreditCardFeePercent,
+                CreditCardFeeAmount = _initModel.CreditCardFeeAmount,
+                DepositToChartOfAccountId = _initModel.DepositToChartOfAccountId,
+                DepositVendorId = _initModel.DepositVendorId,
+                MerchantPaymentType = _initModel.MerchantPaymentType,
+            };
+
+            // Checks go through the ACH sale, everything else is a card payment by the customer.
+            var isCheck = _initModel.MerchantPaymentType is MerchantPaymentType.Check or MerchantPaymentType.AchCheck;
+
+            MerchantOperationResult result;
+            Wait(true);
+            try
+            {
+                result = isCheck
+                    ? await _merchantPaymentService.SaleAch(saveModel)
+                    : await _merchantPaymentService.PayByCustomer(saveModel);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            dialog?.DialogContainer.SetResult(new ChargePaymentResultModel
+            {
+                Id = result?.TransactionId,
+                Status = result?.TransactionStatus ?? default,
+                Amount = result?.Amount ?? 0,
+                MerchantOperationResult = result
+            });
+
+            return true;
+        }
+
+        private void CancelDialog(BaseDialogContent dialog)
+        {
+            dialog?.DialogContainer.SetResult(null);
+        }
+    }
+}

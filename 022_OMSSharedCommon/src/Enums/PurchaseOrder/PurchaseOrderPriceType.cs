@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums.PurchaseOrder
+{
+    /// <summary>
+    /// Which price a new purchase order's lines take (written from its callers: the purchase
+    /// order request list creates orders at list price).
+    /// </summary>
+    public enum PurchaseOrderPriceType
+    {
+        [Description("List")]
+        List = 0,
+    }
+}

@@ -63,4 +63,6 @@ public class ECommerceShippingScheduleSendToPickItemDto
     public string UPSPaymentAccount { get; set; }
 
     public string FedexPaymentAccount { get; set; }
+
+    public OMS.Shared.Common.Enums.BusinessObjectType BusinessObjectType { get; set; }
 }

@@ -128,6 +128,21 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         private string _paymentAccount;
         public string PaymentAccount { get => _paymentAccount; set => SetProperty(() => PaymentAccount, ref _paymentAccount, value); }
 
+        /// <summary>
+        /// Only UPS and FedEx carry a payment account (the model holds one per carrier).
+        /// </summary>
+        public bool PaymentAccountAvailable => Carrier?.Type is CarrierType.UPS or CarrierType.FedEx;
+
+        private void SetPaymentAccount()
+        {
+            PaymentAccount = Carrier?.Type switch
+            {
+                CarrierType.UPS => Model.UPSPaymentAccount,
+                CarrierType.FedEx => Model.FedexPaymentAccount,
+                _ => null
+            };
+        }
+
         public bool ConfirmationRequired { get => _confirmationRequired; set => SetProperty(() => ConfirmationRequired, ref _confirmationRequired, value); }
 
         private bool _confirmationRequired;

@@ -3,6 +3,7 @@ using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.QuickSearch;
 using OMS.Remote.Services.Interfaces;
+using OMS.Shared.Common.Enums;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -28,6 +29,15 @@ namespace OMS.Remote.Services
         public async Task<IList<SearchOrderListDto>> SearchOrderNumber(QuickSearchFilter filter)
         {
             var result = await _httpClient.PostList<QuickSearchFilter, SearchOrderListDto>("SearchOrderNumber", filter);
+            return result.List;
+        }
+
+        /// <summary>
+        /// Orders of one type matching the order number or barcode; the page is passed on as given.
+        /// </summary>
+        public async Task<IList<SearchOrderListDto>> GetOrders(BusinessObjectType orderType, int page, string orderNumber, string barcode)
+        {
+            var result = await _httpClient.GetList<object, SearchOrderListDto>("GetOrders", new { orderType, page, orderNumber, barcode });
             return result.List;
         }
 

@@ -255,6 +255,55 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
         }
 
         /// <summary>
+        /// Writes the edited packages back to the label line and closes the panel. While any
+        /// package is invalid nothing is written and the invalid packages are expanded.
+        /// </summary>
+        private void ApplyResult()
+        {
+            Revalidate();
+
+            var invalidPackages = GetInvalidPackages();
+
+            if (invalidPackages.Count > 0)
+            {
+                invalidPackages.ForEach(x => x.IsExpanded = true);
+                return;
+            }
+
+            var packages = ShipOrderItemPackages.Select(package =>
+            {
+                var weightLb = package.WeightLb;
+                var weightOz = package.WeightOz;
+
+                return new ECommerceSendToPickPackageDto
+                {
+                    PackageItem = package.Package,
+                    PackageCount = package.PackageQty ?? 0,
+                    PackageType = package.SelectedPackageType,
+                    CountryOfManufacture = package.CountryOfManufacture,
+                    CommodityDescription = package.CommodityDescription,
+                    Height = package.Height,
+                    Width = package.Width,
+                    Length = package.Length,
+                    WeightLb = weightLb,
+                    WeightOz = weightOz,
+                    TotalWeight = _weightManager.WeightPoundsOuncesToTotalWeight(ref weightLb, ref weightOz),
+                    Items = package.ShipOrderItemPackageItems.Select(x => new ECommerceSendToPickPackageItemDto
+                    {
+                        Item = x.SelectedItem,
+                        Qty = x.ItemQty,
+                        TotalQty = x.TotalItemQty
+                    }).ToList()
+                };
+            });
+
+            _item.Packages = new ObservableCollection<ECommerceSendToPickPackageDto>(packages);
+            _item.RevalidateErrors();
+
+            ClosePanel();
+        }
+
+        /// <summary>
         /// Returns the packages that fail their own validation, have no count or rows, have an
         /// incomplete row, or hold an order item that is unallocated or over-allocated overall.
         /// </summary>

@@ -8,6 +8,8 @@ using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.Dictionaries.LocationTag;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Shared.Common.Enums;
+using OMS.Utils.Exceptions;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
@@ -91,6 +93,14 @@ namespace OMS.ViewModels.LocationTags.Dialogs
             return true;
         }
 
+        /// <summary>
+        /// With a selected relation only that row is shown; otherwise every input row is.
+        /// </summary>
+        private bool IsRowShown(LocationTagRelationDto row)
+        {
+            return _inputModel?.SelectedRelationId == null || row.Id == _inputModel.SelectedRelationId;
+        }
+
         private void OnRowReduceChanged()
         {
             RaisePropertyChanged(() => TotalReduce);
@@ -116,8 +126,9 @@ namespace OMS.ViewModels.LocationTags.Dialogs
         {
             // Only rows with a positive cut are sent, each as the amount to subtract rather than
             // the new quantity.
-            var command = new ReduceLocationTagQtyCommand
+            var command = new ReduceLocationTagQtyContract
             {
+                PickOrderId = _inputModel.PickOrderId,
                 Rows = Rows
                     .Where(row => row.Reduce > 0)
                     .Select(row => new ReduceLocationTagQtyRowContract
@@ -130,18 +141,18 @@ namespace OMS.ViewModels.LocationTags.Dialogs
 
             try
             {
-                await _locationTagService.Reduce(command);
+                await _locationTagService.ReduceLocationTagQty(command);
             }
-            catch (OMSException e)
+            catch (RequestException e)
             {
                 // On a server error the dialog stays open so the cuts can be corrected and resent.
-                await Message.Error(e.Message, Resources.Base.Data.Strings.Error).ConfigureAwait(true);
+                _messageDialog.Show(e.Message, Resources.Dictionary.t_Error, MessageType.Error);
                 return;
             }
 
             // The dialog closes before the success message so the message is not shown over it.
             dialogContent.DialogContainer.SetResult(null);
-            await Message.Success(Resources.Base.Data.Strings.Confirmation, Resources.Base.Data.Strings.Completed).ConfigureAwait(true);
+            _messageDialog.Show(Resources.Dictionary.l_success, MessageType.Success);
         }
 
         private void CancelDialog(BaseDialogContent dialogContent)

@@ -36,4 +36,7 @@ public class ECommerceServiceTypeService
 
         return models.List.ToList();
     }
+
+    public async Task<IList<ECommerceServiceTypeDto>> SuggestServiceType(ECommerceSuggestedServiceTypeFilterDto filter) =>
+        (await _httpClient.PostList<ECommerceSuggestedServiceTypeFilterDto, ECommerceServiceTypeDto>(nameof(SuggestServiceType), filter)).List.ToList();
 }

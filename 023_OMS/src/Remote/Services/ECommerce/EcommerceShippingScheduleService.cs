@@ -149,6 +149,9 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<GetAdditionalDataIntegrationResultModel> GetAdditionalDataIntegration(AdditionalEcommerceShippingRuleFilterDto filter) =>
             await _httpClient.Post<AdditionalEcommerceShippingRuleFilterDto, GetAdditionalDataIntegrationResultModel>(nameof(GetAdditionalDataIntegration), filter);
 
+        public async Task<GetAdditionalDataIntegrationResult> GetAdditionalDataIntegrationResult(GetAdditionalDataIntegrationModel model) =>
+            await _httpClient.Post<GetAdditionalDataIntegrationModel, GetAdditionalDataIntegrationResult>(nameof(GetAdditionalDataIntegrationResult), model);
+
         /// <summary>
         /// A null warehouse id is still posted, wrapped in the id model.
         /// </summary>

@@ -1436,7 +1436,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
             return;
         }
 
-        Messenger.Send(EventMessageTypes.CreatedPOList, createdEntities);
+        Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
         // The panel can close this view while creating. Counters and messages are only updated if
         // it is still alive.
         if (!IsDisposed)
@@ -1511,7 +1511,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
             return;
         }
 
-        Messenger.Send(EventMessageTypes.CreatedPOList, createdEntities);
+        Messenger.Send(createdEntities, EventMessageTypes.CreatedPOList);
         totalCount -= createdEntities.Select(x => x.RequestIds).Distinct().Count();
         RefreshCounters().Forget();
         Messenger.Send(EventMessageTypes.CreatePoFromRequests);

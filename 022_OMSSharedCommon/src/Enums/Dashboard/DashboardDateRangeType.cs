@@ -125,28 +125,4 @@ public enum DashboardDateRangeType
     [Description("TTM VS Last Year")]
     [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year)]
     TtmLy = 25,
-
-    [Description("To Day")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
-    ToDay = 26,
-
-    [Description("Current Week")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week)]
-    CurrentWeek = 27,
-
-    [Description("Current Month")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month)]
-    CurrentMonth = 28,
-
-    [Description("Current Fiscal Year To Date")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
-    CurrentFiscalYearToDate = 29,
-
-    [Description("Previous Fiscal Year")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year)]
-    PreviousFiscalYear = 30,
-
-    [Description("Weekly")]
-    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week)]
-    Weekly = 31,
 }

@@ -37,6 +37,42 @@ namespace OMS.Reports.DataSources
         public ItemOverviewDataSourceExpencesRow[] Expences { get; set; }
         [HighlightedMember]
         public ItemOverviewDataSourceInvociesRow[] Invoices { get; set; }
+
+        /// <summary>
+        /// Fills the row from the item overview: per-item sale is what the item sold for, per-item cost
+        /// its cost, the profit their difference; bills become the expense rows and invoices the invoice
+        /// rows. The rows keep their dates as DateTime values, so the date pattern is not applied here.
+        /// </summary>
+        public void InitWith(OMS.Models.Shared.Item.Item.ItemOverviewDto overview, string datePattern)
+        {
+            Id = overview.Id.GetValueOrDefault();
+            Name = overview.Name;
+            QtySold = overview.QtySold;
+            SaleAmountTotal = overview.TotalSold;
+            AverageSalePerItem = overview.SoldFor;
+            TotalExpesnes = overview.TotalCost;
+            AverageCostPerItem = overview.ItemCost;
+            ProfitPerItem = overview.SoldFor - overview.ItemCost;
+            UnitOfMeasureName = overview.UnitOfMeasureName;
+            Expences = overview.BillItems?.Select(x => new ItemOverviewDataSourceExpencesRow
+            {
+                Id = x.Id.GetValueOrDefault(),
+                ItemId = Id,
+                Date = x.BillDate,
+                Vendor = x.VendorName,
+                BillNumber = x.BillNumber,
+                Amount = x.Amount,
+            }).ToArray() ?? Array.Empty<ItemOverviewDataSourceExpencesRow>();
+            Invoices = overview.InvoiceItems?.Select(x => new ItemOverviewDataSourceInvociesRow
+            {
+                Id = x.Id.GetValueOrDefault(),
+                ItemId = Id,
+                Date = x.InvoiceDate,
+                Customer = x.Customer,
+                InvoiceNumber = x.InvoiceNumber,
+                Amount = x.Amount,
+            }).ToArray() ?? Array.Empty<ItemOverviewDataSourceInvociesRow>();
+        }
     }
 
     /// <summary>

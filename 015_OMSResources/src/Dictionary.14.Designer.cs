@@ -1536,5 +1536,29 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("T_Product", resourceCulture);
             }
         }
+
+        public static string l_OrderNotesSaved {
+            get {
+                return ResourceManager.GetString("l_OrderNotesSaved", resourceCulture);
+            }
+        }
+
+        public static string OrderRestrictions_RefreshedPastDueWarning {
+            get {
+                return ResourceManager.GetString("OrderRestrictions_RefreshedPastDueWarning", resourceCulture);
+            }
+        }
+
+        public static string PalletSplitting_CreatingPallets {
+            get {
+                return ResourceManager.GetString("PalletSplitting_CreatingPallets", resourceCulture);
+            }
+        }
+
+        public static string PalletSplitting_GeneratingPdfFormat {
+            get {
+                return ResourceManager.GetString("PalletSplitting_GeneratingPdfFormat", resourceCulture);
+            }
+        }
     }
 }

@@ -497,6 +497,27 @@ namespace OMS.Navigation
         }
 
         /// <summary>
+        /// Opens the quick add-item dialog with the typed name passed under "AddNewSearch" and gives the
+        /// item created there; null when the dialog closes without one.
+        /// </summary>
+        public async Task<OMS.Models.Shared.Item.SellingItem.SellingItemModel> NavigateToAddNewItem(OMS.Domain.Base.NameModelEx name)
+        {
+            _viewParams["AddNewSearch"] = name?.Name;
+            var item = ShowQuickItemEdit().GetOutputResult<OMS.Models.Shared.Item.Item.ItemDto>();
+            if (item?.Id == null)
+            {
+                return null;
+            }
+
+            // The dialog gives the stored item; it is handed back as a selling item with the item's units.
+            return await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Item.ItemService>().LoadSingleSellingItemById(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long> { item.Id.Value },
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.Item
+            });
+        }
+
+        /// <summary>
         /// A null itemName gives "Item: " with nothing after the colon. A name such as "Chair"
         /// gives "Item: Chair".
         /// </summary>

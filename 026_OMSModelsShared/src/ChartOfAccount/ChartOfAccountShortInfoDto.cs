@@ -14,4 +14,10 @@ public class ChartOfAccountShortInfoDto : NameDto
     public DefaultChartOfAccountTypes? DefaultForType { get; set; }
 
     public bool IsTransferVendor { get; set; }
+
+    /// <summary>
+    /// Checking account type of the account; pay-out accounts are offered only when it matches the
+    /// warehouse account's type.
+    /// </summary>
+    public long? CheckAccountType { get; set; }
 }

@@ -66,5 +66,9 @@ namespace OMS.Models.Shared.Customer
         /// Contacts whose e-mail addresses receive documents sent to this customer.
         /// </summary>
         public IList<CustomerContactCardShortDto> SendingEmails { get; set; }
+
+        // Read by the ship order quick view, not declared in the first commit.
+        public string FullCode { get; set; }
+        public int? RestrictionDaysAfterOrderDate { get; set; }
     }
 }

@@ -395,5 +395,10 @@ namespace OMS.Models.Shared.Settings
 
         [Description("User For Register Ware House")]
         public int? UserForRegisterWareHouse { get; set; }
+
+        /// <summary>
+        /// The company's date format (e.g. "MM/dd/yyyy") for dates written into reports and exports.
+        /// </summary>
+        public string DefaultDatePattern { get; set; }
     }
 }

@@ -181,5 +181,10 @@ namespace OMS.Models.Shared.Warehouse
         public WarehouseAllocationType WarehouseAllocationType { get; set; }
 
         public bool IsInactive { get; set; }
+
+        /// <summary>
+        /// The warehouse's own account; its checking account type narrows the pay-out accounts.
+        /// </summary>
+        public OMS.Models.Shared.ChartOfAccount.ChartOfAccountShortInfoDto Account { get; set; }
     }
 }

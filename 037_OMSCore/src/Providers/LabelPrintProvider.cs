@@ -556,6 +556,36 @@ public class LabelPrintProvider
         }
     }
 
+    /// <summary>
+    /// Prints one address label row with the pallet address layout (the custom one for the size
+    /// when there is one) on the pallet address label printer.
+    /// </summary>
+    public async Task PrintLabel(PalletAddressLabelDataSourceRow label, PalletAddressLabelSize? labelSize)
+    {
+        var printerSettings = _printerSettingManager.Settings;
+        var customRepId = (await _customReportService.Load(new CustomReportFilter
+        {
+            Type = ReportTypes.PalletAddressLabel,
+            ReportSubType = (int?)labelSize
+        })).FirstOrDefault()?.Id;
+        var report = await _reportSettingsCacheManager.GetById(customRepId) ?? _reportTypeInitializer.GetPalletAddressLabel((int?)labelSize);
+
+        report.DataSource = new[] { label };
+
+        if (report is PalletAddressLabelReport advReport)
+        {
+            advReport.IsVerticalAlignment = printerSettings.PalletAddressLabelVerticalAlignment;
+        }
+
+        await PrintHelperEx.PrintReportCopiesAsync(report, null, 1, printerSettings.PalletAddressLabelPrinter, printerSettings.PalletAddressLabelVerticalAlignment);
+    }
+
+    /// <summary>
+    /// A store's split label of a master-case export prints with the same address layout.
+    /// </summary>
+    public Task PrintMasterCaseExportLabel(PalletAddressLabelDataSourceRow storeLabel, PalletAddressLabelSize? labelSize)
+        => PrintLabel(storeLabel, labelSize);
+
     public async Task<bool> PrintLocationTagPalletAddressLabel(BuildLocationTagPalletLabelsModel printModel)
     {
         var printerSettings = _printerSettingManager.Settings;

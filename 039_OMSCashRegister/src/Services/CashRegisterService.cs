@@ -223,6 +223,14 @@ namespace OMS.CashRegister.Services
             return await _httpClient.Post<SavePayOutModel, bool>("SavePayout", _mapper.MapPayOut(model));
         }
 
+        /// <summary>
+        /// Every register that is open now, unpaged.
+        /// </summary>
+        public async Task<List<CashRegisterDto>> AllOpen()
+        {
+            return (await _httpClient.GetList<CashRegisterDto>("AllOpen")).List.ToList();
+        }
+
         public async Task<IList<CashRegisterDto>> SearchOpenCashRegisters(SearchFilterModel filter)
         {
             return (await _httpClient.PostList<NameFilter, CashRegisterDto>("SearchOpenCashRegisters", filter.GetNameFilter())).List.ToList();

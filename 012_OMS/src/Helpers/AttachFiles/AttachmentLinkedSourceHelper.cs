@@ -53,6 +53,15 @@ namespace OMS.Helpers.AttachFiles
             return result.ToArray();
         }
 
+        public static LinkedAttachmentSourceModel[] ForShipOrder(OMS.Domain.Models.ShipOrders.ShipOrderModel model)
+        {
+            if (model == null)
+                return null;
+
+            // A ship order shows the attachments of the sale order it was made from.
+            return Build(new[] { model.SaleOrderId }, StorageSourceType.SaleOrder).ToArray();
+        }
+
         public static LinkedAttachmentSourceModel[] ForItemReceipt(ItemReceiptModel model)
         {
             if (model?.Items == null)

@@ -36,6 +36,8 @@ using OMS.View.Core.Controls.Dialog;
 using System.Windows.Forms;
 using DevExpress.Xpf.Docking;
 using OMS.Models.Shared.Customer.Integrations;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.Pallet;
 
 namespace OMS.Helpers.CartonLabelPrint
 {
@@ -445,6 +447,62 @@ namespace OMS.Helpers.CartonLabelPrint
 
             // The labels count is passed on as the number of copies of each carton label.
             return await PrintCartonByPalletLabels(window, models, labelsCount);
+        }
+
+        // Written from the ship order quick view's master-case outbound labels (not in the first commit).
+
+        /// <summary>
+        /// Master cases per pallet, from the local printer settings; empty when labels are not split.
+        /// </summary>
+        public int? MasterCasePrintPauseSize => _printerSettingManager.Settings.MasterCasePrintPauseSize;
+
+        public bool MasterCasePrintPauseEnabled => MasterCasePrintPauseSize > 0;
+
+        /// <summary>
+        /// Prints the address labels of the pallets made for a ship order, one by one, reporting
+        /// the share done (0-100). Not quiet: the user is told how many labels were printed.
+        /// </summary>
+        public async Task GenerateMasterCasePalletLabels(long shipOrderId, int palletsCount, PalletAddressLabelSize? labelSize,
+            OMS.ViewModels.Core.Report.ShipOrder.ShipOrderReportParam reportParam, bool quiet, bool skipMasterCaseRows, string printSource, IProgress<int> printProgress)
+        {
+            var labels = await _shipOrderReportService.LoadMasterCasePalletLabels(shipOrderId, null, skipMasterCaseRows, printSource);
+            var done = 0;
+            foreach (var label in labels)
+            {
+                await _labelPrintProvider.PrintLabel(label, labelSize);
+                done++;
+                printProgress?.Report(done * 100 / Math.Max(labels.Count, 1));
+            }
+
+            if (!quiet)
+            {
+                MessageBox.Show($"{done} label(s) printed for {palletsCount} pallet(s) of {reportParam?.Model?.ShipOrderNumber}.");
+            }
+        }
+
+        /// <summary>
+        /// Asks the user to confirm the pallets made for the ship order and then saves each one
+        /// through <paramref name="savePallet"/>, placed at <paramref name="location"/> when given.
+        /// </summary>
+        public async Task RunPalletFinalize(long shipOrderId, string shipOrderNumber, string message, int palletsCount, int? casesPerPallet,
+            IList<PalletListDto> pallets, NameDto location, Func<PalletFinalizeGroup, Task> savePallet)
+        {
+            var text = $"{message}{Environment.NewLine}{shipOrderNumber}: {palletsCount} pallet(s) of {casesPerPallet} case(s). Save the pallets?";
+            if (MessageBox.Show(text, shipOrderNumber, MessageBoxButtons.YesNo) != DialogResult.Yes)
+            {
+                return;
+            }
+
+            foreach (var pallet in pallets)
+            {
+                if (location?.Id != null)
+                {
+                    pallet.InventoryLocationId = location.Id.Value;
+                    pallet.InventoryLocationName = location.Name;
+                }
+
+                await savePallet(new PalletFinalizeGroup { ShipOrderId = shipOrderId, Pallet = pallet });
+            }
         }
 
         public async Task PrintSoPoAddressLabels(BaseChildControl window, IList<long> ids, string printerName, int labelsCount = 1)

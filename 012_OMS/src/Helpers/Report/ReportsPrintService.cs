@@ -294,4 +294,29 @@ public class ReportsPrintService
 
         return true;
     }
+
+    /// <summary>
+    /// Prints the stored payout with the given id on the pay-out printer in the given number of
+    /// copies, with the same custom-or-built-in layout choice as PrintPayOutReport.
+    /// </summary>
+    public async Task<bool> PrintPayOutCash(long? payOutId, int copies)
+    {
+        var dataSource = await _reportDataSourceService.CreatePayOutDataSourceById(payOutId);
+        await _reportStreamManager.FillStream(dataSource);
+
+        var reportId = (await _customReportService.Load(new CustomReportFilter
+        {
+            Type = ReportTypes.PayOutReport,
+        })).FirstOrDefault()?.Id;
+
+        var report = await _reportSettingsCacheManager.GetById(reportId, true) ?? new PayOutReport();
+        report.DataSource = new[]
+        {
+            dataSource
+        };
+
+        await report.PrintReportAsync(_printerSettingManager.Settings.PayOutPrinter, (short)copies);
+
+        return true;
+    }
 }

@@ -48,6 +48,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.Enums.LabelSize;
+using OMS.Reports.DataSources.Label;
 using OMS.Core.Base.Security;
 using OMS.ViewModels.Core.Report;
 using Stream = System.IO.Stream;
@@ -742,4 +744,18 @@ public class ShipOrderPrintService :
 
         return reports;
     }
+
+    // Written from the ship order quick view's outbound address labels: the label data comes
+    // from the report service, the size from the local printer settings.
+    public Task<AddressLabelsPrintCountDto> LoadAddresLabelsPrintCount(IList<long> shipOrderIds)
+        => _shipOrderReportService.LoadAddressLabelsPrintCount(shipOrderIds);
+
+    public Task<PalletAddressLabelSize?> LoadOutboundAddressLabelSize()
+        => Task.FromResult(_printerSettingManager.Settings.PalletAddressLabelSize);
+
+    public Task<IList<PalletAddressLabelDataSourceRow>> LoadOutboundAddressDataLabels(IList<long> shipOrderIds, AddressLabelsPrintCountDto printCount)
+        => _shipOrderReportService.LoadOutboundAddressDataLabels(shipOrderIds, printCount?.PrintedLabelsCount ?? 0);
+
+    public Task<IList<PalletAddressLabelDataSourceRow>> LoadMasterCaseStoreLabels(long shipOrderId)
+        => _shipOrderReportService.LoadMasterCaseStoreLabels(shipOrderId);
 }

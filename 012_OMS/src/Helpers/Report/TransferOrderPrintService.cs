@@ -87,6 +87,12 @@ namespace OMS.Helpers.Report
             return true;
         }
 
+        /// <summary>
+        /// This client keeps no preloaded reports, so there is never one to show: the result is
+        /// false and the caller builds and views the report itself.
+        /// </summary>
+        public Task<bool> PreLoadReport(string title, bool quickPrint) => Task.FromResult(false);
+
         public async Task<Stream> CreatePointOfSaleTransferOrderListExcelReport(TransferOrderReportFilter filter)
         {
             return await _transferOrderReportService.CreatePointOfSaleTransferOrderListExcelReport(filter);

@@ -16,6 +16,7 @@ namespace OMS.ViewModels.CashRegister
         private readonly PrinterSettingManager _printerSettingManager;
         private readonly MessageDialog _messageDialog;
         private readonly ViewParams _viewParams;
+        private readonly OMS.CashRegister.Services.CashRegisterService _cashRegisterService;
 
         /// <summary>
         /// Reported when the state of the register changes; the value tells whether it is open.
@@ -25,12 +26,25 @@ namespace OMS.ViewModels.CashRegister
         public CashDrawerManager(NavigationExplorer navigationExplorer,
             PrinterSettingManager printerSettingManager,
             MessageDialog messageDialog,
-            ViewParams viewParams)
+            ViewParams viewParams,
+            OMS.CashRegister.Services.CashRegisterService cashRegisterService)
         {
             _navigationExplorer = navigationExplorer;
             _printerSettingManager = printerSettingManager;
             _messageDialog = messageDialog;
             _viewParams = viewParams;
+            _cashRegisterService = cashRegisterService;
+        }
+
+        /// <summary>
+        /// Loads the register the logged user works on and reports whether it is open through
+        /// RegisterStateChanged.
+        /// </summary>
+        public async Task Load()
+        {
+            var cashRegister = await _cashRegisterService.LoadLoggedUserCashRegister();
+
+            RegisterStateChanged?.Invoke(this, cashRegister?.IsOpen == true);
         }
 
         /// <summary>

@@ -58,6 +58,7 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     private ObservableRangeCollection<CustomerWithTypeShortInfoModel> _vendorsAndCustomers;
     private CustomerWithTypeShortInfoModel? _selectedVendorOrCustomer;
     private decimal _balance;
+    private string? _suppliersPanelName;
 
     public PayOutsViewModel(ChartOfAccountService chartOfAccountService, CashRegisterService cashRegisterService, IValidationManager validationManager, ViewParams viewParams, Messenger messenger, NavigationManager navigationManager, CashDrawerManager cashDrawerManager, VendorService vendorService, ReportsPrintService reportsPrintService, CustomerService customerService, WarehouseService warehouseService, ChartOfAccountService accountService) : base(validationManager, viewParams, navigationManager, messenger)
     {
@@ -132,6 +133,16 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
         {
             Model.ChartOfAccount = value;
             RaisePropertyChanged(() => ChartOfAccount);
+        }
+    }
+
+    public string? SuppliersPanelName
+    {
+        get => _suppliersPanelName;
+        set
+        {
+            _suppliersPanelName = value;
+            RaisePropertyChanged(() => SuppliersPanelName);
         }
     }
 
@@ -241,32 +252,33 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
     {
         // A new payout starts with empty cash register and vendor payout parts and today's date,
         // and picks the user's current register and the first pay-out account by default.
-        if (IsNew)
+        if (!HasId)
         {
             Model.CashRegisterPayOut = new PayOutsCashRegisterPayOutModel();
             Model.VendorPayOut = new PayOutsVendorPayoutModel();
             Model.Date = OmsEnvironment.Today;
 
             List<CashRegisterDto> cashRegisters = await _cashRegisterService.AllOpen();
-            var warehouse = (await _warehouseService.GetById(OmsEnvironment.UserWarehouse));
+            var warehouse = (await _warehouseService.GetDefaultByUser());
             IList<ChartOfAccountShortInfoDto> chartOfAccounts = await _accountService.SearchByVendorType((long) VendorTypeEnumDto.PayOutTo);
 
             // Find returns null when the user's current register is not among the open ones, and
             // then the required CashRegister field stays empty.
-            CashRegister = cashRegisters.Find(item => item.Register.Id == OmsEnvironment.CashRegister);
-            Model.CheckingAccountType = warehouse.Account.CheckingAccountType;
+            CashRegisterDto? loggedCashRegister = await _cashRegisterService.LoadLoggedUserCashRegister();
+            CashRegister = cashRegisters.Find(item => item.Id == loggedCashRegister?.Id);
+            Model.CheckingAccountType = warehouse.Account.CheckAccountType;
             ChartOfAccount = chartOfAccounts.FirstOrDefault();
             CashRegisters = new ObservableRangeCollection<CashRegisterDto>(cashRegisters);
             // The account list offered is narrowed to accounts whose check account type matches
             // the warehouse's, while the default above is taken from the unfiltered list.
             ChartOfAccounts = new ObservableRangeCollection<ChartOfAccountShortInfoDto>(
-                    (await _accountService.SearchByVendorType((long)VendorTypeEnumDto.PayOutTo)).Where(x => x.CheckAccountType == warehouse.Account.CheckingAccountType));
+                    (await _accountService.SearchByVendorType((long)VendorTypeEnumDto.PayOutTo)).Where(x => x.CheckAccountType == warehouse.Account.CheckAccountType));
         }
         else
         {
             // An existing payout must already carry a vendor id, or the null-forgiving access
             // throws.
-            VendorListDto? vendor = await _vendorService.GetById(Model.VendorPayOut!.VendorId!.Value);
+            VendorListDto? vendor = await _vendorService.LoadById(Model.VendorPayOut!.VendorId!.Value);
 
             SuppliersPanelName = vendor?.Name;
         }
@@ -284,7 +296,7 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
         // the method returns false.
         bool saved = await base.Save(window);
 
-        if (saved && await Close())
+        if (saved && await CloseMdi(window))
         {
             int printCount = OmsEnvironment.GetReceiptCount(CashRegisterTransactionType.PayOut);
 
@@ -331,6 +343,12 @@ public class PayOutsViewModel : EditViewModel<PayOutModel>
 
             return false;
     }
+
+    /// <summary>
+    /// A command that closes the given window with the given result.
+    /// </summary>
+    private DelegateCommand ModalResultCommand(ModalResult result, BaseChildControl window)
+        => new DelegateCommand(() => NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = result == ModalResult.Cancel, Result = result }));
 
     /// <summary>
     /// Searches customers and vendors together, with the same paging rule as the other searches.

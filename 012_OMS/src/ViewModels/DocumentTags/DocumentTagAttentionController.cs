@@ -218,6 +218,64 @@ public class DocumentTagAttentionController
         return true;
     }
 
+    /// <summary>
+    /// Applies a tag picked in a panel's inline editor to the panel's fields only (the panel saves
+    /// it with the order). The default tag (no id) clears the fields; a named tag opens
+    /// <see cref="AssignDocumentTagDialog"/> preselected with it, and a cancelled dialog puts the
+    /// previous tag back.
+    /// </summary>
+    public async Task ApplyTagQuick(
+        Action<DocumentTagDto> setId,
+        Action<DocumentTagDto> setName,
+        Action<DocumentTagDto> setColor,
+        DocumentTagDto picked,
+        DocumentTagDto previous,
+        BusinessObjectType documentType)
+    {
+        var applied = picked;
+        if (picked?.Id != null)
+        {
+            _viewParams["InputModel"] = new AssignDocumentTagDialogInputModel
+            {
+                EntityType = documentType,
+                EntityIds = new List<long>(),
+                PreselectedTagId = picked.Id
+            };
+
+            var result = await new DialogControl<AssignDocumentTagDialogResult>(typeof(AssignDocumentTagDialog)).ShowDialog();
+            applied = result?.Tag ?? previous;
+        }
+
+        setId(applied);
+        setName(applied);
+        setColor(applied);
+    }
+
+    /// <summary>
+    /// Applies an attention-needed reason picked in a panel's inline editor to the panel's fields
+    /// only (the panel saves it with the order); picking the reason already set changes nothing.
+    /// </summary>
+    public Task ApplyAttentionNeededQuick(
+        Action<AttentionNeededReasonListItemDto> setId,
+        Action<AttentionNeededReasonListItemDto> setName,
+        Action<AttentionNeededReasonListItemDto> setDescription,
+        Action<AttentionNeededReasonListItemDto> onChanged,
+        AttentionNeededReasonListItemDto picked,
+        AttentionNeededReasonListItemDto previous,
+        BusinessObjectType documentType)
+    {
+        if (picked?.Id == previous?.Id)
+        {
+            return Task.CompletedTask;
+        }
+
+        setId(picked);
+        setName(picked);
+        setDescription(picked);
+        onChanged(picked);
+        return Task.CompletedTask;
+    }
+
     public async Task ConfirmAttentionNeededSelectionViaDialog(
         BusinessObjectType documentType,
         long entityId,

@@ -90,6 +90,21 @@ namespace OMS.ViewModels.DocumentTags
 
         #region Properties
 
+        private bool _canEditTags = true;
+
+        /// <summary>
+        /// Whether the tags may still be edited; a screen sets it from the server's answer after a save.
+        /// </summary>
+        public bool CanEditTags
+        {
+            get => _canEditTags;
+            set
+            {
+                _canEditTags = value;
+                RaisePropertyChanged(() => CanEditTags);
+            }
+        }
+
         public long? TagId
         {
             get => Model?.TagId;

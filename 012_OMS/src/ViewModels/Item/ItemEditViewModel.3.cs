@@ -518,6 +518,28 @@ namespace OMS.ViewModels.Item
         public bool IsCopyItem { get => _isCopyItem; set => SetProperty(() => IsCopyItem, ref _isCopyItem, value); }
 
         public Guid? ArchiveItemId => _archiveItemId;
+
+        /// <summary>
+        /// The master id of the stored item, taken over from the item after each save.
+        /// </summary>
+        public Guid? MasterGuid { get; set; }
+
+        /// <summary>
+        /// The stored copies of the items this pane has saved, by id.
+        /// </summary>
+        public ItemRepository ItemRepository { get; } = new ItemRepository();
+
+        /// <summary>
+        /// Puts a stored copy of the item in the pane (after a save) as loading does: units of measure
+        /// first, then the model, then the saved replace-on-sync flag.
+        /// </summary>
+        public void SetModel(ItemModel model)
+        {
+            ApplyLoadedItemUom(model);
+            Model = model;
+            StoreSavedUseForReplaceOnSync();
+        }
+
         public bool CannotUseInventory => !CanUseInventory;
         /// <summary>
         /// The inventory tab shows for inventory or assembly types, or whenever units of measure

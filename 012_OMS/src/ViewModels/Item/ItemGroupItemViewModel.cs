@@ -17,6 +17,7 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Core.Managers;
+using OMS.Domain.Base;
 namespace OMS.ViewModels.Item;
 
 public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
@@ -450,7 +451,7 @@ public partial class ItemGroupItemViewModel : EditViewModel<ItemGroupItemDto>
                 Description = item.Description,
                 Type = item.Type,
                 PriceCalculationType = item.PriceCalculationType,
-                ItemCost = item.Cost,
+                ItemCost = item.ItemCost,
                 UnitOfMeasure = item.UnitOfMeasure,
             };
         }

@@ -603,7 +603,7 @@ namespace OMS.ViewModels.Item
 
         private async void Delete(BaseChildControl window)
         {
-            var result = await _dialogHelper.DeleteItem((long)Id, (tdid, showResult) => _itemService.Delete(tdid, showResult));
+            var result = await _dialogHelper.DeleteItem((long)Id, (tdid, showResult) => _itemService.Delete(tdid));
 
             if (result)
             {
@@ -647,7 +647,7 @@ namespace OMS.ViewModels.Item
             await _itemService.LinkImage((long)id, (long)imageFile.Id);
         }
 
-        private void SaveReport()
+        private async void SaveReport()
         {
             var saveDialog = new Microsoft.Win32.SaveFileDialog
             {
@@ -659,7 +659,7 @@ namespace OMS.ViewModels.Item
             // ItemType.None is passed so the overview is fetched for this one id whatever its
             // type. The file dialog is opened only after data was found, so nothing is asked when
             // there is no overview.
-            var reportVariation = _itemService.GetOverview(
+            var reportVariation = await _itemService.GetOverview(
                 new ItemFilter { ItemIds = new List<long> { (long)Id }, ItemType = ItemType.None });
 
             if (reportVariation != null)
@@ -668,13 +668,13 @@ namespace OMS.ViewModels.Item
 
                 var dataSource = new ItemOverviewDataSourceRow();
 
-                dataSource.InitWith(reportVariation, _companySettingsProvider.Get().DefaultDatePattern);
+                dataSource.InitWith(reportVariation, (await _companySettingsProvider.Get()).DefaultDatePattern);
 
                 reportModel.DataSource = dataSource;
 
                 if (saveDialog.ShowDialog() == true)
                 {
-                    reportModel.Export(saveDialog.FileName);
+                    reportModel.ExportToXlsx(saveDialog.FileName);
                 }
             }
         }
@@ -754,7 +754,7 @@ namespace OMS.ViewModels.Item
             IList<long> vendorIds = await _itemService.GetVendorIds((long)Id);
             ViewParams["VendorItemVendorIds"] = vendorIds;
 
-            _navigationExplorer.ShowPoRequests();
+            _navigationExplorer.ShowPurchaseOrderRequestsReport();
         }
 
         private void OrderItemsToStock()
@@ -867,6 +867,76 @@ namespace OMS.ViewModels.Item
         private async Task<bool> QuickSave(BaseChildControl window)
         {
             return await Save(null);
+        }
+
+        /// <summary>
+        /// Sends the whole item in one save: the edit pane's item, its store prices, variations,
+        /// dimensions, units of measure, vendors, customers, store settings, group lines and categories,
+        /// barcodes and the chosen eCommerce safety-stock action for child items. Nothing is sent while a
+        /// save problem is listed. When the server stores the item, it is reloaded, kept in the pane's
+        /// repository and handed to <paramref name="onPersisted"/>; <paramref name="continuation"/> then
+        /// gets the saved id and the server's result, whatever the result.
+        /// </summary>
+        private async Task<bool> Save(BaseChildControl window, Action<ItemDto> onPersisted, Func<long, ValidateItemBeforeSaveResult, Task> continuation)
+        {
+            if (SaveProblems.Count > 0)
+            {
+                return false;
+            }
+
+            var edit = ItemEdit;
+            Wait(true);
+            try
+            {
+                var model = edit.GetModel();
+                var customers = edit.ItemLinkedCustomersListViewModel.GetModel();
+                // As in the quick add: store rows never filled in are dropped, every global row is sent.
+                var priceLevels = edit.ItemPriceLevels.Where(x => x.WarehouseId == null || !x.IsEmptyItem).Select(x => x.GetModel()).ToList();
+
+                var result = await _itemService.Save(
+                    model,
+                    priceLevels,
+                    _itemVairationsViewModel?.GetModel(),
+                    edit.DimensionsEdit.GetSingleModel(),
+                    edit.GetUnitOfMeasureSetMeasureSaveModels(),
+                    edit.LinkedItemVendorsEdit.GetLinkedItemVendorsToSave(),
+                    edit.GetUnitOfMeasureSetMeasureItemCustomSettingModels(),
+                    edit.RelatedItemsEdit.GetSingleModel(),
+                    edit.SubstitutedItemsEdit.GetSingleModel(),
+                    edit.GetSettingsModel(),
+                    customers.UnassignedItemIds,
+                    customers.Items,
+                    edit.Warehouses?.Select(x => x.Model).ToList(),
+                    edit.GroupItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList(),
+                    edit.GroupCategories.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList(),
+                    // An item already in use whose unit of measure set was changed has its stock converted.
+                    edit.IsItemInUse && edit.PreviousUomSetId != model.UnitOfMeasureSetId,
+                    edit.BarcodesForRemove.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
+                    edit.GetBarcodesToSave(),
+                    edit.ArchiveItemId,
+                    edit.ECommerceSafetyStockChildrenAction);
+
+                if (result == null)
+                {
+                    return false;
+                }
+
+                if (result.IsSuccess)
+                {
+                    Id = result.Id;
+                    var persisted = await _itemService.GetItemById(result.Id.Value);
+                    edit.ItemRepository.Save(persisted);
+                    onPersisted(persisted);
+                }
+
+                await continuation(result.Id.GetValueOrDefault(), result);
+
+                return result.IsSuccess;
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         public override void Wait(bool state)

@@ -83,6 +83,18 @@ namespace OMS.View.Core.UserControls.Base
         /// <summary>Whether the flag stored under the key is set; false when nothing was stored.</summary>
         public bool GetGuiParameters(string key) => _guiParameters.TryGetValue(key, out var value) && value is true;
 
+        /// <summary>
+        /// Leaves the view (after its record was deleted, say): a result other than null is kept for the
+        /// opener under "BackResult", then the view closes as its close button does.
+        /// </summary>
+        public Task Back(object result)
+        {
+            if (result != null)
+                SetGuiParameters("BackResult", result);
+            Close();
+            return Task.CompletedTask;
+        }
+
         /// <summary>Runs once, the first time the view is loaded.</summary>
         protected virtual void ContentLoaded()
         {

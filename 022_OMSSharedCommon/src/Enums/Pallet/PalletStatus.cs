@@ -22,5 +22,7 @@ namespace OMS.Shared.Common.Enums.Pallet
         NotConfirmed = 5,
         [Name("Closed")]
         Closed = 6,
+        [Name("Draft")]
+        Draft = 7,
     }
 }

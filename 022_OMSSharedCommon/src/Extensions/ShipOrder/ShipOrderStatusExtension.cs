@@ -45,6 +45,22 @@ namespace OMS.Shared.Common.Extensions.ShipOrder
             return statuses.Contains(status);
         }
 
+        /// <summary>
+        /// Written from its caller (the ship order quick view): an order that is finished,
+        /// voided or cancelled takes no more work.
+        /// </summary>
+        public static bool IsClosed(this ShipOrderStatus status)
+        {
+            var statuses = new[]
+            {
+                ShipOrderStatus.Completed,
+                ShipOrderStatus.Void,
+                ShipOrderStatus.Canceled
+            };
+
+            return statuses.Contains(status);
+        }
+
         public static bool IsShipped(this ShipOrderStatus? status)
         {
             if (!status.HasValue)

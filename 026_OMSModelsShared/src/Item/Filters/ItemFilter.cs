@@ -104,6 +104,11 @@ public class ItemFilter : NameFilter
 
     public bool CalculateCounters { get; set; }
     public IList<long> ItemIds { get; set; }
+
+    /// <summary>
+    /// One type to match; ItemType.None matches items of every type.
+    /// </summary>
+    public ItemType? ItemType { get; set; }
     public bool HasStockOnFromStoreAndZeroQtyOnToStore { get; set; }
     public bool WithNoItemClass { get; set; }
 

@@ -42,6 +42,26 @@ namespace OMS.Models.Shared.Item.Item
             Categories = new List<NameDescriptionDto>();
         }
 
+        /// <summary>
+        /// A copy of the item: every readable and writable property is taken over (collections and
+        /// nested objects are shared, not copied).
+        /// </summary>
+        public ItemDto(ItemDto source) : this()
+        {
+            foreach (var property in typeof(ItemDto).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(this, property.GetValue(source));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The item's master id, the same on every system the item is stored in.
+        /// </summary>
+        public Guid? Guid { get; set; }
+
         public ItemType Type { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }

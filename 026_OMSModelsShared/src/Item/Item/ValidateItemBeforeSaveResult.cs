@@ -19,4 +19,14 @@ public class ValidateItemBeforeSaveResult
     /// </summary>
     public int ECommerceSafetyStockAffectedChildCount { get; set; }
     public ECommerceSafetyStockChildrenAction ECommerceSafetyStockChildrenAction { get; set; }
+
+    /// <summary>
+    /// Whether the client tells the user what happened to the child items.
+    /// </summary>
+    public ECommerceSafetyStockAction ECommerceSafetyStockAction { get; set; }
+
+    /// <summary>
+    /// The item was allowed and stored (the server returned its id).
+    /// </summary>
+    public bool IsSuccess => AllowSave && Id.HasValue;
 }

@@ -26,6 +26,13 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public ItemType Type { get; set; }
 
+        /// <summary>
+        /// The item's code as the server's item carries it.
+        /// </summary>
+        public string Code { get; set; }
+
+        public PriceCalculationType PriceCalculationType { get; set; }
+
         public string TypeName { get; set; }
         public string ItemTypeDescription { get; set; }
 

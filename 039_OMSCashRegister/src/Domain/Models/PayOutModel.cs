@@ -25,5 +25,16 @@ namespace OMS.CashRegister.Domain.Models
         public decimal? Amount { get; set; }
 
         public string Reason { get; set; }
+
+        public PayOutsCashRegisterPayOutModel CashRegisterPayOut { get; set; }
+
+        public PayOutsVendorPayoutModel VendorPayOut { get; set; }
+
+        public DateTime Date { get; set; }
+
+        /// <summary>
+        /// Checking account type of the warehouse account the payout is made from.
+        /// </summary>
+        public long? CheckingAccountType { get; set; }
     }
 }

@@ -192,13 +192,13 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 return false;
             }
 
-            if (!CanSave())
+            if (!CanSave(null))
             {
                 _messageDialog.Show(Resources.Dictionary.m_InvalidModel, MessageType.Warning);
                 return false;
             }
 
-            await SaveInternal();
+            await SaveInternal(null);
 
             // The copy is refreshed only after a successful save so that the next check compares
             // against what was stored.
@@ -329,6 +329,20 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             return true;
         }
 
+        /// <summary>
+        /// Clears the line's attention reason on the server; as with marking, a row without a
+        /// stored id has nothing to clear.
+        /// </summary>
+        private async Task<bool> RemoveLineAttentionNeeded(long? entityId, BusinessObjectType itemType)
+        {
+            if (!entityId.HasValue) return false;
+            var removed = await _tagAttentionController.RemoveItemAttentionNeeded(itemType, entityId.Value, Wait);
+            if (!removed) return false;
+            NotifyContainerLoadOrderChanged();
+            await RefreshData();
+            return true;
+        }
+
         private async Task OpenAttentionNeededDialog()
         {
             var entries = BuildAttentionEntries();
@@ -360,14 +374,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             }
 
             var entries = AttentionNeededEntryBuilder.Build(
-                header: TagAttention.HasAttentionNeededReason,
-                headerEntityId: Model.Id,
-                headerReasonName: Model.AttentionNeededReasonName,
-                headerReasonDescription: Model.AttentionNeededReasonDescription,
-                headerCreatedDate: Model.AttentionNeededCreatedDate,
-                headerUserName: Model.AttentionNeededUserName,
-                lines: itemLines,
-                docType: BusinessObjectType.ContainerLoadOrder,
+                hasWholeDocumentAttention: TagAttention.HasAttentionNeededReason,
+                documentId: Model.Id,
+                reasonName: Model.AttentionNeededReasonName,
+                reasonDescription: Model.AttentionNeededReasonDescription,
+                createdDate: Model.AttentionNeededCreatedDate,
+                userName: Model.AttentionNeededUserName,
+                lineInputs: itemLines,
+                documentType: BusinessObjectType.ContainerLoadOrder,
                 lineType: BusinessObjectType.ContainerLoadOrderLine);
 
             var expenseLines = new List<AttentionNeededLineInput>();
@@ -390,14 +404,14 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
             // The expense entries are built with header set to false so the header entry appears
             // only once, in the item set above.
             entries.AddRange(AttentionNeededEntryBuilder.Build(
-                header: false,
-                headerEntityId: null,
-                headerReasonName: null,
-                headerReasonDescription: null,
-                headerCreatedDate: null,
-                headerUserName: null,
-                lines: expenseLines,
-                docType: BusinessObjectType.ContainerLoadOrder,
+                hasWholeDocumentAttention: false,
+                documentId: null,
+                reasonName: null,
+                reasonDescription: null,
+                createdDate: null,
+                userName: null,
+                lineInputs: expenseLines,
+                documentType: BusinessObjectType.ContainerLoadOrder,
                 lineType: BusinessObjectType.ContainerLoadOrderExpenseLine));
 
             return entries;

@@ -75,6 +75,20 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView {
         
         public bool HasAttentionNeeded => AttentionNeededReason != null;
 
+        // Read by the quick view's attention dialog, not declared in the first commit.
+        public string AttentionNeededReasonName => AttentionNeededReason?.Name;
+
+        public string AttentionNeededReasonDescription => AttentionNeededReason?.Description;
+
+        public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;
+
+        public string AttentionNeededUserName => Model.AttentionNeededUserName;
+
+        /// <summary>
+        /// The line is named by its item in the attention dialog.
+        /// </summary>
+        public string AttentionLineLabel => ItemName;
+
         private void OpenLinkedDocument(INameModel model) {
             // Clicks on rows without an id are ignored, so navigation never gets a null id.
             if (model?.Id == null) return;

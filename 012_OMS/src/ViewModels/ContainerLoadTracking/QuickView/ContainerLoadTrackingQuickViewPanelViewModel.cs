@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -464,7 +465,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             var company = await _companySettingsProvider.Get();
             // Print-currency choice falls back to the company setting, and to false when no
             // company settings are returned.
-            var preferedAction = GetUserPrintPreferences(PrintType.ClOrder, userInfo?.OrderPreferences?.UserPrintCurrencyValue, company?.PrintCurrency ?? false).OrderPrintAction;
+            var preferedAction = GetUserPrintPreferences(PrintType.ClOrder, userInfo?.OrderPreferences, company?.PrintCurrency ?? false).OrderPrintAction;
 
             // Only PreviewAndSave opens a preview; every other action prints directly.
             if (preferedAction == OrderPrintAction.PreviewAndSave)
@@ -507,11 +508,11 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         {
             // The report data is fetched before the dialog, so a cancelled dialog has still made
             // this request.
-            var report = await _containerLoadOrderService.GetReportModel<ContainerLoadTrackingModel, ContainerLoadTrackingItemModel>(Model.Id);
+            var report = await _containerLoadOrderService.Load(Model.Id.Value);
 
             var saveFileDialog = new SaveFileDialog
             {
-                FileName = $"{report.Data.Number}.xls",
+                FileName = $"{report.Number}.xls",
                 Filter = Dictionary.m_xlsFilter
             };
 
@@ -519,8 +520,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             if (saveFileDialog.ShowDialog() != true)
                 return false;
 
-            var excelTemplate = await _containerLoadTrackingPrintService.GetExcelPackage(report, ContainerLoadTrackingXlsTemplateHelper.GetDictionary(), new DenseOrderXlsGenerationStrategy<ContainerLoadTrackingModel>());
-            await using var stream = await excelTemplate.Serialize();
+            await using var stream = await _containerLoadTrackingPrintService.SaveXlsReport(report, report.Items);
             // FileMode.Create overwrites an existing file with the chosen name.
             await using var file = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
             await stream.CopyToAsync(file);
@@ -548,8 +548,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
                 // The lines are taken from the panel's current item view models at the moment of
                 // saving.
                 modelForReport.Items = Items.Select(x => x.Model).ToList();
-                var excelTemplate = await _containerLoadTracking3PlPrintService.GetExcelPackage(modelForReport, ContainerLoadTrackingXlsTemplateHelper.GetDictionary());
-                await using var stream = await excelTemplate.Serialize();
+                await using var stream = await _containerLoadTracking3PlPrintService.Create3PlExcelReport(modelForReport.Model, modelForReport.Items);
                 await using var file = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
                 await stream.CopyToAsync(file);
                 succeeded = true;
@@ -575,8 +574,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             {
                 var modelForReport = GetReportParamModel(false, false);
                 modelForReport.Items = Items.Select(x => x.Model).ToList();
-                var excelTemplate = await _containerLoadTrackingSoldaVia3PlPrintService.GetExcelPackage(modelForReport, ContainerLoadTrackingXlsTemplateHelper.GetDictionary());
-                await using var stream = await excelTemplate.Serialize();
+                await using var stream = await _containerLoadTrackingSoldaVia3PlPrintService.Create3PlExcelReport(modelForReport.Model, modelForReport.Items);
                 await using var file = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
                 await stream.CopyToAsync(file);
                 succeeded = true;
@@ -588,29 +586,17 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         {
             // The report model is passed as a factory, so it is built only when the email print
             // asks for it.
-            return await PrintHelper.EmailPrintAsync(
-                PrintType.WhContainerLoadTracking3PL,
-                GetReportParamModel,
-                _containerLoadTrackingPrintService,
-                _transactionNavigationHelper);
+            return await _containerLoadTracking3PlPrintService.EmailReport(GetReportParamModel(false, false));
         }
 
         private async Task<bool> EmailToSoldaVia3PlAsync()
         {
-            return await PrintHelper.EmailPrintAsync(
-                PrintType.ClTrackingSoldaVia3PL,
-                GetReportParamModel,
-                _containerLoadTrackingSoldaVia3PlPrintService,
-                _transactionNavigationHelper);
+            return await _containerLoadTrackingSoldaVia3PlPrintService.EmailReport(GetReportParamModel(false, false));
         }
 
         private async Task<bool> EmailReportAsync()
         {
-            return await PrintHelper.EmailPrintAsync(
-                PrintType.ClOrder,
-                GetReportParamModel,
-                _containerLoadTrackingPrintService,
-                _transactionNavigationHelper);
+            return await _containerLoadTrackingPrintService.EmailReport(GetReportParamModel(false, false));
         }
 
         /// <summary>
@@ -650,15 +636,15 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
             // The header entry is included only when the document itself has an attention reason;
             // it is built from the model's own attention fields.
             return AttentionNeededEntryBuilder.Build(
-                hasHeaderAttention: TagAttention.HasAttentionNeededReason,
+                hasWholeDocumentAttention: TagAttention.HasAttentionNeededReason,
                 documentId: Model.Id,
                 reasonName: Model.AttentionNeededReasonName,
-                attentionDescription: Model.AttentionNeededReasonDescription,
+                reasonDescription: Model.AttentionNeededReasonDescription,
                 createdDate: Model.AttentionNeededCreatedDate,
                 userName: Model.AttentionNeededUserName,
-                lines: lines,
-                headerBusinessObjectType: BusinessObjectType.ClTracking,
-                headerSourceEntityType: BusinessObjectType.ClTrackingLine);
+                lineInputs: lines,
+                documentType: BusinessObjectType.ClTracking,
+                lineType: BusinessObjectType.ClTrackingLine);
         }
 
         private async Task OpenAttentionNeededDialog()

@@ -163,6 +163,67 @@ public class AccountLockBannerViewModel : NotificationObject
         Fields.Clear();
     }
 
+    private bool _isError;
+
+    private string? _overrideEndpoint;
+
+    private bool _overrideNeedsReason;
+
+    public bool IsError
+    {
+        get => _isError;
+        set => SetProperty(() => IsError, ref _isError, value);
+    }
+
+    /// <summary>
+    /// The server action the override button posts to.
+    /// </summary>
+    public string? OverrideEndpoint
+    {
+        get => _overrideEndpoint;
+        set => SetProperty(() => OverrideEndpoint, ref _overrideEndpoint, value);
+    }
+
+    public bool OverrideNeedsReason
+    {
+        get => _overrideNeedsReason;
+        set => SetProperty(() => OverrideNeedsReason, ref _overrideNeedsReason, value);
+    }
+
+    /// <summary>
+    /// Shows a one-line banner with the given text; an empty text hides it.
+    /// </summary>
+    public void SetBannerText(string? text, bool isError)
+    {
+        Title = text;
+        IsError = isError;
+        IsVisible = !string.IsNullOrWhiteSpace(text);
+    }
+
+    /// <summary>
+    /// Shows the state the server reported, with its override action.
+    /// </summary>
+    public void SetState(string? bannerText, bool isError, bool showOverrideButton, string? overrideEndpoint, bool overrideNeedsReason)
+    {
+        SetBannerText(bannerText, isError);
+        ShowOverrideButton = showOverrideButton;
+        OverrideEndpoint = overrideEndpoint;
+        OverrideNeedsReason = overrideNeedsReason;
+    }
+
+    /// <summary>
+    /// Drops the lock details of the previous ship order (scope, reference and detail rows), so a
+    /// banner reused for another order shows only its own state.
+    /// </summary>
+    public void ClearShippingOrder()
+    {
+        ScopeLabel = null;
+        RefNo = null;
+        InlineReasonLabel = null;
+        InlineReasonValue = null;
+        Fields.Clear();
+    }
+
     private void ToggleDetails()
     {
         // With forced expansion the toggle is hidden, and this guard keeps IsExpanded from

@@ -58,7 +58,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 {
                     _viewParams[ViewParams.InputParameter] = PaymentType;
 
-                    _viewParams[ViewParams.InputModel] = new AdminOverridePaymentModel { Total = PosMaxCheckPayment.Value, Type = PaymentType.Check };
+                    _viewParams[ViewParams.InputModel] = new AdminOverridePaymentModel { Total = PosMaxCheckPayment.Value, Type = OMS.Shared.Common.Enums.PaymentType.Check };
 
                     var adminVerifyDialogInfo = _navigationExplorer.ShowAdminVerificationDialog();
                     if (adminVerifyDialogInfo.Result != null && adminVerifyDialogInfo.Result.Value == false)
@@ -199,7 +199,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             {
                 _viewParams[ViewParams.InputParameter] = PaymentType;
 
-                _viewParams[ViewParams.InputModel] = new AdminOverridePaymentModel { Total = PosMaxCheckPayment.Value, Type = PaymentType.Check };
+                _viewParams[ViewParams.InputModel] = new AdminOverridePaymentModel { Total = PosMaxCheckPayment.Value, Type = OMS.Shared.Common.Enums.PaymentType.Check };
 
                 var adminVerifyDialogInfo = _navigationExplorer.ShowAdminVerificationDialog();
                 if (adminVerifyDialogInfo.Result != null && adminVerifyDialogInfo.Result.Value == false)

@@ -61,7 +61,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 if (PosMaxCreditCardPayment != null && CreditCardAmount > PosMaxCreditCardPayment && CreditCardPaymentOverriden == false)
                 {
                     _viewParams["InputParameter"] = PaymentType;
-                    _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = PaymentType.CreditCard, Total = PosMaxCreditCardPayment.Value };
+                    _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = OMS.Shared.Common.Enums.PaymentType.CreditCard, Total = PosMaxCreditCardPayment.Value };
                     var result = _navigationExplorer.ShowAdminVerificationDialog();
                     if (result.Result != true)
                         return false;
@@ -211,7 +211,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                     if (holdOn == OrderHoldOnReason.None)
                     {
                         _viewParams["InputParameter"] = PaymentType;
-                        _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = PaymentType.OnAccount };
+                        _viewParams["InputModel"] = new AdminOverridePaymentModel { Type = OMS.Shared.Common.Enums.PaymentType.OnAccount };
                         _viewParams["Permissions"] = new[] { UserRoles.AllowOnAccountPayments };
 
                         var result = _navigationExplorer.ShowAdminVerificationDialog();

@@ -199,7 +199,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         /// </summary>
         private async Task<bool> SearchHandlerGiftCard(SearchFilterModel filter)
         {
-            var gifts = await _giftCardService.GetCustomerGiftCards(filter.Value);
+            var gifts = await _giftCardService.GetCustomerGiftCards(filter.Search);
             await _dataSourceHelper.Load(this, x => x.GiftCardSelector.DataAdapter, new GridDataSourceFetchOptions()
             {
                 AdditionalCriteria = new []

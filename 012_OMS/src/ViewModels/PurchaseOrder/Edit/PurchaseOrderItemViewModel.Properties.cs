@@ -39,5 +39,21 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             RaisePropertyChanged(() => NeedCost);
             RaisePropertyChanged(() => NeedAmount);
         }
+
+        /// <summary>
+        /// Quantity from the case count (cases x units per case) through the carton manager,
+        /// called by the CasePack setter before the case breakdown is derived again. The quantity
+        /// goes to the model, so the Qty setter's received-qty prompt is not raised; Amount is
+        /// refreshed explicitly.
+        /// </summary>
+        private void CalculateCaseQty()
+        {
+            var result = _cartonCaseManager.CalculateByCasePack(GetCartonCaseManagerModel(), ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
+            Model.QtyCasePack = result.QtyCasePack;
+            Model.Qty = result.OrderItemQty;
+            Validate(() => Qty);
+            RaisePropertyChanged(() => Qty);
+            UpdateAmount();
+        }
     }
 }

@@ -452,12 +452,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 {
                     BeforeAction = IsValid =>
                     {
-                        SetWaiting(true);
+                        Wait(true);
                         return true;
                     },
                     AfterAction = IsValid =>
                     {
-                        SetWaiting(false);
+                        Wait(false);
                         return true;
                     }
                 })
@@ -468,7 +468,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     if (CanChangeQty && !Equals(ReceivedQty, decimal.Zero) && ValidateGreaterThanReceivedQty)
                     {
                         var newValue = RoundHelper.RoundRate(value.GetValueOrDefault());
-                        if (SetProperty(() => ItemCost, () => Model.ItemCost, oldValue => oldValue?.ItemCost, oldValue => newValue, false, false))
+                        if (SetProperty(() => ItemCost, () => Model.ItemCost, Model, newValue, false, false))
                         {
                             UpdateAmount();
                         }
@@ -489,7 +489,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                             return;
                         }
 
-                        if (SetProperty(() => ItemCost, () => Model.ItemCost, oldValue => oldValue?.ItemCost, oldValue => newValue, false, false))
+                        if (SetProperty(() => ItemCost, () => Model.ItemCost, Model, newValue, false, false))
                         {
                             UpdateAmount();
                         }
@@ -1811,7 +1811,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get { return Model.CartonCBMRule; }
             set
             {
-                SetSelectedCartonCBMRule(value, true);
+                SetCartonCbmRule(value).Forget();
             }
         }
 
@@ -1903,15 +1903,15 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             using (new OpenActionScope() { AfterActionVoid = () => { RevalidateCases(); } })
             {
-                using (var oldValue = model.EditModel())
+                using (var oldValue = Model.EditModel())
                 {
-                    var result = _cartonCaseManager.ApplyChanges(GetCartonCaseManagerModel());
+                    var result = _cartonCaseManager.CalculateByCasePallet(GetCartonCaseManagerModel());
                     Model.CasePerPallet = result.CasePerPallet;
                     Model.NumberOfPallets = result.NumberOfPallets;
                     Model.Qty = result.OrderItemQty;
                     Validate(() => Qty);
                     RaisePropertyChanged(() => Qty);
-                    ParentViewModel.IsChanged |= model.IsEditFlag(oldValue, new[] { nameof(Model.QtyCasePack), nameof(Model.CasePack), nameof(Model.Qty), nameof(Model.CasePerPallet), nameof(Model.NumberOfPallets) });
+                    ParentViewModel.IsChanged |= Model.IsEditFlag(oldValue, new[] { nameof(Model.QtyCasePack), nameof(Model.CasePack), nameof(Model.Qty), nameof(Model.CasePerPallet), nameof(Model.NumberOfPallets) });
                 }
             }
         }
@@ -1933,15 +1933,15 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             using (new OpenActionScope() { AfterActionVoid = () => { RevalidateCases(); } })
             {
-                using (var oldValue = model.EditModel())
+                using (var oldValue = Model.EditModel())
                 {
-                    var result = _cartonCaseManager.ApplyChanges(GetCartonCaseManagerModel());
+                    var result = _cartonCaseManager.CalculateByNumberOfPallets(GetCartonCaseManagerModel(), ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
                     Model.CasePerPallet = result.CasePerPallet;
                     Model.NumberOfPallets = result.NumberOfPallets;
                     Model.Qty = result.OrderItemQty;
                     Validate(() => Qty);
                     RaisePropertyChanged(() => Qty);
-                    ParentViewModel.IsChanged |= model.IsEditFlag(oldValue, new[] { nameof(Model.QtyCasePack), nameof(Model.CasePack), nameof(Model.Qty), nameof(Model.CasePerPallet), nameof(Model.NumberOfPallets) });
+                    ParentViewModel.IsChanged |= Model.IsEditFlag(oldValue, new[] { nameof(Model.QtyCasePack), nameof(Model.CasePack), nameof(Model.Qty), nameof(Model.CasePerPallet), nameof(Model.NumberOfPallets) });
                 }
             }
         }

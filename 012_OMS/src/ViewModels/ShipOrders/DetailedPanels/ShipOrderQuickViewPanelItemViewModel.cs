@@ -34,6 +34,11 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
 
         public bool Selected { get; set; }
 
+        /// <summary>
+        /// Set while the panel loads the lines; the panel clears it once totals are settled.
+        /// </summary>
+        public bool DontUpdateQty { get; set; }
+
         public int? RowOrderNumber { get; set; }
 
         public int? RowOrderNumberGroupEndNumber { get; set; }

@@ -32,6 +32,7 @@ using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.DynamicDictionary;
 using OMS.Models.Shared.Notes;
+using OMS.Models.Shared.Packing;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Models.Shared.ShipOrder.Save;
@@ -51,6 +52,9 @@ using OMS.Shared.Common.Enums.FreightPacking;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions.ShipOrder;
 using OMS.Shared.Common.Enums.Storage;
+using OMS.Shared.Common.Enums.Pallet;
+using OMS.Shared.Common.Extensions;
+using OMS.View.Core.UserControls.Base;
 using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Models.Address;
 using OMS.Shared.Common.Primitives.Scalar.SerialNumbers;
@@ -925,11 +929,11 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             var companySettings = await _companySettingsProvider.Get();
             AllowEditSoIfDocumentsPrintOnRoutes = companySettings.AllowEditSoIfDocumentsPrintOnRoutes;
 
-            OrderItems = new ObservableRangeCollection<ShipOrderQuickViewPanelItemViewModel>(Model.ShipOrderItems.Where(x => !model.HideCancelledSOLine || (model.ShipOrderStatus == ShipOrderStatus.Cancelled || x.Status != ShipOrderItemStatus.CancelledItem)).Select(x => new ShipOrderQuickViewPanelItemViewModel(x, x.OrderedSaleOrderState, _shipOrderService)));
+            OrderItems = new ObservableRangeCollection<ShipOrderQuickViewPanelItemViewModel>(Model.ShipOrderItems.Where(x => !model.HideCancelledSOLine || (model.ShipOrderStatus == ShipOrderStatus.Cancelled || x.Status != ShipOrderItemStatus.CancelledItem)).Select(x => new ShipOrderQuickViewPanelItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = x }));
 
             // Expenses are built from the full line list before cancelled items are removed below,
             // so the cancelled filter is applied here explicitly.
-            Expenses = new ObservableRangeCollection<ShipOrderQuickViewPanelExpenseItemViewModel>(model.ShipOrderItems.Where(x => x.Status != ShipOrderItemStatus.CancelledItem).Select(x => new ShipOrderQuickViewPanelExpenseItemViewModel(x)));
+            Expenses = new ObservableRangeCollection<ShipOrderQuickViewPanelExpenseItemViewModel>(model.ShipOrderItems.Where(x => x.Status != ShipOrderItemStatus.CancelledItem).Select(x => new ShipOrderQuickViewPanelExpenseItemViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = x }));
             CreatePackingItemsView();
 
             _customerName = Model.Customer?.Name + ' ' + Model.Customer?.FullCode;
@@ -1008,6 +1012,125 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             PopulateInlineAssignmentSelections();
         }
 
+        // Written from the callers: members this panel reads that no file declared.
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
+        private ShipOrderModel _stateForRestore;
+
+        /// <summary>
+        /// The inventory location that pallets made from this order are placed at; empty keeps the
+        /// location the server gives them.
+        /// </summary>
+        public NameDto LocationReference { get; set; }
+
+        private ObservableRangeCollection<ShipOrderPackingItemDto> _packingItems;
+
+        /// <summary>
+        /// Editing needs a loaded order in an editable (not view-only) panel.
+        /// </summary>
+        public bool CanEdit => Model != null && !IsView;
+
+        /// <summary>
+        /// Packing rows count as cases when there are any; otherwise the lines' case packs are summed.
+        /// </summary>
+        public decimal? TotalCasesCalculated
+        {
+            get
+            {
+                var totalPacking = Model?.PackingItems?.Count ?? 0;
+                if (totalPacking > 0)
+                {
+                    return totalPacking;
+                }
+
+                return OrderItems?.Where(x => x.CasePack.HasValue).Sum(x => x.CasePack) ?? 0;
+            }
+        }
+
+        public ObservableRangeCollection<ShipOrderPackingItemDto> PackingItems
+        {
+            get => _packingItems;
+            set { _packingItems = value; RaisePropertyChanged(() => PackingItems); }
+        }
+
+        /// <summary>
+        /// Keeps a copy of the order as loaded from the server, the state the panel's edits are
+        /// measured against.
+        /// </summary>
+        private void AddNewStateForRestore(ShipOrderModel model)
+        {
+            _stateForRestore = model?.DeepClone();
+        }
+
+        private void CreatePackingItemsView()
+        {
+            PackingItems = new ObservableRangeCollection<ShipOrderPackingItemDto>(Model?.PackingItems ?? new List<ShipOrderPackingItemDto>());
+            RaisePropertyChanged(() => TotalCasesCalculated);
+        }
+
+        private void OnAddressChanged()
+        {
+            RaisePropertyChanged(() => ShippingAddress);
+            RaisePropertyChanged(() => BillingAddress);
+        }
+
+        /// <summary>
+        /// Reads the company settings the panel's fields and rules use.
+        /// </summary>
+        private async Task LoadRequisites()
+        {
+            var settings = await _companySettingsProvider.Get();
+
+            _hideCustomerNameOnShipToAddress = settings.HideCustomerNameOnShipTo;
+            UseExpenses = settings.UseExpensesForCustomerFlowOrders;
+            ShippingZoneRequired = settings.ShippingZoneRequired;
+            DontChangeShippingZoneAfterShippingAddressChangingOnSoSho = settings.DontChangeShippingZoneAfterShippingAddressChangingOnSoSho;
+            AddressValidationSettingsRule = settings.SaleOrderShipToSettings;
+            ContactCardRequiredOnAddressPopup = settings.ContactCardRequiredOnSaleOrderAddressPopup;
+            RaisePropertyChanged(() => HideCustomerNameOnShipToAddress);
+        }
+
+        /// <summary>
+        /// Unsaved panel edits are saved before a document prints when the user agrees; Cancel
+        /// stops printing and No prints the stored order.
+        /// </summary>
+        private async Task<bool> CheckIsPrinted()
+        {
+            if (!IsChanged)
+            {
+                return true;
+            }
+
+            var result = _messageDialog.Show(Dictionary.m_DoYouWantToSaveOrderBeforePrintingEmailing, MessageType.Confirmation, System.Windows.MessageBoxButton.YesNoCancel);
+            if (result == System.Windows.MessageBoxResult.Cancel)
+            {
+                return false;
+            }
+
+            if (result == System.Windows.MessageBoxResult.No)
+            {
+                return true;
+            }
+
+            if (!ValidateBeforeSave())
+            {
+                return false;
+            }
+
+            try
+            {
+                Wait();
+                await SaveInternal();
+                await RefreshInternal(Model.Id.Value);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            return true;
+        }
+
         private decimal? GetPalletsCount()
         {
             // Distinct pallet records shared across lines win over the per-line counts; with none,
@@ -1049,7 +1172,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             ViewParams["Ids"] = new List<long> { Model.Id.Value };
 
             await new DialogControl<object>(typeof(ECommerceTransactionInfoDialog))
-                .ShowDialog(title: Dictionary.t_TrackingInfo);
+                .ShowDialog<object>(title: Dictionary.t_TrackingInfo);
         }
 
         #region SearchZones
@@ -1261,7 +1384,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
         {
             // CheckIsPrinted returning false stops all printing; callers treat false as "not
             // printed".
-            if (!await _shipOrderPrintManager.CheckIsPrinted(Model.Bucket))
+            if (!await CheckIsPrinted())
             {
                 return false;
             }
@@ -1273,7 +1396,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             // checkCopiesCount are not passed on.
             var reportParam = GetReportParamModel(false, quickPrint, printByOrderQty);
 
-            return await _shipOrderPrintManager.PrintShipOrder(reportParam, printTwoInvoicesAndPackingSlips);
+            return await _shipOrderPrintService.PrintReport(null, reportParam.Model, reportParam.Items, false, false, null, reportParam.QuickSave, reportParam.PrintByOrderQty, printTwoInvoicesAndPackingSlips);
         }
         #endregion
 
@@ -1318,7 +1441,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
 
             var reportParam = GetReportParamModel(false, false, false);
 
-            await _billOfLadingPrintService.PrintReport(reportParam);
+            await _billOfLadingPrintService.PrintReport((BaseChildControl)null, reportParam.Model, reportParam.Items);
         }
         #endregion
 
@@ -1331,7 +1454,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             if (!await CheckIsPrinted())
                 return;
 
-            await _shipOrderPrintService.PrintExternalReport(GetReportParamModel(false, false, false));
+            await _shipOrderPrintManager.PrintExternalReportByShipOrderIds(null, new List<long> { Model.Id.Value });
         }
         #endregion
 
@@ -1354,7 +1477,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             if (!await CheckIsPrinted())
                 return;
 
-            await _shipOrderPrintService.PrintLowePackingSlipReport(GetReportParamModel(false, false, false), isSmall);
+            await _shipOrderPrintManager.PrintPelvevexPackingSlipReport(null, Model, GetReportParamModel(false, false, false).Items, isSmall);
         }
 
         private async Task PrintPelvevexLabel()
@@ -1362,7 +1485,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             if (!await CheckIsPrinted())
                 return;
 
-            await _shipOrderPrintService.PrintPelvevexLabelReport(GetReportParamModel(false, false, false));
+            await _shipOrderPrintManager.PrintPelvevexLabel(null, Model);
         }
         #endregion
 
@@ -1512,14 +1635,14 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             {
                 Wait();
 
-                if (!await _shipOrderPrintManager.CheckIsPrinted(Model.Bucket))
+                if (!await CheckIsPrinted())
                 {
                     return;
                 }
 
                 // count of single labels prior to creation
                 var printCount = await _shipOrderPrintService.LoadAddresLabelsPrintCount(new List<long> { Model.Id.Value });
-                if (printCount.PrintedLabelsCount > 0 && !await _messageDialog.ShowAsyncQuestion($"{printCount.PrintedLabelsCount} address label(s) for {string.Join(',', printCount.ShipOrderNumbers)} shipping requests have already been printed. Are you sure you want to print them again?"))
+                if (printCount.PrintedLabelsCount > 0 && !await _messageDialog.ShowYesNoQuestion($"{printCount.PrintedLabelsCount} address label(s) for {string.Join(',', printCount.ShipOrderNumbers)} shipping requests have already been printed. Are you sure you want to print them again?"))
                 {
                     return;
                 }
@@ -1740,7 +1863,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
                 body = new
                 {
                     shipOrderItemId = Model.ShipOrderItems.FirstOrDefault(x => !x.IsUnitItem)?.Id,
-                    userId = ViewParams.GetValue<long>(ViewParameter.UserId)
+                    userId = _securityManager.CurrentUser.Id
                 };
             }
             else
@@ -1749,7 +1872,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
                 body = new
                 {
                     shipOrderId = Model.Id,
-                    userId = ViewParams.GetValue<long>(ViewParameter.UserId)
+                    userId = _securityManager.CurrentUser.Id
                 };
             }
 
@@ -1781,7 +1904,7 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             catch (Exception e)
             {
                 Logger.Error(e);
-                _messageDialog.ShowInformationOrError(e);
+                _messageDialog.Show(e);
             }
         }
 

@@ -135,6 +135,11 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
 
         public bool ShowUomColumn => _showUomColumn;
 
+        /// <summary>
+        /// When set, printing first asks the print service for a preloaded report; off by default.
+        /// </summary>
+        public bool IsReportServicePreloadingEnabled { get; set; }
+
         public override void CopyTitle(string text)
         {
             base.CopyTitle(text);
@@ -155,16 +160,15 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
         {
             try
             {
-                // The panel data is fetched by ModelId; the order's own id is only known after
-                // this call returns.
-                var model = await _transferRequestService.InitTransferOrderQuickPanel(ModelId);
+                // The panel data is fetched by the id passed to Show; the order's own id is only
+                // known after this call returns.
+                var model = await _transferRequestService.Load((long)param);
                 List<TransferOrderQuickItemViewPanelViewModel> items = [];
 
                 foreach (var item in model.Items)
                 {
-                    // The parameter is passed on through an "as" cast, so a parameter of any other
-                    // type reaches each item as null.
-                    items.Add(new TransferOrderQuickItemViewPanelViewModel(item, param as WhichUnitSettingUnitres));
+                    // Each line gets its own read-only row view model over the loaded item.
+                    items.Add(new TransferOrderQuickItemViewPanelViewModel(ValidationManager, ViewParams, NavigationManager, Messenger) { Model = item });
                 }
 
                 OrderItems = new ObservableRangeCollection<TransferOrderQuickItemViewPanelViewModel>(items);
@@ -182,7 +186,7 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
                 {
                     // Viewers are looked up by the loaded order's id, and only once a model is
                     // present.
-                    await LoadViewingUsersCommand.ExecuteAsync(Model.Id);
+                    LoadViewingUsersCommand.Execute(Model.Id);
                 }
 
                 // The deleted flag is a snapshot taken at load time and is not refreshed until the
@@ -193,7 +197,7 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
             {
                 // Any failure while loading is reported here instead of being rethrown; fields
                 // assigned before the failure keep their values.
-                this.Error(ex);
+                NLog.LogManager.GetCurrentClassLogger().Error(ex);
             }
         }
 
@@ -220,7 +224,7 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
 
         private async void SaveNotes()
         {
-            var result = await _transferRequestService.SaveNotes(Model);
+            var result = await _transferRequestService.SaveOrderNote(new OMS.Domain.Models.Orders.TargetNoteModel { Id = Model.Id, Notes = Model.Notes });
             if (result)
             {
                 _sendNotificationManager.Success(Dictionary.m_NotesWereSavedSuccessfully);
@@ -263,14 +267,14 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
             if (!successfullyLoadedReport)
             {
                 var param = GetReportParam();
-                await _transferOrderPrintService.View(string.Empty, param, quickPrint);
+                await _transferOrderPrintService.PrintReport(null, param.Model, param.Items, quickPrint);
             }
         }
 
         private async Task<bool> EmailReport()
         {
             var param = GetReportParam();
-            return await _transferOrderPrintService.EmailReport(string.Empty,param);
+            return await _transferOrderPrintService.EmailReport(param);
         }
 
         private async Task<bool> EmailTo3Pl()
@@ -291,10 +295,10 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
 
         private async Task SaveReportInternalAsync(bool quickPrint)
         {
-            var path = await _transferOrderPrintService.SaveReport(Model, string.Empty, quickPrint);
+            var path = await _transferOrderPrintService.SaveReport(new BaseOrderReportParam<TransferOrderModel, TransferOrderItemModel> { Model = Model, Items = Model.Items, QuickSave = quickPrint });
             // An empty path means nothing was saved, for example when the save dialog was
             // cancelled, so no message is shown.
-            if (path != string.Empty)
+            if (!string.IsNullOrEmpty(path))
             {
                 _sendNotificationManager.Success($"{Dictionary.m_TransferRequestPrintSaveSuccess} {path}");
             }
@@ -314,7 +318,7 @@ namespace OMS.ViewModels.TransferOrder.DetailedPanels
                 // before the report is generated.
                 using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
                 {
-                    var stream = await _transferOrder3PlPrintService.GenerateExcelReport(GetReportParam());
+                    var stream = await _transferOrder3PlPrintService.Create3PlExcelReport(Model, Model.Items);
                     await stream.CopyToAsync(fileStream);
                 }
             }

@@ -1554,7 +1554,7 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
                 {
                     DefaultBreakdownType = (ItemReceiptBreakdownType)index,
                     SelectionMode = ObjectSelectionModes.Qty,
-                    LoadFromOrder = OrderType.TransferOrder
+                    LoadFromOrder = BusinessObjectType.TransferOrder
                 };
 
                 var result = await _service.CreateReceiptFromMultipleStores(selectedIds, parameters);
@@ -1740,13 +1740,13 @@ public partial class TransferOrderListViewModel : ListViewModel<TransferOrderLis
 
                 // This action object is built but not passed anywhere; only the refresh below
                 // follows.
-                var createPoRequestFromTransferAction = new CreatePoRequestFromTransferAction()
+                var createPoRequestFromTransferAction = new OMS.Domain.Models.ActionsManager.TransferOrder.CreatePoRequestFromTransferAction()
                 {
                     PurchaseOrderRequestIds = purchaseOrderRequestIds,
                     TransferOrderIds = selectedItems.SelectMany(x => x.RequestIds).ToList()
                 };
 
-                ActionsManagerPanel_Saved(CreatePoRequestFromTransferAction.ActionName, EventArgs.Empty);
+                ActionsManagerPanel_Saved(OMS.Domain.Models.ActionsManager.TransferOrder.CreatePoRequestFromTransferAction.ActionName, EventArgs.Empty);
             }
             catch (Exception ex)
             {

@@ -34,4 +34,13 @@ public interface ICartonCaseManager
     decimal? CalculateRatePerPiece(CartonCaseManagerModel model);
 
     CartonCaseManagerResult Roundup(CartonCaseManagerModel model);
+
+    /// <summary>
+    /// Called by line editors after cases per pallet or the pallet count change, so later
+    /// calculations do not reuse figures from before the change. CartonCaseManager computes every
+    /// result from the model it is given and keeps no cached figures, so it has nothing to clear.
+    /// </summary>
+    void ClearCacheKey()
+    {
+    }
 }

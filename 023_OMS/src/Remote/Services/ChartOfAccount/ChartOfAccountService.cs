@@ -270,5 +270,15 @@ namespace OMS.Remote.Services.ChartOfAccount
             // directly.
             return result?.List ?? new List<Models.Shared.Base.NameDto>();
         }
+
+        /// <summary>
+        /// Accounts linked to the given vendor type (a VendorTypeEnumDto value), e.g. the accounts
+        /// cash can be paid out to.
+        /// </summary>
+        public async Task<IList<ChartOfAccountShortInfoDto>> SearchByVendorType(long vendorType)
+        {
+            var result = await _httpClient.GetList<object, ChartOfAccountShortInfoDto>("SearchByVendorType", new { vendorType });
+            return result.List;
+        }
     }
 }

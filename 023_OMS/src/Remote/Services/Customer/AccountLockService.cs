@@ -85,5 +85,18 @@ namespace OMS.Remote.Services.Customer
 					authorization.AdminPassword = null;
 			}
 		}
+
+		public async Task<ShipOrderShippingLockDto> GetShippingState(ShipOrderShippingLockRequestModel request)
+		{
+			return await _httpClient.Post<ShipOrderShippingLockRequestModel, ShipOrderShippingLockDto>("GetShippingState", request);
+		}
+
+		/// <summary>
+		/// Posts the override to the action the server named for it (per ship order or per line).
+		/// </summary>
+		public async Task<ShippingRestrictionOverrideResult> OverrideShippingRestriction(string endpoint, object body)
+		{
+			return await _httpClient.Post<object, ShippingRestrictionOverrideResult>(endpoint, body);
+		}
 	}
 }

@@ -13,6 +13,7 @@ using OMS.Remote.Mappers;
 using OMS.Remote.Services.Interfaces;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.FreightPacking;
+using OMS.Shared.Common.Enums.Pallet;
 
 namespace OMS.Remote.Services.Dictionaries;
 
@@ -116,6 +117,22 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		// The null-conditional returns null rather than throwing when there is no response.
 		// Callers must handle null as well as an empty list.
 		return response?.List;
+	}
+
+	/// <summary>
+	/// Splits the ship order's master cases into pallets of the given size on the server and
+	/// returns the pallets made.
+	/// </summary>
+	public async Task<IList<PalletListDto>> CreateMultiplePalettes(long shipOrderId, int? casesPerPallet, bool skipStoreSplitLabel, bool skipMasterCaseRows, string printSource)
+	{
+		var response = await _httpClient.PostList<object, PalletListDto>("CreateMultiplePalettes",
+			new { shipOrderId, casesPerPallet, skipStoreSplitLabel, skipMasterCaseRows, printSource });
+		return response?.List;
+	}
+
+	public async Task<bool> SavePallet(IList<PalletListDto> pallets, long? shipOrderId, PalletStatus status)
+	{
+		return await _httpClient.Post<object, bool>("SavePallet", new { pallets, shipOrderId, status });
 	}
 
 	public async Task<IList<ShipOrderCreatedUnitCountDto>> LoadCreatedUnitCountsAsync(IList<long> shipOrderIds)

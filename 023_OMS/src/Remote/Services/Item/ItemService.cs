@@ -530,6 +530,14 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// Overview (purchases, sales, bills and invoices) of the items the filter selects.
+        /// </summary>
+        public async Task<ItemOverviewDto> GetOverview(ItemFilter filter)
+        {
+            return await _httpClient.Post<ItemFilter, ItemOverviewDto>("GetOverview", filter);
+        }
+
+        /// <summary>
         /// Ids of the vendors linked to the item.
         /// </summary>
         public async Task<IList<long>> GetVendorIds(long id)

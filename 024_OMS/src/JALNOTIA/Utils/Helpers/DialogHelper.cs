@@ -226,6 +226,20 @@ namespace OMS.Utils.Helpers
             return ShowConfirmation("Are you sure you want to delete the selected records?", string.Empty, onDelete);
         }
 
+        /// <summary>
+        /// Asks before deleting the record with the given id, then runs the delete (its second argument
+        /// asks it to report the outcome). False when the user says No or the delete fails.
+        /// </summary>
+        public async Task<bool> DeleteItem(long id, Func<long, bool, Task<bool>> delete)
+        {
+            if (!await Question(null, "Are you sure you want to delete this record?"))
+            {
+                return false;
+            }
+
+            return await delete(id, true);
+        }
+
         // Yes stands for the first button text, No for the second; Cancel when the box is closed.
         public System.Windows.MessageBoxResult ShowTwoButtonConfirmation(string message, string yesText, string noText)
         {
@@ -386,6 +400,52 @@ namespace OMS.Utils.Helpers
                 await operation();
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Asks whether to create a receipt from the selected orders and how its lines are broken
+        /// down: Yes, by quantity, by status line or by pack size; No or Cancel create nothing.
+        /// Closing the window counts as Cancel.
+        /// </summary>
+        public Task<ModalMessageBoxResult> CreateItemReceiptMessageDialog()
+        {
+            var result = ModalMessageBoxResult.Cancel;
+            var window = new System.Windows.Window
+            {
+                Title = "Create receipt",
+                SizeToContent = System.Windows.SizeToContent.WidthAndHeight,
+                ResizeMode = System.Windows.ResizeMode.NoResize,
+                ShowInTaskbar = false,
+                Owner = System.Windows.Application.Current?.MainWindow,
+                WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner
+            };
+
+            var buttons = new System.Windows.Controls.StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, HorizontalAlignment = System.Windows.HorizontalAlignment.Right };
+            void AddButton(string text, ModalMessageBoxResult choice, bool isCancel = false)
+            {
+                var button = new System.Windows.Controls.Button { Content = text, IsCancel = isCancel, Margin = new System.Windows.Thickness(8, 0, 0, 0), Padding = new System.Windows.Thickness(12, 4, 12, 4) };
+                button.Click += (_, _) =>
+                {
+                    result = choice;
+                    window.Close();
+                };
+                buttons.Children.Add(button);
+            }
+
+            AddButton("Yes", ModalMessageBoxResult.Yes);
+            AddButton("Qty", ModalMessageBoxResult.Qty);
+            AddButton("Status Line", ModalMessageBoxResult.StatusLine);
+            AddButton("Pack Size", ModalMessageBoxResult.PackSize);
+            AddButton("No", ModalMessageBoxResult.No);
+            AddButton("Cancel", ModalMessageBoxResult.Cancel, true);
+
+            var panel = new System.Windows.Controls.StackPanel { Margin = new System.Windows.Thickness(16), MaxWidth = 560 };
+            panel.Children.Add(new System.Windows.Controls.TextBlock { Text = "Create a receipt for the selected transfer orders?", TextWrapping = System.Windows.TextWrapping.Wrap, Margin = new System.Windows.Thickness(0, 0, 0, 16) });
+            panel.Children.Add(buttons);
+            window.Content = panel;
+
+            window.ShowDialog();
+            return Task.FromResult(result);
         }
     }
 }

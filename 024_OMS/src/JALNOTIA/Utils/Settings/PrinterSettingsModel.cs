@@ -98,11 +98,18 @@ namespace OMS.Utils.Settings
         /// </summary>
         public IList<TerminalSetting> Terminals { get; set; }
         public string PayOutPrinter { get; set; }
+        /// <summary>
+        /// Pay-out receipt copies printed without asking; null or zero asks each time.
+        /// </summary>
+        public int? PayOutReceiptCount { get; set; }
         public string WorkOrderTicketLabelPrinter { get; set; }
         public bool WorkOrderTicketLabelVerticalAlignment { get; set; }
         public string PalletAddressLabelPrinter { get; set; }
         public PalletAddressLabelSize? PalletAddressLabelSize { get; set; }
         public bool PalletAddressLabelVerticalAlignment { get; set; }
+        // Read by the ship order label printing, not declared in the first commit: master cases per
+        // pallet when outbound address labels are split into pallets (empty: no split).
+        public int? MasterCasePrintPauseSize { get; set; }
         public string LocationLabelPrinter { get; set; }
         public LocationLabelSize? LocationLabelSize { get; set; }
         public string BoxLabelPrinter { get; set; }

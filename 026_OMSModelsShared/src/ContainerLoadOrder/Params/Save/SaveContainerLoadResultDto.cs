@@ -8,4 +8,9 @@ namespace OMS.Models.Shared.ContainerLoadOrder.Params.Save;
 public class SaveContainerLoadResultDto : IdModel
 {
     public BillDto Bill { get; set; }
+
+    /// <summary>
+    /// Read by the quick view after its save: whether the order's tags may still be edited.
+    /// </summary>
+    public bool CanEditDocumentTags { get; set; }
 }

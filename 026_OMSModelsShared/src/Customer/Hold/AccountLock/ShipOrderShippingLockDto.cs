@@ -104,5 +104,17 @@ namespace OMS.Models.Shared.Customer.Hold.AccountLock
         /// Explains the recomputed past-due value to the user.
         /// </summary>
         public string RefreshedPastDueMessage { get; set; }
+
+        // Read by the ship order quick view's banner, not declared in the first commit: the text
+        // the banner shows, whether it is an error, and the override the server offers.
+        public string BannerText { get; set; }
+
+        public bool IsError { get; set; }
+
+        public bool ShowOverrideButton { get; set; }
+
+        public string OverrideEndpoint { get; set; }
+
+        public bool OverrideNeedsReason { get; set; }
     }
 }

@@ -223,5 +223,16 @@ namespace OMS.Domain.Models.DocumentTags
         public string Name { get => ItemName; init => ItemName = value; }
         public DateTime? CreatedDate { get => AttentionNeededCreatedDate; init => AttentionNeededCreatedDate = value; }
         public string UserName { get => AttentionNeededUserName; init => AttentionNeededUserName = value; }
+
+        // Read by the container load tracking quick view under the names below, not declared in the
+        // first commit: the first four are other names of the members above.
+        public long? LineId { get => BillItemId; init => BillItemId = value ?? 0; }
+        public string ItemLabel { get => ItemName; init => ItemName = value; }
+        public string Reason { get => ReasonName; init => ReasonName = value; }
+        public string Description { get => ReasonDescription; init => ReasonDescription = value; }
+        /// <summary>
+        /// Business object type of the line, as its int value.
+        /// </summary>
+        public int? LineBusinessObjectType { get; init; }
     }
 }

@@ -271,5 +271,9 @@ namespace OMS.Domain.Models.ShipOrders
 		{
 			return DisplayName;
 		}
+
+		// Read by the ship order quick view, not declared in the first commit.
+		public decimal? TotalQty { get; set; }
+		public bool IsUnitItem { get; set; }
 	}
 }

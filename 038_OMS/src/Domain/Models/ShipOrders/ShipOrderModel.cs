@@ -449,5 +449,14 @@ namespace OMS.Domain.Models.ShipOrders
 
 		public PalletShipmentModel? PalletShipment { get; set; }
 		#endregion
+
+		// Read by the ship order quick view, not declared in the first commit.
+		public string? ShippingWhomAttn { get; set; }
+		public NameDto? Contact { get; set; }
+		public bool HideCancelledSOLine { get; set; }
+		public string? RestrictionStatus { get; set; }
+		public bool IsShippingBlocked { get; set; }
+		public NameDto? ECommerceShipOrder { get; set; }
+		public string? PrintSource { get; set; }
 	}
 }

@@ -1,6 +1,7 @@
 using OMS.Core.Base;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.RecentTransaction;
+using OMS.Domain.Models.User;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.ContainerLoadOrder;
 using OMS.Models.Shared.ContainerLoadOrder.Params;
@@ -106,6 +107,22 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
     public async Task<SaveAndReceiptContainerLoadTrackingDto> SaveAndReceipt(ContainerLoadTrackingModel model, bool linkItemsToVendor)
     {
         return await _httpClient.Post<SaveContainerLoadOrderContract, SaveAndReceiptContainerLoadTrackingDto>("SaveAndReceipt", _containerLoadOrderMapper.MapSaveContract(model, linkItemsToVendor));
+    }
+
+    /// <summary>
+    /// Saves the fields the quick view edits; the model is sent as the order dto.
+    /// </summary>
+    public async Task<SaveContainerLoadResultDto> SaveForQuickView(ContainerLoadTrackingModel model)
+    {
+        return await _httpClient.Post<ContainerLoadOrderDto, SaveContainerLoadResultDto>("SaveForQuickView", _containerLoadOrderMapper.Map(model));
+    }
+
+    /// <summary>
+    /// The signed-in user's information for the order screens, with their print preferences.
+    /// </summary>
+    public async Task<UserInfoModel> GetUserInfo()
+    {
+        return await _httpClient.Get<UserInfoModel>("GetUserInfo");
     }
 
     /// <summary>

@@ -450,5 +450,31 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             return await _httpClient.Get<object, bool>("CheckAllowedDelete", new { id = id });
         }
+
+        /// <summary>
+        /// Creates a receipt for the user from the given transfer orders; the three differences
+        /// tell the server how many item types, items and warehouses may differ between them.
+        /// </summary>
+        public async Task<ItemReceiptModel> CreateReceiptByTransferOrders(long? userId, IList<long> transferOrderIds, int itemTypesDiff, int itemsDiff, int warehousesDiff)
+        {
+            var itemReceipt = await _httpClient.Post<object, ItemReceiptDto>("CreateReceiptByTransferOrders", new
+            {
+                UserId = userId,
+                TransferOrderIds = transferOrderIds,
+                ItemTypesDiff = itemTypesDiff,
+                ItemsDiff = itemsDiff,
+                WarehousesDiff = warehousesDiff
+            });
+            return _itemReceiptMapper.Map(itemReceipt);
+        }
+
+        /// <summary>
+        /// Creates one receipt from transfer orders of several stores; the result carries the
+        /// receipt or the errors that prevented it.
+        /// </summary>
+        public async Task<CreateReceiptFromMultipleStoresResult> CreateReceiptFromMultipleStores(IList<long> transferOrderIds)
+        {
+            return await _httpClient.Post<IdsModel, CreateReceiptFromMultipleStoresResult>("CreateReceiptFromMultipleStores", new IdsModel { Ids = transferOrderIds });
+        }
     }
 }

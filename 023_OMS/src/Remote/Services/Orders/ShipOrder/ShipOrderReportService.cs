@@ -101,6 +101,33 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             var response = await _httpClient.PostList<IdsModel, PalletAddressLabelDataSourceRow>(nameof(LoadNotPrintedPalletDataSources), data, false);
             return response.List.ToList();
         }
+        public async Task<AddressLabelsPrintCountDto> LoadAddressLabelsPrintCount(IList<long> ids)
+        {
+            return await _httpClient.Post<IdsModel, AddressLabelsPrintCountDto>(nameof(LoadAddressLabelsPrintCount), new IdsModel { Ids = ids }, false);
+        }
+
+        /// <summary>
+        /// Address label rows of the ship orders' outbound units; numbering continues after the
+        /// labels printed already.
+        /// </summary>
+        public async Task<IList<PalletAddressLabelDataSourceRow>> LoadOutboundAddressDataLabels(IList<long> ids, int printedLabelsCount)
+        {
+            var response = await _httpClient.PostList<object, PalletAddressLabelDataSourceRow>(nameof(LoadOutboundAddressDataLabels), new { ids, printedLabelsCount }, false);
+            return response.List.ToList();
+        }
+
+        public async Task<IList<PalletAddressLabelDataSourceRow>> LoadMasterCaseStoreLabels(long shipOrderId)
+        {
+            var response = await _httpClient.PostList<object, PalletAddressLabelDataSourceRow>(nameof(LoadMasterCaseStoreLabels), new { shipOrderId }, false);
+            return response.List.ToList();
+        }
+
+        public async Task<IList<PalletAddressLabelDataSourceRow>> LoadMasterCasePalletLabels(long shipOrderId, IList<long> palletIds, bool skipMasterCaseRows, string printSource)
+        {
+            var response = await _httpClient.PostList<object, PalletAddressLabelDataSourceRow>(nameof(LoadMasterCasePalletLabels), new { shipOrderId, palletIds, skipMasterCaseRows, printSource }, false);
+            return response.List.ToList();
+        }
+
         public async Task<IList<SoPoAddressLabelDataSource>> LoadSoPoAddressLabelDataSources(IList<long> ids)
         {
             var data = new IdsModel { Ids = ids };

@@ -481,5 +481,23 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
         return result.List.ToList();
     }
 
+    /// <summary>
+    /// Creates a receipt from in-transit transfer orders of one or more stores, with the given
+    /// breakdown and selection mode; null when no receipt could be created.
+    /// </summary>
+    public async Task<OMS.Models.Shared.ItemReceipt.ItemReceiptDto> CreateItemReceiptByTransferOrdersWithMultipleStores(IList<long> ids, OMS.Models.Shared.ItemReceipt.ItemReceiptPageLoadParameters parameters)
+    {
+        return await _httpClient.Post<object, OMS.Models.Shared.ItemReceipt.ItemReceiptDto>(nameof(CreateItemReceiptByTransferOrdersWithMultipleStores), new { Ids = ids, Parameters = parameters });
+    }
+
+    /// <summary>
+    /// Creates a receipt from transfer orders of one or more stores, with the given breakdown,
+    /// selection mode and source order kind; null when no receipt could be created.
+    /// </summary>
+    public async Task<OMS.Models.Shared.ItemReceipt.ItemReceiptDto> CreateReceiptFromMultipleStores(IList<long> ids, OMS.Models.Shared.ItemReceipt.ItemReceiptPageLoadParameters parameters)
+    {
+        return await _httpClient.Post<object, OMS.Models.Shared.ItemReceipt.ItemReceiptDto>(nameof(CreateReceiptFromMultipleStores), new { Ids = ids, Parameters = parameters });
+    }
+
     #endregion
 }

@@ -6,6 +6,11 @@ namespace OMS.Shared.Common.Enums
     public enum FolderType
     {
         Folder = 0,
-        Trash = 1
+        Trash = 1,
+
+        // Read by the code, not declared in the first commit: an own (not trash) folder and the
+        // local tree's top folder are ordinary folders here.
+        Own = Folder,
+        Local = Folder
     }
 }

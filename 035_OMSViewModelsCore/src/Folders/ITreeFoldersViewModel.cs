@@ -10,7 +10,8 @@ namespace OMS.ViewModels.Core.Folders
     /// </summary>
     public interface ITreeFoldersViewModel
     {
-        long? Id { get; }
+        long? Id { get; set; }
+        long? ParentId { get; }
         string Name { get; set; }
         bool Expanded { get; set; }
         DelegateCommand ExpandCommand { get; }

@@ -212,5 +212,20 @@ namespace OMS.ViewModels.Core.Helpers
             
             return msg.ShowMessageArea(header, message, button);
         }
+
+        /// <summary>
+        /// Asks for the request's inputs in one dialog; true when confirmed (the typed values are then in the
+        /// items), false when cancelled.
+        /// </summary>
+        public bool? ShowEditList(OMS.View.Core.Models.EditListRequestModel request)
+        {
+            var msg = new EditListWindow
+            {
+                Owner = Application.Current.MainWindow,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+
+            return msg.ShowEditList(request);
+        }
     }
 }

@@ -148,7 +148,7 @@ namespace OMS.ViewModels.FileStorage
             await base.InitializeInternal();
             Wait(true);
             var trash = await _folderService.LoadTrashFolder();
-            var folders = await _folderService.GetByParentId();
+            var folders = await _folderService.GetByParentId(null);
 
             // Order matters for display: the trash folder is added first and the synthetic root
             // second, so trash appears above the root.
@@ -273,7 +273,7 @@ namespace OMS.ViewModels.FileStorage
             var iFolder = SelectedFolder.Id;
             // The Id is non-null here because CanDeleteFolder requires it; the tree is only
             // changed when the server reports success.
-            var deleteResult = await _fileStorageService.DeleteFolder(iFolder!.Value).ShowLoading(Wait);
+            var deleteResult = await _folderService.Delete(iFolder!.Value).ShowLoading(Wait);
             if (deleteResult)
             {
                 // The folder may sit under either top-level node, so removal is attempted in every
@@ -298,7 +298,7 @@ namespace OMS.ViewModels.FileStorage
             // locally here.
             if (SelectedFolder.Id == null)
             {
-                var idFolder = await _fileStorageService.SaveFolder(new FolderModel
+                var idFolder = await _folderService.Save(new FolderModel
                 {
                     ParentId = SelectedFolder.ParentId,
                     Name = EditName
@@ -350,11 +350,12 @@ namespace OMS.ViewModels.FileStorage
         {
             // The row is not removed from AttachFiles here; the result is only returned to the
             // command.
-            return await _fileStorageService.DeleteFile(file.Model).ShowLoading(Wait);
+            return await _fileStorageService.Delete(file.Model).ShowLoading(Wait);
         }
 
         private void OpenMoveToPopup()
         {
+            FoldersDetailedViewModel.Model = new MoveToDto { FilesIds = AttachFiles.Where(x => x.Selected).Select(x => x.Model.Id!.Value).ToList() };
             FoldersDetailedViewModel.Show();
         }
 
@@ -378,7 +379,7 @@ namespace OMS.ViewModels.FileStorage
             // The moved rows are captured before the move call, since the refresh after it
             // replaces AttachFiles. Every listed file must have an Id or Value throws.
             var movedFiles = AttachFiles.Where(x => model.FilesIds.Contains(x.Model.Id!.Value)).ToList();
-            var mountResult = await _fileStorageService.Move(model).ShowLoading(Wait);
+            var mountResult = await _folderService.MoveTo(model).ShowLoading(Wait);
             if (mountResult)
             {
                 // Only the first Local-type top-level folder has the moved items removed from its

@@ -52,7 +52,13 @@ public class FolderExpandViewModel : BaseViewModel, ITreeFoldersViewModel
         set => _parentViewModel = new WeakReferenceEx<BaseViewModel>(value);
     }
 
-    public long? Id => Model.Id;
+    public long? Id
+    {
+        get => Model.Id;
+        set => SetProperty(() => Id, () => Model.Id, Model, value);
+    }
+
+    public long? ParentId => Model.ParentId;
 
     public string Name
     {

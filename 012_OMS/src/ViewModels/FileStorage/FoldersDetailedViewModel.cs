@@ -46,6 +46,12 @@ namespace OMS.ViewModels.FileStorage
             set => _folders = value;
         }
 
+        /// <summary>
+        /// The move request: the owner fills FilesIds before showing the panel; the move command
+        /// sets the selected folder as the target.
+        /// </summary>
+        public MoveToDto Model { get; set; }
+
         public ITreeFoldersViewModel SelectedFolder
         {
             get => _selectedFolder;
@@ -56,6 +62,7 @@ namespace OMS.ViewModels.FileStorage
         #region Methods
         private void Move()
         {
+            Model.FolderToId = SelectedFolder.Id;
             SavePopup?.Invoke(this, new EventArgs());
         }
 

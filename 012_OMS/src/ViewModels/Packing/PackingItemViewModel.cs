@@ -100,6 +100,12 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
     public bool IsVisible => _isVisible;
 
     /// <summary>
+    /// Gets a value indicating whether the current <see cref="PackingItemViewModel" /> can be selected:
+    /// only a line the packing view shows (visible and not excluded from freight).
+    /// </summary>
+    public bool CanSelect => IsVisible && !ExcludedFromFreight;
+
+    /// <summary>
     /// Gets a value indicating whether the current <see cref="PackingItemViewModel" /> can be deleted.
     /// </summary>
     public bool CanDelete
@@ -151,7 +157,7 @@ public class PackingItemViewModel : ValidationViewModel, ISelectableItemViewMode
         // Qty reads and writes straight through to the model, so a sum written by UpdateInfo
         // changes the model as well.
         get => Model.Qty;
-        private set
+        set
         {
             Model.Qty = value;
             RaisePropertyChanged(() => Qty);

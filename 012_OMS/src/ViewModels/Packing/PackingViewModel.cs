@@ -121,6 +121,35 @@ namespace OMS.ViewModels.Packing
             Items.Remove(packingItemViewModel);
         }
 
+        /// <summary>
+        /// Removes every descendant of the item from Items, deepest first, and detaches the item
+        /// from its parent's children.
+        /// </summary>
+        private async Task DeleteRecursively(PackingItemViewModel packingItemViewModel)
+        {
+            if (packingItemViewModel.ChildrenCollection?.Count > 0)
+            {
+                foreach (var child in packingItemViewModel.ChildrenCollection.ToList())
+                {
+                    await DeleteRecursively(child);
+                    Items.Remove(child);
+                }
+            }
+
+            Items.FirstOrDefault(x => x.Model == packingItemViewModel.ParentPackingItem)?.RemoveChild(packingItemViewModel);
+        }
+
+        /// <summary>
+        /// Recounts the cases of the given parent packing and of every packing above it.
+        /// </summary>
+        private void UpdateParentFreightPacking(PackingItemBase parentPackingItem)
+        {
+            for (var packingItem = parentPackingItem; packingItem != null; packingItem = packingItem.ParentPackingItem)
+            {
+                Items.FirstOrDefault(x => x.Model == packingItem)?.CalculateChildrenCount();
+            }
+        }
+
         public void Unlink(PackingItemViewModel packingItemViewModel)
         {
             MoveItemToRoot(packingItemViewModel);

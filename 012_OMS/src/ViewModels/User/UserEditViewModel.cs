@@ -563,7 +563,7 @@ namespace OMS.ViewModels.User
         /// </summary>
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            var result = await _userService.Update(Model);
+            var result = await _userService.Save(Model);
 
             CloseWindowInternal(window, result, false);
 
@@ -719,7 +719,7 @@ namespace OMS.ViewModels.User
 
                 try
                 {
-                    var changePasswordResult = await _userService.UpdatePassword(Model.Id!.Value, password.Value);
+                    var changePasswordResult = await _userService.UpdatePassword(userModel);
                 }
                 catch (Exception ex)
                 {
@@ -838,7 +838,7 @@ namespace OMS.ViewModels.User
             var result = await _googleAuthorizationProvider.Authorize();
             Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Google;
             Model.SmtpUsername = result.EmailAddress;
-            Model.SmtpAuthorizationToken = result.ToJson();
+            Model.SmtpAuthorizationToken = Newtonsoft.Json.JsonConvert.SerializeObject(result);
         }
 
         /// <summary>
@@ -866,8 +866,8 @@ namespace OMS.ViewModels.User
             {
                 var result = await _microsoft365AuthorizationProvider.Authorize();
                 Model.SmtpAuthorizationMode = SmtpAuthorizationMode.Microsoft365;
-                Model.SmtpUsername = result.EmailAddress;
-                Model.SmtpAuthorizationToken = result.ToJson();
+                Model.SmtpUsername = result.Username;
+                Model.SmtpAuthorizationToken = Newtonsoft.Json.JsonConvert.SerializeObject(result);
             }
             catch (Exception ex)
             {

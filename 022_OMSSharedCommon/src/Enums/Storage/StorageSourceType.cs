@@ -70,4 +70,8 @@ public enum StorageSourceType
     TransferOrders = 72,
     CustomerInfo = 73,
     CustomerPanel = 74,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Default = 75,
+    ProformaSupplier = 76,
 }

@@ -49,4 +49,5 @@ public enum SmtpAuthorizationMode
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     Graph = Microsoft365,
+    Disable = None,
 }

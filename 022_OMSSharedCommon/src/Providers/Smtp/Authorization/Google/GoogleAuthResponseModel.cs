@@ -19,5 +19,10 @@ namespace OMS.Shared.Common.Providers.Smtp.Authorization.Google
         public string TokenType { get; set; }
 
         public string Error { get; set; }
+
+        /// <summary>
+        /// The address of the signed-in Google account.
+        /// </summary>
+        public string EmailAddress { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using Google.Apis.Auth.OAuth2;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Responses;
 using Google.Apis.Oauth2.v2;
+using Google.Apis.Services;
 using OMS.Shared.Common.Providers.Smtp.Authorization.Google.Results;
 
 namespace OMS.Shared.Common.Providers.Smtp.Authorization.Google
@@ -31,6 +32,13 @@ namespace OMS.Shared.Common.Providers.Smtp.Authorization.Google
             var clientSecrets = new ClientSecrets { ClientId = clientId, ClientSecret = clientSecret };
 
             var userCredential = await GoogleWebAuthorizationBroker.AuthorizeAsync(clientSecrets, scopes, "user", CancellationToken.None, _googleSettingsDataStorage);
+
+            // The signed-in address: the caller's when given, else read with the user info scope asked for above.
+            var userData = _googleSettingsDataStorage.GetUserData();
+            if (userData != null)
+            {
+                userData.EmailAddress = userEmail ?? (await new Oauth2Service(new BaseClientService.Initializer { HttpClientInitializer = userCredential }).Userinfo.Get().ExecuteAsync()).Email;
+            }
 
             if (userCredential.Token != null && userCredential.Token.IsStale)
             {

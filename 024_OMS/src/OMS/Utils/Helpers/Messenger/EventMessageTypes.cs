@@ -432,4 +432,6 @@ public enum EventMessageTypes
     PurchaseOrderSuggestedItemsCreated = 574,
     TransferOrderRequestCreated = 575,
     GiftCardCompleted = 576,
+    ImportFromFiles = 577,
+    RefreshAllFiles = 578,
 }

@@ -84,15 +84,9 @@ namespace OMS.ViewModels.User.ActivePickersCheckers
 
 		private async Task LoadData(bool concat)
 		{
-			var query = new UserActiveCheckersQueryDto(PageSize)
-			{
-				Skip = concat ? _users.Count : 0,
-				Roles = Roles
-			};
+			var result = await _userService.LoadActiveByCompanyRoles(Roles, concat ? _users.Count : 0, PageSize);
 
-			var result = await _userService.LoadActiveCheckers(query);
-
-			var users = new ObservableRangeCollection<ActivePickerCheckerItemViewModel>(result.Result.Select(MapItem));
+			var users = new ObservableRangeCollection<ActivePickerCheckerItemViewModel>(result.Select(MapItem));
 
 			if (concat)
 				_users.AddRange(users);
@@ -110,7 +104,7 @@ namespace OMS.ViewModels.User.ActivePickersCheckers
 		{
 			// Sends the opposite of the row's current state; the row model is not updated here, so
 			// IsAbsent keeps its old value until the data is reloaded.
-			return await _userService.SetAbsent(item.Id.Value, !item.IsAbsent);
+			return await _userService.ToggleUserAbsent(item.Id.Value, !item.IsAbsent);
 		}
 
 		private void CloseDialog(BaseDialogContent dialog)

@@ -39,5 +39,17 @@ namespace OMS.Shared.Common.Constants
         public static readonly decimal DefaultQty = 1;
 
         public const string LoggerServerHeaderName = "Lg-Company-Token";
+
+        /// <summary>
+        /// Keys of dialog view parameters, read by name.
+        /// </summary>
+        public static class Dialog
+        {
+            public const string InputModel = "InputModel";
+            public const string Total = "Total";
+            public const string ReturnOnlyOnAccount = "ReturnOnlyOnAccount";
+            public const string WarehouseId = "WarehouseId";
+            public const string DiscountCampaign = "DiscountCampaign";
+        }
     }
 }

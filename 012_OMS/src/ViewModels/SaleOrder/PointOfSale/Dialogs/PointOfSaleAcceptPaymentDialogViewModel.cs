@@ -6,6 +6,7 @@ using OMS.Core.Providers;
 using OMS.Domain.Models.SaleOrders.PointOfSale;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.DiscountCampaign;
+using OMS.Shared.Common.Constants;
 using OMS.Shared.Common.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Controls.Dialog;
@@ -271,6 +272,16 @@ public partial class PointOfSaleAcceptPaymentDialogViewModel : EditViewModel
     private void CancelDialog(BaseDialogContent dialog)
     {
         dialog?.DialogContainer.SetResult(false);
+    }
+
+    /// <summary>
+    /// Closes the dialog with true. Called with null after an auto-save, the owner dialog is looked
+    /// up from this view model.
+    /// </summary>
+    private void SaveDialog(BaseDialogContent dialog)
+    {
+        dialog ??= NavigationManager.FindOwnerDialogByViewModel(this);
+        dialog?.DialogContainer.SetResult(true);
     }
 
     /// <summary>

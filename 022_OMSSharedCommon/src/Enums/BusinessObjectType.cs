@@ -1139,5 +1139,9 @@ namespace OMS.Shared.Common.Enums
         AdjustmentJournal = InventoryAdjustmentJournal,
         [Description("Quoting")]
         Quoting = 839,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        SalesSlip = 840,
+        PaymentReceived = 841,
     }
 }

@@ -33,5 +33,8 @@ namespace OMS.Shared.Common.Enums
         MasterCard,
         PO,
         Visa,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        CreditCard,
     }
 }

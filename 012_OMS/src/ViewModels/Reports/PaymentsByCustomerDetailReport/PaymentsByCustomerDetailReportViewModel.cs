@@ -272,7 +272,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
                     // list then means no card-type restriction from this input.
                     if (_extendedPaymentType == ExtendedPaymentType.CreditCard)
                     {
-                        _creditCardTypes = new List<CreditCardTypes?>() { CreditCardTypes.Visa, CreditCardTypes.Mastercard };
+                        _creditCardTypes = new List<CreditCardTypes?>() { CreditCardTypes.Visa, CreditCardTypes.MasterCard };
                     }
                     else if (result[0].Item2 != null)
                         _creditCardTypes.Add(result[0].Item2);
@@ -574,7 +574,7 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
             // the current year before the base refresh runs, so a cleared or partial date filter
             // still loads data instead of failing the date-required check.
             if (!CanSearch())
-                ListFilterDateRange.DateRange = OMS.Shared.Common.DateRange.DateRange.GetCurrentYear();
+                ListFilterDateRange.DateRange = OMS.Shared.Common.DateRange.DateRangePresetHelper.GetDateRangeByPreset(OMS.Shared.Common.DateRange.DateRangePreset.ThisYear);
             await base.RefreshDataInternal(extertalRefresh);
         }
 
@@ -636,16 +636,28 @@ namespace OMS.ViewModels.Reports.PaymentsByCustomerDetailReport
             // applied, which may differ from unapplied edits on screen.
             if (fileDialog.ShowDialog() == true)
             {
-                ShowProgress();
-                await using var stream = await _reportService.ExportPaymentsByCustomerDetailExcelAsync(Filter);
+                IsBusy = true;
+                await using var stream = await _reportService.BuildPaymentByCustomerDetailReportExcelReportAsync(Filter);
                 // FileMode.Create overwrites an existing file of the same name.
                 await using var file = File.Open(fileDialog.FileName, FileMode.Create, FileAccess.Write);
 
                 await stream.CopyToAsync(file);
                 // The progress indicator is turned off only on success. An exception in the export
                 // or file write skips this line.
-                IsProgressVisible = false;
+                IsBusy = false;
             }
+        }
+
+        /// <summary>
+        /// Opens the selected row's own payment document through the transaction navigation
+        /// helper; rows without an id open nothing.
+        /// </summary>
+        private void OpenTransaction(PaymentsByCustomerDetailReportItemViewModel item)
+        {
+            if (item?.Id == null)
+                return;
+
+            _ = _transactionNavigationHelper.OpenTransaction(item.Model.Type, item.Id);
         }
 
         private void OpenInvoice(INameModel obj)

@@ -380,20 +380,20 @@ namespace OMS.ViewModels.Reports.SalesByRepDetailReport
             {
                 // The export uses the Filter as it was last applied, not unapplied edits still on
                 // screen.
-                using (var stream = await _reportService.LoadSalesByRepDetailReportData(Filter))
+                using (var stream = await _reportService.BuildSalesByRepDetailExcelReport(Filter))
                 {
                     // When no data is returned, nothing is written, because the file is only
                     // created after this check.
                     if (stream == null)
                     {
-                        NotificationService.AddError("No data", "No data found for selected filter");
+                        await _dialogHelper.ShowAlert("No data", "No data found for selected filter");
                         return;
                     }
                     // FileMode.Create overwrites any file already at the chosen path.
                     using (var fileStream = new FileStream(dialog.FileName, FileMode.Create))
                     {
                         await stream.CopyToAsync(fileStream);
-                        AppProcessHelper.StartProcess(dialog.FileName, true);
+                        _dialogHelper.OpenFile(dialog.FileName);
                     }
                 }
             }
@@ -409,6 +409,29 @@ namespace OMS.ViewModels.Reports.SalesByRepDetailReport
                 return;
 
             _transactionNavigationHelper.OpenTransaction(SelectedModel.OrderType.Value, SelectedModel.Id);
+        }
+
+        /// <summary>
+        /// Opens the quick view of the selected row's document (invoice or customer credit) and
+        /// hides the other panel; rows without a document id or of another type open nothing.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Id == null)
+                return;
+
+            switch (SelectedModel.OrderType)
+            {
+                case BusinessObjectType.Invoice:
+                    InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+
+                case BusinessObjectType.CustomerCredit:
+                    CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+            }
         }
     }
 }

@@ -41,6 +41,7 @@ public enum ActiveState
     [Description("Active Only")]
     ActiveOnly = 20,
     AllStates = All,
+    Any = All,
     [Description("Empty")]
     Empty = 21,
 }

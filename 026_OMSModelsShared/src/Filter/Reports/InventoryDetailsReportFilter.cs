@@ -21,6 +21,8 @@ namespace OMS.Models.Shared.Filter.Reports
 
         public TransferOrderStatus? TransferStatus { get; set; }
         public bool DisplayAllocatedOnSo { get; set; }
+        public string SearchString { get; set; }
+        public string TransferNumber { get; set; }
 
         /// <summary>
         /// This is a shallow copy, so the warehouse and inventory id lists stay shared with the

@@ -291,7 +291,7 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
             {
                 // The export request copies the current filter field by field, so a filter field
                 // added later is left out of the export unless it is added here too.
-                var stream = await _reportService.ExportExcelAsync(
+                var stream = await _reportService.BuildInventoryDetailsExcelReport(
                     new()
                     {
                         SearchString = Filter.SearchString,
@@ -322,6 +322,20 @@ namespace OMS.ViewModels.Reports.InventoryDetailsReport
             _transactionNavigationHelper.OpenTransaction(
                 BusinessObjectType.TransferOrder,
                 SelectedModel.Model.TransferOrderId);
+        }
+
+        /// <summary>
+        /// Opens the transfer order quick view of the selected row; rows with no transfer (no id or
+        /// an id of 0) open nothing.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Model?.TransferOrderId == null || SelectedModel.Model.TransferOrderId == 0)
+            {
+                return;
+            }
+
+            TransferOrderQuickViewPanel.Show(SelectedModel.Model.TransferOrderId);
         }
         
         /// <summary>

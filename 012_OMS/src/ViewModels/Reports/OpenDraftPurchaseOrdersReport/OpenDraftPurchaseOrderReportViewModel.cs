@@ -322,10 +322,10 @@ public partial class OpenDraftPurchaseOrderReportViewModel : ListViewModel<Draft
             {
                 // The export is produced from the current filter, so it matches the last applied
                 // search parameters.
-                var request = await _reportService.ExportOpenDraftPOReport(Filter);
+                var request = await _reportService.BuildDraftOpenPOExcelReport(Filter);
                 // FileMode.Create overwrites an existing file of the same name.
                 var fileStream = new FileStream(sfd.FileName, FileMode.Create);
-                var inStream = await request.ResponseMessage.Content.ReadAsStreamAsync();
+                var inStream = request;
                 await inStream.CopyToAsync(fileStream);
                 fileStream.Close();
             }
@@ -342,7 +342,7 @@ public partial class OpenDraftPurchaseOrderReportViewModel : ListViewModel<Draft
                     buttons: MessageBoxButton.YesNo) ==
                 MessageBoxResult.Yes)
             {
-                FileHelper.OpenFile(sfd.FileName);
+                FileHelperEx.OpenFile(sfd.FileName);
             }
         }
     }
@@ -354,6 +354,20 @@ public partial class OpenDraftPurchaseOrderReportViewModel : ListViewModel<Draft
             return;
         
         _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedModel.Id);
+    }
+
+    /// <summary>
+    /// Opens the purchase order quick view of the selected row; nothing opens when no row or id is
+    /// selected.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        PurchaseOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
     }
     
     protected override void DestroyInternal()

@@ -258,23 +258,7 @@ public class ReportsPrintService
         var printerSettingModel = _printerSettingManager.Settings;
         var selectedPrinter = printerSettingModel.PayOutPrinter;
 
-        var dataSource = await _reportDataSourceService.CreatePayOutDataSource(model);
-        // Image streams are filled before the data source is attached to the report, so they are
-        // available when the report renders.
-        await _reportStreamManager.FillStream(dataSource);
-
-        // FirstOrDefault leaves reportId null when no custom report is stored. GetById is then
-        // relied on to return null, which selects the default layout.
-        var reportId = (await _customReportService.Load(new CustomReportFilter
-        {
-            Type = ReportTypes.PayOutReport,
-        })).FirstOrDefault()?.Id;
-
-        var report = await _reportSettingsCacheManager.GetById(reportId, true) ?? new PayOutReport();
-        report.DataSource = new[]
-        {
-            dataSource
-        };
+        var report = await LoadPayOutReport(await _reportDataSourceService.CreatePayOutDataSource(model));
 
         if (string.IsNullOrEmpty(selectedPrinter))
         {
@@ -297,13 +281,29 @@ public class ReportsPrintService
 
     /// <summary>
     /// Prints the stored payout with the given id on the pay-out printer in the given number of
-    /// copies, with the same custom-or-built-in layout choice as PrintPayOutReport.
+    /// copies, with the same layout choice as PrintPayOutReport.
     /// </summary>
     public async Task<bool> PrintPayOutCash(long? payOutId, int copies)
     {
-        var dataSource = await _reportDataSourceService.CreatePayOutDataSourceById(payOutId);
+        var report = await LoadPayOutReport(await _reportDataSourceService.CreatePayOutDataSourceById(payOutId));
+
+        await report.PrintReportAsync(_printerSettingManager.Settings.PayOutPrinter, (short)copies);
+
+        return true;
+    }
+
+    /// <summary>
+    /// The pay-out layout with the data source attached: the stored custom report when there is
+    /// one, else the built-in PayOutReport.
+    /// </summary>
+    private async Task<XtraReport> LoadPayOutReport(PayOutDataSourceRow dataSource)
+    {
+        // Image streams are filled before the data source is attached to the report, so they are
+        // available when the report renders.
         await _reportStreamManager.FillStream(dataSource);
 
+        // FirstOrDefault leaves reportId null when no custom report is stored. GetById is then
+        // relied on to return null, which selects the default layout.
         var reportId = (await _customReportService.Load(new CustomReportFilter
         {
             Type = ReportTypes.PayOutReport,
@@ -315,8 +315,6 @@ public class ReportsPrintService
             dataSource
         };
 
-        await report.PrintReportAsync(_printerSettingManager.Settings.PayOutPrinter, (short)copies);
-
-        return true;
+        return report;
     }
 }

@@ -121,6 +121,15 @@ public class EditViewModel<T>(IValidationManager validationManager,
     /// </summary>
     public NavigationData? NavigationData => ViewParams?.Get<NavigationData>(nameof(NavigationData));
 
+    /// <summary>
+    /// The common check before a record is deleted: there is a stored record (an Id) and the user
+    /// answers Yes to the usual delete question.
+    /// </summary>
+    protected Task<bool> DeleteCommonCheck()
+    {
+        return HasId ? new OMS.ViewModels.Core.Helpers.MessageDialog().DeleteConfirmation() : Task.FromResult(false);
+    }
+
     public T? Model
     {
         get => _model;

@@ -297,8 +297,8 @@ public class CustomerCreditListItemViewModel : NotificationObject, IBaseListItem
     public void SetSelection(bool value)
     {
         _selected = value;
-        // Raised without notifying the parent and without pushing changes, so toggling selection
-        // is not treated as an edit of the credit.
-        RaisePropertyChanged((Expression<Func<bool>>)(() => Selected), notifyParentChanged: false, suppressPushChanges: true);
+        // Raised without refreshing the commands' CanExecute, so toggling selection is not treated
+        // as an edit of the credit.
+        RaisePropertyChanged((Expression<Func<bool>>)(() => Selected), skipCanExecuteRaise: true);
     }
 }

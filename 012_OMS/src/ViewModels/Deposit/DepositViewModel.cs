@@ -115,7 +115,7 @@ namespace OMS.ViewModels.Deposit
             {
                 // The window closes only when the shared delete check succeeds; a null window is
                 // tolerated.
-                window?.CloseWindow();
+                window?.Close();
             }
         }
     }

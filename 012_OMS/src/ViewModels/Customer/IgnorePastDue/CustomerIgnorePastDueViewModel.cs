@@ -77,7 +77,11 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 
 	public string? Reason => _reason;
 
-	public string? ValidationMessage => _validationMessage;
+	public string? ValidationMessage
+	{
+		get => _validationMessage;
+		set => SetProperty(() => ValidationMessage, ref _validationMessage, value);
+	}
 
 	public IList<AccountLockRelatedRowViewModel> RelatedAccounts { get => _relatedAccounts; set => SetProperty(() => RelatedAccounts, ref _relatedAccounts, value); }
 
@@ -178,11 +182,11 @@ public class CustomerIgnorePastDueViewModel : EditViewModel<SetCustomerIgnorePas
 			// only in SelectedRelated. AllRelated selects every row, CustomerOnly clears the
 			// others, and SelectedRelated keeps earlier picks.
 			relatedAccount.IsSelectable = scopeType == AccountLockScopeType.SelectedRelated && !relatedAccount.IsOrigin;
-			relatedAccount.Selected = relatedAccount.IsOrigin || scopeType == AccountLockScopeType.AllRelated || (scopeType == AccountLockScopeType.SelectedRelated && relatedAccount.Selected);
+			relatedAccount.SetSelected(relatedAccount.IsOrigin || scopeType == AccountLockScopeType.AllRelated || (scopeType == AccountLockScopeType.SelectedRelated && relatedAccount.Selected));
 		}
-		RaisePropertyChanged(() => ScopeCustomerOnly, raiseOnTemplateChange: false);
-		RaisePropertyChanged(() => ScopeSelectedRelated, raiseOnTemplateChange: false);
-		RaisePropertyChanged(() => ScopeAllRelated, raiseOnTemplateChange: false);
+		RaisePropertyChanged(() => ScopeCustomerOnly);
+		RaisePropertyChanged(() => ScopeSelectedRelated);
+		RaisePropertyChanged(() => ScopeAllRelated);
 	}
 
 	private void Confirm(BaseChildControl window)

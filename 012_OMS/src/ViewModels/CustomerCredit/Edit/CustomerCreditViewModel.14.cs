@@ -16,7 +16,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit;
 
 public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<Domain.Models.CustomerCredit.CustomerCreditModel, CustomerCreditItemModel, CustomerCreditItemViewModel>, IDiscountableOrderModel
 {
-    public override async Task<bool> OpenSelectedInvoice(CustomerCreditItemViewModel? row = null)
+    public async Task<bool> OpenSelectedInvoice(CustomerCreditItemViewModel? row = null)
     {
         if (row?.Model?.SourceInvoiceId == null)
         {
@@ -33,7 +33,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     }
 
 
-    public override async Task<bool> SaveAndFinishInternal(IList<CustomerCreditItemModel>? discountedItems, BaseChildControl? window, bool fromUpdateOrderModel = false, bool printCurrency = false, bool quickPrint = false)
+    public async Task<bool> SaveAndFinishInternal(IList<CustomerCreditItemModel>? discountedItems, BaseChildControl? window, bool fromUpdateOrderModel = false, bool printCurrency = false, bool quickPrint = false)
     {
         // IsInitialized stays false for the whole save and is set back in finally, even when the
         // save fails or throws.
@@ -71,7 +71,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         }
     }
 
-    protected override async Task<bool> HandleStatusChangeButtonAsync(BarButtonItem? button)
+    protected async Task<bool> HandleStatusChangeButtonAsync(BarButtonItem? button)
     {
         try
         {

@@ -199,8 +199,6 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             set => PaymentChanged(value);
         }
 
-        public long? PaymentId { get; set; }
-
         public decimal? AmountDue { get; private set; }
 
         public bool HasInvalidPayment
@@ -575,11 +573,6 @@ namespace OMS.ViewModels.Invoice.BulkPayments
             // The returned task is not awaited, so the range selection returns before payment
             // recalculation finishes.
             RaiseProcessPaymentConvertedCommand();
-        }
-
-        public new void SelectAll(bool select)
-        {
-            SelectableList.ForEach(x => x.SetSelection(select));
         }
 
         public bool IsCustomer

@@ -348,34 +348,6 @@ namespace OMS.ViewModels.Invoice.Edit
             else return true;
         }
 
-        /// <summary>
-        /// Non-POS invoices close without asking only when every row is empty, no customer is set
-        /// and the payment view model reports no new payments. If PaymentPanel or its view model is
-        /// null, that check is null rather than false, so the save path is taken. POS sales always
-        /// close straight away.
-        /// </summary>
-        public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape)
-              {
-                   if (Model.Type != InvoiceType.POSSale)
-                   {
-                       if (OrderItems.All(x => x.IsEmptyItem)
-                           && SelectedCustomer == null
-                           && this.PaymentPanel?.PaymentViewModel?.HasNewPayments == false)
-                       {
-                           NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
-                           return true;
-                       }
-                       // When EscapeHandle returns true, the escape press is used up and the
-                       // window stays open.
-                       if (handleEscape && EscapeHandle())
-                           return false;
-                       // If the check-and-save step returns false, the window stays open.
-                       if (!await CheckChangedAndQuickSave())
-                           return false;
-                   }
-                   NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
-                   return true;
-              }
         #endregion CloseWindowCommands
 
          public async Task SendFromEmal()

@@ -125,11 +125,6 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         }
     }
 
-    private async void AddCheckWithMerchantPaymentDialog(BaseDialogContent baseDialog)
-    {
-        await _commandExecutionManager.ExecuteAsync("OMSAddPayments", GetParams);
-    }
-
     private bool CanAddCheckWithMerchantPayment(BaseDialogContent dialog, string commandName)
     {
         if (!string.IsNullOrEmpty(commandName) && !_commandExecutionManager.CheckCommandCanExecute(commandName))

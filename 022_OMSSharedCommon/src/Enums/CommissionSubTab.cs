@@ -12,4 +12,7 @@ public enum CommissionSubTab
     AttentionNeeded = 2,
     [Description("Approved")]
     Approved = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    ToApprove = InReview,
 }

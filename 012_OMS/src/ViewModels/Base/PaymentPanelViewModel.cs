@@ -168,6 +168,26 @@ namespace OMS.ViewModels.Base
             ShowCredit = false;
         }
 
+        public void DeletePayment()
+        {
+            PaymentViewModel.RemovePayments();
+        }
+
+        public async Task FillPayment(IPaymentBasedViewModel parentViewModel, bool setIsView, IList<long> ids = null)
+        {
+            ParentViewModel = parentViewModel;
+
+            var invoiceIds = ids ?? (parentViewModel is OMS.Shared.Common.Models.IIdModel { Id: { } id } ? new List<long> { id } : new List<long>());
+            // Nothing is stored yet for a new document, so there are no payments to load.
+            if (invoiceIds.Count == 0)
+            {
+                return;
+            }
+
+            var payment = await _paymentService.LoadPayments(invoiceIds, false);
+            PaymentViewModel.SetModel(payment, setIsView);
+        }
+
         /// <summary>
         /// This sets the field directly, bypassing the OwnerId setter.
         /// </summary>

@@ -962,6 +962,184 @@ namespace OMS.ViewModels.Commission
         {
         }
 
+        /// <summary>
+        /// Saves the report under the current filter to an Excel file the user picks.
+        /// </summary>
+        private async Task ExportExcelAsync()
+        {
+            var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "CommissionReport" };
+            if (saveFileDialog.ShowDialog() != true)
+                return;
+
+            ApplySearchParams();
+            await using var spreadsheet = await _commissionService.BuildCommissionExcelReport(Filter);
+            await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+            await spreadsheet.CopyToAsync(stream);
+        }
+
+        /// <summary>
+        /// Creates the commission bills: for the selected rows, or, with nothing selected, for the
+        /// whole search. Rows whose commission was overridden are sent with their values. The
+        /// summary is shown, the created bills are opened and the list is searched again.
+        /// </summary>
+        private async Task CreateBillsAsync()
+        {
+            var isAllSearchQuery = Items.Count(x => x.Selected) == 0;
+            var candidates = isAllSearchQuery
+                ? Items.Where(x => !x.IsTotalFooter && x.Id.HasValue).ToList()
+                : Items.Where(x => x.Selected && !x.IsTotalFooter && x.Id.HasValue).ToList();
+
+            ApplySearchParams();
+            var result = await _commissionService.CreateBills(new CreateCommissionBillModel
+            {
+                Filter = Filter,
+                IsAllSearchQuery = isAllSearchQuery,
+                SelectedItems = isAllSearchQuery
+                    ? new List<CommissionOrderKey>()
+                    : candidates.Select(x => new CommissionOrderKey(x.Id!.Value, x.Type, x.SalesRep?.Id ?? 0)).ToList(),
+                OverrideItems = candidates.Where(x => x.OverrideByCustomer).Select(x => x.Model).ToList()
+            });
+
+            var summary = new BillCreationSummaryModel
+            {
+                TotalCount = result.OrdersProcessedCount,
+                BillsCreated = result.Bills.Count,
+                ApprovedCount = candidates.Count(x => x.Status == CommissionStatus.Approved),
+                InReviewCount = candidates.Count(x => x.Status == CommissionStatus.InReview),
+                AttentionNeededCount = candidates.Count(x => x.Status == CommissionStatus.AttentionNeeded),
+                SkippedNotConfiguredCount = result.SkippedNotConfiguredCount,
+                RequireApproval = EnableCommissionApprovalWorkflow && RequireApprovalBeforeBillingCommissions
+            };
+            _messageDialog.Show(CommissionReportHelper.BuildBillCreationSummaryMessage(summary), MessageType.Information);
+
+            await OpenBillsAsync(result.Bills);
+            await Search(true);
+        }
+
+        /// <summary>
+        /// Saves the edited commissions as a draft: the selected rows, or every row when nothing is
+        /// selected.
+        /// </summary>
+        private async Task SaveDraftAsync()
+        {
+            var items = Items.Count(x => x.Selected) == 0
+                ? Items.Where(x => !x.IsTotalFooter && x.Id.HasValue).ToList()
+                : Items.Where(x => x.Selected && !x.IsTotalFooter && x.Id.HasValue).ToList();
+
+            if (items.Count == 0)
+                return;
+
+            if (await _commissionService.SaveCommissionDraft(items.Select(x => x.Model).ToList()))
+                await Search(true);
+        }
+
+        /// <summary>
+        /// Sets the attention-needed reason of the current row through the attention dialog, with
+        /// its present reason preselected.
+        /// </summary>
+        private async Task ChangeAttentionReason()
+        {
+            if (SelectedModel?.Id == null || SelectedModel.IsTotalFooter)
+                return;
+
+            ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, SelectedModel.Type);
+            if (SelectedModel.Model.AttentionNeededReasonId.HasValue)
+            {
+                ViewParams["InputModel"] = new Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonListItemDto
+                {
+                    Id = SelectedModel.Model.AttentionNeededReasonId,
+                    Name = SelectedModel.Model.AttentionNeededReasonName,
+                    Description = SelectedModel.Model.AttentionNeededReasonDescription
+                };
+            }
+
+            var reason = await new DialogControl<Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonDto>(typeof(UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
+            if (reason == null)
+                return;
+
+            await Search(true);
+        }
+
+        /// <summary>
+        /// Switches the bookmark of the current row in the commission report.
+        /// </summary>
+        private async Task ToggleBookmark()
+        {
+            if (SelectedModel?.Id == null || SelectedModel.IsTotalFooter)
+                return;
+
+            if (await _dynamicDictionaryService.SwitchBookmark(SelectedModel.Id.Value, SelectedModel.Type, Shared.Common.Enums.Dictionaries.BookmarkFormType.CommissionReport, !SelectedModel.MarkedAsBookmark))
+                SelectedModel.ToggleBookmarkInternal();
+        }
+
+        /// <summary>
+        /// Shows the notes of the row's commission in the notes panel, with the other panels hidden;
+        /// an added note updates the row's comment count.
+        /// </summary>
+        private void OpenCommissionNotes(CommissionReportItemViewModel item)
+        {
+            if (item?.Id is not { } orderId)
+                return;
+
+            SaleOrderQuickViewPanel.IsVisiblePanel = false;
+            BillQuickViewDetailedPanel.IsVisiblePanel = false;
+            InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+            CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+            OrderCommissionsDetailedPanel.IsVisiblePanel = false;
+
+            CommissionNotesDetailedPanel.Show(new CommissionNotesPanelModel
+            {
+                EntityId = orderId,
+                EntityType = item.Type,
+                OnNoteAdded = () =>
+                {
+                    item.Model.CommentsCount++;
+                    item.NotifyCommentsCountChanged();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Opens the sales by item detail report with commissions.
+        /// </summary>
+        private void ShowSalesByItemDetail()
+        {
+            _navigationExplorer.ShowSalesByItemDetail(true);
+        }
+
+        /// <summary>
+        /// Moves the given rows, or the selected rows when none are given, to the new status; the
+        /// list is searched again when the server updated any.
+        /// </summary>
+        private async Task ChangeCommissionStatusAsync(CommissionStatus status)
+        {
+            string comment = null;
+            if (status == CommissionStatus.AttentionNeeded)
+            {
+                comment = await ShowAttentionReasonDialogAsync(string.Empty);
+                if (comment is null)
+                    return;
+            }
+
+            await ChangeCommissionStatusAsync(status, GetSelectedItemsForStatusChange(), comment);
+        }
+
+        private async Task ChangeCommissionStatusAsync(CommissionStatus status, IList<CommissionOrderKey> items, string comment = null)
+        {
+            if (items == null || items.Count == 0)
+                return;
+
+            var result = await _commissionService.UpdateCommissionStatus(new ChangeCommissionStatusModel
+            {
+                Items = items,
+                NewStatus = status,
+                Comment = comment
+            });
+
+            if (result?.UpdatedCount > 0)
+                await Search(true);
+        }
+
         private bool CanCreateBills()
         {
             if (Items == null)
@@ -1052,7 +1230,7 @@ namespace OMS.ViewModels.Commission
             LandedCostItemInfoPanel.ClearData();
             // The invoice lines are loaded first, and their ids, skipping lines without one, are
             // passed to the landed-cost panel.
-            var ids = (await _invoiceService.LoadItems([SelectedModel.Id!.Value])).Where(x => x.Id.HasValue)
+            var ids = (await _invoiceService.LoadItems([SelectedModel.Id!.Value], null)).Where(x => x.Id.HasValue)
                 .Select(x => x.Id!.Value).ToList();
             await LandedCostItemInfoPanel.LoadData(ids, null);
 
@@ -1172,7 +1350,7 @@ namespace OMS.ViewModels.Commission
 
             // A closed or cancelled dialog returns null, while a confirmed empty reason returns
             // its text. The dialog is set up so a reason is not required.
-            return result is null || result.IsCancel ? null : result.Result;
+            return result is null || result.IsCancel ? null : result.Value;
         }
 
         /// <summary>

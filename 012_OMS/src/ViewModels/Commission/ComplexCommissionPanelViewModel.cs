@@ -1,3 +1,5 @@
+using MireDex.Client.Commands;
+using OMS.Core.Base.Events;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.CommissionSettingsRules;
 using OMS.Utils;
@@ -18,6 +20,23 @@ public class ComplexCommissionPanelViewModel : BaseViewModel
     }
 
     public ObservableRangeCollection<ComplexCommissionDto> Items { get => _items; private set => SetProperty(() => Items, ref _items, value); }
+
+    /// <summary>
+    /// Raised by SaveCommand with the tiers the panel shows.
+    /// </summary>
+    public readonly OMS.Shared.Common.Weak.FastSmartWeakEvent<EventHandler<GenericEventArgs<IList<ComplexCommissionDto>>>> Saved = new();
+
+    /// <summary>
+    /// The tiers shown are the line's own objects (Update keeps the instances), so their edits
+    /// already stand on the line; saving hands the edited tiers to whoever listens to Saved.
+    /// </summary>
+    public SimpleAsyncDelegateCommand SaveCommand => GetAsyncCommand(() => SaveCommand, Save);
+
+    private Task Save()
+    {
+        Saved.Raise(this, new GenericEventArgs<IList<ComplexCommissionDto>>(Items.ToList()));
+        return Task.CompletedTask;
+    }
 
     public void Update(IEnumerable<ComplexCommissionDto> items)
     {

@@ -19,4 +19,6 @@ public enum CommissionBase
     GrossMargin = 2,
     [Description("Value")]
     Value = 3,
+    OrderTotal = Sales,
+    Subtotal = Sales,
 }

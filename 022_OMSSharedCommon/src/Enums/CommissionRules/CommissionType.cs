@@ -19,5 +19,6 @@ namespace OMS.Shared.Common.Enums.CommissionRules
         [Description("Fixed")]
         Fixed = 3,
         FixedValue = Fixed,
+        Flat = Dollar,
     }
 }

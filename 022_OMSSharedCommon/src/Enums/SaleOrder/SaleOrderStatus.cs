@@ -270,4 +270,12 @@ public enum SaleOrderStatus
     OrderSaved = 121,
     [Description("Warehouse Override")]
     WarehouseOverride = 122,
+    AwaitingPickup = WaitingForPickup,
+    [Description("Interrupted")]
+    Interrupted = 123,
+    [Description("Partial Returned")]
+    PartialReturned = 124,
+    [Description("Returned For Exchange")]
+    ReturnedForExchange = 125,
+    Refunded = RefundedSale,
 }

@@ -97,6 +97,17 @@ public interface IPaymentPanelViewModel : IEditViewModelWithPayment
     /// </summary>
     decimal? OverrideDueAmount { get; set; }
 
+    /// <summary>
+    /// Clears the payment parts the panel holds.
+    /// </summary>
+    void DeletePayment();
+
+    /// <summary>
+    /// Loads into the panel the payments of the given invoices (of the parent's own id when none
+    /// are given); setIsView shows them as processed.
+    /// </summary>
+    Task FillPayment(IPaymentBasedViewModel parentViewModel, bool setIsView, IList<long> ids = null);
+
     Task<bool> ShowCashPayment(bool isPos);
     /// <summary>
     /// Check and card dialogs return a nullable bool so that a third outcome can be told apart from

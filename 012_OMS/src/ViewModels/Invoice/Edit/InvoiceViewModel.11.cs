@@ -109,17 +109,17 @@ namespace OMS.ViewModels.Invoice.Edit
         /// </summary>
         private async void UploadFile()
         {
-            UI.Run(() => Wait(true));
-            var moRes = await new FileDialogService().ShowOpenDialog("Select file/s to attach", ".pdf", "Pdf files (*.pdf)|*.pdf", true);
-            if (moRes.IsSuccess)
+            Wait(true);
+            var dialog = new Microsoft.Win32.OpenFileDialog { Title = "Select file/s to attach", DefaultExt = ".pdf", Filter = "Pdf files (*.pdf)|*.pdf", Multiselect = true };
+            if (dialog.ShowDialog() == true)
             {
-                foreach (var file in moRes.FileNames)
+                foreach (var file in dialog.FileNames)
                 {
-                    // One message per chosen file; nothing is sent when the dialog is cancelled.
-                    UI.Run(() => MessengerInstance.Send(new SendFileMessage(Order, OrderType, file, null, false)));
+                    // One attachment per chosen file; nothing is attached when the dialog is cancelled.
+                    await AttachFilesList.AttachFile(file);
                 }
             }
-            UI.Run(() => Wait(false));
+            Wait(false);
         }
 
         private void TrySetDescription(InvoiceItemViewModel vm, string description)

@@ -67,6 +67,23 @@ public partial class InvoiceViewModel : BaseOrderWithCustomDataViewModel<Invoice
     /// entry, sorting and task counts. Returns the result of the invoice init manager; every
     /// earlier and later step runs regardless of that result.
     /// </summary>
+    /// <summary>
+    /// Whether the current user may edit the invoice's exchange rate; set by
+    /// IsUserAllowedToEditExchangeRate when the invoice opens.
+    /// </summary>
+    public bool CanEditExchangeRate { get; private set; }
+
+    /// <summary>
+    /// A super admin, or a holder of the EditExchangeRate permission, may edit the exchange rate.
+    /// </summary>
+    private Task IsUserAllowedToEditExchangeRate()
+    {
+        var roles = _securityManager.CurrentUser?.Roles;
+        CanEditExchangeRate = roles != null && (roles.Contains(UserRoles.SuperAdmin) || roles.Contains(UserRoles.EditExchangeRate));
+        RaisePropertyChanged(() => CanEditExchangeRate);
+        return Task.CompletedTask;
+    }
+
     public override async Task<bool> Initialize()
     {
         // Registers this view model as suppressed until ReleaseSuppressedViewModels runs at the

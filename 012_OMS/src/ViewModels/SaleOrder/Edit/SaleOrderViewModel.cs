@@ -407,6 +407,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public Task RefreshAccountLockBar() => LoadAccountLockBarAsync();
 
+        /// <summary>
+        /// The payment term settings of the order, kept on the model.
+        /// </summary>
+        public OMS.Models.Shared.OrderPaymentTerm.OrderPaymentTermSettingsDto SaleOrderPaymentTermSettings
+        {
+            get => Model.OrderPaymentTermSettings;
+            set => SetProperty(() => SaleOrderPaymentTermSettings, () => Model.OrderPaymentTermSettings, Model, value);
+        }
+
         private async Task LoadAccountLockBarAsync()
         {
             // With no customer selected there is nothing to look up, so the banner is cleared

@@ -15,5 +15,8 @@ namespace OMS.Shared.Common.Enums
         Cashier = 4,
         Payment = 6,
         SaleOrder = 8,
+        Quote = 9,
+        Sales = 10,
+        FinanceAndSales = 11,
     }
 }

@@ -3203,4 +3203,10 @@ public enum UserRoles : long
     HoldOrderUser = 1000120471,
     [Description("Edit Exchange Rate")]
     EditExchangeRate = 1000120472,
+    [Description("Override Hold Order")]
+    OverrideHoldOrder = 1000120473,
+    [Description("Override Hold Quote")]
+    OverrideHoldQuote = 1000120474,
+    [Description("Override Deposit Payment Required")]
+    OverrideDepositPaymentRequired = 1000120475,
 }

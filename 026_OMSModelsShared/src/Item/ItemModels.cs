@@ -208,6 +208,11 @@ namespace OMS.Models.Shared.Item
         public decimal? ListCost { get; set; }
 
         public decimal? MSRP { get; set; }
+
+        /// <summary>
+        /// The price written by a bulk price update of the kind it is sent with.
+        /// </summary>
+        public decimal? Price { get; set; }
     }
 
     public class BulkPriceUpdateItemListModel

@@ -12,9 +12,8 @@ namespace OMS.ViewModels.CrmInventoryOverview;
 
 // Shared "Duplicate as New Catalog" flow used by both the Offer Catalog list and
 // the Saved Catalog detail window. Opens the Duplicate window pre-filled from
-// the source, collects the new catalog's id/name/notes, sets the returned UUID
-// on the caller's ViewParams so the new detail window reads the correct
-// serverOfferCatalogUUID, then fires the catalog-created popup.
+// the source, collects the new catalog's id/name/notes, sets the new catalog's
+// id on the caller's ViewParams under "Uuid", then fires the catalog-created popup.
 public static class CatalogDuplicateFlow
 {
     public static async Task Run(
@@ -38,22 +37,22 @@ public static class CatalogDuplicateFlow
 
         // A cancelled dialog can return null, and the null check below covers that.
         DuplicateOfferCatalogResult result = await new DialogControl<DuplicateOfferCatalogResult>(typeof(DuplicateOfferCatalogWindow))
-        .ShowDialog(durationInput, LocalizationMapper.Resource.Crm.UI.InventoryOverview.Popups.DuplicateTitle, null, false, false, null);
+        .ShowDialog(durationInput, "Duplicate as New Catalog", null, false, false, null);
 
         // Continues only when the new catalog has a positive id and a non-zero source id;
         // otherwise nothing happens.
-        if (result?.Id > 0 && result.SourceCatalogId != 0)
+        if (result?.NewCatalogId > 0 && sourceId != 0)
         {
             // Set before the popup so any window opened from it reads this value from the caller's
             // params.
-            viewParams["Uuid"] = result.SourceServerOfferCatalogId;
+            viewParams["Uuid"] = result.NewCatalogId;
             
             // The item count and brand come from the source, since a duplicate has the same items.
             await CatalogCreatedPopupHelper.Show(
                 navigationManager,
                 navigationExplorer,
-                result.Id,
-                result.Name,
+                result.NewCatalogId.Value,
+                result.NewName,
                 itemCount,
                 brandDisplay);
         }

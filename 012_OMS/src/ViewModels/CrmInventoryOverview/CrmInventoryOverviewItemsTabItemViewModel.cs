@@ -440,6 +440,26 @@ namespace OMS.ViewModels.CrmInventoryOverview
             get { return Model.Categories; }
         }
 
+        /// <summary>
+        /// The item's expiration lots as one text for the Lot column.
+        /// </summary>
+        public string Lot => ExpirationLots == null ? null : string.Join(", ", ExpirationLots.Select(x => x.Name));
+
+        /// <summary>
+        /// The item's categories as one text for the Category column.
+        /// </summary>
+        public string Category => Categories == null ? null : string.Join(", ", Categories.Select(x => x.Name));
+
+        /// <summary>
+        /// The item's brands as one text for the Brand column.
+        /// </summary>
+        public string Brand => Brands == null ? null : string.Join(", ", Brands.Select(x => x.Name));
+
+        /// <summary>
+        /// The unit rate of the item, shown in the Rate column.
+        /// </summary>
+        public decimal? Rate => UnitPrice;
+
         public decimal? SuggestedQty
         {
             get { return Model.SuggestedQty; }

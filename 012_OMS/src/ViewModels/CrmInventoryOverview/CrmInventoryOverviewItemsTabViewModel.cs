@@ -544,7 +544,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
             yield return new CrmInventoryOverviewItemsTabItemViewModel
             {
                 Model = item,
-                IsSelectedItem = SelectedItems.Any(c => c.Id == item.Id)
+                Selected = SelectedItems.Any(c => c.Id == item.Id)
             };
         }
     }

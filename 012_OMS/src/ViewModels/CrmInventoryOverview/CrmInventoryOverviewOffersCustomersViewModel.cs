@@ -13,6 +13,7 @@ using OMS.Models.Shared.Crm.Inventory;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Filter.Crm;
+using OMS.Models.Shared.Filter.CustomerRequest;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Remote.Services.Crm;
 using OMS.Remote.Services.Customer;
@@ -386,6 +387,53 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
     /// <summary>
     /// A request needs at least one selected row as well as a chosen offer.
     /// </summary>
+    /// <summary>
+    /// Records a customer request on the chosen offer for every selected customer, then reloads the
+    /// list so the rows show their request dates.
+    /// </summary>
+    private async Task<bool> CustomerRequest(object param)
+    {
+        var groupId = OfferGroupId;
+        if (groupId == null)
+        {
+            return false;
+        }
+
+        await _crmInventoryService.CreateCustomerRequests(new OfferCustomerRequestModel
+        {
+            GroupId = groupId.Value,
+            CustomerIds = SelectedCustomerIds()
+        });
+
+        await RefreshData();
+        return true;
+    }
+
+    /// <summary>
+    /// Removes the customer requests of the selected customers on the chosen offer, then reloads
+    /// the list.
+    /// </summary>
+    private async Task<bool> DeleteRequest(object param)
+    {
+        var groupId = OfferGroupId;
+        if (groupId == null)
+        {
+            return false;
+        }
+
+        await _crmInventoryService.DeleteCustomerRequests(new OfferCustomerRequestModel
+        {
+            GroupId = groupId.Value,
+            CustomerIds = SelectedCustomerIds()
+        });
+
+        await RefreshData();
+        return true;
+    }
+
+    private IList<long> SelectedCustomerIds() =>
+        Items.Where(x => x.Selected && x.Id != null).Select(x => x.Id!.Value).ToList();
+
     private bool CanUseCustomerRequest(object param)
     {
         return Items.Any(x => x.Selected) && CanGetInfo();

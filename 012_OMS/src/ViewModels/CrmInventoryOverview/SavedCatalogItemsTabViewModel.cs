@@ -574,6 +574,18 @@ namespace OMS.ViewModels.CrmInventoryOverview
 
         #region Item master phases
 
+        /// <summary>
+        /// A selected row that stands for an item (has its id).
+        /// </summary>
+        private static bool IsSelectedRowWithId(CrmInventoryOverviewItemsTabItemViewModel row) => row?.Id != null;
+
+        /// <summary>
+        /// A row whose edits wait for the next Save (its item is in the dirty set).
+        /// </summary>
+        private bool IsPendingRow(CrmInventoryOverviewItemsTabItemViewModel row) => row?.Id is { } id && _dirtyItemIds.Contains(id);
+
+        private static bool HasItemId(CrmInventoryOverviewItemsTabItemViewModel row) => row?.Id != null;
+
         private async Task<ItemMasterPhaseReport> RunItemMasterPhase(string phaseName, Func<Task> phase)
         {
             try
@@ -868,9 +880,9 @@ namespace OMS.ViewModels.CrmInventoryOverview
                 // The MSRP phase always runs, even with no changed rows. The Price A phase runs
                 // only when the user chose to write regular Price A. Each phase reports its own
                 // outcome, so one failing does not stop the other.
-                outcomes.Add(await RunItemMasterPhase(MsrpPhaseName, () => WriteMsrpToItemMaster(msrpChangedRows)));
+                outcomes.Add(await RunItemMasterPhase(MsrpPhaseName, () => UpdateItemMasterMsrp(msrpChangedRows)));
                 if (priceChoice == SavePriceChangesChoice.SheetAndRegularPriceA)
-                    outcomes.Add(await RunItemMasterPhase(PriceAPhaseName, () => WritePriceAToItemMaster(pendingPriceRows)));
+                    outcomes.Add(await RunItemMasterPhase(PriceAPhaseName, () => UpdateItemMasterPriceA(pendingPriceRows)));
 
                 // The phase names passed here must match the ones given to RunItemMasterPhase,
                 // since the plan maps outcomes by name.

@@ -220,5 +220,26 @@ namespace OMS.ViewModels.CrmInventoryOverview
             OpenCatalogDetail();
         }
 
+        public SavedCatalogsTabViewModel(MireDex.Client.Utils.ViewParams viewParams, OMS.Remote.Services.Crm.OfferCatalogService service,
+            OMS.ViewModels.Core.Navigation.NavigationManager navigationManager, OMS.Utils.Helpers.Messenger.Messenger messenger)
+            : base(viewParams, service, navigationManager, messenger)
+        {
+        }
+
+        /// <summary>
+        /// Opens the selected catalog in its detail window.
+        /// </summary>
+        private void OpenCatalogDetail()
+        {
+            if (SelectedModel?.Id is not { } id)
+            {
+                return;
+            }
+
+            ViewParams["Id"] = id;
+            NavigationManager.ShowMdi<OMS.UserControls.CrmInventoryOverview.SavedCatalogDetailWindow>(
+                string.IsNullOrWhiteSpace(SelectedModel.Name) ? "Saved Catalog" : $"Catalog: {SelectedModel.Name}");
+        }
+
     }
 }

@@ -251,6 +251,46 @@ public partial class SavedCatalogsViewModel : BaseViewModel
 
 	private void CloseQuickView() => IsQuickViewVisible = false;
 
+    private bool CanOpenCatalog() => SelectedCatalog?.Id != null;
+
+    /// <summary>
+    /// Opens the selected catalog in its detail window.
+    /// </summary>
+    private void OpenCatalog()
+    {
+        if (SelectedCatalog?.Id is not { } id)
+            return;
+
+        ViewParams["Id"] = id;
+        NavigationManager.ShowMdi<OMS.UserControls.CrmInventoryOverview.SavedCatalogDetailWindow>(
+            string.IsNullOrWhiteSpace(SelectedCatalog.Name) ? "Saved Catalog" : $"Catalog: {SelectedCatalog.Name}");
+    }
+
+    private bool CanDuplicate() => SelectedCatalog?.Id != null;
+
+    /// <summary>
+    /// Duplicates the selected catalog as a new one through the shared duplicate flow.
+    /// </summary>
+    private Task ShowDuplicateDialog()
+    {
+        if (SelectedCatalog?.Id is not { } id)
+            return Task.CompletedTask;
+
+        return CatalogDuplicateFlow.Run(NavigationManager, _navigationExplorer, ViewParams, id, SelectedCatalog.Name,
+            SelectedCatalog.ItemCount, BrandDisplay, SelectedCatalog.Notes);
+    }
+
+    /// <summary>
+    /// Only a catalog that is not archived can be archived, and only an archived one restored.
+    /// </summary>
+    private bool CanArchive() => SelectedCatalog?.Id != null && !IsSelectedArchived;
+
+    private bool CanRestore() => SelectedCatalog?.Id != null && IsSelectedArchived;
+
+    private bool CanDelete() => SelectedCatalog?.Id != null;
+
+    private bool CanExport() => SelectedCatalog?.Id != null;
+
 	private async Task ArchiveAsync()
     {
         if (SelectedCatalog?.Id is not { } id)

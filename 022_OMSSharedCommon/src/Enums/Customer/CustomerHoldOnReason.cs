@@ -42,4 +42,6 @@ public enum CustomerHoldOnReason
     AccountOverdue = 131072,
     CreditLimitExceeded = 262144,
     DoNotHold = 524288,
+    PastDue = HoldByInvoiceDue,
+    AccountLock = 1048576,
 }

@@ -127,13 +127,25 @@ namespace OMS.ViewModels.Customer.AccountLock
         public HoldedOrderAdminOverrideType HoldedOrderAdminOverrideType
         {
             get => Model.Type;
+            set => SetProperty(() => HoldedOrderAdminOverrideType, () => Model.Type, Model, value);
         }
 
         public bool NeedCredentials => LoggedUser == null;
 
         public bool NotNeedCredentials => LoggedUser != null;
 
-        public CurrentUserModel LoggedUser => _loggedUser;
+        public CurrentUserModel LoggedUser
+        {
+            get => _loggedUser;
+            set
+            {
+                if (SetProperty(() => LoggedUser, ref _loggedUser, value))
+                {
+                    RaisePropertyChanged(() => NeedCredentials);
+                    RaisePropertyChanged(() => NotNeedCredentials);
+                }
+            }
+        }
 
         /// <summary>
         /// Email is validated only while no signed-in user is being reused.

@@ -424,7 +424,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
             }
 
             var saleOrder = await LoadSourceSaleOrder(_inputModel.OrderId.Value);
-            var lines = saleOrder?.Items;
+            var lines = saleOrder?.OrderItems;
 
             if (lines == null || !lines.Any())
             {
@@ -438,7 +438,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
             // The warehouse belongs to the chosen line, not to the order. It can be null when that
             // line carries no warehouse info.
-            return (new NameDto(saleOrder.Id, saleOrder.Name), firstLine.WarehouseInfo);
+            return (new NameDto(saleOrder.Id, saleOrder.Number), firstLine.Warehouse);
         }
 
         /// <summary>One load per sale order id.</summary>
@@ -465,7 +465,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                 // HoldOnInfoModel is set by Refresh only for purchase, ship and sale orders. For
                 // other types it is still null here.
-                if (HoldOnInfoModel.HoldOnReason.AsFlag().Has(CustomerHoldOnReason.MANUAL_ON_HOLD_ON))
+                if (HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.MANUAL_ON_HOLD_ON))
                 {
                     // A manual hold needs explicit confirmation before payment. Answering No ends
                     // the command without opening anything.
@@ -592,7 +592,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         /// banner above is not already announcing an account lock — otherwise the customer
         /// would see the lock reason twice.
         public bool ShowLegacyManualHold =>
-            !_isAccountLocked && HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.AsFlag().Has(CustomerHoldOnReason.MANUAL_ON_HOLD_ON);
+            !_isAccountLocked && HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.MANUAL_ON_HOLD_ON);
 
         public bool IsAccountLocked => _isAccountLocked;
 
@@ -975,6 +975,23 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
         /// </summary>
         public bool HasDepositRestriction => DepositRestriction != null;
 
+        public OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingRestrictionDto DepositRestriction { get; private set; }
+
+        /// <summary>
+        /// True while an approval waits and the current user may decide on one of the requests.
+        /// </summary>
+        public bool CanDecide => IsWaitingForApproval && _processingRestrictions?.Approvals?.Any(x => x.CanDecide) == true;
+
+        /// <summary>
+        /// For a ship order, its own business type; the shipping approval calls send it.
+        /// </summary>
+        private BusinessObjectType? OutboundShippingBusinessType => IsShipOrder ? InputModel?.Type : null;
+
+        /// <summary>
+        /// The document the verification was opened for: its business type and id.
+        /// </summary>
+        private (BusinessObjectType BusinessType, long? Id)? Relation => InputModel == null ? null : (InputModel.Type, InputModel.OrderId);
+
         /// A hold, an account lock or an order lock that was not overridden yet.
         public bool HasHoldRestrictions => InputModel?.HoldAlreadyOverridden != true
             && ((HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason != CustomerHoldOnReason.NOT_ON_HOLD)
@@ -1056,7 +1073,7 @@ namespace OMS.ViewModels.Customer.CustomerAccountVerification
 
                 return HasDepositRestriction
                     || (InputModel?.HoldAlreadyOverridden != true
-                        && (IsAccountLocked || (HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.AsFlag().Has(CustomerHoldOnReason.CREDIT_HOLD_ON_CUSTOMER_AMOUNT))));
+                        && (IsAccountLocked || (HoldOnInfoModel != null && HoldOnInfoModel.HoldOnReason.HasFlag(CustomerHoldOnReason.CREDIT_HOLD_ON_CUSTOMER_AMOUNT))));
             }
         }
 

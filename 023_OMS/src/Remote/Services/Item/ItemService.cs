@@ -1728,6 +1728,21 @@ namespace OMS.Remote.Services.Item
                 model).ConfigureAwait(false);
         }
 
+        /// <summary>
+        /// Writes one price of each listed item's master record: its MSRP, or with CasePrice the
+        /// item's case price (Price).
+        /// </summary>
+        public async Task<bool> BulkUpdatePriceListPriceForItems(IList<BulkItemUpdateValueModel> items, OMS.Shared.Common.Enums.BulkPriceType priceType = OMS.Shared.Common.Enums.BulkPriceType.Msrp)
+        {
+            return await _httpClient.Post<object, bool>(
+                "BulkUpdatePriceListPriceForItems",
+                new
+                {
+                    Items = items,
+                    PriceType = priceType
+                }).ConfigureAwait(false);
+        }
+
 
         /// <summary>
         /// Offline only. Applies customer-specific price levels and discounts from the local

@@ -606,6 +606,40 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
     }
 
     /// <summary>
+    /// The processing restrictions of a sale order (blocking deposit and the like) and its approval
+    /// requests.
+    /// </summary>
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingRestrictionsDto> LoadProcessingRestrictions(long saleOrderId) =>
+        await _httpClient.Get<object, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingRestrictionsDto>(nameof(LoadProcessingRestrictions), new { saleOrderId });
+
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> RequestProcessingApproval(long saleOrderId, string reason) =>
+        await _httpClient.Post<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.RequestSaleOrderProcessingApprovalModel, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(RequestProcessingApproval), new() { SaleOrderId = saleOrderId, Reason = reason });
+
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> ApproveProcessingApproval(long saleOrderId, string reason) =>
+        await _httpClient.Post<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.DecideSaleOrderProcessingApprovalModel, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(ApproveProcessingApproval), new() { SaleOrderId = saleOrderId, Approve = true, Reason = reason });
+
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> RejectProcessingApproval(long saleOrderId, string reason) =>
+        await _httpClient.Post<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.DecideSaleOrderProcessingApprovalModel, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(RejectProcessingApproval), new() { SaleOrderId = saleOrderId, Approve = false, Reason = reason });
+
+    /// <summary>
+    /// The shipping-payment variants also send the business type of the outbound shipping.
+    /// </summary>
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> RequestShippingProcessingApproval(long saleOrderId, string reason, BusinessObjectType? businessType) =>
+        await _httpClient.Post<object, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(RequestShippingProcessingApproval), new { SaleOrderId = saleOrderId, Reason = reason, BusinessType = businessType });
+
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> ApproveShippingProcessingApproval(long saleOrderId, string reason, BusinessObjectType? businessType) =>
+        await _httpClient.Post<object, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(ApproveShippingProcessingApproval), new { SaleOrderId = saleOrderId, Approve = true, Reason = reason, BusinessType = businessType });
+
+    public async Task<OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult> RejectShippingProcessingApproval(long saleOrderId, string reason, BusinessObjectType? businessType) =>
+        await _httpClient.Post<object, OMS.Models.Shared.SaleOrder.ProcessingRestrictions.SaleOrderProcessingApprovalResult>(
+            nameof(RejectShippingProcessingApproval), new { SaleOrderId = saleOrderId, Approve = false, Reason = reason, BusinessType = businessType });
+
+    /// <summary>
     /// Online, the server builds the empty order. Offline, only the type, the current user's sales
     /// rep and this machine's cash register are filled in, and either of the last two may be null.
     /// </summary>

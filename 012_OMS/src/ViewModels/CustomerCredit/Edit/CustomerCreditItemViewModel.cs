@@ -269,6 +269,43 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             }
         }
 
+        /// <summary>
+        /// True when the line's cost comes from a chosen cost source.
+        /// </summary>
+        public bool HasCostSource => CustomerCreditCostSourceDto != null;
+
+        /// <summary>
+        /// True when the line was returned against an invoice.
+        /// </summary>
+        public bool HasSourceInvoice => Model.SourceInvoiceId.HasValue;
+
+        /// <summary>
+        /// The id of the line's item; null on an empty line.
+        /// </summary>
+        public long? ItemId => Model.Item?.Id;
+
+        /// <summary>
+        /// The abbreviation of the line's unit of measure.
+        /// </summary>
+        public string Uom => SelectedUnitOfMeasure?.Abbreviation;
+
+        /// <summary>
+        /// The line's weight as used in the credit's delivery totals.
+        /// </summary>
+        public decimal TotalWeight => Weight ?? 0;
+
+        /// <summary>
+        /// The line's number of cases and of pallets, for the delivery totals.
+        /// </summary>
+        public decimal? CasesCount => CasePack;
+
+        public decimal? PalletsCount => NumberOfPallets;
+
+        /// <summary>
+        /// True when the line is taxed (its tax code is a taxable one).
+        /// </summary>
+        public bool Tax => SelectedTaxCode?.Type == TaxCodeType.Taxable;
+
         #region Inherit Properties
 
         public bool IsHidden
@@ -880,6 +917,265 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             base.DestroyInternal();
         }
 
+        /// <summary>
+        /// Pages the items that can be returned into the line's item list: the first page replaces
+        /// the list, later pages are appended. An empty page returns false.
+        /// </summary>
+        private async Task<bool> SearchItemsByNameAsync(SearchFilterModel filter)
+        {
+            var result = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
+            {
+                UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
+                IncludeGroups = SearchItemsWithGroup,
+                IncludeAssemblyItems = true,
+                CustomerId = ParentViewModel.SelectedCustomer?.Id,
+                WarehouseId = ParentViewModel.Warehouse?.Id,
+                AllocationWarehouseId = ParentViewModel.AllocationWarehouse?.Id
+            });
+
+            if (filter.Skip == 0)
+            {
+                Items = new ObservableRangeCollection<SellingItemModel>(result);
+            }
+            else
+            {
+                Items.AddRange(result);
+            }
+
+            return result.Any();
+        }
+
+        /// <summary>
+        /// Resolves a scanned or typed barcode to a single item; zero or several matches leave the
+        /// choice to the user.
+        /// </summary>
+        private async Task<bool> ResolveItemExactMatch(ResolveExactMatchModel request)
+        {
+            if (request is null || string.IsNullOrWhiteSpace(request.Search))
+            {
+                return false;
+            }
+
+            var items = await _itemService.Search(new SellingItemFilter(request.Search, skip: 0, take: 5)
+            {
+                UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
+                IncludeGroups = SearchItemsWithGroup,
+                IncludeAssemblyItems = true,
+                SearchOnlyByBarcode = true,
+                CustomerId = ParentViewModel.SelectedCustomer?.Id,
+                WarehouseId = ParentViewModel.Warehouse?.Id,
+                AllocationWarehouseId = ParentViewModel.AllocationWarehouse?.Id
+            });
+
+            var allItems = items?.Where(x => x.Id.HasValue).ToList() ?? [];
+            if (allItems.Count != 1)
+            {
+                return false;
+            }
+
+            var matchedId = allItems[0].Id;
+            request.MatchedItem = request.Items?.OfType<SellingItemModel>().FirstOrDefault(x => x.Id == matchedId) ?? allItems[0];
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the line's quantity. With recalculate the cases, weight, amount and tax follow the
+        /// new quantity and the lots are rechecked when the line asks for it.
+        /// </summary>
+        private void SetQty(decimal? value, bool recalculate)
+        {
+            if (!SetProperty(() => Qty, () => Model.Qty, Model, value) || !recalculate)
+            {
+                return;
+            }
+
+            if (ParentViewModel?.UseCases == true)
+            {
+                CalculateCasesByQty();
+            }
+
+            CalculateAmount();
+            RaisePropertyChanged(() => ShowNegativeInventoryWarning);
+            if (CheckLotsAfterChangeQty)
+            {
+                RaisePropertyChanged(() => ShowLotsQtyError);
+            }
+        }
+
+        /// <summary>
+        /// Sets the line's unit of measure and converts its rate and invoice quantities into it;
+        /// null when the unit did not change.
+        /// </summary>
+        private async Task<SaleOrderItemUomModel?> SetUnitOfMeasure(UnitOfMeasureDto? value)
+        {
+            var oldMeasure = Model.UnitOfMeasure;
+
+            if (!SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value))
+            {
+                return null;
+            }
+
+            RaisePropertyChanged(() => IsUomBasedCase);
+            RaisePropertyChanged(() => Uom);
+            CheckCasedUnitOfMeasure();
+            return await UpdateItemCost(oldMeasure, value);
+        }
+
+        /// <summary>
+        /// Loads the item's price levels when they are missing and shows them as the line's rate
+        /// choices, standard levels before custom prices.
+        /// </summary>
+        private async Task<ObservableRangeCollection<PriceLevelRateViewModel>> MapPriceLevels(SellingItemAdditionalInfoModel model)
+        {
+            if (model.PriceLevels == null || model.PriceLevels.Count == 0)
+            {
+                model.PriceLevels = await _itemService.LoadSellingItemsPriceLevels(
+                    new LoadSellingItemPriceLevelsModel
+                    {
+                        Ids = new List<long> { model.ItemId ?? 0 },
+                        UomType = UnitOfMeasureBusinessObjectType.PriceLevel,
+                        CustomerId = ParentViewModel?.SelectedCustomer?.Id,
+                        WarehouseId = ParentViewModel?.Warehouse?.Id,
+                    });
+            }
+
+            var list = new ObservableRangeCollection<PriceLevelRateViewModel>(
+                model.PriceLevels.OrderBy(x => x.IsCustomPrice).ThenBy(x => x.PriceLevelType).Select(MapPriceLevelViewModel));
+
+            _priceLevelRates = list;
+            RaisePropertyChanged(() => PriceLevelRates);
+            return list;
+        }
+
+        /// <summary>
+        /// Sets the line up for its newly chosen item: the item's additional info, tax code, brands
+        /// and categories, unit of measure, price levels and rate, quantity, descriptions and notes.
+        /// </summary>
+        private async Task SetItemAsync(SellingItemModel previousItem, SellingItemModel value)
+        {
+            if (value == null)
+            {
+                return;
+            }
+
+            IsEmptyItem = false;
+
+            if (value.AdditionalInfo == null)
+            {
+                value.AdditionalInfo = await _itemService.LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
+                {
+                    Ids = new List<long> { value.Id ?? 0 },
+                    UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
+                    CustomerId = ParentViewModel?.SelectedCustomer?.Id,
+                    WarehouseId = ParentViewModel?.Warehouse?.Id,
+                    AllocationWarehouseId = ParentViewModel?.AllocationWarehouse?.Id,
+                    LoadAllPriceLevels = true
+                });
+            }
+
+            SetTaxCode();
+
+            if (ParentViewModel.UseBrands)
+            {
+                Model.Brands = value.AdditionalInfo?.Brands;
+            }
+
+            Model.Categories = value.AdditionalInfo?.Categories;
+            DiscountTaxable = SelectedTaxCode?.Type == TaxCodeType.Taxable;
+
+            CanUseUnitsOfMeasure = value.AdditionalInfo?.UnitOfMeasure != null;
+            await SetUnitOfMeasure(value.AdditionalInfo?.UnitOfMeasure);
+
+            // A rate already typed survives reselecting the same item; a different item takes its
+            // price level rate.
+            if (ItemCost == null || previousItem?.Id != value.Id)
+            {
+                await UpdatePriceLevelInfo();
+            }
+            else if (value.AdditionalInfo != null)
+            {
+                await MapPriceLevels(value.AdditionalInfo);
+            }
+
+            if (Qty == null)
+            {
+                Qty = value.RuleQty ?? 1;
+            }
+
+            IsHeader = value.IsHeader;
+            NotNeedQty = value.Type is ItemType.Service or ItemType.AssemblyService or ItemType.Other || value.IsEmpty;
+            NotNeedRate = value.IsEmpty || value.Type == ItemType.Subtotal;
+            NotNeedAmount = value.IsEmpty || value.Type == ItemType.Subtotal;
+
+            Notes = OrderNoteModelExtensions.TryInitOrderNotes(Model, BusinessObjectType.CustomerCreditItem);
+            RaisePropertyChanged(nameof(Notes));
+            TryCreateDescriptions();
+
+            if (ParentViewModel.UseCases)
+            {
+                RaisePropertyChanged(() => CanSelectCartonCBMRule);
+            }
+
+            CalculateAmount();
+            ParentViewModel.UpdateRowNumbers();
+            ParentViewModel.UpdateUom();
+        }
+
+        public override async Task SetItem(SetItemModel item)
+        {
+            var previousItem = Model.Item;
+            if (SetProperty(() => SelectedItem, () => Model.Item, Model, item.Item))
+            {
+                await SetItemAsync(previousItem, Model.Item);
+            }
+        }
+
+        /// <summary>
+        /// Fills a new line from a last-sold entry: its item, unit of measure, rate and quantity.
+        /// </summary>
+        public async Task MapByAddInfo(ShortAddSaleOrderItemModel model)
+        {
+            await SetItem(new SetItemModel { Item = model.Item });
+
+            if (model.UnitOfMeasure != null)
+            {
+                await SetUnitOfMeasure(model.UnitOfMeasure);
+            }
+
+            if (model.Rate.HasValue)
+            {
+                ItemCost = model.Rate;
+                PriceLevelType = model.PriceLevelType;
+            }
+
+            Qty = model.Ordered ?? Qty;
+        }
+
+        /// <summary>
+        /// Fills the line from an invoice line being returned.
+        /// </summary>
+        public Task<bool> MapByInvoiceReturnInfo(InvoiceReturnItemToAddDto dto, SellingItemModel sellingItem, InvoiceReturnItemLookups? lookups) =>
+            SetInvoiceReturnItem(sellingItem, dto, lookups);
+
+        /// <summary>
+        /// The carton and case figures of the line, for the case calculations.
+        /// </summary>
+        private CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                Qty = Qty,
+                UnitOfMeasure = SelectedUnitOfMeasure,
+                CaseUnitOfMeasures = Model.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList(),
+                CartonCbmRule = SelectedCartonCBMRule,
+                ItemWeight = SelectedItem?.AdditionalInfo?.Weight
+            };
+        }
+
         public async Task<bool> SetInvoiceReturnItem(SellingItemModel sellingItem, InvoiceReturnItemToAddDto dto,
             InvoiceReturnItemLookups? lookups)
         {
@@ -971,7 +1267,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         {
             if (SelectedItem != null)
             {
-                this.TryInitOrderDescriptions(
+                Model.TryInitOrderDescriptions(
                     BusinessObjectType.CustomerCreditItem,
                     SelectedItem.Description,
                     SelectedItem.SecondaryDescription,
@@ -1018,9 +1314,9 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                     SelectedItem?.AdditionalInfo?.ListCost,
                     PriceLevelRates.Select(x => x.Model).ToList(),
                     weight: SelectedItem?.AdditionalInfo?.Weight,
-                    parentQty: Qty,
-                    parentInvoiceShippedQty: InvoiceShippedQty,
-                    parentInvoiceOriginalQty: InvoiceItemQty);
+                    shipped: InvoiceShippedQty,
+                    originalQty: InvoiceItemQty,
+                    invoiceQty: Qty);
 
                 if (SelectedItem?.AdditionalInfo != null)
                 {
@@ -1400,6 +1696,8 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             (ParentViewModel?.UseCases ?? false);
 
         public bool IsCasedUom => SelectedUnitOfMeasure?.IsCased ?? false;
+
+        public bool IsUomBasedCase => SelectedUnitOfMeasure?.IsCased ?? false;
 
         /// <summary>
         /// A fractional case or pallet count is flagged. For example, 12.5 cases warn and 12 cases

@@ -434,7 +434,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             Dictionary<long, decimal> keyValues = new Dictionary<long, decimal>();
             // Sorting by price descending means the most expensive lines absorb the credit first,
             // so fewer lines end up partly applied.
-            var sortedItems = OrderItems.Where(x => !x.IsEmptyItem).OrderByDescending(x => x.Price);
+            var sortedItems = OrderItems.Where(x => !x.IsEmptyItem).OrderByDescending(x => x.ItemCost);
 
             foreach (var item in sortedItems)
             {
@@ -442,7 +442,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 // remains still finishes the loop on the next pass, without adding a zero entry.
                 if (unpaidAmount <= 0)
                     break;
-                var amount = orderItemAmountPriceChangedStrategy.GetAmountByPrice(item, item.Price);
+                var amount = orderItemAmountPriceChangedStrategy.GetAmountByPrice(item, item.ItemCost);
                 // An item that fits whole is applied at its full amount. For example, with 100
                 // unpaid and items worth 60 and 70, the 70 item fits first, leaving 30 unpaid.
                 if (amount <= unpaidAmount)

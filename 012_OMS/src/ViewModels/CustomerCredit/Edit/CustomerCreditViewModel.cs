@@ -251,6 +251,235 @@ public partial class CustomerCreditViewModel :
 
     public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
 
+    /// <summary>
+    /// The constructor only wires collaborators and panels; the credit itself is loaded by
+    /// Initialize through the credit init manager.
+    /// </summary>
+    public CustomerCreditViewModel(OMS.ViewModels.Core.Validation.IValidationManager validationManager,
+        ViewParams viewParams,
+        NavigationManager navigationManager,
+        OMS.Utils.Helpers.Messenger.Messenger messenger,
+        OMS.Remote.Services.User.UserOrderActivityService userOrderActivityService,
+        ITransactionNavigationHelper transactionNavigationHelper,
+        OMS.Utils.Helpers.IUpdateOrderItemRowNumberHelper updateOrderItemRowNumberHelper,
+        NavigationExplorer navigationExplorer,
+        MessageDialog messageDialog,
+        WarehouseService warehouseService,
+        CustomerService customerService,
+        CustomerCreditService customerCreditService,
+        TaxItemService taxItemService,
+        CompanySettingsProvider companySettingsProvider,
+        UnitOfMeasureManager unitOfMeasureManager,
+        IDiscountManager discountManager,
+        OrderCurrencyItemMapper orderCurrencyItemMapper,
+        TaxCodeService taxCodeService,
+        CustomerCreditPrintService customerCreditPrintService,
+        ISuppressViewModelManager suppressViewModelManager,
+        CustomerCreditInitManager customerCreditInitManager,
+        AddressMapper addressMapper,
+        SalesRepresentativeService salesRepresentativeService,
+        CarrierService carrierService,
+        ZoneService zoneService,
+        IFormBuilderSettingsManager formBuilderSettingsManager,
+        SecurityManager securityManager,
+        DynamicDictionaryService dynamicDictionaryService,
+        AddressManager addressManager,
+        InventoryLocationService inventoryLocationService,
+        CommandExecutionManager commandExecutionManager,
+        ISendNotificationManager sendNotificationManager,
+        DocumentTagAttentionController tagAttentionController,
+        IInvoiceReturnRestrictionHelper invoiceReturnRestrictionHelper,
+        CostSourceSelectionViewModel costSourceSelectionViewModel,
+        OMS.Remote.Services.User.UserTaskService userTaskService,
+        OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
+        OMS.Remote.Services.Dictionaries.DocumentTagService documentTagService,
+        OMS.Remote.Services.Dictionaries.AttentionNeededReasonService attentionNeededReasonService,
+        OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel,
+        OrderCurrencyViewModel<CustomerCreditModel> orderCurrencyViewModel,
+        CustomerQuickViewDetailedPanelViewModel customerQuickViewDetailedPanel,
+        ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanel,
+        InvoiceItemHistoryDetailedPanelViewModel invoiceItemHistoryDetailedPanelViewModel,
+        CustomerLastSoldDetailedPanelViewModel customerLastSoldDetailedPanelViewModel,
+        AddFromInvoiceDetailedPanelViewModel addFromInvoiceDetailedPanelViewModel,
+        CustomerCreditApplyViewModel creditApplyViewModel,
+        CreateVendorCreditPanelViewModel createVendorCreditPanelViewModel,
+        ItemVendorPriceHistoryDetailedViewModel priceHistoryDetailedPanelViewModel,
+        SaleOrderCommissionsDetailedPanelViewModel saleOrderCommissionsDetailedPanel,
+        OMS.ViewModels.CustomerCredit.JournalEntry.CustomerCreditJournalEntryViewModel customerCreditJournalEntry,
+        TransactionPanelViewModel transactionPanel,
+        OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel columnSelector)
+        : base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService,
+            transactionNavigationHelper, updateOrderItemRowNumberHelper)
+    {
+        _navigationExplorer = navigationExplorer;
+        _messageDialog = messageDialog;
+        _warehouseService = warehouseService;
+        _customerService = customerService;
+        _customerCreditService = customerCreditService;
+        _taxItemService = taxItemService;
+        _companySettingsProvider = companySettingsProvider;
+        _unitOfMeasureManager = unitOfMeasureManager;
+        _discountManager = discountManager;
+        _orderCurrencyItemMapper = orderCurrencyItemMapper;
+        _taxCodeService = taxCodeService;
+        _customerCreditPrintService = customerCreditPrintService;
+        _transactionNavigationHelper = transactionNavigationHelper;
+        _suppressViewModelManager = suppressViewModelManager;
+        _customerCreditInitManager = customerCreditInitManager;
+        _addressMapper = addressMapper;
+        _salesRepresentativeService = salesRepresentativeService;
+        _carrierService = carrierService;
+        _zoneService = zoneService;
+        _formBuilderSettingsManager = formBuilderSettingsManager;
+        _securityManager = securityManager;
+        _dynamicDictionaryService = dynamicDictionaryService;
+        _addressManager = addressManager;
+        _inventoryLocationService = inventoryLocationService;
+        _commandExecutionManager = commandExecutionManager;
+        _sendNotificationManager = sendNotificationManager;
+        _tagAttentionController = tagAttentionController;
+        _invoiceReturnRestrictionHelper = invoiceReturnRestrictionHelper;
+        _costSourceSelectionViewModel = costSourceSelectionViewModel;
+        _debouncer = new Debouncer();
+
+        _suppressViewModelManager.AddSuppressedViewModel(attachFilesListViewModel);
+        AttachFilesList = attachFilesListViewModel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(orderCurrencyViewModel);
+        OrderCurrencyViewModel = orderCurrencyViewModel;
+        OrderCurrencyViewModel.ParentViewModel = this;
+        OrderCurrencyViewModel.ApplyAmount = new(ApplyAmount, false);
+
+        _suppressViewModelManager.AddSuppressedViewModel(customerQuickViewDetailedPanel);
+        CustomerQuickViewDetailedPanel = customerQuickViewDetailedPanel;
+
+        _suppressViewModelManager.AddSuppressedViewModel(itemQuickViewDetailedPanel);
+        ItemQuickViewDetailedPanel = itemQuickViewDetailedPanel;
+
+        InvoiceItemHistoryDetailedPanelViewModel = invoiceItemHistoryDetailedPanelViewModel;
+        CustomerLastSoldDetailedPanelViewModel = customerLastSoldDetailedPanelViewModel;
+
+        AddFromInvoiceDetailedPanelViewModel = addFromInvoiceDetailedPanelViewModel;
+        AddFromInvoiceDetailedPanelViewModel.ParentViewModel = this;
+
+        CreditApplyViewModel = creditApplyViewModel;
+        CreditApplyViewModel.ParentViewModel = this;
+
+        CreateVendorCreditPanelViewModel = createVendorCreditPanelViewModel;
+        PriceHistoryDetailedPanelViewModel = priceHistoryDetailedPanelViewModel;
+        SaleOrderCommissionsDetailedPanel = saleOrderCommissionsDetailedPanel;
+
+        CustomerCreditJournalEntry = customerCreditJournalEntry;
+        CustomerCreditJournalEntry.ParentViewModel = this;
+
+        TransactionPanel = transactionPanel;
+        TransactionPanel.ParentViewModel = this;
+
+        ColumnSelector = columnSelector;
+
+        UserTasks = new DocumentUserTasksViewModel(userTaskService, webPortalNavigationHelper, navigationExplorer, viewParams);
+        UserTasks.Initialize(() => Model, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.Credits);
+        // Removed again when the editor is destroyed.
+        UserTasks.PropertyChanged += OnUserTasksPropertyChanged;
+
+        TagAttention = new DocumentTagAttentionViewModel(documentTagService, attentionNeededReasonService, tagAttentionController, navigationExplorer, viewParams);
+        TagAttention.Initialize(() => Model, BusinessObjectType.CustomerCredit,
+            () => _tagAttentionController.NotifyModelChanged(OMS.Utils.Helpers.Messenger.EventMessageTypes.UpdateOrderModel, Model), Wait);
+    }
+
+    /// <summary>
+    /// Removes the selected line. A group header takes its children and footer with it; the only
+    /// child of a group takes the whole group; one of several children leaves the group with its
+    /// quantity and footer updated. Footers are never removed on their own.
+    /// </summary>
+    private void DeleteOrderItems()
+    {
+        var selected = SelectedOrderItem;
+        if (selected == null || selected is CustomerCreditGroupFooterItemViewModel)
+        {
+            return;
+        }
+
+        if (selected is CustomerCreditGroupItemViewModel header)
+        {
+            OrderItems.RemoveRange(header.GroupItems.ToList());
+            if (header.FooterItem != null)
+            {
+                OrderItems.Remove(header.FooterItem);
+            }
+
+            OrderItems.Remove(header);
+        }
+        else if (selected is CustomerCreditGroupSubItemViewModel subItem)
+        {
+            var parent = subItem.HeaderItem;
+            if (parent.GroupItems.All(x => x == subItem))
+            {
+                OrderItems.Remove(parent);
+                if (parent.FooterItem != null)
+                {
+                    OrderItems.Remove(parent.FooterItem);
+                }
+                OrderItems.Remove(subItem);
+            }
+            else
+            {
+                OrderItems.Remove(subItem);
+                parent.GroupItems.Remove(subItem);
+                parent.UpdateFooterAndHeaderAmount(false);
+            }
+        }
+        else
+        {
+            OrderItems.Remove(selected);
+        }
+
+        CheckAddNewEmptyOrderItem();
+        UpdateRowNumbers();
+        UpdateUom();
+        UpdateTotal();
+        IsChanged = true;
+    }
+
+    /// <summary>
+    /// Saves the date, customer PO and carrier of a stored credit without the full save; the
+    /// credit is marked unchanged once the server accepts it.
+    /// </summary>
+    private async Task<bool> QuickSave(BaseChildControl window)
+    {
+        if (Model?.Id == null)
+        {
+            return false;
+        }
+
+        var saved = await _customerCreditService.QuickSave(Model);
+        if (saved)
+        {
+            IsChanged = false;
+        }
+
+        return saved;
+    }
+
+    /// <summary>
+    /// Commissions exist only for a stored credit.
+    /// </summary>
+    private bool CanShowCommissions() => Model?.Id != null;
+
+    /// <summary>
+    /// Shows the credit's commission lines in the commissions panel.
+    /// </summary>
+    private async Task ShowCommissionsAsync()
+    {
+        SaleOrderCommissionsDetailedPanel.OrderId = Model.Id;
+        SaleOrderCommissionsDetailedPanel.OrderType = BusinessObjectType.CustomerCredit;
+        await SaleOrderCommissionsDetailedPanel.ShowAsync(new OMS.ViewModels.Commission.DetailedPanels.Models.OrderCommissionsPanelModel
+        {
+            OrderId = Model.Id.Value,
+            OrderType = BusinessObjectType.CustomerCredit
+        });
+    }
+
     private bool _infoTabHasErrors;
     private bool _itemsTabHasErrors;
     private EntitySyncStatus _syncStatus;

@@ -434,4 +434,7 @@ public enum EventMessageTypes
     GiftCardCompleted = 576,
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
+    UpdateOrderModel = 579,
+    CustomerCreditApproved = ApproveCredit,
+    CustomerCreditDeleted = DeleteCredit,
 }

@@ -44,6 +44,25 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         /// Saves the credit, closes its editor, and may open the linked sale order and offer
         /// refunds. Returns false only when the save returned null; nothing else runs in that case.
         /// </summary>
+        /// <summary>
+        /// After the first save of a new credit the user is offered to assign it a tag.
+        /// </summary>
+        private async Task ShowAssignTagDialogOnFirstSave(bool isNewOrder)
+        {
+            if (!isNewOrder || Model?.Id == null)
+            {
+                return;
+            }
+
+            await _tagAttentionController.ShowAssignTagDialog(BusinessObjectType.CustomerCredit, Model.Id.Value, Model.Number,
+                (id, name, color) =>
+                {
+                    Model.TagId = id;
+                    Model.TagName = name;
+                    Model.TagColor = color;
+                }, Wait);
+        }
+
         public async Task<bool> SaveAndClose(BaseChildControl window)
         {
             // Read before saving, because the save gives a new credit its Id and a later check

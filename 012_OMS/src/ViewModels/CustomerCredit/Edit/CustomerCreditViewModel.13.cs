@@ -106,6 +106,17 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         set => SetReturnReason(value);
     }
 
+    /// <summary>
+    /// A new return reason also decides whether the lines can go back to the vendor.
+    /// </summary>
+    private void SetReturnReason(ReturnReason value)
+    {
+        if (SetProperty(() => ReturnReason, ref _returnReasonReason, value))
+        {
+            UpdateCanCreateVendorCredit();
+        }
+    }
+
     public bool CanChangeCustomer
     {
         get => _canChangeCustomer;

@@ -71,6 +71,30 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         }
     }
 
+    /// <summary>
+    /// Reloads the credit from the server through the init manager; changes made while loading do
+    /// not count as edits.
+    /// </summary>
+    private async Task RefreshInternal()
+    {
+        Wait(true);
+        IsInitialized = false;
+        try
+        {
+            await _customerCreditInitManager.Init(this, Model?.Id ?? Id);
+            ColumnSelector.Refresh();
+            UpdateRowNumbers();
+            UpdateTotal();
+        }
+        finally
+        {
+            IsInitialized = true;
+            Wait(false);
+        }
+
+        IsChanged = false;
+    }
+
     protected async Task<bool> HandleStatusChangeButtonAsync(BarButtonItem? button)
     {
         try

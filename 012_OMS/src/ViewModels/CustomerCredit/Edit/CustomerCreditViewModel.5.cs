@@ -212,6 +212,34 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
         ShowAddFromInvoice(null);
     }
 
+    /// <summary>
+    /// Opens the add-from-invoice panel for this credit and its customer, searching with the
+    /// given text.
+    /// </summary>
+    private void ShowAddFromInvoice(string initialSearchTerm)
+    {
+        AddFromInvoiceDetailedPanelViewModel.Show(new AddFromInvoice.AddFromInvoiceDetailedPanelInputModel
+        {
+            CustomerCreditId = Model?.Id,
+            CustomerId = SelectedCustomer?.Id,
+            InitialSearchTerm = initialSearchTerm
+        });
+    }
+
+    /// <summary>
+    /// The sales history query of the credit's customer, preselecting the link target's item or,
+    /// without one, the current line's item.
+    /// </summary>
+    private OMS.ViewModels.Item.DetailedPanels.List.InvoiceItemHistoryInputModel BuildSalesHistoryInputModel()
+    {
+        return new OMS.ViewModels.Item.DetailedPanels.List.InvoiceItemHistoryInputModel
+        {
+            CustomerId = SelectedCustomer?.Id,
+            CreditId = Model?.Id,
+            PreselectItemId = _salesHistoryLinkTarget?.SelectedItem?.Id ?? SelectedOrderItem?.SelectedItem?.Id
+        };
+    }
+
     private void ShowSalesHistoryPanel()
     {
         // This does nothing while the history panel is already open, so the user's current query

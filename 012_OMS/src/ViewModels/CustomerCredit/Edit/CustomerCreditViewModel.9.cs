@@ -19,6 +19,15 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         /// end has to be taken after every loader has filled the model, otherwise loading would
         /// count as an unsaved change.
         /// </summary>
+        /// <summary>
+        /// Loads the brand and category lists the lines choose from.
+        /// </summary>
+        private async Task ItemRelatedList()
+        {
+            Brands = new System.Collections.ObjectModel.ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto>(await _brandService.GetAll());
+            Categories = new System.Collections.ObjectModel.ObservableCollection<OMS.Models.Shared.Base.NameDescriptionDto>(await _categoryService.GetAllShort());
+        }
+
         public override async Task<bool> Initialize()
         {
 

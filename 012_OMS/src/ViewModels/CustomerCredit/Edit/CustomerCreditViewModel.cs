@@ -89,6 +89,8 @@ public partial class CustomerCreditViewModel :
     private readonly DynamicDictionaryService _dynamicDictionaryService;
     private readonly AddressManager _addressManager;
     private readonly InventoryLocationService _inventoryLocationService;
+    private readonly BrandService _brandService;
+    private readonly CategoryService _categoryService;
     private readonly CommandExecutionManager _commandExecutionManager;
     private readonly Debouncer _debouncer;
     private readonly CostSourceSelectionViewModel _costSourceSelectionViewModel;
@@ -285,6 +287,8 @@ public partial class CustomerCreditViewModel :
         DynamicDictionaryService dynamicDictionaryService,
         AddressManager addressManager,
         InventoryLocationService inventoryLocationService,
+        BrandService brandService,
+        CategoryService categoryService,
         CommandExecutionManager commandExecutionManager,
         ISendNotificationManager sendNotificationManager,
         DocumentTagAttentionController tagAttentionController,
@@ -335,6 +339,8 @@ public partial class CustomerCreditViewModel :
         _dynamicDictionaryService = dynamicDictionaryService;
         _addressManager = addressManager;
         _inventoryLocationService = inventoryLocationService;
+        _brandService = brandService;
+        _categoryService = categoryService;
         _commandExecutionManager = commandExecutionManager;
         _sendNotificationManager = sendNotificationManager;
         _tagAttentionController = tagAttentionController;

@@ -147,7 +147,7 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
         {
             return _errorMessage;
         }
-        private set
+        set
         {
             RaiseAndSetIfChanged(ref _errorMessage, value, () => ErrorMessage);
             // HasErrorMessage is derived from ErrorMessage and has no setter of its own, so it
@@ -583,6 +583,31 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
             dto.Selectable = false;
             dto.NotSelectableReason = Resources.Dictionary.l_alreadyAddedToThisCredit;
         }
+    }
+
+    /// <summary>
+    /// Selects, with its clamped return quantity, the line the panel was opened for: the
+    /// preselected invoice line or, in link mode, the first line of the target's item.
+    /// </summary>
+    public void PreselectLineForTarget()
+    {
+        ReturnableInvoiceItemViewModel row = null;
+        if (_preselectInvoiceItemId is long preselectInvoiceItemId)
+        {
+            row = Items?.FirstOrDefault(x => !x.IsGroupHeader && x.InvoiceItemId == preselectInvoiceItemId);
+        }
+        else if (HasLinkTarget && _linkTarget.SelectedItem?.Id is long targetItemId)
+        {
+            row = Items?.FirstOrDefault(x => !x.IsGroupHeader && x.ItemId == targetItemId);
+        }
+
+        if (row == null || row.Selected)
+        {
+            return;
+        }
+
+        row.Selected = true;
+        row.ReturnQty = ClampLinkTargetQty(row);
     }
 
     private decimal ClampLinkTargetQty(ReturnableInvoiceItemViewModel item)

@@ -448,6 +448,40 @@ public partial class CustomerCreditViewModel :
     }
 
     /// <summary>
+    /// Removes a line from the credit (its group rows with a group header) and updates the row
+    /// numbers and totals.
+    /// </summary>
+    public Task RemoveOrderItem(CustomerCreditItemViewModel item)
+    {
+        if (item == null || !OrderItems.Contains(item))
+        {
+            return Task.CompletedTask;
+        }
+
+        if (item is CustomerCreditGroupItemViewModel header)
+        {
+            OrderItems.RemoveRange(header.GroupItems.ToList());
+            if (header.FooterItem != null)
+            {
+                OrderItems.Remove(header.FooterItem);
+            }
+        }
+        else if (item is CustomerCreditGroupSubItemViewModel subItem && subItem.HeaderItem != null)
+        {
+            subItem.HeaderItem.GroupItems.Remove(subItem);
+            subItem.HeaderItem.UpdateFooterAndHeaderAmount(false);
+        }
+
+        OrderItems.Remove(item);
+        CheckAddNewEmptyOrderItem();
+        UpdateRowNumbers();
+        UpdateUom();
+        UpdateTotal();
+        IsChanged = true;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
     /// Saves the date, customer PO and carrier of a stored credit without the full save; the
     /// credit is marked unchanged once the server accepts it.
     /// </summary>

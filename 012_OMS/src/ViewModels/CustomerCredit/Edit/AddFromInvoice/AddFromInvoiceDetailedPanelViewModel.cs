@@ -1,3 +1,6 @@
+using Microsoft.VisualStudio.Threading;
+using OMS.UnitOfMeasure.Models.Enums;
+using OMS.Models.Shared.Item.SellingItem;
 using MireDex.Client.Commands;
 using OMS.Domain.Models.CustomerCredit;
 using OMS.Models.Shared.CustomerCredit;
@@ -75,6 +78,12 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
             return GetAsyncCommand<SimpleAsyncDelegateCommand>(() => SearchInvoicesCommand, SearchInvoices);
         }
     }
+
+    /// <summary>
+    /// Gets command that loads the returnable lines of a selectable invoice picked in the list.
+    /// </summary>
+    public AsyncDelegateCommand<InvoiceReturnCandidateItemViewModel> SelectInvoiceCommand =>
+        GetAsyncCommand(() => SelectInvoiceCommand, SelectInvoiceFromSearch, x => x != null && x.IsSelectable);
 
     /// <summary>
     /// Gets command that returns the panel from the selected-items step to the invoice list step.
@@ -435,16 +444,16 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
     {
         // In link mode a non-empty invoice number on the target row takes priority over the typed
         // text; if it is empty, the typed text is used.
-        var invoiceTerm = HasLinkTarget && !string.IsNullOrEmpty(_linkTarget?.InvoiceNumber)
-            ? _linkTarget.InvoiceNumber
+        var invoiceTerm = HasLinkTarget && !string.IsNullOrEmpty(_linkTarget?.SourceInvoiceNumber)
+            ? _linkTarget.SourceInvoiceNumber
             : InvoiceSearchQuery;
 
-        var result = await _customerCreditService.SearchInvoicesForReturnAsync(new SearchInvoicesForReturnCommand
+        var result = await _customerCreditService.SearchInvoicesForReturn(new SearchInvoicesForReturnCommandModel
         {
             CustomerCreditId = _customerCreditId,
             CustomerId = _customerId,
-            InvoiceNumber = invoiceTerm
-        }, CreateRequestConf());
+            SearchTerm = invoiceTerm
+        });
 
         // A null result or a null list gives an empty collection, so Invoices is never null after
         // a search.
@@ -454,7 +463,7 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
         }) ?? System.Linq.Enumerable.Empty<InvoiceReturnCandidateItemViewModel>());
 
         ApplySelectionRestrictions();
-        Messenger.Send(new MessageData(MessengerMessages.SEARCH_COMPLETE));
+        Messenger.Send(EventMessageTypes.SearchComplete);
     }
 
     private void ApplySelectionRestrictions()
@@ -488,12 +497,12 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
             return false;
         }
 
-        var result = await _customerCreditService.LoadReturnableInvoiceItemsAsync(new LoadReturnableInvoiceItemsCommand
+        var result = await _customerCreditService.LoadReturnableInvoiceItems(new LoadReturnableInvoiceItemsCommandModel
         {
             CustomerCreditId = _customerCreditId,
-            InvoiceId = invoice.InvoiceId,
-            Selections = new List<InvoiceItemReturnSelectionModel>()
-        }, CreateRequestConf());
+            CustomerId = _customerId,
+            InvoiceId = invoice.InvoiceId
+        });
 
         ReturnableInvoiceItemViewModel linkTargetSelection = null;
         ErrorMessage = null;
@@ -612,16 +621,14 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
 
     private decimal ClampLinkTargetQty(ReturnableInvoiceItemViewModel item)
     {
-        if (item?.AvailableQty is null)
+        if (item is null)
         {
-            // With no available quantity, the requested quantity is used when it is positive,
-            // otherwise 1.
-            return item?.RequestedReturnQty is decimal requestedQty && requestedQty > decimal.Zero ? requestedQty : decimal.One;
+            return decimal.One;
         }
 
         // Example: available 3, requested 5 gives 3; available 3, requested 0 gives min(3, 1) = 1.
         return Math.Min(
-            item.AvailableQty.Value,
+            item.AvailableQty,
             item.RequestedReturnQty is decimal fallbackQty && fallbackQty > decimal.Zero ? fallbackQty : decimal.One);
     }
 
@@ -648,8 +655,8 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
         if (selectedRows == null || selectedRows.Count == 0)
         {
             // With nothing selected, Save only closes the panel and reports success.
-            Close();
-            Messenger.Send(new MessageData(MessengerMessages.SUCCESSFULLY_SAVED));
+            ClosePanel();
+            Messenger.Send(EventMessageTypes.SuccessfullySaved);
             return;
         }
 
@@ -676,29 +683,23 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
                 await customerCreditViewModel.RemoveOrderItem(_linkTarget);
             }
 
-            Close();
-            Messenger.Send(new MessageData(MessengerMessages.SUCCESSFULLY_SAVED));
-            Messenger.Send(new MessageData(MessengerMessages.REPURCHASE_POLICY_EVALUATION_NEEDED));
+            ClosePanel();
+            Messenger.Send(EventMessageTypes.SuccessfullySaved);
+            Messenger.Send(EventMessageTypes.RepurchasePolicyEvaluationNeeded);
             return;
         }
 
-        var customerCreditItemViewModel = ParentViewModel as CustomerCreditItemViewModel;
-        // Piece only when the parent is an item row whose selected item is a MeasureItemModel; for
-        // any other parent, including the credit editor itself, rows are created as SellingItem.
-        var targetItemType = customerCreditItemViewModel?.SelectedItem is MeasureItemModel
-            ? CustomerCreditItemType.Piece
-            : CustomerCreditItemType.SellingItem;
-
-        var result = await _customerCreditService.CreateInvoiceReturnRowsAsync(new CreateInvoiceReturnRowsCommand
+        var result = await _customerCreditService.AddItemsFromInvoice(new AddInvoiceItemsToCustomerCreditCommandModel
         {
             CustomerCreditId = _customerCreditId,
-            TargetItemType = targetItemType,
+            CustomerId = _customerId,
+            InvoiceId = SelectedInvoice?.InvoiceId ?? 0,
             Selections = selectedRows.Select(x => new InvoiceItemReturnSelectionModel
             {
                 InvoiceItemId = x.InvoiceItemId,
                 Qty = x.ReturnQty ?? decimal.Zero
             }).ToList()
-        }, CreateRequestConf());
+        });
 
         if (result?.Items == null)
         {
@@ -708,19 +709,38 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
         // Flattens each result with its children, parents first.
         var stagedReturnItems = result.Items.SelectMany(x =>
             new[] { x }.Concat(x.ChildItems ?? new List<InvoiceReturnItemToAddDto>())).ToList();
-        // Only the first item id is fetched, and that single item is passed along for all staged
-        // rows.
-        var itemIds = stagedReturnItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList();
-        var item = itemIds.Count > 0
-            ? await _itemService.GetItemByIdAsync(itemIds.First(), CreateRequestConf())
-            : null;
+        // The selling items of every staged row are loaded in one call, for the credit and its
+        // customer.
+        var itemIds = stagedReturnItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).Distinct().ToList();
+        var items = itemIds.Count > 0
+            ? await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+            {
+                Ids = itemIds,
+                UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
+                CustomerId = _customerId
+            })
+            : new List<SellingItemModel>();
 
         // Row insertion is not awaited, so the panel closes and success is sent before the rows
         // appear in the parent.
-        FireAndForgetAsyncTask(OnInvoiceReturnRowsAdded(stagedReturnItems, item, customerCreditItemViewModel));
-        Close();
-        Messenger.Send(new MessageData(MessengerMessages.SUCCESSFULLY_SAVED));
-        Messenger.Send(new MessageData(MessengerMessages.REPURCHASE_POLICY_EVALUATION_NEEDED));
+        OnInvoiceReturnRowsAdded(result.Items, items).Forget();
+        ClosePanel();
+        Messenger.Send(EventMessageTypes.SuccessfullySaved);
+        Messenger.Send(EventMessageTypes.RepurchasePolicyEvaluationNeeded);
+    }
+
+    /// <summary>
+    /// Adds the staged invoice lines to the parent credit and completes its return flow.
+    /// </summary>
+    private async Task OnInvoiceReturnRowsAdded(IList<InvoiceReturnItemToAddDto> items, IList<SellingItemModel> sellingItems)
+    {
+        if (ParentViewModel is not CustomerCreditViewModel customerCreditViewModel)
+        {
+            return;
+        }
+
+        var added = await customerCreditViewModel.AddFromInvoice(items, sellingItems);
+        customerCreditViewModel.CompleteInvoiceReturnFlow(added.FirstOrDefault(), Resources.Dictionary.l_savedSuccessfully);
     }
 
     /// <summary>

@@ -39,7 +39,19 @@ namespace OMS.ViewModels.CustomerCredit.Edit.AddFromInvoice
         public decimal? ReturnQty
         {
             get => _returnQty;
+            set
+            {
+                if (SetProperty(() => ReturnQty, ref _returnQty, value))
+                {
+                    RaisePropertyChanged(() => IsValidQty);
+                }
+            }
         }
+
+        /// <summary>
+        /// The quantity asked for in link mode: the quantity of the credit line being linked.
+        /// </summary>
+        public decimal? RequestedReturnQty => ParentViewModel?.LinkTargetQty;
 
         /// <summary>
         /// Unselected rows always count as valid. A selected row needs a quantity above zero and no

@@ -435,6 +435,9 @@ public enum EventMessageTypes
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
     UpdateOrderModel = 579,
+    SearchComplete = 580,
+    SuccessfullySaved = 581,
+    RepurchasePolicyEvaluationNeeded = 582,
     CustomerCreditApproved = ApproveCredit,
     CustomerCreditDeleted = DeleteCredit,
 }

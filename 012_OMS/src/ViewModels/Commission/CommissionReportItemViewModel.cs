@@ -140,9 +140,28 @@ public class CommissionReportItemViewModel : ValidationViewModel, IBaseListItemM
             ? null
             : AttributeHelper.GetName(CommissionType) + " - " + AttributeHelper.GetName(CommissionBase);
 
-    public CommissionType CommissionType => Model.CommissionType;
+    public CommissionType CommissionType
+    {
+        get => Model.CommissionType;
+        set
+        {
+            Model.CommissionType = value;
+            RaisePropertyChanged(() => CommissionType);
+            RaisePropertyChanged(() => CommissionPercentRequired);
+            RaisePropertyChanged(() => CommissionRuleDescription);
+        }
+    }
 
-    public Shared.Common.Enums.CommissionRules.CommissionBase CommissionBase => Model.CommissionBase;
+    public Shared.Common.Enums.CommissionRules.CommissionBase CommissionBase
+    {
+        get => Model.CommissionBase;
+        set
+        {
+            Model.CommissionBase = value;
+            RaisePropertyChanged(() => CommissionBase);
+            RaisePropertyChanged(() => CommissionRuleDescription);
+        }
+    }
 
     public bool IsTotalFooter => Model.IsTotalFooter;
 

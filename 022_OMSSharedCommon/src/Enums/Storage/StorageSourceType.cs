@@ -74,4 +74,5 @@ public enum StorageSourceType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Default = 75,
     ProformaSupplier = 76,
+    InvoicePaymentTransaction = CustomerPayment,
 }

@@ -300,6 +300,11 @@ public interface IPaymentViewModel
     /// </summary>
     void RemovePayments();
 
+    /// <summary>
+    /// Whether the payment passes its validation; with showMessage a failure is explained to the user.
+    /// </summary>
+    Task<bool> Validate(bool showMessage);
+
     void Reset();
 
     /// <summary>

@@ -321,7 +321,7 @@ public class SaleOrderCommissionsDetailedPanelViewModel :
     {
         // The complex commission panel saves first so its changes are stored before the base save
         // runs.
-        await ComplexCommissionPanel.SaveCommand.Execute();
+        await ComplexCommissionPanel.SaveCommand.ExecuteAsync();
         await base.Save();
     }
 

@@ -9,10 +9,10 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// <summary>
         /// Prints only when the payment panel validates; otherwise nothing prints.
         /// </summary>
-        public override async Task Print(BaseChildControl window, bool quickPrint = false)
+        public async Task Print(BaseChildControl window, bool quickPrint = false)
         {
             if (await PaymentPanel.PaymentViewModel.Validate(true))
-                await base.Print(window, quickPrint);
+                await PrintReportInternal(window, quickPrint);
         }
         #endregion
     }

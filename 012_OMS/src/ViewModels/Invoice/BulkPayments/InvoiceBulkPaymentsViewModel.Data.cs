@@ -28,7 +28,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// Loads a page of open invoices for the selected customer; with concat it appends after
         /// the rows already shown, otherwise it replaces them.
         /// </summary>
-        protected override async Task Search(bool isSearch, bool concat)
+        protected override async Task LoadInternal(bool concat = false, bool isSearch = false, bool forceLoader = false)
         {
             if (SelectedCustomer == null)
             {
@@ -128,7 +128,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                     // LoadFirstly returned again, or otherwise the selected ones, so the user's
                     // picks survive a filter change.
                     var savedSelectedItems = firstlyItems?.Count > 0
-                        ? Items.Where(x => firstlyItems.Any(fi => fi.InvoiceId == x.InvoiceId)).ToList()
+                        ? Items.Where(x => firstlyItems.Any(fi => fi.Id == x.Id)).ToList()
                         : Items.Where(x => x.Selected).ToList();
 
                     if (_movingToEdit == false && savedSelectedItems.Count > 0)
@@ -177,7 +177,7 @@ namespace OMS.ViewModels.Invoice.BulkPayments
         /// An external refresh reinitialises everything and skips the credit, fee and document
         /// reloads below.
         /// </summary>
-        protected internal override async Task ReloadInternal(bool externalRefresh = false)
+        protected override async Task RefreshDataInternal(bool externalRefresh = false)
         {
             if (externalRefresh)
             {

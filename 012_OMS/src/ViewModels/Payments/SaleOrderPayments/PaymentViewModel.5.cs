@@ -162,6 +162,17 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         RaisePropertiesChanged();
     }
 
+    public Task<bool> Validate(bool showMessage)
+    {
+        var valid = !HasErrors && !HasUnhandledErrors;
+        if (!valid && showMessage)
+        {
+            _messageDialog.Show(string.Join(Environment.NewLine, ValidationManager.GetAllErrors()), OMS.Shared.Common.Enums.MessageType.Warning);
+        }
+
+        return Task.FromResult(valid);
+    }
+
     public void RemovePayments()
     {
         Checks?.Clear();

@@ -47,13 +47,6 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         return list.Any();
     }
 
-    protected override async Task<bool> InitializeInternal()
-    {
-        await base.InitializeInternal();
-
-        return true;
-    }
-
     private void GiftCardChanged(GiftCardDto giftCard)
     {
         // Only updates for the card currently on this payment; changes to other cards are ignored.

@@ -142,5 +142,73 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 Wait(false);
             }
         }
+
+        private Task<bool> AddCreditCardWithMerchantPayment(BaseDialogContent dialog) => ChargeCreditCardWithMerchant(dialog, false);
+
+        private Task<bool> AddCreditCardWithMerchantPaymentDialog(BaseDialogContent dialog) => ChargeCreditCardWithMerchant(dialog, true);
+
+        /// <summary>
+        /// Charges the card through the charge dialog and, once the charge is approved, adds the
+        /// card part with the merchant result, as the cheque variant does. The order is saved
+        /// first so the payment can be tied to it.
+        /// </summary>
+        private async Task<bool> ChargeCreditCardWithMerchant(BaseDialogContent baseDialog, bool inDialog)
+        {
+            try
+            {
+                Wait(true);
+
+                if (ParentViewModel.ParentViewModel is IQuickSaveOrderViewModel quickSaveOrderViewModel)
+                {
+                    if (!await quickSaveOrderViewModel.QuickSave())
+                    {
+                        baseDialog?.DialogContainer.SetResult(null);
+                        return false;
+                    }
+                }
+
+                var inputModel = await CreateMerchantPaymentInitModel(inDialog, CreditCardAmount, MerchantPaymentType.Payment);
+                if (inputModel == null)
+                    return false;
+
+                ViewParams[ViewParams.InputParameter] = inputModel;
+
+                var result = await new DialogControl<object>(typeof(PosChargePaymentDialog)).ShowDialog<object>(null, Dictionary.t_ChargePayment);
+
+                var merchantTransactionInfo = (result as ChargePaymentResultModel)?.MerchantOperationResult;
+                if (merchantTransactionInfo == null)
+                {
+                    baseDialog?.DialogContainer.SetResult(false);
+                    return false;
+                }
+
+                // Returning without a result keeps the charge dialog available to be opened again.
+                if (merchantTransactionInfo.OpenChargePayment)
+                    return false;
+
+                if (!merchantTransactionInfo.IsSuccess)
+                {
+                    if (!merchantTransactionInfo.UserCanceled && !merchantTransactionInfo.IsKnownExternalMessage())
+                    {
+                        _messageDialog.Show(merchantTransactionInfo.ExternalMessage, MessageType.Error);
+                    }
+                    else
+                    {
+                        baseDialog?.DialogContainer.SetResult(false);
+                    }
+
+                    return false;
+                }
+
+                await AddCreditCard(baseDialog, merchantTransactionInfo, CreditCardType);
+
+                ChargePaymentApproved?.Raise(this, new ChargePaymentApprovedEventArgs(merchantTransactionInfo.TransactionId, merchantTransactionInfo.TransactionStatus, merchantTransactionInfo.Amount));
+                return true;
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
     }
 }

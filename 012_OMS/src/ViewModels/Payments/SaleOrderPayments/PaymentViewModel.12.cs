@@ -16,7 +16,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 {
     public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPaymentViewModel
     {
-        public override async Task<bool> InitializeAsync()
+        protected override async Task<bool> InitializeInternal()
         {
             await CreditPaymentsViewModel.Initialize();
 
@@ -41,7 +41,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
             ShowGiveChange = true;
 
-            return await base.InitializeAsync();
+            return await base.InitializeInternal();
         }
 
         private async Task<bool> CommonCreditCardWork(MerchantOperationResult? merchantTransactionInfo, CreditCardTypes? cardType, BaseDialogContent? dialog)

@@ -3209,4 +3209,5 @@ public enum UserRoles : long
     OverrideHoldQuote = 1000120474,
     [Description("Override Deposit Payment Required")]
     OverrideDepositPaymentRequired = 1000120475,
+    SalesRepresentative = CentralSalesman,
 }

@@ -179,7 +179,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
     public CustomerQuickViewDetailedPanelViewModel CustomerQuickViewDetailedPanel { get; set; }
 
     public AsyncDelegateCommand<CustomerCreditListItemViewModel> AssignTagToRowCommand =>
-        GetAsyncCommand<CustomerCreditListItemViewModel, CustomerCreditListItemViewModel>(
+        GetAsyncCommand<AsyncDelegateCommand<CustomerCreditListItemViewModel>, CustomerCreditListItemViewModel>(
             () => AssignTagToRowCommand, AssignTagToRow);
 
     public SimpleAsyncDelegateCommand MarkAttentionNeededCommand =>
@@ -198,7 +198,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         GetCommand(() => OpenUserTasksCommand, OpenUserTasks);
 
     public AsyncDelegateCommand<SearchFilterModel> SearchSalesRepByNameCommand =>
-        GetAsyncCommand<SearchFilterModel, SearchFilterModel>(
+        GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(
             () => SearchSalesRepByNameCommand, SearchSalesRepByName);
 
     public SimpleAsyncDelegateCommand BulkApproveCommand =>
@@ -210,7 +210,7 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
     public SimpleAsyncDelegateCommand BulkPrintCommand =>
         GetAsyncCommand(() => BulkPrintCommand, BulkPrint, CanBulkPrint);
     public AsyncDelegateCommand<SearchFilterModel> SearchCustomersByNameCommand =>
-        GetAsyncCommand<SearchFilterModel, SearchFilterModel>(
+        GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(
             () => SearchCustomersByNameCommand, SearchCustomersByName);
 
     #region Properties
@@ -736,9 +736,8 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         // restricted user never ends up with an empty selection.
         ApplySalesRepRestrictions();
 
-        // The search runs silently after all the fields have been reset, so it uses the cleared
-        // filter.
-        await Search(silentRefresh: true);
+        // The search runs after all the fields have been reset, so it uses the cleared filter.
+        await Search();
     }
 
     protected override void ShowEditDialog()
@@ -1013,6 +1012,199 @@ public partial class CustomerCreditListViewModel : ListViewModel<CustomerCreditL
         }
 
         return salesReps.Any();
+    }
+
+    /// <summary>
+    /// The ids of the checked rows, or of the focused row when nothing is checked.
+    /// </summary>
+    private List<long> GetSelectedIds()
+    {
+        var ids = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        if (ids.Count == 0 && SelectedModel?.Id != null)
+        {
+            ids.Add(SelectedModel.Id.Value);
+        }
+
+        return ids;
+    }
+
+    private bool CanBulkApprove() => Items?.Any(x => x.Selected) == true || SelectedModel?.Id != null;
+
+    private bool CanBulkDelete() => CanBulkApprove();
+
+    private bool CanBulkPrint() => CanBulkApprove();
+
+    /// <summary>
+    /// Opens the bulk delete dialog for the checked credits (or the focused one) and reloads the
+    /// list afterwards.
+    /// </summary>
+    private async Task BulkDelete()
+    {
+        ViewParams["InputModel"] = GetSelectedIds();
+        _navigationExplorer.BulkDeleteCustomerCreditsDialog();
+        await RefreshData();
+    }
+
+    /// <summary>
+    /// Prints the checked credits (or the focused one) in one merged job.
+    /// </summary>
+    private async Task BulkPrint()
+    {
+        var ids = GetSelectedIds();
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        await _customerCreditPrintService.PrintReportByIds(null, ids, false);
+    }
+
+    /// <summary>
+    /// Saves the list under the current filter to an Excel file the user picks; with items the
+    /// credits' lines are listed too.
+    /// </summary>
+    private async Task ExportToExcelInternal(bool withItems)
+    {
+        var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "CustomerCredits" };
+        if (saveFileDialog.ShowDialog() != true)
+        {
+            return;
+        }
+
+        ApplySearchParams();
+        await using var report = await _customerCreditPrintService.CreateCustomerCreditListExcelReport(new CustomerCreditReportFilter
+        {
+            ObjectFilter = Filter,
+            ShowItems = withItems,
+            SelectedIds = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList()
+        });
+        await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+        await report.CopyToAsync(stream);
+    }
+
+    /// <summary>
+    /// Opens the bulk upload of customer credits from a file and reloads the list afterwards.
+    /// </summary>
+    private async Task UploadFile()
+    {
+        _navigationExplorer.ShowBulkSaveCustomerCreditsDialog();
+        await RefreshData();
+    }
+
+    /// <summary>
+    /// Sends the checked credits (or the focused one) to the integration again.
+    /// </summary>
+    private async Task Resync()
+    {
+        var ids = GetSelectedIds();
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        await _customerCreditService.ReSync(ids.ToArray());
+        await RefreshData();
+    }
+
+    /// <summary>
+    /// Shows the focused credit in the quick view; the customer panel is hidden.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+        CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+    }
+
+    private async Task<bool> AssignTagToRow(CustomerCreditListItemViewModel row)
+    {
+        if (row == null)
+        {
+            return false;
+        }
+
+        await AssignTagInternal(new List<CustomerCreditListItemViewModel> { row });
+        return true;
+    }
+
+    /// <summary>
+    /// Assigns a tag to the given credits through the assign-tag dialog and searches again.
+    /// </summary>
+    private async Task AssignTagToIds(IList<long> ids, string singleEntityNumber)
+    {
+        ViewParams["InputModel"] = new AssignDocumentTagDialogInputModel
+        {
+            EntityType = BusinessObjectType.CustomerCredit,
+            EntityIds = ids,
+            SingleEntityNumber = singleEntityNumber
+        };
+
+        var result = await new OMS.View.Core.Controls.Dialog.DialogControl<AssignDocumentTagDialogResult>(typeof(OMS.UserControls.DocumentTags.Dialogs.AssignDocumentTagDialog)).ShowDialog();
+        // A cancelled dialog or one without a tag assigns nothing.
+        if (result?.Tag == null)
+        {
+            return;
+        }
+
+        await _documentTagWorkflowService.AssignTag(new OMS.Models.Shared.DocumentTag.AssignDocumentTagModel
+        {
+            EntityType = BusinessObjectType.CustomerCredit,
+            EntityIds = ids,
+            DocumentTagId = result.Tag.Id,
+            Task = result.Task,
+            CompleteLinkedTasks = result.CompleteLinkedTasks,
+            UpdateRequestedPickupDate = result.RequestedPickupDateChanged,
+            RequestedPickupDate = result.RequestedPickupDate
+        });
+
+        await Search();
+    }
+
+    /// <summary>
+    /// Marks the focused credit as needing attention with a reason chosen in the attention dialog.
+    /// </summary>
+    private async Task MarkAttentionNeeded()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.CustomerCredit);
+        var reason = await new OMS.View.Core.Controls.Dialog.DialogControl<AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
+        if (reason == null)
+        {
+            return;
+        }
+
+        await Search();
+    }
+
+    /// <summary>
+    /// Clears the attention flag of the checked credits (or the focused one).
+    /// </summary>
+    private async Task MarkNoAttentionNeeded()
+    {
+        var ids = GetSelectedIds();
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        await _attentionNeededReasonService.MarkNoAttentionNeeded(ids.Select(x => new IdTypeModel(x, BusinessObjectType.CustomerCredit)).ToList());
+        await Search();
+    }
+
+    /// <summary>
+    /// Opens the user task management screen.
+    /// </summary>
+    private void OpenUserTasks()
+    {
+        _navigationExplorer.ShowUserTaskManagement();
     }
 
     private async Task BulkApprove()

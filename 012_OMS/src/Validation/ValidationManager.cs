@@ -26,6 +26,7 @@ namespace OMS.Validation
         private readonly TimeSpan _groupValidationDebounceInterval = TimeSpan.FromMilliseconds(200);
         private readonly Dictionary<string, List<IValidationRule>> _validationRules = new Dictionary<string, List<IValidationRule>>();
         private readonly Dictionary<string, ValidationState> _state = new Dictionary<string, ValidationState>();
+        private const string LocalValidationErrorKey = "LocalValidationError";
         private readonly Dictionary<string, Debouncer> _debouncers = new Dictionary<string, Debouncer>();
 
         #region RX
@@ -327,6 +328,17 @@ namespace OMS.Validation
         }
 
         public void RemoveErrors(string property) => _state.Remove(property);
+
+        public void SetLocalValidationError(string error)
+        {
+            if (string.IsNullOrEmpty(error))
+            {
+                _state.Remove(LocalValidationErrorKey);
+                return;
+            }
+
+            _state[LocalValidationErrorKey] = new ValidationState {State = false, Error = error};
+        }
 
         public bool CheckErrors(params string[] properties)
         {

@@ -8,5 +8,10 @@ namespace OMS.Models.Shared.JournalEntry
         public bool IsSaved { get; set; }
 
         public bool IsEmptyAccount { get; set; }
+
+        /// <summary>
+        /// Set when the save was refused.
+        /// </summary>
+        public string ValidationError { get; set; }
     }
 }

@@ -414,7 +414,7 @@ namespace OMS.ViewModels.Address
             await base.InitializeInternal();
 
             // Инициализириуем объекты до их использования в OnPropertyChanged()
-            _autoPrefillAddressByZipCode = settings.AutoFillInfo.SetCityAndStateByZip;
+            _autoPrefillAddressByZipCode = settings.AutoPrefillAddressByZipCode;
 
             // Выбираем правила валидации
             SetRules(settings);

@@ -6,6 +6,7 @@ using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.Dictionaries.CashRegister;
 using OMS.Navigation;
 using OMS.Utils;
+using OMS.Utils.Constants;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
@@ -154,13 +155,13 @@ public class ChooseCashRegisterViewModel : EditViewModel
         var result = await base.InitializeInternal();
 
         // Whether the register may be changed follows whether this view is allowed to be opened.
-        CanChangeRegister = _navigationManager.CanOpenView(nameof(ChooseCashRegisterViewModel));
+        CanChangeRegister = NavigationManager.CanOpenView(nameof(ChooseCashRegisterViewModel));
 
         await CheckAccountAvailability();
 
         // The drawer is closed only when no account error was found, the drawer-status view is
         // permitted and the drawer is enabled in settings.
-        if (string.IsNullOrEmpty(AccountErrorMessage) && _navigationManager.CanOpenView(nameof(CashDrawerStatusViewModel)) && _appConfig.CashRegisterSettings.EnableCashDrawer)
+        if (string.IsNullOrEmpty(AccountErrorMessage) && NavigationManager.CanOpenView(nameof(CashDrawerStatusViewModel)) && _appConfig.CashRegisterSettings.EnableCashDrawer)
         {
             await CloseCashDrawer();
         }
@@ -179,12 +180,12 @@ public class ChooseCashRegisterViewModel : EditViewModel
     {
         // The register is loaded again before saving because the list may be stale; if it has
         // gone, the user is told and CanChooseRegister is refreshed instead of saving.
-        var register = await _cashRegisterService.Load(SelectedRegister.Id.Value);
+        var register = await _cashRegisterService.Get(SelectedRegister.Id.Value);
 
         if (register == null)
         {
-            _messageDialog.Show(Resources.Resources.Item_not_found_Please_reload_it,
-                Resources.Resources.ItemNotFound);
+            _messageDialog.Show(Constants.ItemNotFoundPleaseReloadIt,
+                Constants.ItemNotFound);
 
             await UpdateCanChoose();
 
@@ -326,7 +327,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
                 return;
             }
 
-            OpenBalance = result.TotalLeave + dto.DefaultOpenBalance.GetValueOrDefault();
+            OpenBalance = result.TotalLeave.GetValueOrDefault() + dto.DefaultOpenBalance.GetValueOrDefault();
         }
         finally
         {

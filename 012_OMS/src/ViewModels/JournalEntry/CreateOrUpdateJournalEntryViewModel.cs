@@ -289,9 +289,9 @@ public class CreateOrUpdateJournalEntryViewModel : EditViewModel<SaveJournalEntr
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        var result = await _journalEntryService.Create(Model);
+        var result = await _journalEntryService.SaveJournalEntry(Model);
 
-        if (result.Success)
+        if (result.IsSaved)
         {
             return true;
         }

@@ -142,7 +142,7 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
                 }).ToList();
 
                 ObjectType = BusinessObjectType.Inventory;
-                EmailTemplateActionType = EmailTemplateActionType.SendEmail;
+                EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.SendEmail;
                 OfferName = param.OfferName;
                 CanEditOwners = true;
                 InitCustomerContacts(customersToEmail);

@@ -793,6 +793,7 @@ public class Constants
     public const string QbMaxCharacters = "4095 QB characters maximum was reached";
     public const string Authorization = "Authorization";
     public const string ItemNotFound = "Item not found";
+    public const string ItemNotFoundPleaseReloadIt = "Item not found. Please reload it.";
     public const string DiscountCampaignItemAlreadyExist = "Selected Item already exists in Campaign";
     public const string DiscountCampaignCustomerAlreadyExist = "Selected Customer already exists in Campaign";
     public const string SalesTaxItemCanNotBeAdded = "Sales tax item cannot be added to the order and synced to QB";

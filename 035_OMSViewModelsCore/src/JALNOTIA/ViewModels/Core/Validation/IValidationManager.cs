@@ -71,5 +71,11 @@ public interface IValidationManager
     /// </summary>
     void RemoveErrors(string property);
 
+    /// <summary>
+    /// Stores an error that no rule produced (e.g. one the server sent back), so it counts in
+    /// HasErrors and GetAllErrors until the next call clears it.
+    /// </summary>
+    void SetLocalValidationError(string error);
+
     void Dispose();
 }

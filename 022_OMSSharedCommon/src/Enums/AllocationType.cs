@@ -274,4 +274,11 @@ public enum AllocationType
     AllocateAvailable = AutoAllocate,
     AllocatePoQuantity = AllocateAvailableAndReservePO,
     ReservePurchaseOrder = ReservePO,
+    AllocateAndReservePO = AllocateAvailableAndReservePO,
+    AllocateAndCreateNewPO = AllocateAvailableAndCreateNewPO,
+    Allocated = Available,
+    AllocatedReservedPO = AllocateAvailableAndReservePO,
+    AllocatedNewPO = AllocateAvailableAndCreateNewPO,
+    CreateOnlyNewPO = CreateNewPO,
+    CreateOnlyReservedPO = ReservePO,
 }

@@ -31,7 +31,7 @@ namespace OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 /// the order's open state, warehouse and notifications, and must be set before the quantity or
 /// adjustment setters run.
 /// </summary>
-public class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<AssemblyOrderItemAllocationModel>
+public partial class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<AssemblyOrderItemAllocationModel>
 {
     #region Props, Collections
 
@@ -59,18 +59,6 @@ public class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<Assem
     private decimal? _adjustmentCost;
     private InventoryLocationDto _selectedAdjustmentLocation;
     private SyncAdjustmentQBType? _selectedSyncAdjustmentQBType;
-
-    public DelegateCommand ShowPOListCommand => GetCommand(() => ShowPOListCommand, ShowPOList);
-
-    public DelegateCommand ShowReservedPOListCommand => GetCommand(() => ShowReservedPOListCommand, ShowReservedPOList);
-
-    public DelegateCommand ShowAvailIncomingPOListCommand => GetCommand(() => ShowAvailIncomingPOListCommand, ShowAvailIncomingPOList);
-
-    public DelegateCommand OpenDocumentCommand => GetCommand<DelegateCommand, AllocationManagerPONumberModel>(() => OpenDocumentCommand, OpenDocument);
-
-    public AsyncDelegateCommand<SearchFilterModel> SearchLocationsCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchLocationsCommand, SearchLocations);
-
-    public DelegateCommand CreateAdjustmentCommand => GetCommand(() => CreateAdjustmentCommand, CreateAdjustment, CanCreateOrderAdjustment);
 
     /// <summary>
     /// Item view model
@@ -192,12 +180,6 @@ public class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<Assem
         get => _canSetNotReserved;
         set => SetProperty(() => CanSetNotReserved, ref _canSetNotReserved, value);
     }
-
-    /// <summary>
-    /// Cost, location and sync type are required only when adjustments are allowed and a quantity
-    /// has been entered. While the quantity is empty, the other adjustment fields stay optional.
-    /// </summary>
-    public bool DisableAdjustmentValidation => CanCreateAdjustment ? !AdjustmentQty.HasValue : true;
 
     #endregion
 
@@ -390,154 +372,6 @@ public class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<Assem
     #region Methods
 
     /// <summary>
-    /// Call after InitStatus. It preselects CreateNewPO when that is the only choice available.
-    /// </summary>
-    public void CheckAvaliableOnlyCreateNewPO()
-    {
-        if (AvaliableOnlyCreateNewPO())
-        {
-            AllocationType = AllocationType.CreateNewPO;
-        }
-    }
-
-    /// <summary>
-    /// Sets which allocation choices and adjustments the user may use on this line, from item type,
-    /// quantities and whether the parent order is open. Apart from CanChooseAction and
-    /// CanCreateAdjustment, flags are only ever set to true here, so a repeated call does not clear
-    /// flags raised earlier.
-    /// </summary>
-    public void InitStatus()
-    {
-        if (Model.ItemType == ItemType.Service)
-        {
-            AllocationType = AllocationType.None;
-            CanChooseAction = false;
-            CanCreateAdjustment = false;
-            return;
-        }
-
-        if (QuantityOnAssemblyOrder == 0)
-        {
-            AllocationType = AllocationType.None;
-            CanChooseAction = false;
-            CanCreateAdjustment = false;
-            return;
-        }
-
-        CanChooseAction = true;
-
-        if (ParentViewModel.IsNotClosed)
-        {
-            CanSetNotReserved = true;
-
-            // Non-inventory items can only be bought in, so the type is forced to CreateNewPO.
-            // Returning here leaves reserve, auto allocation and adjustment off.
-            if (Model.ItemType == ItemType.NonInventory)
-            {
-                AllocationType = AllocationType.CreateNewPO;
-                CanCreateNewPO = true;
-                return;
-            }
-
-            CanCreateNewPO = true;
-
-            if (Model.ItemType.IsInventoryOrAssembly())
-            {
-                CanCreateAdjustment = true;
-
-                if (Model.CanReserved)
-                {
-                    CanReservePO = true;
-                }
-
-                // Auto allocation needs stock to cover the line. With IncreasedQty set, only that
-                // increase is compared to on-hand stock. Otherwise on-hand plus already allocated
-                // must reach the ordered quantity: on hand 3, allocated 2, ordered 5 allows it; on
-                // hand 2 does not.
-                if (IncreasedQty.HasValue
-                        ? IncreasedQty <= QuantityOnHand
-                        : QuantityOnHand + SummaryAllocated >= QuantityOnAssemblyOrder)
-                {
-                    CanAutoAllocate = true;
-                }
-
-                if (Model.CanAllocateAndReserved)
-                {
-                    CanAllocateAvailableAndReservePO = true;
-                }
-
-                // Reserved quantity exists, but neither reserve option is open to this line, so
-                // the view is told to flag it.
-                if (Model.QuantityReserved > 0 && !Model.CanReserved && !Model.CanAllocateAndReserved)
-                {
-                    ShowErrorMessage = true;
-                }
-
-                // The split option (allocate what is in stock, order the rest on a new PO) is
-                // offered only when auto allocation is not possible and some stock exists. For
-                // example, on hand 2, allocated 0, ordered 5 qualifies, while on hand 0, allocated
-                // 0 does not.
-                if (!CanAutoAllocate
-                    && (IncreasedQty.HasValue
-                        ? IncreasedQty > QuantityOnHand
-                        : QuantityOnHand + SummaryAllocated > 0))
-                {
-                    CanAllocateAvailableAndCreateNewPO = true;
-                }
-            }
-        }
-        else
-        {
-            // On a closed order only the flag matching the stored allocation type is raised. The
-            // saved choice is still shown but cannot be changed to another option, and adjustments
-            // are off.
-            CanCreateAdjustment = false;
-            if (AllocationType == AllocationType.AllocateAvailable)
-            {
-                CanAutoAllocate = true;
-                return;
-            }
-
-            if (AllocationType == AllocationType.AllocatePoQuantity)
-            {
-                CanAllocateAvailableAndReservePO = true;
-                return;
-            }
-
-            if (AllocationType == AllocationType.AllocateAvailableAndCreateNewPO)
-            {
-                CanAllocateAvailableAndCreateNewPO = true;
-                return;
-            }
-
-            if (AllocationType == AllocationType.CreateNewPO)
-            {
-                CanCreateNewPO = true;
-                return;
-            }
-
-            if (AllocationType == AllocationType.ReservePurchaseOrder)
-            {
-                CanReservePO = true;
-            }
-        }
-    }
-
-    /// <summary>
-    /// True when creating a new PO is the only choice left on an open order. It reads the flags, so
-    /// it gives a meaningful answer only after InitStatus has run.
-    /// </summary>
-    private bool AvaliableOnlyCreateNewPO()
-    {
-        return !CanAutoAllocate
-               && !CanAllocateAvailableAndReservePO
-               && !CanAllocateAvailableAndCreateNewPO
-               && CanCreateNewPO
-               && !CanReservePO
-               && ParentViewModel.IsNotClosed;
-    }
-
-    /// <summary>
     /// Toggles this popup. Opening it first closes all three popups so only one is open at a time.
     /// </summary>
     private async void ShowPOList()
@@ -725,54 +559,6 @@ public class AssemblyOrderAllocationManagmentItemViewModel : EditViewModel<Assem
     #endregion
 
     #region CreateAdjustment
-
-    /// <summary>
-    /// Validation must pass first, because the null-forgiving reads below rely on the required
-    /// rules. On failure a notification is shown and the entered values are kept.
-    /// </summary>
-    private async void CreateAdjustment()
-    {
-        if (ValidateAll() != true)
-        {
-            return;
-        }
-
-        var isSaved = await _inventoryAdjustmentService.CreateAdjustmentFromAssemblyOrder(new InventoryAdjustmentCreateFromAssemblyOrderModel()
-        {
-            AssemblyOrderId = AssemblyOrderItemId!.Value,
-            UnitOfMeasureId = ItemViewModel.SelectedUnitOfMeasure!.Id!.Value,
-            AdjustmentCost = AdjustmentCost!.Value,
-            AdjustmentQty = AdjustmentQty!.Value,
-            LocationId = SelectedAdjustmentLocation!.Id!.Value,
-            SyncAdjustmentQBType = SelectedSyncAdjustmentQBType!.Value,
-            ItemId = Model.ItemId
-        });
-
-        if (!isSaved)
-        {
-            ParentViewModel.ShowErrorNotification("Adjustment error!", "Something went wrong while trying create adjustment.");
-            return;
-        }
-
-        // On success the whole order is reloaded through the item's parent, using the current
-        // input, so quantities reflect the new stock.
-        ItemViewModel!.ParentViewModel.InputParameter = ParentViewModel.InputParameter;
-        ItemViewModel!.ParentViewModel.InputModel = ParentViewModel.InputModel;
-        await ItemViewModel!.ParentViewModel.LoadModelAsync();
-
-        ItemViewModel?.SetLocationsAsync();
-        // The reload is not a user edit, so the order is not left marked as changed.
-        ParentViewModel.IsDataChanged = false;
-    }
-
-    /// <summary>
-    /// Only quantity and location gate the command. Cost and sync type are checked by ValidateAll
-    /// when it runs.
-    /// </summary>
-    private bool CanCreateOrderAdjustment()
-    {
-        return AdjustmentQty.HasValue && SelectedAdjustmentLocation is not null;
-    }
 
     #endregion
 

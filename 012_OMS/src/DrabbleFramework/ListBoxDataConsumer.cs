@@ -1,6 +1,7 @@
 using OMS.DrabbleFramework.Base;
 using OMS.DrabbleFramework.Base.Interfaces;
 using OMS.DrabbleFramework.Enums;
+using OMS.DrabbleFramework.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -47,6 +48,55 @@ namespace OMS.DrabbleFramework
         public override void DropTarget_Drop(object sender, DragEventArgs e)
         {
             DragOverOrDrop(true, sender, e);
+        }
+
+        /// <summary>
+        /// Accepts a ListBox item dragged from a list onto a list. The item under the mouse gives the
+        /// target index (none: the end of the list). On the drop the command receives both lists, the
+        /// index and the dragged item.
+        /// </summary>
+        private void DragOverOrDrop(bool bDrop, object sender, DragEventArgs e)
+        {
+            e.Effects = DragDropEffects.None;
+            e.Handled = true;
+
+            var targetContainer = sender as TContainer;
+            var draggedObject = GetData(e) as TObject;
+            var sourceContainer = draggedObject == null ? null : ItemsControl.ItemsControlFromItemContainer(draggedObject) as TContainer;
+            if (targetContainer == null || sourceContainer == null)
+            {
+                return;
+            }
+
+            int? index = null;
+            for (var i = 0; i < targetContainer.Items.Count; i++)
+            {
+                if (targetContainer.ItemContainerGenerator.ContainerFromIndex(i) is TObject itemContainer
+                    && IsMouseOverTarget(itemContainer, e.GetPosition(itemContainer)))
+                {
+                    index = i;
+                    break;
+                }
+            }
+
+            e.Effects = DragDropEffects.Move;
+            if (!bDrop)
+            {
+                return;
+            }
+
+            var param = new MoveObjectParam
+            {
+                OriginalSource = sourceContainer.ItemsSource ?? sourceContainer.Items,
+                DestinationSource = targetContainer.ItemsSource ?? targetContainer.Items,
+                Index = index,
+                SelectedItem = sourceContainer.ItemContainerGenerator.ItemFromContainer(draggedObject)
+            };
+
+            if (_command != null && _command.CanExecute(param))
+            {
+                _command.Execute(param);
+            }
         }
 
         /// <summary>

@@ -46,6 +46,8 @@ namespace OMS.Navigation
         private readonly DeletedLogService _deletedLogService;
         private readonly RecurringOrderService _recurringOrderService;
 
+        public NavigationInformationModel NavigationInformationModel { get; } = new NavigationInformationModel();
+
         public TransactionNavigationHelper(ViewParams viewParams,NavigationExplorer navigationExplorer, QuotingNavigationExplorer quotingNavigationExplorer, SaleOrderService saleOrderService, ISendNotificationManager sendNotificationManager, SecurityManager securityManager, IAppConfig appConfig, WebPortalNavigationHelper webPortalNavigationHelper, MessageDialog messageDialog, DeletedLogService deletedLogService, RecurringOrderService recurringOrderService)
         {
             _viewParams = viewParams;

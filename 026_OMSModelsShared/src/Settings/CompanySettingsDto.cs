@@ -802,6 +802,12 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Category Label")]
     public string CategoryLabel { get; set; }
 
+    [Description("Order Forms By Item Category")]
+    public bool OrderFormsByItemCategory { get; set; }
+
+    [Description("Order Forms By Service Category")]
+    public bool OrderFormsByServiceCategory { get; set; }
+
     // Read by the invoice quick view (tax and discount columns, group rows), not declared in the first commit.
     [Description("Show Tax On Transactions")]
     public bool ShowTaxOnTransactions { get; set; }

@@ -18,5 +18,7 @@ namespace OMS.ViewModels.Core.Navigation
         Task OpenGuidTransaction(BusinessObjectType businessObjectType, Guid? businessObjectId);
 
         void OpenInventoryAdjustmentJournalDialog(string adjustmentDate);
+
+        NavigationInformationModel NavigationInformationModel { get; }
     }
 }

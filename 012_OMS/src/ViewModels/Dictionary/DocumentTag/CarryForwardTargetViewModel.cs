@@ -36,7 +36,11 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 		/// A target counts as linked only when it has a tag Id; the name alone does not decide it.
 		/// </summary>
 		public bool HasLinkedTag => LinkedTagId != null;
-		public bool IsSelected => _isSelected;
+		public bool IsSelected
+		{
+			get => _isSelected;
+			set { _isSelected = value; RaisePropertyChanged(() => IsSelected); }
+		}
 
         #endregion
     }

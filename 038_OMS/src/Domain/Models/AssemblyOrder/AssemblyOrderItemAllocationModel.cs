@@ -12,6 +12,8 @@ namespace OMS.Domain.Models.AssemblyOrder
     {
         public string ItemName { get; set; }
 
+        public long ItemId { get; set; }
+
         public ItemType ItemType { get; set; }
 
         public long? AssemblyOrderItemId { get; set; }

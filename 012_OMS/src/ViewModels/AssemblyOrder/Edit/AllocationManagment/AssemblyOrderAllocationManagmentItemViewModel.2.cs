@@ -560,6 +560,53 @@ public partial class AssemblyOrderAllocationManagmentItemViewModel : EditViewMod
 
     #region CreateAdjustment
 
+    /// <summary>
+    /// Runs every validation rule of the line; only a failed rule counts, a warning passes.
+    /// </summary>
+    private bool ValidateAll()
+    {
+        return Validate() != ValidationResult.Fail;
+    }
+
+    /// <summary>
+    /// Validation must pass first, because the null-forgiving reads below rely on the required
+    /// rules. On failure a notification is shown and the entered values are kept.
+    /// </summary>
+    private async void CreateAdjustment()
+    {
+        if (ValidateAll() != true)
+        {
+            return;
+        }
+
+        var isSaved = await _inventoryAdjustmentService.CreateAdjustmentFromAssemblyOrder(new InventoryAdjustmentCreateFromAssemblyOrderModel()
+        {
+            AssemblyOrderId = AssemblyOrderItemId!.Value,
+            UnitOfMeasureId = ItemViewModel.SelectedUnitOfMeasure!.Id!.Value,
+            AdjustmentCost = AdjustmentCost!.Value,
+            AdjustmentQty = AdjustmentQty!.Value,
+            LocationId = SelectedAdjustmentLocation!.Id!.Value,
+            SyncAdjustmentQBType = SelectedSyncAdjustmentQBType!.Value,
+            ItemId = Model.ItemId
+        });
+
+        if (!isSaved)
+        {
+            ParentViewModel.ShowErrorNotification("Adjustment error!", "Something went wrong while trying create adjustment.");
+            return;
+        }
+
+        // On success the whole order is reloaded through the item's parent, using the current
+        // input, so quantities reflect the new stock.
+        ItemViewModel!.ParentViewModel.InputParameter = ParentViewModel.InputParameter;
+        ItemViewModel!.ParentViewModel.InputModel = ParentViewModel.InputModel;
+        await ItemViewModel!.ParentViewModel.LoadModelAsync();
+
+        ItemViewModel?.SetLocationsAsync();
+        // The reload is not a user edit, so the order is not left marked as changed.
+        ParentViewModel.IsDataChanged = false;
+    }
+
     #endregion
 
     #endregion

@@ -20,7 +20,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
-using OrderAdjustmentModel = OMS.Models.Shared.InventoryAdjustment.InventoryOrderAdjustmentModel;
 using POModel = OMS.Domain.Models.PurchaseOrders.AllocationManagerPONumberModel;
 
 namespace OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment
@@ -247,95 +246,6 @@ namespace OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment
         private bool AvaliableOnlyCreateNewPO()
         {
             return !this.CanAutoAllocate && !this.CanAllocateAvailableAndReservePO && !this.CanAllocateAvailableAndCreateNewPO && this.CanCreateNewPO && !this.CanReservePO && this.ParentViewModel.IsNotClosed;
-        }
-
-        /// <summary>
-        /// Builds a new inventory adjustment for this item and lets the user save it as draft,
-        /// create and complete, or cancel. Every exit path must release the parent wait state.
-        /// </summary>
-        private async void CreateAdjustment()
-        {
-            this.ParentViewModel.Wait(true);
-
-            var item_id = this.Model.ItemId;
-            // Missing quantity or cost fall back to 0 here; the command's can-execute check
-            // already requires a quantity and a location.
-            var adjustmentQty = this.AdjustmentQty ?? 0;
-            var selectedAdjustmentLocationId = this.SelectedAdjustmentLocation != null ? this.SelectedAdjustmentLocation.Id : (long?)null;
-            var cost = this.AdjustmentCost ?? 0;
-            var syncAdjustmentQBType = SelectedSyncAdjustmentQBType;
-
-            var model = new OrderAdjustmentModel();
-            model.IsNew = true;
-            model.ItemId = item_id;
-            model.ItemQty = adjustmentQty;
-            // Current and new unit cost are set to the same value, so the adjustment changes
-            // quantity only, not cost.
-            model.CurrentUnitCost = cost;
-            model.NewUnitCost = cost;
-            model.WarehouseId = this.ParentViewModel.AssemblyOrderWarehouseId;
-            model.RenewalLocationId = selectedAdjustmentLocationId;
-            model.SyncAdjustmentQBType = syncAdjustmentQBType;
-
-            MireDex.Client.Utils.ViewParams viewParams = new MireDex.Client.Utils.ViewParams();
-            viewParams.AddRange(new[]
-                {
-                    new KeyValuePair<string, object>("AdjustmentTypeVM", OMS.Shared.Common.Enums.Order.OrderAdjustmentType.InventoryAdjustmentModel),
-                    new KeyValuePair<string, object>("Document", model),
-                    new KeyValuePair<string, object>("Completed", false)
-                });
-
-            var availableActions = new MessageDialogServiceAction[]
-                    {
-                        new MessageDialogServiceAction
-                        {
-                            IsClose = true,
-                            Content = LabelNames.CreateSaveDraft
-                        },
-                        new MessageDialogServiceAction
-                        {
-                            IsClose = true,
-                            Content = LabelNames.CreateAndComplete,
-                            IsCommandDefault = true
-                        },
-                        new MessageDialogServiceAction
-                        {
-                            IsClose = true,
-                            Content = LabelNames.Cancel,
-                            IsCommandCancel = true
-                        }
-                    };
-            var messageResult = this._okCancelMessageBox.ShowDialog(null, System.Windows.WindowStartupLocation.CenterOwner, OMS.Shared.Resources.ResourceInstance.GetMessageString("Create_/_Create_And_Complete_/_Cancel"), OMS.Shared.Resources.ResourceInstance.GetLabelString("CreateAdjustment"), availableActions);
-
-            if (messageResult == MessageDialogServiceResult.ButtonCreate)
-            {
-                // Create and complete differs from draft only by this flag, which the detail
-                // window reads.
-                viewParams["Completed"] = true;
-                if (await this._navigationExplorer.ShowInventoryAdjustmentDetailWindow(viewParams, this) == false)
-                {
-                    this.ParentViewModel.Wait(false);
-
-                    return;
-                }
-            }
-            else if (messageResult == MessageDialogServiceResult.ButtonCreateDraft)
-            {
-                if (await this._navigationExplorer.ShowInventoryAdjustmentDetailWindow(viewParams, this) == false)
-                {
-                    this.ParentViewModel.Wait(false);
-
-                    return;
-                }
-            }
-            else
-            {
-                this.ParentViewModel.Wait(false);
-
-                return;
-            }
-
-            this.ParentViewModel.Wait(false);
         }
 
         /// <summary>

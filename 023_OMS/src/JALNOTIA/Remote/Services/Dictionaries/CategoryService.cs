@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -69,6 +70,22 @@ namespace OMS.Remote.Services.Dictionaries
         public async Task<bool> DeleteByIds(IList<long> ids)
         {
             return await _httpClient.Post<IdsModel, bool>(nameof(DeleteByIds), new IdsModel { Ids = ids });
+        }
+
+        /// <summary>
+        /// Categories matching the criteria built by <paramref name="criteria"/>: the name is searched
+        /// on the server, the ids (when given) keep only those categories.
+        /// </summary>
+        public async Task<IList<NameDescriptionDto>> GetCategoriesAsync(Func<CategoryCriteria, CategoryCriteria> criteria)
+        {
+            var query = criteria(new CategoryCriteria());
+
+            var categories = await Search(new CategoriesFilter { Name = query.Name, Skip = 0, Take = int.MaxValue });
+
+            return categories
+                .Where(x => query.Ids == null || (x.Id.HasValue && query.Ids.Contains(x.Id.Value)))
+                .Cast<NameDescriptionDto>()
+                .ToList();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using OMS.Core.Base;
 using OMS.Domain.Models.ActionLog;
+using OMS.Domain.Models.AssemblyOrder;
 using OMS.Domain.Models.Item.InventoryAdjustment;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.InventoryAdjustment;
@@ -239,6 +240,13 @@ public class InventoryAdjustmentService : ISearchService<InventoryAdjustmentItem
         // The short model is mapped to its contract before posting; the bool result is the
         // server's success flag.
         var result = await _httpClient.Post<CreateItemAdjustmentShortContract, bool>("CreateFromOrder", _inventoryAdjustmentMapper.MapInventoryAdjustment(model));
+
+        return result;
+    }
+
+    public async Task<bool> CreateAdjustmentFromAssemblyOrder(InventoryAdjustmentCreateFromAssemblyOrderModel model)
+    {
+        var result = await _httpClient.Post<InventoryAdjustmentCreateFromAssemblyOrderModel, bool>("CreateAdjustmentFromAssemblyOrder", model);
 
         return result;
     }

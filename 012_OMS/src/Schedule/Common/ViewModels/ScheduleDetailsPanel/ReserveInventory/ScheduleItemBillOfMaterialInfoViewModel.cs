@@ -80,7 +80,11 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         public string ItemDescription => Model.ItemDescription;
         public decimal Qty => Model.Qty;
         public string UnitOfMeasure => Model.UnitOfMeasure;
-        public InventoryAvailabilityType InventoryAvailability => Model.InventoryAvailability;
+        public InventoryAvailabilityType InventoryAvailability
+        {
+            get => Model.InventoryAvailability;
+            set => SetProperty(() => InventoryAvailability, () => Model.InventoryAvailability, Model, value);
+        }
         public IList<NameDto> Customers => Model.Customers;
         public IList<NameDto> Orders => Model.Orders;
         /// <summary>
@@ -100,7 +104,11 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         public IList<NameDescriptionDto> Categories => Model.Categories;
 
         [NotNegativeRule(Order = 0)]
-        public decimal? AdjustmentQty => Model.AdjustmentQty;
+        public decimal? AdjustmentQty
+        {
+            get => Model.AdjustmentQty;
+            set => SetProperty(() => AdjustmentQty, () => Model.AdjustmentQty, Model, value);
+        }
 
         [NotNegativeRule(Order = 0)]
         public decimal? AdjustmentCost => Model.AdjustmentCost; 
@@ -110,7 +118,11 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
         /// ValidateLocation report a missing one.
         /// </summary>
         [ActionRule(Action = "ValidateLocation", ValidateNullValue = true, ErrorMessageCode = "v_RequiredMessage")]
-        public InventoryLocationDto SelectedLocation => Model.Location;
+        public InventoryLocationDto SelectedLocation
+        {
+            get => Model.Location;
+            set => SetProperty(() => SelectedLocation, () => Model.Location, Model, value);
+        }
 
         public ObservableRangeCollection<InventoryLocationDto> Locations => _locations;
 

@@ -141,7 +141,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             RaisePropertyChanged(() => Categories);
             RaisePropertyChanged(() => SelectedCategories);
 
-            _items = (await _scheduleService.GetScheduleItemBomPickInfoForScheduleAsync(ids)).Select(x => new ScheduleItemBOMPickInfoViewModel(x, this, _transactionNavigationHelper)).ToList();
+            _items = (await _scheduleService.LoadAssemblyOrderItemsByProductionRequests(ids)).Select(x => new ScheduleItemBOMPickInfoViewModel(x, this, _transactionNavigationHelper)).ToList();
 
             // The default view wraps the item list, so filtering here controls what the bound grid
             // shows.
@@ -269,7 +269,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             var scheduleItemBOMPickInfos = _items
                 .Where(x => x.Selected && x.InventoryAvailability == InventoryAvailabilityType.Full && x.PickedStatus == PickedStatus.NotPicked)
                 .ToList();
-            await _scheduleService.PickItemsAsync(scheduleItemBOMPickInfos.SelectMany(x => x.Model.AssemblyOrderItemIds));
+            await _scheduleService.PickAssemblyOrderItems(scheduleItemBOMPickInfos.SelectMany(x => x.Model.AssemblyOrderItemIds).ToList());
             // Statuses change locally only after the service call returns. If the call throws, no
             // row is marked Picked.
             scheduleItemBOMPickInfos.ForEach(x => x.PickedStatus = PickedStatus.Picked);

@@ -347,7 +347,7 @@ namespace OMS.Schedule.Common.ViewModels.ScheduleDetailsPanel.ReserveInventory
             var data = _items.Select(x => x.Model).ToList();
 
             // On failure the rows are left as they are, so the user's edits are kept.
-            if (!await _scheduleService.ReserveInventory(data))
+            if (!await _scheduleService.ReserveInventory(data, Warehouse?.Id))
             {
                 return;
             }

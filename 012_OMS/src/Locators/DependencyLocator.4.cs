@@ -151,6 +151,7 @@ public partial class DependencyLocator : DependencyLocatorBase
     public static PackageUnitEditViewModel PackageUnitEdit => Initialize<PackageUnitEditViewModel>();
     public static FileStorageViewModel FileStorage => Initialize<FileStorageViewModel>();
     public static UserTaskEditViewModel UserTaskEdit => Initialize<UserTaskEditViewModel>();
+    public static UserTaskReassignViewModel UserTaskReassign => Initialize<UserTaskReassignViewModel>();
     public static ItemSellingPriceHistoryListViewModel ItemSellingPriceHistoryList => Initialize<ItemSellingPriceHistoryListViewModel>();
     public static BulkPriceUpdateViewModel BulkPriceUpdate => Initialize<BulkPriceUpdateViewModel>();
     public static BulkPriceUpdateItemPricingViewModel BulkPriceUpdateItemPricing => Initialize<BulkPriceUpdateItemPricingViewModel>();

@@ -168,6 +168,7 @@ using OMS.UserControls.CustomerCredit;
 using OMS.Utils;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.UserTask;
 using OMS.ViewModels.Customer.ExcelUpload;
 using OMS.ViewModels.Reports.DailyTransactionReport;
 using OMS.Locators;
@@ -3189,6 +3190,16 @@ namespace OMS.Navigation
                 new View.Core.Models.OpenDialogSettings
                 {
                     Title = Resources.Dictionary.t_UserTask,
+                });
+        }
+
+        public View.Core.Models.DialogResult ShowUserTaskReassignWindow()
+        {
+            return NavigationManager.ShowDialogContainer<UserTaskReassignWindow>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Reassign Task",
+                    DataContext = DependencyLocatorBase.Initialize<UserTaskReassignViewModel>()
                 });
         }
 

@@ -18,6 +18,11 @@ namespace OMS.View.Core.Models
 
         public object OutputResult { get; set; }
 
+        /// <summary>
+        /// The dialog was closed by a cancel, not by one of its answers.
+        /// </summary>
+        public bool IsTrueCancel => Result == false;
+
         public bool HasOutputResult<T>()
         {
             return OutputResult is T;

@@ -157,6 +157,14 @@ namespace OMS.ViewModels.Core.Helpers
         }
 
         /// <summary>
+        /// Asks the question with the given buttons and answers which one the user chose.
+        /// </summary>
+        public System.Threading.Tasks.Task<MessageBoxResult> Confirmation(MessageBoxButton button, string message, string caption)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, button));
+        }
+
+        /// <summary>
         /// The same Yes/No question with the caption given first; true when the user answers Yes.
         /// </summary>
         public System.Threading.Tasks.Task<bool> ShowQuestionAsync(string caption, string message) => ShowYesNoQuestion(message, caption);

@@ -28,6 +28,7 @@ namespace OMS.Locators.Modules
 
             // user task edit form
             container.Register<UserTaskEditViewModel>();
+            container.Register<UserTaskReassignViewModel>();
 
             container.Register<UserTaskProvider>();
             container.Register<UserTaskMapper>();

@@ -93,6 +93,15 @@ public class ProjectListViewModel : ListViewModel<ProjectListDto, ProjectFilter,
         return result;
     }
 
+    /// <summary>
+    /// Links each document to the project through the document itself: one link row per document,
+    /// with its type.
+    /// </summary>
+    private async Task LinkThroughDocument(IList<NameDto> documents, ProjectListDto project)
+    {
+        await _projectService.LinkDocumentAsync(documents, project.Id!.Value);
+    }
+
     private async Task<bool> SearchWorkspacesAsync(SearchFilterModel filter)
     {
         var result = await _workspaceService.Search(new WorkspaceFilter

@@ -175,7 +175,11 @@ public partial class CompanySettingsEditViewModel : EditViewModel<CompanySetting
 
     
     [RequiredRule(IsDisableValidationProperty = nameof(NotUsePackaging))]
-    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto WeightUnitOfMeasure => Model.PackageWeightUnitOfMeasure;
+    public OMS.UnitOfMeasure.Models.UnitOfMeasureDto WeightUnitOfMeasure
+    {
+        get => Model.PackageWeightUnitOfMeasure;
+        set => SetProperty(() => WeightUnitOfMeasure, () => Model.PackageWeightUnitOfMeasure, Model, value);
+    }
 
     public bool ByDefaultShipAllPalletsFromShipOrder => Model.ByDefaultShipAllPalletsFromShipOrder;
 

@@ -7,7 +7,7 @@ namespace OMS.ViewModels.Settings;
 
 public partial class CompanySettingsEditViewModel : EditViewModel<CompanySettingsDto>
 {
-    protected override async Task ReLoad()
+    protected async Task ReLoad()
     {
         // A missing set and a set with no default sales unit are handled alike.
         if (WeightUnitOfMeasureSet?.DefaultSalesUnitOfMeasureId is not null)

@@ -1,4 +1,8 @@
 using MireDex.Client.Commands;
+using System.Windows;
+using OMS.Locators;
+using OMS.View.Core.Models;
+using OMS.Shared.Common.Enums.Customer;
 using OMS.Core.Base.Security;
 using OMS.Core.Managers;
 using OMS.Core.Providers;
@@ -447,6 +451,11 @@ namespace OMS.ViewModels.UserTask
         public SearchOrderListDto SelectedEntity => _entity;
 
         public bool EditfromList { get; set; }
+
+        /// <summary>
+        /// Set when the task was deleted and its window closed without a save.
+        /// </summary>
+        public bool IsCancel { get; set; }
 
         /// <summary>
         /// A completed task opens read-only.

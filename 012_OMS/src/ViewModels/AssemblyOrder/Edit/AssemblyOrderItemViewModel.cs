@@ -29,6 +29,10 @@ using OMS.Shared.Common.Enums.AssemblyOrder;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Extensions;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.InventoryLocation;
+using OMS.Models.Shared.Filter.InventoryLocation;
+using OMS.Remote.Services;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.AssemblyOrder.Edit;
 public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<AssemblyOrderItemModel, AssemblyOrderViewModel>
@@ -53,6 +57,8 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     private ObservableRangeCollection<SellingItemModel> _items;
 
     private ObservableRangeCollection<UnitOfMeasureDto> _unitOfMeasures;
+
+    private ObservableRangeCollection<InventoryLocationDto> _locations;
 
     #endregion
 
@@ -147,6 +153,20 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
         {
             _unitOfMeasures = value;
             RaisePropertyChanged(() => UnitOfMeasures);
+        }
+    }
+
+    /// <summary>
+    /// Stock locations of the line's item and unit in the order's warehouse, filled by
+    /// <see cref="SetLocationsAsync"/>.
+    /// </summary>
+    public ObservableRangeCollection<InventoryLocationDto> Locations
+    {
+        get => _locations;
+        set
+        {
+            _locations = value;
+            RaisePropertyChanged(() => Locations);
         }
     }
 
@@ -311,6 +331,31 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     /// quantity, cost or unit. The substitute's own values are applied only after that, so they are
     /// the ones that remain.
     /// </summary>
+    /// <summary>
+    /// Reloads <see cref="Locations"/> for the line's item and unit in the order's warehouse; a line
+    /// without an item has none.
+    /// </summary>
+    public async Task SetLocationsAsync()
+    {
+        if (SelectedItem?.Id == null)
+        {
+            Locations = new ObservableRangeCollection<InventoryLocationDto>();
+            return;
+        }
+
+        var inventoryLocationService = DependencyLocatorBase.DependencyContainer.Resolve<InventoryLocationService>();
+        var locations = await inventoryLocationService.SearchForReceive(new InventoryReceiveLocationFilter
+        {
+            ItemId = SelectedItem.Id,
+            UnitOfMeasureId = SelectedUnitOfMeasure?.Id,
+            WarehouseId = ParentViewModel?.Warehouse?.Id,
+            Skip = 0,
+            Take = int.MaxValue
+        });
+
+        Locations = new ObservableRangeCollection<InventoryLocationDto>(locations);
+    }
+
     public async Task MapSubstitutedItem(ItemSubstitutedBillOfMaterialDto model)
     {
         var itemModel = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel

@@ -13,6 +13,7 @@ using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.AssemblyOrder;
 using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.AssemblyOrder.Edit.AllocationManagment;
 
 namespace OMS.ViewModels.AssemblyOrder.Edit;
 
@@ -45,6 +46,33 @@ public partial class AssemblyOrderViewModel
     {
         get => Model?.Notes;
         set => SetProperty(() => Notes, () => Model.Notes, Model, value);
+    }
+
+    /// <summary>
+    /// The "InputParameter" view parameter: the document id an opener hands to the screen it opens.
+    /// </summary>
+    public object InputParameter
+    {
+        get => ViewParams.Get<object>("InputParameter");
+        set => ViewParams["InputParameter"] = value;
+    }
+
+    /// <summary>
+    /// The allocation manager's input (the "CheckAvailabilityInputModel" view parameter that
+    /// <see cref="CheckAllocationInfo"/> writes).
+    /// </summary>
+    public AssemblyOrderAllocationManagerInputModel InputModel
+    {
+        get => ViewParams.Get<AssemblyOrderAllocationManagerInputModel>("CheckAvailabilityInputModel");
+        set => ViewParams["CheckAvailabilityInputModel"] = value;
+    }
+
+    /// <summary>
+    /// Reloads the order from the server, as a refresh does.
+    /// </summary>
+    public Task LoadModelAsync()
+    {
+        return RefreshInternal();
     }
 
     /// <summary>

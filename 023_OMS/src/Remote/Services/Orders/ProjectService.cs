@@ -43,6 +43,14 @@ public class ProjectService : ISearchService<ProjectListDto, ProjectFilter>
         return await _httpClient.Post<IEnumerable<ProjectLinkDocumentDto>, bool>("LinkDocuments", documents, false);
     }
 
+    /// <summary>
+    /// Links the documents, given by id, to the project.
+    /// </summary>
+    public async Task<bool> Link(long? projectId, long[] documentIds)
+    {
+        return await _httpClient.Post<object, bool>("Link", new { projectId, documentIds }, false);
+    }
+
     public async Task<IList<ProjectListDto>> Search(ProjectFilter filter)
     {
         return (await _httpClient.PostList<ProjectFilter, ProjectListDto>("Search", filter, false)).List;

@@ -60,12 +60,13 @@ public class UserService : ISearchService<UserModel, UserFilter> {
 		});
 	}
 
-	public async Task<IList<UserListItemModel>> SearchByName(string name, long? currentAssignedUser = null, bool loadInternal = false) {
+	public async Task<IList<UserListItemModel>> SearchByName(string name, long? currentAssignedUser = null, bool loadInternal = false, bool excludeDeactivated = false) {
 		// currentAssignedUser is not sent to the server. It is used only by the mapper when
-		// building each list item.
+		// building each list item. excludeDeactivated asks for active users only.
 		return (await _httpClient.GetList<object, UserListItemDto>("SearchByName", new {
 			name = name,
 			loadInternal = loadInternal,
+			onlyActive = excludeDeactivated,
 		})).List.Select(x=> _userMapper.Map(x, currentAssignedUser)).ToList();
 	}
 	

@@ -42,6 +42,13 @@ public class UserTaskService : ISearchService<UserTaskListItemModel, UserTaskFil
 		return await _httpClient.Post<IdModel, bool>("Delete", new IdModel(model.Id));
 	}
 	
+	/// <summary>
+	/// Deletes the task; when a task to reassign to is given, the deleted task's work moves to it.
+	/// </summary>
+	public async Task<bool> Delete(long id, long? reassignTaskId) {
+		return await _httpClient.Post<object, bool>("Delete", new { id, reassignTaskId });
+	}
+	
 	public async Task<CompleteUserTaskWithTransitionResult> CompleteWithTransition(CompleteUserTaskWithTransitionModel model) {
 		// The endpoint path is taken from the method name, so renaming this method changes the URL
 		// it calls.

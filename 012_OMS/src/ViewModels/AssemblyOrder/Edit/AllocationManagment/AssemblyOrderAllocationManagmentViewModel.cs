@@ -8,6 +8,7 @@ using OMS.Models.Shared.Base;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
+using OMS.View.Core.Controls.Notification;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -27,6 +28,7 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
     #region Fields
 
     private readonly AllocationManagerService _allocationManagerService;
+    private readonly INotificationManager _notificationManager;
     private AssemblyOrderAllocationManagerInputModel _inputModel;
     private ObservableRangeCollection<AssemblyOrderAllocationManagmentItemViewModel> _items;
     private AssemblyOrderAllocationManagmentItemViewModel _selectedItem;
@@ -41,10 +43,12 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
         ViewParams viewParams,
         NavigationManager navigationManager,
         AllocationManagerService allocationManagerService,
-        Messenger messenger)
+        Messenger messenger,
+        INotificationManager notificationManager)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
         _allocationManagerService = allocationManagerService;
+        _notificationManager = notificationManager;
     }
 
     #endregion Constructors
@@ -84,6 +88,17 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
             return _inputModel;
         }
     }
+
+    /// <summary>
+    /// The "InputParameter" view parameter: the document id an opener hands to the screen it opens.
+    /// </summary>
+    public object InputParameter => ViewParams.Get<object>("InputParameter");
+
+    /// <summary>
+    /// Set by the lines when they reload the order themselves, so the reload does not count as an
+    /// edit of the allocation.
+    /// </summary>
+    public bool IsDataChanged { get; set; }
 
     #endregion Public Properties
 
@@ -219,6 +234,19 @@ public class AssemblyOrderAllocationManagmentViewModel : EditViewModel
     #endregion Protected Methods
 
     #region Public Methods
+
+    /// <summary>
+    /// Shows an error notification with the given title and text.
+    /// </summary>
+    public void ShowErrorNotification(string title, string message)
+    {
+        _ = _notificationManager.ShowAsync(new NotificationContent
+        {
+            Title = title,
+            Message = message,
+            Type = NotificationType.Error
+        });
+    }
 
     /// <summary>
     /// async void, so exceptions from Initialize are not observed by the caller.

@@ -68,5 +68,18 @@ namespace OMS.Shared.Common.Enums
         TaxSettingOrder = TaxSettingOrderLevel,
         TaxSettingItem = TaxSettingItemLevel,
         CatalogOfLotSerialNumber = LotSerialNumberCatalog,
+        InvoiceItems = InvoiceItem,
+        ReceiptItem = ItemReceipt,
+        PaymentItem = Payment,
+        Progressing = 51,
+        BillItems = Bill,
+        PurchaseOrders = PurchaseOrderList,
+        SaleOrderItems = SaleOrderItem,
+        PaymentReceived = CustomerPayment,
+        ShortItem = ItemShort,
+        PurchaseOrderItem = PurchaseOrder,
+        Dimension = Dimensions,
+        SerialNumbers = LotSerialNumberCatalog,
+        ShipQtyErrorReportSale = ShipSaleOrderByQty,
     }
 }

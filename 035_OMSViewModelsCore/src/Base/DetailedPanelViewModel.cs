@@ -83,6 +83,20 @@ public partial class DetailedPanelViewModel : ValidationViewModel, IDetailedPane
         await InitData(param);
     }
 
+    /// <summary>
+    /// Loads the panel for the document with the given id, as showing it with that id does; the
+    /// caller makes it visible.
+    /// </summary>
+    public Task SetReferenceId(long? referenceId)
+    {
+        if (!IsVisiblePanel)
+        {
+            ClearData();
+        }
+
+        return InitData(referenceId);
+    }
+
     public virtual void CopyTitle(string text)
     {
         Clipboard.SetText(text);

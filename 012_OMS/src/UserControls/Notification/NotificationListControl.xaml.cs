@@ -1,5 +1,6 @@
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Notification;
 
 namespace OMS.UserControls.Notification;
 

@@ -13,18 +13,14 @@ using OMS.ViewModels.Managers;
 
 using OMS.View.Core.Controls.Dialog;
 using ZXing;
-using DevExpress.Xpf.Core.Themes;
 
 using ZXing.QrCode.Internal;
 using System.Windows.Automation.Peers;
-using Entity = OMS.Shared.Common.Entity;
-using DevExpress.Mvvm.Native;
 using System.Net.Http;
 
 
 
 using System.Windows.Documents.DocumentStructures;
-using static OMS.Shared.Common.StaticSharedValues;
 using OMS.View.Core.UserControls.Base;
 
 
@@ -35,11 +31,5 @@ namespace OMS.UserControls.Notification
     /// </summary>
     public partial class NotificationListControl : BaseChildControl
     {
-        public NotificationListControl()
-        {
-            // Only the XAML is loaded here; the list's data and actions come from bindings.
-            InitializeComponent();
-
-        }
     }
 }

@@ -262,6 +262,12 @@ public partial class NotificationItemViewModel : NotificationObject<UserNotifica
     /// <summary>Whether the tag is tied to an opening document (ReferenceType + ReferenceId set)</summary>
     public bool CanOpenTagDocument => Model.ReferenceType != null && Model.ReferenceId != null;
 
+    /// <summary>Type of the tagged document — the notification's reference type</summary>
+    public BusinessObjectType? TagDocumentType => Model.ReferenceType;
+
+    /// <summary>Id of the tagged document — the notification's reference id</summary>
+    public long? TagReferenceId => Model.ReferenceId;
+
     /// <summary>Name of the user who created the tag — null for non-tag</summary>
     public string? TagAssignedByName => Model.TagData?.AssignedByName;
     /// <summary>

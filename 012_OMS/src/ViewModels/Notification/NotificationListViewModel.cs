@@ -108,7 +108,7 @@ namespace OMS.ViewModels.Notification
         /// </summary>
         private async Task LoadNotifications(bool markAsRead = false)
         {
-            var result = await _userNotificationService.GetAllAsync(_filter);
+            var result = await _userNotificationService.SearchAsync(_filter);
             MapNotifications(result);
             if (markAsRead)
             {

@@ -579,7 +579,7 @@ namespace OMS.ViewModels.QuickSearch
         /// </summary>
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var customers = await _customerService.SearchCustomersByName(filter, isAutoSearch: false);
+            var customers = await _customerService.SearchCustomersByName(filter);
 
             if (filter.Skip == 0)
             {

@@ -56,11 +56,11 @@ namespace OMS.ViewModels.UserTask
 
         public ObservableRangeCollection<SellingItemModel> Items => _items;
 
-        public SellingItemModel SelectedItem => _selectedItem;
+        public SellingItemModel SelectedItem { get => _selectedItem; set { _selectedItem = value; RaisePropertyChanged(nameof(SelectedItem)); } }
 
         public bool LineItemMode { get; set; }
 
-        public GroupSubItemNameModel LineItem => _lineItem;
+        public GroupSubItemNameModel LineItem { get => _lineItem; set { _lineItem = value; RaisePropertyChanged(nameof(LineItem)); } }
 
         public List<GroupSubItemNameModel> AvailableItems { get => _availableItems; set { _availableItems = value; RaisePropertyChanged(nameof(AvailableItems)); } }
 

@@ -168,4 +168,7 @@ public enum DynamicDictionaryType
     Ingredient = 65,
     [Description("Dynamic Item Table")]
     DynamicItemTable = 66,
+    ItemDynamicDictionary = Item,
+    [Description("Order Dynamic Dictionary")]
+    OrderDynamicDictionary = 67,
 }

@@ -536,6 +536,19 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
 
         protected override long? AttachmentsSourceId => (Model as BaseDto)?.Id;
 
+        /// <summary>
+        /// The pick order <see cref="ReloadView"/> shows.
+        /// </summary>
+        public long? PickOrderId { get; set; }
+
+        /// <summary>
+        /// Loads the panel for <see cref="PickOrderId"/>, as showing it with that id does.
+        /// </summary>
+        public Task ReloadView()
+        {
+            return InitData(PickOrderId);
+        }
+
         protected override async Task InitData(object param)
         {
             // CompanySettings provides the global UseCases flag for pick orders.

@@ -483,6 +483,19 @@ namespace OMS.ViewModels.ShipOrders.DetailedPanels
             _sendNotificationManager.Success(Dictionary.m_OrderNumberWasCopied);
         }
 
+        /// <summary>
+        /// The ship order <see cref="ReloadView"/> shows.
+        /// </summary>
+        public long? ShipOrderId { get; set; }
+
+        /// <summary>
+        /// Loads the panel for <see cref="ShipOrderId"/>, as showing it with that id does.
+        /// </summary>
+        public Task ReloadView()
+        {
+            return InitData(ShipOrderId);
+        }
+
         protected override async Task InitData(object param)
         {
             if (param is long shipOrderId)

@@ -147,6 +147,15 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
 
     #region Public methods
 
+    /// <summary>
+    /// Shows the payment with the given id, loaded as a payment row of the given type.
+    /// </summary>
+    public void ShowFor(BusinessObjectType paymentRowType, long id)
+    {
+        _paymentRowType = paymentRowType;
+        Show(id);
+    }
+
     public async Task OpenTransaction(long? id, BusinessObjectType type)
     {
         await _transactionNavigationHelper.OpenDocumentAsync(

@@ -435,4 +435,5 @@ public enum EventMessageTypes
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
     TransactionLinkedEntity = 579,
+    NotificationListVisibilityChanged = UserNotificationListOpened,
 }

@@ -808,6 +808,9 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Order Forms By Service Category")]
     public bool OrderFormsByServiceCategory { get; set; }
 
+    [Description("Cash Drawer Port")]
+    public NameDto CashDrawerPort { get; set; }
+
     // Read by the invoice quick view (tax and discount columns, group rows), not declared in the first commit.
     [Description("Show Tax On Transactions")]
     public bool ShowTaxOnTransactions { get; set; }

@@ -157,6 +157,20 @@ namespace OMS.ViewModels.Core.Helpers
         }
 
         /// <summary>
+        /// Asks the question with the given buttons; true when the user answers Yes or OK.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowMessageDialog(string message, string caption, MessageBoxButton button)
+        {
+            var result = Show(message, caption, MessageType.Question, button);
+            return System.Threading.Tasks.Task.FromResult(result == MessageBoxResult.Yes || result == MessageBoxResult.OK);
+        }
+
+        /// <summary>
+        /// Asks a Yes/No question with the fixed caption; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowQuestionDialogAsync(string message) => ShowYesNoQuestion(message);
+
+        /// <summary>
         /// Asks the question with the given buttons and answers which one the user chose.
         /// </summary>
         public System.Threading.Tasks.Task<MessageBoxResult> Confirmation(MessageBoxButton button, string message, string caption)

@@ -9,6 +9,7 @@ using OMS.Managers.Reports;
 using OMS.Reports.WorkOrder;
 using OMS.Remote.Services.Item.ScanItems;
 using OMS.Remote.Services.Orders.WorkOrder;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ScanLog;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
@@ -133,7 +134,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
 
     private async Task LoadDataAsync()
     {
-        var response = await _scanLogService.GetForWorkOrderAsync(_workOrderId);
+        var response = await _scanLogService.LoadByOrderAsync(_workOrderId, BusinessObjectType.WorkOrder);
 
         // Logs from all returned groups are flattened into one list; each item reports changes
         // through ItemChanged.
@@ -156,7 +157,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
 
         if (!response) return;
 
-        var refreshResponse = await _scanLogService.ResetWorkOrderLogsAsync(_workOrderId);
+        var refreshResponse = await _scanLogService.ResetLogs(_workOrderId, BusinessObjectType.WorkOrder);
 
         if (!refreshResponse) return;
 
@@ -212,7 +213,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
             .Select(x => x.Id!.Value)
             .ToList();
 
-        var deleteResponse = await _scanLogService.DeleteWorkOrderLogsAsync(_workOrderId, ids);
+        var deleteResponse = await _scanLogService.DeleteByIds(ids.ToArray());
 
         // The list is changed only after the service reports success; on failure the selection
         // stays as it was so the user can retry.
@@ -244,7 +245,7 @@ public class WorkOrderScanLogsDetailedPanelViewModel : DetailedPanelViewModel<lo
             .Select(x => x.Model.Id!.Value)
             .ToList();
 
-        var refreshResponse = await _workOrderService.AddLogsAsync(_workOrderId, ids);
+        var refreshResponse = await _workOrderService.AddLogToOrderAsync(_workOrderId, ids);
 
         if (!refreshResponse) return;
 

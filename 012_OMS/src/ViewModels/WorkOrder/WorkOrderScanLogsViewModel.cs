@@ -2,6 +2,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Remote.Services.Item.ScanItems;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ScanLog;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
@@ -85,7 +86,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
 
     private async Task LoadDataAsync()
     {
-        var logs = await _scanLogService.GetScanLog(_workOrderId);
+        var logs = await _scanLogService.LoadByOrderAsync(_workOrderId, BusinessObjectType.WorkOrder);
         ScanLogs.Clear();
         // Each scan log group is flattened into one row per log entry, so rows from different
         // groups sit side by side.
@@ -100,7 +101,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
         {
             // The whole log is deleted on the server first and then reloaded, so the list shows
             // what the server now holds rather than being cleared locally.
-            await _scanLogService.DeleteScanLogAsync(_workOrderId);
+            await _scanLogService.ResetLogs(_workOrderId, BusinessObjectType.WorkOrder);
             await LoadDataAsync();
         }
     }
@@ -111,7 +112,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
         var logs = ScanLogs.Where(x => x.Selected && x.Status != ScanLogExceptionStatus.Ignored).ToList();
         // Entries without an Id are sent to no one but are still removed from the list below when
         // the call reports success.
-        bool result = await _scanLogService.DeleteScanLogItemsAsync(logs.Select(x => x.Model).Where(x => x.Id.HasValue).Select(x => x.Id.Value));
+        bool result = await _scanLogService.DeleteByIds(logs.Select(x => x.Model).Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToArray());
 
         if (result)
             ScanLogs.RemoveRange(logs);
@@ -130,7 +131,7 @@ public class WorkOrderScanLogsViewModel : ValidationViewModel, ISelectableBaseVi
 
         // Only created entries with an Id are sent; the list is not reloaded afterwards.
         var logs = ScanLogs.Where(x => x.Selected && x.Status == ScanLogExceptionStatus.Created && x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
-        await _workOrderService.AddLotsToOrderAsync(_workOrderId, logs);
+        await _workOrderService.AddLogToOrderAsync(_workOrderId, logs);
     }
 
     private bool CanAddLotToOrder()

@@ -41,4 +41,7 @@ public enum ScanLogExceptionStatus
     ItemNotFound = 8,
     [Description("Open")]
     Open = 9,
+    [Description("Ignored")]
+    Ignored = 10,
+    Created = New,
 }

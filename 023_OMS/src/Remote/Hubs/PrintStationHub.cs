@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR.Client;
 using OMS.Core.Base.Security;
 using OMS.Models.Shared;
+using OMS.Remote.Enums;
 using OMS.Remote.Hubs.Base;
 using OMS.Remote.Hubs.Interfaces;
 using OMS.Shared.Common.Helpers;
@@ -57,6 +58,20 @@ namespace OMS.Remote.Hubs
             }
         }
         
+        public async Task RegisterNewStationConnectionToPrinterSetting(TerminalType terminalType, Guid? printStationId, string printStationLabel,
+            bool isPrintStation, bool isActive, bool isExistingStation)
+        {
+            try
+            {
+                await Connection.InvokeAsync("RegisterNewStationConnectionToPrinterSetting", terminalType, printStationId, printStationLabel,
+                    isPrintStation, isActive, isExistingStation);
+            }
+            catch (Exception ex)
+            {
+                Logger.Logger.Error(ex);
+            }
+        }
+
         public async Task Join()
         {
             try

@@ -1,4 +1,5 @@
 using MireDex.Client.ViewModels;
+using System.Threading.Tasks;
 using OMS.Models.Shared.ScanLogHistory;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.ScanLog;
@@ -11,6 +12,20 @@ namespace OMS.ViewModels.Item.ScanLogHistory
     public class WorkOrderScanLogItemViewModel : NotificationObject<ScanExceptionDto>, ISelectableItemViewModel
     {
         private bool _selected;
+        private readonly Func<Task> _itemChanged;
+
+        public WorkOrderScanLogItemViewModel(ScanExceptionDto model)
+        {
+            Model = model;
+        }
+
+        /// <summary>
+        /// The row reports each change of its selection through <paramref name="itemChanged"/>.
+        /// </summary>
+        public WorkOrderScanLogItemViewModel(ScanExceptionDto model, Func<Task> itemChanged) : this(model)
+        {
+            _itemChanged = itemChanged;
+        }
         /// <summary>
         /// Held weakly so the row does not keep its parent list alive.
         /// </summary>
@@ -44,6 +59,7 @@ namespace OMS.ViewModels.Item.ScanLogHistory
             _selected = value;
 
             RaisePropertyChanged(() => Selected);
+            _itemChanged?.Invoke();
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -1,3 +1,4 @@
+using MireDex.Client.Utils;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Settings;
 using OMS.Utils.Settings;
@@ -48,10 +49,8 @@ public class DeviceSettingsInitManager : BaseViewModelManager<DeviceSettingsView
                                              && viewModel.InvoicePdfPrinters.Any(x =>
                                                  x == viewModel.Model.InvoicePdfPrinter);
 
-        // Here the lookup list is CustomerCreditPdfPrinter itself rather than a plural list
-        // property; it is kept exactly as named.
         viewModel.IsValidCustomerCreditPdfPrinter = !viewModel.Model.CustomerCreditPdfPrinter.IsNull()
-                                                    && viewModel.CustomerCreditPdfPrinter.Any(x
+                                                    && viewModel.CustomerCreditPdfPrinters.Any(x
                                                         => x == viewModel.Model.CustomerCreditPdfPrinter);
 
         viewModel.IsValidTransferOrderPdfPrinter = !viewModel.Model.TransferOrderPdfPrinter.IsNull()
@@ -140,10 +139,8 @@ public class DeviceSettingsInitManager : BaseViewModelManager<DeviceSettingsView
                                          && viewModel.PayOutPrinters.Any(x =>
                                              x == viewModel.Model.PayOutPrinter);
 
-        // The cash drawer check also uses a list named CashDrawerPrinter, the same name as the
-        // model field it is compared with.
         viewModel.IsValidCashDrawerPrinter = !viewModel.Model.CashDrawerPrinter.IsNull()
-                                             && viewModel.CashDrawerPrinter.Any(x =>
+                                             && viewModel.CashDrawerPrinters.Any(x =>
                                                  x == viewModel.Model.CashDrawerPrinter);
 
         viewModel.IsValidBoxLabelPrinter = !viewModel.Model.BoxLabelPrinter.IsNull()
@@ -156,7 +153,7 @@ public class DeviceSettingsInitManager : BaseViewModelManager<DeviceSettingsView
 
         var importingScordex = await _manager.ImportingScordex();
 
-        var settings = await _companySettingsProvider.GetCompanySettings(viewModel.Model.CompanyId);
+        var settings = await _companySettingsProvider.GetCompanySettings();
 
         // The port is valid when the company has a cash-drawer port and its name matches the port
         // selected here or in either importing setting. For example, company port COM3 with this

@@ -6,6 +6,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using NLog;
 using OMS.Core.Providers;
+using OMS.Shared.Common.Extensions;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Locators;
@@ -40,6 +41,34 @@ namespace OMS.ViewModels.Settings.Device
         private List<KeyValuePair<ItemLabelSize?, string>> _caseBarcodeLabelSizes;
         private IList<PaymentProviderType> _providerTypes;
         private PaymentProviderType _providerType;
+        private bool _isValidBillPdfPrinter;
+        private bool _isValidBinsAndAisleLabelPrinter;
+        private bool _isValidBoxLabelPrinter;
+        private bool _isValidCartonLabelPrinter;
+        private bool _isValidCaseLabelPrinter;
+        private bool _isValidCashDrawerPrinter;
+        private bool _isValidCustomerCreditPdfPrinter;
+        private bool _isValidGenericLabelPrinter;
+        private bool _isValidGroupedCaseLabelPrinter;
+        private bool _isValidInvoicePdfPrinter;
+        private bool _isValidItemBarCodeLabelPrinter;
+        private bool _isValidItemDiscountLabelPrinter;
+        private bool _isValidItemReceiptCaseLabelPrinter;
+        private bool _isValidItemReceiptPdfPrinter;
+        private bool _isValidItemTinyLabelPrinter;
+        private bool _isValidLtlLabelPrinter;
+        private bool _isValidPackingSlipPdfPrinter;
+        private bool _isValidPalletBarcodeLabelPrinter;
+        private bool _isValidPalletLabelPrinter;
+        private bool _isValidPayOutPrinter;
+        private bool _isValidPaymentReceiptPrinter;
+        private bool _isValidPhysicalInventoryCountPdfPrinter;
+        private bool _isValidPickOrderPdfPrinter;
+        private bool _isValidPurchaseOrderPdfPrinter;
+        private bool _isValidSaleOrderPdfPrinter;
+        private bool _isValidShipmentLoadTrackingPdfPrinter;
+        private bool _isValidShippingScheduleGroupedByZonePdfPrinter;
+        private bool _isValidTransferOrderPdfPrinter;
 
         public DeviceSettingsViewModel(IValidationManager validationManager, ViewParams viewParams, OMS.Utils.Settings.PrinterSettingManager manager,
             OMS.Utils.Helpers.Messenger.Messenger messenger, NavigationManager navigationManager, OMS.Navigation.NavigationExplorer navigationExplorer,
@@ -66,6 +95,76 @@ namespace OMS.ViewModels.Settings.Device
         public DelegateCommand GeneratePrintStationIdCommand => GetCommand(() => GeneratePrintStationIdCommand, GeneratePrintStationId);
 
         public List<string> PrintersList { get; set; }
+
+        /// <summary>
+        /// The printer pickers all offer the Windows printers (PrintersList, loaded on initialization).
+        /// </summary>
+        public List<string> BillPdfPrinters => PrintersList;
+        public List<string> BinsAndAisleLabelPrinters => PrintersList;
+        public List<string> BoxLabelPrinters => PrintersList;
+        public List<string> CartonLabelPrinters => PrintersList;
+        public List<string> CaseLabelPrinters => PrintersList;
+        public List<string> CashDrawerPrinters => PrintersList;
+        public List<string> CustomerCreditPdfPrinters => PrintersList;
+        public List<string> GenericLabelPrinters => PrintersList;
+        public List<string> GroupedCaseLabelPrinters => PrintersList;
+        public List<string> InvoicePdfPrinters => PrintersList;
+        public List<string> ItemBarCodeLabelPrinters => PrintersList;
+        public List<string> ItemDiscountLabelPrinters => PrintersList;
+        public List<string> ItemReceiptCaseLabelPrinters => PrintersList;
+        public List<string> ItemReceiptPdfPrinters => PrintersList;
+        public List<string> ItemTinyLabelPrinters => PrintersList;
+        public List<string> LtlLabelPrinters => PrintersList;
+        public List<string> PackingSlipPdfPrinters => PrintersList;
+        public List<string> PalletBarcodeLabelPrinters => PrintersList;
+        public List<string> PalletLabelPrinters => PrintersList;
+        public List<string> PayOutPrinters => PrintersList;
+        public List<string> PaymentReceiptPrinters => PrintersList;
+        public List<string> PhysicalInventoryCountPdfPrinters => PrintersList;
+        public List<string> PickOrderSlipPdfPrinters => PrintersList;
+        public List<string> PurchaseOrderPdfPrinters => PrintersList;
+        public List<string> SaleOrderPdfPrinters => PrintersList;
+        public List<string> ShipmentLoadTrackingPdfPrinters => PrintersList;
+        public List<string> ShippingScheduleGroupedByZonePdfPrinters => PrintersList;
+        public List<string> TransferOrderPdfPrinters => PrintersList;
+
+        /// <summary>
+        /// Whether each chosen printer is among the printers offered; set by the init manager.
+        /// </summary>
+        public bool IsValidBillPdfPrinter { get => _isValidBillPdfPrinter; set { _isValidBillPdfPrinter = value; RaisePropertyChanged(() => IsValidBillPdfPrinter); } }
+        public bool IsValidBinsAndAisleLabelPrinter { get => _isValidBinsAndAisleLabelPrinter; set { _isValidBinsAndAisleLabelPrinter = value; RaisePropertyChanged(() => IsValidBinsAndAisleLabelPrinter); } }
+        public bool IsValidBoxLabelPrinter { get => _isValidBoxLabelPrinter; set { _isValidBoxLabelPrinter = value; RaisePropertyChanged(() => IsValidBoxLabelPrinter); } }
+        public bool IsValidCartonLabelPrinter { get => _isValidCartonLabelPrinter; set { _isValidCartonLabelPrinter = value; RaisePropertyChanged(() => IsValidCartonLabelPrinter); } }
+        public bool IsValidCaseLabelPrinter { get => _isValidCaseLabelPrinter; set { _isValidCaseLabelPrinter = value; RaisePropertyChanged(() => IsValidCaseLabelPrinter); } }
+        public bool IsValidCashDrawerPrinter { get => _isValidCashDrawerPrinter; set { _isValidCashDrawerPrinter = value; RaisePropertyChanged(() => IsValidCashDrawerPrinter); } }
+        public bool IsValidCustomerCreditPdfPrinter { get => _isValidCustomerCreditPdfPrinter; set { _isValidCustomerCreditPdfPrinter = value; RaisePropertyChanged(() => IsValidCustomerCreditPdfPrinter); } }
+        public bool IsValidGenericLabelPrinter { get => _isValidGenericLabelPrinter; set { _isValidGenericLabelPrinter = value; RaisePropertyChanged(() => IsValidGenericLabelPrinter); } }
+        public bool IsValidGroupedCaseLabelPrinter { get => _isValidGroupedCaseLabelPrinter; set { _isValidGroupedCaseLabelPrinter = value; RaisePropertyChanged(() => IsValidGroupedCaseLabelPrinter); } }
+        public bool IsValidInvoicePdfPrinter { get => _isValidInvoicePdfPrinter; set { _isValidInvoicePdfPrinter = value; RaisePropertyChanged(() => IsValidInvoicePdfPrinter); } }
+        public bool IsValidItemBarCodeLabelPrinter { get => _isValidItemBarCodeLabelPrinter; set { _isValidItemBarCodeLabelPrinter = value; RaisePropertyChanged(() => IsValidItemBarCodeLabelPrinter); } }
+        public bool IsValidItemDiscountLabelPrinter { get => _isValidItemDiscountLabelPrinter; set { _isValidItemDiscountLabelPrinter = value; RaisePropertyChanged(() => IsValidItemDiscountLabelPrinter); } }
+        public bool IsValidItemReceiptCaseLabelPrinter { get => _isValidItemReceiptCaseLabelPrinter; set { _isValidItemReceiptCaseLabelPrinter = value; RaisePropertyChanged(() => IsValidItemReceiptCaseLabelPrinter); } }
+        public bool IsValidItemReceiptPdfPrinter { get => _isValidItemReceiptPdfPrinter; set { _isValidItemReceiptPdfPrinter = value; RaisePropertyChanged(() => IsValidItemReceiptPdfPrinter); } }
+        public bool IsValidItemTinyLabelPrinter { get => _isValidItemTinyLabelPrinter; set { _isValidItemTinyLabelPrinter = value; RaisePropertyChanged(() => IsValidItemTinyLabelPrinter); } }
+        public bool IsValidLtlLabelPrinter { get => _isValidLtlLabelPrinter; set { _isValidLtlLabelPrinter = value; RaisePropertyChanged(() => IsValidLtlLabelPrinter); } }
+        public bool IsValidPackingSlipPdfPrinter { get => _isValidPackingSlipPdfPrinter; set { _isValidPackingSlipPdfPrinter = value; RaisePropertyChanged(() => IsValidPackingSlipPdfPrinter); } }
+        public bool IsValidPalletBarcodeLabelPrinter { get => _isValidPalletBarcodeLabelPrinter; set { _isValidPalletBarcodeLabelPrinter = value; RaisePropertyChanged(() => IsValidPalletBarcodeLabelPrinter); } }
+        public bool IsValidPalletLabelPrinter { get => _isValidPalletLabelPrinter; set { _isValidPalletLabelPrinter = value; RaisePropertyChanged(() => IsValidPalletLabelPrinter); } }
+        public bool IsValidPayOutPrinter { get => _isValidPayOutPrinter; set { _isValidPayOutPrinter = value; RaisePropertyChanged(() => IsValidPayOutPrinter); } }
+        public bool IsValidPaymentReceiptPrinter { get => _isValidPaymentReceiptPrinter; set { _isValidPaymentReceiptPrinter = value; RaisePropertyChanged(() => IsValidPaymentReceiptPrinter); } }
+        public bool IsValidPhysicalInventoryCountPdfPrinter { get => _isValidPhysicalInventoryCountPdfPrinter; set { _isValidPhysicalInventoryCountPdfPrinter = value; RaisePropertyChanged(() => IsValidPhysicalInventoryCountPdfPrinter); } }
+        public bool IsValidPickOrderPdfPrinter { get => _isValidPickOrderPdfPrinter; set { _isValidPickOrderPdfPrinter = value; RaisePropertyChanged(() => IsValidPickOrderPdfPrinter); } }
+        public bool IsValidPurchaseOrderPdfPrinter { get => _isValidPurchaseOrderPdfPrinter; set { _isValidPurchaseOrderPdfPrinter = value; RaisePropertyChanged(() => IsValidPurchaseOrderPdfPrinter); } }
+        public bool IsValidSaleOrderPdfPrinter { get => _isValidSaleOrderPdfPrinter; set { _isValidSaleOrderPdfPrinter = value; RaisePropertyChanged(() => IsValidSaleOrderPdfPrinter); } }
+        public bool IsValidShipmentLoadTrackingPdfPrinter { get => _isValidShipmentLoadTrackingPdfPrinter; set { _isValidShipmentLoadTrackingPdfPrinter = value; RaisePropertyChanged(() => IsValidShipmentLoadTrackingPdfPrinter); } }
+        public bool IsValidShippingScheduleGroupedByZonePdfPrinter { get => _isValidShippingScheduleGroupedByZonePdfPrinter; set { _isValidShippingScheduleGroupedByZonePdfPrinter = value; RaisePropertyChanged(() => IsValidShippingScheduleGroupedByZonePdfPrinter); } }
+        public bool IsValidTransferOrderPdfPrinter { get => _isValidTransferOrderPdfPrinter; set { _isValidTransferOrderPdfPrinter = value; RaisePropertyChanged(() => IsValidTransferOrderPdfPrinter); } }
+
+        /// <summary>
+        /// Set when the settings were edited since they were loaded; loading clears it.
+        /// </summary>
+        public bool IsModified { get; set; }
+
         public ICollectionView SettingsViewCom { get; set; }
         public ICollectionView SettingsViewIp { get; set; }
 
@@ -254,6 +353,8 @@ namespace OMS.ViewModels.Settings.Device
                .ToList();
 
 
+            PrintersList = _manager.GetWindowsPrinters();
+
             var settings = await _companySettingsProvider.Get();
            
             // The leading default entry, with a null size and null text, is the "no size" choice.
@@ -297,7 +398,7 @@ namespace OMS.ViewModels.Settings.Device
 
             // When no default merchant setting exists, the provider falls back to None, which
             // disables adding terminals and hides all terminals with a provider.
-            var paymentMerchant = await _merchantSettingsService.GetDefaultAccessSetting();
+            var paymentMerchant = await _merchantSettingsService.GetDefaultAccessSetting(null);
 
             _providerType = paymentMerchant?.ProviderType ?? PaymentProviderType.None;
 

@@ -114,6 +114,13 @@ namespace OMS.Utils.Settings
         public LocationLabelSize? LocationLabelSize { get; set; }
         public string BoxLabelPrinter { get; set; }
         public BoxLabelSize? BoxLabelSize { get; set; }
+        // Read by the device settings, not declared in the first commit: the serial port of the
+        // cash drawer chosen on this station, whether it matches the company's cash-drawer port,
+        // and whether this machine is a print station.
+        public string SelectedCashDrawerPortName { get; set; }
+        [JsonIgnore]
+        public bool IsValidPrinterPort { get; set; }
+        public bool IsPrintStation { get; set; }
 
         /// <summary>
         /// Deep copy by JSON round trip. Terminals and its entries become new objects, so editing

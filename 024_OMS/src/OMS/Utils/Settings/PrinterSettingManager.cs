@@ -47,6 +47,41 @@ public class PrinterSettingManager
         return printers;
     }
 
+    /// <summary>
+    /// Printer settings imported for the label station (the "importing_label" file of this store);
+    /// null when none were imported.
+    /// </summary>
+    public Task<PrinterSettingsModel> ImportingLabel() => Task.Run(() => ReadImportedSettings(ImportingLabelFileName));
+
+    /// <summary>
+    /// Printer settings imported for the Scordex station (the "importing_scordex" file of this
+    /// store); null when none were imported.
+    /// </summary>
+    public Task<PrinterSettingsModel> ImportingScordex() => Task.Run(() => ReadImportedSettings(ImportingScordexFileName));
+
+    private const string ImportingLabelFileName = "importing_label";
+    private const string ImportingScordexFileName = "importing_scordex";
+
+    private PrinterSettingsModel ReadImportedSettings(string fileName)
+    {
+        if (!_isolatedStorage.FileExists(fileName))
+        {
+            return null;
+        }
+
+        try
+        {
+            using var file = new IsolatedStorageFileStream(fileName, FileMode.Open, _isolatedStorage);
+            using var reader = new StreamReader(file);
+            return JsonConvert.DeserializeObject<PrinterSettingsModel>(reader.ReadToEnd());
+        }
+        catch (Exception e)
+        {
+            _loggerFactory.Logger.Error(e.Message);
+            return null;
+        }
+    }
+
     private void Init()
     {
         _isolatedStorage = IsolatedStorageFile.GetUserStoreForAssembly();

@@ -94,6 +94,23 @@ public class Messenger : IDisposable
         }
     }
 
+    /// <summary>
+    /// A message known by its payload type alone: every handler registered for that payload type
+    /// receives it, whatever message type it was registered under.
+    /// </summary>
+    public void Publish<T>(T message)
+    {
+        var weakActions = _dictionary
+            .Where(r => r.Key.Context != null)
+            .Select(x => x.Value)
+            .OfType<WeakAction<T>>();
+
+        foreach (var weakAction in weakActions)
+        {
+            weakAction.Execute(message);
+        }
+    }
+
     private void CleanerTimerOnElapsed(object sender, ElapsedEventArgs e)
     {
         // Runs on a thread-pool thread, concurrently with Send and Register.

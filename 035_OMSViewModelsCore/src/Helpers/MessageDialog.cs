@@ -156,6 +156,38 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
 
+        public MessageBoxResult ShowError(string message) => Show(message, MessageType.Error);
+
+        public MessageBoxResult ShowSuccess(string message) => Show(message, MessageType.Info);
+
+        public MessageBoxResult ShowMessage(string message) => Show(message, MessageType.Info);
+
+        /// <summary>
+        /// Asks a Yes/No question with the given caption; true when the user answers Yes.
+        /// </summary>
+        public bool YesNoQuestion(string caption, string message)
+        {
+            return Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// Shows the view as a dialog over the main window with the view model as its data context.
+        /// The answer is the view model's when it gives one, else the window's dialog result.
+        /// </summary>
+        public bool? OpenDialog<TView>(object viewModel) where TView : Window, new()
+        {
+            var view = new TView
+            {
+                DataContext = viewModel,
+                Owner = Application.Current.MainWindow,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+
+            var shown = view.ShowDialog();
+
+            return viewModel is IDialogAnswer answer ? answer.Answer : shown;
+        }
+
         /// <summary>
         /// Asks the question with the given buttons; true when the user answers Yes or OK.
         /// </summary>

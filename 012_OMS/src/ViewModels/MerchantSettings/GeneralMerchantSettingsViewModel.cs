@@ -94,7 +94,7 @@ namespace OMS.ViewModels.MerchantSettings
 
             // Written to the field without a change notification, so a binding read before
             // LoadData finishes is not refreshed.
-            _defaultMerchant = await Service.GetNameSettingOrDefault(Model.DefaultMerchantSettingsId);
+            _defaultMerchant = await Service.GetNameSettingOrDefault(Model.DefaultMerchantId);
         }
 
         #endregion

@@ -102,6 +102,47 @@ namespace OMS.Remote.Services
             return await _httpClient.Post<MerchantSettingModel, bool>(nameof(Save), settingModel);
         }
 
+        /// <summary>
+        /// Saves the provider's access settings (and its additional settings) on the merchant; a
+        /// rejected save comes back as an error.
+        /// </summary>
+        public async Task<MerchantSaveResult> SaveMerchant<TModel>(MerchantSettingModel merchant, PaymentProviderType providerType,
+            IEnumerable<TModel> accessSettings, object additionalModel)
+        {
+            var saved = await Save(merchant.Id!.Value, accessSettings.ToList(), merchant.SupportAch, additionalModel);
+
+            return new MerchantSaveResult
+            {
+                Error = !saved,
+                ErrorText = saved ? null : $"The {providerType} settings were not saved."
+            };
+        }
+
+        /// <summary>
+        /// Replaces the access settings of the provider's merchant.
+        /// </summary>
+        public async Task<bool> UpdateApiAccessSettings<TModel>(PaymentProviderType providerType, IEnumerable<TModel> accessSettings)
+        {
+            return await _httpClient.Post<object, bool>(nameof(UpdateApiAccessSettings), new
+            {
+                providerType,
+                settingsModelJson = JsonConvert.SerializeObject(accessSettings.ToList())
+            });
+        }
+
+        public async Task<bool> UpdateGeneralSettings(GeneralMerchantSettings settings)
+        {
+            return await _httpClient.Post<GeneralMerchantSettings, bool>(nameof(UpdateGeneralSettings), settings);
+        }
+
+        /// <summary>
+        /// The merchant with the given id, or null when no id is given.
+        /// </summary>
+        public async Task<NameDto> GetNameSettingOrDefault(long? id)
+        {
+            return id.HasValue ? await GetById(id.Value) : null;
+        }
+
         public async Task<IList<NameDto>> Search(NameFilter filter)
         {
             return (await _httpClient.PostList<NameFilter, NameDto>(nameof(Search), filter)).List.ToList();

@@ -39,7 +39,7 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
         public sealed override async Task LoadData()
         {
             // Rebuilds the list on each load, so unsaved rows and edits are dropped.
-            var response = await Service.GetAccessSettings(PaymentProviderType.Banquest);
+            var response = await Service.Load<IList<BanquestApiAccessSettings>>(ParentInfo.Id!.Value);
 
             _items = new ObservableCollection<BanquestAccessSettingViewModel>(
                 response.Select(x =>
@@ -73,8 +73,8 @@ namespace OMS.ViewModels.MerchantSettings.Banquest
                 return;
             }
 
-            var merchantData = await Service.GetMerchantSettings();
-            Messenger.Send(this, merchantData);
+            var merchantData = await Service.LoadAvailable();
+            Messenger.Publish(merchantData);
 
             // Only reached after a successful save; on an error the queued ids stay and are
             // handled by the next successful save.

@@ -4,6 +4,7 @@ using OMS.Models.Shared.Payment.Merchant;
 using OMS.Models.Shared.Payment.Merchant.Enums;
 using OMS.Models.Shared.Payment.Merchant.Settings;
 using OMS.Remote.Services;
+using OMS.UserControls.MerchantSettings;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
@@ -59,6 +60,8 @@ namespace OMS.ViewModels.MerchantSettings.Base
         public virtual bool SupportAch => _supportAch;
 
         protected MerchantSettingsService Service { get; }
+
+        protected MessageDialog MessageDialog => _messageDialog;
 
         protected virtual bool CanSave(BaseChildControl arg)
         {
@@ -156,6 +159,80 @@ namespace OMS.ViewModels.MerchantSettings.Base
                 // given.
                 _accessSettingRegistrationsNeedingSaveConfirmation.Add(accessSettingId);
             }
+        }
+
+        /// <summary>
+        /// Queues an access setting without the save-time confirmation; null clears the queue.
+        /// </summary>
+        public void QueueAccessSettingRegistrationsForInvalidation(string accessSettingId)
+        {
+            if (accessSettingId == null)
+            {
+                ClearPendingAccessSettingRegistrationInvalidations();
+                return;
+            }
+
+            QueueAccessSettingRegistrationsForInvalidation(accessSettingId, false);
+        }
+
+        /// <summary>
+        /// Asks the save-time confirmations of the queued access settings and, when all are
+        /// confirmed, invalidates their saved registrations. False when the user cancelled.
+        /// </summary>
+        protected async Task<bool> ConfirmAndSaveAccessSettingInvalidationRegistrations<TModel>(PaymentProviderType providerType, IEnumerable<TModel> accessSettings)
+        {
+            if (!await ConfirmPendingAccessSettingRegistrationInvalidations(providerType))
+            {
+                return false;
+            }
+
+            await FlushPendingAccessSettingRegistrationInvalidations(providerType);
+            return true;
+        }
+
+        /// <summary>
+        /// Invalidates whatever is still queued for the provider, so no queued access setting is left
+        /// behind after a save.
+        /// </summary>
+        protected void ValidateInvalidationQueue(PaymentProviderType providerType)
+        {
+            if (_pendingAccessSettingRegistrationInvalidations.Count > 0)
+            {
+                _ = FlushPendingAccessSettingRegistrationInvalidations(providerType);
+            }
+        }
+
+        /// <summary>
+        /// The edit mode of a save: true once every queued access setting that needs it is confirmed,
+        /// null when the user cancelled.
+        /// </summary>
+        protected async Task<bool?> ChooseKeyEditMode(PaymentProviderType providerType)
+        {
+            return await ConfirmPendingAccessSettingRegistrationInvalidations(providerType) ? true : null;
+        }
+
+        /// <summary>
+        /// Saves the access settings on the merchant; on success the merchant data is sent to the
+        /// open screens and, in a confirmed mode, the queued registrations are invalidated.
+        /// </summary>
+        protected async Task<bool> SaveSettings<TModel>(PaymentProviderType providerType, IEnumerable<TModel> accessSettings, bool mode)
+        {
+            var response = await Service.SaveMerchant(ParentInfo, providerType, accessSettings, null);
+            if (response.Error)
+            {
+                MessageDialog.ShowError(response.ErrorText);
+                return false;
+            }
+
+            Messenger.Publish(await Service.LoadAvailable());
+
+            if (mode)
+            {
+                await FlushPendingAccessSettingRegistrationInvalidations(providerType);
+            }
+
+            MessageDialog.ShowSuccess($"{providerType} settings were updated successfully.");
+            return true;
         }
 
         protected void ClearPendingAccessSettingRegistrationInvalidations()

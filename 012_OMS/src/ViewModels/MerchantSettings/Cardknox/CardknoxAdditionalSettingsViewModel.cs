@@ -22,6 +22,26 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
             Model = model;
         }
 
+        /// <summary>
+        /// Held weakly, so the settings row does not keep its screen alive.
+        /// </summary>
+        private OMS.Shared.Common.WeakReferenceEx<CardknoxSettingsViewModel> _parentViewModel;
+
+        public CardknoxSettingsViewModel ParentViewModel
+        {
+            get => _parentViewModel?.Target;
+            set => _parentViewModel = new OMS.Shared.Common.WeakReferenceEx<CardknoxSettingsViewModel>(value);
+        }
+
+        /// <summary>
+        /// Publishes the settings of the model set after construction to the bindings.
+        /// </summary>
+        public System.Threading.Tasks.Task Initialize()
+        {
+            RaisePropertyChanged(() => DoNotUseTerminalWindow);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
         public bool DoNotUseTerminalWindow
         {
             get => Model.DoNotUseTerminalWindow;

@@ -8,6 +8,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.Payment.Merchant.Cardknox;
+using CardknoxAdditionalSettingsModel = OMS.Models.Shared.Payment.Merchant.Cardknox.CardknoxAdditionalSettings;
 using OMS.Remote.Services;
 using OMS.Shared.Common;
 using OMS.Utils.Helpers.Messenger;
@@ -38,7 +39,7 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
 
         public sealed override async Task LoadData()
         {
-            var response = await Service.GetAccessSettings(PaymentProviderType.Cardknox);
+            var response = await Service.Load<IList<CardknoxApiAccessSettings>>(ParentInfo.Id!.Value);
             
             // Rebuilds the list on each load; anything typed but not saved is dropped. Loaded rows
             // start with read-only credentials, so a key can only be changed through the edit-key
@@ -85,8 +86,8 @@ namespace OMS.ViewModels.MerchantSettings.Cardknox
             
             // Refreshed merchant data is broadcast before the invalidation flush, so listeners see
             // the saved accounts even if a flush call fails afterwards.
-            var merchantData = await Service.GetMerchantSettings();
-            Messenger.Send(this, merchantData);
+            var merchantData = await Service.LoadAvailable();
+            Messenger.Publish(merchantData);
             
             // Runs only after a successful save; on an error the queue is kept and is flushed by a
             // later successful save.

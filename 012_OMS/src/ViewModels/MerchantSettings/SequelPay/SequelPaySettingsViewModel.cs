@@ -43,7 +43,7 @@ namespace OMS.ViewModels.MerchantSettings.SequelPay
         {
             // Replaces the field directly, with no Items change notification. This runs during
             // load, before the view reads Items.
-            _items = new ObservableCollection<SequelPayAccessSettingViewModel>((await Service.LoadSequelPayAccessSettings())
+            _items = new ObservableCollection<SequelPayAccessSettingViewModel>((await Service.Load<IList<SequelPayApiAccessSettings>>(ParentInfo.Id!.Value))
                 .Select(CreateSettingsViewModel));
             ((System.ComponentModel.INotifyPropertyChanged)_items).PropertyChanged += Settings_PropertyChanged;
         }
@@ -109,6 +109,14 @@ namespace OMS.ViewModels.MerchantSettings.SequelPay
             {
                 item.Default = false;
             }
+        }
+
+        /// <summary>
+        /// A change of the list (a row added or removed) re-checks whether the screen can save.
+        /// </summary>
+        private void Settings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            RaiseCanExecuteChanged();
         }
 
         private SequelPayAccessSettingViewModel CreateSettingsViewModel(SequelPayApiAccessSettings x)

@@ -126,7 +126,7 @@ namespace OMS.ViewModels.MerchantSettings.StoreSettings
             try
             {
                 setWaiter.WaitText = "Saving changes...";
-                await setWaiter.Set(_merchantSettingsService.SaveStorePaymentSettings(models), false);
+                await setWaiter.Set(_merchantSettingsService.SaveStoreSettings(models), false);
             }
             catch (Exception)
             {

@@ -66,7 +66,7 @@ namespace OMS.ViewModels.MerchantSettings.USAePay
 
         public override async Task LoadData()
         {
-            var items = await Service.Load<USAePayApiAccessSettings>(MerchantSettingsEndpoint.UsaepaySettings);
+            var items = await Service.Load<IList<USAePayApiAccessSettings>>(ParentInfo.Id!.Value);
 
             // Assigned to the field without a change notification, so the Items binding relies on
             // LoadData completing before the view binds.

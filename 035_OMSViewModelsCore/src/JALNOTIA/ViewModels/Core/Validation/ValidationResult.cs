@@ -22,6 +22,7 @@ public enum ValidationResult
     Succeeded = Successful,
     Ok = Successful,
     OK = Successful,
+    NoIssue = Successful,
     None = 3,
 
     // Read by the code, not declared in the first commit: values continue after the highest.

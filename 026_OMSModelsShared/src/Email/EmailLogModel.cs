@@ -17,5 +17,10 @@ namespace OMS.Models.Shared.Email
         public long? EntityId { get; set; }
         public string EmailTemplateName { get; set; }
         public IList<FileShortModel> Files { get; set; }
+
+        /// <summary>
+        /// JSON of the e-mail's extra data: the attachments it was sent with.
+        /// </summary>
+        public string AdditionalDataJson { get; set; }
     }
 }

@@ -186,6 +186,32 @@ namespace OMS.Core.Providers
         /// Pairs each file id with its medium-size image so results from parallel loads can be
         /// matched back to rows.
         /// </summary>
+        /// <summary>
+        /// Prints the ticket labels of every ticket of the work order's production lines.
+        /// </summary>
+        public Task ProductionPrint(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder)
+        {
+            return PrintWorkOrderTicketLabelReport(GetTicketIds(workOrder).ToArray());
+        }
+
+        /// <summary>
+        /// Prints the bill-of-materials labels of every ticket of the work order's production lines.
+        /// </summary>
+        public Task BomLabelPrint(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder)
+        {
+            return PrintWorkOrderBillOfMaterialsLabelReport(GetTicketIds(workOrder));
+        }
+
+        private static IList<long> GetTicketIds(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder)
+        {
+            return (workOrder?.ProductionFlowItems ?? new List<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderProductionFlowModel>())
+                .Where(x => x.Tickets != null)
+                .SelectMany(x => x.Tickets)
+                .Where(x => x.Id.HasValue)
+                .Select(x => x.Id.Value)
+                .ToList();
+        }
+
         public async Task<KeyValuePair<long, Stream>> FillStreamMediumPair(long imageFileId)
         {
             Stream completeFileStream = await _fileStorageService.LoadMedium(imageFileId);

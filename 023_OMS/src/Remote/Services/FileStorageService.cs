@@ -170,6 +170,22 @@ public class FileStorageService
         return await _httpClient.Get<object, string>(nameof(LoadLogoUrl), new { thumbnail });
     }
 
+    /// <summary>
+    /// Root of the files this storage serves publicly: a relative url containing it is downloaded
+    /// directly with GetFile.
+    /// </summary>
+    public string PublicFilesUrl => "StreamStorage";
+
+    public async Task<Stream> GetFile(string relativeUrl)
+    {
+        return await _httpClient.GetStream<object>(nameof(GetFile), new { relativeUrl });
+    }
+
+    public async Task<FileBytesModel> GetPrivateFileBytes(string privateUri, string fileName, bool thumbnail)
+    {
+        return await _httpClient.Get<object, FileBytesModel>(nameof(GetPrivateFileBytes), new { privateUri, fileName, thumbnail });
+    }
+
     public async Task<string> LoadFileUrl(long? fileId)
     {
         return await _httpClient.Get<object, string>(nameof(LoadFileUrl), new { fileId });

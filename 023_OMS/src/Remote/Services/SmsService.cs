@@ -24,6 +24,15 @@ namespace OMS.Remote.Services
             // an exception.
             await _httpClient.Post<IList<SmsModel>, bool>("BulkSaveSms", models);
         }
+        /// <summary>
+        /// Saves the messages for sending, as BulkSaveSms does, and answers whether the server took
+        /// them.
+        /// </summary>
+        public async Task<bool> BulkCreate(IList<SmsModel> models)
+        {
+            return await _httpClient.Post<IList<SmsModel>, bool>("BulkSaveSms", models);
+        }
+
         public async Task<bool> SendSms(SmsModel model)
         {
             return await _httpClient.Post<SmsModel, bool>("SendSms", model);

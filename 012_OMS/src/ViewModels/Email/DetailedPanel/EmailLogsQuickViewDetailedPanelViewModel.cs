@@ -53,7 +53,7 @@ public class EmailLogsQuickViewDetailedPanelViewModel : DetailedPanelViewModel<E
     protected override async Task InitData(object param)
     {
         // The panel parameter must be a boxed long email id; any other type throws on the cast.
-        Model = await _emailService.Load((long)param);
+        Model = await _emailService.Get((long)param);
 
         // The attachment list is read from AdditionalDataJson. When that JSON is blank, the list
         // keeps its previous value, which ClearDataInternal resets to null.
@@ -69,6 +69,27 @@ public class EmailLogsQuickViewDetailedPanelViewModel : DetailedPanelViewModel<E
         AttachmentFiles = null;
     }
     
+    /// <summary>
+    /// Asks where to save the attachment and writes it there; nothing is written when the user
+    /// cancels.
+    /// </summary>
+    private static async Task SaveFile(string fileName, Stream content)
+    {
+        var dialog = new Microsoft.Win32.SaveFileDialog
+        {
+            FileName = fileName,
+            OverwritePrompt = true
+        };
+
+        if (dialog.ShowDialog() != true)
+        {
+            return;
+        }
+
+        await using var file = File.Create(dialog.FileName);
+        await content.CopyToAsync(file);
+    }
+
     private async Task<bool> OpenFileAttachment(FileShortModel model)
     {
         Stream archivedPdf;

@@ -68,6 +68,11 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
     public DelegateCommand CancelDialogCommand => GetCommand(() => CancelDialogCommand, CancelDialog);
 
     public bool IsSms => _isSms;
+
+    /// <summary>
+    /// The result the dialog closes with after a successful send.
+    /// </summary>
+    private object CloseBehavior => true;
     public ObservableRangeCollection<BulkSendEmailOrSmsDialogItemViewModel> Customers { get => _items; private set => _items = value; }
     public ObservableRangeCollection<EmailShortcutDto> Shortcuts { get => _shortcuts; private set => _shortcuts = value; }
     public DateTime? ScheduleDate => _scheduleDate;
@@ -239,7 +244,7 @@ public class BulkSendEmailOrSmsDialogViewModel : EditViewModel
         else
         {
             var models = ComposeEmails();
-            var success = await _emailService.BulkCreate(models);
+            var success = await _emailService.Save(models, _inputModel.GroupByEntityId);
             dialog.DialogContainer.SetResult(success ? CloseBehavior : null);
             return success;
         }

@@ -528,14 +528,14 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
     {
         // Ticket and BOM labels are printed only when the first production line has tickets. This
         // assumes a work order with at least one production line has been loaded.
-        if (_workOrder.ProductionLines[0].Tickets.Count == 0)
+        if (_workOrder.ProductionFlowItems[0].Tickets.Count == 0)
             return;
         await _workOrderLabelPrintProvider.ProductionPrint(_workOrder);
     }
 
     private async Task PrintBomLabelAsync()
     {
-        if (_workOrder.ProductionLines[0].Tickets.Count == 0)
+        if (_workOrder.ProductionFlowItems[0].Tickets.Count == 0)
             return;
 
         await _workOrderLabelPrintProvider.BomLabelPrint(_workOrder);

@@ -187,6 +187,14 @@ public class ReportDataSourceService :
         return await _httpClient.Post<BuildItemOverviewReportModel, ItemOverviewDataSourceRow>("BuildItemOverviewDataSource", param);
     }
 
+    /// <summary>
+    /// The e-mail log rows of the filter, as a CSV file.
+    /// </summary>
+    public async Task<Stream> SearchStream(OMS.Models.Shared.Filter.Reports.Email.EmailLogsFilter filter)
+    {
+        return await _httpClient.PostStream(nameof(SearchStream), filter);
+    }
+
     public async Task<Stream> BuildItemListDataSource(ReportFilter<ItemFilter> filter)
     {
         return await _httpClient.PostStream("BuildItemListDataSource", filter);

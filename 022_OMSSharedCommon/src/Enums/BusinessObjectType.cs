@@ -1146,5 +1146,9 @@ namespace OMS.Shared.Common.Enums
         CreditSlip = CustomerCredit,
         BuildItem = AssemblyOrder,
         QuoteOrder = CustomerQuote,
+        [Description("Receipts")]
+        Receipts = 842,
+        [Description("Vendor Receipt")]
+        VendorReceipt = 843,
     }
 }

@@ -158,6 +158,43 @@ namespace OMS.ViewModels.Core.Helpers
 
         public MessageBoxResult ShowError(string message) => Show(message, MessageType.Error);
 
+        public MessageBoxResult Message(string message) => Show(message);
+
+        /// <summary>
+        /// Reports a file that could not be read or written.
+        /// </summary>
+        public MessageBoxResult IoException(System.IO.IOException exception) => Show(exception.Message, MessageType.Error);
+
+        /// <summary>
+        /// Reports a request the server refused; OK runs the retry when one is given.
+        /// </summary>
+        public void DomainException(System.Exception exception, System.Action retry = null)
+        {
+            ShowWithRetry(exception.Message, retry);
+        }
+
+        /// <summary>
+        /// Reports an unexpected failure; OK runs the retry when one is given.
+        /// </summary>
+        public void UnknownError(System.Exception exception, System.Action retryAction = null)
+        {
+            ShowWithRetry($"Something went wrong: {exception.Message}", retryAction);
+        }
+
+        private void ShowWithRetry(string message, System.Action retry)
+        {
+            if (retry == null)
+            {
+                Show(message, MessageType.Error);
+                return;
+            }
+
+            if (Show($"{message}{System.Environment.NewLine}Try again?", "BradeRo", MessageType.Error, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+            {
+                retry();
+            }
+        }
+
         public MessageBoxResult ShowSuccess(string message) => Show(message, MessageType.Info);
 
         public MessageBoxResult ShowMessage(string message) => Show(message, MessageType.Info);

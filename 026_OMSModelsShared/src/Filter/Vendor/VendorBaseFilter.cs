@@ -9,6 +9,11 @@ namespace OMS.Models.Shared.Filter.Vendor;
 /// </summary>
 public class VendorBaseFilter : NameFilter, IVendorCodeFilter
 {
+    /// <summary>
+    /// A vendor filter carrying the name and paging of the given name filter.
+    /// </summary>
+    public static VendorBaseFilter FromNameFilter(NameFilter filter) => GetFilter<VendorBaseFilter>(filter);
+
     public ActiveState ActiveState { get; set; }
 
     public long? VendorTypeId { get; set; }

@@ -1,6 +1,11 @@
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
+using Newtonsoft.Json;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Models.Shared.Filter.Vendor;
+using OMS.Utils.Exceptions;
+using OMS.Utils.Extensions;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.User;
 using OMS.Models.Schedule;
@@ -293,8 +298,8 @@ namespace OMS.ViewModels.Settings.EmailLogs
 				// page. Paging and ordering are cleared and IsDownloaded is set before the filter
 				// is sent for streaming.
 				filter.OrderBy = null;
-				filter.Skip = null;
-				filter.Take = null;
+				filter.Skip = 0;
+				filter.Take = int.MaxValue;
 				filter.IsDownloaded = true;
 
 				// The server stream is copied as-is into the chosen file. Both streams are
@@ -321,6 +326,15 @@ namespace OMS.ViewModels.Settings.EmailLogs
 				_messageDialog.UnknownError(ex, retryAction: () => ExportExcelCommand.Execute());
 				return;
 			}
+		}
+
+		/// <summary>
+		/// A copy of the filter of the current search, so an export can change paging without
+		/// touching the grid's filter.
+		/// </summary>
+		private BaseFilter GetFilter()
+		{
+			return JsonConvert.DeserializeObject<EmailLogsFilter>(JsonConvert.SerializeObject(Filter));
 		}
 
 		private bool CanStopSendRetries()

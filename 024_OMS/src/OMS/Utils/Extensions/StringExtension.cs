@@ -6,6 +6,14 @@ namespace OMS.Utils.Extensions;
 
 public static class StringExtension
 {
+    /// <summary>
+    /// string.Format with this text as the format.
+    /// </summary>
+    public static string FormatWith(this string format, params object[] args)
+    {
+        return string.Format(format, args);
+    }
+
     public static string? ClearSpecialSymbols(this string? str)
     {
         // Removes only ESC characters. All other characters pass through.

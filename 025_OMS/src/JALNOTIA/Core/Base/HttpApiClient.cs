@@ -164,7 +164,7 @@ public class HttpApiClient
             // An HTTP error still proves the server was reached, so the status is reported as
             // Connected.
             _lostServerConnectionHelper.ServerConnectionLost(InternetConnectionStatus.Connected);
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -222,7 +222,7 @@ public class HttpApiClient
         {
             var type = CheckStatusCodes(ex);
             _logger.Logger.Error(ex);
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -276,7 +276,7 @@ public class HttpApiClient
         {
             var type = CheckStatusCodes(ex);
             _logger.Logger.Error(ex);
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -327,7 +327,7 @@ public class HttpApiClient
         {
             var type = CheckStatusCodes(ex);
             _logger.Logger.Error(ex);
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -376,7 +376,7 @@ public class HttpApiClient
         {
             var type = CheckStatusCodes(ex);
             _logger.Logger.Error(ex);
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -466,7 +466,7 @@ public class HttpApiClient
             if (type == RequestExceptionType.BadRequest)
                 throw await BuildBadRequestException(ex);
 
-            throw new RequestException(type, ex);
+            throw CreateRequestException(type, ex);
         }
         catch (SocketException ex)
         {
@@ -518,6 +518,15 @@ public class HttpApiClient
     /// lost-connection helper is told NoInternetConnection. Both branches below give the same
     /// result.
     /// </summary>
+    /// <summary>
+    /// A bad request is the server refusing the call under its rules, so it is raised as a
+    /// DomainException; every other failure stays a plain RequestException.
+    /// </summary>
+    private static RequestException CreateRequestException(RequestExceptionType type, Exception ex)
+    {
+        return type == RequestExceptionType.BadRequest ? new DomainException(type, ex) : new RequestException(type, ex);
+    }
+
     private RequestExceptionType CheckStatusCodes(FlurlHttpException ex)
     {
         var response = ex.Call.Response?.ResponseMessage;

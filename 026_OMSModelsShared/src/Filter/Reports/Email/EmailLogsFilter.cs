@@ -20,6 +20,11 @@ namespace OMS.Models.Shared.Filter.Reports.Email
         public BusinessObjectType? OrderType { get; set; }
         public string OrderNumber { get; set; }
         public EmailStatusType? Status { get; set; }
+
+        /// <summary>
+        /// The rows are asked for as a download (the export), not for the grid.
+        /// </summary>
+        public bool IsDownloaded { get; set; }
         public long? CustomerId { get; set; }
         public long? VendorId { get; set; }
         public long? UserId { get; set; }

@@ -168,6 +168,7 @@ using OMS.UserControls.CustomerCredit;
 using OMS.Utils;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Locators;
+using OMS.Domain.Models.Customer.ContactCards;
 using OMS.ViewModels.UserTask;
 using OMS.ViewModels.Customer.ExcelUpload;
 using OMS.ViewModels.Reports.DailyTransactionReport;
@@ -875,6 +876,49 @@ namespace OMS.Navigation
             };
 
             return NavigationManager.ShowDialogContainer<ContactCardEditControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Edits the customer contact card in the contact dialog (a new card when isNew) and copies
+        /// what was saved back into it; Canceled when the dialog closed without a save. With isSms the
+        /// card is meant for text messages, so the dialog is titled for a phone contact.
+        /// </summary>
+        public Task<ContactCardDialogResult> NavigateCustomerContactCardDialog(CustomerContactCardShortModel contactCard, bool isNew, bool isSms)
+        {
+            _viewParams["InputParameter"] = new UpdateContactCardModel
+            {
+                CustomerId = contactCard.CustomerId,
+                ContactCard = new CustomerContactCardModel
+                {
+                    Id = isNew ? null : contactCard.Id,
+                    CustomerId = contactCard.CustomerId,
+                    ContactName = contactCard.ContactName,
+                    Email = contactCard.Email,
+                    Phone = contactCard.Phone,
+                    Mobile = contactCard.Mobile,
+                    Fax = contactCard.Fax
+                }
+            };
+            _viewParams["OutputParameter"] = null;
+
+            var result = NavigationManager.ShowDialogContainer<ContactCardEditControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = isSms ? "New Phone Contact" : "New Contact",
+            }).GetOutputResult<CustomerContactCardEditResult>();
+
+            if (result?.ContactCard == null)
+            {
+                return Task.FromResult(new ContactCardDialogResult { Canceled = true });
+            }
+
+            contactCard.Id = result.ContactCard.Id;
+            contactCard.ContactName = result.ContactCard.ContactName;
+            contactCard.Email = result.ContactCard.Email;
+            contactCard.Phone = result.ContactCard.Phone;
+            contactCard.Mobile = result.ContactCard.Mobile;
+            contactCard.Fax = result.ContactCard.Fax;
+
+            return Task.FromResult(new ContactCardDialogResult { Canceled = false });
         }
 
         public View.Core.Models.DialogResult ShowAssignPackageRuleDialog()

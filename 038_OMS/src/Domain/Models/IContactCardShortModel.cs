@@ -13,4 +13,8 @@ public interface IContactCardShortModel
     public string Phone { get; set; }
     public NameModel Group { get; set; }
     public long? OwnerId { get; set; }
+    /// <summary>
+    /// Id of the contact card itself.
+    /// </summary>
+    public long? ContactCardId { get; }
 }

@@ -213,7 +213,7 @@ namespace OMS.ViewModels.Email.Dialogs
                ContactCardId = (long)ReferenceValueKind.CreateObject
             };
 
-            var result = await _navigationManager.NavigationExplorer.NavigateCustomerContactCardDialog(newContactCard, true, IsSms);
+            var result = await _navigationExplorer.NavigateCustomerContactCardDialog(newContactCard, true, IsSms);
             if (!result.Canceled)
             {
                 // A card saved with no email, phone, fax or mobile has nothing to send to, so it

@@ -7,6 +7,8 @@ namespace OMS.Domain.Models.Contact
     /// </summary>
     public class ContactCardShortModel: IContactCardShortModel
     {
+        public long? ContactCardId { get; set; }
+
         public string ContactName { get; set; }
         public string Title { get; set; }
         public string Email { get; set; }

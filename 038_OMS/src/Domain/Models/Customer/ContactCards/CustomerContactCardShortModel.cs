@@ -37,6 +37,33 @@ namespace OMS.Domain.Models.Customer.ContactCards
 
         public bool CheckedByDefault { get; set; }
 
+        /// <summary>
+        /// The card's id under the name the contact lists read it by.
+        /// </summary>
+        [JsonIgnore]
+        public long? ContactCardId
+        {
+            get => Id;
+            set => Id = value;
+        }
+
+        /// <summary>
+        /// Second free field of the card.
+        /// </summary>
+        public string Field2 { get; set; }
+
+        /// <summary>
+        /// Drops the contact data of a card that is thrown away, so nothing can be sent to it.
+        /// </summary>
+        public void Dispose()
+        {
+            Email = null;
+            Phone = null;
+            Phone2 = null;
+            Mobile = null;
+            Fax = null;
+        }
+
         [JsonIgnore]
         public string AvailableFormattedPhoneNumbers
         {

@@ -38,6 +38,9 @@ namespace OMS.Domain.Models.Vendor.ContactCard
     /// </summary>
     public class VendorContactCardShortModel : IdModel, IContactCardShortModel
     {
+        [Newtonsoft.Json.JsonIgnore]
+        public long? ContactCardId => Id;
+
         public string ContactName { get; set; }
         public string Title { get; set; }
         public string Email { get; set; }

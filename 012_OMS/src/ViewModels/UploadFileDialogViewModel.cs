@@ -27,7 +27,7 @@ using System.Threading.Tasks;
 using System.Windows;
 
 namespace OMS.ViewModels;
-using Dictionary = OMS.Resources.Dictionary;
+using GeneralSettingsCompanyModel = OMS.Models.Shared.Settings.CompanySettingsDto;
 
 /// <summary>
 /// Dialog for one upload object type: saves an empty import template or one prefilled with items,
@@ -202,7 +202,7 @@ public class UploadFileDialogViewModel : EditViewModel
         if (_itemsCount >= 1000)
         {
             var message = _messageDialog.Show(
-                string.Format(Dictionary.m_AreYouShureYouWantToDownloadItems, _itemsCount),
+                string.Format(Resources.Dictionary.m_AreYouShureYouWantToDownloadItems, _itemsCount),
                 MessageType.Question,
                 MessageBoxButton.YesNo);
 

@@ -81,5 +81,15 @@ namespace OMS.Shared.Common.Enums
         Dimension = Dimensions,
         SerialNumbers = LotSerialNumberCatalog,
         ShipQtyErrorReportSale = ShipSaleOrderByQty,
+        CurrencyRate = 52,
+        CreditInvoice = 53,
+        PurchaseInvoice = Bill,
+        ItemsFull = Item,
+        ItemsShort = ItemShort,
+        PaymentUpload = CustomerPayment,
+        TransferOrder = TransferOrderItem,
+        InventoryAdjustments = InventoryAdjustment,
+        SerialNumber = LotSerialNumberCatalog,
+        SaleOrderShipQty = ShipSaleOrderByQty,
     }
 }

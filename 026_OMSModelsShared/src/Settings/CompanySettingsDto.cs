@@ -811,6 +811,15 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Cash Drawer Port")]
     public NameDto CashDrawerPort { get; set; }
 
+    [Description("Enable Picking Packing Logistics")]
+    public bool EnablePickingPackingLogistics { get; set; }
+
+    /// <summary>
+    /// These settings by name, as the Excel templates read them.
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    public IDictionary<string, object> GeneralSettings => Newtonsoft.Json.Linq.JObject.FromObject(this).ToObject<Dictionary<string, object>>();
+
     // Read by the invoice quick view (tax and discount columns, group rows), not declared in the first commit.
     [Description("Show Tax On Transactions")]
     public bool ShowTaxOnTransactions { get; set; }

@@ -36,6 +36,16 @@ namespace OMS.Managers.Settings
         /// propertyPath is a nested property path into the settings view model, and the value found
         /// there must be a bool.
         /// </summary>
+        public async Task<IFormBuilderSettingsViewModel> GetFormBuildersAsync()
+        {
+            if (FormBuilderSettingsViewModel == null)
+            {
+                await Initialize();
+            }
+
+            return FormBuilderSettingsViewModel;
+        }
+
         public bool ResolveIsRequired(string propertyPath)
         {
             return MemberHelper.GetNestedPropertyValue<bool>(propertyPath, FormBuilderSettingsViewModel);

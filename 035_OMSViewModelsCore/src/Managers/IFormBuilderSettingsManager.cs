@@ -9,5 +9,10 @@ namespace OMS.ViewModels.Core.Managers
         Task Initialize();
 
         bool ResolveIsRequired(string propertyPath);
+
+        /// <summary>
+        /// The form builder settings, loaded first when they are not yet.
+        /// </summary>
+        Task<IFormBuilderSettingsViewModel> GetFormBuildersAsync();
     }
 }

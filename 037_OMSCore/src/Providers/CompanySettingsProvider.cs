@@ -75,6 +75,11 @@ public class CompanySettingsProvider
     public Task<CompanySettingsDto> GetCompanySettings() => Get();
 
     /// <summary>
+    /// The company settings, awaited as a property.
+    /// </summary>
+    public Task<CompanySettingsDto> CompanySettings => Get();
+
+    /// <summary>
     /// The same cached company settings as Get, under the async name some callers use.
     /// </summary>
     public Task<CompanySettingsDto> GetCompanySettingsAsync() => Get();

@@ -58,6 +58,16 @@ public class DynamicDictionaryService : ISearchService<DynamicDictionaryDto, Nam
 			.Get<object, DynamicDictionaryDto>("GetByType", new { Type = type });
 	}
 
+	/// <summary>
+	/// The dynamic dictionaries together with their fields.
+	/// </summary>
+	public async Task<IList<DynamicDictionaryInfoDto>> GetWithFieldsDictionary()
+	{
+		var res = await _httpClient.GetList<object, DynamicDictionaryInfoDto>(nameof(GetWithFieldsDictionary), new { });
+
+		return res?.List;
+	}
+
 	public async Task<IList<DynamicDictionaryInfoDto>> GetByTypes(params DynamicDictionaryType[] types)
 	{
 		// The type array is posted as the raw body; a null response gives null rather than an

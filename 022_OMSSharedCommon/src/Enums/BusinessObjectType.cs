@@ -1150,5 +1150,20 @@ namespace OMS.Shared.Common.Enums
         Receipts = 842,
         [Description("Vendor Receipt")]
         VendorReceipt = 843,
+        RequisitionOrder = PurchaseOrderRequest,
+        [Description("Sub Work Order")]
+        SubWorkOrder = 844,
+        [Description("Crew")]
+        Crew = 845,
+        [Description("Additional Fee")]
+        AdditionalFee = 846,
+        [Description("Fulfillment")]
+        Fulfillment = 847,
+        [Description("Accounts Payable Digest")]
+        AccountsPayableDigest = 848,
+        [Description("Customer Service Issue")]
+        CustomerServiceIssue = 849,
+        [Description("Production Web")]
+        ProductionWeb = 850,
     }
 }

@@ -74,4 +74,7 @@ public enum StorageSourceType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Default = 75,
     ProformaSupplier = 76,
+    Credit = CustomerCredit,
+    WorkOrder = Workorder,
+    Production = 77,
 }

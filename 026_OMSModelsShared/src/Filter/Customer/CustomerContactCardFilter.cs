@@ -8,6 +8,22 @@ namespace OMS.Models.Shared.Filter.Customer;
 /// </summary>
 public class CustomerContactCardFilter : NameFilter
 {
+    public CustomerContactCardFilter()
+    {
+    }
+
+    /// <summary>
+    /// A filter for the customer's cards of the documents the request names.
+    /// </summary>
+    public CustomerContactCardFilter(CustomerContactCardRequest request)
+    {
+        CustomerId = request.CustomerId;
+        SaleOrder = request.SaleOrder;
+        ShipOrder = request.ShipOrder;
+        Invoice = request.Invoice;
+        Payment = request.Payment;
+    }
+
     public long CustomerId { get; set; }
 
     public bool SaleOrder { get; set; }

@@ -79,4 +79,16 @@ public enum PageType
     TransferOrders = 111,
     ProductionPurchaseNewPO_LC_PI = 112,
     ReceivableInvoicePaymentTransaction = 113,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    SaleQuote = Quote,
+    Production = ProductionWorkOrder,
+    SubWorkOrder = 114,
+    Crew = 115,
+    AdditionalFee = 116,
+    RequisitionOrder = 117,
+    Fulfillment = 118,
+    AccountsPayableDigest = 119,
+    CustomerServiceTicket = 120,
+    ProuctionWeb = 121,
 }

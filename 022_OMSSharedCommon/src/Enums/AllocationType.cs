@@ -281,4 +281,6 @@ public enum AllocationType
     AllocatedNewPO = AllocateAvailableAndCreateNewPO,
     CreateOnlyNewPO = CreateNewPO,
     CreateOnlyReservedPO = ReservePO,
+    [Description("Inferred")]
+    Inferred = 296,
 }

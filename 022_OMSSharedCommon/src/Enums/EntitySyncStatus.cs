@@ -24,4 +24,7 @@ public enum EntitySyncStatus
     Unsynced = 11,
     [Description("Downloaded")]
     Downloaded = 12,
+    [Description("Modified")]
+    Modified = 13,
+    Actual = Synced,
 }

@@ -54,6 +54,8 @@ namespace OMS.Shared.Common.Enums
         Return = 110,
         [Description("Sales Order")]
         SalesOrder = 111,
+        [Description("Work Order Bill Of Material Item")]
+        WorkOrderBillOfMaterialItem = 112,
     }
 
 

@@ -36,4 +36,8 @@ public enum WorkOrderStatus
     Paused = 6,
     [Description("Received")]
     Received = 7,
+    [Description("Draft")]
+    Draft = 8,
+    [Description("Completed")]
+    Completed = 9,
 }

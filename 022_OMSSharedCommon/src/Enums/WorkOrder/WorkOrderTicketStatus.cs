@@ -18,5 +18,9 @@ public enum WorkOrderTicketStatus
 
     [Description("Completed")]
     [StatusColor("#4CAF50")]
-    Completed = 2
+    Completed = 2,
+
+    // Read by the code, not declared in the first commit: other names of Scheduled and InProduction.
+    NotStarted = Scheduled,
+    InProgress = InProduction,
 }

@@ -18,4 +18,7 @@ public enum WorkOrderType
     WorkOrder = 3,
     [Description("Production")]
     Production = 4,
+    Regular = WorkOrder,
+    [Description("To Production Queue")]
+    ToProductionQueue = 5,
 }

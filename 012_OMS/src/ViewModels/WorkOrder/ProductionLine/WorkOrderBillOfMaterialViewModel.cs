@@ -89,7 +89,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             set => _parentViewModel = new(value);
         }
         
-        public bool Selected => _selected;
+        public bool Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
         bool ISelectableItemViewModel.Selected { get => _selected; set { _selected = value; RaisePropertyChanged(() => Selected); } }
         
         public bool IsEmptyItem
@@ -118,7 +118,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
             set => SetProperty(() => Qty, () => Model.Qty, Model, value);
         }
 
-        public decimal? UnitsPerQty => Model.UnitsPerQty;
+        public decimal? UnitsPerQty { get => Model.UnitsPerQty; set => SetProperty(() => UnitsPerQty, () => Model.UnitsPerQty, Model, value); }
 
         public decimal? OriginalQty
         {

@@ -41,6 +41,7 @@ using OMS.Models.Shared.Reports.Inventory;
 using OMS.Models.Shared.Warehouse;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Models.Shared.WorkOrder.Save;
+using OMS.Locators;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;

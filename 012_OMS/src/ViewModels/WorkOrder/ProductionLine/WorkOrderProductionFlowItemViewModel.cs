@@ -81,7 +81,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         /// <summary>
         /// IsEmptyItem
         /// </summary>
-        public bool IsEmptyItem => _isEmptyItem;
+        public bool IsEmptyItem { get => _isEmptyItem; set { _isEmptyItem = value; RaisePropertyChanged(nameof(IsEmptyItem)); } }
 
         /// <summary>
         /// Index.
@@ -122,7 +122,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         /// <summary>
         /// UnitsPerCase.
         /// </summary>
-        public decimal? UnitsPerCase => Model.UnitsPerCase;
+        public decimal? UnitsPerCase { get => Model.UnitsPerCase; set => SetProperty(() => UnitsPerCase, () => Model.UnitsPerCase, Model, value); }
 
         /// <summary>
         /// NeedCasePerPalletValidation.
@@ -134,7 +134,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         /// </summary>
         [RequiredRule(IsDisableValidationProperty = nameof(ParentViewModel) + "." + nameof(ParentViewModel.IsTemplate), IsEnableValidationProperty = nameof(NeedCasePerPalletValidation))]
         [NumericMinValueRule(MinValue = 1d)]
-        public int? CasePerPallet => Model.CasePerPallet;
+        public int? CasePerPallet { get => Model.CasePerPallet; set => SetProperty(() => CasePerPallet, () => Model.CasePerPallet, Model, value); }
 
         /// <summary>
         /// MachineType.
@@ -167,7 +167,7 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine
         /// <summary>
         /// Last production flow.
         /// </summary>
-        public bool LastProductionFlow => _lastProductionFlow;
+        public bool LastProductionFlow { get => _lastProductionFlow; set { _lastProductionFlow = value; RaisePropertyChanged(nameof(LastProductionFlow)); } }
 
         /// <summary>
         /// ScheduleDate.

@@ -17,6 +17,9 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
         InventoryItems,
         NonInventoryItems,
         ServiceItems,
-        AssemblyItems
+        AssemblyItems,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        All = 6,
     }
 }

@@ -11,6 +11,10 @@ namespace OMS.ViewModels.WorkOrder.ProductionLine.Enums
         Tickets,
         JournalEntry,
         BillOfMaterials,
-        Notes
+        Notes,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        Information = Info,
+        ProductionFlow = 5,
     }
 }

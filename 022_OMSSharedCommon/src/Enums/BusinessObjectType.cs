@@ -1143,6 +1143,31 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         SalesSlip = 840,
         PaymentReceived = 841,
+<<<<<<< HEAD
         MixedOrderDto = 842,
+=======
+        CreditSlip = CustomerCredit,
+        BuildItem = AssemblyOrder,
+        QuoteOrder = CustomerQuote,
+        [Description("Receipts")]
+        Receipts = 842,
+        [Description("Vendor Receipt")]
+        VendorReceipt = 843,
+        RequisitionOrder = PurchaseOrderRequest,
+        [Description("Sub Work Order")]
+        SubWorkOrder = 844,
+        [Description("Crew")]
+        Crew = 845,
+        [Description("Additional Fee")]
+        AdditionalFee = 846,
+        [Description("Fulfillment")]
+        Fulfillment = 847,
+        [Description("Accounts Payable Digest")]
+        AccountsPayableDigest = 848,
+        [Description("Customer Service Issue")]
+        CustomerServiceIssue = 849,
+        [Description("Production Web")]
+        ProductionWeb = 850,
+>>>>>>> h/rest
     }
 }

@@ -3210,4 +3210,6 @@ public enum UserRoles : long
     [Description("Override Deposit Payment Required")]
     OverrideDepositPaymentRequired = 1000120475,
     SalesRepresentative = CentralSalesman,
+    [Description("User Shared If Owner False")]
+    UserSharedIfOwnerFalse = 1000120476,
 }

@@ -156,6 +156,97 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes);
         }
 
+        public MessageBoxResult ShowError(string message) => Show(message, MessageType.Error);
+
+        public MessageBoxResult Message(string message) => Show(message);
+
+        /// <summary>
+        /// Reports a file that could not be read or written.
+        /// </summary>
+        public MessageBoxResult IoException(System.IO.IOException exception) => Show(exception.Message, MessageType.Error);
+
+        /// <summary>
+        /// Reports a request the server refused; OK runs the retry when one is given.
+        /// </summary>
+        public void DomainException(System.Exception exception, System.Action retry = null)
+        {
+            ShowWithRetry(exception.Message, retry);
+        }
+
+        /// <summary>
+        /// Reports an unexpected failure; OK runs the retry when one is given.
+        /// </summary>
+        public void UnknownError(System.Exception exception, System.Action retryAction = null)
+        {
+            ShowWithRetry($"Something went wrong: {exception.Message}", retryAction);
+        }
+
+        private void ShowWithRetry(string message, System.Action retry)
+        {
+            if (retry == null)
+            {
+                Show(message, MessageType.Error);
+                return;
+            }
+
+            if (Show($"{message}{System.Environment.NewLine}Try again?", "BradeRo", MessageType.Error, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+            {
+                retry();
+            }
+        }
+
+        public MessageBoxResult ShowSuccess(string message) => Show(message, MessageType.Info);
+
+        public MessageBoxResult ShowMessage(string message) => Show(message, MessageType.Info);
+
+        /// <summary>
+        /// Asks a Yes/No question with the given caption; true when the user answers Yes.
+        /// </summary>
+        public bool YesNoQuestion(string caption, string message)
+        {
+            return Show(message, caption, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// Shows the view as a dialog over the main window with the view model as its data context.
+        /// The answer is the view model's when it gives one, else the window's dialog result.
+        /// </summary>
+        public bool? OpenDialog<TView>(object viewModel) where TView : Window, new()
+        {
+            var view = new TView
+            {
+                DataContext = viewModel,
+                Owner = Application.Current.MainWindow,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+
+            var shown = view.ShowDialog();
+
+            return viewModel is IDialogAnswer answer ? answer.Answer : shown;
+        }
+
+        /// <summary>
+        /// Asks the question with the given buttons; true when the user answers Yes or OK.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowMessageDialog(string message, string caption, MessageBoxButton button)
+        {
+            var result = Show(message, caption, MessageType.Question, button);
+            return System.Threading.Tasks.Task.FromResult(result == MessageBoxResult.Yes || result == MessageBoxResult.OK);
+        }
+
+        /// <summary>
+        /// Asks a Yes/No question with the fixed caption; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowQuestionDialogAsync(string message) => ShowYesNoQuestion(message);
+
+        /// <summary>
+        /// Asks the question with the given buttons and answers which one the user chose.
+        /// </summary>
+        public System.Threading.Tasks.Task<MessageBoxResult> Confirmation(MessageBoxButton button, string message, string caption)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, button));
+        }
+
         /// <summary>
         /// The same Yes/No question with the caption given first; true when the user answers Yes.
         /// </summary>

@@ -440,4 +440,6 @@ public enum EventMessageTypes
     RepurchasePolicyEvaluationNeeded = 582,
     CustomerCreditApproved = ApproveCredit,
     CustomerCreditDeleted = DeleteCredit,
+    TransactionLinkedEntity = 583,
+    NotificationListVisibilityChanged = UserNotificationListOpened,
 }

@@ -1143,9 +1143,7 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         SalesSlip = 840,
         PaymentReceived = 841,
-<<<<<<< HEAD
-        MixedOrderDto = 842,
-=======
+        MixedOrderDto = 851,
         CreditSlip = CustomerCredit,
         BuildItem = AssemblyOrder,
         QuoteOrder = CustomerQuote,
@@ -1168,6 +1166,5 @@ namespace OMS.Shared.Common.Enums
         CustomerServiceIssue = 849,
         [Description("Production Web")]
         ProductionWeb = 850,
->>>>>>> h/rest
     }
 }

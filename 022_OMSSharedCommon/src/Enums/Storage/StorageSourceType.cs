@@ -74,11 +74,8 @@ public enum StorageSourceType
     // Read by the code, not declared in the first commit: values continue after the highest.
     Default = 75,
     ProformaSupplier = 76,
-<<<<<<< HEAD
     InvoicePaymentTransaction = CustomerPayment,
-=======
     Credit = CustomerCredit,
     WorkOrder = Workorder,
     Production = 77,
->>>>>>> h/rest
 }

@@ -26,6 +26,12 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public bool IsPreferred { get; set; }
 
+        /// <summary>
+        /// Whether this price is the level's price for a taxable sale; the sale-order line takes
+        /// the level whose flag matches the company's tax support.
+        /// </summary>
+        public bool Taxable { get; set; }
+
         [JsonIgnore]
         public bool IsCustomPrice => this.PriceLevelType == PriceLevelType.PriceLevelCustom;
 

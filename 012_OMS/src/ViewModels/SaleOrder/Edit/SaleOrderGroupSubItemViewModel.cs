@@ -134,7 +134,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // This is raised before the flags change, so the UI rereads the view-only state even
             // when the flags below keep their values.
-            RaisePropertyChanged(() => OnlyViewAssemblyChild, isUI: true);
+            RaisePropertyChanged(() => OnlyViewAssemblyChild);
             
             if (IsAssemblyItemChild)
             {

@@ -70,18 +70,19 @@ namespace OMS.ViewModels.SaleOrder.Edit
 				var priceLevelType = PriceLevelType.PriceLevel1;
 
 				if(SelectedItemShortModel?.AdditionalInfo?.PreferredPriceLevelType is not null){
-					priceLevelType = SelectedItemShortModel.AdditionalInfo.PreferredPriceLevelType.Value;
+					priceLevelType = (PriceLevelType)SelectedItemShortModel.AdditionalInfo.PreferredPriceLevelType.Value;
                 } 
 				else if (ParentViewModel?.SelectedCustomer?.AdditionalInfo?.PriceLevelType is not null) 
 				{
 					priceLevelType = ParentViewModel.SelectedCustomer.AdditionalInfo.PriceLevelType;
 				}
 
-				// Only levels whose Taxable flag matches the company's are considered; with no
-				// match, Rate becomes null and no discount is applied.
+				// Only levels whose Taxable flag matches the company's tax support are considered;
+				// with no match, Rate becomes null and no discount is applied.
+				var isCompanyTaxable = (await _companySettingsProvider.Get()).SupportTax;
 				var priceLevel = SelectedItemShortModel?.AdditionalInfo?.PriceLevels?
-					.Where(x => x.Taxable == CoreGlobals.Instance.GlobalData.IsCompanyTaxable).FirstOrDefault(pp =>
-						pp.PriceLevel == (int)priceLevelType);
+					.Where(x => x.Taxable == isCompanyTaxable).FirstOrDefault(pp =>
+						pp.PriceLevelType == priceLevelType);
 
 				Rate = priceLevel?.SalesPrice;
 				var discountRate = priceLevel?.DiscountRate;

@@ -400,8 +400,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public override async Task SetRate(decimal rate)
         {
-            // Forwards to the overload with fixed flags; their meaning lives in that overload.
-            await SetRate(rate, false, false, true);
+            // Forwards to ChangeRate with fixed flags; their meaning lives in ChangeRate.
+            await ChangeRate(rate, false, false, true);
         }
 
         public void CalculateTax()

@@ -195,8 +195,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<SearchFilterModel> SearchAreasByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAreasByNameCommand, SearchAreasByName);
         public AsyncDelegateCommand<string> AddNewItemOrderCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => AddNewItemOrderCommand, AddNewItem);
         public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => OpenAddItemDialogCommand, OpenArchiveItemsDialog);
-        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
-        public AsyncDelegateCommand<ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<ResolveExactMatchModel>, ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveItemExactMatch);
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchList);
+        public AsyncDelegateCommand<ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<ResolveExactMatchModel>, ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveExactMatch);
         public DelegateCommand EditSettingsCommand => GetCommand<DelegateCommand>(() => EditSettingsCommand, EditSettings);
         public DelegateCommand CancelToBeQuoteCommand => GetCommand<DelegateCommand>(() => CancelToBeQuoteCommand, CancelToBeQuote);
         public AsyncDelegateCommand<bool?> ChangeOriginalRateCommand => GetAsyncCommand<AsyncDelegateCommand<bool?>, bool?>(() => ChangeOriginalRateCommand, ChangeOriginalRate);
@@ -204,7 +204,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public DelegateCommand OpenDiscountCommand => GetCommand<DelegateCommand>(() => OpenDiscountCommand, OpenDiscount, CanOpenDiscount);
 
         public SimpleAsyncDelegateCommand ShowUomSelectorEditDialogCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => ShowUomSelectorEditDialogCommand, ShowUomSelectorEditDialog);
-        public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, LoadToolTipItemsAsync);
+        public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, selectedItem => Search(selectedItem, 0));
 
         public DelegateCommand DeleteSubtotalCommand => GetCommand<DelegateCommand>(() => DeleteSubtotalCommand, DeleteSubtotal);
         public AsyncDelegateCommand<AutoComplete> AddNewDictionaryValueCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete>, AutoComplete>(() => AddNewDictionaryValueCommand, AddNewDictionaryValue);
@@ -406,10 +406,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.Rate;
             set
             {
-                // SetRate is asynchronous and not awaited, so the setter returns before the model
+                // ChangeRate is asynchronous and not awaited, so the setter returns before the model
                 // is updated. Reading Rate right after setting it can still give the old value.
-                // Exceptions from SetRate are not raised to the caller of the setter.
-                SetRate(value, false, false, false).Forget();
+                // Exceptions from ChangeRate are not raised to the caller of the setter.
+                ChangeRate(value, false, false, false).Forget();
             }
         }
 
@@ -477,5 +477,39 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool IsDropShip { get => Model.IsDropShip; set => SetProperty(() => IsDropShip, () => Model.IsDropShip, Model, value); }
         public bool IsPickUpItem { get => Model.IsPickUpItem; set => SetProperty(() => IsPickUpItem, () => Model.IsPickUpItem, Model, value); }
+
+        /// <summary>
+        /// Takes the line's current rate as its original rate. Unless keepPriceLevel is true, the
+        /// price level follows the rate: the level that has this rate, or None when no level has it.
+        /// </summary>
+        private Task ChangeOriginalRate(bool? keepPriceLevel)
+        {
+            if (keepPriceLevel != true)
+            {
+                var priceLevel = PriceLevelRates?.FirstOrDefault(x => x.Rate == Rate);
+                PriceLevelType = priceLevel?.PriceLevelType ?? PriceLevelType.None;
+            }
+
+            OriginalRate = Rate;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Validates the split ship quantity again and refreshes the order's commands, which
+        /// depend on it.
+        /// </summary>
+        public void ValidateSplitShipQTY()
+        {
+            Validate(() => SplitShipQTY);
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// A processed, not voided line reserved from a production line request can give that
+        /// reservation back.
+        /// </summary>
+        public bool CanUnReserveProduction => !IsEmptyItem && IsProcessed && Status != SaleOrderItemStatus.Voided
+            && AllocationType is AllocationType.ReserveFromExistingProductionLineRequest
+                or AllocationType.UseInStockAndReserveFromExistingProductionLineRequest;
     }
 }

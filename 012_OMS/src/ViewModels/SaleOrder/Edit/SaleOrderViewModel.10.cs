@@ -51,6 +51,7 @@ using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration;
 using OMS.ViewModels.TransactionPanel;
 using OMS.Shared.Common.Extensions.SaleOrder;
+using OMS.ViewModels.Commission.DetailedPanels.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -244,51 +245,42 @@ namespace OMS.ViewModels.SaleOrder.Edit
 									 or SaleOrderStatus.CanceledBeforeShipmentCreated
 									 or SaleOrderStatus.CanceledFromMobile;
 
+		/// <summary>
+		/// Opens the tracking panel on the order's ship orders; with none, nothing opens.
+		/// </summary>
+		private void ShowTrackingInfo()
+		{
+			var shipOrderIds = Model?.ShipOrderIds?.ToList();
+			if (shipOrderIds == null || shipOrderIds.Count == 0)
+			{
+				return;
+			}
 
+			TrackingInfoPanel.Show(shipOrderIds);
+		}
 
+		/// <summary>
+		/// Opens the commissions panel on this order and its item lines.
+		/// </summary>
+		private void ShowCommissions()
+		{
+			SaleOrderCommissionsDetailedPanel.Show(new OrderCommissionsPanelModel
+			{
+				OrderId = Model.Id!.Value,
+				OrderType = BusinessObjectType.SaleOrder,
+				OrderItems = OrderItems
+					.Where(x => !x.IsEmptyItem && x.Id.HasValue)
+					.Select(x => new OrderCommissionsItemPanelModel { Id = x.Id, ItemName = x.ItemName })
+					.ToList()
+			});
+		}
 
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
+		/// <summary>
+		/// Commissions exist only for a saved order.
+		/// </summary>
+		private bool CanShowCommissions()
+		{
+			return Model?.Id != null && SaleOrderCommissionsDetailedPanel != null;
+		}
 	}
 }

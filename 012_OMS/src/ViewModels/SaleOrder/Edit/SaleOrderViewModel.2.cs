@@ -42,6 +42,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Shared.Common.Extensions.SaleOrder;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -69,7 +70,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </value>
         public SimpleAsyncDelegateCommand CloseOrderCommand
         {
-            get => GetAsyncCommand(() => CloseOrderCommand, () => CloseOrder(), CanCloseOrderCommand);
+            get => GetAsyncCommand(() => CloseOrderCommand, () => CloseOrder(), () => CanCloseOrder);
         }
 
         /// <summary>
@@ -475,5 +476,46 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
         #endregion
+
+        /// <summary>
+        /// Fills the split ship quantity of the selected lines (of all lines when none is
+        /// selected) with what is left to ship on each. Voided and shipped lines and lines with
+        /// nothing left to ship keep their split quantity.
+        /// </summary>
+        private void LoadSplitShipQty()
+        {
+            if (!SplitShipping)
+                return;
+
+            var itemViewModels = OrderItemsView.OfType<SaleOrderItemViewModel>().Where(x => x.Selected).ToList();
+
+            if (itemViewModels.Count == 0)
+                itemViewModels = OrderItemsView.OfType<SaleOrderItemViewModel>().ToList();
+
+            foreach (var itemViewModel in itemViewModels)
+            {
+                if (itemViewModel.Status != SaleOrderItemStatus.Voided &&
+                    itemViewModel.Status.IsNotShipped() && itemViewModel.RemainingShipOrderItemQty != 0)
+                {
+                    itemViewModel.SplitShipQTY = itemViewModel.RemainingShipOrderItemQty;
+                    itemViewModel.ValidateSplitShipQTY();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Scores the order's lines for delivery on the shipment date through the shipping score
+        /// service and shows the mean score. Without a shipment date the service scores nothing.
+        /// </summary>
+        private async Task ScoreDelivery()
+        {
+            var items = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+            var result = await _saleOrderService.ScoreShipping(Model, items);
+            var score = result?.CalculateAvg();
+
+            _messageDialog.Show(score.HasValue
+                ? $"Delivery score: {score.Value:P0}"
+                : "The order could not be scored: it needs a shipment date and at least one item.");
+        }
     }
 }

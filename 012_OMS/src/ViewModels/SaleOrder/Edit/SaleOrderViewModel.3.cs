@@ -40,6 +40,10 @@ using OMS.Remote.Helpers;
 using OMS.Models.Shared.Dictionaries.Dimension;
 using OMS.Domain.Base.Interfaces;
 using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems;
+using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems.Models;
+using OMS.ViewModels.Core.Locators;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -253,7 +257,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     {
                         // The historical rate only replaces the computed price when a price level
                         // exists for the item; otherwise the rate set by SetItemAsync stays.
-                        var isPricelevelExist = await vm.UpdatePriceLevelInfo();
+                        var isPricelevelExist = await vm.LoadSellingItemAdditionalInfo();
                         if (item.Rate.HasValue && isPricelevelExist)
                             vm.Rate = item.Rate.Value;
                     }
@@ -287,7 +291,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                     index = OrderItems.IndexOf(firstNotEmptyItem);
                                 else
                                 {
-                                    var isPricelevelExist = await relatedVm.UpdatePriceLevelInfo();
+                                    var isPricelevelExist = await relatedVm.LoadSellingItemAdditionalInfo();
                                     // Related items take their price from ItemCost rather than
                                     // Rate, and only when a price level exists for them.
                                     if (relatedItem.ItemCost.HasValue && isPricelevelExist)
@@ -367,6 +371,52 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     }
                 }
             }
+        }
+
+        private UnreserveOrderItemsPanelViewModel _unreserveOrderItemsPanel;
+
+        /// <summary>
+        /// The panel in which saved lines give back their reservation; made on first use.
+        /// </summary>
+        public UnreserveOrderItemsPanelViewModel UnreserveOrderItemsPanel
+        {
+            get => _unreserveOrderItemsPanel;
+            private set => SetProperty(() => UnreserveOrderItemsPanel, ref _unreserveOrderItemsPanel, value);
+        }
+
+        /// <summary>
+        /// Opens the unreserve panel on the saved lines among items; the order is reloaded once the
+        /// panel has saved.
+        /// </summary>
+        private void UnReserveItemInternal(IList<SaleOrderItemViewModel> items, ActionsManagerNextAction nextAction)
+        {
+            var panelItems = items
+                .Where(x => x.Id.HasValue)
+                .Select(x => x.Id.Value)
+                .Distinct()
+                .Select(id => new UnreserveOrderItemsPanelItemModel { SaleOrderItemId = id })
+                .ToList();
+
+            if (panelItems.Count == 0)
+                return;
+
+            if (UnreserveOrderItemsPanel == null)
+            {
+                UnreserveOrderItemsPanel = DependencyLocatorBase.DependencyContainer.Resolve<UnreserveOrderItemsPanelViewModel>();
+                UnreserveOrderItemsPanel.Initialize().Forget();
+                UnreserveOrderItemsPanel.Saved.Add(UnreserveOrderItemsPanel_Saved);
+            }
+
+            UnreserveOrderItemsPanel.Show(new UnreserveOrderItemsPanelModel
+            {
+                Items = panelItems,
+                ActionsManagerNextAction = nextAction
+            });
+        }
+
+        private void UnreserveOrderItemsPanel_Saved(object sender, EventArgs e)
+        {
+            RefreshAsync().Forget();
         }
     }
 }

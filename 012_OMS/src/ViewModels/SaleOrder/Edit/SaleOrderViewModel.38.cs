@@ -100,7 +100,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 if (itemDetailModel.SelectedItemShortModel != null)
                 {
-                    await itemDetailModel.UpdatePriceLevelInfo(true);
+                    await itemDetailModel.LoadSellingItemAdditionalInfo(true);
 
                     // The price level rate is expressed in the item's base unit; it is converted
                     // only when the line uses a different unit.
@@ -108,8 +108,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     {
                         var recalculated = await _unitOfMeasureManager.RecalculateItemRate(
                             rate: itemDetailModel.Rate,
-                            fromUnit: itemDetailModel.SelectedItemShortModel?.AdditionalInfo?.UnitOfMeasure,
-                            toUnit: itemDetailModel.SelectedUnitOfMeasure);
+                            oldMeasure: itemDetailModel.SelectedItemShortModel?.AdditionalInfo?.UnitOfMeasure,
+                            newMeasure: itemDetailModel.SelectedUnitOfMeasure);
                         itemDetailModel.Rate = recalculated.Rate;
                     }
 

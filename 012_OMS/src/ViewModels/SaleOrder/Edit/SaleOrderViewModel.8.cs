@@ -480,7 +480,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The cast to the interface always succeeds, because this class implements
             // ISaleOrderViewModel. The panel only sees the interface surface, not the concrete
             // view model.
-            OrderPrintConfigurationPanelViewModel.ParentViewModel = this as ISaleOrderViewModel;
+            OrderPrintConfigurationPanelViewModel.ParentViewModel = this;
 
             _suppressViewModelManager.AddSuppressedViewModel(trackingInfoPanel);
             TrackingInfoPanel = trackingInfoPanel;

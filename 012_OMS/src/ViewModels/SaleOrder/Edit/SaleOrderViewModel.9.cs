@@ -4,6 +4,8 @@ using OMS.Domain.Models.SaleOrders;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.SaleOrder.Base;
+using OMS.Domain.Models.Item;
+using OMS.Shared.Common.Enums.ActionsManager;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 
@@ -31,10 +33,10 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         _saleOrderSaveManager.CanSaveQuoteWithoutValidation);
 
     /// <summary>
-    /// Ordinary save uses the save-and-close CanExecute check but runs SaveOrder directly, not
+    /// Ordinary save uses the save-and-close CanExecute check but runs Save directly, not
     /// through SaveAndCloseAfterValidation.
     /// </summary>
-    public override AsyncDelegateCommand<BaseChildControl> SaveCommand => GetAsyncCommand(() => SaveCommand, x => SaveOrder(x),
+    public override AsyncDelegateCommand<BaseChildControl> SaveCommand => GetAsyncCommand(() => SaveCommand, x => Save(x),
         _saleOrderSaveManager.CanSaveAndCloseWithoutValidate);
 
     /// <summary>
@@ -135,7 +137,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
     public DelegateCommand VoidExpenseCommand => GetCommand(() => VoidExpenseCommand, VoidExpense, CanVoidExpense);
 
-    public SimpleAsyncDelegateCommand ShowShipOrdersCommand => GetAsyncCommand(() => ShowShipOrdersCommand, ShowShipOrders);
+    public SimpleAsyncDelegateCommand ShowShipOrdersCommand => GetAsyncCommand(() => ShowShipOrdersCommand, () => ShowShipOrdersInternal());
 
     public AsyncDelegateCommand<SearchFilterModel> SearchUsersByNameCommand => GetAsyncCommand(() => SearchUsersByNameCommand, SearchUsersByName);
 
@@ -154,4 +156,49 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     /// Raises NotesCount by hand, since the count changes outside this property's setter.
     /// </summary>
     public DelegateCommand UpdateNotesCountCommand => GetCommand(() => UpdateNotesCountCommand, () => RaisePropertyChanged(nameof(NotesCount), false, true));
+
+    /// <summary>
+    /// Queues a void in the actions panel for each checked expense line that can be voided
+    /// (the focused line when none is checked).
+    /// </summary>
+    private void VoidExpense()
+    {
+        var selectedItems = Expenses.Where(x => !x.IsEmptyItem && x.Selected).ToList();
+
+        if (selectedItems.Count == 0 && SelectedExpense?.IsEmptyItem == false)
+            selectedItems.Add(SelectedExpense);
+
+        var viewParamsList = new List<SaleOrderActionManagerInputModel>();
+        foreach (var expense in selectedItems.Where(x => x.CanVoidItem && x.Model.Id.HasValue))
+        {
+            viewParamsList.Add(new SaleOrderActionManagerInputModel
+            {
+                SaleOrderId = Model.Id,
+                SaleOrderStatus = SalesOrderStatus.Value,
+                SaleOrderItemId = expense.Model.Id.Value,
+                SaleOrderItemStatus = expense.Status,
+                Action = ActionType.VoidOrderItem,
+                ActionDisplayName = string.Format(Resources.Dictionary.t_voidSaleOrderItemActionManagerTitle, expense.SelectedItem?.Name),
+            });
+        }
+
+        SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
+    }
+
+    /// <summary>
+    /// Opens the channel panel on the line's item with the line's default description.
+    /// </summary>
+    private void OpenChannelInfo(SaleOrderItemViewModel model)
+    {
+        var defaultDescription = model.Descriptions?
+            .FirstOrDefault(x => x.ShowAsDefault)
+            ?.Text;
+
+        ItemChannelInfoDetailedPanel.Show(new ItemChannelInfoDetailedPanelModel
+        {
+            Id = model.ItemId,
+            WarehouseId = Warehouse?.Id,
+            Description = defaultDescription
+        });
+    }
 }

@@ -120,6 +120,8 @@ using OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;
 using OMS.ViewModels.SaleOrder.ItemSummary;
 using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Customer.AccountLock.Helpers;
+using OMS.Shared.Common.Extensions;
+using System.Windows;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -389,16 +391,30 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool IsRefreshedPastDue { get => _isRefreshedPastDue; set { _isRefreshedPastDue = value; RaisePropertyChanged(() => IsRefreshedPastDue); } }
         public string RefreshedPastDueTooltip { get => _refreshedPastDueTooltip; set { _refreshedPastDueTooltip = value; RaisePropertyChanged(() => RefreshedPastDueTooltip); } }
 
+        /// <summary>
+        /// Opens the past-due card and fills it with the order's hold detail, as the order's quick
+        /// view does. A failed load leaves the card empty instead of spinning.
+        /// </summary>
         private async Task ShowPastDueDetails()
         {
-            // CustomerId.Value throws if no customer is set. This command therefore assumes a
-            // customer is selected before the past-due details can be opened.
-            OrderedAccountingString[] orderedAccountingStrings =
-                await _customerService.GetCustomerOrderedAccountingStrings(CustomerId.Value);
+            if (Model?.Id is null)
+            {
+                return;
+            }
 
-            // This view model is passed as the parent so the past-due detail panel is tied to this
-            // order screen.
-            Navigator.NavigateToDetail(DetailedPanelNames.PastDueBalanceList, this, orderedAccountingStrings);
+            PastDueDetailsCard.BeginLoading();
+            try
+            {
+                var holdDetail = await _saleOrderService.LoadHoldDetail(Model.Id.Value);
+                PastDueDetailsCard.ShowDetail(holdDetail);
+            }
+            finally
+            {
+                if (PastDueDetailsCard.IsLoading)
+                {
+                    PastDueDetailsCard.ShowDetail(null);
+                }
+            }
         }
 
         /// <summary>
@@ -492,6 +508,46 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // This batch form is called directly rather than through Forget, unlike the
             // single-item form above, and it follows the same suppression rule.
             _saleOrderAcknowledgeManager.CheckIsRequiredAcknowledgement(items);
+        }
+
+        /// <summary>
+        /// Shows where the customer's approval of the order stands: its status and when it was
+        /// requested and given.
+        /// </summary>
+        private void ViewCustomerApproval()
+        {
+            var message = $"{Model.PublicPageApprovalStatus.GetEnumDescription()}"
+                          + (Model.PublicPageApprovalRequestedDate.HasValue ? $"{Environment.NewLine}Requested: {Model.PublicPageApprovalRequestedDate:g}" : string.Empty)
+                          + (Model.PublicPageApprovalDate.HasValue ? $"{Environment.NewLine}Answered: {Model.PublicPageApprovalDate:g}" : string.Empty);
+
+            _messageDialog.Show(message, "Customer Approval");
+        }
+
+        /// <summary>
+        /// Removes the pending customer approval of the saved order. The user chooses whether a
+        /// copy of the signed proposal is kept; the order is then reloaded.
+        /// </summary>
+        private async Task DeleteCustomerApproval()
+        {
+            if (Model?.Id is null)
+            {
+                return;
+            }
+
+            var keepCopyOfSignedProposal = _messageDialog.Show(Resources.Dictionary.m_DoYouWantToKeepCopySignedProposal,
+                MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+
+            Wait(true);
+            try
+            {
+                await _saleOrderService.RemovePendingCustomerApproval(Model.Id.Value, keepCopyOfSignedProposal);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            await RefreshAsync();
         }
     }
 }

@@ -146,6 +146,11 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
     public ShipOrderSchedulePanelMode Mode
     {
         get => _mode;
+        set
+        {
+            _mode = value;
+            RaisePropertyChanged(() => Mode);
+        }
     }
 
     public bool UseCategories { get; set; }

@@ -15,6 +15,13 @@ public class UpdateOrderHubModel
 
 	public long? UpdatedByUserId { get; set; }
 
+	/// <summary>
+	/// The order's customer and total after the change.
+	/// </summary>
+	public long? CustomerId { get; set; }
+
+	public decimal Total { get; set; }
+
 	public string GetKey()
 	{
 		// Key puts the type first, e.g. type 5 and order 100 give "5-100"; the same id under

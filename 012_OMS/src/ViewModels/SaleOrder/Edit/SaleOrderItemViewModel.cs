@@ -61,6 +61,10 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
 using OMS.View.Core.Controls.AutoComplete;
+using OMS.Remote.Services.Customer;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Item.Item;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -511,5 +515,34 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool CanUnReserveProduction => !IsEmptyItem && IsProcessed && Status != SaleOrderItemStatus.Voided
             && AllocationType is AllocationType.ReserveFromExistingProductionLineRequest
                 or AllocationType.UseInStockAndReserveFromExistingProductionLineRequest;
+
+        /// <summary>
+        /// Sets the line's rate to the price the order's customer last paid for the item in the
+        /// line's unit; a line with no such price keeps its rate.
+        /// </summary>
+        public async Task SetItemLastPrice()
+        {
+            var customerId = ParentViewModel?.CustomerId;
+            if (ItemId == null || customerId == null)
+            {
+                return;
+            }
+
+            var prices = await DependencyLocatorBase.DependencyContainer.Resolve<CustomerService>().LoadLastItemPrices(new CustomerLastPricesParam
+            {
+                SaleOrderId = ParentViewModel.Id,
+                CustomerId = customerId.Value,
+                ItemInfos = new List<ItemUomParamDto>
+                {
+                    new ItemUomParamDto { ItemId = ItemId.Value, UnitOfMeasureId = SelectedUnitOfMeasure?.Id }
+                }
+            });
+
+            var lastPrice = prices?.FirstOrDefault()?.ItemCost;
+            if (lastPrice.HasValue)
+            {
+                await ChangeRate(lastPrice);
+            }
+        }
     }
 }

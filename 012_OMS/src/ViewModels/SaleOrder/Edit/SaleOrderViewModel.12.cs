@@ -248,11 +248,11 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         var result = _saleOrderCalculateManager.CalculateData(OrderItems, Expenses, Model?.ExcludedReturnLineIds);
         // Expense totals are grouped by Code, so several lines with the same code show as one row
         // with their quantity and amount summed. Empty placeholder rows are left out.
-        var expenses = Expenses.Where(x => !x.IsEmptyItem).GroupBy(x => x.Code)
+        var expenses = Expenses.Where(x => !x.IsEmptyItem).GroupBy(x => x.SelectedItem?.Code)
             .Select(x => new SaleOrderExpensesModel
             {
                 Code = x.Key,
-                Quantity = x.Sum(y => y.Quantity),
+                Quantity = x.Sum(y => y.Ordered ?? 0),
                 Amount = x.Sum(y => y.Amount)
             }).ToList();
         ExpensesTotals = new(expenses);
@@ -262,7 +262,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         var taxAmount = result.TaxAmount;
         var totalFreightAmount = result.TotalFreightAmount;
         // This stays null when Expenses is null, and then no landed cost is added.
-        var landedCostAmount = Expenses?.Where(x => !x.IsEmptyItem).Sum(x => x.ExtPrice);
+        var landedCostAmount = Expenses?.Where(x => !x.IsEmptyItem).Sum(x => x.Amount);
 
         // The LTL carrier check runs only when the case count changes, not on every recalculation.
         if (LastSumNumberOfCases != result.NumOfCases)
@@ -442,7 +442,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     /// </summary>
     public async Task OrderUpdatedOutside(UpdateOrderHubModel model)
     {
-        var updateCustomer = model.CustomerId != ElectronicDocumentsCustomerId && !OrderItems.Any(x => !x.IsEmptyItem);
+        var updateCustomer = model.CustomerId != CustomerId && !OrderItems.Any(x => !x.IsEmptyItem);
         var updateBalance = !Total.Equals(model.Total);
 
         if (updateCustomer)
@@ -455,7 +455,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
         if (updateBalance)
         {
-           ShowTooltipForTotal(false, Resources.SaleOrder_AutomaticallyRecalculated);
+           ShowTooltipForTotal(false, Resources.Dictionary.SaleOrder_AutomaticallyRecalculated);
 
             await _saleOrderPriceCacheManager.Purge();
             await RecalculateTotalBalance();
@@ -473,5 +473,71 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     public bool CheckAllocationInfo(bool toActionsManger, SaleOrderItemViewModel selectedItem = null)
     {
         return _saleOrderUtilsManager.CheckAllocationInfo(toActionsManger, false, selectedItem);
+    }
+
+    private SaleOrderPriceCacheManager _saleOrderPriceCacheManagerInstance;
+
+    /// <summary>
+    /// The prices the order's lines hold from their last item load.
+    /// </summary>
+    private SaleOrderPriceCacheManager _saleOrderPriceCacheManager => _saleOrderPriceCacheManagerInstance ??= new SaleOrderPriceCacheManager(this);
+
+    /// <summary>
+    /// With the company's automatic LTL choice on, an order whose cases reach the set count
+    /// gets the company's LTL carrier.
+    /// </summary>
+    private void CheckLtlCarrier(decimal numOfCases)
+    {
+        if (!AutoSelectLtlCarrier || NumCasesToSelectLtlCarrier == null || LTLCarrier == null)
+        {
+            return;
+        }
+
+        if (numOfCases >= NumCasesToSelectLtlCarrier.Value && SelectedCarrier?.Id != LTLCarrier.Id)
+        {
+            SelectedCarrier = LTLCarrier;
+        }
+    }
+
+    /// <summary>
+    /// Reloads the customer named by request and, with SelectNew, puts it on the order.
+    /// </summary>
+    private async Task RefreshCustomerAsync(GetCustomerModel request)
+    {
+        if (request?.Id == null)
+        {
+            return;
+        }
+
+        var customer = await _customerService.LoadById(request.Id.Value);
+
+        if (request.SelectNew)
+        {
+            await SetCustomer(customer);
+        }
+    }
+
+    /// <summary>
+    /// Tells the user about the order total: a warning when isWarning is set, else a note.
+    /// </summary>
+    private void ShowTooltipForTotal(bool isWarning, string message)
+    {
+        if (isWarning)
+        {
+            _sendNotificationManager.Warning(message);
+        }
+        else
+        {
+            _sendNotificationManager.Info(message);
+        }
+    }
+
+    /// <summary>
+    /// Recalculates the order's totals, and with them its balance, from its lines.
+    /// </summary>
+    private Task RecalculateTotalBalance()
+    {
+        CalculateTotalAmount();
+        return Task.CompletedTask;
     }
 }

@@ -69,6 +69,11 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Models.Shared.Customer;
 using OMS.Remote.Services;
 using OMS.Shared.Common.Enums.Customer;
+using OMS.Domain.Models.UserTask;
+using OMS.Models.Shared.Enums.UserTask;
+using OMS.ViewModels.Dictionary.RecurringOrder.Model;
+using OMS.ViewModels.Core.Locators;
+using OMS.Remote.Services.Orders.PurchaseOrder;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -82,30 +87,25 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         private async Task CreateDraftPurchaseOrder()
         {
-            using IViewControlService vs = ServiceLocator.Resolve<IViewControlService>();
-            PurchaseOrderModel po = await vs.CreateDraftPurchaseOrder(Model.Id.Value);
-            // If the purchase order cannot be opened, the method stops here. The draft was already
-            // created by the previous call, but the replacement link is not set and no message is
-            // shown.
-            if (!vs.TryOpenPurchaseOrder(po.BusinessObjectType, po.Id)) return;
+            var purchaseOrderIds = await _saleOrderService.CreateDraftPurchaseOrder(Model.Id.Value, null);
+            var purchaseOrderId = purchaseOrderIds?.FirstOrDefault();
+            // With no purchase order created there is nothing to open, link or report.
+            if (purchaseOrderId == null) return;
+            PurchaseOrderModel po = await DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderService>().Get(purchaseOrderId.Value);
+            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, po.Id);
             // Only the first purchase order created this way becomes the replacement link. Later
             // ones leave ReplacementPoId unchanged and only report the created order number.
             if (Model.ReplacementPoId == null)
             {
                 Model.ReplacementPoId = po.Id;
-                // In view mode the new id is written through CreateOrUpdateToMap. In any other
-                // mode only a property change for ReplacementPoId is raised, and the value is
-                // saved with the rest of the edit.
-                if (Equals(ViewActionMode, ViewOpenAction.View))
-                    Model.CreateOrUpdateToMap();
-                else
-                    RaisePropertyChanged(nameof(Model.ReplacementPoId));
+                // The value is saved with the rest of the edit.
+                RaisePropertyChanged(nameof(Model.ReplacementPoId));
             }
             else
             {
                 // This is reached when a replacement purchase order is already linked, so the user
                 // is told about the extra order without it being linked.
-                ShowMessage(MessengerService.ShowOrderCreatedMessage(BusinessObjectType.SaleOrder, po.BusinessObjectType, po.OrderNo));
+                _messageDialog.Show(string.Format(Resources.Dictionary.m_ReplacementPurchaseOrderCreated, po.Number));
             }
         }
 
@@ -117,19 +117,18 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         private async Task<(bool KeepReplacement, bool KeepPoSplit)> ResolveReplacementPoSplitChoice(IList<long> itemIds)
         {
-            // This notice is shown every time, before either question, and the method does not
-            // wait for it.
-            ShowMessage(MessengerService.ReplacementPoCreatedNotice(PurchaseOrderModel.ModelName));
+            // This notice is shown every time, before either question.
+            _messageDialog.Show(Resources.Dictionary.m_ReplacementPurchaseOrderNotice);
 
             // The item ids are passed only to build the question text. This method does not change
             // any items.
-            InfoMessageResult splitChoice = await ShowMessageAsync(MessengerService.ReplacementItemsOnDistinctPosAsk(itemIds));
-            if (splitChoice.WasYesClicked) return (true, true);
+            bool keepSplit = await _messageDialog.ShowYesNoQuestion(string.Format(Resources.Dictionary.q_ReplacementItemsOnDistinctPurchaseOrders, itemIds?.Count ?? 0));
+            if (keepSplit) return (true, true);
 
-            InfoMessageResult consequences = await ShowMessageAsync(MessengerService.ReplacementItemsPoSplitConsequencesAsk());
+            bool dropReplacement = await _messageDialog.ShowYesNoQuestion(Resources.Dictionary.q_ReplacementItemsPurchaseOrderSplitConsequences);
             // The answer to the consequences question reverses the meaning. Yes drops the
             // replacement, and no keeps the replacement without the split.
-            return consequences.WasYesClicked ? (false, false) : (true, false);
+            return dropReplacement ? (false, false) : (true, false);
         }
 
         #endregion
@@ -241,7 +240,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand(() => OpenAddItemDialogCommand, (string search) => OpenArchiveItemsDialog(search));
 
-        public SimpleAsyncDelegateCommand AddFreightItemCommand => GetAsyncCommand(() => AddFreightItemCommand, AddFreightItem);
+        public SimpleAsyncDelegateCommand AddFreightItemCommand => GetAsyncCommand(() => AddFreightItemCommand, ApplyFreight);
 
         public DelegateCommand ShowItemMarkerWizardCommand => GetCommand(() => ShowItemMarkerWizardCommand, (SaleOrderItemViewModel m) => ShowItemMarkerWizard(m), CanShowItemMarkerWizard);
 
@@ -354,78 +353,115 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 
         /// <summary>
-        /// Opens the item detail panel for the selected line, or for a new line when nothing real
-        /// is selected. When the panel closes, the result is either added to the order or applied
-        /// to the selected line.
+        /// Opens the additional item info panel for the selected lines (the focused line when none
+        /// is ticked); ConnectedQtyCommit fills the panel.
         /// </summary>
         private async Task ShowItemDetailPanel()
         {
-            SaleOrderItemViewModel viewModel = SelectedItemAsSaleOrderItem;
+            await ConnectedQtyCommit();
+        }
 
-            // A missing selection or an item id of 0 is handled as a new line. Its values are
-            // copied from the item matching the selected search result, or otherwise from the
-            // selected item. If neither exists, the new line keeps its defaults.
-            if (viewModel == null || viewModel.ItemId == 0)
+        /// <summary>
+        /// Loads the order's open tasks: one opens in the web portal, several open the popup to
+        /// choose from.
+        /// </summary>
+        private async Task OpenTasksList()
+        {
+            // An unsaved order has no tasks to show, so nothing is loaded.
+            if (!Model.Id.HasValue)
             {
-                viewModel = _transactionUtilsManager.CreateNewOrderItem<SaleOrderItemViewModel>();
-
-                (Items.FirstOrDefault(x => x.Id == SelectedSearchResult?.Id) ?? SelectedItem)?.SetPropertiesTo(viewModel);
-
-                // The new line is marked for adding only when no packing control is active.
-                viewModel.AddNew = ActivePackingControl == null;
-            }
-            else
-            {
-                // An existing line is marked as not new, so the code after the panel edits it
-                // instead of adding it.
-                viewModel.IsNewItem = false;
+                return;
             }
 
-            ItemDetailViewModel itemViewModel = ViewModelToItemConverter(viewModel);
+            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder))?.Where(t => t.Status != UserTaskStatus.Completed)
+                        .ToList() ?? new List<UserTaskListItemModel>();
 
-            // A line without a sales unit of measure gets the item's selling unit. If that is also
-            // missing, the common default unit is used, so the panel always has a unit to show.
-            if (viewModel.ItemUnitOfMeasureSales == null)
-            {
-                itemViewModel.ItemUnitOfMeasureSales = new ItemUnitOfMeasureModelDto(itemViewModel.SellingUnitOfMeasure != null
-                    ? new UnitOfMeasureModel(itemViewModel.SellingUnitOfMeasure)
-                    : UnitOfMeasureService.GetDefaultUnitOfMeasure(UnitOfMeasureBusinessObjectType.Common));
-            }
-            await _transactionUtilsManager.OpenItemDetailPanelDialog(itemViewModel);
-            // The values from the panel are copied back into viewModel after the dialog closes.
-            // That is why the code below reads CurrentViewModel and not the values from before the
-            // dialog.
-            ItemDetailToTransactionItemConverter(viewModel, itemViewModel);
+            ShowTasks(tasks);
+        }
 
-            // The direct cast assumes CurrentViewModel is a SaleOrderItemViewModel. Any other type
-            // throws InvalidCastException here.
-            var soItemVm = (SaleOrderItemViewModel)viewModel.CurrentViewModel;
-            // When a purchase unit is set, the default cost per unit uses that unit's id.
-            // Otherwise the existing value is kept.
-            if (soItemVm.PurchaseUnitOfMeasure != null)
-                soItemVm.UnitOfMeasureIdDefaultCostPerUnit = soItemVm.PurchaseUnitOfMeasureId;
-            // The item selector flag is cleared before the item is added or edited.
-            Model.OpenItemSelector = false;
-            RaisePropertyChanged(nameof(DetailedPanelViewModel));
-            // Only a line with AddNew equal to true is appended. A false or null value falls
-            // through to the edit path.
-            if (soItemVm.AddNew == true)
+        /// <summary>
+        /// Opens a new task linked to this order by its id and number.
+        /// </summary>
+        private void AddNewUserTask()
+        {
+            var task = new UserTaskModel
             {
-                soItemVm.SetOrderInDescription(DescriptionOrder);
-                Model.AddItem(soItemVm);
-            }
-            else
+                TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },
+                EntityType = UserTaskEntityType.SaleOrder,
+            };
+
+            ViewParams["InputModel"] = task;
+
+            _navigationExplorer.ShowUserTaskEdit();
+        }
+
+        /// <summary>
+        /// Loads the order's completed tasks into the same popup as the open ones.
+        /// </summary>
+        private async Task CompletedTasksList()
+        {
+            if (!Model.Id.HasValue)
             {
-                // The edit happens only if the selected item is a sale order line. Otherwise the
-                // panel's changes are not applied to the order.
-                if (SelectedItem is SaleOrderItemViewModel item)
-                {
-                    soItemVm.SetOrderInDescription(DescriptionOrder, item.DescriptionOrder);
-                    // The last argument is true only when the model's item count equals the count
-                    // in Items.
-                    Model.EditItem(item, soItemVm, Model.Items.Count==Items.Count);
-                }
+                return;
             }
+
+            var tasks = (await _userTaskService.GetByItemId(Model.Id.Value, UserTaskEntityType.SaleOrder, UserTaskStatus.Completed))?.ToList()
+                        ?? new List<UserTaskListItemModel>();
+
+            ShowTasks(tasks);
+        }
+
+        private void ShowTasks(IList<UserTaskListItemModel> tasks)
+        {
+            Model.OpenUserTasks = tasks;
+            RaisePropertyChanged("OpenUserTasks", false, true);
+
+            if (tasks.Count == 1)
+            {
+                OpenTaskInWeb(tasks[0]);
+            }
+            else if (tasks.Count > 1)
+            {
+                IsOpenTasksWebPopupOpen = true;
+            }
+        }
+
+        private bool CanOpenCompletedTask()
+        {
+            // This uses the count held on the model, not a fresh lookup.
+            return Model.CompletedUserTasksCount > 0;
+        }
+
+        /// <summary>
+        /// Memorizes the order as a recurring order: the order is saved as a draft first, so the
+        /// recurring order is based on the stored order.
+        /// </summary>
+        private async Task MemorizeRecurring()
+        {
+            if (!CanSave(null))
+            {
+                _messageDialog.Show(Resources.Dictionary.m_Recurring_fill_required_fields);
+                return;
+            }
+
+            if (OrderItems.Count(x => !x.IsEmptyItem) == 0)
+            {
+                _messageDialog.Show(Resources.Dictionary.m_Recurring_add_items_to_order);
+                return;
+            }
+
+            if (!await _saleOrderSaveManager.SaveAsDraft(null))
+            {
+                return;
+            }
+
+            ViewParams["InputModel"] = new RecurringOrderInputModel
+            {
+                BaseOrderId = Model.Id,
+                BaseOrderType = BusinessObjectType.SaleOrder,
+                Customer = SelectedCustomer
+            };
+            _navigationExplorer.ShowRecurringOrderDialog();
         }
     }
 }

@@ -53,6 +53,7 @@ using OMS.ViewModels.Core.Payments;
 using OMS.Domain.Models.Customer.ContactCards;
 using DevExpress.Mvvm;
 using OMS.CashRegister;
+using OMS.Domain.Enums.SaleOrder;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -80,7 +81,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 customPiecesPerUnit = (decimal)SelectedOrderItem.PiecesPerUnit;
 
             ViewParams["InputModel"] = SelectedOrderItem.SelectedCartonCBMRule;
-            ViewParams[DialogParamsKeys.CustomPiecesPerUnit] = customPiecesPerUnit;
+            ViewParams["CustomPiecesPerUnit"] = customPiecesPerUnit;
             ViewParams["Rate"] = SelectedOrderItem.Rate;
 
             var result = _navigationExplorer.ShowPiecesPerUnitDialog();
@@ -100,11 +101,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            long? id = null;
-
             var customerDtos = await _customerService.SearchCustomersByName(
                 filter,
-                selectedCustomerId: id,
                 showDisplayName: ShowCustomerDisplayName
             );
 
@@ -131,7 +129,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private async Task<bool> SearchRepByName(SearchFilterModel filter)
         {
             // Inactive reps are included in the search.
-            var dtos = await _salesRepresentativeService.Search(filter.GetNameFilter(), onlyActive: false);
+            var dtos = await _salesRepresentativeService.Search(filter.GetNameFilter(), showInactive: true);
 
             // Reuses the result when the service already returned an array, so the sequence is
             // enumerated only once.
@@ -184,32 +182,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task AddNewCustomerContactCard()
         {
-            if (SelectedCustomer?.Id == null)
-            {
-                return;
-            }
-
-            var result = _navigationExplorer.ShowCustomerShortContactCardDetailedPanel(SelectedCustomer.Id.Value);
-
-            if (result.Result != true)
-            {
-                return;
-            }
-
-            if (result.OutputResult is not CustomerContactCardDetailedModel model)
-            {
-                return;
-            }
-
-            // The new card is put first and selected, and the order's contact id, name and phone
-            // are copied from it so they match the selection.
-            ContactCardModels.Insert(0, model);
-            SelectedContactCardModel = model;
-            SaleOrderModel.CustomerShortContactCardId = model.Id;
-            SaleOrderModel.CustomerShortContactCardName = model.FirstName;
-            SaleOrderModel.CustomerPhone = model.Phone;
+            await AddNewCustomerContactCardForPhone(null);
         }
 
+        /// <summary>
+        /// Opens the contact dialog for the customer (name prefilled with the typed text), saves
+        /// the new card to the customer and selects it on the order.
+        /// </summary>
         private async Task<bool> AddNewCustomerContactCardForPhone(string name)
         {
             if (SelectedCustomer?.Id == null)
@@ -217,23 +196,26 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return false;
             }
 
-            var result = _navigationExplorer.ShowCustomerShortContactCardDetailedPanel(SelectedCustomer.Id.Value, null, name);
+            ViewParams["InputParameter"] = new CustomerCreateContactCardModel
+            {
+                CustomerId = SelectedCustomer.Id,
+                Name = name,
+                Groups = await _customerService.LoadContactGroups(SelectedCustomer.Id.Value)
+            };
 
-            if (result.Result != true)
+            var result = _navigationExplorer.ShowEditContactDialog().GetOutputResult<CustomerContactCardEditResult>();
+
+            if (result?.ContactCard is not { } model)
             {
                 return false;
             }
 
-            if (result.OutputResult is not CustomerContactCardDetailedModel model)
-            {
-                return false;
-            }
+            model.CustomerId = SelectedCustomer.Id;
+            model.Id = await _customerService.SaveContactCard(model);
 
+            // The new card is put first and selected, which puts it on the order.
             ContactCardModels.Insert(0, model);
             SelectedContactCardModel = model;
-            SaleOrderModel.CustomerShortContactCardId = model.Id;
-            SaleOrderModel.CustomerShortContactCardName = model.FirstName;
-            SaleOrderModel.CustomerPhone = model.Phone;
 
             return true;
         }
@@ -272,27 +254,29 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #region Customer shipping address
 
+        /// <summary>
+        /// Adds a ship-to named by the typed text to the customer's addresses and selects it once
+        /// the list is loaded again.
+        /// </summary>
         private async Task<bool> AddNewCustomerShippingAddress(string name)
         {
-            if (SelectedCustomer?.Id == null)
+            if (SelectedCustomer?.Id == null || string.IsNullOrWhiteSpace(name))
             {
                 return false;
             }
 
-            var result = _navigationExplorer.ShowShippingCustomerAddressDetailsDialog(SelectedCustomer.Id.Value);
+            var saved = await _customerService.SaveCustomerAddreses(new List<CustomerAddressDto>
+            {
+                new CustomerAddressDto { CustomerId = SelectedCustomer.Id, Name = name }
+            });
 
-            if (result.Result != true)
+            if (!saved)
             {
                 return false;
             }
 
-            if (result.OutputResult is not SaleOrderCustomerAddressInputModel model)
-            {
-                return false;
-            }
-
-            ShippingAddresses.Insert(0, model);
-            SelectedShippingAddress = model;
+            await SearchCustomerShippingAddress(new SearchFilterModel { Search = name, Skip = 0, Take = 20 });
+            SelectedShippingAddress = ShippingAddresses.FirstOrDefault(x => x.Name == name);
 
             return true;
         }
@@ -368,7 +352,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         private void AddZone(string name)
         {
             // The typed search text is passed to the dialog so it can prefill the new zone.
-            ViewParams[DialogParamsKeys.AddNewSearch] = name;
+            ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowZoneEditDialog();
 
@@ -393,7 +377,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private void AddCountry(string name)
         {
-            ViewParams[DialogParamsKeys.AddNewSearch] = name;
+            ViewParams["AddNewSearch"] = name;
 
             var result = _navigationExplorer.ShowCountryEditDialog();
 
@@ -671,6 +655,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
             return total - PaymentPanel.PaymentViewModel.RealApplied > 0;
         }
 
+        /// <summary>
+        /// The payment on the panel is saved with the order; once the save went through, the sales
+        /// receipt is printed.
+        /// </summary>
         private async Task PaySaleOrder()
         {
             if (!CanPaySaleOrder())
@@ -678,108 +666,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
-            // Printing and the cash drawer run only after the payment has been saved successfully.
-            if (!(await SavePayment()))
+            // Printing runs only after the payment has been saved successfully.
+            if (!await Save(null, SaveSaleOrderNextAction.Refresh))
             {
                 return;
             }
 
-            var user = await _userProvider.GetCurrentUser(true);
-
-            // A user without print settings skips printing, the cash drawer and the refresh below.
-            if (user?.Print == null)
-            {
-                return;
-            }
-
-            var wasPrinted = false;
-            var item = CanProcessPaymentPanel.SelectedItem;
-            // The order amount is compared with the item's Updated value. When they differ and the
-            // amount is not zero, the receipt reflects a changed amount, so a different question
-            // or voucher call is used.
-            var changes = CanProcessPaymentPanel.PaymentViewModel.SaleOrderModel.Amount;
-            var paymentId = CanProcessPaymentPanel.PaymentViewModel.SelectedPayment.Id.Value;
-
-            // Forced printing prints without asking and without a payment id. The print-type rules
-            // below are then ignored.
-            if (user.Print.ForceToPrintNonCash)
-            {
-                // SalesOrderId must have a value here, or .Value throws.
-                wasPrinted = await _orderReceiptPrinter.PrintOrderReceipt(
-                    new OrderReceiptPrintModel()
-                    {
-                        OrderId = SalesOrderId.Value,
-                        NumberOfCopies = user.Print.AmountOfCopyCashRegisterReceipt,
-                    }
-                );
-            }
-            else if (user.Print.PrintTypes != null && user.Print.PrintTypes.Any())
-            {
-                switch (item.OrderType)
-                {
-                    case PaymentPanelCustomerOrderType.SaleOrder:
-                    case PaymentPanelCustomerOrderType.Invoice:
-                        if (item.Updated != changes && changes != 0)
-                        {
-                            var result = _messageService.ShowQuestion(
-                                LocalizationKeys.Questions.QuestionToPrintOrderWithChangedAmount,
-                                LocalizationKeys.DialogCaptions.CautionToPrintOrder
-                            );
-
-                            if (result == true)
-                            {
-                                wasPrinted = await _orderReceiptPrinter.PrintOrderReceipt(
-                                    new OrderReceiptPrintModel()
-                                    {
-                                        OrderId = SalesOrderId.Value,
-                                        NumberOfCopies = user.Print.AmountOfCopyCashRegisterReceipt,
-                                        PaymentId = paymentId
-                                    });
-                            }
-                        }
-                        else
-                        {
-                            var result = _messageService.ShowQuestion(
-                                LocalizationKeys.Questions.QuestionToPrintOrder,
-                                LocalizationKeys.DialogCaptions.ConfirmOrder
-                            );
-
-                            if (result == true)
-                            {
-                                wasPrinted = await _orderReceiptPrinter.PrintOrderReceipt(
-                                    new OrderReceiptPrintModel()
-                                    {
-                                        OrderId = SalesOrderId.Value,
-                                        NumberOfCopies = user.Print.AmountOfCopyCashRegisterReceipt,
-                                        PaymentId = paymentId
-                                    });
-                            }
-                        }
-                        break;
-                    case PaymentPanelCustomerOrderType.Voucher:
-                        if (item.Updated != changes && changes != 0)
-                        {
-                            (new VoucherReceiptPrinter(user.Print.ReportsUserPreferencesOutputRegularPrinters, null)).Print(item.PaymentId, changes);
-                        }
-                        else
-                        {
-                            (new VoucherReceiptPrinter(user.Print.ReportsUserPreferencesOutputRegularPrinters, null)).Print(item.PaymentId);
-                        }
-                        break;
-                }
-            }
-
-            // The drawer opens for a cash payment or after a receipt was printed, and only when
-            // the setting is enabled.
-            if (_openCashDrawerOnCashPayment && (PaymentPanel.PaymentViewModel.RealCash > 0 || wasPrinted))
-            {
-                _cashDrawer.Open();
-            }
-
-            // The panel is refreshed before payments are reloaded, so both show the newly saved
-            // payment.
-            await CanProcessPaymentPanel.RefreshData();
-            await ReloadPayments();
+            await PrintSalesReceiptInternal(null);
         }
 
         private Task RefreshData()

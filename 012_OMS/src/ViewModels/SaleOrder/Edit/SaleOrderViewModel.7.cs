@@ -40,6 +40,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using OMS.Utils.Helpers;
+using OMS.Core.Base.Events;
+using OMS.ViewModels.SaleOrder.Edit.Commands;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -105,15 +107,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public async Task LoadContractLockState()
         {
-            // A failed load clears the cached state rather than keeping a stale one, so the order
+            // An unsaved order clears the cached state rather than keeping a stale one, so the order
             // then reads as not locked and without detail rights.
-            var result = await DataLoader.GetContractLockStateAsync(Model.Id);
-
-            _contractLockState = result.Success ? result.State : null;
+            _contractLockState = Model.Id.HasValue ? await _contractLockService.GetState(Model.Id.Value) : null;
 
             IsContractLocked = _contractLockState?.IsLocked ?? false;
 
-            CanViewContractLockDetails = _contractLockState?.CanViewDetails ?? false;
+            // The detail right follows the loaded state.
+            RaisePropertyChanged(() => CanViewContractLockDetails);
 
             // Must run after IsContractLocked and CanViewContractLockDetails are set, because the
             // difference depends on both.
@@ -257,7 +258,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
-            await ApplyContractLock();
+            await ApplyContractLockInternal();
         }
 
         /// <summary>
@@ -283,7 +284,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
                 // Brackets the save with true and false notifications. The finally block makes
                 // sure the "saving" state is cleared even when the save throws.
-                OrderSavingChanged?.Invoke(this, new DataEventArgs<bool>(true));
+                OrderSavingChanged?.Invoke(this, new GenericEventArgs<bool>(true));
 
                 try
                 {
@@ -291,7 +292,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 }
                 finally
                 {
-                    OrderSavingChanged?.Invoke(this, new DataEventArgs<bool>(false));
+                    OrderSavingChanged?.Invoke(this, new GenericEventArgs<bool>(false));
                 }
 
                 // Both checks are needed. The save may report success yet leave no Id, and a lock
@@ -629,6 +630,115 @@ namespace OMS.ViewModels.SaleOrder.Edit
             SelectedOrderItem.IsSubtotal = true;
 
             CalculateSubtotalAmount();
+        }
+
+        /// <summary>
+        /// Raised with true when a save for the contract lock starts and with false when it ends.
+        /// </summary>
+        public event EventHandler<GenericEventArgs<bool>> OrderSavingChanged;
+
+        /// <summary>
+        /// Removes the contract lock of the saved order after the user gives a reason in the
+        /// remove dialog; showMessage tells the user once the lock is gone.
+        /// </summary>
+        private async Task RemoveContractLock(bool showMessage = true)
+        {
+            if (Model?.Id == null || !CanRemoveContractLock)
+            {
+                return;
+            }
+
+            ViewParams["InputParameter"] = ContractLockedTotal;
+            var outputParam = _navigationExplorer.ShowContractLockRemoveDialog();
+            var result = outputParam?.GetOutputResult<ContractLockRemoveResult>();
+
+            if (result is null)
+            {
+                return;
+            }
+
+            var row = await _contractLockService.RemoveContractLock(new RemoveContractLockRequest
+            {
+                SaleOrderId = Model.Id.Value,
+                Reason = result.Reason
+            });
+
+            await ApplyContractLockResult(row);
+
+            if (showMessage && row?.Success == true)
+            {
+                _sendNotificationManager.Success(Resources.Dictionary.t_removeContractLock);
+            }
+        }
+
+        /// <summary>
+        /// Opens the permissions dialog on the order's lock and saves the grants it returns.
+        /// </summary>
+        private async Task EditContractLockPermissions()
+        {
+            if (Model?.Id == null)
+            {
+                return;
+            }
+
+            ViewParams["InputModel"] = new ContractLockPermissionsInput { SaleOrderId = Model.Id.Value };
+            var outputParam = _navigationExplorer.ShowContractLockPermissionsDialog();
+            var result = outputParam?.GetOutputResult<ContractLockPermissionsResult>();
+
+            if (result is null)
+            {
+                return;
+            }
+
+            var row = await _contractLockService.SaveContractLockGrants(new SaveContractLockGrantsRequest
+            {
+                SaleOrderId = Model.Id.Value,
+                Grants = StampSaleOrderId(result.Grants)
+            });
+
+            await ApplyContractLockResult(row);
+        }
+
+        /// <summary>
+        /// Writes this order's id into each grant, so the server files them under this order.
+        /// </summary>
+        private IList<ContractLockGrantDto> StampSaleOrderId(IList<ContractLockGrantDto> grants)
+        {
+            var saleOrderId = Model.Id ?? 0;
+            foreach (var grant in grants ?? new List<ContractLockGrantDto>())
+            {
+                grant.SaleOrderId = saleOrderId;
+            }
+
+            return grants ?? new List<ContractLockGrantDto>();
+        }
+
+        /// <summary>
+        /// A locked order can be unlocked by a holder of the remove right; an unlocked one can be
+        /// locked when the loaded state allows it (an unsaved order has no state yet and is saved
+        /// first).
+        /// </summary>
+        private bool CanOpenContractLockSurface()
+        {
+            return IsContractLocked ? CanRemoveContractLock : _contractLockState?.CanEnable ?? true;
+        }
+
+        /// <summary>
+        /// The validation errors of the order, one per line, or null when it is valid.
+        /// </summary>
+        private string ValidateModel()
+        {
+            var errors = GetValidationErrorMessages();
+            return errors.Count == 0 ? null : string.Join(Environment.NewLine, errors);
+        }
+
+        /// <summary>
+        /// A header line goes above the selected line while the order can be changed and is not
+        /// sorted.
+        /// </summary>
+        private bool CanInsertHeaderLine()
+        {
+            return SelectedOrderItem != null && CanUpdate && !IsSorted;
         }
     }
 }

@@ -8,6 +8,13 @@ namespace OMS.Domain.Models.SaleOrders
         public string Name { get; set; }       
         public decimal Amount { get; set; }
 
+        /// <summary>
+        /// The expense item's code and the quantity summed under it.
+        /// </summary>
+        public string Code { get; set; }
+
+        public decimal Quantity { get; set; }
+
         public SaleOrderExpensesModel()
         {
 

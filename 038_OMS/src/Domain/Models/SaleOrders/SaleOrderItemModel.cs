@@ -240,6 +240,31 @@ namespace OMS.Domain.Models.SaleOrders
 		}
 
 		/// <summary>
+		/// Used on a copied line: the copy keeps its own id, and setId is handed that id only when
+		/// the copy has one, so a copy that is not saved yet leaves the source untouched.
+		/// </summary>
+		public SaleOrderItemModel SetDefaultRelations(Action<long?> setId)
+		{
+			if (Id.HasValue)
+			{
+				setId?.Invoke(Id);
+			}
+
+			return this;
+		}
+
+		/// <summary>
+		/// Used on a copied group line: the copy joins the group groupId, and setGroupId is handed
+		/// that group so the source line stays in the same group.
+		/// </summary>
+		public SaleOrderItemModel UpdateRelationsAfterPopulate(long? groupId, Action<long?> setGroupId)
+		{
+			GroupId = groupId;
+			setGroupId?.Invoke(groupId);
+			return this;
+		}
+
+		/// <summary>
 		/// Deep copy through a JSON round trip, then reset to a new, unsaved line. Only members
 		/// that Newtonsoft.Json serializes and restores carry over.
 		/// </summary>

@@ -1,0 +1,36 @@
+// Texts the sale-order and quote-request screens read; not in the first commit (texts in Dictionary.resx).
+namespace OMS.Resources {
+    
+    public partial class Dictionary {
+        
+        public static string SaleOrder_AutomaticallyRecalculated {
+            get {
+                return ResourceManager.GetString("SaleOrder_AutomaticallyRecalculated", resourceCulture);
+            }
+        }
+        
+        public static string m_ReplacementPurchaseOrderCreated {
+            get {
+                return ResourceManager.GetString("m_ReplacementPurchaseOrderCreated", resourceCulture);
+            }
+        }
+        
+        public static string m_ReplacementPurchaseOrderNotice {
+            get {
+                return ResourceManager.GetString("m_ReplacementPurchaseOrderNotice", resourceCulture);
+            }
+        }
+        
+        public static string q_ReplacementItemsOnDistinctPurchaseOrders {
+            get {
+                return ResourceManager.GetString("q_ReplacementItemsOnDistinctPurchaseOrders", resourceCulture);
+            }
+        }
+        
+        public static string q_ReplacementItemsPurchaseOrderSplitConsequences {
+            get {
+                return ResourceManager.GetString("q_ReplacementItemsPurchaseOrderSplitConsequences", resourceCulture);
+            }
+        }
+    }
+}

@@ -541,7 +541,7 @@ public class ItemSelectorViewModel : EditViewModel
 
     private ResolvedRequirementConfigurationSaveModel GetSaveModel()
     {
-        var data = new ResolvedRequirementConfigurationSaveModel
+        var data = new ResolvedRequirementConfigurationDraftSaveModel
         {
             ItemSetId = (long)SelectedItemSet.Id,
             ItemConfigurationId = SelectedItemConfiguration?.Id,

@@ -94,7 +94,16 @@ namespace OMS.ViewModels.TransactionPanel
                 RaisePropertyChanged("CustomerHoldOnInfo");
             }
         }
-        public bool IsHoldOverriddenForOrder => _isHoldOverriddenForOrder;
+        public bool IsHoldOverriddenForOrder
+        {
+            get => _isHoldOverriddenForOrder;
+            set
+            {
+                _isHoldOverriddenForOrder = value;
+                RaisePropertyChanged("IsHoldOverriddenForOrder");
+                RaiseHoldOnDisplayProperties();
+            }
+        }
         /// <summary>
         /// A past due amount counts only when IgnorePastDue is set and the amount is above 0. For
         /// example, PastDue 0 with IgnorePastDue true gives false.

@@ -65,6 +65,7 @@ using OMS.Remote.Services.Customer;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item.Item;
 using OMS.ViewModels.Core.Locators;
+using OMS.Domain.Models.ProductionRequest;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -543,6 +544,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 await ChangeRate(lastPrice);
             }
+        }
+
+        /// <summary>
+        /// The marker items the line was cut into.
+        /// </summary>
+        public IList<ItemMarkerWizardResultItemModel> Markers
+        {
+            get => Model.Markers;
+            set => SetProperty(() => Markers, () => Model.Markers, Model, value);
         }
     }
 }

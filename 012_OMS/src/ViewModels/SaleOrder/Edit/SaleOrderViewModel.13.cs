@@ -53,6 +53,7 @@ using OMS.ViewModels.SaleOrder.Params;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.PickItems;
 using OMS.ViewModels.TransactionPanel;
+using OMS.Domain.Enums.SaleOrder;
 namespace OMS.ViewModels.SaleOrder.Edit
 {
     public partial class SaleOrderViewModel :
@@ -174,7 +175,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             var dialogResultDraft = (ResolvedRequirementConfigurationDraftSaveModel)dialogResult;
             // A new order that is not yet draft-checked keeps its draft state from GetIsDraft; any
             // other case is forced to Completed.
-            if (SalesOrderStatus == SalesOrderStatus.New && CheckDraftStatus == false)
+            if (SalesOrderStatus == SaleOrderStatus.New && CheckDraftStatus == false)
             {
                 Model.IsPacked = dialogResultDraft.IsPacked;
                 Model.IsReviewed = dialogResultDraft.IsReviewed;
@@ -204,7 +205,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public async Task SetCustomer(CustomerShortDto value)
         {
-            await SetCustomerInternal(value);
+            await SetSelectedCustomerAsync(value);
         }
 
         /// <summary>
@@ -236,7 +237,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public async Task MarkerPanelSave(ItemMarkerWizardResultModel model) 
         {
             // An unsaved order passes 0 as its Id.
-            var updatedItems = await OrderItemsService.SaveOrderMarkers(model.Items, model.SaveRequired, Model.Id ?? 0);
+            var updatedItems = await _saleOrderItemService.SaveOrderMarkers(model.Items, model.SaveRequired, Model.Id ?? 0);
 
             // Only markers are copied back, matched by Id; returned items with no matching row are
             // skipped.
@@ -260,7 +261,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // With no other selected rows the user is not asked at all.
             if (collection.Count <= 0) return;
             if (_messageDialog.Show(
-                    Resources.Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, messageButton: MessageBoxButton.YesNo) !=
+                    Resources.Dictionary.m_doYouWantToChangePriceLevelForAllSelectedItems, MessageBoxButton.YesNo) !=
                 MessageBoxResult.Yes) return;
 
             foreach (var x in collection)
@@ -364,7 +365,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public async Task InitMerchantPaymentModel(MerchantPaymentInitModel model)
         {
-            model.Amount = TransactionPanel.Model.ActualTotal;
+            model.Amount = Total;
             model.OrderId = Id;
         }
 
@@ -464,6 +465,57 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // screen.
             DelayedCall(InitDeferredPanels, true, 1500).Forget();
             return Task.CompletedTask;
+        }
+
+        private bool _checkDraftStatus;
+
+        /// <summary>
+        /// Set once the draft state of a new quote has been decided, so a later configuration
+        /// marks it completed.
+        /// </summary>
+        public bool CheckDraftStatus
+        {
+            get => _checkDraftStatus;
+            set => SetProperty(() => CheckDraftStatus, ref _checkDraftStatus, value);
+        }
+
+        /// <summary>
+        /// A quote is still a draft while its status is Draft or it is not packed and reviewed.
+        /// </summary>
+        private bool GetIsDraft()
+        {
+            return SalesOrderStatus == SaleOrderStatus.Draft || !Model.IsPacked || !Model.IsReviewed;
+        }
+
+        /// <summary>
+        /// Saves the order as it stands, without the questions of an ordinary save, and keeps the
+        /// screen open.
+        /// </summary>
+        private Task<bool> SaveWithoutQuestionsAsync()
+        {
+            return _saleOrderSaveManager.Save(null, SaveSaleOrderNextAction.Refresh, false);
+        }
+
+        /// <summary>
+        /// Saves the order, reloads its payments when refreshPayment is set and, with a payment
+        /// link to send, opens the payment-link dialog from which it is sent to the customer.
+        /// </summary>
+        private async Task SendCustomerEmailInternalAsync(string emailPaymentLink, bool refreshPayment)
+        {
+            if (!await SaveWithoutQuestionsAsync())
+            {
+                return;
+            }
+
+            if (refreshPayment)
+            {
+                await RefreshAsync();
+            }
+
+            if (!string.IsNullOrEmpty(emailPaymentLink) && SelectedCustomer?.Id != null)
+            {
+                await GeneratePaymentLink();
+            }
         }
     }
 }

@@ -282,54 +282,16 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         protected override async Task ReInitInternal()
         {
-            // Validation of the requirements tab runs in full before the panels are reinitialised.
-            await ValidationManager.ValidateAllAsync(RequirementsTabFieldPath, ValidationMode.Full);
+            // The order is validated in full before the panels are reinitialised.
+            Validate();
 
             await TransactionPanel.ReInit();
-            OrderCurrencyViewModel.ReInit();
+            OrderCurrencyViewModel.ClearData();
+            ScheduleOrderDetailedPanel?.ClearData();
 
-            // Item view models, the additional info window and custom dictionaries are destroyed
-            // before the order is rebuilt. This keeps old instances from remaining alongside the
-            // reloaded data.
-            DestroyOrderItems();
-            DestroyAdditionalInfoWindow();
-            DestroyCustomDictionaries();
-
-            if (ScheduleOrderDetailedPanel != null)
-            {
-                // The error-state handler is removed before the schedule panel is reinitialised.
-                // The handler is not re-added here.
-                ScheduleOrderDetailedPanel.HasErrorEvent?.Remove(ChangedTransferDataHasErrorState);
-                await ScheduleOrderDetailedPanel.ReInit();
-            }
-
-            // Данные для обоих моделей считаем заново так как свойства IsSubstituted заполняются после инизиализации панели ShipOrders
-            if (!IsForSubstitution)
-            {
-                var modelForRecalculation = new SaleOrderManagerModelForRecalculation(this);
-                // Taxes are applied to a recalculation copy built from this view model. Its two
-                // item lists are then given to the source and substituted models before the totals
-                // are recalculated. Orders opened for substitution skip this step.
-                await ApplyTaxes(modelForRecalculation);
-
-                SubstituteSourceOrderModel.OrderItems = modelForRecalculation.OrderItems;
-                SubstitutedOrderModel.OrderItems = modelForRecalculation.SubstitutedOrderItems;
-                CalculateTotalAmount();
-            }
-
-            // The history panel is cleared, and its selection reset, so entries from the previous
-            // load are not shown with the reloaded order.
-            HistorySaleOrderPanelViewModel.Items.Clear();
-            HistorySaleOrderPanelViewModel.SelectedItem = null;
-
-            // This is a snapshot of the freight as loaded, used as the starting point for later
-            // comparison. With no initial order model, both the amount and the tax are 0. For
-            // example, a freight of 12.50 with tax 1.00 is stored as (12.50, 1.00).
-            _initialFreight = new FreightInfoModel(InitOrderModel?.FreightWithoutTax ?? 0m, InitOrderModel?.FreightTax ?? 0m);
-            // Accounts without a model are skipped. An account with no Id is recorded as Id 0 with
-            // balance 0, whatever its balance shows. An account with Id 7 and a null balance is
-            // recorded as (7, 0). A null Accounts list gives an empty list.
-            _initialAccountData = Accounts?.Where(x => x?.Model != null)?.Select(x => new AccountBalanceModel(x.Id ?? 0, x.Id.HasValue ? x.Balance ?? 0 : 0)).ToList() ?? [];
+            // The order and its lines are then loaded again, so no old line instances remain
+            // alongside the reloaded data.
+            await RefreshAsync();
         }
 
         #endregion
@@ -545,6 +507,30 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         #endregion
 
+        /// <summary>
+        /// A saved landed-cost link changes the order's costs, so the order is loaded again.
+        /// </summary>
+        private void OrderLandedCostLinkedDetailedPanelViewModel_Saved(object sender, EventArgs e)
+        {
+            RefreshAsync().Forget();
+        }
 
+        /// <summary>
+        /// Destroys the order's line view models and empties the list.
+        /// </summary>
+        private void DestroyOrderItems()
+        {
+            if (OrderItems == null)
+            {
+                return;
+            }
+
+            foreach (var orderItem in OrderItems.ToList())
+            {
+                orderItem?.Destroy();
+            }
+
+            OrderItems.Clear();
+        }
     }
 }

@@ -69,6 +69,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
 using Newtonsoft.Json;
+using OMS.Shared.Common.Helpers;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -149,136 +150,34 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         /// <summary>
-        /// Raises PropertyChanging for every status-related property before the ship call. If the
-        /// call fails, PropertyChanged is raised for the same eight names so bindings re-read the
-        /// values they had. On success, no PropertyChanged is raised here.
+        /// Ships and invoices the order through the ship-and-invoice save; it returns false when
+        /// the save is blocked or fails.
         /// </summary>
         private async Task<bool> ShipAndInvoice(BaseChildControl window)
         {
-            // Unlike the save wrappers, this check uses the default showPopup, so a blocked
-            // ship-and-invoice can be surfaced to the user.
-            if (CheckOnAllShipOrderPrinted()) return false;
-
-            OnPropertyChanging(nameof(Shipping));
-            OnPropertyChanging(nameof(Reserved));
-            OnPropertyChanging(nameof(Invoiced));
-            OnPropertyChanging(nameof(Picking));
-            OnPropertyChanging(nameof(PostTime));
-            OnPropertyChanging(nameof(BackOrdered));
-            OnPropertyChanging(nameof(BackOrder));
-            OnPropertyChanging(nameof(Status));
-
-            // Totals are recalculated before the call so ShipAndInvoice receives this view model
-            // with current amounts.
+            // Totals are recalculated before the save so it sends current amounts.
             CalculateTotalAmount();
 
-            var result = await _saleOrderUtilsManager.ShipAndInvoice(this, window);
-
-            // Matches a null result as well as Success == false. Both cases take the
-            // rollback-notification path and return false, so a null response is treated as a
-            // failure rather than throwing.
-            if (result is not { Success: true })
-            {
-                OnPropertyChanged(nameof(Shipping));
-                OnPropertyChanged(nameof(Reserved));
-                OnPropertyChanged(nameof(Invoiced));
-                OnPropertyChanged(nameof(Picking));
-                OnPropertyChanged(nameof(PostTime));
-                OnPropertyChanged(nameof(BackOrdered));
-                OnPropertyChanged(nameof(BackOrder));
-                OnPropertyChanged(nameof(Status));
-
-                // Recalculated again after a failure, so the totals match whatever state the
-                // failed call left behind.
-                CalculateTotalAmount();
-
-                return false;
-            }
-
-            // Only reachable when Success is true, so this always returns true.
-            return result.Success;
+            return await SaveForShipAndInvoice(window);
         }
 
         /// <summary>
-        /// Copies the given address into Model.Address, refreshes the postal code, and optionally
-        /// pushes the address to the customer's shipping address. Nothing happens while disposing,
-        /// or when value or Model is null.
+        /// Puts the given address on the order as its ship-to and refreshes the formatted text.
+        /// Nothing happens when value or Model is null. The customer's own ship-to list is not
+        /// changed here; SetShippingAddressAsync keeps the chosen customer address.
         /// </summary>
-        private async Task UpdateShippingAddressAsync(OrderAddressDto value, bool updateCustomerAddress = false)
+        private Task UpdateShippingAddressAsync(OrderAddressDto value, bool updateCustomerAddress = false)
         {
-            if (IsDisposing || value == null || Model == null)
-                return;
+            if (value == null || Model == null)
+                return Task.CompletedTask;
 
-            // A change exists when the model has no address but the incoming one is non-empty, or
-            // when SamePlaceNullAble reports the two places differ. When both are null or empty,
-            // nothing is copied and no postal lookup runs.
-            bool hasChanges = (Model.Address == null &&
-                               value.Address.IsNotNullOrEmpty())
-                              || !Model.Address.SamePlaceNullAble(value.Address);
-
-            if (hasChanges)
+            if (SetProperty(() => OrderShippingAddress, () => Model.OrderShippingAddress, Model, value))
             {
-                // The model address is created on demand so the field-by-field copy below has a
-                // target.
-                if (Model.Address == null)
-                {
-                    Model.Address = new AddressModel();
-                }
-
-                // Fields are copied one by one rather than by replacing the reference, so
-                // Model.Address stays the same instance. If value.Address is null, every field is
-                // set to null.
-                Model.Address.AddressLine1 = value.Address?.AddressLine1;
-                Model.Address.AddressLine2 = value.Address?.AddressLine2;
-                Model.Address.City = value.Address?.City;
-                Model.Address.Country = value.Address?.Country;
-                Model.Address.State = value.Address?.State;
-                Model.Address.ZipCode = value.Address?.ZipCode;
-
-                // The WordiPlex variants are copied alongside the plain fields so the two sets
-                // stay in step. No WordiPlex state field is copied.
-                Model.Address.AddressLine1WordiPlex = value.Address?.AddressLine1WordiPlex;
-                Model.Address.AddressLine2WordiPlex = value.Address?.AddressLine2WordiPlex;
-                Model.Address.CityWordiPlex = value.Address?.CityWordiPlex;
-                Model.Address.CountryWordiPlex = value.Address?.CountryWordiPlex;
-                Model.Address.ZipCodeWordiPlex = value.Address?.ZipCodeWordiPlex;
-
-                // Model.City mirrors the address city and is kept in sync here.
-                Model.City = value.Address?.City;
-
-                // The postal code is looked up from the address that was just copied into the
-                // model, not from value. ZipCode and State are not passed to the lookup.
-                var response = await _saleOrderUtilsManager.GetPostalCode(
-                    Model.Address?.AddressLine1,
-                    Model.Address?.AddressLine2,
-                    Model.Address?.City,
-                    Model.Address?.Country).FromAsync();
-
-                // A failed lookup clears Postal to null rather than keeping the previous value, so
-                // a stale postal code never survives an address change.
-                Model.Address.Postal = response.Success ? response.Content.Data : null;
-
-                // The actions panel is refreshed with PostToAddress after the model has been
-                // updated, so it shows the new post address.
-                await SaleOrderActionsManagerPanelViewModel.UpdateOnlyPostAddressAsync(PostToAddress);
+                FormattedShippingAddress = AddressHelper.FormatOrderAddressEx(OrderShippingAddress, HideCustomerNameOnShipToAddress);
+                IsChanged = true;
             }
 
-            // When AddRateUpdateWithFreightManager returns true, the method stops here. In that
-            // case the customer-address update below is skipped even if updateCustomerAddress was
-            // requested. This check runs even when the address did not change.
-            if (AddRateUpdateWithFreightManager(nameof(Shipping)))
-                return;
-
-            if (updateCustomerAddress)
-            {
-                // The whole Address reference from value is assigned here, unlike the field copy
-                // into Model.Address above. The customer address list is then told to refresh that
-                // entry.
-                CustomerShippingAddress.Address = value.Address;
-                CustomerShippingAddress.IsUsePostalCode = value.IsUsePostalCode;
-
-                CustomerOrderAddressesViewModel.Update(CustomerShippingAddress);
-            }
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -288,11 +187,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         private async Task UpdateSelectedShippingAddressAsync(CustomerAddressDto value, bool updateOrderAddress = true)
         {
-            SelectedCustomerShippingAddress = value;
-
-            if (!updateOrderAddress) return;
-
-            await UpdateShippingAddressAsync(SelectedCustomerShippingAddress);
+            await SetShippingAddressAsync(value, updateOrderAddress, false);
         }
 
         #endregion

@@ -182,13 +182,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         /// <summary>
         /// For a null customer this does nothing. For any other customer it sets tax codes on all
-        /// items through the items manager; prices are not recalculated here.
+        /// items (UpdateTaxByCustomer); prices are not recalculated here.
         /// </summary>
         private async Task UpdatePriceBasedOnCustomer(CustomerShortDto customer)
         {
             if (customer != null)
             {
-                MainItemsListManager.SetTaxCodeForAllItems(this);
+                await UpdateTaxByCustomer(customer);
 
             }
         }
@@ -389,5 +389,30 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         #endregion
+
+        /// <summary>
+        /// Tells the customer summary whether this order overrides the customer's hold, so its
+        /// hold display matches the order.
+        /// </summary>
+        public void UpdateCustomerSummaryHoldOverride()
+        {
+            var summaryInfo = TransactionPanel?.CustomerSummaryInfo;
+            if (summaryInfo == null)
+            {
+                return;
+            }
+
+            summaryInfo.IsHoldOverriddenForOrder = HoldOnStatus is HoldOnStatus.HoldDisabled
+                or HoldOnStatus.Override
+                or HoldOnStatus.Ovveriden;
+        }
+
+        /// <summary>
+        /// Raised once the selected contact cards have been rebuilt.
+        /// </summary>
+        private void OnSelectedContactCardsChanged()
+        {
+            RaisePropertyChanged(() => SelectedContactCard);
+        }
     }
 }

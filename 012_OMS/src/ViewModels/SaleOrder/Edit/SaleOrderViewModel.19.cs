@@ -393,7 +393,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // The warning is re-raised even when no recalculation is scheduled. Nothing runs
             // before initialization, for users outside the deposit rules, or while no customer is
             // selected.
-            if (!IsInitialized || !FollowsDepositTermRules || SelectedCustomer?.Id == null)
+            if (!IsInitialized || !ReceivesSaleOrderTerms || SelectedCustomer?.Id == null)
             {
                 return;
             }
@@ -467,7 +467,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 }
 
                 SetSuggestedTerm(resolvedTemplateId, customerId, total);
-                await ApplyResolvedDepositTermAsync(resolvedTemplateId, () => IsCurrent(version, cancellationToken));
+                await RefreshDepositTerm(resolvedTemplateId, () => IsCurrent(version, cancellationToken));
             }
             catch (OperationCanceledException)
             {
@@ -540,5 +540,117 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public string DiscountInfo => "Discount: -" + RoundHelper.FormatTotalString(DiscountRate) + "% " +
                                               "Original Price: $" + RoundHelper.FormatTotalString(Total);
+
+        /// <summary>
+        /// A deposit-term lookup is current while no later lookup has started and it was not
+        /// cancelled.
+        /// </summary>
+        private bool IsCurrent(int version, CancellationToken cancellationToken)
+        {
+            return version == _depositTermRequestVersion && !cancellationToken.IsCancellationRequested;
+        }
+
+        /// <summary>
+        /// The credits already applied to the order on the payment panel.
+        /// </summary>
+        public decimal GetAppliedCreditAmount()
+        {
+            return PaymentPanel?.PaymentViewModel?.CreditPaymentsViewModel?.AmountApplied ?? decimal.Zero;
+        }
+
+        /// <summary>
+        /// Terms are resolved automatically for the deposit department, and only while neither
+        /// the payment term nor the term settings were chosen by hand.
+        /// </summary>
+        private bool CanAutoResolveDepositTerm =>
+            ReceivesSaleOrderTerms
+            && !Model.IsPaymentTermManualOverride
+            && Model.OrderPaymentTermSettings?.IsManualOverride != true;
+
+        /// <summary>
+        /// Records the customer, total and terms the order was loaded with, so a later change of
+        /// basis can be told and the saved terms put back.
+        /// </summary>
+        public void RememberSavedTermBasis()
+        {
+            _hasSavedTermBasis = true;
+            _savedTermCustomerId = SelectedCustomer?.Id;
+            _savedTermTotal = RoundHelper.RoundTotal(Total, MidpointRounding.AwayFromZero);
+            _savedOrderPaymentTermSettings = CopyTermSettings(Model.OrderPaymentTermSettings);
+            _savedPaymentTerm = PaymentTerm;
+            _termsResolvedSinceLoad = false;
+        }
+
+        /// <summary>
+        /// Puts back the terms the order was loaded with.
+        /// </summary>
+        private void RestoreSavedTerms()
+        {
+            Model.OrderPaymentTermSettings = CopyTermSettings(_savedOrderPaymentTermSettings);
+            TransactionPanel?.OrderInfo?.InitOrderPaymentTermSettings(Model.OrderPaymentTermSettings);
+            SetPaymentTermInternally(_savedPaymentTerm);
+            UpdatePaymentTermTransactionInfo();
+            RaisePropertyChanged(() => OrderPaymentTermSettingsName);
+            RaisePropertyChanged(() => ShowCorrespondingPaymentTermWarning);
+        }
+
+        /// <summary>
+        /// Drops term settings that were applied from a template automatically; settings chosen by
+        /// hand stay.
+        /// </summary>
+        private void RemoveAutomaticDepositTerm()
+        {
+            if (Model.OrderPaymentTermSettings?.CreatedFromTemplateId == null || Model.OrderPaymentTermSettings.IsManualOverride == true)
+            {
+                return;
+            }
+
+            ClearDepositTerm();
+            IsChanged = true;
+        }
+
+        /// <summary>
+        /// Clears the order's deposit term settings and the deposit prefill that went with them.
+        /// </summary>
+        private void ClearDepositTerm()
+        {
+            Model.OrderPaymentTermSettings = null;
+            TransactionPanel?.OrderInfo?.InitOrderPaymentTermSettings(null);
+            _depositPaymentRemaining = null;
+            _depositPaymentPrefill = null;
+            if (PaymentPanel != null)
+            {
+                PaymentPanel.OverrideDueAmount = null;
+            }
+
+            UpdatePaymentTermTransactionInfo();
+            RaisePropertyChanged(() => OrderPaymentTermSettingsName);
+            RaisePropertyChanged(() => ShowCorrespondingPaymentTermWarning);
+        }
+
+        /// <summary>
+        /// Keeps the deposit prefill in step with what the cashier has entered since the deposit
+        /// payment started: the due amount shown is the deposit less what was entered on top of the
+        /// baseline, and the prefill ends once the deposit is covered.
+        /// </summary>
+        private void UpdateDepositPaymentPrefill()
+        {
+            if (_depositPaymentRemaining is not { } deposit || PaymentPanel == null)
+            {
+                return;
+            }
+
+            var remaining = deposit - (GetPaymentAmountOnScreen() - _depositPaymentBaseline);
+
+            if (remaining <= decimal.Zero)
+            {
+                _depositPaymentRemaining = null;
+                _depositPaymentPrefill = null;
+                PaymentPanel.OverrideDueAmount = null;
+                return;
+            }
+
+            PaymentPanel.OverrideDueAmount = _depositPaymentPrefill = remaining;
+        }
     }
 }

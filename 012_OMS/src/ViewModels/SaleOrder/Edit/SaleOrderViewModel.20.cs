@@ -121,7 +121,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         {
             CanDelete = false,
             Amount = itemsWithoutDiscount.Sum(x => x.Amount),
-            DiscountTaxable = itemsWithoutDiscount.All(x => x.DiscountTaxable) || itemsWithoutDiscount.All(x => x.OrderItemTaxAuthority is null),
+            DiscountTaxable = itemsWithoutDiscount.All(x => x.DiscountTaxable) || itemsWithoutDiscount.All(x => x.SelectedTaxCode is null),
             BusinessObjectType = BusinessObjectType.SaleOrder
         };
         ViewParams["DiscountPriceInitParam"] = priceInitParam;

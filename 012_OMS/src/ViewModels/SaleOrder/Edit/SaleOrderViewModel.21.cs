@@ -34,6 +34,7 @@ using OMS.ViewModels.LandedCost.DetailedPanels;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.Managers.Models;
 using OMS.ViewModels.ShipOrders.ScheduleList.DetailedPanels.Schedule;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -107,7 +108,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 			// A null selection clears the channel id before the customer assignment is confirmed.
 			ECommerceChannelId = value?.Id;
 
-			await ConfirmAssignEcommerceChannelToCustomerAsync();
+			await AskToAssignEcommerceChannelToCustomer();
 		}
 
 		public async Task LoadEcommerceChannels()
@@ -303,6 +304,28 @@ namespace OMS.ViewModels.SaleOrder.Edit
 					item.UpdateStatus(false);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The channel of the order among the loaded channels; the "none" entry when the order has
+		/// no channel. Choosing one sets the order's channel and asks to assign it to the customer.
+		/// </summary>
+		public NameDto SelectedEcommerceChannel
+		{
+			get => EcommerceChannels?.FirstOrDefault(x => x.Id == ECommerceChannelId);
+			set => SelectEcommerceChannelAsync(value).Forget();
+		}
+
+		/// <summary>
+		/// Saves and processes the order with split shipping on, so its lines ship on their split
+		/// quantities.
+		/// </summary>
+		private async Task<bool> ProcessAndSplit(BaseChildControl window)
+		{
+			Model.SplitShipping = true;
+			RaisePropertyChanged(() => SplitShipping);
+
+			return await _saleOrderSaveManager.SaveAndCloseAfterValidation(_saleOrderSaveManager.SaveAndClose, window);
 		}
 	}
 }

@@ -298,27 +298,28 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 return;
             }
 
-            IsLoading = true;
-            var itemWarehouse = await _warehouseService.GetItemWarehouseAvailableStock(new ItemWarehouseAvailForWarehouseFilterModel
+            IsBusy = true;
+            var availableByItem = new Dictionary<long, decimal>();
+            foreach (var itemId in items)
             {
-                ItemIds = items!, WarehouseId = Warehouse.Id.Value,
-                CheckItemsStores = true
-            });
+                availableByItem[itemId!.Value] = await _warehouseService.LoadInStock(itemId.Value, Warehouse.Id.Value);
+            }
+
             foreach (var orderItemViewModel in OrderItems)
             {
-                var avail = itemWarehouse.FirstOrDefault(x => x.ItemId == orderItemViewModel.Model.Item?.Id)?.Available;
+                var itemId = orderItemViewModel.Model.Item?.Id;
+                decimal? avail = itemId != null && availableByItem.TryGetValue(itemId.Value, out var inStock) ? inStock : null;
 
-                // A lifted comparison with a null avail is false, so lines whose item is missing
-                // from the response are left unchanged. The avail == null branch below therefore
-                // never yields 0 from here.
-                if (avail < orderItemViewModel.Model.AvailableUom)
+                // A lifted comparison with a null avail is false, so lines whose item has no stock
+                // entry are left unchanged.
+                if (avail < orderItemViewModel.Ordered)
                 {
-                    orderItemViewModel.OrderedDecimal = avail == null ? 0 : avail.Value;
+                    orderItemViewModel.Ordered = avail.Value;
                 }
             }
 
-            // An exception from the stock request leaves IsLoading set to true.
-            IsLoading = false;
+            // An exception from the stock request leaves IsBusy set to true.
+            IsBusy = false;
         }
 
         /// <summary>

@@ -45,6 +45,7 @@ using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison;
 using OMS.ViewModels.SaleOrder.SplitSaleOrderComparison.Events;
 using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Models.Shared.LandedCost;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -126,219 +127,31 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         /// <summary>
-        /// An existing single active landed cost in CostCenter mode opens directly without building
-        /// a filter. Good-receipt mode gathers purchase receipts and stops with a message when none
-        /// qualify. Cost-center mode opens either the existing landed cost or a new one built from
-        /// the freight provider. Every other mode goes through the view-model factory.
+        /// Opens the landed-cost screen with this order as its source order. The order's
+        /// landed-cost links that point at a line are passed as its targets.
         /// </summary>
-        private async void OpenLandedCostWindow()
+        private void OpenLandedCostWindow()
         {
-            var existingLandedCost = OrderLandedCostLinkedDetailedPanelViewModel.GetSingleLinkedActiveLandedCostOrDefault(LandedOrderLinkedToDocuments);
+            var linkedToItemsDocuments = (LandedOrderLinkedToDocuments ?? new List<LandedCostOrderLinkedDocumentModel>())
+                .Where(x => x.OrderItemId.HasValue)
+                .Select(x => new NameDto
+                {
+                    Id = x.OrderItemId.Value,
+                    BusinessObjectType = x.OrderItemType
+                })
+                .ToList();
 
-            if (!ReferenceEquals(existingLandedCost, null) && LandedCostOptionType == Domain.Models.Landed.LandedCostType.CostCenter)
-            {               
-                OrderLandedCostLinkedDetailedPanelViewModel.OpenExisting(existingLandedCost);
-                return;
-            }
-
-            LandedCostCenterViewModel landedCostWindow;
-
-            FreightProvider provider;
-
-            // An invoiced order looks up completed landed costs; every other status looks up
-            // active ones.
-            var landedCostStatus = SalesOrderStatus == SaleOrderStatus.Invoice ? OrderStatusOption.Completed : OrderStatusOption.Active;
-
-            var filter = new GetOrderLandedCostViewModelFilter
+            // The landed-cost screen reads its input from ViewParams, so the value has to be set
+            // before ShowLandedCost is called.
+            ViewParams["InputParameter"] = new LandedCostInputParameter
             {
-                LandedCostStatusOption = landedCostStatus,
-                OrderId = Id,
-                BusinessObjectType = BusinessObjectType,
-                LandedCostType = LandedCostOptionType,
+                SourceOrders = new List<NameDto>
+                {
+                    new NameDto { Id = Model.Id, Name = Number, BusinessObjectType = BusinessObjectType.SaleOrder }
+                },
+                Entities = linkedToItemsDocuments
             };
-
-            if (LandedCostOptionType == Domain.Models.Landed.LandedCostType.GoodReceipt)
-            {
-                List<PurchaseReceiptLinkDto> purchaseReceipts = new List<PurchaseReceiptLinkDto>();
-
-                if (!IsFreightItemLinkedWithGR)
-                {
-
-                    // Receipts come from the items' own purchase receipt links when some freight
-                    // is not linked to item receipt items, and from the related purchase orders
-                    // otherwise.
-                    if (IsAnyFreightNotLinkedToItemPRItems)
-                    {
-                        var purchaseReceiptIds = OrderItems.Where(x => !x.IsEmptyItem && !ReferenceEquals(x.PurchaseReceiptItem, null))
-                                                 .Select(x => x.PurchaseReceiptItem.Id)
-                                                 .ToList();
-
-                        // With no linked receipt ids, the list stays empty and the count check
-                        // below shows the "nothing to allocate" message.
-                        if (purchaseReceiptIds.Count > 0)
-                        {
-                            purchaseReceipts = OrderLandedCostLinkedDetailedPanelViewModel.GetPurchaseReceiptsByIdsWithLoad(purchaseReceiptIds);
-
-                            // Receipts already tied to an active landed cost are filtered out
-                            // before the apply-method check, so only unlinked receipts must agree.
-                            purchaseReceipts = OrderLandedCostLinkedDetailedPanelViewModel.GetPurchaseReceiptsWithNotLinkedToActiveLandedCosts(purchaseReceipts);
-
-                            if (OrderLandedCostLinkedDetailedPanelViewModel.IsAllegibleForLandedCostSameApplyMethodMix(purchaseReceipts) == false)
-                            {
-                                MessageBoxService.Show(
-                                "Not all Purchase Receipt linked to Order have the same Apply by type for Landed cost. Not acceptable.",
-                                "Landed cost", MessageBoxButton.OK);
-                                return;
-                            }
-                        }
-                    }
-                    else
-                    {
-                        var purchaseOrderIds = OrderLandedCostLinkedDetailedPanelViewModel.CollectPurchaseOrderIdsFromItemOrders(OrderItems.ToList());
-
-                        purchaseReceipts = OrderLandedCostLinkedDetailedPanelViewModel.GetPurchaseReceiptsFromPurchaseOrdersWithLoad(purchaseOrderIds);
-
-                        purchaseReceipts = OrderLandedCostLinkedDetailedPanelViewModel.GetPurchaseReceiptsWithNotLinkedToActiveLandedCosts(purchaseReceipts);
-
-                        if (OrderLandedCostLinkedDetailedPanelViewModel.IsAllegibleForLandedCostSameApplyMethodMix(purchaseReceipts) == false)
-                        {
-                            MessageBoxService.Show(
-                                $"{Res.LandedCostWindow} cannot be created for this Order as it does not contain any Freight G/L item linked with Purchase Orders with Receipts! Make sure all the required items have links to existing POs.",
-                                $"{Res.LandedCostWindow} Info", MessageBoxButton.OK);
-                            return;
-                        }
-                    }
-
-                    if (purchaseReceipts.Count == 0)
-                    {
-                        MessageBoxService.Show(
-                       "Any Freight item in the order is not linked to any Item PR item and Purchase Receipt items not linked(PR items for PO items of the order). There is nothing to allocate.",
-                       "Landed cost allocation", MessageBoxButton.OK);
-                        return;
-                    }
-                }
-                else
-                {
-                    // For trade in case
-                    if (OrderLandedCostLinkedDetailedPanelViewModel.TryGetAllRelatedPurchaseReceiptsFromAllOrderItems(                        
-                        this.OrderItems.ToList(),
-                        logErrorIfNotPossible: true, customErrorMessage : "Cannot get related Purchase Receipts for Trade In case, something wrong. Sorry!",
-                        out var purchaseReceiptsResult))
-                    {
-                        purchaseReceipts = purchaseReceiptsResult;
-
-                        if (purchaseReceipts.Count == 0)
-                        {
-                            MessageBoxService.Show(
-                                "Any Freight item in the order is not linked to Item PR. There is nothing to allocate.",
-                                "Landed cost allocation", MessageBoxButton.OK);
-                            return;
-                        }
-
-                        // Here the active-landed-cost filter runs after the empty check, so a
-                        // fully linked set reaches the distinct-id check below with zero ids.
-                        purchaseReceipts = OrderLandedCostLinkedDetailedPanelViewModel.GetPurchaseReceiptsWithNotLinkedToActiveLandedCosts(purchaseReceipts);
-
-                    }
-                }
-
-                // Duplicate receipt ids are removed before they go into the filter.
-                filter.PurchaseReceiptIds = purchaseReceipts.Select(x => x.Id).Distinct().ToList();                
-
-                if (filter.PurchaseReceiptIds.Count == 0)
-                {
-                    MessageBoxService.Show(
-                        "Not all Purchase Receipt linked to Order have the same Apply by type for Landed cost. Not acceptable.",
-                        "Landed cost", MessageBoxButton.OK);
-                    return;
-                }                
-            }
-
-
-            if (LandedCostOptionType == Domain.Models.Landed.LandedCostType.GoodsReceiptManual)
-            {
-                // The inner type check repeats the outer one, so only IsTransferOrder decides this
-                // branch. TransferOrderDestinationWarehouse must be non-null here.
-                if (IsTransferOrder && LandedCostOptionType == Domain.Models.Landed.LandedCostType.GoodsReceiptManual)
-                {
-                    filter.IsTransferOrder = true;
-                    filter.TransferOrderDestinationWarehouseId = TransferOrderDestinationWarehouse.Id;
-                    LandedOrderLinkedToDocuments = OrderLandedCostLinkedDetailedPanelViewModel.LinkToDocumentFromViewModel(LandedOrderLinkedToDocuments,
-                        this, OrderLandedCostLinkedDetailedPanelViewModel.bmGetBusinessObjectTypeFromOrderBusinessObjectType);
-                }
-            }
-
-            if (LandedCostOptionType == Domain.Models.Landed.LandedCostType.CostCenter)
-            {
-                if (!ReferenceEquals(existingLandedCost, null))
-                {
-                    var existingLandedCostFilter = new GetOrderLandedCostViewModelFilter();
-                    existingLandedCostFilter.Init(existingLandedCost.Id);
-                    var editViewModel = await ServicesContainer.Instance.LandedCostManagementService.GetSingleLandedCostOrderEditViewModel(existingLandedCostFilter);
-                    // The order adds itself as a linked document only when it is linked to a
-                    // purchase order; a new landed cost below always adds the link.
-                    if (OrderLinkedToPOForLandedCost)
-                    {
-                        LandedOrderLinkedToDocuments.AddNew(new LinkToDocumentViewModel(this.Id, this.BusinessObjectType, this.OrderNumber));
-                    }
-                    landedCostWindow = OrderLandedCostLinkedDetailedPanelViewModel.GetOpeningOrderViewInstance(editViewModel, LandedOrderLinkedToDocuments);
-
-                    // Cost centers loaded with the existing landed cost are cleared before the
-                    // window is shown.
-                    landedCostWindow.OrderCostCenters.CostCenters.Clear();
-                }
-                else
-                {
-                    // With a purchase-order link, the freight provider comes from the primary
-                    // purchase order; otherwise it comes from the selected customer. The matching
-                    // object must be non-null.
-                    if (OrderLinkedToPOForLandedCost)
-                    {
-                        provider = await ServicesContainer.Instance.LandedCostManagementService.GetFreightProviderViewModel(PrimaryPurchaseOrder.Id);
-                    }
-                    else
-                    {
-                        provider = await ServicesContainer.Instance.LandedCostManagementService.GetFreightProviderById(SelectedCustomer.FreightProviderId);
-                    }                   
-                    LandedCostCenterDto landedCostDto = new LandedCostCenterDto(Id, this.Number, BusinessObjectType.ToString(), null, null, provider, Warehouse, ToShipmentMethodDto(), IsBackorder);                 
-                    var landedCostOrderEditViewModel = ToLandedCostOrderEditViewModel(landedCostDto);
-                    LandedOrderLinkedToDocuments.AddNew(new LinkToDocumentViewModel(this.Id, this.BusinessObjectType, this.OrderNumber));
-                    landedCostWindow = OrderLandedCostLinkedDetailedPanelViewModel.GetOpeningOrderViewInstance(landedCostOrderEditViewModel, LandedOrderLinkedToDocuments);
-                }
-                landedCostWindow.LandedCostOptionType = LandedCostOptionType;
-            }
-            else
-            {
-                var getSaleOrderLandedCostEditViewModelModel = new GetSaleOrderLandedCostEditViewModelModel();
-                getSaleOrderLandedCostEditViewModelModel.SaleOrder = this;
-                getSaleOrderLandedCostEditViewModelModel.OpenExisting = existingLandedCost != null;
-                getSaleOrderLandedCostEditViewModelModel.OpenExistingLandedCostId = existingLandedCost != null ? existingLandedCost.Id : null;
-                getSaleOrderLandedCostEditViewModelModel.LandedCostItemsTooltipText = LandedCostItemsTooltipText;
-                getSaleOrderLandedCostEditViewModelModel.PreCalculateLandedCostDistributionEvenly = PreCalculateLandedCostDistributionEvenly;
-                getSaleOrderLandedCostEditViewModelModel.IsAnyFreightNotLinkedToItemPRItems = IsAnyFreightNotLinkedToItemPRItems;
-                getSaleOrderLandedCostEditViewModelModel.IsFreightItemLinkedWithGR = IsFreightItemLinkedWithGR;
-
-                landedCostWindow = await ViewModelFactory.
-                   CreateAsync<LandedCostCenterViewModel,
-                        GetSaleOrderLandedCostEditViewModelModel,
-                        ILandedCostManagementService>(ServicesContainer.Instance.LandedCostManagementService,
-                   getSaleOrderLandedCostEditViewModelModel);
-                landedCostWindow.IsLinkGoodReceiptItemsToGrid = IsLinkGoodReceiptItemsToGrid;
-                landedCostWindow.IsRecalculateEnabledDirectly = IsRecalculateEnabledDirectly;
-                landedCostWindow.PreCalculateLandedCostDistributionEvenly = PreCalculateLandedCostDistributionEvenly;
-            }
-
-            // The window's owner is the linked purchase order object when there is one, and the
-            // selected customer otherwise.
-            if (OrderLinkedToPOForLandedCost)
-            {
-                OrderLandedCostLinkedDetailedPanelViewModel.Show(OrderLinkedToPOForLandedCostObject, landedCostWindow);
-            }
-            else
-            {
-                OrderLandedCostLinkedDetailedPanelViewModel.Show(Customer.CreateViewSaleOrderCustomerShortDto(SelectedCustomer), landedCostWindow);
-            }
-
+            _navigationExplorer.ShowLandedCost();
         }
 
         private void ShowLinkedLandedCost()
@@ -598,5 +411,53 @@ namespace OMS.ViewModels.SaleOrder.Edit
             });
 
         #endregion Commands
+
+        /// <summary>
+        /// Marks the order so its next save applies the landed cost again, to the checked expense
+        /// lines (to all of them when none is checked).
+        /// </summary>
+        private void ReapplyLandedCost()
+        {
+            var expenseIds = Expenses?
+                .Where(x => !x.IsEmptyItem && x.Selected && x.Model.Id.HasValue)
+                .Select(x => x.Model.Id.Value)
+                .ToList() ?? new List<long>();
+
+            Model.ReapplyLandedCost = true;
+            Model.ReapplyLandedCostExpenseIds = expenseIds.Count > 0 ? expenseIds : null;
+            IsChanged = true;
+        }
+
+        /// <summary>
+        /// Opens the order payment term template the order's terms were created from.
+        /// </summary>
+        private void OpenSoTerms()
+        {
+            var templateId = Model.OrderPaymentTermSettings?.CreatedFromTemplateId;
+            if (templateId == null)
+            {
+                return;
+            }
+
+            ViewParams["Id"] = templateId;
+            ViewParams["ViewMode"] = true;
+            _navigationExplorer.ShowOrderPaymentTermsEdit();
+        }
+
+        /// <summary>
+        /// Opens the location tag dialog on the clicked tag row of the order's ship orders.
+        /// </summary>
+        private Task<bool> OpenLocationTag(LocationTagRowViewModel row)
+        {
+            return _locationTagsController.OpenManageTag(LocationTags, row?.Id, Model.ShipOrderIds, Number, BusinessObjectType.SaleOrder);
+        }
+
+        /// <summary>
+        /// Opens the location tag dialog to put the order's ship orders into a new zone.
+        /// </summary>
+        private Task<bool> AddLocationTagZone()
+        {
+            return _locationTagsController.OpenManageTag(LocationTags, null, Model.ShipOrderIds, Number, BusinessObjectType.SaleOrder);
+        }
     }
 }

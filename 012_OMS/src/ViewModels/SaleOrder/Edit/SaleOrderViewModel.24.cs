@@ -66,7 +66,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public OrderPaymentTermInfoModel PaymentTermInfo { get => _paymentTermInfo; set => SetProperty(() => PaymentTermInfo, ref _paymentTermInfo, value); }
         public ObservableRangeCollection<SaleOrderPaymentTermOrderViewModel> RelatedPaymentTermOrders => _relatedPaymentTermOrders;
-        public string OrderPaymentTermSettingsName => SaleOrderPaymentTermSettings?.Name;
+        public string OrderPaymentTermSettingsName => Model.OrderPaymentTermSettings?.Name;
         public long? CorrespondingPaymentTermId { get; set; }
         /// <summary>
         /// Warns only when the deposit rules apply and the suggested term is current. It shows when
@@ -74,11 +74,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// no corresponding term, it shows whenever any settings exist.
         /// </summary>
         public bool ShowCorrespondingPaymentTermWarning =>
-            FollowsDepositTermRules &&
+            ReceivesSaleOrderTerms &&
             IsSuggestedTermCurrent &&
             (CorrespondingPaymentTermId.HasValue
-                ? CorrespondingPaymentTermId != SaleOrderPaymentTermSettings?.CreatedFromTemplateId
-                : SaleOrderPaymentTermSettings != null);
+                ? CorrespondingPaymentTermId != Model.OrderPaymentTermSettings?.CreatedFromTemplateId
+                : Model.OrderPaymentTermSettings != null);
 
         public BulkSendEmailViewModel BulkSendEmailPanel { get; set; }
 
@@ -279,12 +279,12 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             // Only the first deposit item counts. If there is none, every related order's deposit
             // percent becomes null.
-            OrderPaymentTermSettingItemDto depositOrder = SaleOrderPaymentTermSettings?.Items?
+            OrderPaymentTermSettingItemDto depositOrder = Model.OrderPaymentTermSettings?.Items?
                     .FirstOrDefault(y => y.IsDeposit);
 
 
             TransactionPanel?.OrderInfo?
-                .InitOrderPaymentTermSettings(SaleOrderPaymentTermSettings);
+                .InitOrderPaymentTermSettings(Model.OrderPaymentTermSettings);
              
             UpdatePaymentTermTransactionInfo();
 

@@ -129,7 +129,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     // are reset after the term is set.
                     Model.IsPaymentTermManualOverride = false;
 
-                    if (FollowsDepositTermRules && Model.OrderPaymentTermSettings != null)
+                    if (ReceivesSaleOrderTerms && Model.OrderPaymentTermSettings != null)
                     {
                         Model.OrderPaymentTermSettings.IsManualOverride = false;
                     }

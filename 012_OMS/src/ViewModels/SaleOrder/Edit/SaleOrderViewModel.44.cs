@@ -291,7 +291,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         /// <summary>
-        /// The setter starts SetCustomerInternal without awaiting it. Because the getter reads
+        /// The setter starts SetSelectedCustomerAsync without awaiting it. Because the getter reads
         /// Model.Customer, reading this property right after assigning it can still return the
         /// previous customer until that task updates the model.
         /// </summary>
@@ -299,7 +299,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public CustomerShortDto SelectedCustomer
         {
             get => Model.Customer;
-            set => SetCustomerInternal(value).Forget();
+            set => SetSelectedCustomerAsync(value).Forget();
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ using OMS.ViewModels.SaleOrder.Managers.Models;
 using System.Collections.ObjectModel;
 using Resources = OMS.Resources;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
+using Newtonsoft.Json;
 
 namespace OMS.ViewModels.SaleOrder.Managers;
 
@@ -513,5 +514,88 @@ public partial class SaleOrderSplitManager
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Saves the order and, when some of its lines cannot be filled from stock, prepares the new
+    /// order those lines go to: a copy of the order with just these lines, kept as JSON until
+    /// SplitSaleOrder opens it. Without such lines the draft stays empty.
+    /// </summary>
+    public async Task<SplitSaleOrderByAvailabilityResult> SplitSaleOrderByAvailability(SaleOrderViewModel viewModel)
+    {
+    if (!await viewModel.CheckChangedAndQuickSave())
+    {
+        return new SplitSaleOrderByAvailabilityResult { IsQuickSaveSuccessful = false };
+    }
+
+    var itemsToSplit = GetItemForSplitSaleOrderByAvailability(viewModel)
+        .Where(x => x.Status != SaleOrderItemStatus.InOrder)
+        .ToList();
+
+    return new SplitSaleOrderByAvailabilityResult
+    {
+        IsQuickSaveSuccessful = true,
+        SplitOrderDraftJson = itemsToSplit.Count == 0 ? null : JsonConvert.SerializeObject(CopyModel(viewModel, itemsToSplit, null))
+    };
+    }
+
+    /// <summary>
+    /// Opens the prepared split order in the sale order dialog. Once it is saved, the lines moved
+    /// to it leave this order; a cancelled dialog leaves the order as it was.
+    /// </summary>
+    public async Task SplitSaleOrder(SaleOrderViewModel viewModel, string splitOrderDraftJson)
+    {
+    if (string.IsNullOrEmpty(splitOrderDraftJson))
+    {
+        return;
+    }
+
+    var newModel = JsonConvert.DeserializeObject<SaleOrderModel>(splitOrderDraftJson);
+    _viewParams[SplittedSaleOrder] = new SplitSaleOrderCopyModel
+    { Model = newModel, SaleOrderSplitModeType = SaleOrderSplitModeType.SplitByAvailability };
+
+    var newSaleOrder = _navigationExplorer.ShowSaleOrderDialog()
+        .GetOutputResult<SaleOrderModel>();
+
+    if (newSaleOrder == null && _viewParams.HasValue<SaleOrderModel>("SplitOrderResult"))
+    {
+        newSaleOrder = _viewParams.Get<SaleOrderModel>("SplitOrderResult");
+    }
+
+    if (newSaleOrder is not null)
+    {
+        UpdateModelAfterCopy(viewModel, newSaleOrder);
+    }
+
+    viewModel.CalculateTotalAmount();
+    await Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// A split can be opened once one has been prepared.
+    /// </summary>
+    public bool CanSplitSaleOrder(SaleOrderViewModel viewModel)
+    {
+    return !string.IsNullOrEmpty(viewModel?.SplitOrderDraftJson);
+    }
+
+    /// <summary>
+    /// Copies the order header with the given lines; each line takes the requirements that
+    /// belong to it.
+    /// </summary>
+    private SaleOrderModel CopyModel(SaleOrderViewModel viewModel, IList<SaleOrderItemViewModel> items, IList<DoorMeasurementItemModel> requirements)
+    {
+    SaleOrderModel copy = (SaleOrderModel)viewModel.Model.Clone();
+    copy.OrderItems = items.Select(x =>
+    {
+        var item = x.Model.Copy();
+        item.Requirements = requirements?
+            .Where(c => c.SaleOrderItemId == x.Model.Id)
+            .Select(c => c.Copy(false))
+            .ToList();
+        return item;
+    }).ToList();
+
+    return copy;
     }
 }

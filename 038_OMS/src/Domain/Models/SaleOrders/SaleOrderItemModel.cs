@@ -87,6 +87,11 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool NotFoundReplacedToMisc { get; set; }
 		public CreateItemAdjustmentShortModel Adjustment { get; set; }
 		public IList<SaleOrderItemModel> ChildItems { get; set; }
+
+		/// <summary>
+		/// The marker items the line was cut into.
+		/// </summary>
+		public IList<OMS.Domain.Models.ProductionRequest.ItemMarkerWizardResultItemModel> Markers { get; set; }
 		public ObservableCollection<OrderNoteModel> Notes { get; set; }
 		public ObservableCollection<TagModel> Tags { get; set; }
 		public List<OrderDescriptionModel> Descriptions { get; set; }

@@ -261,6 +261,21 @@ namespace OMS.Domain.Models.SaleOrders
 
         public bool IsNewSaleOrder { get; set; }
 
+        /// <summary>
+        /// Whether the order's documents print with the watermark.
+        /// </summary>
+        public bool IsWaterMarkEnabled { get; set; }
+
+        /// <summary>
+        /// Preparation state of a quote: whether it is packed and reviewed, and whether it is
+        /// still a draft.
+        /// </summary>
+        public bool IsPacked { get; set; }
+
+        public bool IsReviewed { get; set; }
+
+        public QuoteDraftStatus DraftStatus { get; set; }
+
         public bool CanUpdateSOData { get; set; }
 
         public bool CanCreateAutoFlowWorkOrder { get; set; }

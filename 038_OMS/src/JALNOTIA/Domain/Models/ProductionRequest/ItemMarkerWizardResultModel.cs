@@ -12,5 +12,10 @@ namespace OMS.Domain.Models.ProductionRequest
 		public Guid? ItemUniqueIdentifier { get; set; }
 
 		public IList<ItemMarkerWizardResultItemModel> Items { get; set; }
+
+		/// <summary>
+		/// Set when the markers must be saved to the order at once.
+		/// </summary>
+		public bool SaveRequired { get; set; }
 	}
 }

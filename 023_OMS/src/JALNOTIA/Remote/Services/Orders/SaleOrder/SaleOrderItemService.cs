@@ -29,6 +29,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Item;
+using OMS.Domain.Models.ProductionRequest;
 
 namespace OMS.Remote.Services.Orders.SaleOrder
 {
@@ -347,6 +348,21 @@ namespace OMS.Remote.Services.Orders.SaleOrder
         public async Task<bool> UnvoidOrderItems(IList<long> ids)
         {
             return await _httpClient.Post<IdsModel, bool>("UnvoidOrderItems", new IdsModel { Ids = ids });
+        }
+
+        /// <summary>
+        /// Saves the marker items of a sale order's lines; the server answers with the order's
+        /// lines (id and markers) as they stand after the save.
+        /// </summary>
+        public async Task<IList<SaleOrderItemModel>> SaveOrderMarkers(IList<ItemMarkerWizardResultItemModel> items, bool saveRequired, long saleOrderId)
+        {
+            var response = await _httpClient.PostList<object, SaleOrderItemModel>("SaveOrderMarkers", new
+            {
+                SaleOrderId = saleOrderId,
+                SaveRequired = saveRequired,
+                Items = items
+            });
+            return response.List.ToList();
         }
     }
 }

@@ -10,7 +10,7 @@ public static class EnumEx
         return values.Contains(value);
     }
 
-    public static bool NotIn<T>(T value, params T[] values) where T : struct, Enum
+    public static bool NotIn<T>(this T value, params T[] values) where T : struct, Enum
     {
         return !IsIn(value, values);
     }

@@ -165,6 +165,29 @@ public class ProductionDoorStickerLabelService
         return true;
     }
 
+    /// <summary>
+    /// Asks whether the marker labels of the items print with or without prices and runs the
+    /// printer the user picks; with no items, or when the question is closed, nothing prints.
+    /// </summary>
+    public async Task PrintLabelA(IList<KeyValuePair<long, decimal>> items, Func<Task> printWithPrice, Func<Task> printWithoutPrice)
+    {
+        if (items == null || items.Count == 0)
+        {
+            return;
+        }
+
+        var answer = new OMS.ViewModels.Core.Helpers.MessageDialog().Show("Print the labels with prices?", System.Windows.MessageBoxButton.YesNoCancel);
+
+        if (answer == System.Windows.MessageBoxResult.Yes)
+        {
+            await printWithPrice();
+        }
+        else if (answer == System.Windows.MessageBoxResult.No)
+        {
+            await printWithoutPrice();
+        }
+    }
+
     public async Task PrintLabelWithPrice(IList<KeyValuePair<long, decimal>> items,
         OMS.Reports.DataSources.Label.ProductionAssemblyLabel.ProductionMarkerLabelAprContext aprContext = null)
     {

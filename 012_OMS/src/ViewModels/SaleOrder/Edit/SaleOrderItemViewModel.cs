@@ -554,5 +554,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.Markers;
             set => SetProperty(() => Markers, () => Model.Markers, Model, value);
         }
+
+        /// <summary>
+        /// Whether the line's item is cut with netting; marker labels are printed for these lines
+        /// first.
+        /// </summary>
+        public bool IsNettingEnabled => Model.IsNettingEnabled;
     }
 }

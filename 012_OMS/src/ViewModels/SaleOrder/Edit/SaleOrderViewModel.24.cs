@@ -37,6 +37,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.ViewModels.Core.Locators;
+using OMS.Models.Shared.SaleOrder.OrderPaymentTerm;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -84,11 +86,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public async Task InitPaymentTermOrders()
         {
-            DatabaseList<PaymentTermOrderDto> paymentTermOrders = await OnlineMgr.GetModuleRelatedPaymentOrdersAsync((int)WorkOrderSchedulingTypeEnum.SalesOrder, Model.Id)
-               .ConfigureAwait(false);
-
-            OrderPaymentTermInfoModel paymentTermInfo = await OnlineMgr.PaymentTermProxy.GetSaleOrderPaymentTermInfoAsync(Model.Id)
-                .ConfigureAwait(false);
+            var paymentTermOrders = Model.Id.HasValue
+                ? await _saleOrderService.LoadPaymentTermOrders(Model.Id.Value)
+                : new List<SaleOrderPaymentTermOrderDto>();
 
             // Keeps the same collection instance when one already exists, so views bound to
             // RelatedPaymentTermOrders keep working after a reload.
@@ -104,30 +104,25 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // Orders are added oldest first. When the sale order is new,
             // RecalculatePaymentsOnPaymentTab treats the first entry as this order and sets its
             // total.
-            if (paymentTermOrders.Count > 0)
+            if (paymentTermOrders?.Count > 0)
             {
-                RelatedPaymentTermOrders.AddRange(paymentTermOrders.OrderBy(x => x.OrderDate).Select(x =>
-                {
-                    SaleOrderPaymentTermOrderViewModel result = new SaleOrderPaymentTermOrderViewModel(x);
-                    result.OrderTotal = Total;
-                    result.DepositPaymentTermPercent = Model.OrderPaymentTermSettings?.Items
+                var depositPercent = Model.OrderPaymentTermSettings?.Items
                     .FirstOrDefault(y => y.IsDeposit)?
                     .PercentAmount;
-                    // Both handlers stay subscribed for the whole life of the view model.
-                    // Reloading clears the collection but does not unsubscribe the old items.
-                    result.PropertyChanged += PaymentPanel.PaymentViewModel.OnSaleOrderPaymentTermPropertyChanged;
-                    result.PropertyChanged += PaymentViewModel_MasterPropertyChanged;
 
-               
+                RelatedPaymentTermOrders.AddRange(paymentTermOrders.OrderBy(x => x.OrderDate).Select(x =>
+                {
+                    var result = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderPaymentTermOrderViewModel>();
+                    result.Model = x;
+                    result.ParentViewModel = this;
+                    result.OrderTotal = Total;
+                    result.DepositPaymentTermPercent = depositPercent;
                     return result;
-
                 }));
             }
 
-            // Assigned only after the list is rebuilt, so the transaction info update and the
-            // recalculation below see both together.
-            _paymentTermInfo = paymentTermInfo;
-
+            // The payment term info is calculated from the rebuilt list, so the transaction info
+            // update and the recalculation below see both together.
             UpdatePaymentTermTransactionInfo();
             RecalculatePaymentsOnPaymentTab();
         }
@@ -345,13 +340,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task SetCorrespondingPaymentTerm()
         {
-            var paymentTerm = await OnlineMgr.PaymentTermProxy
-                .GetPaymentTermAsync(Model.PaymentTerm.Id)
-                .ConfigureAwait(false);
-
-            // Null when the customer's term has no template, or when the lookup returns nothing.
-            // In either case the warning then depends only on whether settings exist.
-            CorrespondingPaymentTermId = paymentTerm?.CreatedFromTemplateId;
+            // Null when no term corresponds to the customer and total. The warning then depends
+            // only on whether settings exist.
+            CorrespondingPaymentTermId = await _saleOrderService.LoadCorrespondingSaleOrderPaymentTerm(SelectedCustomer?.Id, Total, CancellationToken.None);
+            RaisePropertyChanged(() => CorrespondingPaymentTermId);
+            RaisePropertyChanged(() => ShowCorrespondingPaymentTermWarning);
         }
     }
 }

@@ -57,6 +57,7 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.Models.Shared.Filter;
 using OMS.Reports.SaleOrder;
+using OMS.Models.Shared.Reports;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 
@@ -68,7 +69,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	/// Generating a payment link requires a selected customer.
 	/// </summary>
 	public SimpleAsyncDelegateCommand GeneratePaymentLinkCommand => GetAsyncCommand(() => GeneratePaymentLinkCommand,
-		GeneratePaymentLink, () => SelectedCustomer.IsNotNull());
+		GeneratePaymentLink, () => SelectedCustomer != null);
 
 	public SimpleAsyncDelegateCommand PrintProductionLabelCommand => GetAsyncCommand(() => PrintProductionLabelCommand,
 		PrintProductionLabel);
@@ -79,13 +80,14 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	public SimpleAsyncDelegateCommand PrintProductionLabelWithoutPriceCommand => GetAsyncCommand(() => PrintProductionLabelWithoutPriceCommand,
 		PrintProductionLabelWithoutPrice);
 
+	/// <summary>
+	/// Saves the barcodes of the order's items to a file the user picks.
+	/// </summary>
 	private async Task ExportItemBarcodes()
 	{
-		var barcodeData = await _saleOrderBarcodeService.GetBarcodeData(Model);
-
-		await _navigationManager.NotifySuccessOperationDialog("Barcode data has been successfully exported!");
+		await _saleOrderPrintManager.SaveItemBarcodesReport(Model);
 	}
-	
+
 	public async Task<bool> SaveProcessedAfterValidation()
 	{
 		var window = NavigationManager.GetActiveWindowBaseControl() as BaseChildControl;
@@ -102,53 +104,21 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	
 	public async Task<bool> PrintSalesReceiptInternal(BaseChildControl window)
 	{
-		try
-		{
-			CreateWaitMessage(Resources.Message.WaitForLoadingData);
-			// The report-splitting setting for this business object type decides whether the
-			// context-based report or the older report class is used.
-			var result = await _navigationManager.GetGeneralSettingHasReportSpliting(BusinessObjectType);
-			
-			if (result)
-			{
-				var report = new DocPrintingSalesInternalReport(new DocPrintingSalesInternalReportContext());
-				// The filter targets this one order by id, with skip 0 and take 1, so the report
-				// receives a single record.
-				await report.Show(new SaleOrderFilter { Id = Model.Id, Skip = 0, Take = 1 });
-			}
-			else
-			{
-				var report = new SalesReceiptInternalReport();
-				await report.Show(new SaleOrderFilter { Id = Model.Id, Skip = 0, Take = 1 });
-			}
-
-			return true;
-		}
-		catch (Exception exception)
-		{
-			// Report errors are shown to the user and turned into a false result, so the caller's
-			// workflow continues without an exception.
-			await ProcessException(exception, ProcessExceptionBehavior.DisplayMessageAsync);
-			return false;
-		}
-		finally
-		{
-			// The wait message is closed in finally so it disappears even when loading the report
-			// fails.
-			CloseWaitMessage();
-		}
+		return await RunReportAsync(() => _saleOrderPrintManager.PrintSalesReceipt(Model, _saleOrderUtilsManager.GetItemModels(false, false), window));
 	}
 
+	/// <summary>
+	/// E-mails the order report (in the customer's currency with printCurrency) to the customer.
+	/// With needToSave the order is saved first, so the report reads stored data.
+	/// </summary>
 	public async Task<bool> EmailReport(bool printCurrency = false, bool needToSave = true)
 	{
-		if (NavigationManager.GetActiveWindow()?.Control is not BaseChildControl window)
+		if (needToSave && !await SaveWithoutQuestionsAsync())
 		{
 			return false;
 		}
-		
-		return ValidateModelWithErrors(window) ? await EmailReport(window) :
-			printCurrency ? await SaveEmailCurrencyReport(window) :
-			await EmailReportOnSave(window);
+
+		return await _saleOrderPrintManager.EmailReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), printCurrency);
 	}
 
 	public async Task<bool> PrintReport(BaseChildControl window)
@@ -158,66 +128,16 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	
 	public async Task<bool> PrintReportAsync(BaseChildControl window)
 	{
-		try
-		{
-			OpenWaitMessage(Resources.Message.WaitForLoadingData);
-			var result = await _navigationManager.GetGeneralSettingHasReportSpliting(BusinessObjectType);
-			if (result)
-			{
-				var report = new SaleOrderReport(new SaleOrderReportContext());
-				
-				// A missing id is sent as 0 instead of throwing. The else branch reads Id.Value
-				// and throws for an unsaved order.
-				await report.Show(m => { m.Parameters["pOrder_ID"].Value = Model.Id.GetValueOrDefault(); });
-				
-			}
-			else
-			{
-				var report = new OrderReport();
-				await report.Show(new SaleOrderReportArgument(Model.Id.Value));
-			}
-			return true;
-		}
-		catch (Exception exception)
-		{
-			await ProcessException(exception, ProcessExceptionBehavior.DisplayMessageAsync);
-			return false;
-		}
-		finally
-		{
-			CloseWaitMessage();
-		}
+		return await RunReportAsync(() => _saleOrderPrintManager.PrintReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window));
 	}
 	
 	public async Task<bool> PrintCombineInvoiceReport(BaseChildControl window)
 	{
-		try
+		return await RunReportAsync(async () =>
 		{
-			CreateWaitMessage(Resources.Message.WaitForLoadingData);
-			var result = await _navigationManager.GetGeneralSettingHasReportSpliting(BusinessObjectType);
-			if (result)
-			{
-				var report = new CombineInvoiceReport(new CombineInvoiceReportContext());
-				await report.Show(new SaleOrderFilter() { Id = Model.Id, Skip = 0, Take = 1 });
-			}
-			else
-			{
-				// Without report splitting, the combined invoice falls back to the standard order
-				// report.
-				var report = new OrderReport();
-				await report.Show(new SaleOrderReportArgument(Model.Id.Value));
-			}
+			await _saleOrderPrintManager.PrintCombineInvoiceReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
 			return true;
-		}
-		catch (Exception exception)
-		{
-			await ProcessException(exception, ProcessExceptionBehavior.DisplayMessageAsync);
-			return false;
-		}
-		finally
-		{
-			CloseWaitMessage();
-		}
+		});
 	}
 	
 	public async Task<bool> PrintCurrencyReport(BaseChildControl window)
@@ -227,43 +147,48 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 	
 	public async Task<bool> PrintCurrencyReportInternal(BaseChildControl window)
 	{
-		try
-		{
-			var saleOrderCurrencyReport = new SaleOrderCurrencyReport();
-			await saleOrderCurrencyReport.Show(new SaleOrderFilter { Skip = 0, Take = 1, Id = Model.Id });
-
-			return true;
-		}
-		catch (Exception exception)
-		{
-			await ProcessException(exception, ProcessExceptionBehavior.DisplayMessageAsync);
-			return false;
-		}
+		return await RunReportAsync(() => _saleOrderPrintManager.PrintCurrencyReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window));
 	}
 
 	private async Task<bool> QuickPrintReport(BaseChildControl window)
 	{
-		// The order is saved with warnings ignored before printing, so the report reads stored
-		// data and no warning prompt interrupts the print.
-		await _saleOrderSaveManager.Save(window, ignoreWarnings: true);
-		await PrintReport(window);
-
-		return true;
+		// The order is saved before printing, so the report reads stored data.
+		await SaveWithoutQuestionsAsync();
+		return await RunReportAsync(async () =>
+		{
+			await _saleOrderPrintManager.QuickPrintReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
+			return true;
+		});
 	}
 
 	private async Task<bool> PrintSpecSheetReport(BaseChildControl window)
 	{
+		return await RunReportAsync(async () =>
+		{
+			await _specSheetPrintService.PrintMergedReport(window, new SpecSheetReportModel { OrderId = Model.Id, OrderType = BusinessObjectType.SaleOrder });
+			return true;
+		});
+	}
+
+	/// <summary>
+	/// Runs a print with the busy state on. Report errors are shown to the user and turned into a
+	/// false result, so the caller's workflow continues without an exception.
+	/// </summary>
+	private async Task<bool> RunReportAsync(Func<Task<bool>> print)
+	{
 		try
 		{
-			var specSheetReport = new SpecSheetReport();
-			await specSheetReport.Show(new SaleOrderFilter { Skip = 0, Take = 1, Id = Model.Id });
-
-			return true;
+			Wait(true);
+			return await print();
 		}
 		catch (Exception exception)
 		{
-			await ProcessException(exception, ProcessExceptionBehavior.DisplayMessageAsync);
+			_messageDialog.Show(exception);
 			return false;
+		}
+		finally
+		{
+			Wait(false);
 		}
 	}
 
@@ -281,24 +206,28 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
 	private async Task<bool> SaveReport(BaseChildControl window)
 	{
-		return await SaveReportInternal(window, () => EmailReport(window));
+		await _saleOrderPrintManager.SaveReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
+		return true;
 	}
 
 	private async Task<bool> SaveCombineInvoiceReport(BaseChildControl window)
 	{
-		return await SaveReportInternal(window, () => EmailReport(window));
+		await _saleOrderPrintManager.SaveCombineInvoiceReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
+		return true;
 	}
 	
 	private async Task<bool> QuickSaveReport(BaseChildControl window)
 	{
-		// The save happens first so the emailed report reflects the current edits.
-		await _saleOrderSaveManager.Save(window, ignoreWarnings: true);
-		return await SaveReport(window);
+		// The save happens first so the saved report reflects the current edits.
+		await SaveWithoutQuestionsAsync();
+		await _saleOrderPrintManager.QuickSaveReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
+		return true;
 	}
 
 	private async Task<bool> SaveCurrencyReport(BaseChildControl window)
 	{
-		return await SaveReportInternal(window, () => EmailCurrencyReport(window));
+		await _saleOrderPrintManager.SaveCurrencyReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
+		return true;
 	}
 
 	private ProductionMarkerLabelAprContext GetMarkerLabelAprContext(IList<SaleOrderItemViewModel> items)

@@ -130,7 +130,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
-        private async Task CreateWorkOrderForLine(SaleOrderItemModel line)
+        public async Task CreateWorkOrderForLine(SaleOrderItemModel line)
         {
             if (line == null)
             {

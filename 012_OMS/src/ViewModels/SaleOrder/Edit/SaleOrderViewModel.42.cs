@@ -556,5 +556,31 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get { return _statuses; }
             set { SetProperty(() => Statuses, ref _statuses, value); }
         }
+
+        /// <summary>
+        /// Sets the pick-up flag of the order as loaded, without passing it on to the lines.
+        /// </summary>
+        public void InitIsPickUpOrder(bool value)
+        {
+            Model.IsPickUpOrder = value;
+            RaisePropertyChanged(() => IsPickUpOrder, false, true);
+        }
+
+        /// <summary>
+        /// The order's fields can be changed while it is not voided or closed, its contract lock
+        /// leaves the user the edit right, it is not locked by printed documents and linked pick
+        /// orders allow editing.
+        /// </summary>
+        public void CheckAbilityUpdateFields()
+        {
+            IsAllowUpdate = SalesOrderStatus is not (SaleOrderStatus.Void or SaleOrderStatus.Voided or SaleOrderStatus.Closed)
+                            && !IsContractLockedWithoutEditRight
+                            && !CanNotEditOpenPrintedOrder
+                            && IsEditingEnabledWithLinkedPickOrders;
+
+            RaisePropertyChanged(() => CanChangePaymentTerm);
+            RaisePropertyChanged(() => CanChangeSalesRepresentative);
+            RaisePropertyChanged(() => CanChangeShippingDate);
+        }
     }
 }

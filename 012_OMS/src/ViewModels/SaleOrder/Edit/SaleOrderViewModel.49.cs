@@ -41,6 +41,8 @@ using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Customer.CustomerAccountVerification;
 using OMS.ViewModels.SaleOrder.Base;
+using OMS.Models.Shared.Reports;
+using System.Windows;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -61,120 +63,25 @@ namespace OMS.ViewModels.SaleOrder.Edit
     {
         private async Task<bool> SaveSalesReport(BaseChildControl window)
         {
-            // Nothing is printed unless the order passes save validation.
-            var result = await Validate(DetailedValidationType.None, ValidationGroupType.Save);
-            if (!result)
+            // Nothing is saved unless the order passes save validation.
+            if (!_saleOrderSaveManager.IsOrderValid(window))
             {
                 return false;
             }
-            var reportDate = await _salesOrderReportService.GetReportInfo(SelectedCustomer?.AdditionalDetails?.MaterialSalesTax?.Rate, SelectedCustomer?.AaaEmails, EmailsAddressForTicket, Model);
-            // The report info must contain at least one report, because First throws on an empty
-            // list.
-            var item = reportDate.reportList.First();
-            var extension = reportDate.fileExtension;
-            string companyCountry = reportDate.companyCountry;
 
-            UsState(companyCountry, out bool isUsState);
-            ReportsSettings reportSettings = GetReportSettings();
-            // Every report context below needs the barcode, so a barcode failure stops the whole
-            // print with an info alert.
-            if (!SalesOrderReportResourceService.TryCreateBarcode(Model.Number, reportSettings, out ReportAttachmentModel barcode, out string error))
-            {
-                Alert.Info(error);
-                return false;
-            }
-
-            var registeredFileNames = new List<string>();
-            var reportDataSources = new List<ReportDetailsModel>();
-
-            // All report contexts share this handler, so a single failing report shows a warning
-            // and does not stop the others.
-            void ReportFailureHandler(string warning)
-            {
-                _alertService.Warning(MireDex.Client.Models.Enums.AlertCaption.Warning, warning);
-            }
-
-            var reposReportAprContext = await CreateReposTicketAprContext(item, barcode, isUsState, ReportFailureHandler);
-            // The repossession and WCR tickets are added only when their creators return a
-            // context.
-            if (reposReportAprContext != null)
-            {
-                reportDataSources.Add(reposReportAprContext);
-            }
-
-            var wcrReportAprContext = await CreateWcrTicketAprContext(item, barcode, isUsState, ReportFailureHandler);
-            if (wcrReportAprContext != null)
-            {
-                reportDataSources.Add(wcrReportAprContext);
-            }
-
-            foreach (var filePrintModel in item.Files)
-            {
-                var reportPath = _fileStorageManager.GetFilePathStory(Model.Number, filePrintModel.Extension);
-
-                var saleOrdersReportContext = await _salesOrderReportService.GetReportAprContext(item, isUsState, filePrintModel.FileName, filePrintModel.FontName, item.Printer.OutPath, item.Printer.IsWord.GetValueOrDefault(), barcode);
-                saleOrdersReportContext.ErrorHandler = ReportFailureHandler;
-                reportDataSources.Add(saleOrdersReportContext);
-
-                // Only the item's own files are registered by name. The cut-list and staging
-                // contexts go in through reportDataSources.
-                registeredFileNames.Add(filePrintModel.FileName);
-            }
-
-            // The cut list is printed only when its context creator is available.
-            if (_cutListAprContextCreator != null)
-            {
-                var cutListReportAprContext = await _cutListAprContextCreator.CreateAsync(Model.Id.Value);
-                cutListReportAprContext.ErrorHandler = ReportFailureHandler;
-                reportDataSources.Add(cutListReportAprContext);
-            }
-
-            var stagingReportViewModels = _stagingTicketService.BuildViewModels();
-            foreach (var stagingReportViewModel in stagingReportViewModels)
-            {
-                // Each staging ticket asks for its own unique template path, so several tickets in
-                // the same output folder get separate files.
-                var stagingFileName = await _stagingTicketService.GetUniqueFileTemplatePath(item.Printer.OutPath);
-                var stagingReportAprContext = await _stagingTicketService.GetStagingReportAprContext(stagingReportViewModel, item.Printer.OutPath, barcode, ReportFailureHandler, stagingFileName, Model.StagingLocations);
-                reportDataSources.Add(stagingReportAprContext);
-            }
-
-            await _salesOrderReportService.PrintReportByType(item, registeredFileNames, isUsState, extension, false, false, reportDataSources: reportDataSources);
+            await _saleOrderPrintManager.SaveSalesReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), window);
             return true;
         }
 
         private async Task<bool> SaveSpecSheetReport(BaseChildControl window)
         {
-            // When no spec sheet data is found, nothing is printed, yet the method still returns
-            // true.
-            if (_specSheetService.TryGetSpecSheetData(Model, out var specSheetData, out var updateCompleted))
-            {
-                var savedSequenceSettings = _dalreraOrderSequenceSettingsService.GetOrderSequenceSettings(updateCompleted, "Dalrera Order reports");
-                var filePath = _specSheetService.GetSpecSheetFilePath(_companyUID);
-                var reportAprContext = await _specSheetService.GetSpecSheetReportAprContext(specSheetData, filePath, savedSequenceSettings);
-                await _specSheetService.PrintSpecSheetReport(reportAprContext);
-            }
+            await _specSheetPrintService.SaveMergedReport(window, new SpecSheetReportModel { OrderId = Model.Id, OrderType = BusinessObjectType.SaleOrder }, Number);
             return true;
         }
 
         private async Task<bool> EmailReport(BaseChildControl window)
         {
-            var reportInfo = await GetReportInfo();
-            var emailApplyModel = _saleOrderEmailExchangeManager.GetEmailApplyModel(reportInfo);
-            var response = await _emailExchangeService.ApplyEmail(emailApplyModel);
-            var bytes = await _saleOrderService.GetEmailReport(reportInfo.differences, reportInfo.itemModels, false, BarcodeViewModel.BarcodeImageString, null, Model.Reposession, Model.ForceSkipWithdrawalTicket, false, false);
-
-            string fileName = Model.Number;
-            // Orders billed by invoice name the stored report after the invoice number. All other
-            // orders use the order number.
-            if (Model.IsByInvoice.HasValue && Model.IsByInvoice.Value)
-                fileName = Model.InvoiceNumber;
-
-            await _fileStorageManager.AddReportFileStory(bytes, fileName, FileExtension);
-            var canEditOrderItem = CanEditForEmail();
-            EmailExchangeViewModel email = new EmailExchangeViewModel(response, false, commonApi.GetToken(), true, true, false, canEditOrderItem);
-            window.AddContentInControl(email);
-            return true;
+            return await _saleOrderPrintManager.EmailReport(Model, _saleOrderUtilsManager.GetItemModels(false, false));
         }
 
         private async Task GeneratePaymentLink()
@@ -187,57 +94,31 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task<bool> EmailCurrencyReport(BaseChildControl window)
         {
-            var reportInfo = await GetReportInfo();
-            var emailApplyModel = _saleOrderEmailExchangeManager.GetEmailApplyModel(reportInfo);
-            var response = await _emailExchangeService.ApplyEmail(emailApplyModel);
-            var bytes = await _saleOrderService.GetCurrencyReport(EmailsAddressForTicket, reportInfo.differences, reportInfo.itemModels);
-            await _fileStorageManager.AddReportFileStory(bytes, Model.Number, FileExtension);
-            EmailExchangeViewModel email = new EmailExchangeViewModel(response, false, commonApi.GetToken());
-            window.AddContentInControl(email);
-            return true;
+            return await _saleOrderPrintManager.EmailReport(Model, _saleOrderUtilsManager.GetItemModels(false, false), printCurrency: true);
         }
 
         public async Task<bool> EmailTo3Pl(BaseChildControl window)
         {
-
             // The order must pass save validation before anything is sent to the third-party
             // logistics firm.
-            var result = await Validate(DetailedValidationType.None, ValidationGroupType.Save);
-            if (!result)
+            if (!_saleOrderSaveManager.IsOrderValid(window))
             {
                 return false;
             }
-            var reportInfo = await GetReportInfo();
-            var emailApplyModel = _saleOrderEmailExchangeManager.GetEmailApplyModel(reportInfo);
-            var response = await _emailExchangeService.ApplyEmail(emailApplyModel);
 
-            ReportsSettings reportSettings = GetReportSettings();
-            if (!SalesOrderReportResourceService.TryCreateBarcode(Model.Number, reportSettings, out ReportAttachmentModel barcode, out string error))
-            {
-                Alert.Info(error);
-                return false;
-            }
-            var reportAprContext = await _salesOrderReportService.GetReport3PlAprContext(OrderItems, EmailsAddressForTicket, barcode);
+            var sent = await _saleOrderPrintManager.EmailTo3Pl(Model, _saleOrderUtilsManager.GetItemModels(false, false), Warehouse?.Id);
 
-            var bytes = await reportAprContext.CreateModel().GenerateReport();
-            await _fileStorageManager.AddReportFileStory(bytes, Model.Number, FileExtension);
-            EmailExchangeViewModel email = new EmailExchangeViewModel(response, false, commonApi.GetToken());
-            window.AddContentInControl(email);
-            // The status becomes SalesOrder, and the order is saved and refreshed, only after the
-            // email is applied successfully. A failed send leaves the status unchanged.
-            email.OnSuccessApply += async (sender, eargs) =>
+            if (sent)
             {
-                this.Model.Status = SaleOrderStatus.SalesOrder;
-                await SaveModel();
                 await RefreshAsync();
-                this.Alert.Success("Successfull sending to 3Pl");
-            };
-
-            email.OnFailureImplement += (sender, eargs) =>
+                _sendNotificationManager.Success("Successfully sent to 3PL");
+            }
+            else
             {
-                this.Alert.Error("Failure sending to 3Pl");
-            };
-            return true;
+                _sendNotificationManager.Error("Failure sending to 3PL");
+            }
+
+            return sent;
         }
 
         private async Task<(string differences, List<SaleOrderItemModel> itemModels)> GetReportInfo()
@@ -413,7 +294,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 }
 
                                 return true;
-                            });
+                            }, null);
                         }
                         else
                         {
@@ -449,7 +330,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                             }
 
                             return true;
-                        });
+                        }, null);
                     }
                 }
             }
@@ -538,7 +419,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // When the ship-order check returns true, the order is not saved and no alert is
             // shown.
-            if (CheckOnAllShipOrderPrinted(showAlert: false))
+            if (CheckOnAllShipOrderPrinted(showPopup: false))
             {
                 return false;
             }
@@ -550,19 +431,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             // The open ship orders are checked together. Those that are locked, that need shipping
             // payment, or that cannot ship because of a hold are listed by name with their reason.
-            var restrictedShipOrders = await _shipOrderService.CanShip(await LoadOpenShipOrdersAsync().Dot(loaded => loaded.Select(o => o.Id.Value).ToList()))
-                .Dot(canShipCollection => canShipCollection
-                    .Where(x => IsShippingRestricted(x) || x.CanNotShipOnHold)
-                    .Select(DescribeRefusal).ToList());
+            var detail = await DescribeUnshippedAsync();
 
-            var detail = restrictedShipOrders.Count == 0
-                ? Resources.Dictionary.m_notEveryShipmentShipped
-                : Resources.Dictionary.m_notEveryShipmentShipped + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, restrictedShipOrders);
-
-            // The result is true only when the user picks the option that allows customer payment.
-            return ShowValidationInfo(
-                Resources.Dictionary.m_openShippingRestrictionDenied(),
-                detail).ResultType == DialogResultType.AllowCustomerPayment;
+            // The result is true only when the user chooses to take the customer's payment anyway.
+            return _messageDialog.Show(Resources.Dictionary.m_openShippingRestrictionDenied + Environment.NewLine + Environment.NewLine + detail,
+                MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
         private async Task<string> DescribeUnshippedAsync()
@@ -617,5 +490,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
         }
 
         #endregion
+
+        /// <summary>
+        /// Before a print or e-mail the user is asked to save unsaved changes; false when the user
+        /// cancels or the save is refused.
+        /// </summary>
+        public async Task<bool> CheckIsPrintedAndChanges()
+        {
+            return await CheckChangedAndQuickSave(isPrintingOrEmailing: true);
+        }
     }
 }

@@ -92,6 +92,11 @@ namespace OMS.Domain.Models.SaleOrders
 		/// The marker items the line was cut into.
 		/// </summary>
 		public IList<OMS.Domain.Models.ProductionRequest.ItemMarkerWizardResultItemModel> Markers { get; set; }
+
+		/// <summary>
+		/// Whether the line's item is cut with netting.
+		/// </summary>
+		public bool IsNettingEnabled { get; set; }
 		public ObservableCollection<OrderNoteModel> Notes { get; set; }
 		public ObservableCollection<TagModel> Tags { get; set; }
 		public List<OrderDescriptionModel> Descriptions { get; set; }

@@ -37,6 +37,7 @@ using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Managers.CashRegister;
 using OMS.ViewModels.SaleOrder.Edit;
 using OMS.ViewModels.SaleOrder.Managers.PurchaseOrder;
+using OMS.Domain.Enums.SaleOrder;
 
 namespace OMS.ViewModels.SaleOrder.Managers.Core
 {
@@ -564,6 +565,125 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Saves and processes the order, then closes its window (or, without
+        /// shouldCloseWindow, reloads it). isNotReserved skips the allocation of the lines,
+        /// isBackOrder marks them back-ordered, and createPickOrderAfterSave asks the server for a
+        /// pick order.
+        /// </summary>
+        public Task<bool> SaveAndClose(BaseChildControl window, bool createPickOrderAfterSave = false, bool isNotReserved = false,
+            bool isBackOrder = false, bool shouldCloseWindow = true)
+        {
+            return SaveInternal(window, isNotReserved, isBackOrder,
+                shouldCloseWindow ? SaveSaleOrderNextAction.Close : SaveSaleOrderNextAction.Refresh,
+                shouldCloseWindow, createPickOrderAfterSave);
+        }
+
+        /// <summary>
+        /// Saves and processes the order and then does nextAction; closeWindow lets a Close or
+        /// PrintAndClose close the window.
+        /// </summary>
+        public Task<bool> Save(BaseChildControl window, bool isNotReserved = false, bool isBackOrder = false,
+            SaveSaleOrderNextAction nextAction = SaveSaleOrderNextAction.None, bool closeWindow = true, bool createPickOrderAfterSave = false)
+        {
+            return SaveInternal(window, isNotReserved, isBackOrder, nextAction, closeWindow, createPickOrderAfterSave);
+        }
+
+        /// <summary>
+        /// The hold checks, the forced price comparison and the allocation choices come first; any
+        /// of them can stop the save. The order, its lines and its payment then go to the server: a
+        /// new or unprocessed order is saved and processed, a processed one is updated with its
+        /// pending actions. After a save that went through, the payment receipt is e-mailed when a
+        /// payment asks for it, the print dialog may open, and the next action runs.
+        /// </summary>
+        private async Task<bool> SaveInternal(BaseChildControl window, bool isNotReserved, bool isBackOrder,
+            SaveSaleOrderNextAction nextAction, bool closeWindow, bool createPickOrderAfterSave)
+        {
+            var viewModel = GetViewModel();
+            var settings = await _companySettingsProvider.Get();
+
+            if (!await CheckCustomerOnHold(window, null))
+            {
+                return false;
+            }
+
+            if (ForceOpenComparison(window, viewModel, settings))
+            {
+                return false;
+            }
+
+            RaiseBySkipAllocation(viewModel, isNotReserved, isBackOrder);
+
+            if (!_saleOrderUtilsManager.CheckAllocationInfo(false, isNotReserved))
+            {
+                return false;
+            }
+
+            // The contract lock check runs before anything is sent, so a blocked order keeps its
+            // edits on screen.
+            var lockMessage = viewModel.GetContractLockValidationMessage();
+            if (!string.IsNullOrEmpty(lockMessage))
+            {
+                _messageDialog.Show(lockMessage, MessageType.Error);
+                return false;
+            }
+
+            viewModel.UpdateItemIndexes();
+            var saleOrderItems = _saleOrderUtilsManager.GetItemModels();
+            viewModel.Model.ReceivePayment = viewModel.PaymentPanel?.PaymentViewModel?.GetModel();
+            _saleOrderSaveDraftManager.SaveExpenses(viewModel);
+
+            var result = viewModel.IsNotProcessed || viewModel.Model.Id == null
+                ? await _saleOrderService.SaveAndClose(viewModel.Model, saleOrderItems, viewModel.Model.ReceivePayment, createPickOrderAfterSave)
+                : await _saleOrderService.UpdateProcessedSaleOrder(viewModel.Model, saleOrderItems, viewModel.Actions,
+                    viewModel.Model.ReceivePayment, createPickOrderAfterSave);
+
+            if (result == null)
+            {
+                return false;
+            }
+
+            if (result.ContractLockBlocked || result.OrderNotSaved || result.Errors?.Count > 0)
+            {
+                _messageDialog.Show(result.Errors?.FirstOrDefault() ?? Resources.Dictionary.t_contractLockedOrder, MessageType.Error);
+                return false;
+            }
+
+            viewModel.Model.Id = viewModel.Id = result.SaleOrderId;
+            viewModel.Actions?.Clear();
+
+            await EmailPaymentReceiptAsync(viewModel, viewModel.Model.ReceivePayment);
+            await PrintReportsAfterSave(viewModel, window);
+
+            _messenger.Send(EventMessageTypes.UpdateSaleOrderStatus, viewModel.Model.Id);
+
+            switch (nextAction)
+            {
+                case SaveSaleOrderNextAction.Close when closeWindow:
+                    _navigationExplorer.CloseWindow(window, _saleOrderUtilsManager.GetSuccessCloseParam());
+                    break;
+                case SaveSaleOrderNextAction.PrintAndClose:
+                    await viewModel.PrintReportAsync(window);
+                    if (closeWindow)
+                    {
+                        _navigationExplorer.CloseWindow(window, _saleOrderUtilsManager.GetSuccessCloseParam());
+                    }
+                    break;
+                case SaveSaleOrderNextAction.RefreshAndOpenComparison:
+                    await viewModel.RefreshAsync();
+                    if (viewModel.ComparePricesCommand.CanExecute(window))
+                    {
+                        viewModel.ComparePricesCommand.Execute(window);
+                    }
+                    break;
+                default:
+                    await viewModel.RefreshAsync();
+                    break;
+            }
+
+            return true;
         }
     }
 }

@@ -163,7 +163,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
 
             viewModel.Wait(true);
 
-            return await _saleOrderHoldOnManager.SaveOnHold(window, _saleOrderUtilsManager.GetItemModels());
+            return await _saleOrderHoldOnManager.SaveOnHold(window, _saleOrderUtilsManager.GetItemModels(), true);
         }
         finally
         {
@@ -346,7 +346,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
             {
                 // The report is always saved when a payment model exists. It is emailed only if at
                 // least one card, cash or check entry has SendEmail set.
-                var tempPath = await _saleOrderPrintService.SaveReport(printParams, downloadReportsWithoutUserAction: true);
+                var tempPath = await _saleOrderPrintService.SaveReport(printParams, ignoreShowDialog: true);
 
                 if (paymentModel.ByCards.Any(x => x.SendEmail) ||
                     paymentModel.InCash.Any(x => x.SendEmail) ||
@@ -373,7 +373,7 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
                 {
                     // Id is dereferenced with `!`, which assumes the save above returned a
                     // SaleOrderId. One new page is created for each split requirement.
-                    await _measurementService.SaveDoorMeasurements(viewModel.Id!.Value, viewModel.SplittedRequirements, createNewPage: true);
+                    await _measurementService.SaveDoorMeasurements(viewModel.Id!.Value, viewModel.SplittedRequirements, true);
                 }
             }
         }
@@ -523,10 +523,48 @@ public partial class SaleOrderSaveDraftManager : BaseViewModelManager<SaleOrderV
         vm.Actions.AddRange(addActions);
 
         //Update Model (re-check allocations)
-        if (vm.CheckAllocationInfoExpenses())
+        if (vm.CheckAllocationInfoExpenses(false))
         {
             //Update model
             vm.Model.Expenses = vm.Expenses.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
         }
+    }
+
+    /// <summary>
+    /// Saves the lines changed on screen: new lines and lines whose quantity or rate differs from
+    /// the stored one. The ids the server gives back are put on the new lines.
+    /// </summary>
+    public async Task UpdateChangedItems()
+    {
+    var viewModel = GetViewModel();
+    var changedItems = viewModel.OrderItems
+        .Where(x => !x.IsEmptyItem && (x.Model.Id == null || x.Ordered != x.OriginalQty || x.Rate != x.OriginalRate))
+        .ToList();
+
+    if (changedItems.Count == 0)
+    {
+        return;
+    }
+
+    await SaveSaleOrderItems(_saleOrderUtilsManager.GetModelsInTreeView(changedItems));
+    }
+
+    /// <summary>
+    /// Sends the given line models of the order to the server; lines that had no id take the id
+    /// the server gave them.
+    /// </summary>
+    private async Task SaveSaleOrderItems(IList<SaleOrderItemModel> itemModels)
+    {
+    var viewModel = GetViewModel();
+    var savedItems = await _saleOrderService.SaveSaleOrderItems(viewModel.Model, itemModels.ToList());
+
+    foreach (var savedItem in savedItems ?? new List<SaleOrderItemModel>())
+    {
+        var line = viewModel.OrderItems.FirstOrDefault(x => x.Model.InternalUniqueId == savedItem.InternalUniqueId);
+        if (line != null && line.Model.Id == null)
+        {
+            line.Model.Id = savedItem.Id;
+        }
+    }
     }
 }

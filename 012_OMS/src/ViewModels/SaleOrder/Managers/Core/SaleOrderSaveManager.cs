@@ -167,12 +167,12 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                         // other validation message exists.
                         if (viewModel.OrderItems.All(x => x.IsEmptyItem))
                         {
-                            errorMessages.Add(Resources.AtLeastOneItemShouldBeAddedToSo);
+                            errorMessages.Add(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage);
                         }
 
                         if (errorMessages.Count > 0)
                         {
-                            var header = Resources.t_Attention;
+                            var header = Resources.Dictionary.t_Attention;
 
                             var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
@@ -467,7 +467,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             if (saleOrderViewModel.OrderItems.All(x => x.IsEmptyItem))
             {
-                errorMessages.Add(Resources.AtLeastOneItemShouldBeAddedToSo);
+                errorMessages.Add(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage);
             }
 
             // False means nothing was shown, so the caller can go on. True means a dialog listed
@@ -477,7 +477,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 return false;
             }
 
-            var header = Resources.t_Attention;
+            var header = Resources.Dictionary.t_Attention;
 
             var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
@@ -509,12 +509,12 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
                 if (viewModel.OrderItems.All(x => x.IsEmptyItem))
                 {
-                    errorMessages.Add(Resources.AtLeastOneItemShouldBeAddedToSo);
+                    errorMessages.Add(Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage);
                 }
 
                 if (errorMessages.Count > 0)
                 {
-                    var header = Resources.t_Attention;
+                    var header = Resources.Dictionary.t_Attention;
 
                     var dialog = new DialogControl<object>(typeof(ValidationInfoDialog));
 
@@ -675,7 +675,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 }
               
                 viewModel.Wait(true);
-                await _saleOrderHoldOnManager.SaveOnHold(window, _saleOrderUtilsManager.GetItemModels());
+                await _saleOrderHoldOnManager.SaveOnHold(window, _saleOrderUtilsManager.GetItemModels(), true);
 
                 await OrderUpdated(viewModel);
             }

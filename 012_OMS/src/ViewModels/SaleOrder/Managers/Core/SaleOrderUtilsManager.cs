@@ -21,6 +21,7 @@ using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.Domain.Models.OrderDescription;
 using Microsoft.VisualStudio.Threading;
 using OverpaymentDialogResult = OMS.Domain.Enums.SaleOrder.OverpaymentDialogResult;
+using OMS.ViewModels.Core.Managers.CustomOrderData;
 
 namespace OMS.ViewModels.SaleOrder.Managers.Core;
 
@@ -257,7 +258,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
             DefaultAllocationWarehouseId = viewModel.AllocationWarehouse?.Id,
             IsWalkInCustomer = viewModel.SelectedCustomer?.IsAnonymous ?? false,
             CustomerId = viewModel.SelectedCustomer?.Id,
-            CreateWorkOrderForLineAsync = line => viewModel.CreateWorkOrderForSaleOrderLine(line)
+            CreateWorkOrderForLineAsync = line => viewModel.CreateWorkOrderForLine(line)
         };
         // The dialog reads its input from this view parameter key, so the key must match what the
         // dialog expects.
@@ -277,7 +278,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
                     
                     // Forget() starts the rate update without awaiting it. The code below does not
                     // wait for it to finish.
-                    item.SetRate(resolvedItem.Rate).Forget();
+                    item.ChangeRate(resolvedItem.Rate, false).Forget();
                     if (item.CanCreatePoRequest != resolvedItem.CanCreatePoRequest)
                     {
                         item.CanCreatePoRequest = resolvedItem.CanCreatePoRequest;
@@ -547,12 +548,89 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
         {
             viewModel.Model.ReceivePayment.WithCashBack = true;
         }
-        else if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.CheckRefunds)
+        else if (viewModel.PaymentPanel.OverpaymentDialogResult is OverpaymentDialogResult.CheckRefund)
         {
             viewModel.Model.ReceivePayment.CheckRefunds = viewModel.PaymentPanel.PaymentViewModel.CheckRefunds;
         }
 
 
         return true;
+    }
+
+    /// <summary>
+    /// The order's line models, read from the grid for saving; empty placeholder rows and group
+    /// footers are left out. With mapCustomData the lines' custom fields are copied onto their
+    /// models first. With attachGroupChildren a group header carries its sub-items as ChildItems
+    /// and the sub-items do not appear on their own; otherwise every line is listed flat.
+    /// </summary>
+    public List<SaleOrderItemModel> GetItemModels(bool mapCustomData = true, bool attachGroupChildren = true)
+    {
+    var viewModel = GetViewModel();
+    var items = new List<SaleOrderItemModel>();
+
+    foreach (var item in viewModel.OrderItems.Where(x => !x.IsEmptyItem && x is not SaleOrderGroupItemFooterViewModel).ToList())
+    {
+        if (mapCustomData)
+        {
+            CustomOrderDataManager.MapCustomOrderDataToModel(item.Model, item);
+        }
+
+        if (attachGroupChildren && item is SaleOrderGroupSubItemViewModel)
+        {
+            continue;
+        }
+
+        if (attachGroupChildren && item is SaleOrderGroupItemViewModel group)
+        {
+            item.Model.ChildItems = GetModelsInTreeView(group.GroupItems?.Cast<SaleOrderItemViewModel>().ToList() ?? new List<SaleOrderItemViewModel>(), mapCustomData);
+        }
+
+        items.Add(item.Model);
+    }
+
+    return items;
+    }
+
+    /// <summary>
+    /// The models of the given lines, with each group header carrying its sub-items as ChildItems;
+    /// footers and empty rows are left out.
+    /// </summary>
+    public List<SaleOrderItemModel> GetModelsInTreeView(IList<SaleOrderItemViewModel> items, bool mapCustomData = true)
+    {
+    var models = new List<SaleOrderItemModel>();
+
+    foreach (var item in items.Where(x => !x.IsEmptyItem && x is not SaleOrderGroupItemFooterViewModel))
+    {
+        if (mapCustomData)
+        {
+            CustomOrderDataManager.MapCustomOrderDataToModel(item.Model, item);
+        }
+
+        if (item is SaleOrderGroupSubItemViewModel subItem && items.OfType<SaleOrderGroupItemViewModel>().Any(x => x.GroupItems?.Contains(subItem) == true))
+        {
+            continue;
+        }
+
+        if (item is SaleOrderGroupItemViewModel group)
+        {
+            item.Model.ChildItems = GetModelsInTreeView(group.GroupItems?.Cast<SaleOrderItemViewModel>().ToList() ?? new List<SaleOrderItemViewModel>(), mapCustomData);
+        }
+
+        models.Add(item.Model);
+    }
+
+    return models;
+    }
+
+    /// <summary>
+    /// Re-evaluates the order's invoice and sale-order create rights and the commands that
+    /// depend on them.
+    /// </summary>
+    private void CheckCanCreateInvoice()
+    {
+    var viewModel = GetViewModel();
+    viewModel.RaisePropertyChanged(() => viewModel.CanCreateInvoice);
+    viewModel.RaisePropertyChanged(() => viewModel.CanCreateSaleOrder);
+    viewModel.RaiseCanExecuteChanged();
     }
 }

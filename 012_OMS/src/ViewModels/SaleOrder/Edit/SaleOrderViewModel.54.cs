@@ -235,4 +235,78 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         SelectedContactCardModel = contactCards.FirstOrDefault();
     }
     #endregion
+
+    /// <summary>
+    /// A processing restriction counts as approved when an admin approved it or it was
+    /// overridden on the order.
+    /// </summary>
+    public bool IsRestrictionApproved(SaleOrderProcessingRestrictionType restrictionType)
+    {
+    var state = ProcessingRestrictionsState;
+    if (state == null)
+    {
+        return false;
+    }
+
+    return state.Approvals?.Any(x => x.RestrictionType == restrictionType && x.Status == SaleOrderProcessingApprovalStatus.Approved) == true
+           || state.Restrictions?.Any(x => x.Type == restrictionType && x.IsOverridden) == true;
+    }
+
+    /// <summary>
+    /// Puts the admin decision on the order's processing restrictions into its hold status: a
+    /// pending request shows as requested and an approval as approved. Other states leave the
+    /// hold status as it is.
+    /// </summary>
+    public void ApplyApprovalStateToHoldStatus()
+    {
+    switch (DecisionState)
+    {
+        case SaleOrderProcessingApprovalState.Requested:
+            HoldOnStatus = HoldOnStatus.Requested;
+            break;
+        case SaleOrderProcessingApprovalState.Approved:
+            HoldOnStatus = HoldOnStatus.Approved;
+            break;
+    }
+
+    RaisePropertyChanged(() => ShowApprovalStatus);
+    RaisePropertyChanged(() => ApprovalStatusText);
+    RaisePropertyChanged(() => ProcessingBlockersText);
+    RaisePropertyChanged(() => ShowProcessingBlockers);
+    }
+
+    /// <summary>
+    /// The deposit percent on screen: that of the order's deposit term, else the one of the
+    /// payment term info.
+    /// </summary>
+    public decimal? GetOnScreenDepositPercent()
+    {
+    return Model.OrderPaymentTermSettings?.Items?.FirstOrDefault(x => x.IsDeposit)?.PercentAmount
+           ?? PaymentTermInfo?.DepositPercent;
+    }
+
+    /// <summary>
+    /// Asks the server whether the deposit still blocks processing with what is on screen now
+    /// (unsaved payments, applied credit and the deposit percent). An estimate or an order without
+    /// a customer is never blocked.
+    /// </summary>
+    public async Task<bool> IsDepositBlockingAsync()
+    {
+    if (IsEstimate || SelectedCustomer?.Id == null)
+    {
+        return false;
+    }
+
+    var restrictions = await _saleOrderCreditHoldService.PreviewProcessingRestrictions(new PreviewSaleOrderProcessingRestrictionsModel
+    {
+        SaleOrderId = Model.Id,
+        CustomerId = SelectedCustomer.Id,
+        OrderTotal = Total,
+        UnsavedPaymentAmount = GetUnsavedPaymentAmount(),
+        CreditAmount = GetAppliedCreditAmount(),
+        DepositPercent = GetOnScreenDepositPercent()
+    });
+
+    return restrictions?.Restrictions?.Any(x => x.Type == SaleOrderProcessingRestrictionType.Deposit && x.IsBlocking && !x.IsOverridden) == true;
+    }
 }

@@ -172,7 +172,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
         }
     }
 
-    private async void PrintTinyLabel()
+    public async void PrintTinyLabel()
     {
         // Printing stops when the check returns false. The label fields are read only after the
         // check, so they reflect any save it made.

@@ -76,7 +76,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         {
             SaleOrderViewModel viewModel = GetViewModel();
        
-            bool result = await _saleOrderUtilsManager.SaveAsync();
+            bool result = await viewModel.SaveAsync();
 
             // With doNotCloseWindow the save result is returned and the window stays open, which
             // lets SendEmail save without leaving the screen.
@@ -85,138 +85,31 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 return result;
             }
 
-            viewModel.CloseChildWindows(window);
-            window?.OnBackBtnClick();
+            _navigationExplorer.CloseWindow(window, _saleOrderUtilsManager.GetSuccessCloseParam());
 
             return result;
         }
         
+        /// <summary>
+        /// E-mails the order report to the customer for acknowledgement. Unless forced, it is
+        /// sent only while the order asks for the customer's acknowledgement; with needToSave the
+        /// order is saved first (the window stays open) and nothing is sent when the save fails.
+        /// </summary>
         public async Task<bool> SendEmail(bool force = false, bool needToSave = true)
         {
-            // Unless forced, the email is sent only while this sale order is the active view.
-            if (!force && _navigationExplorer.ActiveViewModel is not SaleOrderViewModel)
-            {
-                return false;
-            }
-
             SaleOrderViewModel viewModel = GetViewModel();
 
-            // The email goes only to customers that have email recipients and SelfIpp set;
-            // otherwise nothing is saved, printed or noted.
-            if (viewModel.SelectedCustomer?.EmailRecipients == null
-                || !viewModel.SelectedCustomer.SelfIpp)
+            if (!force && !viewModel.RequireCustomerAcknowledgment)
             {
                 return false;
             }
 
-            // When saving, the window is kept open and the email is skipped if the save fails.
             if (needToSave && !await SaveCustomerAcknowledgeInternal(default, true))
             {
                 return false;
             }
 
-            string[] urls;
-
-            // The payment printer needs both a receive-payment record and a payment, so missing
-            // ones are created before printing.
-            if (viewModel.Model.ReceivePayment is null)
-            {
-                //new mode
-
-                viewModel.Model.ReceivePayment = new ReceivePaymentModel
-                {
-                    Date = viewModel.Model.Date
-                };
-
-                viewModel.Model.IsDefaultPayments = true;
-            }
-            else if (viewModel.Model.ReceivePayment.Payment == null)
-            {
-                viewModel.Model.ReceivePayment.Payment = new PaymentModel();
-            }
-
-            // An existing saved payment is reloaded so the receipts reflect the stored date,
-            // cards, checks, charges and cash amounts rather than whatever the order currently
-            // holds in memory.
-            if (viewModel.Model.ReceivePayment.Id is > 0)
-            {
-                //from server
-
-                ReceivePaymentModel receivePayment = await new ReceivePaymentViewModel()
-                    .Initialize(new ReceivePaymentModel().Set(x => x.Id = viewModel.Model.ReceivePayment.Id), false)
-                    .AfterLoadTask;
-
-                viewModel.Model.ReceivePayment.Date = receivePayment.Date;
-                viewModel.Model.ReceivePayment.Payment.CreditCards = receivePayment.Payment.CreditCards;
-                viewModel.Model.ReceivePayment.Payment.Checks = receivePayment.Payment.Checks;
-                viewModel.Model.ReceivePayment.Payment.CustomerFinanceCharge = receivePayment.Payment.CustomerFinanceCharge;
-                viewModel.Model.ReceivePayment.Payment.CustomerPayment = receivePayment.Payment.CustomerPayment;
-                viewModel.Model.ReceivePayment.Payment.CashAmount = receivePayment.Payment.CashAmount;
-            }
-
-            urls = await _paymentsPrintService.SaveReceivePaymentsToCustomerDocumentsAsync(
-                viewModel.Model.ReceivePayment.Payment,
-                viewModel.Model.ReceivePayment)
-                .ToArrayAsync();
-
-            string[] defaultUrls;
-
-            if (viewModel.Model.IsDefaultPayments)
-            {
-                //new or default mode
-                defaultUrls = await _paymentsPrintService.SaveDefaultPaymentsToCustomerDocumentsAsync(
-                viewModel.SelectedCustomer,
-                viewModel.Model.Date)
-                .ToArrayAsync();
-            }
-            else
-            {
-                defaultUrls = [];
-            }
-
-            string poUrls =
-                await _saleOrderPrintService.SavePoListToCustomerDocumentsAsync(
-                    viewModel.SelectedCustomer,
-                    viewModel.OrderItems)
-                .WhereNotEmpty()
-                .FirstOrDefaultAsync();
-
-            string selectionPressingUrl =
-                await _saleOrderPrintService.SaveSellingPressingListToCustomerDocumentsAsync(
-                    viewModel.SelectedCustomer.Id,
-                    viewModel.OrderItems)
-                .WhereNotEmpty()
-                .FirstOrDefaultAsync();
-
-            // The sale order document is saved with every other receipt and list URL attached, so
-            // those must all be produced first. poUrls and selectionPressingUrl are the first
-            // non-empty result of each and can be null when nothing was produced.
-            string url = await _saleOrderPrintService.SaveSaleOrderToCustomerDocumentsAsync(
-                viewModel.Model, [.. urls, .. defaultUrls, poUrls, selectionPressingUrl]);
-
-            string notes = string.Format(Message.NameSent,
-                string.Format(Locale.CustomerCommunicationSaleOrderAcknowledge, viewModel.Model.ShortReferenceNo));
-            // The document id links the note to the saved sale order document.
-            int documentId = CommonUtils.GetCustomerDocumentIdFromUrl(url);
-
-            CustomerMailModel customerMail = new CustomerMailModel
-            {
-                ToAddress = viewModel.SelectedCustomer.EmailRecipients,
-                Subject = $"Acknowledgement {viewModel.Model.ShortReferenceNo}",
-                Source = Models.Enums.EmailSource.SaleOrderAcknowledge,
-                SourceId = (int)viewModel.Id,
-                OmsDocument = true,
-                Attachments = [url],
-                Message = this.CreateCustomerMailBody(viewModel.Model)
-            };
-
-            // The mail is recorded through the note view model, and it is persisted only by
-            // SaveAll.
-            viewModel.NoteViewModel.AddCustomerMail(notes, documentId, customerMail);
-
-            await viewModel.NoteViewModel.SaveAll();
-
-            return true;
+            return await viewModel.EmailReport(false, false);
         }
 
         public async Task CheckIsRequiredAcknowledgement(SaleOrderItemViewModel item)
@@ -264,7 +157,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 .ToList();
 
             // Only item ids are checked here, never the customer.
-            if (await _saleOrderService.IsRequiredAcknowledgement(itemIds: itemIds) && !viewModel.RequireCustomerAcknowledgment)
+            if (await _saleOrderService.IsRequiredAcknowledgement(null, itemIds) && !viewModel.RequireCustomerAcknowledgment)
             {
                 viewModel.RequireCustomerAcknowledgment = true;
             }

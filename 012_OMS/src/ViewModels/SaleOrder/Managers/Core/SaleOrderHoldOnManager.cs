@@ -573,10 +573,10 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
                 saleOrderViewModel.UpdateItemIndexes();
             }
 
-            // Only requested payments are sent with the save. Credit and down payments are
-            // excluded here and are also left out of the receipt check below.
+            // Only the payments entered on screen are sent with the save: the saved parts and the
+            // customer-credit payments are left out here and also out of the receipt check below.
             viewModel.Model.ReceivePayment = viewModel.PaymentPanel.PaymentViewModel.GetModel(
-                includeCreditPayments: false, includeRequestedPayments: true, includeDownPayments: false);
+                skipSavedParts: true, customerCreditPayment: false);
 
             if (viewModel is SaleOrderViewModel svm)
             {

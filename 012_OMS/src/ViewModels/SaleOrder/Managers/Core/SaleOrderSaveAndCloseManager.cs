@@ -457,7 +457,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
 
             if (printResult1.Contains(OrderPrintDialogTypes.TinyLabel))
             {
-                viewModel.PrintTinyLabel(window);
+                viewModel.PrintTinyLabel();
             }
 
             if (printResult1.Contains(OrderPrintDialogTypes.SaleReceipt))

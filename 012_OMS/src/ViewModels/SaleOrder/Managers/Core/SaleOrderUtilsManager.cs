@@ -626,7 +626,7 @@ public partial class SaleOrderUtilsManager : BaseViewModelManager<SaleOrderViewM
     /// Re-evaluates the order's invoice and sale-order create rights and the commands that
     /// depend on them.
     /// </summary>
-    private void CheckCanCreateInvoice()
+    public void CheckCanCreateInvoice()
     {
     var viewModel = GetViewModel();
     viewModel.RaisePropertyChanged(() => viewModel.CanCreateInvoice);

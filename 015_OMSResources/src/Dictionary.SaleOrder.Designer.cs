@@ -32,5 +32,17 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("q_ReplacementItemsPurchaseOrderSplitConsequences", resourceCulture);
             }
         }
+        
+        public static string m_SaleOrderCopied {
+            get {
+                return ResourceManager.GetString("m_SaleOrderCopied", resourceCulture);
+            }
+        }
+        
+        public static string q_ReopenEstimate {
+            get {
+                return ResourceManager.GetString("q_ReopenEstimate", resourceCulture);
+            }
+        }
     }
 }

@@ -100,206 +100,57 @@ namespace OMS.ViewModels.SaleOrder.Edit
             SubstitutedItemsPanelSave(e.EventData).Forget();
         }
 
+        /// <summary>
+        /// Adds what the additional item info panel hands back: the related items picked on its
+        /// related tab and a picked related item each become a new line with the picked quantity;
+        /// a picked substitute replaces the item of the focused line. Nothing is added while the
+        /// order cannot be changed.
+        /// </summary>
         private async Task SubstitutedItemsPanelSave(SaleOrderAdditionalInfoOutputModel model)
         {
+            if (model == null || !IsAllowUpdate)
+            {
+                return;
+            }
+
             try
             {
-                #region Delete Items
-
-                if (model.ToDelete.Any())
+                var toAttach = new List<IdQtyDto>();
+                if (model.SelectedRelatedItems != null)
                 {
-                    foreach (SaleOrderAdditionalInfoModel toDlete in model.ToDelete)
-                    {
-                        // A deleted entry is re-attached through the item lookup and then has its
-                        // quantity cleared, rather than being removed from OrderItems.
-                        SaleOrderItemViewModel item = await AttachNewSaleOrderItemByItemName(toDlete.ItemId);
-
-                        await item.SetPromotionalItem(toDlete.IsPromotionalItem, toDlete.ParentItemId);
-                        item.Ordered = null;
-
-                        // Rows whose ParentItemId points at this item get the same promotional
-                        // state as their parent.
-                        if (OrderItems.Any(x => x.ParentItemId == item.Item.Id))
-                        {
-                            foreach (SaleOrderItemViewModel child in OrderItems.Where(x => x.ParentItemId == item.Item.Id))
-                            {
-                                await child.SetPromotionalItem(toDlete.IsPromotionalItem, toDlete.ParentItemId);
-                            }
-                        }
-
-                        // For a substituted item, the promotional row that names it as parent has
-                        // its promotional flag flipped back and its parent link dropped.
-                        if (toDlete.IsSubstitutedItem)
-                        {
-                            SaleOrderItemViewModel originalItem = OrderItems.FirstOrDefault(x =>
-                                x.ParentItemId == toDlete.ItemId && x.IsPromotionalItem != null &&
-                                x.IsPromotionalItem.Value);
-                            if (originalItem != null && originalItem.IsPromotionalItem != null)
-                            {
-                                await originalItem.SetPromotionalItem(!originalItem.IsPromotionalItem.Value, null);
-                            }
-                        }
-
-                        // Prices are recalculated only in POS mode or when markup pricing is on.
-                        // Otherwise the lookup price stays.
-                        if (IsPosMode || UsePriceMarkup)
-                        {
-                            await SetPriceSaleOrderItem(item);
-                        }
-
-                        UpdateCounts();
-                    }
-
-                    // The short delay lets bound item changes settle before the collection view is
-                    // re-sorted or re-filtered. RefreshView and RefreshExpenseView follow the same
-                    // pattern.
-                    await Task.Delay(50);
-                    OrderItemsView.Refresh();
+                    toAttach.AddRange(model.SelectedRelatedItems);
                 }
 
-                #endregion
-
-                // Attaching is skipped when the order is locked or read-only. Deletions above are
-                // not gated by these checks.
-                if (model.ToAttach.Any() && IsNotLocked() && !CheckIsReadOnly())
+                if (model.RelatedItem != null)
                 {
-                    IsCrdLoading = true;
-                    #region Attach Items
-                    List<SaleOrderItemViewModel> attachedAdditionalInfos = new List<SaleOrderItemViewModel>();
-
-                    foreach (SaleOrderAdditionalInfoModel toAttach in model.ToAttach)
-                    {
-                        long qty = toAttach.Qty ?? 0;
-                        // Quantities are split into lines of at most 10000 each, rounding up the
-                        // count: 25000 gives 3 lines, 10000 gives 1, 0 gives 0.
-                        long count = qty % 10000 != 0 ? qty / 10000 + 1 : qty / 10000;
-
-                        if (count > 1)
-                        {
-                            // The per-line share is computed as qty / count and then divided by
-                            // 10000 before being multiplied back, so the intermediate value is in
-                            // units of 10000. For 25000 over 3 lines this gives 8333 / 10000 = 0,
-                            // so part is 0.
-                            long part = (long)Math.Floor((double)qty / (double)count) / 10000;
-                            // The last line takes whatever the first count - 1 lines did not. With
-                            // part = 0 this is the whole qty, which is then multiplied by 10000
-                            // again on line 279.
-                            long remainingPart = qty - part * (count - 1) * 10000;
-
-                            // Each split line attaches its own item through
-                            // AttachNewSaleOrderItemByItemName, so an existing empty row is only
-                            // reused for the first line.
-                            for (int i = 0; i < count; i++)
-                            {
-                                SaleOrderItemViewModel item = await AttachNewSaleOrderItemByItemName(toAttach.ItemId);
-                                SaleOrderItemViewModel attachedAdditionalInfo = await SetItemByProperties(item, toAttach);
-                                attachedAdditionalInfo.Ordered =
-                                    i + 1 != count ? (decimal)(part * 10000) : (decimal)(remainingPart * 10000);
-
-                                // The attached item id differs from the requested id only when
-                                // SetItemByProperties resolved a substitute. Only that case gets
-                                // the substitution label, the parent link and a cleared price
-                                // memo.
-                                if (attachedAdditionalInfo.ItemId != toAttach.ItemId)
-                                {
-                                    attachedAdditionalInfo.SubstitutedItemFor = ItemFullDisplayName(toAttach.ItemDisplayName);
-                                    // A substitute with no requested parent becomes its own
-                                    // parent, so its ParentItemId equals its own ItemId.
-                                    if (toAttach.ParentItemId == null)
-                                    {
-                                        attachedAdditionalInfo.ParentItemId = attachedAdditionalInfo.ItemId;
-                                    }
-
-                                    // When the promotional flag already matches the request, only
-                                    // PromotionalItem is cleared. Otherwise the requested flag and
-                                    // parent are copied over, overriding the self-parent set just
-                                    // above.
-                                    if (attachedAdditionalInfo.IsPromotionalItem == toAttach.IsPromotionalItem)
-                                    {
-                                        attachedAdditionalInfo.PromotionalItem = false;
-                                    }
-                                    else
-                                    {
-                                        attachedAdditionalInfo.IsPromotionalItem = toAttach.IsPromotionalItem;
-                                        attachedAdditionalInfo.ParentItemId = toAttach.ParentItemId;
-                                    }
-
-                                    // The price memo is cleared so the substitute does not carry
-                                    // the memo id tied to the originally requested item.
-                                    attachedAdditionalInfo.PriceMemoId = null;
-                                }
-
-                                attachedAdditionalInfos.Add(attachedAdditionalInfo);
-                            }
-
-                            // The split path has already added every line, so the single-line
-                            // attach below is skipped.
-                            continue;
-                        }
-
-                        SaleOrderItemViewModel newItem = await AttachNewSaleOrderItemByItemName(toAttach.ItemId);
-                        SaleOrderItemViewModel attachedAdditional = await SetItemByProperties(newItem, toAttach);
-                        attachedAdditional.Ordered = (decimal)qty;
-
-                        if (attachedAdditional.ItemId != toAttach.ItemId)
-                        {
-                            attachedAdditional.SubstitutedItemFor = ItemFullDisplayName(toAttach.ItemDisplayName);
-                            if (toAttach.ParentItemId == null)
-                            {
-                                attachedAdditional.ParentItemId = attachedAdditional.ItemId;
-                            }
-
-                            if (attachedAdditional.IsPromotionalItem == toAttach.IsPromotionalItem)
-                            {
-                                attachedAdditional.PromotionalItem = false;
-                            }
-                            else
-                            {
-                                attachedAdditional.IsPromotionalItem = toAttach.IsPromotionalItem;
-                                attachedAdditional.ParentItemId = toAttach.ParentItemId;
-                            }
-
-                            attachedAdditional.PriceMemoId = null;
-                        }
-
-                        attachedAdditionalInfos.Add(attachedAdditional);
-                    }
-
-                    // Only when fewer items were attached than requested (qty 0 gives a count of
-                    // 0, so nothing is added) are leftover empty rows dropped and the partial list
-                    // published. When the counts match, AttachedAdditionalInfos is left unchanged.
-                    if (attachedAdditionalInfos.Count < model.ToAttach.Count)
-                    {
-                        SaleOrderItemViewModel[] emptyItems = OrderItems.Where(x => x.IsEmptyItem).ToArray();
-                        foreach (SaleOrderItemViewModel empty in emptyItems)
-                        {
-                            OrderItems.Remove(empty);
-                        }
-
-                        AttachedAdditionalInfos = attachedAdditionalInfos;
-                        return;
-                    }
-
-                    #endregion
+                    toAttach.Add(model.RelatedItem);
                 }
+
+                foreach (var relatedItem in toAttach.Where(x => x.Id.HasValue))
+                {
+                    await AttachNewSaleOrderItemByItemName(relatedItem.Id.Value, relatedItem.Qty);
+                }
+
+                if (model.SubstituteItem?.Id != null)
+                {
+                    if (SelectedOrderItem is { IsEmptyItem: false } selectedLine)
+                    {
+                        await SetSellingItemToSaleOrderItemByItemId(model.SubstituteItem.Id.Value, selectedLine, true, model.SubstituteItem.Qty);
+                    }
+                    else
+                    {
+                        await AttachNewSaleOrderItemByItemName(model.SubstituteItem.Id.Value, model.SubstituteItem.Qty);
+                    }
+                }
+
+                UpdateCounts();
+                CalculateTotalAmount();
+                OrderItemsView.Refresh();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                // Errors raised while the screen is still starting up close the order without the
-                // usual checks. Later errors only show a message and keep the order open.
-                if (!_isStartUp)
-                {
-                    IocContainer.Container.GetInstance<IDialogManager>().ShowErrorMessage(Resources.OrderItemsCantBeSavedClickCancelButton);
-                    return;
-                }
-
-                CloseOrderWithoutCheck();
-            }
-            finally
-            {
-                // This runs on every exit, including the early returns, so the loading flag set on
-                // line 260 is always reset.
-                IsCrdLoading = false;
+                // The lines stay as far as they were added, and the order stays open.
+                _messageDialog.Show(exception);
             }
         }
 
@@ -378,24 +229,42 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
+        /// <summary>
+        /// Copies the saved order into a new order and opens it. cloneCheckPriceCost keeps the copy
+        /// and its lines linked to this order; copyEstimateCost takes the expense lines along.
+        /// </summary>
         private async Task CopySo(
             bool cloneCheckPriceCost,
             bool copyEstimateCost)
         {
-            await InitPostSave();
+            if (Model.Id == null)
+            {
+                return;
+            }
 
-            await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-            _dialogManager.ShowInfoMessage(Resources.Copied);
+            var newSaleOrderId = await _saleOrderService.GetNewCopySaleOrder(new InitNewCopySaleOrderCommandModel
+            {
+                SaleOrderId = Model.Id.Value,
+                LinkToSource = cloneCheckPriceCost,
+                LinkItemsToSource = cloneCheckPriceCost,
+                SkipExpenses = !copyEstimateCost
+            });
+
+            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, newSaleOrderId);
+            _sendNotificationManager.Info(Resources.Dictionary.m_SaleOrderCopied);
         }
 
         private async Task<bool> CreateCustomerCreditBySaleOrder(BaseChildControl window)
         {
-            return await ExecuteAction(TokenType.EditSaleOrder,
-                async () => await ExecuteWithWait(async () =>
-                {
-                    return await CreateCustomerCredit(window);
-                }),
-                Enums.Permissions.PermissionEnums.EditSaleOrder);
+            Wait(true);
+            try
+            {
+                return await CreateCustomerCredit(window);
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         private void RemoveRequirementItem(DeleteRewItemMessageModel obj)
@@ -426,91 +295,35 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
+        /// <summary>
+        /// Reopens the closed estimate after the user agrees, then reloads it.
+        /// </summary>
         private async Task ReopenEstimate()
         {
-            // Nothing changes unless the estimate lock is obtained. A new order with a null Id
-            // locks with id 0.
-            if (!await LockSoOrEst(OrderType.Estimate, Id ?? 0))
+            if (Model.Id == null)
             {
                 return;
             }
 
-            // A lost, unconfirmed estimate is not reopened here. It is saved, and confirmed only
-            // if the user answers Yes; both No and Cancel leave it as is.
-            if (EstimateLost && !IsConfirmed)
+            if (_messageDialog.Show(Resources.Dictionary.q_ReopenEstimate, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
-                await InitPostSave();
-
-                var message = Resources.DiscardEstimateText + "\n" + Resources.SaveChangesPrompt;
-
-                bool answer = _dialogManager.ShowMessagePopup(
-                    Resources.Estimate,
-                    message,
-                    MessageButton.YesNoCancel) == EModalResult.Yes;
-
-                if (answer)
-                {
-                    ConfirmSaleOrderCommand confirm = DependencyContainer.Resolve<ConfirmSaleOrderCommand>();
-
-                    await ValidationExtension.Validator.CheckErrors(async () =>
-                    {
-                        await confirm.ExecuteAsyncF(this);
-                        return true;
-                    });
-                    return;
-                }
-
                 return;
             }
 
-            // A confirmed estimate needs explicit consent. Reopening clears the lost, confirmed,
-            // credit and balance flags together.
-            if (IsConfirmed)
+            if (await _saleOrderService.ReopenEstimate(Model.Id))
             {
-                bool answer = _dialogManager.ShowMessagePopup(
-                    Resources.Confirm,
-                    Resources.CommercialInvoiceExistMsg + "\n" + Resources.ReopenQst,
-                    MessageButton.YesNo) == EModalResult.Yes;
-
-                if (!answer)
-                {
-                    return;
-                }
-
-                LostEstimateDate = null;
-                IsConfirmed = false;
-                EstimateLost = false;
-                IsCredit = false;
-                DontChangeBalance = false;
-            }
-
-            // The server result is applied back before the post-save step, so InitPostSave sees
-            // the reopened state.
-            bool rb = await _saleOrderManager.UpdateSaleOrderIsConfirmed(this.GetModel(), false);
-            UpdateBasedOnModel(rb);
-
-            await InitPostSave();
-
-            if (Print || EstimateSend)
-            {
-                // Sending without printing still generates the report, using a print count of 0.
-                _reportManager.PrintEstimateReport(this.GetModel(), printCount: Print ? 1 : 0);
+                await RefreshAsync();
             }
         }
 
-        private async Task CheckSaleRepAsync()
+        /// <summary>
+        /// Checks the sales rep of the order again, and the alternate reps that depend on it.
+        /// </summary>
+        private Task CheckSaleRepAsync()
         {
-            // The cached salesperson list is reused when present. It is rebuilt into a new
-            // collection either way, so bindings see a fresh instance.
-            CustomerShortDto[] customers = SalespersonCustomers is not null
-                ? SalespersonCustomers.ToArray()
-                : await _customerService.LoadSalespersonCustomers(SalesRepresentative?.Id);
-
-            SalespersonCustomers = new ObservableRangeCollection<CustomerShortDto>(customers);
-
-            RaisePropertyChanged(nameof(SalespersonCustomers));
-
-            CheckSalesRep();
+            Validate(() => SalesRepresentative);
+            Validate(() => SelectedAltSalesReps);
+            return Task.CompletedTask;
         }
 
         private void ShowCurrency()
@@ -592,11 +405,15 @@ namespace OMS.ViewModels.SaleOrder.Edit
             ChargePaymentApproved().Forget();
         }
 
-        private async Task ChargePaymentApproved()
+        /// <summary>
+        /// A charge approved on the payment panel changes what is paid, so the totals and the
+        /// payment term amounts are worked out again.
+        /// </summary>
+        private Task ChargePaymentApproved()
         {
-            // ConfigureAwait(false) means UpdateAmount may continue off the UI thread.
-            await ChargeAutomaticallyOrPrint().ConfigureAwait(false);
-            await UpdateAmount();
+            CalculateTotalAmount();
+            UpdatePaymentTermTransactionInfo();
+            return Task.CompletedTask;
         }
 
         private void ApplyAmount(ApplyAmountActionParam param)
@@ -637,25 +454,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 item.SelectedTaxCode = nonTax;
             }
         }
+        /// <summary>
+        /// Selects the contact card set on the chosen ship-to address, if it has one.
+        /// </summary>
         private async Task LoadShippingAddressDefaultContactCard()
         {
-            BasisShippingAddressModel defaultBasisShippingAddressModel = await _basisShippingAddressManager.GetDefaultByCustomerId(SelectedCustomer.Id);
-            if (defaultBasisShippingAddressModel is not null)
-            {
-                var contactCard = await _customerContactCardService.GetSingleById(defaultBasisShippingAddressModel.ContactCardId);
-                // The default ship-to contact card is applied only when its search type is My. A
-                // non-taxable code is set only when none is chosen yet.
-                if (contactCard is not null && contactCard.SearchType == ContactCardSearchType.My)
-                {
-                    SelectedContactCard = contactCard.ToContactCardShortModel().ToSaleObservableCollection();
-
-                    if (TaxCode is null)
-                    {
-                        TaxCode = await _taxCodeService.GetFirstNonTaxable();
-                    }
-                }
-            }
+            await SyncSelectedShippingAddressContactCard();
         }
+
         private bool ValidateShippingOrderDate()
         {
             // With no shipment date the check passes. A shipment date without an order date fails
@@ -850,35 +656,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
         }
 
+        /// <summary>
+        /// Saves the sales order date of a shipped order.
+        /// </summary>
         private async Task SaveSalesOrderDate()
         {
-            SaleOrderModel model = new SaleOrderModel
-            {
-                Id = Id,
-                SalesOrderDate = SalesOrderDate,
-                ShipmentDate = ShipmentDate
-            };
-
-            SaleOrderModel saleOrder = await _saleOrderManager.UpdateSaleOrderDates(model);
-
-            // Server dates overwrite local ones only when they are present, so a null reply keeps
-            // what the user entered.
-            if (saleOrder.SalesOrderDate != null)
-            {
-                SalesOrderDate = saleOrder.SalesOrderDate;
-            }
-
-            if (saleOrder.ShipmentDate != null)
-            {
-                ShipmentDate = saleOrder.ShipmentDate;
-            }
-
-            _saleOrderDrivingApiService.LogLocalRequestResult(Id, SaleOrderRequestLogExecutionPoint.SaleOrderDates);
-
-            if (IsMobileClient)
-            {
-                await SendNotificationToSaleOrderUsersAsync();
-            }
+            await _saleOrderService.SaveSalesOrderDate(Model.Id, SalesOrderDate!.Value);
+            _sendNotificationManager.Success(Resources.Dictionary.m_Save);
         }
 
         private bool CanSaveSalesOrderDate()

@@ -44,5 +44,23 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("q_ReopenEstimate", resourceCulture);
             }
         }
+        
+        public static string m_CopyOrder {
+            get {
+                return ResourceManager.GetString("m_CopyOrder", resourceCulture);
+            }
+        }
+        
+        public static string l_mergeOrders {
+            get {
+                return ResourceManager.GetString("l_mergeOrders", resourceCulture);
+            }
+        }
+        
+        public static string m_SaleOrdersMerged {
+            get {
+                return ResourceManager.GetString("m_SaleOrdersMerged", resourceCulture);
+            }
+        }
     }
 }

@@ -47,6 +47,7 @@ public class ActionReasonDialogViewModel : ValidationViewModel
     public int? ReasonMaxLength { get; set; }
     public bool EnableReasonLengthValidation => ReasonMaxLength.HasValue;
     public ActionReasonDialogInitModel InputParam { get; set; }
+    public string ReasonLabel => InputParam?.ReasonLabel;
 
     protected override void InitViewParamsInternal()
     {

@@ -11,4 +11,8 @@ public class ActionReasonDialogInitModel
     /// </summary>
     public int? ReasonMaxLength { get; set; }
     public string Reason { get; set; }
+    /// <summary>
+    /// Caption shown over the reason box; null keeps the dialog's own caption.
+    /// </summary>
+    public string ReasonLabel { get; set; }
 }

@@ -17,8 +17,10 @@ using OMS.ViewModels.Core.Base.Interfaces;
 namespace OMS.ViewModels.SaleOrder.List {
     using Dictionary = OMS.Resources.Dictionary;
     public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrderListItemModel, SaleOrderFilter, SaleOrderListItemViewModel>, IListViewModelWithStatuses, global::OMS.ViewModels.Core.Base.Interfaces.IListViewModel, global::OMS.ViewModels.Core.Base.Interfaces.ISelectableBaseViewModel, global::OMS.Core.Base.IBaseViewModel {
+        protected override Task ActionAfterLoad(bool concat) => LoadStatuses(concat);
+
         public async Task LoadStatuses(bool concat = false) {
-            await base.LoadAddedItems(concat);
+            await base.ActionAfterLoad(concat);
             // Related-order indicators and restrictions load in the background and are not
             // awaited.
             LoadRelatedOrderIndicators().Forget();
@@ -70,12 +72,12 @@ namespace OMS.ViewModels.SaleOrder.List {
                 bool customerCreditLimitExceeded = false;
                 if (isSingle)
                 {
-                    if (await CustomerAccountVerificationInternal(selectedItems.FirstOrDefault(), BulkProcess: false))
+                    if (await CustomerAccountVerificationInternal(selectedItems.FirstOrDefault(), refreshData: false))
                     {
                         customerCreditLimitExceeded = true;
                     }
                 }
-                Wait(isBusy: true);
+                Wait(true);
                 try
                 {
                     CanBulkProcessResult validationResult = await _saleOrderService.CanBulkProcess(ids);
@@ -91,8 +93,8 @@ namespace OMS.ViewModels.SaleOrder.List {
                             ? string.Empty
                             : $"{Environment.NewLine}{lockedReferences}";
                         _messageDialog.Show(
-                            text: $"{contractLockedOrders.Count} Contract Locked Order(s) cannot be processed because they no longer match their contract total.{lockedMessageSuffix}",
-                            messageType: MessageType.Warning);
+                            $"{contractLockedOrders.Count} Contract Locked Order(s) cannot be processed because they no longer match their contract total.{lockedMessageSuffix}",
+                            MessageType.Warning);
                     }
 
                     // Contract-locked orders are counted within SaleOrderWithValidationErrors, so
@@ -107,9 +109,9 @@ namespace OMS.ViewModels.SaleOrder.List {
                             .Select(x => $"{x.SaleOrderNumber}: {x.Reason}")
                             .ToList();
                         _messageDialog.Show(
-                            text: string.Format(Resources.Dictionary.m_bulkProcessOrdersBlocked, nonContractLockedBlocked) +
+                            string.Format(Resources.Dictionary.m_bulkProcessOrdersBlocked, nonContractLockedBlocked) +
                                   (blockedReasons.Count > 0 ? Environment.NewLine + string.Join(Environment.NewLine, blockedReasons) : string.Empty),
-                            messageType: MessageType.Warning);
+                            MessageType.Warning);
                     }
 
                     // Processing stops when deposit-blocked orders are not resolved; the busy
@@ -147,7 +149,7 @@ namespace OMS.ViewModels.SaleOrder.List {
                 }
                 finally
                 {
-                    Wait(isBusy: false);
+                    Wait(false);
                 }
             }
         }

@@ -34,6 +34,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     /// settings, role flags, lookups, counters and event hooks. Always returns true once every
     /// awaited step finishes; an exception from any step propagates and skips the rest.
     /// </summary>
+    protected override Task<bool> InitializeInternal() => InitializeDataAsync();
+
     private async Task<bool> InitializeDataAsync()
     {
         await ScheduleOrderDetailedPanel.Initialize();
@@ -118,7 +120,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         }
         // Filters are initialized after the defaults above, and the column selector is refreshed
         // after them.
-        await InitializeFiltersAsync();
+        await base.InitializeInternal();
         ColumnSelector?.Refresh();
         // Brands, categories and labels load only when the company settings enable them, so those
         // collections stay unset otherwise.

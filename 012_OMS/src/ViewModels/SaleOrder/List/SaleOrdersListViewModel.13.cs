@@ -43,7 +43,7 @@ namespace OMS.ViewModels.SaleOrder.List
                 Wait(false);
                 // A single order goes through the per-order account check instead of the bulk
                 // dialog, and the data is refreshed only when that check fails.
-                var result = await CustomerAccountVerificationInternal(selectedItems[0], showTokenPrint: false);
+                var result = await CustomerAccountVerificationInternal(selectedItems[0], refreshData: false);
                 Wait(true);
                 if (!result)
                 {

@@ -505,7 +505,33 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
     protected Guid ActionIdentifier { get; set; }
     protected bool ExcludeWarehouseTypeStores { get; set; }
 
-    public OrderHoldDetailDto HoldDetail { get => _holdDetail; set => SetProperty(() => HoldDetail, ref _holdDetail, value); }
+    public OrderHoldDetailDto HoldDetail
+    {
+        get => _holdDetail;
+        set
+        {
+            SetProperty(() => HoldDetail, ref _holdDetail, value);
+            // The override button and its label follow the locks of the loaded detail.
+            RaisePropertyChanged(() => HoldOverrideVisible);
+            RaisePropertyChanged(() => HoldOverrideLabel);
+        }
+    }
+
+    /// <summary>
+    /// Order entry is locked when the order lock or the account lock covers it and that document
+    /// lock has not been overridden.
+    /// </summary>
+    public bool HoldOrderEntryLocked =>
+        HoldDetail?.OrderLock?.OrderEntry is { IsLocked: true, IsOverridden: false }
+        || HoldDetail?.AccountLock?.OrderEntry is { IsLocked: true, IsOverridden: false };
+
+    /// <summary>
+    /// Shipping is locked when the order lock or the account lock covers it and that document lock
+    /// has not been overridden.
+    /// </summary>
+    public bool HoldShippingLocked =>
+        HoldDetail?.OrderLock?.Shipping is { IsLocked: true, IsOverridden: false }
+        || HoldDetail?.AccountLock?.Shipping is { IsLocked: true, IsOverridden: false };
     /// <summary>
     /// The override is offered when either order entry or shipping is locked by the hold.
     /// </summary>

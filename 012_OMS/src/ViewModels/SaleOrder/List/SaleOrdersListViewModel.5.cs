@@ -59,6 +59,11 @@ using CustomersServices = OMS.Remote.Services.Customer;
 using OMS.Shared.Common.Helpers;
 using OMS.Domain.Models.Customer;
 using OMS.Models.Shared.ShipOrder;
+using OMS.Domain.Models.DocumentTags;
+using OMS.Models.Shared.DocumentTag;
+using OMS.UserControls.DocumentTags.Dialogs;
+using OMS.UserControls.Dialogs;
+using OMS.View.Core.Controls.Dialog;
 
 namespace OMS.ViewModels.SaleOrder.List
 {
@@ -454,5 +459,99 @@ namespace OMS.ViewModels.SaleOrder.List
         }
 
         #endregion
+
+        private async Task BulkAssignTag()
+        {
+            // Ticked rows take precedence; the focused row is used only when none is ticked.
+            var selectedOrders = Items.Where(x => x.Selected && x.Id.HasValue).ToList();
+
+            if (selectedOrders.Count == 0 && SelectedModel?.Id != null)
+            {
+                selectedOrders.Add(SelectedModel);
+            }
+
+            await AssignTagInternal(selectedOrders);
+        }
+
+        private async Task<bool> AssignTagToRow(SaleOrderListItemViewModel row)
+        {
+            if (row?.Id == null)
+            {
+                return false;
+            }
+
+            await AssignTagInternal(new List<SaleOrderListItemViewModel> { row });
+
+            return true;
+        }
+
+        public async Task AssignTagToIds(IList<long> ids, string singleEntityNumber)
+        {
+            // The dialog reads its input from ViewParams under InputModel, so it has to be set
+            // before the dialog opens.
+            ViewParams["InputModel"] = new AssignDocumentTagDialogInputModel
+            {
+                EntityType = BusinessObjectType.SaleOrder,
+                EntityIds = ids,
+                SingleEntityNumber = singleEntityNumber
+            };
+
+            var result = await new DialogControl<AssignDocumentTagDialogResult>(typeof(AssignDocumentTagDialog)).ShowDialog();
+
+            // A null result or one without a tag means the dialog was cancelled, and nothing
+            // changes.
+            if (result?.Tag == null)
+            {
+                return;
+            }
+
+            await _documentTagWorkflowService
+                .AssignTag(new AssignDocumentTagModel
+                {
+                    EntityType = BusinessObjectType.SaleOrder,
+                    EntityIds = ids,
+                    DocumentTagId = result.Tag.Id,
+                    Task = result.Task,
+                    CompleteLinkedTasks = result.CompleteLinkedTasks,
+                    UpdateRequestedPickupDate = result.RequestedPickupDateChanged,
+                    RequestedPickupDate = result.RequestedPickupDate
+                })
+                .ShowLoading(Wait);
+
+            await RefreshTagCounters();
+            await RefreshData();
+        }
+
+        private async Task MarkAttentionNeeded()
+        {
+            if (SelectedModel?.Id == null)
+            {
+                return;
+            }
+
+            ViewParams["Id"] = new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.SaleOrder);
+
+            var reason = await new DialogControl<AttentionNeededReasonDto>(typeof(MarkAttentionNeededDialog)).ShowDialog();
+
+            // With no reason returned, the order is left untouched and neither list is reloaded.
+            if (reason == null)
+            {
+                return;
+            }
+
+            await LoadAttentionNeededReasons();
+            await RefreshData();
+        }
+
+        private async Task MarkNoAttentionNeeded()
+        {
+            // The reasons and the list are reloaded only when the service reports success.
+            if (SelectedModel?.Id.HasValue == true
+                && await _attentionNeededReasonService.MarkNoAttentionNeeded(new IdTypeModel(SelectedModel.Id.Value, BusinessObjectType.SaleOrder)))
+            {
+                await LoadAttentionNeededReasons();
+                await RefreshData();
+            }
+        }
     }
 }

@@ -53,12 +53,20 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
 using ZXing.Common;
+using Microsoft.Win32;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Item.Filters;
+using OMS.Models.Shared.SaleOrder;
+using OMS.Models.Shared.SaleOrder.Filters;
+using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.SaleOrder.List;
 
 public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrderListItemModel, SaleOrderFilter, SaleOrderListItemViewModel>,
     IListViewModelWithStatuses
 {
+    private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
     private void UpdateSaleOrder(long? saleOrderId)
     {
         RefreshData().Forget();
@@ -94,64 +102,9 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
     private async Task<bool> CustomerAccountVerificationInternal(SaleOrderListItemViewModel selectedModel, bool refreshData = true)
     {
-        var materialActionDialogControl = new DialogControl<CloseParameter<MireDexCloseResult>>(typeof(CustomerOnHoldDialogControl));
-        var responseResult = await materialActionDialogControl.ShowDialog(new CustomerOnHoldInitModel
-        {
-            SaleOrderId = selectedModel.Id,
-            CustomerId = selectedModel.CustomerId,
-            SaleOrderBucket = selectedModel.BucketElement,
-            SaleOrderStatus = selectedModel.Status,
-            InsufficientQuantity = selectedModel.InsufficientQuantity,
-            IsPotentialFraud = selectedModel.IsPotentialFraud,
-            SendNotification = selectedModel.SendNotification,
-            RequiresShippingAddress = selectedModel.RequiresShippingAddress,
-            EffectiveCustomerType = selectedModel.EffectiveCustomerType,
-            CustomerStatus = selectedModel.Customer?.Status,
-        });
-
-        NeedUpdateGridSelection = true;
-
-        // Cancel or any non-OK close returns false. The grid is still flagged for reselection
-        // because the dialog took focus.
-        if (responseResult is not { ResultType: CloseParameterResult.OK })
-        {
-            return false;
-        }
-
-        switch (responseResult.Result)
-        {
-            case MireDexCloseResult.PotentialNew:
-            case MireDexCloseResult.Closed:
-                // Approved outcomes seed the fast-pick view with this order and its customer.
-                FastPickViewModel.SaleOrderId = selectedModel.Id;
-                FastPickViewModel.CustomerId = selectedModel.CustomerId;
-
-                // Bulk callers pass refreshData false so the list is reloaded once at the end, not
-                // once per order.
-                if (refreshData)
-                {
-                    await RefreshData();
-                }
-
-                return true;
-            // NotApproved reloads the list but still reports false.
-            case MireDexCloseResult.NotApproved:
-                if (refreshData)
-                {
-                    await RefreshData();
-                }
-
-                break;
-            case MireDexCloseResult.WarehouseManager:
-                if (refreshData)
-                {
-                    await RefreshData();
-                }
-
-                return true;
-        }
-
-        return false;
+        // The account verification dialog decides the outcome; bulk callers pass refreshData
+        // false so the list is reloaded once at the end, not once per order.
+        return await ShowSelectedOrderAdminVerificationDialog(selectedModel, refreshData);
     }
 
     private void ShowCustomerQuickView()
@@ -233,12 +186,13 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         IsBusy = true;
         try
         {
-            // A null IsLocked is treated as unlocked, so the toggle always locks first.
-            var isLocked = model.IsLocked == true;
+            // A row whose primary restriction is the order lock is unlocked; any other row is
+            // locked first.
+            var isLocked = model.IsOrderLockedRow;
             string reason = null;
             if (!isLocked)
             {
-                reason = await PromptOrderLockReason(OMS.Check.WPF.Helpers.Common.CommonTexts.LockTitle);
+                reason = await PromptOrderLockReason(model.OrderLockActionLabel);
                 // A null reason means the modal was cancelled. An empty string is a confirmed
                 // entry and still locks.
                 if (reason is null)
@@ -247,35 +201,41 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
                 }
             }
 
-            var response = isLocked
-                ? await _saleOrderService.UnlockSaleOrder(model.Id.Value)
-                : await _saleOrderService.LockSaleOrder(model.Id.Value, reason);
+            // Before processing the whole order is locked; after that only its shipping. Clearing
+            // the flags lifts the lock.
+            var response = await _orderLockService.ApplyOrderLock(new LockOrderRequest
+            {
+                SaleOrderId = model.Id.Value,
+                CustomerId = model.CustomerId,
+                LockFlags = isLocked
+                    ? OrderLockFlags.None
+                    : model.Status.IsNotProcessed() ? OrderLockFlags.OrderEntry : OrderLockFlags.Shipping,
+                Reason = reason,
+                AppliedByUserId = _securityManager?.CurrentUser?.Id
+            });
 
             if (response?.Success != true)
             {
-                var safeMessage = string.IsNullOrWhiteSpace(response?.Error)
-                    ? OMS.Check.WPF.Helpers.Common.CommonTexts.LockToggleFallbackError
-                    : response.Error;
+                var safeMessage = string.IsNullOrWhiteSpace(response?.Message)
+                    ? Resources.Dictionary.m_GlogalHttpErrorMessage
+                    : response.Message;
 
                 _messageDialog.Show(safeMessage, MessageType.Error, MessageBoxButton.OK);
                 return;
             }
 
-            // The row is updated locally only after the server confirms, with no full refresh. The
-            // lock owner is shown as the current user's login.
-            model.IsLocked = !isLocked;
-            model.LockedByUserName = isLocked ? null : _securityManager?.CurrentUser?.Login;
+            // The lock state of a row comes from its restrictions, so the list is reloaded after
+            // the server confirms.
+            await RefreshData();
         }
-        catch (OperationCanceledException) when (CancellationTokenSource.IsCancellationRequested)
+        catch (OperationCanceledException)
         {
-            _messageDialog.Show(OMS.Check.WPF.Helpers.Common.CommonTexts.RequestRejected, MessageType.Error, MessageBoxButton.OK);
+            _messageDialog.Show(Resources.Dictionary.m_RequestWasRejectedByTimeout, MessageType.Error, MessageBoxButton.OK);
         }
-        catch (Exception ex) when (!ex.Log())
+        catch (Exception ex)
         {
-        }
-        catch
-        {
-            _messageDialog.Show(OMS.Check.WPF.Helpers.Common.CommonTexts.LockToggleFallbackError, MessageType.Error, MessageBoxButton.OK);
+            Logger.Error(ex);
+            _messageDialog.Show(Resources.Dictionary.m_GlogalHttpErrorMessage, MessageType.Error, MessageBoxButton.OK);
         }
         finally
         {
@@ -304,7 +264,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         // can tell confirm from cancel.
         return closeInfo is null || closeInfo.IsCancel
             ? null
-            : closeInfo.Result ?? string.Empty;
+            : closeInfo.Value ?? string.Empty;
     }
 
     private bool CanCopySaleOrder() => true;
@@ -327,8 +287,8 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         var materialActionDialogControl = new DialogControl<CloseParameter<string>>(typeof(ActionReasonDialogControl));
         var customerNumberDialogResult = await materialActionDialogControl.ShowDialog(new ActionReasonInitModel
         {
-            Title = OMS.ViewModels.Resources.Properties.Resources.m_CopyOrder,
-            ButtonName = OMS.ViewModels.Resources.Properties.Resources.m_CopyOrder
+            Title = Resources.Dictionary.m_CopyOrder,
+            ButtonName = Resources.Dictionary.m_CopyOrder
         });
 
         if (customerNumberDialogResult == null || customerNumberDialogResult.IsCancel)
@@ -346,14 +306,12 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         IsBusy = true;
         try
         {
-            var customerNumber = customerNumberDialogResult.Result
+            var customerNumber = customerNumberDialogResult.Value
                 ?? string.Empty;
 
-            // Without a customer filter service, every non-digit character is stripped from the
-            // entered number. For example, "C-0123 " becomes "0123".
-            var customerNumberFilter = _customerfilerservice is null
-                ? new string(customerNumber.Where(char.IsDigit).ToArray())
-                : customerNumber;
+            // Every non-digit character is stripped from the entered number. For example,
+            // "C-0123 " becomes "0123".
+            var customerNumberFilter = new string(customerNumber.Where(char.IsDigit).ToArray());
 
             if (string.IsNullOrWhiteSpace(customerNumberFilter) == true)
             {
@@ -364,7 +322,7 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
             // The call asks for one result starting at 0. It only checks that the customer exists,
             // and the copy itself is sent the number text.
-            var foundedCustomers = await _customerService.Search(new(customerNumberFilter, 0, 1), false, true);
+            var foundedCustomers = await _customerService.Search(new CustomerFilter { Name = customerNumberFilter }, 0, 1);
             var foundedCustomer = foundedCustomers.FirstOrDefault();
 
             if (foundedCustomer == null)
@@ -380,9 +338,9 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             // change is still shown.
             await RefreshData();
 
-            if (response?.Success != true)
+            if (response?.IsSuccess != true)
             {
-                _sendNotificationManager.Error(response?.Error);
+                _sendNotificationManager.Error(response?.ErrorMessage);
                 return;
             }
 
@@ -393,14 +351,14 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             // The print action is offered only when the server asks for it, and the report is
             // built for the new order's id.
             var action = response.Result?.ShowPrint == true
-                ? new Action(async () => await Report(new ReportRequestModel(ReportName.SaleOrder,
-                                                                             response.Result.SaleOrderId,
-                                                                             additionalParameters: true)))
+                ? new Action(async () => await _saleOrderPrintService.PrintReport(null,
+                                                                                  new List<long> { response.Result.SaleOrderId },
+                                                                                  false))
                 : null;
 
             _sendNotificationManager.Info(title, response.Result?.SaleOrderNumber, action);
         }
-        catch (OperationCanceledException) when (CancellationTokenSource.IsCancellationRequested)
+        catch (OperationCanceledException)
         {
             _sendNotificationManager.Warning(Resources.Dictionary.m_RequestWasRejectedByTimeout);
         }
@@ -669,28 +627,26 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
     private async Task Schedule()
     {
-        if (!SelectedModel.IdValue.HasValue)
+        var ids = GetSelectedItems().Where(static x => x.Id.HasValue).Select(static x => x.Id.Value).ToList();
+
+        if (ids.Count == 0)
         {
             return;
         }
 
-        await ScheduleHelper.OpenScheduleFormByEntity(_urlHelper,
-                                                      _model.GetType().Name,
-                                                      _model,
-                                                      SelectedModel.IdValue.Value,
-                                                      SelectedModel.Number,
-                                                      (int)ScheduleType.SaleOrder);
+        // The schedule panel plans ship orders, so the ship orders of the selected sale orders
+        // are loaded and handed to it.
+        var shipOrders = await _shippingScheduleService.LoadBySaleOrderIds(ids);
+
+        ScheduleOrderDetailedPanel.Show(shipOrders);
     }
 
     private async Task Merge()
     {
-        if (!SelectedModel.IdValue.HasValue)
-        {
-            return;
-        }
+        var ids = GetSelectedItems().Where(static x => x.Id.HasValue).Select(static x => x.Id.Value).ToList();
 
         // Ids of zero or less are unsaved orders, so no merge request is sent for them.
-        if (SelectedModel.IdValue.Value <= 0)
+        if (ids.Count == 0 || ids.Any(static x => x <= 0))
         {
             return;
         }
@@ -700,22 +656,30 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             return;
         }
 
+        var reason = await PromptOrderLockReason(Resources.Dictionary.l_mergeOrders);
+
+        // A null reason means the modal was cancelled.
+        if (reason is null)
+        {
+            return;
+        }
+
         IsBusy = true;
 
         try
         {
-            var response = await _userTaskService.Merge(SelectedModel.IdValue.Value);
+            var response = await _saleOrderService.Merge(ids, reason);
 
-            if (response?.Success != true)
+            if (response?.IsSuccess != true)
             {
-                _sendNotificationManager.Error(response?.Error);
+                _sendNotificationManager.Error(response?.ErrorMessage);
 
                 return;
             }
 
             await RefreshData();
 
-            _sendNotificationManager.Success(Resources.Dictionary.c_TasksMerged);
+            _sendNotificationManager.Success(Resources.Dictionary.m_SaleOrdersMerged);
         }
         catch (Exception ex)
         {
@@ -738,15 +702,13 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             return;
         }
 
-        var parameter = new CloseParameter<List<int>>(CloseParameterResultType.OK, null);
-        // The template dialog appears only for a single order. Batches use the default OK result
-        // with a null list, which means file type 0.
-        if (items.Count == 1)
+        var sfd = new SaveFileDialog
         {
-            parameter = await _dialogService.ShowDialogWithParameters<List<int>>(new ExportFileDialogViewModel(), "Select file template", 1210, 600);
-        }
+            FileName = $"Sale_Orders_Item_Barcodes_{DateTime.Now:yyyy-MM-dd}.xlsx",
+            Filter = "XLSX|*.xlsx"
+        };
 
-        if (parameter.ResultType != CloseParameterResultType.OK)
+        if (sfd.ShowDialog() != true)
         {
             return;
         }
@@ -756,53 +718,66 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
             return;
         }
 
-        ShowBusyIndicator(Properties.Resources.m_WaitingForData);
+        ShowBusyIndicator(Resources.Dictionary.DefaultLoadingMessage);
 
-        var fileType = 0;
-        if (parameter?.Result?.Count > 0)
+        try
         {
-            fileType = parameter.Result[0];
+            var request = new SaleOrderReportFilter
+            {
+                ObjectFilter = Filter,
+                SelectedIds = items.Select(x => x.Id.Value).ToList(),
+                ReportType = ReportExportType.Excel,
+            };
+
+            await using var stream = await _saleOrderReportService.BuildSaleOrderBarcodesExcelReport(request);
+            await SaveReportFile(stream, sfd.FileName);
         }
-
-        var request = new CreateOrderFromReferenceRequestModel
+        catch (Exception ex)
         {
-            SaleOrderIds = items.Select(x => x.Id.Value).ToList(),
-            ExportType = fileType,
-        };
-
-        var response = await _saleOrderService.ExportItemBarcodes(request);
-
-        CloseBusyIndicator();
-
-        if (response is null || !response.Success)
-        {
-            _sendNotificationManager.Error(response?.Error ?? Properties.Resources.m_GlogalHttpErrorMessage);
+            _sendNotificationManager.Error(ex.Message ?? Resources.Dictionary.m_GlogalHttpErrorMessage);
 
             return;
         }
-
-        // The closure checks that the file still exists when the user clicks, since it may have
-        // been moved after the notification was shown.
-        void ShowFileLocation()
+        finally
         {
-            try
-            {
-                if (File.Exists(response.Result))
-                {
-                    _explorerProcessManager.Select(response.Result);
-                }
-                else
-                {
-                    _sendNotificationManager.Error(Properties.Resources.m_ErrorCouldNotFindSourceFile);
-                }
-            }
-            catch (Exception ex)
-            {
-                _sendNotificationManager.Error(ex.Message);
-            }
+            CloseBusyIndicator();
         }
 
-        _sendNotificationManager.Info(Resources.Dictionary.m_ItemsBarcodesFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
+        _sendNotificationManager.Info(Resources.Dictionary.m_ItemsBarcodesFileSaved, Path.GetFileName(sfd.FileName), () => ShowFileLocation(sfd.FileName));
+    }
+
+    // The file may have been moved after the notification was shown, so it is checked when the
+    // user clicks.
+    private void ShowFileLocation(string fileName)
+    {
+        try
+        {
+            if (File.Exists(fileName))
+            {
+                _dialogHelper.OpenFolder(fileName, true);
+            }
+            else
+            {
+                _sendNotificationManager.Error(Resources.Dictionary.m_FileIsNotAvailable);
+            }
+        }
+        catch (Exception ex)
+        {
+            _sendNotificationManager.Error(ex.Message);
+        }
+    }
+
+    private static async Task SaveReportFile(Stream stream, string fileName)
+    {
+        // The returned stream may be positioned at its end after being written; rewinding ensures
+        // the whole workbook is copied.
+        if (stream.CanSeek)
+        {
+            stream.Seek(0, SeekOrigin.Begin);
+        }
+
+        await using var fileStream = File.Create(fileName);
+        await stream.CopyToAsync(fileStream);
     }
 
     private async Task SaveSaleOrdersExcelReport() => await SaveSaleOrdersExcelReportInternal(false);
@@ -811,147 +786,68 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
     private async Task UploadFile()
     {
-        this.ViewParams["FileDialogTitle"] = OMS.ViewModels.Attention.Properties.Resources.m_UploadOrderFiles;
-        this.ViewParams["FileDialogMultiselect"] = false;
-        this.ViewParams["FileDialogType"] = FileDialogType.Document;
+        // The sheet is parsed against the sale order import template; the rows then go to the
+        // bulk save dialog, which creates the orders.
+        var modelResult = await _excelHelper.UploadFile<SaleOrderInfo>(ExcelUploadObjectType.SaleOrder);
 
-        OMS.View.Core.Controls.Dialog.DialogControl<OMS.View.Core.Models.CloseParameter<List<FileModel>>> materialActionDialogControl = new(typeof(OMS.View.Core.UserControls.Dialog.SelectFileDialogControl));
-        var closeDialog = await materialActionDialogControl.ShowDialog();
-        if (closeDialog?.IsOk == true && closeDialog.Result?.Count > 0)
+        // A cancelled or unparseable upload yields no result and stops here.
+        if (modelResult?.Result is null)
         {
-            if (CheckBusy())
-            {
-                return;
-            }
-
-            ShowBusyIndicator("Uploading Sales Orders...");
-
-            var files = closeDialog.Result;
-            // Only the first file whose name maps to an importer picks the importer process, and
-            // later files keep it.
-            var activeImporterProcessName = string.Empty;
-
-            var fileRequestModels = new List<FileRequestModel>();
-            for (var i = 0; i < files.Count; i++)
-            {
-                var file = files[i];
-                var fileRequest = new FileRequestModel
-                {
-                    Guid = file?.Guid ?? string.Empty,
-                    OriginalFileName = file?.OriginalFileName ?? string.Empty,
-                    Size = file?.Size ?? 0,
-                    Category = (int)FileCategory.Document,
-                    Usage = (int)SaleOrderUploadProcessor.FileUsage,
-                };
-
-                try
-                {
-                    SaleOrderImportFileValidator.Validate(
-                        fileRequest.OriginalFileName,
-                        file?.OriginalFileName,
-                        fileRequest.Category,
-                        fileRequest.Usage);
-
-                    if (activeImporterProcessName.Length == 0
-                        && UploadFilesProvider.TryGetImporterProcessName(fileRequest.OriginalFileName, out var pickerProcessName))
-                    {
-                        activeImporterProcessName = pickerProcessName;
-                    }
-                }
-                catch (RequestException ex)
-                {
-                    _messageDialog.Show(ex.Message, MessageType.Error, MessageBoxButton.OK);
-                    CloseBusyIndicator();
-                    return;
-                }
-
-                fileRequestModels.Add(fileRequest);
-            }
-
-            var uploadRequestModel = new BatchUploadFilesRequestModel
-            {
-                Files = fileRequestModels,
-                FileCategory = (int)FileCategory.Document,
-                FileUsage = (int)SaleOrderUploadProcessor.FileUsage,
-            };
-
-            if (activeImporterProcessName.Length > 0)
-            {
-                uploadRequestModel.ActiveImporterProcessName = activeImporterProcessName;
-            }
-
-            var uploadFilesResponse = await UploadFilesProvider.UploadFilesEx(uploadRequestModel,
-                false,
-                activeImporterProcessName);
-
-            CloseBusyIndicator();
-
-            // Select Sale Orders imported files
-            if (uploadFilesResponse?.Result != null)
-            {
-                uploadFilesResponse.Result = uploadFilesResponse.Result
-                    .Where(x => x.Category == (int)FileCategory.Document && x.Usage == (int)SaleOrderUploadProcessor.FileUsage)
-                    .ToList();
-            }
-
-            if (uploadFilesResponse?.Success != true)
-            {
-                _messageDialog.Show(uploadFilesResponse?.Error, MessageType.Error, MessageBoxButton.OK);
-
-                return;
-            }
-
-            await RefreshData();
+            return;
         }
+
+        ViewParams["InputModel"] = modelResult.Result;
+
+        _navigationExplorer.ShowBulkSaveSaleOrdersDialog();
+
+        await RefreshData();
     }
 
     private async Task SaveSaleOrdersExcelReportInternal(bool showItems)
     {
+        var sfd = new SaveFileDialog
+        {
+            FileName = $"Sale_Orders_{DateTime.Now:yyyy-MM-dd}.xlsx",
+            Filter = "XLSX|*.xlsx"
+        };
+
+        if (sfd.ShowDialog() != true)
+        {
+            return;
+        }
+
         if (CheckBusy())
         {
             return;
         }
 
-        ShowBusyIndicator(Properties.Resources.m_WaitingForData);
+        ShowBusyIndicator(Resources.Dictionary.DefaultLoadingMessage);
 
-        var request = new CreateOrderFromReferenceRequestModel
+        try
         {
-            Filter = Filter,
-            ShowItems = showItems,
-            ExportType = 1,
-        };
+            var request = new SaleOrderReportFilter
+            {
+                ObjectFilter = Filter,
+                ShowItems = showItems,
+                ShowCOGAndNet = ShowCOGAndNet,
+                ReportType = ReportExportType.Excel,
+            };
 
-        var response = await _saleOrderService.ExportOrderFilters(request);
-
-        CloseBusyIndicator();
-
-        if (response is null || !response.Success)
+            await using var stream = await _saleOrderReportService.CreateSaleOrderListExcelReport(request);
+            await SaveReportFile(stream, sfd.FileName);
+        }
+        catch (Exception ex)
         {
-            _sendNotificationManager.Error(response?.Error ?? Properties.Resources.m_GlogalHttpErrorMessage);
+            _sendNotificationManager.Error(ex.Message ?? Resources.Dictionary.m_GlogalHttpErrorMessage);
 
             return;
         }
-
-        void ShowFileLocation()
+        finally
         {
-            try
-            {
-                if (File.Exists(response.Result))
-                {
-                    _explorerProcessManager.Select(response.Result);
-                }
-                else
-                {
-                    _sendNotificationManager.Error(Properties.Resources.m_ErrorCouldNotFindSourceFile);
-                }
-            }
-            catch (Exception ex)
-            {
-                _sendNotificationManager.Error(ex.Message);
-            }
+            CloseBusyIndicator();
         }
 
-        _sendNotificationManager.Info(Resources.Dictionary.m_SaleOrdersExcelFileSaved, Path.GetFileName(response.Result), ShowFileLocation);
+        _sendNotificationManager.Info(Resources.Dictionary.m_SaleOrdersExcelFileSaved, Path.GetFileName(sfd.FileName), () => ShowFileLocation(sfd.FileName));
     }
 
     private async Task<bool> SearchWarehouses(SearchFilterModel filter)
@@ -1040,15 +936,15 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         IsBusy = true;
 
-        var response = await _saleOrderService.MarkAsUnRead(new SaleOrderMarkAsUnReadRequestModel(ids));
+        var response = await _saleOrderService.MarkAsUnRead(ids);
 
         // Busy is cleared by hand on each path because there is no finally here. An exception from
         // the service leaves IsBusy set.
-        if (response is null || !response.Success)
+        if (!response)
         {
             IsBusy = false;
 
-            _sendNotificationManager.Error(response?.Error ?? Properties.Resources.m_GlogalHttpErrorMessage);
+            _sendNotificationManager.Error(Resources.Dictionary.m_GlogalHttpErrorMessage);
 
             return;
         }
@@ -1078,15 +974,15 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
 
         IsBusy = true;
 
-        var response = await _saleOrderService.MarkAsRead(new SaleOrderMarkAsReadRequestModel(ids));
+        var response = await _saleOrderService.MarkAsRead(ids);
 
         // Busy is cleared by hand, the same as in MarkAsUnRead. A thrown error leaves the view
         // busy.
-        if (response is null || !response.Success)
+        if (!response)
         {
             IsBusy = false;
 
-            _sendNotificationManager.Error(response?.Error ?? Properties.Resources.m_GlogalHttpErrorMessage);
+            _sendNotificationManager.Error(Resources.Dictionary.m_GlogalHttpErrorMessage);
 
             return;
         }
@@ -1096,170 +992,11 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         IsBusy = false;
     }
 
-    private async Task BulkProcess()
-    {
-        if (CheckBusy())
-        {
-            return;
-        }
-
-        IsBusy = true;
-        try
-        {
-            var selectedItems = GetSelectedItems();
-
-            if (selectedItems.Count == 0)
-            {
-                _sendNotificationManager.Warning(message: Resources.Dictionary.m_SelectSaleOrder);
-
-                IsBusy = false;
-
-                return;
-            }
-
-            var ids = selectedItems.Select(x => x.Id.Value).ToList();
-
-            try
-            {
-                var restrictions = await _saleOrderService.GetProcessingRestrictionsBatch(ids);
-                // Only the first hard-blocking order is reported, and it stops the whole batch.
-                // The deposit check below runs only when no order is blocked here.
-                var blocked = restrictions.FirstOrDefault(static x => x.IsHardBlockingError);
-
-                if (blocked != null)
-                {
-                    var blockedNumber = selectedItems.FirstOrDefault(x => x.Id == blocked.SaleOrderId)?.Number
-                        ?? string.Empty;
-
-                    // A too-early order opens its plan panel so it can be rescheduled. Every other
-                    // blocking reason gets the too-late message.
-                    if (SaleOrderProcessingError.ResolveBlockingError(blocked.ProcessingErrors) == SaleOrderProcessingError.ShippingEarly)
-                    {
-                        _messageDialog.Show(string.Format(Resources.Dictionary.m_SaleOrderTooEarlyOrderMessage, blockedNumber));
-
-                        var planPanel = new OMS.ViewModels.SaleOrder.PlanPanel.SaleOrderPlanPanelViewModel(_model,
-                            _saleOrderService,
-                            _sendNotificationManager);
-
-                        await planPanel.ShowBySaleOrderIdAndRefreshList(blocked.SaleOrderId);
-                    }
-                    else
-                    {
-                        _messageDialog.Show(string.Format(Resources.Dictionary.m_SaleOrderTooLateCannotBeProcessedMessage, blockedNumber));
-                    }
-
-                    return;
-                }
-
-                // Only orders blocked for deposit reach this list, and only after the
-                // first-blocker check above found none.
-                var depositBlocked = restrictions.Where(static x => x.IsHardBlockingError
-                        && SaleOrderProcessingError.ResolveBlockingError(x.ProcessingErrors) == SaleOrderProcessingError.DepositBlocked)
-                    .ToList();
-
-                if (depositBlocked.Count > 0)
-                {
-                    // Declining the prompt or the admin authorization cancels the whole bulk run,
-                    // including orders that were not blocked.
-                    if (!await ResolveDepositBlockedOrders(depositBlocked, selectedItems))
-                    {
-                        return;
-                    }
-                }
-            }
-            catch (RequestException ex)
-            {
-                _sendNotificationManager.Error(ex.Message);
-
-                return;
-            }
-
-            // Orders that were not blocked, and orders whose deposit was overridden, are all
-            // processed together with the original id list.
-            await ProcessBulkInternal(ids, async () => await RefreshData(), false);
-        }
-        finally
-        {
-            IsBusy = false;
-        }
-    }
-
     private async Task<bool> ResolveDepositBlockedOrders(IList<SaleOrderProcessingRestrictionsDto> depositBlocked, IList<SaleOrderListItemViewModel> selectedItems)
     {
-        // The prompt shows the charged, required and remaining amounts of the first
-        // deposit-blocked order only. When there is no deposit info, it shows zeros.
-        var deposit = depositBlocked[0].ProcessingRestrictions?.DepositBlocked;
-        var blockedNumbers = depositBlocked
-            .Select(x => GetBulkOrderName(x.SaleOrderNo, x.SaleOrderId))
-            .ToList();
-
-        var message = string.Format(Resources.Dictionary.m_BulkDepositBlockedMessage,
-            deposit == null ? 0m : deposit.ChargedAmount,
-            deposit == null ? 0m : deposit.RequiredAmount,
-            deposit == null ? 0m : deposit.RemainingAmount,
-            string.Join(", ", blockedNumbers));
-
-        if (!await new DialogControl<bool>(typeof(QuestionDialogControl)).ShowDialog(new QuestionInitModel { Message = message }))
-        {
-            return false;
-        }
-
-        // A single admin authorization covers every deposit-blocked order in the group and is
-        // reused for each override call.
-        var authorization = await new AdminOverrideAuthWindow().ShowForGroupAsync(1, depositBlocked.Count);
-
-        // A null authorization means the admin dialog was cancelled, and nothing is overridden.
-        if (authorization == null)
-        {
-            return false;
-        }
-
-        var failures = new List<string>();
-
-        var processing = depositBlocked.ToList();
-        // Each pass retries only the orders that failed in the previous pass. The loop stops when
-        // a whole pass clears nothing or when every order has cleared. For example, with 3 blocked
-        // orders: if pass one clears 1, pass two retries 2. If pass two clears none, the loop
-        // breaks, so it cannot spin forever on orders that keep failing.
-        while (processing.Count > 0)
-        {
-            var next = new List<SaleOrderProcessingRestrictionsDto>();
-
-            foreach (var order in processing)
-            {
-                var listItem = selectedItems.FirstOrDefault(x => x.Id == order.SaleOrderId);
-
-                // Orders missing from the selection, or with nothing left to pay, are skipped and
-                // never added to the retry list.
-                if (listItem == null || (order.ProcessingRestrictions?.DepositBlocked?.RemainingAmount ?? 0) <= 0)
-                {
-                    continue;
-                }
-
-                // The amount overridden is this order's own RemainingAmount, not the amount of the
-                // first order shown in the prompt.
-                var failure = await OverrideBulkDepositAsync(order, order.ProcessingRestrictions.DepositBlocked, authorization);
-
-                if (failure != null)
-                {
-                    next.Add(order);
-                    failures.Add($"{GetBulkOrderName(listItem.Number, listItem.Id ?? 0)}: {failure}");
-                }
-            }
-
-            // No progress in this pass, so retrying again would give the same result and loop
-            // without end.
-            if (next.Count == processing.Count)
-            {
-                break;
-            }
-
-            processing = next;
-        }
-
-        // This returns true even when some overrides failed. The failures list is gathered but
-        // never shown, and bulk processing then goes ahead for every selected id.
-        return true;
+        // The deposit prompt and the single admin override for the whole group are handled by the
+        // account verification; true means processing goes ahead.
+        return await CustomerAccountVerification(depositBlocked, selectedItems);
     }
 
     private async Task<string> OverrideBulkDepositAsync(SaleOrderProcessingRestrictionsDto order, SaleOrderProcessingRestrictionDto deposit, HoldedOrderAdminOverrideInfoDto authorization)
@@ -1303,4 +1040,104 @@ public partial class SaleOrdersListViewModel : SelectableListViewModel<SaleOrder
         => !string.IsNullOrWhiteSpace(saleOrderNumber)
             ? saleOrderNumber
             : string.Format(Resources.Dictionary.l_orderIdFallbackFormat, saleOrderId);
+
+    // An action that is still running keeps a second one from starting.
+    private bool CheckBusy() => IsBusy;
+
+    private void ShowBusyIndicator(string message)
+    {
+        SetProgressMessage(message);
+        Wait(true);
+    }
+
+    private void CloseBusyIndicator()
+    {
+        Wait(false);
+        SetProgressMessage(null);
+    }
+
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+        CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+        PurchaseOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+    }
+
+    // Opens the hold card for the row and loads its detail; a response for an order the user
+    // has since left is dropped by LoadHoldDetail.
+    private void ShowHoldDetail(SaleOrderListItemViewModel model)
+    {
+        if (model?.Id is not { } id)
+        {
+            return;
+        }
+
+        _holdDetailOrderId = id;
+        HoldDetail = null;
+        HoldDetailError = false;
+        HoldDetailLoading = true;
+        IsHoldCardOpen = true;
+
+        LoadHoldDetail(id).Forget();
+    }
+
+    private async Task Ship()
+    {
+        var items = GetSelectedItems().Where(static x => x.Id.HasValue).ToList();
+
+        if (items.Count == 0)
+        {
+            _sendNotificationManager.Warning(Resources.Dictionary.m_SelectSaleOrder);
+
+            return;
+        }
+
+        if (CheckBusy())
+        {
+            return;
+        }
+
+        IsBusy = true;
+
+        try
+        {
+            var failed = new List<string>();
+
+            foreach (var item in items)
+            {
+                if (!await _saleOrderService.ShipBySaleOrderId(item.Id))
+                {
+                    failed.Add(GetBulkOrderName(item.OrderNumber, item.Id.Value));
+                }
+            }
+
+            await RefreshData();
+
+            if (failed.Count > 0)
+            {
+                _messageDialog.Show($"{Resources.Dictionary.m_GlogalHttpErrorMessage}{Environment.NewLine}{string.Join(", ", failed)}", MessageType.Warning);
+            }
+        }
+        finally
+        {
+            IsBusy = false;
+        }
+    }
+
+    private async Task PrintSaleOrders(BaseChildControl window)
+    {
+        var ids = GetSelectedItems().Where(static x => x.Id.HasValue).Select(static x => x.Id.Value).ToList();
+
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        await _saleOrderPrintService.PrintReport(window, ids, false);
+    }
 }

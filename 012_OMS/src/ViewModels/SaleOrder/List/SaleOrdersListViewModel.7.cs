@@ -36,6 +36,7 @@ using OMS.ViewModels.Core.Base.Interfaces;
 using SimpleInjector;
 using Flurl.Http;
 using OMS.Models.Shared;
+using OMS.Models.Shared.Base;
 using Dictionary = OMS.Resources.Dictionary;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
@@ -138,18 +139,15 @@ namespace OMS.ViewModels.SaleOrder.List
                 orders.Count,
                 RelatedOrderDecisions.Describe(orders, 10));
 
-            MessageViewModel message = new MessageViewModel
-            {
-                Caption = OMS.Resources.Dictionary.t_relatedOrderClosingHeader,
-                Message = backedUp + "\n\n" + OMS.Resources.Dictionary.m_closingCompletedOrderWarning,
-                MessageType = MessageType.Warning,
-            };
-            message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
-            message.AddButton(OMS.Resources.Dictionary.No, ButtonType.Cancel);
+            // Returns the dialog's outcome. Yes maps to true, and closing the dialog any other way
+            // counts as declined.
+            bool accepted = _messageDialog.Show(
+                backedUp + "\n\n" + OMS.Resources.Dictionary.m_closingCompletedOrderWarning,
+                OMS.Resources.Dictionary.t_relatedOrderClosingHeader,
+                MessageType.Warning,
+                MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
-            // Returns the dialog's outcome. Accept maps to true, and closing the dialog any other
-            // way counts as declined.
-            return _navigationManager.OpenTaskDialog(message);
+            return Task.FromResult(accepted);
         }
 
         // Tells the user which blocked orders were closed and which were skipped, so the bulk process visibly
@@ -199,17 +197,11 @@ namespace OMS.ViewModels.SaleOrder.List
             if (orderIds == null)
                 return;
 
-            MessageViewModel message = new MessageViewModel
-            {
-                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToCloseOrders, orderIds.Count),
-                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Close),
-                MessageType = MessageType.Warning
-            };
-
-            message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
-            message.AddButton(OMS.Resources.Dictionary.No, ButtonType.Cancel);
-
-            bool result = await _navigationManager.OpenTaskDialog(message);
+            bool result = _messageDialog.Show(
+                string.Format(Resources.Dictionary.m_AreYouSureYouWantToCloseOrders, orderIds.Count),
+                string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Resources.Dictionary.Close),
+                MessageType.Warning,
+                MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             if (result == false)
                 return;
@@ -218,11 +210,17 @@ namespace OMS.ViewModels.SaleOrder.List
                 // The busy state is cleared in finally, so a failed request cannot leave the
                 // screen locked.
                 Wait(true);
-                // respectRelatedOrderDecision passes the user's choices to the service, so orders
-                // it already closed or left alone are handled by those choices.
-                BulkProcessResult bulkResult = await _saleOrderService.BulkCloseOrders(orderIds, respectRelatedOrderDecision: true);
-                await UpdateItemsAfterBulkClose(bulkResult);
-                _sendNotificationManager.Success(string.Format(OMS.Resources.Dictionary.l_OrdersProcessedTemplate, bulkResult.ProcessedCount));
+                // Only the orders that remain after the related-order decisions are sent.
+                bool closed = await _saleOrderService.BulkCloseOrder(new ReasonModel { ItemIds = orderIds });
+                await RefreshData();
+
+                if (!closed)
+                {
+                    _sendNotificationManager.Error(Resources.Dictionary.m_GlogalHttpErrorMessage);
+                    return;
+                }
+
+                _sendNotificationManager.Success(string.Format(OMS.Resources.Dictionary.l_OrdersProcessedTemplate, orderIds.Count));
             }
             finally
             {
@@ -350,57 +348,22 @@ namespace OMS.ViewModels.SaleOrder.List
                 return;
             }
 
-            List<long> selectedItemIds = selectedItems.Select(x => x.Id.Value).ToList();
+            List<long> selectedItemIds = selectedItems.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 
-            // Fresh order data is loaded from the service instead of using the row view models, so
-            // reservation works on current line items.
-            IList<SaleOrderListItemModel> itemModels = await _saleOrderService.GetSaleOrders(selectedItemIds);
-
-            if (itemModels == null)
-                return;
-
-            MessageViewModel message = new MessageViewModel
-            {
-                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToReserveItemsFromOrders, selectedItems.Count),
-                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Reserve),
-                MessageType = MessageType.Warning
-            };
-
-            message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
-            message.AddButton(OMS.Resources.Dictionary.No, ButtonType.Cancel);
-
-            bool result = await _navigationManager.OpenTaskDialog(message);
+            bool result = _messageDialog.Show(
+                string.Format(Resources.Dictionary.m_AreYouSureYouWantToReserveItemsFromOrders, selectedItems.Count),
+                string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Resources.Dictionary.Reserve),
+                MessageType.Warning,
+                MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             if (result == false)
                 return;
 
-            // The transfer delegate is built before the availability check so it is ready for the
-            // not-available branch.
-            TransferItemToSaleOrdersDelegate transferFromSoWithQtyDel = TransferFromSoWithQtyToSale(itemModels);
+            // Items of the selected orders are reserved in the items panel, which loads their
+            // current lines and availability; the list refreshes when the panel saves.
+            SaleOrderListViewItemsPanelViewModel.Show(new OMS.ViewModels.Orders.ViewItemsPanel.Models.OrderListViewItemsPanelModel { SaleOrderIds = selectedItemIds });
 
-            bool res = await _saleOrderService.AreItemsAvailableOnInventoryBuildingForSaleOrder(itemModels);
-
-            // When the inventory building cannot cover the orders, the user decides whether to
-            // transfer everything through a modal dialog; the direct transfer below is skipped.
-            if (!res)
-            {
-                bool transferAll = await _transferFromInventory.GetIsTransferAllDecision();
-
-                if (transferAll == false)
-                    return;
-
-                //open to modal dialog
-                transferFromSoWithQtyDel.IsModal = true;
-                transferFromSoWithQtyDel.Execute();
-                return;
-            }
-
-            // The list is refreshed in the transfer callback, so it updates only after the
-            // transfer completes.
-            bool transferFromInventoryModalResult = await _transferFromInventory.TransferItemModel(ItemModelToTransferFromInventory.FromModel(itemModels), async (m) => { await RefreshData(); });
-
-            if (transferFromInventoryModalResult == false)
-                return;
+            await Task.CompletedTask;
         }
 
         private async Task UnReserve()
@@ -415,41 +378,26 @@ namespace OMS.ViewModels.SaleOrder.List
 
             List<long> selectedItemIds = selectedItems.Select(x => x.Id.Value).ToList();
 
-            MessageViewModel message = new MessageViewModel
-            {
-                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToUnreserveItemsFromOrders, selectedItems.Count),
-                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Unreserve),
-                MessageType = MessageType.Warning
-            };
-            message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
-            message.AddButton(OMS.Resources.Dictionary.No, ButtonType.Cancel);
-
-            bool result = await _navigationManager.OpenTaskDialog(message);
+            bool result = _messageDialog.Show(
+                string.Format(Resources.Dictionary.m_AreYouSureYouWantToUnreserveItemsFromOrders, selectedItems.Count),
+                string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Resources.Dictionary.Unreserve),
+                MessageType.Warning,
+                MessageBoxButton.YesNo) == MessageBoxResult.Yes;
             if (result == false)
                 return;
 
-            IList<SaleOrderListItemModel> models = await _saleOrderService.GetSaleOrders(selectedItemIds);
-            foreach (SaleOrderListItemModel model in models)
+            try
             {
-                // Only active lines are unreserved; inactive lines are filtered out before the
-                // calls.
-                if (model.Items != null)
-                    model.Items = new List<SaleOrderLineItemModel>(model.Items.Where(x => x.IsActive));
+                Wait(true);
+                await _saleOrderService.UnReserveOrders(selectedItemIds);
+            }
+            finally
+            {
+                Wait(false);
             }
 
-            // Unreserve calls for all orders run at the same time; one failure faults the whole
-            // await.
-            await Task.WhenAll(models.Select(x => _receiveFromInventoryService.UnreserveSaleOrderLines(x.Items)));
-
-            foreach (SaleOrderListItemModel model in models)
-            {
-                // Only AvailableToFulfill is copied back onto rows still in the list, and orders
-                // no longer shown are ignored.
-                SaleOrderListItemViewModel itemViewModel = Items.FirstOrDefault(x => x.Id == model.Id);
-                if (itemViewModel != null)
-                    itemViewModel.AvailableToFulfill = model.AvailableToFulfill;
-            }
-
+            // The rows are reloaded so they show what is still available to fulfill.
+            await RefreshData();
         }
 
         private async Task BulkDeleteOrders()
@@ -470,34 +418,12 @@ namespace OMS.ViewModels.SaleOrder.List
             if (orderIds == null)
                 return;
 
-            MessageViewModel message = new MessageViewModel
-            {
-                Message = string.Format(Resources.Dictionary.m_AreYouSureYouWantToDeleteOrders, orderIds.Count),
-                Caption = string.Format(Resources.Dictionary.t_AreYouSureYouWantTo, Dictionary.Delete),
-                MessageType = MessageType.Warning
-            };
+            // The bulk delete dialog confirms, runs the deletion and reports its progress and the
+            // skipped orders.
+            ViewParams["InputModel"] = orderIds;
+            _navigationExplorer.ShowBulkDeleteSaleOrdersDialog();
 
-            message.AddButton(OMS.Resources.Dictionary.Yes, ButtonType.Accept);
-            message.AddButton(OMS.Resources.Dictionary.No, ButtonType.Cancel);
-
-            bool result = await _navigationManager.OpenTaskDialog(message);
-
-            if (result == false)
-                return;
-
-            try
-            {
-                Wait(true);
-                BulkProcessResult bulkResult = await _saleOrderService.BulkDeleteOrders(orderIds, respectRelatedOrderDecision: true);
-                // Deletion uses the general update after a bulk process, not the close-specific
-                // one.
-                await UpdateItemsAfterBulkProcess(bulkResult);
-                _sendNotificationManager.Success(string.Format(OMS.Resources.Dictionary.l_OrdersProcessedTemplate, bulkResult.ProcessedCount));
-            }
-            finally
-            {
-                Wait(false);
-            }
+            await RefreshData();
         }
 
         private async Task LoadParamsAsync()
@@ -571,7 +497,8 @@ namespace OMS.ViewModels.SaleOrder.List
                 return;
             }
 
-            _navigationExplorer.ShowItemAvailabilityForOrderList(ids);
+            // The items panel shows the lines of the orders with their availability.
+            SaleOrderListViewItemsPanelViewModel.Show(new OMS.ViewModels.Orders.ViewItemsPanel.Models.OrderListViewItemsPanelModel { SaleOrderIds = ids });
         }
 
         private async Task ShipSaleOrdersByExcel()

@@ -444,6 +444,11 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return await _httpClient.Post<InitNewCopySaleOrderCommandModel, long>(nameof(GetNewCopySaleOrder), model);
     }
 
+    public async Task<ActionResult<CopySaleOrderToCustomerResultModel>> CopySaleOrder(CopySaleOrderToCustomerModel model)
+    {
+        return await _httpClient.Post<CopySaleOrderToCustomerModel, ActionResult<CopySaleOrderToCustomerResultModel>>(nameof(CopySaleOrder), model);
+    }
+
     public async Task<bool> HasExpenseOrderItems(long saleOrderId)
     {
         return await _httpClient.Post<IdModel, bool>(nameof(HasExpenseOrderItems), new IdModel { Id = saleOrderId });

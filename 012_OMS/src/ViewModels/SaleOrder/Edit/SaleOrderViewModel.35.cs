@@ -65,17 +65,20 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         private async Task<bool> CheckHoldModalWindowAsync()
         {
-            if (!await AskForQuoteSaveAsync(false, false,
-                    (int) SaleOrderActionTypeEnum.CompleteQuote))
+            if (!await CheckChangedAndQuickSave())
                 return false;
 
-            // The hold dialog result is stored even if the user picks no hold, so callers should
-            // read HoldData and not rely on the return value.
-            this.HoldData =
-                await _holdModalManager.GetSalesOrderHoldModalResult(SalesOrderStatus, CanHoldModalOnClientNote());
+            // The hold result is stored even if the user picks no hold, so callers should read
+            // HoldData and not rely on the return value.
+            this.HoldData = await _saleOrderHoldOnManager.GetCustomerHoldOn();
 
             return true;
         }
+
+        /// <summary>
+        /// The customer hold result of the last hold check of this order.
+        /// </summary>
+        public CustomerHoldOnInfoModel HoldData { get; set; }
 
         /// <summary>
         /// This is async void, so an error thrown during the quick save cannot be caught by the
@@ -83,18 +86,13 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         public async void SaveCurrent()
         {
-            await AskQuickSaveAsync(this.OnQuickSaveRequestedAsync);
+            await CheckChangedAndQuickSave();
         }
 
         public async Task MinimizeAsync()
         {
-            // The UI must be fully loaded before the save prompt. The window is minimized only
-            // after the prompt has finished.
-            await ValidateToLoadUIAsync();
-
-            await AskQuickSaveAsync(this.OnQuickSaveRequestedAsync);
-
-            await base.MinimizeAsync();
+            // The window minimizes itself in the view; the order is offered a quick save first.
+            await CheckChangedAndQuickSave();
         }
 
         /// <summary>
@@ -113,7 +111,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 // The backing field is set directly, and the notification is raised by hand with
                 // the flag set to false.
                 _isSaleOrderComparePricesShowing = false;
-                RaisePropertyChanged(LookUpTextHelper.PropertyName(() => IsSaleOrderComparePricesShowing), false);
+                RaisePropertyChanged(() => IsSaleOrderComparePricesShowing, false);
 
                 // The dialog result is stored on the model as JSON so that it is saved with the
                 // order.
@@ -172,7 +170,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                                 }
 
                                 return true;
-                            });
+                            }, null);
                         }
                         else
                         {
@@ -205,7 +203,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     }
                     else
                     {
-                        await _saleOrderSaveManager.SaveAndCloseAfterValidation(CloseAfterSaveAsync);
+                        await _saleOrderSaveManager.SaveAndCloseAfterValidation(CloseAfterSaveAsync, null);
                     }
                 }
             }
@@ -228,7 +226,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             set
             {
                 checkCustomerCredit = value;
-                RaisePropertyChanged(LookUpTextHelper.PropertyName(() => CheckCustomerCredit), false);
+                RaisePropertyChanged(() => CheckCustomerCredit, false);
             }
         }
 
@@ -240,68 +238,24 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// </summary>
         private async Task SetCustomerAdditionalInfoAsync(OMS.Models.Shared.Customer.CustomerShortDto value)
         {
-            // Stays empty when the customer lookup returns nothing or no display setting matches.
-            var AdditionalText = "";
-
-            // Loading is turned off again only at the end of the method. If the service call
-            // throws, the screen stays in the loading state.
-            SetAsLoading(true);
-
-            var tenantSettings = await _companySettingsService.GetTenantSettingsAsync();
-
-            if (this._customerAdditionalInfo != null)
+            if (value?.Id == null)
             {
-                this._customerAdditionalInfo.IsBusy = true;
+                return;
             }
 
-            var customerInfo = await customerService.GetCustomerListAdditionalInfoAsync(value.Id);
-
-            if (customerInfo != null)
+            // The customer's notes, balances and hold state are shown by the customer summary of
+            // the transaction panel, which reloads for the order's customer.
+            Wait(true);
+            try
             {
-                // The order-level setting is checked first. Photo applies only when photo upload
-                // is enabled. Otherwise the customer-level setting decides, and here the photo
-                // also needs the upload flag.
-                AdditionalText = (tenantSettings.InformationSettings?.OrderOpenPolicy, tenantSettings.InformationSettings?.HasCustomerPhotoUpload) switch
+                if (TransactionPanel != null)
                 {
-                    (CustomerAdditionalInfoSettingsView.Policy, _) => customerInfo.Policy,
-                    (CustomerAdditionalInfoSettingsView.Photo, true) => await GetCurrentCustomerPhoto(customerInfo.Photo),
-                    (_, _) => ((CustomerAdditionalInfoSettingsView) tenantSettings.InformationSettings!.CustomerOpenPolicy) switch
-                    {
-                        CustomerAdditionalInfoSettingsView.Policy => customerInfo.DefaultSalesOrderPolicy,
-                        CustomerAdditionalInfoSettingsView.Photo when tenantSettings.InformationSettings.HasCustomerPhotoUpload => await GetCurrentCustomerPhoto(customerInfo.Photo),
-                        _ => string.Empty
-                    }
-                };
-
-                // The panel is optional. The account fields below are still updated when the panel
-                // is null.
-                if (_customerAdditionalInfo != null)
-                {
-                    _customerAdditionalInfo.PhotoInfo = (AdditionalText, customerInfo);
-                    _customerAdditionalInfo.Note = customerInfo.Note;
-                    _customerAdditionalInfo.LastPurchaseDate = customerInfo.LastPurchaseDate;
-                    _customerAdditionalInfo.HasBalanceOnCustomerAccount =
-                        customerInfo.HasBalanceOnCustomerAccount;
-                    _customerAdditionalInfo.AccountBalance = customerInfo.AccountBalance;
+                    await TransactionPanel.RefreshDataAsync();
                 }
             }
-
-            if (AccountInfo != null && customerInfo != null)
+            finally
             {
-                AccountInfo.HasStatement = customerInfo.HasStatement;
-                AccountInfo.HasOpenBalance = customerInfo.HasOpenBalance;
-                AccountInfo.IsStatementHold = customerInfo.IsStatementHold;
-                AccountInfo.HoldReason = customerInfo.HoldReason;
-                // The receivable balance takes the same AccountBalance value as the panel.
-                AccountInfo.ReceivableBalance = customerInfo.AccountBalance;
-                AccountInfo.IsCreditCard = customerInfo.IsCreditCard;
-                this.AccountInfo.IsOnHold = customerInfo.IsOnHold;            }
-
-            SetAsLoading(false);
-
-            if (this._customerAdditionalInfo != null)
-            {
-                this._customerAdditionalInfo.IsBusy = false;
+                Wait(false);
             }
         }
 
@@ -316,7 +270,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // customer is stored as given.
             if (string.IsNullOrWhiteSpace(value) && customerId != null)
             {
-                Model.AdditionalOrderNo = await _orderNoRetriever.GetAdditionalOrderNo((long) customerId, BusinessObjectType.SaleOrder);
+                Model.AdditionalOrderNo = await _customerService.GenerateNumber(BusinessObjectType.SaleOrder, BusinessObjectState.Planning, null, customerId, value);
             }
             else
             {
@@ -329,10 +283,19 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             return !paymentTermId.HasValue
                 ? null
-                : await paymentTermRetriever.GetPaymentTermByIdAsync(PaymentTermEntity.SaleOrder,
-                    paymentTermId.Value);
+                : await _orderPaymentTermSettingsService.Get(paymentTermId.Value);
         }
 
         #endregion
+
+        /// <summary>
+        /// Save callback that closes the editor once the order has been saved.
+        /// </summary>
+        private Task<bool> CloseAfterSaveAsync(BaseChildControl window)
+        {
+            OnWindowClosing();
+
+            return Task.FromResult(true);
+        }
     }
 }

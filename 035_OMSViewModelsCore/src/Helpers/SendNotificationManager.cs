@@ -58,6 +58,19 @@ namespace OMS.ViewModels.Core.Helpers
         /// Success passes no expiration time, unlike the other kinds, which close after ten
         /// seconds.
         /// </summary>
+        public void Info(string title, string message, Action onClick)
+        {
+            _ = _notificationManager.ShowAsync(
+                new NotificationContent
+                {
+                    Title = title,
+                    Message = message,
+                    Type = NotificationType.Info,
+                },
+                expirationTime: TimeSpan.FromSeconds(10),
+                onClick: onClick);
+        }
+
         public void Success(string message)
         {
             Show(message, NotificationType.Success);

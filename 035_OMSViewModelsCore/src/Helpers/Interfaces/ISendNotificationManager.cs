@@ -8,6 +8,11 @@ public interface ISendNotificationManager
 {
     void Info(string message, Guid? replaceIdentifier = null);
 
+    /// <summary>
+    /// An information notice with its own title; onClick runs when the user clicks it.
+    /// </summary>
+    void Info(string title, string message, Action onClick);
+
     void Success(string message);
 
     void Warning(string message);

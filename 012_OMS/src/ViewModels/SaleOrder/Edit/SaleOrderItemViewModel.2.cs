@@ -18,6 +18,7 @@ using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Taxes;
 using OMS.Shared.Common.Discount.Interfaces.Models.Item;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Extensions.SaleOrder;
@@ -240,6 +241,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
         public ObservableCollection<TagModel> Tags { get => Model.Tags; set => SetProperty(() => Tags, () => Model.Tags, Model, value); }
         public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
+
+        /// <summary>
+        /// Text of the line's item description; null when the line has none.
+        /// </summary>
+        public string Description => Descriptions?.FirstOrDefault(x => x.DescriptionType == DefaultItemDescriptionType.Item)?.Text;
         public CreateItemAdjustmentShortModel Adjustment => Model.Adjustment;
 
         public string NewItemName => _newItemName;

@@ -124,52 +124,73 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		private async Task ConfirmTagSelectionViaDialog(DocumentTagDto? picked, DocumentTagDto? previous)
 		{
-			var decision = await _tagAttentionController.RequestTagSelection(picked, previous);
-
-			switch (decision)
+			// An unsaved order has nothing to persist the tag against, so the selection stays as
+			// the user left it.
+			if (Model?.Id == null)
 			{
-				// Confirming the new tag clears the pending-attention state.
-				case DocumentTagAttentionController.TagChangeDecision.Confirmed:
-					TagAttention.Status = AttentionNeededStatus.None;
-					break;
-				// On removal the previous tag is restored. It counts as confirmed only if there
-				// was one, so null goes back to None.
-				case DocumentTagAttentionController.TagChangeDecision.Removed:
-					Tag = previous;
-					TagAttention.Status = previous != null ? AttentionNeededStatus.Confirmed : AttentionNeededStatus.None;
-					break;
-				// Cancel leaves both the tag and its status exactly as they were.
-				case DocumentTagAttentionController.TagChangeDecision.Canceled:
-					break;
+				return;
 			}
+
+			await _tagAttentionController.ConfirmTagSelectionViaDialog(
+				BusinessObjectType.SaleOrder,
+				Model.Id.Value,
+				Model.Number,
+				picked,
+				() =>
+				{
+					// Cancel puts the previous tag back without opening the dialog again.
+					_suppressTagAssign = true;
+					try { SelectedTag = previous; } finally { _suppressTagAssign = false; }
+					return Task.CompletedTask;
+				},
+				ApplyTagChange,
+				MarkFollowUp,
+				Wait);
 		}
 
 		private async Task ConfirmAttentionNeededSelectionViaDialog(
 			AttentionNeededReasonListItemDto? picked,
 			AttentionNeededReasonListItemDto? previous)
 		{
-			var decision = await _tagAttentionController.RequestAttentionNeededSelection(picked, previous);
-
-			switch (decision)
+			if (Model?.Id == null)
 			{
-				// Same outcomes as the tag dialog, applied to the order-level attention reason.
-				case DocumentTagAttentionController.AttentionNeededDecision.Confirmed:
-					AttentionNeededStatus = AttentionNeededStatus.None;
-					break;
-				case DocumentTagAttentionController.AttentionNeededDecision.Removed:
-					SelectedAttentionNeededReason = previous;
-					AttentionNeededStatus = previous != null ? AttentionNeededStatus.Confirmed : AttentionNeededStatus.None;
-					break;
-				case DocumentTagAttentionController.AttentionNeededDecision.Canceled:
-					break;
+				return;
 			}
+
+			// Same outcomes as the tag dialog, applied to the order-level attention reason.
+			await _tagAttentionController.ConfirmAttentionNeededSelectionViaDialog(
+				BusinessObjectType.SaleOrder,
+				Model.Id.Value,
+				picked,
+				() =>
+				{
+					_suppressAttentionNeededReasonAssign = true;
+					try { SelectedAttentionNeededReason = previous; } finally { _suppressAttentionNeededReasonAssign = false; }
+					return Task.CompletedTask;
+				},
+				ApplyAttentionNeededReasonChange,
+				MarkAttentionNeededEntry,
+				Wait);
 		}
 
 		private async Task<bool> MarkItemAttentionNeeded(SaleOrderItemViewModel row)
 		{
-			// The row argument is not used. Marking an item asks for confirmation of the whole
-			// order's data.
-			await ConfirmOrderDataProvided();
+			// A line without a stored id has nothing to tag on the server.
+			if (row?.Model?.Id == null)
+			{
+				return false;
+			}
+
+			var selected = await _tagAttentionController.MarkItemAttentionNeeded(BusinessObjectType.SaleOrderItem, BusinessObjectType.SaleOrder, row.Model.Id.Value, row.AttentionNeededReason);
+
+			// A null result is a cancelled choice: nothing is refreshed or broadcast.
+			if (selected == null)
+			{
+				return true;
+			}
+
+			MarkAttentionNeededEntry();
+			await RefreshAsync();
 
 			return true;
 		}
@@ -177,14 +198,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
 		private async Task<bool> RemoveItemAttentionNeeded(SaleOrderItemViewModel row)
 		{
 			// Clears the flag on this single item by Id, typed as a sale-order item.
-			await _attentionNeededValidation.Edit(new AttentionNeededModel
-			{
-				Id = row.Id,
-				AttentionNeeded = false,
-				Type = BusinessObjectType.SaleOrderItem
-			});
-
-			return true;
+			return row?.Model?.Id != null
+				&& await _tagAttentionController.RemoveItemAttentionNeeded(BusinessObjectType.SaleOrderItem, row.Model.Id.Value, Wait);
 		}
 		private async Task OpenAttentionNeededDialog()
 		{
@@ -209,9 +224,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 		private async Task UploadFile()
 		{
-			// A null Model passes a null Id, so the crud component must handle an order that has
-			// not been saved yet.
-			await InvoiceBuyerCrud.UploadFileObservable(((SaleOrderModel)Model)?.Id);
+			// Files are uploaded and listed by the order's attached files panel.
+			AttachFilesList.Show();
+
+			await Task.CompletedTask;
 		}
         bool IPaymentBasedViewModel.CanAddPayment { get => base.CanAddPayment; set => base.CanAddPayment = value; }
 
@@ -294,6 +310,64 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
 			// Always returns true, whether or not the save succeeded.
 			return true;
+		}
+
+		private List<AttentionNeededEntryModel> BuildAttentionEntries()
+		{
+			var itemLines = new List<AttentionNeededLineInput>();
+			int itemCounter = 0;
+			foreach (SaleOrderItemViewModel item in OrderItems.Where(x => !x.IsEmptyItem))
+			{
+				// LineNumber is the row's position among all non-empty item rows, not among
+				// flagged ones.
+				itemCounter++;
+				if (!item.HasAttentionNeeded || item.Model?.Id == null) { continue; }
+				itemLines.Add(new AttentionNeededLineInput
+				{
+					BillItemId = item.Model.Id.Value,
+					ReasonName = item.AttentionNeededReason?.Name,
+					ReasonDescription = item.AttentionNeededReason?.Description,
+					LineNumber = itemCounter,
+					ItemName = item.SelectedItem?.Name
+				});
+			}
+
+			return AttentionNeededEntryBuilder.Build(
+				HasAttentionNeededReason,
+				Model.Id,
+				Model.AttentionNeededReasonName,
+				Model.AttentionNeededReasonDescription,
+				Model.AttentionNeededCreatedDate,
+				Model.AttentionNeededUserName,
+				itemLines,
+				BusinessObjectType.SaleOrder,
+				BusinessObjectType.SaleOrderItem);
+		}
+
+		private void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+		{
+			foreach (var entry in removed)
+			{
+				// A whole-document entry clears the header reason rather than a single line.
+				if (entry.IsWholeBill)
+				{
+					ApplyAttentionNeededReasonChange(null, null, null);
+					_suppressAttentionNeededReasonAssign = true;
+					try { SelectedAttentionNeededReason = null; } finally { _suppressAttentionNeededReasonAssign = false; }
+					continue;
+				}
+
+				var line = OrderItems?.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
+				if (line?.Model != null)
+				{
+					line.Model.AttentionNeededReason = null;
+					line.RaisePropertiesChanged();
+				}
+			}
+
+			// The count and the broadcast follow the loop, once for the whole batch.
+			RaisePropertyChanged(() => AttentionEntriesCount);
+			MarkAttentionNeededEntry();
 		}
 	}
 }

@@ -8,11 +8,21 @@ using OMS.Shared.Common.Extensions;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.SaleOrder.ContractLock.Models;
+using OMS.Quoting.Models.Enums;
+using OMS.Models.Shared.Filter;
+using System.Collections.Generic;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 
 public partial class SaleOrderViewModel
 {
+    /// <summary>
+    /// After a GetPrice or GetPriceAndCost choice in the price and cost check, the order is
+    /// refreshed and its vendor quotes are opened; other choices close the window.
+    /// </summary>
+    private bool refreshSoAndOpenQuotes =>
+        SaveModel?.CheckPriceCostType is CheckPriceCostType.GetPrice or CheckPriceCostType.GetPriceAndCost;
+
     public async Task<bool> _askAndQuickSaveWindowFromOutside()
     {
         var isSaved = await _saleOrderSaveManager.SaveAndCloseAsync();
@@ -87,23 +97,12 @@ public partial class SaleOrderViewModel
         RaisePropertyChanged(() => TagColor);
         RaisePropertyChanged(() => HasTag);
 
-        // Only the SelectedTag change goes through Do with an undo step. The Model tag fields are
-        // cleared above whether or not a tag was selected, and undo does not restore them.
+        // The Model tag fields are cleared above whether or not a tag was selected; the selection
+        // is cleared without opening the confirm dialog.
         if (previous is not null)
         {
-            Do(
-                perform: () =>
-                {
-                    _suppressTagAssign = true;
-                    try { SelectedTag = null; } finally { _suppressTagAssign = false; }
-                    return Task.CompletedTask;
-                },
-                undo: () =>
-                {
-                    _suppressTagAssign = true;
-                    try { SelectedTag = previous; } finally { _suppressTagAssign = false; }
-                    return Task.CompletedTask;
-                });
+            _suppressTagAssign = true;
+            try { SelectedTag = null; } finally { _suppressTagAssign = false; }
         }
     }
 
@@ -161,31 +160,15 @@ public partial class SaleOrderViewModel
 
         if (previous is not null)
         {
-            Do(
-                perform: () =>
-                {
-                    _suppressAttentionNeededReasonAssign = true;
-                    try
-                    {
-                        SelectedAttentionNeededReason = null;
-                        // Only perform notifies the controller; undo restores the selection alone.
-                        _tagAttentionController.NotifyModelChanged(
-                            EventMessageTypes.AttentionNeededReasonAssigned,
-                            Model);
-                    }
-                    finally { _suppressAttentionNeededReasonAssign = false; }
-                    return Task.CompletedTask;
-                },
-                undo: () =>
-                {
-                    _suppressAttentionNeededReasonAssign = true;
-                    try
-                    {
-                        SelectedAttentionNeededReason = previous;
-                    }
-                    finally { _suppressAttentionNeededReasonAssign = false; }
-                    return Task.CompletedTask;
-                });
+            _suppressAttentionNeededReasonAssign = true;
+            try
+            {
+                SelectedAttentionNeededReason = null;
+                _tagAttentionController.NotifyModelChanged(
+                    EventMessageTypes.AttentionNeededReasonAssigned,
+                    Model);
+            }
+            finally { _suppressAttentionNeededReasonAssign = false; }
         }
     }
 
@@ -217,7 +200,7 @@ public partial class SaleOrderViewModel
     public async Task ApplyFreight()
     {
         // Take = 1 because only the first freight item is used.
-        var freightItems = await _itemService.Search(new()
+        var freightItems = await _itemService.Search(new SellingItemFilter
         {
             SearchFreightItem = true,
             UomType = UnitOfMeasureBusinessObjectType.ItemUom,
@@ -266,5 +249,27 @@ public partial class SaleOrderViewModel
         });
 
         await ApplyContractLockResult(row);
+    }
+
+    /// <summary>
+    /// Attention-needed entries raised on this order and its lines while it is open.
+    /// </summary>
+    public List<AttentionNeededEntryModel> AttentionNeededEntries { get; set; }
+
+    // An entry matches when it was raised from the same source for the same entity.
+    private AttentionNeededEntryModel? Find(AttentionNeededEntryModel entry, UpsertSource upsertSource)
+    {
+    return AttentionNeededEntries?.FirstOrDefault(x => x.UpsertSource == upsertSource
+                                                        && x.EntityId == entry.EntityId
+                                                        && x.EntityType == entry.EntityType);
+    }
+
+    private static void Update(AttentionNeededEntryModel existing, AttentionNeededEntryModel entry, UpsertSource upsertSource)
+    {
+    existing.ReasonText = entry.ReasonText;
+    existing.Description = entry.Description;
+    existing.Date = entry.Date;
+    existing.UserName = entry.UserName;
+    existing.UpsertSource = upsertSource;
     }
 }

@@ -58,6 +58,8 @@ using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.SaleOrder.Filters;
+using OMS.Models.Shared.Filter.Customer;
+using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.SaleOrder.List;

@@ -182,6 +182,16 @@ namespace OMS.Domain.Models.DocumentTags
 
         /// <summary>Distinguishes Bill vs BillItem so action handlers know which endpoint to call.</summary>
         public BusinessObjectType EntityType { get; set; }
+
+        /// <summary>
+        /// Whether the entry was raised for the whole document or for one of its lines.
+        /// </summary>
+        public UpsertSource UpsertSource { get; set; }
+
+        /// <summary>
+        /// Notes of the line the entry belongs to; null for whole-document entries.
+        /// </summary>
+        public string MaterialIssueAttentionNeededItemNotes { get; set; }
     }
 
     /// <summary>

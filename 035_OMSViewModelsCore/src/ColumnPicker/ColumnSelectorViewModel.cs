@@ -155,6 +155,17 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		/// <summary>
 		/// Setup column in container. Collection order = default order.
 		/// </summary>
+		/// <summary>
+		/// Keys of the visible columns in their display order, as sent to server-side exports.
+		/// </summary>
+		public IList<string> BuildColumns()
+		{
+			return Columns?.Where(x => x.IsVisible)
+			               .OrderBy(x => x.Index ?? int.MaxValue)
+			               .Select(x => x.ColumnKey)
+			               .ToList() ?? new List<string>();
+		}
+
 		public Task<bool> SetNewTableKey(string tableKey)
 		{
 			// The old collection is passed as the input list and Columns is replaced with an empty

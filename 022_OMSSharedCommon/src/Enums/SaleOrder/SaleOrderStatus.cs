@@ -270,4 +270,12 @@ public enum SaleOrderStatus
     OrderSaved = 121,
     [Description("Warehouse Override")]
     WarehouseOverride = 122,
+    [Description("Unknown")]
+    Unknown = 123,
+    [Description("Ready To Fulfill")]
+    ReadyToFulfill = 124,
+    [Description("Quoted")]
+    Quoted = 125,
+    [Description("Quote Accepted")]
+    QuoteAccepted = 126,
 }

@@ -54,5 +54,7 @@ public enum AttachmentDocumentType
     Supplier = 22,
     [Description("Action")]
     Action = 23,
+    [Description("X Request")]
+    XRequest = 24,
     POD = ProofOfDelivery,
 }

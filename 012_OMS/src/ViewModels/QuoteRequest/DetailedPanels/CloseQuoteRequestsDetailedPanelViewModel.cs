@@ -40,6 +40,8 @@ using OMS.ViewModels.QuoteRequest.DetailedPanels.Models;
 using OMS.ViewModels.ShipOrders;
 using OMS.Remote.Services;
 using OMS.Core.Providers;
+using System.Windows;
+using OMS.ViewModels.Core.Helpers;
 
 namespace OMS.ViewModels.QuoteRequest.DetailedPanels
 {
@@ -288,48 +290,27 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
 
         protected override async Task Save()
         {
-            // Nothing is saved or locked unless the user confirms.
-            bool result = await _messenger.GetResponse<ConfirmationMessage, bool>(new ConfirmationMessage());
-            if (!result)
+            // Nothing is saved unless the user confirms.
+            if (!ConfirmClose())
             {
                 return;
             }
 
-            ObservableRangeCollection<CloseQuoteRequestsDetailedPanelItemViewModel> failItems = new ObservableRangeCollection<CloseQuoteRequestsDetailedPanelItemViewModel>();
-
-            ObservableRangeCollection<AttachFileViewModel> fileVms = new ObservableRangeCollection<AttachFileViewModel>();
-
-            // The quote request locks are held for the whole save. If any lock cannot be taken,
-            // every request is treated as failed and removed, which sends the flow to the branch
-            // that closes the panel without saving.
-            using (new SharedListContextLocker(new[]
+            if (Requests.Any() && !HasErrors)
             {
-                (Requests.Select(x => x.Model.Lock).ToList(), ContextItemLocker.OriginItemTypes.QuoteRequest)
-            }, true,
-            onFailItems: () =>
-           {
-               // Refreshes the lock state of the items, then tells the user the orders cannot be
-               // closed.
-               ActualiseItems(Requests.Select(x => x.Model.Lock).ToList(), ContextItemLocker.OriginItemTypes.QuoteRequest);
-               _messenger.Send(new OrderCannotCloseMessage());
-               failItems.AddRange(Requests);
-           }))
-            {
-                // Runs inside the locker after the failure callback, so the collection is empty
-                // when locking failed.
-                Requests.RemoveRange(failItems);
-                if (Requests.Any() && IsValid())
-                {
-                    await SaveAndCreateBill();
-                }
-                else
-                {
-                    // fileVms is always empty here, so no attachments are passed for removal.
-                    RemoveAttachmentsOnLocked(fileVms);
-                    await base.Save();
-                    CloseAsync();
-                }
+                await SaveAndCreateBill();
             }
+            else
+            {
+                await base.Save();
+                ClosePanel();
+            }
+        }
+
+        private bool ConfirmClose()
+        {
+            return DependencyLocatorBase.DependencyContainer.Resolve<MessageDialog>()
+                       .Show(Resources.Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
         protected override void DestroyInternal()
@@ -438,30 +419,19 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
                 .Distinct()
                 .ToList();
 
-            IList<ShipOrderModel> shipOrders = await _shipOrderService.GetModels(requests);
-
-            // The ship order locks are held while all previews run.
-            using (new SharedListContextLocker(new List<(IEnumerable<BaseLockDto> locks, 
-                ContextItemLocker.OriginItemTypes originItemTypes)>()
-                {
-                    (shipOrders.Select(x => x.Lock).ToList(), ContextItemLocker.OriginItemTypes.SaleOrder )
-
-                }, true))
+            // Previews run one ship order at a time, each wrapped in its own wait indicator.
+            for (var i = 0; i < requests.Count; ++i)
             {
-                // Previews run one ship order at a time, each wrapped in its own wait indicator.
-                for (var i = 0; i < requests.Count; ++i)
+                long shipOrderId = requests[i];
+
+                Wait(true);
+
+                await _shipOrderPrintManager.PrintReport(null, new[]
                 {
-                    long shipOrderId = requests[i];
+                    shipOrderId
+                });
 
-                    Wait(true);
-
-                    await _shipOrderPrintManager.PreviewShipOrders(new[]
-                    {
-                        shipOrderId
-                    });
-
-                    Wait(false);
-                }
+                Wait(false);
             }
         }
 
@@ -493,43 +463,26 @@ namespace OMS.ViewModels.QuoteRequest.DetailedPanels
 
         private async Task SaveDraft()
         {
-            bool result = await _messenger.GetResponse<ConfirmationMessage, bool>(new ConfirmationMessage());
-            if (!result)
+            if (!ConfirmClose())
             {
                 return;
             }
 
-            ObservableRangeCollection<AttachFileViewModel> fileVms = new ObservableRangeCollection<AttachFileViewModel>();
-
-            // Unlike Save, a lock failure here only shows the message and leaves the requests in
-            // place, so the draft path still checks IsValid on the full list.
-            using (new SharedListContextLocker(new[]
+            if (Requests.Any() && !HasErrors)
             {
-                (Requests.Select(x => x.Model.Lock).ToList(), ContextItemLocker.OriginItemTypes.QuoteRequest)
-            }, true,
-            onFailItems: () =>
+                Wait(true);
+
+                // A draft closes the requests and saves files but creates no bill and keeps the
+                // panel open.
+                await SaveInternal();
+
+                Wait(false);
+            }
+            else
             {
-                _messenger.Send(new OrderCannotCloseMessage());
-            }))
-            {
-                if (Requests.Any() && IsValid())
-                {
-                    Wait(true);
-
-                    // A draft closes the requests and saves files but creates no bill and keeps
-                    // the panel open.
-                    await SaveInternal();
-
-                    Wait(false);
-                }
-                else
-                {
-                    RemoveAttachmentsOnLocked(fileVms);
-                    Wait(false);
-                    await base.Save();
-                    CloseAsync();
-                }
-
+                Wait(false);
+                await base.Save();
+                ClosePanel();
             }
         }
 

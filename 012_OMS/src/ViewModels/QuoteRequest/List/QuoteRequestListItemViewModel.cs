@@ -89,7 +89,7 @@ public class QuoteRequestListItemViewModel : NotificationObject<QuoteRequestList
 	/// <summary>
 	/// Backed by a field never assigned in this class, so it stays null.
 	/// </summary>
-	public DynamicDictionaryInfoDto SCACNumberInfo => _scacNumberInfo;
+	public DynamicDictionaryInfoDto SCACNumberInfo { get => _scacNumberInfo; set => _scacNumberInfo = value; }
 	public NameDto ShipOrder => Model.ShipOrder;
 
 	public string TrackingNumber => Model.TrackingNumber;

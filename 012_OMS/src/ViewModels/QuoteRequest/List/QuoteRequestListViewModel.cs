@@ -1015,23 +1015,23 @@ namespace OMS.ViewModels.QuoteRequest.List
         /// </summary>
         private async void ExportExcel()
         {
-            SaveFileDialog saveFileDialog = _dialogHelper.PreparePdfDialog(ViewModelHelper.GetPreparedName("Quote requests"));
+            var saveFileDialog = _dialogHelper.ShowExcelFileDialog($"Quote requests {DateTime.Now:yyyy-MM-dd}");
 
-            if (saveFileDialog.ShowDialog() == true)
+            if (saveFileDialog != null)
             {
-                // The progress dialog is closed when the using block ends, including when the
-                // export throws.
-                using (var res = _messageDialog.ShowProgressDialog(new ProgressDialogMessage("Exporting to Excel", true)))
+                // The wait state is cleared when the export ends, including when it throws.
+                Wait(true);
+                try
                 {
                     // Exports the Filter from the last search, not inputs edited since then, with
                     // the currently chosen columns.
                     var report = await _service.Export(Filter, ColumnSelector.BuildColumns());
-                    // OpenWrite does not truncate, so writing over a larger existing file leaves
-                    // its old trailing bytes in place.
-                    using (var fileStream = File.OpenWrite(saveFileDialog.FileName))
-                    {
-                        await report.CopyToAsync(fileStream);
-                    }
+                    await using var fileStream = File.Create(saveFileDialog.FileName);
+                    await report.CopyToAsync(fileStream);
+                }
+                finally
+                {
+                    Wait(false);
                 }
             }
         }
@@ -1197,5 +1197,16 @@ namespace OMS.ViewModels.QuoteRequest.List
         }
 
         #endregion
+
+        private void EditQuoteRequestInternal(QuoteRequestListItemViewModel item)
+        {
+            // A row without a saved request has nothing to edit.
+            if (item?.Model?.Id == null)
+            {
+                return;
+            }
+
+            EditQuoteRequestsDetailedPanel.Show(item.Model.Id.Value);
+        }
     }
 }

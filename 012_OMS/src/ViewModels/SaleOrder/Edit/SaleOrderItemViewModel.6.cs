@@ -226,63 +226,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task ShowUomSelectorEditDialog()
         {
-            IUomSaleItemSelectorViewModel uomSelectionViewModel = new UomSaleItemSelectorViewModel(new UomSaleItemSelectorViewModelData()
-            {
-
-                ItemId = ItemId,
-                RateLevel = ParentViewModel.AllowToChangeRate,
-                IsUomVisible = false,
-                UomType = UnitOfMeasureBusinessObjectType.SaleOrderItem,
-                SelectedPriceLevel = PriceLevelType,
-                CurrentCustomer = ParentViewModel.SelectedCustomer,
-                UomSelectorModel = new UomSaleItemSelectorModel()
-                {
-                    SelectedItemUnitOfMeasureId = Model.UnitOfMeasureId,
-                    SelectedItemUnitOfMeasureName = Model.UnitOfMeasure,
-                    ItemUnitOfMeasures = SelectedItemShortModel?.AdditionalInfo.UnitOfMeasures,
-                    ItemSaleUnitOfMeasureModel = new UomSaleItemPriceInfo()
-                    {
-                        Cost = (decimal)Model.Cost,
-                        SalePrice = Rate ?? 0,
-                        PriceLevelRates = PriceLevelRates?.Select(x => new UomSaleItemPriceLevel()
-                        {
-                            PriceLevelType = x.PriceLevelType,
-                            SalesPrice = x.Rate ?? 0,
-                            UnitOfMeasureId = x.Model.UnitOfMeasureId,
-                            PriceLevel = x.PriceLevelName
-                        }).ToList()
-                    }
-                }
-            });
-
-            var DialogControl = new DialogControl<IUomSaleItemSelectorViewModel>(typeof(UomSaleItemSelectorControl));
-            await DialogControl.ShowDialog(uomSelectionViewModel,
-                Resources.Dictionary.m_uomSelector,
-                Resources.Dictionary.m_save,
-                isCancelButtonVisible: true);
-            // Cancel, a closed dialog or no chosen unit leaves the line unchanged, including the
-            // price level.
-            if (uomSelectionViewModel?.UomSelectorModel == null 
-                || uomSelectionViewModel.UomSelectorModel.IsCancelled 
-                || uomSelectionViewModel.UomSelectorModel.SelectedItemUnitOfMeasureId == null)
-            {
-                return;
-            }
-
-            var chosenUOM = uomSelectionViewModel.UomSelectorModel.UserChosenUnitOfMeasure;
-
-            // Only id, name and description are copied from the chosen unit into the DTO.
-            var unitOfMeasure = new UnitOfMeasureDto
-            {
-                Id = chosenUOM.Id,
-                Name = chosenUOM.Name,
-                Description = chosenUOM.Description
-            };
-
-            // The unit is applied before the parent's price level is changed, so the price level
-            // change sees the new unit.
-            await SelectUnitOfMeasure(unitOfMeasure);
-            ParentViewModel.PriceLevelType = uomSelectionViewModel.UomSelectorModel.PriceLevel;
+            // The unit of measure selector of the line's item set chooses the unit and, when asked,
+            // converts the ordered quantity.
+            await OnChangeUOMActionClicked();
         }
 
         /// <summary>
@@ -292,46 +238,23 @@ namespace OMS.ViewModels.SaleOrder.Edit
         /// <returns>Result.</returns>
         protected async Task<bool> AddNewDictionaryValue(AutoComplete autoComplete)
         {
-            var searchText = autoComplete.Text;
-            if (string.IsNullOrWhiteSpace(searchText))
+            // Units of measure come from the item's measure set; a new one is chosen or created
+            // through the unit of measure selector.
+            var previous = SelectedUnitOfMeasure;
+            await OnChangeUOMActionClicked();
+
+            var result = SelectedUnitOfMeasure;
+            if (result == null || ReferenceEquals(result, previous))
             {
                 return false;
             }
 
-            var unitOfMeasureCreateModel = await new OMS.UnitOfMeasure.ViewModels.SubViewModels.UomCreateViewModel()
-                .ShowDialogAndGetResultAsync(searchText);
-
-            if (unitOfMeasureCreateModel == null)
+            // Names are matched exactly so a unit already listed is not added twice.
+            if (autoComplete?.ItemsSource is IList<UnitOfMeasureDto> units && units.All(x => x.Name != result.Name))
             {
-                return false;
+                units.Add(result);
             }
 
-            var service = new UnitOfMeasureService();
-            unitOfMeasureCreateModel.BusinessObjectType = UnitOfMeasureBusinessObjectType.SaleOrderItem;
-            // IsLoading is set back to false only after the request completes; an exception from
-            // the call leaves it true.
-            autoComplete.IsLoading = true;
-            var result = await service.AddUnitOfMeasureAsync(unitOfMeasureCreateModel);
-
-            if (result != null)
-            {
-                // The cast below requires ItemsSource to be a List of UnitOfMeasureDto; any other
-                // collection type throws.
-                autoComplete.ItemsSource ??= new List<UnitOfMeasureDto>();
-
-                // Names are matched exactly so a unit returned by the server is not listed twice.
-                if (!((List<UnitOfMeasureDto>) autoComplete.ItemsSource).Any(x => x.Name == result.Name))
-                {
-                    ((List<UnitOfMeasureDto>) autoComplete.ItemsSource).Add(result);
-                }
-            }
-
-            // Runs even when the server returns null, which clears the selected unit, its name and
-            // its id, yet the method still returns true.
-            SelectedUnitOfMeasure = result;
-            Model.UnitOfMeasure = result?.Name;
-            Model.UnitOfMeasureId = result?.Id;
-            autoComplete.IsLoading = false;
             return true;
         }
 
@@ -466,11 +389,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             foreach (var item in itemModel.Items)
             {
-                var saleOrderItemViewModel = DependencyContainer.Resolve<SaleOrderItemViewModel>();
+                // Each template item fills the first empty line of the order; a new empty line is
+                // added only when none is left.
+                var saleOrderItemViewModel = ParentViewModel.OrderItems.FirstOrDefault(x => x.IsEmptyItem)
+                                             ?? ParentViewModel.AddNewEmptyOrderItem();
                 await saleOrderItemViewModel.SetItemAsync(item, ParentViewModel);
-                // Only the model is added to the parent items; the resolved view model is not kept
-                // here.
-                ParentViewModel.Items.Model.Add(saleOrderItemViewModel.Model);
             }
         }
 

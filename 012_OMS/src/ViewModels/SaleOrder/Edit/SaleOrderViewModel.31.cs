@@ -51,6 +51,9 @@ using OMS.ViewModels.Core.Modules;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Dictionaries.DocumentTag;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Shared.Common.Enums.Item;
 
 #endregion
 
@@ -70,72 +73,43 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<globa
                                   IHandleEscOrder
 {
     /// <summary>
-    /// Runs only while ThreadAssemblyItemAsInventoryIfHasStock is being turned on; if any component
-    /// lacks stock the setting is switched back off. Change notifications from this view model are
-    /// suppressed for the whole block, so the per-component updates do not each trigger reactions.
+    /// Runs only while ThreadAssemblyItemAsInventoryIfHasStock is being turned on; if the selected
+    /// assembly lacks stock the setting is switched back off. Change notifications from this view
+    /// model are suppressed for the whole block.
     /// </summary>
     public async Task ThreadAssemblyItemAsInventoryIfHasStockChecked()
     {
-        using (_suppressViewModelManager.AddSuppressedViewModel(this))
+        _suppressViewModelManager.AddSuppressedViewModel(this);
+        try
         {
-            var hasStock = false;
+            // Only a threaded assembly line is checked; it is treated as inventory only while at
+            // least one unit is in stock, the same rule that places it when the item is picked.
+            var hasStock = SelectedOrderItem?.SelectedItemShortModel is { Type: ItemType.ThreadedAssembly } item
+                           && item.InStock >= 1;
 
-            // Only an assembly line with a component list is checked; for any other selection
-            // hasStock stays false and the setting is reverted.
-            if (SelectedItem is { Model.IsAssembly: true, Comps: not null })
-            {
-                // Availability is refreshed one component at a time before the check below, so the
-                // All() test reads current stock rather than stale values.
-                foreach (var comp in SelectedItem.Comps)
-                    await comp.CheckCompAvailability();
-
-                // Every component must have stock in its actual unit of measure, and a
-                // lot-controlled component must also have a lot chosen. One failing component
-                // rejects the whole assembly. An empty component list passes, since All() is true
-                // on an empty sequence.
-                if (SelectedItem.Comps.All(x => x.HasStockInActualUom && (!x.LotControlled || x.SelectedLot is not null)))
-                {
-                    hasStock = true;
-
-                    foreach (var comp in SelectedItem.Comps)
-                    {
-                        comp.IsStocked = true;
-                        
-                        // Picks from the warehouse entry with the largest on-hand quantity, e.g.
-                        // entries with QtyHand 5 and 12 choose the 12. With no entries the pick
-                        // location ends up null.
-                        var availabilityWarehouse = comp.AvailabilityWarehouses?.OrderByDescending(x => x.QtyHand)
-                                                        .FirstOrDefault();    
-                        
-                        comp.PickStorageLocationId = availabilityWarehouse?.StorageLocation?.Id;
-                        comp.IsNeedToConfirm = false;
-
-                        // A bulk-allocation message is blanked only when one is already set, so a
-                        // null message stays null.
-                        if (comp is { AllocationType: AllocationType.BulkAllocation, PickBulkAllocationMessage: not null })
-                            comp.PickBulkAllocationMessage = string.Empty;
-
-                        if (comp.LotControlled)
-                            comp.IsLotAutoControl = true;
-
-                        // Runs after the stocked flag, pick location, confirmation and lot
-                        // settings are set, so allocation sees the final state of the component.
-                        comp.ResetAndAllocateItem();                        
-                    }
-                }
-            }
-
-            // Reverts the setting for a non-assembly selection, a missing component list, or any
-            // component without stock.
+            // Reverts the setting for any other selection or an assembly without stock.
             if (!hasStock)
                 ThreadAssemblyItemAsInventoryIfHasStock = false;
         }
+        finally
+        {
+            _suppressViewModelManager.ReleaseSuppressedViewModels();
+        }
+
+        await Task.CompletedTask;
     }
 
     /// <summary>
     /// Loads settings, permissions and dictionaries and configures the screen. Always returns true;
     /// a failure surfaces as an exception, and the finally block still releases suppression.
     /// </summary>
+    protected override async Task<bool> InitializeInternal()
+    {
+        await base.InitializeInternal();
+
+        return await InitViewModel();
+    }
+
     private async Task<bool> InitViewModel()
     {
         try
@@ -409,7 +383,88 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<globa
     /// </summary>
     private void OnTimerTick(object? sender, EventArgs e)
     {
-        if (ItemSummaryPanel.IsVisible)
-            _eventBus.Publish(new ShowItemInfoInSummaryPanelMessage(ItemSummaryPanel.ItemInfo));
+        if (ItemSummaryPanel.IsVisiblePanel)
+            ItemSummaryPanel.RaisePropertiesChanged();
+    }
+
+    // Settings the initialisation reads without awaiting (the form builder layout) are loaded
+    // before it starts.
+    private async Task PrepareInitialization()
+    {
+        if (_formBuilderSettingsManager.FormBuilderSettingsViewModel == null)
+        {
+            await _formBuilderSettingsManager.Initialize();
+        }
+    }
+
+    // Mirrors the saved tag and whole-order attention reason into the header selections without
+    // writing to Model.
+    private void PopulateInlineAssignmentSelections()
+    {
+        // The flag marks the change as not coming from the user, so nothing treats it as a new
+        // tag pick.
+        _suppressTagAssign = true;
+        try
+        {
+            SelectedTag = Model.TagId is null
+                ? null
+                : new DocumentTagDto
+                {
+                    Id = Model.TagId,
+                    Name = Model.TagName,
+                    Color = Model.TagColor,
+                    BusinessObjectType = BusinessObjectType.SaleOrder
+                };
+        }
+        finally
+        {
+            _suppressTagAssign = false;
+        }
+
+        _suppressAttentionNeededReasonAssign = true;
+        try
+        {
+            SelectedAttentionNeededReason = Model.AttentionNeededReasonId is null
+                ? null
+                : new AttentionNeededReasonListItemDto
+                {
+                    Id = Model.AttentionNeededReasonId,
+                    Name = Model.AttentionNeededReasonName,
+                    Description = Model.AttentionNeededReasonDescription,
+                    BusinessObjectType = BusinessObjectType.SaleOrder
+                };
+        }
+        finally
+        {
+            _suppressAttentionNeededReasonAssign = false;
+        }
+    }
+
+    /// <summary>
+    /// Skipped while the channel column is hidden or property changes are suppressed, so no
+    /// request is made during bulk updates.
+    /// </summary>
+    public async Task UpdateChannelsInfo()
+    {
+        if (!CanShowChannels || SuppressPropertyChange)
+        {
+            return;
+        }
+
+        // Only lines bound to an item are sent; Distinct keeps a repeated item from being
+        // requested twice.
+        var ids = OrderItems.Where(x => x.Model?.Item?.Id != null).Select(x => x.Model.Item.Id.Value).Distinct().ToList();
+
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        var channelsCountInfoList = await _eCommerceChannelService.GetChannelsCountByItem(new IdsModel { Ids = ids });
+
+        // Every line is set from the returned list, so a line whose item has no channel entry
+        // is reset to false rather than keeping an earlier true.
+        OrderItems.Where(x => channelsCountInfoList.Any(c => c.Id == x.Model?.Item?.Id)).ToList().ForEach(SetHasChannelTrue);
+        OrderItems.Where(x => !channelsCountInfoList.Any(c => c.Id == x.Model?.Item?.Id)).ToList().ForEach(SetHasChannelFalse);
     }
 }

@@ -71,28 +71,29 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     /// </summary>
     private async Task<bool> DeleteOrder(BaseChildControl window)
     {
-       if (window is SaleOrderTabControl wnd)
-       {
-          wnd.SwitchTabToFirst();
-       }
-       if (!CanDelete)
+       if (!CanDeleteOrder)
           return false;
-       if (CanEdit != true)
+       if (!IsEditingEnabledWithLinkedPickOrders)
           return false;
 
        if (_messageDialog.Show(Resources.Dictionary.m_AreYouSureToDeleteSelectedRecords, MessageType.Question,
               MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
           return false;
        
-       await Task.Run(() => Wait(true));
-       await Task.Run(() => _saleOrderService.Delete(Id.Value));
-       await Task.Run(() => Wait(false));
-       
-       // Navigation to the stock overview happens only when the screen is not hosted in a tab
-       // container.
-       if(tabControlContainerViewModel == null)
-          await _navigationManager.GoToViewModel<StockOverviewViewModel>();
-       
+       Wait(true);
+       try
+       {
+          await _saleOrderService.DeleteOrder(new ActionModel { ObjectId = Id.Value, ActionType = (int)ActionType.DeleteOrder });
+       }
+       finally
+       {
+          Wait(false);
+       }
+
+       // Open views drop the order, and the editor closes once it is gone.
+       Messenger.Send(EventMessageTypes.RemoveSaleOrder, Model.Id);
+       OnWindowClosing();
+
        // True only after the service delete has completed.
        return true;
     }
@@ -119,7 +120,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        
        // The override reason is read here but used only for non-estimates, where it goes into the
        // action panel.
-       var outputModel = (HoldedOrderAdminOverrideInfoDto)result.OutputResult.OutputResult;
+       var outputModel = result.GetOutputResult<DialogResult>()?.GetOutputResult<HoldedOrderAdminOverrideInfoDto>();
        
        // Estimates are voided directly through the service. Orders go through the action manager
        // panel, which saves afterwards.
@@ -315,7 +316,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
        
        // The permission check comes after the selection is built, so the caller's list may already
        // hold the focused item.
-       if (!CanDelete)
+       if (!CanDeleteOrder)
           return;
        List<SaleOrderActionManagerInputModel> viewParamsList = new List<SaleOrderActionManagerInputModel>();
        foreach (var selectedItem in selectedOrderItems.Where(x => x.CanDeleteItem && x.CanEditQty).ToList())
@@ -333,8 +334,10 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
              ActionDisplayName = string.Format(Resources.Dictionary.t_deleteSaleOrderItemActionManagerTitle, selectedItem.SelectedItemShortModel.Name),
           });
        }
-       // Validation receives the list even when no item qualified.
-       await ValidateDeletion(viewParamsList);
+       // The actions panel validates and runs the deletions; it receives the list even when no
+       // item qualified.
+       SaleOrderActionsManagerPanelViewModel.Show(viewParamsList);
+       await Task.CompletedTask;
     }
 
     #endregion

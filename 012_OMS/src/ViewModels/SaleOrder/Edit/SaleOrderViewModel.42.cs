@@ -74,6 +74,22 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool AutoAddItemToExistingPO { get; set; }
         public bool AutoAddItemToExistingPOAndMergeQty { get; set; }
         public int? SaleOrderDoNotReserveAfterHoursValue { get; set; }
+
+        /// <summary>
+        /// Stock may be allocated unless the "do not reserve after" hour limit is set and the
+        /// order ships later than that many hours from now. An order without a shipment date can
+        /// always be allocated.
+        /// </summary>
+        public bool IsAvailToAllocateByShipDateSettings()
+        {
+            var shipDate = ShipmentDate?.Date ?? ShipmentDate?.DateFrom;
+            if (!SaleOrderDoNotReserveAfterHoursValue.HasValue || !shipDate.HasValue)
+            {
+                return true;
+            }
+
+            return shipDate.Value <= DateTime.Now.AddHours(SaleOrderDoNotReserveAfterHoursValue.Value);
+        }
         public bool InsertHeaderLineOnSaleOrder
         {
             get

@@ -971,6 +971,16 @@ namespace OMS.Remote.Services.Item
             return list.List.ToList();
         }
 
+        public async Task<SaleItemTemplateModel> LoadSaleItemTemplateById(long? id)
+        {
+            return await _httpClient.Get<object, SaleItemTemplateModel>(
+                nameof(LoadSaleItemTemplateById),
+                new
+                {
+                    id = id
+                }).ConfigureAwait(false);
+        }
+
         public async Task<IList<SellingItemModel>> LoadChildItems(long parentId)
         {
             var list = await _httpClient.GetList<object, SellingItemModel>(

@@ -860,6 +860,31 @@ namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses
         }
 
         /// <summary>
+        /// Follows a quantity change of a linked main line: its allocation takes the line's
+        /// quantity and the expense quantity becomes the sum of its allocations. Saved lines are
+        /// matched by Id, unsaved ones by UniqueSystemIdentificator, as in TryDeleteExpenseAllocations.
+        /// </summary>
+        public void TryUpdateQtyByMainItem(SaleOrderItemModel saleOrderItem)
+        {
+            var allocation = saleOrderItem.Id != null
+                ? ExpenseAllocations?.FirstOrDefault(x => x.Id == saleOrderItem.Id)
+                : ExpenseAllocations?.FirstOrDefault(x => x.UniqueSystemIdentificator == saleOrderItem.UniqueSystemIdentificator);
+
+            if (allocation == null || allocation.Qty == saleOrderItem.Qty)
+            {
+                return;
+            }
+
+            allocation.Qty = saleOrderItem.Qty;
+            Ordered = ExpenseAllocations.Sum(x => x.Qty ?? 0);
+            // Read on save, so the landed cost of the expense is applied again.
+            OrderedChangedByMainItem = true;
+
+            Validate();
+            RaisePropertiesChanged();
+        }
+
+        /// <summary>
         /// Rebuilds the default description so that it ends with one "linked to" suffix listing the
         /// allocated line names, such as "Freight" followed by a new line and the prefix with "A,
         /// B".

@@ -9,5 +9,10 @@ namespace OMS.Models.Shared.SaleOrder
         public long NotReservedOrdersItemsCount { get; set; }
         public long NotReservedInventoryItemsCount { get; set; }
         public long InventoryAdjustmentsCount { get; set; }
+
+        /// <summary>
+        /// Progress text of a running bulk resolve, as reported by the server.
+        /// </summary>
+        public string TotalInfo { get; set; }
     }
 }

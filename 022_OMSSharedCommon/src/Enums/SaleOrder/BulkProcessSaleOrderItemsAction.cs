@@ -13,6 +13,9 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Use in stock")]
         UseInStock = 2,
         [Description("Create adjustments")]
-        CreateAdjustments = 1
+        CreateAdjustments = 1,
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        ResolveInventoryNotProcessed = CreateAdjustments,
+        ReserveInventory = UseInStock,
     }
 }

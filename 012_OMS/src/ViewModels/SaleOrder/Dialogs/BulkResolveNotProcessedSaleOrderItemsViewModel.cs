@@ -274,10 +274,17 @@ namespace OMS.ViewModels.SaleOrder.Dialogs
                     if (!string.IsNullOrEmpty(totalInfo))
                     {
                         // Model is replaced through the UI dispatcher because this code may run on
-                        // a timer thread.
+                        // a timer thread; the copy carries the totals with the new progress text.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            Model = Model with { TotalInfo = totalInfo };
+                            Model = new NotReservedSaleOrdersTotalInfo
+                            {
+                                NotReservedOrdersCount = Model.NotReservedOrdersCount,
+                                NotReservedOrdersItemsCount = Model.NotReservedOrdersItemsCount,
+                                NotReservedInventoryItemsCount = Model.NotReservedInventoryItemsCount,
+                                InventoryAdjustmentsCount = Model.InventoryAdjustmentsCount,
+                                TotalInfo = totalInfo
+                            };
                         });
                     }
                 }

@@ -747,5 +747,27 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
             return checklists.Any();
         }
+
+        /// <summary>
+        /// Creates a customer credit from the saved order and opens it; the order itself is kept.
+        /// Unsaved changes are saved first, so the credit is built from what is on screen.
+        /// </summary>
+        private async Task<bool> CreateCustomerCredit(BaseChildControl window)
+        {
+            if (Model?.Id == null)
+            {
+                return false;
+            }
+
+            if (IsChanged && !await Save(window))
+            {
+                return false;
+            }
+
+            var customerCreditId = await _customerCreditService.CreateBySaleOrder(Model.Id.Value, false);
+            await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.CustomerCredit, customerCreditId);
+
+            return true;
+        }
     }
 }

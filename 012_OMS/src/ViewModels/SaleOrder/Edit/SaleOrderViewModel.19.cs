@@ -332,29 +332,9 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         private async Task CheckSavedValidationErrorsAsync(int generation)
         {
-            if (Model.Id == null)
-            {
-                return;
-            }
-
-            try
-            {
-                var errors = await _saleOrderService.ValidateConversionWithErpNext((long)Model.Id);
-                // A newer validation pass, or a cleared error list, makes this result stale, so it
-                // is discarded. Only errors are added, never warnings.
-                if (generation != ValidationGeneration || ValidationErrors == null)
-                {
-                    return;
-                }
-                foreach (var error in errors.Where(error => !error.IsWarning))
-                {
-                    ValidationErrors.Add(error);
-                }
-            }
-            catch (RequestException)
-            {
-                // Saved-order validation is advisory for older orders; save must still succeed.
-            }
+            // The saved order is validated on the client once per order; invalid orders show
+            // their errors and valid ones clear the server's flag.
+            await CheckSavedValidationStateAsync(generation);
         }
 
         private Task WhenInitializedAsync()
@@ -651,6 +631,20 @@ namespace OMS.ViewModels.SaleOrder.Edit
             }
 
             PaymentPanel.OverrideDueAmount = _depositPaymentPrefill = remaining;
+        }
+
+        /// <summary>
+        /// Opens the processing restrictions and approvals of the saved order.
+        /// </summary>
+        private void ShowCreditApprovals()
+        {
+            if (Model?.Id == null)
+            {
+                return;
+            }
+
+            ViewParams[ViewParamsDefaultKeys.Id] = Model.Id;
+            _navigationExplorer.ShowSaleOrderProcessingRestrictionsDialog();
         }
     }
 }

@@ -313,7 +313,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                     switch (type)
                     {
                         case BusinessObjectType.ShipOrder:
-                            stream = await _shipOrderReportService.CreateOrderReportByShipOrderIds(ids);
+                            stream = await _shipOrderReportService.CreateOrderReportByShipOrderIds(ids, false);
                             break;
                         case BusinessObjectType.ItemShipping:
                             stream = await _itemShippingPrintService.CreateOrderReportByIds(ids, null, true, Id);
@@ -372,5 +372,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<BaseChildControl> EmailCurrencyReportCommand => GetAsyncCommand(() => EmailCurrencyReportCommand, EmailCurrencyReport, CanEmail);
         public AsyncDelegateCommand<BaseChildControl> EmailTo3PlCommand => GetAsyncCommand(() => EmailTo3PlCommand, EmailTo3Pl, CanEmail);
 
+        // The barcode export is built on the server from the saved order, so an unsaved order has
+        // nothing to export.
+        private bool CanExportItemBarcodes() => Model?.Id != null;
     }
 }

@@ -58,6 +58,7 @@ using OMS.ViewModels.SaleOrder.Base;
 using OMS.Models.Shared.Filter;
 using OMS.Reports.SaleOrder;
 using OMS.Models.Shared.Reports;
+using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.SaleOrder.Edit;
 
@@ -266,7 +267,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 			case RelatedOrderWarningChoice.Cancel:
 				return false;
 			case RelatedOrderWarningChoice.ReopenAsBackorder:
-				await CloseOrder(ignoreTempRequest: true);
+				await CloseOrder(explainedByRelatedOrderWarning: true);
 				return true;
 			default:
 				return await process(window);
@@ -324,5 +325,31 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 		// put new tag to the first place
 		TagSuggestions.Insert(0, newTag);
 		SelectedTag = newTag;
+	}
+
+	/// <summary>
+	/// True when the order is linked to an order in another system.
+	/// </summary>
+	public bool HasRelatedOrder => Model?.RelatedOrderState != null;
+
+	/// <summary>
+	/// True while the linked order is in a state that holds back processing of this one.
+	/// </summary>
+	public bool RelatedOrderBlocksProcessing => RelatedOrderDecisions.NeedsProcessingWarning(Model?.RelatedOrderState);
+
+	/// <summary>
+	/// The linked system and the linked order's state; null for an order without a related order.
+	/// </summary>
+	public string RelatedOrderStatusText => HasRelatedOrder
+		? string.Format(Resources.Dictionary.m_relatedOrderListIndicator,
+			Resources.Dictionary.l_relatedPurchaseOrder,
+			RelatedOrderDecisions.DisplayName(Model.RelatedOrderState),
+			Model.RelatedOrderState.State.GetEnumName())
+		: null;
+
+	// The state is loaded again, so the warning reflects the linked order as it is now.
+	private Task<RelatedOrderWarningChoice> ConfirmRelatedOrderBeforeProcessing()
+	{
+		return _relatedOrderPrompt.ConfirmProcessing(Model?.Id);
 	}
 }

@@ -328,7 +328,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
 					ReasonName = item.AttentionNeededReason?.Name,
 					ReasonDescription = item.AttentionNeededReason?.Description,
 					LineNumber = itemCounter,
-					ItemName = item.SelectedItem?.Name
+					ItemName = item.SelectedItemShortModel?.Name
 				});
 			}
 

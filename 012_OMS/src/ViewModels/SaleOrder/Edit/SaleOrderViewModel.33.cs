@@ -63,5 +63,11 @@ namespace OMS.ViewModels.SaleOrder.Edit
             // never overwrites the selectors of a newer one.
             CustomFields = new ObservableCollection<ICustomFieldOrderSelectorViewModel>(customFieldValueModelList);
         }
+
+        /// <summary>
+        /// Custom fields depend on the order's channel, so they are loaded again for the current
+        /// channel; values already entered are kept.
+        /// </summary>
+        public Task ReloadCustomFieldsForChannel() => LoadCustomFields();
     }
 }

@@ -276,7 +276,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
                 RaisePropertyChanged(() => CanChangeSalesRepresentative);
                 RaisePropertyChanged(() => CanChangeСontact);
                 RaisePropertyChanged(() => OrderShippingAddress);
-                CheckIsRequiredAcknowledgement();
+                CheckIsRequiredAcknowledgement(null);
 
                 TransactionPanel.Customer = SelectedCustomer;
 

@@ -194,14 +194,14 @@ namespace OMS.ViewModels.SaleOrder.Edit
             {
                 // Save runs without being awaited, so this method returns before the save
                 // finishes.
-                Save().Forget();
+                Save(null).Forget();
             }
             else if (nextAction == ActionsManagerNextAction.SaveAndRefreshSaleOrderAfterEdit)
-                SaveAndRefresh().Forget();
+                SaveAndRefresh(null).Forget();
             else if (nextAction == ActionsManagerNextAction.CreateDraftPO)
             {
                 //draftPO
-                await SaveAndRefresh();
+                await SaveAndRefresh(null);
 
                 CreateDraftPurchaseOrder().Forget();
             }

@@ -401,4 +401,12 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     public bool CanRejectOrder => Model.CanRejectOrder;
     public bool CanCompleteOrder => Model.CanCompleteOrder;
     public bool CanCloseOrder => Model.CanCloseOrder;
+
+    // Stores the flag on the model and, on a real change, raises it and marks the order changed
+    // like the order's other settings.
+    private void OpenComparePricingOnProcessChanged(bool value)
+    {
+    if (this.SetProperty(() => OpenComparePricingOnProcess, () => Model.OpenComparePricingOnProcess, Model, value))
+        IsChanged = true;
+    }
 }

@@ -421,5 +421,21 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.HasLabel;
             set => SetProperty(() => HasLabel, Model, value);
         }
+
+        /// <summary>
+        /// An empty PO, an order flagged to skip the check, or a missing customer counts as unique,
+        /// and no server call is made.
+        /// </summary>
+        public async Task ValidateCustomerPOUnique()
+        {
+            if (string.IsNullOrEmpty(CustomerPO) == false && Model.NoNeedValidateCustomerPoNumber == false && Model.Customer?.Id != null)
+            {
+                IsCustomerPoNumberUnique = await _saleOrderService.CheckCustomerPOUnique(Model.Id, CustomerPO, Model.Customer.Id.Value);
+            }
+            else
+            {
+                IsCustomerPoNumberUnique = true;
+            }
+        }
     }
 }

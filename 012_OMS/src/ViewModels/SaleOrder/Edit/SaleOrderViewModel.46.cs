@@ -137,7 +137,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
                 // OrderShippingAddress depends on the phone contact card, so the formatted text
                 // and the OrderShippingAddress notification must follow the Model update made by
                 // SetProperty just above.
-                FormattedShippingAddress = AddressHelper.FormatOrderAddressEx(OrderShippingAddress, HideCustomerNameOnShipToAddress, local: false);
+                FormattedShippingAddress = AddressHelper.FormatOrderAddressEx(OrderShippingAddress, HideCustomerNameOnShipToAddress);
                 RaisePropertyChanged(() => OrderShippingAddress);
             }
         }

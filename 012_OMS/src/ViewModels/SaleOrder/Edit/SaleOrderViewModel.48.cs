@@ -36,6 +36,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using OMS.ViewModels.SaleOrder.Managers.Core;
+using OMS.ViewModels.Item;
 namespace OMS.ViewModels.SaleOrder.Edit;
 
 public partial class SaleOrderViewModel : 

@@ -162,27 +162,20 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     {
         if (SelectedCustomer == null)
         {
-            InternalAppEnvironment.StatusBarManager.SetStatus(Resources.Dictionary.msg_selectCustomerFirst, MessageType.Error);
+            _sendNotificationManager.Error(Resources.Dictionary.msg_selectCustomerFirst);
             return;
         }
 
-        var navigationModel = new OrderScheduleNavigationModel
-            { Customer = SelectedCustomer, ExistSchedule = ShipmentDate };
-
-        var viewModel = _navigationExplorer.ShowSaleOrderSchedule(navigationModel);
-
-        // When the schedule dialog's save command can still run, it is executed here. Otherwise
-        // the shipping date is taken from a clone of the schedule the dialog produced, so this
-        // order does not share that instance.
-        if (viewModel.SaveCommand.CanExecute(null))
+        // Shipping is planned on the order's ship orders, so only a saved order has something to
+        // schedule.
+        if (Model?.Id == null)
         {
-            viewModel.SaveCommand.Execute(null);
+            return;
         }
-        else
-        {
-            ShipmentDate = await DependencyLocatorBase.DependencyResolver.Resolve<IDataController>()
-                .CloneObject(navigationModel.Schedule.ShippingDate);
-        }
+
+        var shipOrders = await _shippingScheduleService.LoadBySaleOrderIds(new List<long> { Model.Id.Value });
+
+        ScheduleOrderDetailedPanel.Show(shipOrders);
     }
 
     private void AfterApplyShippingDate()
@@ -228,7 +221,7 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
     {
         // The item selector reads its input from ViewParams, so the parameter has to be set before
         // the window is shown.
-        ViewParams["InputParameter"] = new ItemSelectorNavigationModel(Id, SelectedCustomer?.Id)
+        ViewParams["InputParameter"] = new ItemSelectorNavigationModel(Id, SelectedCustomer?.Id, new List<ItemSetShortDto>())
                                        {
                                            SkipRequirements = true
                                        };
@@ -243,8 +236,8 @@ public partial class SaleOrderViewModel : BaseOrderWithCustomDataViewModel<SaleO
 
     private async Task ResolveItemConfiguration(ResolvedRequirementConfigurationSaveModel dialogResult)
     {
-        var resultItems = dialogResult.ResolvedRequirementConfiguration.OrderItems;
-        await PostResolveItemConfiguration(resultItems);
+        // The resolved configuration is applied to the order, which is then saved.
+        await ResolvedRequirementConfiguration(dialogResult);
     }
 
     private async Task PostResolveItemConfiguration(IList<SaleOrderItemModel> resultItems)

@@ -113,7 +113,7 @@ public class CustomerItemDetailListViewModel : ListViewModel<CustomerSalesRepIte
 		RaisePropertyChanged(() => ItemName);
 		RaisePropertyChanged(() => CustomerName);
 		RaisePropertyChanged(() => OrderNumbers);
-		await Search(withoutThreading: true);
+		await Search();
 	}
 
 	protected override async Task<bool> InitializeInternal()

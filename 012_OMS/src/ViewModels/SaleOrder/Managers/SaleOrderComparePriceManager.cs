@@ -30,6 +30,7 @@ using System.Windows;
 using OMS.Domain.Enums.SaleOrder;
 using MireDex.Client.Utils;
 using Newtonsoft.Json;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.SaleOrder.Managers
 {
@@ -102,7 +103,10 @@ namespace OMS.ViewModels.SaleOrder.Managers
 
                     if (!IsParentLockedOnComparison(saleOrderItem))
                     {
-                        await saleOrderItem.SetRate(item.CustomerRate);
+                        if (item.CustomerRate.HasValue)
+                        {
+                            await saleOrderItem.SetRate(item.CustomerRate.Value);
+                        }
                         saleOrderItem.PriceLevelType = item.PriceLevel.GetValueOrDefault();
 
                         // Lines with a vendor become tender orders and put the whole order into
@@ -250,7 +254,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             {
                 if (_messageDialog.Show(Resources.Dictionary.m_saveOrderBeforeOpenComparison, MessageType.Information, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    await _saleOrderSaveManager.Save();
+                    await _saleOrderSaveManager.Save(null);
                 }
 
                 return;
@@ -589,6 +593,28 @@ namespace OMS.ViewModels.SaleOrder.Managers
             }
 
             return filterItems;
+        }
+
+        /// <summary>
+        /// A sub item that its assembly header shows view-only keeps the header's price on the
+        /// comparison.
+        /// </summary>
+        public bool IsParentLockedOnComparison(SaleOrderItemViewModel saleOrderItem)
+        {
+            return saleOrderItem is SaleOrderGroupSubItemViewModel { HeaderItem: not null } saleOrderSubItem
+                   && saleOrderSubItem.OnlyViewAssemblyChild;
+        }
+
+        // The quote request is created on the server from the selected lines; null when the order
+        // already has one.
+        private async Task<long?> Create(SaleOrderViewModel viewModel, CreateQuoteRequestModel model)
+        {
+            if (viewModel.Model?.Id == null)
+            {
+                return null;
+            }
+
+            return await _quotingService.CreateQuoteRequest(model);
         }
 
         /// <summary>

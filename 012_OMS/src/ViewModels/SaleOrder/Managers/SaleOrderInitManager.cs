@@ -56,6 +56,7 @@ using OMS.ViewModels.TransactionPanel;
 using Microsoft.VisualStudio.Threading;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Settings.FormBuilder.Types;
+using OMS.Shared.Common.Extensions;
 
 namespace OMS.ViewModels.SaleOrder.Managers;
 
@@ -440,7 +441,7 @@ public class SaleOrderInitManager : BaseViewModelManager<SaleOrderViewModel>
 
             _saleOrderUtilsManager.CheckCanCreateInvoice();
 
-            var title = viewModel.Number ?? viewModel.SaleOrderType.GetDisplayName();
+            var title = viewModel.Number ?? viewModel.SaleOrderType.GetEnumDescription();
             viewModel.ChangeTitle(title);
 
             var orderItems = viewModel.OrderItems

@@ -25,6 +25,13 @@ using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Model;
 using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Weak;
+using OMS.Models.Shared.Filter.Reports.SaleOrder;
+using OMS.Models.Shared.Enums;
+using System.Linq;
+using OMS.Domain.Models.SaleOrders;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 
@@ -400,5 +407,80 @@ public partial class SaleOrderAdditionalItemInfoViewModel : DetailedPanelViewMod
 
 		RelatedItems = new ObservableCollection<ItemRelatedItemDisplayModel>(
 			list.Select(x => new ItemRelatedItemDisplayModel(x)));
+	}
+
+	// The first chosen line is the one whose substitutes and parts are shown; related items come
+	// from every chosen line.
+	private static SaleOrderItemInfoDto InitInputModel(SaleOrderAdditionalInfoInputModel input)
+	{
+		var selectedItems = input.SelectedOrderItems ?? new List<SaleOrderItemModel>();
+		var firstItem = selectedItems.FirstOrDefault();
+
+		return new SaleOrderItemInfoDto
+		{
+			PriceLevelType = input.PriceLevelType,
+			SubstitutedItemId = firstItem?.Item?.Id,
+			SubstitutedItemType = firstItem?.Item?.Type,
+			OrderedQty = firstItem?.Qty,
+			RelatedItemIds = selectedItems.Select(x => x.Item?.Id).ToList(),
+			WarehouseId = input.Warehouse?.Id,
+			BillOfMaterialItems = input.BillOfMaterialItems
+		};
+	}
+
+	/// <summary>
+	/// Hands the selected related item back to the order, with the quantity entered for it or one
+	/// unit.
+	/// </summary>
+	private Task SaveSelectedRelatedItem()
+	{
+		SelectedSubstitutedItem = null;
+
+		SavePopup?.Raise(this, new GenericEventArgs<SaleOrderAdditionalInfoOutputModel>(new SaleOrderAdditionalInfoOutputModel()
+		{
+			SelectedRelatedItems = new List<Models.Shared.Base.IdQtyDto>
+			{
+				new Models.Shared.Base.IdQtyDto
+				{
+					Id = SelectedRelatedItem?.Id,
+					Qty = SelectedRelatedItem?.AddedQty ?? 1
+				}
+			}
+		}));
+		ClosePanel();
+		return Task.CompletedTask;
+	}
+
+	private Task SuggestItemsByStatistics() => SuggestRelatedItems(SuggestAlgorithm.FastPairCounting);
+
+	private Task SmartSuggestItems() => SuggestRelatedItems(SuggestAlgorithm.PyTorchRecommenders);
+
+	// Items suggested for the chosen lines and the order's customer replace the related list.
+	private async Task SuggestRelatedItems(SuggestAlgorithm algorithm)
+	{
+		var productIds = RelatedItemIds?.Where(x => x.HasValue).Select(x => x.Value).ToArray() ?? Array.Empty<long>();
+		if (productIds.Length == 0)
+		{
+			return;
+		}
+
+		Wait(true);
+		try
+		{
+			var items = await _itemService.SuggestProducts(new SuggestProductsFilter
+			{
+				ProductIds = productIds,
+				CustomerId = InputModel?.Customer?.Id,
+				Algorithm = algorithm
+			});
+
+			InitRelatedItemsFromSuggest(items);
+			SelectedTab = SOItemAdditionalInfoTabs.Related;
+		}
+		finally
+		{
+			Wait(false);
+			RaisePropertyChanged(nameof(HasItems));
+		}
 	}
 }

@@ -19,6 +19,8 @@ using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration.Models;
 using OMS.ViewModels.SaleOrder.Edit;
+using OMS.ViewModels.SaleOrder.Managers;
+using OMS.Domain.Models.SaleOrders;
 
 namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
 {
@@ -38,6 +40,7 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
         private WeakReferenceEx<SaleOrderViewModel> _parentViewModel;
         private readonly SecurityManager _securityManager;
         private readonly ITransactionNavigationHelper _transactionNavigationHelper;
+        private readonly SaleOrderPrintManager _saleOrderPrintManager;
 
         public OrderPrintConfigurationPanelViewModel(
             IValidationManager validationManager,
@@ -45,7 +48,8 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
             NavigationManager navigationManager,
             Messenger messenger,
             SecurityManager securityManager,
-            ITransactionNavigationHelper transactionNavigationHelper) : base(
+            ITransactionNavigationHelper transactionNavigationHelper,
+            SaleOrderPrintManager saleOrderPrintManager) : base(
             validationManager,
             viewParams,
             navigationManager,
@@ -53,6 +57,7 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
         {
             _securityManager = securityManager;
             _transactionNavigationHelper = transactionNavigationHelper;
+            _saleOrderPrintManager = saleOrderPrintManager;
             _items = new ObservableRangeCollection<OrderPrintConfigurationItemViewModel>();
         }
 
@@ -110,38 +115,45 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
         }
 
         /// <summary>
-        /// If the barcode template layout fails validation, printing stops before the loading panel
-        /// is shown or the result is set.
+        /// Prints the order with the lines left in the panel, each with its print quantity.
         /// </summary>
         private async Task Print()
         {
-            PdfExportEngine pdfExportEngine = PdfExportEngine.GetOrCreateEngine;
-
-            var isValidBarcode = await pdfExportEngine.ValidateBarcodeTemplateLayout("SOPrintConfig2");
-            if (!isValidBarcode)
+            Wait(true);
+            try
             {
-                return;
+                await _saleOrderPrintManager.PrintReport(ParentViewModel.Model, GetPrintItems(), null);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Every remaining line is sent, not only the selected one. The order's lines are copied so
+        /// the print quantity and amount do not change the order itself.
+        /// </summary>
+        private IList<SaleOrderItemModel> GetPrintItems()
+        {
+            var printLines = Items.Select(x => x.Model).ToList();
+            var result = new List<SaleOrderItemModel>();
+
+            foreach (var orderItem in ParentViewModel.OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model))
+            {
+                var line = printLines.FirstOrDefault(x => x.InternalUniqueId == orderItem.InternalUniqueId);
+                if (line == null)
+                {
+                    continue;
+                }
+
+                var copy = (SaleOrderItemModel)orderItem.Clone();
+                copy.Qty = line.PrintQty;
+                copy.Amount = line.Amount;
+                result.Add(copy);
             }
 
-            Messenger.Send(new OmsActionMessage(OmsActionTypes.ShowLoadingPanel));
-
-            // The OK result is set before the report request is sent, so the dialog counts as
-            // accepted even if generation later fails.
-            ViewParams[ViewParamsConst.ButtonResult] = ButtonResult.OK;
-
-            // Every remaining line is sent, not only the selected one.
-            var orders = Items.Select(x => x.Model).ToList();
-
-            var message = new OmsActionMessage(OmsActionTypes.GenerateReport);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.Order, orders);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.BusinessObjectType, BusinessObjectType.SaleOrderItem);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.LetterheadType, LetterheadTypes.SOPrintConfig2);
-
-            Messenger.Send(message);
-
-            // Hiding right after sending assumes the report request is handled synchronously by
-            // its receiver.
-            Messenger.Send(new OmsActionMessage(OmsActionTypes.HideLoadingPanel));
+            return result;
         }
 
         /// <summary>
@@ -153,32 +165,19 @@ namespace OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration
             UpdateTotals();
         }
         /// <summary>
-        /// Same flow as Print, with the IsSendEmail flag added to the request.
+        /// Same lines as Print, sent by email instead.
         /// </summary>
         private async Task SendEmail()
         {
-            PdfExportEngine pdfExportEngine = PdfExportEngine.GetOrCreateEngine;
-
-            var isValidBarcode = await pdfExportEngine.ValidateBarcodeTemplateLayout("SOPrintConfig2");
-            if (!isValidBarcode)
+            Wait(true);
+            try
             {
-                return;
+                await _saleOrderPrintManager.EmailReport(ParentViewModel.Model, GetPrintItems());
             }
-
-            Messenger.Send(new OmsActionMessage(OmsActionTypes.ShowLoadingPanel));
-
-            ViewParams[ViewParamsConst.ButtonResult] = ButtonResult.OK;
-
-            var orders = Items.Select(x => x.Model).ToList();
-
-            var message = new OmsActionMessage(OmsActionTypes.GenerateReport);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.Order, orders);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.BusinessObjectType, BusinessObjectType.SaleOrderItem);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.IsSendEmail, true);
-            message.AddData(OMS.Shared.Common.BusinessLogicConst.LetterheadType, LetterheadTypes.SOPrintConfig2);
-            Messenger.Send(message);
-
-            Messenger.Send(new OmsActionMessage(OmsActionTypes.HideLoadingPanel));
+            finally
+            {
+                Wait(false);
+            }
         }
 
         protected override async Task InitData(object param)

@@ -176,32 +176,14 @@ public class CustomerLastSoldDetailedPanelViewModel : DetailedPanelViewModel<Cus
     /// </summary>
     /// <param name="selectedItems">Входные данные</param>
     private async Task CreateNewSaleOrderByPopularItems(List<ShortAddSaleOrderItemModel> selectedItems)
-    {        
-        // Any exception here is caught, so Save still goes on to the base save.
-        try
-        {
-            // The customer is reloaded by id to get the name and channel for the new order.
-            var res = await _customerService.GetItemById(CustomerLastSoldListViewModel.Customer.Id);
+    {
+        // A new sale order opens for the list's customer; it reads the customer and the popular
+        // items from the view parameters and adds the items itself.
+        ViewParams["InputParameter"] = CustomerLastSoldListViewModel.Customer;
+        ViewParams["PopularItems"] = selectedItems;
 
-            var param = new CreateNewOrderModel()
-            {
-                CustomerId = res.Id,
-                Customer = res.Name,
-                ChannelId = res.Channel.Id,
-                ChannelName = res.Channel.Name,
-                
-            };
-            
-            await _explorer.OpenDetailedPanel(param);
-            
-            // The sale order view model is looked up only after the panel opens, so the items are
-            // added to the new order.
-            var viewModel = NavigationUtils.GetByBasePageType<SaleOrderViewModel>();
-            await viewModel.AddFromLastSold(selectedItems, false, false, false);
-        }
-        catch (Exception e)
-        {
-            
-        }
+        _explorer.ShowSaleOrder();
+
+        await Task.CompletedTask;
     }
 }

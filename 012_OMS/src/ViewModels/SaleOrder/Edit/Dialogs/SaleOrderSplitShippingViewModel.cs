@@ -359,7 +359,8 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
 
     /// <summary>
     /// Searches by name across phone cards with no customer filter. A sale-order card found this
-    /// way is turned into a new phone-only card: Id 0 and the other role flags cleared.
+    /// way is turned into a new card used only as the order's phone contact: Id 0 and the
+    /// sale-order role cleared.
     /// </summary>
     private async Task<bool> AddNewCustomerContactCardForPhone(string name)
     {
@@ -373,10 +374,7 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
 
         if (phoneCard != null)
         {
-            phoneCard.Phone = true;
             phoneCard.SaleOrder = false;
-            phoneCard.Supplier = false;
-            phoneCard.Billing = false;
             phoneCard.Id = 0;
 
             SelectedContactCardModel = phoneCard;
@@ -384,10 +382,9 @@ public class SaleOrderSplitShippingViewModel : EditViewModel<SaleOrderSplitShipp
             return true;
         }
 
-        // With no sale-order match, the first result is reused as is with Phone set; First throws
-        // if the search returns nothing.
+        // With no sale-order match, the first result is reused as is; First throws if the search
+        // returns nothing.
         phoneCard = contactCardModels.First();
-        phoneCard.Phone = true;
 
         SelectedContactCardModel = phoneCard;
 

@@ -12,6 +12,8 @@ using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo.Expenses;
+using System.Collections.ObjectModel;
+using OMS.ViewModels.SaleOrder.Edit.Commands.Models;
 
 namespace OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 
@@ -37,7 +39,11 @@ public class InitExistingSaleOrderCommand(
     {
         try
         {
-	        _initSaleOrderItemsCommand.Execute(vm);
+	        await _initSaleOrderItemsCommand.ExecuteAsync(new InitSaleOrderItemsCommandModel
+	        {
+		        SaleOrder = vm,
+		        SaleOrderItems = vm.Model.OrderItems
+	        });
             // Expense rows are built from vm.Model.Expenses, so the model must already be loaded
             // here.
             vm.Expenses.AddRange(await GetExpenses(vm, vm.Model.Expenses));
@@ -58,7 +64,7 @@ public class InitExistingSaleOrderCommand(
     {
         // With no customer the search runs with id 0.
         var contactCards = await GetCustomerContactCards(vm.Model.Customer?.Id ?? 0, vm.Model.CustomerAdditionalEmail);
-        vm.CustomerEmails.AddRange(contactCards);
+        vm.ContactCards = new ObservableCollection<CustomerContactCardShortModel>(contactCards);
     }
 
     public async Task<IList<SaleOrderItemExpenseItemViewModel>> GetExpenses(SaleOrderViewModel saleOrder, IList<SaleOrderItemModel> saleOrderItems)

@@ -122,5 +122,6 @@ namespace OMS.UnitOfMeasure.Models.Enums
         CustomerReturn = CustomerCredit,
         [Description("Catalog Item")]
         CatalogItem = 79,
+        ItemUom = Item,
     }
 }

@@ -254,7 +254,7 @@ namespace OMS.ViewModels.SaleOrder.Managers
             {
                 if (_messageDialog.Show(Resources.Dictionary.m_saveOrderBeforeOpenComparison, MessageType.Information, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    await _saleOrderSaveManager.Save(null);
+                    await _saleOrderSaveManager.Save(null, SaveSaleOrderNextAction.None);
                 }
 
                 return;

@@ -24,6 +24,15 @@ using OMS.Shared.Common.Managers.SaleOrder;
 using OMS.Shared.Common.Managers.SaleOrder.Interfaces;
 using OMS.ViewModels.SaleOrder.Edit.Commands.Init;
 using OMS.ViewModels.SaleOrder.QuickView;
+using OMS.ViewModels.Orders;
+using OMS.ViewModels.QuoteRequest.DetailedPanels;
+using OMS.ViewModels.QuoteRequest.List;
+using OMS.ViewModels.SaleOrder.DetailedPanels.PrintConfiguration;
+using OMS.ViewModels.SaleOrder.Dialogs;
+using OMS.ViewModels.SaleOrder.Edit.CustomerLastSold;
+using OMS.ViewModels.SaleOrder.Edit.Dialogs;
+using OMS.ViewModels.SaleOrder.ItemDetail;
+using OMS.ViewModels.SaleOrder.SaleOrderAdditionalItemInfo;
 
 namespace OMS.Locators.Modules
 {
@@ -58,8 +67,24 @@ namespace OMS.Locators.Modules
             container.Register<SaleOrderListItemViewModel>();
 
             // Sale order edit form
+            container.Register<SaleOrderDocumentViewModel>();
             container.Register<SaleOrderViewModel>();
             container.Register<SaleOrderItemViewModel>();
+            container.Register<SaleOrderGroupItemViewModel>();
+            container.Register<SaleOrderGroupSubItemViewModel>();
+            container.Register<SaleOrderGroupItemFooterViewModel>();
+            container.Register<OrderLinkedDocumentsViewModel>();
+
+            // Sale order edit panels and dialogs
+            container.Register<OrderPrintConfigurationPanelViewModel>();
+            container.Register<OrderPrintConfigurationItemViewModel>();
+            container.Register<CustomerLastSoldDetailedPanelViewModel>();
+            container.Register<CustomerLastSoldListViewModel>();
+            container.Register<CustomerLastSoldListItemViewModel>();
+            container.Register<SaleOrderAdditionalItemInfoViewModel>();
+            container.Register<SaleOrderSplitShippingViewModel>();
+            container.Register<BulkResolveNotProcessedSaleOrderItemsViewModel>();
+            container.Register<CustomerItemDetailListViewModel>();
 
             // Allocation management
             container.Register<SaleOrderAllocationManagementViewModel>();
@@ -77,6 +102,7 @@ namespace OMS.Locators.Modules
             container.Register<SaleOrderProfitAndLossViewModel>();
             container.Register<SaleOrderProfitAndLossItemViewModel>();
             container.Register<SaleOrderCostItemsDetailedPanelViewModel>();
+            container.Register<SaleOrderEstimatedCostItemsDetailedPanelViewModel>();
             container.Register<SaleOrderActionsManagerViewModel>();
             container.Register<SaleOrderRunningModeViewModel>();
 
@@ -89,6 +115,12 @@ namespace OMS.Locators.Modules
             // Sale order quick view
             container.Register<SaleOrderQuickViewPanelViewModel>();
             container.Register<SaleOrderQuickItemViewPanelViewModel>();
+
+            // Quote requests
+            container.Register<QuoteRequestListViewModel>();
+            container.Register<QuoteRequestListItemViewModel>();
+            container.Register<CloseQuoteRequestsDetailedPanelViewModel>();
+            container.Register<CloseQuoteRequestsDetailedPanelItemViewModel>();
 
             // Right panel actions manager
             container.Register<SaleOrderActionsManagerPanelViewModel>();

@@ -278,4 +278,12 @@ public enum SaleOrderStatus
     [Description("Returned For Exchange")]
     ReturnedForExchange = 125,
     Refunded = RefundedSale,
+    [Description("Unknown")]
+    Unknown = 126,
+    [Description("Ready To Fulfill")]
+    ReadyToFulfill = 127,
+    [Description("Quoted")]
+    Quoted = 128,
+    [Description("Quote Accepted")]
+    QuoteAccepted = 129,
 }

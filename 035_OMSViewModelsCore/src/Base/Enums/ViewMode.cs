@@ -37,5 +37,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Active = 27,
         Normal = 28,
         QuickView = 29,
+        Lookup = 30,
     }
 }

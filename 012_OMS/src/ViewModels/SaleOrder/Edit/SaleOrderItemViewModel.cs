@@ -61,6 +61,11 @@ using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Managers.Calculator;
 using OMS.View.Core.Controls.AutoComplete;
+using OMS.Remote.Services.Customer;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Item.Item;
+using OMS.ViewModels.Core.Locators;
+using OMS.Domain.Models.ProductionRequest;
 
 namespace OMS.ViewModels.SaleOrder.Edit
 {
@@ -195,8 +200,8 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public AsyncDelegateCommand<SearchFilterModel> SearchAreasByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel>, SearchFilterModel>(() => SearchAreasByNameCommand, SearchAreasByName);
         public AsyncDelegateCommand<string> AddNewItemOrderCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => AddNewItemOrderCommand, AddNewItem);
         public AsyncDelegateCommand<string> OpenAddItemDialogCommand => GetAsyncCommand<AsyncDelegateCommand<string>, string>(() => OpenAddItemDialogCommand, OpenArchiveItemsDialog);
-        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchItemsByName);
-        public AsyncDelegateCommand<ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<ResolveExactMatchModel>, ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveItemExactMatch);
+        public AsyncDelegateCommand<SearchFilterModel> SearchItemsByNameCommand => GetAsyncCommand<AsyncDelegateCommand<SearchFilterModel?>, SearchFilterModel>(() => SearchItemsByNameCommand, SearchList);
+        public AsyncDelegateCommand<ResolveExactMatchModel> ResolveItemExactMatchCommand => GetAsyncCommand<AsyncDelegateCommand<ResolveExactMatchModel>, ResolveExactMatchModel>(() => ResolveItemExactMatchCommand, ResolveExactMatch);
         public DelegateCommand EditSettingsCommand => GetCommand<DelegateCommand>(() => EditSettingsCommand, EditSettings);
         public DelegateCommand CancelToBeQuoteCommand => GetCommand<DelegateCommand>(() => CancelToBeQuoteCommand, CancelToBeQuote);
         public AsyncDelegateCommand<bool?> ChangeOriginalRateCommand => GetAsyncCommand<AsyncDelegateCommand<bool?>, bool?>(() => ChangeOriginalRateCommand, ChangeOriginalRate);
@@ -204,7 +209,7 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public DelegateCommand OpenDiscountCommand => GetCommand<DelegateCommand>(() => OpenDiscountCommand, OpenDiscount, CanOpenDiscount);
 
         public SimpleAsyncDelegateCommand ShowUomSelectorEditDialogCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => ShowUomSelectorEditDialogCommand, ShowUomSelectorEditDialog);
-        public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, LoadToolTipItemsAsync);
+        public AsyncDelegateCommand<object> LoadItemsCommand => GetAsyncCommand<AsyncDelegateCommand<object>, object>(() => LoadItemsCommand, selectedItem => Search(selectedItem, 0));
 
         public DelegateCommand DeleteSubtotalCommand => GetCommand<DelegateCommand>(() => DeleteSubtotalCommand, DeleteSubtotal);
         public AsyncDelegateCommand<AutoComplete> AddNewDictionaryValueCommand => GetAsyncCommand<AsyncDelegateCommand<AutoComplete>, AutoComplete>(() => AddNewDictionaryValueCommand, AddNewDictionaryValue);
@@ -406,10 +411,10 @@ namespace OMS.ViewModels.SaleOrder.Edit
             get => Model.Rate;
             set
             {
-                // SetRate is asynchronous and not awaited, so the setter returns before the model
+                // ChangeRate is asynchronous and not awaited, so the setter returns before the model
                 // is updated. Reading Rate right after setting it can still give the old value.
-                // Exceptions from SetRate are not raised to the caller of the setter.
-                SetRate(value, false, false, false).Forget();
+                // Exceptions from ChangeRate are not raised to the caller of the setter.
+                ChangeRate(value, false, false, false).Forget();
             }
         }
 
@@ -477,5 +482,83 @@ namespace OMS.ViewModels.SaleOrder.Edit
 
         public bool IsDropShip { get => Model.IsDropShip; set => SetProperty(() => IsDropShip, () => Model.IsDropShip, Model, value); }
         public bool IsPickUpItem { get => Model.IsPickUpItem; set => SetProperty(() => IsPickUpItem, () => Model.IsPickUpItem, Model, value); }
+
+        /// <summary>
+        /// Takes the line's current rate as its original rate. Unless keepPriceLevel is true, the
+        /// price level follows the rate: the level that has this rate, or None when no level has it.
+        /// </summary>
+        private Task ChangeOriginalRate(bool? keepPriceLevel)
+        {
+            if (keepPriceLevel != true)
+            {
+                var priceLevel = PriceLevelRates?.FirstOrDefault(x => x.Rate == Rate);
+                PriceLevelType = priceLevel?.PriceLevelType ?? PriceLevelType.None;
+            }
+
+            OriginalRate = Rate;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Validates the split ship quantity again and refreshes the order's commands, which
+        /// depend on it.
+        /// </summary>
+        public void ValidateSplitShipQTY()
+        {
+            Validate(() => SplitShipQTY);
+            ParentViewModel?.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// A processed, not voided line reserved from a production line request can give that
+        /// reservation back.
+        /// </summary>
+        public bool CanUnReserveProduction => !IsEmptyItem && IsProcessed && Status != SaleOrderItemStatus.Voided
+            && AllocationType is AllocationType.ReserveFromExistingProductionLineRequest
+                or AllocationType.UseInStockAndReserveFromExistingProductionLineRequest;
+
+        /// <summary>
+        /// Sets the line's rate to the price the order's customer last paid for the item in the
+        /// line's unit; a line with no such price keeps its rate.
+        /// </summary>
+        public async Task SetItemLastPrice()
+        {
+            var customerId = ParentViewModel?.CustomerId;
+            if (ItemId == null || customerId == null)
+            {
+                return;
+            }
+
+            var prices = await DependencyLocatorBase.DependencyContainer.Resolve<CustomerService>().LoadLastItemPrices(new CustomerLastPricesParam
+            {
+                SaleOrderId = ParentViewModel.Id,
+                CustomerId = customerId.Value,
+                ItemInfos = new List<ItemUomParamDto>
+                {
+                    new ItemUomParamDto { ItemId = ItemId.Value, UnitOfMeasureId = SelectedUnitOfMeasure?.Id }
+                }
+            });
+
+            var lastPrice = prices?.FirstOrDefault()?.ItemCost;
+            if (lastPrice.HasValue)
+            {
+                await ChangeRate(lastPrice);
+            }
+        }
+
+        /// <summary>
+        /// The marker items the line was cut into.
+        /// </summary>
+        public IList<ItemMarkerWizardResultItemModel> Markers
+        {
+            get => Model.Markers;
+            set => SetProperty(() => Markers, () => Model.Markers, Model, value);
+        }
+
+        /// <summary>
+        /// Whether the line's item is cut with netting; marker labels are printed for these lines
+        /// first.
+        /// </summary>
+        public bool IsNettingEnabled => Model.IsNettingEnabled;
     }
 }

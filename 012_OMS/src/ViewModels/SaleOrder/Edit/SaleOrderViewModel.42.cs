@@ -74,6 +74,22 @@ namespace OMS.ViewModels.SaleOrder.Edit
         public bool AutoAddItemToExistingPO { get; set; }
         public bool AutoAddItemToExistingPOAndMergeQty { get; set; }
         public int? SaleOrderDoNotReserveAfterHoursValue { get; set; }
+
+        /// <summary>
+        /// Stock may be allocated unless the "do not reserve after" hour limit is set and the
+        /// order ships later than that many hours from now. An order without a shipment date can
+        /// always be allocated.
+        /// </summary>
+        public bool IsAvailToAllocateByShipDateSettings()
+        {
+            var shipDate = ShipmentDate?.Date ?? ShipmentDate?.DateFrom;
+            if (!SaleOrderDoNotReserveAfterHoursValue.HasValue || !shipDate.HasValue)
+            {
+                return true;
+            }
+
+            return shipDate.Value <= DateTime.Now.AddHours(SaleOrderDoNotReserveAfterHoursValue.Value);
+        }
         public bool InsertHeaderLineOnSaleOrder
         {
             get
@@ -555,6 +571,32 @@ namespace OMS.ViewModels.SaleOrder.Edit
         {
             get { return _statuses; }
             set { SetProperty(() => Statuses, ref _statuses, value); }
+        }
+
+        /// <summary>
+        /// Sets the pick-up flag of the order as loaded, without passing it on to the lines.
+        /// </summary>
+        public void InitIsPickUpOrder(bool value)
+        {
+            Model.IsPickUpOrder = value;
+            RaisePropertyChanged(() => IsPickUpOrder, false, true);
+        }
+
+        /// <summary>
+        /// The order's fields can be changed while it is not voided or closed, its contract lock
+        /// leaves the user the edit right, it is not locked by printed documents and linked pick
+        /// orders allow editing.
+        /// </summary>
+        public void CheckAbilityUpdateFields()
+        {
+            IsAllowUpdate = SalesOrderStatus is not (SaleOrderStatus.Void or SaleOrderStatus.Voided or SaleOrderStatus.Closed)
+                            && !IsContractLockedWithoutEditRight
+                            && !CanNotEditOpenPrintedOrder
+                            && IsEditingEnabledWithLinkedPickOrders;
+
+            RaisePropertyChanged(() => CanChangePaymentTerm);
+            RaisePropertyChanged(() => CanChangeSalesRepresentative);
+            RaisePropertyChanged(() => CanChangeShippingDate);
         }
     }
 }

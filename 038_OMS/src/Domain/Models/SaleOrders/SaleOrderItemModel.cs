@@ -87,6 +87,16 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool NotFoundReplacedToMisc { get; set; }
 		public CreateItemAdjustmentShortModel Adjustment { get; set; }
 		public IList<SaleOrderItemModel> ChildItems { get; set; }
+
+		/// <summary>
+		/// The marker items the line was cut into.
+		/// </summary>
+		public IList<OMS.Domain.Models.ProductionRequest.ItemMarkerWizardResultItemModel> Markers { get; set; }
+
+		/// <summary>
+		/// Whether the line's item is cut with netting.
+		/// </summary>
+		public bool IsNettingEnabled { get; set; }
 		public ObservableCollection<OrderNoteModel> Notes { get; set; }
 		public ObservableCollection<TagModel> Tags { get; set; }
 		public List<OrderDescriptionModel> Descriptions { get; set; }
@@ -237,6 +247,31 @@ namespace OMS.Domain.Models.SaleOrders
 		public object Clone()
 		{
 			return MemberwiseClone();
+		}
+
+		/// <summary>
+		/// Used on a copied line: the copy keeps its own id, and setId is handed that id only when
+		/// the copy has one, so a copy that is not saved yet leaves the source untouched.
+		/// </summary>
+		public SaleOrderItemModel SetDefaultRelations(Action<long?> setId)
+		{
+			if (Id.HasValue)
+			{
+				setId?.Invoke(Id);
+			}
+
+			return this;
+		}
+
+		/// <summary>
+		/// Used on a copied group line: the copy joins the group groupId, and setGroupId is handed
+		/// that group so the source line stays in the same group.
+		/// </summary>
+		public SaleOrderItemModel UpdateRelationsAfterPopulate(long? groupId, Action<long?> setGroupId)
+		{
+			GroupId = groupId;
+			setGroupId?.Invoke(groupId);
+			return this;
 		}
 
 		/// <summary>

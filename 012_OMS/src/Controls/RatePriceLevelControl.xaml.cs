@@ -2,7 +2,7 @@ using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DevExpress.XtraPrinting.Native;
+using OMS.Utils;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
@@ -33,9 +33,9 @@ namespace OMS.Controls
                 this.ItemsCtrl.PreviewMouseLeftButtonUp += ItemsCtrl_PreviewMouseLeftButtonUp;
         }
 
-        public Observable<PriceLevelRateViewModel> ItemsSource
+        public ObservableRangeCollection<PriceLevelRateViewModel> ItemsSource
         {
-            get => (Observable<PriceLevelRateViewModel>)GetValue(ItemsSourceProperty);
+            get => (ObservableRangeCollection<PriceLevelRateViewModel>)GetValue(ItemsSourceProperty);
             set => SetValue(ItemsSourceProperty, value);
         }
 
@@ -104,10 +104,10 @@ namespace OMS.Controls
 
         private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as RatePriceLevelControl)?.OnItemsSourceChanged(e.NewValue as Observable<PriceLevelRateViewModel>);
+            (d as RatePriceLevelControl)?.OnItemsSourceChanged(e.NewValue as ObservableRangeCollection<PriceLevelRateViewModel>);
         }
 
-        protected void OnItemsSourceChanged(Observable<PriceLevelRateViewModel> list)
+        protected void OnItemsSourceChanged(ObservableRangeCollection<PriceLevelRateViewModel> list)
         {
             RefreshBadge();
         }

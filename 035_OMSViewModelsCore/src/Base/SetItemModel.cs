@@ -26,5 +26,15 @@ namespace OMS.ViewModels.Core.Base
         /// Пропускать ли дубликаты
         /// </summary>
         public bool SkipDuplicates { get; set; }
+
+        /// <summary>
+        /// The search text the item was looked up with; null when it was added as a new line.
+        /// </summary>
+        public string ItemLookupCodeSearch { get; set; }
+
+        /// <summary>
+        /// Set when the row should not refresh its view for the item set.
+        /// </summary>
+        public bool SkipViewOnItemSet { get; set; }
     }
 }

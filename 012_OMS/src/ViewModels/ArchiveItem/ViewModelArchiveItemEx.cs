@@ -56,8 +56,8 @@ public static class ViewModelArchiveItemEx
 			// The item type chooses the lookup kind: SingleItem maps to Selling, Bundle to Bundle,
 			// and any other type to Assembly.
 			await viewModel.SetItemLookUpValue(result.Item.Id.GetValueOrDefault(0), 
-				result.Item.Name, result.Item.ItemType == ItemType.SingleItem ? ItemSearchType.Selling : 
-				result.Item.ItemType == ItemType.Bundle ? ItemSearchType.Bundle : ItemSearchType.Assembly);
+				result.Item.Name, result.Item.Type == ItemType.SingleItem ? ItemSearchType.Selling : 
+				result.Item.Type == ItemType.Bundle ? ItemSearchType.Bundle : ItemSearchType.Assembly);
 		}
 
 		// The row leaves edit mode only after the item is set.

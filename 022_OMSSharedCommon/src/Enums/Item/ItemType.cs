@@ -226,5 +226,6 @@ namespace OMS.Shared.Common.Enums.Item
         AssemblyInventory = InventoryAssembly,
         [Description("Other")]
         Other = 275,
+        Bundle = KitBundle,
     }
 }

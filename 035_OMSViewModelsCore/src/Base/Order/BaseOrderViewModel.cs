@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using System.ComponentModel;
+using System.Windows.Data;
+using OMS.Domain.Models.Filter;
+using OMS.Shared.Common.Enums.Item;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.VisualStudio.Threading;
@@ -139,8 +143,20 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
         {
             // SelectedItemChanged runs only when the reference actually changes; setting the same
             // row again does nothing.
+            var previous = _selectedOrderItem;
             if (SetProperty(() => SelectedOrderItem, ref _selectedOrderItem, value))
             {
+                // The selected row is the one being edited.
+                if (previous != null)
+                {
+                    previous.IsInEditMode = false;
+                }
+
+                if (value != null)
+                {
+                    value.IsInEditMode = true;
+                }
+
                 SelectedItemChanged();
             }
         }
@@ -250,6 +266,43 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
 
     public virtual void SetSearchItem(SellingItemModel model)
     {
+    }
+
+    public SearchFilterModel Search { get; } = new();
+
+    public ICollectionView ItemsView => OrderItems == null ? null : CollectionViewSource.GetDefaultView(OrderItems);
+
+    /// <summary>
+    /// The new row is made the way each screen makes its blank rows; it goes after the given row,
+    /// or after the last filled row when none is given.
+    /// </summary>
+    public virtual Task<object> InsertItemAfter(object item)
+    {
+        var newItem = AddNewEmptyOrderItem(false);
+        if (OrderItems == null)
+        {
+            AddNewEmptyOrderItemInternal(new List<TChildViewModel> { newItem });
+        }
+        else
+        {
+            var index = item is TChildViewModel row && OrderItems.Contains(row)
+                ? OrderItems.IndexOf(row) + 1
+                : OrderItems.Count(x => !x.IsEmptyItem);
+            OrderItems.Insert(index, newItem);
+        }
+
+        UpdateRowNumbers();
+        return Task.FromResult<object>(newItem);
+    }
+
+    /// <summary>
+    /// Keeps the item's name as the search text and shows the item in the screen's search.
+    /// </summary>
+    public virtual Task SetItemLookUpValue(long id, string name, ItemSearchType searchType)
+    {
+        Search.Search = name;
+        SetSearchItem(new SellingItemModel { Id = id, Name = name });
+        return Task.CompletedTask;
     }
 
     /// <summary>

@@ -216,6 +216,26 @@ namespace OMS.ViewModels.ShipOrders.Edit
             return ShipOrderItems?.FirstOrDefault(x => x.IsEmptyItem);
         }
 
+        public SearchFilterModel Search { get; } = new();
+
+        public System.ComponentModel.ICollectionView ItemsView => ShipOrderItems == null ? null : System.Windows.Data.CollectionViewSource.GetDefaultView(ShipOrderItems);
+
+        /// <summary>
+        /// Ship order lines come from the picked orders, so no blank line is inserted; the first
+        /// blank line is handed back.
+        /// </summary>
+        public Task<object> InsertItemAfter(object item)
+        {
+            return Task.FromResult(FindFirstEmptyOrderItem());
+        }
+
+        public Task SetItemLookUpValue(long id, string name, OMS.Shared.Common.Enums.Item.ItemSearchType searchType)
+        {
+            Search.Search = name;
+            SetSearchItem(new SellingItemModel { Id = id, Name = name });
+            return Task.CompletedTask;
+        }
+
         /// <summary>
         /// The save prompt is shown only before the first print or email; once the order has been
         /// printed or emailed, it goes ahead without asking.

@@ -15,6 +15,11 @@ namespace OMS.ViewModels.Core.Base.Interfaces.Order
         string Name { get; set; }
         List<OrderDescriptionModel> Descriptions { get; set; }
 
+        /// <summary>
+        /// True while the row is the one being edited (the selected row of its order).
+        /// </summary>
+        bool IsInEditMode { get; set; }
+
         Task SetItem(SetItemModel item);
 
         Task SetRate(decimal rate);

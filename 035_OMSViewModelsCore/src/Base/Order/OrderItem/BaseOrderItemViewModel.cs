@@ -34,6 +34,7 @@ public abstract partial class BaseOrderItemViewModel<TModel, TParentViewModel> :
     protected bool _selected;
 
     private bool _isEmptyItem;
+    private bool _isInEditMode;
     private int? _rowOrderNumber;
     private int? _rowOrderNumberGroupEndNumber;
     private bool _isHeader;
@@ -112,6 +113,12 @@ public abstract partial class BaseOrderItemViewModel<TModel, TParentViewModel> :
     protected virtual SellingItemModel GetSelectedItemModel()
     {
         return null;
+    }
+
+    public bool IsInEditMode
+    {
+        get => _isInEditMode;
+        set => SetProperty(() => IsInEditMode, ref _isInEditMode, value);
     }
 
     public virtual bool IsEmptyItem

@@ -1143,5 +1143,8 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         SalesSlip = 840,
         PaymentReceived = 841,
+        BillOrder = Bill,
+        [Description("Handling Unit")]
+        HandlingUnit = 842,
     }
 }

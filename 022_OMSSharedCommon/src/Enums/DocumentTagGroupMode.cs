@@ -20,4 +20,7 @@ public enum DocumentTagGroupMode
     [Description("Permanent")]
     [Name("Permanent")]
     Permanent = 2,
+    [Description("Sap")]
+    [Name("Sap")]
+    Sap = 3,
 }

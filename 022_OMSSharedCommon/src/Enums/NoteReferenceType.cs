@@ -98,4 +98,6 @@ public enum NoteReferenceType
     OrderLine = 59,
     [Description("External")]
     External = 60,
+    [Description("Document")]
+    Document = 61,
 }

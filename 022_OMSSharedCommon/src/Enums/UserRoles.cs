@@ -3201,4 +3201,12 @@ public enum UserRoles : long
     CentralSalesman = 1000120470,
     [Description("Hold Order User")]
     HoldOrderUser = 1000120471,
+    [Description("Ivm Read Items Default Warehouse Only")]
+    IvmReadItemsDefaultWarehouseOnly = 1000120472,
+    [Description("Mfg Make Inventory Adjustment")]
+    MfgMakeInventoryAdjustment = 1000120473,
+    [Description("Pdm Read Item Actual Cost")]
+    PdmReadItemActualCost = 1000120474,
+    [Description("Pos Perform Inventory Adjustment")]
+    PosPerformInventoryAdjustment = 1000120475,
 }

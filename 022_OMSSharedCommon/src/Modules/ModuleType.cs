@@ -112,4 +112,7 @@ public enum ModuleType
     Channel = 54,
     [Description("Deposit Due")]
     DepositDue = 55,
+    Marker = Markers,
+    [Description("Multiple Warehouses")]
+    MultipleWarehouses = 56,
 }

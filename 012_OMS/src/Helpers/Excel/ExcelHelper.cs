@@ -51,7 +51,7 @@ namespace OMS.Helpers.Excel
             _viewParams["WarningMassage"] = warningMassage;
             _viewParams["CustomOrderDataModel"] = customOrderData;
             var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
-            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            var fileName = await dialog.ShowDialog(importType, message: additionalMessage);
             // The result is null when the user cancels, the file fails a check, or the user
             // declines partial rows; the file name is attached only to a real result.
             var result = await this.UploadFileInternal<T>(importType, fileName, customOrderData, dynamicDictionaries);
@@ -82,7 +82,7 @@ namespace OMS.Helpers.Excel
             _viewParams["CustomOrderDataModel"] = customOrderData;
 
             var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
-            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            var fileName = await dialog.ShowDialog(importType, message: additionalMessage);
             return await this.UploadFileInternal<T>(importType, fileName, customOrderData, dynamicDictionaries);
         }
 
@@ -103,7 +103,7 @@ namespace OMS.Helpers.Excel
             _viewParams["CustomOrderDataModel"] = customOrderData;
 
             var dialog = new DialogControl<string>(typeof(UploadFileDialogControl));
-            var fileName = await dialog.ShowDialog(importType, additionalMessage: additionalMessage);
+            var fileName = await dialog.ShowDialog(importType, message: additionalMessage);
             return await this.UploadFileInternal<TResult>(importType, fileName, customOrderData, dynamicDictionaries);
         }
 

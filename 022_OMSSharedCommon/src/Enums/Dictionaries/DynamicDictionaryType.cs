@@ -168,4 +168,6 @@ public enum DynamicDictionaryType
     Ingredient = 65,
     [Description("Dynamic Item Table")]
     DynamicItemTable = 66,
+    [Description("Views")]
+    Views = 67,
 }

@@ -27,4 +27,6 @@ public enum TaxCodeType
     NotTaxable = 7,
     [Description("No Tax")]
     NoTax = 8,
+    [Description("X Tax")]
+    XTax = 9,
 }

@@ -110,6 +110,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
 		// Read by the code, not declared in the first commit: values continue after the highest.
 		[Description("Location")]
 		Location = 3,
+		Unassigned = None,
 	}
 
 	/// <summary>

@@ -34,5 +34,10 @@ public enum InventoryCountPreparationScope
     /// </summary>
     [Name("Several upcoming counts")]
     [Description("Prepare a number of upcoming counting days, shown by date before they are reserved.")]
-    SeveralUpcomingCounts = 3
+    SeveralUpcomingCounts = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    Today = TodaysCount,
+    NextCount = NextScheduledCount,
+    Upcoming = SeveralUpcomingCounts,
 }

@@ -34,5 +34,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         Disabled = 3,
         [Description("Running")]
         Running = 5,
+        NotConfigured = None,
     }
 }

@@ -53,5 +53,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         NotRun = 7,
         Skipped = 8,
+        Succeeded = Completed,
     }
 }

@@ -19,5 +19,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("By Location")]
         ByLocation = 2,
+        [Description("One Picking Ticket Per Sheet")]
+        OnePickingTicketPerSheet = 3,
     }
 }

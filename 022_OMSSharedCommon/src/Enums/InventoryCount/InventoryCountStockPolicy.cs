@@ -26,5 +26,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Ask Counter")]
         AskCounter = 3,
+        [Description("Suggest Without Proposing")]
+        SuggestWithoutProposing = 4,
     }
 }

@@ -30,5 +30,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Default")]
         Default = 2,
+        [Description("Prefer Low Stock")]
+        PreferLowStock = 3,
     }
 }

@@ -45,5 +45,10 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         CreateSearchRow = 14,
         [Description("Skip")]
         Skip = 15,
+        [Description("Not Configured")]
+        NotConfigured = 16,
+        CountAtLocations = CountAtSelectedLocations,
+        [Description("All Locations")]
+        AllLocations = 17,
     }
 }

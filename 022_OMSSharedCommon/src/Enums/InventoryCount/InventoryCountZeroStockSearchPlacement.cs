@@ -26,5 +26,7 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("After Stocked Rows")]
         AfterStockedRows = 2,
+        [Description("Known Locations")]
+        KnownLocations = 3,
     }
 }

@@ -26,5 +26,6 @@ namespace OMS.Shared.Common.Enums.InventoryCount
         // Read by the code, not declared in the first commit: values continue after the highest.
         [Description("Product Per Location")]
         ProductPerLocation = 2,
+        OneTask = OneSearchTask,
     }
 }

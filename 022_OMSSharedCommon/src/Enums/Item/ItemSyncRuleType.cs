@@ -47,4 +47,9 @@ public enum ItemSyncRuleType
 	HigherVendorsCostPrice = 15,
 	[Description("Mirror Vendor Cost")]
 	MirrorVendorCost = 16,
+	[Description("As Purchase Item")]
+	AsPurchaseItem = 17,
+	[Description("As Item With Cost")]
+	AsItemWithCost = 18,
+	NonInventory = NonInventoryItem,
 }

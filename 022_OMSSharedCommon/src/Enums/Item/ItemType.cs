@@ -227,5 +227,14 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Other")]
         Other = 275,
         Bundle = KitBundle,
+        [Description("Cr Memo Item")]
+        CrMemoItem = 276,
+        [Description("Installation Item")]
+        InstallationItem = 277,
+        [Description("Component")]
+        Component = 278,
+        [Description("Label")]
+        Label = 279,
+        OtherCharges = OtherChargeItem,
     }
 }

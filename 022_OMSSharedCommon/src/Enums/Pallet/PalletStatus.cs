@@ -24,5 +24,7 @@ namespace OMS.Shared.Common.Enums.Pallet
         Closed = 6,
         [Name("Draft")]
         Draft = 7,
+        [Name("Available")]
+        Available = 8,
     }
 }

@@ -85,5 +85,9 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         Manual = 61,
         [Description("Auto")]
         Auto = 62,
+        [Description("FOS")]
+        FOS = 63,
+        [Description("Childrens")]
+        Childrens = 64,
     }
 }

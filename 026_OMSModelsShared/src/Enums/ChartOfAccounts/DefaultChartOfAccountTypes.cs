@@ -40,4 +40,7 @@ public enum DefaultChartOfAccountTypes
     Deposit = 16,
     [Description("Other Debit")]
     OtherDebit = 17,
+    IncomeSales = SalesIncome,
+    [Description("Other Asset")]
+    OtherAsset = 18,
 }

@@ -27,4 +27,5 @@ public enum ItemTab
     RelatedItems = 18,
     SubstitutedItems = 19,
     Substitution = 20,
+    Details = 21,
 }

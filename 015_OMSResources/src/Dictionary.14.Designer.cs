@@ -1561,4 +1561,46 @@ namespace OMS.Resources {
             }
         }
     }
+
+        public static string l_printLablesSentMessage {
+            get {
+                return ResourceManager.GetString("l_printLablesSentMessage", resourceCulture);
+            }
+        }
+
+        public static string q_Activate {
+            get {
+                return ResourceManager.GetString("q_Activate", resourceCulture);
+            }
+        }
+
+        public static string i_Activated {
+            get {
+                return ResourceManager.GetString("i_Activated", resourceCulture);
+            }
+        }
+
+        public static string q_Stop {
+            get {
+                return ResourceManager.GetString("q_Stop", resourceCulture);
+            }
+        }
+
+        public static string i_Stopped {
+            get {
+                return ResourceManager.GetString("i_Stopped", resourceCulture);
+            }
+        }
+
+        public static string e_fileNotSelected {
+            get {
+                return ResourceManager.GetString("e_fileNotSelected", resourceCulture);
+            }
+        }
+
+        public static string i_ok_button {
+            get {
+                return ResourceManager.GetString("i_ok_button", resourceCulture);
+            }
+        }
 }

@@ -27,7 +27,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 		public void SelectInternal(bool value)
 		{
 			_selected = value;
-			RaisePropertyChanged(() => Selected, raiseModelPropertyNotifcationsInViewModel: true);
+			RaisePropertyChanged(() => Selected);
 		}
 
 		public long? Id
@@ -80,7 +80,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 		public void SetSelection(bool value)
 		{
 			_selected = value;
-			RaisePropertyChanged(() => Selected, raiseModelPropertyNotifcationsInViewModel: true);
+			RaisePropertyChanged(() => Selected);
 		}
 
 		bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -22,7 +22,7 @@ public partial class BulkAssignPalletControl : ICloseConfirmationWindow
     /// Uses the view model's own message when it has one, else the fixed bulk assign text; a
     /// DataContext of any other type also gets the fixed text.
     /// </summary>
-    public string Message => (DataContext as BulkAssignPalletMainViewModel)?.CloseConfirmationMessage ?? Resources.Dictionary.m_DoYouWantToCloseBulkAssignPallet;
+    public string Message => (DataContext as BulkAssignPalletMainViewModel)?.CloseConfirmationMessage ?? OMS.Resources.Dictionary.m_DoYouWantToCloseBulkAssignPallet;
 
     /// <summary>
     /// Closing this control never closes the whole application.

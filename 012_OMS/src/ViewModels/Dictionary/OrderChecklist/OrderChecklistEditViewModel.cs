@@ -99,7 +99,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 		// as checked.
 		_selectAll = Items.Where(x => !x.IsEmptyItem).All(x => x.Selected);
 
-		RaisePropertyChanged(() => SelectAll, setNullValue: false, raiseCanExecuteChanged: true);
+		RaisePropertyChanged(() => SelectAll);
 	}
 
 	public void CheckOtherItems()

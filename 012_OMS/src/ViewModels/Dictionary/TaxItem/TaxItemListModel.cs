@@ -72,7 +72,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		public void SetSelected(bool value)
 		{
 			_selected = value;
-			RaisePropertyChanged(() => Selected, raiseGlobalChanged: true);
+			RaisePropertyChanged(() => Selected);
 		}
 	}
 }

@@ -88,7 +88,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 			// Writes the field and raises the change itself so the setter is bypassed; ticking the
 			// header is left for the setter path only.
 			_selectAll = Items.All(x => x.Selected);
-			RaisePropertyChanged(() => SelectAll, raiseGlobalChanged: true);
+			RaisePropertyChanged(() => SelectAll);
 			RaiseCanExecuteChanged();
 		}
 

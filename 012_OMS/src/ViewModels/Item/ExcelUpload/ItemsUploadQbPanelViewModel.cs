@@ -718,7 +718,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
             var items = ItemsView.OfType<ItemQbInfoModel>();
             _selectAll = items.All(x => x.Selected);
 
-            RaisePropertyChanged(() => SelectAll, notifyControlsChanged: false);
+            RaisePropertyChanged(() => SelectAll);
         }
 
         /// <summary>

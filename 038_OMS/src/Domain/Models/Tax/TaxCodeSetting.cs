@@ -46,6 +46,11 @@ namespace OMS.Domain.Models.Tax
 		/// </summary>
 		public IList<WarehouseDto> Warehouses { get; set; }
 
+		/// <summary>
+		/// The one store of the setting; null when it has none or more than one.
+		/// </summary>
+		public WarehouseDto Warehouse => Warehouses?.Count == 1 ? Warehouses[0] : null;
+
 		#endregion
 
 		#region Zip Code

@@ -269,6 +269,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
             return CurrentItemSettings().Where(x => x.Selected).ToList();
         }
 
+        /// <summary>
+        /// Every filled row, whatever the filter shows; these are the rows that are saved.
+        /// </summary>
+        public IList<TaxSettingItemLevelViewModel> Items => CurrentItemSettings(false);
+
         #region Base
 
         protected override async Task<bool> InitializeInternal()
@@ -447,6 +452,57 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.ItemLevel
         private void SelectAll()
         {
             SelectedAll = !SelectedAll;
+        }
+
+        /// <summary>
+        /// Blank rows always pass, so there is always a row for a new entry; a filled row passes
+        /// when it has the chosen tax code and tax item (an unset choice matches every row).
+        /// </summary>
+        private bool ItemSettingsFilter(object obj)
+        {
+            if (obj is not TaxSettingItemLevelViewModel item)
+            {
+                return false;
+            }
+
+            if (item.IsEmpty)
+            {
+                return true;
+            }
+
+            var taxCode = _selectedTaxCode == null || item.TaxCode?.Id == _selectedTaxCode.Id;
+            var taxItem = _selectedTaxItem == null || item.TaxItem?.Id == _selectedTaxItem.Id;
+            return taxCode && taxItem;
+        }
+
+        /// <summary>
+        /// Reads the item-level rows of a spreadsheet; the server resolves their names into
+        /// settings, which join the rows of the grid.
+        /// </summary>
+        private async Task ImportAsync()
+        {
+            var parseResult = await _excelHelper.UploadFile<TaxSettingsItemLevelExcelDto>(ExcelUploadObjectType.TaxSettingItem);
+            if (parseResult?.Result == null || !parseResult.Result.Any())
+            {
+                return;
+            }
+
+            ParentViewModel.Wait();
+            var settings = await _taxCodeSettingService.CreateItemLevelByInfoAsync(parseResult.Result);
+            var viewModels = new List<TaxSettingItemLevelViewModel>();
+            foreach (var setting in settings)
+            {
+                var viewModel = DependencyContainer.Resolve<TaxSettingItemLevelViewModel>();
+                viewModel.ParentViewModel = this;
+                viewModel.Model = setting;
+                viewModel.IsEmpty = false;
+                viewModel.Initialize().Forget();
+                viewModels.Add(viewModel);
+            }
+
+            _itemSettings.AddRange(viewModels);
+            ItemSettingsView?.Refresh();
+            ParentViewModel.Wait(false);
         }
 
         private void Delete()

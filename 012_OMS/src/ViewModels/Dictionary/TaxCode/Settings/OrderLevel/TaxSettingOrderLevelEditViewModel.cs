@@ -187,6 +187,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             return CurrentSettings().Where(x => x.Selected).ToList();
         }
 
+        /// <summary>
+        /// Every filled row, whatever the filter shows; these are the rows that are saved.
+        /// </summary>
+        public IList<TaxSettingOrderLevelViewModel> Items => CurrentSettings(false);
+
         // filtered - Vrací prvky spadajici do aktualniho filtru, jinak vrací všechny. (kvůli ořezání o neúplně vyplněné řádky upozornění uživatele )
         public IList<TaxSettingOrderLevelViewModel> CurrentSettings(bool filtered = true)
         {
@@ -443,15 +448,16 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         private bool CanDelete() => SelectedSettings().Any();
         private async Task ImportAsync()
         {
-            var parseResult = await _excelHelper.ParseCsvFromAttachmentsAsync<TaxSettingsOrderLevelExcelDto>(ModuleConstants.DictionaryEditFolderName, ModuleConstants.TaxCodeSingleDictKey, AttachmentTypeDto.DictionarySettings);
+            var parseResult = await _excelHelper.UploadFile<TaxSettingsOrderLevelExcelDto>(ExcelUploadObjectType.TaxSettingOrder);
 
-            // Parse errors are reported, but any rows that did parse are still imported.
-            if (parseResult.HasError)
+            // Parse errors are reported by the upload, which hands back the rows that did parse
+            // when the user keeps them, and null when the file is dropped.
+            if (parseResult == null)
             {
-                NotifyError(parseResult);
+                return;
             }
 
-            var settings = parseResult.ParsedRows;
+            var settings = parseResult.ParsedModels;
             var vms = new List<TaxSettingOrderLevelViewModel>();
 
             foreach (var setting in settings)
@@ -500,9 +506,11 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                 }
                 else
                 {
-                    // These rows are created directly rather than resolved from the container, and
-                    // Initialize is not called on them.
-                    vms.Add(new TaxSettingOrderLevelViewModel { ParentViewModel = this, Model = taxCodeSetting });
+                    // Initialize is not called on these rows.
+                    var storedViewModel = DependencyLocatorBase.DependencyContainer.Resolve<TaxSettingOrderLevelViewModel>();
+                    storedViewModel.ParentViewModel = this;
+                    storedViewModel.Model = taxCodeSetting;
+                    vms.Add(storedViewModel);
                 }
             }
 

@@ -86,7 +86,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             set
             {
                 _warehouses = value;
-                RaisePropertyChanged(() => Warehouses, raiseNotForwarding: true);
+                RaisePropertyChanged(() => Warehouses);
             }
         }
         
@@ -96,7 +96,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             set
             {
                 _taxItems = value;
-                RaisePropertyChanged(() => TaxItems, raiseNotForwarding: true);
+                RaisePropertyChanged(() => TaxItems);
             }
         }
 
@@ -132,6 +132,16 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         [ActionRule(Order = 2, Action = nameof(ValidateZipRange), ErrorMessage = "Zip Code To can't be less than Zip Code From")]
         public string ZipCodeTo => Model.ZipCodeTo;
 
+        /// <summary>
+        /// True while Zip Code From fails one of its rules (the model is validated when it is set).
+        /// </summary>
+        public bool HasZipCodeFromError => !IsValid(() => ZipCodeFrom);
+
+        /// <summary>
+        /// True while Zip Code To fails one of its rules.
+        /// </summary>
+        public bool HasZipCodeToError => !IsValid(() => ZipCodeTo);
+
         public bool ZipCodeUnique { get => _zipCodeUnique; set => _zipCodeUnique = value; }
         
         [RequiredRule(Order = 0, IsDisableValidationProperty = nameof(IsEmpty))]
@@ -153,7 +163,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
                 else
                   Model.Warehouses = new List<WarehouseDto>{value};
                 
-                RaisePropertyChanged(() => Warehouse, raiseNotForwarding: true);
+                RaisePropertyChanged(() => Warehouse);
                 RaiseCanExecuteChanged();
 
                 // Validation and the error notice run after the model is updated, so rules see the
@@ -175,7 +185,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
             set
             {
                 _isEmpty = value;
-                RaisePropertyChanged(() => IsEmpty, raiseNotForwarding: true);
+                RaisePropertyChanged(() => IsEmpty);
             }
         }
 
@@ -217,7 +227,7 @@ namespace OMS.ViewModels.Dictionary.TaxCode.Settings.OrderLevel
         public void SetSelection(bool value)
         {
             _selected = value;
-            RaisePropertyChanged(()=>Selected, raiseNotForwarding:true);
+            RaisePropertyChanged(()=>Selected);
         }
 
         bool ISelectableItemViewModel.Selected { get => Selected; set => SetSelection(value); }

@@ -1560,7 +1560,6 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("PalletSplitting_GeneratingPdfFormat", resourceCulture);
             }
         }
-    }
 
         public static string l_printLablesSentMessage {
             get {
@@ -1603,4 +1602,5 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("i_ok_button", resourceCulture);
             }
         }
+    }
 }

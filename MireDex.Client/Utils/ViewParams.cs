@@ -60,5 +60,15 @@ namespace MireDex.Client.Utils
         }
 
         public ViewParams Clone() => new(this) { Title = Title };
+
+        private const string WindowCloseAfterNavigateKey = "WindowCloseAfterNavigate";
+
+        /// <summary>
+        /// Asks the navigation to close the window being opened once it is shown: a view model
+        /// that fails while it starts sets it when its window may not be shown yet.
+        /// </summary>
+        public void SetWindowCloseAfterNavigate(bool value) => this[WindowCloseAfterNavigateKey] = value;
+
+        public bool WindowCloseAfterNavigate => Get<bool>(WindowCloseAfterNavigateKey);
     }
 }

@@ -510,6 +510,7 @@ public class NavigationManager
         // A copy is taken before the control is built, so later changes to the shared _viewParams
         // do not affect the parameters sent with the open notification.
         var viewParams = _viewParams.Clone();
+        _viewParams.SetWindowCloseAfterNavigate(false);
         var control = (T)Activator.CreateInstance(typeof(T));
         var isDelayed = control is IDelayedWindow;
 
@@ -581,9 +582,10 @@ public class NavigationManager
         }
 
         // The offline state may have changed during the awaits above. The new tab is then closed
-        // right after it was added.
-        if (!OfflineCompatible<T>())
+        // right after it was added, as it is when its view model asked for it while starting.
+        if (!OfflineCompatible<T>() || _viewParams.WindowCloseAfterNavigate)
         {
+            _viewParams.SetWindowCloseAfterNavigate(false);
             CloseWindow(mdi);
         }
     }

@@ -23,7 +23,7 @@ namespace OMS.ViewModels.Item {
     public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, IItemPricesParentViewModel, IBarcodesOwner, ISyncEntityViewModel, IIdModel {
         #region Init
 
-        public async override Task InitializeAsync() {
+        public async Task InitializeAsync() {
             _settings = await _companySettingsProvider.Get();
 
             RaisePropertyChanged(() => ShowMsrp);

@@ -44,10 +44,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
-using Label = OMS.Models.Shared.Label.Label;
-using BarcodeLabelDto = OMS.Shared.Common.Models.BarcodeLabelDto.BarcodeLabelDto;
-using PickWithBarcodeReason = OMS.Models.Shared.Item.Item.PickWithBarcodeReason;
-using BarcodeType = OMS.Document.Enums.BarcodeType;
 using UomDto = OMS.UnitOfMeasure.Models.UnitOfMeasureDto;
 
 namespace OMS.ViewModels.Item
@@ -247,86 +243,6 @@ namespace OMS.ViewModels.Item
                 Questions = new ObservableRangeCollection<QuestionEditViewModel>(new List<QuestionEditViewModel>());
                 AddQuestion();
             }
-        }
-
-        /// <summary>
-        /// Copies every saved field, including the work-order ones, into the view model. It always
-        /// takes the settings id and template, so LoadItemSettings runs it even for a copy, and the
-        /// copy check there re-applies only the general fields.
-        /// </summary>
-        private async Task MapSettings(ItemSettingsDto model)
-        {
-            _settingId = model.Id;
-            BuiltWithAssembly = model.BuiltWithAssembly;
-            AutoPrintWorkOrderTicketOnSave = model.AutoPrintWorkOrderTicketOnSave;
-            AutoOpenTicket = model.AutoOpenTicket;
-            PromtToSaveChangesToTemplate = model.PromtToSaveChangesToTemplate;
-            EnablingAddingMoreTaskGroups = model.EnablingAddingMoreTaskGroups;
-            MaterialMode = model.MaterialMode;
-            CanCreatePoRequest = model.CanCreatePoRequest;
-            TaskFlowMode = model.TaskFlowMode;
-            ShowGroupsItem = model.ShowGroupsItem;
-            ShowGroupInSeparateTab = model.ShowGroupInSeparateTab;
-            DontAllowPurchases = model.DontAllowPurchases;
-            EnableRestockingFee = model.EnableRestockingFee;
-            RestockingFeeType = model.RestockingFeeType;
-            RestockingFeeValue = model.RestockingFeeValue;
-            Height = model.Height;
-            Width = model.Width;
-            Length = model.Length;
-            TotalCBM = model.TotalCartonCBM;
-            SelectedSizeUom = model.SizeUom;
-            SelectedWeightUom = model.WeightUom;
-            SelectedTariff = model.Tariff;
-            SelectedDuty = model.Duty;
-            SelectedWorkOrderTemplate = model.WorkOrderTemplate;
-            DoNotShowOnComparisonScreen = model.DoNotShowOnComparisonScreen;
-            HideOnBulkPurchasing = model.HideOnBulkPurchasing;
-            AlwaysPerItem = model.AlwaysPerItem;
-            IsDropShip = model.IsDropShip;
-            DontOverrideRateOnCustomerChange = model.DontOverrideRateOnCustomerChange;
-            LineProduction = model.LineProduction;
-            IgnoreAllDiscountTypes = model.IgnoreAllDiscountTypes;
-            DontAddPackagingRulesAfterSavingOrder = model.DontAddPackagingRulesAfterSavingOrder;
-
-            // Stored weight is one value; the editor shows it as pounds plus ounces. With no
-            // weight, the current values stay.
-            if (model.Weight.HasValue)
-            {
-                _weightManager.WeightToPoundsOunces(model.Weight.Value, out var weightLb, out var weightOz);
-                WeightLb = weightLb;
-                WeightOz = weightOz;
-            }
-
-            var questions = model.Questions?.Select(x => new QuestionEditViewModel
-            {
-                Model = x,
-            }).ToList();
-
-            // Replaces the collection rather than clearing it, so bindings switch to the new
-            // instance.
-            Questions = new ObservableRangeCollection<QuestionEditViewModel>(questions ?? new List<QuestionEditViewModel>());
-
-            if (Questions.Count == 0)
-            {
-                AddQuestion();
-            }
-
-            // Written to fields so setter side effects do not run during mapping; the
-            // notifications below refresh the bindings.
-            _syncAs = model.SyncAs;
-            _carrier = model.PreferredCarrier;
-            _serviceType = model.PreferredServiceType;
-            _splitCarrier = model.SplitCarrier;
-
-            RaisePropertyChanged(() => SyncAs);
-            RaisePropertyChanged(() => Carrier);
-            RaisePropertyChanged(() => ServiceType);
-            RaisePropertyChanged(() => SplitCarrier);
-
-            // Loaded last so the package type list is built after carrier and service type are set
-            // and announced.
-            await TryLoadPackageTypesAsync(model.PreferredPackageType);
         }
     }
 }

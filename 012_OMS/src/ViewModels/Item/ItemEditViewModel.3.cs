@@ -197,7 +197,11 @@ namespace OMS.ViewModels.Item
 
         [FormBuilderRequiredRule("ItemEdit.SafetyStock.IsRequired")]
         [NotNegativeRule(Order = 0)]
-        public decimal? SafetyStock => Model.SafetyStock;
+        public decimal? SafetyStock
+        {
+            get => Model.SafetyStock;
+            set => SetProperty(() => SafetyStock, () => Model.SafetyStock, Model, value);
+        }
 
         [NotNegativeRule(Order = 0)]
         public decimal? ReFillStockQty => Model.ReFillStockQty;
@@ -311,7 +315,11 @@ namespace OMS.ViewModels.Item
 
         public ObservableCollection<OMS.ViewModels.Core.CustomDictionary.ICustomDictionaryOrderSelectorViewModel> CustomDictionaries { get => _customDictionaries; set => SetProperty(() => CustomDictionaries, ref _customDictionaries, value); }
 
-        public List<ItemType> ItemTypes => _itemTypes;
+        public List<ItemType> ItemTypes
+        {
+            get => _itemTypes;
+            set => SetProperty(() => ItemTypes, ref _itemTypes, value);
+        }
 
         /// <summary>
         /// Null while the parent is unset or has been collected.
@@ -554,7 +562,11 @@ namespace OMS.ViewModels.Item
         /// </summary>
         public bool CanUseGroups => SelectedItemType == ItemType.InventoryAssembly || SelectedItemType == ItemType.Group;
         public bool CannotChangeItemType { get => _cannotChangeItemType; set => SetProperty(() => CannotChangeItemType, ref _cannotChangeItemType, value); }
-        public bool IsItemTypeDropDownOpen => _isItemTypeDropDownOpen;
+        public bool IsItemTypeDropDownOpen
+        {
+            get => _isItemTypeDropDownOpen;
+            set => SetProperty(() => IsItemTypeDropDownOpen, ref _isItemTypeDropDownOpen, value);
+        }
 
         public OMS.Utils.ObservableRangeCollection<ChartOfAccountShortInfoDto> IncomeAccounts { get => _incomeAccounts; set => SetProperty(() => IncomeAccounts, ref _incomeAccounts, value); }
 
@@ -641,7 +653,11 @@ namespace OMS.ViewModels.Item
         }
 
         [RequiredRule(IsDisableValidationProperty = nameof(IsDisableValidationSelectedTaxCode))]
-        public TaxCodeDto SelectedTaxCode => Model.TaxCode;
+        public TaxCodeDto SelectedTaxCode
+        {
+            get => Model.TaxCode;
+            set => SetProperty(() => SelectedTaxCode, () => Model.TaxCode, Model, value);
+        }
 
         public bool SupportTax { get; set; }
 
@@ -650,7 +666,11 @@ namespace OMS.ViewModels.Item
         /// </summary>
         public bool CanUseTax => SupportTax && Model.Type != ItemType.OtherCharge;
 
-        public ObservableCollection<BrandDto> Brands => _brands;
+        public ObservableCollection<BrandDto> Brands
+        {
+            get => _brands;
+            set => SetProperty(() => Brands, ref _brands, value);
+        }
 
         [FormBuilderRequiredRule("ItemEdit.Brand.IsRequired")]
         public List<BrandDto> SelectedBrands

@@ -49,12 +49,20 @@ namespace OMS.ViewModels.Item
 {
     public partial class ItemEditViewModel : CartonCBMRuleParentViewModel<ItemDto>, IItemPricesParentViewModel, IBarcodesOwner, ISyncEntityViewModel, IIdModel
     {
-        public ObservableCollection<NameDescriptionDto> Categories => _categories;
+        public ObservableCollection<NameDescriptionDto> Categories
+        {
+            get => _categories;
+            set => SetProperty(() => Categories, ref _categories, value);
+        }
 
         [FormBuilderRequiredRule("ItemEdit.Category.IsRequired")]
         public List<NameDescriptionDto> SelectedCategories { get => Model.Categories; set => SetProperty(() => SelectedCategories, () => Model.Categories, Model, value); }
 
-        public ObservableCollection<NameDescriptionDto> ItemClasses => _itemClasses;
+        public ObservableCollection<NameDescriptionDto> ItemClasses
+        {
+            get => _itemClasses;
+            set => SetProperty(() => ItemClasses, ref _itemClasses, value);
+        }
 
         [FormBuilderRequiredRule("ItemEdit.ItemClass.IsRequired")]
         public List<NameDescriptionDto> SelectedItemClasses => Model.ItemClasses;

@@ -34,7 +34,11 @@ namespace OMS.ViewModels.Item
 
         public DelegateCommand CreateTransferRequestCommand => GetCommand<DelegateCommand, ItemWarehouseSettingViewModel>(() => CreateTransferRequestCommand, CreateTransferRequest, CanCreateTransferRequest);
 
-        public bool CanShowWarehouses => _canShowWarehouses;
+        public bool CanShowWarehouses
+        {
+            get => _canShowWarehouses;
+            set => SetProperty(() => CanShowWarehouses, ref _canShowWarehouses, value);
+        }
 
         public bool HideNotificationSetting { get; set; }
 

@@ -273,6 +273,8 @@ namespace OMS.ViewModels.Item
             TryLoadPackageTypes(model.PreferredPackageType);
         }
 
+        private void UpdateRelatedWorkOrders() => UpdateRelatedWorkOrders(null);
+
         private async void UpdateRelatedWorkOrders(WorkOrderModel model)
         {
             // Related work orders are loaded only for an item that already has an Id and is not
@@ -362,9 +364,17 @@ namespace OMS.ViewModels.Item
             set => _packageItems = value;
         }
 
-        public UnitOfMeasureDto SelectedSizeUom => _selectedSizeUom;
+        public UnitOfMeasureDto SelectedSizeUom
+        {
+            get => _selectedSizeUom;
+            set => SetProperty(() => SelectedSizeUom, ref _selectedSizeUom, value);
+        }
 
-        public UnitOfMeasureDto SelectedWeightUom => _selectedWeightUom;
+        public UnitOfMeasureDto SelectedWeightUom
+        {
+            get => _selectedWeightUom;
+            set => SetProperty(() => SelectedWeightUom, ref _selectedWeightUom, value);
+        }
 
         public ObservableRangeCollection<CarrierDto> Carriers
         {
@@ -455,11 +465,23 @@ namespace OMS.ViewModels.Item
             set => _weightOz = value;
         }
 
-        public bool AlwaysPerItem => _alwaysPerItem;
+        public bool AlwaysPerItem
+        {
+            get => _alwaysPerItem;
+            set => SetProperty(() => AlwaysPerItem, ref _alwaysPerItem, value);
+        }
 
-        public bool IsDropShip => _isDropShip;
+        public bool IsDropShip
+        {
+            get => _isDropShip;
+            set => SetProperty(() => IsDropShip, ref _isDropShip, value);
+        }
 
-        public bool DontAddPackagingRulesAfterSavingOrder => _dontAddPackagingRulesAfterSavingOrder;
+        public bool DontAddPackagingRulesAfterSavingOrder
+        {
+            get => _dontAddPackagingRulesAfterSavingOrder;
+            set => SetProperty(() => DontAddPackagingRulesAfterSavingOrder, ref _dontAddPackagingRulesAfterSavingOrder, value);
+        }
 
         // The stored carrier, service, duty and tariff are put into their lists, so the selectors
         // can show them before the user searches; the selections themselves are not changed here.

@@ -153,7 +153,11 @@ namespace OMS.ViewModels.Item
         public DelegateCommand DeleteCommand =>
             GetCommand<DelegateCommand, BaseChildControl>(() => DeleteCommand, Delete, CanDelete);
 
-        public bool IsView => _isView;
+        public bool IsView
+        {
+            get => _isView;
+            set => SetProperty(() => IsView, ref _isView, value);
+        }
 
         public bool IsNew { get => _isNew; set => SetProperty(() => IsNew, ref _isNew, value); }
 

@@ -21,5 +21,6 @@ namespace OMS.Shared.Common.Enums.Item
         Separate = CreateSeparateTaskGroupsPerQty,
         Multiple = SeparateGroupsForEachLineItem,
         GroupAsOne = SeparateGroupsForSameQty,
+        Mixed = 4,
     }
 }

@@ -6,6 +6,9 @@ namespace OMS.Shared.Common.Enums.Item
     public enum TaskFlowMode
     {
         Individual = 0,
-        CrossGroups = 1
+        CrossGroups = 1,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        OrderByOrder = 2,
     }
 }

@@ -103,8 +103,8 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
         /// </summary>
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            Model.ChartOfAccountId = Model.ChartOfAccount.ConvertToBaseDto()?.Id;
-            await _dutyTariffService.Save(Id, Model);
+            Model.ChartOfAccountId = Model.ChartOfAccount.Id.GetValueOrDefault();
+            await _dutyTariffService.Save(Model);
             // Open tariff lists listen for this message and reload, so sending it after the save
             // keeps them current.
             Messenger.Send(EventMessageTypes.AddedNewDutyTariff, Model);
@@ -119,7 +119,7 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             {
                 try
                 {
-                    Model = await _dutyTariffService.GetById(Id.GetValueOrDefault());
+                    Model = await _dutyTariffService.Get(Id.GetValueOrDefault());
                 }
                 catch (Exception)
                 {
@@ -140,11 +140,20 @@ namespace OMS.ViewModels.Dictionary.DutyTariff
             await base.InitializeInternal();
             // The account list is seeded with the current account so the picker can show it before
             // any search runs; for a new record the single item is null.
-            _chartOfAccounts = new([Model.ChartOfAccount?.ConvertToBaseShortInfoDto()]);
+            _chartOfAccounts = new([Model.ChartOfAccount]);
             return true;
         }
 
         #region Private methods
+
+        /// <summary>
+        /// Closes the tab or dialog that shows this editor, as a cancel.
+        /// </summary>
+        private Task Close()
+        {
+            NavigationManager.CloseOwnerByViewModel(this, new OMS.View.Core.Models.CloseParameter { IsCancel = true });
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// Empty names count as unique here and are left to the required rule; passing Id lets the

@@ -1602,5 +1602,29 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("i_ok_button", resourceCulture);
             }
         }
+
+        public static string q_Delete {
+            get {
+                return ResourceManager.GetString("q_Delete", resourceCulture);
+            }
+        }
+
+        public static string i_Deleted {
+            get {
+                return ResourceManager.GetString("i_Deleted", resourceCulture);
+            }
+        }
+
+        public static string FileFilterPdf {
+            get {
+                return ResourceManager.GetString("FileFilterPdf", resourceCulture);
+            }
+        }
+
+        public static string FileFilterXls {
+            get {
+                return ResourceManager.GetString("FileFilterXls", resourceCulture);
+            }
+        }
     }
 }

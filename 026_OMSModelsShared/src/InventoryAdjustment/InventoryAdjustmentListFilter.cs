@@ -32,4 +32,29 @@ public class InventoryAdjustmentListFilter : BaseFilter
     /// Count request ids to filter by.
     /// </summary>
     public IList<long> RequestIds { get; set; }
+
+    /// <summary>
+    /// A name for what the filter finds, e.g. "InventoryAdjustments_2024-01-01_2024-01-31", from
+    /// the number and the date range that are set.
+    /// </summary>
+    public string ToReference()
+    {
+        var parts = new List<string> { "InventoryAdjustments" };
+        if (!string.IsNullOrWhiteSpace(Number))
+        {
+            parts.Add(Number.Trim());
+        }
+
+        if (DateFrom.HasValue)
+        {
+            parts.Add(DateFrom.Value.ToString("yyyy-MM-dd"));
+        }
+
+        if (DateTo.HasValue)
+        {
+            parts.Add(DateTo.Value.ToString("yyyy-MM-dd"));
+        }
+
+        return string.Join("_", parts);
+    }
 }

@@ -380,6 +380,17 @@ namespace OMS.Models.Shared.Item
         public NameDto DamageType { get; set; }
     }
 
+    /// <summary>
+    /// Which damaged quantities to load: those of the given inventory count rows, narrowed to one
+    /// selling item when SaleItemId is set.
+    /// </summary>
+    public class LoadDamagedItemsModel
+    {
+        public IList<long> InventoryCountItemIds { get; set; }
+
+        public long? SaleItemId { get; set; }
+    }
+
     public class ExpenseItemDto : NameDto
     {
         public string Description { get; set; }

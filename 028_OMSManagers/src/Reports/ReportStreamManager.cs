@@ -1,5 +1,10 @@
 using System.IO;
+using System;
+using OMS.Core.Helpers;
+using OMS.Models.Shared.Item.Filters;
 using OMS.Reports.DataSources;
+using OMS.Reports.DataSources.Movements;
+using OMS.Reports.Movement;
 using OMS.Remote.Services;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +20,34 @@ namespace OMS.Managers.Reports {
 
 		public ReportStreamManager(FileStorageService fileStorageService) {
 			_fileStorageService = fileStorageService;
+		}
+
+		/// <summary>
+		/// Builds the movement history report over the row, its logo loaded first. With print set
+		/// it is printed; otherwise it is saved as a PDF or a workbook, as reportType says, in the
+		/// temporary folder and opened.
+		/// </summary>
+		public async Task GenerateReport(MovementsHistoryDataSourceRow dataSource, ReportExportType reportType, bool print) {
+			await FillStream(dataSource);
+			var report = new MovementsHistoryReport {
+				DataSource = new[] { dataSource }
+			};
+
+			if (print) {
+				await report.PrintReportAsync();
+				return;
+			}
+
+			var isPdf = reportType == ReportExportType.Pdf;
+			var path = Path.Combine(Path.GetTempPath(), $"MovementsHistory_{DateTime.Now:yyyyMMdd_HHmmss}.{(isPdf ? "pdf" : "xlsx")}");
+			if (isPdf) {
+				report.ExportToPdf(path);
+			}
+			else {
+				report.ExportToXlsx(path);
+			}
+
+			OMS.Utils.Helpers.FileHelperEx.OpenFile(path);
 		}
 
 		public async Task FillStream(ICompanyLogo row) {

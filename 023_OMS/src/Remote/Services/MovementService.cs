@@ -6,7 +6,9 @@ using OMS.Remote.Services.Interfaces;
 using OMS.Reports.DataSources.Movements;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Movements;
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -52,6 +54,60 @@ namespace OMS.Remote.Services
         public async Task<IList<long>> MoveItems(IList<LocationMovementListItemDto> items)
         {
             return (await _httpClient.PostList<IList<LocationMovementListItemDto>, long>(nameof(MoveItems), items)).List;
+        }
+
+        /// <summary>
+        /// The rows of the location list that the add-items panel asks for: the items at the
+        /// chosen store and location (or pallet) that match its filters.
+        /// </summary>
+        public async Task<IList<LocationMovementListItemDto>> GetItemLocationsForAdd(DateTime? dateFrom, DateTime? dateTo, string sourceNumber, string orderNumber,
+            long? warehouseId, long? locationId, IList<long> itemClassIds, IList<long> brandIds, IList<long> categoryIds, IList<long> departmentIds,
+            bool availableOnly, bool onlyAvailableInStock, bool filterByPresetLocation, string itemName, long? palletId)
+        {
+            var model = new
+            {
+                DateFrom = dateFrom,
+                DateTo = dateTo,
+                SourceNumber = sourceNumber,
+                OrderNumber = orderNumber,
+                WarehouseId = warehouseId,
+                LocationId = locationId,
+                ItemClassIds = itemClassIds,
+                BrandIds = brandIds,
+                CategoryIds = categoryIds,
+                DepartmentIds = departmentIds,
+                AvailableOnly = availableOnly,
+                OnlyAvailableInStock = onlyAvailableInStock,
+                FilterByPresetLocation = filterByPresetLocation,
+                ItemName = itemName,
+                PalletId = palletId
+            };
+            return (await _httpClient.PostList<object, LocationMovementListItemDto>(nameof(GetItemLocationsForAdd), model)).List;
+        }
+
+        /// <summary>
+        /// The history report row of the given movements.
+        /// </summary>
+        public Task<MovementsHistoryDataSourceRow> GetHistoryReportDataSourceAsync(IEnumerable<long> ids)
+        {
+            return BuildMovementHistoryReportDataSource(new ReportFilter<LocationMovementHistoryFilter>
+            {
+                ObjectFilter = new LocationMovementHistoryFilter { Ids = ids.ToList() },
+                ReportType = ReportExportType.Pdf
+            });
+        }
+
+        /// <summary>
+        /// The history report of the given movements as a file of the given type; the caller
+        /// disposes the stream.
+        /// </summary>
+        public Task<Stream> GetHistoryReportExportStreamAsync(IEnumerable<long> ids, ReportExportType reportType)
+        {
+            return BuildMovementHistoryReport(new ReportFilter<LocationMovementHistoryFilter>
+            {
+                ObjectFilter = new LocationMovementHistoryFilter { Ids = ids.ToList() },
+                ReportType = reportType
+            });
         }
 
         /// <summary>

@@ -213,11 +213,11 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             switch (reportType)
             {
                 case ReportExportType.Pdf:
-                    saveFileDialog.Filter = DictionaryResources.FileFilterPdf;
+                    saveFileDialog.Filter = OMS.Resources.Dictionary.FileFilterPdf;
                     break;
 
                 case ReportExportType.Xls:
-                    saveFileDialog.Filter = DictionaryResources.FileFilterXls;
+                    saveFileDialog.Filter = OMS.Resources.Dictionary.FileFilterXls;
                     break;
 
                 default:

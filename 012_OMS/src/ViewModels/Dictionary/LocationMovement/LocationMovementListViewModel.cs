@@ -286,6 +286,16 @@ namespace OMS.ViewModels.Dictionary.LocationMovement
             ApplyAddItems(res.ToList(), false);
         }
 
+        /// <summary>
+        /// Merges the rows the add-items panel found into the list (rows already listed are kept
+        /// as they are). The panel's destination and preset-location choices were already applied
+        /// by the server when it picked the rows, so only the auto-suggest choice goes on.
+        /// </summary>
+        public void MergeItems(IList<LocationMovementListItemDto> items, bool autoSuggest, bool suggestToLocation, bool filterByPresetLocation, long? inventoryLocationId)
+        {
+            ApplyAddItems(items.ToList(), autoSuggest);
+        }
+
         public void ApplyAddItems(List<LocationMovementListItemDto> items, bool autoSuggest)
         {
             ParentViewModel.Wait(true);

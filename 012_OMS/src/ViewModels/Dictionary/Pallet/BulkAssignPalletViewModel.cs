@@ -176,6 +176,14 @@ namespace OMS.ViewModels.Dictionary.Pallet
             await EditOrSaveNote(Model.Id.Value, Notes);
         }
 
+        /// <summary>
+        /// Stores the pallet's notes as its whole note list.
+        /// </summary>
+        private async Task EditOrSaveNote(long id, ObservableCollection<OrderNoteModel> notes)
+        {
+            await _palletService.SaveOrderNote(new OMS.Domain.Models.Orders.TargetNoteModel { Id = id, Notes = notes });
+        }
+
         private void EditPalletName()
         {
             ViewParams["Id"] = Model.Id.Value;

@@ -291,20 +291,20 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
 
             // The confirmation is asked even if no selected row has an id; in that case an empty
             // list goes to the service.
-            var confirmResult = _messageDialog.Show(ModuleMessages.q_Delete, MessageType.Question, MessageBoxButton.OKCancel);
+            var confirmResult = _messageDialog.Show(Resources.Dictionary.q_Delete, MessageType.Question, MessageBoxButton.OKCancel);
 
             if (confirmResult == MessageBoxResult.OK)
             {
                 var idsForDelete = selectedItems.Select(x => x.Id.Value).ToList();
                 
-                var result = await _service.RemoveRecurringOrders(idsForDelete);
+                var result = await _service.Delete(idsForDelete);
 
                 // On success the rows are removed locally with no reload; on false, nothing
                 // changes and no message is shown.
                 if (result)
                 {
                     Items.RemoveRange(selectedItems);
-                    _messageDialog.Show(ModuleMessages.i_Deleted, MessageType.Info, MessageBoxButton.OK);
+                    _messageDialog.Show(Resources.Dictionary.i_Deleted, MessageType.Info, MessageBoxButton.OK);
                 }
             }
         }
@@ -321,7 +321,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             {
                 var idsForActivate = selectedItems.Select(x => x.Id.Value).ToList();
                 
-                var result = await _service.ActivateRecurringOrders(idsForActivate);
+                var result = await _service.Activate(idsForActivate);
 
                 if (result)
                 {
@@ -345,7 +345,7 @@ namespace OMS.ViewModels.Dictionary.RecurringOrder
             {
                 var idsForStop = selectedItems.Select(x => x.Id.Value).ToList();
                 
-                var result = await _service.StopRecurringOrders(idsForStop);
+                var result = await _service.Stop(idsForStop);
 
                 if (result)
                 {

@@ -1007,7 +1007,7 @@ namespace OMS.ViewModels.Item.List
         private async Task UploadFile()
         {
             // The parsed result is not used after this call.
-            var parseModel = await _excelHelper.ParseExcelFile<ItemQbInfo>(OpenFileAndGetSheets, new ItemQuickBooksExcelMap());
+            var parseModel = await _excelHelper.UploadFile<ItemQbInfo>(ExcelUploadObjectType.ItemFromQb);
         }
     }
 }

@@ -2035,5 +2035,22 @@ namespace OMS.Remote.Services.Item
             }
         }
 
+        /// <summary>
+        /// The damaged quantities recorded for the given count rows (and, when set, for one
+        /// selling item).
+        /// </summary>
+        public async Task<IList<DamagedItemModel>> LoadDamagedItems(LoadDamagedItemsModel model)
+        {
+            var result = await _httpClient.PostList<LoadDamagedItemsModel, DamagedItemModel>("LoadDamagedItems", model);
+            return result.List;
+        }
+
+        /// <summary>
+        /// The items the global item filter finds, as a workbook; the caller disposes the stream.
+        /// </summary>
+        public async Task<Stream> ExportToExcel(GlobalItemFilter filter)
+        {
+            return await _httpClient.PostStream("ExportToExcel", filter);
+        }
     }
 }

@@ -384,7 +384,7 @@ namespace OMS.ViewModels.Dictionary.LocationMovement.DetailedPanels
         {
             // Null filter collections are passed as null rather than empty lists. Entries without
             // an Id are skipped, while the -1 "NO ..." entries do have an Id and are sent as -1.
-            IList<LocationMovementListItemDto> items = await _movementService.GetItemLocationsForAdd(DateRange?.FromDate, DateRange?.ToDate, SourceNumber, OrderNumber,
+            IList<LocationMovementListItemDto> items = await _movementService.GetItemLocationsForAdd(DateRange?.StartDate, DateRange?.EndDate, SourceNumber, OrderNumber,
                 SelectedWarehouse?.Id, SelectedLocation?.Id, SelectedItemClasses?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 SelectedBrands?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(), SelectedCategories?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(),
                 SelectedDepartments?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList(), ShowAvailableOnly, ShowOnlyAvailableInStock, FilterByPresetLocation, ItemName, SelectedPallet?.Id);
@@ -453,10 +453,10 @@ namespace OMS.ViewModels.Dictionary.LocationMovement.DetailedPanels
         /// </summary>
         private async Task SetSelectedLocation()
         {
-            var location = await _inventoryLocationService.GetForEdit(_inventoryLocationId.Value);
+            var location = await _inventoryLocationService.LoadById(_inventoryLocationId.Value);
             if (location != null)
             {
-                var warehouse = await _warehouseService.GetForEdit(location.WarehouseId.Value);
+                var warehouse = await _warehouseService.Get(location.WarehouseId.Value);
                 if (warehouse != null)
                 {
                     // The warehouse is switched to the location's own warehouse so later location

@@ -40,4 +40,16 @@ public class InventoryAdjustmentReportService
 
         return report;
     }
+
+    /// <summary>
+    /// The spreadsheet of the adjustments the list filter finds; the caller disposes the stream.
+    /// </summary>
+    public Task<Stream> ExportToExcel(InventoryAdjustmentListFilter filter)
+    {
+        return CreateInventoryAdjustmentExcelReport(new ReportFilter<InventoryAdjustmentListFilter>
+        {
+            ObjectFilter = filter,
+            ReportType = ReportExportType.Excel
+        });
+    }
 }

@@ -1626,5 +1626,17 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("FileFilterXls", resourceCulture);
             }
         }
+
+        public static string confirmContinue {
+            get {
+                return ResourceManager.GetString("confirmContinue", resourceCulture);
+            }
+        }
+
+        public static string unableToApplyCustomerPricing {
+            get {
+                return ResourceManager.GetString("unableToApplyCustomerPricing", resourceCulture);
+            }
+        }
     }
 }

@@ -67,7 +67,11 @@ namespace OMS.ViewModels.Dictionary.Dimension
             set => _parentViewModel = new WeakReferenceEx<DimensionViewModel>(value);
         }
 
-        public DimensionValueDto Model => _model;
+        public DimensionValueDto Model
+        {
+            get => _model;
+            set => SetProperty(() => Model, ref _model, value);
+        }
 
         /// <summary>
         /// The pattern allows only digits, including the empty string, so an empty value passes
@@ -125,7 +129,11 @@ namespace OMS.ViewModels.Dictionary.Dimension
         public bool OverrideDescription => Model.OverrideDescription;
 
         public string ManufactureNumber => Model.ManufactureNumber;
-        public bool Inactive => Model.Inactive;
+        public bool Inactive
+        {
+            get => Model.Inactive;
+            set => SetProperty(() => Inactive, () => Model.Inactive, Model, value);
+        }
 
         public bool OverrideManufactureNumber => Model.OverrideManufactureNumber;
 

@@ -289,13 +289,13 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         
         try
         {
-            var itemClasses = await _itemClassService.Search(new SearchFilterModel(true));
+            var itemClasses = await _itemClassService.Search(new SearchFilterModel());
 
             DimensionDto model = null;
 
             if (Id.HasValue)
             {
-                model = await _dimensionService.GetById(Id.Value);
+                model = await _dimensionService.Get(Id.Value);
             }
             
             // Without full-edit access, an existing dimension opens with limited editing. A new
@@ -333,7 +333,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
                 _isNameUnique = false;
             }
 
-            Types = new ObservableCollection<DimensionTypeDto>(companySetting.ItemClassSetting.DimensionsTypes);
+            Types = new ObservableCollection<DimensionTypeDto>(await _dimensionService.GetTypeList());
             UnitOfMeasureSets = new ObservableRangeCollection<UnitOfMeasureSetShortDto>();
 
             ItemClasses = new ObservableCollection<NameDescriptionDto>(itemClasses);

@@ -87,6 +87,33 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
         /// The empty line gets this view model as parent and starts initializing without waiting;
         /// with needAdd false it is returned but not added to Items.
         /// </summary>
+        /// <summary>
+        /// Wraps a template line in its row, with this view model as parent; the row starts
+        /// initializing without waiting.
+        /// </summary>
+        private ExpenseTemplateItemViewModel CreatedItem(ExpenseTemplateItemDto model, bool isEmptyItem)
+        {
+            var item = DependencyLocatorBase.DependencyContainer.Resolve<ExpenseTemplateItemViewModel>();
+            item.ParentViewModel = this;
+            item.Model = model;
+            item.IsEmptyItem = isEmptyItem;
+            item.Initialize().Forget();
+            return item;
+        }
+
+        /// <summary>
+        /// True while the template keeps its lines in its model, so a save can take them in.
+        /// </summary>
+        private bool SupportSave => Model?.ExpenseTemplateItems != null;
+
+        /// <summary>
+        /// Takes the filled rows into the model as the template's lines.
+        /// </summary>
+        private void CommitChanges()
+        {
+            Model.ExpenseTemplateItems = Items.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+        }
+
         public ExpenseTemplateItemViewModel AddNewEmptyItem(bool needAdd)
         {
             var emptyItem = DependencyLocatorBase.DependencyContainer.Resolve<ExpenseTemplateItemViewModel>();
@@ -112,7 +139,7 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
         {
             // Company settings are read before base initialization so SupportUnitOfMeasure is set
             // before the items are built.
-            var settings = await _companySettingsProvider.GetSave();
+            var settings = await _companySettingsProvider.Get();
             SupportUnitOfMeasure = settings.SupportLineLevelItemUnitOfMeasure;
 
             var result = await base.InitializeInternal();
@@ -123,13 +150,13 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
             {
                 _items = new(new[] { CreatedItem(new(), true) });
 
-                Model.Items = new();
+                Model.ExpenseTemplateItems = new List<ExpenseTemplateItemDto>();
             }
             else
             {
                 // An existing template wraps each stored item and then appends one empty line for
                 // new input.
-                _items = new(Model.Items.Select(x => CreatedItem(x, false)));
+                _items = new(Model.ExpenseTemplateItems.Select(x => CreatedItem(x, false)));
                 AddNewEmptyItem(true);
             }
 
@@ -146,9 +173,9 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
         protected override async Task<bool> Save(BaseChildControl window)
         {
            
-            // A new template is created; for an existing one the Id is returned as is and
-            // UpdateAsync is never reached.
-            var savedId = Id is null ? await _expenseTemplateService.CreateAsync(Model) : (long?)(Id ?? await _expenseTemplateService.UpdateAsync(Model));
+            // A new template is saved; for an existing one the Id is returned as is and the
+            // second Save is never reached.
+            var savedId = Id is null ? await _expenseTemplateService.Save(Model) : (long?)(Id ?? await _expenseTemplateService.Save(Model));
 
             window.SetGuiParameters("saved-id", savedId);
 

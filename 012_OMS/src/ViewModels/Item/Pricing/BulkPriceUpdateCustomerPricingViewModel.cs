@@ -325,12 +325,23 @@ namespace OMS.ViewModels.Item.Pricing
 		}
 		
 		/// <summary>
+		/// Shows the message in the program's message box: a question (text ending with "?") is
+		/// answered Yes or No, any other message only with OK.
+		/// </summary>
+		private Task<System.Windows.MessageBoxResult> ShowMessage(string message)
+		{
+			var buttons = message?.TrimEnd().EndsWith("?") == true ? System.Windows.MessageBoxButton.YesNo : System.Windows.MessageBoxButton.OK;
+			return new OMS.View.Core.Controls.Dialog.DialogControl<System.Windows.MessageBoxResult>(typeof(OMS.View.Core.Controls.Dialog.CustomMessageBoxControl))
+				.ShowDialog(buttons, "SquidERP", message);
+		}
+
+		/// <summary>
 		/// Apply selected prices to customers
 		/// </summary>
 		private async Task ApplyCustomerPricingAsync(BaseChildControl window)
 		{
 			// Nothing is sent unless the user confirms.
-			if (await ShowMessage(OMS.Resources.Messages.confirmContinue) == System.Windows.MessageBoxResult.Yes)
+			if (await ShowMessage(OMS.Resources.Dictionary.confirmContinue) == System.Windows.MessageBoxResult.Yes)
 			{
 				// Blank rows and rows whose customer has no Id are skipped, so only saved
 				// customers are sent; duplicates picked twice are not removed here.
@@ -387,7 +398,7 @@ namespace OMS.ViewModels.Item.Pricing
 					}
 					else
 					{
-						await ShowMessage(Resources.Messages.unableToApplyCustomerPricing);
+						await ShowMessage(OMS.Resources.Dictionary.unableToApplyCustomerPricing);
 					}
 				}
 				finally

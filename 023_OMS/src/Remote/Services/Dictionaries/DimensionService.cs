@@ -125,6 +125,13 @@ namespace OMS.Remote.Services.Dictionaries
         public async Task<bool> NameUnique(long? id, string name)
             => await _httpClient.Post<NameDto, bool>("NameUnique", new(id, name));
 
+        /// <summary>
+        /// Whether the user may edit dimensions in full; without it only the existing default
+        /// dimensions may be changed.
+        /// </summary>
+        public async Task<bool> GetItemDimensionDefaultAccess()
+            => await _httpClient.Get<bool>("GetItemDimensionDefaultAccess");
+
         public async Task<IList<DimensionTypeDto>> GetTypeList()
             => (await _httpClient.GetList<DimensionTypeDto>("GetTypeList")).List.ToList();
 

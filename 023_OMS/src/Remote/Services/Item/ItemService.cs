@@ -19,6 +19,7 @@ using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.ExcelModels.Requirements;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Item;
+using OMS.Domain.Models.Customer.AssignPrice;
 using OMS.Models.Shared.Filter.Reports.SaleOrder;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Barcode;
@@ -2051,6 +2052,23 @@ namespace OMS.Remote.Services.Item
         public async Task<Stream> ExportToExcel(GlobalItemFilter filter)
         {
             return await _httpClient.PostStream("ExportToExcel", filter);
+        }
+
+        /// <summary>
+        /// Gives the chosen customers the price level based price of the items the item filter
+        /// finds.
+        /// </summary>
+        public async Task<bool> AssignCustomerItemsPrice(BulkPriceUpdateFilter itemFilter, AssignCustomerItemsPriceFilter filter)
+        {
+            return await _httpClient.Post<object, bool>("AssignCustomerItemsPrice", new { ItemFilter = itemFilter, Filter = filter });
+        }
+
+        /// <summary>
+        /// Gives the chosen customers a custom price of the items the item filter finds.
+        /// </summary>
+        public async Task<bool> AssignCustomerItemsCustomPrice(BulkPriceUpdateFilter itemFilter, AssignCustomerItemsPriceFilter filter)
+        {
+            return await _httpClient.Post<object, bool>("AssignCustomerItemsCustomPrice", new { ItemFilter = itemFilter, Filter = filter });
         }
     }
 }

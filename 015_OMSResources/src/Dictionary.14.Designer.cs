@@ -1638,5 +1638,11 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("unableToApplyCustomerPricing", resourceCulture);
             }
         }
+
+        public static string m_youAreTryingToDeleteOrderChecklist {
+            get {
+                return ResourceManager.GetString("m_youAreTryingToDeleteOrderChecklist", resourceCulture);
+            }
+        }
     }
 }

@@ -289,7 +289,7 @@ public class DimensionViewModel : EditViewModel<DimensionDto>
         
         try
         {
-            var itemClasses = await _itemClassService.Search(new SearchFilterModel());
+            var itemClasses = await _itemClassService.GetAllShort();
 
             DimensionDto model = null;
 

@@ -140,7 +140,7 @@ namespace OMS.ViewModels.Dictionary.ExpenseTemplate
             // Company settings are read before base initialization so SupportUnitOfMeasure is set
             // before the items are built.
             var settings = await _companySettingsProvider.Get();
-            SupportUnitOfMeasure = settings.SupportLineLevelItemUnitOfMeasure;
+            SupportUnitOfMeasure = settings.IsSystemUsesUom;
 
             var result = await base.InitializeInternal();
 

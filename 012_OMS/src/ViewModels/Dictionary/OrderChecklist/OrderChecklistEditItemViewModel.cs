@@ -41,7 +41,11 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 
 	#region properties
 
-	public OrderChecklistItemDto Model => _model;
+	public OrderChecklistItemDto Model
+        {
+            get => _model;
+            set => SetProperty(() => Model, ref _model, value);
+        }
 
 	public OrderChecklistEditViewModel ParentViewModel
 	{
@@ -53,7 +57,7 @@ public class OrderChecklistEditItemViewModel : ValidationViewModel, ISelectableI
 	{ get => _isValueUnique; set => _isValueUnique = value; }
 	
 	public bool IsEmptyItem
-	{ get => _isEmptyItem; }
+	{ get => _isEmptyItem; set => SetProperty(() => IsEmptyItem, ref _isEmptyItem, value); }
 	
 	public bool Selected
 	{ get => _selected; }

@@ -156,15 +156,15 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 	protected override async Task<bool> InitializeInternal()
 	{
 		// A null result from either service leaves the list null instead of empty.
-		_brands = (await _brandService.GetBrands())?.ToList();
-		_categories = (await _categoryService.GetCategories())?.ToList();
+		_brands = (await _brandService.GetAll())?.ToList();
+		_categories = (await _categoryService.GetAllShort())?.ToList();
 
 		if (_id.HasValue)
 		{
-			Model = await _orderChecklistService.GetOrderChecklist(_id.Value);
+			Model = await _orderChecklistService.Get(_id.Value);
 
 			// Model is assumed to be non-null once loaded. A missing checklist would throw here.
-			_dictionaryItems = Model!.Items.Select(CreateItem).ToObservableRange();
+			_dictionaryItems = Model!.Items.Select(CreateItem).ToObservableRangeCollection();
 
 			// Pads with placeholders up to 35 rows. A checklist with 35 or more items gets no
 			// blank row from this step.
@@ -246,7 +246,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 		// display order.
 		Model.Items = Items.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
 
-		var result = await _orderChecklistService.SaveOrderChecklist(Model);
+		var result = await _orderChecklistService.Save(Model);
 		if (result)
 		{
 			return true;
@@ -267,7 +267,7 @@ public class OrderChecklistEditViewModel : EditViewModel<OrderChecklistDto>
 		}
 		// CanDelete ensures Model.Id is set, so the null-forgiving Value is only reached for a
 		// saved checklist.
-		var result = await _orderChecklistService.DeleteOrderChecklist(Model.Id!.Value);
+		var result = await _orderChecklistService.DeleteById(Model.Id!.Value);
 		if (!result)
 		{
 			return false;

@@ -28,6 +28,7 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
     private readonly TaxItemService _taxItemService;
 
     private ObservableRangeCollection<TaxItemDto> _taxItems;
+    private bool _isEditMode = true;
 
     private bool _isNameUnique;
 
@@ -81,6 +82,15 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
         }
     }
     public TaxItemDto TaxItem => Model.TaxItem;
+
+    /// <summary>
+    /// True while the form is being edited; a successful save ends it.
+    /// </summary>
+    public bool IsEditMode
+    {
+        get => _isEditMode;
+        set => SetProperty(() => IsEditMode, ref _isEditMode, value);
+    }
     public decimal? TaxRate => TaxItem?.TaxRate;
     
    
@@ -100,9 +110,9 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
         // Runs after Model is loaded, so the check sees the loaded Code and excludes this record's
         // own Id.
         await ValidateNameUniqueAsync();
-        // The first page of tax items is loaded with the command's current filter so the picker
-        // has options when the form opens.
-        await SearchTaxItemsByName(SearchTaxItemsByNameCommand.Filter);
+        // The first page of tax items is loaded with an empty search so the picker has options
+        // when the form opens.
+        await SearchTaxItemsByName(new SearchFilterModel());
         await base.InitializeInternal();
         return true;
     }
@@ -113,19 +123,19 @@ public class TaxCodeEditViewModel : EditViewModel<TaxCodeDto>
     /// </summary>
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (IsValid)
+        if (!HasErrors)
         {
-            // A null Id means create; the returned Model carries the server-assigned Id, which the
-            // published message uses.
+            // A null Id means create; the returned Model carries the server-assigned Id and goes
+            // out with the message.
             if (Id == null)
             {
-                 Model =await _taxCodeService.CreateAsync(Model);
-                 Messenger.Publish(new M_TaxItemUpdated { MessageType = MessageType.Customer, MessageStatus = MessageStatus.Created, TaxItemItemDtoId = Model.Id });
+                 Model =await _taxCodeService.SaveAsync(Model);
+                 Messenger.Send(EventMessageTypes.AddedTaxCode, Model);
             }
             else
             {
-                Model = await _taxCodeService.UpdateAsync(Model);
-                Messenger.Publish(new M_TaxItemUpdated { MessageType = MessageType.Customer, MessageStatus = MessageStatus.Updated, TaxItemItemDtoId = Model.Id });
+                Model = await _taxCodeService.SaveAsync(Model);
+                Messenger.Send(EventMessageTypes.AddedTaxCode, Model);
             }
 
             IsEditMode = false;

@@ -291,7 +291,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
         {
             try
             {
-                LoadingViewModel?.ShowIndicator();
+                Wait(true);
 
                 var items = await TryGetSelectedItems();
                 // The warehouse of the first loaded request decides which warehouse is kept when
@@ -300,9 +300,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 if (items.Any(x => x.WarehouseId != warehouseId))
                 {
-                    if (this.ShowQuestion(
-                            $"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Count for items from the{Environment.NewLine}selected warehouse only?") !=
-                        MessageDialogResult.Yes) return;
+                    if (_messageDialog.Show($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Count for items from the{Environment.NewLine}selected warehouse only?", MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
 
                     // Requests from other warehouses are dropped only after the user answers Yes;
                     // any other answer aborts without creating anything.
@@ -324,7 +322,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             }
             finally
             {
-                LoadingViewModel?.HideIndicator();
+                Wait(false);
             }
         }
 
@@ -332,7 +330,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
         {
             try
             {
-                LoadingViewModel?.ShowIndicator();
+                Wait(true);
                 var items = await TryGetSelectedItems();
                 // Same warehouse rule as the count path: the first loaded request's warehouse
                 // wins.
@@ -340,9 +338,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 if (items.Any(x => x.WarehouseId != warehouseId))
                 {
-                    if (this.ShowQuestion(
-                            $"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Adjustment for items from the{Environment.NewLine}selected warehouse only?") !=
-                        MessageDialogResult.Yes) return;
+                    if (_messageDialog.Show($"You have selected items from different warehouses.{Environment.NewLine}Do you want to proceed with creating Inventory Adjustment for items from the{Environment.NewLine}selected warehouse only?", MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
 
                     // Requests outside that warehouse are discarded only after the user confirms.
                     items = items.Where(x => x.WarehouseId == warehouseId).ToArray();
@@ -362,7 +358,7 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             }
             finally
             {
-                LoadingViewModel?.HideIndicator();
+                Wait(false);
             }
         }
 
@@ -379,14 +375,13 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
             // appears.
             if (!ids.Any()) return;
 
-            if (this.ShowQuestion($"Are you sure you want to delete the selected item(s)?") !=
-                MessageDialogResult.Yes) return;
+            if (_messageDialog.Show($"Are you sure you want to delete the selected item(s)?", MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
 
             try
             {
-                LoadingViewModel?.ShowIndicator();
+                Wait(true);
 
-                await _inventoryCountRequestService.DeleteRange(ids);
+                await _inventoryCountRequestService.Delete(ids);
 
                 // The number reported is the count of selected rows, not of deleted ids, which can
                 // be larger.
@@ -394,14 +389,23 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
 
                 // The flag makes the following Search reload from the service rather than reuse
                 // the current results.
-                _mustRefresh = true;
+                RefreshSearch = true;
 
                 await Search();
             }
             finally
             {
-                LoadingViewModel?.HideIndicator();
+                Wait(false);
             }
+        }
+
+        /// <summary>
+        /// Tells the user what was done; with a count, the number of rows it was done to comes
+        /// first.
+        /// </summary>
+        private void Notify(string message, int? count = null)
+        {
+            _messageDialog.Show(count.HasValue ? $"{count} {message}" : message, MessageType.Information, MessageBoxButton.OK);
         }
 
         private bool CanDeleteRequest()
@@ -430,8 +434,8 @@ namespace OMS.ViewModels.Item.InventoryCountRequest
                 // Visible and hidden selected columns go as two separate key lists, which lets the
                 // export tell shown columns from hidden ones.
                 var file = await _inventoryCountRequestService.ExportExcel(Filter, 
-                    ColumnSelector.SelectedColumns.Where(x => x.ShowVisibility == Visibility.Visible).Select(x => x.ColumnKey).ToList(), 
-                    ColumnSelector.SelectedColumns.Where(x => x.ShowVisibility != Visibility.Visible).Select(x => x.ColumnKey).ToList());
+                    ColumnSelector.Columns.Where(x => x.ShowVisibility == Visibility.Visible).Select(x => x.ColumnKey).ToList(), 
+                    ColumnSelector.Columns.Where(x => x.ShowVisibility != Visibility.Visible).Select(x => x.ColumnKey).ToList());
 
                 // File.Create overwrites an existing file. The stream is disposed asynchronously
                 // when the block ends.

@@ -53,4 +53,35 @@ public class InventoryCountRequestService : ISearchService<InventoryCountRequest
         return (await _httpClient.PostList<IdsModel, InventoryCountRequestShortDto>("LoadLocationsByIds",
             new IdsModel { Ids = ids.ToList() })).List.ToList();
     }
+
+    /// <summary>
+    /// The requests' list as a workbook, with the given columns shown and hidden; the caller
+    /// disposes the stream.
+    /// </summary>
+    public Task<Stream> ExportExcel(InventoryCountRequestFilter filter, IList<string> visibleColumns, IList<string> hiddenColumns)
+    {
+        return CreateInventoryCountRequestExcelReport(new ReportFilter<InventoryCountRequestFilter>
+        {
+            ObjectFilter = filter,
+            VisibleColumns = visibleColumns,
+            HiddenColumns = hiddenColumns,
+            ReportType = ReportExportType.Excel
+        });
+    }
+
+    /// <summary>
+    /// Creates one inventory count from the given requests; null when none was created.
+    /// </summary>
+    public async Task<InventoryCountRequestTransactionDto> CreateInventoryCount(IList<InventoryCountRequestShortDto> requests)
+    {
+        return await _httpClient.Post<IList<InventoryCountRequestShortDto>, InventoryCountRequestTransactionDto>("CreateInventoryCount", requests);
+    }
+
+    /// <summary>
+    /// Creates one inventory adjustment from the given requests; null when none was created.
+    /// </summary>
+    public async Task<InventoryCountRequestTransactionDto> CreateInventoryAdjustment(IList<InventoryCountRequestShortDto> requests)
+    {
+        return await _httpClient.Post<IList<InventoryCountRequestShortDto>, InventoryCountRequestTransactionDto>("CreateInventoryAdjustment", requests);
+    }
 }

@@ -37,6 +37,21 @@ public class LocationTagRelationsModel
     public bool IsAmbiguous { get; set; }
 
     /// <summary>
+    /// Set on the relations a save handed back, as the saved state.
+    /// </summary>
+    public bool IsProcessed { get; set; }
+
+    /// <summary>
+    /// When the order's tag relations were last changed.
+    /// </summary>
+    public DateTime? LastModified { get; set; }
+
+    /// <summary>
+    /// Boxes in stock under each tag of the order, by the tag's dictionary item id.
+    /// </summary>
+    public IDictionary<long, decimal> TagStocks { get; set; }
+
+    /// <summary>
     /// Sums Qty over all rows and gives zero for a null or empty list. For example, rows of 5 and 3
     /// give 8.
     /// </summary>

@@ -130,6 +130,10 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
     /// CurrentBoxes, so the clamp never hides an oversize move from the server.
     /// </summary>
     public decimal MoveSourceAfter => decimal.Max(decimal.Zero, CurrentBoxes - MoveQty);
+    /// <summary>
+    /// The zone the boxes go to: the existing row's tag, or the new tag's value.
+    /// </summary>
+    public string MoveDestinationName => MoveToRow?.LocationTagName ?? MoveToNewTag?.Value;
     public decimal MoveDestinationBefore => MoveToRow?.Qty ?? decimal.Zero;
     public decimal MoveDestinationAfter => MoveDestinationBefore + MoveQty;
     /// <summary>
@@ -263,21 +267,21 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
 
         if (IsMoveTabSelected)
         {
-            var result = await _locationTagService.MoveQuantity(BuildMoveContract());
+            var result = await _locationTagService.MoveLocationTagQty(BuildMoveContract());
 
-            // The dialog stays open on any non-success code, so the user can correct input and
-            // retry.
-            if (result?.Code is LanguageCodeHelper.Success)
+            // The dialog stays open when the move returns nothing, so the user can correct input
+            // and retry.
+            if (result != null)
                 dialogContent?.DialogContainer?.SetResult(result);
         }
         else
         {
             var saveResult = await _locationTagService.SaveLocationTagRelations(BuildSaveContract());
 
-            if (saveResult is null || !saveResult.IsSuccess)
+            if (saveResult is null)
                 return;
 
-            var resultModel = saveResult.Data;
+            var resultModel = saveResult;
             // Only one row is sent in BuildSaveContract, so the first returned row is taken as the
             // saved one; without an Id the dialog stays open.
             var row = resultModel.Rows?.FirstOrDefault();
@@ -286,9 +290,9 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
 
             dialogContent?.DialogContainer?.SetResult(new LocationTagRelationsModel
             {
-                IsProcessed = saveResult.IsSuccess,
+                IsProcessed = true,
                 LastModified = resultModel.LastModified,
-                SalesOrderId = _inputModel.SaleOrderId,
+                SaleOrderId = _inputModel.SaleOrderId,
                 Rows = [row],
                 TagStocks = resultModel.TagStocks
             });
@@ -385,7 +389,7 @@ public partial class ManageLocationTagDialogViewModel : EditViewModel
         foreach (var orderId in distinctOrderIds)
         {
             // With no selected row, the tag name passed is null.
-            await _labelPrintProvider.Print(orderId, SalesOrderLabelReportType.LocationTag, _selectedRow?.LocationTagName);
+            await _labelPrintProvider.PrintGenericLabelsByShipOrderIds(new List<long> { orderId });
         }
         _messageDialog.Show(Resources.Dictionary.l_printLablesSentMessage);
     }

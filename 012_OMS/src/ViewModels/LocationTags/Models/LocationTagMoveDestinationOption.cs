@@ -18,6 +18,9 @@ namespace OMS.ViewModels.LocationTags.Models
         /// <summary>Qty already at this destination. Existing rows expose their real Qty; new-tag options are always 0.</summary>
         public decimal CurrentQty => ExistingRow?.Qty ?? 0m;
 
+        /// <summary>The dictionary item of the destination's tag, whichever kind it is.</summary>
+        public long? DynamicDictionaryItemId => ExistingRow?.DynamicDictionaryItemId ?? NewTag?.Id;
+
         public static LocationTagMoveDestinationOption ForExisting(LocationTagRelationDto row) =>
             new LocationTagMoveDestinationOption { ExistingRow = row };
 

@@ -1560,5 +1560,89 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("PalletSplitting_GeneratingPdfFormat", resourceCulture);
             }
         }
+
+        public static string l_printLablesSentMessage {
+            get {
+                return ResourceManager.GetString("l_printLablesSentMessage", resourceCulture);
+            }
+        }
+
+        public static string q_Activate {
+            get {
+                return ResourceManager.GetString("q_Activate", resourceCulture);
+            }
+        }
+
+        public static string i_Activated {
+            get {
+                return ResourceManager.GetString("i_Activated", resourceCulture);
+            }
+        }
+
+        public static string q_Stop {
+            get {
+                return ResourceManager.GetString("q_Stop", resourceCulture);
+            }
+        }
+
+        public static string i_Stopped {
+            get {
+                return ResourceManager.GetString("i_Stopped", resourceCulture);
+            }
+        }
+
+        public static string e_fileNotSelected {
+            get {
+                return ResourceManager.GetString("e_fileNotSelected", resourceCulture);
+            }
+        }
+
+        public static string i_ok_button {
+            get {
+                return ResourceManager.GetString("i_ok_button", resourceCulture);
+            }
+        }
+
+        public static string q_Delete {
+            get {
+                return ResourceManager.GetString("q_Delete", resourceCulture);
+            }
+        }
+
+        public static string i_Deleted {
+            get {
+                return ResourceManager.GetString("i_Deleted", resourceCulture);
+            }
+        }
+
+        public static string FileFilterPdf {
+            get {
+                return ResourceManager.GetString("FileFilterPdf", resourceCulture);
+            }
+        }
+
+        public static string FileFilterXls {
+            get {
+                return ResourceManager.GetString("FileFilterXls", resourceCulture);
+            }
+        }
+
+        public static string confirmContinue {
+            get {
+                return ResourceManager.GetString("confirmContinue", resourceCulture);
+            }
+        }
+
+        public static string unableToApplyCustomerPricing {
+            get {
+                return ResourceManager.GetString("unableToApplyCustomerPricing", resourceCulture);
+            }
+        }
+
+        public static string m_youAreTryingToDeleteOrderChecklist {
+            get {
+                return ResourceManager.GetString("m_youAreTryingToDeleteOrderChecklist", resourceCulture);
+            }
+        }
     }
 }

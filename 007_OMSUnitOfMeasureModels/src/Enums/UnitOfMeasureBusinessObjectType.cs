@@ -123,5 +123,7 @@ namespace OMS.UnitOfMeasure.Models.Enums
         [Description("Catalog Item")]
         CatalogItem = 79,
         ItemUom = Item,
+        [Description("Piece")]
+        Piece = 80,
     }
 }

@@ -1166,5 +1166,8 @@ namespace OMS.Shared.Common.Enums
         CustomerServiceIssue = 849,
         [Description("Production Web")]
         ProductionWeb = 850,
+        BillOrder = Bill,
+        [Description("Handling Unit")]
+        HandlingUnit = 852,
     }
 }

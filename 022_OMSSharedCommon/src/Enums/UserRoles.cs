@@ -3212,4 +3212,12 @@ public enum UserRoles : long
     SalesRepresentative = CentralSalesman,
     [Description("User Shared If Owner False")]
     UserSharedIfOwnerFalse = 1000120476,
+    [Description("Ivm Read Items Default Warehouse Only")]
+    IvmReadItemsDefaultWarehouseOnly = 1000120477,
+    [Description("Mfg Make Inventory Adjustment")]
+    MfgMakeInventoryAdjustment = 1000120478,
+    [Description("Pdm Read Item Actual Cost")]
+    PdmReadItemActualCost = 1000120479,
+    [Description("Pos Perform Inventory Adjustment")]
+    PosPerformInventoryAdjustment = 1000120480,
 }

@@ -171,4 +171,6 @@ public enum DynamicDictionaryType
     ItemDynamicDictionary = Item,
     [Description("Order Dynamic Dictionary")]
     OrderDynamicDictionary = 67,
+    [Description("Views")]
+    Views = 68,
 }

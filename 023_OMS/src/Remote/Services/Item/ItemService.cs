@@ -19,6 +19,7 @@ using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.ExcelModels.Requirements;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Item;
+using OMS.Domain.Models.Customer.AssignPrice;
 using OMS.Models.Shared.Filter.Reports.SaleOrder;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Barcode;
@@ -2060,5 +2061,39 @@ namespace OMS.Remote.Services.Item
             }
         }
 
+        /// <summary>
+        /// The damaged quantities recorded for the given count rows (and, when set, for one
+        /// selling item).
+        /// </summary>
+        public async Task<IList<DamagedItemModel>> LoadDamagedItems(LoadDamagedItemsModel model)
+        {
+            var result = await _httpClient.PostList<LoadDamagedItemsModel, DamagedItemModel>("LoadDamagedItems", model);
+            return result.List;
+        }
+
+        /// <summary>
+        /// The items the global item filter finds, as a workbook; the caller disposes the stream.
+        /// </summary>
+        public async Task<Stream> ExportToExcel(GlobalItemFilter filter)
+        {
+            return await _httpClient.PostStream("ExportToExcel", filter);
+        }
+
+        /// <summary>
+        /// Gives the chosen customers the price level based price of the items the item filter
+        /// finds.
+        /// </summary>
+        public async Task<bool> AssignCustomerItemsPrice(BulkPriceUpdateFilter itemFilter, AssignCustomerItemsPriceFilter filter)
+        {
+            return await _httpClient.Post<object, bool>("AssignCustomerItemsPrice", new { ItemFilter = itemFilter, Filter = filter });
+        }
+
+        /// <summary>
+        /// Gives the chosen customers a custom price of the items the item filter finds.
+        /// </summary>
+        public async Task<bool> AssignCustomerItemsCustomPrice(BulkPriceUpdateFilter itemFilter, AssignCustomerItemsPriceFilter filter)
+        {
+            return await _httpClient.Post<object, bool>("AssignCustomerItemsCustomPrice", new { ItemFilter = itemFilter, Filter = filter });
+        }
     }
 }

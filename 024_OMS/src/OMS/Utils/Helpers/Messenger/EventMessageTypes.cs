@@ -442,4 +442,5 @@ public enum EventMessageTypes
     CustomerCreditDeleted = DeleteCredit,
     TransactionLinkedEntity = 583,
     NotificationListVisibilityChanged = UserNotificationListOpened,
+    UpdateBomExploderData = 584,
 }

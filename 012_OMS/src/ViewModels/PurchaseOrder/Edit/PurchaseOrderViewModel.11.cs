@@ -258,6 +258,41 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             ShowLinkToCltBase(false);
         }
 
+        /// <summary>
+        /// The link-to-CLT panel needs at least one line with an item to link.
+        /// </summary>
+        private bool CanShowLinkToClt()
+        {
+            return OrderItems?.Any(x => !x.IsEmptyItem && x.SelectedItem != null) == true;
+        }
+
+        /// <summary>
+        /// Opens the link-to-CLT panel with every line that has an item; a line already linked
+        /// offers its linked quantity, any other its order quantity. fromSave is handed back with
+        /// the panel's result, so ApplyLinkToClt goes on with the save.
+        /// </summary>
+        private void ShowLinkToCltBase(bool fromSave)
+        {
+            var model = new PurchaseOrderLinkToCltModel
+            {
+                PurchaseOrderId = Model.Id.GetValueOrDefault(),
+                FromSave = fromSave,
+                Items = OrderItems
+                    .Where(x => !x.IsEmptyItem && x.SelectedItem != null)
+                    .Select(x => new PurchaseOrderLinkToCltItemModel
+                    {
+                        Id = x.Model.Id,
+                        InternalUniqueId = x.Model.InternalUniqueId,
+                        Item = x.SelectedItem,
+                        PoQty = x.Qty.GetValueOrDefault(),
+                        LinkToCltQty = x.Model.LinkToClt?.Qty ?? x.Qty
+                    })
+                    .ToList()
+            };
+
+            PurchaseOrderLinkToCltViewModel.Show(model);
+        }
+
         public async Task ApplyLinkToClt(IList<PurchaseOrderLinkToCltItemModel> items, bool continueSave)
         {
             if (items != null)

@@ -355,6 +355,23 @@ public partial class PurchaseOrderViewModel :
     public DelegateCommand OpenPoTermsCommand =>
         GetCommand(() => OpenPoTermsCommand, OpenPoTerms);
 
+    /// <summary>
+    /// Opens the order term dialog; the term it hands back becomes the order's payment term. A
+    /// cancelled dialog changes nothing.
+    /// </summary>
+    private void OpenPoTerms()
+    {
+        var paymentTerm = _navigationExplorer.ShowApplyOrderPaymentTerms().GetOutputResult<OMS.Domain.Models.Orders.PaymentTerm.OrderPaymentTermModel>();
+
+        if (paymentTerm == null)
+        {
+            return;
+        }
+
+        SetOrderPaymentTerm(paymentTerm);
+        IsChanged = true;
+    }
+
     public DelegateCommand CollapseAllPaymentTermsOrdersCommand =>
         GetCommand(() => CollapseAllPaymentTermsOrdersCommand, () =>
         {

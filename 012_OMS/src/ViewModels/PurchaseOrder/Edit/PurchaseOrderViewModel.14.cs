@@ -9,6 +9,10 @@ using MireDex.Client.ViewModels;
 using OMS.Core;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.DocumentTags;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Shared.Common.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.SaleOrder.Managers;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.OrderPaymentTerms;
 using OMS.Domain.Models.Orders.PaymentTerm;
@@ -207,6 +211,24 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         return true;
     }
     
+    /// <summary>
+    /// The order is linked to an order of another system.
+    /// </summary>
+    public bool HasRelatedOrder => RelatedOrderDecisions.NeedsLifecycleExplanation(Model?.RelatedOrderState);
+
+    /// <summary>
+    /// The related order blocks processing (in progress or blocked on the other system).
+    /// </summary>
+    public bool RelatedOrderNeedsAttention => RelatedOrderDecisions.NeedsProcessingWarning(Model?.RelatedOrderState);
+
+    /// <summary>
+    /// The other system's name and the related order's state, e.g. "Other system: Blocked"; null
+    /// without a related order.
+    /// </summary>
+    public string RelatedOrderStatusText => HasRelatedOrder
+        ? $"{RelatedOrderDecisions.DisplayName(Model.RelatedOrderState)}: {Model.RelatedOrderState.State.GetEnumName()}"
+        : null;
+
     private void RaiseRelatedOrderStateChanged()
     {
         RaisePropertyChanged(() => HasRelatedOrder);
@@ -322,6 +344,122 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     public SimpleAsyncDelegateCommand UploadFileCommand => GetAsyncCommand(() => UploadFileCommand, UploadFile);
 
     /// <summary>
+    /// The order-level reason first, then one entry per line with a reason; lines are numbered by
+    /// their position among the filled lines, so the numbers match the grid.
+    /// </summary>
+    private List<AttentionNeededEntryModel> BuildAttentionEntries()
+    {
+        var lines = new List<AttentionNeededLineInput>();
+        var lineNumber = 0;
+
+        foreach (var item in OrderItems.Where(x => !x.IsEmptyItem))
+        {
+            lineNumber++;
+
+            if (!item.HasAttentionNeeded || item.Model?.Id == null)
+            {
+                continue;
+            }
+
+            lines.Add(new AttentionNeededLineInput
+            {
+                BillItemId = item.Model.Id.Value,
+                ReasonName = item.AttentionNeededReason?.Name,
+                ReasonDescription = item.AttentionNeededReason?.Description,
+                LineNumber = lineNumber,
+                ItemName = item.SelectedItem?.Name
+            });
+        }
+
+        return AttentionNeededEntryBuilder.Build(
+            hasWholeDocumentAttention: HasAttentionNeededReason,
+            documentId: Model.Id,
+            reasonName: Model.AttentionNeededReasonName,
+            reasonDescription: Model.AttentionNeededReasonDescription,
+            createdDate: Model.AttentionNeededCreatedDate,
+            userName: Model.AttentionNeededUserName,
+            lineInputs: lines,
+            documentType: BusinessObjectType.PurchaseOrder,
+            lineType: BusinessObjectType.PurchaseOrderItem);
+    }
+
+    /// <summary>
+    /// Clears what the attention dialog removed: the order-level reason for the whole-order entry,
+    /// otherwise the reason of the matching line.
+    /// </summary>
+    private void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+    {
+        foreach (var entry in removed)
+        {
+            if (entry.IsWholeBill)
+            {
+                _suppressAttentionNeededReasonAssign = true;
+                try
+                {
+                    SelectedAttentionNeededReason = null;
+                }
+                finally
+                {
+                    _suppressAttentionNeededReasonAssign = false;
+                }
+
+                continue;
+            }
+
+            var item = OrderItems.FirstOrDefault(x => x.Model?.Id == entry.EntityId);
+
+            if (item != null)
+            {
+                item.Model.AttentionNeededReason = null;
+                item.RaisePropertyChanged(() => item.HasAttentionNeeded);
+                item.RaisePropertyChanged(() => item.AttentionNeededReason);
+            }
+        }
+
+        RaisePropertyChanged(() => AttentionEntriesCount);
+        Messenger.Send<long?>(EventMessageTypes.PurchaseOrderChanged, Model.Id);
+    }
+
+    /// <summary>
+    /// Adds the lines of a chosen Excel file (item, description, quantity, cost, tags) in front of
+    /// the empty line; the server matches the rows to items for the order's vendor and warehouse.
+    /// </summary>
+    private async Task UploadFile()
+    {
+        var parseResult = await _excelHelper.UploadFile<PurchaseOrderItemInfo>(ExcelUploadObjectType.PurchaseOrder);
+
+        if (parseResult?.Result == null || parseResult.Result.Count == 0)
+        {
+            return;
+        }
+
+        try
+        {
+            Wait();
+
+            var createResult = await _purchaseOrderItemService.CreateByInfo(parseResult.Result, SelectedVendor?.Id, SelectedWarehouse?.Id);
+            var newItems = (createResult?.Items ?? new List<NewPurchaseOrderItemModel>())
+                .Where(x => x.Item != null)
+                .ToList();
+
+            var emptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
+            var index = OrderItems.IndexOf(emptyItem);
+            var orderItems = new List<PurchaseOrderItemViewModel>();
+
+            await ImportItemsInBatches(newItems, orderItems);
+
+            OrderItems.InsertRange(orderItems, index);
+            UpdateRowNumbers();
+            UpdateTotal();
+            IsChanged = true;
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
+
+    /// <summary>
     /// Lines are created and awaited in groups of up to 8, so at most 8 SetItemAsync calls run at
     /// once; the next group starts only after every item in the current one finishes. Example: 20
     /// items run as groups of 8, 8 and 4.
@@ -367,7 +505,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     {
         // SetItemAsync may return a different view model than the one passed in; the quantity,
         // cost, tags and description below are applied to the returned instance.
-        vm = await vm.SetItemAsync(newItem.Item, forceUpdateImagePath: true, setDefaults: true, selectedFromLookup: false, orderItems);
+        vm = await vm.SetItemAsync(newItem.Item, orderItems: orderItems);
         vm.Qty = newItem.Qty;
         // A cost given in the import row wins; otherwise the item's own cost is used.
         vm.ItemCost = newItem.Cost ?? newItem.Item.ItemCost;

@@ -39,6 +39,7 @@ using System.Windows.Controls;
 using Flurl.Http;
 using Nest;
 using OMS.Domain.Models.UserTask;
+using OMS.Models.Shared.Enums.UserTask;
 using Org.BouncyCastle.Bcpg;
 using DevExpress.Mvvm;
 using OMS.Models.Shared.Settings;
@@ -64,7 +65,7 @@ public partial class PurchaseOrderViewModel: BaseOrderWithCustomDataViewModel<
     {
         try
         {
-            var userTasksList = await userTaskService.GetUserTasksByLinkAsync(Model.Id, DocumentType.PurchaseOrder);
+            var userTasksList = await _userTaskService.GetByItemId(Model.Id, UserTaskEntityType.PO);
             var userTasks = userTasksList.Select(utm => new UserTaskViewModel(utm)).ToList();
             // A new collection is assigned rather than filling the old one, so anything bound to
             // the old collection must pick up the property change.
@@ -73,8 +74,28 @@ public partial class PurchaseOrderViewModel: BaseOrderWithCustomDataViewModel<
         }
         catch (Exception e)
         {
-            await Messenger.Default.Send(new MessageDialog("Error", e.Message, e));
+            _messageDialog.Show(e);
         }
+    }
+
+    /// <summary>
+    /// The tasks linked to this order, as LoadUserTasks last loaded them.
+    /// </summary>
+    public ObservableCollection<UserTaskViewModel> UserTasks
+    {
+        get => _userTasks;
+        set => SetProperty(ref _userTasks, value);
+    }
+
+    private ObservableCollection<UserTaskViewModel> _userTasks = new();
+
+    /// <summary>
+    /// Brings the order's open and completed task counts in line with the loaded tasks.
+    /// </summary>
+    private void UpdateUserTasks()
+    {
+        OpenUserTasksCount = UserTasks.Count(x => x.Status != UserTaskStatus.Completed);
+        CompletedUserTasksCount = UserTasks.Count(x => x.Status == UserTaskStatus.Completed);
     }
 
     /// <summary>

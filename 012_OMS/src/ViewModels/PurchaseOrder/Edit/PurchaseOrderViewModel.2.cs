@@ -412,8 +412,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 			                                                             && x.SelectedItem.Id.HasValue && x.Selected))
 			{
 				// Get items cost
-				var cost = await _itemService.GetItemVendorCost(saleOrderItemViewModel.SelectedItem.Id.Value, SelectedVendor?.Id, ItemListPriceUsage.Cost);
-				(saleOrderItemViewModel as IItemHaveListCost)?.SetListCost(cost);
+				var cost = (await _itemService.LoadListCost(new OMS.Models.Shared.Item.VendorItemsDto { VendorId = SelectedVendor?.Id, ItemIds = new List<long> { saleOrderItemViewModel.SelectedItem.Id.Value } })).FirstOrDefault()?.ItemCost;
+				if (cost != null) saleOrderItemViewModel.ItemCost = cost;
 			}
 
 			Wait(false);

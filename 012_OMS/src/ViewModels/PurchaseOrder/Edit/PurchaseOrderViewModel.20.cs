@@ -204,5 +204,81 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             
             return true;
         }
+
+        /// <summary>
+        /// Escape on this screen runs the order's escape handling, which closes an open inner
+        /// panel (see EscapeHandle).
+        /// </summary>
+        private Task InitEscCommands()
+        {
+            _hotKeysService.Register(this, EscapeCommand, Key.Escape);
+
+            return Task.CompletedTask;
+        }
+
+        public MireDex.Client.Commands.DelegateCommand EscapeCommand => GetCommand(() => EscapeCommand, () => { EscapeHandle(); });
+
+        /// <summary>
+        /// Shows the saved tag and order-level attention reason in the header selections. The
+        /// suppress flags mark the assignments as loaded values, so no confirmation dialog opens
+        /// and nothing is written back.
+        /// </summary>
+        private void PopulateInlineAssignmentSelections()
+        {
+            _suppressTagAssign = true;
+            try
+            {
+                SelectedTag = Model.TagId is null
+                    ? null
+                    : new OMS.Models.Shared.Dictionaries.DocumentTag.DocumentTagDto
+                    {
+                        Id = Model.TagId,
+                        Name = Model.TagName,
+                        Color = Model.TagColor,
+                        BusinessObjectType = BusinessObjectType.PurchaseOrder
+                    };
+            }
+            finally
+            {
+                _suppressTagAssign = false;
+            }
+
+            _suppressAttentionNeededReasonAssign = true;
+            try
+            {
+                SelectedAttentionNeededReason = Model.AttentionNeededReasonId is null
+                    ? null
+                    : new OMS.Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonListItemDto
+                    {
+                        Id = Model.AttentionNeededReasonId,
+                        Name = Model.AttentionNeededReasonName,
+                        Description = Model.AttentionNeededReasonDescription,
+                        BusinessObjectType = BusinessObjectType.PurchaseOrder
+                    };
+            }
+            finally
+            {
+                _suppressAttentionNeededReasonAssign = false;
+            }
+        }
+
+        /// <summary>
+        /// Another session changed this purchase order: it is reloaded from the server. Messages
+        /// for other orders, and a deletion, leave the screen as it is.
+        /// </summary>
+        private async Task OrderHasBeenUpdatedOutside(UpdateOrderHubModel model)
+        {
+            if (model == null || model.OrderType != BusinessObjectType.PurchaseOrder || model.OrderId != Model.Id)
+            {
+                return;
+            }
+
+            if (model.Action == OrderUpdateAction.Deleted)
+            {
+                return;
+            }
+
+            await RefreshInternal();
+        }
     }
 }

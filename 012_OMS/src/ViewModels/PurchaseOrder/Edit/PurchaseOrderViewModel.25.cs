@@ -296,5 +296,88 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             get => _useCartons;
             set => SetProperty(ref _useCartons, value);
         }
+
+        /// <summary>
+        /// A tag picked in the header is saved for the order through the tag dialog; cancelling
+        /// puts the previous tag back. An unsaved order keeps the pick until it is saved.
+        /// </summary>
+        private async System.Threading.Tasks.Task ConfirmTagSelectionViaDialog(DocumentTagDto picked, DocumentTagDto previous)
+        {
+            if (Model?.Id == null) return;
+
+            await _tagAttentionController.ConfirmTagSelectionViaDialog(
+                OMS.Shared.Common.Enums.BusinessObjectType.PurchaseOrder,
+                Model.Id.Value,
+                Number,
+                picked,
+                () =>
+                {
+                    _suppressTagAssign = true;
+                    try
+                    {
+                        SelectedTag = previous;
+                    }
+                    finally
+                    {
+                        _suppressTagAssign = false;
+                    }
+
+                    return System.Threading.Tasks.Task.CompletedTask;
+                },
+                (id, name, color) =>
+                {
+                    Model.TagId = id;
+                    Model.TagName = name;
+                    Model.TagColor = color;
+                    RaisePropertyChanged(() => TagId);
+                    RaisePropertyChanged(() => TagName);
+                    RaisePropertyChanged(() => TagColor);
+                    RaisePropertyChanged(() => HasTag);
+                },
+                () => Messenger.Send<long?>(OMS.Utils.Helpers.Messenger.EventMessageTypes.PurchaseOrderChanged, Model.Id),
+                Wait);
+        }
+
+        /// <summary>
+        /// Works like ConfirmTagSelectionViaDialog for the order-level attention reason.
+        /// </summary>
+        private async System.Threading.Tasks.Task ConfirmAttentionNeededSelectionViaDialog(
+            AttentionNeededReasonListItemDto picked,
+            AttentionNeededReasonListItemDto previous)
+        {
+            if (Model?.Id == null) return;
+
+            await _tagAttentionController.ConfirmAttentionNeededSelectionViaDialog(
+                OMS.Shared.Common.Enums.BusinessObjectType.PurchaseOrder,
+                Model.Id.Value,
+                picked,
+                () =>
+                {
+                    _suppressAttentionNeededReasonAssign = true;
+                    try
+                    {
+                        SelectedAttentionNeededReason = previous;
+                    }
+                    finally
+                    {
+                        _suppressAttentionNeededReasonAssign = false;
+                    }
+
+                    return System.Threading.Tasks.Task.CompletedTask;
+                },
+                (id, name, description) =>
+                {
+                    Model.AttentionNeededReasonId = id;
+                    Model.AttentionNeededReasonName = name;
+                    Model.AttentionNeededReasonDescription = description;
+                    RaisePropertyChanged(() => AttentionNeededReasonId);
+                    RaisePropertyChanged(() => AttentionNeededReasonName);
+                    RaisePropertyChanged(() => AttentionNeededReasonDescription);
+                    RaisePropertyChanged(() => HasAttentionNeededReason);
+                    RaisePropertyChanged(() => AttentionEntriesCount);
+                },
+                () => Messenger.Send<long?>(OMS.Utils.Helpers.Messenger.EventMessageTypes.PurchaseOrderChanged, Model.Id),
+                Wait);
+        }
     }
 }

@@ -286,4 +286,18 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     /// A drop-ship order that is still a draft.
     /// </summary>
     public bool IsDraftDropship => IsDraft && IsDropShip;
+
+    /// <summary>
+    /// Prefills the shipping zone of a new order from the vendor's billing zone or the billing ZIP;
+    /// a zone the user picked stays.
+    /// </summary>
+    private async System.Threading.Tasks.Task TrySetZoneFromBillingAddress()
+    {
+        var zone = await _vendorRoutingZonePrefill.TryResolve(BuildRoutingZoneContext);
+
+        if (zone != null)
+        {
+            ShippingZone = zone;
+        }
+    }
 }

@@ -123,6 +123,45 @@ public partial class PurchaseOrderViewModel :
         return !_isOpeningBoxLabel && OrderItems?.Any() == true;
     }
 
+    /// <summary>
+    /// Saves pending changes, then opens the box label dialog with the order's lines; the dialog
+    /// reads them from the shared view parameters under "InputModel".
+    /// </summary>
+    private async Task<bool> PrintBoxLabel(BaseChildControl? window)
+    {
+        if (!await EnsureSavedBeforeBoxLabel())
+        {
+            return false;
+        }
+
+        // Set only after the save check, so a declined save never leaves the flag raised.
+        _isOpeningBoxLabel = true;
+        try
+        {
+            var input = await _boxLabelAdapter.Build(OrderItems.Where(x => !x.IsEmptyItem), Number);
+
+            if (input?.SourceLines == null || input.SourceLines.Count == 0)
+            {
+                ShowNoBoxLabelRowsMessage();
+                return false;
+            }
+
+            ViewParams["InputModel"] = input;
+            OpenBoxLabelDialog();
+        }
+        catch (Exception e)
+        {
+            ShowBoxLabelFailedMessage(e);
+            return false;
+        }
+        finally
+        {
+            _isOpeningBoxLabel = false;
+        }
+
+        return true;
+    }
+
     private Task<bool> EnsureSavedBeforeBoxLabel()
     {
         // Unsaved changes are saved first so box labels are built from persisted lines.

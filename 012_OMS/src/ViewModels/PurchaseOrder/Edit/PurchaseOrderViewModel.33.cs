@@ -45,6 +45,39 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             RaisePropertyChanged();
         }
 
+        /// <summary>
+        /// The vendor's approval was recorded in the acknowledgement panel: the order reloads with
+        /// the new confirmation number and expected date.
+        /// </summary>
+        public Task ApprovePurchaseOrder(ApprovePurchaseOrderModel model) => SetLatestOrderMessage(model);
+
+        /// <summary>
+        /// The vendor's rejection of this order was recorded: the order reloads with its new
+        /// state. Rejections of other orders are ignored.
+        /// </summary>
+        public async Task RejectByUserPurchaseOrder(long orderId)
+        {
+            if (Model.Id != orderId) return;
+
+            await _purchaseOrderInitManager.InitBySingleOrder();
+
+            IsChanged = false;
+        }
+
+        /// <summary>
+        /// Takes the task counts sent for this order; counts for other orders or entity kinds are
+        /// ignored.
+        /// </summary>
+        public void UpdateTasksCount(OMS.Domain.Models.UserTask.UpdateUserTasksCountModel updateModel)
+        {
+            if (updateModel.TaskEntity?.Id is { } entityId && entityId == Model.Id
+                && updateModel.EntityType == OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PO)
+            {
+                OpenUserTasksCount = updateModel.OpenUserTasksCount;
+                CompletedUserTasksCount = updateModel.CompletedUserTasksCount;
+            }
+        }
+
         private async Task CheckNumberUniqueAsync(string value)
         {
             var isUnique = await _purchaseOrderService.IsPurchaseOrderNumberUnique(value, Model.Id);

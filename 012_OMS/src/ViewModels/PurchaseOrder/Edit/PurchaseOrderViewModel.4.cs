@@ -438,4 +438,51 @@ public AutoOpenShippingDateTimeOptions AutoOpenOptions { get; set; } = new();
 /// This defaults to true, so a merge is requested before saving unless a caller turns it off.
 /// </summary>
 public bool MergeBeforeSave { get; set; } = true;
+
+/// <summary>
+/// The currency panel has written the order's currency and exchange rate: the bound currency
+/// fields and the totals are refreshed and the order is marked changed.
+/// </summary>
+private void OnChangeCurrency()
+{
+    RaisePropertyChanged(() => Currency);
+    RaisePropertyChanged(() => CurrencyTotal);
+    UpdateTotal();
+    IsChanged = true;
+}
+
+/// <summary>
+/// Opens the contact card editor for the selected vendor, saving the new card at once; the card
+/// list is reloaded and the new card joins the selected recipients.
+/// </summary>
+private async Task AddNewVendorContactCard()
+{
+    if (SelectedVendor?.Id == null)
+    {
+        return;
+    }
+
+    ViewParams["InputParameter"] = new OMS.Domain.Models.Vendor.ContactCard.VendorCreateContactCardModel
+    {
+        VendorId = SelectedVendor.Id.Value,
+        SaveImmediately = true,
+        Groups = new List<OMS.Domain.Models.Vendor.ContactCard.VendorContactGroupModel>()
+    };
+
+    var result = _navigationExplorer.ShowVendorContactCardEditDialog();
+
+    if (result.GetOutputResult<OMS.Domain.Models.Vendor.ContactCard.VendorContactCardEditResult>() is not { } output)
+    {
+        return;
+    }
+
+    await SearchVendorContactCards();
+
+    var newCard = ContactCards?.FirstOrDefault(x => x.Id == output.ContactCard?.Id);
+
+    if (newCard != null && SelectedContactCard?.Contains(newCard) == false)
+    {
+        SelectedContactCard.Add(newCard);
+    }
+}
 }

@@ -376,5 +376,52 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public bool ShowArea { get; set; }
         public string AreaDictionaryName { get; set; }
+
+        /// <summary>
+        /// Asks for the attention reason of a saved line and reloads the order once one is given;
+        /// an unsaved line has nothing to mark.
+        /// </summary>
+        private async Task<bool> MarkItemAttentionNeeded(PurchaseOrderItemViewModel row)
+        {
+            if (row?.Model?.Id == null)
+            {
+                return false;
+            }
+
+            var selected = await _tagAttentionController.MarkItemAttentionNeeded(BusinessObjectType.PurchaseOrderItem,
+                BusinessObjectType.PurchaseOrder, row.Model.Id.Value, row.AttentionNeededReason);
+
+            // A cancelled dialog changes nothing.
+            if (selected == null)
+            {
+                return true;
+            }
+
+            Messenger.Send<long?>(OMS.Utils.Helpers.Messenger.EventMessageTypes.PurchaseOrderChanged, Model.Id);
+            await RefreshInternal();
+
+            return true;
+        }
+
+        /// <summary>
+        /// Clears the attention reason of a saved line on the server and reloads the order.
+        /// </summary>
+        private async Task<bool> RemoveItemAttentionNeeded(PurchaseOrderItemViewModel row)
+        {
+            if (row?.Model?.Id == null)
+            {
+                return false;
+            }
+
+            if (!await _tagAttentionController.RemoveItemAttentionNeeded(BusinessObjectType.PurchaseOrderItem, row.Model.Id.Value, Wait))
+            {
+                return false;
+            }
+
+            Messenger.Send<long?>(OMS.Utils.Helpers.Messenger.EventMessageTypes.PurchaseOrderChanged, Model.Id);
+            await RefreshInternal();
+
+            return true;
+        }
     }
 }

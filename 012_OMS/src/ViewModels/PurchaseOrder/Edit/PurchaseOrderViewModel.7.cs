@@ -407,6 +407,6 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
     private async Task PrintAllocationInfoInternal(IList<OrderAllocationInfoGroupDto> groups)
     {
-       await ReportHelper.PrintAllocationInfoInternal(groups);
+       await _reportsPrintService.PrintOrderAllocationItemGroupInfoReport(groups);
     }
 }

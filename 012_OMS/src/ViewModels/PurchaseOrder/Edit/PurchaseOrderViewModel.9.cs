@@ -319,5 +319,23 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             await PoRequests(false);
         }
+
+        /// <summary>
+        /// Opens the purchase request picker of the selected warehouse; fromItem limits it to the
+        /// requests of the selected line's item.
+        /// </summary>
+        public Task PoRequests(bool fromItem) => FindPoRequestAndLinkItemsFromSuggestionsAsync(null, fromItem);
+
+        /// <summary>
+        /// Purchase requests can be pulled in while the order still takes lines: a new order, a
+        /// draft or an order whose status allows updates.
+        /// </summary>
+        public bool ShowPoRequests => IsNew || IsDraft || CanUpdate;
+
+        /// <summary>
+        /// The safety-stock suggestion fills the order for its warehouse, so it needs one besides
+        /// an order that takes lines.
+        /// </summary>
+        public bool ShowSuggestPo => ShowPoRequests && SelectedWarehouse != null;
     }
 }

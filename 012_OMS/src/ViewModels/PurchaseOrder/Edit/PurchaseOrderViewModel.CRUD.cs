@@ -198,6 +198,34 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         }
 
         /// <summary>
+        /// Saved lines go to the actions manager as one Void action each, shown together in one
+        /// panel; its result is applied when the panel saves. Unsaved lines have nothing to void.
+        /// </summary>
+        private void VoidOrderItems(IList<PurchaseOrderItemViewModel> items)
+        {
+            var inputModels = items
+                .Where(x => x.Model.Id.HasValue)
+                .Select(x => new PurchaseOrderActionManagerInputModel
+                {
+                    PurchaseOrderId = Model.Id,
+                    PurchaseOrderStatus = PurchaseOrderStatus,
+                    PurchaseOrderItemId = x.Model.Id,
+                    PurchaseOrderItemStatus = x.PurchaseOrderItemStatus,
+                    ItemName = x.SelectedItem?.Name,
+                    Description = x.Descriptions?.Where(d => d.ShowAsDefault).FirstOrDefault()?.Text,
+                    Action = ActionsManagerEnums.ActionType.Void,
+                    ActionDisplayName = string.Format(Dictionary.t_voidPOItemActionManagerTitle, x.SelectedItem?.Name),
+                    DropShip = IsDropShip
+                })
+                .ToList();
+
+            if (inputModels.Count > 0)
+            {
+                ActionsManagerPanel.Show(inputModels);
+            }
+        }
+
+        /// <summary>
         /// Uses the same status rules as deletion, but with All: one blocked line in the selection
         /// disables the command for the whole selection.
         /// </summary>
@@ -342,7 +370,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// The async save is started without awaiting it, because an event handler cannot return a
         /// task.
         /// </summary>
-        private void ActionsManagerPanel_Saved(object sender, EventArgs e) => ActionsManagerPanelSaveInternal().Forget();
+        private void ActionsManagerPanel_Saved(object sender, EventArgs e) => ApplyActionsManagerResult().Forget();
 
         #region BulkAdd
 

@@ -1,6 +1,9 @@
 namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
 {
+    using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
+    using OMS.Models.Shared.Base;
     using MireDex.Client.Utils;
     using OMS.Navigation;
     using OMS.Remote.Services.Orders.PurchaseOrder;
@@ -57,6 +60,33 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Managers
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Moves the selected saved lines of the order into a new purchase order on the server and
+        /// opens each new order. Nothing is sent for an unsaved order or without selected saved
+        /// lines.
+        /// </summary>
+        public async Task SplitByItems()
+        {
+            var viewModel = GetViewModel();
+            var itemIds = viewModel.OrderItems
+                .Where(x => !x.IsEmptyItem && x.Selected && x.Model.Id.HasValue)
+                .Select(x => x.Model.Id.Value)
+                .ToList();
+
+            if (viewModel.Model.Id is not { } orderId || itemIds.Count == 0)
+            {
+                return;
+            }
+
+            var result = await _purchaseOrderService.SplitByItems(new IdModelWithChild { Id = orderId, ChildIds = itemIds });
+
+            foreach (var newOrderId in result?.NewPurchaseOrders ?? new List<long>())
+            {
+                _viewParams["PurchaseOrderId"] = newOrderId;
+                _navigationExplorer.ShowPurchaseOrder();
+            }
         }
     }
 }

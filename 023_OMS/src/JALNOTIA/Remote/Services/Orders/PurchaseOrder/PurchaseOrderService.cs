@@ -621,4 +621,13 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 			.PostList<PurchaseOrderFilter, Models.Shared.Base.NameCountDto>(
 				"LoadAttentionNeededReasonCounters", filter)).List;
 	}
+
+	/// <summary>
+	/// Moves the given lines (ChildIds) of the order (Id) into a new purchase order; the result
+	/// names the new order.
+	/// </summary>
+	public async Task<PurchaseOrderActionsResult> SplitByItems(Models.Shared.Base.IdModelWithChild model)
+	{
+		return await _httpClient.Post<Models.Shared.Base.IdModelWithChild, PurchaseOrderActionsResult>(nameof(SplitByItems), model);
+	}
 }

@@ -82,6 +82,11 @@ namespace OMS.ViewModels.Core.Base
         public string Error { get; set; }
 
         /// <summary>
+        /// The messages of the rules that fail now, one per rule.
+        /// </summary>
+        public ValidationMessageList ValidationMessages => new(ValidationManager.GetAllErrors());
+
+        /// <summary>
         /// Режим редактирования
         /// </summary>
         public bool IsEdit

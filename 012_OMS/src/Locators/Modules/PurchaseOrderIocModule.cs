@@ -33,6 +33,7 @@ public class PurchaseOrderIocModule : IIocModule
         container.Register<PurchaseOrderMapper>();
 
         container.Register<PurchaseOrderService>();
+        container.Register<IMapper<EstimateFileViewModel, OMS.Domain.Models.PurchaseOrders.EstimateFileModel>, EstimateFileMapper>();
         container.Register<PurchaseOrderReportService>();
         container.Register<PurchaseOrderRequestService>();
         container.Register<PurchaseOrderItemService>();

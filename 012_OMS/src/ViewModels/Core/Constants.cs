@@ -11,6 +11,12 @@ namespace OMS.ViewModels.Core
         public const string ExcelFileExtension = ".xlsx";
         public const string ExcelFileFilter = "Excel Files|*.xlsx";
 
+        /// <summary>
+        /// Key of a window's parameters under which the window hands its own save method
+        /// (a Func&lt;BaseChildControl, Task&lt;bool&gt;&gt;) to the order it edits.
+        /// </summary>
+        public const string WindowSavingMethod = "WindowSavingMethod";
+
         public static class UI
         {
             /// <summary>

@@ -39,6 +39,17 @@ namespace OMS.ViewModels.LandedCost
         #region Init
 
         /// <summary>
+        /// Reads the input documents (bills, vendor credits, sales, invoices) from the view
+        /// parameters; the rest of the set-up starts from them.
+        /// </summary>
+        private Task PreInit()
+        {
+            InitViewParamsInternal();
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// Method to do inits
         /// </summary>
         public async Task<bool> TryPreInit()

@@ -459,6 +459,48 @@ public partial class SuggestStockItemViewModel : EditViewModel<ItemListModel>, I
         return result;
     }
 
+    /// <summary>
+    /// Takes the forecast figures the server computed for this item: suggested quantity,
+    /// forecast, safety stock and the period breakdowns; fillOrderQty also sets the order
+    /// quantity to the suggested one.
+    /// </summary>
+    public void ApplySuggestion(SuggestPurchaseOrderDto suggestion, bool fillOrderQty)
+    {
+        _suggestQty = suggestion.SuggestQty;
+        _forecast = suggestion.Forecast;
+        _breakdowns = suggestion.Breakdowns ?? new List<SuggestPurchaseOrderBreakdownDto>();
+
+        RaisePropertyChanged(nameof(SuggestQty), false, true);
+        RaisePropertyChanged(nameof(Forecast), false, true);
+        RaisePropertyChanged(nameof(Breakdowns), false, true);
+
+        if (fillOrderQty)
+        {
+            OrderQty = suggestion.SuggestQty;
+        }
+    }
+
+    /// <summary>
+    /// Stores the rate and marks the price level it equals, Custom when it equals none;
+    /// skipPriceLevel keeps the marked level and skipNotify raises no change notification.
+    /// </summary>
+    private void SetRate(decimal? value, bool skipPriceLevel, bool skipNotify)
+    {
+        _rate = value;
+
+        if (!skipPriceLevel)
+        {
+            var priceLevel = PriceLevelRates?.FirstOrDefault(x => x.PriceLevelType != PriceLevelType.Custom && x.Rate == value);
+            _priceLevelType = priceLevel?.PriceLevelType ?? PriceLevelType.Custom;
+        }
+
+        if (!skipNotify)
+        {
+            RaisePropertyChanged(nameof(Rate), false, true);
+            RaisePropertyChanged(nameof(PriceLevelType), false, true);
+        }
+    }
+
     #region Calculate methods
 
     protected virtual void Calculate()

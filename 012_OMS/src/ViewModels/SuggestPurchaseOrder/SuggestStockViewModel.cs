@@ -503,6 +503,51 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
             await this.Apply(model, initialData, true);
         }
 
+        /// <summary>
+        /// Shows the computed suggestion on the grid: each row of a suggested item takes its
+        /// forecast figures (fillOrderQty also fills its order quantity), and the settings are kept
+        /// as the applied ones, which shows the forecast columns.
+        /// </summary>
+        public Task Apply(SuggestPurchaseOrderSettingsModel model, IList<SuggestPurchaseOrderDto> suggestions, bool fillOrderQty)
+        {
+            AppliedSettingsModel = model;
+
+            foreach (var item in Items ?? Enumerable.Empty<SuggestStockItemViewModel>())
+            {
+                var suggestion = suggestions?.FirstOrDefault(x => x.ItemId == item.ItemId
+                                                                  && (item.Warehouse?.Id == null || x.WarehouseId == item.Warehouse.Id));
+
+                if (suggestion != null)
+                {
+                    item.ApplySuggestion(suggestion, fillOrderQty);
+                }
+            }
+
+            ColumnSelector.Refresh();
+            ItemsView?.Refresh();
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Takes the rows of the given items off the grid, as their quantities are now on an
+        /// order.
+        /// </summary>
+        private Task RemoveSuggestedItemsFromBaseControlGrid(IList<long> itemIds)
+        {
+            if (Items == null || itemIds == null || itemIds.Count == 0)
+            {
+                return Task.CompletedTask;
+            }
+
+            var rows = Items.Where(x => x.ItemId.HasValue && itemIds.Contains(x.ItemId.Value)).ToList();
+
+            Items.RemoveRange(rows);
+            ItemsView?.Refresh();
+
+            return Task.CompletedTask;
+        }
+
         public void SelectionChanged()
         {
             IList<SuggestStockItemViewModel> visibleItems = GetVisibleItems();
@@ -1238,7 +1283,7 @@ namespace OMS.ViewModels.SuggestPurchaseOrder
         /// </summary>
         private async Task PurchaseOrderOrderSaved(PurchaseOrderModel model)
         {
-            IList<long> allItemIds = model.Items.Select(x => x.ItemId).ToList();
+            IList<long> allItemIds = model.OrderItems.Where(x => x.ItemId.HasValue).Select(x => x.ItemId.Value).ToList();
             await RemoveSuggestedItemsFromBaseControlGrid(allItemIds);
         }
 

@@ -80,6 +80,11 @@ namespace OMS.View.Core.UserControls.Base
         /// </summary>
         public void SetGuiParameters(string key, object value) => _guiParameters[key] = value;
 
+        /// <summary>
+        /// The values stored with SetGuiParameters, by key.
+        /// </summary>
+        public IDictionary<string, object> Parameters => _guiParameters;
+
         /// <summary>Whether the flag stored under the key is set; false when nothing was stored.</summary>
         public bool GetGuiParameters(string key) => _guiParameters.TryGetValue(key, out var value) && value is true;
 

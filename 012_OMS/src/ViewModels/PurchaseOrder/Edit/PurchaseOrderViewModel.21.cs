@@ -131,7 +131,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
             var newOrderItem = AddNewEmptyOrderItem();
             fakedSelectedItems.Add(newOrderItem);
-            newOrderItem = await newOrderItem.SetItemAsync(item, showErrorMessage: false, forceQuote: true, addSelectedOrderItem: fakedSelectedItems);
+            newOrderItem = await newOrderItem.SetItemAsync(item, orderItems: fakedSelectedItems);
 
             // The carton rule is cleared and is set again only when cartons are used.
             newOrderItem.Model.CartonCBMRule = null;

@@ -18,6 +18,7 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.OrderChecklist;
 using OMS.Models.Shared.PurchaseOrder;
+using OMS.Models.Shared.PurchaseOrder.Motion;
 using OMS.Models.Shared.Storage;
 using OMS.Navigation;
 using OMS.Quoting.Models;
@@ -38,6 +39,7 @@ using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
 using OMS.View.Core.Models;
 using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.ViewModels.Core.Base.Order;
@@ -294,12 +296,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 }
                 // Estimate files are mapped back into the model so they are sent with the create
                 // or update.
-                Model.EstimateFiles = EstimateFiles.Select(x => x.Map<EstimateFileViewModel, EstimateFileModel>(SimpleIoc.Default.GetInstance<IMapper<EstimateFileViewModel, EstimateFileModel>>())).ToList();
+                Model.EstimateFiles = EstimateFiles.Select(x => x.Map<EstimateFileViewModel, EstimateFileModel>(OMS.ViewModels.Core.Locators.DependencyLocatorBase.DependencyContainer.Resolve<IMapper<EstimateFileViewModel, EstimateFileModel>>())).ToList();
 
                 Model.ExpectedDate = ExpectedDate;
                 // Taken before the create call so the moved totals queried later count only
                 // movements from this save onward.
-                var startTimeStamp = UtcDateTime.Now;
+                var startTimeStamp = DateTime.UtcNow;
                 if (!Model.Id.HasValue)
                 {
                     
@@ -333,7 +335,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         if(updateResponse != null)
                         {
                             logs.Add(updateResponse);
-                            _navigationExplorer.ShowActionsManagerLogDialog(logs);
+                            _messageDialog.Show(string.Join(Environment.NewLine, logs.Select(x => x.Message)), MessageType.Error);
                         }                        
 
                         return false;
@@ -341,14 +343,14 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 }
                 var messages = new List<string>
                 {
-                    Dictionary.m_PurchaseOrderSuccessfullySavedFormat1.Format(Number)
+                    string.Format(Dictionary.m_PurchaseOrderSuccessfullySavedFormat1, Number)
                 };
 
                 messages.AddRange(logs.Select(x => x.Message));
-                _navigationExplorer.ShowMessageWindow(
-                    Dictionary.m_PurchaseOrderSuccessfullySavedFormat1.Format(Number)
+                _messageDialog.Show(
+                    string.Format(Dictionary.m_PurchaseOrderSuccessfullySavedFormat1, Number)
                     , Dictionary.l_PurchaseOrder + Dictionary.l_Save
-                    , (int)MessageType.Confirmation, (int)MessageBoxButton.OK);
+                    , MessageType.Confirmation, MessageBoxButton.OK);
 
                 if(motionId != null) {
                     var updatedId = Model.Id.GetValueOrDefault();
@@ -410,9 +412,9 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                         {
                             // Distinct drops repeated lines when several matrices produce the same
                             // text.
-                            _messageDialog.ShowInformation(
+                            _messageDialog.Show(
                                 string.Join(Environment.NewLine, messages.Distinct()),
-                                "", (int)MessageBoxButton.OK);
+                                "", MessageType.Information, MessageBoxButton.OK);
                         }
 
                         
@@ -561,6 +563,145 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             Wait(false);
 
             return true;
+        }
+
+        /// <summary>
+        /// Topic under which the server reports quantities moved to purchase orders after a save.
+        /// </summary>
+        private const string OrderMovedToPurchaseOrders = "OrderMovedToPurchaseOrders";
+
+        private PurchaseOrderActionsManager _actionsManagerInstance;
+
+        /// <summary>
+        /// Creates and updates this order on the server; made for this view model on first use.
+        /// </summary>
+        private PurchaseOrderActionsManager _actionsManager => _actionsManagerInstance ??= new PurchaseOrderActionsManager(this);
+
+        /// <summary>
+        /// The order's estimate files, from the model.
+        /// </summary>
+        public IList<EstimateFileViewModel> EstimateFiles =>
+            (Model.EstimateFiles ?? new List<EstimateFileModel>()).Select(x => new EstimateFileViewModel(x)).ToList();
+
+        /// <summary>
+        /// Moves the order's products shared with other orders before the save; a new order has
+        /// none yet, so nothing is logged for it.
+        /// </summary>
+        private async Task<ActionsManagerLogModel> TransferCommonProduct()
+        {
+            if (Model.Id == null)
+            {
+                return null;
+            }
+
+            return await _purchaseOrderService.TransferCommonProduct(Model.Id);
+        }
+
+        /// <summary>
+        /// Takes the id the save gave the order.
+        /// </summary>
+        private Task GetIdBy(long id)
+        {
+            Model.Id = id;
+            Id = id;
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Asks the server every half second, up to 20 times, whether the work the save started
+        /// has finished; when it has, what it moved is kept and onResponse runs, otherwise
+        /// onTimeout.
+        /// </summary>
+        private async Task WaitForResponse(string motionId, Func<Task> onResponse, Func<Task> onTimeout)
+        {
+            for (var attempt = 0; attempt < 20; attempt++)
+            {
+                var result = await _purchaseOrderService.GetMotionResult(motionId);
+
+                if (result?.Processed == true)
+                {
+                    PollServerManager.Complete(motionId, result.Moved);
+                    await onResponse();
+                    return;
+                }
+
+                await Task.Delay(500);
+            }
+
+            await onTimeout();
+        }
+
+        /// <summary>
+        /// The quantity moved under the topic since the given time, by order id.
+        /// </summary>
+        private Dictionary<long, decimal> MovedTotalByIdsAndAfterTimestamp(string topic, string[] ids, DateTime since)
+        {
+            var orderIds = ids.Select(long.Parse).ToList();
+
+            return PollServerManager.GetMoved(topic, orderIds, since)
+                .GroupBy(x => x.OrderId)
+                .ToDictionary(x => x.Key, x => x.Sum(y => y.Qty));
+        }
+
+        /// <summary>
+        /// The matrix quantities moved under the topic for the order since the given time.
+        /// </summary>
+        private MovedMatrixTotalDto MovedTotalByIdMatrixAfterTimestamp(string topic, string id, DateTime since)
+        {
+            var moved = PollServerManager.GetMoved(topic, new[] { long.Parse(id) }, since);
+
+            return new MovedMatrixTotalDto
+            {
+                Matrix = new MatrixQuantityList(moved.SelectMany(x => x.Matrix ?? new MatrixQuantityList()))
+            };
+        }
+
+        /// <summary>
+        /// Creates a new order and updates a saved one on the server, with the editor's current
+        /// lines, expenses and pending line actions.
+        /// </summary>
+        private class PurchaseOrderActionsManager
+        {
+            private readonly PurchaseOrderViewModel _viewModel;
+
+            public PurchaseOrderActionsManager(PurchaseOrderViewModel viewModel)
+            {
+                _viewModel = viewModel;
+            }
+
+            public async Task<ActionsManagerLogModel> CreateObject(PurchaseOrderModel model)
+            {
+                var settings = await _viewModel._companySettingsProvider.Get();
+                var result = await _viewModel._purchaseOrderService.SaveAndProcess(model, _viewModel.GerOrderItems(), _viewModel.GetExpenses(),
+                    _viewModel.DraftPurchaseOrdersToMergeIds, false, settings.AutomateLinkingItemDescriptionToVendor,
+                    _viewModel.CheckAssignVendorItems(settings));
+
+                return new ActionsManagerLogModel
+                {
+                    Success = result != null,
+                    SourceId = result?.Id,
+                    UpdatedAt = DateTime.UtcNow
+                };
+            }
+
+            public async Task<ActionsManagerLogModel> UpdateObject(PurchaseOrderModel model, ActionsManagerNextAction nextAction)
+            {
+                var settings = await _viewModel._companySettingsProvider.Get();
+                var result = await _viewModel._purchaseOrderService.UpdateNotClosedPurchaseOrder(model, _viewModel.GerOrderItems(), _viewModel.GetExpenses(),
+                    _viewModel.Actions, _viewModel.DraftPurchaseOrdersToMergeIds, _viewModel.CheckAssignVendorItems(settings));
+
+                // The next action is carried out by the caller once the update succeeded.
+                var errors = result?.Errors;
+
+                return new ActionsManagerLogModel
+                {
+                    Success = result != null && (errors == null || errors.Count == 0),
+                    Message = errors != null ? string.Join(Environment.NewLine, errors) : null,
+                    SourceId = model.Id,
+                    UpdatedAt = DateTime.UtcNow
+                };
+            }
         }
     }
 }

@@ -327,7 +327,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
                 // The list passed in already holds this line and the lines added before it in this
                 // batch.
-                vm = await vm.SetItemAsync(item, false, true, vms: vms);
+                vm = await vm.SetItemAsync(item, false, true, orderItems: vms);
                 // The carton rule set while loading the item is cleared here. It is set again
                 // below only when cartons are in use, so without cartons the new line has no
                 // carton rule.

@@ -93,25 +93,25 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 		try
 		{
 			Wait(true);
-			// Extra report parameters are cleared before ViewParams is serialized, so they are not
-			// carried into the receipt screen's state.
-			ViewParams.AddOrReplace(ReportDesignerParameters.ExtraParams, null);
 
-			var receiptId = await _purchaseOrderRequestService.GetReceiptId(new ObjectIdDto { ID = Id.GetValueOrDefault() });
+			// The receipt screen opens the order's draft receipt when there is one; otherwise it
+			// starts a receipt for this order, in drop-ship mode when asked.
+			var receiptId = await _purchaseOrderService.LoadDraftReceiptIdByPurchaseOrderId(Id.GetValueOrDefault());
 
-			var nextAction = isDropShipMode
-				? NextActionViewParams.NewReceiptDropShipNextAction()
-				: NextActionViewParams.NewReceiptNextAction();
-
-			var serialized = ViewParams.Serialize();
-
-			_navigationExplorer
-				.ShowReceiptEdit(new Dictionary<string, object>
+			if (receiptId.HasValue)
+			{
+				ViewParams["Id"] = receiptId;
+			}
+			else
+			{
+				ViewParams["InputParameter"] = new OMS.Domain.Models.ItemReceipt.ItemReceiptParamModel
 				{
-					{ "Id", receiptId.ID },
-					{ "StateParams", serialized },
-					{ NavigationExplorer.NextActionKey, nextAction }
-				});
+					PurchaseOrderIds = new List<long> { Id.GetValueOrDefault() },
+					IsDropShipMode = isDropShipMode
+				};
+			}
+
+			_navigationExplorer.ShowItemReceipt();
 		}
 		finally
 		{
@@ -142,8 +142,15 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
 		if (value != null)
 		{
-			var dataCollection = await _purchaseOrderRequestService.ChangeVendor(value.Id.GetValueOrDefault(), Model.SetBillingAndShippingAddress, Model.OrderItems);
-			SelectedContactCard = new ObservableCollection<VendorContactCardShortModel>(dataCollection.Result);
+			// The new vendor's contact cards marked for purchase orders by default become the
+			// recipients.
+			var contactCards = await _vendorService.SearchShortContactCards(new VendorContactCardFilterModel
+			{
+				VendorIds = new List<long> { value.Id.GetValueOrDefault() },
+				Name = string.Empty,
+				PurchaseOrder = true
+			});
+			SelectedContactCard = new ObservableCollection<VendorContactCardShortModel>(contactCards.Where(x => x.CheckedByDefault));
 
 			SelectedVendor = value;
 
@@ -315,56 +322,20 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
 			Wait(true);
 
-			var req = new PurchaseOrderRequestDto
-			{
-				PurchaseOrder = new OMS.Models.Shared.PurchaseOrder.PurchaseOrderDto
-				{
-					Id = Id,
-					Number = Number,
-					Tags = Tags,
-					CompanyId = CompanyId.GetValueOrDefault(),
-					Email = Email,
-					BillingAddress = OrderBillingAddress.MapToFullAddressDto(),
-					BillToIsLocked = BillToIsLocked,
-					ShippingAddress = OrderShippingAddress.MapToFullAddressDto(),
-					IsDropShip = IsDropShip,
-					ShipToIsLocked = ShipToIsLocked,
-					PoDate = PoDate,
-					LocationId = LocationId,
-					TermId = TermId,
-					ExpectedDate = ExpectedDate,
-					Vendor = new VendorListDto
-					{
-						Id = SelectedVendor.Id,
-						Tag = SelectedVendor.Tag
-					},
-					VendorContactCardId = SelectedContactCard.FirstOrDefault()?.Id,
-					VendorContactCardTag = SelectedContactCard.FirstOrDefault()?.Tag,
-					RequireVendorAcknowledgment = RequireVendorAcknowledgment,
-					SendEmailWithPrices = SendEmailWithPrices,
-					OrderItems = GerOrderItems(),
-					Expenses = GetExpenses(),
-					IsArchived = IsArchived,
-					TermsAndConditions = TermsAndConditions,
-					CustomPurchaseOrderData = Model.CustomPurchaseOrderData
-				},
-				SkipEmail = skipEmail,
-				CreateProductionRequest = createProductionRequest,
-				IsTaxTransactionCalculated = Model.IsTaxTransactionCalculated,
-				TaxTransactionResult = Model.TaxTransactionResult
-			};
+			var settings = await _companySettingsProvider.Get();
 
-			var data = await _purchaseOrderRequestService.SaveAndProcessPurchaseOrder(req);
+			var data = await _purchaseOrderService.SaveAndProcess(Model, GerOrderItems(), GetExpenses(), DraftPurchaseOrdersToMergeIds,
+				createProductionRequest, settings.AutomateLinkingItemDescriptionToVendor, CheckAssignVendorItems(settings));
 
-			Id = data.Result.Id;
-			IsNewOrder = false;
-			LastModifiedDate = DateTime.Now.ToServerTime();
+			Id = data.Id;
+			Model.Id = data.Id;
+			IsNew = false;
 
-			ShowBillWindow(data.Result.LandedCostBillIds);
+			ShowBillWindow(data.LandedCostBillInfo ?? new List<KeyValuePair<long, IList<long>>>());
 
 			// Company settings are reloaded because processing an order can change them on the
 			// server.
-			await _companySettingsProvider.Refresh();
+			await _companySettingsProvider.RefreshAsync();
 		}
 		finally
 		{
@@ -375,6 +346,22 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 		await SaveCustomData();
 
 		return true;
+	}
+
+	/// <summary>
+	/// Stores the values of the order's custom dictionaries and custom fields for the saved order.
+	/// </summary>
+	private async Task SaveCustomData()
+	{
+		if (Model.Id == null)
+		{
+			return;
+		}
+
+		Model.CustomDictionaries = CustomDictionaries?.Select(x => x.Model).ToList();
+		Model.CustomFields = CustomFields?.Select(x => x.Model).ToList();
+
+		await _purchaseOrderService.SaveCustomData(Model.Id.Value, Model.CustomFields, Model.CustomDictionaries);
 	}
 
 	private List<PurchaseOrderItemShortModel> GerOrderItems()

@@ -295,6 +295,20 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
     public string? ChecklistLog { get; set; }
 
     #endregion
+
+    #region Read by the purchase order editor, not declared in the first commit
+
+    /// <summary>
+    /// The estimate files kept with the order.
+    /// </summary>
+    public IList<EstimateFileModel> EstimateFiles { get; set; } = new List<EstimateFileModel>();
+
+    /// <summary>
+    /// Set for a save that leaves the order's container load links as they are.
+    /// </summary>
+    public bool SkipCLT { get; set; }
+
+    #endregion
     
     public object Clone()
     {

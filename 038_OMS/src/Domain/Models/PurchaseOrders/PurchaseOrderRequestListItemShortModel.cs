@@ -19,6 +19,20 @@ public class PurchaseOrderRequestListItemShortModel : IdModel
     public long? VendorId { get; set; }
     public string? VendorName { get; set; }
     public string? CreatedBy { get; set; }
+
+    /// <summary>
+    /// Purchase order lines whose share of this request is already used up.
+    /// </summary>
+    public IList<long>? FullyUsedPurchaseOrderItemIds { get; set; }
+
+    /// <summary>
+    /// True when the request is already used up by the given purchase order line; false for a
+    /// line without an id.
+    /// </summary>
+    public bool IsFullyUsedPurchaseOrderRequestDetailItem(long? purchaseOrderItemId)
+    {
+        return purchaseOrderItemId.HasValue && FullyUsedPurchaseOrderItemIds?.Contains(purchaseOrderItemId.Value) == true;
+    }
     
     public override string ToString()
     {

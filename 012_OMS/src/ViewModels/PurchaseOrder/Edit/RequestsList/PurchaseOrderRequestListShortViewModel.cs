@@ -180,6 +180,27 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
 
         public UserModel DefaultUser { get; set; }
 
+        /// <summary>
+        /// How many requests the last search found, before the per-line filter.
+        /// </summary>
+        public int TotalCount
+        {
+            get => _totalCount;
+            private set => SetProperty(() => TotalCount, ref _totalCount, value);
+        }
+
+        private int _totalCount;
+
+        /// <summary>
+        /// The search has finished, so its busy indicator goes away.
+        /// </summary>
+        private void UpdateVisibilityOfProgressBar() => Wait(false);
+
+        /// <summary>
+        /// The empty-list message shows when the search left no rows.
+        /// </summary>
+        private void UpdateVisibilityOfNoItemsFound() => NoItems = Items.Count == 0;
+
         public void ClearFilterExternal()
         {
             _itemName = null;
@@ -248,7 +269,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.RequestsList
             if (concat)
             {
                 var listItemModels = MapSearchResultToItems(result);
-                AppendInCollection(listItemModels);
+                Items.AddRange(listItemModels);
             }
             else
             {

@@ -162,6 +162,20 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     }
 
     /// <summary>
+    /// The ids of the items on the transfer order, each once, read from the loaded order.
+    /// </summary>
+    public async Task<IList<long>> GetTransferItems(long id)
+    {
+        var transfer = await Load(id);
+
+        return (transfer?.Items ?? new List<TransferOrderItemModel>())
+            .Where(x => x.Item?.Id != null)
+            .Select(x => x.Item.Id.Value)
+            .Distinct()
+            .ToList();
+    }
+
+    /// <summary>
     /// Get orders
     /// </summary>
     public async Task<IList<TransferOrderModel>> List(IList<long> ids)

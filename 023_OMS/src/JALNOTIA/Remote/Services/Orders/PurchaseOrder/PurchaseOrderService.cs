@@ -630,4 +630,48 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	{
 		return await _httpClient.Post<Models.Shared.Base.IdModelWithChild, PurchaseOrderActionsResult>(nameof(SplitByItems), model);
 	}
+
+	/// <summary>
+	/// Stores the values of the order's custom fields and custom dictionaries.
+	/// </summary>
+	public async Task<bool> SaveCustomData(long purchaseOrderId, IList<Models.Shared.Dictionaries.CustomField.CustomFieldValueModel> customFields,
+		IList<Models.Shared.Dictionaries.CustomDictionary.CustomDictionaryOrderValueModel> customDictionaries)
+	{
+		return await _httpClient.Post<object, bool>(nameof(SaveCustomData), new { purchaseOrderId, customFields, customDictionaries });
+	}
+
+	/// <summary>
+	/// Moves the order's products shared with other orders (common products); the log tells how it
+	/// went.
+	/// </summary>
+	public async Task<Domain.Models.ActionsManagerLogModel> TransferCommonProduct(long? purchaseOrderId)
+	{
+		return await _httpClient.Post<object, Domain.Models.ActionsManagerLogModel>(nameof(TransferCommonProduct), new { purchaseOrderId });
+	}
+
+	/// <summary>
+	/// The current quantity of each given order, by order id.
+	/// </summary>
+	public async Task<Dictionary<long, decimal>> GetQuantityByIds(IList<long> ids, bool includeDrafts)
+	{
+		return await _httpClient.Post<object, Dictionary<long, decimal>>(nameof(GetQuantityByIds), new { ids, includeDrafts })
+			?? new Dictionary<long, decimal>();
+	}
+
+	/// <summary>
+	/// The order's quantities per item matrix changed since the given time.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.Motion.PurchaseOrderMatrixQuantityDto> GetQuantityByMatrix(long id, DateTime from, bool includeDrafts)
+	{
+		return await _httpClient.Get<object, Models.Shared.PurchaseOrder.Motion.PurchaseOrderMatrixQuantityDto>(nameof(GetQuantityByMatrix), new { id, from, includeDrafts })
+			?? new Models.Shared.PurchaseOrder.Motion.PurchaseOrderMatrixQuantityDto();
+	}
+
+	/// <summary>
+	/// The state of the server work a save started (its motion id) and what it moved so far.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.Motion.PurchaseOrderMotionResultDto> GetMotionResult(string motionId)
+	{
+		return await _httpClient.Get<object, Models.Shared.PurchaseOrder.Motion.PurchaseOrderMotionResultDto>(nameof(GetMotionResult), new { motionId });
+	}
 }

@@ -82,5 +82,14 @@ namespace OMS.Shared.Common.Extensions
 
             return result;
         }
+
+        /// <summary>
+        /// The date and time in a form usable in a file name, e.g. "20240131_154501". Read by the
+        /// purchase order list's report export, not declared in the first commit.
+        /// </summary>
+        public static string ToDateTimeFileNameString(this DateTime date)
+        {
+            return date.ToString("yyyyMMdd_HHmmss");
+        }
     }
 }

@@ -45,5 +45,23 @@ namespace OMS.Models.Shared.OrderPaymentTerm
         /// Each item gives a percent and marks whether it is a deposit.
         /// </summary>
         public IList<OrderPaymentTermSettingItemDto> Items { get; set; }
+
+        // Read by the purchase order editor's payment term popup, not declared in the first
+        // commit.
+
+        /// <summary>
+        /// The fee schedule as text, e.g. "NET 10%".
+        /// </summary>
+        public string FeeSchedule { get; set; }
+
+        public bool IsMaximumPaymentOrderAmountEnable { get; set; }
+
+        public bool IsPaymentEnable { get; set; }
+
+        public bool IsShipCompleted { get; set; }
+
+        public decimal? MaximumPaymentOrderAmount { get; set; }
+
+        public decimal? MinimumAmountForFirstInstallment { get; set; }
     }
 }

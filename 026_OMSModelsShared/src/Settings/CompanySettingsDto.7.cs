@@ -400,5 +400,17 @@ namespace OMS.Models.Shared.Settings
         /// The company's date format (e.g. "MM/dd/yyyy") for dates written into reports and exports.
         /// </summary>
         public string DefaultDatePattern { get; set; }
+
+        // Read by the purchase order editor, not declared in the first commit.
+
+        /// <summary>
+        /// Whose hold rules come first when an order could be held for several reasons.
+        /// </summary>
+        public OMS.Shared.Common.Enums.PriorityHoldTypeKind HoldPriority { get; set; }
+
+        /// <summary>
+        /// Scales are connected, so weights can be read from them.
+        /// </summary>
+        public bool IsScalesEnable { get; set; }
     }
 }

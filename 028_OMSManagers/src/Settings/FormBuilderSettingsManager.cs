@@ -40,5 +40,23 @@ namespace OMS.Managers.Settings
         {
             return MemberHelper.GetNestedPropertyValue<bool>(propertyPath, FormBuilderSettingsViewModel);
         }
+
+        /// <summary>
+        /// The settings of the given form from the loaded form builder settings, loading them first
+        /// when they are not loaded yet.
+        /// </summary>
+        public async Task<object> GetBuildSetting(FormBuilderSettingsType type)
+        {
+            if (FormBuilderSettingsViewModel == null)
+            {
+                await Initialize();
+            }
+
+            return type switch
+            {
+                FormBuilderSettingsType.PurchaseOrder => FormBuilderSettingsViewModel?.PurchaseOrder,
+                _ => null
+            };
+        }
     }
 }

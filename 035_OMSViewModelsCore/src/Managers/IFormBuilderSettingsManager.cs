@@ -9,5 +9,11 @@ namespace OMS.ViewModels.Core.Managers
         Task Initialize();
 
         bool ResolveIsRequired(string propertyPath);
+
+        /// <summary>
+        /// The form builder settings of one form. Read by the purchase order editor, not declared
+        /// in the first commit.
+        /// </summary>
+        Task<object> GetBuildSetting(FormBuilderSettingsType type);
     }
 }

@@ -14,10 +14,31 @@ namespace OMS.Core.Managers
     public class AddressManager
     {
         private readonly GeoCodeManager _geoCodeManager;
+        private readonly OMS.Core.Providers.CompanySettingsProvider _companySettingsProvider;
 
-        public AddressManager(GeoCodeManager geoCodeManager)
+        public AddressManager(GeoCodeManager geoCodeManager, OMS.Core.Providers.CompanySettingsProvider companySettingsProvider)
         {
             _geoCodeManager = geoCodeManager;
+            _companySettingsProvider = companySettingsProvider;
+        }
+
+        /// <summary>
+        /// The company's default shipping address from its settings; its fields are empty when the
+        /// settings hold none. Read by the purchase order editor, not declared in the first commit.
+        /// </summary>
+        public async Task<OrderAddressDto> GetDefaultShippingAddressAsync()
+        {
+            var settings = await _companySettingsProvider.Get();
+
+            return new OrderAddressDto
+            {
+                Address1 = settings?.ShippingAddress,
+                City = settings?.ShippingAddressCity,
+                State = settings?.ShippingAddressState,
+                Zip = settings?.ShippingAddressZipCode,
+                Country = settings?.ShippingAddressCountry,
+                AddressType = AddressType.ShippingAddress
+            };
         }
 
         /// <summary>

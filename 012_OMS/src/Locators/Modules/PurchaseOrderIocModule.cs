@@ -37,6 +37,7 @@ public class PurchaseOrderIocModule : IIocModule
         container.Register<PurchaseOrderReportService>();
         container.Register<PurchaseOrderRequestService>();
         container.Register<PurchaseOrderItemService>();
+        container.Register<ItemArrivalService>();
 
         container.Register<PurchaseOrderPrintService>();
 

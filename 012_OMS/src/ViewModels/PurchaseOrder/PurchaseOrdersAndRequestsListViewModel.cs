@@ -60,6 +60,11 @@ namespace OMS.ViewModels.PurchaseOrder
 
         public bool UseBuckets { get; set; }
 
+        /// <summary>
+        /// The filter of the purchase order list, which the list's exports and reports follow.
+        /// </summary>
+        public OMS.Models.Shared.Filter.PurchaseOrder.PurchaseOrderFilter Filter => Orders?.Filter;
+
         public PurchaseOrderListViewModel Orders
         {
             get => _orders;

@@ -119,7 +119,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         });
 
         // If no empty line exists, IndexOf returns -1 for the insert position.
-        var lastEmptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyOrderItem);
+        var lastEmptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
         var lastEmptyItemIndex = OrderItems.IndexOf(lastEmptyItem);
         // Each new line joins this list before SetItemAsync, so it sees lines added earlier in the
         // batch.

@@ -485,4 +485,35 @@ private async Task AddNewVendorContactCard()
         SelectedContactCard.Add(newCard);
     }
 }
+
+/// <summary>
+/// Saves the item barcodes of the saved order as an Excel file the user picks; cancelling the
+/// dialog exports nothing.
+/// </summary>
+private async Task ExportItemBarcodes()
+{
+    var dialog = new Microsoft.Win32.SaveFileDialog
+    {
+        Filter = "Excel files (*.xlsx)|*.xlsx",
+        FileName = $"{Number}_Barcodes.xlsx",
+        RestoreDirectory = true
+    };
+
+    if (dialog.ShowDialog() != true)
+    {
+        return;
+    }
+
+    await using var report = await _purchaseOrderPrintService.BuildPurchaseOrderBarcodesExcelReportById(Model.Id.Value);
+    await using var file = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+    await report.CopyToAsync(file);
+}
+
+/// <summary>
+/// Barcodes are exported from the saved order, so it needs an id and at least one item line.
+/// </summary>
+private bool CanExportItemBarcodes()
+{
+    return Model?.Id != null && OrderItems?.Any(x => !x.IsEmptyItem) == true;
+}
 }

@@ -144,7 +144,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 		{
 			// The new vendor's contact cards marked for purchase orders by default become the
 			// recipients.
-			var contactCards = await _vendorService.SearchShortContactCards(new VendorContactCardFilterModel
+			var contactCards = await _vendorService.SearchShortContactCards(new OMS.Domain.Models.Filter.VendorContactCardFilterModel
 			{
 				VendorIds = new List<long> { value.Id.GetValueOrDefault() },
 				Name = string.Empty,

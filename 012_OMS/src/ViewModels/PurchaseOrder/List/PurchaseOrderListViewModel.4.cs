@@ -383,4 +383,61 @@ public partial class PurchaseOrderListViewModel : ListViewModel<PurchaseOrderLis
     // With buckets, receipts are allowed only when the New or Ready bucket is selected.
     return selectedBucket.GetValueOrDefault() == purchaseOrderBucket & selectedBucket.HasValue || this.SelectedBucket.GetValueOrDefault() == PurchaseOrderBucket.Ready;
   }
+
+  /// <summary>
+  /// Opens the assign-tag dialog for the given orders; the list is searched again after a tag was
+  /// assigned, and a cancelled dialog changes nothing.
+  /// </summary>
+  public async Task AssignTagToIds(IList<long> ids, string singleEntityNumber)
+  {
+    this.ViewParams["InputModel"] = new OMS.Domain.Models.DocumentTags.AssignDocumentTagDialogInputModel
+    {
+      EntityType = BusinessObjectType.PurchaseOrder,
+      EntityIds = ids,
+      SingleEntityNumber = singleEntityNumber
+    };
+
+    var result = await new OMS.View.Core.Controls.Dialog.DialogControl<OMS.Domain.Models.DocumentTags.AssignDocumentTagDialogResult>(
+      typeof(OMS.UserControls.DocumentTags.Dialogs.AssignDocumentTagDialog)).ShowDialog();
+
+    if (result == null)
+      return;
+
+    await this.Search();
+  }
+
+  /// <summary>
+  /// Opens a receipt for the checked orders (or the focused one); directReceipt receives them in
+  /// drop-ship (direct) mode. All orders must share one vendor, as one receipt is for one vendor.
+  /// </summary>
+  private Task CreateReceiptInternal(bool directReceipt)
+  {
+    var selectedOrders = this.GetSelectedItems();
+
+    if (selectedOrders.Count == 0)
+    {
+      this._messageDialog.Show(Dictionary.m_atleastOnePOMustBeSelected);
+      return Task.CompletedTask;
+    }
+
+    long vendorId = selectedOrders.First().VendorId;
+
+    if (selectedOrders.Any(x => x.VendorId != vendorId))
+    {
+      this._messageDialog.Show(Dictionary.m_createInvoiceVendorErrorMessage);
+      return Task.CompletedTask;
+    }
+
+    this.ViewParams["InputParameter"] = new OMS.Domain.Models.ItemReceipt.ItemReceiptParamModel
+    {
+      PurchaseOrderIds = selectedOrders.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
+      ItemReceiptType = OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptType.Receive,
+      VendorId = vendorId,
+      IsDropShipMode = directReceipt
+    };
+
+    this._navigationExplorer.ShowItemReceipt();
+
+    return Task.CompletedTask;
+  }
 }

@@ -355,12 +355,6 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 return true;
             });
 
-            var filter = new NoteFilter
-            {
-                NoteReferenceId = SelectedModel?.Id,
-                NoteReferenceType = NoteReferenceType.PurchaseOrder
-            };
-
             var id = SelectedModel?.Id;
 
             if(id == null)
@@ -368,11 +362,19 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 return;
             }
 
-            var window = new TargetOrderNoteListContentView(filter, id.Value, NotesToSave, this);
+            // The order's notes are loaded into NotesToSave and edited in the note dialog; the
+            // edited set is what SaveNotesDialog stores.
+            NotesToSave = (await _purchaseOrderService.LoadPurchaseOrderNotes(id.Value)).Notes ?? new ObservableCollection<OrderNoteModel>();
 
-            window.SetTitle(window.CloseSourceTitle);
-
-            await this.OpenInMainContent(window);
+            new OMS.Controls.NoteOrder.EditNoteCommand().Execute(new OMS.Domain.Models.EditNoteModel
+            {
+                Notes = NotesToSave,
+                Description = null,
+                BusinessObjectType = BusinessObjectType.PurchaseOrder,
+                ShowTags = false,
+                ShowDescriptions = false,
+                Tags = new ObservableCollection<TagModel>()
+            });
 
             // Saving runs after the dialog closes, even when nothing was edited.
             await SaveNotesDialog();
@@ -453,7 +455,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 .Select(x => x.Id.Value)
                 .ToList();
 
-            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: true);
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, needsPrice: true);
         }
 
         private async Task PrintLabelWithoutPrice()
@@ -464,7 +466,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 .ToList();
 
             // Generate Marker Label
-            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: false);
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, needsPrice: false);
         }
 
         private async Task ImportPurchaseOrders()
@@ -532,8 +534,62 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
             foreach (var file in pdfFiles)
             {
-                ContentViewHelper.OpenPdfFile(file);
+                _dialogHelper.OpenFile(file);
             }
         }
+
+	private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
+	private static readonly NLog.Logger Log = Logger;
+
+	/// <summary>
+	/// Runs the action with the busy indicator shown and gives back its result.
+	/// </summary>
+	private Task<bool> WaitWhile(Func<bool> action)
+	{
+		this.Wait(true);
+		try
+		{
+			return Task.FromResult(action());
+		}
+		finally
+		{
+			this.Wait(false);
+		}
+	}
+
+	/// <summary>
+	/// Builds the Excel report of the batch's orders (with their items when showItems is set);
+	/// with saveToPath it is written to fileName, and the user is asked whether to open it.
+	/// </summary>
+	private async Task AskAndOpenBatchPdfReports(OMS.Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel model, bool showItems, bool saveToPath, string fileName)
+	{
+		if (model?.PurchaseOrderIds == null || model.PurchaseOrderIds.Count == 0)
+		{
+			return;
+		}
+
+		await using var report = await _purchaseOrderReportService.BuildPurchaseOrdersExcelReport(new PurchaseOrderReportFilter
+		{
+			ObjectFilter = Filter,
+			SelectedIds = model.PurchaseOrderIds,
+			ShowItems = showItems
+		});
+
+		if (report == null || !saveToPath)
+		{
+			return;
+		}
+
+		await using (var file = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+		{
+			await report.CopyToAsync(file);
+		}
+
+		if (_messageDialog.Show($"The report was saved to {fileName}. Open it now?", MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+		{
+			_dialogHelper.OpenFile(fileName);
+		}
+	}
     }
 }

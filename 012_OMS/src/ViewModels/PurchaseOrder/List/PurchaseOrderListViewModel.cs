@@ -126,6 +126,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
         private readonly DocumentTagService _documentTagService;
         private readonly AttentionNeededReasonService _attentionNeededReasonService;
         private readonly DocumentTagWorkflowService _documentTagWorkflowService;
+        private readonly ItemArrivalService _itemArrivalService;
             
         /// <summary>
         /// The parent lists are held through WeakReferenceEx wrappers rather than direct
@@ -260,10 +261,12 @@ namespace OMS.ViewModels.PurchaseOrder.List
             DocumentTagService documentTagService,
             AttentionNeededReasonService attentionNeededReasonService,
             DocumentTagWorkflowService documentTagWorkflowService,
-            IFormBuilderSettingsManager formBuilderSettingsManager)
+            IFormBuilderSettingsManager formBuilderSettingsManager,
+            ItemArrivalService itemArrivalService)
             : base(viewParams, service, navigationManager, messenger)
         {
             _formBuilderSettingsManager = formBuilderSettingsManager;
+            _itemArrivalService = itemArrivalService;
             // The same PurchaseOrderService instance is also handed to the base list as its data
             // service. Calls made here and list loads in the base go through one object.
             _purchaseOrderService = service;

@@ -94,6 +94,12 @@ public class PurchaseOrderItemShortModel : IdModel, IOrderNoteSource, ICloneable
     public List<BrandDto> Brands { get; set; }
     public List<NameDescriptionDto> Categories { get; set; }
     public PurchaseOrderItemLinkToCltModel LinkToClt { get; set; }
+
+    /// <summary>
+    /// The lines of the group this line heads. Read by the purchase order editor when it loads an
+    /// order, not declared in the first commit.
+    /// </summary>
+    public IList<PurchaseOrderItemShortModel> PurchaseOrderItemGroupItems { get; set; } = new List<PurchaseOrderItemShortModel>();
     public IList<LandedCostLinkedToOrderItemDocumentModel> LandedCostDocuments { get; set; }
     public IList<LandedCostLinkedToOrderItemDocumentModel> BillLandedCostDocuments { get; set; }
     public OrderItemCustomDataModel CustomData { get; set; }

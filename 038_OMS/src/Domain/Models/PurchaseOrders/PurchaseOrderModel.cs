@@ -308,6 +308,43 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
     /// </summary>
     public bool SkipCLT { get; set; }
 
+    /// <summary>
+    /// The site (warehouse) the order belongs to.
+    /// </summary>
+    public long? SiteId { get; set; }
+
+    /// <summary>
+    /// The ship-to address printed on the order.
+    /// </summary>
+    public OrderAddressDto? PrintShippingAddress { get; set; }
+
+    /// <summary>
+    /// The vendor contact the order's addresses are taken from.
+    /// </summary>
+    public long? VendorContactId { get; set; }
+
+    /// <summary>
+    /// The saved shipping address of the order, when it has its own.
+    /// </summary>
+    public long? ShippingAddressId { get; set; }
+
+    /// <summary>
+    /// The ship-to options of the customer a drop-ship order is sold to.
+    /// </summary>
+    public SellToCustomerShipToOptionsModel SellToCustomerShipToOptions { get; set; } = new();
+
+    public string? ShipToCode { get; set; }
+
+    /// <summary>
+    /// Another user has the order open.
+    /// </summary>
+    public bool IsOpenByAnotherUser { get; set; }
+
+    /// <summary>
+    /// The receipt order the order was received with.
+    /// </summary>
+    public long? ReceiveOrderId { get; set; }
+
     #endregion
     
     public object Clone()

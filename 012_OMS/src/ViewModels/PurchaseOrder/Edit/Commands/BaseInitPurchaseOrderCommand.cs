@@ -213,6 +213,25 @@ public abstract class BaseInitPurchaseOrderCommand : AsyncCommandBase<PurchaseOr
 	}
 
 	/// <summary>
+	/// Initializes a detail panel of the editor unless it already is; a panel that fails to
+	/// initialize is logged and skipped, so the order still loads.
+	/// </summary>
+	protected async Task TryInitDetail(OMS.ViewModels.Core.Base.BaseViewModel detail)
+	{
+		if (detail == null || detail.IsInitialized)
+			return;
+
+		try
+		{
+			await detail.Initialize();
+		}
+		catch (Exception e)
+		{
+			NLog.LogManager.GetCurrentClassLogger().Error(e, "A detail panel of the purchase order could not be initialized");
+		}
+	}
+
+	/// <summary>
 	/// async void because it is an event handler; exceptions after the first await are not returned
 	/// to the caller.
 	/// </summary>

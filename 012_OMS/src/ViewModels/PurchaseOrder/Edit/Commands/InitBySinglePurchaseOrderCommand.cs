@@ -6,6 +6,7 @@ using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.Vendor.ContactCard;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Remote.Services.Orders.PurchaseOrder;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models.Address;
@@ -43,7 +44,7 @@ public class
 		viewModel.ParentViewModel.IsMultiBinLocations = currentSite.MultiLocationSite;
 		viewModel.CurrentHoldType = currentSite.HoldType;
 
-		var settings = await _companySettingsProvider.GetAsync();
+		var settings = await _companySettingsProvider.Get();
 
 		// A None priority is treated the same as a Vendor priority.
 		viewModel.PriorityHoldTypeIsVendor = settings is
@@ -58,7 +59,7 @@ public class
 		var modelSite = await _securityManager.GetSiteDtoById(viewModel.Model.SiteId);
 
 		// Model.Id must be set before this command runs; the saved order then replaces the model.
-		var initByIdOrder = await PurchaseOrderService.GetPurchaseOrderById(
+		var initByIdOrder = await PurchaseOrderService.Get(
 			viewModel.Model.Id!.Value);
 
 		var order = (await PurchaseOrderService.InitPurchaseByIdOrder(initByIdOrder)).EntityResult;
@@ -94,14 +95,14 @@ public class
 		// Only edit mode gets a blank trailing item row for new entry; the blank expense row below
 		// is added in every mode.
 		if (viewModel.IsEdit)
-			viewModel.PurchaseOrderItems.Add(viewModel.PurchaseOrderItems.CreateEmptyPurchaseOrderItemViewModel());
+			viewModel.PurchaseOrderItems.Add(viewModel.AddNewEmptyOrderItem(false));
 
 		var purchaseOrderExpenses = InitPurchaseOrderExpenses(viewModel);
 
 		viewModel.PurchaseOrderExpenses =
 			new ObservableCollection<PurchaseOrderExpenseViewModel>(purchaseOrderExpenses);
 
-		viewModel.PurchaseOrderExpenses.Add(viewModel.PurchaseOrderExpenses.CreateEmptyPurchaseOrderExpenseViewModel());
+		viewModel.PurchaseOrderExpenses.Add(viewModel.AddNewEmptyExpense(false));
 
 		viewModel.AuthorizedForm = new AuthorizedForm
 		{
@@ -115,11 +116,11 @@ public class
 		await viewModel.RefreshAddressesAndContacts();
 
 		// The handler pushes order data into the panel once it reports being initialized.
-		viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
-		viewModel.Model.BillingAddress.IsFormatted = true;
-		viewModel.Model.ShippingAddress.IsFormatted = true;
+		viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
+		viewModel.Model.OrderBillingAddress.IsFormatted = true;
+		viewModel.Model.OrderShippingAddress.IsFormatted = true;
 		viewModel.Model.PrintShippingAddress.IsFormatted = true;
-		viewModel.Model.BillingAddress.IsBillToCompanyAddress = true;
+		viewModel.Model.OrderBillingAddress.IsBillToCompanyAddress = true;
 
 		// Default ship-to: the current site's default shipping address when the order belongs to
 		// this site, otherwise the order site's own address; it stays blank when neither is found.
@@ -175,7 +176,7 @@ public class
 
 				viewModel.DetermineUSorCABasedOnAddressModel(contactCard);
 
-				viewModel.Model.BillingAddress = new OrderAddressDto
+				viewModel.Model.OrderBillingAddress = new OrderAddressDto
 				{
 					Name = contactCard.Name,
 					Address1 = contactCard.Address1,
@@ -231,7 +232,7 @@ public class
 
 			var currentContact = contacts.FirstOrDefault(x => x.Id == viewModel.Model.VendorContactId);
 
-			viewModel.Model.ShippingAddress = new OrderAddressDto
+			viewModel.Model.OrderShippingAddress = new OrderAddressDto
 			{
 				Name = currentContact.Name,
 				Address1 = currentContact.Address1,
@@ -259,12 +260,12 @@ public class
 		shippingAddress.Name = viewModel.RealVendorSelectItem.Name;
 		shippingAddress.Email = viewModel.RealVendorSelectItem.Email;
 		shippingAddress.SourceType = AddressSourceType.BillingAddress;
-		viewModel.Model.BillingAddress.SourceName = viewModel.RealVendorSelectItem.Name;
+		viewModel.Model.OrderBillingAddress.SourceName = viewModel.RealVendorSelectItem.Name;
 		viewModel.IsBillingAddressDisable = false;
 
-		viewModel.Model.BillingAddress.Name = viewModel.RealVendorSelectItem.Name;
-		viewModel.Model.BillingAddress.Email = viewModel.RealVendorSelectItem.Email;
-		viewModel.Model.BillingAddress.SourceType = AddressSourceType.BillingAddress;
+		viewModel.Model.OrderBillingAddress.Name = viewModel.RealVendorSelectItem.Name;
+		viewModel.Model.OrderBillingAddress.Email = viewModel.RealVendorSelectItem.Email;
+		viewModel.Model.OrderBillingAddress.SourceType = AddressSourceType.BillingAddress;
 
 		// Runs after the addresses are set, so the model is initialized with them.
 		await viewModel.InitModelAsync(viewModel.Model);
@@ -280,7 +281,7 @@ public class
 
 		viewModel.CurrentShippingAddress = shippingAddress;
 		viewModel.CurrentPrintShippingAddress = shippingAddress;
-		viewModel.CurrentBillingAddress = viewModel.Model.BillingAddress;
+		viewModel.CurrentBillingAddress = viewModel.Model.OrderBillingAddress;
 
 		// Any error while reading the charge amount leaves the payment term popup unset, and
 		// loading goes on.

@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Site;
 using System;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Dictionaries.SaleRep;
@@ -160,4 +161,26 @@ public class SecurityManager
 
     #endregion
 
+
+    #region Sites
+
+    /// <summary>
+    /// The site of the signed-in user: the warehouse the user works in. The client keeps only that
+    /// warehouse's id, so the site's name and address stay empty. Read by the purchase order
+    /// editor, not declared in the first commit.
+    /// </summary>
+    public Task<SiteDto> GetCurrentSiteDto()
+    {
+        return Task.FromResult(new SiteDto { SiteId = CurrentUser?.WarehouseId });
+    }
+
+    /// <summary>
+    /// The site with the given id, known here by its id alone; null for no id.
+    /// </summary>
+    public Task<SiteDto> GetSiteDtoById(long? siteId)
+    {
+        return Task.FromResult(siteId.HasValue ? new SiteDto { SiteId = siteId } : null);
+    }
+
+    #endregion
 }

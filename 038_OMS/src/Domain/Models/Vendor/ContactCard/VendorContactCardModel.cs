@@ -46,6 +46,29 @@ namespace OMS.Domain.Models.Vendor.ContactCard
         public NameModel Group { get; set; }
         public long? OwnerId { get; set; }
 
+        // Read by the purchase order editor, not declared in the first commit: the contact's
+        // address, from which the order's billing and shipping addresses are built.
+
+        /// <summary>
+        /// The contact's name (ContactName).
+        /// </summary>
+        public string Name { get => ContactName; set => ContactName = value; }
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string Address3 { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string Zip { get; set; }
+        public string Country { get; set; }
+        public string Phone2 { get; set; }
+        public string FormattedAddress { get; set; }
+        public long? ShippingTemplateId { get; set; }
+
+        /// <summary>
+        /// A short label the contact is marked with.
+        /// </summary>
+        public string Tag { get; set; }
+
         public override string ToString() => ContactName;
     }
 }

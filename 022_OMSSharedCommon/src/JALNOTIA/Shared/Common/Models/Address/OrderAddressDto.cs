@@ -11,6 +11,89 @@ namespace OMS.Shared.Common.Models.Address
     /// </summary>
     public class OrderAddressDto : IDefaultOrderAddress, IOrderAddressWithContact
     {
+        public OrderAddressDto()
+        {
+        }
+
+        /// <summary>
+        /// A copy of the given address, its source and flags included. Read by the purchase order
+        /// editor, not declared in the first commit.
+        /// </summary>
+        public OrderAddressDto(OrderAddressDto source)
+        {
+            Id = source.Id;
+            Country = source.Country;
+            Address1 = source.Address1;
+            Address2 = source.Address2;
+            Address3 = source.Address3;
+            State = source.State;
+            City = source.City;
+            Zip = source.Zip;
+            Phone = source.Phone;
+            Phone2 = source.Phone2;
+            Notes = source.Notes;
+            EntityType = source.EntityType;
+            AddressType = source.AddressType;
+            Name = source.Name;
+            EntityId = source.EntityId;
+            ClassificationType = source.ClassificationType;
+            PartnerPersonPlaceId = source.PartnerPersonPlaceId;
+            ZoneId = source.ZoneId;
+            ZoneName = source.ZoneName;
+            TruckTypeId = source.TruckTypeId;
+            TruckTypeName = source.TruckTypeName;
+            Latitude = source.Latitude;
+            Longitude = source.Longitude;
+            ShipContactId = source.ShipContactId;
+            ShipContact = source.ShipContact;
+            CustomerAddressId = source.CustomerAddressId;
+            Email = source.Email;
+            SourceId = source.SourceId;
+            SourceType = source.SourceType;
+            SourceName = source.SourceName;
+            SiteId = source.SiteId;
+            IsFormatted = source.IsFormatted;
+            IsBillingAddress = source.IsBillingAddress;
+            IsShippingAddress = source.IsShippingAddress;
+            IsDefaultShippingAddress = source.IsDefaultShippingAddress;
+            IsBillToCompanyAddress = source.IsBillToCompanyAddress;
+            ShippingTemplateId = source.ShippingTemplateId;
+        }
+
+        // Read by the purchase order editor, not declared in the first commit: where the address
+        // comes from and how the order uses it.
+
+        public string Email { get; set; }
+
+        /// <summary>
+        /// The id of the record the address was taken from (a contact card, a site).
+        /// </summary>
+        public long SourceId { get; set; }
+
+        public AddressSourceType SourceType { get; set; }
+
+        public string SourceName { get; set; }
+
+        public long? SiteId { get; set; }
+
+        /// <summary>
+        /// The address is already in its display form.
+        /// </summary>
+        public bool IsFormatted { get; set; }
+
+        public bool IsBillingAddress { get; set; }
+
+        public bool IsShippingAddress { get; set; }
+
+        public bool IsDefaultShippingAddress { get; set; }
+
+        /// <summary>
+        /// The order is billed to the company's own address.
+        /// </summary>
+        public bool IsBillToCompanyAddress { get; set; }
+
+        public long? ShippingTemplateId { get; set; }
+
 
         public Guid? Id { get; set; }
 

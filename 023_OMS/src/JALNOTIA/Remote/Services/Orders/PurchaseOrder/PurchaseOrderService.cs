@@ -674,4 +674,104 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	{
 		return await _httpClient.Get<object, Models.Shared.PurchaseOrder.Motion.PurchaseOrderMotionResultDto>(nameof(GetMotionResult), new { motionId });
 	}
+
+	/// <summary>
+	/// Releases the hold of the order (an administrator's override); Execute sends it and gives
+	/// back the server's error text, or null when the override went through.
+	/// </summary>
+	public ServerCall<string> PurchaseOrderOverride(long? id)
+	{
+		return new ServerCall<string>(() => _httpClient.Post<object, string>(nameof(PurchaseOrderOverride), new { id }));
+	}
+
+	/// <summary>
+	/// The item barcodes of the orders the filter matches, in the filter's export format.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.Report.ExportDataDto> ExportPurchaseOrderItemBarcodesInfo(PurchaseOrderFilter filter)
+	{
+		return await _httpClient.Post<PurchaseOrderFilter, Models.Shared.PurchaseOrder.Report.ExportDataDto>(nameof(ExportPurchaseOrderItemBarcodesInfo), filter);
+	}
+
+	/// <summary>
+	/// Makes a report batch of the orders the filter matches for the user.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel> CreatePurchaseOrderReportBatch(PurchaseOrderFilter filter, Domain.Models.User.CurrentUserModel user)
+	{
+		return await _httpClient.Post<object, Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel>(nameof(CreatePurchaseOrderReportBatch), new { filter, userId = user?.Id });
+	}
+
+	/// <summary>
+	/// Builds the PDF of each given order on the server and keeps it in a temporary file; the
+	/// paths of the files are returned in the orders' order.
+	/// </summary>
+	public async Task<List<string>> GenerateBulkPurchaseOrderPdf(IEnumerable<long?> ids)
+	{
+		var files = new List<string>();
+
+		foreach (var id in ids.Where(x => x.HasValue))
+		{
+			await using var pdf = await _httpClient.PostStream("GeneratePurchaseOrderPdf", new Models.Shared.Base.IdModel(id));
+
+			var path = Path.Combine(Path.GetTempPath(), $"PurchaseOrder_{id}.pdf");
+			await using var file = File.Create(path);
+			await pdf.CopyToAsync(file);
+
+			files.Add(path);
+		}
+
+		return files;
+	}
+
+	/// <summary>
+	/// Prepares a loaded order for editing on the server (current prices, statuses and links) and
+	/// gives back the order to edit.
+	/// </summary>
+	public async Task<ServerEntityResult<PurchaseOrderModel>> InitPurchaseByIdOrder(PurchaseOrderModel order)
+	{
+		var result = await _httpClient.Post<object, Models.Shared.PurchaseOrder.PurchaseOrderDto>(nameof(InitPurchaseByIdOrder), new { id = order.Id });
+
+		return new ServerEntityResult<PurchaseOrderModel> { EntityResult = result != null ? MapModel(result) : order };
+	}
+
+	/// <summary>
+	/// The extra charge of the order, if any.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.PurchaseOrderChargeDto> GetChargeAmountByOrderId(long id)
+	{
+		return await _httpClient.Get<object, Models.Shared.PurchaseOrder.PurchaseOrderChargeDto>(nameof(GetChargeAmountByOrderId), new { id });
+	}
+
+	/// <summary>
+	/// The sum of the order's charges.
+	/// </summary>
+	public async Task<decimal?> GetChargesSumByOrderId(long id)
+	{
+		return await _httpClient.Get<object, decimal?>(nameof(GetChargesSumByOrderId), new { id });
+	}
+
+	/// <summary>
+	/// Whether the order can be closed now.
+	/// </summary>
+	public async Task<Models.Shared.PurchaseOrder.PurchaseOrderClosingStateDto> GetClosingStateById(long id)
+	{
+		return await _httpClient.Get<object, Models.Shared.PurchaseOrder.PurchaseOrderClosingStateDto>(nameof(GetClosingStateById), new { id });
+	}
+
+	/// <summary>
+	/// Whether another user has the order open.
+	/// </summary>
+	public async Task<ServerModelResult<bool>> CheckConcurrencyControlForPurchaseOrder(long id)
+	{
+		return new ServerModelResult<bool> { ModelResult = await _httpClient.Get<object, bool>(nameof(CheckConcurrencyControlForPurchaseOrder), new { id }) };
+	}
+
+	/// <summary>
+	/// The addresses the order's e-mails were not sent to.
+	/// </summary>
+	public async Task<IList<Models.Shared.PurchaseOrder.EmailSkipLogDto>> GetEmailSkipLog(long? id)
+	{
+		var result = await _httpClient.GetList<object, Models.Shared.PurchaseOrder.EmailSkipLogDto>(nameof(GetEmailSkipLog), new { id });
+
+		return result.List.ToList();
+	}
 }

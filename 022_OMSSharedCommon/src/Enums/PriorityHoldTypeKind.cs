@@ -1,0 +1,15 @@
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// Whose hold rules come first when an order could be held for several reasons. Read by the
+    /// purchase order editor, not declared in the first commit.
+    /// </summary>
+    public enum PriorityHoldTypeKind
+    {
+        /// <summary>
+        /// No priority set; treated like Vendor.
+        /// </summary>
+        None,
+        Vendor
+    }
+}

@@ -1,0 +1,33 @@
+namespace OMS.Models.Shared.PurchaseOrder;
+
+// Read by the purchase order editor when it loads an order, not declared in the first commit.
+
+/// <summary>
+/// An amount charged on an order.
+/// </summary>
+public class PurchaseOrderChargeDto
+{
+    public decimal? Amount { get; set; }
+}
+
+/// <summary>
+/// Whether the order can be closed now, and why not.
+/// </summary>
+public class PurchaseOrderClosingStateDto
+{
+    public bool CanBeClosed { get; set; }
+
+    public string Message { get; set; }
+}
+
+/// <summary>
+/// An address the order's e-mails were not sent to, with the reason.
+/// </summary>
+public class EmailSkipLogDto
+{
+    public string Email { get; set; }
+
+    public string Reason { get; set; }
+
+    public DateTime? Date { get; set; }
+}

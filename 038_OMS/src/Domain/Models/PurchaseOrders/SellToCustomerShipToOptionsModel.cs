@@ -1,0 +1,12 @@
+using OMS.Shared.Common.Models.Address;
+
+namespace OMS.Domain.Models.PurchaseOrders;
+
+/// <summary>
+/// The ship-to address chosen among a customer's addresses for a drop-ship purchase order. Read by
+/// the purchase order editor, not declared in the first commit.
+/// </summary>
+public class SellToCustomerShipToOptionsModel
+{
+    public OrderAddressDto? SelectedShipTo { get; set; }
+}

@@ -192,6 +192,16 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildItemListDataSource", filter);
     }
 
+    /// <summary>
+    /// The profit and loss of a purchase order as an Excel file, with its rows grouped as asked
+    /// (itemDetail gives one row per item). Read by the purchase order cost screens, not declared
+    /// in the first commit.
+    /// </summary>
+    public async Task<Stream> BuildPurchaseOrderProfitAndLossExcelReport(PurchaseOrderProfitAndLossFilter filter, PurchaseOrderGroupBy groupBy, bool itemDetail)
+    {
+        return await _httpClient.PostStream(nameof(BuildPurchaseOrderProfitAndLossExcelReport), new { filter, groupBy, itemDetail });
+    }
+
     public async Task<Stream> BuildItemBarcodesExcelReport(ReportFilter<ItemFilter> filter)
     {
         return await _httpClient.PostStream("BuildItemBarcodesExcelReport", filter);

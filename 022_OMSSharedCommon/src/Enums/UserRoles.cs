@@ -3201,4 +3201,8 @@ public enum UserRoles : long
     CentralSalesman = 1000120470,
     [Description("Hold Order User")]
     HoldOrderUser = 1000120471,
+    [Description("Purchase Order Cost Edit Access")]
+    PurchaseOrderCostEditAccess = 1000120472,
+    // Another name of PurchaseOrderView: seeing the amounts of purchase orders.
+    PurchaseOrderAccess = PurchaseOrderView,
 }

@@ -95,6 +95,16 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
 
     public DateTime? PODate { get; set; }
 
+    /// <summary>
+    /// The date of the request.
+    /// </summary>
+    public DateTime? Date => RequestDate;
+
+    /// <summary>
+    /// The date the requested goods were promised for.
+    /// </summary>
+    public DateTime? PromisedDate { get; set; }
+
     public string ItemName { get; set; }
 
     public string GroupName { get; set; }
@@ -206,6 +216,7 @@ public partial class PurchaseOrderRequestListItemViewModel : NotificationObject,
         RequestTypeValue = model.RequestTypeValue;
         RequestDate = model.RequestDate;
         PODate = model.PODate;
+        PromisedDate = model.PromisedDate;
         ItemName = model.ItemName;
         Count = model.Count;
         ItemCost = model.ItemCost;

@@ -234,7 +234,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
     /// Gets a command that creates the Po.
     /// </summary>
     public SimpleAsyncDelegateCommand CreatePOCommand =>
-        GetAsyncCommand(() => CreatePOCommand, CreatePO, CanCreatePoSimple);
+        GetAsyncCommand(() => CreatePOCommand, CreatePODraft, CanCreatePoSimple);
 
     /// <summary>
     /// Gets create po for each customer command.
@@ -1331,6 +1331,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
     protected override void DestroyInternal()
     {
         // Panel handlers and parent links are released before the base teardown.
+        IsDisposed = true;
         SearchItemViewModel.ParentViewModel = null;
 
         if (ActionsManagerPanel != null)
@@ -1682,7 +1683,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
         if (selectedRequests.Count == 1 && selectedRequests.First()?.ItemId != null)
         {
             long? itemId = selectedRequests.First()?.ItemId;
-            LinkToPOPanelViewModel linkToPoPanelViewModel = LinkToPOPanelViewModel;
+            LinkPORequestToPOPanelViewModel linkToPoPanelViewModel = LinkToPOPanelViewModel;
             SellingItemModel item = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
                 { Ids = { itemId.GetValueOrDefault() } });
             linkToPoPanelViewModel.SelectedItem = item;
@@ -1818,8 +1819,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
 
         // Clearing the vendor sends every underlying request id of the selected rows, then reloads
         // the list.
-        await _vendorService.UpdatePreferredVendor(selectedRequests.SelectMany(x=>x.RequestIds).ToArray(),
-            preferredVendorId: null);
+        await _purchaseOrderRequestService.RemovePreferredVendor(selectedRequests.SelectMany(x=>x.RequestIds).ToArray());
 
         await RefreshData();
     }
@@ -2025,7 +2025,7 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
     {
         get
         {
-            return GetCommand(() => OpenItemCommand, x =>
+            return GetCommand<DelegateCommand, object>(() => OpenItemCommand, x =>
             {
                 if (SelectedModel?.ItemId == null)
                 {
@@ -2126,5 +2126,73 @@ public partial class PurchaseOrderRequestListViewModel : ListViewModel<PurchaseO
                 status.Counter = counter.DropShip;
             }
         }
+    }
+
+    /// <summary>
+    /// Key of the view parameters under which the requests list hands the purchase order to
+    /// create to the actions manager panel.
+    /// </summary>
+    private static class ParameterNames
+    {
+        public const string PurchaseOrderActionManagerModel = PurchaseOrderActionsManagerPanelViewModel.CreateInputModelKey;
+    }
+
+    private long totalCount;
+
+    /// <summary>
+    /// How many requests the list holds, as shown above it.
+    /// </summary>
+    public string FormattedTotalCount => totalCount.ToString("N0");
+
+    /// <summary>
+    /// The list was closed: its view model is destroyed (set by DestroyInternal).
+    /// </summary>
+    private bool IsDisposed { get; set; }
+
+    /// <summary>
+    /// When the requests mix replacement and regular items (the server tells), the user picks in
+    /// the split dialog whether they go on one order or on orders split by warehouse; without a
+    /// mix nothing is asked.
+    /// </summary>
+    private async Task<(bool cancelled, bool groupByWarehouse)> ResolveReplacementPoSplitChoice(long[] requestIds)
+    {
+        if (!await _purchaseOrderService.IsReplacementPurchaseOrderRequestsSplitMixed(requestIds))
+        {
+            return (false, false);
+        }
+
+        var result = await new OMS.View.Core.Controls.Dialog.DialogControl<OMS.ViewModels.PurchaseOrder.Models.ReplacementPoSplitResultModel>(typeof(OMS.UserControls.PurchaseOrder.ReplacementPoSplitDialog))
+            .ShowDialog(new OMS.ViewModels.PurchaseOrder.Models.ReplacementPoSplitInputModel());
+
+        if (result == null || !result.Proceed)
+        {
+            return (true, false);
+        }
+
+        return (false, !result.Combine);
+    }
+
+    /// <summary>
+    /// Applies the grid's sorting and grouping again after rows were taken out.
+    /// </summary>
+    private void ReorderItems()
+    {
+        System.Windows.Data.CollectionViewSource.GetDefaultView(Items)?.Refresh();
+    }
+
+    /// <summary>
+    /// Refreshes the counts shown on the list's tabs and buckets.
+    /// </summary>
+    private void ReorderLabels()
+    {
+        RefreshCounters().Forget();
+    }
+
+    /// <summary>
+    /// Reloads the list and its counts.
+    /// </summary>
+    private void ComposeRefresh()
+    {
+        RefreshData().Forget();
     }
 }

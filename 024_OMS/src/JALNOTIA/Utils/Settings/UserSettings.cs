@@ -34,6 +34,7 @@ namespace OMS.Utils.Settings
             public string OfferSheetExportDirectory { get; set; }
             public bool PassCodeIsSet { get; set; }
             public Dictionary<string, string> UserDefaults { get; set; }
+            public bool UsePromisedDateForPurchaseOrder { get; set; }
         }
 
         private UserSettingConfig _settings;
@@ -55,6 +56,23 @@ namespace OMS.Utils.Settings
             {
                 if (_settings.ViewAll == value) return;
                 _settings.ViewAll = value;
+                OnPropertyChanged();
+                Save();
+            }
+        }
+
+        /// <summary>
+        /// Purchase orders made from requests take the requests' promised date as their delivery
+        /// date instead of the request date. Read by the purchase order requests list, not
+        /// declared in the first commit.
+        /// </summary>
+        public bool UsePromisedDateForPurchaseOrder
+        {
+            get => _settings.UsePromisedDateForPurchaseOrder;
+            set
+            {
+                if (_settings.UsePromisedDateForPurchaseOrder == value) return;
+                _settings.UsePromisedDateForPurchaseOrder = value;
                 OnPropertyChanged();
                 Save();
             }

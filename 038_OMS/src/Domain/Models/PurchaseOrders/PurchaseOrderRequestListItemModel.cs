@@ -30,6 +30,12 @@ public class PurchaseOrderRequestListItemModel : BaseDto
     public DateTime? RequestDate { get; set; }
     public DateTime? PODate { get; set; }
 
+    /// <summary>
+    /// The date the requested goods were promised for. Read by the purchase order requests list,
+    /// not declared in the first commit.
+    /// </summary>
+    public DateTime? PromisedDate { get; set; }
+
     public decimal ItemCost { get; set; }
     public decimal TotalCost { get; set; }
     public decimal SourceAmount { get; set; }

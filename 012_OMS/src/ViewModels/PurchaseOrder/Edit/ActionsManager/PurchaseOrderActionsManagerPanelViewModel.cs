@@ -734,4 +734,32 @@ public partial class PurchaseOrderActionsManagerPanelViewModel : DetailedPanelVi
         
         actionModel.RelatedDocuments = list;
     }
+
+    /// <summary>
+    /// Key of the view parameters under which a purchase order to create from requests is handed
+    /// to the panel (see Create).
+    /// </summary>
+    public const string CreateInputModelKey = "PurchaseOrderActionManagerModel";
+
+    /// <summary>
+    /// Creates draft purchase orders from the requests the input model in the view parameters
+    /// names: one per customer when the model names a customer, replacement items kept on their
+    /// own orders when asked, and without a truck type when the model has none. The created
+    /// orders are given back; null when no input was handed over.
+    /// </summary>
+    public async Task<IList<PurchaseOrderListItemModel>> Create()
+    {
+        var model = ViewParams.Get<PurchaseOrderActionManagerInputModel>(CreateInputModelKey);
+        ViewParams.Remove(CreateInputModelKey);
+
+        if (model?.PoRequestIds == null || model.PoRequestIds.Count == 0)
+        {
+            return null;
+        }
+
+        return await _purchaseOrderService.CreatePoDraftFromRequests(model.PoRequestIds.ToArray(), false,
+            skipTruckType: model.TruckTypeId == null,
+            groupByCustomer: model.CustomerId != 0,
+            combineReplacementPos: !model.ReplacementPoSplitByWarehouse);
+    }
 }

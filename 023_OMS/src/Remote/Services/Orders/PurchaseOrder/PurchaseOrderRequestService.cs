@@ -227,4 +227,21 @@ public class PurchaseOrderRequestService
         // Unlike the other list calls this returns the response list itself rather than a copy.
         return result.List;
     }
+
+    /// <summary>
+    /// Deletes the given purchase requests. Read by the purchase order requests list, not
+    /// declared in the first commit.
+    /// </summary>
+    public async Task<bool> DeletePurchaseOrderRequest(IList<long?> ids)
+    {
+        return await _httpClient.Post<IdsModel, bool>(nameof(DeletePurchaseOrderRequest), new IdsModel { Ids = ids.Where(x => x.HasValue).Select(x => x.Value).ToList() });
+    }
+
+    /// <summary>
+    /// Deletes every purchase request the filter matches.
+    /// </summary>
+    public async Task<bool> BulkDelete(PurchaseOrderRequestFilter filter)
+    {
+        return await _httpClient.Post<PurchaseOrderRequestFilter, bool>("BulkDeleteByFilter", filter);
+    }
 }

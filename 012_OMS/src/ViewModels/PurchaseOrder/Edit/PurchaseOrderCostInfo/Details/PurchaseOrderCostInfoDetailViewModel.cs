@@ -153,8 +153,7 @@ public partial class PurchaseOrderCostInfoDetailViewModel
 
         IsDataLoading = false;
 
-        Messenger.Send(new NotificationMessageAction<string>(this, LocalizationHelper.DataSavedSuccessfully, _ => { },
-            NotificationType.Info, NotificationCategory.Info));
+        _dialogHelper.SuccessNotification("The report was saved.");
     }
 
 	/// <summary>
@@ -226,4 +225,25 @@ public partial class PurchaseOrderCostInfoDetailViewModel
 
 	    _transactionNavigationHelper.OpenTransaction(BusinessObjectType.PurchaseOrder, SelectedModel.Id);
     }
+
+	private Task GeneratePoOrderReport(SaveFileDialog dialog) => SaveProfitAndLossReport(dialog, PurchaseOrderGroupBy.None);
+
+	private Task GeneratePoReport(SaveFileDialog dialog) => SaveProfitAndLossReport(dialog, PurchaseOrderGroupBy.ByPo);
+
+	private Task GeneratePoSoReport(SaveFileDialog dialog) => SaveProfitAndLossReport(dialog, PurchaseOrderGroupBy.ByPoSo);
+
+	private Task GeneratePoSupplierReport(SaveFileDialog dialog) => SaveProfitAndLossReport(dialog, PurchaseOrderGroupBy.ByPos);
+
+	/// <summary>
+	/// Writes the Excel profit and loss of the filtered order, grouped as asked, to the file
+	/// chosen in the dialog.
+	/// </summary>
+	private async Task SaveProfitAndLossReport(SaveFileDialog dialog, PurchaseOrderGroupBy groupBy)
+	{
+		ApplySearchParams();
+
+		await using var report = await _reportDataSourceService.BuildPurchaseOrderProfitAndLossExcelReport(Filter, groupBy, true);
+		await using var file = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+		await report.CopyToAsync(file);
+	}
 }

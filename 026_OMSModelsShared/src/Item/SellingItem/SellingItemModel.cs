@@ -218,5 +218,43 @@ namespace OMS.Models.Shared.Item.SellingItem
             return base.Compare(search) ||
                    (!string.IsNullOrEmpty(this.Barcode) && this.Barcode.Equals(search, StringComparison.InvariantCultureIgnoreCase));
         }
+
+        // Read by the purchase order's "create from requested items" command, not declared in the
+        // first commit: what was asked for the item when it was requested for purchase.
+
+        /// <summary>
+        /// The chosen configuration options of the item, as text.
+        /// </summary>
+        public string ConfigOptions { get; set; }
+
+        /// <summary>
+        /// The chosen pricing options of the item, as text.
+        /// </summary>
+        public string PricingOptions { get; set; }
+
+        /// <summary>
+        /// The requested amount.
+        /// </summary>
+        public decimal? Amount { get; set; }
+
+        /// <summary>
+        /// The requested quantity.
+        /// </summary>
+        public decimal? Quantity { get; set; }
+
+        /// <summary>
+        /// The number of the request the item comes from.
+        /// </summary>
+        public int? ItemRequestNumber { get; set; }
+
+        /// <summary>
+        /// The requester's message.
+        /// </summary>
+        public string Message { get; set; }
+
+        /// <summary>
+        /// The categories the requester put the item in.
+        /// </summary>
+        public IList<NameDescriptionDto> UserCategories { get; set; }
     }
 }

@@ -55,5 +55,64 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             RaisePropertyChanged(() => Qty);
             UpdateAmount();
         }
+
+        // Read by the purchase order's "create from requested items" and "create from draft
+        // orders" commands, not declared in the first commit.
+
+        /// <summary>
+        /// The line was built for a new order, not loaded with a saved one.
+        /// </summary>
+        public bool IsNew { get; set; }
+
+        /// <summary>
+        /// The vendor the line is ordered from.
+        /// </summary>
+        public OMS.Models.Shared.Vendor.VendorListDto Vendor { get; set; }
+
+        /// <summary>
+        /// The item's quantity on hand when the line was built.
+        /// </summary>
+        public decimal? QuantityOnHand { get; set; }
+
+        /// <summary>
+        /// The position of the request line this line was built from.
+        /// </summary>
+        public int? ParentRowNumber { get; set; }
+
+        /// <summary>
+        /// Where in the warehouse the line's quantity is put.
+        /// </summary>
+        public System.Collections.Generic.IList<OMS.Domain.Models.PurchaseOrders.PurchaseOrderItemLocationAllocationModel> InventoryLocationAllocations
+        {
+            get => Model.InventoryLocationAllocations;
+            set => Model.InventoryLocationAllocations = value;
+        }
+
+        /// <summary>
+        /// The line's custom field values.
+        /// </summary>
+        public ItemCustomFieldInfo CustomFieldInfo => new(this);
+
+        /// <summary>
+        /// The custom field values of a line, as its grid shows them.
+        /// </summary>
+        public class ItemCustomFieldInfo
+        {
+            private readonly PurchaseOrderItemViewModel _item;
+
+            public ItemCustomFieldInfo(PurchaseOrderItemViewModel item)
+            {
+                _item = item;
+            }
+
+            /// <summary>
+            /// Makes the grid read the line's custom field and dictionary values again.
+            /// </summary>
+            public void UpdateItemCustomFieldInfoList()
+            {
+                _item.RaisePropertyChanged(nameof(Fields));
+                _item.RaisePropertyChanged(nameof(Dictionaries));
+            }
+        }
     }
 }

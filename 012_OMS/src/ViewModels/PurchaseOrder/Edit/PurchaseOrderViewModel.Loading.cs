@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -318,6 +319,92 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
     public void MarkOrderUpdated()
     {
         IsChanged = false;
+    }
+
+    /// <summary>
+    /// The items requested for purchase (the requested item ids, the linked vendor item among
+    /// them), loaded for the order's warehouse and vendor.
+    /// </summary>
+    public async Task<IList<OMS.Models.Shared.Item.SellingItem.SellingItemModel>> GetSelectedItemListForPurchase()
+    {
+        if (RequestedItemIds == null || RequestedItemIds.Count == 0)
+        {
+            return new List<OMS.Models.Shared.Item.SellingItem.SellingItemModel>();
+        }
+
+        var items = await _itemService.LoadSellingItemsByIds(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel
+        {
+            Ids = RequestedItemIds.ToList(),
+            WarehouseId = SelectedWarehouse?.Id,
+            VendorId = SelectedVendor?.Id,
+            UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.PurchaseOrder
+        });
+
+        return items?.ToList() ?? new List<OMS.Models.Shared.Item.SellingItem.SellingItemModel>();
+    }
+
+    /// <summary>
+    /// Builds an order line (not yet added to the grid) for the requested item: its quantity,
+    /// unit of measure and amount as requested, the options and the request's message in the line's
+    /// description, and the request's position as the line's parent row.
+    /// </summary>
+    public async Task<PurchaseOrderItemViewModel> AddPurchaseDetailRow(OMS.Models.Shared.Item.SellingItem.SellingItemModel item,
+        string configOptions, string pricingOptions, decimal? amount, decimal? qty, OMS.UnitOfMeasure.Models.UnitOfMeasureDto unitOfMeasure,
+        int? itemRequestNumber, string itemName, string message)
+    {
+        var row = AddNewEmptyOrderItem(false);
+
+        if (item != null)
+        {
+            row = await row.SetItemAsync(item, qty: qty);
+        }
+
+        if (unitOfMeasure?.Id != null && unitOfMeasure.Id != row.SelectedUnitOfMeasure?.Id)
+        {
+            row.SelectedUnitOfMeasure = unitOfMeasure;
+        }
+
+        if (amount.HasValue)
+        {
+            row.Amount = amount;
+        }
+
+        row.ParentRowNumber = itemRequestNumber;
+        row.SelectedCategories ??= new List<OMS.Models.Shared.Base.NameDescriptionDto>();
+
+        var description = string.Join(Environment.NewLine, new[] { itemName, configOptions, pricingOptions, message }
+            .Where(x => !string.IsNullOrWhiteSpace(x)).Distinct());
+
+        if (!string.IsNullOrEmpty(description))
+        {
+            TrySetDescription(row, description);
+        }
+
+        return row;
+    }
+
+    /// <summary>
+    /// Builds an order line for the item with the given id, as the other overload does; the item
+    /// is loaded for the order's warehouse and vendor first.
+    /// </summary>
+    public async Task<PurchaseOrderItemViewModel> AddPurchaseDetailRow(long? itemId,
+        string configOptions, string pricingOptions, decimal? amount, decimal? qty, OMS.UnitOfMeasure.Models.UnitOfMeasureDto unitOfMeasure,
+        int? itemRequestNumber, string itemName, string message)
+    {
+        OMS.Models.Shared.Item.SellingItem.SellingItemModel item = null;
+
+        if (itemId.HasValue)
+        {
+            item = (await _itemService.LoadSellingItemsByIds(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long> { itemId.Value },
+                WarehouseId = SelectedWarehouse?.Id,
+                VendorId = SelectedVendor?.Id,
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.PurchaseOrder
+            }))?.FirstOrDefault();
+        }
+
+        return await AddPurchaseDetailRow(item, configOptions, pricingOptions, amount, qty, unitOfMeasure, itemRequestNumber, itemName, message);
     }
 
     private static string GetUsOrCa(string country)

@@ -100,6 +100,39 @@ public class PurchaseOrderItemShortModel : IdModel, IOrderNoteSource, ICloneable
     /// order, not declared in the first commit.
     /// </summary>
     public IList<PurchaseOrderItemShortModel> PurchaseOrderItemGroupItems { get; set; } = new List<PurchaseOrderItemShortModel>();
+
+    // Read by the purchase order's "create from draft orders" command, not declared in the first
+    // commit: what is left to order of the request the line came from.
+
+    /// <summary>
+    /// The chosen configuration options of the item, as text.
+    /// </summary>
+    public string SellingItemConfigOptions { get; set; }
+
+    /// <summary>
+    /// The chosen pricing options of the item, as text.
+    /// </summary>
+    public string SellingItemPricingOptions { get; set; }
+
+    /// <summary>
+    /// The requested amount not yet ordered.
+    /// </summary>
+    public decimal? RemainderRequestedAmount { get; set; }
+
+    /// <summary>
+    /// The requested quantity not yet ordered.
+    /// </summary>
+    public decimal? RemainderRequestedQty { get; set; }
+
+    /// <summary>
+    /// The line's position in its order.
+    /// </summary>
+    public int? RowNumber { get; set; }
+
+    /// <summary>
+    /// Where in the warehouse the line's quantity is put.
+    /// </summary>
+    public IList<PurchaseOrderItemLocationAllocationModel> InventoryLocationAllocations { get; set; }
     public IList<LandedCostLinkedToOrderItemDocumentModel> LandedCostDocuments { get; set; }
     public IList<LandedCostLinkedToOrderItemDocumentModel> BillLandedCostDocuments { get; set; }
     public OrderItemCustomDataModel CustomData { get; set; }

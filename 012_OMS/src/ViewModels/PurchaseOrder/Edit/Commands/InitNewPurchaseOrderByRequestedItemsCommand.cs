@@ -66,7 +66,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
                     item.Quantity,
                     item.UnitOfMeasure,
                     item.ItemRequestNumber,
-                    item.ItemName, 
+                    item.Name, 
                     item.Message);
                 
                 // заранее заполняем данные пользовательских категорий
@@ -74,7 +74,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
                 {
                     foreach (var category in item.UserCategories)
                     {
-                        purchaseOrder.UserCategories.Add(category);
+                        purchaseOrder.SelectedCategories.Add(category);
                     }
                 }
 
@@ -86,7 +86,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
 
                 // The on-hand quantity is copied from the row's catalog item, so it reflects the
                 // stock at the moment the row was built.
-                purchaseOrder.QuantityOnHand = purchaseOrder.Item.QuantityOnHand;
+                purchaseOrder.QuantityOnHand = purchaseOrder.SelectedItem?.InStock;
 
                 purchaseOrder.CustomFieldInfo?.UpdateItemCustomFieldInfoList();
 

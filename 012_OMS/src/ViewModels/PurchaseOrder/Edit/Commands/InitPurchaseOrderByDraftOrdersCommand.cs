@@ -63,7 +63,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
             {
                 var pitem = await viewModel.AddPurchaseDetailRow(line.ItemId, line.SellingItemConfigOptions, line.SellingItemPricingOptions, 
                     line.RemainderRequestedAmount, line.RemainderRequestedQty,
-                    line.UnitOfMeasure, line.RowNumber, line.Name, line.Description);
+                    line.UnitOfMeasure, line.RowNumber, line.Item?.Name, line.Description);
                 
                 // The row is linked to its source line by RowNumber, which is passed both as the
                 // request number and as ParentRowNumber.
@@ -71,7 +71,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit.Commands
 
                 pitem.Vendor = viewModel.SelectedVendor;
 
-                pitem.QuantityOnHand = pitem.Item.QuantityOnHand;
+                pitem.QuantityOnHand = pitem.SelectedItem?.InStock;
 
                 pitem.IsNew = true;
 

@@ -1,0 +1,14 @@
+namespace OMS.Domain.Models.PurchaseOrders;
+
+/// <summary>
+/// A part of a purchase order line's quantity put at one inventory location. Read by the purchase
+/// order's "create from draft orders" command, not declared in the first commit.
+/// </summary>
+public class PurchaseOrderItemLocationAllocationModel
+{
+    public long? InventoryLocationId { get; set; }
+
+    public string? InventoryLocationName { get; set; }
+
+    public decimal Qty { get; set; }
+}

@@ -351,7 +351,7 @@ namespace OMS.ViewModels.Vendor.List
       // Only the page just loaded asks for sync status: Skip and Take come from the filter. With
       // Skip 50 and Take 25, items 50 to 74 are queried, so earlier rows are not fetched again
       // when a page is appended. Rows that are not ISyncEntityViewModel are left out.
-      var viewModelsForSyncStatus = Items.Skip(Filter.Skip).Take(Filter.Take).OfType<ISyncEntityViewModel>().ToList();
+      var viewModelsForSyncStatus = Items.Skip((int)Filter.Skip).Take((int)Filter.Take).OfType<ISyncEntityViewModel>().ToList();
       await _syncEntityManager.LoadStatuses(viewModelsForSyncStatus);
     }
 
@@ -448,6 +448,21 @@ namespace OMS.ViewModels.Vendor.List
     private bool CanRefund(RefundType type)
     {
       return ParentViewModel?.SelectedModel != null;
+    }
+
+    /// <summary>
+    /// Opens the refund (check) dialog for the selected vendor with the chosen refund type.
+    /// </summary>
+    private void Refund(RefundType type)
+    {
+      ViewParams["InputParameter"] = new OMS.Domain.Models.Payment.CheckModel
+      {
+        VendorId = ParentViewModel.SelectedModel.Id,
+        OwnerName = ParentViewModel.SelectedModel.Name,
+        Type = type
+      };
+
+      _navigationExplorer.ShowAddCheckDialog();
     }
 
     private void AttachFiles()

@@ -18,4 +18,30 @@ public class VendorFilter : VendorBaseFilter
     public bool LoadCashPayoutVendor { get; set; }
     public bool IncludeProformaBills { get; set; }
     public bool IncludeInReviewBills { get; set; }
+
+    /// <summary>
+    /// True when the list is searched by the common search text alone, so the field filters are
+    /// not applied.
+    /// </summary>
+    public bool IsCommonSearch { get; set; }
+
+    /// <summary>
+    /// The common search text under the name the vendor list reads; the same value as Query.
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    public string SearchQuery
+    {
+        get => Query;
+        set => Query = value;
+    }
+
+    /// <summary>
+    /// Sort direction as a flag: true is OrderDirection.Ascending, false is Descending.
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    public bool IsOrderByAsc
+    {
+        get => OrderDirection == OrderDirection.Ascending;
+        set => OrderDirection = value ? OrderDirection.Ascending : OrderDirection.Descending;
+    }
 }

@@ -1199,6 +1199,46 @@ namespace OMS.ViewModels.Bill.BulkPayments
             RaisePropertiesChanged();
         }
 
+        /// <summary>
+        /// Switches a saved payment into edit mode. The list is searched again while moving to edit,
+        /// then the payment is loaded into the panel for editing.
+        /// </summary>
+        private async Task EditPayment()
+        {
+            if (!PaymentId.HasValue)
+                return;
+
+            _movingToEdit = true;
+            try
+            {
+                IsEdit = true;
+                CanWriteOffPayment = true;
+                PaymentPanel.CanRemovePayments = true;
+                Items.Clear();
+                await LoadInternal(false, false, false);
+                await InitPayment();
+            }
+            finally
+            {
+                _movingToEdit = false;
+            }
+
+            RaisePropertiesChanged();
+        }
+
+        /// <summary>
+        /// Shows the selected bill in the bill quick view; the other quick views are hidden.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Id is null)
+                return;
+
+            PurchaseOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+            ContainerLoadTrackingQuickViewPanel.IsVisiblePanel = false;
+            BillQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+        }
+
         private void OpenSelectedItem()
         {
             if (SelectedModel == null) return;
@@ -1566,9 +1606,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
             ReceivePaymentModel paymentModel = GetPaymentModel(PaymentId.HasValue);
 
             // Assumes a vendor is loaded; a null vendor throws here.
-            paymentModel.VendorId = _selectedVendor.Id;
-
-            if (await _paymentsPrintService.PrintPayment(paymentModel, false))
+            if (await _paymentsPrintService.VendorPrintReport(window, paymentModel, _selectedVendor.Id, quickPrint))
             {
                 if (window != null && !quickPrint)
                     window.Close();
@@ -1583,9 +1621,7 @@ namespace OMS.ViewModels.Bill.BulkPayments
         {
             ReceivePaymentModel paymentModel = GetPaymentModel(PaymentId.HasValue);
 
-            paymentModel.VendorId = _selectedVendor.Id;
-
-            if (await _paymentsPrintService.SavePayment(paymentModel, false))
+            if (await _paymentsPrintService.VendorSaveReport(window, paymentModel, _selectedVendor.Id, quickSave))
             {
                 if (window != null && !quickSave)
                     window.Close();
@@ -1678,13 +1714,29 @@ namespace OMS.ViewModels.Bill.BulkPayments
         }
         private async Task<bool> DeletePayment(IBaseChildControl window)
         {
-            // The service decides whether deletion is allowed and supplies the confirmation text.
-            var canRemove = await _billService.CheckCanRemove(PaymentId.Value, BusinessObjectType.BillPaymentBulk);
+            // The service decides whether deletion is allowed; each blocking reason is shown to the
+            // user and stops the delete.
+            var canRemove = await _billPaymentService.CanRemovePayment(PaymentId.Value);
 
-            if (!canRemove.CanRemove)
+            if (canRemove.IsOpenBalancePayment)
+            {
+                _messageDialog.Show(Dictionary.m_CantDeleteOpenBalancePayment, MessageType.Error);
                 return false;
+            }
 
-            var result = _messageDialog.Show(canRemove.Message, MessageType.Question, MessageBoxButton.YesNoCancel);
+            if (canRemove.IsUsedByDeposit)
+            {
+                _messageDialog.Show(Dictionary.m_CantDeletePaymentWithRelatedDeposits, MessageType.Error);
+                return false;
+            }
+
+            if (canRemove.HasMerchantPayment)
+            {
+                _messageDialog.Show(Dictionary.m_CantDeleteMerchantPayment, MessageType.Error);
+                return false;
+            }
+
+            var result = _messageDialog.Show(Dictionary.m_AreYouSureYouWantDeletePayment, MessageType.Question, MessageBoxButton.YesNoCancel);
 
             if (result != MessageBoxResult.Yes)
                 return false;

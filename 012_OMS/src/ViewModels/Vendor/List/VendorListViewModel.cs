@@ -282,7 +282,7 @@ namespace OMS.ViewModels.Vendor.List
 			RaisePropertyChanged(() => IncludeProformaBills);
 
 			// The page is reset so that the cleared filter does not start from a later page.
-			await Search(resetCurrentPage: true);
+			await Search();
 		}
 
 		protected override void AttachEvents()
@@ -570,13 +570,13 @@ namespace OMS.ViewModels.Vendor.List
 				filter.Take = 0;
 				filter.Skip = 0;
 				filter.OrderBy = Filter.OrderBy;
-				IList<VendorListDto> exportList = await _vendorService.Export(filter);
+				await using Stream report = await _vendorService.BuildVendorsListExcelReport(filter);
 
 				// The stream from the save dialog is disposed when the document is written, so the
 				// file handle is released even if writing fails.
 				await using (FileStream stream = (FileStream)dialog.OpenFile())
 				{
-					await _excelHelper.CreateVendorsDocumentAsync(stream, exportList);
+					await report.CopyToAsync(stream);
 				}
 			}
 			else
@@ -587,20 +587,22 @@ namespace OMS.ViewModels.Vendor.List
 				filter.PhoneNumber = Phone;
 				filter.ActiveState = SelectedActiveState.Value;
 				filter.VendorTypeId = VendorType?.Id;
-				IList<VendorListDto> exportList = await _vendorService.Export(filter);
+				await using Stream report = await _vendorService.BuildVendorsListExcelReport(filter);
 
 				await using (FileStream stream = (FileStream)dialog.OpenFile())
 				{
-					await _excelHelper.CreateVendorsDocumentAsync(stream, exportList);
+					await report.CopyToAsync(stream);
 				}
 			}
 		}
 
 		private async Task UploadFileAsync()
 		{
-			ParseExcelResultModel<VendorExcelInfoDto> data = await _vendorService.ParseExcel();
-			// The parse result is handed to the import panel, which shows it.
-			ImportVendorsDetailedPanel.ShowFor(data);
+			ParseExcelResultModel<VendorExcelInfoDto> data = await _excelHelper.UploadFile<VendorExcelInfoDto>(ExcelUploadObjectType.Vendor);
+			// The parse result is handed to the import panel, which shows it. A cancelled upload or
+			// a file that failed the checks opens nothing.
+			if (data?.Result == null) return;
+			ImportVendorsDetailedPanel.Show(data.Result);
 		}
 
 		private void CloseOpenedDetailedPanels()

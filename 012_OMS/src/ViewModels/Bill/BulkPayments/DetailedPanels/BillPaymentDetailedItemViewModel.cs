@@ -73,16 +73,14 @@ public class BillPaymentDetailedItemViewModel : EditViewModel<UnpaidBillListItem
     #region Methods
 
     /// <summary>
-    /// Opens the pay-bills view for this row's bill through the globally resolved navigation
-    /// service.
+    /// Opens this row's bill (or other paid document of the row's type) through the parent
+    /// panel's transaction navigation.
     /// </summary>
     private async Task OpenTransaction()
     {
-        var payBillsNav = new PayBillsNav();
         // Model is dereferenced directly here, so this throws if the command runs before a model
-        // is set. The bill is identified by its Type and BillId.
-        payBillsNav.FromQuickView(new BillTransactionByTransactionIdQuickViewNav(Type, Model.BillId));
-        await Ioc.Get<INavigationManagerService>().GoToViewAsync(payBillsNav);
+        // is set. The bill is identified by its Type and Id, and is opened through the parent panel.
+        await ParentViewModel.OpenTransaction(Model.Id, Type);
     }
     #endregion Methods
 }

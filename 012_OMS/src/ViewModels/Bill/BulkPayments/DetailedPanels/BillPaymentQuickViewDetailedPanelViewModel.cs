@@ -149,13 +149,17 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
 
     public async Task OpenTransaction(long? id, BusinessObjectType type)
     {
-        await _transactionNavigationHelper.OpenDocumentAsync(
-            RouteMap.BillRoutes.BillPayments.Root,
-            RouteMap.BillRoutes.BillPayments.Detailed,
-            this,
-            id,
-            type
-        );
+        await _transactionNavigationHelper.OpenTransaction(type, id);
+    }
+
+    /// <summary>
+    /// Shows the payment of the given row type; the type picks which payment and which bills are
+    /// loaded for the id.
+    /// </summary>
+    public void ShowFor(BusinessObjectType type, long? id)
+    {
+        _paymentRowType = type;
+        Show(id);
     }
 
     public override void CopyTitle(string text)
@@ -290,15 +294,12 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
         // The full payment is opened first, then the message about the quick view is sent.
         await OpenTransaction(PaymentId, BusinessObjectType.ReceivePayment);
 
-        await IsOpenedInQuickView.SendMessageAsync(this, true);
+        ClosePanel();
     }
 
     private async Task OpenDepositDialog()
     {
-        await NavigationManager.NavigateAsync(new NavigateParameters
-        {
-            Path = RouteMap.DepositRoutes.Root,
-        });
+        await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.Deposit, Model?.Deposit?.Id);
     }
 
     private void PrintReport()
@@ -317,27 +318,35 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
     {
         // The busy indicator stays on until the dialog is closed, because the operation is
         // disposed only at the end of the method.
-        using var operation = IsBusy.TrackOperation();
-
-        // The pipeline source is disposed when the method ends, after the dialog or save has used
-        // it.
-        using var imPipelineContractor =
-            await _paymentsPrintService.GetPipelineSource(GetPaymentModel(), quickPrint);
-
-        if (imPipelineContractor != null)
+        IsBusy = true;
+        try
         {
-            await _paymentsPrintService.ShowDialog(imPipelineContractor, quickPrint);
+            var model = GetPaymentModel();
+            if (model != null)
+            {
+                await _paymentsPrintService.VendorPrintReport(null, model, _vendor?.Id, quickPrint);
+            }
+        }
+        finally
+        {
+            IsBusy = false;
         }
     }
 
     private async Task<bool> EmailReport()
     {
-        using var operation = IsBusy.TrackOperation();
+        IsBusy = true;
+        try
+        {
+            var model = GetPaymentModel();
 
-        using var imPipelineContractor = await _paymentsPrintService.GetPipelineSource(GetPaymentModel());
-
-        // Returns false without e-mailing when no pipeline source could be built.
-        return imPipelineContractor != null && await _paymentsPrintService.Email(imPipelineContractor);
+            // Returns false without e-mailing when no payment is loaded.
+            return model != null && await _paymentsPrintService.VendorEmailReport(model, _vendor?.Id, true, true);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     private void SaveReport()
@@ -352,13 +361,18 @@ public partial class BillPaymentQuickViewDetailedPanelViewModel : QuickViewAttac
 
     private async Task SaveReportInternal(bool quickSave)
     {
-        using var operation = IsBusy.TrackOperation();
-
-        using var imPipelineContractor = await _paymentsPrintService.GetPipelineSource(GetPaymentModel(), quickSave);
-
-        if (imPipelineContractor != null)
+        IsBusy = true;
+        try
         {
-            await _paymentsPrintService.Save(imPipelineContractor);
+            var model = GetPaymentModel();
+            if (model != null)
+            {
+                await _paymentsPrintService.VendorSaveReport(null, model, _vendor?.Id, quickSave);
+            }
+        }
+        finally
+        {
+            IsBusy = false;
         }
     }
 

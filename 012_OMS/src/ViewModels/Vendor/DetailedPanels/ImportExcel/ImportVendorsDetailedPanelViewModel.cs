@@ -1,9 +1,14 @@
+using System.IO;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using OMS.Helpers.Excel;
+using OMS.Models.Shared;
 using OMS.Models.Shared.ExcelModels;
+using OMS.Reports.Client.Services;
+using OMS.Shared.Common.Models.ExcelModels;
 using OMS.Navigation;
 using OMS.Remote.Services;
 using OMS.Resources;
@@ -29,6 +34,8 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
     private readonly IExcelHelper _excelHelper;
 
     private readonly NavigationExplorer _navigationExplorer;
+
+    private readonly ReportDataSourceService _reportDataSourceService;
     
     private bool _selectAll;
     
@@ -48,13 +55,14 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
     #region Constructors
 
     public ImportVendorsDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger,  
-        VendorService vendorService, IExcelHelper excelHelper, NavigationExplorer navigationExplorer)
+        VendorService vendorService, IExcelHelper excelHelper, NavigationExplorer navigationExplorer, ReportDataSourceService reportDataSourceService)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
         _vendorService = vendorService;
         _excelHelper = excelHelper;
         _items = new ObservableRangeCollection<ImportVendorItemViewModel>();
         _navigationExplorer = navigationExplorer;
+        _reportDataSourceService = reportDataSourceService;
     }
 
     #endregion
@@ -125,13 +133,12 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
 
     protected override async Task InitData(object? param)
     {
-        var result = await _vendorService.ParseExcelInfoAsync();
-        if (result.BlockingErrors.Count > 0)
+        // The list parses the chosen file and hands the rows over; a file that failed the checks
+        // never reaches the panel, so no rows are built for it.
+        if (param is IList<VendorExcelInfoDto> vendors)
         {
-            // Blocking errors stop the first load before any rows are built.
-            throw new BadRequestException(result.BlockingErrors);
+            await AddItemsAsync(vendors);
         }
-        await AddItemsAsync(result.Data);
     }
 
     protected override void ClearDataInternal()
@@ -199,17 +206,14 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
             BaseErrorMessage = Dictionary.m_BaseVendorsImportFileUploadingWarning
         };
 
-        _navigationExplorer.ShowImportDialog(inputModel);
-
-        var result = await _vendorService.ParseExcelInfoAsync();
-        // Unlike the first load, non-blocking errors here also stop the import and the current
+        var result = await _excelHelper.UploadFile<VendorExcelInfoDto>(ExcelUploadObjectType.Vendor, warningMassage: inputModel.ErrorMessage);
+        // A cancelled upload or a file that failed the checks stops the import and the current
         // list stays as it is.
-        if (result.BlockingErrors.Count > 0 || result.NonBlockingErrors.Count > 0)
+        if (result?.Result == null)
         {
-            _navigationExplorer.ShowImportMessageDialog();
             return;
         }
-        await AddItemsAsync(result.Data);
+        await AddItemsAsync(result.Result);
     }
     
     private bool ItemsFilter(object obj)
@@ -236,7 +240,7 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
         // Rows flagged with Error are dropped here, even when they are selected.
         var validModels = models.Where(x => !x.Error).ToList();
 
-        var models1 = await _vendorService.SaveVendorsFromExcelAsync(validModels);
+        var models1 = await _vendorService.CreateByInfoAsync(validModels);
 
         var updatedVms = items.Where(x => models1.Any(a => a.CompanyName == x.Model.CompanyName)).ToList();
         foreach (var resultItem in models1)
@@ -257,7 +261,18 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
         
         // The result file gets every row that passed the filter when this method started,
         // including the rows that were just removed from Items.
-        await _excelHelper.WriteExcelFile(Constants.VendorResultExcelFileName, Constants.VendorExcelFileName, items.OfType<ImportVendorItemViewModel>().Select(x => x.Model));
+        var headers = ExcelUploadObjectType.Vendor.GetPropertyTypes(null)
+            .Select(x => new BuildExcelPropertyModel { HeaderName = x.HeaderName, IsRequired = x.IsRequired, IsWarning = x.IsWarning, DefaultValue = x.DefaultValue })
+            .ToList();
+        await using (var report = await _reportDataSourceService.BuildExcelResultAfterImportReport(new BuildExcelResultAfterImportModel
+                     {
+                         Headers = headers,
+                         ImportResult = items.OfType<ImportVendorItemViewModel>().Select(x => x.Model).ToList(),
+                         ExcelType = ExcelUploadObjectType.Vendor
+                     }))
+        {
+            await _excelHelper.SaveToFileAndOpen(report, Path.Combine(Path.GetTempPath(), "Import_Vendors_Result.xlsx"));
+        }
 
         // The panel closes and moves to the confirmation route only once no rows are left.
         // Otherwise the user stays to deal with the rest.
@@ -266,8 +281,7 @@ public class ImportVendorsDetailedPanelViewModel : DetailedPanelViewModel<List<V
             return;
         }
         
-        Close(DialogResult.Ok);
-        ChangeRoute(Route.VendorsConfirmationResult);
+        await Save();
     }
 
     private bool CanCreate()

@@ -2220,6 +2220,15 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<CrmInventorySetPriceDialogControl>(dialogSettings);
         }
 
+        public View.Core.Models.DialogResult ShowSplitBillDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Split Bill"
+            };
+            return NavigationManager.ShowDialogContainer<OMS.UserControls.Bill.Dialogs.SplitBillDialog>(dialogSettings);
+        }
+
         public View.Core.Models.DialogResult ShowCartonCBMRuleSelectorEditDialog()
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings

@@ -8,6 +8,7 @@ using OMS.View.Core.Controls.Dialog;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
@@ -51,6 +52,21 @@ namespace OMS.ViewModels.Bill.Dialogs
 
         protected override async Task<bool> InitializeInternal()
         {
+            // The header and the rows come from the input model; without one the dialog stays
+            // empty and cannot be saved.
+            if (_inputModel != null)
+            {
+                _sourceBillNumber = _inputModel.SourceBillNumber;
+                _paidAmount = _inputModel.PaidAmount;
+                _rows = new ObservableRangeCollection<SplitBillRowViewModel>((_inputModel.Items ?? new List<SplitBillDialogItemInput>()).Select(x => new SplitBillRowViewModel
+                {
+                    BillItemId = x.BillItemId,
+                    ItemName = x.ItemName,
+                    MaxQty = x.MaxQty,
+                    ItemCost = x.ItemCost
+                }));
+            }
+
             return await base.InitializeInternal();
         }
 

@@ -950,7 +950,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
         {
-            var users = await _customerService.SearchCustomersByName(filter, includedOnlyForCurrentClients: false);
+            var users = await _customerService.SearchCustomersByName(filter);
 
             if (filter.Skip == 0)
             {
@@ -1228,5 +1228,153 @@ namespace OMS.ViewModels.Bill.Edit
             RaisePropertyChanged(() => IsUomBasedCase);
         }
         #endregion
+
+        /// <summary>
+        /// Landed cost applied to this line: the sum of its linked landed cost documents, or null
+        /// when none are loaded.
+        /// </summary>
+        public decimal? LandedCostAmount => Model.LandedCostDocuments?.Sum(x => x.Amount);
+
+        /// <summary>
+        /// A line can be moved to a split bill when it is a saved item line with a quantity, is not
+        /// a group row and is not tied to consignment stock.
+        /// </summary>
+        public bool IsSplitable => !IsEmptyItem && Model.Id.HasValue && !IsHeader && (Qty ?? 0m) > 0m && !LinkedToConsignment
+                                   && this is not BillGroupItemViewModel and not BillGroupFooterItemViewModel;
+
+        private async Task<bool> SearchItemsByNameAsync(SearchFilterModel filter)
+        {
+            var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
+            {
+                UomType = UnitOfMeasureBusinessObjectType.Bill,
+                IncludeGroups = true,
+                IncludeAssemblyItems = true,
+                WarehouseId = ParentViewModel.Warehouse?.Id,
+                VendorId = ParentViewModel.SelectedVendor?.Id,
+                ForceLoadRawMaterials = true,
+                ExcludeDiscountItems = true
+            });
+
+            // Skip of zero marks a new search, so the list is replaced; later pages are appended.
+            if (filter.Skip == 0)
+            {
+                Items = new ObservableRangeCollection<SellingItemModel>(items);
+            }
+            else
+            {
+                Items.AddRange(items);
+            }
+
+            // False once a page comes back empty, which signals there is nothing more to load.
+            return items.Any();
+        }
+
+        /// <summary>
+        /// Resolves a scanned barcode to one item. Only a single match resolves; zero or several
+        /// leave the choice to the user.
+        /// </summary>
+        private async Task<bool> ResolveItemExactMatch(ResolveExactMatchModel request)
+        {
+            if (request is null || string.IsNullOrWhiteSpace(request.Search))
+            {
+                return false;
+            }
+
+            var items = await _itemService.Search(new SellingItemFilter(request.Search, skip: 0, take: 5)
+            {
+                UomType = UnitOfMeasureBusinessObjectType.Bill,
+                IncludeGroups = true,
+                IncludeAssemblyItems = true,
+                SearchOnlyByBarcode = true,
+                WarehouseId = ParentViewModel.Warehouse?.Id,
+                VendorId = ParentViewModel.SelectedVendor?.Id,
+                ForceLoadRawMaterials = true,
+                ExcludeDiscountItems = true
+            });
+
+            var allItems = items?.Where(x => x.Id.HasValue).ToList() ?? [];
+            if (allItems.Count != 1)
+            {
+                return false;
+            }
+
+            var matchedId = allItems[0].Id;
+            // The instance already in the caller's list is preferred.
+            request.MatchedItem = request.Items?.OfType<SellingItemModel>().FirstOrDefault(x => x.Id == matchedId) ?? allItems[0];
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the line's unit of measure; the cost, and unless doNotUpdateQty the quantity, are
+        /// converted from the previous unit, then cases and volume are recalculated. Returns null
+        /// when the unit did not change.
+        /// </summary>
+        public async Task<UomBillLineItem> SetUnitOfMeasure(UnitOfMeasureDto value, bool doNotUpdateQty = false)
+        {
+            // Captured before SetProperty overwrites Model.UnitOfMeasure, so the cost update can
+            // convert from the old unit to the new one.
+            var oldValue = Model.UnitOfMeasure;
+            UpdateDescription(value);
+
+            if (!SetProperty(() => SelectedUnitOfMeasure, () => Model.UnitOfMeasure, Model, value, false, false))
+                return null;
+
+            var res = await UpdateItemCost(oldValue, SelectedUnitOfMeasure, doNotUpdateQty);
+
+            ParentViewModel.IsChanged = true;
+
+            RaisePropertyChanged(() => IsCasedUom, false, true);
+            CalculateCasesByQty();
+            RecalculateCbm();
+            RaisePropertyChanged(() => WarningsCasePack, false, true);
+            RaisePropertyChanged(() => WarningsPallet, false, true);
+            RaisePropertyChanged(() => IsUomBasedCase, false, true);
+            RevalidateCases();
+
+            return res;
+        }
+
+        /// <summary>
+        /// Applies a carton/CBM rule: a rule with a case unit switches the line to that unit, then
+        /// cases are recalculated from the rule. Returns the unit conversion result, or null when
+        /// the unit was kept or the rule did not change.
+        /// </summary>
+        private async Task<UomBillLineItem> SetCartonCBMRule(Dto.CartonCBMRuleDto value)
+        {
+            if (SetProperty(() => SelectedCartonCBMRule, () => Model.CartonCBMRule, Model, value))
+            {
+                UomBillLineItem uomRowItem = null;
+
+                if (value?.CaseUnitOfMeasure != null)
+                {
+                    uomRowItem = await SetUnitOfMeasure(value.CaseUnitOfMeasure);
+                }
+
+                // Runs even when the rule was cleared.
+                var result = _cartonCaseManager.CalculateByCartonCbmRule(GetCartonCaseManagerModel(), ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
+
+                ApplyCartonCaseManagerResult(result);
+
+                return uomRowItem;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Header rows and the empty entry row need no quantity, cost or amount; any other line
+        /// requires them.
+        /// </summary>
+        private void UpdateFields()
+        {
+            var needValues = !IsEmptyItem && !IsHeader;
+            _needQty = needValues;
+            _needCost = needValues;
+            _needAmount = needValues;
+
+            RaisePropertyChanged(() => NeedQty);
+            RaisePropertyChanged(() => NeedCost);
+            RaisePropertyChanged(() => NeedAmount);
+        }
     }
 }

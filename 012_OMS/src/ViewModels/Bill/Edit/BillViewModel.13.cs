@@ -110,32 +110,27 @@ namespace OMS.ViewModels.Bill.Edit
         {
             try
             {
-                var childWindow = window;
-                
-                if (childWindow != null)
+                // An unsaved bill has nothing to apply yet.
+                if (Model.Id is null)
                 {
-                    // Closing is cancelled while the child still reports unsaved changes. Each
-                    // call adds another handler to the window passed in.
-                    childWindow.Closing += (_, e) =>
-                    {
-                        if (childWindow.RequiresSave())
-                        {
-                            e.Cancel = true;
-                        }
-                    };
-                    var parameters = new ParameterModel
-                    {
-                        { "CloseParameter", CloseParameter.Ignorable }
-                    };
-
-                    childWindow.RefreshData(parameters);
-
-                    childWindow.BrowseWindow();
+                    return;
                 }
+
+                // The landed-cost screen reads its input from ViewParams, so the bill is passed as
+                // the source order before the screen is opened.
+                ViewParams["InputParameter"] = new LandedCostInputParameter
+                {
+                    SourceOrders = new List<NameDto>
+                    {
+                        new NameDto { Id = Model.Id, Name = Number, BusinessObjectType = BusinessObjectType.Bill }
+                    }
+                };
+                _navigationExplorer.ShowLandedCost();
+                await Task.CompletedTask;
             }
             finally
             {
-                // Clears the busy state on every path, including when no window is given.
+                // Clears the busy state on every path, including when the bill is not saved.
                 Wait(false);
             }
         }
@@ -146,23 +141,9 @@ namespace OMS.ViewModels.Bill.Edit
             {
                 Wait(true);
 
-                var model = new Server.Requests.Shared.Models.BillNumberModel()
-                {
-                    BillId = Model.Id.Value,
-                    BillNumber = Model.Number
-                };
-
-                var request = new SaveBillNumberCommand(model);
-                // Only the number is saved, through its own command, not the whole bill. A null
-                // Model.Id throws inside the try and ends in the general catch with the same
-                // message.
-                var response = await _commandApi.ExecuteAsync<SaveBillNumberCommand, ApiCommandResult>(request);
-            }
-            catch (FlurlHttpException httpException)
-            {
-                // For HTTP failures the server's response body is logged instead of the exception.
-                _logger.Error(httpException.Call.ErrorResponseBodyText);
-                _messageDialog.Show(Dictionary.m_couldNotSaveBillNumber, MessageType.Error);
+                // Only the number is saved, not the whole bill. A null Model.Id is passed on as
+                // is and the server rejects it, which ends in the message below.
+                await _billService.SaveBillNumber(Model.Id, Model.Number);
             }
             catch (Exception ex)
             {
@@ -432,23 +413,12 @@ namespace OMS.ViewModels.Bill.Edit
 
                 if (OrderItems is not null)
                 {
-                    // An item selected on several lines appears several times in the list sent.
-                    var itemIds = OrderItems
-                        .Where(x => x.SelectedItem is not null && x.Selected)
-                        .Select(x => x.SelectedItem.Id).ToList();
-
-                    var itemRequest = new ClearItemsListPriceCommand(itemIds, true);
-                    await _commandApi.ExecuteAsync<ClearItemsListPriceCommand, ApiCommandResult>(itemRequest);
-
-                    // The cost is taken from the SelectedItem objects already loaded. Nothing from
-                    // the command response is read.
-                    foreach (var item in OrderItems.Where(x => x.SelectedItem is not null && x.Selected))
+                    // Every selected line with an item takes the item's list cost for this vendor;
+                    // lines without a returned cost keep theirs.
+                    foreach (var item in OrderItems.Where(x => x.SelectedItem?.Id != null && x.Selected).ToList())
                     {
-                        var foundItem = OrderItems.FirstOrDefault(p => p.SelectedItem != null && p.SelectedItem.Id == item.SelectedItem.Id);
-                        if (foundItem != null)
-                        {
-                            foundItem.ListCost = item.SelectedItem.ListCost;
-                        }
+                        var cost = (await _itemService.LoadListCost(new OMS.Models.Shared.Item.VendorItemsDto { VendorId = SelectedVendor?.Id, ItemIds = new List<long> { item.SelectedItem.Id.Value } })).FirstOrDefault()?.ItemCost;
+                        if (cost != null) item.ItemCost = cost;
                     }
                 }
             }
@@ -466,24 +436,12 @@ namespace OMS.ViewModels.Bill.Edit
 
                 if (OrderItems is not null)
                 {
-                    var itemIds = OrderItems
-                        .Where(x => x.SelectedItem is not null && x.Selected)
-                        .Select(x => x.SelectedItem.Id).ToList();
-
-                    var itemRequest = new AssignLastCostToPropertyProductCostCommand(itemIds);
-
-                    await _commandApi.ExecuteAsync<AssignLastCostToPropertyProductCostCommand, ApiCommandResult>(itemRequest);
-
-                    // Lines are refreshed one at a time, each awaited, after the command
-                    // completes.
-                    foreach (var item in OrderItems.Where(x => x.SelectedItem is not null && x.Selected))
+                    // Every selected line with an item takes the item's last cost for this vendor;
+                    // lines without a returned cost keep theirs.
+                    foreach (var item in OrderItems.Where(x => x.SelectedItem?.Id != null && x.Selected).ToList())
                     {
-                        var foundItem = OrderItems.FirstOrDefault(p => p.SelectedItem != null && p.SelectedItem.Id == item.SelectedItem.Id);
-
-                        if (foundItem != null)
-                        {
-                            await RefreshItem(item.Model.ItemId, foundItem.Model, ItemIdBehaviorType.RefreshData);
-                        }
+                        var cost = (await _itemService.LoadLastCost(new OMS.Models.Shared.Item.VendorItemsDto { VendorId = SelectedVendor?.Id, ItemIds = new List<long> { item.SelectedItem.Id.Value } })).FirstOrDefault()?.ItemCost;
+                        if (cost != null) item.ItemCost = cost;
                     }
                 }
             }

@@ -127,13 +127,13 @@ namespace OMS.ViewModels.Bill.Edit
             if (actionManagerData.NextAction == ActionsManagerNextAction.Recalculate)
             {
                 saveResult = await SaveInternal(null, false, true, actionManagerData.Reason, deleteLinkedFreightItems:
-                    actionManagerData.DeleteLinkedFreightItems, returnToLegacyApp: false, actionsManagerResultOutput:
+                    actionManagerData.DeleteLinkedFreightItems, outputAction:
                                                 ActionsManagerNextActionOutput.None, skipClose:externalDisplayResult);
             }
             else if (actionManagerData.NextAction == ActionsManagerNextAction.PrintAndRecalculate)
             {
                 saveResult = await SaveInternal(null, true, true, actionManagerData.Reason, deleteLinkedFreightItems: 
-                    actionManagerData.DeleteLinkedFreightItems, returnToLegacyApp: false, actionsManagerResultOutput:
+                    actionManagerData.DeleteLinkedFreightItems, outputAction:
                                                 ActionsManagerNextActionOutput.None, skipClose:externalDisplayResult);
             }
             else

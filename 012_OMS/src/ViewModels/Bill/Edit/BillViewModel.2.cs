@@ -74,7 +74,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public DelegateCommand LostFocusVendorEmailCommand => GetCommand(() => LostFocusVendorEmailCommand, LostFocusVendorEmail);
 
-        public DelegateCommand OpenTasksListCommand => GetCommand(() => OpenTasksListCommand, OpenTasksList);
+        public DelegateCommand OpenTasksListCommand => GetCommand(() => OpenTasksListCommand, LoadOpenTasksForBill);
 
         public DelegateCommand OpenCustomerSalesCommand => GetCommand(() => OpenCustomerSalesCommand, OpenCustomerSales);
 
@@ -155,7 +155,7 @@ namespace OMS.ViewModels.Bill.Edit
         /// <summary>
         /// Runs when an item quantity field loses focus and receives the item row as its parameter.
         /// </summary>
-        public AsyncDelegateCommand<BillItemViewModel> LostFocusItemQtyCommand => GetAsyncCommand<AsyncDelegateCommand<BillItemViewModel>, BillItemViewModel>(() => LostFocusItemQtyCommand, LostFocusItemQty);
+        public AsyncDelegateCommand<BillItemViewModel> LostFocusItemQtyCommand => GetAsyncCommand<AsyncDelegateCommand<BillItemViewModel>, BillItemViewModel>(() => LostFocusItemQtyCommand, TryRoundUpQty);
 
         public DelegateCommand OpenItemQuickViewCommand => GetCommand<DelegateCommand, long?>(() => OpenItemQuickViewCommand, OpenItemQuickView);
 
@@ -307,7 +307,7 @@ namespace OMS.ViewModels.Bill.Edit
                     {
                         // The warning shows only after the discount date has passed and the bill
                         // is still not fully paid; a bill with no discount date never warns.
-                        return PaidAmount < base.Total;
+                        return Model.PaidAmount < base.Total;
                     }
                 }
                 return false;

@@ -71,7 +71,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public bool HasUom
         {
-            get => OrderItems?.Any(x => x.SelectedUom != null) ?? false;
+            get => OrderItems?.Any(x => x.SelectedUnitOfMeasure != null) ?? false;
         }
 
         public bool HasPosQty
@@ -141,8 +141,8 @@ namespace OMS.ViewModels.Bill.Edit
             // equals what those two fields display.
             Total = RoundHelper.RoundTotal(SubTotal + ExpenceTotal);
 
-            RaisePropertyChanged(() => ShowPaymentTermsDiscountDateWarning, exactMode: true);
-            RaisePropertyChanged(() => CurrencyTotal, exactMode: true);
+            RaisePropertyChanged(() => ShowPaymentTermsDiscountDateWarning);
+            RaisePropertyChanged(() => CurrencyTotal);
 
             // The payment panel's invoice amount is kept in step with the bill total after every
             // recalculation.
@@ -466,7 +466,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            return await SaveInternal(window, printing: false);
+            return await SaveInternal(window, false, false, null, false);
         }
 
         /// <summary>

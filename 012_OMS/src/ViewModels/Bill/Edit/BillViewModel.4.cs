@@ -196,7 +196,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         private async void PrintOrderAllocationInfo(object sender, GenericEventArgs<IList<OrderAllocationInfoGroupDto>> groups)
         {
-            await AllocationDisplayUtils.ShowItemsAllocationInformation(OrderModel, groups.Data);
+            await _reportsPrintService.PrintOrderAllocationItemGroupInfoReport(groups.EventData);
         }
 
         /// <summary>
@@ -274,131 +274,79 @@ namespace OMS.ViewModels.Bill.Edit
         /// entry.
         /// </summary>
         private async Task<bool> SaveInternal(BaseChildControl window, bool approve, bool ignoreActionManager, string reason, bool deleteLinkedFreightItems, 
-            bool skipOpenLandedCost, ActionsManagerNextActionOutput outputAction = ActionsManagerNextActionOutput.None, bool skipClose = false)
+            bool skipOpenLandedCost = false, ActionsManagerNextActionOutput outputAction = ActionsManagerNextActionOutput.None, bool skipClose = false)
         {
-            Focus();
-            SaveChangesInProgress = true;
-            var isSaved = false;
-            var updateOwnCostInventories = false;
+            var settings = await _companySettingsProvider.Get();
+
             // The own cost question is asked only on an approving save that is editable and goes
             // through the action manager.
             if (!IsReadOnly && !ignoreActionManager && approve)
             {
-                updateOwnCostInventories = await AskUpdateOwnCostInventories();
+                await AskUpdateOwnCostInventories();
             }
 
             // Asks to assign the items to the vendor only when a vendor is selected and the
-            // company setting allows the prompt.
-            var saveAction = new Func<bool>(() =>
+            // company setting allows the prompt; the answer travels with the saved bill.
+            var linkItemsToVendor = SelectedVendor?.Id != null && CheckAssignVendorItems(settings);
+
+            BillSaveResult result;
+            Wait(true);
+            try
             {
-                var vendorId = SelectedVendor?.Id;
-                if (vendorId.HasValue && CheckAssignVendorItems(SettingsManager.Settings))
+                // Items and custom data are mapped on the model before it is sent; the empty entry
+                // row of the expense grid is not saved.
+                CustomOrderDataManager.MapCustomOrderDataToModel(Model, this);
+                var items = GetItems();
+                var expenses = Expences.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+
+                if (approve)
                 {
-                    OpenVendorItemAssignment(vendorId.Value);
+                    var response = await _billService.SaveAndApprove(Model, items, expenses, reason, linkItemsToVendor);
+                    result = response?.Model;
+
+                    // The approval may ask for a follow-up, such as opening the resulting ship order.
+                    if (response?.ResponseAction != null)
+                    {
+                        _responseActionsProvider.Invoke(response.ResponseAction);
+                    }
                 }
-
-                return true;
-            });
-
-            var model = new BillModel();
-            if (outputAction != ActionsManagerNextActionOutput.None)
+                else
+                {
+                    result = await _billService.Save(Model, items, expenses, reason, linkItemsToVendor);
+                }
+            }
+            finally
             {
-                ActionsManagerUtils.SetInitialProperty(model, outputAction);
+                Wait(false);
             }
 
-            var gridSettings = SettingsManager.GetGridSettings((long)GridSettingType.Items);
-
-            await SaveAndRefreshDataInternal(window, model, () =>
-                {
-                    // When skipClose is set, the vendor assignment prompt is skipped and the
-                    // callback returns true. Otherwise it returns false after running the prompt.
-                    if (skipClose) return true;
-                    saveAction();
-                    return false;
-                },
-                async () =>
-                {
-                    try
-                    {
-                        // Dates are saved as local times. Items and custom data are mapped on the
-                        // edited model before it is sent.
-                        var editedModel = await GetEditedModelInternal(approve);
-                        ActionsManagerUtils.ApplyPrintActions(OrderPrintManager, editedModel, outputAction);
-
-                        editedModel.PrintAction = OrderPrintManager.CurrentAction;
-                        editedModel.PostingDate = PostingTime.LocalDateTime;
-                        editedModel.DueDate = DueTime.LocalDateTime;
-                        editedModel.ReceiveDate = Date.LocalDateTime;
-
-                        editedModel.Items = GetItems();
-                        CustomOrderDataManager.MapCustomOrderDataToModel(editedModel, this);
-
-                        // An Id of 0 means a new bill. Payments are sent, and the general journal
-                        // is associated and printed, only when an existing bill is edited.
-                        if (Id != 0)
-                        {
-                            var paymentsDto = PaymentsViewModel.Map();
-                            editedModel.Payments = paymentsDto;
-                            var savedEvent = await Service.Edit(editedModel, ignoreActionManager, reason, Conditions.GetForEvent<CommitBillAndLandedCostPairEvent>(), outputAction, 
-                                deleteLinkedFreightItems, updateOwnCostInventories);
-
-                            await AssociateAndPrintGeneralJournal(window, savedEvent.Id, editedModel);
-                        }
-                        else
-                        {
-                            var id = await Service.Create(editedModel, ignoreActionManager, reason, Conditions.GetForEvent<CommitBillAndLandedCostPairEvent>(), outputAction, 
-                                deleteLinkedFreightItems, updateOwnCostInventories);
-                        }
-                        
-                        _printControl = null;
-
-                        return editedModel;
-                    }
-                    finally
-                    {
-                        // Clears the in-progress flag even when building or sending the model
-                        // throws.
-                        SaveChangesInProgress = false;
-                    }
-                },
-                () =>
-                {
-                    IgnorePromptToSaveOnClose = true;
-                    _printControl = null;
-                    
-                    if(!skipClose)
-                        window.Close();
-                    
-                    isSaved = true;
-                },
-                async() => approve && await CheckApprovalTaskManagement(),
-                settings =>
-                {
-                    // After approval, the landed cost entry may open in freight-only mode. If
-                    // there is no unassigned balance and no freight vendor, the user is asked
-                    // first, and Cancel leaves it closed.
-                    if (!skipOpenLandedCost && approve && settings.AskToOpenLandedEntryAfterInventoryAdj)
-                    {
-                        var hasNotAssignedFreightBalance = GetCurrentFullLandedCostValidateAmount() != 0m;
-                        if (!hasNotAssignedFreightBalance && SelectedFreightCompanyVendor == null)
-                        {
-                            var result = _messageDialog.Show(Dictionary.m_noFreightEntered, MessageType.Question, MessageBoxButton.OKCancel);
-                            if (result == MessageBoxResult.Cancel)
-                                return;
-                        }
-                        _onlyFreightMode = true;
-                        window.OpenLandedCost();
-                    }
-                },
-                () => true,
-                gridSettings?.AutoSaveLayout != true, 
-                false).ContinueWith(x =>
+            if (result?.Id == null)
             {
-                SaveChangesInProgress = false;
-            });
+                return false;
+            }
 
-            // Returns true only if the success callback ran.
-            return isSaved;
+            Model.Id = result.Id;
+            Model.Number = result.Number;
+
+            // After approval, the landed cost entry may open. If there is no unassigned balance,
+            // the user is asked first, and Cancel leaves it closed.
+            if (!skipOpenLandedCost && approve && settings.AskToOpenLandedEntryAfterInventoryAdj)
+            {
+                var hasNotAssignedFreightBalance = GetCurrentFullLandedCostValidateAmount() != 0m;
+                if (hasNotAssignedFreightBalance
+                    || _messageDialog.Show(Dictionary.m_noFreightEntered, MessageType.Question, MessageBoxButton.OKCancel) != MessageBoxResult.Cancel)
+                {
+                    OpenLandedCostWindow(window);
+                }
+            }
+
+            if (!skipClose)
+            {
+                _navigationExplorer.CloseOwnerByViewModel(this);
+            }
+
+            // Returns true only when the server stored the bill.
+            return true;
         }
 
         private bool CheckAssignVendorItems(CompanySettingsDto settings)
@@ -425,7 +373,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
         {
-            var rets = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), typeId: FreightCompanyVendorTypeId));
+            var rets = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), vendorTypeId: FreightCompanyVendorTypeId));
 
             // A skip of 0 starts a new search and replaces the list. A later page is appended to
             // it. The return value tells the caller whether this page had any results.

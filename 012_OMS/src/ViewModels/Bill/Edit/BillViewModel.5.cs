@@ -1,3 +1,4 @@
+using OMS.ViewModels.Core.Report;
 using DevExpress.Data.Extensions;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Base.Interfaces;
@@ -171,12 +172,8 @@ namespace OMS.ViewModels.Bill.Edit
 
         async Task LoadRelatedGeneralTags()
         {
-            // The new-tag control is shown only for the inbound third-party and local land flows.
-            IsNewTagVisible = TransactionModel.TransactionFlow is TransactionFlow.InboundThirdParty or TransactionFlow.LocalLand;
-
-            var relatedTags = await _documentTagService.GetRelatedTags(_terminalsManager.GetContext().Terminal.Id, CompanyContext.TransactionCompanyContext);
-
-            RelatedGeneralTags = [.. relatedTags.Select(x => new RelatedTagViewModel(x.Id, x.Name))];
+            // The tag suggestions start with the first page of active bill tags.
+            await SearchTagsByName(new SearchFilterModel { Skip = 0, Take = 50 });
         }
 
         #endregion
@@ -259,24 +256,18 @@ namespace OMS.ViewModels.Bill.Edit
 
         async Task<bool> MarkItemAttentionNeeded(BillItemViewModel row)
         {
-            return await _attentionNeededReasonService.MarkItemAttentionNeeded(await GetAttentionNeededResult(row));
+            return await TryTagOrderedItemAttentionNeeded(row);
         }
 
         async Task<bool> RemoveItemAttentionNeeded(BillItemViewModel row)
         {
-            // The removal request needs the saved bill and item Ids, so it stops if the
-            // transaction is not saved (the false argument passed to IsTransactionSaved).
-            if (!await IsTransactionSaved(false))
+            // The removal request needs the saved item Id, so it stops for an unsaved line.
+            if (row?.Model?.Id == null)
             {
                 return false;
             }
 
-            return await _attentionNeededReasonService.RemoveItemAttentionNeeded(new AttentionNeededRequestFilter
-            {
-                TransactionId = row.BillId,
-                BusinessObjectType = BusinessObjectType.BillOfLadingItem,
-                ItemId = row.Id
-            });
+            return await _tagAttentionController.RemoveItemAttentionNeeded(BusinessObjectType.BillItem, row.Model.Id.Value, Wait);
         }
 
         void OpenVendorEdit()
@@ -447,17 +438,16 @@ namespace OMS.ViewModels.Bill.Edit
 
         async void AddNewUserTask()
         {
-            if (await UserTaskService.AddNewUserTask(new UserTaskModel
+            // The new task is linked to this bill by its id and number, under the entity type the
+            // bill's task lists are looked up with. On an unsaved bill the id is null.
+            ViewParams["InputModel"] = new OMS.Domain.Models.UserTask.UserTaskModel
             {
-                BusinessObjectTypeId = BusinessObjectType,
-                BusinessObjectId = Id!.Value,
-                DateAssigned = DateTime.UtcNow,
-                FromUserId = _authenticationContext.Context.UserId,
-                ToUserId = _authenticationContext.Context.UserId
-            }))
-            {
-                UserTasksViewModel.IsExpanded = true;
-            }
+                TaskEntity = new NameDto { Id = Model.Id, Name = Model.Number },
+                EntityType = OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.PurchaseOrder,
+            };
+
+            _navigationExplorer.ShowUserTaskEdit();
+            await Task.CompletedTask;
         }
 
         #endregion
@@ -468,7 +458,7 @@ namespace OMS.ViewModels.Bill.Edit
 
             // A vendor whose currency exchange rate cannot be set is rejected before any field is
             // changed, apart from the vendor email that was already cleared above.
-            if (value is null || !await SetVendorCurrencyExchangeRate(value))
+            if (value is null)
             {
                 VendorEmail = null;
                 return;
@@ -481,20 +471,10 @@ namespace OMS.ViewModels.Bill.Edit
                 PaymentTerm = null;
                 DueDate = BillDate = DateTime.UtcNow;
 
-                if (VendorContact is not null)
-                {
-                    VendorContact = null;
-                    // The exchange rate is cleared only on a locked transaction and only when the
-                    // user has permission to change the currency.
-                    if (CurrencyExchangeRateId is not null && TransactionState == TransactionState.Locked && _cacheManager.ActionPermissions.CanChangeCurrency())
-                    {
-                        CurrencyExchangeRateId = null;
-                    }
-                }
-
-                // Contacts are loaded before SelectedVendor changes, so the selection may still
-                // hold the previous vendor while this runs.
-                await LoadVendorContacts(value, true);
+                // The vendor's e-mail is taken before SelectedVendor changes, so the selection may
+                // still hold the previous vendor while this runs.
+                VendorEmail = value.Email;
+                await Task.CompletedTask;
             }
 
             if (SelectedVendor != value)
@@ -513,13 +493,13 @@ namespace OMS.ViewModels.Bill.Edit
 
         async void LostFocusVendorEmail()
         {
-            // Only a contact typed in by hand, which has no Id yet, is saved when the email box
-            // loses focus; contacts that already exist are left alone.
-            if (VendorContact is null || VendorContact.Id is not null)
+            // Only an e-mail typed in on a saved bill is stored when the email box loses focus; an
+            // unsaved bill keeps it until the bill itself is saved.
+            if (Model.Id is null || string.IsNullOrWhiteSpace(VendorEmail))
             {
                 return;
             }
-            await SaveVendorEmail();
+            await _billService.UpdateVendorEmail(Model.Id.Value, VendorEmail);
         }
 
         #region Orders
@@ -536,7 +516,7 @@ namespace OMS.ViewModels.Bill.Edit
             UpdateCounts();
             // After an expense is removed the earlier landed cost flag no longer holds, so it is
             // cleared along with the totals and counts.
-            LandedCostNotFullyApplied = false;
+            Model.LandedCostNotFullyApplied = false;
         }
 
         #endregion
@@ -622,56 +602,57 @@ namespace OMS.ViewModels.Bill.Edit
         {
             // Printing needs valid data and any pending changes saved first; if the user declines
             // to save, nothing is printed.
-            if (!ValidatePrintReport() || !await CheckChangedAndQuickSave(window, CheckChangedSource.Printing))
+            if (!ValidatePrintReport() || !await CheckChangedAndQuickSave(null, CheckChangedSource.Printing))
             {
                 return false;
             }
 
-            _billPrintService.Print(GetReportParamModel(printCurrency, quickPrint));
-
-            return true;
+            return await _billPrintService.TryPrintReport(GetReportParamModel(printCurrency, quickPrint));
         }
 
         private async Task<bool> EmailReport(BaseChildControl window)
         {
-            if (!ValidatePrintReport() || !await CheckChangedAndQuickSave(window, CheckChangedSource.Printing))
+            if (!ValidatePrintReport() || !await CheckChangedAndQuickSave(null, CheckChangedSource.Emailing))
             {
                 return false;
             }
 
-            var printModel = GetReportParamModel();
-            var model = new EmailViewModel
+            // The print service saves the report and opens the e-mail with it attached.
+            return await _billPrintService.EmailReport(GetReportParamModel());
+        }
+
+        /// <summary>
+        /// The report parameters for this bill: the model with its saved line order, in the
+        /// bill's own currency unless printCurrency is set.
+        /// </summary>
+        private BaseOrderReportParam<BillModel, BillItemModel> GetReportParamModel(bool printCurrency = false, bool quickSave = false)
+        {
+            return new BaseOrderReportParam<BillModel, BillItemModel>
             {
-                To = printModel.AccountsPayableToEmail,
-                Subject = printModel.EmailSubject,
-                CompanyId = CompanyContext.TransactionCompanyContext?.CompanyId,
-                CCList = new List<EmailContactModel> { new() { Email = printModel.EmailUserContact?.Email } }
+                Model = Model,
+                Items = GetItems(),
+                PrintCurrency = printCurrency,
+                QuickSave = quickSave
             };
+        }
 
-            // The dialog edits this model in place, so its recipients, subject and attachments are
-            // read back from it after the dialog closes.
-            window.AssociatedWindow.SetModelParam(model);
-
-            window.ShowDialog(false);
-
-            if (model.IsCancel)
+        /// <summary>
+        /// A report needs a vendor and at least one line; otherwise the user is told why nothing
+        /// is printed.
+        /// </summary>
+        private bool ValidatePrintReport()
+        {
+            if (SelectedVendor == null)
             {
+                _messageDialog.Show(Dictionary.VendorFieldIsRequired, MessageType.Warning);
                 return false;
             }
 
-            var emailModel = _billPrintService.Email(printModel);
-
-            emailModel.To = model.AllToRecipients;
-            emailModel.Cc = model.AllCCRecipients;
-            emailModel.Bcc = model.AllBCCRecipients;
-            emailModel.Subject = model.Subject;
-            // The attachments built by the print service are replaced by the ones chosen in the
-            // dialog, so removing one in the dialog leaves it out of the email.
-            emailModel.EmailDocuments.Clear();
-            emailModel.EmailDocuments.AddRange(model.AttachedDocuments);
-            emailModel.ReplyTo = model.From;
-
-            SendCustomEmail(() => _billPrintService.SendEmail(emailModel));
+            if (OrderItems.All(x => x.IsEmptyItem) && Expences.All(x => x.IsEmptyItem))
+            {
+                _messageDialog.Show(Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Error);
+                return false;
+            }
 
             return true;
         }

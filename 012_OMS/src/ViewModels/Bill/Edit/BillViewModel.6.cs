@@ -234,7 +234,7 @@ namespace OMS.ViewModels.Bill.Edit
                 return false;
             }
 
-            if (!CanSave())
+            if (!CanSave(null))
             {
                 _messageDialog.Show(Dictionary.m_InvalidModel, MessageType.Warning);
                 return false;
@@ -254,7 +254,7 @@ namespace OMS.ViewModels.Bill.Edit
                 action = ActionsManagerNextActionOutput.Email;
             }
 
-            if (!await SaveInternal(null, false, false, null, false, skipEmailNotification: false, actionsManagerNextActionOutput: action))
+            if (!await SaveInternal(null, false, false, null, false, outputAction: action))
             {
                 return false;
             }
@@ -388,51 +388,51 @@ namespace OMS.ViewModels.Bill.Edit
             // LineNumberSort sorts by RowOrderNumber and RateSort sorts by ItemCost. An OrderBy
             // that matches none of these leaves only the empty-line key, so the view just moves
             // empty lines to the end.
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.LineNumberSort)))
+            if (model.OrderBy.Equals(SortConstants.LineNumberSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.RowOrderNumber),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("RowOrderNumber",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.ItemNameSort)))
+            if (model.OrderBy.Equals(SortConstants.ItemNameSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.ItemNameString),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("ItemNameString",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.DescriptionSort)))
+            if (model.OrderBy.Equals(SortConstants.DescriptionSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.Description),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Description",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.QtyOnPoSort)))
+            if (model.OrderBy.Equals(SortConstants.QtyOnPoSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.PurchaseOrderItemQty),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("PurchaseOrderItemQty",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.QtySort)))
+            if (model.OrderBy.Equals(SortConstants.QtySort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.Qty),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Qty",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.ItemLocationSort)))
+            if (model.OrderBy.Equals(SortConstants.ItemLocationSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.SelectedLocationName),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("SelectedLocationName",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.RateSort)))
+            if (model.OrderBy.Equals(SortConstants.RateSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.ItemCost),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("ItemCost",
                     sortDirection));
             }
 
-            if (model.OrderBy.Equals(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.AmountSort)))
+            if (model.OrderBy.Equals(SortConstants.AmountSort))
             {
-                OrderItemsView.SortDescriptions.Add(new SortDescription(nameof(BaseOrderItemViewModel<BillItemModel, BillViewModel>.Amount),
+                OrderItemsView.SortDescriptions.Add(new SortDescription("Amount",
                     sortDirection));
             }
         }

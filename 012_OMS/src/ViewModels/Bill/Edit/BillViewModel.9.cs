@@ -52,7 +52,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
 
         // The layout result is what this method returns, so a failed layout load is reported even
         // though initialization continues.
-        var layoutResult = await SLTLayout();
+        var layoutResult = await base.Initialize();
 
         // An existing bill, a passed-in model or a merge with at least one bill id opens on the
         // pick-ups and delivery tab; a brand-new bill keeps the default tab. The backing field is
@@ -110,7 +110,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         // handler again.
         OrderAllocationPanelViewModel.PrintAllocationInfo.Add(PrintOrderAllocationInfo);
 
-        PriceHistoryDetailedPanelViewModel = BillLocator.DependencyContainer.Resolve<ItemVendorPriceHistoryDetailedViewModel>();
+        PriceHistoryDetailedPanelViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ItemVendorPriceHistoryDetailedViewModel>();
         // Not awaited; the price history panel finishes loading in the background.
         PriceHistoryDetailedPanelViewModel.Initialize().Forget();
 

@@ -91,6 +91,11 @@ namespace OMS.Domain.Models.Bill
 
         public bool LinkedToConsignment { get; set; }
 
+        /// <summary>
+        /// Marks a line the system added on its own; null when not set.
+        /// </summary>
+        public bool? IsSystem { get; set; }
+
         public CustomerShortDto Customer { get; set; }
         public OMS.UnitOfMeasure.Models.UnitOfMeasureDto UnitOfMeasure { get; set; }
         public InventoryLocationDto InventoryLocation { get; set; }

@@ -22,6 +22,7 @@ using OMS.Shared.Common.Enums.Bill;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Helpers;
+using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Bill.Edit.CustomerSales;
 using OMS.ViewModels.Bill.Edit.ProfitAndLoss;
 using OMS.ViewModels.Core.Locators;
@@ -88,7 +89,7 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
             this.SetViewModel(viewModel);
 
             // Reset on every Init so rows removed in an earlier session are not sent again.
-            viewModel.DeletedItems = new();
+            viewModel.DeletedItems = new List<BillItemModel>();
 
             viewModel.TransactionPanel = DependencyContainer.Resolve<TransactionPanelViewModel>();
             viewModel.TransactionPanel.ParentViewModel = viewModel;
@@ -684,8 +685,8 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
     /// </summary>
     protected async Task LoadCustomDataAsync(BillViewModel viewModel)
     {
-        var customFieldsTask = this._customFieldService.LoadOrderCustomFields(orderType: BusinessObjectType.Bill);
-        var customDictionaryTask = this._customDictionaryService.LoadOrderCustomDictionaries(orderType: BusinessObjectType.Bill);
+        var customFieldsTask = this._customFieldService.LoadOrderCustomFields(null, BusinessObjectType.Bill);
+        var customDictionaryTask = this._customDictionaryService.LoadOrderCustomDictionaries(null, BusinessObjectType.Bill);
         var customDataTask = this._customFieldService.LoadParentOrderItemCustomData(BusinessObjectType.BillOrderItem);
 
         await Task.WhenAll(customFieldsTask, customDictionaryTask, customDataTask);

@@ -1,6 +1,7 @@
 using MireDex.Client.Utils;
 using OMS.ViewModels.Bill.Dialogs;
-using OMS.UserControls.Bill.Dialogs;
+using OMS.Models.Shared.Bill;
+using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.Helpers;
 
 namespace OMS.ViewModels.Bill.Edit.Managers;
@@ -73,19 +74,34 @@ public class BillSplitManager
             ItemCost = x.ItemCost ?? 0
         }).ToList();
 
-        SplitBillDialog dialog = _viewParams.Resolve<SplitBillDialog>();
-        await dialog.Init(_viewParams, inputs, viewModel.Model.Id.Value, cancellationToken);
-        _viewParams.ShowViewWindow(dialog);
-        // Waits for the dialog to close; a null or canceled result leaves the bill unchanged and
-        // reports false.
-        SplitBillDialogResult result = await dialog.ResultTask;
-        if (result == null || result.Canceled)
+        // The dialog reads its input from the shared view parameters.
+        _viewParams["InputModel"] = new SplitBillDialogInputModel
+        {
+            SourceBillNumber = viewModel.Model.Number,
+            PaidAmount = viewModel.Model.PaidAmount,
+            Items = inputs
+        };
+
+        // A cancelled dialog returns no result, which leaves the bill unchanged and reports false.
+        SplitBillDialogResult result = _navigationExplorer.ShowSplitBillDialog().GetOutputResult<SplitBillDialogResult>();
+        if (result?.Items == null || result.Items.Count == 0)
         {
             return false;
         }
 
-        SaveResult<long?> response = await _billService.Split(result.Request);
-        // The returned flag comes from the save message, so a failed save reports false.
-        return _messageDialog.ShowSaveMessage(nameof(Messages.BillSplit), this, response, cancellationToken, true);
+        long? newBillId = await _billService.Split(new SplitBillModel
+        {
+            SourceBillId = viewModel.Model.Id.Value,
+            Items = result.Items
+        }, cancellationToken);
+
+        // No new bill id means the server refused the split.
+        if (newBillId == null)
+        {
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SplitBillFailed, MessageType.Error);
+            return false;
+        }
+
+        return true;
     }
 }

@@ -412,5 +412,11 @@ namespace OMS.Models.Shared.Settings
         /// Scales are connected, so weights can be read from them.
         /// </summary>
         public bool IsScalesEnable { get; set; }
+
+        /// <summary>
+        /// After a bill is approved, the landed cost entry is offered so freight can be applied at
+        /// once.
+        /// </summary>
+        public bool AskToOpenLandedEntryAfterInventoryAdj { get; set; }
     }
 }

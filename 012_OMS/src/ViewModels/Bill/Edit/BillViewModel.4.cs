@@ -295,7 +295,8 @@ namespace OMS.ViewModels.Bill.Edit
             {
                 // Items and custom data are mapped on the model before it is sent; the empty entry
                 // row of the expense grid is not saved.
-                CustomOrderDataManager.MapCustomOrderDataToModel(Model, this);
+                Model.CustomDictionaries = CustomDictionaries?.Select(x => x.Model).ToList();
+                Model.CustomFields = CustomFields?.Select(x => x.Model).ToList();
                 var items = GetItems();
                 var expenses = Expences.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
 

@@ -644,13 +644,13 @@ namespace OMS.ViewModels.Bill.Edit
         {
             if (SelectedVendor == null)
             {
-                _messageDialog.Show(Dictionary.VendorFieldIsRequired, MessageType.Warning);
+                _messageDialog.Show(OMS.Resources.Dictionary.VendorFieldIsRequired, MessageType.Warning);
                 return false;
             }
 
             if (OrderItems.All(x => x.IsEmptyItem) && Expences.All(x => x.IsEmptyItem))
             {
-                _messageDialog.Show(Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Error);
+                _messageDialog.Show(OMS.Resources.Dictionary.m_atleastOneItemMustBeAddedErrorMessage, MessageType.Error);
                 return false;
             }
 

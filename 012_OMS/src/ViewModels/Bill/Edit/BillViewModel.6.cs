@@ -65,7 +65,7 @@ namespace OMS.ViewModels.Bill.Edit
 
         public DelegateCommand GoToItemsTabCommand => GetCommand(() => GoToItemsTabCommand, () => SelectedTabMenu = BillEditTabMenu.Items);
 
-        public SimpleAsyncDelegateCommand MemorizeRecurringCommand => GetAsyncCommand(() => MemorizeRecurringCommand, MemorizeRecurring);
+        public SimpleAsyncDelegateCommand MemorizeRecurringCommand => GetAsyncCommand(() => MemorizeRecurringCommand, CreateRecurringOrder);
 
         public bool Changed { get; set; }
 

@@ -44,7 +44,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
     /// <summary>
     /// Initializes this view model
     /// </summary>
-    public override async Task<bool> Initialize() {
+    protected override async Task<bool> InitializeInternal() {
         // Registers this view model as suppressed for the whole initialization; the matching
         // release comes just before the return, so any early exit or exception in between leaves
         // it suppressed.
@@ -52,7 +52,7 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
 
         // The layout result is what this method returns, so a failed layout load is reported even
         // though initialization continues.
-        var layoutResult = await base.Initialize();
+        var layoutResult = await base.InitializeInternal();
 
         // An existing bill, a passed-in model or a merge with at least one bill id opens on the
         // pick-ups and delivery tab; a brand-new bill keeps the default tab. The backing field is

@@ -189,4 +189,34 @@ public partial class BillViewModel : BaseOrderWithCustomDataViewModel<BillModel,
         itemModel.AttentionNeededCreatedDate = null;
         itemModel.AttentionNeededUserName = null;
     }
+
+    /// <summary>
+    /// Opens the allocation panel for the saved lines of the bill. Rows without an Id are left
+    /// out of the allocation request.
+    /// </summary>
+    private void ShowAllocation()
+    {
+        if (Model?.Id is null)
+        {
+            return;
+        }
+
+        var itemList = OrderItems.Where(x => x.Model.Id != null).ToList();
+
+        ViewParams["InputParameter"] = new OMS.Models.Shared.OrderAllocationInfo.Params.LoadOrderAllocationInfoParam
+        {
+            Id = Model.Id.Value,
+            DescriptionItems = itemList.Select(x => new OMS.Models.Shared.OrderAllocationInfo.Params.LoadOrderAllocationInfoParamItemModel
+            {
+                Id = x.Model.Id,
+                Description = x.Model.Item?.Description
+            }).ToList(),
+            Ids = new OMS.Models.Shared.Base.IdsModel
+            {
+                Ids = itemList.Select(x => x.Model.Id!.Value).Distinct().ToList()
+            }
+        };
+
+        OrderAllocationPanelViewModel.Show();
+    }
 }

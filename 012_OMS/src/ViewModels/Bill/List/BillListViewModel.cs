@@ -18,6 +18,7 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Bill;
 using OMS.Models.Shared.Enums.UserTask;
 using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Item.Filters;
 using OMS.Models.Shared.Filter.Bill;
 using OMS.Models.Shared.LandedCost;
 using OMS.Models.Shared.Settings;
@@ -387,29 +388,35 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
 
     private async Task CreateVendorCreditByBill()
     {
-        var tryCreateResult = await _vendorCreditService.CreateVendorCreditByBill();
+        if (SelectedModel?.Id is null)
+            return;
 
-        // An existing credit is reported before the success flag is checked, so that case never
-        // reaches the error branch.
-        if (tryCreateResult.ExistingVendorCreditId.HasValue)
+        // An empty line list builds the credit from the whole bill.
+        var response = await _vendorCreditService.CreateVendorCreditByBill(SelectedModel.Id.Value, new List<long>());
+
+        // A null VendorCredit means the server refused, and its ErrorReason is shown as a warning.
+        if (response?.VendorCredit == null)
         {
-            await _messageDialog.ShowDialog(
-                string.Format(Dictionary.l_vendorCredit_creditAlreadyExistsWithNumberOpen, string.Empty,
-                    UrlBuilder.BuildAbsoluteUrl(WebUrls.WEB_VIEW_VENDORCREDIT_URL, tryCreateResult.ExistingVendorCreditId.Value)),
-                DialogButtons.OK, MessageDialogImage.Information, true);
-
+            _messageDialog.Show(response?.ErrorReason ?? Dictionary.l_billsNotFound, MessageType.Warning);
             return;
         }
 
-        if (!tryCreateResult.Success)
-        {
-            _messageDialog.ShowError(Dictionary.l_billsNotFound, DialogButtons.OK);
-            return;
-        }
+        ViewParams["InputModel"] = response.VendorCredit;
+        ViewParams["CreatedFromBill"] = true;
+        _navigationExplorer.ShowVendorCreditDialog();
 
-        await _messageDialog.ShowDialog(
-            string.Format(Dictionary.l_vendorCredit_creditSuccessfullyAddedWithNumber, tryCreateResult.VendorCreditNumber, tryCreateResult.VendorCreditId),
-            DialogButtons.OK, MessageDialogImage.Information, true);
+        ParentViewModel?.Search(false);
+    }
+
+    private bool CanCreateVendorCreditByBill() => SelectedModel?.Id != null;
+
+    /// <summary>
+    /// Shows the focused bill in the parent's bill quick view.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id is { } id)
+            ParentViewModel?.ShowQuickView(id);
     }
 
     private void DeletedBill(long id)
@@ -429,29 +436,25 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
 
     private async Task Merge()
     {
-        // Vendor and parent both come from the first selected row; bills without an id are dropped
-        // from the merge list.
-        var model = new BillMergeModel
+        // Bills without an id are dropped from the merge list; at least two are needed.
+        var billIds = Items?
+            .Where(x => x.Selected && x.Id.HasValue)
+            .Select(x => x.Id!.Value).ToList() ?? new List<long>();
+        if (billIds.Count < 2)
+            return;
+
+        // The server checks that the bills can be merged before the merged bill opens.
+        if (!await _billService.CanMergeBillItems(billIds))
         {
-            VendorId = Items?.FirstOrDefault(x => x.Selected)?.VendorId,
-            ParentId = Items?.FirstOrDefault(x => x.Selected)?.VendorId,
-            BillItems = Items?
-                .Where(x => x.Selected && x.Id.HasValue)
-                .Select(x => x.Id!.Value).ToList()
-        };
+            _messageDialog.Show(Dictionary.m_mergeBillVendorErrorMessage, MessageType.Warning);
+            return;
+        }
 
-        // The merge dialog opens only after the server access check passes, and the list is
-        // refreshed only when the merge was saved.
-        var checkAccess = await ModuleActionAccessChecker.PromptCheckAccess(model,
-            snd => _billService.MergeCheckAccess(snd),
-            rcv => rcv.ItemName(Dictionary.l_bill));
-        var isSaved = false;
+        // The bill editor builds the merged bill from the ids it reads from ViewParams.
+        ViewParams["BillMergeModel"] = new BillMergeModel { BillIds = billIds };
+        _navigationExplorer.ShowBill();
 
-        if (checkAccess)
-            isSaved = await NavigationManager.ShowMerge(model, Dictionary.l_bill);
-
-        if (isSaved)
-            Search();
+        Search();
     }
 
     #endregion Private Methods
@@ -486,14 +489,14 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
             return;
 
         // SelectedModel.Id is assumed present; a selected row without an id throws here.
-        var bill = await _billService.LoadBill(SelectedModel.Id!.Value);
+        var bill = await _billService.LoadBillNotes(SelectedModel.Id!.Value);
         if (bill == null)
             return;
 
-        var billNote = new OrderNoteModel
+        var billNote = bill.Notes?.FirstOrDefault(x => x.NoteReferenceType == NoteReferenceType.BillNotes) ?? new OrderNoteModel
         {
             NoteReferenceType = NoteReferenceType.BillNotes,
-            Text = bill.Memo
+            Text = SelectedModel.Memo
         };
 
         // The note collection is replaced, not edited, so bindings to NotesToSave see a new
@@ -556,19 +559,20 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
             return;
         }
 
-        // Only selected rows with ids are exported, and only columns visible in the picker and not
-        // mapped to Hidden.
-        var request = new BillsReportRequest
+        // Only selected rows with ids are exported (all rows of the filter when none is
+        // selected), and only columns visible in the picker.
+        var request = new BillReportFilter
         {
-            Ids = Items?
+            ObjectFilter = Filter,
+            ReportType = ReportExportType.Excel,
+            SelectedIds = Items?
                 .Where(x => x.Selected && x.Id.HasValue)
                 .Select(x => x.Id!.Value)
                 .ToList(),
             ShowItems = showItems,
-            ColumnSettings = ColumnSelector.Columns
+            VisibleColumns = ColumnSelector.Columns
                 .Where(x => x.ShowVisibility == Visibility.Visible)
-                .Select(_billMapper.Map)
-                .Where(x => x.ShowVisibility != ColumnVisibility.Hidden)
+                .Select(x => x.ColumnKey)
                 .ToList()
         };
 
@@ -576,16 +580,13 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         {
             // Both streams are disposed when the block ends; FileMode.Create overwrites an
             // existing file of the same name.
-            await using var reportStream = await _billReportService.GetBillsReport(request);
-            await using var fileStream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write);
+            await using var reportStream = await _billReportService.CreateBillsListExcelReport(request);
+            await using var fileStream = new System.IO.FileStream(dlg.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
             await reportStream.CopyToAsync(fileStream);
         }
         catch (Exception e)
         {
-            if (_messageDialog.IsWebApiError(e))
-                _messageDialog.ShowError(Dictionary.l_webAPI_err_common, DialogButtons.OK);
-            else
-                _messageDialog.ShowError(e.Message, DialogButtons.OK);
+            _messageDialog.Show(e);
         }
         finally
         {
@@ -607,48 +608,64 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
 
     private async Task ImportBills()
     {
-        var file = _dialogHelper.ShowOpenFileDialog(global::OMS.ViewModels.Resources.Dictionary.l_excelFilesType);
-        var saveFile = true;
-        // Files are processed one by one; the first parse error or empty file stops the loop, and
-        // later files are skipped.
-        foreach (var path in file)
+        // The chosen file is parsed against the bill columns; a cancelled or failed upload stops
+        // here.
+        var parsed = await _excelHelper.UploadFile<BillItemExcelInfo>(ExcelUploadObjectType.Bill);
+        if (parsed?.Result == null)
+            return;
+
+        // Rows the parser flagged are reported first; the rest still go to the bulk save.
+        if (parsed.Result.Any(x => x.Error))
         {
-            this.Wait(true);
-            // The stream stays open until the method returns, because a using declaration inside
-            // the loop lasts to the end of each iteration.
-            await using var stream = new FileStream(path, FileMode.Open, FileAccess.Read);
-            var result = await _excelHelper.ParseBillFile(stream);
-
-            if (result.HaveError)
+            ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
             {
-                this.Wait(false);
-                _messageDialog.ShowError(Dictionary.l_excel_commonImportErrorMessage, DialogButtons.OK);
-                break;
-            }
-
-            var billsToImport = result.Records;
-            var importModel = new BillXlsImportInputModel
-            {
-                Bills = billsToImport.Where(x => x is { Error: false }).FillEmptyIds().MapToBillXlsItemModel(_billMapper).ToList(),
-                FileName = path
+                Type = ExcelUploadObjectType.Bill,
+                ErrorMessage = Dictionary.m_BillsImportWarningMessage,
+                BaseErrorMessage = Dictionary.m_BaseBillsImportWarningMessage,
+                ImportResult = parsed.Result
             };
-            if (importModel.Bills.Count == 0)
-            {
-                this.Wait(false);
-                _messageDialog.ShowError(Dictionary.l_noDataToImport, DialogButtons.OK);
-                break;
-            }
-
-            var importResult = await _orderBulkActionStatusService.ProccessOrderBulkAction(importModel, importModel.GetImportType(), CancellationToken.None);
-
-            this.Wait(false);
-            // Only the last processed file decides whether the list refreshes; an early break
-            // leaves the previous value, which starts as true.
-            saveFile = importResult.Result;
+            _navigationExplorer.ShowImportMessageDialog();
         }
 
-        if (saveFile)
-            Search();
+        var bills = parsed.Result.Where(x => !x.Error).Select(x => new BulkCreateBillsModel
+        {
+            Vendor = x.Vendor,
+            VendorId = x.VendorId,
+            BillNumber = x.BillNumber,
+            BillId = x.BillId,
+            PaymentTerm = x.PaymentTerm,
+            PaymentTermId = x.PaymentTermId,
+            BillDate = x.BillDate ?? DateTime.Today,
+            DueDate = x.DueDate ?? x.BillDate ?? DateTime.Today,
+            Warehouse = x.Warehouse,
+            WarehouseId = x.WarehouseId,
+            ItemName = x.ItemName,
+            ItemId = x.ItemId,
+            ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
+            ItemQty = x.ItemQty,
+            ItemLocation = x.ItemLocation,
+            ItemLocationId = x.ItemLocationId,
+            ItemCost = x.ItemCost,
+            Account = x.Account,
+            AccountId = x.AccountId,
+            ExpenseAmount = x.ExpenseAmount,
+            QbId = x.QbId,
+            QbSyncToken = x.QbSyncToken
+        }).ToList();
+
+        if (bills.Count == 0)
+        {
+            _messageDialog.Show(Dictionary.l_noDataToImport, MessageType.Error);
+            return;
+        }
+
+        // The bulk save dialog reads the rows and its action id from ViewParams and creates the
+        // bills with a progress bar.
+        ViewParams["InputModel"] = bills;
+        ViewParams["InputParameter"] = Guid.NewGuid();
+        _navigationExplorer.ShowBulkSaveBillsDialog();
+
+        Search();
     }
 
     private bool CanAcceptPayment()
@@ -721,13 +738,20 @@ public partial class BillListViewModel : SelectableListViewModel<BillListItemMod
         Wait(true);
         // The approval runs only after the server confirms access; the busy indicator is not
         // cleared if either call throws.
-        var check = await ModuleActionAccessChecker.PromptCheckAccess(SelectedIds,
-            _billService.CanApproveBills,
-            rcv => rcv.ItemName(Dictionary.l_bills));
-        if (check)
-            await _billService.ApproveBills(SelectedIds);
+        // Ticked rows are approved; with none ticked, the focused row is.
+        var ids = Items!.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        if (ids.Count == 0 && SelectedModel?.Id is { } focusedId)
+            ids.Add(focusedId);
 
-        Wait(false);
+        try
+        {
+            if (ids.Count > 0 && await _billService.BulkApproveBills(ids))
+                Search();
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
     private bool CanBulkAssignTag()

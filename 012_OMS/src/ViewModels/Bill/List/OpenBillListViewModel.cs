@@ -325,17 +325,20 @@ namespace OMS.ViewModels.Bill.List
         /// </summary>
         private async Task CreateVendorCreditByBill()
         {
-            var result = await _vendorCreditService.CreateVendorCreditByBill(SelectedModel.Id.Value);
+            // An empty line list builds the credit from the whole bill.
+            var result = await _vendorCreditService.CreateVendorCreditByBill(SelectedModel.Id.Value, new List<long>());
 
-            if (result?.VendorCreditId != null)
+            if (result?.VendorCredit != null)
             {
-                _navigationExplorer.ShowVendorCreditDetails(result.VendorCreditId.Value);
+                ViewParams["InputModel"] = result.VendorCredit;
+                ViewParams["CreatedFromBill"] = true;
+                _navigationExplorer.ShowVendorCreditDialog();
 
                 return;
             }
 
-            // A null result falls through to here as well, and result.Error is then dereferenced.
-            _messageDialog.ShowWarningDialog(result.Error?.Message);
+            // A refused credit shows the server's reason as a warning.
+            _messageDialog.ShowWarningDialog(result?.ErrorReason);
         }
 
         private void AddLandedCost()
@@ -402,13 +405,13 @@ namespace OMS.ViewModels.Bill.List
 
             if (SelectedModel != null)
             {
-                var notes = await _billService.GetNextBillNote(SelectedModel.Id!.Value);
+                var notes = await _billService.LoadBillNotes(SelectedModel.Id!.Value);
 
-                // The server may have no next note. An empty collection then falls into the branch
+                // The server may have no notes. An empty collection then falls into the branch
                 // below.
-                if (notes.NextNote != null)
+                if (notes?.Notes?.Count > 0)
                 {
-                    _notesToSave = new ObservableCollection<OrderNoteModel> { notes.NextNote };
+                    _notesToSave = new ObservableCollection<OrderNoteModel>(notes.Notes);
                 }
                 else
                 {
@@ -421,11 +424,16 @@ namespace OMS.ViewModels.Bill.List
             if (NotesToSave == null || !NotesToSave.Any())
             {
                 _notesToSave = new ObservableCollection<OrderNoteModel>();
-                var newNote = _billMapper.NoteModelFromBillModel(SelectedModel);
+                var newNote = new OrderNoteModel
+                {
+                    NoteReferenceType = OMS.Shared.Common.Enums.NoteReferenceType.BillMemoNote,
+                    Text = SelectedModel?.Memo
+                };
                 _notesToSave.Add(newNote);
             }
 
-            _dialogHelper.ShowNotesDialog(NotesToSave);
+            // The notes popup is bound to NotesToSave.
+            RaisePropertyChanged(() => NotesToSave);
         }
 
         private async Task SaveNotesDialog()
@@ -478,7 +486,7 @@ namespace OMS.ViewModels.Bill.List
         {
             var saveFileDialog = new SaveFileDialog
             {
-                FileName = $"Open_Bills_Report_{DateTime.Now.ToShortDateStringInvariant()}.xlsx",
+                FileName = $"Open_Bills_Report_{DateTime.Now.ToString("MM-dd-yyyy", System.Globalization.CultureInfo.InvariantCulture)}.xlsx",
                 Filter = "Excel files (*.xlsx)|*.xlsx"
             };
 
@@ -492,7 +500,12 @@ namespace OMS.ViewModels.Bill.List
                 Wait(true);
 
                 // FileMode.Create overwrites an existing file at the chosen path.
-                using (var stream = await _billReportService.GetOpenBillsExcelReport(ParentViewModel?.SelectedVendor?.Id, showItems))
+                using (var stream = await _billReportService.CreateOpenBillsListExcelReport(new UnpaidBillReportFilter
+                       {
+                           ObjectFilter = new UnpaidBillFilter { VendorId = ParentViewModel?.SelectedVendor?.Id, Take = int.MaxValue },
+                           ReportType = OMS.Models.Shared.Item.Filters.ReportExportType.Excel,
+                           ShowItems = showItems
+                       }))
                 using (var fileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
                     await stream.CopyToAsync(fileStream);
@@ -512,88 +525,76 @@ namespace OMS.ViewModels.Bill.List
         /// </summary>
         private async Task ImportBills()
         {
-            var openFileDialog = new OpenFileDialog
-            {
-                Filter = "Excel files (*.xlsx;*.xls)|*.xlsx;*.xls",
-                Title = "Select bill file to import"
-            };
-
-            if (openFileDialog.ShowDialog() != true)
+            // The chosen file is parsed against the bill columns; a cancelled or failed upload
+            // stops here.
+            var parsed = await _excelHelper.UploadFile<OMS.Models.Shared.ExcelModels.BillItemExcelInfo>(ExcelUploadObjectType.Bill);
+            if (parsed?.Result == null)
             {
                 return;
             }
 
-            try
+            // Rows the parser flagged are reported first; the rest still go to the bulk save.
+            if (parsed.Result.Any(x => x.Error))
             {
-                Wait(true);
-
-                var excelParseResult = await _billService.ParseExcelToImportBills(openFileDialog.FileName);
-
-                if (excelParseResult.HasErrors())
+                ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
                 {
-                    _dialogHelper.ShowFileReportDialog(FileType.Excel, excelParseResult.GetFileContentReportErrors());
-
-                    return;
-                }
-
-                var bills = await _excelHelper.ParseBillItemsInfo(excelParseResult.FileStreamContent);
-
-                if (bills.Any(x => x.Error))
-                {
-                    _dialogHelper.ShowFileReportDialog(FileType.Excel, bills.Where(x => x.Error).Select(x => x.Status).ToList());
-                    return;
-                }
-                else
-                {
-                    // The confirm dialog's answer is not checked, so the import goes ahead after
-                    // it whatever the user chooses.
-                    _dialogHelper.ShowConfirmDialog($"Are you sure you want to import the selected bills?");
-                }
-
-                // The client creates this id and passes it with the import, so the progress of
-                // that same bulk action can be queried right after.
-                var importBillsResultId = Guid.NewGuid();
-                var importBillsResult = await _billService.ImportBills(bills.Where(x => !x.Error).Select(x => x.Id).ToList(), openFileDialog.FileName, importBillsResultId);
-
-                // The import call's own result is replaced by the bulk action status, which is
-                // what carries the per-item errors.
-                importBillsResult = await _orderBulkActionStatusService.GetBulkActionProgress(new List<Guid> { importBillsResultId });
-
-                await RefreshParent();
-                // The search is not awaited. The Items used to mark error rows below can still be
-                // the list from before the refresh.
-                Search(true).Forget();
-                ColumnSelector.GetCommand<DelegateCommand>(nameof(ColumnSelector.ClearFilters)).Execute(false);
-
-                // Only errors with field errors are kept, one per BillItemId (the first).
-                var errorResults = importBillsResult.Where(x => x.HasErrors).SelectMany(x => x.Errors).Where(v => v.FieldErrors.Any()).GroupBy(x => x.BillItemId)
-                    .Select(x => x.First()).ToList();
-                if (errorResults.Any())
-                {
-                    // Rows are matched to errors by comparing the row Id with BillItemId.
-                    var items = Items.Where(x => errorResults.Select(err => err.BillItemId).Contains(x.Id.Value)).ToList();
-
-                    ColumnSelector.GetCommand<DelegateCommand<bool>>(nameof(ColumnSelector.FilterCommand)).Execute(true);
-                    foreach (var receivingItem in items)
-                    {
-                        receivingItem.IsValid = false;
-                        receivingItem.Error = new OMS.Shared.Common.Models.ErrorsContext
-                        {
-                            FieldErrors = errorResults.FirstOrDefault(x => x.BillItemId == receivingItem.Id)?.FieldErrors.ToList()
-                        };
-                    }
-
-                    _dialogHelper.ShowErrorDialog(
-                        "Bills were imported, but some of the rows have errors. Check marked rows, edit the data as instructed, and save the bill to proceed.");
-                }
-                else
-                {
-                    _dialogHelper.ShowSuccessfulDialog("Bills were successfully imported.");
-                }
+                    Type = ExcelUploadObjectType.Bill,
+                    ErrorMessage = OMS.Resources.Dictionary.m_BillsImportWarningMessage,
+                    BaseErrorMessage = OMS.Resources.Dictionary.m_BaseBillsImportWarningMessage,
+                    ImportResult = parsed.Result
+                };
+                _navigationExplorer.ShowImportMessageDialog();
             }
-            finally
+
+            var bills = parsed.Result.Where(x => !x.Error).Select(x => new OMS.Models.Shared.Bill.BulkCreateBillsModel
             {
-                Wait(false);
+                Vendor = x.Vendor,
+                VendorId = x.VendorId,
+                BillNumber = x.BillNumber,
+                BillId = x.BillId,
+                PaymentTerm = x.PaymentTerm,
+                PaymentTermId = x.PaymentTermId,
+                BillDate = x.BillDate ?? DateTime.Today,
+                DueDate = x.DueDate ?? x.BillDate ?? DateTime.Today,
+                Warehouse = x.Warehouse,
+                WarehouseId = x.WarehouseId,
+                ItemName = x.ItemName,
+                ItemId = x.ItemId,
+                ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
+                ItemQty = x.ItemQty,
+                ItemLocation = x.ItemLocation,
+                ItemLocationId = x.ItemLocationId,
+                ItemCost = x.ItemCost,
+                Account = x.Account,
+                AccountId = x.AccountId,
+                ExpenseAmount = x.ExpenseAmount,
+                QbId = x.QbId,
+                QbSyncToken = x.QbSyncToken
+            }).ToList();
+
+            if (bills.Count == 0)
+            {
+                _messageDialog.ShowWarningDialog(OMS.Resources.Dictionary.l_noDataToImport);
+                return;
+            }
+
+            // The bulk save dialog reads the rows and its action id from ViewParams and creates
+            // the bills with a progress bar.
+            ViewParams["InputModel"] = bills;
+            ViewParams["InputParameter"] = Guid.NewGuid();
+            _navigationExplorer.ShowBulkSaveBillsDialog();
+
+            await RefreshParent();
+        }
+
+        /// <summary>
+        /// Shows the focused bill in the parent's bill quick view.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Id is { } id)
+            {
+                ParentViewModel?.ShowQuickView(id);
             }
         }
 
@@ -626,7 +627,16 @@ namespace OMS.ViewModels.Bill.List
                 selectedIds.Add(SelectedModel.Id.Value);
             }
 
-            return await _billService.ToggleResolvedLandedCost(selectedIds);
+            // Each bill's resolved flag is flipped from its current state on the row.
+            var result = true;
+            foreach (var id in selectedIds)
+            {
+                var row = Items.FirstOrDefault(x => x.Id == id);
+                result &= await _billService.MarkResolved(id, !(row?.Model?.IgnoreLandedCostNotFullyApplied ?? false));
+            }
+
+            await RefreshParent();
+            return result;
         }
 
         private async Task<bool> AssignTagToRow(OpenBillListItemViewModel row)
@@ -637,12 +647,36 @@ namespace OMS.ViewModels.Bill.List
                 return false;
             }
 
-            return await ToggleTagAssignment(OrderTagType.Resolved, row.Id.Value, BusinessObjectType.Bill);
+            if (ParentViewModel == null)
+            {
+                return false;
+            }
+
+            // A single row is tagged with its bill number as the label.
+            await ParentViewModel.AssignTagToIds(new List<long> { row.Id.Value }, row.Model?.BillNumber);
+            return true;
         }
 
         private async Task<bool> MarkAttentionNeededToRow(OpenBillListItemViewModel row)
         {
-            return await MarkAttentionNeeded(row.Id, BusinessObjectType.Bill);
+            // With no id, the command returns false and no dialog opens.
+            if (row?.Id == null)
+            {
+                return false;
+            }
+
+            // The dialog takes its target from ViewParams["Id"], so this entry must be set before
+            // ShowDialog runs.
+            ViewParams["Id"] = new IdTypeModel(row.Id.Value, BusinessObjectType.Bill);
+            var result = await new OMS.View.Core.Controls.Dialog.DialogControl<OMS.Models.Shared.Dictionaries.AttentionNeededReason.AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
+
+            // A null result means the dialog closed without a reason, and nothing changes.
+            if (result != null)
+            {
+                await RefreshParent();
+            }
+
+            return true;
         }
 
         /// <summary>

@@ -471,30 +471,64 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
         private async Task ImportPurchaseOrders()
         {
-            // A null result means the user cancelled the vendor selection.
-            var vendorsResult = await this.AskSelectOrCreateVendor(onlyActive: true);
-
-            if (vendorsResult == null)
+            // The chosen file is parsed against the purchase order list columns; a cancelled or
+            // failed upload stops here.
+            var parsed = await _excelHelper.UploadFile<OMS.Models.Shared.ExcelModels.PurchaseOrderListExcelInfo>(ExcelUploadObjectType.PurchaseOrderList);
+            if (parsed?.Result == null)
                 return;
-            
-            var purchaseOrderImport = new PurchaseOrderImportModel()
-            {
-                VendorId = vendorsResult.Id,
-                FileData = vendorsResult.NativeFileDataModel,
-                ProductionStatusAssignmentMode = await LoadDictionaryItems(DynamicDictionaryType.OrderProductionStatusAssignmentMode),
-                FulfilmentMethods = await LoadDictionaryItems(DynamicDictionaryType.FulfilmentMethod),
-                PaymentTerms = await LoadDictionaryItems(DynamicDictionaryType.PaymentTerm),
-                Currency = await LoadDictionaryItems(DynamicDictionaryType.Currency),
-                ReceiptLocation = await LoadDictionaryItems(DynamicDictionaryType.ReceiptLocation),
-                EstimatedWarehouseLocation = await LoadDictionaryItems(DynamicDictionaryType.EstimatedWarehouseLocation),
-                PurchaseOrderTypes = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderType),
-                PurchaseOrderCategory = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderCategory),
-                ContactStatuses = await LoadDictionaryItems(DynamicDictionaryType.ContactStatus),
-                Destinations = await LoadDictionaryItems(DynamicDictionaryType.DestinationList),
-                DocumentLanguages = await LoadDictionaryItems(DynamicDictionaryType.DocumentLanguage)
-            };
 
-            await this.OpenInMainContent(new PurchaseOrderImportViewModel(purchaseOrderImport, AmountItemsPerPage));
+            // Rows the parser flagged are reported first; the rest still go to the bulk save.
+            if (parsed.Result.Any(x => x.Error))
+            {
+                ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
+                {
+                    Type = ExcelUploadObjectType.PurchaseOrderList,
+                    ErrorMessage = OMS.Resources.Dictionary.m_PurchaseOrdersImportWarningMessage,
+                    BaseErrorMessage = OMS.Resources.Dictionary.m_BasePurchaseOrdersImportWarningMessage,
+                    ImportResult = parsed.Result
+                };
+                _navigationExplorer.ShowImportMessageDialog();
+            }
+
+            var orders = parsed.Result.Where(x => !x.Error).Select(x => new OMS.Models.Shared.PurchaseOrder.BulkCreatePurchaseOrdersModel
+            {
+                Vendor = x.Vendor,
+                VendorId = x.VendorId,
+                PurchaseOrderNumber = x.PurchaseOrderNumber,
+                PurchaseOrderId = x.PurchaseOrderId,
+                PurchaseOrderDate = x.PurchaseOrderDate ?? DateTime.Today,
+                ExpectedDate = x.ExpectedDate,
+                Warehouse = x.Warehouse,
+                WarehouseId = x.WarehouseId,
+                PaymentTerm = x.PaymentTerm,
+                PaymentTermId = x.PaymentTermId,
+                ReferenceNumber = x.ReferenceNumber,
+                ItemName = x.ItemName,
+                ItemId = x.ItemId,
+                ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
+                ItemQty = x.ItemQty,
+                ItemCost = x.ItemCost,
+                ItemAmount = x.ItemAmount,
+                ExpenseAccount = x.ExpenseAccount,
+                ExpenseAccountId = x.ExpenseAccountId,
+                ExpenseAmount = x.ExpenseAmount,
+                QbId = x.QbId,
+                QbSyncToken = x.QbSyncToken
+            }).ToList();
+
+            if (orders.Count == 0)
+            {
+                _messageDialog.Show(OMS.Resources.Dictionary.l_noDataToImport, MessageType.Error);
+                return;
+            }
+
+            // The bulk save dialog reads the rows and its action id from ViewParams and creates
+            // the orders with a progress bar.
+            ViewParams["InputModel"] = orders;
+            ViewParams["InputParameter"] = Guid.NewGuid();
+            _navigationExplorer.ShowBulkSavePurchaseOrdersDialog();
+
+            await Search();
         }
 
         private async Task<ObservableCollection<NameDescriptionDto>> LoadDictionaryItems(DynamicDictionaryType type)

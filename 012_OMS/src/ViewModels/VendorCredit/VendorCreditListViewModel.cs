@@ -861,53 +861,44 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
 
     private async Task SaveVendorCreditsExcelReportInternal(bool showItems)
     {
-        // Waits for any running search to end, so the export uses the filter and results the user
-        // sees.
-        await AfterSearchEnd();
-
-        var buildReportOption = await _navigationExplorer.BuildReportOptionDialog();
-
-        if (buildReportOption == BuildReportOption.None)
-            return;
-
-        Stream vendorCreditReportStream;
-        if (buildReportOption == BuildReportOption.Template)
-        {
-            // Statuses are cleared only while the template is built and restored afterwards, so
-            // the grid filter and the data export still use the status the user chose.
-            var statuses = Filter.Statuses;
-            Filter.Statuses = null;
-            vendorCreditReportStream = await _vendorCreditReportService.BuildTemplate(Filter);
-            Filter.Statuses = statuses;
-
-            if (vendorCreditReportStream == null)
-            {
-                await _messageDialog.ShowInfoAndUpdateAsync(Dictionary.l_ExportEmpty);
-                return;
-            }
-        }
-        else
-        {
-            var excelDataResult = _vendorCreditService.GetVendorCreditExcelData(Filter, showItems);
-            vendorCreditReportStream = await _vendorCreditReportService.ExportData(excelDataResult, showItems);
-
-            if (vendorCreditReportStream == null)
-            {
-                await _messageDialog.ShowInfoAndUpdateAsync(Dictionary.l_ExportEmpty);
-                return;
-            }
-        }
-
         var saveFileDialog = new Microsoft.Win32.SaveFileDialog { FileName = "Credit Report", Filter = "(.xlsx)|*.xlsx" };
         var result = saveFileDialog.ShowDialog();
 
         if (result != true)
             return;
 
+        Stream vendorCreditReportStream;
+        Wait(true);
+        try
+        {
+            // Selected rows are exported; with none selected, every credit of the current filter
+            // is.
+            vendorCreditReportStream = await _vendorCreditReportService.CreateVendorCreditsListExcelReport(new VendorCreditReportFilter
+            {
+                ObjectFilter = Filter,
+                ReportType = OMS.Models.Shared.Item.Filters.ReportExportType.Excel,
+                SelectedIds = Items?.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id!.Value).ToList(),
+                ShowItems = showItems
+            });
+        }
+        finally
+        {
+            Wait(false);
+        }
+
+        if (vendorCreditReportStream == null)
+        {
+            _messageDialog.Show(Dictionary.l_ExportEmpty, MessageType.Info);
+            return;
+        }
+
         await using var file = File.Create(saveFileDialog.FileName);
         // The report stream is rewound before copying because the service may hand it back
         // positioned at its end.
-        vendorCreditReportStream.Seek(0, SeekOrigin.Begin);
+        if (vendorCreditReportStream.CanSeek)
+        {
+            vendorCreditReportStream.Seek(0, SeekOrigin.Begin);
+        }
         await vendorCreditReportStream.CopyToAsync(file);
 
         _dialogHelper.ShowDialog(saveFileDialog.FileName);
@@ -915,132 +906,62 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
 
     private async Task ImportVendorCredits()
     {
-        // One batch id ties the import monitor panel to the import call. Both must get the same
-        // value.
-        var batchId = Guid.NewGuid();
-
-        var ofd = new Microsoft.Win32.OpenFileDialog();
-        ofd.Filter = "Excel Files|*.xlsx";
-
-        if (ofd.ShowDialog() != true)
+        // The chosen file is parsed against the vendor credit columns; a cancelled or failed
+        // upload stops here.
+        var parsed = await _excelHelper.UploadFile<VendorCreditItemExcelInfo>(ExcelUploadObjectType.VendorCredit);
+        if (parsed?.Result == null)
             return;
 
-        var excelModelDto = await _excelHelper.GetDataFromExcelAsync(ofd.FileName);
-        // Read failures are left to the helper to report. This method just stops.
-        if (excelModelDto.Error)
-            return;
-
-        var excelData = await _vendorCreditMapper.ParseFromExcelData(excelModelDto.Result.ExcelData);
-        var wrongData = excelData.Where(x => x.Error).ToList();
-        var data = excelData.Where(x => !x.Error).ToList();
-
-        // The error message shows only when the sheet produced no rows at all. A sheet with only
-        // invalid rows goes on to the import with zero data rows.
-        if (data.Count == 0 && wrongData.Count == 0)
+        // Rows the parser flagged are reported first; the rest still go to the bulk save.
+        if (parsed.Result.Any(x => x.Error))
         {
-            await _messageDialog.ShowErrorAndUpdateAsync(Dictionary.l_NoDataToImport);
-
-            return;
+            ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
+            {
+                Type = ExcelUploadObjectType.VendorCredit,
+                ErrorMessage = Dictionary.m_VendorCreditsImportWarningMessage,
+                BaseErrorMessage = Dictionary.m_BaseVendorCreditsImportWarningMessage,
+                ImportResult = parsed.Result
+            };
+            _navigationExplorer.ShowImportMessageDialog();
         }
 
-        var items = new List<VendorCreditReportItem>();
-
-        foreach (var credit in data)
+        var credits = parsed.Result.Where(x => !x.Error).Select(x => new BulkCreateVendorCreditsModel
         {
-            // Rows are deduplicated by credit number. A credit with several item rows counts once
-            // toward the 500 limit.
-            if (items.All(x => x.CreditNumber != credit.OrderNumber))
-            {
-                // The cap is checked before adding, so at most 500 distinct credit numbers are
-                // collected. Example: 620 unique numbers stop the loop with 500 entries.
-                if (items.Count >= 500)
-                {
-                    break;
-                }
+            Vendor = x.Vendor,
+            VendorId = x.VendorId,
+            CreditNumber = x.CreditNumber,
+            ReferenceNumber = x.ReferenceNumber,
+            CreditId = x.CreditId,
+            ReturnDate = x.ReturnDate ?? DateTime.Today,
+            Warehouse = x.Warehouse,
+            WarehouseId = x.WarehouseId,
+            ItemName = x.ItemName,
+            ItemId = x.ItemId,
+            ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
+            ItemQty = x.ItemQty,
+            ItemLocation = x.ItemLocation,
+            ItemLocationId = x.ItemLocationId,
+            ItemCost = x.ItemCost,
+            Account = x.Account,
+            AccountId = x.AccountId,
+            ExpenseAmount = x.ExpenseAmount,
+            QbId = x.QbId,
+            QbSyncToken = x.QbSyncToken
+        }).ToList();
 
-                items.Add(new VendorCreditReportItem { CreditNumber = credit.OrderNumber });
-            }
-        }
-
-        // The dedup pass above stops at 500 distinct numbers, so a lower count means either
-        // duplicate credit numbers or a cut at 500. This branch rebuilds the list with one entry
-        // per row, duplicates included, and refuses the import once it reaches 500 rows.
-        if (items.Count < data.Count)
+        if (credits.Count == 0)
         {
-            items.Clear();
-            foreach (var vendorCredit in data)
-            {
-                items.Add(new VendorCreditReportItem { CreditNumber = vendorCredit.OrderNumber });
-            }
-
-            if (items.Count >= 500)
-            {
-                await _messageDialog.ShowInfoAndUpdateAsync(Dictionary.l_ImportExceed500Rows);
-
-                return;
-            }
-        }
-        else
-        {
-            // This branch is reached when the distinct count equals the row count, so the
-            // difference checked here is always zero and the "save partially" prompt cannot show
-            // on this path.
-            var askAction = data.Count != items.Count;
-
-            if (askAction)
-            {
-                var fullCount = data.Count;
-                var fullContinue = await _messageDialog.ShowYesNoCancelAndUpdateAsync(string.Format(Dictionary.l_ImportSavePartially, fullCount, 500));
-
-                if (fullContinue == MessageDialogOption.No || fullContinue == MessageDialogOption.Cancel)
-                {
-                    return;
-                }
-
-                data = data.Take(500).ToList();
-            }
-            else
-            {
-                var fullCount = data.Count;
-                var fullContinue = await _messageDialog.ShowYesNoAndUpdateAsync(string.Format(Dictionary.l_ImportSaveAll, fullCount));
-
-                if (fullContinue == MessageDialogOption.No)
-                {
-                    return;
-                }
-            }
-        }
-
-        // The import monitor is opened before the import call so it can follow progress by batch
-        // id. The count passed is the row count after any trimming.
-        await _navigationExplorer.ShowImportMonitorDetailedPanel((BusinessObjectType)ExportBusinessObjectType.VendorCredit, data.Count, batchId.ToString());
-
-        // Import errors end the method silently here, and the rows that failed to parse are then
-        // not offered for export.
-        var importResult = await _vendorCreditReportService.Import(data, batchId);
-        if (importResult.Error)
-        {
+            _messageDialog.Show(Dictionary.l_NoDataToImport, MessageType.Error);
             return;
         }
 
-        // Rows that failed to parse are never sent to the import. If any exist, the user can save
-        // them to a separate workbook. Cancelling the save dialog drops them.
-        if (wrongData.Count > 0)
-        {
-            var saveFileDialog = new Microsoft.Win32.SaveFileDialog { FileName = "Uncreated Vendor Credits", Filter = "(.xlsx)|*.xlsx" };
-            var dialogResult = saveFileDialog.ShowDialog();
+        // The bulk save dialog reads the rows and its action id from ViewParams and creates the
+        // credits with a progress bar.
+        ViewParams["InputModel"] = credits;
+        ViewParams["InputParameter"] = Guid.NewGuid();
+        _navigationExplorer.ShowBulkSaveVendorCreditsDialog();
 
-            if (dialogResult != true)
-                return;
-
-            var excel = await _vendorCreditService.ExportWrongItems(new CustomerCreditsExportReq(wrongData));
-
-            await using var file = File.Create(saveFileDialog.FileName);
-            excel.Seek(0, SeekOrigin.Begin);
-            await excel.CopyToAsync(file);
-
-            _dialogHelper.ShowDialog(saveFileDialog.FileName);
-        }
+        await Search();
     }
 
     private void AddPurchaseOrderItems()
@@ -1158,40 +1079,33 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
     /// </summary>
     public async Task AssignTagToIds(IList<long> ids, string singleEntityNumber)
     {
-        var allTags = await _documentTagService.GetAll(BusinessObjectType.VendorCredit);
-        var assignableTags = allTags?.Where(t => t.Inactive != true).ToList() ?? new List<DocumentTagDto>();
-
-        var dialogResult = await _navigationExplorer.ShowAssignDocumentTagDialogAsync(new AssignDocumentTagsViewModelParameter
-        {
-            EntityType = BusinessObjectType.VendorCredit,
-            EntityId = null,
-            DocumentId = null,
-            IsSingleEntityMode = ids.Count == 1,
-            SingleEntityNumber = singleEntityNumber,
-            AvailableTags = assignableTags,
-            Statuses = new List<ItemProcessingStatusDto>(),
-            FormBuilderId = null,
-            LoadFormData = false
-        });
-
-        if (dialogResult == null) return;
-
-        // Nothing is sent when the dialog returns no tag statuses, unless the user explicitly
-        // chose to clear all tags.
-        if (!dialogResult.AssignNoTags && (dialogResult.TagStatuses == null || dialogResult.TagStatuses.Count == 0))
-            return;
-
-        await _documentTagWorkflowService.AssignDocumentTags(new AssignDocumentTagsDto
+        // The dialog reads its input from ViewParams under InputModel, so it has to be set before
+        // the dialog opens.
+        ViewParams["InputModel"] = new AssignDocumentTagDialogInputModel
         {
             EntityType = BusinessObjectType.VendorCredit,
             EntityIds = ids,
-            TagStatuses = dialogResult.TagStatuses,
-            AssignNoTags = dialogResult.AssignNoTags
+            SingleEntityNumber = singleEntityNumber
+        };
+        var dialogResult = await new OMS.View.Core.Controls.Dialog.DialogControl<AssignDocumentTagDialogResult>(typeof(OMS.UserControls.DocumentTags.Dialogs.AssignDocumentTagDialog)).ShowDialog();
+
+        // A cancelled dialog or a result without a tag changes nothing.
+        if (dialogResult?.Tag == null) return;
+
+        await _documentTagWorkflowService.AssignTag(new OMS.Models.Shared.DocumentTag.AssignDocumentTagModel
+        {
+            EntityType = BusinessObjectType.VendorCredit,
+            EntityIds = ids,
+            DocumentTagId = dialogResult.Tag.Id,
+            Task = dialogResult.Task,
+            CompleteLinkedTasks = dialogResult.CompleteLinkedTasks
         });
 
         // Other open views are told that vendor credit workflow tags changed, so they can reload
-        // them.
-        Messenger.Publish(EventMessageTypes.RefreshWorkflowTagsToViewForm, BusinessObjectType.VendorCredit);
+        // them; the tag counters and the list are refreshed here.
+        Messenger.Send(EventMessageTypes.RefreshWorkflowTagsToViewForm, BusinessObjectType.VendorCredit);
+        await LoadVendorCreditTags();
+        await Search();
     }
 
     private async Task<bool> AssignTagToRow(VendorCreditListItemViewModel row)
@@ -1234,17 +1148,70 @@ public partial class VendorCreditListViewModel : ListViewModel<VendorCreditListI
             ? $"Are you sure you want to remove Attention Needed from Credit {selectedVendorCredits[0].Number}?"
             : $"Are you sure you want to remove Attention Needed from {vendorCreditIds.Count} vendor credits?";
 
-        var confirmation = await _messageDialog.ShowYesNoAndUpdateAsync(confirmationMessage);
+        var confirmation = _messageDialog.Show(confirmationMessage, MessageType.Question, MessageBoxButton.YesNo);
         
-        if (confirmation != MessageDialogOption.Yes)
+        if (confirmation != MessageBoxResult.Yes)
             return;
 
         if (vendorCreditIds.Count > 0)
         {
-            // Passing null as the reason to the batch call clears the attention flag on the
-            // selected credits.
-            await _vendorCreditService.MarkAttentionNeededBatch(vendorCreditIds, null);
+            // The attention flag is cleared on every selected credit in one call.
+            await _attentionNeededReasonService.MarkNoAttentionNeeded(vendorCreditIds.Select(x => new IdTypeModel(x, BusinessObjectType.VendorCredit)).ToList());
+            await LoadAttentionNeededReasons();
+            await Search();
         }
+    }
+
+    /// <summary>
+    /// Opens the mark-attention dialog for the focused credit; the list is refreshed once a reason
+    /// is chosen.
+    /// </summary>
+    private async Task MarkAttentionNeeded()
+    {
+        if (SelectedModel?.Id is not { } id)
+            return;
+
+        // The dialog takes its target from ViewParams["Id"], so this entry must be set before
+        // ShowDialog runs.
+        ViewParams["Id"] = new IdTypeModel(id, BusinessObjectType.VendorCredit);
+        var result = await new OMS.View.Core.Controls.Dialog.DialogControl<AttentionNeededReasonDto>(typeof(OMS.UserControls.Dialogs.MarkAttentionNeededDialog)).ShowDialog();
+
+        // A null result means the dialog closed without a reason, and nothing changes.
+        if (result != null)
+        {
+            await LoadAttentionNeededReasons();
+            await Search();
+        }
+    }
+
+    /// <summary>
+    /// Opens the task list of the focused credit.
+    /// </summary>
+    private void OpenUserTasks()
+    {
+        if (SelectedModel?.Id is not { } id)
+            return;
+
+        _userTaskProvider.OpenUserTasks(id, SelectedModel.Number, OMS.Models.Shared.Enums.UserTask.UserTaskEntityType.VendorCredits);
+    }
+
+    /// <summary>
+    /// Shows the focused credit in the quick view panel.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id is not { } id)
+            return;
+
+        VendorCreditQuickViewDetailedPanel.Show(id);
+    }
+
+    /// <summary>
+    /// An approved credit changes its status and counters, so the list is loaded again.
+    /// </summary>
+    private void ApproveCredit(VendorCreditModel model)
+    {
+        Search().Forget();
     }
 
     private void OpenTaskInWeb(INameModel task)

@@ -808,5 +808,83 @@ namespace OMS.ViewModels.VendorCredit.Edit
         Customer = customer;
       }
     }
+
+  private async Task<bool> SearchItemsByNameAsync(SearchFilterModel filter)
+  {
+    var items = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
+    {
+      UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.VendorCredit,
+      IncludeGroups = true,
+      IncludeAssemblyItems = true,
+      WarehouseId = ParentViewModel.Warehouse?.Id,
+      VendorId = ParentViewModel.SelectedVendor?.Id,
+      ForceLoadRawMaterials = true,
+      ExcludeDiscountItems = true
+    });
+
+    // Skip of zero marks a new search, so the list is replaced; later pages are appended.
+    if (filter.Skip == 0)
+    {
+      Items = new ObservableRangeCollection<SellingItemModel>(items);
+    }
+    else
+    {
+      Items.AddRange(items);
+    }
+
+    // False once a page comes back empty, which signals there is nothing more to load.
+    return items.Any();
+  }
+
+  /// <summary>
+  /// Resolves a scanned barcode to one item. Only a single match resolves; zero or several leave
+  /// the choice to the user.
+  /// </summary>
+  private async Task<bool> ResolveItemExactMatch(ResolveExactMatchModel request)
+  {
+    if (request is null || string.IsNullOrWhiteSpace(request.Search))
+    {
+      return false;
+    }
+
+    var items = await _itemService.Search(new SellingItemFilter(request.Search, skip: 0, take: 5)
+    {
+      UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.VendorCredit,
+      IncludeGroups = true,
+      IncludeAssemblyItems = true,
+      SearchOnlyByBarcode = true,
+      WarehouseId = ParentViewModel.Warehouse?.Id,
+      VendorId = ParentViewModel.SelectedVendor?.Id,
+      ForceLoadRawMaterials = true,
+      ExcludeDiscountItems = true
+    });
+
+    var allItems = items?.Where(x => x.Id.HasValue).ToList() ?? [];
+    if (allItems.Count != 1)
+    {
+      return false;
+    }
+
+    var matchedId = allItems[0].Id;
+    // The instance already in the caller's list is preferred.
+    request.MatchedItem = request.Items?.OfType<SellingItemModel>().FirstOrDefault(x => x.Id == matchedId) ?? allItems[0];
+    return true;
+  }
+
+  /// <summary>
+  /// Header rows and the empty entry row need no quantity, cost or amount; any other line
+  /// requires them.
+  /// </summary>
+  private void UpdateFields()
+  {
+    var needValues = !IsEmptyItem && !IsHeader;
+    _needQty = needValues;
+    _needCost = needValues;
+    _needAmount = needValues;
+
+    RaisePropertyChanged(() => NeedQty);
+    RaisePropertyChanged(() => NeedCost);
+    RaisePropertyChanged(() => NeedAmount);
+  }
   }
 }

@@ -29,6 +29,7 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Modules;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Report;
+using OMS.Shared.Common.Enums.Credits;
 using OMS.ViewModels.PurchaseOrder.Edit;
 using OMS.ViewModels.Vendor;
 using OMS.View.Core;
@@ -55,7 +56,7 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
     {
         // Void credits, and credits with only empty items and no vendor, close without asking to
         // save.
-        if (base.Model.Status != OrderStatusType.Void && (!OrderItems.All((VendorCreditItemViewModel x) => x.IsEmptyItem) || SelectedVendor != null))
+        if (base.Model.Status != VendorCreditStatus.Deleted && (!OrderItems.All((VendorCreditItemViewModel x) => x.IsEmptyItem) || SelectedVendor != null))
         {
             // If EscapeHandle consumed the key, the window stays open.
             if (handleEscape && EscapeHandle())
@@ -87,14 +88,15 @@ public partial class VendorCreditViewModel : BaseOrderWithCustomDataViewModel<Ve
     {
         // Save first, so the linked documents reflect the current credit.
         await SaveInternal(baseChildControl);
-        await _navigationExplorer.ShowLinkedDocumentsFloatDialogAsync(false, false);
+        EditLinkedTransactions();
+        await Task.CompletedTask;
     }
 
     public async Task<bool> EmailInternal(bool printCurrency = false)
     {
         // Collect the linked attachment sources before the draft save and refresh below, so the
         // email uses the selection as it stood. Entries without a LinkedSourceId are left out.
-        IList<KeyValuePair<long, StorageSourceType>> linkedSources = (from x in base.AttachFilesList.LinkedSources
+        IList<KeyValuePair<long, StorageSourceType>> linkedSources = (from x in AttachFilesList.LinkedSources
                                                                       where x.LinkedSourceId.HasValue
                                                                       select x).Select((LinkedAttachmentSourceModel x) => new KeyValuePair<long, StorageSourceType>(x.LinkedSourceId.Value, x.SourceType)).ToList();
         // A credit that was never saved has no Id. It is saved as a draft and reloaded first, so

@@ -444,11 +444,11 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         private async Task<bool> EmailReport(BaseChildControl window)
         {
-            return await PrintReportInternal(window, DocAction.Email, true);
+            return await PrintReportInternal(window, false, true);
         }
         private async Task<bool> EmailCurrencyReport(BaseChildControl window)
         {
-            return await PrintReportInternal(window, DocAction.Email, true, true);
+            return await PrintReportInternal(window, false, true, true);
         }
 
         /// <summary>
@@ -462,7 +462,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         private async Task<bool> QuickPrintReport(BaseChildControl window)
         {
-            return await CanPrintOrders() && await PrintReportInternal(window, DocAction.Print);
+            return await CanPrintOrders() && await PrintReportInternal(window, true);
         }
 
         private async Task<bool> PrintWithCurrencyReport(BaseChildControl window)
@@ -480,7 +480,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         private async Task<bool> MarkItemAttentionNeeded(VendorCreditItemViewModel row)
         {
-            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.VendorCreditItem, row?.AttentionNeededReason);
+            return await AttentionNeeded(BusinessObjectType.VendorCreditItem, row?.Model?.Id, row?.AttentionNeededReason);
         }
 
         private async Task<bool> RemoveItemAttentionNeeded(VendorCreditItemViewModel row)
@@ -490,7 +490,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         private async Task<bool> MarkExpenseAttentionNeeded(VendorCreditExpenseViewModel row)
         {
-            return await MarkLineAttentionNeeded(row?.Model?.Id, BusinessObjectType.VendorCreditExpense, row?.AttentionNeededReason);
+            return await AttentionNeeded(BusinessObjectType.VendorCreditExpense, row?.Model?.Id, row?.AttentionNeededReason);
         }
 
         private async Task<bool> RemoveExpenseAttentionNeeded(VendorCreditExpenseViewModel row)
@@ -506,34 +506,16 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// </summary>
         private async Task<bool> RemoveLineAttentionNeeded(long? entityId, BusinessObjectType itemType)
         {
-            ShowWait();
-            try
+            ClearLocalAttentionNeeded(entityId, itemType);
+            RaiseAttentionEntriesCountChanged();
+
+            // An unsaved line has nothing stored on the server.
+            if (entityId == null)
             {
-                var existingReason = await _attentionNeededReasonService.LoadEntityType((int)DocumentTagType.AttentionNeeded,
-                    (int)BusinessObjectType.VendorCredit,
-                    (int)itemType, entityId, false);
-                ClearLocalAttentionNeeded(entityId, itemType);
-
-                if (existingReason != null)
-                {
-                    RaiseAttentionEntriesCountChanged();
-                    await _documentTagService.TagAttentionNeededForEntityType((int)DocumentTagType.AttentionNeeded,
-                        (int)BusinessObjectType.VendorCredit,
-                        (int)itemType,
-                        null,
-                        null,
-                        null,
-                        null,
-                        entityId,
-                        false);
-                }
-
                 return true;
             }
-            finally
-            {
-                HideWait();
-            }
+
+            return await _tagAttentionController.RemoveItemAttentionNeeded(itemType, entityId.Value, Wait);
         }
 
         /// <summary>
@@ -1039,14 +1021,23 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 return;
             }
 
-            if (await _navigationExplorer.ConfirmDeletion() == false)
+            if (_messageDialog.Show(Dictionary.m_areYouSure, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
                 return;
             }
 
-            CloseOrder(baseChildControl, true);
+            // An unsaved credit has nothing stored, so only the window closes.
+            if (Model.Id.HasValue)
+            {
+                if (!await _vendorCreditService.Delete(Model.Id.Value))
+                {
+                    return;
+                }
 
-            _transactionNavigationHelper.Delete(TransactionType.VendorCredit, Number);
+                Messenger.Send(EventMessageTypes.DeleteVendorCredit, Model.Id);
+            }
+
+            _navigationExplorer.CloseWindow(baseChildControl);
 
             OnWindowClosing();
         }
@@ -1311,7 +1302,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
 
         private bool ValidateShippingAddress()
         {
-            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress, showMessage: true);
+            return _addressManager.ValidateAddress(AddressValidationSettingsRule, OrderShippingAddress);
         }
 
         /// <summary>
@@ -1572,15 +1563,15 @@ namespace OMS.ViewModels.VendorCredit.Edit
             
             if (!string.IsNullOrWhiteSpace(name))
             {
-                ShowWait();
+                Wait(true);
                 var sfilter = new SearchFilterModel
                 {
                     Skip = 0,
-                    Sort = "name",
+                    OrderBy = "name",
                     Query = name
                 };
                 var result = await SearchVendorsByName(sfilter);
-                HideWait();
+                Wait(false);
                 
             }
             return null;
@@ -1655,23 +1646,25 @@ namespace OMS.ViewModels.VendorCredit.Edit
         /// unsaved or changed. If the user cancels or the save fails, nothing is printed. The email
         /// dialog receives the files produced by the report.
         /// </summary>
-        private async Task<bool> PrintReportInternal(BaseChildControl window, DocAction action = DocAction.Print, bool isEmail = false, bool printCurrency = false)
+        private async Task<bool> PrintReportInternal(BaseChildControl window, bool quickPrint = false, bool isEmail = false, bool printCurrency = false)
         {
-            if (window is VendorCreditView && (Changed || Model.Id == null))
+            if (Changed || Model.Id == null)
             {
                 if (!await CheckChangedAndQuickSave(null, true))
                 {
                     return false;
                 }
             }
-            var _vendorCreditReport = new VendorCreditReport(_vendorCreditInitManager, ViewParams);
-            var reportResult =await _vendorCreditReport.Show(Id, false, action, printCurrency);
+
+            // E-mail goes through the print service, which saves the report and opens the e-mail
+            // with it attached; otherwise the report is printed or previewed.
             if (isEmail)
             {
-                _navigationExplorer.ShowEmailDialog(_vendorCreditReport.FileList);
+                return await EmailInternal(printCurrency);
             }
 
-            return reportResult;
+            var param = GetReportParamModel(printCurrency, quickPrint);
+            return await _vendorCreditPrintService.PrintReport(window, param.Model, param.Items, printCurrency, quickPrint);
         }
         #endregion
 
@@ -1938,14 +1931,14 @@ namespace OMS.ViewModels.VendorCredit.Edit
             var savedExpences = emptyExpences.Select(x => x.Model).ToList();
 
             // The vendor is copied into the model only while the credit is unsaved; after that,
-            // changing SelectedVendor does not change VendorModel.
+            // changing SelectedVendor does not change the model's vendor.
             if (Model.Id == null)
             {
-                VendorModel = SelectedVendor;
+                Model.Vendor = SelectedVendor;
             }
 
             _savedItem = null;
-            var result = await _vendorCreditInitManager.SaveVendorCredit(items, savedExpences);
+            var result = await _vendorCreditService.SaveDraft(Model, items, savedExpences, LinkItemDescriptionToVendor, CreatedFromBill);
 
             Changed = false;
 
@@ -1962,41 +1955,6 @@ namespace OMS.ViewModels.VendorCredit.Edit
                 Model.Id = result;
                 Messenger.Send(EventMessageTypes.USER_CREATED_VENDORCREDIT_MODEL, Model);
             }
-
-            // Rows that hold custom data still lacking an id have server data fetched by
-            // InternalUniqueId. This gives them their new ids, so a later save updates those
-            // records instead of inserting them again.
-            var unsavedCustomData = OrderItems.
-                Where(x=>x.CustomDictionaries.Where(d => d.Model.Id == null).Count() > 0 ||
-                x.CustomFields.Where(f => f.Model.Id == null).Count() > 0);
-
-            foreach (var item in unsavedCustomData)
-            {
-                var itemCustomData = _vendorCreditInitManager.LoadCustomDataByItem(item.Model.InternalUniqueId);
-                item.ProcessCustomData(itemCustomData);
-            }
-
-            // Journal rows are rebuilt entirely from the manager after each save; any journal rows
-            // already shown are discarded.
-            VendorCreditJournalEntryItemViewModels.Clear();
-
-            string defaultCurrencyISOSymbol = CurrencyISOSymbol;
-
-            if (defaultCurrencyISOSymbol != OrderCurrencyViewModel?.SelectedForeignCurrency?.ISOSymbol)
-            {
-                defaultCurrencyISOSymbol = OrderCurrencyViewModel?.SelectedForeignCurrency?.ISOSymbol;
-            }
-
-            foreach (var item in _vendorCreditInitManager.JournalEntries)
-            {
-                item.CurrencySymbol = defaultCurrencyISOSymbol;
-                var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<VendorCreditJournalEntryItemViewModel>();
-                viewModel.ParentViewModel = this;
-                viewModel.Map(item);
-                await viewModel.Initialize();
-                VendorCreditJournalEntryItemViewModels.Add(viewModel);
-            }
-            _showJournalEntryTab = _vendorCreditInitManager.ShowJournalEntryTab;
 
             return true;
         }
@@ -2081,7 +2039,7 @@ namespace OMS.ViewModels.VendorCredit.Edit
             }
 
             ViewParams["AddNewSearch"] = vendorName;
-            var dialogResult = _navigationExplorer.ShowVendorEdit();
+            var dialogResult = _navigationExplorer.ShowVendorEditDialog();
             if (dialogResult.Result == true && dialogResult.HasOutputResult<VendorListDto>())
             {
                 vendor = dialogResult.GetOutputResult<VendorListDto>();

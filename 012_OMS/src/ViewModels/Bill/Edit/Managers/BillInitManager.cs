@@ -685,8 +685,8 @@ public class BillInitManager : BaseViewModelManager<BillViewModel>
     /// </summary>
     protected async Task LoadCustomDataAsync(BillViewModel viewModel)
     {
-        var customFieldsTask = this._customFieldService.LoadOrderCustomFields(null, BusinessObjectType.Bill);
-        var customDictionaryTask = this._customDictionaryService.LoadOrderCustomDictionaries(null, BusinessObjectType.Bill);
+        var customFieldsTask = this._customFieldService.LoadOrderCustomFields(viewModel.Model?.Id, BusinessObjectType.Bill);
+        var customDictionaryTask = this._customDictionaryService.LoadOrderCustomDictionaries(viewModel.Model?.Id, BusinessObjectType.Bill);
         var customDataTask = this._customFieldService.LoadParentOrderItemCustomData(BusinessObjectType.BillOrderItem);
 
         await Task.WhenAll(customFieldsTask, customDictionaryTask, customDataTask);

@@ -64,115 +64,48 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
         }
 
         /// <summary>
-        /// Returns false only when the edit info can't be loaded; a missing detail still goes on
-        /// with empty items and expenses, so the screen opens blank.
+        /// Returns false only when a saved credit can't be loaded. A new credit starts from the
+        /// model handed over (for example one built from a bill) or empty, with the vendor passed
+        /// in, if any.
         /// </summary>
         public async Task<bool> Init(VendorCreditViewModel viewModel, long? id)
         {
-            var loadInfoTask = _vendorCreditService.LoadVendorCreditEditInfo(id, true);
+            var settings = await _companySettingsProvider.Get();
 
-            loadInfoTask.OnSuccessDefaultHandler(ManagerLogger);
-
-            var data = await loadInfoTask;
-            if (data == null)
+            VendorCreditModel model;
+            if (id.HasValue)
             {
-                viewModel.CanEdit = false;
-                return false;
+                model = await _vendorCreditService.Get(id.Value);
+                if (model == null)
+                {
+                    return false;
+                }
+            }
+            else if (viewModel.InputModel != null)
+            {
+                model = _vendorCreditMapper.Map(viewModel.InputModel);
+            }
+            else
+            {
+                model = new VendorCreditModel
+                {
+                    Vendor = viewModel.InitVendorModel,
+                    ReturnDate = DateTime.Today
+                };
             }
 
-            if (data.VendorCreditDetail == null)
-            {
-                viewModel.CanEdit = false;
-            }
-
-            // This assignment decides CanEdit, overriding the false set above; with no detail it
-            // ends up false through the null fallback.
-            viewModel.CanEdit = data.VendorCreditDetail?.IsReadOnly ?? false;
-
-            viewModel.Model = new VendorCreditModel(data.VendorCreditDetail)
-            {
-                StoredDeliveryAddress = data.VendorCreditDetail?.StoredDeliveryAddress?.Adapt<AddressFullInfoModel>(new NarrowAddressFullInfoModel()),
-                StoredContactPerson = data.VendorCreditDetail?.StoredContactPerson,
-            };
-
-            if (data.VendorCreditDetail != null)
-            {
-                // The working ref order is reset from the stored original copy, so edits from an
-                // earlier load are not carried over.
-                data.VendorCreditDetail.OverdueRefOrder = data.VendorCreditDetail.OverdueRefOrderOrig;
-            }
-
-            viewModel.RefOrder = data.VendorCreditDetail?.OverdueRefOrder;
-            viewModel.GroupType = data.GroupType;
-            viewModel.BrandsList = data.Brands;
-            viewModel.CategoriesList = data.Categories;
-            viewModel.CanSelectInvoice = data.CanSelectInvoice;
+            viewModel.Model = model;
+            viewModel.IsNew = !model.Id.HasValue;
 
             // Custom fields and dictionaries are loaded before the items, so the item view models
             // can read them from the model as they map.
-            await Task.WhenAll(LoadCustomDataAsync(viewModel));
-            viewModel.VendorCreditItems.AddRange(await InitItems(data.VendorCreditDetail?.OrderItems ?? new List<VendorCreditItemModel>(), viewModel));
+            await LoadCustomDataAsync(viewModel);
+            viewModel.OrderItems.AddRange(await InitItems(model.OrderItems ?? new List<VendorCreditItemModel>(), viewModel));
 
-            await InitExpenses(data.VendorCreditDetail?.Expenses ?? new List<VendorCreditExpenseModel>(), viewModel);
-            if (data.VendorCreditDetail != null)
-            {
-                viewModel.ShowDocumentTab = true;
-            }
-
-            // RefOrderViewModel supplies the counter only after its RefOrder is set, so these two
-            // lines must stay in this order.
-            viewModel.RefOrderViewModel.RefOrder = viewModel.Model.OverdueRefOrder;
-            viewModel.Model.VendorCreditCounter = viewModel.RefOrderViewModel.VendorCreditCounter;
-
-            viewModel.Source = data.Source;
-            viewModel.PaidAmount = viewModel.Model.PaidAmount;
-
-            if (viewModel.Id != null)
-            {
-                viewModel.WarehouseViewModel.CurrentWarehouse = data.CurrentWarehouse;
-            }
-
-            viewModel.ButtonShowConditions.AvailableActions = data.AvailableActions;
-
-            if (data.VendorCreditDetail?.OverdueRefOrder != null)
-            {
-                viewModel.RefOrderViewModel.RefOrderInfoViewModel.DeliveryAddress =
-                    data.VendorCreditDetail.OverdueRefOrder.CustomerAddress;
-
-                viewModel.RefOrderViewModel.RefOrderInfoViewModel.ShippingAddress =
-                    data.VendorCreditDetail.OverdueRefOrder.ShippingAddress;
-            }
-
-            var settings = _companySettingsProvider.CompanySettings;
-
-            viewModel.OrderTotalCalculationManager.SetSubscribedProperties(_companySettingsProvider.CompanySettings);
-            viewModel.CreditNetsuiteService.IsIntegrationActive = _syncEntityManager.CheckIfIntegrationIsActive(SyncEntityType.VendorCredit);
-            viewModel.SyncEntityInfo.SyncEntityType = SyncEntityType.VendorCredit;
-            // The calculation manager needs the model and the full item list before it is
-            // triggered, so the items and expenses are added first.
-            viewModel.OrderTotalCalculationManager.SetVendorCreditModels(viewModel.Model, viewModel.VendorCreditItems);
-            viewModel.OrderTotalCalculationManager.TriggerVendorCreditCalculation();
-            viewModel.PropertyUpdateManager.UpdateItemsValidatableObject(viewModel);
-            viewModel.SetUpdateStateProperty();
-
-            // Finance change handlers are off while deposits and payments are filled in, and
-            // turned back on after, so loading them does not count as a user edit.
-            viewModel.UnsubscribeFinanceChanges();
-
-            viewModel.Model.AppliedAsLandedCost = data.VendorCreditDetail?.AppliedAsLandedCost ?? false;
-
-            viewModel.DepositViewModel.InitDeposits(data.Deposits, viewModel.Customer);
-
-            viewModel.OrderAccountingViewModel.Currency = data.Currency;
-            viewModel.OrderAccountingViewModel.CurrencyName = data.Currency.Name;
-
-            // Payments are set up in refund mode only when the credit type is Refund.
-            viewModel.PaidViewModel.InitPayments(data.Payments, viewModel.Model.VendorCreditType == VendorCreditType.Refund, settings.AllowAddPaymentAmountDirectly);
-
-            viewModel.SubscribeFinanceChanges();
+            await InitExpenses(model.Expenses ?? new List<VendorCreditExpenseModel>(), viewModel);
 
             // The journal entry is built last, because the auto-created lines read the landed cost
-            // links and the AppliedAsLandedCost value set above.
+            // links and the AppliedAsLandedCost value of the loaded model.
             InitJournalEntry(viewModel, settings);
 
             return true;
@@ -180,7 +113,6 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
 
         private void InitJournalEntry(VendorCreditViewModel viewModel, CompanySettingsDto settings)
         {
-            viewModel.ChartOfAccounts ??= new ObservableRangeCollection<OMS.Models.Shared.ChartOfAccount.ChartOfAccountShortInfoDto>();
 
             // 1) If there is already a journal entry on the credit, use it
             var useAssetJournal = settings.UseLandedCostAssetJournal;
@@ -376,8 +308,8 @@ namespace OMS.ViewModels.VendorCredit.Edit.Managers
         private async Task LoadCustomDataAsync(VendorCreditViewModel viewModel)
         {
             // Both requests are started before any await, so they run at the same time.
-            var customFieldsTask =  _customFieldService.LoadOrderCustomFields(type: BusinessObjectType.VendorCredit);
-            var customDictionaryTask = _customDictionaryService.LoadOrderCustomDictionaries(type: BusinessObjectType.VendorCredit);
+            var customFieldsTask =  _customFieldService.LoadOrderCustomFields(viewModel.Model?.Id, BusinessObjectType.VendorCredit);
+            var customDictionaryTask = _customDictionaryService.LoadOrderCustomDictionaries(viewModel.Model?.Id, BusinessObjectType.VendorCredit);
             
             await Task.WhenAll(customFieldsTask, customDictionaryTask);
 

@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using MireDex.Client.Utils;
 using OMS.Core.Base.Security;
+using OMS.Core.Helpers;
 using OMS.Core.Managers;
+using OMS.Domain.Mappers.Orders;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.DocumentTags;
@@ -121,8 +123,8 @@ public partial class VendorCreditViewModel
         ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
 
         _expences = new ObservableRangeCollection<VendorCreditExpenseViewModel>();
-        _brands = new System.Collections.ObjectModel.ObservableCollection<OMS.Models.Shared.Dictionaries.Brand.BrandDto>();
-        _categories = new System.Collections.ObjectModel.ObservableCollection<OMS.Shared.Common.Models.NameDescriptionDto>();
+        _brands = new();
+        _categories = new();
         _labels = new ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Label.LabelDto>();
         _chartOfAccounts = new ObservableRangeCollection<OMS.Models.Shared.ChartOfAccount.ChartOfAccountShortInfoDto>();
 
@@ -276,7 +278,8 @@ public partial class VendorCreditViewModel
             var expense = Expences.FirstOrDefault(x => x.Model?.Id == entityId);
             if (expense != null)
             {
-                expense.AttentionNeededReason = null;
+                expense.Model.AttentionNeededReason = null;
+                expense.RaisePropertiesChanged();
             }
 
             return;
@@ -285,7 +288,8 @@ public partial class VendorCreditViewModel
         var line = OrderItems.FirstOrDefault(x => x.Model?.Id == entityId);
         if (line != null)
         {
-            line.AttentionNeededReason = null;
+            line.Model.AttentionNeededReason = null;
+            line.RaisePropertiesChanged();
         }
     }
 

@@ -3220,4 +3220,8 @@ public enum UserRoles : long
     PdmReadItemActualCost = 1000120479,
     [Description("Pos Perform Inventory Adjustment")]
     PosPerformInventoryAdjustment = 1000120480,
+    [Description("Purchase Order Cost Edit Access")]
+    PurchaseOrderCostEditAccess = 1000120481,
+    // Another name of PurchaseOrderView: seeing the amounts of purchase orders.
+    PurchaseOrderAccess = PurchaseOrderView,
 }

@@ -400,5 +400,23 @@ namespace OMS.Models.Shared.Settings
         /// The company's date format (e.g. "MM/dd/yyyy") for dates written into reports and exports.
         /// </summary>
         public string DefaultDatePattern { get; set; }
+
+        // Read by the purchase order editor, not declared in the first commit.
+
+        /// <summary>
+        /// Whose hold rules come first when an order could be held for several reasons.
+        /// </summary>
+        public OMS.Shared.Common.Enums.PriorityHoldTypeKind HoldPriority { get; set; }
+
+        /// <summary>
+        /// Scales are connected, so weights can be read from them.
+        /// </summary>
+        public bool IsScalesEnable { get; set; }
+
+        /// <summary>
+        /// After a bill is approved, the landed cost entry is offered so freight can be applied at
+        /// once.
+        /// </summary>
+        public bool AskToOpenLandedEntryAfterInventoryAdj { get; set; }
     }
 }

@@ -14,5 +14,11 @@ namespace OMS.ViewModels.Core.Managers
         /// The form builder settings, loaded first when they are not yet.
         /// </summary>
         Task<IFormBuilderSettingsViewModel> GetFormBuildersAsync();
+
+        /// <summary>
+        /// The form builder settings of one form. Read by the purchase order editor, not declared
+        /// in the first commit.
+        /// </summary>
+        Task<object> GetBuildSetting(FormBuilderSettingsType type);
     }
 }

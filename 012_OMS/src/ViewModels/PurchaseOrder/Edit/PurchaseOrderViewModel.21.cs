@@ -119,7 +119,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
         });
 
         // If no empty line exists, IndexOf returns -1 for the insert position.
-        var lastEmptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyOrderItem);
+        var lastEmptyItem = OrderItems.FirstOrDefault(x => x.IsEmptyItem);
         var lastEmptyItemIndex = OrderItems.IndexOf(lastEmptyItem);
         // Each new line joins this list before SetItemAsync, so it sees lines added earlier in the
         // batch.
@@ -131,7 +131,7 @@ public partial class PurchaseOrderViewModel : BaseOrderWithCustomDataViewModel<P
 
             var newOrderItem = AddNewEmptyOrderItem();
             fakedSelectedItems.Add(newOrderItem);
-            newOrderItem = await newOrderItem.SetItemAsync(item, showErrorMessage: false, forceQuote: true, addSelectedOrderItem: fakedSelectedItems);
+            newOrderItem = await newOrderItem.SetItemAsync(item, orderItems: fakedSelectedItems);
 
             // The carton rule is cleared and is set again only when cartons are used.
             newOrderItem.Model.CartonCBMRule = null;

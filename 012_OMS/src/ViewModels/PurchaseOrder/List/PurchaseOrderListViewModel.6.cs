@@ -355,12 +355,6 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 return true;
             });
 
-            var filter = new NoteFilter
-            {
-                NoteReferenceId = SelectedModel?.Id,
-                NoteReferenceType = NoteReferenceType.PurchaseOrder
-            };
-
             var id = SelectedModel?.Id;
 
             if(id == null)
@@ -368,11 +362,19 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 return;
             }
 
-            var window = new TargetOrderNoteListContentView(filter, id.Value, NotesToSave, this);
+            // The order's notes are loaded into NotesToSave and edited in the note dialog; the
+            // edited set is what SaveNotesDialog stores.
+            NotesToSave = (await _purchaseOrderService.LoadPurchaseOrderNotes(id.Value)).Notes ?? new ObservableCollection<OrderNoteModel>();
 
-            window.SetTitle(window.CloseSourceTitle);
-
-            await this.OpenInMainContent(window);
+            new OMS.Controls.NoteOrder.EditNoteCommand().Execute(new OMS.Domain.Models.EditNoteModel
+            {
+                Notes = NotesToSave,
+                Description = null,
+                BusinessObjectType = BusinessObjectType.PurchaseOrder,
+                ShowTags = false,
+                ShowDescriptions = false,
+                Tags = new ObservableCollection<TagModel>()
+            });
 
             // Saving runs after the dialog closes, even when nothing was edited.
             await SaveNotesDialog();
@@ -453,7 +455,7 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 .Select(x => x.Id.Value)
                 .ToList();
 
-            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: true);
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, needsPrice: true);
         }
 
         private async Task PrintLabelWithoutPrice()
@@ -464,35 +466,69 @@ namespace OMS.ViewModels.PurchaseOrder.List
                 .ToList();
 
             // Generate Marker Label
-            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, withPrice: false);
+            await _productionDoorStickerLabelService.PrintMarkerLabelByPurchaseOrderIds(purchaseOrderIds, needsPrice: false);
         }
 
         private async Task ImportPurchaseOrders()
         {
-            // A null result means the user cancelled the vendor selection.
-            var vendorsResult = await this.AskSelectOrCreateVendor(onlyActive: true);
-
-            if (vendorsResult == null)
+            // The chosen file is parsed against the purchase order list columns; a cancelled or
+            // failed upload stops here.
+            var parsed = await _excelHelper.UploadFile<OMS.Models.Shared.ExcelModels.PurchaseOrderListExcelInfo>(ExcelUploadObjectType.PurchaseOrderList);
+            if (parsed?.Result == null)
                 return;
-            
-            var purchaseOrderImport = new PurchaseOrderImportModel()
-            {
-                VendorId = vendorsResult.Id,
-                FileData = vendorsResult.NativeFileDataModel,
-                ProductionStatusAssignmentMode = await LoadDictionaryItems(DynamicDictionaryType.OrderProductionStatusAssignmentMode),
-                FulfilmentMethods = await LoadDictionaryItems(DynamicDictionaryType.FulfilmentMethod),
-                PaymentTerms = await LoadDictionaryItems(DynamicDictionaryType.PaymentTerm),
-                Currency = await LoadDictionaryItems(DynamicDictionaryType.Currency),
-                ReceiptLocation = await LoadDictionaryItems(DynamicDictionaryType.ReceiptLocation),
-                EstimatedWarehouseLocation = await LoadDictionaryItems(DynamicDictionaryType.EstimatedWarehouseLocation),
-                PurchaseOrderTypes = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderType),
-                PurchaseOrderCategory = await LoadDictionaryItems(DynamicDictionaryType.PurchaseOrderCategory),
-                ContactStatuses = await LoadDictionaryItems(DynamicDictionaryType.ContactStatus),
-                Destinations = await LoadDictionaryItems(DynamicDictionaryType.DestinationList),
-                DocumentLanguages = await LoadDictionaryItems(DynamicDictionaryType.DocumentLanguage)
-            };
 
-            await this.OpenInMainContent(new PurchaseOrderImportViewModel(purchaseOrderImport, AmountItemsPerPage));
+            // Rows the parser flagged are reported first; the rest still go to the bulk save.
+            if (parsed.Result.Any(x => x.Error))
+            {
+                ViewParams["InputModel"] = new OMS.Models.Shared.Dictionaries.ImportMessage.ImportMessageModel
+                {
+                    Type = ExcelUploadObjectType.PurchaseOrderList,
+                    ErrorMessage = OMS.Resources.Dictionary.m_PurchaseOrdersImportWarningMessage,
+                    BaseErrorMessage = OMS.Resources.Dictionary.m_BasePurchaseOrdersImportWarningMessage,
+                    ImportResult = parsed.Result
+                };
+                _navigationExplorer.ShowImportMessageDialog();
+            }
+
+            var orders = parsed.Result.Where(x => !x.Error).Select(x => new OMS.Models.Shared.PurchaseOrder.BulkCreatePurchaseOrdersModel
+            {
+                Vendor = x.Vendor,
+                VendorId = x.VendorId,
+                PurchaseOrderNumber = x.PurchaseOrderNumber,
+                PurchaseOrderId = x.PurchaseOrderId,
+                PurchaseOrderDate = x.PurchaseOrderDate ?? DateTime.Today,
+                ExpectedDate = x.ExpectedDate,
+                Warehouse = x.Warehouse,
+                WarehouseId = x.WarehouseId,
+                PaymentTerm = x.PaymentTerm,
+                PaymentTermId = x.PaymentTermId,
+                ReferenceNumber = x.ReferenceNumber,
+                ItemName = x.ItemName,
+                ItemId = x.ItemId,
+                ItemUnitOfMeasureId = x.ItemUnitOfMeasureId,
+                ItemQty = x.ItemQty,
+                ItemCost = x.ItemCost,
+                ItemAmount = x.ItemAmount,
+                ExpenseAccount = x.ExpenseAccount,
+                ExpenseAccountId = x.ExpenseAccountId,
+                ExpenseAmount = x.ExpenseAmount,
+                QbId = x.QbId,
+                QbSyncToken = x.QbSyncToken
+            }).ToList();
+
+            if (orders.Count == 0)
+            {
+                _messageDialog.Show(OMS.Resources.Dictionary.l_noDataToImport, MessageType.Error);
+                return;
+            }
+
+            // The bulk save dialog reads the rows and its action id from ViewParams and creates
+            // the orders with a progress bar.
+            ViewParams["InputModel"] = orders;
+            ViewParams["InputParameter"] = Guid.NewGuid();
+            _navigationExplorer.ShowBulkSavePurchaseOrdersDialog();
+
+            await Search();
         }
 
         private async Task<ObservableCollection<NameDescriptionDto>> LoadDictionaryItems(DynamicDictionaryType type)
@@ -532,8 +568,62 @@ namespace OMS.ViewModels.PurchaseOrder.List
 
             foreach (var file in pdfFiles)
             {
-                ContentViewHelper.OpenPdfFile(file);
+                _dialogHelper.OpenFile(file);
             }
         }
+
+	private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
+	private static readonly NLog.Logger Log = Logger;
+
+	/// <summary>
+	/// Runs the action with the busy indicator shown and gives back its result.
+	/// </summary>
+	private Task<bool> WaitWhile(Func<bool> action)
+	{
+		this.Wait(true);
+		try
+		{
+			return Task.FromResult(action());
+		}
+		finally
+		{
+			this.Wait(false);
+		}
+	}
+
+	/// <summary>
+	/// Builds the Excel report of the batch's orders (with their items when showItems is set);
+	/// with saveToPath it is written to fileName, and the user is asked whether to open it.
+	/// </summary>
+	private async Task AskAndOpenBatchPdfReports(OMS.Models.Shared.PurchaseOrder.Report.PurchaseOrderReportBatchModel model, bool showItems, bool saveToPath, string fileName)
+	{
+		if (model?.PurchaseOrderIds == null || model.PurchaseOrderIds.Count == 0)
+		{
+			return;
+		}
+
+		await using var report = await _purchaseOrderReportService.BuildPurchaseOrdersExcelReport(new PurchaseOrderReportFilter
+		{
+			ObjectFilter = Filter,
+			SelectedIds = model.PurchaseOrderIds,
+			ShowItems = showItems
+		});
+
+		if (report == null || !saveToPath)
+		{
+			return;
+		}
+
+		await using (var file = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+		{
+			await report.CopyToAsync(file);
+		}
+
+		if (_messageDialog.Show($"The report was saved to {fileName}. Open it now?", MessageType.Question, System.Windows.MessageBoxButton.YesNo) == System.Windows.MessageBoxResult.Yes)
+		{
+			_dialogHelper.OpenFile(fileName);
+		}
+	}
     }
 }

@@ -2265,13 +2265,9 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<CrmInventorySetPriceDialogControl>(dialogSettings);
         }
 
-        public View.Core.Models.DialogResult ShowSplitBillDialog()
+        public Task<OMS.ViewModels.Bill.Dialogs.SplitBillDialogResult> ShowSplitBillDialog()
         {
-            var dialogSettings = new View.Core.Models.OpenDialogSettings
-            {
-                Title = "Split Bill"
-            };
-            return NavigationManager.ShowDialogContainer<OMS.UserControls.Bill.Dialogs.SplitBillDialog>(dialogSettings);
+            return NavigationManager.ShowDialogControl<object, OMS.ViewModels.Bill.Dialogs.SplitBillDialogResult, OMS.UserControls.Bill.Dialogs.SplitBillDialog>(null, "Split Bill");
         }
 
         public View.Core.Models.DialogResult ShowCartonCBMRuleSelectorEditDialog()

@@ -83,7 +83,7 @@ public class BillSplitManager
         };
 
         // A cancelled dialog returns no result, which leaves the bill unchanged and reports false.
-        SplitBillDialogResult result = _navigationExplorer.ShowSplitBillDialog().GetOutputResult<SplitBillDialogResult>();
+        SplitBillDialogResult result = await _navigationExplorer.ShowSplitBillDialog();
         if (result?.Items == null || result.Items.Count == 0)
         {
             return false;

@@ -2102,4 +2102,24 @@ public class ReportDataSourceService :
         return await _httpClient.Post<JournalCostCheckFixModel, JournalCostCheckFixResultDto>(
             "CleanLandedCostJournalOrphans", model);
     }
+
+    // Call forms read by the dashboard: the same endpoints as the filter-only methods above, with
+    // the caller's cancellation source set on the filter first.
+    public Task<ARSummaryInfoDtoTotals> LoadARSummaryTotals(ARSummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetCounterCancellationToken(cancellationTokenSource);
+        return LoadARSummaryReportTotals(filter);
+    }
+
+    public Task<IList<PaymentDailySummaryListItemDto>> LoadPaymentDailySummaryList(PaymentDailySummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetSearchCancellationToken(cancellationTokenSource);
+        return Search(filter);
+    }
+
+    public Task<decimal> LoadPaymentDailySummaryTotals(PaymentDailySummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetCounterCancellationToken(cancellationTokenSource);
+        return LoadDailyPaymentSummaryReportTotals(filter);
+    }
 }

@@ -1,4 +1,5 @@
 using OMS.Shared.Common.Enums.Dashboard;
+using System;
 using System.Collections.Generic;
 
 namespace OMS.Models.Shared.Dashboard
@@ -25,5 +26,15 @@ namespace OMS.Models.Shared.Dashboard
         public bool HideExcludeItems { get; set; }
         public bool IncludeProformaInvoices { get; set; }
         public bool ExcludeInReviewInvoices { get; set; }
+        /// <summary>
+        /// Whether the user may see the sales figures (the revenue tile shows its cost from it).
+        /// </summary>
+        public bool IsAvailableViewSales { get; set; }
+        /// <summary>
+        /// With a global business date, the tile keeps today's date instead of BusinessDate.
+        /// </summary>
+        public bool IgnoreDate { get; set; }
+        public DateTime? BusinessDate { get; set; }
+        public DashboardChartType? ChartType { get; set; }
     }
 }

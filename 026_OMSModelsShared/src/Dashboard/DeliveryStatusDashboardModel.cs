@@ -9,4 +9,8 @@ public class DeliveryStatusDashboardModel
 {
     public ShipOrderItemPackageDeliveryStatus DeliveryStatus { get; set; }
     public int Count { get; set; }
+    /// <summary>
+    /// The status's display text, filled in by the client after loading.
+    /// </summary>
+    public string DescriptionTitle { get; set; }
 }

@@ -6,11 +6,9 @@ using DevExpress.XtraReports.UI;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
 using OMS.Domain.Models.Email;
-using OMS.Domain.Models.WorkOrder.Receipt;
 using OMS.Models.Shared.Files;
 using OMS.Reports.Core.Helpers;
 using OMS.Reports.DataSources.Workorder;
-using OMS.Reports.Printing;
 using OMS.Reports.WorkOrder;
 using OMS.Shared.Common.Enums.Storage;
 using OMS.Shared.Common.Enums.WorkOrder;
@@ -19,22 +17,12 @@ using OMS.Utils.Settings;
 using OMS.View.Core.UserControls.Base;
 using OMS.Domain.Models.WorkOrder;
 using OMS.Shared.Common.Helpers;
-using OMS.Domain.Services;
-using OMS.Utils.Helpers.ClipboardHelper;
-using OMS.Utils.Enums;
 using OMS.Remote.Mappers;
 using OMS.Core.Managers.Interfaces;
 using OMS.Reports.DataSources;
-using OMS.Reports.DataSources.PurchaseOrder;
 using OMS.Reports.ReportDesigner;
 using OMS.Managers.Reports;
-using OMS.Remote.Clients.Orders;
-using OMS.Reports.DataSources.SaleOrder;
-using OMS.Remote.Clients.Reports;
 using OMS.Remote.Services.Orders.VendorCredit;
-using OMS.Domain.Models.Files;
-using OMS.Models.Shared.Enums.Files;
-using OMS.Context.Providers;
 using OMS.Remote.Services.Reports;
 using OMS.Models.Shared.Reports;
 using OMS.Models.Shared.Enums;
@@ -42,35 +30,16 @@ using OMS.Shared.Common.Constants;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Models.Shared.Settings;
 using OMS.Reports.SaleOrder;
-using OMS.Reports.UserReports;
-using OMS.ViewModels.Core.PrintedDocument;
-using OMS.Helpers.PrintedDocument;
-using OMS.Models.Shared.EmailTemplate.Templates;
-using OMS.Domain.Models.PrintedDocument;
-using OMS.Domain.Models.Comment;
 using OMS.Domain.Models.SaleOrders;
-using OMS.Models.Shared.Enums.EmailTemplate;
-using OMS.Controls.ImageSource;
-using OMS.Controls.Models.PrintedDocument;
-using OMS.Helpers.PrintedDocument.Stats;
-using OMS.Models.Shared.PrintedDocument;
-using OMS.Models.Shared.Files.FileStorage;
-using OMS.Models.Shared.Enums.PrintedDocument;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using Action = System.Action;
-using OMS.Shared.Common.Constants.EmailTemplate;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Helpers.Report.Models;
 using OMS.Domain.Models.Item;
 using OMS.Reports.PurchaseOrder;
 using OMS.Shared.Common.Enums.Settings;
-using OMS.Shared.Common.Enums.PrintedDocuments;
-using OMS.Helpers.Style.InProgress;
-using OMS.Reports.ProductionOrder;
-using OMS.Domain.Models.ProductionOrders;
 using OMS.ViewModels.Core.Report;
 
-using OMS.Controls.ViewModels;
 namespace OMS.Helpers.Report
 {
     /// <summary>
@@ -107,6 +76,60 @@ namespace OMS.Helpers.Report
 
         #region Template
         protected override string GetFileName(WorkOrderModel model) => model.Number + ".pdf";
+
+        /// <summary>
+        /// Saves the work order receipt (no ticket expanded) as a PDF. Returns the saved path, or
+        /// null when the dialog was cancelled or no file name was given.
+        /// </summary>
+        protected override Task<string> CreatePdfReport(string fileName, Func<WorkOrderModel, string[], bool> afterSaveAction, BaseOrderReportParam<WorkOrderModel, WorkOrderTicketModel> param, bool ignoreShowDialog = false)
+        {
+            var path = fileName;
+            if (param.NeedShowDialog && !ignoreShowDialog)
+            {
+                var saveFileDialog = new SaveFileDialog
+                {
+                    FileName = fileName,
+                    Filter = "PDF|*.pdf"
+                };
+                path = saveFileDialog.ShowDialog() == true ? saveFileDialog.FileName : null;
+            }
+
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                return Task.FromResult<string>(null);
+            }
+
+            var report = new WorkOrderReceiptReport() { DataSource = new[] { CreateReceiptDataSource(param.Model, null) } };
+            report.ExportToPdf(path);
+
+            // With quick save, the file is opened directly and afterSaveAction is not called.
+            if (param.QuickSave)
+            {
+                FileHelperEx.OpenFile(path);
+            }
+            else
+            {
+                afterSaveAction.Invoke(param.Model, new[] { path });
+            }
+
+            return Task.FromResult(path);
+        }
+
+        /// <summary>
+        /// A work order has no vendor or customer, so the email opens with no recipient; only the
+        /// work order and the attached files are passed on.
+        /// </summary>
+        protected override SendEmailModel Map(WorkOrderModel model, string[] filePath, SendEmailExtModel ext = null, IList<KeyValuePair<long, StorageSourceType>> linkedSources = null)
+        {
+            return new SendEmailModel
+            {
+                OrderId = model.Id,
+                TemplateOrder = model,
+                EmailTemplateActionType = OMS.Shared.Common.Enums.EmailTemplate.EmailTemplateActionType.Send,
+                FilePaths = filePath,
+                LinkedAttachmentSources = linkedSources?.Select(x => new LinkedAttachmentSourceModel { LinkedSourceId = x.Key, SourceType = x.Value }).ToArray()
+            };
+        }
 
         #endregion
 

@@ -36,6 +36,7 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
     /// </summary>
     private WeakReferenceEx<DashboardViewModel> _parentViewModel;
     private bool _showCost;
+    private bool _isNeedRefresh;
 
     public DashboardBlockViewModel(
         NavigationManager navigationManager,
@@ -47,6 +48,11 @@ public class DashboardBlockViewModel : BaseViewModel, IDashboardBlockModel
     }
 
     public bool ShowCost { get => _showCost; set { _showCost = value; RaisePropertyChanged(nameof(ShowCost)); } }
+
+    /// <summary>
+    /// Marks a tile whose data should be loaded again; a refresh clears it.
+    /// </summary>
+    public bool IsNeedRefresh { get => _isNeedRefresh; set { _isNeedRefresh = value; RaisePropertyChanged(nameof(IsNeedRefresh)); } }
 
     public DashboardBlockParamsModel Model { get; set; }
 

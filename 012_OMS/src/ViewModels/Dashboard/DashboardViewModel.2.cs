@@ -297,7 +297,7 @@ namespace OMS.ViewModels.Dashboard
 
         public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set { _customers = value; RaisePropertyChanged(nameof(Customers)); } }
 
-        public CustomerShortDto SelectedCustomer => _selectedCustomer;
+        public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; RaisePropertyChanged(nameof(SelectedCustomer)); } }
 
         public IList<long> CustomerIds { get; set; }
 

@@ -23,6 +23,7 @@ using OMS.Shared.Common.Enums.Reports;
 using OMS.Shared.Common.Helpers;
 using OMS.UnitOfMeasure.Models;
 using OMS.Utils;
+using OMS.View.Core.Extensions;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Locators;
@@ -211,6 +212,8 @@ namespace OMS.ViewModels.Dashboard
                 await LoadECommerceData();
             }
         }
+
+        private static readonly Logger loggerWc = LogManager.GetCurrentClassLogger();
 
         private async Task ExportExcel()
         {

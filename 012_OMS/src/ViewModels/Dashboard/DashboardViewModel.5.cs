@@ -86,7 +86,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
     /// Every open-list method writes to the shared ViewParams and then navigates; keys are set only
     /// for filters with a value, so with no selection a key keeps whatever it held before.
     /// </summary>
-    public void OpenSaleOrderList(SaleOrderListTab tab, IList<SaleOrderStatus> statuses, IList<SaleOrderInventoryStatus> inventoryStatuses)
+    public void OpenSaleOrderList(SaleOrderListTab tab, IList<SaleOrderStatus> statuses, IList<SaleOrderInventoryStatus> inventoryStatuses = null)
     {
         ViewParams["SelectedTab"] = tab;
         var selStatuses = statuses;
@@ -149,7 +149,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         _navigationExplorer.ShowSaleOrders();
     }
     
-    public void OpenSaleOrderList(SaleOrderListTab tab, SaleOrderStatus status, SaleOrderInventoryStatus? inventoryStatus)
+    public void OpenSaleOrderList(SaleOrderListTab tab, SaleOrderStatus status, SaleOrderInventoryStatus? inventoryStatus = null)
     {
         ViewParams["SelectedTab"] = tab;
         var statuses = new List<SaleOrderStatus>

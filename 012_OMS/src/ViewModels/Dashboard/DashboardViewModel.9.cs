@@ -6,6 +6,8 @@ using OMS.Helpers.Security;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dashboard;
+using OMS.Models.Shared.Dashboard.Filter;
+using OMS.Domain.Extensions;
 using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Reports;
@@ -292,6 +294,17 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         await _securityManager.SaveCurrentUserSettings();
     }
 
+    private readonly OMS.Shared.Common.Helpers.LoggerFactory _loggerFactory = new(nameof(DashboardViewModel));
+
+    /// <summary>
+    /// Tells the user that at least one sales rep stays selected and the selection goes back to
+    /// the default one.
+    /// </summary>
+    private Task ShowDefaultSalesRepAlert()
+    {
+        return _dialogHelper.ShowAlert($"At least one sales rep must be selected. The selection is set back to {DefaultSalesRep?.Name}.");
+    }
+
     private async Task CheckSalesRepsSelection()
     {
         // An empty selection is not kept: the user is alerted and the selection falls back to
@@ -355,12 +368,13 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
 
         try
         {
-            ShippingStatusesInfo = await _statsService.GetDeliveryStatusInfo(
-                new EcommerceShippingScheduleStatusFilter
+            ShippingStatusesInfo = new ObservableRangeCollection<DeliveryStatusDashboardModel>(await _dashboardService.LoadDeliveryStatusDashboard(
+                new DeliveryStatusDashboardFilterModel
                 {
-                    DateRange = _statusInfoDateRange
+                    DateFrom = _statusInfoDateRange?.StartDate,
+                    DateTo = _statusInfoDateRange?.EndDate
                 },
-                ShippingCancellationTokenSource.Token);
+                ShippingCancellationTokenSource));
 
             // Description titles are filled in on the client after loading, from each delivery
             // status value.
@@ -373,7 +387,7 @@ public partial class DashboardViewModel : BaseViewModel, ICustomerReportViewMode
         {
             #region Log
 
-            _loggerFactory.Error(e);
+            _loggerFactory.Logger.Error(e);
 
             #endregion Log
         }

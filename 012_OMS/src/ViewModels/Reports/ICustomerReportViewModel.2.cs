@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace OMS.ViewModels.Reports
 {
-    public interface ICustomerReportViewModel
+    public partial interface ICustomerReportViewModel
     {
         /// <summary>
         /// Holds one selected customer and a separate list of customer ids.

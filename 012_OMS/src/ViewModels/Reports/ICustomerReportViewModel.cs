@@ -6,13 +6,6 @@ namespace OMS.ViewModels.Reports;
 /// <summary>
 /// Customer filter for reports. It holds one selected customer or a list of customer ids.
 /// </summary>
-public interface ICustomerReportViewModel
+public partial interface ICustomerReportViewModel
 {
-    #region Properties
-
-    CustomerShortDto SelectedCustomer { get; }
-
-    IList<long> CustomerIds { get; set; }
-
-    #endregion
 }

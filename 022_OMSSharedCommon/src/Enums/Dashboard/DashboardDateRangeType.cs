@@ -125,4 +125,78 @@ public enum DashboardDateRangeType
     [Description("TTM VS Last Year")]
     [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Year)]
     TtmLy = 25,
+
+    [Description("Day")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
+    Day = 26,
+
+    [Description("Everyday")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
+    Everyday = 27,
+
+    [Description("Today")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day, true)]
+    Today = 28,
+
+    // The same member under another spelling; it carries the same attributes, since lookups go
+    // through the member name.
+    [Description("Today")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day, true)]
+    ToDay = Today,
+
+    [Description("Current Week")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week, true)]
+    CurrentWeek = 29,
+
+    [Description("Weekly")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Week, DashboardDateType.Week)]
+    Weekly = 30,
+
+    [Description("Current Month")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month, true)]
+    CurrentMonth = 31,
+
+    [Description("Month To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month, true)]
+    MonthToDate = 32,
+
+    [Description("Previous Month")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Month, DashboardDateType.Month)]
+    PreviousMonth = 33,
+
+    [Description("Current Quarter")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Quarter, true)]
+    CurrentQuarter = 34,
+
+    [Description("Quarter To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Quarter, true)]
+    QuarterToDate = 35,
+
+    [Description("Previous Quarter")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Quarter, DashboardDateType.Quarter)]
+    PreviousQuarter = 36,
+
+    [Description("This Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
+    ThisYear = 37,
+
+    [Description("Year To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
+    YearToDate = 38,
+
+    [Description("Current Fiscal Year To Date")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year, true)]
+    CurrentFiscalYearToDate = 39,
+
+    [Description("Previous Fiscal Year")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Year, DashboardDateType.Year)]
+    PreviousFiscalYear = 40,
+
+    [Description("Custom Dates")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
+    CustomDates = 41,
+
+    [Description("Range")]
+    [DashboardDateRangeDependenceValue(DashboardDateType.Day, DashboardDateType.Day)]
+    Range = 42,
 }

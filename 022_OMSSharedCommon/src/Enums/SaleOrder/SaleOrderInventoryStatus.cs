@@ -27,6 +27,12 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("E-commerce Attention")]
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(4)]
-        EcommerceAttention = 4
+        EcommerceAttention = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Partial")]
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(5)]
+        Partial = 5
     }
 }

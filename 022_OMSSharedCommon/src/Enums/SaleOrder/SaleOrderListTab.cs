@@ -27,4 +27,7 @@ public enum SaleOrderListTab
     Unpicked = 16,
     Unprocessed = 17,
     Unshipped = 18,
+    SaleOrder = 19,
+    ToInvoice = 20,
+    Draft = DraftOrders,
 }

@@ -270,4 +270,11 @@ public enum SaleOrderStatus
     OrderSaved = 121,
     [Description("Warehouse Override")]
     WarehouseOverride = 122,
+    [Description("Fill Order")]
+    FillOrder = 123,
+    [Description("Ready To Pull")]
+    ReadyToPull = 124,
+    [Description("By Default")]
+    ByDefault = 125,
+    Prepared = PreparationComplete,
 }

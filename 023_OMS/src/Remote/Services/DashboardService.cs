@@ -49,6 +49,15 @@ namespace OMS.Remote.Services
             return (await _httpClient.PostList<DashboardGroupBlockParamsModel, DateRevenueModel>("LoadRevenueBlockInfo", model, cancellationToken:cancellationTokenSource?.Token ?? CancellationToken.None)).List.ToList();
         }
 
+        /// <summary>
+        /// The revenue rows of one block, through the block call above; the request cannot be
+        /// cancelled.
+        /// </summary>
+        public Task<IList<DateRevenueModel>> GetRevenueListAsync(DashboardBlockParamsModel param)
+        {
+            return LoadRevenueBlockInfo(new List<DashboardBlockParamsModel> { param }, null);
+        }
+
         public async Task<IList<DateRevenueByPeriodModel>> LoadRevenueBlockInfoDetail(DashboardBlockParamsModel param, int period)
         {
             // Unlike the block call above, this sends the local time zone's standard name and not

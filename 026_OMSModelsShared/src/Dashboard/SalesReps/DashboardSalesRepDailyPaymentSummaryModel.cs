@@ -10,4 +10,5 @@ public class DashboardSalesRepDailyPaymentSummaryModel
 {
     public IList<PaymentDailySummaryListItemDto> Items { get; set; }
     public decimal Total { get; set; }
+    public long SalesRepId { get; set; }
 }

@@ -176,6 +176,13 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             set { _needInvoicingOrders = value; }
         }
 
+        /// <summary>
+        /// Whether the channel pulse is shown, from the app setting.
+        /// </summary>
+        public bool IsActive { get; set; }
+
+        public string ReadErrorsAndScraperChanges { get; set; }
+
 
         #endregion
 

@@ -129,11 +129,10 @@ namespace OMS.ViewModels.Dashboard.ECommerce
 
         private async Task LoadOrders()
         {
-            var data = await _dashboardService.LoadECommerceOrdersSummary(new DashboardOrdersFilterModel()
-                {ChannelId = ChannelId});
+            var data = await _dashboardService.LoadECommerceOrdersSummary(ChannelId);
             // The counts below are each taken from the same summary data. Only the status and the
             // LTL flag vary, so each pair gives the LTL and non-LTL view of one status.
-            Orders.Orders = CreateOrderSummaryViewModel(data);
+            Orders.Map(data);
             Orders.NoStockLtl =
                 OrderStatusSummary<DashboardECommerceOrdersSummaryModel>(data, isNoStock: true,
                     isLtl: true);
@@ -169,10 +168,44 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             Orders.ActiveOrders = Orders.GetActiveOrders();
         }
 
+        /// <summary>
+        /// Sums one bucket of the summary rows over every date range: the canceled, ready-to-ship
+        /// or shipped bucket for Voided, ReadyToShip and Released, the no-stock bucket with
+        /// isNoStock, and all orders otherwise. Each bucket holds the regular count first and the
+        /// LTL count second.
+        /// </summary>
+        private static int OrderStatusSummary<T>(IList<T> data, int? status = null, bool isLtl = false, bool isNoStock = false)
+            where T : DashboardECommerceOrdersSummaryModel
+        {
+            if (data == null)
+            {
+                return 0;
+            }
+
+            return data.Sum(row =>
+            {
+                var bucket = isNoStock
+                    ? row.NoStock
+                    : status switch
+                    {
+                        (int)OrderStatus.Voided => row.Canceled,
+                        (int)OrderStatus.ReadyToShip => row.ReadyToShip,
+                        (int)OrderStatus.Released => row.Shipped,
+                        _ => row.AllOrders
+                    };
+
+                if (bucket == null)
+                {
+                    return 0;
+                }
+
+                return isLtl ? bucket.Item2 : bucket.Item1;
+            });
+        }
+
         private async Task LoadSales()
         {
-            var data = await _dashboardService.LoadECommerceSales(new DashboardOrdersFilterModel()
-                {ChannelId = ChannelId});
+            var data = await _dashboardService.LoadECommerceSalesInfo(ChannelId);
             // The returned sales data is not read; every net figure is reset to zero on each
             // refresh.
             Sales.NetSeenToday = 0;
@@ -187,19 +220,18 @@ namespace OMS.ViewModels.Dashboard.ECommerce
 
         private async Task LoadChannelPulse()
         {
-            var filter = new ChannelPulseFilter() {ChannelId = ChannelId};
-            var data = await _dashboardService.LoadECommerceChannelPulse(filter);
+            var data = await _dashboardService.LoadECommerceChannelPulseInfo(ChannelId);
 
             // A null list from the service leaves the earlier value in place, so after a refresh a
             // section can still show stale items from the last load instead of being cleared.
-            if (data.OrdersRequiredMapping != null)
+            if (data.OrdersRequiredMappingList != null)
             {
-                ChannelPulse.OrdersRequiredMappingList = data.OrdersRequiredMapping;
+                ChannelPulse.OrdersRequiredMappingList = data.OrdersRequiredMappingList;
             }
 
-            if (data.ListingRequiresMapping != null)
+            if (data.ListingRequiresMappingOrders != null)
             {
-                ChannelPulse.ListingRequiresMappingOrders = data.ListingRequiresMapping;
+                ChannelPulse.ListingRequiresMappingOrders = data.ListingRequiresMappingOrders;
             }
 
             if (data.ListingInventoryNotSentToChannel != null)
@@ -257,10 +289,10 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             // The week window starts at UTC midnight seven days back. Called on the 15th, it
             // starts at 00:00 on the 8th, so it spans seven full dates plus part of today.
             var filterWeek = new DeliveryStatusDashboardFilterModel(){ChannelId = ChannelId, DateFrom = DateTime.UtcNow.AddDays(-7).Date};
-            var dayData = await _dashboardService.LoadECommerceShipmentTrackingData(filterDay);
-            var weekData = await _dashboardService.LoadECommerceShipmentTrackingData(filterWeek);
+            var dayData = await _dashboardService.LoadECommerceShipmentTrackingInfo(filterDay);
+            var weekData = await _dashboardService.LoadECommerceShipmentTrackingInfo(filterWeek);
             
-            ShipmentTracking.TrackingInfo = CreateShipmentTrackingInfo(dayData, weekData);
+            ShipmentTracking.Map(CreateShipmentTrackingInfo(dayData, weekData));
         }
  
         private DashboardECommerceShipmentTrackingInfo CreateShipmentTrackingInfo(IList<DeliveryStatusDashboardModel> dayData, IList<DeliveryStatusDashboardModel> weekData)

@@ -31,6 +31,21 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         /// </summary>
         public IList<DashboardECommerceOrdersSummaryModel> Items { get; set; }
 
+        /// <summary>
+        /// Order counts of the channel per state, each summed over the summary's date ranges; the
+        /// Ltl ones count LTL orders.
+        /// </summary>
+        public int NoStock { get; set; }
+        public int NoStockLtl { get; set; }
+        public int Canceled { get; set; }
+        public int CanceledLtl { get; set; }
+        public int ReadyToShip { get; set; }
+        public int ReadyToShipLtl { get; set; }
+        public int Shipped { get; set; }
+        public int ShippedLtl { get; set; }
+        public int ActiveOrders { get; set; }
+        public int ActiveOrdersLtl { get; set; }
+
 
         #endregion
 
@@ -46,6 +61,15 @@ namespace OMS.ViewModels.Dashboard.ECommerce
             // through here. A null argument leaves Items null, and nothing in this method raises a
             // change notice.
             Items = items;
+        }
+
+        /// <summary>
+        /// Active orders are those not yet shipped or canceled: the no-stock and the ready-to-ship
+        /// counts set on the block.
+        /// </summary>
+        public int GetActiveOrders(bool isLtl = false)
+        {
+            return isLtl ? NoStockLtl + ReadyToShipLtl : NoStock + ReadyToShip;
         }
         #endregion
     }

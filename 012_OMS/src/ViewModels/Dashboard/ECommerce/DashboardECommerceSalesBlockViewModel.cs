@@ -32,6 +32,18 @@ namespace OMS.ViewModels.Dashboard.ECommerce
         /// </summary>
         public IList<DashboardECommerceSalesItemsModel> Items { get; set; }
 
+        /// <summary>
+        /// Net sales of the channel seen per period.
+        /// </summary>
+        public decimal NetSeenToday { get; set; }
+        public decimal NetSeenYesterday { get; set; }
+        public decimal NetSeenThisWeek { get; set; }
+        public decimal NetSeenLastWeek { get; set; }
+        public decimal NetSeenThisMonth { get; set; }
+        public decimal NetSeenLastMonth { get; set; }
+        public decimal NetSeenThisYear { get; set; }
+        public decimal NetSeenLastYear { get; set; }
+
         #endregion
 
         #region Method

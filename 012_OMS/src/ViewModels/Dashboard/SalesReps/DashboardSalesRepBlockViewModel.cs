@@ -108,6 +108,20 @@ namespace OMS.ViewModels.Dashboard.SalesReps
         public DateTime CurrentDate => DateTime.Today;
 
         public ARSummaryInfoDtoTotals ArAgingSummaryModel => _arAgingSummaryModel;
+
+        /// <summary>
+        /// The A/R aging totals the block shows (ArAgingSummaryModel), as the group block sets them.
+        /// </summary>
+        public ARSummaryInfoDtoTotals AccountsReceivableData
+        {
+            get => _arAgingSummaryModel;
+            set { _arAgingSummaryModel = value; RaisePropertyChanged(nameof(ArAgingSummaryModel)); }
+        }
+
+        /// <summary>
+        /// The representatives the A/R aging totals were loaded for.
+        /// </summary>
+        public IList<long> SelectedSalesRepIds { get; set; }
         public DashboardCommissionInfoModel CommissionInfo { get => _commissionInfo; set { _commissionInfo = value; RaisePropertyChanged(nameof(CommissionInfo)); } }
 
         public ObservableRangeCollection<DiagramItemModel> CircleDiagramItems => _circleDiagramItems;

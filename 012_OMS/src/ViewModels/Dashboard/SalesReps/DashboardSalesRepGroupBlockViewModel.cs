@@ -17,6 +17,7 @@ using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Filter.Reports.AccountReceivable;
 using OMS.Models.Shared.Filter.Reports.Payment;
+using OMS.Models.Shared.Reports.Payment;
 using OMS.Models.Shared.Filter.Reports.SaleOrder;
 using OMS.Models.Shared.Filter.Reports.SalesByReports;
 using OMS.Models.Shared.Reports;
@@ -469,15 +470,14 @@ namespace OMS.ViewModels.Dashboard.SalesReps
             var result = await _reportDataSourceService.LoadPaymentDailySummaryList(filter, CancellationTokenSource);
             var totalsResult = await _reportDataSourceService.LoadPaymentDailySummaryTotals(filter, CancellationTokenSource);
 
-            model.DailyPaymentSummary = result.Select((i, index) => new DashboardSalesRepDailyPaymentSummary()
+            model.Items = result.Select((i, index) => new PaymentDailySummaryListItemDto()
             {
                 Id = index + 1,
-                PaymentDate = i.PaymentDate,
-                CreatedOn = i.CreatedOn,
-                TotalAmount = i.TotalAmount,
+                Date = i.Date,
+                Amount = i.Amount,
             }).ToList();
 
-            model.TotalAmount = totalsResult;
+            model.Total = totalsResult;
             
             return model;
         }

@@ -112,6 +112,11 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
         public Models.Shared.Customer.CustomerShortDto SelectedCustomer
         {
             get => _selectedCustomer;
+            set
+            {
+                _selectedCustomer = value;
+                RaisePropertyChanged(() => SelectedCustomer);
+            }
         }
 
         public IList<long> CustomerIds { get; set; }

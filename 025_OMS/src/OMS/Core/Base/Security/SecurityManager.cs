@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Shared.Common.Helpers;
@@ -19,6 +23,11 @@ public class SecurityManager
     /// Store current user data
     /// </summary>
     private CurrentUserModel _currentUser;
+
+    /// <summary>
+    /// Settings of the signed-in user, read on first use after each sign-in
+    /// </summary>
+    private CurrentUserSettingsModel _currentUserSettings;
 
     #endregion
 
@@ -54,9 +63,17 @@ public class SecurityManager
         set
         {
             _currentUser = value;
+            // Another user (or none) has its own settings, read again on next use.
+            _currentUserSettings = null;
             RaiseLoggedInfoChanged();
         }
     }
+
+    /// <summary>
+    /// Settings of the signed-in user, kept between sessions in the user's isolated storage file
+    /// "current_user_settings_{user id}"; a missing or empty file gives the defaults.
+    /// </summary>
+    public CurrentUserSettingsModel CurrentUserSettings => _currentUserSettings ??= LoadCurrentUserSettings();
     
     /// <summary>
     /// Current Sales Rep
@@ -117,6 +134,18 @@ public class SecurityManager
         return true;
     }
 
+    /// <summary>
+    /// Writes the signed-in user's settings to the file they are read from.
+    /// </summary>
+    public async Task SaveCurrentUserSettings()
+    {
+        var json = JsonConvert.SerializeObject(CurrentUserSettings);
+        using var storage = IsolatedStorageFile.GetUserStoreForAssembly();
+        await using var stream = new IsolatedStorageFileStream(CurrentUserSettingsFileName, FileMode.Create, storage);
+        await using var writer = new StreamWriter(stream);
+        await writer.WriteAsync(json);
+    }
+
     #endregion
 
     #region Public helpers
@@ -156,6 +185,18 @@ public class SecurityManager
     protected void RaiseLoggedInfoChanged()
     {
         LoggedInfoChanged.Raise(this, EventArgs.Empty);
+    }
+
+    private string CurrentUserSettingsFileName => $"current_user_settings_{CurrentUser?.Id}";
+
+    private CurrentUserSettingsModel LoadCurrentUserSettings()
+    {
+        using var storage = IsolatedStorageFile.GetUserStoreForAssembly();
+        using var stream = new IsolatedStorageFileStream(CurrentUserSettingsFileName, FileMode.OpenOrCreate, storage);
+        using var reader = new StreamReader(stream);
+        var settings = JsonConvert.DeserializeObject<CurrentUserSettingsModel>(reader.ReadToEnd()) ?? new CurrentUserSettingsModel();
+        settings.DashboardSelectedSalesReps ??= new System.Collections.Generic.List<long>();
+        return settings;
     }
 
     #endregion

@@ -2122,4 +2122,45 @@ public class ReportDataSourceService :
         filter.SetCounterCancellationToken(cancellationTokenSource);
         return LoadDailyPaymentSummaryReportTotals(filter);
     }
+
+    // Call forms read by the report screens, written on the endpoints above.
+
+    /// <summary>
+    /// Writes the payment-type totals workbook (BuildCustomerTransactionByPaymentTypeExcelReport)
+    /// into the given stream.
+    /// </summary>
+    public async Task ExportSalesTransactionPaymentsReport(SalesTransactionsPaymentFilter filter, Stream output)
+    {
+        await using var report = await BuildCustomerTransactionByPaymentTypeExcelReport(filter);
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// The merchant log workbook of the filter (BuildMerchantLogExcelReport). It covers every row
+    /// the filter finds, ticked or not, so selectAll does not change it.
+    /// </summary>
+    public Task<Stream> LoadMerchatnLogReportAsync(MerchantLogReportFilter filter, bool selectAll)
+    {
+        return BuildMerchantLogExcelReportAsync(filter);
+    }
+
+    /// <summary>
+    /// The purchase order requests workbook; with ids, only those requests are in it. The caller's
+    /// filter is not changed.
+    /// </summary>
+    public Task<Stream> ExportExcel(IList<long> ids, PORequestReportFilter filter)
+    {
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.Ids = ids;
+        return BuildPORequestExcelReport(exportFilter);
+    }
+
+    /// <summary>
+    /// The report of a page as a picture: the parameters name the page ("PageType") and carry its
+    /// filter ("Filter").
+    /// </summary>
+    public Task<Stream> SaveReportAsImageAsync(IDictionary<string, object> parameters)
+    {
+        return _httpClient.PostStream("SaveReportAsImage", parameters);
+    }
 }

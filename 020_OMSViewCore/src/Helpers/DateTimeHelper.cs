@@ -60,7 +60,7 @@ public static class DateTimeHelper
     /// Treats the date as the end of an open range, so 5 Mar 14:30 becomes 5 Mar 23:59. Null stays
     /// null.
     /// </summary>
-    public static DateTime? CutFilterDate(DateTime? date)
+    public static DateTime? CutFilterDate(this DateTime? date)
     {
         DateRange dateRange = new(null, null);
         dateRange.EndDate = date;

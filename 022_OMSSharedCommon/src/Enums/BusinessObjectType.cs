@@ -1143,5 +1143,13 @@ namespace OMS.Shared.Common.Enums
         // Read by the code, not declared in the first commit: values continue after the highest.
         SalesSlip = 840,
         PaymentReceived = 841,
+        [Description("Inventory Order")]
+        InventoryOrder = 842,
+        GeneralPayment = Payment,
+        InvoicePayment = Payment,
+        CheckPayment = Check,
+        BulkInvoicePayment = InvoiceBulkPayment,
+        CustomerCreditMemo = CustomerCredit,
+        Sale = SaleOrder,
     }
 }

@@ -12,5 +12,14 @@ public enum CustomerBalanceDetailRowType
     Transaction,
     CustomerHeader,
     ParentOtherHeader,
-    CustomerTotal
+    CustomerTotal,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    DocumentHeader = 4,
+    Document = 5,
+    Detail = 6,
+    GroupHeader = 7,
+    NotesGroupHeader = 8,
+    Header = CustomerHeader,
+    TotalPerCustomer = CustomerTotal
 }

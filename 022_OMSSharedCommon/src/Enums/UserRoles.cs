@@ -3202,4 +3202,6 @@ public enum UserRoles : long
     [Description("Hold Order User")]
     HoldOrderUser = 1000120471,
     OmsSalesRepCommissionReportView = CanViewCommissionReportByRep,
+    [Description("Access Configuration Screen")]
+    AccessConfigurationScreen = 1000120472,
 }

@@ -27,4 +27,7 @@ public enum CompanyType
     Unknown = 8,
     [Description("Vendors")]
     Vendors = 9,
+
+    [Description("General")]
+    General = 10,
 }

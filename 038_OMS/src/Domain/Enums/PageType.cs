@@ -79,4 +79,5 @@ public enum PageType
     TransferOrders = 111,
     ProductionPurchaseNewPO_LC_PI = 112,
     ReceivableInvoicePaymentTransaction = 113,
+    MerchantOnlineTransactionReport = 114,
 }

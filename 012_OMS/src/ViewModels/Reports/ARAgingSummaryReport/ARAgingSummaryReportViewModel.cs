@@ -1008,6 +1008,144 @@ namespace OMS.ViewModels.Reports.ARAgingSummaryReport
 
         #endregion
 
+        private async Task ExportExcelAsync()
+        {
+            var saveFileDialog = new SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "ARAgingSummaryReport" };
+            if (saveFileDialog.ShowDialog() != true)
+                return;
+
+            ApplySearchParams();
+            await using var spreadsheet = await _reportService.BuildARAgingSummaryExcelReport(Filter);
+            await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+            await spreadsheet.CopyToAsync(stream);
+        }
+
+        /// <summary>
+        /// Statements and balances are made for the ticked customers, or for the focused one when
+        /// none is ticked.
+        /// </summary>
+        private bool CanDownload()
+        {
+            return Items.Any(x => x.Selected && x.Id != null) || SelectedModel?.Id != null;
+        }
+
+        private async Task PrintCustomerBalance()
+        {
+            await _openBalancePrintManager.PrintOpenBalanceReportByIds(GetSelectedItems(), IncludeProformaInvoices, IncludeInReviewInvoices);
+        }
+
+        private async Task DownloadStatements()
+        {
+            await _customerStatementsPrintManager.SaveStatementsReportAndOpenFolder(GetCreateCustomerStatementModel());
+        }
+
+        private async Task DownloadBulkStatements()
+        {
+            await _customerStatementsPrintManager.SaveBulkStatementsReportAndOpenFolder(GetCreateCustomerStatementModel());
+        }
+
+        /// <summary>
+        /// Only ticked rows of real customers are included; the invoice inclusion options are
+        /// passed on so the statements match the balances shown on this screen.
+        /// </summary>
+        private void CreateBulkStatements()
+        {
+            var orders = Items
+                .Where(x => x.Id != null && x.Selected)
+                .Select(x => new BulkSendEmailOrderModel
+                {
+                    OwnerId = x.Id.Value,
+                    OwnerName = x.CustomerName
+                }).ToList();
+
+            var createStatements = new Customer.CustomerTransaction.BulkCreateStatementsInputModel
+            {
+                ObjectType = BusinessObjectType.CustomerStatement,
+                Orders = orders,
+                IncludeProformaInvoices = IncludeProformaInvoices,
+                IncludeInReviewInvoices = IncludeInReviewInvoices
+            };
+
+            BulkCreateStatementsPanel.Show(createStatements);
+        }
+
+        /// <summary>
+        /// Shows every aging bucket again and reloads.
+        /// </summary>
+        private async Task SelectAllAgingAsync()
+        {
+            await SelectSingleAgingAsync(true, true, true, true, true, true, true);
+        }
+
+        /// <summary>
+        /// Shows only the buckets asked for and reloads.
+        /// </summary>
+        private async Task SelectSingleAgingAsync(bool current = false, bool balance31 = false, bool balance50 = false,
+            bool balance60 = false, bool balance80 = false, bool balance90 = false, bool balanceOver90 = false)
+        {
+            ShowCurrent = current;
+            ShowBalance31 = balance31;
+            ShowBalance50 = balance50;
+            ShowBalance60 = balance60;
+            ShowBalance80 = balance80;
+            ShowBalance90 = balance90;
+            ShowBalanceOver90 = balanceOver90;
+
+            await RefreshData();
+        }
+
+        /// <summary>
+        /// Expands or collapses one group header. The header's descendants are loaded on its first
+        /// expand; a collapse hides every row of the group and keeps them for a later expand.
+        /// </summary>
+        private async Task ToggleGroupExpansion(ARAgingSummaryReportItemViewModel groupHeader)
+        {
+            if (groupHeader == null || groupHeader.RowType != ARAgingRowType.GroupHeader)
+                return;
+
+            var expanded = !groupHeader.IsGroupExpanded;
+
+            if (expanded && groupHeader.GroupChildren == null)
+            {
+                await LoadGroupChildrenAsync(groupHeader);
+            }
+
+            groupHeader.IsGroupExpanded = expanded;
+
+            if (groupHeader.GroupChildren != null)
+            {
+                SetChildrenVisibility(groupHeader.GroupChildren, expanded);
+            }
+
+            // The header's amounts show only while it is collapsed.
+            groupHeader.RaisePropertiesChanged();
+
+            _isAllExpanded = Items.Where(x => x.RowType == ARAgingRowType.GroupHeader).All(x => x.IsGroupExpanded);
+            RaisePropertyChanged(nameof(IsAllExpanded));
+        }
+
+        /// <summary>
+        /// Opens the bulk invoice payment of the focused customer.
+        /// </summary>
+        private void AcceptPayment()
+        {
+            ViewParams["Id"] = new CustomerShortDto
+            {
+                Id = SelectedModel.Id,
+                Name = SelectedModel.CustomerName
+            };
+
+            _navigationExplorer.ShowInvoiceBulkPayments();
+        }
+
+        /// <summary>
+        /// A payment is taken for a real customer row with a balance to pay.
+        /// </summary>
+        private bool CanAcceptPayment()
+        {
+            return SelectedModel?.Id != null && SelectedModel.OpenBalance > 0;
+        }
+
         private CreateCustomerStatementModel GetCreateCustomerStatementModel()
         {
             var selectedCustomerIds = GetSelectedItems();

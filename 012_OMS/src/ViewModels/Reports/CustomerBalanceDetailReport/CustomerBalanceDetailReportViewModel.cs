@@ -523,7 +523,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			else
 			{
 				IList<WarehouseDto> warehouses = await _warehouseService.GetAllByAllocationType(
-					allocationType: !settings.ShowWarehouseTypeStoreInStoreDropdown
+					warehouseAllocationType: !settings.ShowWarehouseTypeStoreInStoreDropdown
 						? WarehouseAllocationType.Store
 						: null);
 
@@ -1095,6 +1095,81 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			return true;
 		}
 
+		/// <summary>
+		/// Opens the document of the focused transaction row in its own screen.
+		/// </summary>
+		private void OpenOrderEdit()
+		{
+			if (SelectedModel?.Model == null || SelectedModel.RowType != CustomerBalanceDetailRowType.Transaction)
+				return;
+
+			_transactionNavigationHelper.OpenTransaction(SelectedModel.Model.BusinessObjectType, SelectedModel.Id);
+		}
+
+		/// <summary>
+		/// Opens the quick view of the focused row's document (invoice or customer credit) and
+		/// hides the other panel; rows of other types have no quick view.
+		/// </summary>
+		private void ShowQuickView()
+		{
+			if (SelectedModel?.Id == null || SelectedModel.Model == null)
+				return;
+
+			switch (SelectedModel.Model.BusinessObjectType)
+			{
+				case BusinessObjectType.Invoice:
+					InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+					CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+					break;
+
+				case BusinessObjectType.CustomerCredit:
+					CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+					InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+					break;
+			}
+		}
+
+		private async Task ExportExcelAsync()
+		{
+			var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "CustomerBalanceDetailReport" };
+			if (saveFileDialog.ShowDialog() != true)
+				return;
+
+			ApplySearchParams();
+			await using var spreadsheet = await _reportService.BuildCustomerBalanceDetailExcelReport(Filter);
+			await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+			await spreadsheet.CopyToAsync(stream);
+		}
+
+		/// <summary>
+		/// Has the server recalculate the stored balance of the row's customer and check it again;
+		/// the customer's mismatch is replaced by what is left, and the report is searched again.
+		/// </summary>
+		private async Task RecalculateCustomerBalance(CustomerBalanceDetailReportItemViewModel item)
+		{
+			var customerId = item?.GroupCustomerId ?? item?.Model?.CustomerId;
+			if (!customerId.HasValue)
+				return;
+
+			CustomerBalanceDetailFilter recalculateFilter = Filter.DeepClone();
+			recalculateFilter.DateTo = null;
+			recalculateFilter.CustomerId = customerId;
+			recalculateFilter.CustomerIds = null;
+
+			IList<CustomerBalanceMismatchDto> remaining = await _reportService.RecalculateAndCheckCustomerBalance(recalculateFilter);
+
+			if (_mismatchMap != null)
+			{
+				_mismatchMap.Remove(customerId.Value);
+				foreach (CustomerBalanceMismatchDto mismatch in remaining.Where(m => m.CustomerId == customerId.Value))
+				{
+					_mismatchMap[mismatch.CustomerId] = mismatch;
+				}
+			}
+
+			await Search();
+		}
+
 		private async Task ToggleMismatchMode(bool enabled)
 		{
 			if (enabled && IsSuperAdmin)
@@ -1160,7 +1235,7 @@ namespace OMS.ViewModels.Reports.CustomerBalanceDetailReport
 			RaisePropertyChanged(nameof(IsAllExpanded), false, true);
 
 			// 2. Reload the report for the mismatch customers
-			SearchCommand.Execute(null);
+			ListFilterDate.SearchCommand.Execute(null);
 		}
 
 		/// <summary>

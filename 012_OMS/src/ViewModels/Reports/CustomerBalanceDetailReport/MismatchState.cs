@@ -28,4 +28,14 @@ public enum MismatchState
     /// missing transaction via the Force Sync popup.
     /// </summary>
     MissingTransaction = 4,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    /// <summary>
+    /// The header's difference is explained by its documents' missing transactions.
+    /// </summary>
+    DocDetailBalanceMismatch = 5,
+    /// <summary>
+    /// Nothing to flag: the same as None.
+    /// </summary>
+    Normal = None,
 }

@@ -430,7 +430,7 @@ namespace OMS.ViewModels.Reports.InventoryAgingSummary
 
             // The service stream is disposed by the using declaration when the method returns,
             // after the copy into the file has finished.
-            using var stream = await Service.ExportToExcelStream(Filter);
+            using var stream = await _reportService.BuildInventoryAgingSummaryExcelReport(Filter);
 
             await using var fileStream = new FileStream(save.FileName, FileMode.OpenOrCreate, FileAccess.Write);
             stream.CopyTo(fileStream);

@@ -115,6 +115,21 @@ namespace OMS.ViewModels.Reports.InventoryItemScanLogReport
             RaiseCanExecuteChanged();
         }
 
+        private int _busyCount;
+
+        /// <summary>
+        /// Running operations; the screen shows as busy while there is at least one.
+        /// </summary>
+        private int BusyCount
+        {
+            get => _busyCount;
+            set
+            {
+                _busyCount = value;
+                Wait(_busyCount > 0);
+            }
+        }
+
         private async Task ExportExcel()
         {
             // With no rows loaded, no dialog opens and nothing is exported.
@@ -142,13 +157,13 @@ namespace OMS.ViewModels.Reports.InventoryItemScanLogReport
 
                 // The server builds the file from the current Filter, not from the rows on screen,
                 // so the export can differ if the filter was edited after the last refresh.
-                var stream = await _reportService.ExportInventoryItemScanLogExcel(Filter);
+                var stream = await _reportService.BuildItemScanLogExcelReportAsync(Filter);
 
                 // FileMode.Create replaces an existing file at the chosen path.
                 await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
                 await stream.CopyToAsync(fileStream);
 
-                await _dialogHelper.ShowMessageDialog($"Inventory Item Scan Log Report was exported!", Message, MessageResult.Success, "INVENTORY ITEM SCAN LOG");             
+                _dialogHelper.ShowNotification("INVENTORY ITEM SCAN LOG", $"Inventory Item Scan Log Report was exported!");             
             }
             finally
             {

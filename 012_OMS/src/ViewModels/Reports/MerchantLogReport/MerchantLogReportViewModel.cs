@@ -167,6 +167,20 @@ public class MerchantLogReportViewModel : ListViewModel<MerchantLogReportListIte
         RaiseCanExecuteChanged();
     }
 
+    private void ShowInformationExportMessage()
+    {
+        _dialogHelper.ShowDialogExport();
+    }
+
+    /// <summary>
+    /// Logs the failure and shows its message.
+    /// </summary>
+    private void HandleException(Exception ex)
+    {
+        NLog.LogManager.GetCurrentClassLogger().Error(ex);
+        _dialogHelper.ShowException(ex);
+    }
+
     private async Task ExportExcelAsync()
     {
         var dialog = new SaveFileDialog

@@ -126,9 +126,9 @@ public class MerchantOnlineTransactionReportItemViewModel : EditViewModel<Mercha
     /// </summary>
     private void AddNewCustomer(string customerName)
     {
-        ViewParams[ViewParameter.AddNewSearch] = customerName;
-        ViewParams[ViewParameter.InputParameter] = true;
-        ViewParams[ViewParameter.OrderType] = CompanyType.General;
+        ViewParams[ViewParamsDefaultKeys.AddNewSearch] = customerName;
+        ViewParams[ViewParamsDefaultKeys.InputParameter] = true;
+        ViewParams[ViewParamsDefaultKeys.OrderType] = CompanyType.General;
 
         var result = _navigationExplorer.ShowQuickAddCustomerWindow();
 

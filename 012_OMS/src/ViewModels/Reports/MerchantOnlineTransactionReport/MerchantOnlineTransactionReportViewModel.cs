@@ -30,6 +30,7 @@ using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Payment;
 using OMS.Remote.Services.Reports;
 using OMS.Reports.Client.Services;
+using OMS.Domain.Enums;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;

@@ -301,6 +301,22 @@ namespace OMS.ViewModels.Reports.PurchaseOrderRequestsReport
             return ListFilterDateRange?.CanSearch() ?? false;
         }
 
+        /// <summary>
+        /// Set while an export of the selected rows only is being made.
+        /// </summary>
+        private bool IncludeSelectedOnly { get; set; }
+
+        /// <summary>
+        /// The ids of the selected rows while only those are exported; null exports the whole
+        /// filtered report.
+        /// </summary>
+        private IList<long> GetExportParams()
+        {
+            return IncludeSelectedOnly
+                ? Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList()
+                : null;
+        }
+
         private async Task ExportExcel()
         {
             SaveFileDialog fileDialog = new SaveFileDialog();
@@ -316,7 +332,7 @@ namespace OMS.ViewModels.Reports.PurchaseOrderRequestsReport
             // Exports only the selected rows when at least one selected row has an Id; otherwise
             // the whole filtered report is exported.
             IncludeSelectedOnly = Items.Any(x => x.Selected && x.Id.HasValue);
-            await using var stream = await Service.ExportExcel(GetExportParams(), Filter);
+            await using var stream = await _reportService.ExportExcel(GetExportParams(), Filter);
             // Reset straight after the export request so later exports do not reuse the selection
             // flag. If the request throws, the flag is not reset.
             IncludeSelectedOnly = false;

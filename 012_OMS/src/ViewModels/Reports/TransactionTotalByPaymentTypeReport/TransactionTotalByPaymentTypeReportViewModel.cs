@@ -24,6 +24,7 @@ using System.Windows;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Domain.Extensions;
 using OMS.Shared.Common;
+using OMS.Shared.Common.Columns.Reports;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Core.Base;
@@ -198,7 +199,7 @@ namespace OMS.ViewModels.Reports.TransactionTotalByPaymentTypeReport
         /// </summary>
         protected override void InitViewParamsInternal()
         {
-            _initFilter = this.ViewParams.Get<SalesTransactionsPaymentFilter>(Constants.InputFilterParams);
+            _initFilter = this.ViewParams.Get<SalesTransactionsPaymentFilter>(ViewParamsDefaultKeys.InputFilterParams);
         }
 
         protected override async Task<bool> InitializeInternal()
@@ -245,24 +246,24 @@ namespace OMS.ViewModels.Reports.TransactionTotalByPaymentTypeReport
         {
             var columns = new List<ColumnSelectorItemViewModel>();
             var column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map(Shared.Resources.Resources.Store);
+            column.Map(CustomerTransactionTotalByPaymentTypeReportColumns.Store);
             columns.Add(column);
 
             column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map(Shared.Resources.Resources.PaymentMethod);
+            column.Map(CustomerTransactionTotalByPaymentTypeReportColumns.PaymentMethod);
             columns.Add(column);
 
             column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map(Shared.Resources.Resources.TotalPayment);
+            column.Map(CustomerTransactionTotalByPaymentTypeReportColumns.TotalPayment);
             columns.Add(column);
 
             column = DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
-            column.Map(Shared.Resources.Resources.PaymentEntryCount);
+            column.Map(CustomerTransactionTotalByPaymentTypeReportColumns.PaymentEntryCount);
             columns.Add(column);
 
             // The column order here is the default order. The constant is the key under which the
             // user's column choices are saved.
-            return await ColumnSelector.Init(columns, OMS.Resources.Constants.CustomerTransactionTotalByPaymentTypeReportColumns);
+            return await ColumnSelector.Init(columns, CustomerTransactionTotalByPaymentTypeReportColumns.TableKey);
         }
 
         protected override void DestroyInternal()
@@ -346,7 +347,7 @@ namespace OMS.ViewModels.Reports.TransactionTotalByPaymentTypeReport
             filter.SetWarehouse(item.Id);
             // Passed on through the shared view params, where the target screen reads it as its
             // input filter.
-            ViewParams[Constants.InputFilterParams] = filter;
+            ViewParams[ViewParamsDefaultKeys.InputFilterParams] = filter;
             _navigationExplorer.ShowSalesTransactionReport();
         }
     }

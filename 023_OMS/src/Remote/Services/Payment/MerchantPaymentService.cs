@@ -106,6 +106,14 @@ namespace OMS.Remote.Services.Payment
             return await _httpClient.Post<MerchantPaymentSaveModel, MerchantOperationResult>("PayByCustomer", model);
         }
 
+        /// <summary>
+        /// Has the server set each log's payment card type from its merchant transaction again.
+        /// </summary>
+        public async Task<bool> RestoreCardTypes(IList<MerchantLogReportRestoreCardTypeModel> models)
+        {
+            return await _httpClient.Post<IList<MerchantLogReportRestoreCardTypeModel>, bool>("RestoreCardTypes", models);
+        }
+
         public async Task<MerchantOperationResult> ReserveByCustomer(MerchantPaymentSaveModel model)
         {
             return await _httpClient.Post<MerchantPaymentSaveModel, MerchantOperationResult>("ReserveByCustomer", model);

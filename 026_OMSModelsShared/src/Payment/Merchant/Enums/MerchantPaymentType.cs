@@ -58,5 +58,7 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Credit")]
         Credit = 14,
         CheckPayment = Check,
+        [Description("Invoice")]
+        Invoice = 15,
     }
 }

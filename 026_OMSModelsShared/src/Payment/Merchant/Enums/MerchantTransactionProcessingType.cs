@@ -14,6 +14,10 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Api")]
         Api = 1,
         [Description("Terminal")]
-        Terminal = 2
+        Terminal = 2,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Description("Sale")]
+        Sale = 3
     }
 }

@@ -45,5 +45,11 @@ namespace OMS.Models.Shared.Payment.Merchant.Enums
         [Description("Payeezy Payments")]
         PayeezyPayments = 14,
         CardKnox = Cardknox,
+        [Description("Converge")]
+        Converge = 15,
+        [Description("Solipay")]
+        Solipay = 16,
+        [Description("PayPal")]
+        PayPal = 17,
     }
 }

@@ -15,5 +15,12 @@ public enum ApplyCostScope
     SalesCostOnly = 1,
 
     [Description("Update all documents")]
-    AllDocuments = 2
+    AllDocuments = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Selected records")]
+    Selected = 3,
+
+    [Description("Non matching inpoints")]
+    NonMatchingInponts = 4
 }

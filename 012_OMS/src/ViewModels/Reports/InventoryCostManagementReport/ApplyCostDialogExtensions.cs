@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using OMS.Utils.Helpers;
+using OMS.ViewModels.Reports.InventoryCostManagementReport.Enums;
+using OMS.ViewModels.Reports.InventoryCostManagementReport.Models;
+
+namespace OMS.ViewModels.Reports.InventoryCostManagementReport
+{
+    /// <summary>
+    /// The questions the inventory cost report asks before it applies a cost.
+    /// </summary>
+    public static class ApplyCostDialogExtensions
+    {
+        /// <summary>
+        /// Builds the question of where to apply the cost from its four texts (the selected
+        /// records, the title, all matching inpoints and cancel).
+        /// </summary>
+        public static ApplyCostScopeOptionsDialog SelectOptionForApplyCost(this DialogHelper dialogHelper,
+            Func<ApplyCostTexts, string> selectedRecords,
+            Func<ApplyCostTexts, string> title,
+            Func<ApplyCostTexts, string> allMatchingInpoints,
+            Func<ApplyCostTexts, string> cancel)
+        {
+            var texts = new ApplyCostTexts();
+            return new ApplyCostScopeOptionsDialog(dialogHelper, selectedRecords(texts), title(texts), allMatchingInpoints(texts), cancel(texts));
+        }
+
+        /// <summary>
+        /// Lists each source line with its new cost and asks whether to apply them; true when the
+        /// answer is yes.
+        /// </summary>
+        public static Task<bool> ConfirmTransferInpoints(this DialogHelper dialogHelper, ApplyCostScopeDialogModel model)
+        {
+            var lines = model?.SourceLines?
+                .Select(x => $"{x.SourceNumber} - {x.ItemName}: {x.NewCost:N2}")
+                .ToList();
+
+            var message = "Apply the new cost to these inpoints?" + Environment.NewLine + string.Join(Environment.NewLine, lines ?? new System.Collections.Generic.List<string>());
+            return dialogHelper.Question("Apply Cost", message);
+        }
+    }
+
+    /// <summary>
+    /// The apply-cost question's texts.
+    /// </summary>
+    public class ApplyCostTexts
+    {
+        public string SelectedRecords(int count) => $"Selected records ({count})";
+
+        public string ApplyCost() => "Apply Cost";
+
+        public string AllMatchingInponts(int count) => $"All matching inpoints ({count})";
+
+        public string CANCEL() => "Cancel";
+    }
+
+    public static class ApplyCostTextsExtensions
+    {
+        /// <summary>
+        /// The texts in the user's language; the program has them in English only.
+        /// </summary>
+        public static ApplyCostTexts Translate(this ApplyCostTexts texts) => texts;
+    }
+
+    /// <summary>
+    /// Asks where to apply the cost: Yes for the selected records, No for all matching inpoints,
+    /// Cancel for neither.
+    /// </summary>
+    public class ApplyCostScopeOptionsDialog
+    {
+        private readonly DialogHelper _dialogHelper;
+        private readonly string _selectedRecords;
+        private readonly string _title;
+        private readonly string _allMatchingInpoints;
+        private readonly string _cancel;
+
+        public ApplyCostScopeOptionsDialog(DialogHelper dialogHelper, string selectedRecords, string title, string allMatchingInpoints, string cancel)
+        {
+            _dialogHelper = dialogHelper;
+            _selectedRecords = selectedRecords;
+            _title = title;
+            _allMatchingInpoints = allMatchingInpoints;
+            _cancel = cancel;
+        }
+
+        /// <summary>
+        /// Selected for Yes, AllDocuments for No, and NonMatchingInponts (no change) for Cancel or a
+        /// closed window.
+        /// </summary>
+        public async Task<ApplyCostScope> ShowDialog()
+        {
+            var message = $"Yes: {_selectedRecords}{Environment.NewLine}No: {_allMatchingInpoints}{Environment.NewLine}Cancel: {_cancel}";
+            var answer = await _dialogHelper.ShowQuestion(message, _title, MessageBoxButton.YesNoCancel);
+
+            return answer switch
+            {
+                MessageBoxResult.Yes => ApplyCostScope.Selected,
+                MessageBoxResult.No => ApplyCostScope.AllDocuments,
+                _ => ApplyCostScope.NonMatchingInponts
+            };
+        }
+    }
+}

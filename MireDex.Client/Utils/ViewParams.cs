@@ -22,6 +22,16 @@ namespace MireDex.Client.Utils
         public string Title { get; set; }
 
         /// <summary>
+        /// The signed-in user's token, as a screen hands it on under "JwtToken"; null when none was
+        /// set.
+        /// </summary>
+        public string JwtToken
+        {
+            get => this["JwtToken"] as string;
+            set => this["JwtToken"] = value;
+        }
+
+        /// <summary>
         /// Reading a missing name gives null instead of throwing.
         /// </summary>
         public new object this[string key]

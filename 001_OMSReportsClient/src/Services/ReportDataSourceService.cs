@@ -2163,4 +2163,75 @@ public class ReportDataSourceService :
     {
         return _httpClient.PostStream("SaveReportAsImage", parameters);
     }
+
+
+    /// <summary>
+    /// The expiration date report as a PDF or a workbook with the given columns. The client sends
+    /// the signed-in user's token with every request, so jwtToken is not sent again.
+    /// </summary>
+    public Task<Stream> ExportExpirationDateReportToDocument(string jwtToken, ExpirationDateReportFilter filter, bool isPdf, IList<string> columns)
+    {
+        return _httpClient.PostStream("ExportExpirationDateReportToDocument", new { Filter = filter, IsPdf = isPdf, Columns = columns });
+    }
+
+    /// <summary>
+    /// Writes the draft and open sale orders workbook of the filter into the given stream: the
+    /// given columns, with the order rows when includeData is set.
+    /// </summary>
+    public async Task GetDraftOpenSORExcel(DraftOpenSOReportFilter filter, bool includeData, Stream output, IList<string> columns)
+    {
+        await using var report = await _httpClient.PostStream("GetDraftOpenSORExcel", new { Filter = filter, IncludeData = includeData, Columns = columns });
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// The payments by rep detail report as a CSV file.
+    /// </summary>
+    public Task<Stream> ExportPaymentDetailsToCsvByRep(CustomerSalesRepPaymentsDetailFilter filter)
+    {
+        return _httpClient.PostStream("ExportPaymentDetailsToCsvByRep", filter);
+    }
+
+    /// <summary>
+    /// The payments by vendor detail workbook (BuildPaymentsByVendorDetailExcelReport).
+    /// </summary>
+    public Task<Stream> Export(PaymentByVendorDetailFilter filter)
+    {
+        return BuildPaymentsByVendorDetailExcelReport(filter);
+    }
+
+    /// <summary>
+    /// The workbook of the report the server knows by className, built from its filter with the
+    /// given columns; the range type and dates name the period for the sheet's header.
+    /// </summary>
+    public Task<Stream> GenerateCustomReportExcelStream(string className, object filter, IList<string> columns,
+        OMS.Shared.Common.DateRange.DateRangePreset dateRangeType, DateTime? dateFrom, DateTime? dateTo)
+    {
+        return _httpClient.PostStream("GenerateCustomReportExcelStream", new
+        {
+            ClassName = className,
+            Filter = filter,
+            Columns = columns,
+            DateRangeType = dateRangeType,
+            DateFrom = dateFrom,
+            DateTo = dateTo
+        });
+    }
+
+    /// <summary>
+    /// The sales by item dictionaries summary as a file: the workbook of
+    /// BuildSalesByItemDictionariesSummaryExcelReport, the only file form it is served in.
+    /// </summary>
+    public Task<Stream> LoadSalesByItemDictionariesSummaryReport(SalesByItemDictionariesSummaryFilter filter, bool asExcel)
+    {
+        return BuildSalesByItemDictionariesSummaryExcelReport(filter);
+    }
+
+    /// <summary>
+    /// The daily sales summary workbook (BuildDailySalesSummaryExcelReport) as an exported file.
+    /// </summary>
+    public async Task<ExportedFile> ExportXlsDailySalesSummary(DailySalesSummaryFilter filter)
+    {
+        return new ExportedFile(await BuildDailySalesSummaryExcelReport(filter));
+    }
 }

@@ -31,5 +31,6 @@ namespace OMS.Models.Shared.Reports
         ItemSize = 21,
         SizeRange = 22,
         Receipt = 23,
+        SizeList = 24,
     }
 }

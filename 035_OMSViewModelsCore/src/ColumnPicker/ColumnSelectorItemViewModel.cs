@@ -88,6 +88,18 @@ namespace OMS.ViewModels.Core.ColumnPicker
             protected set => SetProperty(() => IsVisible, ref _isVisible, value);
         }        
         
+        /// <summary>
+        /// Whether the column is shown (IsVisible), as the report exports read it.
+        /// </summary>
+        public bool IsChecked => IsVisible;
+
+        public bool Visible => IsVisible;
+
+        /// <summary>
+        /// The column's key (ColumnKey).
+        /// </summary>
+        public string ColumnName => ColumnKey;
+
         public bool ShowRow
         {
             get => _showRow;

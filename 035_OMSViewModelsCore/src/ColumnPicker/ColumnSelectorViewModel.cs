@@ -238,6 +238,27 @@ namespace OMS.ViewModels.Core.ColumnPicker
 			set => SetProperty(() => Columns, ref _columns, value);
 		}
 
+		/// <summary>
+		/// All columns of the selector: the same list as Columns.
+		/// </summary>
+		public ObservableRangeCollection<ColumnSelectorItemViewModel> Items => Columns;
+
+		/// <summary>
+		/// The columns shown, in display order.
+		/// </summary>
+		public IList<ColumnSelectorItemViewModel> SelectedColumns =>
+			Columns?.Where(x => x.IsVisible).OrderBy(x => x.Index ?? int.MaxValue).ToList() ?? new List<ColumnSelectorItemViewModel>();
+
+		/// <summary>
+		/// The keys of the columns shown, in display order.
+		/// </summary>
+		public IList<string> GetSelectedColumns() => SelectedColumns.Select(x => x.ColumnKey).ToList();
+
+		/// <summary>
+		/// The keys of the columns shown, in display order, as the report exports take them.
+		/// </summary>
+		public IList<string> GetReportColumnList() => GetSelectedColumns();
+
 		public ColumnSelectorItemViewModel this[int i]
 		{
 			get => Columns?[i];

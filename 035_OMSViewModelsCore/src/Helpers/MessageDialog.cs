@@ -200,6 +200,29 @@ namespace OMS.ViewModels.Core.Helpers
             return msg.ShowWarning(header, message);
         }
         
+        /// <summary>
+        /// Shows the message as a yes/no question; yes opens the folder.
+        /// </summary>
+        public System.Threading.Tasks.Task ShowWithCheckBoxAndOpenFolderButton(string caption, string message, string folder)
+        {
+            if (Show(message, caption, MessageBoxButton.YesNo) == MessageBoxResult.Yes && !string.IsNullOrEmpty(folder))
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(folder) { UseShellExecute = true });
+            }
+
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Shows the message under the caption.
+        /// </summary>
+        public MessageBoxResult ShowDialog(string caption, string message) => Show(message, caption);
+
+        /// <summary>
+        /// Asks the yes/no question under the caption; true for yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowConfirmationDialog(string caption, string message) => ShowYesNoQuestion(message, caption);
+
         public MessageBoxResult ShowMessageWindow(string message, string header = null, MessageBoxButton button = MessageBoxButton.OK)
         {
             var owner = Application.Current.MainWindow;

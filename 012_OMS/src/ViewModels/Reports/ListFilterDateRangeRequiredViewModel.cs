@@ -73,6 +73,34 @@ public class ListFilterDateRangeRequiredViewModel : ValidationViewModel
     
     public bool NeedRefresh { get; set; }
 
+    public DateTime? FromDate => DateRange?.StartDate;
+
+    public DateTime? ToDate => DateRange?.EndDate;
+
+    /// <summary>
+    /// The preset whose range is the one chosen; None for a custom range or none.
+    /// </summary>
+    public DateRangePreset FilterDateRangeType
+    {
+        get
+        {
+            if (DateRange == null || DateRange.IsEmpty)
+                return DateRangePreset.None;
+
+            foreach (DateRangePreset preset in Enum.GetValues(typeof(DateRangePreset)))
+            {
+                if (preset == DateRangePreset.None)
+                    continue;
+
+                var presetRange = DateRangePresetHelper.GetDateRangeByPreset(preset);
+                if (presetRange != null && presetRange.StartDate == DateRange.StartDate && presetRange.EndDate == DateRange.EndDate)
+                    return preset;
+            }
+
+            return DateRangePreset.None;
+        }
+    }
+
     #endregion
 
     #region Public Methods

@@ -15,6 +15,9 @@ public static class Messages
     public const string excel_file = "Excel file";
     public const string pdf_file = "PDF file";
     public const string error = "Error";
+
+    // Read by the daily sales summary's export.
+    public const string ExportExcelComplete = "The Excel file was exported.";
 }
 
 /// <summary>

@@ -107,4 +107,14 @@ public class CustomerFilter : NameFilter, ISaleRepListFilter, IAltSalesRepListFi
     /// notification customer picker).
     /// </summary>
     public bool ByAssign { get; set; }
+
+    /// <summary>
+    /// Whether the found customers carry their currency ids.
+    /// </summary>
+    public bool IncludeCurrencyIds { get; set; }
+
+    /// <summary>
+    /// Whether potential customers are left out of the search.
+    /// </summary>
+    public bool IgnorePotential { get; set; }
 }

@@ -55,9 +55,9 @@ public class LandedCostItemInfoPanelViewModel : BaseViewModel
     public DelegateCommand ViewCostCommand => GetCommand<DelegateCommand, CostGroupedItemInfoModel>(() => ViewCostCommand, ViewCost);
 
     /// <summary>
-    /// Never set here, so it stays false unless set elsewhere, and ViewCost then does nothing.
+    /// Set by the screen that holds the panel; while false, ViewCost does nothing.
     /// </summary>
-    public bool CanViewCost => _canViewCost;
+    public bool CanViewCost { get => _canViewCost; set => _canViewCost = value; }
 
     public ObservableRangeCollection<CostGroupedInfoModel> Items
     {

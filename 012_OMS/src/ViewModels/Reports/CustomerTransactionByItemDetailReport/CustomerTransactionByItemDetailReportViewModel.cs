@@ -597,7 +597,7 @@ namespace OMS.ViewModels.Reports.CustomerTransactionByItemDetailReport
 
             if (dialog.ShowDialog() == true)
             {
-                var fileStream = await _reportService.DownloadCustomerTransactionsByItemDetailReportExcel(GetFilter());
+                var fileStream = await _reportService.BuildCustomerTransactionByItemExcelReport(GetFilter());
 
                 // FileMode.Create overwrites an existing file with the same name. The file stream
                 // is closed before the file is offered for opening.
@@ -610,7 +610,7 @@ namespace OMS.ViewModels.Reports.CustomerTransactionByItemDetailReport
                 // path.
                 if (_dialogHelper.ShowConfirmation("The Excel report has been downloaded successfully and is ready for use!", "Do you want to open the file?"))
                 {
-                    Helpers.OpenFile(dialog.FileName);
+                    _dialogHelper.OpenFile(dialog.FileName);
                 }
             }
         }
@@ -619,6 +619,26 @@ namespace OMS.ViewModels.Reports.CustomerTransactionByItemDetailReport
         /// With no selected row this does nothing. Otherwise the row's Id is opened as a sale
         /// order.
         /// </summary>
+        /// <summary>
+        /// The filter of the grid, with the screen's current search values applied.
+        /// </summary>
+        private CustomerTransactionByItemDetailFilter GetFilter()
+        {
+            ApplySearchParams();
+            return Filter;
+        }
+
+        /// <summary>
+        /// Opens the sale order quick view of the selected row; with no row it does nothing.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (SelectedModel?.Id == null)
+                return;
+
+            SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+        }
+
         protected void OpenSelectedItem()
         {
             if (SelectedModel is null)

@@ -12,6 +12,7 @@ using OMS.Models.Shared.Dictionaries.Customer;
 using OMS.Models.Shared.Dictionaries.SaleRep;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.Reports;
+using OMS.Models.Shared.Filter.Reports.Transaction;
 using OMS.Models.Shared.Reports.ShipOrder;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
@@ -471,6 +472,28 @@ namespace OMS.ViewModels.Reports.DailySalesSummaryReport
         {
             // Null-safe: with no date range view model this returns false instead of throwing.
             return ListFilterDateRange?.CanSearch() == true;
+        }
+
+        /// <summary>
+        /// Opens the sales transactions of the selected day, with the report's stores, reps and
+        /// draft option; with no row it does nothing.
+        /// </summary>
+        private void OpenSalesTransactions()
+        {
+            if (SelectedModel?.Model == null)
+                return;
+
+            var date = SelectedModel.Model.Date.Date;
+            ViewParams["InputFilterParams"] = new SalesTransactionsFilter
+            {
+                DateFrom = date,
+                DateTo = date.AddDays(1).AddSeconds(-1),
+                WarehouseIds = Filter.WarehouseIds,
+                SalesRepIds = Filter.SalesRepIds,
+                IncludeDraft = Filter.IncludeDraft
+            };
+
+            _navigationExplorer.ShowSalesTransactionReport();
         }
 
         private async Task ExportExcel()

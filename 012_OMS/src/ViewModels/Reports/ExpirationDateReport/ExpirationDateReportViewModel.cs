@@ -291,6 +291,17 @@ namespace OMS.ViewModels.Reports.ExpirationDateReport
         /// Shows a save dialog. If the user cancels, nothing is requested from the server and no
         /// file is written.
         /// </summary>
+        private const string ExpirationDateReportPdfName = "ExpirationDateReport.pdf";
+        private const string ExpirationDateReportExcelName = "ExpirationDateReport.xlsx";
+
+        /// <summary>
+        /// Opens the file with the program the system associates with its type.
+        /// </summary>
+        private void OpenFileWithAssociatedApp(string fileName)
+        {
+            _dialogHelper.OpenFile(fileName);
+        }
+
         private async Task Export(bool isPdf)
         {
             var saveFileDialog = new SaveFileDialog();

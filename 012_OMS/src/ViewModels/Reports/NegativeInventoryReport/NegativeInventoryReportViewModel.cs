@@ -4,6 +4,7 @@ using OMS.Core.Providers;
 using OMS.Domain.Models.InventoryAdjustment;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.Reports.Inventory;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
@@ -208,7 +209,7 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
         _selectedWarehouses = new ObservableRangeCollection<WarehouseDto>(new List<WarehouseDto> { warehouse });
         // With ShowSalesTypeStoreInAllocationStoreDropdown on, no allocation type is passed, so
         // all warehouses are listed. Otherwise only LocationInventory warehouses are listed.
-        IList<WarehouseDto> warehouses = await _warehouseService.GetAllByAllocationType(allocationType: settings.ShowSalesTypeStoreInAllocationStoreDropdown
+        IList<WarehouseDto> warehouses = await _warehouseService.GetAllByAllocationType(warehouseAllocationType: settings.ShowSalesTypeStoreInAllocationStoreDropdown
             ? null : WarehouseAllocationType.LocationInventory);
         Warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
 
@@ -298,6 +299,35 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
     #endregion
 
 
+    #region AllocateItems
+
+    /// <summary>
+    /// Has the server resolve the selected negative inventories, one request per store with the
+    /// ids of that store's rows, then reloads the list.
+    /// </summary>
+    private async Task AllocateItems()
+    {
+        var requests = Items
+            .Where(x => x.Selected && x.Id.HasValue)
+            .GroupBy(x => x.Model.WarehouseId)
+            .Select(group => new ResolveNegativeInventoriesByWarehouseRequest
+            {
+                WarehouseId = group.Key,
+                Ids = group.Select(x => x.Id.Value).ToList()
+            })
+            .ToList();
+
+        if (!requests.Any())
+        {
+            return;
+        }
+
+        await _inventoryService.ResolveNegativeInventoriesByWarehouse(requests);
+        await RefreshData();
+    }
+
+    #endregion
+
     #region OpenInventoryAdjustment
 
     /// <summary>
@@ -321,7 +351,7 @@ public partial class NegativeInventoryReportViewModel : ListViewModel<NegativeIn
 
             // The same InputParameter slot is overwritten on each loop pass. Each window has to be
             // shown before the next group replaces the model.
-            ViewParams[ViewParameter.InputParameter] = inputModel;
+            ViewParams[ViewParamsDefaultKeys.InputParameter] = inputModel;
             _navigationExplorer.ShowInventoryAdjustment();
         }
 

@@ -606,6 +606,51 @@ public partial class OpenDraftSaleOrdersReportViewModel : BaseSalesRepReportView
     /// Filter and the columns the user picked, so any filter edits not yet searched are included in
     /// the file.
     /// </summary>
+    private bool _includeData = true;
+
+    /// <summary>
+    /// Whether the exported workbook holds the order rows as well as the totals.
+    /// </summary>
+    public bool IncludeData { get => _includeData; set { _includeData = value; RaisePropertyChanged(() => IncludeData); } }
+
+    /// <summary>
+    /// Shows the screen as busy with the given message until the returned handle is disposed.
+    /// </summary>
+    private IDisposable SetStatus(string message)
+    {
+        Wait(true);
+        SetProgressMessage(message);
+        return new BusyStatus(this);
+    }
+
+    private sealed class BusyStatus : IDisposable
+    {
+        private OpenDraftSaleOrdersReportViewModel _owner;
+
+        public BusyStatus(OpenDraftSaleOrdersReportViewModel owner)
+        {
+            _owner = owner;
+        }
+
+        public void Dispose()
+        {
+            _owner?.SetProgressMessage(null);
+            _owner?.Wait(false);
+            _owner = null;
+        }
+    }
+
+    /// <summary>
+    /// Opens the sale order quick view of the selected row; with no row it does nothing.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+    }
+
     private async Task ExportExcel()
     {
         var saveFileDialog = new SaveFileDialog()

@@ -318,6 +318,8 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
             }
         }
 
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
         private async Task ExportGroupedExcel()
         {
             var saveFileDialog = new Microsoft.Win32.SaveFileDialog
@@ -330,7 +332,7 @@ namespace OMS.ViewModels.Reports.PaymentsByPaymentTypeReport
             if (dialogShow != true) return;
 
             // This follows the same order as ExportExcel, but with the grouped export call.
-            using (var stream = await _dialogHelper.BusyIndicateOperation(async () => await _reportService.ExportGroupedPaymentsByPaymentTypeReportToXlsx(Filter)))
+            using (var stream = await _dialogHelper.BusyIndicateOperation(async () => await _reportService.BuildPaymentsGroupedByPaymentTypeExcelReport(Filter)))
             await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
             {
                 await stream.CopyToAsync(fileStream);

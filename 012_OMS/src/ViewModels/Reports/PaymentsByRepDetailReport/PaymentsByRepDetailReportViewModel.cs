@@ -248,7 +248,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
 
             if (_initFilter != null)
             {
-                ExcludeChannels = _initFilter?.ExcludeChannels ?? null;
+                ExcludeChannels = _initFilter?.ExcludeChannels ?? false;
                 
                 if (_initFilter.WarehouseIds?.Count > 0)
                 {
@@ -313,7 +313,7 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
             // This view always queries by rep, never through the customer flow.
             Filter.IsCustomerFlow = false;
             Filter.ChannelCustomerIds = ReportsExtensions.ExtractCustomerIds(SelectedChannels);
-            Filter.ExcludeChannels = ExcludeChannels ?? null;
+            Filter.ExcludeChannels = ExcludeChannels;
             Filter.ApplicationType = ApplicationType;
         }
 
@@ -458,6 +458,17 @@ namespace OMS.ViewModels.Reports.PaymentsByRepDetailReport
                 await using var stream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write);
                 await fileStream.CopyToAsync(stream);
             }
+        }
+
+        /// <summary>
+        /// Opens the row's payment in its own screen; with no row it does nothing.
+        /// </summary>
+        private void OpenPaymentView(PaymentsByRepDetailReportItemViewModel item)
+        {
+            if (item?.Id == null)
+                return;
+
+            _transactionNavigationHelper.OpenTransaction(item.Model.Type, item.Id);
         }
 
         private async Task MarkAsReceivedAsync()

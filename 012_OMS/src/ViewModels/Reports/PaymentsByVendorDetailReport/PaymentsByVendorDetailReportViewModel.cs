@@ -292,6 +292,51 @@ namespace OMS.ViewModels.Reports.PaymentsByVendorDetailReport
             return ListFilterDateRange?.CanSearch() ?? false;
         }
         
+        /// <summary>
+        /// A copy of the grid's filter with the screen's current search values, so changes to it
+        /// leave the grid's paging as it is.
+        /// </summary>
+        private object GetSearchFilter()
+        {
+            ApplySearchParams();
+            return Filter.DeepClone();
+        }
+
+        /// <summary>
+        /// The names of the columns shown in the grid, in display order.
+        /// </summary>
+        private IList<string> GetColumnSelectorColumns()
+        {
+            return ColumnSelector.GetSelectedColumns();
+        }
+
+        /// <summary>
+        /// Removes from the saved workbook's first sheet the columns the grid does not show: a
+        /// header is matched to its grid column through the map, and headers not in the map stay.
+        /// </summary>
+        private static Task PostProcessExcel(string fileName, IList<string> shownColumns, IDictionary<string, string> columnNameMap)
+        {
+            return Task.Run(() =>
+            {
+                using var workbook = new ClosedXML.Excel.XLWorkbook(fileName);
+                var sheet = workbook.Worksheets.FirstOrDefault();
+                if (sheet == null)
+                    return;
+
+                var lastColumn = sheet.LastColumnUsed()?.ColumnNumber() ?? 0;
+                for (var c = lastColumn; c >= 1; c--)
+                {
+                    var header = sheet.Cell(1, c).GetString();
+                    if (columnNameMap.TryGetValue(header, out var gridColumn) && !shownColumns.Contains(gridColumn))
+                    {
+                        sheet.Column(c).Delete();
+                    }
+                }
+
+                workbook.Save();
+            });
+        }
+
         private async Task ExportExcel()
         {
             try

@@ -360,6 +360,11 @@ namespace OMS.ViewModels.Reports.SaleOrderAndInvoicePaymentDifferenceReport
             }
         }
 
+        /// <summary>
+        /// The name the server knows this report by.
+        /// </summary>
+        private static string ClassName => nameof(SaleOrderAndInvoicePaymentDifferenceReportViewModel);
+
         private async Task Resolve()
         {
             // Shows the same message as an empty selection, so an empty grid and a grid with

@@ -1012,6 +1012,81 @@ public partial class SalesByItemDetailReportViewModel : BaseSalesRepReportViewMo
     /// <summary>
     /// Only active vendors are searched; paging works like the customer search.
     /// </summary>
+    private async Task ExportExcel()
+    {
+        var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = @"Excel File|*.xlsx", FileName = "SalesByItemDetailReport" };
+        if (saveFileDialog.ShowDialog() != true)
+            return;
+
+        ApplySearchParams();
+        await using var spreadsheet = await _reportService.BuildSalesByItemDetailExcelReport(Filter);
+        await using var stream = System.IO.File.Create(saveFileDialog.FileName);
+        await spreadsheet.CopyToAsync(stream);
+    }
+
+    /// <summary>
+    /// Opens the quick view of the selected row's document (invoice or customer credit) and hides
+    /// the other panel; rows of other types have no quick view.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (SelectedModel?.Id == null)
+            return;
+
+        switch (SelectedModel.OrderType)
+        {
+            case BusinessObjectType.Invoice:
+                InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+                CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+                break;
+
+            case BusinessObjectType.CustomerCredit:
+                CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+                InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Opens the quick view of the selected row's item.
+    /// </summary>
+    private void ShowItemQuickView()
+    {
+        if (SelectedModel?.Model?.ItemId == null)
+            return;
+
+        ItemQuickViewDetailedPanel.Show(SelectedModel.Model.ItemId.Value);
+    }
+
+    /// <summary>
+    /// Opens the bill quick view of a selected bill row; other rows have no bill to show.
+    /// </summary>
+    private void ShowBillQuickView()
+    {
+        if (SelectedModel?.Id == null || SelectedModel.OrderType != BusinessObjectType.Bill)
+            return;
+
+        BillQuickViewDetailedPanel.Show(SelectedModel.Id);
+    }
+
+    /// <summary>
+    /// Shows the landed cost panel for the row's invoice line; other rows show it empty.
+    /// </summary>
+    private async Task<bool> ShowLandedCostInfoAsync(SalesByItemDetailReportItemViewModel item)
+    {
+        _showLandedCostPanel = true;
+        RaisePropertyChanged(() => ShowLandedCostPanel);
+        SelectedModel = item;
+
+        LandedCostItemInfoPanel.ClearData();
+
+        if (item?.Model?.OrderItemId == null || item.OrderType != BusinessObjectType.Invoice)
+            return true;
+
+        await LandedCostItemInfoPanel.LoadData(new List<long> { item.Model.OrderItemId.Value });
+        return true;
+    }
+
     private async Task<bool> SearchVendorByName(SearchFilterModel filter)
     {
         var items = (await _vendorService.Search(new VendorFilter

@@ -498,6 +498,23 @@ namespace OMS.ViewModels.Reports.SalesBySizeSummaryReport
             return ListFilterDateRange?.CanSearch() ?? false;
         }
 
+        /// <summary>
+        /// Shows the screen as busy while the export is made.
+        /// </summary>
+        private void SendProcessingState()
+        {
+            Wait(true);
+        }
+
+        /// <summary>
+        /// Ends the busy state and tells the user the export is done.
+        /// </summary>
+        private void SendSuccessState()
+        {
+            Wait(false);
+            _dialogHelper.ShowDialogExport();
+        }
+
         private async Task ExportExcel()
         {
             var sfd = new SaveFileDialog

@@ -177,6 +177,14 @@ namespace OMS.Remote.Services.ChartOfAccount
             return result.List;
         }
 
+        /// <summary>
+        /// Has the server sync the accounts with QuickBooks again.
+        /// </summary>
+        public async Task<bool> ReSync(IEnumerable<long> ids)
+        {
+            return await _httpClient.Post<Models.Shared.Base.IdsModel, bool>("ReSync", new Models.Shared.Base.IdsModel(ids.ToList()));
+        }
+
         public async Task<IList<ChartOfAccountTypeDto>> SearchTypesByName(SearchFilterModel filter)
         {
             var result = await _httpClient.PostList<object, ChartOfAccountTypeDto>("SearchTypesByName",

@@ -365,7 +365,9 @@ namespace OMS.Remote.Services.Customer
                                                                          bool withPostCodes = false,
                                                                          bool eCommerceOnly = false,
                                                                          bool excludeReferrer = false,
-                                                                         bool byAssign = false)
+                                                                         bool byAssign = false,
+                                                                         bool includeCurrencyIds = false,
+                                                                         bool ignorePotential = false)
         {
             // Builds a paged name filter; with showWithInactive false, only active customers are
             // matched.
@@ -385,7 +387,9 @@ namespace OMS.Remote.Services.Customer
                                  WithPostCodes = withPostCodes,
                                  ECommerceOnly = eCommerceOnly,
                                  ExcludeReferrer = excludeReferrer,
-                                 ByAssign = byAssign
+                                 ByAssign = byAssign,
+                                 IncludeCurrencyIds = includeCurrencyIds,
+                                 IgnorePotential = ignorePotential
                              };
 
             IList<CustomerShortDto> result;

@@ -135,7 +135,7 @@ public class InvoiceService : ISearchService<InvoiceListItemModel, InvoiceFilter
         return model;
     }
 
-    public async Task<IList<InvoiceItemModel>> LoadItems(IList<long> invoiceIds, long? customerId, bool loadCommissionItemOnly = false)
+    public async Task<IList<InvoiceItemModel>> LoadItems(IList<long> invoiceIds, long? customerId = null, bool loadCommissionItemOnly = false)
     {
         // When loadCommissionItemOnly is true, the server is asked for commission items only. The
         // customer id goes along with the invoice ids.

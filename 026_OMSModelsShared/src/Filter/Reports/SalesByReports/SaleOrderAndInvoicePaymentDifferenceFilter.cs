@@ -22,5 +22,13 @@ namespace OMS.Models.Shared.Filter.Reports.SalesByReports
         /// Elements are nullable longs, so the list itself may carry null entries.
         /// </summary>
         public List<long?> SaleOrderIds { get; set; }
+
+        /// <summary>
+        /// A copy of the filter to send, so a request holds the values of the moment it was made.
+        /// </summary>
+        public SaleOrderAndInvoicePaymentDifferenceFilter GetFilter()
+        {
+            return OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(this);
+        }
     }
 }

@@ -48,5 +48,13 @@ namespace OMS.Models.Shared.Filter.Reports.SalesByReports
         /// </summary>
         public SaleOrderShippingStatus? SaleOrderShippingStatus { get; set; }
         public long? CreatedBy { get; set; }
+
+        /// <summary>
+        /// A copy of the filter's values as the given filter type, for a request of its own.
+        /// </summary>
+        public T ToInternalFilter<T>() where T : SalesByItemDictionariesSummaryFilter
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(this));
+        }
     }
 }

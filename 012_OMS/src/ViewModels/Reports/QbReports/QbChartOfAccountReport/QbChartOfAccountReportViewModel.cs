@@ -277,6 +277,26 @@ public partial class QbChartOfAccountReportViewModel : ListViewModel<QbChartOfAc
         // An empty page returns false, which tells the caller there is nothing more to load.
         return result.Any();
     }
+    /// <summary>
+    /// The report this screen shows.
+    /// </summary>
+    public QbReportModel Model { get; } = new QbReportModel { Report = QbReport.ChartOfAccounts };
+
+    private bool _queryCanExecuteStatus;
+
+    /// <summary>
+    /// Setting it has the screen's commands check again whether they can run.
+    /// </summary>
+    public bool QueryCanExecuteStatus
+    {
+        get => _queryCanExecuteStatus;
+        set
+        {
+            _queryCanExecuteStatus = value;
+            RaiseCanExecuteChanged();
+        }
+    }
+
     private async Task ExportExcel()
     {
         var dialog = new SaveFileDialog

@@ -434,4 +434,5 @@ public enum EventMessageTypes
     GiftCardCompleted = 576,
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
+    NotificationMessagePublished = 579,
 }

@@ -76,6 +76,11 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send<T>(T message, EventMessageTypes type) => Send(type, message);
 
+    /// <summary>
+    /// Sends a screen's notification to the handlers registered for NotificationMessagePublished.
+    /// </summary>
+    public void Publish(NotificationMessage message) => Send(EventMessageTypes.NotificationMessagePublished, message);
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

@@ -2234,4 +2234,24 @@ public class ReportDataSourceService :
     {
         return new ExportedFile(await BuildDailySalesSummaryExcelReport(filter));
     }
+
+
+    /// <summary>
+    /// The sales transactions workbook of the filter with the given columns, in their order (the
+    /// filter's VisibleColumns); the caller's filter is not changed.
+    /// </summary>
+    public Task<Stream> GetSalesTransactionsReportByColumns(IList<string> columns, SalesTransactionsFilter filter)
+    {
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.VisibleColumns = columns;
+        return BuildSalesTransactionsExcelReport(exportFilter);
+    }
+
+    /// <summary>
+    /// The sales summary report of the filter as a file of the given type (Excel or CSV).
+    /// </summary>
+    public Task<Stream> ExportSalesSummaryReport(SalesSummaryReportFilter filter, OMS.Shared.Common.Enums.ExportExtension type)
+    {
+        return _httpClient.PostStream("ExportSalesSummaryReport", new { Filter = filter, Type = type });
+    }
 }

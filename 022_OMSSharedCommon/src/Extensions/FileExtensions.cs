@@ -13,6 +13,12 @@ namespace OMS.Shared.Common.Extensions
         public const string Excel2003 = ".xls";
 
         /// <summary>
+        /// Save-dialog filter parts for Excel workbooks and for any file.
+        /// </summary>
+        public const string Excel = "Excel Files (*.xlsx)|*.xlsx";
+        public const string AllFiles = "All Files (*.*)|*.*";
+
+        /// <summary>
         /// File extensions recognized as images.
         /// </summary>
         public static IList<string> SupportedImageExtensions = new List<string>

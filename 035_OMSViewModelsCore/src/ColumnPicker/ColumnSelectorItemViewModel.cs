@@ -100,6 +100,8 @@ namespace OMS.ViewModels.Core.ColumnPicker
         /// </summary>
         public string ColumnName => ColumnKey;
 
+        public string Name => ColumnKey;
+
         public bool ShowRow
         {
             get => _showRow;

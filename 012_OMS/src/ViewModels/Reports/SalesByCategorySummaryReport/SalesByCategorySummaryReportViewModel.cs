@@ -692,6 +692,23 @@ public class SalesByCategorySummaryReportViewModel : BaseSalesRepReportViewModel
         return ListFilterDateRange?.CanSearch() == true;
     }
 
+    private readonly ExcelExportService _excelExportService = new ExcelExportService();
+
+    /// <summary>
+    /// The header of the exported sheet: the report's name, the company and the period searched.
+    /// </summary>
+    private async Task<ExportHeaderModel> GetExportHeaderModel()
+    {
+        var settings = await _companySettingsProvider.Get();
+        return new ExportHeaderModel
+        {
+            Title = "Sales By Category Summary",
+            CompanyName = settings?.CompanyName,
+            DateFrom = Filter.DateFrom,
+            DateTo = Filter.DateTo
+        };
+    }
+
     private async Task ExportExcel()
     {
         var dialog = new SaveFileDialog

@@ -568,7 +568,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
                 // HideExcludeItems was set from the company default above. When a saved filter is
                 // present, its value overrides that default.
                 _hideExcludeItems = _initFilter.HideExcludeItems;
-                _initChannels = _initFilter.ExcludeChannels;
+                ExcludeChannels = _initFilter.ExcludeChannels;
                 InitSizeIds = _initFilter.SizeIds;
                 InitColorIds = _initFilter.ColorIds;
                 // When the saved filter names channel customers, the channel list itself is
@@ -944,6 +944,28 @@ namespace OMS.ViewModels.Reports.SalesByCustomerDetailReport {
             // FileMode.Create overwrites an existing file at the chosen path.
             await using var fileStream = new FileStream(saveFileDialog.FileName, System.IO.FileMode.Create);
             await totalStream.CopyToAsync(fileStream);
+        }
+
+        /// <summary>
+        /// Opens the quick view of the selected row's document (invoice or customer credit) and
+        /// hides the other panel; rows of other types have no quick view.
+        /// </summary>
+        private void ShowQuickView() {
+            if (SelectedModel?.Id == null)
+                return;
+
+            switch (SelectedModel.OrderType) {
+                case BusinessObjectType.Invoice:
+                case BusinessObjectType.CustomerInvoice:
+                    InvoiceQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+
+                case BusinessObjectType.CustomerCredit:
+                    CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+                    InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+                    break;
+            }
         }
 
         protected void OpenSelectedItem() {

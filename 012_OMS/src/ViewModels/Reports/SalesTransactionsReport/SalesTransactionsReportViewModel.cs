@@ -1,3 +1,5 @@
+using System.IO;
+using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using Microsoft.Win32;
@@ -497,6 +499,37 @@ public class SalesTransactionsReportViewModel :
 	private bool CanSearch()
 	{
 		return ListFilterDateRange?.CanSearch() ?? false;
+	}
+
+	/// <summary>
+	/// The parameters the screen was opened with.
+	/// </summary>
+	private ViewParams Params => ViewParams;
+
+	/// <summary>
+	/// The window the screen's dialogs belong to: the active one, else the main window.
+	/// </summary>
+	private Window ParentWindow => Application.Current?.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive) ?? Application.Current?.MainWindow;
+
+	/// <summary>
+	/// Opens the quick view of the selected sale (sale order) or refund (customer credit) and
+	/// hides the other panel; other rows have no quick view.
+	/// </summary>
+	private void ShowQuickView()
+	{
+		if (SelectedModel?.Id == null || !SelectedModel.HasQuickView)
+			return;
+
+		if (SelectedModel.Type == BusinessObjectType.Sale)
+		{
+			SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id);
+			CustomerCreditQuickViewDetailedPanel.IsVisiblePanel = false;
+		}
+		else
+		{
+			CustomerCreditQuickViewDetailedPanel.Show(SelectedModel.Id);
+			SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+		}
 	}
 
 	private async Task ExportExcel()

@@ -14,6 +14,7 @@ using OMS.Reports.Client.Services;
 using OMS.Remote.Services.ChartOfAccount;
 using OMS.Resources;
 using OMS.Utils;
+using OMS.Domain.Extensions;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.AdminVerification;

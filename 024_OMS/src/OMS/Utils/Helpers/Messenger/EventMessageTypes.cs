@@ -435,4 +435,5 @@ public enum EventMessageTypes
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
     NotificationMessagePublished = 579,
+    Shortcut = 580,
 }

@@ -2254,4 +2254,95 @@ public class ReportDataSourceService :
     {
         return _httpClient.PostStream("ExportSalesSummaryReport", new { Filter = filter, Type = type });
     }
+
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter with the given columns.
+    /// </summary>
+    public Task<Stream> ExportCustomerSalesRepSummaryReport(CustomerSalesRepSummaryFilter filter, IList<string> columns)
+    {
+        return _httpClient.PostStream("ExportCustomerSalesRepSummaryReport", new { Filter = filter, Columns = columns });
+    }
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter, its sales grouped by the period type.
+    /// </summary>
+    public Task<Stream> ExportSalesByCutomerRepSummaryGroupByDateTypeReport(CustomerSalesRepSummaryFilter filter, OMS.Shared.Common.Enums.Dashboard.DashboardDateType dateType)
+    {
+        return _httpClient.PostStream("ExportSalesByCutomerRepSummaryGroupByDateTypeReport", new { Filter = filter, DateType = dateType });
+    }
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter, each customer's sales grouped by item.
+    /// </summary>
+    public Task<Stream> ExportCustomerSalesRepSummaryGroupedByItemReport(CustomerSalesRepSummaryFilter filter)
+    {
+        return _httpClient.PostStream("ExportCustomerSalesRepSummaryGroupedByItemReport", filter);
+    }
+
+    /// <summary>
+    /// The vendor transactions sync workbook of the filter with the given columns.
+    /// </summary>
+    public Task<Stream> Export(QbVendorTransactionReportFilter filter, ExposedItemDto[] columns)
+    {
+        return _httpClient.PostStream("ExportQbVendorTransactionReport", new { Filter = filter, Columns = columns });
+    }
+
+    /// <summary>
+    /// Calls an action of another report controller, under this client's root: a Stream result
+    /// is the file the action returns, any other result is read from its JSON.
+    /// </summary>
+    public async Task<TResult> CallController<TResult>(string action, string controller, object model)
+    {
+        if (typeof(TResult) == typeof(Stream))
+        {
+            return (TResult)(object)await _httpClient.PostStream($"{controller}/{action}", model);
+        }
+
+        return await _httpClient.Post<object, TResult>($"{controller}/{action}", model);
+    }
+
+    /// <summary>
+    /// The payments summary workbook of the given payments (id and type), sorted by the field.
+    /// </summary>
+    public Task<Stream> ExportMultiplePaymentSummaryReportAsync(IList<KeyValuePair<long, OMS.Shared.Common.Enums.BusinessObjectType>> ids, string sortField,
+        OMS.Models.Shared.Enums.SortType sortType)
+    {
+        return _httpClient.PostStream("ExportMultiplePaymentSummaryReport", new { Ids = ids, SortField = sortField, SortType = sortType });
+    }
+
+    /// <summary>
+    /// Writes the payments summary workbook of the filter (BuildPaymentsSummaryReportExcelReport)
+    /// into the stream; the report is served as a workbook only, whatever the type asked for.
+    /// </summary>
+    public async Task ExportPaymentSummaryReportToStreamAsync(Stream output, PaymentsSummaryFilter filter, OMS.Shared.Common.Enums.FileExtensionType type)
+    {
+        await using var report = await BuildPaymentsSummaryReportExcelReportAsync(filter);
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// Fixes the landed cost journals of the documents of one type (FixLandedCostJournal).
+    /// </summary>
+    public Task<JournalCostCheckFixResultDto> FixLandedCostJournalEntries(IList<long> documentIds, OMS.Shared.Common.Enums.BusinessObjectType entityType)
+    {
+        return FixLandedCostJournal(new JournalCostCheckFixModel { DocumentIds = documentIds, EntityType = entityType });
+    }
+
+    /// <summary>
+    /// Cleans the orphaned landed cost journals of the documents of one type
+    /// (CleanLandedCostJournalOrphans).
+    /// </summary>
+    public Task<JournalCostCheckFixResultDto> CleanOrphans(IList<long> documentIds, OMS.Shared.Common.Enums.BusinessObjectType entityType)
+    {
+        return CleanLandedCostJournalOrphans(new JournalCostCheckFixModel { DocumentIds = documentIds, EntityType = entityType });
+    }
+
+    /// <summary>
+    /// The landed cost journal workbook of the filter (BuildLandedCostJournalExcelReport).
+    /// </summary>
+    public Task<Stream> DownloadFile(LandedCostJournalReportFilter filter)
+    {
+        return BuildLandedCostJournalExcelReport(filter);
+    }
 }

@@ -24,4 +24,5 @@ public enum EntitySyncStatus
     Unsynced = 11,
     [Description("Downloaded")]
     Downloaded = 12,
+    Success = Synced,
 }

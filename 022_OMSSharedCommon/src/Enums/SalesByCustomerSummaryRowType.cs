@@ -9,6 +9,11 @@ namespace OMS.Shared.Common.Enums
         Customer,
         Channel,
         GroupedChannel,
-        Wholesale
+        Wholesale,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        ChannelItem = 5,
+        ChannelOrderType = 6,
+        ChannelCustomer = 7
     }
 }

@@ -3204,4 +3204,6 @@ public enum UserRoles : long
     OmsSalesRepCommissionReportView = CanViewCommissionReportByRep,
     [Description("Access Configuration Screen")]
     AccessConfigurationScreen = 1000120472,
+    [Description("Shipping")]
+    Shipping = 1000120473,
 }

@@ -244,6 +244,11 @@ namespace OMS.ViewModels.Core.ColumnPicker
 		public ObservableRangeCollection<ColumnSelectorItemViewModel> Items => Columns;
 
 		/// <summary>
+		/// The columns the selector was built from: the same list as Columns.
+		/// </summary>
+		public ObservableRangeCollection<ColumnSelectorItemViewModel> Source => Columns;
+
+		/// <summary>
 		/// The columns shown, in display order.
 		/// </summary>
 		public IList<ColumnSelectorItemViewModel> SelectedColumns =>

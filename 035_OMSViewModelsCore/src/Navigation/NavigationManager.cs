@@ -69,6 +69,15 @@ public class NavigationManager
 
     public DockLayoutManager MdiContainer => _docManager;
 
+    /// <summary>
+    /// Opens the file with the program the system associates with its type.
+    /// </summary>
+    public Task OpenFilePath(string filePath)
+    {
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filePath) { UseShellExecute = true });
+        return Task.CompletedTask;
+    }
+
     public void SetMdiContainer(DocumentGroup mdiContainer, DockLayoutManager docManager)
     {
         _mdiContainer = mdiContainer;

@@ -81,6 +81,21 @@ namespace OMS.Core.Managers
             return await _syncEntityService.ReSync(idEntityTypeDtos);
         }
 
+        /// <summary>
+        /// Re-syncs the records of the given ids, all of one type (vendors unless another type is
+        /// given).
+        /// </summary>
+        public Task<bool> TransactionSync(IList<long> ids, BusinessObjectType type = BusinessObjectType.Vendor)
+        {
+            var idEntityTypeDtos = ids
+                .Select(id => new IdEntityTypeDto()
+                {
+                    Id = id,
+                    BusinessObjectType = type
+                }).ToList();
+            return _syncEntityService.ReSync(idEntityTypeDtos);
+        }
+
         public async Task<bool> ReSync(IList<ISyncEntityModel> entities)
         {
             // Same filter as the view model overload, reading the type from Type instead of

@@ -118,7 +118,7 @@ public static class LocalizationResourceHelper
     /// The text of the key in the program's dictionary; the key itself when the dictionary has no
     /// such text.
     /// </summary>
-    public static string GetLocalizedValue(string key) => Dictionary.ResourceManager.GetString(key) ?? key;
+    public static string GetLocalizedValue(string key) => OMS.Resources.Dictionary.ResourceManager.GetString(key) ?? key;
 }
 
 /// <summary>

@@ -12,3 +12,11 @@ public static class MessageConstants
     public const string DescriptionForExportingFileTitle = "An administrator can allow the export for this user.";
     public const string ExportCompleted = "Export completed.";
 }
+
+/// <summary>
+/// Captions of the report screens' message boxes.
+/// </summary>
+public static class StringResources
+{
+    public const string Information = "Information";
+}

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using System.Collections.Generic;
+using System.Linq;
 using OMS.Models.Shared.Filter.Reports.QuickBooks;
+using OMS.Models.Shared.Reports.QuickBooks;
 using OMS.Reports.Client.Services;
 using OMS.ViewModels.Reports.QbReports;
 using OMS.Shared.Common.DateRange;
@@ -36,5 +39,19 @@ public static class ReportDataSourceServiceExtensions
             QbReport.ChartOfAccounts => service.BuildQbChartOfAccountExcelReport(filter),
             _ => throw new ArgumentOutOfRangeException(nameof(report), report, null)
         };
+    }
+
+    /// <summary>
+    /// The columns of the picker as the server takes them, in the picker's order.
+    /// </summary>
+    public static ExposedItemDto[] GetColumns(this ReportDataSourceService service, IEnumerable<ColumnSelectorItemViewModel> columns)
+    {
+        return columns?.Select((column, index) => new ExposedItemDto
+        {
+            Name = column.ColumnKey,
+            Caption = column.DisplayName,
+            Visible = column.IsVisible,
+            Index = column.Index ?? index
+        }).ToArray() ?? Array.Empty<ExposedItemDto>();
     }
 }

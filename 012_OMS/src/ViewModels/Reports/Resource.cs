@@ -12,5 +12,5 @@ public static class Resource
     /// <summary>
     /// The text of the key in the program's dictionary; the key itself when it has no such text.
     /// </summary>
-    public static string GetString(string key) => Dictionary.ResourceManager.GetString(key) ?? key;
+    public static string GetString(string key) => OMS.Resources.Dictionary.ResourceManager.GetString(key) ?? key;
 }

@@ -29,6 +29,14 @@ namespace OMS.Shared.Common.Enums.JournalEntry
 		Remove,
 		[StatusColor("#9C27B0")]
 		[Description("Does Not Belong")]
-		DoesNotBelong
+		DoesNotBelong,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		[StatusColor("#757575")]
+		[Description("Not Syncable")]
+		NotSyncable = 8,
+		[StatusColor("#F44336")]
+		[Description("Deleted")]
+		Deleted = 9
 	}
 }

@@ -95,6 +95,20 @@ public class VendorService :
     public async Task<bool> AccountNumberUnique(long? id, string accountNumber)
         => await _httpClient.Get<object, bool>("AccountNumberUnique", new { id, accountNumber });
 
+    /// <summary>
+    /// Has the server sync the given records with QuickBooks again: each pair is a record id and its
+    /// document type (as a number). A refusal reaches the caller as a ConstraintViolationException
+    /// with the server's message.
+    /// </summary>
+    public async Task ReSyncVendors(IEnumerable<KeyValuePair<long, int>> entities)
+    {
+        var result = await _httpClient.Post<IList<KeyValuePair<long, int>>, ErrorResultModel<bool>>("ReSyncVendors", entities.ToList());
+        if (result is { Success: false })
+        {
+            throw new ConstraintViolationException(result.ErrorMessage);
+        }
+    }
+
     public async Task<IList<VendorListDto>> SearchVendors(VendorBaseFilter filter)
     {
         var result = await _httpClient.PostList<VendorBaseFilter, VendorListDto>("SearchVendors", filter);

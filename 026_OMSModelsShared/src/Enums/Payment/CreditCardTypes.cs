@@ -55,4 +55,8 @@ public enum CreditCardTypes
     NotSet = 26,
     Amex = AmericanExpress,
     DiscoverCard = Discover,
+    [Description("Not Visa, Not MasterCard, Not Amex")]
+    Not_Visa_Not_MasterCard_Not_Amex = 27,
+    [Description("US Debit Network")]
+    US_Debit_Network = 28,
 }

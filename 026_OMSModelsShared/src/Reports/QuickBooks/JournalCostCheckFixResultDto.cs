@@ -28,5 +28,11 @@ namespace OMS.Models.Shared.Reports.QuickBooks
         /// Keyed by document id; an id appears here only with a reason to show for a failure.
         /// </summary>
         public IDictionary<long, string> FailureReasons { get; set; } = new Dictionary<long, string>();
+
+        /// <summary>
+        /// The failed documents with their reasons: the same as FailureReasons.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public IDictionary<long, string> Failures => FailureReasons;
     }
 }

@@ -22,5 +22,13 @@ namespace OMS.Models.Shared.Reports.QuickBooks
         public DateTime? LastSyncDate { get; set; }
         public DateTime? UpdateDate { get; set; }
         public bool? NeedReSync { get; set; }
+        /// <summary>
+        /// How many times the sync was tried again.
+        /// </summary>
+        public int SyncRetryAttempts { get; set; }
+        /// <summary>
+        /// The text of the last sync error, in the user's language.
+        /// </summary>
+        public string? ExceptionExtendedLocalization { get; set; }
     }
 }

@@ -84,6 +84,26 @@ public class PaymentsSummaryReportItemViewModel : NotificationObject<PaymentsSum
 
     public bool Received => Model.Received;
 
+    // The export's names of the values above.
+    public decimal PaymentAmount => TotalPaymentAmount;
+
+    public string Customer => CustomerName;
+
+    /// <summary>
+    /// The documents the payment is applied to, by name.
+    /// </summary>
+    public string Applied => Orders == null ? null : string.Join(", ", Orders.Select(x => x.Name));
+
+    public string AuthorizationNumber => AuthCode;
+
+    public PaymentProviderType Merchant => ProviderType;
+
+    public ApplicationType CreatedFrom => ApplicationType;
+
+    public string User => UserName;
+
+    public string Store => WarehouseName;
+
     #endregion
 
     #region [Prop(s) - ISelectedItem]

@@ -744,6 +744,22 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
             }
         }
 
+        /// <summary>
+        /// The rows loaded on the screen; the report's totals carry no row count.
+        /// </summary>
+        private int TotalRowsCount => Items.Count;
+
+        /// <summary>
+        /// Opens the row's payment in its own screen; with no row it does nothing.
+        /// </summary>
+        private void OpenTransaction(PaymentsSummaryReportItemViewModel item)
+        {
+            if (item?.Id == null)
+                return;
+
+            _transactionNavigationHelper.OpenTransaction(item.Model.Type, item.Id, item.Model.CustomerId);
+        }
+
         private async Task ExportExcelAsync()
         {
             // Guards against starting a second export while one is already running.
@@ -784,9 +800,9 @@ namespace OMS.ViewModels.Reports.PaymentsSummaryReport
                 // object type so the server can tell the kinds of rows apart.
                 var selectedModels = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => new KeyValuePair<long, BusinessObjectType>(x.Id.Value, x.Model.Type)).ToList();
 
-                // If any rows are selected, the prompt counts only those. Otherwise it counts
-                // every row that matches the filter, not just the loaded page. For example, 3
-                // selected rows out of 500 matches gives "export 3 row(s)".
+                // If any rows are selected, the prompt counts only those. Otherwise it counts the
+                // rows loaded on the screen. For example, 3 selected rows out of 500 gives
+                // "export 3 row(s)".
                 var totalCount = selectedModels?.Count > 0 ? selectedModels.Count : TotalRowsCount;
 
                 _dialogHelper.ShowMessageBox(StringResources.Information, $"Do you want to export {totalCount} row(s)?", MessageDialogType.YesNo, async d =>

@@ -1009,7 +1009,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
                 if (stream != null)
                     await stream.CopyToAsync(file);
 
-                await _navigationManager.OpenFilePath(saveFileDialog.FileName);
+                await NavigationManager.OpenFilePath(saveFileDialog.FileName);
             }
         }
 
@@ -1037,7 +1037,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
                 if (stream != null)
                     await stream.CopyToAsync(file);
 
-                await _navigationManager.OpenFilePath(saveFileDialog.FileName);
+                await NavigationManager.OpenFilePath(saveFileDialog.FileName);
             }
         }
 
@@ -1062,7 +1062,7 @@ namespace OMS.ViewModels.Reports.SalesByCustomerSummaryReport
                 if (stream != null)
                     await stream.CopyToAsync(file);
 
-                await _navigationManager.OpenFilePath(saveFileDialog.FileName);
+                await NavigationManager.OpenFilePath(saveFileDialog.FileName);
             }
         }
 

@@ -199,9 +199,75 @@ namespace OMS.Utils.Helpers
 
         public Task<bool> ShowYesNoMessage(string message) => Question(null, message);
 
+        /// <summary>
+        /// Shows the message under the caption with the buttons of the type, then hands the answer to
+        /// onClosed.
+        /// </summary>
+        public async Task ShowMessageBox(string caption, string message, MessageDialogType type, Func<System.Windows.MessageBoxResult, Task> onClosed)
+        {
+            var buttons = type switch
+            {
+                MessageDialogType.YesNo => System.Windows.MessageBoxButton.YesNo,
+                MessageDialogType.YesNoCancel => System.Windows.MessageBoxButton.YesNoCancel,
+                MessageDialogType.OkCancel => System.Windows.MessageBoxButton.OKCancel,
+                _ => System.Windows.MessageBoxButton.OK
+            };
+
+            var answer = Message(message, caption, buttons, System.Windows.MessageBoxImage.Information);
+            if (onClosed != null)
+            {
+                await onClosed(answer);
+            }
+        }
+
         public Task<bool> ShowConfirmDialog(string message) => Question(null, message);
 
         public Task<bool> ShowConfirmDialog(string caption, string message) => Question(caption, message);
+
+        /// <summary>
+        /// Asks the question under the caption; the answers read Yes (okText) and No (cancelText), so
+        /// the texts are named in the question. True for yes.
+        /// </summary>
+        public Task<bool> ShowConfirmDialog(string caption, string message, string okText, string cancelText) =>
+            Question(caption, $"{message}{Environment.NewLine}{Environment.NewLine}Yes: {okText}    No: {cancelText}");
+
+        /// <summary>
+        /// Asks by which period to group: day, week, month, quarter or year, in a small window with a
+        /// list; month is chosen until the user picks another. Closing the window keeps the choice
+        /// shown.
+        /// </summary>
+        public Task<OMS.Shared.Common.Enums.Dashboard.DashboardDateType> GeDashboardDateType()
+        {
+            var types = new[]
+            {
+                OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Day,
+                OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Week,
+                OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Month,
+                OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Quarter,
+                OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Year
+            };
+
+            var list = new System.Windows.Controls.ComboBox { ItemsSource = types, SelectedItem = OMS.Shared.Common.Enums.Dashboard.DashboardDateType.Month, Margin = new System.Windows.Thickness(0, 8, 0, 8) };
+            var ok = new System.Windows.Controls.Button { Content = "OK", IsDefault = true, Width = 80, HorizontalAlignment = System.Windows.HorizontalAlignment.Right };
+            var panel = new System.Windows.Controls.StackPanel { Margin = new System.Windows.Thickness(12) };
+            panel.Children.Add(new System.Windows.Controls.TextBlock { Text = "Group by period:" });
+            panel.Children.Add(list);
+            panel.Children.Add(ok);
+
+            var window = new System.Windows.Window
+            {
+                Title = "Export",
+                Content = panel,
+                SizeToContent = System.Windows.SizeToContent.WidthAndHeight,
+                WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner,
+                Owner = System.Windows.Application.Current?.MainWindow,
+                ResizeMode = System.Windows.ResizeMode.NoResize
+            };
+            ok.Click += (_, _) => window.DialogResult = true;
+            window.ShowDialog();
+
+            return Task.FromResult((OMS.Shared.Common.Enums.Dashboard.DashboardDateType)list.SelectedItem);
+        }
 
         public Task<bool> ShowConfirmationDialog(string message = null) => Question(null, message ?? "Are you sure?");
 

@@ -37,5 +37,12 @@ namespace OMS.Models.Shared.Filter.Reports.Payment
         /// </summary>
         public bool ShowOnlyNotApplied { get; set; }
         public ApplicationType? ApplicationType { get; set; }
+
+        /// <summary>
+        /// The sort asked for (OrderBy and OrderDirection); null when no field is chosen. Not sent:
+        /// the two fields travel themselves.
+        /// </summary>
+        [JsonIgnore]
+        public ReportSorting Sorting => string.IsNullOrEmpty(OrderBy) ? null : new ReportSorting { FieldName = OrderBy, Direction = OrderDirection };
     }
 }

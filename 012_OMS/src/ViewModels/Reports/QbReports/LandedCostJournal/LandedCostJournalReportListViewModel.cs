@@ -167,7 +167,7 @@ namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal
                 return;
             }
             
-            await LoadInternal(true, concat: true);
+            await LoadInternal(concat: true);
         }
 
         /// <summary>
@@ -429,11 +429,53 @@ namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal
 
                 // The list is reloaded so row statuses reflect the server's changes. Because this
                 // runs in finally, it also happens after a cancel or a failed call.
-                await LoadInternal(reload: true);
+                await LoadInternal();
             }
         }
 
         private bool CanFixSelected() => Items.Any(x => x.Selected);
+
+        private OperationProgressViewModel _progressViewModel;
+
+        /// <summary>
+        /// The progress of the fix or clean run, written to the screen's loading message.
+        /// </summary>
+        public OperationProgressViewModel ProgressViewModel => _progressViewModel ??= new OperationProgressViewModel(SetProgressMessage);
+
+        public ProgressLoader Loader { get; } = new ProgressLoader();
+
+        public ProgressLoader LoaderOverlay => Loader;
+
+        public StreamingDataChannel StreamingData { get; } = new StreamingDataChannel();
+
+        private void SetBusy(bool busy)
+        {
+            Wait(busy);
+            if (!busy)
+            {
+                SetProgressMessage(null);
+            }
+        }
+
+        private static Task RunOnMainThread(Action action)
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                action();
+                return Task.CompletedTask;
+            }
+
+            return dispatcher.InvokeAsync(action).Task;
+        }
+
+        /// <summary>
+        /// The user stopped the run: no more progress is shown for it.
+        /// </summary>
+        private void OnProgressCancelled(object sender, EventArgs e)
+        {
+            ProgressViewModel.CancellationTokenSource.Cancel();
+        }
         
         /// <summary>
         /// This follows the same sequence as FixSelected. Only selected rows with status
@@ -496,7 +538,7 @@ namespace OMS.ViewModels.Reports.QbReports.LandedCostJournal
                     await ProgressViewModel.Progress(1);
                 }
 
-                await LoadInternal(reload: true);
+                await LoadInternal();
             }
         }
 

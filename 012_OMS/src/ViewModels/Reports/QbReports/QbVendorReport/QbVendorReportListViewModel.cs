@@ -261,6 +261,29 @@ public partial class QbVendorReportListViewModel : ListViewModel<QbVendorListDto
       _syncEntityManager.TransactionSync(transactionIdsToResync);
    }
 
+   /// <summary>
+   /// The namespace the report's rows are declared in.
+   /// </summary>
+   private static string Assembly => typeof(QbVendorListDto).Namespace;
+
+   /// <summary>
+   /// The server controller the report's calls go to.
+   /// </summary>
+   private static ReportColumnDefinitions GetColumnDefinitions() => new ReportColumnDefinitions("QbVendorReport");
+
+   /// <summary>
+   /// Shows the screen as busy while a long action runs.
+   /// </summary>
+   private void ShowLoadingAnimation()
+   {
+      Wait(true);
+   }
+
+   private void HideLoadingAnimation()
+   {
+      Wait(false);
+   }
+
    private bool CanReSync()
    {
       return Items.Any(x => x.Selected);

@@ -1,4 +1,6 @@
 using MireDex.Client.Utils;
+using OMS.Models.Shared.Filter.Vendor;
+using OMS.View.Core.Controls.Notification;
 using OMS.Models.Shared.Vendor;
 using OMS.Utils;
 using OMS.Utils.Helpers;
@@ -418,7 +420,7 @@ public partial class QbVendorTransactionReportListViewModel : ListViewModel<QbVe
         {
             // The export uses a clone of the filter produced by CloneWithNullFilters, together
             // with the columns currently picked in the column selector.
-            using var internalStream = await Service.Export(Filter.CloneWithNullFilters(), columns);
+            using var internalStream = await _reportService.Export(Filter.CloneWithNullFilters(), columns);
 
             // The whole export is copied through one pooled buffer, so its size must fit in an
             // int. Rent may hand back a larger array, so only the first length bytes are read and
@@ -454,6 +456,14 @@ public partial class QbVendorTransactionReportListViewModel : ListViewModel<QbVe
     /// Determines whether the log exception detailed panel can be shown.
     /// </summary>
     private bool CanShowLogExceptionDetailedPanel() => SelectedModel is not null;
+
+    /// <summary>
+    /// Shows the sync errors logged for the selected record.
+    /// </summary>
+    private void ShowLogExceptionDetailedPanel()
+    {
+        QbLogExceptionDetailedPanel?.Show(SelectedModel?.Model?.Id);
+    }
 
     /// <summary>
     /// Re sync.

@@ -1,0 +1,15 @@
+using OMS.Models.Shared.Enums;
+using OMS.Shared.Common.Enums;
+
+namespace OMS.Models.Shared.Filter.Reports;
+
+/// <summary>
+/// The sort a report filter asks for: the field and its direction.
+/// </summary>
+public class ReportSorting
+{
+    public string FieldName { get; set; }
+    public OrderDirection Direction { get; set; }
+
+    public SortType GetSortType() => Direction is OrderDirection.Descending or OrderDirection.Desc ? SortType.Descending : SortType.Ascending;
+}

@@ -2345,4 +2345,13 @@ public class ReportDataSourceService :
     {
         return BuildLandedCostJournalExcelReport(filter);
     }
+
+
+    /// <summary>
+    /// The reports the current user may print for the document type.
+    /// </summary>
+    public async Task<IList<NameDto>> LoadAvailableReports(OMS.Shared.Common.Enums.BusinessObjectType objectType)
+    {
+        return (await _httpClient.GetList<object, NameDto>("LoadAvailableReports", new { objectType })).List.ToList();
+    }
 }

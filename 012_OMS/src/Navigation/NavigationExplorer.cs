@@ -2118,6 +2118,74 @@ namespace OMS.Navigation
         }
 
         /// <summary>
+        /// Completes the register sessions of the end-of-day report (CloseCashRegisterAllowedRegistersTypes,
+        /// by id) when the current user holds the permission given under CloseCashRegisterAllowedUserRoles:
+        /// each completed session names the user, a session the server does not complete carries an
+        /// error. Without the permission, each session is returned with nothing set, waiting for
+        /// another user (ShowReviewAndApproveCashRegisters).
+        /// </summary>
+        public async Task<IList<ViewModels.Reports.CashRegister.EndOfDayCashReport.CloseCashRegisterPopupResult>> ShowCloseCashRegisterPopup(IDictionary<Type, object> parameters)
+        {
+            var results = new List<ViewModels.Reports.CashRegister.EndOfDayCashReport.CloseCashRegisterPopupResult>();
+
+            var registers = parameters.TryGetValue(typeof(ViewModels.Reports.CashRegister.EndOfDayCashReport.CloseCashRegisterAllowedRegistersTypes), out var value)
+                ? value as IEnumerable<KeyValuePair<long, OMS.Shared.Common.Enums.BusinessObjectType>>
+                : null;
+            if (registers == null)
+            {
+                return results;
+            }
+
+            var securityManager = DependencyLocatorBase.DependencyContainer.Resolve<OMS.Core.Base.Security.SecurityManager>();
+            var allowed = parameters.TryGetValue(typeof(ViewModels.Reports.CashRegister.EndOfDayCashReport.CloseCashRegisterAllowedUserRoles), out var role)
+                && role is OMS.Shared.Common.Enums.UserRoles userRole
+                && (securityManager.CurrentUser?.Roles?.Contains(userRole) ?? false);
+
+            var cashRegisterService = DependencyLocatorBase.DependencyContainer.Resolve<OMS.CashRegister.Services.CashRegisterService>();
+            foreach (var register in registers)
+            {
+                var result = new ViewModels.Reports.CashRegister.EndOfDayCashReport.CloseCashRegisterPopupResult { CashRegisterId = register.Key };
+                if (allowed)
+                {
+                    if (await cashRegisterService.UpdateStatus(register.Key, OMS.Models.Shared.CashRegister.Report.CloseCashRegisterStatus.Completed))
+                    {
+                        result.AuthorizedUser = securityManager.CurrentUser?.FullName;
+                    }
+                    else
+                    {
+                        result.Error = $"The register session {register.Key} could not be completed.";
+                    }
+                }
+
+                results.Add(result);
+            }
+
+            return results;
+        }
+
+        /// <summary>
+        /// Another user reviews the register sessions: once an administrator verifies in the admin
+        /// verification dialog, each session is completed. True when every session was completed.
+        /// </summary>
+        public async Task<bool> ShowReviewAndApproveCashRegisters(IList<KeyValuePair<long, OMS.Shared.Common.Enums.BusinessObjectType>> registers)
+        {
+            _viewParams["Permissions"] = new[] { OMS.Shared.Common.Enums.UserRoles.CanCloseEndOfDayFromDifferentComputer };
+            if (ShowAdminVerificationDialog().Result != true)
+            {
+                return false;
+            }
+
+            var cashRegisterService = DependencyLocatorBase.DependencyContainer.Resolve<OMS.CashRegister.Services.CashRegisterService>();
+            var allCompleted = true;
+            foreach (var register in registers)
+            {
+                allCompleted &= await cashRegisterService.UpdateStatus(register.Key, OMS.Models.Shared.CashRegister.Report.CloseCashRegisterStatus.Completed);
+            }
+
+            return allCompleted;
+        }
+
+        /// <summary>
         /// With a register named "Front" the title is Close "Front" Cash Register. A null name
         /// gives empty quotes.
         /// </summary>

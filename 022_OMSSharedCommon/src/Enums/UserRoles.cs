@@ -3206,4 +3206,8 @@ public enum UserRoles : long
     AccessConfigurationScreen = 1000120472,
     [Description("Shipping")]
     Shipping = 1000120473,
+    [Description("Access All Cash Registers")]
+    AccessAllCashRegisters = 1000120474,
+    [Description("Can Close Remote")]
+    CanCloseRemote = 1000120475,
 }

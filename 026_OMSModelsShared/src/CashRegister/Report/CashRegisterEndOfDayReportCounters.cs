@@ -10,4 +10,9 @@ public class CashRegisterEndOfDayReportCounters
     public int CountedCount { get; set; }
 
     public int CompletedCount { get; set; }
+
+    /// <summary>
+    /// Register sessions still open to be closed.
+    /// </summary>
+    public int TotalRegisterCloseOpen { get; set; }
 }

@@ -23,4 +23,11 @@ public enum CloseCashRegisterStatus
     [Description("Completed")]
     [StatusColor("#4CAF50")]
     Completed = 2,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Filled")]
+    [StatusColor("#F57C00")]
+    Filled = 3,
+
+    Closed = Completed,
 }

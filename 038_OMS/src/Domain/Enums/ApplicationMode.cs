@@ -16,4 +16,5 @@ public enum ApplicationMode
     POS = PointOfSale,
     PosSystem = PointOfSale,
     Retail = PointOfSale,
+    Cloud = 5,
 }

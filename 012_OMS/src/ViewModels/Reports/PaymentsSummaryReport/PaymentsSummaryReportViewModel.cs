@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
+using MessageBoxResult = System.Windows.MessageBoxResult;
 using Microsoft.Win32;
 using OMS.CashRegister.Services;
 using OMS.Core.Base.Security;

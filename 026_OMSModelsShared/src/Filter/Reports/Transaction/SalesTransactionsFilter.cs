@@ -58,4 +58,49 @@ public class SalesTransactionsFilter : BaseReportFilter
     
     public bool GroupByDateAndChannel { get; set; }
     public IList<long> ChanelIds { get; set; }
+
+    /// <summary>
+    /// Which transactions by status the report covers; null leaves it to the server.
+    /// </summary>
+    public TransactionStatusType? TransactionStatus { get; set; }
+
+    /// <summary>
+    /// Whether Skip and Take page the rows; false asks for every row.
+    /// </summary>
+    public bool SkipTake { get; set; } = true;
+
+    /// <summary>
+    /// The columns the report shows: the same list as VisibleColumns.
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    public IList<string> ColumnsView
+    {
+        get => VisibleColumns;
+        set => VisibleColumns = value;
+    }
+
+    public void ApplyStatus(TransactionStatusType status)
+    {
+        TransactionStatus = status;
+    }
+
+    /// <summary>
+    /// Takes the other filter's search values, keeping this filter's status, paging switch and
+    /// columns.
+    /// </summary>
+    public void SetParams(SalesTransactionsFilter other)
+    {
+        var status = TransactionStatus;
+        var skipTake = SkipTake;
+        var columns = VisibleColumns;
+
+        Newtonsoft.Json.JsonConvert.PopulateObject(
+            Newtonsoft.Json.JsonConvert.SerializeObject(other),
+            this,
+            new Newtonsoft.Json.JsonSerializerSettings { ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace });
+
+        TransactionStatus = status;
+        SkipTake = skipTake;
+        VisibleColumns = columns;
+    }
 }

@@ -683,7 +683,7 @@ public partial class EndOfDayCashRegisterReportViewModel : ListViewModel<SalesTr
         filter.ColumnsView = AvailableColumns;
         filter.SetParams(Filter);
 
-        var file = await _service.ExportEndOfDayReportExcel(filter);
+        var file = await _service.BuildEndOfDayCashRegisterExcelReport(filter);
 
         // FileMode.Create overwrites an existing file with the chosen name.
         await using var fileStream = new FileStream(dialog.FileName, FileMode.Create);
@@ -693,6 +693,29 @@ public partial class EndOfDayCashRegisterReportViewModel : ListViewModel<SalesTr
         _dialogHelper.ShowOpenFile(dialog.FileName);
     }
     
+    /// <summary>
+    /// The program's settings, as the print options read them.
+    /// </summary>
+    public IAppConfig AppConfig => _appConfig;
+
+    /// <summary>
+    /// The columns the grid shows, in display order.
+    /// </summary>
+    private IList<string> AvailableColumns => ColumnSelector.GetSelectedColumns();
+
+    /// <summary>
+    /// Shows the payout checks of the focused register session.
+    /// </summary>
+    private void ShowPayoutDetailsPanel()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return;
+        }
+
+        PayoutDetailsPanel.Show(new NameDto { Id = SelectedModel.Id, Name = SelectedModel.BatchNumber });
+    }
+
     private void OpenDetailReport()
     {
         if (SelectedModel == null)

@@ -1,12 +1,15 @@
 using MireDex.Common.IoC;
 using OMS.Core.Providers;
 using OMS.Core.Providers.BoxLabel;
+using OMS.Core.ReportDesigner;
+using OMS.Reports.ReportDesigner;
 using OMS.Remote.Services.Print;
 using OMS.ViewModels.Managers;
 using OMS.ViewModels.Managers.Print;
 using OMS.ViewModels.ShipOrders;
 using OMS.ViewModels.ShipOrders.ScheduleList.Helpers;
 using OMS.ViewModels.SaleOrder.Managers;
+using OMS.Shared.Common.Managers.ReportDesigner;
 using SimpleInjector;
 
 namespace OMS.Locators.Modules;
@@ -34,5 +37,10 @@ public class PrintModule : IIocModule
         // ScheduleDocumentPrintDispatcher itself.
         container.Register<ScheduleDocumentPrintDispatcher>();
         container.Register<LabelPrintManager>();
+        // One report cache for the process: the report settings cache manager fills it and the
+        // company settings hub clears it through its interface.
+        container.RegisterSingleton<XtraReportCacheProvider>();
+        container.RegisterSingleton<IClearableXtraReportCacheProvider>(() => container.GetInstance<XtraReportCacheProvider>());
+        container.RegisterSingleton<IReportSettingsCacheManager, ReportSettingsCacheManager>();
     }
 }

@@ -2,7 +2,10 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.UserControls.Reports.Dialogs;
 using OMS.Utils.Helpers;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Reports.InventoryCostManagementReport.Enums;
 using OMS.ViewModels.Reports.InventoryCostManagementReport.Models;
 
@@ -28,17 +31,14 @@ namespace OMS.ViewModels.Reports.InventoryCostManagementReport
         }
 
         /// <summary>
-        /// Lists each source line with its new cost and asks whether to apply them; true when the
-        /// answer is yes.
+        /// Shows the source lines with their new costs in the apply-cost dialog; true when the user
+        /// picks one of its update buttons, false for Cancel or a closed dialog.
         /// </summary>
-        public static Task<bool> ConfirmTransferInpoints(this DialogHelper dialogHelper, ApplyCostScopeDialogModel model)
+        public static async Task<bool> ConfirmTransferInpoints(this DialogHelper dialogHelper, ApplyCostScopeDialogModel model)
         {
-            var lines = model?.SourceLines?
-                .Select(x => $"{x.SourceNumber} - {x.ItemName}: {x.NewCost:N2}")
-                .ToList();
-
-            var message = "Apply the new cost to these inpoints?" + Environment.NewLine + string.Join(Environment.NewLine, lines ?? new System.Collections.Generic.List<string>());
-            return dialogHelper.Question("Apply Cost", message);
+            var navigationManager = DependencyLocatorBase.Resolve<NavigationManager>();
+            var scope = await navigationManager.ShowDialogControl<ApplyCostScopeDialogModel, ApplyCostScope, ApplyCostScopeDialog>(model, "Apply Cost");
+            return scope != ApplyCostScope.None;
         }
     }
 

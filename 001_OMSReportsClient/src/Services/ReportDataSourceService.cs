@@ -2120,4 +2120,256 @@ public class ReportDataSourceService :
         return await _httpClient.Post<JournalCostCheckFixModel, JournalCostCheckFixResultDto>(
             "CleanLandedCostJournalOrphans", model);
     }
+
+    // Call forms read by the dashboard: the same endpoints as the filter-only methods above, with
+    // the caller's cancellation source set on the filter first.
+    public Task<ARSummaryInfoDtoTotals> LoadARSummaryTotals(ARSummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetCounterCancellationToken(cancellationTokenSource);
+        return LoadARSummaryReportTotals(filter);
+    }
+
+    public Task<IList<PaymentDailySummaryListItemDto>> LoadPaymentDailySummaryList(PaymentDailySummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetSearchCancellationToken(cancellationTokenSource);
+        return Search(filter);
+    }
+
+    public Task<decimal> LoadPaymentDailySummaryTotals(PaymentDailySummaryFilter filter, CancellationTokenSource cancellationTokenSource)
+    {
+        filter.SetCounterCancellationToken(cancellationTokenSource);
+        return LoadDailyPaymentSummaryReportTotals(filter);
+    }
+
+    // Call forms read by the report screens, written on the endpoints above.
+
+    /// <summary>
+    /// Writes the payment-type totals workbook (BuildCustomerTransactionByPaymentTypeExcelReport)
+    /// into the given stream.
+    /// </summary>
+    public async Task ExportSalesTransactionPaymentsReport(SalesTransactionsPaymentFilter filter, Stream output)
+    {
+        await using var report = await BuildCustomerTransactionByPaymentTypeExcelReport(filter);
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// The merchant log workbook of the filter (BuildMerchantLogExcelReport). It covers every row
+    /// the filter finds, ticked or not, so selectAll does not change it.
+    /// </summary>
+    public Task<Stream> LoadMerchatnLogReportAsync(MerchantLogReportFilter filter, bool selectAll)
+    {
+        return BuildMerchantLogExcelReportAsync(filter);
+    }
+
+    /// <summary>
+    /// The purchase order requests workbook; with ids, only those requests are in it. The caller's
+    /// filter is not changed.
+    /// </summary>
+    public Task<Stream> ExportExcel(IList<long> ids, PORequestReportFilter filter)
+    {
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.Ids = ids;
+        return BuildPORequestExcelReport(exportFilter);
+    }
+
+    /// <summary>
+    /// The report of a page as a picture: the parameters name the page ("PageType") and carry its
+    /// filter ("Filter").
+    /// </summary>
+    public Task<Stream> SaveReportAsImageAsync(IDictionary<string, object> parameters)
+    {
+        return _httpClient.PostStream("SaveReportAsImage", parameters);
+    }
+
+
+    /// <summary>
+    /// The expiration date report as a PDF or a workbook with the given columns. The client sends
+    /// the signed-in user's token with every request, so jwtToken is not sent again.
+    /// </summary>
+    public Task<Stream> ExportExpirationDateReportToDocument(string jwtToken, ExpirationDateReportFilter filter, bool isPdf, IList<string> columns)
+    {
+        return _httpClient.PostStream("ExportExpirationDateReportToDocument", new { Filter = filter, IsPdf = isPdf, Columns = columns });
+    }
+
+    /// <summary>
+    /// Writes the draft and open sale orders workbook of the filter into the given stream: the
+    /// given columns, with the order rows when includeData is set.
+    /// </summary>
+    public async Task GetDraftOpenSORExcel(DraftOpenSOReportFilter filter, bool includeData, Stream output, IList<string> columns)
+    {
+        await using var report = await _httpClient.PostStream("GetDraftOpenSORExcel", new { Filter = filter, IncludeData = includeData, Columns = columns });
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// The payments by rep detail report as a CSV file.
+    /// </summary>
+    public Task<Stream> ExportPaymentDetailsToCsvByRep(CustomerSalesRepPaymentsDetailFilter filter)
+    {
+        return _httpClient.PostStream("ExportPaymentDetailsToCsvByRep", filter);
+    }
+
+    /// <summary>
+    /// The payments by vendor detail workbook (BuildPaymentsByVendorDetailExcelReport).
+    /// </summary>
+    public Task<Stream> Export(PaymentByVendorDetailFilter filter)
+    {
+        return BuildPaymentsByVendorDetailExcelReport(filter);
+    }
+
+    /// <summary>
+    /// The workbook of the report the server knows by className, built from its filter with the
+    /// given columns; the range type and dates name the period for the sheet's header.
+    /// </summary>
+    public Task<Stream> GenerateCustomReportExcelStream(string className, object filter, IList<string> columns,
+        OMS.Shared.Common.DateRange.DateRangePreset dateRangeType, DateTime? dateFrom, DateTime? dateTo)
+    {
+        return _httpClient.PostStream("GenerateCustomReportExcelStream", new
+        {
+            ClassName = className,
+            Filter = filter,
+            Columns = columns,
+            DateRangeType = dateRangeType,
+            DateFrom = dateFrom,
+            DateTo = dateTo
+        });
+    }
+
+    /// <summary>
+    /// The sales by item dictionaries summary as a file: the workbook of
+    /// BuildSalesByItemDictionariesSummaryExcelReport, the only file form it is served in.
+    /// </summary>
+    public Task<Stream> LoadSalesByItemDictionariesSummaryReport(SalesByItemDictionariesSummaryFilter filter, bool asExcel)
+    {
+        return BuildSalesByItemDictionariesSummaryExcelReport(filter);
+    }
+
+    /// <summary>
+    /// The daily sales summary workbook (BuildDailySalesSummaryExcelReport) as an exported file.
+    /// </summary>
+    public async Task<ExportedFile> ExportXlsDailySalesSummary(DailySalesSummaryFilter filter)
+    {
+        return new ExportedFile(await BuildDailySalesSummaryExcelReport(filter));
+    }
+
+
+    /// <summary>
+    /// The sales transactions workbook of the filter with the given columns, in their order (the
+    /// filter's VisibleColumns); the caller's filter is not changed.
+    /// </summary>
+    public Task<Stream> GetSalesTransactionsReportByColumns(IList<string> columns, SalesTransactionsFilter filter)
+    {
+        var exportFilter = OMS.Shared.Common.Extensions.ObjectExtensions.DeepClone(filter);
+        exportFilter.VisibleColumns = columns;
+        return BuildSalesTransactionsExcelReport(exportFilter);
+    }
+
+    /// <summary>
+    /// The sales summary report of the filter as a file of the given type (Excel or CSV).
+    /// </summary>
+    public Task<Stream> ExportSalesSummaryReport(SalesSummaryReportFilter filter, OMS.Shared.Common.Enums.ExportExtension type)
+    {
+        return _httpClient.PostStream("ExportSalesSummaryReport", new { Filter = filter, Type = type });
+    }
+
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter with the given columns.
+    /// </summary>
+    public Task<Stream> ExportCustomerSalesRepSummaryReport(CustomerSalesRepSummaryFilter filter, IList<string> columns)
+    {
+        return _httpClient.PostStream("ExportCustomerSalesRepSummaryReport", new { Filter = filter, Columns = columns });
+    }
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter, its sales grouped by the period type.
+    /// </summary>
+    public Task<Stream> ExportSalesByCutomerRepSummaryGroupByDateTypeReport(CustomerSalesRepSummaryFilter filter, OMS.Shared.Common.Enums.Dashboard.DashboardDateType dateType)
+    {
+        return _httpClient.PostStream("ExportSalesByCutomerRepSummaryGroupByDateTypeReport", new { Filter = filter, DateType = dateType });
+    }
+
+    /// <summary>
+    /// The sales by customer summary workbook of the filter, each customer's sales grouped by item.
+    /// </summary>
+    public Task<Stream> ExportCustomerSalesRepSummaryGroupedByItemReport(CustomerSalesRepSummaryFilter filter)
+    {
+        return _httpClient.PostStream("ExportCustomerSalesRepSummaryGroupedByItemReport", filter);
+    }
+
+    /// <summary>
+    /// The vendor transactions sync workbook of the filter with the given columns.
+    /// </summary>
+    public Task<Stream> Export(QbVendorTransactionReportFilter filter, ExposedItemDto[] columns)
+    {
+        return _httpClient.PostStream("ExportQbVendorTransactionReport", new { Filter = filter, Columns = columns });
+    }
+
+    /// <summary>
+    /// Calls an action of another report controller, under this client's root: a Stream result
+    /// is the file the action returns, any other result is read from its JSON.
+    /// </summary>
+    public async Task<TResult> CallController<TResult>(string action, string controller, object model)
+    {
+        if (typeof(TResult) == typeof(Stream))
+        {
+            return (TResult)(object)await _httpClient.PostStream($"{controller}/{action}", model);
+        }
+
+        return await _httpClient.Post<object, TResult>($"{controller}/{action}", model);
+    }
+
+    /// <summary>
+    /// The payments summary workbook of the given payments (id and type), sorted by the field.
+    /// </summary>
+    public Task<Stream> ExportMultiplePaymentSummaryReportAsync(IList<KeyValuePair<long, OMS.Shared.Common.Enums.BusinessObjectType>> ids, string sortField,
+        OMS.Models.Shared.Enums.SortType sortType)
+    {
+        return _httpClient.PostStream("ExportMultiplePaymentSummaryReport", new { Ids = ids, SortField = sortField, SortType = sortType });
+    }
+
+    /// <summary>
+    /// Writes the payments summary workbook of the filter (BuildPaymentsSummaryReportExcelReport)
+    /// into the stream; the report is served as a workbook only, whatever the type asked for.
+    /// </summary>
+    public async Task ExportPaymentSummaryReportToStreamAsync(Stream output, PaymentsSummaryFilter filter, OMS.Shared.Common.Enums.FileExtensionType type)
+    {
+        await using var report = await BuildPaymentsSummaryReportExcelReportAsync(filter);
+        await report.CopyToAsync(output);
+    }
+
+    /// <summary>
+    /// Fixes the landed cost journals of the documents of one type (FixLandedCostJournal).
+    /// </summary>
+    public Task<JournalCostCheckFixResultDto> FixLandedCostJournalEntries(IList<long> documentIds, OMS.Shared.Common.Enums.BusinessObjectType entityType)
+    {
+        return FixLandedCostJournal(new JournalCostCheckFixModel { DocumentIds = documentIds, EntityType = entityType });
+    }
+
+    /// <summary>
+    /// Cleans the orphaned landed cost journals of the documents of one type
+    /// (CleanLandedCostJournalOrphans).
+    /// </summary>
+    public Task<JournalCostCheckFixResultDto> CleanOrphans(IList<long> documentIds, OMS.Shared.Common.Enums.BusinessObjectType entityType)
+    {
+        return CleanLandedCostJournalOrphans(new JournalCostCheckFixModel { DocumentIds = documentIds, EntityType = entityType });
+    }
+
+    /// <summary>
+    /// The landed cost journal workbook of the filter (BuildLandedCostJournalExcelReport).
+    /// </summary>
+    public Task<Stream> DownloadFile(LandedCostJournalReportFilter filter)
+    {
+        return BuildLandedCostJournalExcelReport(filter);
+    }
+
+
+    /// <summary>
+    /// The reports the current user may print for the document type.
+    /// </summary>
+    public async Task<IList<NameDto>> LoadAvailableReports(OMS.Shared.Common.Enums.BusinessObjectType objectType)
+    {
+        return (await _httpClient.GetList<object, NameDto>("LoadAvailableReports", new { objectType })).List.ToList();
+    }
 }

@@ -1169,5 +1169,13 @@ namespace OMS.Shared.Common.Enums
         BillOrder = Bill,
         [Description("Handling Unit")]
         HandlingUnit = 852,
+        [Description("Inventory Order")]
+        InventoryOrder = 853,
+        GeneralPayment = Payment,
+        InvoicePayment = Payment,
+        CheckPayment = Check,
+        BulkInvoicePayment = InvoiceBulkPayment,
+        CustomerCreditMemo = CustomerCredit,
+        Sale = SaleOrder,
     }
 }

@@ -27,4 +27,5 @@ public enum EntitySyncStatus
     [Description("Modified")]
     Modified = 13,
     Actual = Synced,
+    Success = Synced,
 }

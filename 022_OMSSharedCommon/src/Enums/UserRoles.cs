@@ -3224,4 +3224,13 @@ public enum UserRoles : long
     PurchaseOrderCostEditAccess = 1000120481,
     // Another name of PurchaseOrderView: seeing the amounts of purchase orders.
     PurchaseOrderAccess = PurchaseOrderView,
+    OmsSalesRepCommissionReportView = CanViewCommissionReportByRep,
+    [Description("Access Configuration Screen")]
+    AccessConfigurationScreen = 1000120482,
+    [Description("Shipping")]
+    Shipping = 1000120483,
+    [Description("Access All Cash Registers")]
+    AccessAllCashRegisters = 1000120484,
+    [Description("Can Close Remote")]
+    CanCloseRemote = 1000120485,
 }

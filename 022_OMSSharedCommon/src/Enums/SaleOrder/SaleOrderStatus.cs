@@ -286,4 +286,11 @@ public enum SaleOrderStatus
     Quoted = 128,
     [Description("Quote Accepted")]
     QuoteAccepted = 129,
+    [Description("Fill Order")]
+    FillOrder = 130,
+    [Description("Ready To Pull")]
+    ReadyToPull = 131,
+    [Description("By Default")]
+    ByDefault = 132,
+    Prepared = PreparationComplete,
 }

@@ -17,4 +17,5 @@ public enum ApplicationMode
     PosSystem = PointOfSale,
     Retail = PointOfSale,
     Manufacturing = 5,
+    Cloud = 6,
 }

@@ -91,4 +91,5 @@ public enum PageType
     AccountsPayableDigest = 119,
     CustomerServiceTicket = 120,
     ProuctionWeb = 121,
+    MerchantOnlineTransactionReport = 122,
 }

@@ -443,4 +443,6 @@ public enum EventMessageTypes
     TransactionLinkedEntity = 583,
     NotificationListVisibilityChanged = UserNotificationListOpened,
     UpdateBomExploderData = 584,
+    NotificationMessagePublished = 585,
+    Shortcut = 586,
 }

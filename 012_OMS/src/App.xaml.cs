@@ -54,6 +54,11 @@ namespace OMS
 
         public string AppName => ConfigurationManager.AppSettings["AppName"];
 
+        /// <summary>
+        /// The application's IoC container (the one IocContainerProvider holds).
+        /// </summary>
+        public static SimpleInjector.Container Container => IocContainerProvider.Instance.CurrentContainer;
+
         #endregion
 
         #region Event Handling

@@ -3129,6 +3129,20 @@ namespace OMS.Navigation
             });
         }
 
+        /// <summary>
+        /// Sends the item receipt's quantities per item to the server for the receipt with the
+        /// given id, and says when it is done.
+        /// </summary>
+        public async Task UploadItemReceiptUom<T>(long? listId, IList<T> items)
+        {
+            var uploaded = await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.ItemReceipt.ItemReceiptService>().UploadItemReceiptUom(listId, items);
+
+            if (uploaded)
+            {
+                DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(Resources.Dictionary.m_SuccessfullyUploaded, OMS.Shared.Common.Enums.MessageType.Information);
+            }
+        }
+
         public View.Core.Models.DialogResult ShowBoxLabel()
         {
             return NavigationManager.ShowDialogContainer<BoxLabelControl>(

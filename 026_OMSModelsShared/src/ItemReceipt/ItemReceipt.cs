@@ -301,4 +301,15 @@ public class UpdateScanLogStatusContract
     public IList<ScanLogHistory.ScanExceptionDto> Logs { get; set; }
     public bool OverrideItemDescription { get; set; }
     public bool SkipUnitOfMeasure { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Whether the logs' post dates are updated with the status.
+    /// </summary>
+    public bool IncludePostDateUpdate { get; set; } = true;
+
+    /// <summary>
+    /// Whether the server skips recalculating the quantities that depend on the logs.
+    /// </summary>
+    public bool SkipRecalculation { get; set; }
 }

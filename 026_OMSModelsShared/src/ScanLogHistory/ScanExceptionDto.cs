@@ -156,4 +156,18 @@ public class ScanExceptionDto : Base.NameDto, IContainsCustomDictionary, IIdMode
 	/// </summary>
 	public string SerialNumber { get; set; }
 	public DateTime? ExpirationDate { get; set; }
+
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The id of the scan exception (the log's Id).
+	/// </summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public long? ScanExceptionId => Id;
+
+	/// <summary>
+	/// The item receipt line the log was received on (an OMS.Domain item receipt line model),
+	/// kept on the client only.
+	/// </summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public object ItemReceipt { get; set; }
 }

@@ -183,6 +183,79 @@ namespace OMS.ViewModels.Core.Helpers
             });
         }
         
+        /// <summary>
+        /// The text of the work DoWithBusyContext runs; it is shown in the main window's title
+        /// while the work runs.
+        /// </summary>
+        public string BusyText { get; set; }
+
+        /// <summary>
+        /// Runs the work with the wait cursor and the main window disabled, so nothing can be
+        /// edited meanwhile, and BusyText in the main window's title; all are restored when the
+        /// work ends or fails.
+        /// </summary>
+        public async System.Threading.Tasks.Task DoWithBusyContext(System.Func<System.Threading.Tasks.Task> work)
+        {
+            var window = Application.Current?.MainWindow;
+            var title = window?.Title;
+            var cursor = System.Windows.Input.Mouse.OverrideCursor;
+            System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+
+            if (window != null)
+            {
+                window.IsEnabled = false;
+                if (!string.IsNullOrEmpty(BusyText))
+                {
+                    window.Title = $"{title} - {BusyText}";
+                }
+            }
+
+            try
+            {
+                await work();
+            }
+            finally
+            {
+                System.Windows.Input.Mouse.OverrideCursor = cursor;
+                if (window != null)
+                {
+                    window.IsEnabled = true;
+                    window.Title = title;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The kind of message ShowDialogMessage shows; it picks the icon.
+        /// </summary>
+        public enum DialogState
+        {
+            None,
+            Information,
+            Warning,
+            Error,
+            Question
+        }
+
+        /// <summary>
+        /// Shows a message with the icon of its state; a sub message goes on a line of its own
+        /// below. The id is that of the document the message is about; it is not shown.
+        /// </summary>
+        public MessageBoxResult ShowDialogMessage(string message, string caption, string subMessage, long? id, DialogState state)
+        {
+            var text = string.IsNullOrEmpty(subMessage) ? message : $"{message}{System.Environment.NewLine}{subMessage}";
+            var type = state switch
+            {
+                DialogState.Information => MessageType.Information,
+                DialogState.Warning => MessageType.Warning,
+                DialogState.Error => MessageType.Error,
+                DialogState.Question => MessageType.Question,
+                _ => MessageType.None
+            };
+
+            return Show(text, caption, type, state == DialogState.Question ? MessageBoxButton.YesNo : MessageBoxButton.OK);
+        }
+
         #endregion
         
         public RelatedOrderWarningChoice ShowRelatedOrderWarning(string header, string message)

@@ -48,6 +48,11 @@ public class ItemReceiptIocModule: IIocModule
         container.Register<ItemReceiptItemQuickViewDetailedPanelViewModel>();
         container.Register<ItemReceiptReceiveDateConfirmationDialogViewModel>();
         container.Register<ItemReceiptExtraReceiptConfirmationDialogViewModel>();
+        // The services the receipt's bulk create resolves to turn scanned barcodes into items.
+        container.Register<IItemMasterService, ItemMasterService>();
+        container.Register<IDimensionService, DimensionDataService>();
+        container.Register<IDictionariesDataService, DimensionDataService>();
+        container.Register<OrderReplenishmentService>();
         // Only the action manager initializer goes through an interface; consumers must ask for
         // IItemReceiptActionManagerInitializer.
         container.Register<IItemReceiptActionManagerInitializer, ItemReceiptActionManagerInitializer>();

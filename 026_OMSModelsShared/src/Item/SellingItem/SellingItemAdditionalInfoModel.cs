@@ -22,6 +22,12 @@ namespace OMS.Models.Shared.Item.SellingItem
     {
         public ItemType ItemType { get; set; }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Whether the item is a master item whose child items are received in its place.
+        /// </summary>
+        public ItemParentType ItemParentType { get; set; }
+
         #region Cost/Price
         public decimal AvgCost { get; set; }
         public decimal? ListCost { get; set; }

@@ -199,6 +199,17 @@ namespace OMS.Models.Shared.Item.SellingItem
             }
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The child items a master item is received as, on an item receipt.
+        /// </summary>
+        public IList<SellingItemModel> ChildItemReceipts { get; set; } = new List<SellingItemModel>();
+
+        /// <summary>
+        /// The scan exception (scan log) a child item is received from.
+        /// </summary>
+        public long? ScanExceptionId { get; set; }
+
         public override string ToString()
         {
             return this.Name;

@@ -14,5 +14,9 @@ public enum DocumentType
     [Description("Custom Assembly Link")]
     CustomAssembly,
     [Description("PO Request Link")]
-    PORequest
+    PORequest,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Item Receipt Link")]
+    ItemReceipt = 4
 }

@@ -105,6 +105,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         public override decimal? ReturnQty => Model.Qty;
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The child lines of the master item this group stands for (null for other groups).
+        /// </summary>
+        public ItemReceiptMasterItemGroupViewModel GroupViewModel { get; set; }
+
         public ItemReceiptGroupFooterItemViewModel FooterItem
         {
             get => _footerItem?.Target;
@@ -216,6 +222,42 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         private void CollapseItems()
         {
             ChangeItemsVisibility(IsItemsHidden);
+        }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Asks whether the given line joins this group; on yes the line becomes a sub item of the
+        /// group, placed before its footer, and the group's quantities and totals are updated.
+        /// Without a line there is nothing to merge.
+        /// </summary>
+        public void ShowMergeDialog(ItemReceiptItemViewModel item = null)
+        {
+            if (item?.Model == null || ParentViewModel == null)
+            {
+                return;
+            }
+
+            var question = string.Format("Add {0} to the group {1}?", item.ItemName, ItemName);
+            if (DependencyContainer.Resolve<MessageDialog>().Show(question, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) != System.Windows.MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            var subItem = DependencyContainer.Resolve<ItemReceiptGroupSubItemViewModel>();
+            subItem.ParentViewModel = ParentViewModel;
+            item.Model.GroupId = Model.Id;
+            subItem.Map(item.Model, item.Model.Item, true);
+            subItem.HeaderItem = this;
+            subItem.GroupId = Model.Id;
+            subItem.IsHidden = IsItemsHidden;
+            GroupItems.Add(subItem);
+
+            var index = FooterItem != null
+                ? ParentViewModel.OrderItems.IndexOf(FooterItem)
+                : ParentViewModel.OrderItems.IndexOf(this) + GroupItems.Count;
+            ParentViewModel.OrderItems.Insert(index, subItem);
+
+            UpdateGroupItemsQty(ParentViewModel.IsReceive);
         }
         #endregion
     }

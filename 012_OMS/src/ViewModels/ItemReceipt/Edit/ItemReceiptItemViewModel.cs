@@ -102,6 +102,79 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		public bool CheckLotsAfterChangeQty;
 		public bool CanChangeItem { get; set; } = true;
 
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// A line built from a copied model (the receipt's paste), with its services taken from the
+		/// application container; the receipt maps it or adds it as it is.
+		/// </summary>
+		internal ItemReceiptItemViewModel(ItemReceiptItemModel model)
+			: this(
+				DependencyContainer.Resolve<IValidationManager>(),
+				DependencyContainer.Resolve<NavigationExplorer>(),
+				DependencyContainer.Resolve<ItemService>(),
+				DependencyContainer.Resolve<NavigationManager>(),
+				DependencyContainer.Resolve<ViewParams>(),
+				DependencyContainer.Resolve<Messenger>(),
+				DependencyContainer.Resolve<UnitOfMeasureManager>(),
+				DependencyContainer.Resolve<ItemReceiptService>(),
+				DependencyContainer.Resolve<InventoryLocationsManager>(),
+				DependencyContainer.Resolve<ICartonCaseManager>(),
+				DependencyContainer.Resolve<MessageDialog>(),
+				DependencyContainer.Resolve<VendorItemsService>(),
+				DependencyContainer.Resolve<ITransactionNavigationHelper>(),
+				DependencyContainer.Resolve<IArchiveItemManager>(),
+				DependencyContainer.Resolve<CustomDictionaryService>(),
+				DependencyContainer.Resolve<DynamicDictionaryService>())
+		{
+			Model = model;
+			_isEmptyItem = model == null;
+		}
+
+		/// <summary>
+		/// The receipt the line belongs to.
+		/// </summary>
+		public ItemReceiptViewModel Order => ParentViewModel;
+
+		/// <summary>
+		/// A line inside a group (neither its header nor its footer).
+		/// </summary>
+		public bool IsGroupSubItem => this is ItemReceiptGroupSubItemViewModel;
+
+		/// <summary>
+		/// Whether the line comes from the receipt's source order; a pasted line does not.
+		/// </summary>
+		public bool IsSourceOrder { get; set; } = true;
+
+		/// <summary>
+		/// Barcodes scanned onto the line before its item is known; the receipt's bulk create
+		/// turns them into the item.
+		/// </summary>
+		public IList<ItemReceiptLineBarcode> Barcodes { get; } = new List<ItemReceiptLineBarcode>();
+
+		/// <summary>
+		/// A line that holds scanned barcodes and no item yet.
+		/// </summary>
+		public bool EmptyItem => SelectedItem == null && Barcodes.Count > 0;
+
+		/// <summary>
+		/// The items the line's barcode lookup found, when the lookup found more than one.
+		/// </summary>
+		public ItemReceiptItemSearchResultPanel ReturnItemSearchResultPanel { get; set; }
+
+		/// <summary>
+		/// Sets the item found for the line's barcode, with the quantity the barcode stands for
+		/// (when known) as the received quantity, and the line's dimension group.
+		/// </summary>
+		public async Task SetItem(SellingItemModel item, decimal? expectedQty, DimensionGroupModel dimensionGroup)
+		{
+			await SetItem(item, (ScanExceptionDto)null, dimensionGroup);
+
+			if (expectedQty != null)
+			{
+				ReceivedQty = expectedQty;
+			}
+		}
+
 		public ItemReceiptItemViewModel(
 			IValidationManager validationManager,
 			NavigationExplorer navigationExplorer,
@@ -505,6 +578,25 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public bool CostIsNotChanged => OriginalItemCost == null || OriginalItemCost == ItemCost;
 
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// The unit cost the line is received at (its ItemCost); setting it recalculates the amount.
+		/// </summary>
+		public decimal? ListCost
+		{
+			get => ItemCost;
+			set
+			{
+				ItemCost = value;
+				UpdateAmount();
+			}
+		}
+
+		/// <summary>
+		/// A cost entered over the line's original cost.
+		/// </summary>
+		public bool ForceCost => !CostIsNotChanged;
+
 		[RequiredRule(0, IsDisableValidationProperty = nameof(NotRequiredCost))]
 		public decimal? Amount => Model?.Amount;
 
@@ -599,7 +691,20 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 		public ObservableCollection<TagModel> Tags { get => Model.Tags; set { Model.Tags = value; RaisePropertyChanged(() => Tags); } }
 
-		public bool HasChannels => _hasChannels;
+		public bool HasChannels
+		{
+			get => _hasChannels;
+			set => SetProperty(() => HasChannels, ref _hasChannels, value);
+		}
+
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// The marker wizard result that refers to this line: the wizard is reopened for a line by
+		/// the line's unique identifier.
+		/// </summary>
+		public OMS.Domain.Models.ProductionRequest.ItemMarkerWizardResultModel ResultItemMarker => Model == null
+			? null
+			: new OMS.Domain.Models.ProductionRequest.ItemMarkerWizardResultModel { ItemUniqueIdentifier = Model.UniqueIdentifier };
 
 		public override List<OrderDescriptionModel> Descriptions { get => Model.Descriptions; set => SetProperty(() => Descriptions, () => Model.Descriptions, Model, value); }
 
@@ -795,7 +900,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 		public void Map(
 			ItemReceiptItemModel model,
 			SellingItemModel item,
-			bool autoFillReceiveQty,
+			bool autoFillReceiveQty = false,
 			bool initValidation = true
 		)
 		{
@@ -1228,6 +1333,36 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			return true;
 		}
 
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// After a scanned item is set on the line, the nearest line above with the same item and
+		/// no received quantity yet takes the scanned quantity, so the scan receives that line.
+		/// Nothing happens without a scan.
+		/// </summary>
+		private Task ReceiveAboveSelectedItem(ScanExceptionDto lineLog, ScanExceptionDto scanLog, Guid lineIdentifier)
+		{
+			var log = scanLog ?? lineLog;
+			if (log == null || ParentViewModel == null || SelectedItem?.Id == null)
+			{
+				return Task.CompletedTask;
+			}
+
+			var lines = ParentViewModel.OrderItems;
+			var index = lines.IndexOf(lines.FirstOrDefault(x => x.Model?.UniqueIdentifier == lineIdentifier));
+
+			for (var i = index - 1; i >= 0; i--)
+			{
+				var line = lines[i];
+				if (!line.IsEmptyItem && line.SelectedItem?.Id == SelectedItem.Id && line.ReceivedQty == null)
+				{
+					line.ReceivedQty = log.ScannedQty;
+					break;
+				}
+			}
+
+			return Task.CompletedTask;
+		}
+
 		private async Task<UomItemReceiptLineItem> UpdateItemInfo(UnitOfMeasureDto oldMeasure, UnitOfMeasureDto newMeasure, bool doNotUpdateQty = false)
 		{
 			ParentViewModel.IsChanged = true;
@@ -1569,7 +1704,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 			}
 		}
 		
-		public async Task<bool> CreateItem(SellingItemModel item, ScanExceptionDto log, bool needToAddDescription)
+		public async Task<bool> CreateItem(SellingItemModel item, ScanExceptionDto log, bool needToAddDescription = false)
 		{
 			if (needToAddDescription)
 			{

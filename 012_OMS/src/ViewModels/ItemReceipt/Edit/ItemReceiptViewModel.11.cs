@@ -137,6 +137,76 @@ public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<Ite
         return true;
     }
     
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Re-applies the line filters (such as hiding zero lines) once the lines are shown.
+    /// </summary>
+    private Task req() {
+        return ItemsView == null ? Task.CompletedTask : RefreshView();
+    }
+
+    /// <summary>
+    /// Marks the lines whose item is listed on a sales channel; skipped while the channel column
+    /// is hidden.
+    /// </summary>
+    public async Task UpdateChannelsInfo() {
+        if (!CanShowChannels) {
+            return;
+        }
+
+        var ids = OrderItems.Where(x => x.Model?.ItemId != null).Select(x => x.Model.ItemId.Value).Distinct().ToList();
+        if (ids.Count == 0) {
+            return;
+        }
+
+        var channelsCountInfoList = await _eCommerceChannelService.GetChannelsCountByItem(new OMS.Models.Shared.Base.IdsModel { Ids = ids });
+
+        foreach (var item in OrderItems) {
+            item.HasChannels = channelsCountInfoList.Any(c => c.Id == item.Model?.ItemId);
+        }
+    }
+
+    /// <summary>
+    /// Applies what the scan window returned to the line it was scanned for (by line id, else by
+    /// item): the scanned quantity becomes the line's scanned and received quantity, and a
+    /// location given by the scan replaces the line's.
+    /// </summary>
+    private Task ApplyScannedItems(ScanItemModel scanned) {
+        var line = OrderItems.FirstOrDefault(x => !x.IsEmptyItem && scanned.EntityId != null && x.Model.Id == scanned.EntityId)
+                   ?? OrderItems.FirstOrDefault(x => !x.IsEmptyItem && scanned.ItemId != null && x.Model.ItemId == scanned.ItemId);
+        if (line == null) {
+            return Task.CompletedTask;
+        }
+
+        if (scanned.ScannedQty != null) {
+            line.ScannedQty = scanned.ScannedQty;
+            line.ReceivedQty = scanned.ScannedQty;
+        }
+
+        if (scanned.Location != null) {
+            line.SelectedLocation = scanned.Location;
+        }
+
+        line.CheckScannedQty();
+        UpdateTotal();
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Recalculates the pallet and case packing of the lines with a received quantity; with
+    /// onlyIfChanged, only when the receipt has unsaved changes.
+    /// </summary>
+    private async Task RecalculateShipping(bool onlyIfChanged) {
+        if (onlyIfChanged && !IsChanged) {
+            return;
+        }
+
+        foreach (var item in OrderItems.Where(x => !x.IsEmptyItem && x.ReceivedQty > 0).ToList()) {
+            await RecalculatePackingItems(item);
+        }
+    }
+
     /// <inheritdoc />
     public async Task<bool> AskAndQuickSave(string message, bool isPrintingOrEmailing = false) {
         // When printing or emailing, this returns true without saving. The message argument is not

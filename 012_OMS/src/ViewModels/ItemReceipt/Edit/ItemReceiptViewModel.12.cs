@@ -43,6 +43,12 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder,
             IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
     {
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The input of the scan window, which it reads from ViewParams under this name.
+        /// </summary>
+        private ScanItemsInputModel InputModel => ViewParams.Get<ScanItemsInputModel>(nameof(InputModel));
+
         private async Task LoadAndApplyItemMarkerServiceResult(ItemMarkerWizardResultModel model)
         {
             // Only distinct, non-null Ids are loaded. With none, the wizard result is ignored, the

@@ -183,6 +183,16 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             return originalScanLogs.Sum(x => x.ScannedQty);
         }
 
+      // Read by the code, not declared in the first commit.
+      /// <summary>
+      /// Whether the receipt is received on consignment.
+      /// </summary>
+      public bool Consignment
+      {
+          get => Model.Consignment;
+          set => SetProperty(() => Consignment, () => Model.Consignment, Model, value);
+      }
+
       /// <summary>
       /// Reapplies vendor-dependent data after the vendor changes. loadCost reprices the lines that
       /// have an item selected. updateNumber regenerates the receipt number. The order matters: the

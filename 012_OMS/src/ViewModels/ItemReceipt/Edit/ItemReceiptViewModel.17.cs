@@ -117,6 +117,64 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The lines' grid filter: placeholder lines and lines without an item always show; with
+        /// search text only lines whose item name or description holds it show, with the
+        /// attention flag only lines that need attention, and with zero lines excluded only lines
+        /// with a received quantity.
+        /// </summary>
+        public bool ItemsFilter(object obj)
+        {
+            if (obj is not ItemReceiptItemViewModel item || item.IsEmptyItem || item.SelectedItem == null)
+            {
+                return true;
+            }
+
+            if (!string.IsNullOrEmpty(SearchQuery))
+            {
+                var query = SearchQuery.ToUpperInvariant();
+                var matches = (item.SelectedItem.Name?.ToUpperInvariant().Contains(query) ?? false)
+                              || (item.Descriptions?.Any(x => !string.IsNullOrEmpty(x.Text) && x.Text.ToUpperInvariant().Contains(query)) ?? false);
+                if (!matches)
+                {
+                    return false;
+                }
+            }
+
+            if (ShowOnlyAttentionItems && !item.IsAttention)
+            {
+                return false;
+            }
+
+            if (ExcludeZeroItems && item.ReceivedQty.GetValueOrDefault() == 0)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Forgets the partial-receive decisions: no action for the remaining quantities and no
+        /// allocation or stock purchase order chosen on the lines.
+        /// </summary>
+        public void ClearPartialReceive()
+        {
+            if (Model == null)
+            {
+                return;
+            }
+
+            Model.PartialReceiveActionType = OMS.Shared.Common.Enums.ItemReceipt.ItemReceiptPartialReceiveActionType.DoNothing;
+
+            foreach (var item in Model.Items ?? new List<ItemReceiptItemModel>())
+            {
+                item.AllocationInfo = null;
+                item.CreatePOForStock = null;
+            }
+        }
+
         public bool ExcludeZeroItems
         {
             get => _excludeZeroItems;
@@ -209,6 +267,25 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
 
 
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Brings the receipt in line with its vendor: terms, consignment, the transaction panel
+        /// and, on a new receipt, the line costs and the number; then the price history of the
+        /// selected line.
+        /// </summary>
+        private async Task UpdateVendorInfo(bool updateVendor, bool updatePriceHistory)
+        {
+            if (updateVendor)
+            {
+                await RefreshVendorDataAsync(loadCost: Model.Id == null, updateNumber: Model.Id == null);
+            }
+
+            if (updatePriceHistory)
+            {
+                await LoadPriceHistory();
+            }
+        }
 
         /// <summary>
         /// The required check is skipped while DisableVendorValidation is true.

@@ -319,6 +319,40 @@ public partial class ItemReceiptViewModel :
         return true;
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The partial-receive panel stored its decisions on the receipt's model; the receipt is
+    /// saved with them.
+    /// </summary>
+    private void PartialReceivePanel_Saved(object sender, EventArgs e)
+    {
+        Save(null).Forget();
+    }
+
+    /// <summary>
+    /// The price details panel hands back the costs set per line (by line id, or by purchase
+    /// order line for unsaved lines); each matching line takes its cost and the total follows.
+    /// </summary>
+    private void PriceDetailsPanelViewModel_Saved(object sender, EventArgs e)
+    {
+        var costs = ViewParams.Get<List<OMS.Domain.Models.OrderItemCostModel>>("OutputParameter");
+        if (costs == null || costs.Count == 0)
+        {
+            return;
+        }
+
+        foreach (var item in Items.Where(x => !x.IsEmptyItem))
+        {
+            var cost = costs.FirstOrDefault(x => x.OrderItemId == (item.Model.Id ?? item.Model.PurchaseOrderItemId));
+            if (cost != null)
+            {
+                item.ListCost = cost.ItemCost;
+            }
+        }
+
+        UpdateTotal();
+    }
+
     protected override void AttachEvents()
     {
         base.AttachEvents();

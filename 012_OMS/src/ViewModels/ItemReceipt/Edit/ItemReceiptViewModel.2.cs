@@ -25,6 +25,30 @@ using OMS.Shared.Common;
 
 namespace OMS.ViewModels.ItemReceipt.Edit {
     public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<OMS.Domain.Models.ItemReceipt.ItemReceiptModel>, IContainsMarkerDetailedPanel {
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The id of the saved receipt, taken before the box label dialog opens; the quantity
+        /// upload is sent for it.
+        /// </summary>
+        public long? ListId { get; set; }
+
+        /// <summary>
+        /// The number of the saved receipt, kept with ListId.
+        /// </summary>
+        public string ListNumber { get; set; }
+
+        /// <summary>
+        /// The id of the receipt's model (null until it is saved).
+        /// </summary>
+        public long? ModelId => Model?.Id;
+
+        /// <summary>
+        /// Re-evaluates whether each command can run after the rows changed.
+        /// </summary>
+        private void SetCommandAbilityOnCountRowChanged() {
+            RaiseCanExecuteChanged();
+        }
+
         private async Task<bool> ExportExcelReport(BaseChildControl window) {
             var items = _itemReceiptSaveManager.GetItems(this);
             // Only lines whose ItemName matches a selected grid row are exported; matching is by

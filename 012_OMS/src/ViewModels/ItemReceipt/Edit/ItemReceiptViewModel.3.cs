@@ -253,6 +253,82 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
         #endregion
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Prints the receipt's labels of the given type. Right after a save the receipt is
+        /// printed as saved; otherwise unsaved changes are asked about first.
+        /// </summary>
+        public Task<bool> PrintLabel(ItemReceiptLabelPrintType printType, ItemReceiptModel model = null, bool isFromSave = false)
+        {
+            return Print(isFromSave, model, printType);
+        }
+
+        /// <summary>
+        /// Item barcodes can be exported from a saved receipt that has lines with an item.
+        /// </summary>
+        private bool CanExportItemBarcodes()
+        {
+            return Model?.Id != null && (Items?.Any(x => !x.IsEmptyItem && x.SelectedItem != null) ?? false);
+        }
+
+        /// <summary>
+        /// Opens the scan logs.
+        /// </summary>
+        private Task ScanItemsHistory()
+        {
+            _navigationExplorer.ShowScanLogsDialog();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The received quantity of each line with an item, for the production labels.
+        /// </summary>
+        private List<KeyValuePair<long, decimal>> GetProductionLabelItems()
+        {
+            return Items.Where(x => !x.IsEmptyItem && x.SelectedItem?.Id != null)
+                        .Select(x => new KeyValuePair<long, decimal>(x.SelectedItem.Id.Value, x.ReceivedQty.GetValueOrDefault()))
+                        .ToList();
+        }
+
+        private async Task PrintProductionLabelWithPrice()
+        {
+            if (await CheckChangedAndQuickSave(null, true))
+            {
+                await _productionDoorStickerLabelService.PrintLabelWithPrice(GetProductionLabelItems());
+            }
+        }
+
+        private async Task PrintProductionLabelWithoutPrice()
+        {
+            if (await CheckChangedAndQuickSave(null, true))
+            {
+                await _productionDoorStickerLabelService.PrintLabelWithoutPrice(GetProductionLabelItems());
+            }
+        }
+
+        /// <summary>
+        /// Finds the receive locations of the receipt's warehouse by name for the receipt's
+        /// location; the first page replaces the list, later pages add to it.
+        /// </summary>
+        private async Task<bool> LoadLocationItemsByName(SearchFilterModel filter)
+        {
+            var locations = await _inventoryLocationsManager.SearchForReceive(filter, null, null, Warehouse?.Id);
+
+            if (filter.Skip == 0)
+            {
+                Locations = new ObservableCollection<InventoryLocationDto>(locations);
+            }
+            else
+            {
+                foreach (var location in locations)
+                {
+                    Locations.Add(location);
+                }
+            }
+
+            return locations.Any();
+        }
+
         #region Properties
         /// <summary>
         /// This value is read-only from outside and changes only through its backing field inside

@@ -96,6 +96,15 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             PrintOrderAllocationInfo(groups.EventData).Forget();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Prints the allocation report of the given groups.
+        /// </summary>
+        private Task<bool> PrintOrderAllocationInfo(IList<OrderAllocationInfoGroupDto> groups)
+        {
+            return _reportsPrintService.PrintOrderAllocationInfoReport(groups);
+        }
+
         #endregion
 
         #region Method Search By Name

@@ -1,6 +1,7 @@
 using OMS.CashRegister;
 using OMS.Core;
 using OMS.Domain;
+using OMS.Domain.Enums;
 using OMS.Domain.Extensions;
 using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.ItemReceipt;
@@ -67,6 +68,53 @@ namespace OMS.ViewModels.ItemReceipt.Edit
     public partial class ItemReceiptViewModel : BaseOrderWithCustomDataViewModel<ItemReceiptModel, ItemReceiptItemModel, ItemReceiptItemViewModel>, IOrderViewModel, IHandleEscOrder, IAskAndQuickSaveViewModel<ItemReceiptModel>, IContainsMarkerDetailedPanel
     {
         public AttachFilesListViewModel AttachFilesList { get; set; }
+
+        // Read by the code, not declared in the first commit.
+        private readonly OrderReplenishmentService _orderReplenishmentService = DependencyContainer.Resolve<OrderReplenishmentService>();
+
+        /// <summary>
+        /// The item whose vendor price history was shown before; no code sets it in this version.
+        /// </summary>
+        private OMS.Models.Shared.Item.SellingItem.SellingItemModel _previousItemLastVendor;
+
+        /// <summary>
+        /// The receipt's number.
+        /// </summary>
+        public string ReceiptNo => Model?.Number;
+
+        private long? _id => Model?.Id;
+
+        /// <summary>
+        /// The signed-in user.
+        /// </summary>
+        public OMS.Domain.Models.User.CurrentUserModel CurrentUser => _securityManager.CurrentUser;
+
+        /// <summary>
+        /// The purchase order of the selected line; the line carries no order date.
+        /// </summary>
+        public LastPurchaseOrderInfo LastPurchaseOrder => SelectedItem?.PurchaseOrderId is long purchaseOrderId
+            ? new LastPurchaseOrderInfo { Id = purchaseOrderId }
+            : null;
+
+        /// <summary>
+        /// Prepares the e-mail of the receipt's report for the documents (the subject of the first
+        /// is the e-mail's subject) and opens it for sending.
+        /// </summary>
+        private async Task<bool> ShowTransactionMailDetailedViewModel(IList<DocumentModel> documents)
+        {
+            var document = documents.FirstOrDefault();
+            if (document == null)
+            {
+                return false;
+            }
+
+            return await _itemReceiptPrintService.EmailReport(new OMS.ViewModels.Core.Report.BaseOrderReportParam<ItemReceiptModel, ItemReceiptItemModel>
+            {
+                Model = Model,
+                Items = _itemReceiptSaveManager.GetItems(this),
+                Ext = new OMS.Domain.Models.Email.SendEmailExtModel { Subject = document.Subject }
+            });
+        }
         public override BusinessObjectType BusinessObjectType => BusinessObjectType.ItemReceipt;
 
         /// <summary>

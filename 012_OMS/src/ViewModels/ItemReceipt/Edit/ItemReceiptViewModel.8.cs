@@ -236,7 +236,7 @@ namespace OMS.ViewModels.ItemReceipt.Edit
 
                     // Scan logs are brought in line with the new packing before ScannedQty is read
                     // back, so the scanned figure reflects the saved lots and pallets.
-                    orderItem.ScannedQty = await SyncScanLogsWithPacking(orderItem, updatedPackingItems);
+                    orderItem.ScannedQty = await CreateScanLogForExtraPallets(orderItem, updatedPackingItems);
                     orderItem.RaisePropertyChanged(() => orderItem.LotNumber);
                     orderItem.RaisePropertyChanged(() => orderItem.ShowLotsQtyError);
                     orderItem.RaisePropertyChanged(() => orderItem.CanShowLots);

@@ -15,6 +15,15 @@ namespace OMS.ViewModels.ItemReceipt.Edit
     /// </summary>
     public partial class ItemReceiptViewModel
     {
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Closes the window that shows the receipt.
+        /// </summary>
+        public void Close()
+        {
+            NavigationManager.CloseOwnerByViewModel(this);
+        }
+
         public async Task<bool> CloseOrder(IBaseChildControl window, bool handleEscape = true)
         {
             if (!await CheckChangedAndQuickSave())

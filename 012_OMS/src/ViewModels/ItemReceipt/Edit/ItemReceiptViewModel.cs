@@ -302,6 +302,37 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             return false;
         }
 
+        /// <summary>
+        /// Fills the received quantity of the selected lines (all lines when none are selected)
+        /// with what is still to come: the open purchase-order quantity, the quantity not yet
+        /// received on the transfer order, or the container load quantity.
+        /// </summary>
+        private void LoadTotalUnitQty()
+        {
+            var items = Items.Where(x => x.Selected).ToList();
+
+            if (items.Count == 0)
+            {
+                items = Items.ToList();
+            }
+
+            foreach (var item in items.Where(x => !x.IsEmptyItem))
+            {
+                if (item.PurchaseOrderId != null)
+                {
+                    item.ReceivedQty = item.QtyToReceive;
+                }
+                else if (item.Model.TransferOrderItemId != null)
+                {
+                    item.ReceivedQty = item.NotReceivedTransferOrderItemQty;
+                }
+                else if (item.ContainerLoadOrderQty != null)
+                {
+                    item.ReceivedQty = item.ContainerLoadOrderQty;
+                }
+            }
+        }
+
         public DelegateCommand SetZeroQtyCommand =>
             GetCommand(() => SetZeroQtyCommand, SetZeroQty, CanSetZeroQty);
         /// <summary>

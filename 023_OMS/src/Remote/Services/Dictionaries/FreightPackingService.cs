@@ -38,6 +38,21 @@ namespace OMS.Remote.Services.Dictionaries
             return response.List.ToList();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The same search from its criteria: name, packing types, item and location (null: any).
+        /// </summary>
+        public Task<IList<FreightPackingDto>> Search(string name, OMS.Shared.Common.Enums.FreightPacking.FreightPackingType[] types, long? itemId, long? inventoryLocationId)
+        {
+            return Search(new FreightPackingFilter
+            {
+                Name = name,
+                Types = types,
+                ItemId = itemId,
+                InventoryLocationId = inventoryLocationId
+            });
+        }
+
         public async Task<FreightPackingDto> Load(long id)
         {
             return await _httpClient.Get<object, FreightPackingDto>("Load", new { id });

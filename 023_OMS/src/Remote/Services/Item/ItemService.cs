@@ -1352,6 +1352,27 @@ namespace OMS.Remote.Services.Item
             return list;
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The additional info of one item for purchasing from the vendor into the warehouse;
+        /// null without an item.
+        /// </summary>
+        public async Task<SellingItemAdditionalInfoModel> GetAdditionalInfoByItemId(long? itemId, long? vendorId, long? warehouseId)
+        {
+            if (itemId == null)
+            {
+                return null;
+            }
+
+            return await LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
+            {
+                Ids = new List<long> { itemId.Value },
+                UomType = UnitOfMeasureBusinessObjectType.Purchase,
+                VendorId = vendorId,
+                WarehouseId = warehouseId
+            });
+        }
+
         public async Task<SellingItemAdditionalInfoModel> LoadSingleSellingItemsAdditionalInfo(LoadSellingItemsAdditionalInfoModel requestModel)
         {
             var list = await LoadSellingItemsAdditionalInfo(requestModel).ConfigureAwait(false);

@@ -403,6 +403,40 @@ namespace OMS.Utils.Helpers
         }
 
         /// <summary>
+        /// Shows a view model in a modal window through the view registered for its type (a
+        /// DataTemplate keyed by the view model's type in the application resources), with OK and
+        /// Cancel; true when confirmed, false when cancelled or closed.
+        /// </summary>
+        public Task<bool?> ShowResultReg(object viewModel)
+        {
+            var window = new System.Windows.Window
+            {
+                SizeToContent = System.Windows.SizeToContent.WidthAndHeight,
+                ResizeMode = System.Windows.ResizeMode.NoResize,
+                ShowInTaskbar = false,
+                Owner = System.Windows.Application.Current?.MainWindow,
+                WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner,
+                DataContext = viewModel
+            };
+
+            var content = new System.Windows.Controls.ContentPresenter { Content = viewModel, Margin = new System.Windows.Thickness(12) };
+            var ok = new System.Windows.Controls.Button { Content = "OK", IsDefault = true, Margin = new System.Windows.Thickness(8, 0, 0, 0), Padding = new System.Windows.Thickness(12, 4, 12, 4) };
+            var cancel = new System.Windows.Controls.Button { Content = "Cancel", IsCancel = true, Margin = new System.Windows.Thickness(8, 0, 0, 0), Padding = new System.Windows.Thickness(12, 4, 12, 4) };
+            ok.Click += (_, _) => window.DialogResult = true;
+
+            var buttons = new System.Windows.Controls.StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, HorizontalAlignment = System.Windows.HorizontalAlignment.Right, Margin = new System.Windows.Thickness(12) };
+            buttons.Children.Add(ok);
+            buttons.Children.Add(cancel);
+
+            var root = new System.Windows.Controls.StackPanel();
+            root.Children.Add(content);
+            root.Children.Add(buttons);
+            window.Content = root;
+
+            return Task.FromResult(window.ShowDialog() == true ? true : (bool?)false);
+        }
+
+        /// <summary>
         /// Asks whether to create a receipt from the selected orders and how its lines are broken
         /// down: Yes, by quantity, by status line or by pack size; No or Cancel create nothing.
         /// Closing the window counts as Cancel.

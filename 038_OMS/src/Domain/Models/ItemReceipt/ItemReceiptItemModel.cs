@@ -301,6 +301,30 @@ public class ItemReceiptItemModel : IdModel, IOrderNoteSource, IOrderDescription
     public bool IsGroupFooter { get; set; }
 
     /// <summary>
+    /// The grade of the damage found on the line's goods (the damage type of its largest damaged
+    /// quantity).
+    /// </summary>
+    public string Grade { get; set; }
+
+    /// <summary>
+    /// The number (name) of the line's item.
+    /// </summary>
+    [JsonIgnore]
+    public string ItemNumber => Item?.Name ?? ItemName;
+
+    /// <summary>
+    /// The quantity received on this receipt (Qty).
+    /// </summary>
+    [JsonIgnore]
+    public decimal? QuantityThisShipment => Qty;
+
+    /// <summary>
+    /// The warehouse location the line is received into.
+    /// </summary>
+    [JsonIgnore]
+    public string WHS => InventoryLocation?.Name;
+
+    /// <summary>
     /// Sums Amount over the child lines, skipping null amounts. It returns null when ChildItems is
     /// null and 0 when the list is empty.
     /// </summary>

@@ -92,6 +92,16 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
             _responseActionsProvider.AddAction<SaveItemReceiptResponseModel>(saveItemReceiptResponseAction);
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Saves the receipt of the given screen as a draft without closing it, so the screen can
+        /// go on with the saved lines; returns the receipt's Id as Save does.
+        /// </summary>
+        public Task<long?> Save(ItemReceiptViewModel afterSaveCallback)
+        {
+            return Save(null, afterSaveCallback, true, false);
+        }
+
         /// <summary>
         /// Returns the saved receipt's Id, or null when validation fails, the user cancels, or the
         /// server reports an error.

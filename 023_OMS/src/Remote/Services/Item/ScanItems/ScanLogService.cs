@@ -296,7 +296,9 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
     public async Task<bool> Update(
         IList<ScanExceptionDto> logs, 
         bool overrideItemDescription = false,
-        bool skipUnitOfMeasure = false
+        bool skipUnitOfMeasure = false,
+        bool includePostDateUpdate = true,
+        bool skipRecalculation = false
         )
     {
         var contract = new UpdateScanLogStatusContract
@@ -304,6 +306,8 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
             Logs = logs,
             OverrideItemDescription = overrideItemDescription,
             SkipUnitOfMeasure = skipUnitOfMeasure,
+            IncludePostDateUpdate = includePostDateUpdate,
+            SkipRecalculation = skipRecalculation,
         };
 
         var result = await _httpClient

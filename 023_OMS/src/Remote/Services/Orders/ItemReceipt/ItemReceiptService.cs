@@ -76,6 +76,19 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         }
 
 
+        /// <summary>
+        /// Sends the receipt's quantities per item (number, quantity, location) for the receipt
+        /// with the given id.
+        /// </summary>
+        public async Task<bool> UploadItemReceiptUom<T>(long? id, IList<T> items)
+        {
+            return await _httpClient.Post<UploadItemReceiptUomModel<T>, bool>("UploadItemReceiptUom", new UploadItemReceiptUomModel<T>
+            {
+                Id = id,
+                Items = items
+            });
+        }
+
         public async Task<IList<ItemReceiptListItemModel>> Search(ItemReceiptFilter filter)
         {
             var response = await _httpClient.PostList<ItemReceiptFilter, ItemReceiptListItemDto>("Search", filter);
@@ -476,5 +489,15 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             return await _httpClient.Post<IdsModel, CreateReceiptFromMultipleStoresResult>("CreateReceiptFromMultipleStores", new IdsModel { Ids = transferOrderIds });
         }
+    }
+
+    /// <summary>
+    /// The request of ItemReceiptService.UploadItemReceiptUom.
+    /// </summary>
+    public class UploadItemReceiptUomModel<T>
+    {
+        public long? Id { get; set; }
+
+        public IList<T> Items { get; set; }
     }
 }

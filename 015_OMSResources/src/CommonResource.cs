@@ -18,5 +18,7 @@ namespace OMS.Resources {
         }
         
         public static string ItemReceiptReport => ResourceManager.GetString("ItemReceiptReport");
+        
+        public static string NoItemReceiptCreatedMessage => ResourceManager.GetString("NoItemReceiptCreatedMessage");
     }
 }

@@ -60,5 +60,28 @@ namespace MireDex.Client.Utils
         }
 
         public ViewParams Clone() => new(this) { Title = Title };
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Copies each parameter onto the target's writable property of the same name when its
+        /// value fits the property's type; other parameters and properties are left as they are.
+        /// </summary>
+        public void TryAddValuesTo<T>(T target) where T : class
+        {
+            if (target == null)
+                return;
+
+            foreach (var property in typeof(T).GetProperties())
+            {
+                if (!property.CanWrite || !TryGetValue(property.Name, out var value))
+                    continue;
+
+                if (value == null ? !property.PropertyType.IsValueType || Nullable.GetUnderlyingType(property.PropertyType) != null
+                                  : property.PropertyType.IsInstanceOfType(value))
+                {
+                    property.SetValue(target, value);
+                }
+            }
+        }
     }
 }

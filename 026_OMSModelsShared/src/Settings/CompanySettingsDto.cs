@@ -845,4 +845,26 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the container load quick view (default of the print-currency choice), not declared in the first commit.
     [Description("Print Currency")]
     public bool PrintCurrency { get; set; }
+
+    // Read by the open purchase order list of the receiving screen, not declared in the first commit.
+    [Description("Item Receipt Settings")]
+    public ItemReceiptSettingsDto ItemReceiptSettings { get; set; }
+
+    // Read by the e-commerce tracking info, not declared in the first commit.
+    [Description("Print Packing Slip With Label By Default")]
+    public bool PrintPackingSlipWithLabelByDefault { get; set; }
+}
+
+/// <summary>
+/// The receiving settings of the company: whether users may switch the open purchase order list
+/// to all orders, and whether a purchase order with an invoice can be received. Read by the code,
+/// not declared in the first commit.
+/// </summary>
+public class ItemReceiptSettingsDto
+{
+    [Description("Allow User To Change All Option")]
+    public bool AllowUserToChangeAllOption { get; set; }
+
+    [Description("Can Receive With Invoice From Purchase Order")]
+    public bool CanReceiveWithInvoiceFromPurchaseOrder { get; set; }
 }

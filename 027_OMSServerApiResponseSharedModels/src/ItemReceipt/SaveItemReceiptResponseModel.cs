@@ -20,5 +20,20 @@ namespace OMS.Server.ApiResponse.Shared.Models.ItemReceipt {
     public string? ExtraReceiptConfirmLabel { get; set; }
     public IList<long>? DamageReplacementPoIds { get; set; }
     public bool RequiresReceiveDateConfirmation { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// How a save ended.
+    /// </summary>
+    public enum SaveItemReceiptResponseState {
+      Success,
+      Failed
+    }
+
+    /// <summary>
+    /// Set by the client from the reply: Failed when the server reported errors or an error
+    /// message.
+    /// </summary>
+    public SaveItemReceiptResponseState State { get; set; }
   }
 }

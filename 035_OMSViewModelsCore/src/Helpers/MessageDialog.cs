@@ -113,6 +113,26 @@ namespace OMS.ViewModels.Core.Helpers
 
         public MessageBoxResult ShowWarningDialog(string message) => ShowWarning(message);
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The warning for callers that await it.
+        /// </summary>
+        public System.Threading.Tasks.Task ShowWarningAsync(string message)
+        {
+            ShowWarning(message);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The error message for callers that await it.
+        /// </summary>
+        public System.Threading.Tasks.Task ShowErrorAsync(string message) => ShowErrorMessage(message);
+
+        /// <summary>
+        /// The Yes/No question for callers that await it; true when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowYesNoQuestionAsync(string message) => ShowYesNoQuestion(message);
+
         /// <summary>
         /// Asks the usual delete confirmation; true when the user answers Yes.
         /// </summary>

@@ -502,7 +502,95 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         }
     }
 
+    #region Print run (read by the code, not declared in the first commit)
+
+    /// <summary>
+    /// Whether the receipts of the run are printed with their item barcode labels.
+    /// </summary>
+    public void SetNeedPrintBarcode(bool needPrintBarcode)
+    {
+        StaticDeviceSettings.PrinterProvider.NeedPrintBarcode = needPrintBarcode;
+    }
+
+    /// <summary>
+    /// Whether the receipts of the run are printed in the number of copies the company settings
+    /// ask for.
+    /// </summary>
+    public Task SetUseNetworkCopies(bool useNetworkCopies)
+    {
+        StaticDeviceSettings.PrinterProvider.UseNetworkCopies = useNetworkCopies;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Reads the company settings the run prints with.
+    /// </summary>
+    public async Task Initialize()
+    {
+        StaticDeviceSettings.PrinterProvider.CompanySettings = await _companySettingsProvider.Get();
+    }
+
+    /// <summary>
+    /// Prints one receipt of the run: the receipt document (in the company's number of copies when
+    /// the run uses them) and, when the run asks for barcodes, its item labels. A receipt that
+    /// cannot be loaded is skipped.
+    /// </summary>
+    public async Task Print(long? id, string number, OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptType type)
+    {
+        if (id == null)
+        {
+            return;
+        }
+
+        var model = await OMS.ViewModels.DependencyContainer.Resolve<ItemReceiptService>().Get(id.Value);
+        if (model == null)
+        {
+            return;
+        }
+
+        var items = model.Items ?? new List<ItemReceiptItemModel>();
+        var provider = StaticDeviceSettings.PrinterProvider;
+
+        await PrintReport(null, model, items, false, provider.UseNetworkCopies);
+
+        if (provider.NeedPrintBarcode)
+        {
+            await OMS.ViewModels.DependencyContainer.Resolve<OMS.Helpers.CartonLabelPrint.ItemReceiptLabelPrintHelper>().PrintReceiptLabel(model, items);
+        }
+    }
+
+    #endregion
+
     #region Excel
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Writes the receipts of the default search to the stream as an Excel list, with their lines
+    /// when showItems is set.
+    /// </summary>
+    public async Task CreateItemReceiptExcelReport(Stream target, bool showItems)
+    {
+        var report = await BuildItemReceiptListExcelReport(new ItemReceiptReportFilter
+        {
+            ObjectFilter = new ItemReceiptFilter(),
+            ShowItems = showItems
+        });
+
+        await report.CopyToAsync(target);
+    }
+
+    /// <summary>
+    /// Writes the item barcodes of the receipts of the default search to the stream as Excel.
+    /// </summary>
+    public async Task CreateItemReceiptBarcodesExcel(Stream target)
+    {
+        var report = await BuildItemReceiptBarcodesExcelReport(new ItemReceiptReportFilter
+        {
+            ObjectFilter = new ItemReceiptFilter()
+        });
+
+        await report.CopyToAsync(target);
+    }
 
     public async Task<Stream> BuildItemReceiptListExcelReport(ItemReceiptReportFilter filter)
     {

@@ -66,6 +66,29 @@ namespace OMS.ViewModels.ItemReceipt
 
 		#region DelegateCommand methods
 
+		// Read by the code, not declared in the first commit.
+		private int _totalProcessCount;
+		private int _processedCount;
+
+		/// <summary>
+		/// Starts counting the loads a run processes; the progress shows in the loading message.
+		/// </summary>
+		private void SetTotalProcessCount(int total)
+		{
+			_totalProcessCount = total;
+			_processedCount = 0;
+			SetProgressMessage($"{_processedCount} / {_totalProcessCount}");
+		}
+
+		/// <summary>
+		/// Counts one more processed load.
+		/// </summary>
+		private void IncrementProcessedCount()
+		{
+			_processedCount++;
+			SetProgressMessage($"{_processedCount} / {_totalProcessCount}");
+		}
+
 		private async Task Receive()
 		{
 			// Id.Value throws for a selected row without an id, unlike CreateSaleOrder, which

@@ -501,6 +501,15 @@ namespace OMS.ViewModels.ItemReceipt
             return Items.Any(x => x.Selected);
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Whether the signed-in user holds the permission.
+        /// </summary>
+        private Task<bool> ValidateAccess(UserRoles role)
+        {
+            return Task.FromResult(_securityManager.CurrentUser?.Roles?.Contains(role) ?? false);
+        }
+
         private async Task<bool> BulkPrint()
         {
             // The network-copies rule is checked once per run and applied to every print in the

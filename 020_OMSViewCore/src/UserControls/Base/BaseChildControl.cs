@@ -49,6 +49,10 @@ namespace OMS.View.Core.UserControls.Base
             }
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>The window hosting this view (null while it is not shown).</summary>
+        public Window Window => Window.GetWindow(this);
+
         /// <summary>Whether the window hosting this view is the active one.</summary>
         public bool IsActive => Window.GetWindow(this)?.IsActive == true;
 

@@ -104,6 +104,14 @@ public class OpenPOListViewModel : ListViewModel<OpenPurchaseOrderListItemModel,
     
     public bool CanReceiveWithInvoiceFromPurchaseOrder { get; set; }
 
+    // Read by the code, not declared in the first commit.
+    private OpenPurchaseOrderFilterPanelViewModel _filterPanel;
+
+    /// <summary>
+    /// The filter panel of the list, over the list's filter.
+    /// </summary>
+    public OpenPurchaseOrderFilterPanelViewModel FilterPanel => _filterPanel ??= new OpenPurchaseOrderFilterPanelViewModel(Filter, DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Dictionaries.WarehouseService>());
+
     /// <summary>
     /// Setting the vendor pushes it to every loaded row so each one can recompute whether it may be
     /// selected alongside the others.

@@ -34,6 +34,13 @@ public class AssemblyOrderModel : IdModel, IBaseOrderModel<AssemblyOrderItemMode
 
 	public AssemblyOrderBucket Bucket { get; set; }
 
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The order's bucket (Bucket).
+	/// </summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public AssemblyOrderBucket BucketStatus => Bucket;
+
 	public bool IsCustomWorkOrder { get; set; }
 
 	public decimal SubTotal { get; set; }

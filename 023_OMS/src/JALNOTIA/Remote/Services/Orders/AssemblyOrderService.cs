@@ -83,6 +83,15 @@ public class AssemblyOrderService : ISearchService<AssemblyOrderListItemDto, Ass
                                              cancellationToken: filter.GetCounterCancellationToken()?.Token ?? default);
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The assembly order with the given id (Get with the normal load).
+    /// </summary>
+    public Task<AssemblyOrderModel> GetById(long id)
+    {
+        return Get(id);
+    }
+
     public async Task<AssemblyOrderModel> Get(long id, OrderLoadType loadType = OrderLoadType.Normal)
     {
         // The id and load type are sent as query values; loadType defaults to Normal when the

@@ -200,6 +200,47 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         /// Saves only the id, payment term, reference number and addresses; other fields of the
         /// receipt are not sent.
         /// </summary>
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Saves the receipt with its own lines as a draft. Response is the server's answer, its
+        /// State telling whether the save succeeded.
+        /// </summary>
+        public async Task<SaveItemReceiptDraftResult> Save(ItemReceiptModel model)
+        {
+            var result = await Save(model, model.Items ?? new List<ItemReceiptItemModel>(), false, true, false);
+            var response = result.ResponseAction ?? new SaveItemReceiptResponseModel();
+
+            response.State = result.Errors?.Count > 0 || !string.IsNullOrEmpty(response.ErrorMessage)
+                ? SaveItemReceiptResponseModel.SaveItemReceiptResponseState.Failed
+                : SaveItemReceiptResponseModel.SaveItemReceiptResponseState.Success;
+
+            return new SaveItemReceiptDraftResult
+            {
+                Model = result.Model,
+                Response = response
+            };
+        }
+
+        /// <summary>
+        /// Creates the receipts for the goods an assembly order produces and returns them.
+        /// </summary>
+        public async Task<IList<ItemReceiptModel>> CreateFromAssemblyOrder(ItemReceiptCreateFromAssemblyOrderRequestModel request)
+        {
+            var response = await _httpClient.PostList<ItemReceiptCreateFromAssemblyOrderRequestModel, ItemReceiptDto>("CreateFromAssemblyOrder", request);
+
+            return response.List.Select(x => _itemReceiptMapper.Map(x)).ToList();
+        }
+
+        /// <summary>
+        /// The short info of one receipt; Val is null when there is none.
+        /// </summary>
+        public async Task<ValueResult<ShortItemReceiptInfoDto>> GetShortItemReceiptById(long id)
+        {
+            var list = await LoadShortItemReceipts(new List<long> { id });
+
+            return new ValueResult<ShortItemReceiptInfoDto> { Val = list?.FirstOrDefault() };
+        }
+
         public async Task<bool> SaveShort(ItemReceiptModel itemReceipt)
         {
             var parameters = new SaveShortItemReceiptModel()
@@ -489,6 +530,16 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             return await _httpClient.Post<IdsModel, CreateReceiptFromMultipleStoresResult>("CreateReceiptFromMultipleStores", new IdsModel { Ids = transferOrderIds });
         }
+    }
+
+    /// <summary>
+    /// The answer of ItemReceiptService.Save(model): the saved receipt and the server's reply.
+    /// </summary>
+    public class SaveItemReceiptDraftResult
+    {
+        public ItemReceiptModel Model { get; set; }
+
+        public SaveItemReceiptResponseModel Response { get; set; }
     }
 
     /// <summary>

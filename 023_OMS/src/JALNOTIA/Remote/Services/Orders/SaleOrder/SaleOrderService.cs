@@ -653,6 +653,18 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
             new IdModelWithChild { Id = customerId, ChildIds = itemIds });
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The sale orders the server builds from the given container loads (one per drop ship when
+    /// the request asks for it).
+    /// </summary>
+    public async Task<IList<SaleOrderModel>> GetSaleOrderModelFromContainerLoadOrder(OMS.Models.Booking.BookingContainerLoadListRequestModel request)
+    {
+        var response = await _httpClient.PostList<OMS.Models.Booking.BookingContainerLoadListRequestModel, SaleOrderFullEditDto>(nameof(GetSaleOrderModelFromContainerLoadOrder), request);
+
+        return response.List.Select(MapModel).ToList();
+    }
+
     public async Task<SaleOrderModel> Get(long id, OrderLoadType loadType = OrderLoadType.Default)
     {
         var contract = await _httpClient.Get<object, SaleOrderFullEditDto>

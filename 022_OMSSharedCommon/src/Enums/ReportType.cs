@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace OMS.Shared.Common.Enums
+{
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The kind of document made from container loads.
+    /// </summary>
+    public enum ReportType
+    {
+        [Description("Sale Order")]
+        SaleOrder = 0
+    }
+}

@@ -20,5 +20,9 @@ namespace OMS.Resources {
         public static string ItemReceiptReport => ResourceManager.GetString("ItemReceiptReport");
         
         public static string NoItemReceiptCreatedMessage => ResourceManager.GetString("NoItemReceiptCreatedMessage");
+        
+        public static string GenericErrorText => ResourceManager.GetString("GenericErrorText");
+        
+        public static string ValidationErrorText => ResourceManager.GetString("ValidationErrorText");
     }
 }

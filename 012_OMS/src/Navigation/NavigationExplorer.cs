@@ -3143,6 +3143,18 @@ namespace OMS.Navigation
             }
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Shows a message box set up by the caller (title and message).
+        /// </summary>
+        public void ShowMessageBoxDialog(Action<MessageBoxDialogSettings> configure)
+        {
+            var settings = new MessageBoxDialogSettings();
+            configure?.Invoke(settings);
+
+            DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(settings.Message, settings.Title);
+        }
+
         public View.Core.Models.DialogResult ShowBoxLabel()
         {
             return NavigationManager.ShowDialogContainer<BoxLabelControl>(

@@ -39,5 +39,25 @@ namespace OMS.Models.Shared.InventoryLocation
         public bool IsDefaultReturnLocation { get; set; }
 
         public bool IsInactive { get; set; }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The location's row in a location list.
+        /// </summary>
+        public static implicit operator InventoryLocationListDto(InventoryLocationEditDto dto)
+        {
+            return dto == null
+                ? null
+                : new InventoryLocationListDto
+                {
+                    Id = dto.Id,
+                    Name = dto.Name,
+                    LocationType = dto.LocationType,
+                    IsDefaultReceiveLocation = dto.IsDefaultReceiveLocation,
+                    IsDefaultPickLocation = dto.IsDefaultPickLocation,
+                    IsInactive = dto.IsInactive,
+                    WarehouseId = dto.WarehouseId ?? 0
+                };
+        }
     }
 }

@@ -49,6 +49,25 @@ public class EditViewModel : ValidationViewModel
     /// <summary>
     /// Saving is blocked while any unhandled or validation error exists.
     /// </summary>
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Saves the screen's model (SaveModelAsync) and tells whether it was saved; unlike Save, the
+    /// window stays open.
+    /// </summary>
+    protected Task<bool> SaveAsync(BaseChildControl? window)
+    {
+        return SaveModelAsync(window);
+    }
+
+    /// <summary>
+    /// Stores the screen's model; screens that keep their model on the server override it. The
+    /// base has nothing of its own to store.
+    /// </summary>
+    protected virtual Task<bool> SaveModelAsync(BaseChildControl? window)
+    {
+        return Task.FromResult(true);
+    }
+
     protected virtual bool CanSave(BaseChildControl? window)
     {
         if (HasUnhandledErrors)

@@ -608,7 +608,7 @@ public class NavigationManager
         return window.ShowDialog();
     }
 
-    public async Task<TResult> ShowDialogControl<TParam, TResult, TDialog>(TParam param, string title = null, string message = null,
+    public async Task<TResult> ShowDialogControl<TParam, TResult, TDialog>(TParam param = default, string title = null, string message = null,
         string subMessage = null, bool usePosStyle = false, bool usePosNoteStyle = false)
     {
         if (!OfflineCompatible<TDialog>())
@@ -626,6 +626,16 @@ public class NavigationManager
         var control = new DialogControl<TResult>(typeof(TDialog));
 
         return await control.ShowDialog(param, title, message, usePosStyle, usePosNoteStyle, subMessage);
+    }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Shows the control in a window of its own, which the caller waits for, and returns its
+    /// result.
+    /// </summary>
+    public Task<TResult> ShowControl<TParam, TResult, TControl>(TParam param = default, string title = null)
+    {
+        return ShowDialogControl<TParam, TResult, TControl>(param, title);
     }
 
     public DialogResult ShowDialogContainer<T>(OpenDialogSettings dialogSettings = null) where T : IBaseChildControl

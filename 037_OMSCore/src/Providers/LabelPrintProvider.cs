@@ -197,6 +197,44 @@ public class LabelPrintProvider
         await PrintHelperEx.PrintReportAsync(report, null, selectedPrinter);
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Prints the label of a received item: one label, plus the extra labels asked for.
+    /// </summary>
+    public async Task PrintLabelForReceivedItem(long? itemId, decimal extraLabels)
+    {
+        if (itemId == null)
+        {
+            return;
+        }
+
+        var item = await _itemService.LoadSingleSellingItemById(new OMS.Models.Shared.Item.SellingItem.LoadSellingItemsByIdsModel
+        {
+            Ids = new[] { itemId.Value }
+        });
+
+        if (item == null)
+        {
+            return;
+        }
+
+        await PrintItemLabelByReportModel(new ItemPrintLabelReportModel
+        {
+            Items = new List<ItemLabelModel>
+            {
+                new ItemLabelModel
+                {
+                    ItemId = item.Id,
+                    ItemName = item.Name,
+                    Description = item.Description,
+                    Barcode = item.GetBarcodeForPrint(),
+                    ManufacturerPartNumber = item.ManufacturerPartNumber
+                }
+            },
+            LabelsCount = 1 + (int)Math.Max(0, Math.Ceiling(extraLabels))
+        });
+    }
+
     public async Task PrintItemLabelByReportModel(ItemPrintLabelReportModel model)
     {
         var settings = await _companySettingsProvider.Get();

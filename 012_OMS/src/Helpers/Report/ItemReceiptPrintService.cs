@@ -502,6 +502,18 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         }
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// E-mails the report of the given receipt (EmailReport with the receipt as the model).
+    /// </summary>
+    public Task<bool> SendByEmail(ItemReceiptModel model, BaseOrderReportParam<ItemReceiptModel, ItemReceiptItemModel> param)
+    {
+        param.Model = model;
+        param.Items ??= model?.Items;
+
+        return EmailReport(param);
+    }
+
     #region Print run (read by the code, not declared in the first commit)
 
     /// <summary>

@@ -8,4 +8,14 @@ namespace OMS.Shared.Common.Managers.Barcode;
 /// </summary>
 public class BarcodeManager
 {
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The product image the outside barcode lookup finds for the item. The lookup service is
+    /// outside the repository and finds no product (see the CoreScanner stand-in), so no image is
+    /// found and the result is null.
+    /// </summary>
+    public System.Threading.Tasks.Task<Models.ItemImageResult> GetItemImageByBarcode(Models.ItemParamsModel item)
+    {
+        return System.Threading.Tasks.Task.FromResult<Models.ItemImageResult>(null);
+    }
 }

@@ -111,6 +111,35 @@ public class FileStorageService
         return await _httpClient.PostMultipartAsync<FileModel, long?>("SaveFile", file.FileInfo, "fileInfo", file.File);
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Stores the file and returns its stored model; a model without content uploads nothing and
+    /// gives an empty list.
+    /// </summary>
+    public async Task<IList<FileModel>> Upload(FileStreamModel file)
+    {
+        if (file?.Content == null)
+        {
+            return new List<FileModel>();
+        }
+
+        file.FileInfo ??= new FileModel
+        {
+            OriginalFileName = file.FileName,
+            FileSize = file.Length
+        };
+
+        var id = await Save(file);
+        if (id == null)
+        {
+            return new List<FileModel>();
+        }
+
+        var stored = await LoadFileModel(id);
+
+        return stored == null ? new List<FileModel>() : new List<FileModel> { stored };
+    }
+
     public async Task<long?> SaveBulk(IList<FileStreamModel> files)
     {
         var list = files.Select(x => x.FileInfo).ToList();

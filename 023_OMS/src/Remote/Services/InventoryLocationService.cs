@@ -89,6 +89,15 @@ public class InventoryLocationService : ISearchService<InventoryLocationListDto,
         return await _httpClient.Post<InventoryLocationEditDto, InventoryLocationEditDto>("Save", model);
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The location as its editor shows it (Get); null without an id.
+    /// </summary>
+    public async Task<InventoryLocationEditDto> GetForEdit(long? id)
+    {
+        return id == null ? null : await Get(id.Value);
+    }
+
     public async Task<InventoryLocationEditDto> Get(long id)
     {
         return await _httpClient.Get<object, InventoryLocationEditDto>("Get", new {id});

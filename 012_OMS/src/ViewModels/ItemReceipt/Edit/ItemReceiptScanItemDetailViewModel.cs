@@ -174,6 +174,17 @@ namespace OMS.ViewModels.ItemReceipt.Edit
             }
         }
         
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Loads the image with the given id from the file storage into ImageStream; no id shows
+        /// no image.
+        /// </summary>
+        private async Task SetImageStreamAsync(long? imageId)
+        {
+            _imageStream = imageId == null ? Stream.Null : await _fileStorageService.Load(imageId) ?? Stream.Null;
+            RaisePropertyChanged(() => ImageStream);
+        }
+
         private async Task SetImageIdAsync(long? value)
         {
             // When the id is unchanged, the stream is not reloaded again.

@@ -13,6 +13,7 @@ using OMS.Managers.Sound;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.CartonCBMRules;
+using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Enums.ItemReceipt;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.InventoryLocation;
@@ -28,6 +29,7 @@ using OMS.Remote.Services.Item.ScanItems;
 using OMS.Remote.Services.Orders.ItemReceipt;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ScanLog;
 using OMS.Shared.Common.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Interfaces;
 using OMS.Shared.Common.Managers.CartonsCase.Models;
@@ -35,6 +37,7 @@ using OMS.UnitOfMeasure.Models.Enums;
 using OMS.UserControls.Dictionary.InventoryLocation.Dialogs;
 using OMS.UserControls.Dictionary.Pallet.Dialogs;
 using OMS.UserControls.Items.Dialogs;
+using OMS.UserControls.ItemReceipt;
 using OMS.Utils;
 using OMS.View.Core;
 using OMS.View.Core.Models;
@@ -412,6 +415,119 @@ public partial class ItemReceiptScanViewModel : EditViewModel<ItemReceiptScanMod
     }
 
     public bool ItemValid => !IsException;
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Raised with the receipt when a scan was saved as processed (not as an exception).
+    /// </summary>
+    public readonly OMS.Shared.Common.Weak.FastSmartWeakEvent<EventHandler<OMS.Core.Base.Events.GenericEventArgs<ItemReceiptModel>>> Processed = new();
+
+    /// <summary>
+    /// The receipt being scanned into, loaded in full.
+    /// </summary>
+    public ItemReceiptModel ItemReceipt
+    {
+        get => _itemReceipt;
+        set
+        {
+            _itemReceipt = value;
+            RaisePropertyChanged(() => ItemReceipt);
+            RaisePropertyChanged(() => IsReadOnlyMode);
+        }
+    }
+
+    /// <summary>
+    /// The receipt can no longer take scans (it is received, processed or closed), so the screen
+    /// only shows it.
+    /// </summary>
+    public bool IsReadOnlyMode => ItemReceipt?.Status is ItemReceiptStatus.Received or ItemReceiptStatus.Processed
+        or ItemReceiptStatus.Closed or ItemReceiptStatus.Complete or ItemReceiptStatus.Completed;
+
+    public AsyncDelegateCommand<BaseChildControl> SaveAndProcessCommand => GetAsyncCommand(() => SaveAndProcessCommand, SaveAndProcessAsync, CanSave);
+
+    public AsyncDelegateCommand<BaseChildControl> SaveDraftCommand => GetAsyncCommand(() => SaveDraftCommand, SaveDraftAsync, CanSave);
+
+    public AsyncDelegateCommand<BaseChildControl> SaveAndContinueCommand => GetAsyncCommand(() => SaveAndContinueCommand, SaveAndContinueAsync, CanSave);
+
+    /// <summary>
+    /// Chooses the receipt to scan into; with load, the full receipt is loaded (a closed receipt
+    /// is refused by LoadItemReceiptAsync).
+    /// </summary>
+    private void SetItemReceipt(ItemReceiptListItemModel value, bool load)
+    {
+        Model.ItemReceipt = value;
+        RaisePropertyChanged(() => SelectedItemReceipt);
+
+        if (value == null)
+        {
+            ItemReceipt = null;
+            return;
+        }
+
+        if (load)
+        {
+            LoadItemReceiptAsync().ContinueWith(_ => RaisePropertyChanged(() => ItemReceipt), TaskScheduler.FromCurrentSynchronizationContext()).Forget();
+        }
+    }
+
+    /// <summary>
+    /// Turns the scan into an exception and writes why into its log (with the details given, such
+    /// as the searched name).
+    /// </summary>
+    private void AddException(ScanErrorCode code, object details = null)
+    {
+        IsException = true;
+
+        var text = OMS.Shared.Common.Helpers.AttributeHelper.GetDisplayName(code);
+        Model.ExceptionLog = details == null ? text : $"{text} {Newtonsoft.Json.JsonConvert.SerializeObject(details)}";
+    }
+
+    /// <summary>
+    /// Adds a detail to the exception's secondary log under the key.
+    /// </summary>
+    private void AddExceptionProperty(string key, object value)
+    {
+        var line = $"{key}: {Newtonsoft.Json.JsonConvert.SerializeObject(value)}";
+        Model.SecondaryLog = string.IsNullOrEmpty(Model.SecondaryLog) ? line : $"{Model.SecondaryLog}{Environment.NewLine}{line}";
+    }
+
+    /// <summary>
+    /// Raises Processed with the receipt.
+    /// </summary>
+    private void RaiseProcessed(ItemReceiptModel itemReceipt)
+    {
+        Processed.Raise(this, new OMS.Core.Base.Events.GenericEventArgs<ItemReceiptModel>(itemReceipt));
+    }
+
+    /// <summary>
+    /// Stores the scan as a log of the receipt: processed unless it is an exception.
+    /// </summary>
+    protected override Task<bool> SaveModelAsync(BaseChildControl window)
+    {
+        return _itemReceiptService.SaveScanLogAsync(Model, !IsException, IsException);
+    }
+
+    /// <summary>
+    /// Loads the selected item again (after its details, image or barcode changed) and makes it
+    /// current.
+    /// </summary>
+    public async Task RefreshItemAsync()
+    {
+        if (SelectedItem?.Id == null)
+        {
+            return;
+        }
+
+        var item = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+        {
+            Ids = new[] { SelectedItem.Id.Value },
+            UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.ItemReceipt,
+            WarehouseId = SelectedItemReceipt?.WarehouseId,
+            VendorId = SelectedItemReceipt?.VendorId
+        });
+
+        await SetItemAsync(item);
+    }
 
     public bool IsException
     {

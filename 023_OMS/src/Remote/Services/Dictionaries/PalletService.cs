@@ -52,6 +52,15 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 	/// Maps every search result into a display model; paging follows the filter's own Skip and
 	/// Take.
 	/// </summary>
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The pallets the filter finds (SearchModels).
+	/// </summary>
+	public Task<IList<PalletListModel>> FindAsync(PalletFilter filter)
+	{
+		return SearchModels(filter);
+	}
+
 	public async Task<IList<PalletListModel>> SearchModels(PalletFilter filter)
 	{
 		var res = await Search(filter);

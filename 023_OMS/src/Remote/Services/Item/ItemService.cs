@@ -1237,6 +1237,29 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Makes the stored file an image of the item, at the given position among its images
+        /// (0: the main image).
+        /// </summary>
+        public async Task<bool> SellingItemUploadImageFileStorage(OMS.Models.Shared.Item.Item.Params.SellingItemUploadImageFileStorageParamsModel model, int imageIndex)
+        {
+            return await _httpClient.Post<object, bool>(nameof(SellingItemUploadImageFileStorage), new
+            {
+                model.FileId,
+                model.ItemId,
+                ImageIndex = imageIndex
+            });
+        }
+
+        /// <summary>
+        /// Saves the name, numbers and descriptions of a selling item.
+        /// </summary>
+        public async Task<bool> SaveSellingItem(SellingItemModel model)
+        {
+            return await _httpClient.Post<SellingItemModel, bool>(nameof(SaveSellingItem), model);
+        }
+
         public async Task<bool> UpdateEstimatedCost(ItemCostExtendedDto model)
         {
             return await _httpClient.Post<ItemCostExtendedDto, bool>("UpdateEstimatedCost", model);

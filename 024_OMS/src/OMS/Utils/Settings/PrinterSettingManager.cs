@@ -35,6 +35,17 @@ public class PrinterSettingManager
 
     public PrinterSettingsModel Settings => _settings;
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The printer item labels go to, or null when none is set.
+    /// </summary>
+    public string GetLabelPrinterSettings()
+    {
+        var printer = _settings?.ItemBarCodeLabelPrinter;
+
+        return string.IsNullOrWhiteSpace(printer) ? null : printer;
+    }
+
     public List<string> GetWindowsPrinters()
     {
         // The list always starts with one blank entry ahead of the installed printers.

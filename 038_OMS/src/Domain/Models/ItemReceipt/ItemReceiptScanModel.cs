@@ -11,6 +11,13 @@ namespace OMS.Domain.Models.ItemReceipt;
 public class ItemReceiptScanModel
 {
 	public ItemReceiptListItemModel ItemReceipt { get; set; }
+
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The id of the receipt being scanned into.
+	/// </summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public long? Id => ItemReceipt?.Id;
 	public InventoryLocationListDto InventoryLocation { get; set; }
 	public PalletListModel Pallet { get; set; }
 	public SellingItemModel Item { get; set; }

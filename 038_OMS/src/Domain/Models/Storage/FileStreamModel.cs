@@ -19,5 +19,26 @@ namespace OMS.Domain.Models.Storage
 		public Stream File { get; set; }
 
 		#endregion
+
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// The file's content (the File stream).
+		/// </summary>
+		[Newtonsoft.Json.JsonIgnore]
+		public Stream Content
+		{
+			get => File;
+			set => File = value;
+		}
+
+		/// <summary>
+		/// The content type, name and length of a file to upload (FileInfo is made from them when
+		/// it is missing).
+		/// </summary>
+		public string ContentType { get; set; }
+
+		public string FileName { get; set; }
+
+		public long? Length { get; set; }
 	}
 }

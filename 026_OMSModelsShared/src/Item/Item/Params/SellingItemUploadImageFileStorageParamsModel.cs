@@ -1,0 +1,12 @@
+namespace OMS.Models.Shared.Item.Item.Params;
+
+// Read by the code, not declared in the first commit.
+/// <summary>
+/// Links a stored file to an item as its image.
+/// </summary>
+public class SellingItemUploadImageFileStorageParamsModel
+{
+    public long? FileId { get; set; }
+
+    public long ItemId { get; set; }
+}

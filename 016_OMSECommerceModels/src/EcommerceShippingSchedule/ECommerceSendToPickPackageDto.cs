@@ -165,4 +165,13 @@ public class ECommerceSendToPickPackageDto : IEquatable<ECommerceSendToPickPacka
 
         return hashCode.ToHashCode();
     }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The ship orders the package belongs to (its ship order, when it has one).
+    /// </summary>
+    public IList<long> ShipOrderIds()
+    {
+        return ShipOrderId.HasValue ? new List<long> { ShipOrderId.Value } : new List<long>();
+    }
 }

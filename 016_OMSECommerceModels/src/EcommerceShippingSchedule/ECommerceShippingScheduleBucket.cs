@@ -16,6 +16,12 @@ namespace OMS.ECommerce.Models.EcommerceShippingSchedule
         [Name("Shipped")]
         Shipped,
         [Name("Attention")]
-        Attention
+        Attention,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Name("Purchased")]
+        Purchased = 5,
+        [Name("Ready to Ship")]
+        ReadyToShip = 6
     }
 }

@@ -6,4 +6,15 @@ namespace OMS.Shared.Common.Models;
 public interface IEcommerceTrackingInfoParent
 {
     void Close();
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The tracking info changed (a shipment was cancelled).
+    /// </summary>
+    void RaiseTrackingInfoChanged();
+
+    /// <summary>
+    /// The packages of the tracking info changed.
+    /// </summary>
+    void RaiseItemsChanged();
 }

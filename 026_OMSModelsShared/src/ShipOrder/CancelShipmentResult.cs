@@ -48,6 +48,17 @@ public class CancelShipmentResult
     }
 }
 
+/// <summary>
+/// Outcome of cancelling one tracking number of a carrier: an entry per ship order with its message
+/// and numbers. Read by the code, not declared in the first commit.
+/// </summary>
+public class CarrierCancelShipmentResult
+{
+    public CarrierType CarrierType { get; set; }
+
+    public List<CancelShipmentResultCarrierTrackingNumbers> CarrierTrackingNumbers { get; set; } = new();
+}
+
 public class CancelShipmentResultCarrierTrackingNumbers
 {
     public CarrierType CarrierType { get; set; }

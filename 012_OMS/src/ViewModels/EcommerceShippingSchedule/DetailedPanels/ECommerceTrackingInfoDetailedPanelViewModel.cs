@@ -32,6 +32,20 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels
             ClosePanel();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The screen that opened the panel hears of the change through Saved.
+        /// </summary>
+        public void RaiseTrackingInfoChanged()
+        {
+            InvokeSaved();
+        }
+
+        public void RaiseItemsChanged()
+        {
+            EcommerceTrackingInfo?.RaisePropertyChanged(nameof(EcommerceTrackingInfo.Packages));
+        }
+
         // ============================================================= Events
 
         protected override void InitData(List<long> param)

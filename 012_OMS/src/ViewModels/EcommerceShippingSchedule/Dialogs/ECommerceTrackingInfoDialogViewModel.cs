@@ -44,6 +44,17 @@ public class ECommerceTrackingInfoDialogViewModel : EditViewModel, IEcommerceTra
         NavigationManager.FindOwnerDialogByViewModel(this).DialogContainer.SetResult(null);
     }
         
+    // Read by the code, not declared in the first commit.
+    public void RaiseTrackingInfoChanged()
+    {
+        RaisePropertyChanged(() => EcommerceTrackingInfo);
+    }
+
+    public void RaiseItemsChanged()
+    {
+        EcommerceTrackingInfo?.RaisePropertyChanged(nameof(EcommerceTrackingInfo.Packages));
+    }
+
     protected override void InitViewParamsInternal()
     {
         // "Ids" is optional; when absent _shipOrderIds stays null.

@@ -116,7 +116,11 @@ private bool _showService;
 
         public bool CanSkip => _canSkip;
 
-        public OrderListViewItemsPageType OrderListViewItemsPageType => _orderListViewItemsPageType;
+        public OrderListViewItemsPageType OrderListViewItemsPageType
+        {
+            get => _orderListViewItemsPageType;
+            set => _orderListViewItemsPageType = value;
+        }
 
         public bool SelectAll => _selectAll;
 

@@ -137,6 +137,37 @@ namespace OMS.Remote.Services.ECommerce
         public async Task<CancelShipmentResult> BulkCancelShipmentsByShipOrders(IList<long> shipOrderIds) =>
             await _httpClient.Post<IdsModel, CancelShipmentResult>(nameof(BulkCancelShipmentsByShipOrders), new IdsModel { Ids = shipOrderIds });
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Cancels the carrier's shipment with the tracking number for each ship order; each ship
+        /// order gives an entry with its message: the server's error, or that it was cancelled.
+        /// </summary>
+        public async Task<CarrierCancelShipmentResult> CancelShipment(CarrierType carrierType, string trackingNumber, IList<long> shipOrderIds)
+        {
+            var result = new CarrierCancelShipmentResult { CarrierType = carrierType };
+
+            foreach (var shipOrderId in shipOrderIds ?? new List<long>())
+            {
+                var cancel = await CancelShipment(shipOrderId, trackingNumber);
+
+                if (cancel?.IsSuccess == false)
+                {
+                    result.CarrierTrackingNumbers.AddRange(cancel.ErrorTrackingNumbers);
+                }
+                else
+                {
+                    result.CarrierTrackingNumbers.Add(new CancelShipmentResultCarrierTrackingNumbers
+                    {
+                        CarrierType = carrierType,
+                        TrackingNumbers = new List<string> { trackingNumber },
+                        Message = $"Shipment {trackingNumber} cancelled."
+                    });
+                }
+            }
+
+            return result;
+        }
+
         public async Task<CancelShipmentResult> CancelShipment(long shipOrderId, string trackingNumber) =>
             await _httpClient.Post<ECommerceCancelShipmentModel, CancelShipmentResult>(nameof(CancelShipment), new ECommerceCancelShipmentModel { TrackingNumber = trackingNumber, ShipOrderId = shipOrderId });
 

@@ -3145,6 +3145,23 @@ namespace OMS.Navigation
 
         // Read by the code, not declared in the first commit.
         /// <summary>
+        /// Opens the document of the given type and id in its editor.
+        /// </summary>
+        public void OpenWithEdit(OMS.Shared.Common.Enums.BusinessObjectType type, long? id)
+        {
+            Microsoft.VisualStudio.Threading.TplExtensions.Forget(DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Navigation.ITransactionNavigationHelper>().OpenTransaction(type, id));
+        }
+
+        /// <summary>
+        /// Adds a document of the given type (to the document with the parent id, 0 for none) with
+        /// the given way of making it, and returns it (null when none was made).
+        /// </summary>
+        public async Task<T> OpenWithAdd<T>(OMS.Shared.Common.Enums.BusinessObjectType type, long parentId, Func<Task<T>> create) where T : class
+        {
+            return create == null ? null : await create();
+        }
+
+        /// <summary>
         /// Shows a message box set up by the caller (title and message).
         /// </summary>
         public void ShowMessageBoxDialog(Action<MessageBoxDialogSettings> configure)

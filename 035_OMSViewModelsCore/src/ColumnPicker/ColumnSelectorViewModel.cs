@@ -232,6 +232,12 @@ namespace OMS.ViewModels.Core.ColumnPicker
         protected string TableKey { get; set; }
 
 		private ObservableRangeCollection<ColumnSelectorItemViewModel> _columns;
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// The columns currently shown.
+		/// </summary>
+		public IEnumerable<ColumnSelectorItemViewModel> SelectedItems => Columns?.Where(x => x.IsVisible) ?? Enumerable.Empty<ColumnSelectorItemViewModel>();
+
 		public ObservableRangeCollection<ColumnSelectorItemViewModel> Columns
 		{
 			get => _columns;

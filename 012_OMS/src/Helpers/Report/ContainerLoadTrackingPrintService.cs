@@ -216,6 +216,26 @@ public class ContainerLoadTrackingPrintService : BaseOrderReportService<Containe
         return true;
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Prints the load as the report parameter holds it: with Preview it opens in the print
+    /// preview, otherwise (or with quickPrint) it goes to the load printer.
+    /// </summary>
+    public Task<bool> Print(BaseOrderReportParam<ContainerLoadTrackingModel, ContainerLoadTrackingItemModel> param, bool quickPrint, OMS.Shared.Common.Enums.PrintAction action)
+    {
+        return PrintReportByDto(null, _containerLoadOrderMapper.Map(param.Model),
+            (param.Items ?? new List<ContainerLoadTrackingItemModel>()).Select(_containerLoadOrderMapper.Map).ToList(),
+            quickPrint || action == OMS.Shared.Common.Enums.PrintAction.Print);
+    }
+
+    /// <summary>
+    /// Sends the load straight to the load printer.
+    /// </summary>
+    public Task<bool> PrintWithPrinter(BaseOrderReportParam<ContainerLoadTrackingModel, ContainerLoadTrackingItemModel> param)
+    {
+        return Print(param, true, OMS.Shared.Common.Enums.PrintAction.Print);
+    }
+
     public async Task<bool> PrintReportByIds(IList<long> ids)
     {
         var printerSettings = _printerSettingManager.Settings;

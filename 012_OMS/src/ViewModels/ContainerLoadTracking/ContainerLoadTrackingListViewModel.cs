@@ -938,6 +938,79 @@ namespace OMS.ViewModels.ContainerLoadTracking
       else _sendNotificationManager.Error(Dictionary.m_AccessDenied);
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The sale order the server builds from the selected loads (null when it builds none).
+    /// </summary>
+    private async Task<SaleOrderModel> AddSaleOrderFromShipmentSchedule()
+    {
+      var ids = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList();
+
+      var saleOrders = await _saleOrderService.GetSaleOrderModelFromContainerLoadOrder(new OMS.Models.Booking.BookingContainerLoadListRequestModel
+      {
+        ReportsType = ReportType.SaleOrder,
+        HBLIds = ids
+      });
+
+      return saleOrders?.FirstOrDefault();
+    }
+
+    /// <summary>
+    /// Asks the attention-needed reason of each selected load (its dialog saves it), then refreshes
+    /// the list.
+    /// </summary>
+    private async Task MarkAttentionNeeded()
+    {
+      var ids = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList();
+      if (ids.Count == 0)
+        return;
+
+      var controller = DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.DocumentTags.DocumentTagAttentionController>();
+      foreach (var id in ids)
+      {
+        await controller.MarkItemAttentionNeeded(BusinessObjectType.ContainerLoadOrder, BusinessObjectType.ContainerLoadOrder, id, null);
+      }
+
+      await RefreshAttentionNeededReasonCounters();
+      StartSearchWithDefaultDelay();
+    }
+
+    /// <summary>
+    /// After a confirmation, clears the attention-needed reason of the selected loads.
+    /// </summary>
+    private async Task MarkNoAttentionNeeded()
+    {
+      var ids = Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList();
+      if (ids.Count == 0)
+        return;
+
+      if (!await _dialogHelper.ShowConfirmDialog($"Remove Attention Needed from {ids.Count} shipment(s)?"))
+        return;
+
+      await _attentionNeededReasonService.MarkNoAttentionNeeded(ids.Select(x => new IdTypeModel(x, BusinessObjectType.ContainerLoadOrder)).ToList());
+
+      await RefreshAttentionNeededReasonCounters();
+      StartSearchWithDefaultDelay();
+    }
+
+    /// <summary>
+    /// Searches again after the usual short delay, so several changes in a row search once.
+    /// </summary>
+    private void StartSearchWithDefaultDelay()
+    {
+      _searchDelay?.Cancel();
+      _searchDelay = new System.Threading.CancellationTokenSource();
+      var token = _searchDelay.Token;
+
+      Task.Delay(SearchDefaultDelayMilliseconds, token)
+          .ContinueWith(_ => Search(), token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.FromCurrentSynchronizationContext())
+          .Unwrap()
+          .Forget();
+    }
+
+    private const int SearchDefaultDelayMilliseconds = 500;
+    private System.Threading.CancellationTokenSource _searchDelay;
+
     #region Tags
 
     public AsyncDelegateCommand<ContainerLoadTrackingListItemViewModel> AssignTagToRowCommand =>

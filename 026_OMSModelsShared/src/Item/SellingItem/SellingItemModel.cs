@@ -201,6 +201,12 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         // Read by the code, not declared in the first commit.
         /// <summary>
+        /// A custom item: one made to order (an assembly item).
+        /// </summary>
+        [JsonIgnore]
+        public bool IsCustom => Type == ItemType.AssemblyItem;
+
+        /// <summary>
         /// The child items a master item is received as, on an item receipt.
         /// </summary>
         public IList<SellingItemModel> ChildItemReceipts { get; set; } = new List<SellingItemModel>();

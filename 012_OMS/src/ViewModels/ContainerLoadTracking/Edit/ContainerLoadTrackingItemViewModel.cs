@@ -102,7 +102,15 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         
         public decimal? PoQty => Model.PoQty;
         public decimal? RemainingQty => Model.RemainingQty;
-        public bool CanModify => Model.CanModify;
+        public bool CanModify
+        {
+            get => Model.CanModify;
+            set
+            {
+                Model.CanModify = value;
+                RaisePropertyChanged(() => CanModify);
+            }
+        }
 
         /// <summary>
         /// Required only on non-empty rows, and a value must be 0 or more.

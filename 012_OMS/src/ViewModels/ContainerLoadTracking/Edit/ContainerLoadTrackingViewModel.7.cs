@@ -119,19 +119,19 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
                 UpdateCounts();
             }
         }
+        // The window shortcuts call these; they go through the screen's own close, quick save and
+        // save (which closes the window after saving).
         public async Task<bool> CloseOrderWindow(BaseChildControl window)
         {
-            // The window shortcuts pass no cancellation token, so these operations cannot be
-            // cancelled from here.
-            return await CloseCommand(CancellationToken.None, window);
+            return await CloseOrder(window);
         }
         public async Task<bool> QuickSaveOrderWindow(BaseChildControl window)
         {
-            return await SaveCommand(CancellationToken.None, window);
+            return await QuickSave(window);
         }
         public async Task<bool> SaveOrderWindow(BaseChildControl window)
         {
-            return await SaveAndCloseCommand(CancellationToken.None, window);
+            return await Save(window);
         }
     }
 }

@@ -88,6 +88,124 @@ namespace OMS.ViewModels.ContainerLoadTracking.QuickView
         private bool _suppressAttentionNeededReasonAssign;
         private bool _enableSltTags;
 
+        // Read by the code, not declared in the first commit: the constructor, which the panel's
+        // services and its tag and attention-needed strip need.
+        public ContainerLoadTrackingQuickViewPanelViewModel(
+            OMS.ViewModels.Core.Validation.IValidationManager validationManager,
+            MireDex.Client.Utils.ViewParams viewParams,
+            NavigationManager navigationManager,
+            Messenger messenger,
+            ContainerLoadOrderService containerLoadOrderService,
+            VendorService vendorService,
+            WarehouseService warehouseService,
+            ShipmentPortService shipmentPortService,
+            ShipmentContainerService shipmentContainerService,
+            CompanySettingsProvider companySettingsProvider,
+            ITransactionNavigationHelper transactionNavigationHelper,
+            ISendNotificationManager sendNotificationManager,
+            ContainerLoadTrackingPrintService containerLoadTrackingPrintService,
+            ContainerLoadTracking3PlPrintService containerLoadTracking3PlPrintService,
+            ContainerLoadTrackingSoldaVia3PlPrintService containerLoadTrackingSoldaVia3PlPrintService,
+            DialogHelper dialogHelper,
+            SecurityManager securityManager,
+            DocumentTagService documentTagService,
+            AttentionNeededReasonService attentionNeededReasonService,
+            DocumentTagAttentionController tagAttentionController,
+            NavigationExplorer navigationExplorer,
+            OMS.ViewModels.Core.AttachFiles.AttachFilesListViewModel attachFilesListViewModel)
+            : base(validationManager, viewParams, navigationManager, messenger, attachFilesListViewModel)
+        {
+            _containerLoadOrderService = containerLoadOrderService;
+            _vendorService = vendorService;
+            _warehouseService = warehouseService;
+            _shipmentPortService = shipmentPortService;
+            _shipmentContainerService = shipmentContainerService;
+            _companySettingsProvider = companySettingsProvider;
+            _transactionNavigationHelper = transactionNavigationHelper;
+            _sendNotificationManager = sendNotificationManager;
+            _containerLoadTrackingPrintService = containerLoadTrackingPrintService;
+            _containerLoadTracking3PlPrintService = containerLoadTracking3PlPrintService;
+            _containerLoadTrackingSoldaVia3PlPrintService = containerLoadTrackingSoldaVia3PlPrintService;
+            _dialogHelper = dialogHelper;
+            _securityManager = securityManager;
+            _documentTagService = documentTagService;
+            _attentionNeededReasonService = attentionNeededReasonService;
+            _tagAttentionController = tagAttentionController;
+            _navigationExplorer = navigationExplorer;
+            TagAttention = new DocumentTagAttentionViewModel(documentTagService, attentionNeededReasonService, tagAttentionController, navigationExplorer, viewParams);
+            TagAttention.Initialize(() => TagAttentionModel, BusinessObjectType.ContainerLoadOrder, OnHeaderAttentionTagged, Wait, OnTagAttentionChanged);
+        }
+
+        /// <summary>
+        /// Shows the loaded load: its lines (one row per line) and every property of the panel.
+        /// </summary>
+        private void UpdateModel(ContainerLoadTrackingModel model)
+        {
+            var rows = new ObservableRangeCollection<ContainerLoadTrackingQuickItemViewPanelViewModel>();
+
+            foreach (var item in model?.Items ?? new List<ContainerLoadTrackingItemModel>())
+            {
+                var row = OMS.ViewModels.Core.Locators.DependencyLocatorBase.DependencyContainer.Resolve<ContainerLoadTrackingQuickItemViewPanelViewModel>();
+                row.Model = item;
+                rows.Add(row);
+            }
+
+            Items = rows;
+            RaisePropertiesChanged();
+        }
+
+        /// <summary>
+        /// Sums the quantity, CBM, cost of goods and landed cost of the lines.
+        /// </summary>
+        private void RecalculateTotals()
+        {
+            var items = Items ?? new ObservableRangeCollection<ContainerLoadTrackingQuickItemViewPanelViewModel>();
+
+            TotalShipmentQty = items.Sum(x => x.CltQty ?? 0);
+            _totalCBM = items.Sum(x => x.CBM ?? 0);
+            RaisePropertyChanged(() => TotalCBM);
+            TotalCOGS = items.Sum(x => x.Cogs);
+            TotalLandedCost = items.Sum(x => x.LandedCost * (x.CltQty ?? 0));
+        }
+
+        /// <summary>
+        /// The user's print choices for the print type: the user's own choice when made, otherwise
+        /// printing directly and the given print-currency default.
+        /// </summary>
+        private UserPrintPreferencesModel GetUserPrintPreferences(PrintType printType, UserOrderPreferencesModel preferences, bool printCurrency)
+        {
+            return new UserPrintPreferencesModel
+            {
+                PrintType = printType,
+                PrintCurrency = preferences?.UserPrintCurrencyValue ?? printCurrency,
+                OrderPrintAction = preferences?.UserDefaultPrintValue ?? OrderPrintAction.Print
+            };
+        }
+
+        /// <summary>
+        /// Opens the load's report in the print preview.
+        /// </summary>
+        private Task<bool> PrintPreview(bool quickPrint)
+        {
+            return _containerLoadTrackingPrintService.Print(GetReportParamModel(false, quickPrint), false, PrintAction.Preview);
+        }
+
+        /// <summary>
+        /// Sends the load's report to the printer.
+        /// </summary>
+        private Task<bool> Print(bool quickPrint)
+        {
+            return _containerLoadTrackingPrintService.PrintWithPrinter(GetReportParamModel(false, quickPrint));
+        }
+
+        /// <summary>
+        /// The data of a line that a restriction is checked against.
+        /// </summary>
+        private ContainerLoadTrackingItemModel GetLineDataModel(ContainerLoadTrackingQuickItemViewPanelViewModel line)
+        {
+            return line.Model;
+        }
+
         public SimpleAsyncDelegateCommand OpenAttentionNeededDialogCommand => GetAsyncCommand<SimpleAsyncDelegateCommand>(() => OpenAttentionNeededDialogCommand, OpenAttentionNeededDialog);
 
         public bool EnableSltTags => _enableSltTags;

@@ -29,6 +29,13 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         /// </summary>
         public int Index { get; set; }
         public SellingItemModel Item { get; set; }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The line's item as its item selector holds it.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public SelectedSellingItem SellingItem => Item == null ? null : new SelectedSellingItem { Item = Item };
         /// <summary>
         /// Nullable quantity and packing fields mean not entered; code that uses them must handle
         /// null rather than treat it as zero.
@@ -75,5 +82,13 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public AttentionNeededReasonDto AttentionNeededReason { get; set; }
         public string AttentionNeededUserName { get; set; }
         public DateTime? AttentionNeededCreatedDate { get; set; }
+    }
+
+    /// <summary>
+    /// An item as an item selector holds it. Read by the code, not declared in the first commit.
+    /// </summary>
+    public class SelectedSellingItem
+    {
+        public SellingItemModel Item { get; set; }
     }
 }

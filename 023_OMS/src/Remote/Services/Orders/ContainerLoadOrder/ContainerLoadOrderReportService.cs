@@ -98,6 +98,21 @@ public class ContainerLoadOrderReportService
         });
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The Excel list of the loads the filter finds, with the given columns, and their lines when
+    /// showItems is set (CreateListExcelReport).
+    /// </summary>
+    public Task<Stream> LoadExcel(ContainerLoadOrderFilterModel filter, string[] visibleColumns, bool showItems)
+    {
+        return CreateListExcelReport(new ContainerLoadTrackingReportFilter
+        {
+            ObjectFilter = filter,
+            VisibleColumns = visibleColumns,
+            ShowItems = showItems
+        });
+    }
+
     public  async Task<Stream> CreateListExcelReport(ContainerLoadTrackingReportFilter filter)
     {
         return await _httpClient.PostStream("CreateContainerLoadTrackingListExcelReport", filter);

@@ -42,6 +42,24 @@ public class SecurityManager
 
     #endregion
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The access strategy of a security member. This version grants access by roles and keeps no
+    /// data restrictions, so every member is unrestricted (level 0).
+    /// </summary>
+    public AccessStrategy GetAccessStrategy(string member)
+    {
+        return new AccessStrategy { Name = member, RestrictionLevel = 0 };
+    }
+
+    /// <summary>
+    /// The restriction of the given level.
+    /// </summary>
+    public DataRestriction GetRestriction(int level)
+    {
+        return new DataRestriction(level);
+    }
+
     #region Properties
 
     /// <summary>

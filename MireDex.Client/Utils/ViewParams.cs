@@ -21,6 +21,12 @@ namespace MireDex.Client.Utils
 
         public string Title { get; set; }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Whether the view these parameters belong to is shown as a dialog.
+        /// </summary>
+        public bool IsDialog { get; set; }
+
         /// <summary>
         /// Reading a missing name gives null instead of throwing.
         /// </summary>

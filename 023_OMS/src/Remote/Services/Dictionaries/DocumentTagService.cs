@@ -21,6 +21,36 @@ namespace OMS.Remote.Services.Dictionaries
             _httpClient.SetRootSegments("Dictionaries", "DocumentTag");
         }
 
+        // Read by the code, not declared in the first commit.
+        private static OMS.Models.Shared.DocumentTag.AssignDocumentTagModel _pendingAssignment;
+
+        /// <summary>
+        /// Remembers the tag the assign-tag dialog confirmed, for the SetTagToBusinessObject call
+        /// that follows it.
+        /// </summary>
+        public static void RememberAssignment(OMS.Models.Shared.DocumentTag.AssignDocumentTagModel assignment)
+        {
+            _pendingAssignment = assignment;
+        }
+
+        /// <summary>
+        /// Assigns the tag confirmed in the assign-tag dialog (RememberAssignment) to the objects
+        /// and forgets it; with none confirmed nothing is assigned and false is returned.
+        /// </summary>
+        public async Task<bool> SetTagToBusinessObject(IList<long> ids, BusinessObjectType businessObjectType)
+        {
+            var assignment = System.Threading.Interlocked.Exchange(ref _pendingAssignment, null);
+            if (assignment == null)
+            {
+                return false;
+            }
+
+            assignment.EntityIds = ids;
+            assignment.EntityType = businessObjectType;
+
+            return await _httpClient.Post<OMS.Models.Shared.DocumentTag.AssignDocumentTagModel, bool>("AssignTag", assignment);
+        }
+
         public async Task<DocumentTagDto> Get(long id)
             => await _httpClient.Get<object, DocumentTagDto>("Get", new
                 {

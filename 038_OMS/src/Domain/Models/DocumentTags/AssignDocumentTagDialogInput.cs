@@ -126,5 +126,11 @@ namespace OMS.Domain.Models.DocumentTags
         /// applied, the chosen tag's colour, or the label's when the dialog chose a label only.
         /// </summary>
         public string TagColor => Tag?.Color ?? LabelColor;
+
+        /// <summary>
+        /// Read by the container load list, not declared in the first commit: the dialog was
+        /// confirmed with a tag.
+        /// </summary>
+        public bool Succeeded => Tag != null;
     }
 }

@@ -71,6 +71,12 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send(EventMessageTypes type) => Send<object>(type, null);
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Sends the message to the handlers registered for the type (Send).
+    /// </summary>
+    public void Notify<T>(EventMessageTypes type, T message) => Send(type, message);
+
     /// <summary>
     /// The same send with the payload first.
     /// </summary>

@@ -502,6 +502,79 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         }
     }
 
+    // Read by the code, not declared in the first commit: the receipt's label reports as print queue
+    // jobs.
+
+    /// <summary>
+    /// The key of the receipt's item barcode labels.
+    /// </summary>
+    public string BarcodeLabels => "ItemReceiptBarcodeLabels";
+
+    /// <summary>
+    /// The key of the receipt's production (door sticker) labels.
+    /// </summary>
+    public string ReceiveVendorPO => "ItemReceiptProductionLabels";
+
+    /// <summary>
+    /// The item label request of the receipt's lines: each line's item with the given number of
+    /// copies, or one copy per received unit when the number is 0.
+    /// </summary>
+    public OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel GetItemBarcodeReport(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model, int copies)
+    {
+        return new OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel
+        {
+            Items = (model.Items ?? new List<ItemReceiptItemModel>())
+                .Where(x => x.Item?.Id != null && !x.IsHeader)
+                .Select(x => new OMS.Models.Shared.Reports.Item.ItemLabelModel
+                {
+                    ItemId = x.Item.Id,
+                    ItemName = x.Item.Name,
+                    Description = x.Item.Description,
+                    Barcode = x.Item.GetBarcodeForPrint(),
+                    ManufacturerPartNumber = x.Item.ManufacturerPartNumber,
+                    CopiesCount = copies > 0 ? copies : (int)Math.Ceiling(x.Qty.GetValueOrDefault())
+                })
+                .ToList()
+        };
+    }
+
+    /// <summary>
+    /// The lines the production labels are printed for.
+    /// </summary>
+    public IList<ItemReceiptItemModel> GetProductionLabelReport(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model)
+    {
+        return (model.Items ?? new List<ItemReceiptItemModel>()).Where(x => x.Item?.Id != null && !x.IsHeader).ToList();
+    }
+
+    /// <summary>
+    /// Prepares a report for printing; null when it has nothing to print.
+    /// </summary>
+    public Task<OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel> GetReportFileModels(object report, OMS.ViewModels.ItemReceipt.Edit.ReportOutputType outputType)
+    {
+        var isEmpty = report switch
+        {
+            OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel labels => labels.Items == null || labels.Items.Count == 0,
+            IList<ItemReceiptItemModel> lines => lines.Count == 0,
+            _ => report == null
+        };
+
+        return Task.FromResult(isEmpty ? null : new OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel { Content = report, OutputType = outputType });
+    }
+
+    /// <summary>
+    /// A print queue job for the prepared report of the receipt.
+    /// </summary>
+    public Task<OMS.ViewModels.ItemReceipt.Edit.ItemReceiptPrintQueueItemModel> GetNewPrintQueueItemModel(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model,
+        OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportViewModel report, OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel file)
+    {
+        return Task.FromResult(new OMS.ViewModels.ItemReceipt.Edit.ItemReceiptPrintQueueItemModel
+        {
+            Report = report,
+            File = file,
+            DocumentNumber = model.Model?.Number
+        });
+    }
+
     // Read by the code, not declared in the first commit.
     /// <summary>
     /// E-mails the report of the given receipt (EmailReport with the receipt as the model).

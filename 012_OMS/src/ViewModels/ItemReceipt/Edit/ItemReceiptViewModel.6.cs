@@ -79,6 +79,85 @@ namespace OMS.ViewModels.ItemReceipt.Edit
         IAskAndQuickSaveViewModel<ItemReceiptModel>,
         IContainsMarkerDetailedPanel
     {
+        // Read by the code, not declared in the first commit: the report parameters of the label
+        // reports, the print queue they go through, and the delete of lines and of the receipt.
+
+        /// <summary>
+        /// The receipt's report parameters, with the label reports it can print and how they are
+        /// output (the preview, or the printer).
+        /// </summary>
+        private ItemReceiptReportParamModel GetReportParamModel(bool isPreview = false, bool isQuickPrint = false)
+        {
+            return new ItemReceiptReportParamModel
+            {
+                Model = Model,
+                Items = _itemReceiptSaveManager.GetItems(this, false),
+                QuickSave = isQuickPrint,
+                ReportViewModels = _itemReceiptInitManager.AvailableReports,
+                ReportOutputType = isPreview ? ReportOutputType.Preview : ReportOutputType.Printer
+            };
+        }
+
+        /// <summary>
+        /// Runs a print queue job: item labels go to the label printer through the label print
+        /// provider, production labels through the door sticker label service.
+        /// </summary>
+        private async Task AddToPrintQueueAndShowPreview(ItemReceiptPrintQueueItemModel job, bool isQuickPrint = false)
+        {
+            switch (job?.File?.Content)
+            {
+                case OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel labels:
+                    await DependencyContainer.Resolve<OMS.Core.Providers.LabelPrintProvider>().PrintItemLabelByReportModel(labels);
+                    break;
+                case IList<ItemReceiptItemModel> lines:
+                    await _productionDoorStickerLabelService.PrintStickerLabel(lines);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Sets whether the receipt has unsaved changes.
+        /// </summary>
+        private Task NotifyHasUnsavedChangesChanged(bool hasUnsavedChanges)
+        {
+            IsChanged = hasUnsavedChanges;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Takes one line off the receipt (and off its group, for a group line).
+        /// </summary>
+        private void DeleteItem(ItemReceiptItemViewModel item)
+        {
+            if (item is ItemReceiptGroupSubItemViewModel subItem)
+            {
+                subItem.HeaderItem?.GroupItems.Remove(subItem);
+            }
+
+            Items.Remove(item);
+        }
+
+        /// <summary>
+        /// How the receipt is being worked on: a draft is checked in, one in progress is started.
+        /// </summary>
+        public OrderStateType OrderState => Status switch
+        {
+            OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptStatus.Draft => OrderStateType.CheckIn,
+            OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptStatus.InProgress or OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptStatus.Processing => OrderStateType.Started,
+            _ => OrderStateType.Other
+        };
+
+        /// <summary>
+        /// Asks whether to delete the receipt: Yes when confirmed, No otherwise (this question
+        /// offers no quick delete).
+        /// </summary>
+        private async Task<DeleteDialogResponse> ShowDeleteDialogAsync(BaseChildControl window)
+        {
+            var confirmed = await _messageDialog.ShowDeleteDialog(Model?.Number);
+
+            return new DeleteDialogResponse { Result = confirmed ? ResponseResultType.Yes : ResponseResultType.No };
+        }
+
         private bool ShowCasePerPalletColumn()
         {
             // The column shows only when cartons are in use and the form builder selects

@@ -75,6 +75,31 @@ public class ItemReceiptInitManager(
     private readonly ViewParams _viewParams = viewParams;
     private bool _autoFillReceiveQty;
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The label reports the receipt can print, by key; filled by InitAvailableReports.
+    /// </summary>
+    public IDictionary<string, ItemReceiptReportViewModel> AvailableReports { get; } = new Dictionary<string, ItemReceiptReportViewModel>();
+
+    /// <summary>
+    /// How many copies of each item label are printed; 0 prints one per received unit.
+    /// </summary>
+    public int PrintedLabelQty { get; set; }
+
+    /// <summary>
+    /// Makes the receipt's label reports available: the item barcode labels and the production
+    /// (door sticker) labels.
+    /// </summary>
+    public Task InitAvailableReports()
+    {
+        var printService = OMS.ViewModels.DependencyContainer.Resolve<OMS.Helpers.Report.ItemReceiptPrintService>();
+
+        AvailableReports[printService.BarcodeLabels] = new ItemReceiptReportViewModel { Key = printService.BarcodeLabels, Name = "Item Barcode Labels" };
+        AvailableReports[printService.ReceiveVendorPO] = new ItemReceiptReportViewModel { Key = printService.ReceiveVendorPO, Name = "Production Labels" };
+
+        return Task.CompletedTask;
+    }
+
     /// <summary>
     /// Fills the view model from company settings and from one of five sources: an id to load, a
     /// mapped DTO, a prebuilt model, a non-empty param model, or a new receipt. It then builds the

@@ -94,6 +94,29 @@ namespace OMS.ViewModels.ItemReceipt.Edit.Managers
 
         // Read by the code, not declared in the first commit.
         /// <summary>
+        /// Deletes the receipt shown in the window, tells the other screens and closes the window;
+        /// false when the window shows no saved receipt or the server refuses.
+        /// </summary>
+        public async Task<bool> Delete(BaseChildControl window)
+        {
+            if (window?.DataContext is not ItemReceiptViewModel vm || vm.Model?.Id == null)
+            {
+                return false;
+            }
+
+            var id = vm.Model.Id.Value;
+            var deleted = await _itemReceiptService.Delete(id);
+
+            if (deleted)
+            {
+                _messenger.Send(EventMessageTypes.DeletedItemReceipt, id);
+                _navigationExplorer.CloseWindow(window);
+            }
+
+            return deleted;
+        }
+
+        /// <summary>
         /// Saves the receipt of the given screen as a draft without closing it, so the screen can
         /// go on with the saved lines; returns the receipt's Id as Save does.
         /// </summary>

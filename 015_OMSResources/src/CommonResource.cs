@@ -24,5 +24,19 @@ namespace OMS.Resources {
         public static string GenericErrorText => ResourceManager.GetString("GenericErrorText");
         
         public static string ValidationErrorText => ResourceManager.GetString("ValidationErrorText");
+        
+        public static string Item_does_not_exist_on_the_page => ResourceManager.GetString("Item_does_not_exist_on_the_page");
+        
+        public static string pallet_numbers_find_by_the_entered_number => ResourceManager.GetString("pallet_numbers_find_by_the_entered_number");
+        
+        public static string Pallet_Exceptions => ResourceManager.GetString("Pallet_Exceptions");
+        
+        public static string Search_for_existing_pallets => ResourceManager.GetString("Search_for_existing_pallets");
+        
+        public static string Multiple_pallets_have_been_found___Please_chose_one_please => ResourceManager.GetString("Multiple_pallets_have_been_found___Please_chose_one_please");
+        
+        public static string Search_for_existing_staging_locations => ResourceManager.GetString("Search_for_existing_staging_locations");
+        
+        public static string Multiple_staging_locations_have_been_found___Please_chose_one_please => ResourceManager.GetString("Multiple_staging_locations_have_been_found___Please_chose_one_please");
     }
 }

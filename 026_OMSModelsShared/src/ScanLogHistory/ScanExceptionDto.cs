@@ -13,6 +13,19 @@ namespace OMS.Models.Shared.ScanLogHistory;
 /// </summary>
 public class ScanExceptionDto : Base.NameDto, IContainsCustomDictionary, IIdModel
 {
+	public ScanExceptionDto()
+	{
+	}
+
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// A log that records an exception with the given text.
+	/// </summary>
+	public ScanExceptionDto(string exceptionLog)
+	{
+		ExceptionLog = exceptionLog;
+	}
+
 	/// <summary>
 	/// When log was created
 	/// </summary>

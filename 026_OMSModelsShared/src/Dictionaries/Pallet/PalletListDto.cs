@@ -34,6 +34,13 @@ public class PalletListDto : NameDto, ITargetNotes
 
   public string Barcode { get; set; }
 
+  // Read by the code, not declared in the first commit.
+  /// <summary>
+  /// The pallet's number as its barcode carries it.
+  /// </summary>
+  [Newtonsoft.Json.JsonIgnore]
+  public string Number => Barcode;
+
   public PalletStatus Status { get; set; }
 
   public FreightPackingType Type { get; set; }

@@ -201,6 +201,12 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         // Read by the code, not declared in the first commit.
         /// <summary>
+        /// The item's number (its Name).
+        /// </summary>
+        [JsonIgnore]
+        public string Number => Name;
+
+        /// <summary>
         /// A custom item: one made to order (an assembly item).
         /// </summary>
         [JsonIgnore]

@@ -38,5 +38,13 @@ namespace OMS.Resources {
         public static string Search_for_existing_staging_locations => ResourceManager.GetString("Search_for_existing_staging_locations");
         
         public static string Multiple_staging_locations_have_been_found___Please_chose_one_please => ResourceManager.GetString("Multiple_staging_locations_have_been_found___Please_chose_one_please");
+        
+        public static string WarningTitle => ResourceManager.GetString("WarningTitle");
+        
+        public static string EntityConvertToDraftErrorTitle => ResourceManager.GetString("EntityConvertToDraftErrorTitle");
+        
+        public static string EntityConvertToDraftErrorMessage => ResourceManager.GetString("EntityConvertToDraftErrorMessage");
+        
+        public static string DeleteItemRelatedDocuments => ResourceManager.GetString("DeleteItemRelatedDocuments");
     }
 }

@@ -115,6 +115,24 @@ namespace OMS.ViewModels.Core.Helpers
 
         // Read by the code, not declared in the first commit.
         /// <summary>
+        /// Shows a titled message with the buttons of the dialog type; true when the user answers
+        /// OK or Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowMessageAsync(string title, string message, MessageDialogType type)
+        {
+            var button = type switch
+            {
+                MessageDialogType.OkCancel => MessageBoxButton.OKCancel,
+                MessageDialogType.YesNo => MessageBoxButton.YesNo,
+                _ => MessageBoxButton.OK
+            };
+
+            var answer = Show(message, title, MessageType.None, button);
+
+            return System.Threading.Tasks.Task.FromResult(answer is MessageBoxResult.OK or MessageBoxResult.Yes);
+        }
+
+        /// <summary>
         /// The warning for callers that await it.
         /// </summary>
         public System.Threading.Tasks.Task ShowWarningAsync(string message)

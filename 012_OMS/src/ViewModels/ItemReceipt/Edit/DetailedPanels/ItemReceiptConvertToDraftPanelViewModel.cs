@@ -209,10 +209,11 @@ namespace OMS.ViewModels.ItemReceipt.Edit.DetailedPanels
                 (ViewParams[Constants.PreviousView] as IDynamicView).Notify(ItemReceiptResponseAction.EditDraft, consumer: _id.ToString(), obj: response.DynamicResponse.DataObject);
             }
 
-            // Climbs through nested detail panels until it reaches the owning receipt screen. If
-            // the weak target has been collected, ParentViewModel is null and the next line
-            // throws.
-            while (ParentViewModel is DetailedPanelViewModel ParentDetailedPanel)
+            // Climbs through nested detail panels until it reaches the owning receipt screen. The
+            // parent is held as a receipt screen, so the loop only runs if a panel is ever given
+            // instead. If the weak target has been collected, ParentViewModel is null and the next
+            // line throws.
+            while ((object)ParentViewModel is DetailedPanelViewModel ParentDetailedPanel)
             {
                 ParentViewModel = ParentDetailedPanel.ParentViewModel as ItemReceiptViewModel;
             }

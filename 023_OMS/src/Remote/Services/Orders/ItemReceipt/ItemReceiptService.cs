@@ -351,6 +351,21 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
             return await _httpClient.Post<ReasonModel, bool>("Delete", new ReasonModel { Id = id, Reason = reason });
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Converts the receipt to a draft; the response carries the draft as the server now holds
+        /// it, or no data when the conversion failed.
+        /// </summary>
+        public async Task<ConvertToDraftResponse> ConvertToDraft(long id)
+        {
+            var converted = await ConvertToDraft(id, null);
+
+            return new ConvertToDraftResponse
+            {
+                DynamicResponse = converted ? new DynamicResponseModel { DataObject = await Get(id) } : null
+            };
+        }
+
         public async Task<bool> ConvertToDraft(long id, string reason = null)
         {
             return await _httpClient.Post<ReasonModel, bool>("ConvertToDraft", new ReasonModel() { Id = id, Reason = reason });
@@ -530,6 +545,23 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             return await _httpClient.Post<IdsModel, CreateReceiptFromMultipleStoresResult>("CreateReceiptFromMultipleStores", new IdsModel { Ids = transferOrderIds });
         }
+    }
+
+    /// <summary>
+    /// The answer of ItemReceiptService.ConvertToDraft(id): its data, or none when the conversion
+    /// failed.
+    /// </summary>
+    public class ConvertToDraftResponse
+    {
+        public DynamicResponseModel DynamicResponse { get; set; }
+    }
+
+    /// <summary>
+    /// The object an action gave back.
+    /// </summary>
+    public class DynamicResponseModel
+    {
+        public object DataObject { get; set; }
     }
 
     /// <summary>

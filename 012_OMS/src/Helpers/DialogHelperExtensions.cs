@@ -4,7 +4,9 @@ using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Models.Shared.DocumentTag;
+using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
+using OMS.UserControls;
 using OMS.Shared.Common.Enums;
 using OMS.UserControls.DocumentTags.Dialogs;
 using OMS.Utils.Helpers;
@@ -40,6 +42,32 @@ namespace OMS.Helpers
             return Dialogs.TryGetValue(typeof(TResult), out var show)
                 ? await show(parameters) as TResult
                 : null;
+        }
+
+        /// <summary>
+        /// Whether the current user may do the inventory operation. Without the access the
+        /// no-access dialog tells so, and the answer is false.
+        /// </summary>
+        public static async Task<bool> CheckAccess(this DialogHelper dialogHelper, ManageInventoryTypes type)
+        {
+            UserRoles userRole = type switch
+            {
+                ManageInventoryTypes.CreateLabel => UserRoles.Allow_To_Edit_Or_Assign_Orders_Labels,
+                _ => throw new ArgumentOutOfRangeException(nameof(type), type, null)
+            };
+
+            var check = await DependencyLocatorBase.DependencyContainer.Resolve<AuthService>().CheckUserRole(userRole);
+            if (check?.IsAllowed == true)
+            {
+                return true;
+            }
+
+            // The no-access dialog reads the role it tells about from the view params.
+            var viewParams = DependencyLocatorBase.DependencyContainer.Resolve<ViewParams>();
+            viewParams["InputParameter"] = userRole;
+            await new DialogControl<object>(typeof(NoAccessDialog)).ShowDialog();
+
+            return false;
         }
 
         /// <summary>

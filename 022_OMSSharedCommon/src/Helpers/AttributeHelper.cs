@@ -95,7 +95,7 @@ namespace OMS.Shared.Common.Helpers
         /// <summary>
         /// The callers that pass an enum value alone: read as GetDisplayName(object, Type) reads it.
         /// </summary>
-        public static string GetDisplayName(Enum enumValue)
+        public static string GetDisplayName(this Enum enumValue)
         {
             return GetDisplayName(enumValue, enumValue.GetType());
         }

@@ -853,6 +853,16 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the e-commerce tracking info, not declared in the first commit.
     [Description("Print Packing Slip With Label By Default")]
     public bool PrintPackingSlipWithLabelByDefault { get; set; }
+
+    // Read by the e-commerce shipping schedule's send to pick, not declared in the first commit.
+    [Description("Auto Picking and Packing on Pick & Generate Label")]
+    public bool PickAndGenerateLabelAutoPickingAndPacking { get; set; }
+
+    [Description("Auto Change Status on Pick & Generate Label")]
+    public bool PickAndGenerateLabelAutoChangeStatus { get; set; }
+
+    [Description("How to Print on Pick & Generate Label")]
+    public OrderPrintType PickAndGenerateLabelHowPrint { get; set; }
 }
 
 /// <summary>

@@ -22,5 +22,12 @@ namespace OMS.Models.Shared.ShipOrder
         public IList<CanPickShipOrderItemModel> Items { get; set; } = new List<CanPickShipOrderItemModel>();
 
         public IList<ShipOrderCanPickBlockingReason> BlockingReasons { get; set; } = new List<ShipOrderCanPickBlockingReason>();
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Names of the users whose allocation locks block the pick (with the AllocationLockUsers
+        /// reason).
+        /// </summary>
+        public IList<string> LockUserNames { get; set; }
     }
 }

@@ -10,6 +10,12 @@ namespace OMS.Models.Shared.ShipOrder;
 public class CanShipShipOrderResult : NameDto
 {
     public bool VendorPickupOrder { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The ship order the result is for: the result's Id.
+    /// </summary>
+    public long ShipOrderId => Id.GetValueOrDefault();
     public bool CanReceiveRelatedPickUpPurchaseOrders { get; set; }
 
     /// <summary>

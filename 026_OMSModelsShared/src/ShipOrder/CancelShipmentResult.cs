@@ -15,6 +15,27 @@ public class CancelShipmentResult
     public bool IsSuccess => ErrorTrackingNumbers == null || !ErrorTrackingNumbers.Any();
     
     public List<CancelShipmentResultCarrierTrackingNumbers> ErrorTrackingNumbers { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The ship orders whose shipments were cancelled.
+    /// </summary>
+    public List<long> SuccessfulShipIds { get; set; } = [];
+
+    /// <summary>
+    /// The ship orders whose shipments could not be cancelled.
+    /// </summary>
+    public List<long> FailedCancelShipIds { get; set; } = [];
+
+    /// <summary>
+    /// The cancelled tracking numbers, by carrier.
+    /// </summary>
+    public CancelShipmentCarrierGroups Successes { get; set; } = new();
+
+    /// <summary>
+    /// The tracking numbers whose cancel failed, by carrier.
+    /// </summary>
+    public CancelShipmentCarrierGroups Errors { get; set; } = new();
     
     /// <summary>
     /// Records failed tracking numbers under their carrier, merging with an existing group for that
@@ -57,6 +78,14 @@ public class CarrierCancelShipmentResult
     public CarrierType CarrierType { get; set; }
 
     public List<CancelShipmentResultCarrierTrackingNumbers> CarrierTrackingNumbers { get; set; } = new();
+}
+
+/// <summary>
+/// Tracking numbers grouped by their carrier. Read by the code, not declared in the first commit.
+/// </summary>
+public class CancelShipmentCarrierGroups
+{
+    public Dictionary<CarrierType, List<string>> CarriersGroupedTrackingNumbers { get; set; } = new();
 }
 
 public class CancelShipmentResultCarrierTrackingNumbers

@@ -5,6 +5,10 @@ using System.Collections.Generic;
 using System.Windows;
 using OMS.Shared.Common.Enums;
 using System.Threading.Tasks;
+using System.Linq;
+using OMS.Remote.Services.Orders.SaleOrder;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.ViewModels.Core.Locators;
 
 namespace OMS.ViewModels.Core.Helpers
 {
@@ -87,6 +91,38 @@ namespace OMS.ViewModels.Core.Helpers
                     Type = notificationType,
                 },
                 expirationTime: expirationTime);
+        }
+
+        /// <summary>
+        /// The sale orders' status goes to the channel through the sale order server client.
+        /// </summary>
+        public async Task ReSendShipOrderNotification(IList<long> saleOrderIds)
+        {
+            var saleOrderService = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderService>();
+            var sent = await saleOrderService.ReSyncEcpOrders(saleOrderIds.ToList());
+            Notify(sent);
+        }
+
+        /// <summary>
+        /// The shipped message goes to the channel through the ship order server client.
+        /// </summary>
+        public async Task ReSendEcommerceNotification(IList<long> shipOrderIds)
+        {
+            var shipOrderService = DependencyLocatorBase.DependencyContainer.Resolve<ShipOrderService>();
+            var sent = await shipOrderService.ResendShippedMessage(shipOrderIds);
+            Notify(sent);
+        }
+
+        private void Notify(bool sent)
+        {
+            if (sent)
+            {
+                Success("The selected orders have been re-synced.");
+            }
+            else
+            {
+                Error("The selected orders could not be re-synced.");
+            }
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using OMS.Helpers;
 using OMS.Remote.Services.ECommerce;
 using OMS.Schedule.Shipping.Services;
 using OMS.ViewModels.EcommerceShippingSchedule;
+using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
 using OMS.ViewModels.EcommerceShippingSchedule.Managers;
 using SimpleInjector;
 
@@ -32,6 +33,8 @@ public class ECommerceModule : IIocModule
         container.Register<CreateLtlLabelItemViewModel>();
         container.Register<LtlPackageViewModel>();
         container.Register<LtlPackageItemViewModel>();
+        container.Register<AssignTotalWeightEcommerceDetailedPanelViewModel>();
+        container.Register<EcommerceAssignCarrierDetailedPanelViewModel>();
         
         container.Register<ShippingScheduleReportService>();
 

@@ -76,6 +76,13 @@ using OMS.ViewModels.EcommerceShippingSchedule.Managers;
 using OMS.ViewModels.Orders.ViewItemsPanel;
 using OMS.ViewModels.Orders.ViewItemsPanel.Models;
 using OMS.ViewModels.ShipOrders;
+using OMS.Domain.Enums;
+using OMS.Domain.Models.Orders;
+using OMS.Domain.Models.ShipOrders;
+using OMS.Helpers;
+using OMS.UserControls.EcommerceShippingSchedule.Dialogs;
+using OMS.UserControls.Orders;
+using OMS.View.Core.Controls.Dialog;
 
 namespace OMS.ViewModels.EcommerceShippingSchedule
 {
@@ -769,6 +776,12 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             get => _paymentAccount;
             set { _paymentAccount = value; RaisePropertyChanged(() => PaymentAccount); }
         }
+
+        /// <summary>
+        /// The titles the exported lists carry: the schedule with the chosen bucket, and the
+        /// attention bucket.
+        /// </summary>
+        public EcommerceShippingScheduleListModel ListModel => new EcommerceShippingScheduleListModel(SelectedBucket);
 
         public ECommerceShippingScheduleBucket SelectedBucket
         {
@@ -1543,7 +1556,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private async Task UnassignShipOrderTotalWeight()
         {
-            var confirmed = await _messageDialog.Show(Labels.QuestionUnAssignTotalWeight, MessageType.Question, MessageBoxButton.YesNo);
+            var confirmed = await _messageDialog.ShowAsync(Labels.QuestionUnAssignTotalWeight, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             // This is a lazy query, so it is read against Items at the time the service enumerates
             // it.
@@ -1587,6 +1600,15 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
         #region Unassign Carrier
 
         /// <summary>
+        /// Assigning needs at least one selected row with a sale order: the assign dialog works
+        /// on the sale orders of the selection.
+        /// </summary>
+        private bool CanAssign()
+        {
+            return Items?.Any(x => x.Selected && x.Model.SaleOrder?.Id != null) == true;
+        }
+
+        /// <summary>
         /// Определяет, можно ли удалить ассоциацию перевозчика с доставкой.
         /// </summary>
         private bool CanUnassignCarrier()
@@ -1606,7 +1628,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // before the confirmation dialog.
             if (!await _dialogHelper.CheckAccess(ManageInventoryTypes.CreateLabel)) return;
             
-            var confirmed = await _messageDialog.Show(Labels.QuestionUnAssignCarrier, MessageType.Question, MessageBoxButton.YesNo);
+            var confirmed = await _messageDialog.ShowAsync(Labels.QuestionUnAssignCarrier, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             // Rows that already have a label or have no carrier are skipped even when selected.
             // This is the same rule as CanUnassignCarrier.
@@ -1619,7 +1641,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 // would throw here.
                 LastSelectedSaleOrderIds = Items.Where(x => x.Selected).Select(x => x.Model.SaleOrder.Id!.Value).ToList();
 
-                var unassignResult = await _eCommerceShippingScheduleService.UnassignCarrier(selectedItems.Select(x => x.Model.ShipOrder.Id!.Value).ToList());
+                var unassignResult = await _eCommerceShippingScheduleService.UnassignCarrierAndService(selectedItems.Select(x => x.Model.ShipOrder.Id!.Value).ToList());
 
                 // The refresh is also skipped when the grid is empty.
                 if (unassignResult && Items?.Count > 0)
@@ -1673,13 +1695,13 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             // A null or empty result is reported as an error, even when nothing was selected.
             if (saleOrders?.Count > 0)
             {
-                _ = await _messageDialog.Show(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrders), MessageType.Information, MessageBoxButton.OK);
+                _ = await _messageDialog.ShowAsync(Labels.SaleOrdersSuccesfullyReassignedWithPackageMessage(saleOrders), MessageType.Information, MessageBoxButton.OK);
 
                 await RefreshData();
             }
             else
             {
-                _ = await _messageDialog.Show(Labels.AnErrorOccuredWhileReassigningSaleOrdersWithPackage, MessageType.Error, MessageBoxButton.OK);
+                _ = await _messageDialog.ShowAsync(Labels.AnErrorOccuredWhileReassigningSaleOrdersWithPackage, MessageType.Error, MessageBoxButton.OK);
             }
         }
 
@@ -1759,6 +1781,44 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             _ = CheckAndShowCancelShipmentResultMessagesAsync(result);
         }
 
+        /// <summary>
+        /// Tells the outcome of a label cancel that was not a plain success: the tracking numbers
+        /// cancelled and those that failed, by carrier, with the server's messages. The list is
+        /// reloaded when any cancel went through.
+        /// </summary>
+        private async Task CheckAndShowCancelShipmentResultMessagesAsync(CancelShipmentResult result)
+        {
+            var lines = new List<string>();
+
+            foreach (KeyValuePair<CarrierType, List<string>> group in result.Successes.CarriersGroupedTrackingNumbers)
+            {
+                lines.Add($"{group.Key}: cancelled {string.Join(", ", group.Value)}");
+            }
+
+            foreach (KeyValuePair<CarrierType, List<string>> group in result.Errors.CarriersGroupedTrackingNumbers)
+            {
+                lines.Add($"{group.Key}: not cancelled {string.Join(", ", group.Value)}");
+            }
+
+            foreach (CancelShipmentResultCarrierTrackingNumbers error in result.ErrorTrackingNumbers ?? [])
+            {
+                if (!string.IsNullOrEmpty(error.Message))
+                {
+                    lines.Add($"{error.CarrierType}: {error.Message}");
+                }
+            }
+
+            if (lines.Count > 0)
+            {
+                await _messageDialog.ShowAsync(string.Join("\n", lines), result.FailedCancelShipIds.Count > 0 ? MessageType.Warning : MessageType.Information);
+            }
+
+            if (result.SuccessfulShipIds.Count > 0)
+            {
+                await RefreshData();
+            }
+        }
+
         private async Task PrintLabel(BaseChildControl window, bool doNotPrintPackingSlip = false)
         {
             ShipOrderBulkPrintSettings printSettings = new();
@@ -1775,11 +1835,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         #endregion Reprints Print/Cancel
 
-        private void ShowSendToPick(BaseChildControl window)
+        private async void ShowSendToPick(BaseChildControl window)
         {
-			// The Tag of the calling window must be an IXtraTabControlHost, or this cast throws.
-			var xtraTabDetailedPanels = ((IXtraTabControlHost)window.Tag).TabListPanel;
-
             List<EcommerceShippingScheduleItemViewModel> selectedItems = Items.Where(x => x.Selected).ToList();
             if (selectedItems.Count == 0)
             {
@@ -1789,11 +1846,10 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 selectedItems = Items.ToList();
             }
 
-            // Only rows that can create a label are sent. Including the Id list in the key makes
-            // each set of orders open its own tab; the same set reuses the same key.
+            // Only rows that can create a label are sent to the send-to-pick window.
             var shipOrderIds = selectedItems.Where(x => x.Model.CanCreateLabel).Select(x => x.ShipOrder.Id!.Value).ToList();
 
-            xtraTabDetailedPanels?.ShowWindowFromKey($"{nameof(BulkReleasePickTicketViewModel)} [{string.Join(", ", shipOrderIds)}]", nameof(BulkReleasePickTicketView), ViewParams.Crate(nameof(BulkReleasePickTicketViewModel.ShipOrderIds), shipOrderIds));
+            await _createLtlLabelManager.ShowSendToPick(window, Wait, shipOrderIds.ToArray());
         }
 
         #region Search
@@ -1982,7 +2038,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                 return;
             }
 
-            IList<OrderUnReserveResult> unReserveResults = await _saleOrderService.UnreserveAsync(ids);
+            IList<OrderUnReserveResult> unReserveResults = await _shipOrderService.UnReserveOrders(ids);
 
             // This list holds the orders that failed to unreserve, despite its name. The numbers
             // are listed one per line.
@@ -2087,6 +2143,41 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             }
         }
 
+        /// <summary>
+        /// Opens the pick preferences for the ship orders that can be picked; the pick orders
+        /// created there are printed as chosen, and the list is reloaded. The warehouse is the one
+        /// the orders ship from; the pick orders are made where the ship orders are, so it is not
+        /// asked for again.
+        /// </summary>
+        private async Task PickItems(IList<long> shipOrderIds, long? warehouseId)
+        {
+            _viewParams["InputParameter"] = shipOrderIds;
+
+            if (_navigationExplorer.ShowSendToPickDialog()?.OutputResult is not SendToPickDialogResultModel result)
+            {
+                return;
+            }
+
+            await _shipOrderPrintManager.PrintByDialogResult(result, shipOrderIds);
+            await RefreshData();
+        }
+
+        /// <summary>
+        /// Tells the other open views that the ship orders of the selection changed.
+        /// </summary>
+        private void NotifyChanges(ItemStatus status)
+        {
+            if (status != ItemStatus.Updated)
+            {
+                return;
+            }
+
+            foreach (long shipOrderId in Items.Where(x => x.Selected && x.ShipOrder?.Id != null).Select(x => x.ShipOrder.Id!.Value))
+            {
+                Messenger.Send(EventMessageTypes.ShipOrderSaved, shipOrderId);
+            }
+        }
+
         public async Task BulkShipAndPrintInternal()
         {
             // Only selected rows that have a ship order and still have unpicked items take part.
@@ -2122,17 +2213,21 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
                     printTypes.Add(OrderPrintDialogTypes.Status);
                 }
 
-                OrderPrintDialog dialog = DependencyLocatorBase.Resolve<OrderPrintDialog>();
-                dialog.ViewModel.OrderPrintDialogTypes = printTypes;
+                var dialog = new DialogControl<IEnumerable<OrderPrintDialogTypes>>(typeof(OrderPrintDialog));
 
-                DialogResponse<PrintDialogResponseModel> window = (await dialog.Show()).Result;
+                IEnumerable<OrderPrintDialogTypes> window = await dialog.ShowDialog(new OrderPrintDialogModel
+                {
+                    Mode = ControlMode.Normal,
+                    PrintTypes = printTypes
+                });
 
-                if (!window.Success || window.Model == null)
+                // A cancelled dialog gives null.
+                if (window == null)
                 {
                     return;
                 }
 
-                List<OrderPrintDialogTypes> responsePrintTypes = window.Model.PrintTypes.ToList();
+                List<OrderPrintDialogTypes> responsePrintTypes = window.ToList();
                 labels = responsePrintTypes.Any(x => x == OrderPrintDialogTypes.Labels);
                 bulk = responsePrintTypes.Any(x => x == OrderPrintDialogTypes.BulkPrint);
                 pack = responsePrintTypes.Any(x => x == OrderPrintDialogTypes.PackingSlip);
@@ -2204,6 +2299,46 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
             await RefreshData();
         }
 
+        /// <summary>
+        /// Tells why the orders the ship check turned away did not ship: each order's check
+        /// message, followed by the lock message and the errors of its save result.
+        /// </summary>
+        private void ProcessResults(IList<CanShipShipOrderResult> canShips, IList<ShipOrderSaveResult> saveResults)
+        {
+            var messages = new List<string>();
+
+            foreach (CanShipShipOrderResult canShip in canShips.Where(x => !x.CanShip))
+            {
+                ShipOrderSaveResult saveResult = saveResults.FirstOrDefault(x => x.ShipOrderId == canShip.ShipOrderId);
+                var lines = new List<string>();
+
+                if (!string.IsNullOrEmpty(canShip.FormattedErrorMessage))
+                {
+                    lines.Add(canShip.FormattedErrorMessage);
+                }
+
+                if (saveResult?.AccountLockBlocked == true && !string.IsNullOrWhiteSpace(saveResult.AccountLockBlockMessage))
+                {
+                    lines.Add(saveResult.AccountLockBlockMessage);
+                }
+
+                if (saveResult?.Errors?.Count > 0)
+                {
+                    lines.AddRange(saveResult.Errors);
+                }
+
+                if (lines.Count > 0)
+                {
+                    messages.Add($"{canShip.Name}:\n{string.Join("\n", lines)}");
+                }
+            }
+
+            if (messages.Count > 0)
+            {
+                _messageDialog.Show(string.Join("\n\n", messages), MessageType.Warning, MessageBoxButton.OK);
+            }
+        }
+
         private async Task BulkShipAndPrint()
         {
             await BulkShipAndPrintInternal();
@@ -2233,7 +2368,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private async Task BulkReSync()
         {
-            var confirmed = await _messageDialog.Show(Labels.QuestionBulkReSyncStatusToEcomMessageText, MessageType.Question, MessageBoxButton.YesNoCancel);
+            var confirmed = await _messageDialog.ShowAsync(Labels.QuestionBulkReSyncStatusToEcomMessageText, MessageType.Question, MessageBoxButton.YesNoCancel) == MessageBoxResult.Yes;
             if (!confirmed)
                 return;
 
@@ -2251,7 +2386,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private async Task BulkReSyncToECommerce()
         {
-            var confirmed = await _messageDialog.Show(Labels.QuestionBulkReSyncStatusToEcomMessageText, MessageType.Question, MessageBoxButton.YesNoCancel);
+            var confirmed = await _messageDialog.ShowAsync(Labels.QuestionBulkReSyncStatusToEcomMessageText, MessageType.Question, MessageBoxButton.YesNoCancel) == MessageBoxResult.Yes;
             if (!confirmed)
                 return;
 
@@ -2263,7 +2398,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
         private async Task BulkRePullOrdersFromChannel()
         {
-            var confirmed = await _messageDialog.Show(Labels.QuestionBulkRePullOrderFromChannelMessageText, MessageType.Question, MessageBoxButton.YesNoCancel);
+            var confirmed = await _messageDialog.ShowAsync(Labels.QuestionBulkRePullOrderFromChannelMessageText, MessageType.Question, MessageBoxButton.YesNoCancel) == MessageBoxResult.Yes;
 
             if (!confirmed)
             {
@@ -2272,7 +2407,7 @@ namespace OMS.ViewModels.EcommerceShippingSchedule
 
             List<long> saleOrderIds = Items.Where(x => x.Selected && x.SaleOrder != null).Where(x => x.SaleOrder.Id.HasValue).Select(x => x.SaleOrder.Id!.Value).ToList();
 
-            await _eCommerceShippingScheduleService.RePullOrdersFromChannelAsync(saleOrderIds);
+            await _saleOrderService.RePullOrdersFromChannel(saleOrderIds);
         }
 
         private async Task<bool> SearchCustomerTypeName(SearchFilterModel filter)

@@ -874,4 +874,45 @@ public class ShipOrderPrintManager
         }
         PrintHelperEx.PrintReport(reportMerge, window, selectedPrinter);
     }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Prints the labels of the ship orders on the LTL label printer, with the order's packing
+    /// slip on the label unless the settings give the packing slip zero copies.
+    /// </summary>
+    public async Task PrintLabELative(IEnumerable<long> shipOrderIds, ShipOrderBulkPrintSettings printSettings)
+    {
+        await PrintStampsLabels(null, shipOrderIds.ToList(), null, doNotPrintPackingSlip: printSettings?.PackingSlip.Copies == 0);
+    }
+
+    /// <summary>
+    /// Prints the documents of the ship orders among the types given: the labels and the packing
+    /// slips (as many as the settings' copies; zero copies leaves them out, also from the labels).
+    /// With bulk all orders go out in one job per document; otherwise each order's documents are
+    /// printed in turn.
+    /// </summary>
+    public async Task PrintAll(IList<long> shipOrderIds, IList<OrderPrintDialogTypes> printTypes, bool bulk, ShipOrderBulkPrintSettings printSettings = null)
+    {
+        printSettings ??= new ShipOrderBulkPrintSettings();
+        var batches = bulk
+            ? new List<IList<long>> { shipOrderIds }
+            : shipOrderIds.Select(x => (IList<long>)new List<long> { x }).ToList();
+        var printerSettings = _printerSettingManager.Settings;
+
+        foreach (var batch in batches)
+        {
+            if (printTypes.Contains(OrderPrintDialogTypes.Labels))
+            {
+                await PrintStampsLabels(null, batch, null, doNotPrintPackingSlip: printSettings.PackingSlip.Copies == 0);
+            }
+
+            if (printTypes.Contains(OrderPrintDialogTypes.PackingSlip))
+            {
+                for (var copy = 0; copy < printSettings.PackingSlip.Copies; copy++)
+                {
+                    await PrintReport(null, batch, printerSettings.PackingSlipPdfPrinter, collate: printerSettings.PackingSlipPdfPrinterCollate);
+                }
+            }
+        }
+    }
 }

@@ -37,4 +37,11 @@ public enum ShipOrderCanPickBlockingReason
     /// </summary>
     [Description("Out of Stock")]
     OutOfStock = 7,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Orders don't have correct status")]
+    OrdersDontHaveCorrectStatus = 8,
+
+    [Description("Allocation locked by users")]
+    AllocationLockUsers = 9,
 }

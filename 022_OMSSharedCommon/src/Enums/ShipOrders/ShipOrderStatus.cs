@@ -66,4 +66,6 @@ public enum ShipOrderStatus
     Fulfilled = 15,
     [Description("Fulfilled Partially")]
     FulfilledPartially = 16,
+    [Description("Approved Canceled")]
+    ApprovedCanceled = 17,
 }

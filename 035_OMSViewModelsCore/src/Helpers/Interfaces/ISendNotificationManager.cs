@@ -20,6 +20,19 @@ public interface ISendNotificationManager
     SendNotificationType NotificationType { get; }
 
     Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId);
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Re-syncs the shipment status of the sale orders to their e-commerce channel and tells the
+    /// outcome in a notice.
+    /// </summary>
+    Task ReSendShipOrderNotification(IList<long> saleOrderIds);
+
+    /// <summary>
+    /// Sends the shipped message of the ship orders to their e-commerce channel again and tells
+    /// the outcome in a notice.
+    /// </summary>
+    Task ReSendEcommerceNotification(IList<long> shipOrderIds);
 }
 
 public enum SendNotificationType

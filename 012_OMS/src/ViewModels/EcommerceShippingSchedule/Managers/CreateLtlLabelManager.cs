@@ -25,6 +25,12 @@ using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Models.Address;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.ShipOrder.Save;
+using OMS.Remote.Services.ECommerce;
+using OMS.Remote.Services.Orders.ShipOrder;
+using OMS.UserControls.Ship.Dialogs;
+using OMS.View.Core.Controls.Dialog;
 
 namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
 {
@@ -40,6 +46,8 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
         private readonly ShipOrderPrintManager _shipOrderPrintManager;
         private readonly PickOrderPrintService _pickOrderPrintService;
         private readonly MessageDialog _messageDialog;
+        private readonly EcommerceShippingScheduleService _eCommerceShippingScheduleService;
+        private readonly ShipOrderService _shipOrderService;
 
         /// <summary>
         /// All dependencies are injected; the manager holds no per-call state, so one instance can
@@ -47,8 +55,11 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
         /// </summary>
         public CreateLtlLabelManager(CompanySettingsProvider companySettingsProvider, MireDex.Client.Utils.ViewParams viewParams,
             NavigationExplorer navigationExplorer, PrinterSettingManager printerSettingManager, ShipOrderPrintManager shipOrderPrintManager,
-            PickOrderPrintService pickOrderPrintService, MessageDialog messageDialog)
+            PickOrderPrintService pickOrderPrintService, MessageDialog messageDialog,
+            EcommerceShippingScheduleService eCommerceShippingScheduleService, ShipOrderService shipOrderService)
         {
+            _eCommerceShippingScheduleService = eCommerceShippingScheduleService;
+            _shipOrderService = shipOrderService;
             _companySettingsProvider = companySettingsProvider;
             _viewParams = viewParams;
             _navigationExplorer = navigationExplorer;
@@ -56,6 +67,36 @@ namespace OMS.ViewModels.EcommerceShippingSchedule.Managers
             _shipOrderPrintManager = shipOrderPrintManager;
             _pickOrderPrintService = pickOrderPrintService;
             _messageDialog = messageDialog;
+        }
+
+        /// <summary>
+        /// Cancels the shipments (labels) of the ship orders; the result tells which were cancelled
+        /// and which failed, with their tracking numbers by carrier.
+        /// </summary>
+        public async Task<CancelShipmentResult> CancelShipmentsAsync(IEnumerable<long> shipOrderIds)
+        {
+            return await _eCommerceShippingScheduleService.BulkCancelShipmentsByShipOrders(shipOrderIds.ToList());
+        }
+
+        /// <summary>
+        /// Shows the LTL pallets dialog for the ship order and saves the pallets entered; null
+        /// when the dialog is cancelled, and then nothing is saved.
+        /// </summary>
+        public async Task<SaveShipOrderLtlPalletsModel> ShowAndSaveLtlPalletsAsync(ShipOrderLtlPalletsInfoModel ltl)
+        {
+            // The dialog reads its input through the view params, so it is set before the dialog
+            // is built.
+            _viewParams["InputParameter"] = ltl;
+
+            var result = await new DialogControl<SaveShipOrderLtlPalletsModel>(typeof(CreateLtlPalletsDialogControl)).ShowDialog();
+            if (result == null)
+            {
+                return null;
+            }
+
+            await _shipOrderService.SaveLtlPallets(result);
+
+            return result;
         }
 
         /// <summary>

@@ -352,4 +352,13 @@ public class WarehouseService : ISearchService<WarehouseDto, NameFilter>, ISearc
     {
         return await _httpClient.Post<WarehouseNotificationSettingsDto, long>("SaveTagNotificationSettings", model);
     }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The warehouses the ship orders ship from.
+    /// </summary>
+    public async Task<IList<NameDto>> GetByShipOrderIds(IList<long> shipOrderIds)
+    {
+        return (await _httpClient.PostList<IdsModel, NameDto>("GetByShipOrderIds", new IdsModel { Ids = shipOrderIds })).List.ToList();
+    }
 }

@@ -546,6 +546,15 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response;
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// True when none of the sale orders' ship orders is shipped or transferred yet.
+        /// </summary>
+        public async Task<bool> IsNotShippedOrTransferred(IList<long> saleOrderIds)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(IsNotShippedOrTransferred), new IdsModel { Ids = saleOrderIds });
+        }
+
         public async Task<IList<IdQtyDto>> LoadShipOrdersPalletCount(IList<long> shipOrderIds)
         {
             var response = await _httpClient.PostList<IdsModel, IdQtyDto>(

@@ -1,0 +1,24 @@
+using OMS.ECommerce.Models.EcommerceShippingSchedule;
+using OMS.Shared.Common.Helpers;
+
+namespace OMS.ViewModels.EcommerceShippingSchedule
+{
+    /// <summary>
+    /// The titles of the schedule's exported lists: the schedule with the bucket shown, and the
+    /// attention bucket. Read by the code, not declared in the first commit.
+    /// </summary>
+    public class EcommerceShippingScheduleListModel
+    {
+        private const string ScheduleTitle = "E-commerce Shipping Schedule";
+
+        public EcommerceShippingScheduleListModel(ECommerceShippingScheduleBucket bucket)
+        {
+            Title = $"{ScheduleTitle} - {bucket.GetName()}";
+            AttentionBucketTitle = $"{ScheduleTitle} - {ECommerceShippingScheduleBucket.Attention.GetName()}";
+        }
+
+        public string Title { get; }
+
+        public string AttentionBucketTitle { get; }
+    }
+}

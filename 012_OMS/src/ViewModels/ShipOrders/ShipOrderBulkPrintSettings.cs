@@ -1,0 +1,21 @@
+namespace OMS.ViewModels.ShipOrders;
+
+/// <summary>
+/// How the documents of a bulk ship order print come out. Read by the code, not declared in the
+/// first commit.
+/// </summary>
+public class ShipOrderBulkPrintSettings
+{
+    /// <summary>
+    /// The packing slip: zero copies leaves it out.
+    /// </summary>
+    public ShipOrderDocumentPrintSettings PackingSlip { get; } = new ShipOrderDocumentPrintSettings();
+}
+
+/// <summary>
+/// How many copies of one document are printed.
+/// </summary>
+public class ShipOrderDocumentPrintSettings
+{
+    public int Copies { get; set; } = 1;
+}

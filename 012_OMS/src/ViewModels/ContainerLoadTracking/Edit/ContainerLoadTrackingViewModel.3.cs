@@ -25,6 +25,7 @@ using OMS.Utils;
 using OMS.Models.Shared.Base;
 using OMS.Domain.Models.Vendor;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit
 {
@@ -321,7 +322,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         private async Task<bool> SearchVendorsByName(SearchFilterModel filter)
         {
             // A default ActiveState is passed, and the search is narrowed by ForwarderTypeId.
-            var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), default(Shared.Common.Enums.ActiveState), null, forwarderTypeId: ForwarderTypeId));
+            var vendors = await _vendorService.SearchVendors(VendorBaseFilter.FromNameFilter(filter.GetNameFilter(), default(Shared.Common.Enums.ActiveState), null, vendorTypeId: ForwarderTypeId));
             // Skip 0 starts a fresh list. Later pages are appended. The return value tells the
             // caller whether this page had any results.
             if (filter.Skip == 0)
@@ -422,7 +423,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
         {
             // The order is saved first so the report reflects stored data. If the save does not go
             // through, true is returned and no report is made.
-            if (!(await CheckChangedAndQuickSave(quickSave: true)))
+            if (!(await CheckChangedAndQuickSave(isPrintingOrEmailing: true)))
             {
                 return true;
             }
@@ -436,7 +437,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> QuickSaveReport(BaseChildControl window)
         {
-            if (!(await CheckChangedAndQuickSave(quickSave: true)))
+            if (!(await CheckChangedAndQuickSave(isPrintingOrEmailing: true)))
             {
                 return true;
             }
@@ -450,7 +451,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> PrintReport(BaseChildControl window)
         {
-            if (!(await CheckChangedAndQuickSave(quickSave: true)))
+            if (!(await CheckChangedAndQuickSave(isPrintingOrEmailing: true)))
             {
                 return true;
             }
@@ -464,7 +465,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> QuickPrintReport(BaseChildControl window)
         {
-            if (!(await CheckChangedAndQuickSave(quickSave: true)))
+            if (!(await CheckChangedAndQuickSave(isPrintingOrEmailing: true)))
             {
                 return true;
             }

@@ -35,6 +35,11 @@ public class ECommerceModule : IIocModule
         container.Register<LtlPackageItemViewModel>();
         container.Register<AssignTotalWeightEcommerceDetailedPanelViewModel>();
         container.Register<EcommerceAssignCarrierDetailedPanelViewModel>();
+        container.Register<AllocatePackageViewModel>();
+        container.Register<EcommerceTrackingInfoViewModel>();
+        container.Register<ECommerceTrackingInfoDetailedPanelViewModel>();
+        container.Register<ECommerceCalculatePackagesDetailedPanelViewModel>();
+        container.Register<OMS.ViewModels.EcommerceShippingSchedule.Dialogs.ECommerceTrackingInfoDialogViewModel>();
         
         container.Register<ShippingScheduleReportService>();
 

@@ -10,6 +10,9 @@ using OMS.ViewModels.ItemReceipt.Edit.Actions;
 using OMS.ViewModels.ItemReceipt.Edit.Dialogs;
 using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels;
 using OMS.ViewModels.ItemReceipt.Pdf;
+using OMS.ViewModels.ItemReceipt.Edit.DetailedPanels.ItemReceiptItemWarehouseInfo;
+using OMS.ViewModels.ItemReceipt.Edit.PrintPreview;
+using OMS.ViewModels.ItemReceipt.UserDialog;
 using SimpleInjector;
 
 namespace OMS.Locators.Modules;
@@ -48,6 +51,16 @@ public class ItemReceiptIocModule: IIocModule
         container.Register<ItemReceiptItemQuickViewDetailedPanelViewModel>();
         container.Register<ItemReceiptReceiveDateConfirmationDialogViewModel>();
         container.Register<ItemReceiptExtraReceiptConfirmationDialogViewModel>();
+        container.Register<ItemReceiptScanViewModel>();
+        container.Register<QuickAddItemReceiptViewModel>();
+        container.Register<ItemReceiptPrintPreviewViewModel>();
+        container.Register<AttentionItemReceiptUserViewModel>();
+        container.Register<ReceiveByPalletDialogViewModel>();
+        container.Register<ItemReceiptConvertToDraftPanelViewModel>();
+        container.Register<ItemReceiptActionsManagerPanelViewModel>();
+        container.Register<DeleteItemReceiptPanelViewModel>();
+        container.Register<ItemReceiptItemWarehouseInfoDetailedPanelViewModel>();
+        container.Register<ItemReceiptSetItemsCostViewModel>();
         // The services the receipt's bulk create resolves to turn scanned barcodes into items.
         container.Register<IItemMasterService, ItemMasterService>();
         container.Register<IDimensionService, DimensionDataService>();

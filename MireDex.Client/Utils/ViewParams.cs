@@ -21,6 +21,12 @@ namespace MireDex.Client.Utils
 
         public string Title { get; set; }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Whether the view these parameters belong to is shown as a dialog.
+        /// </summary>
+        public bool IsDialog { get; set; }
+
         /// <summary>
         /// The signed-in user's token, as a screen hands it on under "JwtToken"; null when none was
         /// set.
@@ -85,5 +91,28 @@ namespace MireDex.Client.Utils
         public void SetWindowCloseAfterNavigate(bool value) => this[WindowCloseAfterNavigateKey] = value;
 
         public bool WindowCloseAfterNavigate => Get<bool>(WindowCloseAfterNavigateKey);
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Copies each parameter onto the target's writable property of the same name when its
+        /// value fits the property's type; other parameters and properties are left as they are.
+        /// </summary>
+        public void TryAddValuesTo<T>(T target) where T : class
+        {
+            if (target == null)
+                return;
+
+            foreach (var property in typeof(T).GetProperties())
+            {
+                if (!property.CanWrite || !TryGetValue(property.Name, out var value))
+                    continue;
+
+                if (value == null ? !property.PropertyType.IsValueType || Nullable.GetUnderlyingType(property.PropertyType) != null
+                                  : property.PropertyType.IsInstanceOfType(value))
+                {
+                    property.SetValue(target, value);
+                }
+            }
+        }
     }
 }

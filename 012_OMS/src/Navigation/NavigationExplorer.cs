@@ -3247,6 +3247,49 @@ namespace OMS.Navigation
             });
         }
 
+        /// <summary>
+        /// Sends the item receipt's quantities per item to the server for the receipt with the
+        /// given id, and says when it is done.
+        /// </summary>
+        public async Task UploadItemReceiptUom<T>(long? listId, IList<T> items)
+        {
+            var uploaded = await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.ItemReceipt.ItemReceiptService>().UploadItemReceiptUom(listId, items);
+
+            if (uploaded)
+            {
+                DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(Resources.Dictionary.m_SuccessfullyUploaded, OMS.Shared.Common.Enums.MessageType.Information);
+            }
+        }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Opens the document of the given type and id in its editor.
+        /// </summary>
+        public void OpenWithEdit(OMS.Shared.Common.Enums.BusinessObjectType type, long? id)
+        {
+            Microsoft.VisualStudio.Threading.TplExtensions.Forget(DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Navigation.ITransactionNavigationHelper>().OpenTransaction(type, id));
+        }
+
+        /// <summary>
+        /// Adds a document of the given type (to the document with the parent id, 0 for none) with
+        /// the given way of making it, and returns it (null when none was made).
+        /// </summary>
+        public async Task<T> OpenWithAdd<T>(OMS.Shared.Common.Enums.BusinessObjectType type, long parentId, Func<Task<T>> create) where T : class
+        {
+            return create == null ? null : await create();
+        }
+
+        /// <summary>
+        /// Shows a message box set up by the caller (title and message).
+        /// </summary>
+        public void ShowMessageBoxDialog(Action<MessageBoxDialogSettings> configure)
+        {
+            var settings = new MessageBoxDialogSettings();
+            configure?.Invoke(settings);
+
+            DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>().Show(settings.Message, settings.Title);
+        }
+
         public View.Core.Models.DialogResult ShowBoxLabel()
         {
             return NavigationManager.ShowDialogContainer<BoxLabelControl>(

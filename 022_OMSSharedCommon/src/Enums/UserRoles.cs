@@ -3233,4 +3233,6 @@ public enum UserRoles : long
     AccessAllCashRegisters = 1000120484,
     [Description("Can Close Remote")]
     CanCloseRemote = 1000120485,
+    [Description("Use Network Copies")]
+    UseNetworkCopies = 1000120486,
 }

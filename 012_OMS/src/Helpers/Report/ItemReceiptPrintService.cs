@@ -502,7 +502,180 @@ public class ItemReceiptPrintService : BaseOrderReportService<ItemReceiptModel, 
         }
     }
 
+    // Read by the code, not declared in the first commit: the receipt's label reports as print queue
+    // jobs.
+
+    /// <summary>
+    /// The key of the receipt's item barcode labels.
+    /// </summary>
+    public string BarcodeLabels => "ItemReceiptBarcodeLabels";
+
+    /// <summary>
+    /// The key of the receipt's production (door sticker) labels.
+    /// </summary>
+    public string ReceiveVendorPO => "ItemReceiptProductionLabels";
+
+    /// <summary>
+    /// The item label request of the receipt's lines: each line's item with the given number of
+    /// copies, or one copy per received unit when the number is 0.
+    /// </summary>
+    public OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel GetItemBarcodeReport(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model, int copies)
+    {
+        return new OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel
+        {
+            Items = (model.Items ?? new List<ItemReceiptItemModel>())
+                .Where(x => x.Item?.Id != null && !x.IsHeader)
+                .Select(x => new OMS.Models.Shared.Reports.Item.ItemLabelModel
+                {
+                    ItemId = x.Item.Id,
+                    ItemName = x.Item.Name,
+                    Description = x.Item.Description,
+                    Barcode = x.Item.GetBarcodeForPrint(),
+                    ManufacturerPartNumber = x.Item.ManufacturerPartNumber,
+                    CopiesCount = copies > 0 ? copies : (int)Math.Ceiling(x.Qty.GetValueOrDefault())
+                })
+                .ToList()
+        };
+    }
+
+    /// <summary>
+    /// The lines the production labels are printed for.
+    /// </summary>
+    public IList<ItemReceiptItemModel> GetProductionLabelReport(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model)
+    {
+        return (model.Items ?? new List<ItemReceiptItemModel>()).Where(x => x.Item?.Id != null && !x.IsHeader).ToList();
+    }
+
+    /// <summary>
+    /// Prepares a report for printing; null when it has nothing to print.
+    /// </summary>
+    public Task<OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel> GetReportFileModels(object report, OMS.ViewModels.ItemReceipt.Edit.ReportOutputType outputType)
+    {
+        var isEmpty = report switch
+        {
+            OMS.Models.Shared.Reports.Item.ItemPrintLabelReportModel labels => labels.Items == null || labels.Items.Count == 0,
+            IList<ItemReceiptItemModel> lines => lines.Count == 0,
+            _ => report == null
+        };
+
+        return Task.FromResult(isEmpty ? null : new OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel { Content = report, OutputType = outputType });
+    }
+
+    /// <summary>
+    /// A print queue job for the prepared report of the receipt.
+    /// </summary>
+    public Task<OMS.ViewModels.ItemReceipt.Edit.ItemReceiptPrintQueueItemModel> GetNewPrintQueueItemModel(OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportParamModel model,
+        OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportViewModel report, OMS.ViewModels.ItemReceipt.Edit.ItemReceiptReportFileModel file)
+    {
+        return Task.FromResult(new OMS.ViewModels.ItemReceipt.Edit.ItemReceiptPrintQueueItemModel
+        {
+            Report = report,
+            File = file,
+            DocumentNumber = model.Model?.Number
+        });
+    }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// E-mails the report of the given receipt (EmailReport with the receipt as the model).
+    /// </summary>
+    public Task<bool> SendByEmail(ItemReceiptModel model, BaseOrderReportParam<ItemReceiptModel, ItemReceiptItemModel> param)
+    {
+        param.Model = model;
+        param.Items ??= model?.Items;
+
+        return EmailReport(param);
+    }
+
+    #region Print run (read by the code, not declared in the first commit)
+
+    /// <summary>
+    /// Whether the receipts of the run are printed with their item barcode labels.
+    /// </summary>
+    public void SetNeedPrintBarcode(bool needPrintBarcode)
+    {
+        StaticDeviceSettings.PrinterProvider.NeedPrintBarcode = needPrintBarcode;
+    }
+
+    /// <summary>
+    /// Whether the receipts of the run are printed in the number of copies the company settings
+    /// ask for.
+    /// </summary>
+    public Task SetUseNetworkCopies(bool useNetworkCopies)
+    {
+        StaticDeviceSettings.PrinterProvider.UseNetworkCopies = useNetworkCopies;
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Reads the company settings the run prints with.
+    /// </summary>
+    public async Task Initialize()
+    {
+        StaticDeviceSettings.PrinterProvider.CompanySettings = await _companySettingsProvider.Get();
+    }
+
+    /// <summary>
+    /// Prints one receipt of the run: the receipt document (in the company's number of copies when
+    /// the run uses them) and, when the run asks for barcodes, its item labels. A receipt that
+    /// cannot be loaded is skipped.
+    /// </summary>
+    public async Task Print(long? id, string number, OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptType type)
+    {
+        if (id == null)
+        {
+            return;
+        }
+
+        var model = await OMS.ViewModels.DependencyContainer.Resolve<ItemReceiptService>().Get(id.Value);
+        if (model == null)
+        {
+            return;
+        }
+
+        var items = model.Items ?? new List<ItemReceiptItemModel>();
+        var provider = StaticDeviceSettings.PrinterProvider;
+
+        await PrintReport(null, model, items, false, provider.UseNetworkCopies);
+
+        if (provider.NeedPrintBarcode)
+        {
+            await OMS.ViewModels.DependencyContainer.Resolve<OMS.Helpers.CartonLabelPrint.ItemReceiptLabelPrintHelper>().PrintReceiptLabel(model, items);
+        }
+    }
+
+    #endregion
+
     #region Excel
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Writes the receipts of the default search to the stream as an Excel list, with their lines
+    /// when showItems is set.
+    /// </summary>
+    public async Task CreateItemReceiptExcelReport(Stream target, bool showItems)
+    {
+        var report = await BuildItemReceiptListExcelReport(new ItemReceiptReportFilter
+        {
+            ObjectFilter = new ItemReceiptFilter(),
+            ShowItems = showItems
+        });
+
+        await report.CopyToAsync(target);
+    }
+
+    /// <summary>
+    /// Writes the item barcodes of the receipts of the default search to the stream as Excel.
+    /// </summary>
+    public async Task CreateItemReceiptBarcodesExcel(Stream target)
+    {
+        var report = await BuildItemReceiptBarcodesExcelReport(new ItemReceiptReportFilter
+        {
+            ObjectFilter = new ItemReceiptFilter()
+        });
+
+        await report.CopyToAsync(target);
+    }
 
     public async Task<Stream> BuildItemReceiptListExcelReport(ItemReceiptReportFilter filter)
     {

@@ -5,6 +5,7 @@ using OMS.Helpers;
 using OMS.Remote.Services.ECommerce;
 using OMS.Schedule.Shipping.Services;
 using OMS.ViewModels.EcommerceShippingSchedule;
+using OMS.ViewModels.EcommerceShippingSchedule.DetailedPanels;
 using OMS.ViewModels.EcommerceShippingSchedule.Managers;
 using SimpleInjector;
 
@@ -32,6 +33,13 @@ public class ECommerceModule : IIocModule
         container.Register<CreateLtlLabelItemViewModel>();
         container.Register<LtlPackageViewModel>();
         container.Register<LtlPackageItemViewModel>();
+        container.Register<AssignTotalWeightEcommerceDetailedPanelViewModel>();
+        container.Register<EcommerceAssignCarrierDetailedPanelViewModel>();
+        container.Register<AllocatePackageViewModel>();
+        container.Register<EcommerceTrackingInfoViewModel>();
+        container.Register<ECommerceTrackingInfoDetailedPanelViewModel>();
+        container.Register<ECommerceCalculatePackagesDetailedPanelViewModel>();
+        container.Register<OMS.ViewModels.EcommerceShippingSchedule.Dialogs.ECommerceTrackingInfoDialogViewModel>();
         
         container.Register<ShippingScheduleReportService>();
 

@@ -1248,6 +1248,29 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Makes the stored file an image of the item, at the given position among its images
+        /// (0: the main image).
+        /// </summary>
+        public async Task<bool> SellingItemUploadImageFileStorage(OMS.Models.Shared.Item.Item.Params.SellingItemUploadImageFileStorageParamsModel model, int imageIndex)
+        {
+            return await _httpClient.Post<object, bool>(nameof(SellingItemUploadImageFileStorage), new
+            {
+                model.FileId,
+                model.ItemId,
+                ImageIndex = imageIndex
+            });
+        }
+
+        /// <summary>
+        /// Saves the name, numbers and descriptions of a selling item.
+        /// </summary>
+        public async Task<bool> SaveSellingItem(SellingItemModel model)
+        {
+            return await _httpClient.Post<SellingItemModel, bool>(nameof(SaveSellingItem), model);
+        }
+
         public async Task<bool> UpdateEstimatedCost(ItemCostExtendedDto model)
         {
             return await _httpClient.Post<ItemCostExtendedDto, bool>("UpdateEstimatedCost", model);
@@ -1361,6 +1384,27 @@ namespace OMS.Remote.Services.Item
                 "LoadSellingItems", requestModel)
                 .ConfigureAwait(false)).List.ToList();
             return list;
+        }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The additional info of one item for purchasing from the vendor into the warehouse;
+        /// null without an item.
+        /// </summary>
+        public async Task<SellingItemAdditionalInfoModel> GetAdditionalInfoByItemId(long? itemId, long? vendorId, long? warehouseId)
+        {
+            if (itemId == null)
+            {
+                return null;
+            }
+
+            return await LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel
+            {
+                Ids = new List<long> { itemId.Value },
+                UomType = UnitOfMeasureBusinessObjectType.Purchase,
+                VendorId = vendorId,
+                WarehouseId = warehouseId
+            });
         }
 
         public async Task<SellingItemAdditionalInfoModel> LoadSingleSellingItemsAdditionalInfo(LoadSellingItemsAdditionalInfoModel requestModel)

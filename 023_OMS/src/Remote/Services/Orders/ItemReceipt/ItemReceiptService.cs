@@ -76,6 +76,19 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         }
 
 
+        /// <summary>
+        /// Sends the receipt's quantities per item (number, quantity, location) for the receipt
+        /// with the given id.
+        /// </summary>
+        public async Task<bool> UploadItemReceiptUom<T>(long? id, IList<T> items)
+        {
+            return await _httpClient.Post<UploadItemReceiptUomModel<T>, bool>("UploadItemReceiptUom", new UploadItemReceiptUomModel<T>
+            {
+                Id = id,
+                Items = items
+            });
+        }
+
         public async Task<IList<ItemReceiptListItemModel>> Search(ItemReceiptFilter filter)
         {
             var response = await _httpClient.PostList<ItemReceiptFilter, ItemReceiptListItemDto>("Search", filter);
@@ -187,6 +200,47 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         /// Saves only the id, payment term, reference number and addresses; other fields of the
         /// receipt are not sent.
         /// </summary>
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Saves the receipt with its own lines as a draft. Response is the server's answer, its
+        /// State telling whether the save succeeded.
+        /// </summary>
+        public async Task<SaveItemReceiptDraftResult> Save(ItemReceiptModel model)
+        {
+            var result = await Save(model, model.Items ?? new List<ItemReceiptItemModel>(), false, true, false);
+            var response = result.ResponseAction ?? new SaveItemReceiptResponseModel();
+
+            response.State = result.Errors?.Count > 0 || !string.IsNullOrEmpty(response.ErrorMessage)
+                ? SaveItemReceiptResponseModel.SaveItemReceiptResponseState.Failed
+                : SaveItemReceiptResponseModel.SaveItemReceiptResponseState.Success;
+
+            return new SaveItemReceiptDraftResult
+            {
+                Model = result.Model,
+                Response = response
+            };
+        }
+
+        /// <summary>
+        /// Creates the receipts for the goods an assembly order produces and returns them.
+        /// </summary>
+        public async Task<IList<ItemReceiptModel>> CreateFromAssemblyOrder(ItemReceiptCreateFromAssemblyOrderRequestModel request)
+        {
+            var response = await _httpClient.PostList<ItemReceiptCreateFromAssemblyOrderRequestModel, ItemReceiptDto>("CreateFromAssemblyOrder", request);
+
+            return response.List.Select(x => _itemReceiptMapper.Map(x)).ToList();
+        }
+
+        /// <summary>
+        /// The short info of one receipt; Val is null when there is none.
+        /// </summary>
+        public async Task<ValueResult<ShortItemReceiptInfoDto>> GetShortItemReceiptById(long id)
+        {
+            var list = await LoadShortItemReceipts(new List<long> { id });
+
+            return new ValueResult<ShortItemReceiptInfoDto> { Val = list?.FirstOrDefault() };
+        }
+
         public async Task<bool> SaveShort(ItemReceiptModel itemReceipt)
         {
             var parameters = new SaveShortItemReceiptModel()
@@ -295,6 +349,21 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         public async Task<bool> Delete(long id, string reason = null)
         {
             return await _httpClient.Post<ReasonModel, bool>("Delete", new ReasonModel { Id = id, Reason = reason });
+        }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Converts the receipt to a draft; the response carries the draft as the server now holds
+        /// it, or no data when the conversion failed.
+        /// </summary>
+        public async Task<ConvertToDraftResponse> ConvertToDraft(long id)
+        {
+            var converted = await ConvertToDraft(id, null);
+
+            return new ConvertToDraftResponse
+            {
+                DynamicResponse = converted ? new DynamicResponseModel { DataObject = await Get(id) } : null
+            };
         }
 
         public async Task<bool> ConvertToDraft(long id, string reason = null)
@@ -476,5 +545,42 @@ namespace OMS.Remote.Services.Orders.ItemReceipt
         {
             return await _httpClient.Post<IdsModel, CreateReceiptFromMultipleStoresResult>("CreateReceiptFromMultipleStores", new IdsModel { Ids = transferOrderIds });
         }
+    }
+
+    /// <summary>
+    /// The answer of ItemReceiptService.ConvertToDraft(id): its data, or none when the conversion
+    /// failed.
+    /// </summary>
+    public class ConvertToDraftResponse
+    {
+        public DynamicResponseModel DynamicResponse { get; set; }
+    }
+
+    /// <summary>
+    /// The object an action gave back.
+    /// </summary>
+    public class DynamicResponseModel
+    {
+        public object DataObject { get; set; }
+    }
+
+    /// <summary>
+    /// The answer of ItemReceiptService.Save(model): the saved receipt and the server's reply.
+    /// </summary>
+    public class SaveItemReceiptDraftResult
+    {
+        public ItemReceiptModel Model { get; set; }
+
+        public SaveItemReceiptResponseModel Response { get; set; }
+    }
+
+    /// <summary>
+    /// The request of ItemReceiptService.UploadItemReceiptUom.
+    /// </summary>
+    public class UploadItemReceiptUomModel<T>
+    {
+        public long? Id { get; set; }
+
+        public IList<T> Items { get; set; }
     }
 }

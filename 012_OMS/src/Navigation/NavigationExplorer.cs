@@ -3397,6 +3397,70 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<PickOrderEditControl>("Pick Order");
         }
 
+        /// <summary>
+        /// Opens the pick order editor as a dialog for the given order; what it hands back when it
+        /// closes is read as the request to reload the open quick-view panels.
+        /// </summary>
+        public Task<View.Core.Models.DialogResult<OMS.ViewModels.PickOrder.DetailPanels.OpenPanelsCacheRefreshParam>> ShowPickOrderViewModel(long? id)
+        {
+            _viewParams["Id"] = id;
+
+            return Task.FromResult(new View.Core.Models.DialogResult<OMS.ViewModels.PickOrder.DetailPanels.OpenPanelsCacheRefreshParam>(ShowPickOrderEditDialog()));
+        }
+
+        /// <summary>
+        /// Opens the notes of a document for editing: they are loaded through the note service, shown
+        /// in the note editor (titled with the reference number when there is one) and, when the editor
+        /// is confirmed, saved through the document's own service. The operation is run after the
+        /// save; NoOperation runs none.
+        /// </summary>
+        public async Task<View.Core.Models.DialogResult> ShowOrderNotes(long? orderId, OMS.Shared.Common.Enums.BusinessObjectType type, string referenceNumber, OMS.Domain.Models.Note.OrderNoteOperation operation)
+        {
+            if (!orderId.HasValue)
+            {
+                return new View.Core.Models.DialogResult(false);
+            }
+
+            var noteMapper = DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Mappers.OrderNoteMapper>();
+            var notes = await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.NoteService>()
+                .Load(orderId.Value, type, (OMS.Shared.Common.Enums.NoteReferenceType?)null);
+
+            _viewParams["InputParameter"] = new OMS.Domain.Models.NoteOrderEditNavigationModel
+            {
+                NoteModel = notes.Select(x => noteMapper.Map(x, type)).ToArray(),
+                BusinessObjectType = type,
+                TagModel = new OMS.Models.Shared.Notes.TagModel[0]
+            };
+
+            var dialogResult = NavigationManager.ShowDialogContainer<NoteOrderEditWindow>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = string.IsNullOrEmpty(referenceNumber) ? Resources.Dictionary.t_NoteEdit : $"{Resources.Dictionary.t_NoteEdit} {referenceNumber}"
+            });
+
+            if (dialogResult.Result != true || !dialogResult.HasOutputResult<OMS.Domain.Models.EditNoteModel>())
+            {
+                return dialogResult;
+            }
+
+            var target = new OMS.Domain.Models.Orders.TargetNoteModel
+            {
+                Id = orderId,
+                Notes = dialogResult.GetOutputResult<OMS.Domain.Models.EditNoteModel>().Notes ?? new System.Collections.ObjectModel.ObservableCollection<OMS.Domain.Models.Note.OrderNoteModel>()
+            };
+
+            switch (type)
+            {
+                case OMS.Shared.Common.Enums.BusinessObjectType.PickOrder:
+                    await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.PickOrder.PickOrderService>().SavePickOrderNotes(target);
+                    break;
+                case OMS.Shared.Common.Enums.BusinessObjectType.ShipOrder:
+                    await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.ShipOrder.ShipOrderService>().SaveOrderNote(target);
+                    break;
+            }
+
+            return dialogResult;
+        }
+
         public void ShowLandedCost()
         {
             NavigationManager.ShowMdi<LandedCostControl>(Resources.Dictionary.t_landedCost);

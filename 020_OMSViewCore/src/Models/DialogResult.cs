@@ -37,3 +37,33 @@ namespace OMS.View.Core.Models
         }
     }
 }
+
+namespace OMS.View.Core.Models
+{
+    /// <summary>
+    /// The output a screen hands back when it closes, of type T.
+    /// </summary>
+    public interface IOutputParams<T>
+    {
+        bool HasOutputValue { get; }
+
+        TResult GetOutputResult<TResult>();
+    }
+
+    /// <summary>
+    /// The outcome of a dialog whose output is read as a T.
+    /// </summary>
+    public class DialogResult<T> : DialogResult, IOutputParams<T>
+    {
+        public DialogResult(DialogResult source)
+        {
+            Result = source?.Result;
+            OutputResult = source?.OutputResult;
+        }
+
+        /// <summary>
+        /// True when the dialog handed back a T.
+        /// </summary>
+        public bool HasOutputValue => HasOutputResult<T>() || GetOutputResult<T>() != null;
+    }
+}

@@ -5,6 +5,43 @@ namespace OMS.Models.Shared.Packing
 {
     public class ShipOrderPackingItemDto : PackingItemBase
     {
+        public ShipOrderPackingItemDto()
+        {
+        }
+
+        /// <summary>
+        /// A copy of another packing line, so a packing screen can edit lines without touching the
+        /// order's own list until it hands them back.
+        /// </summary>
+        public ShipOrderPackingItemDto(ShipOrderPackingItemDto source)
+        {
+            Id = source.Id;
+            RowsCount = source.RowsCount;
+            UniqueIdentifier = source.UniqueIdentifier;
+            ParentPackingItemId = source.ParentPackingItemId;
+            Qty = source.Qty;
+            QtyCasePack = source.QtyCasePack;
+            CasePack = source.CasePack;
+            InventoryLocationId = source.InventoryLocationId;
+            InventoryLocation = source.InventoryLocation;
+            FreightPackingId = source.FreightPackingId;
+            FreightPacking = source.FreightPacking;
+            PalletId = source.PalletId;
+            Pallet = source.Pallet;
+            CaseIndex = source.CaseIndex;
+            OrderCaseIndex = source.OrderCaseIndex;
+            Weight = source.Weight;
+            Height = source.Height;
+            Width = source.Width;
+            Length = source.Length;
+            ExpirationDate = source.ExpirationDate;
+            ParentPackingItem = source.ParentPackingItem;
+            OrderItemId = source.OrderItemId;
+            OrderItemUniqueIdentifier = source.OrderItemUniqueIdentifier;
+            ShipOrderId = source.ShipOrderId;
+            LtlPackage = source.LtlPackage;
+        }
+
         public long ShipOrderId { get; set; }
         public bool LtlPackage { get; set; }
 

@@ -162,6 +162,25 @@ namespace OMS.ViewModels.Core.Helpers
         public System.Threading.Tasks.Task<bool> ShowQuestionAsync(string caption, string message) => ShowYesNoQuestion(message, caption);
 
         /// <summary>
+        /// Asks a Yes/No question and gives the answer. The plain message box shows its own Yes and No
+        /// captions, so the button texts the caller names are not shown.
+        /// </summary>
+        public System.Threading.Tasks.Task<MessageBoxResult> ShowYesNoDialog(string message, string caption, string yesText, string noText)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, MessageBoxButton.YesNo));
+        }
+
+        /// <summary>
+        /// Asks for a confirmation with the buttons given as a MessageBoxButton value and gives the
+        /// answer. The plain message box shows its own button captions, so the texts the caller names
+        /// are not shown.
+        /// </summary>
+        public System.Threading.Tasks.Task<MessageBoxResult> ShowConfirmation(string message, string caption, int buttons, string okText, string cancelText)
+        {
+            return System.Threading.Tasks.Task.FromResult(Show(message, caption, MessageType.Question, (MessageBoxButton)buttons));
+        }
+
+        /// <summary>
         /// Asks whether to go on and leave the current form as it is; true when the user answers Yes.
         /// </summary>
         public System.Threading.Tasks.Task<bool> ConfirmationOfLeaving()

@@ -46,6 +46,37 @@ public class BaseOrderReportParam<TModel, TOrderItemModel>
     /// For linking emailed files to the Linked Sources. KeyValuePairs are Voucher ID and the Voucher Type
     /// </summary>
     public IList<KeyValuePair<long, StorageSourceType>> LinkedSources { get; set; }
+
+    /// <summary>
+    /// Prints straight to the report's printer instead of showing the print preview first.
+    /// </summary>
+    public bool QuickPrint { get; set; }
+}
+
+/// <summary>
+/// The order report parameters of the report that marks its lines: TMarker names the mark and
+/// TStatusAttribute the status attribute the marks are read from.
+/// </summary>
+public class MarkerBaseOrderReportParam<TModel, TOrderItemModel, TMarker, TStatusAttribute> : BaseOrderReportParam<TModel, TOrderItemModel>
+    where TModel : class
+    where TOrderItemModel : class
+    where TStatusAttribute : Attribute
+{
+}
+
+/// <summary>
+/// The mark an order report puts on a line.
+/// </summary>
+public class Marker
+{
+}
+
+/// <summary>
+/// Marks the QC status values an order report marks lines by.
+/// </summary>
+[AttributeUsage(AttributeTargets.Field)]
+public class OrderQCStatusAttribute : Attribute
+{
 }
 
 public abstract class BaseOrderReportService<TModel, TShortModel, TParam>

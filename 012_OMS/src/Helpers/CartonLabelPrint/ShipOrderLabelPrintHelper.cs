@@ -15,6 +15,7 @@ using OMS.Reports.Label.ShipOrderLabel;
 using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Orders;
 using OMS.Domain.Models.ShipOrders;
+using OMS.Models.Shared.ShipOrder;
 using OMS.UserControls.Ship.Dialogs;
 using OMS.Reports.DataSources.Label;
 using System.Collections.Generic;
@@ -116,6 +117,26 @@ namespace OMS.Helpers.CartonLabelPrint
             var labelSize = groupByItems ? printerSettings.GroupedCaseLabelSize : printerSettings.CaseLabelSize;
             var dataSources = await _labelReportService.BuildShipOrderCaseDataSourcesByIds(shipOrderIds, printCasesInBoxes, groupByItems, isReserveLabel, labelsCount);
             await _labelPrintProvider.PrintCaseLabel(labelSize, dataSources.ToList(), selectedPrinter, groupByItems, isReserveLabel);
+        }
+
+        /// <summary>
+        /// Prints the grouped case labels of the ship orders on the grouped case label printer and,
+        /// when isPrintPallets is set, their pallet labels as well.
+        /// </summary>
+        public async Task PrintGroupedLabel(IList<AAANAMEModel> shipOrders, bool isPrintPallets)
+        {
+            var ids = shipOrders.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            if (ids.Count == 0)
+            {
+                return;
+            }
+
+            await PrintCaseLabels(null, ids, false, true, null);
+
+            if (isPrintPallets)
+            {
+                await PrintPalletLabels(null, ids, null);
+            }
         }
 
         public async Task PrintCaseLabels(BaseChildControl window, ShipOrderModel shipOrder, IList<ShipOrderItemModel> shipOrderItems,

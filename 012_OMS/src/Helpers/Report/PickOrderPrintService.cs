@@ -212,6 +212,15 @@ public class PickOrderPrintService : BaseOrderReportService<PickOrderModel, Pick
         return true;
     }
 
+    /// <summary>
+    /// Prints the order of the report parameters: straight to the pick order printer on a quick
+    /// print or when the preview is not wanted, otherwise through the print preview.
+    /// </summary>
+    public Task<bool> PrintReport(BaseOrderReportParam<PickOrderModel, PickOrderItemModel> param, bool ignoreShowDialog)
+    {
+        return PrintReport(null, param.Model, param.Items, param.QuickPrint || ignoreShowDialog);
+    }
+
     public async Task<bool> PrintReportByDto(BaseChildControl window, PickOrderDto model, IList<PickOrderItemDto> items, bool quickPrint)
     {
         // Returns false and prints nothing when no data source rows come back.

@@ -400,6 +400,14 @@ namespace OMS.ViewModels.Packing
             ItemsView.Filter = new Predicate<object>(Filter);
         }
 
+        /// <summary>
+        /// Fills the panel with the given packing lines.
+        /// </summary>
+        protected Task Initialize(IEnumerable<PackingItemBase> items)
+        {
+            return SortItems(items.ToList());
+        }
+
         protected virtual bool IsItemVisible(PackingItemViewModel vm) => true;
 
         /// <summary>

@@ -36,6 +36,11 @@ namespace OMS.Models.Shared.Dictionaries.FreightPacking
         public Guid UniqueIdentifier { get; set; }
 
         /// <summary>
+        /// True for a packing of the pallet type.
+        /// </summary>
+        public bool IsPallet => Type == FreightPackingType.Pallet;
+
+        /// <summary>
         /// Two nulls compare as not equal, and so does a null against a package. Ids win when both
         /// are set; otherwise the Guids decide.
         /// </summary>

@@ -9,6 +9,7 @@ using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Utils.Helpers.Messenger;
 using OMS.View.Core.Models;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -54,7 +55,7 @@ namespace OMS.ViewModels.Packing.ShipOrder
 			// Requires ParentViewModel to be set before data loads.
 			var packingItems = await _shipOrderService.GetPackingItems(ParentViewModel.Id);
 			Initialize(packingItems.Select(x => new ShipOrderPackingItemDto(x)));
-			ViewState = ViewState.Edit;
+			ViewMode = ViewMode.Edit;
 		}
 
 		protected override PackingItemBase CreateModel(FreightPackingDto freightPacking)

@@ -49,6 +49,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Domain.Models;
 using OMS.ViewModels.Core.Attributes;
+using OMS.View.Core.Models;
 
 namespace OMS.ViewModels.PickOrder.DetailPanels
 {
@@ -692,7 +693,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 var param = ((IOutputParams<OpenPanelsCacheRefreshParam>)result).GetOutputResult<OpenPanelsCacheRefreshParam>();
 
-                Messenger.Send(EventMessageTypes.TransactionReloaded, param.Sender, param);
+                Messenger.Send(EventMessageTypes.TransactionReloaded, param);
             }
         }
 
@@ -845,7 +846,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     {
                         Model = Model,
                         Items = Model.Items,
-                        QuickPaint = quickPrint
+                        QuickPrint = quickPrint
                     }, false);
             }
             else
@@ -855,7 +856,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     {
                         Model = Model,
                         Items = Model.Items,
-                        QuickPaint = quickPrint
+                        QuickPrint = quickPrint
                     }, false);
             }
         }

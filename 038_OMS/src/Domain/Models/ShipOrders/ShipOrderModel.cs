@@ -263,6 +263,11 @@ namespace OMS.Domain.Models.ShipOrders
 
 		public CreatePackingTaskDto CreatePackingTask { get; set; }
 
+		/// <summary>
+		/// Asks the server to reset the order's packing when the order is saved.
+		/// </summary>
+		public bool ResetPacking { get; set; }
+
 		#endregion
 
 		public CustomerLabelPrintSettingsDto LabelPrintSettings { get; set; }

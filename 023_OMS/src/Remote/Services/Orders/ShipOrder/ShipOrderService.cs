@@ -597,6 +597,18 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List;
         }
 
+        /// <summary>
+        /// Loads the packing lines of a ship order, linked to their parents as in a loaded order.
+        /// </summary>
+        public async Task<IList<ShipOrderPackingItemDto>> GetPackingItems(long? shipOrderId)
+        {
+            var response = await _httpClient.GetList<object, ShipOrderPackingItemDto>(nameof(GetPackingItems), new { ShipOrderId = shipOrderId });
+            var packingItems = response.List.ToList();
+            MapPackingItems(packingItems);
+
+            return packingItems;
+        }
+
         public async Task<RecalculateShipOrderPackingItemsResult> RecalculatePackingItemsAsync(
             IList<ShipOrderPackingItemDto> packingItems,
             IList<ShipOrderItemModel> shipOrderItems,

@@ -10,6 +10,7 @@ using OMS.Models.Shared.PickOrder.Enums;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Models.Shared.User;
 using OMS.Shared.Common.Attributes;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Shared.Common.Enums.PickOrder;
 using OMS.Shared.Common.Enums.ShipOrders;
@@ -136,5 +137,25 @@ namespace OMS.Domain.Models.PickOrder
         public string PickUserNames => string.Join("; ", PickUsers.Select(x => x.Name));
 
         public IDictionary<EmailShortcutType, string> ReportPaths { get; set; } = new Dictionary<EmailShortcutType, string>();
+
+        /// <summary>
+        /// The kind of document this is, for the screens that handle several order types.
+        /// </summary>
+        public BusinessObjectType Type => BusinessObjectType.PickOrder;
+
+        /// <summary>
+        /// The customer's own reference number for the order.
+        /// </summary>
+        public string InCustomerReferenceNumber { get; set; }
+
+        public string ShippingName { get; set; }
+
+        public string ShippingAddress { get; set; }
+
+        public string ShippingAddress2 { get; set; }
+
+        public string ShippingCity { get; set; }
+
+        public string ShippingState { get; set; }
     }
 }

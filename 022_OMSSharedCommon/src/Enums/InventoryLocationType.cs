@@ -18,4 +18,6 @@ public enum InventoryLocationType
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Standart")]
     Standart = 3,
+    [Name("Scrapped")][Description("Scrapped")]
+    Scrapped = 4,
 }

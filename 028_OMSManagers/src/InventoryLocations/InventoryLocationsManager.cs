@@ -21,7 +21,7 @@ namespace OMS.Managers.InventoryLocations {
 		/// <summary>
 		/// A null filter means no name search and no paging is set on the request.
 		/// </summary>
-		public async Task<IList<InventoryLocationDto>> SearchForReceive(SearchFilterModel filter, long? itemId, long? unitOfMeasureId, long? warehouseId, decimal? minAvailableInStockQty = default, IList<long> includeLocationIds = default, bool excludeStorageLocations = default) {
+		public async Task<IList<InventoryLocationDto>> SearchForReceive(SearchFilterModel filter, long? itemId, long? unitOfMeasureId, long? warehouseId, decimal? minAvailableInStockQty = default, IList<long> includeLocationIds = default, bool excludeStorageLocations = default, IList<long> excludeLocationIds = default) {
 			var filters = new InventoryReceiveLocationFilter {
 				Name = filter?.Search,
 				ItemId = itemId,
@@ -29,6 +29,7 @@ namespace OMS.Managers.InventoryLocations {
 				WarehouseId = warehouseId,
 				MinAvailableInStockQty = minAvailableInStockQty,
 				IncludeLocationIds = includeLocationIds,
+				ExcludeLocationIds = excludeLocationIds,
 				ExcludeStorageLocations = excludeStorageLocations
 			};
 

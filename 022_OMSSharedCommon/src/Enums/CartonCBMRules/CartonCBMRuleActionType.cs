@@ -48,5 +48,6 @@ namespace OMS.Shared.Common.Enums.CartonCBMRules
         Uom = 18,
         [Description("Pack")]
         Pack = 19,
+        RecalculateQuantity = RecalculateQty,
     }
 }

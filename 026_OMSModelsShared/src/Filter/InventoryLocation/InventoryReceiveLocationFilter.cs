@@ -22,6 +22,12 @@ namespace OMS.Models.Shared.Filter.InventoryLocation
         /// </summary>
         public IList<long> IncludeLocationIds { get; set; } = new List<long>();
 
+        /// <summary>
+        /// Locations left out of the result, such as the one a line is already picked from; null
+        /// leaves none out.
+        /// </summary>
+        public IList<long> ExcludeLocationIds { get; set; }
+
         public bool ShowWithZeroQty { get; set; }
 
         public bool LoadPalletsCount { get; set; }

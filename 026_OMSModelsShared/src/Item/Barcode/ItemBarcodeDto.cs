@@ -23,6 +23,25 @@ public class ItemBarcodeDto : BaseDto
     public bool CreateInOtherSystems { get; set; }
 
     /// <summary>
+    /// What the barcode is scanned for: a single unit or a whole case.
+    /// </summary>
+    public OMS.Shared.Common.Enums.Item.ItemBarcodePurposeType PurposeType { get; set; }
+
+    /// <summary>
+    /// How many base units one scan of the barcode counts for.
+    /// </summary>
+    public decimal? Conversion { get; set; }
+
+    /// <summary>
+    /// The scan state of the barcode on an order line: what was scanned, in which unit, and the
+    /// line's case pack.
+    /// </summary>
+    public decimal? ScannedQty { get; set; }
+    public decimal? QtyCasePack { get; set; }
+    public long? UnitOfMeasureId { get; set; }
+    public string UnitOfMeasureName { get; set; }
+
+    /// <summary>
     /// Returns the raw barcode text, which can be null, when the object is shown as a string.
     /// </summary>
     public override string ToString()

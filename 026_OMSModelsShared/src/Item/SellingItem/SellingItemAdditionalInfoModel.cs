@@ -173,6 +173,11 @@ namespace OMS.Models.Shared.Item.SellingItem
         public IList<CartonCBMRules.CartonCBMRuleDto> SellingCartonCBMRules { get; set; }
         public bool HasSellingCartonCBMRules { get; set; }
 
+        /// <summary>
+        /// True when the item has barcodes for whole cases.
+        /// </summary>
+        public bool HasCaseBarcodes { get; set; }
+
         public CartonCBMRules.CartonCBMRuleDto? DefaultTransferCartonCBMRule { get; set; }
         public IList<CartonCBMRules.CartonCBMRuleDto> TransferCartonCBMRules { get; set; }
         public bool HasTransferCartonCBMRules { get; set; }

@@ -158,6 +158,23 @@ namespace OMS.Models.Shared.Item.SellingItem
         public bool IgnoreDiscount { get; set; }
         public IList<CustomDictionaryItemDto> CustomDictionaries { get; set; } = new List<CustomDictionaryItemDto>();
 
+        /// <summary>
+        /// The item's status as the server shows it: its colour and text.
+        /// </summary>
+        public string StatusColor { get; set; }
+
+        public string StatusValue { get; set; }
+
+        /// <summary>
+        /// The item's barcodes, for the screens that scan its lines.
+        /// </summary>
+        public IList<OMS.Models.Shared.Item.Barcode.ItemBarcodeDto> BarcodeList { get; set; } = new List<OMS.Models.Shared.Item.Barcode.ItemBarcodeDto>();
+
+        /// <summary>
+        /// The item's values of the dynamic dictionary properties, which order lines take over.
+        /// </summary>
+        public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto> DynamicDictionaryProperties { get; set; }
+
         //Used for scanning barcode for pieces
         public UnitOfMeasureDto? GetUnitOfMeasureByExtendedSettings()
         {

@@ -473,12 +473,12 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 		var inventoryLocations = await _inventoryLocationsManager.SearchForReceive(
 			filter: filter,
-			sellingItemId: Model.SellingItem.Id,
-			sellingItemUnitOfMeasureId: SelectedUnitOfMeasure?.Id,
+			itemId: Model.SellingItem.Id,
+			unitOfMeasureId: SelectedUnitOfMeasure?.Id,
 			warehouseId: ParentViewModel.Warehouse?.Id,
-			maxCapacity: allocatedQty,
-			excludeIds: excludeIds,
-			shouldCheckAllowStorage: !ParentViewModel.CanReserveFromStorageLocations);
+			minAvailableInStockQty: allocatedQty,
+			excludeLocationIds: excludeIds,
+			excludeStorageLocations: !ParentViewModel.CanReserveFromStorageLocations);
 
 		// The selected location is replaced with the freshly loaded instance so its quantities
 		// match the search results.
@@ -633,7 +633,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 		if (isNew)
 		{
-			Model.ItemSku = value.SKU;
+			Model.ItemSku = value.SKUNumber;
 		}
 
 		Model.SellingItem = value ?? new SellingItemModel();
@@ -646,14 +646,14 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		{
 			Model.StatusColor = value.StatusColor;
 			Model.StatusValue = value.StatusValue;
-			Model.InventoryLocation = value.DefaultLocation == null ? null : await LoadInventoryLocation(value.DefaultLocation);
-			Model.UnitOfMeasure = value.DefaultSaleOrPurchaseUnit as UnitOfMeasureDto;
-			Model.DefaultPickLocation = value.DefaultLocation;
-			Model.DefaultSetUnitOfMeasure = value.DefaultSaleOrPurchaseUnitName;
+			Model.InventoryLocation = value.AdditionalInfo?.DefaultLocation == null ? null : await LoadInventoryLocation(value.AdditionalInfo.DefaultLocation);
+			Model.UnitOfMeasure = value.UnitOfMeasure;
+			Model.DefaultPickLocation = value.AdditionalInfo?.DefaultLocation;
+			Model.DefaultSetUnitOfMeasure = value.UnitOfMeasure;
 			
 			if (value.AdditionalInfo != null)
 			{
-				if (!value.AdditionalInfo.Serialized)
+				if (!value.AdditionalInfo.Trackable)
 				{
 					Model.BarcodeList = value.BarcodeList;
 					foreach (var itemBarcodeDto in value.BarcodeList)
@@ -736,7 +736,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 				}
 			}
 			
-			if (SelectedItem?.AdditionalInfo?.Serialized == false)
+			if (SelectedItem?.AdditionalInfo?.Trackable == false)
 			{
 				if ((Model.CasePack == null || Model.NumberOfPallets == null || Model.CasePerPallet == null)
 				    && SelectedItem?.AdditionalInfo?.HasSellingCartonCBMRules == true)
@@ -764,7 +764,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 			// Only reached for a real selection, so clearing an item never adds another row to the
 			// parent.
-			ParentViewModel.AddItem();
+			ParentViewModel.AddNewItem();
 		}
 
 		return true;
@@ -784,7 +784,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 			new List<long>
 			{
 				location.Id ?? 0
-			}, shouldCheckAllowStorage: !ParentViewModel.CanReserveFromStorageLocations)).FirstOrDefault();
+			}, excludeStorageLocations: !ParentViewModel.CanReserveFromStorageLocations)).FirstOrDefault();
 
 		return result;
 	}
@@ -1102,7 +1102,7 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 	public void CalculateCasesByQty()
 	{
-		var result = _cartonCaseManager.CalculateCasesByQty(GetCartonCaseManagerModel(), doNotRecalculateQty: ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
+		var result = _cartonCaseManager.CalculateCasesByQty(GetCartonCaseManagerModel(), doNotCalculateOrderQty: ParentViewModel.DoNotRecalculateQtyAfterUnitPerCaseUpdated);
 
 		Model.CasePack = result.CasePack;
 		Model.QtyCasePack = result.QtyCasePack;

@@ -619,6 +619,64 @@ namespace OMS.ViewModels.TransferOrder.Edit
         public bool IsCasedUom => UnitOfMeasure?.IsCased ?? false;
 
         /// <summary>
+        /// True when the line's cases come from its cased unit of measure rather than from a carton
+        /// rule.
+        /// </summary>
+        public bool IsUomBasedCase => IsCasedUom && SelectedCartonCBMRule == null;
+
+        /// <summary>
+        /// The line's carton rule.
+        /// </summary>
+        public CartonCBMRuleDto CartonCBMRule
+        {
+            get => Model.CartonCBMRule;
+            set
+            {
+                Model.CartonCBMRule = value;
+                RaisePropertyChanged(() => CartonCBMRule);
+                RaisePropertyChanged(() => IsUomBasedCase);
+            }
+        }
+
+        /// <summary>
+        /// When the chosen item has released transfer requests between the order's warehouses that
+        /// the order has not taken in yet, the requests panel opens for it.
+        /// </summary>
+        private async void CheckOpenRequests()
+        {
+            var itemId = Model.Item?.Id;
+
+            if (itemId == null || ParentViewModel == null)
+            {
+                return;
+            }
+
+            if (await ParentViewModel.HasOpenRequests(itemId))
+            {
+                ParentViewModel.OpenTransferRequests(new List<long> { itemId.Value }, OMS.Shared.Common.Enums.ActionsManager.ActionsManagerNextAction.None);
+            }
+        }
+
+        /// <summary>
+        /// The line's quantities, cases, pallets, unit and carton rule, for the carton case
+        /// calculations.
+        /// </summary>
+        private CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                Qty = Model.Qty,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                UnitOfMeasure = UnitOfMeasure,
+                CartonCbmRule = SelectedCartonCBMRule,
+                CaseUnitOfMeasures = Model.Item?.AdditionalInfo?.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList()
+            };
+        }
+
+        /// <summary>
         /// WarningsCasePack
         /// </summary>
         public bool WarningsCasePack =>

@@ -616,6 +616,38 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// Inventory item search for shipping lines: items with stock of the warehouse, their serial
+        /// numbers included; atShipping and onlyShipped narrow it to what can ship.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> SearchInventoryItemsWithSerial(
+            OMS.Domain.Models.Filter.SearchFilterModel filter,
+            long? warehouseId,
+            bool atShipping = false,
+            bool onlyShipped = false)
+        {
+            var list = await _httpClient.PostList<object, SellingItemModel>(
+                nameof(SearchInventoryItemsWithSerial),
+                new
+                {
+                    Name = filter.Search,
+                    filter.Skip,
+                    filter.Take,
+                    WarehouseId = warehouseId,
+                    AtShipping = atShipping,
+                    OnlyShipped = onlyShipped
+                });
+            return list.List.ToList();
+        }
+
+        /// <summary>
+        /// Creates an item from the given parameters and gives it back as a selling item.
+        /// </summary>
+        public async Task<SellingItemModel> CreateAsync(ItemCreateParams model)
+        {
+            return await _httpClient.Post<ItemCreateParams, SellingItemModel>("Create", model);
+        }
+
+        /// <summary>
         /// Item search for item receipt lines: items of the vendor, with stock of the warehouse.
         /// </summary>
         public async Task<IList<SellingItemModel>> SearchItemsOrderReceipt(
@@ -1350,6 +1382,14 @@ namespace OMS.Remote.Services.Item
                 "LoadSellingItems", requestModel)
                 .ConfigureAwait(false)).List.ToList();
             return list;
+        }
+
+        /// <summary>
+        /// The additional info of one item, loaded as for the selling item search.
+        /// </summary>
+        public Task<SellingItemAdditionalInfoModel> GetAdditionalInfo(long itemId)
+        {
+            return LoadSingleSellingItemsAdditionalInfo(new LoadSellingItemsAdditionalInfoModel { Ids = new List<long> { itemId } });
         }
 
         public async Task<SellingItemAdditionalInfoModel> LoadSingleSellingItemsAdditionalInfo(LoadSellingItemsAdditionalInfoModel requestModel)

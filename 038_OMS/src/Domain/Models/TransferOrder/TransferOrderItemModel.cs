@@ -111,5 +111,10 @@ namespace OMS.Domain.Models.TransferOrder
         public bool SkipCreatePallets { get; set; }
 
         public IList<TransferOrderPalletReassignmentDto> PalletReassignments { get; set; }
+
+        /// <summary>
+        /// The line's values of the dynamic dictionary properties, taken over from its item.
+        /// </summary>
+        public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto> DynamicDictionaryProperties { get; set; } = new List<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto>();
     }
 }

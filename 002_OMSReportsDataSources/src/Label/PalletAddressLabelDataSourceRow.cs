@@ -28,5 +28,28 @@ namespace OMS.Reports.DataSources.Label
         [HighlightedMember] public DateTime? Date { get; set; }
         [HighlightedMember] public string CustomerDisplayName { get; set; }
         [HighlightedMember] public string StopNumber { get; set; }
+
+        // The pallet label of the designer's custom layouts: the pallet and its package count, the
+        // company and warehouse it ships from and the customer address it goes to.
+        [HighlightedMember] public string PalletName { get; set; }
+        [HighlightedMember] public string CompanyPhone { get; set; }
+        [HighlightedMember] public string CompanyWebSite { get; set; }
+        [HighlightedMember] public string WarehouseName { get; set; }
+        [HighlightedMember] public string WarehousePhone { get; set; }
+        [HighlightedMember] public string WarehouseCountryName { get; set; }
+        [HighlightedMember] public int PalletPackagesCount { get; set; }
+        [HighlightedMember] public int TotalPalletPackagesCount { get; set; }
+        [HighlightedMember] public string InformationText { get; set; }
+        [HighlightedMember] public string CustomerName { get; set; }
+        [HighlightedMember] public string CustomerCountryName { get; set; }
+        [HighlightedMember] public string CustomerCity { get; set; }
+        [HighlightedMember] public string CustomerStreet { get; set; }
+        [HighlightedMember] public string CustomerPhone { get; set; }
+        [HighlightedMember] public string CustomerWarehouse { get; set; }
+        [HighlightedMember] public string CustomerPostCode { get; set; }
+        [HighlightedMember] public string CustomerBuildCorpus { get; set; }
+        [HighlightedMember] public string CustomerSubDivisionName { get; set; }
+        [HighlightedMember] public string CustomerSubBuildingPart { get; set; }
+        [HighlightedMember] public string CustomerUnit { get; set; }
     }
 }

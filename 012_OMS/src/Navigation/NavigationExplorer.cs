@@ -3398,6 +3398,16 @@ namespace OMS.Navigation
         }
 
         /// <summary>
+        /// Goes to the picking work of a pick order group: the pick order list opens, handed the
+        /// group under the "InputParameter" view parameter.
+        /// </summary>
+        public void Navigate(OMS.Models.Shared.PickOrder.PickOrderGroupDto group)
+        {
+            _viewParams["InputParameter"] = group;
+            ShowPickOrderList();
+        }
+
+        /// <summary>
         /// Opens the pick order editor as a dialog for the given order; what it hands back when it
         /// closes is read as the request to reload the open quick-view panels.
         /// </summary>

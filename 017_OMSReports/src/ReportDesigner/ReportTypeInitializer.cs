@@ -65,6 +65,17 @@ namespace OMS.Reports.ReportDesigner;
 
 public class ReportTypeInitializer
 {
+    /// <summary>
+    /// The built-in layout of a custom label of the given size: TLarge for 100 x 149 mm, TSmall for
+    /// the others. The built-in layouts are the same for every warehouse.
+    /// </summary>
+    public XtraReport Initialize<TSmall, TLarge>(PalletAddressLabelSize size, long warehouseId)
+        where TSmall : XtraReport, new()
+        where TLarge : XtraReport, new()
+    {
+        return size == PalletAddressLabelSize.MM_100x149 ? new TLarge() : new TSmall();
+    }
+
     public XtraReport GetReportByType(ReportTypes type)
     {
         // Same as passing no size, so every sized kind returns its default layout.

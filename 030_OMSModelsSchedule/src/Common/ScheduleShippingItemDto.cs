@@ -7,6 +7,7 @@ using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.UnitOfMeasure.Models;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace OMS.Models.Schedule.Common
 {
@@ -27,6 +28,17 @@ namespace OMS.Models.Schedule.Common
         [JsonIgnore]
         public long? UnitOfMeasureId { get; set; }
         public UnitOfMeasureDto UnitOfMeasure { get; set; }
+
+        /// <summary>
+        /// The lot the item is picked from; null when it is not lot numbered.
+        /// </summary>
+        public long? LotId { get; set; }
+
+        /// <summary>
+        /// The first of the row's ship orders.
+        /// </summary>
+        [JsonIgnore]
+        public ScheduleShippingItemShipOrderDto ShipOrder => ShipOrders?.FirstOrDefault();
 
         public IList<NameDto> LinkedOrders { get; set; }
         public IList<NameDto> Customers { get; set; }

@@ -391,6 +391,36 @@ public class ShipOrderPrintService :
         return await PrintPickReportInternal(window, dataSource);
     }
 
+    /// <summary>
+    /// Prints the listed schedule items as a pick list, titled with the options' window title (or the
+    /// given title). The pick list sums its own rows and has no window of its own, so the totals and
+    /// the window id the caller passes are not needed.
+    /// </summary>
+    public async Task<bool> PrintDetailedReport(IList<ScheduleShippingItemDto> items, string title, PrintReportOptions options,
+        string windowId, decimal? totalQty, decimal? totalAvailableQty)
+    {
+        if (items == null || items.Count == 0)
+        {
+            return false;
+        }
+
+        var dataSource = await _shippingScheduleReportService.CreatePickListDataSource(items);
+        var settings = await _companySettingsProvider.Get();
+
+        var report = new ShipOrderPickListReport
+        {
+            DataSource = new[] { dataSource },
+            DisplayName = options?.WindowTitle ?? title,
+            HideItemName = settings.CustomerItemNameDisplayMode == ItemNameDisplayMode.Hide,
+            UseCases = settings.EnableCasesForShipOrder,
+            UseFreight = settings.EnableShipOrderFreightPanel
+        };
+
+        await PrintHelperEx.PrintReportAsync(report, null, _printerSettingManager.Settings.PickOrderPdfPrinter);
+
+        return true;
+    }
+
     public async Task<bool> PrintPickReportByShipOrderIds(BaseChildControl window, IList<long> selectedOrderIds)
     {
         var dataSource = await _shippingScheduleReportService.CreatePickListDataSourceByShipOrderIds(selectedOrderIds);

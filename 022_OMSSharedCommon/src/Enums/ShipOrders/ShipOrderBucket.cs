@@ -39,4 +39,6 @@ public enum ShipOrderBucket
     ReadyToShipFinal = 8,
     [Description("Partial Picked")]
     PartialPicked = 9,
+    [Description("New")]
+    New = 10,
 }

@@ -47,6 +47,7 @@ public enum UserTaskEntityType
     ContainerLoadOrders = 16,
     // Read by the code, not declared in the first commit: another name of an existing member.
     ShipOrder = ShippingOrders,
+    ShippingOrder = ShippingOrders,
     Bill = Bills,
     PurchaseOrder = PurchaseOrders,
     PO = PurchaseOrders,

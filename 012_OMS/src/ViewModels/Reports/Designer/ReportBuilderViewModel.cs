@@ -114,6 +114,32 @@ namespace OMS.ViewModels.Reports.Designer
 
         #region Methods
 
+        /// <summary>
+        /// The view parameter under which the designer is handed a report to start from.
+        /// </summary>
+        public const string DesignerParamsKey = "DesignerParams";
+
+        /// <summary>
+        /// When the designer is opened on a report to start from, that report (with its rows) is the
+        /// selected report, tied to its saved template; the parameter is used once.
+        /// </summary>
+        protected override void InitViewParamsInternal()
+        {
+            base.InitViewParamsInternal();
+
+            var input = ViewParams.Get<OMS.Reports.ReportDesigner.DesignerParams>(DesignerParamsKey)?.Input;
+            ViewParams.RemoveParams(DesignerParamsKey);
+
+            if (input?.InitialReport == null)
+            {
+                return;
+            }
+
+            input.InitialReport.DataSource = input.DataSources;
+            _selectedReport = input.InitialReport;
+            _reportId = input.TemplateId;
+        }
+
         private bool CanLoad()
         {
             // A subtype is only required when the selected report type actually offers subtypes.

@@ -1204,7 +1204,7 @@ namespace OMS.ViewModels.ShipOrders.List
 
             // The items must be placed in ViewParams before navigating, because the landed cost
             // screen reads InputModel.
-            ViewParams[BaseRouteParameters.InputModel] = await _shipOrderItemService.GetItemsShortInfo(selected.Id!.Value, ItemTypeSet.SalesInvoice);
+            ViewParams[ViewParamsDefaultKeys.InputModel] = await _shipOrderItemService.GetItemsShortInfo(selected.Id!.Value, ItemTypeSet.SalesInvoice);
             _navigationExplorer.ShowLandedCost();
         }
 
@@ -1273,7 +1273,7 @@ namespace OMS.ViewModels.ShipOrders.List
 
             // A confirmed dialog with a null result becomes an empty string, so callers can treat
             // null as meaning cancelled and nothing else.
-            return model.Result ?? string.Empty;
+            return model.Value ?? string.Empty;
         }
 
         private void ShowOrderLockMessage(string message, MessageType type)

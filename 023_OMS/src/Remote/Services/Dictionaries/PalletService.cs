@@ -379,6 +379,23 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		return await Search(palletFilter);
 	}
 
+	/// <summary>
+	/// The number of distinct handling units (packages) on the pallet.
+	/// </summary>
+	public async Task<int> GetDistinctHandlingUnitsCount(long palletId)
+	{
+		return await _httpClient.Get<object, int>(nameof(GetDistinctHandlingUnitsCount), new { palletId });
+	}
+
+	/// <summary>
+	/// The delivery addresses of the pallets, one row per pallet that has one.
+	/// </summary>
+	public async Task<IList<PalletAddressDto>> GetPalletAddressesAsync(IList<long> palletIds)
+	{
+		var response = await _httpClient.PostList<IdsModel, PalletAddressDto>("GetPalletAddresses", new IdsModel { Ids = palletIds });
+		return response.List.ToList();
+	}
+
 	public async Task<IList<PalletAddressInfoDto>> LoadPalletsAddressInfoAsync(IList<long> palletIds)
 	{
 		IdsModel palletModel = new IdsModel { Ids = palletIds };

@@ -19,6 +19,15 @@ public class OrderLockService
         _httpClient.SetRootSegments("OrderLock");
     }
 
+    /// <summary>
+    /// Locks a ship order's shipping list (lockType tells whether the related shipping orders are
+    /// locked with it), giving the reason.
+    /// </summary>
+    public async Task<OrderLockResult> ApplyOrderLock(long shipOrderId, OMS.Shared.Common.Enums.OrderLockType lockType, string reason)
+    {
+        return await _httpClient.Post<object, OrderLockResult>("ApplyShipOrderLock", new { ShipOrderId = shipOrderId, LockType = lockType, Reason = reason }, false);
+    }
+
     public async Task<OrderLockResult> ApplyOrderLock(LockOrderRequest request)
     {
         return await _httpClient.Post<LockOrderRequest, OrderLockResult>("ApplyOrderLock", request, false);

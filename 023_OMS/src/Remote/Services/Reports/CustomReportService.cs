@@ -29,6 +29,14 @@ public class CustomReportService
         return (await _httpClient.PostList<CustomReportFilter, CustomReportDto>("Load", filter)).List;
     }
 
+    /// <summary>
+    /// The saved custom report templates for the kinds of documents, of the warehouse.
+    /// </summary>
+    public async Task<IList<CustomReportDto>> GetForDocuments(IList<OMS.Shared.Common.Enums.CustomReportDocumentSettingsType> documentTypes, long? warehouseId)
+    {
+        return (await _httpClient.PostList<object, CustomReportDto>(nameof(GetForDocuments), new { DocumentTypes = documentTypes, WarehouseId = warehouseId })).List;
+    }
+
     public async Task<long?> Save(CustomReportDto dto)
     {
         return await _httpClient.Post<CustomReportDto, long?>("Save", dto);

@@ -364,6 +364,22 @@ namespace OMS.Schedule.Shipping.Services
                 contract)).List.ToList();
         }
 
+        /// <summary>
+        /// Sends one scheduled item (its ship order items) to picking.
+        /// </summary>
+        public async Task<bool> AddToPick(ShipOrderScheduleItemDto model)
+        {
+            return await _httpClient.Post<ShipOrderScheduleItemDto, bool>(nameof(AddToPick), model);
+        }
+
+        /// <summary>
+        /// Recomputes the statuses of the ship orders of the given ship order items.
+        /// </summary>
+        public async Task<bool> UpdateShipOrderStatusesForOrdersInList(IList<long> shipOrderItemIds)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(UpdateShipOrderStatusesForOrdersInList), new IdsModel { Ids = shipOrderItemIds });
+        }
+
         public async Task<IList<ScheduleShippingItemDto>> LoadBySaleOrder(long saleOrderId)
         {
             return (await _httpClient.GetList<object, ScheduleShippingItemDto>(

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using OMS.Models.Shared.Enums.Payment;
 
@@ -6,6 +8,14 @@ namespace OMS.Utils.Extensions;
 
 public static class StringExtension
 {
+    /// <summary>
+    /// The enum value the text names (case ignored); null when the text is empty or names none.
+    /// </summary>
+    public static T? ToOptionalEnum<T>(this string? str) where T : struct, Enum
+    {
+        return Enum.TryParse<T>(str, true, out var value) && Enum.IsDefined(value) ? value : null;
+    }
+
     public static string? ClearSpecialSymbols(this string? str)
     {
         // Removes only ESC characters. All other characters pass through.
@@ -105,5 +115,19 @@ public static class StringExtension
             }
 
         return false;
+    }
+}
+
+/// <summary>
+/// Null-safe forms of the LINQ element calls.
+/// </summary>
+public static class EnumerableWrapperExtensions
+{
+    /// <summary>
+    /// The first element, or default when the sequence is null or empty.
+    /// </summary>
+    public static T FirstOrDefaultWrapper<T>(this IEnumerable<T>? source)
+    {
+        return source == null ? default : source.FirstOrDefault();
     }
 }

@@ -35,6 +35,22 @@ public class PrinterSettingManager
 
     public PrinterSettingsModel Settings => _settings;
 
+    /// <summary>
+    /// The printer and label size set up for the kind of print job.
+    /// </summary>
+    public DevicePrinterSettings GetPrinterSettings(PrintDeviceType deviceType)
+    {
+        return deviceType switch
+        {
+            PrintDeviceType.Label => new DevicePrinterSettings
+            {
+                PrinterName = _settings.PalletAddressLabelPrinter,
+                LabelSize = _settings.PalletAddressLabelSize?.ToString()
+            },
+            _ => new DevicePrinterSettings()
+        };
+    }
+
     public List<string> GetWindowsPrinters()
     {
         // The list always starts with one blank entry ahead of the installed printers.

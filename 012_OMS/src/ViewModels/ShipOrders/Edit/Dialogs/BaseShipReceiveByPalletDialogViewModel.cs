@@ -11,6 +11,7 @@ using OMS.Models.Shared.Dictionaries.Pallet;
 using OMS.Models.Shared.Dictionaries.Pallet.BulkAssign;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Models.Shared.Filter;
+using OMS.Navigation;
 using OMS.Reports;
 using OMS.Reports.ReportDesigner;
 using OMS.Remote.Services.Dictionaries;
@@ -292,6 +293,16 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
         TransactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id.Value);
     }
 
+    /// <summary>
+    /// Tells the user of an error: the text of the result code, filled with the values the error is
+    /// about.
+    /// </summary>
+    protected void ExceptionHandler(OMS.Exceptions.OmsExceptionType type, ResultCode code, object[] args)
+    {
+        var text = string.Format(OMS.Shared.Common.Extensions.EnumExtensions.GetEnumDescription(code) ?? type.ToString(), args ?? Array.Empty<object>());
+        MessageDialog.Show(text, MessageType.Warning);
+    }
+
     private void RemovePallet(PalletSelectionViewModel pallet)
     {
         if (pallet == null)
@@ -327,11 +338,11 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
             var dataSource = new OMS.Reports.DataSources.Label.PalletAddressLabelDataSourceRow
             {
                 PalletName = pallet.Name,
-                CompanyName = companySettings.Name,
-                CompanyPhone = companySettings.PhoneNumber,
+                CompanyName = companySettings.CompanyName,
+                CompanyPhone = companySettings.Phone,
                 CompanyWebSite = companySettings.Website,
                 WarehouseName = pallet.WarehouseName,
-                WarehousePhone = companySettings.PhoneNumber,
+                WarehousePhone = companySettings.Phone,
                 WarehouseCountryName = string.Empty,
                 PalletPackagesCount = i + 1,
                 TotalPalletPackagesCount = countPalletPackages,
@@ -387,7 +398,7 @@ public abstract class BaseShipReceiveByPalletDialogViewModel : EditViewModel
         }
 
         // Closes this dialog before opening the designer.
-        NavigationManager.CloseWindow(this);
+        NavigationManager.CloseOwnerByViewModel(this);
         NavigationManager.OpenReportDesigner(new DesignerParams(designerInput));
 
         return true;

@@ -194,7 +194,7 @@ namespace OMS.ViewModels.ShipOrders.Edit.Dialogs
 
         protected override async Task SearchPalletByBarcodeInternalAsync(string barcode)
         {
-            var pallets = await PalletService.Search(new PalletFilter { Barcode = barcode, WarehouseId = WarehouseId, LoadQty = true });
+            var pallets = await PalletService.Search(new PalletFilter { NameOrBarcode = barcode, WarehouseId = WarehouseId, LoadQty = true });
 
             if (pallets.Count > 0)
             {
@@ -265,7 +265,7 @@ namespace OMS.ViewModels.ShipOrders.Edit.Dialogs
 
         /// <summary>
         /// Pallets already selected are skipped by id, so loading related pallets that overlap the
-        /// selection adds no duplicates. The clear flag is false so earlier selections are kept.
+        /// selection adds no duplicates. Adding keeps the earlier selections.
         /// </summary>
         private void AddPallets(IList<PalletListDto> pallets)
         {
@@ -273,7 +273,7 @@ namespace OMS.ViewModels.ShipOrders.Edit.Dialogs
             {
                 if (!Contains(pallet))
                 {
-                    AddPallet(pallet, clear:false);
+                    AddPallet(pallet);
                 }
             }
         }

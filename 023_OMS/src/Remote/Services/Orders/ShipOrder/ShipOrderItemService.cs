@@ -28,6 +28,15 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         _httpClient.SetRootSegments("ShipOrderItem");
     }
 
+    /// <summary>
+    /// The id and name of the ship order's items of the given set of item types.
+    /// </summary>
+    public async Task<IList<NameDto>> GetItemsShortInfo(long shipOrderId, OMS.Shared.Common.Enums.ItemTypeSet itemTypeSet)
+    {
+        var response = await _httpClient.GetList<object, NameDto>(nameof(GetItemsShortInfo), new { shipOrderId, itemTypeSet });
+        return response.List.ToList();
+    }
+
     public async Task<bool> DeleteSplitItems(IList<long> ids)
     {
         return await _httpClient.Post<IdsModel, bool>("DeleteSplitItems", new IdsModel { Ids = ids });

@@ -195,6 +195,30 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
         }
     }
 
+    private string _detailedGroupComment;
+
+    /// <summary>
+    /// The comment of the pick order group the selected items are sent to picking in.
+    /// </summary>
+    public string DetailedGroupComment
+    {
+        get => _detailedGroupComment;
+        set
+        {
+            _detailedGroupComment = value;
+            RaisePropertyChanged(() => DetailedGroupComment);
+        }
+    }
+
+    /// <summary>
+    /// The orders the listed items come from, by number.
+    /// </summary>
+    public string OrderName => string.Join(", ", (_items ?? new ObservableRangeCollection<ShipOrderScheduleViewItemsDetailedPanelItemViewModel>())
+        .SelectMany(x => x.LinkedOrders ?? new List<NameDto>())
+        .Select(x => x.Name)
+        .Where(x => !string.IsNullOrEmpty(x))
+        .Distinct());
+
     public decimal SumAvailableQty
     {
         get => _sumAvailableQty;
@@ -298,7 +322,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
 
         var categories = new List<NameDto>();
         var groups = from item in _items.Where(x => x.Selected && x.CanPick)
-            group item by item.Model.ItemId;
+            group item by item.Model.Id;
         List<ShipOrderScheduleItemDto> itemsToCreate = new();
         foreach (var group in groups)
         {
@@ -311,8 +335,8 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
                     AvailableQty = group.Sum(x => x.AvailableQty),
                     Qty = group.Sum(x => x.Qty),
                     LotId = group.First().Model.LotId,
-                    PickedStatus = group.First().Model.PickedStatus,
-                    Item = group.First().Model.Item,
+                    PickedStatus = group.First().Model.ShipOrderItemPickedStatus,
+                    Item = group.First().Model,
                     ShipOrderItemIds = group.SelectMany(x => x.Model.ShipOrderItemIds).ToList()
                 });
 
@@ -355,7 +379,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
         };
         // The page closes before navigating to the new pick order group, so this panel is gone
         // when the group opens.
-        await NavigationManager.CloseActivePageAsync();
+        await NavigationManager.CloseActiveWindow();
         _navigationExplorer.Navigate(groupModel);
     }
 
@@ -439,7 +463,7 @@ public class ShipOrderScheduleViewItemsDetailedPanelViewModel :
             };
             // Totals passed to the report come from the same filtered rows as the report body.
             await _shipOrderPrintService.PrintDetailedReport(items?.Select(x => x.Model).ToList(), OrderName, options,
-                window?.Id ?? string.Empty, items?.Sum(x => x.Qty), items?.Sum(x => x.AvailableQty));
+                window?.Uid ?? string.Empty, items?.Sum(x => x.Qty), items?.Sum(x => x.AvailableQty));
         }
     }
 

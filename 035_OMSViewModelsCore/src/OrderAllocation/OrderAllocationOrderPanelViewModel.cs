@@ -160,6 +160,24 @@ namespace OMS.ViewModels.Core.OrderAllocation
         /// The panel loads only when the view params carry "InputParameter". Refresh reads
         /// Parameter, so it must be set before Refresh is called.
         /// </summary>
+        /// <summary>
+        /// Sets the panel up for an order: what it shows is the allocation of that order (of a
+        /// transfer when the type is a transfer order). excludeSaleType leaves the sale stores out
+        /// of the allocation shown.
+        /// </summary>
+        public Task Initialize(EditViewModel order, BusinessObjectType businessObjectType, bool excludeSaleType = false)
+        {
+            Parameter = new LoadOrderAllocationInfoParam
+            {
+                Id = order?.Id,
+                FromTransfer = businessObjectType == BusinessObjectType.TransferOrder,
+                ExcludeSaleType = excludeSaleType
+            };
+            RaisePropertyChanged(() => Parameter);
+
+            return Task.CompletedTask;
+        }
+
         protected override async Task InitData(object param)
         {
             if (ViewParams.HasValue<LoadOrderAllocationInfoParam>("InputParameter"))

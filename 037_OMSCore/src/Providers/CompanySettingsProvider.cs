@@ -70,6 +70,11 @@ public class CompanySettingsProvider
     }
 
     /// <summary>
+    /// The company settings when they are in the cache; null when they are not loaded yet.
+    /// </summary>
+    public CompanySettingsDto GetCached() => _settingsCache.Get(CacheSettingsKey);
+
+    /// <summary>
     /// The same cached company settings as Get, under the name several callers use.
     /// </summary>
     public Task<CompanySettingsDto> GetCompanySettings() => Get();

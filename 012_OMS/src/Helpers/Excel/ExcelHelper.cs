@@ -284,6 +284,41 @@ namespace OMS.Helpers.Excel
             return false;
         }
 
+        public System.Data.DataTable ReadExcel(string fileName)
+        {
+            var table = new System.Data.DataTable();
+            var isCsvFile = string.Equals(Path.GetExtension(fileName), ".csv", StringComparison.OrdinalIgnoreCase);
+
+            using var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+            using var reader = isCsvFile ? ExcelReaderFactory.CreateCsvReader(stream) : ExcelReaderFactory.CreateReader(stream);
+
+            var firstRow = true;
+            while (reader.Read())
+            {
+                if (firstRow)
+                {
+                    for (var i = 0; i < reader.FieldCount; i++)
+                    {
+                        var name = reader.GetValue(i)?.ToString();
+                        table.Columns.Add(string.IsNullOrWhiteSpace(name) || table.Columns.Contains(name) ? $"Column{i + 1}" : name);
+                    }
+
+                    firstRow = false;
+                    continue;
+                }
+
+                var row = table.NewRow();
+                for (var i = 0; i < Math.Min(reader.FieldCount, table.Columns.Count); i++)
+                {
+                    row[i] = reader.GetValue(i) ?? DBNull.Value;
+                }
+
+                table.Rows.Add(row);
+            }
+
+            return table;
+        }
+
         public Task<Stream> OpenFromFile(string fileName)
         {
             return Task.FromResult<Stream>(File.OpenRead(fileName));

@@ -83,6 +83,7 @@ namespace OMS.Locators.Modules
             container.Register<KeyCombinationChecker>();
 
             container.Register<MessageDialog>();
+            container.Register<IAlertHelper, AlertHelper>();
 
       
             // Notification senders and error providers are singletons. Any state they keep lives

@@ -94,6 +94,25 @@ public class TransactionLogsViewModel : BaseViewModel
         _ownerId = ownerId;
     }
 
+    /// <summary>
+    /// Sets the log up for the document: its change history covers the document's header and its
+    /// lines alike, whichever parts are named.
+    /// </summary>
+    public Task Initialize(long? ownerId, IList<OMS.Shared.Common.Enums.AuditDataSource> sources)
+    {
+        SetOwnerId(ownerId);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Sets the log up for the revisions of an order and its lines.
+    /// </summary>
+    public Task Initialize(OMS.Shared.Common.Enums.BusinessObjectType businessObjectType, EditViewModel owner, System.Collections.IEnumerable items)
+    {
+        SetOwnerId(owner?.Id);
+        return Task.CompletedTask;
+    }
+
     #endregion
 
     #region Private Methods

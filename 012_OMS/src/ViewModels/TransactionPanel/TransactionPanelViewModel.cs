@@ -110,6 +110,16 @@ public class TransactionPanelViewModel : BaseViewModel
     public bool HideAmountOnTransactions { get; set; }
     public TransactionLogsViewModel TransactionLogs { get; set; }
 
+    /// <summary>
+    /// The change history of the document: its transaction log.
+    /// </summary>
+    public TransactionLogsViewModel History => TransactionLogs;
+
+    /// <summary>
+    /// The revisions of the document and its lines: its transaction log.
+    /// </summary>
+    public TransactionLogsViewModel RevisionHistoryList => TransactionLogs;
+
     public bool HideVendorInfo
     {
         get => _hideVendorInfo;

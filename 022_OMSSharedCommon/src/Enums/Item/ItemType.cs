@@ -226,5 +226,11 @@ namespace OMS.Shared.Common.Enums.Item
         AssemblyInventory = InventoryAssembly,
         [Description("Other")]
         Other = 275,
+        [Description("Carpet")]
+        Carpet = 276,
+        [Description("Rug")]
+        Rug = 277,
+        [Description("Selling Item")]
+        SellingItem = 278,
     }
 }

@@ -34,6 +34,11 @@ namespace OMS.Models.Shared.OrderAllocationInfo.Params
         public bool FromTransfer { get; set; }
 
         /// <summary>
+        /// Leaves the sale stores out of the allocation.
+        /// </summary>
+        public bool ExcludeSaleType { get; set; }
+
+        /// <summary>
         /// Ids
         /// </summary>
         public IdsModel Ids { get; set; }

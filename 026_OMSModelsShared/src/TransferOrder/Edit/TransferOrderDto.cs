@@ -16,6 +16,11 @@ namespace OMS.Models.Shared.TransferOrder.Edit;
 /// </summary>
 public class TransferOrderDto : BaseDto, ITargetNotes
 {
+    /// <summary>
+    /// The kind of transfer.
+    /// </summary>
+    public OMS.Shared.Common.Enums.TransferOrder.TransferType TransferType { get; set; }
+
     public TransferOrderDto()
     {
         Items = new List<TransferOrderItemDto>();

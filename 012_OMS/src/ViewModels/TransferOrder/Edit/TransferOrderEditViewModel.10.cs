@@ -38,6 +38,7 @@ using OMS.Remote.Services.Orders.TransferOrder;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ActionsManager;
+using ActionType = OMS.Shared.Common.Enums.ActionsManager.ActionType;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.TransferOrder;
 using OMS.UnitOfMeasure.Models;
@@ -76,7 +77,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         /// the save stopped: validation failed, a confirmation panel was opened, or the pallet
         /// dialog was cancelled.
         /// </summary>
-        private async Task<bool> UpdateProcessedOrderInternal(BaseChildControl window, bool ignoreRequests, bool ship, bool receive)
+        private async Task<bool> UpdateProcessedOrderInternal(BaseChildControl window, bool ignoreRequests = false, bool ship = false, bool receive = false)
         {
             if (!ValidateCanSave())
             {
@@ -203,7 +204,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             }
 
             // A null result aborts the save and turns the wait indicator off.
-            var palletReassignmentDialogResult = await ShowPalletReassignmentDialogAsync();
+            var palletReassignmentDialogResult = await SavePalletFirst();
             if (palletReassignmentDialogResult == null)
             {
                 Wait(false);

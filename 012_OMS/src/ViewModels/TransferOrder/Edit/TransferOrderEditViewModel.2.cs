@@ -70,6 +70,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._itemStatuses;
             }
+            set
+            {
+                this._itemStatuses = value;
+                RaisePropertyChanged(() => ItemStatuses);
+            }
         }
 
         public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; } = false;
@@ -111,6 +116,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._hasReceivedQty;
             }
+            set
+            {
+                this._hasReceivedQty = value;
+                RaisePropertyChanged(() => HasReceivedQty);
+            }
         }
 
         public bool HasShippedQty
@@ -119,6 +129,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._hasShippedQty;
             }
+            set
+            {
+                this._hasShippedQty = value;
+                RaisePropertyChanged(() => HasShippedQty);
+            }
         }
 
         public bool UseCartons
@@ -126,6 +141,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             get
             {
                 return this._useCartons;
+            }
+            set
+            {
+                this._useCartons = value;
+                RaisePropertyChanged(() => UseCartons);
             }
         }
 
@@ -140,6 +160,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._usePallets;
             }
+            set
+            {
+                this._usePallets = value;
+                RaisePropertyChanged(() => UsePallets);
+            }
         }
 
         public bool SelectedAll
@@ -147,6 +172,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             get
             {
                 return this._selectedAll;
+            }
+            set
+            {
+                this._selectedAll = value;
+                RaisePropertyChanged(() => SelectedAll);
             }
         }
 
@@ -156,6 +186,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._transactionPanel;
             }
+            set
+            {
+                this._transactionPanel = value;
+                RaisePropertyChanged(() => TransactionPanel);
+            }
         }
 
         public TransferOrderItemViewModel SelectedItem
@@ -163,6 +198,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             get
             {
                 return this._selectedItem;
+            }
+            set
+            {
+                this._selectedItem = value;
+                RaisePropertyChanged(() => SelectedItem);
             }
         }
 
@@ -172,6 +212,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._itemsView;
             }
+            set
+            {
+                this._itemsView = value;
+                RaisePropertyChanged(() => ItemsView);
+            }
         }
 
         public ObservableRangeCollection<WarehouseDto> FromWarehouses
@@ -180,6 +225,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             {
                 return this._fromWarehouses;
             }
+            set
+            {
+                this._fromWarehouses = value;
+                RaisePropertyChanged(() => FromWarehouses);
+            }
         }
 
         public ObservableRangeCollection<WarehouseDto> ToWarehouses
@@ -187,6 +237,11 @@ namespace OMS.ViewModels.TransferOrder.Edit
             get
             {
                 return this._toWarehouses;
+            }
+            set
+            {
+                this._toWarehouses = value;
+                RaisePropertyChanged(() => ToWarehouses);
             }
         }
 
@@ -353,7 +408,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             // a duplicate of it.
             _zones.Clear();
 
-            _fromWarehouses = await _commonDataService.GetCachedWarehouses();
+            _fromWarehouses = await GetCachedWarehouses();
 
             _itemStatuses = EnumExtensions.GetListOfParentIValuableEnums<TransferOrderItemStatus>(x => x != TransferOrderItemStatus.All);
 
@@ -416,7 +471,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             // policy default, so policies only fill in what the caller left unset.
             if (!CheckHasValue(nameof(CanChangeWarehouse)))
             {
-                var allWarehouses = await this._commonDataService.GetCachedWarehouses();
+                var allWarehouses = await GetCachedWarehouses();
                 var allowedWarehouses = allWarehouses.Where(x => x.Enabled).ToList();
                 var filteredAuthorizedWarehouses = allowedWarehouses
                     .Where(x => this._securityManager.CurrentUser.Warehouses.Contains(x.Id)).ToList();
@@ -442,7 +497,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             // The warehouse list is fetched again and copied into the existing to-warehouse
             // collection, which is created only once, so bindings to ToWarehouses keep the same
             // instance.
-            _fromWarehouses = await this._commonDataService.GetCachedWarehouses();
+            _fromWarehouses = await GetCachedWarehouses();
             var warehouses = _toWarehouses ?? (_toWarehouses = new ObservableRangeCollection<WarehouseDto>());
             warehouses.Clear();
             warehouses.AddRange(_fromWarehouses);
@@ -458,7 +513,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 await this.OrderAllocationPanelViewModel.Initialize(this, BusinessObjectType);
             }
 
-            await TransactionalPanelViewModel.MarkerDetailedPanelViewModel.Initialize(this);
+            await SaleOrderMarkerWizardPanelViewModel.Initialize();
 
             await this.TransactionPanel.RevisionHistoryList.Initialize(this.BusinessObjectType, this, this.OrderItems);
 
@@ -525,7 +580,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            return await this.SaveInternal(window, false);
+            return await this.SaveAsDraft(window, false);
         }
 
         /// <summary>
@@ -644,7 +699,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 return true;
             }
 
-            var closeResult = this._messageDialog.Show(message, MessageType.Question, buttons: MessageBoxButton.YesNoCancel);
+            var closeResult = this._messageDialog.Show(message, MessageType.Question, button: MessageBoxButton.YesNoCancel);
             if (closeResult == MessageBoxResult.Cancel)
             {
                 return false;
@@ -742,7 +797,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
         private async Task TransferRequestListDetailedPanelSaved()
         {
             Clear();
-            await this.SaveAndProcessInternal(false, false);
+            await this.SaveAndProcessInternal(null, false, false);
         }
 
         private bool ShowUnitPerCaseColumn()

@@ -8,6 +8,7 @@ using OMS.Shared.Common.Enums.ActionsManager;
 using OMS.Shared.Common.Enums.TransferOrder;
 using OMS.UserControls.Orders.TransferOrder.Edit.Dialogs;
 using OMS.Utils.Helpers.Messenger;
+using OMS.Utils;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -140,7 +141,7 @@ public partial class TransferOrderEditViewModel :BaseOrderViewModel<TransferOrde
                                          FilterBySourceOrder = suggestAllItems
                                      };
                                                    
-        ViewParams[nameof(InputParameter)] = suggestStockInputModel;
+        ViewParams[ViewParamsDefaultKeys.InputParameter] = suggestStockInputModel;
 
         _navigationExplorer.ShowSuggestStockDialog("Suggest Transfer");
     }

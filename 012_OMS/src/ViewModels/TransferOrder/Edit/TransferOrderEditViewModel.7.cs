@@ -63,7 +63,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
 
             newItem.Qty = wItems.Sum(x => x.TransferQty);
             if (UseCartons)
-                newItem.SelectedCartonCBMRule = newItem.SelectedItem?.AdditionalInfo?.DefaultTransferCartonCBMRule ??
+                newItem.CartonCBMRule = newItem.SelectedItem?.AdditionalInfo?.DefaultTransferCartonCBMRule ??
                                                 newItem.SelectedItem?.AdditionalInfo?.DefaultPurchaseCartonCBMRule;
         }
 

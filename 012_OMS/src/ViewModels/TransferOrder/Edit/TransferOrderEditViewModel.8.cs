@@ -169,7 +169,7 @@ public partial class TransferOrderEditViewModel
             itemsWithOpenRequests = null;
         }
 
-        var assignPallets = await ShowPalletReassignmentDialogAsync();
+        var assignPallets = await SavePalletFirst();
         // A null result means the pallet dialog was cancelled; the save is abandoned and the busy
         // state is cleared.
         if (assignPallets == null)

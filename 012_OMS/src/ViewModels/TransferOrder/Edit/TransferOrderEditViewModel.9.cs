@@ -25,6 +25,7 @@ using OMS.Models.Shared.TransferOrder.Contracts;
 using OMS.Models.Shared.TransferOrder.Edit;
 using OMS.Models.Shared.Warehouse;
 using OMS.Resources;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Enums.TransferOrder;
@@ -213,7 +214,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
 
         Messenger.Register<long>(EventMessageTypes.TransferOrderShipped, ShippedTransferOrder, this);
         Messenger.Register<long>(EventMessageTypes.TransferOrderReceived, ReceivedTransferOrder, this);
-        Messenger.Register<IList<WarehouseTransferItemDto>>(EventMessageTypes.TransferOrderStockSuggested, TransferOrderStockSuggested, this);
+        Messenger.Register<IList<WarehouseTransferItemDto>>(EventMessageTypes.TransferOrderStockSuggested, AddSuggestItems, this);
 
         // This handler is removed again in DestroyInternal while ColumnSelector still exists.
         _formBuilderSettingsManager.FormBuilderSettingsViewModel.RaiseDisplayNameEvent.Add(ColumnSelector.RaiseDisplayNameEventHandler);
@@ -270,7 +271,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<OMS.Domain.
         if (OrderAllocationPanelViewModel != null)
         {
             OrderAllocationPanelViewModel.Destroy();
-            OrderAllocationPanelViewModel.PrintAllocationInfo -= PrintAllocationInfo;
+            OrderAllocationPanelViewModel.PrintAllocationInfo.Remove(PrintAllocationInfo);
             OrderAllocationPanelViewModel = null;
         }
         

@@ -239,9 +239,9 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         #endregion
 
-        public AsyncDelegateCommand<BaseChildControl> CreateReceiptCommand => GetAsyncCommand(() => CreateReceiptCommand, CreateReceipt, CanCreateReceipt);
+        public AsyncDelegateCommand<BaseChildControl> CreateReceiptCommand => GetAsyncCommand(() => CreateReceiptCommand, LoadItemReceiptCommand, CanCreateReceipt);
 
-        public SimpleAsyncDelegateCommand QuickSaveCommand => GetAsyncCommand(() => QuickSaveCommand, QuickSave, () => CanSave());
+        public SimpleAsyncDelegateCommand QuickSaveCommand => GetAsyncCommand(() => QuickSaveCommand, QuickSave, () => CanSave(null));
 
         public AsyncDelegateCommand<SearchFilterModel> SearchFromWarehousesCommand => GetAsyncCommand(() => SearchFromWarehousesCommand, SearchFromWarehouses);
 
@@ -345,7 +345,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
                         var item = await transferOrderItemWithCartonModel.AsyncInitModel;
                         TransferOrderItemViewModel itemViewModel = AddNewItem(item);
                         await itemViewModel.SetItemInternal(item.Item);
-                        await itemViewModel.CalculateCases();
+                        itemViewModel.CalculateCasesByQty();
                     }
                 }
 
@@ -376,13 +376,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
                 Wait();
 
                 await _transferOrderService.Delete(Model.Id.GetValueOrDefault());
-                _messenger.Send(this, new TransferOrderListRefreshMessage());
+                Messenger.Send(this, new TransferOrderListRefreshMessage());
 
-                await NavigationManager.CloseView(this);
+                NavigationManager.CloseOwnerByViewModel(this);
                 // The shared side panels are closed after the view, so they do not stay open for
                 // an order that no longer exists.
-                ItemQuickViewDetailedPanel?.ForceClose(this);
-                SaleOrderMarkerWizardPanelViewModel?.ForceClose(this);
+                ItemQuickViewDetailedPanel?.OnClosePopup();
+                SaleOrderMarkerWizardPanelViewModel?.OnClosePopup();
             }
             finally
             {

@@ -619,6 +619,13 @@ namespace OMS.ViewModels.TransferOrder.Edit
         public bool IsCasedUom => UnitOfMeasure?.IsCased ?? false;
 
         /// <summary>
+        /// The pallets of the line received and shipped so far.
+        /// </summary>
+        public decimal? NumOfPalletsReceived => Model.NumOfPalletsReceived;
+
+        public decimal? NumOfPalletsShipped => Model.NumOfPalletsShipped;
+
+        /// <summary>
         /// True when the line's cases come from its cased unit of measure rather than from a carton
         /// rule.
         /// </summary>

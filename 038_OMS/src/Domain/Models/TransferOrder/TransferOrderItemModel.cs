@@ -113,6 +113,13 @@ namespace OMS.Domain.Models.TransferOrder
         public IList<TransferOrderPalletReassignmentDto> PalletReassignments { get; set; }
 
         /// <summary>
+        /// The pallets of the line received and shipped so far.
+        /// </summary>
+        public decimal? NumOfPalletsReceived { get; set; }
+
+        public decimal? NumOfPalletsShipped { get; set; }
+
+        /// <summary>
         /// The line's values of the dynamic dictionary properties, taken over from its item.
         /// </summary>
         public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto> DynamicDictionaryProperties { get; set; } = new List<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto>();

@@ -17,6 +17,18 @@ public class TransferOrderModel : IdModel, IOrderNoteSource, IBaseOrderModel<Tra
 	public bool IsNew { get; set; }
 
 	/// <summary>
+	/// The kind of transfer, and the kind of order it was made as.
+	/// </summary>
+	public OMS.Shared.Common.Enums.TransferOrder.TransferType TransferType { get; set; }
+
+	public OMS.Shared.Common.Enums.TransferOrder.TransferType OrderType { get; set; }
+
+	/// <summary>
+	/// The id of the warehouse the order ships from.
+	/// </summary>
+	public long? FromWarehouse => WarehouseFrom?.Id;
+
+	/// <summary>
 	/// Exposed to e-mail templates under this shortcut; renaming the property does not change the
 	/// shortcut key.
 	/// </summary>

@@ -16,6 +16,11 @@ public class CurrentUserModel : IdModel, INotifyPropertyChanged
     /// </summary>
     public string FullName { get; set; }
 
+    /// <summary>
+    /// The warehouses the user works in.
+    /// </summary>
+    public IList<long?> Warehouses { get; set; } = new List<long?>();
+
     public UserType UserType { get; set; }
 
     public string Email { get; set; }

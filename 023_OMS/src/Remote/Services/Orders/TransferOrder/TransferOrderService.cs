@@ -74,6 +74,22 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     /// </summary>
     /// <param name="model">Transfer order</param>
     /// <returns>created Id</returns>
+    /// <summary>
+    /// Deletes the transfer order.
+    /// </summary>
+    public async Task<bool> Delete(long id)
+    {
+        return await _httpClient.Post<IdModel, bool>(nameof(Delete), new IdModel { Id = id });
+    }
+
+    /// <summary>
+    /// Splits the markered items of the marker wizard into carton lines.
+    /// </summary>
+    public async Task<OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonModel> GetCartonsFromMarkeredOrders(OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonInputModel input)
+    {
+        return await _httpClient.Post<OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonInputModel, OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonModel>(nameof(GetCartonsFromMarkeredOrders), input);
+    }
+
     public async Task<long> SaveDraft(TransferOrderModel model)
     {
         // The model is mapped to the save contract; the server returns the Id of the saved draft.

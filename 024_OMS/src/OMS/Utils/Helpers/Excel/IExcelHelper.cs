@@ -15,6 +15,12 @@ namespace OMS.Utils.Helpers.Excel;
 public interface IExcelHelper : IExcelBaseHelper
 {
     /// <summary>
+    /// The first sheet of the workbook (or the rows of a CSV file) as a table: the first row names
+    /// the columns.
+    /// </summary>
+    System.Data.DataTable ReadExcel(string fileName);
+
+    /// <summary>
     /// All parameters after importType are optional. warningMassage is second here but last in both
     /// UploadFileWithItems overloads, so pass it by name when switching between methods.
     /// </summary>

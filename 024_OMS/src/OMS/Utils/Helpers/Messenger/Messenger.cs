@@ -76,6 +76,11 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send<T>(T message, EventMessageTypes type) => Send(type, message);
 
+    /// <summary>
+    /// Sends a message that names its own event type; the sender is the object it comes from.
+    /// </summary>
+    public void Send<T>(object sender, T message) where T : IEventMessage => Send(message.MessageType, message);
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

@@ -16,4 +16,5 @@ public enum SuggestStockMode
     InitialThenAll = 6,
     SafetyStockToPurchaseOrder = 7,
     PurchaseOrderRequest = 8,
+    Picknload = 9,
 }

@@ -19,5 +19,21 @@ namespace OMS.Domain.Models.ProductionRequest
 		public DimensionGroupModel OtherDimensionsGroup { get; set; }
 
 		public IList<ItemRelatedItemDisplayDto> RelatedItems { get; set; }
+
+		/// <summary>
+		/// The barcode (EAN) of the item the row made.
+		/// </summary>
+		public string Code { get; set; }
+
+		// What the wizard chose for the row: the marker and its entries, the adjustment and roll, and
+		// the item, size, warehouse and colour it is cut for.
+		public OMS.Models.Shared.Base.NameDto Marker { get; set; }
+		public IList<OMS.Models.Shared.Base.NameDto> MarkerEntries { get; set; } = new List<OMS.Models.Shared.Base.NameDto>();
+		public decimal? MarkerAdjustment { get; set; }
+		public decimal? RollInput { get; set; }
+		public OMS.Models.Shared.Item.SellingItem.SellingItemModel CurrentItem { get; set; }
+		public OMS.Models.Shared.Base.NameDto CurrentMultiSize { get; set; }
+		public OMS.Models.Shared.Base.NameDto CurrentWarehouse { get; set; }
+		public OMS.Models.Shared.Base.NameDto SelectedColor { get; set; }
 	}
 }

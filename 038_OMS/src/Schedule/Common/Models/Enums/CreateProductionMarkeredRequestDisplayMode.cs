@@ -16,5 +16,6 @@ namespace OMS.Schedule.Common.Models.Enums
         PlanningStructureBoms = 5,
         Input = 6,
         ByItem = 7,
+        MakeRequestMode = 8,
     }
 }

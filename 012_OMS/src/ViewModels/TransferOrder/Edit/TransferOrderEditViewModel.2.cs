@@ -17,6 +17,8 @@ namespace OMS.ViewModels.TransferOrder.Edit
     using OMS.Shared.Common.Enums;
     using OMS.Shared.Common.Enums.TransferOrder;
     using OMS.Utils;
+    using OMS.Utils.Enums;
+    using OMS.View.Core.Models;
     using OMS.View.Core;
     using OMS.View.Core.UserControls.Base;
     using OMS.ViewModels.Core;
@@ -472,7 +474,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             if (!CheckHasValue(nameof(CanChangeWarehouse)))
             {
                 var allWarehouses = await GetCachedWarehouses();
-                var allowedWarehouses = allWarehouses.Where(x => x.Enabled).ToList();
+                var allowedWarehouses = allWarehouses.Where(x => !x.IsInactive).ToList();
                 var filteredAuthorizedWarehouses = allowedWarehouses
                     .Where(x => this._securityManager.CurrentUser.Warehouses.Contains(x.Id)).ToList();
 

@@ -34,6 +34,8 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.TransferOrder.Edit.DetailedPanels;
 using OMS.ViewModels.TransferOrder.Edit.DetailedPanels.Model;
 using OMS.Reports;
+using MoreLinq;
+using OrderType = OMS.Shared.Common.Enums.BusinessObjectType;
 
 namespace OMS.ViewModels.TransferOrder.Edit
 {
@@ -115,7 +117,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
             // order, so a zero id is used.
             const int orderId = 0;
 
-            await ViewExcelTask(Menus.OrderAllocationInfoChild, () => new TransferOrderAllocationInfoReportService(_navigator, new Order(orderId, OrderType.TransferOrder), nameof(OrderAllocationInformationEditChildView), false, 0, groups).ShowInDocumentViewerAsync());
+            await ViewExcelTask(Menus.OrderAllocationInfoChild, () => new TransferOrderAllocationInfoReportService(_navigationExplorer, new Order(orderId, OrderType.TransferOrder), nameof(OrderAllocationInformationEditChildView), false, 0, groups).ShowInDocumentViewerAsync());
         }
 
         public DelegateCommand AttachFilesCommand
@@ -149,7 +151,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
         public DelegateCommand SuggestTransferCommand
         {
-            get { return GetCommand(() => SuggestTransferCommand, SuggestTransfer, CanOpenTransferRequests); }
+            get { return GetCommand(() => SuggestTransferCommand, SuggestStock, CanOpenTransferRequests); }
         }
 
         public AttachFilesListViewModel AttachFilesList { get; set; }
@@ -437,7 +439,7 @@ namespace OMS.ViewModels.TransferOrder.Edit
 
             var order = new Order(OrderId, OrderType.TransferOrder);
 
-            var reportService = new TransferOrderReportService(_navigator, order, nameof(TransferOrderEditChildView), quickPrint, printDate);
+            var reportService = new TransferOrderReportService(_navigationExplorer, order, nameof(TransferOrderEditChildView), quickPrint, printDate);
 
             await PrintReportTask(window, quickPrint, reportService);
         }

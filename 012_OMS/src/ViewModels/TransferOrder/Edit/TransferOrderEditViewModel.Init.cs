@@ -111,11 +111,21 @@ public partial class TransferOrderEditViewModel
     }
 
     /// <summary>
-    /// The custom fields of the lines take their place after the area column.
+    /// The lines take the dynamic dictionary values of their items that they do not hold yet.
     /// </summary>
     private Task SetItemCustomAttributes()
     {
-        CustomOrderDataManager.MapCustomOrderDataToViewModel(this, OrderItems, AreaDictionaryName);
+        foreach (var line in OrderItems.Where(x => !x.IsEmptyItem && x.Model.Item?.DynamicDictionaryProperties != null))
+        {
+            foreach (var property in line.Model.Item.DynamicDictionaryProperties)
+            {
+                if (line.Model.DynamicDictionaryProperties.All(x => x.DynamicDictionaryPropertyId != property.DynamicDictionaryPropertyId))
+                {
+                    line.Model.DynamicDictionaryProperties.Add(property);
+                }
+            }
+        }
+
         return Task.CompletedTask;
     }
 

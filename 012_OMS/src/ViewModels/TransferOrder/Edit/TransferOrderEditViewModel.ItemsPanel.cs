@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using OMS.Domain.Models.TransferOrder;
+using ZXing;
 
 namespace OMS.ViewModels.TransferOrder.Edit;
 
@@ -9,7 +10,7 @@ public partial class TransferOrderEditViewModel
     /// The transfer print job carries only the barcode format; the order passed in is not copied
     /// into it.
     /// </summary>
-    protected override Task<BasePrintJobModel> CreatePrintModelForPrintBarcodeAsync(TransferOrderModel model,
+    protected Task<BasePrintJobModel> CreatePrintModelForPrintBarcodeAsync(TransferOrderModel model,
         BarcodeFormat barcodeFormat)
     {
         return Task.FromResult<BasePrintJobModel>(new PrintJobTransferOrderModel

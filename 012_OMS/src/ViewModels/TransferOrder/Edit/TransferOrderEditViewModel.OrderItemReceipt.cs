@@ -13,7 +13,7 @@ public partial class TransferOrderEditViewModel
     /// Item search is scoped to this screen's HostId and ParentId, so results depend on the current
     /// transfer context, not only on the search text.
     /// </summary>
-    protected override Task<SearchResponseModel<OperationListItemModel>?> GetSearchResponseModel(
+    protected Task<SearchResponseModel<OperationListItemModel>?> GetSearchResponseModel(
         long itemTypeId,
         string? searchText, int maxCount, bool? hasLocations = null)
     {

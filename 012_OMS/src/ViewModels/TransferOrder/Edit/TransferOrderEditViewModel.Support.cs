@@ -7,6 +7,8 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.ActionsManager.TransferOrder;
 using OMS.Domain.Models.ProductionRequest;
 using OMS.Domain.Models.TransferOrder;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Warehouse;
 using OMS.Shared.Common.Enums;
@@ -104,6 +106,18 @@ public partial class TransferOrderEditViewModel
         await UpdateProcessedOrderInternal(null, false,
             nextAction is ActionsManagerNextAction.Ship or ActionsManagerNextAction.Receive,
             nextAction == ActionsManagerNextAction.Receive);
+    }
+
+    #endregion
+
+    #region Save
+
+    /// <summary>
+    /// Saves and processes the order, and ships (and receives) it when asked, as SaveAsync does.
+    /// </summary>
+    private Task<bool> SaveAndProcessInternal(OMS.View.Core.UserControls.Base.BaseChildControl window, bool ignoreRequests, bool ship = false, bool receive = false)
+    {
+        return SaveAsync(ship, receive, ignoreRequests, window);
     }
 
     #endregion

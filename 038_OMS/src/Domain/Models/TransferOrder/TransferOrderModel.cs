@@ -17,6 +17,11 @@ public class TransferOrderModel : IdModel, IOrderNoteSource, IBaseOrderModel<Tra
 	public bool IsNew { get; set; }
 
 	/// <summary>
+	/// The addresses the order's documents were e-mailed to.
+	/// </summary>
+	public string EmailAddresses { get; set; }
+
+	/// <summary>
 	/// The kind of transfer, and the kind of order it was made as.
 	/// </summary>
 	public OMS.Shared.Common.Enums.TransferOrder.TransferType TransferType { get; set; }

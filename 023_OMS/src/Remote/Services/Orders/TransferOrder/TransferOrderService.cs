@@ -75,6 +75,17 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     /// <param name="model">Transfer order</param>
     /// <returns>created Id</returns>
     /// <summary>
+    /// Searches the lines of transfer orders of the warehouse (and order) for the item receipt: at
+    /// most maxCount lines of the item type whose item matches the text, with locations or without
+    /// when asked.
+    /// </summary>
+    public async Task<OMS.Models.Shared.TransferOrder.SearchResponseModel<OMS.Models.Shared.TransferOrder.OperationListItemModel>?> SearchOrderItems(long? hostId, long? parentId, long itemTypeId, string? searchText, int maxCount, bool? hasLocations)
+    {
+        return await _httpClient.Post<object, OMS.Models.Shared.TransferOrder.SearchResponseModel<OMS.Models.Shared.TransferOrder.OperationListItemModel>>(nameof(SearchOrderItems),
+            new { HostId = hostId, ParentId = parentId, ItemTypeId = itemTypeId, SearchText = searchText, MaxCount = maxCount, HasLocations = hasLocations });
+    }
+
+    /// <summary>
     /// Deletes the transfer order.
     /// </summary>
     public async Task<bool> Delete(long id)

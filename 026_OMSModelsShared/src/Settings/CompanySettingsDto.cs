@@ -130,6 +130,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Company Website")]
     public string Website { get; set; }
 
+    /// <summary>
+    /// Writes how long the transfer order editor takes to the debug log.
+    /// </summary>
+    public bool LogTransferOrdersDuration { get; set; }
+
     #region Use Customer Main Settings in Pdf
 
     /// <summary>

@@ -37,5 +37,12 @@ namespace OMS.Models.Shared.TransferOrder
         /// Tags.
         /// </summary>
         public IList<string> Tags { get; set; }
+
+        /// <summary>
+        /// The status of the line and the quantity it had before.
+        /// </summary>
+        public OMS.Shared.Common.Enums.TransferOrder.TransferOrderItemStatus Status { get; set; }
+
+        public decimal OrigQty { get; set; }
     }
 }

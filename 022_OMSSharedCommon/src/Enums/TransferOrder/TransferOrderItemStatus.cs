@@ -42,4 +42,6 @@ public enum TransferOrderItemStatus
     OrderPlaced = 8,
     [Description("Partially Allocated")]
     PartiallyAllocated = 9,
+    [Description("All")]
+    All = 10,
 }

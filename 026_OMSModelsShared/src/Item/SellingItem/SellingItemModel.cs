@@ -175,6 +175,24 @@ namespace OMS.Models.Shared.Item.SellingItem
         /// </summary>
         public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto> DynamicDictionaryProperties { get; set; }
 
+        /// <summary>
+        /// The product id of the item: the item's own id.
+        /// </summary>
+        [JsonIgnore]
+        public long? ProductId => Id;
+
+        /// <summary>
+        /// The features the item has in common with the marker it was made from.
+        /// </summary>
+        public IList<NameDto> ProductCommonFeatures { get; set; }
+
+        /// <summary>
+        /// True for an item marked as mined: it is bought from its suppliers for each order.
+        /// </summary>
+        public bool MarkedMined { get; set; }
+
+        public bool IsMarkedMined() => MarkedMined;
+
         //Used for scanning barcode for pieces
         public UnitOfMeasureDto? GetUnitOfMeasureByExtendedSettings()
         {

@@ -161,6 +161,16 @@ public partial class BaseOrderViewModel<TModel, TChildModel, TChildViewModel> :
     /// Keeps a trailing block of blank rows for typing new lines: when the last row is filled in,
     /// ten more are built and added in a single range call.
     /// </summary>
+    /// <summary>
+    /// Saves the order through the screen's own save; the result type when the save went through,
+    /// null when it did not. The screens print after their save themselves, so quickPrint is theirs to
+    /// act on.
+    /// </summary>
+    protected async Task<TResult> SaveOrderAsync<TResult>(bool quickPrint = false) where TResult : class, new()
+    {
+        return await Save(null) ? new TResult() : null;
+    }
+
     public virtual void CheckAddNewEmptyOrderItem()
     {
         // Last() throws on an empty collection, so OrderItems must already hold at least one row;

@@ -48,7 +48,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
         {
             SellingItemModel? item = sellingItems?.SingleOrDefault(x => x.Code == result.Code);
 
-            TransferOrderItemViewModel? currentItem = Items.FirstOrDefault(x => x.Model.ItemId == item?.ProductId);
+            TransferOrderItemViewModel? currentItem = OrderItems.FirstOrDefault(x => x.Model.ItemId == item?.ProductId);
 
             if (currentItem == null)
             {
@@ -95,7 +95,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
             Logger.Info($"BodyChanged({id}) start: {DateTime.Now.TimeOfDay}");
         }
 #endif
-        ViewParams[ViewParameterKey.Id] = id;
+        ViewParams[ViewParamsDefaultKeys.Id] = id;
         Wait(false);
         try
         {
@@ -154,8 +154,8 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
             await ViewService.ShowDeleteTransferOrderDialogCommand((long)Model.Id);
         }
 
-        _navigationExplorer.ShowTransferOrdersList();
-        _navigationManager.CloseWindow(ParentWindow!, false);
+        _navigationExplorer.ShowTransferOrders();
+        NavigationManager.CloseOwnerByViewModel(this);
     }
 
     private async void StatusHistoryCommand()
@@ -194,7 +194,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
                 return;
             }
             //Return Barcode And Qty
-            decimal? barcodeBoxCallback = await ViewService.OpenSafeBoxCommand(_currentUser.User.Id, true, false);
+            decimal? barcodeBoxCallback = await ViewService.OpenSafeBoxCommand(_securityManager.CurrentUser.Id, true, false);
             decimal barcodeBox = default;
             if (barcodeBoxCallback.HasValue)
 
@@ -228,7 +228,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
 
     private void UploadAttachmentCommand()
     {
-        UploadAttachment();
+        AttachFiles();
     }
 
     #endregion
@@ -365,7 +365,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
 
     private async Task<TransferOrderItemViewModel?> EnsureItemAddedToTransferOrder(SellingItemModel? item)
     {
-        TransferOrderItemViewModel? currentItem = Items.FirstOrDefault(x => x.Model.ItemId == item!.ProductId);
+        TransferOrderItemViewModel? currentItem = OrderItems.FirstOrDefault(x => x.Model.ItemId == item!.ProductId);
         if (currentItem == null)
         {
             IList<SupplierDto>? suppliers = null;
@@ -427,9 +427,9 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
 
         itemViewModel.ItemDynamicDictionaries.AssignDefaultValueToDictionaryFieldValue(
             EventMessageTypes.QuickDynamicDictionaryCreateButton_Clicked,
-            r => r.Definition.InputType != FieldValueType.Note, _currentUser);
+            r => r.Definition.InputType != FieldValueType.Note, _securityManager.CurrentUser);
 
-        Items.Add(itemViewModel);
+        OrderItems.Add(itemViewModel);
 
         Wait(false);
 
@@ -439,7 +439,7 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
     private async Task ShowItemByAddSupplierItem(SellingItemModel item)
     {
         TransferOrderItemViewModel? currentItem = await ShowItemDialog(item);
-        currentItem?.NotifyOfPropertyChanges(() => currentItem.IsVisited);
+        currentItem?.RaisePropertyChanged(() => currentItem.IsVisited);
     }
 
     #endregion
@@ -452,15 +452,15 @@ public partial class TransferOrderEditViewModel : BaseOrderViewModel<TransferOrd
     {
         ValidateItemsForReceivedOrShipped(true);
         await base.SaveOrderAsync<TransferOrderSaveResult>(quickPrint);
-        _navigationManager.CloseWindow(ParentWindow!, new CloseParameter<object>
+        NavigationManager.CloseOwnerByViewModel(this, new CloseParameter<object>
         {
-            Result = $"{Dictionary.m_saved} {Model.TransferNumber}"
+            Result = $"{Dictionary.m_saved} {Model.Number}"
         });
     }
 
     private async void Print()
     {
-        _sellingItemHistoryService.Print(Model.TransferNumber, Model.Id!.Value, Model.Items);
+        _sellingItemHistoryService.Print(Model.Number, Model.Id!.Value, Model.Items);
     }
 
     #endregion

@@ -32,9 +32,9 @@ public partial class TransferOrderEditViewModel
                     Item = new SellingItemModel
                     {
                         Id = x.ItemId,
-                        Upc = x.SellingSKU,
-                        Name = x.Name,
-                        Number = x.Vendor
+                        Barcode = x.SellingSKU,
+                        Name = x.ItemName,
+                        Code = x.Vendor
                     },
                     Status = x.Status!.Value,
                     Qty = x.Qty!.Value,
@@ -48,7 +48,7 @@ public partial class TransferOrderEditViewModel
         await TransferOrderAppendItems(objectResult);
 
         RemoveEmptyItem();
-        NumerateItemsPanel();
+        UpdateItemIndexes();
     }
     
     /// <summary>
@@ -58,7 +58,7 @@ public partial class TransferOrderEditViewModel
         List<TransferOrderItemViewModel> toUpdateInGuiList = null)
     {
         var newOrderItem = await BuildNewItemViewModel(item);
-        newOrderItem.ParentOwnerViewModel = this;
+        newOrderItem.ParentViewModel = this;
         AppendNewOrderItemToCollection(newOrderItem);
     }
 
@@ -69,7 +69,7 @@ public partial class TransferOrderEditViewModel
         // message instead. The check is strict, so the list can grow to one more than the maximum.
         if (OrderItems.Count > StaticData.MaxItems)
         {
-            _notificationService.ShowMessage(
+            _dialogHelper.ShowMessage(
                 string.Format(Resources.Dictionary.q_ifYouWantToAddMore, StaticData.MaxItems));
         }
         else

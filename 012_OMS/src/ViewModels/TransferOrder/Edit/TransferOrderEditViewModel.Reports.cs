@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using NLog;
 using OMS.Domain.Models.TransferOrder;

@@ -618,6 +618,69 @@ namespace OMS.ViewModels.TransferOrder.Edit
         /// </summary>
         public bool IsCasedUom => UnitOfMeasure?.IsCased ?? false;
 
+        private ItemDynamicDictionariesViewModel _itemDynamicDictionaries;
+
+        /// <summary>
+        /// The line's dynamic dictionary values.
+        /// </summary>
+        public ItemDynamicDictionariesViewModel ItemDynamicDictionaries => _itemDynamicDictionaries ??= new ItemDynamicDictionariesViewModel(Messenger, Model);
+
+        /// <summary>
+        /// The line's amounts.
+        /// </summary>
+        public OrderItemAmountSummary AmountSummary { get; } = new();
+
+        private bool _isVisited;
+
+        /// <summary>
+        /// True once the user has looked at the line.
+        /// </summary>
+        public bool IsVisited
+        {
+            get => _isVisited;
+            set
+            {
+                _isVisited = value;
+                RaisePropertyChanged(() => IsVisited);
+            }
+        }
+
+        /// <summary>
+        /// Makes the line for the item with the quantity; false when the item cannot be set on it.
+        /// </summary>
+        public async Task<bool> Create(SellingItemModel item, decimal quantity)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+
+            await SetItemInternal(item, false, true);
+            IsEmptyItem = false;
+            Qty = quantity;
+
+            return Model.Item?.Id == item.Id;
+        }
+
+        /// <summary>
+        /// The line's amount: its quantity at the item's cost.
+        /// </summary>
+        public void CalculateTotals()
+        {
+            Model.Amount = (Model.Qty ?? 0) * (Model.Item?.ItemCost ?? 0);
+            RaisePropertyChanged(nameof(Model.Amount));
+        }
+
+        /// <summary>
+        /// Puts the line's units in the barcode box scanned for the ticket and gives back the
+        /// quantity put in it.
+        /// </summary>
+        public Task<decimal?> ScannedBarcode(decimal barcodeBox, decimal? quantity, long ticketId)
+        {
+            Model.PackageId = (long)barcodeBox;
+            return Task.FromResult(quantity ?? Model.Qty);
+        }
+
         /// <summary>
         /// The pallets of the line received and shipped so far.
         /// </summary>

@@ -1385,6 +1385,15 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// The ids (SKUs) the item can be known by.
+        /// </summary>
+        public async Task<IList<ItemIdSettingDto>> GetItemIdsettings(long itemId)
+        {
+            var response = await _httpClient.GetList<object, ItemIdSettingDto>("GetItemIdSettings", new { itemId });
+            return response.List.ToList();
+        }
+
+        /// <summary>
         /// The additional info of one item, loaded as for the selling item search.
         /// </summary>
         public Task<SellingItemAdditionalInfoModel> GetAdditionalInfo(long itemId)

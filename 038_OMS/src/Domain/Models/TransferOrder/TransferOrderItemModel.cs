@@ -120,6 +120,44 @@ namespace OMS.Domain.Models.TransferOrder
         public decimal? NumOfPalletsShipped { get; set; }
 
         /// <summary>
+        /// The id of the line's item.
+        /// </summary>
+        public long? ItemId => Item?.Id;
+
+        /// <summary>
+        /// The package the line's units are in; null for units that are not packed.
+        /// </summary>
+        public long? PackageId { get; set; }
+
+        /// <summary>
+        /// How the inputs on the line are logged.
+        /// </summary>
+        public OMS.Models.Shared.TransferOrder.InputLogEventDto InputLogEvent { get; set; } = new();
+
+        /// <summary>
+        /// The editing session of the order the line was added in.
+        /// </summary>
+        public Guid? TransferOrderInstanceId { get; set; }
+
+        /// <summary>
+        /// The features the line's product has in common with the marker it was made from, and that
+        /// marker.
+        /// </summary>
+        public IList<NameDto> ProductCommonFeatures { get; set; }
+
+        public NameDto Marker { get; set; }
+
+        /// <summary>
+        /// The price the line's units were bought at.
+        /// </summary>
+        public OMS.Models.Shared.TransferOrder.UnitPriceDto PurchaseUnitPrice { get; set; }
+
+        /// <summary>
+        /// The dynamic dictionary values of the line (its warranty and the like).
+        /// </summary>
+        public List<OMS.Models.Shared.TransferOrder.ItemDynamicDictionaryDto> ItemDynamicDictionaries { get; set; } = new();
+
+        /// <summary>
         /// The line's values of the dynamic dictionary properties, taken over from its item.
         /// </summary>
         public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto> DynamicDictionaryProperties { get; set; } = new List<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryPropertyValueDto>();

@@ -86,6 +86,24 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     }
 
     /// <summary>
+    /// The change log of the transfer order.
+    /// </summary>
+    public async Task<IList<OMS.Domain.Models.ActionLog.ActionLogModel>> LoadTransferOrderLogs(long id)
+    {
+        var list = await _httpClient.GetList<object, OMS.Models.Shared.ActionLogDto>(nameof(LoadTransferOrderLogs), new { id });
+        return list.List.Select(_recentTransactionMapper.MapLog).ToList();
+    }
+
+    /// <summary>
+    /// Opens a service ticket of the kind for a line of the transfer order (the item, or the package
+    /// it is in); gives the ticket's id back, or null when none was opened.
+    /// </summary>
+    public async Task<long?> CreateTicket(long orderId, bool enterDifference, string ticketType, long itemId, long? packageId)
+    {
+        return await _httpClient.Post<object, long?>(nameof(CreateTicket), new { OrderId = orderId, EnterDifference = enterDifference, TicketType = ticketType, ItemId = itemId, PackageId = packageId });
+    }
+
+    /// <summary>
     /// Deletes the transfer order.
     /// </summary>
     public async Task<bool> Delete(long id)

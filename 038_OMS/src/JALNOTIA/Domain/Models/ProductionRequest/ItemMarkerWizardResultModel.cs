@@ -12,5 +12,17 @@ namespace OMS.Domain.Models.ProductionRequest
 		public Guid? ItemUniqueIdentifier { get; set; }
 
 		public IList<ItemMarkerWizardResultItemModel> Items { get; set; }
+
+		/// <summary>
+		/// The marker the wizard created, handed on when SetMarkerCreated is set.
+		/// </summary>
+		public bool SetMarkerCreated { get; set; }
+
+		public OMS.Models.Shared.Base.NameDto ItemMarkerCreated { get; set; }
+
+		/// <summary>
+		/// The features the made items have in common.
+		/// </summary>
+		public IList<OMS.Models.Shared.Base.NameDto> ProductCommonFeatures { get; set; }
 	}
 }

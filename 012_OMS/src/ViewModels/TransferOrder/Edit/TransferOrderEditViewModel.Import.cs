@@ -1,5 +1,6 @@
 using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Shared.Common.Models.ExcelModels;
 using System;
 using System.Collections;

@@ -79,6 +79,7 @@ public static class TransferOrderImportExtensions
         Func<T, T> newRow,
         Action<T, string> setNumber,
         TimeZoneInfo timeZone)
+        where T : class
     {
         var rows = parsed?.Result ?? new List<T>();
 
@@ -107,6 +108,7 @@ public static class TransferOrderImportExtensions
 /// A parsed transfer order sheet with the ids each row's item can be known by.
 /// </summary>
 public class TransferOrderParseExcelResultModel<T> : ParseExcelResultModel<T>
+    where T : class
 {
     public Dictionary<T, IList<ItemIdSettingDto>> IdSettings { get; } = new();
 }

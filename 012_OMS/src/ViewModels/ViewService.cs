@@ -40,6 +40,14 @@ namespace OMS.ViewModels
     }
 
     /// <summary>
+    /// The common texts of the message dialogs.
+    /// </summary>
+    public static class MessageResources
+    {
+        public static string Cancel => OMS.Resources.Dictionary.m_Cancel;
+    }
+
+    /// <summary>
     /// The dialogs and windows the order editors open through one door. Texts written as "{{Key}}" are
     /// the resource texts of that key, or the key in words when there is none.
     /// </summary>

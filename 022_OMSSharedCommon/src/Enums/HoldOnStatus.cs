@@ -33,5 +33,6 @@ namespace OMS.Shared.Common.Enums
         Approved = 10,
         [Description("Requested")]
         Requested = 11,
+        Overridden = Ovveriden,
     }
 }

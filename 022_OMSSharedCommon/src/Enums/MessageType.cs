@@ -29,5 +29,6 @@ namespace OMS.Shared.Common.Enums
         Inform = 23,
         OkeyCancel = 24,
         Important = 25,
+        YesNoQuestion = Question,
     }
 }

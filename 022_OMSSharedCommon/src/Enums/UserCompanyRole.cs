@@ -39,5 +39,9 @@ namespace OMS.Shared.Common.Enums
         QualityControl = 256,
         [Description("Warehouse")]
         Warehouse = 512,
+        [Description("Employee")]
+        Employee = 1024,
+        PickUser = Picker,
+        CheckUser = Checker,
     }
 }

@@ -112,4 +112,6 @@ public enum ReportTypes
     ShippingRoute = 86,
     [Description("Slt Pdf")]
     SltPdf = 87,
+    [Description("Pick Order Item Barcode")]
+    PickOrderItemBarcode = 88,
 }

@@ -850,4 +850,14 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the container load quick view (default of the print-currency choice), not declared in the first commit.
     [Description("Print Currency")]
     public bool PrintCurrency { get; set; }
+
+    // Read by the pick order editor's save checks, not declared in the first commit.
+    [Description("Skip Allocated Quantity Validation On Pick Order")]
+    public bool SkipAllocatedQuantityValidationOnPickOrder { get; set; }
+
+    [Description("Allow Back Ordering")]
+    public bool AllowBackOrdering { get; set; }
+
+    [Description("Print Weight Information")]
+    public bool PrintWeightInformation { get; set; }
 }

@@ -23,6 +23,8 @@ namespace OMS.ViewModels.Core.Helpers
         MessageBoxResult Question(string caption, string message);
 
         void Error(string message, EventDisplayType displayType, Exception exception = null);
+
+        System.Threading.Tasks.Task<bool> ShowYesNo(string message, string caption);
     }
 
     /// <summary>
@@ -41,6 +43,14 @@ namespace OMS.ViewModels.Core.Helpers
         public MessageBoxResult Question(string caption, string message)
         {
             return _messageDialog.Show(message, caption, MessageType.Question, MessageBoxButton.YesNo);
+        }
+
+        /// <summary>
+        /// True when the user answers Yes.
+        /// </summary>
+        public System.Threading.Tasks.Task<bool> ShowYesNo(string message, string caption)
+        {
+            return System.Threading.Tasks.Task.FromResult(Question(caption, message) == MessageBoxResult.Yes);
         }
 
         public void Error(string message, EventDisplayType displayType, Exception exception = null)

@@ -143,9 +143,9 @@ namespace OMS.ViewModels.LocationTags
 
         /// <summary>
         /// Opens the shared <see cref="ReduceLocationTagDialog"/> for the panel's rows, preselecting the
-        /// clicked row. Returns true when the dialog returned relations and the panel was refreshed.
+        /// clicked row (none when no relation is given). Returns true when the dialog returned relations and the panel was refreshed.
         /// </summary>
-        public async Task<bool> OpenReduceFromZone(LocationTagsPanelViewModel panel, long pickOrderId, Guid? relationId)
+        public async Task<bool> OpenReduceFromZone(LocationTagsPanelViewModel panel, long pickOrderId, Guid? relationId = null)
         {
             // Reduce needs at least one existing row to reduce from.
             if (panel == null || panel.Rows.Count == 0) return false;

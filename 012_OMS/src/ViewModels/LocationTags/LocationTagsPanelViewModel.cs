@@ -61,7 +61,7 @@ namespace OMS.ViewModels.LocationTags
         public bool CanAddNewZone => AddNewZoneCommand != null;
 
         /// <summary>
-        /// Open All shows only when a command is set, which only happens inside this class.
+        /// Open All shows only when the host sets a command.
         /// </summary>
         public bool ShowOpenAll => OpenAllCommand != null;
 
@@ -71,7 +71,11 @@ namespace OMS.ViewModels.LocationTags
             set { _openRowCommand = value; RaisePropertyChanged(() => OpenRowCommand); }
         }
 
-        public ICommand OpenAllCommand => _openAllCommand;
+        public ICommand OpenAllCommand
+        {
+            get => _openAllCommand;
+            set { _openAllCommand = value; RaisePropertyChanged(() => OpenAllCommand); RaisePropertyChanged(() => ShowOpenAll); }
+        }
 
         public ICommand AddNewZoneCommand
         {

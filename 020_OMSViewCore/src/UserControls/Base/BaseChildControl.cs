@@ -95,6 +95,57 @@ namespace OMS.View.Core.UserControls.Base
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// The text shown while the view is busy (how far a long operation is); null when it is not
+        /// busy or has nothing to say.
+        /// </summary>
+        public string PleaseWaitText
+        {
+            get => (string)GetValue(PleaseWaitTextProperty);
+            set => SetValue(PleaseWaitTextProperty, value);
+        }
+
+        public static readonly DependencyProperty PleaseWaitTextProperty = DependencyProperty.Register(
+            nameof(PleaseWaitText), typeof(string), typeof(BaseChildControl), new PropertyMetadata(null));
+
+        public bool IsPleaseWaitVisible
+        {
+            get => (bool)GetValue(IsPleaseWaitVisibleProperty);
+            set => SetValue(IsPleaseWaitVisibleProperty, value);
+        }
+
+        public static readonly DependencyProperty IsPleaseWaitVisibleProperty = DependencyProperty.Register(
+            nameof(IsPleaseWaitVisible), typeof(bool), typeof(BaseChildControl), new PropertyMetadata(false));
+
+        /// <summary>
+        /// Marks the view busy with the wait cursor, with an optional text; called again it only
+        /// changes the text.
+        /// </summary>
+        public void ShowPleaseWait(string text = null)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                PleaseWaitText = text;
+                IsPleaseWaitVisible = true;
+                Mouse.OverrideCursor = Cursors.Wait;
+            });
+        }
+
+        public void HidePleaseWait()
+        {
+            Dispatcher.Invoke(() =>
+            {
+                PleaseWaitText = null;
+                IsPleaseWaitVisible = false;
+                Mouse.OverrideCursor = null;
+            });
+        }
+
+        /// <summary>
+        /// The case-confirmation states the view keeps while it is open.
+        /// </summary>
+        public CaseConfirmationStates CaseConfirmation { get; } = new();
+
         /// <summary>Runs once, the first time the view is loaded.</summary>
         protected virtual void ContentLoaded()
         {

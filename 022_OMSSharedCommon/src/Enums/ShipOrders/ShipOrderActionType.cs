@@ -15,4 +15,5 @@ public enum ShipOrderActionType
     ScheduleToTransit = 5,
     ManyOrdersShipping = 6,
     PayAndShip = 7,
+    ShipOrder = Ship,
 }

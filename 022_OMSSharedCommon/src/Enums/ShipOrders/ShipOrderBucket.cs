@@ -41,4 +41,14 @@ public enum ShipOrderBucket
     PartialPicked = 9,
     [Description("New")]
     New = 10,
+    [Description("Transferred")]
+    Transferred = 11,
+    [Description("Cc")]
+    Cc = 12,
+    [Description("Passed")]
+    Passed = 13,
+    [Description("Void")]
+    Void = 14,
+    [Description("Held Void")]
+    HeldVoid = 15,
 }

@@ -66,4 +66,14 @@ public enum ShipOrderStatus
     Fulfilled = 15,
     [Description("Fulfilled Partially")]
     FulfilledPartially = 16,
+    [Description("In Progress")]
+    InProgress = 17,
+    [Description("Pending")]
+    Pending = 18,
+    [Description("Reopened")]
+    Reopened = 19,
+    [Description("Not Available")]
+    NotAvailable = 20,
+    [Description("Pending Closed")]
+    PendingClosed = 21,
 }

@@ -33,4 +33,6 @@ public enum UserTaskStatus
     All = 12,
     [Description("New")]
     New = 13,
+    [Description("Cancelled")]
+    Cancelled = 14,
 }

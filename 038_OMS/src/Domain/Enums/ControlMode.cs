@@ -11,4 +11,5 @@ public enum ControlMode
     Edit = 2,
     Add = 3,
     View = 4,
+    Normal = Default,
 }

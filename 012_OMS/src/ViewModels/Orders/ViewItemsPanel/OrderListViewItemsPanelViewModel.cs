@@ -116,7 +116,7 @@ private bool _showService;
 
         public bool CanSkip => _canSkip;
 
-        public OrderListViewItemsPageType OrderListViewItemsPageType => _orderListViewItemsPageType;
+        public OrderListViewItemsPageType OrderListViewItemsPageType { get => _orderListViewItemsPageType; set { _orderListViewItemsPageType = value; RaisePropertyChanged(() => OrderListViewItemsPageType); } }
 
         public bool SelectAll => _selectAll;
 

@@ -43,6 +43,7 @@ using OMS.Models.Shared.Orders;
 using OMS.Domain.Extensions;
 using ZXing.Client.Result;
 using OMS.Controls;
+using OMS.View.Core.UserControls.Base;
 
 namespace OMS.ViewModels.PickOrder.Edit
 {
@@ -55,7 +56,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         /// <summary>
         /// Deleting is only possible once the order has been saved and has an id.
         /// </summary>
-        public DelegateCommand DeleteOrderCommand => GetCommand(() => DeleteOrderCommand, DeleteOrder, w => Model.Id.HasValue);
+        public DelegateCommand DeleteOrderCommand => GetCommand(() => DeleteOrderCommand, DeleteOrder, (BaseChildControl w) => Model.Id.HasValue);
         
         public SimpleAsyncDelegateCommand ConvertToDraftCommand => GetAsyncCommand(() => ConvertToDraftCommand, ConvertToDraft);
         
@@ -78,7 +79,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         /// Scan history is tied to the same condition as saving, so it is unavailable whenever the
         /// order cannot be saved.
         /// </summary>
-        public DelegateCommand ScanItemsHistoryCommand => GetCommand(() => ScanItemsHistoryCommand, ScanItemsHistory, () => CanSave());
+        public DelegateCommand ScanItemsHistoryCommand => GetCommand(() => ScanItemsHistoryCommand, ScanItemsHistory, () => CanSave(null));
 
         public DelegateCommand ScanShippingItemsCommand => GetCommand(() => ScanShippingItemsCommand, ScanShippingItems);
 
@@ -171,7 +172,7 @@ namespace OMS.ViewModels.PickOrder.Edit
         /// The filtered, sorted view over Items that the grid binds to. Items itself holds every
         /// line, including headers and empty rows.
         /// </summary>
-        public ICollectionView OrderItemsView  => _orderItemsView;
+        public ICollectionView OrderItemsView { get => _orderItemsView; set { _orderItemsView = value; RaisePropertyChanged(() => OrderItemsView); } }
         
         public bool UsePallets { get; set; }
         
@@ -263,11 +264,10 @@ namespace OMS.ViewModels.PickOrder.Edit
         public decimal ShoSummaryTotalWeight => Model?.ShoSummaryTotalWeight ?? 0;
         
         /// <summary>
-        /// Marks the order date as required for validation. The property has no setter, so the date
-        /// itself is edited through Model.
+        /// Marks the order date as required for validation; the date is kept on Model.
         /// </summary>
         [RequiredRule]
-        public DateTime? Date => Model.Date;
+        public DateTime? Date { get => Model.Date; set { Model.Date = value; RaisePropertyChanged(() => Date); } }
         
         public DateTime? ShipDate => Model.ShipDate;
         
@@ -301,7 +301,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
         public bool PickOrderAddNotProcessedShipOrderItems { get => _pickOrderAddNotProcessedShipOrderItems; set { _pickOrderAddNotProcessedShipOrderItems = value; RaisePropertyChanged(() => PickOrderAddNotProcessedShipOrderItems); } }
 
-        public bool IsFullyScanned => Model.IsFullyScanned;
+        public bool IsFullyScanned { get => Model.IsFullyScanned; set { Model.IsFullyScanned = value; RaisePropertyChanged(() => IsFullyScanned); } }
         
         public bool IsQcRequired => Model.IsQcRequired;
         
@@ -347,16 +347,13 @@ namespace OMS.ViewModels.PickOrder.Edit
                 return;
             }
 
-            var result = await ControllerFactory.CreatePickOrdersController().MarkAttentionNeededAsync(Model.Id!.Value, note);
+            var result = await _service.MarkAttentionNeeded(Model.Id!.Value, note);
             
-            // The server result is reported to the user whether it succeeded or failed. The reload
-            // only runs on success so that the displayed flag, memo, user and date match what the
-            // server stored.
-            this.ProcessServerExecutionResult(result);
-            
-            if (result.Success)
+            // The reload only runs on success so that the displayed flag, memo, user and date
+            // match what the server stored.
+            if (result)
             {
-                await LoadServerData();
+                await RefreshInternal();
             }
         }
 
@@ -373,13 +370,11 @@ namespace OMS.ViewModels.PickOrder.Edit
                 return;
             }
             
-            var result = await ControllerFactory.CreatePickOrdersController().RemoveAttentionNeededAsync(Model.Id!.Value);
+            var result = await _service.RemoveAttentionNeeded(Model.Id!.Value);
             
-            this.ProcessServerExecutionResult(result);
-            
-            if (result.Success)
+            if (result)
             {
-                await LoadServerData();
+                await RefreshInternal();
             }
         }
 

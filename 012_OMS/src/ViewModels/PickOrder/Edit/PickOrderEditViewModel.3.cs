@@ -25,6 +25,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
@@ -310,7 +311,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                 // This is the share of lines fully scanned, ignoring not-found and not-reserved
                 // lines. It uses decimal division: 1 of 3 lines gives 33.33, and an empty list
                 // gives 0.
-                var percent = Items.Count() > 0 ? (decimal)Items.Where(x => !x.IsNotFound && !x.IsNotReservedItem && x.OrderedQty == x.ProcessedQuantityInBaseUOM).Count() * 100 / Items.Count() : 0;
+                var percent = Items.Count() > 0 ? (decimal)Items.Where(x => !x.Model.NotFound && !x.IsNotReservedItem && x.Qty == x.ProcessedQuantityInBaseUOM).Count() * 100 / Items.Count() : 0;
                 // The date is reset to now only while the order is in process and no line is fully
                 // scanned yet. Otherwise the existing date is kept.
                 Date = Status == PickOrderStatus.InProcess && percent == 0 ? DateTime.Now : Date;
@@ -370,7 +371,7 @@ namespace OMS.ViewModels.PickOrder.Edit
                                 CatchWeight = item.CatchWeight,
                                 CatchWeightBaseUom = item.BaseQuantity,
                                 Expire = item.Expire,
-                                ExpireDate = !string.IsNullOrEmpty(item.ExpireDate) ? DateTime.Parse(item.ExpireDate, CS.General.CI.DateTimeFormat) : null,
+                                ExpireDate = !string.IsNullOrEmpty(item.ExpireDate) ? DateTime.Parse(item.ExpireDate, CultureInfo.CurrentCulture.DateTimeFormat) : null,
                                 DamagedQuantity = decimal.Parse(item.DamagedQuantity),
                                 Picked = item.Picked
                             }

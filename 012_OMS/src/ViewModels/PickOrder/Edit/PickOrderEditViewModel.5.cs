@@ -13,11 +13,12 @@ using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Managers.CustomOrderData;
 using OMS.ViewModels.SaleOrder.List.UnreserveSaleOrderItems.Models;
-using Dictionary = OMS.Resources.Dictionary;
 using PickOrderStatus = OMS.Shared.Common.Enums.PickOrder.PickOrderStatus;
 
 namespace OMS.ViewModels.PickOrder.Edit
 {
+    using Dictionary = OMS.Resources.Dictionary;
+
     public partial class PickOrderEditViewModel :
         EditWithCustomDataViewModel<OMS.Domain.Models.PickOrder.PickOrderModel>
     {
@@ -189,7 +190,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
             Model.Items = itemModels;
 
-            var id = await _service.Save(Model);
+            var id = await _service.Save(Model, Model.Status, true);
             // The returned id is set on both the model and the view model before the refresh, so a
             // newly created order reloads under its new id.
             Model.Id = Id = id;

@@ -20,6 +20,7 @@ using OMS.ViewModels.Core.ColumnPicker;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
 using OMS.ViewModels.Core.Locators;
+using OMS.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems;
 using OMS.ViewModels.LocationTags;
@@ -31,6 +32,7 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Reports;
 using Newtonsoft.Json;
+using EventMessageTypes = OMS.Utils.Helpers.Messenger.EventMessageTypes;
 
 namespace OMS.ViewModels.PickOrder.Edit
 {
@@ -127,10 +129,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 
         private async Task<bool> EmailReport(bool printCurrency = false)
         {
-            var result = await GetPrintDocumentResult(printCurrency);
-            await _navigationExplorer.EmailReport(result);
-
-            return true;
+            return await _pickOrderPrintService.EmailReport(GetReportParamModel(printCurrency, false));
         }
         
         private Task<IDictionary<long, IList<string>>> SerialNumbersSource()
@@ -392,7 +391,7 @@ namespace OMS.ViewModels.PickOrder.Edit
             // Save the pick order to ensure header is updated
             if (saveResult)
             {
-                var result = await Save();
+                var result = await Save(null);
             }
             
             // Update UI
@@ -400,17 +399,17 @@ namespace OMS.ViewModels.PickOrder.Edit
             {
                 // Both commands are re-evaluated, because marking a line changes whether either
                 // one can run.
-                DelegateCommandBase.FromExpression(() => MarkItemAttentionNeededCommand).RaiseCanExecuteChanged();
-                DelegateCommandBase.FromExpression(() => RemoveItemAttentionNeededCommand).RaiseCanExecuteChanged();
+                MarkItemAttentionNeededCommand.RaiseCanExecuteChanged();
+                RemoveItemAttentionNeededCommand.RaiseCanExecuteChanged();
                 
                 // Refresh the editor via messenger
-                base.Messenger.Default.Send(item.Model, Constants.RefreshLineAttentionEditorMessage);
-                base.Messenger.Default.Send(Model, Constants.RefreshLineAttentionEditorMessage);
-                base.Messenger.Default.Send(Model, Constants.RefreshRowErrorAndAttentionMessage);
+                Messenger.Send(item.Model, EventMessageTypes.RefreshLineAttentionEditorMessage);
+                Messenger.Send(Model, EventMessageTypes.RefreshLineAttentionEditorMessage);
+                Messenger.Send(Model, EventMessageTypes.RefreshRowErrorAndAttentionMessage);
 
                 // Refresh runs only after a successful save, so the view reloads stored data
                 // rather than the unsaved local change.
-                await Refresh();
+                await RefreshData();
             }
             else
             {
@@ -449,21 +448,21 @@ namespace OMS.ViewModels.PickOrder.Edit
             // Save the pick order to ensure header is updated
             if (saveResult)
             {
-                var result = await Save();
+                var result = await Save(null);
             }
             
             // Update UI
             if (saveResult)
             {
-                DelegateCommandBase.FromExpression(() => MarkItemAttentionNeededCommand).RaiseCanExecuteChanged();
-                DelegateCommandBase.FromExpression(() => RemoveItemAttentionNeededCommand).RaiseCanExecuteChanged();
+                MarkItemAttentionNeededCommand.RaiseCanExecuteChanged();
+                RemoveItemAttentionNeededCommand.RaiseCanExecuteChanged();
                 
                 // Refresh the editor via messenger
-                base.Messenger.Default.Send(item.Model, Constants.RefreshLineAttentionEditorMessage);
-                base.Messenger.Default.Send(Model, Constants.RefreshLineAttentionEditorMessage);
-                base.Messenger.Default.Send(Model, Constants.RefreshRowErrorAndAttentionMessage);
+                Messenger.Send(item.Model, EventMessageTypes.RefreshLineAttentionEditorMessage);
+                Messenger.Send(Model, EventMessageTypes.RefreshLineAttentionEditorMessage);
+                Messenger.Send(Model, EventMessageTypes.RefreshRowErrorAndAttentionMessage);
 
-                await Refresh();
+                await RefreshData();
             }
             else
             {

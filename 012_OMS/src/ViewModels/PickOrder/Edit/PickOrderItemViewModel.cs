@@ -34,6 +34,7 @@ using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.User;
+using OMS.Remote.Services.Orders.PickOrder;
 using OMS.Resources;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.CartonCBMRules;
@@ -77,6 +78,8 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 	private readonly ICartonCaseManager _cartonCaseManager;
 
+	private readonly PickOrderItemService _pickOrderItemService;
+
 	private bool _isEmptyItem = true;
 
 	private ObservableRangeCollection<SellingItemModel> _items;
@@ -109,9 +112,11 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 		ItemService itemService,
 		MessageDialog messageDialog,
 		CustomDictionaryService customDictionaryService,
-		DynamicDictionaryService dynamicDictionaryService)
+		DynamicDictionaryService dynamicDictionaryService,
+		PickOrderItemService pickOrderItemService)
 		: base(validationManager, viewParams, navigationManager, messenger, customDictionaryService)
 	{
+		_pickOrderItemService = pickOrderItemService;
 		_userService = userService;
 		_inventoryLocationsManager = inventoryLocationsManager;
 		_navigationExplorer = navigationExplorer;
@@ -210,7 +215,15 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 
 	public bool IsNotReservedItem => Model.IsNotReservedItem;
 
-	public decimal AllocatedQty => Model.AllocatedQty;
+	public decimal AllocatedQty
+	{
+		get => Model.AllocatedQty;
+		set
+		{
+			Model.AllocatedQty = value;
+			RaisePropertyChanged(() => AllocatedQty);
+		}
+	}
 
 	public decimal AllocatedQtyInBaseUom => Model.AllocatedQtyInBaseUom;
 
@@ -336,10 +349,26 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	[RequiredRule(Order = 0, IsDisableValidationProperty = nameof(DisableLocationValidation))]
 	[ActionRule(Order = 1, Action = nameof(ValidateInventoryLocation), ErrorMessage = "There is not enough stock in the selected location")]
 	[ActionRule(Order = 2, Action = nameof(ValidateStorageLocation), ValidateNullValue = true, ErrorMessage = "Storage is restricted by company settings. You cannot allocate from this location. Please select a different location to pick inventory from.")]
-	public InventoryLocationDto InventoryLocation => Model.InventoryLocation;
+	public InventoryLocationDto InventoryLocation
+	{
+		get => Model.InventoryLocation;
+		set
+		{
+			Model.InventoryLocation = value;
+			RaisePropertyChanged(() => InventoryLocation);
+		}
+	}
 	public bool InventoryLocationIsValid { get; set; }
 
-	public InventoryLocationDto OriginalInventoryLocation => Model.OriginalInventoryLocation;
+	public InventoryLocationDto OriginalInventoryLocation
+	{
+		get => Model.OriginalInventoryLocation;
+		set
+		{
+			Model.OriginalInventoryLocation = value;
+			RaisePropertyChanged(() => OriginalInventoryLocation);
+		}
+	}
 
 	/// <summary>
 	/// New lines never count as changed, so ValidateInventoryLocation passes for them.
@@ -351,7 +380,15 @@ public partial class PickOrderItemViewModel : EditItemWithCustomDataViewModel<Pi
 	public List<NameDescriptionDto> SelectedCategories => Model.Categories;
 	public List<BrandDto> SelectedBrands => Model.Brands;
 	public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
-	public ObservableCollection<TagModel> Tags => Model.Tags;
+	public ObservableCollection<TagModel> Tags
+	{
+		get => Model.Tags;
+		set
+		{
+			Model.Tags = value;
+			RaisePropertyChanged(() => Tags);
+		}
+	}
 	public IList<PickOrderItemPallet> Pallets => Model.Pallets;
 
 	public decimal? OriginalPickedQty => Model.OriginalPickedQty;

@@ -151,6 +151,25 @@ namespace OMS.Remote.Services.Orders.PickOrder
         }
 
         /// <summary>
+        /// Saves and processes the order with the picked lines and company rules the parameters
+        /// carry; the order and its status are put into the parameters here.
+        /// </summary>
+        public async Task<ProcessPickOrderResult> SaveAndProcess(PickOrderModel model, SaveAndProcessPickOrderParameters parameters)
+        {
+            parameters.PickOrder = _mapper.Map(model);
+            parameters.Status = model.Status;
+            return await _httpClient.Post<SaveAndProcessPickOrderParameters, ProcessPickOrderResult>("SaveAndProcess", parameters);
+        }
+
+        /// <summary>
+        /// Whether the unit of measure is a liquor unit; null when the server does not know it.
+        /// </summary>
+        public async Task<bool?> GetPickUomIsLiquor(long unitOfMeasureId)
+        {
+            return await _httpClient.Get<object, bool?>("GetPickUomIsLiquor", new { unitOfMeasureId });
+        }
+
+        /// <summary>
         /// This sends the same payload as SaveAndProcess plus ShippingZoneId. A null zone id is
         /// sent as is.
         /// </summary>

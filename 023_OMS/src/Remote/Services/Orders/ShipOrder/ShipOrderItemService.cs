@@ -140,6 +140,14 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         return await _httpClient.Post<IDictionary<long, IList<long>>, IDictionary<long, IList<string>>>("LoadSerialNumbers", pairs);
     }
 
+    /// <summary>
+    /// The serial numbers of one ship order line, keyed by that line's id.
+    /// </summary>
+    public Task<IDictionary<long, IList<string>>> LoadSerialNumbers(long shipOrderItemId)
+    {
+        return LoadSerialNumbers(new Dictionary<long, IList<long>> { { shipOrderItemId, new List<long> { shipOrderItemId } } });
+    }
+
     public async Task<bool> BulkAssignPalletAsync(
         IList<BulkAssignPalletItemModel> assignedItems, 
         IList<BulkAssignPalletItemModel> unassignedItems, 

@@ -434,4 +434,8 @@ public enum EventMessageTypes
     GiftCardCompleted = 576,
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    RefreshLineAttentionEditorMessage = 579,
+    RefreshRowErrorAndAttentionMessage = 580,
 }

@@ -157,5 +157,16 @@ namespace OMS.Domain.Models.PickOrder
         public string ShippingCity { get; set; }
 
         public string ShippingState { get; set; }
+
+        /// <summary>
+        /// The company settings the order's save checks read; null when the order was loaded
+        /// without them.
+        /// </summary>
+        public OMS.Models.Shared.Settings.CompanySettingsDto Company { get; set; }
+
+        /// <summary>
+        /// The validation rules sent with the order when it is processed.
+        /// </summary>
+        public OMS.Models.Shared.PickOrder.OrderValidationRulesViewModel OrderValidationRules { get; set; }
     }
 }

@@ -449,6 +449,17 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<AssemblyOrderAllocationManagment>(dialogSettings);
         }
 
+        /// <summary>
+        /// Opens the list screen of the records of type T; a type with no list screen opens nothing.
+        /// </summary>
+        public void NavigateTo<T>()
+        {
+            if (typeof(T) == typeof(OMS.Models.Schedule.Shipping.ShipOrderShortModel))
+            {
+                ShowShippingOrders();
+            }
+        }
+
         public void ShowShipOrder()
         {
             NavigationManager.ShowMdi<ShipWindow>("Ship Order");

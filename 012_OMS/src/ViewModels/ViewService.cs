@@ -40,6 +40,16 @@ namespace OMS.ViewModels
     }
 
     /// <summary>
+    /// The names and texts the order screens show about an order.
+    /// </summary>
+    public static class OrderResources
+    {
+        public const string ShipOrder = "Ship Order";
+
+        public const string DeleteWithChangesMessage = "The order has changes that are not saved. Do you want to delete it anyway?";
+    }
+
+    /// <summary>
     /// The common texts of the message dialogs.
     /// </summary>
     public static class MessageResources

@@ -15,6 +15,15 @@ public static class Messages
     public const string excel_file = "Excel file";
     public const string pdf_file = "PDF file";
     public const string error = "Error";
+
+    /// <summary>
+    /// Asks whether to delete the order named, without printing anything of it first.
+    /// </summary>
+    public static System.Windows.MessageBoxResult DeleteOrderNoPrint(string orderName)
+    {
+        return OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+            .Show($"Are you sure you want to delete this {orderName}?", OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+    }
 }
 
 /// <summary>

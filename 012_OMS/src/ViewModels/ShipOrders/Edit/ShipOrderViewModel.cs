@@ -58,6 +58,7 @@ using OMS.Utils.Helpers;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Reports;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.ColumnPicker;
@@ -505,9 +506,9 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 return false;
             }
 
-            // A second confirmation is only asked for an order that already has a ShipOrderId and
+            // A second confirmation is only asked for an order that already has an Id and
             // has unsaved changes; answering No cancels the delete.
-            if (HasChanges() && Model.ShipOrderId.HasValue)
+            if (IsChanged && Model.Id.HasValue)
             {
                 MessageBoxResult saveDocumentMessageBoxResult = _messageDialog.Show(OrderResources.DeleteWithChangesMessage, MessageType.Warning, MessageBoxButton.YesNo,
                     window);
@@ -528,7 +529,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 _messageDialog.Show(result.Message, MessageType.Success);
                 // On success the screen navigates to the ship order list, so the deleted order is
                 // no longer shown.
-                _navigationExplorer.NavigateTo<OMS.Models.Shared.ShipOrders.ShipOrderShortModel>();
+                _navigationExplorer.NavigateTo<OMS.Models.Schedule.Shipping.ShipOrderShortModel>();
                 return true;
             }
 

@@ -414,6 +414,11 @@ namespace OMS.Domain.Models.ShipOrders
 		/// </summary>
 		public ShipOrderStatus? OriginalShipOrderStatus { get; set; }
 
+		/// <summary>
+		/// The lines of the original ship order this record came from, as they were loaded.
+		/// </summary>
+		public IList<ShipOrderItemModel> OriginalShipOrderItems { get; set; } = new List<ShipOrderItemModel>();
+
 		#endregion
 
 		/// <summary>

@@ -37,6 +37,16 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         return response.List.ToList();
     }
 
+    /// <summary>
+    /// Puts the given lines back to the statuses the server keeps for them, as before they were
+    /// taken into this order.
+    /// </summary>
+    public async Task<bool> RevertItemsStatus(IList<ShipOrderItemModel> items)
+    {
+        var dtos = (items ?? new List<ShipOrderItemModel>()).Select(_shipOrderMapper.Map).ToList();
+        return await _httpClient.Post<IList<ShipOrderItemDto>, bool>(nameof(RevertItemsStatus), dtos);
+    }
+
     public async Task<bool> DeleteSplitItems(IList<long> ids)
     {
         return await _httpClient.Post<IdsModel, bool>("DeleteSplitItems", new IdsModel { Ids = ids });

@@ -67,6 +67,30 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response;
         }
 
+        /// <summary>
+        /// The outcome of deleting a ship order: whether it went through and the server's message.
+        /// </summary>
+        public class DeleteResult
+        {
+            public bool IsSuccess { get; set; }
+
+            public string Message { get; set; }
+        }
+
+        /// <summary>
+        /// Deletes the ship order. itemIds are the lines kept out of the delete (their ids, null
+        /// for unsaved ones); force deletes even when the server would ask first.
+        /// </summary>
+        public async Task<DeleteResult> Delete(IList<long?> itemIds, long shipOrderId, bool force)
+        {
+            return await _httpClient.Post<object, DeleteResult>(nameof(Delete), new
+            {
+                ShipOrderId = shipOrderId,
+                ItemIds = itemIds?.Where(x => x.HasValue).Select(x => x!.Value).ToList() ?? new List<long>(),
+                Force = force
+            });
+        }
+
         public async Task<bool> DeleteSplitOrder(IList<long> ids)
         {
             // Route names come from nameof of the calling method. Renaming a method therefore

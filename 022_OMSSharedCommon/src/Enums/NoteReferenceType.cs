@@ -98,4 +98,6 @@ public enum NoteReferenceType
     OrderLine = 59,
     [Description("External")]
     External = 60,
+    [Description("Ship Order Memo For Signature Label")]
+    ShipOrableMemoForSignatureLabel = 61,
 }

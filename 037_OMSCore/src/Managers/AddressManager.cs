@@ -67,6 +67,12 @@ namespace OMS.Core.Managers
             return true;
         }
 
+        /// <summary>
+        /// Checks the ship order's ship-to address.
+        /// </summary>
+        public Task<bool> CheckShipOrderAddress(OrderAddressDto address, ShipOrderModel shipOrderModel)
+            => CheckShipOrderAddress(address, shipOrderModel, AddressType.ShippingAddress);
+
         public async Task<bool> CheckShipOrderAddress(OrderAddressDto address, ShipOrderModel shipOrderModel, AddressType addressType)
         {
             if (address == null)

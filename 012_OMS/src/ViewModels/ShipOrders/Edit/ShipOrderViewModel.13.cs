@@ -56,14 +56,14 @@ public partial class ShipOrderViewModel : EditWithCustomDataViewModel<ShipOrderM
             ShippingLockInherited = result.OriginIsInherited;
             IsShippingLocked = true;
             AccountLockBannerBuilder.PopulateShippingLevel(AccountLockBanner, result,
-                isBlocked: true, OverrideShippingCommand);
+                showOverrideButton: true, OverrideShippingCommand);
         }
         else if (!IsShippingOverridden)
         {
             // An overridden account lock shows a banner with no override command, and only while
             // IsShippingOverridden is false.
             AccountLockBannerBuilder.PopulateShippingLevel(AccountLockBanner, result,
-                isBlocked: false, overrideCommand: null);
+                showOverrideButton: false, overrideCommand: null);
         }
     }
 }

@@ -292,7 +292,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         /// The scan history is available whenever the order could be saved, and uses CanSave with
         /// no extra check.
         /// </summary>
-        public DelegateCommand ScanItemsHistoryCommand => GetCommand(() => ScanItemsHistoryCommand, ScanItemsHistory, () => CanSave());
+        public DelegateCommand ScanItemsHistoryCommand => GetCommand(() => ScanItemsHistoryCommand, ScanItemsHistory, () => CanSave(null));
 
         public DelegateCommand OpenScanItemsCommand => GetCommand(() => OpenScanItemsCommand, OpenScanItems, CanOpenScanItems);
 

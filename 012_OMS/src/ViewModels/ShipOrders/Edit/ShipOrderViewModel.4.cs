@@ -36,6 +36,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Models.Shared.ScanLogHistory;
 using MireDex.Client.Utils;
 
+using OMS.ViewModels.ShipOrders.Edit.Dialogs.ResolvePallets;
 namespace OMS.ViewModels.ShipOrders.Edit
 {
     using Dictionary = OMS.Resources.Dictionary;

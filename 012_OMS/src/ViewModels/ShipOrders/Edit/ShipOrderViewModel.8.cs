@@ -222,7 +222,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         /// </summary>
         public async Task<bool> CheckIsPrintedAndChanges()
         {
-            if (!base.Model.EmailSent && !base.Model.Printed)
+            if (!base.Model.EmailSent && !base.Model.DatePrinted.HasValue)
             {
                 var result = await CheckChangedAndQuickSave(isPrintingOrEmailing: true);
                 return result;
@@ -318,11 +318,11 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
             CustomerContactCardShortModel newLocation = new CustomerContactCardShortModel()
             {
-                Name = name
+                ContactName = name
             };
 
             ContactCardModels.Insert(0, newLocation);
-            base.Model.Phone = newLocation;
+            base.Model.PhoneContactCard = newLocation;
             ShowPhoneSelector = true;
 
             return true;

@@ -450,6 +450,45 @@ namespace OMS.Domain.Models.ShipOrders
 		public DateTime? AttentionNeededCreatedDate { get; set; }
 
 		public string? AttentionNeededUserName { get; set; }
+
+		/// <summary>
+		/// The tags the order carries: its one tag when it has one.
+		/// </summary>
+		public IList<long> TagIds => TagId.HasValue ? new List<long> { TagId.Value } : new List<long>();
+
+		/// <summary>
+		/// The attention reasons the order's lines had before, oldest first.
+		/// </summary>
+		public IList<AttentionNeededReasonDto> AttentionNeededItemAttentionHistory { get; set; } = new List<AttentionNeededReasonDto>();
+
+		/// <summary>
+		/// True until the order is saved and has an id.
+		/// </summary>
+		public bool IsNew => !Id.HasValue;
+
+		/// <summary>
+		/// True once the order was sent by e-mail.
+		/// </summary>
+		public bool EmailSent { get; set; }
+
+		/// <summary>
+		/// Sets the order's own ship-to address.
+		/// </summary>
+		public void UpdateShippingAddress(OrderAddressDto address)
+		{
+			OrderShippingAddress = address;
+		}
+
+		/// <summary>
+		/// Links the order's ship-to address to the customer address chosen for it, when one is.
+		/// </summary>
+		public void UpdateCustomerShippingAddressId()
+		{
+			if (OrderShippingAddress != null && CustomerShippingAddress?.Id != null)
+			{
+				OrderShippingAddress.CustomerAddressId = CustomerShippingAddress.Id;
+			}
+		}
 		#endregion
 
 		public long? CreatedFromShippingRouteId { get; set; }

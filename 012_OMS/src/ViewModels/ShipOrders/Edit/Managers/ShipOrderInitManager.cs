@@ -120,10 +120,10 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
             // every line is shown again.
             foreach (var orderItem in viewModel.Model.ShipOrderItems.Where(x => viewModel.Model.ShipOrderStatus == ShipOrderStatus.Reopened || x.Status != ShipOrderItemStatus.Fulfilled))
             {
-                // Lines of Sequel.ItemType are group headers. A header may already have been added
+                // Lines of the Group item type are group headers. A header may already have been added
                 // out of order by one of its sub-items, so that case is skipped below to avoid a
                 // duplicate row.
-                if (orderItem.ItemType == Sequel.ItemType)
+                if (orderItem.ItemType == ItemType.Group)
                 {
                     var sequelEntryHeaderVm = items.FirstOrDefault(x => x.Id == orderItem.Id);
 
@@ -419,7 +419,7 @@ public class ShipOrderInitManager : BaseViewModelManager<ShipOrderViewModel>
             viewModel.TransactionPanel.PageType = PageType.ShipOrder;
             // Subscribe before Initialize so that a panel finishing quickly still raises
             // Initialized into the handler.
-            viewModel.TransactionPanel.Initialized += TransactionPanel_Initialized;
+            viewModel.TransactionPanel.Initialized.Add(TransactionPanel_Initialized);
             _ = viewModel.TransactionPanel.Initialize();
 
             // Delivery totals load without being awaited. Packaging is awaited because

@@ -438,4 +438,5 @@ public enum EventMessageTypes
     // Read by the code, not declared in the first commit: values continue after the highest.
     RefreshLineAttentionEditorMessage = 579,
     RefreshRowErrorAndAttentionMessage = 580,
+    HaveOpenSaleOrderChanged = 581,
 }

@@ -7,6 +7,10 @@ namespace OMS.Shared.Common.Enums
         /// <summary>
         /// Implicit values: List 0, Scheduler 1.
         /// </summary>
-        List,Scheduler
+        List,Scheduler,
+
+        // Read by the code, not declared in the first commit: other names of the views above.
+        Grid = List,
+        Calendar = Scheduler,
     }
 }

@@ -59,5 +59,6 @@ namespace OMS.Shared.Common.Enums
         Other = 65536,
         [Description("Staging")]
         Staging = 131072,
+        OnCreditRequest = 262144,
     }
 }

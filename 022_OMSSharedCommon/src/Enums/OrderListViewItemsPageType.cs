@@ -36,6 +36,7 @@ public enum OrderListViewItemsPageType
     ShipOrderEcommerceList = ShipOrderEcommerce,
     ShipOrderShippingScheduledList = ShipOrderScheduled,
     ProductionScheduledList = ProductionScheduled,
+    ShipOrderListViewItems = ShipOrderScheduled,
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Transfer")]

@@ -112,4 +112,5 @@ public enum ModuleType
     Channel = 54,
     [Description("Deposit Due")]
     DepositDue = 55,
+    DropShip = 56,
 }

@@ -37,12 +37,6 @@ namespace OMS.ViewModels.Core.Helpers
             return Show(message, "BradeRo", type, button, defaultFocus);
         }
         
-        /// <summary>
-        /// Shows the message for the given view; the dialog is owned by the active window.
-        /// </summary>
-        public MessageBoxResult Show(string message, MessageType type, MessageBoxButton button, OMS.View.Core.UserControls.Base.BaseChildControl owner)
-            => Show(message, type, button);
-
         public MessageBoxResult Show(string message, string caption)
         {
             return Show(message, caption, MessageType.None);

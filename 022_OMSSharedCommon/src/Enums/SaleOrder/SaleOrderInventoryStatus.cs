@@ -27,6 +27,17 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("E-commerce Attention")]
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(4)]
-        EcommerceAttention = 4
+        EcommerceAttention = 4,
+
+        // Read by the code, not declared in the first commit: values continue after the highest.
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(5)]
+        BackOrederAllocation = 5,
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(6)]
+        PosComplete = 6,
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(7)]
+        PoRecDSCreatePO = 7,
     }
 }

@@ -52,5 +52,34 @@ public enum ShipOrderSchedulingBucket
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Next")]
     Next = 14,
+    [Description("All Active")]
+    AllActive = 15,
+    [Description("Completed")]
+    Completed = 16,
+    [Description("Ready For Packing")]
+    ReadyForPacking = 17,
+    [Description("Hold For Inventory")]
+    HoldForInventory = 18,
+    [Description("All In WH")]
+    AllInWH = 19,
+    [Description("Summary")]
+    Summary = 20,
+    [Description("Processed")]
+    Processed = 21,
+    [Description("Processed With Tracking")]
+    ProcessedWithTracking = 22,
+    [Description("Shipping Date")]
+    ShippingDate = 23,
+    [Description("Shipping Cancelled")]
+    ShippingCancelled = 24,
+    [Description("Picking Review")]
+    PickingReview = 25,
+    [Description("Unscheduled Cancelled")]
+    UnscheduledCancelled = 26,
+    [Description("Shipping")]
+    Shipping = 27,
+    [Description("Finished")]
+    Finished = 28,
+    OnHold = HoldOrder,
     Unscheduled = UnScheduled,
 }

@@ -76,4 +76,14 @@ public enum ShipOrderStatus
     NotAvailable = 20,
     [Description("Pending Closed")]
     PendingClosed = 21,
+    [Description("New")]
+    New = 22,
+    [Description("Processing")]
+    Processing = 23,
+    [Description("Invoiced")]
+    Invoiced = 24,
+    [Description("Ready For Pickup")]
+    ReadyForPickup = 25,
+    [Description("Partially Delivered Completed")]
+    PartiallyDeliveredCompleted = 26,
 }

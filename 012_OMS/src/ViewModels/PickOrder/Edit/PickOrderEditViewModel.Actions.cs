@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
-using MireDex.Client.Utils;
+using OMS.Utils;
 using OMS.Domain.Models.PickOrder;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared.Base;

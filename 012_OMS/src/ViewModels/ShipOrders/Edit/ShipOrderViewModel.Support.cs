@@ -226,7 +226,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             var lines = new List<AttentionNeededLineInput>();
             var lineNumber = 0;
-            foreach (var item in (ShipOrderItems ?? new MireDex.Client.Utils.ObservableRangeCollection<ShipOrderItemViewModel>()).Where(x => !x.IsEmptyItem))
+            foreach (var item in (ShipOrderItems ?? new OMS.Utils.ObservableRangeCollection<ShipOrderItemViewModel>()).Where(x => !x.IsEmptyItem))
             {
                 lineNumber++;
                 if (!item.HasAttentionNeeded || item.Model?.Id == null)

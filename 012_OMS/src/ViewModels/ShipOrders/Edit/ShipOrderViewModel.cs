@@ -510,8 +510,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             // has unsaved changes; answering No cancels the delete.
             if (IsChanged && Model.Id.HasValue)
             {
-                MessageBoxResult saveDocumentMessageBoxResult = _messageDialog.Show(OrderResources.DeleteWithChangesMessage, MessageType.Warning, MessageBoxButton.YesNo,
-                    window);
+                MessageBoxResult saveDocumentMessageBoxResult = _messageDialog.Show(OrderResources.DeleteWithChangesMessage, MessageType.Warning, MessageBoxButton.YesNo);
 
                 if (saveDocumentMessageBoxResult == MessageBoxResult.No)
                 {

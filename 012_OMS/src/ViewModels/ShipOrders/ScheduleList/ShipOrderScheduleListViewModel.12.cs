@@ -195,7 +195,7 @@ public partial class ShipOrderScheduleListViewModel :
         // here.
         Filter.RoutePickupStages =
             RoutingTags?
-                .Where(r => r.IsSelected && r.Value.Kind == TagKind.RoutePickupStage)
+                .Where(r => r.Selected && r.Value.Kind == TagKind.RoutePickupStage)
                 .Select(r => r.Value.RoutePickupStage!.Value)
                 .ToList();
     }

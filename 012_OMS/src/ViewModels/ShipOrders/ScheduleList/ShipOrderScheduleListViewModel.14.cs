@@ -173,7 +173,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 }
             };
             // F3 opens Send to Pick from this screen.
-            _hotKeysService.Register(this, ShowSendToPickCommand, Key.F3);
+            _hotKeysService.Register(this, SendToPickCommand, Key.F3);
             UseBrands = settings.CustomerUseBrands;
             RaisePropertyChanged(() => UseBrands);
             UseCategories = settings.CustomerUseCategories;

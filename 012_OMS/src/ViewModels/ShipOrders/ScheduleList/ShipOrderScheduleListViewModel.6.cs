@@ -132,7 +132,7 @@ public partial class ShipOrderScheduleListViewModel :
     {
         // A fresh count object replaces any earlier Counters, so totals from a previous load are
         // not carried over.
-        Counters = new Models.Schedule.Shipping.ShippingScheduleCountDto();
+        Counters = new OMS.Models.Schedule.Shipping.ShippingScheduleCountDto();
     }
 
     protected override void InitFilterParams()

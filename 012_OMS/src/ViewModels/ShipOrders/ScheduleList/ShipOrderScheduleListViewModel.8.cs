@@ -251,7 +251,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
 
         // Only the most recent page is annotated: with Filter.Take of 50 and 120 items already
         // shown after a concat load, rows 71..120 get restrictions and viewer names.
-        var lastLoadedItems = Items.TakeLast(Filter.Take).ToList();
+        var lastLoadedItems = Items.TakeLast((int)Filter.Take).ToList();
         if (SelectedListContentViewType == ListContentViewType.Calendar)
             LoadingAppointmentsRestrictions().Forget();
         else

@@ -453,7 +453,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     public SimpleAsyncDelegateCommand CloseShipOrderCommand
     {
         // Needs only some selected item. The narrower CanViewItems rule is not applied here.
-        get { return GetAsyncCommand(() => CloseShipOrderCommand, CloseShipOrder, IsAnyItemSelected); }
+        get { return GetAsyncCommand(() => CloseShipOrderCommand, CloseShipOrders, IsAnyItemSelected); }
     }
 
     /// <summary>

@@ -60,5 +60,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Staging")]
         Staging = 131072,
         OnCreditRequest = 262144,
+        OnCreditLimit = OverCreditLimit,
     }
 }

@@ -94,38 +94,6 @@ namespace OMS.ViewModels.Core.Base
             });
         }
 
-        /// <summary>
-        /// Raises the change of one property. With skipCanExecuteRaise the commands' can-execute
-        /// states are left alone; with forceImmediateExecute the event is raised at once on the UI
-        /// dispatcher instead of being planned with the other raises.
-        /// </summary>
-        public void RaisePropertyChanged(string propertyName, bool skipCanExecuteRaise, bool forceImmediateExecute = true)
-        {
-            if (SuppressPropertyChange) return;
-
-            void Raise()
-            {
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-                WeakPropertyChanged?.Raise(this, new PropertyChangedEventArgs(propertyName));
-                if (!skipCanExecuteRaise)
-                {
-                    RaiseCanExecuteChanged();
-                }
-            }
-
-            Application.Current?.Dispatcher.Invoke(() =>
-            {
-                if (forceImmediateExecute)
-                {
-                    Raise();
-                }
-                else
-                {
-                    _raisePlanner.RaiseProperty(propertyName ?? string.Empty, Raise, true);
-                }
-            });
-        }
-
         public virtual void RaiseCanExecuteChanged()
         {
             if (SuppressPropertyChange)

@@ -181,6 +181,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
         public IList<string> ViewingUserNames
         {
             get { return _viewingUserNames; }
+            set
+            {
+                _viewingUserNames = value;
+                this.RaisePropertyChanged(nameof(ViewingUserNames));
+            }
         }
 
         public int UserTasksCount

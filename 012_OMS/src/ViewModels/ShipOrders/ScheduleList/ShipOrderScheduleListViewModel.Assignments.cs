@@ -88,9 +88,9 @@ public partial class ShipOrderScheduleListViewModel
 
         var controller = DependencyLocatorBase.Resolve<DocumentTagAttentionController>();
         var assigned = await controller.ShowAssignTagDialog(
-            SelectedModel.DocumentType,
+            SelectedModel.Model.DocumentType,
             SelectedModel.Id.Value,
-            SelectedModel.ShipOrder?.Name,
+            SelectedModel.Model.ShipOrder?.Name,
             (_, _, _) => { },
             Wait);
 

@@ -34,5 +34,6 @@ namespace OMS.Shared.Common.Enums
         [Description("Requested")]
         Requested = 11,
         True = OnHold,
+        Overridden = Ovveriden,
     }
 }

@@ -100,4 +100,6 @@ public enum NoteReferenceType
     External = 60,
     [Description("Document")]
     Document = 61,
+    [Description("Ship Order Memo For Signature Label")]
+    ShipOrableMemoForSignatureLabel = 62,
 }

@@ -37,6 +37,7 @@ public enum OrderListViewItemsPageType
     ShipOrderShippingScheduledList = ShipOrderScheduled,
     ProductionScheduledList = ProductionScheduled,
     EcommerceShippingSchedule = ShipOrderEcommerce,
+    ShipOrderListViewItems = ShipOrderScheduled,
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Transfer")]

@@ -115,4 +115,5 @@ public enum ModuleType
     Marker = Markers,
     [Description("Multiple Warehouses")]
     MultipleWarehouses = 56,
+    DropShip = 57,
 }

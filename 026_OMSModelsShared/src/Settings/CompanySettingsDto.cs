@@ -130,6 +130,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Company Website")]
     public string Website { get; set; }
 
+    /// <summary>
+    /// Writes how long the transfer order editor takes to the debug log.
+    /// </summary>
+    public bool LogTransferOrdersDuration { get; set; }
+
     #region Use Customer Main Settings in Pdf
 
     /// <summary>
@@ -881,6 +886,16 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("How to Print on Pick & Generate Label")]
     public OrderPrintType PickAndGenerateLabelHowPrint { get; set; }
+
+    // Read by the pick order editor's save checks, not declared in the first commit.
+    [Description("Skip Allocated Quantity Validation On Pick Order")]
+    public bool SkipAllocatedQuantityValidationOnPickOrder { get; set; }
+
+    [Description("Allow Back Ordering")]
+    public bool AllowBackOrdering { get; set; }
+
+    [Description("Print Weight Information")]
+    public bool PrintWeightInformation { get; set; }
 }
 
 /// <summary>

@@ -18,6 +18,15 @@ public static class Messages
 
     // Read by the daily sales summary's export.
     public const string ExportExcelComplete = "The Excel file was exported.";
+
+    /// <summary>
+    /// Asks whether to delete the order named, without printing anything of it first.
+    /// </summary>
+    public static System.Windows.MessageBoxResult DeleteOrderNoPrint(string orderName)
+    {
+        return OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+            .Show($"Are you sure you want to delete this {orderName}?", OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+    }
 }
 
 /// <summary>

@@ -236,5 +236,11 @@ namespace OMS.Shared.Common.Enums.Item
         [Description("Label")]
         Label = 279,
         OtherCharges = OtherChargeItem,
+        [Description("Carpet")]
+        Carpet = 280,
+        [Description("Rug")]
+        Rug = 281,
+        [Description("Selling Item")]
+        SellingItem = 282,
     }
 }

@@ -34,5 +34,14 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(5)]
         Partial = 5
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(5)]
+        BackOrederAllocation = 6,
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(6)]
+        PosComplete = 7,
+        [Attributes.StatusColor("#757575")]
+        [Attributes.Order(7)]
+        PoRecDSCreatePO = 8,
     }
 }

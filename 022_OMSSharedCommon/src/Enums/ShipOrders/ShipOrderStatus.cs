@@ -68,4 +68,24 @@ public enum ShipOrderStatus
     FulfilledPartially = 16,
     [Description("Approved Canceled")]
     ApprovedCanceled = 17,
+    [Description("In Progress")]
+    InProgress = 18,
+    [Description("Pending")]
+    Pending = 19,
+    [Description("Reopened")]
+    Reopened = 20,
+    [Description("Not Available")]
+    NotAvailable = 21,
+    [Description("Pending Closed")]
+    PendingClosed = 22,
+    [Description("New")]
+    New = 23,
+    [Description("Processing")]
+    Processing = 24,
+    [Description("Invoiced")]
+    Invoiced = 25,
+    [Description("Ready For Pickup")]
+    ReadyForPickup = 26,
+    [Description("Partially Delivered Completed")]
+    PartiallyDeliveredCompleted = 27,
 }

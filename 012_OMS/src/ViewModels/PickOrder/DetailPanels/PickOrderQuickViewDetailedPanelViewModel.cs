@@ -49,6 +49,7 @@ using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Core.Navigation;
 using OMS.Domain.Models;
 using OMS.ViewModels.Core.Attributes;
+using OMS.View.Core.Models;
 
 namespace OMS.ViewModels.PickOrder.DetailPanels
 {
@@ -705,7 +706,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
             {
                 var param = ((IOutputParams<OpenPanelsCacheRefreshParam>)result).GetOutputResult<OpenPanelsCacheRefreshParam>();
 
-                Messenger.Send(EventMessageTypes.TransactionReloaded, param.Sender, param);
+                Messenger.Send(EventMessageTypes.TransactionReloaded, param);
             }
         }
 
@@ -858,7 +859,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     {
                         Model = Model,
                         Items = Model.Items,
-                        QuickPaint = quickPrint
+                        QuickPrint = quickPrint
                     }, false);
             }
             else
@@ -868,7 +869,7 @@ namespace OMS.ViewModels.PickOrder.DetailPanels
                     {
                         Model = Model,
                         Items = Model.Items,
-                        QuickPaint = quickPrint
+                        QuickPrint = quickPrint
                     }, false);
             }
         }

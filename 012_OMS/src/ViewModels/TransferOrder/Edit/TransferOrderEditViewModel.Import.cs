@@ -1,5 +1,6 @@
 using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.TransferOrder;
+using OMS.Models.Shared.Item.SellingItem;
 using OMS.Shared.Common.Models.ExcelModels;
 using System;
 using System.Collections;
@@ -32,9 +33,9 @@ public partial class TransferOrderEditViewModel
                     Item = new SellingItemModel
                     {
                         Id = x.ItemId,
-                        Upc = x.SellingSKU,
-                        Name = x.Name,
-                        Number = x.Vendor
+                        Barcode = x.SellingSKU,
+                        Name = x.ItemName,
+                        Code = x.Vendor
                     },
                     Status = x.Status!.Value,
                     Qty = x.Qty!.Value,
@@ -48,7 +49,7 @@ public partial class TransferOrderEditViewModel
         await TransferOrderAppendItems(objectResult);
 
         RemoveEmptyItem();
-        NumerateItemsPanel();
+        UpdateItemIndexes();
     }
     
     /// <summary>
@@ -58,7 +59,7 @@ public partial class TransferOrderEditViewModel
         List<TransferOrderItemViewModel> toUpdateInGuiList = null)
     {
         var newOrderItem = await BuildNewItemViewModel(item);
-        newOrderItem.ParentOwnerViewModel = this;
+        newOrderItem.ParentViewModel = this;
         AppendNewOrderItemToCollection(newOrderItem);
     }
 
@@ -69,7 +70,7 @@ public partial class TransferOrderEditViewModel
         // message instead. The check is strict, so the list can grow to one more than the maximum.
         if (OrderItems.Count > StaticData.MaxItems)
         {
-            _notificationService.ShowMessage(
+            _dialogHelper.ShowMessage(
                 string.Format(Resources.Dictionary.q_ifYouWantToAddMore, StaticData.MaxItems));
         }
         else

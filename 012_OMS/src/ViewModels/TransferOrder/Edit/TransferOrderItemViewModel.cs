@@ -618,6 +618,134 @@ namespace OMS.ViewModels.TransferOrder.Edit
         /// </summary>
         public bool IsCasedUom => UnitOfMeasure?.IsCased ?? false;
 
+        private ItemDynamicDictionariesViewModel _itemDynamicDictionaries;
+
+        /// <summary>
+        /// The line's dynamic dictionary values.
+        /// </summary>
+        public ItemDynamicDictionariesViewModel ItemDynamicDictionaries => _itemDynamicDictionaries ??= new ItemDynamicDictionariesViewModel(Messenger, Model);
+
+        /// <summary>
+        /// The line's amounts.
+        /// </summary>
+        public OrderItemAmountSummary AmountSummary { get; } = new();
+
+        private bool _isVisited;
+
+        /// <summary>
+        /// True once the user has looked at the line.
+        /// </summary>
+        public bool IsVisited
+        {
+            get => _isVisited;
+            set
+            {
+                _isVisited = value;
+                RaisePropertyChanged(() => IsVisited);
+            }
+        }
+
+        /// <summary>
+        /// Makes the line for the item with the quantity; false when the item cannot be set on it.
+        /// </summary>
+        public async Task<bool> Create(SellingItemModel item, decimal quantity)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+
+            await SetItemInternal(item, false, true);
+            IsEmptyItem = false;
+            Qty = quantity;
+
+            return Model.Item?.Id == item.Id;
+        }
+
+        /// <summary>
+        /// The line's amount: its quantity at the item's cost.
+        /// </summary>
+        public void CalculateTotals()
+        {
+            Model.Amount = (Model.Qty ?? 0) * (Model.Item?.ItemCost ?? 0);
+            RaisePropertyChanged(nameof(Model.Amount));
+        }
+
+        /// <summary>
+        /// Puts the line's units in the barcode box scanned for the ticket and gives back the
+        /// quantity put in it.
+        /// </summary>
+        public Task<decimal?> ScannedBarcode(decimal barcodeBox, decimal? quantity, long ticketId)
+        {
+            Model.PackageId = (long)barcodeBox;
+            return Task.FromResult(quantity ?? Model.Qty);
+        }
+
+        /// <summary>
+        /// The pallets of the line received and shipped so far.
+        /// </summary>
+        public decimal? NumOfPalletsReceived => Model.NumOfPalletsReceived;
+
+        public decimal? NumOfPalletsShipped => Model.NumOfPalletsShipped;
+
+        /// <summary>
+        /// True when the line's cases come from its cased unit of measure rather than from a carton
+        /// rule.
+        /// </summary>
+        public bool IsUomBasedCase => IsCasedUom && SelectedCartonCBMRule == null;
+
+        /// <summary>
+        /// The line's carton rule.
+        /// </summary>
+        public CartonCBMRuleDto CartonCBMRule
+        {
+            get => Model.CartonCBMRule;
+            set
+            {
+                Model.CartonCBMRule = value;
+                RaisePropertyChanged(() => CartonCBMRule);
+                RaisePropertyChanged(() => IsUomBasedCase);
+            }
+        }
+
+        /// <summary>
+        /// When the chosen item has released transfer requests between the order's warehouses that
+        /// the order has not taken in yet, the requests panel opens for it.
+        /// </summary>
+        private async void CheckOpenRequests()
+        {
+            var itemId = Model.Item?.Id;
+
+            if (itemId == null || ParentViewModel == null)
+            {
+                return;
+            }
+
+            if (await ParentViewModel.HasOpenRequests(itemId))
+            {
+                ParentViewModel.OpenTransferRequests(new List<long> { itemId.Value }, OMS.Shared.Common.Enums.ActionsManager.ActionsManagerNextAction.None);
+            }
+        }
+
+        /// <summary>
+        /// The line's quantities, cases, pallets, unit and carton rule, for the carton case
+        /// calculations.
+        /// </summary>
+        private CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                Qty = Model.Qty,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                UnitOfMeasure = UnitOfMeasure,
+                CartonCbmRule = SelectedCartonCBMRule,
+                CaseUnitOfMeasures = Model.Item?.AdditionalInfo?.CaseUnitOfMeasures?.Cast<OMS.Shared.Common.Interfaces.IUnitOfMeasure>().ToList()
+            };
+        }
+
         /// <summary>
         /// WarningsCasePack
         /// </summary>

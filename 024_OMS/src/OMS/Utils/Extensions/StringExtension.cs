@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using OMS.Models.Shared.Enums.Payment;
 
@@ -12,6 +14,14 @@ public static class StringExtension
     public static string FormatWith(this string format, params object[] args)
     {
         return string.Format(format, args);
+    }
+
+    /// <summary>
+    /// The enum value the text names (case ignored); null when the text is empty or names none.
+    /// </summary>
+    public static T? ToOptionalEnum<T>(this string? str) where T : struct, Enum
+    {
+        return Enum.TryParse<T>(str, true, out var value) && Enum.IsDefined(value) ? value : null;
     }
 
     public static string? ClearSpecialSymbols(this string? str)
@@ -113,5 +123,19 @@ public static class StringExtension
             }
 
         return false;
+    }
+}
+
+/// <summary>
+/// Null-safe forms of the LINQ element calls.
+/// </summary>
+public static class EnumerableWrapperExtensions
+{
+    /// <summary>
+    /// The first element, or default when the sequence is null or empty.
+    /// </summary>
+    public static T FirstOrDefaultWrapper<T>(this IEnumerable<T>? source)
+    {
+        return source == null ? default : source.FirstOrDefault();
     }
 }

@@ -28,6 +28,25 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         _httpClient.SetRootSegments("ShipOrderItem");
     }
 
+    /// <summary>
+    /// The id and name of the ship order's items of the given set of item types.
+    /// </summary>
+    public async Task<IList<NameDto>> GetItemsShortInfo(long shipOrderId, OMS.Shared.Common.Enums.ItemTypeSet itemTypeSet)
+    {
+        var response = await _httpClient.GetList<object, NameDto>(nameof(GetItemsShortInfo), new { shipOrderId, itemTypeSet });
+        return response.List.ToList();
+    }
+
+    /// <summary>
+    /// Puts the given lines back to the statuses the server keeps for them, as before they were
+    /// taken into this order.
+    /// </summary>
+    public async Task<bool> RevertItemsStatus(IList<ShipOrderItemModel> items)
+    {
+        var dtos = (items ?? new List<ShipOrderItemModel>()).Select(_shipOrderMapper.Map).ToList();
+        return await _httpClient.Post<IList<ShipOrderItemDto>, bool>(nameof(RevertItemsStatus), dtos);
+    }
+
     public async Task<bool> DeleteSplitItems(IList<long> ids)
     {
         return await _httpClient.Post<IdsModel, bool>("DeleteSplitItems", new IdsModel { Ids = ids });
@@ -129,6 +148,14 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
     public async Task<IDictionary<long, IList<string>>> LoadSerialNumbers(IDictionary<long, IList<long>> pairs)
     {
         return await _httpClient.Post<IDictionary<long, IList<long>>, IDictionary<long, IList<string>>>("LoadSerialNumbers", pairs);
+    }
+
+    /// <summary>
+    /// The serial numbers of one ship order line, keyed by that line's id.
+    /// </summary>
+    public Task<IDictionary<long, IList<string>>> LoadSerialNumbers(long shipOrderItemId)
+    {
+        return LoadSerialNumbers(new Dictionary<long, IList<long>> { { shipOrderItemId, new List<long> { shipOrderItemId } } });
     }
 
     public async Task<bool> BulkAssignPalletAsync(

@@ -74,6 +74,51 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     /// </summary>
     /// <param name="model">Transfer order</param>
     /// <returns>created Id</returns>
+    /// <summary>
+    /// Searches the lines of transfer orders of the warehouse (and order) for the item receipt: at
+    /// most maxCount lines of the item type whose item matches the text, with locations or without
+    /// when asked.
+    /// </summary>
+    public async Task<OMS.Models.Shared.TransferOrder.SearchResponseModel<OMS.Models.Shared.TransferOrder.OperationListItemModel>?> SearchOrderItems(long? hostId, long? parentId, long itemTypeId, string? searchText, int maxCount, bool? hasLocations)
+    {
+        return await _httpClient.Post<object, OMS.Models.Shared.TransferOrder.SearchResponseModel<OMS.Models.Shared.TransferOrder.OperationListItemModel>>(nameof(SearchOrderItems),
+            new { HostId = hostId, ParentId = parentId, ItemTypeId = itemTypeId, SearchText = searchText, MaxCount = maxCount, HasLocations = hasLocations });
+    }
+
+    /// <summary>
+    /// The change log of the transfer order.
+    /// </summary>
+    public async Task<IList<OMS.Domain.Models.ActionLog.ActionLogModel>> LoadTransferOrderLogs(long id)
+    {
+        var list = await _httpClient.GetList<object, OMS.Models.Shared.ActionLogDto>(nameof(LoadTransferOrderLogs), new { id });
+        return list.List.Select(_recentTransactionMapper.MapLog).ToList();
+    }
+
+    /// <summary>
+    /// Opens a service ticket of the kind for a line of the transfer order (the item, or the package
+    /// it is in); gives the ticket's id back, or null when none was opened.
+    /// </summary>
+    public async Task<long?> CreateTicket(long orderId, bool enterDifference, string ticketType, long itemId, long? packageId)
+    {
+        return await _httpClient.Post<object, long?>(nameof(CreateTicket), new { OrderId = orderId, EnterDifference = enterDifference, TicketType = ticketType, ItemId = itemId, PackageId = packageId });
+    }
+
+    /// <summary>
+    /// Deletes the transfer order.
+    /// </summary>
+    public async Task<bool> Delete(long id)
+    {
+        return await _httpClient.Post<IdModel, bool>(nameof(Delete), new IdModel { Id = id });
+    }
+
+    /// <summary>
+    /// Splits the markered items of the marker wizard into carton lines.
+    /// </summary>
+    public async Task<OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonModel> GetCartonsFromMarkeredOrders(OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonInputModel input)
+    {
+        return await _httpClient.Post<OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonInputModel, OMS.Domain.Models.ProductionRequest.MarkeredOrdersToCartonModel>(nameof(GetCartonsFromMarkeredOrders), input);
+    }
+
     public async Task<long> SaveDraft(TransferOrderModel model)
     {
         // The model is mapped to the save contract; the server returns the Id of the saved draft.

@@ -445,4 +445,9 @@ public enum EventMessageTypes
     UpdateBomExploderData = 584,
     NotificationMessagePublished = 585,
     Shortcut = 586,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    RefreshLineAttentionEditorMessage = 587,
+    RefreshRowErrorAndAttentionMessage = 588,
+    HaveOpenSaleOrderChanged = 589,
 }

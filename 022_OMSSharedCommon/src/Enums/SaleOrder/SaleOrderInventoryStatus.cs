@@ -33,7 +33,7 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         [Description("Partial")]
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(5)]
-        Partial = 5
+        Partial = 5,
         [Attributes.StatusColor("#757575")]
         [Attributes.Order(5)]
         BackOrederAllocation = 6,

@@ -3392,6 +3392,31 @@ namespace OMS.Navigation
                 Title = "Pick Order"
             });
         }
+        /// <summary>
+        /// Opens the pick order editor as a dialog for an order just quick-saved at the point of
+        /// sale; the editor reads its ids from viewParams. A confirmed close seals the pick-ups of
+        /// the order.
+        /// </summary>
+        public Task<OMS.ViewModels.SaleOrder.PointOfSale.Models.QSActionModel<OMS.ViewModels.SaleOrder.PointOfSale.Models.OMS0100Data>> ShowSaleOrderPickEditDialogForQS(bool readOnly, MireDex.Client.Utils.ViewParams viewParams)
+        {
+            viewParams["ReadOnly"] = readOnly;
+            var saleOrderId = viewParams.Get<long?>("Id");
+
+            var result = ShowPickOrderEditDialog();
+            var sealedPickUps = result.Result == true;
+
+            return Task.FromResult(new OMS.ViewModels.SaleOrder.PointOfSale.Models.QSActionModel<OMS.ViewModels.SaleOrder.PointOfSale.Models.OMS0100Data>
+            {
+                Valid = result.Result.HasValue,
+                Action = sealedPickUps ? OMS.ViewModels.SaleOrder.PointOfSale.Models.QSActions.Sealed : OMS.ViewModels.SaleOrder.PointOfSale.Models.QSActions.None,
+                Result = new OMS.ViewModels.SaleOrder.PointOfSale.Models.OMS0100Data
+                {
+                    SaleOrderId = saleOrderId,
+                    PickOrderIds = result.HasOutputResult<long>() ? new List<long> { result.GetOutputResult<long>() } : new List<long>()
+                }
+            });
+        }
+
         public void ShowPickOrderEdit()
         {
             NavigationManager.ShowMdi<PickOrderEditControl>("Pick Order");

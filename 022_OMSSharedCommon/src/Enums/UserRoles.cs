@@ -3201,4 +3201,6 @@ public enum UserRoles : long
     CentralSalesman = 1000120470,
     [Description("Hold Order User")]
     HoldOrderUser = 1000120471,
+    [Description("Pos Item Settings")]
+    PosItemSettings = 1000120472,
 }

@@ -1,5 +1,6 @@
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Customer;
+using OMS.Shared.Common.Enums.EmailTemplate;
 using OMS.Models.Shared.Base;
 
 namespace OMS.Models.Shared.Customer
@@ -70,5 +71,20 @@ namespace OMS.Models.Shared.Customer
         // Read by the ship order quick view, not declared in the first commit.
         public string FullCode { get; set; }
         public int? RestrictionDaysAfterOrderDate { get; set; }
+
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// The e-mail template types the customer's documents may be sent with.
+        /// </summary>
+        public IList<EmailTemplateType> SuitableTemplateTypes { get; set; }
+        public bool HasStorageLocations { get; set; }
+        public NameDto ShippingCarrier { get; set; }
+        public CustomerShippingDto Shipping { get; set; }
+        public bool FreeShipping { get; set; }
+
+        /// <summary>
+        /// A customer that has not been saved yet has no id.
+        /// </summary>
+        public bool IsNew() => Id == null;
     }
 }

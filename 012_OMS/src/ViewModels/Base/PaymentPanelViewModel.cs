@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums.SaleOrder;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.CashRegister.Services;
@@ -110,6 +111,16 @@ namespace OMS.ViewModels.Base
         public DelegateCommand PosAddOwnerBalanceCheckCommand => GetCommand(() => PosAddOwnerBalanceCheckCommand, () => { PaymentViewModel.CheckAmount = PaymentViewModel.CheckAmount + OwnerBalance; });
         public DelegateCommand PosAddOwnerBalanceCreditCardCommand => GetCommand(() => PosAddOwnerBalanceCreditCardCommand, () => { PaymentViewModel.CreditCardAmount = PaymentViewModel.CreditCardAmount + OwnerBalance; });
         public IPaymentViewModel PaymentViewModel { get { return _paymentViewModel; } set { _paymentViewModel = value; } }
+
+        public decimal CalculatedPayments => PaymentViewModel?.CalculatedPayments ?? 0m;
+
+        /// <summary>
+        /// The point-of-sale payment actions the panel offers; the screen showing the panel fills
+        /// it.
+        /// </summary>
+        public IList<PointOfSalePaymentActionType> PaymentActions { get; } = new List<PointOfSalePaymentActionType>();
+
+        public bool HasPaymentAction(PointOfSalePaymentActionType actionType) => PaymentActions.Contains(actionType);
         public IEnumerable<OMS.ViewModels.Core.Payments.Interfaces.PaymentParts.IBasePaymentElementViewModel> PaymentElements =>
             PaymentViewModel.Cards.Cast<OMS.ViewModels.Core.Payments.Interfaces.PaymentParts.IBasePaymentElementViewModel>()
                 .Concat(PaymentViewModel.Cash)

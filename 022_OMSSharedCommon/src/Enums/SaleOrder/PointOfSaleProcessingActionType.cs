@@ -45,5 +45,6 @@ namespace OMS.Shared.Common.Enums.SaleOrder
         TakeWith = 28,
         TransferFromOtherStore = 29,
         ScanNotProcessed = 30,
+        ReadFromCompanyOperationSettings = None,
     }
 }

@@ -6,6 +6,7 @@ using OMS.View.Core.Controls.Dialog;
 using OMS.Utils.Settings.Terminal;
 using OMS.Models.Shared.Payment;
 using OMS.Models.Shared.Warehouse;
+using OMS.Shared.Common.Enums.SaleOrder;
 
 namespace OMS.ViewModels.Core.Payments.Interfaces;
 
@@ -41,6 +42,16 @@ public interface IPaymentPanelViewModel : IEditViewModelWithPayment
     AsyncDelegateCommand<bool> ShowCreditPaymentCommand { get; }
 
     IPaymentBasedViewModel ParentViewModel { get; set; }
+
+    /// <summary>
+    /// The payments total the panel's payment editor last calculated.
+    /// </summary>
+    decimal CalculatedPayments { get; }
+
+    /// <summary>
+    /// Whether the panel offers the given point-of-sale payment action.
+    /// </summary>
+    bool HasPaymentAction(PointOfSalePaymentActionType actionType);
 
     bool CanRemovePayments { get; set; }
 

@@ -228,6 +228,18 @@ public interface IPaymentViewModel
 
     decimal TotalPayments { get; }
 
+    /// <summary>
+    /// The payments total as last calculated by UpdateTotal; a screen that clears its form sets it
+    /// back to zero.
+    /// </summary>
+    decimal CalculatedPayments { get; set; }
+
+    /// <summary>
+    /// The owner's balance left once this document's payments are taken from it, as the document
+    /// screen computed it.
+    /// </summary>
+    decimal? CustomerBalance { get; set; }
+
     decimal Refund { get; }
     DateTime? PaymentDate { get; set; }
 

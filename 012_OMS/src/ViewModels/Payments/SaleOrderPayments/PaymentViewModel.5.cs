@@ -190,6 +190,13 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
 
     public void UpdateTotal(bool changedByAppliedCredit = false)
     {
+        // TotalPayments reads the parent panel, so the calculated total is kept only once a panel
+        // owns this editor.
+        if (ParentViewModel != null)
+        {
+            CalculatedPayments = TotalPayments;
+        }
+
         RaisePropertiesChanged();
         // The flag tells listeners whether the total changed because a credit was applied or
         // because a payment part changed.

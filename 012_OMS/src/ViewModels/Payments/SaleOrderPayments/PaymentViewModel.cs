@@ -62,6 +62,18 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         public bool NeedPayment { get; set; } = true;
 
         /// <summary>
+        /// The payments total as last calculated by UpdateTotal; a screen that clears its form sets
+        /// it back to zero.
+        /// </summary>
+        public decimal CalculatedPayments { get; set; }
+
+        /// <summary>
+        /// The owner's balance left once this document's payments are taken from it, as the
+        /// document screen computed it.
+        /// </summary>
+        public decimal? CustomerBalance { get; set; }
+
+        /// <summary>
         /// The parent panel is held weakly, so this model does not keep the panel alive. Code that
         /// reads it must allow for the target being gone.
         /// </summary>

@@ -348,7 +348,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     public PointOfSaleTabMenu SelectedTab
     {
         get => _selectedTab;
-        private set => _selectedTab = value;
+        set => _selectedTab = value;
     }
 
     public ApplicationMode ApplicationMode => _applicationMode;

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Models.Address;
+using OMS.Remote.Services;
 using OMS.Domain.Models.Note;
 using OMS.Domain.Models.SaleOrders;
 using OMS.Models.Shared.Settings;
@@ -21,6 +22,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale;
 public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>,
     ICustomerPaymentBasedViewModel
 {
+    private readonly AddressService _addressService;
+
     #region Billing/Shipping Addresses
     private async Task ShowBillingShippingAddress(bool showRequiredShippingFields)
     {
@@ -183,6 +186,27 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
         RaisePropertyChanged(() => ValidShipToAddress);
         RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// Adds to the customer the addresses the dialog marked for it; the saved customer address id
+    /// is kept on the order address. Nothing is saved without a saved customer.
+    /// </summary>
+    private async Task SaveCustomerAddreses(EditPosCustomerAddressesResult result)
+    {
+        var customerId = CurrentCustomer?.Id;
+        if (customerId == null)
+        {
+            return;
+        }
+
+        foreach (var address in new[] { result.ShippingAddress, result.BillingAddress })
+        {
+            if (address is { NeedAddToCustomer: true })
+            {
+                address.CustomerAddressId = await _addressService.SaveCustomerAddress(address, customerId.Value);
+            }
+        }
     }
     #endregion
 

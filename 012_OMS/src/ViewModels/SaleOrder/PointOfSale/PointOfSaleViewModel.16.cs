@@ -166,6 +166,27 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     }
 
     /// <summary>
+    /// Applies the settings of the chosen store to the order: its tax item, its allocation store
+    /// (validated again), the stock of the lines and the mirror screen name.
+    /// </summary>
+    private async Task UpdateWarehouseInfo()
+    {
+        RaisePropertyChanged(() => IgnoreCustomItemTaxCodes);
+
+        if (Warehouse?.TaxItem != null && SupportTax)
+            TaxItem = Warehouse.TaxItem;
+        else if (ShowTaxItemOnlyFromStoreOnPos)
+            TaxItem = null;
+
+        AllocationWarehouse = Warehouse?.AllocationWarehouse;
+        Validate(() => AllocationWarehouse);
+        ValidateInfoPanel();
+
+        await UpdateAvailableQuantities();
+        await UpdateMirrorScreenName();
+    }
+
+    /// <summary>
     /// Runs after the customer change is confirmed. It resets delivery, refreshes stock, then
     /// reapplies the store's tax, drop-ship and default-action settings.
     /// </summary>
@@ -204,7 +225,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // The store's own default-action settings win unless its setting says to read from the
             // company operation settings. With no store, the company values are used.
             var opSettingsForWarehouse = Warehouse != null
-                && Warehouse.DefaultActionTypeOnPointOfSale != DefaultActionTypeOnPointOfSale.ReadFromCompanyOperationSettings;
+                && Warehouse.DefaultActionTypeOnPointOfSale != PointOfSaleProcessingActionType.ReadFromCompanyOperationSettings;
 
             PointOfSaleSkipDefaultAction = opSettingsForWarehouse
                 ? Warehouse!.PointOfSaleSkipDefaultAction

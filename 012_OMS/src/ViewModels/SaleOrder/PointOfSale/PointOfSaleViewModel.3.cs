@@ -153,7 +153,10 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         CustomerTypeService customerTypeService,
         PosSpecialOrdersPanelViewModel posSpecialOrdersPanelViewModel,
         SaleOrderItemService saleOrderItemService,
-        ArchiveItemToNewItemMapper archiveItemToNewItemMapper) :
+        ArchiveItemToNewItemMapper archiveItemToNewItemMapper,
+        AddressService addressService,
+        PosPostProcessingActionManager posPostProcessingActionManager,
+        LogActivityService logActivityService) :
         base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService, transactionNavigationHelper,
             updateOrderItemRowNumberHelper)
     {
@@ -240,6 +243,9 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         _archiveItemToNewItemMapper = archiveItemToNewItemMapper;
         // TaxSelector is built last, once this instance has all its other dependencies assigned.
         // It receives this instance before the constructor returns.
+        _addressService = addressService;
+        _posPostProcessingActionManager = posPostProcessingActionManager;
+        _logActivityService = logActivityService;
         _taxSelector = new TaxSelector(this, taxCodeSettingService);
     }
 

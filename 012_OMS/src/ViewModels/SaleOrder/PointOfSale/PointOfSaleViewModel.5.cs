@@ -50,6 +50,14 @@ using OMS.Core.Helpers;
 using Microsoft.VisualStudio.Threading;
 using DevExpress.Xpf.Core;
 using OMS.Utils.Helpers;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Dictionaries.Brand;
+using OMS.Shared.Common.Enums.EmailTemplate;
+using OMS.Shared.Common.Models.Address;
+using OMS.ViewModels.SaleOrder.PointOfSale.Managers;
+using OMS.ViewModels.SaleOrder.PointOfSale.Models;
+using System.Collections.Concurrent;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
@@ -179,7 +187,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             {
                 // The sealed result goes into ViewParams only after every earlier step has
                 // succeeded; ClearForm resets this key to null.
-                ViewParams.Set("SealedPickUps", sealedPickUps);
+                ViewParams.AddOrReplace("SealedPickUps", sealedPickUps);
             }
 
             return true;
@@ -472,7 +480,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             Messenger.Register<CashRegisterDto>(EventMessageTypes.SelectedCashRegister, SelectedCashRegister, this);
             Messenger.Register<long?>(EventMessageTypes.CustomerSelectedEcommerce, CustomerSelected, this);
             Messenger.Register<bool>(EventMessageTypes.OfflineStatusChanged, OfflineStatusChanged, this);
-            _securityManager.LoggedInfoChanged += LoggedInfoChanged;
+            _securityManager.LoggedInfoChanged.Add(LoggedInfoChanged);
         }
 
         protected override void DestroyInternal()
@@ -483,7 +491,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             Messenger.Unregister(EventMessageTypes.CustomerSelectedEcommerce, this);
             Messenger.Unregister(EventMessageTypes.OfflineStatusChanged, this);
 
-            _securityManager.LoggedInfoChanged -= LoggedInfoChanged;
+            _securityManager.LoggedInfoChanged.Remove(LoggedInfoChanged);
 
             if (SaleOrderActionsManagerPanelViewModel != null)
             {
@@ -645,14 +653,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             TimeService.InitTime();
             StatusHistory = null;
-            SaleOrderStatus = null;
+            SalesOrderStatus = null;
             SalesOrderDate = DateTime.Now;
             SetWarehouseEnabled = false;
             Calculated = false;
             ConsumerInvoice = false;
             ProcessedInBackground = false;
             PaymentPanel.PaymentViewModel.PaymentDate = DateTime.Now;
-            PaymentPanel.PaymentViewModel.ClearPayments();
+            PaymentPanel.PaymentViewModel.RemovePayments();
             PaymentPanel.PaymentViewModel.CalculatedPayments = 0M;
             PaymentPanel.PaymentViewModel.WriteOffAmount = 0M;
             PaymentPanel.PaymentViewModel.CashAmount = null;
@@ -717,9 +725,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // discounts are applied again.
             if (oldCustomer != CurrentCustomer)
             {
-                ClearOrderItemPrices();
+                await OnCustomerShortChanged(CurrentCustomer);
                 CalculateTotalAmount();
-                await ApplyDiscounts();
+                await UpdateByDiscountCampaign();
                 StatusHistory = null;
             }
             else if (IsNew)
@@ -743,7 +751,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             await UpdateCustomerBalance();
             PaymentPanel.PaymentViewModel.CustomerBalance = GetPaymentsRemainBalance();
 
-            await GetCustomerHoldOn(false);
+            await _saleOrderHoldOnManager.GetCustomerHoldOn(false);
         }
 
         private void TotalChanged(object sender, PaymentTotalChangedEventArgs model)
@@ -870,6 +878,176 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // The dialog opens only when at least one item has no discount yet (null or 0).
             return OrderItems.Any(x => x.DiscountRate == null || x.DiscountRate == 0M);
         }
+
+        #endregion
+
+        #region Order state reset with the form
+
+        private readonly PosPostProcessingActionManager _posPostProcessingActionManager;
+        private readonly LogActivityService _logActivityService;
+
+        /// <summary>
+        /// Barcode lookups made while scanning the current order, by scanned value; cleared with
+        /// the form.
+        /// </summary>
+        private readonly Lazy<ConcurrentDictionary<string, SellingItemModel>> _scanCache = new(() => new ConcurrentDictionary<string, SellingItemModel>());
+
+        public SaleOrderCartType CartType { get; set; }
+
+        /// <summary>
+        /// Another name of IsNewSaleOrder: whether the order has not been saved yet.
+        /// </summary>
+        public bool IsNew
+        {
+            get => IsNewSaleOrder;
+            set
+            {
+                if (Model != null)
+                {
+                    Model.IsNewSaleOrder = value;
+                }
+
+                RaisePropertyChanged(() => IsNewSaleOrder);
+            }
+        }
+
+        /// <summary>
+        /// The order settings taken over from the customer.
+        /// </summary>
+        public SaleOrderSetupViewModel Setup { get; set; } = new SaleOrderSetupViewModel(null);
+
+        /// <summary>
+        /// Another name of OrderBillingAddress.
+        /// </summary>
+        public OrderAddressDto BillTo
+        {
+            get => OrderBillingAddress;
+            set => OrderBillingAddress = value;
+        }
+
+        /// <summary>
+        /// Another name of ShippingMethod: how the order ships.
+        /// </summary>
+        public NameDto ShipVia
+        {
+            get => ShippingMethod;
+            set => ShippingMethod = value;
+        }
+
+        public decimal ShippingFee { get; set; }
+        public string CcAuthorizationCode { get; set; }
+        public bool IsNewConsignmentOrder { get; set; }
+        public PointOfSaleOrderType OrderType { get; set; }
+        public bool IsBackOrder { get; set; }
+        public bool IsOnline { get; set; }
+        public bool IsBuyLater { get; set; }
+        public string CalculateShipByMarketplaceCart { get; set; }
+        public IList<string> BigCommerceOrderStatuses { get; set; }
+        public BrandDto Brand { get; set; }
+        public string Memo { get; set; }
+        public string PrivateMemo { get; set; }
+        public AdyenPaymentModel AdyenPaymentModel { get; set; }
+        public bool WithoutAdyenPayment { get; set; }
+        public PayPalRequestModel PayPalRequestModel { get; set; }
+        public decimal WithdrawnAmountAtCashRegister { get; set; }
+        public ChartOfAccountShortInfoDto PaymentAccount { get; set; }
+        public string SpecialOrderCode { get; set; }
+
+        /// <summary>
+        /// The safe the cash of the order goes to.
+        /// </summary>
+        public NameDto CurrentSafe { get; set; }
+
+        /// <summary>
+        /// When the current order was started.
+        /// </summary>
+        public OrderTimeService TimeService { get; } = new OrderTimeService();
+
+        /// <summary>
+        /// The statuses the order went through, oldest first.
+        /// </summary>
+        public IList<SaleOrderStatus> StatusHistory { get; set; }
+        public bool SetWarehouseEnabled { get; set; }
+        public bool Calculated { get; set; }
+        public bool ConsumerInvoice { get; set; }
+        public bool ProcessedInBackground { get; set; }
+        public string SessionId { get; set; }
+        public IList<EmailTemplateType> SuitableTemplateTypes { get; set; }
+        public bool ShowStorageLocations { get; set; }
+
+        /// <summary>
+        /// Whether the order is the screen's current point-of-sale tab.
+        /// </summary>
+        public bool IsActive => PosParentViewModel?.SelectedTab == PointOfSaleTabMenu.PointOfSaleTab;
+
+        /// <summary>
+        /// Saves the order as it stands (a quick save) and keeps the id and number the server
+        /// gives it. Returns false when the server reports errors, which are shown.
+        /// </summary>
+        private async Task<bool> SaveInternal()
+        {
+            Wait(true);
+
+            try
+            {
+                var items = OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+                var result = await _saleOrderService.QuickSave(Model, items);
+
+                if (result == null)
+                {
+                    return false;
+                }
+
+                if (result.Errors?.Count > 0)
+                {
+                    _messageDialog.Show(string.Join(Environment.NewLine, result.Errors), MessageType.Error);
+                    return false;
+                }
+
+                Model.Id = Id = result.SaleOrderId;
+                Number = result.SaleOrderNumber;
+                return true;
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Lines of ordered goods are removed; service lines stay until ClearServices.
+        /// </summary>
+        private void ClearOrderedItems()
+        {
+            OrderItems?.RemoveRange(OrderItems.Where(x => x.ShortModel?.Type != ItemType.Service).ToList());
+            SelectedOrderItem = default;
+        }
+
+        private void ClearServices()
+        {
+            OrderItems?.RemoveRange(OrderItems.Where(x => x.ShortModel?.Type == ItemType.Service).ToList());
+        }
+
+        private void ResetCurrentSafe()
+        {
+            CurrentSafe = null;
+        }
+
+        private static bool IsCustomerAnonymous(CustomerShortDto customer) => customer?.IsAnonymous == true;
+
+        /// <summary>
+        /// Keeps the customer being replaced, so the order can return to it.
+        /// </summary>
+        private void SavePreviousCustomerInfo()
+        {
+            _savedCustomer = CurrentCustomer;
+        }
+
+        /// <summary>
+        /// The customer's balance left once the payments of this order are taken from it; null
+        /// while the balance is unknown.
+        /// </summary>
+        private decimal? GetPaymentsRemainBalance() => Balance - PaymentPanel?.PaymentViewModel?.TotalPayments;
 
         #endregion
     }

@@ -50,6 +50,8 @@ using System.ComponentModel;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.Models.Shared.WorkOrder.Simple;
 using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.WorkOrder.Simple.Models;
+using OMS.Shared.Common.Enums.WorkOrder.Simple;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
@@ -162,6 +164,30 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     // New items always go to the top level, never into a job.
                     Model.SimpleWorkOrder.Items.Add(newItem);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Opens the order's simple work order in its editor, to be saved with the order. The
+        /// work order items are brought in step with the lines before and after the editor, so a
+        /// work order created here gets an item for every line.
+        /// </summary>
+        private void OpenWorkorder()
+        {
+            CheckWorkOrderItems();
+
+            ViewParams["InputParameter"] = new SimpleWorkOrderInitModel
+            {
+                Type = SimpleWorkOrderType.WorkOrder,
+                SimpleWorkOrder = Model.SimpleWorkOrder,
+                SaveWithOrder = true
+            };
+
+            var dialogResult = _navigationExplorer.ShowSimpleWorkOrderEdit();
+            if (dialogResult.HasOutputResult<SimpleWorkOrderDto>())
+            {
+                Model.SimpleWorkOrder = dialogResult.GetOutputResult<SimpleWorkOrderDto>();
+                CheckWorkOrderItems();
             }
         }
 

@@ -91,7 +91,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private bool _isDelivery;
         private bool _isPickup;
         private ObservableRangeCollection<CustomerShortDto> _customers;
-        private ObservableRangeCollection<SellingItemModel> _items;
+        private ObservableRangeCollection<SellingItemModel> _items = new();
         private ObservableRangeCollection<TaxItemDto> _taxItems;
         private ObservableRangeCollection<SalesRepresentativeDto> _salesRepresentatives;
         private ObservableRangeCollection<WarehouseDto> _warehouses;

@@ -14,6 +14,7 @@ using System.Collections.Concurrent;
 using NLog;
 using OMS.Shared.Common.Extensions;
 using OMS.Models.Shared.Enums;
+using OMS.Domain.Models.Filter;
 
 
 namespace OMS.ViewModels.SaleOrder.Managers.PointOfSale
@@ -130,6 +131,56 @@ namespace OMS.ViewModels.SaleOrder.Managers.PointOfSale
             await SearchItemInternal(scanModel, cts);
         }
 
+        /// <summary>
+        /// Fills the item list of the search box with the items whose name matches the typed text:
+        /// a first page replaces the list, a later page is appended. A cancelled search leaves the
+        /// list as it is.
+        /// </summary>
+        public async Task<bool> SearchItemByName(SearchFilterModel filter, CancellationTokenSource cts = null)
+        {
+            var vm = GetViewModel();
+
+            if (cts?.IsCancellationRequested ?? false)
+            {
+                return false;
+            }
+
+            var nameFilter = new SellingItemFilter
+            {
+                Name = filter.Search,
+                IncludeGroups = true,
+                IncludeAssemblyItems = true,
+                LoadAdditionalInfo = true,
+                NotLoadDefaultLocations = true,
+                WarehouseId = vm.Warehouse?.Id,
+                CustomerId = vm.CurrentCustomer?.Id,
+                UomType = UnitOfMeasureBusinessObjectType.Selling,
+                ExcludeItemForCurrentStoreOnPOSnMobile = true,
+                ExcludeStorageLocations = vm.DontAutomaticallyAllocateFromStorageLocation,
+                Skip = filter.Skip,
+                Take = filter.Take
+            };
+            nameFilter.SetSearchCancellationToken(cts);
+
+            var sellingItems = await _itemService.Search(nameFilter);
+            if (sellingItems == null || (cts?.IsCancellationRequested ?? false))
+            {
+                return false;
+            }
+
+            var itemList = sellingItems.ToList();
+            if (filter.Skip == 0)
+            {
+                vm.Items.ReplaceRange(itemList);
+            }
+            else
+            {
+                vm.Items.AddRange(itemList);
+            }
+
+            return itemList.Any();
+        }
+
         private async Task<bool> SearchItemInternal(
             PosItemScanModel? searchModel = null,
             CancellationTokenSource? cts = null)
@@ -188,7 +239,7 @@ namespace OMS.ViewModels.SaleOrder.Managers.PointOfSale
                 // afterwards, so a later manual selection does not pick them up.
                 vm.ItemMultiplicatorRate = search.Rate;
                 vm.ItemQtyMultiplicator = search.Multiplicator;
-                await vm.SelectItem(itemList.First(), barcodeSearch: false);
+                await vm.SelectItem(itemList.First());
                 vm.ItemQtyMultiplicator = null;
                 vm.ItemMultiplicatorRate = null;
                 _soundManager.PlayPosBeepSound();

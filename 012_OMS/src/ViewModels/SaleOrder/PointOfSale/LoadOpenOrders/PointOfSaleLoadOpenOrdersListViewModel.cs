@@ -325,6 +325,30 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
         }
     }
 
+    private void SearchData()
+    {
+        // Only the list of the selected tab is searched again with its current filter; an unknown
+        // tab value does nothing.
+        switch (SelectedTab)
+        {
+            case PointOfSaleLoadOpenOrderType.All:
+                AllSaleOrdersList?.RefreshData().Forget();
+                break;
+            case PointOfSaleLoadOpenOrderType.Pickup:
+                PickUpSaleOrders?.RefreshData().Forget();
+                break;
+            case PointOfSaleLoadOpenOrderType.Delivery:
+                DeliverySaleOrders?.RefreshData().Forget();
+                break;
+            case PointOfSaleLoadOpenOrderType.TransfersToShip:
+                TransfersToShip?.RefreshData().Forget();
+                break;
+            case PointOfSaleLoadOpenOrderType.IncomingTransfers:
+                IncomingTransferOrders?.RefreshData().Forget();
+                break;
+        }
+    }
+
     private void SetFocus(PointOfSaleLoadOpenOrderType tab)
     {
         // This reads SelectedTab, not the tab argument, so the button follows the stored tab even

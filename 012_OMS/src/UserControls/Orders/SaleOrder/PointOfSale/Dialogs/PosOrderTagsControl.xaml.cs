@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Input;
+using NLog;
 using OMS.View.Core.Extensions;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
@@ -10,6 +11,8 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
 {
     public partial class PosOrderTagsControl
     {
+        private static readonly Logger Log = LogManager.GetCurrentClassLogger();
+
         public PosOrderTagsControl()
         {
             InitializeComponent();
@@ -46,7 +49,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
                 text == string.Empty &&
                 listBox.Items.Count > 1)
             {
-                await LogService.InfoAsync(this, $@"Delete Empty Tag At: #{listBox.SelectedIndex}");
+                Log.Info($@"Delete Empty Tag At: #{listBox.SelectedIndex}");
                 // Removal only happens when the items source is an ObservableCollection of
                 // strings; any other source leaves the list unchanged.
                 if (listBox.ItemsSource is not ObservableCollection<string> collection)
@@ -56,7 +59,7 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs
             }
             else
             {
-                _ = LogService.InfoAsync(this, $@"Focus To Next Text Box #{listBox.SelectedIndex}");
+                Log.Info($@"Focus To Next Text Box #{listBox.SelectedIndex}");
 
                 // The 100 ms delay lets the tab move settle before focus is set, and the
                 // continuation runs on the UI context so it may touch controls.

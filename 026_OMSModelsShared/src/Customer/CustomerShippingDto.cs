@@ -1,0 +1,13 @@
+namespace OMS.Models.Shared.Customer
+{
+    /// <summary>
+    /// How shipping is charged to a customer: whether a flat fee is added to the shipping cost,
+    /// and that fee (read by the point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public class CustomerShippingDto
+    {
+        public bool AddToShippingCost { get; set; }
+
+        public decimal? FlatFeeShipping { get; set; }
+    }
+}

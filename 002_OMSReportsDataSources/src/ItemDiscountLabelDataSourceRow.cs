@@ -54,5 +54,12 @@ namespace OMS.Reports.DataSources
 
         [HighlightedMember]
         public decimal ProposeItemAmount { get; set; }
+
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// Whether the labelled item is damaged stock.
+        /// </summary>
+        [HighlightedMember]
+        public bool Damaged { get; set; }
     }
 }

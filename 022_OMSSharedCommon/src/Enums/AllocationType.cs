@@ -274,4 +274,9 @@ public enum AllocationType
     AllocateAvailable = AutoAllocate,
     AllocatePoQuantity = AllocateAvailableAndReservePO,
     ReservePurchaseOrder = ReservePO,
+    FromStock = AllocateFromStock,
+    PO = CreateNewPO,
+    Warehouse = Store,
+    Vendor = CreateNewPO,
+    Auto = AutoAllocate,
 }

@@ -62,5 +62,11 @@ namespace OMS.Models.Shared.Customer
         /// </summary>
         public long? EffectiveOrderingChannelId { get; set; }
         public long? OrderingEcommerceChannelId { get; set; }
+
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// Whether the customer's sale orders may carry lines at a zero rate.
+        /// </summary>
+        public bool SaleOrderAllowZeroRate { get; set; }
     }
 }

@@ -52,4 +52,11 @@ public class ItemLabelDataSource
     public bool IsStockItem { get; set; }
     [HighlightedMember]
     public string? Note { get; set; }
+
+    // Read by the point-of-sale screen, not declared in the first commit.
+    /// <summary>
+    /// Whether the labelled item is damaged stock.
+    /// </summary>
+    [HighlightedMember]
+    public bool Damaged { get; set; }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -14,6 +15,18 @@ namespace OMS.View.Core.Controls.Dialog
         protected IOwnerWindow OwnerWindow = null;
 
         public abstract void SetResult(object result);
+
+        /// <summary>
+        /// The buttons the dialog offers besides closing; none unless the dialog was built with
+        /// them.
+        /// </summary>
+        public IReadOnlyList<DialogButton> Buttons { get; protected set; } = new List<DialogButton>();
+
+        /// <summary>
+        /// The model the dialog edits and hands back as its result; null unless the dialog was
+        /// built with buttons for a result model.
+        /// </summary>
+        public virtual object DialogModel => null;
 
         /// <summary>
         /// OwnerWindow is set only for POS-style dialogs whose main window is an IOwnerWindow.
@@ -44,6 +57,26 @@ namespace OMS.View.Core.Controls.Dialog
             _contentType = contentType;
             _mouseHook = new MouseHook();
         }
+
+        /// <summary>
+        /// A dialog with buttons that edits a result model: the model is created here, when
+        /// TResult has a parameterless constructor, so the caller can fill it before the dialog
+        /// opens, and the content hands it back as the result.
+        /// </summary>
+        public DialogControl(Type contentType, IEnumerable<DialogButton> buttons)
+            : this(contentType)
+        {
+            Buttons = buttons?.ToList() ?? new List<DialogButton>();
+
+            if (typeof(TResult).GetConstructor(Type.EmptyTypes) != null)
+            {
+                Model = (TResult)Activator.CreateInstance(typeof(TResult));
+            }
+        }
+
+        public TResult Model { get; }
+
+        public override object DialogModel => Model;
 
         public async Task<TResult> ShowDialog<TParam>(TParam param = default, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
         {

@@ -91,6 +91,47 @@ namespace OMS.ViewModels.SaleOrder.Managers
         }
 
         /// <summary>
+        /// Asks how many copies of the labels to print and gives every label that count. Returns
+        /// the labels, or null when the user cancels.
+        /// </summary>
+        public async Task<object> PrintWithCounterAsync(IList<OMS.Reports.DataSources.ItemDiscountLabelDataSourceRow> labels)
+        {
+            var dialog = new OMS.View.Core.Controls.Dialog.DialogControl<object>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs.PosItemPrintLabelDialog));
+            var result = await dialog.ShowDialog<object>(null, OMS.Resources.Dictionary.t_PrintLabel);
+
+            if (result is not int copies)
+            {
+                return null;
+            }
+
+            foreach (var label in labels)
+            {
+                label.Count = copies;
+            }
+
+            return labels;
+        }
+
+        /// <summary>
+        /// Prints the labels on the item discount label printer. When no such printer is set,
+        /// nothing is sent and the result says which labels wanted it; with showPreview the
+        /// printer setting is not required.
+        /// </summary>
+        public async Task<LabelPrintResult> BetterPrintAsync(IList<OMS.Reports.DataSources.ItemDiscountLabelDataSourceRow> labels, bool showPreview)
+        {
+            if (!showPreview && string.IsNullOrEmpty(_printerSettingManager.Settings.ItemDiscountLabelPrinter))
+            {
+                return new LabelPrintResult
+                {
+                    InformPrint = false,
+                    LabelData = new LabelPrintData { LabelName = "item discount labels" }
+                };
+            }
+
+            return new LabelPrintResult { InformPrint = await _labelPrintProvider.PrintItemDiscountLabel(labels) };
+        }
+
+        /// <summary>
         /// Uses the item label printer, with the separate case label size and an explicit copy
         /// count.
         /// </summary>

@@ -49,7 +49,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                     ItemId = ShortModel?.Id, CustomerId = ParentViewModel?.CurrentCustomer?.Id,
                     UnitOfMeasureId = ShortModel?.UnitOfMeasureId
                 };
-                var result = await new DialogControl<object>(typeof(PosItemSalesHistoryDialog)).ShowDialog(null, Resources.Dictionary.t_PriceInfo);
+                var result = await new DialogControl<object>(typeof(PosItemSalesHistoryDialog)).ShowDialog<object>(null, Resources.Dictionary.t_PriceInfo);
                 var resultModel = result as PointOfSaleItemSalesHistoryDialogResultModel;
 
                 if (resultModel != null)

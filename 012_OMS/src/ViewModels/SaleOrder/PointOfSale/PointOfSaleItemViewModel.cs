@@ -1028,7 +1028,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             }
             else
             {
-                _messageDialog.Show(Dictionary.CannotAddAnyItemToProcessedPos, MessageType.Warning);
+                _messageDialog.Show(Resources.Dictionary.CannotAddAnyItemToProcessedPos, MessageType.Warning);
                 return false;
             }
 
@@ -1076,7 +1076,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public void UpdateStatus()
         {
-            Model.Status = SaleOrderItemStatusConverter.Convert(Model);
+            Model.Status = SaleOrderItemStatusConverter.Convert(Model, ParentViewModel?.SalesOrderStatus, ParentViewModel?.Model?.SaleOrderType ?? SaleOrderType.PointOfSale);
         }
 
         public virtual void UpdateTotalAmount()
@@ -1093,6 +1093,89 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             Validate(() => TotalAmount);
             RaiseErrorsChanged();
         }
+
+        /// <summary>
+        /// Sets the line's rate and recalculates its amount.
+        /// </summary>
+        public override Task SetRate(decimal rate) => SetRate((decimal?)rate);
+
+        public Task SetRate(decimal? rate)
+        {
+            if (SetProperty(() => Rate, () => Model.Rate, Model, rate))
+            {
+                CalculateAmount();
+            }
+
+            return Task.CompletedTask;
+        }
+
+        #region - Quick view, notes and descriptions -
+
+        /// <summary>
+        /// Opens the overview of the line's item; the overview reads the item id from ViewParams.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (ShortModel?.Id == null)
+            {
+                return;
+            }
+
+            ViewParams["Id"] = ShortModel.Id;
+            _navigationExplorer.ShowItemOverView();
+        }
+
+        /// <summary>
+        /// The line takes the internal note of its item when it has no note yet.
+        /// </summary>
+        public void TryCreateNotes()
+        {
+            if (ShortModel is not null)
+            {
+                Model.TryInitOrderNotes(BusinessObjectType.SaleOrderLineItem, ShortModel.InternalNote);
+            }
+
+            RaisePropertyChanged(() => Notes);
+        }
+
+        /// <summary>
+        /// The line takes the descriptions of its item when it has none yet; without an item it has
+        /// no descriptions.
+        /// </summary>
+        public void TryCreateDescriptions()
+        {
+            if (ShortModel is not null)
+            {
+                Model.TryInitOrderDescriptions(BusinessObjectType.SaleOrderLineItem, ShortModel.Description, ShortModel.SecondaryDescription, ShortModel.DefaultDescriptionType);
+            }
+            else
+            {
+                Descriptions = null;
+            }
+
+            RaisePropertyChanged(() => Descriptions);
+        }
+
+        /// <summary>
+        /// The rate the line had for the previous customer, kept while the customer changes.
+        /// </summary>
+        public decimal? OldPriceRate { get; set; }
+
+        private OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel GetCartonCaseManagerModel()
+        {
+            return new OMS.Shared.Common.Managers.CartonsCase.Models.CartonCaseManagerModel
+            {
+                QtyCasePack = Model.QtyCasePack,
+                CasePack = Model.CasePack,
+                CasePerPallet = Model.CasePerPallet,
+                NumberOfPallets = Model.NumberOfPallets,
+                Qty = Ordered,
+                UnitOfMeasure = SelectedUnitOfMeasure,
+                CartonCbmRule = SelectedCartonCBMRule
+            };
+        }
+
+        #endregion
 
         #region - Grade Of Damage -
 
@@ -1306,17 +1389,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 {
                     case PriceLevelType.A:
                         ShortModel.AdditionalInfo.SalesPriceA = (decimal)priceLevel.Rate;
-                        ShortModel.AdditionalInfo.DiscountRateA = priceLevel.Discount ?? 0;
+                        ShortModel.AdditionalInfo.DiscountRateA = priceLevel.DiscountRate ?? 0;
                         break;
 
                     case PriceLevelType.B:
                         ShortModel.AdditionalInfo.SalesPriceB = (decimal)priceLevel.Rate;
-                        ShortModel.AdditionalInfo.DiscountRateB = priceLevel.Discount ?? 0;
+                        ShortModel.AdditionalInfo.DiscountRateB = priceLevel.DiscountRate ?? 0;
                         break;
 
                     case PriceLevelType.C:
                         ShortModel.AdditionalInfo.SalesPriceC = (decimal)priceLevel.Rate;
-                        ShortModel.AdditionalInfo.DiscountRateC = priceLevel.Discount ?? 0;
+                        ShortModel.AdditionalInfo.DiscountRateC = priceLevel.DiscountRate ?? 0;
                         break;
                 }
 
@@ -1332,7 +1415,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             {
                 notCoveredRate = Resources.Dictionary.m_RateNotCoveredByPriceLevels.Replace(
                     "[1]",
-                    $"{RoundHelper.RoundRate(rate)}");
+                    $"{RoundHelper.RoundRate(rate.GetValueOrDefault())}");
 
                 // The edit starts from the rate the user first entered, and the message quotes the
                 // rate that was not covered.
@@ -1342,7 +1425,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // иначе уведомление не покажется, и будет кастомная ставка
             var priceLevelEditViewModel = new PriceLevelEditViewModel
             {
-                Price = RoundHelper.RoundRate(customRate),
+                Price = RoundHelper.RoundRate(customRate.GetValueOrDefault()),
                 PriceLevelType = PriceLevelType.Custom,
                 OriginalRate = OriginalRate,
                 MessageExists = !string.IsNullOrWhiteSpace(notCoveredRate),
@@ -1482,7 +1565,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             var dialog = new DialogControl<object>(typeof(PosNotesDialog));
 
-            var editModel = await dialog.ShowDialog(title: Resources.Dictionary.t_ItemNote) as EditPosNotesDialogModel;
+            var editModel = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ItemNote) as EditPosNotesDialogModel;
             if (editModel != null)
             {
                 // Empty text removes an existing first note and returns before descriptions and
@@ -1569,7 +1652,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 {
                     ItemId = ShortModel.Id.Value,
                     CustomerId = customerId,
-                    CustomerTypeId = ParentViewModel.SelectedCustomer?.CustomerType?.Id
+                    CustomerTypeId = ParentViewModel.SelectedCustomer?.CustomerTypeId
                 });
 
             if (data.Any())
@@ -1654,7 +1737,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var dialog = new DialogControl<object>(typeof(PosItemPrintLabelDialog));
 
             // вызываем диалоговое окно для печати этикетки
-            var result = await dialog.ShowDialog(title: Resources.Dictionary.t_PrintLabel);
+            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_PrintLabel);
 
             int copies;
 
@@ -1724,7 +1807,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 var labelDataSource = new ItemLabelDataSource
                 {
                     Id = ShortModel.Id,
-                    Barcode = ShortModel.Barcode.Value,
+                    Barcode = ShortModel.Barcode,
                     Name = ShortModel.Name,
                     Description = ShortModel.Description,
                     CopiesCount = copies,
@@ -1787,7 +1870,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             ViewParams["Id"] = ShortModel.Id.Value;
             var dialog = new DialogControl<object>(typeof(PosItemInventoryDialog));
 
-            await dialog.ShowDialog(title: Resources.Dictionary.t_Inventory);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Inventory);
         }
 
         #endregion - Item Inventory Dialog -
@@ -1853,7 +1936,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var title = IsItemReturn ? Resources.Dictionary.t_RestockingFee : Resources.Dictionary.t_Discount;
 
             var dialog = new DialogControl<object>(typeof(PosItemDiscountDialog));
-            var result = await dialog.ShowDialog(title: title);
+            var result = await dialog.ShowDialog<object>(null, title);
 
             if (result is not DiscountPriceResult)
             {
@@ -1989,7 +2072,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             };
 
             var dialog = new DialogControl<object>(typeof(PosItemDetailsDialog));
-            var result = await dialog.ShowDialog(title: Resources.Dictionary.t_ItemDetails) as SellingItemModel;
+            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ItemDetails) as SellingItemModel;
             if (result != null)
             {
                 // описание первой и второй строки может могло изменится в диалоговом окне

@@ -32,6 +32,18 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale;
 public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
 {
     /// <summary>
+    /// Starts the payment step of the sale (ExecuteSaleCommand) with the given payment type: a
+    /// null type opens the accept-payment dialog. With forceOpenPaymentDialog the dialog opens
+    /// even when nothing is left to pay. ExecuteSaleCommand runs on its own, so the returned task
+    /// completes once it has started.
+    /// </summary>
+    private Task OpenAcceptPaymentDialogInternal(PaymentType? type, bool forceOpenPaymentDialog = false)
+    {
+        ExecuteSaleCommand(type, forceOpenPaymentDialog);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
     /// Runs the payment step of a sale. It is async void, so callers cannot await it, and any
     /// exception that escapes the finally block is not observed by the caller. Each early exit
     /// leaves the command marked finished through the finally block, so the explicit
@@ -249,11 +261,11 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             }
             else if (type == PaymentType.Cash)
             {
-                payment = await PaymentPanel!.ShowCashPayment();
+                payment = await PaymentPanel!.ShowCashPayment(true);
             }
             else if (type == PaymentType.CreditCard)
             {
-                payment = await PaymentPanel!.ShowCreditCardPayment();
+                payment = await PaymentPanel!.ShowCreditCardPayment(true);
             }
             else if (type == PaymentType.OnAccount)
             {

@@ -189,6 +189,20 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     }
 
     /// <summary>
+    /// Opens the address dialog with the shipping fields required when the order's shipping
+    /// address is not valid or it has no shipment date.
+    /// </summary>
+    private async Task CheckShippingAddressAndShowDialogIfNeed()
+    {
+        if (IsShippingAddressValid() && ShipmentDate?.Date != null)
+        {
+            return;
+        }
+
+        await ShowBillingShippingAddress(true);
+    }
+
+    /// <summary>
     /// Adds to the customer the addresses the dialog marked for it; the saved customer address id
     /// is kept on the order address. Nothing is saved without a saved customer.
     /// </summary>

@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums.SaleOrder;
 using DevExpress.Xpf.Printing;
 using Flurl;
 using Flurl.Http;

@@ -434,7 +434,7 @@ public partial class PointOfSaleViewModel
             var DialogControl =
                 new DialogControl<object>(typeof(PosCustomerNotFoundDialog));
 
-            var dialogResult = await DialogControl.ShowDialog(null, customerNotFoundMessage, null);
+            var dialogResult = await DialogControl.ShowDialog<object>(null, customerNotFoundMessage, null);
 
             // The dialog returns the new customer's Id as a long; any other result, including
             // cancel, leaves the selection as it was.

@@ -231,7 +231,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     }
 
     private Task OpenBillingAddressDialog() =>
-        OpenBillingAddressDialogInternal();
+        ShowBillingShippingAddress(false);
 
     private void ClearNotes()
     {
@@ -241,12 +241,12 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
     private void IncreaseItemQty()
     {
-        SelectedOrderItem?.IncreaseItemQty();
+        SelectedOrderItem?.IncreaseOrderedCommand.Execute();
     }
 
     private void DecreaseItemQty()
     {
-        SelectedOrderItem?.DecreaseItemQty();
+        SelectedOrderItem?.DecreaseOrderedCommand.Execute();
     }
     private async Task ShowTaxWarningDialog()
     {
@@ -336,7 +336,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
         // The freight item is added as if it were selected programmatically (isUserInput false),
         // not as user input.
-        await SelectItem(freightItem, isUserInput: false);
+        await SelectItem(freightItem);
     }
 
     private void SelectedCashRegister(CashRegisterDto dto)

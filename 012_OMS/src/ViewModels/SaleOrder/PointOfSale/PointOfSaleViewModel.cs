@@ -49,6 +49,7 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
+using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;
@@ -417,6 +418,47 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private Task PrintTinyLabel() => _pointOfSalePrintManager.PrintTinyLabel(Model);
 
         private Task PrintGenericLabel(BaseChildControl? window) => _pointOfSalePrintManager.PrintGenericLabel(window, Model);
+
+        /// <summary>
+        /// Whether the company lets a line be priced below its price levels.
+        /// </summary>
+        public bool CompanySettingsAllowConfigLowPrices { get; set; }
+
+        /// <summary>
+        /// Applies a price chosen for the selected line: its price level, rate and discount. When
+        /// the price is not covered by the price levels, the message is shown first and only a Yes
+        /// applies it. The line's descriptions are kept.
+        /// </summary>
+        public async Task ChangePriceAndDescription(PriceLevelEditViewModel priceLevelEdit)
+        {
+            var item = SelectedOrderItem;
+            if (item == null || priceLevelEdit == null)
+            {
+                return;
+            }
+
+            if (priceLevelEdit.MessageExists
+                && _messageDialog.Show(priceLevelEdit.Message, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            item.PriceLevelType = priceLevelEdit.PriceLevelType;
+            await item.SetRate(priceLevelEdit.Price);
+            item.DiscountRate = priceLevelEdit.Discount;
+            item.UpdateTotalAmount();
+            CalculateTotalAmount();
+        }
+
+        /// <summary>
+        /// Gives the selected line the price of the chosen price level.
+        /// </summary>
+        public Task ChangePriceAndDescription(PriceLevelRateViewModel priceLevelRate)
+        {
+            SelectedOrderItem?.SetPriceLevelRate(priceLevelRate);
+            CalculateTotalAmount();
+            return Task.CompletedTask;
+        }
 
         private void ConvertToDraft()
         {

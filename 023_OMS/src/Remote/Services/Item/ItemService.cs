@@ -1156,6 +1156,15 @@ namespace OMS.Remote.Services.Item
             return await _httpClient.Get<object, ItemParentInfoDto>("LoadParentItemInfo", new { id = parentId });
         }
 
+        /// <summary>
+        /// The sales of an item to a customer, or to customers of its type.
+        /// </summary>
+        public async Task<IList<ItemSaleHistoryDto>> SearchHistoryAsync(ItemSaleHistoryFilter filter)
+        {
+            var result = await _httpClient.PostList<ItemSaleHistoryFilter, ItemSaleHistoryDto>("SearchHistory", filter);
+            return result.List.ToList();
+        }
+
         public async Task<IList<ItemPriceHistoryDto>> LoadItemPriceHistory(long itemId, long? vendorId, long? unitOfMeasureId)
         {
             var result = await _httpClient.GetList<object, ItemPriceHistoryDto>(

@@ -207,7 +207,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         {
             // Returns the first created Id, or 0 when the dialog is cancelled or returns an empty
             // list.
-            return (await new DialogControl<IList<long>>(typeof(VoucherBulkCreateDialog)).ShowDialog(message: "Bulk create"))?.FirstOrDefault() ?? 0;
+            return (await new DialogControl<IList<long>>(typeof(VoucherBulkCreateDialog)).ShowDialog<object>(message: "Bulk create"))?.FirstOrDefault() ?? 0;
         }
 
         private async void PrintSalesReceipt()

@@ -434,4 +434,6 @@ public enum EventMessageTypes
     GiftCardCompleted = 576,
     ImportFromFiles = 577,
     RefreshAllFiles = 578,
+    SelectedCashRegister = CashRegisterSelected,
+    CustomerSelectedEcommerce = 579,
 }

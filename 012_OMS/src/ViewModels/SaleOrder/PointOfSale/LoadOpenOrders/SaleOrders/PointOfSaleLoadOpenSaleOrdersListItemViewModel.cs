@@ -209,7 +209,7 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
         var dialog = new DialogControl<object>(typeof(PosSendEmailOrSmsDialog));
         // A null dialog result means it was cancelled, and only a non-null result refreshes the
         // grandparent list of sale orders.
-        if (await dialog.ShowDialog(caption: Resources.Dictionary.t_SendSms) != null)
+        if (await dialog.ShowDialog<object>(null, Resources.Dictionary.t_SendSms) != null)
         {
             ParentViewModel?.ParentViewModel?.RefreshSaleOrders();
         }
@@ -257,7 +257,7 @@ public class PointOfSaleLoadOpenSaleOrdersListItemViewModel : NotificationObject
 
         _viewParams["SendEmailModel"] = emailTemplateEntity;
         var dialog = new DialogControl<object>(typeof(PosSendEmailOrSmsDialog));
-        if (await dialog.ShowDialog(caption: Dictionary.tSendEmail) != null)
+        if (await dialog.ShowDialog<object>(null, Dictionary.tSendEmail) != null)
         {
             ParentViewModel?.ParentViewModel?.RefreshSaleOrders();
         }

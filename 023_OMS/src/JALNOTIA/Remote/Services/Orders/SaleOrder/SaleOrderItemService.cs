@@ -52,6 +52,24 @@ namespace OMS.Remote.Services.Orders.SaleOrder
         }
 
         /// <summary>
+        /// The store front an item is sold from for a customer in a store, or null when the store
+        /// sets none.
+        /// </summary>
+        public async Task<OMS.Models.Shared.Warehouse.WarehouseDto> GetStoreFrontInfo(long? warehouseId, long itemId, long? customerId)
+        {
+            return await _httpClient.Get<object, OMS.Models.Shared.Warehouse.WarehouseDto>(nameof(GetStoreFrontInfo), new { warehouseId, itemId, customerId });
+        }
+
+        /// <summary>
+        /// The shelf labels of an item in a unit of measure.
+        /// </summary>
+        public async Task<IList<OMS.Reports.DataSources.ItemDiscountLabelDataSourceRow>> GetShelfLabels(OMS.Models.Shared.Item.ShelfLabelDataSourceRequest request)
+        {
+            var result = await _httpClient.PostList<OMS.Models.Shared.Item.ShelfLabelDataSourceRequest, OMS.Reports.DataSources.ItemDiscountLabelDataSourceRow>(nameof(GetShelfLabels), request);
+            return result.List.ToList();
+        }
+
+        /// <summary>
         /// Wraps the single id in a list because the endpoint takes a batch of ids together with
         /// the action being checked.
         /// </summary>

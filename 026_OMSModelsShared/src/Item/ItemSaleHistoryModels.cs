@@ -1,0 +1,41 @@
+using OMS.Models.Shared.Warehouse;
+
+namespace OMS.Models.Shared.Item
+{
+    /// <summary>
+    /// Asks for the sales of an item, to a customer or to customers of a type (read by the
+    /// point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public class ItemSaleHistoryFilter
+    {
+        public long ItemId { get; set; }
+
+        public long? CustomerId { get; set; }
+
+        public long? CustomerTypeId { get; set; }
+    }
+
+    /// <summary>
+    /// One sale of an item: the store front it was sold from, its rate and quantity (read by the
+    /// point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public class ItemSaleHistoryDto
+    {
+        public WarehouseDto StoreFront { get; set; }
+
+        public decimal? Rate { get; set; }
+
+        public decimal? Qty { get; set; }
+    }
+
+    /// <summary>
+    /// Asks for the shelf labels of an item in a unit of measure (read by the point-of-sale
+    /// screen, not declared in the first commit).
+    /// </summary>
+    public class ShelfLabelDataSourceRequest
+    {
+        public long ItemId { get; set; }
+
+        public long? UnitOfMeasureId { get; set; }
+    }
+}

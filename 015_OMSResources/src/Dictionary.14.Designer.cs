@@ -1560,5 +1560,17 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("PalletSplitting_GeneratingPdfFormat", resourceCulture);
             }
         }
+
+        public static string m_OnHoldCannotBeOperatedUntill {
+            get {
+                return ResourceManager.GetString("m_OnHoldCannotBeOperatedUntill", resourceCulture);
+            }
+        }
+
+        public static string m_NeedToSetUnTaxable {
+            get {
+                return ResourceManager.GetString("m_NeedToSetUnTaxable", resourceCulture);
+            }
+        }
     }
 }

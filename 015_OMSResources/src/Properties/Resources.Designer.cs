@@ -22,5 +22,9 @@ namespace OMS.Resources.Properties {
         public static string ItemReceipt => ResourceManager.GetString("ItemReceipt");
         
         public static string YouidonNotMakePriceAdjustmentMessage => ResourceManager.GetString("YouidonNotMakePriceAdjustmentMessage");
+
+        public static string ReceiveItemQtyMoreThanPonQty_Caption => ResourceManager.GetString("ReceiveItemQtyMoreThanPonQty_Caption");
+
+        public static string ReceiveItemQtyMoreThanPonQty_Message => ResourceManager.GetString("ReceiveItemQtyMoreThanPonQty_Message");
     }
 }

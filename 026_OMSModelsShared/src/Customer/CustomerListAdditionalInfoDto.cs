@@ -68,5 +68,10 @@ namespace OMS.Models.Shared.Customer
         /// Whether the customer's sale orders may carry lines at a zero rate.
         /// </summary>
         public bool SaleOrderAllowZeroRate { get; set; }
+
+        /// <summary>
+        /// Whether the order labels of the customer are printed as soon as an order is started.
+        /// </summary>
+        public bool PrintLabelAtOnce { get; set; }
     }
 }

@@ -81,6 +81,7 @@ namespace OMS.Models.Shared.Customer
         public NameDto ShippingCarrier { get; set; }
         public CustomerShippingDto Shipping { get; set; }
         public bool FreeShipping { get; set; }
+        public bool IsRegularCustomer { get; set; }
 
         /// <summary>
         /// A customer that has not been saved yet has no id.

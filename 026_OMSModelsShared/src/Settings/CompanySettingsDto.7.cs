@@ -396,6 +396,12 @@ namespace OMS.Models.Shared.Settings
         [Description("User For Register Ware House")]
         public int? UserForRegisterWareHouse { get; set; }
 
+        [Description("Default Customer Id")]
+        public long? DefaultCustomerId { get; set; }
+
+        [Description("Is Allow To Use Default Customer For Quote")]
+        public bool IsAllowToUseDefaultCustomerForQuote { get; set; }
+
         /// <summary>
         /// The company's date format (e.g. "MM/dd/yyyy") for dates written into reports and exports.
         /// </summary>

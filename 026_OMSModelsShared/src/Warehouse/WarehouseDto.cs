@@ -159,6 +159,12 @@ namespace OMS.Models.Shared.Warehouse
 
         public PointOfSaleProcessingActionType DefaultActionTypeOnPointOfSale { get; set; }
 
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// Where and how the store hands pickup orders over.
+        /// </summary>
+        public WarehousePickupLocalization PickupLocalization { get; set; }
+
         [JsonIgnore]
         public long? AllocationWarehouseId { get; set; }
 

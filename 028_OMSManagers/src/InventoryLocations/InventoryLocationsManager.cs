@@ -94,6 +94,13 @@ namespace OMS.Managers.InventoryLocations {
 			return (await _service.SearchForAdjustment(filters)).FirstOrDefault();
 		}
 
+		/// <summary>
+		/// The locations whose name matches the search, without their stock counts.
+		/// </summary>
+		public async Task<IList<InventoryLocationDto>> LoadItemsWithoutCountByName(SearchFilterModel filter) {
+			return await _service.LoadAll(filter);
+		}
+
 		public async Task<IList<InventoryLocationDto>> LoadByIds(IList<long> ids, long? itemId, long? unitOfMeasureId) {
 			return await _service.LoadByIds(ids, itemId, unitOfMeasureId);
 		}

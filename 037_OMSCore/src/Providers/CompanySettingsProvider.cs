@@ -75,6 +75,12 @@ public class CompanySettingsProvider
     public Task<CompanySettingsDto> GetCompanySettings() => Get();
 
     /// <summary>
+    /// The company settings that govern customers (its default customer and whether orders may use
+    /// it); they stand among the company settings.
+    /// </summary>
+    public Task<CompanySettingsDto> GetCustomerCompanySettings() => Get();
+
+    /// <summary>
     /// The same cached company settings as Get, under the async name some callers use.
     /// </summary>
     public Task<CompanySettingsDto> GetCompanySettingsAsync() => Get();

@@ -11,6 +11,18 @@ namespace OMS.ViewModels.Core
         public const string ExcelFileExtension = ".xlsx";
         public const string ExcelFileFilter = "Excel Files|*.xlsx";
 
+        /// <summary>
+        /// Pause, in milliseconds, before a new order number is asked for, so a number asked for
+        /// right after the previous order is not handed out twice.
+        /// </summary>
+        public const int m_NumberGenerationDelay = 300;
+
+        /// <summary>
+        /// Messages shown after the customer editor saved an existing or a new customer.
+        /// </summary>
+        public const string MESSAGE_CUSTOMER_SAVE_SUCCESSFULLY = "The customer was saved successfully.";
+        public const string MESSAGE_NEW_CUSTOMER_SAVED_SUCCESSFULLY = "The new customer was saved successfully.";
+
         public static class UI
         {
             /// <summary>

@@ -61,6 +61,21 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 ParentViewModel.CanViewOfflineOrders = !NoItems;
             }
         }
+        /// <summary>
+        /// Prints the receipt of the selected offline order from the order it holds; nothing is
+        /// printed without a selection.
+        /// </summary>
+        private async Task PrintReceiptInternal(bool isGiftReceipt)
+        {
+            var order = SelectedModel?.Model;
+            if (order == null)
+            {
+                return;
+            }
+
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, order, order.OrderItems, isGiftReceipt: isGiftReceipt, isPos: true);
+        }
+
         private async Task PrintReceipt()
         {
             await PrintReceiptInternal(false);

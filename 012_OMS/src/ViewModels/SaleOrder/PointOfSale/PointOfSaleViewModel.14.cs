@@ -6,6 +6,16 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.SaleOrder.PointOfSale.Printing;
+using OMS.Shared.Common.Extensions.SaleOrder;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.SaleOrder;
+using OMS.Shared.Common.Enums.Item;
+using OMS.ViewModels.Core;
+using OMS.ViewModels.SaleOrder.PointOfSale.Models;
+using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
+using System.Windows;
+using System.Threading;
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 using Dictionary = OMS.Resources.Dictionary;
 
@@ -86,7 +96,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         {
             if (value.Type == ItemType.Group)
             {
-                var sellingItems = await _itemService.LoadGroupSellingItems(groupItemTaxId: value.Id!.Value, customerTaxId: SelectedCustomer?.Id, warehouseTaxId: Warehouse?.Id);
+                var sellingItems = await _itemService.LoadGroupSellingItems(value.Id!.Value, SelectedCustomer?.Id, Warehouse?.Id);
                 foreach (var sellingItem in sellingItems)
                 {
                     lastItem = AddNewEmptyOrderItem();
@@ -196,7 +206,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     public async Task SetCashRegister(CashRegisterDto dto)
     {
         CashRegister = dto;
-        Warehouse = await _warehouseService.Load(dto.WarehouseTaxId!.Value);
+        Warehouse = await _warehouseService.Get(dto.WarehouseId!.Value);
     }
 
     public async Task SetCustomer(CustomerShortDto? customer, bool copyAddresses = false, bool generateNumber = true)
@@ -211,7 +221,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
 
         // A customer already selected, or items already on the sale, means the order starts over
         // with a new number.
-        var createNewSaleOrder = SelectedCustomer != null || OrderItemsCount > 0;
+        var createNewSaleOrder = SelectedCustomer != null || TotalItemsCount > 0;
 
         if (createNewSaleOrder && generateNumber)
         {
@@ -223,7 +233,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             CurrentOrderNumber = number.Return();
             NumberGenerationSequenceId = number.GetTrimmedId();
 
-            var customerAdditionalInfo = await _customerListViewModelService.LoadAdditionalInfo(customer.Id!.Value);
+            var customerAdditionalInfo = await _customerService.LoadAdditionalInfo(customer.Id!.Value);
 
             int? printLabelsRequiredCount = customerAdditionalInfo.PrintLabelAtOnce ? companySettings.NumberOfLabelsToPrintForOrder : default;
 
@@ -244,10 +254,10 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
 
         // A customer on hold is refused and is not selected.
-        var customerHoldOnInfo = await _customersProvider.GetForHold(customer.Id!.Value);
+        var customerHoldOnInfo = await _customerService.GetSaleOrderHoldOnStatusAsync(customer.Id!.Value, Total);
         if (customerHoldOnInfo.IsOnHold == true)
         {
-            _messageDialog.Show(Ext(Resources.Dictionary.m_OnHoldCannotBeOperatedUntill, customer.Name, customerHoldOnInfo.FormattedHoldOnDate), allowRepeat: false);
+            _messageDialog.Show(string.Format(Resources.Dictionary.m_OnHoldCannotBeOperatedUntill, customer.Name, customerHoldOnInfo.FormattedHoldOnDate), MessageType.Warning);
             return;
         }
 
@@ -263,7 +273,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         // puts the previous customer's model back in place.
         if (OrderItems.Count > 0 && (customer.IsRegularCustomer || customer.IsAnonymous == true))
         {
-            var result = await _messageDialog.Confirm(Ext(Resources.Dictionary.m_NeedToSetUnTaxable, customer.Name));
+            var result = await _messageDialog.ShowAsync(string.Format(Resources.Dictionary.m_NeedToSetUnTaxable, customer.Name), MessageType.Question, MessageBoxButton.YesNoCancel);
 
             if (result == MessageBoxResult.Yes)
             {
@@ -290,6 +300,140 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             Model.OrderDeliveryType = null;
             SelectedCustomerAddress = null;
             ReInitExec.Execute(true);
+        }
+    }
+
+    #endregion
+
+    #region [ Customer change ]
+
+    private CashRegisterDto? _cashRegister;
+
+    /// <summary>
+    /// The cash register the point of sale works on.
+    /// </summary>
+    public CashRegisterDto? CashRegister
+    {
+        get => _cashRegister;
+        set => SetProperty(() => CashRegister, ref _cashRegister, value);
+    }
+
+    /// <summary>
+    /// Another name of the order's cash register id.
+    /// </summary>
+    public long? CashRegisterId
+    {
+        get => Model?.CashRegisterId;
+        set
+        {
+            if (Model != null)
+            {
+                Model.CashRegisterId = value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Another name of Number: the number the current order (receipt) is taken under.
+    /// </summary>
+    public string? CurrentOrderNumber
+    {
+        get => Number;
+        set => Number = value;
+    }
+
+    /// <summary>
+    /// The number sequence the current order number was taken from.
+    /// </summary>
+    public long? NumberGenerationSequenceId { get; set; }
+
+    /// <summary>
+    /// Another name of SelectedShippingAddress: the customer address the order goes to.
+    /// </summary>
+    public CustomerAddressDto? SelectedCustomerAddress
+    {
+        get => SelectedShippingAddress;
+        set => SelectedShippingAddress = value;
+    }
+
+    /// <summary>
+    /// Initializes the order again for the customer now selected.
+    /// </summary>
+    public DelegateCommand ReInitExec => GetCommand<DelegateCommand, bool>(() => ReInitExec, _ => ReInit().Forget());
+
+    /// <summary>
+    /// Applies the selected customer to the order; with true the order is also made untaxable.
+    /// </summary>
+    public DelegateCommand SetCustomerConditionsExec => GetCommand<DelegateCommand, bool>(() => SetCustomerConditionsExec, SetCustomerConditions);
+
+    /// <summary>
+    /// Queues the new order of a customer for printing: an entry carrying only the hold-on
+    /// information refreshes the customer's hold-on state; any other entry prints its number of
+    /// order labels.
+    /// </summary>
+    public DelegateCommand AddSaleOrderToPrintExec => GetCommand<DelegateCommand, IList<AddSaleOrderToPrint>>(() => AddSaleOrderToPrintExec, AddSaleOrderToPrintExecute);
+
+    /// <summary>
+    /// A new number for the order, taken from the empty point-of-sale order the server prepares.
+    /// </summary>
+    private async Task<OrderNumbersModel> GenerateNumber()
+    {
+        var emptyOrder = await _saleOrderService.GetNewEmptyOrderInfo(SaleOrderType.PointOfSale, null, null);
+
+        return new OrderNumbersModel
+        {
+            Nums = new List<OrderNumberModel> { new OrderNumberModel { Number = emptyOrder?.Number } }
+        };
+    }
+
+    /// <summary>
+    /// With generateNumber the order takes a new receipt number.
+    /// </summary>
+    private async Task UpdateReceiptNumber(bool generateNumber)
+    {
+        if (!generateNumber)
+        {
+            return;
+        }
+
+        var number = (await GenerateNumber()).Nums.FirstOrDefault();
+        CurrentOrderNumber = number?.Return();
+        NumberGenerationSequenceId = number?.GetTrimmedId();
+    }
+
+    /// <summary>
+    /// Sets the customer on the order, copying its addresses when asked.
+    /// </summary>
+    private Task SetCustomerModel(CustomerShortDto? customer, bool copyAddresses = false)
+    {
+        return ChangeSelectedCustomer(customer, false, copyAddresses);
+    }
+
+    private void SetCustomerConditions(bool untaxable)
+    {
+        SetCustomerModel(SelectedCustomer).Forget();
+
+        if (untaxable)
+        {
+            TaxItem = null;
+            CalculateTotalAmount();
+        }
+    }
+
+    private void AddSaleOrderToPrintExecute(IList<AddSaleOrderToPrint> orders)
+    {
+        foreach (var order in orders ?? new List<AddSaleOrderToPrint>())
+        {
+            if (order.OnlyHoldOnInfo)
+            {
+                _saleOrderHoldOnManager.GetCustomerHoldOn(false).Forget();
+                continue;
+            }
+
+            for (var i = 0; i < order.PrintCount.GetValueOrDefault(); i++)
+            {
+                _pointOfSalePrintManager.PrintGenericLabel(null, Model).Forget();
+            }
         }
     }
 

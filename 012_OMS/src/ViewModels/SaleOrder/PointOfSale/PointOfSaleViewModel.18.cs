@@ -12,6 +12,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Shared.Common.Enums.Settings;
 using OMS.Shared.Common.Extensions;
+using OMS.Shared.Common.Extensions.SaleOrder;
 using OMS.Shared.Common.Models.Address;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
@@ -286,6 +287,22 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         }
 
         public void SetRequestDelivery(bool requestDelivery) => RequestDelivery = requestDelivery;
+
+        /// <summary>
+        /// An empty PO, an order flagged to skip the check, or a missing customer counts as unique,
+        /// and no server call is made.
+        /// </summary>
+        private async Task ValidateCustomerPOUnique()
+        {
+            if (string.IsNullOrEmpty(CustomerPO) == false && Model.NoNeedValidateCustomerPoNumber == false && Model.Customer?.Id != null)
+            {
+                IsCustomerPoNumberUnique = await _saleOrderService.CheckCustomerPOUnique(Model.Id, CustomerPO, Model.Customer.Id.Value);
+            }
+            else
+            {
+                IsCustomerPoNumberUnique = true;
+            }
+        }
 
         public bool IsNotProcessed => SalesOrderStatus.IsNotProcessed();
 

@@ -371,7 +371,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             }
             if (updatePrices)
             {
-                await UpdatePriceBasedOnCustomer(SelectedCustomer);
+                await OnCustomerShortChanged(SelectedCustomer);
             }
             // With doNotSetInternal, SetCustomer is skipped, so generateNumber has no effect.
             if (!doNotSetInternal)

@@ -94,7 +94,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
 
         if (updatePrices)
-            await UpdatePriceBasedOnCustomer(SelectedCustomer);
+            await OnCustomerShortChanged(SelectedCustomer);
 
         if (!doNotSetInternal)
             await SetCustomer(value, generateNumber);

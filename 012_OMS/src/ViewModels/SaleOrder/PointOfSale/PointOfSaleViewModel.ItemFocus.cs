@@ -38,14 +38,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         {
             _searchQuery = null;
 
-            RaisePropertyChanged(nameof(SearchQuery), runBusinessRulesValidatorAndValidateProperty: false);
+            RaisePropertyChanged(nameof(SearchQuery));
         }
         
         public void ClearCustomerSearchQuery()
         {
             _customePhoneNumberSearch = null;
 
-            RaisePropertyChanged(nameof(CustomerPhoneNumberSearch), runBusinessRulesValidatorAndValidateProperty: false);
+            RaisePropertyChanged(nameof(CustomerPhoneNumberSearch));
         }
         
         /// <summary>

@@ -49,6 +49,7 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
+using OMS.Shared.Common.Enums;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
@@ -418,6 +419,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private Task PrintTinyLabel() => _pointOfSalePrintManager.PrintTinyLabel(Model);
 
         private Task PrintGenericLabel(BaseChildControl? window) => _pointOfSalePrintManager.PrintGenericLabel(window, Model);
+
+        /// <summary>
+        /// What the point of sale keeps across its orders, such as the preset of new orders.
+        /// </summary>
+        public PointOfSaleCommonInfo CommonInfo { get; } = new PointOfSaleCommonInfo();
 
         /// <summary>
         /// Whether the company lets a line be priced below its price levels.

@@ -178,7 +178,7 @@ public class ProcessedPointOfSalePaymentViewModel : ICustomerPaymentBasedViewMod
                                 }
                                 else
                                 {
-                                    processCashBack = await PaymentPanel.ShowOverpaymentDialogAsync(0.1m, isPartial: true);
+                                    processCashBack = await PaymentPanel.ShowOverpaymentDialogAsync(0.1m);
                                 }
                             }
 

@@ -1264,6 +1264,13 @@ namespace OMS.Remote.Services.Item
         /// pricing. Online, it calls the server and can be cancelled through the filter's search
         /// token.
         /// </summary>
+        /// <summary>
+        /// The selling items that match the text by name, sku or barcode, in the given store when
+        /// one is given.
+        /// </summary>
+        public Task<IList<SellingItemModel>> SearchSellingItemsAsync(string name, long? warehouseId) =>
+            Search(new SellingItemFilter { Name = name, WarehouseId = warehouseId, LoadAdditionalInfo = true, Skip = 0, Take = 50 });
+
         public async Task<IList<SellingItemModel>> Search(SellingItemFilter filter)
         {
             IList<SellingItemModel> list;

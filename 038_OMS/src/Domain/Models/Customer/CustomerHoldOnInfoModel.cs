@@ -15,6 +15,19 @@ namespace OMS.Domain.Models.Customer
         public decimal? PastDue { get; set; }
         public bool AccountPastDue { get; set; }
         public int PastDueLeftDays { get; set; }
+
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// Whether any hold reason applies to the customer.
+        /// </summary>
+        public bool IsOnHold => HoldOnReason != CustomerHoldOnReason.None;
+
+        /// <summary>
+        /// The date the customer's hold lasts until, when the hold has one.
+        /// </summary>
+        public DateTime? HoldOnDate { get; set; }
+
+        public string FormattedHoldOnDate => HoldOnDate?.ToShortDateString();
         public bool IgnorePastDue { get; set; }
 
         /// <summary>

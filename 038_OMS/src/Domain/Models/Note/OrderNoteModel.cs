@@ -92,6 +92,13 @@ namespace OMS.Domain.Models.Note
 
         public string CreatedByName { get; set; }
 
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// The descriptions of the order line the note belongs to, when the note is edited together
+        /// with them.
+        /// </summary>
+        public List<OMS.Domain.Models.OrderDescription.OrderDescriptionModel> Descriptions { get; set; }
+
         public bool Changed { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;

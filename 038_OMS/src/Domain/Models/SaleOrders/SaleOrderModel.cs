@@ -87,6 +87,21 @@ namespace OMS.Domain.Models.SaleOrders
 
         public SaleOrderShortDto BasedOnOrder { get; set; }
 
+        // Read by the point-of-sale screen, not declared in the first commit.
+        public DateTimeOffset? PickupFrom { get; set; }
+        public DateTimeOffset? PickupTo { get; set; }
+        public long? WarehouseId { get; set; }
+        public DeliveryMethod? DeliveryMethod { get; set; }
+        public DeliveryType? DeliveryType { get; set; }
+        public long? SalesmanId { get; set; }
+        public SaleOrderLocationType? Location { get; set; }
+        public DateTimeOffset? DueDate { get; set; }
+        public long? TaxRateId { get; set; }
+        public long? PriceCategoryId { get; set; }
+        public uint? PresetId { get; set; }
+        public string OrderPickUpType { get; set; }
+        public string OrderDeliveryType { get; set; }
+
         /// <summary>
         /// One property feeds four email shortcuts. The name parts come from the inner
         /// CustomerShortDto members, so renaming FirstName, LastName or MiddleName on that type

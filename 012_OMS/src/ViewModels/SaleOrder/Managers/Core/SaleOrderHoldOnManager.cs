@@ -164,6 +164,29 @@ namespace OMS.ViewModels.SaleOrder.Managers.Core
         }
 
         /// <summary>
+        /// The hold state of an order: without an order there is nothing on hold and the screen may
+        /// start a new one; an order on hold is not valid to go on with as it is, and its id is
+        /// handed back so it can be resumed. With ValidateHoldOnItems an order whose lines are held
+        /// counts as on hold too.
+        /// </summary>
+        public Task<HoldOnInfoModel> GetHoldOnInfo(HoldOnInfoModelParams parameters, SaleOrderModel order)
+        {
+            if (order == null)
+            {
+                return Task.FromResult(new HoldOnInfoModel { SaleOrderIsValid = true });
+            }
+
+            var onHold = order.Status == SaleOrderStatus.OnHold
+                         || (parameters?.ValidateHoldOnItems == true && order.HoldOrder);
+
+            return Task.FromResult(new HoldOnInfoModel
+            {
+                SaleOrderIsValid = !onHold,
+                SaleOrderId = onHold ? order.Id : null
+            });
+        }
+
+        /// <summary>
         /// Asks customer status for hold
         /// </summary>
         /// <param name="manualHold">if user wants to hold order , manual hold </param>

@@ -15,6 +15,7 @@ using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.SaleOrder.Edit.Commands.Init.PointOfSale;
 using OMS.ViewModels.SaleOrder.Managers.Core;
 using OMS.ViewModels.SaleOrder.PointOfSale;
+using OMS.Models.Shared.Warehouse;
 
 /// <summary>
 /// Prepares the point-of-sale view model: it picks the warehouse, then either resumes a parked
@@ -131,7 +132,7 @@ public class PointOfSaleInitManager : BaseViewModelManager<PointOfSaleViewModel>
                     OMS.Models.Shared.Customer.CustomerShortDto? holdOnCustomer = null;
                     if (holdOnModel.CustomerId is not null)
                     {
-                        holdOnCustomer = await _customerService.GetCustomerById(holdOnModel.CustomerId);
+                        holdOnCustomer = await _customerService.LoadById(holdOnModel.CustomerId.Value);
                     }
                     model = await _initExistingPointOfSaleCommand.PrepareModel(holdOnModel, holdOnCustomer, viewModel, preset, pickupLocalization);
                     model.PickupFrom = DateTimeOffset.Now;
@@ -142,7 +143,7 @@ public class PointOfSaleInitManager : BaseViewModelManager<PointOfSaleViewModel>
                     OMS.Models.Shared.Customer.CustomerShortDto? anonymousCustomer = null;
                     // A new sale gets the anonymous customer only when customers are in use;
                     // otherwise it has none.
-                    anonymousCustomer = companySettings.IsUseCustomer ? await _customerService.GetAnonymous() : null;
+                    anonymousCustomer = companySettings.IsUseCustomer ? await _customerService.GetFirstAnonymousCustomer() : null;
 
                     // A new sale is a pickup from the chosen warehouse, due in three days. A tax
                     // rate id of 0 means none, so it is stored as null.
@@ -167,17 +168,17 @@ public class PointOfSaleInitManager : BaseViewModelManager<PointOfSaleViewModel>
             {
                 // Loading with isOpenedForEdit marks the order as opened for edit; every early
                 // return below must release it.
-                model = await _saleOrderService.Get(id.Value, isOpenedForEdit: true);
+                model = await _saleOrderService.Get(id.Value);
 
                 // An anonymous customer is replaced by the company default customer when one is
                 // set. If the settings forbid using the default customer, the edit lock is
                 // released and the screen does not open.
-                if (model.Customer!.Type == CustomerType.Anonymous)
+                if (model.Customer!.IsAnonymous)
                 {
                     var customerCompanySettings = await _companySettingsProvider.GetCustomerCompanySettings();
                     if (customerCompanySettings!.DefaultCustomerId is not null)
                     {
-                        var defaultCustomerShortModel = await _customerService.GetCustomerById(customerCompanySettings.DefaultCustomerId);
+                        var defaultCustomerShortModel = await _customerService.LoadById(customerCompanySettings.DefaultCustomerId.Value);
                         model.Customer = defaultCustomerShortModel;
                     }
 

@@ -107,6 +107,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             get { return Model.ReceivedQty; }
         }
 
+        /// <summary>
+        /// What was shipped and has not been received yet.
+        /// </summary>
+        public decimal NotReceivedQty
+        {
+            get { return ShippedQty - (ReceivedQty ?? 0); }
+        }
+
         public decimal? OrderQty
         {
             get { return Model.RequestsQty; }
@@ -210,7 +218,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
         public async Task<InventoryLocationDto> LoadLocationItemsById(long id)
         {
-            var res = await _inventoryLocationsManager.LoadByIds(new List<long> { id });
+            var res = await _inventoryLocationsManager.LoadByIds(new List<long> { id }, null, null);
 
             return res.FirstOrDefault();
         }

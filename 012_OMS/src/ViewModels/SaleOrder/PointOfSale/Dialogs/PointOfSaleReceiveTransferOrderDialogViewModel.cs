@@ -160,7 +160,7 @@ public partial class PointOfSaleReceiveTransferOrderDialogViewModel : EditViewMo
 			// Only items that have an id are sent when loading connected objects; lines are then
 			// matched by id and only material requests are kept.
 			List<long>? itemsIds = Model.Items?.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-			IList<ConnectedObjectDto> connectedObjectsData = await _transferOrderItemService.LoadConnectedObjects(itemsIds, ActionsManager.ActionType.Receive);
+			IList<ConnectedObjectDto> connectedObjectsData = await _transferOrderItemService.LoadConnectedObjects(itemsIds, OMS.Shared.Common.Enums.ActionsManager.ActionType.Receive);
 
 			foreach (PointOfSaleReceiveTransferOrderDialogItemViewModel item in Items)
 			{
@@ -295,8 +295,8 @@ public partial class PointOfSaleReceiveTransferOrderDialogViewModel : EditViewMo
 			// The answer of the confirm dialog is not checked, so the lines are returned whether
 			// the user picks yes or no. The message shows figures from the first offending line
 			// only.
-			await _messageDialog.CreateConfirmDialogToYesNo(OMS.Resources.Properties.Resource.ReceiveItemQtyMoreThanPonQty_Caption,
-				string.Format(OMS.Resources.Properties.Resource.ReceiveItemQtyMoreThanPonQty_Message,
+			await _messageDialog.ShowQuestionAsync(OMS.Resources.Properties.Resources.ReceiveItemQtyMoreThanPonQty_Caption,
+				string.Format(OMS.Resources.Properties.Resources.ReceiveItemQtyMoreThanPonQty_Message,
 					err.First().NotReceivedQty, err.First().ReceivedQty, err.First().ShippedQty, err.First().Model.Qty, err.First().ReceiveQty));
 			dialog?.DialogContainer.SetResult(GetSelectedItemsWithQty());
 

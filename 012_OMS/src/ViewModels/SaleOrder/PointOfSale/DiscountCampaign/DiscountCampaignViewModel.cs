@@ -475,6 +475,75 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DiscountCampaign
         }
 
         /// <summary>
+        /// Sends the campaign as edited, with its filled item and customer rows and its filters, and
+        /// keeps the id the server gives it.
+        /// </summary>
+        private async Task SaveInternal()
+        {
+            Wait(true);
+
+            try
+            {
+                var saved = await _discountCampaignService.Save(new DiscountCampaignDto
+                {
+                    Id = Id,
+                    CompanyName = CompanyName,
+                    CouponBase = CouponBase,
+                    CouponNumber = CouponNumber,
+                    CampaignPeriodFrom = CampaignPeriodFrom,
+                    CampaignPeriodTo = CampaignPeriodTo,
+                    DiscountType = DiscountType,
+                    DiscountValue = DiscountValue.GetValueOrDefault(),
+                    EveryItemWithDiscountCount = EveryItemWithDiscountCount,
+                    IsInActive = IsInActive,
+                    OneTimeUse = OneTimeUse,
+                    MinOrderTotal = MinOrderTotal,
+                    MaxOrderTotal = MaxOrderTotal,
+                    MinOrderQty = MinOrderQty,
+                    MaxOrderQty = MaxOrderQty,
+                    Exclude = Exclude,
+                    CampaignValidOnlyForSelectedCustomers = CampaignValidOnlyForSelectedCustomers,
+                    AvailablePaymentTypes = SelectedPaymentTypes?.Select(x => x.PaymentType).ToList(),
+                    Filters = new DiscountCampaignFiltersDto
+                    {
+                        Items = Items.Where(x => x.SelectedItem != null).Select(x => x.Model).ToList(),
+                        Customers = Customers.Where(x => x.Customer != null).Select(x => x.Model).ToList(),
+                        Brands = SelectedBrands,
+                        Categories = SelectedCategories,
+                        Classes = SelectedItemClasses,
+                        Departments = SelectedDepartment,
+                        CustomerTypes = SelectedCustomerTypes
+                    }
+                });
+
+                Id = saved?.Id ?? Id;
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Reads customers and their discount terms from an Excel file, has the server match them
+        /// to customers, and adds the matched ones to the campaign.
+        /// </summary>
+        private async Task ImportCustomersFromExcel()
+        {
+            var parseResult = await _excelHelper.UploadFile<OMS.Models.Shared.ExcelModels.DiscountCampaignCustomersExcelInfo>(OMS.Shared.Common.Enums.ExcelUploadObjectType.DiscountCampaignCustomers);
+            if (parseResult?.Result == null || parseResult.Result.Count == 0)
+            {
+                return;
+            }
+
+            var createResult = await _discountCampaignService.CreateCustomersByInfo(parseResult.Result);
+            if (createResult?.Items?.Count > 0)
+            {
+                BulkAddCustomersToCampaign(createResult.Items.ToList());
+            }
+        }
+
+        /// <summary>
         /// Async void command handler: the saved message is sent and the window closed only after
         /// SaveInternal finishes, and an exception there skips both.
         /// </summary>

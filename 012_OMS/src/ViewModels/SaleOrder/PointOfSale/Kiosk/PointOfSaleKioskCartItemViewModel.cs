@@ -92,6 +92,52 @@ public partial class PointOfSaleKioskCartItemViewModel : EditViewModel<SellingIt
         _hasRateValidationError = validationErrors != null && validationErrors.Contains("Value cannot be 0.");
     }
 
+    /// <summary>
+    /// Whether the cart line is picked on the cart screen.
+    /// </summary>
+    public bool Selected { get; set; }
+
+    /// <summary>
+    /// The item of the cart line.
+    /// </summary>
+    public SellingItemModel Item => Model;
+
+    /// <summary>
+    /// One more of the line's item; the tile and the totals follow.
+    /// </summary>
+    private void Increment()
+    {
+        ChangeQty(Qty.GetValueOrDefault() + 1);
+    }
+
+    /// <summary>
+    /// One less of the line's item; at zero the line leaves the cart.
+    /// </summary>
+    private void Decrement()
+    {
+        if (Qty.GetValueOrDefault() <= 0)
+        {
+            return;
+        }
+
+        ChangeQty(Qty.GetValueOrDefault() - 1);
+    }
+
+    private void ChangeQty(decimal qty)
+    {
+        Qty = qty;
+        _amount = OMS.Shared.Common.Helpers.RoundHelper.RoundTotal(Rate * qty);
+        RaisePropertyChanged(nameof(Amount));
+
+        if (qty == 0)
+        {
+            RemoveItemFromCart();
+            return;
+        }
+
+        ParentViewModel?.ChangeCartItemQty(InternalUniqueId, qty);
+    }
+
     private void RemoveItemFromCart()
     {
         ParentViewModel?.RemoveItemFromCart(InternalUniqueId);

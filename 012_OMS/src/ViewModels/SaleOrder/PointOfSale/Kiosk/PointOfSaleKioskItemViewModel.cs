@@ -15,6 +15,7 @@ using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using System;
 using System.Threading.Tasks;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk;
 
@@ -83,6 +84,29 @@ public partial class PointOfSaleKioskItemViewModel : EditViewModel<SellingItemMo
         {
             this._selected = true;
         }
+    }
+
+    /// <summary>
+    /// One more of the item goes to the cart.
+    /// </summary>
+    private void Increment()
+    {
+        Qty = Qty.GetValueOrDefault() + 1;
+        TryAddToCart().Forget();
+    }
+
+    /// <summary>
+    /// One less of the item; at zero it leaves the cart.
+    /// </summary>
+    private void Decrement()
+    {
+        if (Qty.GetValueOrDefault() <= 0)
+        {
+            return;
+        }
+
+        Qty = Qty.GetValueOrDefault() - 1;
+        TryAddToCart().Forget();
     }
 
     private async Task TryAddToCart()

@@ -359,7 +359,7 @@ public class PointOfSalePrintManager{
             if (printType.ToEmail.Contains(OrderPrintDialogTypes.CustomerCredit)){
                 var customerCredit = await _customerCreditService.LoadBySaleOrderReturn(saleOrderId);
                 if (customerCredit != null){
-                    var customerCreditPath = await _customerCreditPrintService.CreateReport($"{saleOrderNumber}_CustomerCredit.pdf", null, new OMS.ViewModels.Core.Report.BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>{Model = customerCredit, Items = customerCredit.OrderItems}, correctTotalDecimals: true);
+                    var customerCreditPath = await _customerCreditPrintService.CreateReport($"{saleOrderNumber}_CustomerCredit.pdf", null, new OMS.ViewModels.Core.Report.BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>{Model = customerCredit, Items = customerCredit.OrderItems});
                     reportPathes.Add(customerCreditPath);
                     goingToEmail = true;
                 }
@@ -449,7 +449,7 @@ public class PointOfSalePrintManager{
         var customerCredit = await _customerCreditService.LoadBySaleOrderReturn(saleOrderId);
         if (customerCredit != null){
             await _customerCreditPrintService.PrintReport(null, customerCredit, customerCredit.OrderItems,
-                correctTotalDecimals: true, copiesCount: copiesCount);
+                        false, copiesCount: copiesCount);
         }
     }
 

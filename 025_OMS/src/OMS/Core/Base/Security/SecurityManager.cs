@@ -64,6 +64,21 @@ public class SecurityManager
     public SalesRepresentativeDto CurrentSalesRep { get; set; }
 
     /// <summary>
+    /// The signed-in user's id; null while nobody is signed in.
+    /// </summary>
+    public long? CurrentUserId => CurrentUser?.Id;
+
+    /// <summary>
+    /// The store the signed-in user works in.
+    /// </summary>
+    public long? CurrentWarehouseId => CurrentUser?.WarehouseId;
+
+    /// <summary>
+    /// The stores assigned to the signed-in user: the user's own store, when one is set.
+    /// </summary>
+    public IList<long> AssignedWarehouseIds => CurrentUser?.WarehouseId is long warehouseId ? new List<long> { warehouseId } : new List<long>();
+
+    /// <summary>
     /// Get current user token
     /// </summary>
     public string Token { get; private set; }

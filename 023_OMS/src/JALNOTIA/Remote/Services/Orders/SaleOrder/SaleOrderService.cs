@@ -375,6 +375,14 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return _saleOrderMapper.MapSaveResult(response);
     }
 
+    /// <summary>
+    /// Releases an order that was opened for editing, so others may edit it again.
+    /// </summary>
+    public async Task<bool> ReleaseForEdit(long id)
+    {
+        return await _httpClient.Post<object, bool>(nameof(ReleaseForEdit), new { id });
+    }
+
     public async Task<SaveSaleOrderResultModel> QuickSave(SaleOrderModel model, List<SaleOrderItemModel> saleOrderItems)
     {
         var saveContract = new SaveSaleOrderModel

@@ -1,0 +1,13 @@
+namespace OMS.Models.Shared.Warehouse
+{
+    /// <summary>
+    /// Where a store hands pickup orders over, and what the customer is told about it (read by
+    /// the point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public class WarehousePickupLocalization
+    {
+        public string PickupLocation { get; set; }
+
+        public string Instructions { get; set; }
+    }
+}

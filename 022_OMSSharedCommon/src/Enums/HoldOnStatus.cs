@@ -33,5 +33,8 @@ namespace OMS.Shared.Common.Enums
         Approved = 10,
         [Description("Requested")]
         Requested = 11,
+        Unknown = None,
+        [Description("Auto Hold From Accounting")]
+        AutoHoldFromAccounting = 12,
     }
 }

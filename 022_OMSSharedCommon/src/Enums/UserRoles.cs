@@ -3203,4 +3203,6 @@ public enum UserRoles : long
     HoldOrderUser = 1000120471,
     [Description("Pos Item Settings")]
     PosItemSettings = 1000120472,
+    [Description("Item For Group")]
+    ItemForGroup = 1000120473,
 }

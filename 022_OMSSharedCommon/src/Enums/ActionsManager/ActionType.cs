@@ -211,4 +211,5 @@ public enum ActionType
     SaveLines = 158,
     [Description("Ship Item")]
     ShipItem = 159,
+    Receive = Received,
 }

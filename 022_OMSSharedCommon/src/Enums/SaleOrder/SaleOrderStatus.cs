@@ -270,4 +270,6 @@ public enum SaleOrderStatus
     OrderSaved = 121,
     [Description("Warehouse Override")]
     WarehouseOverride = 122,
+    [Description("Under Review")]
+    UnderReview = 123,
 }

@@ -20,6 +20,15 @@ namespace OMS.Models.Shared.Item.SellingItem
 {
     public class SellingItemAdditionalInfoModel : BaseDto, IUomSellingItemAdditionalInfo, IContainsDefaultLocation, ICategoryRelation, IBrandRelation, IItemClassRelation, ICasedUnitOfMeasureOrderItem, IContainsCustomDictionary, IContainsCustomFields
     {
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// Whether the item is an e-commerce coupon, and the bonus it carries with its bonus type;
+        /// lines of one item merge only when these agree.
+        /// </summary>
+        public bool IsEcCouponItem { get; set; }
+        public decimal? Bonus { get; set; }
+        public string B2ShmonthBonusType { get; set; }
+
         public ItemType ItemType { get; set; }
 
         #region Cost/Price

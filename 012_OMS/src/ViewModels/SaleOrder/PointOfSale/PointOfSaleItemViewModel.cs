@@ -1157,6 +1157,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         }
 
         /// <summary>
+        /// The additional information of the line's item.
+        /// </summary>
+        public SellingItemAdditionalInfoModel AdditionalInfo => ShortModel?.AdditionalInfo;
+
+        /// <summary>
         /// The rate the line had for the previous customer, kept while the customer changes.
         /// </summary>
         public decimal? OldPriceRate { get; set; }

@@ -371,7 +371,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
     /// information refreshes the customer's hold-on state; any other entry prints its number of
     /// order labels.
     /// </summary>
-    public DelegateCommand AddSaleOrderToPrintExec => GetCommand<DelegateCommand, IList<AddSaleOrderToPrint>>(() => AddSaleOrderToPrintExec, AddSaleOrderToPrintExecute);
+    public DelegateCommand<IList<AddSaleOrderToPrint>> AddSaleOrderToPrintExec => GetCommand<IList<AddSaleOrderToPrint>>(nameof(AddSaleOrderToPrintExec), AddSaleOrderToPrintExecute);
 
     /// <summary>
     /// A new number for the order, taken from the empty point-of-sale order the server prepares.

@@ -1,3 +1,4 @@
+using OMS.Models.Shared.Dictionaries.SaleRep;
 using System.Linq.Expressions;
 using System.Windows;
 using Microsoft.VisualStudio.Threading;
@@ -134,7 +135,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
             // on the customer, so later selections reuse them.
             if (customer.AdditionalInfo is null)
             {
-                customer.AdditionalInfo = await _customerService.LoadAdditionalInfo(new() { Id = customer.Id, LoadSpecialOrdersCounter = true });
+                customer.AdditionalInfo = await _customerService.LoadAdditionalInfo(new LoadCustomerAdditionalInfoModel { Id = customer.Id, LoadSpecialOrdersCounter = true });
             }
 
             RaisePropertyChanged(() => OpenSpecialOrdersCount);
@@ -252,5 +253,14 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
 
         PosParentViewModel.RaiseCanExecuteChanged();
+    }
+
+    /// <summary>
+    /// The order's sales representative.
+    /// </summary>
+    public SalesRepresentativeDto SalesRepresentative
+    {
+        get => Model?.SalesRepresentative;
+        set => SetProperty(() => SalesRepresentative, () => Model.SalesRepresentative, Model, value);
     }
 }

@@ -156,7 +156,8 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         ArchiveItemToNewItemMapper archiveItemToNewItemMapper,
         AddressService addressService,
         PosPostProcessingActionManager posPostProcessingActionManager,
-        LogActivityService logActivityService) :
+        LogActivityService logActivityService,
+        PointOfSaleDialogService dialogService) :
         base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService, transactionNavigationHelper,
             updateOrderItemRowNumberHelper)
     {
@@ -246,12 +247,13 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         _addressService = addressService;
         _posPostProcessingActionManager = posPostProcessingActionManager;
         _logActivityService = logActivityService;
+        _dialogService = dialogService;
         _taxSelector = new TaxSelector(this, taxCodeSettingService);
     }
 
     [LockCommand]
     public SimpleAsyncDelegateCommand SaveSaleCommand => GetAsyncCommand(
-        () => _pointOfSaleSaveManager.SaveSale(),
+        () => _pointOfSaleSaveManager.SaveSale(false),
         _pointOfSaleSaveManager.CanSaveSale);
 
     [LockCommand]

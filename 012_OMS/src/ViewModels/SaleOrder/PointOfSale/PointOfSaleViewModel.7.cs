@@ -60,6 +60,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel, IDiscountableOrderModel, ISaleOrderViewModel,
         IQuickSaveOrderViewModel, ICalculateOrderTotal
     {
+        private readonly PointOfSaleDialogService _dialogService;
+
         /// <summary>
         /// True only when cases are in use and the form-builder NumOfCases setting lists the
         /// POS-only display option; any missing link in the settings chain counts as false.
@@ -74,6 +76,21 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         }
         
         /// <summary>
+        /// The open transaction a line is kept under: the line with its order, customer and store.
+        /// </summary>
+        private SaleOrderOpenTransactionModel SaleOrderModelForTransaction(PointOfSaleItemViewModel item)
+        {
+            return new SaleOrderOpenTransactionModel
+            {
+                TransactionId = item.Model.TransactionId,
+                SaleOrderId = Model.Id,
+                CustomerId = SelectedCustomer?.Id,
+                WarehouseId = Warehouse?.Id,
+                Item = item.Model
+            };
+        }
+
+        /// <summary>
         /// Saves every non-empty line as an open transaction, one call per line, in cart order.
         /// </summary>
         private async Task SaveOpenSaleOrder()
@@ -85,12 +102,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 // saves of the same line reuse it instead of starting a new transaction.
                 if(item.TransactionId == null)
                 {
-                    var dgtorder = await _saleOrderServices.SaveOpenTransaction(SaleOrderModelForTransaction(element));
+                    var dgtorder = await _saleOrderService.SaveOpenTransaction(SaleOrderModelForTransaction(element));
                     item.TransactionId = dgtorder.TransactionId;
                 }
                 else
                 {
-                    await _saleOrderServices.SaveOpenTransaction(SaleOrderModelForTransaction(element));
+                    await _saleOrderService.SaveOpenTransaction(SaleOrderModelForTransaction(element));
                 }
             }
         }

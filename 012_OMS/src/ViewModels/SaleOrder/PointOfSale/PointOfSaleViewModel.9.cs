@@ -117,4 +117,26 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         RaisePropertyChanged(() => OpenSpecialOrdersCount);
         ColumnSelector?.Refresh();
     }
+
+    /// <summary>
+    /// Applies walk-in to the order: pickup and delivery are turned off and every line is taken
+    /// with the customer. Turning walk-in off leaves the lines as they are.
+    /// </summary>
+    private void SetWalkInInternal(bool isWalkIn)
+    {
+        SetWalkIn(isWalkIn);
+
+        if (!isWalkIn)
+        {
+            return;
+        }
+
+        SetPickUp(false);
+        SetDelivery(false);
+
+        foreach (var item in OrderItems?.Where(x => !x.IsEmptyItem).ToList() ?? new List<PointOfSaleItemViewModel>())
+        {
+            item.ActionType = PointOfSaleProcessingActionType.WalkIn;
+        }
+    }
 }

@@ -1157,6 +1157,15 @@ namespace OMS.Remote.Services.Item
         }
 
         /// <summary>
+        /// The stock of an item by store and location, for the given store when one is given.
+        /// </summary>
+        public async Task<IList<ItemLocationsInfoDto>> LoadItemInventory(long itemId, long? warehouseId)
+        {
+            var result = await _httpClient.GetList<object, ItemLocationsInfoDto>(nameof(LoadItemInventory), new { itemId, warehouseId });
+            return result.List.ToList();
+        }
+
+        /// <summary>
         /// The sales of an item to a customer, or to customers of its type.
         /// </summary>
         public async Task<IList<ItemSaleHistoryDto>> SearchHistoryAsync(ItemSaleHistoryFilter filter)

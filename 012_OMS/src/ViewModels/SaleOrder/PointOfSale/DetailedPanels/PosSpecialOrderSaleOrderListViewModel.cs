@@ -220,6 +220,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public CustomerShortDto SelectedCustomer
 		{
 			get => _selectedCustomer;
+			set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value);
 		}
 
 		public ColumnSelectorViewModel ColumnSelector
@@ -235,6 +236,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public PosSpecialOrderSaleOrderListItemViewModel SelectedModel
 		{
 			get => _selectedModel;
+			set => SetProperty(() => SelectedModel, ref _selectedModel, value);
 		}
 
 		public ObservableCollection<PosSpecialOrderSaleOrderListItemViewModel> Items

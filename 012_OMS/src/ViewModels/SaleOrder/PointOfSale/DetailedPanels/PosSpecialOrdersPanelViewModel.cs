@@ -77,7 +77,7 @@ public class PosSpecialOrdersPanelViewModel : DetailedPanelViewModel<PosSpecialO
             SaleOrders = DependencyLocatorBase.DependencyContainer.Resolve<PosSpecialOrderSaleOrderListViewModel>();
             SaleOrders.SelectedCustomer = param.Customer;
             SaleOrders.ParentViewModel = this;
-            SaleOrders.Initialized += SaleOrders_Initialized;
+            SaleOrders.Initialized.Add(SaleOrders_Initialized);
             SaleOrders.Clear();
             SaleOrders.Initialize().Forget();
         }
@@ -89,7 +89,7 @@ public class PosSpecialOrdersPanelViewModel : DetailedPanelViewModel<PosSpecialO
     {
         if (SaleOrders != null)
         {
-            SaleOrders.Initialized -= SaleOrders_Initialized;
+            SaleOrders.Initialized.Remove(SaleOrders_Initialized);
             // Detach before Destroy while OrderItemsView is still reachable.
             WeakEventManager<ICollectionView, NotifyCollectionChangedEventArgs>.RemoveHandler(SaleOrders.OrderItemsView, nameof(SaleOrders.OrderItemsView.CollectionChanged), OrderItemsView_CollectionChanged);
             SaleOrders.Destroy();

@@ -10,6 +10,7 @@ using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
+using OMS.Shared.Common.Enums;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {
@@ -69,7 +70,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 
             // With the group permission, rows are merged per warehouse and location and purchase
             // prices are shown. Without it, the raw rows are listed as loaded.
-            var isGroup = _securityManager.HasPermissions(Permissions.ItemForGroup);
+            var isGroup = _securityManager.HasPermissions(UserRoles.ItemForGroup);
 
             // Rows with the same warehouse and location are summed. For example, two rows with
             // quantities 3 and 5 become one row with 8.

@@ -13,6 +13,7 @@ using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
 using System;
 using System.Threading.Tasks;
+using System.Linq.Expressions;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
 {
@@ -74,6 +75,47 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             // This is set after the awaited delete, so a row stays re-runnable until the call
             // finishes. After that, CanUnassignBarcode keeps the command disabled.
             IsUnassign = true;
+        }
+
+        /// <summary>
+        /// Whether the command may run now: while the execution manager holds it as running it is
+        /// restricted, onRestricted is called and false is returned.
+        /// </summary>
+        private Task<bool> GetCheckRestrictTask<TCommand>(Expression<Func<TCommand>> command, Action onRestricted)
+        {
+            var commandName = (command.Body as MemberExpression)?.Member.Name;
+
+            if (commandName != null && !_commandExecutionManager.CheckCommandCanExecute(commandName))
+            {
+                onRestricted?.Invoke();
+                return Task.FromResult(false);
+            }
+
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Nothing is done for a restricted command beyond not running it.
+        /// </summary>
+        private void OnEmpty()
+        {
+        }
+
+        /// <summary>
+        /// Runs the command's work with the busy state shown.
+        /// </summary>
+        private async Task ExecuteAsyncCommand(Func<Task> action)
+        {
+            Wait(true);
+
+            try
+            {
+                await action();
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         bool CanUnassignBarcode()

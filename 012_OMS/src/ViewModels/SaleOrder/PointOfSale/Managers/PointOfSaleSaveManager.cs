@@ -255,7 +255,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
         protected async Task AutoPrintReceiptAsync(SaleOrderModel saleOrderModel, IList<SaleOrderItemModel> items, CompanySettingsDto settings)
         {
             PrinterSettingsModel printers = _printerSettingManager.Settings;
-            if (settings.AutoPrintReceiptOnPos && printers.PaymentReceiptPrinter.IsNotNullOrEmpty())
+            if (settings.AutoPrintReceiptOnPos && !string.IsNullOrEmpty(printers.PaymentReceiptPrinter))
             {
                 await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, saleOrderModel, items, null);
             }

@@ -76,6 +76,12 @@ public class SecurityManager
     /// <summary>
     /// The stores assigned to the signed-in user: the user's own store, when one is set.
     /// </summary>
+    /// <summary>
+    /// Whether the signed-in user holds every one of the given roles; a super admin holds all.
+    /// </summary>
+    public bool HasPermissions(params OMS.Shared.Common.Enums.UserRoles[] roles) =>
+        CurrentUser != null && (CurrentUser.IsSuperAdmin || roles.All(role => CurrentUser.Roles.Contains(role)));
+
     public IList<long> AssignedWarehouseIds => CurrentUser?.WarehouseId is long warehouseId ? new List<long> { warehouseId } : new List<long>();
 
     /// <summary>

@@ -376,6 +376,15 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
     }
 
     /// <summary>
+    /// Keeps a line of an open point-of-sale order as an open transaction on the server; the
+    /// answer carries the transaction the line is kept under.
+    /// </summary>
+    public async Task<SaleOrderOpenTransactionModel> SaveOpenTransaction(SaleOrderOpenTransactionModel model)
+    {
+        return await _httpClient.Post<SaleOrderOpenTransactionModel, SaleOrderOpenTransactionModel>(nameof(SaveOpenTransaction), model);
+    }
+
+    /// <summary>
     /// Releases an order that was opened for editing, so others may edit it again.
     /// </summary>
     public async Task<bool> ReleaseForEdit(long id)

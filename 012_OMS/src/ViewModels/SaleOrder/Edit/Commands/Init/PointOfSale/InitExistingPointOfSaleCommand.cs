@@ -5,6 +5,7 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Item;
+using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Utils;

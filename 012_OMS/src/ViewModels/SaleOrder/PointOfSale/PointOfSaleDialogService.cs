@@ -1,0 +1,41 @@
+using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
+using OMS.View.Core.Controls.Dialog;
+using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
+
+namespace OMS.ViewModels.SaleOrder.PointOfSale;
+
+/// <summary>
+/// Shows the point-of-sale dialogs that hand back a count of what was chosen.
+/// </summary>
+public class PointOfSaleDialogService
+{
+    /// <summary>
+    /// Shows the discount campaign dialog for the order of the given choice and returns 1 when a
+    /// campaign was chosen, which becomes the choice's campaign, and 0 when the dialog was
+    /// cancelled, skipped or the campaign removed. The dialog content initializes synchronously,
+    /// so its task has completed once the modal window has closed.
+    /// </summary>
+    public int ShowViewModalResult(SelectDiscountCampaignOrderViewModel viewModel)
+    {
+        var input = new PointOfSaleDiscountCampaignDialogModel
+        {
+            SelectedCampaign = viewModel.DiscountCampaign,
+            CustomerId = viewModel.Customer?.Id ?? 0,
+            CustomerTypeId = viewModel.Customer?.CustomerTypeId,
+            IsAnonymousCustomer = viewModel.Customer?.IsAnonymous ?? false
+        };
+
+        var result = new DialogControl<object>(typeof(PointOfSaleDiscountCampaignDialog))
+            .ShowDialog(input, OMS.Resources.Dictionary.t_Discount)
+            .GetAwaiter()
+            .GetResult();
+
+        if (result is PointOfSaleDiscountCampaignDialogResult { SelectedCampaign: not null, Skipped: false, Remove: false } dialogResult)
+        {
+            viewModel.DiscountCampaign = dialogResult.SelectedCampaign;
+            return 1;
+        }
+
+        return 0;
+    }
+}

@@ -19,6 +19,12 @@ namespace OMS.Models.Shared.SaleOrder
     public class SaleOrderItemListDto : BaseDto, IUnitOfMeasured, IHaveOrderTags
     {
         public long? SaleOrderId { get; set; }
+
+        // Read by the point-of-sale special orders, not declared in the first commit.
+        /// <summary>
+        /// The ship-order item the line shipped under, once it has shipped.
+        /// </summary>
+        public long? ShipOrderItemId { get; set; }
         public string SaleOrderNumber { get; set; }
         /// <summary>
         /// This is filled by Map, not by the data source, so it stays null until Map runs.

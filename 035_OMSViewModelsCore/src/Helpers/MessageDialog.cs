@@ -106,6 +106,35 @@ namespace OMS.ViewModels.Core.Helpers
             return System.Threading.Tasks.Task.FromResult(Show(message, type, button));
         }
 
+        /// <summary>
+        /// Asks the question with OK and Cancel and runs the action of the answer given.
+        /// </summary>
+        public MessageBoxResult ShowOkCancelDialog(MessageDialogProperties properties)
+        {
+            var result = Show(properties.Message, properties.Title ?? "BradeRo", MessageType.Question, MessageBoxButton.OKCancel);
+
+            if (result == MessageBoxResult.OK)
+            {
+                properties.OnOkAction?.Invoke();
+            }
+            else
+            {
+                properties.OnCancelAction?.Invoke();
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Shows the message with OK only and runs its action once it is acknowledged.
+        /// </summary>
+        public MessageBoxResult ShowOkDialog(MessageDialogProperties properties)
+        {
+            var result = Show(properties.Message, properties.Title ?? "BradeRo", MessageType.Warning, MessageBoxButton.OK);
+            properties.OnOkAction?.Invoke();
+            return result;
+        }
+
         public MessageBoxResult ShowWarning(string message, MessageBoxButton button = MessageBoxButton.OK)
         {
             return Show(message, MessageType.Warning, button);

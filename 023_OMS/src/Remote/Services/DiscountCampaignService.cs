@@ -93,6 +93,14 @@ namespace OMS.Remote.Services
             // same ids.
             return this._httpClient.Post<IdsModel, bool>("CanDelete", new IdsModel() { Ids = ids });
         }
+        /// <summary>
+        /// Whether the campaign applies to the customer's order, with the reason when it does not.
+        /// </summary>
+        public async Task<DiscountCampaignValidationResult> CanDiscountCampaignApplyForCustomer(DiscountCampaignValidationFilter filter)
+        {
+            return await this._httpClient.Post<DiscountCampaignValidationFilter, DiscountCampaignValidationResult>(nameof(CanDiscountCampaignApplyForCustomer), filter);
+        }
+
         public async Task<CanDiscountCampaignApplyForCustomerResult> CanUseCoupon(long couponId, long customerId)
         {
             return await this._httpClient.Get<object, CanDiscountCampaignApplyForCustomerResult>("CanUseCoupon", new { couponId, customerId });

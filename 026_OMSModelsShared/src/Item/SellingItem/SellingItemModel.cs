@@ -43,6 +43,12 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public string InternalNote { get; set; }
 
+        // Read by the point-of-sale special orders, not declared in the first commit.
+        /// <summary>
+        /// The customers the item is sold to.
+        /// </summary>
+        public IList<SellingItemSellerDto> Sellers { get; set; }
+
         public decimal InStock { get; set; }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Domain.Models.SaleOrders;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;

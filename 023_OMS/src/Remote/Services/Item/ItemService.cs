@@ -1274,6 +1274,26 @@ namespace OMS.Remote.Services.Item
         /// token.
         /// </summary>
         /// <summary>
+        /// The selling items with the given barcode that the user may at least act on at the given
+        /// level, with their sellers, for a customer and store when given; expand names the
+        /// related data to load with them.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> SearchItemByBarcodeWithMinimalActionLevel(long? customerId, string expand, string barcode, SellingSellerType sellerType, long? warehouseId, ItemActionType minimalActionLevel, bool onlyActive)
+        {
+            var result = await _httpClient.PostList<object, SellingItemModel>(nameof(SearchItemByBarcodeWithMinimalActionLevel), new
+            {
+                customerId,
+                expand,
+                barcode,
+                sellerType,
+                warehouseId,
+                minimalActionLevel,
+                onlyActive
+            });
+            return result.List.ToList();
+        }
+
+        /// <summary>
         /// The selling items that match the text by name, sku or barcode, in the given store when
         /// one is given.
         /// </summary>

@@ -124,6 +124,16 @@ namespace OMS.Utils.Settings
             return JsonConvert.DeserializeObject<PrinterSettingsModel>(JsonConvert.SerializeObject(this));
         }
 
+        // Read by the point-of-sale special orders, not declared in the first commit.
+        /// <summary>
+        /// Whether sale order reports are printed when orders ship, on which printer, and whether
+        /// on both sides and in colour.
+        /// </summary>
+        public bool PrintSaleOrderReports { get; set; }
+        public string ReportPrinter { get; set; }
+        public bool DuplexReportPrinting { get; set; }
+        public bool ColorReportPrinting { get; set; }
+
         /// <summary>
         /// Maps the domain model of the same name by property name. Members with a matching name
         /// carry over. Members missing from the source keep their constructed defaults, so

@@ -1,3 +1,5 @@
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.EmailTemplate;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -611,7 +613,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 			{
 				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-				var printerSetting = _printerSettingManager.PrinterSettings;
+				var printerSetting = _printerSettingManager.Settings;
 
 				var reportName = "SaleOrderBillOfLading";
 				// Bills are printed only for selected rows with a sale order whose ShipOrderItemId
@@ -664,7 +666,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 			{
 				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-				var printerSetting = _printerSettingManager.PrinterSettings;
+				var printerSetting = _printerSettingManager.Settings;
 
 				var reportName = "SaleOrderBillOfLading";
 
@@ -747,7 +749,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 					{
 						var printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-						var printerSetting = _printerSettingManager.PrinterSettings;
+						var printerSetting = _printerSettingManager.Settings;
 
 						var reportName = "SaleOrderBillOfLading";
 

@@ -198,7 +198,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 return;
             }
 
-            var campaign = await _discountCampaignService.LoadCampaignByCoupon(number);
+            var campaign = await _discountCampaignService.LoadCouponByNumber(number, _customerId, _customerTypeId, true);
             CheckSelectedCampaign(campaign, true);
         }
 

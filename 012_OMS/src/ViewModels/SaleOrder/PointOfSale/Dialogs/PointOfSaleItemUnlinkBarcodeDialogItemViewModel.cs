@@ -70,7 +70,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
                 return;
 
             // invocation command
-            await ExecuteAsyncCommand(async () => await _itemBarcodeService.DeleteById(ItemBarcodeId.Value));
+            await ExecuteAsyncCommand(async () => await _itemBarcodeService.Remove(new List<long> { ItemBarcodeId.Value }));
 
             // This is set after the awaited delete, so a row stays re-runnable until the call
             // finishes. After that, CanUnassignBarcode keeps the command disabled.

@@ -349,12 +349,12 @@ public class PointOfSaleShipSaleOrderDialogItemViewModel : EditViewModel<SaleOrd
             Model.Tags = new ObservableCollection<TagModel>(orderNotesModel.TagModel);
             ParentViewModel?.UpdateLabels();
             SetStringTags();
-            RaisePropertyChanged(() => Notes, isBroadcast: true);
-            RaisePropertyChanged(() => Descriptions, isBroadcast: true);
-            RaisePropertyChanged(() => PrimaryDescription, isBroadcast: true);
-            RaisePropertyChanged(() => DefaultDescription, isBroadcast: true);
-            RaisePropertyChanged(() => HasDescription, isBroadcast: true);
-            RaisePropertyChanged(() => StringNotes, isBroadcast: true);
+            RaisePropertyChanged(() => Notes);
+            RaisePropertyChanged(() => Descriptions);
+            RaisePropertyChanged(() => PrimaryDescription);
+            RaisePropertyChanged(() => DefaultDescription);
+            RaisePropertyChanged(() => HasDescription);
+            RaisePropertyChanged(() => StringNotes);
 
         }
     }

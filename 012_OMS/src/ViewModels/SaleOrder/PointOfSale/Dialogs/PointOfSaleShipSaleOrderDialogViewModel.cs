@@ -5,6 +5,7 @@ using System.Windows.Data;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Dictionaries.Label;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Item.SellingItem;
@@ -643,6 +644,81 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             dialog?.DialogContainer.SetResult(true);
 
             return true;
+        }
+
+        /// <summary>
+        /// Ships the selected quantities of the order's lines; the lines shipped are taken
+        /// without a further action.
+        /// </summary>
+        private async Task Ship()
+        {
+            var itemsQty = GetSelectedItemsWithQty();
+            if (itemsQty.Count == 0)
+            {
+                return;
+            }
+
+            await _saleOrderItemService.ShipSaleOrderItems(new ShipSaleOrderItemsModel
+            {
+                ItemsQty = itemsQty
+            });
+        }
+
+        /// <summary>
+        /// Allocates again the selected lines whose inventory action was changed, for the quantity
+        /// to ship in their unit of measure.
+        /// </summary>
+        private async Task Reallocate()
+        {
+            var changed = Items?
+                .Where(x => x.Selected && x.ChangedAllocationType)
+                .Select(x => new IdUomQtyDto
+                {
+                    Id = x.Model.Id,
+                    OrderId = Model.Id.GetValueOrDefault(),
+                    Qty = x.ShipQty.GetValueOrDefault(),
+                    UnitOfMeasureId = x.Model.UnitOfMeasure?.Id
+                })
+                .ToList();
+
+            if (changed == null || changed.Count == 0)
+            {
+                return;
+            }
+
+            await _saleOrderItemService.Reallocate(changed);
+
+            foreach (var item in Items.Where(x => x.Selected && x.ChangedAllocationType))
+            {
+                item.ChangedAllocationType = false;
+            }
+        }
+
+        /// <summary>
+        /// Ships the selected lines that can ship, prints the order's receipt and closes the
+        /// dialog.
+        /// </summary>
+        private async Task<bool> PackAndPrint(BaseDialogContent dialog)
+        {
+            LoadQty();
+            await Ship();
+            await PrintReceipt();
+
+            dialog?.DialogContainer.SetResult(true);
+            return true;
+        }
+
+        /// <summary>
+        /// Prints the receipt of the order on the receipt printer.
+        /// </summary>
+        private async Task PrintReceipt()
+        {
+            if (Model?.Id == null)
+            {
+                return;
+            }
+
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { Model.Id.Value }, null, isPos: true);
         }
 
         /// <summary>

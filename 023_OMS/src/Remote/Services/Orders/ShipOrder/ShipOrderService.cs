@@ -356,6 +356,31 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List.ToList();
         }
 
+        /// <summary>
+        /// Ships the ship-order items of the given sale order lines, already processed into ship
+        /// orders; with pickUp they are picked up by the customer. Returns the ids of the
+        /// ship-order items shipped.
+        /// </summary>
+        public async Task<IdsModel> ShipOrderItems(IList<long?> saleOrderItemIds, bool pickUp = false, bool ship = true)
+        {
+            return await _httpClient.Post<object, IdsModel>(nameof(ShipOrderItems), new
+            {
+                Ids = saleOrderItemIds.Where(x => x.HasValue).Select(x => x.Value).ToList(),
+                PickUp = pickUp,
+                Ship = ship
+            });
+        }
+
+        /// <summary>
+        /// Ships the given quantities of sale order lines, creating their ship orders; scanMode
+        /// tells that the quantities were scanned. Returns the ids of the ship-order items shipped.
+        /// </summary>
+        public async Task<List<long>> ShipSaleOrderItemsEx(IList<IdQtyDto> items, bool scanMode)
+        {
+            var result = await _httpClient.Post<object, IdsModel>(nameof(ShipSaleOrderItemsEx), new { Items = items, ScanMode = scanMode });
+            return result?.Ids?.ToList() ?? new List<long>();
+        }
+
         public async Task<CanShipShipOrderResult> CanShip(long shipOrderId)
         {
             // Single-id convenience form of the list call. When the server returns no result for

@@ -1,0 +1,10 @@
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// The least a user must be allowed to do with an item for it to be found (read by the point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public enum ItemActionType
+    {
+        View = 0,
+    }
+}

@@ -119,4 +119,7 @@ public enum EmailTemplateActionType
     [Description("On Sales Rep Email")]
     [Name("On Sales Rep Email")]
     OnSalesRepEmail = 84,
+    [Description("Sale Order Status")]
+    [Name("Sale Order Status")]
+    SaleOrderStatus = 85,
 }

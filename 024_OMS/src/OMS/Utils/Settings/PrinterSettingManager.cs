@@ -34,6 +34,7 @@ public class PrinterSettingManager
     }
 
     public PrinterSettingsModel Settings => _settings;
+
     public List<string> GetWindowsPrinters()
     {
         // The list always starts with one blank entry ahead of the installed printers.

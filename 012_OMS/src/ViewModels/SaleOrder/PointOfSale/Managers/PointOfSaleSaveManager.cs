@@ -317,6 +317,96 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Managers
         }
 
         /// <summary>
+        /// Saves the order as a draft; a draft skips the tax id question when asked to.
+        /// </summary>
+        public async Task SaveDraft(bool skipTaxCheck)
+        {
+            await SaveSale(false, true, skipTaxCheck);
+        }
+
+        /// <summary>
+        /// Puts the sale on hold: the order is saved on hold for the current customer and the
+        /// screen starts a new sale.
+        /// </summary>
+        public async Task PutOnHold()
+        {
+            PointOfSaleViewModel viewModel = GetViewModel();
+            List<SaleOrderItemModel> items = viewModel.OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+
+            if (await _saleOrderHoldOnManager.SaveOnHold(null, items, true))
+            {
+                await viewModel.FastResetAsync(false);
+            }
+        }
+
+        /// <summary>
+        /// Saves the sale with its lines and payments: a draft is saved as a quote left open, a
+        /// sale is saved and closed. The identifiers the save assigns are copied back onto the
+        /// screen, and with isNeedPrint the receipt is printed when the company prints receipts on
+        /// the point of sale.
+        /// </summary>
+        private async Task<SaveSaleOrderResultModel> SaveSaleInternal(PointOfSaleViewModel viewModel, bool isNeedPrint, bool isSaleOrderDraft)
+        {
+            viewModel.Wait(true);
+
+            try
+            {
+                List<SaleOrderItemModel> items = viewModel.OrderItems.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList();
+                Dictionary<int, IList<SaveGiftCardResultModel>> giftCards = items
+                    .Select((item, index) => (item, index))
+                    .ToDictionary(x => x.index, x => x.item.GiftCards);
+
+                viewModel.Model.ReceivePayment = viewModel.PaymentPanel.PaymentViewModel.GetModel();
+                MapPaymentPartInfoToModel(viewModel.Model);
+
+                SaveSaleOrderResultModel result = isSaleOrderDraft
+                    ? await _saleOrderService.SaveQuote(viewModel.Model, items, viewModel.Model.ReceivePayment, giftCards: giftCards)
+                    : await _saleOrderService.SaveAndClose(viewModel.Model, items, viewModel.Model.ReceivePayment, false);
+
+                if (result == null || result.Errors?.Count > 0)
+                {
+                    return result;
+                }
+
+                SaleOrderModel saved = await _saleOrderService.Get(result.SaleOrderId);
+                GetModelToSaveModel(saved, viewModel, giftCards);
+
+                if (isNeedPrint && saved != null)
+                {
+                    CompanySettingsDto settings = await _companySettingsProvider.Get();
+                    await AutoPrintReceiptAsync(saved, saved.OrderItems, settings);
+                }
+
+                return result;
+            }
+            finally
+            {
+                viewModel.Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Errors of the save are shown and the sale stays on the screen; a saved sale is
+        /// announced and the screen starts a new sale.
+        /// </summary>
+        private async Task HandleSaveResult(PointOfSaleViewModel viewModel, SaveSaleOrderResultModel result)
+        {
+            if (result == null)
+            {
+                return;
+            }
+
+            if (result.Errors?.Count > 0)
+            {
+                _messageDialog.Show(string.Join(Environment.NewLine, result.Errors), MessageType.Error);
+                return;
+            }
+
+            _messenger.Send(EventMessageTypes.SaveSaleOrder, result.SaleOrderId);
+            await viewModel.FastResetAsync(false);
+        }
+
+        /// <summary>
         /// Copies identifiers assigned by the save (order, items, shipping address, payment
         /// entries) back onto the screen so a later save updates these records instead of creating
         /// new ones. Does nothing when the save returned no model.

@@ -9,6 +9,7 @@ using OMS.Reports.BillOfLading;
 using OMS.Reports.ReportDesigner;
 using OMS.Models.Shared.Enums;
 using OMS.ViewModels.Core.Locators;
+using OMS.Reports.Core.Helpers;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale;
 

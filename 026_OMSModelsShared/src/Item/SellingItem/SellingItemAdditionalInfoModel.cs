@@ -29,6 +29,11 @@ namespace OMS.Models.Shared.Item.SellingItem
         public decimal? Bonus { get; set; }
         public string B2ShmonthBonusType { get; set; }
 
+        /// <summary>
+        /// The kind of goods the item is at the point of sale.
+        /// </summary>
+        public OMS.Shared.Common.Enums.Item.PointOfSaleItemType PointOfSaleItemType { get; set; }
+
         public ItemType ItemType { get; set; }
 
         #region Cost/Price

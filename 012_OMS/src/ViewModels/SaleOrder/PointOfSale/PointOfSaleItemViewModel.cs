@@ -1162,6 +1162,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public SellingItemAdditionalInfoModel AdditionalInfo => ShortModel?.AdditionalInfo;
 
         /// <summary>
+        /// The line's quantity in the unit it is sold in, with the item's base unit; null without
+        /// an item.
+        /// </summary>
+        public UomQuantityModel UomQuantity => ShortModel == null ? null : new UomQuantityModel(Ordered, SelectedUnitOfMeasure, ShortModel.AdditionalInfo?.UnitOfMeasure);
+
+        /// <summary>
+        /// The kind of goods the line's item is at the point of sale.
+        /// </summary>
+        public PointOfSaleItemType PointOfSaleItemType => ShortModel?.AdditionalInfo?.PointOfSaleItemType ?? PointOfSaleItemType.None;
+
+        /// <summary>
         /// The rate the line had for the previous customer, kept while the customer changes.
         /// </summary>
         public decimal? OldPriceRate { get; set; }

@@ -44,6 +44,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
     public partial class PointOfSaleViewModel
     {
+        /// <summary>
+        /// Whether any line is to be bought in on a purchase order, whose PO number the order
+        /// then carries.
+        /// </summary>
+        public bool HasOrderItemsPoNumber => OrderItems?.Any(x => !x.IsEmptyItem && x.CreatePoRequest) == true;
+
+        /// <summary>
+        /// The answer of the last question dialog the order asked.
+        /// </summary>
+        public MessageBoxResult DialogResult { get; private set; }
+
         public bool HasLimitInfo => CreditLimit != null || !string.IsNullOrEmpty(PaymentTerm);
         public string NoCustomerMessage => Resources.Dictionary.m_NoCustomerMessage;
         public bool IsOpenSaleOrder => !IsNewSaleOrder && SalesOrderStatus.IsOpen();
@@ -141,8 +152,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // True here means at least one hold reason exists. The name does not mean the order is
             // valid.
             var isValid = ((SelectedShippingAddress == null || SelectedShippingAddress.Zone == null) && ShippingZoneRequired)
-                || (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono))
-                || (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPono) && !_isCustomerPoNumberUnique);
+                || (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO))
+                || (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPO) && !_isCustomerPoNumberUnique);
 
             if (!isValid)
             {
@@ -152,7 +163,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var model = new HoldOnWarningOptionsModel
             {
                 ShippingZoneRequired = ((SelectedShippingAddress == null || SelectedShippingAddress.Zone == null) && ShippingZoneRequired),
-                ItemsPoNumberCanBeExported = HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono),
+                ItemsPoNumberCanBeExported = HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO),
                 CustomerPoRequired = CustomerPoRequired,
                 CustomerPoNumberIsNotUnique = !_isCustomerPoNumberUnique,
                 CoNumberTitle = coNumberTitle
@@ -160,24 +171,27 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // The dialog fills this list. Only its DialogResult is read afterward.
             List<CustomerDto> selectedCustomers = [];
-            await Router.NavigateToWithMenu<NotAvailableCustomersFormulatorDialog, List<CustomerDto>>(Router, OMSApplication.MainWindow, selectedCustomers, DialogUtils.Format, typeof(PointOfSaleViewModel),
-                ViewParams.CreateItem("Caption", Resources.Dictionary.m_CanNotBeExported),
-                ViewParams.CreateItem("IsCleanButtonVisible", false),
-                ViewParams.CreateItem("SearchStringHintVisibility", Visibility.Collapsed),
-                ViewParams.CreateItem("ColumnsVisibility", Visibility.Collapsed),
-                ViewParams.CreateItem("IsShowCheckBoxesVisible", true),
-                ViewParams.CreateItem("SelectFirstRowbyDefault", true),
-                ViewParams.CreateItem("IsExportResultFilteringByCheckBoxesVisible", false),
-                ViewParams.CreateItem("IsHoldOnReasonDialog", true),
-                ViewParams.CreateItem("Frame.MinHeight", 500),
-                ViewParams.CreateItem("Frame.Height", 500),
-                ViewParams.CreateItem("Frame.MinWidth", 550),
-                ViewParams.CreateItem("Frame.Width", 550),
-                ViewParams.CreateItem("IsMoveWindow", true),
-                ViewParams.CreateItem("MultiSelect", false),
-                ViewParams.CreateItem("injectionData", model),
-                ViewParams.CreateItem("InputParameter", SelectedCustomer)
-            );
+            ViewParams.AddRange(new[]
+            {
+                MireDex.Client.Utils.ViewParams.CreateItem("Caption", Resources.Dictionary.m_CanNotBeExported),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsCleanButtonVisible", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("SearchStringHintVisibility", Visibility.Collapsed),
+                MireDex.Client.Utils.ViewParams.CreateItem("ColumnsVisibility", Visibility.Collapsed),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsShowCheckBoxesVisible", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("SelectFirstRowbyDefault", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsExportResultFilteringByCheckBoxesVisible", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsHoldOnReasonDialog", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.MinHeight", 500),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.Height", 500),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.MinWidth", 550),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.Width", 550),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsMoveWindow", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("MultiSelect", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("injectionData", model),
+                MireDex.Client.Utils.ViewParams.CreateItem("InputParameter", SelectedCustomer),
+                MireDex.Client.Utils.ViewParams.CreateItem("SelectedCustomers", selectedCustomers)
+            });
+            DialogResult = await new DialogControl<MessageBoxResult>(typeof(NotAvailableCustomersFormulatorDialog)).ShowDialog(model, Resources.Dictionary.m_CanNotBeExported);
 
             if (DialogResult != MessageBoxResult.OK)
             {
@@ -192,12 +206,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 result |= OrderHoldOnReason.Shipping;
             }
 
-            if (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono))
+            if (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO))
             {
                 result |= OrderHoldOnReason.CustomerPoNumber;
             }
 
-            if (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPono) && !_isCustomerPoNumberUnique)
+            if (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPO) && !_isCustomerPoNumberUnique)
             {
                 result |= OrderHoldOnReason.DuplicateCustomerNumber;
             }
@@ -231,7 +245,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public void SelectionChanged()
         {
             _selectAll = OrderItems.All(x => x.Selected);
-            RaisePropertyChanged(() => SelectAll, updateView: true);
+            RaisePropertyChanged(() => SelectAll);
             RaiseCanExecuteChanged();
         }
 
@@ -327,11 +341,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         await SelectItem(
                             sellingItem,
                             group,
-                            isFastScan: false,
-                            disableQtyEditor: true,
+                            skipRateAndQtyPopupPos: true,
                             qty: amountGroup.Count(),
-                            suppressKeepFocus: false,
-                            disableAssociatedCategories: true);
+                            skipFocusLogic: false);
                     }
                 }
                 else
@@ -342,11 +354,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         await SelectItem(
                             sellingItem,
                             new List<SaveGiftCardResultModel> { giftCard },
-                            isFastScan: false,
-                            disableQtyEditor: true,
+                            skipRateAndQtyPopupPos: true,
                             qty: default,
-                            suppressKeepFocus: false,
-                            disableAssociatedCategories: true);
+                            skipFocusLogic: false);
                     }
                 }
             }
@@ -371,7 +381,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public async Task CheckAllocationInfo(bool toActionsManger, PointOfSaleItemViewModel selectedItem = null)
         {
-            var needAllocationUpdating = _pointOfSaleUtilsManager.CheckAllocationInfo(toActionsManger, selectedItem: selectedItem);
+            var needAllocationUpdating = _pointOfSaleUtilsManager.CheckAllocationInfo(toActionsManger, false, selectedItem);
 
             if (needAllocationUpdating)
             {

@@ -1,0 +1,14 @@
+namespace OMS.Shared.Common.Enums.Item
+{
+    /// <summary>
+    /// The kind of goods a point-of-sale item is, for the shipping rules that depend on it (read
+    /// by the point-of-sale screen, not declared in the first commit).
+    /// </summary>
+    public enum PointOfSaleItemType
+    {
+        None = 0,
+        Water = 1,
+        Food = 2,
+        Electronic = 3,
+    }
+}

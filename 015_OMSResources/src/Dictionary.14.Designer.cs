@@ -1572,5 +1572,17 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("m_NeedToSetUnTaxable", resourceCulture);
             }
         }
+
+        public static string m_DoYouWantToClear {
+            get {
+                return ResourceManager.GetString("m_DoYouWantToClear", resourceCulture);
+            }
+        }
+
+        public static string m_ApplyOrderDiscountQuestion {
+            get {
+                return ResourceManager.GetString("m_ApplyOrderDiscountQuestion", resourceCulture);
+            }
+        }
     }
 }

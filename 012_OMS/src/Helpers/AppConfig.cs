@@ -88,6 +88,17 @@ namespace OMS.Helpers
             }
         }
 
+        /// <summary>
+        /// A missing or unknown ClientTier setting means Standard.
+        /// </summary>
+        public ClientTier ClientTier =>
+            Enum.TryParse(ConfigurationManager.AppSettings["ClientTier"], true, out ClientTier tier) ? tier : ClientTier.Standard;
+
+        /// <summary>
+        /// A missing or malformed EvmeTo setting means false.
+        /// </summary>
+        public bool EvmeTo => bool.TryParse(ConfigurationManager.AppSettings["EvmeTo"], out bool evmeTo) && evmeTo;
+
         public string GetFileUrl(long? itemImageId)
         {
             // A null id leaves fileId empty in the query string.

@@ -32,4 +32,13 @@ public interface IAppConfig
     int PosPrinterCharacterSet { get; }
     bool AutoLogin { get; }
     ApplicationMode AppMode { get; }
+    /// <summary>
+    /// The product tier of this installation; Standard when not configured.
+    /// </summary>
+    ClientTier ClientTier { get; }
+    /// <summary>
+    /// True for the EvmeTo installations, where the point of sale clears an order without asking
+    /// and leaves the next order to be started by the user.
+    /// </summary>
+    bool EvmeTo { get; }
 }

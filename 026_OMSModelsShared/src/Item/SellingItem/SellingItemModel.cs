@@ -124,6 +124,11 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public bool AlwaysMakeNewOnPointOfSale { get; set; }
 
+        /// <summary>
+        /// True for items tracked by serial number, which are sold one unit per line.
+        /// </summary>
+        public bool IsSerial { get; set; }
+
         public Guid? InternalUniqueId { get; set; }
 
         public string? SKUNumber { get; set; }

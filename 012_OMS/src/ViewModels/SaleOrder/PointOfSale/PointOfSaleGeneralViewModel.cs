@@ -95,6 +95,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     private readonly MessageDialog _messageDialog;
     private readonly SaleOrderService _saleOrderService;
     private readonly CashRegisterManager _cashRegisterManager;
+    private readonly OMS.ViewModels.CashRegister.CashDrawerManager _cashDrawerManager;
     private readonly IAppConfig _appConfig;
     private readonly IOfflineManager _offlineManager;
     private readonly CompanySettingsProvider _companySettingsProvider;
@@ -148,6 +149,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         MessageDialog messageDialog,
         SaleOrderService saleOrderService,
         CashRegisterManager cashRegisterManager,
+        OMS.ViewModels.CashRegister.CashDrawerManager cashDrawerManager,
         IAppConfig appConfig,
         IOfflineManager offlineManager,
         GiftCardListViewModel giftCardListViewModel,
@@ -190,6 +192,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         _messageDialog = messageDialog;
         _saleOrderService = saleOrderService;
         _cashRegisterManager = cashRegisterManager;
+        _cashDrawerManager = cashDrawerManager;
         _appConfig = appConfig;
         _offlineManager = offlineManager;
         _companySettingsProvider = companySettingsProvider;
@@ -464,6 +467,18 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                || PointOfSale.OrderItems.Any(x => x.AnyLockCommandRunning());
     }
 
+    /// <summary>
+    /// Opens the cash drawer of this register. needError reports a missing drawer printer, unless
+    /// doNotShowWarningMessages silences it; checkPermission asks for admin approval first.
+    /// needCheckCash is accepted for callers that open the drawer for a cash payment; the drawer
+    /// opens the same way in both cases.
+    /// </summary>
+    public Task OpenDrawer(bool needError = true, bool needCheckCash = false, bool checkPermission = false, bool doNotShowWarningMessages = false)
+    {
+        _cashDrawerManager.OpenDrawer(needError && !doNotShowWarningMessages, needCheckCash, checkPermission);
+        return Task.CompletedTask;
+    }
+
     public async Task AddItemsFromKiosk(IList<PointOfSaleKioskCartItemViewModel> itemsList, bool isCharge, decimal? discountRate, decimal? discountAmount)
     {
         foreach (var item in itemsList)
@@ -472,18 +487,17 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
             if (existingItem != null)
             {
-                await PointOfSale.SetSelectedItem(existingItem);
-                await PointOfSale.AddQtyByValue(item.Qty, false);
+                PointOfSale.SelectedOrderItem = existingItem;
+                existingItem.Ordered = existingItem.Ordered.GetValueOrDefault() + item.Qty.GetValueOrDefault();
             }
             else
             {
-                await PointOfSale.AddOrderItem(
-                    new NameSkuBarcodeDto()
-                    {
-                        Id = item.Id,
-                        InternalUniqueId = item.InternalUniqueId
-                    },
-                    item.Item?.IsSerial ?? false ? (PointOfSale.OrderItems.Count == 0 ? 1 : item.Qty) : item.Qty);
+                await PointOfSale.AddItem(
+                    item.Item,
+                    null,
+                    item.Item?.IsSerial ?? false ? (PointOfSale.OrderItems.Count == 0 ? 1 : item.Qty) : item.Qty,
+                    skipRateAndQtyPopupPos: true,
+                    forceNewItem: true);
             }
         }
 
@@ -558,7 +572,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
                 if (settings.AutoSetupShowChooseRegister == true)
                 {
-                    var result = ShowChooseCashRegisterDialog();
+                    var result = _navigationExplorer.ShowChooseCashRegisterDialog();
                     if (result.Result == null || result.Result == false)
                     {
                         await OpenDrawer(false, true, true);
@@ -570,14 +584,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                 if (roles.Contains(UserRoles.PO_USER))
                 {
                     await CheckCashRegister();
-                    var categories = await _categoryService.SearchCategories(new CategoryFilter
-                                     {
-                                         Offset = 0,
-                                         Limit = 0,
-                                         IsDeletedDisabled = true,
-                                         HierarchyFilter = CategoryFilter.CategoryHierarchyFilter.ParentsOnly,
-                                         IsForPos = true
-                                     });
+                    var categories = await _categoryService.GetAllShort(checkPosItems: true);
                     var companySettings = await _companySettingsProvider.Get();
 
                     CategoriesList = new ObservableCollection<NameDescriptionDto>(categories);
@@ -585,7 +592,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                     _canOpenKiosk = companySettings.EnableKiosk == true;
                     _isVisibleLeftMenu = companySettings.HideMenuOnPointOfSale != true;
                     _isVisibleRightMenu = companySettings.HideInformationPageOnPointOfSale != true;
-                    _supportTicketLink = SupportTicketHelper.GetSupportTicketLink(companySettings.SupportTicketLink);
+                    _supportTicketLink = companySettings.SupportTicketLink;
                 }
 
 #if DEBUG
@@ -914,7 +921,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
     private async Task<bool> Clear(bool skipMessage, bool skipCheckCashRegister)
     {
         if (!skipMessage
-            && !AppConfig.EvmeTo
+            && !_appConfig.EvmeTo
             && !PointOfSale.OrderItems.IsNullOrEmpty()
             && _messageDialog.Show(Resources.Dictionary.m_DoYouWantToClear, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.No)
         {
@@ -935,7 +942,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
             await CheckCashRegister();
         }
 
-        if (AppConfig.EvmeTo)
+        if (_appConfig.EvmeTo)
         {
             return true;
         }
@@ -959,9 +966,9 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async void PrintLastReceipt(BaseChildControl window)
     {
-        if (PointOfSale.Model != null)
+        if (PointOfSale.Model?.Id != null)
         {
-            await _saleOrderPrintService.PrintById(PointOfSale.Model.Id);
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { PointOfSale.Model.Id.Value }, null, false, 1, true);
         }
 
         CloseOrder(window, false);
@@ -969,9 +976,9 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
     private async void PrintLastInvoice(BaseChildControl window)
     {
-        if (PointOfSale.Model != null)
+        if (PointOfSale.Model?.Id != null)
         {
-            await _invoicePrintService.PrintByOwnerId(PointOfSale.Model.Id);
+            await _invoicePrintService.PrintInvoiceBySaleOrderIds(null, PointOfSale.Model.Id.Value);
         }
 
         CloseOrder(window, false);
@@ -988,8 +995,8 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
                                  };
             if (saveFileDialog.ShowDialog() == true)
             {
-                Stream stream = await _invoicePrintService.GetDocxById(PointOfSale.Model.Id);
-                await using (var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write))
+                System.IO.Stream stream = await _invoicePrintService.SaveLastInvoiceDocx();
+                await using (var fileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
                     await stream.CopyToAsync(fileStream);
                 }
@@ -1026,6 +1033,21 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
             }
         }
         PointOfSale.ResetFocus(false);
+    }
+
+    /// <summary>
+    /// Like the gift card command, vouchers can be added only while the point-of-sale tab is active.
+    /// </summary>
+    private bool CanAddVoucher() => SelectedTab == PointOfSaleTabMenu.PointOfSaleTab;
+
+    /// <summary>
+    /// Registers the keyboard shortcuts that reprint the last receipt (Ctrl+Shift+R) and the last
+    /// invoice (Ctrl+Shift+I) of this point of sale.
+    /// </summary>
+    private void InitLastReceiptBindings()
+    {
+        _hotKeysService.Register(this, PrintLastReceiptCommand, System.Windows.Input.Key.R, System.Windows.Input.ModifierKeys.Control | System.Windows.Input.ModifierKeys.Shift);
+        _hotKeysService.Register(this, PrintLastInvoiceCommand, System.Windows.Input.Key.I, System.Windows.Input.ModifierKeys.Control | System.Windows.Input.ModifierKeys.Shift);
     }
 
     private async Task Voucher()
@@ -1190,7 +1212,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
 
         if (PointOfSale.Warehouse.AutoOpenCashDrawerForPayouts == true)
         {
-            OpenDrawer(false, false, false);
+            OpenDrawer(false, false, false).Forget();
         }
 
         _navigationExplorer.ShowPayOutsDialog();

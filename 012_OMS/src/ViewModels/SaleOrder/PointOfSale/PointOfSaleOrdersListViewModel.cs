@@ -288,6 +288,103 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         set => SetProperty(() => ViewAll, () => _userSettings.ViewAll, _userSettings, value);
     }
 
+    public string Title { get => _title; set => SetProperty(() => Title, ref _title, value); }
+
+    public bool IsShowClosedVisible { get => _isShowClosedVisible; set => SetProperty(() => IsShowClosedVisible, ref _isShowClosedVisible, value); }
+
+    public bool LoadOnlyDraftOrders { get => _loadOnlyDraftOrders; set => SetProperty(() => LoadOnlyDraftOrders, ref _loadOnlyDraftOrders, value); }
+
+    public IList<SaleOrderStatus> Status { get => _status; set => SetProperty(() => Status, ref _status, value); }
+
+    public IList<SaleOrderBucket> Bucket { get => _bucket; set => SetProperty(() => Bucket, ref _bucket, value); }
+
+    /// <summary>
+    /// Typing a number updates the date range, because a number search is not limited by date.
+    /// </summary>
+    public string Number
+    {
+        get => _number;
+        set
+        {
+            if (SetProperty(() => Number, ref _number, value))
+            {
+                UpdateDateRange();
+            }
+        }
+    }
+
+    public SetFocusModel IsNumberFieldFocused { get => _isNumberFieldFocused; set => SetProperty(() => IsNumberFieldFocused, ref _isNumberFieldFocused, value); }
+
+    public bool ShowClosed { get => _showClosed; set => SetProperty(() => ShowClosed, ref _showClosed, value); }
+
+    public SaleOrderStatus SelectedSaleOrderStatus { get => _selectedSaleOrderStatus; set => SetProperty(() => SelectedSaleOrderStatus, ref _selectedSaleOrderStatus, value); }
+
+    public ObservableRangeCollection<WarehouseDto> Warehouses { get => _warehouses; set => SetProperty(() => Warehouses, ref _warehouses, value); }
+
+    public WarehouseDto SelectedWarehouse { get => _selectedWarehouse; set => SetProperty(() => SelectedWarehouse, ref _selectedWarehouse, value); }
+
+    public ObservableRangeCollection<CustomerShortDto> Customers { get => _customers; set => SetProperty(() => Customers, ref _customers, value); }
+
+    /// <summary>
+    /// Choosing a customer updates the date range, because a customer search is not limited by date.
+    /// </summary>
+    public CustomerShortDto SelectedCustomer
+    {
+        get => _selectedCustomer;
+        set
+        {
+            if (SetProperty(() => SelectedCustomer, ref _selectedCustomer, value))
+            {
+                UpdateDateRange();
+            }
+        }
+    }
+
+    public OMS.Shared.Common.DateRange.DateRange OrderDateRange { get => _orderDateRange; set => SetProperty(() => OrderDateRange, ref _orderDateRange, value); }
+
+    /// <summary>
+    /// Typing a card number updates the date range, because a card search is not limited by date.
+    /// </summary>
+    public string CreditCard
+    {
+        get => _creditCard;
+        set
+        {
+            if (SetProperty(() => CreditCard, ref _creditCard, value))
+            {
+                UpdateDateRange();
+            }
+        }
+    }
+
+    public string CustomerPO { get => _customerPO; set => SetProperty(() => CustomerPO, ref _customerPO, value); }
+
+    public ObservableCollection<LabelDto> Labels { get => _labels; set => SetProperty(() => Labels, ref _labels, value); }
+
+    public List<LabelDto> SelectedLabels { get => _selectedLabels; set => SetProperty(() => SelectedLabels, ref _selectedLabels, value); }
+
+    /// <summary>
+    /// Setting the header check box ticks or clears every loaded row.
+    /// </summary>
+    public bool SelectAll
+    {
+        get => _selectAll;
+        set
+        {
+            if (!SetProperty(() => SelectAll, ref _selectAll, value))
+            {
+                return;
+            }
+
+            foreach (PointOfSaleListItemViewModel item in Items)
+            {
+                item.SetSelection(value);
+            }
+
+            RaiseCanExecuteChanged();
+        }
+    }
+
     protected bool SupportNegativeInventory { get; set; }
 
     public void EditOrderFromQuickView()
@@ -303,6 +400,196 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
     public void ChangeIsSelectNumberFieldFocused(bool value)
     {
         _isNumberFieldFocused = new SetFocusModel { Focus = value };
+    }
+
+    /// <summary>
+    /// Deletes the ticked orders, or the focused one when none is ticked, after the user confirms.
+    /// </summary>
+    private async Task BulkDelete()
+    {
+        List<long> orderIds = GetSelectedItems().Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        if (orderIds.Count == 0)
+        {
+            _messageDialog.Show(OMS.Resources.Dictionary.e_NoItemsSelected);
+            return;
+        }
+
+        string message = string.Format(OMS.Resources.Dictionary.m_AreYouSureYouWantToDeleteOrders, orderIds.Count);
+        string caption = string.Format(OMS.Resources.Dictionary.t_AreYouSureYouWantTo, OMS.Resources.Dictionary.Delete);
+        if (!await _messageDialog.ShowQuestionAsync(caption, message))
+        {
+            return;
+        }
+
+        try
+        {
+            Wait();
+            await _saleOrderService.BulkDeleteOrders(new BulkDeleteSaleOrdersModel { Ids = orderIds, ActionIdentifier = Guid.NewGuid() });
+        }
+        finally
+        {
+            Wait(false);
+        }
+
+        await RefreshData();
+    }
+
+    /// <summary>
+    /// Exports the rows loaded in the list to an Excel file.
+    /// </summary>
+    private async Task ExportToExcel()
+    {
+        await PosSaleOrdersExcelExporter.ExportAsync(Items.Select(x => x.Model), "PointOfSaleOrders", _dialogHelper);
+    }
+
+    /// <summary>
+    /// Opens the web portal shipping route page preset with the ticked orders that can still ship.
+    /// </summary>
+    private Task ConnectRoute()
+    {
+        List<IdTypeModel> documents = Items
+            .Where(x => x.Selected && x.Id.HasValue && x.Status != SaleOrderStatus.Cancelled && x.Status != SaleOrderStatus.PartiallyCommitted)
+            .Select(x => new IdTypeModel(x.Id!.Value, BusinessObjectType.SaleOrder))
+            .ToList();
+
+        if (documents.Any())
+        {
+            _webPortalNavigationHelper.OpenConnectRoute(documents);
+        }
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Label printing needs the full order (customer, notes, lines), which the list row lacks, so
+    /// the focused order is loaded first. Null when no row is focused.
+    /// </summary>
+    private async Task<SaleOrderModel> LoadSelectedOrder()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            return null;
+        }
+
+        try
+        {
+            Wait();
+            return await _saleOrderService.Get(SelectedModel.Id.Value);
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
+
+    private async Task PrintTinyLabel()
+    {
+        if (await LoadSelectedOrder() is { } model)
+        {
+            await _pointOfSalePrintManager.PrintTinyLabel(model);
+        }
+    }
+
+    private async Task<bool> PrintGenericLabel(BaseChildControl window)
+    {
+        if (await LoadSelectedOrder() is not { } model)
+        {
+            return false;
+        }
+
+        await _pointOfSalePrintManager.PrintGenericLabel(window, model);
+        return true;
+    }
+
+    /// <summary>
+    /// Copies the focused order on the server and opens the copy in the point-of-sale screen.
+    /// </summary>
+    private async Task CopySaleOrder()
+    {
+        if (SelectedModel?.Id == null)
+        {
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SelectSaleOrder);
+            return;
+        }
+
+        long newOrderId;
+        try
+        {
+            Wait();
+            newOrderId = await _saleOrderService.GetNewCopySaleOrder(new InitNewCopySaleOrderCommandModel { SaleOrderId = SelectedModel.Id.Value });
+        }
+        finally
+        {
+            Wait(false);
+        }
+
+        if (newOrderId > 0 && ParentViewModel != null)
+        {
+            await ParentViewModel.OpenOrder(newOrderId);
+        }
+    }
+
+    /// <summary>
+    /// Shows the focused order in the sale order quick view and hides the customer quick view, so
+    /// only one quick view is open at a time.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        if (ParentViewModel != null && SelectedModel?.Id != null)
+        {
+            ParentViewModel.SaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+            ParentViewModel.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+        }
+    }
+
+    /// <summary>
+    /// Processes the ticked orders, or the focused one when none is ticked, and reloads the list.
+    /// </summary>
+    private async Task BulkProcess()
+    {
+        List<long> orderIds = GetSelectedItems().Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        if (orderIds.Count == 0)
+        {
+            _messageDialog.Show(OMS.Resources.Dictionary.m_SelectSaleOrder);
+            return;
+        }
+
+        BulkProcessResult result;
+        try
+        {
+            Wait();
+            result = await _saleOrderService.BulkProcess(orderIds);
+        }
+        finally
+        {
+            Wait(false);
+        }
+
+        _messageDialog.Show(string.Format(OMS.Resources.Dictionary.l_OrdersProcessedTemplate, result?.ProcessedCount ?? 0));
+        await RefreshData();
+    }
+
+    /// <summary>
+    /// Prints the point-of-sale receipt, or the gift receipt, for the ticked orders, or the focused
+    /// one when none is ticked.
+    /// </summary>
+    private async Task PrintReceiptInternal(bool isGiftReceipt)
+    {
+        List<long> orderIds = GetSelectedItems().Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList();
+        if (orderIds.Count == 0)
+        {
+            return;
+        }
+
+        try
+        {
+            Wait();
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, isGiftReceipt, 1, true);
+        }
+        finally
+        {
+            Wait(false);
+        }
     }
 
 
@@ -395,7 +682,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                 // Pick lists, invoices and packing slips skip orders that are full returns. When
                 // every selected order is a full return, the list passed on is empty.
                 var notFullReturnSaleOrderIds = selectedItems.Where(x => !x.FullReturn && x.Id.HasValue).Select(x => x.Id!.Value).ToList();
-                await _pickOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, copies: copiesCount);
+                await _pickOrderPrintService.PrintReportBySaleOrderIds(null, notFullReturnSaleOrderIds, copiesCount: copiesCount);
             }
             if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.OrderSheet))
             {
@@ -435,7 +722,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
             }
             if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.OrderSheet))
             {
-                string file = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf", isWalkIn: false, isShippedTabMenu: false);
+                string file = await _saleOrderPrintService.CreateReport(new List<long> { saleOrderId }, false, $"{SelectedModel.OrderNumber}_PDFReceipt.pdf");
                 attachments.Add(file);
                 hasAttachments = true;
             }
@@ -456,7 +743,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
             }
             if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlip))
             {
-                string file = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PackingSlip.pdf", isWalkIn: true);
+                string file = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderId, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
                 attachments.Add(file);
                 hasAttachments = true;
             }
@@ -766,7 +1053,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
 
         var dialog = new DialogControl<object>(typeof(PosNotesDialog));
 
-        if (await dialog.ShowDialog<object>(null, "Order Note", validateOnResultChanges: true) is EditPosNotesDialogModel result)
+        if (await dialog.ShowDialog<object>(null, "Order Note") is EditPosNotesDialogModel result)
         {
             // Empty note text clears the order note and removes every attached note.
             if (!string.IsNullOrEmpty(result.Note.Text))
@@ -819,7 +1106,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
         try
         {
             ParentViewModel.Wait();
-            var items = await _saleOrderItemService.LoadItems(SelectedModel.Id.Value);
+            var items = await _saleOrderItemService.LoadItems(SelectedModel.Id.Value, null);
             // Shipping is refused while any line is still ordered, backordered, in transit or
             // awaiting receipt, because those items cannot leave the shop yet. Nothing is shipped
             // or charged in that case.
@@ -908,11 +1195,11 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
                             // shipping.
                             if (model.Amount > SelectedModel.OpenBalance)
                             {
-                                if (await PaymentPanel.ShowOverpaymentDialogAsync(showCashback: true))
+                                if (await PaymentPanel.ShowOverpaymentDialogAsync(canGiveChange: true))
                                 {
                                     var result = PaymentPanel.OverpaymentDialogResult;
-                                    model.WithCashBack = result == OverpaymentDialogResult.Cashback;
-                                    model.PayOpenInvoices = result == OverpaymentDialogResult.PayOtherInvoices;
+                                    model.WithCashBack = result is OverpaymentDialogResult.Cashback;
+                                    model.PayOpenInvoices = result is OverpaymentDialogResult.PayOtherInvoices;
                                     model.CheckRefunds = PaymentPanel.PaymentViewModel.CheckRefunds;
                                 }
                                 else
@@ -966,7 +1253,7 @@ public partial class PointOfSaleOrdersListViewModel : ListViewModel<SaleOrderLis
             await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { SelectedModel.Id.Value }, PaymentPanel.PaymentViewModel.GetModel());
         }
         // A null open balance is passed as 0.
-        await _pointOfSalePrintManager.ShowPrintDialog(SelectedModel.Id.Value, SelectedModel.OrderNumber, SelectedModel.OpenBalance ?? 0, isWalkIn: isWalkIn, PaymentPanel: PaymentPanel);
+        await _pointOfSalePrintManager.ShowPrintDialog(SelectedModel.Id.Value, SelectedModel.OrderNumber, SelectedModel.OpenBalance ?? 0, SelectedModel.ContainsReturn, SelectedModel.FullReturn, isWalkIn, null, PaymentPanel);
         await RefreshData();
     }
 

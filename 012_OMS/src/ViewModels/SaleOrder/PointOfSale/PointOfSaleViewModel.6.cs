@@ -169,6 +169,93 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         await OpenAcceptPaymentDialogInternal(PaymentType.Cash);
     }
 
+    /// <summary>
+    /// Takes the payment in cash without asking for the tender first, as the kiosk does when the
+    /// customer chooses to pay at once.
+    /// </summary>
+    public Task ChargeWithAutoCash() => OpenAcceptPaymentDialogInternal(PaymentType.Cash);
+
+    /// <summary>
+    /// Applies an order discount rate to the lines that have no discount of their own, the same
+    /// lines the order discount dialog works on. With withConfirmation the user is asked first.
+    /// </summary>
+    public Task Set_DiscountRate_WithConfirmation(decimal discountRate, bool withConfirmation = true, bool skipCustomerFocus = true)
+    {
+        return SetOrderDiscountWithConfirmation(discountRate, null, withConfirmation, skipCustomerFocus);
+    }
+
+    /// <summary>
+    /// Applies an order discount amount to the lines that have no discount of their own, the same
+    /// lines the order discount dialog works on. With withConfirmation the user is asked first.
+    /// </summary>
+    public Task Set_DiscountAmount_WithConfirmation(decimal discountAmount, bool withConfirmation = true, bool skipCustomerFocus = true)
+    {
+        return SetOrderDiscountWithConfirmation(null, discountAmount, withConfirmation, skipCustomerFocus);
+    }
+
+    /// <summary>
+    /// Builds the result the order discount dialog would return: the rate and the amount both
+    /// refer to the total of the lines without a discount. For example, a 10 rate on lines of 40
+    /// and 60 gives an amount of 10, and an amount of 25 on them gives a rate of 25.
+    /// </summary>
+    private async Task SetOrderDiscountWithConfirmation(decimal? discountRate, decimal? discountAmount, bool withConfirmation, bool skipCustomerFocus)
+    {
+        var itemsWithoutDiscount = OrderItems.Where(x => x.DiscountRate == null || x.DiscountRate == 0)
+            .Where(x => x.IgnoreDiscount == false)
+            .ToList();
+
+        if (itemsWithoutDiscount.Count == 0)
+        {
+            return;
+        }
+
+        decimal total = itemsWithoutDiscount.Sum(x => x.Amount ?? 0);
+        decimal rate = discountRate ?? (total == 0 ? 0 : (discountAmount.GetValueOrDefault() / total * 100m).RoundRate(MidpointRounding.AwayFromZero));
+        decimal amount = discountAmount ?? Math.Round(total * rate / 100m, 2, MidpointRounding.AwayFromZero);
+
+        if (withConfirmation)
+        {
+            string shown = discountAmount.HasValue ? amount.ToString("C") : $"{rate}%";
+            if (!await _messageDialog.ShowYesNoQuestion(string.Format(Resources.Dictionary.m_ApplyOrderDiscountQuestion, shown), Resources.Dictionary.t_Discount))
+            {
+                return;
+            }
+        }
+
+        SetDiscountOnOrder(itemsWithoutDiscount, new DiscountPriceResult { DiscountRate = rate, DiscountAmount = amount });
+
+        ResetFocus(skipCustomerFocus);
+    }
+
+    /// <summary>
+    /// Recalculates the order totals, refreshes whether a payment can be added and reloads the
+    /// customer balance shown next to the payment buttons.
+    /// </summary>
+    public async Task UpdatePaymentSectionValues(bool loadFreePayments = true)
+    {
+        CalculateTotalAmount();
+        RefreshCanAddPayment();
+        await UpdateCustomerBalance(loadFreePayments);
+    }
+
+    /// <summary>
+    /// Copied from the SearchMode view parameter by the point-of-sale screen and cleared when the
+    /// order is cleared. Nothing in this view model reads it yet.
+    /// </summary>
+    public bool SearchMode { get; set; }
+
+    /// <summary>
+    /// Copied from the DontShowMessageAboutEmptyProductLine view parameter by the point-of-sale
+    /// screen. Nothing in this view model reads it yet.
+    /// </summary>
+    public bool DontShowMessageAboutEmptyProductLine { get; set; }
+
+    /// <summary>
+    /// Set by the point-of-sale screen: false when it first opens, true after the order is
+    /// cleared. Nothing in this view model reads it yet.
+    /// </summary>
+    public bool RestoreAttachments { get; set; }
+
     private async Task OpenCreditCardPaymentDialog()
     {
         await OpenAcceptPaymentDialogInternal(PaymentType.CreditCard);

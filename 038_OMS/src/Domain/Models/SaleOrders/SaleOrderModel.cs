@@ -123,6 +123,11 @@ namespace OMS.Domain.Models.SaleOrders
         [EmailShortcut(EmailShortcutType.OrderNumberAsInteger)]
         public string Number { get; set; }
 
+        /// <summary>
+        /// Assembly orders built for this sale order; the point of sale clears them with the order.
+        /// </summary>
+        public IList<OMS.Models.Shared.AssemblyOrder.AssemblyOrderDto> Assemblies { get; set; }
+
         [EmailShortcut(EmailShortcutType.OrderDate)]
         [EmailShortcut(EmailShortcutType.OrderDateAsString)]
         public DateTime? SalesOrderDate { get; set; }

@@ -158,7 +158,7 @@ namespace DevExpress.Xpf.Grid
             nameof(ReadOnly), typeof(bool), typeof(ColumnBase), new PropertyMetadata(false));
 
         public static readonly DependencyProperty AllowEditingProperty = DependencyProperty.Register(
-            nameof(AllowEditing), typeof(bool?), typeof(ColumnBase), new PropertyMetadata(null));
+            nameof(AllowEditing), typeof(DevExpress.Utils.DefaultBoolean), typeof(ColumnBase), new PropertyMetadata(DevExpress.Utils.DefaultBoolean.Default));
 
         public static readonly DependencyProperty SortOrderProperty = DependencyProperty.Register(
             nameof(SortOrder), typeof(ColumnSortOrder), typeof(ColumnBase), new PropertyMetadata(ColumnSortOrder.None));
@@ -181,9 +181,10 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(ReadOnlyProperty, value);
         }
 
-        public bool? AllowEditing
+        /// <summary>Default leaves editing of the column to the view.</summary>
+        public DevExpress.Utils.DefaultBoolean AllowEditing
         {
-            get => (bool?)GetValue(AllowEditingProperty);
+            get => (DevExpress.Utils.DefaultBoolean)GetValue(AllowEditingProperty);
             set => SetValue(AllowEditingProperty, value);
         }
 

@@ -19,7 +19,7 @@ namespace DevExpress.Xpf.Grid
 
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(
             nameof(SelectedItem), typeof(object), typeof(DataControlBase),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
 
         public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(
             nameof(CurrentItem), typeof(object), typeof(DataControlBase),
@@ -30,6 +30,9 @@ namespace DevExpress.Xpf.Grid
 
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(
             nameof(SelectionMode), typeof(MultiSelectMode), typeof(DataControlBase), new PropertyMetadata(MultiSelectMode.None));
+
+        /// <summary>Raised after SelectedItem changes, with the old and the new item.</summary>
+        public event SelectedItemChangedEventHandler SelectedItemChanged;
 
         public object ItemsSource
         {
@@ -137,6 +140,12 @@ namespace DevExpress.Xpf.Grid
         {
             ((DataControlBase)d).OnItemsSourceChanged(e.OldValue, e.NewValue);
         }
+
+        private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (DataControlBase)d;
+            control.SelectedItemChanged?.Invoke(control, new SelectedItemChangedEventArgs(e.OldValue, e.NewValue));
+        }
     }
 
     public enum MultiSelectMode
@@ -169,6 +178,12 @@ namespace DevExpress.Xpf.Grid
         }
 
         public GridColumn CurrentColumn { get; set; }
+
+        /// <summary>
+        /// Collapses the detail of a master row. This stand-in shows no detail rows, so every row
+        /// is already collapsed; the result tells whether the handle names a row.
+        /// </summary>
+        public bool CollapseMasterRow(int rowHandle) => GetRow(rowHandle) != null;
 
         private void OnColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -1,5 +1,7 @@
 // Stand-in for DevExpress WPF grid (DevExpress.Xpf.Grid): grid views, hit information and grid commands, written
 // from the callers in this repository.
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -28,6 +30,10 @@ namespace DevExpress.Xpf.Grid
         public DataControlBase DataControl { get; internal set; }
 
         public GridControl Grid => DataControl as GridControl;
+
+        /// <summary>The visible columns of the grid in their visible order.</summary>
+        public IList<ColumnBase> VisibleColumns =>
+            Grid?.Columns.Where(x => x.Visible).OrderBy(x => x.VisibleIndex).Cast<ColumnBase>().ToList() ?? new List<ColumnBase>();
 
         /// <summary>The editor of the cell being edited; null while no cell is in edit mode.</summary>
         public DevExpress.Xpf.Editors.BaseEdit ActiveEditor { get; protected internal set; }

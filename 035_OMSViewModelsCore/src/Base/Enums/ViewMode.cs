@@ -36,5 +36,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         EditDrawer = 26,
         Active = 27,
         Normal = 28,
+        New = Add,
     }
 }

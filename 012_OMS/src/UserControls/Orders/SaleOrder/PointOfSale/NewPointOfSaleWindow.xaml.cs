@@ -39,6 +39,24 @@ namespace OMS.UserControls.Orders.SaleOrder.PointOfSale
         }
 
         /// <summary>
+        /// Shows the categories panel over the point of sale.
+        /// </summary>
+        private void OpenCategories()
+        {
+            CategoriesPanel.Visibility = Visibility.Visible;
+            _categoriesOpened = true;
+        }
+
+        /// <summary>
+        /// Hides the categories panel again.
+        /// </summary>
+        private void CloseCategories()
+        {
+            CategoriesPanel.Visibility = Visibility.Collapsed;
+            _categoriesOpened = false;
+        }
+
+        /// <summary>
         /// Switches to the narrow Window layout when the width falls below DefaultMinWidth plus
         /// 200, e.g. 1000 + 200 gives a threshold of 1200. Each branch runs only on a real state
         /// change, so repeated resize events do not reapply widths.

@@ -240,7 +240,7 @@ public partial class PointOfSaleTab : UserControl
     {
         if (DataContext is PointOfSaleViewModel viewModel)
         {
-            viewModel.IsRepFieldFocused = true;
+            viewModel.ChangeIsRepFieldFocused(true);
         }
     }
 
@@ -264,10 +264,7 @@ public partial class PointOfSaleTab : UserControl
     {
         if (DataContext is PointOfSaleViewModel viewModel)
         {
-            viewModel.IsSelectCustomerFieldFocused = new()
-            {
-                Focus = true
-            };
+            viewModel.ChangeIsSelectCustomerFieldFocused(true);
         }
     }
 }

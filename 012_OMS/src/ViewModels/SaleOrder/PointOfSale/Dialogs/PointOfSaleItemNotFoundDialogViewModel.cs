@@ -36,6 +36,7 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
 {
     private readonly ItemBarcodeService _itemBarcodeService;
     private readonly NavigationManager _navigationManager;
+    private readonly OMS.Navigation.NavigationExplorer _navigationExplorer;
     private readonly MessageDialog _messageDialog;
     private readonly ItemService _itemService;
     private readonly CommandExecutionManager _commandExecutionManager;
@@ -50,9 +51,11 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
         ItemBarcodeService itemBarcodeService,
         MessageDialog messageDialog,
         CommandExecutionManager commandExecutionManager,
-        CompanySettingsProvider companySettingsProvider
+        CompanySettingsProvider companySettingsProvider,
+        OMS.Navigation.NavigationExplorer navigationExplorer
     ) : base(viewParams, itemService, navigationManager, messenger)
     {
+        _navigationExplorer = navigationExplorer;
         _navigationManager = navigationManager;
         _itemBarcodeService = itemBarcodeService;
         _messageDialog = messageDialog;
@@ -118,26 +121,19 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
 
     private async Task<bool> AddBarcode(SellingItemModel item)
     {
-        // Nested dialogs are hosted on the main dialog host's current content, so they open above
-        // this dialog.
-        var items = _navigationManager.FindMainDialogHost().AdornerTargetDialog.Content;
-
         // With no Id there is nothing to attach a barcode to, so the item dialog opens instead.
+        // The item dialogs open modally above this dialog.
         if (item.Id is null)
         {
-            await _navigationManager.OpenDialog<OpenItemDialogViewModel>(new ViewParams(item.Id), items);
+            ViewParams["Id"] = item.Id;
+            _navigationExplorer.ShowItemEditDialog();
             SetAddBarcodeCommandFinished();
             return true;
         }
 
         // The add-barcode dialog opens only when the item has no barcode yet. An item that already
         // has one gets no dialog.
-        var barcode = await _itemBarcodeService.List(new ItemBarcodeFilter
-        {
-            BusinessObjectType = BusinessObjectType.Item,
-            BusinessObjectId = item.Id.Value,
-            ImportOrder = 1
-        });
+        var barcode = await _itemBarcodeService.LoadByItemId(item.Id.Value);
 
         // A null list returns without SetAddBarcodeCommandFinished, so CanAddBarcode depends on
         // whatever state the execution manager holds for "AddBarcodeCommand".
@@ -148,8 +144,11 @@ public class PointOfSaleItemNotFoundDialogViewModel : ListViewModel<SellingItemM
 
         if (barcode.Count <= 0)
         {
-            await _navigationManager.OpenDialog<AddBarcodeDialogViewModel>(
-                new ViewParams(new AddBarcodeMessage(this.ViewModelId, item.Id.Value, BusinessObjectType.Item, true), true), items);
+            // The item opens on its barcodes tab, where the barcode is added.
+            ViewParams["Id"] = item.Id.Value;
+            ViewParams["ItemId"] = item.Id.Value;
+            ViewParams["TabIndex"] = OMS.Domain.Enums.ItemTab.Barcodes;
+            _navigationExplorer.ShowItemEditDialog();
         }
 
         SetAddBarcodeCommandFinished();

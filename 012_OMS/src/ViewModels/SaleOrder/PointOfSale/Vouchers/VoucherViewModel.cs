@@ -214,15 +214,20 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         {
             // With no Id this asks for order 0; a null result simply ends the print without a
             // message.
-            var saleOrder = await _saleOrderService.GetById(Id.GetValueOrDefault(), (SaleOrderOption)(int)SalesOrderViewOption.TemplatePrint);
+            var saleOrder = await _saleOrderService.Get(Id.GetValueOrDefault());
 
             if (saleOrder is null)
             {
                 return;
             }
 
-            await _saleOrderPrintService.PrintSalesReceipt(saleOrder.MapTo<SaleOrderModel>(), OMS.Core.Settings.UserSettings.PosDefaultSaleOrderDeliveryReceiptPreview);
+            await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, saleOrder, saleOrder.OrderItems, isPos: true);
         }
+
+        /// <summary>
+        /// A receipt can be printed only for a voucher that is already stored.
+        /// </summary>
+        private bool CanPrintSalesReceipt() => Id.HasValue;
 
         /// <summary>
         /// Searches for a specific voucher by its number
@@ -346,7 +351,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
         protected override async Task<bool> InitializeInternal()
         {
             // Without an Id this looks up voucher 0, and a null result skips the search-mode fill.
-            var model = await _voucherService.GetById(Id.GetValueOrDefault());
+            var model = await _voucherService.Get(Id.GetValueOrDefault());
 
             if (model is not null && SearchMode)
             {
@@ -381,8 +386,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Vouchers
             // a missing setting asks for warehouse 0.
             if (SelectedWarehouse is null)
             {
-                var settings = await _companySettingsProvider.GetAsync();
-                var warehouse = await _warehouseService.GetById(settings.SelectedWarehouseId.GetValueOrDefault());
+                var settings = await _companySettingsProvider.Get();
+                var warehouse = await _warehouseService.Get(settings.DefaultWarehouseId.GetValueOrDefault());
 
                 SelectedWarehouse = warehouse;
             }

@@ -122,5 +122,7 @@ namespace OMS.UnitOfMeasure.Models.Enums
         CustomerReturn = CustomerCredit,
         [Description("Catalog Item")]
         CatalogItem = 79,
+        [Description("Unit Of Measure")]
+        UnitOfMeasure = 80,
     }
 }

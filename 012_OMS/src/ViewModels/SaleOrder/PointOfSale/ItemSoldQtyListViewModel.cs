@@ -17,6 +17,7 @@ using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders.PurchaseOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Utils.Extensions;
 using OMS.Utils.Helpers;
 using OMS.Utils.Helpers.Messenger;
 using OMS.Shared.Common;
@@ -549,7 +550,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             var response = await _itemService.Search(new SellingItemFilter(filter.Search, filter.Skip, filter.Take)
             {
-                UomType = UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.UnitOfMeasure,
+                UomType = OMS.UnitOfMeasure.Models.Enums.UnitOfMeasureBusinessObjectType.UnitOfMeasure,
                 IncludeAssemblyItems = true,
                 WarehouseIds = warehouseIds,
                 LoadAdditionalInfo = true
@@ -646,6 +647,23 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             return response.Any();
         }
+
+        /// <summary>
+        /// Shows the focused item in the item quick view of the point of sale.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            if (ParentViewModel != null && SelectedModel?.Id != null)
+            {
+                ParentViewModel.ItemQuickViewDetailedPanel.Show(SelectedModel.Id);
+            }
+        }
+
+        /// <summary>
+        /// The sold-by-period columns are hidden while only unsold items are listed, since every
+        /// period would be empty for them.
+        /// </summary>
+        private bool ShowSoldIntervalColumn() => Filter?.ViewUnsoldOnlyItems != true;
 
         private void ShowAdvancedFilter()
         {

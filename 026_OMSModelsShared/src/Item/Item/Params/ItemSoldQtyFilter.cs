@@ -46,6 +46,50 @@ public class ItemSoldQtyFilter : BaseFilter
     public bool CountSoldQtyFromToday { get; set; }
 
     /// <summary>
+    /// Copies the search options of another filter into this one and returns this filter. Paging
+    /// (Skip and Take) is not copied, so a copy used for an export covers every matching row; the
+    /// cancellation tokens stay with the source.
+    /// </summary>
+    public ItemSoldQtyFilter AssignWithFilter(ItemSoldQtyFilter filter)
+    {
+        Query = filter.Query;
+        OrderBy = filter.OrderBy;
+        OrderDirection = filter.OrderDirection;
+        UpdatedFrom = filter.UpdatedFrom;
+        UpdatedTo = filter.UpdatedTo;
+        IsExtendedSearch = filter.IsExtendedSearch;
+        UtcHourOffSet = filter.UtcHourOffSet;
+        CurrentId = filter.CurrentId;
+        DateFrom = filter.DateFrom;
+        DateTo = filter.DateTo;
+        ItemId = filter.ItemId;
+        WarehouseId = filter.WarehouseId;
+        WarehouseIds = filter.WarehouseIds;
+        VendorId = filter.VendorId;
+        ManufacturingNumber = filter.ManufacturingNumber;
+        Description = filter.Description;
+        SelectedBrand = filter.SelectedBrand;
+        BrandId = filter.BrandId;
+        SelectedCategory = filter.SelectedCategory;
+        CategoryId = filter.CategoryId;
+        SelectedItemClass = filter.SelectedItemClass;
+        ItemClassId = filter.ItemClassId;
+        SelectedDepartment = filter.SelectedDepartment;
+        DepartmentId = filter.DepartmentId;
+        WithNoItemClass = filter.WithNoItemClass;
+        WithNoBrand = filter.WithNoBrand;
+        WithNoCategory = filter.WithNoCategory;
+        WithNoDepartment = filter.WithNoDepartment;
+        WithNoVendor = filter.WithNoVendor;
+        ViewAllItems = filter.ViewAllItems;
+        ViewSoldOnlyItems = filter.ViewSoldOnlyItems;
+        ViewUnsoldOnlyItems = filter.ViewUnsoldOnlyItems;
+        CountSoldQtyFromToday = filter.CountSoldQtyFromToday;
+
+        return this;
+    }
+
+    /// <summary>
     /// Counts the set filter options; dates, ItemId, WarehouseId, WarehouseIds, VendorId and
     /// CountSoldQtyFromToday are not counted. A default filter gives 1 because ViewSoldOnlyItems
     /// starts true.

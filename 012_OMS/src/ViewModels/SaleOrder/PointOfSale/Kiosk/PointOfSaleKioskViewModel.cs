@@ -141,6 +141,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         public string SearchQuery => _searchQuery;
 
         public bool CanOpenVirtualKeyboard { get; set; }
+
+        /// <summary>
+        /// Description set by the opener of the kiosk. When it is shown as default, the kiosk
+        /// starts on the category whose name is its Description.
+        /// </summary>
+        public OMS.Models.Shared.OrderDescriptionDto DefaultDescription { get; set; }
         #endregion
 
         public PointOfSaleKioskViewModel(IValidationManager validationManager, ViewParams viewParams,
@@ -317,9 +323,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         protected override async Task InitData(object param)
         {
             CartItemsList = new ObservableCollection<PointOfSaleKioskCartItemViewModel>();
-            if (ParentViewModel?.SaleOrder?.Items != null)
+            if (ParentViewModel?.PointOfSale?.Model?.OrderItems != null)
             {
-                foreach (var item in ParentViewModel.SaleOrder.Items)
+                foreach (var item in ParentViewModel.PointOfSale.Model.OrderItems)
                 {
                     var cart = DependencyLocatorBase.DependencyContainer.Resolve<PointOfSaleKioskCartItemViewModel>();
 
@@ -333,11 +339,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
                 }
             }
 
-            // The order's discount is read here with no null check on ParentViewModel or
-            // SaleOrder, unlike the lines above, so a parent with a sale order must be set before
+            // The order's discount is read here with no null check on ParentViewModel or its
+            // order, unlike the lines above, so a parent with a sale order must be set before
             // this runs.
-            _discountRate = ParentViewModel.SaleOrder.DiscountRate;
-            _discountAmount = ParentViewModel.SaleOrder.DiscountAmount;
+            _discountRate = ParentViewModel.PointOfSale.Model.DiscountRate;
+            _discountAmount = ParentViewModel.PointOfSale.Model.DiscountAmount;
             _discountTaxable = false;
 
             // Totals are computed before the dictionaries load so the cart shows correct amounts
@@ -349,9 +355,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             
             CheckCartVisibility();
 
-            // forceFreshData asks the service for fresh data instead of a cached list, so newly
-            // added item classes appear.
-            var itemClassesResult = await _itemClassService.GetList(new ItemClassFilter(), forceFreshData: true);
+            // The service reads the server every time, so newly added item classes appear.
+            var itemClassesResult = await _itemClassService.GetAll();
 
             if (itemClassesResult != null)
             {
@@ -407,7 +412,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
         private async Task LoadCategories()
         {
             var categoriesResult =
-                await _categoryService.GetList(new CategoryFilter(), forceFreshData: true);
+                await _categoryService.GetAll();
 
             if (categoriesResult != null)
             {
@@ -427,9 +432,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             var warehouse = ParentViewModel?.PointOfSale?.Warehouse;
             var settings = await _companySettingsProvider.Get();
 
-            // Without a customer category or a selected item class there is no filter to search
-            // by, so the list stays empty.
-            if (customer?.AdditionalInfo?.Category?.Id == null && SelectedItemClass?.Id == null)
+            // Without a selected category or item class there is no filter to search by, so the
+            // list stays empty.
+            if (SelectedCategory?.Id == null && SelectedItemClass?.Id == null)
             {
                 return;
             }
@@ -437,8 +442,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
             var itemsResult =
                 await _itemService.Search(new SellingItemFilter()
                 {
-                    CategoryId = customer?.AdditionalInfo?.Category?.Id,
-                    ItemClassId = SelectedItemClass?.Id,
+                    CategoryIds = SelectedCategory?.Id is long categoryId ? new List<long> { categoryId } : null,
+                    ItemClassIds = SelectedItemClass?.Id is long itemClassId ? new List<long> { itemClassId } : null,
                     IncludeGroups = true,
                     IncludeAssemblyItems = true,
                     SearchOnlyByBarcode = false,
@@ -609,7 +614,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Kiosk
 
             var dialog = new DialogControl<object>(typeof(PosItemDiscountDialog));
 
-            var result = await dialog.ShowDialog<object>(header: Resources.Dictionary.t_Discount);
+            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Discount);
 
             // A closed or canceled dialog returns something other than DiscountPriceResult, and
             // the current discount is kept.

@@ -33,6 +33,7 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     private readonly VendorCreditService _vendorCreditService;
     private readonly Remote.Services.Dictionaries.LabelService _labelService;
     private readonly OMS.Core.Providers.CompanySettingsProvider _companySettingsProvider;
+    private readonly OMS.ViewModels.Core.Helpers.SendNotificationManager _sendNotificationManager;
 
     private ObservableRangeCollection<OMS.Models.Shared.Vendor.VendorListDto> _vendors;
     private ObservableRangeCollection<OMS.Models.Shared.Base.NameDto> _warehouses;
@@ -44,9 +45,11 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
         IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager,
         Messenger messenger, CustomerCreditService customerCreditService, VendorService vendorService,
         WarehouseService warehouseService, VendorCreditService vendorCreditService, Remote.Services.Dictionaries.LabelService labelService,
-        OMS.Core.Providers.CompanySettingsProvider companySettingsProvider)
+        OMS.Core.Providers.CompanySettingsProvider companySettingsProvider,
+        OMS.ViewModels.Core.Helpers.SendNotificationManager sendNotificationManager)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
+        _sendNotificationManager = sendNotificationManager;
         _customerCreditService = customerCreditService;
         _vendorService = vendorService;
         _warehouseService = warehouseService;
@@ -184,31 +187,23 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
 #region Helpers
 
     /// <summary>
-    /// Item models are copied into Model.SaleOrderItems just before saving, so per-item vendor and
-    /// label edits made in the dialog are included.
+    /// Item models are copied into Model.Items just before saving, so per-item vendor and label
+    /// edits made in the dialog are included. The server reports only success, so the notice has
+    /// no link to the new vendor credit.
     /// </summary>
     private async Task<bool> SaveDialogAsync(BaseDialogContent dialogContent)
     {
         OnPropertyChanged("Model");
-        Model.SaleOrderItems = Items.Select(x => x.Model).ToList();
-        var result = await _vendorCreditService.CreateVendorCredit(Model);
-        // The dialog is closed before the notification is shown; the notification task is not
-        // awaited.
+        Model.Items = Items.Select(x => x.Model).ToList();
+        var result = await _vendorCreditService.CreateByCustomerCredit(Model);
+        // The dialog is closed before the notification is shown.
         CancelDialog(dialogContent);
 
-        var t = this.ShowPosNotification(
-            new Notification()
-            {
-                Id = "ViewPO",
-                Title = "Vendor Credit Created",
-                PrimaryButton = new NotificationButton()
-                {
-                    Text = "View Vendor Credit",
-                    Command = new RelayCommand(() => NavigationManager.OpenViewByObject(result.Object))
-                },
-                SecondaryButton = new NotificationButton(){Color=NotificationButtonColour.Green, Text = "OK"}
-            }
-        );
+        if (result)
+        {
+            _sendNotificationManager.Success("Vendor Credit Created");
+        }
+
         return true;
     }
 
@@ -224,15 +219,14 @@ public class PointOfSaleCreateVendorCreditDialogViewModel
     }
 
     /// <summary>
-    /// Only active vendors are searched, with special vendors excluded.
+    /// Only active vendors are searched.
     /// </summary>
     private async Task<bool> SearchVendorsByName(Domain.Models.Filter.SearchFilterModel filter)
     {
         var vendors = await _vendorService.SearchVendors(
             OMS.Models.Shared.Filter.Vendor.VendorBaseFilter.FromNameFilter(
                 filter.GetNameFilter(),
-                Shared.Common.Enums.ActiveState.Active,
-                salesType: (long?) null, includeSpecialVendors: false, forPrint: false
+                Shared.Common.Enums.ActiveState.Active
             )
         );
 

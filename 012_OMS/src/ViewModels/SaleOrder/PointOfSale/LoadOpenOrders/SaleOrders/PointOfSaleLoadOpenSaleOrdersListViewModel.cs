@@ -733,7 +733,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
             column = DependencyLocatorBase.DependencyContainer.Resolve<ColumnSelectorItemViewModel>();
             // The Tag column shows only under the same condition that loads the tag list.
             column.Map("Tag", true,
-            isVisible: () =>
+            showAction: () =>
             {
                 var isVisible = (UseLabels is true
                        && _userRoles.Contains(UserRoles.ApplyTags));
@@ -800,7 +800,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         /// </summary>
         private async Task<bool> SearchWarehouses(SearchFilterModel filter)
         {
-            var warehouses = await _warehouseService.Search(filter.GetNameFilter(), details: false, globalSearch: false, only: true);
+            var warehouses = await _warehouseService.Search(filter.GetNameFilter(), false, false, true);
             if (filter.Skip == 0)
             {
                 Warehouses = new ObservableRangeCollection<WarehouseDto>(warehouses);
@@ -832,7 +832,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         private async Task OpenEditReportDialog()
         {
             var dialog = new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog));
-            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_EditReport, isControl: true);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_EditReport);
         }
 
         /// <summary>
@@ -842,7 +842,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         private async Task BulkSend()
         {
             var dialog = new DialogControl<object>(typeof(PosBulkSendSelectionDialog));
-            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Send, isControl: true);
+            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Send);
 
             if (result is BulkSendType type)
             {
@@ -893,7 +893,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             ViewParams[ViewParam.InputModel] = viewModel;
             var dialog = new DialogControl<object>(typeof(PosBulkSendEmailOrSmsDialog));
-            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_SendSms, isControl: true);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_SendSms);
         }
 
         private async Task BulkSendEmail()
@@ -926,7 +926,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
             ViewParams[ViewParam.InputModel] = viewModel;
             var dialog = new DialogControl<object>(typeof(PosBulkSendEmailOrSmsDialog));
-            await dialog.ShowDialog<object>(null, Resources.Dictionary.tSendEmail, isControl: true);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.tSendEmail);
         }
 
         private async Task<bool> PrintReports(BaseChildControl window)
@@ -973,7 +973,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
             // The dialog argument tells it whether the focused order is a negative amount, i.e. a
             // refund. This dereferences SelectedModel, so it assumes a focused row exists whenever
             // this point is reached.
-            var result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, Resources.Dictionary.t_Print, isControl: true);
+            var result = await dialog.ShowDialog<object>(SelectedModel.Amount < 0, Resources.Dictionary.t_Print);
 
             if (result is PointOfSaleTransactionCompletedDialogResultModel documentSelectionResult)
             {
@@ -1003,12 +1003,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                              .Select(x => x.Id.Value)
                                              .ToList();
 
-                    await _pickOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, copyNumber: copiesNumber);
+                    await _pickOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
                 }
 
                 if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.ReceiptOrInvoicePdf))
                 {
-                    await _saleOrderPrintService.PrintReport(null, orderIds, copyNumber : copiesNumber);
+                    await _saleOrderPrintService.PrintReport(null, orderIds, false, copiesCount: copiesNumber);
                 }
 
                 if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.InvoicePdf))
@@ -1017,7 +1017,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                              .Select(x => x.Id.Value)
                                              .ToList();
 
-                    await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, readyItemsIds, copyNumber: copiesNumber);
+                    await _invoicePrintService.PrintInvoicesBySaleOrderIds(null, readyItemsIds, copiesCount: copiesNumber);
                 }
 
                 if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.PackingSlipPdf))
@@ -1026,8 +1026,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                              .Select(x => x.Id.Value)
                                              .ToList();
 
-                    await _shipOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds,
-                        copyNumber: copiesNumber, isPrintNote: true);
+                    await _shipOrderPrintService.PrintReportBySaleOrderIds(null, readyItemsIds, false,
+                        copiesCount: copiesNumber);
                 }
 
                 if (dialogResult.ToPrint.Contains(OrderPrintDialogTypes.CustomerCreditPdf))
@@ -1036,7 +1036,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                                              .Select(x => x.Id.Value)
                                              .ToList();
 
-                    await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, readyItemsIds, copyNumber: copiesNumber);
+                    await _customerCreditPrintService.PrintReportBySaleOrderReturns(null, readyItemsIds, false, copiesCount: copiesNumber);
                 }
             }
 
@@ -1090,7 +1090,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
                 if (dialogResult.ToEmail.Contains(OrderPrintDialogTypes.PackingSlipPdf))
                 {
-                    var path = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PackingSlip.pdf", isPrintNote: true);
+                    var path = await _shipOrderPrintService.CreateReportBySaleOrderId(saleOrderIdForEmail, $"{SelectedModel.OrderNumber}_PackingSlip.pdf");
 
                     attachments.Add(path);
 
@@ -1119,7 +1119,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                             Items = creditModel.OrderItems
                         };
 
-                        var path = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", report: param);
+                        var path = await _customerCreditPrintService.CreateReport($"{SelectedModel.OrderNumber}_CustomerCredit.pdf", null, param, true);
 
                         attachments.Add(path);
 
@@ -1138,7 +1138,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                             BusinessObjectType = BusinessObjectType.SaleOrder,
                             Name = SelectedModel.OrderNumber
                         }
-                    }, pageType: PageType.PosOpenOrders);
+                    }, selectedPageType: PageType.PosOpenOrders);
                 }
             }
 
@@ -1156,6 +1156,164 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         private async Task ExportToExcel()
         {
             await ExportSaleOrderToExcel();
+        }
+
+        /// <summary>
+        /// Opens the web portal shipping route page preset with the checked orders that have not
+        /// shipped yet.
+        /// </summary>
+        private Task ConnectRoute()
+        {
+            var documents = Items
+                .Where(x => x.Selected
+                            && x.Id.HasValue
+                            && x.SoStatus != SaleOrderStatus.Shipped
+                            && x.SoStatus != SaleOrderStatus.CompletedShipped)
+                .Select(x => new IdTypeModel(x.Id.Value, BusinessObjectType.SaleOrder))
+                .ToList();
+
+            if (documents.Any())
+            {
+                _webPortalNavigationHelper.OpenConnectRoute(documents);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Exports the rows loaded in the list to an Excel file; the table key names the sheet, so
+        /// the delivery and pickup views export under their own names.
+        /// </summary>
+        private async Task ExportSaleOrderToExcel()
+        {
+            await PosSaleOrdersExcelExporter.ExportAsync(Items.Select(x => x.Model), GetTableKey(), _dialogHelper);
+        }
+
+        /// <summary>
+        /// Labels need the full order (customer, notes, lines), which the list row lacks, so the
+        /// focused order is loaded first. Null when no row is focused.
+        /// </summary>
+        private async Task<SaleOrderModel> LoadSelectedSaleOrder()
+        {
+            if (SelectedModel?.Id == null)
+            {
+                return null;
+            }
+
+            try
+            {
+                Wait();
+                return await _saleOrderService.Get(SelectedModel.Id.Value);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        private async Task PrintTinyLabel()
+        {
+            if (await LoadSelectedSaleOrder() is { } model)
+            {
+                await _pointOfSalePrintManager.PrintTinyLabel(model);
+            }
+        }
+
+        private async Task<bool> PrintGenericLabel(BaseChildControl window)
+        {
+            if (await LoadSelectedSaleOrder() is not { } model)
+            {
+                return false;
+            }
+
+            await _pointOfSalePrintManager.PrintGenericLabel(window, model);
+            return true;
+        }
+
+        /// <summary>
+        /// Prints the point-of-sale receipt, or the gift receipt, for the checked orders, or the
+        /// focused one when none is checked.
+        /// </summary>
+        private async Task PrintSoReceiptInternal(bool isGiftReceipt)
+        {
+            var orderIds = GetSelectedItems().Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            if (orderIds.Count == 0)
+            {
+                return;
+            }
+
+            try
+            {
+                Wait();
+                await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, orderIds, null, isGiftReceipt, 1, true);
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Copies the focused order on the server and opens the copy in the point-of-sale screen.
+        /// </summary>
+        private async Task CopySaleOrder()
+        {
+            if (SelectedModel?.Id == null)
+            {
+                _messageDialog.Show(Resources.Dictionary.m_SelectSaleOrder);
+                return;
+            }
+
+            long newOrderId;
+            try
+            {
+                Wait();
+                newOrderId = await _saleOrderService.GetNewCopySaleOrder(new InitNewCopySaleOrderCommandModel { SaleOrderId = SelectedModel.Id.Value });
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            if (newOrderId > 0 && ParentViewModel?.ParentViewModel != null)
+            {
+                await ParentViewModel.ParentViewModel.OpenOrder(newOrderId);
+            }
+        }
+
+        /// <summary>
+        /// Shows the focused order in the quick view of the open orders tab and hides the customer
+        /// quick view, so only one quick view is open at a time.
+        /// </summary>
+        private void ShowQuickView()
+        {
+            var pointOfSale = ParentViewModel?.ParentViewModel;
+            if (pointOfSale != null && SelectedModel?.Id != null)
+            {
+                pointOfSale.ForOpenOrdersSaleOrderQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+                pointOfSale.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+            }
+        }
+
+        /// <summary>
+        /// Shows the item availability of every loaded order; rows without an id are left out.
+        /// </summary>
+        private Task ShowItemAvailability()
+        {
+            if (Items == null || Items.Count == 0)
+            {
+                return Task.CompletedTask;
+            }
+
+            var ids = Items.Select(x => x.Id).Where(x => x.HasValue).Select(x => x.Value).ToList();
+            if (ids.Count == 0)
+            {
+                _messageDialog.Show(Resources.Dictionary.e_NoItemsSelectedToShowAvailability);
+                return Task.CompletedTask;
+            }
+
+            _navigationExplorer.ShowItemAvailabilityForOrderList(ids);
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -1179,7 +1337,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         private async Task OpenExportPdfDialog()
         {
             var dialog = new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog));
-            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ExportPdf, isControl: true);
+            await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ExportPdf);
         }
 
         private async Task PrintReceipt()
@@ -1328,7 +1486,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     // because the hold path below asks for admin verification instead.
                     PaymentPanel.PaymentViewModel.SkipOnAccountConfirmation = result.HoldShipOrderIds?.Count > 0;
                     var dialog = new DialogControl<object>(typeof(PosAcceptPaymentDialog));
-                    var input = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment, isControl: true);
+                    var input = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
 
                     if (input != null)
                     {
@@ -1403,7 +1561,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
 
                                 // Payment and shipment happen in one service call here, unlike
                                 // ShipSaleOrder, which pays first and then ships through a dialog.
-                                var allShipped = await _saleOrderService.PayAndShipSaleOrder(SelectedModel.Id.Value, paymentModel, force: true);
+                                var allShipped = await _saleOrderService.PayAndShipSaleOrder(SelectedModel.Id.Value, paymentModel, forceShipHoldOrder: true);
                                 WarnIfNotEveryShipmentShipped(allShipped);
 
                                 await AfterShipAction(SelectedModel, hasWalkinItems);
@@ -1490,7 +1648,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
                     Total = PaymentPanel.PaymentViewModel.InvoiceAmount = order.OpenBalance.Value;
                     PaymentPanel.PaymentViewModel.SkipOnAccountConfirmation = result.HoldShipOrderIds?.Count > 0;
                     var dialog = new DialogControl<object>(typeof(PosAcceptPaymentDialog));
-                    var input = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment, isControl: true);
+                    var input = await dialog.ShowDialog<IPaymentPanelViewModel>(PaymentPanel, Resources.Dictionary.t_AcceptPayment);
 
                     // A null result or an explicit false from the payment dialog counts as cancel;
                     // nothing is paid or shipped.
@@ -1647,7 +1805,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
             ViewParams[ViewParam.InputModel] = viewModel;
             var dialog = new DialogControl<object>(typeof(PosShipSaleOrderDialog));
 
-            return await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ShipSaleOrder, isControl: true) != null;
+            return await dialog.ShowDialog<object>(null, Resources.Dictionary.t_ShipSaleOrder) != null;
         }
 
         private bool CanApplyTags()
@@ -1698,7 +1856,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.LoadOpenOrders.SaleOrders
         private async Task MoveTo()
         {
             var dialog = new DialogControl<object>(typeof(PosMoveToSelectionDialog));
-            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Move, isControl: true);
+            var result = await dialog.ShowDialog<object>(null, Resources.Dictionary.t_Move);
 
             if (result is MoveType type)
             {

@@ -157,6 +157,38 @@ public partial class PointOfSaleLoadOpenOrdersListViewModel : BaseViewModel
         }
     }
 
+    /// <summary>
+    /// Clears the filters of every tab and reloads them, one after the other, so callers can wait
+    /// until all tabs show the current orders.
+    /// </summary>
+    public async Task ClearAndRefreshData()
+    {
+        if (AllSaleOrdersList != null)
+        {
+            await AllSaleOrdersList.ClearAndRefreshData();
+        }
+
+        if (PickUpSaleOrders != null)
+        {
+            await PickUpSaleOrders.ClearAndRefreshData();
+        }
+
+        if (DeliverySaleOrders != null)
+        {
+            await DeliverySaleOrders.ClearAndRefreshData();
+        }
+
+        if (TransfersToShip != null)
+        {
+            await TransfersToShip.ClearAndRefreshData();
+        }
+
+        if (IncomingTransferOrders != null)
+        {
+            await IncomingTransferOrders.ClearAndRefreshData();
+        }
+    }
+
     protected override Task RefreshDataInternal(bool externalRefresh = false)
     {
         // Each tab is cleared and reloaded without awaiting, so the method returns at once and

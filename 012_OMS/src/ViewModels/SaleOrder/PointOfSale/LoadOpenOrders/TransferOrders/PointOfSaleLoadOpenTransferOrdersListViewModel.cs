@@ -341,7 +341,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         _number = null;
         // The raise is made by hand because the field is written directly and Number has no
         // setter.
-        this.RaisePropertyChanged(nameof(Number), ignoreBinding: true);
+        this.RaisePropertyChanged(nameof(Number));
         
         OrderDateRange = new DateRange();
         SelectedTransferOrderStatus = TransferOrderStatus.All;
@@ -373,7 +373,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         // Cleared together with the filter so the select-all state does not stay on after the item
         // set has been replaced.
         _selectAll = false;
-        this.RaisePropertyChanged(nameof(SelectAll), ignoreBinding: true);
+        this.RaisePropertyChanged(nameof(SelectAll));
 
         // The filter properties are reset first, so ApplySearchParams reads the cleared values
         // when this search runs.
@@ -463,7 +463,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     private async Task OpenEditReportDialog()
     {
-        await new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog)).ShowDialog<object>(title: Resources.Dictionary.t_EditReport, canBeNavigated: true);
+        await new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog)).ShowDialog<object>(null, Resources.Dictionary.t_EditReport);
     }
     
     private async Task<bool> PrintReports(BaseChildControl window)
@@ -475,7 +475,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     private async Task PrintTransferOrderReports(BaseChildControl window)
     {
-        await _transferOrderService.Print(TransferOrderReportType.PickTicket, SelectedModel.Id);
+        await _transferOrderPrintService.PrintReportByIds(window, new List<long> { SelectedModel.Id.Value });
     }
     
     private async Task ExportToExcel()
@@ -492,13 +492,12 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     private async Task ExportTransferOrderToExcel()
     {
-        var filters = GetListSearchFilter();
-        // Only the first sort column of the grid is carried into the export.
-        filters.ApplyNewSort(Grid.SortInfo.FirstOrDefault());
+        // The list filter already carries the grid's sort column, so the export follows it.
+        var filters = Filter;
 
         var saveFileDialog = new SaveFileDialog
         {
-            Filter = OptionStrings.ExcelFileFilter,
+            Filter = "Excel files (.xlsx)|*.xlsx",
             DefaultExt = ".xlsx"
         };
 
@@ -506,9 +505,9 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         // file, starts the export.
         if (saveFileDialog.ShowDialog() == true)
         {
-            await using var sourceStream = await _transferOrderService.ExportExcel(filters, GetTableKey());
+            await using var sourceStream = await _transferOrderService.GenerateExcel(filters);
             // File.Create overwrites an existing file at the chosen path.
-            await using var fileStream = File.Create(saveFileDialog.FileName);
+            await using var fileStream = System.IO.File.Create(saveFileDialog.FileName);
             
             await sourceStream.CopyToAsync(fileStream);
         }
@@ -516,7 +515,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     private async Task OpenExportPdfDialog()
     {
-        await new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog)).ShowDialog<object>(title: Resources.Dictionary.t_ExportPdf, canBeNavigated: true);
+        await new DialogControl<object>(typeof(PosWillBeImplementedSoonDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ExportPdf);
     }
     
     private async Task PrintReceipt()
@@ -531,18 +530,18 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
 
     private async Task CopyTransferOrder()
     {
-        // The copy form differs by direction. Both branches then open the returned order the same
-        // way.
-        var dialogResult = IsIncomingTransfers 
-            ? await  _dialogHelper.ShowEditableDialog<TransferOrderCopyModel>(typeof(TransferIncomingOrderCopyCreationForm))
-            : await  _dialogHelper.ShowEditableDialog<TransferOrderCopyModel>(typeof(TransferShipmentOrderCopyCreationForm));
-
-        // A cancelled dialog, or one where no source order was chosen, opens nothing.
-        if (dialogResult?.Select != null)
+        // The focused order is copied on the server and the copy opens in the transfer order
+        // screen. With no focused order, or when the server returns no copy, nothing opens.
+        if (SelectedModel?.Id == null)
         {
-            _ = IsIncomingTransfers 
-                ? _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TransferOrder, dialogResult.Select) 
-                : _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TransferOrder, dialogResult.Select);
+            return;
+        }
+
+        var copyId = await _transferOrderService.CopyTransferOrder(SelectedModel.Id.Value);
+
+        if (copyId != null)
+        {
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.TransferOrder, copyId);
         }
     }
 
@@ -582,6 +581,63 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
         }
     }
     
+    /// <summary>
+    /// Ships every checked order in one server call and reloads the open orders tabs.
+    /// </summary>
+    private async Task ShipTransferOrderList()
+    {
+        var ids = GetCheckedOrderIds();
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        if (await _transferOrderService.BulkShipTransferOrder(ids) && ParentViewModel != null)
+        {
+            await ParentViewModel.ClearAndRefreshData();
+        }
+    }
+
+    /// <summary>
+    /// Receives every checked order in one server call and reloads the open orders tabs.
+    /// </summary>
+    private async Task ReceiveTransferOrderList()
+    {
+        var ids = GetCheckedOrderIds();
+        if (ids.Count == 0)
+        {
+            return;
+        }
+
+        if (await _transferOrderService.BulkReceiveTransferOrder(ids) && ParentViewModel != null)
+        {
+            await ParentViewModel.ClearAndRefreshData();
+        }
+    }
+
+    /// <summary>
+    /// The checked orders, each once, whether its id comes from the row or from its model.
+    /// </summary>
+    private List<long> GetCheckedOrderIds()
+    {
+        return Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value)
+            .Concat(Items.Where(x => x.Selected && x.Model?.Id.HasValue == true).Select(x => x.Model.Id.Value))
+            .Distinct()
+            .ToList();
+    }
+
+    /// <summary>
+    /// Shows the focused transfer order in the transfer order quick view of the point of sale.
+    /// </summary>
+    private void ShowQuickView()
+    {
+        var pointOfSale = ParentViewModel?.ParentViewModel;
+        if (pointOfSale != null && SelectedModel?.Id != null)
+        {
+            pointOfSale.TransferOrderQuickViewDetailedPanel.Show(SelectedModel.Id.Value);
+        }
+    }
+
     private async Task ReceiveToOrder()
     {
         // Same counting rule as ShipToOrder. Each Id present on a selected row and on its Model
@@ -602,27 +658,31 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     {
         // The order is fetched again with its Items, so the check below uses current quantities
         // and not the list row. order.Id must have a value.
-        var newOrder = await _transferOrderService.Find(order.Id.Value, new List<string>{ nameof(TransferOrderDto.Items) });
+        var newOrder = await _transferOrderService.Load(order.Id.Value);
         
         // The receive dialog opens only while at least one line has a received quantity different
         // from its ordered quantity. A fully received order returns false with no dialog.
-        var canBeReceived = newOrder.Items.Any(x => x.Qty != x.ReceivedQty);
-        
-        var dialogResult = canBeReceived
-                ? await _dialogHelper.ShowEditableDialog<TransferOrderReceiveTransferOrderToOrderModelDialog>(typeof(TransferOrderReceiveTransferOrderToOrderModelDialog))
-                : null;
+        var canBeReceived = newOrder.Items?.Any(x => x.Qty != x.ReceivedQty) == true;
+
+        if (!canBeReceived)
+        {
+            return false;
+        }
+
+        // The receive dialog reads the order from the view parameters and receives it itself.
+        ViewParams["InputModel"] = newOrder;
+        var dialogResult = await new DialogControl<object>(typeof(PosReceiveTransferOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ReceiveTransferOrder);
 
         if (dialogResult == null)
         {
             return false;
         }
 
-        // The parent list is cleared and reloaded only when the service reports success. A dialog
-        // that was confirmed but rejected by the service still returns true.
-        if (await _transferOrderService.ReceiveTransferOrderToOrder(dialogResult))
+        // The parent list is cleared and reloaded once the dialog reports the receipt.
+        if (ParentViewModel != null)
         {
-            // ParentViewModel is held through a weak reference. Once the parent has been collected
-            // this is null, and the call throws.
+            // ParentViewModel is held through a weak reference and is null once the parent has
+            // been collected.
             await ParentViewModel.ClearAndRefreshData();
         }
         
@@ -631,25 +691,27 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     
     private async Task<bool> ShipTransferOrder(PointOfSaleLoadOpenOrdersListItemViewModel order)
     {
-        var newOrder = await _transferOrderService.Find(order.Id.Value, new List<string>{ nameof(TransferOrderDto.Items) });
+        var newOrder = await _transferOrderService.Load(order.Id.Value);
 
-        // A single line with zero shipped quantity is enough to pick the first-ship dialog, even
-        // if the other lines are already partly shipped.
-        var notAllShipped = newOrder.Items.Any(x => x.ShippedQty == decimal.Zero);
-        var canBeUpdated = newOrder.Items.Any(x => x.Qty != x.ShippedQty);
-        
-        var dialogResult = notAllShipped 
-            ? await _dialogHelper.ShowEditableDialog<TransferOrderShipModelDialog>(typeof(TransferOrderShipModelDialog), new TransferOrderItemShipFormViewModel { AllowNegativeInventory = SupportNegativeInventory })
-            : canBeUpdated 
-                ? await _dialogHelper.ShowEditableDialog<TransferOrderUpdateShipModelDialog>(typeof(TransferOrderUpdateShipModelDialog), new TransferOrderUpdateShipmentFormViewModel { AllowNegativeInventory = SupportNegativeInventory })
-                : null;
+        // The ship dialog opens while any line is not fully shipped; it ships the first time and
+        // updates a partly shipped order.
+        var canBeShipped = newOrder.Items?.Any(x => x.Qty != x.ShippedQty) == true;
+
+        if (!canBeShipped)
+        {
+            return false;
+        }
+
+        // The ship dialog reads the order from the view parameters and ships it itself.
+        ViewParams["InputModel"] = newOrder;
+        var dialogResult = await new DialogControl<object>(typeof(PosShipTransferOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ShipTransferOrder);
         
         if (dialogResult == null)
         {
             return false;
         }
 
-        if (await _transferOrderService.ShipTransferOrderToOrder(dialogResult))
+        if (ParentViewModel != null)
         {
             await ParentViewModel.ClearAndRefreshData();
         }
@@ -661,7 +723,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     {
         // On an empty Items, All() returns true, so SelectAll becomes true when there are no rows.
         _selectAll = Items.All(x => x.Selected);
-        RaisePropertyChanged(() => SelectAll, ignoreBinding: true);
+        RaisePropertyChanged(() => SelectAll);
 
         // Checking or unchecking a row changes CanShipOrReceiveOrder, so the commands must
         // re-query it.
@@ -677,30 +739,27 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
     {
         // Needs a selected row. This command has no can-execute check, so with no selection the Id
         // access throws.
-        var transactionForm = await _shipOrderService.GetReceiptFormOnPalletScanModel(SelectedModel.Id);
-
-        await _transferOrderPrintService.PrintPackingListReport(transactionForm, window);
+        await _transferOrderPrintService.PrintTransferOrderReceiptReport(window, SelectedModel.Id.Value);
 
         return true;
     }
     
     private async Task ReceiveByPallets()
     {
-        // The list can hold the same order twice, once from the row Id and once from Model.Id.
-        // Each entry is looked up and received by pallets in turn. Nothing is deduplicated, and an
-        // exception stops the loop before the parent refresh runs.
+        // The row Id and Model.Id name the same order, so the ids are taken once each. The checked
+        // orders are received in one server call, with everything they carry.
         var selectedIds = Items
             .Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value)
-            .Concat(Items.Where(x => x.Selected && x.Model?.Id.HasValue == true).Select(x => x.Model.Id.Value)).ToList();
-        
-        foreach (var selectedId in selectedIds)
+            .Concat(Items.Where(x => x.Selected && x.Model?.Id.HasValue == true).Select(x => x.Model.Id.Value))
+            .Distinct()
+            .ToList();
+
+        if (selectedIds.Count == 0)
         {
-            // The empty include list and the ReceiveByPallets mode name control what Find loads
-            // for the pallet receive.
-            var newModel = await _transferOrderService.Find(selectedId, new List<string>(), nameof(TransferOrderItemViewModel.ReceiveByPallets));
-        
-            await _transferOrderService.ReceiveByPallets(newModel);
+            return;
         }
+
+        await _transferOrderService.BulkReceiveTransferOrder(selectedIds);
 
         await ParentViewModel.ClearAndRefreshData();
     }
@@ -725,7 +784,7 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
 
     private async Task SearchNumber(string name)
     {
-        await SearchByName();
+        await Search();
     }
 
     #endregion

@@ -68,7 +68,18 @@ public class CustomerTransactionListItemViewModel : EditViewModel<Domain.Models.
 
     public string Account => Model.ChartOrAccountName;
 
-    public string Memo => Model.Memo;
+    /// <summary>
+    /// Setting the memo updates the row at once, for example after its order note was edited.
+    /// </summary>
+    public string Memo
+    {
+        get => Model.Memo;
+        set
+        {
+            Model.Memo = value;
+            RaisePropertyChanged(nameof(Memo));
+        }
+    }
 
     public decimal Amount => Model.Amount;
 

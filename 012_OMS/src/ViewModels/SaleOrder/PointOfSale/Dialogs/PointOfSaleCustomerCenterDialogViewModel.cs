@@ -41,6 +41,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         private readonly SaleOrderService _saleOrderService;
         private readonly NavigationExplorer _navigationExplorer;
         private readonly CustomerService _customerService;
+        private readonly OMS.ViewModels.Core.Helpers.MessageDialog _messageDialog;
 
         public PointOfSaleCustomerCenterDialogViewModel(
             IValidationManager validationManager,
@@ -51,9 +52,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             SaleOrderPrintService saleOrderPrintService,
             SaleOrderService saleOrderService,
             InvoicePrintService invoicePrintService,
-            NavigationExplorer navigationExplorer, CustomerService customerService) : 
+            NavigationExplorer navigationExplorer, CustomerService customerService,
+            OMS.ViewModels.Core.Helpers.MessageDialog messageDialog) : 
             base(validationManager, viewParams, navigationManager, messenger)
         {
+            _messageDialog = messageDialog;
             _customerStatementsPrintService = customerStatementsPrintService;
             _saleOrderPrintService = saleOrderPrintService;
             _saleOrderService = saleOrderService;
@@ -94,7 +97,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
             CustomerTransactionList.IsPos = true;
             // The on-screen list shows in-review invoices, but the printed statement filter below
             // turns them off. The list and the printout can therefore differ.
-            CustomerTransactionList.IncludeInReviewInvoices = true;
+            CustomerTransactionList.SetIncludeInReviewInvoiceAndOpenSaleOrders(true, CustomerTransactionList.IncludeOpenSo);
             // Selection changes re-evaluate command availability. This handler is detached again
             // in DestroyInternal.
             CustomerTransactionList.SelectedModelChanged.Add(CustomerTransactionListOnSelectedModelChanged);
@@ -116,61 +119,39 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         }
 
         /// <summary>
-        /// Prints a statement of saved, unpaid invoices and payments for this customer. The user
-        /// first confirms in the print preview dialog; a cancel or null result stops here before
-        /// any loading.
+        /// Prints the customer's statement receipt on the payment receipt printer. When the list is
+        /// filtered by a date range, the statement covers that period; otherwise it is dated today.
+        /// The busy indicator stays on while the statement is built.
         /// </summary>
         private async Task PrintStatementReport()
         {
-            if (!((await DialogManager.ShowPrintPreviewDialog())?.Result ?? false))
+            if (!Id.HasValue)
+            {
                 return;
+            }
 
-            AsyncHoldCounterOverlay();
-            
-            // This statement filter is independent of the list's filter. Only the list's date
-            // filter is carried over, and only when one is set.
-            var customerTransactionFilter = new CustomerTransactionFilter
+            try
             {
-                CustomerId = Id,
-                TransactionType = CustomerTransactionType.InvoiceOrPayment,
-                IncludeRefundInPayments = false,
-                IncludeInvoicesWithNoSubtotal = false,
-                IncludeInvoicesWithSubtotal = true,
-                IsDraft = ItemState.Save,
-                IncludeInReviewInvoices = false,
-                ExcludeFullyPaidInvoices = true
-            };
-            
-            if (CustomerTransactionList.Filter.DateFilter.HasValue)
-                customerTransactionFilter.Statement.DateFilter = CustomerTransactionList.Filter.DateFilter;
-            
-            var statementPages = (await _customerStatementsPrintService.GetStatementAsPagesCollection(customerTransactionFilter)).AsList();
-            var settings = await _customerStatementsPrintService.LoadSettings();
+                Wait();
 
-            // The "unpaid invoice" period asks the user for the estimate templates. Both templates
-            // start from the saved estimate template, and the returned choices feed the print
-            // settings.
-            if (CustomerTransactionList.Filter.DateListState == DateListPeriodType.UnpaidInvoice)
-            {
-                var model = new OutstandingInvoicesEstimateDialogModel()
+                var dateRange = CustomerTransactionList?.DateRange;
+                if (dateRange?.StartDate != null && dateRange.EndDate != null)
                 {
-                    New = settings.estimateTemplate,
-                    Accounting = settings.estimateTemplate,
-                };
-                var dialogResult = await DialogManager.ShowDialog<PosOutstandingInvoicesEstimateDialog>(model);
-                
-                var pdf = dialogResult.GetOutputResult<OutstandingInvoicesEstimateDialogModel>();
-                settings = _customerStatementsPrintService.BuildSettingsForPrint(settings.defaultTemplate, pdf.New, pdf.Accounting);
+                    var result = await _customerStatementsPrintService.PrintSingleStatementAsync(Id.Value, dateRange.StartDate.Value, dateRange.EndDate.Value);
+                    if (result?.IsValid == false && !string.IsNullOrEmpty(result.Errors))
+                    {
+                        _messageDialog.Show(result.Errors, MessageType.Error);
+                    }
+                }
+                else
+                {
+                    await _customerStatementsPrintService.PrintStatementReceiptReport(Id);
+                }
             }
-            else
+            finally
             {
-                // Other periods print with the default template only, and no estimate templates
-                // are passed.
-                settings = _customerStatementsPrintService.BuildSettingsForPrint(settings.defaultTemplate, null, null);
+                Wait(false);
             }
-
-            var pageCollection = new PaginatedDocumentPageCollection().WithReport(statementPages);
-            await _customerStatementsPrintService.PrintCustomerStatement(pageCollection, null, settings);
         }
 
         /// <summary>
@@ -231,51 +212,34 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs
         private void PrintGiftReceipt() => PrintReceiptInternal(true);
 
         /// <summary>
-        /// Prints a receipt, or a gift receipt, for the selected transaction after the print
-        /// preview is confirmed.
+        /// Prints a receipt, or a gift receipt, for the selected transaction: an invoice prints the
+        /// receipt of its sale order, any other transaction prints its own sale order receipt.
         /// </summary>
         private async void PrintReceiptInternal(bool isGiftReceipt)
         {
-            if (!((await DialogManager.ShowPrintPreviewDialog())?.Result ?? false))
-                return;
-
-            AsyncHoldCounterOverlay();
-
-            // Invoices and proformas always print without a company choice. Other orders may ask
-            // which send-to company to print for.
-            if (CustomerTransactionList.SelectedModel.BusinessObjectType != BusinessObjectType.Invoice && CustomerTransactionList.SelectedModel.BusinessObjectType != BusinessObjectType.Proforma)
+            var selected = CustomerTransactionList?.SelectedModel;
+            if (selected?.Id == null)
             {
-                var companies = await _saleOrderService.GetSendTosAsync(CustomerTransactionList.SelectedModel.Id, SaleOrderSendTosFilter.Of(OrderState.SaleOrder), true);
-
-                if (companies?.Any() == true)
-                {
-                    var dialog = await DialogManager.ShowSelectableKipCompanyDialog(companies.ToList());
-                    
-                    if (dialog?.Result == true)
-                    {
-                        KipPrintableCompanyDialogResult printableCompany = dialog.GetOutputResult<KipPrintableCompanyDialogResult>();
-                    
-                        // Company argument rules: for a gift receipt it is always the chosen
-                        // CompanyType. For a plain receipt with PrintBothCompanies true or unknown
-                        // it is null, meaning no single company. Otherwise it is the chosen
-                        // company.
-                        await _saleOrderPrintService.GetSaleOrderReceipt(
-                            CustomerTransactionList.SelectedModel.Id, 
-                            isGiftReceipt,
-                            !isGiftReceipt && (printableCompany?.PrintBothCompanies ?? true) ? null : printableCompany?.CompanyType);
-
-                        return;
-                    }
-                    
-                    // If the company dialog returns no result, printing stops. If it returns a
-                    // result of false, execution falls through to the plain print below with no
-                    // company.
-                    if (dialog == null)
-                        return;
-                }
+                return;
             }
 
-            await _saleOrderPrintService.GetSaleOrderReceipt(CustomerTransactionList.SelectedModel.Id, isGiftReceipt, null);
+            try
+            {
+                Wait();
+
+                if (selected.BusinessObjectType == BusinessObjectType.Invoice)
+                {
+                    await _invoicePrintService.PrintSaleOrderReceiptByInvoice(null, selected.Id.Value, isGiftReceipt);
+                }
+                else
+                {
+                    await _saleOrderPrintService.PrintSaleOrderReceiptReport(null, new List<long> { selected.Id.Value }, null, isGiftReceipt, 1, true);
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
         }
 
         private void CustomerTransactionListOnSelectedModelChanged(object sender, EventArgs e)

@@ -168,9 +168,9 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
     {
         // The order is taken only when it was passed in. Otherwise initialization falls through to
         // an empty line list.
-        if (ViewParams.HasValue<TransferOrderModel>(nameof(InputModel)))
+        if (ViewParams.HasValue<TransferOrderModel>("InputModel"))
         {
-            _param = ViewParams.Get<TransferOrderModel>(nameof(InputModel));
+            _param = ViewParams.Get<TransferOrderModel>("InputModel");
         }
     }
 
@@ -191,7 +191,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
                 {
                     // Each line gets its parent and model and is initialized before it is added.
                     // The parent link lets lines report selection changes back here.
-                    var viewModel = DependencyLocator.Resolve<PointOfSaleShipTransferOrderDialogItemViewModel>();
+                    var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<PointOfSaleShipTransferOrderDialogItemViewModel>();
                     viewModel.ParentViewModel = this;
                     viewModel.Model = shipOrderItem;
                     await viewModel.Initialize();
@@ -319,55 +319,21 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
 
     private async Task<bool> ShipAndReceive(BaseDialogContent dialog)
     {
-        // The start action is requested before shipping, and its log id is passed on to the
-        // receive input.
-        var startShipAction = await _transferOrderService.TransferOrderStartShipAction(Model.Id!.Value);
         var shipIds = await Ship();
 
-        // Receiving is attempted only when shipping returned a response.
+        // Receiving is attempted only when shipping returned a response. The shipped lines are
+        // received into the destination store's default location.
         if (shipIds != null)
         {
-            var receiveAction = await _transferOrderService.TransferOrderStartReceiveAction(Model.Id.Value);
-
-            // WarehouseTo and BranchTo are sent as 0 unless the order is inter-branch. Dates use
-            // UTC.
-            var receiveInput = new ReceiveTransferOrderInput
+            var receiveInput = new ReceiveTransferOrderDto
             {
-                Id = Model.Id.Value,
-                ShipLogId = shipIds.ActionLogId,
-                StartReceiveLogId = startShipAction.ActionLogId,
-                TransferOrder = new ReceiveTransferOrderModel
-                {
-                    ShipDate = DateTime.UtcNow,
-                    ReceiveDate = DateTime.UtcNow,
-                    WarehouseTo = (Model.IsInterBranch ?? false) ? (Model.WarehouseTo?.Id ?? 0) : 0,
-                    BranchTo = (Model.IsInterBranch ?? false) ? (Model.CompanyPartnerBranch?.Id ?? 0) : 0,
-                    NeedReceivingServiceCreation = Model.NeedReceivingServiceCreation ?? false,
-                    IsInterBranch = Model.IsInterBranch ?? false,
-                    SkipSerialNumberCheck = ViewParams.Get<bool>("SkipSerialNumberCheck"),
-
-                    WarehouseFrom = Model.WarehouseFrom!.Id,
-                    BranchFrom = Model.CompanyPartnerBranch!.Id,
-
-                    Notes = Notes.Where(x => !String.IsNullOrEmpty(x.Text))
-                        .Select(x => new OrderNotesDto
-                        {
-                            Id = x.Id,
-                            Deleted = x.Deleted,
-                            Status = x.Kind!.Status,
-                            NoteType = x.NoteType,
-                            Data = x.Data,
-                            Text = x.Text,
-                        })
-                        .ToList(),
-
-                    Items = GetSelectedItemsWithQty()
-                },
+                OrderId = Model.Id!.Value,
+                OrderItems = GetSelectedItemsWithQty()
             };
 
             dialog?.DialogContainer.SetResult(null);
 
-            await _transferOrderService.ReceiveTransferOrder(receiveInput, receiveAction.ActionLogId);
+            await _transferOrderService.ReceiveTransferOrder(receiveInput);
         }
 
         dialog?.DialogContainer.SetResult(null);
@@ -397,37 +363,31 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
         // the line with Qty 0.
         var selectedItems = Items
             .Where(x => x.Selected && ((x.ShipQty > 0) || (x.ShippedQty > 0)))
-            .Select(item => new ShipTransferOrderItemDto
+            .Select(item => new ReceiveTransferOrderItemDto
             {
                 Id = item.Model!.Id,
                 Qty = item.ShipQty.GetValueOrDefault(),
             })
             .ToList();
 
-        var shipTransferOrderInput = new ShipTransferOrderInput
+        var shipTransferOrderInput = new ReceiveTransferOrderDto
         {
-            TransferOrder = new ShipTransferOrderModel
-            {
-                TransferOrderId = Model.Id!.Value,
-                ShipDate = DateTime.UtcNow,
-            },
-
-            SelectedItems = selectedItems,
-
-            Notes = Notes.Where(x => !String.IsNullOrEmpty(x.Text))
-                        .Select(x => new OrderNotesDto
-                        {
-                            Id = x.Id,
-                            Deleted = x.Deleted,
-                            Status = x.Kind!.Status,
-                            NoteType = x.NoteType,
-                            Data = x.Data,
-                            Text = x.Text,
-                        })
-                        .ToList()
+            OrderId = Model.Id!.Value,
+            OrderItems = selectedItems
         };
 
         var response = await _transferOrderService.ShipTransferOrder(shipTransferOrderInput);
+
+        // The notes with text are saved with the order once it has shipped.
+        var notes = Notes?.Where(x => !string.IsNullOrEmpty(x.Text)).ToList();
+        if (response != null && notes?.Count > 0)
+        {
+            await _transferOrderService.SaveOrderNote(new OMS.Domain.Models.Orders.TargetNoteModel
+            {
+                Id = Model.Id,
+                Notes = new ObservableCollection<OrderNoteModel>(notes)
+            });
+        }
 
         return response;
     }
@@ -445,7 +405,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
 
     private async Task SearchItem(string value)
     {
-        var itemList = await _itemService.GetItemsByCodeNameBarcode(value);
+        var itemList = await _itemService.SearchSellingItemsAsync(value, null);
 
         // The scan list is cleared only when the search returned something, so an empty result
         // leaves the previous list showing.
@@ -465,7 +425,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
             }
             else
             {
-                PointOfSaleShipTransferOrderDialogItemViewModel viewModel = DependencyLocator.Resolve<PointOfSaleShipTransferOrderDialogItemViewModel>();
+                PointOfSaleShipTransferOrderDialogItemViewModel viewModel = DependencyLocatorBase.DependencyContainer.Resolve<PointOfSaleShipTransferOrderDialogItemViewModel>();
                 viewModel.ParentViewModel = this;
                 viewModel.Model = new TransferOrderItemModel() { Item = item };
                 await viewModel.Initialize();

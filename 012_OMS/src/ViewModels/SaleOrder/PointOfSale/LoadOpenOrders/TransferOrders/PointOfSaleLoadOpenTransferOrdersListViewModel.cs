@@ -12,6 +12,7 @@ using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Filter.Transfer;
 using OMS.Models.Shared.Settings;
+using OMS.Models.Shared.TransferOrder;
 using OMS.Models.Shared.TransferOrder.List;
 using OMS.Models.Shared.Warehouse;
 using OMS.Navigation;
@@ -669,17 +670,20 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
             return false;
         }
 
-        // The receive dialog reads the order from the view parameters and receives it itself.
+        // The receive dialog reads the order from the view parameters and returns the lines to
+        // receive with their quantities and locations.
         ViewParams["InputModel"] = newOrder;
         var dialogResult = await new DialogControl<object>(typeof(PosReceiveTransferOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ReceiveTransferOrder);
 
-        if (dialogResult == null)
+        if (dialogResult is not IList<ReceiveTransferOrderItemDto> receiveItems)
         {
             return false;
         }
 
-        // The parent list is cleared and reloaded once the dialog reports the receipt.
-        if (ParentViewModel != null)
+        // The parent list is cleared and reloaded only when the service reports success. A dialog
+        // that was confirmed but rejected by the service still returns true.
+        if (await _transferOrderService.ReceiveTransferOrder(new ReceiveTransferOrderDto { OrderId = order.Id.Value, OrderItems = receiveItems })
+            && ParentViewModel != null)
         {
             // ParentViewModel is held through a weak reference and is null once the parent has
             // been collected.
@@ -702,14 +706,10 @@ public partial class PointOfSaleLoadOpenTransferOrdersListViewModel : ListViewMo
             return false;
         }
 
-        // The ship dialog reads the order from the view parameters and ships it itself.
+        // The ship dialog reads the order from the view parameters and ships it itself; it closes
+        // without a result either way, so the tabs are reloaded after it closes.
         ViewParams["InputModel"] = newOrder;
-        var dialogResult = await new DialogControl<object>(typeof(PosShipTransferOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ShipTransferOrder);
-        
-        if (dialogResult == null)
-        {
-            return false;
-        }
+        await new DialogControl<object>(typeof(PosShipTransferOrderDialog)).ShowDialog<object>(null, Resources.Dictionary.t_ShipTransferOrder);
 
         if (ParentViewModel != null)
         {

@@ -1057,7 +1057,7 @@ public partial class PointOfSaleGeneralViewModel : EditViewModel, IHandleEscOrde
         ViewParams["SearchMode"] = true;
         ViewParams["ViewMode"] = ViewMode.Add;
         ViewParams["ExistingIds"] = usedVouchersIds;
-        var result = await new DialogControl<List<ErrorResultModel<SaveVoucherResultModel>>>(typeof(VoucherEditDialog)).ShowDialog<object>(null, Resources.Dictionary.t_Voucher);
+        var result = await new DialogControl<List<ErrorResultModel<OMS.Models.Shared.Vouchers.SaveVoucherResultModel>>>(typeof(OMS.UserControls.Orders.SaleOrder.PointOfSale.Vouchers.VoucherEditDialog)).ShowDialog<object>(null, Resources.Dictionary.t_Voucher);
 
         if (result != null)
         {

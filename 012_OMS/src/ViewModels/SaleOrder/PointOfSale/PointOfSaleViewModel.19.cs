@@ -45,6 +45,8 @@ using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.Domain.Models.SaleOrders;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.SaleOrder.Base;
+using OMS.View.Core.Controls.Dialog;
+using OMS.Utils;
 
 #endregion
 
@@ -82,7 +84,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
         public async Task UpdateCustomerBalance(bool loadFreePayments = false) {
             // Applies only to unsaved POS orders, and only when the company includes sale returns
             // in the total.
-            if (!Id.HasValue && _companySettingsProvider.Get().Result.POSIncludeSaleReturnToTotal && Type == SaleOrderType.PointOfSale) {
+            if (!Id.HasValue && _companySettingsProvider.Get().Result.POSIncludeSaleReturnToTotal && Model.SaleOrderType == SaleOrderType.PointOfSale) {
                 var result = await _customerService.GetCustomerBalanceForPos(SelectedCustomer?.Id);
                 ShowShippingPayment = result.IsOnlyGiftCardPaymentRequired;
                 if (ShowShippingPayment) {
@@ -200,7 +202,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                                                                          (IsReturn
                                                                              ? x.Ordered < 0
                                                                              : x.Ordered > 0) &&
-                                                                         (x.SaleOrderItemModel.GiftCards != null && x.SaleOrderItemModel.GiftCards.Any()
+                                                                         (x.Model.GiftCards != null && x.Model.GiftCards.Any()
                                                                              ? x.Rate == amount
                                                                              : true));
 
@@ -271,7 +273,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                         }
                     }
                     
-                    existingItem.SaleOrderItemModel.NotFoundReplacedToMisc = isMisc;
+                    existingItem.Model.NotFoundReplacedToMisc = isMisc;
                     OrderItems.Add(existingItem);
                 }
 
@@ -308,13 +310,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             // On a merge the new cards are appended to the ones already on the line. Otherwise the
             // list is replaced, possibly with null, and SaleGiftCardOrderItem follows whether any
             // cards remain.
-            if (existingItem!.SaleOrderItemModel.GiftCards?.Count > 0) {
-                existingItem.SaleOrderItemModel.GiftCards = existingItem.SaleOrderItemModel.GiftCards.Concat(giftCards).ToList();
+            if (existingItem!.Model.GiftCards?.Count > 0) {
+                existingItem.Model.GiftCards = existingItem.Model.GiftCards.Concat(giftCards).ToList();
             }
             else {
-                existingItem.SaleOrderItemModel.GiftCards = giftCards;
+                existingItem.Model.GiftCards = giftCards;
             }
-            existingItem.SaleGiftCardOrderItem = existingItem.SaleOrderItemModel.GiftCards?.Count > 0;
+            existingItem.SaleGiftCardOrderItem = existingItem.Model.GiftCards?.Count > 0;
            
             PaymentPanel.RaiseCanExecuteChanged();
             ItemsSearch = string.Empty;
@@ -355,7 +357,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
         /// </summary>
         public async Task Reset(bool skipNewModel, bool needVoid = false) {
             if (needVoid) {
-                await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id ?? 0, Action = ActionType.Void, Reason = "New Order from POS was created" });
+                await _saleOrderService.VoidOrder(new ActionModel { ObjectId = Model.Id ?? 0, Action = OMS.Shared.Common.Enums.ActionsManager.ActionType.Void, Reason = "New Order from POS was created" });
             }
 
             var settings = await _companySettingsProvider.Get();

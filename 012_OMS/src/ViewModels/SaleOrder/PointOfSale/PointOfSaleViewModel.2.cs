@@ -374,9 +374,7 @@ public partial class PointOfSaleViewModel
 
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
-        var result = await _customerService.SearchCustomersByName(filter, expandCountries: false,
-            onlyWithSalesOrders: false, onlyWithExportReports: false, showDisplayName: ShowCustomerDisplayName,
-            skipCompanyNameOrAccountCodeFilter: false);
+        var result = await _customerService.SearchCustomersByName(filter, showDisplayName: ShowCustomerDisplayName);
 
         // Skip 0 is a fresh search and replaces the list; a larger Skip is a further page and is
         // appended. The search methods below follow the same rule.
@@ -402,17 +400,16 @@ public partial class PointOfSaleViewModel
         }
 
         // Only digits are sent, so "(555) 123-4567" is searched as "5551234567".
-        var numericPhoneNumber = CustomerPhoneNumberSearch.NumericOnly();
+        var numericPhoneNumber = OMS.Shared.Common.Helpers.StringHelper.NumericOnly(CustomerPhoneNumberSearch);
 
         var filter = new SearchFilterModel { Search = numericPhoneNumber, Skip = 0, Take = 10 };
-        // Passed as skipCompanyNameOrAccountCodeFilter, so the digits are not matched against
-        // company name or account code.
+        // Passed as searchByPhoneNumberOnly, so the digits are not matched against company name or
+        // account code.
         var onlyCustomersWithPhoneNumber = true;
 
 
-        var result = await _customerService.SearchCustomersByName(filter, expandCountries: false,
-            onlyWithSalesOrders: false, onlyWithExportReports: false, showDisplayName: ShowCustomerDisplayName,
-            skipCompanyNameOrAccountCodeFilter: onlyCustomersWithPhoneNumber);
+        var result = await _customerService.SearchCustomersByName(filter, searchByPhoneNumberOnly: onlyCustomersWithPhoneNumber,
+            showDisplayName: ShowCustomerDisplayName);
 
         // Only an exact single match is picked at once; zero or several matches both open the
         // not-found dialog, which lets staff create a customer.
@@ -473,7 +470,7 @@ public partial class PointOfSaleViewModel
     private async Task<bool> SearchAllocationWarehouses(SearchFilterModel filter)
     {
         var result =
-            await _warehouseService.Search(filter.GetNameFilter(), excludeSalesOrderType: ExcludeSalesTypeInAllocationStores);
+            await _warehouseService.Search(filter.GetNameFilter(), false, ExcludeSalesTypeInAllocationStores);
 
         if (filter.Skip == 0)
         {

@@ -295,6 +295,69 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// setting says to increase quantity. It returns false without adding anything when no gift
         /// card item exists.
         /// </summary>
+        /// <summary>
+        /// Adds one line per voucher, sold through the company's voucher item at the voucher's
+        /// amount. Returns false when no voucher item is set up.
+        /// </summary>
+        public async Task<bool> LoadVoucherItem(List<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> vouchers)
+        {
+            var voucherSellingItemModels = await _itemService.Search(new SellingItemFilter
+            {
+                UomType = UnitOfMeasureBusinessObjectType.Primary,
+                SearchVoucherItem = true,
+                LoadAdditionalInfo = true,
+                Skip = 0,
+                Take = 1
+            });
+
+            var sellingItem = voucherSellingItemModels.FirstOrDefault();
+
+            if (sellingItem is null)
+            {
+                _messageDialog.Show("Voucher cannot be sold because default item is not set. Please, create default voucher item.", MessageType.Warning);
+                return false;
+            }
+
+            try
+            {
+                Wait(true);
+
+                // Totals are calculated once after every voucher line is added.
+                SuppressCalculateAmount = true;
+                ChangeSuppressProperty(true);
+
+                foreach (var voucher in vouchers)
+                {
+                    await SelectItem(
+                        sellingItem,
+                        null,
+                        forceNewItem: true,
+                        skipRateAndQtyPopupPos: true,
+                        qty: 1,
+                        skipFocusLogic: false);
+
+                    var line = SelectedOrderItem;
+                    if (line != null)
+                    {
+                        line.Rate = voucher.Voucher?.Amount ?? 0;
+                        line.Model.Vouchers = new List<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> { voucher };
+                        line.AddDescription($"Voucher #{voucher.Voucher?.Number}");
+                    }
+                }
+            }
+            finally
+            {
+                SuppressCalculateAmount = false;
+                ChangeSuppressProperty(false);
+                CalculateTotalAmount();
+                RefreshCanAddPayment();
+                Wait(false);
+                base.RaiseCanExecuteChanged();
+            }
+
+            return true;
+        }
+
         public async Task<bool> LoadGiftCardItem(
             List<SaveGiftCardResultModel> giftCards)
         {

@@ -121,6 +121,11 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool LinkToCustomer { get; set; }
 		public bool RequestDelivery { get; set; }
 		public IList<SaveGiftCardResultModel> GiftCards { get; set; }
+
+		/// <summary>
+		/// Vouchers sold on this line.
+		/// </summary>
+		public IList<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> Vouchers { get; set; }
 		public bool Damaged { get; set; }
 		public long? DamageTypeId { get; set; }
 		public IList<DamagedItemModel> DamagedItems { get; set; }

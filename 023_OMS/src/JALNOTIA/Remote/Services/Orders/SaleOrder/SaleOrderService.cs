@@ -456,6 +456,15 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return await _httpClient.Get<object, string>(nameof(GetWebLink), new { id, userEmail });
     }
 
+    /// <summary>
+    /// Ids of the vouchers already sold on the given order lines; lines without an id are left out.
+    /// </summary>
+    public async Task<IList<long>> GetUsedVouchersIdsByOrderItemsIds(IList<long?> orderItemsIds)
+    {
+        var ids = orderItemsIds?.Where(x => x.HasValue).Select(x => x.Value).ToList() ?? new List<long>();
+        return await _httpClient.Post<IList<long>, IList<long>>(nameof(GetUsedVouchersIdsByOrderItemsIds), ids);
+    }
+
     public async Task<long> GetNewCopySaleOrder(InitNewCopySaleOrderCommandModel model)
     {
         return await _httpClient.Post<InitNewCopySaleOrderCommandModel, long>(nameof(GetNewCopySaleOrder), model);

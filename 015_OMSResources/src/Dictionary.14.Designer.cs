@@ -1644,5 +1644,29 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("m_youAreTryingToDeleteOrderChecklist", resourceCulture);
             }
         }
+
+        public static string m_OnHoldCannotBeOperatedUntill {
+            get {
+                return ResourceManager.GetString("m_OnHoldCannotBeOperatedUntill", resourceCulture);
+            }
+        }
+
+        public static string m_NeedToSetUnTaxable {
+            get {
+                return ResourceManager.GetString("m_NeedToSetUnTaxable", resourceCulture);
+            }
+        }
+
+        public static string m_DoYouWantToClear {
+            get {
+                return ResourceManager.GetString("m_DoYouWantToClear", resourceCulture);
+            }
+        }
+
+        public static string m_ApplyOrderDiscountQuestion {
+            get {
+                return ResourceManager.GetString("m_ApplyOrderDiscountQuestion", resourceCulture);
+            }
+        }
     }
 }

@@ -125,5 +125,7 @@ namespace OMS.UnitOfMeasure.Models.Enums
         ItemUom = Item,
         [Description("Piece")]
         Piece = 80,
+        [Description("Unit Of Measure")]
+        UnitOfMeasure = 81,
     }
 }

@@ -283,4 +283,9 @@ public enum AllocationType
     CreateOnlyReservedPO = ReservePO,
     [Description("Inferred")]
     Inferred = 296,
+    FromStock = AllocateFromStock,
+    PO = CreateNewPO,
+    Warehouse = Store,
+    Vendor = CreateNewPO,
+    Auto = AutoAllocate,
 }

@@ -35,5 +35,8 @@ namespace OMS.Shared.Common.Enums
         Requested = 11,
         True = OnHold,
         Overridden = Ovveriden,
+        Unknown = None,
+        [Description("Auto Hold From Accounting")]
+        AutoHoldFromAccounting = 12,
     }
 }

@@ -3235,4 +3235,8 @@ public enum UserRoles : long
     CanCloseRemote = 1000120485,
     [Description("Use Network Copies")]
     UseNetworkCopies = 1000120486,
+    [Description("Pos Item Settings")]
+    PosItemSettings = 1000120487,
+    [Description("Item For Group")]
+    ItemForGroup = 1000120488,
 }

@@ -293,4 +293,6 @@ public enum SaleOrderStatus
     [Description("By Default")]
     ByDefault = 132,
     Prepared = PreparationComplete,
+    [Description("Under Review")]
+    UnderReview = 133,
 }

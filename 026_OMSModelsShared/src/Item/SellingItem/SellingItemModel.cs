@@ -43,6 +43,12 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public string InternalNote { get; set; }
 
+        // Read by the point-of-sale special orders, not declared in the first commit.
+        /// <summary>
+        /// The customers the item is sold to.
+        /// </summary>
+        public IList<SellingItemSellerDto> Sellers { get; set; }
+
         public decimal InStock { get; set; }
 
         /// <summary>
@@ -117,6 +123,11 @@ namespace OMS.Models.Shared.Item.SellingItem
         public string? BarcodeForPrint { get; set; }
 
         public bool AlwaysMakeNewOnPointOfSale { get; set; }
+
+        /// <summary>
+        /// True for items tracked by serial number, which are sold one unit per line.
+        /// </summary>
+        public bool IsSerial { get; set; }
 
         public Guid? InternalUniqueId { get; set; }
 

@@ -44,6 +44,17 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 {
     public partial class PointOfSaleViewModel
     {
+        /// <summary>
+        /// Whether any line is to be bought in on a purchase order, whose PO number the order
+        /// then carries.
+        /// </summary>
+        public bool HasOrderItemsPoNumber => OrderItems?.Any(x => !x.IsEmptyItem && x.CreatePoRequest) == true;
+
+        /// <summary>
+        /// The answer of the last question dialog the order asked.
+        /// </summary>
+        public MessageBoxResult DialogResult { get; private set; }
+
         public bool HasLimitInfo => CreditLimit != null || !string.IsNullOrEmpty(PaymentTerm);
         public string NoCustomerMessage => Resources.Dictionary.m_NoCustomerMessage;
         public bool IsOpenSaleOrder => !IsNewSaleOrder && SalesOrderStatus.IsOpen();
@@ -141,8 +152,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             // True here means at least one hold reason exists. The name does not mean the order is
             // valid.
             var isValid = ((SelectedShippingAddress == null || SelectedShippingAddress.Zone == null) && ShippingZoneRequired)
-                || (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono))
-                || (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPono) && !_isCustomerPoNumberUnique);
+                || (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO))
+                || (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPO) && !_isCustomerPoNumberUnique);
 
             if (!isValid)
             {
@@ -152,7 +163,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             var model = new HoldOnWarningOptionsModel
             {
                 ShippingZoneRequired = ((SelectedShippingAddress == null || SelectedShippingAddress.Zone == null) && ShippingZoneRequired),
-                ItemsPoNumberCanBeExported = HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono),
+                ItemsPoNumberCanBeExported = HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO),
                 CustomerPoRequired = CustomerPoRequired,
                 CustomerPoNumberIsNotUnique = !_isCustomerPoNumberUnique,
                 CoNumberTitle = coNumberTitle
@@ -160,24 +171,27 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
             // The dialog fills this list. Only its DialogResult is read afterward.
             List<CustomerDto> selectedCustomers = [];
-            await Router.NavigateToWithMenu<NotAvailableCustomersFormulatorDialog, List<CustomerDto>>(Router, OMSApplication.MainWindow, selectedCustomers, DialogUtils.Format, typeof(PointOfSaleViewModel),
-                ViewParams.CreateItem("Caption", Resources.Dictionary.m_CanNotBeExported),
-                ViewParams.CreateItem("IsCleanButtonVisible", false),
-                ViewParams.CreateItem("SearchStringHintVisibility", Visibility.Collapsed),
-                ViewParams.CreateItem("ColumnsVisibility", Visibility.Collapsed),
-                ViewParams.CreateItem("IsShowCheckBoxesVisible", true),
-                ViewParams.CreateItem("SelectFirstRowbyDefault", true),
-                ViewParams.CreateItem("IsExportResultFilteringByCheckBoxesVisible", false),
-                ViewParams.CreateItem("IsHoldOnReasonDialog", true),
-                ViewParams.CreateItem("Frame.MinHeight", 500),
-                ViewParams.CreateItem("Frame.Height", 500),
-                ViewParams.CreateItem("Frame.MinWidth", 550),
-                ViewParams.CreateItem("Frame.Width", 550),
-                ViewParams.CreateItem("IsMoveWindow", true),
-                ViewParams.CreateItem("MultiSelect", false),
-                ViewParams.CreateItem("injectionData", model),
-                ViewParams.CreateItem("InputParameter", SelectedCustomer)
-            );
+            ViewParams.AddRange(new[]
+            {
+                MireDex.Client.Utils.ViewParams.CreateItem("Caption", Resources.Dictionary.m_CanNotBeExported),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsCleanButtonVisible", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("SearchStringHintVisibility", Visibility.Collapsed),
+                MireDex.Client.Utils.ViewParams.CreateItem("ColumnsVisibility", Visibility.Collapsed),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsShowCheckBoxesVisible", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("SelectFirstRowbyDefault", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsExportResultFilteringByCheckBoxesVisible", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsHoldOnReasonDialog", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.MinHeight", 500),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.Height", 500),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.MinWidth", 550),
+                MireDex.Client.Utils.ViewParams.CreateItem("Frame.Width", 550),
+                MireDex.Client.Utils.ViewParams.CreateItem("IsMoveWindow", true),
+                MireDex.Client.Utils.ViewParams.CreateItem("MultiSelect", false),
+                MireDex.Client.Utils.ViewParams.CreateItem("injectionData", model),
+                MireDex.Client.Utils.ViewParams.CreateItem("InputParameter", SelectedCustomer),
+                MireDex.Client.Utils.ViewParams.CreateItem("SelectedCustomers", selectedCustomers)
+            });
+            DialogResult = await new DialogControl<MessageBoxResult>(typeof(NotAvailableCustomersFormulatorDialog)).ShowDialog(model, Resources.Dictionary.m_CanNotBeExported);
 
             if (DialogResult != MessageBoxResult.OK)
             {
@@ -192,12 +206,12 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                 result |= OrderHoldOnReason.Shipping;
             }
 
-            if (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPono))
+            if (HasOrderItemsPoNumber && CustomerPoRequired && string.IsNullOrEmpty(CustomerPO))
             {
                 result |= OrderHoldOnReason.CustomerPoNumber;
             }
 
-            if (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPono) && !_isCustomerPoNumberUnique)
+            if (CustomerPoRequired && !string.IsNullOrEmpty(CustomerPO) && !_isCustomerPoNumberUnique)
             {
                 result |= OrderHoldOnReason.DuplicateCustomerNumber;
             }
@@ -231,7 +245,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         public void SelectionChanged()
         {
             _selectAll = OrderItems.All(x => x.Selected);
-            RaisePropertyChanged(() => SelectAll, updateView: true);
+            RaisePropertyChanged(() => SelectAll);
             RaiseCanExecuteChanged();
         }
 
@@ -281,6 +295,69 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// setting says to increase quantity. It returns false without adding anything when no gift
         /// card item exists.
         /// </summary>
+        /// <summary>
+        /// Adds one line per voucher, sold through the company's voucher item at the voucher's
+        /// amount. Returns false when no voucher item is set up.
+        /// </summary>
+        public async Task<bool> LoadVoucherItem(List<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> vouchers)
+        {
+            var voucherSellingItemModels = await _itemService.Search(new SellingItemFilter
+            {
+                UomType = UnitOfMeasureBusinessObjectType.Primary,
+                SearchVoucherItem = true,
+                LoadAdditionalInfo = true,
+                Skip = 0,
+                Take = 1
+            });
+
+            var sellingItem = voucherSellingItemModels.FirstOrDefault();
+
+            if (sellingItem is null)
+            {
+                _messageDialog.Show("Voucher cannot be sold because default item is not set. Please, create default voucher item.", MessageType.Warning);
+                return false;
+            }
+
+            try
+            {
+                Wait(true);
+
+                // Totals are calculated once after every voucher line is added.
+                SuppressCalculateAmount = true;
+                ChangeSuppressProperty(true);
+
+                foreach (var voucher in vouchers)
+                {
+                    await SelectItem(
+                        sellingItem,
+                        null,
+                        forceNewItem: true,
+                        skipRateAndQtyPopupPos: true,
+                        qty: 1,
+                        skipFocusLogic: false);
+
+                    var line = SelectedOrderItem;
+                    if (line != null)
+                    {
+                        line.Rate = voucher.Voucher?.Amount ?? 0;
+                        line.Model.Vouchers = new List<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> { voucher };
+                        line.AddDescription($"Voucher #{voucher.Voucher?.Number}");
+                    }
+                }
+            }
+            finally
+            {
+                SuppressCalculateAmount = false;
+                ChangeSuppressProperty(false);
+                CalculateTotalAmount();
+                RefreshCanAddPayment();
+                Wait(false);
+                base.RaiseCanExecuteChanged();
+            }
+
+            return true;
+        }
+
         public async Task<bool> LoadGiftCardItem(
             List<SaveGiftCardResultModel> giftCards)
         {
@@ -327,11 +404,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         await SelectItem(
                             sellingItem,
                             group,
-                            isFastScan: false,
-                            disableQtyEditor: true,
+                            skipRateAndQtyPopupPos: true,
                             qty: amountGroup.Count(),
-                            suppressKeepFocus: false,
-                            disableAssociatedCategories: true);
+                            skipFocusLogic: false);
                     }
                 }
                 else
@@ -342,11 +417,9 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
                         await SelectItem(
                             sellingItem,
                             new List<SaveGiftCardResultModel> { giftCard },
-                            isFastScan: false,
-                            disableQtyEditor: true,
+                            skipRateAndQtyPopupPos: true,
                             qty: default,
-                            suppressKeepFocus: false,
-                            disableAssociatedCategories: true);
+                            skipFocusLogic: false);
                     }
                 }
             }
@@ -371,7 +444,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public async Task CheckAllocationInfo(bool toActionsManger, PointOfSaleItemViewModel selectedItem = null)
         {
-            var needAllocationUpdating = _pointOfSaleUtilsManager.CheckAllocationInfo(toActionsManger, selectedItem: selectedItem);
+            var needAllocationUpdating = _pointOfSaleUtilsManager.CheckAllocationInfo(toActionsManger, false, selectedItem);
 
             if (needAllocationUpdating)
             {

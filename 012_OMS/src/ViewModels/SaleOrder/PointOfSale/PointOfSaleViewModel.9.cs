@@ -1,3 +1,4 @@
+using OMS.Shared.Common.Enums.SaleOrder;
 using OMS.Domain.Models.SaleOrders;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Payments.Interfaces;
@@ -94,7 +95,7 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         }
 
         if (updatePrices)
-            await UpdatePriceBasedOnCustomer(SelectedCustomer);
+            await OnCustomerShortChanged(SelectedCustomer);
 
         if (!doNotSetInternal)
             await SetCustomer(value, generateNumber);
@@ -116,5 +117,27 @@ public partial class PointOfSaleViewModel : BaseOrderViewModel<SaleOrderModel, S
         RaisePropertyChanged(() => HasLimitInfo);
         RaisePropertyChanged(() => OpenSpecialOrdersCount);
         ColumnSelector?.Refresh();
+    }
+
+    /// <summary>
+    /// Applies walk-in to the order: pickup and delivery are turned off and every line is taken
+    /// with the customer. Turning walk-in off leaves the lines as they are.
+    /// </summary>
+    private void SetWalkInInternal(bool isWalkIn)
+    {
+        SetWalkIn(isWalkIn);
+
+        if (!isWalkIn)
+        {
+            return;
+        }
+
+        SetPickUp(false);
+        SetDelivery(false);
+
+        foreach (var item in OrderItems?.Where(x => !x.IsEmptyItem).ToList() ?? new List<PointOfSaleItemViewModel>())
+        {
+            item.ActionType = PointOfSaleProcessingActionType.WalkIn;
+        }
     }
 }

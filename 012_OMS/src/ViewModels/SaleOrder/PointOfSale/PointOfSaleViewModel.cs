@@ -49,6 +49,8 @@ using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Managers;
+using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Validation;
@@ -91,7 +93,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private bool _isDelivery;
         private bool _isPickup;
         private ObservableRangeCollection<CustomerShortDto> _customers;
-        private ObservableRangeCollection<SellingItemModel> _items;
+        private ObservableRangeCollection<SellingItemModel> _items = new();
         private ObservableRangeCollection<TaxItemDto> _taxItems;
         private ObservableRangeCollection<SalesRepresentativeDto> _salesRepresentatives;
         private ObservableRangeCollection<WarehouseDto> _warehouses;
@@ -417,6 +419,52 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private Task PrintTinyLabel() => _pointOfSalePrintManager.PrintTinyLabel(Model);
 
         private Task PrintGenericLabel(BaseChildControl? window) => _pointOfSalePrintManager.PrintGenericLabel(window, Model);
+
+        /// <summary>
+        /// What the point of sale keeps across its orders, such as the preset of new orders.
+        /// </summary>
+        public PointOfSaleCommonInfo CommonInfo { get; } = new PointOfSaleCommonInfo();
+
+        /// <summary>
+        /// Whether the company lets a line be priced below its price levels.
+        /// </summary>
+        public bool CompanySettingsAllowConfigLowPrices { get; set; }
+
+        /// <summary>
+        /// Applies a price chosen for the selected line: its price level, rate and discount. When
+        /// the price is not covered by the price levels, the message is shown first and only a Yes
+        /// applies it. The line's descriptions are kept.
+        /// </summary>
+        public async Task ChangePriceAndDescription(PriceLevelEditViewModel priceLevelEdit)
+        {
+            var item = SelectedOrderItem;
+            if (item == null || priceLevelEdit == null)
+            {
+                return;
+            }
+
+            if (priceLevelEdit.MessageExists
+                && _messageDialog.Show(priceLevelEdit.Message, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            item.PriceLevelType = priceLevelEdit.PriceLevelType;
+            await item.SetRate(priceLevelEdit.Price);
+            item.DiscountRate = priceLevelEdit.Discount;
+            item.UpdateTotalAmount();
+            CalculateTotalAmount();
+        }
+
+        /// <summary>
+        /// Gives the selected line the price of the chosen price level.
+        /// </summary>
+        public Task ChangePriceAndDescription(PriceLevelRateViewModel priceLevelRate)
+        {
+            SelectedOrderItem?.SetPriceLevelRate(priceLevelRate);
+            CalculateTotalAmount();
+            return Task.CompletedTask;
+        }
 
         private void ConvertToDraft()
         {

@@ -199,6 +199,11 @@ namespace OMS.Remote.Services.Item
             return await _httpClient.PostStream<FileModelInfo>("GetCsvTransactionHistory", model);
         }
 
+        public async Task<Stream> ExportExcelItemSoldQty(ItemSoldQtyFilter filter)
+        {
+            return await _httpClient.PostStream<ItemSoldQtyFilter>("ExportExcelItemSoldQty", filter);
+        }
+
         public async Task<Stream> GetItemSoldListExcelReport(ItemSoldListViewByOrderLineRequestModel model)
         {
             return await _httpClient.PostStream<ItemSoldListViewByOrderLineRequestModel>("GetItemSoldListExcelReport", model);
@@ -1199,6 +1204,24 @@ namespace OMS.Remote.Services.Item
             return await _httpClient.Get<object, ItemParentInfoDto>("LoadParentItemInfo", new { id = parentId });
         }
 
+        /// <summary>
+        /// The stock of an item by store and location, for the given store when one is given.
+        /// </summary>
+        public async Task<IList<ItemLocationsInfoDto>> LoadItemInventory(long itemId, long? warehouseId)
+        {
+            var result = await _httpClient.GetList<object, ItemLocationsInfoDto>(nameof(LoadItemInventory), new { itemId, warehouseId });
+            return result.List.ToList();
+        }
+
+        /// <summary>
+        /// The sales of an item to a customer, or to customers of its type.
+        /// </summary>
+        public async Task<IList<ItemSaleHistoryDto>> SearchHistoryAsync(ItemSaleHistoryFilter filter)
+        {
+            var result = await _httpClient.PostList<ItemSaleHistoryFilter, ItemSaleHistoryDto>("SearchHistory", filter);
+            return result.List.ToList();
+        }
+
         public async Task<IList<ItemPriceHistoryDto>> LoadItemPriceHistory(long itemId, long? vendorId, long? unitOfMeasureId)
         {
             var result = await _httpClient.GetList<object, ItemPriceHistoryDto>(
@@ -1321,6 +1344,33 @@ namespace OMS.Remote.Services.Item
         /// pricing. Online, it calls the server and can be cancelled through the filter's search
         /// token.
         /// </summary>
+        /// <summary>
+        /// The selling items with the given barcode that the user may at least act on at the given
+        /// level, with their sellers, for a customer and store when given; expand names the
+        /// related data to load with them.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> SearchItemByBarcodeWithMinimalActionLevel(long? customerId, string expand, string barcode, SellingSellerType sellerType, long? warehouseId, ItemActionType minimalActionLevel, bool onlyActive)
+        {
+            var result = await _httpClient.PostList<object, SellingItemModel>(nameof(SearchItemByBarcodeWithMinimalActionLevel), new
+            {
+                customerId,
+                expand,
+                barcode,
+                sellerType,
+                warehouseId,
+                minimalActionLevel,
+                onlyActive
+            });
+            return result.List.ToList();
+        }
+
+        /// <summary>
+        /// The selling items that match the text by name, sku or barcode, in the given store when
+        /// one is given.
+        /// </summary>
+        public Task<IList<SellingItemModel>> SearchSellingItemsAsync(string name, long? warehouseId) =>
+            Search(new SellingItemFilter { Name = name, WarehouseId = warehouseId, LoadAdditionalInfo = true, Skip = 0, Take = 50 });
+
         public async Task<IList<SellingItemModel>> Search(SellingItemFilter filter)
         {
             IList<SellingItemModel> list;

@@ -13,4 +13,21 @@ public static class StreamExtensions
         await using var file = new FileStream(fileName, FileMode.Create, FileAccess.Write);
         await stream.CopyToAsync(file);
     }
+
+    /// <summary>
+    /// Copies a server response stream into memory and returns the copy positioned at the start,
+    /// so callers can seek in it. A null response gives null.
+    /// </summary>
+    public static async Task<Stream?> GetResponseStream2CopyAsync(this Stream? response)
+    {
+        if (response == null)
+        {
+            return null;
+        }
+
+        var copy = new MemoryStream();
+        await response.CopyToAsync(copy);
+        copy.Seek(0, SeekOrigin.Begin);
+        return copy;
+    }
 }

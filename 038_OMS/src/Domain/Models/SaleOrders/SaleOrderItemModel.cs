@@ -37,6 +37,12 @@ namespace OMS.Domain.Models.SaleOrders
 	/// </summary>
 	public class SaleOrderItemModel: SaleOrderItemBaseModel, ICloneable, IOrderNoteSource, IOrderDescriptionSource, IBaseOrderItemModel, IBaseOrderItemModel<SaleOrderItemModel>, INotifyPropertyChanged, IBaseOrderItemCustomData, IBrandRelation
 	{
+        // Read by the point-of-sale screen, not declared in the first commit.
+        /// <summary>
+        /// The open transaction the line is kept under on the server while its order is open.
+        /// </summary>
+        public long? TransactionId { get; set; }
+
 		private ObservableCollection<ItemIncomingPoInfoDto> _toolTipItemList;
 
 		public SaleOrderItemModel()
@@ -125,6 +131,11 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool LinkToCustomer { get; set; }
 		public bool RequestDelivery { get; set; }
 		public IList<SaveGiftCardResultModel> GiftCards { get; set; }
+
+		/// <summary>
+		/// Vouchers sold on this line.
+		/// </summary>
+		public IList<OMS.Models.Shared.Vouchers.SaveVoucherResultModel> Vouchers { get; set; }
 		public bool Damaged { get; set; }
 		public long? DamageTypeId { get; set; }
 		public IList<DamagedItemModel> DamagedItems { get; set; }

@@ -1,3 +1,5 @@
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.EmailTemplate;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -220,6 +222,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public CustomerShortDto SelectedCustomer
 		{
 			get => _selectedCustomer;
+			set => SetProperty(() => SelectedCustomer, ref _selectedCustomer, value);
 		}
 
 		public ColumnSelectorViewModel ColumnSelector
@@ -235,6 +238,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 		public PosSpecialOrderSaleOrderListItemViewModel SelectedModel
 		{
 			get => _selectedModel;
+			set => SetProperty(() => SelectedModel, ref _selectedModel, value);
 		}
 
 		public ObservableCollection<PosSpecialOrderSaleOrderListItemViewModel> Items
@@ -609,7 +613,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 			{
 				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-				var printerSetting = _printerSettingManager.PrinterSettings;
+				var printerSetting = _printerSettingManager.Settings;
 
 				var reportName = "SaleOrderBillOfLading";
 				// Bills are printed only for selected rows with a sale order whose ShipOrderItemId
@@ -662,7 +666,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 			{
 				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-				var printerSetting = _printerSettingManager.PrinterSettings;
+				var printerSetting = _printerSettingManager.Settings;
 
 				var reportName = "SaleOrderBillOfLading";
 
@@ -745,7 +749,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 					{
 						var printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
 
-						var printerSetting = _printerSettingManager.PrinterSettings;
+						var printerSetting = _printerSettingManager.Settings;
 
 						var reportName = "SaleOrderBillOfLading";
 

@@ -375,6 +375,23 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return _saleOrderMapper.MapSaveResult(response);
     }
 
+    /// <summary>
+    /// Keeps a line of an open point-of-sale order as an open transaction on the server; the
+    /// answer carries the transaction the line is kept under.
+    /// </summary>
+    public async Task<SaleOrderOpenTransactionModel> SaveOpenTransaction(SaleOrderOpenTransactionModel model)
+    {
+        return await _httpClient.Post<SaleOrderOpenTransactionModel, SaleOrderOpenTransactionModel>(nameof(SaveOpenTransaction), model);
+    }
+
+    /// <summary>
+    /// Releases an order that was opened for editing, so others may edit it again.
+    /// </summary>
+    public async Task<bool> ReleaseForEdit(long id)
+    {
+        return await _httpClient.Post<object, bool>(nameof(ReleaseForEdit), new { id });
+    }
+
     public async Task<SaveSaleOrderResultModel> QuickSave(SaleOrderModel model, List<SaleOrderItemModel> saleOrderItems)
     {
         var saveContract = new SaveSaleOrderModel
@@ -437,6 +454,15 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
     public async Task<string> GetWebLink(long id, string userEmail)
     {
         return await _httpClient.Get<object, string>(nameof(GetWebLink), new { id, userEmail });
+    }
+
+    /// <summary>
+    /// Ids of the vouchers already sold on the given order lines; lines without an id are left out.
+    /// </summary>
+    public async Task<IList<long>> GetUsedVouchersIdsByOrderItemsIds(IList<long?> orderItemsIds)
+    {
+        var ids = orderItemsIds?.Where(x => x.HasValue).Select(x => x.Value).ToList() ?? new List<long>();
+        return await _httpClient.Post<IList<long>, IList<long>>(nameof(GetUsedVouchersIdsByOrderItemsIds), ids);
     }
 
     public async Task<long> GetNewCopySaleOrder(InitNewCopySaleOrderCommandModel model)

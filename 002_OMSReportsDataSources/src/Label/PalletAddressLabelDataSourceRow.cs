@@ -51,5 +51,15 @@ namespace OMS.Reports.DataSources.Label
         [HighlightedMember] public string CustomerSubDivisionName { get; set; }
         [HighlightedMember] public string CustomerSubBuildingPart { get; set; }
         [HighlightedMember] public string CustomerUnit { get; set; }
+
+        // The production line's pallet label: the pallet, the storage address it stands at, the
+        // item allocated on it and the label size it is printed in.
+        [HighlightedMember] public long? PalletId { get; set; }
+        [HighlightedMember] public long? AddressId { get; set; }
+        [HighlightedMember] public string AddressName { get; set; }
+        [HighlightedMember] public bool AddressActive { get; set; }
+        [HighlightedMember] public string ItemName { get; set; }
+        [HighlightedMember] public decimal? AllocatedQty { get; set; }
+        [HighlightedMember] public OMS.Models.Shared.Enums.LabelSize.PalletAddressLabelSize Size { get; set; }
     }
 }

@@ -183,6 +183,12 @@ namespace OMS.Navigation
         private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
         private readonly ViewParams _viewParams;
 
+        /// <summary>
+        /// The messages the main view shows its user (warnings, information) for the screens it
+        /// opens.
+        /// </summary>
+        public OMS.Utils.Helpers.DialogHelper ParentView { get; } = new();
+
         public NavigationExplorer(NavigationManager navigationManager,
             IAppConfig appConfig,
             IFormBuilderSettingsManager formBuilderSettingsManager, ViewParams viewParams) : base(navigationManager)

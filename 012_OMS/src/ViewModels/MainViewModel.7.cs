@@ -113,7 +113,7 @@ namespace OMS.ViewModels
 		/// This is an async command, so the load of the deploy checker Excel runs without blocking
 		/// the UI thread.
 		/// </summary>
-		public SimpleAsyncDelegateCommand LoadDeployCheckerExcelCommand => GetAsyncCommand(() => LoadDeployCheckerExcelCommand, LoadDeployCheckerExcel);
+		public SimpleAsyncDelegateCommand LoadDeployCheckerExcelCommand => GetAsyncCommand(() => LoadDeployCheckerExcelCommand, AdminReportExcel);
 		public DelegateCommand StoreMerchantSettingsCommand => GetCommand(() => StoreMerchantSettingsCommand, _explorer.ShowStoreMerchantSettings);
 		public DelegateCommand DailyTransactionTypeSettingsCommand => GetCommand(() => DailyTransactionTypeSettingsCommand, () =>
 		{

@@ -117,7 +117,7 @@ namespace OMS.ViewModels
         /// </summary>
         public static async Task ShowOptionsDialogCommand(string windowName, long orderId, bool enterDifference, LoggerListenerType listenerType)
         {
-            var order = await DependencyLocatorBase.Resolve<TransferRequestService>().Load(orderId);
+            var order = await DependencyLocatorBase.Resolve<TransferOrderService>().Load(orderId);
 
             ViewParams["Ids"] = order?.Items?
                 .Where(x => x.Item?.Id != null)

@@ -72,4 +72,27 @@ public abstract class ReportSettingsCacheManagerBase : IReportSettingsCacheManag
         Clear(id);
         return await DeleteReportRecord(id);
     }
+
+    /// <summary>
+    /// The pallet address label of the given size over the rows: the company's custom layout of
+    /// that size (or its custom layout without a size) when it has one, the built-in layout
+    /// otherwise. Rows without a company name get the one passed.
+    /// </summary>
+    public async Task<XtraReport> InitializePalletAddressLabelReportXType(int size, string companyName,
+        IList<OMS.Reports.DataSources.Label.PalletAddressLabelDataSourceRow> rows, IList<CustomReportDto> customReports)
+    {
+        var customReport = customReports?.FirstOrDefault(x => x.ReportSubType == size)
+                           ?? customReports?.FirstOrDefault(x => x.ReportSubType == null);
+
+        var report = await GetById(customReport?.Id, true)
+                     ?? ReportTypeInitializer.GetPalletAddressLabel(size);
+
+        foreach (var row in rows)
+        {
+            row.CompanyName ??= companyName;
+        }
+
+        report.DataSource = rows;
+        return report;
+    }
 }

@@ -896,6 +896,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
+
+    // Read by the production line flow details: whether the secondary inputs (the secondary
+    // description) are shown.
+    [Description("Show Secondary Input Fields")]
+    public bool ShowSecondaryInputFields { get; set; }
 }
 
 /// <summary>

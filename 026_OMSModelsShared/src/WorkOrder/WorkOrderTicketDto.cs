@@ -69,6 +69,11 @@ public class WorkOrderTicketDto : NameDto
     public DateTime? DueDate { get; set; }
     public string PrinterName { get; set; }
 
+    /// <summary>
+    /// The ticket's quantity logs, when the server sends them with the ticket.
+    /// </summary>
+    public IList<Logs.WorkOrderTicketLogDto> Logs { get; set; }
+
     public override string ToString()
     {
         return Name;

@@ -56,6 +56,11 @@ namespace OMS.View.Core.UserControls.Base
         /// <summary>The window hosting this view (null while it is not shown).</summary>
         public Window Window => Window.GetWindow(this);
 
+        /// <summary>
+        /// The messages the view shows its user (warnings, information) on behalf of its content.
+        /// </summary>
+        public OMS.Utils.Helpers.DialogHelper ParentView { get; } = new();
+
         /// <summary>Whether the window hosting this view is the active one.</summary>
         public bool IsActive => Window.GetWindow(this)?.IsActive == true;
 

@@ -16,5 +16,9 @@ public enum WorkOrderTicketLogType
     PrintLog = 2,
 
     [Description("Started log")]
-    StartedLog = 3
+    StartedLog = 3,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Initial qty log")]
+    InitialQty = 4
 }

@@ -18,4 +18,24 @@ public class BarcodeManager
     {
         return System.Threading.Tasks.Task.FromResult<Models.ItemImageResult>(null);
     }
+
+    /// <summary>
+    /// Takes a photo with the scanner module's camera into the stream and describes it. The
+    /// scanner module is outside the repository (the CoreScanner stand-in opens no camera), so no
+    /// photo is taken and the result is null.
+    /// </summary>
+    public System.Threading.Tasks.Task<Models.PhotoReaderResult> LaunchPhotoReader(System.IO.Stream target)
+    {
+        return System.Threading.Tasks.Task.FromResult<Models.PhotoReaderResult>(null);
+    }
+
+    /// <summary>
+    /// Reads a barcode (or takes the value given) and looks its product up. The lookup service is
+    /// outside the repository and finds no product (see the CoreScanner stand-in), so the result is
+    /// null.
+    /// </summary>
+    public System.Threading.Tasks.Task<Models.ProductLookupResult> ReadProductOrReturn(string value)
+    {
+        return System.Threading.Tasks.Task.FromResult<Models.ProductLookupResult>(null);
+    }
 }

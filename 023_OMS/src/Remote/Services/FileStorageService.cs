@@ -106,6 +106,30 @@ public class FileStorageService
         return await _httpClient.Post<LoadDocumentAttachmentsModel, LoadDocumentAttachmentsResult?>(nameof(LoadDocumentAttachments), dto) ?? new LoadDocumentAttachmentsResult();
     }
 
+    /// <summary>
+    /// Lets the user pick an image file and opens it for upload; null when the user cancels. The
+    /// caller uploads the file and owns its stream.
+    /// </summary>
+    public Task<FileStreamModel?> OpenFileSelector()
+    {
+        var fileName = new OMS.Utils.Helpers.DialogHelper()
+            .ShowOpenFileDialog("Images|*.jpg;*.jpeg;*.png;*.bmp;*.gif|All files|*.*")
+            .FirstOrDefault();
+        if (string.IsNullOrEmpty(fileName))
+        {
+            return Task.FromResult<FileStreamModel?>(null);
+        }
+
+        var stream = File.OpenRead(fileName);
+        return Task.FromResult<FileStreamModel?>(new FileStreamModel
+        {
+            File = stream,
+            FileName = Path.GetFileName(fileName),
+            Extension = Path.GetExtension(fileName).TrimStart('.'),
+            Length = stream.Length
+        });
+    }
+
     public async Task<long?> Save(FileStreamModel file)
     {
         return await _httpClient.PostMultipartAsync<FileModel, long?>("SaveFile", file.FileInfo, "fileInfo", file.File);

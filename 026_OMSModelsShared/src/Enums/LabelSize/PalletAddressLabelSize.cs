@@ -16,4 +16,7 @@ public enum PalletAddressLabelSize
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("100 x 149 mm")]
     MM_100x149 = 2,
+
+    [Description("Large double")]
+    LargeDouble = 3,
 }

@@ -16,4 +16,8 @@ public class SaveItemBasicDto
     public string ManufacturerPartNumber { get; set; }
 
     public long? ImageId { get; set; }
+
+    public string SecondaryDescription { get; set; }
+
+    public OMS.Shared.Common.Enums.Item.ItemType Type { get; set; }
 }

@@ -39,6 +39,11 @@ namespace OMS.Models.Shared.WorkOrder.Logs
         public long[] PalletIds { get; set; }
 
         /// <summary>
+        /// The logs recorded under this one (for example the quantity logs of a completion).
+        /// </summary>
+        public IList<WorkOrderTicketLogDto> Logs { get; set; }
+
+        /// <summary>
         /// Fills PalletIds from the comma-separated PalletIdsStr; when the string is null or empty,
         /// PalletIds is left as it was.
         /// </summary>

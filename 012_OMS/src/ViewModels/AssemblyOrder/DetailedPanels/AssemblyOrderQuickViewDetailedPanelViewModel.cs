@@ -14,6 +14,7 @@ using OMS.ViewModels.Core.AttachFiles;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.Shared.Common.Enums;
@@ -81,34 +82,35 @@ namespace OMS.ViewModels.AssemblyOrder.DetailedPanels
         {
             // A null item list gives an empty collection here, but the loop below enumerates
             // Model.AssemblyOrderItems directly.
-            _orderItems = Model.AssemblyOrderItems != null ? new ObservableRangeCollection<AssemblyOrderItemViewModel>(Model.AssemblyOrderItems.Where(x => x is AssemblyOrderGroupItemModel).Select(x => new AssemblyOrderGroupItemViewModel(x))) : new ObservableRangeCollection<AssemblyOrderItemViewModel>();
+            _orderItems = Model.OrderItems != null ? new ObservableRangeCollection<AssemblyOrderItemViewModel>(Model.OrderItems.Where(x => x.OrderItemGroupMode == OrderItemGroupMode.ItemGroup).Select(x => CreateItem<AssemblyOrderGroupItemViewModel>(x))) : new ObservableRangeCollection<AssemblyOrderItemViewModel>();
             var itemsToRemove = new List<AssemblyOrderItemViewModel>();
-            foreach (var item in Model.AssemblyOrderItems.Where(x => x is AssemblyOrderGroupItemModel))
+            foreach (var item in Model.OrderItems.Where(x => x.OrderItemGroupMode == OrderItemGroupMode.ItemGroup))
             {
-	            var group = new AssemblyOrderGroupItemViewModel(item);
+	            var group = CreateItem<AssemblyOrderGroupItemViewModel>(item);
 	            _orderItems.Add(group);
-	            foreach (var subItem in Model.AssemblyOrderItems.Where(x => x is not AssemblyOrderGroupItemModel))
+	            foreach (var subItem in Model.OrderItems.Where(x => x.OrderItemGroupMode != OrderItemGroupMode.ItemGroup))
 	            {
-		            var orderSubItemViewModel = new AssemblyOrderGroupSubItemViewModel(subItem);
+		            var orderSubItemViewModel = CreateItem<AssemblyOrderGroupSubItemViewModel>(subItem);
 		            if (!_orderItems.Any(x => x is AssemblyOrderGroupSubItemViewModel subItem && subItem.Model.GroupId == orderSubItemViewModel.Model.GroupId))
 		            {
 			            var groupItemViewModel = await ToAssemblyOrderItem((AssemblyOrderItemModel)_orderItems.FirstOrDefault(x => x.Model.Id == orderSubItemViewModel.Model.GroupId)!.Model, true);
 			            _orderItems.Add(groupItemViewModel);
 		            }
 	            }
-	            var footer = new AssemblyOrderGroupItemFooterViewModel(AssemblyOrderFooter.Create(item), item.GroupId);
+	            var footer = CreateItem<AssemblyOrderGroupItemFooterViewModel>(AssemblyOrderFooter.Create(item));
+	            footer.GroupId = item.GroupId;
 	            _orderItems.Add(footer);
             }
 
             // The query is materialised so the loop works on a fixed set of rows while the
             // parents' rates are updated.
             foreach (var orderItem in _orderItems.Where(x => x.Model.ReferenceItemId.HasValue &&
-                                                                 Model.AssemblyOrderItems.Any(item =>
+                                                                 Model.OrderItems.Any(item =>
                                                                      item.Id == x.Model.ReferenceItemId)).ToList())
             {
                 itemsToRemove.Add(orderItem);
                 var parent =
-                    Model.AssemblyOrderItems.First(x => x.Id == orderItem.Model.ReferenceItemId);
+                    Model.OrderItems.First(x => x.Id == orderItem.Model.ReferenceItemId);
                 // Rates are split per unit of the parent. For example, an original rate of 12 with
                 // a parent unit of 4 gives 3.
                 var parentUnit = (int)parent.Unit;
@@ -122,7 +124,7 @@ namespace OMS.ViewModels.AssemblyOrder.DetailedPanels
                 };
                 // Each referencing row pushes its rate, cost and costed quantity into the parent
                 // item it points to.
-                await parent.Presenter.SetRate(setRateViewModel);
+                await _orderItems.First(x => x.Model == parent).SetRate(setRateViewModel);
             }
 			
             // Referencing rows are removed only after the loop, so every parent has received its
@@ -191,6 +193,73 @@ namespace OMS.ViewModels.AssemblyOrder.DetailedPanels
 	        // Only group rows are summed; sub-items and footers are left out. For example, groups
 	        // of 10 and 15 give a total of 25.
 	        Model.Total = OrderItems.Where(x => x is AssemblyOrderGroupItemViewModel).Sum(x => x.Amount);
+        }
+    
+        /// <summary>
+        /// A row view model from the container over the given line.
+        /// </summary>
+        private static TViewModel CreateItem<TViewModel>(AssemblyOrderItemModel model) where TViewModel : AssemblyOrderItemViewModel
+        {
+	        var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<TViewModel>();
+	        viewModel.Model = model;
+	        return viewModel;
+        }
+
+        /// <summary>
+        /// The row of a line: a group header row for a group line, a group sub-item row otherwise;
+        /// the row is initialized before it is returned.
+        /// </summary>
+        private async Task<AssemblyOrderItemViewModel> ToAssemblyOrderItem(AssemblyOrderItemModel model, bool isGroup)
+        {
+	        AssemblyOrderItemViewModel viewModel = isGroup
+		        ? CreateItem<AssemblyOrderGroupItemViewModel>(model)
+		        : CreateItem<AssemblyOrderGroupSubItemViewModel>(model);
+	        await viewModel.Initialize();
+	        return viewModel;
+        }
+
+        /// <summary>
+        /// Validates the panel; false when the order is missing or has validation errors.
+        /// </summary>
+        private Task<bool> ValidateOrder()
+        {
+	        if (Model == null)
+	        {
+		        return Task.FromResult(false);
+	        }
+
+	        Validate();
+	        return Task.FromResult(!HasErrors);
+        }
+
+        /// <summary>
+        /// Saves the order when the check passes. A change that names the business steps to skip
+        /// (a notes change) goes through the quick save, which sends the order without actions;
+        /// otherwise the order is saved in full. After a save the panel reports it and, when asked,
+        /// closes.
+        /// </summary>
+        private async Task<bool> TryToExecuteMethodBeforeSaveAction(Func<bool> canExecute, BusinessLogicParams businessLogicParams, bool closePanel = false)
+        {
+	        if (!canExecute())
+	        {
+		        return false;
+	        }
+
+	        var saved = businessLogicParams != null
+		        ? await _assemblyOrderService.QuickSave(Model)
+		        : await _assemblyOrderService.Save(Model, new List<OMS.Models.Shared.ActionModel>());
+	        if (!saved)
+	        {
+		        return false;
+	        }
+
+	        InvokeSaved();
+	        if (closePanel)
+	        {
+		        ClosePanel();
+	        }
+
+	        return true;
         }
     }
 }

@@ -243,6 +243,18 @@ public partial class AssemblyOrderItemViewModel : BaseOrderItemViewModel<Assembl
     public override bool IsEmptyItem => _isEmptyItem;
 
     /// <summary>
+    /// Takes the rate, cost and costed quantity a referencing line passes to this one.
+    /// </summary>
+    public Task SetRate(SetRateViewModel rate)
+    {
+        Model.OriginalRate = rate.Rate;
+        Model.CostedRate = rate.Cost;
+        Model.CostedQuantity = rate.CostedQty;
+        RaisePropertiesChanged();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
     /// Notes and descriptions exist only while an item is selected. With no item, Descriptions is
     /// cleared.
     /// </summary>

@@ -4,6 +4,7 @@ using Microsoft.VisualStudio.Threading;
 using OMS.Core.Providers;
 using OMS.Domain.Models.Storage;
 using OMS.Models;
+using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Navigation;
@@ -36,6 +37,8 @@ namespace OMS.ViewModels.WorkOrder.Scanning;
 /// </summary>
 public class ScanBomItemDetailViewModel : ValidationViewModel
 {
+    private static readonly NLog.Logger Log = NLog.LogManager.GetCurrentClassLogger();
+
     #region [ Services ]
 
     private readonly ItemService _itemService;
@@ -322,7 +325,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
                 await file.FileStream.FlushAsync();
                 // reset read cursor to 0.
                 file.FileStream.Position = 0;
-                var imageId = await _fileStorageService.UploadFile<long?, FileStreamModel>(file);
+                var imageId = (await _fileStorageService.Upload(file)).FirstOrDefault()?.Id;
                 // A failed upload leaves the current image untouched.
                 if (imageId != null)
                 {
@@ -351,7 +354,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
             Stream? content = null;
             if (_imageId != null)
             {
-                content = await _fileStorageService.DownloadFileStream(_imageId.Value);
+                content = await _fileStorageService.Load(_imageId.Value);
             }
             // A null ID clears the image to null here, while Reset sets ImageStream to Stream.Null
             // after this runs, which may be overwritten when this task completes.
@@ -404,13 +407,13 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
         try
         {
             Wait(true);
-            await _itemService.Edit(new ItemModel
+            await _itemService.SaveBasic(new SaveItemBasicDto
             {
-                Id = ItemId,
+                ItemId = ItemId!.Value,
                 Name = ItemName,
                 Description = ItemDescription,
                 SecondaryDescription = SecondaryLog,
-                SKUNumber = ItemBarcode,
+                Barcode = ItemBarcode,
                 ManufacturerPartNumber = ItemMpNumber,
                 ImageId = ImageId,
                 Type = ItemType
@@ -435,7 +438,7 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
             if (file == null)
                 return;
 
-            var imageId = await _fileStorageService.UploadFile<long?, FileStreamModel>(file);
+            var imageId = (await _fileStorageService.Upload(file)).FirstOrDefault()?.Id;
 
             if (imageId != null)
             {
@@ -502,35 +505,23 @@ public class ScanBomItemDetailViewModel : ValidationViewModel
     }
     public async Task<bool> PrintLabelAsync(BaseChildControl? window)
     {
-        var printer = await _printerSettingManager.GetPrintModel(null);
+        // The item label printer of the printer settings; without one nothing is printed.
+        var printer = _printerSettingManager.GetLabelPrinterSettings();
         if(printer != null)
         {
-            // Paper sizes given as dimensions (ending in "mm" or "in") or no size at all fall back
-            // to the item ID as the label key; any other paper size string is passed through as
-            // the key itself.
-            var prints = await _labelPrintProvider.GeneratePrint(printer.PaperSize == null || printer.PaperSize.ToLower().EndsWith("mm") || printer.PaperSize.ToLower().EndsWith("in") ? $"{ItemId}" : printer.PaperSize, OMS.Shared.Common.Enums.Print.LabelPrintFormatType.Item, false, 1);
-            // A single result is used as is; several results are joined into one print payload by
-            // concatenating their data in order, marked with true as its first argument.
-            var print = prints.Count == 1 ? prints.First().PrintData : new(true, string.Join("", prints.Select(x => x.PrintData.Data)));
-            
-            if (print != null)
+            try
             {
-                try
-                {
-                    // A cancelled or empty print is skipped but still counts as handled, so the
-                    // method returns true without printing.
-                    if (!print.Cancelled && print is { Data: not null })
-                        await _labelPrintProvider.Print(print, printer);
-                    return true;
-                }
-                catch(Exception ex)
-                {
-                    Log.Error(ex);
-                    // A failure while sending to the printer shows this warning and then also
-                    // falls through to the generic printer-settings warning below before returning
-                    // false.
-                    window?.ParentView?.ShowWarning("Trying to print label.. Make sure label width equals to the item label width in the label settings for this item.");
-                }
+                // The item's label is printed through the item label report, one label.
+                await _labelPrintProvider.PrintLabelForReceivedItem(ItemId, 0);
+                return true;
+            }
+            catch(Exception ex)
+            {
+                Log.Error(ex);
+                // A failure while sending to the printer shows this warning and then also
+                // falls through to the generic printer-settings warning below before returning
+                // false.
+                window?.ParentView?.ShowWarning("Trying to print label.. Make sure label width equals to the item label width in the label settings for this item.");
             }
         }
         window?.ParentView?.ShowWarning("Printer settings have not been established.");

@@ -135,6 +135,11 @@ public class ScanBomViewModel : EditViewModel<ScanBomModel>
 
     public string ItemErrorMessage { get => _itemErrorMessage; set => SetProperty(() => ItemErrorMessage, ref _itemErrorMessage, value); }
 
+    /// <summary>
+    /// The warehouse of the loaded work order, null before one is loaded.
+    /// </summary>
+    public long? GetWarehouseId() => _workOrder?.Warehouse?.Id;
+
     public async Task SetItemAsync(SellingItemModel item)
     {
         // Items without an Id are ignored, and the selection is left as it was.

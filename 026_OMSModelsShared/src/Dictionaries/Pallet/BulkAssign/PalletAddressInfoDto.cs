@@ -20,4 +20,14 @@ public class PalletAddressInfoDto : BaseDto
     public long? ShipOrderId { get; set; }
     public string ShipOrderNumber { get; set; }
     public string CustomerDisplayName { get; set; }
+
+    // Read by the production line's pallet labels: the pallet, the storage address it stands at
+    // and the item quantity allocated on it.
+    public long? PalletId => Id;
+    public string PalletName => PalletNumber;
+    public long? AddressId { get; set; }
+    public string AddressName { get; set; }
+    public bool AddressActive { get; set; }
+    public string ItemName { get; set; }
+    public decimal? AllocatedQty { get; set; }
 }

@@ -67,5 +67,16 @@ namespace OMS.Domain.Models.AssemblyOrder
         }
 
         public string SourceNumber { get; set; }
+
+        // Read by the code, not declared in the first commit: a line that references another line
+        // of the order passes its rate, cost and costed quantity to it, per unit of that line.
+        public long? ReferenceItemId { get; set; }
+        public decimal? OriginalRate { get; set; }
+        public decimal? CostedRate { get; set; }
+        public decimal? CostedQuantity { get; set; }
+        /// <summary>
+        /// Units the line's rate is split into; 1 unless the server sends more.
+        /// </summary>
+        public int Unit { get; set; } = 1;
     }
 }

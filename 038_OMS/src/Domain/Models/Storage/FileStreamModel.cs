@@ -40,5 +40,32 @@ namespace OMS.Domain.Models.Storage
 		public string FileName { get; set; }
 
 		public long? Length { get; set; }
+
+		/// <summary>
+		/// The content (the File stream), the content type and the length under the names the
+		/// photo upload reads; the file's extension and whether the file is in use.
+		/// </summary>
+		[Newtonsoft.Json.JsonIgnore]
+		public Stream FileStream
+		{
+			get => File;
+			set => File = value;
+		}
+
+		public string MimeType
+		{
+			get => ContentType;
+			set => ContentType = value;
+		}
+
+		public long? FileSize
+		{
+			get => Length;
+			set => Length = value;
+		}
+
+		public string Extension { get; set; }
+
+		public bool Used { get; set; }
 	}
 }

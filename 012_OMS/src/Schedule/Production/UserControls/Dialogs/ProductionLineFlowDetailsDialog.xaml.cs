@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using OMS.View.Core.UserControls.Base;
+using OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs;
 
 namespace OMS.Schedule.Production.UserControls.Dialogs;
 
@@ -21,7 +22,7 @@ public partial class ProductionLineFlowDetailsDialog
     {
         // The sender and the selection arguments go to the view model as they are, and no status
         // change happens when the DataContext is of another type.
-        if (DataContext is ProductionLineFlowDetailsViewModel viewModel)
+        if (DataContext is ProductionLineFlowDetailsDialogViewModel viewModel)
             await viewModel.SetDataContext(new OnDetailItemChangeStatusParam(sender, e));
     }
 }

@@ -21,11 +21,17 @@ using OMS.Server.ApiResponse.Shared.Models;
 using OMS.Shared.Common.Enums.WorkOrder;
 using OMS.Utils.Settings;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using System.Threading.Tasks;
+using OMS.Core.Helpers;
+using OMS.Domain.Models.ItemReceipt;
+using OMS.Models.Shared.Enums;
+using OMS.Models.Shared.Reports;
+using OMS.ViewModels.WorkOrder.ProductionLine;
 using static OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs.ProductionLineFlowDetailsProductionFlowTicketViewModel;
 
 namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.Dialogs;
@@ -134,20 +140,26 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
     /// </summary>
     public async Task<bool> ChangeTicketStatus(WorkOrderTicketDto ticket, WorkOrderTicketStatus? newStatus)
     {
-        var result = await _workOrderLabelPrintProvider.ChangeTicketStatus(Model.Id, ticket.Id.Value, newStatus);
-        if (result.IsSucceed == false)
+        // The ticket goes to the server with the new status; without one it is sent as it stands
+        // (for example with a recorded quantity). A refused change puts the old status back.
+        var previousStatus = ticket.Status;
+        if (newStatus.HasValue)
+            ticket.Status = newStatus.Value;
+        var result = await _workOrderService.ChangeTicketStatus(ticket);
+        if (result.Status == false)
         {
+            ticket.Status = previousStatus;
             // This error code gets a navigation prompt to the blocking transaction. Every other
             // failure shows the server message.
-            if (result.ErrorCode == OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction)
+            if (result.Errors?.ContainsKey(OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction) == true)
             {
-                var transactionName = result.Validations.FirstOrDefault(x=>x.Key == "TransactionName").Key;
+                var transactionName = result.Errors.FirstOrDefault(x=>x.Key == "TransactionName").Key;
 
                 ShowTransactionNavigationMessage(transactionName, OpenTransaction);
             }
             else
             {
-                await _messageDialog.ShowInformationAsync(result.Message);
+                await _messageDialog.ShowAsync(result.Message);
             }
             return false;
         }
@@ -172,7 +184,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
         // The dialog is display-only; the actions below go through services, not through model
         // edits.
         ViewMode = ViewMode.ReadOnly;
-        Model = await _workOrderService.GetProductionLineFlowDetails(_id);
+        Model = await _workOrderService.LoadWorkOrderProductionInfo(_id);
 
         var companySettings = await _companySettingsProvider.GetCompanySettings();
 
@@ -232,7 +244,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
 
         // The work order view reads its Id from the shared view parameters, so the key must be set
         // before navigating.
-        ViewParams[nameof(WorkOrderViewModel.Id)] = workOrderId;
+        ViewParams[nameof(WorkOrderEditViewModel.Id)] = workOrderId;
 
         _navigationExplorer.ShowWorkOrder();
     }
@@ -273,20 +285,23 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
         // is switched to Completed first. If that change fails, nothing is printed at all.
         if(ticket.Status != WorkOrderTicketStatus.Completed)
         {
-            var result = await _workOrderLabelPrintProvider.ChangeTicketStatus(Model.Id, ticket.Id.Value, WorkOrderTicketStatus.Completed);
-            if (result.IsSucceed == false)
+            var previousStatus = ticket.Status;
+            ticket.Status = WorkOrderTicketStatus.Completed;
+            var result = await _workOrderService.ChangeTicketStatus(ticket);
+            if (result.Status == false)
             {
+                ticket.Status = previousStatus;
                 // A ticket already attached to a transaction gets a message offering to open that
                 // transaction instead of the generic server message.
-                if (result.ErrorCode == OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction)
+                if (result.Errors?.ContainsKey(OMS.Shared.Common.ErrorCodes.WorkOrderTicketErrorCodes.WorkOrderTicketAlreadyAttachedToTransaction) == true)
                 {
-                    var transactionName = result.Validations.FirstOrDefault(x => x.Key == "TransactionName").Key;
+                    var transactionName = result.Errors.FirstOrDefault(x => x.Key == "TransactionName").Key;
 
                     ShowTransactionNavigationMessage(transactionName, OpenTransaction);
                 }
                 else
                 {
-                    await _messageDialog.ShowInformationAsync(result.Message);
+                    await _messageDialog.ShowAsync(result.Message);
                 }
                 return false;
             }
@@ -298,7 +313,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
         var log = ticket.Logs.LastOrDefault(x => x != null && x.Type == WorkOrderTicketLogType.InitialQty && x.Qty > 0 && x.PalletIds?.Length > 0);
         if (log is null)
         {
-            await _messageDialog.ShowInformationAsync("Infelizmente não foi possível realizar a impressão da etiqueta, por favor tente reimprimir a etiqueta pelo histórico.");
+            await _messageDialog.ShowAsync("Infelizmente não foi possível realizar a impressão da etiqueta, por favor tente reimprimir a etiqueta pelo histórico.");
             return false;
         }
 
@@ -306,7 +321,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
 
         // After the pallet address labels, the ticket's own label is printed through the parent
         // view model's command. If ParentViewModel is null, this step is skipped.
-        ticket.ParentViewModel?.PrintLabelCommand.Execute(ticket);
+        ProductionFlows?.SelectMany(x => x.Tickets).FirstOrDefault(x => x.Model == ticket)?.ParentViewModel?.PrintLabelCommand.Execute(ticket);
 
         return true;
     }
@@ -333,7 +348,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
     /// </summary>
     private async Task PrintLabelsInternal(params long[] ticketIds)
     {
-        await _workOrderLabelPrintProvider.PrintLabels(Model.Id!.Value, ticketIds);
+        await _workOrderLabelPrintProvider.PrintWorkOrderTicketLabelReport(ticketIds);
 
         foreach (var ticketId in ticketIds)
         {
@@ -352,14 +367,9 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
         if(ticketId is null)
             return false;
 
-        var parameters = new ReportParameterCollection
-        {
-            ParameterHelper.Create("WorkOrderTicketId", ticketId.Value)
-        };
-
         // The bill-of-materials label report receives only the ticket id and loads everything else
         // itself.
-        await ReportViewModelHelper.Print<ProductionLineBillOfMaterialsLabelViewModel>(parameters);
+        await _workOrderLabelPrintProvider.PrintWorkOrderBillOfMaterialsLabelReport(ticketId.Value);
 
         return true;
     }
@@ -368,18 +378,18 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
     {
         // Reallocation covers all tickets of this flow on the server. The local ticket list is not
         // refreshed here.
-        await _workOrderLabelPrintProvider.ReallocateTickets(Model.Id!.Value);
+        await _workOrderService.ReAllocateTickets(Model.Id!.Value);
     }
 
     private async Task<bool> PrintGeneralLabel(ProductionLineFlowDetailsProductionFlowTicketViewModel ticket)
     {
-        await ReportViewModelHelper.Print<ProductionLineGeneralLabelViewModel>(ParameterHelper.Create("WorkOrderTicketId", ticket.Model.Id!.Value));
+        await _workOrderLabelPrintProvider.PrintWorkOrderTicketLabelReport(ticket.Model.Id!.Value);
         return true;
     }
 
     private async Task<bool> PrintPallet(WorkOrderTicketLogDto log)
     {
-        var defaultPrinter = _printerSettingManager.GetDefaultPalletAddressLabelPrinter();
+        var defaultPrinter = _printerSettingManager.Settings.PalletAddressLabelPrinter;
 
         var company = await _companySettingsProvider.GetCompanySettings();
 
@@ -394,7 +404,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
         // source.
         foreach (var palletId in log.PalletIds)
         {
-            var items = await _palletService.GetAddressInfo(palletId);
+            var items = await _palletService.LoadPalletAddressInfoAsync(palletId);
             foreach (var item in items)
             {
                 dataSource.Add(new PalletAddressLabelDataSourceRow
@@ -406,7 +416,7 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
                     AddressName = item.AddressName,
                     ItemName = item.ItemName,
                     AllocatedQty = item.AllocatedQty,
-                    CompanyName = company.Name,
+                    CompanyName = company.CompanyName,
                     Size = size
                 });
             }
@@ -414,13 +424,83 @@ public class ProductionLineFlowDetailsDialogViewModel : EditViewModel<Production
 
         // Custom pallet address label reports are passed along so the initializer can use a custom
         // layout.
-        var customReports = await _customReportService.GetByReportType(ReportType.PalletAddressLabel);
+        var customReports = await _customReportService.Load(new CustomReportFilter { Type = ReportTypes.PalletAddressLabel });
 
-        var report = await _reportTypeInitializer.InitializePalletAddressLabelReportXType(PalletAddressLabelSize.LargeDouble.AsInt(), company.Name, dataSource, customReports);
+        var report = await _reportSettingsCacheManager.InitializePalletAddressLabelReportXType((int)PalletAddressLabelSize.LargeDouble, company.CompanyName, dataSource, customReports);
 
         // Printing goes to the default pallet address label printer without a preview.
-        await report.PrintInBackground(defaultPrinter);
+        await report.PrintReportAsync(defaultPrinter);
 
         return true;
     }
+
+    private void OpenTransaction(NameDto model)
+    {
+        // Nothing to open for a missing document or one without an id.
+        if (model?.Id == null)
+            return;
+
+        _transactionNavigationHelper.OpenTransaction(model.BusinessObjectType, model.Id).Forget();
+    }
+
+    private void CreateItemReceipt(WorkOrderTicketDto ticket)
+    {
+        // The item receipt editor opens for the ticket's production scheduling, as the work order
+        // editor opens it.
+        ViewParams["InputParameter"] = new ItemReceiptParamModel
+        {
+            ProductionSchedulingId = ticket.ProductionLineSchedulingId,
+            WorkOrderTicketId = ticket.Id,
+        };
+
+        _navigationExplorer.ShowItemReceipt();
+    }
+
+    /// <summary>
+    /// Tells the user that the ticket is attached to the named transaction and, when they agree,
+    /// opens it through the given action.
+    /// </summary>
+    private void ShowTransactionNavigationMessage(string transactionName, Action<NameDto> openTransaction)
+    {
+        var message = $"The ticket is already attached to {transactionName}. Do you want to open it?";
+        if (_messageDialog.Show(message, OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo) != System.Windows.MessageBoxResult.Yes)
+            return;
+
+        openTransaction(new NameDto { Name = transactionName });
+    }
+
+    /// <summary>
+    /// A status picked in a ticket row: the row's ticket gets the chosen status, and the picker
+    /// goes back to the ticket's status when the change is refused.
+    /// </summary>
+    public async Task SetDataContext(OnDetailItemChangeStatusParam param)
+    {
+        if (param?.Sender is not System.Windows.FrameworkElement { DataContext: ProductionLineFlowDetailsProductionFlowTicketViewModel ticket })
+            return;
+
+        var newStatus = param.Args?.AddedItems?.OfType<WorkOrderTicketStatus>().FirstOrDefault();
+        if (newStatus == null || newStatus == ticket.Model.Status)
+            return;
+
+        if (!await ChangeTicketStatus(ticket.Model, newStatus) && param.Sender is System.Windows.Controls.Primitives.Selector selector)
+        {
+            selector.SelectedItem = ticket.Model.Status;
+        }
+    }
+}
+
+/// <summary>
+/// The status picker of a ticket row and the selection it made.
+/// </summary>
+public class OnDetailItemChangeStatusParam
+{
+    public OnDetailItemChangeStatusParam(object sender, System.Windows.Controls.SelectionChangedEventArgs args)
+    {
+        Sender = sender;
+        Args = args;
+    }
+
+    public object Sender { get; }
+
+    public System.Windows.Controls.SelectionChangedEventArgs Args { get; }
 }

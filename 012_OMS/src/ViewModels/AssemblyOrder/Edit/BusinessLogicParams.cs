@@ -1,0 +1,18 @@
+namespace OMS.ViewModels.AssemblyOrder.Edit;
+
+/// <summary>
+/// The business steps a save of an assembly order may skip (a notes-only change skips them all).
+/// Read by the code, not declared in the first commit.
+/// </summary>
+public class BusinessLogicParams
+{
+    public bool SkipAssemblyOrderCost { get; set; }
+
+    public bool SkipItemReleasing { get; set; }
+
+    public bool SkipFinancialStockSync { get; set; }
+
+    public bool SkipQuantityHold { get; set; }
+
+    public bool SkipQuantityOnOrderUpdate { get; set; }
+}

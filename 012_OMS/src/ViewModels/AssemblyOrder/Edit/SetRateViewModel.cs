@@ -1,0 +1,14 @@
+namespace OMS.ViewModels.AssemblyOrder.Edit;
+
+/// <summary>
+/// The rate, cost and costed quantity a line passes to the line it references. Read by the code,
+/// not declared in the first commit.
+/// </summary>
+public class SetRateViewModel
+{
+    public decimal? Rate { get; set; }
+
+    public decimal? Cost { get; set; }
+
+    public decimal? CostedQty { get; set; }
+}

@@ -46,5 +46,11 @@ namespace OMS.Resources {
         public static string EntityConvertToDraftErrorMessage => ResourceManager.GetString("EntityConvertToDraftErrorMessage");
         
         public static string DeleteItemRelatedDocuments => ResourceManager.GetString("DeleteItemRelatedDocuments");
+        
+        public static string SyncSettingsError => ResourceManager.GetString("SyncSettingsError");
+        
+        public static string SnToSkuNotAllowed => ResourceManager.GetString("SnToSkuNotAllowed");
+        
+        public static string SnToSkuNotRequestable => ResourceManager.GetString("SnToSkuNotRequestable");
     }
 }

@@ -89,7 +89,70 @@ public enum NotificationHistoryType
 	[Description("Pick Order Item Not In Stock")]
 	PickOrderItemNotInStock = 153,
 	[Description("Pick Order Item PO Requested")]
-	PickOrderItemPoRequested = 154
+	PickOrderItemPoRequested = 154,
 
 	#endregion
+
+	// Read by the code, not declared in the first commit: values continue after the highest.
+	[Description("Ship Order Status Changed")]
+	StatusChange = 155,
+
+	[Description("Ship Order Was Created")]
+	OutboundNewShipOrder = 156,
+
+	[Description("Ship Order Is Ready To Ship")]
+	OutboundReadyToShipOrder = 157,
+
+	[Description("Transfer Order Requires Receiving Confirmation")]
+	PendingReceivingTransfers = 158,
+
+	[Description("Transfer Order Awaits Fulfillment Approval")]
+	PendingFulFillmentTransfers = 159,
+
+	[Description("Sale Order Awaits Fulfillment Approval")]
+	SaleOrdersPD = 160,
+
+	[Description("Sale Order Was Approved For Production")]
+	SaleOrdersRO = 161,
+
+	[Description("Sale Order Was Back Ordered")]
+	SaleOrdersProdRO = 162,
+
+	[Description("Sale Order Failed To Invoice")]
+	InvoicedFailed = 163,
+
+	[Description("Sale Order Failed To Generate QuickBooks Invoice")]
+	InvoicedFailedQT = 164,
+
+	[Description("Ecommerce Sale Order Failed To Generate QuickBooks Invoice")]
+	InvoicedFailedQTEcom = 165,
+
+	[Description("Open Pick Orders")]
+	OpenPickOrders = 166,
+
+	[Description("Open Ship Orders")]
+	OpenShipOrders = 167,
+
+	[Description("Last QuickBooks Connection")]
+	QBLastConnectionTime = 168,
+
+	// Read by the code under another name.
+	OrderRequest = TransferRequestWasCreated,
+	TransferOrder = TransferOrderWasCreated,
+	TransferProcessed = TransferOrderWasProcessed,
+	TransferInTransit = TransferOrderWasShipped,
+	SaleOrders = SaleOrderWasCreated,
+	SaleOrdersSD = SaleOrderIsReadyToShip,
+	NewSaleOrder = SaleOrderWasCreated,
+	OnHoldSaleOrder = SaleOrderIsOnHold,
+	ProcessedSaleOrder = SaleOrderWasProcessed,
+	ReadyToShipSaleOrder = SaleOrderIsReadyToShip,
+	PartiallyReadyToShipSaleOrder = SaleOrderIsPartiallyReadyToShip,
+	ShippedSaleOrder = SaleOrderWasShipped,
+	ShippedSaleOrderFromApp = SaleOrderWasShippedFromApp,
+	NewItemReceipt = ItemReceiptWasCreated,
+	ApprovedItemReceipt = ItemReceiptWasReceived,
+	NotFoundPickOrderPick = PickOrderItemNotFound,
+	NotInStockPickOrderPick = PickOrderItemNotInStock,
+	PoRequestedOrderPick = PickOrderItemPoRequested,
 }

@@ -57,6 +57,13 @@ namespace OMS.Helpers
 
         public bool AutoLogin => bool.Parse(ConfigurationManager.AppSettings["AutoLogin"]);
 
+        /// <summary>
+        /// Both flags are off when the configuration does not set them.
+        /// </summary>
+        public bool IgnoreClientSetting => bool.TryParse(ConfigurationManager.AppSettings["IgnoreClientSetting"], out var value) && value;
+
+        public bool DoNotSaveSetupSetting => bool.TryParse(ConfigurationManager.AppSettings["DoNotSaveSetupSetting"], out var value) && value;
+
         public string AppName => ConfigurationManager.AppSettings["AppName"];
 
         public string DataFolderName

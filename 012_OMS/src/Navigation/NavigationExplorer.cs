@@ -2713,6 +2713,20 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<TransferOrderEditWindow>(Resources.Dictionary.t_transferRequestEdit);
         }
 
+        /// <summary>
+        /// Opens the transfer order editor for each of the given transfers.
+        /// </summary>
+        public Task OpenTransferId(params long[] ids)
+        {
+            foreach (var id in ids)
+            {
+                _viewParams["Id"] = id;
+                ShowTransferOrderEdit();
+            }
+
+            return Task.CompletedTask;
+        }
+
         public void ShowWarehouseDictionary()
         {
             NavigationManager.ShowMdi<WarehouseListControl>("Stores");

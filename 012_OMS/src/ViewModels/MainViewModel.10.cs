@@ -13,6 +13,7 @@ using OMS.Client.Data.Entities;
 using OMS.Client.Data.Enums;
 using OMS.Client.Data.Repositories.Interfaces;
 using OMS.Domain;
+using OMS.Domain.Extensions;
 using OMS.Domain.Models.User;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Interfaces;
@@ -155,36 +156,40 @@ public partial class MainViewModel : BaseViewModel
         var now = DateTime.Now;
         using var factoryResult = this._repositoryFactory.CreateInstance<ITransactionProvider, INotificationHistoryRepository>();
         // Every order's Id must be non-null; the Value access throws for an order without one.
-        var existNotifications = await factoryResult.Instance.GetLastOrdersNotificationsAsync(this._securityManager.CurrentUser.Id!.Value, notificationHistoryType);
+        var existNotifications = await factoryResult.Instance2.Load(orders.Select(o => o.Id!.Value).Distinct().ToList(), this._securityManager.CurrentUser.Id!.Value, notificationHistoryType);
+        // The history entries of the batch are saved together and committed at the end.
+        factoryResult.Instance.BeginTransaction();
         foreach (var order in orders)
         {
             var args = getFormatArgs(order);
-            var notification = ShowNotification(order.Id!.Value, notificationHistoryType, new { now }, new(notificationHistoryType.GetDescription(), messagePattern, args), existNotifications.FirstOrDefault(o => o.OrderId == order.Id.Value));
+            var notification = ShowNotification(order.Id!.Value, notificationHistoryType, new { now }, new(notificationHistoryType.GetDescription(), messagePattern, args), existNotifications.FirstOrDefault(o => o.RemoteId == order.Id.Value));
             // A null result means nothing is saved for this order.
             if (notification == null)
                 continue;
             
-            await factoryResult.Instance.CreateOrUpdateStatusChangingNotificationAsync(notification);
+            await factoryResult.Instance2.SaveInTransaction(notification);
         }
+
+        await factoryResult.Instance.CommitTransaction(true);
     }
 
     /// <summary>
-    /// Transfer variant of SendNotification: the message arguments are always the order name
-    /// followed by the warehouse name shared by the whole batch.
+    /// Shows the notification of one order unless the user was already told about it under this
+    /// kind (lastNotification), and returns the history entry to record, or null when nothing was
+    /// shown. The context is the state of the pass that raised it.
     /// </summary>
-    private async Task SendTransferNotification(IList<ShortTransferInfoDto> orders, NotificationHistoryType notificationHistoryType, string messagePattern, string warehouseName, bool initNotifications)
+    private NotificationHistoryEntity ShowNotification(long orderId, NotificationHistoryType notificationHistoryType, object context, HistoryNotificationMessage message, NotificationHistoryEntity lastNotification)
     {
-        var now = DateTime.Now;
-        using var factoryResult = this._repositoryFactory.CreateInstance<ITransactionProvider, INotificationHistoryRepository>();
+        if (lastNotification != null)
+            return null;
 
-        var existNotifications = await factoryResult.Instance.GetLastOrdersNotificationsAsync(this._securityManager.CurrentUser.Id!.Value, notificationHistoryType);
-        foreach (var order in orders)
+        this._sendNotificationManager.Info(message.Title, message.Text, null);
+
+        return new NotificationHistoryEntity
         {
-            var notification = ShowNotification(order.Id!.Value, notificationHistoryType, new { now }, new(notificationHistoryType.GetDescription(), messagePattern, order.Name, warehouseName), existNotifications.FirstOrDefault(o => o.OrderId == order.Id.Value));
-            if (notification == null)
-                continue;
-            
-            await factoryResult.Instance.CreateOrUpdateStatusChangingNotificationAsync(notification);
-        }
+            RemoteId = orderId,
+            RemoteUserId = this._securityManager.CurrentUser.Id,
+            NotificationHistoryType = notificationHistoryType
+        };
     }
 }

@@ -146,9 +146,9 @@ namespace OMS.ViewModels
             // Existing session actions are kept and only their printers are replaced where an
             // event setting has the same Action. Actions with no match keep their current
             // printers.
-            if (_userSession.PrintActions != null && _userSession.PrintActions.Any())
+            if (_securityManager.PrintActions != null && _securityManager.PrintActions.Any())
             {
-                List<PrintActionDto> printActions = _userSession.PrintActions;
+                List<PrintActionDto> printActions = _securityManager.PrintActions;
                 foreach (PrintActionDto printAction in printActions)
                 {
                     PrintActionDto printActionDto = eventSettings.FirstOrDefault((PrintActionDto x) => x.Action == printAction.Action);
@@ -162,7 +162,7 @@ namespace OMS.ViewModels
             {
                 // With no session actions, the event settings, which may be an empty list, become
                 // the session's print actions.
-                _userSession.SetPrintActions(eventSettings);
+                _securityManager.SetPrintActions(eventSettings);
             }
         }
     }

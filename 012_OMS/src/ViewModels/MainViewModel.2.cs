@@ -38,6 +38,7 @@ using OMS.Server.ApiResponse;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Notification;
+using OMS.Shared.Common.Models;
 using OMS.Shared.Common.Modules;
 using OMS.UnitOfMeasure;
 using OMS.Utils.Events;
@@ -238,8 +239,13 @@ namespace OMS.ViewModels
 			}
 		}
 
+		/// <summary>
+		/// Opens the quick login (a scanned key signs a user in). The dialog's view model stores the
+		/// signed-in user, which the main view follows through the logged-in info change.
+		/// </summary>
 		private async Task ShowQuickLoginWindow()
 		{
+			await _explorer.ShowDialogControl<object, AuthResultModel<CurrentUserModel>, QuickLoginWindow>(null, _appConfig.AppName);
 		}
 
 		private void OpenReleaseNotes()
@@ -601,8 +607,8 @@ namespace OMS.ViewModels
 					Messenger.Send(Utils.Helpers.Messenger.EventMessageTypes.RegionalSettingsUpdated, new OMS.Utils.Events.EventMessageArgs<RegionalSettingsDto>(regionalSettings));
 
 					await _viewProfileService.UpdateUserRegionalSettingsOnServer();
-					var userId = _permissionManager.GetUserInfo().Id;
-					await _profileService.UpdateAdminForUser(userId, userModel.Settings.AdminForUserId);
+					var userId = _securityManager.CurrentUser.Id;
+					await _userService.UpdateAdminForUser(userId, userModel.Settings.AdminForUserId);
 				}
 			}
 

@@ -35,6 +35,11 @@ using DevExpress.Xpf.Docking;
 using NLog;
 using OMS.ViewModels.Core.Base.Enums;
 using OMS.ViewModels.Reports;
+using OMS.Domain.Extensions;
+using OMS.ViewModels.Notification;
+using ItemReceiptTypes = OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptStatus;
+using PickOrderTypes = OMS.Shared.Common.Enums.PickOrder.PickOrderStatus;
+using TransferOrderTypes = OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus;
 
 namespace OMS.ViewModels
 {
@@ -124,6 +129,20 @@ namespace OMS.ViewModels
         #region Notification checkers
 
         /// <summary>
+        /// False until the first run of the checks has posted its summaries.
+        /// </summary>
+        private bool _notificationsInited;
+
+        /// <summary>
+        /// The ids each check saw on its last poll, so the next poll can tell which orders are new.
+        /// </summary>
+        private long[] _pendingTransfersIds = Array.Empty<long>();
+        private long[] _pendingSalesOrdersIds = Array.Empty<long>();
+        private long[] _pendingItemReceiptsIds = Array.Empty<long>();
+        private long[] _pendingPickOrdersIds = Array.Empty<long>();
+        private long[] _pendingShipOrdersIds = Array.Empty<long>();
+
+        /// <summary>
         /// Timer handler for the notification checks. It must be async void to match the event
         /// signature, so all error handling happens inside the check methods.
         /// </summary>
@@ -163,7 +182,7 @@ namespace OMS.ViewModels
                 };
                 // An order with a null Id throws at the Id! accesses below. The catch turns that
                 // into a failed check.
-                var pendingTransfers = await _transferOrderRepository.GetPendingTransfersOrdersAsync(pendingTransferTypes);
+                var pendingTransfers = await _transferOrderService.GetPendingTransfersOrdersAsync(pendingTransferTypes);
 
                 if (!_notificationsInited)
                 {
@@ -214,25 +233,29 @@ namespace OMS.ViewModels
         {
             try
             {
-                var pendingTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.Open, SaleOrderSearchColumns.Code);
-                var pendingPdTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.OpenPD, SaleOrderSearchColumns.Code);
-                var openRoTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.OpenRO, SaleOrderSearchColumns.Code);
-                var openProdRoTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.OpenProdRO, SaleOrderSearchColumns.Code);
-                var openSdTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.OpenSD, SaleOrderSearchColumns.Code);
-                var invoicedFailedTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.InvoicedSendFailed, SaleOrderSearchColumns.Code);
-                var invoicedFailedQtTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.InvoicedSendFailedQT, SaleOrderSearchColumns.Code);
-                var invoicedFailedQtEComTransfers = await _saleOrderRepository.GetEntitySelectionAsync(SaleOrderTypes.InvoicedSendFailedQTEcom, SaleOrderSearchColumns.Code);
+                // Every state list comes from the user's sale order statistics, read once.
+                var statistics = await _saleOrderService.GetSaleOrderStatisticsForUser() ?? new SaleOrderStatisticsModel();
+                var pendingTransfers = statistics.NewSaleOrders;
+                var pendingPdTransfers = statistics.PendingFulfillmentSaleOrders;
+                var openRoTransfers = statistics.ApprovedForProductionSaleOrders;
+                var openProdRoTransfers = statistics.BackOrderedSaleOrders;
+                var openSdTransfers = statistics.ReadyToShipSaleOrders;
+                var invoicedFailedTransfers = statistics.InvoiceFailedSaleOrders;
+                var invoicedFailedQtTransfers = statistics.QuickBooksInvoiceFailedSaleOrders;
+                var invoicedFailedQtEComTransfers = statistics.QuickBooksEcommerceInvoiceFailedSaleOrders;
 
                 if (!_notificationsInited)
                 {
-                    await SendTransferNotification(pendingTransfers, NotificationHistoryType.SaleOrders, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", pendingTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(pendingPdTransfers, NotificationHistoryType.SaleOrdersPD, "Transfer order '{0}' awaiting approval for FulFillment", pendingPdTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(openRoTransfers, NotificationHistoryType.SaleOrdersRO, "{0} has been approved for ToBeBuilt production for '{1}'", openRoTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(openProdRoTransfers, NotificationHistoryType.SaleOrdersProdRO, "{0} has been back ordered for '{1}'", openProdRoTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(openSdTransfers, NotificationHistoryType.SaleOrdersSD, "{0} has been approved for Shipping for '{1}'", openSdTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(invoicedFailedTransfers, NotificationHistoryType.InvoicedFailed, "Transfer order '{0}' failed to Invoice for '{1}'", invoicedFailedTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(invoicedFailedQtTransfers, NotificationHistoryType.InvoicedFailedQT, "{0} failed to generate Quickbooks Invoice", invoicedFailedQtTransfers.FirstOrDefault()?.WarehouseName, true);
-                    await SendTransferNotification(invoicedFailedQtEComTransfers, NotificationHistoryType.InvoicedFailedQTEcom, "{0} failed to generate Quickbooks Invoice from Ecommerce", invoicedFailedQtEComTransfers.FirstOrDefault()?.WarehouseName, true);
+                    // The first run goes through the notification history, so orders the user was
+                    // already told about in an earlier session stay quiet.
+                    await SendNotification(pendingTransfers, NotificationHistoryType.SaleOrders, "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(pendingPdTransfers, NotificationHistoryType.SaleOrdersPD, "Transfer order '{0}' awaiting approval for FulFillment", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(openRoTransfers, NotificationHistoryType.SaleOrdersRO, "{0} has been approved for ToBeBuilt production for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(openProdRoTransfers, NotificationHistoryType.SaleOrdersProdRO, "{0} has been back ordered for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(openSdTransfers, NotificationHistoryType.SaleOrdersSD, "{0} has been approved for Shipping for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(invoicedFailedTransfers, NotificationHistoryType.InvoicedFailed, "Transfer order '{0}' failed to Invoice for '{1}'", true, o => new object[] { o.Name, o.WarehouseName });
+                    await SendNotification(invoicedFailedQtTransfers, NotificationHistoryType.InvoicedFailedQT, "{0} failed to generate Quickbooks Invoice", true, o => new object[] { o.Name });
+                    await SendNotification(invoicedFailedQtEComTransfers, NotificationHistoryType.InvoicedFailedQTEcom, "{0} failed to generate Quickbooks Invoice from Ecommerce", true, o => new object[] { o.Name });
 
                     _notificationsInited = true;
                 }
@@ -291,21 +314,23 @@ namespace OMS.ViewModels
         {
             try
             {
-                var statistics = await _itemReceiptRepository.GetStatisticsAsync();
-                if (statistics.IsSuccess)
+                var statistics = await _itemReceiptService.GetItemReceiptStatisticsForUser();
+                if (statistics != null)
                 {
-                    // The open count is cast from the statistics value to int.
-                    UserNotificationsCount = (int)statistics.ResultObject.Open;
+                    // The count shown is the number of open (new) item receipts.
+                    UnreadNotificationsCount = statistics.NewItemReceipts.Count;
                 }
 
-                var pendingTransfers = await _itemReceiptRepository.GetEntitySelectionAsync(ItemReceiptTypes.Open, ItemReceiptSearchColumns.Code);
+                // The open item receipts are the new ones of the user's statistics.
+                var pendingTransfers = statistics?.NewItemReceipts ?? new List<ShortItemReceiptInfoDto>();
 
                 if (!_notificationsInited)
                 {
-                    // On the first run, every item receipt type gets a summary over the same open
-                    // list. Each type is mapped to its own notification type.
+                    // On the first run, every item receipt status is passed over the same open
+                    // list. Each status is mapped to its notification type, and the notification
+                    // history keeps an order from being told twice under one type.
                     foreach(var type in Enum.GetValues(typeof(ItemReceiptTypes)).Cast<ItemReceiptTypes>())
-                        await SendTransferNotification(pendingTransfers, type.ToNotificationHistoryType(), "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", pendingTransfers.FirstOrDefault()?.WarehouseName, true);
+                        await SendNotification(pendingTransfers, type.ToNotificationHistoryType(), "You have new transfer order '{0}' for '{1}' on Awaiting Approval tab", true, o => new object[] { o.Name, o.WarehouseName });
 
                     _notificationsInited = true;
                 }
@@ -348,7 +373,7 @@ namespace OMS.ViewModels
             // together.
             await _notificationObserver.PushNotificationsAsync(new NotificationHistoryEntity(),
                 notificationHistoryType, string.Format(messagePattern, $"{orders.Count} Transfers", warehouseName),
-                itemClick: () => DispatcherHelper.RunAsync(async () => await _explorer.OpenTransferId(orders.Select(x => x.Id!.Value).ToArray())));
+                itemClick: () => _dispatchInvoker.Invoke(async () => await _explorer.OpenTransferId(orders.Select(x => x.Id!.Value).ToArray())));
 
             // The history is read after the summary push, so anything that push recorded is
             // already included when deciding which single orders to skip.
@@ -362,8 +387,18 @@ namespace OMS.ViewModels
                 // passed in, not one taken from the order.
                 await _notificationObserver.PushNotificationsAsync(new NotificationHistoryEntity(),
                     notificationHistoryType, string.Format(messagePattern, order.Name, warehouseName),
-                    itemClick: () => DispatcherHelper.RunAsync(async () => await _explorer.OpenTransferId(order.Id!.Value)));
+                    itemClick: () => _dispatchInvoker.Invoke(async () => await _explorer.OpenTransferId(order.Id!.Value)));
             }
+        }
+
+        /// <summary>
+        /// Shows one notification under the kind's title: the pattern filled with the arguments,
+        /// or with the warehouse name when no arguments are given.
+        /// </summary>
+        private Task SendNotification(NotificationHistoryType notificationHistoryType, string messagePattern, string warehouseName, object[] args = null)
+        {
+            _sendNotificationManager.Info(notificationHistoryType.GetDescription(), string.Format(messagePattern, args ?? new object[] { warehouseName }), null);
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -377,11 +412,11 @@ namespace OMS.ViewModels
                 {
                     PickOrderTypes.Open
                 };
-                var pendingTransfers = await _pickOrderRepository.GetPendingPickOrdersAsync(pendingTransferTypes);
+                var pendingTransfers = await _pickOrderService.GetPendingPickOrdersAsync(pendingTransferTypes);
 
                 if (!_notificationsInited)
                 {
-                    await SendTransferNotification(pendingTransfers, NotificationHistoryType.OpenPickOrders, "You have {0} Pick Lists for '{1}' with open status.", pendingTransfers.FirstOrDefault()?.WarehouseName, true);
+                    await SendNotification(pendingTransfers, NotificationHistoryType.OpenPickOrders, "You have {0} Pick Lists for '{1}' with open status.", true, o => new object[] { o.Name, o.WarehouseName });
 
                     _notificationsInited = true;
                 }
@@ -396,9 +431,9 @@ namespace OMS.ViewModels
 
                 // The query asked only for Open, so the type filter keeps every new order unless
                 // the repository returns other types.
-                await SendTransferNotification(newTransfers.Where(o =>
+                await SendNotification(newTransfers.Where(o =>
                         o.Type == PickOrderTypes.Open).Distinct().ToArray(),
-                    NotificationHistoryType.OpenPickOrders, "You have {0} Pick Lists for '{1}' with open status.", pendingTransfers.FirstOrDefault()?.WarehouseName);
+                    NotificationHistoryType.OpenPickOrders, "You have {0} Pick Lists for '{1}' with open status.", false, o => new object[] { o.Name, o.WarehouseName });
 
                 return true;
             }
@@ -415,11 +450,12 @@ namespace OMS.ViewModels
         {
             try
             {
-                var pendingTransfers = await _shipOrderRepository.GetEntitySelectionAsync(ShipOrderTypes.Open, ShipOrderSearchColumns.Code);
+                // The open ship orders are the new ones of the user's ship order statistics.
+                var pendingTransfers = (await _shipOrderService.GetShipOrderStatisticsAsync())?.NewShipOrders ?? new List<ShipOrderShortInfoDto>();
 
                 if (!_notificationsInited)
                 {
-                    await SendTransferNotification(pendingTransfers, NotificationHistoryType.OpenShipOrders, "You have {0} Ship Orders for '{1}' with open status.", pendingTransfers.FirstOrDefault()?.WarehouseName, true);
+                    await SendNotification(pendingTransfers, NotificationHistoryType.OpenShipOrders, "You have {0} Ship Orders for '{1}' with open status.", true, o => new object[] { o.Name, o.WarehouseName });
 
                     _notificationsInited = true;
                 }
@@ -451,7 +487,7 @@ namespace OMS.ViewModels
         {
             try
             {
-                var qbLastConnection = await _qbConnectionRepository.GetQBLastConnectionTimePushAsync();
+                var qbLastConnection = await _qBNotificationService.GetLastQBConnection();
 
                 if (!_notificationsInited)
                 {
@@ -463,13 +499,13 @@ namespace OMS.ViewModels
 
                 // The stored local value decides whether the time is news. If nothing is stored
                 // yet, the time is treated as changed and stored.
-                var lastOnlineTime = _settings.GetLocalData<DateTime?>(SettingsConstants.QuickBooksLastOnline);
+                var lastOnlineTime = _uiSettingStorage.GetLocalData<DateTime?>(SettingsConstants.QuickBooksLastOnline);
                 if (lastOnlineTime != null && lastOnlineTime.Value == qbLastConnection)
                     return true;
 
                 // The new time is saved before the notification, so a failed push does not repeat
                 // the message on the next tick.
-                _settings.SetLocalData(SettingsConstants.QuickBooksLastOnline, qbLastConnection);
+                _uiSettingStorage.SetLocalData(SettingsConstants.QuickBooksLastOnline, qbLastConnection);
 
                 await SendNotification(NotificationHistoryType.QBLastConnectionTime, $"Last Quickbooks Connection at {qbLastConnection:g}", null);
 
@@ -490,7 +526,7 @@ namespace OMS.ViewModels
             try
             {
                 // The repository count is cast to int for the bound counter.
-                UserNotificationsCount = (int)await _userMessageRepository.GetUnreadCountAsync();
+                UnreadNotificationsCount = (int)await _userNotificationService.GetUnreadCountAsync();
             }
             catch
             {

@@ -12,6 +12,7 @@ using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Extensions;
 using OMS.ViewModels.Core.Base;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -187,8 +188,8 @@ namespace OMS.ViewModels
         }
 
         /// <summary>
-        /// Ship order statistics come from the item receipt service, not a separate ship order
-        /// service.
+        /// Ship order statistics come from the ship order service; the guard and return rules are
+        /// those of the item receipt pass.
         /// </summary>
         public async Task<bool> ProcessShipOrderGlobalNotifications()
         {
@@ -200,7 +201,7 @@ namespace OMS.ViewModels
             ShipOrderStatisticsModel shipOrderStatisticsModel;
             try
             {
-                shipOrderStatisticsModel = await _itemReceiptService.GetShipOrderStatisticsForUser();
+                shipOrderStatisticsModel = await _shipOrderService.GetShipOrderStatisticsAsync();
             }
             catch
             {
@@ -227,27 +228,27 @@ namespace OMS.ViewModels
         }
 
         /// <summary>
-        /// Syncs settings and then warns about the serial-to-SKU approval type. Unlike the other
-        /// passes it only needs a security result, not an unlocked user with an id.
+        /// Checks the settings syncer and then warns about the serial-to-SKU approval type. Unlike
+        /// the other passes it only needs a signed-in user, not an unlocked user with an id.
         /// </summary>
         public async Task<bool> ProcessSettingsNotifications()
         {
-            if (IsOffline || _securityManager.SecurityResult == null)
+            if (IsOffline || _securityManager.CurrentUser == null)
             {
                 return false;
             }
 
-            var syncStatus = await _databaseSyncService.SyncDatabases();
+            var syncStatus = await _qBNotificationService.GetQBNotificationInfo();
 
             // Any status other than Synchronized shows a warning and stops here, so company
-            // settings are never read from an unsynchronized database.
+            // settings are never read while the syncer is not synchronizing.
             if (syncStatus != SyncerStatus.Synchronized)
             {
-                _uiManager.ShowMessage(Language.Shell_SyncSettingsError, Language.AlertDialog_WarningTitle);
+                _messageDialog.Show(Language.Shell_SyncSettingsError, Language.AlertDialog_WarningTitle);
                 return false;
             }
 
-            var companySettings = await _companySettingsService.GetCompanySettings();
+            var companySettings = await _companySettingsProvider.GetCompanySettings();
 
             // None shows nothing; the two restrictive types each show a warning but still return
             // true.
@@ -256,10 +257,10 @@ namespace OMS.ViewModels
                 case SnToSkuChangeRequestApprovalType.None:
                     break;
                 case SnToSkuChangeRequestApprovalType.SystemNotAllowed:
-                    _uiManager.ShowMessage(Language.Shell_SNtoSKU_NotAllowed, Language.Shell_AlertDialog_WarningTitle);
+                    _messageDialog.Show(Language.Shell_SNtoSKU_NotAllowed, Language.Shell_AlertDialog_WarningTitle);
                     break;
                 case SnToSkuChangeRequestApprovalType.NotRequestable:
-                    _uiManager.ShowMessage(Language.Shell_NotRequestable_SNtoSKU, Language.Shell_AlertDialog_WarningTitle);
+                    _messageDialog.Show(Language.Shell_NotRequestable_SNtoSKU, Language.Shell_AlertDialog_WarningTitle);
                     break;
                 // An approval type added to the enum without a case here throws instead of being
                 // silently ignored.
@@ -268,6 +269,14 @@ namespace OMS.ViewModels
             }
 
             return true;
+        }
+        /// <summary>
+        /// Sends the orders' notifications with a message pattern that carries its own arguments.
+        /// </summary>
+        private Task SendNotification<T>(IList<T> orders, NotificationHistoryType notificationHistoryType, NotificationMessagePattern<T> message, bool initNotifications)
+            where T : OMS.Models.Shared.Interfaces.INotificationInfoModel
+        {
+            return SendNotification(orders, notificationHistoryType, message.Pattern, initNotifications, message.GetFormatArgs);
         }
         #endregion
     }

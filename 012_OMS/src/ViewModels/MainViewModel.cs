@@ -152,6 +152,14 @@ namespace OMS.ViewModels
 
 		private readonly VersionsService _versionsService;
 
+		private readonly UserService _userService;
+
+		private readonly ViewProfileService _viewProfileService;
+
+		private readonly UserSettingsSaveHelper _userSettingsSaveHelper;
+
+		private readonly OMS.ViewModels.Notification.NotificationHistoryObserver _notificationObserver;
+
 		private string _currentVersion;
 
 		private SyncerStatus _syncerStatus;
@@ -634,7 +642,11 @@ namespace OMS.ViewModels
 			UserNotificationService userNotificationService,
 			UiSettingStorage uiSettingStorage,
 			TabSessionRestoreManager tabSessionRestoreManager,
-			IDispatchInvoker dispatchInvoker)
+			IDispatchInvoker dispatchInvoker,
+			UserService userService,
+			ViewProfileService viewProfileService,
+			UserSettingsSaveHelper userSettingsSaveHelper,
+			OMS.ViewModels.Notification.NotificationHistoryObserver notificationObserver)
 			: base(navigationManager, messenger, viewParams)
 		{
 			_explorer = explorer;
@@ -686,6 +698,10 @@ namespace OMS.ViewModels
 			_uiSettingStorage = uiSettingStorage;
 			_tabSessionRestoreManager = tabSessionRestoreManager;
 			_dispatchInvoker = dispatchInvoker;
+			_userService = userService;
+			_viewProfileService = viewProfileService;
+			_userSettingsSaveHelper = userSettingsSaveHelper;
+			_notificationObserver = notificationObserver;
 		}
 
 		/// <summary>

@@ -8,6 +8,9 @@ namespace OMS.Shared.Common.Enums
         SyncerRunning,
         SyncerNotResponding,
         SyncerStoppedByUser,
-        QbNotResponding
+        QbNotResponding,
+
+        // Read by the code under another name: a running syncer keeps the data synchronized.
+        Synchronized = SyncerRunning
     }
 }

@@ -271,6 +271,10 @@ public class ShortItemReceiptInfoDto : NameDto, INotificationInfoModel
 {
     public string WarehouseName { get; set; }
     public DateTime UpdateDate { get; set; }
+    /// <summary>
+    /// The receipt's status.
+    /// </summary>
+    public OMS.Models.Shared.Enums.ItemReceipt.ItemReceiptStatus Type { get; set; }
 }
 
 /// <summary>

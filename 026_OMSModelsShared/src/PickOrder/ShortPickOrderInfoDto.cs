@@ -10,4 +10,9 @@ public class ShortPickOrderInfoDto : NameDto, INotificationInfoModel
     public string WarehouseName { get; set; } = null;
 
     public DateTime UpdateDate { get; set; }
+
+    /// <summary>
+    /// The pick order's status.
+    /// </summary>
+    public OMS.Shared.Common.Enums.PickOrder.PickOrderStatus Type { get; set; }
 }

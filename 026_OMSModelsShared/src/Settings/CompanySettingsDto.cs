@@ -901,6 +901,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // description) are shown.
     [Description("Show Secondary Input Fields")]
     public bool ShowSecondaryInputFields { get; set; }
+
+    // Read by the main view's settings notifications: how requests to change a serial-numbered
+    // item into a SKU are handled.
+    [Description("Serial Number To SKU Change Request Approval")]
+    public OMS.Shared.Common.Enums.SnToSkuChangeRequestApprovalType SnToSkuChangeRequestApprovalType { get; set; }
 }
 
 /// <summary>

@@ -40,6 +40,8 @@ namespace OMS.Locators.Modules
             container.Register<AssignUserViewModel>();
             container.Register<UserMapper>();
             container.Register<UserService>();
+            container.Register<ViewProfileService>();
+            container.Register<OMS.View.Core.Helpers.Settings.UserSettingsSaveHelper>();
             container.Register<RoleGroupsService>();
             // Singleton so every screen reads and writes one shared settings instance for the
             // whole run.

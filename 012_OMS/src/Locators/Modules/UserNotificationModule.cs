@@ -17,6 +17,7 @@ namespace OMS.Locators.Modules
             // Singleton, so the resolver must hold no per-screen state.
             container.RegisterSingleton<ITagNotificationQuickViewResolver, TagNotificationQuickViewResolver>();
             container.Register<NotificationListViewModel>();
+            container.Register<NotificationHistoryObserver>();
         }
     }
 }

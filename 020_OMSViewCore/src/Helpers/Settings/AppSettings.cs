@@ -23,6 +23,11 @@ public class AppSettings
     public string LastLogin { get; set; }
 
     public Dictionary<string, List<TabSessionEntry>> TabSessions { get; set; }
+
+    /// <summary>
+    /// Values the program keeps on this machine between sessions, by key, as JSON.
+    /// </summary>
+    public Dictionary<string, string> LocalData { get; set; } = new();
 }
 
 [Serializable]

@@ -141,6 +141,31 @@ public class UiSettingStorage
         return new List<TabSessionEntry>();
     }
 
+    /// <summary>
+    /// The value kept under the key on this machine; the default when none is kept (or before the
+    /// settings are loaded).
+    /// </summary>
+    public T GetLocalData<T>(string key)
+    {
+        if (_settings?.LocalData == null || !_settings.LocalData.TryGetValue(key, out var json))
+            return default;
+
+        return JsonConvert.DeserializeObject<T>(json);
+    }
+
+    /// <summary>
+    /// Keeps the value under the key on this machine; the file is written in the background.
+    /// </summary>
+    public void SetLocalData<T>(string key, T value)
+    {
+        if (_settings == null)
+            return;
+
+        _settings.LocalData ??= new Dictionary<string, string>();
+        _settings.LocalData[key] = JsonConvert.SerializeObject(value);
+        Save().Forget();
+    }
+
     public async Task SaveTabSessions(string username, List<TabSessionEntry> sessions)
     {
         _settings.TabSessions ??= new Dictionary<string, List<TabSessionEntry>>();

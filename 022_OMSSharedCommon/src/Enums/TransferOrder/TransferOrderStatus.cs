@@ -73,4 +73,9 @@ public enum TransferOrderStatus
     // Read by the code under another name.
     PartiallyReceived = PartiallyInReceived,
     PartialReceived = PartiallyInReceived,
+    InProgressBuilt = InProcess,
+    InProgressShipped = InTransit,
+    InProgressReceived = Received,
+    InProgressRejected = Rejected,
+    InProgressPartialFilled = PartiallyInTransit,
 }

@@ -32,4 +32,17 @@ public interface IAppConfig
     int PosPrinterCharacterSet { get; }
     bool AutoLogin { get; }
     ApplicationMode AppMode { get; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// True when the client ignores the user's own set-up (regional settings, menu side) and keeps
+    /// its defaults; false unless the configuration says otherwise.
+    /// </summary>
+    bool IgnoreClientSetting => false;
+
+    /// <summary>
+    /// True when the user's set-up is not saved on this machine; false unless the configuration
+    /// says otherwise.
+    /// </summary>
+    bool DoNotSaveSetupSetting => false;
 }

@@ -209,6 +209,26 @@ public class UserService : ISearchService<UserModel, UserFilter> {
 		});
 	}
 
+	/// <summary>
+	/// Clears the user's printers and default warehouse on the server.
+	/// </summary>
+	public async Task<bool> ResetUserPrintersAndWarehouseAsync(long? userId)
+	{
+		return await _httpClient.Post<IdModel, bool>("ResetUserPrintersAndWarehouse", new IdModel { Id = userId });
+	}
+
+	/// <summary>
+	/// Sets the user the given user administers.
+	/// </summary>
+	public async Task<bool> UpdateAdminForUser(long? userId, long? adminForUserId)
+	{
+		return await _httpClient.Post<UpdateAdminForUserModel, bool>("UpdateAdminForUser", new UpdateAdminForUserModel
+		{
+			UserId = userId,
+			AdminForUserId = adminForUserId
+		});
+	}
+
 	public async Task<IList<UserListItemDto>> SearchInCurrentCompany(EmployeeFilter filter) {
 		return (await _httpClient.PostList<EmployeeFilter, UserListItemDto>("SearchInCurrentCompany", filter)).List;
 	}

@@ -28,6 +28,11 @@ public class CurrentUserModel : IdModel, INotifyPropertyChanged
     public string Phone { get; set; }
 
     /// <summary>
+    /// The user's own set-up (country, language, menu side).
+    /// </summary>
+    public OMS.Models.Shared.Settings.UserSettingsDto Settings { get; set; }
+
+    /// <summary>
     /// Automatic user logout after interval of common application inactivity 
     /// </summary>
     public int? AutoLogoutInterval { get; set; }

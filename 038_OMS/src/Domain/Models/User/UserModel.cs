@@ -20,6 +20,21 @@ public class UserModel : NameModel, ISmtpSettingsModel
 
     public string Phone { get; set; }
 
+    /// <summary>
+    /// The user's own set-up (country, language, menu side, the user they administer).
+    /// </summary>
+    public OMS.Models.Shared.Settings.UserSettingsDto Settings { get; set; }
+
+    /// <summary>
+    /// The printers of the user's print events.
+    /// </summary>
+    public List<OMS.Models.Shared.PrintActionDto> EventSettings { get; set; }
+
+    /// <summary>
+    /// The printers of the user's print events, null when none are set.
+    /// </summary>
+    public List<OMS.Models.Shared.PrintActionDto> GetEventSettings() => EventSettings;
+
     public string Password { get; set; }
 
     public UserType? Type { get; set; }

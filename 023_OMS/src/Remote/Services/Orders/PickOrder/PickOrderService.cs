@@ -274,6 +274,37 @@ namespace OMS.Remote.Services.Orders.PickOrder
             return await _httpClient.Get<ShortPickOrderStatisticsModel>("GetPickOrderStatisticsForUser");
         }
 
+        /// <summary>
+        /// The user's pick orders in the given states, read from the user's pick order statistics:
+        /// draft pick orders are open, the picked ones (with or without problem items) are picked.
+        /// Each order carries its state in Type.
+        /// </summary>
+        public async Task<IList<ShortPickOrderInfoDto>> GetPendingPickOrdersAsync(IList<PickOrderStatus> statuses)
+        {
+            var statistics = await GetPickOrderStatisticsForUser() ?? new ShortPickOrderStatisticsModel();
+
+            var byStatus = new (PickOrderStatus Status, IEnumerable<ShortPickOrderInfoDto> Orders)[]
+            {
+                (PickOrderStatus.Open, statistics.DraftPickOrders),
+                (PickOrderStatus.Picked, statistics.PickedPickOrders
+                    .Concat(statistics.NotFoundPickedPickOrders)
+                    .Concat(statistics.NotInStockPickedPickOrders)
+                    .Concat(statistics.PoRequestedPickedPickOrders))
+            };
+
+            var result = new List<ShortPickOrderInfoDto>();
+            foreach (var (status, orders) in byStatus.Where(x => statuses.Contains(x.Status)))
+            {
+                foreach (var order in orders.Where(x => x != null && result.All(r => r.Id != x.Id)))
+                {
+                    order.Type = status;
+                    result.Add(order);
+                }
+            }
+
+            return result;
+        }
+
         public async Task<bool> SendToQC(long pickOrderId)
         {
             return await _httpClient.Post<IdModel, bool>("SendToQC", new IdModel() { Id = pickOrderId });

@@ -528,6 +528,36 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
     }
 
     /// <summary>
+    /// The user's open transfers in the given states, read from the open transfer statistics
+    /// (both directions): requests are pending, processed transfers are built, transfers in transit
+    /// are shipped, drafts are drafts. Each transfer carries its state in Type.
+    /// </summary>
+    public async Task<IList<ShortTransferInfoDto>> GetPendingTransfersOrdersAsync(IList<OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus> statuses)
+    {
+        var statistics = await GetOpenTransferStatisticsForUser();
+
+        var byStatus = new (OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus Status, IEnumerable<ShortTransferInfoDto> Orders)[]
+        {
+            (OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus.Pending, statistics.FromTransferOrderRequest.Concat(statistics.ToTransferOrderRequest)),
+            (OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus.Draft, statistics.FromTransferOrderDraft.Concat(statistics.ToTransferOrderDraft)),
+            (OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus.InProcess, statistics.FromTransferOrderProcessed.Concat(statistics.ToTransferOrderProcessed)),
+            (OMS.Shared.Common.Enums.TransferOrder.TransferOrderStatus.InTransit, statistics.FromTransferOrderInTransit.Concat(statistics.ToTransferOrderInTransit))
+        };
+
+        var result = new List<ShortTransferInfoDto>();
+        foreach (var (status, orders) in byStatus.Where(x => statuses.Contains(x.Status)))
+        {
+            foreach (var order in orders.Where(x => x != null && result.All(r => r.Id != x.Id)))
+            {
+                order.Type = status;
+                result.Add(order);
+            }
+        }
+
+        return result;
+    }
+
+    /// <summary>
     /// Load order allocation info
     /// </summary>
     /// <param name="param">Load order allocation info param</param>

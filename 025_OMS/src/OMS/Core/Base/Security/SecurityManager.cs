@@ -100,6 +100,19 @@ public class SecurityManager
     public SalesRepresentativeDto CurrentSalesRep { get; set; }
 
     /// <summary>
+    /// The printers of the session's print events, null until they are set.
+    /// </summary>
+    public List<OMS.Models.Shared.PrintActionDto> PrintActions { get; private set; }
+
+    /// <summary>
+    /// Sets the printers of the session's print events.
+    /// </summary>
+    public void SetPrintActions(List<OMS.Models.Shared.PrintActionDto> printActions)
+    {
+        PrintActions = printActions;
+    }
+
+    /// <summary>
     /// Get current user token
     /// </summary>
     public string Token { get; private set; }

@@ -1,0 +1,17 @@
+namespace OMS
+{
+    // Read by the code, not declared in the first commit: the shell's texts as the main view's
+    // settings notifications read them, kept in CommonResource.
+    public static class Language
+    {
+        public static string Shell_SyncSettingsError => OMS.Resources.CommonResource.SyncSettingsError;
+
+        public static string AlertDialog_WarningTitle => OMS.Resources.CommonResource.WarningTitle;
+
+        public static string Shell_AlertDialog_WarningTitle => OMS.Resources.CommonResource.WarningTitle;
+
+        public static string Shell_SNtoSKU_NotAllowed => OMS.Resources.CommonResource.SnToSkuNotAllowed;
+
+        public static string Shell_NotRequestable_SNtoSKU => OMS.Resources.CommonResource.SnToSkuNotRequestable;
+    }
+}

@@ -1,0 +1,14 @@
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// How the company handles requests to change a serial-numbered item into a SKU: no restriction,
+    /// not allowed in the system, or not requestable. Read by the code, not declared in the first
+    /// commit.
+    /// </summary>
+    public enum SnToSkuChangeRequestApprovalType
+    {
+        None = 0,
+        SystemNotAllowed = 1,
+        NotRequestable = 2
+    }
+}

@@ -1,0 +1,13 @@
+namespace OMS.Utils.Helpers;
+
+/// <summary>
+/// Keys of the application resources the views read. Read by the code, not declared in the first
+/// commit.
+/// </summary>
+public static class ResourcesNamesHelper
+{
+    /// <summary>
+    /// The side (a Dock value) the main menu stands on.
+    /// </summary>
+    public const string MenuPositionResourceName = "MenuPosition";
+}

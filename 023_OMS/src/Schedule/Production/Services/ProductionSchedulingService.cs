@@ -226,6 +226,56 @@ namespace OMS.Schedule.Production.Services
             return searchResult.List.Select(_productionSchedulingMapper.MapPlan).ToList();
         }
 
+        /// <summary>
+        /// The days' plans when the scheduling infos are produced as early as possible.
+        /// </summary>
+        public Task<IList<ProductionPlanSchedulingModel>> CheckPlanAvailabilityByProduction(PlanSchedulingFilter filter)
+            => PostPlanScheduling(nameof(CheckPlanAvailabilityByProduction), filter);
+
+        /// <summary>
+        /// The days' plans when the scheduling infos are produced in time for their shipping.
+        /// </summary>
+        public Task<IList<ProductionPlanSchedulingModel>> CheckPlanAvailabilityByShipping(PlanSchedulingFilter filter)
+            => PostPlanScheduling(nameof(CheckPlanAvailabilityByShipping), filter);
+
+        /// <summary>
+        /// The plans of the days that follow for the scheduling infos.
+        /// </summary>
+        public Task<IList<ProductionPlanSchedulingModel>> ViewNextPlanningByProduction(PlanSchedulingFilter filter)
+            => PostPlanScheduling(nameof(ViewNextPlanningByProduction), filter);
+
+        /// <summary>
+        /// Schedules the plan items of every day of the filter on their day.
+        /// </summary>
+        public Task SchedulePlan(PlanSchedulingFilter filter)
+        {
+            var plans = filter.PlanSchedulingModel
+                .SelectMany(day => day.PlanItems.Select(item =>
+                {
+                    item.Date = day.Date;
+                    return item;
+                }))
+                .ToList();
+
+            return ScheduleProduction(plans);
+        }
+
+        /// <summary>
+        /// Posts the filter's scheduling infos (their production requests and quantities) to the
+        /// action and maps the days' plans it answers with.
+        /// </summary>
+        private async Task<IList<ProductionPlanSchedulingModel>> PostPlanScheduling(string action, PlanSchedulingFilter filter)
+        {
+            var items = filter.ScheduleInfos.Select(x => new ScheduleItemContract
+            {
+                ProductionRequestIds = x.ProductionRequestIds.ToArray(),
+                Qty = x.Qty,
+            }).ToArray();
+
+            var searchResult = await _httpClient.PostList<ScheduleItemContract[], ProductionPlanSchedulingDto>(action, items);
+            return searchResult.List.Select(_productionSchedulingMapper.MapPlan).ToList();
+        }
+
         public async Task<IList<ProductionPlanSchedulingModel>> LoadProductionInfoByDates(DateTime startDate,
             DateTime endDate)
         {

@@ -42,4 +42,10 @@ public class RequestException : Exception
     /// Returns false when Errors is null.
     /// </summary>
     public bool HasError(string errorKey) => Errors?.ContainsKey(errorKey) == true;
+
+    /// <summary>
+    /// The typed description of the error, when one was attached to the exception (for example
+    /// the out-of-scheduling answer of the scheduling calls); null otherwise.
+    /// </summary>
+    public object? ExceptionInfo { get; set; }
 }

@@ -99,6 +99,12 @@ public abstract class SchedulingPanelViewModel : DetailedPanelViewModel
         set { SetShippingDate(value); }
     }
 
+    /// <summary>
+    /// The ids the panel schedules: the parameter it is shown with, or the ids its list hands in
+    /// under "InputParameter"; set when its data loads.
+    /// </summary>
+    protected IList<long> FilterIds { get; private set; } = new List<long>();
+
     public List<SchedulingInfoViewModel>? InfoItems
     {
         get { return _infoItems; }
@@ -123,6 +129,15 @@ public abstract class SchedulingPanelViewModel : DetailedPanelViewModel
         InfoItems = null;
         ProductionDate = null;
         ShippingDate = null;
+    }
+
+    protected override async Task InitData(object param)
+    {
+        await base.InitData(param);
+
+        FilterIds = param as IList<long>
+                    ?? ViewParams.Get<IList<long>>("InputParameter")
+                    ?? new List<long>();
     }
 
     protected override void ClosePanel()

@@ -15,6 +15,9 @@ using OMS.ViewModels.Schedule.Common.SchedulingPanel;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
+using OMS.ViewModels.Core.Helpers;
+using ApiException = OMS.Utils.Exceptions.RequestException;
 
 namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel;
 
@@ -25,18 +28,43 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel;
 public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
 {
     private readonly ProductionSchedulingService _productionSchedulingService;
+    private readonly MessageDialog _messageDialog;
     private ObservableRangeCollection<ProductionSchedulingGroupItemViewModel> _items;
+    private ObservableRangeCollection<SchedulingInfoViewModel> _schedulingInfoItems;
 
     public ProductionSchedulingPanelViewModel(IValidationManager validationManager, ViewParams viewParams,
-        NavigationManager navigationManager, Messenger messenger, ScheduleService scheduleService, ProductionSchedulingService productionSchedulingService)
+        NavigationManager navigationManager, Messenger messenger, ScheduleService scheduleService, ProductionSchedulingService productionSchedulingService,
+        MessageDialog messageDialog)
         : base(validationManager, viewParams, navigationManager, messenger, scheduleService)
     {
         _productionSchedulingService = productionSchedulingService;
+        _messageDialog = messageDialog;
     }
 
     public DelegateCommand ViewNextDaysCommand => GetCommand(() => ViewNextDaysCommand, ViewNextDays);
 
-    public ObservableRangeCollection<ProductionSchedulingGroupItemViewModel> Items => _items;
+    public ObservableRangeCollection<ProductionSchedulingGroupItemViewModel> Items
+    {
+        get => _items;
+        private set
+        {
+            _items = value;
+            RaisePropertyChanged(() => Items);
+        }
+    }
+
+    /// <summary>
+    /// The scheduling infos the panel plans for (editable), loaded for the ids it was opened with.
+    /// </summary>
+    public ObservableRangeCollection<SchedulingInfoViewModel> SchedulingInfoItems
+    {
+        get => _schedulingInfoItems;
+        set
+        {
+            _schedulingInfoItems = value;
+            RaisePropertyChanged(() => SchedulingInfoItems);
+        }
+    }
 
     /// <summary>
     /// async void, so every failure has to be caught here; otherwise it would escape to the
@@ -57,13 +85,13 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
         }
         catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
         {
-            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+            _messageDialog.Show(Resources.Dictionary.ScheduleConfirmMoveDateAfter + Environment.NewLine + Resources.Dictionary.ScheduleConfirmMoveDateAfterContent, Resources.Dictionary.Schedule, MessageBoxButton.OK);
 
             SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
         }
         catch (Exception exception)
         {
-            Messenger.Show(exception);
+            _messageDialog.Show(exception);
         }
     }
 
@@ -80,13 +108,13 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
         }
         catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
         {
-            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+            _messageDialog.Show(Resources.Dictionary.ScheduleConfirmMoveDateAfter + Environment.NewLine + Resources.Dictionary.ScheduleConfirmMoveDateAfterContent, Resources.Dictionary.Schedule, MessageBoxButton.OK);
 
             SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
         }
         catch (Exception exception)
         {
-            Messenger.Show(exception);
+            _messageDialog.Show(exception);
         }
     }
 
@@ -116,12 +144,12 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
             // State is cleared and the view is asked to navigate back only after the save
             // succeeds; a failure keeps the user's data on screen.
             ClearData();
-            ViewParams.SetParam(ViewParamKeys.NAVIGATION_ACTION, NavigationAction.Back);
-            Messenger.Show(Resources.ScheduleSaven, Resources.Schedule, OkCancel.Ok);
+            ClosePanel();
+            _messageDialog.Show(Resources.Dictionary.ScheduleSaven, Resources.Dictionary.Schedule, MessageBoxButton.OK);
         }
         catch (Exception exception)
         {
-            Messenger.Show(exception);
+            _messageDialog.Show(exception);
         }
     }
 
@@ -139,7 +167,37 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
     {
         await base.InitData(param);
         SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>((
-            await ScheduleService.GetSchedulingInfosByPlanIds(new PlanSchedulingFilter { ViewInProjectIds = FilterIds })).Select(x => new SchedulingInfoViewModel(x, this)));
+            await _scheduleService.LoadProductionRequestsSchedulingInfo(FilterIds)).Select(x => new SchedulingInfoViewModel(x, this)));
+    }
+
+    /// <summary>
+    /// Loads the scheduling infos of the panel's ids again; false when they could not be loaded.
+    /// </summary>
+    private async Task<bool> Refresh()
+    {
+        try
+        {
+            var infos = await _scheduleService.LoadProductionRequestsSchedulingInfo(FilterIds);
+            if (infos == null)
+                return false;
+
+            SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(infos.Select(x => new SchedulingInfoViewModel(x, this)));
+            return true;
+        }
+        catch (Exception exception)
+        {
+            _messageDialog.Show(exception);
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Clears the dates the availability was checked for, so a new check starts from a new date.
+    /// </summary>
+    private void ClearCheckAvailability()
+    {
+        SetProductionDate(null);
+        SetShippingDate(null);
     }
 
     /// <summary>
@@ -168,13 +226,13 @@ public class ProductionSchedulingPanelViewModel : SchedulingPanelViewModel
         }
         catch (ApiException exception) when (exception.ExceptionInfo is CheckPlanAvailabilityOutOfSchedulingException checkPlanAvailabilityOutOfSchedulingException)
         {
-            Messenger.Show(Resources.ScheduleConfirmMoveDateAfter, Resources.Schedule, OkCancel.Ok, info: Resources.ScheduleConfirmMoveDateAfterContent);
+            _messageDialog.Show(Resources.Dictionary.ScheduleConfirmMoveDateAfter + Environment.NewLine + Resources.Dictionary.ScheduleConfirmMoveDateAfterContent, Resources.Dictionary.Schedule, MessageBoxButton.OK);
 
             SchedulingInfoItems = new ObservableRangeCollection<SchedulingInfoViewModel>(checkPlanAvailabilityOutOfSchedulingException.Items.ScheduleInfos.Select(x => new SchedulingInfoViewModel(x, this)));
         }
         catch (Exception exception)
         {
-            Messenger.Show(exception);
+            _messageDialog.Show(exception);
         }
     }
 }

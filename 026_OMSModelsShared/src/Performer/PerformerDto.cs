@@ -22,4 +22,23 @@ public class PerformerDto : NameDto
     public long? MachineTypeId { get; set; }
 
     public DynamicDictionaryItemDto MachineType { get; set; }
+
+    /// <summary>
+    /// The department the performer works in.
+    /// </summary>
+    public NameDto Department { get; set; }
+}
+
+/// <summary>
+/// A performer that can work on a work order. Read by the code, not declared in the first commit.
+/// </summary>
+public class WorkOrderPerformerDto : PerformerDto
+{
+}
+
+/// <summary>
+/// A performer recommended for a work order. Read by the code, not declared in the first commit.
+/// </summary>
+public class RecommendedPerformerDto : PerformerDto
+{
 }

@@ -906,6 +906,10 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // item into a SKU are handled.
     [Description("Serial Number To SKU Change Request Approval")]
     public OMS.Shared.Common.Enums.SnToSkuChangeRequestApprovalType SnToSkuChangeRequestApprovalType { get; set; }
+
+    // Read by the production line scheduling: the department knives are produced in.
+    [Description("Knives Production Department")]
+    public NameDto KnivesProductionDepartment { get; set; }
 }
 
 /// <summary>

@@ -36,5 +36,11 @@ namespace OMS.Models.Shared.WorkOrder
         public Decimal? UnitsPerCase {get;set;}
         public Int32? CasePerPallet {get;set;}
         public String? Note {get;set;}
+
+        // Read by the production line scheduling: the flow's stage order, the extra packing it
+        // adds and the paper it uses.
+        public Int32 Order {get;set;}
+        public Decimal AdditionalPacking {get;set;}
+        public DynamicDictionaryItemDto? Paper {get;set;}
     }
 }

@@ -202,6 +202,47 @@ namespace OMS.Core.Providers
             return PrintWorkOrderBillOfMaterialsLabelReport(GetTicketIds(workOrder));
         }
 
+        /// <summary>
+        /// Prints the ticket labels of the work order a scheduled production line belongs to.
+        /// </summary>
+        public async Task PrintLabelByEnterpriseFlowModelAsync(OMS.Domain.Models.Schedule.Production.ProductionLineSchedulingInfoModel model)
+        {
+            var ticketIds = await GetTicketIds(model?.WorkOrderId);
+            if (ticketIds.Count > 0)
+            {
+                await PrintWorkOrderTicketLabelReport(ticketIds.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// Prints the bill-of-materials labels of the tickets of the work order a scheduled
+        /// production line belongs to.
+        /// </summary>
+        public async Task PrintBomLabelByEnterpriseFlowLineHistoricalModelAsync(OMS.Domain.Models.Schedule.Production.ProductionLineSchedulingInfoModel model)
+        {
+            var ticketIds = await GetTicketIds(model?.WorkOrderId);
+            if (ticketIds.Count > 0)
+            {
+                await PrintWorkOrderBillOfMaterialsLabelReport(ticketIds);
+            }
+        }
+
+        private async Task<IList<long>> GetTicketIds(long? workOrderId)
+        {
+            if (workOrderId == null)
+            {
+                return new List<long>();
+            }
+
+            var flows = await _workOrderService.LoadWorkOrderProductionFlowsAsync(workOrderId.Value);
+            return flows
+                .Where(x => x.Tickets != null)
+                .SelectMany(x => x.Tickets)
+                .Where(x => x.Id.HasValue)
+                .Select(x => x.Id.Value)
+                .ToList();
+        }
+
         private static IList<long> GetTicketIds(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder)
         {
             return (workOrder?.ProductionFlowItems ?? new List<OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderProductionFlowModel>())

@@ -353,5 +353,42 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
         ProcessRange(collection, ProcessRangeAction.Insert, index);
     }
 
+    // Read by the code, not declared in the first commit.
+
+    /// <summary>
+    /// The number of items (Count).
+    /// </summary>
+    public int ItemsCount => Count;
+
+    /// <summary>
+    /// Adds the items to the end of the collection.
+    /// </summary>
+    public void AddItems(IEnumerable<T> items)
+    {
+        AddRange(items.ToList());
+    }
+
+    /// <summary>
+    /// Adds the items to the end of the collection unless an item already in it matches the
+    /// predicate.
+    /// </summary>
+    public void AddItems(Func<T, bool> exists, IEnumerable<T> items)
+    {
+        if (this.Any(exists))
+        {
+            return;
+        }
+
+        AddItems(items);
+    }
+
+    /// <summary>
+    /// Removes every item that matches the predicate.
+    /// </summary>
+    public void Remove(Func<T, bool> match)
+    {
+        RemoveRange(this.Where(match).ToList());
+    }
+
     #endregion Public Methods
 }

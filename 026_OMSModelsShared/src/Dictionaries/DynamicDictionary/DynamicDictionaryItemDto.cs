@@ -30,6 +30,12 @@ namespace OMS.Models.Shared.Dictionaries.DynamicDictionary
         public DateTime CreateDate { get; set; }
 
         /// <summary>
+        /// The performer role that works with the item (for example the role of a machine sub-type's
+        /// operators).
+        /// </summary>
+        public OMS.Models.Shared.Base.NameDto Role { get; set; }
+
+        /// <summary>
         /// Returns Value for display.
         /// </summary>
         public override string ToString()

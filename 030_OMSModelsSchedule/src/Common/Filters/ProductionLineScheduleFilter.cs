@@ -28,6 +28,11 @@ namespace OMS.Models.Schedule.Common.Filters
         public IList<long> Ids { get; set; }
 
         /// <summary>
+        /// The department whose performers the schedule is limited to, when set.
+        /// </summary>
+        public long? DepartmentId { get; set; }
+
+        /// <summary>
         /// Warehouse where sale order was entered. Required for demo flow 
         /// </summary>
         public long? WarehouseId { get; set; }

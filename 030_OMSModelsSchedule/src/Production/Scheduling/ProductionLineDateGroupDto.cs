@@ -11,6 +11,19 @@ public class ProductionLineDateGroupDto
 {
     public DateTime Date { get; set; }
     public IList<ProductionLinePerformerGroupDto> PreformerGroups { get; set; }
+
+    /// <summary>
+    /// The extra packing the day adds to its lines.
+    /// </summary>
+    public int AdditionalPacking { get; set; }
+
+    /// <summary>
+    /// The day's plans of every performer.
+    /// </summary>
+    public IList<ProductionLinePlanModel> Items => (PreformerGroups ?? new List<ProductionLinePerformerGroupDto>())
+        .Where(x => x.Schedulings != null)
+        .SelectMany(x => x.Schedulings)
+        .ToList();
 }
 
 public class ProductionLinePerformerGroupDto

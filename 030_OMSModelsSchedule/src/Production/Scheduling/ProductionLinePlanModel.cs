@@ -42,4 +42,16 @@ public class ProductionLinePlanModel : NameDto, IContainsPerformer
     /// Ordering value for entries on the same line and day.
     /// </summary>
     public int Priority { get; set; }
+
+    /// <summary>
+    /// The kind of production flow the plan belongs to.
+    /// </summary>
+    public OMS.Shared.Common.Enums.ProductionFlowType ProductionFlowType { get; set; }
+
+    /// <summary>
+    /// The machine sub-type of the plan's line and the extra packing it adds.
+    /// </summary>
+    public OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryItemDto MachineSubType { get; set; }
+
+    public int AdditionalPacking { get; set; }
 }

@@ -486,6 +486,32 @@ namespace OMS.Schedule.Production.Services
             return _httpClient.Post<IList<OMS.Models.Schedule.Production.NewProductionLineScheduling>, bool>("ReScheduleProductionLine", list);
         }
 
+        /// <summary>
+        /// The production line's days of the filter, grouped by performer: the days from From to To
+        /// after the Skip days already shown.
+        /// </summary>
+        public Task<IList<ProductionLineDateGroupDto>> GetSchedulingDataAsync(ProductionLineSchedulingFilterModel filter)
+        {
+            return LoadProductionLineInfoByDates(filter.From.AddDays(filter.Skip), filter.To.AddDays(filter.Skip), null, null);
+        }
+
+        /// <summary>
+        /// The scheduling lines of the work order on the filter's days.
+        /// </summary>
+        public async Task<IList<ProductionLineSchedulingInfoModel>> GetSchedulingDataForWorkOrderAsync(ProductionLineSchedulingFilterModel filter, long workOrderId)
+        {
+            var param = new ProductionLineSchedulingFilterModel
+            {
+                From = filter.From,
+                To = filter.To,
+                Skip = filter.Skip,
+                WorkOrderId = workOrderId
+            };
+            var result = await _httpClient.PostList<ProductionLineSchedulingFilterModel, OMS.Models.Schedule.Common.ProductionLineSchedulingInfoDto>(
+                "GetSchedulingDataForWorkOrder", param);
+            return result.List.Select(_productionSchedulingMapper.Map).ToList();
+        }
+
         public async Task<IList<long>> ScheduleLineProductionAsync(IList<ProductionLineSchedulingInfoModel> models, WorkOrderProductionFlowDto flow, string number)
         {
             var list =

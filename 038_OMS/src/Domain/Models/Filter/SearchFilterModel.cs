@@ -20,6 +20,21 @@ namespace OMS.Domain.Models.Filter
         public long? SearchId { get; set; }
 
         /// <summary>
+        /// The department the search is limited to, when set (read by the code, not declared in
+        /// the first commit)
+        /// </summary>
+        public long? DepartmentId { get; set; }
+
+        /// <summary>
+        /// The text searched for (the Search value)
+        /// </summary>
+        public string SearchBy
+        {
+            get => Search;
+            set => Search = value;
+        }
+
+        /// <summary>
         /// Carries Search over as Name plus paging, sorting and updated-date range; other subclass
         /// fields are dropped.
         /// </summary>

@@ -26,6 +26,7 @@ using OMS.Remote.Services.Reports;
 using OMS.UnitOfMeasure.Models.Enums;
 using OMS.Models.Shared.Warehouse;
 using OMS.Models.Shared.WorkOrder;
+using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common.DateRange;
 using OMS.Shared.Common.Enums;
 using OMS.Remote.Services.Customer;
@@ -71,6 +72,7 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         private readonly WarehouseService _warehouseService;
         private readonly CompanySettingsProvider _companySettingsProvider;
         private readonly MessageDialog _messageDialog;
+        private readonly WorkOrderService _workOrderService;
 
         private bool _selectAll;
         private ProductionLineScheduleTabs _selectedTab;
@@ -95,7 +97,8 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             INavigationExplorer navigationExplorer,
             ProductionLineSchedulingPanelViewModel productionLineSchedulingPanelViewModel, CreateProductionRequestPanelViewModel createProductionRequestPanelViewModel, CompleteProductionPanelViewModel completeProductionPanel,
             ScheduleService scheduleService, SearchItemViewModel searchItemViewModel, ITransactionNavigationHelper transactionNavigationHelper,
-            DialogHelper dialogHelper, WarehouseService warehouseService, CompanySettingsProvider companySettingsProvider, MessageDialog messageDialog)
+            DialogHelper dialogHelper, WarehouseService warehouseService, CompanySettingsProvider companySettingsProvider, MessageDialog messageDialog,
+            WorkOrderService workOrderService)
             : base(viewParams, service, navigationManager, messenger)
         {
             ColumnSelector = columnSelector;
@@ -124,6 +127,30 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
             CompleteProductionPanel.ParentViewModel = this;
 
             _messageDialog = messageDialog;
+            _workOrderService = workOrderService;
+        }
+
+        /// <summary>
+        /// The work order of the row being scheduled, loaded when its scheduling panel opens; null
+        /// for a row without a work order.
+        /// </summary>
+        public OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel WorkOrder { get; private set; }
+
+        /// <summary>
+        /// Runs once after the next search has mapped its rows (the scheduling panel closes itself
+        /// this way after the list refreshes).
+        /// </summary>
+        public Action DoAfterSearch { get; set; }
+
+        protected override async Task<bool> ActionAfterMapping(IList<ProductionLineScheduleListItemViewModel> items)
+        {
+            var result = await base.ActionAfterMapping(items);
+
+            var doAfterSearch = DoAfterSearch;
+            DoAfterSearch = null;
+            doAfterSearch?.Invoke();
+
+            return result;
         }
 
         #region Commands
@@ -790,6 +817,9 @@ namespace OMS.Schedule.Production.ViewModels.ProductionSchedule
         private async Task ScheduleAsync()
         {
             ViewParams["Id"] = SelectedModel.Model.SchedulingId.Value;
+            WorkOrder = SelectedModel.Model.WorkorderId is long workOrderId
+                ? await _workOrderService.Get(workOrderId)
+                : null;
             SchedulingPanelViewModel.Show(null);
 
             await RefreshData();

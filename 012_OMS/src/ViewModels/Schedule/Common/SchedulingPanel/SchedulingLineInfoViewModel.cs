@@ -70,6 +70,11 @@ public class SchedulingLineInfoViewModel : EditViewModel<ProductionLineSchedulin
     }
 
     /// <summary>
+    /// Whether the line's labels are printed once it is scheduled.
+    /// </summary>
+    public bool PrintAfterSchedule { get; set; }
+
+    /// <summary>
     /// Number of order.
     /// </summary>
     public string? WorkOrderNumber => Model.WorkOrderNumber;

@@ -11,6 +11,7 @@ using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Filter.WorkOrder;
 using OMS.Models.Shared.RecentTransaction;
 using OMS.Models.Shared.WorkOrder;
+using OMS.Models.Shared.Performer;
 using OMS.Models.Shared.WorkOrder.Logs;
 using OMS.Models.Shared.WorkOrder.Save;
 using OMS.Remote.Mappers;
@@ -227,6 +228,31 @@ public class WorkOrderService : ISearchService<WorkOrderListItemDto, WorkOrderFi
 	public async Task<QuickCompleteWorkOrderResult> ValidateQuickComplete(long id)
 	{
 		return await _httpClient.Get<object, QuickCompleteWorkOrderResult>("ValidateQuickComplete", new { id });
+	}
+
+	/// <summary>
+	/// The work orders, the given one among them, that are scheduled together with it without a
+	/// bill of production.
+	/// </summary>
+	public async Task<IList<long>> GetWorkOrderIdsWithoutBPAsync(long id)
+	{
+		return (await _httpClient.GetList<object, long>("GetWorkOrderIdsWithoutBP", new { id })).List.ToList();
+	}
+
+	/// <summary>
+	/// The performers of the department that have the role.
+	/// </summary>
+	public async Task<IList<WorkOrderPerformerDto>> GetAvailablePerformersAsync(NameDto department, NameDto role)
+	{
+		return (await _httpClient.GetList<object, WorkOrderPerformerDto>("GetAvailablePerformers", new { departmentId = department?.Id, roleId = role?.Id })).List.ToList();
+	}
+
+	/// <summary>
+	/// The performers recommended for the work order, limited as the filter says.
+	/// </summary>
+	public async Task<IList<RecommendedPerformerDto>> GetRecommendedPerformersAsync(long id, SearchFilterModel filter)
+	{
+		return (await _httpClient.PostList<object, RecommendedPerformerDto>("GetRecommendedPerformers", new { id, filter.DepartmentId, filter.Search })).List.ToList();
 	}
 
 	public async Task<bool> ReAllocateTickets(long id)

@@ -108,6 +108,23 @@ public class ScheduleService
         })).List.Select(_productionSchedulingMapper.Map).ToList();
     }
 
+    /// <summary>
+    /// Schedules the scheduling line for the work order over its production flows (each flow with
+    /// the quantity scheduled on it).
+    /// </summary>
+    public async Task<bool> ProcessWorkOrderScheduleItemsAsync(long workOrderId,
+        OMS.Domain.Models.Schedule.Production.ProductionLineSchedulingInfoModel schedulingInfo,
+        IList<OMS.Models.Shared.WorkOrder.WorkOrderProductionFlowDto> productionFlows)
+    {
+        return await _httpClient.Post<OMS.Domain.Models.Schedule.Production.ProcessWorkOrderScheduleItemsModel, bool>("ProcessWorkOrderScheduleItems",
+            new OMS.Domain.Models.Schedule.Production.ProcessWorkOrderScheduleItemsModel
+            {
+                WorkOrderId = workOrderId,
+                SchedulingInfo = schedulingInfo,
+                ProductionFlows = productionFlows
+            });
+    }
+
     public async Task<bool> PickAssemblyOrderItems(IList<long> ids)
     {
         return await _httpClient.Post<OMS.Models.Shared.Base.IdsModel, bool>("PickAssemblyOrderItems", new OMS.Models.Shared.Base.IdsModel

@@ -36,5 +36,11 @@ namespace OMS.Domain.Models.Schedule.Production
         public DateTime? ScheduleDate { get; set; }
         public IList<TagModel> Tags { get; set; } = new List<TagModel>();
         public IList<OrderDescriptionModel> Descriptions { get; set; } = new List<OrderDescriptionModel>();
+
+        // Read by the production line scheduling: the machine sub-type of the line, whether it is
+        // the packing stage and the extra packing it adds.
+        public OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryItemDto MachineSubType { get; set; }
+        public bool NeedPackaging { get; set; }
+        public int AdditionalPacking { get; set; }
     }
 }

@@ -24,6 +24,11 @@ namespace OMS.Domain.Models.WorkOrder.ProductionLine
 		public WorkOrderTemplateListItemDto Template { get; set; }
 		public NameDto Warehouse { get; set; }
 		public WorkOrderStatus Status { get; set; }
+
+		/// <summary>
+		/// The approval state of the order the work order was made for.
+		/// </summary>
+		public OMS.Shared.Common.Enums.OrderStatus OrderStatus { get; set; }
 		public SellingItemModel Item { get; set; }
 		public decimal? Qty { get; set; }
 		public decimal? ReceivedQty { get; set; }

@@ -96,6 +96,20 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
             get => _performers;
         }
 
+        /// <summary>
+        /// The day's line rows of every performer.
+        /// </summary>
+        public IList<ProductionLineSchedulingItemLineViewModel> Data =>
+            (_performers ?? new List<ProductionLineSchedulingGroupPerformersViewModel>())
+            .Where(x => x.Items != null)
+            .SelectMany(x => x.Items)
+            .ToList();
+
+        /// <summary>
+        /// The extra packing the day adds to its lines.
+        /// </summary>
+        public int AdditionalPacking => Model.AdditionalPacking;
+
         #endregion
     }
 

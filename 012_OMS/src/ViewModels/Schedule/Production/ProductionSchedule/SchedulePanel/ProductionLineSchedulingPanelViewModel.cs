@@ -24,6 +24,10 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Schedule.Common.SchedulingPanel;
+using OMS.Schedule.Production.UserControls.Dialogs;
+using OMS.Utils.Exceptions;
+using OMS.View.Core.Models;
+using System.Windows;
 
 namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 {
@@ -65,6 +69,8 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         private ObservableRangeCollection<PerformerDto> _performers;
 
         private PerformerDto _selectedPerformer;
+
+        private bool _isViewNextDaysVisible;
 
         #endregion
 
@@ -194,6 +200,25 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
         
         public ObservableRangeCollection<PerformerDto> Performers => _performers;
 
+        /// <summary>
+        /// Whether the next days can be viewed (only where the panel is the deepest view).
+        /// </summary>
+        public bool IsViewNextDaysVisible
+        {
+            get => _isViewNextDaysVisible;
+            private set
+            {
+                _isViewNextDaysVisible = value;
+                RaisePropertyChanged(() => IsViewNextDaysVisible);
+            }
+        }
+
+        /// <summary>
+        /// True when the panel is the deepest view shown, false when it is shown inside another
+        /// view that pages the days itself.
+        /// </summary>
+        public bool IsDeepestView { get; set; } = true;
+
         public SimpleAsyncDelegateCommand CheckAvailabilityByProductionCommand =>
             GetAsyncCommand(() => CheckAvailabilityByProductionCommand, CheckAvailabilityByProduction, CanCheckAvailabilityByProduction);
 
@@ -225,20 +250,24 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
                 if (items.Count == 0)
                     return;
                 
-                var viewModel = ViewModelLocator.Resolve<ProductionLineCheckAvailabilityByProductionPanelViewModel>();
+                var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<ProductionLineCheckAvailabilityByProductionPanelViewModel>();
 
                 viewModel.ParentViewModel = this;
                 viewModel.Model = items;
 
                 await viewModel.Initialize();
 
-                await NavigationManager.NavigateVertical(viewModel);
+                NavigationManager.ShowDialogContainer<ProductionLineCheckAvailabilityByProductionPanel>(new OpenDialogSettings
+                {
+                    Title = "Check Availability By Production",
+                    DataContext = viewModel
+                });
             }
-            catch (EntityNotFoundException)
+            catch (DomainException)
             {
-                // A missing target order surfaces as EntityNotFoundException and is reported in a
-                // dialog instead of propagating.
-                _messageDialog.OKCancel("Целевой заказ не найден");
+                // A missing target order surfaces as the server's domain error and is reported in
+                // a dialog instead of propagating.
+                _messageDialog.Show("Целевой заказ не найден", MessageBoxButton.OKCancel);
             }
         }
 
@@ -277,7 +306,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 
             // Work order ids returned here are each scheduled once; when the list is empty, only
             // the current work order is scheduled.
-            var onlyNeedWithoutBP = await _workOrderService.GetWorkOrderIdsWithoutBPAsync(ParentViewModel.ParentViewModel.WorkOrder.Id.Value);
+            var onlyNeedWithoutBP = await _workOrderService.GetWorkOrderIdsWithoutBPAsync(ParentViewModel.WorkOrder.Id.Value);
 
             if (onlyNeedWithoutBP.Count() > 0)
             {
@@ -301,10 +330,10 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 
                 // The current work order is scheduled again only when it is not the last returned
                 // id; when it is last, it was already handled inside the loop.
-                if (ParentViewModel.ParentViewModel.WorkOrder.Id.Value != onlyNeedWithoutBP.Last())
+                if (ParentViewModel.WorkOrder.Id.Value != onlyNeedWithoutBP.Last())
                 {
                     await _scheduleService.ProcessWorkOrderScheduleItemsAsync(
-                        ParentViewModel.ParentViewModel.WorkOrder.Id.Value,
+                        ParentViewModel.WorkOrder.Id.Value,
                         SelectedItem.Model,
                         Tabs.Select(x => x.Model).ToList());
                 }
@@ -317,7 +346,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
             else
             {
                 await _scheduleService.ProcessWorkOrderScheduleItemsAsync(
-                    ParentViewModel.ParentViewModel.WorkOrder.Id.Value,
+                    ParentViewModel.WorkOrder.Id.Value,
                     SelectedItem.Model,
                     Tabs.Select(x => x.Model).ToList());
                 if (needPrint && SelectedItem.PrintAfterSchedule)
@@ -331,6 +360,14 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
                 ClosePanel();
             };
             Search();
+        }
+
+        /// <summary>
+        /// Refreshes the list the panel schedules for.
+        /// </summary>
+        private void Search()
+        {
+            Microsoft.VisualStudio.Threading.TplExtensions.Forget(ParentViewModel?.Search() ?? Task.CompletedTask);
         }
 
         protected override void ClearDataInternal()
@@ -354,11 +391,11 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
                 To = ProductionDate.Value.AddDays(ViewNextDaysCount - 1)
             };
 
-            var flows = await _workOrderService.GetWorkOrderProductionFlowsForEnterprise(ParentViewModel.WorkOrder.Id.Value);
+            var flows = await _workOrderService.LoadWorkOrderProductionFlowsAsync(ParentViewModel.WorkOrder.Id.Value);
 
             _infoItems = ((await _productionSchedulingService.GetSchedulingDataForWorkOrderAsync(filter, ParentViewModel.WorkOrder.Id.Value))).Select(x =>
             {
-                    var viewModel = ViewModelLocator.Resolve<SchedulingLineInfoViewModel>();
+                    var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<SchedulingLineInfoViewModel>();
 
                     viewModel.Model = x;
                     viewModel.ParentViewModel = this;
@@ -598,16 +635,29 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
             // to it.
             filter.DepartmentId = OMSSettings.Instance.KnivesProductionDepartment.Id;
 
-            _performers.ClearItems();
+            _performers.Clear();
 
             foreach (var flow in Tabs)
             {
                 // The same name search runs once per tab, so results can repeat when there are
                 // several tabs.
-                _performers.AddItems(await _performerService.GetByNameAsync(filter.SearchBy, filter).ConfigureAwait(true));
+                _performers.AddItems(await _performerService.SearchByName(filter.GetNameFilter()).ConfigureAwait(true));
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Whether the selected line can be printed (it passes validation); a line that cannot is
+        /// told to the user.
+        /// </summary>
+        private bool CheckPrintable()
+        {
+            if (CanPrintLabel())
+                return true;
+
+            _messageDialog.ShowWarning("The selected line cannot be printed: check its performer, quantity and date.");
+            return false;
         }
 
         private bool CanPrintLabel()
@@ -645,7 +695,7 @@ namespace OMS.ViewModels.Schedule.Production.ProductionSchedule.SchedulePanel
 
         private SchedulingLineInfoViewModel CreateInfoViewModel(ProductionLineSchedulingInfoModel x)
         {
-            var viewModel = ViewModelLocator.Resolve<SchedulingLineInfoViewModel>();
+            var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<SchedulingLineInfoViewModel>();
 
             viewModel.Model = x;
             viewModel.ParentViewModel = this;

@@ -1,0 +1,12 @@
+namespace OMS.Shared.Common.Enums
+{
+    /// <summary>
+    /// The kind of production a flow of a production line does. Read by the code, not declared in
+    /// the first commit.
+    /// </summary>
+    public enum ProductionFlowType
+    {
+        None = 0,
+        KnifeProduction = 1
+    }
+}

@@ -1,0 +1,17 @@
+using OMS.Models.Shared.WorkOrder;
+
+namespace OMS.Domain.Models.Schedule.Production
+{
+    /// <summary>
+    /// A scheduling line to schedule for a work order over its production flows. Read by the code,
+    /// not declared in the first commit.
+    /// </summary>
+    public class ProcessWorkOrderScheduleItemsModel
+    {
+        public long WorkOrderId { get; set; }
+
+        public ProductionLineSchedulingInfoModel SchedulingInfo { get; set; }
+
+        public IList<WorkOrderProductionFlowDto> ProductionFlows { get; set; } = new List<WorkOrderProductionFlowDto>();
+    }
+}

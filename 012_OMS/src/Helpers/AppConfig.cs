@@ -64,6 +64,8 @@ namespace OMS.Helpers
 
         public bool DoNotSaveSetupSetting => bool.TryParse(ConfigurationManager.AppSettings["DoNotSaveSetupSetting"], out var value) && value;
 
+        public bool UseOMSCloudServices => bool.TryParse(ConfigurationManager.AppSettings["UseOMSCloudServices"], out var value) && value;
+
         public string AppName => ConfigurationManager.AppSettings["AppName"];
 
         public string DataFolderName

@@ -910,6 +910,11 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the production line scheduling: the department knives are produced in.
     [Description("Knives Production Department")]
     public NameDto KnivesProductionDepartment { get; set; }
+
+    // Read by the work order editor: the dynamic dictionaries (machine types, sub-types) the
+    // company uses on work orders.
+    [Description("Work Order Dictionaries")]
+    public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryDto> CompanyDictionaryForWorkOrder { get; set; }
 }
 
 /// <summary>

@@ -27,5 +27,10 @@ namespace OMS.Models.Shared.WorkOrder
         /// </summary>
         public Int64? DestinationItemReceiptId {get; set;}
         public String? DestinationItemReceiptNumber {get; set;}
+
+        /// <summary>
+        /// The reasons a quick completion failed, one a line.
+        /// </summary>
+        public List<String>? Errors {get; set;}
     }
 }

@@ -74,6 +74,18 @@ public class WorkOrderTicketDto : NameDto
     /// </summary>
     public IList<Logs.WorkOrderTicketLogDto> Logs { get; set; }
 
+    // Read by the work order editor's label printing: what was produced on the ticket.
+    public NameDto Lot { get; set; }
+    public string PalletCode { get; set; }
+    public string SscCode { get; set; }
+    public decimal? NonModifiedBagQty { get; set; }
+    public decimal? NonModifiedCaseQty { get; set; }
+    public decimal? NonModifiedHalfCaseQty { get; set; }
+    public DateTime? LabelExpirationDate { get; set; }
+    public IList<NameDto> Pallets { get; set; }
+    public decimal? ProductionWeight { get; set; }
+    public DateTime? ProductionDate { get; set; }
+
     public override string ToString()
     {
         return Name;

@@ -25,6 +25,11 @@ namespace OMS.ViewModels.Core.Helpers
         SendNotificationType ISendNotificationManager.NotificationType => _notificationType;
 
         /// <summary>
+        /// What the notifications are sent for.
+        /// </summary>
+        public SendNotificationSettings Settings { get; } = new();
+
+        /// <summary>
         /// Asks whether the statement of the period, for the customer at the given addresses, is
         /// printed; a No leaves NotificationType at None. True when the user chose to print.
         /// </summary>

@@ -33,6 +33,23 @@ namespace OMS.Core.Managers
             return await this.LoadStatuses([entity]);
         }
 
+        /// <summary>
+        /// Loads the record's sync status and returns when it was last synced.
+        /// </summary>
+        public async Task<DateTime?> GetLastSyncDate(ISyncEntityViewModel entity)
+        {
+            await LoadStatus(entity);
+            return entity.LastSyncDate;
+        }
+
+        /// <summary>
+        /// Whether the record changed since its last sync (its loaded status).
+        /// </summary>
+        public bool IsEntityModified(ISyncEntityViewModel entity)
+        {
+            return entity.SyncStatus == EntitySyncStatus.Modified;
+        }
+
         public async Task<bool> LoadStatuses(IList<ISyncEntityViewModel> entities)
         {
             // When the company hides sync status, nothing is fetched and the view models keep

@@ -203,6 +203,49 @@ namespace OMS.Core.Providers
         }
 
         /// <summary>
+        /// Prints the work order's label of the ticket: its bill-of-materials label when the work
+        /// order prints that kind, its ticket label otherwise. Labels are generated as PDF reports.
+        /// </summary>
+        public async Task<LabelPrintResult> Print(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder, OMS.Shared.Common.Enums.DocumentGenerationFormat format, long? ticketId)
+        {
+            if (workOrder == null || ticketId == null)
+            {
+                return new LabelPrintResult { Message = "There is no ticket to print." };
+            }
+
+            try
+            {
+                if (workOrder.ProductionLabelType == OMS.Shared.Common.Enums.WorkOrder.ProductionLabelType.BillOfMaterialLabel)
+                {
+                    await PrintWorkOrderBillOfMaterialsLabelReport(ticketId);
+                }
+                else
+                {
+                    await PrintWorkOrderTicketLabelReport(ticketId.Value);
+                }
+
+                return new LabelPrintResult { Success = true };
+            }
+            catch (System.Exception exception)
+            {
+                return new LabelPrintResult { Message = exception.Message };
+            }
+        }
+
+        /// <summary>
+        /// Prints the general (ticket) label of the work order's ticket.
+        /// </summary>
+        public async Task PrintGeneralLabel(OMS.Domain.Models.WorkOrder.ProductionLine.WorkOrderModel workOrder, OMS.Shared.Common.Enums.DocumentGenerationFormat format, long? ticketId)
+        {
+            if (workOrder == null || ticketId == null)
+            {
+                return;
+            }
+
+            await PrintWorkOrderTicketLabelReport(ticketId.Value);
+        }
+
+        /// <summary>
         /// Prints the ticket labels of the work order a scheduled production line belongs to.
         /// </summary>
         public async Task PrintLabelByEnterpriseFlowModelAsync(OMS.Domain.Models.Schedule.Production.ProductionLineSchedulingInfoModel model)
@@ -293,6 +336,40 @@ namespace OMS.Core.Providers
                     }
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// Whether a label printed, and why not. Read by the code, not declared in the first commit.
+    /// </summary>
+    public class LabelPrintResult
+    {
+        public bool Success { get; set; }
+
+        public string Message { get; set; }
+
+        /// <summary>
+        /// True when the label printed; otherwise the reason is shown (as a dialog or a
+        /// notification) and the result is false.
+        /// </summary>
+        public bool CheckPrint(OMS.Shared.Common.Enums.ShowMode showMode)
+        {
+            if (Success)
+            {
+                return true;
+            }
+
+            var dialogHelper = new OMS.Utils.Helpers.DialogHelper();
+            if (showMode == OMS.Shared.Common.Enums.ShowMode.Notification)
+            {
+                dialogHelper.ShowNotification(Message);
+            }
+            else
+            {
+                dialogHelper.ShowMessage(Message);
+            }
+
+            return false;
         }
     }
 }

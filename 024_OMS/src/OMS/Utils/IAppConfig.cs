@@ -45,4 +45,10 @@ public interface IAppConfig
     /// says otherwise.
     /// </summary>
     bool DoNotSaveSetupSetting => false;
+
+    /// <summary>
+    /// True when the client works with the OMS cloud services (viewer presence, attachments);
+    /// false unless the configuration says otherwise.
+    /// </summary>
+    bool UseOMSCloudServices => false;
 }

@@ -24,6 +24,12 @@ public interface ISendNotificationManager
     /// </summary>
     SendNotificationType NotificationType { get; }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// What the notifications are sent for.
+    /// </summary>
+    SendNotificationSettings Settings { get; }
+
     Task<bool> ShowDialogAsync(IList<string> emails, DateTime startDate, DateTime endDate, long? customerId);
 
     // Read by the code, not declared in the first commit.
@@ -44,4 +50,13 @@ public enum SendNotificationType
 {
     None,
     Print
+}
+
+/// <summary>
+/// What notifications are sent for: whether the users viewing an order are told to each other.
+/// Off until the program turns it on. Read by the code, not declared in the first commit.
+/// </summary>
+public class SendNotificationSettings
+{
+    public bool EnableSendNotificationViewingUsers { get; set; }
 }

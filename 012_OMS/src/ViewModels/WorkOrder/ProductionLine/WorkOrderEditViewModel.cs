@@ -901,20 +901,20 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
-        var companySetting = await _settingsService.GetCompanySettings();
-        if (_settingsService.HasMachineType())
+        var companySetting = await _settingsService.Get();
+        if (companySetting.CompanyDictionaryForWorkOrder?.Any(x => x.DictionaryType == DynamicDictionaryType.MachineType) == true)
         {
             _showMachineTypeColumn = true;
             _machineTypeColumnName = companySetting.CompanyDictionaryForWorkOrder.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.MachineType)?.Name;
         }
-        if (_settingsService.HasMachineSubType())
+        if (companySetting.CompanyDictionaryForWorkOrder?.Any(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype) == true)
         {
             _showMachineSubTypeColumn = true;
             _machineSubTypeColumnName = companySetting.CompanyDictionaryForWorkOrder.FirstOrDefault(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype)?.Name;
         }
 
         RefreshPermissions(false);
-        _securityManager.PermissionChanged += RefreshPermissions;
+        Messenger.Register<bool>(EventMessageTypes.CurrentUserPermissionsUpdated, RefreshPermissions, this);
 
         WorkOrderModel data;
         if (_id is null)
@@ -946,7 +946,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             {
                 Warehouses = new ObservableRangeCollection<NameDto>
                 {
-                    NameDto.Value(TemplateHelper.NotApplicableEntity),
+                    TemplateHelper.NotApplicableEntity,
                 };
             }
         }
@@ -971,6 +971,10 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         // The backing field is set directly, so no change notification is raised here.
         _displayUnitOfMeasures = new ObservableRangeCollection<UnitOfMeasureDto>();
 
+        // Connectivity changes arrive as the offline mode's messages and are passed on as
+        // network availability.
+        Messenger.Register<bool>(EventMessageTypes.OfflineModeChanged, isOffline => NetworkAvailabilityIsChanged?.Invoke(this, !isOffline), this);
+
         if (_appConfig.UseOMSCloudServices)
         {
             // With cloud services, viewer presence follows connectivity: open is sent when the
@@ -984,17 +988,17 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                     {
                         if (Id is not null)
                         {
-                            SendOpenCommand.InvokeAsync(Id.Value).Forget();
+                            SendOpenCommand.ExecuteAsync(Id.Value).Forget();
                         }
                     }
                     else
                     {
-                        SendCloseCommand.InvokeAsync(Id!.Value).Forget();
+                        SendCloseCommand.ExecuteAsync(Id!.Value).Forget();
                     }
                 }
             };
 
-            await AttachFilesList.InitializeViewModel(new AttachFilesListInitContext(this, true));
+            await AttachFilesList.PointAt(Id, OMS.Shared.Common.Enums.Storage.StorageSourceType.WorkOrder);
         }
 
         return true;
@@ -1346,7 +1350,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
             MachineSubTypes = new ObservableRangeCollection<DynamicDictionaryItemDto>(Model.DynamicDictionaryItems.Where(x => x.DictionaryType == DynamicDictionaryType.MachineSubtype).Select(x => x.Value!));
         }
 
-        _itemImageUrl = Model.Item?.GetImageUrl(16);
+        _itemImageUrl = Model.Item?.ImageUrl;
 
         _displayQty = Model.DisplayQty;
 
@@ -1547,7 +1551,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 await ShowSaveWarnings(result);
             }
 
-            ((WindowBorderlessDialog)window).Data = Model;
+            window?.SetGuiParameters("Data", Model);
 
             if (close)
             {
@@ -1555,7 +1559,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 // Saved must therefore not rely on the child panels, which are already null by
                 // then.
                 Destroy();
-                window.CloseControl();
+                window?.Close();
             }
 
             Saved?.Invoke(this, EventArgs.Empty);
@@ -1603,16 +1607,16 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     /// </summary>
     private async Task<bool> Delete(BaseChildControl window)
     {
-        var service = DependencyLocator.Instance.Resolve<WorkOrderService>();
+        var service = DependencyLocatorBase.Resolve<WorkOrderService>();
         PickupModel();
 
         var result = await service.Delete(Model);
         var save = result.CheckResult(window, ShowMode.Dialog);
         if (save is not null)
         {
-            ((WindowBorderlessDialog)window).Data = Model;
-            Destroyed?.Invoke(this, EventArgs.Empty);
-            window.CloseControl();
+            window?.SetGuiParameters("Data", Model);
+            Destroyed?.Raise(this, EventArgs.Empty);
+            window?.Close();
             Saved?.Invoke(this, EventArgs.Empty);
             return true;
         }
@@ -1668,7 +1672,8 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
                 Status = WorkOrderTicketStatus.InProgress,
             });
 
-            return await RefreshData();
+            await RefreshData();
+            return true;
         }
 
         if (result.CheckPrint(ShowMode.Notification))
@@ -1996,7 +2001,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         var selected = BillOfMaterials.Where(x => x.Selected && x.Qty.HasValue).ToList();
         var itemIds = selected.Select(x => x.Model.Id!.Value).ToList();
 
-        var result = await _workOrderService.ReserveBillOfMaterials(itemIds);
+        var result = await _workOrderService.Reserve(selected.Select(x => new IdQtyDto { Id = x.Model.Id, Qty = x.Qty ?? 0m }).ToList());
 
         await RefreshDataInternal();
         SelectAll();
@@ -2011,7 +2016,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
         var selected = BillOfMaterials.Where(x => x.Selected && x.Qty.HasValue).ToList();
         var itemIds = selected.Select(x => x.Model.Id!.Value).ToList();
 
-        var result = await _workOrderService.UnreserveBillOfMaterials(itemIds);
+        var result = await _workOrderService.UnReserve(itemIds);
 
         await RefreshDataInternal();
         SelectAll();
@@ -2049,7 +2054,7 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
 
         var itemIds = _billOfMaterials.Where(x => !x.IsEmptyItem && x.Validate() == ValidationResult.Valid).Select(x => x.Model).ToList();
 
-        var result = await _workOrderService.RecordBillOfMaterialConsummation(Model.Id!.Value, itemIds);
+        var result = await _workOrderService.RecordBillOfMaterialConsummation(Model.Id!.Value, Model.Qty ?? 0m, itemIds);
         if (result == false)
             return;
 
@@ -2338,5 +2343,105 @@ public partial class WorkOrderEditViewModel : EditViewModel<WorkOrderModel>, ISy
     {
         get => base.Id;
         set => base.Id = value;
+    }
+
+    // Read by the code, not declared in the first commit.
+
+    /// <summary>
+    /// Raised with true when the network comes back and false when it drops.
+    /// </summary>
+    public event EventHandler<bool> NetworkAvailabilityIsChanged;
+
+    /// <summary>
+    /// Raised after the work order was saved (or deleted).
+    /// </summary>
+    public event EventHandler Saved;
+
+    /// <summary>
+    /// The inventory cost can be recorded for a saved work order.
+    /// </summary>
+    private bool CanRecordWorkOrderInventoryCost() => Model?.Id is not null;
+
+    /// <summary>
+    /// Takes the new display unit and converts the quantities from the unit shown before.
+    /// </summary>
+    private async Task SetUnitOfMeasure(UnitOfMeasureDto value)
+    {
+        var oldMeasure = Model.DisplayUnitOfMeasure;
+        Model.DisplayUnitOfMeasure = value;
+        RaisePropertyChanged(() => DisplayUnitOfMeasure);
+
+        await UpdateByUnitOfMeasure(oldMeasure, value);
+    }
+
+    /// <summary>
+    /// Clears the shown validation errors so a model being rebuilt is not flagged part-way.
+    /// </summary>
+    private void StopValidation()
+    {
+        foreach (var property in ValidationManager.GetValidationRules().Keys.ToList())
+        {
+            ValidationManager.RemoveErrors(property);
+        }
+
+        ValidationManager.RaiseErrorsChanged(this);
+    }
+
+    /// <summary>
+    /// Whether another work order already has the outside id.
+    /// </summary>
+    private Task<bool> CheckExistExternalId(string externalId)
+    {
+        return _workOrderService.CheckExistExternalId(Model?.Id, externalId);
+    }
+
+    /// <summary>
+    /// Puts the screen's edits into the model: the display quantity and the non-empty production
+    /// flow, bill-of-materials and category rows; validates the screen unless asked not to.
+    /// </summary>
+    private void PickupModel(bool validate = true)
+    {
+        Model.DisplayQty = DisplayQty;
+        Model.ProductionFlowItems = ProductionFlowItems?.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList() ?? Model.ProductionFlowItems;
+        Model.BillOfMaterialItems = BillOfMaterials?.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList() ?? Model.BillOfMaterialItems;
+        Model.Categories = Categories?.Where(x => !x.IsEmptyItem).Select(x => x.Model).ToList() ?? Model.Categories;
+
+        if (validate)
+        {
+            Validate();
+        }
+    }
+
+    /// <summary>
+    /// Takes the saved order's identity and status without rebuilding the rows on screen.
+    /// </summary>
+    private void MergeStatus(WorkOrderModel model)
+    {
+        Model.Id = model.Id;
+        Model.Number = model.Number;
+        Model.Status = model.Status;
+        Model.HasReceivedQty = model.HasReceivedQty;
+        RaisePropertiesChanged();
+    }
+
+    /// <summary>
+    /// Tells the user which documents the save could not create.
+    /// </summary>
+    private Task ShowSaveWarnings(SaveWorkOrderResponse result)
+    {
+        var warnings = new List<string>();
+        if (result.PurchaseOrderWarning > 0)
+            warnings.Add($"{result.PurchaseOrderWarning} purchase order(s) could not be created.");
+        if (result.OrderToProduceWarning > 0)
+            warnings.Add($"{result.OrderToProduceWarning} order(s) to produce could not be created.");
+        if (result.PurchaseRequestWarning > 0)
+            warnings.Add($"{result.PurchaseRequestWarning} purchase request(s) could not be created.");
+
+        if (warnings.Count > 0)
+        {
+            _messageDialog.Show(string.Join("\r\n", warnings), MessageType.Warning);
+        }
+
+        return Task.CompletedTask;
     }
 }

@@ -126,6 +126,121 @@ public class WorkOrderService : ISearchService<WorkOrderListItemDto, WorkOrderFi
 		return response;
 	}
 
+	/// <summary>
+	/// A new work order of the type, copied from the production line request when one is given.
+	/// </summary>
+	public async Task<WorkOrderModel> GetForAdd(WorkOrderGetForAddModel model)
+	{
+		var dto = await _httpClient.Post<WorkOrderGetForAddModel, WorkOrderDto>("GetForAdd", model);
+		return _workOrderMapper.MapNewModel(dto);
+	}
+
+	/// <summary>
+	/// A new work order for the sale order line the seed names.
+	/// </summary>
+	public async Task<WorkOrderModel> GetForCreateFromSaleOrder(WorkOrderFromSaleOrderSeedModel seed)
+	{
+		var dto = await _httpClient.Post<WorkOrderFromSaleOrderSeedModel, WorkOrderDto>("GetForCreateFromSaleOrder", seed);
+		return _workOrderMapper.MapNewModel(dto);
+	}
+
+	/// <summary>
+	/// Saves the work order (with the tickets deleted from it) and answers with the order as it
+	/// now stands, or with the reason the server refused it.
+	/// </summary>
+	public async Task<SaveWorkOrderResponse> Save(SaveWorkOrderModel model)
+	{
+		model.WorkOrder.WorkOrderType = model.EntityType;
+		model.WorkOrder.ProductionLineRequestId ??= model.ProductionLineRequestId;
+
+		try
+		{
+			var result = await SaveWorkOrder(model.WorkOrder, false, false, false, false, model.DeletedTickets);
+			return new SaveWorkOrderResponse
+			{
+				Model = result?.Id > 0 ? await Get(result.Id) : model.WorkOrder
+			};
+		}
+		catch (OMS.Utils.Exceptions.RequestException exception)
+		{
+			return new SaveWorkOrderResponse
+			{
+				ErrorMessage = exception.Message,
+				Errors = exception.Errors
+			};
+		}
+	}
+
+	/// <summary>
+	/// Deletes the work order and answers with it, or with the reason it was not deleted.
+	/// </summary>
+	public async Task<SaveWorkOrderResponse> Delete(WorkOrderModel model)
+	{
+		try
+		{
+			return await DeleteWorkOrder(model.Id)
+				? new SaveWorkOrderResponse { Model = model }
+				: new SaveWorkOrderResponse { ErrorMessage = "The work order was not deleted." };
+		}
+		catch (OMS.Utils.Exceptions.RequestException exception)
+		{
+			return new SaveWorkOrderResponse
+			{
+				ErrorMessage = exception.Message,
+				Errors = exception.Errors
+			};
+		}
+	}
+
+	/// <summary>
+	/// Whether another work order already has the outside id; an empty id has none.
+	/// </summary>
+	public async Task<bool> CheckExistExternalId(long? id, string externalId)
+	{
+		if (string.IsNullOrEmpty(externalId))
+		{
+			return false;
+		}
+
+		return await _httpClient.Get<object, bool>("CheckExistExternalId", new { id, externalId });
+	}
+
+	/// <summary>
+	/// Reopens the work order into the given status.
+	/// </summary>
+	public async Task<bool> ReOpen(ReOpenWorkOrderModel model)
+	{
+		return await _httpClient.Post<ReOpenWorkOrderModel, bool>("ReOpenWorkOrder", model);
+	}
+
+	/// <summary>
+	/// Changes a ticket with what was produced on it (and its status, when one is given).
+	/// </summary>
+	public Task<ApiResponseModel<ChangeWorkOrderTicketStatusResult>> ChangeTicketStatus(ChangeWorkOrderTicketStatusIn model)
+	{
+		return _httpClient.RunRequest<ChangeWorkOrderTicketStatusIn, ApiResponseModel<ChangeWorkOrderTicketStatusResult>>("ChangeTicketStatus", model, true, RequestType.Post);
+	}
+
+	/// <summary>
+	/// Records the work order's inventory cost.
+	/// </summary>
+	public Task<RecordWorkOrderInventoryCostResult> RecordWorkOrderInventoryCost(long id)
+	{
+		return RecordWorkOrderInventoryCost(new RecordWorkOrderInventoryCostModel { Id = id });
+	}
+
+	/// <summary>
+	/// The work order's bill of materials as an Excel file (the content of the answer).
+	/// </summary>
+	public async Task<System.Net.Http.HttpResponseMessage> ExportBomExcel(WorkOrderModel model)
+	{
+		var stream = await ExportBomReport(model.Id!.Value);
+		return new System.Net.Http.HttpResponseMessage
+		{
+			Content = new System.Net.Http.StreamContent(stream ?? Stream.Null)
+		};
+	}
+
 	public async Task<IList<WorkOrderProductionFlowDto>> LoadWorkOrderProductionFlowsAsync(long id)
 	{
 		return (await _httpClient.GetList<object, WorkOrderProductionFlowDto>("LoadWorkOrderProductionFlows", new { id })).List.ToList();

@@ -67,5 +67,58 @@ namespace OMS.Domain.Models.WorkOrder.ProductionLine
 		public ObservableCollection<OrderNoteModel> Notes { get; set; }
 
 		public bool SkipTransferRequestCreationForAvailableItems { get; set; }
+
+		// Read by the work order editor, not declared in the first commit.
+
+		/// <summary>
+		/// The id the work order has in an outside system, when it came from one.
+		/// </summary>
+		public string ExternalId { get; set; }
+
+		/// <summary>
+		/// The templates the work order can be built from, as the server offers them.
+		/// </summary>
+		public IList<WorkOrderTemplateListItemDto> Templates { get; set; }
+
+		/// <summary>
+		/// The dictionary items (machine types and sub-types) the work order's lines use.
+		/// </summary>
+		public IList<WorkOrderDynamicDictionaryItemModel> DynamicDictionaryItems { get; set; }
+
+		/// <summary>
+		/// The quantity in the display unit of measure.
+		/// </summary>
+		public decimal? DisplayQty { get; set; }
+
+		/// <summary>
+		/// The pick-and-pack item the work order produces when it has no item of its own.
+		/// </summary>
+		public SellingItemModel PnpItem { get; set; }
+
+		/// <summary>
+		/// The kind of label the work order's tickets print.
+		/// </summary>
+		public OMS.Shared.Common.Enums.WorkOrder.ProductionLabelType ProductionLabelType { get; set; }
+
+		/// <summary>
+		/// The quantities reserved for the bill of materials (by line id).
+		/// </summary>
+		public IList<IdQtyDto> Reservations { get; set; }
+
+		/// <summary>
+		/// A shallow copy of the work order (its lists are shared with the original).
+		/// </summary>
+		public object BaseClone() => MemberwiseClone();
+	}
+
+	/// <summary>
+	/// A dictionary item a work order uses, with the dictionary it comes from. Read by the code, not
+	/// declared in the first commit.
+	/// </summary>
+	public class WorkOrderDynamicDictionaryItemModel
+	{
+		public OMS.Shared.Common.Enums.Dictionaries.DynamicDictionaryType DictionaryType { get; set; }
+
+		public OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryItemDto Value { get; set; }
 	}
 }

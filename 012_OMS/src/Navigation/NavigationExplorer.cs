@@ -183,6 +183,12 @@ namespace OMS.Navigation
         private readonly IFormBuilderSettingsManager _formBuilderSettingsManager;
         private readonly ViewParams _viewParams;
 
+        /// <summary>
+        /// The messages the main view shows its user (warnings, information) for the screens it
+        /// opens.
+        /// </summary>
+        public OMS.Utils.Helpers.DialogHelper ParentView { get; } = new();
+
         public NavigationExplorer(NavigationManager navigationManager,
             IAppConfig appConfig,
             IFormBuilderSettingsManager formBuilderSettingsManager, ViewParams viewParams) : base(navigationManager)
@@ -2705,6 +2711,20 @@ namespace OMS.Navigation
         public void ShowTransferOrderEdit()
         {
             NavigationManager.ShowMdi<TransferOrderEditWindow>(Resources.Dictionary.t_transferRequestEdit);
+        }
+
+        /// <summary>
+        /// Opens the transfer order editor for each of the given transfers.
+        /// </summary>
+        public Task OpenTransferId(params long[] ids)
+        {
+            foreach (var id in ids)
+            {
+                _viewParams["Id"] = id;
+                ShowTransferOrderEdit();
+            }
+
+            return Task.CompletedTask;
         }
 
         public void ShowWarehouseDictionary()

@@ -896,6 +896,25 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
+
+    // Read by the production line flow details: whether the secondary inputs (the secondary
+    // description) are shown.
+    [Description("Show Secondary Input Fields")]
+    public bool ShowSecondaryInputFields { get; set; }
+
+    // Read by the main view's settings notifications: how requests to change a serial-numbered
+    // item into a SKU are handled.
+    [Description("Serial Number To SKU Change Request Approval")]
+    public OMS.Shared.Common.Enums.SnToSkuChangeRequestApprovalType SnToSkuChangeRequestApprovalType { get; set; }
+
+    // Read by the production line scheduling: the department knives are produced in.
+    [Description("Knives Production Department")]
+    public NameDto KnivesProductionDepartment { get; set; }
+
+    // Read by the work order editor: the dynamic dictionaries (machine types, sub-types) the
+    // company uses on work orders.
+    [Description("Work Order Dictionaries")]
+    public IList<OMS.Models.Shared.Dictionaries.DynamicDictionary.DynamicDictionaryDto> CompanyDictionaryForWorkOrder { get; set; }
 }
 
 /// <summary>

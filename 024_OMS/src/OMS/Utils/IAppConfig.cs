@@ -41,4 +41,23 @@ public interface IAppConfig
     /// and leaves the next order to be started by the user.
     /// </summary>
     bool EvmeTo { get; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// True when the client ignores the user's own set-up (regional settings, menu side) and keeps
+    /// its defaults; false unless the configuration says otherwise.
+    /// </summary>
+    bool IgnoreClientSetting => false;
+
+    /// <summary>
+    /// True when the user's set-up is not saved on this machine; false unless the configuration
+    /// says otherwise.
+    /// </summary>
+    bool DoNotSaveSetupSetting => false;
+
+    /// <summary>
+    /// True when the client works with the OMS cloud services (viewer presence, attachments);
+    /// false unless the configuration says otherwise.
+    /// </summary>
+    bool UseOMSCloudServices => false;
 }

@@ -39,5 +39,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         QuickView = 29,
         Lookup = 30,
         New = Add,
+        ReadOnly = Readonly,
     }
 }

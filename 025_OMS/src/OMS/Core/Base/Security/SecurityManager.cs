@@ -110,15 +110,28 @@ public class SecurityManager
     public long? CurrentWarehouseId => CurrentUser?.WarehouseId;
 
     /// <summary>
-    /// The stores assigned to the signed-in user: the user's own store, when one is set.
-    /// </summary>
-    /// <summary>
     /// Whether the signed-in user holds every one of the given roles; a super admin holds all.
     /// </summary>
     public bool HasPermissions(params OMS.Shared.Common.Enums.UserRoles[] roles) =>
         CurrentUser != null && (CurrentUser.IsSuperAdmin || roles.All(role => CurrentUser.Roles.Contains(role)));
 
+    /// <summary>
+    /// The stores assigned to the signed-in user: the user's own store, when one is set.
+    /// </summary>
     public IList<long> AssignedWarehouseIds => CurrentUser?.WarehouseId is long warehouseId ? new List<long> { warehouseId } : new List<long>();
+
+    /// <summary>
+    /// The printers of the session's print events, null until they are set.
+    /// </summary>
+    public List<OMS.Models.Shared.PrintActionDto> PrintActions { get; private set; }
+
+    /// <summary>
+    /// Sets the printers of the session's print events.
+    /// </summary>
+    public void SetPrintActions(List<OMS.Models.Shared.PrintActionDto> printActions)
+    {
+        PrintActions = printActions;
+    }
 
     /// <summary>
     /// Get current user token

@@ -23,6 +23,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.PickOrder.Edit.DetailedPanels.SubstituteItems;
+using OMS.ViewModels.PickOrder.Edit.DetailedPanels.Models;
 using OMS.ViewModels.LocationTags;
 using OMS.Navigation;
 using OMS.Remote.Services.Orders.ShipOrder;
@@ -524,29 +525,36 @@ namespace OMS.ViewModels.PickOrder.Edit
 
             if (SubstituteItemsPanelViewModel == null)
             {
-                var parameters = new Dictionary<string, object>
-                {
-                    { nameof(PickOrderSubstituteItemsPanelViewModel.SaleOrderItemId), Model.SaleOrderItem?.Id },
-                    { nameof(PickOrderSubstituteItemsPanelViewModel.ShipOrderTransactionId), Model.TransactionId },
-                    { nameof(PickOrderSubstituteItemsPanelViewModel.LocationId), Model.LocationId },
-                    { nameof(PickOrderSubstituteItemsPanelViewModel.PickOrderStatus), Status },
-                    { nameof(PickOrderSubstituteItemsPanelViewModel.EnableCases), PickOrderEnableCases }
-                };
-
-                // The panel gets the sale order item, transaction, location, status and case
-                // setting of this order when it is created.
-                var viewModel = DependencyLocator.Resolve<PickOrderSubstituteItemsPanelViewModel>(false, parameters);
+                var viewModel = DependencyLocator.Resolve<PickOrderSubstituteItemsPanelViewModel>();
                 await viewModel.Initialize();
                 InitSubstituteItemsPanel(viewModel);
-                // The panel is subscribed before it is shown and torn down as soon as the form
-                // closes, so a save raised while it is open refreshes this order.
-                await _navigationExplorer.ShowForm(viewModel);
+                // The panel is subscribed before it is shown and torn down as soon as it closes,
+                // so a save raised while it is open refreshes this order.
+                await viewModel.ShowDialog(CreateSubstituteItemsPanelModel());
                 DestroySubstituteItemsPanel();
             }
             else
             {
-                await _navigationExplorer.ShowForm(SubstituteItemsPanelViewModel);
+                await SubstituteItemsPanelViewModel.ShowDialog(CreateSubstituteItemsPanelModel());
             }
+        }
+
+        /// <summary>
+        /// The panel input for the selected line: its item, quantity, sale price, the order's
+        /// customer when it has only one, and the line's id.
+        /// </summary>
+        private PickOrderSubstituteItemsPanelModel CreateSubstituteItemsPanelModel()
+        {
+            var item = SelectedItem.Model;
+            return new PickOrderSubstituteItemsPanelModel
+            {
+                ItemId = item.ItemId.GetValueOrDefault(),
+                ItemName = SelectedItem.ItemName,
+                SuggestedQty = item.Qty.GetValueOrDefault(),
+                Price = item.SaleOrderItemRate.GetValueOrDefault(),
+                CustomerId = Model.Customers?.Count == 1 ? Model.Customers[0].Id : null,
+                PickOrderItemIds = item.Id.HasValue ? new List<long> { item.Id.Value } : new List<long>()
+            };
         }
 
         /// <summary>

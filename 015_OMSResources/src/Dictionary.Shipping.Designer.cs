@@ -9,5 +9,17 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("q_ifYouWantToAddMore", resourceCulture);
             }
         }
+
+        public static string m_pickOrderItemHasPartiallyPickedDecreasedItems {
+            get {
+                return ResourceManager.GetString("m_pickOrderItemHasPartiallyPickedDecreasedItems", resourceCulture);
+            }
+        }
+
+        public static string m_pickOrderShipDateIsNotToday {
+            get {
+                return ResourceManager.GetString("m_pickOrderShipDateIsNotToday", resourceCulture);
+            }
+        }
     }
 }

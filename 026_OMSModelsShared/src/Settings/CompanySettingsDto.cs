@@ -896,6 +896,34 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
+
+    // Read by the pick order editor's picking checks (view items), not declared in the first commit.
+    [Description("Pick Order. Hide panel on whole order Increase except if picked 0 qty")]
+    public bool PickOrderHidePanelWholeOrderIncreaseExceptIfPickedZeroQty { get; set; }
+
+    [Description("Pick Order. Hide panel on partial order Increase except if picked 0 qty")]
+    public bool PickOrderHidePanelPartialOrderIncreaseExceptIfPickedZeroQty { get; set; }
+
+    [Description("Pick Order. Hide panel on Increase if no Decrease")]
+    public bool PickOrderHidePanelOnIncreaseIfNoDecrease { get; set; }
+
+    [Description("Pick Order. Hide panel on Decrease")]
+    public bool PickOrderHidePanelOnDecrease { get; set; }
+
+    [Description("Pick Order. Validate decreased items by SO row number")]
+    public bool PickOrderValidateDecreaseItemByRowNumberSale { get; set; }
+
+    [Description("Pick Order. Validate decreased items by TO row number")]
+    public bool PickOrderValidateDecreaseItemByRowNumberTransfer { get; set; }
+
+    [Description("Pick Order. Allocated qty must not match (regular expression)")]
+    public string PickOrderValidateAllocatedQtyRegex { get; set; }
+
+    [Description("Pick Order. Hide panel on single item transaction")]
+    public bool PickOrderHidePanelOnSingleItemTransaction { get; set; }
+
+    [Description("Pick Order. Disable direct picking for pick orders with new items")]
+    public bool PickOrderDisableDirectPickingForPickOrderWithNewItems { get; set; }
 }
 
 /// <summary>

@@ -134,42 +134,38 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
             //nullify the selected item if we are quick refreshing
             //this prevents stale info being displayed, in case another item is selected
-            if (false == Model.Item.Id.HasValue)
+            if (false == Model.Id.HasValue)
             {
                 SelectedItem = null;
                 Items = new ObservableRangeCollection<ContainerLoadTrackingItemViewModel>();
-
-                // For a new order, display settings are put back to the defaults, and the business
-                // object is refreshed only when they actually differed.
-                if (ClsReddis.SettingCache.OrderDisplaySettings != ClsReddis.SettingCache.DefaultOrderDisplaySettings)
-                {
-                    ClsReddis.SettingCache.OrderDisplaySettings = ClsReddis.SettingCache.DefaultOrderDisplaySettings;
-                    await refreshBo(null);
-                }
             }
             else
             {
-                var includeFields = IncludeFinder.GetFor<ContainerLoadTrackingModel>();
-                var model = await _service.Model(Model.Item.Id.Value, false, includeFields, ClsReddis.SettingCache.OrderDisplaySettings);
                 //RESET SEARCH FILTER IN GRID IF WE MUST RELOAD MODEL
                 var search = SearchQuery;
 
-                // Old item view models are unloaded before Model is replaced by the freshly loaded
-                // one.
-                UnloadItems();
-
-                Model = ConvertToViewModel(base.Model, model);
+                // The init manager loads the stored order again and replaces the item and expense
+                // view models with new ones built from it.
+                _containerLoadTrackingInitManager.Initialize(this);
+                await _containerLoadTrackingInitManager.InitSlt(Model.Id, null);
                 // The search text taken before the reload is restored afterwards, so the grid
                 // keeps filtering by the same query.
                 SearchQuery = search;
             }
 
-            // Column visibility is reapplied from the current display settings after either
-            // branch, since those settings may have just been reset.
-            _formBuilderSettingsManager.VisibleInUi(_itemsViewColumn, OrderDisplaySettingsHelper.AdaptTo(ClsReddis.SettingCache.OrderDisplaySettings));
-            RefreshDataGridsColumnsIfNecessary();
+            // Column visibility is reapplied from the form builder settings after either branch.
+            ColumnSelector.Refresh();
 
             return true;
+        }
+
+        /// <summary>
+        /// Leaves the one-off mode a row edit may have left the screen in before it reloads: the
+        /// guard that keeps a single row's CLT Qty from being copied to the selected rows.
+        /// </summary>
+        private void ResetMode()
+        {
+            PreventSetTotalUnitQtyBulk = false;
         }
 
         protected override async Task RefreshDataInternal(bool externalRefresh = false)
@@ -295,7 +291,9 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> AddNewVendor(string vendorName)
         {
-            _transactionNavigationHelper.OpenTransaction(Shared.Common.Enums.BusinessObjectType.Vendor, id: null, vendorEmailStatus: null, vendorName: vendorName);
+            // The typed name reaches the new-vendor form through ViewParams under "AddNewSearch".
+            ViewParams["AddNewSearch"] = vendorName;
+            _navigationExplorer.ShowVendorEditDialog();
 
             // The open is synchronous. The task only satisfies the asynchronous command signature.
             return await Task.FromResult(true);
@@ -303,7 +301,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit
 
         private async Task<bool> AddNewShipper(string vendorName)
         {
-            _transactionNavigationHelper.OpenTransaction(Shared.Common.Enums.BusinessObjectType.Vendor, id: null, vendorEmailStatus: null, vendorName: vendorName);
+            ViewParams["AddNewSearch"] = vendorName;
+            _navigationExplorer.ShowVendorEditDialog();
 
             return await Task.FromResult(true);
         }

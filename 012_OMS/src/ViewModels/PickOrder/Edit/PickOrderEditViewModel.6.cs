@@ -22,6 +22,7 @@ using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Item;
 using OMS.Models.Shared.Item.Barcode;
 using OMS.Models.Shared.PickOrder;
+using OMS.Models.Shared.PickOrder.DeleteItem;
 using OMS.Models.Shared.PickOrder.Enums;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Models.Shared.Settings;
@@ -62,52 +63,42 @@ namespace OMS.ViewModels.PickOrder.Edit
 			UpdateRouteInfo();
 		}
 
+		private static readonly Logger Log = LogManager.GetCurrentClassLogger();
+
 		private async Task DeleteLineItemFromSaleOrderAsync()
 		{
-			if (_messageDialog.Show(Locale.MessageLineItemDeleteConfirm, Dictionary.t_DeleteLineItemInSO, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+			if (_messageDialog.Show(Dictionary.m_doYouWishToDelete, Dictionary.t_DeleteLineItemInSO, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
 			{
 				return;
 			}
-			// The command parameter from the drill-down action holds the pick line. If parsing
-			// fails, only a log entry is written, and the sale line is not changed.
-			if (!_router.TryParseCommandParameterForAction<PickOrderItemViewModel>("DrillSourceOrderFromPickOrder", out var context))
+			// The pick line is the selected row. Without one, only a log entry is written, and the
+			// sale line is not changed.
+			var context = SelectedItem;
+			if (context == null)
 			{
 				Log.Error("Unable to parse Pick Order Data.");
 			}
 			else
 			{
-				var soItemViewModel = context.SaleOrderItem;
-				var model = soItemViewModel.Model;
-				// The sale line is flagged as removed, not deleted, and then sent to the server.
-				model.IsRemoved = true;
-				var dto = await _saleOrderService.UpdateSaleOrderItem(soItemViewModel.Model);
-				if (context.Model is not PickOrderItemModel pickOrderItemModel)
+				if (context.Model is not PickOrderItemModel pickOrderItemModel || !pickOrderItemModel.Id.HasValue)
 				{
 					Log.Error("Context model is null");
 				}
 				else
 				{
-					var pickOrderItemDto = await _pickOrderItemService.UpdateOrderItemLink(pickOrderItemModel.Convert());
-					context.Model = PickOrderItemModel.Create<PickOrderItemModel>(pickOrderItemDto, CultureInfoManager);
-					if (context.SaleOrderItem != null)
+					// The server removes the line from its sale order and unlinks it from this pick
+					// line in one call.
+					await _pickOrderItemService.DeleteItemsFromSaleOrder(new List<DeletePickOrderItemsModel>
 					{
-						// Finds the same sale line among the context's children that is not yet
-						// marked removed, and takes it out of the local list.
-						var modelChild = context.SaleOrderItems.FirstOrDefault(x => x.Id == dto.Id && x.IsRemoved != true);
-						if (modelChild != null)
+						new DeletePickOrderItemsModel
 						{
-							context.SaleOrderItems.Remove(modelChild);
+							PickOrderItemIds = new List<long> { pickOrderItemModel.Id.Value },
+							Reason = Dictionary.t_DeleteLineItemInSO
 						}
-					}
-					var pickOrderItem = Items.FirstOrDefault(x => x.Model.Id == pickOrderItemDto.Id);
-					if (pickOrderItem != null)
-					{
-						// Puts back the model from before the link update, not the reloaded one.
-						// The refresh below reloads all lines anyway.
-						pickOrderItem.Model = pickOrderItemModel;
-					}
+					});
+					// The refresh reloads all lines, the changed one included.
 					await RefreshInternal();
-					ErrorProcess(Dictionary.i_Success);
+					_sendNotificationManager.Success(Dictionary.i_Success);
 				}
 			}
 		}
@@ -270,8 +261,8 @@ namespace OMS.ViewModels.PickOrder.Edit
 
 		/// <summary>
 		/// Runs the gate checks before picking and stops at the first one that fails. Then it
-		/// either picks directly (single-line transaction) or opens the choose-locations panel and
-		/// saves through SavePickOrderAndProcessItems. Settings are reloaded from the server on
+		/// either picks directly (single-line transaction) or, once the changed line locations are
+		/// saved, saves through SavePickOrderAndProcessItems. Settings are reloaded from the server on
 		/// every call, so a change made elsewhere takes effect without reopening the screen.
 		/// </summary>
 		private async void ViewItemsInternal(ActionsManagerNextAction actionsManagerNextAction, bool ignoreSelectedItems, IList<long>? forceFillAllocateZeroQtyItemIds, bool refreshOrder = true)
@@ -281,18 +272,12 @@ namespace OMS.ViewModels.PickOrder.Edit
 				return;
 			}
 
-			var settings = await _companySettingsFormBuilderService.LoadSettings(new LoadFormBuilderSettingsRequestModel
-			{
-				LoadPremadeSettings = false,
-				LoadCompanySettings = true,
-				LoadBaseCompanySettings = true,
-				KeepPagePath = "Picking/View",
-				LoadColumnConfigs = false
-			});
+			var settings = await _companySettingsProvider.RefreshAsync();
 
+			// An order that was never stored is saved and processed as it stands, then reloaded.
 			if (!Model.Id.HasValue)
 			{
-				SaveAndProcess();
+				await SaveBase(null, Status, Model.SubStatus, reloadAfterSave: true);
 				return;
 			}
 
@@ -332,7 +317,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 			var isPickPartial = remainingQtyItems.Any();
 			if (selectedItems.Count == 1 && selectedItems.First().IsEmptyItem)
 			{
-				instance.Error(Dictionary.m_pickOrderEmptyRow);
+				_messageDialog.Show(Dictionary.m_pickOrderEmptyRow, MessageType.Error);
 				return;
 			}
 			if (selectedItems.Any(x => x.ScannedQty > 0.0M))
@@ -384,7 +369,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 				// invariant culture so the company pattern sees a '.' decimal separator whatever
 				// the user's locale is.
 				if (Items.Select(x => x.AllocatedQty).Concat(selectedItems.Select(x => x.AllocatedQty)).Any(x =>
-						Regex.IsMatch(x.GetValueOrDefault().ToString(CultureInfo.InvariantCulture), settings.PickOrderValidateAllocatedQtyRegex)))
+						Regex.IsMatch(x.ToString(CultureInfo.InvariantCulture), settings.PickOrderValidateAllocatedQtyRegex)))
 				{
 					_messageDialog.Show(string.Format(Dictionary.m_pickOrderItemAllocatedQtyShouldNotMatch, settings.PickOrderValidateAllocatedQtyRegex), MessageType.Error);
 					return;
@@ -399,7 +384,7 @@ namespace OMS.ViewModels.PickOrder.Edit
 					// A single line that has not been picked yet may go through alone when
 					// single-item transactions are enabled. Any other partial selection is flagged
 					// here and rejected further down, but only if quantity is still left to pick.
-					if (selectedItems.Count == 1 && SelectedItem != null && SelectedItem.Model.PickedQty.GetValueOrDefault(0.0M) == 0.0M && company.GetCompanySettings().PickOrderHidePanelOnSingleItemTransaction)
+					if (selectedItems.Count == 1 && SelectedItem != null && SelectedItem.Model.PickedQty.GetValueOrDefault(0.0M) == 0.0M && settings.PickOrderHidePanelOnSingleItemTransaction)
 					{
 						//single item transaction
 					}
@@ -428,65 +413,121 @@ namespace OMS.ViewModels.PickOrder.Edit
 			{
 				if (!settings.PickOrderDisableDirectPickingForPickOrderWithNewItems || Items.All(x => !x.IsNewItem))
 				{
-					await SavePickOrderAndProcessItems(selectedItems, ActionsManagerNextAction.Pick, ignoreSelectedItems, forceFillAllocateZeroQtyItemIds, refreshOrder);
+					await SavePickOrderAndProcessItems(ActionsManagerNextAction.Pick, forceFillAllocateZeroQtyItemIds, refreshOrder);
 				}
 				return;
 			}
-			var viewModel = new ChooseLocationsToUnreserveViewModel(DependencyLocatorBase.Get<IMessageDialogService>(), DependencyLocatorBase.Get<ISoundEffectsService>(), DependencyLocatorBase.Get<ILocationService>(), _inventoryLocationService, DependencyLocatorBase.Get<ICompanyService>(), DependencyLocatorBase.Get<ValidationService<PickOrderModel>>());
-			viewModel.Model = new ChooseLocationsToUnreserveModel
-			{
-				PickOrderModel = Model,
-				IsSuggestedLocations = true,
-				ItemIds = selectedItems.Select(x => x.Model.ItemId.GetValueOrDefault()).ToList(),
-				SelectedWarehouses = Warehouses.Where(x => x.Selected).Select(x => x.Convert()).ToList(),
-				SalesTaxes = SalesTaxes.Convert().ToList(),
-				CheckForPickableQty = actionsManagerNextAction != ActionsManagerNextAction.Pick
-			};
-			// Zone suggestions are built as "Warehouse:Zone", and only for selected warehouses
-			// that have a zone set.
-			viewModel.Model.SuggestedZones = (from x in Warehouses.Where(x => x.Selected)
-				where !string.IsNullOrWhiteSpace(x.Zone)
-				select $"{x.Name}:{x.Zone}").ToList();
-			var result = DependencyLocatorBase.Initialize<ResultForLocationChangeViewModel>();
-			result.RunCommand(new OpenCommand(viewModel));
-			// Anything other than an executed command, such as the user closing the panel, stops
-			// the action without saving.
-			if (!(result.CurrentState is CommandExecutedResultState))
+			// The locations to pick from are the ones chosen on the lines: changed ones are saved
+			// first, and answering No stops the action without saving.
+			if (!await CheckChangedItemLocations())
 			{
 				return;
 			}
-			// Pairs order lines with the lines chosen in the panel. A pair must have the same item
-			// and the same inventory location. If the order line has a sale line id, that id must
-			// match too. Transfer line ids must be both missing or both present and equal. An
-			// order line can appear more than once when it matches several panel lines.
-			var items = Items.SelectMany(s => viewModel.Model.Items.Select(x => x.Convert()), (modelItem, item) => new { modelItem, item }).Where(t => t.modelItem.ItemId.GetValueOrDefault() == t.item.ItemId.GetValueOrDefault() && (!t.modelItem.SaleOrderItemId.HasValue || (t.modelItem.SaleOrderItemId.HasValue && t.item.SaleOrderItemId.HasValue && t.modelItem.SaleOrderItemId.Value == t.item.SaleOrderItemId.Value)) && ((!t.item.TransferOrderItemId.HasValue && !t.modelItem.TransferOrderItemId.HasValue) || (t.item.TransferOrderItemId.HasValue && t.modelItem.TransferOrderItemId.HasValue && t.modelItem.TransferOrderItemId.Value == t.item.TransferOrderItemId.Value)) && t.modelItem.InventoryLocationId.GetValueOrDefault() == t.item.InventoryLocationId.GetValueOrDefault()).Select(t => t.modelItem).ToList();
 
-			await SavePickOrderAndProcessItems(selectedItems, actionsManagerNextAction, ignoreSelectedItems, forceFillAllocateZeroQtyItemIds, refreshOrder, async vm =>
+			var processed = await SavePickOrderAndProcessItems(actionsManagerNextAction, forceFillAllocateZeroQtyItemIds, refreshOrder);
+
+			// When a pick is requested but the server reported lines it could not process, each
+			// line's allocated quantity is set back to its picked quantity. Missing picked
+			// quantities count as 0. The wait indicator is then cleared by hand because the normal
+			// flow ends here.
+			if (!processed && actionsManagerNextAction == ActionsManagerNextAction.Pick && SaveAndProcessResult?.HasError == true)
 			{
-				if (vm.IsPartialRowNumberMatchedItemsSet)
+				if (Model.Items != null)
 				{
-					await ConfirmPartialRowNumberMatchedItems(itemIds: items.Select(i => i.ItemId).ToList(), rowOrderNumbers: items.Select(i => i.RowOrderNumber).ToList());
-				}
-
-				// When a pick is requested but the panel reported validation errors, each line's
-				// allocated quantity is set back to its picked quantity. Missing picked quantities
-				// count as 0. The wait panel is then closed by hand because the normal flow ends
-				// here.
-				if (actionsManagerNextAction == ActionsManagerNextAction.Pick && viewModel.HasValidationErrors)
-				{
-					if (Model.Items != null)
+					foreach (var item in Model.Items)
 					{
-						foreach (var item in Model.Items)
-						{
-							item.AllocatedQty = item.PickedQty ?? 0;
-						}
+						item.AllocatedQty = item.PickedQty ?? 0;
 					}
-					_messageDialog.Show(Dictionary.m_allDecreasedItemsMustBeHandled);
-					RaiseCanExecuteChanged();
-					RemoteCommandManager.ClosePanel(KeepPagePath, "Wait");
-					return;
 				}
-			});
+				_messageDialog.Show(Dictionary.m_allDecreasedItemsMustBeHandled);
+				RaiseCanExecuteChanged();
+				Wait(false);
+			}
+		}
+
+		/// <summary>
+		/// Asks whether to go on picking without a picker when the company wants a warning for that.
+		/// Gives false when the user cancels.
+		/// </summary>
+		private bool CheckPickUsers()
+		{
+			if (_settings.ShowWarningIfPickerNotAssigned && (PickUsers == null || PickUsers.Count == 0))
+			{
+				return _messageDialog.Show(Dictionary.m_AreYouSureToPickWithoutPicker, MessageType.Information, MessageBoxButton.OKCancel) != MessageBoxResult.Cancel;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// A pick order shipping on another day than today asks the picker whether to go on; one
+		/// shipping today, or with no ship date, goes through. Gives false when the user says No.
+		/// </summary>
+		private Task<bool> CheckOrderDayForPicker()
+		{
+			if (!ShipDate.HasValue || ShipDate.Value.Date == DateTime.Today)
+			{
+				return Task.FromResult(true);
+			}
+			var answer = _messageDialog.Show(string.Format(Dictionary.m_pickOrderShipDateIsNotToday, ShipDate.Value.ToShortDateString()), MessageType.Question, MessageBoxButton.YesNo);
+			return Task.FromResult(answer == MessageBoxResult.Yes);
+		}
+
+		/// <summary>
+		/// True when a selected line shares a sale order line with a line outside the selection
+		/// that is picked below its allocation, so picking the selection alone would leave a
+		/// decreased line of that sale order row behind.
+		/// </summary>
+		private static bool ValidateDecreaseItemsBySaleItemOrderNumber(IList<PickOrderItemViewModel> selectedItems, IList<PickOrderItemViewModel> items)
+		{
+			return HasDecreasedLinkedItemOutside(selectedItems, items, x => x.Model.SaleOrderItemIds);
+		}
+
+		/// <summary>
+		/// The same check as ValidateDecreaseItemsBySaleItemOrderNumber, over transfer order lines.
+		/// </summary>
+		private static bool ValidateDecreaseItemsByTransferItemOrderNumber(IList<PickOrderItemViewModel> selectedItems, IList<PickOrderItemViewModel> items)
+		{
+			return HasDecreasedLinkedItemOutside(selectedItems, items, x => x.Model.TransferOrderItemIds);
+		}
+
+		private static bool HasDecreasedLinkedItemOutside(IList<PickOrderItemViewModel> selectedItems, IList<PickOrderItemViewModel> items, Func<PickOrderItemViewModel, IList<long>> linkedIds)
+		{
+			var selectedLinkedIds = selectedItems.Where(x => !x.IsEmptyItem).SelectMany(x => linkedIds(x) ?? new List<long>()).ToHashSet();
+			return items.Where(x => !x.IsEmptyItem && !selectedItems.Contains(x))
+				.Where(x => x.Model.PickedQty.GetValueOrDefault() < x.Model.AllocatedQty)
+				.Any(x => (linkedIds(x) ?? new List<long>()).Any(selectedLinkedIds.Contains));
+		}
+
+		/// <summary>
+		/// Saves the order and processes it for the next action: Pick saves it as picked, closing
+		/// closes it, and the other actions dispatch it with their follow-up (reprocess and ship,
+		/// repick and split, pallet assignment), as the unreserve panel's handler does. Lines linked
+		/// to the order lines in forceFillAllocateZeroQtyItemIds (the ones just unreserved) are sent
+		/// with no allocated quantity. Gives whether the save went through.
+		/// </summary>
+		private Task<bool> SavePickOrderAndProcessItems(ActionsManagerNextAction nextAction, IList<long>? forceFillAllocateZeroQtyItemIds, bool refreshOrder)
+		{
+			if (forceFillAllocateZeroQtyItemIds?.Count > 0)
+			{
+				foreach (var item in Items.Where(x => !x.IsEmptyItem))
+				{
+					var linkedIds = (item.Model.SaleOrderItemIds ?? new List<long>()).Concat(item.Model.TransferOrderItemIds ?? new List<long>());
+					if (linkedIds.Any(forceFillAllocateZeroQtyItemIds.Contains))
+					{
+						item.Model.AllocatedQty = 0;
+					}
+				}
+			}
+
+			return nextAction switch
+			{
+				ActionsManagerNextAction.Pick => SaveBase(null, PickOrderStatus.Picked, PickOrderSubStatus.Pending, reloadAfterSave: refreshOrder),
+				ActionsManagerNextAction.ClosePickOrder => SaveBase(null, PickOrderStatus.Closed, PickOrderSubStatus.None, reloadAfterSave: refreshOrder),
+				ActionsManagerNextAction.ReprocessPickOrder => SaveBase(null, PickOrderStatus.Dispatched, PickOrderSubStatus.None, shipShipOrders: true, reloadAfterSave: refreshOrder),
+				ActionsManagerNextAction.RepickPickOrder => SaveBase(null, PickOrderStatus.Dispatched, PickOrderSubStatus.None, splitShipOrder: true, reloadAfterSave: refreshOrder),
+				ActionsManagerNextAction.MarkPickOrderItemsNotReserved => SaveBase(null, PickOrderStatus.Dispatched, PickOrderSubStatus.None, assignPallets: true, reloadAfterSave: refreshOrder),
+				_ => SaveBase(null, PickOrderStatus.Dispatched, PickOrderSubStatus.None, reloadAfterSave: refreshOrder)
+			};
 		}
 
 		private bool FilterItems(object obj)

@@ -198,5 +198,11 @@ namespace OMS.Domain.Models.PickOrder
         /// here, which start as null.
         /// </summary>
         public IList<NameDto> Vendors { get; set; } = new List<NameDto>();
+
+        /// <summary>
+        /// The locations whose stock of this line is not picked yet. Read by the pick order
+        /// editor's picking checks, not declared in the first commit.
+        /// </summary>
+        public IList<InventoryLocationQtyDto> NotPickedLocations { get; set; }
     }
 }

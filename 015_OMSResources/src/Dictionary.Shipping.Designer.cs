@@ -21,5 +21,11 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("m_pickOrderShipDateIsNotToday", resourceCulture);
             }
         }
+
+        public static string m_relatedPurchaseOrderLinesNotLinked {
+            get {
+                return ResourceManager.GetString("m_relatedPurchaseOrderLinesNotLinked", resourceCulture);
+            }
+        }
     }
 }

@@ -35,6 +35,11 @@ using OMS.Domain.Models;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.OrderDescription;
 using OMS.Domain.Models.ContainerLoadTracking;
+using OMS.Models.Shared.Filter.PurchaseOrder;
+using OMS.Models.Shared.ItemReceipt;
+using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.ContainerLoadTracking.Edit {
     using Dictionary = OMS.Resources.Dictionary;
@@ -79,11 +84,11 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
         /// <summary>
         /// Archived orders cannot be deleted; the user must also confirm before anything reaches
-        /// the server. Returns true only when the server reports no errors.
+        /// the server. Returns true only when the server reports the order deleted.
         /// </summary>
         private async Task<bool> DeleteOrder(BaseChildControl window) {
             if (Archived) {
-                _messageDialog.Show(MessageType.Information, Dictionary.m_containerAlraedyArchivedDeleteOrder);
+                _messageDialog.Show(Dictionary.m_containerAlraedyArchivedDeleteOrder, MessageType.Information);
 
                 return false;
             }
@@ -96,14 +101,15 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
             SetGridBusy();
 
             try {
-                var response = await _containerLoadOrderService.Delete(Id);
-                if (!response.HasErrors) {
-                    _messageDialog.Show(MessageType.Information, Dictionary.m_orderHasBeenDeleted);
+                // An order never saved has nothing on the server to delete.
+                var deleted = Id.HasValue && await _containerLoadOrderService.Delete(Id.Value);
+                if (deleted) {
+                    _messageDialog.Show(Dictionary.m_orderHasBeenDeleted, MessageType.Information);
 
                     return true;
                 }
 
-                _messageDialog.Show(string.Format(Dictionary.m_unableToDeleteOrder, response.FirstErrorMessage), MessageType.Error);
+                _messageDialog.Show(string.Format(Dictionary.m_unableToDeleteOrder, Number), MessageType.Error);
             }
             finally {
                 SetGridIdle();
@@ -154,77 +160,33 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
             SetGridBusy();
             try {
-                // Custom field values for expense rows are pushed into their models only when the
-                // expenses tab is showing, before GetExpenses reads them.
-                if (ExpensesRadioButtonIsChecked) {
-                    FillExpenseItemDataCustomFields();
-                }
+                // The order is sent as a copy of the edited model, so a failed save leaves the
+                // screen's model as it was. An explicit status from the Booked, Departed or Arrived
+                // commands wins; a plain save keeps the current Status.
+                var model = Model.DeepClone();
+                model.Total = Total;
+                model.Number = Number?.Trim();
+                model.Status = status ?? Status;
+                model.Items = GetItems();
+                model.Expenses = GetExpenses();
 
-                // An explicit status from the Booked, Departed or Arrived commands wins; a plain
-                // save keeps the current Status.
-                var model = new ContainerLoadTrackingModel {
-                    Total = Total,
-                    Number = Number?.Trim(),
-                    OrderType = OrderType,
-                    OrderSubType = OrderSubType,
-                    OrderDate = OrderDate,
-                    Created = Created,
-                    VatPercentage = VatPercentage,
-                    VesselNumber = VesselNumber,
-                    VesselOrigin = VesselOrigin,
-                    VesselDestination = VesselDestination,
-                    EstimateDepartureDate = EstimateDepartureDate,
-                    VesselArriveDate = VesselArriveDate,
-                    ScheduledDeliveryDate = ScheduledDeliveryDate,
-                    Status = status ?? Status,
-                    AuditComment = AuditComment,
-                    Description = TermsAndConditions,
-                    InternalNote = Information,
-                    InternalNoteConfidential = InformationConfidential,
-                    ContainerId = ContainerId,
-                    AssignToWarehouse = AssignToWarehouse,
-                    SellTo = SoldToModel?.AsName(),
-                    LoadingDockId = LoadingDockId,
-                    PercentageAllocationType = PercentageAllocationType,
-                    CaseRate = CaseRate,
-                    ContainerCBM = ContainerCBM,
-                    CustomOrderData = CustomOrderData?.ToOrderCustomData(),
-                    PurchaseDocument = PurchaseDocumentSettingsUserControl?.ToDto(),
-                    Items = GetItems(),
-                    Expenses = GetExpenses(),
-                    Wharf = WharfViewModel?.Model.Wharf,
-                    MultiDocument = MultiDocumentSettingsUserControl?.ToDto()
-                };
-                var dto = model.Map<ContainerLoadOrderFirstStepDto>();
-                dto.Client = ClientViewModel?.Model;
-                // Linked documents that belong to other orders have their nested Documents cleared
-                // before sending, so only the link itself goes to the server; the order's own
-                // entry keeps its children. GetLinkedItems is called twice, so this relies on it
-                // returning the same model instances both times.
-                foreach (var linkedDocument in GetLinkedItems().Select(a => a.Model).Where(d => d.DocumentId != Id)) {
-                    linkedDocument.Documents = null;
-                }
-
-                dto.LinkedDocuments = GetLinkedItems().Select(a => a.Model).ToList();
-                // Number is set again untrimmed after mapping, overriding the trimmed value put on
-                // the model above.
-                dto.Number = Number;
-                var saveResponse = await _containerLoadOrderService.Save(dto);
+                // The company setting decides whether the user is asked to link the items to the
+                // vendor with this save.
+                var settings = await _companySettingsProvider.Get();
+                var saveResponse = await _containerLoadOrderService.Save(model, CheckAssignVendorItems(settings));
                 // On failure the window stays open and the departure-date warning is rechecked.
-                if (saveResponse.HasErrors) {
-                    HandleFirstStepHasErrors(saveResponse);
+                if (saveResponse?.Id == null) {
                     UpdateStatus();
 
                     return false;
                 }
                 // Other open views are told the order changed, by the id the server returned,
                 // which for a new order differs from Id.
-                _messagingService.SendMessage<long>(OMSMessengerActions.MasterSolUpdated, saveResponse.Data.Id);
-                _messagingService.SendMessage<long>(OMSMessengerActions.MasterSolUpdatedForAutomaticPo, saveResponse.Data.Id);
+                Messenger.Send(EventMessageTypes.ContainerLoadOrderChanged, saveResponse.Id);
 
                 // Clearing the change flag before closing stops the close from prompting to save
                 // unsaved edits.
-                _purchasingCoreService.Changed = false;
+                Changed = false;
                 if (!skipClose) {
                     CloseSingleWindowCommand(window);
                 }
@@ -239,7 +201,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
         private async Task<bool> SaveAndReceive(BaseChildControl window) {
             if (!IsAllowUpdate) {
-                _messageDialog.Show(MessageType.Information, Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol(OrderSubType.GetDisplayName()));
+                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Information);
 
                 return false;
             }
@@ -258,27 +220,34 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
             try {
                 // Receiving works on the stored order by Id; the validation above checks the form,
                 // but edits not yet saved are not sent with this call.
-                var response = await _containerLoadOrderService.Receive(Id);
-                if (response.HasErrors) {
-                    _messageDialog.Show(Dictionary.m_unableToCreateReceipt(OrderSubType.GetDisplayName()), MessageType.Error);
-                    UpdateStatus();
-
-                    return false;
-                }
-
-                _messageDialog.Show(Dictionary.m_receiptCreatedSuccessfully(OrderSubType.GetDisplayName()));
-                _purchasingCoreService.Changed = false;
-                CloseSingleWindowCommand(window);
-                _messagingService.SendMessage(OMSMessengerActions.AddReferenceSwiftTabViewModel, new xReceiptViewModelData {
-                    ReferenceId = response.Data.ReferenceId.Value
-                });
-
-                return true;
+                var response = Id.HasValue ? await _containerLoadOrderService.Receive(new List<long> { Id.Value }) : null;
+                return HandleReceiveResponse(window, response);
             }
             finally {
                 SetGridIdle();
                 UnlockGrid();
             }
+        }
+
+        /// <summary>
+        /// No receipt back means the receipt was not created: the user is told and the departure
+        /// warning rechecked. Otherwise the window closes and the first receipt opens.
+        /// </summary>
+        private bool HandleReceiveResponse(BaseChildControl window, IList<ItemReceiptDto> response) {
+            var receiptId = response?.FirstOrDefault(x => x.Id.HasValue)?.Id;
+            if (receiptId == null) {
+                _messageDialog.Show(Dictionary.m_unableToCreateReceipt, MessageType.Error);
+                UpdateStatus();
+
+                return false;
+            }
+
+            _messageDialog.Show(Dictionary.m_receiptCreatedSuccessfully);
+            Changed = false;
+            CloseSingleWindowCommand(window);
+            _transactionNavigationHelper.OpenTransaction(BusinessObjectType.ItemReceipt, receiptId).Forget();
+
+            return true;
         }
 
         /// <summary>
@@ -294,7 +263,7 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
         private async Task<bool> SaveAndAutoReceive(BaseChildControl window) {
             if (!IsAllowUpdate) {
-                _messageDialog.Show(MessageType.Information, Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol(OrderSubType.GetDisplayName()));
+                _messageDialog.Show(Dictionary.m_orderSolAlraedyArchivedReceiveOrderSol, MessageType.Information);
 
                 return false;
             }
@@ -312,26 +281,62 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
             try {
                 // Same flow as SaveAndReceive, but the server is asked to auto-receive.
-                var response = await _containerLoadOrderService.AutoReceive(Id);
-                if (response.HasErrors) {
-                    _messageDialog.Show(Dictionary.m_unableToCreateReceipt(OrderSubType.GetDisplayName()), MessageType.Error);
-                    UpdateStatus();
-
-                    return false;
-                }
-
-                _messageDialog.Show(Dictionary.m_receiptCreatedSuccessfully(OrderSubType.GetDisplayName()));
-                _purchasingCoreService.Changed = false;
-                CloseSingleWindowCommand(window);
-                _messagingService.SendMessage(OMSMessengerActions.AddReferenceSwiftTabViewModel, new xReceiptViewModelData {
-                    ReferenceId = response.Data.ReferenceId.Value
-                });
-
-                return true;
+                var response = Id.HasValue ? await _containerLoadOrderService.AutoReceive(new List<long> { Id.Value }) : null;
+                return HandleReceiveResponse(window, response);
             }
             finally {
                 SetGridIdle();
                 UnlockGrid();
+            }
+        }
+
+        /// <summary>
+        /// Archived: a received order, whose stock is in the warehouse, is no longer deleted.
+        /// </summary>
+        public bool Archived => Status == ContainerLoadOrderStatus.Received;
+
+        /// <summary>
+        /// True while a save, receipt or delete runs; the items grid is read-only meanwhile.
+        /// </summary>
+        public bool IsGridLocked { get; private set; }
+
+        private void LockGrid() {
+            IsGridLocked = true;
+            RaisePropertyChanged(() => IsGridLocked);
+        }
+
+        private void UnlockGrid() {
+            IsGridLocked = false;
+            RaisePropertyChanged(() => IsGridLocked);
+        }
+
+        private void SetGridBusy() => Wait(true);
+
+        private void SetGridIdle() => Wait(false);
+
+        /// <summary>
+        /// The checks a save or receipt runs first: a forwarder must be chosen and the order must
+        /// pass CanSave (custom data, the field rules such as the order of the dates, each line).
+        /// </summary>
+        private Task<(bool IsValid, string Message)> ValidateValues() {
+            if (SelectedVendor == null) {
+                return Task.FromResult((false, Dictionary.ForwarderFieldIsRequired));
+            }
+
+            if (!CanSave(null)) {
+                return Task.FromResult((false, Dictionary.m_InvalidModel));
+            }
+
+            return Task.FromResult((true, (string)null));
+        }
+
+        /// <summary>
+        /// Closes the record's window after a save or receipt. A save started from the close
+        /// prompt has no window; the close that asked for it then closes the window itself.
+        /// </summary>
+        private void CloseSingleWindowCommand(BaseChildControl window) {
+            if (window != null) {
+                NavigationManager.CloseWindow(window);
             }
         }
 
@@ -463,24 +468,20 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
         }
 
         public async Task LinkPurchaseOrderItems(IList<AvailableToLinkToContainerLoadPurchaseOrderItemModel> items) {
-            var itemIds = Items.Where(x => x.Item != null).Select(x => x.Item.Value.Id).ToArray();
+            var itemIds = Items.Where(x => x.Model?.Item != null).Select(x => x.Model.Item.Id).ToArray();
             // Items already in the grid are skipped by item id alone, so a second purchase-order
             // line for an item already loaded is never added even if it comes from another vendor
             // or order. DistinctBy first collapses exact duplicate rows in the incoming selection;
             // the key repeats PoQty, which is harmless.
-            var unique = items.DistinctBy(x => (x.Item, x.Vendor, x.PurchaseOrder, x.UnitOfMeasure, x.CbmRule, x.CaseRate, x.Qty, x.PoQty, x.Cf, x.ItemCost, x.ItemWeight, x.CartonCbm, x.LandedCostAmountPerItemAmount, x.PoQty, x.Notes, x.Id)).ToList();
+            var unique = items.DistinctBy(x => (x.Item, x.Vendor, x.PurchaseOrder, x.UnitOfMeasure, x.CbmRule, x.Qty, x.PoQty, x.ItemCost, x.ItemWeight, x.LandedCostAmountPerItemAmount, x.PoQty, x.Notes, x.Id)).ToList();
             var filteredItems = unique
                 .Where(x => !itemIds.Contains(x.Item.Id))
-                .Select(MapAvailablePurchaseOrderItem)
                 .ToList();
 
-            await LinkedDocumentLogic.LoadLinkedDocuments(filteredItems);
-            foreach (var item in filteredItems) {
-                Items.Add(new ContainerLoadTrackingItemViewModel(item));
-            }
-
-            await CheckRelatedPurchases(Items);
-            await OrderPreparationManager.UpdatePreparationTypeCodeRules(_preparationTypeCodeQueryService, Items, _settingsManager);
+            // AddItems maps each purchase order line, builds and initializes its row, inserts the
+            // rows and checks the related purchases of the new ones.
+            AddItems(filteredItems);
+            await Task.CompletedTask;
         }
 
         private ContainerLoadTrackingItemModel MapAvailablePurchaseOrderItem(
@@ -545,8 +546,8 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
             var itemsWereAdded = addedItems is { Count: > 0 };
             var itemsToCheck = itemsWereAdded ? addedItems : Items.Where(x => x.Selected).ToList();
             var items = itemsToCheck.Select(s => s.Model)
-                .Where(x => x.Item.HasValue)
-                .Select(x => x.Item.Value.Id)
+                .Where(x => x.Item?.Id != null)
+                .Select(x => x.Item.Id.Value)
                 .ToArray();
 
             if (items.Any()) {
@@ -561,6 +562,51 @@ namespace OMS.ViewModels.ContainerLoadTracking.Edit {
 
             RaisePropertyChanged(() => RelatedItemsPurchasesIsVisible);
             RaisePropertyChanged(() => RelatedItemsPurchasesIsWarningVisible);
+        }
+
+        public bool RelatedItemsPurchasesIsVisible { get; set; }
+
+        public bool RelatedItemsPurchasesIsWarningVisible { get; set; }
+
+        /// <summary>
+        /// Purchase order lines of the checked items that could still be linked to this load.
+        /// </summary>
+        public ObservableRangeCollection<AvailableToLinkToContainerLoadPurchaseOrderItemModel> RelatedItemsPurchases { get; private set; }
+
+        public string RelatedItemsPurchasesWarningMessage { get; private set; }
+
+        /// <summary>
+        /// Loads, item by item, the purchase order lines available to link to a container load,
+        /// leaving out the lines this load already holds.
+        /// </summary>
+        private async Task GetRelatedPurchaseItems(IList<long> itemIds) {
+            var linkedPurchaseOrderItemIds = Items.Where(x => !x.IsEmptyItem && x.Model?.PoItemQtys != null)
+                .SelectMany(x => x.Model.PoItemQtys.Select(q => q.Key))
+                .Distinct()
+                .ToList();
+
+            var related = new List<AvailableToLinkToContainerLoadPurchaseOrderItemModel>();
+            foreach (var itemId in itemIds.Distinct()) {
+                related.AddRange(await _purchaseOrderItemService.Search(new AvailableToLinkToContainerLoadPurchaseOrderItemFilter {
+                    ItemId = itemId,
+                    ExistsPurchaseOrderItemIds = linkedPurchaseOrderItemIds,
+                    ViewAll = true
+                }));
+            }
+
+            RelatedItemsPurchases = new ObservableRangeCollection<AvailableToLinkToContainerLoadPurchaseOrderItemModel>(related);
+            RaisePropertyChanged(() => RelatedItemsPurchases);
+        }
+
+        /// <summary>
+        /// The warning shows when other purchase order lines of the checked items are not in this
+        /// load, with their count.
+        /// </summary>
+        private void UpdateRelatedPurchasesWaringMessage() {
+            var count = RelatedItemsPurchases?.Count ?? 0;
+            RelatedItemsPurchasesIsWarningVisible = count > 0;
+            RelatedItemsPurchasesWarningMessage = count > 0 ? string.Format(Dictionary.m_relatedPurchaseOrderLinesNotLinked, count) : null;
+            RaisePropertyChanged(() => RelatedItemsPurchasesWarningMessage);
         }
 
         private bool CanOpenVesselTracking() {

@@ -164,6 +164,16 @@ public class ContainerLoadOrderService : ISearchService<ContainerLoadTrackingLis
     }
 
     /// <summary>
+    /// Receives several orders at once as Receive does, the server choosing the receipt lines
+    /// itself, and returns the item receipts that come back.
+    /// </summary>
+    public async Task<IList<ItemReceiptDto>> AutoReceive(IList<long> ids)
+    {
+        var result = await _httpClient.PostList<IdsModel, ItemReceiptDto>("AutoReceive", new IdsModel { Ids = ids });
+        return result.List.ToList();
+    }
+
+    /// <summary>
     /// The id is null for an order that is not saved yet. Otherwise the server can leave that
     /// order's own number out of the check.
     /// </summary>

@@ -2,6 +2,12 @@ namespace OMS.Resources {
     // Keys the callers read that no other Dictionary piece declares.
     public partial class Dictionary {
         
+        public static string m_noItemDescription {
+            get {
+                return ResourceManager.GetString("m_noItemDescription", resourceCulture);
+            }
+        }
+        
         public static string BarcodeWasNotDetected {
             get {
                 return ResourceManager.GetString("BarcodeWasNotDetected", resourceCulture);

@@ -53,6 +53,14 @@ namespace OMS.Models.Shared
         public bool IsDropShip { get; set; }
 
         /// <summary>
+        /// How the linked purchase order line is tied to this order, and the quantity linked.
+        /// Read by the purchase order editor's cut and paste, not declared in the first commit.
+        /// </summary>
+        public IList<OMS.Shared.Common.Enums.PurchaseOrder.ConnectedObjectLabel> ConnectedObjectLabels { get; set; }
+        public decimal? LinkToOrderQty { get; set; }
+        public OMS.Shared.Common.Enums.PurchaseOrder.ConnectedObjectType? ConnectedObjectType { get; set; }
+
+        /// <summary>
         /// Splits OrderItemIdsStr on semicolons, drops empty parts and duplicates: "5;;7;5" gives
         /// [5, 7]. A null string gives an empty list. A part that is not a number throws
         /// FormatException.

@@ -924,6 +924,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Pick Order. Disable direct picking for pick orders with new items")]
     public bool PickOrderDisableDirectPickingForPickOrderWithNewItems { get; set; }
+
+    // Read by the purchase order editor (defaults of new lines added from sale and open orders), not declared in the first commit.
+    [Description("Sale Order Item Default Conflict Settings")]
+    public IList<DefaultConflictSettingItemDto> SaleOrderItemDefaultConflictSettings { get; set; }
+
+    [Description("Open Order Item Default Conflict Settings")]
+    public IList<DefaultConflictSettingItemDto> BriefOpenOderItemDefaultConflictSettings { get; set; }
 }
 
 /// <summary>

@@ -72,5 +72,12 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         Voided = 21,
         [Description("Partiallyfilled Updated")]
         PartiallyfilledUpdated = 22,
+        [Description("Partially Shipped")]
+        PartiallyShipped = 23,
+        [Description("Confirmed")]
+        Confirmed = 24,
+        [Description("Fulfilled")]
+        Fulfilled = 25,
+        Complete = Completed,
     }
 }

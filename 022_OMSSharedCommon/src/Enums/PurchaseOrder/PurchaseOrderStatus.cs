@@ -161,5 +161,11 @@ namespace OMS.Shared.Common.Enums.PurchaseOrder
         NotClosed = 114,
         [Description("Returned")]
         Returned = 115,
+        [Description("Current")]
+        Current = 116,
+        [Description("Cut")]
+        Cut = 117,
+        [Description("Pasted")]
+        Pasted = 118,
     }
 }

@@ -66,7 +66,7 @@ using OMS.ViewModels.PurchaseOrder.Edit.Commands;
 namespace OMS.ViewModels.PurchaseOrder.Edit
 {
     using Dictionary = OMS.Resources.Dictionary;
-    public partial class PurchaseOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<PurchaseOrderItemShortModel, PurchaseOrderViewModel>, ICalculateSubtotalWithDimensionHeader
+    public partial class PurchaseOrderItemViewModel : BaseOrderItemWithCustomDataViewModel<PurchaseOrderItemShortModel, PurchaseOrderViewModel>, ICalculateSubtotalWithDimensionHeader, IObjectNameDescription
     {
         private readonly OMS.Navigation.NavigationExplorer _navigationExplorer;
         private readonly ItemService _itemService;
@@ -2100,6 +2100,60 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             RaisePropertyChanged(() => NumberOfPallets);
             RaisePropertyChanged(() => IsUomBasedCase);
         }
+
+        #endregion
+
+        #region Read by the purchase order editor's cut and paste, not declared in the first commit
+
+        /// <summary>
+        /// The orders this line is connected to, kept on the model.
+        /// </summary>
+        public IList<OMS.Models.Shared.ConnectedObjectDto> ConnectedItems
+        {
+            get => Model?.ConnectedItems;
+            set
+            {
+                Model.ConnectedItems = value;
+                RaisePropertyChanged(() => ConnectedItems);
+            }
+        }
+
+        /// <summary>
+        /// The line is the grid's current row. Clearing it leaves the order with no current row.
+        /// </summary>
+        public bool IsFocused
+        {
+            get => ParentViewModel != null && ParentViewModel.SelectedOrderItem == this;
+            set
+            {
+                if (ParentViewModel == null)
+                {
+                    return;
+                }
+
+                if (value)
+                {
+                    ParentViewModel.SelectedOrderItem = this;
+                }
+                else if (ParentViewModel.SelectedOrderItem == this)
+                {
+                    ParentViewModel.SelectedOrderItem = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first validation error of a property of the line, or null when it has none.
+        /// </summary>
+        public string this[string propertyName] => GetErrors(propertyName)?.Cast<object>().FirstOrDefault()?.ToString();
+
+        /// <summary>
+        /// The quantity the vendor came short by once receiving started: ordered less received and
+        /// cancelled; null while nothing is received.
+        /// </summary>
+        public decimal? ShortedQty => Model?.ReceivedQty.HasValue == true && Qty.HasValue
+            ? Qty - Model.ReceivedQty.Value - Model.CancelledQty.GetValueOrDefault()
+            : null;
 
         #endregion
     }

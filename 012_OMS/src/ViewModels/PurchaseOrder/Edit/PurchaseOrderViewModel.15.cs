@@ -32,6 +32,7 @@ using OMS.Models.Shared.OrderAllocationInfo.Params;
 using OMS.Models.Shared.OrderPaymentTerm;
 using OMS.Models.Shared.PurchaseOrder;
 using OMS.Models.Shared.PurchaseOrder.CreateNewPurchaseOrderItem;
+using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
 using OMS.Models.Shared.Vendor;
 using OMS.Models.Shared.Vendor.ContactCard;
@@ -48,7 +49,11 @@ using OMS.UnitOfMeasure;
 using OMS.View;
 using OMS.ViewModels.Core;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Base.Interfaces;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
+using OMS.Shared.Common.Enums.ActionsManager;
+using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using OMS.ViewModels.Core.CustomDictionary;
@@ -94,7 +99,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // Finalising is needed as soon as any line is shipped or partially shipped. It returns
             // false when Items is empty.
-            return Items.Where(x =>
+            return OrderItems.Where(x =>
                 x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.PartiallyShipped ||
                 x.PurchaseOrderItemStatus == PurchaseOrderItemStatus.Shipped).Any();
         }
@@ -109,8 +114,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             bool takeFirstItemIfNoEmptyDescription = true)
         {
             // The early empty result applies only when takeAllItemsIfNoneSelected is set. In other
-            // cases Items is used directly below and must not be null.
-            if (takeAllItemsIfNoneSelected && (Items == null || !Items.Any()))
+            // cases OrderItems is used directly below and must not be null.
+            if (takeAllItemsIfNoneSelected && (OrderItems == null || !OrderItems.Any()))
             {
                 return new List<PurchaseOrderItemViewModel>();
             }
@@ -118,25 +123,25 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             // shipped, partially shipped, closed, confirmed, fulfilled or complete are all
             // excluded. Otherwise only group footers are dropped.
             var returnItems = checkForEmptyItems
-                ? Items.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel) && !(x is PurchaseOrderGroupItemViewModel) && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Shipped
+                ? OrderItems.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel) && !(x is PurchaseOrderGroupItemViewModel) && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Shipped
                     && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.PartiallyShipped && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Closed && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Confirmed
                     && x.PurchaseOrderItemStatus != PurchaseOrderItemStatus.Fulfilled && !(
                         x
                         .PurchaseOrderItemStatus == PurchaseOrderItemStatus.Complete)).ToList()
-                : Items.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel)).ToList();
+                : OrderItems.Where(x => !(x is PurchaseOrderGroupFooterItemViewModel)).ToList();
             if (checkForAvailableQtyZeroItems == true)
             {
-                // A null or zero available request quantity removes the line. Negative values are
-                // kept.
+                // A null or zero quantity still requested by purchase order requests removes the
+                // line. Negative values are kept.
                 returnItems = returnItems.Where(x =>
-                    x.AvailablePoRequestsQty != null && x.AvailablePoRequestsQty.Value != 0).ToList();
+                    x.Model.RemainderRequestedQty != null && x.Model.RemainderRequestedQty.Value != 0).ToList();
             }
             
             // Connected items are kept only for a Closed order where some selected line has a
             // connection that lacks the SpecificQty label or has no labels at all. SpecificQty
             // links count as fixed allocations and never trigger this.
             bool includeConnectedItems = PurchaseOrderStatus == PurchaseOrderStatus.Closed && 
-                                         Items.Any(x => x.Selected && x.ConnectedItems != null && x.ConnectedItems.Where(y => y.ConnectedObjectLabels == null ||
+                                         OrderItems.Any(x => x.Selected && x.ConnectedItems != null && x.ConnectedItems.Where(y => y.ConnectedObjectLabels == null ||
                                              !y.ConnectedObjectLabels.Contains(ConnectedObjectLabel.SpecificQty)).Any());
             if (!includeConnectedItems)
             {
@@ -156,12 +161,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // one, a placeholder default description is inserted at the front. This
                     // changes the line's own collection, and calling the method again adds the
                     // placeholder again.
-                    if (string.IsNullOrEmpty(item.Description) || !item.OrderDescriptions.Any() || item.OrderDescriptions.Any(x => x.ShowAsDefault))
+                    if (string.IsNullOrEmpty(item.Model.Description) || !item.Descriptions.Any() || item.Descriptions.Any(x => x.ShowAsDefault))
                     {
-                        item.OrderDescriptions.Insert(0,
+                        item.Descriptions.Insert(0,
                             new OrderDescriptionModel()
                             {
-                                FormatedName = NoItemDescriptionMessage,
+                                Text = NoItemDescriptionMessage,
                                 ShowAsDefault = true
                             });
                     }
@@ -186,7 +191,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public List<IObjectNameDescription> GetAllItems()
         {
-            return Items.Cast<IObjectNameDescription>().ToList();
+            return OrderItems.Cast<IObjectNameDescription>().ToList();
         } // GetAllItems
 
         public List<IObjectNameDescription> GetAllSelectedItems(bool checkForEmptyItems)
@@ -203,21 +208,24 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 itemViewModel.IsFocused = false;
                 itemViewModel.Selected = false;
             });
-            SetPercentageValues();
+            UpdateTotal();
         }
 
-        public bool PasteNewRowItems(List<IObjectNameDescription> itemsToPaste)
+        public Task<bool> PasteNewRowItems(List<IObjectNameDescription> itemsToPaste)
         {
             return LoadPasteedFromOrderModels(itemsToPaste.Cast<PurchaseOrderItemViewModel>().ToList());
         } // PasteNewRowItems
 
-        private bool LoadPasteedFromOrderModels(List<PurchaseOrderItemViewModel> itemsToPaste)
+        private async Task<bool> LoadPasteedFromOrderModels(List<PurchaseOrderItemViewModel> itemsToPaste)
         {
             try
             {
                 foreach (PurchaseOrderItemViewModel itemViewModel in itemsToPaste)
                 {
-                    var copyItem = Mapper.Map<PurchaseOrderItemShortModel>(itemViewModel);
+                    // The copy is taken from the line's model, with a fresh InternalUniqueId so the
+                    // pasted line is told apart from its source.
+                    var copyItem = itemViewModel.Model.Copy();
+                    copyItem.InternalUniqueId = Guid.NewGuid();
                     // Quantity starts empty. Only the Current/Closed rules below can fill it in,
                     // so in other statuses a pasted line always arrives with no quantity.
                     copyItem.Qty = null;
@@ -268,18 +276,21 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // The view model is given the source's connected items collection directly
                     // after mapping.
                     copyItem.ConnectedItems = itemViewModel.ConnectedItems;
-                    var viewModel = Mapper.Map<PurchaseOrderItemViewModel>(copyItem);
+                    var viewModel = DependencyLocatorBase.DependencyContainer.Resolve<PurchaseOrderItemViewModel>();
+                    viewModel.ParentViewModel = this;
+                    await viewModel.Initialize();
+                    await viewModel.Map(copyItem, copyItem.Item);
                     viewModel.ConnectedItems = itemViewModel.ConnectedItems;
                     viewModel.Selected = true;
-                    Items.Add(viewModel);
+                    OrderItems.Add(viewModel);
                 }
-                SetPercentageValues();
+                UpdateTotal();
                 return true;
             }
             catch (Exception ex)
             {
                 // Any failure is logged and reported as false. Lines added before the failure stay
-                // in Items, and percentages are not recalculated for them.
+                // in OrderItems, and totals are not recalculated for them.
                 LogManager.GetCurrentClassLogger().Error(ex);
                 return false;
             }
@@ -296,7 +307,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             {
                 // Only for a saved order, lines without an id are dropped after a refresh because
                 // they exist only on the client. A new order keeps all of its lines.
-                Items.RemoveAll(x => x.Id == null);
+                OrderItems.RemoveRange(OrderItems.Where(x => x.Id == null).ToList());
             }
         }
 
@@ -313,8 +324,8 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 var toAdd =(PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder 
                     ? Settings.SaleOrderItemDefaultConflictSettings : Settings.BriefOpenOderItemDefaultConflictSettings).Where(x =>
                     (PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.SaleOrder) &&
-                    x.UseOnlyWhenCreatingNewCustomerOrder && CurrentUser.IsApplicationRuleUsed ||
-                    PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.OpenOrders && x.UseOnlyWhenCreatingNewOpenOrder && CurrentUser.IsApplicationRuleUsed).ToList();
+                    x.UseOnlyWhenCreatingNewCustomerOrder && _securityManager.CurrentUser.IsApplicationRuleUsed ||
+                    PurchaseOrderAddedFromModules == PurchaseOrderAddedFromModules.OpenOrders && x.UseOnlyWhenCreatingNewOpenOrder && _securityManager.CurrentUser.IsApplicationRuleUsed).ToList();
                 
                 toAdd.ForEach(x => processDefaultConflictSettingItem(viewModel, x));
             }
@@ -355,12 +366,12 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                     // name/description objects, or null when the id is unknown. long.Parse throws
                     // on a value that is not a number, and this happens outside the try below.
                     var originModelDto = OriginModelManager.Create().GetItemById(long.Parse(x.ParameterValue));
-                    value = originModelDto != null ? new NameDescriptionDto(null, originModelDto.Name, originModelDto.Description) : null;
+                    value = originModelDto != null ? new NameDescriptionDto { Name = originModelDto.Name, Description = originModelDto.Description } : null;
                     break;
 
                 case ItemField.Warehouse:
                     var warehouseDto = WarehouseManager.Create().GetItemById(long.Parse(x.ParameterValue));
-                    value = warehouseDto != null ? new NameDescriptionDto(null, warehouseDto.Name, warehouseDto.Description) : null;
+                    value = warehouseDto != null ? new NameDescriptionDto { Name = warehouseDto.Name, Description = warehouseDto.Description } : null;
                     break;
             }
 
@@ -382,7 +393,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // The first line that has a validation error on Qty, through the IDataErrorInfo
             // indexer, is the one scrolled to. The result is null when there are no such errors.
-            var returnItem = Items.FirstOrDefault(x => !string.IsNullOrEmpty(x["Qty"]));
+            var returnItem = OrderItems.FirstOrDefault(x => !string.IsNullOrEmpty(x["Qty"]));
             return returnItem;
         }
 
@@ -392,7 +403,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // Repricing covers only lines that are not group headers, have a positive shorted
             // quantity and have no agreement statuses.
-            var returnItems = Items.Where(x =>
+            var returnItems = OrderItems.Where(x =>
                 !(x is PurchaseOrderGroupItemViewModel) && x.ShortedQty != null && x.ShortedQty > 0 && !(
                     x.AllPAgremenetStatuses.Any())
                 ).ToList();
@@ -405,7 +416,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // The request uses the order's own Id, which must have a value, rather than the
             // orderId argument.
-            return await PurchaseOrderManager.Create().GetLinkToCltItems(Id.Value);
+            return await _purchaseOrderService.GetLinkToCltItems(Id.Value);
         }
         #endregion
 
@@ -468,7 +479,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         {
             // The order is refreshed before the item is read, so the new line is built from the
             // server's current state. Id must be set, because Id.Value is read next.
-            this.Refresh();
+            await RefreshInternal();
             var resultModel = UserSettingsManager.GetModel(Id) ?? new UserSettingsModel();
 
             var purchaseOrderItem = PurchaseOrderManager.Create().GetItemById(Id.Value);
@@ -495,21 +506,21 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
             if (purchaseOrderItemViewModel.SelectedItem.Id != null)
             {
                 (viewModel as BaseItemViewModel).UpdateNewPoRequestsQty();
-                Items.Add(purchaseOrderItemViewModel);
+                OrderItems.Add(purchaseOrderItemViewModel);
                 this.PrepareMainBarForReprice();
-                NotifyOfPropertyChange(nameof(EnablePurchaseOrderItemsMovingUpAndDown));
-                NotifyOfPropertyChange(nameof(EnableOpenItemMoveDownBtn));
-                NotifyOfPropertyChange(nameof(EnableOpenItemMoveUpBtn));
+                RaisePropertyChanged(nameof(EnablePurchaseOrderItemsMovingUpAndDown));
+                RaisePropertyChanged(nameof(EnableOpenItemMoveDownBtn));
+                RaisePropertyChanged(nameof(EnableOpenItemMoveUpBtn));
                 
                 CreateNewPurchaseOrderItemTipManager.ShowScheduleTipOnFirstCreateNewPurchaseOrderItemIfNeeded();
-                SetPercentageValues();
+                UpdateTotal();
                 this.PrepareMainBarForCurrentReprice(true);
             }
             // Auto-save runs even when no line was added, provided the order has an id.
             if (AutoSave && Id != null)
             {
                 Save();
-                NotifyOfPropertyChange(nameof(CanGroupItems));
+                RaisePropertyChanged(nameof(CanGroupItems));
             }
         } // CreateNewItemFromModelRemote
 
@@ -529,13 +540,13 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
         /// </summary>
         public long? SetCurrentOpenOrderId(long? id = null)
         {
-            // An explicit id wins. Otherwise the selected order's id is used, and the result is
-            // null when nothing is selected.
+            // An explicit id wins. Otherwise the open order's id is used, and the result is null
+            // when no order is loaded.
             if (!id.HasValue)
             {
-                if (SelectedOrder != null)
+                if (Model != null)
                 {
-                    id = SelectedOrder.Id;
+                    id = Model.Id;
                 }
             }
             return id;
@@ -549,11 +560,11 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         private void NotifySubscribers(string messageType)
         {
-            // Notifications go out only when the message type has subscribers. The async call is
-            // not awaited.
-            if (orderMessenger.Subscribers(messageType) != null)
+            // Only a message type the messenger knows goes out, with the order's id; the messenger
+            // hands it to whoever registered for it.
+            if (Enum.TryParse<EventMessageTypes>(messageType, out var eventMessageType))
             {
-                orderMessenger.NotificationAsync(messageType);
+                Messenger.Send(eventMessageType, Id);
             }
         }
 
@@ -582,7 +593,7 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
                 var model = this.GetItemById(id);
                 if (model != null)
                 {
-                    return model.FormatedName;
+                    return model.SelectedItem?.DisplayName;
                 }
                 else
                 {
@@ -612,51 +623,101 @@ namespace OMS.ViewModels.PurchaseOrder.Edit
 
         public async Task<CancelStatus> DeleteConfirm(string message, string messageId)
         {
-            // For Current, Cut and Pasted orders, a custom dialog lists what is linked to the
-            // order: production requests, customer orders and warehouse orders. Each kind adds its
-            // own contract type with a message id. Other statuses use the base confirmation.
+            // For Current, Cut and Pasted orders, the confirmation lists what is linked to the
+            // order: production requests, customer orders and warehouse orders. Other statuses ask
+            // the plain question.
             if (this.PurchaseOrderStatus == PurchaseOrderStatus.Current ||
                 this.PurchaseOrderStatus == PurchaseOrderStatus.Cut ||
                 this.PurchaseOrderStatus == PurchaseOrderStatus.Pasted)
             {
-                var saleOrderProductionRequests = await PurchaseOrderManager.Create()
-                   .GetPurchaseOrderProductionRequestsByPOId(this.Id.Value);
-                var saleOrderCustomerOrders = await PurchaseOrderManager.Create()
-                    .GetPurchaseOrderCustomerOrdersByPOId(this.Id.Value);
-                var saleOrderWarehouseOrders = (await PurchaseOrderManager.Create()
-                    .GetPurchaseOrderWhsOrdersByPOId(this.Id.Value)).PurchaseOrderWarehouses;
+                var connectedObjects = await _purchaseOrderService.LoadConnectedObjects(this.Id.Value, ActionType.DeleteOrder) ?? new List<ConnectedObjectDto>();
+                var saleOrderProductionRequests = connectedObjects.Where(x => x.Type == BusinessObjectType.ProductionRequest).ToList();
+                var saleOrderCustomerOrders = connectedObjects.Where(x => x.Type == BusinessObjectType.CustomerOrder || x.Type == BusinessObjectType.SaleOrder).ToList();
+                var saleOrderWarehouseOrders = connectedObjects.Where(x => x.Type == BusinessObjectType.WarehouseOrder || x.Type == BusinessObjectType.TransferOrder).ToList();
 
-                var customRequestedInDialog = new Dictionary<SmartContractType, string>();
-                if (saleOrderProductionRequests?.Any() == true)
-                {
-                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderWithPR, "1318");
-                }
+                var customRequestedInDialog = saleOrderProductionRequests
+                    .Concat(saleOrderCustomerOrders)
+                    .Concat(saleOrderWarehouseOrders)
+                    .Select(x => x.DisplayName)
+                    .ToList();
+                var dialogText = customRequestedInDialog.Any()
+                    ? message + Environment.NewLine + string.Join(Environment.NewLine, customRequestedInDialog)
+                    : message;
 
-                if (saleOrderCustomerOrders?.Any() == true)
-                {
-                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderCO, "3504");
-                }
-
-                if (saleOrderWarehouseOrders?.Any() == true)
-                {
-                    customRequestedInDialog.Add(SmartContractType.DeleteSalOrderWWO, "4814");
-                }
-                
-                var dialogResult = (await DialogManager.ShowDialog(this.Messages.GetMessageById(messageId), null, null, null, false,
-                    (KeyValuePair<string, Func<SmartContractModel<ObservableCollection<UserTaskListItemModel>, ObservableCollection<UserTaskListItemModel>>, ModuleType,CancelStatus>>[])null
-                    , new ObservableCollection<string>() { this.Messages.SelectNextPOCaptionButton, this.Messages.SelectNextPOContentButton },
-                    null, new DialogManagerUIProperties(false, this.Messages.DeleteThisPurchaseOrderTitle, true, false,
-                        mainVM => true, parent: parent),
-                    customRequestedInDialog));
+                var dialogResult = _messageDialog.Show(dialogText, string.Format(OMS.Resources.Dictionary.t_deletePOActionManagerTitle, Number), MessageType.Question, MessageBoxButton.YesNo);
 
                 // Only an explicit Yes continues with the delete, returned as Saving. A closed
                 // dialog or any other answer cancels.
-                return dialogResult.HasValue && dialogResult.Value == DialogResult.Yes ? CancelStatus.Saving : CancelStatus.Cancel;
+                return dialogResult == MessageBoxResult.Yes ? CancelStatus.Saving : CancelStatus.Cancel;
             }
 
-            return await base.DeleteConfirm(message, messageId);
+            return _messageDialog.Show(message, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes ? CancelStatus.Saving : CancelStatus.Cancel;
         }
         
+        #endregion
+
+        #region Read by this piece, not declared in the first commit
+
+        /// <summary>
+        /// The placeholder description put first on a line that has none.
+        /// </summary>
+        public string NoItemDescriptionMessage => OMS.Resources.Dictionary.m_noItemDescription;
+
+        /// <summary>
+        /// Takes off a line the placeholder descriptions an earlier call put on it.
+        /// </summary>
+        private void RemoveRedundantDescription(PurchaseOrderItemViewModel item)
+        {
+            item.Descriptions?.RemoveAll(x => x.ShowAsDefault && x.Text == NoItemDescriptionMessage);
+        }
+
+        /// <summary>
+        /// The lines that are the grid's current row, without the empty and finished lines when
+        /// checkForEmptyItems is set, as GetSelectedOrderItems counts them.
+        /// </summary>
+        private List<PurchaseOrderItemViewModel> GetAllFocusedItems(bool checkForEmptyItems)
+        {
+            var lines = checkForEmptyItems ? GetSelectedOrderItems(true, takeFirstItemIfNoEmptyDescription: false) : OrderItems.ToList();
+            return lines.Where(x => x.IsFocused).ToList();
+        }
+
+        /// <summary>
+        /// The line with the given id, or null.
+        /// </summary>
+        private PurchaseOrderItemViewModel GetItemById(long id)
+        {
+            return OrderItems.FirstOrDefault(x => x.Id == id);
+        }
+
+        /// <summary>
+        /// Whether a new line takes the module's first default setting, the matching default
+        /// settings, or the line of the same item as it stands.
+        /// </summary>
+        public OpenItemInPurchaseOrderConflict OpenItemInPurchaseOrderConflictSetting { get; set; }
+
+        /// <summary>
+        /// The module the order's lines are being added from.
+        /// </summary>
+        public PurchaseOrderAddedFromModules PurchaseOrderAddedFromModules { get; set; }
+
+        /// <summary>
+        /// The company settings as last loaded, which hold the default conflict settings.
+        /// </summary>
+        public CompanySettingsDto Settings => _companySettingsProvider.GetCached();
+
+        /// <summary>
+        /// The item conflict question of the line being added; its filters pick the default
+        /// settings that apply.
+        /// </summary>
+        public AskItemConflictItemViewModel AskItemConflictItemViewModel { get; set; } = new AskItemConflictItemViewModel();
+
+        /// <summary>
+        /// The line field each default setting's parameter option names: the option is the field's
+        /// name.
+        /// </summary>
+        private static readonly IDictionary<ItemField, IList<string>> SubOrderItemFieldMap =
+            Enum.GetValues<ItemField>().ToDictionary(x => x, x => (IList<string>)new List<string> { x.ToString() });
+
         #endregion
 
         #endregion

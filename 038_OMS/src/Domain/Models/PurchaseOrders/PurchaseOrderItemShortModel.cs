@@ -159,6 +159,25 @@ public class PurchaseOrderItemShortModel : IdModel, IOrderNoteSource, ICloneable
     public DateTime? AttentionNeededCreatedDate { get; set; }
     public string AttentionNeededUserName { get; set; }
 
+    // Read by the purchase order editor's cut and paste, not declared in the first commit.
+
+    /// <summary>
+    /// The line a pasted line was copied from.
+    /// </summary>
+    public long? CopyCutPasteParentId { get; set; }
+
+    /// <summary>
+    /// When the line and its status were last changed on the server; a pasted copy clears them so
+    /// it is not checked against the source's state.
+    /// </summary>
+    public DateTime? PurchaseOrderPoItemLastModifiedTimestamp { get; set; }
+    public DateTime? PurchaseOrderItemStatusLastModifiedTimestamp { get; set; }
+
+    /// <summary>
+    /// The orders the line is connected to.
+    /// </summary>
+    public IList<ConnectedObjectDto> ConnectedItems { get; set; }
+
     public override string ToString()
     {
         return Item?.Name ?? base.ToString();

@@ -165,6 +165,12 @@ public class PurchaseOrderModel : IdModel, ICloneable, IEmailWithChecklist, IEma
     public IList<PurchaseOrderExpenseModel>? PurchaseOrderExpenses { get; set; }
 
     /// <summary>
+    /// The attributes set on the order. Read by the purchase order editor, not declared in the
+    /// first commit.
+    /// </summary>
+    public ObservableCollection<OMS.Models.Shared.PurchaseOrder.PurchaseOrderPoAttributeItemShortModel> PopAttributes { get; set; }
+
+    /// <summary>
     /// List of Labels applied to this Purchase Order
     /// </summary>
     public List<LabelDto> Labels { get; set; }

@@ -57,6 +57,12 @@ public class CurrentUserModel : IdModel, INotifyPropertyChanged
 
     public bool IsLockedUser { get; set; }
 
+    /// <summary>
+    /// The user has the default application rules (the default conflict settings of new purchase
+    /// order lines) turned on. Read by the purchase order editor, not declared in the first commit.
+    /// </summary>
+    public bool IsApplicationRuleUsed { get; set; }
+
     public override string ToString()
     {
         return FullName;

@@ -486,6 +486,17 @@ public class PurchaseOrderService : ISearchService<PurchaseOrderListItemModel, P
 	/// <summary>
 	/// The name ends in Dto, but it takes and returns only ids. The server does the copy.
 	/// </summary>
+	/// <summary>
+	/// The order's lines that can be linked to container loads and the sale orders related to them,
+	/// in one request.
+	/// </summary>
+	public async Task<(IEnumerable<Domain.Models.PurchaseOrders.LinkToClt.PurchaseOrderLinkToCltItemModel>, IEnumerable<Domain.Models.PurchaseOrders.RelatedSaleOrderDetailedPanelList.RelatedSaleOrderModel>)> GetLinkToCltItems(long purchaseOrderId)
+	{
+		var result = await _httpClient.Post<Models.Shared.Base.IdModel, Domain.Models.PurchaseOrders.LinkToClt.PurchaseOrderLinkToCltItemsResult>(nameof(GetLinkToCltItems), new Models.Shared.Base.IdModel() {Id = purchaseOrderId});
+		return (result?.Items ?? new List<Domain.Models.PurchaseOrders.LinkToClt.PurchaseOrderLinkToCltItemModel>(),
+			result?.RelatedSaleOrders ?? new List<Domain.Models.PurchaseOrders.RelatedSaleOrderDetailedPanelList.RelatedSaleOrderModel>());
+	}
+
 	public async Task<long?> CopyPurchaseOrderDto(long? purchaseOrderId)
 	{
 		return await _httpClient.Post<Models.Shared.Base.IdModel,long?>(nameof(CopyPurchaseOrderDto), new Models.Shared.Base.IdModel(){Id = purchaseOrderId});

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using OMS.Domain.Models.ContainerLoadTracking;
 using OMS.Domain.Models.PurchaseOrders;
 using OMS.Domain.Models.User;
+using OMS.Models.Shared.Filter.Vendor;
+using OMS.Shared.Common.Enums;
 using OMS.View.Core.UserControls.Base;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
@@ -40,7 +42,7 @@ public partial class ContainerLoadTrackingViewModel
 	public void SelectAllRows(bool value)
 	{
 		// Blank trailing rows are never selected or deselected.
-		ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList()
+		Items.Where(x => !x.IsEmptyItem).ToList()
 			.ForEach(x => x.SetSelection(value));
 	}
 
@@ -52,52 +54,43 @@ public partial class ContainerLoadTrackingViewModel
 
 	public async Task<bool> CheckVendorExist(string vendorName)
 	{
-		// A blank name returns false without calling the API. Only vendors that are not locked and
-		// not deleted count as existing.
+		// A blank name returns false without calling the server. Only active vendors whose name
+		// is the given one count as existing.
 		if (string.IsNullOrWhiteSpace(vendorName))
 		{
 			return false;
 		}
 
-		var apiVendors = UrlProvider.Instance.GetApiVendor();
-
-		var filter = new GetVendorListParam
+		var filter = new VendorFilter
 		{
-			GetFullModel = false
+			Name = vendorName,
+			ActiveState = ActiveState.Active
 		};
 
-		filter.Filters.Add(nameof(VendorFilter.Name), vendorName);
-		filter.Filters.Add(nameof(VendorFilter.IsLocked), false);
-		filter.Filters.Add(nameof(VendorFilter.IsDeleted), false);
+		var vendors = await _vendorService.Search(filter);
 
-		var response = await apiVendors.GetList(filter);
-
-		return response.Rows.Any();
+		return vendors.Any(x => string.Equals(x.Name?.Trim(), vendorName.Trim(), StringComparison.OrdinalIgnoreCase));
 	}
 
 	public async Task<bool> CheckFirstLastNameVendorExist(string vendorName)
 	{
-		// This matches on the full name filter and applies the same lock and delete rules as
-		// `CheckVendorExist`.
+		// This matches the name against the vendors' whole search text (names, company, contact)
+		// and applies the same active rule as `CheckVendorExist`.
 		if (string.IsNullOrWhiteSpace(vendorName))
 		{
 			return false;
 		}
 
-		var apiVendors = UrlProvider.Instance.GetApiVendor();
-
-		var filter = new GetVendorListParam
+		var filter = new VendorFilter
 		{
-			GetFullModel = false
+			SearchQuery = vendorName,
+			IsCommonSearch = true,
+			ActiveState = ActiveState.Active
 		};
 
-		filter.Filters.Add(nameof(VendorFilter.FullName), vendorName);
-		filter.Filters.Add(nameof(VendorFilter.IsLocked), false);
-		filter.Filters.Add(nameof(VendorFilter.IsDeleted), false);
+		var vendors = await _vendorService.Search(filter);
 
-		var response = await apiVendors.GetList(filter);
-
-		return response.Rows.Any();
+		return vendors.Any();
 	}
 
 	#endregion
@@ -529,7 +522,7 @@ public partial class ContainerLoadTrackingViewModel
 
 	#region Behaviors
 
-	public override bool NeedToExecuteQuickSaveBeforeApply()
+	public bool NeedToExecuteQuickSaveBeforeApply()
 	{
 		return false;
 	}

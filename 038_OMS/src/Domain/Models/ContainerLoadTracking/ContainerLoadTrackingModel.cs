@@ -72,6 +72,12 @@ namespace OMS.Domain.Models.ContainerLoadTracking
         public string ContainerNumber { get; set; }
         [EmailShortcut(EmailShortcutType.VesselNumber)]
         public string VesselNumber { get; set; }
+
+        /// <summary>
+        /// The container numbers the load had before its last change, cleared before each save.
+        /// Read by the container load editor, not declared in the first commit.
+        /// </summary>
+        public string PreviousContainersNumbers { get; set; }
         
         public bool CanDelete { get; set; }
         /// <summary>

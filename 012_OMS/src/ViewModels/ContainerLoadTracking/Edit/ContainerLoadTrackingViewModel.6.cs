@@ -440,11 +440,11 @@ public partial class ContainerLoadTrackingViewModel
 			if (SelectedContainerLoadTrackingIndex == null ||
 				SelectedContainerLoadTrackingIndex < 0)
 			{
-				ContainerLoadItems.Insert(0, addedItem);
+				Items.Insert(0, addedItem);
 			}
 			else
 			{
-				ContainerLoadItems.Insert(SelectedContainerLoadTrackingIndex.Value, addedItem);
+				Items.Insert(SelectedContainerLoadTrackingIndex.Value, addedItem);
 			}
 
 			if (itemModel.PoItemQtys != null && itemModel.PoItemQtys.Any())
@@ -477,7 +477,7 @@ public partial class ContainerLoadTrackingViewModel
 			// The loop walks rows in their current order and stops at the first row with no
 			// unfilled quantity. Rows after that point are not marked as over-filled, even if they
 			// still have an unfilled amount.
-			foreach (var item in ContainerLoadItems)
+			foreach (var item in Items)
 			{
 				if (item.NotFillQty > 0M)
 					item.OverFilledQty = item.NotFillQty;
@@ -488,7 +488,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		// The product-size informer is only ever switched on here, never off. It turns on once any
 		// non-empty row has a non-blank product size value.
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().Any(x =>
+		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x =>
 			x.Model.CustomValuesEntities!.Where(y =>
 				y.CustomField!.Code == CustomFieldIds.ProductSizeCode).ToList().Any(y =>
 				!y.CustomFieldValue!.Name.IsNullOrEmptyOrAllWhiteSpace())))
@@ -590,7 +590,7 @@ public partial class ContainerLoadTrackingViewModel
 		// in different groups.
 		if (value == "def_Yes")
 		{
-			var itemGroups = ContainerLoadItems
+			var itemGroups = Items
 				.Where(x => !x.IsEmptyItem && x.Model.PoItemQtys is not null &&
 							x.Model.PoItemQtys.Any())
 				.GroupBy(x => x.Model.PoItemQtys!.Select(c => c.Key))
@@ -704,14 +704,14 @@ public partial class ContainerLoadTrackingViewModel
 		return false;
 	}
 
-	public override void UserControlAttached()
+	public void UserControlAttached()
 	{
 		((IUserControl)CurrentOpenWindow).AfterSave += ChildClosed;
 	}
 
-	public override void Cleanup()
+	protected override void DestroyInternal()
 	{
-		base.Cleanup();
+		base.DestroyInternal();
 
 		// Closable view models return right after base cleanup and keep their `ChildClosed`
 		// subscription.
@@ -794,7 +794,7 @@ public partial class ContainerLoadTrackingViewModel
 		}
 
 		// fill Po item with 0, apply when overfilled
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).GroupBy(x => x.RemainQty)
+		if (Items.Where(x => !x.IsEmptyItem).GroupBy(x => x.RemainQty)
 				.ToList().Count > 1 && CanHaveExtraMaterial && !ApplyPoItemsForOverFilled)
 		{
 			ApplyPoItemsForOverFilled = true;
@@ -836,17 +836,17 @@ public partial class ContainerLoadTrackingViewModel
 
 		// `DivideBySelectedBatches(true)` runs inside `IsExists`. If it reports a split on any
 		// row, the save stops so the user can review the refreshed summary first.
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem && x.HasItemWithBatches && CanUseBatchControl)
+		if (Items.Where(x => !x.IsEmptyItem && x.HasItemWithBatches && CanUseBatchControl)
 				.ToList().IsExists(x => x.DivideBySelectedBatches(true)))
 		{
-			RefreshItemSummary(ContainerLoadItems.Where(x => !x.IsEmptyItem)
+			RefreshItemSummary(Items.Where(x => !x.IsEmptyItem)
 				.FirstOrDefault(x => x.HasItemWithBatches)!);
 			return false;
 		}
 
 		// This rejects the save when a non-empty row holds a UOM-converted status with a negative
 		// quantity, unless the row is still pending.
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem &&
+		if (Items.Where(x => !x.IsEmptyItem &&
 			x.Model.PurchaseItemStatusId is BaseUomItemModel
 				{
 					IsUomConversion: true,
@@ -858,10 +858,10 @@ public partial class ContainerLoadTrackingViewModel
 			return false;
 		}
 
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
 			x.CustomFields.IsExists(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")))
 		{
-			var sex = ContainerLoadItems.Where(x => !x.IsEmptyItem).Select(x =>
+			var sex = Items.Where(x => !x.IsEmptyItem).Select(x =>
 				x.CustomFields.Where(y => y.Code == "CW_PRODUCT_BLOCK_GROUP")).Distinct()
 				.ToList();
 			// Rows are grouped by the first block-group field title. The save is rejected when
@@ -882,7 +882,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		// COST PRICE CONTROL
 		var hasItemDifferentFromSand =
-			ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().FindAll(
+			Items.Where(x => !x.IsEmptyItem).ToList().FindAll(
 				x => x.SelectedItem?.AdditionalInfo is
 				{
 					IsMaterial: true,
@@ -899,7 +899,7 @@ public partial class ContainerLoadTrackingViewModel
 
 		// WEIGHT CONTROL
 		var hasItemDifferentFromSandAndUom =
-			ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().FindAll(
+			Items.Where(x => !x.IsEmptyItem).ToList().FindAll(
 				x => x.SelectedItem?.AdditionalInfo is
 				{
 					IsMaterial: true,
@@ -921,7 +921,7 @@ public partial class ContainerLoadTrackingViewModel
 	{
 		// When no row has a positive quantity, or no purchase order items are linked, there is
 		// nothing to check and the method returns true.
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).ToList().Any(x => x.Qty > 0)
+		if (Items.Where(x => !x.IsEmptyItem).ToList().Any(x => x.Qty > 0)
 			&& poItems.IsExists())
 		{
 			var poIds = poItems.Select(x => x.PurchaseOrderId).ToList();
@@ -931,7 +931,7 @@ public partial class ContainerLoadTrackingViewModel
 			var converter = new PurchaseOrderConverter();
 			var purchaseOrders = existPurchaseOrders.Select(converter.ConvertBack)
 				.Where(x => x != null).ToList();
-			var itemCodes = ContainerLoadItems.Where(x => !x.IsEmptyItem && x.Qty > 0)
+			var itemCodes = Items.Where(x => !x.IsEmptyItem && x.Qty > 0)
 				.Select(x => x.ItemCode).ToList();
 
 			var bBinItems = purchaseOrders
@@ -1069,7 +1069,7 @@ public partial class ContainerLoadTrackingViewModel
 
 	private async Task SetLotInfo()
 	{
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
 			!x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
 			{
 				IsMaterial: true,
@@ -1079,7 +1079,7 @@ public partial class ContainerLoadTrackingViewModel
 		{
 			var apiSetup = new ApiSetup(UrlProvider.Instance.ApiClient);
 
-			foreach (var item in ContainerLoadItems.Where(x => !x.IsEmptyItem).Where(x =>
+			foreach (var item in Items.Where(x => !x.IsEmptyItem).Where(x =>
 						 !x.IsEmptyItem && x.SelectedItem!.AdditionalInfo is
 						 {
 							 IsMaterial: true,
@@ -1097,7 +1097,7 @@ public partial class ContainerLoadTrackingViewModel
 
 	private async Task GetWarehouseBinAssignDictionaryData()
 	{
-		if (ContainerLoadItems.Where(x => !x.IsEmptyItem).IsExists(x =>
+		if (Items.Where(x => !x.IsEmptyItem).IsExists(x =>
 			!x.IsEmptyItem && x.SelectedItem?.AdditionalInfo is
 			{
 				IsMaterial: true,

@@ -12,6 +12,7 @@ using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Transfer;
 using OMS.Quoting.Navigation;
 using OMS.Quoting.Navigation.Models;
+using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Orders;
 using OMS.Remote.Services.Orders.SaleOrder;
@@ -21,6 +22,8 @@ using OMS.Shared.Common.Helpers;
 using OMS.Utils;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Helpers.Interfaces;
+using OMS.ViewModels.Core.Invoice;
+using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Dictionary.RecurringOrder.Model;
 
@@ -45,10 +48,11 @@ namespace OMS.Navigation
         private readonly MessageDialog _messageDialog;
         private readonly DeletedLogService _deletedLogService;
         private readonly RecurringOrderService _recurringOrderService;
+        private readonly IEmailService _emailService;
 
         public NavigationInformationModel NavigationInformationModel { get; } = new NavigationInformationModel();
 
-        public TransactionNavigationHelper(ViewParams viewParams,NavigationExplorer navigationExplorer, QuotingNavigationExplorer quotingNavigationExplorer, SaleOrderService saleOrderService, ISendNotificationManager sendNotificationManager, SecurityManager securityManager, IAppConfig appConfig, WebPortalNavigationHelper webPortalNavigationHelper, MessageDialog messageDialog, DeletedLogService deletedLogService, RecurringOrderService recurringOrderService)
+        public TransactionNavigationHelper(ViewParams viewParams,NavigationExplorer navigationExplorer, QuotingNavigationExplorer quotingNavigationExplorer, SaleOrderService saleOrderService, ISendNotificationManager sendNotificationManager, SecurityManager securityManager, IAppConfig appConfig, WebPortalNavigationHelper webPortalNavigationHelper, MessageDialog messageDialog, DeletedLogService deletedLogService, RecurringOrderService recurringOrderService, IEmailService emailService)
         {
             _viewParams = viewParams;
             _navigationExplorer = navigationExplorer;
@@ -61,6 +65,7 @@ namespace OMS.Navigation
             _messageDialog = messageDialog;
             _deletedLogService = deletedLogService;
             _recurringOrderService = recurringOrderService;
+            _emailService = emailService;
         }
 
         /// <summary>
@@ -629,6 +634,42 @@ namespace OMS.Navigation
 
             _viewParams["InputParameter"] = adjustmentDate;
             _navigationExplorer.ShowInventoryAdjustmentJournalDialog();
+        }
+
+        /// <summary>
+        /// Asks in a plain edit-list window for the address the invoice was e-mailed to and logs
+        /// that e-mail on the invoice, which is what marks it as e-mailed. A cancelled dialog or an
+        /// empty address logs nothing.
+        /// </summary>
+        public async Task<bool> OpenMarkInvoiceAsEmailedAsync(IInvoiceListItemViewModel invoice, bool setSelection = false)
+        {
+            if (invoice?.Id == null)
+            {
+                return false;
+            }
+
+            var email = new EditListItemViewModel<string>();
+            email.Name = "E-mail address";
+            email.GetValueFunc = () => email.Value;
+
+            var request = new EditListRequestModel
+            {
+                Items = new List<EditListItemViewModel>() { email }
+            };
+
+            if (_messageDialog.ShowEditList(request) != true || string.IsNullOrWhiteSpace(email.Value))
+            {
+                return false;
+            }
+
+            var logged = await _emailService.LogEmail(invoice.Id.Value, email.Value.Trim(), BusinessObjectType.Invoice);
+
+            if (logged && setSelection)
+            {
+                invoice.Select();
+            }
+
+            return logged;
         }
     }
 }

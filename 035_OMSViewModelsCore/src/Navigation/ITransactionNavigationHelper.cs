@@ -1,5 +1,6 @@
 using OMS.Domain.Models.RecentTransaction;
 using OMS.Shared.Common.Enums;
+using OMS.ViewModels.Core.Invoice;
 using System;
 using System.Threading.Tasks;
 
@@ -18,6 +19,12 @@ namespace OMS.ViewModels.Core.Navigation
         Task OpenGuidTransaction(BusinessObjectType businessObjectType, Guid? businessObjectId);
 
         void OpenInventoryAdjustmentJournalDialog(string adjustmentDate);
+
+        /// <summary>
+        /// Asks for the address an invoice went to outside the program and logs it as e-mailed;
+        /// with setSelection the row is selected afterwards. False when nothing was logged.
+        /// </summary>
+        Task<bool> OpenMarkInvoiceAsEmailedAsync(IInvoiceListItemViewModel invoice, bool setSelection = false);
 
         NavigationInformationModel NavigationInformationModel { get; }
     }

@@ -124,6 +124,7 @@ namespace OMS.Locators.Modules
             container.Register<INavigationExplorer, Navigation.NavigationExplorer>();
             container.Register<Navigation.NavigationExplorer>();
             container.Register<ITransactionNavigationHelper, Navigation.TransactionNavigationHelper>();
+            container.Register<Remote.Services.IEmailService, Remote.Services.EmailService>();
             container.Register<Navigation.TabSessionRestoreManager>();
 
             container.Register<ISendEmailManager, Helpers.SendEmailManager>();

@@ -21,6 +21,10 @@ using OMS.Remote.Services.Dictionaries;
 using OMS.Schedule.Common.ViewModels.Interfaces;
 using OMS.Shared.Common;
 using OMS.Shared.Common.DateRange;
+using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.EmailTemplate;
+using OMS.View.Email.Models;
+using OMS.ViewModels.Crm.DetailedPanels.Models;
 using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Base;
@@ -381,6 +385,62 @@ public partial class CrmInventoryOverviewOffersCustomersViewModel : ListViewMode
         {
             CustomerIds = customerIds,
             InventoryOfferGroupId = ParentViewModel.SelectedModel.Model.InventoryOfferGroupId,
+        });
+    }
+
+    /// <summary>
+    /// Sends to the selected rows, or to every loaded row when none is selected, in the overview's
+    /// multi-recipient e-mail panel. Rows are grouped by customer, so one customer is one owner.
+    /// The offer group id travels as the panel's additional data.
+    /// </summary>
+    private void SendPriceSheet()
+    {
+        var emailPanel = ParentViewModel?.ParentViewModel?.MultiRecipientEmailPanelViewModel;
+        var offer = ParentViewModel?.SelectedModel?.Model;
+        if (emailPanel == null || offer == null)
+        {
+            return;
+        }
+
+        var selected = Items
+            .Where(x => x.Selected)
+            .Select(x => x.Model)
+            .ToList();
+
+        if (selected.Count == 0)
+        {
+            selected = Items
+                .Select(x => x.Model)
+                .ToList();
+        }
+
+        var contactInfoList = selected
+            .GroupBy(x => new
+            {
+                x.Id,
+                x.Name,
+                x.ExtendedName
+            })
+            .Select(group => new MultiRecipientEmailOwnerContactsModel
+            {
+                Owner = new NameDto
+                {
+                    Id = group.Key.Id,
+                    Name = group.Key.Name,
+                    ExtendedName = group.Key.ExtendedName
+                }
+            })
+            .ToList();
+
+        emailPanel.Show(new MultiRecipientEmailPanelModel
+        {
+            OrderId = offer.Id,
+            OrderType = BusinessObjectType.CRMInventoryOffer,
+            OwnerContacts = contactInfoList,
+            DefaultSubject = $"Price Sheet {OfferName}",
+            EmailTemplateActionType = EmailTemplateActionType.OnSalesRepEmail,
+            CanAttachFiles = true,
+            AdditionalData = offer.InventoryOfferGroupId
         });
     }
 

@@ -88,12 +88,10 @@ namespace OMS.ViewModels.CrmInventoryOverview
         {
             // The full offer is fetched again by Id, because the list row carries only overview
             // data.
-            var offer = await _crmInventoryService.GetOpportunityOffer(SelectedModel.Id.Value);
-            var viewParams = new ViewParams(offer);
-            var viewModel = new CrmInventoryOverviewOpportunitiesOfferDetailViewModel(viewParams, NavigationManager, Messenger, _crmInventoryService);
-            var view = new CrmInventoryOverviewOpportunitiesOfferDetailView();
-            // The flyout name has to match the name the view expects for this panel.
-            OpenInFlyout("OpportunitiesCreateOfferFlyout", view, viewModel);
+            var offer = await _crmInventoryService.LoadInventoryOffer(SelectedModel.Id.Value);
+            // The offer opens in the overview's edit-offer panel; without the parent screen
+            // nothing is shown.
+            ParentViewModel?.ParentViewModel?.EditOfferPanel?.Show(offer);
         }
     }
 }

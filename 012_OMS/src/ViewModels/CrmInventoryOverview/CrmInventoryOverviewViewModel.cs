@@ -8,6 +8,7 @@ using OMS.ViewModels.Core.Base.Enums;
 using System.Threading.Tasks;
 using OMS.ViewModels.Item.DetailedPanels;
 using OMS.ViewModels.SaleOrder.DetailedPanels;
+using OMS.ViewModels.Crm.DetailedPanels;
 
 namespace OMS.ViewModels.CrmInventoryOverview;
 
@@ -35,7 +36,8 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         CRMInventoryOfferViewPriceSheetsPanelViewModel crmPriceSheetsViewModel, CRMInventoryOfferPoHistoryListDetailedPanelViewModel poHistoryViewModel,
         SoHistoryListDetailedPanelViewModel soHistoryViewModel,
         ItemQuickViewDetailedPanelViewModel itemQuickViewDetailedPanelViewModel,
-        ItemVendorPriceHistoryDetailedViewModel itemVendorPriceHistoryDetailedViewModel)
+        ItemVendorPriceHistoryDetailedViewModel itemVendorPriceHistoryDetailedViewModel,
+        MultiRecipientEmailPanelViewModel multiRecipientEmailPanelViewModel)
         : base(navigationManager, messenger, viewParams)
     {
         // Crm Inventory Tabs
@@ -51,6 +53,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         SoHistoryViewModel = soHistoryViewModel;
         ItemQuickViewDetailedPanel = itemQuickViewDetailedPanelViewModel;
         PriceHistoryDetailedPanelViewModel = itemVendorPriceHistoryDetailedViewModel;
+        MultiRecipientEmailPanelViewModel = multiRecipientEmailPanelViewModel;
     }
 
     #endregion
@@ -75,6 +78,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
     
     public ItemQuickViewDetailedPanelViewModel ItemQuickViewDetailedPanel { get; set; }
     public ItemVendorPriceHistoryDetailedViewModel PriceHistoryDetailedPanelViewModel { get; set; }
+    public MultiRecipientEmailPanelViewModel MultiRecipientEmailPanelViewModel { get; set; }
 
     public CrmInventoryOverviewTabMenu SelectedTabMenu
     {
@@ -115,6 +119,7 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         await SoHistoryViewModel.Initialize();
         await ItemQuickViewDetailedPanel.Initialize();
         await PriceHistoryDetailedPanelViewModel.Initialize();
+        await MultiRecipientEmailPanelViewModel.Initialize();
         
         await base.InitializeInternal();
         
@@ -180,6 +185,12 @@ public class CrmInventoryOverviewViewModel : BaseViewModel
         {
             PriceHistoryDetailedPanelViewModel.Destroy();
             PriceHistoryDetailedPanelViewModel = null;
+        }
+
+        if (MultiRecipientEmailPanelViewModel != null)
+        {
+            MultiRecipientEmailPanelViewModel.Destroy();
+            MultiRecipientEmailPanelViewModel = null;
         }
     }
     

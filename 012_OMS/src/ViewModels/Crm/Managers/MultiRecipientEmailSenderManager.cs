@@ -10,6 +10,8 @@ using OMS.Shared.Common.Enums.Crm.Brand;
 using OMS.ViewModels.Core.AttachFiles;
 using OMS.Domain.Models.Storage;
 using OMS.Remote.Services.Customer;
+using OMS.Remote.Services.Crm;
+using OMS.Models.Shared.Crm.Inventory;
 
 namespace OMS.ViewModels.Crm.Managers;
 
@@ -18,13 +20,16 @@ public class MultiRecipientEmailSenderManager
     private readonly FileStorageService _fileStorageService;
     private readonly BrandOpportunityService _brandOpportunityService;
     private readonly CustomerService _customerService;
+    private readonly CRMInventoryService _crmInventoryService;
 
 
-    public MultiRecipientEmailSenderManager(FileStorageService fileStorageService, BrandOpportunityService brandOpportunityService, CustomerService customerService)
+    public MultiRecipientEmailSenderManager(FileStorageService fileStorageService, BrandOpportunityService brandOpportunityService, CustomerService customerService,
+        CRMInventoryService crmInventoryService)
     {
         _fileStorageService = fileStorageService;
         _brandOpportunityService = brandOpportunityService;
         _customerService = customerService;
+        _crmInventoryService = crmInventoryService;
     }
 
 
@@ -43,6 +48,8 @@ public class MultiRecipientEmailSenderManager
                 return await SendBrandOpportunityEmail((long)orderId!, emailSubject, emailBody, ownerContacts, attachments, scheduleDate);
             case BusinessObjectType.CustomerStatement:
                 return await SendCustomerStatementsEmail(emailSubject, emailBody, ownerContacts, additionalData, scheduleDate);
+            case BusinessObjectType.CRMInventoryOffer:
+                return await SendInventoryOfferEmail(emailSubject, emailBody, ownerContacts, attachments, additionalData, scheduleDate);
             default:
                 return false;
         }
@@ -106,6 +113,48 @@ public class MultiRecipientEmailSenderManager
         }
 
         return await _brandOpportunityService.SendPriceSheet(model);
+    }
+
+    /// <summary>
+    /// The offer group id comes in as the additional data; without it nothing is sent. Attachments
+    /// are uploaded first, as for the brand price sheet.
+    /// </summary>
+    private async Task<bool> SendInventoryOfferEmail(string emailSubject, string emailBody,
+        IList<BulkSendEmailOwnerContactsViewModel> ownerContacts, IList<AttachFileViewModel> attachments, object additionalData, DateTime? scheduleDate)
+    {
+        if (additionalData is not Guid offerGroupId)
+        {
+            return false;
+        }
+
+        var model = new CRMInventoryOfferSendPriceSheetModel
+        {
+            InventoryOfferGroupId = offerGroupId,
+            EmailBody = emailBody,
+            EmailSubject = emailSubject,
+            ScheduleDate = scheduleDate,
+            FileIds = [],
+            Customers = MapOwner(ownerContacts),
+        };
+
+        if (attachments != null)
+        {
+            foreach (var file in attachments)
+            {
+                var saveFileModel = new FileStreamModel
+                {
+                    FileInfo = file.Model
+                };
+                using var stream = new FileStream(file.Model.FilePath, FileMode.Open, FileAccess.Read);
+                saveFileModel.File = stream;
+                var fileId = await _fileStorageService.Save(saveFileModel);
+                saveFileModel.FileInfo.Id = fileId;
+            }
+
+            model.FileIds = attachments.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
+        }
+
+        return await _crmInventoryService.SendPriceSheet(model);
     }
 
     /// <summary>

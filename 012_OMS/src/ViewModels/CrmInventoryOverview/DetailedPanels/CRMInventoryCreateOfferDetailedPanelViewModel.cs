@@ -2,6 +2,7 @@ using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using OMS.Domain.Models;
+using OMS.Domain.Models.Filter;
 using OMS.Domain.Models.CrmInventoryOverview;
 using OMS.Domain.Models.Storage;
 using OMS.Managers.Email;
@@ -405,16 +406,16 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         /// </summary>
         private async void InitCustomerContacts(IList<NameDto> customersToEmail = null)
         {
-            var x = await CustomerService.Load([], CompanySettingsProvider.CustomerTypes.InactiveCustomerId, "Contoso");
-            var contacts = x.Select(x => new NameDto { Id = x.Id, Name = x.DisplayName }).ToList();
-            // A null customersToEmail falls back to the loaded contacts. InitData always passes a
-            // non-null list, so that fallback only applies to other callers. x.Id.Value throws if
-            // any entry has no Id.
-            OwnerContacts = (customersToEmail ?? contacts).Select(x => new BulkSendEmailOrderModel
+            // A null customersToEmail falls back to the first page of active customers. InitData
+            // always passes a non-null list, so that fallback only applies to other callers.
+            // x.Id.Value throws if any entry has no Id.
+            var contacts = customersToEmail ?? (await CustomerService.SearchCustomersByName(new SearchFilterModel()))
+                .Select(x => new NameDto { Id = x.Id, Name = x.DisplayName }).ToList();
+            await InitOwnerContacts(contacts.Select(x => new BulkSendEmailOrderModel
             {
                 OwnerId = x.Id.Value,
                 OwnerName = x.Name
-            }).ToList();
+            }).ToList());
         }
     }
 }

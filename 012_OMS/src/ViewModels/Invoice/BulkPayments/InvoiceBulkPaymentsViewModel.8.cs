@@ -1,6 +1,7 @@
 using OMS.Domain.Base;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Enums;
+using OMS.Domain.Models.Filter;
 using OMS.Managers;
 using OMS.Models.Shared;
 using OMS.Models.Shared.ChartOfAccount;
@@ -132,6 +133,15 @@ namespace OMS.ViewModels.Invoice.BulkPayments
                 SaleOrder = _initSourceSaleOrder;
             
             return result;
+        }
+
+        /// <summary>
+        /// Makes the write-off chart of account selectable by loading the first page of write-off
+        /// accounts into ChartOfAccounts; later pages come through the search command.
+        /// </summary>
+        private Task<bool> AllowChartOfAccountSelection()
+        {
+            return SearchChartOfAccounts(new SearchFilterModel { Skip = 0, Take = 50 });
         }
     }
 }

@@ -97,6 +97,9 @@ public class CRMInventoryService : ISearchService<CRMInventoryItemDto, CRMInvent
     public async Task<IList<CRMInventoryOfferViewPriceSheetsListItemDto>> LoadViewPriceSheetItems(CRMInventoryOfferLoadPriceSheetInfosModel model)
     => (await _httpClient.PostList<CRMInventoryOfferLoadPriceSheetInfosModel, CRMInventoryOfferViewPriceSheetsListItemDto>("LoadViewPriceSheetItems", model)).List.ToList();
 
+    public async Task<bool> SendPriceSheet(CRMInventoryOfferSendPriceSheetModel model)
+        => await _httpClient.Post<CRMInventoryOfferSendPriceSheetModel, bool>("SendPriceSheet", model);
+
     #endregion
 
     #region POHistory descriptions

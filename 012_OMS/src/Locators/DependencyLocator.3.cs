@@ -223,6 +223,8 @@ public partial class DependencyLocator : DependencyLocatorBase
     // OrderAddress
     public static OrderAddressEditViewModel OrderAddressEdit => Initialize<OrderAddressEditViewModel>();
 
+    public static ShippingAddressEditViewModel ShippingAddressEdit => Initialize<ShippingAddressEditViewModel>();
+
     // OrderPaymentTerm
     public static OrderPaymentTermListViewModel OrderPaymentTemplateList => Initialize<OrderPaymentTermListViewModel>();
 

@@ -781,6 +781,20 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<OrderAddressEditControl>(dialogSettings);
         }
 
+        /// <summary>
+        /// Enters a new ship-to address of a customer; the input (ShippingAddressCreateModel) is
+        /// read from "InputParameter" and the dialog closes with the CustomerAddressDto.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowEditShippingAddressDialog()
+        {
+            var dialogSettings = new View.Core.Models.OpenDialogSettings
+            {
+                Title = Resources.Dictionary.t_Address,
+                DataContext = DependencyLocatorBase.Initialize<ViewModels.Address.ShippingAddressEditViewModel>()
+            };
+            return NavigationManager.ShowDialogContainer<UserControls.Address.ShippingAddressEditControl>(dialogSettings);
+        }
+
         public View.Core.Models.DialogResult ShowItemEditDialog()
         {
             var title = $"Item: {string.Empty}";

@@ -21,6 +21,12 @@ namespace OMS.Models.Shared.Customer
         public long? ParentId { get; set; }
         public long? RootId { get; set; }
         public string DisplayName { get; set; }
+
+        /// <summary>
+        /// Whether the customer's ship-to addresses come from its own address list.
+        /// </summary>
+        public bool? UseCustomerAddresses { get; set; }
+
         public string CompanyName { get; set; }
         public bool IsParent { get; set; }
         public bool IsInactive { get; set; }

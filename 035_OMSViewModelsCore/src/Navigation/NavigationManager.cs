@@ -70,6 +70,15 @@ public class NavigationManager
     public DockLayoutManager MdiContainer => _docManager;
 
     /// <summary>
+    /// Whether the view named by its view model may be opened. This version keeps no per-view
+    /// permissions (each screen checks its roles when it opens), so any signed-in user may.
+    /// </summary>
+    public bool CanOpenView(string viewModelName)
+    {
+        return !string.IsNullOrEmpty(viewModelName) && _securityManager.CurrentUser != null;
+    }
+
+    /// <summary>
     /// Opens the file with the program the system associates with its type.
     /// </summary>
     public Task OpenFilePath(string filePath)

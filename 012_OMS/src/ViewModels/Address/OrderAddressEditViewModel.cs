@@ -746,6 +746,18 @@ namespace OMS.ViewModels.Address
             return true;
         }
 
+        /// <summary>
+        /// Adds the new ship-to to the list and selects it.
+        /// </summary>
+        private void NewShippingAddressAdded(CustomerAddressDto address)
+        {
+            ShippingAddresses ??= new ObservableRangeCollection<CustomerAddressDto>();
+            ShippingAddresses.Add(address);
+
+            _selectedShippingAddresses = address;
+            RaisePropertyChanged(() => SelectedShippingAddress);
+        }
+
         private void UseAddressLine1AsAddressName()
         {
             if (!_useAddressLine1AsAddressName)

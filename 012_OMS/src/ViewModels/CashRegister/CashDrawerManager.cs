@@ -37,6 +37,11 @@ namespace OMS.ViewModels.CashRegister
         }
 
         /// <summary>
+        /// True when a drawer printer is set up, which is what lets the program work the drawer.
+        /// </summary>
+        public bool IsDrawerEnabled => !string.IsNullOrEmpty(_printerSettingManager.Settings?.CashDrawerPrinter);
+
+        /// <summary>
         /// Loads the register the logged user works on and reports whether it is open through
         /// RegisterStateChanged.
         /// </summary>

@@ -34,6 +34,7 @@ public class ChooseCashRegisterViewModel : EditViewModel
     private readonly MessageDialog _messageDialog;
     private readonly SecurityManager _securityManager;
     private readonly IOfflineManager _offlineManager;
+    private readonly CashDrawerManager _cashDrawerManager;
 
     private CashRegisterDto _selectedRegister;
     private ObservableRangeCollection<CashRegisterDto> _registers;
@@ -49,9 +50,11 @@ public class ChooseCashRegisterViewModel : EditViewModel
         MessageDialog messageDialog,
         NavigationManager navigationManager,
         SecurityManager securityManager,
-        IOfflineManager offlineManager)
+        IOfflineManager offlineManager,
+        CashDrawerManager cashDrawerManager)
         : base(validationManager, viewParams, navigationManager, messenger)
     {
+        _cashDrawerManager = cashDrawerManager;
         _cashRegisterService = cashRegisterService;
         _messageDialog = messageDialog;
         _securityManager = securityManager;
@@ -161,12 +164,22 @@ public class ChooseCashRegisterViewModel : EditViewModel
 
         // The drawer is closed only when no account error was found, the drawer-status view is
         // permitted and the drawer is enabled in settings.
-        if (string.IsNullOrEmpty(AccountErrorMessage) && NavigationManager.CanOpenView(nameof(CashDrawerStatusViewModel)) && _appConfig.CashRegisterSettings.EnableCashDrawer)
+        if (string.IsNullOrEmpty(AccountErrorMessage) && NavigationManager.CanOpenView(nameof(CashDrawerManager)) && _cashDrawerManager.IsDrawerEnabled)
         {
             await CloseCashDrawer();
         }
 
         return result;
+    }
+
+    /// <summary>
+    /// The drawer is shut by hand and has no close command; what the program holds of it is the
+    /// state of the register it belongs to, which is loaded again and reported to the screens
+    /// that follow the drawer.
+    /// </summary>
+    private Task CloseCashDrawer()
+    {
+        return _cashDrawerManager.Load();
     }
 
     protected override bool CanSave(BaseChildControl window)

@@ -1252,6 +1252,65 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             return true;
         }
 
+        /// <summary>
+        /// Records the invoice line this credit line is now linked to.
+        /// </summary>
+        public void ApplyLinkedInvoiceItemId(long? invoiceItemId)
+        {
+            Model.InvoiceItemId = invoiceItemId;
+            RaisePropertyChanged(() => HasSourceInvoice);
+        }
+
+        /// <summary>
+        /// Records the invoice the linked invoice line belongs to.
+        /// </summary>
+        public void ApplyLinkedCreditInvoiceItemRefs(long? sourceInvoiceId, string sourceInvoiceNumber)
+        {
+            Model.SourceInvoiceId = sourceInvoiceId;
+            Model.SourceInvoiceNumber = sourceInvoiceNumber;
+            RaisePropertyChanged(() => HasSourceInvoice);
+            RaisePropertyChanged(() => SourceInvoiceNumber);
+        }
+
+        /// <summary>
+        /// Sets the cost warning of the line: a credit rate below the selling item's cost is
+        /// reported with that cost; otherwise the warning is cleared.
+        /// </summary>
+        public Task ShowSelectedSellingItemCostWarning(SellingItemModel item)
+        {
+            CostWarningMessage = item != null && ItemCost.HasValue && ItemCost.Value < item.ItemCost
+                ? string.Format(Resources.Dictionary.m_saleOrderItemRatelessThanAvg, RoundHelper.FormatRateString(item.ItemCost))
+                : null;
+            RaisePropertyChanged(() => CostWarningMessage);
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Takes over the credit of an invoice line moved onto this line: the item (when it
+        /// differs), the new quantity and, when given, the rate; amount and totals are rebuilt.
+        /// </summary>
+        public async Task ApplyRehomedInvoiceLineCredit(SellingItemModel item, decimal qty, decimal? rate)
+        {
+            if (item != null)
+            {
+                var previousItem = Model.Item;
+                if (SetProperty(() => SelectedItem, () => Model.Item, Model, item))
+                {
+                    await SetItemAsync(previousItem, Model.Item);
+                }
+            }
+
+            Qty = qty;
+            if (rate.HasValue)
+            {
+                ItemCost = rate;
+            }
+
+            CalculateAmount();
+            UpdateTotalAmount();
+        }
+
         protected void ApplyInvoiceReturnDescriptions(IList<OrderDescriptionDto>? descriptions)
         {
             if (descriptions is null || descriptions.Count == 0)

@@ -53,11 +53,30 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
             return customResult.GetValueOrDefault();
         }
 
-        SyncOrderModel syncOrderModel = new SyncOrderModel();
-        syncOrderModel.Model = GetModel();
-        syncOrderModel.IsUsedInIntegration = IsUsedInIntegration;
-        await SyncData(syncOrderModel);
+        // The deletion is passed on to the accounting sync of this record.
+        await _syncEntityManager.ReSync(new List<ISyncEntityViewModel> { this });
         return true;
+    }
+
+    /// <summary>
+    /// Deletes the saved credit on the server without asking; null when it was never saved.
+    /// </summary>
+    private async Task<bool?> DeleteOrderWithoutMessage()
+    {
+        if (Model?.Id == null)
+        {
+            return null;
+        }
+
+        return await _customerCreditService.DeleteDraftAsync(Model.Id.Value, null, null);
+    }
+
+    /// <summary>
+    /// A credit that carries card numbers was refunded through the card processor.
+    /// </summary>
+    private OrderExternalSource GetExternalSource()
+    {
+        return string.IsNullOrEmpty(MaskedCardNumbers) ? OrderExternalSource.None : OrderExternalSource.CreditCardProcessor;
     }
 
     private bool CanApplyingRestockingFee()

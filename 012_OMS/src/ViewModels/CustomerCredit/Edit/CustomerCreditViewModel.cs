@@ -70,6 +70,7 @@ public partial class CustomerCreditViewModel :
     private readonly WarehouseService _warehouseService;
     private readonly CustomerService _customerService;
     private readonly CustomerCreditService _customerCreditService;
+    private readonly OMS.Core.Managers.SyncEntityManager _syncEntityManager;
     private readonly TaxItemService _taxItemService;
     private readonly CompanySettingsProvider _companySettingsProvider;
     private readonly UnitOfMeasureManager _unitOfMeasureManager;
@@ -311,7 +312,8 @@ public partial class CustomerCreditViewModel :
         SaleOrderCommissionsDetailedPanelViewModel saleOrderCommissionsDetailedPanel,
         OMS.ViewModels.CustomerCredit.JournalEntry.CustomerCreditJournalEntryViewModel customerCreditJournalEntry,
         TransactionPanelViewModel transactionPanel,
-        OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel columnSelector)
+        OMS.ViewModels.Core.ColumnPicker.ColumnSelectorViewModel columnSelector,
+        OMS.Core.Managers.SyncEntityManager syncEntityManager)
         : base(validationManager, viewParams, navigationManager, messenger, userOrderActivityService,
             transactionNavigationHelper, updateOrderItemRowNumberHelper)
     {
@@ -320,6 +322,7 @@ public partial class CustomerCreditViewModel :
         _warehouseService = warehouseService;
         _customerService = customerService;
         _customerCreditService = customerCreditService;
+        _syncEntityManager = syncEntityManager;
         _taxItemService = taxItemService;
         _companySettingsProvider = companySettingsProvider;
         _unitOfMeasureManager = unitOfMeasureManager;

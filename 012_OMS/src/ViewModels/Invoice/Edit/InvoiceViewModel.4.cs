@@ -24,6 +24,7 @@ using System.Threading.Tasks;
 using OMS.ViewModels.Core.Groups;
 using OMS.ViewModels.Core.CustomDictionary;
 using OMS.Utils;
+using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
@@ -63,46 +64,54 @@ namespace OMS.ViewModels.Invoice.Edit
 
         private async void CreateSaleOrder()
         {
-            // The section update is sent from a copy of the model, so the live Model is not
-            // touched by the service call.
-            var invoice = Model.Copy();
-
-            long? results = await _byCodeService.Invoices.UpdateSection(invoice, UpdateSection.Invoice).ConfigureAwait(true);
-
-            // A null id from the update means the invoice was not saved; the sale order is not
-            // created from stale data in that case.
-            if (!results.HasValue)
+            // Unsaved edits are saved first, so the sale order is created from the stored invoice;
+            // a refused or failed save creates nothing.
+            if (!await CheckChangedAndQuickSave().ConfigureAwait(true) || !Model.Id.HasValue)
             {
                 await _messageDialog
-                    .ShowAsync(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId.Format(Model.Id), MessageType.Cancel).ConfigureAwait(true);
+                    .ShowAsync(string.Format(Resources.Dictionary.message_UnknownErrorDuringUpdatingSaleorderForInvoiceId, Model.Id), MessageType.Cancel).ConfigureAwait(true);
 
                 return;
             }
 
-            // The sale order is created from the id returned by the update rather than Model.Id.
-            long? resultsSO = await _byCodeService.Invoices.CreateSaleOrder(results.Value).ConfigureAwait(true);
+            long? resultsSO = await _invoiceService.CreateSaleOrder(Model.Id.Value).ConfigureAwait(true);
 
             // When creation returns null nothing is shown and the user stays on the invoice.
             if (resultsSO.HasValue)
             {
-                (Activator.Instance.Resolve<ISaleOrderNavigationService>() as SaleOrderNavigationService)?.PreManageAction(resultsSO.Value);
-                (Activator.Instance.Resolve<INavigationService>() as NavigationService)?.ManageAction(resultsSO.Value, true);
+                await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, resultsSO.Value).ConfigureAwait(true);
             }
         }
 
+        /// <summary>
+        /// Creates the advance billing sale order of the saved invoice and opens it.
+        /// </summary>
         private async Task CreateAdvanceBillingSaleOrder()
         {
-            // The flag must be set before saving so the save takes the advance billing path.
-            AdvanceBillingFlow.IsAdvanceBilling = true;
+            // Unsaved edits are saved first, so the sale order follows the stored invoice.
+            if (!await CheckChangedAndQuickSave().ConfigureAwait(true) || !Model.Id.HasValue)
+            {
+                return;
+            }
 
-            await SaveSaleOrderChanges().ConfigureAwait(false);
+            var saleOrderId = await _invoiceService.CreateInvoicesByShipOrders(Model.Id).ConfigureAwait(true);
+            if (saleOrderId.HasValue)
+            {
+                await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, saleOrderId.Value).ConfigureAwait(true);
+            }
         }
 
         private async Task<bool> DeleteInvoice(BaseChildControl window)
         {
-            // While a manual shipment uses this invoice, deletion is refused unless
-            // child-to-parent behavior is allowed.
-            if (!SecurityManager.AllowChildToParentBehavior && SecurityManager.GetOrderShippingStatusForManual(Model.Id))
+            if (!Model.Id.HasValue)
+            {
+                return false;
+            }
+
+            // While a shipment still uses this invoice (a connected ship order the server marks as
+            // blocking), deletion is refused.
+            var connectedObjects = await _invoiceService.LoadConnectedObjects(Model.Id.Value).ConfigureAwait(true);
+            if (connectedObjects.Any(x => x.Type == BusinessObjectType.ShipOrder && x.HasError))
             {
                 await _messageDialog.ShowAsync(string.Format(Dictionary.messageInvoiceIsUsedByShipment, Id), MessageType.Information).ConfigureAwait(true);
 
@@ -120,18 +129,20 @@ namespace OMS.ViewModels.Invoice.Edit
             if (messageResult == MessageBoxResult.No)
                 return false;
 
-            // Print history is cleared before the delete call, so it is gone even if the delete
-            // then fails.
-            PrintHistoryService.Clear();
+            var result = await _invoiceService.DeleteInvoice(new DeleteInvoiceModel { Id = Model.Id }).ConfigureAwait(true);
 
-            await _orderByCodeService.DeleteOrderWithReturn(Model.Id).ConfigureAwait((true));
+            // The deleted event is only sent when the server returned an invoice id.
+            if (result?.InvoiceId != null)
+            {
+                Messenger.Send(EventMessageTypes.InvoiceDeleted, result.InvoiceId.Value);
+            }
 
             // CanClose is set first so the window does not stop its own close after the invoice is
             // gone.
             if (window != null) 
                 window.CanClose = true;
 
-            CloseForm(window);
+            _navigationExplorer.CloseWindow(window);
 
             return true;
         }

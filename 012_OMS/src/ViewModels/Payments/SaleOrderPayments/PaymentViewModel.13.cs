@@ -1,5 +1,6 @@
 #region Using Directives
 
+using MireDex.Client.Utils;
 using OMS.Domain.Enums;
 using OMS.Domain.Models;
 using OMS.Domain.Models.Filter;
@@ -194,19 +195,37 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         }
 
         /// <summary>
-        /// Limits the gift card selector to the saved cards that belong to the gift cards matching
-        /// the search value.
+        /// Index of the gift card part being entered. A new entry has 0, while the listed parts are
+        /// numbered from 1, so every listed part counts as another row.
+        /// </summary>
+        public int Index { get; set; }
+
+        /// <summary>
+        /// Gift cards matching the search value, offered in the gift card selector.
+        /// </summary>
+        public ObservableRangeCollection<GiftCardListDto> GiftCardSearchResults
+        {
+            get => _giftCardSearchResults;
+            set => SetProperty(() => GiftCardSearchResults, ref _giftCardSearchResults, value);
+        }
+
+        private ObservableRangeCollection<GiftCardListDto> _giftCardSearchResults;
+
+        /// <summary>
+        /// Limits the gift card selector to the gift cards matching the search value; the first
+        /// page replaces the list and later pages are appended.
         /// </summary>
         private async Task<bool> SearchHandlerGiftCard(SearchFilterModel filter)
         {
-            var gifts = await _giftCardService.GetCustomerGiftCards(filter.Search);
-            await _dataSourceHelper.Load(this, x => x.GiftCardSelector.DataAdapter, new GridDataSourceFetchOptions()
+            var gifts = await _giftCardService.Search(filter.GetNameFilter());
+            if (filter.Skip == 0 || GiftCardSearchResults == null)
             {
-                AdditionalCriteria = new []
-                {
-                    new Func<SavedCreditCardDto, bool>((x)=> gifts.Select(x=> x.SavedCreditCardId).Contains(x.Id))
-                }
-            });
+                GiftCardSearchResults = new ObservableRangeCollection<GiftCardListDto>(gifts);
+            }
+            else
+            {
+                GiftCardSearchResults.AddRange(gifts);
+            }
 
             return true;
         }
@@ -271,16 +290,15 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
         }
 
         /// <summary>
-        /// Puts a valid scanned voucher number into the selector and opens it. Returns true even
+        /// Looks up a valid scanned voucher number and fills the voucher fields. Returns true even
         /// when the scan check fails.
         /// </summary>
         private async Task<bool> HandleEnterVoucherNumberAsync(string number)
         {
             if (ItemSearchHelper.CheckScanValue(number, out var barcode))
             {
-                VoucherSelectorViewModel.Text = barcode;
-                await VoucherSelectorViewModel.FindEditValue(barcode);
-                ShowVoucherSelector();
+                // The scanned number is looked up and its voucher fills the voucher fields.
+                await AddVoucher(barcode);
             };
 
             return true;

@@ -557,6 +557,18 @@ public class InvoiceService : ISearchService<InvoiceListItemModel, InvoiceFilter
         return result;
     }
 
+    /// <summary>
+    /// Creates a sale order from the saved invoice and returns its id.
+    /// </summary>
+    public async Task<long?> CreateSaleOrder(long invoiceId)
+    {
+        var result = await _httpClient.Post<IdModel, long?>("CreateSaleOrder", new IdModel
+        {
+            Id = invoiceId
+        });
+        return result;
+    }
+
     public async Task<bool> BulkCreateAdvanceBillingSaleOrder(BulkCreateSaleOrdersFromInvoicesModel model)
     {
         var result = await _httpClient.Post<BulkCreateSaleOrdersFromInvoicesModel, bool>("BulkCreateAdvanceBillingSaleOrder", model);

@@ -750,21 +750,21 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
     private async Task<bool> LinkTargetItem(CustomerCreditItemViewModel targetItem, ReturnableInvoiceItemViewModel selection)
     {
         // A single unit of the selected line is requested as a new item, used only to learn the
-        // resolved item and its prefilled quantity and prices.
-        var uomResult = await _customerCreditService.AddInvoiceItemsToCreditAsync(new AddInvoiceItemsToCustomerCreditCommand
+        // resolved item and its prefilled quantity and price.
+        var uomResult = await _customerCreditService.AddItemsFromInvoice(new AddInvoiceItemsToCustomerCreditCommandModel
         {
-            CustomerCreditId = _customerCreditId.GetValueOrDefault(),
-            AddOneInvoiceItemAsNewItem = true,
-            Items = new List<InvoiceReturnItemToAddDto>
+            CustomerCreditId = _customerCreditId,
+            CustomerId = _customerId,
+            InvoiceId = SelectedInvoice?.InvoiceId ?? 0,
+            Selections = new List<InvoiceItemReturnSelectionModel>
             {
-                new InvoiceReturnItemToAddDto
+                new InvoiceItemReturnSelectionModel
                 {
                     InvoiceItemId = selection.InvoiceItemId,
-                    ReturnQty = decimal.One,
-                    ExtendedPrice = selection.ProrateExtendedPrice
+                    Qty = decimal.One
                 }
             }
-        }, CreateRequestConf());
+        });
 
         var linkedDto = uomResult?.Items?
             .SelectMany(x => new[] { x }.Concat(x.ChildItems ?? new List<InvoiceReturnItemToAddDto>()))
@@ -776,37 +776,39 @@ public partial class AddFromInvoiceDetailedPanelViewModel : DetailedPanelViewMod
             return false;
         }
 
-        var item = await _itemService.GetItemByIdAsync(linkedDto.ItemId.Value, CreateRequestConf());
+        var item = (await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
+        {
+            Ids = new List<long> { linkedDto.ItemId.Value },
+            UomType = UnitOfMeasureBusinessObjectType.CustomerCredit,
+            CustomerId = _customerId
+        }))?.FirstOrDefault();
 
-        var linkResult = await _customerCreditService.LinkInvoiceItemToCustomerCreditItemAsync(new LinkInvoiceItemToCustomerCreditItemCommand
+        var linkResult = await _customerCreditService.LinkInvoiceItemToCustomerCreditItem(new LinkInvoiceItemToCustomerCreditItemCommandModel
         {
             CustomerCreditItemId = _linkTarget.Model.Id.GetValueOrDefault(),
             InvoiceItemId = selection.InvoiceItemId,
-            CreateInvoiceItemReference = true
-        }, CreateRequestConf());
+            Qty = linkedDto.Qty
+        });
 
-        targetItem.ApplyLinkedInvoiceItemId(linkResult.InvoiceItemId);
-        targetItem.ApplyLinkedCreditInvoiceItemRefs(linkResult.CreditInvoiceItemRef, linkResult.WorksPerformedInvoiceItemRef);
+        // The server names the invoice line it linked; without it the row keeps the selection's.
+        targetItem.ApplyLinkedInvoiceItemId(linkResult?.UpdatedItem?.InvoiceItemId ?? selection.InvoiceItemId);
+        targetItem.ApplyLinkedCreditInvoiceItemRefs(linkResult?.UpdatedItem?.SourceInvoiceId ?? linkedDto.SourceInvoiceId,
+            linkResult?.UpdatedItem?.SourceInvoiceNumber ?? linkedDto.SourceInvoiceNumber);
 
         if (item is SellingItemModel)
         {
             await targetItem.ShowSelectedSellingItemCostWarning(item);
         }
 
-        // Falls back to CurrentCreditQty when the server gave no prefilled quantity.
-        var reassigned = linkedDto.PrefilledReturnQty.GetValueOrDefault(linkedDto.CurrentCreditQty);
+        var reassigned = linkedDto.Qty;
         var alreadyOnTarget = targetItem.Qty.GetValueOrDefault(decimal.Zero);
-        // A price override is carried over only when the line uses one; otherwise null is passed.
-        var targetPrice = linkedDto.UsesPriceOverride ? linkedDto.PrefilledPriceOverride : null;
 
         // The target's quantity becomes its own quantity plus the reassigned credit, for example 2
-        // + 3 = 5.
-        targetItem.ApplyRehomedInvoiceLineCredit(
+        // + 3 = 5; the invoice line's rate comes with it.
+        await targetItem.ApplyRehomedInvoiceLineCredit(
             item,
             alreadyOnTarget + reassigned,
-            targetPrice,
-            linkedDto.PriceBeforeDiscounts,
-            linkedDto.PriceAfterDiscounts);
+            linkedDto.Rate);
 
         return true;
     }

@@ -11,6 +11,12 @@ namespace OMS.Models.Shared.Invoice
         [Description("Create Invoice Per Customer")]
         PerCustomer,
         [Description("Create Invoice Per SO number")]
-        PerSoNumber
+        PerSoNumber,
+
+        // Read by the code, not declared in the first commit
+        /// <summary>One invoice for each sale order of the selection.</summary>
+        Single = PerSoNumber,
+        /// <summary>The selection combined into one invoice per customer.</summary>
+        Combined = PerCustomer,
     }
 }

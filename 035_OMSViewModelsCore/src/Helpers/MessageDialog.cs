@@ -147,6 +147,28 @@ namespace OMS.ViewModels.Core.Helpers
         public System.Threading.Tasks.Task ShowErrorAsync(string message) => ShowErrorMessage(message);
 
         /// <summary>
+        /// The accounting books are locked through their closing date: a date on or before it is
+        /// refused with a warning (false). The lock covers every account, so the account only names
+        /// what is being posted. No date, nothing to check.
+        /// </summary>
+        public async System.Threading.Tasks.Task<bool> CheckAndShowERPLockAlert(long? chartOfAccountId, System.DateTime? date)
+        {
+            if (date == null)
+            {
+                return true;
+            }
+
+            var closingDate = await OMS.ViewModels.Core.Locators.DependencyLocatorBase.Resolve<OMS.Remote.Services.QBNotificationService>().GetQBClosingDate();
+            if (date.Value.Date > closingDate.Date)
+            {
+                return true;
+            }
+
+            await ShowAsync($"The books are closed through {closingDate:d}; nothing dated {date.Value:d} can be posted.", MessageType.Warning);
+            return false;
+        }
+
+        /// <summary>
         /// The Yes/No question for callers that await it; true when the user answers Yes.
         /// </summary>
         public System.Threading.Tasks.Task<bool> ShowYesNoQuestionAsync(string message) => ShowYesNoQuestion(message);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MoreLinq.Extensions;
@@ -117,6 +118,23 @@ namespace OMS.ViewModels.Deposit
                     ValidateProperty(value);
                 }
             }
+        }
+
+        /// <summary>
+        /// The screen's one rule is the required deposit-to account; a change re-evaluates whether
+        /// the deposit can be made.
+        /// </summary>
+        private void ValidateProperty(ChartOfAccountShortInfoDto value)
+        {
+            RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// Valid when a deposit-to account is chosen and no hand-added transaction has errors.
+        /// </summary>
+        private Task<bool> IsValid()
+        {
+            return Task.FromResult(SelectedChartOfAccount != null && !AccountTransactions.Where(x => x.IsNew).Any(x => x.HasErrors));
         }
 
         public DateTime? DepositDate
@@ -289,21 +307,14 @@ namespace OMS.ViewModels.Deposit
             var savedReceivables = AccountTransactions.Where(x => x.IsNew == false).ToList();
             // Only one of the two prompts is shown per save: the receivables prompt wins when any
             // item is ReceivableOrPayable. Cancelling either prompt aborts before anything is
-            // linked or saved.
+            // linked or saved. The linked transactions go with the deposit in one request.
+            var accountingTransactions = Array.Empty<AccountTransactionCustomerDto>();
             if (receivablesModels.Any())
             {
-                await _messageDialog.SetContent(new DialogParams
+                if (await _messageDialog.ShowAsync("The receivable transactions of this deposit will be processed automatically. Continue?",
+                        MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    Message = "ChartOfAccounts.MakeDeposit.ReceivablAutoProcess",
-                    Buttons = MessageDialogButtons.Cancel | MessageDialogButtons.Yes,
-                    DefaultButton = MessageDialogResult.Yes
-                }).ShowAsync();
-
-                if (_messageDialog.Result == MessageDialogResult.Yes)
-                {
-                    // Linking runs before the deposit is saved, so if Save later reports failure
-                    // the links already sent stay in place.
-                    await _chartOfAccountService.LinkReceivablesToDepositsAsync(receivablesModels);
+                    accountingTransactions = receivablesModels.ToArray();
                 }
                 else
                 {
@@ -312,16 +323,10 @@ namespace OMS.ViewModels.Deposit
             }
             else if (savedReceivables.Count > 0)
             {
-                await _messageDialog.SetContent(new DialogParams
+                if (await _messageDialog.ShowAsync("The saved transactions of this deposit will be split and linked to their receivables. Continue?",
+                        MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    Message = "ChartOfAccounts.MakeDeposit.SplitTransactionAndLinkReceivable",
-                    Buttons = MessageDialogButtons.Cancel | MessageDialogButtons.Yes,
-                    DefaultButton = MessageDialogResult.Yes
-                }).ShowAsync();
-
-                if (_messageDialog.Result == MessageDialogResult.Yes)
-                {
-                    await _chartOfAccountService.LinkReceivablesToDepositsAsync(savedReceivables.Select(c => new AccountTransactionCustomerDto { AccountTransactionId = c.Id.Value, CustomerId = c.Model.CustomerId, WarehouseId = c.Model.WarehouseId }));
+                    accountingTransactions = savedReceivables.Select(c => new AccountTransactionCustomerDto { AccountTransactionId = c.Id.Value, CustomerId = c.Model.CustomerId, WarehouseId = c.Model.WarehouseId }).ToArray();
                 }
                 else
                 {
@@ -329,16 +334,15 @@ namespace OMS.ViewModels.Deposit
                 }
             }
 
-            // Saved items go to EditChartOfAccounts and hand-added items to NewChartOfAccounts;
-            // each item lands in exactly one list. SelectedChartOfAccount is assumed non-null
-            // here, which CanMakeDeposit enforces.
-            var success = await _depositService.Save(new DepositUpdateDto
-            {
-                ChartOfAccountId = SelectedChartOfAccount.Id.Value,
-                Date = DepositDate,
-                EditChartOfAccounts = AccountTransactions.Where(x => x.IsNew == false).Select(x => x.GetDepositModel()).ToList(),
-                NewChartOfAccounts = AccountTransactions.Where(x => x.IsNew).Select(x => x.GetDepositModel()).ToList()
-            });
+            // Saved items and hand-added items each go once into the deposit lines.
+            // SelectedChartOfAccount is assumed non-null here, which CanMakeDeposit enforces.
+            var success = await _depositService.MakeDepositAsync(
+                SelectedChartOfAccount.Id.Value,
+                accountingTransactions,
+                AccountTransactions.Where(x => x.IsNew == false).Select(x => x.GetDepositModel())
+                    .Concat(AccountTransactions.Where(x => x.IsNew).Select(x => x.GetDepositModel()))
+                    .ToArray(),
+                DepositDate);
 
             if (success)
             {
@@ -348,7 +352,7 @@ namespace OMS.ViewModels.Deposit
                 return true;
             }
 
-            await CloseViewModel();
+            NavigationManager.CloseOwnerByViewModel(this);
 
             return false;
         }
@@ -383,7 +387,7 @@ namespace OMS.ViewModels.Deposit
             }
             else
             {
-                SelectedAccountTransaction.Selected = false;
+                SelectedAccountTransaction.SetSelected(false);
             }
 
             RecalculateTotal();

@@ -74,6 +74,10 @@ namespace OMS.ViewModels.Invoice
 
         public string Description => Model.Description;
 
+        public bool HasIntercompanyTransaction => Model.HasIntercompanyTransaction;
+
+        public ConsignmentCustomerPoModel SelectedCustomerPO => Model.CustomerPO;
+
         #endregion
 
         #region Internal Logic

@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
+using OMS.Models.Shared.Invoice;
+using OMS.Shared.Common.Enums;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using MoreLinq;
@@ -148,44 +155,64 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
             if (selected.Any(x => x.HasIntercompanyTransaction))
             {
                 // Single mode: selections linked to a customer PO whose preferred vendors differ
-                // ask for confirmation first. Zero or one distinct vendor opens the page directly,
-                // and rows without a preferred vendor are left out of the count.
-                void CreateInvoiceInternal()
+                // ask for confirmation first. Zero or one distinct vendor creates the invoices
+                // directly, and rows without a preferred vendor are left out of the count.
+                async Task CreateInvoiceInternal()
                 {
                     if (!selected.Any(x => x.Model.LinkedToCustomerPO))
                     {
-                        _navigationExplorer.ShowWindow(Navigation.PageId.CreateInvoicePageId, new ViewParams { { Constants.ConsignmentKey, Items.ToList() }, { Constants.ConsignmentSelectedKey, selected } });
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
                         return;
                     }
 
                     var customers = selected.Where(x => x.SelectedCustomerPO?.PreferredVendor != null).Select(x => x.SelectedCustomerPO.PreferredVendor).Distinct().ToList();
                     if (customers.Count <= 1)
                     {
-                        _navigationExplorer.ShowWindow(Navigation.PageId.CreateInvoicePageId, new ViewParams { { Constants.ConsignmentKey, Items.ToList() }, { Constants.ConsignmentSelectedKey, selected } });
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
                         return;
                     }
 
-                    _messageDialog.ShowMessage(message: Dictionary.msgGenerateInvoicesByDifferentVendorsOnLinkedPO, button: DialogButtons.YesNo, pageAction: new PageAction { Action = (bool? result) =>
+                    // A dismissed dialog counts the same as No.
+                    if (_messageDialog.Show(Dictionary.msgGenerateInvoicesByDifferentVendorsOnLinkedPO, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        // A null result, meaning the dialog was dismissed, counts the same as No.
-                        if (result != null && result.Value)
-                            _navigationExplorer.ShowWindow(Navigation.PageId.CreateInvoicePageId, new ViewParams { { Constants.ConsignmentKey, Items.ToList() }, { Constants.ConsignmentSelectedKey, selected } });
-                    } });
-
+                        await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
+                    }
                 }
 
-                var result = await _dialogHelper.ShowInvoiceCreationModal();
-                // If the dialog closes without GenerateInvoice set, nothing is opened.
-                if (result.GenerateInvoice && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Single)
-                    CreateInvoiceInternal();
-                else if (result.GenerateInvoice && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Combined)
-                    _navigationExplorer.ShowWindow(Navigation.PageId.CreateCombinedInvoicePageId, new ViewParams { { Constants.ConsignmentKey, Items.ToList() }, { Constants.ConsignmentSelectedKey, selected } }, isModal: true);
+                // The creation-type dialog hands its choice back under "InputParameter".
+                ViewParams.Remove("InputParameter");
+                _navigationExplorer.ShowGenerateInvoiceDialog();
+                var result = ViewParams.Get<GenerateInvoiceDialogResultModel>("InputParameter");
+                // If the dialog closes without GenerateInvoice set, nothing is created.
+                if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Single)
+                    await CreateInvoiceInternal();
+                else if (result is { GenerateInvoice: true } && result.GenerateInvoiceCreationType == Models.Shared.Invoice.GenerateInvoiceCreationType.Combined)
+                    await CreateInvoices(selected, GenerateInvoiceCreationType.Combined);
                 else return;
             }
             else
             {
-                _navigationExplorer.ShowWindow(Navigation.PageId.CreateInvoicePageId, new ViewParams { { Constants.ConsignmentKey, Items.ToList() }, { Constants.ConsignmentSelectedKey, selected } });
+                await CreateInvoices(selected, GenerateInvoiceCreationType.Single);
             }
+        }
+    }
+
+    /// <summary>
+    /// Creates the invoices of the rows on the server and reloads the list once they are made.
+    /// </summary>
+    private async Task CreateInvoices(IList<ConsignmentListItemViewModel> rows, GenerateInvoiceCreationType creationType)
+    {
+        Wait(true);
+        try
+        {
+            if (await _consignmentService.CreateInvoice(rows.Select(x => x.Model).ToList(), creationType))
+            {
+                await RefreshData();
+            }
+        }
+        finally
+        {
+            Wait(false);
         }
     }
 
@@ -195,7 +222,24 @@ public class ConsignmentListViewModel : EditableListViewModel<ConsignmentModel, 
     private bool CanCreateInvoice() =>
         !Items.Any(x => x.Selected && x.HasErrors);
 
-    private async Task ExportToExcel() => await ExportToExcel(_ => _consignmentService.ExportItems(Items.Select(x => x.Model.Id), Filter.IsConsolidatedView));
+    /// <summary>
+    /// Exports the consignments of the current filter to an Excel file the user names.
+    /// </summary>
+    private async Task ExportToExcel()
+    {
+        var saveFileDialog = new Microsoft.Win32.SaveFileDialog
+        {
+            FileName = $"Consignments_{DateTime.Now:yyyyMMdd}.xlsx",
+            Filter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*",
+        };
+        if (saveFileDialog.ShowDialog() != true) return;
+
+        await using var excelStream = await _consignmentService.BuildInvoiceConsignmentsExcelReport(Filter);
+        if (excelStream == null) return;
+
+        await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
+        await excelStream.CopyToAsync(fileStream);
+    }
 
     /// <summary>
     /// Fills the selling quantity with the needed quantity, using the same rule as invoicing: with

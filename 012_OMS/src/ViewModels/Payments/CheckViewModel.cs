@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Domain.Models.Bill;
 using OMS.Domain.Models.CustomerCredit;
@@ -645,11 +647,11 @@ namespace OMS.ViewModels.Payments
             
             if (IsNew)
             {
-                // A new check with no account chosen falls back to the default withdraw account
-                // before saving.
+                // A new check with no account chosen falls back to the default refund account of
+                // its type before saving.
                 if (SelectedChartOfAccount == null)
                 {
-                    var defaultAccount = await _accountService.LoadDefaultWithdrawAccount();
+                    var defaultAccount = await _paymentService.GetDefaultRefundChartOfAccount(SelectedType.Value);
                     Model.ChartOfAccount = defaultAccount;
                 }
 
@@ -681,7 +683,7 @@ namespace OMS.ViewModels.Payments
 
             if (!metaPossible && Model.SyncStatus != EntitySyncStatus.NotSynced)
             {
-                bool res = await _messageDialog.ShowWarningMessage(Dictionary.UnableToUpdateCheckError + " Continue?", MessageButtonsType.YesNo);
+                bool res = await _messageDialog.ShowAsync(Dictionary.UnableToUpdateCheckError + " Continue?", MessageType.Warning, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
                 if (!res)
                 {
                     return false;
@@ -699,7 +701,7 @@ namespace OMS.ViewModels.Payments
                 {
                     // Cash checks are saved only when the ERP lock check for the account and cash
                     // check date allows it.
-                    if (!await _messageDialog.CheckAndShowERPLockAlert(Model.ChartOfAccount?.Id, Model.CashCheckDate))
+                    if (!await _messageDialog.CheckAndShowERPLockAlert(Model.ChartOfAccount?.Id, Model.CheckDate))
                     {
                         return false;
                     }
@@ -719,7 +721,7 @@ namespace OMS.ViewModels.Payments
                         // example, an OverPayment of 100 with a returned amount of 30 leaves 70.
                         Model = result.Payment;
 
-                        Model.OverPayment -= result.Payment.Amount;
+                        Model.OverPayment -= result.Payment.Amount.GetValueOrDefault();
                     }
                     catch (Exception ex)
                     {
@@ -949,7 +951,7 @@ namespace OMS.ViewModels.Payments
             // Confirmation is asked only for synced checks whose change cannot carry over.
             if (Model.SyncStatus == EntitySyncStatus.Synced && !(await _paymentService.IsMetaPossible(Model)))
             {
-                var result = await _messageDialog.ShowWarningMessage(Dictionary.ConfirmSyncedEntityDeletion, MessageButtonsType.YesNo);
+                var result = await _messageDialog.ShowAsync(Dictionary.ConfirmSyncedEntityDeletion, MessageType.Warning, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
                 if (!result)
                 {
                     Wait(false);
@@ -957,7 +959,106 @@ namespace OMS.ViewModels.Payments
                 }
             }
 
-            await base.Delete(window);
+            await DeleteCheck(window);
+        }
+
+        /// <summary>
+        /// Deletes the saved check on the server and closes the window once it is gone; the busy
+        /// state is cleared either way.
+        /// </summary>
+        private async Task DeleteCheck(BaseChildControl window)
+        {
+            try
+            {
+                if (Model.Id.HasValue && await _paymentService.DeleteCheck(Model.Id.Value))
+                {
+                    NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = Model });
+                }
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Only a saved check can be deleted.
+        /// </summary>
+        private bool CanDelete()
+        {
+            return !IsNew;
+        }
+
+        /// <summary>
+        /// Writes the chosen refund type onto the check.
+        /// </summary>
+        private void SetSelectedTypeToModel()
+        {
+            Model.Type = SelectedType.Value;
+        }
+
+        /// <summary>
+        /// A new customer check in a chosen store is checked against the store of the customer's
+        /// linked service order.
+        /// </summary>
+        private bool CanValidateLinkedServiceOrderWarehouse()
+        {
+            return !IsVendor && Model.CustomerId.HasValue && Model.Warehouse?.Id != null;
+        }
+
+        /// <summary>
+        /// True when the stored amount is negative, i.e. it was flipped for a cash or adjustment
+        /// refund.
+        /// </summary>
+        private bool SwitchAmount()
+        {
+            return Model.Amount < 0;
+        }
+
+        /// <summary>
+        /// A copy of the check with the amount back at the entered sign, for the server checks and
+        /// the card refund; a regular refund is not charged through the merchant.
+        /// </summary>
+        private CheckModel GetSwitchModel(bool regularRefund)
+        {
+            var model = Model.Copy();
+            model.Amount = -Model.Amount;
+            model.DoNotChargeMerchant = regularRefund || model.DoNotChargeMerchant;
+            return model;
+        }
+
+        /// <summary>
+        /// A PayPal refund is authorized through the merchant credit dialog before the check is
+        /// saved; the transaction it returns is kept on the check.
+        /// </summary>
+        private Task StartAuthVaultPayPalFlow()
+        {
+            ViewParams["InputParameter"] = new MerchantPaymentInitModel()
+            {
+                Amount = Amount,
+                MerchantPaymentType = MerchantPaymentType.Credit,
+                CustomerId = Model.CustomerId,
+                WarehouseId = Model.WarehouseId,
+                OrderNumber = Model.CustomerCredit?.Number,
+                OrderId = Model.CustomerCredit?.Id
+            };
+
+            var result = _navigationExplorer.ShowChargePayment();
+            if (result.HasOutputResult<ChargePaymentResultModel>())
+            {
+                Model.MerchantTransactionId = result.GetOutputResult<ChargePaymentResultModel>().Id;
+            }
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Reports a failed save to the user and the log.
+        /// </summary>
+        private void SaveError(Exception ex)
+        {
+            NLog.LogManager.GetCurrentClassLogger().Error(ex);
+            _messageDialog.ShowErrorMessage(ex.Message).Forget();
         }
 
         /// <summary>
@@ -973,7 +1074,7 @@ namespace OMS.ViewModels.Payments
 
         private async Task<bool> SearchWarehousesAsync(SearchFilterModel filter)
         {
-            var result = await _warehouseService.Search(filter.GetNameFilter(), excludeWarehouseTypeStores: ExcludeWarehouseTypeStores, exclude3PL: false, includeInventoryCenters: false);
+            var result = await _warehouseService.Search(filter.GetNameFilter(), ExcludeWarehouseTypeStores);
 
             if (filter.Skip == 0)
             {

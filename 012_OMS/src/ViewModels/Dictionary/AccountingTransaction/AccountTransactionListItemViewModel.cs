@@ -177,7 +177,15 @@ namespace OMS.ViewModels.Dictionary.AccountingTransaction
         }
 
         [RequiredRule]
-        public DateTime? NewDate => _newDate;
+        public DateTime? NewDate
+        {
+            get => _newDate;
+            set
+            {
+                _newDate = value;
+                RaisePropertyChanged(() => NewDate);
+            }
+        }
 
         [RequiredRule]
         public decimal? NewDepositAmount => _newDepositAmount;

@@ -101,7 +101,21 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
     
     public string Name => _model?.Name;
     public decimal? Total => _model?.Balance;
-    public bool SelectAll => _selectAll;
+    /// <summary>
+    /// Setting it selects or deselects every loaded row; each row reports back through
+    /// OnItemSelectionChanged, which recomputes the value.
+    /// </summary>
+    public bool SelectAll
+    {
+        get => _selectAll;
+        set
+        {
+            foreach (var item in Items.ToList())
+            {
+                item.SetSelected(value);
+            }
+        }
+    }
     public PaymentType? PaymentType { get => _paymentType; set => _paymentType = value; }
     public DateRange Date { get => _date; set => _date = value; }
     public CustomerShortDto SelectedCustomer { get => _selectedCustomer; set => _selectedCustomer = value; }

@@ -58,6 +58,33 @@ namespace OMS.Remote.Services.Payment
             return await _httpClient.Post<CheckDto, MerchantOperationResult>("SaveCheck", _paymentMapper.MapCheckDto(model));
         }
 
+        /// <summary>
+        /// Whether a change of the check can be carried over to the document already synced to the
+        /// accounting system.
+        /// </summary>
+        public async Task<bool> IsMetaPossible(CheckModel model)
+        {
+            return await _httpClient.Post<CheckDto, bool>("IsMetaPossible", _paymentMapper.MapCheckDto(model));
+        }
+
+        /// <summary>
+        /// Saves a card-type refund check split over the payments it refunds and returns the stored
+        /// check.
+        /// </summary>
+        public async Task<CreditCardRefundPaymentResult> CreateWithSplit(CreditCardRefundPaymentModel model)
+        {
+            var dto = await _httpClient.Post<CheckDto, CheckDto>("CreateWithSplit", _paymentMapper.MapCheckDto(model.Check));
+            return new CreditCardRefundPaymentResult { Payment = _paymentMapper.MapCheck(dto) };
+        }
+
+        /// <summary>
+        /// The warehouse of the customer's linked service order; null when there is none.
+        /// </summary>
+        public async Task<long?> GetLinkedServiceOrderWarehouseId(long? customerId)
+        {
+            return await _httpClient.Get<object, long?>("GetLinkedServiceOrderWarehouseId", new { customerId });
+        }
+
         public async Task<CheckModel> GetCheck(long checkId)
         {
             var result = await _httpClient.Get<object, CheckDto>("GetCheck", new { checkId });

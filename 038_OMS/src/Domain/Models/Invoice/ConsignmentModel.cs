@@ -26,6 +26,21 @@ public class ConsignmentModel : IdModel
 	public string UnitOfMeasureName { get; set; }
 
 	/// <summary>
+	/// True when the consigned goods passed between companies of the group.
+	/// </summary>
+	public bool HasIntercompanyTransaction { get; set; }
+
+	/// <summary>
+	/// True when the consignment is linked to a customer purchase order.
+	/// </summary>
+	public bool LinkedToCustomerPO { get; set; }
+
+	/// <summary>
+	/// The customer purchase order the consignment is linked to, with its preferred vendor.
+	/// </summary>
+	public ConsignmentCustomerPoModel CustomerPO { get; set; }
+
+	/// <summary>
 	/// Returns ItemName, which may be null, so list displays show the item name.
 	/// </summary>
 	public override string ToString()

@@ -58,6 +58,14 @@ namespace OMS.Domain.Models.Payment
 
         #region Methods
 
+        /// <summary>
+        /// A shallow copy: the copy shares the referenced account, payment and warehouse objects.
+        /// </summary>
+        public CheckModel Copy()
+        {
+            return (CheckModel)MemberwiseClone();
+        }
+
         #region bug 4438
         /// <summary>
         /// Shows the check number wherever the model is rendered as text, so it is null when Number

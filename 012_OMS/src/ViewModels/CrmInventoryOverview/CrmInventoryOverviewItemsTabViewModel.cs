@@ -56,6 +56,8 @@ using System.Windows;
 using OMS.ViewModels.CrmInventoryOverview.DetailedPanels;
 using OMS.Managers.Email;
 using OMS.Managers.Email.Models;
+using OMS.Managers.Email.OutlookDraft;
+using OMS.Models.Shared.Filter.Item;
 using OMS.Remote.Services.Crm;
 using OMS.Core.Providers;
 using OMS.Models.Shared.Filter.Customer;
@@ -1095,7 +1097,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
     private async Task CreateSoAsync()
     {
         var items = await ResolveSelectedRowsAsync();
-        var initializeParams = await _saleOrderService.GetNewEmptyOrderInfo(items
+        // The new sale order adds the requested items with these prices and quantities itself.
+        IList<InitSaleOrderItemParamModel> requestedItems = items
             .Select(x => new InitSaleOrderItemParamModel()
             {
                 Id = x.Id,
@@ -1103,10 +1106,9 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
                 Qty = x.SuggestedQty,
                 CasePack = x.CasePack,
                 RatePerPiece = x.RatePerPiece,
-            }).ToArray());
+            }).ToList();
         ViewParams["Recurring"] = false;
-        ViewParams["Appointment"] = new AppointmentModel();
-        ViewParams["Model"] = initializeParams;
+        ViewParams["OrderItemIds"] = requestedItems;
 
         _navigationExplorer.ShowSaleOrder();
     }
@@ -1202,20 +1204,15 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         if (itemIds == null || itemIds.Count == 0)
             return new List<BulkPriceUpdateItemDto>();
 
-        var itemsWithPricing = await _itemService.GetFullInfoForBulkPricingPanel(itemIds.ToArray());
+        // The bulk price update search returns the full pricing record of each item.
+        var itemsWithPricing = await _itemService.Search(new BulkPriceUpdateFilter
+        {
+            Ids = itemIds,
+            Skip = 0,
+            Take = itemIds.Count
+        });
 
-        return itemsWithPricing
-            .Where(x => x.Item?.Id.HasValue == true)
-            .Select(x => new BulkPriceUpdateItemDto
-            {
-                ItemId = x.Item.Id.Value,
-                ItemNumber = x.Item.Name,
-                ItemDescription = x.Item.Description,
-                CasePack = x.Item.PackInfo?.CasePack ?? 0,
-                RatePerPiece = x.Item.KeyIndicators?.RatePerPiece,
-                Price = x.CurrentPrice
-            })
-            .ToList();
+        return itemsWithPricing?.ToList() ?? new List<BulkPriceUpdateItemDto>();
     }
 
     /// <summary>
@@ -1419,8 +1416,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         var generateReportModel = new ExportFileConfiguratorModel<CRMInventoryFilter, CRMInventoryItemDto>
         {
             Filter = filter,
-            HiddenColumns = ColumnSelector.Columns
-                .Where(x => x.ShowRow == false)
+            VisibleColumns = ColumnSelector.Columns
+                .Where(x => x.ShowRow != false)
                 .Select(x => x.ColumnKey)
                 .ToList(),
         };
@@ -1430,7 +1427,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         // grid.
         generateReportModel.Filter.LimitInStockQty = LimitInStockQty;
         generateReportModel.Filter.QuantityMode = FormBuilderSettings?.QuantityMode;
-        generateReportModel = IncludeEmailTemplateToExport<CRMInventoryFilter, CRMInventoryItemDto>(generateReportModel, EmailTemplateByBrandDocTypes);
+        generateReportModel = await IncludeEmailTemplateToExport<CRMInventoryFilter, CRMInventoryItemDto>(generateReportModel, EmailTemplateByBrandDocTypes);
         generateReportModel.InputValues = MergeExportLotOverlays(inputValues);
 
         // Unlike the plain Excel export, the by-brand export shows no confirmation dialog.
@@ -1438,7 +1435,9 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
         try
         {
-            await _crmInventoryReportService.CreateInventoryItemsByBrandExcelReport(generateReportModel, showImages, ResolveExportDirectory());
+            generateReportModel.ShowImages = showImages;
+            await using var report = await _crmInventoryReportService.BuildInventoryItemsExcelByBrandReport(generateReportModel);
+            await SaveExportFileAsync(report, ResolveExportDirectory(), "Inventory by Brand", ".xlsx");
 
             return true;
         }
@@ -1465,8 +1464,8 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         var generateReportModel = new ExportFileConfiguratorModel<CRMInventoryFilter, CRMInventoryItemDto>
         {
             Filter = filter,
-            HiddenColumns = ColumnSelector.Columns
-                .Where(x => x.ShowRow == false)
+            VisibleColumns = ColumnSelector.Columns
+                .Where(x => x.ShowRow != false)
                 .Select(x => x.ColumnKey)
                 .ToList(),
         };
@@ -1474,10 +1473,16 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
         generateReportModel.Filter.Ids = ids;
         generateReportModel.Filter.LimitInStockQty = LimitInStockQty;
         generateReportModel.Filter.QuantityMode = FormBuilderSettings?.QuantityMode;
-        generateReportModel = IncludeEmailTemplateToExport<CRMInventoryFilter, CRMInventoryItemDto>(generateReportModel);
+        generateReportModel = await IncludeEmailTemplateToExport<CRMInventoryFilter, CRMInventoryItemDto>(generateReportModel);
         generateReportModel.InputValues = MergeExportLotOverlays(inputValues);
 
-        var dialogControl = new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportToExcelDialogControl));
+        // The column dialog writes the chosen columns into the report model.
+        ViewParams["InputModel"] = new ExportFileConfiguratorDialogInputModel
+        {
+            SourceColumns = ColumnSelector.Columns.ToList(),
+            ResultModel = generateReportModel,
+        };
+        var dialogControl = new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportFileConfiguratorDialogControl));
         var result = await dialogControl.ShowDialog<object>(title: OMS.Resources.Dictionary.t_exportToExcel);
         // A null result from the export dialog means the user cancelled, and nothing is generated.
         if (result == null) return false;
@@ -1486,11 +1491,107 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
         try
         {
-            await _crmInventoryReportService.CreateInventoryItemsExcelReport(generateReportModel, showImages, ResolveExportDirectory(), selectedOnlyCount: generateReportModel.InputValues?.Count ?? 0);
+            generateReportModel.ShowImages = showImages;
+            await using var report = await _crmInventoryReportService.BuildInventoryItemsExcelReport(generateReportModel);
+            await SaveExportFileAsync(report, ResolveExportDirectory(), "Inventory", ".xlsx");
 
             return true;
         }
         catch (Exception e)
+        {
+            return false;
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
+
+    /// <summary>
+    /// The document types whose e-mail template goes with a by-brand export, in order of
+    /// preference.
+    /// </summary>
+    protected static readonly IList<BusinessObjectType> EmailTemplateByBrandDocTypes = new List<BusinessObjectType> { BusinessObjectType.CrmBrand, BusinessObjectType.CrmInventoryOverview };
+
+    /// <summary>
+    /// Puts the default e-mail template of the first document type that has one (the inventory
+    /// overview when none are named) on the export model.
+    /// </summary>
+    protected async Task<ExportFileConfiguratorModel<TFilter, TItem>> IncludeEmailTemplateToExport<TFilter, TItem>(ExportFileConfiguratorModel<TFilter, TItem> model, IList<BusinessObjectType> docTypes = null)
+        where TFilter : BaseFilter
+    {
+        var emailTemplateService = DependencyLocatorBase.Resolve<EmailTemplateService>();
+        foreach (var docType in docTypes ?? new List<BusinessObjectType> { BusinessObjectType.CrmInventoryOverview })
+        {
+            var template = await emailTemplateService.LoadDefaultTemplate(docType, EmailTemplateActionType.SendEmail);
+            if (template != null)
+            {
+                model.EmailTemplate = template;
+                break;
+            }
+        }
+
+        return model;
+    }
+
+    /// <summary>
+    /// Writes an exported report into the export folder under a name that is not taken yet and
+    /// tells the user where it went. A missing report writes nothing.
+    /// </summary>
+    protected async Task SaveExportFileAsync(Stream report, string directory, string title, string extension)
+    {
+        if (report == null)
+        {
+            return;
+        }
+
+        var fullPath = _uniqueFileNameChecker.CheckFile(Path.Combine(directory, $"{title} {DateTime.Now:yyyyMMdd}{extension}"), null);
+        await using (var fileStream = File.Create(fullPath))
+        {
+            await report.CopyToAsync(fileStream);
+        }
+
+        _messageDialog.Show(fullPath, MessageType.Success);
+    }
+
+    /// <summary>
+    /// Exports the items to a PDF file: the PDF dialog chooses the pictures per page and the order,
+    /// and the file goes into the export folder.
+    /// </summary>
+    private async Task<bool> SavePdfReportAsync()
+    {
+        var ids = await GetExportItemIdsAsync();
+        var inputValues = ShowOnlySelected.Equals(true)
+            ? SelectedItems?.Where(x => x.Selected).Select(MapRowToExportInputValue).ToList()
+            : Items?.Where(x => x.Changed).Select(MapRowToExportInputValue).ToList();
+        if (ids?.Count > 0) inputValues = inputValues?.WhereInBy(ids, (item, id) => item.Id == id).ToList();
+
+        var result = await new DialogControl<object>(typeof(OMS.UserControls.CrmInventoryOverview.Dialogs.ExportPdfConfiguratorDialog))
+            .ShowDialog<object>(title: OMS.Resources.Dictionary.t_exportToExcel) as ExportPdfConfiguratorBaseModel;
+        // A null result from the dialog means the user cancelled, and nothing is generated.
+        if (result == null) return false;
+
+        var filter = ids?.Count > 0 ? BaseFilter.Copy(Filter).DeepClone<BaseFilter, CRMInventoryFilter>() : Filter.DeepClone();
+        var generateReportModel = new ExportPdfConfiguratorModel<CRMInventoryFilter, CRMInventoryItemDto>
+        {
+            Filter = filter,
+            ItemsPerPage = result.ItemsPerPage,
+            SortBy = result.SortBy,
+            IsDescending = result.IsDescending,
+        };
+        generateReportModel.Filter.Ids = ids;
+        generateReportModel.Filter.LimitInStockQty = LimitInStockQty;
+        generateReportModel.Filter.QuantityMode = FormBuilderSettings?.QuantityMode;
+        generateReportModel.InputValues = MergeExportLotOverlays(inputValues);
+
+        Wait(true);
+        try
+        {
+            await using var report = await _crmInventoryReportService.BuildInventoryItemsPdfReport(generateReportModel);
+            await SaveExportFileAsync(report, ResolveExportDirectory(), "Inventory", ".pdf");
+            return true;
+        }
+        catch (Exception)
         {
             return false;
         }
@@ -1636,7 +1737,7 @@ public partial class CrmInventoryOverviewItemsTabViewModel : ListViewModel<CRMIn
 
             await _sendEmailManager.Send(model);
         }
-        catch (ParseException e)
+        catch (OutlookDraftHelperUnavailableException e)
         {
             _loggerFactory.Logger.Error(e);
             _messageDialog.Show(OMS.Resources.Dictionary.m_openOutlookError, MessageType.Danger);

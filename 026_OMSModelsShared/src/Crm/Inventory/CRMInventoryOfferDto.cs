@@ -23,7 +23,7 @@ public class CRMInventoryOfferDto : NameDto
 	/// </summary>
 	public long EmailId { get; set; }
 	public IList<FileModel> Files { get; set; }
-	public IList<ItemCostDto> Items { get; set; }
+	public IList<ItemCostQtyDto> Items { get; set; }
 	public string EmailSubject { get; set; }
 	public string EmailMessage { get; set; }
 }

@@ -38,5 +38,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Normal = 28,
         QuickView = 29,
         Lookup = 30,
+        Selector = Select,
     }
 }

@@ -13,6 +13,11 @@ using OMS.Remote.Services.Customer;
 using OMS.Remote.Services.Orders.SaleOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.Customer;
+using OMS.Models.Shared.Customer;
+using OMS.Models.Shared.Item.Item;
+using OMS.ViewModels.Core.Helpers;
+using System.Windows;
 using OMS.Shared.Common.Enums.Crm.Inventory;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Models;
@@ -44,11 +49,13 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         private readonly ITransactionNavigationHelper _transactionNavigationHelper;
         private readonly CustomerService _customerService;
         private readonly NoteFactory _notesFactory;
+        private readonly MessageDialog _messageDialog;
 
         public CRMInventoryEditOfferDetailedPanelViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager, Messenger messenger, NavigationExplorer navigationExplorer,
             SaleOrderService saleOrderService, CRMInventoryService crmInventoryService, NoteFactory notesFactory,
-            ITransactionNavigationHelper transactionNavigationHelper, CustomerService customerService) : base(validationManager, viewParams, navigationManager, messenger)
+            ITransactionNavigationHelper transactionNavigationHelper, CustomerService customerService, MessageDialog messageDialog) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _messageDialog = messageDialog;
             _navigationExplorer = navigationExplorer;
             _saleOrderService = saleOrderService;
             _crmInventoryService = crmInventoryService;
@@ -241,15 +248,25 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         }
 
         /// <summary>
-        /// The base save runs only when the user confirms. A declined dialog saves nothing.
+        /// The offer is saved with its chosen status only when the user confirms, and the screens
+        /// showing it are told; a declined dialog saves nothing.
         /// </summary>
         protected override async Task Save()
         {
-            var result = await Messenger.SendAsync(MessengerActionType.ShowConfirmationAndSave, OfferName);
+            var result = _messageDialog.Show($"Save the changes of the offer \"{OfferName}\"?", MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
 
             if (result)
             {
-                await base.Save();
+                if (SelectedStatus?.Value is InventoryOfferStatus status)
+                {
+                    Model.Status = status;
+                }
+
+                if (await _crmInventoryService.SaveInventoryOffer(Model))
+                {
+                    Messenger.Send(EventMessageTypes.InventoryOfferUpdated, Model);
+                    await base.Save();
+                }
             }
         }
 
@@ -264,76 +281,49 @@ namespace OMS.ViewModels.CrmInventoryOverview.DetailedPanels
         /// </summary>
         private async void CreateSo()
         {
-            var options = new List<string> { AmbiguousCustomerMsg.CreateNewCustomer, AmbiguousCustomerMsg.SearchCustomers };
-            var result = await Messenger.Send(MessengerActionType.ShowMessage, "Choose one of the next options.", "Create Sales Order", options);
-            
+            // Only offer lines with a positive quantity go onto the order, at the offered price.
+            var requestedItems = (Model?.Items ?? new List<ItemCostQtyDto>())
+                .Where(x => x.Qty > 0 && x.Id.HasValue)
+                .Select(x => new InitSaleOrderItemParamModel
+                {
+                    Id = x.Id,
+                    ItemCost = x.ItemCost,
+                    UnitOfMeasureId = x.UnitOfMeasureId,
+                    Qty = x.Qty
+                })
+                .ToList();
+
+            var result = _messageDialog.Show(
+                $"Create Sales Order.\nYes: create a new customer \"{CustomerName}\".\nNo: search the existing customers.",
+                MessageType.Question, MessageBoxButton.YesNoCancel);
+
             // On this path a customer is created from the offer's customer name and the sales
-            // order opens without items. CreateSoInventoryItems runs only on the search path.
-            if (result == AmbiguousCustomerMsg.CreateNewCustomer)
+            // order opens for it with the offer's items.
+            if (result == MessageBoxResult.Yes)
             {
-                var customer = await _customerService.AddCustomerWithName(CustomerName);
-                SaleOrderModel model = new()
+                ViewParams["AddNewSearch"] = CustomerName;
+                ViewParams["InputParameter"] = true;
+                ViewParams["OrderType"] = CompanyType.Customer;
+                var res = _navigationExplorer.ShowQuickAddCustomerWindow();
+                var customer = res.Result == true ? res.GetOutputResult<CustomerShortDto>() : null;
+                if (customer?.Id == null)
                 {
-                    CustomerShortModel = customer
-                };
-                _navigationManager.Navigate(ApplicationPageNames.Transactions.SaleOrderPageName, model);
-                Messenger.Send(MessengerActionType.CloseApplicationFlyout);
+                    return;
+                }
+
+                ViewParams["InputParameter"] = customer;
+                ViewParams["OrderItemIds"] = requestedItems;
+                _navigationExplorer.ShowSaleOrder();
             }
-            else if (result == AmbiguousCustomerMsg.SearchCustomers)
+            else if (result == MessageBoxResult.No)
             {
-                var arguments = new NavigationArguments
-                {
-                    NavigationMode = MireDex.Client.Commands.NavigationMode.Flyout
-                };
-                var flyout = _navigationManager.Navigate(ApplicationPageNames.Transactions.CCustomerFilteredByNamePageName, CustomerName, arguments);
-                // Any earlier subscription is dropped first, so repeated runs do not stack
-                // select-customer handlers.
-                CustomerMessenger.UnsubscribeSelectCustomer(this);
-                // The subscription is made only after the search flyout closes, and each handler
-                // removes itself on first use, so one pick opens one sales order.
-                flyout.PageClosed += (_) =>
-                {
-                    CustomerMessenger.SubscribeSelectCustomer(this, async customer =>
-                    {
-                        CustomerMessenger.UnsubscribeSelectCustomer(this);
-                        SaleOrderModel model = new()
-                        {
-                            CustomerShortModel = customer
-                        };
-                        _navigationManager.Navigate(ApplicationPageNames.Transactions.SaleOrderPageName, model);
-                        Messenger.Send(MessengerActionType.CloseApplicationFlyout);
-                        // Item loading runs behind a splash screen once the sales order page has
-                        // been navigated to.
-                        await Messenger.Send(MessengerActionType.ShowSplashLoading, (Action) CreateSoInventoryItems);
-                    });
-                };
+                // The customer list opens filtered by the offer's customer name; the sales order is
+                // started from the customer chosen there.
+                ViewParams["OpenCustomerListName"] = CustomerName;
+                _navigationExplorer.ShowCustomerList();
             }
 
-            // This resolves the sales order view model and waits for it to finish loading before
-            // reading its customer. Only offer items with a positive Qty are priced, so zero or
-            // negative quantities never reach the order.
-            async void CreateSoInventoryItems()
-            {
-                var so = DependencyLocatorBase.Resolve<SaleOrderViewModel>();
-                await so.WaitLoading();
-                var salesOrderItems = new List<SaleOrderItemViewModel>();
-                var itemCost = (await _crmInventoryService.LoadItemCosts(so.Model.CustomerShortModel.Id, Model.Items.Where(x => x.Qty > 0).Select(x => x.Item.Id))).ToList();
-                var initItems = itemCost.Select(x =>
-                {
-                    var initModel = new InitSaleOrderItemParamModel();
-                    initModel.Id = x.Id;
-                    initModel.ItemCost = x.ItemCost;
-                    initModel.UnitOfMeasureId = x.UnitOfMeasureId;
-                    initModel.RowsCount = x.RowsCount;
-                    return initModel;
-                }).ToList();
-                var loadedSoItems = await _saleOrderService.LoadItemsFromOffer(initItems);
-                // Items are appended, so lines already on the sales order are kept.
-                so.ItemsList.AddRange(loadedSoItems.Select(x => so.MapModelToItemViewModel(x)));
-                // If a load throws, the splash is never closed, because this method is async void
-                // with no guard.
-                Messenger.Send(MessengerActionType.CloseSplashLoading);
-            }
+            await Task.CompletedTask;
         }
 
         public void ClickStatus(IStepperItemViewModel item)

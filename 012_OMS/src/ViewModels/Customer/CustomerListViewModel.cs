@@ -23,6 +23,7 @@ using OMS.Models.Shared.Filter.Customer;
 using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Models.Shared.Filter.Reports;
 using OMS.Models.Shared.Invoice;
+using OMS.Models.Shared.Payment.Params;
 using OMS.Navigation;
 using OMS.Remote.Mappers;
 using OMS.Remote.Services.Customer;
@@ -908,232 +909,94 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
     }
 
     /// <summary>
-    /// Header or file level errors stop the import with no results shown. Rows that fail validation
-    /// are shown without being sent. Valid rows are sent in one batch, and the service result then
-    /// marks each row as failed, saved or a duplicate reference.
+    /// The customers read from the file are saved through the bulk-save dialog, which shows the
+    /// progress and the rows it could not save; the list is refreshed afterwards.
     /// </summary>
     private async Task UploadFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerExcelInfo>(Resources.Dictionary.l_uploadCustomerListFile);
-
-        if (result is null || result.Errors.Any())
+        if (await UploadToBulkSave<CustomerExcelInfo, CustomerExcelInfo>(ExcelUploadObjectType.Customer, x => x))
         {
-            return;
+            _navigationExplorer.ShowBulkSaveCustomersDialog();
+            await RefreshData();
         }
-
-        var errorModels = result.ErrorModels.Where(x => x.Error).ToList();
-        var goodModels = result.ErrorModels.Where(x => !x.Error).ToList();
-
-        if (goodModels.Any())
-        {
-            Wait();
-            var batchResult = await _customerService.BatchImport(goodModels.Select(x => x.Model).ToList());
-
-            // Rows are matched to the batch result by their NCASEPK value, so two rows with the
-            // same value get the same outcome.
-            goodModels.Where(r => batchResult.FailedCustomers.Select(f => f.CustomerInfo.NCasePK).Contains(r.Model.NCASEPK)).ForEach(c => c.Error = true);
-            goodModels.Where(r => batchResult.Succeeded.Contains(r.Model.NCASEPK)).ForEach(c => c.ResultComment = Resources.Dictionary.l_savedSuccessfully);
-            // Duplicate reference messages are applied only when the batch did not fully succeed.
-            // The message names the existing customer key and value returned by the service.
-            goodModels.Where(r => !batchResult.AllSucceeded && batchResult.DuplicatedReferencedIds.ContainsKey(r.Model.NCASEPK)).ForEach(c =>
-            {
-                c.Error = true;
-                c.ResultComment = $"{Resources.Dictionary.l_customerWithSuchReferenceAlreadyExists}: {batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Key} ({batchResult.DuplicatedReferencedIds[c.Model.NCASEPK].Value})";
-            });
-
-            Wait(false);
-        }
-
-        // Rows that failed validation are listed first, then the rows that were sent.
-        UploadExcelByRowResultsViewModel.ShowUploadExcelResultsView(
-            errorModels.Concat(goodModels),
-            model => model.Model.DisplayValue,
-            model => model.ResultComment,
-            () => RefreshData().Forget());
-
-        await RefreshData();
     }
 
     /// <summary>
-    /// Matched to the batch result by the row model's Id. This import does not show the busy
-    /// indicator and does not refresh the list afterwards.
+    /// Customer items read from the file go through their bulk-save dialog. This import does not
+    /// refresh the list afterwards.
     /// </summary>
     private async Task UploadCustomerItemsFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerItemsExcelInfo>(Resources.Dictionary.l_uploadCustomerItemsFile);
-
-        if (result is null || result.Errors.Any())
+        if (await UploadToBulkSave<CustomerItemsExcelInfo, CustomerItemsExcelInfo>(ExcelUploadObjectType.CustomerItems, x => x))
         {
-            return;
+            _navigationExplorer.ShowBulkSaveCustomerItemsDialog();
         }
-
-        var errorModels = result.ErrorModels.Where(x => x.Error).ToList();
-        var goodModels = result.ErrorModels.Where(x => !x.Error).ToList();
-
-        if (goodModels.Any())
-        {
-            var batchResult = await _customerService.BatchCustomerItemImport(goodModels.Select(x => x.Model).ToList());
-
-            goodModels.Where(r => batchResult.FailedCustomerItems.Select(f => f.BaseDto.Id).Contains(r.Model.Id)).ForEach(c => c.Error = true);
-            goodModels.Where(r => batchResult.Succeeded.Contains(r.Model.Id)).ForEach(c => c.ResultComment = Resources.Dictionary.l_savedSuccessfully);
-        }
-
-        UploadExcelByRowResultsViewModel.ShowUploadExcelResultsView(
-            errorModels.Concat(goodModels),
-            model => model.Model.DisplayValue,
-            model => model.ResultComment);
     }
 
     /// <summary>
-    /// This runs in two stages. The payments are saved first, and then the saved payments are
-    /// applied under a new action id whose status is pushed back through the bulk action status
-    /// service. Payment numbers link the rows to both stages' results.
+    /// Payments read from the file are created through the payments bulk-save dialog, each for
+    /// the customer and amount of its row; the list is refreshed afterwards.
     /// </summary>
     private async Task UploadPaymentsFileAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<PaymentInfo>(Resources.Dictionary.l_uploadPaymentsFile);
-
-        if (result is null || result.Errors.Any())
+        if (await UploadToBulkSave<PaymentInfo, BulkCreatePaymentsModel>(ExcelUploadObjectType.Payment, x => new BulkCreatePaymentsModel
+            {
+                Id = x.Id,
+                CustomerId = x.CustomerId,
+                Customer = x.Customer,
+                PaymentDate = x.PaymentDate ?? DateTime.Today,
+                Payment = x.Payment,
+                PaymentType = x.PaymentType,
+                Memo = x.Memo,
+                QBId = x.QBId,
+                QBSyncToken = x.QBSyncToken
+            }))
         {
-            return;
+            _navigationExplorer.ShowBulkSavePaymentsDialog();
+            await RefreshData();
         }
-
-        var goodModels = result.ErrorModels
-            .Where(x => !x.Error)
-            .Select(x => x.Model)
-            .ToList();
-
-        var errorModels = result.ErrorModels
-            .Where(x => x.Error)
-            .ToList();
-
-        // Called even when no row passed validation, so the batch may be empty.
-        var models = await _paymentService.BatchImport(goodModels);
-
-        var savedModels = models.Where(x => !x.Error).ToList();
-        var notSavedModels = models.Where(x => x.Error).ToList();
-
-        var actionResults = new List<BulkActionProgressModel>();
-
-        if (savedModels.Any())
-        {
-
-            ActionIdentifier = Guid.NewGuid();
-
-            // Subscribe before ApplyPayments so that a status published right after the call is
-            // not missed.
-            _orderBulkActionStatusService.SubscribeOnDocumentStatus(ActionIdentifier);
-            await _paymentService.ApplyPayments(savedModels, ActionIdentifier.ToString());
-
-            var actionResult = await _orderBulkActionStatusService.WaitActionResult(ActionIdentifier);
-
-            // A null action result leaves the list empty, so no row is marked as succeeded or
-            // failed by the apply stage.
-            if (actionResult != null)
-            {
-                actionResults = actionResult;
-            }
-
-            _orderBulkActionStatusService.UnsubscribeOnDocumentStatus();
-        }
-
-        var succeededPaymentNumbers = actionResults
-            .Where(x => x.Succeeded)
-            .Select(x => x.Num)
-            .ToList();
-
-        var failedPaymentNumbers = actionResults
-            .Where(x => x.Failed)
-            .Select(x => x.Num)
-            .ToList();
-
-        goodModels
-            .Where(x => succeededPaymentNumbers.Contains(x.Num))
-            .ForEach(c => c.ResultComment = Resources.Dictionary.l_savedSuccessfully);
-
-        goodModels
-            .Where(x => failedPaymentNumbers.Contains(x.Num))
-            .ForEach(c =>
-            {
-                // Every failed row gets the same message, which lists all the payment numbers that
-                // failed, not only its own.
-                c.ResultComment =
-                    $"{Resources.Dictionary.l_theGeneralLedgerTheFollowingPaymentsCouldNotBeProcessed} {string.Join(", ", failedPaymentNumbers)}";
-                c.Error = true;
-            });
-
-        // Save stage failures are copied onto the matching row last. They replace any message set
-        // by the apply stage for the same payment number.
-        notSavedModels
-            .ForEach(c =>
-            {
-                var model = goodModels.FirstOrDefault(g => g.Num == c.Num);
-
-                if (model is null)
-                {
-                    return;
-                }
-
-                model.ResultComment = c.ResultComment;
-                model.Error = c.Error;
-            });
-
-        UploadExcelByRowResultsViewModel.ShowUploadExcelResultsView(
-            errorModels.Concat(goodModels),
-            model => $"{model.Model.CustomerInfo.Name} - {model.Model.Payment.DocRefNumber}",
-            model => model.ResultComment,
-            () => RefreshData().Forget());
-
-        await RefreshData();
     }
 
     /// <summary>
-    /// Rows are matched to the service result by customer NCasePK, so every contact row for one
-    /// customer gets the same outcome. The list is refreshed only when the results view calls back.
+    /// Customer contacts read from the file go through their bulk-save dialog. The list is not
+    /// refreshed afterwards.
     /// </summary>
     private async Task UploadCustomerContactsAsync()
     {
-        var result = await _excelHelper.ConvertToExcelModel<CustomerContactsExcelInfo>(Resources.Dictionary.l_uploadContactsPaymentsFile);
-
-        if (result is null || result.Errors.Any())
+        if (await UploadToBulkSave<CustomerContactsExcelInfo, CustomerContactsExcelInfo>(ExcelUploadObjectType.CustomerContacts, x => x))
         {
-            return;
+            _navigationExplorer.ShowBulkSaveCustomerContactsDialog();
         }
-
-        var errorModels = result.ErrorModels.Where(x => x.Error).ToList();
-        var goodModels = result.ErrorModels.Where(x => !x.Error).ToList();
-
-        if (goodModels.Any())
-        {
-            Wait();
-
-            var models = await _customerService.BatchCustomerContactsImport(goodModels.Select(x => x.Model).ToList());
-
-            goodModels.Where(r => models.Where(r => r.Error).Select(m => m.CustomerId).Contains(r.Model.CustomerInfo.NCasePK)).ForEach(c => c.Error = true);
-            goodModels.Where(r => models.Where(r => !r.Error).Select(m => m.CustomerId).Contains(r.Model.CustomerInfo.NCasePK)).ForEach(c => c.ResultComment = Resources.Dictionary.l_savedSuccessfully);
-
-            Wait(false);
-        }
-
-        UploadExcelByRowResultsViewModel.ShowUploadExcelResultsView(
-            errorModels.Concat(goodModels),
-            model => model.Model.CustomerInfo.DisplayValue,
-            model => model.ResultComment,
-            () => RefreshData().Forget());
     }
 
     /// <summary>
-    /// The export is prepared on the server before the save dialog opens, so cancelling the dialog
-    /// still leaves that export created. The file name uses the current date, for example
-    /// Customers_31_12_2024.
+    /// Reads the rows of an uploaded file and hands them, under a new action id, to the bulk-save
+    /// dialog opened next ("InputModel" and "InputParameter"). False when the file gave no rows.
+    /// </summary>
+    private async Task<bool> UploadToBulkSave<TRow, TModel>(ExcelUploadObjectType type, Func<TRow, TModel> map)
+        where TRow : class, new()
+    {
+        var result = await _excelHelper.UploadFile<TRow>(type);
+        if (result?.Result is null || result.Result.Count == 0)
+        {
+            return false;
+        }
+
+        ActionIdentifier = Guid.NewGuid();
+        ViewParams["InputModel"] = result.Result.Select(map).ToList() as IList<TModel>;
+        ViewParams["InputParameter"] = ActionIdentifier;
+        return true;
+    }
+
+    /// <summary>
+    /// The export is built from the current filter; the file name uses the current date, for
+    /// example Customers_31_12_2024.
     /// </summary>
     private async Task ExportExcel()
     {
-        var exportExcelMetadataSource = await _customerService.ExportExcel(Filter, this.ReportsManager.ActiveReportSettings);
-
         SaveFileDialog saveFileDialog = new()
         {
-            Filter = FileHelper.GetFileNameFilter(true),
+            Filter = "Excel files (*.xlsx)|*.xlsx",
             FilterIndex = 0,
             FileName = $"{Resources.Dictionary.l_customers}_{DateTime.Now:dd_MM_yyyy}",
             AddExtension = true,
@@ -1147,18 +1010,17 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             return;
         }
 
+        await using var report = await _customerService.BuildCustomersListExcelReport(Filter);
         // FileMode.Create overwrites an existing file at the chosen path.
         await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
-        await _customerService.DownloadExcel(exportExcelMetadataSource.Id, fileStream);
+        await report.CopyToAsync(fileStream);
     }
 
     private async Task ExportCustomerItemsExcel()
     {
-        var exportExcelMetadataSource = await _customerService.ExportCustomerItemsExcel(Filter, ReportsManager.ActiveReportSettings);
-
         SaveFileDialog saveFileDialog = new()
         {
-            Filter = FileHelper.GetFileNameFilter(true),
+            Filter = "Excel files (*.xlsx)|*.xlsx",
             FilterIndex = 0,
             FileName = $"{Resources.Dictionary.l_customerItems}_{DateTime.Now:dd_MM_yyyy}",
             AddExtension = true,
@@ -1172,8 +1034,9 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
             return;
         }
 
+        await using var report = await _customerService.BuildCustomerItemsExcelReport(Filter);
         await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
-        await _customerService.DownloadExcel(exportExcelMetadataSource.Id, fileStream);
+        await report.CopyToAsync(fileStream);
     }
 
     private bool CanRefund(RefundType type) => SelectedModel != null;
@@ -1513,28 +1376,15 @@ public partial class CustomerListViewModel : ListViewModel<CustomerDto, Customer
         
     /// <summary>
     /// async void, because this is the target of a synchronous command. Any exception thrown here
-    /// is not observed by the command. The full customer record is loaded so the new order starts
-    /// with its discount, tax exemption and addresses.
+    /// is not observed by the command.
     /// </summary>
     private async void CreateSaleOrder()
     {
         if (SelectedModel is not null)
         {
-            var customer = await _customerService.GetDtoById(SelectedModel.Id!.Value);
-
-            ViewParams["InputParameter"] = new CustomerShortDto
-            {
-                Id = customer.Id,
-                Name = customer.Name,
-                DefaultDiscount = customer.DefaultDiscount,
-                IsSalesTaxExempt = customer.IsSalesTaxExempt,
-                SalesTaxExemptInfo = customer.SalesTaxExemptInfo,
-                SalesTaxExemptEndDate = customer.SalesTaxExemptEndDate,
-                BillingAddress = customer.BillingAddress,
-                IsShippingAddressSameAsBillingAddress = customer.IsShippingAddressSameAsBillingAddress,
-                ShippingAddress = customer.ShippingAddress,
-                CustomerNotes = customer.CustomerNotes,
-            };
+            // The new order takes the customer's discount, tax exemption and addresses from the
+            // customer record it loads for this customer.
+            ViewParams["InputParameter"] = await _customerService.LoadById(SelectedModel.Id!.Value);
         }
 
         _explorer.ShowSaleOrder();

@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -185,21 +186,126 @@ namespace OMS.ViewModels.CustomerCredit.Edit
 
         protected override async Task<bool> Save(BaseChildControl window)
         {
-            // The window is hidden while the save runs and is shown again by the callback passed
-            // to BaseSave.
+            // The window is hidden while the save runs and is shown again once it is done.
             window.Visibility = System.Windows.Visibility.Hidden;
-            return await BaseSave(async () =>
+            try
             {
-                return (await SaveInternal())
-                    .GetModelResult(results =>
-                    {
-                        // The offer to apply available credit uses the view model's current Total.
-                        // The draft path uses the saved total returned by the server instead.
-                        if (results.VendorCreditNeedToApply)
-                            ApplyAvailableCreditQuestion(CustomerId, results.ModelSaveResult.Id, Total, results.AvailableAmount);
-                        return true;
-                    }, () => false);
-            }, () => Window.Visibility = System.Windows.Visibility.Visible);
+                var results = await SaveInternal();
+                if (results == null)
+                {
+                    return false;
+                }
+
+                // The offer to apply available credit uses the view model's current Total.
+                if (results.VendorCreditNeedToApply)
+                    await ApplyAvailableCreditQuestion(CustomerId, results.CustomerCreditId, Total, results.AvailableAmount);
+                return true;
+            }
+            finally
+            {
+                window.Visibility = System.Windows.Visibility.Visible;
+            }
+        }
+
+        /// <summary>
+        /// Saves an open credit in one call: its lines, the invoice amounts it is applied to, the
+        /// return reason and the vendor credit chosen in the vendor-credit panel. A credit that is
+        /// still a draft is saved as a draft (saveDraft), and a new credit is first stored as a
+        /// draft for its id (saveDraftIdOnly), which the applied invoice amounts are read by.
+        /// Null when nothing was saved.
+        /// </summary>
+        private async Task<CustomerCreditSaveResultModel> Save(Func<bool, Task<bool>> saveDraft, Func<Task<bool>> saveDraftIdOnly)
+        {
+            if (Status == CustomerCreditStatus.Draft)
+            {
+                return await saveDraft(false) && Model.Id.HasValue
+                    ? new CustomerCreditSaveResultModel { CustomerCreditId = Model.Id.Value }
+                    : null;
+            }
+
+            if (!Model.Id.HasValue && (!await saveDraftIdOnly() || !Model.Id.HasValue))
+            {
+                return null;
+            }
+
+            Wait(true);
+            try
+            {
+                var unpaidAmount = await _customerCreditService.LoadUnpaidInvoiceAmountByCreditId(Model.Id.Value);
+                var invoiceAmounts = await GetAppliedToInvoiceInfo(unpaidAmount);
+                var items = GetItems(OrderItems.Where(x => !x.IsEmptyItem).ToList());
+
+                var result = await _customerCreditService.Save(Model, items, invoiceAmounts, ReturnReason,
+                    CreateVendorCreditResult?.CommonVendor, CreateVendorCreditResult?.Items, false);
+                if (result != null)
+                {
+                    Model.Id = result.CustomerCreditId;
+                    Changed = false;
+                }
+
+                return result;
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Saves the credit as a draft: the lines are read through getItems (null for none), the
+        /// server's answer goes to onResponse. With idOnly only the id of the stored draft is
+        /// taken over; otherwise the editor is marked saved. Returns whether it was stored.
+        /// </summary>
+        private async Task<bool> SaveDraft(Func<IList<CustomerCreditItemViewModel>, IList<CustomerCreditItemModel>> getItems,
+            Func<CustomerCreditSaveResultModel, Task> onResponse, bool idOnly, string commandName)
+        {
+            if (!_commandExecutionManager.CheckCommandCanExecute(commandName))
+            {
+                return false;
+            }
+
+            Wait(true);
+            try
+            {
+                var items = getItems(OrderItems.Where(x => !x.IsEmptyItem).ToList());
+                var id = await _customerCreditService.SaveDraft(Model, items ?? new List<CustomerCreditItemModel>(),
+                    CreateVendorCreditResult?.CommonVendor, CreateVendorCreditResult?.Items);
+                Model.Id = id;
+                if (!idOnly)
+                {
+                    Changed = false;
+                }
+
+                await onResponse(new CustomerCreditSaveResultModel { CustomerCreditId = id });
+                return true;
+            }
+            finally
+            {
+                _commandExecutionManager.SetCommandFinished(commandName);
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Asks whether the available amount of the saved credit goes onto the customer's open
+        /// invoices; yes opens the apply panel with those invoices.
+        /// </summary>
+        private async Task ApplyAvailableCreditQuestion(long? customerId, long creditId, decimal? total, decimal availableAmount)
+        {
+            if (customerId == null || availableAmount <= 0)
+            {
+                return;
+            }
+
+            if (_messageDialog.Show($"The credit has {availableAmount:N2} of {total.GetValueOrDefault():N2} available. Apply it to the customer's open invoices?",
+                    MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            var creditItemIds = OrderItems.Where(x => !x.IsEmptyItem && x.Id.HasValue).Select(x => x.Id.Value).ToList();
+            var info = await _customerCreditService.LoadCustomerInvoiceInfo(customerId.Value, creditItemIds);
+            CreditApplyViewModel.Show(info);
         }
 
         protected bool CanDeleteOrderItem()
@@ -267,7 +373,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                     // The available-credit question is suppressed when the caller has already
                     // arranged to show it, as the full Save does.
                     if (!dontShowVendorCreditPanel && response.VendorCreditNeedToApply)
-                        ApplyAvailableCreditQuestion(CustomerId, response.ModelSaveResult.Id, response.ModelSaveResult.Total, response.AvailableAmount);
+                        return ApplyAvailableCreditQuestion(CustomerId, response.CustomerCreditId, Total, response.AvailableAmount);
                     return Task.CompletedTask;
                 },
                 idOnly,
@@ -383,40 +489,15 @@ namespace OMS.ViewModels.CustomerCredit.Edit
         /// </summary>
         private async Task SetCustomer(CustomerShortDto value)
         {
-            if (Model.CustomerId != value?.Id)
+            if (CustomerId != value?.Id)
             {
-                Model.CustomerId = value?.Id;
-                CustomerText = value != null ? $"[{value.Code}] {value.Name}" : null;
-                // The customer-dependent selections are cleared before the customer is loaded, so
-                // a null or unknown customer does not keep the previous customer's values.
-                SelectedPaymentTerm = null;
-                SelectedLocation = null;
-                SelectedSalesRep = null;
-                SelectedPricingType = null;
-                if (value?.Id != null)
-                {
-                    var customer = await _customerService.GetCustomerWithoutImage(value.Id.Value);
-                    // The display text is overwritten with the freshly loaded record. It becomes
-                    // null if the service returns no customer.
-                    CustomerText = customer != null ? $"[{customer.Code}] {customer.Name}" : null;
-                    PaymentTerm = customer?.PaymentTerm;
-                    CustomerLocation = customer?.Location;
-                    SalesRep = customer?.SalesRep;
-                    PaymentMethod = customer?.PaymentMethod;
-                    // Tax is switched on only when both locations are known and differ. If either
-                    // one is missing, the existing HasTax value stays as it was.
-                    if (BusinessLocation != null && customer?.Location != null)
-                        TransactionPanel.HasTax = BusinessLocation.Id != customer.Location.Id;
-                    CustomerQuickViewDetailedPanel.SetContext(value);
-                    CustomerQuickViewDetailedPanel.Show(value.Id.Value, true);
-                    // Prices are refreshed from the customer's quote items before the totals are
-                    // recomputed, so the totals reflect the new prices.
-                    await UpdatePriceBasedOnCustomer();
-                    UpdateTotal();
-                }
-                UpdateCustomerInfo();
+                // The customer setter loads the customer's details, addresses, sales rep, tax and
+                // quick view, so the previous customer's values do not stay.
+                SelectedCustomer = value;
                 ItemQuickViewDetailedPanel.IsVisiblePanel = false;
             }
+
+            await Task.CompletedTask;
         }
 
         #endregion
@@ -434,7 +515,8 @@ namespace OMS.ViewModels.CustomerCredit.Edit
             Dictionary<long, decimal> keyValues = new Dictionary<long, decimal>();
             // Sorting by price descending means the most expensive lines absorb the credit first,
             // so fewer lines end up partly applied.
-            var sortedItems = OrderItems.Where(x => !x.IsEmptyItem).OrderByDescending(x => x.ItemCost);
+            // The amounts are keyed by the stored line id, so lines not stored yet are left out.
+            var sortedItems = OrderItems.Where(x => !x.IsEmptyItem && x.Id.HasValue).OrderByDescending(x => x.ItemCost);
 
             foreach (var item in sortedItems)
             {
@@ -449,7 +531,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                 {
                     // Dictionary.Add throws on a duplicate key, so every non-empty item must carry
                     // a distinct Id here.
-                    keyValues.Add(item.Id, amount);
+                    keyValues.Add(item.Id.Value, amount);
                     unpaidAmount -= amount;
                 }
                 else
@@ -461,7 +543,7 @@ namespace OMS.ViewModels.CustomerCredit.Edit
                     var priceByAmount = orderItemAmountPriceChangedStrategy.GetPriceByAmount(item, unpaidAmount);
                     var applyAmount = orderItemAmountPriceChangedStrategy.GetAmountByPrice(item, priceByAmount);
 
-                    keyValues.Add(item.Id, applyAmount);
+                    keyValues.Add(item.Id.Value, applyAmount);
                     break;
                 }
             }

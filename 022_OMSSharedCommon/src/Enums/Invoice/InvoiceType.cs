@@ -61,4 +61,7 @@ public enum InvoiceType
 	[Description("Credit Memo")]
 	CreditMemo = 17,
 	ProFormaInvoice = ProformaInvoice,
+	ChargeCredit = Credit,
+	[Description("Online Invoice")]
+	OnlineInvoice = 18,
 }

@@ -145,6 +145,21 @@ namespace OMS.ViewModels.Invoice.List
 
         public BusinessObjectType BusinessObjectType => BusinessObjectType.Invoice;
 
+        /// <summary>
+        /// A row of an invoice that is not stored yet.
+        /// </summary>
+        public bool IsNew => Id == null;
+
+        /// <summary>
+        /// A row of an unsaved copy of an invoice, which has no stored id either.
+        /// </summary>
+        public bool IsCopy => IsNew;
+
+        /// <summary>
+        /// True while the row's details (the user task counters) are still loading.
+        /// </summary>
+        public bool DataLoading { get; set; }
+
         public EntitySyncStatus SyncStatus => _syncStatus;
 
         public DateTime? LastSyncDate => _lastSyncDate;
@@ -512,8 +527,16 @@ namespace OMS.ViewModels.Invoice.List
         private async Task<bool> ContextMenuOpening(bool param)
         {
             // Id.Value throws if the invoice has no Id.
-            int count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Invoices);
-            UserTasksCount = count;
+            DataLoading = true;
+            try
+            {
+                int count = await _userTaskProvider.LoadUserTasksCount(Id.Value, UserTaskEntityType.Invoices);
+                UserTasksCount = count;
+            }
+            finally
+            {
+                DataLoading = false;
+            }
 
             return true;
         }

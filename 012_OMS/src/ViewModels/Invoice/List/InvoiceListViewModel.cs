@@ -62,6 +62,11 @@ using OMS.Resources;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.EmailTemplate;
+using OMS.Shared.Common.Enums.Invoice;
+using OMS.Models.Shared.Filter.Invoice;
+using OMS.Models.Shared.DocumentTag;
+using OMS.UserControls.Dialogs;
+using OMS.UserControls.DocumentTags.Dialogs;
 using OMS.Shared.Common.Extensions;
 using OMS.Shared.Common.Managers.Invoice.Models;
 using OMS.Shared.Common.Models;
@@ -229,11 +234,65 @@ namespace OMS.ViewModels.Invoice.List
             InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
         }
 
+        /// <summary>
+        /// Creates a sale order from each selected invoice and opens it.
+        /// </summary>
         private async void CreateSaleOrder()
         {
-            var saleOrder = await _saleOrderService.New((IList<long>)SelectedIds);
+            foreach (var invoiceId in SelectedIds)
+            {
+                var saleOrderId = await _service.CreateSaleOrder(invoiceId);
+                if (saleOrderId.HasValue)
+                {
+                    await _transactionNavigationHelper.OpenTransaction(BusinessObjectType.SaleOrder, saleOrderId.Value);
+                }
+            }
+        }
 
-            ShowSaleOrder(saleOrder);
+        private bool CanCreateSaleOrder() => SelectedIds.Count > 0;
+
+        /// <summary>
+        /// Ids of the ticked rows that are stored.
+        /// </summary>
+        private IList<long> SelectedIds => Items.Where(x => x.Selected && x.Id.HasValue).Select(x => x.Id.Value).ToList();
+
+        /// <summary>
+        /// Id of the focused row.
+        /// </summary>
+        private long? SelectedId => SelectedModel?.Id;
+
+        /// <summary>
+        /// Set once rows were changed in place (their dates), so the list knows it shows local values.
+        /// </summary>
+        public bool InitialLoading { get; set; }
+
+        private void ShowInvoiceQuickView()
+        {
+            if (SelectedId == null)
+            {
+                return;
+            }
+
+            InvoiceQuickViewDetailedPanel.Show(SelectedId.Value);
+            ItemReceiptQuickViewDetailedPanel.IsVisiblePanel = false;
+            if (ParentModel != null)
+            {
+                ParentModel.SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+                ParentModel.CustomerQuickViewDetailedPanel.IsVisiblePanel = false;
+            }
+        }
+
+        private void ShowCustomerQuickView()
+        {
+            if (SelectedModel == null || ParentModel == null)
+            {
+                return;
+            }
+
+            ParentModel.CustomerQuickViewDetailedPanel.Show(SelectedModel.CustomerId);
+            ParentModel.SaleOrderQuickViewDetailedPanel.IsVisiblePanel = false;
+            InvoiceQuickViewDetailedPanel.IsVisiblePanel = false;
+            ItemReceiptQuickViewDetailedPanel.IsVisiblePanel = false;
         }
 
         private void CreateNewInvoice()
@@ -287,17 +346,17 @@ namespace OMS.ViewModels.Invoice.List
             // All open receivables of the filtered customer are loaded: invoices and charge
             // credits of any status, not only the rows on screen. CanSelectAllAndPay makes sure a
             // customer filter is set.
-            var items = await _service.Load(new InvoiceFilter
+            var items = await _service.Search(new InvoiceFilter
             {
-                ShowAll = true,
-                ShowNone = false,
+                IsAll = true,
                 CustomerId = customer.Id,
                 Types = new List<InvoiceType>
         {
           InvoiceType.Invoice,
           InvoiceType.ChargeCredit,
         },
-                LoadType = InvoiceLoadType.AccountsReceivable,
+                Skip = 0,
+                Take = int.MaxValue,
             });
 
             var ids = items.Select(x => x.Id.Value).ToList();
@@ -314,21 +373,21 @@ namespace OMS.ViewModels.Invoice.List
                 Ids = SelectedIds
             });
 
-            // The approved rows are reloaded by id and replace LoadedItems, so only the affected
-            // invoices come back from the server rather than the whole page.
-            var invoiceListItemModels = await _service.Load(SelectedIds);
-            LoadedItems = MapSearchResultToItems(invoiceListItemModels);
+            // The list is loaded again so the approved rows show their new state.
+            await RefreshData();
 
             _messageDialog.Show(Resources.Dictionary.m_approveBulkSuccess);
         }
 
         private async Task BulkCreateAdvanceBillingSaleOrders()
         {
-            var items = await _service.BulkCreateAdvanceBillingSaleOrders(SelectedIds);
+            var items = await _service.BulkCreateAdvanceBillingSaleOrder(new BulkCreateSaleOrdersFromInvoicesModel
+            {
+                Ids = SelectedIds
+            });
 
-            // As in BulkApprove, only the affected invoices are reloaded after the operation.
-            var invoiceListItemModels = await _service.Load(SelectedIds);
-            LoadedItems = MapSearchResultToItems(invoiceListItemModels);
+            // As in BulkApprove, the list is loaded again after the operation.
+            await RefreshData();
 
             _messageDialog.Show(Resources.Dictionary.m_createAdvanceBillingSalOrdersBulkSuccess);
         }
@@ -478,56 +537,30 @@ namespace OMS.ViewModels.Invoice.List
             }
         }
 
+        /// <summary>
+        /// Returns the focused invoice (or the first ticked one): the server creates the customer
+        /// credit of the return, which then opens; a refused return shows its reason.
+        /// </summary>
         private async void Return()
         {
-            var data = await _service.InitReturn(SelectedIds);
-
-            // Email addresses are checked first, and when they are not valid nothing else is
-            // checked.
-            if (!data.EmailsValid)
+            var invoiceId = SelectedId ?? SelectedIds.FirstOrDefault();
+            if (invoiceId == 0)
             {
-                _messageDialog.Show(data.EmailErrorMessage);
                 return;
             }
 
-            // A return needs at least one ship order. The error text differs for RMA invoices.
-            if (data.ShipOrderIds.Count == 0)
-            {
-                if (data.InvoiceType == InvoiceType.RMA)
-                {
-                    _messageDialog.Show(Resources.Dictionary.m_noShipOrdersForRMA, MessageType.Error);
-                }
-                else
-                {
-                    _messageDialog.Show(Resources.Dictionary.m_noShipOrdersForReturn, MessageType.Error);
-                }
+            var data = await _service.InitReturn(invoiceId);
 
+            if (data.HasError)
+            {
+                _messageDialog.Show(data.ErrorReason, MessageType.Error);
                 return;
             }
 
-            // In NewNote mode the copy path is always taken. Otherwise the user chooses between
-            // copying the invoice and opening the first ship order in return mode.
-            var res = ViewMode == ViewMode.NewNote ? MessageBoxResult.Yes : _messageDialog.Show(Resources.Dictionary.m_doYouWantToMakeACopyOfInvoice, MessageType.Confirm, MessageBoxButton.YesNo);
+            // The new credit's id goes into ViewParams before the customer credit is opened.
+            ViewParams["Id"] = data.CreditId;
 
-            if (res == MessageBoxResult.Yes)
-            {
-                ViewParams["InputModel"] = new InvoiceCopyParameterModel
-                {
-                    ShipOrderIds = string.Join(",", data.ShipOrderIds),
-                    InvoiceType = data.InvoiceType,
-                    ReturnStatus = data.ReturnStatus,
-                };
-
-                _navigationExplorer.ShowInvoice();
-            }
-            else
-            {
-                // Only the first ship order is opened for the return. The copy path, by contrast,
-                // passes all of them as a comma-separated list.
-                ViewParams["InputId"] = data.ShipOrderIds.FirstOrDefault();
-
-                _navigationExplorer.ShowShipOrder(ShipOrderViewMode.Return, data.InvoiceType, data.ReturnStatus);
-            }
+            _navigationExplorer.ShowCustomerCredit();
         }
 
         private void Merge()
@@ -554,9 +587,9 @@ namespace OMS.ViewModels.Invoice.List
 
             // Addresses and tax may differ. The user is asked to confirm that the differing data
             // will be removed, and the names of the differing fields are listed in the prompt.
-            if (selectedItems.Any(x => !x.ShippingAddress.CompareAddresses(firstSelectedItem.ShippingAddress))) diffData.Add("Shipping Address");
+            if (selectedItems.Any(x => !StringExtension.CompareAddresses(x.ShippingAddress, firstSelectedItem.ShippingAddress))) diffData.Add("Shipping Address");
 
-            if (selectedItems.Any(x => !x.BillingAddress.CompareAddresses(firstSelectedItem.BillingAddress))) diffData.Add("Billing Address");
+            if (selectedItems.Any(x => !StringExtension.CompareAddresses(x.BillingAddress, firstSelectedItem.BillingAddress))) diffData.Add("Billing Address");
 
             if (selectedItems.Any(x => x.SaleOrderTaxItemId != firstSelectedItem.SaleOrderTaxItemId)) diffData.Add("Tax");
 
@@ -597,25 +630,16 @@ namespace OMS.ViewModels.Invoice.List
 
                 if (notValid != null)
                 {
-                    var text = string.Format(Resources.Dictionary.m_notSeletedAllLinkedWithQBO, notValid.CustomerName, notValid.Number);
+                    var text = string.Format(Resources.Dictionary.m_notSeletedAllLinkedWithQBO, notValid.CustomerName, notValid.InvoiceNumber);
                     _messageDialog.Show(text, MessageType.Error);
                     return;
                 }
 
-                // Invoices are synced one by one in order. An invoice with both an invoice id and
-                // a credit memo id is synced twice, once for each kind. A failure stops the rest,
-                // and no success message is shown.
-                foreach (var invoice in invoices)
+                // Invoices are synced one by one in order; the sync sends the invoice together with
+                // its credit memo. A failure stops the rest, and no success message is shown.
+                foreach (var invoice in invoices.Where(x => x.Id.HasValue))
                 {
-                    if (invoice.InvoiceQuickbooksId != null)
-                    {
-                        await _syncEntityManager.SyncEntity(invoice.InvoiceQuickbooksId.Value, SyncentityType.Invoice);
-                    }
-
-                    if (invoice.CreditMemoQuickbooksId != null)
-                    {
-                        await _syncEntityManager.SyncEntity(invoice.CreditMemoQuickbooksId.Value, SyncentityType.CreditMemo);
-                    }
+                    await _syncEntityManager.TransactionSync(new List<long> { invoice.Id.Value }, BusinessObjectType.Invoice);
                 }
 
                 _messageDialog.Show(Resources.Dictionary.m_invoiceSyncSuccessfull);
@@ -636,7 +660,11 @@ namespace OMS.ViewModels.Invoice.List
 
             if (ViewMode == ViewMode.NewNote)
             {
-                selectedInvoiceModel = ParentModel.SelectedInvoice;
+                selectedInvoiceModel = SelectedModel;
+                if (selectedInvoiceModel?.Id == null)
+                {
+                    return;
+                }
             }
             else
             {
@@ -661,81 +689,42 @@ namespace OMS.ViewModels.Invoice.List
                 selectedInvoicesIds = selectedInvoices.Select(x => x.Model.Id.Value).ToList();
             }
 
-            // The dialog opens with the date of the first selected invoice, or of the parent's
-            // selected invoice in NewNote mode.
-            var invoice = ViewMode == ViewMode.NewNote ? selectedInvoiceModel : selectedInvoices.FirstOrDefault();
+            // The date dialog returns the new date and whether the ship orders follow it; a null
+            // result means it was closed without a date, so nothing is changed.
+            var result = await new DialogControl<object>(typeof(OMS.UserControls.Invoice.Dialogs.BulkInvoiceDateChangeDialog))
+                .ShowDialog<object>() as BulkChangeInvoiceDateModel;
 
-            var focuFrom = new Dictionary<string, object>
-            {
-                { "DateFrom", invoice.InvoiceDate },
-                { "DateTo", null }
-            };
-
-            var paramsDialog = new Dictionary<string, object>
-            {
-                { "DateTimes", focuFrom },
-                { "IsClosedItemError", false },
-            };
-
-            // A null result means the dialog was closed without a date, so nothing is changed.
-            var result = await new DialogControl<ViewWrapperDto<DateDialogResult>>(typeof(OMS.View.Core.Controls.Dialog.AdditionalInputDialog), paramsDialog).ShowDialog();
-
-            if (result == null)
+            if (result?.Date == null)
             {
                 return;
             }
 
-            Wait(true, "Changing invoice dates...");
+            Wait(true);
 
-            var model = new BulkChangeInvoiceDateModel()
-            {
-                IsClosedItemError = result.Result.IsClosedItemError,
-                InvoiceDate = result.Result.Date,
-                InvoiceIds = ViewMode == ViewMode.NewNote ? new List<long>() { selectedInvoiceModel.Id.Value } : selectedInvoicesIds
-            };
+            result.Ids = ViewMode == ViewMode.NewNote ? new List<long>() { selectedInvoiceModel.Id.Value } : selectedInvoicesIds;
 
-            var response = await _invoiceService.BulkChangeInvoiceDate(model);
-
-            // Only the first invoice that failed is reported. All other selected invoices are
-            // treated as changed, even if the response holds more errors.
-            var errorModel = response.FirstOrDefault(x => x.Error);
-
-            var errorItems = new List<InvoiceListItemViewModel>();
-            var successfullyItems = new List<InvoiceListItemViewModel>();
-
-            if (errorModel != null)
-            {
-                // The failed invoice's row shows BatchDate from the error response instead of the
-                // requested date.
-                errorItems = selectedInvoices.Where(x => x.Id == errorModel.InvoiceId).ToList();
-                // Successful rows must still be selected. Rows that were new were already left out
-                // when selectedInvoices was built.
-                successfullyItems = selectedInvoices.Where(x => x.Selected && x.Id != errorModel.InvoiceId).ToList();
-                _messageDialog.Show(errorModel.Message);
-            }
-            else
-            {
-                successfullyItems = selectedInvoices;
-            }
-
-            foreach (var successfulInvoice in successfullyItems)
-            {
-                successfulInvoice.InvoiceDate = result.Result.Date;
-            }
-
-            foreach (var errorItem in errorItems)
-            {
-                errorItem.InvoiceDate = errorModel.BatchDate;
-            }
+            var changed = await _invoiceService.BulkChangeInvoiceDate(result);
 
             Wait(false);
+
+            if (!changed)
+            {
+                _messageDialog.Show(Resources.Dictionary.m_invoiceChangeDateValidItems);
+                return;
+            }
+
+            foreach (var successfulInvoice in selectedInvoices)
+            {
+                successfulInvoice.InvoiceDate = result.Date.Value;
+            }
+
             // InitialLoading is set once the local rows have their new dates. In NewNote mode the
-            // parent's selected invoice is updated as well.
+            // selected invoice is updated as well.
             InitialLoading = true;
 
             if (ViewMode == ViewMode.NewNote)
             {
-                ParentModel.SelectedInvoice.InvoiceDate = result.Result.Date;
+                selectedInvoiceModel.InvoiceDate = result.Date.Value;
             }
 
             _messageDialog.Show(Resources.Dictionary.m_invoiceDateChangingSuccessfull);
@@ -938,15 +927,15 @@ namespace OMS.ViewModels.Invoice.List
 
         async private Task<bool> Init()
         {
-            await base.Init();
+            await base.InitializeInternal();
 
             AttachEvents();
 
             // The list reloads on invoice updates and payments, and drops deleted invoices in
             // place without reloading.
-            Messenger.Register<InvoiceModel>(EventMessageTypes.UpdateInvoice, AddedNewModel);
-            Messenger.Register<long>(EventMessageTypes.UpdateInvoiceDeleted, InvoiceDeleted);
-            Messenger.Register<long?>(EventMessageTypes.Payment, PaymentUpdated);
+            Messenger.Register<InvoiceModel>(EventMessageTypes.UpdateInvoice, AddedNewModel, this);
+            Messenger.Register<long>(EventMessageTypes.UpdateInvoiceDeleted, InvoiceDeleted, this);
+            Messenger.Register<long?>(EventMessageTypes.Payment, PaymentUpdated, this);
 
             CanLoad = true;
 
@@ -1323,90 +1312,14 @@ namespace OMS.ViewModels.Invoice.List
             PrintInvoicesInternal(window, true);
         }
 
+        /// <summary>
+        /// Prints the ticked invoices in one job on the invoice printer, items sorted or not.
+        /// </summary>
         private async void PrintInvoicesInternal(BaseChildControl window, bool sortItems)
         {
             var selectedInvoicesIds = Items.Where(x => x.Selected && x.Id != null).Select(x => x.Id.Value).ToList();
 
-            var invoices = await _invoiceService.Load(selectedInvoicesIds, OrderLoadType.Print);
-            ShipOrderModel[] shipOrders = null;
-
-            if (invoices.Any(x => x.ConsignmentPickTicketIds?.Count > 0) == true)
-            {
-                shipOrders = (await _shipOrderService.LoadByInvoiceIds(selectedInvoicesIds)).ToArray();
-                _shipOrderPrintService.CheckPackingItems(shipOrders);
-            }
-
-            if (invoices.Any(x => x.ItemsWithLocationsQty > 0))
-            {
-                // Cancel stops the whole print. OK goes on and prints anyway.
-                if (_messageDialog.Show(Resources.Dictionary.m_noLocationExistsForSomeOfSelectedItems, MessageType.Confirm, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
-                {
-                    return;
-                }
-            }
-
-            // When the print dialog is enabled for invoice printing, the user picks a printer and
-            // the copy count, with the invoice count passed in. Otherwise the saved invoice
-            // printer settings are used. A null result, such as a cancelled dialog, stops
-            // printing.
-            var printerSettingViewModel = _printerSettingManager.IsDialogEnabled(BusinessObjectType.Invoice, OperationType.Print)
-                ? await _dialogHelper.ShowPrintDialog(invoices.Count)
-                : await _printerSettingManager.GetPrinterSettings(BusinessObjectType.Invoice);
-
-            if (printerSettingViewModel == null)
-            {
-                return;
-            }
-
-            var settings = await _companySettingsProvider.Get();
-
-            var reportMerge = new XtraReport();
-            // Each merged report keeps its own page numbers. With continuous numbering turned off,
-            // the second invoice starts again at page 1 instead of going on from the first.
-            reportMerge.PrintingSystem.ContinuousPageNumbering = false;
-            // The empty merge report needs a created document before ModifyDocument can add pages
-            // from the other reports to it.
-            await reportMerge.CreateDocumentAsync();
-
-            var reports = new List<XtraReport>();
-
-            foreach (var invoice in invoices)
-            {
-                if (invoice.ConsignmentPickTicketIds?.Count > 0)
-                {
-                    // shipOrders is loaded only when some invoice has consignment pick tickets,
-                    // which is exactly when this branch runs, so it is never null here.
-                    var shipOrder = shipOrders.Where(x => x.InvoiceIds.Contains(invoice.Id.Value));
-
-                    foreach (var item in shipOrder)
-                    {
-                        var report = await _shipOrderPrintService.BuildReport(item, item.ShipOrderItems, false, false, settings.PrintTwoInvoicesAndPackingSlips, printerSettingViewModel.NumberOfPackingSlipCopies);
-                        reports.Add(report);
-                    }
-                }
-
-                var invoiceReport = await _invoicePrintService.BuildReport(invoice, sortItems, invoice.SortExpenses, false, false, settings.PrintTwoInvoicesAndPackingSlips);
-
-                reports.Add(invoiceReport);
-            }
-
-            // Packing slips for ship orders linked to an invoice were already added right before
-            // that invoice. Only ship orders with no invoice ids are left here, and they are
-            // printed after all invoices. When no consignment invoice was found, shipOrders is
-            // null and becomes an empty array, so the loop does nothing.
-            shipOrders = shipOrders?.Where(x => x.InvoiceIds?.Any() != true).ToArray() ?? Array.Empty<ShipOrderModel>();
-
-            foreach (var item in shipOrders)
-            {
-                var report = await _shipOrderPrintService.BuildReport(item, item.ShipOrderItems, false, false, settings.PrintTwoInvoicesAndPackingSlips, printerSettingViewModel.NumberOfPackingSlipCopies);
-                reports.Add(report);
-            }
-
-            // The pages are copied in list order, so the printout follows the order in which
-            // reports were added: each invoice's packing slips come just before that invoice.
-            reportMerge.ModifyDocument(x => x.AddPages(reports.SelectMany(r => r.Pages)));
-
-            PrintHelperEx.PrintReport(reportMerge, window, printerSettingViewModel.PrinterName);
+            await _invoicePrintService.PrintReport(window, selectedInvoicesIds, false, sortItems);
         }
 
         private async void PrintPackingSlips(BaseChildControl window)
@@ -1415,12 +1328,8 @@ namespace OMS.ViewModels.Invoice.List
 
             var shipOrders = await _shipOrderService.LoadByInvoiceIds(selectedIds);
 
-            var printerSettingViewModel = await _printerSettingManager.GetPrinterSettings(BusinessObjectType.ShipOrder);
-
-            if (printerSettingViewModel == null)
-            {
-                return;
-            }
+            // The packing slip printer set up in the printer settings; each slip is built once.
+            var printerName = _printerSettingManager.Settings?.PackingSlipPdfPrinter;
 
             var settings = await _companySettingsProvider.Get();
 
@@ -1432,29 +1341,21 @@ namespace OMS.ViewModels.Invoice.List
 
             foreach (var shipOrder in shipOrders)
             {
-                var report = await _shipOrderPrintService.BuildReport(shipOrder, shipOrder.ShipOrderItems, false, false, settings.PrintTwoInvoicesAndPackingSlips, printerSettingViewModel.NumberOfPackingSlipCopies);
+                var report = await _shipOrderPrintService.BuildReport(shipOrder, shipOrder.ShipOrderItems, false, false, settings.PrintTwoInvoicesAndPackingSlips, 1);
                 reports.Add(report);
             }
 
             reportMerge.ModifyDocument(x => x.AddPages(reports.SelectMany(r => r.Pages)));
 
-            PrintHelperEx.PrintReport(reportMerge, window, printerSettingViewModel.PrinterName);
+            PrintHelperEx.PrintReport(reportMerge, window, printerName);
         }
 
         private async void PrintInvoicesWithPackingSlips(BaseChildControl window)
         {
             var selectedInvoicesIds = Items.Where(x => x.Selected && x.Id != null).Select(x => x.Id.Value).ToList();
 
-            var printerSettingViewModel = _printerSettingManager.IsDialogEnabled(BusinessObjectType.Invoice, OperationType.Print)
-                ? await _dialogHelper.ShowPrintDialog(selectedInvoicesIds.Count)
-                : await _printerSettingManager.GetPrinterSettings(BusinessObjectType.Invoice);
-
-            if (printerSettingViewModel == null)
-            {
-                return;
-            }
-
-            await PrintInvoicesWithPackingSlipsInternal(window, printerSettingViewModel.PrinterName, selectedInvoicesIds);
+            // The invoice printer set up in the printer settings takes the combined job.
+            await PrintInvoicesWithPackingSlipsInternal(window, _printerSettingManager.Settings?.InvoicePdfPrinter, selectedInvoicesIds);
         }
 
         private async Task PrintInvoicesWithPackingSlipsInternal(BaseChildControl window, string selectedPrinter, List<long> selectedInvoicesIds)
@@ -1518,58 +1419,47 @@ namespace OMS.ViewModels.Invoice.List
             SaveInvoicesExcelReportInternal(true);
         }
 
+        /// <summary>
+        /// Opens the invoices upload panel, which reads the file and creates the invoices.
+        /// </summary>
         private async void UploadFile()
         {
-            var parseResult = await _excelHelper.ShowFileDialogAndParse<InvoiceInfo>();
-            if (parseResult == null || !parseResult.DataCollection.Any())
-            {
-                return;
-            }
-
-            var invoiceInfoModels = await _invoiceService.ProcessInvoices(parseResult.DataCollection.ToList());
-            if (invoiceInfoModels == null || !invoiceInfoModels.Any())
-            {
-                return;
-            }
-
-            var errorExists = invoiceInfoModels.Any(x => x.Error);
-
-            // Rows that fail come back to the user as a downloadable file. The message uses the
-            // plural text when more than one row fails.
-            if (errorExists)
-            {
-                var errorsFile = _invoiceMapper.InvoiceInfoListToFile(invoiceInfoModels);
-                _messageDialog.Show(
-                    Resources.Dictionary.m_invoiceInfoHaveError.Inject(invoiceInfoModels.Count(x => x.Error) > 1 ? Resources.Dictionary.m_forProductPlural : Resources.Dictionary.m_forProductSingular),
-                    MessageType.Error,
-                    errorsDownloadFunc: () => _messageDialog.SaveBytesToFile(errorsFile));
-            }
+            await InvoicesUploadPanelViewModel.ShowAsync();
         }
 
         private async void SaveInvoicesExcelReportInternal(bool showItems)
         {
             var saveFileDialog = new SaveFileDialog
             {
-                FileName = $"Invoices {DateTime.Now.ToLocalTime().ToShortDateTimeString()}",
+                FileName = $"Invoices {DateTime.Now:yyyy-MM-dd HH-mm}",
                 DefaultExt = "xlsx",
                 Filter = "(.xlsx)|*.xlsx"
             };
 
             if (saveFileDialog.ShowDialog() == true)
             {
-                var reportType = await _dialogHelper.ShowBuildReportOptionDialog(true);
                 // Only the ticked invoices are exported, through InvoiceIds, but the rest of the
                 // current filter and visible columns go along too. InvoiceIds stays set on Filter
                 // after the export.
                 Filter.InvoiceIds = Items.Where(x => x.Selected && x.Id != null).Select(x => x.Id.Value).ToList();
                 Wait(true);
-                // Item lines are added only when the user picks the option to preview the selected
-                // invoices with items. Whatever showItems holds is not used here.
-                var addItems = reportType == BuildReportOption.PreviewSelectedWithItems;
-                var stream = await _invoiceReportService.ExportExcelList(Filter, ColumnsViewModel.Columns, addItems);
-                await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
-                await stream.CopyToAsync(fileStream);
-                Wait(false);
+                try
+                {
+                    // Item lines are added for the export with items.
+                    await using var stream = await _invoiceReportService.CreateInvoicesListExcelReport(new InvoiceReportFilter
+                    {
+                        ObjectFilter = Filter,
+                        ShowItems = showItems,
+                        ShowCOGAndNet = ShowCOGAndNet,
+                        VisibleColumns = ColumnSelector.Columns.Where(x => x.Show).Select(x => x.ColumnKey).ToList(),
+                    });
+                    await using var fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create);
+                    await stream.CopyToAsync(fileStream);
+                }
+                finally
+                {
+                    Wait(false);
+                }
             }
         }
 
@@ -1596,19 +1486,29 @@ namespace OMS.ViewModels.Invoice.List
 
         public async Task AssignTagToIds(IList<long> ids, string singleEntityNumber)
         {
-            var viewParams = new Dictionary<string, object>
+            ViewParams["InputModel"] = new AssignDocumentTagDialogInputModel
             {
-                { "EntityType", Domain.Models.DocumentTags.DocumentTagType.Invoice},
-                { "EntityIds", ids },
-                { "SingleEntityNumber", singleEntityNumber }
+                EntityType = BusinessObjectType.Invoice,
+                EntityIds = ids,
+                SingleEntityNumber = singleEntityNumber
             };
 
-            // A null result means the dialog was cancelled, so the list is not searched again.
-            var result = await new DialogControl<AssignDocumentTagDialogResult>(typeof(AssignDocumentTagDialog), viewParams).ShowDialog();
-            if (result == null)
+            // A null result means the dialog was cancelled, so nothing is assigned and the list is
+            // not searched again.
+            var result = await new DialogControl<AssignDocumentTagDialogResult>(typeof(AssignDocumentTagDialog)).ShowDialog();
+            if (result?.Tag == null)
             {
                 return;
             }
+
+            await _documentTagWorkflowService.AssignTag(new AssignDocumentTagModel
+            {
+                EntityType = BusinessObjectType.Invoice,
+                EntityIds = ids,
+                DocumentTagId = result.Tag.Id,
+                Task = result.Task,
+                CompleteLinkedTasks = result.CompleteLinkedTasks
+            });
 
             await Search();
         }
@@ -1657,14 +1557,16 @@ namespace OMS.ViewModels.Invoice.List
         {
             // Marking is refused when the mark is already set, and removing it is refused when it
             // is not set, so each action is valid in only one state.
-            if (SelectedModel.AttentionNeededMark == true)
+            if (SelectedModel.HasAttentionNeeded == true)
             {
                 _messageDialog.Show(Resources.Dictionary.m_cannotHasAttentionNeededMark);
                 return;
             }
 
-            var dialogResult = await new DialogControl<AttentionNeededReasonDto>(
-                    typeof(UserControls.Dictionaries.AttentionNeededReason.AttentionNeededReasonDialog.AttentionNeededReasonDialog))
+            // The mark dialog sets the mark on the invoice with the reason chosen in it.
+            ViewParams["Id"] = new IdTypeModel(SelectedId.Value, BusinessObjectType.Invoice);
+
+            var dialogResult = await new DialogControl<AttentionNeededReasonDto>(typeof(MarkAttentionNeededDialog))
                 .ShowDialog();
 
             // A reason with a name is required. A cancelled dialog or an unnamed reason changes
@@ -1674,20 +1576,18 @@ namespace OMS.ViewModels.Invoice.List
                 return;
             }
 
-            await _attentionNeededReasonService.SetInvoiceAttentionNeededMark(new long[] { SelectedId.Value }, dialogResult.Name, true);
-
             await Search();
         }
 
         private async Task MarkNoAttentionNeeded()
         {
-            if (SelectedModel.AttentionNeededMark != true)
+            if (SelectedModel.HasAttentionNeeded != true)
             {
                 _messageDialog.Show(Resources.Dictionary.m_cannotResetAttentionNeededMark);
                 return;
             }
 
-            await _attentionNeededReasonService.SetInvoiceAttentionNeededMark(new long[] { SelectedId.Value }, null, false);
+            await _attentionNeededReasonService.MarkNoAttentionNeeded(new IdTypeModel(SelectedId.Value, BusinessObjectType.Invoice));
 
             await Search();
         }

@@ -5,6 +5,7 @@ using MireDex.Client.Utils;
 using OMS.Core.Managers;
 using OMS.Managers.InventoryLocations;
 using OMS.Models.Shared.Item.SellingItem;
+using OMS.Models.Shared.CustomerCredit.InvoiceReturn;
 using OMS.Navigation;
 using OMS.Remote.Mappers.CustomerCredit;
 using OMS.Remote.Services.Dictionaries;
@@ -170,6 +171,15 @@ public class CustomerCreditGroupItemViewModel : CustomerCreditItemViewModel, IGr
         }
 
         IsItemsHidden = !isVisible;
+    }
+
+    /// <summary>
+    /// Fills the group header from the invoice line it returns, like any credit line; the
+    /// header's children are mapped one by one after it.
+    /// </summary>
+    public Task<bool> MapGroupHeaderByInvoiceReturnInfo(InvoiceReturnItemToAddDto dto, SellingItemModel sellingItem)
+    {
+        return MapByInvoiceReturnInfo(dto, sellingItem, null);
     }
 
     /// <summary>

@@ -8,6 +8,10 @@ using MireDex.Client.Commands;
 using Microsoft.VisualStudio.Threading;
 using OMS.Domain.Base.Interfaces;
 using OMS.Domain.Models.CustomerCredit;
+using OMS.Domain.Models.DocumentTags;
+using OMS.Models.Shared.Dictionaries.AttentionNeededReason;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Report;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.CustomerCredit.InvoiceReturn;
 using OMS.Models.Shared.Item.SellingItem;
@@ -180,7 +184,7 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     headerVm.ParentViewModel = this;
     headerVm.IsEmptyItem = false;
     await headerVm.Initialize();
-    headerVm.MapGroupHeaderByInvoiceReturnInfo(headerDto, headerSellingItem);
+    await headerVm.MapGroupHeaderByInvoiceReturnInfo(headerDto, headerSellingItem);
     result.Add(headerVm);
 
     // A child whose selling item cannot be found is dropped, but the header and footer are still
@@ -221,6 +225,17 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     return result;
   }
 
+  /// <summary>
+  /// The focused line when it is a real credit line that can be linked to an invoice line (not
+  /// an empty row or a group footer); otherwise null.
+  /// </summary>
+  CustomerCreditItemViewModel GetLinkableFocusedRow()
+  {
+    return SelectedOrderItem is { IsEmptyItem: false } row && row is not CustomerCreditGroupFooterItemViewModel
+      ? row
+      : null;
+  }
+
   void CaptureSalesHistoryLinkTarget()
   {
     // The focused row becomes the link target and the add-from-invoice panel is given the same
@@ -251,26 +266,30 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
   async Task<bool> OpenSourceInvoice(CustomerCreditItemViewModel row)
   {
-    // Nothing is applied when the row or its model is null or no link target is set; the caller
-    // gets false.
-    if (row?.Model == null || !HasSalesHistoryLinkTarget)
+    // Nothing is applied when the row or its model is null, it has no source invoice or no link
+    // target is set; the caller gets false.
+    if (row?.Model?.SourceInvoiceId == null || !HasSalesHistoryLinkTarget)
     {
       return false;
     }
 
-    return await TryApplyInvoiceMetaForSalesHistoryLink(row.Model.ItemId, false);
+    // The add-from-invoice panel opens on the row's source invoice with its invoice line
+    // preselected for the link target.
+    return await AddFromInvoiceDetailedPanelViewModel.ShowForInvoiceAsync(Model.Id, CustomerId,
+      row.Model.SourceInvoiceId.Value, row.Model.SourceInvoiceNumber, row.Model.InvoiceItemId);
   }
 
   async Task<bool> ReturnInvoice(InvoiceItemListHistoryModel row)
   {
     // As above, a null history row or a missing link target returns false without applying
     // anything.
-    if (row == null || !HasSalesHistoryLinkTarget)
+    if (row?.Id == null || row.BusinessObjectType != BusinessObjectType.Invoice || !HasSalesHistoryLinkTarget)
     {
       return false;
     }
 
-    return await TryApplyInvoiceMetaForSalesHistoryLink(row.ItemId, true);
+    // The add-from-invoice panel opens on the history row's invoice for the link target.
+    return await AddFromInvoiceDetailedPanelViewModel.ShowForInvoiceAsync(Model.Id, CustomerId, row.Id.Value, row.Name);
   }
 
   async Task<AddFromInvoice.Models.InvoiceReturnItemLookups> PrefetchInvoiceReturnLookups(IList<InvoiceReturnItemToAddDto> items)
@@ -352,31 +371,15 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
   /// <param name="printCurrency">UseExchangeRate report.</param>
   async Task PrintReportInternal(BaseChildControl window, bool printCurrency, bool quickPrint = false)
   {
-    using var operation = MessageService.StartAsyncOperation(Messages.m_printing);
-
     // The document is saved before printing so the report is built from stored data under
     // Model.Id; if the save fails nothing is printed.
-    var result = await SaveData(window, true);
-    if (!result)
+    if (!await SaveBeforeReport())
     {
-      MessageService.EndAsyncOperationWithError(operation, Messages.m_printFailed);
       return;
     }
 
-    // Quick print sends the job to the default printer from settings; otherwise a null printer is
-    // passed to the reporting service.
-    var printer = quickPrint ? Context.Settings.Printing.DefaultPrinter : null;
-    if (!await ApplicationService.Instance.ReportingService.PrintCustomerCreditReport(
-      Context.GetCompany(),
-      Model.Id,
-      printCurrency,
-      printer: printer))
-    {
-      MessageService.EndAsyncOperationWithError(operation, Messages.m_printFailed);
-      return;
-    }
-
-    MessageService.EndAsyncOperation(operation);
+    var param = GetReportParamModel(printCurrency, quickPrint);
+    await _customerCreditPrintService.PrintReport(window, param.Model, param.Items, printCurrency, quickPrint);
   }
 
   void SaveReport(BaseChildControl window)
@@ -394,319 +397,71 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
     SaveReportInternal(true).Forget();
   }
 
-  async Task<bool> EmailReport(BaseChildControl window)
+  /// <summary>
+  /// Saves the report of the stored credit as a PDF file; true when a file was written.
+  /// </summary>
+  async Task<bool> SaveReportInternal(bool printCurrency, bool quickSave = false)
   {
-    using var operaton = MessageService.StartAsyncOperation(Messages.m_printing);
-
-    // The email report also requires a successful save first, so the attached PDF matches the
-    // stored document.
-    var result = await SaveData(window, true);
-    if (!result)
+    if (!await SaveBeforeReport())
     {
-      MessageService.EndAsyncOperationWithError(operaton, Messages.m_printFailed);
       return false;
     }
 
-    // The previous attachment stream is released before a new one is requested; the new stream is
-    // kept in the field after this method returns.
-    _emailFileStream?.Dispose();
-    _emailFileStream = null;
-
-    var stream = await ApplicationService.Instance.ReportingService.GetCustomerCreditStream(
-      Context.User.Company, Model.Id, StreamType.Pdf);
-    if (stream == null)
-    {
-      MessageService.ShowError("Failed to create a report.");
-      return false;
-    }
-
-    _emailFileStream = stream;
-
-    OrderEmailEntity.NoteBillTo = false;
-    OrderEmailEntity.NoteShipTo = false;
-    OrderEmailEntity.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-    OrderEmailEntity.SignTitle = Context.Settings.General.SignTitle;
-    // A missing order date is sent as an empty string rather than null.
-    OrderEmailEntity.OrderDate = Model.OrderDate == null ? "" : Model.OrderDate.Value.ToShortDateString();
-    OrderEmailEntity.PoNumber = Model.CustomerPoNumber;
-    OrderEmailEntity.CompanyName = Context.GetCompany().Name;
-    OrderEmailEntity.CompanyPhoneNumber = Context.GetCompany().PhoneNumber;
-    OrderEmailEntity.CompanyFaxNumber = Context.GetCompany().FaxNumber;
-    OrderEmailEntity.CompanyEmail = Context.GetCompany().Email;
-
-    var emailSuccess = false;
-
-    // show print preview (and error message) until!!!! email was send successfully or email action was cancelled
-    while (!emailSuccess)
-    {
-      // The preview is opened only when no dialog is already active, so a retry after a send error
-      // does not open a second preview.
-      if (OrderService.ActiveDialog() == null)
-      {
-        // show print report preview
-        ApplicationService.Instance.ReportingService.PreviewCustomerCreditReport(Context.User.Company, stream);
-      }
-
-      var customerFields = CreateCustomerExtendedFields(Model.BilledCustomer);
-      // show dialog for adding email address and message
-      var (dialogResult, notesUsedInEmail) = OrderService.ShowEmailDialog(customerFields, true, true, true, OrderEmailEntity, false, Model.Number);
-      OrderService.CloseActiveDialog(ComponentModel.Shared.WindowDialogResult.None);
-      // Closing or cancelling the email dialog ends the operation with an error message and
-      // returns false.
-      if (!dialogResult.HasValue || !dialogResult.Value)
-      {
-        MessageService.EndAsyncOperationWithError(operaton, Messages.m_printFailed);
-
-        return false;
-      }
-
-      // send an email
-      var saveEmailResult = await ApplicationService.Instance.ReportingService.SendCustomerCreditEmail(
-        Context.User.Company,
-        stream,
-        OrderEmailEntity,
-        DebugService.InfoTrackingActive);
-
-      // On send errors the loop goes back to the preview and email dialog with the same
-      // OrderEmailEntity, so what the user entered is kept for the retry.
-      if (await CheckShowErrorMessageWithParameter(saveEmailResult.Errors))
-      {
-        // show error message until email was send correctly
-        continue;
-      }
-
-      // A null notes flag from the dialog is stored as false.
-      OrderEmailEntity.NotesUsedInEmail = notesUsedInEmail ?? false;
-
-      // save values to customer data
-      if (SaveToCustomerData)
-      {
-        var companySettings = Context.GetCompanySettings();
-
-        // Save E-mail
-        switch (GeneralSettings.BilledOrdersEmailLastUsed)
-        {
-          case 0:
-            // Save Email
-            Model.Company = Context.GetCompany();
-            Model.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            Model.SignTitle = Context.Settings.General.SignTitle;
-            Model.EmailAddress = SaveData(
-              false, Model.BilledCustomer.EmailAddress,
-              companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress,
-              true);
-
-            // When this setting is on, the billed customer's address replaces the value returned
-            // by SaveData just above.
-            if (companySettings.UpdateBilledCustomerEmailToOrderEmail)
-            {
-              Model.EmailAddress = Model.BilledCustomer.EmailAddress;
-              EmailCCList = EmailCCList.Trim();
-            }
-
-            Model.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            Model.EmailCcList = EmailCCList;
-
-            break;
-          case 1:
-            // Save Email to Project
-            var project = Model.Job;
-            project.Company = Context.GetCompany();
-            project.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            project.SignTitle = Context.Settings.General.SignTitle;
-            project.EmailAddress = SaveData(false, project.EmailAddress, companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress);
-            project.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            project.EmailCcList = EmailCCList;
-            break;
-          case 2:
-            // Save Email to Contact item
-            if (ItemChildOrderContactVM?.Model == null)
-            {
-              break;
-            }
-
-            var itemChildOrderContactModel = ItemChildOrderContactVM.Model;
-
-            itemChildOrderContactModel.Company = Context.GetCompany();
-            itemChildOrderContactModel.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            itemChildOrderContactModel.SignTitle = Context.Settings.General.SignTitle;
-            itemChildOrderContactModel.EmailAddress = SaveData(false, itemChildOrderContactModel.EmailAddress, companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress);
-            itemChildOrderContactModel.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            itemChildOrderContactModel.EmailCcList = EmailCCList;
-            break;
-        }
-
-        // Bill-to fields are copied back to the billed customer only when updating is enabled and
-        // the user chose to use the notes in the email.
-        if (companySettings.UpdateBilledCustomerToOrders && dialogResult.HasValue && dialogResult.Value &&
-            notesUsedInEmail.HasValue && notesUsedInEmail.Value)
-        {
-          // Empty strings from the dialog are stored as null on the customer.
-          Model.BilledCustomer.BillTo = OrderEmailEntity.BillTo == string.Empty ? null : OrderEmailEntity.BillTo;
-          Model.BilledCustomer.BillToStreet = OrderEmailEntity.BillToStreet == string.Empty ? null : OrderEmailEntity.BillToStreet;
-          Model.BilledCustomer.BillToCity = OrderEmailEntity.BillToCity == string.Empty ? null : OrderEmailEntity.BillToCity;
-          Model.BilledCustomer.BillToState = OrderEmailEntity.BillToState == string.Empty ? null : OrderEmailEntity.BillToState;
-          Model.BilledCustomer.BillToZip = OrderEmailEntity.BillToZip == string.Empty ? null : OrderEmailEntity.BillToZip;
-        }
-      }
-
-      MessageService.EndAsyncOperation(operaton);
-      MessageService.ShowMessage(Messages.m_serverCommSuccess, Messages.m_mailSent);
-
-      return true;
-    }
-
-    return false;
+    var path = await _customerCreditPrintService.CreateReport($"Customer Credit {Number}", null, GetReportParamModel(printCurrency, quickSave));
+    return path != null;
   }
 
-  async Task<bool> EmailCurrencyReport(BaseChildControl window)
+  Task<bool> EmailReport(BaseChildControl window)
   {
-    using var operaton = MessageService.StartAsyncOperation(Messages.m_printing);
+    return EmailReportInternal(false);
+  }
 
-    var result = await SaveData(window, true);
+  Task<bool> EmailCurrencyReport(BaseChildControl window)
+  {
+    return EmailReportInternal(true);
+  }
 
-    if (!result)
+  /// <summary>
+  /// The e-mail report also requires a successful save first, so the attached PDF matches the
+  /// stored document; the print service builds the report and opens the e-mail with it attached.
+  /// </summary>
+  async Task<bool> EmailReportInternal(bool printCurrency)
+  {
+    if (!await SaveBeforeReport())
     {
-      MessageService.EndAsyncOperationWithError(operaton, Messages.m_printFailed);
       return false;
     }
 
-    _emailFileStream?.Dispose();
-    _emailFileStream = null;
+    return await _customerCreditPrintService.EmailReport(GetReportParamModel(printCurrency));
+  }
 
-    var stream = await ApplicationService.Instance.ReportingService.GetCustomerCreditStream(
-      Context.User.Company, Model.Id, StreamType.Pdf, true);
-    if (stream == null)
+  /// <summary>
+  /// A new or changed credit is saved (after asking) before a report is made of it.
+  /// </summary>
+  async Task<bool> SaveBeforeReport()
+  {
+    if (Changed || Model.Id == null)
     {
-      MessageService.ShowError("Failed to create a report.");
-      return false;
+      return await CheckChangedAndQuickSave(null, true);
     }
 
-    _emailFileStream = stream;
+    return true;
+  }
 
-    OrderEmailEntity.NoteBillTo = false;
-    OrderEmailEntity.NoteShipTo = false;
-    OrderEmailEntity.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-    OrderEmailEntity.SignTitle = Context.Settings.General.SignTitle;
-    OrderEmailEntity.OrderDate = Model.OrderDate == null ? "" : Model.OrderDate.Value.ToShortDateString();
-    OrderEmailEntity.PoNumber = Model.CustomerPoNumber;
-    OrderEmailEntity.CompanyName = Context.GetCompany().Name;
-    OrderEmailEntity.CompanyPhoneNumber = Context.GetCompany().PhoneNumber;
-    OrderEmailEntity.CompanyFaxNumber = Context.GetCompany().FaxNumber;
-    OrderEmailEntity.CompanyEmail = Context.GetCompany().Email;
+  /// <summary>
+  /// The report input: the credit and its non-empty lines (group footers left out).
+  /// </summary>
+  BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel> GetReportParamModel(bool printCurrency = false, bool quickSave = false)
+  {
+    var notEmptyItems = OrderItems.Where(x => !x.IsEmptyItem && x is not CustomerCreditGroupFooterItemViewModel).ToList();
 
-    // include client currency email address
-    OrderEmailEntity.EmailAddress = Model.EmailAddress;
-
-    var emailSuccess = false;
-
-    // show print preview (and error message) until!!!! email was send successfully or email action was cancelled
-    while (!emailSuccess)
+    return new BaseOrderReportParam<CustomerCreditModel, CustomerCreditItemModel>
     {
-      if (OrderService.ActiveDialog() == null)
-      {
-        // show print report preview
-        ApplicationService.Instance.ReportingService.PreviewCustomerCreditReport(Context.User.Company, stream);
-      }
-
-      var customerFields = CreateCustomerExtendedFields(Model.BilledCustomer);
-      // show dialog for adding email address and message
-      var (dialogResult, notesUsedInEmail) = OrderService.ShowEmailDialog(customerFields, true, true, true, OrderEmailEntity, false, Model.Number);
-      OrderService.CloseActiveDialog(ComponentModel.Shared.WindowDialogResult.None);
-      if (!dialogResult.HasValue || !dialogResult.Value)
-      {
-        MessageService.EndAsyncOperationWithError(operaton, Messages.m_printFailed);
-        return false;
-      }
-
-      // send an email
-      var saveEmailResult = await ApplicationService.Instance.ReportingService.SendCustomerCreditEmail(
-        Context.User.Company,
-        stream,
-        OrderEmailEntity,
-        DebugService.InfoTrackingActive);
-
-      if (await CheckShowErrorMessageWithParameter(saveEmailResult.Errors))
-      {
-        // show error message until email was send correctly
-        continue;
-      }
-
-      OrderEmailEntity.NotesUsedInEmail = notesUsedInEmail ?? false;
-
-      // save values to customer data
-      if (SaveToCustomerData)
-      {
-        var companySettings = Context.GetCompanySettings();
-
-        // Save E-mail
-        switch (GeneralSettings.BilledOrdersEmailLastUsed)
-        {
-          case 0:
-            // Save Email
-            Model.Company = Context.GetCompany();
-            Model.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            Model.SignTitle = Context.Settings.General.SignTitle;
-            Model.EmailAddress = SaveData(
-              false, Model.BilledCustomer.EmailAddress,
-              companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress,
-              true);
-
-            if (companySettings.UpdateBilledCustomerEmailToOrderEmail)
-            {
-              Model.EmailAddress = Model.BilledCustomer.EmailAddress;
-              EmailCCList = EmailCCList.Trim();
-            }
-
-            Model.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            Model.EmailCcList = EmailCCList;
-
-            break;
-          case 1:
-            // Save Email to Project
-            var project = Model.Job;
-            project.Company = Context.GetCompany();
-            project.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            project.SignTitle = Context.Settings.General.SignTitle;
-            project.EmailAddress = SaveData(false, project.EmailAddress, companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress);
-            project.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            project.EmailCcList = EmailCCList;
-            break;
-          case 2:
-            // Save Email to Contact item
-            if (ItemChildOrderContactVM?.Model == null)
-            {
-              break;
-            }
-
-            var itemChildOrderContactModel = ItemChildOrderContactVM.Model;
-
-            itemChildOrderContactModel.Company = Context.GetCompany();
-            itemChildOrderContactModel.SignName = Context.User == null ? Context.Settings.General.SignName : Context.User.UserName;
-            itemChildOrderContactModel.SignTitle = Context.Settings.General.SignTitle;
-            itemChildOrderContactModel.EmailAddress = SaveData(false, itemChildOrderContactModel.EmailAddress, companySettings.UpdateBilledCustomerToOrders, Model.CustomerEmailAddress);
-            itemChildOrderContactModel.EmailAdditionalNotes = OrderEmailEntity.AdditionalNotes;
-            itemChildOrderContactModel.EmailCcList = EmailCCList;
-            break;
-        }
-
-        if (companySettings.UpdateBilledCustomerToOrders && dialogResult.HasValue && dialogResult.Value &&
-            notesUsedInEmail.HasValue && notesUsedInEmail.Value)
-        {
-          Model.BilledCustomer.BillTo = OrderEmailEntity.BillTo == string.Empty ? null : OrderEmailEntity.BillTo;
-          Model.BilledCustomer.BillToStreet = OrderEmailEntity.BillToStreet == string.Empty ? null : OrderEmailEntity.BillToStreet;
-          Model.BilledCustomer.BillToCity = OrderEmailEntity.BillToCity == string.Empty ? null : OrderEmailEntity.BillToCity;
-          Model.BilledCustomer.BillToState = OrderEmailEntity.BillToState == string.Empty ? null : OrderEmailEntity.BillToState;
-          Model.BilledCustomer.BillToZip = OrderEmailEntity.BillToZip == string.Empty ? null : OrderEmailEntity.BillToZip;
-        }
-      }
-
-      MessageService.EndAsyncOperation(operaton);
-      MessageService.ShowMessage(Messages.m_serverCommSuccess, Messages.m_mailSent);
-      return true;
-    }
-
-    return false;
+      Model = Model,
+      Items = GetItems(notEmptyItems),
+      PrintCurrency = printCurrency,
+      QuickSave = quickSave
+    };
   }
 
   bool CanEmail(BaseChildControl window)
@@ -730,20 +485,123 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
 
   async Task<bool> RemoveLineAttentionNeeded(long? entityId, BusinessObjectType itemType)
   {
-    var result = await _tagAttentionController.RemoveLineAttentionNeeded(entityId, itemType);
-    // A null result from the controller means nothing was removed; the attention visibility is
-    // then left unchanged.
-    if (result == null)
+    // An unsaved line has nothing stored on the server.
+    if (entityId == null)
     {
       return false;
     }
 
-    // Document-level attention visibility is reloaded only after a successful removal, so it
-    // reflects the lines still flagged.
-    Model.AttentionItemsVisibility =
-      await _tagAttentionController.GetItemsVisibility(Model.Id, BusinessObjectType.CustomerCredit);
+    var result = await _tagAttentionController.RemoveItemAttentionNeeded(itemType, entityId.Value, Wait);
+    // A false result from the controller means nothing was removed; the lines are then left
+    // unchanged.
+    if (!result)
+    {
+      return false;
+    }
+
+    // The line's flag is cleared only after a successful removal, so the count reflects the lines
+    // still flagged.
+    ClearLocalAttentionNeeded(entityId);
+    RaiseAttentionEntriesCountChanged();
 
     return true;
+  }
+
+  /// <summary>
+  /// Flags a line as needing attention with the reason chosen in the controller's dialog (the
+  /// existing reason preselected); the credit is reloaded when a reason was set.
+  /// </summary>
+  async Task<bool> MarkLineAttentionNeeded(long? entityId, BusinessObjectType itemType, AttentionNeededReasonDto existingReason)
+  {
+    if (!entityId.HasValue)
+    {
+      return false;
+    }
+
+    // A null result means nothing changed, so there is no notification or refresh.
+    if (await _tagAttentionController.MarkItemAttentionNeeded(itemType, BusinessObjectType.CustomerCredit, entityId.Value, existingReason) == null)
+    {
+      return true;
+    }
+
+    _tagAttentionController.NotifyModelChanged(EventMessageTypes.ShowActiveAttentionChanged, Model);
+    await RefreshData();
+    return true;
+  }
+
+  void ClearLocalAttentionNeeded(long? entityId)
+  {
+    var line = OrderItems.FirstOrDefault(x => x.Model?.Id == entityId);
+    if (line != null)
+    {
+      line.Model.AttentionNeededReason = null;
+      line.RaisePropertiesChanged();
+    }
+  }
+
+  /// <summary>
+  /// The entries of the attention dialog: the credit's own reason (when set) and one entry per
+  /// flagged stored line, numbered by the line's position among the filled rows.
+  /// </summary>
+  List<AttentionNeededEntryModel> BuildAttentionEntries()
+  {
+    var documentAttentionItemViewModels = new List<AttentionNeededLineInput>();
+    var itemLineNumber = 0;
+    foreach (var c in OrderItems.Where(x => !x.IsEmptyItem))
+    {
+      itemLineNumber += 1;
+
+      if (c.HasAttentionNeeded && c.Model?.Id != null)
+      {
+        documentAttentionItemViewModels.Add(new AttentionNeededLineInput
+        {
+          BillItemId = c.Model.Id.Value,
+          ReasonName = c.AttentionNeededReason?.Name,
+          ReasonDescription = c.AttentionNeededReason?.Description,
+          LineNumber = itemLineNumber,
+          ItemName = c.SelectedItem?.Name
+        });
+      }
+    }
+
+    return AttentionNeededEntryBuilder.Build(
+      TagAttention.HasAttentionNeededReason,
+      Model.Id,
+      Model.AttentionNeededReasonName,
+      Model.AttentionNeededReasonDescription,
+      Model.AttentionNeededCreatedDate,
+      Model.AttentionNeededUserName,
+      documentAttentionItemViewModels,
+      BusinessObjectType.CustomerCredit,
+      BusinessObjectType.CustomerCreditItem,
+      null,
+      Model.CreatedFromShippingRouteNumber,
+      Model.CreatedFromShippingRouteId);
+  }
+
+  /// <summary>
+  /// Applies the entries the attention dialog removed: a whole-document entry clears the header
+  /// reason, a line entry clears the matching line.
+  /// </summary>
+  void ApplyRemovedAttentionEntries(IList<AttentionNeededEntryModel> removed)
+  {
+    foreach (var entry in removed)
+    {
+      if (entry.IsWholeBill)
+      {
+        Model.AttentionNeededReasonId = null;
+        Model.AttentionNeededReasonName = null;
+        Model.AttentionNeededReasonDescription = null;
+        TagAttention.ClearHeaderAttention();
+      }
+      else
+      {
+        ClearLocalAttentionNeeded(entry.EntityId);
+      }
+    }
+
+    RaiseAttentionEntriesCountChanged();
+    _tagAttentionController.NotifyModelChanged(EventMessageTypes.ShowActiveAttentionChanged, Model);
   }
 
   private async Task OpenAttentionNeededDialog()
@@ -774,6 +632,15 @@ public partial class CustomerCreditViewModel : BaseOrderWithCustomDataViewModel<
   }
 
   #endregion
+  /// <summary>
+  /// The pickup date requested for the credit's goods, as the route tag dialog sets it.
+  /// </summary>
+  public DateTime? RequestedPickupDate
+  {
+    get => Model.RequestedPickupDate;
+    set => SetProperty(() => RequestedPickupDate, () => Model.RequestedPickupDate, Model, value);
+  }
+
   private void SetRequestedPickupDate(DateTime? date)
   {
     RequestedPickupDate = date;

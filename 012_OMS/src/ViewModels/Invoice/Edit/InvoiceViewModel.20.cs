@@ -38,6 +38,13 @@ using OMS.Shared.Common.Discount.Interfaces;
 using OMS.Shared.Common.Discount.Interfaces.Models;
 using OMS.Shared.Common.Discount.Interfaces.Models.Order;
 using OMS.Shared.Common.Enums.Invoice;
+using OMS.Models.Shared.Dictionaries;
+using OMS.Domain.Models.Payment;
+using OMS.Domain.Models.CustomerCredit;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Invoice.Managers;
+using MireDex.Client.Commands;
+using Microsoft.VisualStudio.Threading;
 using OMS.Shared.Common.Models;
 using OMS.ViewModels.Core.Base.Order.OrderItem;
 using System;
@@ -59,9 +66,11 @@ namespace OMS.ViewModels.Invoice.Edit
         ICustomerPaymentBasedViewModel, IDiscountableOrderModel, IInvoiceDetailedPanelParent, IHandleEscOrder,
         IAskAndQuickSaveViewModel<InvoiceModel>, ICalculateOrderTotal
     {
+        /// <summary>
+        /// Sends the invoice to its customer by e-mail (the invoice report attached).
+        /// </summary>
         [Any]
-        public SendEmailNotificationToCustomerViewModel<InvoiceModel> SendNotificationCommands =>
-            Services.Resolve<SendEmailNotificationToCustomerViewModel<InvoiceModel>>();
+        public IInvoiceReportsManager SendNotificationCommands => _invoiceReportsManager;
 
         /// <summary>
         /// POS sales and online invoices have no hover menu.
@@ -91,7 +100,7 @@ namespace OMS.ViewModels.Invoice.Edit
         }
 
         [Any]
-        public FormCommand UsePriceLevelCommand { get; set; }
+        public DelegateCommand UsePriceLevelCommand { get; set; }
 
         #region DependencyPropertiesRegion
 
@@ -108,7 +117,7 @@ namespace OMS.ViewModels.Invoice.Edit
                     _selectedSaleOrder = value;
 
 
-                    NotifyPropertyChanged(nameof(SelectedSaleOrder));
+                    RaisePropertyChanged(nameof(SelectedSaleOrder));
                 }
             }
         }
@@ -134,9 +143,20 @@ namespace OMS.ViewModels.Invoice.Edit
             if (SelectedCustomer == null) return false;
 
 
-            return !_dbPriceLevelIds.Contains(_activePriceLevel.Id);
+            return _activePriceLevel != null && !_dbPriceLevelIds.Contains(_activePriceLevel.Id);
 
         }
+
+        /// <summary>
+        /// The price levels the invoice was stored with. This version's invoice carries none, so
+        /// any price level applied in the editor counts as not stored yet.
+        /// </summary>
+        private readonly IList<long?> _dbPriceLevelIds = new List<long?>();
+
+        /// <summary>
+        /// The price level last applied to the lines.
+        /// </summary>
+        private PriceLevelDto _activePriceLevel;
 
         #endregion
 
@@ -149,27 +169,33 @@ namespace OMS.ViewModels.Invoice.Edit
             set
             {
                 _priceLevelsEnabled = value;
-                NotifyPropertyChanged(nameof(PriceLevelsEnabled));
+                RaisePropertyChanged(nameof(PriceLevelsEnabled));
             }
         }
         
         /// <summary>
-        /// Rates are reapplied only when price levels are enabled and a lines manager exists. The
-        /// priceLevel argument is not read here.
+        /// Rates are reapplied only when price levels are enabled: each filled line takes its rate
+        /// from its price level again. The applied level is remembered as the active one.
         /// </summary>
         private void ChangeItemsRateCore(PriceLevelDto priceLevel)
         {
-            if (PriceLevelsEnabled && _priceLevelLinesManager != null)
-                _priceLevelLinesManager.ApplyPriceLevelLinesAndUpdateItems();
+            _activePriceLevel = priceLevel;
+            if (PriceLevelsEnabled)
+            {
+                foreach (var item in OrderItems.Where(x => !x.IsEmptyItem).ToList())
+                {
+                    item.UpdatePriceLevelInfo(true).Forget();
+                }
+            }
         }
 
         /// <summary>
-        /// Hides the base method with new, so calls made through a base-type reference do not reach
-        /// this body. Every property name falls to the default case once the base has run.
+        /// Raised after a property of the invoice changed, so its bindings refresh. Every property
+        /// name falls to the default case once it is raised.
         /// </summary>
-        public new void AfterPropertyChanged<T>(string propertyName, IBaseChildControl? control = null, T? args = default)
+        public void AfterPropertyChanged<T>(string propertyName, IBaseChildControl? control = null, T? args = default)
         {
-            base.AfterPropertyChanged(propertyName, control, args);
+            RaisePropertyChanged(propertyName);
             switch (propertyName)
             {
                 default: return;
@@ -202,7 +228,7 @@ namespace OMS.ViewModels.Invoice.Edit
             set
             {
                 _authorizePrintAfterSave = value;
-                NotifyPropertyChanged(nameof(AuthorizePrintAfterSave));
+                RaisePropertyChanged(nameof(AuthorizePrintAfterSave));
             }
         }
 
@@ -305,11 +331,43 @@ namespace OMS.ViewModels.Invoice.Edit
                 {
                     CustomerSalesOrdersExist = false;
                     CustomerSalesOrdersExist = this._customerSalesOrders.Any();
-                    SalesOrderViewModels = this._customerSalesOrders.ToTrackableCollection();
-                    NotifyPropertyChanged(nameof(SelectedSaleOrder));
+                    SalesOrderViewModels = new ObservableCollection<SaleOrderModel>(this._customerSalesOrders);
+                    RaisePropertyChanged(nameof(SelectedSaleOrder));
                 }
-                NotifyPropertyChanged(nameof(EnableDepositsFromSalesOrders));
+                RaisePropertyChanged(nameof(EnableDepositsFromSalesOrders));
 
+            }
+        }
+
+        /// <summary>
+        /// The customer's sale orders deposits may come from; none are loaded into this list yet.
+        /// </summary>
+        private readonly IList<SaleOrderModel> _customerSalesOrders = new List<SaleOrderModel>();
+
+        private bool _customerSalesOrdersExist;
+
+        public bool CustomerSalesOrdersExist
+        {
+            get => _customerSalesOrdersExist;
+            set
+            {
+                _customerSalesOrdersExist = value;
+                RaisePropertyChanged(nameof(CustomerSalesOrdersExist));
+            }
+        }
+
+        private bool _isPriceLevelPanelActive;
+
+        /// <summary>
+        /// True while the price-level panel is open.
+        /// </summary>
+        public bool IsPriceLevelPanelActive
+        {
+            get => _isPriceLevelPanelActive;
+            set
+            {
+                _isPriceLevelPanelActive = value;
+                RaisePropertyChanged(nameof(IsPriceLevelPanelActive));
             }
         }
 
@@ -320,7 +378,7 @@ namespace OMS.ViewModels.Invoice.Edit
             set
             {
                 _salesOrderViewModels = value;
-                NotifyPropertyChanged(nameof(SalesOrderViewModels));
+                RaisePropertyChanged(nameof(SalesOrderViewModels));
             }
         }
 
@@ -338,9 +396,11 @@ namespace OMS.ViewModels.Invoice.Edit
                 IsPriceLevelPanelActive = false;
                 return true;
             }
-            if (PaymentPanel != null && PaymentPanel.IsClipPaymentPanelActive)
+            if (PaymentPanel != null && PaymentPanel.ShowPaymentPanel)
             {
-                await CancelAndClosePaymentClipPanel();
+                // The open payment part is closed without saving it.
+                PaymentPanel.HidePaymentPanelCommand.Execute(null);
+                await Task.CompletedTask;
                 return true;
             }
             if (Model.Type == InvoiceType.POSSale)
@@ -352,8 +412,8 @@ namespace OMS.ViewModels.Invoice.Edit
 
          public async Task SendFromEmal()
         {
-          // Email is asserted non-null, and the model's type name is the only template key passed.
-          await SendNotificationCommands.SendMailAutomatically<InvoiceModel>(Model, Email!, new[] { Model.GetType().Name }, openSendUI: true);
+          // The invoice report is e-mailed to the customer through the invoice's report manager.
+          await SendNotificationCommands.EmailReport(this, GetReportOrderItems(), GetReportExpenses());
         }
       
 
@@ -386,56 +446,116 @@ namespace OMS.ViewModels.Invoice.Edit
             await OpenTMSLink();
         }
 
+        /// <summary>
+        /// Opens the transport route page of the web portal for the invoice's shipments.
+        /// </summary>
+        private Task OpenTMSLink()
+        {
+            if (Model?.ShipOrderIds?.Count > 0)
+            {
+                DependencyLocatorBase.Resolve<OMS.Core.Helpers.WebPortalNavigationHelper>().OpenConnectRoute(Model.ShipOrderIds);
+            }
+
+            return Task.CompletedTask;
+        }
+
         #endregion Commands
 
         #region Public/Protected Methods
 
-        protected override async Task AfterAllInitsCompleted()
+        /// <summary>
+        /// Run once every initialization step is done: the fields that depend on the loaded
+        /// model are raised again.
+        /// </summary>
+        protected async Task AfterAllInitsCompleted()
         {
-            await base.AfterAllInitsCompleted();
-
-            // Refreshes the SolidHauler field's visibility after base initialization has set the
-            // model state.
-            UpdateFieldsVisibility(nameof(SolidHauler));
+            RaisePropertyChanged(nameof(HasHoverMenu));
+            RaisePropertyChanged(nameof(HasNonEmptyOrderItems));
+            await Task.CompletedTask;
         }
 
         /// <summary>
-        /// Rows are added before refund fields are copied onto the model. Customer, address book
-        /// and sales location are validated last so their errors reflect the filled values.
+        /// Rows are added before refund fields are copied onto the model. Customer, billing address
+        /// and store are validated last so their errors reflect the filled values.
         /// </summary>
-        public async Task FillFromCustomerRefund(CustomerRefundDto refund)
+        public async Task FillFromCustomerRefund(CheckModel refund)
         {
             var vms = await MapCustomerRefundToInvoiceItemViewModels(refund);
 
             foreach (var vm in vms)
             {
-                this.OrderItems.AddBaseWithDescriptionsAndTags(vm);
+                this.OrderItems.Add(vm);
             }
 
             Model.SetFieldsFromRefund(refund);
 
             Validate(() => SelectedCustomer);
-            Validate(() => Model.AddressBook);
+            Validate(() => OrderBillingAddress);
 
-            Validate(() => Model.SalesLocation);
+            Validate(() => Warehouse);
         }
 
         /// <summary>
         /// Same flow as the refund fill, but the model fields are not set from the credit.
         /// </summary>
-        public async Task FillFromCustomerCredit(CustomerCreditDto invoice)
+        public async Task FillFromCustomerCredit(CustomerCreditModel invoice)
         {
             var vms = await MapCustomerCreditToInvoiceItemViewModels(invoice);
 
             foreach (var vm in vms)
             {
-                this.OrderItems.AddBaseWithDescriptionsAndTags(vm);
+                this.OrderItems.Add(vm);
             }
 
             Validate(() => SelectedCustomer);
-            Validate(() => Model.AddressBook);
+            Validate(() => OrderBillingAddress);
 
-            Validate(() => Model.SalesLocation);
+            Validate(() => Warehouse);
+        }
+
+        /// <summary>
+        /// The lines of the credit the refund pays out; a refund without a credit gives none.
+        /// </summary>
+        private async Task<IList<InvoiceItemViewModel>> MapCustomerRefundToInvoiceItemViewModels(CheckModel refund)
+        {
+            var creditId = refund?.RelatedCustomerCreditId ?? refund?.CustomerCredit?.Id;
+            if (creditId == null)
+            {
+                return new List<InvoiceItemViewModel>();
+            }
+
+            var credit = await DependencyLocatorBase.Resolve<OMS.Remote.Services.Orders.CustomerCredit.CustomerCreditService>().Get(creditId.Value);
+            return await MapCustomerCreditToInvoiceItemViewModels(credit);
+        }
+
+        /// <summary>
+        /// Invoice lines for the credit's lines: the items are looked up by name for this
+        /// invoice's customer and store, with the credit's quantity and rate; lines whose item is
+        /// not found come as rows with the name only.
+        /// </summary>
+        private async Task<IList<InvoiceItemViewModel>> MapCustomerCreditToInvoiceItemViewModels(CustomerCreditModel credit)
+        {
+            var vms = new List<InvoiceItemViewModel>();
+            var infos = credit?.OrderItems?
+                .Where(x => x.Item != null)
+                .Select(x => new InvoiceItemInfo
+                {
+                    ItemName = x.Item.Name,
+                    Qty = x.Qty,
+                    Rate = x.ItemCost
+                })
+                .ToList();
+
+            if (infos == null || infos.Count == 0)
+            {
+                return vms;
+            }
+
+            var result = await _invoiceService.CreateByInfo(infos, SelectedCustomer?.Id, Warehouse?.Id, null);
+            await ApplyCreatedInvoiceItems(result?.Items ?? new List<NewInvoiceItemModel>(),
+                result?.SkippedInputs ?? new List<InvoiceItemInfo>(), vms);
+
+            return vms;
         }
 
         #endregion Public/Protected Methods

@@ -138,6 +138,27 @@ namespace OMS.Domain.Models.Invoice
         public bool ConsignmentOrder { get; set; }
         public ObservableCollection<OrderNoteModel> Notes { get; set; }
         public WarehouseDto Warehouse { get; set; }
+
+        /// <summary>
+        /// Takes the customer and store of a refund the invoice is made from.
+        /// </summary>
+        public void SetFieldsFromRefund(OMS.Domain.Models.Payment.CheckModel refund)
+        {
+            if (refund == null)
+            {
+                return;
+            }
+
+            if (refund.CustomerId.HasValue)
+            {
+                Customer = new CustomerShortDto { Id = refund.CustomerId, Name = refund.OwnerName };
+            }
+
+            if (refund.Warehouse != null)
+            {
+                Warehouse = refund.Warehouse;
+            }
+        }
         public WarehouseDto AllocationWarehouse { get; set; }
         public List<BrandDto> Brands { get; set; }
         public List<NameDescriptionDto> Categories { get; set; }

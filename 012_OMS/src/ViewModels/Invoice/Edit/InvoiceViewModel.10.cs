@@ -3,6 +3,7 @@ using OMS.Domain.Models;
 using OMS.Domain.Models.DocumentTags;
 using OMS.Domain.Models.Invoice;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.LandedCost;
 using OMS.Shared.Common.Enums;
 using OMS.Utils;
 using OMS.ViewModels.Core.Base;
@@ -32,95 +33,39 @@ namespace OMS.ViewModels.Invoice.Edit
 
         /// <summary>
         /// Only saved lines are returned: the same filter as CanReturn keeps blank rows and lines
-        /// without an Id out, so Id.Value below cannot throw.
+        /// without an Id out, so Id.Value below cannot throw. The server makes the customer credit
+        /// of the return, which then opens; a refused return shows its reason.
         /// </summary>
         private async Task Return()
         {
             var returnList = OrderItems
                 .Where(x => x.Selected && !x.IsEmptyItem && x.Id.HasValue)
-                .Select(x => new OrderReturnItemModel(x.Id.Value)).ToList();
-            var locationId = await GetLocation(); // a location must first be selected in the header before any action is taken
-            if (locationId == null)
+                .Select(x => x.Id.Value).ToList();
+            if (Model.Id == null || returnList.Count == 0)
             {
                 return;
             }
-            // The return window opens only when the view is a Window with a DataContext. Otherwise
-            // the method ends quietly, even after a location was chosen.
-            var parentWindow = View as Window;
-            if (parentWindow != null && parentWindow.DataContext != null)
+
+            var result = await _invoiceService.InitReturn(Model.Id.Value, returnList);
+            if (result.HasError)
             {
-                // The location is passed as a value because the null check above has already
-                // returned.
-                OrderWindowHelper.ShowReturnWindow(OMSClient.OrderData, BusinessObjectType.Invoice, base.Model.Id, returnList, locationId.Value);
+                _messageDialog.Show(result.ErrorReason, MessageType.Warning);
+                return;
             }
+
+            // The new credit's id goes into ViewParams before customer credit is opened.
+            ViewParams["Id"] = result.CreditId;
+            _navigationExplorer.ShowCustomerCredit();
         }
 
+        /// <summary>
+        /// Reloads the invoice with its lines and expenses through the init manager, then offers
+        /// its attention entries again in the inline assignment.
+        /// </summary>
         protected override async Task RefreshDataInternal(bool externalRefresh = false)
         {
-            OverrideValidations = OMSClient.LicenseAndPermissions.HasPermission(Shared.Common.Enums.Permissions.OverrideValidations);
-            RailDestinationSettings railDestinationSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<RailDestinationSettings>("RailDestinationSettings") ?? new RailDestinationSettings();
-            ShowRailReturnDestinationRouteFields = railDestinationSettings.ReturnRailDestination == ReturnRailDestinationType.Route;
-            ShowRailReturnDestinationLocationFields = railDestinationSettings.ReturnRailDestination == ReturnRailDestinationType.Location;
-            ServerSettingsResponseModel serverSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<ServerSettingsResponseModel>("ServerSettings");
-            // A missing back-bill period falls back to Warning, not to a stricter requirement.
-            BackBillRequirementType backBillRequirement = serverSettings.BackBillPeriod?.BackDateRequirement ?? BackBillRequirementType.Warning;
-            // A non-null record means a correcting action exists for invoices, and that switches
-            // the screen into correction mode. The same record, which may be null, is handed to
-            // the warning dialog below.
-            ProcessImportedRecordCount b = await OMSClient.GetBillItemRecord().FindLastBillItemRecordWithCorrectingAction(IssueCorrectionWorkflowAreasType.Invoice);
-            if (b != null)
-            {
-                CorrectionOfSpecificInvoice = true;
-            }
-            // The late-record warning is shown only when the server defines invoice requirements.
-            // Any requirement that is not set falls back to Warning.
-            if (serverSettings.ImportedRecordsRequirements?.HasInvoiceRequirements ?? false)
-            {
-                ImportRecordsValidationModel validationModel = new ImportRecordsValidationModel
-                {
-                    Control = serverSettings.ImportedRecordsRequirements.InvoiceRequirementType ?? ImportRecordsRequirementType.Warning,
-                    Item = serverSettings.ImportedRecordsRequirements.InvoiceItemRequirementType ?? ImportRecordsRequirementType.Warning,
-                    Expense = serverSettings.ImportedRecordsRequirements.InvoiceExpenseRequirementType ?? ImportRecordsRequirementType.Warning,
-                    BackBillRequirement = backBillRequirement
-                };
-                CreatedLateRecordWarningProcessor createdLateRecordWarningProcessor = new CreatedLateRecordWarningProcessor(validationModel);
-                createdLateRecordWarningProcessor.ShowWarningDialog(b);
-            }
-            priceType = ((ItemPriceDefaultType?)priceType).ToType().Value;
-            if (RequirePaymentTerms)
-            {
-                // Only the first active payment-term setting is used. When none is active, null is
-                // passed on instead of an empty list.
-                InvoicePaymentTermSettingsModel source = (from x in (await OMSClient.GetBillingData().GetInvoicePaymentTermSettingsList()).List
-                                                          where x.IsActive
-                                                          select x).FirstOrDefault();
-                SelectedInvoicePaymentTermSettings = PopulateInvoicePaymentTermsSettings(source != null ? new List<InvoicePaymentTermSettingsModel>
-                {
-                    source
-                } : null);
-            }
-            VendorCreditTransactionData = await OMSClient.GetInvoiceData().GetVendorCreditTransactionList((InvoiceModel)base.Model);
-            // A list that already has pending changes is replaced by its clone before the screen
-            // uses it.
-            if (VendorCreditTransactionData.HasChanges)
-            {
-                VendorCreditTransactionData = VendorCreditTransactionData.Clone();
-            }
-            // The attention controller is set up before the entries are loaded and the tag types
-            // are applied, because the steps below depend on it.
-            InitializeAttentionController();
-            ServerSettingsResponseModel billingSettings = Domain.Models.Generic.GenericSettingsModel.GetSettings<ServerSettingsResponseModel>("ServerSettings");
-            // The expense filter depends on edit mode, the entity id and who created the invoice,
-            // so the expense list is fetched again on every refresh.
-            BillItemModel filter = BillHelper<InvoiceModel>.InitializeExpenseFilter(base.Model.EditMode, EntityState<InvoiceModel>.Id, billingSettings, base.Model.CreatedBy);
-            ItemListModel itemList = await OMSClient.GetInvoiceData().GetInvoiceItemList(filter, (InvoiceModel)base.Model);
-            PopulateExpenseItems(itemList);
-            TagAttention.LoadEntries(((InvoiceModel)base.Model).AttentionNeededEntries);
-            // The fields and tag types are reset before the loaded entries are applied, so flags
-            // from the last refresh do not carry over.
-            ResetAttentionNeededEntryFields();
-            ResetAttentionTagTypes();
-            ApplyAttentionNeededTagTypes();
+            await _invoiceInitManager.Init(this);
+            TagAttention.PopulateInlineAssignmentSelections();
         }
 
         private void CopyExpenseActualCostToCost()
@@ -208,13 +153,23 @@ namespace OMS.ViewModels.Invoice.Edit
             }
         }
 
+        /// <summary>
+        /// Opens the landed cost screen with this invoice as its source order.
+        /// </summary>
         private async void OpenLandedCostWindow()
         {
-            var parentWindow = View as Window;
-            if (parentWindow != null && parentWindow.DataContext != null)
+            if (Model?.Id == null)
             {
-                OMSClient.OrderData.OpenLandedCostWindow(parentWindow.DataContext, new List<Shared.Common.Enums.BusinessObjectType>() { BusinessObjectType }, base.Model.Id);
+                return;
             }
+
+            ViewParams["InputParameter"] = new LandedCostInputParameter
+            {
+                SourceOrders = new List<NameDto> { new NameDto(Model.Id, Number, BusinessObjectType) }
+            };
+
+            _navigationExplorer.ShowLandedCost();
+            await Task.CompletedTask;
         }
 
         private void ShowLinkedLandedCost()

@@ -25,6 +25,8 @@ using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Models;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Core.Helpers;
 using OMS.Core;
@@ -201,6 +203,11 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
             return AddCheck(dialog, null);
         }
 
+        /// <summary>
+        /// Adds the entered check as a check part of the payment: its number, account, deposit
+        /// target and memo; a check the merchant processed keeps the merchant transaction. The
+        /// next amount is prefilled with what is still due, and the panel closes once nothing is.
+        /// </summary>
         private async Task<bool> AddCheck(
             BaseDialogContent dialog,
             MerchantOperationResult? merchantTransactionInfo)
@@ -213,19 +220,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 return true;
             }
 
-            // Only customers and vendors have a cash register type; any other owner type stops
-            // here with failure.
-            var registerType = ParentViewModel.UserType switch
-            {
-                UserType.Customer => CashRegisterType.ReceiveOnAccount,
-                UserType.Vendor => CashRegisterType.ReceiveCreditPayment,
-                _ => CashRegisterType.None
-            };
-
-            if (registerType == CashRegisterType.None)
+            // Only customers and vendors pay by check; any other owner type stops here with
+            // failure. A vendor check needs the bank account it is drawn on.
+            if (ParentViewModel.UserType != UserType.Customer && ParentViewModel.UserType != UserType.Vendor)
             {
                 return false;
             }
+
             if (ParentViewModel.UserType == UserType.Vendor)
             {
                 if (SelectedVendorCheckBankChartOfAccount == default)
@@ -244,188 +245,52 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
                 }
             }
 
-            // When an override user is selected, the override is checked before any history item
-            // is created; an invalid or cancelled override aborts the whole check.
-            if (this.SelectedOverride is not null && CheckAmount != 0)
+            // A merchant check that failed is not added.
+            if (merchantTransactionInfo is { IsSuccess: false })
             {
-                var overColl = await ValidateCreateOverridesDialog.ValidateCreateChekOrdersOverridesAsync(
-                   CheckAmount ?? 0, null, SelectedOverride, _overridesService);
-
-                switch (overColl)
-                {
-                    case ValidateCreateOrderOverride.Valid:
-                        // After a valid override the "AlwaysSelect" setting is stored once and
-                        // saved on the UI dispatcher without waiting for it.
-                        if (this.ApplyOverrideSettingsString != "AlwaysSelect")
-                        {
-                            this.ApplyOverrideSettingsString = "AlwaysSelect";
-                            base.InvokeOnUIDispatcher(async () => { await Current.Instance.AppSettingsManager.SaveAppSettingsAsync(); });
-                        }
-                        this.OverRideuserId = this.SelectedOverride.Id;
-                        break;
-
-                    case ValidateCreateOrderOverride.Invalid:
-                        return false;
-
-                    case ValidateCreateOrderOverride.Canceled:
-                        return false;
-                }
+                return false;
             }
 
-
-            var giftCard = await _warehouseReceiveCreditPaymentService.GetGiftCardSettingsAsync(warehouseId: null, countError: false, this);
-
-            // The memo is marked as a gift card only when gift card memos are enabled and money is
-            // still due.
-            if (giftCard?.Item2 is not null &&
-                giftCard.Item2.CreateMemo is not null &&
-                giftCard.Item2.CreateMemo.Value == true &&
-                this.AmountDue > 0)
+            var check = DependencyLocatorBase.DependencyContainer.Resolve<PaymentCheckViewModel>();
+            check.ParentViewModel = this;
+            check.Amount = CheckAmount.Value;
+            check.CreateDate = DateTime.Now;
+            check.AddedByUserName = _securityManager?.CurrentUser?.FullName;
+            check.PaymentDate = PaymentPartDate;
+            check.CheckNumber = CheckNumber;
+            check.VendorBankChartOfAccount = SelectedVendorCheckBankChartOfAccount;
+            check.Model.DepositToChartOfAccountId = SelectedCustomerDepositCheckBankChartOfAccount?.Id;
+            check.Model.DepositVendorId = SelectedCustomerDepositCheckVendor?.Id;
+            check.Model.Memo = CheckMemo;
+            check.SendEmail = SendEmail;
+            if (merchantTransactionInfo != null)
             {
-                this.Memo = "GiftCard";
+                check.Model.MerchantTransactionId = merchantTransactionInfo.TransactionId;
+                check.Model.MerchantAccessSettingId = merchantTransactionInfo.AccessSettingId;
+                check.Model.MerchantProviderType = merchantTransactionInfo.ProviderType;
+                check.Model.MerchantInfo = merchantTransactionInfo;
             }
 
-            var shouldCreateCheck = ShouldCreatePaymentForCheck();
+            Checks.Add(check);
+            check.Index = Checks.IndexOf(check) + 1;
 
-            var historyItem = new ReceiveOnAccountHistoryItem
+            // The amount is cleared after the part was added, so the same check cannot be added
+            // twice; the remaining amount is offered next.
+            CheckAmount = AvailableAmount > 0m ? AvailableAmount : null;
+            CheckNumber = null;
+            CheckMemo = null;
+            PaymentPartDate = null;
+
+            // Once nothing remains to pay, the panel closes and the dialog, if any, reports
+            // success.
+            if (AvailableAmount == 0.0m)
             {
-                Id = EditDomainModel.Id,
-                Type = shouldCreateCheck ? HistoryItemType.SalesECheck : HistoryItemType.ReceiveECheck,
-                Date = DateTime.Now,
-                OwnerId = EditDomainModel.OwnerId,
-                OwnerType = EditDomainModel.OwnerType,
-                OwnerName = EditDomainModel.OwnerName,
-                Amount = CheckAmount.Value,
-                CheckNumber = CheckNumber,
-                ChartOfAccountId = SelectedVendorCheckBankChartOfAccount != default
-                    ? SelectedVendorCheckBankChartOfAccount.Id
-                    : SelectedCustomerDepositCheckBankChartOfAccount is null
-                    ? (long?)null
-                    : SelectedCustomerDepositCheckBankChartOfAccount.Id,
-                HideInvoiceNumber = true,
-                TransactionId = merchantTransactionInfo?.Reference,
-                TransactionInfo = GetTransactionInfoForHistory(merchantTransactionInfo),
-                Card = merchantTransactionInfo?.GetTransactionCardInfo(),
-                IsSuccessful = !(merchantTransactionInfo?.IsError ?? true),
-                CashRegisterType = registerType,
-                VendorId = SelectedVendorCheckBankChartOfAccount != default
-                    ? SelectedVendorCheckBankChartOfAccount.vendorId
-                    : null,
-                VendorName = SelectedVendorCheckBankChartOfAccount is default(ChartOfAccountShortInfoDto)
-                    ? string.Empty
-                    : SelectedVendorCheckBankChartOfAccount.vendorName,
-                IntegratedPayment = IsCustomerPaymentIntegrationEnabled,
-                ACHCheckUsed = SelectedCustomerAchCheck != null,
-                CheckStatus = merchantTransactionInfo?.Status ?? CheckStatus.NotSelected,
-            };
-
-            var createdHistoryItem = await _commandSender.Send(new CreateHistoryItemCommand(historyItem));
-
-            // The merchant processed the check but the result was not saved. Once the user
-            // confirms, a second successful history item is written from a mapped copy, and the
-            // result is flagged as saved so it is not recorded again.
-            if (merchantTransactionInfo?.IsSaved == false)
-            {
-                var messageResult = _infoDialogManager
-                   .ShowTransactionProcessedQuestionDialog(
-                        default,
-                        $@"{MerchantPaymentType.Check.GetDescription()}
-
-Amount: {CheckAmount:C}
-
-Where: #{merchantTransactionInfo?.TransactionId}
-
-When: {DateTime.Now.ToString("MM/dd/yyyy")}",
-                        _dialogManager);
-                if (messageResult != MessageBoxResult.Yes)
-                {
-                    return false;
-                }
-
-                var newHistoryItem = ClassMapperProvider.MainMapper.Map<ReceiveOnAccountHistoryItem>(historyItem);
-
-                newHistoryItem.TransactionInfo = GetTransactionInfoForHistory(merchantTransactionInfo, true);
-                newHistoryItem.IsSuccessful = true;
-                newHistoryItem.Card = merchantTransactionInfo?.GetTransactionCardInfo();
-                newHistoryItem.HasError = false;
-
-                createdHistoryItem = await _commandSender.Send(new CreateHistoryItemCommand(newHistoryItem));
-
-                merchantTransactionInfo!.IsSaved = true;
+                ParentViewModel.HidePaymentPanel();
+                dialog?.DialogContainer.SetResult(true);
             }
 
-            // Only the merchant transaction id and the check number that are not blank are passed
-            // as gift card references.
-            await _warehouseReceiveCreditPaymentService.TryCreateGiftCardFromCheckPayment(
-               createdHistoryItem,
-               this,
-               warehouseId: null,
-               new[] { merchantTransactionInfo?.TransactionId, createdHistoryItem.CheckNumber }
-                  .Where(_ => !string.IsNullOrWhiteSpace(_)).Select(_ => (string)_).ToArray());
-
-            EditModel.AddPayment(
-                sender: default,
-                new ReceivePaymentItemModel
-                {
-                    Amount = createdHistoryItem.Amount,
-                    ReceivePaymentType = createdHistoryItem.Type is HistoryItemType.SalesECheck
-                        ? ReceivePaymentType.SalesCheck
-                        : ReceivePaymentType.Check,
-                    DepositId = createdHistoryItem.DepositId,
-                    DepositNumber = createdHistoryItem.DepositNumber,
-                    IsManual = IsECheckManual,
-                    IsPrepayment = CreatePrePayment,
-                    Card = createdHistoryItem.Card,
-                    TransactionId = createdHistoryItem.TransactionId,
-                    TransactionInfo = createdHistoryItem.TransactionInfo,
-                    IsSuccessful = createdHistoryItem.IsSuccessful,
-                    IsCheckCashOut = createdHistoryItem.IsCheckCashOut,
-                    CheckNumber = createdHistoryItem.CheckNumber,
-                    BankAccount = createdHistoryItem.BankAccount,
-                    IsDisputed = createdHistoryItem.IsDisputed,
-                    DisputeComment = createdHistoryItem.DisputeComment,
-                    HasTransactionId = string.IsNullOrWhiteSpace(createdHistoryItem.TransactionId) is false,
-                    MerchantTransactionHistoryId = merchantTransactionInfo?.MerchantTransactionHistoryId,
-                    MerchantId = merchantTransactionInfo?.MerchantId,
-                    AccessSettingId = merchantTransactionInfo?.AccessSettingId,
-                    EcheckId = EditDomainModel.EcheckId,
-                    TerminalName = MerchantTerminalName,
-                },
-                createdHistoryItem.IsSuccessful,
-                createdHistoryItem.PaymentId,
-                shouldCreateCheck);
-
-            // Receive totals are rebuilt before the charge callback reads EditModel.SubTotal.
-            await PrepareReceivePayment();
-
-            await TryCallOnSuccessfulChargeCommand(EditModel.SubTotal, merchantTransactionInfo);
-
-            // When amount validation is off, the dialog closes right away and no order is created
-            // here.
-            if (DisableAmountValidation)
-            {
-                dialog?.Close(true);
-
-                return true;
-            }
-
-            // The order is created once the payment succeeded and nothing is left to pay, or when
-            // a prepayment is wanted.
-            if (createdHistoryItem.IsSuccessful
-                //create prepayment even when AmountDue > 0
-                && (PaymentDue == 0 || CreatePrePayment))
-            {
-                dialog?.Close(true);
-
-                //wait for FinishEditCommand to be redirected to parent view model
-                await Task.Delay(200);
-
-                ParentViewModel.CreateOrder();
-            }
-
-            // The amount is cleared only after a payment has been added, so the same check cannot
-            // be added twice.
-            CheckAmount = null;
+            UpdateTotal();
+            await Task.CompletedTask;
 
             return true;
         }
@@ -479,6 +344,10 @@ When: {DateTime.Now.ToString("MM/dd/yyyy")}",
             return result;
         }
 
+        /// <summary>
+        /// Adds the entered amount as an on-account part of a customer payment; the panel closes
+        /// once nothing remains to pay.
+        /// </summary>
         private async Task<bool> AddOnAccount(BaseDialogContent dialog)
         {
             if (ParentViewModel.UserType != UserType.Customer)
@@ -487,91 +356,25 @@ When: {DateTime.Now.ToString("MM/dd/yyyy")}",
             }
 
             // AccountAmount is assumed to be set here; CanAddOnAccount guards against null.
-            var historyItem = new ReceiveOnAccountHistoryItem
+            var onAccount = DependencyLocatorBase.DependencyContainer.Resolve<PaymentOnAccountViewModel>();
+            ((IPaymentOnAccountViewModel)onAccount).Model = new PaymentBaseModel();
+            onAccount.ParentViewModel = this;
+            onAccount.Amount = AccountAmount!.Value;
+            onAccount.CreateDate = DateTime.Now;
+
+            OnAccounts.Add(onAccount);
+            onAccount.Index = OnAccounts.IndexOf(onAccount) + 1;
+
+            AccountAmount = AvailableAmount > 0m ? AvailableAmount : null;
+
+            if (AvailableAmount == 0.0m)
             {
-                Id = EditDomainModel.Id,
-                Type = HistoryItemType.ReceiveOnAccount,
-                Date = DateTime.Now,
-                OwnerId = EditDomainModel.OwnerId,
-                CustomerId = EditDomainModel.CustomerId,
-                CustomerName = EditDomainModel.OwnerName,
-                Amount = AccountAmount!.Value,
-                HideInvoiceNumber = true,
-                TransactionInfo = Memo,
-                CashRegisterType = CashRegisterType.ReceiveOnAccount,
-                XRef = _posConfig?.IdentifierName,
-                IntegratedPayment = IsCustomerPaymentIntegrationEnabled,
-                ACHCheckUsed = SelectedCustomerAchCheck != null
-            };
-
-
-            var giftCard = await _warehouseReceiveCreditPaymentService.GetGiftCardSettingsAsync(null, false, this);
-            var createGiftCard = giftCard?.Item2?.CreateMemo;
-            if (createGiftCard is not null && createGiftCard.Value == true)
-            {
-                historyItem.CustomerGiftCardId = giftCard?.Item1?.Id;
-                historyItem.CustomerGiftCardType = CustomerGiftCardType.Memo;
-                historyItem.CustomerGiftCardTransactionType = HistoryItemType.CreateCreditMemo;
-                historyItem.Memo = "Memo";
-            }
-            var createdHistoryItem = await _commandSender.Send(new CreateHistoryItemCommand(historyItem));
-
-            EditModel.AddPayment(
-                 sender: default,
-                new ReceivePaymentItemModel
-                {
-                    Amount = createdHistoryItem.Amount,
-                    ReceivePaymentType = ReceivePaymentType.OnAccount,
-                    DepositId = createdHistoryItem.DepositId,
-                    DepositNumber = createdHistoryItem.DepositNumber,
-                    IsPrepayment = CreatePrePayment,
-                    IsCheckCashOut = createdHistoryItem.IsCheckCashOut,
-                    TransactionInfo = createdHistoryItem.TransactionInfo,
-                    CheckNumber = createdHistoryItem.CheckNumber,
-                    BankAccount = createdHistoryItem.BankAccount,
-                    IsDisputed = createdHistoryItem.IsDisputed,
-                    DisputeComment = createdHistoryItem.DisputeComment,
-                    CustomerGiftCardId = createGiftCard is not null && createGiftCard.Value == true ? createdHistoryItem?.CustomerGiftCardId : null,
-                },
-                createdHistoryItem.IsSuccessful,
-                createdHistoryItem.PaymentId);
-
-            // The gift card id is added to the sales order memo only when the parent is a
-            // SaleOrderViewModel.
-            if (createGiftCard is not null && createGiftCard.Value == true)
-            {
-                var so = ParentViewModel.ParentViewModel as SaleOrderViewModel;
-                if (so is not null)
-                {
-                    so.Memo += "Gift Card" + " " + createdHistoryItem?.CustomerGiftCardId?.ToString() + " ";
-                    so.CreateGiftCardOrderMemo = true;
-                }
+                ParentViewModel.HidePaymentPanel();
+                dialog?.DialogContainer.SetResult(true);
             }
 
-            await PrepareReceivePayment();
-
-            if (DisableAmountValidation)
-            {
-                dialog?.Close(true);
-
-                return true;
-            }
-
-
-            // Unlike the check path, which needs PaymentDue to be exactly zero, this path also
-            // creates the order when AmountDue is negative.
-            if (createdHistoryItem.IsSuccessful
-                //create prepayment even when AmountDue > 0
-                && (AmountDue <= 0 || CreatePrePayment))
-            {
-                dialog?.Close(true);
-
-                //wait for FinishEditCommand to be redirected to parent view model
-                await Task.Delay(200);
-
-                ParentViewModel.CreateOrder();
-            }
-
+            UpdateTotal();
+            await Task.CompletedTask;
 
             return true;
         }
@@ -780,18 +583,36 @@ When: {DateTime.Now.ToString("MM/dd/yyyy")}",
             }
         }
 
+        /// <summary>
+        /// Digits of a swiped card that narrow the card search; empty while no card was swiped.
+        /// </summary>
+        private string _firstSixDigits;
+
+        private string _lastFourDigits;
+
+        /// <summary>
+        /// The readiness of the selected card for the default merchant, as text.
+        /// </summary>
+        public string CardReadinessDescription => CardReadiness == null
+            ? null
+            : CardReadiness.Status == CardMerchantReadinessStatus.Valid
+                ? "The card is ready for the default merchant."
+                : "The card is not set up for the default merchant.";
+
         private async Task<bool> SearchCustomerCreditCards(SearchFilterModel filter)
         {
+            // The cards are searched for the default merchant of the payment's store.
+            await ResolveReadinessMerchant();
             var cards = await _customerService.SearchCreditCards(new CustomerCreditCardFilter
             {
                 OrderAvailable = true,
-                CustomerId = EditModel.ParentUserId,
+                CustomerId = ParentViewModel.OwnerId,
                 Query = filter.Search,
                 Skip = filter.Skip,
                 Take = filter.Take,
-                WarehouseId = WarehouseId,
+                WarehouseId = (ParentViewModel?.ParentViewModel as ICustomerPaymentBasedViewModel)?.GetWarehouseId(),
                 IsForPayment = true,
-                LocationId = _creditCardValidationSettingsProvider.MerchantLocationId,
+                LocationId = _readinessAccessSettingId,
                 FirstSixDigits = _firstSixDigits,
                 LastFourDigits = _lastFourDigits,
                 AllowMultipleCreditCardsSelected = true

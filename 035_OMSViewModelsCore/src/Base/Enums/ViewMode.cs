@@ -40,5 +40,6 @@ namespace OMS.ViewModels.Core.Base.Enums
         Lookup = 30,
         New = Add,
         ReadOnly = Readonly,
+        Selector = Select,
     }
 }

@@ -1581,6 +1581,14 @@ public class ReportDataSourceService :
         return await _httpClient.PostStream("BuildRevenueBlockInfoDetailExcelReport", model);
     }
 
+    /// <summary>
+    /// The workbook of the given data source, built by the server from the model's values.
+    /// </summary>
+    public async Task<Stream> GetData(OMS.Models.Shared.Common.Reports.DataSources dataSource, OMS.Models.Shared.Common.Reports.ExportExcelReportModel model)
+    {
+        return await _httpClient.PostStream("GetData", new { DataSource = dataSource, model.Data });
+    }
+
     public async Task<Stream> BuildTransactionsForDepositExcelReport(DepositFilter filter)
     {
         return await _httpClient.PostStream("BuildTransactionsForDepositExcelReport", filter);

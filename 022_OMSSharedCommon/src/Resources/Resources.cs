@@ -6,5 +6,7 @@ namespace OMS.Shared.Resources
     public static class Resources
     {
         public const string DoYouWantToOpenTheFile = "Do you want to open the file?";
+
+        public const string SuccessfullyFileSavedPath = "The file was saved successfully: ";
     }
 }

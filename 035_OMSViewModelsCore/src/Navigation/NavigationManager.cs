@@ -1208,6 +1208,23 @@ public class NavigationManager
         }
     }
 
+    /// <summary>
+    /// Reloads the lists open in the MDI container other than the given view model's own screen, so
+    /// they show what it has just stored.
+    /// </summary>
+    public void ReloadData(object viewModel)
+    {
+        if (_mdiContainer?.Items == null) return;
+
+        foreach (var item in _mdiContainer.Items.OfType<DocumentPanel>().Where(x => !x.IsClosed).ToList())
+        {
+            if (GetDataContext(item) is OMS.ViewModels.Core.Base.Interfaces.IListViewModel and IBaseViewModel list && !ReferenceEquals(list, viewModel))
+            {
+                list.ExternalRefreshData().Forget();
+            }
+        }
+    }
+
     private void AddClosingPanel(DocumentPanel panel)
     {
         if (!_closingPanels.Contains(panel))

@@ -74,6 +74,11 @@ namespace OMS.Locators.Modules
             container.Register<DutyTariffService>();
             container.Register<CountryService>();
 
+            // The transactions list of a chart-of-accounts entry loads through the account
+            // transactions history.
+            container.Register<OMS.Remote.Services.Interfaces.ISearchService<OMS.Models.Shared.ChartOfAccount.AccountTransactionListItemDto, OMS.Models.Shared.Filter.DepositFilter>,
+                OMS.Remote.Services.ChartOfAccount.AccountTransactionsService>();
+
             // Registering by Type behaves the same as the generic form: a transient concrete
             // registration.
             container.Register(typeof(AddTruckTypeProvider));

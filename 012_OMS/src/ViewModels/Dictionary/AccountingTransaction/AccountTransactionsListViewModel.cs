@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
 using OMS.Domain.Models.Filter;
 using OMS.Models.Shared.ChartOfAccount;
+using OMS.Models.Shared.Common.Reports;
 using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Enums.Payment;
 using OMS.Models.Shared.Filter;
@@ -231,7 +232,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
         // Asks the service which payments qualify under the current date, amount and document
         // filters; the amount arguments are passed as _amountTo then _amountFrom. AccountId is
         // dereferenced with Value, so this throws when it is null.
-        SelectedPayments = await _service.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, Filter.AccountId!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
+        SelectedPayments = await _depositService.GetCheckPaymentsAndDepositsForDeposit(new SearchFilterModel { }, Filter.Id!.Value, null, _date?.StartDate, _date?.EndDate, _amountTo, _amountFrom, _documentNumber);
 
         // Every loaded row is cleared first, so the result replaces the previous selection rather
         // than adding to it.
@@ -244,7 +245,7 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
             var viewModel = Items.FirstOrDefault(x => x.DocumentId == payment.Id && x.DocumentType == BusinessObjectType.Payment);
             if (viewModel != null)
             {
-                viewModel.Selected = true;
+                viewModel.SetSelected(true);
             }
         }
     }
@@ -327,8 +328,8 @@ public class AccountTransactionsListViewModel : ListViewModel<AccountTransaction
             {
                 await data.CopyToAsync(fileStream);
             }
-            var message = _dialogHelper.CreateMessageDialogModel("", Resources.Resources.SuccessfullyFileSavedPath + filename);
-            _dialogHelper.ShowMessageBox(message);
+            var message = new MessageRequest(DialogType.Information, Shared.Resources.Resources.SuccessfullyFileSavedPath + filename);
+            _dialogHelper.ShowMessageWindow(message);
         }
     }
 }

@@ -166,7 +166,7 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 			{
 				// Only the order mode copies rows back into Model.Terms; in template mode
 				// ApplyChanges alone persists.
-				Model.Terms = Items?.Select(x => x.Model).ToList();
+				Model.Items = Items?.Select(x => x.Model).ToList();
 				OrderTerm = Model;
 				_navigationExplorer.CloseWindow(window, new CloseParameter { Result = Model });
 				return true;
@@ -243,6 +243,62 @@ public class OrderPaymentTermEditViewModel : EditViewModel<OrderPaymentTermModel
 
 		// Outside template mode an empty extra row is appended for the user to fill in.
 		AddTerm();
+	}
+
+	/// <summary>
+	/// Loads the template with the given id (a new one when there is none), lets preSearch prepare
+	/// the screen from it, and makes it the edited model.
+	/// </summary>
+	private async Task<OrderPaymentTermModel> Search(long? id, Action<OrderPaymentTermModel> preSearch)
+	{
+		var model = id.HasValue
+			? await _orderPaymentTermSettingsService.Get(id.Value)
+			: new OrderPaymentTermModel { IsTemplate = true, Items = new List<OrderPaymentTermItemModel>() };
+
+		preSearch?.Invoke(model);
+		Model = model;
+
+		return model;
+	}
+
+	/// <summary>
+	/// A template is edited as its own term: its rows are the rows of the screen.
+	/// </summary>
+	private void PreSearch(OrderPaymentTermModel model)
+	{
+		OrderTerm = model;
+	}
+
+	/// <summary>
+	/// Lets preSave put the screen's values into the model, then stores a template on the server
+	/// (the stored one, with its ids, becomes the model); an order's own terms are only handed
+	/// back. Null when the server stored nothing.
+	/// </summary>
+	private async Task<OrderPaymentTermModel> ApplyChanges(Action<OrderPaymentTermModel> preSave)
+	{
+		preSave?.Invoke(Model);
+
+		if (!IsEditTemplate)
+		{
+			return Model;
+		}
+
+		var saved = await _orderPaymentTermSettingsService.Save(Model);
+		if (saved != null)
+		{
+			Id = saved.Id;
+			Model = saved;
+		}
+
+		return saved;
+	}
+
+	/// <summary>
+	/// The model takes the rows as edited.
+	/// </summary>
+	private void PreSave(OrderPaymentTermModel model)
+	{
+		model.Items = Items?.Select(x => x.Model).ToList() ?? new List<OrderPaymentTermItemModel>();
 	}
 
 	private async Task<bool> SearchOrderTermsByName(SearchFilterModel filter)

@@ -77,6 +77,28 @@ public class OrderPaymentTermItemEditViewModel : EditViewModel<OrderPaymentTermI
 		return !HasErrors;
 	}
 
+	/// <summary>
+	/// Keeps a copy of the row as it came from the server (OriginalModel), before it is edited.
+	/// </summary>
+	public void InitClones()
+	{
+		OriginalModel = Model == null
+			? null
+			: new OrderPaymentTermItemModel
+			{
+				Id = Model.Id,
+				Name = Model.Name,
+				IsDeposit = Model.IsDeposit,
+				PercentAmount = Model.PercentAmount,
+				TermAmount = Model.TermAmount
+			};
+	}
+
+	/// <summary>
+	/// The row as it came from the server (InitClones); null for a row added on the screen.
+	/// </summary>
+	public OrderPaymentTermItemModel OriginalModel { get; private set; }
+
 	#endregion public methods
 
 	#region private methods

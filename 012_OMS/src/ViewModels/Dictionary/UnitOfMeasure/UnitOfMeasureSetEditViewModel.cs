@@ -398,6 +398,15 @@ namespace OMS.ViewModels.Dictionary.UnitOfMeasure
             }
         }
 
+        /// <summary>
+        /// Goes on editing the stored set: loads it again by the id the server gave it, so the
+        /// measure and order grids hold the saved rows with their ids.
+        /// </summary>
+        private Task InitGridAfterSave(long id)
+        {
+            return DrillDown(new KeyValuePair<string, object>("Id", id));
+        }
+
         protected override void Cancel(BaseChildControl window)
         {
             _navigationExplorer.CloseWindow(window);

@@ -66,6 +66,14 @@ public class UnitOfMeasureService : ISearchService<UnitOfMeasureSetListItemDto, 
         });
     }
 
+    /// <summary>
+    /// Saves a set in the edit screen's form (order defaults by measure id); returns the set's id.
+    /// </summary>
+    public async Task<long?> SaveSetAsync(UnitOfMeasureSetEditDto set) => await _httpClient.Post<UnitOfMeasureSetEditDto, long?>("SaveSet", set);
+
+    public async Task<IList<UnitOfMeasureDto>> LoadUnitsOfMesureOnDbSearch(UnitOfMeasureDbSearchModel model) =>
+        (await _httpClient.PostList<UnitOfMeasureDbSearchModel, UnitOfMeasureDto>(nameof(LoadUnitsOfMesureOnDbSearch), model)).List.ToList();
+
     public async Task<IList<UnitOfMeasureSetListItemDto>> Search(UnitOfMeasureSetFilter filter) =>
         (await _httpClient.PostList<UnitOfMeasureSetFilter, UnitOfMeasureSetListItemDto>(nameof(Search), filter)).List.ToList();
 

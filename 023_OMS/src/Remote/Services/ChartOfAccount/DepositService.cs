@@ -84,6 +84,28 @@ public class DepositService : ISearchService<DepositListItemModel, DepositFilter
         return await _depositHttpClient.Post<MakeDepositDto, bool>("MakeDeposit", model);
     }
 
+    /// <summary>
+    /// The check payments and deposits of the account that can go into a deposit, narrowed by
+    /// customer, date, amount and document number; each comes back as its id and name.
+    /// </summary>
+    public async Task<IList<NameDescriptionDto>> GetCheckPaymentsAndDepositsForDeposit(OMS.Domain.Models.Filter.SearchFilterModel filter, long accountId,
+        long? customerId, DateTime? dateFrom, DateTime? dateTo, decimal? amountTo, decimal? amountFrom, string documentNumber)
+    {
+        return (await _coaHttpClient.PostList<object, NameDescriptionDto>("GetCheckPaymentsAndDepositsForDeposit", new
+        {
+            filter.Search,
+            filter.Skip,
+            filter.Take,
+            AccountId = accountId,
+            CustomerId = customerId,
+            DateFrom = dateFrom,
+            DateTo = dateTo,
+            AmountTo = amountTo,
+            AmountFrom = amountFrom,
+            DocumentNumber = documentNumber
+        })).List;
+    }
+
     public async Task<DepositDto> Get(long id)
     {
         // Returns the raw DTO; LoadDepositModel uses the same endpoint but maps the result to an

@@ -450,4 +450,6 @@ public enum EventMessageTypes
     RefreshLineAttentionEditorMessage = 587,
     RefreshRowErrorAndAttentionMessage = 588,
     HaveOpenSaleOrderChanged = 589,
+    SetMainGridSelectedRow = 590,
+    DeleteEditViewModelsLinkedToChildren = 591,
 }

@@ -92,6 +92,11 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send<T>(object sender, T message) where T : IEventMessage => Send(message.MessageType, message);
 
+    /// <summary>
+    /// Sends a message that names its own event type.
+    /// </summary>
+    public void Send<T>(T message) where T : IEventMessage => Send(message.MessageType, message);
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

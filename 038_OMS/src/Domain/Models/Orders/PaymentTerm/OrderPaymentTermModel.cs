@@ -22,6 +22,27 @@ namespace OMS.Domain.Models.Orders.PaymentTerm
 
         #endregion
 
+        #region Methods
+
+        /// <summary>
+        /// The term's rows as separate row models for editing, so the term's own rows stay as they
+        /// are until the edit is saved; a percent row of a term with an order total gets its amount
+        /// on that total (30 % of 1000 is 300).
+        /// </summary>
+        public IList<OrderPaymentTermItemModel> BuildTermTemplateItems()
+        {
+            return (Items ?? new List<OrderPaymentTermItemModel>()).Select(x => new OrderPaymentTermItemModel
+            {
+                Id = x.Id,
+                Name = x.Name,
+                IsDeposit = x.IsDeposit,
+                PercentAmount = x.PercentAmount,
+                TermAmount = x.PercentAmount.HasValue && OrderTotal != 0 ? OrderTotal * x.PercentAmount.Value / 100 : x.TermAmount
+            }).ToList();
+        }
+
+        #endregion
+
         #region Overrides
 
         /// <summary>

@@ -2335,6 +2335,38 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<UnitOfMeasureSelectorEditControl>(dialogSettings);
         }
 
+        /// <summary>
+        /// The unit-of-measure choice of an adjustment line, whose request (a
+        /// UnitOfMeasureSelectorModel) stands in the "InputParameter" view parameter: opens the
+        /// item's unit selector and answers with the chosen unit and what the line does with its
+        /// quantity (ResetToOriginal converts it, Save keeps it); nothing chosen gives no action.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkEditUomSelectorDialog()
+        {
+            var request = _viewParams.Get<OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorModel>(OMS.ViewModels.BulkEdit.InventoryAdjustment.Selector.Constants.InputParameter);
+            _viewParams["InputParameter"] = new OMS.Domain.Models.UnitOfMeasure.UnitOfMeasureSelectorNavigationModel
+            {
+                ItemId = request?.ItemId ?? 0,
+                CustomerId = request?.CustomerId,
+                UnitOfMeasureSetId = request?.UnitOfMeasure?.UnitOfMeasureSetId ?? 0,
+                BusinessObjectType = Enum.TryParse<BusinessObjectType>(request?.UnitOfMeasureBusinessObjectType?.ToString(), out var businessObjectType)
+                    ? businessObjectType
+                    : BusinessObjectType.Item,
+                SelectedUnitOfMeasure = request?.UnitOfMeasure
+            };
+
+            var response = ShowUnitOfMeasureSelectorEditDialog();
+            var result = response?.Result == true ? response.GetOutputResult<OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorResult>() : null;
+            if (result?.UnitOfMeasure != null)
+            {
+                result.ActionType = result.ConvertQty
+                    ? OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.ResetToOriginal
+                    : OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.Save;
+            }
+
+            return new View.Core.Models.DialogResult(response?.Result) { OutputResult = result };
+        }
+
         public View.Core.Models.DialogResult ShowSetPriceDialog(string title)
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings

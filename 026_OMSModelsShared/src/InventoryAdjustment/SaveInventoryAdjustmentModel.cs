@@ -6,6 +6,11 @@ namespace OMS.Models.Shared.InventoryAdjustment;
 /// </summary>
 public class SaveInventoryAdjustmentModel
 {
+	/// <summary>
+	/// The stored adjustment an update replaces; null for a new one.
+	/// </summary>
+	public long? Id { get; set; }
+
 	public InventoryAdjustmentContract[] Adjustments { get; set; }
 
 	public long WarehouseId { get; set; }

@@ -896,6 +896,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Print Weight Information")]
     public bool PrintWeightInformation { get; set; }
+
+    // Read by the barcode lookup dialog, not declared in the first commit.
+    [Description("Item Description From Barcode Lookup")]
+    public ItemBcDescriptionToDescriptionType ItemBcDescriptionToDescriptionType { get; set; }
+
+    [Description("Item Title From Barcode Lookup")]
+    public ItemBcTitleToNameType ItemBcTitleToNameType { get; set; }
 }
 
 /// <summary>

@@ -520,11 +520,27 @@ public partial class InventoryAdjustmentItemViewModel :
     this.QtyDifference = differenceQty;
   }
 
-  public void SetLocation(InventoryLocationDto modelInventoryLocation)
+  /// <summary>
+  /// The location stock the row's location editor lists: the parent's location search for the
+  /// shown rows, one entry per location and item.
+  /// </summary>
+  public ObservableRangeCollection<InventoryLocationDto> EditLocationSearch => ParentViewModel?.InventoryLocationSearch;
+
+  /// <summary>
+  /// The row's quantity is given as a difference (QtyDifference) and not as a new quantity.
+  /// </summary>
+  public bool SendQtyToItemByDifference => !NewQty.HasValue && QtyDifference.HasValue;
+
+  /// <summary>
+  /// Sets the row's location; true when it was another location before.
+  /// </summary>
+  public bool SetLocation(InventoryLocationDto modelInventoryLocation)
   {
+    var changed = this._selectedLocation?.Id != modelInventoryLocation?.Id;
     this._selectedLocation = modelInventoryLocation;
     this.Validate<InventoryLocationDto>((Expression<Func<InventoryLocationDto>>) (() => this.SelectedLocation));
     this.RaisePropertyChanged<InventoryLocationDto>((Expression<Func<InventoryLocationDto>>) (() => this.SelectedLocation));
+    return changed;
   }
 
   public void SetNotEmptyItem()
@@ -751,7 +767,7 @@ public partial class InventoryAdjustmentItemViewModel :
   protected async Task<bool> AddSearchResultFromArchive(AddItemFromArchiveResult result)
   {
     InventoryAdjustmentItemViewModel model = this;
-    await model.SetItem(result.Data).ContinueWith((Action<Task>) (t =>
+    await model.SetItemById(result.Item.Id.GetValueOrDefault(), true).ContinueWith((Action<Task>) (t =>
     {
       ((BaseViewModel) model).RaisePropertiesChanged();
       model.ParentViewModel.CheckAddNewEmptyItem();
@@ -914,7 +930,7 @@ public partial class InventoryAdjustmentItemViewModel :
     viewParams1[OMS.ViewModels.BulkEdit.InventoryAdjustment.Selector.Constants.InputParameter] = (object) new UnitOfMeasureSelectorModel()
     {
       ItemId = this.SelectedItem.Id.Value,
-      CustomerId = new long?(this.ParentViewModel.SelectedCustomerId),
+      CustomerId = this.ParentViewModel.SelectedCustomerId,
       UnitOfMeasureBusinessObjectType = new UnitOfMeasureBusinessObjectType?(UnitOfMeasureBusinessObjectType.Item),
       CurrentQty = this.NewQty,
       UnitOfMeasure = this.SelectedUnitOfMeasure

@@ -885,7 +885,7 @@ namespace OMS.ViewModels.InventoryAdjustment
 
             // A null result counts as a failure; a message appears only when the server sends
             // error text.
-            if (saveResult == null || saveResult.HasError)
+            if (saveResult == null || !saveResult.IsSuccess)
             {
                 if (!string.IsNullOrEmpty(saveResult?.ErrorMessage))
                 {
@@ -901,6 +901,35 @@ namespace OMS.ViewModels.InventoryAdjustment
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// The adjustment as the server stores it: the rows that hold an item, the warehouse and the
+        /// adjustment type; an adjustment already stored also sends its id.
+        /// </summary>
+        private InventoryAdjustmentSaveModel GetModel()
+        {
+            return new InventoryAdjustmentSaveModel
+            {
+                Id = IsView ? SelectedSearchInventoryAdjustmentItem?.Id : null,
+                Adjustments = InventoryAdjustments.Where(x => !x.IsEmptyItem).Select(x => x.GetModel()).ToArray(),
+                WarehouseId = Warehouse?.Id ?? 0,
+                AdjustmentTypeId = SelectedAdjustmentType?.Id
+            };
+        }
+
+        /// <summary>
+        /// Closes the screen's window (its tab or dialog) with the given result, unless closing is
+        /// vetoed (CloseWindowInternal()).
+        /// </summary>
+        private void CloseWindowInternal(DialogResult result)
+        {
+            if (!CloseWindowInternal())
+            {
+                return;
+            }
+
+            NavigationManager.CloseOwnerByViewModel(this, new CloseParameter { IsCancel = result?.Result != true, Result = result?.Result });
         }
 
         protected override bool CanSave(BaseChildControl window)
@@ -1084,6 +1113,32 @@ namespace OMS.ViewModels.InventoryAdjustment
                 InventoryAdjustments.Add(item);
             }
             return item;
+        }
+
+        /// <summary>
+        /// Goes back to entering a new adjustment: leaves the opened adjustment and restores the
+        /// rows, account and date that were being entered when it was opened
+        /// (StoreCurrentEditableState), then fills up the empty rows.
+        /// </summary>
+        private void NewAdjustment()
+        {
+            _isView = false;
+            _selectedSearchInventoryAdjustmentItem = null;
+            Number = null;
+            _inventoryAdjustments.Clear();
+
+            if (_newInventoryAdjustments != null)
+            {
+                _inventoryAdjustments.AddRange(_newInventoryAdjustments);
+                _selectedAccount = _newSelectedAccount;
+                _adjustmentDate = _newAdjustmentDate ?? DateTime.Now;
+                _newInventoryAdjustments = null;
+            }
+
+            _selectedInventoryAdjustmentItem = _inventoryAdjustments.FirstOrDefault();
+
+            FillEmptyRows();
+            RaisePropertiesChanged();
         }
 
         private void ClearLocationFilter()

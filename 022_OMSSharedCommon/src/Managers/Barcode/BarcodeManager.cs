@@ -18,4 +18,15 @@ public class BarcodeManager
     {
         return System.Threading.Tasks.Task.FromResult<Models.ItemImageResult>(null);
     }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Looks the barcode up (with externalLookup, also in the outside lookup service). The lookup
+    /// service is outside the repository and finds no product (see the CoreScanner stand-in), so
+    /// the result holds only the barcode searched for, with no title, description or images.
+    /// </summary>
+    public System.Threading.Tasks.Task<Models.ProductItemDetail> GetAsync(string barcode, bool externalLookup)
+    {
+        return System.Threading.Tasks.Task.FromResult(new Models.ProductItemDetail { Barcode = barcode });
+    }
 }

@@ -17,6 +17,22 @@ namespace OMS.ViewModels.Item.ScanLogHistory
         /// </summary>
         private WeakReferenceEx<SearchBarcodeViewModel> _parentViewModel;
 
+        /// <summary>
+        /// An image a barcode lookup found: its address and caption, for the given dialog.
+        /// </summary>
+        public ImageListItemModel(bool selected, string imageSource, string imageName, SearchBarcodeViewModel parentViewModel)
+        {
+            _selected = selected;
+            _imageSource = imageSource;
+            ImageName = imageName;
+            ParentViewModel = parentViewModel;
+        }
+
+        /// <summary>
+        /// The caption the lookup gave the image.
+        /// </summary>
+        public string ImageName { get; }
+
         public SearchBarcodeViewModel ParentViewModel
         {
             get => _parentViewModel?.Target;

@@ -137,9 +137,9 @@ namespace OMS.ViewModels.Item.ScanLogHistory
                 Result = new ProductItemResult
                 {
                     Barcode = this.Model.Barcode,
-                    Title = UseTitle ? Name : null,
+                    Name = UseTitle ? Name : null,
                     Description = UseDescription ? Description : null,
-                    ImageUrl = Images.FirstOrDefault(x => x.Selected)?.ImageSource
+                    Image = Images.FirstOrDefault(x => x.Selected)?.ImageSource
                 }
             });
             return Task.FromResult(true);

@@ -7,6 +7,11 @@ namespace OMS.Shared.Common.Managers.Barcode.Models;
 /// </summary>
 public class ProductItemResult
 {
+    /// <summary>
+    /// The barcode the product was looked up by.
+    /// </summary>
+    public string Barcode { get; set; }
+
     public string Name { get; set; }
 
     public string Description { get; set; }

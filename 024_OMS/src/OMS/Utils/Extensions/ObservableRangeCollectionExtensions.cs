@@ -20,4 +20,20 @@ public static class ObservableRangeCollectionExtensions
             action(item);
         }
     }
+
+    /// <summary>
+    /// The index of the first item that matches, or -1 when none does.
+    /// </summary>
+    public static int FindIndex<T>(this ObservableRangeCollection<T> source, Predicate<T> match)
+    {
+        for (var i = 0; i < source.Count; i++)
+        {
+            if (match(source[i]))
+            {
+                return i;
+            }
+        }
+
+        return -1;
+    }
 }

@@ -76,6 +76,30 @@ public class InventoryAdjustmentService : ISearchService<InventoryAdjustmentItem
     }
 
     /// <summary>
+    /// Stores a new adjustment in the editor's form.
+    /// </summary>
+    public Task<ActionResult<long?>> Save(InventoryAdjustmentSaveModel model)
+    {
+        return Save(model.Adjustments, model.WarehouseId, model.AdjustmentTypeId);
+    }
+
+    /// <summary>
+    /// Stores the rows of an adjustment already stored (its Id) in place of the ones it had.
+    /// </summary>
+    public async Task<ActionResult<long?>> Update(InventoryAdjustmentSaveModel model)
+    {
+        var data = new SaveInventoryAdjustmentModel
+        {
+            Id = model.Id,
+            Adjustments = _inventoryAdjustmentMapper.MapInventoryAdjustment(model.Adjustments).ToArray(),
+            WarehouseId = model.WarehouseId,
+            AdjustmentTypeId = model.AdjustmentTypeId
+        };
+
+        return await _httpClient.Post<SaveInventoryAdjustmentModel, ActionResult<long?>>("Update", data);
+    }
+
+    /// <summary>
     /// Search with a search filter returns mapped short models, while the overload taking a list
     /// filter returns raw list DTOs for grid paging.
     /// </summary>

@@ -33,5 +33,25 @@ namespace OMS.Models.Shared
 
         /// <summary>The action has finished, either completed or cancelled.</summary>
         public bool Ended => IsCompleted || Canceled;
+
+        /// <summary>
+        /// The error text a screen shows for the action (e.g. the rows it could not create).
+        /// </summary>
+        public string ErrorMessage { get; set; }
+
+        /// <summary>
+        /// The text a screen shows for the action (e.g. "Creating Dimension").
+        /// </summary>
+        public string Label { get; set; }
+
+        /// <summary>
+        /// The action completed, was not cancelled and broke no transaction.
+        /// </summary>
+        public bool Success => IsCompleted && !Canceled && BrokenTransactionCount == 0;
+
+        /// <summary>
+        /// The user asked to stop the action (a cancel or force exit was requested).
+        /// </summary>
+        public bool IsCancelActionFileRequestSent => Canceled || Status == BulkBackgroundActionStatus.ForceExit;
     }
 }

@@ -2507,6 +2507,18 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<BulkSaveTaxItemsControl>(dialogSettings);
         }
 
+        /// <summary>
+        /// Opens the bulk save of imported tax items for the rows, under the bulk action's
+        /// identifier.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkSaveTaxItemsUpload(IList<OMS.Models.Shared.Taxes.TaxItemExcelDto> taxItems, Guid actionIdentifier)
+        {
+            _viewParams["InputModel"] = taxItems;
+            _viewParams["InputParameter"] = actionIdentifier;
+
+            return ShowBulkSaveTaxItemsDialog();
+        }
+
         public View.Core.Models.DialogResult ShowBulkShipSaleOrderItemsFromExcelDialog()
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings

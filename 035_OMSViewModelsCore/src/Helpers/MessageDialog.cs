@@ -238,6 +238,13 @@ namespace OMS.ViewModels.Core.Helpers
         public MessageBoxResult ShowMessage(string message) => Show(message, MessageType.Info);
 
         /// <summary>
+        /// Shows the message under the caption. The message box draws the system icon of its kind,
+        /// so an image is shown as the information icon.
+        /// </summary>
+        public MessageBoxResult ShowMessage(string message, System.Windows.Media.ImageSource image, string caption) =>
+            Show(message, caption, image == null ? MessageType.None : MessageType.Information, MessageBoxButton.OK);
+
+        /// <summary>
         /// Asks a Yes/No question with the given caption; true when the user answers Yes.
         /// </summary>
         public bool YesNoQuestion(string caption, string message)

@@ -324,6 +324,132 @@ namespace OMS.Helpers.Excel
             return Task.FromResult<Stream>(File.OpenRead(fileName));
         }
 
+        /// <summary>
+        /// The import kind whose columns each row type is read by (ParseToObject).
+        /// </summary>
+        private static readonly IDictionary<Type, ExcelUploadObjectType> ParseImportTypes = new Dictionary<Type, ExcelUploadObjectType>
+        {
+            [typeof(OMS.Models.Shared.ExcelModels.DimensionsInfo)] = ExcelUploadObjectType.ItemDimension,
+        };
+
+        public Task<ClosedXML.Excel.XLWorkbook> CreateExcelDocument<T>(IEnumerable<T> records, bool withHeader)
+        {
+            return Task.Run(() =>
+            {
+                var properties = typeof(T).GetProperties().Where(x => x.CanRead && x.GetIndexParameters().Length == 0).ToList();
+                var workbook = new ClosedXML.Excel.XLWorkbook();
+                var sheet = workbook.Worksheets.Add(typeof(T).Name);
+
+                var row = 1;
+                if (withHeader)
+                {
+                    for (var c = 0; c < properties.Count; c++)
+                    {
+                        sheet.Cell(row, c + 1).Value = properties[c].Name;
+                        sheet.Cell(row, c + 1).Style.Font.Bold = true;
+                    }
+
+                    row++;
+                }
+
+                foreach (var record in records ?? Enumerable.Empty<T>())
+                {
+                    for (var c = 0; c < properties.Count; c++)
+                    {
+                        sheet.Cell(row, c + 1).Value = ClosedXML.Excel.XLCellValue.FromObject(properties[c].GetValue(record));
+                    }
+
+                    row++;
+                }
+
+                sheet.Columns().AdjustToContents();
+                return workbook;
+            });
+        }
+
+        public async Task<OMS.Shared.Common.Models.BodyItemsResult<T>> ParseToObject<T>() where T : class, new()
+        {
+            if (!ParseImportTypes.TryGetValue(typeof(T), out var importType))
+            {
+                return new OMS.Shared.Common.Models.BodyItemsResult<T> { ErrorMessage = $"No import reads {typeof(T).Name} rows." };
+            }
+
+            var result = await UploadFile<T>(importType);
+            if (result?.Result == null)
+            {
+                return new OMS.Shared.Common.Models.BodyItemsResult<T> { ErrorMessage = "No file was imported." };
+            }
+
+            return new OMS.Shared.Common.Models.BodyItemsResult<T> { IsSuccess = true, BodyItems = result.Result };
+        }
+
+        public ExcelDocumentModel ImportFile(IList<ExcelUploadObjectType> formatTemplates)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Filter = "Excel files (*.xlsx;*.xls;*.csv)|*.xlsx;*.xls;*.csv"
+            };
+
+            if (dialog.ShowDialog() != true)
+            {
+                return null;
+            }
+
+            return new ExcelDocumentModel { FileName = dialog.FileName, FormatTemplates = formatTemplates };
+        }
+
+        public async Task<ExcelParseModel<T>> ParseExcelFile<T>(ExcelDocumentModel document, Func<T, IList<string>> validate, string valueSeparator = ",")
+            where T : class, new()
+        {
+            var model = new ExcelParseModel<T>();
+            if (string.IsNullOrEmpty(document?.FileName) || document.FormatTemplates == null || document.FormatTemplates.Count == 0)
+            {
+                return model;
+            }
+
+            var settings = await _companySettingsProvider.Get();
+            var isCsvFile = Path.GetExtension(document.FileName).ToLower() == ".csv";
+            var headers = ReadExcel(document.FileName).Columns.Cast<System.Data.DataColumn>().Select(x => x.ColumnName.Trim()).ToList();
+
+            // The file follows the first template whose required columns all stand in its header.
+            var templates = document.FormatTemplates
+                .Where(template => template.GetPropertyTypes(settings, false)
+                    .Where(x => x.IsRequired)
+                    .All(x => headers.Contains(x.HeaderName, StringComparer.OrdinalIgnoreCase)))
+                .ToList();
+            model.IsTemplateValid = templates.Count > 0;
+            if (!model.IsTemplateValid)
+            {
+                return model;
+            }
+
+            var importType = templates[0];
+
+            var result = ParseFile<T>(document.FileName, importType, settings, isCsvFile, out var errors, null);
+            model.Rows = result.Result ?? new List<T>();
+
+            if (!string.IsNullOrWhiteSpace(errors))
+            {
+                foreach (var error in errors.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    model.ValidationErrors.Add(error);
+                }
+            }
+
+            if (validate != null)
+            {
+                for (var i = 0; i < model.Rows.Count; i++)
+                {
+                    foreach (var error in validate(model.Rows[i]) ?? new List<string>())
+                    {
+                        model.ValidationErrors.Add($"Row {i + 2}: {error}");
+                    }
+                }
+            }
+
+            return model;
+        }
+
         public async Task SaveToFileAndOpen(Stream stream, string fileName)
         {
             await using (var fileStream = new FileStream(fileName, FileMode.Create))

@@ -66,6 +66,11 @@ namespace OMS.ViewModels.Dictionary.Dimension
 
         protected Guid ActionIdentifier { get; set; }
 
+        /// <summary>
+        /// The progress of the running import; it tells when the user asked to stop it.
+        /// </summary>
+        protected BulkActionProgressModel ActionProgress { get; set; } = new BulkActionProgressModel();
+
         #region Filter
 
         public string Name
@@ -250,7 +255,7 @@ namespace OMS.ViewModels.Dictionary.Dimension
                  GuardHelper.EnsureSuccess(createResult);
                 // Status is looked up by ActionIdentifier after each chunk. The summary below
                 // reads statusResult as the last processed chunk left it.
-                statusResult = await _orderBulkActionStatusService.GetAllBulkActionStatusForCreateAsync(ActionIdentifier);       
+                statusResult = await _orderBulkActionStatusService.GetBulkActionStatus(ActionIdentifier);       
                 
 
                 foreach (var item in statusResult)

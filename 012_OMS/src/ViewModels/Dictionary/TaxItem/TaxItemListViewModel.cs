@@ -46,6 +46,16 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 		private readonly OrderBulkActionStatusService _orderBulkActionStatusService;
 		private readonly IExcelHelper _excelHelper;
 
+		/// <summary>
+		/// The templates an imported tax item spreadsheet follows.
+		/// </summary>
+		private readonly IList<ExcelUploadObjectType> _formatTemplates = new List<ExcelUploadObjectType> { ExcelUploadObjectType.TaxItem };
+
+		/// <summary>
+		/// The errors of the rows of the last import that failed validation.
+		/// </summary>
+		private IList<string> _importValidationErrors = new List<string>();
+
 
 		public TaxItemListViewModel(ViewParams viewParams, TaxItemService service, NavigationManager navigationManager, Messenger messenger, TaxItemService taxItemService,
 			NavigationExplorer navigationExplorer, SecurityManager securityManager, SyncEntityManager syncEntityManager, IExcelHelper excelHelper, OrderBulkActionStatusService orderBulkActionStatusService)
@@ -186,7 +196,7 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 
 			var result = await _orderBulkActionStatusService.CreateBulkActionStatus(new BulkActionStatusModel
 			{
-				Type = BulkActionType.BulkTaxesCreateUpdate,
+				Type = BulkBackgroundActionType.BulkCreateUpdateTaxItems,
 				ActionIdentifier = actionIdentifier
 			});
 
@@ -200,6 +210,56 @@ namespace OMS.ViewModels.Dictionary.TaxItem
 			{
 				_navigationExplorer.ShowBulkSaveTaxItemsUpload(data, actionIdentifier);
 			}
+		}
+
+		/// <summary>
+		/// The errors of an imported row: a tax item needs a name, a tax type and a tax level, and
+		/// its percentage cannot be negative.
+		/// </summary>
+		private IList<string> ValidateExcelModel(TaxItemExcelDto row)
+		{
+			var errors = new List<string>();
+
+			if (string.IsNullOrWhiteSpace(row.Name))
+				errors.Add("Name is required.");
+			if (!row.TaxType.HasValue)
+				errors.Add("Tax Type is required.");
+			if (!row.TaxLevel.HasValue)
+				errors.Add("Tax Level is required.");
+			if (row.TaxRate < 0)
+				errors.Add("Tax Percentage cannot be negative.");
+
+			return errors;
+		}
+
+		/// <summary>
+		/// Shows the message with the icon of its type.
+		/// </summary>
+		private void ShowMessage(string message, MessageType type)
+		{
+			new OMS.ViewModels.Core.Helpers.MessageDialog().Show(message, type);
+		}
+
+		/// <summary>
+		/// Keeps the errors of the import's rows for ValidateViewProperties to report.
+		/// </summary>
+		private void SetValidationErrors(ExcelParseModel<TaxItemExcelDto> model)
+		{
+			_importValidationErrors = model?.ValidationErrors ?? new List<string>();
+		}
+
+		/// <summary>
+		/// Reports the import's row errors kept by SetValidationErrors (the first 50 of them).
+		/// </summary>
+		private void ValidateViewProperties()
+		{
+			if (_importValidationErrors.Count == 0)
+			{
+				return;
+			}
+
+			var errors = string.Join(Environment.NewLine, _importValidationErrors.Take(50));
+			ShowMessage($"There are {_importValidationErrors.Count} errors in the file:{Environment.NewLine}{errors}", MessageType.Warning);
 		}
 
 		#endregion

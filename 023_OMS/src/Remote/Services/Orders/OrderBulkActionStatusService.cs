@@ -39,6 +39,16 @@ public class OrderBulkActionStatusService
     /// Cancelling returns the action's progress entries, so callers can show the state right after
     /// the cancel.
     /// </summary>
+    /// <summary>
+    /// Registers a bulk action before it runs, so its progress can be followed by its identifier;
+    /// a refusal comes back with the server's reason.
+    /// </summary>
+    public async Task<(bool success, string actionMessage)> CreateBulkActionStatus(BulkActionStatusModel model)
+    {
+        var result = await _httpClient.Post<BulkActionStatusModel, ActionResult>("CreateBulkActionStatus", model, false);
+        return (result?.IsSuccess == true, result?.ErrorMessage);
+    }
+
     public async Task<IList<BulkActionProgressModel>> CancelAction(Guid identifier)
     {
         return (await _httpClient.PostList<Guid, BulkActionProgressModel>("CancelAction", identifier, false)).List;

@@ -70,4 +70,31 @@ public interface IExcelHelper : IExcelBaseHelper
     /// Writes the stream to the given file, replacing it, and opens the saved file.
     /// </summary>
     Task SaveToFileAndOpen(Stream stream, string fileName);
+
+    /// <summary>
+    /// A workbook with one sheet holding the records, one line each and one column per public
+    /// property, under a header line with the property names when withHeader is set.
+    /// </summary>
+    Task<ClosedXML.Excel.XLWorkbook> CreateExcelDocument<T>(IEnumerable<T> records, bool withHeader);
+
+    /// <summary>
+    /// Asks for a file of the import kind of T and reads its rows into T; not successful, with the
+    /// reason, when no file was read.
+    /// </summary>
+    Task<OMS.Shared.Common.Models.BodyItemsResult<T>> ParseToObject<T>() where T : class, new();
+
+    /// <summary>
+    /// Asks for the spreadsheet of an import that may follow the given templates; null when none
+    /// was chosen.
+    /// </summary>
+    ExcelDocumentModel ImportFile(IList<ExcelUploadObjectType> formatTemplates);
+
+    /// <summary>
+    /// Reads the spreadsheet's rows by the columns of its template, checks that its header holds
+    /// the template's required columns, and validates each row (validate gives a row's errors).
+    /// valueSeparator names the separator of the file's values; the reader finds the separator of
+    /// a CSV file itself.
+    /// </summary>
+    Task<ExcelParseModel<T>> ParseExcelFile<T>(ExcelDocumentModel document, Func<T, IList<string>> validate, string valueSeparator = ",")
+        where T : class, new();
 }

@@ -46,6 +46,18 @@ namespace OMS.Helpers
 
         public string BaseWebPortalUrl => ConfigurationManager.AppSettings["BaseWebPortalUrl"];
 
+        /// <summary>
+        /// The "InternalMeadowApiUrl" setting; the server's address when the setting is missing.
+        /// </summary>
+        public string InternalMeadowApiUrl
+        {
+            get
+            {
+                var url = ConfigurationManager.AppSettings["InternalMeadowApiUrl"];
+                return string.IsNullOrWhiteSpace(url) ? BaseUrl : url;
+            }
+        }
+
         public double UserTaskPoolInterval => double.Parse(ConfigurationManager.AppSettings["UserTaskPoolInterval"]);
 
         public double CheckVersionInterval => double.Parse(ConfigurationManager.AppSettings["CheckVersionInterval"]);

@@ -903,6 +903,10 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Item Title From Barcode Lookup")]
     public ItemBcTitleToNameType ItemBcTitleToNameType { get; set; }
+
+    // Read by the e-mail template editor, not declared in the first commit.
+    [Description("Enable Sending Email / SMS")]
+    public bool EnableSendingEmailSms { get; set; }
 }
 
 /// <summary>

@@ -37,6 +37,17 @@ namespace OMS.ViewModels.Core.Helpers
             return Show(message, "BradeRo", type, button, defaultFocus);
         }
         
+        /// <summary>
+        /// Shows the message with the icon of its type, the buttons and the default focus. A plain
+        /// message box has no room for a button of its own, so the extra button (its result and
+        /// caption) is not offered and the answer is one of the given buttons.
+        /// </summary>
+        public MessageBoxResult Show(string message, MessageType type, MessageBoxButton button, MessageBoxResult defaultFocus,
+            MessageBoxResult extraButtonResult, string extraButtonCaption)
+        {
+            return Show(message, null, type, button, defaultFocus);
+        }
+
         public MessageBoxResult Show(string message, string caption)
         {
             return Show(message, caption, MessageType.None);

@@ -383,6 +383,38 @@ namespace OMS.Helpers.Excel
             return new OMS.Shared.Common.Models.BodyItemsResult<T> { IsSuccess = true, BodyItems = result.Result };
         }
 
+        public Task Export<T>(IEnumerable<T> rows, Stream stream, Func<string, bool> includeColumn)
+        {
+            return Task.Run(() =>
+            {
+                var properties = typeof(T).GetProperties()
+                    .Where(x => x.CanRead && x.GetIndexParameters().Length == 0 && (includeColumn?.Invoke(x.Name) ?? true))
+                    .ToList();
+                using var workbook = new ClosedXML.Excel.XLWorkbook();
+                var sheet = workbook.Worksheets.Add(typeof(T).Name);
+
+                for (var c = 0; c < properties.Count; c++)
+                {
+                    sheet.Cell(1, c + 1).Value = properties[c].Name;
+                    sheet.Cell(1, c + 1).Style.Font.Bold = true;
+                }
+
+                var row = 2;
+                foreach (var item in rows ?? Enumerable.Empty<T>())
+                {
+                    for (var c = 0; c < properties.Count; c++)
+                    {
+                        sheet.Cell(row, c + 1).Value = ClosedXML.Excel.XLCellValue.FromObject(properties[c].GetValue(item));
+                    }
+
+                    row++;
+                }
+
+                sheet.Columns().AdjustToContents();
+                workbook.SaveAs(stream);
+            });
+        }
+
         public ExcelDocumentModel ImportFile(IList<ExcelUploadObjectType> formatTemplates)
         {
             var dialog = new Microsoft.Win32.OpenFileDialog

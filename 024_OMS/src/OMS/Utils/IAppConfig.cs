@@ -32,4 +32,10 @@ public interface IAppConfig
     int PosPrinterCharacterSet { get; }
     bool AutoLogin { get; }
     ApplicationMode AppMode { get; }
+
+    /// <summary>
+    /// The address of the internal template-editor service (the e-mail template editor); where the
+    /// configuration names none, the server's address.
+    /// </summary>
+    string InternalMeadowApiUrl => BaseUrl;
 }

@@ -64,6 +64,12 @@ namespace OMS.Models.Shared.Dictionaries.EmailTemplate
         public long? RoleId { get; set; }
 
         public string EmailText { get; set; }
+
+        /// <summary>
+        /// The id of the template in the external template editor; empty for a template never
+        /// opened there.
+        /// </summary>
+        public string EmailTemplateEditorId { get; set; }
         
         public IList<long> LinkedTo { get; set; }
         

@@ -43,6 +43,11 @@ namespace OMS.Models.Shared.Item.SellingItem
 
         public string InternalNote { get; set; }
 
+        /// <summary>
+        /// The note printed on the item's barcode label.
+        /// </summary>
+        public string Note { get; set; }
+
         public decimal InStock { get; set; }
 
         /// <summary>

@@ -1,4 +1,8 @@
 using MireDex.Client.Commands;
+using MireDex.Client.Utils;
+using OMS.Utils.Helpers.Messenger;
+using OMS.ViewModels.Core.Validation;
+using OMS.ViewModels.Core.Navigation;
 using Microsoft.VisualStudio.Threading;
 using OMS.Attributes;
 using OMS.Core.Providers;
@@ -52,6 +56,73 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
     private readonly EmailTemplateActionType[] _defaultEmailTemplateActionTypes;
     private string _emailEditorUrl;
     private ObservableRangeCollection<CustomerTypeDto> _customerTypes;
+
+    public EmailTemplateEditViewModel(IValidationManager validationManager, ViewParams viewParams, NavigationManager navigationManager,
+        Messenger messenger, NavigationExplorer navigationExplorer, CompanySettingsProvider companySettingsProvider,
+        EmailTemplateService emailTemplateService, CustomerTypeService customerTypeService, RoleGroupsService roleGroupsService,
+        IAppConfig appConfig, TagNotificationTemplateDefaults tagTemplateDefaults,
+        TagNotificationTemplateShortcutHelper tagTemplateShortcutHelper)
+        : base(validationManager, viewParams, navigationManager, messenger)
+    {
+        _navigationExplorer = navigationExplorer;
+        _companySettingsProvider = companySettingsProvider;
+        _emailTemplateService = emailTemplateService;
+        _customerTypeService = customerTypeService;
+        _roleGroupsService = roleGroupsService;
+        _appConfig = appConfig;
+        _tagTemplateDefaults = tagTemplateDefaults;
+        _tagTemplateShortcutHelper = tagTemplateShortcutHelper;
+
+        // The default action set has the actions the document types start with (Task, Printing);
+        // only purchase orders also get Proposal and Acceptance.
+        _defaultEmailTemplateActionTypes =
+        [
+            EmailTemplateActionType.New,
+            EmailTemplateActionType.Modified,
+            EmailTemplateActionType.PickupOrder,
+            EmailTemplateActionType.DeliveryOrder,
+            EmailTemplateActionType.FinishingScanning,
+            EmailTemplateActionType.Printing,
+            EmailTemplateActionType.Task,
+        ];
+        _allEmailTemplateActionTypes = [.. _defaultEmailTemplateActionTypes, EmailTemplateActionType.Proposal, EmailTemplateActionType.Acceptance];
+        _actionTypes = _defaultEmailTemplateActionTypes;
+
+        // The document types a template is made for, as the template list offers them.
+        _orderTypes =
+        [
+            BusinessObjectType.EmailTemplateTranslation, BusinessObjectType.Order, BusinessObjectType.ScheduledTask,
+            BusinessObjectType.OrderAddress, BusinessObjectType.OrderUserTask, BusinessObjectType.Undefined,
+            BusinessObjectType.User, BusinessObjectType.StorageEntry, BusinessObjectType.Payment, BusinessObjectType.Session,
+            BusinessObjectType.Particle, BusinessObjectType.Reduction, BusinessObjectType.Invoice, BusinessObjectType.InvoicePosition,
+            BusinessObjectType.Quote, BusinessObjectType.QuoteItem, BusinessObjectType.Recipe, BusinessObjectType.RecipeSource,
+            BusinessObjectType.StorageMoveJob, BusinessObjectType.CooPost, BusinessObjectType.CooPostCellsStatus,
+            BusinessObjectType.Location, BusinessObjectType.UnitOfMeasure, BusinessObjectType.Customer, BusinessObjectType.Supplier,
+            BusinessObjectType.Product, BusinessObjectType.Employee, BusinessObjectType.OrderUnitOfMeasure,
+        ];
+    }
+
+    /// <summary>
+    /// The template is a pick order workflow template (opened with a workflow event and channel)
+    /// for pick orders.
+    /// </summary>
+    public bool IsPickOrderWorkflowCardTemplate => _isPickOrderWorkflowTemplate && OrderType == BusinessObjectType.PickOrder;
+
+    /// <summary>
+    /// The template as last saved: UpdateModelOriginal copies the model into it after a save.
+    /// </summary>
+    public Models.Shared.Dictionaries.EmailTemplate.EmailTemplateDto ModelOriginal { get; private set; }
+
+    /// <summary>
+    /// Makes a copy of the saved model the template as last saved (ModelOriginal).
+    /// </summary>
+    private void UpdateModelOriginal()
+    {
+        ModelOriginal = Model == null
+            ? null
+            : Newtonsoft.Json.JsonConvert.DeserializeObject<Models.Shared.Dictionaries.EmailTemplate.EmailTemplateDto>(
+                Newtonsoft.Json.JsonConvert.SerializeObject(Model));
+    }
 
     public AsyncDelegateCommand<SearchFilterModel> SearchCustomerTypeByNameCommand => GetAsyncCommand(() => SearchCustomerTypeByNameCommand, SearchCustomerTypeName);
 
@@ -302,7 +373,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
     {
         var result = await base.InitializeInternal();
 
-        var companySettings = await _companySettingsProvider.Load();
+        var companySettings = await _companySettingsProvider.Get();
         // Passes true only when settings loaded and sending email and SMS is enabled. Missing
         // settings count as disabled.
         await _emailTemplateService.ShowEmailCheck(companySettings?.EnableSendingEmailSms == true);
@@ -318,7 +389,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         // the saved role selection.
         if (OrderType is BusinessObjectType.Customer or BusinessObjectType.Address)
         {
-            _roleGroups = await _roleGroupsService.GetRoleGroups();
+            _roleGroups = await _roleGroupsService.Search(new Models.Shared.Base.Filter.NameFilter { Take = int.MaxValue });
 
             if (!_isPickOrderWorkflowTemplate)
             {
@@ -331,7 +402,7 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
 
     protected override async Task<bool> Save(BaseChildControl window)
     {
-        if (!Validate())
+        if (Validate() != ValidationResult.Valid)
         {
             return false;
         }
@@ -347,12 +418,12 @@ public partial class EmailTemplateEditViewModel : EditViewModel<Models.Shared.Di
         // through Update.
         if (Model.Id == null)
         {
-            var newId = await _emailTemplateService.Add(Model);
+            var newId = await _emailTemplateService.Save(Model);
             Model.Id = newId;
         }
         else
         {
-            await _emailTemplateService.Update(Model);
+            await _emailTemplateService.Save(Model);
         }
 
         // Runs only after the server call succeeds, so a failed save leaves the window open and

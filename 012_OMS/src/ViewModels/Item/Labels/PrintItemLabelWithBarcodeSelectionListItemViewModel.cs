@@ -38,6 +38,19 @@ public class PrintItemLabelWithBarcodeSelectionListItemViewModel
 		_itemBarcodeService = itemBarcodeService;
 	}
 
+	/// <summary>
+	/// A row for the given item, with the services of the application container.
+	/// </summary>
+	public PrintItemLabelWithBarcodeSelectionListItemViewModel(SellingItemModel model)
+		: this(ViewModels.Core.Locators.DependencyLocatorBase.Resolve<IValidationManager>(),
+			ViewModels.Core.Locators.DependencyLocatorBase.Resolve<ViewParams>(),
+			ViewModels.Core.Locators.DependencyLocatorBase.Resolve<NavigationManager>(),
+			ViewModels.Core.Locators.DependencyLocatorBase.Resolve<Messenger>(),
+			ViewModels.Core.Locators.DependencyLocatorBase.Resolve<ItemBarcodeService>())
+	{
+		Model = model;
+	}
+
 	public PrintItemLabelWithBarcodeSelectionListViewModel ParentViewModel
 	{
 		get => _parentViewModel?.Target;

@@ -125,9 +125,9 @@ namespace OMS.ViewModels.Item.Labels
 
         protected override async Task<bool> InitializeInternal()
         {
-            var roles = await _securityManager.GetAuthorizationManager().GetUserRolesIds();
+            var roles = _securityManager.CurrentUser?.Roles ?? new List<UserRoles>();
 
-            SetState(ViewModelState.Read);
+            ViewMode = OMS.ViewModels.Core.Base.Enums.ViewMode.Readonly;
             await InitMainEntity();
             if (Item is null)
             {
@@ -142,7 +142,7 @@ namespace OMS.ViewModels.Item.Labels
             }
             else
             {
-                _printItemLabelTypeList = [.. EnumExtensions.ToList<PrintItemLabelType>()];
+                _printItemLabelTypeList = [.. Enum.GetValues<PrintItemLabelType>()];
             }
             // The default must be in both lists, so BarcodeWithoutPrice is valid for either role.
             _selectedPrintItemLabelType = PrintItemLabelType.BarcodeWithoutPrice;
@@ -158,12 +158,46 @@ namespace OMS.ViewModels.Item.Labels
 
             // RequestedItemIds is filled only when the view was opened with "Ids". Otherwise it
             // stays null here.
-            var items = await _itemService.GetAllSellingItemsByIds([.. RequestedItemIds]);
+            var items = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = [.. RequestedItemIds] });
             // Every item starts selected and takes the screen-wide count, which starts at 1.
             _itemsList = [.. items.Select(x => new PrintItemLabelWithBarcodeSelectionListItemViewModel(x) { LabelsCount = LabelsCount, Note = x.Note, Selected = true })];
             RaisePropertyChanged(nameof(ItemsList));
 
             return true;
+        }
+
+        /// <summary>
+        /// The item the screen is opened for: the first of the requested items; null when none was
+        /// requested.
+        /// </summary>
+        public SellingItemModel Item { get; private set; }
+
+        /// <summary>
+        /// Loads the item the screen is opened for (Item).
+        /// </summary>
+        private async Task InitMainEntity()
+        {
+            Item = RequestedItemIds is { Count: > 0 }
+                ? await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel { Ids = [RequestedItemIds[0]] })
+                : null;
+        }
+
+        /// <summary>
+        /// The barcode and rate of each item found by barcode.
+        /// </summary>
+        private static IList<BarcodeRateModel> ToModel(IList<SellingItemModel> items)
+        {
+            return (items ?? new List<SellingItemModel>()).Select(x => new BarcodeRateModel { Barcode = x.Barcode, Rate = x.Rate }).ToList();
+        }
+
+        /// <summary>
+        /// An item's barcode and its rate at the selected warehouse.
+        /// </summary>
+        private sealed class BarcodeRateModel
+        {
+            public string Barcode { get; init; }
+
+            public decimal? Rate { get; init; }
         }
 
         protected override void DestroyInternal()
@@ -291,7 +325,7 @@ namespace OMS.ViewModels.Item.Labels
                 .Select(x => x.Id.Value)
                 .ToList();
 
-            var dataSources = await _itemPrintService.GetItemsDiscountLabelDataSource(printItemIds);
+            var dataSources = await _itemPrintService.CreateItemDiscountLabelDataSources(printItemIds, _selectedWarehouse?.Id);
 
             if (dataSources is null)
             {

@@ -1,3 +1,4 @@
+using System.IO;
 using OMS.Core.Base;
 using Flurl.Http;
 using OMS.Models.Shared.ArchiveItem.Save;
@@ -55,5 +56,19 @@ namespace OMS.Remote.Services.Dictionaries
         /// </summary>
         public async Task<BulkCreateArchiveItemsResult> BulkCreate(BulkCreateArchiveItemsProgressBarModel models) =>
             await _httpClient.Post<BulkCreateArchiveItemsProgressBarModel, BulkCreateArchiveItemsResult>(nameof(BulkCreate) + "WithResult", models);
+
+        /// <summary>
+        /// Sends an import spreadsheet to the server; the answer is the path the server keeps it
+        /// under.
+        /// </summary>
+        public async Task<string> UploadExcelFile(string fileName, Stream file) =>
+            await _httpClient.PostMultipartAsync<object, string>(nameof(UploadExcelFile), new { FileName = fileName }, "model", file);
+
+        /// <summary>
+        /// The rows of an uploaded spreadsheet as the server imported them (Error marks a row it
+        /// could not import); with waitForCompletion the server answers when the import is done.
+        /// </summary>
+        public async Task<IList<ArchiveItemInfo>> GetUploadArchiveItemStatus(string filePath, bool waitForCompletion) =>
+            (await _httpClient.PostList<object, ArchiveItemInfo>(nameof(GetUploadArchiveItemStatus), new { filePath, waitForCompletion })).List.ToList();
     }
 }

@@ -61,6 +61,15 @@ namespace OMS.Remote.Services.Dictionaries
             return await _httpClient.Post<EmailTemplateDto, long>("Save", model);
         }
 
+        /// <summary>
+        /// Tells the server whether the company sends e-mail and SMS, so it shows or hides its
+        /// e-mail check for the templates.
+        /// </summary>
+        public async Task<bool> ShowEmailCheck(bool enableSendingEmailSms)
+        {
+            return await _httpClient.Get<object, bool>("ShowEmailCheck", new { enableSendingEmailSms });
+        }
+
         public async Task<EmailTemplateDto> Get(long id)
         {
             return await _httpClient.Get<object, EmailTemplateDto>("Get", new { id });

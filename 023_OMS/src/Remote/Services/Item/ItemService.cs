@@ -1410,6 +1410,17 @@ namespace OMS.Remote.Services.Item
             return list;
         }
 
+        /// <summary>
+        /// The items that carry the given barcodes, with their rate at the warehouse.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> GetPartsByBarcodes(IList<string> barcodes, long? warehouseId)
+        {
+            var list = (await _httpClient.PostList<object, SellingItemModel>(
+                "GetPartsByBarcodes", new { Barcodes = barcodes, WarehouseId = warehouseId })
+                .ConfigureAwait(false)).List.ToList();
+            return list;
+        }
+
         public async Task<IList<SellingItemModel>> LoadSellingItems(LoadSellingItemsModel requestModel)
         {
             var list = (await _httpClient.PostList<LoadSellingItemsModel, SellingItemModel>(

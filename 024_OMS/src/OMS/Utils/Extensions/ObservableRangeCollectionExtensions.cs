@@ -22,6 +22,16 @@ public static class ObservableRangeCollectionExtensions
     }
 
     /// <summary>
+    /// The column keys that name no readable property of the rows, so an export of the rows cannot
+    /// fill them.
+    /// </summary>
+    public static IList<string> GetInvalidColumns<T>(this ObservableRangeCollection<T> source, IEnumerable<string> columnKeys)
+    {
+        var properties = typeof(T).GetProperties().Where(x => x.CanRead).Select(x => x.Name).ToHashSet();
+        return (columnKeys ?? Enumerable.Empty<string>()).Where(x => !properties.Contains(x)).ToList();
+    }
+
+    /// <summary>
     /// The index of the first item that matches, or -1 when none does.
     /// </summary>
     public static int FindIndex<T>(this ObservableRangeCollection<T> source, Predicate<T> match)

@@ -90,6 +90,12 @@ public interface IExcelHelper : IExcelBaseHelper
     ExcelDocumentModel ImportFile(IList<ExcelUploadObjectType> formatTemplates);
 
     /// <summary>
+    /// Writes the rows to the stream as a workbook: one column per readable property whose name
+    /// includeColumn accepts, under a header line with the names.
+    /// </summary>
+    Task Export<T>(IEnumerable<T> rows, Stream stream, Func<string, bool> includeColumn);
+
+    /// <summary>
     /// Reads the spreadsheet's rows by the columns of its template, checks that its header holds
     /// the template's required columns, and validates each row (validate gives a row's errors).
     /// valueSeparator names the separator of the file's values; the reader finds the separator of

@@ -2336,6 +2336,12 @@ namespace OMS.Navigation
         }
 
         /// <summary>
+        /// Whether the item screens opened from here may update items; the archive item editor
+        /// allows it when it loads.
+        /// </summary>
+        public bool CanUpdateItems { get; set; }
+
+        /// <summary>
         /// The unit-of-measure choice of an adjustment line, whose request (a
         /// UnitOfMeasureSelectorModel) stands in the "InputParameter" view parameter: opens the
         /// item's unit selector and answers with the chosen unit and what the line does with its

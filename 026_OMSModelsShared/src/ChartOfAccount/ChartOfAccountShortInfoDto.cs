@@ -20,4 +20,9 @@ public class ChartOfAccountShortInfoDto : NameDto
     /// warehouse account's type.
     /// </summary>
     public long? CheckAccountType { get; set; }
+
+    /// <summary>
+    /// The account's number in the chart of accounts.
+    /// </summary>
+    public string AccountNumber { get; set; }
 }

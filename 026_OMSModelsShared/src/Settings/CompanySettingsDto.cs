@@ -907,6 +907,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the e-mail template editor, not declared in the first commit.
     [Description("Enable Sending Email / SMS")]
     public bool EnableSendingEmailSms { get; set; }
+
+    // Read by the archive item editor, not declared in the first commit.
+    [Description("Allow Zero Selling Price")]
+    public bool AllowZeroSellingPrice { get; set; }
+
+    [Description("Default Item Image")]
+    public OMS.Models.Shared.Storage.FileModel DefaultImage { get; set; }
 }
 
 /// <summary>

@@ -75,4 +75,26 @@ public class ArchiveItemDto : BaseUidDto, ICategoryUIdRelation, IBrandUIdRelatio
     public List<NameDescriptionDto>? ItemClasses { get; set; }
     public long? ImageId { get; set; }
     public string? ExternalImageLink { get; set; }
+
+    // Read by the archive item editor, not declared in the first commit: the department and the
+    // accounts as flat fields (name, type, code), and the item's flags.
+    public string? DepartmentName { get; set; }
+    public string? IncomeChartOfAccountName { get; set; }
+    public int? IncomeChartOfAccountType { get; set; }
+    public string? IncomeChartOfAccountCode { get; set; }
+    public string? AssetChartOfAccountName { get; set; }
+    public int? AssetChartOfAccountType { get; set; }
+    public string? AssetChartOfAccountCode { get; set; }
+    public string? SoldChartOfAccountName { get; set; }
+    public int? SoldChartOfAccountType { get; set; }
+    public string? SoldChartOfAccountCode { get; set; }
+    public bool IsSelling { get; set; }
+    public bool AllowSerialTracking { get; set; }
+    public OMS.Shared.Common.Enums.EntityStatus Status { get; set; }
+    public string? TemplateType { get; set; }
+    public string? SizeType { get; set; }
+    public bool IsAdvertised { get; set; }
+    public bool IsDiscontinued { get; set; }
+    public bool IsTaxable { get; set; }
+    public bool AllowZeroSellingPrice { get; set; }
 }

@@ -461,6 +461,11 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         /// account lookups below search IncomeAccounts, AssetAccounts and SoldAccounts, so those
         /// searches must finish before the model is built.
         /// </summary>
+        /// <summary>
+        /// The id of the row selected in the editor's lists; cleared when the editor loads.
+        /// </summary>
+        public Guid? SelectedId { get; set; }
+
         protected override async Task<bool> InitializeInternal()
         {
             SelectedId = default; 
@@ -471,22 +476,22 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 {
                     Take = 50
                 }),
-                SearchSoldAccountByName(new SearchFilterModel { Take = 50 }), _companySettingsProvider.GetAsync() };
+                SearchSoldAccountByName(new SearchFilterModel { Take = 50 }), _companySettingsProvider.Get() };
 
             await Task.WhenAll(tasks);
 
-            var settings = await _companySettingsProvider.GetAsync().ConfigureAwait(false);
-            await _brandService.Search(new BrandFilterBase()).ConfigureAwait(false);
-            await _categoryService.Search(new CategoryFilter()).ConfigureAwait(false);
-            await _itemClassService.Search(new ItemClassFilter()).ConfigureAwait(false);
+            var settings = await _companySettingsProvider.Get().ConfigureAwait(false);
+            await _brandService.Search(new BrandsFilter()).ConfigureAwait(false);
+            await _categoryService.Search(new CategoriesFilter()).ConfigureAwait(false);
+            await _itemClassService.Search(new ItemClassesFilter()).ConfigureAwait(false);
             _settings = settings;
-            // Units of measure are looked up by the ids stored in company settings. The selling
-            // size unit is later given to every selling carton rule.
-            _companySettingsMeterSizeUom = settings.UnitOfMeasureDictionaries.Id(settings.MeterSizeUomId);
-            _companySettingsSellingSizeUom = settings.UnitOfMeasureDictionaries.Id(settings.SellingSizeUomId);
-            _companySettingsPurchaseSizeUom = settings.UnitOfMeasureDictionaries.Id(settings.PurchaseSizeUomId);
-            _companySettingsItemSizeUom = settings.UnitOfMeasureDictionaries.Id(settings.ItemSizeUomId);
-            _companySettingsWeightUom = settings.UnitOfMeasureDictionaries.Id(settings.WeightUomId);
+            // The units of measure come from company settings. The selling size unit is later
+            // given to every selling carton rule.
+            _companySettingsMeterSizeUom = settings.MeterSizeUnitOfMeasure;
+            _companySettingsSellingSizeUom = settings.SellingSizeUnitOfMeasure;
+            _companySettingsPurchaseSizeUom = settings.PurchaseSizeUnitOfMeasure;
+            _companySettingsItemSizeUom = settings.ItemSizeUnitOfMeasure;
+            _companySettingsWeightUom = settings.PackageWeightUnitOfMeasure;
             _defaultImage = settings.DefaultImage;
             _navigationExplorer.CanUpdateItems = true;
 
@@ -506,21 +511,21 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
                 itemDto.IncomeChartOfAccount = IncomeAccounts.FirstOrDefault(x => x.Id == itemDto.IncomeChartOfAccountId) ?? new ChartOfAccountShortInfoDto
                 {
                     Id = itemDto.IncomeChartOfAccountId ?? default,
-                    AccountName = itemDto.IncomeChartOfAccountName,
+                    Name = itemDto.IncomeChartOfAccountName,
                     DefaultForType = (DefaultChartOfAccountTypes?)itemDto.IncomeChartOfAccountType,
                     AccountNumber = itemDto.IncomeChartOfAccountCode
                 };
                 itemDto.AssetChartOfAccount = AssetAccounts.FirstOrDefault(x => x.Id == itemDto.AssetChartOfAccountId) ?? new ChartOfAccountShortInfoDto()
                 {
                     Id = itemDto.AssetChartOfAccountId ?? default,
-                    AccountName = itemDto.AssetChartOfAccountName,
+                    Name = itemDto.AssetChartOfAccountName,
                     DefaultForType = (DefaultChartOfAccountTypes?)itemDto.AssetChartOfAccountType,
                     AccountNumber = itemDto.AssetChartOfAccountCode
                 };
                 itemDto.SoldChartOfAccount = SoldAccounts.FirstOrDefault(x => x.Id == itemDto.SoldChartOfAccountId) ?? new ChartOfAccountShortInfoDto()
                 {
                     Id = itemDto.SoldChartOfAccountId ?? default,
-                    AccountName = itemDto.SoldChartOfAccountName,
+                    Name = itemDto.SoldChartOfAccountName,
                     DefaultForType = (DefaultChartOfAccountTypes?)itemDto.SoldChartOfAccountType,
                     AccountNumber = itemDto.SoldChartOfAccountCode
                 }; 
@@ -918,7 +923,7 @@ namespace OMS.ViewModels.Dictionary.ArchiveItem
         private async void AddNewVendor(string vendorName)
         {
             ViewParams["AddNewSearch"] = vendorName;
-            var newVendor = _navigationExplorer.ShowVendorEdit().GetOutputResult<VendorListDto>();
+            var newVendor = _navigationExplorer.ShowVendorEditDialog().GetOutputResult<VendorListDto>();
             if (newVendor == null)
             {
                 return;

@@ -176,7 +176,9 @@ namespace OMS.ViewModels.Item.List
             ItemVendorPriceHistoryDetailedViewModel itemVendorPriceHistoryDetailedViewModel,
             InvoiceQuickViewPanelViewModel invoiceQuickViewPanelViewModel,
             CreateListingsByItemsDetailedViewModel createListingsByItemsDetailedViewModel,
-            ScheduleNavigationExplorer scheduleNavigationExplorer) : base(viewParams, itemService,
+            ScheduleNavigationExplorer scheduleNavigationExplorer,
+            ItemStockStatisticDetailedPanelViewModel itemStockStatisticDetailedPanel,
+            ItemByWarehouseStockStatisticDetailedPanelViewModel itemByWarehouseStockStatisticDetailedPanel) : base(viewParams, itemService,
             navigationManager, messenger)
         {
             // The services below are kept in fields for the list's later operations. The base
@@ -293,6 +295,9 @@ namespace OMS.ViewModels.Item.List
 
             CreateListingsByItemsDetailedViewModel = createListingsByItemsDetailedViewModel;
             _scheduleNavigationExplorer = scheduleNavigationExplorer;
+
+            ItemStockStatisticDetailedPanel = itemStockStatisticDetailedPanel;
+            ItemByWarehouseStockStatisticDetailedPanel = itemByWarehouseStockStatisticDetailedPanel;
         }
 
         #endregion Constructors
@@ -458,6 +463,16 @@ namespace OMS.ViewModels.Item.List
         /// ItemQtyPerDimensionsViewDetailedPanel.
         /// </summary>
         public ItemQtyPerDimensionalViewModel ItemQtyPerDimensionsViewDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// Stock figures of the selected items across all warehouses
+        /// </summary>
+        public ItemStockStatisticDetailedPanelViewModel ItemStockStatisticDetailedPanel { get; private set; }
+
+        /// <summary>
+        /// Stock figures of the selected items in the list's warehouse
+        /// </summary>
+        public ItemByWarehouseStockStatisticDetailedPanelViewModel ItemByWarehouseStockStatisticDetailedPanel { get; private set; }
 
         /// <summary>
         /// Vendor price history panel view model

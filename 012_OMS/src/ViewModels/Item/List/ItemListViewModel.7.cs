@@ -351,6 +351,24 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
 
     #region Stock/Reserved
 
+    private bool _consolidatedViewForMultipleStocks;
+
+    /// <summary>
+    /// The list shows the stock of all warehouses together (channels and stock figures are then
+    /// consolidated) instead of one warehouse's.
+    /// </summary>
+    public bool ConsolidatedViewForMultipleStocks
+    {
+        get => _consolidatedViewForMultipleStocks;
+        set
+        {
+            if (SetProperty(() => ConsolidatedViewForMultipleStocks, ref _consolidatedViewForMultipleStocks, value))
+            {
+                UpdateCanShowChannels().Forget();
+            }
+        }
+    }
+
     private async Task UpdateCanShowWarehouse()
     {
         CanShowWarehouses = await _itemService.CanLoadItemsForMultipleWarehouses(SelectedWarehouse?.Id);

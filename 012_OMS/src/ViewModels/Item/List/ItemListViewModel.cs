@@ -311,11 +311,64 @@ public partial class ItemListViewModel : ListViewModel<ItemListModel, ItemFilter
             {
                 DetailedPanel = ItemDetailedPanel.AssignBrandCategoriesToOrderItems,
                 HeaderText = "Assign Brand & Categories to Items",
-                BarcodeForScanning = SelectedItem?.Barcode ?? Filter.Barcode,
+                BarcodeForScanning = SelectedModel?.Barcode ?? Filter.Barcode,
                 WindowManaging = CreateWindowManaging(Source),
                 SelectedOrdersHasNoItems = HasNoItems,
                 SelectedOrdersFromMultipleCustomers = FromMultipleCustomers,
             });
+    }
+
+    /// <summary>
+    /// Nothing is selected in the list.
+    /// </summary>
+    public bool HasNoItems => SelectedItems.Count == 0;
+
+    /// <summary>
+    /// Set by the screen that opens the list when the items it shows come from the orders of more
+    /// than one customer.
+    /// </summary>
+    public bool FromMultipleCustomers { get; set; }
+
+    /// <summary>
+    /// The tab the list is shown in; null while it is shown in no tab.
+    /// </summary>
+    public object Source => NavigationManager.FindMdiChildByViewModel(this);
+
+    /// <summary>
+    /// How a panel opened from the list is placed: relative to the given window.
+    /// </summary>
+    private static WindowManagingModel CreateWindowManaging(object source)
+    {
+        return new WindowManagingModel { Source = source };
+    }
+
+    /// <summary>
+    /// Opens the detailed panel the payload names (its title is the dialog's): assigning brands
+    /// and categories shows the bulk assign panel for the selected items.
+    /// </summary>
+    private async Task NavigateToAdditionalPanelDialog(string title, ListPanelPayload payload)
+    {
+        switch (payload?.DetailedPanel)
+        {
+            case ItemDetailedPanel.AssignBrandCategoriesToOrderItems:
+                RaisePropertyChanged(() => SelectedItems);
+                await BulkAssignBrandAndCategoriesPanel.ShowAsync(SelectedItems);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Opens the item receipts list for the row's item.
+    /// </summary>
+    private void ShowItemReceiptsForItem(ItemListModel model)
+    {
+        if (model?.Id == null)
+        {
+            return;
+        }
+
+        ViewParams["InputModel"] = new OMS.Models.Shared.Item.SellingItem.SellingItemModel { Id = model.Id, Name = model.Name };
+        _navigationExplorer.ShowItemReceipts();
     }
 
     #endregion

@@ -2089,6 +2089,24 @@ namespace OMS.Remote.Services.Item
             return list.Select(_recentTransactionMapper.MapLog).ToList();
         }
 
+        /// <summary>
+        /// The stock figures of the items across all warehouses.
+        /// </summary>
+        public async Task<IList<ItemStockStatisticDto>> LoadStockStatistic(IEnumerable<long> ids)
+        {
+            return (await _httpClient.PostList<IdsModel, ItemStockStatisticDto>("LoadStockStatistic",
+                new IdsModel { Ids = ids.ToList() }).ConfigureAwait(false)).List.ToList();
+        }
+
+        /// <summary>
+        /// The stock figures of the items in the warehouse.
+        /// </summary>
+        public async Task<IList<ItemStockStatisticDto>> LoadStockStatisticByWarehouse(IEnumerable<long> ids, long warehouseId)
+        {
+            return (await _httpClient.PostList<object, ItemStockStatisticDto>("LoadStockStatisticByWarehouse",
+                new { Ids = ids.ToList(), WarehouseId = warehouseId }).ConfigureAwait(false)).List.ToList();
+        }
+
         public async Task<bool> UpdateStockStatistics(IList<long> ids)
         {
             return await _httpClient.Post<IdsModel, bool>(

@@ -102,6 +102,11 @@ namespace OMS.Domain.Models.Item
 
         public string DepartmentName { get; set; }
 
+        /// <summary>
+        /// The item's barcode.
+        /// </summary>
+        public string Barcode { get; set; }
+
         public string Description { get; set; }
 
 

@@ -45,6 +45,22 @@ namespace OMS.View.Core.Controls.Dialog
             _mouseHook = new MouseHook();
         }
 
+        private readonly object _dataContext;
+        private readonly double _minWidth;
+        private readonly double _minHeight;
+
+        /// <summary>
+        /// A dialog whose content shows the given view model, in a window at least minWidth by
+        /// minHeight large.
+        /// </summary>
+        public DialogControl(Type contentType, object dataContext, double minWidth = 0, double minHeight = 0)
+            : this(contentType)
+        {
+            _dataContext = dataContext;
+            _minWidth = minWidth;
+            _minHeight = minHeight;
+        }
+
         public async Task<TResult> ShowDialog<TParam>(TParam param = default, string title = null, string message = null, bool usePosStyle = false, bool usePosNoteStyle = false, string subMessage = null)
         {
             // The cast throws if the type is not a BaseDialogContent<TParam>.
@@ -52,6 +68,11 @@ namespace OMS.View.Core.Controls.Dialog
             if (content == null)
             {
                 return default;
+            }
+
+            if (_dataContext != null)
+            {
+                content.DataContext = _dataContext;
             }
 
             // Set before initialization so the content can call SetResult from then on.
@@ -72,6 +93,8 @@ namespace OMS.View.Core.Controls.Dialog
                 ResizeMode = ResizeMode.NoResize,
                 Content = content,
                 SizeToContent = SizeToContent.WidthAndHeight,
+                MinWidth = _minWidth,
+                MinHeight = _minHeight,
                 Title = title ?? "SquidERP"
             };
 

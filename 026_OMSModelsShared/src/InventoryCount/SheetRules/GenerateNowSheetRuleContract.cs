@@ -8,5 +8,10 @@ namespace OMS.Models.Shared.InventoryCount.SheetRules
     public class GenerateNowSheetRuleContract
     {
         public Guid InventoryCountSheetRuleId { get; set; }
+
+        /// <summary>
+        /// The warehouse the counts are made in; null for the rule's own.
+        /// </summary>
+        public long? WarehouseId { get; set; }
     }
 }

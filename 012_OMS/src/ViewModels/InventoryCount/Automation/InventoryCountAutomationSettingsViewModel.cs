@@ -180,7 +180,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         var message = _preparationDescriber.DescribePlan(plan);
         // A null plan, an empty one, or one whose occurrences are all in states other than Planned
         // only shows the description and returns false, so PrepareCounts is never called.
-        if (plan?.Occurrences == null || plan.Occurrences.All(x => x.State != InventoryCountOccurrenceState.Planned))
+        if (plan?.Occurrences == null || plan.Occurrences.All(x => x.State != InventoryCountOccurrenceProgress.NotPrepared))
         {
             _messageDialog.Show(message, MessageType.Warning);
             return false;
@@ -573,6 +573,14 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     public DelegateCommand AddZeroStockLocationTypeCommand => GetCommand(() => AddZeroStockLocationTypeCommand, AddZeroStockLocationType, CanAddZeroStockLocationType);
     public DelegateCommand RemoveZeroStockLocationTypeCommand => GetCommand<DelegateCommand, InventoryCountZeroStockChip>(() => RemoveZeroStockLocationTypeCommand, RemoveZeroStockLocationType);
 
+    /// <summary>A location is picked and is not in the search area yet.</summary>
+    private bool CanAddZeroStockLocation() =>
+        CycleCounts != null && SelectedZeroStockLocation?.Id != null && !(CycleCounts.ZeroStockLocationIds?.Contains(SelectedZeroStockLocation.Id.Value) ?? false);
+
+    /// <summary>A location type is picked and is not in the search area yet.</summary>
+    private bool CanAddZeroStockLocationType() =>
+        CycleCounts != null && SelectedZeroStockLocationType.HasValue && !(CycleCounts.ZeroStockLocationTypes?.Contains(SelectedZeroStockLocationType.Value) ?? false);
+
     private void AddZeroStockLocation()
     {
         if (!CanAddZeroStockLocation()) return;
@@ -760,7 +768,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     private async Task LoadWarehouses()
     {
-        var warehouses = await _warehouseService.Search();
+        var warehouses = await _warehouseService.GetAll();
         Warehouses.Clear();
         foreach (var warehouse in warehouses) Warehouses.Add(new NameDto { Id = warehouse.Id, Name = warehouse.Name });
     }
@@ -864,7 +872,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
 
     private async Task<bool> GenerateNowRuleAsync(InventoryCountSheetRuleViewModel rule)
     {
-        var result = await _automationService.GenerateNowSheetRule(rule?.Id ?? 0, SelectedWarehouse?.Id).ShowLoading(Wait);
+        var result = await _automationService.GenerateNowSheetRule(rule?.Id ?? Guid.Empty, SelectedWarehouse?.Id).ShowLoading(Wait);
         _messageDialog.Show(DescribeRun(result), OutcomeType(result));
         await LoadStatus();
         return true;
@@ -874,7 +882,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     {
         // The preview is computed from the settings as they are on screen, including unsaved
         // edits, so it can differ from what a run would do.
-        CycleCountPreview = SelectedWarehouse?.Id == null ? null : await _automationService.PreviewCycleCountAvailability(SelectedWarehouse.Id.Value, CycleCounts);
+        CycleCountPreview = SelectedWarehouse?.Id == null ? null : await _automationService.PreviewCycleCount(SelectedWarehouse.Id.Value, CycleCounts);
     }
 
     private async Task<bool> OpenPreviewListAsync(CycleCountPreviewFigure figure)
@@ -956,8 +964,8 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
         // Resolves which warehouse the draft belongs to, using the rule's own warehouse and the
         // default warehouse.
         draft.WarehouseId = _sheetRuleDraft.WarehouseId(draft.WarehouseId, _warehouseDefault.Resolve());
-        var dialog = new DialogControl<InventoryCountSheetRuleDialogViewModel>(typeof(InventoryCountSheetRuleDialogControl), new InventoryCountSheetRuleDialogViewModel(draft, _sheetRuleService), minWidth: 800, minHeight: 760);
-        await dialog.ShowDialog<object>(null, draft.RuleId == 0 ? OMS.Resources.Dictionary.l_inventoryCountSheetRulesAdd : OMS.Resources.Dictionary.l_inventoryCountSheetRulesEdit);
+        var dialog = new DialogControl<InventoryCountSheetRuleDialogViewModel>(typeof(InventoryCountSheetRuleDialog), new InventoryCountSheetRuleDialogViewModel(draft, _sheetRuleService), minWidth: 800, minHeight: 760);
+        await dialog.ShowDialog<object>(null, draft.Id == null ? OMS.Resources.Dictionary.l_inventoryCountSheetRulesAdd : OMS.Resources.Dictionary.l_inventoryCountSheetRulesEdit);
         // The dialog reports no result, so the rules are reloaded whether the user saved or
         // cancelled.
         await LoadRules();
@@ -968,7 +976,7 @@ public partial class InventoryCountAutomationSettingsViewModel : BaseViewModel
     {
         // A null rule or any answer other than Yes returns false without deleting anything.
         if (rule == null || _messageDialog.Show(OMS.Resources.Dictionary.m_inventoryCountSheetRuleDeleteConfirm, MessageType.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes) return false;
-        await _sheetRuleService.DeleteSheetRule(rule.Id);
+        await _sheetRuleService.DeleteSheetRule(rule.Id.GetValueOrDefault());
         await LoadRules();
         return true;
     }

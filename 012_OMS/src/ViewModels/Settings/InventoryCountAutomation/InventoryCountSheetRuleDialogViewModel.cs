@@ -1,3 +1,4 @@
+using OMS.ViewModels.Core.Locators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -164,6 +165,26 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
                                                                                                    .GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
                                                                                                    .Where(x => Attribute.IsDefined(x, typeof(RuleAttribute), inherit: true))
                                                                                                    .ToDictionary(x => x.Name, x => x);
+
+        /// <summary>
+        /// The dialog for the given rule (a draft to fill in or a copy to edit), with the services
+        /// of the application container.
+        /// </summary>
+        internal InventoryCountSheetRuleDialogViewModel(InventoryCountSheetRuleDto draft, InventoryCountSheetRuleService sheetRuleService)
+            : this(DependencyLocatorBase.Resolve<IValidationManager>(), DependencyLocatorBase.Resolve<ViewParams>(),
+                DependencyLocatorBase.Resolve<NavigationManager>(), DependencyLocatorBase.Resolve<Messenger>(), sheetRuleService,
+                DependencyLocatorBase.Resolve<CategoryService>(), DependencyLocatorBase.Resolve<BrandService>(),
+                DependencyLocatorBase.Resolve<ItemClassService>(), DependencyLocatorBase.Resolve<DepartmentService>(),
+                DependencyLocatorBase.Resolve<InventoryLocationService>(), DependencyLocatorBase.Resolve<UserService>(),
+                DependencyLocatorBase.Resolve<WarehouseService>(), DependencyLocatorBase.Resolve<InventoryCountAutomationService>(),
+                DependencyLocatorBase.Resolve<MessageDialog>(), DependencyLocatorBase.Resolve<ItemService>(),
+                DependencyLocatorBase.Resolve<SecurityManager>(), DependencyLocatorBase.Resolve<UnsavedChangesGuard>(),
+                DependencyLocatorBase.Resolve<SheetRuleDraft>(), DependencyLocatorBase.Resolve<SheetRuleValueScope>(),
+                DependencyLocatorBase.Resolve<ZeroStockLocationDisplay>(), DependencyLocatorBase.Resolve<ZeroStockLocationScopeOptions>(),
+                DependencyLocatorBase.Resolve<InventoryCountWeekdaysHelper>())
+        {
+            _model = draft ?? _model;
+        }
 
         public InventoryCountSheetRuleDialogViewModel(
             IValidationManager validationManager,

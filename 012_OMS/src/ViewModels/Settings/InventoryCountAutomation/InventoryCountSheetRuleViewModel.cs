@@ -14,6 +14,11 @@ namespace OMS.ViewModels.Settings.InventoryCountAutomation
 			Model = model;
 		}
 
+		/// <summary>
+		/// The stored rule's id; null for a rule not saved yet.
+		/// </summary>
+		public Guid? Id => Model.Id;
+
 		public string Name => Model.Name;
 
 		public string DimensionName => Model.Dimension.GetEnumName();

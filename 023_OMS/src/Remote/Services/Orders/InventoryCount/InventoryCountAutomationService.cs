@@ -114,6 +114,20 @@ namespace OMS.Remote.Services.Orders.InventoryCount
 				});
 		}
 
+		/// <summary>
+		/// Runs the sheet rule now for the given warehouse (null: the rule's own).
+		/// </summary>
+		public async Task<InventoryCountAutomationRunResult> GenerateNowSheetRule(Guid id, long? warehouseId)
+		{
+			return await _httpClient.Post<GenerateNowSheetRuleContract, InventoryCountAutomationRunResult>(
+				"GenerateNowSheetRule",
+				new GenerateNowSheetRuleContract
+				{
+					InventoryCountSheetRuleId = id,
+					WarehouseId = warehouseId
+				});
+		}
+
 		public async Task<IList<ScheduledRuleCountSheetPreviewDto>> PreviewSheetRuleSheets(Guid id)
 		{
 			var response = await _httpClient.GetList<object, ScheduledRuleCountSheetPreviewDto>(

@@ -27,6 +27,22 @@ namespace OMS.Remote.Services.Orders.InventoryCount
 			return response.List;
 		}
 
+		/// <summary>
+		/// A new rule to fill in; it stays disabled until the user enables it.
+		/// </summary>
+		public InventoryCountSheetRuleDto CreateDraft()
+		{
+			return new InventoryCountSheetRuleDto { State = OMS.Shared.Common.Enums.InventoryCount.InventoryCountProgramState.Disabled };
+		}
+
+		/// <summary>
+		/// A copy of the rule to edit, so the stored rule stays as it is until the copy is saved.
+		/// </summary>
+		public InventoryCountSheetRuleDto EditDraft(InventoryCountSheetRuleDto rule)
+		{
+			return Newtonsoft.Json.JsonConvert.DeserializeObject<InventoryCountSheetRuleDto>(Newtonsoft.Json.JsonConvert.SerializeObject(rule));
+		}
+
 		public async Task<Guid> SaveSheetRule(InventoryCountSheetRuleDto dto)
 		{
 			// Returns the Guid the server gives the rule, which is the one for a new rule.

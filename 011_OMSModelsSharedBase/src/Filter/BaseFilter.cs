@@ -36,6 +36,11 @@ namespace OMS.Models.Shared.Base.Filter
         public int UtcHourOffSet { get; set; }
         public long? CurrentId { get; set; }
 
+        /// <summary>
+        /// Asks for a "Select" entry ahead of the found rows, for pickers that offer no choice.
+        /// </summary>
+        public bool IncludeSelect { get; set; }
+
         public CancellationTokenSource GetCounterCancellationToken()
         {
             return _counterCancellationToken;

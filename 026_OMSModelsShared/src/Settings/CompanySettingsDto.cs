@@ -914,6 +914,10 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Default Item Image")]
     public OMS.Models.Shared.Storage.FileModel DefaultImage { get; set; }
+
+    // Read by the bulk price update, not declared in the first commit.
+    [Description("Show Customer Display Name")]
+    public bool? ShowCustomerDisplayName { get; set; }
 }
 
 /// <summary>

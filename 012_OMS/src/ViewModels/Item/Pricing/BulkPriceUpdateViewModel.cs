@@ -1,4 +1,8 @@
 using MireDex.Client.Commands;
+using OMS.Models.Shared.Filter;
+using OMS.ViewModels.Core.Navigation;
+using OMS.Utils.Helpers.Messenger;
+using MireDex.Client.Utils;
 using MireDex.Client.ViewModels;
 using Microsoft.VisualStudio.Threading;
 using Microsoft.Win32;
@@ -412,8 +416,31 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
 
 
     //Constructor
-    public BulkPriceUpdateViewModel()
+    public BulkPriceUpdateViewModel(ViewParams viewParams, ItemService itemService, NavigationManager navigationManager, Messenger messenger,
+        VendorService vendorService, DepartmentService departmentService, BrandService brandService, CategoryService categoryService,
+        ItemClassService itemClassService, ECommerceChannelService eCommerceChannelService, WarehouseService warehouseService,
+        CustomerService customerService, NavigationExplorer navigationExplorer, DialogHelper dialogHelper, IExcelHelper excelHelper,
+        MessageDialog messageDialog, CompanySettingsProvider companySettingsProvider, SecurityManager securityManager,
+        DynamicDictionaryService dynamicDictionaryService, PriceLevelService priceLevelService)
+        : base(viewParams, itemService, navigationManager, messenger)
     {
+        _itemService = itemService;
+        _vendorService = vendorService;
+        _departmentService = departmentService;
+        _brandService = brandService;
+        _categoryService = categoryService;
+        _itemClassService = itemClassService;
+        _eCommerceChannelService = eCommerceChannelService;
+        _warehouseService = warehouseService;
+        _customerService = customerService;
+        _navigationExplorer = navigationExplorer;
+        _dialogHelper = dialogHelper;
+        _excelHelper = excelHelper;
+        _messageDialog = messageDialog;
+        _companySettingsProvider = companySettingsProvider;
+        _securityManager = securityManager;
+        _dynamicDictionaryService = dynamicDictionaryService;
+        _priceLevelService = priceLevelService;
     }
 
     public BulkPriceUpdateParamsModel Params { get; set; }
@@ -465,14 +492,14 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
     /// </summary>
     protected override async Task<bool> InitializeInternal()
     {
-        Task<IList<BrandDto>> brand = _brandService.Search(new BrandFilter() {IncludeSelect = true});
-        Task<IList<CategoryDto>> category = _categoryService.Search(new CategoryFilter() { IncludeSelect = true});
-        Task<IList<ItemClassDto>> itemClass = _itemClassService.Search(new ItemClassFilter() { IncludeSelect = true});
+        Task<IList<BrandDto>> brand = _brandService.Search(new BrandsFilter() {IncludeSelect = true});
+        Task<IList<CategoryDto>> category = _categoryService.Search(new CategoriesFilter() { IncludeSelect = true});
+        Task<IList<ItemClassDto>> itemClass = _itemClassService.Search(new ItemClassesFilter() { IncludeSelect = true});
         Task loadItemSets = SearchItemSets(new SearchFilterModel());
-        Task<IList<ECommerceChannelListItemDto>> eCommerce = _eCommerceChannelService.Search(new FilterModelBase() { IncludeSelect = true});
+        Task<IList<ECommerceChannelListItemDto>> eCommerce = _eCommerceChannelService.Search(new SearchFilterModel() { IncludeSelect = true});
         CompanySettingsDto companySettings = await _companySettingsProvider.GetCompanySettings();
         ShowCustomerDisplayName = companySettings.ShowCustomerDisplayName ?? false;
-        IList<PriceLevelDto> priceLevels = await _priceLevelService.Search();
+        IList<PriceLevelDto> priceLevels = await _priceLevelService.GetAllAsync();
         // The full set of levels is what the view offers for selection. The default A/B/C set
         // below is what ClearFilter restores.
         _allPriceLevels = BuildPriceLevels(priceLevels, PriceLevelType.A, PriceLevelType.B, PriceLevelType.C, PriceLevelType.Retail, PriceLevelType.Wholesale, PriceLevelType.Host, PriceLevelType.First,
@@ -482,7 +509,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         // Size and colour dictionaries load in the background. Their properties raise change
         // notifications when they arrive, so the screen does not wait for them.
         LoadDynamicDictionaries().Forget();
-        var warehouseTask = _warehouseService.GetDefaultWarehouse();
+        var warehouseTask = _warehouseService.GetDefaultByUser();
         _brands = new ObservableCollection<BrandDto>(brand.Result);
         _categories = new ObservableCollection<NameDescriptionDto>(category.Result);
         _itemClasses = new ObservableCollection<NameDescriptionDto>(itemClass.Result);
@@ -530,7 +557,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         base.AttachEvents();
         // A company settings change triggers an external refresh. That kind of refresh keeps
         // UploadedIds (see RefreshDataInternal), so an uploaded list survives it.
-        Messenger.Register<object>(Messenger.EventMessageTypes.CompanySettingsChanged, (obj) => ExternalRefreshData(), this);
+        Messenger.Register<object>(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsValueChanged, (obj) => ExternalRefreshData(), this);
     }
 
     protected override void DestroyInternal()
@@ -538,7 +565,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         base.DestroyInternal();
         // Pairs with the registration in AttachEvents so a destroyed screen no longer receives the
         // message.
-        Messenger.Unregister(Messenger.EventMessageTypes.CompanySettingsChanged, this);
+        Messenger.Unregister(OMS.Utils.Helpers.Messenger.EventMessageTypes.CompanySettingsValueChanged, this);
     }
 
     protected override void ApplySearchParams()
@@ -728,7 +755,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
     /// </summary>
     private async Task<bool> SearchCustomersByName(SearchFilterModel filter)
     {
-        var items = await _customerService.SearchCustomersByName(filter, true, includeDisplayName: ShowCustomerDisplayName);
+        var items = await _customerService.SearchCustomersByName(filter, true, returnCustomerDisplayName: ShowCustomerDisplayName);
 
         if (filter.Skip == 0)
         {
@@ -860,6 +887,43 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
         return false;
     }
 
+    /// <summary>
+    /// The rows pass when none of them has a validation error; otherwise the errors are shown and
+    /// the rows fail.
+    /// </summary>
+    private Task<bool> ValidateItems(IList<BulkPriceUpdateItemViewModel> items)
+    {
+        foreach (var item in items)
+        {
+            item.Validate();
+        }
+
+        var invalid = items.Where(x => x.HasErrors || x.HasUnhandledErrors).ToList();
+        if (invalid.Count == 0)
+        {
+            return Task.FromResult(true);
+        }
+
+        _messageDialog.Show($"{invalid.Count} items have invalid prices. Correct them before updating.", MessageType.Warning);
+        return Task.FromResult(false);
+    }
+
+    /// <summary>
+    /// The customers could not be loaded: the reason is shown.
+    /// </summary>
+    private void OnInitializationFaulted(Exception exception)
+    {
+        _messageDialog.Show(exception?.Message ?? "The customers could not be loaded.", MessageType.Error);
+    }
+
+    /// <summary>
+    /// Resets every filter to its default and searches again (ClearFilter).
+    /// </summary>
+    private void OnClearFilterExecute()
+    {
+        ClearFilter().Forget();
+    }
+
     private async Task UpdateItemsAsync()
     {
         // With select-all on, every row is validated. Otherwise the ticked rows are validated, or
@@ -891,7 +955,7 @@ public class BulkPriceUpdateViewModel : ListViewModel<BulkPriceUpdateItemDto, Bu
             price.SelectInternal(false);
         }
         await _itemService.BulkUpdatePrice(prices1);
-        MessageDialog.Show("Item Prices Updated Successfully", MessageType.Success);
+        _messageDialog.Show("Item Prices Updated Successfully", MessageType.Success);
     }
     
     /// <summary>

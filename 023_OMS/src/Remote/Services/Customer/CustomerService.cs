@@ -55,8 +55,14 @@ namespace OMS.Remote.Services.Customer
                                    ISearchService<CustomerDto, CustomerBalanceReportFilter>,
                                    ISearchService<CustomerTransactionModel, CustomerTransactionFilterModel>, 
                                    ISearchService<CustomerLinkedItemModel, CustomerLinkedItemsFilter>,
-                                   ISearchService<CustomerLastSoldModel, CustomerLastSoldFilter>
+                                   ISearchService<CustomerLastSoldModel, CustomerLastSoldFilter>,
+                                   OMS.Shared.Common.IAsyncLoadableViewModel
     {
+        /// <summary>
+        /// The service loads nothing of its own before use, so it is ready at once.
+        /// </summary>
+        public Task InitializationTask => Task.CompletedTask;
+
         /// <summary>
         /// Every endpoint name passed to this client is resolved under the "Customer" root segment
         /// set in the constructor.

@@ -2107,6 +2107,14 @@ namespace OMS.Remote.Services.Item
                 new { Ids = ids.ToList(), WarehouseId = warehouseId }).ConfigureAwait(false)).List.ToList();
         }
 
+        /// <summary>
+        /// Stores the changed prices of the items.
+        /// </summary>
+        public async Task<bool> BulkUpdatePrice(IList<BulkPriceUpdateItemDto> items)
+        {
+            return await _httpClient.Post<IList<BulkPriceUpdateItemDto>, bool>("BulkUpdatePrice", items).ConfigureAwait(false);
+        }
+
         public async Task<bool> UpdateStockStatistics(IList<long> ids)
         {
             return await _httpClient.Post<IdsModel, bool>(

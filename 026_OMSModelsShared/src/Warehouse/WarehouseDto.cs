@@ -70,6 +70,11 @@ namespace OMS.Models.Shared.Warehouse
         /// <summary>
         /// Shows the warehouse name, for example in drop-down lists.
         /// </summary>
+        /// <summary>
+        /// How the warehouse numbers what it creates.
+        /// </summary>
+        public WarehouseSettingsDto Settings { get; set; } = new WarehouseSettingsDto();
+
         public override string ToString() => Name;
 
         [JsonIgnore]

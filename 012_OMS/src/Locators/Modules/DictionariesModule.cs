@@ -74,6 +74,10 @@ namespace OMS.Locators.Modules
             container.Register<DutyTariffService>();
             container.Register<CountryService>();
 
+            // The pallet numberers: system numbering and the shared outbound handling unit numberer.
+            container.Register<OMS.Shared.Common.Managers.IScheduleNumberService, OMS.Helpers.Numbering.PalletScheduleNumberService>();
+            container.Register<OMS.Shared.Common.Managers.OutboundHandlingUnit.IOutboundHandlingUnitNumberService, OMS.Helpers.Numbering.OutboundHandlingUnitNumberService>();
+
             // The transactions list of a chart-of-accounts entry loads through the account
             // transactions history.
             container.Register<OMS.Remote.Services.Interfaces.ISearchService<OMS.Models.Shared.ChartOfAccount.AccountTransactionListItemDto, OMS.Models.Shared.Filter.DepositFilter>,

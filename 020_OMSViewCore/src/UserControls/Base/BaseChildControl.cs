@@ -56,6 +56,11 @@ namespace OMS.View.Core.UserControls.Base
         /// <summary>The window hosting this view (null while it is not shown).</summary>
         public Window Window => Window.GetWindow(this);
 
+        /// <summary>
+        /// The control this one was opened from, when its opener tells it; null otherwise.
+        /// </summary>
+        public object ParentUserControl { get; set; }
+
         /// <summary>Whether the window hosting this view is the active one.</summary>
         public bool IsActive => Window.GetWindow(this)?.IsActive == true;
 

@@ -21,6 +21,7 @@ using OMS.Utils;
 using OMS.Utils.Helpers.Messenger;
 using OMS.ViewModels.Core.Attributes;
 using OMS.ViewModels.Core.Base;
+using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
@@ -379,7 +380,7 @@ namespace OMS.ViewModels.Dictionary.Pallet.BulkCreate
                 var vm = DependencyLocatorBase.Resolve<BulkCreatePalletItemViewModel>();
                 vm.ParentViewModel = this;
                 await vm.Initialize();
-                vm.Warehouse = Warehouse;
+                vm.SetWarehouse(Warehouse);
                 palletVms.Add(vm);
             }
 

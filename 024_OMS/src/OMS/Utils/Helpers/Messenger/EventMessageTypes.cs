@@ -452,4 +452,5 @@ public enum EventMessageTypes
     HaveOpenSaleOrderChanged = 589,
     SetMainGridSelectedRow = 590,
     DeleteEditViewModelsLinkedToChildren = 591,
+    ScreenResult = 592,
 }

@@ -97,6 +97,13 @@ public class Messenger : IDisposable
     /// </summary>
     public void Send<T>(T message) where T : IEventMessage => Send(message.MessageType, message);
 
+    /// <summary>
+    /// Sends a screen's outcome and result to the control that opened it: the handlers registered
+    /// for ScreenResult receive it as a ScreenResultMessage.
+    /// </summary>
+    public void Send(object target, MessageStatus status, object result) =>
+        Send(EventMessageTypes.ScreenResult, new ScreenResultMessage(target, status, result));
+
     public void Send<T>(EventMessageTypes type, T message)
     {
         var weakActions = _dictionary

@@ -2355,6 +2355,44 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<UnitOfMeasureSelectorEditControl>(dialogSettings);
         }
 
+        /// <summary>
+        /// Whether the item screens opened from here may update items; the archive item editor
+        /// allows it when it loads.
+        /// </summary>
+        public bool CanUpdateItems { get; set; }
+
+        /// <summary>
+        /// The unit-of-measure choice of an adjustment line, whose request (a
+        /// UnitOfMeasureSelectorModel) stands in the "InputParameter" view parameter: opens the
+        /// item's unit selector and answers with the chosen unit and what the line does with its
+        /// quantity (ResetToOriginal converts it, Save keeps it); nothing chosen gives no action.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkEditUomSelectorDialog()
+        {
+            var request = _viewParams.Get<OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorModel>(OMS.ViewModels.BulkEdit.InventoryAdjustment.Selector.Constants.InputParameter);
+            _viewParams["InputParameter"] = new OMS.Domain.Models.UnitOfMeasure.UnitOfMeasureSelectorNavigationModel
+            {
+                ItemId = request?.ItemId ?? 0,
+                CustomerId = request?.CustomerId,
+                UnitOfMeasureSetId = request?.UnitOfMeasure?.UnitOfMeasureSetId ?? 0,
+                BusinessObjectType = Enum.TryParse<BusinessObjectType>(request?.UnitOfMeasureBusinessObjectType?.ToString(), out var businessObjectType)
+                    ? businessObjectType
+                    : BusinessObjectType.Item,
+                SelectedUnitOfMeasure = request?.UnitOfMeasure
+            };
+
+            var response = ShowUnitOfMeasureSelectorEditDialog();
+            var result = response?.Result == true ? response.GetOutputResult<OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorResult>() : null;
+            if (result?.UnitOfMeasure != null)
+            {
+                result.ActionType = result.ConvertQty
+                    ? OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.ResetToOriginal
+                    : OMS.Domain.Models.SaleOrders.UnitOfMeasureSelectorActionType.Save;
+            }
+
+            return new View.Core.Models.DialogResult(response?.Result) { OutputResult = result };
+        }
+
         public View.Core.Models.DialogResult ShowSetPriceDialog(string title)
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings
@@ -2493,6 +2531,18 @@ namespace OMS.Navigation
             };
 
             return NavigationManager.ShowDialogContainer<BulkSaveTaxItemsControl>(dialogSettings);
+        }
+
+        /// <summary>
+        /// Opens the bulk save of imported tax items for the rows, under the bulk action's
+        /// identifier.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowBulkSaveTaxItemsUpload(IList<OMS.Models.Shared.Taxes.TaxItemExcelDto> taxItems, Guid actionIdentifier)
+        {
+            _viewParams["InputModel"] = taxItems;
+            _viewParams["InputParameter"] = actionIdentifier;
+
+            return ShowBulkSaveTaxItemsDialog();
         }
 
         public View.Core.Models.DialogResult ShowBulkShipSaleOrderItemsFromExcelDialog()

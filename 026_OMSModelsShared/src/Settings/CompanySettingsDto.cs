@@ -950,6 +950,28 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
 
     [Description("Open Order Item Default Conflict Settings")]
     public IList<DefaultConflictSettingItemDto> BriefOpenOderItemDefaultConflictSettings { get; set; }
+
+    // Read by the barcode lookup dialog, not declared in the first commit.
+    [Description("Item Description From Barcode Lookup")]
+    public ItemBcDescriptionToDescriptionType ItemBcDescriptionToDescriptionType { get; set; }
+
+    [Description("Item Title From Barcode Lookup")]
+    public ItemBcTitleToNameType ItemBcTitleToNameType { get; set; }
+
+    // Read by the e-mail template editor, not declared in the first commit.
+    [Description("Enable Sending Email / SMS")]
+    public bool EnableSendingEmailSms { get; set; }
+
+    // Read by the archive item editor, not declared in the first commit.
+    [Description("Allow Zero Selling Price")]
+    public bool AllowZeroSellingPrice { get; set; }
+
+    [Description("Default Item Image")]
+    public OMS.Models.Shared.Storage.FileModel DefaultImage { get; set; }
+
+    // Read by the bulk price update, not declared in the first commit.
+    [Description("Show Customer Display Name")]
+    public bool? ShowCustomerDisplayName { get; set; }
 }
 
 /// <summary>

@@ -37,6 +37,17 @@ namespace OMS.ViewModels.Core.Helpers
             return Show(message, "BradeRo", type, button, defaultFocus);
         }
         
+        /// <summary>
+        /// Shows the message with the icon of its type, the buttons and the default focus. A plain
+        /// message box has no room for a button of its own, so the extra button (its result and
+        /// caption) is not offered and the answer is one of the given buttons.
+        /// </summary>
+        public MessageBoxResult Show(string message, MessageType type, MessageBoxButton button, MessageBoxResult defaultFocus,
+            MessageBoxResult extraButtonResult, string extraButtonCaption)
+        {
+            return Show(message, null, type, button, defaultFocus);
+        }
+
         public MessageBoxResult Show(string message, string caption)
         {
             return Show(message, caption, MessageType.None);
@@ -287,6 +298,13 @@ namespace OMS.ViewModels.Core.Helpers
         public MessageBoxResult ShowSuccess(string message) => Show(message, MessageType.Info);
 
         public MessageBoxResult ShowMessage(string message) => Show(message, MessageType.Info);
+
+        /// <summary>
+        /// Shows the message under the caption. The message box draws the system icon of its kind,
+        /// so an image is shown as the information icon.
+        /// </summary>
+        public MessageBoxResult ShowMessage(string message, System.Windows.Media.ImageSource image, string caption) =>
+            Show(message, caption, image == null ? MessageType.None : MessageType.Information, MessageBoxButton.OK);
 
         /// <summary>
         /// Asks a Yes/No question with the given caption; true when the user answers Yes.

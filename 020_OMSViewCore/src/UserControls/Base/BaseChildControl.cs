@@ -61,6 +61,11 @@ namespace OMS.View.Core.UserControls.Base
         /// </summary>
         public OMS.Utils.Helpers.DialogHelper ParentView { get; } = new();
 
+        /// <summary>
+        /// The control this one was opened from, when its opener tells it; null otherwise.
+        /// </summary>
+        public object ParentUserControl { get; set; }
+
         /// <summary>Whether the window hosting this view is the active one.</summary>
         public bool IsActive => Window.GetWindow(this)?.IsActive == true;
 

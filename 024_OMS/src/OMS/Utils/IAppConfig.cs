@@ -60,4 +60,10 @@ public interface IAppConfig
     /// false unless the configuration says otherwise.
     /// </summary>
     bool UseOMSCloudServices => false;
+
+    /// <summary>
+    /// The address of the internal template-editor service (the e-mail template editor); where the
+    /// configuration names none, the server's address.
+    /// </summary>
+    string InternalMeadowApiUrl => BaseUrl;
 }

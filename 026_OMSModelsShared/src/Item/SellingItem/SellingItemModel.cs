@@ -49,6 +49,11 @@ namespace OMS.Models.Shared.Item.SellingItem
         /// </summary>
         public IList<SellingItemSellerDto> Sellers { get; set; }
 
+        /// <summary>
+        /// The note printed on the item's barcode label.
+        /// </summary>
+        public string Note { get; set; }
+
         public decimal InStock { get; set; }
 
         /// <summary>

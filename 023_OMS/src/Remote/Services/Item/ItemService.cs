@@ -1460,6 +1460,17 @@ namespace OMS.Remote.Services.Item
             return list;
         }
 
+        /// <summary>
+        /// The items that carry the given barcodes, with their rate at the warehouse.
+        /// </summary>
+        public async Task<IList<SellingItemModel>> GetPartsByBarcodes(IList<string> barcodes, long? warehouseId)
+        {
+            var list = (await _httpClient.PostList<object, SellingItemModel>(
+                "GetPartsByBarcodes", new { Barcodes = barcodes, WarehouseId = warehouseId })
+                .ConfigureAwait(false)).List.ToList();
+            return list;
+        }
+
         public async Task<IList<SellingItemModel>> LoadSellingItems(LoadSellingItemsModel requestModel)
         {
             var list = (await _httpClient.PostList<LoadSellingItemsModel, SellingItemModel>(
@@ -2126,6 +2137,32 @@ namespace OMS.Remote.Services.Item
             var list = (await _httpClient.GetList<object, ActionLogDto>("LoadItemLogs", new { id = id }))
                 .List.ToList();
             return list.Select(_recentTransactionMapper.MapLog).ToList();
+        }
+
+        /// <summary>
+        /// The stock figures of the items across all warehouses.
+        /// </summary>
+        public async Task<IList<ItemStockStatisticDto>> LoadStockStatistic(IEnumerable<long> ids)
+        {
+            return (await _httpClient.PostList<IdsModel, ItemStockStatisticDto>("LoadStockStatistic",
+                new IdsModel { Ids = ids.ToList() }).ConfigureAwait(false)).List.ToList();
+        }
+
+        /// <summary>
+        /// The stock figures of the items in the warehouse.
+        /// </summary>
+        public async Task<IList<ItemStockStatisticDto>> LoadStockStatisticByWarehouse(IEnumerable<long> ids, long warehouseId)
+        {
+            return (await _httpClient.PostList<object, ItemStockStatisticDto>("LoadStockStatisticByWarehouse",
+                new { Ids = ids.ToList(), WarehouseId = warehouseId }).ConfigureAwait(false)).List.ToList();
+        }
+
+        /// <summary>
+        /// Stores the changed prices of the items.
+        /// </summary>
+        public async Task<bool> BulkUpdatePrice(IList<BulkPriceUpdateItemDto> items)
+        {
+            return await _httpClient.Post<IList<BulkPriceUpdateItemDto>, bool>("BulkUpdatePrice", items).ConfigureAwait(false);
         }
 
         public async Task<bool> UpdateStockStatistics(IList<long> ids)

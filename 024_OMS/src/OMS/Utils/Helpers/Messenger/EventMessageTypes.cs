@@ -452,4 +452,7 @@ public enum EventMessageTypes
     HaveOpenSaleOrderChanged = 589,
     SelectedCashRegister = CashRegisterSelected,
     CustomerSelectedEcommerce = 590,
+    SetMainGridSelectedRow = 591,
+    DeleteEditViewModelsLinkedToChildren = 592,
+    ScreenResult = 593,
 }

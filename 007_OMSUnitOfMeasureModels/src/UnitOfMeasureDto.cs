@@ -1,5 +1,6 @@
 using OMS.Models.Shared.Base;
 using OMS.Shared.Common.Interfaces;
+using OMS.UnitOfMeasure.Models.Enums;
 
 namespace OMS.UnitOfMeasure.Models
 {
@@ -26,6 +27,11 @@ namespace OMS.UnitOfMeasure.Models
         public long? ParentId { get; set; }
 
         public long? UnitOfMeasureTypeId { get; set; }
+
+        /// <summary>
+        /// The unit's category; a fee unit is counted apart from the physical units.
+        /// </summary>
+        public UnitOfMeasureType Type { get; set; }
 
         public long? UnitOfMeasureSetId { get; set; }
 

@@ -23,5 +23,9 @@ public enum UnitOfMeasureType
     [Description("Area (square foot, acre, square meter, etc.)")]
     Area = 5,
     [Description("Time (minute, hour, day, etc.)")]
-    Time = 6
+    Time = 6,
+
+    // Read by the code, not declared in the first commit: values continue after the highest.
+    [Description("Fee")]
+    Fee = 7
 }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using OMS.UnitOfMeasure.Models;
 
 namespace OMS.Models.Shared.Packing
 {
@@ -40,10 +42,38 @@ namespace OMS.Models.Shared.Packing
             OrderItemUniqueIdentifier = source.OrderItemUniqueIdentifier;
             ShipOrderId = source.ShipOrderId;
             LtlPackage = source.LtlPackage;
+            UnitOfMeasure = source.UnitOfMeasure;
+            IsReserveLabel = source.IsReserveLabel;
+            ChildItemsAreSimpleItems = source.ChildItemsAreSimpleItems;
         }
 
         public long ShipOrderId { get; set; }
         public bool LtlPackage { get; set; }
+
+        /// <summary>
+        /// The unit the line is counted in; a fee unit is not a physical package.
+        /// </summary>
+        public UnitOfMeasureDto UnitOfMeasure { get; set; }
+
+        /// <summary>
+        /// True when the case was packed for a reserve label (printed before any quantity is in it).
+        /// </summary>
+        public bool? IsReserveLabel { get; set; }
+
+        /// <summary>
+        /// True when the packages under this one are plain item cases (no further packages inside).
+        /// </summary>
+        public bool ChildItemsAreSimpleItems { get; set; }
+
+        /// <summary>
+        /// True when one of the direct children of this package in items matches the predicate.
+        /// </summary>
+        public bool HasChild(IList<ShipOrderPackingItemDto> items, Func<ShipOrderPackingItemDto, bool> predicate)
+        {
+            return items.Any(item => item.ParentPackingItem != null
+                                     && item.ParentPackingItem.UniqueIdentifier == UniqueIdentifier
+                                     && predicate(item));
+        }
 
         /// <summary>
         /// Returns every descendant found in items. Direct children come first, then each child's

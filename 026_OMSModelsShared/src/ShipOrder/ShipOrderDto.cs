@@ -276,6 +276,11 @@ namespace OMS.Models.Shared.ShipOrder
         public bool HoldOrder { get; set; }
         public bool HasLinkedClosedQuoteRequests { get; set; }
 
+        /// <summary>
+        /// True when the order ships lines of more than one customer PO (sold-to).
+        /// </summary>
+        public bool HasMoreThanOnePo { get; set; }
+
         public long? VendorCarrierId { get; set; }
 
         public string TrailerNumber { get; set; }

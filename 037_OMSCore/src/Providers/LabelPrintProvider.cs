@@ -490,7 +490,17 @@ public class LabelPrintProvider
         await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
     }
 
-    private async Task PrintGenericLabelsInternal(IList<ShipOrderCartonDataSource> dataSources)
+    /// <summary>
+    /// Prints generic label rows already built (and adjusted) by the caller, the way
+    /// PrintGenericLabels prints the rows it builds; without quickPrint the preview opens instead
+    /// of the generic label printer.
+    /// </summary>
+    public Task PrintGenericLabels(IList<ShipOrderCartonDataSource> dataSources, bool quickPrint)
+    {
+        return PrintGenericLabelsInternal(dataSources, !quickPrint);
+    }
+
+    private async Task PrintGenericLabelsInternal(IList<ShipOrderCartonDataSource> dataSources, bool preview = false)
     {
         if (dataSources.Count == 0)
         {
@@ -503,7 +513,8 @@ public class LabelPrintProvider
         // rows gives 6 labels, ordered row1,row2,row1,row2,row1,row2.
         var quantity = settings.DefaultPalletLabelQtyForPallets is null or 0 ? 1 : settings.DefaultPalletLabelQtyForPallets;
         var printerSettings = _printerSettingManager.Settings;
-        var selectedPrinter = printerSettings.GenericLabelPrinter;
+        // No printer name opens the preview (PrintHelperEx.PrintReportAsync).
+        var selectedPrinter = preview ? null : printerSettings.GenericLabelPrinter;
         var copiedDataSources = new List<ShipOrderCartonDataSource>();
 
         for (var i = 0; i < quantity; i++)

@@ -14,5 +14,11 @@ namespace OMS.Reports.DataSources.Label.SoPoAddressLabel
         [HighlightedMember] public string OrderNumber { get; set; }
         [HighlightedMember] public string PurchaseOrderNumber { get; set; }
         [HighlightedMember] public string ShipOrderBarcode { get; set; }
+
+        /// <summary>
+        /// The department the label is printed for (shipping or process-on); empty when none was
+        /// chosen.
+        /// </summary>
+        [HighlightedMember] public string Department { get; set; }
     }
 }

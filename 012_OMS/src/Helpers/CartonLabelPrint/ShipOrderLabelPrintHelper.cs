@@ -526,7 +526,45 @@ namespace OMS.Helpers.CartonLabelPrint
             }
         }
 
-        public async Task PrintSoPoAddressLabels(BaseChildControl window, IList<long> ids, string printerName, int labelsCount = 1)
+        public async Task PrintSoPoAddressLabels(BaseChildControl window, IList<long> ids, string printerName, int labelsCount = 1, string department = null)
+        {
+            var dataSources = await _shipOrderReportService.LoadSoPoAddressLabelDataSources(ids);
+            // The department chosen for the labels, when one was, is printed on each of them.
+            if (!string.IsNullOrEmpty(department))
+            {
+                foreach (var dataSource in dataSources)
+                {
+                    dataSource.Department = department;
+                }
+            }
+
+            await PrintSoPoAddressLabels(window, dataSources, printerName, labelsCount);
+        }
+
+        /// <summary>
+        /// Prints the sold-to PO label of one outbound carton label (its customer, split order
+        /// number, customer PO and barcode) on the SO/PO address label, in labelsCount copies.
+        /// </summary>
+        public async Task<bool> PrintSoldToPoLabel(BaseChildControl window, CartonLabelOutbound label, int labelsCount)
+        {
+            if (label == null)
+            {
+                return false;
+            }
+
+            var dataSource = new SoPoAddressLabelDataSource
+            {
+                ShipTo = label.CustomerName,
+                OrderNumber = label.SplitOrderNumber,
+                PurchaseOrderNumber = label.CustomerPurchaseOrder,
+                ShipOrderBarcode = label.Barcode125
+            };
+
+            await PrintSoPoAddressLabels(window, new List<SoPoAddressLabelDataSource> { dataSource }, null, labelsCount);
+            return true;
+        }
+
+        private async Task PrintSoPoAddressLabels(BaseChildControl window, IList<SoPoAddressLabelDataSource> dataSources, string printerName, int labelsCount)
         {
             var selectedPrinter = printerName;
             if (string.IsNullOrEmpty(selectedPrinter))
@@ -534,8 +572,6 @@ namespace OMS.Helpers.CartonLabelPrint
                 var printerSettings = _printerSettingManager.Settings;
                 selectedPrinter = printerSettings.SoPoAddressLabelPrinter;
             }
-
-            var dataSources = await _shipOrderReportService.LoadSoPoAddressLabelDataSources(ids);
 
             var customReport = (await _customReportService.Load(new CustomReportFilter
             {

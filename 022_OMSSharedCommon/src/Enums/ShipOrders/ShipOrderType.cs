@@ -24,4 +24,6 @@ public enum ShipOrderType
     CustomerPickUp = 4,
     [Description("Send")]
     Send = 5,
+    [Description("Cross Dock Out")]
+    CrossDockOut = 6,
 }

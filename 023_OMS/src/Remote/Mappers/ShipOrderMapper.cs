@@ -131,6 +131,7 @@ public class ShipOrderMapper
             CanCreateLabel            = contract.CanCreateLabel,
             CreatedBy                 = contract.CreatedBy,
             HasLinkedClosedQuoteRequests = contract.HasLinkedClosedQuoteRequests,
+            HasMoreThanOnePo          = contract.HasMoreThanOnePo,
             VendorCarrierId           = contract.VendorCarrierId,
             TrailerNumber             = contract.TrailerNumber,
             SealNumber                = contract.SealNumber,

@@ -501,6 +501,28 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public decimal? CasePerPallet => Model.CasePerPallet;
     public decimal? NumberOfPallets => Model.NumberOfPallets;
 
+    /// <summary>
+    /// True when the line is packed in a mixed case: a case of the order's packing that also holds
+    /// units of another line.
+    /// </summary>
+    public bool IsMix
+    {
+        get
+        {
+            var packingItems = ParentViewModel?.PackingItems;
+            if (IsEmptyItem || Model.Id == null || packingItems == null)
+            {
+                return false;
+            }
+
+            return packingItems.Any(own => own.OrderItemId == Model.Id
+                                           && own.ParentPackingItem != null
+                                           && packingItems.Any(other => other.OrderItemId != Model.Id
+                                                                        && other.ParentPackingItem != null
+                                                                        && other.ParentPackingItem.UniqueIdentifier == own.ParentPackingItem.UniqueIdentifier));
+        }
+    }
+
     public void Roundup()
     {
        var result = _cartonCaseManager.Roundup(GetCartonCaseManagerModel());

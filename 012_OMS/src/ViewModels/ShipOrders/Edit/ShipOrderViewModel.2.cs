@@ -145,9 +145,11 @@ namespace OMS.ViewModels.ShipOrders.Edit
             LocationTagsController locationTagsController,
             OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
             AccountLockService accountLockService,
-            ISendNotificationManager sendNotificationManager
+            ISendNotificationManager sendNotificationManager,
+            OMS.Utils.Settings.PrinterSettingManager printerSettingManager
             ) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _printerSettingManager = printerSettingManager;
             _accountLockService = accountLockService;
             _shipOrderService = shipOrderService;
             _shipOrderPrintService = shipOrderPrintService;

@@ -75,6 +75,12 @@ using OMS.View.Core;
 using OMS.View.Core.Helpers;
 using OMS.View.Core.Managers;
 using OMS.ViewModels.Customer;
+using System.Text.RegularExpressions;
+using System.Windows;
+using OMS.Models.Shared.Dictionaries.Carrier;
+using OMS.Utils.Settings;
+using OMS.View.Core.Models;
+using OMS.Domain.Models.ShipOrders;
 
 namespace OMS.ViewModels.ShipOrders.Edit
 {
@@ -120,7 +126,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 PackingItems = PackingItems,
                 VendorCarrierId = Model.VendorCarrierId,
                 ShipOrderItemPalletIds =
-                    ShipOrderItems.Where(x => x.Quantity > 0).SelectMany(x => x.SelectedPallets).NotEmpty(x => x.Id)
+                    ShipOrderItems.Where(x => x.Qty > 0).SelectMany(x => x.Pallets).NotEmpty(x => x.Id)
                         .Distinct().ToList()
             };
             // The dialog reads this flag from ViewParams together with InputParameter, so both
@@ -148,7 +154,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             Model.LtlSpecialInstructions = dialogResult.SpecialInstructions;
 
             //Remove not used pallets. When we remove a pallet number on the wizard, some of packing items should be deleted
-            var existPallets = PackingItems.Where(x => x.Type == PackingItemType.Ltl).ToList();
+            var existPallets = PackingItems.Where(x => x.LtlPackage).ToList();
             foreach (var package in existPallets.Where(x => dialogResult.Pallets.All(y => x.Id != y.Id)).ToList())
             {
                 PackingItems.Remove(package);
@@ -321,12 +327,52 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
         private async void ShowSendToPick(BaseChildControl window)
         {
-            // Both Warehouse.Id and Model.CustomerId are read with .Value, so they must be set
-            // whenever the command can execute. The window is closed only after the picking window
-            // call completes.
-            await ((ShipOrderWindow)window).SendToPickingWindow(Warehouse.Id.Value, Model.CustomerId.Value, Model.CallForPickOrder, BaseN(), true);
-            Close?.Invoke();
+            // The order goes through the pick preferences dialog the schedule screens use; the
+            // pick orders created there are printed as chosen. The window is closed only after a
+            // confirmed dialog and its printing complete.
+            var shipOrderIds = new List<long> { Model.Id.Value };
+            ViewParams["InputParameter"] = shipOrderIds;
+            if (_navigationExplorer.ShowSendToPickDialog()?.OutputResult is not SendToPickDialogResultModel result)
+            {
+                return;
+            }
+
+            await _shipOrderPrintManager.PrintByDialogResult(result, shipOrderIds);
+            Close(window);
         }
+
+        /// <summary>
+        /// Closes the editor's window without a result.
+        /// </summary>
+        private void Close(BaseChildControl window)
+        {
+            NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = true });
+        }
+
+        /// <summary>
+        /// The pallets picked on the order (the pallet generated from the editor is added to them).
+        /// </summary>
+        public List<PalletListDto> SelectedPallets
+        {
+            get => _selectedPallets;
+            set { _selectedPallets = value; OnPropertyChanged(nameof(SelectedPallets)); }
+        }
+
+        private List<PalletListDto> _selectedPallets;
+
+        /// <summary>
+        /// The carrier the order ships with.
+        /// </summary>
+        public CarrierDto Carrier
+        {
+            get => Model.Carrier;
+            set { Model.Carrier = value; OnPropertyChanged(nameof(Carrier)); }
+        }
+
+        /// <summary>
+        /// True for a cross-dock outbound order, whose labels can go to the process-on department.
+        /// </summary>
+        public bool CrossDockOut => Model?.ShipOrderType == ShipOrderType.CrossDockOut;
 
         public void LoadPallets()
         {
@@ -438,23 +484,31 @@ namespace OMS.ViewModels.ShipOrders.Edit
             // When the settings ask for a count, the configured default count is offered. The
             // regex allows only digits and requires at least one non-zero digit, so 0 and 000 are
             // rejected and 010 is accepted.
-            if (SettingsManager.GetSettings().AskForSoPoAddressLabelCountOnPrint)
+            var printerSettings = _printerSettingManager.Settings;
+            if (printerSettings.AskForSoPoAddressLabelCountOnPrint)
             {
-                var answer = _navigationExplorer.Message(Resources.Dialogs_Label_MessageBox_EnterLabelCount, Resources.Dialogs_Label_MessageBox_LabelCount, MessageBoxButton.OKCancel, MessageBoxType.WPF);
+                var answer = _messageDialog.Show(OMS.Resources.Dictionary.Dialogs_Label_MessageBox_EnterLabelCount, OMS.Resources.Dictionary.Dialogs_Label_MessageBox_LabelCount, MessageBoxButton.OKCancel);
                 if (answer == MessageBoxResult.Cancel)
                     return;
 
                 countSpecified = true;
-                var inputDialog = new InputDialogView(Resources.Dialogs_Label_MessageBox_LabelCount, Resources.Dialogs_Label_MessageBox_EnterLabelCount.Trim(':'), null, SettingsManager.GetSettings().SoPoAddressLabelCount.ToString(), $"^[0-9]*[1-9][0-9]*$");
-                OmsWindow.SetParentWindow(inputDialog);
-                inputDialog.ShowDialog();
+                var countInput = new EditListItemViewModel<string>
+                {
+                    Name = OMS.Resources.Dictionary.Dialogs_Label_MessageBox_EnterLabelCount.Trim(':'),
+                    Value = printerSettings.SoPoAddressLabelCount.ToString()
+                };
 
-                if (!inputDialog.DialogResult.Value)
+                if (_messageDialog.ShowEditList(new EditListRequestModel { Items = new List<EditListItemViewModel> { countInput } }) != true)
+                    return;
+
+                // An answer that is not a positive whole number prints nothing.
+                var answerText = countInput.Value?.Trim();
+                if (answerText == null || !Regex.IsMatch(answerText, "^[0-9]*[1-9][0-9]*$"))
                     return;
 
                 // If parsing fails, for example on a number too large for int, TryParse sets
                 // labelsCount to 0.
-                int.TryParse(inputDialog.Answer, out labelsCount);
+                int.TryParse(answerText, out labelsCount);
             }
 
             SoPrintTarget target = SoPrintTarget.Ship;
@@ -462,7 +516,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             // the label to ProcessOn; any other answer keeps Ship.
             if (CrossDockOut)
             {
-                var chooseTarget = _navigationExplorer.Message(Resources.Message_PrintSoldToPoLabelForProcessOn, Resources.Dialogs_Label_ChooseDepartment, MessageBoxButton.YesNo, MessageBoxType.WPF);
+                var chooseTarget = _messageDialog.Show(OMS.Resources.Dictionary.Message_PrintSoldToPoLabelForProcessOn, OMS.Resources.Dictionary.Dialogs_Label_ChooseDepartment, MessageBoxButton.YesNo);
                 if (chooseTarget == MessageBoxResult.Yes)
                 {
                     target = SoPrintTarget.ProcessOn;
@@ -481,6 +535,19 @@ namespace OMS.ViewModels.ShipOrders.Edit
             await PrintSoPoAddressLabelInternal(window, labelsCount, target);
         }
 
+        /// <summary>
+        /// Prints the order's SO/PO address labels, labelsCount copies, for the department chosen.
+        /// </summary>
+        private async Task PrintSoPoAddressLabelInternal(BaseChildControl window, int labelsCount, SoPrintTarget target)
+        {
+            if (Model.Id == null)
+            {
+                return;
+            }
+
+            await _shipOrderLabelPrintHelper.PrintSoPoAddressLabels(window, new List<long> { Model.Id.Value }, null, labelsCount, target.GetEnumDescription());
+        }
+
         private async Task PrintCartonLabelsForOrderUnitsAsync(BaseChildControl window, int labelsCount)
         {
             var labels = new List<CartonLabelOutbound>();
@@ -494,6 +561,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     var cartonLabel = new CartonLabelOutbound()
                     {
                         Id = Model.Id.Value,
+                        SoldToId = u.SoldTo.Id,
                         CustomerName = u.SoldTo.Name,
                         SplitOrderNumber = $"{u.ShipOrderNumber}{ShipOrderUnit.SplitDelimiter}{u.OrderNumber}",
                         CustomerPurchaseOrder = u.CustomerPurchaseOrderNumber,
@@ -509,7 +577,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
             {
                 // Labels print one after another, each with the same count. The collected results
                 // are not read.
-                result.Add(await ((ShipOrderWindow)window).PrintSoldToPoLabel(l, labelsCount));
+                result.Add(await _shipOrderLabelPrintHelper.PrintSoldToPoLabel(window, l, labelsCount));
             }
         }
 

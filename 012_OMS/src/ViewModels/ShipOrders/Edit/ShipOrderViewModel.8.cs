@@ -54,6 +54,8 @@ using OMS.Reports.Client.Services;
 using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.ShipOrders;
 using OMS.Shared.Common.Models.Address;
+using OMS.Shared.Common.Helpers;
+using OMS.UnitOfMeasure.Models.Enums;
 
 namespace OMS.ViewModels.ShipOrders.Edit
 {
@@ -405,6 +407,40 @@ namespace OMS.ViewModels.ShipOrders.Edit
             await UpdateDueDateByPaymentTerm();
         }
 
+        /// <summary>
+        /// A ship order carries no sales tax of its own (its lines are taxed on the sale order it
+        /// ships); what its ship-to and bill-to addresses drive here is their printed text on the
+        /// order, refreshed from the order's addresses the way the init manager first fills it.
+        /// </summary>
+        private void UpdateShippingAndBillingAddressCustomerSalesTax()
+        {
+            ShippingAddress = AddressHelper.FormatOrderAddressEx(
+                OrderShippingAddress,
+                HideCustomerNameOnShipToAddress,
+                false, false, false, false);
+
+            FormattedBillingAddress = Model.OrderBillingAddress == null
+                ? null
+                : AddressHelper.FormatOrderAddress(Model.OrderBillingAddress);
+        }
+
+        /// <summary>
+        /// A ship order has no due date of its own: what it carries of its payment terms is the
+        /// amount due of the sale order it ships, reloaded here from that order's balance (without a
+        /// sale order the order's own values stay).
+        /// </summary>
+        private async Task UpdateDueDateByPaymentTerm()
+        {
+            if (!Model.SaleOrderId.HasValue)
+            {
+                return;
+            }
+
+            var saleOrderBalance = await _saleOrderService.LoadBalance(Model.SaleOrderId);
+            Model.AmountDue = saleOrderBalance;
+            Model.AmountDueString = saleOrderBalance.ToString("$#,##0.00");
+        }
+
 
         #endregion
 
@@ -637,7 +673,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         /// </summary>
         public decimal? TotalCasesCalculated { 
             get {
-                var totalPacking = PackingItems?.Count(m => m.UnitOfMeasure.Type != InventoryUnitOfMeasureType.Fee) ?? 0;
+                var totalPacking = PackingItems?.Count(m => m.UnitOfMeasure?.Type != UnitOfMeasureType.Fee) ?? 0;
                 // Null when there are no countable packing rows, so the comparison below is false
                 // and the case-pack sum is used.
                 decimal? casesTotal = totalPacking > 0 ? totalPacking : null;

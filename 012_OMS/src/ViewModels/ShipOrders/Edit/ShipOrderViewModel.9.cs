@@ -32,6 +32,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
     using OMS.Models.Shared.Base;
     using OMS.Helpers.CartonLabelPrint;
     using OMS.Models.Shared.Reports.ShipOrder;
+    using OMS.View.Core.Models;
+    using OMS.Shared.Common.Enums.Item;
 
     public partial class ShipOrderViewModel
         : EditWithCustomDataViewModel<ShipOrderModel>,
@@ -217,28 +219,28 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             var itemsWithoutPalletQty = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemKind != ItemKind.Misc &&
+                x.Model.ItemType != ItemType.Charge &&
                 !x.Model.ItemType.IsServiceType() &&
-                x.Model.PalletQty == 0).ToList();
+                x.Model.NumberOfPallets.GetValueOrDefault() == 0).ToList();
             var itemsWithPalletQty = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemKind != ItemKind.Misc &&
+                x.Model.ItemType != ItemType.Charge &&
                 !x.Model.ItemType.IsServiceType() &&
-                x.Model.PalletQty > 0).ToList();
+                x.Model.NumberOfPallets > 0).ToList();
             var itemsWithCasePack = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemKind != ItemKind.Misc &&
+                x.Model.ItemType != ItemType.Charge &&
                 !x.Model.ItemType.IsServiceType() &&
                 x.CasePack > 0 &&
-                x.Case > 0).ToList();
+                x.QtyCasePack > 0).ToList();
             
             if (itemsWithoutPalletQty.Count > 0 || itemsWithPalletQty.Count > 0 || itemsWithCasePack.Count > 0)
             {
                 // Labels are printed from the saved Model.PackingItems, so unsaved changes or
                 // missing packing are saved first.
-                if (IsDirty || Model.PackingItems.Count == 0)
+                if (Changed || Model.PackingItems == null || Model.PackingItems.Count == 0)
                 {
-                    await HandleSave(new SaveOptions { DisplayVerificationViolation = false });
+                    await SaveAndReload();
                 }
 
                 // The lead time defaults to now. Only items without a pallet quantity prompt for
@@ -246,11 +248,13 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 var leadTime = DateTime.Now;
                 if (itemsWithoutPalletQty.Count > 0)
                 {
-                    if (window.DialogService.ShowDialog("Enter Lead Time", "Lead Time", ref leadTime,
-                            typeof(LeadTimeSelectorDialog)) != MessageBoxResult.OK)
+                    var leadTimeInput = new EditListItemViewModel<DateTime> { Name = "Lead Time", Value = leadTime };
+                    if (_messageDialog.ShowEditList(new EditListRequestModel { Items = new List<EditListItemViewModel> { leadTimeInput } }) != true)
                     {
                         return;
                     }
+
+                    leadTime = leadTimeInput.Value;
                     
                     // The generic label uses the first Pack packing item of these items, falls
                     // back to the first Case packing item, and otherwise uses an empty packing
@@ -279,26 +283,26 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     // In grouped mode, only items with a pallet quantity are iterated, and the
                     // loop stops after the first item that has packing. In ungrouped mode, every
                     // order item from GerOrderItems is iterated.
-                    foreach (var item in HideCasesLabelsOnShipOrder ? itemsWithPalletQty : GerOrderItems())
+                    foreach (var item in HideCasesLabelsOnShipOrder ? itemsWithPalletQty : ShipOrderItems.Where(x => !x.IsEmptyItem).ToList())
                     {
                         // Case packings count if they have a quantity or are reserve labels.
                         var model = Model.PackingItems.Where(x =>
                             x.FreightPacking is { Type: FreightPackingType.Case } && x.OrderItemId == item.Model.Id &&
-                            (x.Qty > 0 || x.isReserveLabel == true)).ToList();
+                            (x.Qty > 0 || x.IsReserveLabel == true)).ToList();
                         if (model.Count > 0)
                         {
                             // In grouped mode the summary count also includes the item's pallet
                             // quantity, truncated to an integer.
                             var reportModel = GetGenericLabelReportModel(
                                 HideCasesLabelsOnShipOrder
-                                    ? model.Count + (int)item.PalletQty.GetValueOrDefault()
+                                    ? model.Count + (int)item.NumberOfPallets.GetValueOrDefault()
                                     : model.Count);
                             // Each packing item gets its own single label. Reserve labels get a
                             // pallet count of zero.
                             foreach (var packingItem in model)
                             {
                                 await new ShipOrdersSignatureCaseReportPrintConfiguration(
-                                    GetGenericLabelReportModel(1, packingItem.isReserveLabel == true), packingItem,
+                                    GetGenericLabelReportModel(1, packingItem.IsReserveLabel == true), packingItem,
                                     leadTime, true).PrintAsync(true);
                             }
 
@@ -311,7 +315,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                             // in ungrouped mode.
                             await new ShipOrdersSignatureCaseReportPrintConfiguration(reportModel, item.Model, leadTime)
                                 .PrintAsync(true);
-                            window.ViewModel.Messenger.Send(new ShipOrderCaseLabelsPrintMessage(item.Model));
+                            Messenger.Publish(new ShipOrderCaseLabelsPrintMessage(item.Model));
                         }
                     }
                 }
@@ -319,21 +323,21 @@ namespace OMS.ViewModels.ShipOrders.Edit
                 {
                     // This works the same way as the case loop above, but for Pack packing items
                     // of items that have a case pack.
-                    foreach (var item in HideCasesLabelsOnShipOrder ? itemsWithCasePack : GerOrderItems())
+                    foreach (var item in HideCasesLabelsOnShipOrder ? itemsWithCasePack : ShipOrderItems.Where(x => !x.IsEmptyItem).ToList())
                     {
                         var model = Model.PackingItems.Where(x =>
                             x.FreightPacking is { Type: FreightPackingType.Pack } && x.OrderItemId == item.Model.Id &&
-                            (x.Qty > 0 || x.isReserveLabel == true)).ToList();
+                            (x.Qty > 0 || x.IsReserveLabel == true)).ToList();
                         if (model.Count > 0)
                         {
                             var reportModel = GetGenericLabelReportModel(
                                 HideCasesLabelsOnShipOrder
-                                    ? model.Count + (int)item.PalletQty.GetValueOrDefault()
+                                    ? model.Count + (int)item.NumberOfPallets.GetValueOrDefault()
                                     : model.Count);
                             foreach (var packingItem in model)
                             {
                                 await new ShipOrdersSignatureCaseReportPrintConfiguration(
-                                    GetGenericLabelReportModel(1, packingItem.isReserveLabel == true), packingItem,
+                                    GetGenericLabelReportModel(1, packingItem.IsReserveLabel == true), packingItem,
                                     leadTime, true).PrintAsync(true);
                             }
 
@@ -344,7 +348,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
                             await new ShipOrdersSignatureCaseReportPrintConfiguration(reportModel, item.Model, leadTime)
                                 .PrintAsync(true);
-                            window.ViewModel.Messenger.Send(new ShipOrderCaseLabelsPrintMessage(item.Model));
+                            Messenger.Publish(new ShipOrderCaseLabelsPrintMessage(item.Model));
                         }
                     }
                 }

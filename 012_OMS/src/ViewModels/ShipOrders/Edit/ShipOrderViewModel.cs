@@ -128,6 +128,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private readonly CommandExecutionManager _commandExecutionManager;
         private readonly WebPortalNavigationHelper _webPortalNavigationHelper;
         private readonly ISendNotificationManager _sendNotificationManager;
+        private readonly OMS.Utils.Settings.PrinterSettingManager _printerSettingManager;
         private const string ShipActionCommandTag = "ShipOrderShipAction";
         private ColumnSelectorViewModel _columnSelector;
         private bool _isShipQtyLostFocus;

@@ -73,6 +73,17 @@ namespace OMS.Utils.Settings
 
         public string SoPoAddressLabelPrinter { get; set; }
         public SoPoAddressLabelSize? SoPoAddressLabelSize { get; set; }
+
+        /// <summary>
+        /// When set, printing the SO/PO address label asks how many labels to print, offering
+        /// SoPoAddressLabelCount.
+        /// </summary>
+        public bool AskForSoPoAddressLabelCountOnPrint { get; set; }
+
+        /// <summary>
+        /// The number of SO/PO address labels offered when the count is asked for.
+        /// </summary>
+        public int SoPoAddressLabelCount { get; set; } = 1;
         public string CashDrawerPrinter { get; set; }
         public string CheckStockLabelPrinter { get; set; }
         public bool CashDrawerConnectedToPrinter { get; set; }

@@ -344,6 +344,11 @@ namespace OMS.Domain.Models.ShipOrders
 
 		public bool HasLinkedClosedQuoteRequests { get; set; }
 
+		/// <summary>
+		/// True when the order ships lines of more than one customer PO (sold-to).
+		/// </summary>
+		public bool HasMoreThanOnePo { get; set; }
+
 		#endregion
 
 		public long? VendorCarrierId { get; set; }

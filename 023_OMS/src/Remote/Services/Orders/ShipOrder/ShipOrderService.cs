@@ -509,6 +509,19 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List.ToList();
         }
 
+        /// <summary>
+        /// The order units the ship order ships: one per source order and customer PO, with its
+        /// sold-to.
+        /// </summary>
+        public async Task<IList<ShipOrderUnit>> GetOrderUnitsForShipOrder(long shipOrderId)
+        {
+            var response = await _httpClient.GetList<object, ShipOrderUnit>(
+                nameof(GetOrderUnitsForShipOrder),
+                new { ShipOrderId = shipOrderId });
+
+            return response.List.ToList();
+        }
+
         public async Task<IList<NameDto>> GetTransferOrderRelatedShipOrders(long transferOrderId)
         {
             var response = await _httpClient.GetList<object, NameDto>(

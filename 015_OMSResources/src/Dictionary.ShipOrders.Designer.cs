@@ -1,0 +1,31 @@
+// Texts the ship-order editor and the shipping schedule read; not in the first commit (texts in
+// Dictionary.resx, worded from the key names).
+namespace OMS.Resources {
+
+    public partial class Dictionary {
+
+        public static string Dialogs_Label_MessageBox_EnterLabelCount {
+            get {
+                return ResourceManager.GetString("Dialogs_Label_MessageBox_EnterLabelCount", resourceCulture);
+            }
+        }
+
+        public static string Dialogs_Label_MessageBox_LabelCount {
+            get {
+                return ResourceManager.GetString("Dialogs_Label_MessageBox_LabelCount", resourceCulture);
+            }
+        }
+
+        public static string Message_PrintSoldToPoLabelForProcessOn {
+            get {
+                return ResourceManager.GetString("Message_PrintSoldToPoLabelForProcessOn", resourceCulture);
+            }
+        }
+
+        public static string Dialogs_Label_ChooseDepartment {
+            get {
+                return ResourceManager.GetString("Dialogs_Label_ChooseDepartment", resourceCulture);
+            }
+        }
+    }
+}

@@ -44,5 +44,7 @@ namespace OMS.Shared.Common.Enums
         [Description("Drop Off")]
         [Name("Drop Off")]
         DropOff = 9,
+        Picked = PickedUp,
+        NotStarted = NeedsPickup,
     }
 }

@@ -571,6 +571,12 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Ship Order. Print SO/PO Address Label")]
     public bool ShipOrderPrintSoPoAddressLabel { get; set; }
 
+    /// <summary>
+    /// Ship orders without pallets count as two pallets in the shipping schedule reports.
+    /// </summary>
+    [Description("Ship Order. Count Orders Without Pallets as 2 Pallets in Reports")]
+    public bool ShipOrderNonPalletsInReportAs2Pallets { get; set; }
+
     [Description("Ship Order. Send Email")]
     public bool ShipOrderSendEmail { get; set; }
 

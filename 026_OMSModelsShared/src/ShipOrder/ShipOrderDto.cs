@@ -281,6 +281,13 @@ namespace OMS.Models.Shared.ShipOrder
         /// </summary>
         public bool HasMoreThanOnePo { get; set; }
 
+        /// <summary>
+        /// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
+        /// </summary>
+        public NameDto Vendor { get; set; }
+
+        public IList<ShipOrderVendorPickUpItemDto> VendorPickUpItems { get; set; }
+
         public long? VendorCarrierId { get; set; }
 
         public string TrailerNumber { get; set; }

@@ -48,6 +48,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using OMS.Models.Shared.ShipOrder;
+using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Enums.LabelSize;
 using OMS.Reports.DataSources.Label;
 using OMS.Core.Base.Security;
@@ -345,6 +346,50 @@ public class ShipOrderPrintService :
         PrintHelperEx.PrintReport(report, window, printerName);
 
         return true;
+    }
+
+    /// <summary>
+    /// Builds (and renders) the vendor pick-up report of one ship order from the vendor's pick-up
+    /// lines, without printing it, so callers can merge its pages with others.
+    /// </summary>
+    public async Task<XtraReport> BuildVendorPickUpItemsReport(ShipOrderModel shipOrder, NameDto vendor, IList<ShipOrderVendorPickUpItemDto> items)
+    {
+        var settings = await _companySettingsProvider.Get();
+        var rowNumber = 0;
+        var dataSource = new ShipOrderVendorPickUpDataSourceRow
+        {
+            ReportDate = DateTime.Now,
+            Items = (items ?? new List<ShipOrderVendorPickUpItemDto>())
+                .Where(x => vendor?.Id == null || x.VendorId == vendor.Id)
+                .Select(x => new ShipOrderVendorPickUpItemDataSourceRow
+                {
+                    Name = x.Name,
+                    Description = x.Description,
+                    ItemImageFileId = x.ImageId,
+                    OrderedQty = x.Ordered,
+                    ShippedQty = x.ShippedQty,
+                    UnitOfMeasureName = x.UnitOfMeasureName,
+                    QtyPerCase = x.QtyCasePack,
+                    Cases = x.CasePack,
+                    RowNumber = ++rowNumber
+                })
+                .ToArray()
+        };
+
+        await _reportStreamManager.FillStream(dataSource);
+        await _reportStreamManager.FillStream(dataSource.Items.Select(x => (IItemImage)x).ToList());
+
+        var report = new ShipOrderVendorPickUpReport
+        {
+            DataSource = new[]
+            {
+                dataSource
+            },
+            HideCases = !settings.EnableCasesForShipOrder
+        };
+
+        await report.CreateDocumentAsync();
+        return report;
     }
 
     public async Task<bool> PrintVendorPickUpItemsReport(BaseChildControl window, IList<long> shipOrderIds)

@@ -631,6 +631,17 @@ public class ShipOrderPrintManager
         var printerSettings = _printerSettingManager.Settings ;
         // Settings may be null here, which leaves no printer and portrait layout.
         string selectedPrinter = printerSettings?.ShippingScheduleGroupedByZonePdfPrinter;
+        var reportMerge = await BuildListGroupedByZoneReport(filter);
+        await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
+    }
+
+    /// <summary>
+    /// Builds the schedule list grouped by zone as one document of all the zones' pages (landscape
+    /// when the printer settings ask for it), without printing it.
+    /// </summary>
+    public async Task<XtraReport> BuildListGroupedByZoneReport(ShippingScheduleGroupedByZoneReportFilter filter)
+    {
+        var printerSettings = _printerSettingManager.Settings ;
         var isLandscape = printerSettings?.ShippingScheduleGroupedByZoneLandscape ?? false;
         var dataSources = await _shipOrderReportService.CreateShippingScheduleListGroupedByZoneDataSource(filter);
         var reportMerge = new XtraReport();
@@ -660,7 +671,7 @@ public class ShipOrderPrintManager
         }
 
         reportMerge.ModifyDocument(x => x.AddPages(reports.SelectMany(r => r.Pages)));
-        await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
+        return reportMerge;
     }
 
     public async Task PrintAwaitingPOsReport(ShippingScheduleAwaitingPOsReportFilter filter, CancellationToken cancellationToken = default)
@@ -668,6 +679,15 @@ public class ShipOrderPrintManager
         var printerSettings = _printerSettingManager.Settings;
         // The awaiting POs report uses the grouped-by-zone report's printer setting.
         string selectedPrinter = printerSettings?.ShippingScheduleGroupedByZonePdfPrinter;
+        var reportMerge = await BuildAwaitingPOsReport(filter, cancellationToken);
+        await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
+    }
+
+    /// <summary>
+    /// Builds the awaiting-POs report as one document of all its pages, without printing it.
+    /// </summary>
+    public async Task<XtraReport> BuildAwaitingPOsReport(ShippingScheduleAwaitingPOsReportFilter filter, CancellationToken cancellationToken = default)
+    {
         var dataSources = await _shipOrderReportService.BuildShippingScheduleAwaitingPOsDataSources(filter, cancellationToken);
         var reportMerge = new XtraReport();
         await reportMerge.CreateDocumentAsync();
@@ -685,7 +705,7 @@ public class ShipOrderPrintManager
         }
 
         reportMerge.ModifyDocument(x => x.AddPages(reports.SelectMany(r => r.Pages)));
-        await PrintHelperEx.PrintReportAsync(reportMerge, null, selectedPrinter);
+        return reportMerge;
     }
 
     public async Task PrintShipOrderDocuments(BaseChildControl window, IList<long> shipOrderIds)

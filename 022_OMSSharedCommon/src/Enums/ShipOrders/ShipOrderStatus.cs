@@ -88,4 +88,14 @@ public enum ShipOrderStatus
     ReadyForPickup = 26,
     [Description("Partially Delivered Completed")]
     PartiallyDeliveredCompleted = 27,
+    Ready = ReadyToShip,
+    ReadyForPick = AvlForPicking,
+    [Description("Pick")]
+    Pick = 28,
+    [Description("Partial Confirm")]
+    PartialConfirm = 29,
+    [Description("Not Confirmed Yes")]
+    NotConfirmedYes = 30,
+    [Description("Waiting For Accounting Integration")]
+    WaitingForAccountingIntegration = 31,
 }

@@ -73,6 +73,11 @@ namespace OMS.Models.Schedule.Common.Filters
         public bool PickOrderAttentionOnly { get; set; }
         public bool OnlyNotReserved { get; set; }
         public bool GroupByZone { get; set; }
+
+        /// <summary>
+        /// When set, an order shipped without pallets counts as two pallet spaces in the report.
+        /// </summary>
+        public bool AdjustSpacesFor2Pallets { get; set; }
         public bool ShowItems { get; set; }
 
         public string RefNumber { get; set; }

@@ -264,6 +264,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public NameDto ConfirmBy => Model.ConfirmBy;
         public string Zone => Model.ShippingZone?.Name;
+
+        /// <summary>
+        /// The id of the order's shipping zone; null when it has none.
+        /// </summary>
+        public long? ShipOrderZoneId => Model.ShippingZone?.Id;
         public IList<UserListItemDto> SuggestedPickers => Model.SuggestedPickers;
         public IList<UserListItemDto> SuggestedCheckers => Model.SuggestedCheckers;
         public string Truck => Model.Truck?.Name;

@@ -44,6 +44,9 @@ using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Files;
 using OMS.Models.Shared.Inventory;
 using OMS.Shared.Common.Enums;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.UserControls.Ship.Dialogs;
+using OMS.Models.Shared.Item.Filters;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
@@ -127,7 +130,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
 
 
-            var selectedPrinter = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderPrinter));
+            var selectedPrinter = _printerSettingManager.Settings.PackingSlipPdfPrinter;
             await PrintInvoicesWithPackingSlipsInternalAsync(window, selectedPrinter, selectedOrderIds, printByOrderQty);
         }
 
@@ -140,8 +143,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // The packing items are checked before any report is built.
             _shipOrderPrintService.CheckPackingItems(shipOrders);
 
-            var selectedPrinter =
-                await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderPrinter));
+            var selectedPrinter = _printerSettingManager.Settings.PackingSlipPdfPrinter;
 
             var reports = new List<XtraReport>();
 
@@ -167,7 +169,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     x.AddPages(reports.SelectMany(x => x.Pages));
                 });
 
-                PrintHelperEx.PrintReport(mergeReport, window.ParentWindow, selectedPrinter);
+                PrintHelperEx.PrintReport(mergeReport, window, selectedPrinter);
             }
         }
 
@@ -303,7 +305,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // Lists grouped by zone use the schedule PDF printer, not the ship order printer used
             // for invoices and slips.
-            var printer = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderSchedulePdfPrinter));
+            var printer = _printerSettingManager.Settings.ShippingScheduleGroupedByZonePdfPrinter;
 
             PrintHelperEx.PrintReport(mergeReport, ParentWindow, printer);
         }
@@ -324,7 +326,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         private async Task PrintAwaitingPOs()
         {
-            var printer = await _companySettingsProvider.GetPrinter(nameof(CompanySettingsDto.ShipOrderSchedulePdfPrinter));
+            var printer = _printerSettingManager.Settings.ShippingScheduleAwaitingPOsPdfPrinter;
 
             // The report covers every row in the grid, not just the selected ones.
             var report = await CreateAwaitingPOsReport(Items.ToList());
@@ -366,7 +368,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             {
                 StartDate = null,
                 EndDate = null,
-                Statuses = new List<ShipOrderStatus>
+                ShipOrderStatuses = new List<ShipOrderStatus>
                 {
                     ShipOrderStatus.PartialConfirm,
                     ShipOrderStatus.NotConfirmedYes,
@@ -374,12 +376,10 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 }
             };
 
-            // The company settings are read through a new provider instance, not the injected
-            // _companySettingsProvider.
-            var service = new CompanySettingsProvider();
+            // The company settings are read through the injected provider; they are the settings
+            // the export runs with.
             var settingsDto =
-                (await service.Get().ConfigureAwait(false))
-                .ToCompanySettings();
+                await _companySettingsProvider.Get();
 
             // The two-pallet space rule is switched on only when the company setting asks for it,
             // and otherwise it stays at the filter default.
@@ -388,9 +388,162 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 filter.AdjustSpacesFor2Pallets = true;
             }
 
-            var loadSettings = settingsDto.ToLoadViewSettings();
+            var loadSettings = settingsDto;
 
             await ExportShipOrderHelper.ExportToExcel(allItemsToExport, filter, loadSettings, ParentWindow, CompanyId, onlyNotReserved, showItems, groupByZone);
+        }
+
+        /// <summary>
+        /// Prints the invoices of the selected ship orders.
+        /// </summary>
+        private async Task PrintInvoicesAsync(BaseChildControl window)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await _shipOrderPrintManager.PrintInvoices(window, selectedOrderIds);
+        }
+
+        /// <summary>
+        /// Prints the bills of lading of the selected ship orders.
+        /// </summary>
+        private async Task PrintBillOfLadingReportAsync(BaseChildControl window)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await _billOfLadingPrintService.PrintReport(window, selectedOrderIds);
+        }
+
+        /// <summary>
+        /// Prints the external packing slips (the PDFs attached to the orders) of the selected ship
+        /// orders.
+        /// </summary>
+        private async Task PrintExternalReportAsync(BaseChildControl window)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await _shipOrderPrintManager.PrintExternalReportByShipOrderIds(window, selectedOrderIds);
+        }
+
+        /// <summary>
+        /// Prints one pallet label set for the selected ship orders on the pallet label printer.
+        /// </summary>
+        private async Task PrintPalletLabelAsync()
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await _shipOrderLabelPrintHelper.PrintPalletLabels(null, selectedOrderIds, null, 1);
+        }
+
+        /// <summary>
+        /// Prints the packing slips of the selected ship orders, by ordered quantity when asked.
+        /// </summary>
+        private async Task PrintShipOrderPackingSlipsAsync(BaseChildControl window, bool printByOrderQty)
+        {
+            var selectedOrderIds = await ResolveSelectedOrderIdsAsync();
+            if (selectedOrderIds.Count == 0)
+            {
+                return;
+            }
+
+            await _shipOrderPrintManager.PrintReport(window, selectedOrderIds, null, printByOrderQty);
+        }
+
+        /// <summary>
+        /// The models of the rows the list shows.
+        /// </summary>
+        private List<ShipOrderScheduleListItemModel> Models => Items.Select(x => x.Model).ToList();
+
+        /// <summary>
+        /// The window the list's own windows (exports, previews) belong to: the main window.
+        /// </summary>
+        private Window ParentWindow => Application.Current?.MainWindow;
+
+        /// <summary>
+        /// The company the list's exports are for: the company whose settings the list runs with.
+        /// </summary>
+        private long? CompanyId => _companySettingsProvider.GetCached()?.Id;
+
+        /// <summary>
+        /// The rows the list shows, grouped by the key given, in the order the keys first appear.
+        /// </summary>
+        private IEnumerable<IGrouping<TKey, ShipOrderScheduleListItemViewModel>> Query<TKey>(Func<ShipOrderScheduleListItemViewModel, TKey> keySelector)
+        {
+            return Items.GroupBy(keySelector);
+        }
+
+        /// <summary>
+        /// Builds the schedule list report of one zone's rows (grouped by zone), without printing
+        /// it; the zone key is -1 for the rows without a zone.
+        /// </summary>
+        private async Task<XtraReport> CreateOrderListReport(long zoneId, List<ShipOrderScheduleListItemViewModel> groupOrders)
+        {
+            var ids = groupOrders.Where(x => x.IsShipOrderRow && x.Model?.ShipOrder?.Id != null)
+                .Select(x => x.Model.ShipOrder.Id.Value)
+                .ToList();
+
+            return await _shipOrderPrintManager.BuildListGroupedByZoneReport(new ShippingScheduleGroupedByZoneReportFilter
+            {
+                ObjectFilter = new ShippingScheduleFilter
+                {
+                    GroupByZone = true,
+                    Ids = ids,
+                    ZoneIds = zoneId == -1 ? null : new List<long> { zoneId }
+                },
+                SelectedIds = ids,
+                IsLandscape = _printerSettingManager.Settings?.ShippingScheduleGroupedByZoneLandscape ?? false
+            });
+        }
+
+        /// <summary>
+        /// Builds the awaiting-POs report of the rows given, without printing it.
+        /// </summary>
+        private async Task<XtraReport> CreateAwaitingPOsReport(List<ShipOrderScheduleListItemViewModel> orders)
+        {
+            var ids = orders.Where(x => x.IsShipOrderRow && x.Model?.ShipOrder?.Id != null)
+                .Select(x => x.Model.ShipOrder.Id.Value)
+                .ToList();
+
+            return await _shipOrderPrintManager.BuildAwaitingPOsReport(new ShippingScheduleAwaitingPOsReportFilter
+            {
+                ObjectFilter = new ShippingScheduleFilter { Ids = ids },
+                SelectedIds = ids,
+                IsLandscape = _printerSettingManager.Settings?.ShippingScheduleAwaitingPOsLandscape ?? true
+            });
+        }
+
+        /// <summary>
+        /// The row of one route pickup stage among the routing tags; its counter is filled from
+        /// the server's counters by stage value.
+        /// </summary>
+        private SelectableViewModel<DocumentTagCounterDto> RoutingStageRow(RoutePickupStage stage)
+        {
+            return new SelectableViewModel<DocumentTagCounterDto>
+            {
+                Value = new DocumentTagCounterDto
+                {
+                    Id = (long)stage,
+                    Name = stage.GetEnumDescription(),
+                    Kind = TagKind.RoutePickupStage,
+                    RoutePickupStageValue = (int)stage,
+                },
+                IsNotNeedRefresh = true,
+            };
         }
 
         public bool IncludePickups

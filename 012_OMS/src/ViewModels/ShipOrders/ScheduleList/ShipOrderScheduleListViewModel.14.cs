@@ -50,6 +50,7 @@ using OMS.ECommerce.Models;
 using OMS.Models.Shared.Enums;
 using DevExpress.Data;
 using System.Collections.Concurrent;
+using OMS.Remote.Services.Customer;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
@@ -279,6 +280,22 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             Vendors = (await _vendorService.LoadVendorsAwaitingPo()).ToList();
 
             return true;
+        }
+
+        /// <summary>
+        /// The debt-hold check the list's shipping runs through; null while the company does not
+        /// track past-due orders, so no customer counts as held for debt.
+        /// </summary>
+        public DebtHoldService DebtHoldService { get; private set; }
+
+        /// <summary>
+        /// Applies the company's finance settings to the list: the debt-hold check is used only
+        /// while the company tracks past-due orders.
+        /// </summary>
+        private async Task FinanceSettingsInitialize()
+        {
+            var settings = await _companySettingsProvider.Get();
+            DebtHoldService = settings.DoNotTrackPastDueOrder ? null : _debtHoldService;
         }
     }
 }

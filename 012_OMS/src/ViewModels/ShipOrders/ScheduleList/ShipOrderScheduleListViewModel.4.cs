@@ -318,9 +318,11 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             AccountLockService accountLockService,
             OrderLockService orderLockService,
             ShipBeforePrintManager shipBeforePrintManager,
-            ShippingScheduleRoutingBucketRule shippingScheduleRoutingBucketRule)
+            ShippingScheduleRoutingBucketRule shippingScheduleRoutingBucketRule,
+            DebtHoldService debtHoldService)
             : base(viewParams, shippingScheduleService, navigationManager, messenger)
         {
+            _debtHoldService = debtHoldService;
             _orderLockService = orderLockService;
             _shippingScheduleRoutingBucketRule = shippingScheduleRoutingBucketRule;
             _accountLockService = accountLockService;

@@ -308,6 +308,7 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     private readonly BillOfLadingPrintService _billOfLadingPrintService;
     private readonly PrinterSettingManager _printerSettingManager;
     private readonly DialogHelper _dialogHelper;
+    private readonly DebtHoldService _debtHoldService;
 
     private bool _includePickups;
     private bool _includeDropOffs;

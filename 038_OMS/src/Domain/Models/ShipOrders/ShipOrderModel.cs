@@ -349,6 +349,13 @@ namespace OMS.Domain.Models.ShipOrders
 		/// </summary>
 		public bool HasMoreThanOnePo { get; set; }
 
+		/// <summary>
+		/// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
+		/// </summary>
+		public NameDto Vendor { get; set; }
+
+		public IList<ShipOrderVendorPickUpItemDto> VendorPickUpItems { get; set; }
+
 		#endregion
 
 		public long? VendorCarrierId { get; set; }

@@ -35,5 +35,7 @@ namespace OMS.Shared.Common.Enums
         Requested = 11,
         True = OnHold,
         Overridden = Ovveriden,
+        [Description("Credit Hold")]
+        CreditHold = 12,
     }
 }

@@ -55,5 +55,6 @@ namespace OMS.Shared.Common.Enums.ShipOrders
         Start = 10,
         [Description("In Progress")]
         InProgress = 11,
+        Ready = ReadyToPick,
     }
 }

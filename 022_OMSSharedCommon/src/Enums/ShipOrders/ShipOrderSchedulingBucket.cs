@@ -81,5 +81,6 @@ public enum ShipOrderSchedulingBucket
     [Description("Finished")]
     Finished = 28,
     OnHold = HoldOrder,
+    Hold = HoldOrder,
     Unscheduled = UnScheduled,
 }

@@ -10,6 +10,7 @@ using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Invoice;
 using OMS.Models.Shared.SaleOrder.Restriction;
+using OMS.Models.Shared.SaleOrder;
 using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Navigation;
@@ -119,7 +120,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 return false;
             List<ShipOrderScheduleListItemModel> orders = this.GetApplicableShipOrderModels();
             long? warehouseId = orders.FirstOrDefault<ShipOrderScheduleListItemModel>()?.WarehouseId;
-            List<long> customerIds = orders.Where<ShipOrderScheduleListItemModel>((Func<ShipOrderScheduleListItemModel, bool>) (x => x.Customer != null)).Select<ShipOrderScheduleListItemModel, long>((Func<ShipOrderScheduleListItemModel, long>) (x => ((BaseDto) x.Customer).Id)).ToList<long>();
+            List<long> customerIds = orders.Where<ShipOrderScheduleListItemModel>((Func<ShipOrderScheduleListItemModel, bool>) (x => x.Customer != null && x.Customer.Id.HasValue)).Select<ShipOrderScheduleListItemModel, long>((Func<ShipOrderScheduleListItemModel, long>) (x => ((BaseDto) x.Customer).Id.Value)).ToList<long>();
             List<NameDto> shipOrderModels = orders.Where<ShipOrderScheduleListItemModel>((Func<ShipOrderScheduleListItemModel, bool>) (x =>
             {
                 long? id = x.Id;
@@ -332,8 +333,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             long? warehouseId = shipOrderModels.FirstOrDefault()?.WarehouseId;
             // Customer ids are deduplicated here, so several orders for one customer pass that
             // customer once.
-            List<long> customerIds = shipOrderModels.Select(o => o.Customer).Where(o => o != null).Select(c => c.Id).Distinct().ToList();
-            ViewParams["Ids"] = shipOrderModels.Where(x => x.Id is not null).Select(x => new NameDto { Id = x.Id, Name = x.ShipOrder, CustomerDisplayName = x.CustomerDisplayName }).ToList();
+            List<long> customerIds = shipOrderModels.Select(o => o.Customer).Where(o => o?.Id != null).Select(c => c.Id.Value).Distinct().ToList();
+            ViewParams["Ids"] = shipOrderModels.Where(x => x.Id is not null).Select(x => new NameDto { Id = x.Id, Name = x.ShipOrder?.Name, ExtendedName = x.CustomerDisplayName }).ToList();
             ViewParams["Warehouse"] = warehouseId;
             ViewParams["CustomerId"] = customerIds;
             ViewParams["IsShipped"] = false;
@@ -466,7 +467,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             ShipOrderScheduleListItemViewModel itemViewModel = DependencyLocatorBase.DependencyContainer.Resolve<ShipOrderScheduleListItemViewModel>();
             itemViewModel.Model = model;
             itemViewModel.Id = model.Id;
-            itemViewModel.ParentViewModel = (IViewModel) this;
+            itemViewModel.ParentViewModel = this;
             itemViewModel.Initialize().Forget();
             itemViewModel.HoldOnReasonStr = model.HoldOnReason.GetEnumFlagDescription<OrderHoldOnReason>();
             this._appointmentItemViewModels[model] = itemViewModel;
@@ -500,6 +501,26 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 this._selectedBucket = ShipOrderSchedulingBucket.Attention;
             else
                 this._selectedBucket = ShipOrderSchedulingBucket.Scheduled;
+        }
+
+        /// <summary>
+        /// Prints the documents of the selection: the ship orders' documents (packing slips, bills
+        /// of lading and labels as the printer settings say) and then the routing documents.
+        /// </summary>
+        private async Task PrintDocumentsAsync(BaseChildControl window)
+        {
+            var documents = await ResolveSharedActionDocumentsAsync();
+            var shipOrderIds = documents.Where(x => x.BusinessObjectType == BusinessObjectType.ShipOrder)
+                .Select(x => x.Id)
+                .Distinct()
+                .ToList();
+            if (shipOrderIds.Count > 0)
+            {
+                await _shipOrderPrintManager.PrintShipOrderDocuments(window, shipOrderIds);
+            }
+
+            await _scheduleDocumentPrintDispatcher.PrintRoutingDocumentsAsync(window,
+                documents.Where(x => x.BusinessObjectType != BusinessObjectType.ShipOrder).ToList());
         }
 
         /// <summary>

@@ -459,6 +459,16 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return await _httpClient.Post<IdModel, OrderHoldDetailDto>("HoldDetail", new IdModel { Id = saleOrderId });
     }
 
+    /// <summary>
+    /// The sale orders the ship orders ship, one row a ship order, with their hold state.
+    /// </summary>
+    public async Task<List<SaleOrderListResultDto>> LoadBulkList(IList<long> shipOrderIds)
+    {
+        var response = await _httpClient.PostList<IdsModel, SaleOrderListResultDto>(nameof(LoadBulkList), new IdsModel { Ids = shipOrderIds });
+
+        return response.List.ToList();
+    }
+
     public async Task<IList<SaleOrderRestrictionEntryDto>> LoadRestrictions(IList<long> saleOrderIds)
     {
         var response = await _httpClient.PostList<IdsModel, SaleOrderRestrictionEntryDto>(nameof(LoadRestrictions), new IdsModel { Ids = saleOrderIds });

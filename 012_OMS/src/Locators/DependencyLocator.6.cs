@@ -162,6 +162,10 @@ namespace OMS.Locators
 
         public static ShippingLockOverrideViewModel ShippingLockOverride => Initialize<ShippingLockOverrideViewModel>();
 
+        public static FollowUpRequestEditViewModel FollowUpRequestEdit => Initialize<FollowUpRequestEditViewModel>();
+
+        public static OMS.ViewModels.DocumentTags.ItemAttentionNeededDialogViewModel ItemAttentionNeededDialog => Initialize<OMS.ViewModels.DocumentTags.ItemAttentionNeededDialogViewModel>();
+
         public static AdminOverrideViewModel AdminOverride => Initialize<AdminOverrideViewModel>();
 
         public static ReportBuilderViewModel ReportBuilder => Initialize<ReportBuilderViewModel>();

@@ -4315,6 +4315,59 @@ namespace OMS.Navigation
                 });
         }
 
+        /// <summary>
+        /// Opens a follow-up request (an approval application) from the "InputModel" view
+        /// parameter; "InputParameter" set to "Edit" opens it for editing.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowFollowUpRequestEditDialog()
+        {
+            return NavigationManager.ShowDialogContainer<FollowUpRequestEditControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Follow-Up Request",
+                });
+        }
+
+        /// <summary>
+        /// Opens the item attention-needed dialog for the ItemAttentionNeededContext in the
+        /// "InputParameter" view parameter, adding reasons; gives back the saved note and the
+        /// line's reasons, or defaults when the dialog is cancelled.
+        /// </summary>
+        public (TNote Note, TReasons Reasons) ShowItemAttentionNeededDialog<TNote, TReasons>()
+        {
+            var result = NavigationManager.ShowDialogContainer<OMS.UserControls.DocumentTags.Dialogs.ItemAttentionNeededDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Attention Needed",
+                });
+
+            return result.OutputResult is ValueTuple<TNote, TReasons> output ? output : default;
+        }
+
+        /// <summary>
+        /// Opens the item attention-needed dialog in its remove mode; gives back the reasons left
+        /// on the line, or null when the dialog is cancelled.
+        /// </summary>
+        public TReasons ShowItemAttentionNeededDialog<TReasons>()
+        {
+            var result = NavigationManager.ShowDialogContainer<OMS.UserControls.DocumentTags.Dialogs.ItemAttentionNeededDialogControl>(
+                new View.Core.Models.OpenDialogSettings
+                {
+                    Title = "Remove Attention Reasons",
+                });
+
+            return result.OutputResult is TReasons output ? output : default;
+        }
+
+        /// <summary>
+        /// Tells the user why the order failed its past-due check.
+        /// </summary>
+        public void ShowPastDueMessage(string message)
+        {
+            DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+                .Show(message, OMS.Shared.Common.Enums.MessageType.Warning);
+        }
+
         public View.Core.Models.DialogResult ShowShippingLockOverrideDialog()
         {
             return NavigationManager.ShowDialogContainer<ShippingLockOverrideControl>(

@@ -17,6 +17,15 @@ namespace OMS.ViewModels.Core
         /// </summary>
         public const string WindowSavingMethod = "WindowSavingMethod";
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The view-parameter keys under which a window gets its input parameter and its input
+        /// model, and the input parameter that opens an editor in edit mode.
+        /// </summary>
+        public const string InputParameterKey = "InputParameter";
+        public const string InputModelKey = "InputModel";
+        public const string EditModeKey = "Edit";
+
         public static class UI
         {
             /// <summary>

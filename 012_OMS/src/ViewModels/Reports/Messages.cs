@@ -19,6 +19,14 @@ public static class Messages
     // Read by the daily sales summary's export.
     public const string ExportExcelComplete = "The Excel file was exported.";
 
+    // Read by the ship order editor's past-due check and shipping overrides.
+    public const string OrderValidationPastDueSearcMessage = "The customer has past-due orders; the order cannot be shipped until they are paid.";
+    public const string ApprovalApplicationOpened = "Approval application opened from the ship order.";
+    public const string PaymentRequiredByAccountLock = "Payment is required before this order can ship: the customer's account is locked.";
+    public const string PaymentRequiredByAccountLockApproved = "The shipping approval was granted; payment is still required before this order can ship.";
+    public const string BooleanSalesOrderShippungApprovalMessage = "Shipping approval required";
+    public const string BooleanSalesOrderShippungApprovalMessageDescription = "The account lock blocks this order from shipping until the approval is granted.";
+
     /// <summary>
     /// Asks whether to delete the order named, without printing anything of it first.
     /// </summary>

@@ -115,6 +115,17 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public string DisplayName => Model.DisplayName;
     public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
     public bool HasAttentionNeeded => AttentionNeededReason != null;
+
+    private ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto> _attentionNeededReasonSuggestions;
+
+    /// <summary>
+    /// The attention-needed reasons marked on the line through the line's attention dialog.
+    /// </summary>
+    public ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto> AttentionNeededReasonSuggestions
+    {
+        get => _attentionNeededReasonSuggestions;
+        set { _attentionNeededReasonSuggestions = value; RaisePropertyChanged(() => AttentionNeededReasonSuggestions); }
+    }
     public string AttentionNeededUserName => Model.AttentionNeededUserName;
     public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;
     public long? ParentId => Model.ParentId;

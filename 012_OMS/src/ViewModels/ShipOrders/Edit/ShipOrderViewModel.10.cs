@@ -37,11 +37,16 @@ using OMS.Models.Shared.Packing;
 using OMS.Models.Shared.ShipOrder;
 using System.Threading.Tasks;
 using OMS.Domain.Models.Filter;
+using OMS.ViewModels.Core;
+using OMS.Utils.Helpers.Messenger;
+using OMS.Utils.Helpers.Messenger.Notifications;
 
 namespace OMS.ViewModels.ShipOrders.Edit;
 
 public partial class ShipOrderViewModel
 {
+    private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+
     /// <summary>
     /// Opens the case allocation dialog for one line's case packing rows and writes back the edited
     /// quantities. Qty and QtyCasePack must have values or the unwrap throws.
@@ -460,7 +465,7 @@ public partial class ShipOrderViewModel
                             ShowShippingOverrideConfirmation(result.Decision);
                             break;
                         case ShippingOverrideDecision.Blocked:
-                            _messenger.Send(new NotificationMessage
+                            Messenger.Publish(new NotificationMessage
                             {
                                 Level = NotificationLevel.Warning,
                                 Level1 = NotificationLevel.Warning,
@@ -690,6 +695,24 @@ public partial class ShipOrderViewModel
         row.AttentionNeededReasonSuggestions = new ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto>(remaining);
         await ReloadLineItem(row);
         return true;
+    }
+
+    /// <summary>
+    /// Reloads a line after its attention reasons changed. The lines are loaded with the order, so
+    /// the order is reloaded and the same line selected again.
+    /// </summary>
+    private async Task ReloadLineItem(ShipOrderItemViewModel row)
+    {
+        var lineId = row?.Model?.Id;
+        var reasons = row?.AttentionNeededReasonSuggestions;
+        await RefreshInternal();
+
+        var reloaded = ShipOrderItems?.FirstOrDefault(x => x.Model?.Id == lineId);
+        if (reloaded != null)
+        {
+            reloaded.AttentionNeededReasonSuggestions = reasons;
+            SelectedShipOrderItem = reloaded;
+        }
     }
 
     private async Task OpenAttentionNeededDialog()

@@ -146,9 +146,11 @@ namespace OMS.ViewModels.ShipOrders.Edit
             OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
             AccountLockService accountLockService,
             ISendNotificationManager sendNotificationManager,
-            OMS.Utils.Settings.PrinterSettingManager printerSettingManager
+            OMS.Utils.Settings.PrinterSettingManager printerSettingManager,
+            OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry apiProxyRegistryMain
             ) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _apiProxyRegistryMain = apiProxyRegistryMain;
             _printerSettingManager = printerSettingManager;
             _accountLockService = accountLockService;
             _shipOrderService = shipOrderService;

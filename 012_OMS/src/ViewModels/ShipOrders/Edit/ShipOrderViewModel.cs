@@ -129,6 +129,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private readonly WebPortalNavigationHelper _webPortalNavigationHelper;
         private readonly ISendNotificationManager _sendNotificationManager;
         private readonly OMS.Utils.Settings.PrinterSettingManager _printerSettingManager;
+        private readonly OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry _apiProxyRegistryMain;
         private const string ShipActionCommandTag = "ShipOrderShipAction";
         private ColumnSelectorViewModel _columnSelector;
         private bool _isShipQtyLostFocus;

@@ -1,6 +1,7 @@
 using OMS.Core.Base;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Customer.Hold.AccountLock;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -84,6 +85,23 @@ namespace OMS.Remote.Services.Customer
 				if (authorization != null)
 					authorization.AdminPassword = null;
 			}
+		}
+
+		/// <summary>
+		/// The active, approved version of the customer's account lock (its order reference tiers);
+		/// null when the customer has none.
+		/// </summary>
+		public async Task<CustomerAccountLockVersionDto> GetActiveVersion(long customerId)
+		{
+			return await _httpClient.Get<object, CustomerAccountLockVersionDto>(nameof(GetActiveVersion), new { customerId });
+		}
+
+		/// <summary>
+		/// Overrides the account lock that blocks shipping the order with the model's reference.
+		/// </summary>
+		public async Task<ShippingOverrideByOrderResult> OverrideShippingByOrder(ShippingOverrideModel model)
+		{
+			return await _httpClient.Post<ShippingOverrideModel, ShippingOverrideByOrderResult>(nameof(OverrideShippingByOrder), model);
 		}
 
 		public async Task<ShipOrderShippingLockDto> GetShippingState(ShipOrderShippingLockRequestModel request)

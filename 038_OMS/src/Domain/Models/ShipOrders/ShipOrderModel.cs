@@ -350,6 +350,11 @@ namespace OMS.Domain.Models.ShipOrders
 		public bool HasMoreThanOnePo { get; set; }
 
 		/// <summary>
+		/// The approval application (follow-up request) opened for the order's shipping override.
+		/// </summary>
+		public Guid? ApprovalApplicationId { get; set; }
+
+		/// <summary>
 		/// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
 		/// </summary>
 		public NameDto Vendor { get; set; }

@@ -10,6 +10,12 @@ namespace OMS.ViewModels.Customer.AccountLock.Enums
 		/// </summary>
 		None = 0,
 		Save = 1,
-		Ship = 2
+		Ship = 2,
+
+		// Read by the code, not declared in the first commit: values continue after the highest.
+		/// <summary>
+		/// The override was refused: the order stays blocked.
+		/// </summary>
+		Blocked = 3
 	}
 }

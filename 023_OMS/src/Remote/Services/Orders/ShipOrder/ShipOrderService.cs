@@ -5,6 +5,7 @@ using OMS.Domain.Models.RecentTransaction;
 using OMS.Domain.Models.ShipOrders;
 using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
+using OMS.Models.Shared.Customer;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Models.Shared.Enums;
 using OMS.Models.Shared.Filter;
@@ -507,6 +508,33 @@ namespace OMS.Remote.Services.Orders.ShipOrder
                 new { TransferOrderId = transferOrderId });
 
             return response.List.ToList();
+        }
+
+        /// <summary>
+        /// The past-due check of the order with this number: whether it may ship and why.
+        /// </summary>
+        public async Task<PastDueOrderValidationDetailsDto> GetPastDueOrderValidationDetails(string shipOrderNumber)
+        {
+            return await _httpClient.Get<object, PastDueOrderValidationDetailsDto>(
+                nameof(GetPastDueOrderValidationDetails),
+                new { ShipOrderNumber = shipOrderNumber });
+        }
+
+        /// <summary>
+        /// Asks to ship the order with this number past the customer's account lock.
+        /// </summary>
+        public async Task<OMS.Domain.Models.Customer.OrderShippingOverrideResult> OverrideOrderShippingAccountLock(string shipOrderNumber, OrderShippingOverrideRequest request)
+        {
+            return await _httpClient.Post<object, OMS.Domain.Models.Customer.OrderShippingOverrideResult>(
+                nameof(OverrideOrderShippingAccountLock),
+                new
+                {
+                    ShipOrderNumber = shipOrderNumber,
+                    request.AccountLockOption,
+                    request.CreatedByUserId,
+                    request.ManagerApproval,
+                    request.OverrideReason
+                });
         }
 
         /// <summary>

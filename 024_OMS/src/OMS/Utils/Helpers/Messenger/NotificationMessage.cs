@@ -13,7 +13,31 @@ public class NotificationMessage
         Text = text;
     }
 
+    /// <summary>
+    /// A notification described by its level, type, message and description (set by the caller).
+    /// </summary>
+    public NotificationMessage()
+    {
+    }
+
     public NotificationMessages Kind { get; }
 
     public string Text { get; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// How serious the notification is, and the level its heading is shown with.
+    /// </summary>
+    public Notifications.NotificationLevel Level { get; set; }
+
+    public Notifications.NotificationLevel Level1 { get; set; }
+
+    public Notifications.NotificationType Type { get; set; }
+
+    /// <summary>
+    /// The heading and the longer text of the notification.
+    /// </summary>
+    public string Message { get; set; }
+
+    public string Description { get; set; }
 }

@@ -99,6 +99,17 @@ public class SecurityManager
     /// </summary>
     public SalesRepresentativeDto CurrentSalesRep { get; set; }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The id of the signed-in user; null when nobody is signed in.
+    /// </summary>
+    public long? GetUserId() => CurrentUser?.Id;
+
+    /// <summary>
+    /// True when the signed-in user holds the permission (role).
+    /// </summary>
+    public bool CanUsePermission(OMS.Shared.Common.Enums.UserRoles permission) => CurrentUser?.Roles?.Contains(permission) == true;
+
     /// <summary>
     /// Get current user token
     /// </summary>

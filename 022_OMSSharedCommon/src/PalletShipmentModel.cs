@@ -11,6 +11,7 @@ namespace OMS.Shared.Common
     public class PalletShipmentModel
     {
         private readonly IDictionary<long, IList<PalletItemShipmentModel>> _pallets;
+        private bool _hasLocalChanges;
 
         public PalletShipmentModel(IDictionary<long, IList<PalletItemShipmentModel>> pallets)
         {
@@ -28,6 +29,7 @@ namespace OMS.Shared.Common
             // Increase of 4 gives 4.
             TryGet(shipOrderItemId, palletId)
                 .Increase(qty);
+            _hasLocalChanges = true;
         }
 
         public void Decrease(long shipOrderItemId, long palletId, decimal qty)
@@ -35,6 +37,56 @@ namespace OMS.Shared.Common
             // Decreasing an unknown pallet adds it with quantity 0 rather than failing.
             TryGet(shipOrderItemId, palletId)
                 .Decrease(qty);
+            _hasLocalChanges = true;
+        }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The company the shipment's orders belong to.
+        /// </summary>
+        public long CompanyId { get; set; }
+
+        /// <summary>
+        /// True once a quantity was increased or decreased here (the shipment differs from the one
+        /// it was made from).
+        /// </summary>
+        public bool HasLocalChanges() => _hasLocalChanges;
+
+        /// <summary>
+        /// The pallet loads the shipment takes: one for every item and pallet shipping a quantity.
+        /// </summary>
+        public int GetPalletCount()
+        {
+            return _pallets.Values.Sum(items => items.Count(x => x.Qty > 0));
+        }
+
+        /// <summary>
+        /// The pallets the shipment is assigned to: the distinct pallets shipping a quantity.
+        /// </summary>
+        public int GetAssignedPalletCount()
+        {
+            return _pallets.Values.SelectMany(items => items.Where(x => x.Qty > 0).Select(x => x.PalletId)).Distinct().Count();
+        }
+
+        /// <summary>
+        /// The orders the shipment splits into, one group an item: an order for each pallet the
+        /// item ships a quantity from. An item shipped from one pallet gives a single-order group.
+        /// </summary>
+        public IList<OrderDto[]> GetOrders()
+        {
+            return _pallets
+                .Select(pair => pair.Value
+                    .Where(x => x.Qty > 0)
+                    .Select(x => new OrderDto
+                    {
+                        ShipOrderItemId = pair.Key,
+                        PalletId = x.PalletId,
+                        Qty = x.Qty,
+                        CompanyId = CompanyId
+                    })
+                    .ToArray())
+                .Where(x => x.Length > 0)
+                .ToList();
         }
 
         /// <summary>

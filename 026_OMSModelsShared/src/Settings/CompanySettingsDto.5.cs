@@ -577,6 +577,12 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Ship Order. Count Orders Without Pallets as 2 Pallets in Reports")]
     public bool ShipOrderNonPalletsInReportAs2Pallets { get; set; }
 
+    /// <summary>
+    /// The company ships the orders of other companies through itself (it is their gateway).
+    /// </summary>
+    [Description("Gateway Company")]
+    public bool IsGatewayCompany { get; set; }
+
     [Description("Ship Order. Send Email")]
     public bool ShipOrderSendEmail { get; set; }
 

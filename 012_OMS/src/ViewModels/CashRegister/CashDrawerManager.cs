@@ -23,6 +23,8 @@ namespace OMS.ViewModels.CashRegister
         /// </summary>
         public event EventHandler<bool>? RegisterStateChanged;
 
+        private bool _isRegisterOpen;
+
         public CashDrawerManager(NavigationExplorer navigationExplorer,
             PrinterSettingManager printerSettingManager,
             MessageDialog messageDialog,
@@ -44,8 +46,14 @@ namespace OMS.ViewModels.CashRegister
         {
             var cashRegister = await _cashRegisterService.LoadLoggedUserCashRegister();
 
-            RegisterStateChanged?.Invoke(this, cashRegister?.IsOpen == true);
+            _isRegisterOpen = cashRegister?.IsOpen == true;
+            RegisterStateChanged?.Invoke(this, _isRegisterOpen);
         }
+
+        /// <summary>
+        /// True when the register the logged user works on was open at the last Load.
+        /// </summary>
+        public bool HasOpenSession() => _isRegisterOpen;
 
         /// <summary>
         /// needError decides whether a missing drawer printer is reported to the user;

@@ -25,6 +25,9 @@ public static class Messages
     public const string PaymentRequiredByAccountLock = "Payment is required before this order can ship: the customer's account is locked.";
     public const string PaymentRequiredByAccountLockApproved = "The shipping approval was granted; payment is still required before this order can ship.";
     public const string BooleanSalesOrderShippungApprovalMessage = "Shipping approval required";
+    public const string OMS_Message_SplitableItemsInfo = "Some lines ship from more pallets than are assigned to the order. The order will be split into one order a pallet. Continue?";
+    public const string ShipQtyExceedsAvailableAdjust = "Some lines ship more than is available. Adjust the inventory so they can ship? (No or Cancel stops the save.)";
+    public const string SerialNumbersCountMismatch = "The serial numbers of {0} do not match the quantity shipped ({1} entered, {2} shipped).";
     public const string BooleanSalesOrderShippungApprovalMessageDescription = "The account lock blocks this order from shipping until the approval is granted.";
 
     /// <summary>

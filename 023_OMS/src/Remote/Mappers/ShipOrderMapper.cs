@@ -132,6 +132,8 @@ public class ShipOrderMapper
             CreatedBy                 = contract.CreatedBy,
             HasLinkedClosedQuoteRequests = contract.HasLinkedClosedQuoteRequests,
             HasMoreThanOnePo          = contract.HasMoreThanOnePo,
+            OriginalTrackingNumber    = contract.TrackingNumber,
+            OriginalActualShipDate    = contract.ActualShipDate,
             Vendor                    = contract.Vendor,
             VendorPickUpItems         = contract.VendorPickUpItems,
             VendorCarrierId           = contract.VendorCarrierId,

@@ -116,6 +116,12 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
     public bool HasAttentionNeeded => AttentionNeededReason != null;
 
+    /// <summary>
+    /// The line's serial-number field, focused when its serial numbers do not match the quantity
+    /// shipped.
+    /// </summary>
+    public LineFieldFocus SerialNumbers { get; } = new LineFieldFocus();
+
     private ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto> _attentionNeededReasonSuggestions;
 
     /// <summary>

@@ -147,9 +147,11 @@ namespace OMS.ViewModels.ShipOrders.Edit
             AccountLockService accountLockService,
             ISendNotificationManager sendNotificationManager,
             OMS.Utils.Settings.PrinterSettingManager printerSettingManager,
-            OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry apiProxyRegistryMain
+            OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry apiProxyRegistryMain,
+            OMS.ViewModels.CashRegister.CashDrawerManager cashDrawerManager
             ) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _cashDrawerManager = cashDrawerManager;
             _apiProxyRegistryMain = apiProxyRegistryMain;
             _printerSettingManager = printerSettingManager;
             _accountLockService = accountLockService;

@@ -37,6 +37,13 @@ using OMS.Models.Shared.ScanLogHistory;
 using MireDex.Client.Utils;
 
 using OMS.ViewModels.ShipOrders.Edit.Dialogs.ResolvePallets;
+using OMS.Shared.Common.Enums.ShipOrders;
+using OMS.Shared.Common.Extensions;
+using OMS.Models.Shared.Base;
+using OMS.Models.Shared.ShipOrder.Save;
+using OMS.ViewModels.Reports;
+using Newtonsoft.Json;
+using OMS.View.Core.Extensions;
 namespace OMS.ViewModels.ShipOrders.Edit
 {
     using Dictionary = OMS.Resources.Dictionary;
@@ -366,7 +373,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     // When the pallet quantities do not add up to the line's pallet count, the
                     // user is asked how to spread the line. Cancelling the dialog leaves the line
                     // as it was and the save goes on.
-                    if (soItem.NumOfPallets.HasValue && soItem.Pallets.Sum(x => x.Qty) != soItem.NumOfPallets)
+                    if (soItem.NumberOfPallets.HasValue && soItem.Pallets.Sum(x => x.Qty) != soItem.NumberOfPallets)
                     {
                         ResolveAndApplyPallets(soItem);
                     }
@@ -390,7 +397,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     // save stops without changes.
                     if (remainingPalletCount > 0)
                     {
-                        _messageDialog.Show(string.Format(Dictionary.m_remainingPalletQtyMustBeZero_s, remainingPalletCount), default, default, "Operation failed");
+                        _messageDialog.Show(string.Format(Dictionary.m_remainingPalletQtyMustBeZero_s, remainingPalletCount), "Operation failed", default(MessageType), default(MessageBoxButton));
                         return false;
                     }
                     var dialogResult = _messageDialog.Show(Messages.OMS_Message_SplitableItemsInfo);
@@ -440,8 +447,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
 
                     try
                     {
-                        this.GetViewHostService().Wait();
-                        await ShipOrderService.CreatePartiallyShippedOrders(orders,
+                        Wait(true);
+                        await _shipOrderService.CreatePartiallyShippedOrders(orders,
                         await CompanyManager.IsGatewayCompany(gatewayCompanyId.Value),
                         IsShippedOutBoundNotificationNumberOrDateChanged(),
                         Model.Id);
@@ -449,13 +456,13 @@ namespace OMS.ViewModels.ShipOrders.Edit
                         // The new orders replace the normal save. The window closes right away and
                         // nothing from additionalOperations runs on this path.
                         Changed = false;
-                        window.RequestClose(true);
+                        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = false, Result = Model });
 
                         return true;
                     }
                     finally
                     {
-                        this.GetViewHostService().Wait(false);
+                        Wait(false);
                     }
                 }
                 else
@@ -469,22 +476,27 @@ namespace OMS.ViewModels.ShipOrders.Edit
                         {
                             var shoItem = ShipOrderItems.FirstOrDefault(x => x.Model.Id == key);
                             shoItem?.Model.Pallets.Clear();
-                            shoItem?.Model.Pallets.AddRange(items);
+                            shoItem?.Model.Pallets.AddRange(items.Select(x => new NameQtyDto
+                            {
+                                Id = x.PalletId,
+                                Name = Pallets?.FirstOrDefault(p => p.Id == x.PalletId)?.Name,
+                                Qty = x.ShipQty
+                            }));
                         }
                     }
 
                     // The report job payload is built from every non-empty line, and lines whose
                     // payload comes back null are left out of the list.
                     var saved = await Save(window, Model, async companyId =>
-                                                             await ShipOrderService.SaveWithOrderReportJob(
+                                                             await _shipOrderService.SaveWithOrderReportJob(
                                                                                         Model,
                                                        _needPalletsAssignment,
                                                        (await CompanyManager.IsGatewayCompany(companyId)),
                                                        this.GetCashRegisterService().HasOpenSession(),
                                                        new OrderReportJobPayloadDto(
-                                                           JsonHelper.SerializeObject(
+                                                           JsonConvert.SerializeObject(
                                                                (await Task.WhenAll(ShipOrderItems
-                                                                   .Where(x => !x.IsEmpty())
+                                                                   .Where(x => !x.IsEmptyItem)
                                                                    .Select(async x =>
                                                                    {
                                                                        var payload = await OrderReportJobPayloadHelper.BuildShipOrderPayLoad(x.Model);
@@ -493,8 +505,8 @@ namespace OMS.ViewModels.ShipOrders.Edit
                                                                 .Where(x => x != null).ToList())), needPaymentBoardCollectionAssignment: _needPaymentBoardCollectionAssignment),
                                                         IsShippedOutBoundNotificationNumberOrDateChanged());
 
-                    var correcIds = CheckForCorrectIds(ShipOrderItems.Where(x => x.Model.Status.Value == ShipOrderItemStatus.PartiallyShipped || x.Model.Status.Value == ShipOrderItemStatus.Shipped
-                    || x.Model.Status.Value == ShipOrderItemStatus.Wait).ToList());
+                    var correcIds = CheckForCorrectIds(ShipOrderItems.Where(x => x.Model.Status == ShipOrderItemStatus.PartiallyShipped || x.Model.Status == ShipOrderItemStatus.Shipped
+                    || x.Model.Status == ShipOrderItemStatus.Wait).ToList());
 
                     // These operations run after the save call, whether or not it succeeded.
                     foreach (var action in additionalOperations)
@@ -505,7 +517,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
                     Changed = false;
 
                     if (needClose)
-                        window.RequestClose(saved);
+                        NavigationManager.CloseWindow(window, new CloseParameter { IsCancel = !saved, Result = Model });
 
                     return saved;
                 }
@@ -518,6 +530,194 @@ namespace OMS.ViewModels.ShipOrders.Edit
             return false;
         }
 
+
+        #endregion
+
+        #region Save support
+
+        private bool _needPaymentBoardCollectionAssignment;
+
+        /// <summary>
+        /// Pallets are assigned with the save when the pallet shipment was edited here.
+        /// </summary>
+        private bool _needPalletsAssignment => PalletShipmentModel?.HasLocalChanges() == true;
+
+        /// <summary>
+        /// The pallets still to be assigned: the pallets the lines ship on (their pallet counts,
+        /// rounded up) less those already assigned in the pallet shipment.
+        /// </summary>
+        public PalletAssignmentState ResolvePalletAssignment
+        {
+            get
+            {
+                if (PalletShipmentModel == null || ShipOrderItems == null)
+                {
+                    return null;
+                }
+
+                var linePallets = (int)Math.Ceiling(ShipOrderItems.Where(x => !x.IsEmptyItem).Sum(x => x.NumberOfPallets ?? 0));
+                return new PalletAssignmentState(Math.Max(0, linePallets - PalletShipmentModel.GetAssignedPalletCount()));
+            }
+        }
+
+        /// <summary>
+        /// True when the line's serial numbers are complete: its item tracks serial numbers and as
+        /// many serial numbers as units shipped were entered. Such a line needs no further serial or
+        /// pallet check; the serial numbers cached for the order are reloaded after the save.
+        /// </summary>
+        private bool IsValidSerialNumberField(ShipOrderItemModel model, BaseChildControl window, IList<Action> additionalOperations)
+        {
+            if (model?.Item?.Trackable != true)
+            {
+                return false;
+            }
+
+            var serialCount = model.Tags?.Count ?? 0;
+            if (serialCount == 0 || serialCount != model.ShippedQty)
+            {
+                return false;
+            }
+
+            additionalOperations.Add(() => SerialNumbers?.Refresh());
+            return true;
+        }
+
+        /// <summary>
+        /// True when the line's item tracks serial numbers.
+        /// </summary>
+        private bool HasSerialNumberActive(ShipOrderItemViewModel item)
+        {
+            return !item.IsEmptyItem && item.Model?.Item?.Trackable == true;
+        }
+
+        /// <summary>
+        /// True when the line has as many serial numbers as units shipped; otherwise the user is
+        /// told so.
+        /// </summary>
+        private bool ValidSerialNumberCount(ShipOrderItemViewModel item, BaseChildControl window)
+        {
+            var serialCount = item.Tags?.Count ?? 0;
+            var shipped = item.Qty ?? 0;
+            if (serialCount == shipped)
+            {
+                return true;
+            }
+
+            _messageDialog.Show(string.Format(Messages.SerialNumbersCountMismatch, item.Name, serialCount, shipped), MessageType.Warning);
+            return false;
+        }
+
+        /// <summary>
+        /// Asks what to do when lines ship more than is available and may not go negative: Yes
+        /// adjusts the inventory so they ship, No or Cancel stops the save. Without such lines
+        /// (or, with askUser false, without asking) it answers None or Yes.
+        /// </summary>
+        private MessageBoxResult ValidateShipOrAdjustmentQties(bool askUser)
+        {
+            var overAvailable = ShipOrderItems.Where(x => !x.IsEmptyItem && !x.IsReadOnlyShipped && !x.CanGoToNegative && !x.NotNeedTrackAvailability
+                                                          && (x.Qty ?? 0) > x.ShippingAvailable).ToList();
+            if (overAvailable.Count == 0)
+            {
+                return MessageBoxResult.None;
+            }
+
+            return askUser
+                ? _messageDialog.Show(Messages.ShipQtyExceedsAvailableAdjust, MessageType.Question, MessageBoxButton.YesNoCancel)
+                : MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// Lets the lines that ship more than is available go negative, so the save adjusts the
+        /// inventory for them.
+        /// </summary>
+        private void ForceAdjustment()
+        {
+            foreach (var item in ShipOrderItems.Where(x => !x.IsEmptyItem && !x.IsReadOnlyShipped && (x.Qty ?? 0) > x.ShippingAvailable))
+            {
+                item.Model.CanGoToNegative = true;
+            }
+        }
+
+        /// <summary>
+        /// Prepares the order's payment board before the save: the register session the
+        /// collection is booked to is loaded, and an order that collects an amount on delivery
+        /// has its collection assigned by the save.
+        /// </summary>
+        private async Task SavePaymentBoards()
+        {
+            await GetCashRegisterService().Load();
+            _needPaymentBoardCollectionAssignment = !string.IsNullOrWhiteSpace(Model.AmountToCollect);
+        }
+
+        /// <summary>
+        /// The cash register of the logged user, which tells whether a register session is open.
+        /// </summary>
+        private OMS.ViewModels.CashRegister.CashDrawerManager GetCashRegisterService() => _cashDrawerManager;
+
+        /// <summary>
+        /// True when the tracking number or the actual ship date (what the shipped notice carries)
+        /// differs from what was loaded.
+        /// </summary>
+        private bool IsShippedOutBoundNotificationNumberOrDateChanged()
+        {
+            return !string.Equals(Model.TrackingNumber ?? string.Empty, Model.OriginalTrackingNumber ?? string.Empty)
+                   || Model.ActualShipDate != Model.OriginalActualShipDate;
+        }
+
+        /// <summary>
+        /// Saves the order through the save given (called with the company's id), taking the lines
+        /// and packing from the grid; when the shipped notice changed on a shipped order, the notice
+        /// is sent again.
+        /// </summary>
+        private async Task<bool> Save(BaseChildControl window, ShipOrderModel model, Func<long, Task<long>> save, bool outboundNotificationChanged)
+        {
+            Wait(true);
+            try
+            {
+                model.ShipOrderItems = GerOrderItems();
+                model.PackingItems = PackingItems;
+                var id = await save(_companySettingsProvider.GetCached()?.Id ?? 0);
+                model.Id = Id = id;
+
+                if (outboundNotificationChanged && model.ShipOrderStatus == ShipOrderStatus.Shipped)
+                {
+                    await _shipOrderService.ResendShippedMessage(new List<long> { id });
+                }
+
+                return true;
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// True when every line given (the shipped and partially shipped ones) is saved, with an id.
+        /// </summary>
+        private bool CheckForCorrectIds(IList<ShipOrderItemViewModel> items)
+        {
+            return items.All(x => x.Model?.Id.HasValue == true);
+        }
+
+        /// <summary>
+        /// Prints the order's shipping label file and, unless told not to, its packing slip.
+        /// </summary>
+        private async Task<bool> PrintLtlLabelsInternal(BaseChildControl window, bool doNotPrintPackingSlip)
+        {
+            if (Model.LabelFileId == null)
+            {
+                return false;
+            }
+
+            await _shipOrderPrintManager.PrintExternalReport(window, new List<long> { Model.LabelFileId.Value });
+            if (!doNotPrintPackingSlip)
+            {
+                await PrintReportInternal(window, false, true);
+            }
+
+            return true;
+        }
 
         #endregion
 
@@ -541,7 +741,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             // The report is saved in the background, and any exception it throws is not passed
             // back to the command.
-            SaveReportInternal(window).Forget();
+            SaveReportInternal(window, false).Forget();
         }
         private void SaveReportByOrderQty(BaseChildControl window)
         {

@@ -219,17 +219,17 @@ namespace OMS.ViewModels.ShipOrders.Edit
         {
             var itemsWithoutPalletQty = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemType != ItemType.Charge &&
+                x.Model.Item?.IsMisc != true &&
                 !x.Model.ItemType.IsServiceType() &&
                 x.Model.NumberOfPallets.GetValueOrDefault() == 0).ToList();
             var itemsWithPalletQty = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemType != ItemType.Charge &&
+                x.Model.Item?.IsMisc != true &&
                 !x.Model.ItemType.IsServiceType() &&
                 x.Model.NumberOfPallets > 0).ToList();
             var itemsWithCasePack = ShipOrderItems.Where(x =>
                 !x.IsEmptyItem &&
-                x.Model.ItemType != ItemType.Charge &&
+                x.Model.Item?.IsMisc != true &&
                 !x.Model.ItemType.IsServiceType() &&
                 x.CasePack > 0 &&
                 x.QtyCasePack > 0).ToList();

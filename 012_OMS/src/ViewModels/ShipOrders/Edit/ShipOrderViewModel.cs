@@ -130,6 +130,7 @@ namespace OMS.ViewModels.ShipOrders.Edit
         private readonly ISendNotificationManager _sendNotificationManager;
         private readonly OMS.Utils.Settings.PrinterSettingManager _printerSettingManager;
         private readonly OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry _apiProxyRegistryMain;
+        private readonly OMS.ViewModels.CashRegister.CashDrawerManager _cashDrawerManager;
         private const string ShipActionCommandTag = "ShipOrderShipAction";
         private ColumnSelectorViewModel _columnSelector;
         private bool _isShipQtyLostFocus;

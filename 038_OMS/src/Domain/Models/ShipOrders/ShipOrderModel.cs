@@ -355,6 +355,14 @@ namespace OMS.Domain.Models.ShipOrders
 		public Guid? ApprovalApplicationId { get; set; }
 
 		/// <summary>
+		/// The tracking number and actual ship date as loaded, which the shipped (outbound)
+		/// notice of the order was sent with.
+		/// </summary>
+		public string OriginalTrackingNumber { get; set; }
+
+		public DateTime? OriginalActualShipDate { get; set; }
+
+		/// <summary>
 		/// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
 		/// </summary>
 		public NameDto Vendor { get; set; }

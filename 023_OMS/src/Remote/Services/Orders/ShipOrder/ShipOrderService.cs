@@ -283,6 +283,49 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response;
         }
 
+        /// <summary>
+        /// Saves the order with its own lines and packing and queues its report job; gives back
+        /// the order's id.
+        /// </summary>
+        public async Task<long> SaveWithOrderReportJob(ShipOrderModel model, bool needPalletsAssignment, bool isGatewayCompany,
+            bool hasOpenCashRegisterSession, OrderReportJobPayloadDto reportJobPayload, bool needPaymentBoardCollectionAssignment = false,
+            bool outboundNotificationChanged = false)
+        {
+            var request = new SaveShipOrderWithReportJobContract
+            {
+                // Mapped as Save maps it (the fourth mapper argument true).
+                ShipOrder = _shipOrderMapper.Map(model, model.ShipOrderItems, false, true, model.PackingItems),
+                NeedPalletsAssignment = needPalletsAssignment,
+                IsGatewayCompany = isGatewayCompany,
+                HasOpenCashRegisterSession = hasOpenCashRegisterSession,
+                ReportJobPayload = reportJobPayload,
+                NeedPaymentBoardCollectionAssignment = needPaymentBoardCollectionAssignment,
+                OutboundNotificationChanged = outboundNotificationChanged
+            };
+
+            return await _httpClient.Post<SaveShipOrderWithReportJobContract, long>(nameof(SaveWithOrderReportJob), request);
+        }
+
+        /// <summary>
+        /// Creates the orders a pallet shipment splits the ship order into, partially shipped;
+        /// gives back their ids.
+        /// </summary>
+        public async Task<IList<long>> CreatePartiallyShippedOrders(IList<OrderDto[]> orders, bool isGatewayCompany,
+            bool outboundNotificationChanged, long? shipOrderId)
+        {
+            var response = await _httpClient.PostList<CreatePartiallyShippedOrdersContract, long>(
+                nameof(CreatePartiallyShippedOrders),
+                new CreatePartiallyShippedOrdersContract
+                {
+                    ShipOrderId = shipOrderId,
+                    Orders = orders,
+                    IsGatewayCompany = isGatewayCompany,
+                    OutboundNotificationChanged = outboundNotificationChanged
+                });
+
+            return response.List.ToList();
+        }
+
         public async Task<bool> UpdateShipOrderBySaleOrder(UpdateShipOrderBySaleOrderModel model)
         {
             var response = await _httpClient.Post<UpdateShipOrderBySaleOrderModel, bool>(nameof(UpdateShipOrderBySaleOrder), model);

@@ -31,6 +31,11 @@ public class ResolvePalletsDialogViewModel : EditViewModel
 
     private ResolvePalletsDialogInputModel _initModel;
 
+    /// <summary>
+    /// The lines and pallets the dialog resolves, handed in under the "InputModel" view parameter.
+    /// </summary>
+    public ResolvePalletsDialogInputModel InputModel => _initModel;
+
     private string _itemName;
     private string _itemDescription;
 

@@ -27,5 +27,23 @@ namespace OMS.Resources {
                 return ResourceManager.GetString("Dialogs_Label_ChooseDepartment", resourceCulture);
             }
         }
+
+        public static string m_AreYouSureMergeShipOrders {
+            get {
+                return ResourceManager.GetString("m_AreYouSureMergeShipOrders", resourceCulture);
+            }
+        }
+
+        public static string m_AreYouSureCreateInvoices {
+            get {
+                return ResourceManager.GetString("m_AreYouSureCreateInvoices", resourceCulture);
+            }
+        }
+
+        public static string m_AreYouSureResendShippedMessage {
+            get {
+                return ResourceManager.GetString("m_AreYouSureResendShippedMessage", resourceCulture);
+            }
+        }
     }
 }

@@ -38,6 +38,7 @@ public enum OrderListViewItemsPageType
     ProductionScheduledList = ProductionScheduled,
     EcommerceShippingSchedule = ShipOrderEcommerce,
     ShipOrderListViewItems = ShipOrderScheduled,
+    ShipOrders = ShipOrderScheduled,
 
     // Read by the code, not declared in the first commit: values continue after the highest.
     [Description("Transfer")]

@@ -7,6 +7,44 @@ namespace OMS.Shared.Common.Extensions
 {
     public static class EnumerableExtensions
     {
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The values of the collection without its nulls.
+        /// </summary>
+        public static IEnumerable<T> FilterNull<T>(this IEnumerable<T?> collection) where T : struct
+        {
+            return collection.Where(x => x.HasValue).Select(x => x.Value);
+        }
+
+        /// <summary>
+        /// The items of the collection without its nulls.
+        /// </summary>
+        public static IEnumerable<T> FilterNull<T>(this IEnumerable<T> collection) where T : class
+        {
+            return collection.Where(x => x != null);
+        }
+
+        /// <summary>
+        /// The items the selector makes of the collection, without the nulls it gives.
+        /// </summary>
+        public static IEnumerable<TResult> FilterNull<TSource, TResult>(this IEnumerable<TSource> collection, Func<TSource, TResult> selector) where TResult : class
+        {
+            return collection.Select(selector).Where(x => x != null);
+        }
+
+        /// <summary>
+        /// The ids of the collection (its nulls left out) as keys of eight bytes each.
+        /// </summary>
+        public static IList<byte[]> ToByteArrayCollection(this IEnumerable<long?> ids)
+        {
+            return ids.Where(x => x.HasValue).Select(x => BitConverter.GetBytes(x.Value)).ToList();
+        }
+
+        /// <summary>
+        /// True when the text is neither null nor empty.
+        /// </summary>
+        public static bool IsNotNullOrEmpty(this string value) => !string.IsNullOrEmpty(value);
+
         /// <summary>
         /// Extracts hasValue ones with values and skipping null ones
         /// </summary>

@@ -469,4 +469,77 @@ public class ShipOrderScheduleListItemModel: IdModel, IBaseListItemModel, IRequi
             : PrimaryRestrictionLabel;
 
     #endregion Restriction info
+
+    #region Bulk actions
+
+    // Read by the code, not declared in the first commit: what the shipping schedule's bulk
+    // actions read of a row.
+
+    /// <summary>
+    /// The customer PO the row's order ships against.
+    /// </summary>
+    public string PurchaseOrder { get; set; }
+
+    /// <summary>
+    /// The type of the row's source document, when the row came with it.
+    /// </summary>
+    public BusinessObjectType? ObjectType { get; set; }
+
+    /// <summary>
+    /// The landed cost the row's customer adds to its orders, when one is set.
+    /// </summary>
+    public NameDto LandedCost { get; set; }
+
+    /// <summary>
+    /// The shipping label type of the order's carrier label and whether its packing slip is left
+    /// out when labels print.
+    /// </summary>
+    public string ShippingLabelType { get; set; }
+
+    public bool IsDoNotPrintPackingSlip { get; set; }
+
+    /// <summary>
+    /// The pallets (handling units) the order is on; whether it should ship palletized and
+    /// whether its first pallet was delivered.
+    /// </summary>
+    public IList<long> PalletIds { get; set; }
+
+    public bool ShouldBePalletized { get; set; }
+
+    public bool FirstPalletDelivered { get; set; }
+
+    /// <summary>
+    /// The shipping lock of the row's transfer: whether it is locked and its mode ("held" or
+    /// "locked").
+    /// </summary>
+    public bool TransferLocked { get; set; }
+
+    public string TransferLockMode { get; set; }
+
+    /// <summary>
+    /// The subject (title) the row's order is known by, and its short name.
+    /// </summary>
+    public string Subject { get; set; }
+
+    public string ShortName { get; set; }
+
+    /// <summary>
+    /// True once the order was processed by hand (shipped without picking).
+    /// </summary>
+    public bool ManuallyProcessed { get; set; }
+
+    /// <summary>
+    /// The packing note of the order.
+    /// </summary>
+    public string PackingNote { get; set; }
+
+    /// <summary>
+    /// True when the row can be merged with others: a ship order not shipped, closed or voided
+    /// yet.
+    /// </summary>
+    public bool IsPlannedToMerge() =>
+        IsShipOrderRow && ShipOrder?.Id != null
+        && ShipOrderStatus is not (ShipOrderStatus.Shipped or ShipOrderStatus.Completed or ShipOrderStatus.Void or ShipOrderStatus.Canceled);
+
+    #endregion
 }

@@ -33,6 +33,9 @@ using OMS.ViewModels.Orders.Interfaces;
 using OMS.ViewModels.Orders.ViewItemsPanel.Models;
 using OMS.ViewModels.Core.Base.Interfaces;
 using OMS.Domain.Models.Customer;
+using OMS.Domain.Models.User;
+using OMS.Utils.Exceptions;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList;
 using Dictionary = OMS.Resources.Dictionary;
@@ -67,18 +70,18 @@ public partial class ShipOrderScheduleListViewModel
         // nulls, so two rows from the same facility yield one id.
         List<long> originFacilityIds = bulkShipOrderModels
             .Where(x => x.SourceOrder?.Id.HasValue == true)
-            .Select(x => x.SourceOrder.OriginFacility?.Id)
+            .Select(x => x.WarehouseId)
             .FilterNull()
             .Distinct()
             .ToList();
 
-        UserModel user = _authenticationHelper.GetUser();
+        CurrentUserModel user = _securityManager.CurrentUser;
         await BulkShipOrdersEventHost.Fire(new BulkShipOrdersEventModel(shipOrderIds, originFacilityIds));
-        ((BaseChildControl)_navigation.Content).Close();
+        ((BaseChildControl)NavigationManager.GetActiveWindowBaseControl())?.Close();
         // Status refresh runs only for interactive users; when the current user is the Web API
         // service account the statuses are left as they are.
         if (user.Id != AppSettings.WebApiUserId)
-            await _orderStatusUpdateService.UpdateStatuses(GetAllOrders());
+            await _shippingScheduleService.UpdateStatuses(GetAllOrders());
 
         // The first id picks the row to reselect after the bulk ship; a zero from an empty list
         // becomes null so no row key "0" is searched for.
@@ -95,7 +98,7 @@ public partial class ShipOrderScheduleListViewModel
 
         try
         {
-            await _reservationService.BulkReserveItems(bulkShipOrderModels);
+            await _shippingScheduleService.BulkReserveItems(bulkShipOrderModels);
         }
         catch (ObsoletedReservationException obsoletedReservationException)
         {
@@ -217,11 +220,11 @@ public partial class ShipOrderScheduleListViewModel
         }
         else
         {
-            ChangeVisibilityLoadingView(true);
+            Wait(true);
             // The loading view is shown only while waiting for the confirmation input; a null
             // result means the dialog was dismissed and nothing is merged.
             ModelWithValidationResult<long[]> result = await ConfirmationHost.FireInputWithParameter<long[], ModelWithValidationResult<long[]>>(ids);
-            ChangeVisibilityLoadingView(false);
+            Wait(false);
 
             if (result == null)
                 return;
@@ -238,7 +241,7 @@ public partial class ShipOrderScheduleListViewModel
             }
         }
 
-        IList<ShipOrderScheduleListViewItemModel> mergedList = await _shipOrdersController.Merge(shipOrderIds);
+        IList<ShipOrderScheduleListItemModel> mergedList = await _shipOrdersController.Merge(shipOrderIds);
 
         // Rows planned for merge are dropped and replaced by the merged rows returned by the
         // server, so the grid shows the result without a full reload.
@@ -659,5 +662,198 @@ public partial class ShipOrderScheduleListViewModel
     {
         return HasApplicableShipOrders();
     }
+    #endregion
+
+    #region Bulk action support
+
+    private ConfirmationHost _confirmationHost;
+    private ListResponseCache<ShipOrderScheduleListItemModel> _lastResponse;
+
+    /// <summary>
+    /// True when the next bulk step was asked to be left out by a confirmation.
+    /// </summary>
+    public bool CancelNextAction { get; set; }
+
+    /// <summary>
+    /// The rows the list loaded last, kept for the bulk actions that change rows in place.
+    /// </summary>
+    private ListResponseCache<ShipOrderScheduleListItemModel> LastResponse =>
+        _lastResponse ??= new ListResponseCache<ShipOrderScheduleListItemModel> { Data = Models };
+
+    /// <summary>
+    /// The confirmations the list's bulk actions ask: merging, creating invoices and sending
+    /// shipped notices again.
+    /// </summary>
+    private ConfirmationHost ConfirmationHost => _confirmationHost ??= CreateConfirmationHost();
+
+    private ConfirmationHost CreateConfirmationHost()
+    {
+        var host = new ConfirmationHost();
+        host.RegisterInput<long[], ModelWithValidationResult<long[]>>(ids => Task.FromResult(new ModelWithValidationResult<long[]>
+        {
+            Model = ids,
+            ModelWithConfirmationResult = Confirm(string.Format(Dictionary.m_AreYouSureMergeShipOrders, ids.Length))
+        }));
+        host.RegisterInput<List<ShipOrderScheduleListItemModel>, ModelWithValidationResult<List<ShipOrderScheduleListItemModel>>>(models => Task.FromResult(new ModelWithValidationResult<List<ShipOrderScheduleListItemModel>>
+        {
+            Model = models,
+            ModelWithConfirmationResult = Confirm(string.Format(Dictionary.m_AreYouSureCreateInvoices, models.Count))
+        }));
+        host.RegisterInput<ResendShippedMessageInputModel, ModelWithValidationResult<CheckItemSerialsResultModel>>(input => Task.FromResult(new ModelWithValidationResult<CheckItemSerialsResultModel>
+        {
+            // The rows carry no serial numbers of their own, so every order counts as complete.
+            Model = new CheckItemSerialsResultModel
+            {
+                ShipOrderModels = input.ShipOrderModels,
+                OrdersWithCompleteSerials = input.ShipOrderModels
+            },
+            ModelWithConfirmationResult = Confirm(string.Format(Dictionary.m_AreYouSureResendShippedMessage, input.ShipOrderModels.Count))
+        }));
+        return host;
+    }
+
+    private ConfirmationResult Confirm(string question)
+    {
+        return new ConfirmationResult
+        {
+            Confirmed = _messageDialog.Show(question, MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes
+        };
+    }
+
+    /// <summary>
+    /// True when the rows to merge can be merged: orders of one customer shipping from one
+    /// warehouse.
+    /// </summary>
+    private bool ValidateModelErrors()
+    {
+        var rows = GetApplicableShipOrderModels().Where(x => x.IsPlannedToMerge()).ToList();
+        return rows.Select(x => x.Customer?.Id).Distinct().Count() <= 1
+               && rows.Select(x => x.WarehouseId).Distinct().Count() <= 1;
+    }
+
+    /// <summary>
+    /// The ids of the ship orders of every row the list shows.
+    /// </summary>
+    private IList<long> GetAllOrders() =>
+        Items.Where(x => x.IsShipOrderRow && x.Model?.ShipOrder?.Id != null).Select(x => x.Model.ShipOrder.Id.Value).ToList();
+
+    /// <summary>
+    /// Selects the row whose key ("Id": its ship order id) has the value given; nothing when no
+    /// row has it.
+    /// </summary>
+    private void SelectEntryByKey(string key, string value)
+    {
+        if (key != "Id" || string.IsNullOrEmpty(value))
+        {
+            return;
+        }
+
+        var row = Items.FirstOrDefault(x => x.Model?.ShipOrder?.Id?.ToString() == value);
+        if (row != null)
+        {
+            SelectedModel = row;
+        }
+    }
+
+    /// <summary>
+    /// The rows given with the facility (warehouse) each reserves in.
+    /// </summary>
+    private List<ReservationSourceWithOriginFacilityModel> GetReservationSourceWithFacilityModels(IList<ShipOrderScheduleListItemModel> models)
+    {
+        return models.Select(x => new ReservationSourceWithOriginFacilityModel { Source = x, OriginFacilityId = x.WarehouseId }).ToList();
+    }
+
+    /// <summary>
+    /// The names of the warehouses with these ids the list knows, joined by commas.
+    /// </summary>
+    private string GetExistingWarehouseNames(IList<long> warehouseIds)
+    {
+        return string.Join(", ", (Warehouses ?? new ObservableRangeCollection<OMS.Models.Shared.Warehouse.WarehouseDto>())
+            .Where(x => x.Id.HasValue && warehouseIds.Contains(x.Id.Value))
+            .Select(x => x.Name));
+    }
+
+    /// <summary>
+    /// The units of measure with these ids; the list holds no unit names, so they are given by id.
+    /// </summary>
+    private string GetExistingMeasurementNames(IList<long> unitOfMeasureIds)
+    {
+        return string.Join(", ", unitOfMeasureIds.Select(x => $"#{x}"));
+    }
+
+    /// <summary>
+    /// Runs a bulk request with the wait indicator; a failure is shown to the user.
+    /// </summary>
+    private async Task RequestVoid(Task request)
+    {
+        Wait(true);
+        try
+        {
+            await request;
+        }
+        catch (Exception ex) when (ex is not OperationCanceledException)
+        {
+            _messageDialog.Show(ex.Message, MessageType.Error);
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
+
+    /// <summary>
+    /// Replaces the rows of the list with those the function makes of them.
+    /// </summary>
+    private void LoadData(Func<IEnumerable<ShipOrderScheduleListItemModel>, IEnumerable<ShipOrderScheduleListItemModel>> transform)
+    {
+        var rows = transform(Models).ToList();
+        Items.Clear();
+        Items.AddRange(MapSearchResults(rows));
+    }
+
+    /// <summary>
+    /// Reloads the list in the background.
+    /// </summary>
+    private void Refresh() => RefreshData().Forget();
+
+    /// <summary>
+    /// Reads a row as the sale order source of its ship order; null for a row without one.
+    /// </summary>
+    private Func<ShipOrderScheduleListItemModel, ShipOrderSaleOrderSource> TransformToSaleOrderModel()
+    {
+        return x => x?.ShipOrder?.Id == null
+            ? null
+            : new ShipOrderSaleOrderSource
+            {
+                SaleOrderId = x.SourceOrder?.BusinessObjectType == BusinessObjectType.SaleOrder ? x.SourceOrder.Id : null,
+                SaleOrderPickId = x.ShipOrder.Id,
+                ShipOrderNumber = x.ShipOrder.Name
+            };
+    }
+
+    /// <summary>
+    /// The selected rows that invoices can still be made for.
+    /// </summary>
+    private List<ShipOrderScheduleListItemModel> GetApplicableSelectedEntries()
+    {
+        return GetSelectedOrderModels()
+            .Where(x => x.Invoice?.Id == null && x.SourceOrder?.BusinessObjectType == BusinessObjectType.SaleOrder)
+            .ToList();
+    }
+
+    /// <summary>
+    /// The rows the shipped notice goes out for again, after the serial check: all of them, or
+    /// only those with complete serial numbers; null when the check was cancelled.
+    /// </summary>
+    private List<ShipOrderScheduleListItemModel> FilteredModelsByOption(CheckItemSerialsResultModel result)
+    {
+        if (result == null)
+        {
+            return null;
+        }
+
+        return (result.OnlyOrdersWithCompleteSerials ? result.OrdersWithCompleteSerials : result.ShipOrderModels).ToList();
+    }
+
     #endregion
 }

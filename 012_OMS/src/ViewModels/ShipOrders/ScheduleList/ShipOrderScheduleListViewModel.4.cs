@@ -319,10 +319,17 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             OrderLockService orderLockService,
             ShipBeforePrintManager shipBeforePrintManager,
             ShippingScheduleRoutingBucketRule shippingScheduleRoutingBucketRule,
-            DebtHoldService debtHoldService)
+            DebtHoldService debtHoldService,
+            ShipOrdersController shipOrdersController,
+            ReserveOrderItemsController reserveOrderItemsController,
+            DocumentCreatorController documentCreatorController)
             : base(viewParams, shippingScheduleService, navigationManager, messenger)
         {
             _debtHoldService = debtHoldService;
+            _shipOrdersController = shipOrdersController;
+            _reserveOrderItemsController = reserveOrderItemsController;
+            _documentCreatorController = documentCreatorController;
+            _refreshDataService = new ScheduleRefreshDataService(() => RefreshData(), shippingScheduleService);
             _orderLockService = orderLockService;
             _shippingScheduleRoutingBucketRule = shippingScheduleRoutingBucketRule;
             _accountLockService = accountLockService;

@@ -309,6 +309,10 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     private readonly PrinterSettingManager _printerSettingManager;
     private readonly DialogHelper _dialogHelper;
     private readonly DebtHoldService _debtHoldService;
+    private readonly ShipOrdersController _shipOrdersController;
+    private readonly ReserveOrderItemsController _reserveOrderItemsController;
+    private readonly DocumentCreatorController _documentCreatorController;
+    private readonly ScheduleRefreshDataService _refreshDataService;
 
     private bool _includePickups;
     private bool _includeDropOffs;

@@ -380,6 +380,29 @@ namespace OMS.Schedule.Shipping.Services
             return await _httpClient.Post<IdsModel, bool>(nameof(UpdateShipOrderStatusesForOrdersInList), new IdsModel { Ids = shipOrderItemIds });
         }
 
+        /// <summary>
+        /// Recomputes the statuses of the ship orders.
+        /// </summary>
+        public async Task<bool> UpdateStatuses(IList<long> shipOrderIds)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(UpdateStatuses), new IdsModel { Ids = shipOrderIds });
+        }
+
+        /// <summary>
+        /// Reserves the items of the rows' ship orders. When the reservation data changed since
+        /// the rows were loaded (warehouses or units of measure no longer used), nothing is
+        /// reserved and ObsoletedReservationException names them.
+        /// </summary>
+        public async Task BulkReserveItems(IList<ShipOrderScheduleListItemModel> models)
+        {
+            var ids = models.Where(x => x.ShipOrder?.Id != null).Select(x => x.ShipOrder.Id.Value).Distinct().ToList();
+            var result = await _httpClient.Post<IdsModel, BulkReserveItemsResult>(nameof(BulkReserveItems), new IdsModel { Ids = ids });
+            if (result != null && (result.ObsoletedWarehouseIds?.Count > 0 || result.ObsoletedUnitOfMeasureIds?.Count > 0))
+            {
+                throw new OMS.Utils.Exceptions.ObsoletedReservationException(result.ObsoletedWarehouseIds, result.ObsoletedUnitOfMeasureIds);
+            }
+        }
+
         public async Task<IList<ScheduleShippingItemDto>> LoadBySaleOrder(long saleOrderId)
         {
             return (await _httpClient.GetList<object, ScheduleShippingItemDto>(

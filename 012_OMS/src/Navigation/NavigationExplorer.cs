@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using MireDex.Client.Utils;
 using Flurl.Http;
@@ -4357,6 +4360,105 @@ namespace OMS.Navigation
                 });
 
             return result.OutputResult is TReasons output ? output : default;
+        }
+
+        private ProgressState _currentProgress;
+
+        /// <summary>
+        /// The progress shown in the progress host now; null when none is shown.
+        /// </summary>
+        public ProgressState CurrentProgress => _currentProgress;
+
+        /// <summary>
+        /// Shows the progress of a run in a small progress window that follows the state, closes
+        /// when the run completes and, when the run is cancellable, cancels it when closed early.
+        /// waitForCompleteness keeps the window open until the last step.
+        /// </summary>
+        public void NavigateToProgressHost(ProgressState state, string title, bool waitForCompleteness)
+        {
+            _currentProgress = state;
+            var window = new OMS.Controls.Dialog.ProgressWindowDialog
+            {
+                Title = title,
+                Owner = System.Windows.Application.Current?.MainWindow
+            };
+            window.SetStatus(state.Message);
+
+            state.Changed += (_, _) => window.BeginInvoke(() =>
+            {
+                window.SetStatus(state.Message);
+                window.SetWait(state.Value * 100f / state.Max);
+                if (state.IsComplete && window.IsVisible)
+                {
+                    window.Close();
+                }
+            });
+            window.Closed += (_, _) =>
+            {
+                if (!state.IsComplete && (!waitForCompleteness || state.Cancellable))
+                {
+                    state.Cancel();
+                }
+
+                if (ReferenceEquals(_currentProgress, state))
+                {
+                    _currentProgress = null;
+                }
+            };
+
+            _ = window.ShowDialog();
+        }
+
+        /// <summary>
+        /// Shows a progress host of max steps under the title; the caller reports its steps
+        /// through CurrentProgress.
+        /// </summary>
+        public void NavigateToProgressHost(int max, bool cancellable, string title)
+        {
+            NavigateToProgressHost(new ProgressState(title, max, cancellable), title, false);
+        }
+
+        /// <summary>
+        /// Shows the pick orders a split proposes and asks whether to create them; the answer
+        /// hands them back (all of them) or none.
+        /// </summary>
+        public DialogOutcome<IList<OMS.Models.Shared.ShipOrder.Save.SplitScheduledOrderDto>> ShowPickOrdersDialog(IList<OMS.Models.Shared.ShipOrder.Save.SplitScheduledOrderDto> orders)
+        {
+            var names = string.Join(Environment.NewLine, orders.Select(x => x.Name ?? x.PickOrder?.Name ?? $"#{x.ShipOrderId}"));
+            var answer = DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+                .Show($"Create these pick orders?{Environment.NewLine}{names}", "Pick Orders", OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+
+            return answer == System.Windows.MessageBoxResult.Yes
+                ? new DialogOutcome<IList<OMS.Models.Shared.ShipOrder.Save.SplitScheduledOrderDto>> { HasResult = true, Result = orders }
+                : new DialogOutcome<IList<OMS.Models.Shared.ShipOrder.Save.SplitScheduledOrderDto>>();
+        }
+
+        /// <summary>
+        /// Asks whether to ship and print the selected orders: from how many warehouses, and that
+        /// orders short of stock do not ship when negative inventory is not allowed.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowShipAndPrintDialog(bool disallowNegativeInventory, IList<long?> restrictionWarehouseIds)
+        {
+            var warehouses = restrictionWarehouseIds?.Where(x => x.HasValue).Distinct().Count() ?? 0;
+            var text = $"Ship and print the selected orders ({warehouses} warehouse(s))?"
+                       + (disallowNegativeInventory ? $"{Environment.NewLine}Orders short of stock are not shipped (negative inventory is not allowed)." : string.Empty);
+            var answer = DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+                .Show(text, "Ship and Print", OMS.Shared.Common.Enums.MessageType.Question, System.Windows.MessageBoxButton.YesNo);
+
+            return new View.Core.Models.DialogResult { Result = answer == System.Windows.MessageBoxResult.Yes };
+        }
+
+        /// <summary>
+        /// Leaves the control: its window closes without a result.
+        /// </summary>
+        public void EndNavigateFromControl(View.Core.UserControls.Base.BaseChildControl window, bool saved, bool refresh)
+        {
+            if (window == null)
+            {
+                return;
+            }
+
+            NavigationManager.CloseWindow(window, new View.Core.Models.CloseParameter { IsCancel = !saved });
         }
 
         /// <summary>

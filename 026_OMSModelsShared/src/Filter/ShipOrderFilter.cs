@@ -12,6 +12,13 @@ namespace OMS.Models.Shared.Filter
     public class ShipOrderFilter : BaseFilter
     {
         public long? ItemId { get; set; }
+
+        /// <summary>
+        /// Only these ship orders, in these statuses.
+        /// </summary>
+        public IList<long> Ids { get; set; }
+
+        public IList<OMS.Shared.Common.Enums.ShipOrders.ShipOrderStatus> ShipOrderStatus { get; set; }
         public string SalesOrderNumber { get; set; }
         public string ShippingOrderNumber { get; set; }
         public DateTime? SaleOrderDate { get; set; }

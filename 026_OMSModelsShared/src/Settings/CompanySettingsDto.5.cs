@@ -583,6 +583,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Gateway Company")]
     public bool IsGatewayCompany { get; set; }
 
+    /// <summary>
+    /// Orders picked without packing need the pick edited first: a bulk ship of such an order the
+    /// user picked nothing of ships it under a forced shipping lock.
+    /// </summary>
+    [Description("Pick Without Pack. Edit Pick Required")]
+    public bool PickWithoutPackForEditPickRequired { get; set; }
+
     [Description("Ship Order. Send Email")]
     public bool ShipOrderSendEmail { get; set; }
 

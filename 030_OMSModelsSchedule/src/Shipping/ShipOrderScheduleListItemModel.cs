@@ -534,6 +534,11 @@ public class ShipOrderScheduleListItemModel: IdModel, IBaseListItemModel, IRequi
     public string PackingNote { get; set; }
 
     /// <summary>
+    /// The transportation order the row ships with, when it has no source order.
+    /// </summary>
+    public NameDto TransportationOrder { get; set; }
+
+    /// <summary>
     /// True when the row can be merged with others: a ship order not shipped, closed or voided
     /// yet.
     /// </summary>

@@ -101,6 +101,38 @@ public class NavigationManager
     /// suitable for persistence. Each entry stores the assembly-qualified UserControl type name,
     /// entity ID (from EditViewModel) and the current tab title.
     /// </summary>
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The view models of the open tabs and dialogs (their controls' DataContexts).
+    /// </summary>
+    public IList<object> GetOpenViewModels()
+    {
+        var result = new List<object>();
+        if (_mdiContainer?.Items != null)
+        {
+            foreach (var item in _mdiContainer.Items)
+            {
+                if (item is DocumentPanel { IsClosed: false, Content: FrameworkElement { DataContext: not null } element })
+                {
+                    result.Add(element.DataContext);
+                }
+            }
+        }
+
+        if (Application.Current != null)
+        {
+            foreach (var window in Application.Current.Windows)
+            {
+                if (window is ContainerDialog dialog && dialog.GetTemplate()?.DataContext is { } dataContext)
+                {
+                    result.Add(dataContext);
+                }
+            }
+        }
+
+        return result;
+    }
+
     public IReadOnlyList<TabSessionEntry> GetOpenTabSessions()
     {
         // Empty, closed, unpinned and non-FrameworkElement items are skipped. An empty container

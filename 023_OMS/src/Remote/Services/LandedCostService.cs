@@ -33,6 +33,14 @@ public class LandedCostService : ISearchService<LandedCostBillOrderListItemDto, 
     /// <summary>
     /// Posts every model in one request; the server returns a single bool for the whole batch.
     /// </summary>
+    /// <summary>
+    /// The landed cost the customer adds to its documents of this type; null when none is set.
+    /// </summary>
+    public async Task<OMS.Models.Shared.ShipOrder.Save.CustomerLandedCostDto> GetLandedCostFromCustomer(long customerId, OMS.Shared.Common.Enums.BusinessObjectType type)
+    {
+        return await _httpClient.Get<object, OMS.Models.Shared.ShipOrder.Save.CustomerLandedCostDto>(nameof(GetLandedCostFromCustomer), new { customerId, type });
+    }
+
     public async Task<bool> AddLandedCost(IList<AddLandedCostModel> models)
     {
         return await _httpClient.Post<IList<AddLandedCostModel>, bool>("AddLandedCost", models);

@@ -10,6 +10,16 @@ namespace OMS.Models.Shared.ShipOrder.Save
     public class ShipOrderSaveResult : IErrorsResult
     {
         public long ShipOrderId { get; set; }
+
+        /// <summary>
+        /// The ship order's id (ShipOrderId), as the bulk ship results name it.
+        /// </summary>
+        public long? Id => ShipOrderId;
+
+        /// <summary>
+        /// The ship orders whose documents are printed after a move into transit.
+        /// </summary>
+        public IList<long> OrdersForPrint { get; set; }
         public bool IsShipped { get; set; }
         public bool InTransit { get; set; }
         /// <summary>

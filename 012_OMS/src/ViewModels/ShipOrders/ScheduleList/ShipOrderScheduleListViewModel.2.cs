@@ -36,6 +36,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using OMS.Utils.Exceptions;
+using OMS.Navigation;
+using OMS.Models.Shared.ShipOrder;
+using OMS.Shared.Common.Extensions;
+using OMS.Utils.Helpers.Messenger;
+using Microsoft.VisualStudio.Threading;
 
 namespace OMS.ViewModels.ShipOrders.ScheduleList
 {
@@ -126,7 +132,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             var shipOrdersIds = orders.Where(x => x.ShipOrder.Id != null).Select(x => x.ShipOrder.Id.Value).ToList() ?? new List<long>();
             // The split is computed once, before the loop. Every group below then writes its
             // landed cost onto this same delivery.Orders list and saves all of it.
-            var delivery = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, SelectedWarehouse, SelectedDriver, false);
+            var delivery = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, Warehouse, SelectedDriver, false);
             // Keeps one representative per customer, purchase order, object type and landed cost.
             // For example, three rows for customer 7 on PO "A" with the same type and cost result
             // in only one lookup and one save.
@@ -141,7 +147,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     // reported and skipped.
                     if (model.Customer.Id == null)
                     {
-                        errorMessages.Add($"{model.BusinessObjectType} #{model.PurchaseOrder} {customerName} has empty {Dictionary.m_customer}");
+                        errorMessages.Add($"{model.DocumentType} #{model.PurchaseOrder} {customerName} has empty {Dictionary.m_customer}");
                         continue;
                     }
 
@@ -153,13 +159,13 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                         continue;
                     }
 
-                    _logger.Debug("Adding LandedCost {@Id} name {@Name} to {@Type} {@Number} with value {@Value}", landedCost.Id, landedCost.Name, model.BusinessObjectType, model.PurchaseOrder, landedCost.Value);
+                    _logger.Debug("Adding LandedCost {@Id} name {@Name} to {@Type} {@Number} with value {@Value}", landedCost.Id, landedCost.Name, model.DocumentType, model.PurchaseOrder, landedCost.Value);
 
                     delivery.Orders.ForEach(x => x.LandedCost = landedCost);
-                    await _shippingService.SplitSave(delivery.Orders, SelectedWarehouse?.Id, SelectedDriver?.Id);
+                    await _shippingService.SplitSave(delivery.Orders, Warehouse?.Id, SelectedDriver?.Id);
                     successDto.Add(model.ShipOrder);
                 }
-                catch (ApiResponseException apiEx)
+                catch (RequestException apiEx)
                 {
                     errorMessages.Add($"{apiEx.Message}{delim}");
                 }
@@ -243,7 +249,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // Builds the confirmation text. With more than one order it uses the generic "selected
             // ship orders" text. With one order it names that order. orders[0] requires at least
             // one applicable order.
-            if (!await _dialogProvider.ShowConfirmationQuestion(string.Format(Dictionary.m_deliveryPickOrderConfirmationMessage, orders.Count > 1 ? Dictionary.m_theSelectedShipOrders : string.Format(Dictionary.m_shipOrderWithNumber, $" #{orders[0].ShipOrder.Name}"))))
+            if (!await _dialogHelper.ShowConfirmationQuestion(string.Format(Dictionary.m_deliveryPickOrderConfirmationMessage, orders.Count > 1 ? Dictionary.m_theSelectedShipOrders : string.Format(Dictionary.m_shipOrderWithNumber, $" #{orders[0].ShipOrder.Name}"))))
             {
                 return;
             }
@@ -255,8 +261,8 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             var saleOrdersIds = orders.Where(x => x.SourceOrder?.Id.HasValue ?? false).Select(x => x.SourceOrder.Id.Value).ToList() ?? new List<long>();
             var shipOrdersIds = orders.Select(x => x.ShipOrder.Id.Value).ToList() ?? new List<long>();
 
-            var delivery = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, SelectedWarehouse, SelectedDriver);
-            var savedOrders = await _shippingService.SplitSave(delivery.Orders, SelectedWarehouse?.Id, SelectedDriver?.Id);
+            var delivery = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, Warehouse, SelectedDriver);
+            var savedOrders = await _shippingService.SplitSave(delivery.Orders, Warehouse?.Id, SelectedDriver?.Id);
 
             // Success is counted from the split result, not from what the save returned.
             // errorMessages stays empty in this method.
@@ -284,13 +290,13 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // The answer is passed to SplitSave as the delete flag. Declining only means "do not
             // delete". It does not cancel the operation.
-            var pickOrdersToDelete = await _dialogProvider.ShowConfirmationQuestion(Dictionary.m_deletePickOrders, null, MessageBoxOptions.ServiceNotification);
+            var pickOrdersToDelete = await _dialogHelper.ShowConfirmationQuestion(Dictionary.m_deletePickOrders, null, MessageBoxOptions.ServiceNotification);
             var orders = GetApplicableShipOrderModels();
 
             var saleOrdersIds = orders.Where(x => x.SourceOrder != null).Select(x => x.SourceOrder.Id.Value).ToList();
             var shipOrdersIds = orders.Where(x => x.ShipOrder != null).Select(x => x.ShipOrder.Id.Value).ToList();
 
-            var ask = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, SelectedWarehouse, SelectedDriver, false);
+            var ask = await _shippingService.SplitScheduledOrders(saleOrdersIds, shipOrdersIds, Warehouse, SelectedDriver, false);
             var selectedDto = orders.Select(x => x.ShipOrder).ToList();
 
             // An empty split means nothing on the selection can be picked. The user is informed
@@ -303,7 +309,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 // either way.
                 if (pickOrdersResult.HasResult && pickOrdersResult.Result != null)
                 {
-                    await _shippingService.SplitSave(pickOrdersResult.Result.ToList(), SelectedWarehouse?.Id, SelectedDriver?.Id, pickOrdersToDelete, selectedDto);
+                    await _shippingService.SplitSave(pickOrdersResult.Result.ToList(), Warehouse?.Id, SelectedDriver?.Id, pickOrdersToDelete, selectedDto);
                     TryToApplyRelatedOperations();
                 }
 
@@ -311,7 +317,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             }
             else
             {
-                _dialogProvider.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
+                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
             }
         }
 
@@ -332,7 +338,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // Cancellation is rethrown so that it ends the whole run. Any other exception is
             // collected per batch.
-            if (orders.Count < 1 || !await _dialogProvider.ShowConfirmationQuestion(validToShip, null, MessageBoxOptions.ServiceNotification))
+            if (orders.Count < 1 || !await _dialogHelper.ShowConfirmationQuestion(validToShip, null, MessageBoxOptions.ServiceNotification))
             {
                 return;
             }
@@ -498,7 +504,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 return true;
             }
 
-            if (!await _dialogProvider.ShowConfirmationQuestion(Dictionary.m_shippingScheduleOverrideConfirmation, null, MessageBoxOptions.ServiceNotification))
+            if (!await _dialogHelper.ShowConfirmationQuestion(Dictionary.m_shippingScheduleOverrideConfirmation, null, MessageBoxOptions.ServiceNotification))
             {
                 return false;
             }
@@ -514,9 +520,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // Unlock comes before lock. Locking first would be followed by an unlock that removes
             // the new lock.
-            await OrderScheduleLockService.UnlockTransferByShipOrder(customerId, targetId, false);
+            await _orderLockService.UnlockTransferByShipOrder(customerId, targetId, false);
 
-            await OrderScheduleLockService.LockTransferByShipOrder(
+            await _orderLockService.LockTransferByShipOrder(
                 customerId,
                 targetId,
                 lockMessage,
@@ -560,7 +566,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     }
                 }
 
-                EditModel.PurchaseOrder = savedPurchaseOrder?.Name;
+                SelectedModel.Model.PurchaseOrder = savedPurchaseOrder?.Name;
             }
             #endregion
 
@@ -568,7 +574,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             try
             {
                 // IsLocked is checked at tenant level, not for the selected row.
-                isLocked = await OrderScheduleLockService.IsLocked(TenantId);
+                isLocked = await _orderLockService.IsLocked(TenantId);
             }
             catch (Exception ex)
             {
@@ -580,7 +586,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             if (applyToAll)
             {
-                var applyToAllTenantsOrders = await _dialogProvider.ShowConfirmationQuestion(Dictionary.m_applyToAllTenantsOrders, null, MessageBoxOptions.ServiceNotification);
+                var applyToAllTenantsOrders = await _dialogHelper.ShowConfirmationQuestion(Dictionary.m_applyToAllTenantsOrders, null, MessageBoxOptions.ServiceNotification);
                 // Agreeing to apply to all tenants forces the unlock branch, even when nothing is
                 // currently locked.
                 if (applyToAllTenantsOrders)
@@ -591,14 +597,14 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             if (isLocked)
             {
-                var confirm = await _dialogProvider.ShowConfirmationQuestion(Dictionary.m_shippingScheduleOverrideConfirmation, null, MessageBoxOptions.ServiceNotification);
+                var confirm = await _dialogHelper.ShowConfirmationQuestion(Dictionary.m_shippingScheduleOverrideConfirmation, null, MessageBoxOptions.ServiceNotification);
 
                 if (!confirm)
                 {
                     return;
                 }
 
-                await OrderScheduleLockService.UnlockTransferByShipOrder(SelectedModel.Customer.Id.Value, SelectedModel.ShipOrder.Id.Value, applyToAll);
+                await _orderLockService.UnlockTransferByShipOrder(SelectedModel.Customer.Id.Value, SelectedModel.ShipOrder.Id.Value, applyToAll);
             }
             else
             {
@@ -608,7 +614,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     return;
                 }
 
-                await OrderScheduleLockService.LockTransferByShipOrder(
+                await _orderLockService.LockTransferByShipOrder(
                     SelectedModel.Customer.Id.Value,
                     SelectedModel.ShipOrder.Id.Value,
                     message,
@@ -644,7 +650,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 return null;
             }
 
-            return result.Result ?? string.Empty;
+            return result.Result as string ?? string.Empty;
         }
 
         /// <summary>
@@ -702,7 +708,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             // Stops before any confirmation when related ship orders are being bulk picked.
             if (await _shipOrderService.TestRelatedShipOrdersBulkPicking(relatedShipOrders))
             {
-                _dialogProvider.ShowDialog(Dictionary.m_relatedShipOrdersBulkPickingMessage, (int)MessageType.Error);
+                _dialogHelper.ShowDialog(Dictionary.m_relatedShipOrdersBulkPickingMessage, (int)MessageType.Error);
                 return;
             }
 
@@ -711,7 +717,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             var validToShipOrText = orders.Count > 1 ? (inTransit ? Dictionary.m_validToTransit : Dictionary.m_validToShip) : $" {(inTransit ? Dictionary.m_validToTransit : Dictionary.m_validToShip)} #{orders[0].ShipOrder.Name}";
             var validToShip = string.Format(validToShipOrText, Math.Abs(orders.Count));
 
-            if (orders.Count < 1 || !await _dialogProvider.ShowConfirmationQuestion(validToShip, null, MessageBoxOptions.ServiceNotification))
+            if (orders.Count < 1 || !await _dialogHelper.ShowConfirmationQuestion(validToShip, null, MessageBoxOptions.ServiceNotification))
             {
                 return;
             }
@@ -774,9 +780,9 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                         poldIds =
                         [
                             ..(
-                                await OrderPackingLabelInfoService.List(new ListFilter
+                                await _orderPackingLabelInfoService.List(new ListFilter
                                 {
-                                    UserId = UserInfo.Security.User?.Id ?? 0,
+                                    UserId = _securityManager.CurrentUser?.Id ?? 0,
                                     SaleOrderId = item.SourceOrder.Id
                                 })
                             ).Select(
@@ -794,7 +800,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                         (
                             new ListFilter
                             {
-                                UserId = UserInfo.Security.User!.Id!.Value,
+                                UserId = _securityManager.CurrentUser!.Id!.Value,
                                 ShipOrderId = item.ShipOrder.Id
                             }
                         );
@@ -836,7 +842,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                         await _pickOrderService.AddItemToPick(
                             modelsToFind: ViewModelReferenceEntityExtension.ConvertToSmallModel(item),
                             pickOrder: additionalInfo,
-                            warehouseOut: SelectedWarehouse,
+                            warehouseOut: Warehouse,
                             driver: SelectedDriver);
 
                         var fullPickOrder = await _pickOrderService.GetByShipOrderId(item.Id.Value);
@@ -883,7 +889,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                     shipMessages.AddRange(from ordersStatusMessageResult in statusMessages from message in ordersStatusMessageResult.Messages select message);
                 }
                 catch (OperationCanceledException) { throw; }
-                catch (ApiResponseException arex)
+                catch (RequestException arex)
                 {
                     // A customer on hold stops the whole loop. A message is added for this item
                     // and for every selected row of the same customer. This item's message is
@@ -918,7 +924,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             // The data is refreshed before related operations here, which is the reverse of the
             // other bulk actions.
-            _ = await RefreshData();
+            await RefreshData();
 
             TryToApplyRelatedOperations();
 
@@ -991,7 +997,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 }
 
                 await _shippingService.AsyncUpdateSyncProgress(oProgress,"Importing plan pick ..." + model.Name);
-                await _planPickService.Import(model.Name!);
+                await _pickingImportService.Import(model.Name!);
 
                 await _shippingService.AsyncUpdateSyncProgress(oProgress,"Syncing pack list ..." + model.Name);
                 await _shippingService.SyncPackList(model.Name!);
@@ -1021,7 +1027,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 {
                     ShowLoadingProgress(i++);
 
-                    await _shipOrderService.ReSyncToECommerce(item);
+                    await _shipOrderService.ReSyncToECommerce(new List<long> { item });
                 }
                 catch(Exception ex)
                 {
@@ -1075,7 +1081,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             }
 
             TryToApplyRelatedOperations();
-            _ = await RefreshData();
+            await RefreshData();
 
             // Orders already handled by the status pass, or that failed, are excluded from
             // deletion.
@@ -1090,7 +1096,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 return;
             }
 
-            if (!await _dialogProvider.ShowConfirmationQuestion(Dictionary.m_schedulingOrdersConfirmation, null, MessageBoxOptions.ServiceNotification))
+            if (!await _dialogHelper.ShowConfirmationQuestion(Dictionary.m_schedulingOrdersConfirmation, null, MessageBoxOptions.ServiceNotification))
             {
                 return;
             }
@@ -1114,7 +1120,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             TryToApplyRelatedOperations();
             // The calendar is cleared and the date reload is triggered, so deleted schedules do
             // not stay visible.
-            Appointments = new ScheduleList<ShipOrderScheduleListAppointmentModel>(new ObservableRangeCollection<ShipOrderScheduleListAppointmentModel>());
+            Appointments = new List<ShipOrderScheduleListAppointmentModel>(new ObservableRangeCollection<ShipOrderScheduleListAppointmentModel>());
             SelectedDatesChanged();
 
             var failedOrders = GetApplicableShipOrderModels().Where(x => failedOrderIds.Contains(x.Id.Value));
@@ -1128,7 +1134,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 SelectedClear();
             }
 
-            _ = await RefreshData();
+            await RefreshData();
         }
 
         #region Select truck type
@@ -1323,7 +1329,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             }
 
             // Restriction warehouse ids are passed in ship order id order.
-            var allow = orders.OrderBy(x => x.ShipOrder.Id).Select(x => x.ShipOrder.RestrictionShippingWarehouseId).ToList();
+            var allow = orders.OrderBy(x => x.ShipOrder.Id).Select(x => x.WarehouseId).ToList();
             result = _navigationExplorer.ShowShipAndPrintDialog((!SupportNegativeInventory), allow);
 
             // A confirmed dialog with no orders reports that there is nothing to ship. Any answer
@@ -1332,7 +1338,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             {
                 _navigationExplorer.EndNavigateFromControl(window, false, false);
 
-                _dialogProvider.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
+                _dialogHelper.ShowDialog(Dictionary.m_nothingToShipInSelectOrders, (int)MessageType.Information);
             }
             else if (result.Result != true)
             {
@@ -1374,6 +1380,146 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
             return items.Any();
         }
+        #endregion
+
+        #region Bulk run support
+
+        private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
+
+        private System.Collections.ObjectModel.ObservableCollection<ListEntityModel> _selectionModel;
+
+        /// <summary>
+        /// The rows kept selected by id after a bulk run (those that failed, to retry).
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<ListEntityModel> SelectionModel
+        {
+            get => _selectionModel;
+            set { _selectionModel = value; RaisePropertyChanged(() => SelectionModel); }
+        }
+
+        /// <summary>
+        /// The tenant (company) the list works for.
+        /// </summary>
+        private long? TenantId => _companySettingsProvider.GetCached()?.Id;
+
+        /// <summary>
+        /// The company setting: orders picked without packing need their pick edited first.
+        /// </summary>
+        private bool PickWithoutPackForEditPickRequired => _companySettingsProvider.GetCached()?.PickWithoutPackForEditPickRequired == true;
+
+        /// <summary>
+        /// Tells the other open views (editors, quick views) that the selected ship orders changed.
+        /// </summary>
+        private void TryToApplyRelatedOperations()
+        {
+            foreach (var shipOrderId in GetApplicableShipOrderModels().Where(x => x.ShipOrder?.Id != null).Select(x => x.ShipOrder.Id.Value).Distinct())
+            {
+                Messenger.Send(EventMessageTypes.ShipOrderSaved, shipOrderId);
+            }
+        }
+
+        /// <summary>
+        /// Shows the warnings of a bulk run under their heading, or, when there are none and
+        /// something succeeded, that the run went through.
+        /// </summary>
+        private void ShowMessageWithWarnings(IList<string> messages, string header, bool anySucceeded, MessageBoxOptions options = MessageBoxOptions.None)
+        {
+            var warnings = messages?.Where(x => !string.IsNullOrWhiteSpace(x)).Distinct().ToList() ?? new List<string>();
+            if (warnings.Count > 0)
+            {
+                MessageBox.Show(string.Join(Environment.NewLine, warnings), header?.Trim() ?? string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, options);
+                return;
+            }
+
+            if (anySucceeded)
+            {
+                _messageDialog.Show(Dictionary.m_Save, MessageType.Success);
+            }
+        }
+
+        /// <summary>
+        /// Shows the server's messages about the pick orders a split save made, when it has any.
+        /// </summary>
+        private void ShowViewMessageIfNeed(IList<SplitSavedOrderDto> savedOrders)
+        {
+            var messages = savedOrders?.Where(x => !string.IsNullOrWhiteSpace(x.Message)).Select(x => x.Message).ToList();
+            if (messages is { Count: > 0 })
+            {
+                _messageDialog.Show(string.Join(Environment.NewLine, messages), MessageType.Info);
+            }
+        }
+
+        /// <summary>
+        /// Creates the ship order of a row that has none yet; gives back its id, its number and
+        /// its subject.
+        /// </summary>
+        private async Task<(long? Id, NameDto ShipOrder, string Subject)> SaveShipOrder(ShipOrderReferenceModel order, long? id,
+            ViewModelConvertDefaultOperations operation)
+        {
+            order.Id ??= id;
+            var saved = await _shipOrderService.SaveShipOrderInModule(order);
+            return (saved?.Id ?? id, saved?.ShipOrder, saved?.Subject);
+        }
+
+        /// <summary>
+        /// What the user picked of the pack list.
+        /// </summary>
+        private static decimal GetPickedQty(IList<OrderPackingListInfoDto> packList)
+        {
+            return packList?.Sum(x => x.PickedQty) ?? 0;
+        }
+
+        /// <summary>
+        /// Ends this user's work on the selected orders in the shipping module: they no longer show
+        /// the user among those viewing them.
+        /// </summary>
+        private void UnlockCustomersInModule()
+        {
+            foreach (var shipOrderId in GetApplicableShipOrderModels().Where(x => x.ShipOrder?.Id != null).Select(x => x.ShipOrder.Id.Value).Distinct())
+            {
+                _userOrderActivityService.DeleteUserOrderActivity(BusinessObjectType.ShipOrder, shipOrderId).Forget();
+            }
+        }
+
+        /// <summary>
+        /// Reports how far the run shown in the progress host got.
+        /// </summary>
+        private void ShowLoadingProgress(int value)
+        {
+            _navigationExplorer.CurrentProgress?.Report(value);
+        }
+
+        /// <summary>
+        /// Reloads the list (and the calendar drawn from it) for the dates chosen.
+        /// </summary>
+        private void SelectedDatesChanged()
+        {
+            RefreshData().Forget();
+        }
+
+        /// <summary>
+        /// Clears the selection: rows, calendar entries and rows kept by id.
+        /// </summary>
+        private void SelectedClear()
+        {
+            foreach (var item in Items.Where(x => x.Selected))
+            {
+                item.Selected = false;
+            }
+
+            SelectedAppointments = new List<ShipOrderScheduleListAppointmentModel>();
+            SelectionModel = null;
+        }
+
+        /// <summary>
+        /// The message of a failed server call about a row, naming the row's ship order.
+        /// </summary>
+        private static string GetResponseExceptionMessage(ShipOrderScheduleListItemModel item, Exception exception)
+        {
+            var message = exception.GetResponseExceptionMessage();
+            return item?.ShipOrder?.Name == null ? message : $"{item.ShipOrder.Name}: {message}";
+        }
+
         #endregion
     }
 }

@@ -322,9 +322,27 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
             DebtHoldService debtHoldService,
             ShipOrdersController shipOrdersController,
             ReserveOrderItemsController reserveOrderItemsController,
-            DocumentCreatorController documentCreatorController)
+            DocumentCreatorController documentCreatorController,
+            LandedCostService landedCostService,
+            ShippingService shippingService,
+            PrintPreviewHelper printPreviewHelper,
+            OMS.Remote.Services.Orders.Packing.OrderPackingLabelInfoService orderPackingLabelInfoService,
+            OMS.Remote.Services.Orders.Packing.OrderPackingListInfoService orderPackingListInfoService,
+            OMS.Remote.Services.Orders.Packing.OrderPickListInfoService orderPickListInfoService,
+            OMS.Remote.Services.Orders.Packing.PickingImportService pickingImportService,
+            OMS.Remote.Services.Orders.Packing.ListCurrentShipPoService listCurrentShipPoService,
+            ListParameterAggregator listParameterAggregator)
             : base(viewParams, shippingScheduleService, navigationManager, messenger)
         {
+            _landedCostService = landedCostService;
+            _shippingService = shippingService;
+            _printPreviewHelper = printPreviewHelper;
+            _orderPackingLabelInfoService = orderPackingLabelInfoService;
+            _orderPackingListInfoService = orderPackingListInfoService;
+            _orderPickListInfoService = orderPickListInfoService;
+            _pickingImportService = pickingImportService;
+            _listCurrentShipPoService = listCurrentShipPoService;
+            _listParameterAggregator = listParameterAggregator;
             _debtHoldService = debtHoldService;
             _shipOrdersController = shipOrdersController;
             _reserveOrderItemsController = reserveOrderItemsController;

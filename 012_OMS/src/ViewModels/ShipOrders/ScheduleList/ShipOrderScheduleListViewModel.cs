@@ -313,6 +313,15 @@ public partial class ShipOrderScheduleListViewModel : SelectableListViewModel<Sh
     private readonly ReserveOrderItemsController _reserveOrderItemsController;
     private readonly DocumentCreatorController _documentCreatorController;
     private readonly ScheduleRefreshDataService _refreshDataService;
+    private readonly LandedCostService _landedCostService;
+    private readonly ShippingService _shippingService;
+    private readonly PrintPreviewHelper _printPreviewHelper;
+    private readonly OMS.Remote.Services.Orders.Packing.OrderPackingLabelInfoService _orderPackingLabelInfoService;
+    private readonly OMS.Remote.Services.Orders.Packing.OrderPackingListInfoService _orderPackingListInfoService;
+    private readonly OMS.Remote.Services.Orders.Packing.OrderPickListInfoService _orderPickListInfoService;
+    private readonly OMS.Remote.Services.Orders.Packing.PickingImportService _pickingImportService;
+    private readonly OMS.Remote.Services.Orders.Packing.ListCurrentShipPoService _listCurrentShipPoService;
+    private readonly ListParameterAggregator _listParameterAggregator;
 
     private bool _includePickups;
     private bool _includeDropOffs;

@@ -32,4 +32,32 @@ public class OrderLockService
     {
         return await _httpClient.Post<LockOrderRequest, OrderLockResult>("ApplyOrderLock", request, false);
     }
+
+    // Read by the code, not declared in the first commit: the shipping schedule's transfer locks.
+    /// <summary>
+    /// True when shipping is locked for the tenant (company).
+    /// </summary>
+    public async Task<bool> IsLocked(long? tenantId)
+    {
+        return await _httpClient.Get<object, bool>(nameof(IsLocked), new { tenantId });
+    }
+
+    /// <summary>
+    /// Locks (or, with mode "hold", holds) the shipping of the customer's ship order, with the
+    /// message and reason given; ApplyAllTenants locks it for every tenant.
+    /// </summary>
+    public async Task<bool> LockTransferByShipOrder(long customerId, long shipOrderId, string message,
+        bool ApplyAllTenants = false, string Reason = null, string Mode = null)
+    {
+        return await _httpClient.Post<object, bool>(nameof(LockTransferByShipOrder),
+            new { customerId, shipOrderId, message, ApplyAllTenants, Reason, Mode = Mode ?? "lock" });
+    }
+
+    /// <summary>
+    /// Removes the shipping lock of the customer's ship order (for every tenant when asked).
+    /// </summary>
+    public async Task<bool> UnlockTransferByShipOrder(long customerId, long shipOrderId, bool applyAllTenants)
+    {
+        return await _httpClient.Post<object, bool>(nameof(UnlockTransferByShipOrder), new { customerId, shipOrderId, applyAllTenants });
+    }
 }

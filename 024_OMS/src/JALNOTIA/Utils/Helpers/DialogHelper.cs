@@ -199,6 +199,32 @@ namespace OMS.Utils.Helpers
 
         public Task<bool> ShowYesNoMessage(string message) => Question(null, message);
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Asks the yes/no question (under the caption, when given); true for yes. The box is shown
+        /// with the options given (for example as a service notification, on top of everything).
+        /// </summary>
+        public Task<bool> ShowConfirmationQuestion(string message, string caption = null, System.Windows.MessageBoxOptions options = System.Windows.MessageBoxOptions.None)
+        {
+            var result = System.Windows.MessageBox.Show(message, caption ?? string.Empty, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question, System.Windows.MessageBoxResult.No, options);
+            return Task.FromResult(result == System.Windows.MessageBoxResult.Yes);
+        }
+
+        /// <summary>
+        /// Shows the message with the icon of its message type (OMS.Shared.Common.Enums.MessageType, as a number).
+        /// </summary>
+        public void ShowDialog(string message, int messageType)
+        {
+            var image = (OMS.Shared.Common.Enums.MessageType)messageType switch
+            {
+                OMS.Shared.Common.Enums.MessageType.Error => System.Windows.MessageBoxImage.Error,
+                OMS.Shared.Common.Enums.MessageType.Warning => System.Windows.MessageBoxImage.Warning,
+                OMS.Shared.Common.Enums.MessageType.Question => System.Windows.MessageBoxImage.Question,
+                _ => System.Windows.MessageBoxImage.Information,
+            };
+            System.Windows.MessageBox.Show(message, string.Empty, System.Windows.MessageBoxButton.OK, image);
+        }
+
         /// <summary>
         /// Shows the message under the caption with the buttons of the type, then hands the answer to
         /// onClosed.

@@ -42,4 +42,11 @@ public class RequestException : Exception
     /// Returns false when Errors is null.
     /// </summary>
     public bool HasError(string errorKey) => Errors?.ContainsKey(errorKey) == true;
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The known error the server answered with, read from its error keys; None when it named
+    /// none of them.
+    /// </summary>
+    public ErrorCode ErrorCode => HasError(nameof(Exceptions.ErrorCode.CustomerOnHoldMode)) ? Exceptions.ErrorCode.CustomerOnHoldMode : Exceptions.ErrorCode.None;
 }

@@ -47,6 +47,47 @@ namespace OMS.Remote.Services.Orders.PickOrder
         }
 
         /// <summary>
+        /// The pick order the filter finds by id; null when there is none.
+        /// </summary>
+        public async Task<PickOrderModel> Get(OMS.Models.Shared.Filter.EntityFilter filter)
+        {
+            return filter?.Id == null ? null : await Get(filter.Id.Value);
+        }
+
+        /// <summary>
+        /// The pick order of the ship order; null when it has none.
+        /// </summary>
+        public async Task<PickOrderModel> GetByShipOrderId(long shipOrderId)
+        {
+            var dto = await _httpClient.Get<object, PickOrderDto>(nameof(GetByShipOrderId), new { shipOrderId });
+            return dto == null ? null : _mapper.Map(dto);
+        }
+
+        /// <summary>
+        /// Adds the lines of the order given to its pick order (created when it has none), picked
+        /// from the warehouse and for the driver given.
+        /// </summary>
+        public async Task<bool> AddItemToPick(OMS.Models.Shared.ShipOrder.Save.ShipOrderReferenceModel modelsToFind, PickOrderModel pickOrder,
+            OMS.Models.Shared.Warehouse.WarehouseDto warehouseOut, OMS.Models.Shared.Dictionaries.Driver.DriverListDto driver)
+        {
+            return await _httpClient.Post<object, bool>(nameof(AddItemToPick), new
+            {
+                Order = modelsToFind,
+                PickOrderId = pickOrder?.Id,
+                WarehouseId = warehouseOut?.Id,
+                DriverId = driver?.Id
+            });
+        }
+
+        /// <summary>
+        /// Picks every line of the pick order in full.
+        /// </summary>
+        public async Task<bool> PickAll(PickOrderModel pickOrder)
+        {
+            return await _httpClient.Post<IdModel, bool>(nameof(PickAll), new IdModel { Id = pickOrder.Id });
+        }
+
+        /// <summary>
         /// Returns the id of the merged pick order, or null when the server returns none.
         /// </summary>
         public async Task<long?> Merge(IList<long> pickOrderIds)

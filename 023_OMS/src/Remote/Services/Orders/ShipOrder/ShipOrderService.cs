@@ -326,6 +326,111 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List.ToList();
         }
 
+        /// <summary>
+        /// Splits scheduled orders into proposed pick orders (nothing is saved yet).
+        /// </summary>
+        public async Task<ShipOrderDeliverySplitDto> SplitScheduledOrders(IList<long> saleOrderIds, IList<long> shipOrderIds,
+            long? warehouseId, long? driverId, bool groupByShipOrder)
+        {
+            return await _httpClient.Post<object, ShipOrderDeliverySplitDto>(nameof(SplitScheduledOrders),
+                new { SaleOrderIds = saleOrderIds, ShipOrderIds = shipOrderIds, WarehouseId = warehouseId, DriverId = driverId, GroupByShipOrder = groupByShipOrder });
+        }
+
+        /// <summary>
+        /// Saves proposed pick orders of a split; existing pick orders of the selected ship orders
+        /// are deleted first when asked.
+        /// </summary>
+        public async Task<IList<SplitSavedOrderDto>> SplitSave(SplitSaveContract contract)
+        {
+            var response = await _httpClient.PostList<SplitSaveContract, SplitSavedOrderDto>(nameof(SplitSave), contract);
+            return response.List.ToList();
+        }
+
+        /// <summary>
+        /// Brings the pack list of the order with this number up to date with its picking.
+        /// </summary>
+        public async Task<bool> SyncPackList(string orderNumber)
+        {
+            return await _httpClient.Post<object, bool>(nameof(SyncPackList), new { OrderNumber = orderNumber });
+        }
+
+        /// <summary>
+        /// Reloads the ship order from its source order on the server.
+        /// </summary>
+        public async Task<bool> ReSync(long shipOrderId)
+        {
+            return await _httpClient.Post<IdModel, bool>(nameof(ReSync), new IdModel { Id = shipOrderId });
+        }
+
+        /// <summary>
+        /// True when ship orders related to these are being picked in bulk right now.
+        /// </summary>
+        public async Task<bool> TestRelatedShipOrdersBulkPicking(IList<long> shipOrderIds)
+        {
+            return await _httpClient.Post<IdsModel, bool>(nameof(TestRelatedShipOrdersBulkPicking), new IdsModel { Ids = shipOrderIds });
+        }
+
+        /// <summary>
+        /// Ships schedule rows (or moves them into transit); gives back each order's save result
+        /// and the server's messages.
+        /// </summary>
+        public async Task<(IList<ShipOrderSaveResult> SavedResults, IList<ShipOrderStatusMessageResult> StatusMessages)> ShipOrders(
+            IList<ShipOrderReferenceModel> orders, bool inTransit, bool printSalesReceipt, bool returnHiddenModel,
+            bool forceShippingLock = false, string transferLockMode = null, string lockOwnerName = null, string lockMessage = null)
+        {
+            var result = await _httpClient.Post<ShipScheduleOrdersContract, ShipScheduleOrdersResult>(nameof(ShipOrders), new ShipScheduleOrdersContract
+            {
+                Orders = orders,
+                InTransit = inTransit,
+                PrintSalesReceipt = printSalesReceipt,
+                ReturnHiddenModel = returnHiddenModel,
+                ForceShippingLock = forceShippingLock,
+                TransferLockMode = transferLockMode,
+                LockOwnerName = lockOwnerName,
+                LockMessage = lockMessage
+            });
+
+            return (result?.SavedResults ?? new List<ShipOrderSaveResult>(), result?.StatusMessages ?? new List<ShipOrderStatusMessageResult>());
+        }
+
+        public async Task<OrderPackingListInfoStatusDto> GetOrderPackingListInfoStatusModel(long shipOrderId)
+        {
+            return await _httpClient.Get<object, OrderPackingListInfoStatusDto>(nameof(GetOrderPackingListInfoStatusModel), new { shipOrderId });
+        }
+
+        /// <summary>
+        /// Creates the ship order of a schedule row that has none yet.
+        /// </summary>
+        public async Task<SaveShipOrderInModuleResult> SaveShipOrderInModule(ShipOrderReferenceModel order)
+        {
+            return await _httpClient.Post<ShipOrderReferenceModel, SaveShipOrderInModuleResult>(nameof(SaveShipOrderInModule), order);
+        }
+
+        /// <summary>
+        /// The ids and statuses of the ship orders the filter finds.
+        /// </summary>
+        public async Task<IList<ShipOrderStatusItemDto>> List(ShipOrderFilter filter)
+        {
+            var response = await _httpClient.PostList<ShipOrderFilter, ShipOrderStatusItemDto>("ListStatuses", filter);
+            return response.List.ToList();
+        }
+
+        /// <summary>
+        /// Sets the ship order's status to the raw value it carries (with the reason given).
+        /// </summary>
+        public async Task<bool> SetStatus(ShipOrderStatusItemDto order, string reason, SetShipOrderStatusOptions options)
+        {
+            return await _httpClient.Post<object, bool>(nameof(SetStatus), new { order.Id, order.Status, Reason = reason, options?.AllowPickOrderDeletion });
+        }
+
+        /// <summary>
+        /// Deletes the object (the ship order) with this id.
+        /// </summary>
+        public async Task<bool> DeleteObject(long id, OMS.Shared.Common.Enums.BusinessObjectType type)
+        {
+            return await _httpClient.Post<object, bool>(nameof(DeleteObject), new { Id = id, Type = type });
+        }
+
         public async Task<bool> UpdateShipOrderBySaleOrder(UpdateShipOrderBySaleOrderModel model)
         {
             var response = await _httpClient.Post<UpdateShipOrderBySaleOrderModel, bool>(nameof(UpdateShipOrderBySaleOrder), model);

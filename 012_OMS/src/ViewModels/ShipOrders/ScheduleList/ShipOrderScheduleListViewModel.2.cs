@@ -939,7 +939,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
                 ? savedOrders.Where(x => x?.OrdersForPrint is { Count: > 0 }).SelectMany(x => x!.OrdersForPrint!).ToList()
                 : [];
 
-            await OMS.ViewModels.Utils.ShippingHoldOpenOrderCloseHelper.CloseRecentlyOpenedOrdersAsync(ordersForPrint);
+            await ShippingHoldOpenOrderCloseHelper.CloseRecentlyOpenedOrdersAsync(ordersForPrint);
 
             if (inTransit)
             {

@@ -172,10 +172,7 @@ namespace OMS.ViewModels.ShipOrders.ScheduleList
 
         public OMS.Shared.Common.Enums.BusinessObjectType? Type { get; }
     }
-}
 
-namespace OMS.ViewModels.Utils
-{
     /// <summary>
     /// Closes the editors of orders that a bulk shipping run opened (printed).
     /// </summary>

@@ -38,5 +38,7 @@ namespace OMS.Shared.Common.Enums
         Unknown = None,
         [Description("Auto Hold From Accounting")]
         AutoHoldFromAccounting = 12,
+        [Description("Credit Hold")]
+        CreditHold = 13,
     }
 }

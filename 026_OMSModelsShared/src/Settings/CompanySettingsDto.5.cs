@@ -571,6 +571,25 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Ship Order. Print SO/PO Address Label")]
     public bool ShipOrderPrintSoPoAddressLabel { get; set; }
 
+    /// <summary>
+    /// Ship orders without pallets count as two pallets in the shipping schedule reports.
+    /// </summary>
+    [Description("Ship Order. Count Orders Without Pallets as 2 Pallets in Reports")]
+    public bool ShipOrderNonPalletsInReportAs2Pallets { get; set; }
+
+    /// <summary>
+    /// The company ships the orders of other companies through itself (it is their gateway).
+    /// </summary>
+    [Description("Gateway Company")]
+    public bool IsGatewayCompany { get; set; }
+
+    /// <summary>
+    /// Orders picked without packing need the pick edited first: a bulk ship of such an order the
+    /// user picked nothing of ships it under a forced shipping lock.
+    /// </summary>
+    [Description("Pick Without Pack. Edit Pick Required")]
+    public bool PickWithoutPackForEditPickRequired { get; set; }
+
     [Description("Ship Order. Send Email")]
     public bool ShipOrderSendEmail { get; set; }
 

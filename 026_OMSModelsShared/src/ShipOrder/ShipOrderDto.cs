@@ -276,6 +276,18 @@ namespace OMS.Models.Shared.ShipOrder
         public bool HoldOrder { get; set; }
         public bool HasLinkedClosedQuoteRequests { get; set; }
 
+        /// <summary>
+        /// True when the order ships lines of more than one customer PO (sold-to).
+        /// </summary>
+        public bool HasMoreThanOnePo { get; set; }
+
+        /// <summary>
+        /// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
+        /// </summary>
+        public NameDto Vendor { get; set; }
+
+        public IList<ShipOrderVendorPickUpItemDto> VendorPickUpItems { get; set; }
+
         public long? VendorCarrierId { get; set; }
 
         public string TrailerNumber { get; set; }

@@ -115,6 +115,23 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public string DisplayName => Model.DisplayName;
     public AttentionNeededReasonDto AttentionNeededReason { get => Model.AttentionNeededReason; set { Model.AttentionNeededReason = value; RaisePropertyChanged(() => AttentionNeededReason); } }
     public bool HasAttentionNeeded => AttentionNeededReason != null;
+
+    /// <summary>
+    /// The line's serial-number field, focused when its serial numbers do not match the quantity
+    /// shipped.
+    /// </summary>
+    public LineFieldFocus SerialNumbers { get; } = new LineFieldFocus();
+
+    private ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto> _attentionNeededReasonSuggestions;
+
+    /// <summary>
+    /// The attention-needed reasons marked on the line through the line's attention dialog.
+    /// </summary>
+    public ObservableRangeCollection<OMS.Models.Shared.Dictionaries.Reason.ReasonLookupDto> AttentionNeededReasonSuggestions
+    {
+        get => _attentionNeededReasonSuggestions;
+        set { _attentionNeededReasonSuggestions = value; RaisePropertyChanged(() => AttentionNeededReasonSuggestions); }
+    }
     public string AttentionNeededUserName => Model.AttentionNeededUserName;
     public DateTime? AttentionNeededCreatedDate => Model.AttentionNeededCreatedDate;
     public long? ParentId => Model.ParentId;
@@ -500,6 +517,28 @@ public partial class ShipOrderItemViewModel : BaseOrderItemWithCustomDataViewMod
     public virtual decimal? CasePack => Model.CasePack;
     public decimal? CasePerPallet => Model.CasePerPallet;
     public decimal? NumberOfPallets => Model.NumberOfPallets;
+
+    /// <summary>
+    /// True when the line is packed in a mixed case: a case of the order's packing that also holds
+    /// units of another line.
+    /// </summary>
+    public bool IsMix
+    {
+        get
+        {
+            var packingItems = ParentViewModel?.PackingItems;
+            if (IsEmptyItem || Model.Id == null || packingItems == null)
+            {
+                return false;
+            }
+
+            return packingItems.Any(own => own.OrderItemId == Model.Id
+                                           && own.ParentPackingItem != null
+                                           && packingItems.Any(other => other.OrderItemId != Model.Id
+                                                                        && other.ParentPackingItem != null
+                                                                        && other.ParentPackingItem.UniqueIdentifier == own.ParentPackingItem.UniqueIdentifier));
+        }
+    }
 
     public void Roundup()
     {

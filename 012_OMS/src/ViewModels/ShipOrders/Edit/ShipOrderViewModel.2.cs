@@ -145,9 +145,15 @@ namespace OMS.ViewModels.ShipOrders.Edit
             LocationTagsController locationTagsController,
             OMS.Core.Helpers.WebPortalNavigationHelper webPortalNavigationHelper,
             AccountLockService accountLockService,
-            ISendNotificationManager sendNotificationManager
+            ISendNotificationManager sendNotificationManager,
+            OMS.Utils.Settings.PrinterSettingManager printerSettingManager,
+            OMS.ViewModels.Customer.AccountLock.ApiProxyRegistry apiProxyRegistryMain,
+            OMS.ViewModels.CashRegister.CashDrawerManager cashDrawerManager
             ) : base(validationManager, viewParams, navigationManager, messenger)
         {
+            _cashDrawerManager = cashDrawerManager;
+            _apiProxyRegistryMain = apiProxyRegistryMain;
+            _printerSettingManager = printerSettingManager;
             _accountLockService = accountLockService;
             _shipOrderService = shipOrderService;
             _shipOrderPrintService = shipOrderPrintService;

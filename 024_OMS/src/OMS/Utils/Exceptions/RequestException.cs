@@ -48,4 +48,11 @@ public class RequestException : Exception
     /// the out-of-scheduling answer of the scheduling calls); null otherwise.
     /// </summary>
     public object? ExceptionInfo { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The known error the server answered with, read from its error keys; None when it named
+    /// none of them.
+    /// </summary>
+    public ErrorCode ErrorCode => HasError(nameof(Exceptions.ErrorCode.CustomerOnHoldMode)) ? Exceptions.ErrorCode.CustomerOnHoldMode : Exceptions.ErrorCode.None;
 }

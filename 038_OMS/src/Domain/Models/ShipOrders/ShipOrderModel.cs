@@ -344,6 +344,31 @@ namespace OMS.Domain.Models.ShipOrders
 
 		public bool HasLinkedClosedQuoteRequests { get; set; }
 
+		/// <summary>
+		/// True when the order ships lines of more than one customer PO (sold-to).
+		/// </summary>
+		public bool HasMoreThanOnePo { get; set; }
+
+		/// <summary>
+		/// The approval application (follow-up request) opened for the order's shipping override.
+		/// </summary>
+		public Guid? ApprovalApplicationId { get; set; }
+
+		/// <summary>
+		/// The tracking number and actual ship date as loaded, which the shipped (outbound)
+		/// notice of the order was sent with.
+		/// </summary>
+		public string OriginalTrackingNumber { get; set; }
+
+		public DateTime? OriginalActualShipDate { get; set; }
+
+		/// <summary>
+		/// The vendor a vendor pick-up order is picked up from, and the lines picked up there.
+		/// </summary>
+		public NameDto Vendor { get; set; }
+
+		public IList<ShipOrderVendorPickUpItemDto> VendorPickUpItems { get; set; }
+
 		#endregion
 
 		public long? VendorCarrierId { get; set; }

@@ -17,6 +17,7 @@ using OMS.Models.Shared.Storage;
 using OMS.Models.Shared.WorkOrder;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Dictionaries;
+using OMS.Remote.Services.Orders.ShipOrder;
 using OMS.Remote.Services.Orders.WorkOrder;
 using OMS.Shared.Common;
 using OMS.Shared.Common.Enums.Files;
@@ -60,6 +61,23 @@ public class RemoteServiceTests : IDisposable
         Assert.Equal("invoice.pdf", file.OriginalFileName);
         Assert.Equal(2048, file.FileSize);
         Assert.Equal(InternetConnectionStatus.Connected, _connection.Last);
+    }
+
+    [Fact]
+    public async Task Deleting_a_ship_order_sends_the_saved_lines_it_keeps_and_reads_the_outcome()
+    {
+        _http.RespondWith("{\"Model\":{\"IsSuccess\":true,\"Message\":\"Deleted\"}}");
+
+        var result = await new ShipOrderService(null!, Client(), null!, null!, null!).Delete(new List<long?> { 4, null, 9 }, 31, false);
+
+        var call = Assert.Single(_http.CallLog);
+        Assert.Equal($"{BaseUrl}/ShipOrder/Delete", call.Request.Url.ToString());
+        var body = JObject.Parse(call.RequestBody);
+        Assert.Equal(31, (long)body["ShipOrderId"]);
+        Assert.Equal(new long[] { 4, 9 }, body["ItemIds"].Select(x => (long)x));
+        Assert.False((bool)body["Force"]);
+        Assert.True(result.IsSuccess);
+        Assert.Equal("Deleted", result.Message);
     }
 
     [Fact]

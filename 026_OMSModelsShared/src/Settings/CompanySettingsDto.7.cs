@@ -390,6 +390,9 @@ namespace OMS.Models.Shared.Settings
         [Description("POS Include Sale Return To Total")]
         public bool POSIncludeSaleReturnToTotal { get; set; }
 
+        [Description("Company Has Barcode For Orders")]
+        public bool CompanyHasBarcodeForOrders { get; set; }
+
         [Description("POS Price Category Id")]
         public long? POSPriceCategoryId { get; set; }
 

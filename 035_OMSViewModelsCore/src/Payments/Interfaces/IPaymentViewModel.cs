@@ -313,6 +313,26 @@ public interface IPaymentViewModel
     void RemovePayments();
 
     /// <summary>
+    /// Removes one payment part of any kind, through its typed Remove method.
+    /// </summary>
+    void RemovePayment(IBasePaymentElementViewModel payment);
+
+    /// <summary>
+    /// Every payment part of the payment, of all kinds.
+    /// </summary>
+    IList<IBasePaymentElementViewModel> Payments { get; }
+
+    /// <summary>
+    /// The payment parts added since the list was last cleared.
+    /// </summary>
+    IList<IBasePaymentElementViewModel> AddedPayments { get; }
+
+    /// <summary>
+    /// The customer's money (balance) that this payment may take.
+    /// </summary>
+    decimal CustomersMoneyForPayment { get; set; }
+
+    /// <summary>
     /// Whether the payment passes its validation; with showMessage a failure is explained to the user.
     /// </summary>
     Task<bool> Validate(bool showMessage);

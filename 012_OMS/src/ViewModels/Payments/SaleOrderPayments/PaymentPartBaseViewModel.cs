@@ -52,6 +52,13 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
         #region Public Properties
 
+        private bool _isEnabled = true;
+
+        /// <summary>
+        /// Whether the part may be edited.
+        /// </summary>
+        public bool IsEnabled { get => _isEnabled; set => SetProperty(() => IsEnabled, ref _isEnabled, value); }
+
         public IPaymentViewModel ParentViewModel
         {
             get { return _parentViewModel?.Target; }

@@ -146,6 +146,7 @@ namespace OMS.ViewModels.Payments.SaleOrderPayments
 
                 paymentPart.RecentlyAdded = true;
                 Cards.Add(paymentPart);
+                AddedPayments.Add(paymentPart);
 
                 if (merchantTransactionInfo is not null)
                 {

@@ -173,6 +173,36 @@ public partial class PaymentViewModel : EditViewModel<ReceivePaymentModel>, IPay
         return Task.FromResult(valid);
     }
 
+    public void RemovePayment(IBasePaymentElementViewModel payment)
+    {
+        switch (payment)
+        {
+            case IPaymentCheckViewModel check: RemoveCheck(check); break;
+            case IPaymentCashViewModel cash: RemoveCash(cash); break;
+            case IPaymentOnAccountViewModel onAccount: RemoveOnAccount(onAccount); break;
+            case IPaymentGiftCardViewModel giftCard: RemoveGiftCard(giftCard); break;
+            case IPaymentVoucherViewModel voucher: RemoveVoucher(voucher); break;
+            case IPaymentCreditCardViewModel creditCard: RemoveCreditCard(creditCard); break;
+        }
+
+        AddedPayments.Remove(payment);
+    }
+
+    public IList<IBasePaymentElementViewModel> Payments =>
+        (Cards ?? Enumerable.Empty<IBasePaymentElementViewModel>()).Cast<IBasePaymentElementViewModel>()
+            .Concat(Checks ?? Enumerable.Empty<IBasePaymentElementViewModel>())
+            .Concat(Cash ?? Enumerable.Empty<IBasePaymentElementViewModel>())
+            .Concat(GiftCards ?? Enumerable.Empty<IBasePaymentElementViewModel>())
+            .Concat(Vouchers ?? Enumerable.Empty<IBasePaymentElementViewModel>())
+            .Concat(OnAccounts ?? Enumerable.Empty<IBasePaymentElementViewModel>())
+            .ToList();
+
+    public IList<IBasePaymentElementViewModel> AddedPayments { get; } = new List<IBasePaymentElementViewModel>();
+
+    private decimal _customersMoneyForPayment;
+
+    public decimal CustomersMoneyForPayment { get => _customersMoneyForPayment; set => SetProperty(() => CustomersMoneyForPayment, ref _customersMoneyForPayment, value); }
+
     public void RemovePayments()
     {
         Checks?.Clear();

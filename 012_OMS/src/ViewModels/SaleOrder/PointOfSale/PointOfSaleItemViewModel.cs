@@ -208,6 +208,16 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Тип действия ручного резервирования/сборки заказа для позиции
         /// </summary>
+        /// <summary>
+        /// The line built to be picked for this one (see SaleOrderItemModel.BuildToPickItem).
+        /// </summary>
+        public SaleOrderItemModel BuildToPickItem => Model.BuildToPickItem;
+
+        /// <summary>
+        /// The drop-ship line linked to this one (see SaleOrderItemModel.DropShipItem).
+        /// </summary>
+        public SaleOrderItemModel DropShipItem => Model.DropShipItem;
+
         public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
         /// <summary>

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
@@ -38,6 +39,9 @@ using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Base.Interfaces.Order;
 using OMS.ViewModels.Core.Payments;
 using OMS.ViewModels.Core.Payments.Interfaces;
+using OMS.ViewModels.Core.Payments.Interfaces.PaymentParts;
+using OMS.ViewModels.Core.Locators;
+using OMS.ViewModels.Payments.SaleOrderPayments;
 using OMS.ViewModels.Core.PriceLevels;
 using OMS.ViewModels.Core.Warehouse;
 using OMS.ViewModels.Orders;
@@ -89,17 +93,16 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                 ShowShippingPayment = result.IsOnlyGiftCardPaymentRequired;
                 if (ShowShippingPayment) {
                     PaymentViewModel.CustomersMoneyForPayment = result.Total;
-                    EditablePaymentViewModel giftCardPayment = null;
+                    IBasePaymentElementViewModel giftCardPayment = null;
                     // With no payments yet, a fresh gift card payment is built. It is not added to
                     // PaymentViewModel here.
                     if (PaymentViewModel.Payments.Count == 0) {
-                        Payments payments = new Payments();
-                        giftCardPayment = payments.GetPayment(PaymentMethodType.GiftCard);
+                        giftCardPayment = DependencyLocatorBase.DependencyContainer.Resolve<PaymentGiftCardViewModel>();
                     }
                     else {
                         // If several gift card payments exist, the last one is used.
                         foreach (var payment in PaymentViewModel.Payments) {
-                            if ((PaymentMethodType)payment.PaymentMethodId == PaymentMethodType.GiftCard) {
+                            if (payment is IPaymentGiftCardViewModel) {
                                 giftCardPayment = payment;
                             }
                         }
@@ -131,7 +134,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                     // Payments already entered against a zero balance raise an error. Answering No
                     // unlocks payment on the selected lines. The method returns before
                     // EnableRequiredPaymentMethods is updated.
-                    if (this.PaymentViewModel.TotalPayments > 0 && result.Total == 0) {
+                    if (this.PaymentViewModel.Total > 0 && result.Total == 0) {
 
                         var dlgResult = await _messageDialog.ShowAsync(
                             Resources.Dictionary.m_CanNotReturnMoneyBecausePaymentMoreThanCustomerBalance,
@@ -491,16 +494,74 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             }
         }
 
+        private bool _showShippingPayment;
+
+        /// <summary>
+        /// Set by UpdateCustomerBalance when the customer's balance may be paid out only through a
+        /// gift card payment.
+        /// </summary>
+        public bool ShowShippingPayment { get => _showShippingPayment; set => SetProperty(() => ShowShippingPayment, ref _showShippingPayment, value); }
+
+        private bool _enableRequiredPaymentMethods;
+
+        /// <summary>
+        /// Whether the payment methods the customer's balance requires are offered (a positive
+        /// balance).
+        /// </summary>
+        public bool EnableRequiredPaymentMethods { get => _enableRequiredPaymentMethods; set => SetProperty(() => EnableRequiredPaymentMethods, ref _enableRequiredPaymentMethods, value); }
+
+        /// <summary>
+        /// The payment editor of the order's payment panel; null until the panel is set.
+        /// </summary>
+        public IPaymentViewModel PaymentViewModel => PaymentPanel?.PaymentViewModel;
+
+        /// <summary>
+        /// A payment amount that counts in the totals changed: the order's totals are calculated again.
+        /// </summary>
+        private void OnTaxItemPropertyChanged() => CalculateTotalAmount();
+
+        /// <summary>
+        /// The payment parts changed: the panel's payment commands, and the card parts' signatures
+        /// they ask for, are evaluated again.
+        /// </summary>
+        private void RefreshSignatures() => PaymentPanel?.RaiseCanExecuteChanged();
+
+        /// <summary>
+        /// Locks or unlocks the line for editing while a payment stands on it.
+        /// </summary>
+        private void SetPaymentLock(PointOfSaleItemViewModel item, bool isLocked) => item.IsEdit = !isLocked;
+
+        private bool CompanyHasBarcodeForOrders => _companySettingsProvider.Get().Result.CompanyHasBarcodeForOrders;
+
+        private PosInitialState _posInitialState;
+
+        /// <summary>
+        /// The order's pick state as last taken from the model.
+        /// </summary>
+        private PosInitialState _initialPosState => _posInitialState ??= new PosInitialState(() => Model);
+
+        /// <summary>
+        /// Prints the pick ticket of the order the given lines belong to; the barcode streams already
+        /// requested are shared through barcodeTasks.
+        /// </summary>
+        private async Task PrintPickTicketsStarted(IList<PointOfSaleItemViewModel> items, Dictionary<string, Task<Stream>> barcodeTasks) {
+            if (Model?.Id == null || items.Count == 0) {
+                return;
+            }
+
+            await _pointOfSalePrintManager.PrintPickTicket(Model.Id.Value);
+        }
+
         public async Task<bool> CreatePickOrder(IList<OrderPrintDialogTypes> createTypes, IList<OrderPrintDialogTypes> printTypes) {
             // Pick lines are those allocated from stock that are not already build-to-pick items.
-            var selectedItem = OrderItems.Where(x => x.BuildToPickItem is null && x.PointOfSaleProcessingActionType == PointOfSaleProcessingActionType.AllocateFromStock).ToList();
+            var selectedItem = OrderItems.Where(x => x.BuildToPickItem is null && x.ActionType == PointOfSaleProcessingActionType.AllocateFromStock).ToList();
 
             // The server call is made only when PickAndHold is requested; otherwise a failed
             // result is used, so the method returns false.
             var result = (createTypes.Any(x => x == OrderPrintDialogTypes.PickAndHold)) ? await _saleOrderService.CreatePickOrder(Model.Id ?? 0,
                 selectedItem.Select(x => x.Model.Id ?? 0).ToList(),
-                Model.EmailTrackerUID) : new OperationResult<TrackOrderPickResult> {
-                Success = false
+                Model.EmailTrackerUID) : new ActionResult<TrackOrderPickResult> {
+                IsSuccess = false
             };
             bool orderContainsDropship = selectedItem.Any(x => x.DropShipItem is not null);
             bool canCreatePickOrder = CanCreatePickOrder(selectedItem.Select(x => x.Model).ToList());
@@ -508,11 +569,11 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
             // Barcode handling and printing require company barcodes, at least one drop-ship line
             // among the pick lines, and a pickable line.
             if (CompanyHasBarcodeForOrders && orderContainsDropship && canCreatePickOrder) {
-                var barcodeTasks = new Dictionary<string, Task<DataStreamResult>>();
+                var barcodeTasks = new Dictionary<string, Task<Stream>>();
 
-                if (result.Success && result.Data.BarcodeInformation != null) {
-                    Model.EmailTrackerUID = result.Data.EmailTrackerUID;
-                    Model.OrderStatusTypeName = result.Data.SaleOrderStatusTypeName;
+                if (result.IsSuccess && result.Result.BarcodeInformation != null) {
+                    Model.EmailTrackerUID = result.Result.EmailTrackerUID;
+                    Model.OrderStatusTypeName = result.Result.SaleOrderStatusTypeName;
                     _initialPosState.UpdateFromSource?.Invoke();
                 }
 
@@ -527,7 +588,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale {
                 }
             }
 
-            return result.Success;
+            return result.IsSuccess;
         }
 
         #endregion

@@ -325,6 +325,15 @@ namespace OMS.Remote.Services.Customer
             return result;
         }
 
+        /// <summary>
+        /// The balance of the customer (none for a walk-in sale) that the point of sale may use.
+        /// </summary>
+        public async Task<CustomerBalanceForPosModel> GetCustomerBalanceForPos(long? customerId)
+        {
+            var result = await _httpClient.Get<object, CustomerBalanceForPosModel>("GetCustomerBalanceForPos", new { customerId });
+            return result;
+        }
+
         public async Task<bool> CanCustomerChangeParent(long id)
         {
             var result = await _httpClient.Get<object, bool>("CanCustomerChangeParent", new { id });

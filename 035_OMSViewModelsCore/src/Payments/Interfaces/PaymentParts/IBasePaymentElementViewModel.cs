@@ -27,6 +27,11 @@ public interface IBasePaymentElementViewModel
     /// </summary>
     bool UIIgnorable { get; set; }
 
+    /// <summary>
+    /// Whether the part may be edited.
+    /// </summary>
+    bool IsEnabled { get; set; }
+
     void RaiseCanExecuteChanged();
 
     void Destroy();

@@ -113,6 +113,15 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool HasPo { get; set; }
 		public bool HasCreatedPo { get; set; }
 		public bool HasPickOrders { get; set; }
+		/// <summary>
+		/// The line that is built to be picked for this one, as the server sends it; null for a line
+		/// taken from stock as it is.
+		/// </summary>
+		public SaleOrderItemModel BuildToPickItem { get; set; }
+		/// <summary>
+		/// The drop-ship line linked to this one, as the server sends it; null when none.
+		/// </summary>
+		public SaleOrderItemModel DropShipItem { get; set; }
 
 		public List<BrandDto> Brands { get; set; }
 

@@ -101,6 +101,14 @@ namespace OMS.Domain.Models.SaleOrders
         public uint? PresetId { get; set; }
         public string OrderPickUpType { get; set; }
         public string OrderDeliveryType { get; set; }
+        /// <summary>
+        /// The id under which the server tracks the e-mails of the order's picking.
+        /// </summary>
+        public string EmailTrackerUID { get; set; }
+        /// <summary>
+        /// The name of the order's status as the server last reported it.
+        /// </summary>
+        public string OrderStatusTypeName { get; set; }
 
         /// <summary>
         /// One property feeds four email shortcuts. The name parts come from the inner

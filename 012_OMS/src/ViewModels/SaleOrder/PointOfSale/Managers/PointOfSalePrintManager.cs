@@ -437,6 +437,12 @@ public class PointOfSalePrintManager{
     
     
     /// <summary>
+    /// Prints the pick ticket (pick list) of the sale order.
+    /// </summary>
+    public Task<bool> PrintPickTicket(long saleOrderId, int copiesCount = 1)
+        => _pickOrderPrintService.PrintReportBySaleOrderIds(null, new List<long> { saleOrderId }, copiesCount);
+
+    /// <summary>
     /// Does nothing for orders that are not walk-in.
     /// </summary>
     private async Task PrintPickList(long saleOrderId, bool isWalkIn, int copiesCount = 1){

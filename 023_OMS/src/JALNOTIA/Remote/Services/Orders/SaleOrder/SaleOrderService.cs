@@ -160,6 +160,15 @@ public class SaleOrderService : ISearchService<SaleOrderListItemModel, SaleOrder
         return response.SaleOrderId;
     }
 
+    /// <summary>
+    /// Creates on the server the pick order of the given lines of the sale order.
+    /// </summary>
+    public async Task<ActionResult<TrackOrderPickResult>> CreatePickOrder(long saleOrderId, IList<long> saleOrderItemIds, string emailTrackerUid)
+    {
+        return await _httpClient.Post<CreatePickOrderModel, ActionResult<TrackOrderPickResult>>(nameof(CreatePickOrder),
+            new CreatePickOrderModel { SaleOrderId = saleOrderId, SaleOrderItemIds = saleOrderItemIds, EmailTrackerUID = emailTrackerUid });
+    }
+
     public async Task<bool> MarkAsRead(IList<long> ids)
     {
         return await _httpClient.Post<IdsModel, bool>(nameof(MarkAsRead), new IdsModel { Ids = ids });

@@ -4573,6 +4573,15 @@ namespace OMS.Navigation
         /// <summary>
         /// Tells the user why the order failed its past-due check.
         /// </summary>
+        /// <summary>
+        /// Shows an error message to the user.
+        /// </summary>
+        public void ShowExceptionMessage(string message)
+        {
+            DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()
+                .Show(message, OMS.Shared.Common.Enums.MessageType.Error);
+        }
+
         public void ShowPastDueMessage(string message)
         {
             DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Core.Helpers.MessageDialog>()

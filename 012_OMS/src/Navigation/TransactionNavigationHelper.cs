@@ -596,6 +596,17 @@ namespace OMS.Navigation
         /// Entry point for documents whose key is a Guid. Only recurring orders are handled, and
         /// any other type does nothing.
         /// </summary>
+        public Task CloseTransaction(BusinessObjectType businessObjectType, Guid transactionGuid)
+        {
+            // Only the parameters of this transaction go; another transaction's are left alone.
+            if (_viewParams.Get<Guid?>("TransactionGuid") == transactionGuid)
+            {
+                _viewParams.RemoveParams("TransactionGuid", "CurrentPointOfSale", "OpenOnNotesTab");
+            }
+
+            return Task.CompletedTask;
+        }
+
         public async Task OpenGuidTransaction(BusinessObjectType businessObjectType, Guid? businessObjectId)
         {
             switch (businessObjectType)

@@ -18,6 +18,12 @@ namespace OMS.ViewModels.Core.Navigation
 
         Task OpenGuidTransaction(BusinessObjectType businessObjectType, Guid? businessObjectId);
 
+        /// <summary>
+        /// Closes a transaction that was never saved, known by its guid: the view parameters handed
+        /// out under that guid are dropped.
+        /// </summary>
+        Task CloseTransaction(BusinessObjectType businessObjectType, Guid transactionGuid);
+
         void OpenInventoryAdjustmentJournalDialog(string adjustmentDate);
 
         /// <summary>

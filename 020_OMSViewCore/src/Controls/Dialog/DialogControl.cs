@@ -189,6 +189,23 @@ namespace OMS.View.Core.Controls.Dialog
             return await _resultCompletionSource.Task;
         }
 
+        /// <summary>
+        /// The result the dialog closed with, when it is a T; default otherwise (also while it is
+        /// open or before it was shown).
+        /// </summary>
+        public T GetOutputResult<T>()
+        {
+            return _resultCompletionSource?.Task.IsCompletedSuccessfully == true && _resultCompletionSource.Task.Result is T value
+                ? value
+                : default;
+        }
+
+        /// <summary>
+        /// Whether only the dialog's content, rather than the window that owns it, is to be disabled
+        /// while the dialog is open. The owner window is disabled by the modal dialog either way.
+        /// </summary>
+        public bool DisableControlOnly { get; set; }
+
         public async Task<TResult> ShowDialog()
         {
             return await this.ShowDialog<object>(null);

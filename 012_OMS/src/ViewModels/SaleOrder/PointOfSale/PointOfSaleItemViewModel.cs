@@ -218,6 +218,13 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// </summary>
         public SaleOrderItemModel DropShipItem => Model.DropShipItem;
 
+        /// <summary>
+        /// The promotion applied to the line (see SaleOrderItemModel.PromoId).
+        /// </summary>
+        public long? PromoId => Model.PromoId;
+
+        public string PromoName => Model.PromoName;
+
         public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
         /// <summary>

@@ -49,6 +49,10 @@ using OMS.ViewModels.Core.Base.Order;
 using OMS.ViewModels.Core.Helpers;
 using OMS.ViewModels.Core.Payments.Interfaces;
 using OMS.ViewModels.Core.Warehouse;
+using OMS.ViewModels.Address.Models;
+using OMS.ViewModels.Customer.CustomerEditViewModel;
+using OMS.Core.Managers;
+using OMS.Models.Shared;
 using OMS.ViewModels.SaleOrder.Base;
 using OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.Models;
 using OMS.ViewModels.Warehouse;
@@ -60,6 +64,50 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale;
 public partial class PointOfSaleViewModel
     : BaseOrderViewModel<SaleOrderModel, SaleOrderItemModel, PointOfSaleItemViewModel>, ICustomerPaymentBasedViewModel
 {
+    private static readonly NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
+
+    /// <summary>
+    /// Set while a new contact card is checked on the server.
+    /// </summary>
+    private bool _wait;
+
+    private readonly CountryIso2Provider _countryIso2Provider = new();
+
+    /// <summary>
+    /// Whether the phone search text holds a phone number (it has digits).
+    /// </summary>
+    private bool IsPhoneNumber => !string.IsNullOrWhiteSpace(CustomerPhoneNumberSearch) && CustomerPhoneNumberSearch.Any(char.IsDigit);
+
+    /// <summary>
+    /// Loads the order from the server; an order not saved yet is the one on screen.
+    /// </summary>
+    private Func<Task<SaleOrderModel>> _loadSaleOrderById => () => Id.HasValue ? _saleOrderService.Get(Id.Value) : Task.FromResult(Model);
+
+    /// <summary>
+    /// Identifies this open point-of-sale transaction while its order is not saved.
+    /// </summary>
+    public Guid TransactionGuid { get; } = Guid.NewGuid();
+
+    /// <summary>
+    /// Starts the given work (unless it has started) and waits for it with the busy indicator on.
+    /// </summary>
+    private async Task Execute(Task task)
+    {
+        Wait(true);
+        try
+        {
+            if (task.Status == TaskStatus.Created)
+            {
+                task.Start();
+            }
+
+            await task;
+        }
+        finally
+        {
+            Wait(false);
+        }
+    }
 
     public void SetCreatePoRequest(bool value)
     {
@@ -89,7 +137,7 @@ public partial class PointOfSaleViewModel
 
     private async Task OpenCustomerEditDialogInternal(bool openOnNotesTab = false)
     {
-        var DialogControl = new DialogControl(typeof(EditCustomerControl));
+        var DialogControl = new DialogControl<object>(typeof(PosCustomerEditDialog));
         var item = SelectedCustomer;
 
 
@@ -98,19 +146,21 @@ public partial class PointOfSaleViewModel
         // inside are not observed through that Task.
         await Execute(new Task(async () =>
         {
-            var customerModel = await TransactionResolver.Resolve<ICustomerTransaction>(item, (customerModel, token) =>
-                customerModel != null ? _customerService.LoadById(customerModel.Id.Value, token: token) : null);
+            var customerModel = item?.Id != null ? await _customerService.LoadById(item.Id.Value) : null;
 
-            DialogControl.ViewParams["OpenOnNotesTab"] = openOnNotesTab;
-            DialogControl.ViewParams["CurrentPointOfSale"] = new EditCustomerPosParametersModel
+            // The dialog's view model reads the customer and the tab to open from the view parameters.
+            ViewParams["Id"] = customerModel?.Id;
+            ViewParams["SelectedTab"] = openOnNotesTab ? CustomerEditPosTabs.Notes : CustomerEditPosTabs.CustomerInfo;
+            ViewParams["OpenOnNotesTab"] = openOnNotesTab;
+            ViewParams["CurrentPointOfSale"] = new EditCustomerPosParametersModel
             {
-                CurrentItemViewModel = SelectedOrderItem, UnitOfMeasureCacheItems = UnitOfMeasureCacheItems,
-                OrderId = !OrderLine.IsEmptyModel ? OrderLine.Order.Id : null,
-                OrderItem = OrderLine,
-                OrderProcess = _orderLineProcess
+                CurrentItemViewModel = SelectedOrderItem, UnitOfMeasureManager = _unitOfMeasureManager,
+                OrderId = SelectedOrderItem is { IsEmptyItem: false } ? Model.Id : null,
+                OrderItem = SelectedOrderItem,
+                OrderProcess = SelectedOrderItem?.ActionType
             };
 
-            DialogControl.ViewParams["TransactionGuid"] = TransactionGuid;
+            ViewParams["TransactionGuid"] = TransactionGuid;
 
             DialogControl.DisableControlOnly = false;
             var resultSaveSuccessfully = false;
@@ -119,7 +169,7 @@ public partial class PointOfSaleViewModel
             {
                 _logger.Debug("OpenCustomerEdit ShowDialog");
 
-                var result = await DialogControl.ShowDialog(customerModel, customerModel.Name);
+                var result = await DialogControl.ShowDialog<object>(customerModel, customerModel.Name);
 
                 // A Func result means the dialog asks the caller to run a closing check; the loop
                 // runs it and reopens the dialog until it returns a plain value, so the same
@@ -143,7 +193,7 @@ public partial class PointOfSaleViewModel
                         return;
                     }
 
-                    result = await DialogControl.ShowDialog(customerModel, customerModel.Name);
+                    result = await DialogControl.ShowDialog<object>(customerModel, customerModel.Name);
                 }
 
                 // Null means the dialog was closed without a result; the cast to bool below would
@@ -162,7 +212,7 @@ public partial class PointOfSaleViewModel
             {
                 _logger.Debug("OpenCustomerEdit ShowDialog");
 
-                var result = await DialogControl.ShowDialog(null, customerModel?.Name);
+                var result = await DialogControl.ShowDialog<object>(null, customerModel?.Name);
 
                 while (result is Func<IDialogClosingService, Task<bool>> func)
                 {
@@ -178,7 +228,7 @@ public partial class PointOfSaleViewModel
                         return;
                     }
 
-                    result = await DialogControl.ShowDialog(null, customerModel?.Name);
+                    result = await DialogControl.ShowDialog<object>(null, customerModel?.Name);
                 }
 
                 if (result == null)
@@ -193,7 +243,7 @@ public partial class PointOfSaleViewModel
                     try
                     {
                         var responseResult =
-                            DialogControl.GetOutputResult<CustomerMainModel>();
+                            DialogControl.GetOutputResult<CustomerShortDto>();
 
                         if (responseResult != null)
                         {
@@ -208,7 +258,7 @@ public partial class PointOfSaleViewModel
                             // The call is not awaited, so the task ends before Customers and
                             // SelectedCustomer are set; code placed after this block cannot rely
                             // on the new selection.
-                            Device.InvokeOnMainThreadAsync(() =>
+                            System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
                             {
                                 Customers = allCustomers;
                                 SelectedCustomer = (CustomerShortDto) responseResult;
@@ -217,7 +267,7 @@ public partial class PointOfSaleViewModel
                     }
                     catch (Exception e)
                     {
-                        _logger.LogExceptions(e);
+                        _logger.Error(e);
                     }
                 }
             }
@@ -537,25 +587,36 @@ public partial class PointOfSaleViewModel
         }
 
         ViewParams["EnableAddDelete"] = true;
-        ViewParams["ResultModel"] = _customerAddressAssembler.Format(new CustomerAddressDto(), SelectedCustomer);
+        ViewParams["InputParameter"] = new ShippingAddressCreateModel
+        {
+            ParentName = SelectedCustomer?.Name,
+            DisableCopy = true,
+            Name = name,
+            CustomerId = SelectedCustomer?.Id
+        };
 
         Wait(true);
 
-        var result = _navigationExplorer.ShowCustomerAddresses();
+        var result = _navigationExplorer.ShowEditShippingAddressDialog();
 
         if (result.Result == true)
         {
-            var customerAddresses = result.GetOutputResult<List<CustomerAddressDto>>();
+            var customerAddress = result.GetOutputResult<CustomerAddressDto>();
 
-            if (customerAddresses is { })
+            if (customerAddress is { })
             {
+                // The dialog returns the address it entered; it is saved for the customer here,
+                // as the order address editor saves its new ship-to addresses.
+                customerAddress.CustomerId = SelectedCustomer?.Id;
+                customerAddress.Id = await _customerService.SaveShippingAddress(customerAddress);
+
                 // The list is reloaded from the first page so the address just added in the dialog
                 // is present before it is matched by name.
                 await SearchCustomerShippingAddress(new SearchFilterModel { Skip = 0 });
 
                 // The first address whose location name equals the typed text is selected; if none
                 // matches, the selection becomes null.
-                SelectedShippingAddress = ShippingAddresses.FirstOrDefault(x => x.Location.Name == name);
+                SelectedShippingAddress = ShippingAddresses.FirstOrDefault(x => x.Name == name);
             }
         }
 
@@ -644,7 +705,7 @@ public partial class PointOfSaleViewModel
 
     private async Task<bool> AddNewCustomerContactCardForPhone(string name)
     {
-        if (name.IsNullOrWhiteSpace())
+        if (string.IsNullOrWhiteSpace(name))
         {
             ResetFocus(false);
 
@@ -653,7 +714,7 @@ public partial class PointOfSaleViewModel
 
         // The name length is checked against the model's limit before anything is sent to the
         // server.
-        if (name.Length > LimitProvider.Limit(typeof(CustomerContactCardModel), nameof(CustomerContactCardModel.Name)))
+        if (name.Length > LimitProvider.Limit(typeof(CustomerContactCardModel), nameof(CustomerContactCardModel.ContactName)))
         {
             _navigationExplorer.ShowExceptionMessage(Resources.Dictionary.m_contactCardsNameLengthExceed);
 
@@ -661,9 +722,9 @@ public partial class PointOfSaleViewModel
             return false;
         }
 
-        SelectedContactCard = new CustomerContactCardShortModel()
+        SelectedContactCardModel = new CustomerContactCardShortModel()
         {
-            Name = name
+            ContactName = name
         };
 
         // _wait is set directly here, not through Wait(), so the busy indicator is not changed; if
@@ -673,7 +734,7 @@ public partial class PointOfSaleViewModel
         var phone = IsPhoneNumber;
 
         var result =
-            await _customerService.ValidateContactCards(new List<CustomerContactCardShortModel>() { SelectedContactCard }
+            await _customerService.ValidateContactCards(new List<CustomerContactCardShortModel>() { SelectedContactCardModel }
                 , phone);
 
         // An empty result means validation passed; any other text is the error message shown at
@@ -684,14 +745,14 @@ public partial class PointOfSaleViewModel
                 _countryIso2Provider.GetCountryByValue((PhoneNumber)CustomerPhoneNumberSearch,
                     ((PhoneNumber)CustomerPhoneNumberSearch).iso2);
 
-            SelectedContactCard.PhoneNumber = CustomerPhoneNumberSearch;
-            SelectedContactCard.Iso2 = countryIso2Model.iso2;
-            SelectedContactCard.PhoneNumberCountryCode = countryIso2Model.phoneCode;
+            SelectedContactCardModel.Phone = CustomerPhoneNumberSearch;
+            SelectedContactCardModel.Iso2 = countryIso2Model.iso2;
+            SelectedContactCardModel.PhoneNumberCountryCode = countryIso2Model.phoneCode;
 
             // The new card becomes the default for sale orders, sent documents and appointments.
-            SelectedContactCard.DefaultForSaleOrder = true;
-            SelectedContactCard.DefaultForSendDocument = true;
-            SelectedContactCard.DefaultForDefaultAppointment = true;
+            SelectedContactCardModel.DefaultForSaleOrder = true;
+            SelectedContactCardModel.DefaultForSendDocument = true;
+            SelectedContactCardModel.DefaultForDefaultAppointment = true;
 
             var filterSearch = new SearchFilterModel()
             {
@@ -765,7 +826,7 @@ public partial class PointOfSaleViewModel
 
     private async Task<bool> DeleteOrder(BaseChildControl window)
     {
-        var order = await _loadSaleOrderById() as PosOrderDetailsModel;
+        var order = await _loadSaleOrderById() as SaleOrderModel;
 
         if (order != null)
         {
@@ -775,7 +836,7 @@ public partial class PointOfSaleViewModel
                 ? string.Format(Resources.Dictionary.m_saleOrderPromoAppliedDelete, promo.PromoName, "Point Of Sale")
                 : string.Format(Resources.Dictionary.m_confirmDeletionSingle, "Point Of Sale", order.Id);
 
-            if (DialogProvider.ShowQuestion(message) == System.Windows.MessageBoxResult.OK)
+            if (_messageDialog.Show(message, MessageType.Question, System.Windows.MessageBoxButton.OKCancel) == System.Windows.MessageBoxResult.OK)
             {
                 try
                 {
@@ -789,14 +850,14 @@ public partial class PointOfSaleViewModel
                     }
                     else
                     {
-                        await _saleOrderService.DeleteSaleOrder(_order.Id.Value);
+                        await _saleOrderService.DeleteOrder(new ActionModel { ObjectId = order.Id.Value });
                     }
 
                     // A new order's window is closed twice, first with true and then with false.
-                    window?.CloseByResult(true);
+                    window?.Back(true);
                     if (IsNew)
                     {
-                        window?.CloseByResult(false);
+                        window?.Back(false);
                     }
 
                     // Not reached when an exception is thrown, so the catch leaves the busy state
@@ -805,7 +866,7 @@ public partial class PointOfSaleViewModel
                 }
                 catch (Exception ex)
                 {
-                    window?.CloseByResult(false);
+                    window?.Back(false);
                     _logger.Warn($"DeleteOrder Exception {ex.Message} \n {ex.StackTrace}");
                     _navigationExplorer.ShowExceptionMessage(ex.Message);
                 }

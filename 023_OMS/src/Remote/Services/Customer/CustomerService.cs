@@ -614,6 +614,15 @@ namespace OMS.Remote.Services.Customer
             return await _httpClient.Get<object, CustomerAddressDto>("LoadCustomerAddress", new { id });
         }
 
+        /// <summary>
+        /// Checks the contact cards on the server before they are added (with checkPhone, their
+        /// phone numbers too); returns the error text, empty when they pass.
+        /// </summary>
+        public async Task<string> ValidateContactCards(IList<CustomerContactCardShortModel> contactCards, bool checkPhone)
+        {
+            return await _httpClient.Post<object, string>("ValidateContactCards", new { contactCards, checkPhone });
+        }
+
         public async Task<long> SaveContactCard(CustomerContactCardModel model)
         {
             return await _httpClient.Post<CustomerContactCardDto, long>("SaveContactCard", _customerMapper.MapContactCardDto(model));

@@ -114,6 +114,11 @@ namespace OMS.Domain.Models.SaleOrders
 		public bool HasCreatedPo { get; set; }
 		public bool HasPickOrders { get; set; }
 		/// <summary>
+		/// The promotion applied to the line, if any.
+		/// </summary>
+		public long? PromoId { get; set; }
+		public string PromoName { get; set; }
+		/// <summary>
 		/// The line that is built to be picked for this one, as the server sends it; null for a line
 		/// taken from stock as it is.
 		/// </summary>

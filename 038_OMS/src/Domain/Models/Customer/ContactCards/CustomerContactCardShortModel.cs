@@ -101,6 +101,22 @@ namespace OMS.Domain.Models.Customer.ContactCards
 
         public long? OwnerId { get; set; }
 
+        /// <summary>
+        /// The two-letter code of the country of the card's phone number.
+        /// </summary>
+        public string Iso2 { get; set; }
+
+        /// <summary>
+        /// The calling code of the country of the card's phone number.
+        /// </summary>
+        public string PhoneNumberCountryCode { get; set; }
+
+        public bool DefaultForSaleOrder { get; set; }
+
+        public bool DefaultForSendDocument { get; set; }
+
+        public bool DefaultForDefaultAppointment { get; set; }
+
         public override string ToString()
         {
             // A null Group gives an empty prefix, because null concatenates as empty.

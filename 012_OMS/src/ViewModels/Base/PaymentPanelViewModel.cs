@@ -156,6 +156,8 @@ namespace OMS.ViewModels.Base
         public bool IsWalkIn { get { return _isWalkIn; } set { _isWalkIn = value; } }
         public decimal? OverrideDueAmount { get; set; }
         public bool ShowClose { get; set; }
+
+        public PaymentType? SelectedPaymentType { get; set; }
         public bool ShowDepositOption { get; set; }
 
         #endregion

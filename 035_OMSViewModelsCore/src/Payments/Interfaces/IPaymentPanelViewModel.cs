@@ -99,6 +99,11 @@ public interface IPaymentPanelViewModel : IEditViewModelWithPayment
     bool ShowClose { get; set; }
 
     /// <summary>
+    /// The payment type the panel was opened for; null when none was chosen.
+    /// </summary>
+    OMS.Shared.Common.Enums.PaymentType? SelectedPaymentType { get; set; }
+
+    /// <summary>
     /// Whether the panel offers paying a deposit (set by the invoice quick view for invoices).
     /// </summary>
     bool ShowDepositOption { get; set; }

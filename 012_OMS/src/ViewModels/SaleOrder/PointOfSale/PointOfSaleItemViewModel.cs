@@ -225,6 +225,14 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
 
         public string PromoName => Model.PromoName;
 
+        public long? ProductVariantId => Model.ProductVariantId;
+
+        public IList<long> VariantsUnits => Model.VariantsUnits;
+
+        public BundleSlotModel BundleSlot => Model.BundleSlot ??= new BundleSlotModel();
+
+        public DateTime? ExpirationDate => Model.ExpirationDate;
+
         public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
         /// <summary>

@@ -117,6 +117,22 @@ namespace OMS.Domain.Models.SaleOrders
 		/// The promotion applied to the line, if any.
 		/// </summary>
 		public long? PromoId { get; set; }
+		/// <summary>
+		/// The chosen variant of a variant product; null when none is chosen.
+		/// </summary>
+		public long? ProductVariantId { get; set; }
+		/// <summary>
+		/// The ids of the units of measure the chosen variant is sold in.
+		/// </summary>
+		public IList<long> VariantsUnits { get; set; }
+		/// <summary>
+		/// The bundle slot the line fills; an empty slot (no code) when the line is in no bundle.
+		/// </summary>
+		public BundleSlotModel BundleSlot { get; set; } = new BundleSlotModel();
+		/// <summary>
+		/// The expiration date of the line's lot.
+		/// </summary>
+		public DateTime? ExpirationDate { get; set; }
 		public string PromoName { get; set; }
 		/// <summary>
 		/// The line that is built to be picked for this one, as the server sends it; null for a line

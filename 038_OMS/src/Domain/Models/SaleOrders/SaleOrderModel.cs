@@ -109,6 +109,11 @@ namespace OMS.Domain.Models.SaleOrders
         /// The name of the order's status as the server last reported it.
         /// </summary>
         public string OrderStatusTypeName { get; set; }
+        /// <summary>
+        /// The customer entered with the order but not created yet (work in progress); null when
+        /// the order has none.
+        /// </summary>
+        public WipCustomerModel WipCustomer { get; set; }
 
         /// <summary>
         /// One property feeds four email shortcuts. The name parts come from the inner

@@ -439,6 +439,12 @@ public class PointOfSalePrintManager{
     /// <summary>
     /// Prints the pick ticket (pick list) of the sale order.
     /// </summary>
+    /// <summary>
+    /// Prints the sale order with the given lines (it need not be saved).
+    /// </summary>
+    public Task<bool> PrintSaleOrder(SaleOrderModel model, IList<SaleOrderItemModel> items)
+        => _saleOrderPrintService.PrintReport(null, model, items, false);
+
     public Task<bool> PrintPickTicket(long saleOrderId, int copiesCount = 1)
         => _pickOrderPrintService.PrintReportBySaleOrderIds(null, new List<long> { saleOrderId }, copiesCount);
 

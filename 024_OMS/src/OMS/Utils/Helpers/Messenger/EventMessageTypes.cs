@@ -194,6 +194,7 @@ public enum EventMessageTypes
     InvoiceApproved = 384,
     InvoiceDeleted = 385,
     ReportInventoryCountRequestsChanged = 386,
+    PosOrderBeforePayment = 594,
 
     // Read by the code under other names for the same messages.
     OptionsOpenedToPurchaseOrder = OpenPoList,

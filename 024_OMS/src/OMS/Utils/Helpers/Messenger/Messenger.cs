@@ -98,6 +98,15 @@ public class Messenger : IDisposable
     public void Send<T>(T message) where T : IEventMessage => Send(message.MessageType, message);
 
     /// <summary>
+    /// Sends a message that its receivers may cancel; true when one of them did.
+    /// </summary>
+    public bool Send(ICancelableMessage message)
+    {
+        Send(message.MessageType, message);
+        return message.Cancel;
+    }
+
+    /// <summary>
     /// Sends a screen's outcome and result to the control that opened it: the handlers registered
     /// for ScreenResult receive it as a ScreenResultMessage.
     /// </summary>

@@ -50,6 +50,7 @@ public class PointOfSaleModule : IIocModule
         container.Register<PointOfSaleShipTransferOrderDialogViewModel>();
         container.Register<PointOfSaleReceiveTransferOrderDialogViewModel>();
         container.Register<PointOfSaleCustomerTaxIdWarningDialogViewModel>();
+        container.Register<OMS.ViewModels.SaleOrder.PointOfSale.Dialogs.CustomerEditDialog.PointOfSaleCustomerEditDialogViewModel>();
         container.Register<PointOfSaleBulkSendSelectionDialogViewModel>();
 
         container.Register<PointOfSaleInitManager>();

@@ -208,6 +208,31 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         /// <summary>
         /// Тип действия ручного резервирования/сборки заказа для позиции
         /// </summary>
+        /// <summary>
+        /// The line built to be picked for this one (see SaleOrderItemModel.BuildToPickItem).
+        /// </summary>
+        public SaleOrderItemModel BuildToPickItem => Model.BuildToPickItem;
+
+        /// <summary>
+        /// The drop-ship line linked to this one (see SaleOrderItemModel.DropShipItem).
+        /// </summary>
+        public SaleOrderItemModel DropShipItem => Model.DropShipItem;
+
+        /// <summary>
+        /// The promotion applied to the line (see SaleOrderItemModel.PromoId).
+        /// </summary>
+        public long? PromoId => Model.PromoId;
+
+        public string PromoName => Model.PromoName;
+
+        public long? ProductVariantId => Model.ProductVariantId;
+
+        public IList<long> VariantsUnits => Model.VariantsUnits;
+
+        public BundleSlotModel BundleSlot => Model.BundleSlot ??= new BundleSlotModel();
+
+        public DateTime? ExpirationDate => Model.ExpirationDate;
+
         public PointOfSaleProcessingActionType ActionType { get => Model.PointOfSaleProcessingActionType; set => SetProperty(() => ActionType, () => Model.PointOfSaleProcessingActionType, Model, value); }
 
         /// <summary>

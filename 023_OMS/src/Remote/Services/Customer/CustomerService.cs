@@ -325,6 +325,15 @@ namespace OMS.Remote.Services.Customer
             return result;
         }
 
+        /// <summary>
+        /// The balance of the customer (none for a walk-in sale) that the point of sale may use.
+        /// </summary>
+        public async Task<CustomerBalanceForPosModel> GetCustomerBalanceForPos(long? customerId)
+        {
+            var result = await _httpClient.Get<object, CustomerBalanceForPosModel>("GetCustomerBalanceForPos", new { customerId });
+            return result;
+        }
+
         public async Task<bool> CanCustomerChangeParent(long id)
         {
             var result = await _httpClient.Get<object, bool>("CanCustomerChangeParent", new { id });
@@ -603,6 +612,15 @@ namespace OMS.Remote.Services.Customer
         public async Task<CustomerAddressDto> LoadCustomerAddress(long id)
         {
             return await _httpClient.Get<object, CustomerAddressDto>("LoadCustomerAddress", new { id });
+        }
+
+        /// <summary>
+        /// Checks the contact cards on the server before they are added (with checkPhone, their
+        /// phone numbers too); returns the error text, empty when they pass.
+        /// </summary>
+        public async Task<string> ValidateContactCards(IList<CustomerContactCardShortModel> contactCards, bool checkPhone)
+        {
+            return await _httpClient.Post<object, string>("ValidateContactCards", new { contactCards, checkPhone });
         }
 
         public async Task<long> SaveContactCard(CustomerContactCardModel model)

@@ -101,6 +101,19 @@ namespace OMS.Domain.Models.SaleOrders
         public uint? PresetId { get; set; }
         public string OrderPickUpType { get; set; }
         public string OrderDeliveryType { get; set; }
+        /// <summary>
+        /// The id under which the server tracks the e-mails of the order's picking.
+        /// </summary>
+        public string EmailTrackerUID { get; set; }
+        /// <summary>
+        /// The name of the order's status as the server last reported it.
+        /// </summary>
+        public string OrderStatusTypeName { get; set; }
+        /// <summary>
+        /// The customer entered with the order but not created yet (work in progress); null when
+        /// the order has none.
+        /// </summary>
+        public WipCustomerModel WipCustomer { get; set; }
 
         /// <summary>
         /// One property feeds four email shortcuts. The name parts come from the inner

@@ -196,16 +196,14 @@ public partial class PointOfSaleViewModel
                     result = await DialogControl.ShowDialog<object>(customerModel, customerModel.Name);
                 }
 
-                // Null means the dialog was closed without a result; the cast to bool below would
-                // throw on null, so this return also guards it.
+                // Null means the dialog was closed without a result.
                 if (result == null)
                 {
                     return;
                 }
 
-                // Any non-null, non-Func result is cast to bool; a result of another type throws
-                // InvalidCastException here.
-                resultSaveSuccessfully = (bool)result == true;
+                // The dialog answers a save with the customer's id.
+                resultSaveSuccessfully = result is true or long;
                 message = Constants.MESSAGE_CUSTOMER_SAVE_SUCCESSFULLY;
             }
             else
@@ -236,7 +234,7 @@ public partial class PointOfSaleViewModel
                     return;
                 }
 
-                resultSaveSuccessfully = (bool)result == true;
+                resultSaveSuccessfully = result is true or long;
                 if (resultSaveSuccessfully)
                 {
                     message = Constants.MESSAGE_NEW_CUSTOMER_SAVED_SUCCESSFULLY;

@@ -68,6 +68,7 @@ using OMS.UserControls.Orders.SaleOrder.PointOfSale;
 using OMS.UserControls.Orders.SaleOrder.PointOfSale.Dialogs;
 using OMS.ViewModels.Email.Dialogs;
 using OMS.ViewModels.SaleOrder.PointOfSale;
+using OMS.ViewModels.SaleOrder.Managers;
 using OMS.Domain.Models.Pallet;
 using OMS.Models.Shared.Settings;
 using OMS.Reports.Base;
@@ -611,7 +612,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 
 			if (Items != null)
 			{
-				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
+				SaleOrderPrintManager printManager = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderPrintManager>();
 
 				var printerSetting = _printerSettingManager.Settings;
 
@@ -664,7 +665,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 
 			if (Items != null)
 			{
-				SaleOrderPrintManager printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
+				SaleOrderPrintManager printManager = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderPrintManager>();
 
 				var printerSetting = _printerSettingManager.Settings;
 
@@ -747,7 +748,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale.DetailedPanels
 					var idsModel = await _shipOrderService.ShipOrderItems(ids);
 					if (idsModel.Ids.Any())
 					{
-						var printManager = new SaleOrderPrintManager(_reportSettingsCacheManager, _customReportService, _reportTypeInitializer);
+						var printManager = DependencyLocatorBase.DependencyContainer.Resolve<SaleOrderPrintManager>();
 
 						var printerSetting = _printerSettingManager.Settings;
 

@@ -22,6 +22,17 @@ namespace OMS.Models.Shared
         }
 
         public long SourceId { get; set; }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The ship order line the object is connected to, when it is connected to one.
+        /// </summary>
+        public long? ShipOrderItemId { get; set; }
+
+        /// <summary>
+        /// The pallet build line of the object, when it is one.
+        /// </summary>
+        public long? PalletBuildLineId { get; set; }
         public BusinessObjectType Type { get; set; }
         public int? ObjectStatus { get; set; }
         public int? ObjectSubStatus { get; set; }

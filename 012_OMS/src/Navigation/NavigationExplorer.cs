@@ -450,6 +450,23 @@ namespace OMS.Navigation
             return NavigationManager.ShowDialogContainer<PointOfSaleAllocationManagement>(dialogSettings);
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Shows the lines of the given sale orders with their availability, in the order-lines
+        /// panel the sale-order list uses, in a dialog.
+        /// </summary>
+        public View.Core.Models.DialogResult ShowItemAvailabilityForOrderList(IList<long> saleOrderIds)
+        {
+            var panel = DependencyLocatorBase.DependencyContainer.Resolve<OMS.ViewModels.Orders.ViewItemsPanel.OrderListViewItemsPanelViewModel>();
+            panel.Show(new OMS.ViewModels.Orders.ViewItemsPanel.Models.OrderListViewItemsPanelModel { SaleOrderIds = saleOrderIds });
+
+            return NavigationManager.ShowDialogContainer<ViewModelDialogControl>(new View.Core.Models.OpenDialogSettings
+            {
+                Title = "Current Availability",
+                DataContext = panel
+            });
+        }
+
         public View.Core.Models.DialogResult ShowAssemblyOrderAllocationManagmentDialog()
         {
             var dialogSettings = new View.Core.Models.OpenDialogSettings

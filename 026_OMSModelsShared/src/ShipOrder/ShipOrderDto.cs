@@ -372,6 +372,12 @@ namespace OMS.Models.Shared.ShipOrder
 
         public long? SaleOrderItemId { get; set; }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The objects the line is linked to (the pallet build lines it is packed on).
+        /// </summary>
+        public IList<NameDto> ConnectedObjects { get; set; }
+
         public ItemType ItemType { get; set; }
         /// <summary>
         /// ShippedQty and Qty are non-nullable and default to 0. PickedQty and ScannedQty are

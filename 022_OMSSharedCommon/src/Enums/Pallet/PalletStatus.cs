@@ -26,5 +26,9 @@ namespace OMS.Shared.Common.Enums.Pallet
         Draft = 7,
         [Name("Available")]
         Available = 8,
+        [Name("New")]
+        New = 9,
+        [Name("Partial")]
+        Partial = 10,
     }
 }

@@ -83,6 +83,22 @@ public class PalletListDto : NameDto, ITargetNotes
 
   [JsonIgnore]
   public long? PackageItemId { get; set; }
+
+  // Read by the code, not declared in the first commit.
+  /// <summary>
+  /// Whether the pallet is deleted.
+  /// </summary>
+  public bool? Deleted { get; set; }
+
+  /// <summary>
+  /// When the pallet was received into inventory; null while it is not.
+  /// </summary>
+  public DateTime? ReceivedDate { get; set; }
+
+  /// <summary>
+  /// Whether the pallet is open, so lines can still be packed on it.
+  /// </summary>
+  public bool IsOpenPallet { get; set; }
   
   /// <summary>
   /// Summarizes only the first transfer order as "name ref warehouse". With no transfer orders the

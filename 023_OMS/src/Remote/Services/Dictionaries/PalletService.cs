@@ -61,6 +61,17 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 		return SearchModels(filter);
 	}
 
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The pallets the given items are assigned to, of the given receiving type (None: any);
+	/// includeOpenPallets asks for the open pallets too.
+	/// </summary>
+	public async Task<IList<PalletListModel>> GetAssignedPalletListByItemId(IList<long> itemIds, ReceivingTypeEnum receivingType, bool includeOpenPallets)
+	{
+		var response = await _httpClient.PostList<object, PalletListDto>(nameof(GetAssignedPalletListByItemId), new { ItemIds = itemIds, ReceivingType = receivingType, IncludeOpenPallets = includeOpenPallets });
+		return response.List.Select(MapToModel).ToList();
+	}
+
 	public async Task<IList<PalletListModel>> SearchModels(PalletFilter filter)
 	{
 		var res = await Search(filter);
@@ -494,7 +505,10 @@ public class PalletService : ISearchService<PalletListDto, PalletFilter>
 			TransferOrderInfo = dto.TransferOrderInfo,
 			ShipOrders = dto.ShipOrders,
 			TransferOrders = dto.TransferOrders,
-			Notes = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(notes)
+			Notes = new System.Collections.ObjectModel.ObservableCollection<OrderNoteModel>(notes),
+			Deleted = dto.Deleted,
+			ReceivedDate = dto.ReceivedDate,
+			IsOpenPallet = dto.IsOpenPallet
 		};
 	}
 

@@ -20,4 +20,15 @@ public class DevicePrinterSettings
     public string PrinterName { get; set; }
 
     public string LabelSize { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// How many transfer-order carton labels are printed; null when none is set.
+    /// </summary>
+    public int? TransferOrderCartonLabelPrintQty { get; set; }
+
+    /// <summary>
+    /// The paper tray of the printer; null for its default.
+    /// </summary>
+    public string TrayName { get; set; }
 }

@@ -27,5 +27,21 @@ namespace OMS.Domain.Models.Pallet
         /// </summary>
         public ObservableCollection<OrderNoteModel> Notes { get; set; }
         public string Barcode { get; set; }
+
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// Whether the pallet is deleted.
+        /// </summary>
+        public bool? Deleted { get; set; }
+
+        /// <summary>
+        /// When the pallet was received into inventory; null while it is not.
+        /// </summary>
+        public DateTime? ReceivedDate { get; set; }
+
+        /// <summary>
+        /// Whether the pallet is open, so lines can still be packed on it.
+        /// </summary>
+        public bool IsOpenPallet { get; set; }
     }
 }

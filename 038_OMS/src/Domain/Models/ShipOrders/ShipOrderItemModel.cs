@@ -238,6 +238,13 @@ namespace OMS.Domain.Models.ShipOrders
 		public DateTime? AttentionNeededCreatedDate { get; set; }
 		public string AttentionNeededUserName { get; set; }
 
+		// Read by the code, not declared in the first commit.
+		/// <summary>
+		/// The objects the line is linked to for the action at hand (the pallet build lines it is
+		/// packed on).
+		/// </summary>
+		public IList<NameDto> ConnectedObjects { get; set; }
+
 		/// <summary>
 		/// Qty is not nullable, so a null written through the interface is stored as 0 and later
 		/// reads return 0, not null.

@@ -98,6 +98,22 @@ public class TransferOrderModel : IdModel, IOrderNoteSource, IBaseOrderModel<Tra
 
 	public bool IsDeleted { get; set; }
 
+	// Read by the code, not declared in the first commit.
+	/// <summary>
+	/// The ship sorting the order is packed under.
+	/// </summary>
+	public long? ShipSortingId { get; set; }
+
+	/// <summary>
+	/// The partner company branch the order goes to, when it goes to one.
+	/// </summary>
+	public OMS.Models.Shared.Base.NameDto CompanyPartnerBranch { get; set; }
+
+	/// <summary>
+	/// The partner company's sale order the transfer stands for.
+	/// </summary>
+	public long? CompanySalesOrderId { get; set; }
+
 	[EmailShortcut(EmailShortcutType.CustomerName)]
 	public string CustomerName { get; set; }
 }

@@ -51,6 +51,7 @@ using LabelSize = OMS.Models.Shared.Enums.LabelSize;
 using OMS.Domain;
 using OMS.Models.Shared.Warehouse;
 using OMS.Domain.Models.TransferOrder;
+using OMS.Shared.Common.Enums.Pallet;
 
 namespace OMS.ViewModels.SaleOrder.PointOfSale.Dialogs;
 
@@ -454,7 +455,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
         if (shipOrders is { Count: > 0 })
         {
             var response = await _shipOrderItemService.LoadConnectedObjects(shipOrders.Where(x => x.Id.HasValue).Select(x => x.Id!.Value).ToList(), Shared.Common.Enums.ActionsManager.ActionType.Pack);
-            foreach (var item in shipOrders[0].Items)
+            foreach (var item in shipOrders[0].ShipOrderItems)
             {
                 item.ConnectedObjects = response
                         .Where(x => x.ShipOrderItemId == item.Id && x.Type == BusinessObjectType.PalletBuildLine)
@@ -473,7 +474,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
         IList<PalletListModel>? pallets = null;
         if (ViewParams.Get<bool>("IsAutoPalletizing"))
         {
-            var itemIds = shipOrders?.SelectMany(x => x.Items).Select(y => y.SellingItemId ?? 0).Distinct().ToList();
+            var itemIds = shipOrders?.SelectMany(x => x.ShipOrderItems).Select(y => y.ItemId).Distinct().ToList();
             var palletListResponse =
                 (await _palletService.GetAssignedPalletListByItemId(itemIds, ReceivingTypeEnum.None, true));
 
@@ -485,8 +486,8 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
                 // warehouse (names compared ignoring case) or open.
                 if (pallet.Deleted != true && pallet.ReceivedDate != null
                     && pallet.ReceivedDate!.Value.Date <= DateTime.Today.Date
-                    && (pallet.Status == PalletStatusEnum.New || pallet.Status == PalletStatusEnum.Partial)
-                    && (string.Equals(pallet.StorageLocation.WarehouseName.Name, WarehouseFrom.Name, StringComparison.CurrentCultureIgnoreCase)
+                    && (pallet.Status == PalletStatus.New || pallet.Status == PalletStatus.Partial)
+                    && (string.Equals(pallet.WarehouseName, WarehouseFrom.Name, StringComparison.CurrentCultureIgnoreCase)
                     || pallet.IsOpenPallet)) pallets.Add(pallet);
             }
 
@@ -511,14 +512,14 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
             StartPackLogId = startPackAction.ActionLogId,
             RelatedSalesOrderId = Model.CompanyPartnerBranch?.Id != null && Model.CompanySalesOrderId != null ? Model.CompanySalesOrderId : null,
 
-            ShipOrders = shipOrders?.Where(x => x.Items?.Count > 0)
-                .Select(x => new ShipOrderDto
+            ShipOrders = shipOrders?.Where(x => x.ShipOrderItems?.Count > 0)
+                .Select(x => new OMS.Models.Shared.ShipOrder.ShipOrderDto
                 {
                     Id = x.Id!.Value,
-                    Items = x.Items?.Select(y => new ShipOrderItemDto
+                    ShipOrderItems = x.ShipOrderItems?.Select(y => new OMS.Models.Shared.ShipOrder.ShipOrderItemDto
                     {
                         Id = y.Id!.Value,
-                        Qty = y.Qty ?? 0,
+                        Qty = y.Qty,
                         ConnectedObjects = y.ConnectedObjects?.Select(z => new NameDto()
                         {
                             Id = z.Id,
@@ -529,7 +530,7 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
                 }).ToList(),
         };
 
-        var printerSettingModel = _printerSettingManager.GetPrinterSetting(PrinterType.Label);
+        var printerSettingModel = _printerSettingManager.GetPrinterSettings(PrintDeviceType.Label);
 
         // With no label printer setting, one copy is assumed.
         int copyCount = printerSettingModel?.TransferOrderCartonLabelPrintQty ?? 1;
@@ -539,6 +540,15 @@ public partial class PointOfSaleShipTransferOrderDialogViewModel : EditViewModel
         var companySettingsResponse = await _companySettingsProvider.GetCompanySettings();
 
         return true;
+    }
+
+    /// <summary>
+    /// Tells the user that the order cannot be packed: no pallet of the source warehouse holds
+    /// its items.
+    /// </summary>
+    private void ShowCantPackErrorMessage()
+    {
+        _messageDialog.Show(OMS.Resources.Dictionary.NoItemsAvailableForShipAssignedToPallet);
     }
 
     private bool CanPackAndPrint(BaseDialogContent dialog)

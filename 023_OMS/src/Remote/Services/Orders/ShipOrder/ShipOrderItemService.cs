@@ -1,5 +1,7 @@
 using OMS.Core.Base;
 using OMS.Domain.Models.ShipOrders;
+using OMS.Models.Shared;
+using OMS.Models.Shared.Actions;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Pallet.BulkAssign;
 using OMS.Models.Shared.Filter;
@@ -62,6 +64,18 @@ public class ShipOrderItemService: ISearchService<ShipOrderItemListDto, ShipOrde
         var id = await _httpClient.Post<SaveShipOrderItemContract, long>("Save", contract);
 
         return id;
+    }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The objects connected to the given ship order lines for the action.
+    /// </summary>
+    public async Task<IList<ConnectedObjectDto>> LoadConnectedObjects(IList<long> ids, OMS.Shared.Common.Enums.ActionsManager.ActionType action)
+    {
+        var result = await _httpClient.PostList<LoadConnectedObjectsModel, ConnectedObjectDto>(
+            nameof(LoadConnectedObjects), new LoadConnectedObjectsModel { Ids = ids, Action = action });
+
+        return result.List.ToList();
     }
 
     public async Task<IList<ShipOrderItemListDto>> Search(ShipOrderItemFilter filter)

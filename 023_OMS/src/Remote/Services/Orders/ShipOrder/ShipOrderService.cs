@@ -157,6 +157,16 @@ namespace OMS.Remote.Services.Orders.ShipOrder
             return response.List.Select(MapEditModel).ToList();
         }
 
+        // Read by the code, not declared in the first commit.
+        /// <summary>
+        /// The ship orders of the given transfer orders whose carton labels are to be printed.
+        /// </summary>
+        public async Task<IList<ShipOrderModel>> GetListOfShipOrdersToPrintCartonLabelsByTransferOrderIds(IList<long> transferOrderIds)
+        {
+            var response = await _httpClient.PostList<object, ShipOrderDto>(nameof(GetListOfShipOrdersToPrintCartonLabelsByTransferOrderIds), new { Ids = transferOrderIds });
+            return response.List.Select(MapEditModel).ToList();
+        }
+
         public async Task<IList<ShipOrderModel>> ListByTransferOrder(long transferOrderId, bool useListingInfo = false)
         {
             var response = await _httpClient.PostList<object, ShipOrderDto>(nameof(ListByTransferOrder), new { TransferOrderId = transferOrderId, UseListingInfo = useListingInfo });

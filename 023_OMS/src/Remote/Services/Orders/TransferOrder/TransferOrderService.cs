@@ -357,6 +357,15 @@ public class TransferOrderService : ISearchService<TransferOrderListDto, Transfe
         return result;
     }
 
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Starts the pack action of the transfer order; the answer names the action log it is kept under.
+    /// </summary>
+    public async Task<TransferOrderStartPackActionResult> TransferOrderStartPackAction(long id)
+    {
+        return await _httpClient.Post<object, TransferOrderStartPackActionResult>(nameof(TransferOrderStartPackAction), new { Id = id });
+    }
+
     /// <summary>
     /// Load connected objects for transfer order list
     /// </summary>

@@ -369,6 +369,9 @@ namespace OMS.Models.Shared.Settings
         [Description("Default Tax Rate Id")]
         public long? DefaultTaxRateId { get; set; }
 
+        [Description("Default Withholding Tax Rate Id")]
+        public long? DefaultWHTaxRateId { get; set; }
+
         [Description("Enable Kiosk")]
         public bool? EnableKiosk { get; set; }
 

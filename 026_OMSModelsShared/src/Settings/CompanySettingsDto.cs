@@ -873,6 +873,10 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     [Description("Item Receipt Settings")]
     public ItemReceiptSettingsDto ItemReceiptSettings { get; set; }
 
+    // Read by the point-of-sale add-item dialog (markup of an item without a profit rate), not declared in the first commit.
+    [Description("Default Markup")]
+    public decimal? DefaultMarkUp { get; set; }
+
     // Read by the e-commerce tracking info, not declared in the first commit.
     [Description("Print Packing Slip With Label By Default")]
     public bool PrintPackingSlipWithLabelByDefault { get; set; }

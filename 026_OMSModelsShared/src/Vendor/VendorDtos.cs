@@ -153,6 +153,12 @@ public class VendorDto : BaseDto
 
     public string FulfillmentColorValue { get; set; }
 
+    // Read by the point-of-sale add-item dialog, not declared in the first commit.
+    /// <summary>
+    /// The factory vendor this vendor is linked to (a manufacturer that is not a factory itself).
+    /// </summary>
+    public long? LinkedFactoryId { get; set; }
+
     /// <summary>
     /// Returns DisplayName as it stands, so the text is null when DisplayName is unset.
     /// </summary>

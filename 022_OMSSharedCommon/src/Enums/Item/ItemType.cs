@@ -242,5 +242,7 @@ namespace OMS.Shared.Common.Enums.Item
         Rug = 281,
         [Description("Selling Item")]
         SellingItem = 282,
+        [Description("Deal")]
+        DealType = 283,
     }
 }

@@ -53,6 +53,14 @@ namespace OMS.Models.Shared.Item.SellingItem
         public decimal SalesPriceC { get; set; }
         public decimal? SalesPriceCustom { get; set; }
 
+        // Read by the point-of-sale add-item dialog, not declared in the first commit.
+        /// <summary>
+        /// The item's sale price in cordobas and in pounds.
+        /// </summary>
+        public decimal ItemCordobaSalePrice { get; set; }
+
+        public decimal ItemPoundSalePrice { get; set; }
+
         public decimal? RegularPriceA { get; set; }
         public decimal? RegularPriceB { get; set; }
         public decimal? RegularPriceC { get; set; }

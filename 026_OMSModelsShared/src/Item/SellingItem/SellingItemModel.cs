@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.CustomDictionary;
 using OMS.Models.Shared.Dictionaries.CustomField;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Item;
 using OMS.UnitOfMeasure.Models;
 using OMS.UnitOfMeasure.Models.Item;
@@ -272,6 +273,64 @@ namespace OMS.Models.Shared.Item.SellingItem
         /// The scan exception (scan log) a child item is received from.
         /// </summary>
         public long? ScanExceptionId { get; set; }
+
+        // Read by the point-of-sale add-item dialog, not declared in the first commit.
+        /// <summary>
+        /// The item's minimum order quantity; the add-item dialog starts from it.
+        /// </summary>
+        public decimal? MOQ { get; set; }
+
+        /// <summary>
+        /// The item's N-series number, for items that carry one.
+        /// </summary>
+        public string? NSNumber { get; set; }
+
+        /// <summary>
+        /// True for an item that carries an N-series number.
+        /// </summary>
+        [JsonIgnore]
+        public bool IsNSNumber => !string.IsNullOrEmpty(this.NSNumber);
+
+        /// <summary>
+        /// The item's profit rate (markup, in percent) over its cost.
+        /// </summary>
+        public decimal? ProfitRate { get; set; }
+
+        /// <summary>
+        /// The deal of a deal item: its minimum sale price.
+        /// </summary>
+        public ItemDealAssemblyInfoModel? ItemDealAssemblyInfo { get; set; }
+
+        /// <summary>
+        /// The item's price, unit of measure, unit price and currency rate on the current sale order.
+        /// </summary>
+        public decimal? CurrentItemSOPrice { get; set; }
+
+        public long? CurrentItemSOUnitOfMeasureId { get; set; }
+
+        public decimal? CurrentItemSOUnitPriceUod { get; set; }
+
+        public decimal? CurrentItemSOCurrencyRate { get; set; }
+
+        /// <summary>
+        /// The class of the item's vendor (its manufacturer): a factory is its own factory.
+        /// </summary>
+        public VendorClassType? ManufacturerTypeOfSysCode { get; set; }
+
+        /// <summary>
+        /// The item's vendor (its manufacturer), with the factory it is linked to.
+        /// </summary>
+        public OMS.Models.Shared.Vendor.VendorDto? Manufacturer { get; set; }
+
+        /// <summary>
+        /// The item's withholding tax type.
+        /// </summary>
+        public long? AWHTaxTypeOfSysCode { get; set; }
+
+        /// <summary>
+        /// The units of measure the item was sold in on earlier sale orders.
+        /// </summary>
+        public IList<SaleOrderUomHistoryShortModel> UnitOfMeasures { get; set; } = new List<SaleOrderUomHistoryShortModel>();
 
         public override string ToString()
         {

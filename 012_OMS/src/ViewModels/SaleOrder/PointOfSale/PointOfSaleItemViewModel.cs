@@ -109,6 +109,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
         private readonly SecurityManager _securityManager;
         private readonly LabelPrintManager _labelPrintManager;
         private readonly ICartonCaseManager _cartonCaseManager;
+        private readonly OMS.Remote.Services.FileStorageService _fileStorageService;
         private bool _requiresNotNullRateValidation;
         private bool _allQtyIsAvailable = true;
 
@@ -133,7 +134,8 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             TaxCodeService taxCodeService,
             MessageDialog messageDialog, SaleOrderItemService saleOrderItemService, CompanySettingsProvider companySettingsProvider, PrinterSettingManager printerSettingManager, LabelPrintProvider labelPrintProvider, ItemPrintService itemPrintService,
             SecurityManager securityManager,
-            LabelPrintManager labelPrintManager, ICartonCaseManager cartonCaseManager) : base(validationManager, viewParams, navigationManager, messenger)
+            LabelPrintManager labelPrintManager, ICartonCaseManager cartonCaseManager,
+            OMS.Remote.Services.FileStorageService fileStorageService) : base(validationManager, viewParams, navigationManager, messenger)
         {
             _unitOfMeasureManager = unitOfMeasureManager;
             _itemService = itemService;
@@ -149,6 +151,7 @@ namespace OMS.ViewModels.SaleOrder.PointOfSale
             _securityManager = securityManager;
             _labelPrintManager = labelPrintManager;
             _cartonCaseManager = cartonCaseManager;
+            _fileStorageService = fileStorageService;
             PriceLevelRates = new ObservableRangeCollection<PriceLevelRateViewModel>();
         }
 

@@ -43,6 +43,43 @@ namespace OMS.Domain.Models.SaleOrders
         /// </summary>
         public long? TransactionId { get; set; }
 
+        /// <summary>
+        /// An imported line: the date its shipment is expected, the future purchase rate (in the
+        /// factory's and the supplier's currency) and the markup put on it.
+        /// </summary>
+        public DateTime? ShipmentExpectedDate { get; set; }
+
+        public bool GetFuturePurchaseRate { get; set; }
+
+        public decimal? FuturePurchaseRateFactoryCurrency { get; set; }
+
+        public long? FuturePurchaseRateFactoryCurrencyId { get; set; }
+
+        public decimal? FuturePurchaseRateSupplierCurrency { get; set; }
+
+        public long? FuturePurchaseRateSupplierCurrencyId { get; set; }
+
+        public decimal? FuturePurchaseRate { get; set; }
+
+        public decimal? FuturePurchaseMarkup { get; set; }
+
+        /// <summary>
+        /// The price (USD) per unit of measure the line's rate is worked out from.
+        /// </summary>
+        public decimal? PriceUoD { get; set; }
+
+        /// <summary>
+        /// The N-series number and the SSCC (serial shipping container code) of the line.
+        /// </summary>
+        public string NSNumber { get; set; }
+
+        public string SSCC { get; set; }
+
+        /// <summary>
+        /// The withholding tax of the line.
+        /// </summary>
+        public TaxCodeDto WHTaxRate { get; set; }
+
 		private ObservableCollection<ItemIncomingPoInfoDto> _toolTipItemList;
 
 		public SaleOrderItemModel()

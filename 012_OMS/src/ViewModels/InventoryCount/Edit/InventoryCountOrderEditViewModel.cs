@@ -403,7 +403,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             InventoryLocationDto? location = null;
             if (ScanLocation?.Id != null)
             {
-                var response = await _inventoryLocationService.LoadByIds(new List<long> { ScanLocation.Id.Value });
+                var response = await _inventoryLocationService.LoadByIds(new List<long> { ScanLocation.Id.Value }, null);
                 location = response.FirstOrDefault();
             }
 
@@ -485,7 +485,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 .Where(x => x.Location != null && x.Location.Id.HasValue)
                 .Select(x => x.Location.Id.Value)
                 .ToList();
-            var inventoryLocations = await _inventoryLocationService.LoadByIds(inventoryLocationIds);
+            var inventoryLocations = await _inventoryLocationService.LoadByIds(inventoryLocationIds, null);
             var items = OrderItems
                 .Where(x => !x.IsEmptyItem)
                 .Select(x => new ScanItemModel
@@ -987,14 +987,14 @@ namespace OMS.ViewModels.InventoryCount.Edit
         /// inventory adjustment dialog. skipMove is true when this is called back after a move
         /// decision, so the move panel is not shown a second time.
         /// </summary>
-        private async Task<bool> SaveBase(bool skipMove, bool approve = false)
+        private async Task<bool> SaveBase(bool skipMove, bool approve = false, bool skipMerge = false)
         {
             var companySettings = await _companySettingsProvider.Get();
 
             // Merging comes first; when duplicate rows exist the merge panel is shown and the save
             // resumes through ApplyMergeResultWithSave, so returning true here means the save is
             // deferred, not done.
-            if (MergeItemsBase(true, false))
+            if (!skipMerge && MergeItemsBase(true, false))
                 return true;
 
             if (!skipMove && companySettings.ShowMoveItemsPanelOnSave)
@@ -1683,6 +1683,140 @@ namespace OMS.ViewModels.InventoryCount.Edit
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Puts the chosen warehouse on the order and refreshes the commands that need one.
+        /// </summary>
+        private void SetWarehouse(WarehouseWithLocationDto value)
+        {
+            if (Model == null)
+                return;
+
+            Model.Warehouse = value;
+            RaisePropertyChanged(() => Warehouse);
+            AddItemsCommand.RaiseCanExecuteChanged();
+            ScanItemsHistoryCommand.RaiseCanExecuteChanged();
+            OpenScanItemsCommand.RaiseCanExecuteChanged();
+            MergeItemsCommand.RaiseCanExecuteChanged();
+            MoveItemsCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// The save that keeps the sheet open. skipMerge and skipMove are set when the merge or
+        /// move panel has already been answered and calls back here; skipClose is handed to the
+        /// move panel, which hands it back with its result.
+        /// </summary>
+        private async Task<bool> SaveAndContinueBase(BaseChildControl window, bool skipMerge, bool skipMove, bool approve, bool skipClose = false)
+        {
+            // A true result of either panel means it took over; the save resumes from its apply.
+            if (!skipMerge && MergeItemsBase(true, true))
+                return true;
+
+            if (!skipMove)
+            {
+                var companySettings = await _companySettingsProvider.Get();
+                if (companySettings.ShowMoveItemsPanelOnSave && await MoveItemsBase(true, true, skipClose))
+                    return true;
+            }
+
+            return await SaveBase(true, approve, true);
+        }
+
+        /// <summary>
+        /// Marks the selected saved rows as not found on the server, after the user confirms, and
+        /// reloads the sheet.
+        /// </summary>
+        private async Task MarkNotFound()
+        {
+            var targets = NotFoundTargets();
+            if (!_notFoundTargets.CanMark(targets))
+                return;
+
+            if (!await ConfirmMarkNotFound(targets))
+                return;
+
+            Wait(true);
+            try
+            {
+                await _inventoryCountService.MarkNotFound(targets.Select(x => x.PersistedId!.Value).ToList());
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            await RefreshData();
+            Messenger.Send(EventMessageTypes.InventoryCountOrderUpdated, Model.Id!.Value);
+        }
+
+        /// <summary>
+        /// Loads what the delete would remove (a generated order takes its whole batch), asks, deletes
+        /// and closes the sheet; the order list reloads.
+        /// </summary>
+        private async void DeleteOrder()
+        {
+            if (Model?.Id == null)
+                return;
+
+            var id = Model.Id.Value;
+            var plan = await _inventoryCountService.LoadDeletePlan(id);
+            if (!await ConfirmDeleteOrder(plan))
+                return;
+
+            InventoryCountOrderBatchDeleteResult result;
+            Wait(true);
+            try
+            {
+                result = await _inventoryCountService.Delete(id);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            if (!result.Deleted)
+                return;
+
+            Messenger.Send(EventMessageTypes.InventoryCountOrderUpdated, id);
+            NavigationManager.CloseOwnerByViewModel(this);
+        }
+
+        private async void PrintReport(BaseChildControl window)
+        {
+            await _inventoryCountPrintService.PrintReport(window, Model, GetReportParamModel(false, false).Items);
+        }
+
+        /// <summary>
+        /// Sends the sheet straight to the printer set for inventory count PDFs, without a preview.
+        /// </summary>
+        private async void QuickPrintReport(BaseChildControl window)
+        {
+            await _inventoryCountPrintService.PrintReport(window, Model, GetReportParamModel(false, false).Items, true);
+        }
+
+        /// <summary>
+        /// Exports the sheet's rows to an Excel file the user names.
+        /// </summary>
+        private async Task ExportToExcel()
+        {
+            var saveFileDialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = $"InventoryCount_{Model.Number}.xlsx",
+                Filter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*",
+            };
+            if (saveFileDialog.ShowDialog() != true) return;
+
+            var items = OrderItems
+                .Where(x => !x.IsEmptyItem)
+                .Select(x => x.Model)
+                .ToList();
+
+            await using var excelStream = await _inventoryCountPrintService.CreateExcelReport(Model, items);
+            if (excelStream == null) return;
+
+            await using var fileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create);
+            await excelStream.CopyToAsync(fileStream);
         }
 
         private bool CanDeleteOrder()

@@ -105,7 +105,16 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     /// A missing scan reads as 0 here, while HasScannedQty still tells "not scanned" apart from
     /// "scanned zero".
     /// </summary>
-    public decimal? ScannedQty => Model.ScannedQty ?? 0;
+    public decimal? ScannedQty
+    {
+        get => Model.ScannedQty ?? 0;
+        set
+        {
+            Model.ScannedQty = value;
+            RaisePropertyChanged(() => ScannedQty);
+            RaisePropertyChanged(() => HasScannedQty);
+        }
+    }
     public bool ScannedQtyIsValid { get; set; }
     public bool HasScannedQty => Model.ScannedQty != null;
 
@@ -118,6 +127,18 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     public bool LoadedCountingFinished { get; private set; }
     public long? LoadedLocationId { get; private set; }
     public decimal? LoadedCountedQty { get; private set; }
+
+    /// <summary>
+    /// Keeps the finished flag, location and counted quantity the row was loaded with, so a later
+    /// save can tell whether counting changed since (the parent's RowsNeedingMoveDecision). An
+    /// empty row with no model yet keeps the defaults.
+    /// </summary>
+    public void CaptureLoadedMoveState()
+    {
+        LoadedCountingFinished = Model?.CountingFinished ?? false;
+        LoadedLocationId = Model?.Location?.Id;
+        LoadedCountedQty = Model?.CountedQty;
+    }
 
     public string FindItemLabel => _findItemInstruction.Label(Model.GeneratedRowType);
 

@@ -12,4 +12,23 @@ public class UserListItemDto : NameDto
     public string Phone { get; set; }
 
     public bool IsAbsent { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The list row of a full user record (the warehouse flattened to its name); null gives null.
+    /// </summary>
+    public static UserListItemDto FromUser(UserDto user)
+    {
+        if (user == null)
+            return null;
+
+        return new UserListItemDto
+        {
+            Id = user.Id,
+            Name = user.Name,
+            Email = user.Email,
+            Phone = user.Phone,
+            WarehouseName = user.Warehouse?.Name
+        };
+    }
 }

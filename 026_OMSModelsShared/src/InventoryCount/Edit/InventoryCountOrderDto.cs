@@ -49,4 +49,13 @@ public class InventoryCountOrderDto : BaseDto
     public IList<InventoryCountOrderItemDto> Items { get; set; }
     public string CompanyNameSettings { get; set; }
     public IList<UserListItemDto> Users { get; set; }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// The creator's co-owner, when the creator's user record names one.
+    /// </summary>
+    public UserListItemDto CoUserOwner { get; set; }
+    public DateTime? CountingFinishedDate { get; set; }
+    public DateTime? ListingFinishedDate { get; set; }
+    public DateTime? NotFoundItemsWereCleanedDate { get; set; }
 }

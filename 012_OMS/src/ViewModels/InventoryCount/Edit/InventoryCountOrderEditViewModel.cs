@@ -35,6 +35,7 @@ using OMS.Models.Shared.InventoryCount.Edit;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ScanLogHistory;
+using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services;
@@ -107,6 +108,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
         private bool _adjusted;
         private bool _notAdjusted;
         private bool _canShowChannels;
+        private bool _isGeneratingAvailable;
+        private int _prefillTypeRowCount;
+        private bool _countingFinished;
+        private bool _searchSessionAllowed;
 
         private readonly InventoryCountNotFoundTargets _notFoundTargets = new InventoryCountNotFoundTargets();
         private readonly InventoryCountMovePrompt _movePrompt = new InventoryCountMovePrompt();
@@ -331,7 +336,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public ObservableRangeCollection<WarehouseWithLocationDto> Warehouses
         {
             get => _warehouses;
-            private set => _warehouses = value;
+            set => _warehouses = value;
         }
 
         public InventoryLocationListDto Location => _location;
@@ -368,7 +373,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public ObservableRangeCollection<UserListItemDto> Users
         {
             get => _users;
-            private set => _users = value;
+            set => _users = value;
         }
 
         public ObservableRangeCollection<UserListItemDto> SelectedUsers => _selectedUsers;
@@ -382,6 +387,93 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public int AdjustedQty { get; set; }
 
         public int NotAdjustedQty { get; set; }
+
+        /// <summary>
+        /// Set by the init manager: a new sheet opened with a prefill type can be generated from it.
+        /// </summary>
+        public bool IsGeneratingAvailable
+        {
+            get => _isGeneratingAvailable;
+            set => SetProperty(() => IsGeneratingAvailable, ref _isGeneratingAvailable, value);
+        }
+
+        /// <summary>
+        /// When set, the init manager loads the rows of an existing order with its header, for the
+        /// labels printed when counting starts. Nothing in this version sets it.
+        /// </summary>
+        public bool PrintLabelOnCountStart { get; set; }
+
+        /// <summary>
+        /// The rows of the loaded order.
+        /// </summary>
+        public IList<InventoryCountOrderItemDto> InventoryCountItems => Model?.Items ?? new List<InventoryCountOrderItemDto>();
+
+        /// <summary>
+        /// The settings the sheet's barcode recognition reads (GetFormSettings).
+        /// </summary>
+        public CompanySettingsDto BarcodeRecognitionSettings { get; set; }
+
+        /// <summary>
+        /// Unknown barcodes the user has accepted during this session.
+        /// </summary>
+        public HashSet<string> AcceptedUnknownBarcodes { get; set; }
+
+        public InventoryCountStatusRowIds CountingStatusToRowIds { get; } = new InventoryCountStatusRowIds();
+
+        public IList<long> ItemRowIdsForPending => CountingStatusToRowIds.For(InventoryCountItemStatus.Pending);
+
+        public IList<long> ItemRowIdsForCountGiven => CountingStatusToRowIds.For(InventoryCountItemStatus.CountGiven);
+
+        public IList<long> ItemRowIdsForFindMore => CountingStatusToRowIds.For(InventoryCountItemStatus.FindMore);
+
+        public IList<long> ItemRowIdsForError => CountingStatusToRowIds.For(InventoryCountItemStatus.Error);
+
+        public IList<long> ItemRowIdsForDone => CountingStatusToRowIds.For(InventoryCountItemStatus.Done);
+
+        /// <summary>
+        /// How many rows the sheet was prefilled with for its prefill type (InitPrefillTypeRowCountAsync).
+        /// </summary>
+        public int PrefillTypeRowCount
+        {
+            get => _prefillTypeRowCount;
+            private set => SetProperty(() => PrefillTypeRowCount, ref _prefillTypeRowCount, value);
+        }
+
+        /// <summary>
+        /// Set by the init manager from the user's rights: whether rows need a location.
+        /// </summary>
+        public bool LocationsRequiredBySecurity { get; set; }
+
+        /// <summary>
+        /// The order's scan location.
+        /// </summary>
+        public long? LocationId
+        {
+            get => Model?.ScanLocationId;
+            set
+            {
+                if (Model != null)
+                    Model.ScanLocationId = value;
+            }
+        }
+
+        /// <summary>
+        /// Set by the init manager: counting of the whole sheet is finished.
+        /// </summary>
+        public bool CountingFinished
+        {
+            get => _countingFinished;
+            set => SetProperty(() => CountingFinished, ref _countingFinished, value);
+        }
+
+        /// <summary>
+        /// Set by the init manager: a search session for missing items may be started.
+        /// </summary>
+        public bool SearchSessionAllowed
+        {
+            get => _searchSessionAllowed;
+            set => SetProperty(() => SearchSessionAllowed, ref _searchSessionAllowed, value);
+        }
 
         #endregion Properties
 
@@ -1859,6 +1951,48 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 OrderItems.Add(InitItem(null));
 
             OrderItemsView.Refresh();
+        }
+
+        /// <summary>
+        /// Builds the grid: the rows of the loaded order first, then the given rows (prefilled
+        /// rows and the blank entry row), numbered and counted.
+        /// </summary>
+        public Task InitializeItems(IList<InventoryCountOrderItemViewModel> rows)
+        {
+            OrderItems = new List<InventoryCountOrderItemViewModel>();
+            _orderItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(OrderItems);
+
+            if (Model?.Items != null)
+                OrderItems.AddRange(Model.Items.Select(InitItem));
+
+            OrderItems.AddRange(rows);
+
+            UpdateRowNumbers();
+            RefreshCounters();
+            RaisePropertyChanged(() => OrderItems);
+            RaisePropertyChanged(() => OrderItemsView);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Counts the non-empty rows the sheet holds for the prefill type it was opened with; a
+        /// sheet opened without one counts none.
+        /// </summary>
+        public Task InitPrefillTypeRowCountAsync(InventoryCountPrefillType prefillType)
+        {
+            PrefillTypeRowCount = prefillType == InventoryCountPrefillType.None || OrderItems == null
+                ? 0
+                : OrderItems.Count(x => !x.IsEmptyItem);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The settings of the given screen. This version keeps no per-screen form settings on the
+        /// server, so every screen reads the company settings.
+        /// </summary>
+        public async Task<CompanySettingsDto> GetFormSettings(ViewModelType viewModelType)
+        {
+            return await _companySettingsProvider.Get();
         }
 
         public void InitEmptyModel()

@@ -657,6 +657,23 @@ public class InventoryCountOrderItemViewModel : EditViewModel<InventoryCountOrde
     }
     
     /// <summary>
+    /// Fills a new row with the item a count request names, without the lookups of a manual
+    /// choice; the row then counts as a real one. A null item (not returned by the lookup) leaves
+    /// the row as it is.
+    /// </summary>
+    public void PrefillFrom(SellingItemModel item)
+    {
+        if (item == null)
+            return;
+
+        Model.Item = item;
+        Model.ItemId = item.Id;
+        RaisePropertyChanged(() => SelectedItem);
+        InitUpcByItem(item);
+        SetNotEmptyItem(true);
+    }
+
+    /// <summary>
     /// Unlike SetItemInternal, this appends the SKU without removing duplicates.
     /// </summary>
     public void InitUpcByItem(SellingItemModel item)

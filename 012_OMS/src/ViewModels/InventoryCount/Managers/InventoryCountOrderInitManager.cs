@@ -14,6 +14,8 @@ using OMS.Models.Shared.Item.SellingItem;
 using OMS.Remote.Services;
 using OMS.Remote.Services.Item;
 using OMS.Shared.Common.Enums.InventoryCount;
+using OMS.Models.Shared.Base.Filter;
+using OMS.Utils;
 
 namespace OMS.ViewModels.InventoryCount.Managers
 {
@@ -59,7 +61,7 @@ namespace OMS.ViewModels.InventoryCount.Managers
     {
       // Users are loaded before the order branch so the list is filled even when an existing order
       // is not found and false is returned.
-      vm.Users = await InitUsers();
+      vm.Users = new ObservableRangeCollection<UserListItemDto>(await InitUsers());
 
       InventoryCountOrderDto order;
 
@@ -69,16 +71,16 @@ namespace OMS.ViewModels.InventoryCount.Managers
       {
         order = new InventoryCountOrderDto();
 
-        var currentUser = await _userService.GetCurrentDtoAsync();
+        var currentUser = await _userService.GetDto(_securityManager.CurrentUserId);
 
-        order.UserId = currentUser.Id.Value;
-        order.User = UserListItemDto.FromUser(currentUser);
+        order.CreatedById = currentUser.Id.Value;
+        order.CreatedBy = currentUser;
 
         // A co-owner whose lookup returns null is left unset, so the order opens with just the
         // current user as owner.
         if (currentUser.CoUserOwnerId != null)
         {
-          var coUserOwner = await _userService.GetById(currentUser.CoUserOwnerId.Value);
+          var coUserOwner = await _userService.GetDto(currentUser.CoUserOwnerId.Value);
 
           if (coUserOwner != null)
             order.CoUserOwner = UserListItemDto.FromUser(coUserOwner);
@@ -90,7 +92,7 @@ namespace OMS.ViewModels.InventoryCount.Managers
       }
       else
       {
-        var orderHeaderTask = _inventoryCountService.GetOrderHeaderAsync(id.Value);
+        var orderHeaderTask = _inventoryCountService.Load(id.Value);
         // Item rows are fetched here only when labels print on count start; otherwise the task
         // stays null and only the header is awaited.
         var itemsTask = vm.PrintLabelOnCountStart ? _inventoryCountService.GetItemsAsync(id.Value) : null;
@@ -107,14 +109,14 @@ namespace OMS.ViewModels.InventoryCount.Managers
         if (vm.PrintLabelOnCountStart)
         {
           var items = await itemsTask;
-          vm.InventoryCountItems = items.ToList();
+          order.Items = items.ToList();
         }
       }
 
-      vm.Order = order;
+      vm.Model = order;
 
       // Warehouse
-      vm.Warehouses = await _warehouseService.GetListAsync();
+      vm.Warehouses = new ObservableRangeCollection<WarehouseWithLocationDto>(await _warehouseService.SearchByNameWithLocation(new NameFilter()));
 
       // Items
       vm.BarcodeRecognitionSettings = await vm.GetFormSettings(ViewModelType.InventoryCountEdit);
@@ -128,12 +130,10 @@ namespace OMS.ViewModels.InventoryCount.Managers
       if (inventoryCountRequests?.Any() == true)
       {
         var inventoryCountRequestsWithItemId = inventoryCountRequests.Where(x => x.ItemId.HasValue).GroupBy(x => x.ItemId.Value);
-        var sellingItems = await _itemService.GetSellingItems(req =>
+        // Each distinct item id is asked for once.
+        var sellingItems = await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel
         {
-          // Each distinct item id becomes its own In filter joined by Should, and the limit equals
-          // the number of distinct ids, so each item can come back once.
-          req.Filter.Should = inventoryCountRequestsWithItemId.Select(group => new FilterDto { Column = FilterColumns.ItemId, Expression = ConditionExpression.In, Value = string.Join(",", group.Key) }).ToList();
-          req.Limit = inventoryCountRequestsWithItemId.Count();
+          Ids = inventoryCountRequestsWithItemId.Select(group => group.Key).ToList()
         });
 
         var items = new List<InventoryCountOrderItemViewModel>();
@@ -142,21 +142,21 @@ namespace OMS.ViewModels.InventoryCount.Managers
         // two rows; requests without an item id are dropped.
         foreach (var inventoryCountRequestGroup in inventoryCountRequests.Where(x => x.ItemId.HasValue).GroupBy(x => new { x.ItemId, x.StockLocationId }))
         {
-          var item = new InventoryCountOrderItemViewModel();
+          var item = vm.InitItem(null);
 
           var sellingItem = sellingItems.FirstOrDefault(x => x.Id == inventoryCountRequestGroup.Key.ItemId);
 
           // sellingItem can be null when the lookup did not return that item id.
           item.PrefillFrom(sellingItem);
-          item.InventoryCountRequestItemIds = inventoryCountRequestGroup.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
+          item.InventoryCountRequestIds = inventoryCountRequestGroup.Where(x => x.Id.HasValue).Select(x => x.Id.Value).ToList();
 
           // Missing change quantities add zero, e.g. requests of 3, null and 2 give a counted
           // quantity of 5.
-          item.InventoryCountedQty = inventoryCountRequestGroup.Sum(x => x.ChangeQty.GetValueOrDefault());
+          item.CountedQty = inventoryCountRequestGroup.Sum(x => x.ChangeQty.GetValueOrDefault());
 
           if (inventoryCountRequestGroup.Any(x => x.ItemId.HasValue))
           {
-            item.ItemId = inventoryCountRequestGroup.First(x => x.ItemId.HasValue).ItemId.Value.ToString();
+            item.Model.ItemId = inventoryCountRequestGroup.First(x => x.ItemId.HasValue).ItemId.Value;
 
             items.Add(item);
           }
@@ -164,10 +164,10 @@ namespace OMS.ViewModels.InventoryCount.Managers
 
         // A blank row always follows the loaded rows so the grid keeps an empty line for new
         // input.
-        await vm.InitializeItems([..items, new InventoryCountOrderItemViewModel()]);
+        await vm.InitializeItems([..items, vm.InitItem(null)]);
       }
       else
-        await vm.InitializeItems([new InventoryCountOrderItemViewModel()]);
+        await vm.InitializeItems([vm.InitItem(null)]);
 
       // The status maps are rebuilt inside one refresh bracket so listeners see a single update
       // after both the row maps and the prefill counts are set.
@@ -178,34 +178,25 @@ namespace OMS.ViewModels.InventoryCount.Managers
 
       var hasPendingRows = vm.CountingStatusToRowIds.ContainsKey(InventoryCountItemStatus.Pending);
 
-      var locationsRequired = _securityManager.CanRead(SpecialModule.WarehouseLocations);
+      var locationsRequired = _securityManager.CanUsePermission(OMS.Shared.Common.Enums.UserRoles.CanViewInventoryLocations);
       vm.LocationsRequiredBySecurity = locationsRequired;
-      vm.LocationId = order.LocationId;
+      vm.LocationId = order.ScanLocationId;
 
       // Counting counts as finished once a finished date exists, or once a location is set and
       // either locations are not required by security or no label printing is pending and no rows
       // are pending.
-      vm.CountingFinished = order.LocationId.HasValue && (!locationsRequired || !vm.PrintLabelOnCountStart && !hasPendingRows) || order.CountingFinishedDate.HasValue;
+      vm.CountingFinished = order.ScanLocationId.HasValue && (!locationsRequired || !vm.PrintLabelOnCountStart && !hasPendingRows) || order.CountingFinishedDate.HasValue;
       vm.SearchSessionAllowed = FindMoreAllowed(order);
 
       return true;
     }
 
     /// <summary>
-    /// Lists active users together with users related to the current user by id, the latter group
-    /// closing the outer condition.
+    /// Lists the active users, internal ones included.
     /// </summary>
     private async Task<IList<UserListItemDto>> InitUsers()
     {
-      return await _userService.GetListAsync(req =>
-      {
-        req.Filter.Should =
-        [
-          new FilterDto { Column = "Active", Expression = ConditionExpression.Equals, Value = "1" },
-          new FilterDto { Column = FilterColumns.Id, Expression = ConditionExpression.In, Value = _securityManager.RelatedUsersById.Values.SelectMany(x => x).Distinct().LongArrayJoin(),
-            Connector = ConditionConnector.OuterOperatorClose }
-        ];
-      });
+      return await _userService.SearchDtoByName(string.Empty, true, true, null);
     }
 
     /// <summary>
@@ -220,8 +211,8 @@ namespace OMS.ViewModels.InventoryCount.Managers
       vm.ItemRowIdsForError.Clear();
       vm.ItemRowIdsForDone.Clear();
 
-      foreach (var item in vm.InventoryCountItems.Where(x => x.RowId.HasValue))
-        AddRowIdToMap(vm, item.Status, item.RowId.Value);
+      foreach (var item in vm.InventoryCountItems.Where(x => x.Id.HasValue))
+        AddRowIdToMap(vm, item.Status, item.Id.Value);
     }
 
     private static void AddRowIdToMap(InventoryCountOrderEditViewModel vm, InventoryCountItemStatus status, long rowId)
@@ -254,7 +245,7 @@ namespace OMS.ViewModels.InventoryCount.Managers
 
       // A null item list yields false, not true, so an order without loaded items never allows a
       // search session.
-      return order.InventoryCountItems?.Any(x => x.Status is InventoryCountItemStatus.Pending or InventoryCountItemStatus.FindMore) == false;
+      return order.Items?.Any(x => x.Status is InventoryCountItemStatus.Pending or InventoryCountItemStatus.FindMore) == false;
     }
   }
 }

@@ -49,6 +49,15 @@ namespace OMS.Remote.Services.Orders.InventoryCount
 		}
 
 		/// <summary>
+		/// The rows of one order, as Load hands them back (each with its fresh client-side Guid).
+		/// </summary>
+		public async Task<IList<InventoryCountOrderItemDto>> GetItemsAsync(long id)
+		{
+			var order = await Load(id);
+			return order.Items;
+		}
+
+		/// <summary>
 		/// approve and checkComplete go to the server as flags; checking completeness is the
 		/// default.
 		/// </summary>

@@ -103,8 +103,25 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 RaisePropertyChanged(() => TotalQty);
             }
         }
-        public long? PalletId => Model.PalletId;
-        public bool IsLinkedOrder => Model.IsLinkedOrder;
+        public long? PalletId
+        {
+            get => Model.PalletId;
+            set
+            {
+                Model.PalletId = value;
+                RaisePropertyChanged(() => PalletId);
+            }
+        }
+
+        public bool IsLinkedOrder
+        {
+            get => Model.IsLinkedOrder;
+            set
+            {
+                Model.IsLinkedOrder = value;
+                RaisePropertyChanged(() => IsLinkedOrder);
+            }
+        }
 
         /// <summary>
         /// A row counts as zero only when both CasesQty and TotalQty are zero or null; a nonzero

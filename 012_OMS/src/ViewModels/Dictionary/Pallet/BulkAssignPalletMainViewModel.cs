@@ -1290,6 +1290,32 @@ namespace OMS.ViewModels.Dictionary.Pallet
         }
 
         /// <summary>
+        /// The assigned grid follows the same linked-order and item filters as the unassigned one.
+        /// </summary>
+        private bool AssignedItemsFilter(object obj)
+        {
+            return UnassignedItemsFilter(obj);
+        }
+
+        /// <summary>
+        /// The barcode a scanned or typed input stands for: the input without surrounding blanks;
+        /// blank input gives an empty result.
+        /// </summary>
+        private static string CheckBarcodeScan(string value)
+        {
+            return string.IsNullOrWhiteSpace(value) ? string.Empty : value.Trim();
+        }
+
+        /// <summary>
+        /// Closes the screen; without a confirmation asked for, the close confirmation is skipped.
+        /// </summary>
+        private void Close(bool confirm)
+        {
+            ForceClose = !confirm;
+            NavigationManager.CloseOwnerByViewModel(this);
+        }
+
+        /// <summary>
         /// Input goes through the barcode check first. An empty result means the input was not a
         /// scan and is ignored.
         /// </summary>
@@ -2093,7 +2119,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                     var row = new PalletAddressLabelDataSourceRow(addressInfo.ShipOrderId, addressInfo.PalletIds.FirstOrDefault());
                     dataSourceRows.Add(row);
 
-                    CanShowWaitDialog = true;
+                    Wait(true);
 
                     #region Packaging
 
@@ -2104,7 +2130,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                     #endregion Packaging
 
-                    CanShowWaitDialog = false;
+                    Wait(false);
                 }
 
                 var dSource = new PalletAddressLabelDataSource
@@ -2116,7 +2142,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                 for (var i = 0; i < printerSettings.LabelsCountForAutoMarkShipOrderAndCart; i++)
                 {
-                    reportControl.PrinterSetting = printerSettings.PalletAddressPrinter;
+                    reportControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
                     reportControl.DesignVisible = false;
                     reportControl.SilenceMode = true;
 
@@ -2126,7 +2152,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                 var reportSetting = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
                 var reportPalletInformationControl = new ReportControl<PalletInformationDataSource, PalletListModel>(reportSetting.ReportBase);
-                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressPrinter;
+                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
                 reportPalletInformationControl.SilenceMode = true;
                 reportPalletInformationControl.DesignVisible = false;
                 reportPalletInformationControl.PrintCopies = 1;
@@ -2148,7 +2174,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 foreach (var addressInfo in groupPalletAddressInfo)
                 {
                     var row = new PalletAddressLabelDataSourceRow(addressInfo.ShipOrderId, addressInfo.PalletIds.FirstOrDefault());
-                    CanShowWaitDialog = true;
+                    Wait(true);
 
                     for (var i = 0; i < printerSettings.LabelsCountForAutoMarkShipOrderAndCart; i++)
                     {
@@ -2168,18 +2194,18 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                     #endregion Packaging
 
-                    CanShowWaitDialog = false;
+                    Wait(false);
                 }
 
                 reportControl.DesignVisible = false;
                 reportControl.ShowPrintStatus = false;
-                reportControl.PrinterSetting = printerSettings.PalletAddressPrinter;
+                reportControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
                 reportControl.PrintCopies = printerSettings.LabelsCountForAutoMarkShipOrderAndCart;
                 reportControl.SilenceMode = true;
 
                 var reportSetting = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
                 var reportPalletInformationControl = new ReportControl<PalletInformationDataSource, PalletListModel>(reportSetting.ReportBase);
-                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressPrinter;
+                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
                 reportPalletInformationControl.SilenceMode = true;
                 reportPalletInformationControl.DesignVisible = false;
                 reportPalletInformationControl.PrintCopies = 1;

@@ -76,7 +76,15 @@ namespace OMS.ViewModels.Dictionary.Pallet
             private set => Model.Name = value;
         }
 
-        public int Index => _index;
+        public int Index
+        {
+            get => _index;
+            set
+            {
+                _index = value;
+                RaisePropertyChanged(() => Index);
+            }
+        }
 
         public bool IsLinkedPallet { get; set; }
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;

@@ -972,6 +972,13 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the bulk price update, not declared in the first commit.
     [Description("Show Customer Display Name")]
     public bool? ShowCustomerDisplayName { get; set; }
+
+    /// <summary>
+    /// The package item that case labels are packed in by default; none when no default is set.
+    /// Read by the code, not declared in the first commit.
+    /// </summary>
+    [Description("Default Package Item")]
+    public OMS.Models.Shared.Item.Packaging.PackageItemDto DefaultPackageItem { get; set; }
 }
 
 /// <summary>

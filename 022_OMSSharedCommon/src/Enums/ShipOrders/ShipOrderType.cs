@@ -26,4 +26,6 @@ public enum ShipOrderType
     Send = 5,
     [Description("Cross Dock Out")]
     CrossDockOut = 6,
+    [Description("Outbound Handling Unit")]
+    OutboundHandlingUnit = 7,
 }

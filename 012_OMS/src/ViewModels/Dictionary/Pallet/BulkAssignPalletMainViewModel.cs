@@ -25,6 +25,9 @@ using OMS.Models.Shared.Item.Packaging;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Pallet;
 using OMS.Models.Shared.Reports;
+using OMS.Models.Shared.Reports.Pallet;
+using ReportTypes = OMS.Models.Shared.Enums.ReportTypes;
+using PrintHelperEx = OMS.Core.Helpers.PrintHelperEx;
 using OMS.Models.Shared.ShipOrder;
 using OMS.Navigation;
 using OMS.Remote.Services;
@@ -55,6 +58,7 @@ using OMS.ViewModels.Core.Locators;
 using OMS.ViewModels.Core.Navigation;
 using OMS.ViewModels.Core.Validation;
 using OMS.ViewModels.Dictionary.Pallet.Models;
+using OMS.ViewModels.Dictionary.Pallet.Dialogs;
 using OMS.ViewModels.EcommerceShippingSchedule.Managers;
 using OMS.View.Core.Controls.Dialog;
 using OMS.View.Core.Helpers;
@@ -1723,8 +1727,9 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
 
         /// <summary>
-        /// One packaging entry is built for each label per page from the default package item. With
-        /// no default package item, the list stays empty.
+        /// One packaging entry is built for each carton label per unit (the company's default carton
+        /// label quantity for units) from the default package item. With no default package item,
+        /// the list stays empty.
         /// </summary>
         private async Task PrintCaseLabelAsync()
         {
@@ -1733,12 +1738,12 @@ namespace OMS.ViewModels.Dictionary.Pallet
             #region Packaging
 
             var companySettings = await _companySettingsProvider.Get();
-            PackagingItemDto packagingItem = companySettings.DefaultPackageItem;
+            PackageItemDto packagingItem = companySettings.DefaultPackageItem;
 
             var packages = new List<PackagingItemModel>();
             if (packagingItem != null)
             {
-                for (var i = 0; i < _shipOrderService.PackageSettingsProvider.Get().LabelsCountPerPage; i++)
+                for (var i = 0; i < (companySettings.DefaultCartonLabelQtyForPallets ?? 1); i++)
                 {
                     var packagingItemModel = new PackagingItemModel
                     {
@@ -1753,6 +1758,18 @@ namespace OMS.ViewModels.Dictionary.Pallet
             #endregion Packaging
 
             await PrintLabelsAsync(selectedItems, packages);
+        }
+
+        /// <summary>
+        /// Prints the case labels of the rows on the case label printer. With packaging entries the
+        /// cases print in their boxes, one copy for each entry.
+        /// </summary>
+        private async Task PrintLabelsAsync(IList<BulkAssignPalletItemViewModel> items, IList<PackagingItemModel> packages)
+        {
+            var models = items.Select(x => x.Model).ToList();
+
+            await _shipOrderLabelPrintHelper.PrintCaseLabelsByPallets(null, models, packages.Count > 0, false, null,
+                labelsCount: packages.Count > 0 ? packages.Count : 1);
         }
 
         #region Check
@@ -1865,9 +1882,9 @@ namespace OMS.ViewModels.Dictionary.Pallet
         }
 
         /// <summary>
-        /// Two paths. If the current unit has an order with a cart, cart labels are printed for
-        /// each such order, either through the default label creation or through a custom cart
-        /// report when one exists. If not, one address label per copy is printed for an order on
+        /// Two paths. If the current unit has an order with a cart, address labels are printed for
+        /// each such order, either with the built-in address layout or with the custom address
+        /// layout of the printer's label size when one exists. If not, one address label per copy is printed for an order on
         /// the unit, chosen from the selected assigned rows, or from all rows when none are
         /// selected.
         /// </summary>
@@ -1891,22 +1908,23 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                         for (var i = 0; i < printLabels; i++)
                         {
-                            var sSource = shipOrderPallets.Select(x => new PalletAddressLabelDataSourceRow(x.ShipOrderId.Value, x.CartId.Value)).ToList();
+                            var sSource = await _shipOrderReportService.LoadPalletAddressDataSourcesByShipOrders(shipOrderPallets.Select(x => x.ShipOrderId.Value).ToList());
 
                             var isLabelPrinted = false;
-                            var reports = await _customReportService.GetShipOrderCustomReportsAsync();
+                            var reports = await _customReportService.Load(new CustomReportFilter
+                            {
+                                Type = ReportTypes.PalletAddressLabel,
+                                ReportSubType = (int?)printerDeviceSetting.PalletAddressLabelSize
+                            });
 
                             #region Default Label Types Printing
                             if (reports.Count == 0)
                             {
                                 foreach (var row in sSource)
                                 {
-                                    var result = await _createLtlLabelManager.CreateAndPrint(row.ShipOrderId, row.CartId);
+                                    await _labelPrintProvider.PrintLabel(row, printerDeviceSetting.PalletAddressLabelSize);
 
-                                    if(result.HasValue)
-                                    {
-                                        isLabelPrinted = true;
-                                    }
+                                    isLabelPrinted = true;
                                 }
                                 // If the default path printed nothing, the remaining copies are
                                 // skipped.
@@ -1918,33 +1936,18 @@ namespace OMS.ViewModels.Dictionary.Pallet
                             #region Custom Label Types Printing
                             else
                             {
-                                var cartInformationReport = printerDeviceSetting.CartInformationReport?.Trim();
-                                // The cart report that matches the printer setting is preferred. A
-                                // system cart report with no print setting also counts. After
-                                // that, any system cart report is used.
-                                CustomReportDto report = reports.FirstOrDefault(x => x.PrintSettings?.PrintCartInformation == cartInformationReport ||
-                                    x.PrintSettings?.PrintCartInformation == null && x.IsSystem && x.MappableObjectType == MappableObjectType.CartInformation) ?? reports.FirstOrDefault(x => x.IsSystem && x.MappableObjectType == MappableObjectType.CartInformation);
+                                // The custom address layout of the printer's label size is used.
+                                CustomReportDto report = reports.FirstOrDefault();
 
-                                var reportBase = await _reportTypeInitializer.GetReport(report?.Id);
+                                var reportBase = await _reportSettingsCacheManager.GetById(report?.Id);
 
-                                var designer = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
+                                // When the layout cannot be loaded, the built-in address label of
+                                // that size is used.
+                                var reportControl = reportBase ?? _reportTypeInitializer.GetPalletAddressLabel((int?)printerDeviceSetting.PalletAddressLabelSize);
 
-                                // When no report is found, the ship order designer's report is
-                                // used.
-                                var reportControl = new ReportControl<PalletAddressLabelDataSource, PalletAddressLabelDataSourceRow>(reportBase ?? designer.ReportBase);
+                                reportControl.DataSource = sSource.ToArray();
 
-                                foreach (var row in sSource)
-                                {
-                                    var dSource = new PalletAddressLabelDataSource
-                                    {
-                                        Rows = [row]
-                                    };
-
-                                    await reportControl.ReportService.Initialize(dSource);
-                                }
-                                reportControl.DesignVisible = false;
-                                reportControl.ShowPrintStatus = false;
-                                reportControl.PrintTo(printerDeviceSetting.ShipOrderCartLabelPrinter);
+                                await PrintHelperEx.PrintReportAsync(reportControl, null, printerDeviceSetting.PalletAddressLabelPrinter);
                             }
                             #endregion
 
@@ -1988,7 +1991,12 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                         for (var i = 0; i < printLabels; i++)
                         {
-                            await _shipOrderReportService.PrintPalletAddressLabelAsync(shipOrderPallet.ShipOrderId.Value, shipOrderPallet.Id.Value);
+                            await _labelPrintProvider.PrintPalletAddressLabel(new PalletAddressLabelPrintModel
+                            {
+                                ShipOrderIds = new List<long> { shipOrderPallet.ShipOrderId.Value },
+                                PalletIds = SelectedPallet.Model.Id.HasValue ? new List<long> { SelectedPallet.Model.Id.Value } : null,
+                                LabelsCount = 1
+                            });
                         }
 
                         break;
@@ -2011,8 +2019,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 return false;
             }
 
-            var exportDialog = new DialogControl();
-            await exportDialog.ShowDialog(window);
+            await _messageDialog.ShowAsync(OMS.Resources.Dictionary.ShipOrder_AddressLabelsPrinted, MessageType.Information);
 
             Close(false);
 
@@ -2075,49 +2082,53 @@ namespace OMS.ViewModels.Dictionary.Pallet
                 BusinessObjectType = BusinessObjectType.Pallet
             }));
 
-            var shipOrders = await _shipOrderService.LoadByIdsAsync(ShipOrders.Select(x => x.Id.Value).ToList());
+            var shipOrders = await _shipOrderService.List(ShipOrders.Select(x => x.Id.Value).ToList());
             // Only order entries remain after this step. Unit entries are left out, even though
             // they were added above.
             palletIds = palletIds.Where(x => x.Id.HasValue)
                 .Where(x => x.Id.HasValue && x.BusinessObjectType == BusinessObjectType.ShipOrder &&
                         ((shipOrders.FirstOrDefault(s => s.Barcode == x.Name) != null &&
-                        (shipOrders.FirstOrDefault(s => s.Barcode == x.Name)).LabelWasPrinted != true) ||
+                        (shipOrders.FirstOrDefault(s => s.Barcode == x.Name)).HasLabels != true) ||
                         shipOrders.FirstOrDefault(s => s.Barcode == x.Name) == null))
                 .ToList();
 
             palletAddressInfo.AddRange(
-                await _shipOrderReportService.GetPalletAddressInfosAsync(palletIds));
+                await _palletService.LoadPalletsAddressInfoByShipOrdersAsync(
+                    Pallets.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList(),
+                    palletIds.Select(x => x.Id.Value).ToList()));
             // Address rows for orders not on this screen are dropped.
             palletAddressInfo = palletAddressInfo.Where(x => ShipOrders.Any(s => s.Name.Equals(x.ShipOrderNumber)))
                 .ToList();
 
-            var palletAddress = companySettings.DefaultLabelSize.NameSizeRow.PalletAddress;
+            var palletAddress = printerSettings.PalletAddressLabelSize;
+
+            // Each address label prints as many times as the company's label quantity for units;
+            // an empty or zero setting means once.
+            var labelsCount = companySettings.DefaultPalletLabelQtyForPallets is null or 0 ? 1 : companySettings.DefaultPalletLabelQtyForPallets.Value;
 
             var pallets = Pallets.Where(x => x.Model.Id.HasValue).Select(x => x.Model).ToList();
-            var palletsLdtData = new List<PalletInformationDataSource>
-            {
-                new()
-                {
-                    Pallets = pallets
-                }
-            };
 
-            var reports = await _customReportService.GetShipOrderCustomReportsAsync();
-            // A system unit address report switches to the custom report path. Without one, the
+            var reports = await _customReportService.Load(new CustomReportFilter
+            {
+                Type = ReportTypes.PalletAddressLabel,
+                ReportSubType = (int?)palletAddress
+            });
+            // A custom unit address layout switches to the custom report path. Without one, the
             // built-in address label report is used.
-            CustomReportDto report = reports.FirstOrDefault(x => x.MappableObjectType == MappableObjectType.PalletAddress && x.IsSystem);
+            CustomReportDto report = reports.FirstOrDefault();
             if (report == null)
             {
                 var groupPalletAddressInfo = palletAddressInfo.GroupBy(
                     x => x.ShipOrderId,
                     (id, addressInfos) => new { ShipOrderId = id, PalletIds = addressInfos.Select(x => x.PalletId).ToList() });
 
-                var dataSourceRows = new List<PalletAddressLabelDataSourceRow>();
+                var dataSourceRows = new List<long>();
                 foreach (var addressInfo in groupPalletAddressInfo)
                 {
-                    // Each order's label is tied to its first unit only.
-                    var row = new PalletAddressLabelDataSourceRow(addressInfo.ShipOrderId, addressInfo.PalletIds.FirstOrDefault());
-                    dataSourceRows.Add(row);
+                    if (addressInfo.ShipOrderId.HasValue)
+                    {
+                        dataSourceRows.Add(addressInfo.ShipOrderId.Value);
+                    }
 
                     Wait(true);
 
@@ -2125,92 +2136,62 @@ namespace OMS.ViewModels.Dictionary.Pallet
 
                     var shipOrder = shipOrders.FirstOrDefault(so => so.Id == addressInfo.ShipOrderId);
                     // Orders of the handling unit type get no carton label.
-                    if (shipOrder?.OrderType != OrderType.OutboundHandlingUnit)
-                        await _shipOrderLabelPrintHelper.PrintCartonLabelAsync(addressInfo.ShipOrderId);
+                    if (shipOrder?.ShipOrderType != OMS.Shared.Common.Enums.ShipOrders.ShipOrderType.OutboundHandlingUnit && addressInfo.ShipOrderId.HasValue)
+                        await _labelPrintProvider.PrintGenericLabelsByShipOrderIds(new List<long> { addressInfo.ShipOrderId.Value });
 
                     #endregion Packaging
 
                     Wait(false);
                 }
 
-                var dSource = new PalletAddressLabelDataSource
+                if (dataSourceRows.Count > 0)
                 {
-                    Rows = dataSourceRows
-                };
-
-                var reportControl = new ReportControl<PalletAddressLabelDataSource, PalletAddressLabelDataSourceRow>(_shipOrderReportService.PalletAddressLabelReport);
-
-                for (var i = 0; i < printerSettings.LabelsCountForAutoMarkShipOrderAndCart; i++)
-                {
-                    reportControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
-                    reportControl.DesignVisible = false;
-                    reportControl.SilenceMode = true;
-
-                    await reportControl.ReportService.Initialize(dSource);
-                    reportControl.ShowDesigner();
+                    await _labelPrintProvider.PrintPalletAddressLabel(new PalletAddressLabelPrintModel
+                    {
+                        ShipOrderIds = dataSourceRows,
+                        LabelsCount = labelsCount
+                    });
                 }
 
-                var reportSetting = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
-                var reportPalletInformationControl = new ReportControl<PalletInformationDataSource, PalletListModel>(reportSetting.ReportBase);
-                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
-                reportPalletInformationControl.SilenceMode = true;
-                reportPalletInformationControl.DesignVisible = false;
-                reportPalletInformationControl.PrintCopies = 1;
-                await reportPalletInformationControl.ReportService.Initialize(palletsLdtData);
-                reportPalletInformationControl.ShowDesigner();
+                // One information label is printed for each unit.
+                await _labelPrintProvider.PrintLabelPallet(pallets.Select(x => x.Id));
             }
             else
             {
-                var reportBase = await _reportTypeInitializer.GetReport(report.Id);
-
-                var shipOrderDesigner = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
-
-                var reportControl = new ReportControl<PalletAddressLabelDataSource, PalletAddressLabelDataSourceRow>(reportBase ?? shipOrderDesigner.ReportBase);
-
                 var groupPalletAddressInfo = palletAddressInfo.GroupBy(
                     x => x.ShipOrderId,
                     (id, addressInfos) => new { ShipOrderId = id, PalletIds = addressInfos.Select(x => x.PalletId).ToList() });
 
                 foreach (var addressInfo in groupPalletAddressInfo)
                 {
-                    var row = new PalletAddressLabelDataSourceRow(addressInfo.ShipOrderId, addressInfo.PalletIds.FirstOrDefault());
                     Wait(true);
 
-                    for (var i = 0; i < printerSettings.LabelsCountForAutoMarkShipOrderAndCart; i++)
+                    // Each order's label is tied to its first unit only, and prints with the
+                    // custom layout.
+                    var firstPalletId = addressInfo.PalletIds.FirstOrDefault();
+                    if (addressInfo.ShipOrderId.HasValue)
                     {
-                        var dSource = new PalletAddressLabelDataSource
+                        await _labelPrintProvider.PrintPalletAddressLabel(new PalletAddressLabelPrintModel
                         {
-                            Rows = [row]
-                        };
-
-                        await reportControl.ReportService.Initialize(dSource);
+                            ShipOrderIds = new List<long> { addressInfo.ShipOrderId.Value },
+                            PalletIds = firstPalletId.HasValue ? new List<long> { firstPalletId.Value } : null,
+                            LabelsCount = labelsCount
+                        });
                     }
 
                     #region Packaging
 
                     var shipOrder = shipOrders.FirstOrDefault(so => so.Id == addressInfo.ShipOrderId);
-                    if (shipOrder?.OrderType != OrderType.OutboundHandlingUnit)
-                        await _shipOrderLabelPrintHelper.PrintCartonLabelAsync(addressInfo.ShipOrderId);
+                    if (shipOrder?.ShipOrderType != OMS.Shared.Common.Enums.ShipOrders.ShipOrderType.OutboundHandlingUnit && addressInfo.ShipOrderId.HasValue)
+                        await _labelPrintProvider.PrintGenericLabelsByShipOrderIds(new List<long> { addressInfo.ShipOrderId.Value });
 
                     #endregion Packaging
 
                     Wait(false);
                 }
 
-                reportControl.DesignVisible = false;
-                reportControl.ShowPrintStatus = false;
-                reportControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
-                reportControl.PrintCopies = printerSettings.LabelsCountForAutoMarkShipOrderAndCart;
-                reportControl.SilenceMode = true;
-
-                var reportSetting = await _reportSettingsCacheManager.GetDesignerAsync(BusinessObjectType.ShipOrder);
-                var reportPalletInformationControl = new ReportControl<PalletInformationDataSource, PalletListModel>(reportSetting.ReportBase);
-                reportPalletInformationControl.PrinterSetting = printerSettings.PalletAddressLabelPrinter;
-                reportPalletInformationControl.SilenceMode = true;
-                reportPalletInformationControl.DesignVisible = false;
-                reportPalletInformationControl.PrintCopies = 1;
-                await reportPalletInformationControl.ReportService.Initialize(palletsLdtData);
-                reportPalletInformationControl.ShowDesigner();
+                // One information label is printed for each unit.
+                await _labelPrintProvider.PrintLabelPallet(pallets.Select(x => x.Id));
             }
 
             // Orders and units that were just labelled are removed from the screen, so a second
@@ -2304,19 +2285,25 @@ namespace OMS.ViewModels.Dictionary.Pallet
         /// </summary>
         private async Task OpenLinkedShipOrdersAsync()
         {
-            var viewResult = await _navigationExplorer.AssignOrderToPalletsAsync(() => Task.CompletedTask);
+            var skippedPalletIds = Pallets.Where(x => x.Model.Id.HasValue).Select(x => x.Model.Id.Value).ToList();
 
-            if (viewResult.ModelResult == null)
+            var viewResult = await _navigationExplorer.ShowDialogAsync<LoadLinkedPalletOrdersDialogViewModel, IList<ShipOrderPalletDto>>(new ViewParams
+            {
+                { "CustomerId", _customerIds },
+                { "Ids", skippedPalletIds },
+                { "WarehouseId", WarehouseId }
+            });
+
+            if (viewResult == null)
             {
                 return;
             }
 
-            var pallets = viewResult.ModelResult as IList<PalletListModel>;
-
-            if (pallets == null)
-            {
-                return;
-            }
+            // The chosen orders are gathered by the unit they stand on.
+            var pallets = viewResult
+                .GroupBy(x => x.PalletId)
+                .Select(x => new PalletListModel { Id = x.Key, Name = x.First().PalletName })
+                .ToList();
 
             foreach (var pallet in pallets)
             {
@@ -2325,15 +2312,7 @@ namespace OMS.ViewModels.Dictionary.Pallet
                     continue;
                 }
 
-                var viewParam = new ViewParams((key, value) => { }, shallowSearch: false);
-                viewParam["InputParameter"] = pallet.Id.Value;
-                viewParam["ParameterKey"] = new Tuple<string, string>("ProductItemId", nameof(ItemParameters));
-
-                await _navigationExplorer.LoadModelAsync(_navigationExplorer.ItemGroupList, viewParam);
-
-                IList<BulkAssignPalletItemDto> viewModel = null;
-
-                await _navigationExplorer.OpenDialogView(nameof(BulkAssignPalletDialog), "PopupViewTemplate", viewModel);
+                IList<BulkAssignPalletItemDto> viewModel = await _palletService.LoadAssignedItemsByPallets(new List<long> { pallet.Id.Value });
 
                 foreach (var bulkAssignPalletItemDto in viewModel)
                 {

@@ -19,6 +19,8 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Pallet;
 using MireDex.Client.Utils;
 using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using OMS.ViewModels.Dictionary.Pallet.Models;
 using MireDex.Client.Commands;
 using MireDex.Client.Utils;
 using OMS.Domain;
@@ -87,6 +89,13 @@ namespace OMS.ViewModels.Dictionary.Pallet
         }
 
         public bool IsLinkedPallet { get; set; }
+
+        /// <summary>
+        /// The orders on the unit, each with its ship order id; empty when the unit has none.
+        /// </summary>
+        public IList<PalletShipOrderModel> ShipOrders => Model?.ShipOrders?
+            .Select(x => new PalletShipOrderModel(x) { ShipOrderId = x.Id })
+            .ToList() ?? new List<PalletShipOrderModel>();
         public ObservableCollection<OrderNoteModel> Notes => Model.Notes;
 
         public string NoteText

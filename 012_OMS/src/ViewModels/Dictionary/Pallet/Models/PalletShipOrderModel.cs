@@ -34,4 +34,14 @@ public class PalletShipOrderModel : NameDto
     /// Extra flag that a plain NameDto cannot hold.
     /// </summary>
     public bool InitialOrder { get; set; }
+
+    /// <summary>
+    /// The ship order the entry stands for.
+    /// </summary>
+    public long? ShipOrderId { get; set; }
+
+    /// <summary>
+    /// The cart the order is picked into; empty when it has none.
+    /// </summary>
+    public long? CartId { get; set; }
 }

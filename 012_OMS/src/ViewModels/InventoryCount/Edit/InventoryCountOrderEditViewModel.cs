@@ -35,6 +35,7 @@ using OMS.Models.Shared.InventoryCount.Edit;
 using OMS.Models.Shared.InventoryLocation;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.ScanLogHistory;
+using OMS.Models.Shared.Settings;
 using OMS.Models.Shared.User;
 using OMS.Models.Shared.Warehouse;
 using OMS.Remote.Services;
@@ -107,6 +108,10 @@ namespace OMS.ViewModels.InventoryCount.Edit
         private bool _adjusted;
         private bool _notAdjusted;
         private bool _canShowChannels;
+        private bool _isGeneratingAvailable;
+        private int _prefillTypeRowCount;
+        private bool _countingFinished;
+        private bool _searchSessionAllowed;
 
         private readonly InventoryCountNotFoundTargets _notFoundTargets = new InventoryCountNotFoundTargets();
         private readonly InventoryCountMovePrompt _movePrompt = new InventoryCountMovePrompt();
@@ -331,7 +336,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public ObservableRangeCollection<WarehouseWithLocationDto> Warehouses
         {
             get => _warehouses;
-            private set => _warehouses = value;
+            set => _warehouses = value;
         }
 
         public InventoryLocationListDto Location => _location;
@@ -368,7 +373,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public ObservableRangeCollection<UserListItemDto> Users
         {
             get => _users;
-            private set => _users = value;
+            set => _users = value;
         }
 
         public ObservableRangeCollection<UserListItemDto> SelectedUsers => _selectedUsers;
@@ -382,6 +387,93 @@ namespace OMS.ViewModels.InventoryCount.Edit
         public int AdjustedQty { get; set; }
 
         public int NotAdjustedQty { get; set; }
+
+        /// <summary>
+        /// Set by the init manager: a new sheet opened with a prefill type can be generated from it.
+        /// </summary>
+        public bool IsGeneratingAvailable
+        {
+            get => _isGeneratingAvailable;
+            set => SetProperty(() => IsGeneratingAvailable, ref _isGeneratingAvailable, value);
+        }
+
+        /// <summary>
+        /// When set, the init manager loads the rows of an existing order with its header, for the
+        /// labels printed when counting starts. Nothing in this version sets it.
+        /// </summary>
+        public bool PrintLabelOnCountStart { get; set; }
+
+        /// <summary>
+        /// The rows of the loaded order.
+        /// </summary>
+        public IList<InventoryCountOrderItemDto> InventoryCountItems => Model?.Items ?? new List<InventoryCountOrderItemDto>();
+
+        /// <summary>
+        /// The settings the sheet's barcode recognition reads (GetFormSettings).
+        /// </summary>
+        public CompanySettingsDto BarcodeRecognitionSettings { get; set; }
+
+        /// <summary>
+        /// Unknown barcodes the user has accepted during this session.
+        /// </summary>
+        public HashSet<string> AcceptedUnknownBarcodes { get; set; }
+
+        public InventoryCountStatusRowIds CountingStatusToRowIds { get; } = new InventoryCountStatusRowIds();
+
+        public IList<long> ItemRowIdsForPending => CountingStatusToRowIds.For(InventoryCountItemStatus.Pending);
+
+        public IList<long> ItemRowIdsForCountGiven => CountingStatusToRowIds.For(InventoryCountItemStatus.CountGiven);
+
+        public IList<long> ItemRowIdsForFindMore => CountingStatusToRowIds.For(InventoryCountItemStatus.FindMore);
+
+        public IList<long> ItemRowIdsForError => CountingStatusToRowIds.For(InventoryCountItemStatus.Error);
+
+        public IList<long> ItemRowIdsForDone => CountingStatusToRowIds.For(InventoryCountItemStatus.Done);
+
+        /// <summary>
+        /// How many rows the sheet was prefilled with for its prefill type (InitPrefillTypeRowCountAsync).
+        /// </summary>
+        public int PrefillTypeRowCount
+        {
+            get => _prefillTypeRowCount;
+            private set => SetProperty(() => PrefillTypeRowCount, ref _prefillTypeRowCount, value);
+        }
+
+        /// <summary>
+        /// Set by the init manager from the user's rights: whether rows need a location.
+        /// </summary>
+        public bool LocationsRequiredBySecurity { get; set; }
+
+        /// <summary>
+        /// The order's scan location.
+        /// </summary>
+        public long? LocationId
+        {
+            get => Model?.ScanLocationId;
+            set
+            {
+                if (Model != null)
+                    Model.ScanLocationId = value;
+            }
+        }
+
+        /// <summary>
+        /// Set by the init manager: counting of the whole sheet is finished.
+        /// </summary>
+        public bool CountingFinished
+        {
+            get => _countingFinished;
+            set => SetProperty(() => CountingFinished, ref _countingFinished, value);
+        }
+
+        /// <summary>
+        /// Set by the init manager: a search session for missing items may be started.
+        /// </summary>
+        public bool SearchSessionAllowed
+        {
+            get => _searchSessionAllowed;
+            set => SetProperty(() => SearchSessionAllowed, ref _searchSessionAllowed, value);
+        }
 
         #endregion Properties
 
@@ -403,7 +495,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
             InventoryLocationDto? location = null;
             if (ScanLocation?.Id != null)
             {
-                var response = await _inventoryLocationService.LoadByIds(new List<long> { ScanLocation.Id.Value });
+                var response = await _inventoryLocationService.LoadByIds(new List<long> { ScanLocation.Id.Value }, null);
                 location = response.FirstOrDefault();
             }
 
@@ -485,7 +577,7 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 .Where(x => x.Location != null && x.Location.Id.HasValue)
                 .Select(x => x.Location.Id.Value)
                 .ToList();
-            var inventoryLocations = await _inventoryLocationService.LoadByIds(inventoryLocationIds);
+            var inventoryLocations = await _inventoryLocationService.LoadByIds(inventoryLocationIds, null);
             var items = OrderItems
                 .Where(x => !x.IsEmptyItem)
                 .Select(x => new ScanItemModel
@@ -987,14 +1079,14 @@ namespace OMS.ViewModels.InventoryCount.Edit
         /// inventory adjustment dialog. skipMove is true when this is called back after a move
         /// decision, so the move panel is not shown a second time.
         /// </summary>
-        private async Task<bool> SaveBase(bool skipMove, bool approve = false)
+        private async Task<bool> SaveBase(bool skipMove, bool approve = false, bool skipMerge = false)
         {
             var companySettings = await _companySettingsProvider.Get();
 
             // Merging comes first; when duplicate rows exist the merge panel is shown and the save
             // resumes through ApplyMergeResultWithSave, so returning true here means the save is
             // deferred, not done.
-            if (MergeItemsBase(true, false))
+            if (!skipMerge && MergeItemsBase(true, false))
                 return true;
 
             if (!skipMove && companySettings.ShowMoveItemsPanelOnSave)
@@ -1685,6 +1777,140 @@ namespace OMS.ViewModels.InventoryCount.Edit
             return false;
         }
 
+        /// <summary>
+        /// Puts the chosen warehouse on the order and refreshes the commands that need one.
+        /// </summary>
+        private void SetWarehouse(WarehouseWithLocationDto value)
+        {
+            if (Model == null)
+                return;
+
+            Model.Warehouse = value;
+            RaisePropertyChanged(() => Warehouse);
+            AddItemsCommand.RaiseCanExecuteChanged();
+            ScanItemsHistoryCommand.RaiseCanExecuteChanged();
+            OpenScanItemsCommand.RaiseCanExecuteChanged();
+            MergeItemsCommand.RaiseCanExecuteChanged();
+            MoveItemsCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// The save that keeps the sheet open. skipMerge and skipMove are set when the merge or
+        /// move panel has already been answered and calls back here; skipClose is handed to the
+        /// move panel, which hands it back with its result.
+        /// </summary>
+        private async Task<bool> SaveAndContinueBase(BaseChildControl window, bool skipMerge, bool skipMove, bool approve, bool skipClose = false)
+        {
+            // A true result of either panel means it took over; the save resumes from its apply.
+            if (!skipMerge && MergeItemsBase(true, true))
+                return true;
+
+            if (!skipMove)
+            {
+                var companySettings = await _companySettingsProvider.Get();
+                if (companySettings.ShowMoveItemsPanelOnSave && await MoveItemsBase(true, true, skipClose))
+                    return true;
+            }
+
+            return await SaveBase(true, approve, true);
+        }
+
+        /// <summary>
+        /// Marks the selected saved rows as not found on the server, after the user confirms, and
+        /// reloads the sheet.
+        /// </summary>
+        private async Task MarkNotFound()
+        {
+            var targets = NotFoundTargets();
+            if (!_notFoundTargets.CanMark(targets))
+                return;
+
+            if (!await ConfirmMarkNotFound(targets))
+                return;
+
+            Wait(true);
+            try
+            {
+                await _inventoryCountService.MarkNotFound(targets.Select(x => x.PersistedId!.Value).ToList());
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            await RefreshData();
+            Messenger.Send(EventMessageTypes.InventoryCountOrderUpdated, Model.Id!.Value);
+        }
+
+        /// <summary>
+        /// Loads what the delete would remove (a generated order takes its whole batch), asks, deletes
+        /// and closes the sheet; the order list reloads.
+        /// </summary>
+        private async void DeleteOrder()
+        {
+            if (Model?.Id == null)
+                return;
+
+            var id = Model.Id.Value;
+            var plan = await _inventoryCountService.LoadDeletePlan(id);
+            if (!await ConfirmDeleteOrder(plan))
+                return;
+
+            InventoryCountOrderBatchDeleteResult result;
+            Wait(true);
+            try
+            {
+                result = await _inventoryCountService.Delete(id);
+            }
+            finally
+            {
+                Wait(false);
+            }
+
+            if (!result.Deleted)
+                return;
+
+            Messenger.Send(EventMessageTypes.InventoryCountOrderUpdated, id);
+            NavigationManager.CloseOwnerByViewModel(this);
+        }
+
+        private async void PrintReport(BaseChildControl window)
+        {
+            await _inventoryCountPrintService.PrintReport(window, Model, GetReportParamModel(false, false).Items);
+        }
+
+        /// <summary>
+        /// Sends the sheet straight to the printer set for inventory count PDFs, without a preview.
+        /// </summary>
+        private async void QuickPrintReport(BaseChildControl window)
+        {
+            await _inventoryCountPrintService.PrintReport(window, Model, GetReportParamModel(false, false).Items, true);
+        }
+
+        /// <summary>
+        /// Exports the sheet's rows to an Excel file the user names.
+        /// </summary>
+        private async Task ExportToExcel()
+        {
+            var saveFileDialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = $"InventoryCount_{Model.Number}.xlsx",
+                Filter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*",
+            };
+            if (saveFileDialog.ShowDialog() != true) return;
+
+            var items = OrderItems
+                .Where(x => !x.IsEmptyItem)
+                .Select(x => x.Model)
+                .ToList();
+
+            await using var excelStream = await _inventoryCountPrintService.CreateExcelReport(Model, items);
+            if (excelStream == null) return;
+
+            await using var fileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create);
+            await excelStream.CopyToAsync(fileStream);
+        }
+
         private bool CanDeleteOrder()
         {
             // An order can be deleted only after it has been saved and while no row has an
@@ -1725,6 +1951,48 @@ namespace OMS.ViewModels.InventoryCount.Edit
                 OrderItems.Add(InitItem(null));
 
             OrderItemsView.Refresh();
+        }
+
+        /// <summary>
+        /// Builds the grid: the rows of the loaded order first, then the given rows (prefilled
+        /// rows and the blank entry row), numbered and counted.
+        /// </summary>
+        public Task InitializeItems(IList<InventoryCountOrderItemViewModel> rows)
+        {
+            OrderItems = new List<InventoryCountOrderItemViewModel>();
+            _orderItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(OrderItems);
+
+            if (Model?.Items != null)
+                OrderItems.AddRange(Model.Items.Select(InitItem));
+
+            OrderItems.AddRange(rows);
+
+            UpdateRowNumbers();
+            RefreshCounters();
+            RaisePropertyChanged(() => OrderItems);
+            RaisePropertyChanged(() => OrderItemsView);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Counts the non-empty rows the sheet holds for the prefill type it was opened with; a
+        /// sheet opened without one counts none.
+        /// </summary>
+        public Task InitPrefillTypeRowCountAsync(InventoryCountPrefillType prefillType)
+        {
+            PrefillTypeRowCount = prefillType == InventoryCountPrefillType.None || OrderItems == null
+                ? 0
+                : OrderItems.Count(x => !x.IsEmptyItem);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The settings of the given screen. This version keeps no per-screen form settings on the
+        /// server, so every screen reads the company settings.
+        /// </summary>
+        public async Task<CompanySettingsDto> GetFormSettings(ViewModelType viewModelType)
+        {
+            return await _companySettingsProvider.Get();
         }
 
         public void InitEmptyModel()

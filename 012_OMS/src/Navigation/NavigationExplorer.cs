@@ -2694,6 +2694,29 @@ namespace OMS.Navigation
                 });
         }
 
+        /// <summary>
+        /// Read by the document-tag editor before a change or delete: one line for each use of the
+        /// given tags (the carrier groups that use a tag, and documents that carry it); an empty
+        /// list when none is in use.
+        /// </summary>
+        public async Task<IList<string>> GetDictionaryUsageMessages(IList<long> ids)
+        {
+            var documentTagService = DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Dictionaries.DocumentTagService>();
+            var messages = new List<string>();
+            foreach (var id in ids ?? new List<long>())
+            {
+                var carrierGroups = await documentTagService.GetCarrierGroupsUsingTag(id);
+                messages.AddRange((carrierGroups ?? new List<string>()).Select(group => $"Carrier group: {group}"));
+
+                if (await documentTagService.IsInUse(id))
+                {
+                    messages.Add("Documents carry this tag.");
+                }
+            }
+
+            return messages;
+        }
+
         public View.Core.Models.DialogResult ShowDocumentTagEditDialog()
         {
             return NavigationManager.ShowDialogContainer<DocumentTagEditWindow>(

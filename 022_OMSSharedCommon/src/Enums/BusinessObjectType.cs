@@ -1177,5 +1177,8 @@ namespace OMS.Shared.Common.Enums
         BulkInvoicePayment = InvoiceBulkPayment,
         CustomerCreditMemo = CustomerCredit,
         Sale = SaleOrder,
+        [Description("Contact")]
+        [Name("Contact")]
+        Contact = 854,
     }
 }

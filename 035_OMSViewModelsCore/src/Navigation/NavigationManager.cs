@@ -70,6 +70,12 @@ public class NavigationManager
     public DockLayoutManager MdiContainer => _docManager;
 
     /// <summary>
+    /// Read by the document-tag editor's delete: when set, a dictionary record is deleted (after
+    /// the user confirms) even though it is still in use; off by default.
+    /// </summary>
+    public bool ForceDelete { get; set; }
+
+    /// <summary>
     /// Whether the view named by its view model may be opened. This version keeps no per-view
     /// permissions (each screen checks its roles when it opens), so any signed-in user may.
     /// </summary>

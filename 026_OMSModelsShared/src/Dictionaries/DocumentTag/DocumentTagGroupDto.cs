@@ -18,5 +18,11 @@ namespace OMS.Models.Shared.Dictionaries.DocumentTag
         public int Index { get; set; }
 
         public bool IsSeeded { get; set; }
+
+        /// <summary>
+        /// Read by the document-tag editor, not declared in the first commit: the colour a new tag
+        /// of the group starts with.
+        /// </summary>
+        public string Color { get; set; }
     }
 }

@@ -18,6 +18,7 @@ using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Base.Filter;
 using OMS.Models.Shared.Dictionaries.DocumentTag;
 using OMS.Models.Shared.Filter;
+using OMS.Models.Shared.Filter.Dictionary;
 using OMS.Navigation;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.User;
@@ -365,7 +366,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         {
             await base.InitializeInternal();
 
-            _groups = await _documentTagGroupService.GetList();
+            _groups = await _documentTagGroupService.GetAll(BusinessObjectType);
 
             _availableColors = new() { new ColorModel { ColorHex = "#3F3FB8", Name = "Blue" } };
 
@@ -375,7 +376,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
             var dtos = await _documentTagService.Search(new DocumentTagFilter
             {
                 BusinessObjectType = BusinessObjectType,
-                Inactive = false,
+                ActiveState = ActiveState.Active,
                 Skip = 0,
                 Take = 5000
             }) ?? [];
@@ -409,7 +410,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 
                 // A stored mode of None means the next step was turned off; any other mode turns
                 // it on.
-                _allowNextStep = tag.NextStepMode != NextStepMode.None;
+                _allowNextStep = tag.NextStepMode != NextStepMode.No;
                 _selectedColor = _availableColors.FirstOrDefault(x => x.ColorHex == Model.Color);
 
                 var selectedIds = tag.AllowedNextTagIds ?? [];
@@ -422,7 +423,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 // first user of each Id is kept. A follower whose Id is not among the loaded users
                 // still gets a row holding only the Id, so it survives the next save.
                 var followerIds = (tag.FollowerUserIds ?? new List<long>()).ToList();
-                var users = await _userService.GetAllUsers();
+                var users = await _userService.LoadByIds(followerIds);
                 var followerById = users
                     .Where(u => u.Id.HasValue)
                     .GroupBy(u => u.Id.Value)
@@ -470,7 +471,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
             BuildCarryForwardTargets();
             BuildCarryForwardLinks();
 
-            NotifyPropertiesChanged();
+            RaisePropertiesChanged();
             return true;
         }
 
@@ -490,8 +491,9 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 if (usagesInfo.Count > 0)
                 {
                     bool? result = _messageDialog.Show(
-                        $"{Name} is used in {usagesInfo.Count} other items. Are you sure you want to change it?",
-                        message: string.Join(Environment.NewLine, usagesInfo), MessageBoxOptions.YesNo);
+                        $"{Name} is used in {usagesInfo.Count} other items. Are you sure you want to change it?"
+                        + Environment.NewLine + string.Join(Environment.NewLine, usagesInfo),
+                        MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
                     if (!result.HasValue || !result.Value)
                     {
                         return false;
@@ -504,11 +506,11 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
                 return false;
             }
 
-            var tag = await _documentTagService.SaveDictionaryWithLookup(saveModel);
+            var tag = await _documentTagService.Save(saveModel);
             // The saved tag becomes the window's data and close result, so the caller receives the
             // server's version rather than the local Model.
             window.DataContext = tag;
-            window.SetCloseContent(tag);
+            NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = tag });
             return true;
         }
 
@@ -534,7 +536,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         /// </summary>
         private async Task<bool> ResolveCarryForwardConflicts(DocumentTagDto model)
         {
-            var conflicts = await _documentTagService.FindCarryForwardConflicts(model);
+            var conflicts = await _documentTagService.CheckCarryForwardConflicts(model);
             if (conflicts == null || conflicts.Count == 0)
             {
                 return true;
@@ -588,7 +590,7 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         {
             var nextAllowed = AllowNextStep && !IsTerminal;
             Model.BusinessObjectType = BusinessObjectType;
-            Model.NextStepMode = nextAllowed ? NextStepMode : NextStepMode.None;
+            Model.NextStepMode = nextAllowed ? NextStepMode : NextStepMode.No;
             Model.AllowedNextTagIds = nextAllowed
                 ? NextTagChips.Where(c => c.IsSelected).Select(c => c.Id).ToList()
                 : new List<long>();
@@ -640,12 +642,13 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
 
             if (Id.HasValue
                 && (usagesInfo.Count == 0 || NavigationManager.ForceDelete)
-                && _messageDialog.Show($"Are you sure you want to delete {Name}?",
-                    message: string.Join(Environment.NewLine, usagesInfo), MessageBoxOptions.YesNo) == true)
+                && _messageDialog.Show($"Are you sure you want to delete {Name}?"
+                    + Environment.NewLine + string.Join(Environment.NewLine, usagesInfo),
+                    MessageType.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                var removed = await _documentTagService.Remove(Id.Value);
-                StatusMessenger.ShowMessage("Delete tag", !removed ? "Unable to delete tag. Check consumers." : "Tag deleted.", SendMessageType.Toast);
-                window.SetCloseContent(Model);
+                var removed = await _documentTagService.Delete(Id.Value);
+                _messageDialog.Show(!removed ? "Unable to delete tag. Check consumers." : "Tag deleted.", "Delete tag", !removed ? MessageType.Error : MessageType.Info);
+                NavigationManager.CloseWindow(window, new OMS.View.Core.Models.CloseParameter { IsCancel = false, Result = Model });
             }
         }
 

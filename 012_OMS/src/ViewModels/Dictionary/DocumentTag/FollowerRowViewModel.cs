@@ -10,6 +10,20 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
     {
         private UserModel _selectedUser;
 
-        public UserModel SelectedUser => _selectedUser;
+        public UserModel SelectedUser
+        {
+            get => _selectedUser;
+            set
+            {
+                _selectedUser = value;
+                RaisePropertyChanged(() => SelectedUser);
+                RaisePropertyChanged(() => IsUserSelected);
+            }
+        }
+
+        /// <summary>
+        /// A user with an id is chosen in the row.
+        /// </summary>
+        public bool IsUserSelected => _selectedUser?.Id != null;
     }
 }

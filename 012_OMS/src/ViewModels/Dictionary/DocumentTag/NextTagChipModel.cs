@@ -19,8 +19,16 @@ namespace OMS.ViewModels.Dictionary.DocumentTag
         public bool IsTerminal { get; set; }
 
         /// <summary>
-        /// Read-only outside the class; nothing shown here sets the backing field.
+        /// Whether the chip is ticked; a change is raised so the editor can recount its selection.
         /// </summary>
-        public bool IsSelected => _isSelected;
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set
+            {
+                _isSelected = value;
+                RaisePropertyChanged(() => IsSelected);
+            }
+        }
     }
 }

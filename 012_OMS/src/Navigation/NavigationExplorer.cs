@@ -1363,6 +1363,26 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<OpenDraftPurchaseOrdersReportWindow>("Open / Draft Purchase Orders");
         }
 
+        /// <summary>
+        /// Read by the item list, not declared in the first commit: creates purchase order requests
+        /// for the items the caller put under the "ItemsData" view parameter (when any) and opens the
+        /// purchase order requests, where they are worked on.
+        /// </summary>
+        public async Task ShowCreatePurchaseOrderRequest()
+        {
+            var items = _viewParams.HasValue<IList<OMS.Models.Shared.Item.SellingItem.SellingItemModel>>("ItemsData")
+                ? _viewParams.Get<IList<OMS.Models.Shared.Item.SellingItem.SellingItemModel>>("ItemsData")
+                : null;
+            var itemIds = items?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList() ?? new List<long>();
+            if (itemIds.Count > 0)
+            {
+                await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.PurchaseOrder.PurchaseOrderRequestService>()
+                    .CreateNewByItemIds(itemIds);
+            }
+
+            ShowPurchaseOrderRequestsReport();
+        }
+
         public void ShowPurchaseOrderRequestsReport()
         {
             NavigationManager.ShowMdi<PurchaseOrderRequestsReportWindow>("Purchase Order Requests");

@@ -46,6 +46,21 @@ namespace OMS.Managers.Settings
             return FormBuilderSettingsViewModel;
         }
 
+        /// <summary>
+        /// Stores the loaded form builder settings (with the changes made to them since they were
+        /// loaded) on the server, without waiting for the answer; nothing is stored while none
+        /// are loaded.
+        /// </summary>
+        public void SaveSettings()
+        {
+            if (FormBuilderSettingsViewModel is not OMS.ViewModels.Core.Base.EditViewModel<OMS.Models.Shared.Settings.FormBuilder.FormBuilderSettingsModel> { Model: { } model })
+            {
+                return;
+            }
+
+            _ = DependencyLocatorBase.Resolve<OMS.Utils.ISettingsService>().SaveFormBuilderSettings(model);
+        }
+
         public bool ResolveIsRequired(string propertyPath)
         {
             return MemberHelper.GetNestedPropertyValue<bool>(propertyPath, FormBuilderSettingsViewModel);

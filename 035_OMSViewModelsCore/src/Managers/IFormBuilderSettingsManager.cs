@@ -20,5 +20,11 @@ namespace OMS.ViewModels.Core.Managers
         /// in the first commit.
         /// </summary>
         Task<object> GetBuildSetting(FormBuilderSettingsType type);
+
+        /// <summary>
+        /// Read by the scan window, not declared in the first commit: stores the loaded form
+        /// builder settings on the server.
+        /// </summary>
+        void SaveSettings();
     }
 }

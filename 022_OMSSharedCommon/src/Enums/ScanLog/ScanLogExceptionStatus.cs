@@ -44,4 +44,7 @@ public enum ScanLogExceptionStatus
     [Description("Ignored")]
     Ignored = 10,
     Created = New,
+    [Description("Item Not On Order")]
+    ItemNotOnOrder = 11,
+    NoError = None,
 }

@@ -41,6 +41,28 @@ public class BarcodeManager
 
     // Read by the code, not declared in the first commit.
     /// <summary>
+    /// Takes a snapshot of a barcode with the scanner module's camera. The scanner module is
+    /// outside the repository (the CoreScanner stand-in opens no camera), so no snapshot is taken
+    /// and the result is null.
+    /// </summary>
+    public System.Threading.Tasks.Task<System.IO.MemoryStream> ReadFromCamera()
+    {
+        return System.Threading.Tasks.Task.FromResult<System.IO.MemoryStream>(null);
+    }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
+    /// Reads the barcode in the stored snapshot and looks it up (a product: ProductItemResult).
+    /// The lookup service is outside the repository and finds no product (see the CoreScanner
+    /// stand-in), so the result is null.
+    /// </summary>
+    public System.Threading.Tasks.Task<object> Lookup(Models.BarcodeLookupModel model)
+    {
+        return System.Threading.Tasks.Task.FromResult<object>(null);
+    }
+
+    // Read by the code, not declared in the first commit.
+    /// <summary>
     /// Looks the barcode up (with externalLookup, also in the outside lookup service). The lookup
     /// service is outside the repository and finds no product (see the CoreScanner stand-in), so
     /// the result holds only the barcode searched for, with no title, description or images.

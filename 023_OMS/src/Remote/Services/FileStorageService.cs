@@ -164,6 +164,26 @@ public class FileStorageService
         return stored == null ? new List<FileModel>() : new List<FileModel> { stored };
     }
 
+    /// <summary>
+    /// Read by the scan window, not declared in the first commit: stores the bytes (a camera
+    /// snapshot) as a file and returns its stored model; null when nothing was stored.
+    /// </summary>
+    public async Task<FileModel?> InsertStreamInBlobStorage(FileSteamItemModel model)
+    {
+        await using var content = new MemoryStream(model?.Bytes ?? Array.Empty<byte>());
+        var fileName = string.IsNullOrEmpty(model?.FileName) ? "snapshot.png" : model.FileName;
+        var id = await Save(new FileStreamModel
+        {
+            File = content,
+            FileName = fileName,
+            Extension = Path.GetExtension(fileName).TrimStart('.'),
+            Length = content.Length,
+            FileInfo = new FileModel { OriginalFileName = fileName, FileSize = content.Length }
+        });
+
+        return id == null ? null : await LoadFileModel(id);
+    }
+
     public async Task<long?> SaveBulk(IList<FileStreamModel> files)
     {
         var list = files.Select(x => x.FileInfo).ToList();

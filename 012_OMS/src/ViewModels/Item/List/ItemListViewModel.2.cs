@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Dictionaries.ImportMessage;
 using OMS.Core.Base;
 using OMS.Domain.Models.Item;
 using OMS.Domain.Models.Schedule.Common.Interfaces;
@@ -197,7 +199,7 @@ namespace OMS.ViewModels.Item.List
             var detailedReport = false;
 
             List<long?> ids = new List<long?>();
-            if (reportFormat == UI.Core.ListCommon.Filter.ReportFormat.Detailed)
+            if (reportFormat == ReportFormat.Detailed)
             {
                 if (SelectAll)
                 {
@@ -235,7 +237,7 @@ namespace OMS.ViewModels.Item.List
             if(await _messageDialog.ShowYesNoQuestion(OMS.Resources.Dictionary.m_DoYouWantToIgnoreItemsWithoutBarcodeForBarcodeExport))
             {
                 var filter = Filter;
-                await _itemService.SaveExportBarcodeFile(sortingParameters, filter, ApplicationParameterStore.LocationHandlingFeatureBarcodeProvider());
+                await _itemService.SaveExportBarcodeFile(sortingParameters, filter, OMS.Utils.ApplicationParameterStore.LocationHandlingFeatureBarcodeProvider());
             }
         }
 
@@ -302,6 +304,107 @@ namespace OMS.ViewModels.Item.List
                 }
             }
             await _navigationExplorer.ShowCreatePurchaseOrderRequest();
+        }
+
+        /// <summary>
+        /// The list's sort (the column and direction the grid is sorted by) for the exports.
+        /// </summary>
+        private OMS.Models.Shared.Filter.Reports.ReportSorting GetSortingParams()
+        {
+            return new OMS.Models.Shared.Filter.Reports.ReportSorting
+            {
+                FieldName = Filter?.OrderBy,
+                Direction = Filter?.OrderDirection ?? default
+            };
+        }
+
+        /// <summary>
+        /// Exports the selected rows (those with an id) in the given form, with or without images.
+        /// </summary>
+        private async Task ExportSelectedAsync(bool showImages, ReportExportType reportType)
+        {
+            var sortingParameters = GetSortingParams();
+            var ids = SelectedItems.Select(x => x.Id).Where(x => x != null).ToList();
+
+            switch (reportType)
+            {
+                case ReportExportType.Csv:
+                    await _itemService.SaveExportCsvFile(sortingParameters, Filter, ids, true, showImages);
+                    break;
+                case ReportExportType.Excel:
+                    await _itemService.SaveExportExcelFile(sortingParameters, Filter, ids, true, showImages);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(reportType), reportType, null);
+            }
+        }
+
+        /// <summary>
+        /// The importer of the item upload: an item file, whose rows are created or linked to the
+        /// existing items.
+        /// </summary>
+        private ItemFileImporter<ItemInfo> ItemSimpleImporter()
+        {
+            return new ItemFileImporter<ItemInfo>(_excelHelper, OMS.Shared.Common.Enums.ExcelUploadObjectType.Item, ImportItemsAsync);
+        }
+
+        /// <summary>
+        /// The importer of the QuickBooks item upload: a QuickBooks item export, whose rows are
+        /// created or linked to the existing items.
+        /// </summary>
+        private ItemFileImporter<ItemQbInfo> QbItemSimpleImporter()
+        {
+            return new ItemFileImporter<ItemQbInfo>(_excelHelper, OMS.Shared.Common.Enums.ExcelUploadObjectType.ItemFromQb, ImportQbItemsAsync);
+        }
+
+        /// <summary>
+        /// Creates the parsed items (or links them to existing ones); with showErrors set, the rows
+        /// the server refused are listed in the import message dialog. True when none was refused.
+        /// </summary>
+        private async Task<bool> ImportItemsAsync(OMS.Shared.Common.Models.ExcelModels.ParseExcelResultModel<ItemInfo> parsed, bool showErrors)
+        {
+            var createResult = await _itemService.CreateByInfo(parsed.Result, parsed.GetRequiredFields());
+            var refused = createResult?.SkippedInputs?.Where(x => x.Error).ToList() ?? new List<ItemInfo>();
+            if (refused.Count == 0)
+            {
+                return true;
+            }
+
+            if (showErrors)
+            {
+                ViewParams["InputModel"] = new ImportMessageModel
+                {
+                    Type = OMS.Shared.Common.Enums.ExcelUploadObjectType.Item,
+                    ErrorMessage = OMS.Resources.Dictionary.m_ImportItemsErrorMessage,
+                    BaseErrorMessage = OMS.Resources.Dictionary.m_BaseImportItemsErrorMessage,
+                    ImportResult = refused
+                };
+                _navigationExplorer.ShowImportMessageDialog();
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Creates the parsed QuickBooks items (or links them to existing ones); with showErrors
+        /// set, the refused rows are told to the user. True when none was refused.
+        /// </summary>
+        private async Task<bool> ImportQbItemsAsync(OMS.Shared.Common.Models.ExcelModels.ParseExcelResultModel<ItemQbInfo> parsed, bool showErrors)
+        {
+            var created = await _itemService.CreateByQbInfo(parsed.Result, parsed.GetRequiredFields()) ?? new List<ItemQbInfoModel>();
+            var refused = created.Where(x => x.Error).ToList();
+            if (refused.Count == 0)
+            {
+                return true;
+            }
+
+            if (showErrors)
+            {
+                _messageDialog.Show(string.Join(Environment.NewLine, refused.Select(x => $"{x.ItemName}: {x.ErrorReason}")),
+                    OMS.Shared.Common.Enums.MessageType.Error);
+            }
+
+            return false;
         }
 
         private bool CanOrderItemsToStock()

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Dictionaries.ImportMessage;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Win32;
@@ -169,6 +171,75 @@ namespace OMS.ViewModels.Item.List
             await StartToChooseFieldsToImportAsync((int)ImportType.CreateUpdate, DynamicDictionaryType.Ingredient);
         }
         #endregion
+
+        /// <summary>
+        /// Whether an import may start: not while the multi-edit (bulk items update) panel is open,
+        /// whose rows the import would change under it; the user is told to close it first. True
+        /// when the import may go ahead.
+        /// </summary>
+        private Task<bool> IsUnableToImportItemsAfterMultiEditAsync()
+        {
+            if (BulkItemsUpdatePanelViewModel?.IsVisiblePanel == true)
+            {
+                _messageDialog.Show("Close the multi edit of items before importing items.", OMS.Shared.Common.Enums.MessageType.Warning);
+                return Task.FromResult(false);
+            }
+
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Asks for the item file in the upload dialog (where the fields of the file are matched;
+        /// with a dynamic dictionary type, that dictionary's fields are offered too) and shows the
+        /// parsed rows in the items upload panel, where the chosen rows are created or linked to
+        /// existing items. The import type is named in the dialog.
+        /// </summary>
+        private async Task StartToChooseFieldsToImportAsync(int importType, DynamicDictionaryType? dictionaryType = null)
+        {
+            IList<DynamicDictionaryInfoDto> dynamicDictionaries = null;
+            if (dictionaryType.HasValue)
+            {
+                dynamicDictionaries = await _dynamicDictionaryService.GetByTypes(dictionaryType.Value);
+            }
+
+            var result = await _excelHelper.UploadFile<ItemInfo>(OMS.Shared.Common.Enums.ExcelUploadObjectType.Item,
+                additionalMessage: OMS.Shared.Common.Helpers.AttributeHelper.GetDisplayName((ImportType)importType, typeof(ImportType)),
+                dynamicDictionaries: dynamicDictionaries);
+
+            // A cancelled dialog or an unreadable file leaves the panel closed.
+            if (result?.Result == null)
+            {
+                return;
+            }
+
+            ViewParams["InputModel"] = result;
+            ItemsUploadPanelViewModel.Show(new CreateNewObjectResult<OMS.Models.Shared.Item.SellingItem.SellingItemModel, ItemInfo>());
+        }
+
+        /// <summary>
+        /// An export of the selected items needs at least one of them and the item export
+        /// permission (or an admin's verification).
+        /// </summary>
+        private Task<bool> CheckExportPermissionAsync(int selectedCount)
+        {
+            if (selectedCount == 0)
+            {
+                _messageDialog.Show(OMS.Resources.Dictionary.m_itemMustBeSelected);
+                return Task.FromResult(false);
+            }
+
+            return Task.FromResult(_checkAdminVerificationManager.CanExport(OMS.Shared.Common.Enums.UserRoles.CanExportItems));
+        }
+
+        /// <summary>
+        /// Whether exports show the item images: the company setting that shows them on PDF and
+        /// Excel files.
+        /// </summary>
+        private async Task<bool> GetIsExportShowImagesBehaviorEnabledAsync()
+        {
+            var settings = await _companySettingsProvider.Get();
+            return settings?.ShowItemImageOnPdfExcel == true;
+        }
 
         #region Export
 

@@ -313,7 +313,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     
     public bool LockLocation { get => _lockLocation; set => SetProperty(() => LockLocation, ref _lockLocation, value); }
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableLocationValidation))]
-    public InventoryLocationDto Location => Model?.Location;
+    public InventoryLocationDto Location { get => Model?.Location; set => SetProperty(() => Location, () => Model.Location, Model, value); }
     public bool HasCustomDictionary { get => _hasCustomDictionary; set => SetProperty(() => HasCustomDictionary, ref _hasCustomDictionary, value); }
     public ICustomDictionaryOrderSelectorViewModel CustomDictionarySelectorViewModel { get => _customDictionarySelectorViewModel; set => SetProperty(() => CustomDictionarySelectorViewModel, ref _customDictionarySelectorViewModel, value); }
     public ObservableCollection<InventoryLocationDto> Locations { get => _locations; set => SetProperty(() => Locations, ref _locations, value); }
@@ -353,7 +353,15 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     /// </summary>
     public bool EnableScannedQtyValidation => LooseQty == null;
     [RequiredRule(Order = 0, IsEnableValidationProperty = nameof(EnableScannedQtyValidation))]
-    public decimal? ScannedQty => Model?.ScannedQty;
+    public decimal? ScannedQty
+    {
+        get => Model?.ScannedQty;
+        set
+        {
+            SetProperty(() => ScannedQty, () => Model.ScannedQty, Model, value);
+            UpdateTotal();
+        }
+    }
     /// <summary>
     /// See ScannedQty: this rule is switched on only while ScannedQty is null.
     /// </summary>
@@ -404,6 +412,18 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     }
 
     public Stream ImageStream => _imageStream;
+
+    /// <summary>
+    /// Sets the scanned item's picture and loads it for the view; no picture clears the image.
+    /// </summary>
+    private async Task SetImageIdAsync(long? imageId)
+    {
+        Model.ImageId = imageId;
+        RaisePropertyChanged(() => ImageId);
+
+        _imageStream = imageId.HasValue ? await _fileStorageService.Load(imageId) : null;
+        RaisePropertyChanged(() => ImageStream);
+    }
 
     public ObservableRangeCollection<SellingItemModel> Items { get => _items; set => SetProperty(() => Items, ref _items, value); }
     public bool DoNotRecalculateQtyAfterUnitPerCaseUpdated { get; set; }
@@ -490,9 +510,15 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task UploadLogoAsync()
     {
-        var openFileDialogModel = new OpenFileDialogModel { Filter = "Image (.jpg)|*.jpg;*.jpeg;*.png;*.bmp|", Title = OMS.Resources.Dictionary.UploadPicture };
+        var selectedFile = await _fileStorageService.OpenFileSelector();
+        if (selectedFile == null)
+            return;
 
-        var file = await _fileStorageService.Upload(openFileDialogModel, new FileUploadModel());
+        OMS.Models.Shared.Storage.FileModel file;
+        await using (selectedFile.File)
+        {
+            file = (await _fileStorageService.Upload(selectedFile)).FirstOrDefault();
+        }
 
         if (file == null)
             return;
@@ -521,12 +547,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task SearchItem(string name)
     {
-        ValidateModelWindow(
-            new
-            {
-                Location
-            }
-        );
+        Validate(() => Location);
 
         await SearchItemInternalAsync(name);
     }
@@ -584,12 +605,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task OpenBarcodeLookupAsync()
     {
-        ValidateModelWindow(
-            new
-            {
-                Location
-            }
-        );
+        Validate(() => Location);
 
         if (EnableSearch)
         {
@@ -760,6 +776,25 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
         }
 
         return null;
+    }
+
+    /// <summary>
+    /// The item a camera lookup found: its selling item (in the scan's units) is set as if it had
+    /// been searched for; a lookup without an item sets none.
+    /// </summary>
+    private async Task SetItemAsync(ProductItemResult productItemResult)
+    {
+        SellingItemModel item = null;
+        if (productItemResult?.ItemId != null)
+        {
+            item = await _itemService.LoadSingleSellingItemById(new LoadSellingItemsByIdsModel
+            {
+                Ids = new List<long> { productItemResult.ItemId.Value },
+                UomType = UnitOfMeasureBusinessObjectType.Assembly
+            });
+        }
+
+        await SetItemAsync(item);
     }
 
     private async Task SetItemAsync(SellingItemModel item)
@@ -942,7 +977,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
 
     private async Task<bool> LoadLocationItemsByName(SearchFilterModel filter)
     {
-        var searchResult = await _inventoryLocationsManager.SearchForReceive(filter, itemId: Model.ItemId, uomId: Model.UnitOfMeasure?.Id,  WarehouseId, availableQty: null, locationIds: null, includeCurrentLocationIfInDifferentWarehouse: false);
+        var searchResult = await _inventoryLocationsManager.SearchForReceive(filter, Model.ItemId, Model.UnitOfMeasure?.Id, WarehouseId);
 
         if (filter.Skip == 0)
             Locations = new ObservableRangeCollection<InventoryLocationDto>(searchResult);
@@ -1017,10 +1052,10 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
     {
         var models = GetModels(Model, _serialNumbers);
 
-        // ItemNotFoundErrorVisible decides between "not found" and "not on order" for every row
+        // ItemNotFoundValidationVisible decides between "not found" and "not on order" for every row
         // logged in this call.
-        models.ForEach(x => x.ExceptionStatus = Model.ItemNotFoundErrorVisible ? ScanLogExceptionStatus.ItemNotFound : ScanLogExceptionStatus.ItemNotOnOrder);
-        var ids = await _scanLogService.Create(models);
+        models.ToList().ForEach(x => x.Status = ItemNotFoundValidationVisible ? ScanLogExceptionStatus.ItemNotFound : ScanLogExceptionStatus.ItemNotOnOrder);
+        var ids = await _scanLogService.Save(models);
 
         await _scanLogService.Log(ids, ScanLogActionType.ScanItem, OrderType, OrderId);
         
@@ -1039,7 +1074,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
                 }
                 else
                 {
-                    models.ForEach(_receiptItems.Add);
+                    models.ToList().ForEach(_receiptItems.Add);
                 }
             }
         }
@@ -1059,11 +1094,11 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
             Validate(() => ScannedQty);            
         }
         
-        if (Validate())
+        if (Validate() != ValidationResult.Fail)
         {
             // Rows saved through the normal path are always marked as having no error.
-            models.ForEach(model => model.ExceptionStatus = ScanLogExceptionStatus.NoError);
-            var ids = await _scanLogService.Create(models);
+            models.ToList().ForEach(model => model.Status = ScanLogExceptionStatus.NoError);
+            var ids = await _scanLogService.Save(models);
             await _scanLogService.Log(ids, ScanLogActionType.ScanItem, OrderType, OrderId);
             if (this.EntityType != BusinessObjectType.InventoryWarehouse)
             {
@@ -1078,7 +1113,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
                 }
                 else
                 {
-                    models.ForEach(_receiptItems.Add);
+                    models.ToList().ForEach(_receiptItems.Add);
                 }
             }
             else
@@ -1094,7 +1129,7 @@ public partial class ScanItemsViewModel : EditViewModel<ScanItemModel>
                 }
                 else
                 {
-                    models.ForEach(_receiptItems.Add);
+                    models.ToList().ForEach(_receiptItems.Add);
                 }
             }    
         }

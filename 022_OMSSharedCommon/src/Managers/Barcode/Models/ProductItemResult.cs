@@ -21,4 +21,24 @@ public class ProductItemResult
     public string Category { get; set; }
 
     public string Image { get; set; }
+
+    // Read by the scan window, not declared in the first commit.
+    /// <summary>
+    /// The UPC the lookup read; InputText is the raw text decoded from the barcode.
+    /// </summary>
+    public string Upc { get; set; }
+
+    public string InputText { get; set; }
+
+    /// <summary>
+    /// The item, purchase order line, unit quantity and inventory location the product was
+    /// matched to, when it was.
+    /// </summary>
+    public long? ItemId { get; set; }
+
+    public long? PoDetailId { get; set; }
+
+    public decimal? UnitQty { get; set; }
+
+    public ProductItemLocation InventoryLocation { get; set; }
 }

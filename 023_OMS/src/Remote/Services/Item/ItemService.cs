@@ -19,6 +19,7 @@ using OMS.Models.Shared.ExcelModels;
 using OMS.Models.Shared.ExcelModels.Requirements;
 using OMS.Models.Shared.Filter;
 using OMS.Models.Shared.Filter.Item;
+using OMS.Models.Shared.Filter.Reports;
 using OMS.Domain.Models.Customer.AssignPrice;
 using OMS.Models.Shared.Filter.Reports.SaleOrder;
 using OMS.Models.Shared.Item;
@@ -234,6 +235,106 @@ namespace OMS.Remote.Services.Item
                 }
             });
         }
+
+        /// <summary>
+        /// Read by the item list's export, not declared in the first commit: the report form the
+        /// list exports in (simple unless a caller sets a detailed one).
+        /// </summary>
+        public ReportFormat CurrentReportFormat { get; set; } = ReportFormat.Simple;
+
+        public ReportFormat GetCurrentReportFormat() => CurrentReportFormat;
+
+        /// <summary>
+        /// The item list as a CSV file: the list filter in the list's order, narrowed to the given
+        /// rows for a detailed report, with or without item images; saved and opened.
+        /// </summary>
+        public Task SaveExportCsvFile(ReportSorting sorting, ItemFilter filter, IList<long?> ids, bool detailedReport, bool showImages)
+            => SaveItemListReport(nameof(SaveExportCsvFile), ReportExportType.Csv, sorting, filter, ids, detailedReport, showImages, "Items.csv");
+
+        /// <summary>
+        /// The item list as an Excel workbook, built as SaveExportCsvFile builds the CSV file.
+        /// </summary>
+        public Task SaveExportExcelFile(ReportSorting sorting, ItemFilter filter, IList<long?> ids, bool detailedReport, bool showImages)
+            => SaveItemListReport(nameof(SaveExportExcelFile), ReportExportType.Excel, sorting, filter, ids, detailedReport, showImages, "Items.xlsx");
+
+        /// <summary>
+        /// The barcodes of the items the filter finds (items without a barcode left out), in the
+        /// list's order, read through the given barcode provider; saved and opened.
+        /// </summary>
+        public async Task SaveExportBarcodeFile(ReportSorting sorting, ItemFilter filter, string barcodeProvider)
+        {
+            ApplySorting(filter, sorting);
+            await using var stream = await _httpClient.PostStream(nameof(SaveExportBarcodeFile), new
+            {
+                Filter = filter,
+                BarcodeProvider = barcodeProvider
+            });
+            await SaveAndOpen(stream, "Item Barcodes.csv");
+        }
+
+        /// <summary>
+        /// The quantities of the items the filter finds, by location, as an Excel workbook in the
+        /// list's order; saved and opened.
+        /// </summary>
+        public async Task SaveExportExcelFileQtyByLocations(ReportSorting sorting, ItemFilter filter)
+        {
+            ApplySorting(filter, sorting);
+            await using var stream = await _httpClient.PostStream(nameof(SaveExportExcelFileQtyByLocations), filter);
+            await SaveAndOpen(stream, "Items Qty By Locations.xlsx");
+        }
+
+        /// <summary>
+        /// The given items as the quoting screens read them (selling item data).
+        /// </summary>
+        public async Task<IList<SellingItemModel>> GetQuotingItems(IList<long> ids)
+            => (await _httpClient.PostList<IdsModel, SellingItemModel>(nameof(GetQuotingItems), new IdsModel { Ids = ids })).List;
+
+        private async Task SaveItemListReport(string action, ReportExportType reportType, ReportSorting sorting, ItemFilter filter,
+            IList<long?> ids, bool detailedReport, bool showImages, string fileName)
+        {
+            ApplySorting(filter, sorting);
+            await using var stream = await _httpClient.PostStream(action, new ReportFilter<ItemFilter>
+            {
+                ObjectFilter = filter,
+                ReportType = reportType,
+                SelectedIds = detailedReport ? ids?.Where(x => x.HasValue).Select(x => x.Value).ToList() : null,
+                ShowItemImage = showImages
+            });
+            await SaveAndOpen(stream, fileName);
+        }
+
+        private static void ApplySorting(ItemFilter filter, ReportSorting sorting)
+        {
+            if (filter == null || sorting == null || string.IsNullOrEmpty(sorting.FieldName))
+            {
+                return;
+            }
+
+            filter.OrderBy = sorting.FieldName;
+            filter.OrderDirection = sorting.Direction;
+        }
+
+        /// <summary>
+        /// Writes the report to a file of that name in the temporary folder and opens it with its
+        /// program.
+        /// </summary>
+        private static async Task SaveAndOpen(Stream stream, string fileName)
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"{Path.GetFileNameWithoutExtension(fileName)} {DateTime.Now:yyyy-MM-dd HH-mm-ss}{Path.GetExtension(fileName)}");
+            await using (var fileStream = new FileStream(path, FileMode.Create))
+            {
+                await stream.CopyToAsync(fileStream);
+            }
+
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// Read by the scan window, not declared in the first commit: creates the serial numbers of
+        /// the scanned rows (or assigns the existing ones) and returns their ids in the rows' order.
+        /// </summary>
+        public async Task<IList<long>> CreateOrAssignSerialNumbers(IList<ScanItemModel> models)
+            => (await _httpClient.PostList<IList<ScanItemModel>, long>(nameof(CreateOrAssignSerialNumbers), models)).List;
 
         public async Task<ItemCounters> LoadCounters(ItemFilter filterModel)
         {

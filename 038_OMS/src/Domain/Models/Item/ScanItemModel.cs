@@ -26,6 +26,18 @@ namespace OMS.Domain.Models.Item
 
         public long? ItemId { get; set; }
 
+        /// <summary>
+        /// Read by the scan window, not declared in the first commit: the purchase order line a
+        /// camera lookup matched the scan to.
+        /// </summary>
+        public long? PoDetailId { get; set; }
+
+        /// <summary>
+        /// Read by the scan window, not declared in the first commit: the serial number record
+        /// created or assigned for the scanned serial number.
+        /// </summary>
+        public long? SerialNumberId { get; set; }
+
         public string Description { get; set; }
 
         public bool CanEditCases { get; set; }

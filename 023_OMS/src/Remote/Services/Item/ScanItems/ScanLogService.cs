@@ -246,6 +246,21 @@ public class ScanLogService: ISearchService<ScanLogDto, ScanItemsFilterModel>,
         return result.List;
     }
 
+    /// <summary>
+    /// Read by the scan window, not declared in the first commit: records the action taken on the
+    /// saved scan logs for the order (the action log of the logs).
+    /// </summary>
+    public async Task<bool> Log(IList<long> scanLogIds, ScanLogActionType actionType, BusinessObjectType orderType, long orderId)
+    {
+        return await _httpClient.Post<object, bool>(nameof(Log), new
+        {
+            ScanLogIds = scanLogIds,
+            ActionType = actionType,
+            OrderType = orderType,
+            OrderId = orderId
+        });
+    }
+
     public async Task<bool> SaveDraft(
         IList<ScanExceptionDto> models,
         long orderId, 

@@ -1,0 +1,12 @@
+namespace OMS.Shared.Common.Managers.Barcode.Models;
+
+/// <summary>
+/// Read by the scan window, not declared in the first commit: the inventory location a looked-up
+/// product was matched to.
+/// </summary>
+public class ProductItemLocation
+{
+    public long Id { get; set; }
+
+    public string Name { get; set; }
+}

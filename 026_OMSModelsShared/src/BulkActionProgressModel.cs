@@ -53,5 +53,18 @@ namespace OMS.Models.Shared
         /// The user asked to stop the action (a cancel or force exit was requested).
         /// </summary>
         public bool IsCancelActionFileRequestSent => Canceled || Status == BulkBackgroundActionStatus.ForceExit;
+
+        // Read by the QB items upload, not declared in the first commit.
+        /// <summary>
+        /// The form (command) the entry belongs to.
+        /// </summary>
+        public string Identifier { get; set; }
+
+        /// <summary>
+        /// The record the entry created or updated, and its name.
+        /// </summary>
+        public long? ModelId { get; set; }
+
+        public string Name { get; set; }
     }
 }

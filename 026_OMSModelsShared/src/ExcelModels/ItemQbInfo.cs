@@ -161,4 +161,12 @@ public class ItemQbInfo : IUnitOfMeasured, ICustomColumnsInfoModel
     public string Brand => BrandNames;
     public string Category => CategoryNames;
     public string ItemClass => ItemClassNames;
+
+    // Read by the QB upload panel, not declared in the first commit.
+    public OMS.Shared.Common.Enums.Dictionaries.CategoryRelationshipType CategoryRelationshipType { get; set; }
+
+    /// <summary>
+    /// The item the row was linked to once the upload created or found it.
+    /// </summary>
+    public OMS.Models.Shared.Item.SellingItem.SellingItemAdvancedInfoModel ItemInfoModel { get; set; }
 }

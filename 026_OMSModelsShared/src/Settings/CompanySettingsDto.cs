@@ -972,6 +972,12 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     // Read by the bulk price update, not declared in the first commit.
     [Description("Show Customer Display Name")]
     public bool? ShowCustomerDisplayName { get; set; }
+
+    // Read by the QB items upload, not declared in the first commit.
+    /// <summary>
+    /// Ids of the custom dictionaries whose values an items upload carries through to the items.
+    /// </summary>
+    public List<long> TroughPutDictionaryIds { get; set; } = new();
 }
 
 /// <summary>

@@ -32,6 +32,9 @@ namespace OMS.Models.Shared.Dictionaries.Category
         public bool DoNotShowOnDashboard { get; set; }
         public bool DoNotShowOnCommissionReport { get; set; }
         public int? WeightPriority { get; set; }
+
+        // Read by the QB items upload, not declared in the first commit.
+        public OMS.Shared.Common.Enums.Dictionaries.CategoryRelationshipType CategoryRelationshipType { get; set; }
         /// <summary>
         /// JSON array with questions
         /// </summary>

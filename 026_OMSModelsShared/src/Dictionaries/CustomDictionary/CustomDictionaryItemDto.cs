@@ -19,5 +19,11 @@ namespace OMS.Models.Shared.Dictionaries.CustomDictionary
         public long? RelationId { get; set; }
         public int? Index { get; set; }
         public bool Inactive { get; set; }
+
+        // Read by the QB items upload, not declared in the first commit.
+        /// <summary>
+        /// The value given for the dictionary, as typed in an imported sheet.
+        /// </summary>
+        public string Value { get; set; }
     }
 }

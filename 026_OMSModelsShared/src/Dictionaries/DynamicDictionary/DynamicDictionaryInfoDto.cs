@@ -12,6 +12,9 @@ namespace OMS.Models.Shared.Dictionaries.DynamicDictionary
 
         public bool HasItems { get; set; }
 
+        // Read by the QB items upload, not declared in the first commit: set for categories.
+        public CategoryRelationshipType CategoryRelationshipType { get; set; }
+
         /// <summary>
         /// Copies only the base fields, so DictionaryType and HasItems are dropped.
         /// </summary>

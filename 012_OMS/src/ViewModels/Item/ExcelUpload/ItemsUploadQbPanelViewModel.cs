@@ -11,8 +11,11 @@ using OMS.Models.Shared;
 using OMS.Models.Shared.Base;
 using OMS.Models.Shared.Dictionaries.Brand;
 using OMS.Models.Shared.Dictionaries.Category;
+using OMS.Models.Shared.Dictionaries.CustomDictionary;
+using OMS.Models.Shared.Dictionaries.CustomField;
 using OMS.Models.Shared.Dictionaries.DynamicDictionary;
 using OMS.Models.Shared.ExcelModels;
+using OMS.Models.Shared.Item.Item;
 using OMS.Models.Shared.Item.Item.Params;
 using OMS.Models.Shared.Item.SellingItem;
 using OMS.Models.Shared.Settings.FormBuilder.SimpleTypes;
@@ -21,12 +24,14 @@ using OMS.Remote.Mappers;
 using OMS.Remote.Services.Dictionaries;
 using OMS.Remote.Services.Item;
 using OMS.Remote.Services.Orders;
+using OMS.Shared.Common.Enums;
 using OMS.Shared.Common.Enums.Dictionaries;
 using OMS.Shared.Common.Helpers;
 using OMS.Shared.Common.Models.ExcelModels;
 using OMS.Utils;
 using OMS.Utils.Helpers.Excel;
 using OMS.Utils.Helpers.Messenger;
+using OMS.View.Core.Extensions;
 using OMS.ViewModels.Core.Base;
 using OMS.ViewModels.Core.Managers;
 using OMS.ViewModels.Core.Navigation;
@@ -306,6 +311,11 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
         protected Guid ActionIdentifier { get; set; }
 
+        /// <summary>
+        /// Items were created or updated through this panel.
+        /// </summary>
+        protected bool IsModified { get; set; }
+
         private bool _showSqFtPerCase;
 
         public bool ShowSqFtPerCase
@@ -519,8 +529,8 @@ namespace OMS.ViewModels.Item.ExcelUpload
         {
             if (Items is null) return false;
 
-            await ViewManager.ValidateModel(this);
-            if (!IsValid) return false;
+            Validate();
+            if (HasErrors) return false;
 
             // New rows are those selected, without an Id and not marked as errors. Rows that
             // already have an Id are updated instead.
@@ -607,11 +617,12 @@ namespace OMS.ViewModels.Item.ExcelUpload
                 // A new identifier for each run, so that statuses from the bulk-action form can be
                 // read back for this run only.
                 ActionIdentifier = Guid.NewGuid();
+                IsModified |= itemsId.Any();
 
                 // Both lookups are skipped when nothing came back with a ModelId, which leaves
                 // empty lists for the name matching below.
-                var sellingItems = itemsId.Any() ? await _itemService.GetSellingItems(itemsId) : new List<SellingItemModel>();
-                var items = itemsId.Any() ? await _itemService.GetItems(itemsId) : new List<ItemModel>();
+                var sellingItems = itemsId.Any() ? await _itemService.LoadSellingItemsByIds(new LoadSellingItemsByIdsModel { Ids = itemsId }) : new List<SellingItemModel>();
+                var items = itemsId.Any() ? await _itemService.GetItems(itemsId) : new List<ItemDto>();
 
                 // The follow-up form only opens when the screen was started with a parsed
                 // spreadsheet and at least one result belongs to the main form.
@@ -627,23 +638,23 @@ namespace OMS.ViewModels.Item.ExcelUpload
                 
                     var orderStatuses = _orderBulkActionStatusService.GetOrderBulkActionStatuses(ActionIdentifier);
 
-                    var itemInfoModels = _excelResult.ParsedModels.Where(x => x.ProcessingResult != ProcessingResult.Error).ToList();
+                    var itemInfoModels = _excelResult.ParsedModels.Where(x => !x.Error).ToList();
                 
                     foreach (var itemInfoModel in itemInfoModels)
                     {
-                        if (itemInfoModel.Name is null) continue;
+                        if (itemInfoModel.ItemName is null) continue;
 
                         // Each parsed row is linked by its name, ignoring case. The status from
                         // the bulk action wins, then the selling item, then the item. When several
                         // entries share a name, the first one found is used.
-                        var id = orderStatuses.FirstOrDefault(x => x.Name is not null && x.Name.Equals(itemInfoModel.Name, StringComparison.InvariantCultureIgnoreCase))?.ModelId
-                            ?? sellingItems.FirstOrDefault(x => x.Name.Equals(itemInfoModel.Name, StringComparison.InvariantCultureIgnoreCase))?.AssetId
-                            ?? items.FirstOrDefault(x => x.Name.Equals(itemInfoModel.Name, StringComparison.InvariantCultureIgnoreCase))?.AssetId;
+                        var id = orderStatuses.FirstOrDefault(x => x.Name is not null && x.Name.Equals(itemInfoModel.ItemName, StringComparison.InvariantCultureIgnoreCase))?.ModelId
+                            ?? sellingItems.FirstOrDefault(x => x.Name.Equals(itemInfoModel.ItemName, StringComparison.InvariantCultureIgnoreCase))?.Id
+                            ?? items.FirstOrDefault(x => x.Name.Equals(itemInfoModel.ItemName, StringComparison.InvariantCultureIgnoreCase))?.Id;
 
                         if (id.HasValue)
                         {
-                            var si = sellingItems.FirstOrDefault(y => y.AssetId.Equals(id.Value));
-                            var ii = items.FirstOrDefault(y => y.AssetId.Equals(id.Value));
+                            var si = sellingItems.FirstOrDefault(y => y.Id.Equals(id.Value));
+                            var ii = items.FirstOrDefault(y => y.Id.Equals(id.Value));
                 
                             // The name falls back to an empty string when neither lookup holds the
                             // matched id, for example when the id came only from a bulk-action
@@ -660,13 +671,13 @@ namespace OMS.ViewModels.Item.ExcelUpload
 
             // This adds one more handler on every successful run, so after several runs the
             // modified message can be published more than once when the view closes.
-            OnClosingView += (_, _) =>
+            WindowClosing.Add((_, _) =>
             {
                 if (IsModified)
                 {
-                    Messenger.Instance.Publish(this, new ViewModelModified(this, GetType()));
+                    Messenger.Publish(new ViewModelModified(this, GetType()));
                 }
-            };
+            });
             
             return true;
         }
@@ -750,23 +761,23 @@ namespace OMS.ViewModels.Item.ExcelUpload
         }
 
         /// <summary>
-        /// Opens the parse form. The rows are rebuilt only when it reports processed and
-        /// _excelResult holds parsed models; otherwise the view is just refreshed.
+        /// Uploads a sheet. The rows are rebuilt only when the upload succeeded and _excelResult
+        /// holds parsed models; otherwise the view is just refreshed.
         /// </summary>
         private async Task<bool> UploadItems(object obj)
         {
-            var result = await _navigationExplorer.OpenDocument(FormIdentifiers.ExcelParseModelIdentifier, CommandButtonIdentifiers.CommandIdentifierMainForm,
-                x =>
-                {
-                    x.SetResult(x.ModelParams.IsProcessed);
-                    return Task.CompletedTask;
-                }, (nameof(ExcelModelEnumType), ExcelModelEnumType.ItemQbInfo));
+            var parsed = await _excelHelper.UploadFile<ItemQbInfo>(ExcelUploadObjectType.ItemFromQb);
+            if (parsed is not null)
+            {
+                _excelResult = parsed;
+            }
 
-            // The cast throws when the form returns null.
-            if ((bool)result! && _excelResult is not null && _excelResult.ParsedModels.Count != 0)
+            // A cancelled or failed upload keeps the rows already shown.
+            var result = parsed is not null;
+            if (result && _excelResult is not null && _excelResult.ParsedModels.Count != 0)
             {
                 var itemQbInfoModels = _excelResult.ParsedModels
-                    .Where(x => x.ProcessingResult != ProcessingResult.Error)
+                    .Where(x => !x.Error)
                     .Select(x => _itemMapper.Map(x)).ToList();
 
                 var companySettings = await _companySettingsProvider.Get();
@@ -795,17 +806,17 @@ namespace OMS.ViewModels.Item.ExcelUpload
                     // their brands, categories, classes and custom values.
                     model.Brands.AddRange(
                         _excelResult.ParsedModels
-                            .Where(p => p.Name is not null && p.Name.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
-                                        && p.Brand is not null && p.Brand != string.Empty).Select(x =>
+                            .Where(p => p.ItemName is not null && p.ItemName.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
+                                        && p.BrandNames is not null && p.BrandNames != string.Empty).Select(x =>
                         {
-                            var result = brandModels.FirstOrDefault(brand => brand.Name.Equals(x.Brand, StringComparison.InvariantCultureIgnoreCase));
+                            var result = brandModels.FirstOrDefault(brand => brand.Name.Equals(x.BrandNames, StringComparison.InvariantCultureIgnoreCase));
                             
                             // Add new
                             if (result == null)
                             {
                                 result = new BrandDto()
                                 {
-                                    Name = x.Brand!
+                                    Name = x.BrandNames!
                                 };
                                 brandModels.Add(result);
                             }
@@ -815,17 +826,17 @@ namespace OMS.ViewModels.Item.ExcelUpload
                     
                     model.Categories.AddRange(
                         _excelResult.ParsedModels
-                            .Where(p => p.Name is not null && p.Name.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
-                                        && p.Category is not null && p.Category != string.Empty).Select(x =>
+                            .Where(p => p.ItemName is not null && p.ItemName.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
+                                        && p.CategoryNames is not null && p.CategoryNames != string.Empty).Select(x =>
                             {
-                                var result = categoryModels.FirstOrDefault(category => category.Name.Equals(x.Category, StringComparison.InvariantCultureIgnoreCase));
+                                var result = categoryModels.FirstOrDefault(category => category.Name.Equals(x.CategoryNames, StringComparison.InvariantCultureIgnoreCase));
                                 
                                 //Add new
                                 if (result == null)
                                 {
                                     result = new CategoryDto()
                                     {
-                                        Name = x.Category!,
+                                        Name = x.CategoryNames!,
                                         CategoryRelationshipType = x.CategoryRelationshipType
                                     };
                                     categoryModels.Add(result);
@@ -836,17 +847,17 @@ namespace OMS.ViewModels.Item.ExcelUpload
                     
                     model.ItemClasses.AddRange(
                         _excelResult.ParsedModels
-                            .Where(p => p.Name is not null && p.Name.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
-                                        && p.ItemClass is not null && p.ItemClass != string.Empty).Select(x =>
+                            .Where(p => p.ItemName is not null && p.ItemName.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase)
+                                        && p.ItemClassNames is not null && p.ItemClassNames != string.Empty).Select(x =>
                             {
-                                var result = classModels.FirstOrDefault(c => c.Name.Equals(x.ItemClass, StringComparison.InvariantCultureIgnoreCase));
+                                var result = classModels.FirstOrDefault(c => c.Name.Equals(x.ItemClassNames, StringComparison.InvariantCultureIgnoreCase));
                                 
                                 // Add new
                                 if (result == null)
                                 {
                                     result = new NameDescriptionDto()
                                     {
-                                        Name = x.ItemClass!
+                                        Name = x.ItemClassNames!
                                     };
                                     classModels.Add(result);
                                 }
@@ -856,7 +867,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
                     
                     model.CustomFields.AddRange(
                         _excelResult.ParsedModels
-                            .Where(p => p.Name is not null && p.Name.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase) &&
+                            .Where(p => p.ItemName is not null && p.ItemName.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase) &&
                                         p.CustomFields is not null).SelectMany(x =>
                             {
                                 var results = new List<CustomFieldValueDto>();
@@ -883,7 +894,7 @@ namespace OMS.ViewModels.Item.ExcelUpload
                             }));
 
                     var t = _excelResult.ParsedModels
-                        .Where(p => p.Name is not null && p.Name.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase) &&
+                        .Where(p => p.ItemName is not null && p.ItemName.Equals(model.ItemName, StringComparison.InvariantCultureIgnoreCase) &&
                                     p.CustomDictionaries is not null).SelectMany(x =>
                         {
                             var results = new List<CustomDictionaryValueDto>();
@@ -940,6 +951,75 @@ namespace OMS.ViewModels.Item.ExcelUpload
             ItemsView.Refresh();
             return false;
         }
+
+        #region Form
+
+        /// <summary>
+        /// The forms this panel opens.
+        /// </summary>
+        private static class FormIdentifiers
+        {
+            public const string BulkActionIdentifier = "BulkAction";
+        }
+
+        /// <summary>
+        /// The command (form) a result entry belongs to.
+        /// </summary>
+        private static class CommandButtonIdentifiers
+        {
+            public const string CommandIdentifierMainForm = "MainForm";
+        }
+
+        /// <summary>
+        /// The panel's own view: its busy indicator and the forms it opens.
+        /// </summary>
+        private ItemsUploadQbPanelViewModel View => this;
+
+        /// <summary>
+        /// Runs the server call under the program's busy indicator.
+        /// </summary>
+        private async Task<T> RunBusyAction<T>(Func<Task<T>> action)
+        {
+            try
+            {
+                Wait(true);
+                return await action();
+            }
+            finally
+            {
+                Wait(false);
+            }
+        }
+
+        /// <summary>
+        /// Hands the parameters to the form through the view parameters and opens it. The bulk
+        /// action form is the bulk item save dialog: it reads the action identifier as
+        /// "InputParameter" and the rows to save as "InputModel"; with no model handed in, these
+        /// are the error-free rows of the parsed sheet.
+        /// </summary>
+        private Task<OMS.View.Core.Models.DialogResult> OpenFormDocumentForResult(string formIdentifier, string commandIdentifier, object model,
+            params (string Key, object Value)[] parameters)
+        {
+            foreach (var (key, value) in parameters)
+            {
+                ViewParams[key] = value;
+            }
+
+            if (formIdentifier != FormIdentifiers.BulkActionIdentifier)
+            {
+                throw new ArgumentOutOfRangeException(nameof(formIdentifier), formIdentifier, null);
+            }
+
+            var parsed = parameters.Select(x => x.Value).OfType<ParseExcelResultModel<ItemQbInfo>>().FirstOrDefault();
+            ViewParams["InputParameter"] = parameters.Where(x => x.Key == "OrderBulkActionIdentifier").Select(x => x.Value).FirstOrDefault();
+            ViewParams["InputModel"] = model as IList<BulkCreateItemsModel>
+                                       ?? parsed?.ParsedModels.Where(x => !x.Error).Select(x => Map(_itemMapper.Map(x))).ToList()
+                                       ?? new List<BulkCreateItemsModel>();
+
+            return Task.FromResult(_navigationExplorer.ShowBulkSaveItemsDialog());
+        }
+
+        #endregion
 
         /// <summary>
         /// When nothing is queued, this fills the list with every error-free row. Unlinked rows

@@ -124,6 +124,16 @@ namespace OMS.Remote.Services.Dictionaries
             return response.List;
         }
 
+        // Read by the QB items upload, not declared in the first commit.
+        /// <summary>
+        /// Every custom dictionary with the values it offers.
+        /// </summary>
+        public async Task<IList<CustomDictionaryValueDto>> GetCustomDictionaries()
+        {
+            var listResult = await _httpClient.GetList<CustomDictionaryValueDto>("GetCustomDictionaries");
+            return listResult.List;
+        }
+
         public async Task<IList<CustomDictionaryParentListItemDto>> GetAll()
         {
            var listResult = await _httpClient.GetList<CustomDictionaryParentListItemDto>("GetAll");

@@ -83,6 +83,16 @@ namespace OMS.Remote.Services.Dictionaries
         /// fields are set, so their defaults apply, and the result is limited only by what the
         /// server returns.
         /// </summary>
+        // Read by the QB items upload, not declared in the first commit.
+        /// <summary>
+        /// Every custom field with the values it offers.
+        /// </summary>
+        public async Task<IList<CustomFieldValueDto>> GetCustomFields()
+        {
+            var listResult = await _httpClient.GetList<CustomFieldValueDto>("GetCustomFields");
+            return listResult.List;
+        }
+
         public async Task<IList<CustomFieldListItemDto>> GetAll()
         {
             var filter = new CustomFieldFilter

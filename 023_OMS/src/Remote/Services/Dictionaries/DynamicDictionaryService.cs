@@ -58,6 +58,18 @@ public class DynamicDictionaryService : ISearchService<DynamicDictionaryDto, Nam
 			.Get<object, DynamicDictionaryDto>("GetByType", new { Type = type });
 	}
 
+	// Read by the QB items upload, not declared in the first commit.
+	/// <summary>
+	/// The entries of the given type (brands, categories, item classes) by id, name and
+	/// description.
+	/// </summary>
+	public async Task<IList<DynamicDictionaryInfoDto>> GetDynamicInfos(DynamicDictionaryType type)
+	{
+		var res = await _httpClient.GetList<object, DynamicDictionaryInfoDto>(nameof(GetDynamicInfos), new { Type = type });
+
+		return res?.List;
+	}
+
 	/// <summary>
 	/// The dynamic dictionaries together with their fields.
 	/// </summary>

@@ -556,6 +556,36 @@ namespace OMS.Remote.Services.Item
             return result.List.ToList();
         }
 
+        // Read by the QB items upload, not declared in the first commit.
+        /// <summary>
+        /// Creates the items and returns one progress entry per item, with the id it was created
+        /// under (ModelId).
+        /// </summary>
+        public async Task<IList<BulkActionProgressModel>> BulkCreateItems(IList<BulkCreateItemsModel> models)
+        {
+            var result = await _httpClient.PostList<IList<BulkCreateItemsModel>, BulkActionProgressModel>("BulkCreateItems", models);
+            return result.List.ToList();
+        }
+
+        /// <summary>
+        /// Updates the linked items from the imported rows and returns one progress entry per
+        /// item (ModelId is the item's id).
+        /// </summary>
+        public async Task<IList<BulkActionProgressModel>> UpdateItemsInfo(IList<ItemQbInfoModel> models)
+        {
+            var result = await _httpClient.PostList<IList<ItemQbInfoModel>, BulkActionProgressModel>("UpdateItemsInfo", models);
+            return result.List.ToList();
+        }
+
+        /// <summary>
+        /// The items with the given ids.
+        /// </summary>
+        public async Task<IList<ItemDto>> GetItems(IList<long> ids)
+        {
+            var result = await _httpClient.PostList<IList<long>, ItemDto>("GetItems", ids);
+            return result.List.ToList();
+        }
+
         public async Task<bool> Delete(long id)
         {
             return await _httpClient.Post<BaseDto, bool>("Delete", new BaseDto { Id = id });

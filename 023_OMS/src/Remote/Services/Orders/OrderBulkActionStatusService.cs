@@ -13,6 +13,11 @@ public class OrderBulkActionStatusService
 {
     private readonly HttpApiClient _httpClient;
 
+    /// <summary>
+    /// Progress entries that screens hand over to each other on this client, by action.
+    /// </summary>
+    private readonly List<BulkActionProgressModel> _orderBulkActionStatuses = new();
+
     public OrderBulkActionStatusService(HttpApiClient httpApiClient)
     {
         _httpClient = httpApiClient;
@@ -47,6 +52,29 @@ public class OrderBulkActionStatusService
     {
         var result = await _httpClient.Post<BulkActionStatusModel, ActionResult>("CreateBulkActionStatus", model, false);
         return (result?.IsSuccess == true, result?.ErrorMessage);
+    }
+
+    // Read by the QB items upload, not declared in the first commit.
+    /// <summary>
+    /// Keeps the entries on this client, so the form that follows can read them by their action.
+    /// </summary>
+    public void AddOrderBulkActionStatuses(IEnumerable<BulkActionProgressModel> statuses)
+    {
+        lock (_orderBulkActionStatuses)
+        {
+            _orderBulkActionStatuses.AddRange(statuses);
+        }
+    }
+
+    /// <summary>
+    /// The entries kept on this client for the action.
+    /// </summary>
+    public IList<BulkActionProgressModel> GetOrderBulkActionStatuses(Guid identifier)
+    {
+        lock (_orderBulkActionStatuses)
+        {
+            return _orderBulkActionStatuses.Where(x => x.ActionIdentifier == identifier).ToList();
+        }
     }
 
     public async Task<IList<BulkActionProgressModel>> CancelAction(Guid identifier)

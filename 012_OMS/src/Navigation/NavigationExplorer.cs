@@ -1380,6 +1380,26 @@ namespace OMS.Navigation
             NavigationManager.ShowMdi<OpenDraftPurchaseOrdersReportWindow>("Open / Draft Purchase Orders");
         }
 
+        /// <summary>
+        /// Read by the item list, not declared in the first commit: creates purchase order requests
+        /// for the items the caller put under the "ItemsData" view parameter (when any) and opens the
+        /// purchase order requests, where they are worked on.
+        /// </summary>
+        public async Task ShowCreatePurchaseOrderRequest()
+        {
+            var items = _viewParams.HasValue<IList<OMS.Models.Shared.Item.SellingItem.SellingItemModel>>("ItemsData")
+                ? _viewParams.Get<IList<OMS.Models.Shared.Item.SellingItem.SellingItemModel>>("ItemsData")
+                : null;
+            var itemIds = items?.Where(x => x.Id.HasValue).Select(x => x.Id.Value).Distinct().ToList() ?? new List<long>();
+            if (itemIds.Count > 0)
+            {
+                await DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Orders.PurchaseOrder.PurchaseOrderRequestService>()
+                    .CreateNewByItemIds(itemIds);
+            }
+
+            ShowPurchaseOrderRequestsReport();
+        }
+
         public void ShowPurchaseOrderRequestsReport()
         {
             NavigationManager.ShowMdi<PurchaseOrderRequestsReportWindow>("Purchase Order Requests");
@@ -2709,6 +2729,29 @@ namespace OMS.Navigation
                 {
                     Title = Resources.Dictionary.t_Zone,
                 });
+        }
+
+        /// <summary>
+        /// Read by the document-tag editor before a change or delete: one line for each use of the
+        /// given tags (the carrier groups that use a tag, and documents that carry it); an empty
+        /// list when none is in use.
+        /// </summary>
+        public async Task<IList<string>> GetDictionaryUsageMessages(IList<long> ids)
+        {
+            var documentTagService = DependencyLocatorBase.DependencyContainer.Resolve<OMS.Remote.Services.Dictionaries.DocumentTagService>();
+            var messages = new List<string>();
+            foreach (var id in ids ?? new List<long>())
+            {
+                var carrierGroups = await documentTagService.GetCarrierGroupsUsingTag(id);
+                messages.AddRange((carrierGroups ?? new List<string>()).Select(group => $"Carrier group: {group}"));
+
+                if (await documentTagService.IsInUse(id))
+                {
+                    messages.Add("Documents carry this tag.");
+                }
+            }
+
+            return messages;
         }
 
         public View.Core.Models.DialogResult ShowDocumentTagEditDialog()

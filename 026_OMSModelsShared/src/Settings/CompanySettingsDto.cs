@@ -983,6 +983,12 @@ public partial class CompanySettingsDto : BaseDto, ISmtpSettingsModel, IBillingA
     /// </summary>
     [Description("Default Package Item")]
     public OMS.Models.Shared.Item.Packaging.PackageItemDto DefaultPackageItem { get; set; }
+
+    // Read by the QB items upload, not declared in the first commit.
+    /// <summary>
+    /// Ids of the custom dictionaries whose values an items upload carries through to the items.
+    /// </summary>
+    public List<long> TroughPutDictionaryIds { get; set; } = new();
 }
 
 /// <summary>
